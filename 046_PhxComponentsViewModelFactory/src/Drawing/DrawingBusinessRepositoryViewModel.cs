@@ -53,13 +53,13 @@ public class DrawingBusinessRepositoryViewModel : RepositoryBindingBase, IDrawin
     {
         get
         {
-            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.DeleteNeedles))
+            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.DeleteColumns))
             {
                 var drawing = DependencyInjectionFactory.GetInstance<IDrawing2DeleteNeedles>();
-                this.drawingViewModels[DrawingToolKind.DeleteNeedles] = new DrawingNdAreaDeleteNeedlesViewModel(drawing);
+                this.drawingViewModels[DrawingToolKind.DeleteColumns] = new DrawingNdAreaDeleteNeedlesViewModel(drawing);
             }
 
-            return this.drawingViewModels[DrawingToolKind.DeleteNeedles] as IDrawingNdAreaDeleteNeedlesViewModel;
+            return this.drawingViewModels[DrawingToolKind.DeleteColumns] as IDrawingNdAreaDeleteNeedlesViewModel;
         }
     }
 
@@ -139,13 +139,13 @@ public class DrawingBusinessRepositoryViewModel : RepositoryBindingBase, IDrawin
     {
         get
         {
-            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.InsertNeedles))
+            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.InsertColumns))
             {
                 var drawing = DependencyInjectionFactory.GetInstance<IDrawing2InsertNeedles>();
-                this.drawingViewModels[DrawingToolKind.InsertNeedles] = new DrawingNdAreaInsertNeedlesViewModel(drawing);
+                this.drawingViewModels[DrawingToolKind.InsertColumns] = new DrawingNdAreaInsertNeedlesViewModel(drawing);
             }
 
-            return this.drawingViewModels[DrawingToolKind.InsertNeedles] as DrawingNdAreaInsertNeedlesViewModel;
+            return this.drawingViewModels[DrawingToolKind.InsertColumns] as DrawingNdAreaInsertNeedlesViewModel;
         }
     }
 
@@ -237,13 +237,13 @@ public class DrawingBusinessRepositoryViewModel : RepositoryBindingBase, IDrawin
     {
         get
         {
-            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.Pencil))
+            if (!this.drawingViewModels.ContainsKey(DrawingToolKind.Pen))
             {
                 var drawing = DependencyInjectionFactory.GetInstance<IDrawing2Pencil>();
-                this.drawingViewModels[DrawingToolKind.Pencil] = new DrawingNdAreaPencilViewModel(drawing);
+                this.drawingViewModels[DrawingToolKind.Pen] = new DrawingNdAreaPencilViewModel(drawing);
             }
 
-            return this.drawingViewModels[DrawingToolKind.Pencil] as DrawingNdAreaPencilViewModel;
+            return this.drawingViewModels[DrawingToolKind.Pen] as DrawingNdAreaPencilViewModel;
         }
     }
 

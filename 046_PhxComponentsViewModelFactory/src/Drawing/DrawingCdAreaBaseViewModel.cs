@@ -283,47 +283,47 @@ public abstract class DrawingCdAreaBaseViewModel<T> : RepositoryBindingBase
     {
         switch (e)
         {
-            case Drawing2PropertyKind.CurrentActiveState:
+            case Drawing2PropertyKind.DrawingCdArea_CurrentActiveState:
                 this.OnPropertyChanged(() => this.CurrentActiveStateData);
                 break;
 
-            case Drawing2PropertyKind.CurrentFilter:
+            case Drawing2PropertyKind.DrawingCdArea_CurrentFilter:
                 this.OnPropertyChanged(() => this.CurrentStateFilter);
                 break;
 
-            case Drawing2PropertyKind.ColumnVisibility:
+            case Drawing2PropertyKind.DrawingCdArea_VisibleControlDataKinds:
                 this.OnPropertyChanged(() => this.VisibleControlDataKinds);
                 break;
 
-            case Drawing2PropertyKind.Size:
+            case Drawing2PropertyKind.DrawingCdArea_SizeOfDrawingElement:
                 this.OnPropertyChanged(() => this.SizeOfDrawingElement);
                 break;
 
-            case Drawing2PropertyKind.WorkingMode:
+            case Drawing2PropertyKind.DrawingCdArea_WorkingMode:
                 this.OnPropertyChanged(() => this.WorkingMode);
                 break;
 
-            case Drawing2PropertyKind.ToolKind:
+            case Drawing2PropertyKind.DrawingCdArea_ToolKind:
                 this.OnPropertyChanged(() => this.ToolKind);
                 break;
 
-            case Drawing2PropertyKind.Kind:
+            case Drawing2PropertyKind.DrawingCdArea_CloudKind:
                 this.OnPropertyChanged(() => this.CloudKind);
                 break;
 
-            case Drawing2PropertyKind.BoundingBottom:
+            case Drawing2PropertyKind.DrawingCdArea_BoundingBottom:
                 this.OnPropertyChanged(() => this.BoundingBottom);
                 break;
 
-            case Drawing2PropertyKind.BoundingTop:
+            case Drawing2PropertyKind.DrawingCdArea_BoundingTop:
                 this.OnPropertyChanged(() => this.BoundingTop);
                 break;
 
-            case Drawing2PropertyKind.BoundingHeight:
+            case Drawing2PropertyKind.DrawingCdArea_BoundingHeight:
                 this.OnPropertyChanged(() => this.BoundingHeight);
                 break;
 
-            case Drawing2PropertyKind.Graspers:
+            case Drawing2PropertyKind.DrawingCdArea_Graspers:
                 // Graspers is implemented explicitly, so the interface cast is needed to name it
                 // in the expression.
                 this.OnPropertyChanged(() => ((IDrawingCdAreaBaseViewModel)this).Graspers);

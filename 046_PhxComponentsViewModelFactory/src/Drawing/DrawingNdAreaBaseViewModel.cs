@@ -322,7 +322,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// True, if the current project supports KwLayer
         /// </summary>
         public bool IsKwLayerSupported => DependencyInjectionFactory.GetInstance<IGlobalStatus>()
-            .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KenWave;
+            .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw;
 
         /// <summary>
         /// KwLayer Information of the drawing elements
@@ -641,58 +641,58 @@ namespace Phx.Components.ViewModelFactory.Drawing
             // Drawing_DrawingPropertyChanged still forwards them.
             switch (e)
             {
-                case Drawing2PropertyKind.DesignViewMode:
+                case Drawing2PropertyKind.Drawing_DesignViewMode:
                     OnPropertyChanged(() => DesignViewMode);
                     break;
-                case Drawing2PropertyKind.ShowFormSymbolsMode:
+                case Drawing2PropertyKind.Drawing_ShowFormSymbolsMode:
                     OnPropertyChanged(() => ShowFormSymbolsMode);
                     break;
-                case Drawing2PropertyKind.CurrentActiveState:
+                case Drawing2PropertyKind.Drawing_CurrentActiveState:
                     OnPropertyChanged(() => CurrentActiveStateData);
                     break;
-                case Drawing2PropertyKind.CurrentFilter:
+                case Drawing2PropertyKind.Drawing_CurrentFilter:
                     OnPropertyChanged(() => CurrentStateFilter);
                     break;
-                case Drawing2PropertyKind.WorkingMode:
+                case Drawing2PropertyKind.Drawing_WorkingMode:
                     OnPropertyChanged(() => WorkingMode);
                     break;
-                case Drawing2PropertyKind.ToolKind:
+                case Drawing2PropertyKind.Drawing_ToolKind:
                     OnPropertyChanged(() => ToolKind);
                     break;
-                case Drawing2PropertyKind.EdgingMode:
+                case Drawing2PropertyKind.Drawing_EdgingMode:
                     OnPropertyChanged(() => EdgingMode);
                     break;
-                case Drawing2PropertyKind.VisibleControlDataKinds:
+                case Drawing2PropertyKind.Drawing_VisibleControlDataKinds:
                     OnPropertyChanged(() => VisibleControlDataKinds);
                     break;
                 // FirstGrasper and LastGrasper are derived from Graspers, so all three are
                 // refreshed together.
-                case Drawing2PropertyKind.Graspers:
+                case Drawing2PropertyKind.Drawing_Graspers:
                     OnPropertyChanged(() => Graspers);
                     OnPropertyChanged(() => FirstGrasper);
                     OnPropertyChanged(() => LastGrasper);
                     break;
-                case Drawing2PropertyKind.SizeOfDrawingElement:
+                case Drawing2PropertyKind.Drawing_SizeOfDrawingElement:
                     OnPropertyChanged(() => SizeOfDrawingElement);
                     break;
-                case Drawing2PropertyKind.IsLastGrasperTheTemporaryGrasper:
+                case Drawing2PropertyKind.Drawing_IsLastGrasperTheTemporaryGrasper:
                     OnPropertyChanged(() => IsLastGrasperTheTemporaryGrasper);
                     break;
-                case Drawing2PropertyKind.HitSpanBoundingRectangle:
+                case Drawing2PropertyKind.Drawing_HitPointsBoundingRectangle:
                     OnPropertyChanged(() => HitPointsBoundingRectangle);
                     break;
                 // A HitSpanChanged kind refreshes CountOfDrawingElements only, not
                 // CountOfHitPoints.
-                case Drawing2PropertyKind.HitSpanChanged:
+                case Drawing2PropertyKind.Drawing_CountOfDrawingElements:
                     OnPropertyChanged(() => CountOfDrawingElements);
                     break;
-                case Drawing2PropertyKind.CountOfHitPoints:
+                case Drawing2PropertyKind.Drawing_CountOfHitPoints:
                     OnPropertyChanged(() => CountOfHitPoints);
                     break;
                 // Nothing is raised for HitPointCloud here. Cloud changes reach the UI through the
                 // separate CloudOfPointsChanged path.
-                case Drawing2PropertyKind.HitPointCloud:
-                    break;
+                // case Drawing2PropertyKind.HitPointCloud: (other version)
+                    // break;
             }
         }
 

@@ -217,7 +217,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     // Only IsStartOnCenter is announced here; StartOn is expected to refresh when
                     // the drawing reports its StartOn change.
-                    Drawing.StartOn = value == true ? StartpointType.Center : StartpointType.TopLeftCorner;
+                    Drawing.StartOn = value == true ? StartpointType.Center : StartpointType.Corner;
                     OnAutoPropertyChanged(nameof(IsStartOnCenter));
                 }
             }
@@ -280,29 +280,29 @@ namespace Phx.Components.ViewModelFactory.Drawing
             // bound controls refresh even when the change did not come through these setters.
             switch (e)
             {
-                case Drawing2PropertyKind.FillPattern:
+                case Drawing2PropertyKind.Circle_IsFilled:
                     OnPropertyChanged(() => IsFilled);
                     break;
-                case Drawing2PropertyKind.IsCircle:
+                case Drawing2PropertyKind.Circle_IsCircle:
                     OnPropertyChanged(() => IsCircle);
                     break;
-                case Drawing2PropertyKind.Thickness:
+                case Drawing2PropertyKind.Circle_Thickness:
                     OnPropertyChanged(() => Thickness);
                     break;
-                case Drawing2PropertyKind.Offset:
+                case Drawing2PropertyKind.Circle_Offset:
                     // One Offset change affects the composite and both axis properties, so all
                     // three are raised.
                     OnPropertyChanged(() => Offset);
                     OnPropertyChanged(() => OffsetX);
                     OnPropertyChanged(() => OffsetY);
                     break;
-                case Drawing2PropertyKind.StartOn:
+                case Drawing2PropertyKind.Circle_StartOn:
                     OnPropertyChanged(() => StartOn);
                     // StartOn and IsStartOnCenter read the same field, so both must refresh
                     // together.
                     OnPropertyChanged(() => IsStartOnCenter);
                     break;
-                case Drawing2PropertyKind.ScaleFactorY:
+                case Drawing2PropertyKind.Circle_ScaleFactorY:
                     OnPropertyChanged(() => ScaleFactorY);
                     break;
                 // Kinds not handled here, such as the layer mode, fall through to the base class.
@@ -360,13 +360,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             {
                                 // Format marks a value that exists but does not parse; Create,
                                 // below, marks a missing attribute.
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             this.IsFilled = tmpBool8;
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
                         xAttributeName = XAttributeNames.IsCircle;
@@ -376,13 +376,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             bool tmpBool8;
                             if (!bool.TryParse(attributeIsStar.Value, out tmpBool8))
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             this.IsCircle = tmpBool8;
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
                         xAttributeName = XAttributeNames.IsStartOnCenter;
@@ -392,7 +392,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             bool tmpBool8;
                             if (!bool.TryParse(isStartOnCenterAttribute.Value, out tmpBool8))
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             // This goes through IsStartOnCenter, so false stores TopLeftCorner
                             // rather than restoring any other start point.
@@ -400,7 +400,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
 
@@ -411,13 +411,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             int tmpInt32;
                             if (!int.TryParse(attributeThickness.Value, out tmpInt32))
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             this.Thickness = tmpInt32;
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
                         xAttributeName = XAttributeNames.OffsetX;
@@ -427,7 +427,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             int tmpInt32;
                             if (!int.TryParse(attributeOffsetX.Value, out tmpInt32))
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             // OffsetX and OffsetY are applied one after the other, so each keeps
                             // the other axis as it stands at that moment.
@@ -435,7 +435,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
                         xAttributeName = XAttributeNames.OffsetY;
@@ -445,19 +445,19 @@ namespace Phx.Components.ViewModelFactory.Drawing
                             int tmpInt32;
                             if (!int.TryParse(attributeoffsetY.Value, out tmpInt32))
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                             }
                             this.OffsetY = tmpInt32;
                         }
                         else
                         {
-                            return AddError(xAttributeName.ToString(), ErrorType.Create);
+                            return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                         }
 
                         // The layer mode is read only for knitted-wear projects and must match the
                         // same condition in Save, or a saved knitted-wear file would fail to load
                         // with a Create error.
-                        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittedWear)
+                        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                         {
                             xAttributeName = XAttributeNames.KwLayerMode;
                             XAttribute xKwModeAttribute = node.Attribute(xAttributeName.ToString()) ?? node.Attribute(xAttributeName.ToString());
@@ -468,13 +468,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                                 // that match no named KwLayer value.
                                 if (!Enum.TryParse(xKwModeAttribute.Value, out kMode))
                                 {
-                                    return AddError(xAttributeName.ToString(), ErrorType.Format);
+                                    return AddError(xAttributeName.ToString(), ErrorType.InvalidValue);
                                 }
                                 this.KwLayerMode = kMode;
                             }
                             else
                             {
-                                return AddError(xAttributeName.ToString(), ErrorType.Create);
+                                return AddError(xAttributeName.ToString(), ErrorType.AttributeMissing);
                             }
                         }
                         break;
@@ -509,7 +509,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             node.SetAttributeValue(nameof(OffsetY), OffsetY.ToString());
             // The layer mode is written only for knitted-wear projects, matching the condition in
             // Load.
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittedWear)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 node.SetAttributeValue(nameof(KwLayerMode), KwLayerMode.ToString());
             }

@@ -159,30 +159,30 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.BackgroundMode:
+                case Drawing2PropertyKind.FillingLine_BackgroundMode:
                     OnPropertyChanged(() => BackgroundMode);
                     break;
-                case Drawing2PropertyKind.IntegrateRegardRegionBorder:
+                case Drawing2PropertyKind.FillingLine_IsRegardRegionBorder:
                     OnPropertyChanged(() => IsRegardRegionBorder);
                     break;
-                case Drawing2PropertyKind.IntegrateSearchBackgroundColor:
+                case Drawing2PropertyKind.FillingLine_IsSearchBackgroundColor:
                     OnPropertyChanged(() => IsSearchBackgroundColor);
                     break;
-                case Drawing2PropertyKind.IntegrateSearchInOutShape:
+                case Drawing2PropertyKind.FillingLine_IsSearchInOutShape:
                     OnPropertyChanged(() => IsSearchInOutShape);
                     break;
-                case Drawing2PropertyKind.IntegrateSearchNeedleactionKe:
+                case Drawing2PropertyKind.FillingLine_IsSearchNeedleactionKe:
                     OnPropertyChanged(() => IsSearchNeedleactionKe);
                     break;
-                case Drawing2PropertyKind.IntegrateSearchSelection:
+                case Drawing2PropertyKind.FillingLine_IsSearchSelection:
                     OnPropertyChanged(() => IsSearchSelection);
                     break;
-                case Drawing2PropertyKind.SearchDirectionType:
+                case Drawing2PropertyKind.FillingLine_SearchDirection:
                     OnPropertyChanged(() => SearchDirection);
                     break;
                 // The line and selection tools each have their own offset kind, so each view model
                 // reacts only to the kind belonging to its tool.
-                case Drawing2PropertyKind.HorizontalStateOffset2FillingLine:
+                case Drawing2PropertyKind.FillingLine_HorizontalStateOffset:
                     OnPropertyChanged(() => HorizontalStateOffset);
                     break;
                 default:
@@ -235,13 +235,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         // The first missing or unparsable attribute ends the load, but options
                         // already assigned above keep their loaded values, so a failed load can
                         // leave the options partly updated.
-                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         IsSearchBackgroundColor = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
                 {
@@ -249,13 +249,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     var xmlAttribute2 = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute2 != null)
                     {
-                        if (bool.TryParse(xmlAttribute2.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (bool.TryParse(xmlAttribute2.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         IsRegardRegionBorder = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
                 {
@@ -263,13 +263,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     var xmlAttribute = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute != null)
                     {
-                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         IsSearchInOutShape = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
                 {
@@ -277,13 +277,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     var xmlAttribute = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute != null)
                     {
-                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         IsSearchNeedleactionKe = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
                 {
@@ -291,13 +291,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     var xmlAttribute = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute != null)
                     {
-                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (bool.TryParse(xmlAttribute.Value, out bool value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         IsSearchSelection = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
                 {
@@ -307,13 +307,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         // Enum.TryParse also accepts numeric text, including numbers that are not
                         // defined members, so a value like "7" parses without an error.
-                        if (Enum.TryParse(xmlAttribute.Value, out SearchDirectionType value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (Enum.TryParse(xmlAttribute.Value, out SearchDirectionType value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         SearchDirection = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
 
@@ -321,19 +321,19 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 // only for Ginning projects. A file saved under another project kind therefore has
                 // no such attribute, and the project kind must not change between saving and
                 // loading.
-                if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Ginning)
+                if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                 {
                     const XAttributeNames NAME = XAttributeNames.KwLayerMode;
                     var xmlAttribute = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute != null)
                     {
-                        if (Enum.TryParse(xmlAttribute.Value, out KwLayer value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (Enum.TryParse(xmlAttribute.Value, out KwLayer value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         KwLayerMode = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
 
@@ -354,7 +354,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             element.SetAttributeValue(XAttributeNames.IsSearchNeedleactionKe.ToString(), IsSearchNeedleactionKe.ToString());
             element.SetAttributeValue(XAttributeNames.IsSearchSelection.ToString(), IsSearchSelection.ToString());
             element.SetAttributeValue(XAttributeNames.SearchDirection.ToString(), SearchDirection.ToString());
-            if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Ginning)
+            if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 element.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(), KwLayerMode.ToString());
             }

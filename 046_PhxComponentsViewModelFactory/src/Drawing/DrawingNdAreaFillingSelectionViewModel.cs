@@ -35,7 +35,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             // Only the selection tool's offset kind is handled here. Every other kind is passed on
             // to the base class unchanged.
-            if (e == Drawing2PropertyKind.HorizontalStateOffset2FillingSelection)
+            if (e == Drawing2PropertyKind.FillingSelection_HorizontalStateOffset)
             {
                 OnPropertyChanged(() => HorizontalStateOffset);
             }
@@ -66,19 +66,19 @@ namespace Phx.Components.ViewModelFactory.Drawing
             // kind also skips the layer mode, because Save writes it only for Ginning projects.
             if (v == 1)
             {
-                if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Ginning)
+                if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
                 {
                     const XAttributeNames NAME = XAttributeNames.KwLayerMode;
                     var xmlAttribute = node.Attribute(NAME.ToString()) ?? node.Attribute(NAME.ToString());
                     if (xmlAttribute != null)
                     {
-                        if (Enum.TryParse(xmlAttribute.Value, out KwLayer value) == false) { return AddError(NAME.ToString(), ErrorType.AttributeBreak); }
+                        if (Enum.TryParse(xmlAttribute.Value, out KwLayer value) == false) { return AddError(NAME.ToString(), ErrorType.InvalidValue); }
 
                         KwLayerMode = value;
                     }
                     else
                     {
-                        return AddError(NAME.ToString(), ErrorType.AttributeNotFind);
+                        return AddError(NAME.ToString(), ErrorType.AttributeMissing);
                     }
                 }
             }
@@ -90,7 +90,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             const int VERSION = 1;
             var element = new XElement(XAttributeNames.DrawingFillingSelectionViewModel.ToString());
             element.SetAttributeValue(XAttributeNames.v.ToString(), VERSION.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Ginning)
+            if (GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
             {
                 element.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(), KwLayerMode.ToString());
             }

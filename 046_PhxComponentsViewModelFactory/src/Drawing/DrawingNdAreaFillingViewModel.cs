@@ -62,74 +62,74 @@ public class DrawingNdAreaFillingViewModel : DrawingNdAreaBaseViewModel<IDrawing
             XAttribute? attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isSearchBackgroundColor))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 // Setting the property writes through to the drawing and raises a change notice
                 // only when the value differs.
                 IsSearchBackgroundColor = isSearchBackgroundColor;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
 
             attrName = XAttributeNames.IsRegardRegionBorder;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isRegardRegionBorder))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 IsRegardRegionBorder = isRegardRegionBorder;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.IsSearchInOutShape;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isSearchInOutShape))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 IsSearchInOutShape = isSearchInOutShape;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.IsSearchNeedleactionKe;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isSearchNeedleactionKe))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 IsSearchNeedleactionKe = isSearchNeedleactionKe;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.IsSearchSelection;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isSearchSelection))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 IsSearchSelection = isSearchSelection;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.IsGrowDiagonal;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!bool.TryParse(attr.Value, out var isGrowDiagonal))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 IsGrowDiagonal = isGrowDiagonal;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             
             //KwLayer
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KW)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 attrName = XAttributeNames.KwLayerMode;
                 attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
@@ -137,12 +137,12 @@ public class DrawingNdAreaFillingViewModel : DrawingNdAreaBaseViewModel<IDrawing
                     // Enum.TryParse also accepts numeric text, including numbers that match no
                     // named layer, so such a value loads without an error.
                     if (!Enum.TryParse<KwLayer>(attr.Value, out KwLayer kwLayerMode))
-                        return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                        return AddError(attrName.ToString(), ErrorType.InvalidValue);
                     KwLayerMode = kwLayerMode;
                 }
                 else
                 {
-                    return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                    return AddError( attrName.ToString(), ErrorType.AttributeMissing);
                 }
             }
         }
@@ -167,7 +167,7 @@ public class DrawingNdAreaFillingViewModel : DrawingNdAreaBaseViewModel<IDrawing
 
         // Must match the condition in Load, or options saved here cannot be loaded back under the
         // same project kind.
-        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KW)
+        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
         {
             drawingFillingViewModel.SetAttributeValue(nameof(XAttributeNames.KwLayerMode), KwLayerMode.ToString());
         }
@@ -334,28 +334,28 @@ public class DrawingNdAreaFillingViewModel : DrawingNdAreaBaseViewModel<IDrawing
     {
         switch (e)
         {
-            case Drawing2PropertyKind.BackgroundMode:
+            case Drawing2PropertyKind.Filling_BackgroundMode:
                 OnPropertyChanged(() => BackgroundMode);
                 break;
-            case Drawing2PropertyKind.IsGrowDiagonal:
+            case Drawing2PropertyKind.Filling_IsGrowDiagonal:
                 OnPropertyChanged(() => IsGrowDiagonal);
                 break;
-            case Drawing2PropertyKind.IsRegardRegionBorder:
+            case Drawing2PropertyKind.Filling_IsRegardRegionBorder:
                 OnPropertyChanged(() => IsRegardRegionBorder);
                 break;
-            case Drawing2PropertyKind.IsSearchBackgroundColor:
+            case Drawing2PropertyKind.Filling_IsSearchBackgroundColor:
                 OnPropertyChanged(() => IsSearchBackgroundColor);
                 break;
-            case Drawing2PropertyKind.IsSearchInOutShape:
+            case Drawing2PropertyKind.Filling_IsSearchInOutShape:
                 OnPropertyChanged(() => IsSearchInOutShape);
                 break;
-            case Drawing2PropertyKind.IsSearchNeedleactionKe:
+            case Drawing2PropertyKind.Filling_IsSearchNeedleactionKe:
                 OnPropertyChanged(() => IsSearchNeedleactionKe);
                 break;
-            case Drawing2PropertyKind.IsSearchSelection:
+            case Drawing2PropertyKind.Filling_IsSearchSelection:
                 OnPropertyChanged(() => IsSearchSelection);
                 break;
-            case Drawing2PropertyKind.HorizontalStateOffset:
+            case Drawing2PropertyKind.Filling_HorizontalStateOffset:
                 OnPropertyChanged(() => HorizontalStateOffset);
                 break;
             default:

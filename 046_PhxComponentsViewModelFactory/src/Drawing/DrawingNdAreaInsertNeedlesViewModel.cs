@@ -49,12 +49,12 @@ public class DrawingNdAreaInsertNeedlesViewModel : DrawingNdAreaBaseViewModel<ID
             if (attr != null) {
                 // The variable name is taken from the fill loader; it holds the copy mode.
                 if (!Enum.TryParse<CopyModeKind>(attr.Value, out CopyModeKind isSearchBackgroundColor))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 CopyMode = isSearchBackgroundColor;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
 
             attrName = XAttributeNames.InsertCount;
@@ -63,34 +63,34 @@ public class DrawingNdAreaInsertNeedlesViewModel : DrawingNdAreaBaseViewModel<ID
                 // The count must parse as a ushort, 0 to 65535. For example "70000" or "-1" fails
                 // with ParseFailed.
                 if (!ushort.TryParse(attr.Value, out var insertCount))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 InsertCount = insertCount;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.InsertDirection;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!Enum.TryParse<InsertDirectionHorizontalKind>(attr.Value, out var insertDirection))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 InsertDirection = insertDirection;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
             attrName = XAttributeNames.InsertMode;
             attr = node.Attribute(attrName.ToString()) ?? node.Attribute( attrName.ToString());
             if (attr != null) {
                 if (!Enum.TryParse<InsertModeKind>(attr.Value, out var insertMode))
-                    return AddError(attrName.ToString(), ErrorType.ParseFailed);
+                    return AddError(attrName.ToString(), ErrorType.InvalidValue);
                 InsertMode = insertMode;
             }
             else
             {
-                return AddError( attrName.ToString(), ErrorType.AttributeOmittedv);
+                return AddError( attrName.ToString(), ErrorType.AttributeMissing);
             }
         }
 
@@ -190,15 +190,15 @@ public class DrawingNdAreaInsertNeedlesViewModel : DrawingNdAreaBaseViewModel<ID
     /// </summary>
     public bool IsCopyNeedleData
     {
-        get => Drawing != null && (Drawing.CopyMode & CopyModeKind.Needle) != 0x0;
+        get => Drawing != null && (Drawing.CopyMode & CopyModeKind.NeedleData) != 0x0;
         set
         {
             if (IsCopyNeedleData != value)
             {
                 if (value)
-                    Drawing.CopyMode |= CopyModeKind.Needle;
+                    Drawing.CopyMode |= CopyModeKind.NeedleData;
                 else
-                    Drawing.CopyMode &= ~CopyModeKind.Needle;
+                    Drawing.CopyMode &= ~CopyModeKind.NeedleData;
                 OnAutoPropertyChanged();
             }
         }
@@ -293,17 +293,17 @@ public class DrawingNdAreaInsertNeedlesViewModel : DrawingNdAreaBaseViewModel<ID
         {
 
 
-            case Drawing2PropertyKind.CopyMode:
+            case Drawing2PropertyKind.InsertNeedles_CopyMode:
                 OnPropertyChanged(() => CopyMode);
                 OnPropertyChanged(() => IsCopyNeedleData);
                 break;
-            case Drawing2PropertyKind.InsertCount:
+            case Drawing2PropertyKind.InsertNeedles_InsertCount:
                 OnPropertyChanged(() => InsertCount);
                 break;
-            case Drawing2PropertyKind.InsertDirection:
+            case Drawing2PropertyKind.InsertNeedles_InsertDirection:
                 OnPropertyChanged(() => InsertDirection);
                 break;
-            case Drawing2PropertyKind.InsertMode:
+            case Drawing2PropertyKind.InsertNeedles_InsertMode:
                 OnPropertyChanged(() => InsertMode);
                 OnPropertyChanged(() => IsInsertDrawingAttributes);
                 OnPropertyChanged(() => IsDuplicate);

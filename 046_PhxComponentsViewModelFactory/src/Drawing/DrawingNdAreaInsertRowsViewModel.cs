@@ -65,7 +65,7 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
     public bool IsCopyControlData
     {
         get => Drawing is not null &&
-               ((Drawing.CopyMode & CopyModeKind.CopyNumbers) != 0);
+               ((Drawing.CopyMode & CopyModeKind.ControlData) != 0);
         set
         {
             if (IsCopyControlData == value)
@@ -75,29 +75,29 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
             // reports a CopyMode change through OnDrawingPropertyChanged.
             if (value)
             {
-                Drawing.CopyMode |= CopyModeKind.CopyNumbers;
+                Drawing.CopyMode |= CopyModeKind.ControlData;
             }
             else
             {
-                Drawing.CopyMode &= ~CopyModeKind.CopyNumbers;
+                Drawing.CopyMode &= ~CopyModeKind.ControlData;
             }
         }
     }
     public bool IsCopyNeedleData
     {
         get => Drawing is not null &&
-               ((Drawing.CopyMode & CopyModeKind.CopyNeedle) != 0);
+               ((Drawing.CopyMode & CopyModeKind.NeedleData) != 0);
         set
         {
             if (IsCopyNeedleData == value)
                 return;
             if (value)
             {
-                Drawing.CopyMode |= CopyModeKind.CopyNeedle;
+                Drawing.CopyMode |= CopyModeKind.NeedleData;
             }
             else
             {
-                Drawing.CopyMode &= ~CopyModeKind.CopyNeedle;
+                Drawing.CopyMode &= ~CopyModeKind.NeedleData;
             }
         }
     }
@@ -129,14 +129,14 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
     }
     public bool IsInsertDrawingAttributes
     {
-        get => Drawing.InsertMode == InsertModeKind.UseDrawingAttributes;
+        get => Drawing.InsertMode == InsertModeKind.InsertDrawingAttributes;
         set
         {
             if (IsInsertDrawingAttributes == value)
                 return;
             if (value)
             {
-                Drawing.InsertMode = InsertModeKind.UseDrawingAttributes;
+                Drawing.InsertMode = InsertModeKind.InsertDrawingAttributes;
                 IsCopyNeedleData = false;
                 OnPropertyChanged(() => IsDuplicate);
                 OnPropertyChanged(() => IsInsertEmpty);
@@ -180,18 +180,18 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
         {
             // The copy flags are computed from CopyMode bits, so they must be refreshed whenever
             // CopyMode changes.
-            case Drawing2PropertyKind.CopyMode:
+            case Drawing2PropertyKind.InsertRows_CopyMode:
                 OnPropertyChanged(() => CopyMode);
                 OnPropertyChanged(() => IsCopyControlData);
                 OnPropertyChanged(() => IsCopyNeedleData);
                 break;
-            case Drawing2PropertyKind.InsertCount:
+            case Drawing2PropertyKind.InsertRows_InsertCount:
                 OnPropertyChanged(() => InsertCount);
                 break;
-            case Drawing2PropertyKind.InsertDirection:
+            case Drawing2PropertyKind.InsertRows_InsertDirection:
                 OnPropertyChanged(() => InsertDirection);
                 break;
-            case Drawing2PropertyKind.InsertMode:
+            case Drawing2PropertyKind.InsertRows_InsertMode:
                 OnPropertyChanged(() => InsertMode);
                 OnPropertyChanged(() => IsInsertDrawingAttributes);
                 OnPropertyChanged(() => IsInsertEmpty);
@@ -233,12 +233,12 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
                 // The first missing or unparsable attribute ends the load. Values assigned before
                 // it stay applied, so a failed load can leave the drawing partly updated.
                 if (!Enum.TryParse(xAttribute.Value, out CopyModeKind newValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataTypeMissMatch);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 CopyMode = newValue;
             }
             else
             {
-                return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataNotFound);
+                return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             xAttributeName = XAttributeNames.InsertCount;
@@ -249,12 +249,12 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
                 // ushort.TryParse rejects negative values and values above 65535, so such input is
                 // reported as a type mismatch.
                 if (!ushort.TryParse(xAttribute.Value, out var newValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataTypeMissMatch);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 InsertCount = newValue;
             }
             else
             {
-                return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataNotFound);
+                return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             xAttributeName = XAttributeNames.InsertDirection;
@@ -263,12 +263,12 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
             if (xAttribute is not null)
             {
                 if (!Enum.TryParse(xAttribute.Value, out InsertDirectionVerticalKind newValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataTypeMissMatch);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 InsertDirection = newValue;
             }
             else
             {
-                return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataNotFound);
+                return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             xAttributeName = XAttributeNames.InsertMode;
@@ -277,7 +277,7 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
             if (xAttribute is not null)
             {
                 if (!Enum.TryParse(xAttribute.Value, out InsertModeKind newValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataTypeMissMatch);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 // InsertMode is assigned directly rather than through IsDuplicate and the related
                 // flags. The needle-copy bit therefore keeps whatever CopyMode was loaded just
                 // before it.
@@ -285,7 +285,7 @@ public class DrawingNdAreaInsertRowsViewModel(IDrawing2InsertRows drawing)
             }
             else
             {
-                return AddError(xAttributeName.ToString(), FileReport.ErrorType.ParameterDataNotFound);
+                return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
             }
         }
 

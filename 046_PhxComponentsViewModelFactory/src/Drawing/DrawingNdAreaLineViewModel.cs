@@ -72,11 +72,11 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsLineType45Degree
         {
-            get => LineType == LineTypeKind.Degree;
+            get => LineType == LineTypeKind.Fixed45;
             // Only a true assignment changes LineType. A false assignment keeps the current kind,
             // so a radio button being unchecked cannot leave the line without a kind. The same
             // rule applies to the other IsLineType* and IsAdjustment* setters.
-            set => LineType = value ? LineTypeKind.Degree : LineType;
+            set => LineType = value ? LineTypeKind.Fixed45 : LineType;
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsLineTypeStepFixed
         {
-            get => LineType == LineTypeKind.StepFixed;
-            set => LineType = value ? LineTypeKind.StepFixed : LineType;
+            get => LineType == LineTypeKind.FixedStepping;
+            set => LineType = value ? LineTypeKind.FixedStepping : LineType;
         }
 
         /// <summary>
@@ -149,10 +149,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     case LineTypeKind.Free:
                         value += Translation["FreeAngle_CheckboxTooloption"].ToString();
                         break;
-                    case LineTypeKind.StepFixed:
+                    case LineTypeKind.FixedStepping:
                         value += Translation["StepAngle_CheckboxTooloption"].ToString();
                         break;
-                    case LineTypeKind.Degree:
+                    case LineTypeKind.Fixed45:
                         value += Translation["45Degree_CheckboxTooloption"].ToString() + " ( " + Translation["Key_Shift"].ToString() + " ) ";
                         break;
                     case LineTypeKind.SteppingPreset:
@@ -171,7 +171,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             // Both Variable and VariableAlignmentWithRemainder count as variable. The even flag
             // only chooses between these two modes.
-            get => Drawing.SteppingPresetModeX == SteppingPresetKind.Variable || Drawing.SteppingPresetModeX == SteppingPresetKind.VariableAlignmentWithRemainder;
+            get => Drawing.SteppingPresetModeX == SteppingPresetKind.Variable || Drawing.SteppingPresetModeX == SteppingPresetKind.VariableEven;
             set
             {
                 if (IsSteppingPresetVariableX != value)
@@ -183,7 +183,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         // The remembered even flag picks the concrete variable mode. Turning
                         // variable back on after Fixed therefore restores the
                         // alignment-with-remainder choice.
-                        Drawing.SteppingPresetModeX = IsEvenSteppingPresetX ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeX = IsEvenSteppingPresetX ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged(nameof(IsSteppingPresetVariableX));
                     }
                 }
@@ -193,14 +193,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
         private bool isEvenSteppingPresetY = false;
         public bool IsSteppingPresetVariableY
         {
-            get => Drawing.SteppingPresetModeY == SteppingPresetKind.Variable || Drawing.SteppingPresetModeY == SteppingPresetKind.VariableAlignmentWithRemainder;
+            get => Drawing.SteppingPresetModeY == SteppingPresetKind.Variable || Drawing.SteppingPresetModeY == SteppingPresetKind.VariableEven;
             set
             {
                 if (IsSteppingPresetVariableY != value)
                 {
                     if (value)
                     {
-                        Drawing.SteppingPresetModeY = IsEvenSteppingPresetY ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeY = IsEvenSteppingPresetY ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged(nameof(IsSteppingPresetVariableY));
                     }
                 }
@@ -221,7 +221,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        Drawing.SteppingPresetModeX = IsEvenSteppingPresetX ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeX = IsEvenSteppingPresetX ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     }
                     OnAutoPropertyChanged(nameof(IsSteppingPresetFixedX));
                 }
@@ -240,7 +240,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        Drawing.SteppingPresetModeY = IsEvenSteppingPresetY ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeY = IsEvenSteppingPresetY ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     }
                     OnAutoPropertyChanged(nameof(IsSteppingPresetFixedY));
                 }
@@ -294,7 +294,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         // true maps to VariableAlignmentWithRemainder and false maps to Variable,
                         // the same mapping used in the variable setter.
-                        Drawing.SteppingPresetModeX = value ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeX = value ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged(nameof(IsEvenSteppingPresetX));
                     }
                 }
@@ -313,7 +313,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     isEvenSteppingPresetY = value;
                     if (IsSteppingPresetVariableY)
                     {
-                        Drawing.SteppingPresetModeY = value ? SteppingPresetKind.VariableAlignmentWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeY = value ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged(nameof(IsEvenSteppingPresetY));
                     }
                 }
@@ -451,8 +451,8 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsAdjustmentCenter
         {
-            get => ThicknessAdjustment == Adjustment.Center;
-            set => ThicknessAdjustment = value ? Adjustment.Center : ThicknessAdjustment;
+            get => ThicknessAdjustment == Adjustment.Centered;
+            set => ThicknessAdjustment = value ? Adjustment.Centered : ThicknessAdjustment;
         }
         /// <summary>
         /// Side alignment needs a line wider than one cell. For example, Thickness 3 enables the
@@ -508,10 +508,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.Dots:
+                case Drawing2PropertyKind.Line_Dots:
                     OnPropertyChanged(() => Dots);
                     break;
-                case Drawing2PropertyKind.LineType:
+                case Drawing2PropertyKind.Line_LineType:
                     OnPropertyChanged(() => LineType);
                     OnPropertyChanged(() => LineTypeText);
                     OnPropertyChanged(() => IsLineType45Degree);
@@ -520,7 +520,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsLineTypeStepFixed);
                     OnPropertyChanged(() => IsLineTypeSteppingPreset);
                     break;
-                case Drawing2PropertyKind.SteppingPresetModeX:
+                case Drawing2PropertyKind.Line_SteppingPresetModeX:
                     // When the drawing reports plain Variable, the even flag is cleared so that it
                     // stays consistent with the mode.
                     if (SteppingPresetModeX == SteppingPresetKind.Variable)
@@ -531,7 +531,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsSteppingPresetVariableX);
                     OnPropertyChanged(() => IsSteppingPresetFixedX);
                     break;
-                case Drawing2PropertyKind.SteppingPresetModeY:
+                case Drawing2PropertyKind.Line_SteppingPresetModeY:
                     if (SteppingPresetModeY == SteppingPresetKind.Variable)
                     {
                         IsEvenSteppingPresetY = false;
@@ -540,26 +540,26 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsSteppingPresetVariableY);
                     OnPropertyChanged(() => IsSteppingPresetFixedY);
                     break;
-                case Drawing2PropertyKind.SteppingPresetX:
+                case Drawing2PropertyKind.Line_SteppingPresetX:
                     OnPropertyChanged(() => SteppingPresetX);
                     break;
-                case Drawing2PropertyKind.SteppingPresetY:
+                case Drawing2PropertyKind.Line_SteppingPresetY:
                     OnPropertyChanged(() => SteppingPresetY);
                     break;
-                case Drawing2PropertyKind.IsFirstHorizontalThenVertical:
+                case Drawing2PropertyKind.Line_SteppingPreset_IsFirstHorizontalThenVertical:
                     OnPropertyChanged(() => IsFirstHorizontalThenVertical);
                     OnPropertyChanged(() => IsFirstVerticalThenHorizontal);
                     break;
-                case Drawing2PropertyKind.Spaces:
+                case Drawing2PropertyKind.Line_Spaces:
                     OnPropertyChanged(() => Spaces);
                     break;
-                case Drawing2PropertyKind.Thickness:
+                case Drawing2PropertyKind.Line_Thickness:
                     OnPropertyChanged(() => Thickness);
                     // Thickness drives IsAdjustmentEnabled, so that flag is refreshed together
                     // with it.
                     OnPropertyChanged(() => IsAdjustmentEnabled);
                     break;
-                case Drawing2PropertyKind.ThicknessAdjustment:
+                case Drawing2PropertyKind.Line_ThicknessAdjustment:
                     OnPropertyChanged(() => ThicknessAdjustment);
                     OnPropertyChanged(() => IsAdjustmentCenter);
                     OnPropertyChanged(() => IsAdjustmentLeft);
@@ -617,7 +617,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!int.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     // Values are assigned through the public setters, so the drawing is updated
                     // and change notifications are raised as on a user edit.
@@ -625,7 +625,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
 
@@ -635,13 +635,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!Enum.TryParse<Adjustment>(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     ThicknessAdjustment = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.Dots;
@@ -650,13 +650,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!int.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     Dots = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.Spaces;
@@ -665,13 +665,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!int.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     Spaces = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.LineType;
@@ -680,7 +680,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!Enum.TryParse<LineTypeKind>(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     // LineType is applied after the line width and dot/gap values. Its own change
                     // notification refreshes the caption and the radio flags.
@@ -688,7 +688,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.SteppingPresetModeX;
@@ -697,7 +697,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!Enum.TryParse<SteppingPresetKind>(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     // The modes are loaded before the even flags. When the flags are applied
                     // later, their setters rewrite the mode for the variable case, so the stored
@@ -706,7 +706,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.SteppingPresetModeY;
@@ -715,13 +715,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!Enum.TryParse<SteppingPresetKind>(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     SteppingPresetModeY = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.SteppingPresetX;
@@ -732,13 +732,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     // input is reported as TypeChanged.
                     if (!ushort.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     SteppingPresetX = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.SteppingPresetY;
@@ -747,13 +747,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!ushort.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     SteppingPresetY = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.IsEvenSteppingPresetX;
@@ -762,7 +762,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!bool.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     // This must come after SteppingPresetModeX. If the mode is variable, this
                     // setter replaces it with the variant that matches the flag.
@@ -770,7 +770,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 attributeName = XAttributeNames.IsEvenSteppingPresetY;
@@ -779,18 +779,18 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!bool.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     IsEvenSteppingPresetY = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 // KwLayerMode is read only for Kw projects, which mirrors Save. For other project
                 // kinds the attribute is ignored even when it is present.
-                if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProject.PatternProjectKind.Kw)
+                if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
                 {
                     attributeName = XAttributeNames.KwLayerMode;
                     valueNode = node.Attribute(attributeName.ToString()) ?? node.Attribute(attributeName.ToString());
@@ -798,13 +798,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!Enum.TryParse<KwLayer>(valueNode.Value, out var value))
                         {
-                            return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                            return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                         }
                         KwLayerMode = value;
                     }
                     else
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                     }
                 }
 
@@ -815,13 +815,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!bool.TryParse(valueNode.Value, out var value))
                     {
-                        return AddError(attributeName.ToString(), FileReport.ErrorType.TypeChanged);
+                        return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
                     IsFirstHorizontalThenVertical = value;
                 }
                 else
                 {
-                    return AddError(attributeName.ToString(), FileReport.ErrorType.Deleted);
+                    return AddError(attributeName.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
             }
             return true;
@@ -862,7 +862,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
             nodeDrawingLineViewModel.SetAttributeValue(nameof(XAttributeNames.IsFirstHorizontalThenVertical), IsFirstHorizontalThenVertical.ToString());          
            
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProject.PatternProjectKind.Kw)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
             {
                 nodeDrawingLineViewModel.SetAttributeValue(nameof(XAttributeNames.KwLayerMode), KwLayerMode.ToString());
             }

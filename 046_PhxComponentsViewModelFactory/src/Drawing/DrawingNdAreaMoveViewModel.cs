@@ -105,7 +105,7 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
             // nothing then.
             if (Drawing is null) return false;
 
-            return Drawing.MoveMode != MoveModeKind.cnsCoding;
+            return Drawing.MoveMode != MoveModeKind.Overwrite;
         }
         set
         {
@@ -113,7 +113,7 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
 
             if (IsMoveModeInsert != value)
             {
-                Drawing.MoveMode = value ? MoveModeKind.cnsInserting : MoveModeKind.cnsCoding;
+                Drawing.MoveMode = value ? MoveModeKind.cnsInserting : MoveModeKind.Overwrite;
                 OnAutoPropertyChanged();
             }
         }
@@ -252,21 +252,21 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
     {
         switch (e)
         {
-            case Drawing2PropertyKind.cnsnCloudOfPointsToMove:
+            case Drawing2PropertyKind.Move_CloudOfPointsToMove:
                 OnPropertyChanged(nameof(CloudOfPointsToMove));
                 break;
-            case Drawing2PropertyKind.cnsDestinationPosition:
+            case Drawing2PropertyKind.Move_DestinationPosition:
                 OnPropertyChanged(nameof(DestinationPosition));
                 OnPropertyChanged(nameof(DestinationPositionX));
                 OnPropertyChanged(nameof(DestinationPositionY));
                 break;
-            case Drawing2PropertyKind.cnsDoClearSource:
+            case Drawing2PropertyKind.Move_DoClearSource:
                 OnPropertyChanged(nameof(DoClearSource));
                 break;
-            case Drawing2PropertyKind.cnsIsMovingOnlyFormData:
+            case Drawing2PropertyKind.Move_IsMovingOnlyFormData:
                 OnPropertyChanged(nameof(IsMovingOnlyFormData));
                 break;
-            case Drawing2PropertyKind.cnsMoveMode:
+            case Drawing2PropertyKind.Move_MoveMode:
                 OnPropertyChanged(nameof(MoveMode));
                 // IsMoveModeInsert is derived from MoveMode and has no change kind of its own, so
                 // it is raised here.
@@ -274,17 +274,17 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
                 break;
             // Either range kind raises both range properties together, so a binding on one is
             // refreshed whenever the other changes.
-            case Drawing2PropertyKind.cnsMoveRangeCalculation:
-            case Drawing2PropertyKind.cnsMoveRangeUi:
+            case Drawing2PropertyKind.Move_MoveRangeCalculation:
+            case Drawing2PropertyKind.Move_MoveRangeUi:
                 OnPropertyChanged(nameof(MoveRangeCalculation));
                 OnPropertyChanged(nameof(MoveRangeUi));
                 break;
-            case Drawing2PropertyKind.cnsSourceDimension:
+            case Drawing2PropertyKind.Move_SourceDimension:
                 OnPropertyChanged(nameof(SourceDimension));
                 OnPropertyChanged(nameof(HeightOfSourceDimension));
                 OnPropertyChanged(nameof(WidthOfSourceDimension));
                 break;
-            case Drawing2PropertyKind.cnsSourcePosition:
+            case Drawing2PropertyKind.Move_SourcePosition:
                 OnPropertyChanged(nameof(SourcePosition));
                 OnPropertyChanged(nameof(SourcePositionX));
                 OnPropertyChanged(nameof(SourcePositionY));
@@ -326,21 +326,21 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
             {
                 // Enum.TryParse takes the enum member name written by Save. It also accepts a
                 // numeric string.
-                if (!Enum.TryParse(attrMoveMode.Value, out MoveModeKind value)) return AddError(nameMoveMode.ToString(), ErrorType.ciInternal);
+                if (!Enum.TryParse(attrMoveMode.Value, out MoveModeKind value)) return AddError(nameMoveMode.ToString(), ErrorType.InvalidValue);
                 // Assigned through the property, so the drawing is updated and a change is raised
                 // like a user edit.
                 MoveMode = value;
             }
-            else return AddError(nameMoveMode.ToString(), ErrorType.ciMissing);
+            else return AddError(nameMoveMode.ToString(), ErrorType.AttributeMissing);
 
             var nameMoveRangeUi = XAttributeNames.MoveRangeUi;
             var attrMoveRangeUi = node.Attribute(nameMoveRangeUi.ToString()) ?? node.Attribute(nameMoveRangeUi.ToString());
             if (attrMoveRangeUi is not null)
             {
-                if (!Enum.TryParse(attrMoveRangeUi.Value, out MoveRangeKindUi value)) return AddError(nameMoveRangeUi.ToString(), ErrorType.ciInternal);
+                if (!Enum.TryParse(attrMoveRangeUi.Value, out MoveRangeKindUi value)) return AddError(nameMoveRangeUi.ToString(), ErrorType.InvalidValue);
                 MoveRangeUi = value;
             }
-            else return AddError(nameMoveRangeUi.ToString(), ErrorType.ciMissing);
+            else return AddError(nameMoveRangeUi.ToString(), ErrorType.AttributeMissing);
 
             var nameIsMovingOnlyFormData = XAttributeNames.IsMovingOnlyFormData;
             var attrIsMovingOnlyFormData = node.Attribute(nameIsMovingOnlyFormData.ToString()) ?? node.Attribute(nameIsMovingOnlyFormData.ToString());
@@ -348,19 +348,19 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
             {
                 // bool.TryParse accepts "True" and "False" in any case, which matches what
                 // bool.ToString writes.
-                if (!bool.TryParse(attrIsMovingOnlyFormData.Value, out bool value)) return AddError(nameIsMovingOnlyFormData.ToString(), ErrorType.ciInternal);
+                if (!bool.TryParse(attrIsMovingOnlyFormData.Value, out bool value)) return AddError(nameIsMovingOnlyFormData.ToString(), ErrorType.InvalidValue);
                 IsMovingOnlyFormData = value;
             }
-            else return AddError(nameIsMovingOnlyFormData.ToString(), ErrorType.ciMissing);
+            else return AddError(nameIsMovingOnlyFormData.ToString(), ErrorType.AttributeMissing);
 
             var nameDoClearSource = XAttributeNames.DoClearSource;
             var attrDoClearSource = node.Attribute(nameDoClearSource.ToString()) ?? node.Attribute(nameDoClearSource.ToString());
             if (attrDoClearSource is not null)
             {
-                if (!bool.TryParse(attrDoClearSource.Value, out bool value)) return AddError(nameDoClearSource.ToString(), ErrorType.ciInternal);
+                if (!bool.TryParse(attrDoClearSource.Value, out bool value)) return AddError(nameDoClearSource.ToString(), ErrorType.InvalidValue);
                 DoClearSource = value;
             }
-            else return AddError(nameDoClearSource.ToString(), ErrorType.ciMissing);
+            else return AddError(nameDoClearSource.ToString(), ErrorType.AttributeMissing);
         }
 
         return true;

@@ -201,29 +201,29 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_IsInsertOutsideFormLeft:
+                case Drawing2PropertyKind.MultiCopy_IsInsertOutsideFormLeft:
                     OnPropertyChanged(() => IsInsertOutsideFormLeft);
                     return;
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_IsInsertOutsideFormRight:
+                case Drawing2PropertyKind.MultiCopy_IsInsertOutsideFormRight:
                     OnPropertyChanged(() => IsInsertOutsideFormRight);
                     return;
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_IsManualGrasperMoving:
+                case Drawing2PropertyKind.MultiCopy_IsManualGrasperMoving:
                     OnPropertyChanged(() => IsManualGrasperMoving);
                     return;
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_NumberOfCopies:
+                case Drawing2PropertyKind.MultiCopy_NumberOfCopies:
                     OnPropertyChanged(() => NumberOfCopies);
                     return;
                 // A single Offset change affects every property that reads Drawing.Offset, so each
                 // of them is raised. OffsetX and OffsetY also read Drawing.Offset but are not
                 // raised here.
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_Offset:
+                case Drawing2PropertyKind.MultiCopy_Offset:
                     OnPropertyChanged(() => Offset);
                     OnPropertyChanged(() => HorizontalOffset);
                     OnPropertyChanged(() => VerticalOffset);
                     return;
                 // The whole position and both one-based axis views read Drawing.StartPosition, so
                 // all three are refreshed together.
-                case Drawing2PropertyKind.KW_NdArea2MultiCopy_StartPosition:
+                case Drawing2PropertyKind.MultiCopy_StartPosition:
                     OnPropertyChanged(() => StartPosition);
                     OnPropertyChanged(() => StartPositionX);
                     OnPropertyChanged(() => StartPositionY);
@@ -310,7 +310,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         // The file holds the one-based value that Save wrote, and the setter turns
@@ -319,7 +319,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -332,14 +332,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         StartPositionY = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -354,14 +354,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         HorizontalOffset = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -374,14 +374,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         VerticalOffset = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -394,14 +394,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         NumberOfCopies = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -416,14 +416,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         // matches what bool.ToString writes in Save.
                         if (!bool.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         IsManualGrasperMoving = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -436,14 +436,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!bool.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         IsInsertOutsideFormLeft = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
                 {
@@ -456,14 +456,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!bool.TryParse(attr.Value, out var value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         IsInsertOutsideFormRight = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
             }

@@ -36,7 +36,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.KW_NdArea2Pencil_Thickness:
+                case Drawing2PropertyKind.Pencil_Thickness:
                     OnPropertyChanged(() => Thickness);
                     return;
                 default:
@@ -83,14 +83,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         if (!int.TryParse(attr.Value, out var val))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         Thickness = val;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
 
@@ -98,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 // writes it. A file saved under another project kind has no such attribute, so
                 // loading it in a KW project reports MissingValue.
                 if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind ==
-                    PatternProject.PatternProjectKind.KW)
+                    Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
                 {
                     var name = XAttributeNames.KwLayerMode;
 
@@ -111,14 +111,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         // and it reads the member name that Save writes through ToString.
                         if (!Enum.TryParse(attr.Value, out KwLayer value))
                         {
-                            return AddError(name.ToString(), FileReport.ErrorType.TypeMismatch);
+                            return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                         }
 
                         KwLayerMode = value;
                     }
                     else
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.MissingValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.ValueMissing);
                     }
                 }
             }
@@ -136,7 +136,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
             // This check must stay the same as the one in Load, or the saved files and the loader
             // stop agreeing on whether KwLayerMode is present.
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProject.PatternProjectKind.KW)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
             {
                 profile.SetAttributeValue("KwLayerMode", KwLayerMode.ToString());
             }

@@ -74,10 +74,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// These act as radio-button selectors over LineType. Setting one to false does nothing,
         /// because deselection happens when another option is set to true.
         /// </summary>
-        public bool IsLineType45Degree { get { return LineType == LineTypeKind.FixedAngle; } set { if (value) LineType = LineTypeKind.FixedAngle; } }
-        public bool IsLineTypeFree { get { return LineType == LineTypeKind.FreeAngle; } set { if (value) LineType = LineTypeKind.FreeAngle; } }
+        public bool IsLineType45Degree { get { return LineType == LineTypeKind.Fixed45; } set { if (value) LineType = LineTypeKind.Fixed45; } }
+        public bool IsLineTypeFree { get { return LineType == LineTypeKind.Free; } set { if (value) LineType = LineTypeKind.Free; } }
         public bool IsLineTypeEvenWithRemainder { get { return LineType == LineTypeKind.EvenWithRemainder; } set { if (value) LineType = LineTypeKind.EvenWithRemainder; } }
-        public bool IsLineTypeStepFixed { get { return LineType == LineTypeKind.StepFixed; } set { if (value) LineType = LineTypeKind.StepFixed; } }
+        public bool IsLineTypeStepFixed { get { return LineType == LineTypeKind.FixedStepping; } set { if (value) LineType = LineTypeKind.FixedStepping; } }
         public bool IsLineTypeSteppingPreset { get { return LineType == LineTypeKind.SteppingPreset; } set { if (value) LineType = LineTypeKind.SteppingPreset; } }
 
         public LineTypeKind LineType
@@ -108,10 +108,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 str += "  ";
                 switch (LineType)
                 {
-                    case LineTypeKind.FreeAngle: str += Translation["FreeAngle_CheckboxTooloption"].ToString(); break;
-                    case LineTypeKind.StepFixed: str += Translation["StepAngle_CheckboxTooloption"].ToString(); break;
+                    case LineTypeKind.Free: str += Translation["FreeAngle_CheckboxTooloption"].ToString(); break;
+                    case LineTypeKind.FixedStepping: str += Translation["StepAngle_CheckboxTooloption"].ToString(); break;
                     // Only the fixed-angle kind also shows the Shift key in parentheses.
-                    case LineTypeKind.FixedAngle: str += Translation["45Degree_CheckboxTooloption"].ToString() + " ( " + Translation["Key_Shift"].ToString() + " ) "; break;
+                    case LineTypeKind.Fixed45: str += Translation["45Degree_CheckboxTooloption"].ToString() + " ( " + Translation["Key_Shift"].ToString() + " ) "; break;
                     case LineTypeKind.SteppingPreset: str += Translation["SteppingPreset_CheckboxTooloption"].ToString(); break;
                     case LineTypeKind.EvenWithRemainder: str += Translation["EvenWithRemainder_CheckboxTooloption"].ToString(); break;
                 }
@@ -126,7 +126,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsSteppingPresetVariableX
         {
-            get { return Drawing.SteppingPresetModeX == SteppingPresetKind.EvenWithRemainder || Drawing.SteppingPresetModeX == SteppingPresetKind.Variable; }
+            get { return Drawing.SteppingPresetModeX == SteppingPresetKind.VariableEven || Drawing.SteppingPresetModeX == SteppingPresetKind.Variable; }
             set
             {
                 // Acts only when the value turns true. Setting it to false leaves the mode
@@ -134,7 +134,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 if ((IsSteppingPresetVariableX != value) && value)
                 {
                     // The remembered even flag decides which of the two variable modes is written.
-                    Drawing.SteppingPresetModeX = (IsEvenSteppingPresetX) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                    Drawing.SteppingPresetModeX = (IsEvenSteppingPresetX) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     OnAutoPropertyChanged();
                 }
             }
@@ -144,12 +144,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsSteppingPresetVariableY
         {
-            get { return Drawing.SteppingPresetModeY == SteppingPresetKind.EvenWithRemainder || Drawing.SteppingPresetModeY == SteppingPresetKind.Variable; }
+            get { return Drawing.SteppingPresetModeY == SteppingPresetKind.VariableEven || Drawing.SteppingPresetModeY == SteppingPresetKind.Variable; }
             set
             {
                 if ((IsSteppingPresetVariableY != value) && value)
                 {
-                    Drawing.SteppingPresetModeY = (IsEvenSteppingPresetY) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                    Drawing.SteppingPresetModeY = (IsEvenSteppingPresetY) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     OnAutoPropertyChanged();
                 }
             }
@@ -170,7 +170,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     if (value)
                         Drawing.SteppingPresetModeX = SteppingPresetKind.Fixed;
                     else
-                        Drawing.SteppingPresetModeX = (IsEvenSteppingPresetX) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeX = (IsEvenSteppingPresetX) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     OnAutoPropertyChanged();
                 }
             }
@@ -188,7 +188,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     if (value)
                         Drawing.SteppingPresetModeY = SteppingPresetKind.Fixed;
                     else
-                        Drawing.SteppingPresetModeY = (IsEvenSteppingPresetY) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeY = (IsEvenSteppingPresetY) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                     OnAutoPropertyChanged();
                 }
             }
@@ -238,7 +238,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     isEvenSteppingPresetX = value;
                     if (IsSteppingPresetVariableX)
                     {
-                        Drawing.SteppingPresetModeX = (value) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeX = (value) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged();
                     }
                 }
@@ -258,7 +258,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     isEvenSteppingPresetY = value;
                     if (IsSteppingPresetVariableY)
                     {
-                        Drawing.SteppingPresetModeY = (value) ? SteppingPresetKind.EvenWithRemainder : SteppingPresetKind.Variable;
+                        Drawing.SteppingPresetModeY = (value) ? SteppingPresetKind.VariableEven : SteppingPresetKind.Variable;
                         OnAutoPropertyChanged();
                     }
                 }
@@ -388,7 +388,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
         #endregion IDrawingOptionDotSpace
 
         #region IDrawingOptionThicknessAdjustment
-        public bool IsAdjustmentCenter { get { return ThicknessAdjustment == Adjustment.Center; } set { if (value) ThicknessAdjustment = Adjustment.Center; } }
+        public bool IsAdjustmentCenter { get { return ThicknessAdjustment == Adjustment.Centered; } set { if (value) ThicknessAdjustment = Adjustment.Centered; } }
         /// <summary>
         /// Alignment matters only for lines thicker than 1, so the Thickness notification also
         /// refreshes this.
@@ -428,16 +428,16 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.Dot:
+                case Drawing2PropertyKind.Polygon_Dots:
                     OnPropertyChanged(() => Dots);
                     break;
-                case Drawing2PropertyKind.DrawClosed:
+                case Drawing2PropertyKind.Polygon_IsClosed:
                     OnPropertyChanged(() => IsClosed);
                     break;
-                case Drawing2PropertyKind.DrawFilled:
+                case Drawing2PropertyKind.Polygon_IsFilled:
                     OnPropertyChanged(() => IsFilled);
                     break;
-                case Drawing2PropertyKind.AlignType:
+                case Drawing2PropertyKind.Polygon_LineType:
                     // A line type change must also refresh the text and all five selectors,
                     // because none of them raises its own notification.
                     OnPropertyChanged(() => LineType);
@@ -448,7 +448,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsLineTypeStepFixed);
                     OnPropertyChanged(() => IsLineTypeSteppingPreset);
                     break;
-                case Drawing2PropertyKind.SteppingPresetModeX:
+                case Drawing2PropertyKind.Polygon_SteppingPresetModeX:
                     // When the mode becomes plain Variable, the even flag is cleared so it agrees
                     // with the drawing. A later switch from Fixed back to variable then does not
                     // bring back EvenWithRemainder.
@@ -458,7 +458,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsSteppingPresetVariableX);
                     OnPropertyChanged(() => IsSteppingPresetFixedX);
                     break;
-                case Drawing2PropertyKind.SteppingPresetModeY:
+                case Drawing2PropertyKind.Polygon_SteppingPresetModeY:
                     // The same rule for the Y axis.
                     if (SteppingPresetModeY == SteppingPresetKind.Variable)
                         IsEvenSteppingPresetY = false;
@@ -466,31 +466,31 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     OnPropertyChanged(() => IsSteppingPresetVariableY);
                     OnPropertyChanged(() => IsSteppingPresetFixedY);
                     break;
-                case Drawing2PropertyKind.SteppingPresetX:
+                case Drawing2PropertyKind.Polygon_SteppingPresetX:
                     OnPropertyChanged(() => SteppingPresetX);
                     break;
-                case Drawing2PropertyKind.SteppingPresetY:
+                case Drawing2PropertyKind.Polygon_SteppingPresetY:
                     OnPropertyChanged(() => SteppingPresetY);
                     break;
-                case Drawing2PropertyKind.IsFirstHorizontalThenVertical:
+                case Drawing2PropertyKind.Polygon_SteppingPreset_IsFirstHorizontalThenVertical:
                     OnPropertyChanged(() => IsFirstHorizontalThenVertical);
                     OnPropertyChanged(() => IsFirstVerticalThenHorizontal);
                     break;
-                case Drawing2PropertyKind.Space:
+                case Drawing2PropertyKind.Polygon_Spaces:
                     OnPropertyChanged(() => Spaces);
                     break;
-                case Drawing2PropertyKind.Thickness:
+                case Drawing2PropertyKind.Polygon_Thickness:
                     OnPropertyChanged(() => Thickness);
                     OnPropertyChanged(() => IsAdjustmentEnabled);
                     break;
-                case Drawing2PropertyKind.ThicknessAdjustment:
+                case Drawing2PropertyKind.Polygon_ThicknessAdjustment:
                     OnPropertyChanged(() => ThicknessAdjustment);
                     OnPropertyChanged(() => IsAdjustmentCenter);
                     OnPropertyChanged(() => IsAdjustmentLeft);
                     OnPropertyChanged(() => IsAdjustmentRight);
                     break;
                 // The element size decides IsDotsAndSpacesEnabled.
-                case Drawing2PropertyKind.SizeOfDrawingElement:
+                case Drawing2PropertyKind.Drawing_SizeOfDrawingElement:
                     OnPropertyChanged(() => IsDotsAndSpacesEnabled);
                     OnPropertyChanged(() => Dots); // Extremwerte für thickness/dot, space/dot, continous können sich hier noch ändern.
                     OnPropertyChanged(() => Spaces);
@@ -570,22 +570,22 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsClosed = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.IsFilled;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsFilled = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
 
                 key = XAttributeNames.Thickness;
@@ -593,44 +593,44 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     int v;
                     if (!int.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     Thickness = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.ThicknessAdjustment;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     Adjustment v;
                         if (!Enum.TryParse(attributeItem.Value, out v))
-                            return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                            return AddError(key.ToString(), ErrorType.InvalidValue);
                         ThicknessAdjustment = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.Dots;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     int v;
                     if (!int.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     Dots = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.Spaces;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     int v;
                     if (!int.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     Spaces = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.LineType;
 
@@ -638,12 +638,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     LineTypeKind v;
                     if (!Enum.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
 
                     LineType = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
 
                 // The variable choice is read before the even flags. The variable setter first
@@ -655,44 +655,44 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsSteppingPresetVariableX = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.IsSteppingPresetY;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsSteppingPresetVariableY = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.SteppingPresetX;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     ushort v;
                     if (!ushort.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     SteppingPresetX = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.SteppingPresetY;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     ushort v;
                     if (!ushort.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     SteppingPresetY = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 // Must come after IsSteppingPresetX, so the restored flag is applied to an active
                 // variable mode.
@@ -701,38 +701,38 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsEvenSteppingPresetX = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
                 key = XAttributeNames.IsEvenSteppingPresetY;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsEvenSteppingPresetY = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
 
 
                 // The layer mode is required only for knitting workbench projects. Other project
                 // kinds neither read nor write it.
-                if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingWorkbench)
+                if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                 {
                     key = XAttributeNames.KwLayerMode;
                     if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                     {
                         KwLayer v;
                         if (!Enum.TryParse(attributeItem.Value, out v))
-                            return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                            return AddError(key.ToString(), ErrorType.InvalidValue);
                         KwLayerMode = v;
                     }
                     else
-                        return AddError(key.ToString(), ErrorType.NameXMissing);
+                        return AddError(key.ToString(), ErrorType.AttributeMissing);
                 }
 
                 key = XAttributeNames.IsFirstHorizontalThenVertical;
@@ -740,11 +740,11 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
-                        return AddError(key.ToString(), ErrorType.NameReadMessageXFailed);
+                        return AddError(key.ToString(), ErrorType.InvalidValue);
                     IsFirstHorizontalThenVertical = v;
                 }
                 else
-                    return AddError(key.ToString(), ErrorType.NameXMissing);
+                    return AddError(key.ToString(), ErrorType.AttributeMissing);
             }
 
             return true;
@@ -778,7 +778,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             node.SetAttributeValue(XAttributeNames.IsFirstHorizontalThenVertical.ToString(), IsFirstHorizontalThenVertical.ToString());
             // Uses the same project kind check as Load, so a file is only read back fully under
             // the project kind it was saved with.
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingWorkbench)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                 node.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(), KwLayerMode.ToString());
             return node;
         }

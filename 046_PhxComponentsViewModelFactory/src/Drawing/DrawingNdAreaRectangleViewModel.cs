@@ -22,7 +22,7 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
     /// null-forgiving operator assumes the key always resolves.
     /// </summary>
     public override string TextDescription =>
-        Translation[nameof(Language.common.DrawingOption_RectangleDescription)].ToString()!;
+        Translation["DrawingOption_RectangleDescription"].ToString()!;
 
     /// <summary>
     /// Each option setter returns early when the value is unchanged, so the drawing engine is not
@@ -101,26 +101,26 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
     {
         switch (e)
         {
-            case Drawing2PropertyKind.PropertyChangedIsFilled:
+            case Drawing2PropertyKind.Rectangle_IsFilled:
                 OnPropertyChanged(() => IsFilled);
                 break;
-            case Drawing2PropertyKind.PropertyChangedIsSquare:
+            case Drawing2PropertyKind.Rectangle_IsSquare:
                 OnPropertyChanged(() => IsSquare);
                 break;
-            case Drawing2PropertyKind.PropertyChangedScaleFactorY:
+            case Drawing2PropertyKind.Rectangle_ScaleFactorY:
                 OnPropertyChanged(() => ScaleFactorY);
                 break;
-            case Drawing2PropertyKind.PropertyChangedThickness:
+            case Drawing2PropertyKind.Rectangle_Thickness:
                 OnPropertyChanged(() => Thickness);
                 break;
             // One engine notice for the offset raises all three properties, because OffsetX and
             // OffsetY are views of the same Offset value and bindings to any of them must refresh.
-            case Drawing2PropertyKind.PropertyChangedOffset:
+            case Drawing2PropertyKind.Rectangle_Offset:
                 OnPropertyChanged(() => Offset);
                 OnPropertyChanged(() => OffsetX);
                 OnPropertyChanged(() => OffsetY);
                 break;
-            case Drawing2PropertyKind.PropertyChangedIsStartOnCenter:
+            case Drawing2PropertyKind.Rectangle_IsStartOnCenter:
                 OnPropertyChanged(() => IsStartOnCenter);
                 break;
             default:
@@ -203,10 +203,10 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!bool.TryParse(attribute.Value, out bool nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 IsFilled = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             xAttributeName = XAttributeNames.IsSquare;
             attribute = node.Attribute(xAttributeName.ToString())
@@ -214,10 +214,10 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!bool.TryParse(attribute.Value, out bool nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 IsSquare = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             xAttributeName = XAttributeNames.IsStartOnCenter;
             attribute = node.Attribute(xAttributeName.ToString())
@@ -225,10 +225,10 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!bool.TryParse(attribute.Value, out bool nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 IsStartOnCenter = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             xAttributeName = XAttributeNames.Thickness;
             attribute = node.Attribute(xAttributeName.ToString())
@@ -236,10 +236,10 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!int.TryParse(attribute.Value, out int nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 Thickness = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             // OffsetX is set before OffsetY, and each keeps the other half of the current Offset;
             // after both steps the Offset equals the saved pair.
@@ -249,10 +249,10 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!int.TryParse(attribute.Value, out int nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 OffsetX = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             xAttributeName = XAttributeNames.OffsetY;
             attribute = node.Attribute(xAttributeName.ToString())
@@ -260,26 +260,26 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
             if (attribute != null)
             {
                 if (!int.TryParse(attribute.Value, out int nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 OffsetY = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             // KwLayerMode is read and required only for VisionKnit projects. For other project
             // kinds the attribute is ignored even when it is present, which matches Save writing
             // it only for that kind.
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProject.PatternProjectKind.VisionKnit)
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
             {
                 xAttributeName = XAttributeNames.KwLayerMode;
                 attribute = node.Attribute(xAttributeName.ToString())
                             ?? node.Attribute(xAttributeName.ToString());
                 if (attribute != null)
                 {
-                    if (!Enum.TryParse(attribute.Value, out State.KwLayer layer))
-                        return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    if (!Enum.TryParse(attribute.Value, out Data.PatternData.State.KwLayer layer))
+                        return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     KwLayerMode = layer;
                 }
-                else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+                else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
             }
         }
         return true;
@@ -300,7 +300,7 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
         result.SetAttributeValue(nameof(Thickness), Thickness.ToString());
         result.SetAttributeValue(nameof(OffsetX), OffsetX.ToString());
         result.SetAttributeValue(nameof(OffsetY), OffsetY.ToString());
-        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == PatternProject.PatternProjectKind.VisionKnit)
+        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
             result.SetAttributeValue(nameof(KwLayerMode), KwLayerMode.ToString());
         return result;
     }

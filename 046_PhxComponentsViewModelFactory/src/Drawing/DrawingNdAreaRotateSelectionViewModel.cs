@@ -156,20 +156,20 @@ public class DrawingNdAreaRotateSelectionViewModel(IDrawing2RotateSelection draw
     {
         switch (e)
         {
-            case Drawing2PropertyKind.PropertyChangedAngle:
+            case Drawing2PropertyKind.RotateSelection_Angle:
                 OnPropertyChanged(() => Angle);
                 break;
             // StepSize depends on IsFixedAngle, so both are raised together to keep bound step
             // controls in sync.
-            case Drawing2PropertyKind.PropertyChangedIsFixedAngle:
+            case Drawing2PropertyKind.RotateSelection_IsFixedAngle:
                 OnPropertyChanged(() => IsFixedAngle);
                 OnPropertyChanged(() => StepSize);
                 break;
-            case Drawing2PropertyKind.PropertyChangedSelectionArea:
+            case Drawing2PropertyKind.RotateSelection_SelectionArea:
                 OnPropertyChanged(() => SelectionArea);
                 break;
             // X and Y come from SourcePosition, so one engine notice refreshes all three bindings.
-            case Drawing2PropertyKind.PropertyChangedSourcePosition:
+            case Drawing2PropertyKind.RotateSelection_SourcePosition:
                 OnPropertyChanged(() => SourcePosition);
                 OnPropertyChanged(() => SourcePositionX);
                 OnPropertyChanged(() => SourcePositionY);
@@ -213,10 +213,10 @@ public class DrawingNdAreaRotateSelectionViewModel(IDrawing2RotateSelection draw
             if (attribute != null)
             {
                 if (!bool.TryParse(attribute.Value, out bool nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 IsFixedAngle = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
 
             xAttributeName = XAttributeNames.Angle;
             attribute = node.Attribute(xAttributeName.ToString())
@@ -224,10 +224,10 @@ public class DrawingNdAreaRotateSelectionViewModel(IDrawing2RotateSelection draw
             if (attribute != null)
             {
                 if (!int.TryParse(attribute.Value, out int nValue))
-                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.HasWrongType);
+                    return AddError(xAttributeName.ToString(), FileReport.ErrorType.InvalidValue);
                 Angle = nValue;
             }
-            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.IsMissing);
+            else return AddError(xAttributeName.ToString(), FileReport.ErrorType.AttributeMissing);
         }
         return true;
     }

@@ -210,26 +210,26 @@ public class DrawingNdAreaRotateViewModel : DrawingNdAreaBaseViewModel<IDrawing2
     {
         switch (e)
         {
-            case Drawing2PropertyKind.Angle:
+            case Drawing2PropertyKind.Rotate_Angle:
                 OnPropertyChanged(() => Angle);
                 break;
-            case Drawing2PropertyKind.IsFixedAngle:
+            case Drawing2PropertyKind.Rotate_IsFixedAngle:
                 OnPropertyChanged(() => IsFixedAngle);
                 // StepSize is derived from IsFixedAngle, so it must be raised together with it or
                 // the spinner keeps its old step.
                 OnPropertyChanged(() => StepSize);
                 break;
-            case Drawing2PropertyKind.PositionOfRotatedElement:
+            case Drawing2PropertyKind.Rotate_PositionOfRotatedElement:
                 OnPropertyChanged(() => PositionOfRotatedElement);
                 OnPropertyChanged(() => PositionOfRotatedElementX);
                 OnPropertyChanged(() => PositionOfRotatedElementY);
                 break;
-            case Drawing2PropertyKind.SizeOfRotatedDrawingElement:
+            case Drawing2PropertyKind.Rotate_SizeOfRotatedDrawingElement:
                 OnPropertyChanged(() => SizeOfRotatedDrawingElement);
                 OnPropertyChanged(() => HeightOfRotatedDrawingElement);
                 OnPropertyChanged(() => WidthOfRotatedDrawingElement);
                 break;
-            case Drawing2PropertyKind.SourcePosition:
+            case Drawing2PropertyKind.Rotate_SourcePosition:
                 OnPropertyChanged(() => SourcePosition);
                 OnPropertyChanged(() => SourcePositionX);
                 OnPropertyChanged(() => SourcePositionY);
@@ -274,7 +274,7 @@ public class DrawingNdAreaRotateViewModel : DrawingNdAreaBaseViewModel<IDrawing2
             {
                 if (!bool.TryParse(attributeIsFixedAngle.Value, out var isFixedAngleValue))
                 {
-                    return AddError(tag.ToString(), FileReport.ErrorType.ErrorValueConversion);
+                    return AddError(tag.ToString(), FileReport.ErrorType.InvalidValue);
                 }
 
                 // IsFixedAngle is applied before Angle, so the angle is loaded with the
@@ -283,7 +283,7 @@ public class DrawingNdAreaRotateViewModel : DrawingNdAreaBaseViewModel<IDrawing2
             }
             else
             {
-                return AddError(tag.ToString(), FileReport.ErrorType.ErrorMissingTag);
+                return AddError(tag.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             tag = DrawingNdAreaRotateViewModel.XAttributeNames.Angle;
@@ -291,14 +291,14 @@ public class DrawingNdAreaRotateViewModel : DrawingNdAreaBaseViewModel<IDrawing2
             {
                 if (int.TryParse(angleAttribute.Value, out var angleValue) == false)
                 {
-                    return AddError(tag.ToString(), FileReport.ErrorType.ErrorValueConversion);
+                    return AddError(tag.ToString(), FileReport.ErrorType.InvalidValue);
                 }
 
                 Angle = angleValue;
             }
             else
             {
-                return AddError(tag.ToString(), FileReport.ErrorType.ErrorMissingTag);
+                return AddError(tag.ToString(), FileReport.ErrorType.AttributeMissing);
             }
         }
 

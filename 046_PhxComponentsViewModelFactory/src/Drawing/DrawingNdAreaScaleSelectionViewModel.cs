@@ -426,22 +426,22 @@ public class DrawingNdAreaScaleSelectionViewModel
     {
         switch (e)
         {
-            case Drawing2PropertyKind.ScaleXY:
+            case Drawing2PropertyKind.ScaleSelection_ScaleXY:
                 OnPropertyChanged(() => ScalePercentX);
                 OnPropertyChanged(() => ScalePercentY);
                 OnPropertyChanged(() => ScaleStitchX);
                 OnPropertyChanged(() => ScaleStitchY);
                 OnPropertyChanged(() => ScaleXY);
                 break;
-            case Drawing2PropertyKind.KeepRatio:
+            case Drawing2PropertyKind.ScaleSelection_IsKeepRatio:
                 OnPropertyChanged(() => IsKeepRatio);
                 break;
-            case Drawing2PropertyKind.Fixpoint:
+            case Drawing2PropertyKind.ScaleSelection_ScaleFixPoint:
                 OnPropertyChanged(() => ScaleFixPoint);
                 break;
             // Step sizes depend on the needle and row counts of the selection, so they are raised
             // with it.
-            case Drawing2PropertyKind.SelectionArea:
+            case Drawing2PropertyKind.ScaleSelection_SelectionArea:
                 OnPropertyChanged(() => SelectionArea);
                 OnPropertyChanged(() => ScaleStepX);
                 OnPropertyChanged(() => ScaleStepY);
@@ -449,7 +449,7 @@ public class DrawingNdAreaScaleSelectionViewModel
                 OnPropertyChanged(() => ScaleStepPercentY);
                 break;
 
-            case Drawing2PropertyKind.SourcePosition:
+            case Drawing2PropertyKind.ScaleSelection_SourcePosition:
                 OnPropertyChanged(() => SourcePosition);
                 OnPropertyChanged(() => SourcePositionX);
                 OnPropertyChanged(() => SourcePositionY);
@@ -497,7 +497,7 @@ public class DrawingNdAreaScaleSelectionViewModel
             {
                 if (!bool.TryParse(isKeepRatioAttribute.Value, out var mIsKeepRatio))
                 {
-                    return AddError(tag.ToString(), FileReport.ErrorType.ErrorValueConversion);
+                    return AddError(tag.ToString(), FileReport.ErrorType.InvalidValue);
                 }
 
                 // IsKeepRatio is applied right away, even if a later attribute then fails.
@@ -505,7 +505,7 @@ public class DrawingNdAreaScaleSelectionViewModel
             }
             else
             {
-                return AddError(tag.ToString(), FileReport.ErrorType.ErrorMissingTag);
+                return AddError(tag.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             tag = DrawingNdAreaScaleSelectionViewModel.XAttributeNames.ScaleX;
@@ -519,14 +519,14 @@ public class DrawingNdAreaScaleSelectionViewModel
                         CultureInfo.InvariantCulture,
                         out var scaleX) == false)
                 {
-                    return AddError(tag.ToString(), FileReport.ErrorType.ErrorValueConversion);
+                    return AddError(tag.ToString(), FileReport.ErrorType.InvalidValue);
                 }
 
                 localScaleXY.X = scaleX;
             }
             else
             {
-                return AddError(tag.ToString(), FileReport.ErrorType.ErrorMissingTag);
+                return AddError(tag.ToString(), FileReport.ErrorType.AttributeMissing);
             }
 
             tag = DrawingNdAreaScaleSelectionViewModel.XAttributeNames.ScaleY;
@@ -538,14 +538,14 @@ public class DrawingNdAreaScaleSelectionViewModel
                         CultureInfo.InvariantCulture,
                         out var scaleY) == false)
                 {
-                    return AddError(tag.ToString(), FileReport.ErrorType.ErrorValueConversion);
+                    return AddError(tag.ToString(), FileReport.ErrorType.InvalidValue);
                 }
 
                 localScaleXY.Y = scaleY;
             }
             else
             {
-                return AddError(tag.ToString(), FileReport.ErrorType.ErrorMissingTag);
+                return AddError(tag.ToString(), FileReport.ErrorType.AttributeMissing);
             }
         }
 

@@ -388,38 +388,38 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
         {
         // A change of the drawing's original size alters both step sizes, so all four step values
         // are raised.
-        case Drawing2PropertyKind.OrgWidth:
-            OnPropertyChanged(() => ScaleStepPercentX);
-            OnPropertyChanged(() => ScaleStepPercentY);
-            OnPropertyChanged(() => ScaleStepX);
-            OnPropertyChanged(() => ScaleStepY);
-            break;
+        // case Drawing2PropertyKind.OrgWidth: (other version)
+            // OnPropertyChanged(() => ScaleStepPercentX);
+            // OnPropertyChanged(() => ScaleStepPercentY);
+            // OnPropertyChanged(() => ScaleStepX);
+            // OnPropertyChanged(() => ScaleStepY);
+            // break;
         // Every value derived from ScaleXY is raised, including the stitch counts, which also
         // depend on the step.
-        case Drawing2PropertyKind.ScaleXY:
+        case Drawing2PropertyKind.Scale_ScaleXY:
             OnPropertyChanged(() => ScalePercentX);
             OnPropertyChanged(() => ScalePercentY);
             OnPropertyChanged(() => ScaleStitchX);
             OnPropertyChanged(() => ScaleStitchY);
             OnPropertyChanged(() => ScaleXY);
             break;
-        case Drawing2PropertyKind.KeepRatio:
+        case Drawing2PropertyKind.Scale_IsKeepRatio:
             OnPropertyChanged(() => IsKeepRatio);
             break;
-        case Drawing2PropertyKind.ScaleFixPoint:
+        case Drawing2PropertyKind.Scale_ScaleFixPoint:
             OnPropertyChanged(() => ScaleFixPoint);
             break;
-        case Drawing2PropertyKind.ScaledElementLocation:
+        case Drawing2PropertyKind.Scale_PositionOfScaledElement:
             OnPropertyChanged(() => PositionOfScaledElement);
             OnPropertyChanged(() => PositionOfScaledElementX);
             OnPropertyChanged(() => PositionOfScaledElementY);
             break;
-        case Drawing2PropertyKind.ScaledElementSize:
+        case Drawing2PropertyKind.Scale_SizeOfScaledDrawingElement:
             OnPropertyChanged(() => SizeOfScaledDrawingElement);
             OnPropertyChanged(() => HeightOfScaledDrawingElement);
             OnPropertyChanged(() => WidthOfScaledDrawingElement);
             break;
-        case Drawing2PropertyKind.SourceLocation:
+        case Drawing2PropertyKind.Scale_SourcePosition:
             OnPropertyChanged(() => SourcePosition);
             OnPropertyChanged(() => SourcePositionX);
             OnPropertyChanged(() => SourcePositionY);
@@ -466,12 +466,12 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
                 else
                 {
                     return AddError(nameOfIsKeepRatio.ToString(),
-                        Data.PatternData.FileReport.ErrorType.AttributeValueIsWrong);
+                        Data.PatternData.FileReport.ErrorType.InvalidValue);
                 }
             }
             else
             {
-                return AddError(nameOfIsKeepRatio.ToString(), Data.PatternData.FileReport.ErrorType.AttributeNotFound);
+                return AddError(nameOfIsKeepRatio.ToString(), Data.PatternData.FileReport.ErrorType.AttributeMissing);
             }
 
             var nameOfScaleX = XAttributeNames.ScaleX;
@@ -487,12 +487,12 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
                 else
                 {
                     return AddError(nameOfScaleX.ToString(),
-                        Data.PatternData.FileReport.ErrorType.AttributeValueIsWrong);
+                        Data.PatternData.FileReport.ErrorType.InvalidValue);
                 }
             }
             else
             {
-                return AddError(nameOfScaleX.ToString(), Data.PatternData.FileReport.ErrorType.AttributeNotFound);
+                return AddError(nameOfScaleX.ToString(), Data.PatternData.FileReport.ErrorType.AttributeMissing);
             }
 
             var nameOfScaleY = XAttributeNames.ScaleY;
@@ -507,12 +507,12 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
                 else
                 {
                     return AddError(nameOfScaleY.ToString(),
-                        Data.PatternData.FileReport.ErrorType.AttributeValueIsWrong);
+                        Data.PatternData.FileReport.ErrorType.InvalidValue);
                 }
             }
             else
             {
-                return AddError(nameOfScaleY.ToString(), Data.PatternData.FileReport.ErrorType.AttributeNotFound);
+                return AddError(nameOfScaleY.ToString(), Data.PatternData.FileReport.ErrorType.AttributeMissing);
             }
         }
 

@@ -99,27 +99,27 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.Dots:
+                case Drawing2PropertyKind.Spline_Dots:
                     OnPropertyChanged(() => Dots);
                     break;
-                case Drawing2PropertyKind.IsClosed:
+                case Drawing2PropertyKind.Spline_IsClosed:
                     OnPropertyChanged(() => IsClosed);
                     break;
-                case Drawing2PropertyKind.IsFilled:
+                case Drawing2PropertyKind.Spline_IsFilled:
                     OnPropertyChanged(() => IsFilled);
                     break;
-                case Drawing2PropertyKind.Spaces:
+                case Drawing2PropertyKind.Spline_Spaces:
                     OnPropertyChanged(() => Spaces);
                     break;
                 // IsAdjustmentEnabled is computed from Thickness, so it has to be raised together
                 // with it or the alignment controls keep their old enabled state.
-                case Drawing2PropertyKind.Thickness:
+                case Drawing2PropertyKind.Spline_Thickness:
                     OnPropertyChanged(() => Thickness);
                     OnPropertyChanged(() => IsAdjustmentEnabled);
                     break;
                 // The three radio-style flags are all derived from ThicknessAdjustment, so all of
                 // them must be raised when it changes.
-                case Drawing2PropertyKind.ThicknessAdjustment:
+                case Drawing2PropertyKind.Spline_ThicknessAdjustment:
                     OnPropertyChanged(() => ThicknessAdjustment);
                     OnPropertyChanged(() => IsAdjustmentCenter);
                     OnPropertyChanged(() => IsAdjustmentLeft);
@@ -127,7 +127,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     break;
                 // The element size decides whether dots and spaces can be used, so their values
                 // are refreshed along with the enabled flag.
-                case Drawing2PropertyKind.SizeOfDrawingElement:
+                case Drawing2PropertyKind.Drawing_SizeOfDrawingElement:
                     OnPropertyChanged(() => IsDotsAndSpacesEnabled);
                     OnPropertyChanged(() => Dots);
                     OnPropertyChanged(() => Spaces);
@@ -183,10 +183,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsAdjustmentCenter
         {
-            get { return ThicknessAdjustment == Adjustment.Center; }
+            get { return ThicknessAdjustment == Adjustment.Centered; }
             set
             {
-                if (value) ThicknessAdjustment = Adjustment.Center;
+                if (value) ThicknessAdjustment = Adjustment.Centered;
             }
         }
         public bool IsAdjustmentEnabled
@@ -269,7 +269,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 typeAttribute = XAttributeNames.IsFilled;
@@ -287,7 +287,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 
@@ -307,7 +307,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
 
@@ -329,7 +329,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
 
@@ -350,7 +350,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 typeAttribute = XAttributeNames.Spaces;
@@ -369,13 +369,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 // KwLayerMode is read only for this project kind. Save writes it under the same
                 // condition, so both sides must change together.
                 if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().
-                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KujuProject)
+                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                 {
                     typeAttribute = XAttributeNames.KwLayerMode;
 
@@ -393,7 +393,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                        return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                     }
                 }
 
@@ -426,7 +426,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             output.SetAttributeValue(XAttributeNames.Spaces.ToString(),
                                   Spaces.ToString());
             if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().
-                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KujuProject)
+                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 output.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(),
                     KwLayerMode.ToString());

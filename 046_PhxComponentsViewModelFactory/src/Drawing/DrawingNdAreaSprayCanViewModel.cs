@@ -82,8 +82,8 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             get
             {
-                return GradientMode == GradientModeKind.DensityOne ||
-                       GradientMode == GradientModeKind.Solid;
+                return GradientMode == GradientModeKind.SolidRectangle ||
+                       GradientMode == GradientModeKind.SolidRadial;
             }
         }
 
@@ -107,15 +107,15 @@ namespace Phx.Components.ViewModelFactory.Drawing
         {
             switch (e)
             {
-                case Drawing2PropertyKind.Density1:
+                case Drawing2PropertyKind.SprayCan_Density1:
                     OnPropertyChanged(() => Density1);
                     break;
-                case Drawing2PropertyKind.Density2:
+                case Drawing2PropertyKind.SprayCan_Density2:
                     OnPropertyChanged(() => Density2);
                     break;
                 // Three bindings depend on the gradient mode: the enum, the selected list item and
                 // IsSolid.
-                case Drawing2PropertyKind.GradientMode:
+                case Drawing2PropertyKind.SprayCan_GradientMode:
                     OnPropertyChanged(() => GradientMode);
                     OnPropertyChanged(() => GradientModeItemViewModel);
                     OnPropertyChanged(() => IsSolid);
@@ -123,13 +123,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 // This kind only refreshes the UI flag, and ConsiderSelectionKindForCalculation
                 // raises nothing here. Routing the two to the base class instead would change
                 // which bindings update.
-                case Drawing2PropertyKind.IsConsiderSelectionKindForCalculation:
+                case Drawing2PropertyKind.SprayCan_IsConsiderSelectionForUi:
                     OnPropertyChanged(() => IsConsiderSelectionForUi);
                     break;
-                case Drawing2PropertyKind.Thickness:
+                case Drawing2PropertyKind.SprayCan_Thickness:
                     OnPropertyChanged(() => Thickness);
                     break;
-                case Drawing2PropertyKind.ConsiderSelectionKindForCalculation:
+                case Drawing2PropertyKind.SprayCan_ConsiderSelectionKindForCalculation:
                     break;
                 default:
                     base.OnDrawingPropertyChanged(e);
@@ -175,7 +175,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 typeAttribute = XAttributeNames.Density2;
@@ -193,7 +193,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 typeAttribute = XAttributeNames.GradientMode;
@@ -211,7 +211,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 // The attribute is called ConsiderSelectionKind, but it fills
@@ -231,7 +231,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 typeAttribute = XAttributeNames.IsConsiderSelectionForUi;
@@ -250,7 +250,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
 
@@ -269,13 +269,13 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                    return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                 }
 
                 // The KwLayerMode attribute is required only for this project kind. Save must use
                 // the same condition or the saved file will not load again.
                 if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().
-                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KujuProject)
+                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
                 {
                     typeAttribute = XAttributeNames.KwLayerMode;
 
@@ -293,7 +293,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(typeAttribute.ToString(), ErrorType.MissingValue);
+                        return AddError(typeAttribute.ToString(), ErrorType.ValueMissing);
                     }
                 }
 
@@ -327,7 +327,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                                    Thickness.ToString());
             
             if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().
-                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KujuProject)
+                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 output.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(),
                     KwLayerMode.ToString());

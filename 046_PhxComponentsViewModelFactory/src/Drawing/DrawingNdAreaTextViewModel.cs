@@ -284,7 +284,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 // it always means UpperLeft.
                 if (IsStartOnCenter != value)
                 {
-                    Drawing.StartOn = value ? StartpointType.Center : StartpointType.UpperLeft;
+                    Drawing.StartOn = value ? StartpointType.Center : StartpointType.Corner;
                     OnAutoPropertyChanged();
                 }
             }
@@ -624,8 +624,8 @@ namespace Phx.Components.ViewModelFactory.Drawing
             // example, a font change also refreshes bold, italic, weight and style.
             switch (e)
             {
-                case Drawing2PropertyKind.FontSpecification:
-                case Drawing2PropertyKind.CurrentFontSpecification:
+                case Drawing2PropertyKind.Text_FontSpecification:
+                // case Drawing2PropertyKind.CurrentFontSpecification: (other version)
                     {
                         OnPropertyChanged(() => FontSpecificationProp);
                         OnPropertyChanged(() => FontTypeFace);
@@ -637,7 +637,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         break;
                     }
 
-                case Drawing2PropertyKind.HorizontalTextAlignment:
+                case Drawing2PropertyKind.Text_HorizontalTextAlignment:
                     {
                         OnPropertyChanged(() => HorizontalTextAlignment);
                         OnPropertyChanged(() => IsTextAlignmentCenter);
@@ -646,19 +646,19 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         break;
                     }
 
-                case Drawing2PropertyKind.IsDoublingWidth:
+                case Drawing2PropertyKind.Text_IsDoublingWidth:
                     {
                         OnPropertyChanged(() => IsDoublingWidth);
                         break;
                     }
 
-                case Drawing2PropertyKind.IsKeepingAspectRatio:
+                case Drawing2PropertyKind.Text_IsKeepAspectRatio:
                     {
                         OnPropertyChanged(() => IsKeepAspectRatio);
                         break;
                     }
 
-                case Drawing2PropertyKind.Offset:
+                case Drawing2PropertyKind.Text_Offset:
                     {
                         OnPropertyChanged(() => Offset);
                         OnPropertyChanged(() => OffsetX);
@@ -666,108 +666,108 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         break;
                     }
 
-                case Drawing2PropertyKind.StartOn:
+                case Drawing2PropertyKind.Text_StartOn:
                     {
                         OnPropertyChanged(() => StartOn);
                         break;
                     }
 
-                case Drawing2PropertyKind.Text:
+                case Drawing2PropertyKind.Text_Text:
                     {
                         OnPropertyChanged(() => Text);
                         break;
                     }
 
-                case Drawing2PropertyKind.FontSize:
+                case Drawing2PropertyKind.Text_FontSize:
                     {
                         OnPropertyChanged(() => FontSize);
                         break;
                     }
 
-                case Drawing2PropertyKind.UseDesiredHeight:
+                case Drawing2PropertyKind.Text_UseDesiredHeight:
                     {
                         OnPropertyChanged(() => UseDesiredHeight);
                         OnPropertyChanged(() => IsFontSizeEnabled);
                         break;
                     }
 
-                case Drawing2PropertyKind.UseDesiredWidth:
+                case Drawing2PropertyKind.Text_UseDesiredWidth:
                     {
                         OnPropertyChanged(() => UseDesiredWidth);
                         OnPropertyChanged(() => IsFontSizeEnabled);
                         break;
                     }
 
-                case Drawing2PropertyKind.DesiredHeight:
+                case Drawing2PropertyKind.Text_DesiredHeight:
                     {
                         OnPropertyChanged(() => DesiredHeight);
                         break;
                     }
 
-                case Drawing2PropertyKind.DesiredWidth:
+                case Drawing2PropertyKind.Text_DesiredWidth:
                     {
                         OnPropertyChanged(() => DesiredWidth);
                         break;
                     }
 
-                case Drawing2PropertyKind.ResultHeight:
+                case Drawing2PropertyKind.Text_ResultHeight:
                     {
                         OnPropertyChanged(() => ResultHeight);
                         break;
                     }
 
-                case Drawing2PropertyKind.ResultWidth:
+                case Drawing2PropertyKind.Text_ResultWidth:
                     {
                         OnPropertyChanged(() => ResultWidth);
                         break;
                     }
 
-                case Drawing2PropertyKind.ResultHeightWithoutRotation:
+                case Drawing2PropertyKind.Text_ResultHeightWithoutRotation:
                     {
                         OnPropertyChanged(() => ResultHeightWithoutRotation);
                         break;
                     }
 
-                case Drawing2PropertyKind.ResultWidthWithoutRotation:
+                case Drawing2PropertyKind.Text_ResultWidthWithoutRotation:
                     {
                         OnPropertyChanged(() => ResultWidthWithoutRotation);
                         break;
                     }
 
-                case Drawing2PropertyKind.DrawingText_IsConsiderStitchDensity:
+                case Drawing2PropertyKind.Text_IsConsiderStitchDensity:
                     {
                         OnPropertyChanged(() => IsConsiderStitchDensity);
                         break;
                     }
 
-                case Drawing2PropertyKind.DrawingText_StitchDensityItem:
+                case Drawing2PropertyKind.Text_StitchDensityItem:
                     {
                         OnPropertyChanged(() => StitchDensityItem);
                         break;
                     }
 
-                case Drawing2PropertyKind.Angle:
+                case Drawing2PropertyKind.Text_Angle:
                     {
                         OnPropertyChanged(() => Angle);
                         break;
                     }
 
 
-                case Drawing2PropertyKind.RenderMode:
+                case Drawing2PropertyKind.Text_RenderMode:
                     {
                         OnPropertyChanged(() => IsRenderMode2);
                         break;
                     }
 
-                case Drawing2PropertyKind.Type:
-                    {
-                        OnPropertyChanged(() => IsFontSizeEnabled);
-                        OnPropertyChanged(() => IsPreviewMode);
-                        OnPropertyChanged(() => IsFontSizeEnabled);
-                        break;
-                    }
+                // case Drawing2PropertyKind.Type: (other version)
+                    // {
+                        // OnPropertyChanged(() => IsFontSizeEnabled);
+                        // OnPropertyChanged(() => IsPreviewMode);
+                        // OnPropertyChanged(() => IsFontSizeEnabled);
+                        // break;
+                    // }
 
-                case Drawing2PropertyKind.PreviewPatternElement:
+                case Drawing2PropertyKind.Text_PreviewPatternElement:
                     {
                         OnPropertyChanged(() => PreviewPatternElement);
                         // Keeps an open preview dialog showing the latest element.
@@ -985,12 +985,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         // Attributes are applied in order as they are read. An early return on a
                         // bad or missing attribute leaves the attributes before it already applied
                         // and skips the rest.
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.IsDoublingWidth;
@@ -1004,12 +1004,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.HorizontalTextAlignment;
@@ -1023,12 +1023,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.IsBold;
@@ -1042,12 +1042,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.IsItalic;
@@ -1061,12 +1061,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.Text;
@@ -1078,14 +1078,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 // KwLayerMode is required only for intarsia projects. Save writes it only for that
                 // kind, so loading must use the same condition. A project whose kind differs from
                 // the saving one either fails as critical or ignores the attribute.
                 if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind ==
-                    PatternProjectKind.KnittIntarsia)
+                    PatternProjectKind.PatternKw)
                 {
                     name = XAttributeNames.KwLayerMode;
                     attribute = node.Attribute(name.ToString()) ?? node.Attribute(name.ToString());
@@ -1098,12 +1098,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                         }
                         else
                         {
-                            return AddError(name.ToString(), ErrorType.Warning);
+                            return AddError(name.ToString(), ErrorType.InvalidValue);
                         }
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Critical);
+                        return AddError(name.ToString(), ErrorType.AttributeMissing);
                     }
                 }
 
@@ -1118,12 +1118,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.Angle;
@@ -1137,12 +1137,12 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     }
                     else
                     {
-                        return AddError(name.ToString(), ErrorType.Warning);
+                        return AddError(name.ToString(), ErrorType.InvalidValue);
                     }
                 }
                 else
                 {
-                    return AddError(name.ToString(), ErrorType.Critical);
+                    return AddError(name.ToString(), ErrorType.AttributeMissing);
                 }
             }
 
@@ -1165,7 +1165,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             node.SetAttributeValue(XAttributeNames.Text.ToString(), Text);
 
             if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.ProjectKind ==
-                PatternProjectKind.KnittIntarsia)
+                PatternProjectKind.PatternKw)
             {
                 node.SetAttributeValue(XAttributeNames.KwLayerMode.ToString(), KwLayerMode.ToString());
             }

@@ -279,47 +279,47 @@ public abstract class DrawingNdBarAreaBaseViewModel<T> : RepositoryBindingBase
     {
         switch (e)
         {
-            case Drawing2PropertyKind.CurrentActiveState:
+            case Drawing2PropertyKind.DrawingNdBarArea_CurrentActiveState:
                 this.OnPropertyChanged(() => this.CurrentActiveStateData);
                 break;
 
-            case Drawing2PropertyKind.CurrentFilter:
+            case Drawing2PropertyKind.DrawingNdBarArea_CurrentFilter:
                 this.OnPropertyChanged(() => this.CurrentStateFilter);
                 break;
 
-            case Drawing2PropertyKind.ColumnVisibility:
+            case Drawing2PropertyKind.DrawingNdBarArea_VisibleColumnDataKinds:
                 this.OnPropertyChanged(() => this.VisibleColumnDataKinds);
                 break;
 
-            case Drawing2PropertyKind.Size:
+            case Drawing2PropertyKind.DrawingNdBarArea_SizeOfDrawingElement:
                 this.OnPropertyChanged(() => this.SizeOfDrawingElement);
                 break;
 
-            case Drawing2PropertyKind.WorkingMode:
+            case Drawing2PropertyKind.DrawingNdBarArea_WorkingMode:
                 this.OnPropertyChanged(() => this.WorkingMode);
                 break;
 
-            case Drawing2PropertyKind.ToolKind:
+            case Drawing2PropertyKind.DrawingNdBarArea_ToolKind:
                 this.OnPropertyChanged(() => this.ToolKind);
                 break;
 
-            case Drawing2PropertyKind.Kind:
+            case Drawing2PropertyKind.DrawingNdBarArea_CloudKind:
                 this.OnPropertyChanged(() => this.CloudKind);
                 break;
 
-            case Drawing2PropertyKind.BoundingLeft:
+            case Drawing2PropertyKind.DrawingNdBarArea_BoundingLeft:
                 this.OnPropertyChanged(() => this.BoundingLeft);
                 break;
 
-            case Drawing2PropertyKind.BoundingRight:
+            case Drawing2PropertyKind.DrawingNdBarArea_BoundingRight:
                 this.OnPropertyChanged(() => this.BoundingRight);
                 break;
 
-            case Drawing2PropertyKind.BoundingWidth:
+            case Drawing2PropertyKind.DrawingNdBarArea_BoundingWidth:
                 this.OnPropertyChanged(() => this.BoundingWidth);
                 break;
 
-            case Drawing2PropertyKind.Graspers:
+            case Drawing2PropertyKind.DrawingNdBarArea_Graspers:
                 // Graspers is an explicit interface member, so it is reached through the cast.
                 this.OnPropertyChanged(() => ((IDrawingNdBarAreaBaseViewModel)this).Graspers);
                 break;

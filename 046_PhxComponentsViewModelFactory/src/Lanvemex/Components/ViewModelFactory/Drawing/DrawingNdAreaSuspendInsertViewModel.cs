@@ -364,39 +364,39 @@ namespace Phx.Components.ViewModelFactory.Drawing
             {
                 // A height change alters no property of this class except the derived maximum, so
                 // only that one is raised here.
-                case Drawing2PropertyKind.ElementHeight:
-                    {
-                        OnPropertyChanged(() => MaxPossibleAdditionalRows);
-                        break;
-                    }
+                // case Drawing2PropertyKind.ElementHeight: (other version)
+                    // {
+                        // OnPropertyChanged(() => MaxPossibleAdditionalRows);
+                        // break;
+                    // }
 
-                case Drawing2PropertyKind.KnitRowsCount:
+                case Drawing2PropertyKind.SuspendInsert_KnitRowsCount:
                     {
                         OnPropertyChanged(() => KnitRowsCount);
                         OnPropertyChanged(() => MaxPossibleAdditionalRows);
                         break;
                     }
 
-                case Drawing2PropertyKind.SuspendingRowsCount:
+                case Drawing2PropertyKind.SuspendInsert_SuspendingRowsCount:
                     {
                         OnPropertyChanged(() => SuspendingRowsCount);
                         OnPropertyChanged(() => MaxPossibleAdditionalRows);
                         break;
                     }
 
-                case Drawing2PropertyKind.AdditionalRowsCount:
+                case Drawing2PropertyKind.SuspendInsert_AdditionalRowsCount:
                     {
                         OnPropertyChanged(() => AdditionalRowsCount);
                         break;
                     }
 
-                case Drawing2PropertyKind.IsInsertToTop:
+                case Drawing2PropertyKind.SuspendInsert_IsInsertToTop:
                     {
                         OnPropertyChanged(() => IsInsertToTop);
                         break;
                     }
 
-                case Drawing2PropertyKind.ScaleFixPoint:
+                case Drawing2PropertyKind.SuspendInsert_ScaleFixPoint:
                     {
                         OnPropertyChanged(() => ScaleFixPoint);
                         break;
@@ -404,7 +404,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
                 // The combined position and its X and Y parts are all raised together, so bindings
                 // to any of the three stay in step.
-                case Drawing2PropertyKind.PositionElementSuspend:
+                case Drawing2PropertyKind.SuspendInsert_PositionOfElementWithSuspend:
                     {
                         OnPropertyChanged(() => PositionOfElementWithSuspend);
                         OnPropertyChanged(() => PositionOfElementWithSuspendX);
@@ -414,7 +414,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
                 // The combined size and its width and height parts are raised together for the
                 // same reason.
-                case Drawing2PropertyKind.SizeElementSuspend:
+                case Drawing2PropertyKind.SuspendInsert_SizeOfDrawingElementWithSuspend:
                     {
                         OnPropertyChanged(() => SizeOfDrawingElementWithSuspend);
                         OnPropertyChanged(() => HeightOfDrawingElementWithSuspend);
@@ -424,7 +424,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
                 // The combined source position and its X and Y parts are raised together for the
                 // same reason.
-                case Drawing2PropertyKind.PositionOfSource:
+                case Drawing2PropertyKind.SuspendInsert_SourcePosition:
                     {
                         OnPropertyChanged(() => SourcePosition);
                         OnPropertyChanged(() => SourcePositionX);
@@ -477,7 +477,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         // This returns whatever AddError returns, so the outcome for a bad value
                         // is decided by the base class rather than here.
-                        return AddError(name.ToString(), FileReport.ErrorType.UnexpectedValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                     }
 
                     // Loading goes through the public setter, so the drawing is updated and a
@@ -486,7 +486,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 }
                 else
                 {
-                    return AddError(name.ToString(), FileReport.ErrorType.MissingAttribute);
+                    return AddError(name.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.KnitRowsCount;
@@ -495,14 +495,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!ushort.TryParse(knitRowsCount.Value, out var kRowsCount))
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.UnexpectedValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                     }
 
                     KnitRowsCount = kRowsCount;
                 }
                 else
                 {
-                    return AddError(name.ToString(), FileReport.ErrorType.MissingAttribute);
+                    return AddError(name.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.AdditionalRowsCount;
@@ -511,14 +511,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                 {
                     if (!ushort.TryParse(additionalRows.Value, out var addRows))
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.UnexpectedValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                     }
 
                     AdditionalRowsCount = addRows;
                 }
                 else
                 {
-                    return AddError(name.ToString(), FileReport.ErrorType.MissingAttribute);
+                    return AddError(name.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
 
                 name = XAttributeNames.IsInsertToTop;
@@ -529,14 +529,14 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     // the text Save writes with bool.ToString.
                     if (!bool.TryParse(isInsertToTopAttribute.Value, out var isInsertToTop))
                     {
-                        return AddError(name.ToString(), FileReport.ErrorType.UnexpectedValue);
+                        return AddError(name.ToString(), FileReport.ErrorType.InvalidValue);
                     }
 
                     IsInsertToTop = isInsertToTop;
                 }
                 else
                 {
-                    return AddError(name.ToString(), FileReport.ErrorType.MissingAttribute);
+                    return AddError(name.ToString(), FileReport.ErrorType.AttributeMissing);
                 }
             }
 
