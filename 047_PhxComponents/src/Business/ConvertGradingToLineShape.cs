@@ -423,11 +423,11 @@ namespace Phx.Components.Business
                                 // mirror dependencies of electronically mirrored shapeelements are kept and adapted:
                                 // main lines on x-achsis, other elements on an axis inserted for all sizes
                                 bool keepMirroring =
-                                    shapeElement.ShapeElementType == ShapeElementType.Main && lastLineForShapeElementIsLeftEndLine
+                                    shapeElement.ShapeElementType == ShapeElementType.Base && lastLineForShapeElementIsLeftEndLine
                                         && numDependency.Kind == GradingPointDependendyKind.Mirroring
                                         && (!numDependency.KindMirrorGradingPointAxis.HasValue
                                             || numDependency.KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key)
-                                    || shapeElement.ShapeElementType != ShapeElementType.Main && lastLineForShapeElementIsLeftEndLine
+                                    || shapeElement.ShapeElementType != ShapeElementType.Base && lastLineForShapeElementIsLeftEndLine
                                         && numDependency.Kind == GradingPointDependendyKind.Mirroring
                                         && numDependency.KindMirrorGradingPointAxis.HasValue
                                         && tableGradingPoint[(Key16)numDependency.KindMirrorGradingPointAxis].OriginKind == OriginKind.InsertedAntAllSizes;
@@ -669,7 +669,7 @@ namespace Phx.Components.Business
                         }
 
                         // adapt the axis dependencies of the parts or cutouts, no mirrorings relating to cutout or additional are known
-                        if (lastLineForShapeElementIsLeftEndLine && shapeElement.ShapeElementType != ShapeElementType.Main)
+                        if (lastLineForShapeElementIsLeftEndLine && shapeElement.ShapeElementType != ShapeElementType.Base)
                         {
                             foreach (var dep in shapeElement.OriginGradingPoint.Dependencies.ToList())
                             {
@@ -698,7 +698,7 @@ namespace Phx.Components.Business
                         }
 
                         // remove the position dependencies of the element's origin and of its partners
-                        if (shapeElement.ShapeElementType != ShapeElementType.Main)
+                        if (shapeElement.ShapeElementType != ShapeElementType.Base)
                         {
                             var positionDependencies = shapeElement.OriginGradingPoint.Dependencies
                                 .Where(dp => dp.Kind == GradingPointDependendyKind.Position).ToList();

@@ -165,10 +165,10 @@ namespace Phx.Components.Business
             // SeamAllowance or SideLayout. Any other change asks for a new front z-index for the
             // new type. That value is applied to the matching element in every size, so all sizes
             // stay in the same stacking order.
-            if (!((shapeElementDataViewModel.ShapeElementType == ShapeElementType.MainElement ||
+            if (!((shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base ||
                 shapeElementDataViewModel.ShapeElementType == ShapeElementType.SeamAllowance ||
                 shapeElementDataViewModel.ShapeElementType == ShapeElementType.SideLayout) &&
-                (shapeElementType == ShapeElementType.MainElement ||
+                (shapeElementType == ShapeElementType.Base ||
                 shapeElementType == ShapeElementType.SeamAllowance ||
                 shapeElementType == ShapeElementType.SideLayout)))
             {

@@ -74,7 +74,7 @@ namespace Phx.Components.Business.Grading
         /// <param name="elementPosition">The position where the shape element has to be added at.</param>
         /// <param name="shapeElementType">The shape type of the element. Start and End grading points of the element will have this type.</param>
         void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition,
-            ShapeElementType shapeElementType = ShapeElementType.BodyLine);
+            ShapeElementType shapeElementType = ShapeElementType.Base);
 
         /// <summary>
         /// Creates a symmetrical shape element for a <paramref name="fabricPieceViewModel"/> at a specific <paramref name="elementPosition"/>
@@ -84,7 +84,7 @@ namespace Phx.Components.Business.Grading
         /// <param name="elementPosition">The position where the shape element has to be added at.</param>
         /// <param name="shapeElementType">The shape type of the element. Start and End grading points of the element will have this type.</param>
         void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition,
-            ShapeElementType shapeElementType = ShapeElementType.BodyLine);
+            ShapeElementType shapeElementType = ShapeElementType.Base);
 
         /// <summary>
         /// Divides a fabric piece in two new fabric pieces.

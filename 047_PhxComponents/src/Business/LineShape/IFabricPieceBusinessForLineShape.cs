@@ -42,8 +42,8 @@ public interface IFabricPieceBusinessForLineShape : IShapingBusinessForLineShape
     /// The two grading points link the base element to this element along the chosen axis.
     /// </summary>
     void SetAnchorPointsOfShapeElement(IShapeElementDataViewModel shapeElementDataViewModel, ITableItemGradingPointViewModel gpBaseElementViewModel, ITableItemGradingPointViewModel gpShapeElementViewModel, bool isHorizontal);
-    void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.BodyPiece);
-    void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.BodyPiece);
+    void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base);
+    void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base);
     IShapeElementDataViewModel CreateShapeElementWithoutLines(ITableItemFabricPieceViewModel fabricPieceViewModel, ShapeElementType shapeElementType);
     /// <summary>
     /// The result maps each original key to the key of its copy, so callers can redirect references

@@ -224,7 +224,7 @@ namespace Phx.Components.Business
             
             var refTable = masterShapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable;
             var previousKey = BasicShapeLineFcts.GetPreviousLineCom(refTable, shape.ShapeElementData, masterShapeLine.Key, true);
-            if ( shape.ShapeElementType == ShapeElementType.MainShapeLine) //Shape hinter den Masterlines
+            if ( shape.ShapeElementType == ShapeElementType.Base) //Shape hinter den Masterlines
             {
                 // On main shape lines, the master line's own grading point must be mirrored on the
                 // vertical origin axis.

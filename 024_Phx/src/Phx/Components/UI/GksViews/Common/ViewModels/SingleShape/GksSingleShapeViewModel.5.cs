@@ -254,8 +254,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 		private void CreateHorizontalControlDimensionsOfShapeElement_Executed()
 			{
 			List<MainShapeLinePointViewModel> shapeLinePointViewModels = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Horizontally
-	? MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Body)).ToList()
-	: MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Body)).ToList();
+	? MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList()
+	: MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList();
 
 			// The first origin mark's grading point serves as the reference; with no origin mark,
 			// null is passed on.
