@@ -48,7 +48,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		/// <summary>
 		/// Shows the window as a modal dialog, with the specified owner.
 		/// </summary>
-		public void DoModal(Window owner, bool openByMousePosition = false)
+		public void DoModal(Window owner = null, bool openByMousePosition = false)
 		{
 			this.PrepareShow(owner, openByMousePosition);
 			this.ShowDialog();

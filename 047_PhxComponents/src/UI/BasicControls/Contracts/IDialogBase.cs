@@ -26,7 +26,7 @@ namespace Phx.Components.UI.BasicControls.Contracts;
    /// <summary>
    ///   Shows the window as a modal dialog, with the specified owner.
    /// </summary>
-   void DoModal (Window owner, bool openByMousePosition = false);
+   void DoModal (Window owner = null, bool openByMousePosition = false);
 
    /// <summary>
    ///   Shows the window as a non-modal dialog, with the specified owner.
