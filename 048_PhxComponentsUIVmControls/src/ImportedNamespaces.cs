@@ -431,7 +431,6 @@ namespace Phx.Components.UI.VmControls.Common.FloatSelector.Helper { }
 namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl.ChangeItemCommands { }
 namespace Phx.Components.UI.VmControls.Common.Help { }
 namespace Phx.Components.UI.VmControls.Common.HelpPictures.HelpPictureManagement { }
-namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Breadcrumb { }
 namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Constants { }
 namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.FilterBehavior { }
 namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Model { }

@@ -30,8 +30,8 @@ public partial class KnittingActionSelectorView
       {
          if (DataContext is KnittingActionSelectorViewModel viewModel)
          {
-            if (viewModel.AllowedKnittingElementSubTypes.Contains(ModuleSubTypes.SingleWale)
-                || viewModel.AllowedKnittingElementSubTypes.Contains(ModuleSubTypes.QuadWale))
+            if (false /* viewModel.AllowedKnittingElementSubTypes.Contains(ModuleSubTypes.SingleWale): other version, no such sub-type here */
+                || false /* viewModel.AllowedKnittingElementSubTypes.Contains(ModuleSubTypes.QuadWale): other version, no such sub-type here */)
             {
                viewModel.OnViewLoaded();
             }

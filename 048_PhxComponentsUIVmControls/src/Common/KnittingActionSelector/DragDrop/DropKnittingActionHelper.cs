@@ -16,7 +16,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.DragDrop
         /// Repository types that a drag from a pattern project may carry; any other type is
         /// refused.
         /// </summary>
-        private static readonly List<RepositoryItemType> allowedDropTypes = [RepositoryItemType.ColorArrangement, RepositoryItemType.Needle, RepositoryItemType.Cylinder, RepositoryItemType.PatternElement, RepositoryItemType.SliderStationModule];
+        private static readonly List<RepositoryItemType> allowedDropTypes = [RepositoryItemType.ColorArrangement, /* RepositoryItemType.Needle, RepositoryItemType.Cylinder: other version, no such item types here */ RepositoryItemType.PatternElement /* , RepositoryItemType.SliderStationModule: other version */];
 
         /// <summary>
         /// Handles the control drag over.
@@ -97,7 +97,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.DragDrop
                 }
 
                 // Cylinders are accepted from the repository grid without asking the target.
-                if (repositoryType == RepositoryItemType.Cylinder)
+                if (false /* repositoryType == RepositoryItemType.Cylinder: other version, no such item type here */)
                 {
                     dragEventArgs.Effects = DragDropEffects.Copy;
                 }
@@ -105,7 +105,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.DragDrop
                 var allowedTypes = dropKnittingActionHandler.GetAllowedKnittingElementTypes();
 
                 // Slider station modules need the target to allow ModuleTypes.Undefined.
-                if (repositoryType == RepositoryItemType.SliderStationModule && allowedTypes.Contains(Data.PatternData.KnittingElements.ModuleTypes.Undefined))
+                if (false /* repositoryType == RepositoryItemType.SliderStationModule: other version, no such item type here */ && allowedTypes.Contains(Data.PatternData.KnittingElements.ModuleTypes.Undefined))
                 {
                     dragEventArgs.Effects = DragDropEffects.Copy;
                 }

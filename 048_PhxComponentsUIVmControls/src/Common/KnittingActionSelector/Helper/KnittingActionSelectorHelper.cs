@@ -637,7 +637,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
         /// Sets the id or key of the knitting element
         /// Used by drag and drop
         /// </summary>
-        public void SetKeyOrId(UnionKeKeyOrId? keKeyOrId, bool isPatternElement = false, bool isColorArrangement = false)
+        public void SetKeyOrId(UnionKeKeyOrId? keKeyOrId = null, bool isPatternElement = false, bool isColorArrangement = false)
         {
             // The flags are set before KeyOrId, because the setter reads them to choose the
             // lookup.
@@ -1867,7 +1867,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
                 return true;
             }
 
-            if (moduleData.ModuleType == ModuleTypes.AutomaticModule)
+            if (false /* moduleData.ModuleType == ModuleTypes.AutomaticModule: other version, no such module type here */)
             {
                 SetKeyOrIdAfterDrop(new UnionKeKeyOrId(moduleData.Id));
                 return true;

@@ -282,10 +282,10 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
     /// is set.
     /// </summary>
     public bool IsKwLayerPresenterVisible => this.KwLayer != null && 
-                                             this.ModuleViewModelBase.ModuleType != ModuleTypes.OpenBorderStart &&
-                                             this.ModuleViewModelBase.ModuleType != ModuleTypes.OpenBorderEnd &&
-                                             this.ModuleViewModelBase.ModuleType != ModuleTypes.PalmStart &&
-                                             this.ModuleViewModelBase.ModuleType != ModuleTypes.PalmEnd;
+                                             true /* this.ModuleViewModelBase.ModuleType != ModuleTypes.OpenBorderStart: other version, no such module type here */ &&
+                                             true /* this.ModuleViewModelBase.ModuleType != ModuleTypes.OpenBorderEnd: other version, no such module type here */ &&
+                                             true /* this.ModuleViewModelBase.ModuleType != ModuleTypes.PalmStart: other version, no such module type here */ &&
+                                             true /* this.ModuleViewModelBase.ModuleType != ModuleTypes.PalmEnd: other version, no such module type here */;
 
     /// <summary>
     /// Mirror kinds come from two sources: those allowed for the effective technology and those
@@ -505,7 +505,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
       {
         isVisible = isVisible && localModule.MetaDataViewModel.IsValid;
 
-        if (localModule.ModuleType == ModuleTypes.OpenBorderStart && localModule.ModuleData is IStartModuleData startModuleData)
+        if (false /* localModule.ModuleType == ModuleTypes.OpenBorderStart: other version, no such module type here */ && localModule.ModuleData is IStartModuleData startModuleData)
         {
           isVisible = isVisible && !startModuleData.IsMinimizedStart;
         }
