@@ -160,6 +160,19 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
         /// </summary>
         public ObservableCollection<TItem> Items { get; }
 
+        /// <summary>
+        /// The colour selection hands a language change on to its groups: the group's texts and
+        /// its tiles' tool tips.
+        /// </summary>
+        public void ChangeLanguage()
+        {
+            OnLanguageChanged();
+            foreach (var item in Items)
+            {
+                item.ChangeLanguage();
+            }
+        }
+
         public ListCollectionView ItemsView { get; }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace Phx.Components.UI.VmControls.Common.NewColorSelection
         {
             // Yarn colour is the default attribute kind. Set another kind before Init, because the
             // groups receive it in their constructors.
-            DrawingAttributeKindInGlobalStatus = DrawingAttributeKind.YarnColor;
+            DrawingAttributeKindInGlobalStatus = DrawingAttributeKind.Color;
             OpenDetailsCommand = new ActionCommand<ColorElementItem>(OnOpenDetailsCommandExecute);
             SelectColorCommand = new ActionCommand<ColorElementItem>(OnSelectColorCommandExecute);
             SelectMainColorCommand = new ActionCommand<ColorElementItem>(OnSelectMainColorCommandExecute);
@@ -1084,7 +1084,7 @@ namespace Phx.Components.UI.VmControls.Common.NewColorSelection
         {
             // Only yarn colour changes are handled. The value is then read under
             // DrawingAttributeKindInGlobalStatus, which may be a different kind.
-            if (e.Argument != DrawingAttributeKind.YarnColor)
+            if (e.Argument != DrawingAttributeKind.Color)
                 return;
 
             GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKindInGlobalStatus, out var loaded);

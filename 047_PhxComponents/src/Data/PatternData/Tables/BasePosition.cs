@@ -20,4 +20,13 @@ public enum BasePosition
     NOT_SET = Undefined,
     None = Undefined,
     NotSet = Undefined,
+    Zero = Undefined,
+    B03 = LLLL,
+    B04 = LLL,
+    B05 = LL,
+    B06 = L,
+    B07 = R,
+    B08 = RR,
+    B09 = RRR,
+    B10 = RRRR,
 }

@@ -204,9 +204,9 @@ public class DefinitionColorControlViewModel : ColorBaseViewModel
     {
         // Reacts only to the various-use colour attribute; changes to other attribute kinds are
         // ignored.
-        if (e.Argument == DrawingAttributeKind.FabricItem_VariousUse_Color)
+        if (false /* e.Argument == DrawingAttributeKind.FabricItem_VariousUse_Color: other version, no such attribute kind here */)
         {
-            GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FabricItem_VariousUse_Color, out var associatedDataItem);
+            GlobalStatus.DrawingAttributes.TryGetValue(e.Argument, out var associatedDataItem);
 
             // If the global colour belongs to another palette or is cleared, this palette drops
             // its own selection so only one palette shows a selection.

@@ -213,7 +213,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection.ColorSelectionParts
 
     private void OnGlobalStateChange(object sender, EventArgs<DrawingAttributeKind> e)
     {
-      const DrawingAttributeKind drawColorDrawingAttributeKind = DrawingAttributeKind.DrawColor;
+      const DrawingAttributeKind drawColorDrawingAttributeKind = DrawingAttributeKind.Color;
 
       // Only draw-color changes matter here; other attribute kinds are ignored.
       if (e.Argument == drawColorDrawingAttributeKind)
@@ -236,7 +236,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection.ColorSelectionParts
     /// </summary>
     private void OnItemAdded(ITableItemColorViewModel newItem)
     {
-      if (newItem.Key.GetTableColorType() == TableColorTypes.Placeholder)
+      if (newItem.Key.GetTableColorType() == TableColorTypes.PlaceHolderColor)
       {
         Items.Add(new ColorElementItem(this, newItem));
       }
@@ -265,7 +265,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection.ColorSelectionParts
     /// </summary>
     private void SelectColor(Key16 key)
     {
-      if (key.GetTableColorType() == TableColorTypes.Placeholder)
+      if (key.GetTableColorType() == TableColorTypes.PlaceHolderColor)
       {
         var colorViewModel = TableColorViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(key));
         if (colorViewModel != null)
