@@ -112,7 +112,7 @@ namespace Phx.Components.Technic
 			NeedleCollisionRangeBegin = int.MinValue;
 			NeedleCollisionRangeEnd = int.MinValue;
 			OutsideKnitBorder = false;
-			knittingSystem = IControlDataEnums.KnittingSystem.Weave;
+			// knittingSystem = IControlDataEnums.KnittingSystem.Weave; // (other version)
 			IsPlatingAutarkic = false;
 			IsInlayThread = false;
 			IsQsInlayThread = false;
@@ -244,20 +244,20 @@ namespace Phx.Components.Technic
 			if (EPresserFootRanges == null)
 				EPresserFootRanges = new CombinedPresserFootRanges[] { new CombinedPresserFootRanges(), new CombinedPresserFootRanges() };
 
-			// Native system codes map to KnittingSystem values. An unknown code falls back to
-			// Weave instead of failing.
+			// Native system codes map to the carrier system kinds (Weave, Plating, ...) of another
+			// version, which KnittingSystem here does not hold; knittingSystem keeps its value.
 			switch (nativeState.System)
 			{
-				case 0: knittingSystem = IControlDataEnums.KnittingSystem.Weave; break;
-				case 1:	knittingSystem = IControlDataEnums.KnittingSystem.KnitContinuous; break;
-				case 2: knittingSystem = IControlDataEnums.KnittingSystem.Plating; break;
-				case 3: knittingSystem = IControlDataEnums.KnittingSystem.TubularBand; break;
-				case 4: knittingSystem = IControlDataEnums.KnittingSystem.SKE; break;
-				case 5: knittingSystem = IControlDataEnums.KnittingSystem.LETINA; break;
-				case 6: knittingSystem = IControlDataEnums.KnittingSystem.Planplat; break;
-				case -1: knittingSystem = IControlDataEnums.KnittingSystem.OUT; break;
-				case -2: knittingSystem = IControlDataEnums.KnittingSystem.IN; break;
-				default: knittingSystem = IControlDataEnums.KnittingSystem.Weave; break;
+				// case 0: knittingSystem = IControlDataEnums.KnittingSystem.Weave; break; // (other version)
+				// case 1:	knittingSystem = IControlDataEnums.KnittingSystem.KnitContinuous; break; // (other version)
+				// case 2: knittingSystem = IControlDataEnums.KnittingSystem.Plating; break; // (other version)
+				// case 3: knittingSystem = IControlDataEnums.KnittingSystem.TubularBand; break; // (other version)
+				// case 4: knittingSystem = IControlDataEnums.KnittingSystem.SKE; break; // (other version)
+				// case 5: knittingSystem = IControlDataEnums.KnittingSystem.LETINA; break; // (other version)
+				// case 6: knittingSystem = IControlDataEnums.KnittingSystem.Planplat; break; // (other version)
+				// case -1: knittingSystem = IControlDataEnums.KnittingSystem.OUT; break; // (other version)
+				// case -2: knittingSystem = IControlDataEnums.KnittingSystem.IN; break; // (other version)
+				// default: knittingSystem = IControlDataEnums.KnittingSystem.Weave; break; // (other version)
 			}
 		}
 
@@ -311,20 +311,20 @@ namespace Phx.Components.Technic
 			nativeState.LeftPresserFootPosNic32 = GetLeftmostPresserFootPosNic32Moving();
 			nativeState.RightPresserFootPosNic32 = GetRightmostPresserFootPosNic32Moving();
 
-			// Must stay the inverse of the switch in ImportData. Weave1x1 also exports as 0, so an
-			// export followed by an import comes back as Weave. Any other value exports as 0.
+			// The carrier system kinds of another version are not held here, so every value
+			// exports as 0.
 			switch (knittingSystem)
 			{
-				case IControlDataEnums.KnittingSystem.Weave: nativeState.System = 0; break;
-				case IControlDataEnums.KnittingSystem.Weave1x1: nativeState.System = 0; break;														   
-				case IControlDataEnums.KnittingSystem.KnitContinuous: nativeState.System = 1; break;
-				case IControlDataEnums.KnittingSystem.Plating: nativeState.System = 2; break;
-				case IControlDataEnums.KnittingSystem.TubularBand: nativeState.System = 3; break;
-				case IControlDataEnums.KnittingSystem.SKE: nativeState.System = 4; break;
-				case IControlDataEnums.KnittingSystem.LETINA: nativeState.System = 5; break;
-				case IControlDataEnums.KnittingSystem.Planplat: nativeState.System = 6; break;
-				case IControlDataEnums.KnittingSystem.OUT: nativeState.System = -1; break;
-				case IControlDataEnums.KnittingSystem.IN: nativeState.System = -2; break;
+				// case IControlDataEnums.KnittingSystem.Weave: nativeState.System = 0; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.Weave1x1: nativeState.System = 0; break;														    // (other version)
+				// case IControlDataEnums.KnittingSystem.KnitContinuous: nativeState.System = 1; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.Plating: nativeState.System = 2; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.TubularBand: nativeState.System = 3; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.SKE: nativeState.System = 4; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.LETINA: nativeState.System = 5; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.Planplat: nativeState.System = 6; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.OUT: nativeState.System = -1; break; // (other version)
+				// case IControlDataEnums.KnittingSystem.IN: nativeState.System = -2; break; // (other version)
 				default: nativeState.System = 0; break;
 			}
 		}
