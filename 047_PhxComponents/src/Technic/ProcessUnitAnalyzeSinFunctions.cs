@@ -17,7 +17,7 @@ namespace Phx.Components.Technic
     /// </summary>
     public class ProcessUnitAnalyzeSinFunctions : ProcessUnitBase, IProcessUnitAnalyzeSinFunctions
     {
-        public override string UnitAbbreviation => EvidenceMessageKind.ANSF.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.ASF.ToString();
 
         public override void Start()
         {
@@ -27,12 +27,12 @@ namespace Phx.Components.Technic
         public void Start(int fromRowIndex, int toRowIndex)
         {
             // A state cast off to yarn is skipped entirely.
-            if (State.StateKind == StateKind.CastedOffToYarn) return;
+            if (false /* State.StateKind == StateKind.CastedOffToYarn: other version */) return;
 
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
 
-            if (State.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.MultilFabricPieceProject) return;
+            if (false /* State.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.MultilFabricPieceProject: other version */) return;
 
             Boolean hasStandardMfp = false;
             Boolean hasMfpKnittingPiece = false;

@@ -1,5 +1,6 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
+using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic
 {
@@ -14,7 +15,7 @@ namespace Phx.Components.Technic
 
         public override string UnitAbbreviation
         {
-            get { return ProcessUnitStrokeNumberCalculationMessageKind.Abbreviation.ToString (); }
+            get { return EvidenceMessageKind.SNC.ToString (); }
         }
 
         #endregion IProcessUnitTechnicBase Members
@@ -40,7 +41,7 @@ namespace Phx.Components.Technic
             // Start the stroke number calculation for the specified rows
             for (int rowIndex = fromRowIndex; rowIndex <= toRowIndex; rowIndex++)
             {
-                IRow row = State.GetRowByIndex (rowIndex);
+                IRowData row = State.GetRowByIndex (rowIndex);
                 row.ToString ();
             }
         }
