@@ -34,13 +34,13 @@ public class DrawingAttributeItemViewModel : BindingBase
         get =>
             DrawingAttributeKind switch
             {
-                DrawingAttributeKind.Undefined => Colors.Transparent,
-                DrawingAttributeKind.IntarsiaStripes => DefaultColors.ColorGroupIntarsia,
-                DrawingAttributeKind.TransferStitches => DefaultColors.ColorGroupTransfer,
+                DrawingAttributeKind.None => Colors.Transparent,
+                // other version: DrawingAttributeKind.IntarsiaStripes => DefaultColors.ColorGroupIntarsia, (no such kind here)
+                // other version: DrawingAttributeKind.TransferStitches => DefaultColors.ColorGroupTransfer, (no such kind here)
                 DrawingAttributeKind.KwLayer => DefaultColors.ColorGroupKwLayer,
-                DrawingAttributeKind.StitchLengthPlainKnitting or DrawingAttributeKind.StitchLengthPattern or
-                    DrawingAttributeKind.StitchLengthInbetweenRenewal
-                    or DrawingAttributeKind.StitchLengthRenewal => DefaultColors.ColorGroupStitchLength,
+                // other version: DrawingAttributeKind.StitchLengthPlainKnitting or DrawingAttributeKind.StitchLengthPattern or
+                    // DrawingAttributeKind.StitchLengthInbetweenRenewal
+                    // or DrawingAttributeKind.StitchLengthRenewal => DefaultColors.ColorGroupStitchLength, (no such kinds here)
                 _ => ItemHeader is IRepositoryBase repositoryBase
                     ? repositoryBase.BackgroundColor
                     : ItemHeader is IIndicatorWithIconResourceViewModel indicatorWithIconResource

@@ -70,11 +70,11 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
                     // nothing.
                     switch (item.Type)
                     {
-                        case DrawingAttributeKind.SymbolBackgroundMaterial:
+                        // other version: case DrawingAttributeKind.SymbolBackgroundMaterial: (no such kind here)
                             // The cast assumes the attribute value for this kind is an
                             // ITableItemRefColor; any other type throws InvalidCastException.
-                            item.NewColorTableItem = (ITableItemRefColor)drawingAttributesElement.Value;
-                            break;
+                            // item.NewColorTableItem = (ITableItemRefColor)drawingAttributesElement.Value;
+                            // break;
                     }
                 }
             }

@@ -31,21 +31,21 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer.Converter
                 var imageKey = "";
                 switch (state)
                 {
-                    case StateKind.Base:
-                        imageKey = "BaseState16";
-                        break;
-                    case StateKind.SymbolExp:
-                        imageKey = "SymbolViewExp16";
-                        break;
-                    case StateKind.SymbolTech:
-                        imageKey = "SymbolViewTech16";
-                        break;
+                    // other version: case StateKind.Base: (no such kind here)
+                        // imageKey = "BaseState16";
+                        // break;
+                    // other version: case StateKind.SymbolExp: (no such kind here)
+                        // imageKey = "SymbolViewExp16";
+                        // break;
+                    // other version: case StateKind.SymbolTech: (no such kind here)
+                        // imageKey = "SymbolViewTech16";
+                        // break;
                     case StateKind.KnittingElement:
                         imageKey = "KnittingElementBlue16";
                         break;
                     // SymbolAAC and any unlisted state leave the key empty, so no image is loaded
                     // and the converter returns null.
-                    case StateKind.SymbolAAC:
+                    // other version: case StateKind.SymbolAAC: (no such kind here)
                     default:
                         break;
                 }
