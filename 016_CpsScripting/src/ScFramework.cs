@@ -36,6 +36,12 @@ namespace System.Xml.Linq
             EvpStateValidLicence = 1,
         }
 
+        /// <summary>
+        /// The id of the inserted smartcard; zero or below when there is none.
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "GetScId")]
+        public static extern int GetScId();
+
         [DllImport(DllName, EntryPoint = "GetCpsEvpData")]
         private static extern bool GetCpsEvpDataNative(EvpId evpId, out EvpType evpType, out long validityDate, out short connectionLimit,
             out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state);

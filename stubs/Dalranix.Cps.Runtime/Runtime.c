@@ -88,6 +88,12 @@ int ChkCard(void)
     return 0;
 }
 
+/* The id of the inserted smartcard; there is none (0, which the windows show as "-"). */
+int32_t GetScId(void)
+{
+    return 0;
+}
+
 /* No card, so no licence data: every output is cleared and the call fails. */
 int GetCpsEvpData(int32_t evpId, int32_t *evpType, int64_t *validityDate, int16_t *connectionLimit,
                   int32_t *availableCount, int32_t *usedCount, uint8_t *enabledLicenses, int32_t *state)
