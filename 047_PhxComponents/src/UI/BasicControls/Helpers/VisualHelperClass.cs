@@ -50,6 +50,22 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		}
 
 		/// <summary>
+		/// The nearest element from the source upwards (the source included) whose data context is
+		/// the view model; null when there is none.
+		/// </summary>
+		public static FrameworkElement FindVisualParentWithDataContext(this DependencyObject source, object viewModel)
+		{
+			for (var current = source; current != null; current = GetParent(current))
+			{
+				if (current is FrameworkElement frameworkElement && ReferenceEquals(frameworkElement.DataContext, viewModel))
+				{
+					return frameworkElement;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// The nearest ancestor (the element itself included) of type T with the given name, or null.
 		/// </summary>
 		public static T FindVisualParent<T>(this DependencyObject element, string name) where T : FrameworkElement

@@ -11,6 +11,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.MainWindow.Helper;
 using Phx.Components.ViewModelFactory.Option.Layout;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
@@ -158,14 +159,14 @@ public abstract partial class MainWindowViewModelBase
 
         if (!handled && DockSiteControl?.ActiveWindow?.DataContext is DockingViewModelBase viewModel &&
             viewModel.IsActive && viewModel.IsOpen && viewModel.IsSelected &&
-            FindVisualParentWithDataContext(keyEventArgs.OriginalSource as DependencyObject, viewModel) != null)
+            (keyEventArgs.OriginalSource as DependencyObject).FindVisualParentWithDataContext(viewModel) != null)
         {
             keyEventArgs.Handled = viewModel.HandleHotKey(keyEventArgs);
             handled = keyEventArgs.Handled;
         }
 
         if (!handled && activeToolWindowViewModel != null &&
-            FindVisualParentWithDataContext(keyEventArgs.OriginalSource as DependencyObject, activeToolWindowViewModel) is { IsKeyboardFocusWithin: true })
+            (keyEventArgs.OriginalSource as DependencyObject).FindVisualParentWithDataContext(activeToolWindowViewModel) is { IsKeyboardFocusWithin: true })
         {
             keyEventArgs.Handled = activeToolWindowViewModel.HandleHotKey(keyEventArgs);
             handled = keyEventArgs.Handled;
@@ -280,23 +281,6 @@ public abstract partial class MainWindowViewModelBase
         }
 
         currentHotKeyMouseOverClient = null;
-    }
-
-    /// <summary>
-    /// The nearest element from the source upwards whose data context is the view model; null
-    /// when there is none.
-    /// </summary>
-    private static FrameworkElement FindVisualParentWithDataContext(DependencyObject source, object viewModel)
-    {
-        for (var element = source; element != null; element = GetParent(element))
-        {
-            if (element is FrameworkElement frameworkElement && ReferenceEquals(frameworkElement.DataContext, viewModel))
-            {
-                return frameworkElement;
-            }
-        }
-
-        return null;
     }
 
     private static DependencyObject GetParent(DependencyObject element)
