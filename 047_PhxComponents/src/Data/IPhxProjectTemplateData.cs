@@ -60,7 +60,7 @@ namespace Phx.Components.Data
 
             // On Kw machines that are not Autarc and use magnet needle selection, every carrier is
             // forced to the Normal type.
-            if (isKw && (!machineData.Attrib.SupportedYc.IsYcTypeAutarc) && (machineData.Attrib.BaseData.NeedleSelection == PatternData.Machine.McAttribNeedleSelection.Magnet))
+            if (isKw && (!machineData.Attrib.SupportedYc.IsYcTypeAutarc) && false /* other version: machineData.Attrib.BaseData.NeedleSelection == PatternData.Machine.McAttribNeedleSelection.Magnet (no magnet needle selection here) */)
             {
                 foreach (var ycSetting in ycSettings)
                 {
@@ -83,7 +83,7 @@ namespace Phx.Components.Data
 
             var ycSettings = machineData.Attrib.YcSettings.PossibleDalranixYcSettings(useClamp, isKw);
 
-            if (isKw && (!machineData.Attrib.SupportedYc.IsYcTypeAutarc) && (machineData.Attrib.BaseData.NeedleSelection == PatternData.Machine.McAttribNeedleSelection.Magnet))
+            if (isKw && (!machineData.Attrib.SupportedYc.IsYcTypeAutarc) && false /* other version: machineData.Attrib.BaseData.NeedleSelection == PatternData.Machine.McAttribNeedleSelection.Magnet (no magnet needle selection here) */)
             {
                 foreach (var ycSetting in ycSettings)
                 {

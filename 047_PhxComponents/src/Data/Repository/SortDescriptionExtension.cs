@@ -15,7 +15,7 @@ public static class SortDescriptionExtension
 	/// Casting to ushort first keeps a negative index from filling the upper 16 bits with sign
 	/// bits; e.g. index -1, property 2, direction 1 gives 0x0102FFFF.
 	/// </summary>
-	public static uint SortDescription(short sortIndex, SortPropertyType sortProperty, SortDirectionType sortDirection) => ((uint) sortDirection << 24) | ((uint) sortProperty << 16) | (ushort) sortIndex;
+	public static uint SortDescription(this short sortIndex, SortPropertyType sortProperty, SortDirectionType sortDirection) => ((uint) sortDirection << 24) | ((uint) sortProperty << 16) | (ushort) sortIndex;
 
 	public static uint  SetSortIndex(this uint        sortDescription, short              newSortIndex)        => (sortDescription & 0xFFFF0000) | (ushort) newSortIndex;
 
