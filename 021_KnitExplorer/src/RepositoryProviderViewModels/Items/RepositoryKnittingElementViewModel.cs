@@ -422,7 +422,7 @@ public class RepositoryKnittingElementViewModel
         void OnMetaDataChanged(object sender, EventArgs<ModuleMetaDataProperties> e)
         {
             // MetaData.IsModified = 3 wird beim Abspeichern automatisch gesetzt. Bei dieser Eigenschaftsänderung soll RepositoryModule.SetModuleData nicht aufgerufen werden.
-            if (e.Argument == ModuleMetaDataProperties.IsModified)
+            if (false /* other version: e.Argument == ModuleMetaDataProperties.IsModified (no such property here) */)
             {
                 return;
             }

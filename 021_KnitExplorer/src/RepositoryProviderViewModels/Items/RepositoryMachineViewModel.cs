@@ -167,7 +167,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
       var patternCollection = DependencyInjectionFactory.GetInstance<IPatternCollection>();
       // Builds a temporary pattern collection seeded with a copy of the machine data, so the
       // dialog has a project whose templates and gauge match the machine.
-      patternCollection.MachineData.Init(255, 8, 8, SetupType.Gauge, false, 0.0d, true);
+      patternCollection.MachineData.Init(255, 8, 8, SetupType.Setup2, false, 0.0d, true);
       machineData.CopyTo(patternCollection.MachineData);
       var templateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
       templateManager.LoadTemplates(patternCollection);

@@ -265,7 +265,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             // telegram of the whole subtree on the clipboard under "RepositoryItem".
             if (this is RepositoryDirectoryViewModel repositoryDirectoryViewModel)
             {
-                Telegram telegram = await ProviderViewModel.GetTelegramOf(repositoryDirectoryViewModel, copyAll: true);
+                Telegram telegram = await ProviderViewModel.GetTelegramOf(repositoryDirectoryViewModel, forCutOutAction: true);
                 if (telegram != null)
                 {
                     Clipboard.SetData("RepositoryItem", telegram.GetXml().ToString());

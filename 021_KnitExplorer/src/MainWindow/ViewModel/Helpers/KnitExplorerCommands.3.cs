@@ -240,7 +240,7 @@ public partial class KnitExplorerCommands : BindingBase
 
     private async void OnCopyCommandExecute()
     {
-        await providerViewModel.ActiveRepositoryViewModel.LockUiTreeViewUpdates();
+        // other version: await providerViewModel.ActiveRepositoryViewModel.LockUiTreeViewUpdates(); (no repository view model that holds back tree view updates here)
 
         List<Task> tasks = new List<Task>();
         List<Telegram> lTelegram = new List<Telegram>();
@@ -276,7 +276,7 @@ public partial class KnitExplorerCommands : BindingBase
             Clipboard.SetData("RepositoryItemCollection", repositoryItemList);
         }
 
-        await providerViewModel.ActiveRepositoryViewModel.UnlockUiTreeViewUpdates();
+        // other version: await providerViewModel.ActiveRepositoryViewModel.UnlockUiTreeViewUpdates();
     }
 
     private bool OnCopyCommandCanExecute(object obj)

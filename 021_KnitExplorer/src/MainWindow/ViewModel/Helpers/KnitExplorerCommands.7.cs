@@ -78,7 +78,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 }
                 else
                 {
-                    FirstWideningAfterStartSteppingLogic firstWidening = shapeDialog.IsFirstWiden ? FirstWideningAfterStartSteppingLogic.Widen : FirstWideningAfterStartSteppingLogic.Skip;
+                    FirstWideningAfterStartSteppingLogic firstWidening = shapeDialog.IsFirstWiden ? FirstWideningAfterStartSteppingLogic.Horizontal : FirstWideningAfterStartSteppingLogic.Vertical;
 
                     newLineShapeViewData = service.CreateNewLineShape(shapeDialog.SelectedInputType, shapeDialog.SelectedUnit, firstWidening, true);
                 }

@@ -390,7 +390,7 @@ namespace KnitExplorer.MainWindow.ViewModel.MainWindow
         {
             // The help tool window hot key is handled here so it works whatever pane has focus.
             // All other keys go to the base handling.
-            if (this.GetHotKeyAction(e) == HotkeyActions.ShowHelpToolWindow)
+            if (HotkeyConfiguration.GetHotKeyAction(this, e) == HotkeyActions.ShowHelpToolWindow)
             {
                 RibbonKnitExplorerViewModel.ShowToolWindowHelpCommand?.Execute();
                 return true;
