@@ -36,7 +36,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel
 
             // The machine data is initialised before any template information is read into it, so
             // a default machine exists even if the template yields nothing.
-            PatternCollection.MachineData.Init(364, 8, 8, Data.PatternData.Machine.SetupType.Dalranix, false);
+            PatternCollection.MachineData.Init(364, 8, 8, Data.PatternData.Machine.SetupType.Setup2, false, 0, true);
 
 
             // Copy the Usertemplate-File to a temp-File
@@ -83,7 +83,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel
                 // machine data read earlier is lost, which is why Init and Read are repeated on
                 // the new instance.
                 PatternCollection = DependencyInjectionFactory.GetInstance<Data.PatternData.Pattern.IPatternCollectionKw>();
-                PatternCollection.MachineData.Init(364, 8, 8, Data.PatternData.Machine.SetupType.Dalranix, false);
+                PatternCollection.MachineData.Init(364, 8, 8, Data.PatternData.Machine.SetupType.Setup2, false, 0, true);
                 if (WorkFileName.Contains(".ctpl"))
                 {
                     var infosFromConfigurationTemplate = UserTemplates.GetInfosFromConfigurationTemplate(WorkFileName, out var specificDalranixMcId, out var gaugeSpecificMachClass, out var TypeName);

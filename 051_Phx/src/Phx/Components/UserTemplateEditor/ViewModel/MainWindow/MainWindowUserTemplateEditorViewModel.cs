@@ -3,6 +3,7 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
@@ -498,7 +499,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
 
         // Init runs before Load so the collection holds complete default machine data even when no
         // usable machine data is found and Load is skipped.
-        newPatternCollection.MachineData.Init(255, 8, 8, SetupType.ConfigurationTemplate, false, 0, true);
+        newPatternCollection.MachineData.Init(255, 8, 8, SetupType.Setup2, false, 0, true);
 
         YElement mcDataNewKnitting = LoadMachineDataYElement(DependencyInjectionFactory.GetInstance<IInterProcessData>().GetNewConfigurationTemplateMcData());
         if (mcDataNewKnitting != null)
@@ -571,7 +572,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
         IPatternCollectionKw newPatternCollection = DependencyInjectionFactory.GetInstance<IPatternCollectionKw>();
         ITemplateManager newTemplateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
 
-        newPatternCollection.MachineData.Init(255, 8, 8, SetupType.ConfigurationTemplate, false, 0, true);
+        newPatternCollection.MachineData.Init(255, 8, 8, SetupType.Setup2, false, 0, true);
 
         YElement mcDataNewKnitting = LoadMachineDataYElement(DependencyInjectionFactory.GetInstance<IInterProcessData>().GetNewConfigurationTemplateMcData());
         if (mcDataNewKnitting != null)
