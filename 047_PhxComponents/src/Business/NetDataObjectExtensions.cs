@@ -1,11 +1,12 @@
 using System.IO;
 using System.Windows;
+using Phx.Components.Business.DataObject.ExtensionMethods;
 
 namespace Phx.Components.Business
 {
 	/// <summary>
 	/// The drag and drop data formats of the pattern projects on a data object: the pattern project
-	/// group (format "PatternProjectGroupDescriptor", the XML that
+	/// group (format <see cref="IPatternProjectGroupDescriptorExtensions.FormatTypeString"/>, the XML that
 	/// <see cref="PatternProjectGroupDescriptor.ToByteArray"/> writes), the content of its n-th project
 	/// (format "PatternProjectContent" followed by n, the project file's bytes) and managed values
 	/// that the repository views put on their drags ("RepositoryId", "RepositoryIdCollection",
@@ -13,11 +14,6 @@ namespace Phx.Components.Business
 	/// </summary>
 	public static class NetDataObjectExtensions
 	{
-		/// <summary>
-		/// The format of the pattern project group.
-		/// </summary>
-		public const string PatternProjectGroupDescriptorFormat = "PatternProjectGroupDescriptor";
-
 		/// <summary>
 		/// The format of a project's content, followed by the project's index in the group.
 		/// </summary>
@@ -31,7 +27,7 @@ namespace Phx.Components.Business
 		/// </summary>
 		public static IPatternProjectGroupDescriptor GetPatterProjectGroupData(this IDataObject dataObject, bool withContent = false)
 		{
-			Stream? stream = ToStream(dataObject.GetDataEx(PatternProjectGroupDescriptorFormat));
+			Stream? stream = ToStream(dataObject.GetDataEx(IPatternProjectGroupDescriptorExtensions.FormatTypeString));
 			if (stream == null)
 			{
 				return null;
