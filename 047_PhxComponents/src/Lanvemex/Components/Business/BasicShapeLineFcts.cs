@@ -727,10 +727,10 @@ namespace Phx.Components.Business
                         ILineObject lastLine = DependencyInjectionFactory.GetInstance<ILineObject>();
                         // Each line object gets its own clone of the parameter, so the two objects
                         // do not share one instance.
-                        lastLine.Parameter = shapeLineParameter.LanvemexClone();
+                        lastLine.Parameter = shapeLineParameter.PhxClone();
                         lastLine.CoordinatesFromShapeLine(shapeLineTable[prevKey]);
                         ILineObject currentLine = DependencyInjectionFactory.GetInstance<ILineObject>();
-                        currentLine.Parameter = shapeLineParameter.LanvemexClone();
+                        currentLine.Parameter = shapeLineParameter.PhxClone();
                         currentLine.CoordinatesFromShapeLine(currLine);
 
                         bool bHkSfy = currentLine.SuppressFirstY(lastLine, bSuppressFirstY);
@@ -780,7 +780,7 @@ namespace Phx.Components.Business
             shapeElement.InsertShapeLineKey(newShapeLineKey, insertPosKey, insertAfter);
 
             // copy all values in one step
-            ITableItemRefShapeLine newLine = shapeLineTable[keyOfMaster].LanvemexClone();
+            ITableItemRefShapeLine newLine = shapeLineTable[keyOfMaster].PhxClone();
 
             newLine.Key = newShapeLineKey;
             newLine.LineHandKnittingXInStitches = 0;

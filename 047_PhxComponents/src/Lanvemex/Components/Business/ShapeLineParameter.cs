@@ -65,7 +65,7 @@ internal class ShapeLineParameter : IShapeLineParameter
  public double StitchDensityY { get; set; }
 
  /// <inheritdoc />
- public IShapeLineParameter LanvemexClone()
+ public IShapeLineParameter PhxClone()
  {
   // MemberwiseClone copies fields shallowly, so Stepping and StitchDensityViewModel stay shared
   // with the source instance.
