@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Localizing
         private readonly Dictionary<Key16, Key16> _mappingFormulaKey = new();
         private readonly Dictionary<Key16, Key16> _mappingGradingPointKey = new();
         private readonly Dictionary<Key16, Key16> _mappingJacquardKey = new();
-        private readonly Dictionary<Key16, Key16> _mappingKnittingElementKey = new();
+        private readonly Dictionary<KeKey16, KeKey16> _mappingKnittingElementKey = new();
         private readonly Dictionary<Key16, Key16> _mappingKnittingRangeKey = new();
         private readonly Dictionary<Key16, Key16> _mappingMeasurementKey = new();
         private readonly Dictionary<Key16, Key16> _mappingModuleArrangeElementKey = new();
