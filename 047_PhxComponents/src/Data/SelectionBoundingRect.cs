@@ -10,7 +10,7 @@ namespace Phx.Components.Data
 {
     /// <summary>
     /// Calculation for the bounding rectangle from the <see cref="SelectionKind"/>
-    /// in the <see cref="StateNeedleDataKind.Selection"/>.
+    /// in the <see cref="NeedleDataKind.Selection"/>.
     /// </summary>
     internal class SelectionBoundingRect : ISelectionBoundingRect
     {
@@ -39,8 +39,8 @@ namespace Phx.Components.Data
 
             // calculate 'real' X-Position
             var rackedX = position.X - maxRacking;
-            var elementAt = row.GetNeedleDataAt<SelectionKind>(StateNeedleDataKind.Selection, rackedX, isRackingMode);
-            if (!elementAt.HasFlag(SelectionKind.Ok))
+            var elementAt = row.GetNeedleDataAt<SelectionKind>(NeedleDataKind.Selection, rackedX, isRackingMode);
+            if (!elementAt.HasFlag(SelectionKind.Selection))
             {
                 return Rectangle.Empty;
             }
@@ -63,7 +63,7 @@ namespace Phx.Components.Data
         /// <param name="columns">The columns or <see langword="null"/>.</param>
         /// <returns>
         /// A <see cref="Rectangle"/> including the biggest <see cref="SelectionKind"/> in
-        /// <see cref="StateNeedleDataKind.Selection"/> of any given lines.
+        /// <see cref="NeedleDataKind.Selection"/> of any given lines.
         /// </returns>
         public Rectangle GetBoundingRectOfSelectionInState(IStateDataBase stateDataBase,
                                                            IReadOnlyList<IRowData> rows,
@@ -112,15 +112,15 @@ namespace Phx.Components.Data
                 }
                 else
                 {
-                    var selection = row.GetOrDefault(StateNeedleDataKind.Selection);
-                    if (selection.Occurrences.Contains(SelectionKind.Ok))
+                    var selection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
+                    if (selection.Occurrences.Contains(SelectionKind.Selection))
                     {
                         startRow = Math.Min(row.RowIndex, startRow);
                         endRow = Math.Max(row.RowIndex, endRow);
                         // Only the first and last Ok cell of each row count, so gaps inside a row
                         // still lie inside the rectangle.
-                        startColumn = Math.Min(selection.IndexOf(SelectionKind.Ok), startColumn);
-                        endColumn = Math.Max(selection.LastIndexOf(SelectionKind.Ok), endColumn);
+                        startColumn = Math.Min(selection.IndexOf(SelectionKind.Selection), startColumn);
+                        endColumn = Math.Max(selection.LastIndexOf(SelectionKind.Selection), endColumn);
                     }
                 }
             }
@@ -183,13 +183,13 @@ namespace Phx.Components.Data
                 }
                 else
                 {
-                    var selection = row.GetOrDefault(StateNeedleDataKind.Selection);
-                    if (selection.Occurrences.Contains(SelectionKind.Ok))
+                    var selection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
+                    if (selection.Occurrences.Contains(SelectionKind.Selection))
                     {
                         startRow = Math.Min(rowIndex, startRow);
                         endRow = Math.Max(rowIndex, endRow);
-                        startColumn = Math.Min(selection.IndexOf(SelectionKind.Ok), startColumn);
-                        endColumn = Math.Max(selection.LastIndexOf(SelectionKind.Ok), endColumn);
+                        startColumn = Math.Min(selection.IndexOf(SelectionKind.Selection), startColumn);
+                        endColumn = Math.Max(selection.LastIndexOf(SelectionKind.Selection), endColumn);
                     }
                 }
             }
