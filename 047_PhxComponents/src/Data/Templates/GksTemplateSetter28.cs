@@ -197,7 +197,7 @@ public sealed class GksTemplateSetter28 : IGksTemplateSetter
             si.CreateBaseShapeElement();
             // Width 150 and height 187 are the starting size of a newly created piece only; an
             // existing piece keeps its size.
-            si.SetDimension(width: 150, height: 187);
+            si.SetDimension(newWidth: 150, newHeight: 187);
             si.ShapeInputType = ShapeInputType.Grading;
             si.FabricPieceKey = Key16.Parse("51");
 

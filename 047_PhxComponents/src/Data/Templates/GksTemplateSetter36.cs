@@ -394,7 +394,7 @@ namespace Phx.Components.Data.Templates
                 var siSh = shapeData.CreateNewSingleShape(sSize);
                 var shapeElement = siSh.CreateBaseShapeElement();
                 // Both pieces get the same 150 x 187 dimensions.
-                siSh.SetDimension(width: 150, height: 187);
+                siSh.SetDimension(newWidth: 150, newHeight: 187);
                 siSh.ShapeInputType = ShapeInputType.Grading;
                 siSh.FabricPieceKey = Key16.Parse("51");
 
@@ -579,7 +579,7 @@ namespace Phx.Components.Data.Templates
             {
                 var siSh = shapeData.CreateNewSingleShape(sSize);
                 var shapeElement = siSh.CreateBaseShapeElement();
-                siSh.SetDimension(width: 150, height: 187);
+                siSh.SetDimension(newWidth: 150, newHeight: 187);
                 siSh.ShapeInputType = ShapeInputType.Grading;
                 siSh.FabricPieceKey = Key16.Parse("52");
 

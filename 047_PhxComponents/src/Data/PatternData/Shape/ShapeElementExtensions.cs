@@ -38,9 +38,10 @@ namespace Phx.Components.Data.PatternData.Shape
 
 		/// <summary>
 		/// Nothing is inserted when either key is empty, when keyToAdd is already present, or when
-		/// keyCurrent is missing and insertion goes before it.
+		/// keyCurrent is missing and insertion goes before it. Without insertAfterCurrent the key goes
+		/// in after keyCurrent, as the callers that name no side (templates, grading) expect.
 		/// </summary>
-		public static void InsertShapeLineKey(this IShapeElementData shapeElement, Key16 keyToAdd, Key16 keyCurrent, bool insertAfterCurrent)
+		public static void InsertShapeLineKey(this IShapeElementData shapeElement, Key16 keyToAdd, Key16 keyCurrent, bool insertAfterCurrent = true)
 		{
 			if (keyToAdd.Key == Key16.Empty.Key || keyCurrent.Key == Key16.Empty.Key) return;
 			var shapeLineKeyList = shapeElement.ShapeLineKeys.ToList();
