@@ -28,6 +28,12 @@ public struct UnionKeKeyOrId : IEquatable<UnionKeKeyOrId>
     private MirrorKind? mirrorKind;
 
     /// <summary>
+    /// Neither id nor key (the default value): what the used-information updates pass for "no old
+    /// or no new element".
+    /// </summary>
+    public static readonly UnionKeKeyOrId Empty = default;
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="UnionKeKeyOrId"/>{Guid}"/> struct.
     /// </summary>
     /// <param name="newId"><see cref="Guid"/> of the <see cref="Element"/>.</param>

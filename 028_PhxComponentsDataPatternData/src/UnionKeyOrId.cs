@@ -16,6 +16,12 @@ public struct UnionKeyOrId : IEquatable<UnionKeyOrId>
     private readonly ushort? key;
 
     /// <summary>
+    /// Neither id nor key (the default value): what the used-information updates pass for "no old
+    /// or no new element".
+    /// </summary>
+    public static readonly UnionKeyOrId Empty = default;
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="UnionKeyOrId"/> struct.
     /// </summary>
     /// <param name="newId"><see cref="Guid"/> of the <see cref="Element"/>.</param>
