@@ -1284,7 +1284,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                         // Version 3 stores the start offset as an attribute of the shape itself
                         // and writes it into the start data.
-                        case TagsMain.offsetStitchesForStartInGradingViewXmlKind:
+                        case XmlKind.offsetStitchesForStartInGradingView:
                             if (!node.AttribIteratorValue(out int myInt))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1368,13 +1368,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         // Embedded pattern elements are only parked in the static
                                         // FormConverterDictionary under this shape's key. The bool
                                         // tells the deprecated complete form from the normal one.
@@ -1399,7 +1399,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))
@@ -1441,7 +1441,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                         // These attributes are known but carry nothing this class keeps, so they
                         // are skipped without a warning.
                         case XmlKind.v:
-                        case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
+                        case XmlKind.isAppliedAsDuplicateSequence:
                         case XmlKind.t7:
                             break;
                         case XmlKind.s1:
@@ -1585,7 +1585,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.offsetStitchesForStartInGradingViewXmlKind:
+                        case XmlKind.offsetStitchesForStartInGradingView:
                             if (!node.AttribIteratorValue(out int offset1))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1663,13 +1663,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         var element = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element.Load(knitting))
@@ -1685,7 +1685,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))
@@ -1728,7 +1728,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     switch (attributeKind)
                     {
                         case XmlKind.v:
-                        case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
+                        case XmlKind.isAppliedAsDuplicateSequence:
                             break;
 
                         case XmlKind.s1:
@@ -1885,7 +1885,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.offsetStitchesForStartInGradingViewXmlKind:
+                        case XmlKind.offsetStitchesForStartInGradingView:
                             if (!node.AttribIteratorValue(out int offset2))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1958,13 +1958,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         var element = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element.Load(knitting))
@@ -1980,7 +1980,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))
@@ -2023,7 +2023,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     switch (attributeKind)
                     {
                         case XmlKind.v:
-                        case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
+                        case XmlKind.isAppliedAsDuplicateSequence:
                             break;
 
                         case XmlKind.s1:
@@ -2249,13 +2249,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         var element = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element.Load(knitting))
@@ -2271,7 +2271,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))
@@ -2312,7 +2312,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     switch (attributeKind)
                     {
                         case XmlKind.v:
-                        case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
+                        case XmlKind.isAppliedAsDuplicateSequence:
                             break;
 
                         case XmlKind.s1:
@@ -2538,13 +2538,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         var element = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element.Load(knitting))
@@ -2560,7 +2560,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))
@@ -2603,7 +2603,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     switch (attributeKind)
                     {
                         case XmlKind.v:
-                        case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
+                        case XmlKind.isAppliedAsDuplicateSequence:
                             break;
 
                         case XmlKind.s1:
@@ -2829,13 +2829,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.knittingElementCollectionXmlKind:
+                        case XmlKind.knittingElementCollection:
 
                             for (var knittingKind = child.ElementIteratorXmlKindFirst(out var knitting); (int)knittingKind != -1; knittingKind = child.ElementIteratorXmlKindNext(knitting))
                             {
                                 switch (knittingKind)
                                 {
-                                    case TagsMain.knittingElementXmlKind:
+                                    case XmlKind.knittingElement:
                                         var element = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element.Load(knitting))
@@ -2851,7 +2851,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         }
                                         break;
 
-                                    case TagsMain.knittingElementComplete_deprecated3XmlKind:
+                                    case XmlKind.knittingElementComplete_deprecated3:
                                         var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
 
                                         if (!element2.Load(knitting))

@@ -203,24 +203,24 @@ namespace Phx.Components.Data.PatternData.Tables
 				{
 					if (shapeSizeId != Guid.Empty)
 					{
-						targetNode.SetAttributeValue(Db.t0, shapeSizeId);
+						targetNode.SetAttributeValue(XmlKind.t0, shapeSizeId);
 					}
 
 					if (lengthInStitches != 0)
 					{
-						targetNode.SetAttributeValue(Db.t1, lengthInStitches);
+						targetNode.SetAttributeValue(XmlKind.t1, lengthInStitches);
 					}
 
 					if (!lengthInCm.Equals(0d))
 					{
-						targetNode.SetAttributeValue(Db.t2, lengthInCm);
+						targetNode.SetAttributeValue(XmlKind.t2, lengthInCm);
 					}
 
 					// The version attribute is written only when something else was written. That
 					// way an all-default node keeps HasAttributes false and is dropped.
 					if (targetNode.HasAttributes || targetNode.HasElements)
 					{
-						targetNode.SetAttributeValue(Db.v, version);
+						targetNode.SetAttributeValue(XmlKind.v, version);
 					}
 
 					break;
@@ -257,7 +257,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							case Knt.v:
 								break;
 
-							case Db.t0:
+							case XmlKind.t0:
 								if (!node.AttribIteratorValue(out string text) || !Guid.TryParse(text, out shapeSizeId))
 								{
 									FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue);
@@ -265,7 +265,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 								break;
 
-							case Db.t1:
+							case XmlKind.t1:
 								if (!node.AttribIteratorValue(out lengthInStitches))
 								{
 									FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue);
@@ -273,7 +273,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 								break;
 
-							case Db.t2:
+							case XmlKind.t2:
 								if (!node.AttribIteratorValue(out lengthInCm))
 								{
 									FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue);

@@ -130,6 +130,7 @@ internal class SizeSpecificMeasurementOrFormulaData : ISizeSpecificMeasurementOr
   /// </summary>
   public YElement? Save(IStorageSchema schema, YElement targetNode)
   {
+    // Names chosen (no file gives this version's): t0 the shape size id, t1 the length in cm.
     var version = schema[StorageDataIdentifier.dataset223];
     switch (version)
     {
@@ -137,13 +138,13 @@ internal class SizeSpecificMeasurementOrFormulaData : ISizeSpecificMeasurementOr
         return null;
       case 1:
         if (shapeSizeId != Guid.Empty)
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_shapeSizeId, shapeSizeId);
+          targetNode.SetAttributeValue(XmlKind.t0, shapeSizeId);
         if (!lengthInCm.Equals(0.0))
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_lengthInCm.ToString(), lengthInCm);
+          targetNode.SetAttributeValue(XmlKind.t1.ToString(), lengthInCm);
         // The version is written only when something else was written, which keeps an all-default
         // entry out of the file.
         if (targetNode.HasAttributes || targetNode.HasElements)
-          targetNode.SetAttributeValue(CommonXmlKind.attrib_Version, version);
+          targetNode.SetAttributeValue(XmlKind.Version, version);
         break;
       default:
         throw new VersionNotFoundException(GetType().FullName + ": " + version);
@@ -163,13 +164,13 @@ internal class SizeSpecificMeasurementOrFormulaData : ISizeSpecificMeasurementOr
       {
         switch (attribIterator)
         {
-          case CommonXmlKind.attrib_Version:
+          case XmlKind.Version:
             break;
-          case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_shapeSizeId:
+          case XmlKind.t0:
             if (!node.AttribIteratorValue(out string? strShapeSizeId) || !Guid.TryParse(strShapeSizeId, out shapeSizeId))
               FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, false);
             break;
-          case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_lengthInCm:
+          case XmlKind.t1:
             if (!node.AttribIteratorValue(out lengthInCm))
               FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, false);
             break;

@@ -379,26 +379,26 @@ namespace Phx.Components.Data.PatternData.Tables
 					// Keys are written as int and only when non-zero. Zero and the other defaults
 					// are left out, and Load then keeps the field defaults.
 					if (startGradingPointKey.Key != 0)
-						targetNode.SetAttributeValue(Db.t0, (int)startGradingPointKey.Key);
+						targetNode.SetAttributeValue(XmlKind.t0, (int)startGradingPointKey.Key);
 
 					if (endGradingPointKey.Key != 0)
-						targetNode.SetAttributeValue(Db.t1, (int)endGradingPointKey.Key);
+						targetNode.SetAttributeValue(XmlKind.t1, (int)endGradingPointKey.Key);
 
-					if (!offset.Equals(0d)) targetNode.SetAttributeValue(Db.t2, offset);
+					if (!offset.Equals(0d)) targetNode.SetAttributeValue(XmlKind.t2, offset);
 					if (isHorizontal) targetNode.SetAttributeValue("t3", isHorizontal);
 
 					foreach (var dataSet in sizeSpecificControlDimensioningData)
 					{
 						// Each per-size dataset is its own n0 child. An all-default dataset saves
 						// as null, and adding null appends no child.
-						targetNode.Add(dataSet.Save(schema, new YElement(Db.n0)));
+						targetNode.Add(dataSet.Save(schema, new YElement(XmlKind.n0)));
 					}
 
-					targetNode.Add(base.Save(schema, new YElement(Db.pb)));
+					targetNode.Add(base.Save(schema, new YElement(XmlKind.pb)));
 
 					if (targetNode.HasAttributes || targetNode.HasElements)
 					{
-						targetNode.SetAttributeValue(Db.v, version);
+						targetNode.SetAttributeValue(XmlKind.v, version);
 					}
 
 					break;
@@ -438,7 +438,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							case Knt.v:
 								break;
 
-							case Db.t0:
+							case XmlKind.t0:
 								if (!node.AttribIteratorValue(out startGradingPointKey))
 								{
 									FileReportWriter.AddWarning(node.Name.LocalName, attrib, FileReport.WarningType.ValueIgnored);
@@ -446,7 +446,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 								break;
 
-							case Db.t1:
+							case XmlKind.t1:
 								if (!node.AttribIteratorValue(out endGradingPointKey))
 								{
 									FileReportWriter.AddWarning(node.Name.LocalName, attrib, FileReport.WarningType.ValueIgnored);
@@ -454,14 +454,14 @@ namespace Phx.Components.Data.PatternData.Tables
 
 								break;
 
-							case Db.t2:
+							case XmlKind.t2:
 								if (!node.AttribIteratorValue(out offset))
 								{
 									FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue);
 								}
 								break;
 
-							case Db.t3:
+							case XmlKind.t3:
 								if (!node.AttribIteratorValue(out isHorizontal))
 								{
 									FileReportWriter.AddWarning(node.Name.LocalName, attrib, FileReport.WarningType.ValueIgnored);
@@ -481,7 +481,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					{
 						switch (child)
 						{
-							case Db.n0:
+							case XmlKind.n0:
 							{
 								var newSizeDimensions = CreateSizeSpecificControlDimensioningData();
 								// A single dataset with an unsupported version aborts the whole
@@ -492,7 +492,7 @@ namespace Phx.Components.Data.PatternData.Tables
 								AddSizeSpecificControlDimensioningData(newSizeDimensions);
 								break;
 							}
-							case Db.pb:
+							case XmlKind.pb:
 								if (!base.Load(childNode))
 									return false;
 								break;

@@ -103,18 +103,21 @@ internal class TableItemRefMeasurement : TableItemRefMeasurementOrFormulaBase, I
   {
     // The version attribute is set up front, so this node always has an attribute and Save never
     // returns null for version 1, even when all values are default.
+    // Names chosen (no file gives this version's): t0 the difference to the next size, t1 the
+    // print-out flag Load also takes here, pb the measurement-or-formula part, as the formula item
+    // saves it.
     var version = schema[StorageDataIdentifier.dataset217];
     switch (version)
     {
       case -1:
         return null;
       case 1:
-        targetNode.SetAttributeValue(CommonXmlKind.attrib_Version, version);
+        targetNode.SetAttributeValue(XmlKind.Version, version);
         if (!differenceToNextSizeInCm.Equals(0.0))
-          targetNode.SetAttributeValue(TableItemRefMeasurementXmlKind.attrib_differenceToNextSizeInCm, differenceToNextSizeInCm);
-        targetNode.Add(base.Save(schema, new YElement(TableItemRefMeasurementOrFormulaBaseXmlKind.elem_TableItemRefMeasurementOrFormulaBase)));
+          targetNode.SetAttributeValue(XmlKind.t0, differenceToNextSizeInCm);
+        targetNode.Add(base.Save(schema, new YElement(XmlKind.pb)));
         if (targetNode.HasAttributes || targetNode.HasElements)
-          targetNode.SetAttributeValue(CommonXmlKind.attrib_Version, version);
+          targetNode.SetAttributeValue(XmlKind.Version, version);
         break;
       default:
         throw new VersionNotFoundException(GetType().FullName + ": " + version);
@@ -138,9 +141,9 @@ internal class TableItemRefMeasurement : TableItemRefMeasurementOrFormulaBase, I
         {
           switch (attribIterator)
           {
-            case CommonXmlKind.attrib_Version:
+            case XmlKind.Version:
               break;
-            case TableItemRefMeasurementXmlKind.attrib_differenceToNextSizeInCm:
+            case XmlKind.t0:
               if (!node.AttribIteratorValue(out differenceToNextSizeInCm))
                 FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, false);
               break;
@@ -148,7 +151,7 @@ internal class TableItemRefMeasurement : TableItemRefMeasurementOrFormulaBase, I
             // the other loaded values it records an undo step when a transaction is open and fires
             // an event. If the base node also holds isPrintOut, the child element is read later
             // and its value wins.
-            case TableItemRefMeasurementXmlKind.attrib_IsPrintOut:
+            case XmlKind.t1:
               if (!node.AttribIteratorValue(out bool isPrintOutTemp))
                 FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, false);
               else
@@ -165,7 +168,7 @@ internal class TableItemRefMeasurement : TableItemRefMeasurementOrFormulaBase, I
         {
           switch (elementIterator)
           {
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.elem_TableItemRefMeasurementOrFormulaBase:
+            case XmlKind.pb:
               if (!base.Load(element))
                 return false;
               break;

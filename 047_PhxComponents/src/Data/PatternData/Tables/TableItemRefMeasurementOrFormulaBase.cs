@@ -300,6 +300,9 @@ internal abstract class TableItemRefMeasurementOrFormulaBase : TableItemRefBase,
   /// </summary>
   public override YElement? Save(IStorageSchema schema, YElement targetNode)
   {
+    // Names chosen (no file gives this version's): t0 description, t1 colour, t2 shape type control
+    // id, t3 index, t4 print-out flag, n0 each size's value, pb the TableItemRefBase part, as the
+    // other table items save it.
     var version = schema[StorageDataIdentifier.dataset216];
     switch (version)
     {
@@ -307,20 +310,20 @@ internal abstract class TableItemRefMeasurementOrFormulaBase : TableItemRefBase,
         return null;
       case 1:
         if (!string.IsNullOrEmpty(description))
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_description, description);
+          targetNode.SetAttributeValue(XmlKind.t0, description);
         if (itemColor != DataColor.Empty)
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_itemColor, itemColor.ToHex());
+          targetNode.SetAttributeValue(XmlKind.t1, itemColor.ToHex());
         if (shapeTypeControlId != Guid.Empty)
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_shapeTypeControlId, shapeTypeControlId);
+          targetNode.SetAttributeValue(XmlKind.t2, shapeTypeControlId);
         if (index != 0)
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_index, index);
+          targetNode.SetAttributeValue(XmlKind.t3, index);
         if (isPrintOut)
-          targetNode.SetAttributeValue(TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_isPrintOut, isPrintOut);
+          targetNode.SetAttributeValue(XmlKind.t4, isPrintOut);
         foreach (var sizeSpecificMeasurementOrFormulaData in sizeSpecificMeasurementOrFormulas)
-          targetNode.Add(sizeSpecificMeasurementOrFormulaData.Save(schema, new YElement(TableItemRefMeasurementOrFormulaBaseXmlKind.elem_sizeSpecificMeasurementOrFormula)));
-        targetNode.Add(base.Save(schema, new YElement(TableItemRefBaseXmlKind.elem_TableItemRefBase)));
+          targetNode.Add(sizeSpecificMeasurementOrFormulaData.Save(schema, new YElement(XmlKind.n0)));
+        targetNode.Add(base.Save(schema, new YElement(XmlKind.pb)));
         if (targetNode.HasAttributes || targetNode.HasElements)
-          targetNode.SetAttributeValue(CommonXmlKind.attrib_Version, version);
+          targetNode.SetAttributeValue(XmlKind.Version, version);
         break;
       default:
         throw new VersionNotFoundException(GetType().FullName + ": " + version);
@@ -351,16 +354,16 @@ internal abstract class TableItemRefMeasurementOrFormulaBase : TableItemRefBase,
         {
           switch (attribIterator)
           {
-            case CommonXmlKind.attrib_Version:
+            case XmlKind.Version:
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_description:
+            case XmlKind.t0:
               // On a failed read the error is reported and the description is still set from the
               // output value.
               if (!node.AttribIteratorValue(out string? strDescription))
                 FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, false);
               description = strDescription!;
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_itemColor:
+            case XmlKind.t1:
               if (!node.AttribIteratorValue(out string? strItemColor))
                 FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, false);
               else
@@ -373,17 +376,17 @@ internal abstract class TableItemRefMeasurementOrFormulaBase : TableItemRefBase,
                   FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, false);
                 }
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_shapeTypeControlId:
+            case XmlKind.t2:
               // Failures here are flagged true in the report, unlike the size entry and
               // description errors, which are flagged false.
               if (!node.AttribIteratorValue(out string? strShapeTypControlId) || !Guid.TryParse(strShapeTypControlId, out shapeTypeControlId))
                 FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, true);
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_index:
+            case XmlKind.t3:
               if (!node.AttribIteratorValue(out index))
                 FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, true);
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.attrib_isPrintOut:
+            case XmlKind.t4:
               if (!node.AttribIteratorValue(out isPrintOut))
                 FileReportWriter.AddError(node.Name.LocalName, attribIterator, FileReport.ErrorType.InvalidValue, true);
               break;
@@ -399,11 +402,11 @@ internal abstract class TableItemRefMeasurementOrFormulaBase : TableItemRefBase,
         {
           switch (elementIterator)
           {
-            case TableItemRefBaseXmlKind.elem_TableItemRefBase:
+            case XmlKind.pb:
               if (!base.Load(element))
                 return false;
               break;
-            case TableItemRefMeasurementOrFormulaBaseXmlKind.elem_sizeSpecificMeasurementOrFormula:
+            case XmlKind.n0:
               // Loaded before it is added, so its values are set while detached and record no undo
               // steps.
               var sizeSpecificMeasurementOrFormula = CreateSizeSpecificMeasurementOrFormulaData();
