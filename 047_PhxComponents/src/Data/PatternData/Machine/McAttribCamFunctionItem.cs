@@ -42,12 +42,12 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 // Only the six knitting systems are accepted. Any other value throws, keeping the
                 // key's hundreds part within a known set.
-                if (value == IControlDataEnums.KnittingSystem.knittingSystem1 ||
-                    value == IControlDataEnums.KnittingSystem.knittingSystem2 ||
-                    value == IControlDataEnums.KnittingSystem.knittingSystem3 ||
-                    value == IControlDataEnums.KnittingSystem.knittingSystem4 ||
-                    value == IControlDataEnums.KnittingSystem.knittingSystem5 ||
-                    false /* value == IControlDataEnums.KnittingSystem.knittingSystem6: other version, no such member here */)
+                if (value == IControlDataEnums.KnittingSystem.S1 ||
+                    value == IControlDataEnums.KnittingSystem.S2 ||
+                    value == IControlDataEnums.KnittingSystem.S3 ||
+                    value == IControlDataEnums.KnittingSystem.S4 ||
+                    value == IControlDataEnums.KnittingSystem.S5 ||
+                    value == IControlDataEnums.KnittingSystem.S6)
                 {
                     systemNumber = value;
                 }
@@ -70,9 +70,9 @@ namespace Phx.Components.Data.PatternData.Machine
             set
             {
                 // Only the four beds are accepted, and any other value throws.
-                if (value == IControlDataEnums.NeedleBed.frontNeedleBed ||
+                if (value == IControlDataEnums.NeedleBed.Front ||
                     value == IControlDataEnums.NeedleBed.Rear ||
-                    value == IControlDataEnums.NeedleBed.frontAuxNeedleBed ||
+                    value == IControlDataEnums.NeedleBed.AuxFront ||
                     value == IControlDataEnums.NeedleBed.AuxRear)
                 {
                     needleBed = value;
@@ -96,8 +96,8 @@ namespace Phx.Components.Data.PatternData.Machine
             set
             {
                 // Only the two directions are accepted, and any other value throws.
-                if (value == CarriageDirection.rightward ||
-                    value == CarriageDirection.leftward)
+                if (value == CarriageDirection.LeftToRight ||
+                    value == CarriageDirection.RightToLeft)
                 {
                     carriageDirection = value;
                 }
@@ -216,26 +216,26 @@ namespace Phx.Components.Data.PatternData.Machine
             IControlDataEnums.NeedleBed needleBed,
             CarriageDirection carriageDirection)
         {
-            if (systemNumber != IControlDataEnums.KnittingSystem.knittingSystem1 &&
-                systemNumber != IControlDataEnums.KnittingSystem.knittingSystem2 &&
-                systemNumber != IControlDataEnums.KnittingSystem.knittingSystem3 &&
-                systemNumber != IControlDataEnums.KnittingSystem.knittingSystem4 &&
-                systemNumber != IControlDataEnums.KnittingSystem.knittingSystem5 &&
-                true /* systemNumber != IControlDataEnums.KnittingSystem.knittingSystem6: other version, no such member here */)
+            if (systemNumber != IControlDataEnums.KnittingSystem.S1 &&
+                systemNumber != IControlDataEnums.KnittingSystem.S2 &&
+                systemNumber != IControlDataEnums.KnittingSystem.S3 &&
+                systemNumber != IControlDataEnums.KnittingSystem.S4 &&
+                systemNumber != IControlDataEnums.KnittingSystem.S5 &&
+                systemNumber != IControlDataEnums.KnittingSystem.S6)
             {
                 return -1;
             }
 
-            if (needleBed != IControlDataEnums.NeedleBed.frontNeedleBed &&
+            if (needleBed != IControlDataEnums.NeedleBed.Front &&
                 needleBed != IControlDataEnums.NeedleBed.Rear &&
-                needleBed != IControlDataEnums.NeedleBed.frontAuxNeedleBed &&
+                needleBed != IControlDataEnums.NeedleBed.AuxFront &&
                 needleBed != IControlDataEnums.NeedleBed.AuxRear)
             {
                 return -1;
             }
 
-            if (carriageDirection != CarriageDirection.rightward &&
-                carriageDirection != CarriageDirection.leftward)
+            if (carriageDirection != CarriageDirection.LeftToRight &&
+                carriageDirection != CarriageDirection.RightToLeft)
             {
                 return -1;
             }

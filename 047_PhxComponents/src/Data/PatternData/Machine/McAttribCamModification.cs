@@ -83,8 +83,8 @@ namespace Phx.Components.Data.PatternData.Machine
       {
         for ( var neb = 1; neb <= nebes; neb++ )
         {
-          var keyFront = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, ( NeedleBed )neb, CarriageDirection.Front );
-          var keyRear  = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, ( NeedleBed )neb, CarriageDirection.Rear );
+          var keyFront = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, ( NeedleBed )neb, CarriageDirection.RightToLeft );
+          var keyRear  = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, ( NeedleBed )neb, CarriageDirection.LeftToRight );
 
           var data = new McAttribCamModificationItem { Key = keyFront };
           data.AddCamModification( CamModification.Standard );
@@ -98,7 +98,7 @@ namespace Phx.Components.Data.PatternData.Machine
 
       // Databases older than 12.1.1 supply only Standard. They also skip the flag reset at the end
       // of this constructor.
-      if ( parent.DbVersion < new Version( 12, 1, 1 ) )
+      if ( parent.DbVersion < new System.Version( 12, 1, 1 ) )
         return;
 
       foreach ( var exclusion in exclusions.CamModifications )
@@ -125,11 +125,11 @@ namespace Phx.Components.Data.PatternData.Machine
             if ( exclusion.CamModificationType == CamModification.DevoreOneSystem && Features.IsFeatureEnabled( FeatureKind.FixMear10181FrontNeedleBed ) )
               front = true;
 
-            // Left maps to CarriageDirection.Front and right maps to CarriageDirection.Rear. Each
+            // Left maps to CarriageDirection.RightToLeft and right maps to CarriageDirection.LeftToRight. Each
             // of the four blocks below creates its key if the first loop did not already add it.
             if ( front && left )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Front, CarriageDirection.Front );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Front, CarriageDirection.RightToLeft );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -140,7 +140,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if ( front && right )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Front, CarriageDirection.Rear );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Front, CarriageDirection.LeftToRight );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -151,7 +151,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if ( rear && left )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.Front );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.RightToLeft );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -162,7 +162,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if ( rear && right )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.Rear );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.LeftToRight );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -253,7 +253,7 @@ namespace Phx.Components.Data.PatternData.Machine
     public bool IsCamModificationValid( KnittingSystem systemNumber, CamModification camModification )
       => IsCamModificationValid( systemNumber, NeedleBed.Front, camModification ) || IsCamModificationValid( systemNumber, NeedleBed.Rear, camModification );
     public bool IsCamModificationValid( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
-      => IsCamModificationValid( systemNumber, needleBed, CarriageDirection.Front, camModification ) || IsCamModificationValid( systemNumber, needleBed, CarriageDirection.Rear, camModification );
+      => IsCamModificationValid( systemNumber, needleBed, CarriageDirection.RightToLeft, camModification ) || IsCamModificationValid( systemNumber, needleBed, CarriageDirection.LeftToRight, camModification );
     public bool IsCamModificationValid( KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection, CamModification camModification )
     {
       // Front-bed DevoreOneSystem is treated as unsupported unless the feature is enabled, even if
@@ -268,7 +268,7 @@ namespace Phx.Components.Data.PatternData.Machine
     public bool HasCamModification( KnittingSystem systemNumber, CamModification camModification )
       => HasCamModification( systemNumber, NeedleBed.Front, camModification ) || HasCamModification( systemNumber, NeedleBed.Rear, camModification );
     public bool HasCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
-      => HasCamModification( systemNumber, needleBed, CarriageDirection.Front, camModification ) || HasCamModification( systemNumber, needleBed, CarriageDirection.Rear, camModification );
+      => HasCamModification( systemNumber, needleBed, CarriageDirection.RightToLeft, camModification ) || HasCamModification( systemNumber, needleBed, CarriageDirection.LeftToRight, camModification );
     public bool HasCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection, CamModification camModification )
     {
       var key = McAttribCamModificationItem.CreateKey( systemNumber, needleBed, carriageDirection );
@@ -281,8 +281,8 @@ namespace Phx.Components.Data.PatternData.Machine
     /// </summary>
     public bool SetCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
     {
-      var outcome0 = SetCamModification( systemNumber, needleBed, CarriageDirection.Rear, camModification );
-      var outcome1 = SetCamModification( systemNumber, needleBed, CarriageDirection.Front, camModification );
+      var outcome0 = SetCamModification( systemNumber, needleBed, CarriageDirection.LeftToRight, camModification );
+      var outcome1 = SetCamModification( systemNumber, needleBed, CarriageDirection.RightToLeft, camModification );
 
       return outcome0 & outcome1;
     }
@@ -371,8 +371,8 @@ namespace Phx.Components.Data.PatternData.Machine
     }
     public void RemoveCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
     {
-      RemoveCamModification( systemNumber, needleBed, CarriageDirection.Rear, camModification );
-      RemoveCamModification( systemNumber, needleBed, CarriageDirection.Front, camModification );
+      RemoveCamModification( systemNumber, needleBed, CarriageDirection.LeftToRight, camModification );
+      RemoveCamModification( systemNumber, needleBed, CarriageDirection.RightToLeft, camModification );
     }
     /// <summary>
     /// Records an undo step and raises an event for every requested modification, even ones that

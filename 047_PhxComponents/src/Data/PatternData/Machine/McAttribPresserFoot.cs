@@ -161,17 +161,17 @@ namespace Phx.Components.Data.PatternData.Machine
     }
 
     /// <summary>
-    /// Left maps to the front lists and Right to the rear lists; any other side or a system outside
+    /// Front maps to the front lists and Rear to the rear lists; any other side or a system outside
     /// 1..6 gives an empty list.
     /// </summary>
     public ReadOnlyCollection<PresserFootTypeId> PossibleTypeIDs( IControlDataEnums.KnittingSystem sysNum, IControlDataEnums.NeedleBed side )
     {
-      if ( sysNum >= IControlDataEnums.KnittingSystem.KnittingSystem1 && sysNum <= IControlDataEnums.KnittingSystem.KnittingSystem6 )
+      if ( sysNum >= IControlDataEnums.KnittingSystem.S1 && sysNum <= IControlDataEnums.KnittingSystem.S6 )
       {
         var sysIdx = (int)sysNum - 1;
-        if ( false /* side == IControlDataEnums.NeedleBed.Left: other version, no such member here */ )
+        if ( side == IControlDataEnums.NeedleBed.Front )
           return new ReadOnlyCollection<PresserFootTypeId>( dalranixData.possibleTypesFront[sysIdx] );
-        if ( false /* side == IControlDataEnums.NeedleBed.Right: other version, no such member here */ )
+        if ( side == IControlDataEnums.NeedleBed.Rear )
           return new ReadOnlyCollection<PresserFootTypeId>( dalranixData.possibleTypesRear[sysIdx] );
       }
 
@@ -179,25 +179,25 @@ namespace Phx.Components.Data.PatternData.Machine
     }
 
     public ReadOnlyCollection<PresserFootTypeId> PossibleTypesFront( IControlDataEnums.KnittingSystem sysNum )
-      => PossibleTypeIDs( sysNum, IControlDataEnums.NeedleBed.Left );
+      => PossibleTypeIDs( sysNum, IControlDataEnums.NeedleBed.Front );
 
     public ReadOnlyCollection<PresserFootTypeId> PossibleTypesRear( IControlDataEnums.KnittingSystem sysNum )
-      => PossibleTypeIDs( sysNum, IControlDataEnums.NeedleBed.Right );
+      => PossibleTypeIDs( sysNum, IControlDataEnums.NeedleBed.Rear );
 
     /// <summary>
-    /// Returns NoPresserFoot for a system outside 1..6 or a side other than Left or Right.
+    /// Returns NoPresserFoot for a system outside 1..6 or a side other than Front or Rear.
     /// </summary>
     public PresserFootTypeId GetTypeID( IControlDataEnums.KnittingSystem sysNum,
                                         IControlDataEnums.NeedleBed side )
     {
-      if ( sysNum < IControlDataEnums.KnittingSystem.KnittingSystem1 ||
-           sysNum > IControlDataEnums.KnittingSystem.KnittingSystem6 ||
-           ( side != IControlDataEnums.NeedleBed.Left && true /* side != IControlDataEnums.NeedleBed.Right: other version, no such member here */ ) )
+      if ( sysNum < IControlDataEnums.KnittingSystem.S1 ||
+           sysNum > IControlDataEnums.KnittingSystem.S6 ||
+           ( side != IControlDataEnums.NeedleBed.Front && side != IControlDataEnums.NeedleBed.Rear ) )
         return PresserFootTypeId.NoPresserFoot;
 
       var sysIdx = (int)sysNum - 1;
 
-      if ( false /* side == IControlDataEnums.NeedleBed.Left: other version, no such member here */ )
+      if ( side == IControlDataEnums.NeedleBed.Front )
         return clientData.mountedTypesFront[sysIdx];
       return clientData.mountedTypesRear[sysIdx];
     }
@@ -244,16 +244,16 @@ namespace Phx.Components.Data.PatternData.Machine
                            IControlDataEnums.NeedleBed side,
                            PresserFootTypeId typeID )
     {
-      if ( sysNum < IControlDataEnums.KnittingSystem.KnittingSystem1 ||
-           sysNum > IControlDataEnums.KnittingSystem.KnittingSystem6 ||
-           ( side != IControlDataEnums.NeedleBed.Left && true /* side != IControlDataEnums.NeedleBed.Right: other version, no such member here */ ) ||
+      if ( sysNum < IControlDataEnums.KnittingSystem.S1 ||
+           sysNum > IControlDataEnums.KnittingSystem.S6 ||
+           ( side != IControlDataEnums.NeedleBed.Front && side != IControlDataEnums.NeedleBed.Rear ) ||
            ( dalranixData.availableTypes.All( e => e.TypeID != typeID ) &&
              typeID != PresserFootTypeId.NoPresserFoot ) )
         return;
 
       var sysIdx = (int)sysNum - 1;
 
-      if ( side == IControlDataEnums.NeedleBed.Left && dalranixData.possibleTypesFront[sysIdx].Any( e => e == typeID )
+      if ( side == IControlDataEnums.NeedleBed.Front && dalranixData.possibleTypesFront[sysIdx].Any( e => e == typeID )
                                                     && clientData.mountedTypesFront[sysIdx] != typeID )
       {
         // Changes a slot in the array in place with no undo step; a caller holding the array from
@@ -262,7 +262,7 @@ namespace Phx.Components.Data.PatternData.Machine
         HasClientData = true;
         dataChangedEvent.FireEvent( this, new EventArgs<PresserFootProperties>( PresserFootProperties.MountedTypesFront ) );
       }
-      else if ( side == IControlDataEnums.NeedleBed.Right && dalranixData.possibleTypesRear[sysIdx].Any( e => e == typeID )
+      else if ( side == IControlDataEnums.NeedleBed.Rear && dalranixData.possibleTypesRear[sysIdx].Any( e => e == typeID )
                                                            && clientData.mountedTypesRear[sysIdx] != typeID )
       {
         clientData.mountedTypesRear[sysIdx] = typeID;
@@ -420,12 +420,12 @@ namespace Phx.Components.Data.PatternData.Machine
                   {
                     switch ( atribute )
                     {
-                      case PresserFootAttribute.DecreaseCharge:
-                        if ( !node.AttribIteratorValue( out string value ) || !Enum.TryParse( value, out PresserFootTypeId presserFootTypeId ) )
-                          FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
-                        else
-                          typesFrontList.Add( presserFootTypeId );
-                        break;
+                      // other version: case PresserFootAttribute.DecreaseCharge: (no such attribute here)
+                      // other version: if ( !node.AttribIteratorValue( out string value ) || !Enum.TryParse( value, out PresserFootTypeId presserFootTypeId ) )
+                      // other version: FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
+                      // other version: else
+                      // other version: typesFrontList.Add( presserFootTypeId );
+                      // other version: break;
                     }
                   }
                   break;
@@ -434,12 +434,12 @@ namespace Phx.Components.Data.PatternData.Machine
                   {
                     switch ( atribute )
                     {
-                      case PresserFootAttribute.DecreaseCharge:
-                        if ( !node.AttribIteratorValue( out string value ) || !Enum.TryParse( value, out PresserFootTypeId presserFootTypeId ) )
-                          FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
-                        else
-                          typesRearList.Add( presserFootTypeId );
-                        break;
+                      // other version: case PresserFootAttribute.DecreaseCharge: (no such attribute here)
+                      // other version: if ( !node.AttribIteratorValue( out string value ) || !Enum.TryParse( value, out PresserFootTypeId presserFootTypeId ) )
+                      // other version: FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
+                      // other version: else
+                      // other version: typesRearList.Add( presserFootTypeId );
+                      // other version: break;
                     }
                   }
                   break;

@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.Shape
                     AddTransactionTask(borderColorKey, value, ShapeElementFillOptionsRefProperties.BorderColorKey);
                     // Needs the old key before the assignment below, so the owner can release it
                     // and count the new one.
-                    shapeElement.UpdateTableUsed(borderColorKey, value, Tables.TableKind.SpecialColor, this);
+                    shapeElement.UpdateTableUsed(borderColorKey, value, Tables.TableKind.Color, this);
                     borderColorKey = value;
                     shapeElement.SetModified();
                     FireChangedEvent(ShapeElementFillOptionsRefProperties.BorderColorKey);
@@ -177,7 +177,7 @@ namespace Phx.Components.Data.PatternData.Shape
                 if (fillColorKey.Key != value.Key)
                 {
                     AddTransactionTask(fillColorKey, value, ShapeElementFillOptionsRefProperties.FillColorKey);
-                    shapeElement.UpdateTableUsed(fillColorKey, value, Tables.TableKind.SpecialColor, this);
+                    shapeElement.UpdateTableUsed(fillColorKey, value, Tables.TableKind.Color, this);
                     fillColorKey = value;
                     shapeElement.SetModified();
                     FireChangedEvent(ShapeElementFillOptionsRefProperties.FillColorKey);
@@ -350,9 +350,9 @@ namespace Phx.Components.Data.PatternData.Shape
         /// </summary>
         private void UpdateUsedInformationAfterLoad()
         {
-            if (borderColorKey.Key != 0) { shapeElement.UpdateTableUsed(Key16.Empty, borderColorKey, Tables.TableKind.SpecialColor, this); }
+            if (borderColorKey.Key != 0) { shapeElement.UpdateTableUsed(Key16.Empty, borderColorKey, Tables.TableKind.Color, this); }
             if (borderElement.IsKey) { shapeElement.UpdateModuleUsed(KeKey16.Empty, borderElement, this); }
-            if (fillColorKey.Key != 0) { shapeElement.UpdateTableUsed(Key16.Empty, fillColorKey, Tables.TableKind.SpecialColor, this); }
+            if (fillColorKey.Key != 0) { shapeElement.UpdateTableUsed(Key16.Empty, fillColorKey, Tables.TableKind.Color, this); }
             if (fillElement.IsKey) { shapeElement.UpdateModuleUsed(KeKey16.Empty, fillElement, this); }
             if (fillPatternElement.IsKey) { shapeElement.UpdatePatternElementUsed(Key16.Empty, fillPatternElement, this); }
         }

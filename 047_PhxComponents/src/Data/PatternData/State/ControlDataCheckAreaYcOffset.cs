@@ -138,7 +138,7 @@ namespace Phx.Components.Data.PatternData.State
 			}
 			else if (true /* checkAreaYcOffsetData.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Default: other version, no such member here */)
 			{
-				checkAreaYcOffsets.Remove(IControlDataEnums.CheckAreaYcOffsetKind.Default);
+				checkAreaYcOffsets.Remove((IControlDataEnums.CheckAreaYcOffsetKind)0 /* CheckAreaYcOffsetKind.Default: other version; no member holds 0 */);
 			}
 
 			// A second entry of the same kind overwrites the first rather than adding a duplicate.
@@ -284,70 +284,71 @@ namespace Phx.Components.Data.PatternData.State
 						{
 							switch (xmlKind)
 							{
-								case StorageAttributeIdentifier.attribute178_0:
-									{
-										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = IControlDataEnums.CheckAreaYcOffsetKind.Default;
-										byte offsetNeedlesTemp = 0;
-										int valueCount = 0;
+								// Version 1 names its offset elements by a name of another version (no such kind here).
+								// other version: case StorageAttributeIdentifier.attribute178_0:
+								// other version: 	{
+								// other version: 		IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = (IControlDataEnums.CheckAreaYcOffsetKind)0 /* CheckAreaYcOffsetKind.Default: other version; no member holds 0 */;
+								// other version: 		byte offsetNeedlesTemp = 0;
+								// other version: 		int valueCount = 0;
 
-										for (XmlKind Kind = root.AttribIteratorXmlKindFirst();
-											Kind != XmlKind.XmlKindNull;
-											Kind = root.AttribIteratorXmlKindNext())
-										{
-											switch (Kind)
-											{
-												case XmlKind.c1:
-													{
-														string checkAreaYcOffsetKind;
+								// other version: 		for (XmlKind Kind = root.AttribIteratorXmlKindFirst();
+								// other version: 			Kind != XmlKind.XmlKindNull;
+								// other version: 			Kind = root.AttribIteratorXmlKindNext())
+								// other version: 		{
+								// other version: 			switch (Kind)
+								// other version: 			{
+								// other version: 				case XmlKind.c1:
+								// other version: 					{
+								// other version: 						string checkAreaYcOffsetKind;
 
-														if (!root.AttribIteratorValue(out checkAreaYcOffsetKind)
-															||
-															!Enum.TryParse(
-																checkAreaYcOffsetKind,
-																out checkAreaYcOffsetKindTemp)
-														)
-														{
-															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-															// valueCount is not increased, so this element is
-															// not added.
-															break;
-														}
+								// other version: 						if (!root.AttribIteratorValue(out checkAreaYcOffsetKind)
+								// other version: 							||
+								// other version: 							!Enum.TryParse(
+								// other version: 								checkAreaYcOffsetKind,
+								// other version: 								out checkAreaYcOffsetKindTemp)
+								// other version: 						)
+								// other version: 						{
+								// other version: 							FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+								// other version: 							// valueCount is not increased, so this element is
+								// other version: 							// not added.
+								// other version: 							break;
+								// other version: 						}
 
-														++valueCount;
+								// other version: 						++valueCount;
 
-														break;
-													}
+								// other version: 						break;
+								// other version: 					}
 
-												case XmlKind.c2:
-													{
-														if (!root.AttribIteratorValue(out offsetNeedlesTemp))
-														{
-															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-														}
-														else
-														{
-															++valueCount;
-														}
-														break;
-													}
-											}
-										}
+								// other version: 				case XmlKind.c2:
+								// other version: 					{
+								// other version: 						if (!root.AttribIteratorValue(out offsetNeedlesTemp))
+								// other version: 						{
+								// other version: 							FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+								// other version: 						}
+								// other version: 						else
+								// other version: 						{
+								// other version: 							++valueCount;
+								// other version: 						}
+								// other version: 						break;
+								// other version: 					}
+								// other version: 			}
+								// other version: 		}
 
-										// Check number of values and add if data is correct!
-										if (valueCount == 2)
-										{
-											// Going through Add keeps the Default/specific
-											// exclusion and sets auto and transparent back to
-											// false even if the attributes above set them true.
-											Add(
-												new CheckAreaYcOffsetData(
-													checkAreaYcOffsetKindTemp,
-													offsetNeedlesTemp
-												)
-											);
-										}
-										break;
-									}
+								// other version: 		// Check number of values and add if data is correct!
+								// other version: 		if (valueCount == 2)
+								// other version: 		{
+								// other version: 			// Going through Add keeps the Default/specific
+								// other version: 			// exclusion and sets auto and transparent back to
+								// other version: 			// false even if the attributes above set them true.
+								// other version: 			Add(
+								// other version: 				new CheckAreaYcOffsetData(
+								// other version: 					checkAreaYcOffsetKindTemp,
+								// other version: 					offsetNeedlesTemp
+								// other version: 				)
+								// other version: 			);
+								// other version: 		}
+								// other version: 		break;
+								// other version: 	}
 							}
 						}
 
@@ -365,18 +366,18 @@ namespace Phx.Components.Data.PatternData.State
 								// These attributes are known in this node and carry nothing for
 								// this data set, so they are skipped without a warning.
 								// other version: case StorageDataIdentifier.dataset178_none: (no such kind here)
-								case StorageCollectionIdentifier.collection182:
-								case StorageCollectionIdentifier.collection187:
-								case StorageCollectionIdentifier.collection206:
-								case StorageCollectionIdentifier.collection224:
-								case StorageCollectionIdentifier.collection216:
-								case StorageCollectionIdentifier.collection214:
-								case StorageCollectionIdentifier.collection213:
-								case StorageCollectionIdentifier.collection210:
-								case StorageCollectionIdentifier.collection209:
-									{
-										break;
-									}
+								// other version: case StorageCollectionIdentifier.collection182: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection187: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection206: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection224: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection216: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection214: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection213: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection210: (no such kind here)
+								// other version: case StorageCollectionIdentifier.collection209: (no such kind here)
+								// other version: 	{
+								// other version: 		break;
+								// other version: 	}
 
 								case XmlKind.b0:
 									{
@@ -412,7 +413,7 @@ namespace Phx.Components.Data.PatternData.State
 							{
 								case XmlKind.n0:
 									{
-										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = IControlDataEnums.CheckAreaYcOffsetKind.Default;
+										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = (IControlDataEnums.CheckAreaYcOffsetKind)0 /* CheckAreaYcOffsetKind.Default: other version; no member holds 0 */;
 										byte offsetNeedlesTemp = 0;
 										int valueCount = 0;
 

@@ -11,7 +11,7 @@ using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables;
 /// <summary>Represents reference for <see cref="MultiStepNarrowing"/> (class declared).</summary>
-internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
+internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
 {
     /// <summary>The object this instance references to.</summary>
     [NotNull]
@@ -763,12 +763,12 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                             // These identifiers are accepted in format 0 but their values are
                             // dropped on purpose, so they raise no "ignored" warning.
                             case (uint)XmlKind.versionAttribute:
-                            case (uint)StorageDataIdentifier.attribute557:
-                            case (uint)StorageDataIdentifier.attribute558:
-                            case (uint)StorageDataIdentifier.attribute559:
-                            case (uint)StorageDataIdentifier.attribute560:
+                            case (uint)XmlKind.t1:
+                            case (uint)XmlKind.t2:
+                            case (uint)XmlKind.t3:
+                            case (uint)XmlKind.t4:
                                 break;
-                            case (uint)StorageDataIdentifier.attribute544:
+                            case (uint)XmlKind.t0:
                                 {
                                     // An unreadable value is reported and skipped, so the field
                                     // keeps its previous value. Loading continues with the next
@@ -781,7 +781,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     fillingUnionKeyOrId = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute561:
+                            case (uint)XmlKind.t5:
                                 {
                                     // The value is read straight into the field. When the read
                                     // fails, an error is reported but loading goes on.
@@ -791,7 +791,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute562:
+                            case (uint)XmlKind.t6:
                                 {
                                     if (!node.AttribIteratorValue(out jagNeedlesWithoutSlope))
                                     {
@@ -799,7 +799,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute563:
+                            case (uint)XmlKind.t7:
                                 {
                                     if (!node.AttribIteratorValue(out pleatWidth))
                                     {
@@ -807,7 +807,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute564:
+                            case (uint)XmlKind.t8:
                                 {
                                     if (!node.AttribIteratorValue(out dartCount))
                                     {
@@ -815,7 +815,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute565:
+                            case (uint)XmlKind.t9:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeNarrowingLook attributeValue))
                                     {
@@ -825,7 +825,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeNarrowingLook = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute789:
+                            case (uint)XmlKind.u0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeOverlapWidthNarrowing attributeValue))
                                     {
@@ -849,7 +849,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)elementKind)
                         {
-                            case (uint)StorageDataIdentifier.element62:
+                            case (uint)XmlKind.n0:
                                 {
                                     // The step is created with this instance as owner so it can
                                     // reach the shape line while loading. It is added only after
@@ -892,11 +892,11 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                             // which is not listed here. If it appears, it falls to the default
                             // branch and is reported as ignored.
                             case (uint)XmlKind.versionAttribute:
-                            case (uint)StorageDataIdentifier.attribute558:
-                            case (uint)StorageDataIdentifier.attribute559:
-                            case (uint)StorageDataIdentifier.attribute560:
+                            case (uint)XmlKind.t2:
+                            case (uint)XmlKind.t3:
+                            case (uint)XmlKind.t4:
                                 break;
-                            case (uint)StorageDataIdentifier.attribute544:
+                            case (uint)XmlKind.t0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !UnionKeKeyOrId.TryParse(attributeString, out UnionKeKeyOrId attributeValue))
                                     {
@@ -906,7 +906,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     fillingUnionKeyOrId = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute561:
+                            case (uint)XmlKind.t5:
                                 {
                                     if (!node.AttribIteratorValue(out jagDistanceToCenter))
                                     {
@@ -914,7 +914,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute562:
+                            case (uint)XmlKind.t6:
                                 {
                                     if (!node.AttribIteratorValue(out jagNeedlesWithoutSlope))
                                     {
@@ -922,7 +922,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute563:
+                            case (uint)XmlKind.t7:
                                 {
                                     if (!node.AttribIteratorValue(out pleatWidth))
                                     {
@@ -930,7 +930,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute564:
+                            case (uint)XmlKind.t8:
                                 {
                                     if (!node.AttribIteratorValue(out dartCount))
                                     {
@@ -938,7 +938,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute565:
+                            case (uint)XmlKind.t9:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeNarrowingLook attributeValue))
                                     {
@@ -948,7 +948,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeNarrowingLook = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute789:
+                            case (uint)XmlKind.u0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeOverlapWidthNarrowing attributeValue))
                                     {
@@ -961,7 +961,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                             // Format 1 is the first to carry the auto-move mode. If parsing fails,
                             // the error is logged and the field keeps whatever TryParse left in
                             // it.
-                            case (uint)StorageDataIdentifier.attribute802:
+                            case (uint)XmlKind.u1:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out stepAutoMoveMode))
                                     {
@@ -983,7 +983,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)elementKind)
                         {
-                            case (uint)StorageDataIdentifier.element62:
+                            case (uint)XmlKind.n0:
                                 {
                                     MultiStepNarrowingItemRef element = new MultiStepNarrowingItemRef(this);
                                     if (!element.Load(elementNode))
@@ -1023,7 +1023,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                         {
                             case (uint)XmlKind.versionAttribute:
                                 break;
-                            case (uint)StorageDataIdentifier.attribute544:
+                            case (uint)XmlKind.t0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !UnionKeKeyOrId.TryParse(attributeString, out UnionKeKeyOrId attributeValue))
                                     {
@@ -1033,7 +1033,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     fillingUnionKeyOrId = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute558:
+                            case (uint)XmlKind.t2:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out jagType))
                                     {
@@ -1041,7 +1041,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute561:
+                            case (uint)XmlKind.t5:
                                 {
                                     if (!node.AttribIteratorValue(out jagDistanceToCenter))
                                     {
@@ -1049,7 +1049,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute562:
+                            case (uint)XmlKind.t6:
                                 {
                                     if (!node.AttribIteratorValue(out jagNeedlesWithoutSlope))
                                     {
@@ -1057,7 +1057,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute563:
+                            case (uint)XmlKind.t7:
                                 {
                                     if (!node.AttribIteratorValue(out pleatWidth))
                                     {
@@ -1065,7 +1065,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute564:
+                            case (uint)XmlKind.t8:
                                 {
                                     if (!node.AttribIteratorValue(out dartCount))
                                     {
@@ -1073,7 +1073,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute565:
+                            case (uint)XmlKind.t9:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeNarrowingLook attributeValue))
                                     {
@@ -1083,7 +1083,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeNarrowingLook = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute789:
+                            case (uint)XmlKind.u0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeOverlapWidthNarrowing attributeValue))
                                     {
@@ -1093,7 +1093,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeOverlapWidthNarrowing = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute802:
+                            case (uint)XmlKind.u1:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out stepAutoMoveMode))
                                     {
@@ -1101,7 +1101,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute803:
+                            case (uint)XmlKind.u2:
                                 {
                                     // The current and the 32 format write this flag only when it
                                     // is true, so a missing attribute leaves it false: at line 900
@@ -1113,7 +1113,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute804:
+                            case (uint)XmlKind.u3:
                                 {
                                     if (!node.AttribIteratorValue(out isJagNarrowingsAtTheOutside))
                                     {
@@ -1121,7 +1121,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute805:
+                            case (uint)XmlKind.u4:
                                 {
                                     if (!node.AttribIteratorValue(out isAutomatic))
                                     {
@@ -1129,7 +1129,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute806:
+                            case (uint)XmlKind.u5:
                                 {
                                     if (!node.AttribIteratorValue(out pleatCount))
                                     {
@@ -1151,7 +1151,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)elementKind)
                         {
-                            case (uint)StorageDataIdentifier.element62:
+                            case (uint)XmlKind.n0:
                                 {
                                     MultiStepNarrowingItemRef element = new MultiStepNarrowingItemRef(this);
                                     if (!element.Load(elementNode))
@@ -1182,7 +1182,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                         {
                             case (uint)XmlKind.versionAttribute:
                                 break;
-                            case (uint)StorageDataIdentifier.attribute544:
+                            case (uint)XmlKind.t0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !UnionKeKeyOrId.TryParse(attributeString, out UnionKeKeyOrId attributeValue))
                                     {
@@ -1192,7 +1192,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     fillingUnionKeyOrId = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute558:
+                            case (uint)XmlKind.t2:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out jagType))
                                     {
@@ -1200,7 +1200,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute561:
+                            case (uint)XmlKind.t5:
                                 {
                                     if (!node.AttribIteratorValue(out jagDistanceToCenter))
                                     {
@@ -1208,7 +1208,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute562:
+                            case (uint)XmlKind.t6:
                                 {
                                     if (!node.AttribIteratorValue(out jagNeedlesWithoutSlope))
                                     {
@@ -1216,7 +1216,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute563:
+                            case (uint)XmlKind.t7:
                                 {
                                     if (!node.AttribIteratorValue(out pleatWidth))
                                     {
@@ -1224,7 +1224,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute564:
+                            case (uint)XmlKind.t8:
                                 {
                                     if (!node.AttribIteratorValue(out dartCount))
                                     {
@@ -1232,7 +1232,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute565:
+                            case (uint)XmlKind.t9:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeNarrowingLook attributeValue))
                                     {
@@ -1242,7 +1242,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeNarrowingLook = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute789:
+                            case (uint)XmlKind.u0:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out ShapeOverlapWidthNarrowing attributeValue))
                                     {
@@ -1252,7 +1252,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     shapeOverlapWidthNarrowing = attributeValue;
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute802:
+                            case (uint)XmlKind.u1:
                                 {
                                     if (!node.AttribIteratorValue(out string? attributeString) || !System.Enum.TryParse(attributeString, out stepAutoMoveMode))
                                     {
@@ -1260,7 +1260,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute803:
+                            case (uint)XmlKind.u2:
                                 {
                                     if (!node.AttribIteratorValue(out isHitTargetPointExactly))
                                     {
@@ -1268,7 +1268,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute804:
+                            case (uint)XmlKind.u3:
                                 {
                                     if (!node.AttribIteratorValue(out isJagNarrowingsAtTheOutside))
                                     {
@@ -1276,7 +1276,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute805:
+                            case (uint)XmlKind.u4:
                                 {
                                     if (!node.AttribIteratorValue(out isAutomatic))
                                     {
@@ -1284,7 +1284,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                                     }
                                     break;
                                 }
-                            case (uint)StorageDataIdentifier.attribute806:
+                            case (uint)XmlKind.u5:
                                 {
                                     if (!node.AttribIteratorValue(out pleatCount))
                                     {
@@ -1306,7 +1306,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)elementKind)
                         {
-                            case (uint)StorageDataIdentifier.element62:
+                            case (uint)XmlKind.n0:
                                 {
                                     MultiStepNarrowingItemRef element = new MultiStepNarrowingItemRef(this);
                                     if (!element.Load(elementNode))

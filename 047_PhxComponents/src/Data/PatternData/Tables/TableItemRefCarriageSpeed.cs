@@ -8,6 +8,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Infrastructure;
 using Phx.Translation;
@@ -413,7 +414,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
         // Nothing is broadcast for them.
         if (!this.IsBare && !IoStatus.IsLoadingOrCloningActive)
         {
-            EventAggregator.Publish(new ParameterTableChangedMessage(this.Table?.Presenter, this));
+            EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this));
         }
     }
 
@@ -423,7 +424,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
 
         if (!this.IsBare && !IoStatus.IsLoadingOrCloningActive)
         {
-            EventAggregator.Publish(new ParameterTableChangedMessage(this.Table?.Presenter, this));
+            EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this));
         }
     }
 

@@ -247,7 +247,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue("t1", description);
                         }
 
-                        targetNode.SetAttributeValue(StorageConstantsAttributes.V, DataIndex);
+                        targetNode.SetAttributeValue(XmlKind.Version, DataIndex);
                         break;
 
                     default:
@@ -270,7 +270,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
             switch (DataIndex)
             {
-                case StorageConstants.INVALID:
+                case (int)DataVersionState.Missing:
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                     return false;
 
@@ -282,7 +282,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         if (elem.Name.LocalName == "b")
                         {
-                            for (var xmlKind = elem.AttribIteratorXmlKindFirst(); (int)xmlKind != StorageConstants.INVALID; xmlKind = elem.AttribIteratorXmlKindNext())
+                            for (var xmlKind = elem.AttribIteratorXmlKindFirst(); (int)xmlKind != (int)XmlKind.None; xmlKind = elem.AttribIteratorXmlKindNext())
                             {
                                 switch (xmlKind)
                                 {
@@ -338,7 +338,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     break;
 
                 case 2:     // dataset31v2
-                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.AttribIteratorXmlKindNext())
+                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != (int)XmlKind.None; xmlKind = node.AttribIteratorXmlKindNext())
                     {
                         switch (xmlKind)
                         {
@@ -377,7 +377,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
 
                     // elements
-                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.ElementIteratorXmlKindNext(kid))
+                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != (int)XmlKind.None; xmlKind = node.ElementIteratorXmlKindNext(kid))
                     {
                         switch (xmlKind)
                         {

@@ -400,11 +400,11 @@ namespace Phx.Components.Data.PatternData.Tables
             // This class's data is versioned by dataset306, separately from the base dataset012.
             switch(schema[StorageDataIdentifier.dataset306]) // ReSharper disable once ConvertSwitchStatementToSwitchExpression
             {
-                case (int) StorageDataIdentifier.notFound:
+                case (int) DataVersionState.Missing:
                     // With no schema entry nothing is added, and the result depends on attributes
                     // already on the node.
                     break;
-                case (int) StorageDataIdentifier.version1:
+                case 1:
                     {
                         if (rating != 0)
                         {
@@ -434,7 +434,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // description is still saved.
                         if (targetNode.HasAttributes || targetNode.HasElements)
                         {
-                            targetNode.SetAttributeValue("v", (int) StorageDataIdentifier.version1);
+                            targetNode.SetAttributeValue("v", 1);
 
                             // The base data goes in a child "pb" element; if the base returns
                             // null, Add ignores it.
@@ -465,10 +465,10 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             switch(node.VersionAttribute())
             {
-                case (int) StorageDataIdentifier.notFound: // ReSharper disable once ConvertSwitchStatementToSwitchExpression
+                case (int) DataVersionState.Missing: // ReSharper disable once ConvertSwitchStatementToSwitchExpression
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                     return false;
-                case (int) StorageDataIdentifier.version1:
+                case 1:
                     {
                         for (XmlKind name = node.AttribIteratorXmlKindFirst(); name != XmlKind.notFound; name = node.AttribIteratorXmlKindNext())
                         {

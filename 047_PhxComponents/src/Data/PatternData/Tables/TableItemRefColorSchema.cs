@@ -284,7 +284,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // elements
                         if (targetNode.HasAttributes)
                         {
-                            targetNode.SetAttributeValue(StorageConstantsAttributes.V, DataIndex);
+                            targetNode.SetAttributeValue(XmlKind.Version, DataIndex);
 
                             targetNode.Add(base.Save(schema, new YElement("pb")));
                         }
@@ -314,7 +314,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // elements
                         if (targetNode.HasAttributes)
                         {
-                            targetNode.SetAttributeValue(StorageConstantsAttributes.V, DataIndex);
+                            targetNode.SetAttributeValue(XmlKind.Version, DataIndex);
 
                             targetNode.Add(base.Save(schema, new YElement("pb")));
                         }
@@ -338,7 +338,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
             switch (DataIndex)
             {
-                case StorageConstants.INVALID:
+                case (int)DataVersionState.Missing:
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                     return false;
 
@@ -348,7 +348,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 1:     // dataset307v1
 
                     // attributes
-                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.AttribIteratorXmlKindNext())
+                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != (int)XmlKind.None; xmlKind = node.AttribIteratorXmlKindNext())
                     {
                         switch (xmlKind)
                         {
@@ -409,7 +409,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 
                     // elements
-                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.ElementIteratorXmlKindNext(kid))
+                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != (int)XmlKind.None; xmlKind = node.ElementIteratorXmlKindNext(kid))
                     {
                         switch (xmlKind)
                         {
@@ -430,7 +430,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 2:     // dataset307v2
 
                     // attributes
-                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.AttribIteratorXmlKindNext())
+                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != (int)XmlKind.None; xmlKind = node.AttribIteratorXmlKindNext())
                     {
                         switch (xmlKind)
                         {
@@ -490,7 +490,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 
                     // elements
-                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != StorageConstants.INVALID; xmlKind = node.ElementIteratorXmlKindNext(kid))
+                    for (var xmlKind = node.ElementIteratorXmlKindFirst(out YElement kid); (int)xmlKind != (int)XmlKind.None; xmlKind = node.ElementIteratorXmlKindNext(kid))
                     {
                         switch (xmlKind)
                         {

@@ -1277,7 +1277,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 // The version attribute was already read by VersionAttribute and
                                 // is skipped here.
-                                case Data.PatternData.StorageDataIdentifier.xn1n1: // v
+                                case XmlKind.Version: // v
                                     continue;
 
                                 case XmlKind.t1: // description
@@ -1586,7 +1586,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (attribColNameKind)
                             {
-                                case Data.PatternData.StorageDataIdentifier.xn1n1: // v
+                                case XmlKind.Version: // v
                                     continue;
 
                                 case XmlKind.t1: // description

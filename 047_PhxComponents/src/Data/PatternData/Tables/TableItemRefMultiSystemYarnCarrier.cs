@@ -188,7 +188,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					// captures the old and new values. UpdateTableUsed also needs the old key
 					// before the field is overwritten.
 					AddTransactionTask(ycOrPlatingYcColor1Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor1Key);
-					UpdateTableUsed(ycOrPlatingYcColor1Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor1Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor1Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor1Key);
@@ -207,7 +207,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (ycOrPlatingYcColor2Key.Key != value.Key)
 				{
 					AddTransactionTask(ycOrPlatingYcColor2Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor2Key);
-					UpdateTableUsed(ycOrPlatingYcColor2Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor2Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor2Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor2Key);
@@ -226,7 +226,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (ycOrPlatingYcColor3Key.Key != value.Key)
 				{
 					AddTransactionTask(ycOrPlatingYcColor3Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor3Key);
-					UpdateTableUsed(ycOrPlatingYcColor3Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor3Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor3Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor3Key);
@@ -245,7 +245,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (ycOrPlatingYcColor4Key.Key != value.Key)
 				{
 					AddTransactionTask(ycOrPlatingYcColor4Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor4Key);
-					UpdateTableUsed(ycOrPlatingYcColor4Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor4Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor4Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor4Key);
@@ -263,7 +263,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (ycOrPlatingYcColor5Key.Key != value.Key)
 				{
 					AddTransactionTask(ycOrPlatingYcColor5Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor5Key);
-					UpdateTableUsed(ycOrPlatingYcColor5Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor5Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor5Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor5Key);
@@ -282,7 +282,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (ycOrPlatingYcColor6Key.Key != value.Key)
 				{
 					AddTransactionTask(ycOrPlatingYcColor6Key, value, TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor6Key);
-					UpdateTableUsed(ycOrPlatingYcColor6Key, value, TableKind.YarnCarriers, this);
+					UpdateTableUsed(ycOrPlatingYcColor6Key, value, TableKind.Color, this);
 					ycOrPlatingYcColor6Key = value;
 					modifyParent?.SetModified();
 					FireTableItemChangedEvent(TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor6Key);

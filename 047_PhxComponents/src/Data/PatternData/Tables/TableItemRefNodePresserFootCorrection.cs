@@ -348,9 +348,9 @@ namespace Phx.Components.Data.PatternData.Tables
             // written for this node.
             switch (schema[StorageDataIdentifier.dataset292])
             {
-                case StorageDataIdentifier.attrNotFound:
+                case (int)DataVersionState.Missing:
                     return null;
-                case StorageDataIdentifier.version23:     // version 2.3
+                case 1:     // version 2.3 (its number chosen: no file gives it)
                     // Key 0 and null or empty values are left out, so only the data that is set
                     // ends up in the file.
                     if (singlePatternKey.Key != 0)
@@ -385,17 +385,17 @@ namespace Phx.Components.Data.PatternData.Tables
             // no undo steps, fires no events and does not mark the owner modified.
             switch (node.VersionAttribute())
             {
-                case StorageDataIdentifier.version23:     // version 2.3
+                case 1:     // version 2.3 (its number chosen: no file gives it)
                     // The handled cases end with continue. Only an attribute that no case matches
                     // reaches the warning after the switch.
-                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); xmlKind != StorageDataIdentifier.attrNotFound; xmlKind = node.AttribIteratorXmlKindNext())
+                    for (var xmlKind = node.AttribIteratorXmlKindFirst(); xmlKind != XmlKind.None; xmlKind = node.AttribIteratorXmlKindNext())
                     {
                         switch (xmlKind)
                         {
                             // The version was already evaluated above and is not data.
                             case XmlKind.versionAttribute:
                                 continue;
-                            case StorageDataIdentifier.attr2582468:
+                            case XmlKind.t0:
                                 if (node.AttribIteratorValue(out string? singlePatternKeyAsString))
                                 {
                                     // On a failed parse the key keeps whatever TryParse left in
@@ -405,7 +405,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 continue;
-                            case StorageDataIdentifier.attr2582617:     //wPresserFootDownCorrectionNic32
+                            case XmlKind.t1:     //wPresserFootDownCorrectionNic32
                                 // An unreadable value is reported and the field keeps its previous
                                 // value, which may be null.
                                 if (!node.AttribIteratorValue(out short wPresserFootDownCorrectionNic32Value))
@@ -415,7 +415,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 wPresserFootDownCorrectionNic32 = wPresserFootDownCorrectionNic32Value;
                                 continue;
-                            case StorageDataIdentifier.attr2582766:     //wPresserFootUpCorrectionNic32
+                            case XmlKind.t2:     //wPresserFootUpCorrectionNic32
                                 if (!node.AttribIteratorValue(out short wPresserFootUpCorrectionNic32Value))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
@@ -423,7 +423,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 wPresserFootUpCorrectionNic32 = wPresserFootUpCorrectionNic32Value;
                                 continue;
-                            case StorageDataIdentifier.attr2582915:     //ePresserFootDownCorrectionNic32
+                            case XmlKind.t3:     //ePresserFootDownCorrectionNic32
                                 if (!node.AttribIteratorValue(out short ePresserFootDownCorrectionNic32Value))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
@@ -431,7 +431,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 ePresserFootDownCorrectionNic32 = ePresserFootDownCorrectionNic32Value;
                                 continue;
-                            case StorageDataIdentifier.attr2583064:     //ePresserFootUpCorrectionNic32
+                            case XmlKind.t4:     //ePresserFootUpCorrectionNic32
                                 if (!node.AttribIteratorValue(out short ePresserFootUpCorrectionNic32Value))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
@@ -439,7 +439,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 ePresserFootUpCorrectionNic32 = ePresserFootUpCorrectionNic32Value;
                                 continue;
-                            case StorageDataIdentifier.attr2583213:     //description
+                            case XmlKind.t5:     //description
                                 // The description is read straight into the field. The error here
                                 // is reported under the attribute name rather than the kind.
                                 if (!node.AttribIteratorValue(out description))
@@ -452,7 +452,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         FileReportWriter.AddWarning(node.Name.LocalName, xmlKind, FileReport.WarningType.ValueIgnored);
                     }
                     break;
-                case StorageDataIdentifier.attrNotFound:
+                case (int)DataVersionState.Missing:
                     // A node without a version attribute is reported as the wrong node type, and
                     // loading fails.
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);

@@ -193,7 +193,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 this.AddTransactionTask(ycColor1Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor1Key);
                 // The table-usage bookkeeping must run while ycColor1Key still holds the old key,
                 // because it moves the usage from the old key to the new one.
-                UpdateTableUsed(ycColor1Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor1Key, value, TableKind.Color, this);
                 ycColor1Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor1Key);
@@ -226,7 +226,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor2Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor2Key);
-                UpdateTableUsed(ycColor2Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor2Key, value, TableKind.Color, this);
                 ycColor2Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor2Key);
@@ -259,7 +259,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor3Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor3Key);
-                UpdateTableUsed(ycColor3Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor3Key, value, TableKind.Color, this);
                 ycColor3Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor3Key);
@@ -292,7 +292,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor4Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor4Key);
-                UpdateTableUsed(ycColor4Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor4Key, value, TableKind.Color, this);
                 ycColor4Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor4Key);
@@ -325,7 +325,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor5Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor5Key);
-                UpdateTableUsed(ycColor5Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor5Key, value, TableKind.Color, this);
                 ycColor5Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor5Key);
@@ -358,7 +358,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor6Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor6Key);
-                UpdateTableUsed(ycColor6Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor6Key, value, TableKind.Color, this);
                 ycColor6Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor6Key);
@@ -391,7 +391,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor7Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor7Key);
-                UpdateTableUsed(ycColor7Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor7Key, value, TableKind.Color, this);
                 ycColor7Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor7Key);
@@ -424,7 +424,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     return;
 
                 this.AddTransactionTask(ycColor8Key, value, TableItemRefPlatingYarnCarrierProperties.YcColor8Key);
-                UpdateTableUsed(ycColor8Key, value, TableKind.YarnCarrier, this);
+                UpdateTableUsed(ycColor8Key, value, TableKind.Color, this);
                 ycColor8Key = value;
                 modifyParent?.SetModified();
                 FireTableItemChangedEvent(TableItemRefPlatingYarnCarrierProperties.YcColor8Key);

@@ -364,14 +364,14 @@ namespace Phx.Components.Data.PatternData.Tables
             // Bare items and items being loaded or cloned only notify direct subscribers and
             // publish no table change message.
             if (!IsBare && !IoStatus.IsLoadingOrCloningActive)
-                EventAggregator.Publish(new Messages.ParameterTableChangedMessage(Table?.Presenter, this));
+                EventAggregator.Publish(new Messages.ParameterTableChangedMessage((PatternProject.PatternProjectData)Table?.Presenter, this));
         }
 
         private void FireCollectionChangedEvent(TableItemRefNodesChangeType type, TableItemRefNodeStitchLengthSecond node)
         {
             collectionChangedEvent.FireEvent(this, new EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeStitchLengthSecond>(type, node));
             if (!IsBare && !IoStatus.IsLoadingOrCloningActive)
-                EventAggregator.Publish(new Messages.ParameterTableChangedMessage(Table?.Presenter, this));
+                EventAggregator.Publish(new Messages.ParameterTableChangedMessage((PatternProject.PatternProjectData)Table?.Presenter, this));
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Infrastructure;
 using Phx.Translation;
@@ -545,7 +546,7 @@ namespace Phx.Components.Data.PatternData.Tables
             // bare items and during loading or cloning.
             if (!this.IsBare && !IoStatus.IsLoadingOrCloningActive)
             {
-                EventAggregator.Publish(new ParameterTableChangedMessage(this.Table?.Presenter, this));
+                EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this));
             }
         }
 
@@ -557,7 +558,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
             if (!this.IsBare && !IoStatus.IsLoadingOrCloningActive)
             {
-                EventAggregator.Publish(new ParameterTableChangedMessage(this.Table?.Presenter, this));
+                EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this));
             }
         }
 

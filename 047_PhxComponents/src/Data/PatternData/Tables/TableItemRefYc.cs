@@ -137,7 +137,7 @@ namespace Phx.Components.Data.PatternData.Tables
         
         #region Properties
 
-        public override TableKind Kind => TableKind.YarnCarrier;
+        public override TableKind Kind => TableKind.Yc;
 
         /// <summary>Gets the owner table.</summary>
         [CanBeNull]

@@ -55,17 +55,17 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			// depending table stuff
 			if (item.YcOrPlatingYcColor1Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor1Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor1Key, TableKind.Color, item);
 			if (item.YcOrPlatingYcColor2Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor2Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor2Key, TableKind.Color, item);
 			if (item.YcOrPlatingYcColor3Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor3Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor3Key, TableKind.Color, item);
 			if (item.YcOrPlatingYcColor4Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor4Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor4Key, TableKind.Color, item);
 			if (item.YcOrPlatingYcColor5Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor5Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor5Key, TableKind.Color, item);
 			if (item.YcOrPlatingYcColor6Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor6Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YcOrPlatingYcColor6Key, TableKind.Color, item);
 
 			return base.Add(item);
 		}
@@ -81,17 +81,17 @@ namespace Phx.Components.Data.PatternData.Tables
 				var item = this[key];
 				// depending table stuff
 				if (item.YcOrPlatingYcColor1Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor1Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor1Key, Key16.Empty, TableKind.Color, item);
 				if (item.YcOrPlatingYcColor2Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor2Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor2Key, Key16.Empty, TableKind.Color, item);
 				if (item.YcOrPlatingYcColor3Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor3Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor3Key, Key16.Empty, TableKind.Color, item);
 				if (item.YcOrPlatingYcColor4Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor4Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor4Key, Key16.Empty, TableKind.Color, item);
 				if (item.YcOrPlatingYcColor5Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor5Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor5Key, Key16.Empty, TableKind.Color, item);
 				if (item.YcOrPlatingYcColor6Key.Key != 0)
-					this.UpdateTableUsed(item.YcOrPlatingYcColor6Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YcOrPlatingYcColor6Key, Key16.Empty, TableKind.Color, item);
 			}
 
 			return base.Remove(key, setModified);

@@ -292,9 +292,9 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     switch(attribKind)
                     {
-                        case StorageDataIdentifier.element_VersionAttribute:
+                        case XmlKind.Version:
                             break;
-                        case StorageDataIdentifier.dataset220_factor:
+                        case XmlKind.t0:
                         {
                             // The value goes straight into the field, bypassing the setter, so
                             // loading records no undo step, sets no modified flag and raises no
@@ -306,7 +306,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                         break;
 
-                        case StorageDataIdentifier.dataset220_startGradingPointKey:
+                        case XmlKind.t1:
                         {
                             if (!node.AttribIteratorValue(out startGradingPointKey))
                             {
@@ -315,7 +315,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                         break;
 
-                        case StorageDataIdentifier.dataset220_endGradingPointKey:
+                        case XmlKind.t2:
                         {
                             if (!node.AttribIteratorValue(out endGradingPointKey))
                             {
@@ -324,7 +324,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                             break;
 
-                        case StorageDataIdentifier.dataset220_offset:
+                        case XmlKind.t3:
                         {
                             if (!node.AttribIteratorValue(out offset))
                             {
@@ -333,7 +333,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                             break;
 
-                        case StorageDataIdentifier.dataset220_isMasterDimension:
+                        case XmlKind.t4:
                         {
                             if (!node.AttribIteratorValue(out isMasterDimension))
                             {

@@ -220,13 +220,13 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     switch(attribKind)
                     {
-                        case StorageDataIdentifier.element_VersionAttribute:
+                        case XmlKind.Version:
                             break;
                         // A t3 attribute is passed over without the warning the default case would
                         // give.
                         case XmlKind.t3:
                             break;
-                        case StorageDataIdentifier.dataset221_ShapeSizeId:
+                        case XmlKind.t0:
                         {
                             // The id is read as text and parsed, so a missing value or a string
                             // that is not a Guid is reported as InvalidValue; shapeSizeId is
@@ -238,7 +238,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                         break;
 
-                        case StorageDataIdentifier.dataset221_CorrectionInCm:
+                        case XmlKind.t1:
                         {
                             if (!node.AttribIteratorValue(out correctionInCm))
                             {
@@ -247,7 +247,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                             break;
 
-                        case StorageDataIdentifier.dataset221_CorrectionInStitches:
+                        case XmlKind.t2:
                         {
                             // Read directly into the short field, bypassing the setter, so no undo
                             // step or event is produced.

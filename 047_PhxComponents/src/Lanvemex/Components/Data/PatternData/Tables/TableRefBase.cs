@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData.Tables
 	/// <summary>
 	/// Keyed item store; members marked ThreadSafe guard the dictionary with a lock on it.
 	/// </summary>
-	internal abstract class TableRefBase : ITableRefBase
+	internal abstract class TableRefBase : ITableRefBase, IModifyEnqueue
 	{
 		public abstract TableKind Kind { get; }
 
