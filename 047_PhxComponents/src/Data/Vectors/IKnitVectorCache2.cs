@@ -24,6 +24,12 @@ namespace Phx.Components.Data.Vectors
     Technic = 4,
     ColorArrangement = 8,
     OnlyViewMode = Design | KnittingElement | Technic | ColorArrangement,
+    /// <summary>
+    /// Symbols drawn one by one outside the raster, as the global status visualizer shows its
+    /// needle range mark and warp symbols; no drawing branch tests it, so they are drawn as in
+    /// the design view.
+    /// </summary>
+    LineEnds = 16,
   }
 
   /// <summary>
