@@ -67,12 +67,12 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
             if (shapeFlagViewModel == null) return;
 
             // remove any previous form data items
-            DrawingAttributeItems.Where(item => item.DrawingAttributeKind == DrawingAttributeKind.FormData).ToList().
+            DrawingAttributeItems.Where(item => item.DrawingAttributeKind == DrawingAttributeKind.ShapeAttribute).ToList().
                 ForEach(m => DrawingAttributeItems.Remove(m));
 
             IconResourceKeyAndTooltip header = new IconResourceKeyAndTooltip
             {
-                ToolTip = this.Translation[Localization.ShapeAttributeSymbols_ToolWindowTitle].ToString(),
+                ToolTip = this.Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString(),
                 IconResourceKey = "ShowBigShapeSymbols16_White",
             };
 
@@ -80,12 +80,12 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
             // form data items are never added with it.
             if (drawingAttributeDelete != null)
             {
-                var item = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.FormData);
+                var item = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.ShapeAttribute);
                 item.ItemHeader = header;
                 item.ItemDetails = new IconResourceKeyAndTooltip
                 {
                     IconResourceKey = "ShapeData16",
-                    ToolTip = this.Translation[Localization.GlobalStatusVisualizer_DeleteFormSymbolAndFormModule_Tooltip].ToString(),
+                    ToolTip = this.Translation["GlobalStatusVisualizer_DeleteFormSymbolAndFormModule_Tooltip"].ToString(),
                 };
                 // Marks the item as a deletion of both the form symbol and the form module,
                 // matching the tooltip.
@@ -95,134 +95,136 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
             // Reached only when the attribute is form needle data, because a delete marker has
             // already returned. The cast throws if form data does not also implement
             // IDrawingAttributeKnittingElement; a missing region host just gives no module.
-            IModuleData module = ((IDrawingAttributeKnittingElement)formDrawingAttributeData).ModuleRegionHost?.Module;
+            // IModuleData module = ((IDrawingAttributeKnittingElement)formDrawingAttributeData).ModuleRegionHost?.Module;
             // The eleven position, pocket and direction flags are the symbol's shape and go to the
             // brush; everything else is a shape flag listed separately below. Together the two
             // masks partition FormFlags, so no bit is lost or shown twice.
-            FormFlags shapeShape = formDrawingAttributeData.FormFlags & (FormFlags.RightBack | FormFlags.RightFront | FormFlags.LeftBack | FormFlags.LeftFront |
-                                                                         FormFlags.SlotMachine | FormFlags.Pique | FormFlags.PocketOpening | FormFlags.DirectionFront |
-                                                                         FormFlags.DirectionBack | FormFlags.DirectionLeft | FormFlags.DirectionRight);
-            FormFlags shapeFlags = formDrawingAttributeData.FormFlags & ~(FormFlags.RightBack | FormFlags.RightFront | FormFlags.LeftBack | FormFlags.LeftFront |
-                                                                            FormFlags.SlotMachine | FormFlags.Pique | FormFlags.PocketOpening | FormFlags.DirectionFront |
-                                                                            FormFlags.DirectionBack | FormFlags.DirectionLeft | FormFlags.DirectionRight);
-            if (module != null)
-            {
-                // Added before its content is known so the module entry comes ahead of the shape
-                // flag entries in the list.
-                DrawingAttributeItemViewModel headerTwo = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.FormData);
-                headerTwo.ItemHeader = header;
-                Brush shapeSymbolBrush = DependencyInjectionFactory.GetInstance<IKnitVectorCache2>().GetShapeSymbolBrush(module.ModuleType, KwLayerVisualInfo.None, shapeShape, module.MetaData.Color);
-                string toolTip = "-";
-                // The first matching branch wins, and the tooltip stays "-" when nothing matches,
-                // for example a narrowing direction paired with a widening module or a module of
-                // another type. Narrowing needs both a stepping direction and a look, widening
-                // only a direction.
-                if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
-                    FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
-                    (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingUnderneathToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
-                         FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
-                         (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingUnderneathRightToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
-                         FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
-                         (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingUnderneathLeftToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
-                         FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
-                         (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingAboveToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
-                         FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
-                         (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingAboveRightToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
-                         FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
-                         (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
-                {
-                    toolTip = TranslationManager.Translation["NarrowingAboveLeftToolwinIconTooltip"].ToString();
-                }
-                else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
-                         (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
-                {
-                    toolTip = TranslationManager.Translation["WideningToolwinIcon"].ToString();
-                }
-                else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
-                         (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
-                {
-                    toolTip = TranslationManager.Translation["WideningRightToolwinIcon"].ToString();
-                }
-                else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
-                         (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
-                {
-                    toolTip = TranslationManager.Translation["WideningLeftToolwinIcon"].ToString();
-                }
+            // other version: the shape and shape flag items read the form flag layout of another version (position,
+            // pocket, direction and end flags; narrowing and widening module types); this version's FormFlags has none of them.
+            // FormFlags shapeShape = formDrawingAttributeData.FormFlags & (FormFlags.RightBack | FormFlags.RightFront | FormFlags.LeftBack | FormFlags.LeftFront |
+                                                                         // FormFlags.SlotMachine | FormFlags.Pique | FormFlags.PocketOpening | FormFlags.DirectionFront |
+                                                                         // FormFlags.DirectionBack | FormFlags.DirectionLeft | FormFlags.DirectionRight);
+            // FormFlags shapeFlags = formDrawingAttributeData.FormFlags & ~(FormFlags.RightBack | FormFlags.RightFront | FormFlags.LeftBack | FormFlags.LeftFront |
+                                                                            // FormFlags.SlotMachine | FormFlags.Pique | FormFlags.PocketOpening | FormFlags.DirectionFront |
+                                                                            // FormFlags.DirectionBack | FormFlags.DirectionLeft | FormFlags.DirectionRight);
+            // if (module != null)
+            // {
+                // // Added before its content is known so the module entry comes ahead of the shape
+                // // flag entries in the list.
+                // DrawingAttributeItemViewModel headerTwo = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.ShapeAttribute);
+                // headerTwo.ItemHeader = header;
+                // Brush shapeSymbolBrush = DependencyInjectionFactory.GetInstance<IKnitVectorCache2>().GetShapeSymbolBrush(module.ModuleType, KwLayerVisualInfo.None, shapeShape, module.MetaData.Color);
+                // string toolTip = "-";
+                // // The first matching branch wins, and the tooltip stays "-" when nothing matches,
+                // // for example a narrowing direction paired with a widening module or a module of
+                // // another type. Narrowing needs both a stepping direction and a look, widening
+                // // only a direction.
+                // if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
+                    // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
+                    // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingUnderneathToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
+                         // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
+                         // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingUnderneathRightToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
+                         // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Underneath &&
+                         // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingUnderneathLeftToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
+                         // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
+                         // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingAboveToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
+                         // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
+                         // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingAboveRightToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
+                         // FormFlagsEncoder.GetNarrowingLook(formDrawingAttributeData.FormFlags) == ShapeNarrowingLook.Above &&
+                         // (module.ModuleType == ModuleTypes.NarrowingRight || module.ModuleType == ModuleTypes.NarrowingLeft))
+                // {
+                    // toolTip = TranslationManager.Translation["NarrowingAboveLeftToolwinIconTooltip"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Front &&
+                         // (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
+                // {
+                    // toolTip = TranslationManager.Translation["WideningToolwinIcon"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Rear &&
+                         // (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
+                // {
+                    // toolTip = TranslationManager.Translation["WideningRightToolwinIcon"].ToString();
+                // }
+                // else if (FormFlagsEncoder.GetWideningSteppingDirection(formDrawingAttributeData.FormFlags) == ShapeSteppingDirection.Left &&
+                         // (module.ModuleType == ModuleTypes.WideningRing || module.ModuleType == ModuleTypes.WideningRibbing))
+                // {
+                    // toolTip = TranslationManager.Translation["WideningLeftToolwinIcon"].ToString();
+                // }
 
-                // Local, attached modules are looked up by their region key, all others by element
-                // id. Each cast throws if the module does not implement that interface.
-                IKnittingActionViewModelBase actionViewModel = module.IsLocalAndAttached ?
-                    this.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(((IRegionizedModuleData)module).Key) :
-                    this.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(((IKnittingElementBaseData)module).Id);
+                // // Local, attached modules are looked up by their region key, all others by element
+                // // id. Each cast throws if the module does not implement that interface.
+                // IKnittingActionViewModelBase actionViewModel = module.IsLocalAndAttached ?
+                    // this.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(((IRegionizedModuleData)module).Key) :
+                    // this.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(((IKnittingElementBaseData)module).Id);
 
-                // When no action view model is found, the item is still added but keeps the
-                // generic header and gets no details or delete state.
-                if (actionViewModel != null)
-                {
-                    headerTwo.ItemHeader = actionViewModel;
-                    headerTwo.ItemDetails = new ItemBrushAndTooltip
-                    {
-                        Brush = shapeSymbolBrush,
-                        ToolTip = actionViewModel.Name + " \n" + toolTip,
-                        BackgroundBrush = Brushes.Transparent,
-                    };
-                    // The module item carries the attribute's delete state like the shape flag
-                    // items do.
-                    headerTwo.IsDelete = formDrawingAttributeData.DoDelete;
-                }
-            }
+                // // When no action view model is found, the item is still added but keeps the
+                // // generic header and gets no details or delete state.
+                // if (actionViewModel != null)
+                // {
+                    // headerTwo.ItemHeader = actionViewModel;
+                    // headerTwo.ItemDetails = new ItemBrushAndTooltip
+                    // {
+                        // Brush = shapeSymbolBrush,
+                        // ToolTip = actionViewModel.Name + " \n" + toolTip,
+                        // BackgroundBrush = Brushes.Transparent,
+                    // };
+                    // // The module item carries the attribute's delete state like the shape flag
+                    // // items do.
+                    // headerTwo.IsDelete = formDrawingAttributeData.DoDelete;
+                // }
+            // }
 
-            if (shapeFlags != FormFlags.None)
-            {
-                FormFlags[] forms = [FormFlags.Alternate, FormFlags.Short1, FormFlags.Short2, FormFlags.Short3,
-                    FormFlags.Flat, FormFlags.EndFlat, FormFlags.EndFlatContinously, FormFlags.EndFlatSwitsching,
-                    FormFlags.EndOpenFoldRoundCarriages, FormFlags.EndOpenFoldThroughCarriages,
-                    FormFlags.EndLinking];
-                for (var i = 0; i < forms.Length; i++)
-                {
-                    FormFlags flag = forms[i];
-                    // Requires every bit of the flag, so a multi-bit value is listed only when all
-                    // its bits are set. Several listed flags can produce several items from one
-                    // attribute, in the order of this array.
-                    if ((shapeFlags & flag) == flag)
-                    {
-                        DrawingAttributeItemViewModel bar = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.FormData);
-                        bar.ItemHeader = header;
-                        // Null when the shape flag view model has no entry for this flag; the item
-                        // is then shown without details.
-                        IShapeFlagItemViewModel shapeFlagViewModelItem = shapeFlagViewModel.Items.FirstOrDefault(m => m.Value.Equals(flag));
-                        bar.ItemDetails = shapeFlagViewModelItem;
-                        bar.IsDelete = formDrawingAttributeData.DoDelete;
-                    }
-                }
-            }
+            // if (shapeFlags != FormFlags.None)
+            // {
+                // FormFlags[] forms = [FormFlags.Alternate, FormFlags.Short1, FormFlags.Short2, FormFlags.Short3,
+                    // FormFlags.Flat, FormFlags.EndFlat, FormFlags.EndFlatContinously, FormFlags.EndFlatSwitsching,
+                    // FormFlags.EndOpenFoldRoundCarriages, FormFlags.EndOpenFoldThroughCarriages,
+                    // FormFlags.EndLinking];
+                // for (var i = 0; i < forms.Length; i++)
+                // {
+                    // FormFlags flag = forms[i];
+                    // // Requires every bit of the flag, so a multi-bit value is listed only when all
+                    // // its bits are set. Several listed flags can produce several items from one
+                    // // attribute, in the order of this array.
+                    // if ((shapeFlags & flag) == flag)
+                    // {
+                        // DrawingAttributeItemViewModel bar = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.ShapeAttribute);
+                        // bar.ItemHeader = header;
+                        // // Null when the shape flag view model has no entry for this flag; the item
+                        // // is then shown without details.
+                        // IShapeFlagItemViewModel shapeFlagViewModelItem = shapeFlagViewModel.Items.FirstOrDefault(m => m.Value.Equals(flag));
+                        // bar.ItemDetails = shapeFlagViewModelItem;
+                        // bar.IsDelete = formDrawingAttributeData.DoDelete;
+                    // }
+                // }
+            // }
 
             // Runs on every form data update, including ones with no module or flags, so the empty
             // form data marker is shown next to any other form items. It uses the None entry's
             // icon and keeps no details when that entry is missing.
             if (this.GlobalStatusDrawingAttributes.HasBigFormDataDelete)
             {
-                DrawingAttributeItemViewModel item = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.FormData);
+                DrawingAttributeItemViewModel item = CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind.ShapeAttribute);
                 item.ItemHeader = header;
                 IShapeFlagItemViewModel shapeFlagItemViewModel = shapeFlagViewModel.Items.FirstOrDefault(m => m.Value.Equals(FormFlags.None));
                 if (shapeFlagItemViewModel != null)
@@ -230,7 +232,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
                     IconResourceKeyAndTooltip deleteHeader = new IconResourceKeyAndTooltip
                     {
                         IconResourceKey = shapeFlagItemViewModel.IndicatorIconResource,
-                        ToolTip = this.Translation[Localization.GlobalStatusVisualizer_Tooltip_EmptyFormData].ToString(),
+                        ToolTip = this.Translation["GlobalStatusVisualizer_Tooltip_EmptyFormData"].ToString(),
                     };
 
                     item.ItemDetails = deleteHeader;
@@ -256,7 +258,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 
             IconResourceKeyAndTooltip header = new IconResourceKeyAndTooltip
             {
-                ToolTip = this.Translation[Localization.ComponentControlsNaSymbolsControl_Expander_HeaderAdditionalNa].ToString(),
+                ToolTip = this.Translation["ComponentControlsNaSymbolsControl_Expander_HeaderAdditionalNa"].ToString(),
                 IconResourceKey = "NeedleActionStitch_White",
             };
             if (drawingAttributeSystemModification.Front != SystemModificationKind.None)

@@ -58,54 +58,54 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
     /// </summary>
     private static readonly DrawingAttributeKind[] SortedDrawingAttributeKinds = new[]
                                                                                  {
-                                                                                   DrawingAttributeKind.NeedleFormStitch,
-                                                                                   DrawingAttributeKind.NeedleFlag,
-                                                                                   DrawingAttributeKind.NeedleFlagNr,
-                                                                                   DrawingAttributeKind.RowFormStitch,
+                                                                                   // other version: DrawingAttributeKind.NeedleFormStitch, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.NeedleFlag, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.NeedleFlagNr, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.RowFormStitch, (no such kind here)
                                                                                    DrawingAttributeKind.SystemModification,
-                                                                                   DrawingAttributeKind.ShapeFlag,
-                                                                                   DrawingAttributeKind.InitToSenState,
-                                                                                   DrawingAttributeKind.InitToSenStateRepeat,
-                                                                                   DrawingAttributeKind.PatternEnd,
-                                                                                   DrawingAttributeKind.PatternStart,
-                                                                                   DrawingAttributeKind.RepeatEnd,
-                                                                                   DrawingAttributeKind.RepeatStart,
-                                                                                   DrawingAttributeKind.Yc,
-                                                                                   DrawingAttributeKind.CounterTypeYarn,
-                                                                                   DrawingAttributeKind.CounterTypePatternRepetition,
-                                                                                   DrawingAttributeKind.FollowCounter,
-                                                                                   DrawingAttributeKind.Sub,
-                                                                                   DrawingAttributeKind.ClampRow,
-                                                                                   DrawingAttributeKind.ClampNRows,
-                                                                                   DrawingAttributeKind.PickerEnable,
-                                                                                   DrawingAttributeKind.Cutter,
-                                                                                   DrawingAttributeKind.Picker0State,
-                                                                                   DrawingAttributeKind.QualityWarning,
-                                                                                   DrawingAttributeKind.PickerCount,
-                                                                                   DrawingAttributeKind.RefAlignmentEnd,
-                                                                                   DrawingAttributeKind.RefAlignmentStart,
-                                                                                   DrawingAttributeKind.TakeDownSensor,
-                                                                                   DrawingAttributeKind.TakeDownTrk,
-                                                                                   DrawingAttributeKind.TensionSensor,
-                                                                                   DrawingAttributeKind.LowLevelYourn,
-                                                                                   DrawingAttributeKind.HighLevelYourn,
-                                                                                   DrawingAttributeKind.ClampAlongOpen,
-                                                                                   DrawingAttributeKind.ClampAlongPart1,
-                                                                                   DrawingAttributeKind.ClampAlongPart2,
-                                                                                   DrawingAttributeKind.ClampAlongPart3,
-                                                                                   DrawingAttributeKind.AlarmBuzzer,
-                                                                                   DrawingAttributeKind.CameraFeed,
-                                                                                   DrawingAttributeKind.SelectedNeedlesDown,
-                                                                                   DrawingAttributeKind.SelectedNeedlesUp,
-                                                                                   DrawingAttributeKind.SelectedNeedlesRight,
-                                                                                   DrawingAttributeKind.SelectedNeedlesLeft,
-                                                                                   DrawingAttributeKind.SelectedNeedlesFrontLeft,
-                                                                                   DrawingAttributeKind.SelectedNeedlesFrontMid,
-                                                                                   DrawingAttributeKind.SelectedNeedlesFrontRight,
-                                                                                   DrawingAttributeKind.SelectedNeedlesRearLeft,
-                                                                                   DrawingAttributeKind.SelectedNeedlesRearMid,
-                                                                                   DrawingAttributeKind.SelectedNeedlesRearRight,
-                                                                                   DrawingAttributeKind.CpuYnAssignment
+                                                                                   // other version: DrawingAttributeKind.ShapeFlag, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.InitToSenState, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.InitToSenStateRepeat, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.PatternEnd, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.PatternStart, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.RepeatEnd, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.RepeatStart, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.Yc, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.CounterTypeYarn, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.CounterTypePatternRepetition, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.FollowCounter, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.Sub, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampRow, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampNRows, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.PickerEnable, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.Cutter, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.Picker0State, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.QualityWarning, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.PickerCount, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.RefAlignmentEnd, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.RefAlignmentStart, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.TakeDownSensor, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.TakeDownTrk, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.TensionSensor, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.LowLevelYourn, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.HighLevelYourn, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampAlongOpen, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampAlongPart1, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampAlongPart2, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.ClampAlongPart3, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.AlarmBuzzer, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.CameraFeed, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesDown, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesUp, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesRight, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesLeft, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesFrontLeft, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesFrontMid, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesFrontRight, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesRearLeft, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesRearMid, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.SelectedNeedlesRearRight, (no such kind here)
+                                                                                   // other version: DrawingAttributeKind.CpuYnAssignment (no such kind here)
                                                                                  };
 
     #endregion
@@ -260,14 +260,15 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
     {
       var currentPatternProject = DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.PatternProjectData;
 
-      if (currentPatternProject?.ProjectKind is PatternProjectKind.Tooling or PatternProjectKind.CadModel)
+      if (false /* other version: currentPatternProject?.ProjectKind is PatternProjectKind.Tooling or PatternProjectKind.CadModel (no such project kinds here) */)
       {
         var patternConfiguration = currentPatternProject.PatternCollection?.PatternConfiguration;
 
-        if (ReferenceEquals(message.Configuration, patternConfiguration) && message.Value is DrawingAttributeKind.CpuYnAssignment && message.Kind is ConfigurationDataChangedMessage.ChangeKind.Value)
-        {
-          this.UpdateDrawingAttributeItem(DrawingAttributeKind.CpuYnAssignment);
-        }
+        // other version: (no such kind here)
+        // if (ReferenceEquals(message.Configuration, patternConfiguration) && message.Value is DrawingAttributeKind.CpuYnAssignment && message.Kind is ConfigurationDataChangedMessage.ChangeKind.Value)
+        // {
+        //   this.UpdateDrawingAttributeItem(DrawingAttributeKind.CpuYnAssignment);
+        // }
       }
     }
 
@@ -375,32 +376,32 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
     {
       if (ycPreset.ClampInstruction is not ClampInstruction.Undefined)
       {
-        if (ycPreset.ClampInstruction is ClampInstruction.ClampImmediate)
+        if (ycPreset.ClampInstruction is ClampInstruction.Clamp)
         {
           return "ClampImmediate16";
         }
 
-        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterNPatternRows)
+        if (ycPreset.ClampInstruction is ClampInstruction.ClampAfterDesignRows)
         {
           return "CdClampAfterNPatternRows16";
         }
 
-        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterNTechnikRows)
+        if (ycPreset.ClampInstruction is ClampInstruction.ClampAfterTechnicRows)
         {
           return "CdClampAfterNTechnikRows16";
         }
 
-        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterPatternStart)
+        if (false /* other version: ycPreset.ClampInstruction is ClampInstruction.CdClampAfterPatternStart (no such instruction here) */)
         {
           return "CdClampAfterPatternStart16";
         }
 
-        if (ycPreset.ClampInstruction is ClampInstruction.CdDoNotClamp)
+        if (ycPreset.ClampInstruction is ClampInstruction.DontClamp)
         {
           return "CdDoNotClamp16";
         }
 
-        if (ycPreset.ClampInstruction is ClampInstruction.ClampAtPatternEnd)
+        if (ycPreset.ClampInstruction is ClampInstruction.ClampOnPatternEnd)
         {
           return "ClampAtPatternEnd16";
         }
@@ -411,17 +412,17 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 
       if (ycPreset.ClampOpenInstruction is not ClampInstruction.Undefined)
       {
-        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdClampOpenImmediate)
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.ClampOpen)
         {
           return "CdClampOpenImmediate16";
         }
 
-        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdClampOpenAfterNPatternRows)
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.ClampOpenAfterRows)
         {
           return "CdClampOpenAfterNPatternRows16";
         }
 
-        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdDoNotClampOpen)
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.ClampDoNotOpen)
         {
           return "CdDoNotClampOpen16";
         }
@@ -449,19 +450,19 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
         }
         else
         {
-          if (ycPreset.YcBorderPos is not IControlDataEnums.YCBorderPos.Middle)
+          if (true /* other version: ycPreset.YcBorderPos is not IControlDataEnums.YCBorderPos.Middle (no such position here) */)
           {
-            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.ToSen)
+            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.SenPos)
             {
               return "ToSenBorder16";
             }
 
-            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.WaitingPosition)
+            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.WPos)
             {
               return "YarnCarrierWaitingPosition16";
             }
 
-            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.DoesNothing)
+            if (false /* other version: ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.DoesNothing (no such position here) */)
             {
               return "DoNothing16";
             }
@@ -505,28 +506,30 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
       }
 
       // Special case
-      if (e.Argument == DrawingAttributeKind.Yc)
+      if (false /* other version: e.Argument == DrawingAttributeKind.Yc (no such kind here) */)
       {
         // GlobalStatusDrawingAttributes is dereferenced here without a null check, so this path
         // assumes it is non-null whenever Yc or a carrier number changes.
-        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierNr))
-        {
-          this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierNr);
-        }
+        // other version: (no such kinds here)
+        // if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierNr))
+        // {
+        //   this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierNr);
+        // }
 
-        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierPlusNr))
-        {
-          this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierPlusNr);
-        }
+        // if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierPlusNr))
+        // {
+        //   this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierPlusNr);
+        // }
       }
 
-      if (e.Argument == DrawingAttributeKind.YarnCarrierNr || e.Argument == DrawingAttributeKind.YarnCarrierPlusNr)
-      {
-        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.Yc))
-        {
-          this.UpdateDrawingAttributeItem(DrawingAttributeKind.Yc);
-        }
-      }
+      // other version: (no such kinds here)
+      // if (e.Argument == DrawingAttributeKind.YarnCarrierNr || e.Argument == DrawingAttributeKind.YarnCarrierPlusNr)
+      // {
+      //   if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.Yc))
+      //   {
+      //     this.UpdateDrawingAttributeItem(DrawingAttributeKind.Yc);
+      //   }
+      // }
 
       // An empty property name raises change notification for every bound property at once.
       this.OnPropertyChanged(string.Empty);
@@ -578,69 +581,69 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
       // DrawingAttributeItems itself.
       switch (obj.DrawingAttributeKind)
       {
-        case DrawingAttributeKind.NeedleFlagNr:
-        {
-          // POST-BUOS Neue Nadelflags und die bisher vorhandenen kombinieren
-          var value = this.GlobalStatus.DrawingAttributes.FirstOrDefault(p => p.Key == obj.DrawingAttributeKind);
+        // other version: case DrawingAttributeKind.NeedleFlagNr: (no such kind here)
+        // {
+          // // POST-BUOS Neue Nadelflags und die bisher vorhandenen kombinieren
+          // var value = this.GlobalStatus.DrawingAttributes.FirstOrDefault(p => p.Key == obj.DrawingAttributeKind);
 
-          if (value.Value is IDrawingAttribute.IDrawingAttributeFormNeedleData formNeedleData)
-          {
-            // Several NeedleFlagNr items can share one attribute, one per flag. Closing one of
-            // them only clears that item's flag bits; the attribute itself is removed only when a
-            // single item is left.
-            if (this.DrawingAttributeItems.Count(m => m.DrawingAttributeKind == DrawingAttributeKind.NeedleFlagNr) > 1)
-            {
-              if (obj.ItemDetails is ShapeFlagItemViewModel flagItemViewModel)
-              {
-                if (flagItemViewModel.Value > 0)
-                {
-                  // This clears just the closed item's bits and keeps the rest. Example: FormFlags
-                  // 0b0110 with item Value 0b0010 leaves 0b0100.
-                  var formNeedleConfigurationValue = formNeedleData.FormFlags & ~flagItemViewModel.Value;
+          // if (value.Value is IDrawingAttribute.IDrawingAttributeFormNeedleData formNeedleData)
+          // {
+            // // Several NeedleFlagNr items can share one attribute, one per flag. Closing one of
+            // // them only clears that item's flag bits; the attribute itself is removed only when a
+            // // single item is left.
+            // if (this.DrawingAttributeItems.Count(m => m.DrawingAttributeKind == DrawingAttributeKind.NeedleFlagNr) > 1)
+            // {
+              // if (obj.ItemDetails is ShapeFlagItemViewModel flagItemViewModel)
+              // {
+                // if (flagItemViewModel.Value > 0)
+                // {
+                  // // This clears just the closed item's bits and keeps the rest. Example: FormFlags
+                  // // 0b0110 with item Value 0b0010 leaves 0b0100.
+                  // var formNeedleConfigurationValue = formNeedleData.FormFlags & ~flagItemViewModel.Value;
 
-                  formNeedleData.CheckAndSetShapeFlags(formNeedleConfigurationValue);
-                }
-                else
-                {
-                  // Für die Schablone nicht löschen da dies zum DrawingAttributeItems.Count == 1 führt !!!
-                  formNeedleData.DoDelete = false;
-                }
-              }
-              else
-              {
-                // An item without ShapeFlag details stands for the custom flag, so that bit and
-                // its module region host are cleared together.
-                var value1 = formNeedleData.FormFlags & ~FormFlags.CustomDalranix;
+                  // formNeedleData.CheckAndSetShapeFlags(formNeedleConfigurationValue);
+                // }
+                // else
+                // {
+                  // // Für die Schablone nicht löschen da dies zum DrawingAttributeItems.Count == 1 führt !!!
+                  // formNeedleData.DoDelete = false;
+                // }
+              // }
+              // else
+              // {
+                // // An item without ShapeFlag details stands for the custom flag, so that bit and
+                // // its module region host are cleared together.
+                // var value1 = formNeedleData.FormFlags & ~FormFlags.CustomDalranix;
 
-                formNeedleData.CheckAndSetShapeFlags(value1);
-                formNeedleData.ModuleRegionHost = null;
-              }
+                // formNeedleData.CheckAndSetShapeFlags(value1);
+                // formNeedleData.ModuleRegionHost = null;
+              // }
 
-              // When other attributes are active, the changed data is merged in with AddAdditive;
-              // when NeedleFlagNr is the only one, Add replaces it outright.
-              if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != DrawingAttributeKind.NeedleFlagNr))
-              {
-                this.GlobalStatus.DrawingAttributes.AddAdditive(obj.DrawingAttributeKind, formNeedleData);
-              }
-              else
-              {
-                this.GlobalStatus.DrawingAttributes.Add(obj.DrawingAttributeKind, formNeedleData);
-              }
-            }
-            else
-            {
-              this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
-            }
-          }
+              // // When other attributes are active, the changed data is merged in with AddAdditive;
+              // // when NeedleFlagNr is the only one, Add replaces it outright.
+              // if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != DrawingAttributeKind.NeedleFlagNr))
+              // {
+                // this.GlobalStatus.DrawingAttributes.AddAdditive(obj.DrawingAttributeKind, formNeedleData);
+              // }
+              // else
+              // {
+                // this.GlobalStatus.DrawingAttributes.Add(obj.DrawingAttributeKind, formNeedleData);
+              // }
+            // }
+            // else
+            // {
+              // this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+            // }
+          // }
 
-          break;
-        }
+          // break;
+        // }
         case DrawingAttributeKind.SystemModification:
         {
           // POST-BUOS Neue SytemModifications und die bisher vorhandenen kombinieren
           if (this.GlobalStatus.DrawingAttributes.TryGetValue(obj.DrawingAttributeKind, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData sysModAttribute))
           {
-            if (obj.ItemDetails is SystemModificationItemViewModel systemModKindItem)
+            if (obj.ItemDetails is ISystemModificationItemViewModel systemModKindItem)
             {
               // A single item carries either a rear or a front modification. The bits are cleared
               // only on the side that is set; an item with both sides set, or neither, changes
@@ -679,15 +682,15 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 
           break;
         }
-        case DrawingAttributeKind.InitToSenState:
-        {
-          // The repeat variant is removed together with InitToSenState, so closing the base item
-          // never leaves the repeat active.
-          this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenStateRepeat);
-          this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenState);
+        // other version: case DrawingAttributeKind.InitToSenState: (no such kinds here)
+        // {
+          // // The repeat variant is removed together with InitToSenState, so closing the base item
+          // // never leaves the repeat active.
+          // this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenStateRepeat);
+          // this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenState);
 
-          break;
-        }
+          // break;
+        // }
         default:
         {
           this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);

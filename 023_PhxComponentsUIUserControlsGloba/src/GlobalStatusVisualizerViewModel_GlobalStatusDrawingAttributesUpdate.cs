@@ -290,8 +290,8 @@ public partial class GlobalStatusVisualizerViewModel
                 break;
 
             // Form scaling sets nothing, so the item keeps its earlier header and details.
-            case DrawingAttributeKind.FormScaling:
-                break;
+            // other version: case DrawingAttributeKind.FormScaling: (no such kind here)
+                // break;
 
             case DrawingAttributeKind.LockRearrangeRow:
                 var lockRearrangeRowppViewModel = patternProjectDataViewModel.ControlDataLockRearrangeRowViewModel;
@@ -365,8 +365,8 @@ public partial class GlobalStatusVisualizerViewModel
                 break;
 
             // The master needle bed sets nothing here, and the item is left as it was.
-            case DrawingAttributeKind.MasterNeedleBed:
-                break;
+            // other version: case DrawingAttributeKind.MasterNeedleBed: (no such kind here)
+                // break;
 
             case DrawingAttributeKind.PresserFootE:
                 var presserFootEppViewModel = patternProjectDataViewModel.ControlDataPresserFootEViewModel;
@@ -536,80 +536,80 @@ public partial class GlobalStatusVisualizerViewModel
                 }
                 break;
 
-            case DrawingAttributeKind.Reclaiming16Start:
-                var reclaiming16StartModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefReclaiming
-                };
+            // other version: case DrawingAttributeKind.Reclaiming16Start: (no such kind here)
+                // var reclaiming16StartModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefReclaiming
+                // };
 
-                var reclaiming16StartppViewModel = patternProjectDataViewModel.TableReclaimingViewModel;
-                // The header is a raster icon rather than the table view model, because Start and
-                // StartMiss share the same reclaiming table and need different headers.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceKeyReclaiming16Start);
+                // var reclaiming16StartppViewModel = patternProjectDataViewModel.TableReclaimingViewModel;
+                // // The header is a raster icon rather than the table view model, because Start and
+                // // StartMiss share the same reclaiming table and need different headers.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceKeyReclaiming16Start);
 
-                if (reclaiming16StartModel.tableItemRefBase is not null)
-                {
-                    var tableItem = reclaiming16StartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(reclaiming16StartModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
-                SetItemDetailsDefaultHandler(drawing, item, reclaiming16StartppViewModel);
-                break;
+                // if (reclaiming16StartModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = reclaiming16StartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(reclaiming16StartModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
+                // SetItemDetailsDefaultHandler(drawing, item, reclaiming16StartppViewModel);
+                // break;
 
-            case DrawingAttributeKind.Reclaiming16StartMiss:
-                var reclaiming16StartMissModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefReclaiming
-                };
+            // other version: case DrawingAttributeKind.Reclaiming16StartMiss: (no such kind here)
+                // var reclaiming16StartMissModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefReclaiming
+                // };
 
-                var reclaiming16StartMissppViewModel = patternProjectDataViewModel.TableReclaimingViewModel;
-                // StartMiss uses the same reclaiming table as Start. Only the header icon tells
-                // the two apart.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceKeyReclaiming16StartMiss);
+                // var reclaiming16StartMissppViewModel = patternProjectDataViewModel.TableReclaimingViewModel;
+                // // StartMiss uses the same reclaiming table as Start. Only the header icon tells
+                // // the two apart.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceKeyReclaiming16StartMiss);
 
-                if (reclaiming16StartMissModel.tableItemRefBase is not null)
-                {
-                    var tableItem = reclaiming16StartMissppViewModel.Items.FirstOrDefault(m => m.Key.Equals(reclaiming16StartMissModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
-                SetItemDetailsDefaultHandler(drawing, item, reclaiming16StartMissppViewModel);
-                break;
+                // if (reclaiming16StartMissModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = reclaiming16StartMissppViewModel.Items.FirstOrDefault(m => m.Key.Equals(reclaiming16StartMissModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
+                // SetItemDetailsDefaultHandler(drawing, item, reclaiming16StartMissppViewModel);
+                // break;
 
-            case DrawingAttributeKind.RowExtendedCdOptions:
-                // The row options are shown only when the design-row flag has a value. Otherwise
-                // the method returns and leaves the item unchanged.
-                if (drawing is not IDrawingAttributeCdOptions { RowDataAttributeIsDesignRow: not null } optionRe)
-                {
-                    return;
-                }
+            // other version: case DrawingAttributeKind.RowExtendedCdOptions: (no such kind here)
+                // // The row options are shown only when the design-row flag has a value. Otherwise
+                // // the method returns and leaves the item unchanged.
+                // if (drawing is not IDrawingAttributeCdOptions { RowDataAttributeIsDesignRow: not null } optionRe)
+                // {
+                //     return;
+                // }
 
-                // The header here is a bare icon resource key string, not a view model or tooltip
-                // object.
-                item.ItemHeader = "PatternRowCdSubContextRowBar16";
-                // True marks a design row with the show-design-rows icon. False marks removal of
-                // the design-row flag with the technical-rows icon.
-                item.ItemDetails = optionRe.RowDataAttributeIsDesignRow.Value
-                    ? new IconResourceKeyAndTooltip
-                    {
-                        ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow"].ToString(), 
-                        IconResourceKey = "ShowDesignRows16"
-                    }
-                    : new IconResourceKeyAndTooltip
-                    {
-                        ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag"].ToString(), 
-                        IconResourceKey = "ShowTechnicalRows16"
-                    };
+                // // The header here is a bare icon resource key string, not a view model or tooltip
+                // // object.
+                // item.ItemHeader = "PatternRowCdSubContextRowBar16";
+                // // True marks a design row with the show-design-rows icon. False marks removal of
+                // // the design-row flag with the technical-rows icon.
+                // item.ItemDetails = optionRe.RowDataAttributeIsDesignRow.Value
+                //     ? new IconResourceKeyAndTooltip
+                //     {
+                //         ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow"].ToString(), 
+                //         IconResourceKey = "ShowDesignRows16"
+                //     }
+                //     : new IconResourceKeyAndTooltip
+                //     {
+                //         ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag"].ToString(), 
+                //         IconResourceKey = "ShowTechnicalRows16"
+                //     };
 
-                break;
+                // break;
 
-            case DrawingAttributeKind.RowSintralFunctionCall:
+            case DrawingAttributeKind.SintralFunction:
                 var rowSintralFunctionCallModel = new
                 {
                     tableItemRefBase = drawing as ITableItemRefRowSintralFunctionCall
@@ -652,103 +652,103 @@ public partial class GlobalStatusVisualizerViewModel
                 SetItemDetailsDefaultHandler(drawing, item, sintralPrintppViewModel);
                 break;
 
-            case DrawingAttributeKind.StitchLengthStart:
-                var stitchLengthStartModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefStitchLength
-                };
+            // other version: case DrawingAttributeKind.StitchLengthStart: (no such kind here)
+                // var stitchLengthStartModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefStitchLength
+                // };
 
-                var stitchLengthStartppViewModel = patternProjectDataViewModel.TableStitchLengthViewModel;
-                // Start and Stop share the stitch-length table. The raster header icon is what
-                // tells them apart.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLengthStart);
-
-
-                if (stitchLengthStartModel.tableItemRefBase is not null)
-                {
-                    var tableItem = stitchLengthStartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLengthStartModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
-                SetItemDetailsDefaultHandler(drawing, item , stitchLengthStartppViewModel);
-                break;
+                // var stitchLengthStartppViewModel = patternProjectDataViewModel.TableStitchLengthViewModel;
+                // // Start and Stop share the stitch-length table. The raster header icon is what
+                // // tells them apart.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLengthStart);
 
 
-            case DrawingAttributeKind.StitchLengthStop:
-                var stitchLengthStopModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefStitchLength
-                };
-
-                var stitchLengthStopppViewModel = patternProjectDataViewModel.TableStitchLengthViewModel;
-                // This reads the same table as StitchLengthStart. Only the header differs.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLengthStop);
-
-
-
-                if (stitchLengthStopModel.tableItemRefBase is not null)
-                {
-                    var tableItem = stitchLengthStopppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLengthStopModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
-
-                SetItemDetailsDefaultHandler(drawing, item, stitchLengthStopppViewModel);
-                break;
+                // if (stitchLengthStartModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = stitchLengthStartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLengthStartModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
+                // SetItemDetailsDefaultHandler(drawing, item , stitchLengthStartppViewModel);
+                // break;
 
 
-            case DrawingAttributeKind.StitchLength2Start:
-                var stitchLength2StartModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefStitchLengthSecond
-                };
+            // other version: case DrawingAttributeKind.StitchLengthStop: (no such kind here)
+                // var stitchLengthStopModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefStitchLength
+                // };
 
-                var stitchLength2StartppViewModel = patternProjectDataViewModel.TableStitchLengthSecondViewModel;
-                // The second stitch-length table is shared by Start and Stop. The header icon
-                // separates the two kinds.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLength2Start);
-
-                if (stitchLength2StartModel.tableItemRefBase is not null)
-                {
-                    var tableItem = stitchLength2StartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLength2StartModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
-                SetItemDetailsDefaultHandler(drawing, item, stitchLength2StartppViewModel);
-                break;
+                // var stitchLengthStopppViewModel = patternProjectDataViewModel.TableStitchLengthViewModel;
+                // // This reads the same table as StitchLengthStart. Only the header differs.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLengthStop);
 
 
-            case DrawingAttributeKind.StitchLength2Stop:
-                var stitchLength2StopModel = new
-                {
-                    tableItemRefBase = drawing as ITableItemRefStitchLengthSecond
-                };
 
-                var stitchLength2StopppViewModel = patternProjectDataViewModel.TableStitchLengthSecondViewModel;
-                // This shares the second stitch-length table with StitchLength2Start.
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLength2Stop);
+                // if (stitchLengthStopModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = stitchLengthStopppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLengthStopModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
 
-                if (stitchLength2StopModel.tableItemRefBase is not null)
-                {
-                    var tableItem = stitchLength2StopppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLength2StopModel.tableItemRefBase.Key));
-                    item.ItemDetails = tableItem;
-                }
-                else if (drawing is IEnumerable<ITableItemRefBase>)
-                {
-                    item.ItemDetails = null;
-                }
+                // SetItemDetailsDefaultHandler(drawing, item, stitchLengthStopppViewModel);
+                // break;
 
-                SetItemDetailsDefaultHandler(drawing, item, stitchLength2StopppViewModel);
-                break;
+
+            // other version: case DrawingAttributeKind.StitchLength2Start: (no such kind here)
+                // var stitchLength2StartModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefStitchLengthSecond
+                // };
+
+                // var stitchLength2StartppViewModel = patternProjectDataViewModel.TableStitchLengthSecondViewModel;
+                // // The second stitch-length table is shared by Start and Stop. The header icon
+                // // separates the two kinds.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLength2Start);
+
+                // if (stitchLength2StartModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = stitchLength2StartppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLength2StartModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
+                // SetItemDetailsDefaultHandler(drawing, item, stitchLength2StartppViewModel);
+                // break;
+
+
+            // other version: case DrawingAttributeKind.StitchLength2Stop: (no such kind here)
+                // var stitchLength2StopModel = new
+                // {
+                //     tableItemRefBase = drawing as ITableItemRefStitchLengthSecond
+                // };
+
+                // var stitchLength2StopppViewModel = patternProjectDataViewModel.TableStitchLengthSecondViewModel;
+                // // This shares the second stitch-length table with StitchLength2Start.
+                // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceStitchLength2Stop);
+
+                // if (stitchLength2StopModel.tableItemRefBase is not null)
+                // {
+                //     var tableItem = stitchLength2StopppViewModel.Items.FirstOrDefault(m => m.Key.Equals(stitchLength2StopModel.tableItemRefBase.Key));
+                //     item.ItemDetails = tableItem;
+                // }
+                // else if (drawing is IEnumerable<ITableItemRefBase>)
+                // {
+                //     item.ItemDetails = null;
+                // }
+
+                // SetItemDetailsDefaultHandler(drawing, item, stitchLength2StopppViewModel);
+                // break;
 
 
             case DrawingAttributeKind.Stroke:
@@ -1024,7 +1024,7 @@ public partial class GlobalStatusVisualizerViewModel
                 break;
 
             case DrawingAttributeKind.Color:
-            case DrawingAttributeKind.NeedleBedColor:
+            // other version: case DrawingAttributeKind.NeedleBedColor: (no such kind here)
                 var colorViewModel = new
                 {
                     tableItem = drawing as ITableItemRefColor
@@ -1045,45 +1045,45 @@ public partial class GlobalStatusVisualizerViewModel
                 switch (colorType)
                 {
                     // An invalid colour type shows the yarn-colour icon, the same as yarn colours.
-                    case TableColorTypes.YarnColors:
-                    case TableColorTypes.Invalid:
+                    case TableColorTypes.YarnColor:
+                    // other version: case TableColorTypes.Invalid: (no such kind here)
                         tableIndicatorIconResource.IconResourceKey = "YarnColors16_White";
                         break;
-                    case TableColorTypes.YarnCarrierColorBase:
+                    case TableColorTypes.YarnCarrierColor:
                         tableIndicatorIconResource.IconResourceKey = "YarnCarrierColorBase16_White";
                         break;
-                    case TableColorTypes.MagazineColorBase:
+                    case TableColorTypes.MagazinColor:
                         tableIndicatorIconResource.IconResourceKey = "MagazineColorBase32_White";
                         break;
-                    case TableColorTypes.CarrierPlatingColor:
+                    case TableColorTypes.PlatingYcColor:
                         tableIndicatorIconResource.IconResourceKey = "YarnCarrierPlating16_White";
                         break;
-                    case TableColorTypes.TechColorSeparate:
+                    case TableColorTypes.TechnicColor:
                         tableIndicatorIconResource.IconResourceKey = "TechColorSeparateBase32_White";
                         break;
-                    case TableColorTypes.SystemPlatingColor:
+                    case TableColorTypes.PlatingColor:
                         tableIndicatorIconResource.IconResourceKey = "PlatingColorBase16_White";
                         break;
                     // Kek0000 and Kek0100 share the multi-system colour icon.
-                    case TableColorTypes.Kek0000:
-                        tableIndicatorIconResource.IconResourceKey = "MultiSystemColorBase16_White";
-                        break;
-                    case TableColorTypes.Kek0100:
-                        tableIndicatorIconResource.IconResourceKey = "MultiSystemColorBase16_White";
-                        break;
+                    // other version: case TableColorTypes.Kek0000: (no such kind here)
+                        // tableIndicatorIconResource.IconResourceKey = "MultiSystemColorBase16_White";
+                        // break;
+                    // other version: case TableColorTypes.Kek0100: (no such kind here)
+                        // tableIndicatorIconResource.IconResourceKey = "MultiSystemColorBase16_White";
+                        // break;
                     // These two branches assign ItemHeader directly, and the assignment below
                     // replaces it with the tooltip object, whose icon key is unset for these
                     // types.
-                    case TableColorTypes.Kek0010:
-                        item.ItemHeader = "YarnColors16_White";
-                        break;
-                    case TableColorTypes.Kek1111:
-                        item.ItemHeader = "Jacquard16_White";
-                        break;
+                    // other version: case TableColorTypes.Kek0010: (no such kind here)
+                        // item.ItemHeader = "YarnColors16_White";
+                        // break;
+                    // other version: case TableColorTypes.Kek1111: (no such kind here)
+                        // item.ItemHeader = "Jacquard16_White";
+                        // break;
                     case TableColorTypes.DefinitionColor:
                         tableIndicatorIconResource.IconResourceKey = "DefinitionColor16_White";
                         break;
-                    case TableColorTypes.PlaceholderColor:
+                    case TableColorTypes.PlaceHolderColor:
                         tableIndicatorIconResource.IconResourceKey = "PlaceholderColor16_White";
                         break;
                 }
@@ -1100,7 +1100,7 @@ public partial class GlobalStatusVisualizerViewModel
                     {
                         // A yarn-colour row shows the empty-colour delete icon and returns at
                         // once, so the table row itself never becomes the detail.
-                        if(tableItem.ColorType == TableColorTypes.YarnColors)
+                        if(tableItem.ColorType == TableColorTypes.YarnColor)
                         {
                             item.ItemDetails = new IconResourceKeyAndTooltip { IconResourceKey = "DeletePatternColor16", ToolTip = Translation["TableColor_EmptyColorText"].ToString() };
                             return;
@@ -1142,7 +1142,7 @@ public partial class GlobalStatusVisualizerViewModel
                     }
                 }
 
-                else if (GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationNeedleData, out var systemModificationNeedleData) && systemModificationNeedleData is IDrawingAttributeSystemModificationNeedleData { DoDelete: true })
+                else if (GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModification, out var systemModificationNeedleData) && systemModificationNeedleData is IDrawingAttributeSystemModificationNeedleData { DoDelete: true })
                 {
                     var viewModel = factory.GetNeedleActionViewModel();
 
@@ -1189,7 +1189,7 @@ public partial class GlobalStatusVisualizerViewModel
 
                 break;
 
-            case DrawingAttributeKind.NeedleRangeMark:
+            case DrawingAttributeKind.NeedleRangeMarks:
                 if (drawing is NeedleRangeMark needleRangeMark)
                 {
                     var viewModel = ViewModelFactory.ViewModel.Factory.GetSymbolViewModel();
@@ -1233,7 +1233,7 @@ public partial class GlobalStatusVisualizerViewModel
 
                     // Weave structure generators always use the id lookup, overriding the
                     // key-based result above.
-                    if (((IRegionizedModuleData)localViewModel).ModuleType == ModuleTypes.WeaveStructureGenerator)
+                    if (false /* other version: ((IRegionizedModuleData)localViewModel).ModuleType == ModuleTypes.WeaveStructureGenerator (no such module type here) */)
                     {
                         //For WSGs get the corresponding local viewmodel which was not chosen from within the collection container
                         viewModel = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel((UnionKeyOrId)((IKnittingElementBaseData)localViewModel).Id);
@@ -1298,7 +1298,7 @@ public partial class GlobalStatusVisualizerViewModel
 
                 break;
 
-            case DrawingAttributeKind.FormShapeData:
+            case DrawingAttributeKind.ShapeAttribute:
                 // Form shape data is handled by its own update method. The item fetched above is
                 // not touched here.
                 UpdateFormDrawingAttributeItem(drawing);
@@ -1319,60 +1319,60 @@ public partial class GlobalStatusVisualizerViewModel
                 SetItemDetailsDefaultHandler(drawing, item, ycPresetViewModel);
                 break;
 
-            case DrawingAttributeKind.RowRangeMarkList:
-                {
-                    if (drawing is List<ITableItemRefRowRangeMark> markList)
-                    {
-                        item.ItemHeader = new IconResourceKeyAndTooltip
-                        {
-                            ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipRowRangeMark"].ToString(),
-                            IconResourceKey = "RowRangeMark16_White"
-                        };
+            // other version: case DrawingAttributeKind.RowRangeMarkList: (no such kind here)
+                // {
+                //     if (drawing is List<ITableItemRefRowRangeMark> markList)
+                //     {
+                //         item.ItemHeader = new IconResourceKeyAndTooltip
+                //         {
+                //             ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipRowRangeMark"].ToString(),
+                //             IconResourceKey = "RowRangeMark16_White"
+                //         };
 
-                        // More than one mark clears the details, and exactly one shows its colour
-                        // and description. An empty list leaves the details as they were.
-                        switch (markList.Count)
-                        {
-                            case > 1:
-                                item.ItemDetails = null;
-                                break;
-                            case 1:
-                                var firstMark = markList.FirstOrDefault();
+                //         // More than one mark clears the details, and exactly one shows its colour
+                //         // and description. An empty list leaves the details as they were.
+                //         switch (markList.Count)
+                //         {
+                //             case > 1:
+                //                 item.ItemDetails = null;
+                //                 break;
+                //             case 1:
+                //                 var firstMark = markList.FirstOrDefault();
 
-                                // The list may hold a null entry, and in that case the details are
-                                // not changed.
-                                if (firstMark == null)
-                                {
-                                    break;
-                                }
+                //                 // The list may hold a null entry, and in that case the details are
+                //                 // not changed.
+                //                 if (firstMark == null)
+                //                 {
+                //                     break;
+                //                 }
 
-                                item.ItemDetails = new ItemBrushAndTooltip
-                                {
-                                    Brush = firstMark.ItemColor.Brush,
-                                    ToolTip = firstMark.Description ?? "",
-                                    BackgroundBrush = Brushes.Transparent
-                                };
-                                break;
-                        }
-                    }
+                //                 item.ItemDetails = new ItemBrushAndTooltip
+                //                 {
+                //                     Brush = firstMark.ItemColor.Brush,
+                //                     ToolTip = firstMark.Description ?? "",
+                //                     BackgroundBrush = Brushes.Transparent
+                //                 };
+                //                 break;
+                //         }
+                //     }
 
-                    else if (drawing is ITableItemRefRowRangeMark rowRangeMark)
-                    {
-                        item.ItemHeader = new IconResourceKeyAndTooltip
-                        {
-                            ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipRowRangeMark"].ToString(),
-                            IconResourceKey = "RowRangeMark16_White"
-                        };
-                        item.ItemDetails = new ItemBrushAndTooltip
-                        {
-                            Brush = rowRangeMark.ItemColor.Brush,
-                            ToolTip = rowRangeMark.Description ?? "",
-                            BackgroundBrush = Brushes.Transparent
-                        };
-                    }
-                }
+                //     else if (drawing is ITableItemRefRowRangeMark rowRangeMark)
+                //     {
+                //         item.ItemHeader = new IconResourceKeyAndTooltip
+                //         {
+                //             ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipRowRangeMark"].ToString(),
+                //             IconResourceKey = "RowRangeMark16_White"
+                //         };
+                //         item.ItemDetails = new ItemBrushAndTooltip
+                //         {
+                //             Brush = rowRangeMark.ItemColor.Brush,
+                //             ToolTip = rowRangeMark.Description ?? "",
+                //             BackgroundBrush = Brushes.Transparent
+                //         };
+                //     }
+                // }
 
-                break;
+                // break;
 
             case DrawingAttributeKind.CheckAreaYcOffset:
                 var checkAreaYcOffsetPpViewModel = PatternProjectDataViewModel.ControlDataCheckAreaYcOffsetViewModel;
@@ -1402,30 +1402,30 @@ public partial class GlobalStatusVisualizerViewModel
 
             // The when guards mean that DeleteControlData is handled only for a delete or a
             // default drawing. Any other drawing matches no case and leaves the item unchanged.
-            case DrawingAttributeKind.DeleteControlData when drawing is IDrawingAttributeDelete:
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "DeleteColumnValues16", 
-                    ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteControlData"].ToString()
-                };
-                break;
+            // other version: case DrawingAttributeKind.DeleteControlData when drawing is IDrawingAttributeDelete: (no such kind here)
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "DeleteColumnValues16", 
+                //     ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteControlData"].ToString()
+                // };
+                // break;
                 
-            case DrawingAttributeKind.DeleteControlData when drawing is IDrawingAttributeDefault:
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "CdDrawingAttributeDefaultsAll16",
-                    ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDefaultControlData"].ToString()
-                };
-                break;
-            case DrawingAttributeKind.DeleteNeedleData:
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "DeleteNeedleData16",
-                    ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteNeedleData"].ToString()
-                };
-                break;
+            // other version: case DrawingAttributeKind.DeleteControlData when drawing is IDrawingAttributeDefault: (no such kind here)
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "CdDrawingAttributeDefaultsAll16",
+                //     ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDefaultControlData"].ToString()
+                // };
+                // break;
+            // other version: case DrawingAttributeKind.DeleteNeedleData: (no such kind here)
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "DeleteNeedleData16",
+                //     ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteNeedleData"].ToString()
+                // };
+                // break;
 
-            case DrawingAttributeKind.DeleteGlobalControlData:
+            case DrawingAttributeKind.GlobalDelete:
                 item.ItemHeader = new IconResourceKeyAndTooltip
                 {
                     IconResourceKey = "GlobalDelete16",
@@ -1435,65 +1435,65 @@ public partial class GlobalStatusVisualizerViewModel
                 item.ItemDetails = item.ItemHeader;
                 break;
 
-            case DrawingAttributeKind.CAKeyEraser:
-                // The finishing-layer eraser uses fixed untranslated tooltips.
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "TopLayer16_White", 
-                    ToolTip = "Finishing Layer"
-                };
-                item.ItemDetails = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "Eraser16_White", 
-                    ToolTip = "Erases Finishing Layer Data"
-                };
-                break;
+            // other version: case DrawingAttributeKind.CAKeyEraser: (no such kind here)
+                // // The finishing-layer eraser uses fixed untranslated tooltips.
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "TopLayer16_White", 
+                //     ToolTip = "Finishing Layer"
+                // };
+                // item.ItemDetails = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "Eraser16_White", 
+                //     ToolTip = "Erases Finishing Layer Data"
+                // };
+                // break;
             
-            case DrawingAttributeKind.FormMakeTransparent:
-                // Making the form transparent shares the finishing-layer header with the eraser
-                // and differs only in its detail icon.
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "TopLayer16_White", 
-                    ToolTip = "Finishing Layer"
-                };
-                item.ItemDetails = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "PendingFormTransparency16_White", 
-                    ToolTip = "Makes Shape Data transparent"
-                };
-                break;
-            case DrawingAttributeKind.Jacquard4Digit:
-                var jacquardViewModel = new
-                {
-                    tableItemRefJacquard = drawing as ITableItemRefJacquard
-                };
+            // other version: case DrawingAttributeKind.FormMakeTransparent: (no such kind here)
+                // // Making the form transparent shares the finishing-layer header with the eraser
+                // // and differs only in its detail icon.
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "TopLayer16_White", 
+                //     ToolTip = "Finishing Layer"
+                // };
+                // item.ItemDetails = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "PendingFormTransparency16_White", 
+                //     ToolTip = "Makes Shape Data transparent"
+                // };
+                // break;
+            // other version: case DrawingAttributeKind.Jacquard4Digit: (no such kind here)
+                // var jacquardViewModel = new
+                // {
+                //     tableItemRefJacquard = drawing as ITableItemRefJacquard
+                // };
 
-                // A missing jacquard reference, or a key with no row in the jacquard table,
-                // returns early and leaves the item unchanged.
-                if (jacquardViewModel.tableItemRefJacquard is null)
-                {
-                    return;
-                }
+                // // A missing jacquard reference, or a key with no row in the jacquard table,
+                // // returns early and leaves the item unchanged.
+                // if (jacquardViewModel.tableItemRefJacquard is null)
+                // {
+                //     return;
+                // }
 
-                var jacquardViewModel2 = PatternProjectDataViewModel.TableJacquardViewModel.Items.FirstOrDefault(m =>
-                    m.Key.Equals(jacquardViewModel.tableItemRefJacquard.Key)
-                );
+                // var jacquardViewModel2 = PatternProjectDataViewModel.TableJacquardViewModel.Items.FirstOrDefault(m =>
+                //     m.Key.Equals(jacquardViewModel.tableItemRefJacquard.Key)
+                // );
 
-                if (jacquardViewModel2 is null)
-                {
-                    return;
-                }
+                // if (jacquardViewModel2 is null)
+                // {
+                //     return;
+                // }
 
-                // The header takes its icon and name from the row's parent view model, not from a
-                // fixed resource.
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = jacquardViewModel2.ParentViewModel.IconResource,
-                    ToolTip = jacquardViewModel2.ParentViewModel.DisplayName
-                };
-                item.ItemDetails = jacquardViewModel2;
-                break;
+                // // The header takes its icon and name from the row's parent view model, not from a
+                // // fixed resource.
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = jacquardViewModel2.ParentViewModel.IconResource,
+                //     ToolTip = jacquardViewModel2.ParentViewModel.DisplayName
+                // };
+                // item.ItemDetails = jacquardViewModel2;
+                // break;
                 
             case DrawingAttributeKind.SystemFunction:
                 var systemFunctionViewModel = PatternProjectDataViewModel.ControlDataSystemFunctionViewModel;
@@ -1519,42 +1519,42 @@ public partial class GlobalStatusVisualizerViewModel
                 SetItemDetailsDefaultHandler(drawing, item, lockBorderFixationViewModel);
                 break;
 
-            case DrawingAttributeKind.WarpRotationCheckArea:
-                {
-                    // Anything other than a WarpRotationKind returns without changing the item.
-                    if (drawing is not WarpRotationKind warpRotationKind)
-                    {
-                        return;
-                    }
+            // other version: case DrawingAttributeKind.WarpRotationCheckArea: (no such kind here)
+                // {
+                //     // Anything other than a WarpRotationKind returns without changing the item.
+                //     if (drawing is not WarpRotationKind warpRotationKind)
+                //     {
+                //         return;
+                //     }
 
-                    // Only the five listed rotation kinds map to a symbol. Any other kind maps to
-                    // SymbolId.Invalid and then follows the brush fallback below.
-                    var warpSymbolId = warpRotationKind switch
-                    {
-                        WarpRotationKind.WarpDirectionIndicatorFrontRear90cw => SymbolId.WarpDirectionIndicator90cw,
-                        WarpRotationKind.WarpDirectionIndicatorFrontRa1090cw => SymbolId.WarpDirectionIndicatorFrontRa1090cw,
-                        WarpRotationKind.WarpDirectionIndicatorFrontRa2090cw => SymbolId.WarpDirectionIndicatorFrontRa2090cw,
-                        WarpRotationKind.WarpDirectionIndicatorFrontRa3090cw => SymbolId.WarpDirectionIndicatorFrontRa3090cw,
-                        WarpRotationKind.WarpDirectionIndicatorFrontRa3190cw => SymbolId.WarpDirectionIndicatorFrontRa3190cw,
-                        _ => SymbolId.Invalid,
-                    };
-                    var inst = DependencyInjectionFactory.GetInstance<IKnitVectorCache2>();
-                    var viewModel = ViewModelFactory.ViewModel.Factory.GetSymbolViewModel();
+                //     // Only the five listed rotation kinds map to a symbol. Any other kind maps to
+                //     // SymbolId.Invalid and then follows the brush fallback below.
+                //     var warpSymbolId = warpRotationKind switch
+                //     {
+                //         WarpRotationKind.WarpDirectionIndicatorFrontRear90cw => SymbolId.WarpDirectionIndicator90cw,
+                //         WarpRotationKind.WarpDirectionIndicatorFrontRa1090cw => SymbolId.WarpDirectionIndicatorFrontRa1090cw,
+                //         WarpRotationKind.WarpDirectionIndicatorFrontRa2090cw => SymbolId.WarpDirectionIndicatorFrontRa2090cw,
+                //         WarpRotationKind.WarpDirectionIndicatorFrontRa3090cw => SymbolId.WarpDirectionIndicatorFrontRa3090cw,
+                //         WarpRotationKind.WarpDirectionIndicatorFrontRa3190cw => SymbolId.WarpDirectionIndicatorFrontRa3190cw,
+                //         _ => SymbolId.Invalid,
+                //     };
+                //     var inst = DependencyInjectionFactory.GetInstance<IKnitVectorCache2>();
+                //     var viewModel = ViewModelFactory.ViewModel.Factory.GetSymbolViewModel();
 
-                    var m = viewModel.Items.FirstOrDefault(itm => itm.Value == warpSymbolId);
-                    if (m != null)
-                    {
-                        var v = m;
-                        item.ItemDetails = v;
-                    }
-                    else
-                    {
-                        item.ItemDetails = inst.GetSymbolBrush(warpSymbolId, Colors.Black, cacheDefinition);
-                    }
+                //     var m = viewModel.Items.FirstOrDefault(itm => itm.Value == warpSymbolId);
+                //     if (m != null)
+                //     {
+                //         var v = m;
+                //         item.ItemDetails = v;
+                //     }
+                //     else
+                //     {
+                //         item.ItemDetails = inst.GetSymbolBrush(warpSymbolId, Colors.Black, cacheDefinition);
+                //     }
 
-                    item.ItemHeader = viewModel;
-                }
-                break;
+                //     item.ItemHeader = viewModel;
+                // }
+                // break;
 
             case DrawingAttributeKind.WarpCamElementFront:
                 var warpCamElementFrontViewModel = PatternProjectDataViewModel.ControlDataWarpCamElementFrontViewModel;
@@ -1599,7 +1599,7 @@ public partial class GlobalStatusVisualizerViewModel
                 };
 
                 var fournisseurppViewModel = patternProjectDataViewModel.TableFournisseurIndexViewModel;
-                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.IconResourceIndexValue);
+                item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.Fournisseur);
 
                 // A single index reference shows its table row. Otherwise, Fournisseur control
                 // data is shown through the additional view model.
@@ -1617,7 +1617,7 @@ public partial class GlobalStatusVisualizerViewModel
                 SetItemDetailsDefaultHandler(drawing, item, fournisseurppViewModel);
                 break;
 
-            case DrawingAttributeKind.SystemModificationNeedleData:
+            case DrawingAttributeKind.SystemModification:
                 // System modification needle data goes to its own update method. A drawing of any
                 // other type is passed as null.
                 UpdateSystemModificationDrawingAttributeItem(drawing as IDrawingAttributeSystemModificationNeedleData);
@@ -1658,7 +1658,7 @@ public partial class GlobalStatusVisualizerViewModel
                 item.ItemDetails = new IconResourceKeyAndTooltip { IconResourceKey = "OutsideForm16", ToolTip = Translation["ShapeAttributeSymbolsControl_OutsideFormTooltip"].ToString() };
                 break;
 
-            case DrawingAttributeKind.FormBorderColorInGlobalStatus:
+            case DrawingAttributeKind.FormBorderColor:
                 {
                     var model = new
                     {
@@ -1752,7 +1752,7 @@ public partial class GlobalStatusVisualizerViewModel
                     }
 
                     //Make sure form needles are always the first thing set as they corrupt existing data otherwise in PresentationContainerViewCreationStage::PreDisplayStage
-                    if (GlobalStatusDrawingAttributes.Keys.Contains(DrawingAttributeKind.FormShapeData) && GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.FormShapeData, out var formNeedlesObj))
+                    if (GlobalStatusDrawingAttributes.Keys.Contains(DrawingAttributeKind.ShapeAttribute) && GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out var formNeedlesObj))
                     {
                         if (formNeedlesObj is IDrawingAttributeFormNeedleData formNeedleData)
                         {
@@ -1788,7 +1788,7 @@ public partial class GlobalStatusVisualizerViewModel
                     }
                     break;
                 }
-            case DrawingAttributeKind.FormMarkInGlobalStatus:
+            case DrawingAttributeKind.FormMark:
                 {
                     var model = new
                     {
@@ -1883,7 +1883,7 @@ public partial class GlobalStatusVisualizerViewModel
                     }
                     
                     //Make sure form needles are always the first thing set as they corrupt existing data otherwise in PresentationContainerViewCreationStage::PreDisplayStage
-                    if (GlobalStatusDrawingAttributes.Keys.Contains(DrawingAttributeKind.FormShapeData) && GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.FormShapeData, out var formNeedlesObj))
+                    if (GlobalStatusDrawingAttributes.Keys.Contains(DrawingAttributeKind.ShapeAttribute) && GlobalStatusDrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out var formNeedlesObj))
                     {
                         if (formNeedlesObj is IDrawingAttributeFormNeedleData formNeedleData)
                         {
@@ -1914,39 +1914,39 @@ public partial class GlobalStatusVisualizerViewModel
                     break;
                 }
             // Yarn limitation detection sets nothing, and the item is left unchanged.
-            case DrawingAttributeKind.YarnLimitationDetection:
-                break;
+            // other version: case DrawingAttributeKind.YarnLimitationDetection: (no such kind here)
+                // break;
 
-            case DrawingAttributeKind.SintralTablesValueRibbonCommand:
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "PrintTables16",
-                    ToolTip = Translation["GlobalStatusTable_ToolTip_TableValue"].ToString()
-                };
+            // other version: case DrawingAttributeKind.SintralTablesValueRibbonCommand: (no such kind here)
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "PrintTables16",
+                //     ToolTip = Translation["GlobalStatusTable_ToolTip_TableValue"].ToString()
+                // };
 
-                // These ribbon commands always show the invalid marker because table values cannot
-                // be drawn from here.
-                item.ItemDetails = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "KexInvalid16_Red",
-                    ToolTip = Translation["GlobalStatusTable_ToolTip_NotPossibleToDraw"].ToString()
-                };
-                break;
+                // // These ribbon commands always show the invalid marker because table values cannot
+                // // be drawn from here.
+                // item.ItemDetails = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "KexInvalid16_Red",
+                //     ToolTip = Translation["GlobalStatusTable_ToolTip_NotPossibleToDraw"].ToString()
+                // };
+                // break;
             
-            case DrawingAttributeKind.SintralTablesCounterRibbonCommand:
-                item.ItemHeader = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "RowNumberSubContextRowBar16",
-                    ToolTip = Translation["GlobalStatusTable_ToolTip_TableValue"].ToString()
-                };
+            // other version: case DrawingAttributeKind.SintralTablesCounterRibbonCommand: (no such kind here)
+                // item.ItemHeader = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "RowNumberSubContextRowBar16",
+                //     ToolTip = Translation["GlobalStatusTable_ToolTip_TableValue"].ToString()
+                // };
 
-                // The counter command shows the same cannot-draw marker as the value command.
-                item.ItemDetails = new IconResourceKeyAndTooltip
-                {
-                    IconResourceKey = "KexInvalid16_Red",
-                    ToolTip = Translation["GlobalStatusTable_ToolTip_NotPossibleToDraw"].ToString()
-                };
-                break;
+                // // The counter command shows the same cannot-draw marker as the value command.
+                // item.ItemDetails = new IconResourceKeyAndTooltip
+                // {
+                //     IconResourceKey = "KexInvalid16_Red",
+                //     ToolTip = Translation["GlobalStatusTable_ToolTip_NotPossibleToDraw"].ToString()
+                // };
+                // break;
 
             case DrawingAttributeKind.NeedleBedDistance:
                 var needleBedDistanceViewModel = patternProjectDataViewModel.TableNeedleBedDistanceViewModel;
