@@ -58,14 +58,13 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.PresserFootTypeKind
                         IndicatorText = "3B";
                         DisplayText = Translation["PresserFootTypeKindVM_Type3B"].ToString();
                         break;
-                    case Data.PatternData.State.PresserFootTypeKind.Type3Reserved:
-                        // Type3Reserved shows "3AB" and uses the Type3AB translation key, not one
-                        // named after the member.
+                    case Data.PatternData.State.PresserFootTypeKind.Type3AB:
+                        // Type3AB (the other version's Type3Reserved) shows "3AB".
                         IndicatorText = "3AB";
                         DisplayText = Translation["PresserFootTypeKindVM_Type3AB"].ToString();
                         break;
-                    case Data.PatternData.State.PresserFootTypeKind.Type10A:
-                        // Type10A shows "10" without the letter.
+                    case Data.PatternData.State.PresserFootTypeKind.Type10:
+                        // Type10 (the other version's Type10A) shows "10"; its text keeps the Type10A key.
                         IndicatorText = "10";
                         DisplayText = Translation["PresserFootTypeKindVM_Type10A"].ToString();
                         break;

@@ -36,8 +36,8 @@ public class SintralInstructionPositionItemViewModel : StaticRepositoryItem<Data
                 resourceKey = nameof(StringResources.Tables_SintralFunctionTableControl_PositionAtStartAndEnd);
                 break;
 
-            case Data.PatternData.Tables.SintralInstructionPosition.Undefined:
-                break;
+            // case Data.PatternData.Tables.SintralInstructionPosition.Undefined: (other version)
+                // break;
         }
 
         // Runs at construction and again on language change, so the text follows the current

@@ -14,7 +14,7 @@ public class SintralInstructionPositionViewModel:  StaticRepository<ISintralInst
     public SintralInstructionPositionViewModel()
     {
         var positions = new AsyncObservableCollection<ISintralInstructionPositionItemViewModel>();
-        positions.Add(this.CreateNewItem(Data.PatternData.Tables.SintralInstructionPosition.Undefined));
+        // positions.Add(this.CreateNewItem(Data.PatternData.Tables.SintralInstructionPosition.Undefined)); (other version)
         positions.Add(this.CreateNewItem(Data.PatternData.Tables.SintralInstructionPosition.AtEnd));
         positions.Add(this.CreateNewItem(Data.PatternData.Tables.SintralInstructionPosition.AtStart));
         positions.Add(this.CreateNewItem(Data.PatternData.Tables.SintralInstructionPosition.AtStartAndEnd));

@@ -678,7 +678,7 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
                 // The right is checked first. When it is granted, DesignState is never read. When
                 // it is not, DesignState and its PatternProject must be non-null, or this getter
                 // throws.
-                if (!AccessSecurity.IsRightGranted(SecurityRights.StaffShu) && DesignState.PatternProject.ProjectKind != PatternProjectKind.JacquardCoCreation)
+                if (!AccessSecurity.IsRightGranted(SecurityRights.StaffShu) && true /* DesignState.PatternProject.ProjectKind != PatternProjectKind.JacquardCoCreation: other version, no such kind here */)
                 {
                     // For example, a user without the right on a project that is not Jacquard
                     // co-creation gets 2.

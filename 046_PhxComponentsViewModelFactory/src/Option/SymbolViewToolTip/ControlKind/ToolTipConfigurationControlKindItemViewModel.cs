@@ -71,15 +71,15 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.ControlKind
             // Write into the properties here
             switch (Value)
             {
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.SINTRAL_ROW_NUMBER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.SintralRowNo:
                     resourceName = "CdContextMenu_MenuItem_ShowSintralRowNo";
                     shortResourceName = "ShowSintralRibbonCommand";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STROKE_NUMBER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StrokeNumber:
                     resourceName = "ShowStrokeNumberCdSubContextRowBar";
                     shortResourceName = "ShowStrokeCdSubContextRowBar";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CARRIAGE_DIRECTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.CarriageDirection:
                     // This chained assignment writes the same key to the resourceName field twice,
                     // which has the same effect as a plain assignment.
                     resourceName = this.resourceName = "CarriageDirection_ControlDataFindReplaceDialog";
@@ -87,112 +87,112 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.ControlKind
                     // come from the same resource.
                     shortResourceName = this.resourceName = "CarriageDirection_ControlDataFindReplaceDialog";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.SYSTEM_CARRIAGE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.KnittingSystem:
                     resourceName = "System_ControlDataFindReplaceDialog";
                     shortResourceName = "ShowSystemCdSubContextRowBar";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.REHOLD_DOWN_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.HoldDownRear:
                     resourceName = "HoldDownRear";
                     shortResourceName = "ToolTipConfigurationControlKind_HoldDownRear_ShortText";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.HOLD_DOWN_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.HoldDownFront:
                     resourceName = "HoldDownFront";
                     shortResourceName = "ToolTipConfigurationControlKind_HoldDownFront_ShortText";
                     break;
                 // The three presser kinds share the same long and short labels and differ only by
                 // their icon.
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_FOOT_E:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootE:
                     resourceName = "Presser_ControlDataFindReplaceDialog";
                     shortResourceName = "ToolTipConfigurationControlKind_PresserFoot_ShortText";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_FOOT_W:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootW:
                     resourceName = "Presser_ControlDataFindReplaceDialog";
                     shortResourceName = "ToolTipConfigurationControlKind_PresserFoot_ShortText";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_SPECIAL_FUNCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootS:
                     resourceName = "Presser_ControlDataFindReplaceDialog";
                     shortResourceName = "ToolTipConfigurationControlKind_PresserFoot_ShortText";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.WAZ_TYPE_INDICATOR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownMain:
                     resourceName = "SymbolView_Tooltip_TitleWazTypeUndefined";
                     // Literal short text, so no translation is applied to it.
                     ShortDisplayText = "WMF/WBF";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.TAKE_DOWN_MAIN_OPEN_INSTRUCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownMainOpen:
                     resourceName = "TakeDownMainOpen_ControlDataFindReplaceDialog";
                     ShortDisplayText = "=W=";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.TAKE_DOWN_AUXILIARY_OPEN_INSTRUCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownAuxiliary:
                     resourceName = "TakeDownAuxiliary_ControlDataFindReplaceDialog";
                     shortResourceName = "TakeDownAuxiliaryOpenInstruction_Column";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.COMB:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Comb:
                     resourceName = "Comb_ControlDataFindReplaceDialog";
                     shortResourceName = "Comb_ControlDataFindReplaceDialog";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CARRIAGE_SPEED:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.CarriageSpeed:
                     resourceName = "CarriageSpeed_ControlDataFindReplaceDialog";
                     shortResourceName = "MSECIndexHeaderTables";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthFront:
                     resourceName = "ShowStitchlengthFrontCdSubContextRowBar";
                     ShortDisplayText = "NPv";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthRear:
                     resourceName = "ShowStitchlengthRearCdSubContextRowBar";
                     ShortDisplayText = "NP^";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_SECOND_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthSecondFront:
                     resourceName = "ShowNpsFrontCdSubContextRowBar";
                     ShortDisplayText = "NPSv";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_SECOND_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthSecondRear:
                     resourceName = "ShowNpsRearCdSubContextRowBar";
                     ShortDisplayText = "NPS^";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RECLAIMING_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.ReclaimingFront:
                     resourceName = "ShowReclaimingFrontCdSubContextRowBar";
                     ShortDisplayText = "PNPv";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RECLAIMING_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.ReclaimingRear:
                     resourceName = "ShowReclaimingRearCdSubContextRowBar";
                     ShortDisplayText = "PNP^";
                     break;
                 // A kind missing from this switch keeps empty keys, and its labels are never set
                 // by this class.
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CYCLES:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Cycles:
                     resourceName = "ShowCyclesCdSubContextRowBar";
                     ShortDisplayText = "RS/#";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrection:
                     resourceName = "ShowRackingCorrectionCdSubContextRowBar";
                     shortResourceName = "VZRearKHeaderTables";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION_FRONT_PLUS_MINUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalFront:
                     resourceName = "VZVKTooltipTables";
                     shortResourceName = "VZRearPlusMinusHeaderTables";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION_REAR_PLUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalRear:
                     resourceName = "VZRearKTooltipTables";
                     shortResourceName = "VZVPlusMinusHeaderTables";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_ADDITIONAL_FRONT_VALUE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingAdditionalFrontValue:
                     resourceName = "ShowRackingAdditionalFrontValueCdSubContextRowBar";
                     ShortDisplayText = "VZV";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_ADDITIONAL_REAR_VALUE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingAdditionalRearValue:
                     resourceName = "ShowRackingAdditionalRearValueCdSubContextRowBar";
                     ShortDisplayText = "VZ^";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER_CORRECT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Yci:
                     resourceName = "ShowYarnCarrierCorrectCdSubContextRowBar";
                     ShortDisplayText = "Yci";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER_INDEX_PLUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Ypi:
                     resourceName = "ShowYpiCdSubContextRowBar";
                     ShortDisplayText = "Ypi";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Ycs:
                     resourceName = "ShowYarnCarrierCdSubContextRowBar";
                     ShortDisplayText = "Yc";
                     break;
@@ -201,121 +201,121 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.ControlKind
             // Sideload the image with some switch case
             switch (Value)
             {                
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.SINTRAL_ROW_NUMBER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.SintralRowNo:
                     IndicatorIconResource = "CdSintralRowNumber16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STROKE_NUMBER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StrokeNumber:
                     IndicatorIconResource = "StrokeNumber16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CARRIAGE_DIRECTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.CarriageDirection:
                     IndicatorIconResource = "CarriageDirection16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.SYSTEM_CARRIAGE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.KnittingSystem:
                     IndicatorIconResource = "SystemCarriage16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.REHOLD_DOWN_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.HoldDownRear:
                     IndicatorIconResource = "HoldingDownRearCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.HOLD_DOWN_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.HoldDownFront:
                     IndicatorIconResource = "HoldingDownFrontCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_FOOT_E:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootE:
                     IndicatorIconResource = "PresserFootECdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_FOOT_W:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootW:
                     IndicatorIconResource = "PresserFootWCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.PRESSER_SPECIAL_FUNCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.PresserFootS:
                     IndicatorIconResource = "PresserCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.WAZ_TYPE_INDICATOR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownMain:
                     IndicatorIconResource = "TakeDownModuleCd16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.TAKE_DOWN_MAIN_OPEN_INSTRUCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownMainOpen:
                     IndicatorIconResource = "OpenMainTakeDown16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.TAKE_DOWN_AUXILIARY_OPEN_INSTRUCTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.TakeDownAuxiliary:
                     IndicatorIconResource = "AuxTakeDown16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.COMB:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Comb:
                     IndicatorIconResource = "TakeDownComb16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CARRIAGE_SPEED:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.CarriageSpeed:
                     IndicatorIconResource = "CarriageSpeed16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthRear:
                     IndicatorIconResource = "StitchLengthRear16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthFront:
                     IndicatorIconResource = "StitchLengthFront16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_SECOND_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthSecondRear:
                     IndicatorIconResource = "StitchLengthSecondRear16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.STITCH_LENGTH_SECOND_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.StitchLengthSecondFront:
                     IndicatorIconResource = "StitchLengthSecondFront16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RECLAIMING_REAR:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.ReclaimingRear:
                     IndicatorIconResource = "ReclaimingRear16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RECLAIMING_FRONT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.ReclaimingFront:
                     IndicatorIconResource = "ReclaimingFront16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.CYCLES:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Cycles:
                     IndicatorIconResource = "Cycle16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
                 // The three racking correction kinds share one icon and are told apart only by
                 // their labels.
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrection:
                     IndicatorIconResource = "RackingCorrection16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION_FRONT_PLUS_MINUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalFront:
                     IndicatorIconResource = "RackingCorrection16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_CORRECTION_REAR_PLUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalRear:
                     IndicatorIconResource = "RackingCorrection16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_ADDITIONAL_REAR_VALUE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingAdditionalRearValue:
                     IndicatorIconResource = "RackingAdditionalRearValueCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.RACKING_ADDITIONAL_FRONT_VALUE:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingAdditionalFrontValue:
                     IndicatorIconResource = "RackingAdditionalFrontValueCdSubContextRowBar16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER_CORRECT:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Yci:
                     IndicatorIconResource = "YarnCarrierCorrectionYCI16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER_INDEX_PLUS:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Ypi:
                     IndicatorIconResource = "YarnCarrierPlatingYPI16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;
-                case SymbolViewToolTip.ToolTipConfigurationControlKind.YARN_CARRIER:
+                case SymbolViewToolTip.ToolTipConfigurationControlKind.Ycs:
                     IndicatorIconResource = "YarnCarrier16";
                     IndicatorWhiteIconResource = $"{IndicatorIconResource}{"_White"}";
                     break;

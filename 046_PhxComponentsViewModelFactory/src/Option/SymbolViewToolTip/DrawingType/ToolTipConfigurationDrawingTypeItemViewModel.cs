@@ -53,27 +53,27 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.DrawingType
 					text = "ToolTipDrawingType_NeedleBedCenterDistance";
 					textIndicator = "ToolTipDrawingType_NeedleBedCenterDistance_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.StartEndPositionStitch:
+				case ToolTipConfigurationDrawingType.DrawingToolStartEndPositionStitch:
 					text = "ToolTipDrawingType_DrawingToolStartEndPositionStitch";
 					textIndicator = "ToolTipDrawingType_DrawingToolStartEndPositionStitch_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.StartEndPositionNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolStartEndPositionNumeric:
 					text = "ToolTipDrawingType_DrawingToolStartEndPositionNumeric";
 					textIndicator = "ToolTipDrawingType_DrawingToolStartEndPositionNumeric_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.LineLengthNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolLineLengthNumeric:
 					text = "ToolTipDrawingType_DrawingToolLineLengthNumeric";
 					textIndicator = "ToolTipDrawingType_DrawingToolLineLengthNumeric_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.SizeStitch:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeStitch:
 					text = "ToolTipDrawingType_DrawingToolSizeStitch";
 					textIndicator = "ToolTipDrawingType_DrawingToolSizeStitch_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.SizeNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeNumeric:
 					text = "ToolTipDrawingType_DrawingToolSizeNumeric";
 					textIndicator = "ToolTipDrawingType_DrawingToolSizeNumeric_ShortText";
 					break;
-				case ToolTipConfigurationDrawingType.SizeKnittingElementCount:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeKnittingElementCount:
 					text = "ToolTipDrawingType_DrawingToolSizeKnittingElementCount";
 					textIndicator = "ToolTipDrawingType_DrawingToolSizeKnittingElementCount_ShortText";
 					break;
@@ -141,22 +141,22 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.DrawingType
 				case ToolTipConfigurationDrawingType.NeedleBedCenterDistance:
 					IndicatorText = "IIIxIII";
 					break;
-				case ToolTipConfigurationDrawingType.StartEndPositionStitch:
+				case ToolTipConfigurationDrawingType.DrawingToolStartEndPositionStitch:
 					IndicatorText = "I> (X/Y)";
 					break;
-				case ToolTipConfigurationDrawingType.StartEndPositionNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolStartEndPositionNumeric:
 					IndicatorText = "I> (mm)";
 					break;
-				case ToolTipConfigurationDrawingType.LineLengthNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolLineLengthNumeric:
 					IndicatorText = "+-+ (mm)";
 					break;
-				case ToolTipConfigurationDrawingType.SizeStitch:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeStitch:
 					IndicatorText = ">^ (X/Y)";
 					break;
-				case ToolTipConfigurationDrawingType.SizeNumeric:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeNumeric:
 					IndicatorText = ">^ (mm)";
 					break;
-				case ToolTipConfigurationDrawingType.SizeKnittingElementCount:
+				case ToolTipConfigurationDrawingType.DrawingToolSizeKnittingElementCount:
 					IndicatorText = "#";
 					break;
 				case ToolTipConfigurationDrawingType.EchoDistanceStitch:

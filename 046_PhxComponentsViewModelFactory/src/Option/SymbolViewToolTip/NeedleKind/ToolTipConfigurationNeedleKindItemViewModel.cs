@@ -25,7 +25,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 			// Kinds not listed leave text empty, so DisplayText is looked up with an empty key.
 			switch (Value)
 			{
-				case ToolTipConfigurationNeedleKind.PatternColor:
+				case ToolTipConfigurationNeedleKind.Color:
 					text = "PatternColor_NeedleDataFindReplaceDialog";
 					textIndicator = "ColorDiaNewKEComboBox";
 					break;
@@ -40,11 +40,11 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					text = "ShowStitchlengthRearCdSubContextRowBar";
 					ShortDisplayText = "NP^";
 					break;
-				case ToolTipConfigurationNeedleKind.NeedlePositionShiftRear:
+				case ToolTipConfigurationNeedleKind.StitchLengthSecondRear:
 					text = "ShowNpsRearCdSubContextRowBar";
 					ShortDisplayText = "NPS^";
 					break;
-				case ToolTipConfigurationNeedleKind.NeedlePositionShiftFront:
+				case ToolTipConfigurationNeedleKind.StitchLengthSecondFront:
 					text = "ShowNpsFrontCdSubContextRowBar";
 					ShortDisplayText = "NPSv";
 					break;
@@ -56,7 +56,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					text = "ToolTipConfigurationNeedleKind_ShapeName";
 					textIndicator = "ToolTipConfigurationNeedleKind_ShapeName";
 					break;
-				case ToolTipConfigurationNeedleKind.JacquardName:
+				case ToolTipConfigurationNeedleKind.Jacquard:
 					text = "JacquardTable_ToolWindow_Title";
 					textIndicator = "JacquardTable_ToolWindow_Title";
 					break;
@@ -64,11 +64,11 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					text = "NeedleAction_NeedleDataFindReplaceDialog";
 					textIndicator = "NeedleAction_NeedleDataFindReplaceDialog";
 					break;
-				case ToolTipConfigurationNeedleKind.DesignSymbol:
+				case ToolTipConfigurationNeedleKind.Symbol:
 					text = "DesignSymbol_NeedleDataFindReplaceDialog";
 					textIndicator = "DesignSymbol_NeedleDataFindReplaceDialog";
 					break;
-				case ToolTipConfigurationNeedleKind.ControlPattern:
+				case ToolTipConfigurationNeedleKind.NeedleRangeMark:
 					text = "NeedleRangeMarks_ControlDataFindReplaceDialog";
 					textIndicator = "NeedleRangeMarks_ControlDataFindReplaceDialog";
 					break;
@@ -76,7 +76,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
                     text = "ToolTipConfigurationNeedleKind_WarpRotation";
 					textIndicator = "ToolTipConfigurationNeedleKind_WarpRotation";
 					break;
-				case ToolTipConfigurationNeedleKind.WarpYCColorKey:
+				case ToolTipConfigurationNeedleKind.WarpYcColorKey:
                     text = "ToolTipConfigurationNeedleKind_WarpYcColorKey";
 					textIndicator = "ToolTipConfigurationNeedleKind_WarpYcColorKey";
 					break;
@@ -100,7 +100,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 		{
 			switch (Value)
 			{
-				case ToolTipConfigurationNeedleKind.PatternColor:
+				case ToolTipConfigurationNeedleKind.Color:
 					IndicatorIconResource = "YarnColor16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
@@ -112,11 +112,11 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					IndicatorIconResource = "StitchLengthRear16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.NeedlePositionShiftRear:
+				case ToolTipConfigurationNeedleKind.StitchLengthSecondRear:
 					IndicatorIconResource = "StitchLengthSecondRear16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.NeedlePositionShiftFront:
+				case ToolTipConfigurationNeedleKind.StitchLengthSecondFront:
 					IndicatorIconResource = "StitchLengthSecondFront16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
@@ -128,7 +128,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					IndicatorIconResource = "ShapeCollection16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.JacquardName:
+				case ToolTipConfigurationNeedleKind.Jacquard:
 					IndicatorIconResource = "Jacquard16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
@@ -136,11 +136,11 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					IndicatorIconResource = "NeedleActionStitch";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.DesignSymbol:
+				case ToolTipConfigurationNeedleKind.Symbol:
 					IndicatorIconResource = "AuxilarySymbols16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.ControlPattern:
+				case ToolTipConfigurationNeedleKind.NeedleRangeMark:
 					IndicatorIconResource = "AuxilarySymbols16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
@@ -148,7 +148,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 					IndicatorIconResource = "Dummy16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;
-				case ToolTipConfigurationNeedleKind.WarpYCColorKey:
+				case ToolTipConfigurationNeedleKind.WarpYcColorKey:
 					IndicatorIconResource = "Dummy16";
 					IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 					break;

@@ -18,7 +18,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.NeedleKind
 			foreach (ToolTipConfigurationNeedleKind drawingTypeEnum in Enum.GetValues(typeof(ToolTipConfigurationNeedleKind)))
             {
 				// ColorString is left out of the list, so it can never be picked here.
-				if (drawingTypeEnum != ToolTipConfigurationNeedleKind.ColorString)
+				if (true /* drawingTypeEnum != ToolTipConfigurationNeedleKind.ColorString: other version, no such kind here */)
 				{
 					InternalItems.Add(CreateNewItem(drawingTypeEnum));
 				}

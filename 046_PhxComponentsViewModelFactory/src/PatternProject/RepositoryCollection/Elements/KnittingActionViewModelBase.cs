@@ -79,18 +79,18 @@ public abstract class KnittingActionViewModelBase : RepositoryBindingBase, IKnit
             // Kinds that are not listed fall to default and count as local.
             switch (KnittingActionKind)
             {
-                case KnittingActionKind.Pattern:
-                case KnittingActionKind.KncFile:
-                case KnittingActionKind.JcqFile:
-                case KnittingActionKind.BitmapFile:
-                case KnittingActionKind.CommittedToRaster:
-                    return false;
-                case KnittingActionKind.RepositoryRapport:
+                // case KnittingActionKind.Pattern: (other version)
+                // case KnittingActionKind.KncFile: (other version)
+                // case KnittingActionKind.JcqFile: (other version)
+                // case KnittingActionKind.BitmapFile: (other version)
+                // case KnittingActionKind.CommittedToRaster: (other version)
+                    // return false;
+                // case KnittingActionKind.RepositoryRapport: (other version)
                 case KnittingActionKind.RepositoryColorArrangement:
-                case KnittingActionKind.RepositoryModule:
-                case KnittingActionKind.RepositoryModuleWithHidden:
-                case KnittingActionKind.RepositoryModuleWithGaps:
-                case KnittingActionKind.RepositoryModuleWithHiddenAndGaps:
+                case KnittingActionKind.RepositoryKnittingElement:
+                // case KnittingActionKind.RepositoryModuleWithHidden: (other version)
+                // case KnittingActionKind.RepositoryModuleWithGaps: (other version)
+                // case KnittingActionKind.RepositoryModuleWithHiddenAndGaps: (other version)
                     return true;
                 default:
                     return false;

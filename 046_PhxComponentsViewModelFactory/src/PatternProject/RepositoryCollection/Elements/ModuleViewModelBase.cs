@@ -46,7 +46,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             bool contains1 = false;
             switch (knittingTechnology)
             {
-                case KnittingTechnology.Standard:
+                case KnittingTechnology.AllNeedles:
                     contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardLeft));
                     contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardRight));
                     break;
@@ -76,11 +76,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (kwLayer != null)
                 switch (kwLayer)
                 {
-                    case KwLayer.Lower:
+                    case KwLayer.L0:
                         contains0 = Regions.Contains((ModuleRegionKind.RegionKwL0Left));
                         contains1 = Regions.Contains((ModuleRegionKind.RegionKwL0Right));
                         break;
-                    case KwLayer.Upper:
+                    case KwLayer.L1:
                         contains0 = Regions.Contains((ModuleRegionKind.RegionKwL1Left));
                         contains1 = Regions.Contains((ModuleRegionKind.RegionKwL1Right));
                         break;
@@ -282,7 +282,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
                 if (containsStandard)
                 {
-                    knittingTechnologies.Add(KnittingTechnology.Standard);
+                    knittingTechnologies.Add(KnittingTechnology.AllNeedles);
                 }
                 return knittingTechnologies;
             }
@@ -296,7 +296,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (knittingTechnology != null)
                 switch (knittingTechnology)
                 {
-                    case KnittingTechnology.Standard:
+                    case KnittingTechnology.AllNeedles:
                         contains0 = Regions.Contains(ModuleRegionKind.RegionStandardLeft);
                         contains1 = Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
@@ -345,7 +345,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
                 if (containsStandard)
                 {
-                    knittingTechnologies.Add(KnittingTechnology.Standard);
+                    knittingTechnologies.Add(KnittingTechnology.AllNeedles);
                 }
                 return knittingTechnologies;
             }
@@ -366,12 +366,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 var kwLayers = new List<KwLayer?>();
                 if (containsKwLayerLeft)
                 {
-                    kwLayers.Add(KwLayer.Lower);
+                    kwLayers.Add(KwLayer.L0);
                 }
 
                 if (containsKwLayerRight)
                 {
-                    kwLayers.Add(KwLayer.Upper);
+                    kwLayers.Add(KwLayer.L1);
                 }
 
                 return kwLayers;
@@ -388,7 +388,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (knittingTechnology != null)
                 switch (knittingTechnology)
                 {
-                    case KnittingTechnology.Standard:
+                    case KnittingTechnology.AllNeedles:
                         isPossible = Regions.Contains(ModuleRegionKind.RegionStandardLeft) &&
                                         Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
@@ -415,10 +415,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (kwLayer != null)
                 switch (kwLayer)
                 {
-                    case KwLayer.Lower:
+                    case KwLayer.L0:
                         isPossible = Regions.Contains(ModuleRegionKind.RegionKwL0Left) && Regions.Contains(ModuleRegionKind.RegionKwL0Right);
                         break;
-                    case KwLayer.Upper:
+                    case KwLayer.L1:
                         isPossible = Regions.Contains(ModuleRegionKind.RegionKwL1Left) &&
                                      Regions.Contains(ModuleRegionKind.RegionKwL1Right);
                         break;

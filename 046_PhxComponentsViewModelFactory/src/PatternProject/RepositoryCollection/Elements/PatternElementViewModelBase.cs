@@ -3,7 +3,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using static Phx.Components.ViewModelFactory.Factory;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.Thumbnail;
 

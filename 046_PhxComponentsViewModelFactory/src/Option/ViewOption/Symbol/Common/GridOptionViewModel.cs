@@ -48,7 +48,7 @@ public class GridOptionViewModel : BindingBase, IGridOptionViewModel
     {
         // The grid colours live in the shared settings object rather than in this view model, so
         // changes here are visible to everyone holding that object.
-        get => (Color)(ColorsAndSettingsForRasterViewsData!.GridHelpColor);
+        get => ColorsAndSettingsForRasterViewsData!.GridHelpColor.Color;
         set
         {
             // The equality check keeps repeated assignments of the same colour from raising
@@ -103,7 +103,7 @@ public class GridOptionViewModel : BindingBase, IGridOptionViewModel
     /// </summary>
     public Color MainLine
     {
-        get => (Color)(ColorsAndSettingsForRasterViewsData!.GridMainColor);
+        get => ColorsAndSettingsForRasterViewsData!.GridMainColor.Color;
         set
         {
             if (MainLine != value)

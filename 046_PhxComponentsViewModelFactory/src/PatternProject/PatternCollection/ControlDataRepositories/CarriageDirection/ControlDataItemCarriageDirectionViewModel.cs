@@ -57,30 +57,30 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
       {
         switch (instruction)
         {
-          case CarriageDirection.KnittingPosition:
+          case CarriageDirection.LeftToRight:
             // The two knitting directions combine a shared prefix text with a direction part,
             // joined by a space. The other values each use a single key.
             DisplayText = Translation["SymbolView_MenuItem_CdCarriageDirectionCarriageDirection"].ToString() + " " + Translation["SymbolView_MenuItem_CdCarriageDirectionTextPartToTheRight"].ToString();
             break;
-          case CarriageDirection.KnittingDirectionLeft:
+          case CarriageDirection.RightToLeft:
             DisplayText = Translation["SymbolView_MenuItem_CdCarriageDirectionCarriageDirection"].ToString() + " " + Translation["SymbolView_MenuItem_CdCarriageDirectionTextPartToTheLeft"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionRightYca:
+          case CarriageDirection.LeftToRightYCA:
             DisplayText = Translation["SymbolView_MenuItem_CdYarnCarrierDirectionToRightYCA"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionLeftYca:
+          case CarriageDirection.RightToLeftYCA:
             DisplayText = Translation["SymbolView_MenuItem_CdYarnCarrierDirectionToLeftYCA"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionUndefinedYca:
+          case CarriageDirection.OppositeDirectionYCA:
             DisplayText = Translation["SymbolView_MenuItem_CdYarnCarrierDirectionUndefinedYCA"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionSwitchToVerticalKnittingPosYca:
+          case CarriageDirection.VerticalKnittingPosYCA:
             DisplayText = Translation["ViewModelFactory_ControlDataRepository_YarnCarrierDirectionVerticalKnittingPosYCA"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionSwitchToVerticalUpperPosYca:
+          case CarriageDirection.VerticalUpperPosYCA:
             DisplayText = Translation["ViewModelFactory_ControlDataRepository_YarnCarrierDirectionVerticalUpperPosYCA"].ToString();
             break;
-          case CarriageDirection.CarriageDirectionSwitchToVerticalLowerPosYca:
+          case CarriageDirection.VerticalLowerPosYCA:
             DisplayText = Translation["ViewModelFactory_ControlDataRepository_YarnCarrierDirectionVerticalLowerPosYCA"].ToString();
             break;
         }
@@ -102,29 +102,29 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         {
           switch (value)
           {
-            case CarriageDirection.KnittingPosition:
+            case CarriageDirection.LeftToRight:
               IndicatorText = ">> ";
               // Return skips the "-" fallback below.
               return;
-            case CarriageDirection.KnittingDirectionLeft:
+            case CarriageDirection.RightToLeft:
               IndicatorText = "<<";
               return;
-            case CarriageDirection.CarriageDirectionRightYca:
+            case CarriageDirection.LeftToRightYCA:
               IndicatorText = "Y>";
               return;
-            case CarriageDirection.CarriageDirectionLeftYca:
+            case CarriageDirection.RightToLeftYCA:
               IndicatorText = "Y<";
               return;
-            case CarriageDirection.CarriageDirectionUndefinedYca:
+            case CarriageDirection.OppositeDirectionYCA:
               IndicatorText = "Y<>";
               return;
-            case CarriageDirection.CarriageDirectionSwitchToVerticalKnittingPosYca:
+            case CarriageDirection.VerticalKnittingPosYCA:
               IndicatorText = "Y-";
               return;
-            case CarriageDirection.CarriageDirectionSwitchToVerticalUpperPosYca:
+            case CarriageDirection.VerticalUpperPosYCA:
               IndicatorText = "Y^";
               return;
-            case CarriageDirection.CarriageDirectionSwitchToVerticalLowerPosYca:
+            case CarriageDirection.VerticalLowerPosYCA:
               IndicatorText = "Yv";
               return;
           }

@@ -36,8 +36,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // its constructor to pick label and colour.
             controlDataItemChamberMonitoringViewModel1.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.On );
             controlDataItemChamberMonitoringViewModel2.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.Off );
-            controlDataItemChamberMonitoringViewModel3.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.WorkOn );
-            controlDataItemChamberMonitoringViewModel4.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.WorkOff );
+            controlDataItemChamberMonitoringViewModel3.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.BMSOn );
+            controlDataItemChamberMonitoringViewModel4.SetCollectionChamberMonitoringInstruction( CollectionChamberMonitoring.BMSOff );
 
             return new List<IControlDataItemCollectionChamberMonitoringViewModel>
             {

@@ -44,10 +44,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 case CollectionChamberMonitoring.On:
                     translationKey = "SymbolView_MenuItem_CdCollectionChamberMonitoringOn";
                     break;
-                case CollectionChamberMonitoring.WorkOff:
+                case CollectionChamberMonitoring.BMSOff:
                     translationKey = "SymbolView_MenuItem_CdCollectionChamberMonitoringLwOff";
                     break;
-                case CollectionChamberMonitoring.WorkOn:
+                case CollectionChamberMonitoring.BMSOn:
                     translationKey = "SymbolView_MenuItem_CdCollectionChamberMonitoringLwOn";
                     break;
             }
@@ -71,11 +71,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     IndicatorText = "LK0";
                     IndicatorColor = Color.FromArgb( 255, 244, 152, 152 );
                     break;
-                case CollectionChamberMonitoring.WorkOn:
+                case CollectionChamberMonitoring.BMSOn:
                     IndicatorText = "LW1";
                     IndicatorColor = Color.FromArgb( 255, 217, 249, 212 );
                     break;
-                case CollectionChamberMonitoring.WorkOff:
+                case CollectionChamberMonitoring.BMSOff:
                     IndicatorText = "LW0";
                     IndicatorColor = Color.FromArgb( 255, 249, 214, 212 );
                     break;

@@ -27,10 +27,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 		public override IEnumerable<IControlDataItemPresserFootSViewModel> CreateNewEditableItems()
 		{
 			// Enum.GetValues returns the values sorted by their numeric value. Anything above
-			// OnWithTransfer is skipped, so only instructions up to and including it are offered.
+			// TypeSOnInTransferRow (the other version's OnWithTransfer) is skipped, so only instructions up to and including it are offered.
 			foreach (var value in Enum.GetValues(typeof(PresserFootS)))
 			{
-				if ((PresserFootS)value > PresserFootS.OnWithTransfer)
+				if ((PresserFootS)value > PresserFootS.TypeSOnInTransferRow)
 				{
 					continue;
 				}
