@@ -94,7 +94,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
                 }
                 // Writing a value also switches the instruction to Value, so the stored number is
                 // read as a value and not a table index.
-                ControlData.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Value);
+                ControlData.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0);
                 ControlData.SetKeyOrValue((ushort)value);
             }
         }
@@ -120,7 +120,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
                 {
                     // Writing a key switches the instruction to TableIndex; key and value share
                     // the same stored field.
-                    ControlData.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.TableIndex);
+                    ControlData.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Index);
                     ControlData.SetKeyOrValue(((Data.Key16)value).Key);
                 }
             }
@@ -149,10 +149,10 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
         {
             switch (TakeDownMainInstruction)
             {
-                case IControlDataEnums.TakeDownMain.TableIndex:
+                case IControlDataEnums.TakeDownMain.Index:
                     usedString = "ViewModelFactory_ControlDataTakeDownMainAdditional_RepositoryItemDisplayTextTableIndex";
                     break;
-                case IControlDataEnums.TakeDownMain.Value:
+                case IControlDataEnums.TakeDownMain.W0:
                     usedString = "ViewModelFactory_ControlDataTakeDownMainAdditional_RepositoryItemDisplayTextW0";
                     break;
             }
@@ -173,7 +173,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
         {
             switch (TakeDownMainInstruction)
             {
-                case IControlDataEnums.TakeDownMain.TableIndex:
+                case IControlDataEnums.TakeDownMain.Index:
 
                     // For a table index the indicator shows the key number, formatted
                     // culture-independently so it reads the same in every language. A key must be
@@ -182,7 +182,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
                     IndicatorColor = System.Windows.Media.Colors.Transparent;
                     IndicatorValue = string.Empty;
                     break;
-                case IControlDataEnums.TakeDownMain.Value:
+                case IControlDataEnums.TakeDownMain.W0:
 
                     // The direct-value form shows the fixed code W0 on white with the value as the
                     // indicator value.
@@ -199,7 +199,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
     {
         // Only the direct-value form gets a label with the number, e.g. value 12 gives the
         // translated W0 text followed by " 12".
-        if (TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Value)
+        if (TakeDownMainInstruction == IControlDataEnums.TakeDownMain.W0)
         {
             DisplayTextWithValue = $"{Translation["ViewModelFactory_ControlDataTakeDownMainAdditional_RepositoryItemDisplayTextW0"]} {Value}";
         }

@@ -64,13 +64,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 switch (TransferSeparateKwInstruction.Value)
                 {
-                    case TransferSeparateKw.TransferSeparateKwEntireLayerOpen:
+                    case TransferSeparateKw.Off:
                         key = "Off_CDMultiTransfer";
                         break;
-                    case TransferSeparateKw.TransferSeparateKwLayerOpenAndCovered:
+                    case TransferSeparateKw.LayerOpen:
                         key = "SymbolView_MenuItem_CdTransferSeparateKwLayerOpen";
                         break;
-                    case TransferSeparateKw.TransferSeparateKwLayerCoveredAndCovered:
+                    case TransferSeparateKw.LayerCovered:
                         key = "SymbolView_MenuItem_CdTransferSeparateKwLayerCovered";
                         break;
                 }
@@ -91,19 +91,19 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             if (TransferSeparateKwInstruction != null)
                 switch (TransferSeparateKwInstruction.Value)
                 {
-                    case TransferSeparateKw.TransferSeparateKwEntireLayerOpen:
+                    case TransferSeparateKw.Off:
                         // Entire layer open is shown as the text "0" on black, with no icon.
                         IndicatorText = "0";
                         IndicatorColor = Colors.Black;
                         break;
-                    case TransferSeparateKw.TransferSeparateKwLayerOpenAndCovered:
+                    case TransferSeparateKw.LayerOpen:
                         // These reuse the separate-layers and collect-layer icons of the
                         // transfer-surrounding items.
                         IndicatorIconResource = "TransferSurroundSeparateLayersCd16";
                         IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                         IndicatorColor = Color.FromRgb(244, 254, 12);
                         break;
-                    case TransferSeparateKw.TransferSeparateKwLayerCoveredAndCovered:
+                    case TransferSeparateKw.LayerCovered:
                         IndicatorIconResource = "TransferSurroundCollectLayerCd16";
                         IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                         IndicatorColor = Color.FromRgb(255, 163, 31);

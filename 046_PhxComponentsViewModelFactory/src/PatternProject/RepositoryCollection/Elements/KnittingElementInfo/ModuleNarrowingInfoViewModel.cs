@@ -35,7 +35,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             {
                 // Keeps the order of the factory's item list, not the order returned for this
                 // module.
-                return Factory.GetShapeNarrowingLookViewModel().Items
+                return ViewModel.Factory.GetShapeNarrowingLookViewModel().Items
                     .Where(itm => PossibleShapeNarrowingLook.Contains(itm.Value))
                     .ToList();
             }
@@ -48,7 +48,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             get
             {
                 // Items without a value are skipped, so only concrete overlap widths can appear.
-                return Factory.GetShapeOverlapWidthNarrowingViewModel().Items
+                return ViewModel.Factory.GetShapeOverlapWidthNarrowingViewModel().Items
                     .Where(itm => itm.Value.HasValue
                                   && PossibleShapeOverlapWidthNarrowing.Contains(itm.Value.Value))
                     .ToList();

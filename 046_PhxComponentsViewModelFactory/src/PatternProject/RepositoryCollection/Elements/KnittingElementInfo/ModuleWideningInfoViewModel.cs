@@ -26,7 +26,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         {
             get
             {
-                return Factory.GetShapeOverlapWidthWideningViewModel().Items
+                return ViewModel.Factory.GetShapeOverlapWidthWideningViewModel().Items
                     .Where(itm => PossibleShapeOverlapWidthWidening.Contains(itm.Value))
                     .ToList();
             }

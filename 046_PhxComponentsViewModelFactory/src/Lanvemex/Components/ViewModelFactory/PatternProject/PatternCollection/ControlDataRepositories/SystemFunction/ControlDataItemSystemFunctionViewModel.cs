@@ -118,41 +118,41 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 						this.IndicatorIconResource = "HoldingDeepFrontAndRearCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.SplitCurveFront:
+					case SystemFunctionKind.SplitStitchFront:
 						this.IndicatorIconResource = "StitchSplitCurveFrontCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.SplitCurveRear:
+					case SystemFunctionKind.SplitStitchRear:
 						this.IndicatorIconResource = "StitchSplitCurveRearCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.SplitCurveFrontAndRear:
+					case SystemFunctionKind.SplitStitchFrontAndRear:
 						this.IndicatorIconResource = "StitchSplitCurveFrontAndRearCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.TuckNonLoopSunkenFront:
+					case SystemFunctionKind.NkfFront:
 						this.IndicatorIconResource = "TuckNonLoopSunkenFrontCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.TuckNonLoopSunkenRear:
+					case SystemFunctionKind.NkfRear:
 						this.IndicatorIconResource = "TuckNonLoopSunkenRearCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.TuckNonLoopSunkenFrontAndRear:
+					case SystemFunctionKind.NkfFrontAndRear:
 						this.IndicatorIconResource = "TuckNonLoopSunkenFrontAndRearCd16";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 						break;
-					case SystemFunctionKind.ComprADevoreeSystemFront:
+					case SystemFunctionKind.DevoreeOneSystemFront:
 						// For the three Devoree system kinds the resource name already ends in
 						// "_White", so both icons use the same resource and no suffix is appended.
 						this.IndicatorIconResource = "DevoreeFront16_White";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource;
 						break;
-					case SystemFunctionKind.ComprADevoreeSystemRear:
+					case SystemFunctionKind.DevoreeOneSystemRear:
 						this.IndicatorIconResource = "DevoreeRear16_White";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource;
 						break;
-					case SystemFunctionKind.ComprADevoreeSystemFrontAndRear:
+					case SystemFunctionKind.DevoreeOneSystemFrontAndRear:
 						this.IndicatorIconResource = "DevoreeFrontAndRear16_White";
 						this.IndicatorWhiteIconResource = this.IndicatorIconResource;
 						break;
@@ -192,33 +192,33 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 				case SystemFunctionKind.HoldFrontAndRearDeep:
 					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldFrontAndRearDeep;
 					break;
-				case SystemFunctionKind.SplitCurveFront:
+				case SystemFunctionKind.SplitStitchFront:
 					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFront;
 					break;
-				case SystemFunctionKind.SplitCurveRear:
+				case SystemFunctionKind.SplitStitchRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchRear;
 					break;
-				case SystemFunctionKind.SplitCurveFrontAndRear:
+				case SystemFunctionKind.SplitStitchFrontAndRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFrontAndRear;
 					break;
-				case SystemFunctionKind.TuckNonLoopSunkenFront:
+				case SystemFunctionKind.NkfFront:
 					// From this case on the labels come from the ControlDataComb entries, not the
 					// ControlDataSystemFunction ones.
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFront;
 					break;
-				case SystemFunctionKind.TuckNonLoopSunkenRear:
+				case SystemFunctionKind.NkfRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfRear;
 					break;
-				case SystemFunctionKind.TuckNonLoopSunkenFrontAndRear:
+				case SystemFunctionKind.NkfFrontAndRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFrontAndRear;
 					break;
-				case SystemFunctionKind.ComprADevoreeSystemFront:
+				case SystemFunctionKind.DevoreeOneSystemFront:
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFront;
 					break;
-				case SystemFunctionKind.ComprADevoreeSystemRear:
+				case SystemFunctionKind.DevoreeOneSystemRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemRear;
 					break;
-				case SystemFunctionKind.ComprADevoreeSystemFrontAndRear:
+				case SystemFunctionKind.DevoreeOneSystemFrontAndRear:
 					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFrontAndRear;
 					break;
 				case SystemFunctionKind.FlexPlyFrontAndRear:

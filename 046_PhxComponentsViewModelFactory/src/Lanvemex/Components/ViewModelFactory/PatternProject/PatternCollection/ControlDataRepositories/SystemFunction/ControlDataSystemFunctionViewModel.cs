@@ -69,15 +69,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 					case SystemFunctionKind.HoldFrontDeep:
 					case SystemFunctionKind.HoldRearDeep:
 					case SystemFunctionKind.HoldFrontAndRearDeep:
-					case SystemFunctionKind.SplitCurveFront:
-					case SystemFunctionKind.SplitCurveRear:
-					case SystemFunctionKind.SplitCurveFrontAndRear:
-					case SystemFunctionKind.TuckNonLoopSunkenFront:
-					case SystemFunctionKind.TuckNonLoopSunkenRear:
-					case SystemFunctionKind.TuckNonLoopSunkenFrontAndRear:
-					case SystemFunctionKind.ComprADevoreeSystemFront:
-					case SystemFunctionKind.ComprADevoreeSystemRear:
-					case SystemFunctionKind.ComprADevoreeSystemFrontAndRear:
+					case SystemFunctionKind.SplitStitchFront:
+					case SystemFunctionKind.SplitStitchRear:
+					case SystemFunctionKind.SplitStitchFrontAndRear:
+					case SystemFunctionKind.NkfFront:
+					case SystemFunctionKind.NkfRear:
+					case SystemFunctionKind.NkfFrontAndRear:
+					case SystemFunctionKind.DevoreeOneSystemFront:
+					case SystemFunctionKind.DevoreeOneSystemRear:
+					case SystemFunctionKind.DevoreeOneSystemFrontAndRear:
 					case SystemFunctionKind.FlexPlyFrontAndRear:
 						// Each kind gets its own data instance from the container, so the items do
 						// not share state as long as the registration is not a singleton.
