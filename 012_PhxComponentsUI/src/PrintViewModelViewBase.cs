@@ -9,6 +9,7 @@ namespace Phx.Components.UI;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Phx.Components.UI;
+using static Phx.Components.UI.Printing;
 
 /// <summary>
 /// The insert and delete commands act on the shared static ActiveOutLinesOrderingPanel, so every
