@@ -380,19 +380,19 @@ namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 		{
 			switch (tableKind)
 			{
-				case TableKind.MaximumSurface:
+				case TableKind.CarriageSpeed:
 					return ("CarriageSpeed16", "MSECTableTitle");
 				case TableKind.Color:
 					return ("ColorParameter16", "ColorParameterToolWindowTitle");
-				case TableKind.CycleSpeed:
+				case TableKind.Cycle:
 					return ("Cycle16", "RSTableTitle");
-				case TableKind.StitchGroupSpeed:
+				case TableKind.ColumnCycle:
 					return ("ColumnCycles16", "ColumnCyleTableTitle");
-				case TableKind.ColourBasis:
+				case TableKind.PlatingColor:
 					return ("PlatingColorBase16", "PlatingColorTextColorTool");
-				case TableKind.CarriageSlack:
+				case TableKind.RackingCorrection:
 					return ("RackingCorrection16", "VcVciTableTitle");
-				case TableKind.Prgrecl:
+				case TableKind.Reclaiming:
 					return ("Reclaiming16", "PnpTableTitle");
 				case TableKind.StitchLength:
 					return ("StitchLength16", "NPTableTitle");
@@ -402,31 +402,31 @@ namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 					return ("AuxTakeDown16", "WPlusTableTitle");
 				case TableKind.TakeDownMain:
 					return ("MainTakeDown16", "SymbolView_Tooltip_TitleWazTypeUndefined");
-				case TableKind.YarnCorrection:
+				case TableKind.Yci:
 					return ("YarnCarrierCorrectionYCI16", "YcYciTableTitle");
-				case TableKind.YarnOffset:
+				case TableKind.Ydi:
 					return ("YarnCarrierStaggeringYDI16", "YdYdiTableTitle");
-				case TableKind.YarnPlating:
+				case TableKind.Ypi:
 					return ("YarnCarrierPlatingYPI16", "YpiTableTitle");
-				case TableKind.Sep:
+				case TableKind.SintralPrint:
 					return ("SintralPrint16", "PrintTableTitle");
-				case TableKind.RowDef:
+				case TableKind.RowRangeMark:
 					return ("RowRangeMark16", "RowRangeMark_ToolWindowTitle");
-				case TableKind.EnhancedColorSelector:
+				case TableKind.MultiSystemColor:
 					return ("MultiSystemColorBase16", "ShowTableMultiSystemColorRibbonCommandTooltipHeader");
-				case TableKind.SintralMacroCall:
+				case TableKind.GlobalSintralFunctionCall:
 					return ("SintralFunction16", "SintralFunctionsCall");
 				case TableKind.RowSintralFunctionCall:
 					return ("SintralFunction16", "ShowGlobalSintralFunctionCallTableToolwindow");
-				case TableKind.JC200:
+				case TableKind.Jacquard:
 					return ("Jacquard16", "JacquardTable_ToolWindow_Title");
-				case TableKind.YarnColor:
-					return ("YarnColors16", "PatternColor_TitleColorTool");
-				case TableKind.YarnIdentification:
+				// case TableKind.YarnColor: (other version)
+				//	return ("YarnColors16", "PatternColor_TitleColorTool");
+				case TableKind.Yarn:
 					return ("ShowYarnTable16", "Tables_YarnDefinition_Title");
-				case TableKind.YarnColorRelation:
+				case TableKind.YarnToColorAssignment:
 					return ("ShowYarnToColorTable16", "Tables_YarnToColorAssignment_Title");
-				case TableKind.YarnLengthCountingRing:
+				case TableKind.YarnMeasureWheel:
 					return ("YlcWheel16", "Tables_YarnMeasureWheel_Title");
 				case TableKind.StitchDensity:
 					return ("ShowStitchDensityTable16", "Tables_ShapeStitchDensityTable_ToolwindowName");

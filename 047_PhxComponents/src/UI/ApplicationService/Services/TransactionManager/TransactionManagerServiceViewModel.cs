@@ -356,11 +356,11 @@ public class TransactionManagerServiceViewModel : BindingBase, ITransactionManag
                 return ("CarriageSpeed16", "MSECTableTitle");
             case TableKind.ColorParameter:
                 return ("ColorParameter16", "ColorParameterToolWindowTitle");
-            case TableKind.CycleUserFunction:
+            case TableKind.Cycle:
                 return ("Cycle16", "RSTableTitle");
-            case TableKind.CyclicColumnsMask:
+            case TableKind.ColumnCycle:
                 return ("ColumnCycles16", "ColumnCyleTableTitle");
-            case TableKind.PlatingColorAssignment:
+            case TableKind.PlatingColor:
                 return ("PlatingColorBase16", "PlatingColorTextColorTool");
             case TableKind.RackingCorrection:
                 return ("RackingCorrection16", "VcVciTableTitle");
@@ -374,33 +374,33 @@ public class TransactionManagerServiceViewModel : BindingBase, ITransactionManag
                 return ("AuxTakeDown16", "WPlusTableTitle");
             case TableKind.TakeDownMain:
                 return ("MainTakeDown16", "SymbolView_Tooltip_TitleWazTypeUndefined");
-            case TableKind.YarnCarrierCorrectionYci:
+            case TableKind.Yci:
                 return ("YarnCarrierCorrectionYCI16", "YcYciTableTitle");
-            case TableKind.YarnCarrierStaggeringYdi:
+            case TableKind.Ydi:
                 return ("YarnCarrierStaggeringYDI16", "YdYdiTableTitle");
-            case TableKind.YarnCarrierPlatingYpi:
+            case TableKind.Ypi:
                 return ("YarnCarrierPlatingYPI16", "YpiTableTitle");
             case TableKind.SintralPrint:
                 return ("SintralPrint16", "PrintTableTitle");
             case TableKind.RowRangeMark:
                 return ("RowRangeMark16", "RowRangeMark_ToolWindowTitle");
-            case TableKind.YarnColorAssignmentMultiSystem:
+            case TableKind.MultiSystemColor:
                 return ("MultiSystemColorBase16", "ShowTableMultiSystemColorRibbonCommandTooltipHeader");
-            case TableKind.SintralFunctions:
+            case TableKind.RowSintralFunctionCall:
                 return ("SintralFunction16", "SintralFunctionsCall");
             case TableKind.GlobalSintralFunctionCall:
                 return ("SintralFunction16", "ShowGlobalSintralFunctionCallTableToolwindow");
-            case TableKind.CaddAutomation:
+            case TableKind.Jacquard:
                 return ("Jacquard16", "JacquardTable_ToolWindow_Title");
-            case TableKind.YarnColor:
+            case TableKind.Color:
                 return ("YarnColors16", "PatternColor_TitleColorTool");
-            case TableKind.YarnDefinition:
+            case TableKind.Yarn:
                 return ("ShowYarnTable16", "Tables_YarnDefinition_Title");
             case TableKind.YarnToColorAssignment:
                 return ("ShowYarnToColorTable16", "Tables_YarnToColorAssignment_Title");
             case TableKind.YarnMeasureWheel:
                 return ("YlcWheel16", "Tables_YarnMeasureWheel_Title");
-            case TableKind.ShapeStitchDensity:
+            case TableKind.StitchDensity:
                 return ("ShowStitchDensityTable16", "Tables_ShapeStitchDensityTable_ToolwindowName");
         }
 
