@@ -182,7 +182,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
         /// <summary>
         /// Gets a value indicating whether is technic available.
         /// </summary>
-        public bool IsTechnicAvailable => this.SelectedStateData != null && this.SelectedStateData.StateKind is StateKind.Pattern or StateKind.Knitting or StateKind.Expanded or StateKind.Technic or StateKind.Module or StateKind.ColorArrangement;
+        public bool IsTechnicAvailable => this.SelectedStateData != null && this.SelectedStateData.StateKind is StateKind.KnittingElement or StateKind.PatternElement or StateKind.Expanded or StateKind.Technic or StateKind.ModuleArrangement or StateKind.ColorArrangement;
 
         /// <summary>
         /// Gets a value indicating whether is jacquard available.
@@ -427,12 +427,12 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 // Only these state kinds support navigation; any other document, or one without
                 // state data, disables go-to.
                 if (newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Design
-                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Module
+                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.ModuleArrangement
                     || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.ColorArrangement
-                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Knitting
+                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.PatternElement
                     || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Expanded
                     || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Technic
-                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.Pattern)
+                    || newDocumentWindowDrawingViewViewModelBase.StateData.StateKind == StateKind.KnittingElement)
                 {
                     this.Update(newDocumentWindowDrawingViewViewModelBase);
                     return;
@@ -601,7 +601,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
             // Only pattern states are checked for hidden rows; every other state kind returns
             // false. The selected row number is clamped here first, so the clamped value is what
             // gets stored afterwards.
-            if (this.SelectedStateData.StateKind == StateKind.Pattern)
+            if (this.SelectedStateData.StateKind == StateKind.KnittingElement)
             {
                 // The filter is read again from the view on each check, because it may have
                 // changed since the dialog opened.
@@ -733,13 +733,13 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 case StateKind.ColorArrangement:
                     this.GetMinMaxValueColorArrangement();
                     break;
-                case StateKind.Module:
+                case StateKind.ModuleArrangement:
                     this.GetMinMaxValueModuleArrangement(); 
                     break;
-                case StateKind.Knitting:
+                case StateKind.PatternElement:
                     this.GetMinMaxValuePatternElement();
                     break;
-                case StateKind.Pattern:
+                case StateKind.KnittingElement:
                     this.GetMinMaxValueKnittingElement();
                     break;
             }
@@ -768,13 +768,13 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 case StateKind.ColorArrangement:
                     rowId = this.JumpToRowColorArrangement(out rowData);
                     break;
-                case StateKind.Module:
+                case StateKind.ModuleArrangement:
                     rowId = this.JumpToRowModuleArrangement(out rowData);
                     break;
-                case StateKind.Knitting:
+                case StateKind.PatternElement:
                     rowId = this.JumpToRowPatterElement(out rowData);
                     break;
-                case StateKind.Pattern:
+                case StateKind.KnittingElement:
                     rowId = this.JumpToRowKnittingElement(out rowData);
                     break;
             }
@@ -879,7 +879,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 var needleSelection = bitRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                 // The needle bit is OR-ed into the writeable copy, so existing selection flags for
                 // that needle are kept.
-                needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.NeedleSelected;
+                needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.Selection;
 
                 this.ActiveView!.CenterView(col, row);
                 using (TransactionUnit? selectTransactionUnit = new TransactionUnit(TransactionId.Select, true))
@@ -898,7 +898,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 foreach (var rows in rowData)
                 {
                     var needleSelection = rows.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
-                    needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.NeedleSelected;
+                    needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.Selection;
                     needleSelections.Add(needleSelection);
                 }
 
@@ -1652,11 +1652,11 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     IEnumerable<IRowData> rowDatum = this.SelectedRowNumber == 0 ? this.SelectedStateData.GetRowsOfVisualRow(this.SelectedRowNumber + 3) : this.SelectedStateData.GetRowsOfVisualRow(this.SelectedRowNumber + 2);
                     rowData.AddRange(rowDatum);
                     break;
-                case StateKind.Module:
+                case StateKind.ModuleArrangement:
                     IEnumerable<IRowData> rowDatum1 = this.SelectedRowNumber == 0 ? this.SelectedStateData.GetRowsOfVisualRow(this.SelectedRowNumber + 2) : this.SelectedStateData.GetRowsOfVisualRow(this.SelectedRowNumber + 1);
                     rowData.AddRange(rowDatum1);
                     break;
-                case StateKind.Pattern:
+                case StateKind.KnittingElement:
                     if (this.executionArea != null)
                     {
                         // Pattern states here do not remap zero, unlike the other state kinds.
@@ -1670,7 +1670,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     }
 
                     break;
-                case StateKind.Knitting:
+                case StateKind.PatternElement:
                     IEnumerable<IRowData> defaultRowDatum = this.SelectedStateData.GetRowsOfVisualRow(this.SelectedRowNumber);
                     rowData.AddRange(defaultRowDatum);
                     break;
@@ -1706,10 +1706,10 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     }
 
                     break;
-                case StateKind.Module:
+                case StateKind.ModuleArrangement:
                     rowData = this.SelectedRowNumber == 0 ? this.executionArea!.GetFilteredRows().First(x => x.RowNumber == this.SelectedRowNumber + 4) : this.executionArea!.GetFilteredRows().First(x => x.RowNumber == this.SelectedRowNumber + 3);
                     break;
-                case StateKind.Pattern:
+                case StateKind.KnittingElement:
                     // With an execution area a missing row yields null and the needle jump is
                     // skipped; without one, First throws.
                     rowData = this.executionArea != null ? this.executionArea.GetFilteredRows().FirstOrDefault(x => x.RowNumber == this.SelectedRowNumber) : this.SelectedStateData.Rows.First(x => x.RowNumber == this.SelectedRowNumber);
@@ -1761,10 +1761,10 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     // return null and skip the jump.
                     rowData = this.SelectedStateData.Rows.FirstOrDefault(x => x.RowId == this.SelectedRowNumber);
                     break;
-                case StateKind.Module:
+                case StateKind.ModuleArrangement:
                     rowData = this.SelectedStateData.Rows.First(x => x.RowId == this.SelectedRowNumber);
                     break;
-                case StateKind.Pattern:
+                case StateKind.KnittingElement:
                     rowData = this.executionArea != null ? this.executionArea.GetFilteredRows().FirstOrDefault(x => x.RowId == this.SelectedRowNumber) : this.SelectedStateData.Rows.FirstOrDefault(x => x.RowId == this.SelectedRowNumber);
                     break;
                 default:

@@ -114,7 +114,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ImportSHPShape
         {
             switch (this.Action)
             {
-                case ImportSHPShapeAction.MatchingStitchDensity:
+                case ImportSHPShapeAction.UseExistingStitchDenisty:
                     break;
                 case ImportSHPShapeAction.NewStitchDenisty:
                     // Create the new entry from the dialog inputs and add it to the table before

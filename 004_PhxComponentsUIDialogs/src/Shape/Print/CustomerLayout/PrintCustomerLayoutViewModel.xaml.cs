@@ -31,7 +31,7 @@ namespace Phx.Components.UI.Dialogs.Shape.Print.CustomerLayout
                 if (printProperties == null)
                 {
                     printProperties = DependencyInjectionFactory.GetInstance<IPrintProperties>();
-                    printProperties.InitViewModel(PrintMode.CUSTOMERCAD, Parent);
+                    printProperties.InitViewModel(PrintMode.CustomerLayout, Parent);
                 }
 
                 return printProperties.View;
