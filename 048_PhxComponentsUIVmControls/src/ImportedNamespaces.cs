@@ -842,3 +842,4 @@ namespace Phx.ViewModels.CounterAndLooseEnds { }
 namespace Phx.Widgets.Localization { }
 namespace Phx.WpfHelpers.Commands { }
 namespace Phx.WpfHelpers.ViewModels { }
+namespace Xmp.Interfaces { }

@@ -192,7 +192,7 @@ public class RowRangeMarkSelectionViewModel : BindingBase, ICleanup
             var selectedItem = sender as RowRangeMarkGroupViewModel;
 
             // Update filter for RowRange
-            if (selectedItem != null && selectedItem.GroupItem.ItemType == TableItemRowRangeMarkType.GroupHead)
+            if (selectedItem != null && false /* selectedItem.GroupItem.ItemType == TableItemRowRangeMarkType.GroupHead: other version, no such mark type here */)
             {
                 var subrangeKeys = rowRangeGrouper!.GetAvailableSubKeys(key.Value);
                 if (subrangeKeys != null)
