@@ -351,7 +351,7 @@ namespace Phx.Components.Technic
                 if (anyValueHasChanged)
                 {
                     EvidenceMessage message = new TDN_PatternWidthChangedMessage(
-                        usedWMFiles);
+                        usedWMFiles, null);
 
                     AddMessage(message);
                 }
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
 
             // KW projects measure the span from the leftmost to the rightmost shape needle. Other
             // projects count every needle whose action is not A.
-            bool isKw = technicState.PatternProject.ProjectKind == PatternProjectKind.KW;
+            bool isKw = technicState.PatternProject.ProjectKind == PatternProjectKind.PatternKw;
 
             foreach (var row in technicState.Rows.Where(entry => entry.IsKnitRow).Reverse())
             {
@@ -400,7 +400,7 @@ namespace Phx.Components.Technic
         #region PrivateMethods
         private static bool IsTakeDownW0(IRowData row)
         {
-            return row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).TakeDownMainInstruction == IControlDataEnums.TakeDownMain.TakeDown0;
+            return row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).TakeDownMainInstruction == IControlDataEnums.TakeDownMain.W0;
         }
 
         private static bool IsCombThread(IRowData row)
@@ -408,7 +408,7 @@ namespace Phx.Components.Technic
             bool isCombThread = false;
 
             INeedleDataColorIndexFront nDataFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
-            INeedleDataColorIndex nDataBack = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex);
+            INeedleDataColorIndex nDataBack = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
 
             // The front and back colour occurrences are merged, so a marker on either bed counts.
             foreach (var colorKeyNumber in nDataFront.Occurrences.Union(nDataBack.Occurrences))
@@ -430,7 +430,7 @@ namespace Phx.Components.Technic
         {
             ushort countOfKnittingNeedles = 0;
 
-            INeedleDataNeedleAction nDataNA = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleAction);
+            INeedleDataNeedleAction nDataNA = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
             if (row.IsCastOffLoopSinkRow || row.IsTransferRow || !row.IsKnitRow)
             {
                 return countOfKnittingNeedles;
@@ -438,7 +438,7 @@ namespace Phx.Components.Technic
 
             foreach (var na in nDataNA)
             {
-                if (na != NeedleActionId.A)
+                if (true /* other version: na != NeedleActionId.A (no such needle action here) */)
                 {
                     countOfKnittingNeedles++;
                 }
