@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
             // rail and position.
             if (UsedSEN >= 1)
             {                
-                Set(SMD_Sen.Sen1, yc.Track, yc.BasePosition, yc);            
+                Set(SMD_Sen.SEN1, yc.Track, yc.BasePosition, yc);            
             }
 
             if (UsedSEN >= 2)
@@ -90,14 +90,14 @@ namespace Phx.Components.Technic
                 // values are used.
                 byte track = (yc.RailInSEN2 > 0) ? yc.RailInSEN2: yc.Track;
                 BasePosition basePositon = (yc.BasePositionSEN2 == BasePosition.None) ? yc.BasePosition : yc.BasePositionSEN2;                
-                Set(SMD_Sen.Sen2, track, basePositon, yc);
+                Set(SMD_Sen.SEN2, track, basePositon, yc);
             }
 
             if (UsedSEN >= 3)
             {
                 byte track = (yc.RailInSEN3 > 0) ? yc.RailInSEN3 : yc.Track;
                 BasePosition basePositon = (yc.BasePositionSEN3 == BasePosition.None) ? yc.BasePosition : yc.BasePositionSEN3;                
-                Set(SMD_Sen.Sen3, track, basePositon, yc);
+                Set(SMD_Sen.SEN3, track, basePositon, yc);
             }
 
             if (UsedSEN >= 4)
@@ -105,7 +105,7 @@ namespace Phx.Components.Technic
                 byte track = (yc.RailInSEN4 > 0) ? yc.RailInSEN4 : yc.Track;
                 BasePosition basePositon = (yc.BasePositionSEN4 == BasePosition.None) ? yc.BasePosition : yc.BasePositionSEN4;
                 
-                Set(SMD_Sen.Sen4, track, basePositon, yc);
+                Set(SMD_Sen.SEN4, track, basePositon, yc);
             }
         }        
 
