@@ -340,7 +340,7 @@ namespace Phx.Components.Data.PatternData.Config
             {
               var newKey16 = (Data.Key16)value;
               var oldKey16 = ownValues.ContainsKey(key) ? (Data.Key16)ownValues[key] : Data.Key16.Empty;
-              UpdateTableUsed(oldKey16, newKey16, Tables.TableKind.ArrangementTable, this);
+              UpdateTableUsed(oldKey16, newKey16, Tables.TableKind.SintralPrint, this);
             }
 
             break;
@@ -425,7 +425,7 @@ namespace Phx.Components.Data.PatternData.Config
       // set used in usedlist if on holder
       if (ownValues.ContainsKey(ConfigurationProperties.SintralPrintKeyRs17))
       {
-        UpdateTableUsed(Data.Key16.Empty, SintralPrintKeyRs17, Tables.TableKind.ArrangementTable, this);
+        UpdateTableUsed(Data.Key16.Empty, SintralPrintKeyRs17, Tables.TableKind.SintralPrint, this);
       }
 
       if (ownValues.ContainsKey(ConfigurationProperties.CombThreadOnePartKe))
@@ -3373,7 +3373,7 @@ namespace Phx.Components.Data.PatternData.Config
       get => GetValue<Data.Key16>(ConfigurationProperties.SintralPrintKeyRs17);
       set
       {
-        UpdateTableUsed(SintralPrintKeyRs17, value, Tables.TableKind.ArrangementTable, this);
+        UpdateTableUsed(SintralPrintKeyRs17, value, Tables.TableKind.SintralPrint, this);
         SetValue(ConfigurationProperties.SintralPrintKeyRs17, value);
       }
     }

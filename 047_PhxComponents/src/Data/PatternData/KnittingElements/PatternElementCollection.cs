@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
@@ -484,11 +485,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     case 1: {
                         bool isFirst = true;
 
-                        foreach (var item in node.ElementIterator)
+                        foreach (var item in node.ElementIterator())
                         {
                             switch (item.XmlKind)
                             {
-                                case XmlKindDescriptionFileTranslationItem.P0:
+                                case XmlKind.p0:
                                     if (false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty: other version, no such kind here */ ||
                                         false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty: other version, no such kind here */)
                                     {
@@ -544,11 +545,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                         bool isFirst = true;
 
-                        foreach (var item in node.ElementIterator)
+                        foreach (var item in node.ElementIterator())
                         {
                             switch (item.XmlKind)
                             {
-                                case XmlKindDescriptionFileTranslationItem.P0:
+                                case XmlKind.p0:
                                     if (false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty: other version, no such kind here */ ||
                                         false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty: other version, no such kind here */)
                                     {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
@@ -227,11 +228,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 switch (version)
                 {
                     case 1:
-                        foreach (var item in node.ElementIterator)
+                        foreach (var item in node.ElementIterator())
                         {
                             switch (item.XmlKind)
                             {
-                                case XmlKindDescriptionFileTranslationItem.K0:
+                                case XmlKind.k0:
                                 {
                                     var element = new PatternElementData(patternProject);
                                     // One part that fails to load aborts the whole load with

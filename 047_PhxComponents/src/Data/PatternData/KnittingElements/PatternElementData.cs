@@ -10,6 +10,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using System.Xml.Serialization;
 
 using Phx.Components.Data.PatternData.Diamond;

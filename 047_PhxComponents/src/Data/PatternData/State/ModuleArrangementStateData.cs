@@ -205,7 +205,7 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     case 4:
                         // version has no table stitch length and no control data is auto 
-                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
+                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); (int)nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
                         {
                             switch (nodeIter)
                             {
@@ -244,7 +244,7 @@ namespace Phx.Components.Data.PatternData.State
                         break;
                     case 5:
                         // version has no table stitch length 
-                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
+                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); (int)nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
                         {
                             switch (nodeIter)
                             {
@@ -277,7 +277,7 @@ namespace Phx.Components.Data.PatternData.State
                         ConvertControlDataIsAutoToDefault();
                         break;
                     case 6:
-                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
+                        for (var nodeIter = node.ElementIteratorXmlKindFirst(out var subnode); (int)nodeIter != -1; nodeIter = node.ElementIteratorXmlKindNext(subnode))
                         {
                             switch (nodeIter)
                             {

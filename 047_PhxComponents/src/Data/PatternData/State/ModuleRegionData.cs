@@ -333,7 +333,7 @@ namespace Phx.Components.Data.PatternData.State
                 switch (versionLoadSchema)
                 {
                     case 3:
-                        for (var attribIter = node.AttribIteratorXmlKindFirst(); attribIter != -1; attribIter = node.AttribIteratorXmlKindNext())
+                        for (var attribIter = node.AttribIteratorXmlKindFirst(); (int)attribIter != -1; attribIter = node.AttribIteratorXmlKindNext())
                         {
                             switch (attribIter)
                             {

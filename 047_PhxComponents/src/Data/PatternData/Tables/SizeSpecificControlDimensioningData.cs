@@ -249,7 +249,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			{
 				case 1:
 					for (var attrib = node.AttribIteratorXmlKindFirst();
-					     attrib != -1;
+					     (int)attrib != -1;
 					     attrib = node.AttribIteratorXmlKindNext())
 					{
 						switch (attrib)

@@ -1,3 +1,4 @@
+using System.Data;
 using Phx.Components.Infrastructure;
 namespace Phx.Components.Data.PatternData.Tables;
 

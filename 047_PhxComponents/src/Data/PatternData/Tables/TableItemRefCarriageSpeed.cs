@@ -596,21 +596,21 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
                             // previous one.
                             if (!node.AttribIteratorValue(out itemTypestr) || !Enum.TryParse(itemTypestr, out this.itemType))
                             {
-                                FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib);
+                                FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib, FileReport.ErrorType.InvalidValue);
                             }
                             break;
                         case XmlKind.Attrib_t1:
                             string msecIndexstr;
                             if (!node.AttribIteratorValue(out msecIndexstr))
                             {
-                                FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib);
+                                FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib, FileReport.ErrorType.InvalidValue);
                             }
                             else if (!string.IsNullOrEmpty(msecIndexstr))
                             {
                                 ushort uintValue;
                                 if (!ushort.TryParse(msecIndexstr, out uintValue))
                                 {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib);
+                                    FileReportWriter.AddError(node.Name.LocalName, xmlKindAttrib, FileReport.ErrorType.InvalidValue);
                                 }
                                 else
                                 {
@@ -623,7 +623,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
                             }
                             break;
                         default:
-                            FileReportWriter.AddWarning(node.Name.LocalName, xmlKindAttrib);
+                            FileReportWriter.AddWarning(node.Name.LocalName, xmlKindAttrib, FileReport.WarningType.ValueIgnored);
                             break;
                     }
                 }
@@ -665,7 +665,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
                             }
                             break;
                         default:
-                            FileReportWriter.AddWarning(node.Name.LocalName, targetNode.Name.LocalName);
+                            FileReportWriter.AddWarning(node.Name.LocalName, targetNode.Name.LocalName, FileReport.WarningType.ValueIgnored);
                             break;
                     }
                 }

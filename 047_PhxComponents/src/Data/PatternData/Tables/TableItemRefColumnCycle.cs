@@ -615,7 +615,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			{
 				// Table may be null, for example for a clone made without a parent. The presenter
 				// passed on is then null.
-				EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this), debugTag: "FireTableItemChangedEvent");
+				EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this), propertyName: "FireTableItemChangedEvent");
 			}
 		}
 
@@ -629,7 +629,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			this.collectionChangedEvent.FireEvent(this, new EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeColumnCycle>(type, node));
 			if (!this.IsBare && !IoStatus.IsLoadingOrCloningActive)
 			{
-				EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this), debugTag: "FireCollectionChangedEvent");
+				EventAggregator.Publish(new ParameterTableChangedMessage((PatternProjectData)this.Table?.Presenter, this), propertyName: "FireCollectionChangedEvent");
 			}
 		}
 

@@ -431,7 +431,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 				case 2:
 				{
-					for (var attrib = node.AttribIteratorXmlKindFirst();attrib != -1;attrib = node.AttribIteratorXmlKindNext())
+					for (var attrib = node.AttribIteratorXmlKindFirst();(int)attrib != -1;attrib = node.AttribIteratorXmlKindNext())
 					{
 						switch (attrib)
 						{
@@ -476,7 +476,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 					// Children are added through AddSizeSpecificControlDimensioningData. Whether
 					// this records undo depends on modifyParent and on an open transaction.
-					for (var child = node.ElementIteratorXmlKindFirst(out var childNode); child != -1; 
+					for (var child = node.ElementIteratorXmlKindFirst(out var childNode); (int)child != -1; 
 					     child = node.ElementIteratorXmlKindNext(childNode))
 					{
 						switch (child)

@@ -318,27 +318,27 @@ namespace Phx.Components.Data.PatternData.Tables
 					{
 						switch (kind)
 						{
-							case xmlns.v:
+							case XmlKind.v:
 								break;
 
-							case xmlns.t0:
+							case XmlKind.t0:
 								if (!node.AttribIteratorValue(out singlePatternKey))
 									FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
 								break;
 
-							case xmlns.t1:
+							case XmlKind.t1:
 								if (!node.AttribIteratorValue(out description))
 									FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue);
 								break;
 
-							case xmlns.t2:
+							case XmlKind.t2:
 								if (node.AttribIteratorValue(out byte leftHomePositionValue))
 									leftHomePosition = leftHomePositionValue;
 								else
 									FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
 								break;
 
-							case xmlns.t3:
+							case XmlKind.t3:
 								if (node.AttribIteratorValue(out byte rightHomePositionValue))
 									rightHomePosition = rightHomePositionValue;
 								else

@@ -1045,8 +1045,8 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             if (this.modifyParent != null && this.modifyParent.Presenter is PatternProject.PatternProjectData data)
             {
-                if (data.ProjectKind == PatternProject.PatternProjectKind.OrderBezogen
-                    || data.ProjectKind == PatternProject.PatternProjectKind.TestMusterProject)
+                if (false /* data.ProjectKind == PatternProject.PatternProjectKind.OrderBezogen: other version, no such kind here */
+                    || false /* data.ProjectKind == PatternProject.PatternProjectKind.TestMusterProject: other version, no such kind here */)
                 {
                     // A project without a pattern collection has nothing to mark.
                     if (data.PatternCollection != null)
@@ -1187,7 +1187,7 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             // The schema's version for this data decides the layout. -1 means this item is not
             // saved and null is returned.
-            int modelSchemeData = schema[StorageDataIdentifier.TableItemRefPlatingColor];
+            int modelSchemeData = schema[StorageDataIdentifier.dataset239 /* TableItemRefPlatingColor: chosen, the first free data set after the plating yarn carrier's 237 */];
             if (modelSchemeData == -1) return null;
 
             switch (modelSchemeData)
@@ -1568,7 +1568,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (element)
                         {
-                            case TableItemRefBase.SubNode:
+                            case XmlKind.pb:
                             {
                                 if (!base.Load(elementIteratorResult)) return false;
                                 break;
@@ -1767,7 +1767,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (element)
                         {
-                            case TableItemRefBase.SubNode:
+                            case XmlKind.pb:
                             {
                                 if (!base.Load(elementIteratorResult)) return false;
                                 break;
@@ -1973,7 +1973,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (element)
                         {
-                            case TableItemRefBase.SubNode:
+                            case XmlKind.pb:
                             {
                                 if (!base.Load(elementIteratorResult)) return false;
                                 break;

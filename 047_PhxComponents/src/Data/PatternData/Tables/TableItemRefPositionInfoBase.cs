@@ -560,7 +560,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 							case System.Xml.Linq.XmlKind.v: { continue; }
 							// Only a bad grading-point key is reported as not recoverable. Every
 							// other bad attribute is reported and loading goes on.
-							case System.Xml.Linq.XmlKind.m0: { if (node.AttribIteratorValue(out this.gradingPointKey)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, canRecovered: false); continue; }
+							case System.Xml.Linq.XmlKind.m0: { if (node.AttribIteratorValue(out this.gradingPointKey)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: true); continue; }
 							// The text is parsed straight into the field. A failed parse is
 							// reported and loading continues with whatever value the parse left.
 							case System.Xml.Linq.XmlKind.m1: { string v; if (node.AttribIteratorValue(out v) && Position<double>.TryParse(v, out this.absolutePositionInCm)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue); continue; }
@@ -600,7 +600,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 						switch (attribKind)
 						{
 							case System.Xml.Linq.XmlKind.v: { continue; }
-							case System.Xml.Linq.XmlKind.m0: { if (node.AttribIteratorValue(out this.gradingPointKey)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, canRecovered: false); continue; }
+							case System.Xml.Linq.XmlKind.m0: { if (node.AttribIteratorValue(out this.gradingPointKey)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: true); continue; }
 							case System.Xml.Linq.XmlKind.m1: { string v; if (node.AttribIteratorValue(out v) && Position<double>.TryParse(v, out this.absolutePositionInCm)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue); continue; }
 							case System.Xml.Linq.XmlKind.m2: { string v; if (node.AttribIteratorValue(out v) && Position<double>.TryParse(v, out this.lastAbsolutePositionInCm)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue); continue; }
 							case System.Xml.Linq.XmlKind.m3: { string v; if (node.AttribIteratorValue(out v) && Position<double>.TryParse(v, out this.targetPositionInCm)) { continue; } FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue); continue; }
@@ -633,7 +633,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 				break;
 			// An unknown version is reported as not recoverable, but the method still returns true
 			// with every field untouched.
-			default: { FileReportWriter.AddError("TableItemBase", "VersionAttribute", FileReport.ErrorType.VersionUnsupported, canRecovered: false); break; }
+			default: { FileReportWriter.AddError("TableItemBase", "VersionAttribute", FileReport.ErrorType.VersionUnsupported, isFatal: true); break; }
 		}
 		return true;
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Messages;

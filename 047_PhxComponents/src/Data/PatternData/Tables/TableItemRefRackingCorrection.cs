@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using System.Xml.Serialization;
 
 using Phx.Components.Data.PatternData.PatternProject;

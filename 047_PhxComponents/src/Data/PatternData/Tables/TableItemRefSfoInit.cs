@@ -540,18 +540,18 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     // Default values are omitted from the file: a key of 0 and false are not
                     // written.
-                    if(this.fournisseurGroup.Key != 0) targetNode.SetAttributeValue(YAttributeId.t0, (int)this.fournisseurGroup.Key);
-                    if(this.isUsed == true) targetNode.SetAttributeValue(YAttributeId.t1, this.isUsed);
+                    if(this.fournisseurGroup.Key != 0) targetNode.SetAttributeValue(XmlKind.t0, (int)this.fournisseurGroup.Key);
+                    if(this.isUsed == true) targetNode.SetAttributeValue(XmlKind.t1, this.isUsed);
 
-                    targetNode.Add(this.mainNode.Save(schema, new YElement(YElementName.n0)));
+                    targetNode.Add(this.mainNode.Save(schema, new YElement(XmlKind.n0)));
 
                     if(isWithSubNodes)
-                    { foreach(var node in this.nodes.Values) targetNode.Add(node.Save(schema, new YElement(YElementName.n1))); }
+                    { foreach(var node in this.nodes.Values) targetNode.Add(node.Save(schema, new YElement(XmlKind.n1))); }
 
-                    targetNode.Add(base.Save(schema, new YElement(YElementName.pb)));
+                    targetNode.Add(base.Save(schema, new YElement(XmlKind.pb)));
                     // The version attribute is written only when the element has content.
                     if(targetNode.HasAttributes || targetNode.HasElements)
-                        targetNode.SetAttributeValue(YAttributeId.v, _dataset);
+                        targetNode.SetAttributeValue(XmlKind.v, _dataset);
                     break;
                 default:
                     throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + _dataset);
@@ -605,7 +605,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     break;
                                 case XmlKind.n1:
                                     {
-                                        var idAttr = subnode.Attribute(YAttributeId.t0)?.Value;
+                                        var idAttr = subnode.Attribute(XmlKind.t0)?.Value;
                                         // The n1 node must carry a parseable t0 attribute; a
                                         // missing or malformed key aborts the whole load rather
                                         // than skipping just that node.

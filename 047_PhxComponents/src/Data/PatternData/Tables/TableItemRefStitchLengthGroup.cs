@@ -838,10 +838,10 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (kind)
                         {
                             // Known
-                            case YName.DataVersionAttributeName:
-                            case YName.RefIdAttributeName:
+                            case XmlKind.Version:
+                            // other version: case YName.RefIdAttributeName: (no such attribute here)
                                 break;
-                            case YName.DataCacheItemNpgkIndexAttributeName:
+                            case XmlKind.t0:
                                 // The value is parsed straight into the field, bypassing the
                                 // setter, so loading records no undo task and raises no event. A
                                 // bad value is reported, but loading continues.
@@ -863,16 +863,16 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     foreach (YElement element in node.Elements())
                     {
-                        switch (element.XmlKind())
+                        switch (element.XmlKind)
                         {
-                            case YName.DataCacheItem00Name:
+                            case XmlKind.n0:
                                 if (!this.mainNode.Load(element))
                                 {
                                     return false;
                                 }
 
                                 break;
-                            case YName.DataCacheItem01Name:
+                            case XmlKind.n1:
                                 Key16 key;
 
                                 // The pattern key of each node is read from the "t0" attribute of
@@ -895,7 +895,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 // replaces the earlier node instead of throwing as AddNode would.
                                 this.nodes[node1.SinglePatternKey] = node1;
                                 break;
-                            case YName.DataCacheParameterBaseName:
+                            case XmlKind.pb:
                                 if (!base.Load(element))
                                 {
                                     return false;

@@ -401,7 +401,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
          // Only the newest format is written. Any other version the schema asks for throws, so
          // older formats can be read by Load but never written.
-         if (version == (int)TableRefVersions.Version5) //is newest
+         if (version == 5) //is newest
          {
             // Each attribute is written only when its value differs from the field's default. Load
             // leaves a field untouched when its attribute is missing, so the default has to be
@@ -453,7 +453,7 @@ namespace Phx.Components.Data.PatternData.Tables
             }
 
             // Save baseclass TableItemRefBase
-            targetNode.Add(base.Save(schema, new YElement(StorageIdentifier.pb.ToString())));
+            targetNode.Add(base.Save(schema, new YElement(XmlKind.pb)));
             // The version attribute is added only when the entry carries some data. Because the
             // base element is always added above, targetNode already has a child here, so "v" is
             // set in practice and the node is returned.
@@ -504,7 +504,7 @@ namespace Phx.Components.Data.PatternData.Tables
             // The oldest format stores only the yarn key and the thread count as attributes. The
             // table key comes from a TablePos child element; Id, reference key and description
             // stay at their defaults.
-            case (int)TableRefVersions.Version1:
+            case 1:
                {
                   for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst(); (int)xmlKind != -1; xmlKind = node.AttribIteratorXmlKindNext())
                   {
@@ -590,8 +590,8 @@ namespace Phx.Components.Data.PatternData.Tables
 
             // Versions 2 and 3 share one layout: attributes for the yarn data and the Id, plus a
             // pb child element for the base data.
-            case (int)TableRefVersions.Version2:
-            case (int)TableRefVersions.Version3:
+            case 2:
+            case 3:
                {
                   {
                      // The guid and the kind are collected separately because their attributes may
@@ -707,7 +707,7 @@ namespace Phx.Components.Data.PatternData.Tables
                }
 
             // Version 4 reads the same attributes and child element as versions 2 and 3.
-            case (int)TableRefVersions.Version4:
+            case 4:
                {
                   Guid guid = Guid.Empty;
                   Phx.Components.Data.PatternData.Yarn.YarnElementKind kind = 0;
@@ -814,7 +814,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
             // Version 5 is the only version that also reads the description, which Save writes as
             // t6.
-            case (int)TableRefVersions.Version5:
+            case 5:
                {
                   Guid guid = Guid.Empty;
                   Phx.Components.Data.PatternData.Yarn.YarnElementKind kind = 0;

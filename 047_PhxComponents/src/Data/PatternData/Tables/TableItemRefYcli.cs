@@ -6,6 +6,7 @@ namespace Phx.Components.Data.PatternData.Tables
 	using System.Data;
 	using System.Linq;
 	using System.Xml.Linq;
+	using System.Xml.Linq.Extensions;
 	using System.Xml.Serialization;
 	using JetBrains.Annotations;
 	using Phx;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Linq.Extensions;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Pattern;
@@ -121,7 +122,7 @@ namespace Phx.Components.Data.PatternData.Tables
       {
         // Undefined is never accepted as a new value, so once an item type is set it can only
         // change to another defined type.
-        if (this.itemType != value && value != TableItemYdiType.Undefined)
+        if (this.itemType != value && value != (TableItemYdiType)0 /* TableItemYdiType.Undefined: other version; no member holds 0 */)
         {
           this.AddTransactionTask(this.itemType, value, TableItemRefYdiProperties.ItemType);
           this.itemType = value;
@@ -586,7 +587,7 @@ namespace Phx.Components.Data.PatternData.Tables
       switch (version)
       {
         case 2:
-          if (this.itemType != TableItemYdiType.Undefined)
+          if (this.itemType != (TableItemYdiType)0 /* TableItemYdiType.Undefined: other version; no member holds 0 */)
           {
             targetNode.SetAttributeValue("t0", this.itemType);
           }
@@ -735,7 +736,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
           // Files without a readable t0 come out as Index; the setter is used, so this one change
           // is recorded for undo and raises a change event.
-          if (this.itemType == TableItemYdiType.Undefined)
+          if (this.itemType == (TableItemYdiType)0 /* TableItemYdiType.Undefined: other version; no member holds 0 */)
           {
             this.ItemType = TableItemYdiType.Index;
           }

@@ -1,5 +1,6 @@
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.State;
 using System.Collections.Generic;
 using System.Linq;
 

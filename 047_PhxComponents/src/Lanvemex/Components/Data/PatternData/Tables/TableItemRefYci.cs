@@ -790,7 +790,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 4:
                     // None is left out of the file. Loading treats a missing type as Index, so a
                     // None item does not round-trip as None.
-                    if (itemType != TableItemYciType.None)
+                    if (itemType != (TableItemYciType)0 /* TableItemYciType.None: other version; no member holds 0 */)
                         targetNode.SetAttributeValue("t0", itemType);
 
                     if (yciIndex != null)
@@ -966,7 +966,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // Old files may have no usable type attribute. This goes through the
                         // ItemType setter, so unlike the direct field writes above it records an
                         // undo step, marks the parent modified and fires the change event.
-                        if (itemType == TableItemYciType.None) ItemType = TableItemYciType.Index;
+                        if (itemType == (TableItemYciType)0 /* TableItemYciType.None: other version; no member holds 0 */) ItemType = TableItemYciType.Index;
                         // This must run after the type fallback above, because it only fills
                         // defaults when the type is Index. A version 2 file with no type attribute
                         // therefore gets them.
@@ -1053,7 +1053,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             }
                         }
 
-                        if (itemType == TableItemYciType.None) ItemType = TableItemYciType.Index;
+                        if (itemType == (TableItemYciType)0 /* TableItemYciType.None: other version; no member holds 0 */) ItemType = TableItemYciType.Index;
                         InitYciMainEntriesOfOlderVersions();
                     }
                     break;
@@ -1137,7 +1137,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                         // Version 4 files rely on the saved values, so no older-version defaults
                         // are applied. Only the missing type falls back to Index.
-                        if (itemType == TableItemYciType.None) ItemType = TableItemYciType.Index;
+                        if (itemType == (TableItemYciType)0 /* TableItemYciType.None: other version; no member holds 0 */) ItemType = TableItemYciType.Index;
                     }
                     break;
 
