@@ -247,9 +247,9 @@ namespace Phx.Components.Data.PatternData.Tables
         /// </summary>
         public YElement Save(IStorageSchema schema, YElement targetNode)
         {
-            const StorageDataVersion version = StorageDataVersion.version1Int1;
+            const int version = 1; // StorageDataVersion.version1Int1 (other version's holder)
 
-            if ((schema[StorageDataIdentifier.dataset230] == StorageDataVersion.versionNotSaved))
+            if ((schema[StorageDataIdentifier.dataset230] == (int)DataVersionState.Missing /* StorageDataVersion.versionNotSaved */))
             {
                 return null;
             }
@@ -271,7 +271,7 @@ namespace Phx.Components.Data.PatternData.Tables
             }
             else
             {
-                StorageDataVersion storageDataVersion = schema[(StorageDataIdentifier.dataset230)];
+                int storageDataVersion = schema[(StorageDataIdentifier.dataset230)];
                 // Any schema version other than version1Int1 or not-saved is treated as an error,
                 // not skipped.
                 throw new System.Data.VersionNotFoundException(this.GetType().FullName + ": " + storageDataVersion.ToString());
@@ -295,7 +295,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                         return false;
                     }
-                case (int)StorageDataVersion.version1Int1:
+                case 1: // StorageDataVersion.version1Int1 (other version's holder)
                     {
                         for (XmlKind xmlKind1 = node.ElementIteratorXmlKindFirst(out YElement elementRef), xmlKind2 = xmlKind1; xmlKind2 != XmlKind.Unknown; xmlKind2 = node.ElementIteratorXmlKindNext(elementRef))
                         {

@@ -1090,7 +1090,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             case VersionAttribute:
                                 break;
 
-                            case PxDataSetAttributeColor:
+                            case t0:
                                 if (!node.AttribIteratorValue(out string hexColor))
                                     FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                                         FileReport.ErrorType.InvalidValue);
@@ -1109,7 +1109,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 }
                                 break;
 
-                            case PxDataSetAttributePatLine238t1:
+                            case t1:
                                 // Load writes the backing fields directly, bypassing the setters.
                                 // That means no undo task, no modified flag, no change event and
                                 // no UpdateTableUsed bookkeeping.
@@ -1117,50 +1117,50 @@ namespace Phx.Components.Data.PatternData.Tables
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t2:
+                            case t2:
                                 if (!node.AttribIteratorValue(out description))
                                     FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t3:
+                            case t3:
                                 if (!node.AttribIteratorValue(out ycColor1Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t4:
+                            case t4:
                                 if (!node.AttribIteratorValue(out ycColor2Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t5:
+                            case t5:
                                 if (!node.AttribIteratorValue(out ycColor3Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t6:
+                            case t6:
                                 if (!node.AttribIteratorValue(out ycColor4Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t7:
+                            case t7:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly1))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
                                 break;
 
-                            case PxDataSetAttributePatLine238t8:
+                            case t8:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly2))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t9:
+                            case t9:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly3))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
                                 break;
 
 
-                            case PxDataSetAttributePatLine238u0:
+                            case u0:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly4))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
@@ -1180,12 +1180,12 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (elementKind)
                         {
                             // xmlns:px
-                            case PxDataSetPattern:
+                            // other version: case PxDataSetPattern: (no such element here)
                             // xmlns
-                            case PxDefault:
+                            case xmlns:
                                 break;
 
-                            case PxDataSetBase108:
+                            case pb:
                                 // A failing base element aborts the whole load with false, even
                                 // though the fields read from attributes above have already been
                                 // overwritten.
@@ -1211,7 +1211,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             case VersionAttribute:
                                 break;
 
-                            case PxDataSetAttributeColor:
+                            case t0:
                                 if (!node.AttribIteratorValue(out string hexColor))
                                     FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                                         FileReport.ErrorType.InvalidValue);
@@ -1229,17 +1229,17 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                 break;
 
-                            case PxDataSetAttributePatLine238t1:
+                            case t1:
                                 if (!node.AttribIteratorValue(out platingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t2:
+                            case t2:
                                 if (!node.AttribIteratorValue(out description))
                                     FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t3:
+                            case t3:
                                 // Version 2 reads the first three YC color keys as ushort and
                                 // wraps them in Key16, while the fourth and later slots are read
                                 // straight into Key16. The variable attribValue is declared here
@@ -1252,7 +1252,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 ycColor1Key = new Key16(attribValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t4:
+                            case t4:
                                 if (!node.AttribIteratorValue(out attribValue))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1261,7 +1261,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 ycColor2Key = new Key16(attribValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t5:
+                            case t5:
                                 if (!node.AttribIteratorValue(out attribValue))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1270,71 +1270,71 @@ namespace Phx.Components.Data.PatternData.Tables
                                 ycColor3Key = new Key16(attribValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t6:
+                            case t6:
                                 if (!node.AttribIteratorValue(out ycColor4Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t7:
+                            case t7:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly1))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
                                 break;
 
-                            case PxDataSetAttributePatLine238t8:
+                            case t8:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly2))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238t9:
+                            case t9:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly3))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
                                 break;
 
 
-                            case PxDataSetAttributePatLine238u0:
+                            case u0:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly4))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
 
                                 break;
 
-                            case PxDataSetAttributePatLine238u1:
+                            case u1:
                                 if (!node.AttribIteratorValue(out ycColor5Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u2:
+                            case u2:
                                 if (!node.AttribIteratorValue(out ycColor6Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u3:
+                            case u3:
                                 if (!node.AttribIteratorValue(out ycColor7Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u4:
+                            case u4:
                                 if (!node.AttribIteratorValue(out ycColor8Key))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u5:
+                            case u5:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly5))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u6:
+                            case u6:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly6))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u7:
+                            case u7:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly7))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
 
-                            case PxDataSetAttributePatLine238u8:
+                            case u8:
                                 if (!node.AttribIteratorValue(out designColorForYcCalculationOnly8))
                                     FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                                 break;
@@ -1351,7 +1351,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (elementKind)
                         {
-                            case PxDataSetBase108:
+                            case pb:
                                 if (!base.Load(xmlElement))
                                     return false;
 

@@ -746,10 +746,10 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (attribute)
                         {
-                            case StorageDataAttribute.VALUEVERSION:
+                            case XmlKind.Version:
                                 break;
 
-                            case StorageDataAttribute.VALUE0:
+                            case XmlKind.t0:
                                 // The item type is parsed by enum name or number. On failure it is
                                 // reported, and the field may still have been set to the default
                                 // the failed parse leaves behind.
@@ -762,7 +762,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                 break;
 
-                            case StorageDataAttribute.VALUE1:
+                            case XmlKind.t1:
                                 if (!node.AttribIteratorValue(out string wpfIndexString))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attribute,
@@ -799,7 +799,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (elementKind)
                         {
-                            case StorageDataChildNode.N0:
+                            case XmlKind.n0:
                                 if (!this.mainNode.Load(element))
                                 {
                                     return false;
@@ -807,7 +807,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                 break;
 
-                            case StorageDataChildNode.N1:
+                            case XmlKind.n1:
                                 // A sub-pattern node whose "t0" key is missing or cannot be parsed
                                 // aborts the whole load with false. Any values read before that
                                 // point stay applied.
@@ -829,7 +829,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 this.nodes[itemValueData.SinglePatternKey] = itemValueData;
                                 break;
 
-                            case StorageDataChildNode.pb:
+                            case XmlKind.pb:
                                 if (!base.Load(element))
                                 {
                                     return false;
