@@ -29,6 +29,24 @@ namespace System.Xml.Linq.Extensions
                 yield return new YElement(child);
             }
         }
+
+        /// <summary>
+        /// The child elements' names, with <paramref name="current"/> standing on the child whose name
+        /// was given last (the element iterator's handle, moved on to the next child at each step).
+        /// </summary>
+        public static IEnumerable<string> ElementIterator(this YElement element, out YElement current)
+        {
+            XmlKind first = element.ElementIteratorXmlKindFirst(out current);
+            return ElementNames(element, first, current);
+        }
+
+        private static IEnumerable<string> ElementNames(YElement element, XmlKind first, YElement current)
+        {
+            for (XmlKind kind = first; kind != XmlKind.None; kind = element.ElementIteratorXmlKindNext(current))
+            {
+                yield return current.Name.LocalName;
+            }
+        }
     }
 
     /// <summary>
