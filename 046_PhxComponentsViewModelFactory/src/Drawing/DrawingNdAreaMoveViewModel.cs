@@ -113,7 +113,7 @@ public class DrawingNdAreaMoveViewModel : DrawingNdAreaBaseViewModel<IDrawing2Mo
 
             if (IsMoveModeInsert != value)
             {
-                Drawing.MoveMode = value ? MoveModeKind.cnsInserting : MoveModeKind.Overwrite;
+                Drawing.MoveMode = value ? MoveModeKind.InsertRow : MoveModeKind.Overwrite;
                 OnAutoPropertyChanged();
             }
         }

@@ -220,25 +220,25 @@ namespace Phx.Components.ViewModelFactory.Option
         // Element windows keep separate lists for file items and repository items. Only the caller
         // knows which one is open, so it passes isRepositoryItem. The flag is ignored for window
         // types that have no repository variant.
-        case MainWindowType.Knitting:
+        case MainWindowType.KnittingElement:
           optionType = isRepositoryItem ? OptionType.KnittingElementRepository : OptionType.KnittingElement;
           break;
-        case MainWindowType.ColorArrangement:
+        case MainWindowType.ColorArrangeElement:
           optionType = isRepositoryItem ? OptionType.ColorArrangeElementRepository : OptionType.ColorArrangeElement;
           break;
-        case MainWindowType.KnittingArrangement:
+        case MainWindowType.KnittingArrangeElement:
           optionType = isRepositoryItem ? OptionType.KnittingArrangeElementRepository : OptionType.KnittingArrangeElement;
           break;
         case MainWindowType.PatternElement:
           optionType = isRepositoryItem ? OptionType.PatternElementRepository : OptionType.PatternElement;
           break;
-        case MainWindowType.DesignShape:
+        case MainWindowType.LineShape:
           optionType = OptionType.LineShape;
           break;
-        case MainWindowType.DesignShapeKw:
+        case MainWindowType.LineShapeKw:
           optionType = OptionType.LineShapeKw;
           break;
-        case MainWindowType.Grading:
+        case MainWindowType.GradingShape:
           optionType = OptionType.GradingShape;
           break;
       }
@@ -349,24 +349,24 @@ namespace Phx.Components.ViewModelFactory.Option
           break;
         case OptionType.PatternElement:
         case OptionType.PatternElementRepository:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.Knitting);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.KnittingElement);
           break;
         case OptionType.ColorArrangeElement:
         case OptionType.ColorArrangeElementRepository:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.ColorArrangement);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.ColorArrangeElement);
           break;
         case OptionType.KnittingArrangeElement:
         case OptionType.KnittingArrangeElementRepository:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.KnittingArrangement);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.KnittingArrangeElement);
           break;
         case OptionType.LineShape:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.DesignShape);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.LineShape);
           break;
         case OptionType.LineShapeKw:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.DesignShapeKw);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.LineShapeKw);
           break;
         case OptionType.GradingShape:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.Grading);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.GradingShape);
           break;
 
       }
@@ -498,7 +498,7 @@ namespace Phx.Components.ViewModelFactory.Option
     private void LoadOptionCache(OptionType optionType)
     {
       var fileOptionViewModelList = new List<FileOptionBaseViewModel>();
-      var doc = LoadSaveHelper.LayoutFileManager.LoadLayoutFile(optionType);
+      var doc = Layout.LoadSaveHelper.LayoutFileManager.LoadLayoutFile(optionType);
       if (doc?.Root == null)
       {
         return;
@@ -703,7 +703,7 @@ namespace Phx.Components.ViewModelFactory.Option
 
         var doc = new XDocument();
         doc.Add(docElement);
-        LoadSaveHelper.LayoutFileManager.SaveLayoutFile(optionType, doc);
+        Layout.LoadSaveHelper.LayoutFileManager.SaveLayoutFile(optionType, doc);
       }
       fileOptionCache.Clear();
     }

@@ -691,7 +691,7 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
                             // only if the module collection is non-empty. With an empty collection
                             // the loop never runs and the option is removed. The same holds for
                             // the two arrangement cases below.
-                            if (MainWindowType == MainWindowType.KnittingElementEditWindow)
+                            if (MainWindowType == MainWindowType.KnittingElement)
                                 removeViewOption = false;
                             else if (viewOption.Id == itm.Id)
                             {
@@ -705,7 +705,7 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
                     case ViewOptionType.ColorArrangeRasterView:
                         foreach (var itm in ParentViewModel.ColorArrangementCollectionViewModel.Collection)
                         {
-                            if (MainWindowType == MainWindowType.ComposedColorEditWindow)
+                            if (MainWindowType == MainWindowType.ColorArrangeElement)
                                 removeViewOption = false;
                             else if (viewOption.Id == itm.Id)
                             {
@@ -719,7 +719,7 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
                     case ViewOptionType.KnittingArrangeRasterView:
                         foreach (var itm in ParentViewModel.ModuleArrangementCollectionViewModel.Collection)
                         {
-                            if (MainWindowType is MainWindowType.KnittingArrangementEditWindow)
+                            if (MainWindowType is MainWindowType.KnittingArrangeElement)
                                 removeViewOption = false;
                             else if (viewOption.Id == itm.Id)
                             {
@@ -1138,7 +1138,7 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
                 : OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.SinglePatternFabricViewTechnicOption;
             // Pattern design windows get their own default for expanded fabric views. This
             // override must come after the ternary above or it would be lost.
-            if (openViewParameter is OpenFabricViewExpandedStateParameter && MainWindowType == MainWindowType.PatternDesignEditWindow)
+            if (openViewParameter is OpenFabricViewExpandedStateParameter && MainWindowType == MainWindowType.DesignPattern)
             {
                 viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.SinglePatternFabricViewExpandedOptionDesign;
             }
@@ -1172,7 +1172,7 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
             var viewOptionViewModelDefault = openViewParameter is OpenFabricView2ExpandedStateParameter
                 ? OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.SinglePatternFabricViewExpandedOption
                 : OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.SinglePatternFabricViewTechnicOption;
-            if (openViewParameter is OpenFabricView2ExpandedStateParameter && MainWindowType == MainWindowType.PatternDesignEditWindow)
+            if (openViewParameter is OpenFabricView2ExpandedStateParameter && MainWindowType == MainWindowType.DesignPattern)
             {
                 viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.SinglePatternFabricViewExpandedOptionDesign;
             }
@@ -1610,48 +1610,48 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption
             var viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementDrawingModuleViewOptionsViewModel;
             switch (openSymbolViewParameter.StateData.Module.ModuleType)
             {
-                case ModuleTypes.KnittingSetModule:
+                case ModuleTypes.DrawingModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementDrawingModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.KnittingDesignTechnicModule:
+                case ModuleTypes.TechnicModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementTechnicViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.KnittingStartModule:
+                case ModuleTypes.StartElement:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementStartElementViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.MarkingFormModule:
-                    viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal
-                        .KnittingElementMarkingFormElementRasterViewOption;
-                    break;
+                // case ModuleTypes.MarkingFormModule: (other version)
+                    // viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal
+                        // .KnittingElementMarkingFormElementRasterViewOption;
+                    // break;
 
-                case ModuleTypes.NarrowingMultiLineMoveFormModulePattern:
+                case ModuleTypes.NarrowingFormModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementNarrowingFormModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.NarrowingMultiLineFormModulePattern:
+                case ModuleTypes.MultiNarrowingFormModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementMultiNarrowingFormModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.WideningMultiLineMoveFormModulePattern:
+                case ModuleTypes.WideningFormModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementWideningFormModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.WideningMultiLineFormModulePattern:
+                case ModuleTypes.MultiWideningFormModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementMultiWideningFormModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.BindOffMultiLineCuttingFormModulePattern:
+                case ModuleTypes.BindOffFormModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementBindOffFormModuleViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.KnittingJacquardElement:
+                case ModuleTypes.JacquardElement:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementJacquardElementViewOptionsViewModel;
                     break;
 
-                case ModuleTypes.KnittingKwDesignTechnicModule:
+                case ModuleTypes.DesignTechnicModule:
                     viewOptionViewModelDefault = OptionManagementViewModel!.DefaultViewSettingsViewModelInternal.VmfKnittingElementDesignTechnicModuleViewOptionsViewModel;
                     break;
             }

@@ -5,18 +5,18 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption;
 
 /// <summary>
 /// Settings of the knitting arrange window. It adds no members, so saving and loading are entirely
-/// the base class's, under MainWindowType.KnittingArrange.
+/// the base class's, under MainWindowType.KnittingArrangeElement.
 /// </summary>
 public class KnittingArrangeElementOptionViewModel : FileOptionBaseViewModel, IKnittingArrangeElementOptionViewModel
 {
 
     public KnittingArrangeElementOptionViewModel(PatternProjectDataViewModel parentViewModel, OptionManagementViewModel optionManagementViewModel)
-        : base(parentViewModel, optionManagementViewModel, MainWindowType.KnittingArrange)
+        : base(parentViewModel, optionManagementViewModel, MainWindowType.KnittingArrangeElement)
     { }
 
     /// <summary>
     /// Parameterless form for use without a parent project view model or option manager.
     /// </summary>
-    public KnittingArrangeElementOptionViewModel() : base(MainWindowType.KnittingArrange) { }
+    public KnittingArrangeElementOptionViewModel() : base(MainWindowType.KnittingArrangeElement) { }
 
 }

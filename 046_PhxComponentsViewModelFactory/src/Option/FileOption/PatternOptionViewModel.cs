@@ -59,11 +59,11 @@ public class PatternOptionViewModel : FileOptionBaseViewModel, IPatternOptionVie
     public IList<SinglePatternOption> SinglePatternOptions { get; set; } = new List<SinglePatternOption>();
     public PatternOptionViewModel(PatternProject.PatternProjectDataViewModel parentViewModel,
         OptionManagementViewModel optionManagementViewModel
-        ) : base(parentViewModel, optionManagementViewModel, MainWindowType.System)
+        ) : base(parentViewModel, optionManagementViewModel, MainWindowType.Pattern)
     {
     }
 
-    public PatternOptionViewModel() : base(MainWindowType.System)
+    public PatternOptionViewModel() : base(MainWindowType.Pattern)
     {
     }
 

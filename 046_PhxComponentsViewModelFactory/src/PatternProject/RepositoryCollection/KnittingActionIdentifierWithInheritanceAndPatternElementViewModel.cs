@@ -338,7 +338,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 							}
 							// Whatever was resolved above, a mirror kind is dropped for any module
 							// type other than Mirrored.
-							if ( moduleRepositoryViewModel.ModuleType != ModuleTypes.Mirrored )
+							if ( true /* moduleRepositoryViewModel.ModuleType != ModuleTypes.Mirrored: other version, no such type here */ )
 							{
 								KnittingElementMirrorKindViewModel = null;
 							}
@@ -426,7 +426,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 							// The mirror kind is cleared only after the region search has used it.
 							// Moving this earlier would prevent non-mirrored modules from matching
 							// by mirror kind.
-							if ( localKnittingElementDataViewModel.ModuleType != ModuleTypes.Mirrored )
+							if ( true /* localKnittingElementDataViewModel.ModuleType != ModuleTypes.Mirrored: other version, no such type here */ )
 							{
 								KnittingElementMirrorKindViewModel = null;
 							}
@@ -581,7 +581,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 							var mirrorKind = moduleRepositoryViewModel.GetMirrorKind( DefaultKnittingElementKwLayerViewModel.Value ).FirstOrDefault();
 							DefaultKnittingElementMirrorKindViewModel = MirrorKindItems.First( itm => itm.Value == mirrorKind );
 						}
-						if ( moduleRepositoryViewModel.ModuleType != ModuleTypes.Mirrored )
+						if ( true /* moduleRepositoryViewModel.ModuleType != ModuleTypes.Mirrored: other version, no such type here */ )
 						{
 							DefaultKnittingElementMirrorKindViewModel = null;
 						}
@@ -659,7 +659,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 						}
 						// As in the current-value path, the mirror kind is cleared only after the
 						// region search.
-						if ( localKnittingElementDataViewModel.ModuleType != ModuleTypes.Mirrored )
+						if ( true /* localKnittingElementDataViewModel.ModuleType != ModuleTypes.Mirrored: other version, no such type here */ )
 						{
 							DefaultKnittingElementMirrorKindViewModel = null;
 						}

@@ -304,7 +304,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                             // This runs after every mirror kind step, so any module other than an
                             // inserter ends with a null mirror kind, even one set explicitly in
                             // the key.
-                            if (moduleRepositoryViewModel.ModuleType != ModuleTypes.InserterModule)
+                            if (true /* moduleRepositoryViewModel.ModuleType != ModuleTypes.InserterModule: other version, no such type here */)
                             {
                                 KnittingElementMirrorKindViewModel = null;
                             }
@@ -375,14 +375,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                                 foreach (var regionalKnittingElementViewModel in regionalKnittingElementViewModels)
                                 {
                                     var moduleRegionKind = regionalKnittingElementViewModel.RegionKind;
-                                    // Only the four Kd4 region kinds take part in the layer-based
-                                    // match; every other kind is skipped by the continue.
+                                    // Only the four Kw layer region kinds (the other version\'s Kd4 kinds) take part in the
+                                    // layer-based match; every other kind is skipped by the continue.
                                     switch (moduleRegionKind)
                                     {
-                                        case ModuleRegionKind.TopFrontKd4:
-                                        case ModuleRegionKind.BottomFrontKd4:
-                                        case ModuleRegionKind.TopBackKd4:
-                                        case ModuleRegionKind.BottomBackKd4:
+                                        case ModuleRegionKind.RegionKwL0Left:
+                                        case ModuleRegionKind.RegionKwL0Right:
+                                        case ModuleRegionKind.RegionKwL1Left:
+                                        case ModuleRegionKind.RegionKwL1Right:
                                             break;
                                         default:
                                             continue;
@@ -403,7 +403,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                             // The mirror kind is cleared only after both region searches, because
                             // they need it. Moving this step earlier would make every non-inserter
                             // fall through to the first region.
-                            if (localKnittingElementDataViewModel.ModuleType != ModuleTypes.InserterModule)
+                            if (true /* localKnittingElementDataViewModel.ModuleType != ModuleTypes.InserterModule: other version, no such type here */)
                             {
                                 KnittingElementMirrorKindViewModel = null;
                             }
@@ -528,7 +528,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
                         // As for the element's own key, a non-inserter default ends with a null
                         // mirror kind.
-                        if (moduleRepositoryViewModel.ModuleType != ModuleTypes.InserterModule)
+                        if (true /* moduleRepositoryViewModel.ModuleType != ModuleTypes.InserterModule: other version, no such type here */)
                         {
                             DefaultKnittingElementMirrorKindViewModel = null;
                         }
@@ -594,10 +594,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                                 var moduleRegionKind = regionalKnittingElementViewModel.RegionKind;
                                 switch (moduleRegionKind)
                                 {
-                                    case ModuleRegionKind.TopFrontKd4:
-                                    case ModuleRegionKind.BottomFrontKd4:
-                                    case ModuleRegionKind.TopBackKd4:
-                                    case ModuleRegionKind.BottomBackKd4:
+                                    case ModuleRegionKind.RegionKwL0Left:
+                                    case ModuleRegionKind.RegionKwL0Right:
+                                    case ModuleRegionKind.RegionKwL1Left:
+                                    case ModuleRegionKind.RegionKwL1Right:
                                         break;
                                     default:
                                         continue;
@@ -617,7 +617,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                         }
                         // This comes after the region searches because both of them read the
                         // default mirror kind.
-                        if (localKnittingElementDataViewModel.ModuleType != ModuleTypes.InserterModule)
+                        if (true /* localKnittingElementDataViewModel.ModuleType != ModuleTypes.InserterModule: other version, no such type here */)
                         {
                             DefaultKnittingElementMirrorKindViewModel = null;
                         }

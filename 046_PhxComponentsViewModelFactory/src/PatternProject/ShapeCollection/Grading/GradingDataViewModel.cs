@@ -88,9 +88,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                     return;
                 }
 
-                // A sub-model transaction is used here rather than the table one that the item
-                // setters use.
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.SubModelTransactionId,
+                // The selection is recorded as a plain value change, as the other item view models
+                // record theirs.
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                                                         () => GradingData.SelectedShapeSizeId = value);
             }
         }

@@ -32,7 +32,7 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
         NodeItem.NodeChanged += OnNodeChanged;
         // The operation mode list is read once here, so SelectedOperationMode always resolves
         // against this same list.
-        operationItems = Factory.GetOperationModeViewModel().Items;
+        operationItems = ViewModel.Factory.GetOperationModeViewModel().Items;
     }
 
     public TableItemSfoInitViewModel ParentViewModel { get; }
