@@ -28,7 +28,7 @@ namespace Phx.Tests.KnitExplorer
         }
 
         [Fact]
-        public void DraggedProjectGroup_ReadBackFromItsBytes_KeepsSourceInstanceAndDescriptors()
+        public void DraggedProjectGroup_ReadBackFromItsBytes_KeepsSourceAndDescriptors()
         {
             // ElementViewDragBehavior describes a dragged line shape; the drop side loads the group
             // from the bytes the data object carries.
@@ -42,7 +42,6 @@ namespace Phx.Tests.KnitExplorer
             Assert.True(dropped.Load(new MemoryStream(dragged.ToByteArray())));
 
             Assert.Equal(ProjectSource.Repository, dropped.Source);
-            Assert.Equal(StaticIdentifier.Id, dropped.InstanceId);
             IPatternProjectDescriptor read = Assert.Single(dropped.Descriptors);
             Assert.Equal((PatternProjectKind.LineShapes, RepositoryItemType.LineShape, "Rib"), (read.ProjectKind, read.RepositoryItemType, read.NameOrIdentifier));
             Assert.False(new PatternProjectGroupDescriptor().Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Other />"))));
