@@ -351,7 +351,7 @@ public static class InnerToolwindowDefaultLayoutBuilder
         public XmlToolWindowContainer ToolWindowContainer => AutoHideTabStrip.Children[0];
         public AutoHideHelper(ToolItemDockSide side)
         {
-            AutoHideTabStrip = new XmlAutoHideTabStrip { Side = side };
+            AutoHideTabStrip = new XmlAutoHideTabStrip { Side = (Side)side };
             AutoHideTabStrip.Children.Add(new XmlToolWindowContainer { DockedSize = new Size(600, 600) });
         }
     }

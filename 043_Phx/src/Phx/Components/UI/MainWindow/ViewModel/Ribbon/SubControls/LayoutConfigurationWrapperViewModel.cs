@@ -20,7 +20,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
       }
 
       public string DebuggerDisplay => $"{nameof(LayoutConfigurationWrapperViewModel)} \t {nameof(LayoutConfigurationItemViewModel.Id)} : { LayoutConfigurationItemViewModel.Id} \t {nameof(LayoutConfigurationItemViewModel.Type)} : {LayoutConfigurationItemViewModel.Type}";
-      public bool IsAddNewItem => LayoutConfigurationItemViewModel.Type == LayoutType.AddNew;
+      public bool IsAddNewItem => LayoutConfigurationItemViewModel.Type == LayoutType.Current;
 
       public ILayoutConfigurationItemViewModel LayoutConfigurationItemViewModel
       {
@@ -39,7 +39,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             {
                return Translation[LayoutConfigurationItemViewModel.TranslationNameKey].ToString();
             }
-            if (LayoutConfigurationItemViewModel.UserDefinedName is null && LayoutConfigurationItemViewModel.Type == LayoutType.AddNew)
+            if (LayoutConfigurationItemViewModel.UserDefinedName is null && LayoutConfigurationItemViewModel.Type == LayoutType.Current)
             {
                return Translation["LayoutManagement_CurrentItem"].ToString();
             }
