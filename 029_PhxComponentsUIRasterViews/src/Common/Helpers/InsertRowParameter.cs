@@ -22,7 +22,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 // Copy flags are ignored while drawing attributes are applied, so at most one
                 // source fills the new rows.
                 return !this.IsInsertModeDrawingAttributes &&
-                       (this.CopyMode & CopyModeKind.Control) == CopyModeKind.Control;
+                       (this.CopyMode & CopyModeKind.ControlData) == CopyModeKind.ControlData;
             }
         }
 
@@ -31,7 +31,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             get
             {
                 return !this.IsInsertModeDrawingAttributes &&
-                       (this.CopyMode & CopyModeKind.Needle) == CopyModeKind.Needle;
+                       (this.CopyMode & CopyModeKind.NeedleData) == CopyModeKind.NeedleData;
             }
         }
 
