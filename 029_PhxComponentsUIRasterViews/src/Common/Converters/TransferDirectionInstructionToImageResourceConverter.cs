@@ -25,11 +25,11 @@ internal class TransferDirectionInstructionToImageResourceConverter : IValueConv
       {
          switch (sourceValue)
          {
-            case IControlDataEnums.TransferDirectionInstruction.SurroundSeparateLayers:
+            case IControlDataEnums.TransferDirectionInstruction.ToFrontAndToRear:
                return Phx.ImageLibrary.LoadDrawingBrush("TransferSurroundSeparateLayersCd16");
-            case IControlDataEnums.TransferDirectionInstruction.SurroundToFront:
+            case IControlDataEnums.TransferDirectionInstruction.ToFront:
                return Phx.ImageLibrary.LoadDrawingBrush("TransferSurroundToFrontCd16");
-            case IControlDataEnums.TransferDirectionInstruction.SurroundToRear:
+            case IControlDataEnums.TransferDirectionInstruction.ToRear:
                return Phx.ImageLibrary.LoadDrawingBrush("TransferSurroundToRearCd16");
          }
       }

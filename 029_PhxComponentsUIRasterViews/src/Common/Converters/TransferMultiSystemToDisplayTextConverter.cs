@@ -33,7 +33,7 @@ internal class TransferMultiSystemToDisplayTextConverter : IValueConverter
             case IControlDataEnums.TransferMultiSystem.Off:
                // Off has only a part 1 text; part 2 is empty.
                return subValue == 1 ? Phx.Translation.TranslationManager.Translation["SymbolView_MenuItem_CdTransferMultiSystemOff"].ToString() : string.Empty;
-            case IControlDataEnums.TransferMultiSystem.FirstNeedleFirstRow:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToFirstRow:
                switch (subValue)
                {
                   case 2:
@@ -43,7 +43,7 @@ internal class TransferMultiSystemToDisplayTextConverter : IValueConverter
                }
 
                return string.Empty;
-            case IControlDataEnums.TransferMultiSystem.FirstNeedleSecondRow:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToSecondRow:
                switch (subValue)
                {
                   case 2:
@@ -53,7 +53,7 @@ internal class TransferMultiSystemToDisplayTextConverter : IValueConverter
                }
 
                return string.Empty;
-            case IControlDataEnums.TransferMultiSystem.LeftRightFirstNeedleFirstRow:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToFirstRow:
                switch (subValue)
                {
                   case 2:
@@ -63,7 +63,7 @@ internal class TransferMultiSystemToDisplayTextConverter : IValueConverter
                }
 
                return string.Empty;
-            case IControlDataEnums.TransferMultiSystem.LeftRightFirstNeedleSecondRow:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToSecondRow:
                switch (subValue)
                {
                   case 2:
@@ -74,16 +74,16 @@ internal class TransferMultiSystemToDisplayTextConverter : IValueConverter
 
                return string.Empty;
             // RightOrder shows the left order text as part 1 and the right order text as part 2.
-            case IControlDataEnums.TransferMultiSystem.RightOrder:
-               switch (subValue)
-               {
-                  case 2:
-                     return Phx.Translation.TranslationManager.Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartRightOrder"].ToString();
-                  case 1:
-                     return Phx.Translation.TranslationManager.Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartLeftOrder"].ToString();
-               }
+            // other version: case IControlDataEnums.TransferMultiSystem.RightOrder: (no such kind here)
+               // switch (subValue)
+               // {
+                //   case 2:
+                //      return Phx.Translation.TranslationManager.Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartRightOrder"].ToString();
+                //   case 1:
+                //      return Phx.Translation.TranslationManager.Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartLeftOrder"].ToString();
+               // }
 
-               return string.Empty;
+               // return string.Empty;
          }
       }
 

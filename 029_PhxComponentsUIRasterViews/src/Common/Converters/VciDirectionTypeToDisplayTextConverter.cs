@@ -20,12 +20,12 @@ namespace Phx.Components.UI.RasterViews.Common.Converters
             {
                switch (sourceValue)
                {
-                  case DirectionType.AwayFromPatternBelow:
-                     return "<";
-                  case DirectionType.TowardPatternBelow:
-                     return ">";
-                  case DirectionType.StitchingSenseOnly:
-                     return "?";
+                  // other version: case DirectionType.AwayFromPatternBelow: (no such kind here)
+                     // return "<";
+                  // other version: case DirectionType.TowardPatternBelow: (no such kind here)
+                     // return ">";
+                  // other version: case DirectionType.StitchingSenseOnly: (no such kind here)
+                     // return "?";
                }
             }
          }

@@ -75,56 +75,56 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 					return this.TakeDownAuxiliaryHeaderDataTemplate;
 				case TableKind.TakeDownMain:
 					return this.TakeDownMainHeaderDataTemplate;
-				case TableKind.YarnCarrierInteraction:
+				case TableKind.Yci:
 					return this.YciHeaderDataTemplate;
-				case TableKind.YcLenhgthIncrement:
+				case TableKind.Ycli:
 					return YcliHeaderDataTemplate;
-				case TableKind.YarnDistribution:
+				case TableKind.Ydi:
 					return this.YdiHeaderDataTemplate;
-				case TableKind.YarnPreparation:
+				case TableKind.Ypi:
 					return this.YpiHeaderDataTemplate;
-				case TableKind.PrintControlTable:
+				case TableKind.SintralPrint:
 					return this.SintralPrintHeaderDataTemplate;
-				case TableKind.RowMarking:
+				case TableKind.RowRangeMark:
 					return this.RowRangeMarkHeaderDataTemplate;
-				case TableKind.RowFunctionCall:
+				case TableKind.RowSintralFunctionCall:
 					return this.RowSintralFunctionCallHeaderDataTemplate;
 				case TableKind.NeedleBedDistance:
 					return NeedleBedDistanceHeaderDataTemplate;
 				// These kinds are listed on purpose so that having no header template is visibly
 				// meant; they behave the same as the default branch.
-				case TableKind.PressureRegulation 
-				    or TableKind.InputOutputInstruction
-				    or TableKind.KnittingElementReference
-				    or TableKind.ColourChangeControl
-				    or TableKind.ProjectRunning
-				    or TableKind.PresserFootTable
-				    or TableKind.FootPliersUsageTable
-				    or TableKind.WaitTable
-				    or TableKind.HoldDown
-				    or TableKind.ClampInteraction
-				    or TableKind.FournisseurIndex
-				    or TableKind.YarnCarrierOpenInteraction
-				    or TableKind.ProjectLoadingInstruction
-				    or TableKind.ProjectEndMarking
-				    or TableKind.ReclaimInstruction
-				    or TableKind.DelayInstruction
-				    or TableKind.TakeDownMainPosition
-				    or TableKind.TakeDownAuxPosition
-				    or TableKind.PresserFootOpen
-				    or TableKind.StitchLengthDuringOSSR
-				    or TableKind.InsertToMultiYarnCarrierOperation
-				    or TableKind.CA_VarStitchRow_Table
-				    or TableKind.MA_VarStitchRow_Table
-				    or TableKind.TakeDownFourArea_Table
-				    or TableKind.CarriageSpeedAndPositionTable
-				    or TableKind.CA_VarStitchRow_Table_Step5
-				    or TableKind.EndCondition
-				    or TableKind.WeftTensionControl
-				    or TableKind.PresserFootWh
-				    or TableKind.PresserFootWz
-				    or TableKind.PresserFootF 
-				    or TableKind.BarSpeedIndex:
+				// other version (no such kinds here): case TableKind.PressureRegulation 
+				    // or TableKind.InputOutputInstruction
+				    // or TableKind.KnittingElementReference
+				    // or TableKind.ColourChangeControl
+				    // or TableKind.ProjectRunning
+				    // or TableKind.PresserFootTable
+				    // or TableKind.FootPliersUsageTable
+				    // or TableKind.WaitTable
+				    // or TableKind.HoldDown
+				    // or TableKind.ClampInteraction
+				    case TableKind.FournisseurIndex: // or (the kinds of another version around it)
+				    // or TableKind.YarnCarrierOpenInteraction
+				    // or TableKind.ProjectLoadingInstruction
+				    // or TableKind.ProjectEndMarking
+				    // or TableKind.ReclaimInstruction
+				    // or TableKind.DelayInstruction
+				    // or TableKind.TakeDownMainPosition
+				    // or TableKind.TakeDownAuxPosition
+				    // or TableKind.PresserFootOpen
+				    // or TableKind.StitchLengthDuringOSSR
+				    // or TableKind.InsertToMultiYarnCarrierOperation
+				    // or TableKind.CA_VarStitchRow_Table
+				    // or TableKind.MA_VarStitchRow_Table
+				    // or TableKind.TakeDownFourArea_Table
+				    // or TableKind.CarriageSpeedAndPositionTable
+				    // or TableKind.CA_VarStitchRow_Table_Step5
+				    // or TableKind.EndCondition
+				    // or TableKind.WeftTensionControl
+				    // or TableKind.PresserFootWh
+				    // or TableKind.PresserFootWz
+				    // or TableKind.PresserFootF 
+				    // or TableKind.BarSpeedIndex:
 					return null;
 				default:
 					return null;

@@ -101,7 +101,7 @@ public class CdHeaderGroupItemViewModel : ViewModelBase
     {
         get
         {
-            if (CdHeaderItemGroupKindType != ControlDataGroupKind.First)
+            if (true /* other version: CdHeaderItemGroupKindType != ControlDataGroupKind.First (no such group kind here) */)
             {
                 return new List<CdHeaderItemViewModel?>(cdHeaderItemViewModels)
                 {
@@ -121,7 +121,7 @@ public class CdHeaderGroupItemViewModel : ViewModelBase
     {
         get
         {
-            if (CdHeaderItemGroupKindType != ControlDataGroupKind.First)
+            if (true /* other version: CdHeaderItemGroupKindType != ControlDataGroupKind.First (no such group kind here) */)
             {
                 return new List<CdHeaderItemViewModel?>(cdHeaderItemViewModels.Where(
                     d => 
