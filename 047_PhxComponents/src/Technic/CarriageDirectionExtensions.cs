@@ -15,10 +15,10 @@ namespace Phx.Components.Technic
             if (carDir.IsAuto)
                 return CarriageDirectionForExpand.unknown;
 
-            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheRight || carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRightYCA)
+            if (carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRight || carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRightYCA)
                 return CarriageDirectionForExpand.toTheRight;
 
-            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheLeft || carDir.CarriageDirectionInstruction == CarriageDirection.RightToLeftYCA)
+            if (carDir.CarriageDirectionInstruction == CarriageDirection.RightToLeft || carDir.CarriageDirectionInstruction == CarriageDirection.RightToLeftYCA)
                 return CarriageDirectionForExpand.toTheLeft;
 
             return CarriageDirectionForExpand.unknown;
@@ -41,14 +41,14 @@ namespace Phx.Components.Technic
 
             switch (carDir.CarriageDirectionInstruction)
             {
-                case CarriageDirection.FixedToTheLeft:
-                case CarriageDirection.FixedToTheRight:
+                case CarriageDirection.RightToLeft:
+                case CarriageDirection.LeftToRight:
                     return false;
 
                 case CarriageDirection.RightToLeftYCA:
                 case CarriageDirection.LeftToRightYCA:
-                case CarriageDirection.YCAToTheLeftWithPause:
-                case CarriageDirection.YCAToTheRightWithPause:
+                // case CarriageDirection.YCAToTheLeftWithPause: (other version)
+                // case CarriageDirection.YCAToTheRightWithPause: (other version)
                     return true;
             }
 
@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        return CarriageDirection.FixedToTheLeft;
+                        return CarriageDirection.RightToLeft;
                     }
 
                 case CarriageDirectionForExpand.toTheRight:
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        return CarriageDirection.FixedToTheRight;
+                        return CarriageDirection.LeftToRight;
                     }
             }
             return null;
@@ -101,10 +101,10 @@ namespace Phx.Components.Technic
 
         internal static CarriageDirectionForExpand ToCarriageDirection(this CarriageDirection carDir)
         {
-            if (carDir == CarriageDirection.FixedToTheRight || carDir == CarriageDirection.LeftToRightYCA)
+            if (carDir == CarriageDirection.LeftToRight || carDir == CarriageDirection.LeftToRightYCA)
                 return CarriageDirectionForExpand.toTheRight;
 
-            if (carDir == CarriageDirection.FixedToTheLeft || carDir == CarriageDirection.RightToLeftYCA)
+            if (carDir == CarriageDirection.RightToLeft || carDir == CarriageDirection.RightToLeftYCA)
                 return CarriageDirectionForExpand.toTheLeft;
 
             return CarriageDirectionForExpand.unknown;
@@ -136,12 +136,12 @@ namespace Phx.Components.Technic
         {
             switch (carDir)
             {
-                case CarriageDirection.FixedToTheLeft:
-                case CarriageDirection.FixedToTheRight:
+                case CarriageDirection.RightToLeft:
+                case CarriageDirection.LeftToRight:
                     return false;
                 case CarriageDirection.RightToLeftYCA:
                 case CarriageDirection.LeftToRightYCA:
-                case CarriageDirection.YCAToTheRightWithPause:
+                // case CarriageDirection.YCAToTheRightWithPause: (other version)
                     return true;
 
             }
