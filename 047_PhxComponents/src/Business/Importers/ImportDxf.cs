@@ -21,6 +21,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.Business.Importers
 {
@@ -1021,12 +1022,12 @@ namespace Phx.Components.Business.Importers
                         {
                             if (this.ShapeCollectionViewModel.IsGKS)
                             {
-                                _ = this.shapingGradingBusiness.FabricPieceBusiness.CreateDxfImportShapeElement(fabricPieceViewModel, shapeLines);
+                                this.shapingGradingBusiness.FabricPieceBusiness.CreateDxfImportShapeElement(fabricPieceViewModel, shapeLines);
                             }
                             else
                             {
                                 var clockwise = IsClockwisePolygon(shapeLines);
-                                _ = this.shapingLineShapeBusiness.FabricPieceBusiness.CreateDxfImportShapeElementForLineShape(fabricPieceViewModel, shapeLines, clockwise);
+                                this.shapingLineShapeBusiness.FabricPieceBusiness.CreateDxfImportShapeElementForLineShape(fabricPieceViewModel, shapeLines, clockwise);
 
                                 // if mirrored correct lines
                                 if (endPoint != null)
@@ -1105,11 +1106,11 @@ namespace Phx.Components.Business.Importers
 
             switch (patternProjectKind)
             {
-                case PatternProjectKind.Gks:
+                case PatternProjectKind.GradingShapes:
                     this.CreateNewDxfImportGradientShape(fileName, importFabricPieces);
                     break;
 
-                case PatternProjectKind.Sls:
+                case PatternProjectKind.LineShapes:
                     this.CreateNewDxfImportLineShape(fileName, importFabricPieces);
                     break;
 
@@ -1130,7 +1131,7 @@ namespace Phx.Components.Business.Importers
             if (this.StitchdensityViewModel == null)
             {
                 var newStitchdensity = stitchdensityTableViewModel.CreateItem();
-                stitchDensity.CopyTo(newStitchdensity, createNewKey: false);
+                stitchDensity.CopyTo(newStitchdensity, withKey: true);
                 if (newStitchdensity.Rows < 1)
                 {
                     newStitchdensity.Rows = 1;
@@ -1147,7 +1148,7 @@ namespace Phx.Components.Business.Importers
             else
             {
                 // copy data
-                stitchDensity.CopyTo(this.StitchdensityViewModel.DataItem, createNewKey: false);
+                stitchDensity.CopyTo(this.StitchdensityViewModel.DataItem, withKey: true);
             }
 
             var error = string.Empty;
@@ -1158,13 +1159,13 @@ namespace Phx.Components.Business.Importers
             var fileExtension = string.Empty;
             switch (patternProjectKind)
             {
-                case PatternProjectKind.GarmentKnit:
+                case PatternProjectKind.LineShapesKw:
                     fileExtension = ".slsfkw";
                     break;
-                case PatternProjectKind.Gks:
+                case PatternProjectKind.GradingShapes:
                     fileExtension = ".sgsf";
                     break;
-                case PatternProjectKind.Sls:
+                case PatternProjectKind.LineShapes:
                     fileExtension = ".slsf";
                     break;
             }
