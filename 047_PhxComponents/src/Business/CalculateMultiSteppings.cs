@@ -61,7 +61,7 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
         {
             // A pleat count below 1 is treated as 1, so the divisions inside the pleat calculation
             // never divide by zero.
-            var pCount = Math.Max(jagInfo.PleatCount, 1);
+            var pCount = Math.Max((int)jagInfo.PleatCount, 1);
             var pIndex = borderStepLeftOutside;
             var totalWidth = needlePosMiddle - jagInfo.StartNeedleFirstStep + 1;
             var stepItems = CalculateMultiStepItemsForOneSide(
@@ -115,7 +115,7 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
 
         if (jagInfo.JagType == ShapeMultiStepJagType.Pleat)
         {
-            var pCount = Math.Max(jagInfo.PleatCount, 1);
+            var pCount = Math.Max((int)jagInfo.PleatCount, 1);
             var pIndex = borderStepRightOutside;
             var totalWidth = jagInfo.StartNeedleFirstStep - needlePosMiddle + 1;
             var stepItems = CalculateMultiStepItemsForOneSide(
@@ -458,7 +458,7 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
     {
         // Jags are tried first. Plain stepping is used only if they fail, and the failure is
         // recorded on jagInfo for the caller.
-        if (jagInfo is not null && jagInfo.JagType != ShapeMultiStepJagType.None)
+        if (jagInfo is not null && jagInfo.JagType != ShapeMultiStepJagType.Default)
         {
             var jagItems = CalculateJagsLeft(needlePosMiddle, countSteps, jagInfo, currentRowStepIndex, coverWidth);
             if (jagItems.Success)
@@ -818,7 +818,7 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
         int lastInsidePos, int countSteps, JagCalculationInfo jagInfo, ushort currentRowStepIndex = 0,
         int coverWidth = 1)
     {
-        if (jagInfo is not null && jagInfo.JagType != ShapeMultiStepJagType.None)
+        if (jagInfo is not null && jagInfo.JagType != ShapeMultiStepJagType.Default)
         {
             var jagItems = CalculateJagsRight(needlePosMiddle, countSteps, jagInfo, currentRowStepIndex, coverWidth);
             if (jagItems.Success)

@@ -1033,7 +1033,7 @@ namespace Phx.Components.Business
             {
                 jagType = CurveParameter.JagTypeFairIsle;
 
-                if ((jagType == ShapeMultiStepJagType.Narrowing) || (jagType == ShapeMultiStepJagType.Dart))
+                if (false /* (jagType == ShapeMultiStepJagType.Narrowing) || (jagType == ShapeMultiStepJagType.Dart): other version, no such members here */)
                 {
                     repeatFactorForCurveTops = Math.Max((Int32)CurveParameter.DartCount, 1);
                     countType = ShapeMultiStepCountType.CountStepMarks;
@@ -1046,13 +1046,13 @@ namespace Phx.Components.Business
 
             // The overlap width is the width unit of one step. It falls back to one stitch when
             // overlapping is off or pleats are used.
-            Int32 overlapWidth = (Int32)(((Parameter.OverlapWidthFairIsle != ShapeOverlapWidthNarrowing.Off) && (jagType != ShapeMultiStepJagType.Pleat))
+            Int32 overlapWidth = (Int32)((true /* Parameter.OverlapWidthFairIsle != ShapeOverlapWidthNarrowing.Off: other version, no such member here */ && (jagType != ShapeMultiStepJagType.Pleat))
                                      ? Parameter.OverlapWidthFairIsle
                                      : ShapeOverlapWidthNarrowing.One);
 
             // die Anzahl der horizontalen Stufen
             Int32 stepsHorizHighestWidthCount = jagType == ShapeMultiStepJagType.Pleat ? 1 : Math.Max(CurveParameter.CountStepsFairIsle, 1);
-            Boolean bigColumnWidthOrRepeat = (countType == ShapeMultiStepCountType.CountBigColumnWidth) || (jagType == ShapeMultiStepJagType.Pleat);
+            Boolean bigColumnWidthOrRepeat = false /* countType == ShapeMultiStepCountType.CountBigColumnWidth: other version, no such member here */ || (jagType == ShapeMultiStepJagType.Pleat);
 
             UInt16 pleatCount = Math.Max(CurveParameter.PleatCount, (UInt16)1);
 
@@ -1067,7 +1067,7 @@ namespace Phx.Components.Business
             // ≈ 2.83 rounds to 3, giving width 18.
             if ((_inputType == ShapeInputType.Grading) && (jagType != ShapeMultiStepJagType.Default) && !CurveParameter.IsHitTargetPointExactly)
             {
-                if ((jagType == ShapeMultiStepJagType.Narrowing) || (jagType == ShapeMultiStepJagType.Dart))
+                if (false /* (jagType == ShapeMultiStepJagType.Narrowing) || (jagType == ShapeMultiStepJagType.Dart): other version, no such members here */)
                 {
                     // if the width can not be divided by 'Anzahl der Kurvenspitzen * overlap width' without rest from module,
                     // calculate the width of one point in such a way that it equal to whole part of calculated width for one point

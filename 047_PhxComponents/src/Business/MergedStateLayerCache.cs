@@ -173,7 +173,7 @@ namespace Phx.Components.Business
 
                 // Here the event fires before the entry is stored, unlike the other getters. A
                 // handler that reads the cache at that point will not yet see the new view.
-                this.cacheChanged.FireEvent();
+                this.cacheChanged.FireEvent(this, EventArgs.Empty);
 
                 this.cache[optionsCaching] = mergedState;
             }
