@@ -86,13 +86,13 @@ internal sealed class Overlay
             if (this.needleColorFront[i] != null)
             {
                 this.needleColorFront[i].CloseDirectData(true);
-                row.Set(NeedleDataKind.NeedleColorFront, this.needleColorFront[i]);
+                row.Set(NeedleDataKind.ColorIndexFront, this.needleColorFront[i]);
             }
 
             if (this.needleColorRear[i] != null)
             {
                 this.needleColorRear[i].CloseDirectData(true);
-                row.Set(NeedleDataKind.NeedleColorRear, this.needleColorRear[i]);
+                row.Set(NeedleDataKind.ColorIndexRear, this.needleColorRear[i]);
             }
 
             if (this.needleSymbolId[i] != null)
@@ -151,7 +151,7 @@ internal sealed class Overlay
         {
             this.needleColorFront[rowIndex] =
                 this.targetRows[rowIndex]
-                    .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleColorFront).GetWriteable();
+                    .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
         }
 
         return this.needleColorFront[rowIndex].OpenDirectData();
@@ -163,7 +163,7 @@ internal sealed class Overlay
         {
             this.needleColorRear[rowIndex] =
                 this.targetRows[rowIndex]
-                    .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleColorRear).GetWriteable();
+                    .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
         }
 
         return this.needleColorRear[rowIndex].OpenDirectData();
