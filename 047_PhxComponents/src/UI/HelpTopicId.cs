@@ -2078,9 +2078,9 @@ namespace Phx.Components.UI
         NoTopic = 0x6059,
 
         /// <summary>
-        /// Order00085Tab02St.
+        /// Order00085Tab02St明色針落としGroup07.
         /// </summary>
-        Order00085Tab02St = 0x605a,
+        Order00085Tab02St明色針落としGroup07 = 0x605a,
 
         /// <summary>
         /// OutputToolWinDef.
@@ -2530,6 +2530,11 @@ namespace Phx.Components.UI
         /// <summary>
         /// Yci_Table__e00a4cc5_71e3_47e5_aa94_acc66bdef188.
         /// </summary>
-        Yci_Table__e00a4cc5_71e3_47e5_aa94_acc66bdef188 = 0x60b4
+        Yci_Table__e00a4cc5_71e3_47e5_aa94_acc66bdef188 = 0x60b4,
+
+        /// <summary>
+        /// ModuleAttribute_Known.
+        /// </summary>
+        ModuleAttribute_Known = 0x60b5
     }
 }

@@ -6,7 +6,7 @@ namespace Phx.Components.UI.VmControls.Common.ThumbnailView
     /// <summary>
     /// The ViewModel for the ThumbnailView.
     /// </summary>
-    [HelpTopicAttribute(HelpTopicsIndex.ModuleAttribute_Known)]
+    [HelpTopicAttribute(HelpTopicId.ModuleAttribute_Known)]
     public class ThumbnailViewModel : ViewModelBase
     {
         /// <summary>
