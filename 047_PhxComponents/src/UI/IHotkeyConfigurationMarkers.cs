@@ -157,3 +157,25 @@ public interface IHotkeyConfigurationYarnElementList
 public interface IHotkeyConfigurationYcView
 {
 }
+
+/// <summary>
+/// Hotkeys of the information panes (pattern and shape properties, grading description): their
+/// custom data commands.
+/// </summary>
+public interface IHotkeyInformationPaneViewModel
+{
+}
+
+/// <summary>
+/// Hotkeys of the comment tool window.
+/// </summary>
+public interface IHotkeyCommentControlViewModel
+{
+}
+
+/// <summary>
+/// Hotkeys of the yarn carrier dialog.
+/// </summary>
+public interface IHotkeyYarnCarrierDialogViewModel
+{
+}
