@@ -2,7 +2,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using System.Windows;
 using System.Windows.Controls;
-using CommentViewModel = Phx.Components.ViewModelFactory.Base.ICommentViewModel;
+// using CommentViewModel = Phx.Components.ViewModelFactory.Base.ICommentViewModel; (other version: no such interface here; nothing in this file uses the alias)
 using CommentLineViewModel = Phx.Components.ViewModelFactory.Base.ICommentItemTextViewModel;
 
 
