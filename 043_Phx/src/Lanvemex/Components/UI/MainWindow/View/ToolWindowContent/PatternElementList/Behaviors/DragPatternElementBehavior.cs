@@ -107,7 +107,7 @@ internal class DragPatternElementBehavior : Behavior<PatternElementListView>
         var others =
             observablePerson.ParentViewModel.PatternElements.Where(itm => itm.IsSelected);
 
-        var dragData = DependencyInjectionFactory.GetInstance<ILanvemexDataObject>();
+        var dragData = DependencyInjectionFactory.GetInstance<IPhxDataObject>();
         this.AssociatedObject.DragAndDrop.DragAndDropData(dragData);
 
         var projectGroup = DependencyInjectionFactory.GetInstance<IPatternProjectGroupDescriptor>();
