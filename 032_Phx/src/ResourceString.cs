@@ -54,7 +54,7 @@ public struct ResourceString
 /// <summary>
 /// Translation Database singelton object
 /// </summary>
-public sealed class TranslationDictionary : Dictionary<string, ResourceString>
+public sealed partial class TranslationDictionary : Dictionary<string, ResourceString>
 {
     /// <summary>
     /// Gets or sets the <see cref="ResourceString"/> with the specified key.

@@ -22,7 +22,7 @@ public class DrawingNdAreaRectangleViewModel(IDrawing2Rectangle drawing) :
     /// null-forgiving operator assumes the key always resolves.
     /// </summary>
     public override string TextDescription =>
-        Translation["DrawingOption_RectangleDescription"].ToString()!;
+        Translation[nameof(Language.common.DrawingOption_RectangleDescription)].ToString()!;
 
     /// <summary>
     /// Each option setter returns early when the value is unchanged, so the drawing engine is not

@@ -23,7 +23,7 @@ public class WeftYarnFlagsItemViewModel : StaticRepositoryItem<Data.PatternData.
         {
             case Data.PatternData.Tables.WeftYarnFlags.Empty:
                 DisplayText = Translation["WeftYarnFlagsItemVM_Empty"].ToString();
-                IndicatorIconResource = "DeleteFlag8";
+                IndicatorIconResource = Application.PhxBaseResourceProvider.DeleteFlag8;
                 break;
             case Data.PatternData.Tables.WeftYarnFlags.Q:
                 DisplayText = "Q";

@@ -25,20 +25,20 @@ public class YarnFeedingDirectionItemViewModel : StaticRepositoryItem<Data.Patte
             // the knit-out-to-left icon; the yarn enters on one side and runs toward the other.
             case Data.PatternData.Tables.YarnFeedingDirection.FromLeft:
                 languageTag = "YarnFeedingDirection_FromLeft";
-                IndicatorIconResource = "KnitOutToRight16";
+                IndicatorIconResource = Application.PhxBaseResourceProvider.KnitOutToRight16;
                 break;
             case Data.PatternData.Tables.YarnFeedingDirection.FromRight:
                 languageTag = "YarnFeedingDirection_FromRight";
-                IndicatorIconResource = "KnitOutToLeft16";
+                IndicatorIconResource = Application.PhxBaseResourceProvider.KnitOutToLeft16;
                 break;
             // The two top directions share the placeholder icon.
             case Data.PatternData.Tables.YarnFeedingDirection.FromTopLeft:
                 languageTag = "YarnFeedingDirection_FromTopLeft";
-                IndicatorIconResource = "Dummy16";
+                IndicatorIconResource = Application.PhxBaseResourceProvider.Dummy16;
                 break;
             case Data.PatternData.Tables.YarnFeedingDirection.FromTopRight:
                 languageTag = "YarnFeedingDirection_FromTopRight";
-                IndicatorIconResource = "Dummy16";
+                IndicatorIconResource = Application.PhxBaseResourceProvider.Dummy16;
                 break;
         }
         // Both texts read the same translation key, so label and indicator always match.

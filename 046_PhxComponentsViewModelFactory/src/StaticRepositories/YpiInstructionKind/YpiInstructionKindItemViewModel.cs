@@ -54,20 +54,20 @@ public class YpiInstructionKindItemViewModel : StaticRepositoryItem<Data.Pattern
         {
         // Key sets no colour, so it keeps whatever IndicatorColor the base item starts with.
         case Data.PatternData.State.YpiInstructionKind.Key:
-            IndicatorIconResource = "Dummy16";
+            IndicatorIconResource = Application.PhxBaseResourceProvider.Dummy16;
             // The white variant is named by adding "_" and the white colour name to the base icon
             // key, the same scheme used in every item below.
-            IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            IndicatorWhiteIconResource = IndicatorIconResource + $"_{Constants.DisplayColors.White}";
             break;
         case Data.PatternData.State.YpiInstructionKind.Q:
             IndicatorColor = ApplicationSettings.DefaultColors.ColorYpiQ;
-            IndicatorIconResource = "Dummy16";
-            IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            IndicatorIconResource = Application.PhxBaseResourceProvider.Dummy16;
+            IndicatorWhiteIconResource = IndicatorIconResource + $"_{Constants.DisplayColors.White}";
             break;
         case Data.PatternData.State.YpiInstructionKind.Qw:
             IndicatorColor = ApplicationSettings.DefaultColors.ColorYpiQw;
-            IndicatorIconResource = "Dummy16";
-            IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            IndicatorIconResource = Application.PhxBaseResourceProvider.Dummy16;
+            IndicatorWhiteIconResource = IndicatorIconResource + $"_{Constants.DisplayColors.White}";
             break;
         }
     }

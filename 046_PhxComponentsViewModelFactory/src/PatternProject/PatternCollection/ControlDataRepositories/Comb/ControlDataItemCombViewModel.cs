@@ -116,13 +116,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 case Phx.Components.Data.PatternData.State.CombInstruction.Top:
                     // The Top instruction uses the text key named PositionWait.
-                    text = "ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionWait";
+                    text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionWait);
                     break;
                 case Phx.Components.Data.PatternData.State.CombInstruction.WaitPosition:
-                    text = "ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTop0";
+                    text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTop0);
                     break;
                 case Phx.Components.Data.PatternData.State.CombInstruction.Open:
-                    text = "ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionOpen";
+                    text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionOpen);
                     break;
             }
             // With no instruction the key stays empty, and the translation lookup is made with an
@@ -139,9 +139,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 // Position entries with a top position of zero, or none, get no value text; the
                 // other instructions never get one.
                 if (TopPosition > 0)
-                    text = "ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTopHigher";
+                    text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTopHigher);
                 else if (TopPosition < 0)
-                    text = "ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTopDeeper";
+                    text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTopDeeper);
             }
 
             // The translated text is used as a format string, with the top position filling
