@@ -72,7 +72,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 
             IconResourceKeyAndTooltip header = new IconResourceKeyAndTooltip
             {
-                ToolTip = this.Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString(),
+                ToolTip = this.Translation[Localization.ShapeAttributeSymbols_ToolWindowTitle].ToString(),
                 IconResourceKey = "ShowBigShapeSymbols16_White",
             };
 
@@ -85,7 +85,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
                 item.ItemDetails = new IconResourceKeyAndTooltip
                 {
                     IconResourceKey = "ShapeData16",
-                    ToolTip = this.Translation["GlobalStatusVisualizer_DeleteFormSymbolAndFormModule_Tooltip"].ToString(),
+                    ToolTip = this.Translation[Localization.GlobalStatusVisualizer_DeleteFormSymbolAndFormModule_Tooltip].ToString(),
                 };
                 // Marks the item as a deletion of both the form symbol and the form module,
                 // matching the tooltip.
@@ -232,7 +232,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
                     IconResourceKeyAndTooltip deleteHeader = new IconResourceKeyAndTooltip
                     {
                         IconResourceKey = shapeFlagItemViewModel.IndicatorIconResource,
-                        ToolTip = this.Translation["GlobalStatusVisualizer_Tooltip_EmptyFormData"].ToString(),
+                        ToolTip = this.Translation[Localization.GlobalStatusVisualizer_Tooltip_EmptyFormData].ToString(),
                     };
 
                     item.ItemDetails = deleteHeader;
@@ -258,7 +258,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 
             IconResourceKeyAndTooltip header = new IconResourceKeyAndTooltip
             {
-                ToolTip = this.Translation["ComponentControlsNaSymbolsControl_Expander_HeaderAdditionalNa"].ToString(),
+                ToolTip = this.Translation[Localization.ComponentControlsNaSymbolsControl_Expander_HeaderAdditionalNa].ToString(),
                 IconResourceKey = "NeedleActionStitch_White",
             };
             if (drawingAttributeSystemModification.Front != SystemModificationKind.None)
