@@ -226,7 +226,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Reclaiming
       {
         if (ItemViewModel.ItemType == TableItemReclaimingType.DirectValue)
         {
-          return Translation["Table_DirectValue"].ToString();
+          return Translation[nameof(Resources.Table_DirectValue)].ToString();
         }
 
         // Index rows get no tooltip.
