@@ -127,27 +127,27 @@ namespace Phx.Components.Business.DrawingAttribute
         public void CheckAndSetShapeFlags(FormFlags newFormFlags, ModuleTypes ketype)
         {
             // Perform basic checks for ketype Shape...:
-            if (ketype == ModuleTypes.ShapeNarrowing)
+            if (false /* other version: ketype == ModuleTypes.ShapeNarrowing (no such module type here) */)
             {
-                if (FormFlagsEncoder.GetNarrowingOverlapWidth(newFormFlags) == ShapeOverlapWidthNarrowing.Auto)
+                if (FormFlagsEncoder.GetNarrowingOverlapWidth(newFormFlags) == ShapeOverlapWidthNarrowing.Automatic)
                 {
                     newFormFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(newFormFlags, ShapeOverlapWidthNarrowing.One);
                 }
             }
-            else if (ketype == ModuleTypes.ShapeWidening)
+            else if (false /* other version: ketype == ModuleTypes.ShapeWidening (no such module type here) */)
             {
-                if (FormFlagsEncoder.GetWideningOverlapWidth(newFormFlags) == ShapeOverlapWidthWidening.Auto)
+                if (FormFlagsEncoder.GetWideningOverlapWidth(newFormFlags) == ShapeOverlapWidthWidening.Automatic)
                 {
                     newFormFlags = FormFlagsEncoder.SetWideningOverlapWidth(newFormFlags, ShapeOverlapWidthWidening.One);
                 }
 
-                if (FormFlagsEncoder.GetWideningSteppingDirection(newFormFlags) == ShapeSteppingDirection.Auto)
+                if (FormFlagsEncoder.GetWideningSteppingDirection(newFormFlags) == ShapeSteppingDirection.Automatic)
                 {
                     newFormFlags = FormFlagsEncoder.SetWideningSteppingDirection(
                         newFormFlags, ShapeSteppingDirection.ToRight);
                 }
             }
-            else if (ketype == ModuleTypes.Knittened)
+            else if (false /* other version: ketype == ModuleTypes.Knittened (no such module type here) */)
             {
                 // A knittened module carries no shape flags, so whatever was requested is
                 // discarded here.
@@ -261,7 +261,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
         private List<IReplaceColorItem> availableReplaceColors = new List<IReplaceColorItem>();
 
-        private KwLayer kwLayerInsertOption = KwLayer.None;
+        private KwLayer kwLayerInsertOption; // = KwLayer.None; (other version: KwLayer holds no "nothing" value)
 
         #endregion
 
@@ -665,8 +665,8 @@ namespace Phx.Components.Business.DrawingAttribute
                 var colorItemsData = from x in DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.TableColorViewModel.Items
                                      where stateColors.Contains(x.Key)
                                      select x;
-                bool isShapeElement = daPatternElement.ActivePatternElementData.MetaData.Source
-                                      == PatternElementSource.Shapes;
+                bool isShapeElement = false /* other version: daPatternElement.ActivePatternElementData.MetaData.Source
+                                      == PatternElementSource.Shapes (no such source here) */;
                 foreach (ITableItemColorViewModel item in colorItemsData)
                 {
                     var replaceColorItem = new ReplaceColorItem(

@@ -105,7 +105,7 @@ internal class DrawingAttributePatternElement : ViewModelBase, IDrawingAttribute
             var controlData = this.SourcePatternElementData.StateData.DefaultControlData.Get(controlDataKind);
             if (!controlData.IsTransparent)
             {
-                if (controlDataKind == ControlDataKind.BackYarnDecoration || !controlData.IsAuto)
+                if (false /* other version: controlDataKind == ControlDataKind.BackYarnDecoration (no such kind here) */ || !controlData.IsAuto)
                 {
                     return true;
                 }

@@ -57,7 +57,7 @@ internal class DrawingAttributeRepetitionKnittingElement : DrawingAttributeRepet
                 this.moduleRegionHost = value;
                 // Dereferences the new host's module without a null check, so a null host fails
                 // here.
-                this.BusinessPatternElementRepetition.Init(this.ModuleRegionHost.Module);
+                this.BusinessPatternElementRepetition.Init(this.ModuleRegionHost.Module, isDesign: true);
                 this.CalculateAndSetRepetitionElement();
 
                 if (this.moduleRegionHost != null)
@@ -82,7 +82,7 @@ internal class DrawingAttributeRepetitionKnittingElement : DrawingAttributeRepet
         // existing state otherwise.
         if (this.BusinessPatternElementRepetition.SourceModule != this.ModuleRegionHost.Module)
         {
-            this.BusinessPatternElementRepetition.Init(this.ModuleRegionHost.Module);
+            this.BusinessPatternElementRepetition.Init(this.ModuleRegionHost.Module, isDesign: true);
         }
 
         this.RepetitionFactor = this.BusinessPatternElementRepetition.GetRepetitionFromExpansion(dimension);
