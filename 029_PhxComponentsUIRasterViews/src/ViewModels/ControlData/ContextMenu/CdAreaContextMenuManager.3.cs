@@ -37,8 +37,6 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
     {
         #region ** public section **
 
-        public IGlobalStatus GlobalStatus { get; }
-        
         /// <summary>
         /// Builds a racking menu entry whose commands either start drawing with its data or make
         /// that data the default.
@@ -73,11 +71,6 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
         #region * internal section *
 
-        
-        /// <summary>
-        /// Menu item lists per raster kind. Each CreateContextMenu method writes its own entry.
-        /// </summary>
-        readonly Dictionary<RasterImageControlDataKind, IEnumerable<ContextMenuItemBaseViewModel>> controlDataKindContextMenuItemsCache;
 
         #endregion
         

@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Components.Native;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+
+namespace Phx.Components.UI.RasterViews.ViewModels;
+
+/// <summary>
+/// What the visual hosts, the main window and the derived views call on every drawing view: the
+/// mouse buttons and moves the hosts pass on (handed to the drawing tools controller), the hot key
+/// removal of the selection, cut, the view synchronisation cross-hair, the state dependent needle
+/// area bar and the hot key that opens the module under the mouse.
+/// </summary>
+public abstract partial class DrawingViewViewModelBase
+{
+    public virtual void OnMouseLeftButtonUpFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+        DrawingToolsControllerViewModel?.OnMouseLeftButtonUpFromHost(visualHostBase, sender, mouseButtonEventArgs);
+    }
+
+    public virtual void OnPreviewMouseLeftButtonDownFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+        DrawingToolsControllerViewModel?.OnPreviewMouseLeftButtonDownFromHost(visualHostBase, sender, mouseButtonEventArgs);
+    }
+
+    public virtual void OnPreviewMouseLeftButtonUpFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+        DrawingToolsControllerViewModel?.OnPreviewMouseLeftButtonUpFromHost(visualHostBase, sender, mouseButtonEventArgs);
+    }
+
+    public override void OnPreviewMouseMoveFromHost(VisualHostBase visualHostBase, object sender, MouseEventArgs mouseEventArgs)
+    {
+        base.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);
+        DrawingToolsControllerViewModel?.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);
+    }
+
+    public virtual void OnPreviewMouseRightButtonDownFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+        DrawingToolsControllerViewModel?.OnPreviewMouseRightButtonDownFromHost(visualHostBase, sender, mouseButtonEventArgs);
+    }
+
+    /// <summary>
+    /// Removes the selected content (the Kw views remove it their way).
+    /// </summary>
+    public virtual IReadOnlyList<EvidenceMessage> HandleHotKeyRemoveSelection()
+    {
+        return OnRemoveSelection();
+    }
+
+    /// <summary>
+    /// Copies the selection to the clipboard and removes it; nothing is removed when the copy
+    /// fails. The read-only views show their message instead.
+    /// </summary>
+    public virtual void CutSelectionToClipboard()
+    {
+        if (CopySelectionToClipboard().success)
+        {
+            HandleHotKeyRemoveSelection();
+        }
+    }
+
+    /// <summary>
+    /// Shows the synchronisation cross-hair on the cell of the given state column and row (the
+    /// mouse position of another view); the cell's viewport position is worked out as in
+    /// IsNeedlePositionIndexInsideViewport, at the cell's centre. A row or column this view does
+    /// not show hides it.
+    /// </summary>
+    public virtual void SyncMousePosition(int columnIndex, uint rowId)
+    {
+        var row = StateData?.GetRowByUid(rowId);
+        var virtualPosition = row == null || RasterImage == null ? null : RasterImage.GetVirtualPositionByStateIndexes(columnIndex, row.RowIndex);
+        if (!virtualPosition.HasValue)
+        {
+            MouseSyncCrossHairNdAreaCellRect = default(Rect);
+            IsMouseSyncCrossHairNdAreaCursorVisible = false;
+            return;
+        }
+
+        var x = (virtualPosition.Value.X + 0.5) * NdAreaCellSize.Width - HorizontalOffsetNdArea;
+        var y = VirtualPanelSizeOfNdExecutionArea.Height - (virtualPosition.Value.Y + 0.5) * NdAreaCellSize.Height - VerticalOffsetNdArea;
+        MousePosRelativeToViewportSyncCrossHairNdAreaX = x;
+        MousePosRelativeToViewportSyncCrossHairNdAreaY = y;
+        SetMouseSyncCrossHairNdAreaCellRect(x, y);
+        IsMouseSyncCrossHairNdAreaCursorVisible = true;
+    }
+
+    /// <summary>
+    /// Hides the synchronisation cross-hair and puts it back to the origin.
+    /// </summary>
+    public virtual void ResetViewSyncCrossHairCursor()
+    {
+        MousePosRelativeToViewportSyncCrossHairNdAreaX = 0;
+        MousePosRelativeToViewportSyncCrossHairNdAreaY = 0;
+        MouseSyncCrossHairNdAreaCellRect = default(Rect);
+        IsMouseSyncCrossHairNdAreaCursorVisible = false;
+    }
+
+    /// <summary>
+    /// Sets up the needle area bar for a new state; the drawing views keep what InitRasterImage
+    /// set, the pattern element views show no column data.
+    /// </summary>
+    protected virtual void InitStateDependentRasterImageNeedleAreaBar(IRasterImage rasterImage, IStateDataBase stateDataBase)
+    {
+    }
+
+    /// <summary>
+    /// The open module hot key: opens the module under the mouse for editing, as the open module
+    /// command does for the actioned position; false when there is none or it may not be opened.
+    /// </summary>
+    protected virtual bool HandleOpenModuleForEditing()
+    {
+        if (VisualWorkingState == null)
+        {
+            return false;
+        }
+
+        var (keKey, posX, posY) = GetKnittingElementNeedleDataAtPosition(VisualWorkingState, CurrentMousePositionInStateRowColumnIndex_Validated);
+        return OpenLocalModuleForEditing(keKey, posY, posX);
+    }
+}
