@@ -191,7 +191,7 @@ public class RasterViewViewModel :
 
     private ObservableCollection<RegionLabelViewModel> regionLabelViewModels = new ObservableCollection<RegionLabelViewModel>();
 
-    private RasterImageControlDataKind selectedRasterBarRowColorKind = RasterImageControlDataKind.CdMissingValue;
+    private RasterImageControlDataKind selectedRasterBarRowColorKind; // = RasterImageControlDataKind.CdMissingValue; (other version: RasterImageControlDataKind holds no "missing" value)
 
     private Thickness rasterImageHorizontalStateOffsetMargin;
 
@@ -1465,7 +1465,7 @@ public class RasterViewViewModel :
                     // Row colour settings are applied as one batch, and setting a kind always
                     // switches the row colour mode to a specified colour.
                     rasterImage.BeginInit();
-                    rasterImage.RearBars.RowColor.Kind = RowColorKind.SpecifiedColor;
+                    rasterImage.RearBars.RowColor.Kind = RowColorKind.ControlData;
                     rasterImage.RearBars.RowColor.ControlDataKind = value;
                     rasterImage.EndInit();
                 }
@@ -2013,12 +2013,12 @@ public class RasterViewViewModel :
                 // These reads have no effect. Despite the action names, the handler steps the zoom
                 // to the next supported value.
                 _ = CurrentMousePositionInVirtualRowColumnIndex_NotValidated;
-                ZoomValue = ZoomValueHelper.GetNextSupportedZoomValue((int)ZoomValue, zoomUp: true);
+                ZoomValue = ZoomValueHelper.GetNextSupportedZoomValue((int)ZoomValue, zoomIn: true);
                 e.Handled = true;
                 return true;
             case HotkeyActions.ToggleSelectionToRight:
                 _ = CurrentMousePositionInVirtualRowColumnIndex_NotValidated;
-                ZoomValue = ZoomValueHelper.GetNextSupportedZoomValue((int)ZoomValue, zoomUp: false);
+                ZoomValue = ZoomValueHelper.GetNextSupportedZoomValue((int)ZoomValue, zoomIn: false);
                 e.Handled = true;
                 return true;
             case HotkeyActions.ToggleSelectionLeftRight:
@@ -2418,7 +2418,7 @@ public class RasterViewViewModel :
         // Size-related bindings and mouse-position clamping are refreshed only when the needle or
         // row count changed. Selection state is refreshed for every message raised by a raster
         // image.
-        if (e.Kind.HasFlag(StateDataChangedMessage.ChangeKind.NrOfNeedlesAndNrOfRows))
+        if (e.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged))
         {
             ValidateCurrentMousePositionInVirtualRowColumnIndex();
             base.OnPropertyChanged(() => NoOfRows);

@@ -25,7 +25,6 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 	{
 		#region Members
 
-		private readonly Dictionary<RasterImageControlDataKind, IEnumerable<ContextMenuItemBaseViewModel>> controlDataKindContextMenuItemsCache;
 		#endregion
 
 		#region Methods
