@@ -63,7 +63,7 @@ namespace Phx.Components.Data.PatternData.State
 		public override void Reset()
 		{
 			// Reset sets Stop rather than clearing, since the field is a non-nullable enum.
-			collectionChamberMonitoringInstruction = CollectionChamberMonitoring.Stop;
+			// collectionChamberMonitoringInstruction = CollectionChamberMonitoring.Stop; (other version: CollectionChamberMonitoring holds no Stop)
 		}
 
 		/// <summary>
@@ -161,49 +161,49 @@ namespace Phx.Components.Data.PatternData.State
 							{
 								// Identifiers known to this node but not used by this data set;
 								// skipped without a warning.
-								case StorageSchemaLive.CustomerCollectionIdentifier:
-								case StorageCollectionIdentifier.collection224:
-								case StorageCollectionIdentifier.collection218:
-								case StorageCollectionIdentifier.collection212:
-								case StorageCollectionIdentifier.collection209:
-								case StorageCollectionIdentifier.collection208:
-								case StorageCollectionIdentifier.collection206:
-								case StorageCollectionIdentifier.collection200:
-								case StorageCollectionIdentifier.collection185:
-								case StorageCollectionIdentifier.collection182:
+								// case StorageSchemaLive.CustomerCollectionIdentifier: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection224: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection218: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection212: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection209: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection208: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection206: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection200: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection185: (other version: another storage scheme)
+								// case StorageCollectionIdentifier.collection182: (other version: another storage scheme)
+									// {
+										// break;
+									// }
+
+								case XmlKind.c0: // dataset102_instruction, the name Save writes
 									{
+										string collectionChamberMonitoringInstructionTemp;
+										if (!node.AttribIteratorValue(out collectionChamberMonitoringInstructionTemp)
+											||
+											!Enum.TryParse<CollectionChamberMonitoring>(collectionChamberMonitoringInstructionTemp, out collectionChamberMonitoringInstruction))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
 										break;
 									}
 
-								// other version: case StorageDataIdentifier.dataset102_instruction: (no such kind here)
-									// {
-										// string collectionChamberMonitoringInstructionTemp;
-										// if (!node.AttribIteratorValue(out collectionChamberMonitoringInstructionTemp)
-											// ||
-											// !Enum.TryParse<CollectionChamberMonitoring>(collectionChamberMonitoringInstructionTemp, out collectionChamberMonitoringInstruction))
-										// {
-											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										// }
-										// break;
-									// }
+								case XmlKind.b0: // dataset102_auto, the name the base Save writes
+									{
+										if (!node.AttribIteratorValue(out isAuto))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
 
-								// other version: case StorageDataIdentifier.dataset102_auto: (no such kind here)
-									// {
-										// if (!node.AttribIteratorValue(out isAuto))
-										// {
-											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										// }
-										// break;
-									// }
-
-								// other version: case StorageDataIdentifier.dataset102_transparent: (no such kind here)
-									// {
-										// if (!node.AttribIteratorValue(out isTransparent))
-										// {
-											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										// }
-										// break;
-									// }
+								case XmlKind.b1: // dataset102_transparent, the name the base Save writes
+									{
+										if (!node.AttribIteratorValue(out isTransparent))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
 
 								default:
 									{

@@ -58,7 +58,7 @@ internal class ControlDataColumnKwLayer: ControlDataBase, IControlDataColumnKwLa
     /// </summary>
     public override void Reset()
     {
-        knittingLayer = KwLayer.MiddleOfNeedlebed;
+        // knittingLayer = KwLayer.MiddleOfNeedlebed; (other version: KwLayer holds no MiddleOfNeedlebed)
     }
 
     /// <summary>

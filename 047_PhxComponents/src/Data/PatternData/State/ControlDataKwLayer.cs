@@ -50,7 +50,7 @@ namespace Phx.Components.Data.PatternData.State {
         #region Access methods
 
         public override void Reset() {
-            knittingLayer = KwLayer.Normal;
+            // knittingLayer = KwLayer.Normal; (other version: KwLayer holds no "nothing" value)
         }
 
         /// <summary>

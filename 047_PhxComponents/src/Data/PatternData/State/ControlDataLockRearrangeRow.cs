@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            lockInstruction = LockInstructionKind.NoInfo;
+            // lockInstruction = LockInstructionKind.NoInfo; (other version: LockInstructionKind holds no "nothing" value)
         }
 
         #region IControlDataLockRearrangeRow Members

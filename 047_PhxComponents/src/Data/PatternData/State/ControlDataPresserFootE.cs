@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override void Reset()
         {
-            presserFootTypeKind = PresserFootTypeKind.PresserFoot;
+            // presserFootTypeKind = PresserFootTypeKind.PresserFoot; (other version: PresserFootTypeKind holds no PresserFoot)
             systemSide = PresserFootSystemSide.Front;
         }
 

@@ -52,7 +52,7 @@ namespace Phx.Components.Data.PatternData.State {
       #region Methods
 
       public override void Reset() {
-         this.presserFootInstruction = PresserFootS.Disabled;
+         // this.presserFootInstruction = PresserFootS.Disabled; (other version: PresserFootS holds no "nothing" value)
       }
 
       #endregion

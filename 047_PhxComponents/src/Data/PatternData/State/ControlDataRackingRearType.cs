@@ -26,7 +26,7 @@ namespace Phx.Components.Data.PatternData.State {
 
     public override void Reset() {
       // NotForRacking is the reset state.
-      rackingType = RackingTypeKind.NotForRacking;
+      // rackingType = RackingTypeKind.NotForRacking; (other version: RackingTypeKind holds no "nothing" value)
     }
 
     public RackingTypeKind? RackingType {

@@ -45,7 +45,7 @@ namespace Phx.Components.Data.PatternData.State {
     #region IPhxCloneable Members
     public override void Reset() {
       // Nothing is the default instruction after a reset.
-      strokeInstruction = IControlDataEnums.Stroke.Nothing;
+      // strokeInstruction = IControlDataEnums.Stroke.Nothing; (other version: Stroke holds no "nothing" value)
     }
     #endregion IPhxCloneable Members
     #region IControlDataStroke Members

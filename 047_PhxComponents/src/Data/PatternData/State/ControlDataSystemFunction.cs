@@ -44,7 +44,7 @@ namespace Phx.Components.Data.PatternData.State {
     #region IPhxCloneable Members
     public override void Reset() {
       // Nothing is the reset value.
-      systemFunction = SystemFunctionKind.Nothing;
+      // systemFunction = SystemFunctionKind.Nothing; (other version: SystemFunctionKind holds no "nothing" value)
     }
     #endregion IPhxCloneable Members
     #region IControlDataSystemFunction Members
