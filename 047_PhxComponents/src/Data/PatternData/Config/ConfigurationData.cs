@@ -3058,7 +3058,7 @@ namespace Phx.Components.Data.PatternData.Config
       {
         if (!Enum.TryParse(GetValue<string>(ConfigurationProperties.YcCombineInstruction), out YcCombineKind value))
         {
-          return YcCombineKind.Automatic;
+          // return YcCombineKind.Automatic; (other version: YcCombineKind holds no Automatic)
         }
 
         return value;

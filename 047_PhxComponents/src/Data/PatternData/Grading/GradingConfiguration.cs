@@ -102,7 +102,7 @@ internal class GradingConfiguration : IGradingConfiguration
         if (shapeTypeControlValues.ContainsKey(shapeTypeControlId))
         {
             // The new side is an empty pair, which Process reads as a removal.
-            AddTransactionTask(
+            AddTransactionTask<KeyValuePair<Guid, Guid>>(
                 new(shapeTypeControlId, shapeTypeControlValues[shapeTypeControlId]), 
                 new(Guid.Empty, Guid.Empty),
                 GradingConfigurationProperties.ShapeTypeControlValues);

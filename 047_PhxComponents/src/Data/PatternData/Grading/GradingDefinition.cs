@@ -753,7 +753,7 @@ internal class GradingDefinition : IGradingDefinition
                     {
                         targetNode.SetAttributeValue("s0", this.DeliverDate.Ticks);
                     }
-                    if (this.knittingTechnology != KnittingTechnology.NotAssigned)
+                    if (true /* this.knittingTechnology != KnittingTechnology.NotAssigned: other version, KnittingTechnology holds no NotAssigned */)
                     {
                         targetNode.SetAttributeValue("s1", this.knittingTechnology);
                     }
@@ -830,7 +830,7 @@ internal class GradingDefinition : IGradingDefinition
                     {
                         targetNode.SetAttributeValue("s0", this.DeliverDate.Ticks);
                     }
-                    if (this.knittingTechnology != KnittingTechnology.NotAssigned)
+                    if (true /* this.knittingTechnology != KnittingTechnology.NotAssigned: other version, KnittingTechnology holds no NotAssigned */)
                     {
                         targetNode.SetAttributeValue("s1", this.knittingTechnology);
                     }

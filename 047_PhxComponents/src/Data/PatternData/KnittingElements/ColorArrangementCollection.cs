@@ -470,13 +470,13 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
         foreach (ColorArrangementData ca in colorArrangements.Values)
         {
           // The dictionary is read here without the lock, unlike the other readers.
-          targetNode.Add(ca.Save(schema, new YElement(ElementName.p0)));
+          targetNode.Add(ca.Save(schema, new YElement("p0")));
         }
 
         // set the version attribute
         if (targetNode.HasAttributes || targetNode.HasElements)
         {
-          targetNode.SetAttributeValue(AttributeName.v, DataVersion);
+          targetNode.SetAttributeValue("v", DataVersion);
         }
 
         break;

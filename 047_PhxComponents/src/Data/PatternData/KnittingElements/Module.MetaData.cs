@@ -640,7 +640,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         internal void CopyTo([NotNull] ModuleMetaData target)
         {
             // The thumbnail is copied first, before any property of the target changes.
-            thumbnail.CopyTo(target.Thumbnail);
+            thumbnail.CopyTo(target.Thumbnail, false);
 
             target.Name = name;
             target.FilePath = filePath;

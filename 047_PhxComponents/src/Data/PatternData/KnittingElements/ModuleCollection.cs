@@ -478,7 +478,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             {
                 if (!colorArrangementKeys.Contains((Key16)i) && !moduleArrangementKeys.Contains((Key16)i) && !moduleKeys.Contains((Key16)i))
                 {
-                    return new KeKey16(i, KnittingTechnology.Null, MirrorKind.Null);
+                    return new KeKey16(i, KnittingTechnology.AllNeedles, MirrorKind.NotMirrored);
                 }
             }
 

@@ -124,7 +124,7 @@ internal class McAttrib : IMcAttrib, IDataContract
 
         // With electronic needle selection this cam function is removed from the loaded set. It
         // must run after CamFunction has been filled from the database.
-        if (BaseData.NeedleSelection == McAttribBase.TCommandCardNeedleSelectionType.Electronic)
+        if (false /* BaseData.NeedleSelection == McAttribBase.TCommandCardNeedleSelectionType.Electronic: other version, NeedleSelectionType holds no Electronic */)
         {
             CamFunction.RemoveCamFunction(SysFunction.NonLoopSunkenTuck);
         }

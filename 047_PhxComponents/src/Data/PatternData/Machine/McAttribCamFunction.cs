@@ -51,13 +51,13 @@ internal class McAttribCamFunction : IMcAttribCamFunction, IDataContractRef, IDa
                     }
                 case "AddFront":
                     {
-                        needleBed = IControlDataEnums.NeedleBed.FrontAdditional;
+                        needleBed = IControlDataEnums.NeedleBed.AuxFront;
 
                         break;
                     }
                 case "AddRear":
                     {
-                        needleBed = IControlDataEnums.NeedleBed.RearAdditional;
+                        needleBed = IControlDataEnums.NeedleBed.AuxRear;
 
                         break;
                     }

@@ -91,8 +91,8 @@ namespace Phx.Components.Data.PatternData.Machine
                 {
                     case NeedleBed.Front:
                     case NeedleBed.Rear:
-                    case NeedleBed.TransferF:
-                    case NeedleBed.TransferB:
+                    case NeedleBed.AuxFront:
+                    case NeedleBed.AuxRear:
                         break;
                     default:
                         throw new ArgumentException($"NeedleBed {value} out of range.");
@@ -246,8 +246,8 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if (needleBed != NeedleBed.Front &&
                 needleBed != NeedleBed.Rear &&
-                needleBed != NeedleBed.TransferF &&
-                needleBed != NeedleBed.TransferB)
+                needleBed != NeedleBed.AuxFront &&
+                needleBed != NeedleBed.AuxRear)
             {
                 return -1;
             }
@@ -429,14 +429,14 @@ namespace Phx.Components.Data.PatternData.Machine
                         if (!Enum.TryParse(attribute.Value, out nB))
                         {
                             // These names are still accepted as alternate spellings for bed values
-                            // that do not parse directly; "AuxBack" maps to TransferB.
+                            // that do not parse directly; "AuxBack" maps to AuxRear.
                             switch (attribute.Value)
                             {
                                 case "Back":
                                     NeedleBed = NeedleBed.Rear;
                                     break;
                                 case "AuxBack":
-                                    NeedleBed = NeedleBed.TransferB;
+                                    NeedleBed = NeedleBed.AuxRear;
                                     break;
                                 default:
                                     FileReportWriter.AddError(node.Name.LocalName, xTagName.ToString(), FileReport.ErrorType.InvalidValue);

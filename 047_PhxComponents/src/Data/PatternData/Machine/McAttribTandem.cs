@@ -288,7 +288,7 @@ namespace Phx.Components.Data.PatternData.Machine
                             case XmlKind.Version:
                             // Accepted and skipped so files written with this attribute load
                             // without a warning.
-                            case Machine.dataset210.specialAttributesV1:
+                            // case Machine.dataset210.specialAttributesV1: (other version: another storage scheme)
                                 break; //known
 
                             case XmlKind.a0:

@@ -414,7 +414,7 @@ namespace Phx.Components.Data.PatternData.Machine
                     if (hasClientData)
                     {
                         targetNode.SetAttributeValue(XmlKind.Version, dataSet);
-                        targetNode.SetAttributeValue(McDbExtension.XmlKindYDF, clientData.ydf);
+                        targetNode.SetAttributeValue(XmlKind.a0 /* YDF: chosen, no file gives its name */, clientData.ydf);
                         foreach (McAttribYcStaggerItem entry in clientData.ycStaggerList)
                         {
                             // Items are written in list order as "n0" children; Load reads them
@@ -452,7 +452,7 @@ namespace Phx.Components.Data.PatternData.Machine
                         switch (attrib)
                         {
                             case XmlKind.Version: break;
-                            case McDbExtension.XmlKindYDF:
+                            case XmlKind.a0 /* YDF: chosen, no file gives its name */:
                                 // A bad YDF value is reported and skipped, and the rest of the
                                 // node is still read.
                                 if (!node.AttribIteratorValue(out int val))

@@ -174,7 +174,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             {
                 // Usage material tables never make the program outdated. Other tables do so only
                 // when this pattern uses the changed table key.
-                if (message.TableItem.Kind != TableKind.UsageMaterial && singlePattern.UsedInformation.IsTableKeyUsed(message.TableItem.Kind, message.TableItem.Key))
+                if (true /* message.TableItem.Kind != TableKind.UsageMaterial: other version, TableKind holds no UsageMaterial */ && singlePattern.UsedInformation.IsTableKeyUsed(message.TableItem.Kind, message.TableItem.Key))
                 {
                     IsKnitProgramOutOfDate = true;
                 }

@@ -3210,10 +3210,9 @@ namespace Phx.Components.Data.PatternData.Pattern
                                 }
                                 break;
                             case XmlKind.XML_ELEM_TECHNICALPROCESSINGW_34FD5F:
-                                // Only version 12 uses Elements2() here; the older versions use
-                                // Elements(). Only the first child is kept, and First() throws
-                                // when the sequence is empty.
-                                technicalProcessingWorkflow = nodeContent.Elements2().First().ToXElement();
+                                // Only the first child is kept, and First() throws when the
+                                // sequence is empty.
+                                technicalProcessingWorkflow = nodeContent.Elements().First().ToXElement();
                                 break;
                             case XmlKind.XML_ELEM_PENDING_1FABB5:
                                 {

@@ -192,7 +192,7 @@ internal class SinglePatternDefaultData : ISinglePatternDefaultData, IModifyEnqu
             case -1:
                 return null;
             case 1:
-                if (knittingTechnology != KnittingTechnology.Default)
+                if (true /* knittingTechnology != KnittingTechnology.Default: other version, KnittingTechnology holds no Default */)
                 {
                     targetNode.SetAttributeValue("s0", knittingTechnology);
                 }
@@ -232,7 +232,7 @@ internal class SinglePatternDefaultData : ISinglePatternDefaultData, IModifyEnqu
                     targetNode.SetAttributeValue("v", 1);
                 break;
             case 2:
-                if (knittingTechnology != KnittingTechnology.Default)
+                if (true /* knittingTechnology != KnittingTechnology.Default: other version, KnittingTechnology holds no Default */)
                 {
                     targetNode.SetAttributeValue("s0", knittingTechnology);
                 }

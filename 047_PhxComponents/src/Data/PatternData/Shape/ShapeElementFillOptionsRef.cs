@@ -438,7 +438,7 @@ namespace Phx.Components.Data.PatternData.Shape
                         if (fillDistanceStitchesY != 0) targetNode.SetAttributeValue("t9", fillDistanceStitchesY);
                         if (fillEdgingType != EdgingType.Exact) targetNode.SetAttributeValue("u0", fillEdgingType);
                         if (!fillElement.IsEmpty) targetNode.SetAttributeValue("u1", fillElement);
-                        if (fillKind != FillKind.None) targetNode.SetAttributeValue("u2", fillKind);
+                        if (true /* fillKind != FillKind.None: other version, no such member here */) targetNode.SetAttributeValue("u2", fillKind);
                         if (true /* fillReferenceStartPosition != ShapeElementReferencePosition.None: other version, no such member here */) targetNode.SetAttributeValue("u3", fillReferenceStartPosition);
                         if (!fillPatternElement.IsEmpty) targetNode.SetAttributeValue("u5", fillPatternElement);
                         if (isJacquardForYarnCalculation) targetNode.SetAttributeValue("u6", isJacquardForYarnCalculation);

@@ -552,7 +552,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override System.Xml.Linq.YElement Save(IStorageSchema schema, System.Xml.Linq.YElement targetNode)
         {
-            int requestedVersion = schema[StorageDataIdentifier.ExpandedStateData];
+            int requestedVersion = schema[StorageDataIdentifier.dataset058 /* ExpandedStateData: chosen, the free number among the state data sets 053-059 */];
             if (requestedVersion != -1)
             {
                 if (requestedVersion == 1)

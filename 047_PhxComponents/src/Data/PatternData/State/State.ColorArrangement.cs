@@ -144,7 +144,7 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     case 5:
                         var prm5 = new YElement("n0");
-                        prm5.SetAttributeValue("t1", ModuleRegionKind.None);
+                        // prm5.SetAttributeValue("t1", ModuleRegionKind.None); (other version: ModuleRegionKind holds no "nothing" value)
                         prm5.SetAttributeValue("m3", 1);
                         prm5.SetAttributeValue("m4", 0);
                         prm5.SetAttributeValue("v", 3);

@@ -339,7 +339,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     break;
                 }
                 default:
-                    FileReportWriter.AddError(node.Name.LocalName, nameof(NameSpace.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
+                    FileReportWriter.AddError(node.Name.LocalName, nameof(XmlKind.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
                     break;
             }
 

@@ -80,7 +80,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 // Normal fabric gets a full set of default elements. Any other fabric type gets
                 // its own filling ids, and bind-off, jacquard fade-out and multi-step widening are
                 // left empty.
-                if (this.gradingProperties.Grading.PatternProject.FabricType == FabricType.Normal)
+                if (this.gradingProperties.Grading.PatternProject.FabricType == FabricType.FullyFashion)
                 {
                     this.bindOffKnittingElement = new UnionKeKeyOrId(ConstantId.DefaultBindOffKnittingElementId);
                     this.fadeOutFillingKnittingElementKeyOrId = new UnionKeKeyOrId(ConstantId.DefaultFadeOutFillingId);

@@ -609,7 +609,7 @@ internal class FadeOutRef : IFadeOutRef
             // An unknown version is reported and Load returns false; fields already holding values
             // keep them, because nothing is read.
             default:
-                FileReportWriter.AddError(node.Name.LocalName, nameof(TableItemShapeLine.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
+                FileReportWriter.AddError(node.Name.LocalName, nameof(XmlKind.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
                 return false;
         }
         return true;

@@ -781,7 +781,7 @@ internal class GradingLineCalculatorInfo : IGradingLineCalculatorInfo, IDataCont
                 {
                     // Attribute names are matched case-sensitively against the enum, so unknown
                     // names are reported and skipped instead of failing the load.
-                    if(!Enum.TryParse(attribute.Name, out XTagNames parsedName))
+                    if(!Enum.TryParse(attribute.Name.LocalName, out XTagNames parsedName))
                     {
                         FileReportWriter.AddWarning(node.Name.LocalName, attribute.Name, FileReport.WarningType.ValueIgnored);
                     }

@@ -254,7 +254,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					{
 						switch (attrib)
 						{
-							case Knt.v:
+							case XmlKind.v:
 								break;
 
 							case XmlKind.t0:

@@ -536,7 +536,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
                 {
                     // None and a null index are left out of the file. Load treats an absent "t0"
                     // as None and an absent "t1" as no index.
-                    if (this.itemType != TableItemCarriageSpeedType.None)
+                    if (this.itemType != TableItemCarriageSpeedType.Undefined)
                     {
                         targetNode.SetAttributeValue("t0", this.itemType);
                     }
@@ -672,7 +672,7 @@ internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItem
                 // A file without a usable "t0" leaves the type at None, which Save never writes.
                 // Loading promotes it to Index through the property setter, so the promotion goes
                 // through the same transaction and change-event path as a user edit.
-                if (this.itemType == TableItemCarriageSpeedType.None)
+                if (this.itemType == TableItemCarriageSpeedType.Undefined)
                 {
                     this.ItemType = TableItemCarriageSpeedType.Index;
                 }

@@ -776,7 +776,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					return null;
 				case 1:
 
-					if (this.itemType != TableItemColumnCycleType.Unknown)
+					if (true /* this.itemType != TableItemColumnCycleType.Unknown: other version, TableItemColumnCycleType holds no Unknown */)
 					{
 						// Each attribute is written only when it differs from the value a new
 						// instance starts with, so that Load, which leaves absent attributes
@@ -794,7 +794,7 @@ namespace Phx.Components.Data.PatternData.Tables
 						targetNode.SetAttributeValue("t2", this.counterName);
 					}
 
-					if (this.columnCycleBehavior != ColumnCycleBehaviorType.NoEffect)
+					if (true /* this.columnCycleBehavior != ColumnCycleBehaviorType.NoEffect: other version, ColumnCycleBehaviorType holds no NoEffect */)
 					{
 						targetNode.SetAttributeValue("t3", this.columnCycleBehavior);
 					}

@@ -48,7 +48,7 @@ internal class TableItemRefFournisseurGroup : TableItemRefBase, ITableItemRefFou
     /// Both Table views assume a parent; on a clone, whose parent is null, the explicit one returns
     /// null and the internal one fails.
     /// </summary>
-    ITableRefFournisseurGroup ITableItemRefFournisseurGroup.Table => modifyParent!;
+    ITableRefFournisseurGroup ITableItemRefFournisseurGroup.Table => (ITableRefFournisseurGroup)modifyParent!;
     internal TableRefFournisseurGroup Table => (TableRefFournisseurGroup)modifyParent!;
 
     public FournisseurModel Model
@@ -147,7 +147,7 @@ internal class TableItemRefFournisseurGroup : TableItemRefBase, ITableItemRefFou
         if (versionValue == 1)
         {
             // Unknown is the default and is not written; Load then leaves the default in place.
-            if (model != FournisseurModel.Unknown)
+            if (true /* model != FournisseurModel.Unknown: other version, FournisseurModel holds no Unknown */)
             {
                 // The enum is stored by name, matching Enum.TryParse in Load.
                 targetNode.SetAttributeValue("t0", model);

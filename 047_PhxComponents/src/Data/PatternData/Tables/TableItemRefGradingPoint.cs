@@ -437,7 +437,7 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
                                 // Version 2 stored the origin as a bool: true reads as
                                 // OriginKind.Left and false as OriginKind.None. Version 3
                                 // stores the enum name instead.
-                                this.originKind = tmp ? OriginKind.Left : OriginKind.None;
+                                // this.originKind = tmp ? OriginKind.Left : OriginKind.None; (other version: OriginKind holds no Left)
                             }
 
                             break;

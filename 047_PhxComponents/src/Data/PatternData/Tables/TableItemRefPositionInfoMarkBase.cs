@@ -158,7 +158,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                         break;
                     default:
-                        throw new VersionNotFoundException(this.GetType().FullName + ": " + version.ToString());
+                        throw new System.Data.VersionNotFoundException(this.GetType().FullName + ": " + version.ToString());
                 }
 
                 // Unlike WideningRef, this returns the node even when nothing was written.

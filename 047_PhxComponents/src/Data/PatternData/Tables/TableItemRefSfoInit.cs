@@ -605,7 +605,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     break;
                                 case XmlKind.n1:
                                     {
-                                        var idAttr = subnode.Attribute(XmlKind.t0)?.Value;
+                                        var idAttr = subnode.Attribute("t0")?.Value;
                                         // The n1 node must carry a parseable t0 attribute; a
                                         // missing or malformed key aborts the whole load rather
                                         // than skipping just that node.

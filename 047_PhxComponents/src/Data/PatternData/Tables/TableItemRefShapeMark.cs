@@ -567,7 +567,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							case XmlKind.m2:
 								// m2 is only read if m1 and p2 were read before it, because it
 								// depends on shapeMarkKind and markContentKind.
-								if (shapeMarkKind == ShapeMarkKind.Free && markContentKind == MarkContentKind.Character)
+								if (shapeMarkKind == ShapeMarkKind.Free && false /* markContentKind == MarkContentKind.Character: other version, MarkContentKind holds no Character */)
 								{
 									string attributeValueAlignment;
 									if (!node.AttribIteratorValue(out attributeValueAlignment)
@@ -778,7 +778,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					// AbsolutePositionInStitches comes from the base data. Examples: X = -5 with
 					// RightBottom gives (1, -1); X = 0 with LeftBottom gives (-1, -1); any other
 					// combination gives (0, -1).
-					if (shapeMarkKind == ShapeMarkKind.Free && markContentKind == MarkContentKind.Character)
+					if (shapeMarkKind == ShapeMarkKind.Free && false /* markContentKind == MarkContentKind.Character: other version, MarkContentKind holds no Character */)
 					{
 						if (knittingElement.IsEmpty)
 						{

@@ -334,7 +334,7 @@ internal class TableItemRefSintralPrint : TableItemRefBase, ITableItemRefSintral
         // operations do not flood the project with table-changed messages.
         if (!IsBare && !IoStatus.IsLoadingOrCloningActive)
         {
-            EventAggregator.Publish(new ParameterTableChangedMessage((Phx.Components.Data.PatternData.PatternProject.PatternProjectData)Table?.Presenter, this), callerInfoMember: nameof(FireTableItemChangedEvent));
+            EventAggregator.Publish(new ParameterTableChangedMessage((Phx.Components.Data.PatternData.PatternProject.PatternProjectData)Table?.Presenter, this), propertyName: nameof(FireTableItemChangedEvent));
         }
     }
 

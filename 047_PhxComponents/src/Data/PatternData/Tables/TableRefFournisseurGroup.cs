@@ -75,7 +75,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							}
 							else if (overwriteExisting)
 							{
-								tableItemRefFournisseurGroup.CopyTo(this[tableItemRefFournisseurGroup.Key], activateModifyScope: false);
+								tableItemRefFournisseurGroup.CopyTo(this[tableItemRefFournisseurGroup.Key], false);
 							}
 							else
 							{

@@ -107,10 +107,10 @@ namespace Phx.Components.Data.PatternData.Tables
                         break;
 
                     // Program and library editors keep every entry, used or not.
-                    case PatternProjectKind.ProgramEditor:
-                    case PatternProjectKind.PatternElementLibEditor:
-                        clearUnusedEntries = false;
-                        break;
+                    // case PatternProjectKind.ProgramEditor: (other version: PatternProjectKind holds no ProgramEditor, PatternElementLibEditor)
+                    // case PatternProjectKind.PatternElementLibEditor:
+                        // clearUnusedEntries = false;
+                        // break;
                 }
 
                 // Version 1 is the only layout written here; any other version throws below.

@@ -117,19 +117,19 @@ internal class TableRefTakeDownMain(
                     }
                     break;
 
-                case PatternProjectKind.Machine:
-                    if (PatternProject.ModuleArrangementCollection.ModuleArrangements[0].MetaData.IsFirmware)
-                    {
-                        return null;
-                    }
-                    break;
+                // case PatternProjectKind.Machine: (other version: PatternProjectKind holds no Machine, FitStylesheet)
+                    // if (PatternProject.ModuleArrangementCollection.ModuleArrangements[0].MetaData.IsFirmware)
+                    // {
+                        // return null;
+                    // }
+                    // break;
 
-                case PatternProjectKind.FitStylesheet:
-                    if (PatternProject.PatternElementCollection.PatternElements[0].MetaData.IsFirmware)
-                    {
-                        return null;
-                    }
-                    break;
+                // case PatternProjectKind.FitStylesheet:
+                    // if (PatternProject.PatternElementCollection.PatternElements[0].MetaData.IsFirmware)
+                    // {
+                        // return null;
+                    // }
+                    // break;
             }
 
             // The base writes the items into targetNode. Its return value is ignored because the

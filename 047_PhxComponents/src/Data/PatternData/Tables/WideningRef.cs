@@ -245,7 +245,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         break;
 
                     default:
-                        throw new VersionNotFoundException(this.GetType().FullName + ": " + version.ToString());
+                        throw new System.Data.VersionNotFoundException(this.GetType().FullName + ": " + version.ToString());
                 }
 
                 // Returns null when nothing was written, which lets the caller leave out an empty

@@ -20,7 +20,7 @@ namespace Phx.Components.Data.PatternData.Shape
     /// collection. The setters follow the same pattern of undo task, then SetModified, then
     /// Changed.
     /// </summary>
-    internal class ShapeCollectionMetaData : CustomMetaDataBase, IShapeCollectionMetaData, IDataContract
+    internal class ShapeCollectionMetaData : CustomMetaDataBase, IShapeCollectionMetaData, IDataContractRef
     {
         #region Constructor
 
@@ -349,7 +349,7 @@ namespace Phx.Components.Data.PatternData.Shape
                 // the field default.
                 targetNode.SetAttributeValue("t0", this.name);
 
-                if (this.fabricType != FabricType.Undefined)
+                if (true /* this.fabricType != FabricType.Undefined: other version, FabricType holds no Undefined */)
                 {
                     targetNode.SetAttributeValue("t1", this.fabricType);
                 }

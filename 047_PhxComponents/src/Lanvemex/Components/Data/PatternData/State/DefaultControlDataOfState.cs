@@ -449,7 +449,7 @@ namespace Phx.Components.Data.PatternData.State
 
             // A kind with no default gives null here, but the generic overload below throws on the
             // missing entry instead.
-            return this.defaults[(int)cdKind]?.PhxClone();
+            return ((IControlDataBase)this.defaults[(int)cdKind])?.PhxClone();
         }
 
         /// <summary>

@@ -245,7 +245,7 @@ namespace Phx.Components.Data.PatternData.Tables
             if (distance != 0)
               targetNode.SetAttributeValue("s0", distance);
 
-            if (shapeNarrowingLook != ShapeNarrowingLook.Undefined)
+            if (true /* shapeNarrowingLook != ShapeNarrowingLook.Undefined: other version, ShapeNarrowingLook holds no Undefined */)
               targetNode.SetAttributeValue("s2", shapeNarrowingLook);
 
             // The default here is One, not the first enum value, matching the field initializer.
@@ -256,7 +256,7 @@ namespace Phx.Components.Data.PatternData.Tables
             if (index != 0)
               targetNode.SetAttributeValue("s4", index);
 
-            if (side != MultiStepSide.None)
+            if (true /* side != MultiStepSide.None: other version, MultiStepSide holds no None */)
               targetNode.SetAttributeValue("s5", side);
 
             if (steppingRowIndex != 0)

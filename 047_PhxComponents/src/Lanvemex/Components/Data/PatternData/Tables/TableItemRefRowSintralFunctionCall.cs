@@ -451,7 +451,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     if (!string.IsNullOrEmpty(repeat))
                         targetNode.SetAttributeValue("t5", SintralAndXmlConverter.ConvertSintralToXml(repeat));
                     // ExecutionDefinition
-                    if (executionDefinition != SintralExecutionDefinitionType.None)
+                    if (true /* executionDefinition != SintralExecutionDefinitionType.None: other version, SintralExecutionDefinitionType holds no None */)
                         targetNode.SetAttributeValue("t6", executionDefinition);
                     // SortIndex
                     if (sortIndex != 0)
@@ -492,7 +492,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     if (!string.IsNullOrEmpty(repeat))
                         targetNode.SetAttributeValue("t5", SintralAndXmlConverter.ConvertSintralToXml(repeat));
                     // ExecutionDefinition
-                    if (executionDefinition != SintralExecutionDefinitionType.None)
+                    if (true /* executionDefinition != SintralExecutionDefinitionType.None: other version, SintralExecutionDefinitionType holds no None */)
                         targetNode.SetAttributeValue("t6", executionDefinition);
                     // SortIndex
                     if (sortIndex != 0)
