@@ -240,7 +240,7 @@ public class DesignKwViewViewModel : DesignViewViewModel, IKwViewViewModel
     {
         // This setter calls UpdateDesignFilterState when the value differs, so the reset runs a
         // filter update before the base reset.
-        CurrentSelectedKwLayerFilterType = KwLayerFilterType.Complete;
+        CurrentSelectedKwLayerFilterType = KwLayerFilterType.All;
         base.ResetDesignFilterStateDependentProperties();
     }
 
@@ -372,14 +372,14 @@ public class DesignKwViewViewModel : DesignViewViewModel, IKwViewViewModel
         // Only one of the two complex element kinds is checked: the knitting element is looked at
         // only when no pattern element entry exists.
         if (GlobalStatus.DrawingAttributes
-                .TryGetValue<object>(DrawingAttributeKind.ComplexPatternElement,
+                .TryGetValue<object>(DrawingAttributeKind.PatternElement,
                     out var patternElement))
         {
             if (patternElement is IDrawingAttribute.IDrawingAttributePatternElement)
                 hasAnyDrawingStateElement = true;
         }
         else if (GlobalStatus.DrawingAttributes
-                 .TryGetValue<object>(DrawingAttributeKind.ComplexKnittingElement,
+                 .TryGetValue<object>(DrawingAttributeKind.KnittingElement,
                      out var complexKnittingElement))
         {
             if (complexKnittingElement is IDrawingAttribute.IDrawingAttributeKnittingElement)

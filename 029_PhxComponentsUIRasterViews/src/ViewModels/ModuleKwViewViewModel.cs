@@ -49,7 +49,7 @@ public class ModuleKwViewViewModel : ModuleViewViewModel, IKwViewViewModel
     public override IReadOnlyList<EvidenceMessage> HandleHotKeyRemoveSelection()
     {
         // Magic modules use the KW-specific removal; every other module type uses the generic one.
-        if (this.ModuleStateData.Module.ModuleType == ModuleTypes.Magic)
+        if (false /* other version: this.ModuleStateData.Module.ModuleType == ModuleTypes.Magic (no such module type here) */)
         {
             return this.OnRemoveSelectionKw();
         }
@@ -105,7 +105,7 @@ public class ModuleKwViewViewModel : ModuleViewViewModel, IKwViewViewModel
         bool isUpdateCursorEchoViewModel = false;
         // Only a pattern-element attribute triggers the cursor echo and global status refresh at
         // the end; the tools receive the KW values in every case.
-        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormsPatternElement, out object drawingAttribute)
+        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out object drawingAttribute)
             && drawingAttribute is IDrawingAttributePatternElement)
         {
             isUpdateCursorEchoViewModel = true;
@@ -113,10 +113,10 @@ public class ModuleKwViewViewModel : ModuleViewViewModel, IKwViewViewModel
 
         // Reads only visible knit/weave layers, so hidden layers never reach the drawing tools.
         var kwInfosOfComplexElement = GlobalStatus.DrawingAttributes.GetKwInfosOfComplexElement(KwLayerFilterType.VisibleKnitWeaveFilter);
-        var kwLayerFilterSizeOfDrawingElement = kwInfosOfComplexElement.filterSize;
-        var kwLayersOfDrawingElement = kwInfosOfComplexElement.kwLayers;
-        var kwLayerInfoOfFirstRowColumnOfDrawingElement = kwInfosOfComplexElement.firstPositionKnitWeaveLayerInfo;
-        var hasKwLayerInfoOfFirstRowColumnOfDrawingElement = kwInfosOfComplexElement.hasKwLayerInfo;
+        var kwLayerFilterSizeOfDrawingElement = kwInfosOfComplexElement.Dimension;
+        var kwLayersOfDrawingElement = kwInfosOfComplexElement.KwLayersWithoutMin;
+        var kwLayerInfoOfFirstRowColumnOfDrawingElement = kwInfosOfComplexElement.MinValueKwLayer;
+        var hasKwLayerInfoOfFirstRowColumnOfDrawingElement = kwInfosOfComplexElement.IsInterpretedOnComplexElementLength;
 
         // update all the drawing tools
         this.DrawingKwPropertiesViewModel.KwLayerInfoOfFirstPositionOfDrawingElement = kwLayerInfoOfFirstRowColumnOfDrawingElement;

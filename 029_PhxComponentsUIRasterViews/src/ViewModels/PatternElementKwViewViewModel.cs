@@ -125,14 +125,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             // The flag is set when the current pattern element is a pattern element attribute or,
             // only when no current element exists, the previous entry is a knitting element.
             bool isPatternElementDrawName = false;
-            if (GlobalStatus.DrawingAttributes.TryGetValue<object>(Business.DrawingAttributeKind.CurrentlyUsedPatternElement, out var currentlyUsedPatternElement))
+            if (GlobalStatus.DrawingAttributes.TryGetValue<object>(Business.DrawingAttributeKind.PatternElement, out var currentlyUsedPatternElement))
             {
                 if (currentlyUsedPatternElement is Business.IDrawingAttribute.IDrawingAttributePatternElement)
                 {
                     isPatternElementDrawName = true;
                 }
             }
-            else if (GlobalStatus.DrawingAttributes.TryGetValue<object>(Business.DrawingAttributeKind.PreviousColorsAndElements, out var previousColorsAndElements))
+            else if (GlobalStatus.DrawingAttributes.TryGetValue<object>(Business.DrawingAttributeKind.KnittingElement, out var previousColorsAndElements))
             {
                 if (previousColorsAndElements is Business.IDrawingAttribute.IDrawingAttributeKnittingElement)
                 {

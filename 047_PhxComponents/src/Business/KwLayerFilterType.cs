@@ -9,6 +9,15 @@ namespace Phx.Components.Business
         L0,
         L1,
         C0,
-        C1
+        C1,
+        /// <summary>
+        /// The layers the module Kw view shows (its drawing tools read the complex element's Kw
+        /// layer infos through it).
+        /// </summary>
+        VisibleKnitWeaveFilter,
+        /// <summary>
+        /// The filter the pattern element Kw view reads the complex element's Kw layer infos with.
+        /// </summary>
+        District6FilterType
     }
 }

@@ -11,7 +11,11 @@ public enum RasterSituation
    StatePropertyMissing , ZoomPropertyMissing,     WidthPropertyMissing,      HeightPropertyMissing,
    AutoWidthFailedCausedByInvalidFilter,
                           AutoHeightFailedCausedByInvalidFilter, BitmapMemoryExceededInAutoMode,
-   RenderEngineInProgress, RenderEngineActive
+   RenderEngineInProgress, RenderEngineActive,
+   /// <summary>
+   /// The nd area bitmap is drawn; only then do the raster views read its cell size.
+   /// </summary>
+   BitmapNdAreaOk
 }
 
 /// <summary>

@@ -6,7 +6,11 @@ namespace Phx.Components.Native
   public enum ControlDataVisualWidthBehaviorKind
   {
     Standard = 0,
-    OptimizedForPreview
+    OptimizedForPreview,
+    /// <summary>
+    /// The full size raster view's behaviour (its raster image sizes itself to the state).
+    /// </summary>
+    UsedDataOnly
   }
   public enum ControlDataVisualFixedWidthKind
   {
@@ -17,6 +21,19 @@ namespace Phx.Components.Native
     CDZ1,
     CDZ2,
     CDZ3,
-    CDZ4
+    CDZ4,
+    /// <summary>
+    /// The widths the raster views' hot keys step the control data columns through, widest first:
+    /// Large, Small, Tiny, Micro, then Disabled (the columns hidden).
+    /// </summary>
+    Large,
+    /// <summary>See <see cref="Large"/>.</summary>
+    Small,
+    /// <summary>See <see cref="Large"/>.</summary>
+    Tiny,
+    /// <summary>See <see cref="Large"/>.</summary>
+    Micro,
+    /// <summary>See <see cref="Large"/>.</summary>
+    Disabled
   }
 }

@@ -7,5 +7,9 @@ public enum RasterImageShapeSymbolMode
 {
    NoSymbols                                    = 0,
    SmallSymbols                                 = 1,
-   BigSymbols                                   = 2
+   BigSymbols                                   = 2,
+   /// <summary>The raster views' shape symbols (set when their raster image is set up).</summary>
+   SingleShapeHighLevel                         = 3,
+   /// <summary>The full size raster view's shape symbols.</summary>
+   RepeatedDraw                                 = 4
 }

@@ -6,5 +6,9 @@ namespace Phx.Components.Native;
 public enum RasterImageSymbolMode
 {
    NoSymbols                                    = 0,
-   Symbols                                      = 1
+   Symbols                                      = 1,
+   /// <summary>The raster views' mode (set when their raster image is set up).</summary>
+   SingleShapeNeedleTip                         = 2,
+   /// <summary>The full size raster view's mode (the whole state drawn as one bitmap).</summary>
+   Bitmap                                       = 3
 }

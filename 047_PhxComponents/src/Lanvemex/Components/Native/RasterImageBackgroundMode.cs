@@ -49,6 +49,14 @@ namespace Phx.Components.Native
         ControlDataNeedlebedGap,
         ControlDataYdi,
         ControlDataYlc,
-        ControlDataYpi
+        ControlDataYpi,
+        /// <summary>
+        /// The raster views' background (set when their raster image is set up).
+        /// </summary>
+        BackgroundWhileRasterize,
+        /// <summary>
+        /// The full size raster view's background.
+        /// </summary>
+        All
     }
 }
