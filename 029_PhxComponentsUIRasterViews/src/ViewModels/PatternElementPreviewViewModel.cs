@@ -31,7 +31,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             {
                 // Only used control data columns are shown; StateDataProperty_HasChanged
                 // re-applies this after each state change.
-                this.RasterImage.ControlDataVisualWidthBehavior = ControlDataVisualWidthBehaviorKind.ShowOnlyUsedControlData;
+                this.RasterImage.ControlDataVisualWidthBehavior = ControlDataVisualWidthBehaviorKind.UsedDataOnly;
                 this.RasterImage.BackgroundUserColor = System.Windows.Media.Color.FromRgb(192, 192, 192);
 
                 // The preview always hides row separators and shows its own grey grid colours,
@@ -60,7 +60,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             // The used control data set depends on the state, so it must be recomputed whenever
             // the state changes.
-            if (this.RasterImage?.ControlDataVisualWidthBehavior == ControlDataVisualWidthBehaviorKind.ShowOnlyUsedControlData)
+            if (this.RasterImage?.ControlDataVisualWidthBehavior == ControlDataVisualWidthBehaviorKind.UsedDataOnly)
             {
                 // reset after statedata has chenged
                 this.CdHeaderManagementViewModel.ShowUsedOnlyControlData();

@@ -114,7 +114,7 @@ public class SingleShapeRasterformPreviewViewModel : DrawingViewViewModelBase
         {
             // The preview shows only the used control-data columns, on a fixed light grey
             // background, with masking on for knitting elements that span several regions.
-            this.RasterImage.ControlDataVisualWidthBehavior = ControlDataVisualWidthBehaviorKind.UsedOnly;
+            this.RasterImage.ControlDataVisualWidthBehavior = ControlDataVisualWidthBehaviorKind.UsedDataOnly;
             this.RasterImage.BackgroundUserColor = System.Windows.Media.Color.FromRgb(192, 192, 192);
             this.RasterImage.Mask.EnableMaskingForMultiRegionKnittingElements();
         }
@@ -140,7 +140,7 @@ public class SingleShapeRasterformPreviewViewModel : DrawingViewViewModelBase
         var pr = this.RasterImage;
         // The header shows only used control data when the image is in used-only mode, which Init
         // sets.
-        if (pr is { ControlDataVisualWidthBehavior: ControlDataVisualWidthBehaviorKind.UsedOnly })
+        if (pr is { ControlDataVisualWidthBehavior: ControlDataVisualWidthBehaviorKind.UsedDataOnly })
         {
             this.CdHeaderManagementViewModel.ShowUsedOnlyControlData();
         }

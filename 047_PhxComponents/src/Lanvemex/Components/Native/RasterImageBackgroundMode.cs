@@ -49,14 +49,6 @@ namespace Phx.Components.Native
         ControlDataNeedlebedGap,
         ControlDataYdi,
         ControlDataYlc,
-        ControlDataYpi,
-        /// <summary>
-        /// The raster views' background (set when their raster image is set up).
-        /// </summary>
-        BackgroundWhileRasterize,
-        /// <summary>
-        /// The full size raster view's background.
-        /// </summary>
-        All
+        ControlDataYpi
     }
 }
