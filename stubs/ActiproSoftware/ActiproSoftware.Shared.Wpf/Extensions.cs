@@ -19,6 +19,15 @@ namespace ActiproSoftware.Windows.Extensions
             }
             return removed;
         }
+
+        /// <summary>Adds the items at the end, in their order (an observable list reports each one).</summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                list.Add(item);
+            }
+        }
     }
 
     public static class UIElementExtensions
