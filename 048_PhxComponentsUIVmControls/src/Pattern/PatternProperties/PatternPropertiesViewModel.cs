@@ -74,7 +74,7 @@ namespace Phx.Components.UI.VmControls.Pattern.PatternProperties
         {
             get
             {
-                if ( PatternProjectDataViewModel.ProjectKind == PatternProjectKind.FabricEmbroidery )
+                if ( PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw )
                 {
                     return Translation["FabricTypeKw"].ToString();
                 }
