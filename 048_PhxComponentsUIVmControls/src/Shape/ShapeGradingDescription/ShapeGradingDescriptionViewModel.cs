@@ -249,8 +249,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDescription
         {
             switch (e.Argument)
             {
-                case GradingDefinitionProperties.Image1:
-                case GradingDefinitionProperties.Image2:
+                case GradingDefinitionProperties.Image1AsData:
+                case GradingDefinitionProperties.Image2AsData:
                     InitializeArticleImages();
                     break;
             }
