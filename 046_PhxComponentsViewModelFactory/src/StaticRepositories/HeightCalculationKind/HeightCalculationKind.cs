@@ -42,12 +42,12 @@ public class HeightCalculationKindItemViewModel :
         // Every case is empty, so no indicator text is set for any member.
         switch (Value)
         {    
-            case Data.PatternData.Tables.HeightCalculationKind.Heuristic:
-                break;
-            case Data.PatternData.Tables.HeightCalculationKind.Accurate:
-                break;
-            case Data.PatternData.Tables.HeightCalculationKind.InclTechnologyAdditions:
-                break;
+            // case Data.PatternData.Tables.HeightCalculationKind.Heuristic: (other version)
+            //     break;
+            // case Data.PatternData.Tables.HeightCalculationKind.Accurate: (other version)
+            //     break;
+            // case Data.PatternData.Tables.HeightCalculationKind.InclTechnologyAdditions: (other version)
+            //     break;
         }
     }
 

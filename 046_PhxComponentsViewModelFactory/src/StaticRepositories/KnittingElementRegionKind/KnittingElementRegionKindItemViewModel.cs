@@ -26,18 +26,18 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementRegi
         {
             switch (Value)
             {
-                case ModuleRegionKind.Normal:
+                case ModuleRegionKind.RegionStandardLeft:
                     DisplayText = Translation["AllNeedle_ToolwinKe"].ToString();
                     break;
-                case ModuleRegionKind.AllNeedleMirror:
+                case ModuleRegionKind.RegionStandardRight:
                     DisplayText = Translation["AllNeedleKeMirror_ToolwinKe"].ToString();
                     break;
-                case ModuleRegionKind.LeftOneByOneMirror:
-                    DisplayText = Translation["OneByOneLeftKeMirror_ToolwinKe"].ToString();
-                    break;
-                case ModuleRegionKind.RightOneByOneMirror:
-                    DisplayText = Translation["OneByOneRightKeMirror_ToolwinKe"].ToString();
-                    break;
+                // case ModuleRegionKind.LeftOneByOneMirror: (other version)
+                //     DisplayText = Translation["OneByOneLeftKeMirror_ToolwinKe"].ToString();
+                //     break;
+                // case ModuleRegionKind.RightOneByOneMirror: (other version)
+                //     DisplayText = Translation["OneByOneRightKeMirror_ToolwinKe"].ToString();
+                //     break;
                 default:
                     // The fallback means a new region kind still gets text, looked up under its
                     // own enum name, e.g. a member Foo uses the key "Foo".

@@ -34,23 +34,23 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementType
             // display text.
             switch (Value)
             {
-                case Data.PatternData.KnittingElements.KnittingElementTypes.Dummy:
-                    IndicatorIconResource = "Dummy16";
-                    // The white icon name is the normal name plus "_White", e.g. "Dummy16_White".
-                    IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                    break;
-                case Data.PatternData.KnittingElements.KnittingElementTypes.Pattern:
+                // case Data.PatternData.KnittingElements.KnittingElementTypes.Dummy: (other version)
+                //     IndicatorIconResource = "Dummy16";
+                //     // The white icon name is the normal name plus "_White", e.g. "Dummy16_White".
+                //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                //     break;
+                case Data.PatternData.KnittingElements.KnittingElementTypes.PatternElement:
                     IndicatorIconResource = "PatternElement16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.KnittingElements.KnittingElementTypes.ContextRowBarC:
-                    IndicatorIconResource = "CaCdSubContextRowBar16";
-                    IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                    break;
-                case Data.PatternData.KnittingElements.KnittingElementTypes.ContextRowBarK:
-                    IndicatorIconResource = "KaCdSubContextRowBar16";
-                    IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                    break;
+                // case Data.PatternData.KnittingElements.KnittingElementTypes.ContextRowBarC: (other version)
+                //     IndicatorIconResource = "CaCdSubContextRowBar16";
+                //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                //     break;
+                // case Data.PatternData.KnittingElements.KnittingElementTypes.ContextRowBarK: (other version)
+                //     IndicatorIconResource = "KaCdSubContextRowBar16";
+                //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                //     break;
                 default:
                     break;
             }

@@ -35,18 +35,18 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType
 
             switch (Value)
             {
-                case Data.PatternData.Shape.ShapeCurveType.EvenWithRestCurve:
-                    translationKey = "EvenWithRestCurveTypeListItem";
-                    break;
-                case Data.PatternData.Shape.ShapeCurveType.StraightLine:
+                // case Data.PatternData.Shape.ShapeCurveType.EvenWithRestCurve: (other version)
+                //     translationKey = "EvenWithRestCurveTypeListItem";
+                //     break;
+                case Data.PatternData.Shape.ShapeCurveType.Line:
                     translationKey = "StraightLineListItem";
                     break;
                 case Data.PatternData.Shape.ShapeCurveType.JCurve:
                     translationKey = "JCurveListItem";
                     break;
-                case Data.PatternData.Shape.ShapeCurveType.LittleRCurve:
-                    translationKey = "LittleRCurveListItem";
-                    break;
+                // case Data.PatternData.Shape.ShapeCurveType.LittleRCurve: (other version)
+                //     translationKey = "LittleRCurveListItem";
+                //     break;
                 case Data.PatternData.Shape.ShapeCurveType.SCurve:
                     translationKey = "SCurveListItem";
                     break;
@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType
                 case Data.PatternData.Shape.ShapeCurveType.PresetStepping:
                     translationKey = "ShapeLineCommands_PresetSteppingCurve";
                     break;
-                case Data.PatternData.Shape.ShapeCurveType.Userdefined:
+                case Data.PatternData.Shape.ShapeCurveType.UserDefined:
                     translationKey = "ShapeLineCommands_UserdefinedCurve";
                     break;
 
@@ -83,13 +83,13 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType
             // An unmatched value leaves both icon properties unset.
             switch (Value)
             {
-                case Data.PatternData.Shape.ShapeCurveType.EvenWithRestCurve:
-                    // EvenWithRestCurve uses a differently named icon resource,
-                    // SteadyRestCurveType16.
-                    IndicatorIconResource = "SteadyRestCurveType16";
-                    IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                    break;
-                case Data.PatternData.Shape.ShapeCurveType.StraightLine:
+                // case Data.PatternData.Shape.ShapeCurveType.EvenWithRestCurve: (other version)
+                //     // EvenWithRestCurve uses a differently named icon resource,
+                //     // SteadyRestCurveType16.
+                //     IndicatorIconResource = "SteadyRestCurveType16";
+                //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                //     break;
+                case Data.PatternData.Shape.ShapeCurveType.Line:
                     IndicatorIconResource = "StraightLineAttrib16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
@@ -97,10 +97,10 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType
                     IndicatorIconResource = "JCurveLineAttrib16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.Shape.ShapeCurveType.LittleRCurve:
-                    IndicatorIconResource = "LittleRCurveLineAttrib16";
-                    IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                    break;
+                // case Data.PatternData.Shape.ShapeCurveType.LittleRCurve: (other version)
+                //     IndicatorIconResource = "LittleRCurveLineAttrib16";
+                //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                //     break;
                 case Data.PatternData.Shape.ShapeCurveType.SCurve:
                     IndicatorIconResource = "SCurveLineAttrib16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
@@ -121,7 +121,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType
                     IndicatorIconResource = "PresetStepping16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.Shape.ShapeCurveType.Userdefined:
+                case Data.PatternData.Shape.ShapeCurveType.UserDefined:
                     // The user-defined curve shows the manual mode icon.
                     IndicatorIconResource = "ManualMode16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";

@@ -145,10 +145,10 @@ public class SymbolViewModel : StaticRepository<ISymbolItemViewModel, SymbolId>,
         // Any other rotation kind yields null.
         return warpRotation switch
         {
-            WarpRotationKind.Rotation45Degree => this.GetSymbol(SymbolId.Rotation45Degree),
-            WarpRotationKind.Rotation90Degree => this.GetSymbol(SymbolId.Rotation90Degree),
-            WarpRotationKind.Rotation135Degree => this.GetSymbol(SymbolId.Rotation135Degree),
-            WarpRotationKind.Rotation180Degree => this.GetSymbol(SymbolId.Rotation180Degree),
+            // WarpRotationKind.Rotation45Degree => this.GetSymbol(SymbolId.Rotation45Degree), (other version)
+            // WarpRotationKind.Rotation90Degree => this.GetSymbol(SymbolId.Rotation90Degree), (other version)
+            // WarpRotationKind.Rotation135Degree => this.GetSymbol(SymbolId.Rotation135Degree), (other version)
+            // WarpRotationKind.Rotation180Degree => this.GetSymbol(SymbolId.Rotation180Degree), (other version)
             _ => null
         };
     }

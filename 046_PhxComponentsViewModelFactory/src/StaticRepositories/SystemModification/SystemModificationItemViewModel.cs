@@ -39,10 +39,10 @@ public class SystemModificationItemViewModel : StaticRepositoryItem<(SystemModif
             case (SystemModificationKind.None, SystemModificationKind.NotSunken):
                 displayNameKey = "NotSunkenRearToolwinIcon";
                 break;
-            case (SystemModificationKind.Devoree, SystemModificationKind.None):
+            case (SystemModificationKind.MotivThread, SystemModificationKind.None):
                 displayNameKey = "ViewModelFactory_NeedleActionDevoreeFront";
                 break;
-            case (SystemModificationKind.None, SystemModificationKind.Devoree):
+            case (SystemModificationKind.None, SystemModificationKind.MotivThread):
                 displayNameKey = "ViewModelFactory_NeedleActionDevoreeRear";
                 break;
         }
@@ -66,11 +66,11 @@ public class SystemModificationItemViewModel : StaticRepositoryItem<(SystemModif
                 IndicatorIconResource = $"{nameof(NaSymbolIconCategories.NotSunkenStitchRear21)}";
                 this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case (SystemModificationKind.Devoree, SystemModificationKind.None):
+            case (SystemModificationKind.MotivThread, SystemModificationKind.None):
                 IndicatorIconResource = "DevoreeFront16";
                 this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case (SystemModificationKind.None, SystemModificationKind.Devoree):
+            case (SystemModificationKind.None, SystemModificationKind.MotivThread):
                 IndicatorIconResource = "DevoreeRear16";
                 this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;

@@ -22,8 +22,8 @@ public class SystemModificationViewModel : StaticRepository<ISystemModificationI
         // sets exactly one needle side.
         tempList.Add(CreateNewItem((SystemModificationKind.NotSunken, SystemModificationKind.None)));
         tempList.Add(CreateNewItem((SystemModificationKind.None, SystemModificationKind.NotSunken)));
-        tempList.Add(CreateNewItem((SystemModificationKind.Devoree, SystemModificationKind.None)));
-        tempList.Add(CreateNewItem((SystemModificationKind.None, SystemModificationKind.Devoree)));
+        tempList.Add(CreateNewItem((SystemModificationKind.MotivThread, SystemModificationKind.None)));
+        tempList.Add(CreateNewItem((SystemModificationKind.None, SystemModificationKind.MotivThread)));
         InternalItems = tempList;
     }
 

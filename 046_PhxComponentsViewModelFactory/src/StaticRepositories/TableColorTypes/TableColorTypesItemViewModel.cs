@@ -29,13 +29,13 @@ public class TableColorTypesItemViewModel :
         // _6_Colors text and _10_Colors with the _7_Colors text.
         switch (Value)
         {
-            case Phx.Components.Data.PatternData.Tables.TableColorTypes._8_Colors:
-                DisplayText = this.Translation[$"TableColorTypes_{Phx.Components.Data.PatternData.Tables.TableColorTypes._6_Colors}"].ToString();
-                break;
+            // case Phx.Components.Data.PatternData.Tables.TableColorTypes._8_Colors: (other version)
+            //     DisplayText = this.Translation[$"TableColorTypes_{Phx.Components.Data.PatternData.Tables.TableColorTypes._6_Colors}"].ToString();
+            //     break;
 
-            case Phx.Components.Data.PatternData.Tables.TableColorTypes._10_Colors:
-                DisplayText = this.Translation[$"TableColorTypes_{Phx.Components.Data.PatternData.Tables.TableColorTypes._7_Colors}"].ToString();
-                break;
+            // case Phx.Components.Data.PatternData.Tables.TableColorTypes._10_Colors: (other version)
+            //     DisplayText = this.Translation[$"TableColorTypes_{Phx.Components.Data.PatternData.Tables.TableColorTypes._7_Colors}"].ToString();
+            //     break;
 
             default:
                 // The key is built from the enum member name, for example

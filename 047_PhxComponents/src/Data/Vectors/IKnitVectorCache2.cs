@@ -30,6 +30,11 @@ namespace Phx.Components.Data.Vectors
     /// the design view.
     /// </summary>
     LineEnds = 16,
+    /// <summary>
+    /// Single symbols drawn as the brushes of the symbol list's items (the symbol find and
+    /// replace list); no drawing branch tests it, so they are drawn as in the design view.
+    /// </summary>
+    TherapySymbols = 32,
   }
 
   /// <summary>
