@@ -464,16 +464,16 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// </summary>
         public bool IsAdjustmentLeft
         {
-            get => ThicknessAdjustment == Adjustment.Left;
-            set => ThicknessAdjustment = value ? Adjustment.Left : ThicknessAdjustment;
+            get => false; // ThicknessAdjustment == Adjustment.Left (other version: Adjustment holds no Left)
+            set { } // ThicknessAdjustment = value ? Adjustment.Left : ThicknessAdjustment; (other version)
         }
         /// <summary>
         /// 右が太い
         /// </summary>
         public bool IsAdjustmentRight
         {
-            get => ThicknessAdjustment == Adjustment.Right;
-            set => ThicknessAdjustment = value ? Adjustment.Right : ThicknessAdjustment;
+            get => false; // ThicknessAdjustment == Adjustment.Right (other version: Adjustment holds no Right)
+            set { } // ThicknessAdjustment = value ? Adjustment.Right : ThicknessAdjustment; (other version)
         }
         /// <summary>
         /// ThicknessAdjustment

@@ -394,8 +394,8 @@ namespace Phx.Components.ViewModelFactory.Drawing
         /// refreshes this.
         /// </summary>
         public bool IsAdjustmentEnabled { get { return Thickness > 1; } }
-        public bool IsAdjustmentLeft { get { return ThicknessAdjustment == Adjustment.Left; } set { if (value) ThicknessAdjustment = Adjustment.Left; } }
-        public bool IsAdjustmentRight { get { return ThicknessAdjustment == Adjustment.Right; } set { if (value) ThicknessAdjustment = Adjustment.Right; } }
+        public bool IsAdjustmentLeft { get { return false; /* ThicknessAdjustment == Adjustment.Left (other version: Adjustment holds no Left) */ } set { /* if (value) ThicknessAdjustment = Adjustment.Left; (other version) */ } }
+        public bool IsAdjustmentRight { get { return false; /* ThicknessAdjustment == Adjustment.Right (other version: Adjustment holds no Right) */ } set { /* if (value) ThicknessAdjustment = Adjustment.Right; (other version) */ } }
         public Adjustment ThicknessAdjustment
         {
             get { return Drawing.ThicknessAdjustment; }

@@ -197,18 +197,18 @@ namespace Phx.Components.ViewModelFactory.Drawing
         }
         public bool IsAdjustmentLeft
         {
-            get { return ThicknessAdjustment == Adjustment.Left; }
+            get { return false; } // ThicknessAdjustment == Adjustment.Left (other version: Adjustment holds no Left)
             set
             {
-                if (value) ThicknessAdjustment = Adjustment.Left;
+                // if (value) ThicknessAdjustment = Adjustment.Left; (other version)
             }
         }
         public bool IsAdjustmentRight
         {
-            get { return ThicknessAdjustment == Adjustment.Right; }
+            get { return false; } // ThicknessAdjustment == Adjustment.Right (other version: Adjustment holds no Right)
             set
             {
-                if (value) ThicknessAdjustment = Adjustment.Right;
+                // if (value) ThicknessAdjustment = Adjustment.Right; (other version)
             }
         }
 
