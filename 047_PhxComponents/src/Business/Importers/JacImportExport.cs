@@ -12,6 +12,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.NativeExtensions;
 using Phx.Components.Technic;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 
 namespace Phx.Components.Business.Importers
 {
@@ -156,7 +157,7 @@ namespace Phx.Components.Business.Importers
         /// <summary>
         /// State kinds which has to be inserted into the sandbox state.
         /// </summary>
-        private const NeedleDataKind KEInsertDataKinds = NeedleDataKind.KeInsertKinds;
+        private const NeedleDataKind KEInsertDataKinds = (NeedleDataKind)0x200FFF; // NeedleDataKind.KeInsertKinds (other version): the kinds McJacImportExport's InsertJacquard inserts
 
         /// <summary>
         /// Imports a given jacquard file.

@@ -7,6 +7,7 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Native.NativeExtensions;
 using Phx.Components.Technic;
 using System;
