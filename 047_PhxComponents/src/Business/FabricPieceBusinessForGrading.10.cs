@@ -540,15 +540,15 @@ internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, 
 
     private List<Tuple<ITableItemRefGradingPoint, Position<double>, SteppingHeight>> CreateGradingPointsForVectorizedShapeElement
         (ITableItemFabricPieceViewModel fabricPieceViewModel, List<Tuple<Position<double>, SteppingHeight>> endPointList,
-        ShapeElementType shapeElementType = ShapeElementType.Error)
+        ShapeElementType shapeElementType = ShapeElementType.Base)
     {
         var gradingPoints = new List<Tuple<ITableItemRefGradingPoint, Position<double>, SteppingHeight>>();
 
         for (var i = 0; i < endPointList.Count; i++)
         {
-            // For any element type other than Error, entry 0 is the element position and gets no
-            // grading point. The base element call uses Error, so every entry gets one there.
-            if (i == 0 && shapeElementType != ShapeElementType.Error)
+            // For any element type other than Base, entry 0 is the element position and gets no
+            // grading point. The base element call uses Base, so every entry gets one there.
+            if (i == 0 && shapeElementType != ShapeElementType.Base) // Error (other version): the base element's marker
             {
                 continue;
             }

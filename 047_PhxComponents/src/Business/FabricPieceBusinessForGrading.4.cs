@@ -38,12 +38,12 @@ namespace Phx.Components.Business
 
         #region Create shape element
 
-        public void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.PlainKnittingShapeElement)
+        public void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
         {
             CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, isSymmetrical: false);
         }
 
-        public void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.PlainKnittingShapeElement)
+        public void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
         {
             CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, isSymmetrical: true);
         }

@@ -53,7 +53,7 @@ namespace Phx.Components.Business
     /// <param name="fabricPieceViewModel">The fabric piece view model of the shape element.</param>
     /// <param name="elementPosition">The position of the shape element.</param>
     /// <param name="shapeElementType">Type of the shape element.</param>
-    public void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.AnyBorder)
+    public void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
     {
       this.CreateShapeElementForLineShape(fabricPieceViewModel, elementPosition, shapeElementType, false);
     }
@@ -64,7 +64,7 @@ namespace Phx.Components.Business
     /// <param name="fabricPieceViewModel">The fabric piece view model of the shape element.</param>
     /// <param name="elementPosition">The position of the shape element.</param>
     /// <param name="shapeElementType">Type of the shape element.</param>
-    public void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.AnyBorder)
+    public void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<int> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
     {
       this.CreateShapeElementForLineShape(fabricPieceViewModel, elementPosition, shapeElementType, true);
     }

@@ -25,3 +25,5 @@ namespace Phx.Components.UI.SelectionStrategyEngine { }
 namespace Phx.Components.UI.GraphicalKnittingStructureRenderer { }
 namespace Phx.Components.UI.AI.Util.MessageBox { }
 namespace Phx.Components.UI.Docking.RailControl { }
+namespace Qmt.Framework.Logging { }
+namespace SkiaSharp { }

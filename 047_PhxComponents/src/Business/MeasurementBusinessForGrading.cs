@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using JetBrains.Annotations;
 
 using NCalc;
+using NCalc.Handlers;
 
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
@@ -1240,7 +1241,7 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
     /// example "M12" for measurement key 12 or "F3" for formula key 3. ushort.Parse throws on a
     /// name that is not of this form. An unknown key leaves args.Result unset.
     /// </summary>
-    private void OnEvaluateParameter(string name, ParameterArgs args)
+    private void OnEvaluateParameter(string name, ParameterEventArgs args)
     {
         char measurementOrFormula = name[..1][0];
         string nameNumber = name.Remove(0, 1);

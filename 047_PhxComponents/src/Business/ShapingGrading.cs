@@ -39,26 +39,26 @@ namespace Phx.Components.Business
 
             // The handlers are created first and only then registered, so each is fully built
             // before it can receive a change.
-            CreateControlDimensionConstraintHandler = new CreateControlDimensionConstraintHandler();
+            // CreateControlDimensionConstraintHandler = new CreateControlDimensionConstraintHandler(); (other version: the change handlers of the imported SpacedRaglanInjectionPattern namespaces, which this version has not; nothing else names them)
             // The pattern cache handler is the only one bound to a shape collection; a
             // ShapingGrading instance therefore serves just the collection passed in.
-            PatternCacheForGradingChangeHandler = new PatternCacheForGradingChangeHandler(shapeCollection);
-            UpdateSingleShapeForGradingChangeHandler = new UpdateSingleShapeForGradingChangeHandler();
-            UpdateRasterizationChangeHandler = new UpdateRasterizationChangeHandler();
+            // PatternCacheForGradingChangeHandler = new PatternCacheForGradingChangeHandler(shapeCollection); (other version, as above)
+            // UpdateSingleShapeForGradingChangeHandler = new UpdateSingleShapeForGradingChangeHandler(); (other version, as above)
+            // UpdateRasterizationChangeHandler = new UpdateRasterizationChangeHandler(); (other version, as above)
 
-            CreateControlDimensionConstraintHandler.RegisterHandler();
-            PatternCacheForGradingChangeHandler.RegisterHandler();
-            UpdateSingleShapeForGradingChangeHandler.RegisterHandler();
-            UpdateRasterizationChangeHandler.RegisterHandler();
+            // CreateControlDimensionConstraintHandler.RegisterHandler(); (other version, as above)
+            // PatternCacheForGradingChangeHandler.RegisterHandler(); (other version, as above)
+            // UpdateSingleShapeForGradingChangeHandler.RegisterHandler(); (other version, as above)
+            // UpdateRasterizationChangeHandler.RegisterHandler(); (other version, as above)
         }
 
-        public CreateControlDimensionConstraintHandler CreateControlDimensionConstraintHandler { get; private set; }
+        // public CreateControlDimensionConstraintHandler CreateControlDimensionConstraintHandler { get; private set; } (other version, as above)
 
-        public PatternCacheForGradingChangeHandler PatternCacheForGradingChangeHandler { get; private set; }
+        // public PatternCacheForGradingChangeHandler PatternCacheForGradingChangeHandler { get; private set; } (other version, as above)
 
-        public UpdateSingleShapeForGradingChangeHandler UpdateSingleShapeForGradingChangeHandler { get; private set; }
+        // public UpdateSingleShapeForGradingChangeHandler UpdateSingleShapeForGradingChangeHandler { get; private set; } (other version, as above)
 
-        public UpdateRasterizationChangeHandler UpdateRasterizationChangeHandler { get; private set; }
+        // public UpdateRasterizationChangeHandler UpdateRasterizationChangeHandler { get; private set; } (other version, as above)
 
         /// <summary>
         /// Narrows the base slot to the grading variant, as ShapingLineShape does for its own, so

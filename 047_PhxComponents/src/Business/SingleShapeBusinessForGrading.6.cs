@@ -7,7 +7,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data;
 using Phx.Infrastructure.Graphics;
-using PhxMath = Phx.Components.Infrastructure.Utils.PhxMath;
+// using PhxMath = Phx.Components.Infrastructure.Utils.PhxMath; (other version: no such type here; nothing in this file uses it)
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
@@ -15,13 +15,13 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Kni
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.Business.Base;
-using static Phx.Components.Infrastructure.Utils.LoggingUtility;
-using KnittingPatternGksViewDataFactory = Phx.Components.Business.Factories.KnittingPatternGksViewDataFactory;
-using KnittingPatternBackupViewDataFactory = Phx.Components.Business.Factories.KnittingPatternBackupViewDataFactory;
+// using static Phx.Components.Infrastructure.Utils.LoggingUtility; (other version: no such type here; nothing in this file uses it)
+// using KnittingPatternGksViewDataFactory = Phx.Components.Business.Factories.KnittingPatternGksViewDataFactory; (other version: no such type here; nothing in this file uses it)
+// using KnittingPatternBackupViewDataFactory = Phx.Components.Business.Factories.KnittingPatternBackupViewDataFactory; (other version: no such type here; nothing in this file uses it)
 using Phx.Components.Infrastructure.Algorithms;
 using Phx.Components.Infrastructure.Algorithms.IntLines;
-using LoggingUtility = Phx.Components.Framework.Logging.LoggingUtility;
-using BurstMultipleKnittingMachineGauge = Phx.Components.Business.Base.KnittingSchemaUtil.BurstMultipleKnittingMachineGauge;
+// using LoggingUtility = Phx.Components.Framework.Logging.LoggingUtility; (other version: no such type here; nothing in this file uses it)
+// using BurstMultipleKnittingMachineGauge = Phx.Components.Business.Base.KnittingSchemaUtil.BurstMultipleKnittingMachineGauge; (other version: no such type here; nothing in this file uses it)
 
 namespace Phx.Components.Business;
 

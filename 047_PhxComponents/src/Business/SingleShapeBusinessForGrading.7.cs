@@ -14,7 +14,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 
-using static Phx.Data.Base.LoggingIds;
+// using static Phx.Data.Base.LoggingIds; (other version: no such type here; nothing in this file uses it)
 
 using Phx.Components.Business.Extensions;
 

@@ -14,7 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using FileFormat = Phx.Components.Data.Phasing.FileFormat;
+// using FileFormat = Phx.Components.Data.Phasing.FileFormat; (other version: no such type here; nothing in this file uses the alias)
 namespace Phx.Components.Business.SingleShapeBusiness
 {
     internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase, ISingleShapeBusinessForLineShape

@@ -1,4 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
+using Phx.Components.Business.LineShape;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 namespace Phx.Components.Business.SingleShapeBusiness;
 
 internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase, ISingleShapeBusinessForLineShape

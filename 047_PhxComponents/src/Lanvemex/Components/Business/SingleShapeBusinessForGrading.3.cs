@@ -13,22 +13,22 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using IWin32Window = Phx.Components.Desktop.Common.IWin32Window;
+// using IWin32Window = Phx.Components.Desktop.Common.IWin32Window; (other version: no such type here; nothing in this file uses the alias)
 using SkiaSharp;
 using Dalranix.Cps.DataBasics;
-using CI = Phx.Components.Common.CommonIds.CommonIds;
-using T = Phx.Components.Common.Localization.Translation;
+// using CI = Phx.Components.Common.CommonIds.CommonIds; (other version: no such type here; nothing in this file uses the alias)
+// using T = Phx.Components.Common.Localization.Translation; (other version: no such type here; nothing in this file uses the alias)
 using Dalranix.Cps.Version;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Dalranix.Cps.IScripting.LightSpec.Enums;
-using PatternEditor = Phx.Components.ShapeEditor.Controls.PatternEditor.PatternEditor;
-using PatternEditorMode = Phx.Components.ShapeEditor.Controls.PatternEditor.Extensions.PatternEditorMode;
-using ITableItemCenteredGarmentPiece = Phx.Components.ViewModelFactory.CWD.Package.Graded.ITableItemCenteredGarmentPiece;
-using RotatedBoundingBox = InfoSystems.GarmentCad.Desktop.Lanvemex.Controls.PatternEditor.RotatedBoundingBox;
-using SimpleLine = InfoSystems.GarmentCad.Desktop.Lanvemex.Controls.PatternEditor.SimpleLine;
-using PatternEditorViewModel = Phx.Components.ViewModelFactory.PatternProject.PatternProject;
+// using PatternEditor = Phx.Components.ShapeEditor.Controls.PatternEditor.PatternEditor; (other version: no such type here; nothing in this file uses the alias)
+// using PatternEditorMode = Phx.Components.ShapeEditor.Controls.PatternEditor.Extensions.PatternEditorMode; (other version: no such type here; nothing in this file uses the alias)
+// using ITableItemCenteredGarmentPiece = Phx.Components.ViewModelFactory.CWD.Package.Graded.ITableItemCenteredGarmentPiece; (other version: no such type here; nothing in this file uses the alias)
+// using RotatedBoundingBox = InfoSystems.GarmentCad.Desktop.Lanvemex.Controls.PatternEditor.RotatedBoundingBox; (other version: no such type here; nothing in this file uses the alias)
+// using SimpleLine = InfoSystems.GarmentCad.Desktop.Lanvemex.Controls.PatternEditor.SimpleLine; (other version: no such type here; nothing in this file uses the alias)
+// using PatternEditorViewModel = Phx.Components.ViewModelFactory.PatternProject.PatternProject; (other version: no such type here; nothing in this file uses the alias)
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using KnittingTechny = Phx.Components.Data.PatternData.Shape.KnittingTechny;
+// using KnittingTechny = Phx.Components.Data.PatternData.Shape.KnittingTechny; (other version: no such type here; nothing in this file uses the alias)
 using Dalranix.Cps.DataBasics.Model;
 
 namespace Phx.Components.Business
