@@ -114,6 +114,12 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 
         /// <summary>
+        /// Written (IRegionItemInfo names it, no file held it): the region value as text, by which
+        /// the tooltips compare a region with the project value.
+        /// </summary>
+        public string UiValue => regionValue?.ToString() ?? string.Empty;
+
+        /// <summary>
         /// Ist diese Region die aktive
         /// </summary>
         bool isActiveRegion;

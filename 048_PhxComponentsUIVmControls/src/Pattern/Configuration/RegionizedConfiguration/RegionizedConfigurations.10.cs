@@ -34,9 +34,9 @@ public partial class RegionizedConfigurations : ICleanup
             // The None section is skipped. Every other section key in propertiesBySectionAndGroup
             // must exist in configurationSections, or the indexer below throws
             // KeyNotFoundException.
-            propertiesBySectionAndGroup.Where(itm => itm.Key != ConfigurationSection.None).ForEach(section =>
+            propertiesBySectionAndGroup.Where(itm => itm.Key != ConfigurationSection.Undefined).ForEach(section =>
             {
-                section.Value.Where(itm => itm.Key != ConfigurationGroup.None).ForEach(group =>
+                section.Value.Where(itm => itm.Key != ConfigurationGroup.Undefined).ForEach(group =>
                 {
                     // A group is flagged when at least one of its properties is in the list. For
                     // example, a group with properties {A, B} and a list {B, C} gives true; an
@@ -46,7 +46,7 @@ public partial class RegionizedConfigurations : ICleanup
                 // This must run after the group loop above, because it reads the group flags just
                 // written in this pass. A section is flagged when any of its non-None groups is
                 // flagged. A section that only has a None group always gets false.
-                configurationSections[section.Key].HasRegionizedValues = section.Value.Where(itm => itm.Key != ConfigurationGroup.None)
+                configurationSections[section.Key].HasRegionizedValues = section.Value.Where(itm => itm.Key != ConfigurationGroup.Undefined)
                     .Any(itm => configurationGroups[itm.Key].HasRegionizedData);
             });
         }
@@ -58,16 +58,16 @@ public partial class RegionizedConfigurations : ICleanup
     /// These properties stay null until their matching Init method runs. Only that method assigns
     /// them.
     /// </summary>
-    public IRegionizedConfigurationItemViewModel DoGroupTransferRows { get; private set; }
-    public IRegionizedConfigurationItemViewModel DoMinimizeSintralByFunction { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> DoGroupTransferRows { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> DoMinimizeSintralByFunction { get; private set; }
     #endregion
 
     #region Section 'Pattern'
-    public IRegionizedConfigurationItemViewModel IsWarpUsingSwinging { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsWarpUsingSwinging { get; private set; }
     #endregion
 
     #region Section 'Setup'
-    public IRegionizedConfigurationItemViewModel IsSizeTableCorrectionOn { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsSizeTableCorrectionOn { get; private set; }
     public IRegionizedConfigurationItemViewModel CycleSwitchInSintralSetup2 { get; private set; }
     public IRegionizedConfigurationItemViewModel SizeTableCycle { get; private set; }
     public IRegionizedConfigurationItemViewModel SizeTableCorrectionLeft { get; private set; }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Infrastructure;

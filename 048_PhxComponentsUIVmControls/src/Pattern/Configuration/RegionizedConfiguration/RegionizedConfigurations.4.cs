@@ -91,39 +91,39 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 ReloadValue(property);
                 // Some rows read several properties and are not covered by ReloadValue. Each is
                 // reloaded for only the properties it depends on.
-                if (property == ConfigurationProperties.Protection && ProtectionRow is not null)
+                if (false /* other version: property == ConfigurationProperties.Protection (no such property here) */ && ProtectionRow is not null)
                 {
                     ProtectionRow.Reload();
                 }
-                if (property == ConfigurationProperties.Protection2 && ProtectionRow2 is not null)
+                if (false /* other version: property == ConfigurationProperties.Protection2 (no such property here) */ && ProtectionRow2 is not null)
                 {
                     ProtectionRow2.Reload();
                 }
-                if (property == ConfigurationProperties.TransferYarn || property == ConfigurationProperties.StitchwiseTransferYarnActive)
+                if (false /* other version: property == ConfigurationProperties.TransferYarn || property == ConfigurationProperties.StitchwiseTransferYarnActive (no such property here) */)
                 {
                     CombFromSintralPrint?.Reload();
                 }
-                if (property == ConfigurationProperties.ClampingAtIndexDownActive)
+                if (false /* other version: property == ConfigurationProperties.ClampingAtIndexDownActive (no such property here) */)
                 {
                     PartClampUsed?.Reload();
                 }
-                if (property == ConfigurationProperties.ClampingAtIndexUpActive)
+                if (false /* other version: property == ConfigurationProperties.ClampingAtIndexUpActive (no such property here) */)
                 {
                     PartClampingAtCastOff?.Reload();
                 }
-                if (property is ConfigurationProperties.ThreadTakeupActiveZone1 or ConfigurationProperties.ThreadTakeupLengthZone1)
+                if (false /* other version: property is ConfigurationProperties.ThreadTakeupActiveZone1 or ConfigurationProperties.ThreadTakeupLengthZone1 (no such property here) */)
                 {
                     CombThreadKeProperties?.Reload();
                 }
-                if (property == ConfigurationProperties.ThreadTakeupActiveZone2 || property == ConfigurationProperties.ThreadTakeupLengthZone2)
+                if (false /* other version: property == ConfigurationProperties.ThreadTakeupActiveZone2 || property == ConfigurationProperties.ThreadTakeupLengthZone2 (no such property here) */)
                 {
                     CombThread2PiecesKeProperties?.Reload();
                 }
-                if (property is ConfigurationProperties.TransitionIsActiveZone1 or ConfigurationProperties.TransitionLengthZone1)
+                if (false /* other version: property is ConfigurationProperties.TransitionIsActiveZone1 or ConfigurationProperties.TransitionLengthZone1 (no such property here) */)
                 {
                     KnittingPieceTransitionKeProperties?.Reload();
                 }
-                if (property is ConfigurationProperties.TransitionIsActiveZone2 or ConfigurationProperties.TransitionLengthZone2)
+                if (false /* other version: property is ConfigurationProperties.TransitionIsActiveZone2 or ConfigurationProperties.TransitionLengthZone2 (no such property here) */)
                 {
                     KnittingPieceTransitionKe2PiecesProperties?.Reload();
                 }
@@ -202,7 +202,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                                                                                      // After AutomaticYdInterruptionAfterFirstRoundActive
                                                                                      // returns to its inherited value, the dependent YD
                                                                                      // optimized flag is recalculated.
-                                                                                     if (itm3 == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive)
+                                                                                     if (false /* other version: itm3 == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive (no such property here) */)
                                                                                      {
                                                                                          UpdateYdOptimizedFlag(configuration, singlePatternKey);
                                                                                      }
@@ -233,7 +233,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                                               if (noneInheritProperties.Contains(property))
                                               {
                                                   configuration?.ResetToParent(property);
-                                                  if (property == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive)
+                                                  if (false /* other version: property == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive (no such property here) */)
                                                   {
                                                       UpdateYdOptimizedFlag(configuration, singlePatternKey);
                                                   }
@@ -260,7 +260,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     noneInheritProperties.ForEach(p =>
                                                   {
                                                       configuration?.ResetToParent(p);
-                                                      if (p == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive)
+                                                      if (false /* other version: p == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive (no such property here) */)
                                                       {
                                                           // The YD flag update is passed the shown pattern
                                                           // key, not the reset region key.

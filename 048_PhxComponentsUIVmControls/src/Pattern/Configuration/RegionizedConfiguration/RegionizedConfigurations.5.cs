@@ -19,7 +19,6 @@ using Phx.Components.UI.VmControls.Utils.Helper;
 using Dalranix.Cms.PatternData;
 using System.Xml.Serialization;
 using static Phx.Components.Data.PatternData.Config.ConfigurationProperties;
-using SectionType = Phx.Components.UI.VmControls.Pattern.Configuration.Helper.SectionType;
 
 namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration
 {
@@ -44,26 +43,26 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 // Same-named pairs such as mcStart and DoS0YOnMcStart are not assumed; the shown
                 // mapping pairs a key with a member whose name differs, so a rename on either side
                 // must keep this pairing intact.
-                case mcStart:
-                    UpdateToolTipInfo(mcStart, DoS0YOnMcStart);
+                case ConfigurationProperties.S0YOnMcStart:
+                    UpdateToolTipInfo(ConfigurationProperties.S0YOnMcStart, DoS0YOnMcStart);
                     break;
-                case mcStop:
-                    UpdateToolTipInfo(mcStop, DoS0YBeforeMcStop);
+                case ConfigurationProperties.S0YBeforeMcStop:
+                    UpdateToolTipInfo(ConfigurationProperties.S0YBeforeMcStop, DoS0YBeforeMcStop);
                     break;
                 // The tooltip for mcStopS0 is taken from MessageTextMcStop and the one for
                 // mcStartS0 from FurtherCommands, so these keys do not map to members named like
                 // them.
-                case mcStopS0:
-                    UpdateToolTipInfo(mcStopS0, MessageTextMcStop);
+                case ConfigurationProperties.MessageTextMcStop:
+                    UpdateToolTipInfo(ConfigurationProperties.MessageTextMcStop, MessageTextMcStop);
                     break;
-                case mcStartS0:
-                    UpdateToolTipInfo(mcStartS0, FurtherCommands);
+                case ConfigurationProperties.FurtherCommands:
+                    UpdateToolTipInfo(ConfigurationProperties.FurtherCommands, FurtherCommands);
                     break;
-                case mcShiftGroup:
-                    UpdateToolTipInfo(mcShiftGroup, DoGroupTransferRows);
+                case ConfigurationProperties.GroupTransferRows:
+                    UpdateToolTipInfo(ConfigurationProperties.GroupTransferRows, DoGroupTransferRows);
                     break;
-                case CombShiftMinGroupOpening:
-                    UpdateToolTipInfo(CombShiftMinGroupOpening, DoMinimizeSintralByFunction);
+                case ConfigurationProperties.MinimizeSintralByFunction:
+                    UpdateToolTipInfo(ConfigurationProperties.MinimizeSintralByFunction, DoMinimizeSintralByFunction);
                     break;
                 // From here on most keys are written fully qualified, because the member passed as
                 // the second argument has the same name as the enum value and a bare name there
@@ -71,21 +70,21 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.CycleSwitchInSintralSetup2:
                     UpdateToolTipInfo(ConfigurationProperties.CycleSwitchInSintralSetup2, CycleSwitchInSintralSetup2);
                     break;
-                case ConfigurationProperties.SintralFunctionCombThread:
-                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombThread, SintralFunctionCombThread);
+                case ConfigurationProperties.SintralFunctionCombTheadKey:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombTheadKey, SintralFunctionCombThread);
                     break;
-                case ConfigurationProperties.SintralFunctionCombThread2Piece:
-                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombThread2Piece, SintralFunctionCombThread2Piece);
+                case ConfigurationProperties.SintralFunctionCombThead2PieceKey:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombThead2PieceKey, SintralFunctionCombThread2Piece);
                     break;
-                case ustAmKnitInWorkingSection:
-                    UpdateToolTipInfo(ustAmKnitInWorkingSection, Sen1StartPosition);
+                case ConfigurationProperties.Sen1StartPosition:
+                    UpdateToolTipInfo(ConfigurationProperties.Sen1StartPosition, Sen1StartPosition);
                     break;
 
-                case CombGYHome:
-                    UpdateToolTipInfo(CombGYHome, KnitYgHomeKe);
+                case ConfigurationProperties.KnitYgHomeKe:
+                    UpdateToolTipInfo(ConfigurationProperties.KnitYgHomeKe, KnitYgHomeKe);
                     break;
-                case CombYgForOpenNeck:
-                    UpdateToolTipInfo(CombYgForOpenNeck, YgForOpenNeckKe);
+                case ConfigurationProperties.YgForOpenNeckKe:
+                    UpdateToolTipInfo(ConfigurationProperties.YgForOpenNeckKe, YgForOpenNeckKe);
                     break;
                 case ConfigurationProperties.ProtectionRowsUsed:
                     UpdateToolTipInfo(ConfigurationProperties.ProtectionRowsUsed, UseProtectionRow);
@@ -129,23 +128,23 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // The key CombThreadKeProperties has no entry of its own in this mapping; only its
                 // substitute is refreshed.
-                case ConfigurationProperties.CombThreadKeProperties:
+                case ConfigurationProperties.CombThreadOnePartKe:
                     UpdateToolTipInfo(SubstituteProperty.CombThreadKeProperties, CombThreadKeProperties);
                     break;
-                case ConfigurationProperties.CombThread2PiecesKeProperties:
+                case ConfigurationProperties.CombThreadTwoPartsKe:
                     UpdateToolTipInfo(SubstituteProperty.CombThread2PiecesKeProperties, CombThread2PiecesKeProperties);
                     break;
                 // A change to the sensors and print behaviour setting refreshes the same
                 // substitute as CombThreadKeProperties, since that substitute shows both settings.
                 // A new setting shown through that substitute needs a case that refreshes it in
                 // the same way.
-                case CombthreadSensorsAndPrintBehaviorAmKnitIn:
-                    UpdateToolTipInfo(SubstituteProperty.CombThreadKeProperties, CombThreadKeProperties);
-                    break;
+                // case CombthreadSensorsAndPrintBehaviorAmKnitIn: (other version: no such property here)
+                    // UpdateToolTipInfo(SubstituteProperty.CombThreadKeProperties, CombThreadKeProperties);
+                    // break;
                 // Two-piece counterpart of the case above, mapping onto the two-piece substitute.
-                case CombthreadSensorsAndPrintBehaviorAmKnitIn2Pieces:
-                    UpdateToolTipInfo(SubstituteProperty.CombThread2PiecesKeProperties, CombThread2PiecesKeProperties);
-                    break;
+                // case CombthreadSensorsAndPrintBehaviorAmKnitIn2Pieces: (other version: no such property here)
+                    // UpdateToolTipInfo(SubstituteProperty.CombThread2PiecesKeProperties, CombThread2PiecesKeProperties);
+                    // break;
                 case ConfigurationProperties.KnitInOnePartKe:
                     UpdateToolTipInfo(ConfigurationProperties.KnitInOnePartKe, KnitInOnePartKe);
                     break;
@@ -157,10 +156,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // Clamping at cast-off and clamp use are shown only through substitute entries, so
                 // the substitute key is passed rather than the configuration key.
-                case ConfigurationProperties.PartClampingAtCastOff:
+                case ConfigurationProperties.IsClampingAtCastOff:
                     UpdateToolTipInfo(SubstituteProperty.PartClampingAtCastOff, PartClampingAtCastOff);
                     break;
-                case ConfigurationProperties.PartClampUsed:
+                case ConfigurationProperties.UseClamp:
                     UpdateToolTipInfo(SubstituteProperty.PartClampUsed, PartClampUsed);
                     break;
                 // The print key and the comb-from-print switch both feed the CombFromSintralPrint
@@ -178,10 +177,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // The transition properties are shown only through substitute entries; the keys
                 // with the suffix 1 further down refresh the same substitutes.
-                case ConfigurationProperties.KnittingPieceTransitionKeProperties:
+                case ConfigurationProperties.KnittingPieceTransitionKe:
                     UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKeProperties, KnittingPieceTransitionKeProperties);
                     break;
-                case ConfigurationProperties.KnittingPieceTransitionKe2PiecesProperties:
+                case ConfigurationProperties.KnittingPieceTransitionKe2Pieces:
                     UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties, KnittingPieceTransitionKe2PiecesProperties);
                     break;
                 case ConfigurationProperties.SintralFunctionKnittingPieceTransition:
@@ -196,14 +195,14 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 // This second key for transition properties maps to the same substitute as
                 // KnittingPieceTransitionKeProperties, so a change through either key refreshes
                 // one shared entry.
-                case KnittingPieceTransitionKeProperties1:
-                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKeProperties, KnittingPieceTransitionKeProperties);
-                    break;
+                // case KnittingPieceTransitionKeProperties1: (other version: no such property here)
+                    // UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKeProperties, KnittingPieceTransitionKeProperties);
+                    // break;
                 // Two-piece counterpart of the case above, sharing the two-piece transition
                 // substitute.
-                case KnittingPieceTransitionKe2PiecesProperties1:
-                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties, KnittingPieceTransitionKe2PiecesProperties);
-                    break;
+                // case KnittingPieceTransitionKe2PiecesProperties1: (other version: no such property here)
+                    // UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties, KnittingPieceTransitionKe2PiecesProperties);
+                    // break;
                 case ConfigurationProperties.AutomaticClampAndCutMode:
                     UpdateToolTipInfo(ConfigurationProperties.AutomaticClampAndCutMode, AutomaticClampAndCutMode);
                     break;

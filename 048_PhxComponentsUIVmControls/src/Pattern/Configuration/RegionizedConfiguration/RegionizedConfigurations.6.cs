@@ -65,26 +65,26 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             switch (substituteProperty)
             {
                 case SubstituteProperty.ProtectionRow:
-                    return myDict[ConfigurationProperties.ProtectionRow];
+                    return false; // other version: myDict[ConfigurationProperties.ProtectionRow] (no such property here)
                 case SubstituteProperty.ProtectionRow2:
-                    return myDict[ConfigurationProperties.ProtectionRow2];
+                    return false; // other version: myDict[ConfigurationProperties.ProtectionRow2] (no such property here)
                 case SubstituteProperty.CombFromSintralPrint:
                     // The comb option is split over two stored flags. Overriding only the retain
                     // variant still marks the UI group as regionized, for example
                     // CombFromSintralPrint false and InclRetain true gives true.
-                    return myDict[ConfigurationProperties.CombFromSintralPrint] || myDict[ConfigurationProperties.CombFromSintralPrintInclRetain];
+                    return false; // other version: myDict[ConfigurationProperties.CombFromSintralPrint] || myDict[ConfigurationProperties.CombFromSintralPrintInclRetain] (no such properties here)
                 case SubstituteProperty.PartClampUsed:
-                    return myDict[ConfigurationProperties.PartClampUsed];
+                    return myDict[ConfigurationProperties.UseClamp];
                 case SubstituteProperty.PartClampingAtCastOff:
-                    return myDict[ConfigurationProperties.PartClampingAtCastOff];
+                    return myDict[ConfigurationProperties.IsClampingAtCastOff];
                 case SubstituteProperty.CombThreadKeProperties:
-                    return myDict[ConfigurationProperties.CombThread] || myDict[ConfigurationProperties.CombLength];
+                    return myDict[ConfigurationProperties.CombThreadOnePartKe]; // other version: || myDict[ConfigurationProperties.CombLength] (no such property here)
                 case SubstituteProperty.CombThread2PiecesKeProperties:
-                    return myDict[ConfigurationProperties.CombThread2Pieces] || myDict[ConfigurationProperties.CombLength2Pieces];
+                    return myDict[ConfigurationProperties.CombThreadTwoPartsKe]; // other version: || myDict[ConfigurationProperties.CombLength2Pieces] (no such property here)
                 case SubstituteProperty.KnittingPieceTransitionKeProperties:
-                    return myDict[ConfigurationProperties.KnittingPieceTransitionWaitingTime] || myDict[ConfigurationProperties.DistanceUntilOriginalIsMoved];
+                    return myDict[ConfigurationProperties.KnittingPieceTransitionKe]; // other version: || myDict[ConfigurationProperties.DistanceUntilOriginalIsMoved] (no such property here)
                 case SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties:
-                    return myDict[ConfigurationProperties.KnittingPieceTransitionWaitingTime2Pieces] || myDict[ConfigurationProperties.DistanceUntilOriginalIsMoved2Pieces];
+                    return myDict[ConfigurationProperties.KnittingPieceTransitionKe2Pieces]; // other version: || myDict[ConfigurationProperties.DistanceUntilOriginalIsMoved2Pieces] (no such property here)
             }
             // Values with no case here, such as the fadeout and racking items wired to this
             // method, are never reported as regionized.
@@ -103,36 +103,36 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             switch (substituteProperty)
             {
                 case SubstituteProperty.ProtectionRow:
-                    config.ResetToParent(ConfigurationProperties.ProtectionRow);
+                    // config.ResetToParent(ConfigurationProperties.ProtectionRow); (other version: no such property here)
                     break;
                 case SubstituteProperty.ProtectionRow2:
-                    config.ResetToParent(ConfigurationProperties.ProtectionRow2);
+                    // config.ResetToParent(ConfigurationProperties.ProtectionRow2); (other version: no such property here)
                     break;
                 case SubstituteProperty.CombFromSintralPrint:
-                    config.ResetToParent(ConfigurationProperties.CombFromSintralPrint);
-                    config.ResetToParent(ConfigurationProperties.CombFromSintralPrintInclRetain);
+                    // config.ResetToParent(ConfigurationProperties.CombFromSintralPrint); (other version: no such property here)
+                    // config.ResetToParent(ConfigurationProperties.CombFromSintralPrintInclRetain); (other version: no such property here)
                     break;
                 case SubstituteProperty.PartClampUsed:
-                    config.ResetToParent(ConfigurationProperties.PartClampUsed);
+                    config.ResetToParent(ConfigurationProperties.UseClamp);
                     break;
                 case SubstituteProperty.PartClampingAtCastOff:
-                    config.ResetToParent(ConfigurationProperties.PartClampingAtCastOff);
+                    config.ResetToParent(ConfigurationProperties.IsClampingAtCastOff);
                     break;
                 case SubstituteProperty.CombThreadKeProperties:
-                    config.ResetToParent(ConfigurationProperties.CombLength);
-                    config.ResetToParent(ConfigurationProperties.CombThread);
+                    // config.ResetToParent(ConfigurationProperties.CombLength); (other version: no such property here)
+                    config.ResetToParent(ConfigurationProperties.CombThreadOnePartKe);
                     break;
                 case SubstituteProperty.CombThread2PiecesKeProperties:
-                    config.ResetToParent(ConfigurationProperties.CombLength2Pieces);
-                    config.ResetToParent(ConfigurationProperties.CombThread2Pieces);
+                    // config.ResetToParent(ConfigurationProperties.CombLength2Pieces); (other version: no such property here)
+                    config.ResetToParent(ConfigurationProperties.CombThreadTwoPartsKe);
                     break;
                 case SubstituteProperty.KnittingPieceTransitionKeProperties:
-                    config.ResetToParent(ConfigurationProperties.DistanceUntilOriginalIsMoved);
-                    config.ResetToParent(ConfigurationProperties.KnittingPieceTransitionWaitingTime);
+                    // config.ResetToParent(ConfigurationProperties.DistanceUntilOriginalIsMoved); (other version: no such property here)
+                    config.ResetToParent(ConfigurationProperties.KnittingPieceTransitionKe);
                     break;
                 case SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties:
-                    config.ResetToParent(ConfigurationProperties.DistanceUntilOriginalIsMoved2Pieces);
-                    config.ResetToParent(ConfigurationProperties.KnittingPieceTransitionWaitingTime2Pieces);
+                    // config.ResetToParent(ConfigurationProperties.DistanceUntilOriginalIsMoved2Pieces); (other version: no such property here)
+                    config.ResetToParent(ConfigurationProperties.KnittingPieceTransitionKe2Pieces);
                     break;
 
             }
@@ -263,22 +263,22 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             switch (substituteProperty)
             {
                 case SubstituteProperty.PartClampingAtCastOff:
-                    configurationProperty = ConfigurationProperties.PartClampingAtCastOff;
+                    configurationProperty = ConfigurationProperties.IsClampingAtCastOff;
                     break;
                 case SubstituteProperty.PartClampUsed:
-                    configurationProperty = ConfigurationProperties.PartClampUsed;
+                    configurationProperty = ConfigurationProperties.UseClamp;
                     break;
                 case SubstituteProperty.CombThreadKeProperties:
-                    configurationProperty = ConfigurationProperties.CombThread;
+                    configurationProperty = ConfigurationProperties.CombThreadOnePartKe;
                     break;
                 case SubstituteProperty.CombThread2PiecesKeProperties:
-                    configurationProperty = ConfigurationProperties.CombThread2Pieces;
+                    configurationProperty = ConfigurationProperties.CombThreadTwoPartsKe;
                     break;
                 case SubstituteProperty.KnittingPieceTransitionKeProperties:
-                    configurationProperty = ConfigurationProperties.KnittingPieceTransitionWaitingTime;
+                    configurationProperty = ConfigurationProperties.KnittingPieceTransitionKe;
                     break;
                 case SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties:
-                    configurationProperty = ConfigurationProperties.KnittingPieceTransitionWaitingTime2Pieces;
+                    configurationProperty = ConfigurationProperties.KnittingPieceTransitionKe2Pieces;
                     break;
             }
             if (configurationProperty.HasValue)
@@ -420,7 +420,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             return FillingCuttedModuleFadeout;
         }
 
-        public IRegionizedConfigurationItemViewModel DoEqualizeRackingOnStroke { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> DoEqualizeRackingOnStroke { get; private set; }
 
         /// <summary>
         /// Erstellt das IRegionizedConfigurationItemViewModel für
@@ -463,46 +463,46 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             return DoEqualizeRackingOnStroke;
         }
 
-        public IRegionizedConfigurationItemViewModel UseMiddleRacking { get; private set; }
-        public IRegionizedConfigurationItemViewModel EqualizeRackingOnStrokeInSingleBedKnitting { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> UseMiddleRacking { get; private set; }
+        public RegionizedConfigurationItemViewModel<EqualizeRackingKind> EqualizeRackingOnStrokeInSingleBedKnitting { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel DoOptimizeStrokeOnTechRun { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> DoOptimizeStrokeOnTechRun { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel DoOptimizeStrokeOnSecondTechRun { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> DoOptimizeStrokeOnSecondTechRun { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel IkatNeedleCountForSystemSplit { get; private set; }
+        public RegionizedConfigurationItemViewModel<ushort> IkatNeedleCountForSystemSplit { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel SeparatePatternAreasInstruction { get; private set; }
-        public IRegionizedConfigurationItemViewModel NpjP { get; private set; }
-        public IRegionizedConfigurationItemViewModel NpjN { get; private set; }
-        public IRegionizedConfigurationItemViewModel TakeDownInEmptyStrokes { get; private set; }
-        public IRegionizedConfigurationItemViewModel IsSwitchOffFabriceSensorOnW0 { get; private set; }
+        public RegionizedConfigurationItemViewModel<SeparatePatternAreasInstruction> SeparatePatternAreasInstruction { get; private set; }
+        public RegionizedConfigurationItemViewModel<ushort> NpjP { get; private set; }
+        public RegionizedConfigurationItemViewModel<ushort> NpjN { get; private set; }
+        public RegionizedConfigurationItemViewModel<TakeDownInEmptyStrokesKind> TakeDownInEmptyStrokes { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsSwitchOffFabriceSensorOnW0 { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel IsLockYarnAreaFixationWeft { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsLockYarnAreaFixationWeft { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel KnitTuckWithNonLoopSunkenTuck { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> KnitTuckWithNonLoopSunkenTuck { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlWorkingMode { get; private set; }
+        public RegionizedConfigurationItemViewModel<YarnLengthControlWorkingMode> YarnLengthControlWorkingMode { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlWorkingModeDescription { get; private set; }
+        public RegionizedConfigurationItemViewModel<string> YarnLengthControlWorkingModeDescription { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlCorrectionAllWheels { get; private set; }
+        public RegionizedConfigurationItemViewModel<short> YarnLengthControlCorrectionAllWheels { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlCorrectionAllWheelsDescription { get; private set; }
+        public RegionizedConfigurationItemViewModel<string> YarnLengthControlCorrectionAllWheelsDescription { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlMaxDeviationPerRow { get; private set; }
+        public RegionizedConfigurationItemViewModel<ushort> YarnLengthControlMaxDeviationPerRow { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlMaxDeviationPerRowDescription { get; private set; }
+        public RegionizedConfigurationItemViewModel<string> YarnLengthControlMaxDeviationPerRowDescription { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlCorrectionOriginal { get; private set; }
+        public RegionizedConfigurationItemViewModel<short> YarnLengthControlCorrectionOriginal { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlCorrectionOriginalDescription { get; private set; }
+        public RegionizedConfigurationItemViewModel<string> YarnLengthControlCorrectionOriginalDescription { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlMinDistanceOriginal { get; private set; }
+        public RegionizedConfigurationItemViewModel<short> YarnLengthControlMinDistanceOriginal { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlMinDistanceOriginalChangedNeedles { get; private set; }
+        public RegionizedConfigurationItemViewModel<short> YarnLengthControlMinDistanceOriginalChangedNeedles { get; private set; }
 
-        public IRegionizedConfigurationItemViewModel YarnLengthControlMinDistanceOriginalDescription { get; private set; }
+        public RegionizedConfigurationItemViewModel<string> YarnLengthControlMinDistanceOriginalDescription { get; private set; }
         #endregion
     }
 }

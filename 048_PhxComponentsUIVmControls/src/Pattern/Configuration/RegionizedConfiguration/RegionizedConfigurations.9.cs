@@ -254,18 +254,18 @@ public partial class RegionizedConfigurations : ICleanup
 
     private void BuildSectionsAndGroups()
     {
-        // Entries under ConfigurationSection.NONE get no section view model, and groups under
-        // ConfigurationGroup.NONE get no group view model. Lookups for NONE through
+        // Entries under ConfigurationSection.Undefined get no section view model, and groups under
+        // ConfigurationGroup.Undefined get no group view model. Lookups for NONE through
         // GetSectionViewModel or GetGroupViewModel therefore return null.
         this.propertiesBySectionAndGroup
-            .Where(p => p.Key != ConfigurationSection.NONE)
+            .Where(p => p.Key != ConfigurationSection.Undefined)
             .ForEach(section =>
             {
                 // Assigning by index replaces any entry left from an earlier build, so calling
                 // this again does not throw on duplicate keys.
                 this.configurationSections[section.Key] = new ConfigurationSectionInfoViewModel(section.Key, this);
                 section.Value
-                    .Where(p => p.Key != ConfigurationGroup.NONE)
+                    .Where(p => p.Key != ConfigurationGroup.Undefined)
                     .ForEach(group =>
                     {
                         this.configurationGroups[group.Key] = new ConfigurationGroupInfoViewModel(group.Key, this);
@@ -283,7 +283,7 @@ public partial class RegionizedConfigurations : ICleanup
                 // This reads the flags of this section's groups after the inner loop, so it sees
                 // the overwritten values from line 230 and not each group's own result.
                 this.configurationSections[section.Key].HasRegionizedValues = section.Value
-                                                                                      .Where(p => p.Key != ConfigurationGroup.NONE)
+                                                                                      .Where(p => p.Key != ConfigurationGroup.Undefined)
                                                                                       .Any(p => this.configurationGroups[p.Key].HasRegionizedData);
             });
     }

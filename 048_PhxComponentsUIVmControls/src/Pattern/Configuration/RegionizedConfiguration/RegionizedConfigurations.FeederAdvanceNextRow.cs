@@ -230,43 +230,43 @@ public partial class RegionizedConfigurations : ICleanup
     /// The properties below have private setters, so only Init methods of this partial class assign
     /// them.
     /// </summary>
-    public IRegionizedConfigurationItemViewModel IsBorderFixationForMultipleYarnCarriersPerRow { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsBorderFixationForMultipleYarnCarriersPerRow { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel BorderFixationDistance { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> BorderFixationDistance { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel BorderFixationBehaviour { get; private set; }
+    public RegionizedConfigurationItemViewModel<BorderFixationBehaviourKind> BorderFixationBehaviour { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel BorderFixationRightAndLeftKnittingElement { get; private set; }
+    public RegionizedConfigurationItemViewModel<UnionKeKeyOrId> BorderFixationRightAndLeftKnittingElement { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel AdditionalDistanceForYcCorrection { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> AdditionalDistanceForYcCorrection { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel YcCombineInstruction { get; private set; }
+    public RegionizedConfigurationItemViewModel<YcCombineKind> YcCombineInstruction { get; private set; }
 
     public IRegionizedConfigurationItemViewModel KwOpenMainTakeDownMethod { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel KwOpenMainTakeDownWaitingTimeSeconds { get; private set; }
+    public RegionizedConfigurationItemViewModel<byte> KwOpenMainTakeDownWaitingTimeSeconds { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel KwOpenMainTakeDownAfterNarrowingCount { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> KwOpenMainTakeDownAfterNarrowingCount { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel IsKwWideningCorrection { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsKwWideningCorrection { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel IsNPJCombineYarnCarriers { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsNPJCombineYarnCarriers { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel IsYcCombineIncludeRowsWithCA { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> IsYcCombineIncludeRowsWithCA { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel CanShiftNeedleActionWhileKnitInRacking { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> CanShiftNeedleActionWhileKnitInRacking { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel DoS0YOnMcStart { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> DoS0YOnMcStart { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel DoS0YBeforeMcStop { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> DoS0YBeforeMcStop { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel MessageTextMcStop { get; private set; }
+    public RegionizedConfigurationItemViewModel<string> MessageTextMcStop { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel FurtherCommands { get; private set; }
+    public RegionizedConfigurationItemViewModel<string> FurtherCommands { get; private set; }
 
     public IRegionizedConfigurationItemViewModel KnitYgHomeKe { get; private set; }
 
-    public IRegionizedConfigurationItemViewModel YgForOpenNeckKe { get; private set; }
+    public RegionizedConfigurationItemViewModel<UnionKeKeyOrId> YgForOpenNeckKe { get; private set; }
 
     public IRegionizedConfigurationItemViewModel KwKnitToInterspace { get; private set; }
 
@@ -316,7 +316,7 @@ public partial class RegionizedConfigurations : ICleanup
         return KnitInBetweenPartsKe;
     }
 
-    public IRegionizedConfigurationItemViewModel DoOptimizeYd { get; private set; }
+    public RegionizedConfigurationItemViewModel<bool> DoOptimizeYd { get; private set; }
 
     /// <summary>
     /// Builds the boolean item for yarn-distribution optimisation. Unlike the other setters,
@@ -364,7 +364,7 @@ public partial class RegionizedConfigurations : ICleanup
                             // FirstOrDefault gives null when the table has no Ydf item, and the
                             // null-conditional call then makes the removal a no-op instead of
                             // throwing.
-                            ydiVm.Items.FirstOrDefault(m => m.ItemType == TableItemYdiType.Ydf)
+                            ydiVm.Items.FirstOrDefault(m => false /* other version: m.ItemType == TableItemYdiType.Ydf (no such item type here) */)
                                 ?.RemoveNode(singlePatternKey);
 
                         }
@@ -384,7 +384,7 @@ public partial class RegionizedConfigurations : ICleanup
                                     // The Ydf item is looked up again for each key. If the table
                                     // has no Ydf item, each call skips quietly through the
                                     // null-conditional.
-                                    ydiVm.Items.FirstOrDefault(itm2 => itm2.ItemType == TableItemYdiType.Ydf)
+                                    ydiVm.Items.FirstOrDefault(itm2 => false /* other version: itm2.ItemType == TableItemYdiType.Ydf (no such item type here) */)
                                         ?.RemoveNode(itm);
                                 });
                         }
@@ -404,7 +404,7 @@ public partial class RegionizedConfigurations : ICleanup
         return DoOptimizeYd;
     }
 
-    public IRegionizedConfigurationItemViewModel YdDistanceFirstYc { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> YdDistanceFirstYc { get; private set; }
 
     /// <summary>
     /// Builds the ushort item for YdDistanceFirstYc, following the same get, set and reset pattern
@@ -446,7 +446,7 @@ public partial class RegionizedConfigurations : ICleanup
         return YdDistanceFirstYc;
     }
 
-    public IRegionizedConfigurationItemViewModel YdDistanceYcStaggering { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> YdDistanceYcStaggering { get; private set; }
 
     /// <summary>
     /// Builds the ushort item for YdDistanceYcStaggering, following the same pattern.
@@ -487,7 +487,7 @@ public partial class RegionizedConfigurations : ICleanup
         return YdDistanceYcStaggering;
     }
 
-    public IRegionizedConfigurationItemViewModel Ydf { get; private set; }
+    public RegionizedConfigurationItemViewModel<ushort> Ydf { get; private set; }
 
     /// <summary>
     /// The property is named Ydf, but it binds ConfigurationProperties.YDF and the config member

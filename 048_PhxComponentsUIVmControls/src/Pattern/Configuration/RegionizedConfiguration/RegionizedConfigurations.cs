@@ -8,8 +8,6 @@ using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;
 using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces.Properties;
 using Phx.Components.UI.VmControls.Pattern.Configuration.Sections;
 using System.Collections.Generic;
-using static Phx.Components.UI.VmControls.Pattern.Configuration.Helper.ConfigGroupInfoVmUtils;
-using static Phx.Components.UI.VmControls.Pattern.Configuration.Helper.ConfigSectionInfoVmUtils;
 
 namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration
 {
@@ -55,12 +53,12 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// <summary>
         /// Gets the is automatic clamp in empty row and narrowing view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel IsAutomaticClampInEmptyRowAndNarrowing { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsAutomaticClampInEmptyRowAndNarrowing { get; private set; }
 
         /// <summary>
         /// Gets the automatic clamp open row count view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel AutomaticClampOpenRowCount { get; private set; }
+        public RegionizedConfigurationItemViewModel<ushort> AutomaticClampOpenRowCount { get; private set; }
 
         /// <summary>
         /// Gets the automatic clamp and cut mode view-model.
@@ -70,7 +68,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// <summary>
         /// Gets the is clamping disable after knit in view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel IsClampingDisableAfterKnitIn { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsClampingDisableAfterKnitIn { get; private set; }
 
         /// <summary>
         /// Gets the sintral print key rs 17 view-model.
@@ -80,18 +78,18 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// <summary>
         /// Gets the whether can reduced comb hooks view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel CanReducedCombHooks { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> CanReducedCombHooks { get; private set; }
 
         /// <summary>
         /// Gets the is combthread module view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel IsCombthreadModule { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsCombthreadModule { get; private set; }
 
 
         /// <summary>
         /// Gets the is knittingpiecetransition module view-model.
         /// </summary>
-        public IRegionizedConfigurationItemViewModel IsKnittingPieceTransitionModule { get; private set; }
+        public RegionizedConfigurationItemViewModel<bool> IsKnittingPieceTransitionModule { get; private set; }
 
 
         /// <summary>
@@ -661,7 +659,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                         RegionKey = regionKey,
                         IsActiveRegion = regionKey.Key == singlePatternKey.Key,
                         ConfigurationProperty = ConfigurationProperties.IsCombthreadModule,
-                        RegionValue = GetConfig(regionKey).UsedCombThreadType == CombThreadType.Combthread
+                        RegionValue = false // other version: GetConfig(regionKey).UsedCombThreadType == CombThreadType.Combthread (no such comb thread type here)
                     };
                 }
             };

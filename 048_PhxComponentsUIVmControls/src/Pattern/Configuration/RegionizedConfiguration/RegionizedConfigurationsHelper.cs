@@ -87,10 +87,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.CycleSwitchInSintralSetup2:
                     CycleSwitchInSintralSetup2.Reload();
                     break;
-                case ConfigurationProperties.SintralFunctionCombThread:
+                case ConfigurationProperties.SintralFunctionCombTheadKey:
                     SintralFunctionCombThread.Reload();
                     break;
-                case ConfigurationProperties.SintralFunctionCombThread2Piece:
+                case ConfigurationProperties.SintralFunctionCombThead2PieceKey:
                     SintralFunctionCombThread2Piece.Reload();
                     break;
                 case ConfigurationProperties.Sen1StartPosition:
@@ -135,7 +135,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.ReducedCombHooks:
                     CanReducedCombHooks.Reload();
                     break;
-                case ConfigurationProperties.PartClampingAtCastOff:
+                case ConfigurationProperties.IsClampingAtCastOff:
                     PartClampingAtCastOff.Reload();
                     break;
                 case ConfigurationProperties.ClampingDisableAfterKnitIn:
@@ -144,21 +144,21 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.IsCombthreadModule:
                     IsCombthreadModule.Reload();
                     break;
-                case ConfigurationProperties.CombThreadKeProperties:
+                case ConfigurationProperties.CombThreadOnePartKe:
                     CombThreadKeProperties.Reload();
                     break;
-                case ConfigurationProperties.CombThread2PiecesKeProperties:
+                case ConfigurationProperties.CombThreadTwoPartsKe:
                     CombThread2PiecesKeProperties.Reload();
                     break;
                 // This flag has no entry of its own; it is shown as part of the comb thread
                 // properties, so those are reloaded.
-                case ConfigurationProperties.UseCombthreadForCastOff:
-                    CombThreadKeProperties.Reload();
-                    break;
+                // case ConfigurationProperties.UseCombthreadForCastOff: (other version: no such property here)
+                    // CombThreadKeProperties.Reload();
+                    // break;
                 // Same as the previous case, for the two-piece comb thread properties.
-                case ConfigurationProperties.UseCombthreadForCastOff2Pieces:
-                    CombThread2PiecesKeProperties.Reload();
-                    break;
+                // case ConfigurationProperties.UseCombthreadForCastOff2Pieces: (other version: no such property here)
+                    // CombThread2PiecesKeProperties.Reload();
+                    // break;
                 case ConfigurationProperties.KnitInOnePartKe:
                     KnitInOnePartKe.Reload();
                     break;
@@ -169,27 +169,27 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     KnitInBetweenPartsKe.Reload();
                     break;
                 // Reloads the same entry as PartClampingAtCastOff.
-                case ConfigurationProperties.PartClampingCastOff:
-                    PartClampingAtCastOff.Reload();
-                    break;
-                case ConfigurationProperties.PartClampUsed:
+                // case ConfigurationProperties.PartClampingCastOff: (other version: no such property here)
+                    // PartClampingAtCastOff.Reload();
+                    // break;
+                case ConfigurationProperties.UseClamp:
                     PartClampUsed.Reload();
                     break;
                 // The print key change also reloads CombFromSintralPrint.
-                case ConfigurationProperties.SintralPrintKey_RS17_Before_RS18:
-                    SintralPrintKeyRs17.Reload();
-                    CombFromSintralPrint.Reload();
-                    break;
+                // case ConfigurationProperties.SintralPrintKey_RS17_Before_RS18: (other version: no such property here)
+                    // SintralPrintKeyRs17.Reload();
+                    // CombFromSintralPrint.Reload();
+                    // break;
                 // Also reloads CombFromSintralPrint, which is shared with the print key case
                 // above.
                 case ConfigurationProperties.CombBySintralPrint:
                     UseCombFromSintralPrint.Reload();
                     CombFromSintralPrint.Reload();
                     break;
-                case ConfigurationProperties.KnittingPieceTransitionKeProperties:
+                case ConfigurationProperties.KnittingPieceTransitionKe:
                     KnittingPieceTransitionKeProperties.Reload();
                     break;
-                case ConfigurationProperties.KnittingPieceTransitionKe2PiecesProperties:
+                case ConfigurationProperties.KnittingPieceTransitionKe2Pieces:
                     KnittingPieceTransitionKe2PiecesProperties.Reload();
                     break;
                 case ConfigurationProperties.SintralFunctionKnittingPieceTransition:
@@ -204,13 +204,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
                 // This flag has no entry of its own; it is shown inside the knitting piece
                 // transition properties, so those are reloaded.
-                case ConfigurationProperties.UseKnittingPieceTransitionForCastOff:
-                    KnittingPieceTransitionKeProperties.Reload();
-                    break;
+                // case ConfigurationProperties.UseKnittingPieceTransitionForCastOff: (other version: no such property here)
+                    // KnittingPieceTransitionKeProperties.Reload();
+                    // break;
                 // Same as the previous case, for the two-piece transition properties.
-                case ConfigurationProperties.UseKnittingPieceTransitionForCastOff2Pieces:
-                    KnittingPieceTransitionKe2PiecesProperties.Reload();
-                    break;
+                // case ConfigurationProperties.UseKnittingPieceTransitionForCastOff2Pieces: (other version: no such property here)
+                    // KnittingPieceTransitionKe2PiecesProperties.Reload();
+                    // break;
                 case ConfigurationProperties.AutomaticClampAndCutMode:
                     AutomaticClampAndCutMode.Reload();
                     break;
@@ -397,13 +397,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // These settings are listed on purpose with no reload, so that they are handled
                 // explicitly rather than falling through unnoticed.
-                case ConfigurationProperties.CuttedRegionKnit:
-                case ConfigurationProperties.KnitIntarsiaWithoutInsert:
-                case ConfigurationProperties.WasteBasketYarnKnit:
-                case ConfigurationProperties.KnitIkat:
-                case ConfigurationProperties.ThinRowsCutKnit:
-                case ConfigurationProperties.WasteBasketBarCutKnit:
-                    break;
+                // case ConfigurationProperties.CuttedRegionKnit: (other version)
+                // case ConfigurationProperties.KnitIntarsiaWithoutInsert: (other version)
+                // case ConfigurationProperties.WasteBasketYarnKnit: (other version)
+                // case ConfigurationProperties.KnitIkat: (other version)
+                // case ConfigurationProperties.ThinRowsCutKnit: (other version)
+                // case ConfigurationProperties.WasteBasketBarCutKnit: (other version)
+                    // break;
 
                 case ConfigurationProperties.TakeDownInEmptyStrokes:
                     TakeDownInEmptyStrokes.Reload();
@@ -498,7 +498,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 {
                     // If the table has no AdditionalYD item, the null-conditional call skips the
                     // removal instead of throwing.
-                    vm.Items.FirstOrDefault(m => m.ItemType == TableItemYdiType.AdditionalYD)?.RemoveNode(keyOfSinglePattern);
+                    vm.Items.FirstOrDefault(m => false /* other version: m.ItemType == TableItemYdiType.AdditionalYD (no such item type here) */)?.RemoveNode(keyOfSinglePattern);
                     return;
                 }
 
@@ -508,7 +508,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 var keys = regionizedInfoOfConfigurations.Where(p => !p.Value[ConfigurationProperties.YdOptimized]).Select(p => p.Key).ToArray();
                 // The AdditionalYD item is looked up again for each key. If there are no matching
                 // keys, nothing is removed.
-                keys.ForEach(itm => vm.Items.FirstOrDefault(itm2 => itm2.ItemType == TableItemYdiType.AdditionalYD)?.RemoveNode(itm));
+                keys.ForEach(itm => vm.Items.FirstOrDefault(itm2 => false /* other version: itm2.ItemType == TableItemYdiType.AdditionalYD (no such item type here) */)?.RemoveNode(itm));
             }
         }
     }
