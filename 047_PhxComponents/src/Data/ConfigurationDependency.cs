@@ -24,7 +24,7 @@ namespace Phx.Components.Data
                 // Without an order, fully-fashion base positions are always handled; with one,
                 // they are handled only when clamping or combing is enabled.
                 handleComb = tableYc.Order.PatternCollection.PatternConfiguration.UseClamp ||
-                    tableYc.Order.PatternCollection.PatternConfiguration.CombUsage != CombUsageKind.Off;
+                    tableYc.Order.PatternCollection.PatternConfiguration.CombUsage != CombUsage.None;
             }
 
             foreach (ITableItemRefYc item in tableYc)

@@ -19,14 +19,14 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration
             {
                 switch (vm.ItemType)
                 {
-                    case ConfigurationItemType.GlobalConfig:
+                    case ConfigurationItemType.Global:
                         return GlobalConfigurationDataTemplate;
                     // All comb-related item types share the per-pattern template; a new pattern
                     // item type must be added here to get it.
-                    case ConfigurationItemType.CombClampingConfig:
-                    case ConfigurationItemType.CombConfig:
-                    case ConfigurationItemType.CombClampingAssemblyConfig:
-                        return PatternConfigurationDataTemplate;
+                    // case ConfigurationItemType.CombClampingConfig: (other version)
+                    // case ConfigurationItemType.CombConfig: (other version)
+                    // case ConfigurationItemType.CombClampingAssemblyConfig: (other version)
+                    //     return PatternConfigurationDataTemplate;
                 }
             }
 

@@ -290,13 +290,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration
 
             // Comb numbers are refreshed whichever configuration raised them, so the comb page
             // sees the change even while another region is shown.
-            if (e.SecondArgument == ConfigurationProperties.CombNumbersID)
+            if (false /* other version: e.SecondArgument == ConfigurationProperties.CombNumbersID (no such property here) */)
             {
                 CombClampPageViewModel.UpdateCombData(false);
             }
             else if (PatternProject.PatternCollection.PatternConfiguration == e.FirstArgument.ConfigurationData)
             {
-                if(e.SecondArgument == ConfigurationProperties.MachineSubclass || e.SecondArgument == ConfigurationProperties.MachineClass)
+                if(false /* other version: e.SecondArgument == ConfigurationProperties.MachineSubclass || e.SecondArgument == ConfigurationProperties.MachineClass (no such properties here) */)
                 {
                     KnittingAreaPageViewModel.UpdateAfterConfigurationChanged(e);
                 }

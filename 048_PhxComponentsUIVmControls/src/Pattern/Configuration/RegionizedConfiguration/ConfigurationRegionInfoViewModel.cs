@@ -201,7 +201,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case SinglePatternProperties.Name:
                     OnPropertyChanged (() => Name);
                     break;
-                case SinglePatternProperties.SortIndex:
+                case SinglePatternProperties.SortIndexInOrder:
                     OnPropertyChanged (() => SortIndex);
                     break;
                 case SinglePatternProperties.IsCurrent:

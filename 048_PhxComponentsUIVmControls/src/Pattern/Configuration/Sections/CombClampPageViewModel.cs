@@ -87,7 +87,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 switch (this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId)
                 {
-                    case CombType.NoComb:
+                    case CombType.CombNot:
                         // With no comb, a machine that can clamp uses the general tab text.
                         // Otherwise the tab only covers knit-in before start.
                         if (HasMcClamping)
@@ -100,11 +100,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 
                         }
 
-                    case CombType.Standard:
-                        return "CombDiaConfigTab";
+                    // case CombType.Standard: (other version: no such comb type here)
+                    //     return "CombDiaConfigTab";
 
-                    case CombType.KnittingPieceTransition:
-                        return "ComponentControls_ConfigurationControl_TabDescriptionKnittingPieceTransition";
+                    // case CombType.KnittingPieceTransition: (other version: no such comb type here)
+                    //     return "ComponentControls_ConfigurationControl_TabDescriptionKnittingPieceTransition";
 
                     default:
                         return "CombDiaConfigTab";
@@ -118,10 +118,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 switch (this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId)
                 {
-                    case CombType.KnittingPieceTransition:
-                        return "ComponentControls_ConfigurationControl_ExpanderGroupDescriptionKnittingPieceTransition";
-                    case CombType.CombAndKnittingPieceTransition:
-                        return "ComponentControls_ConfigurationControl_ExpanderGroupDescriptionCombOrKnittingPieceTransition";
+                    // case CombType.KnittingPieceTransition: (other version: no such comb type here)
+                    //     return "ComponentControls_ConfigurationControl_ExpanderGroupDescriptionKnittingPieceTransition";
+                    // case CombType.CombAndKnittingPieceTransition: (other version: no such comb type here)
+                    //     return "ComponentControls_ConfigurationControl_ExpanderGroupDescriptionCombOrKnittingPieceTransition";
                     default:
                         return "ComponentControls_ConfigurationControl_ExpanderGroupDescriptionComb";
                 }
@@ -134,10 +134,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 switch (this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId)
                 {
-                    case CombType.KnittingPieceTransition:
-                        return "ComponentControls_ConfigurationControl_CheckBoxDescriptionKnittingPieceTransition";
-                    case CombType.CombAndKnittingPieceTransition:
-                        return "ComponentControls_ConfigurationControl_CheckBoxDescriptionCombOrKnittingPieceTransition";
+                    // case CombType.KnittingPieceTransition: (other version: no such comb type here)
+                    //     return "ComponentControls_ConfigurationControl_CheckBoxDescriptionKnittingPieceTransition";
+                    // case CombType.CombAndKnittingPieceTransition: (other version: no such comb type here)
+                    //     return "ComponentControls_ConfigurationControl_CheckBoxDescriptionCombOrKnittingPieceTransition";
                     default:
                         return "ComponentControls_ConfigurationControl_CheckBoxDescriptionComb";
                 }
@@ -148,7 +148,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                return this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition;
+                return false /* other version: this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition (no such comb type here) */;
             }
         }
 
@@ -156,7 +156,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                return this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.NoComb;
+                return this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.CombNot;
             }
         }
 
@@ -164,7 +164,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                return this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.Standard || this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition;
+                return false /* other version: this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.Standard (no such comb type here) */ || false /* other version: this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition (no such comb type here) */;
             }
         }
 
@@ -174,7 +174,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 // This is true for every comb type, and also with no comb when the machine cannot
                 // clamp.
-                return HasComb || ((this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.NoComb) && !HasMcClamping);
+                return HasComb || ((this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot) && !HasMcClamping);
             }
         }
 
@@ -206,36 +206,36 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                 {
                     switch (this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId)
                     {
-                        case CombType.KnittingPieceTransition:
-                            if (ConfigurationData.CombUsage != CombUsage.KnittingPieceTransition)
-                            {
-                                using (new TaskBlock())
-                                {
-                                    PatternProject.PatternCollection.PatternConfiguration.CombUsage = CombUsage.KnittingPieceTransition;
-                                }
+                        // case CombType.KnittingPieceTransition: (other version: no such comb type here)
+                        //     if (ConfigurationData.CombUsage != CombUsage.KnittingPieceTransition)
+                        //     {
+                        //         using (new TaskBlock())
+                        //         {
+                        //             PatternProject.PatternCollection.PatternConfiguration.CombUsage = CombUsage.KnittingPieceTransition;
+                        //         }
 
-                                OnAutoPropertyChanged("UseCombOrKnittingPieceTransition");
-                            }
+                        //         OnAutoPropertyChanged("UseCombOrKnittingPieceTransition");
+                        //     }
 
-                            break;
+                        //     break;
 
                         // On a machine with both options, checking the box picks Comb only when
                         // nothing was chosen before. A piece transition that is already selected
                         // is kept.
-                        case CombType.CombAndKnittingPieceTransition:
-                            if (ConfigurationData.CombUsage == CombUsage.None)
-                            {
-                                using (new TaskBlock())
-                                {
-                                    PatternProject.PatternCollection.PatternConfiguration.CombUsage = CombUsage.Comb;
-                                }
+                        // case CombType.CombAndKnittingPieceTransition: (other version: no such comb type here)
+                        //     if (ConfigurationData.CombUsage == CombUsage.None)
+                        //     {
+                        //         using (new TaskBlock())
+                        //         {
+                        //             PatternProject.PatternCollection.PatternConfiguration.CombUsage = CombUsage.Comb;
+                        //         }
 
-                                OnAutoPropertyChanged("UseCombOrKnittingPieceTransition");
-                                OnPropertyChanged(() => UseCombForCombForBeltTakeDown);
-                                OnPropertyChanged(() => UseKnittingPieceTransitionForCombForBeltTakeDown);
-                            }
+                        //         OnAutoPropertyChanged("UseCombOrKnittingPieceTransition");
+                        //         OnPropertyChanged(() => UseCombForCombForBeltTakeDown);
+                        //         OnPropertyChanged(() => UseKnittingPieceTransitionForCombForBeltTakeDown);
+                        //     }
 
-                            break;
+                        //     break;
 
                         default:
                             if (ConfigurationData.CombUsage != CombUsage.Comb)
@@ -332,7 +332,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 
         public RegionizedConfigurationItemViewModel<bool> CanReducedCombHooks => RegionizedConfigurations.CanReducedCombHooks;
 
-        public bool IsCanReducedCombHooksEnabled => this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.Standard || this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition;
+        public bool IsCanReducedCombHooksEnabled => false /* other version: this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.Standard (no such comb type here) */ || false /* other version: this.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition (no such comb type here) */;
 
         public CombThreadViewModel CombThreadViewModel { get; private set; }
 
@@ -559,15 +559,15 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             Translation["ConfigurationControl_ComboBoxItem_ClampAndCutMode_AutomaticClampCompletePattern"] + ":" + Environment.NewLine + Translation["ConfigurationControl_QuickHelp_ClampAndCutMode_AutomaticClampCompletePattern"] + Environment.NewLine + Environment.NewLine +
             Translation["ConfigurationControl_ComboBoxItem_ClampAndCutMode_ManualClampWithControlData"] + ":" + Environment.NewLine + Translation["ConfigurationControl_QuickHelp_ClampAndCutMode_ManualClampWithControlData"];
 
-        public bool KnitInSelectionVisible => ParentViewModel.PatternCollectionViewModel.ConfigurationDataViewModel.KnitInBeforeStart == KnitInBeforeStartKind.OnePart ||
-                                              ParentViewModel.PatternCollectionViewModel.ConfigurationDataViewModel.KnitInBeforeStart == KnitInBeforeStartKind.TwoParts;
+        public bool KnitInSelectionVisible => false; /* other version: ParentViewModel.PatternCollectionViewModel.ConfigurationDataViewModel.KnitInBeforeStart == KnitInBeforeStartKind.OnePart ||
+                                              ParentViewModel.PatternCollectionViewModel.ConfigurationDataViewModel.KnitInBeforeStart == KnitInBeforeStartKind.TwoParts (no such knit-in kinds here) */
 
         public bool HasMcClamping => PatternProject.PatternCollection.MachineData.Attrib.Clamp.IsClampPossible;
 
         /// <summary>
         /// This simplifies to: the machine can clamp, or it has no comb.
         /// </summary>
-        public bool HasMcClampingOrIsTandem => HasMcClamping || (!HasMcClamping && PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.NoComb);
+        public bool HasMcClampingOrIsTandem => HasMcClamping || (!HasMcClamping && PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot);
 
         [UsedImplicitly]
         public RegionizedConfigurationItemViewModel<bool> UseCombFromSintralPrintVm => RegionizedConfigurations.UseCombFromSintralPrint;
@@ -651,9 +651,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             var argument = eventArgs.SecondArgument;
             switch (argument)
             {
-                case ConfigurationProperties.UseComb:
-                    this.UpdateCombData(true);
-                    break;
+                // case ConfigurationProperties.UseComb: (other version: no such property here)
+                //     this.UpdateCombData(true);
+                //     break;
                 case ConfigurationProperties.ClampingDisableAfterKnitIn:
                     // The flag is armed here because the change came from the configuration, not
                     // from a KE selector.
@@ -721,7 +721,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             // The warning only appears on machines that offer both the comb and piece transition,
             // and only when the caller asks for it.
-            if (ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition
+            if (false /* other version: ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.Comb.TypeId == CombType.CombAndKnittingPieceTransition (no such comb type here) */
                  && showMessage)
             {
                 var infoText = Translation["ConfigurationControl_MessageBox_CheckKnitInBeforeStart"].ToString();
@@ -915,17 +915,17 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             // Each selector only accepts row elements of the matching float-and-lock subtype. Its
             // folder depends on the project kind. Subscribing last means setting KeyOrId here does
             // not write back into the configuration.
-            KnitInOnePieceKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Row };
-            KnitInOnePieceKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.FloatAndLockOnePart };
-            KnitInOnePieceKnittingActionSelectorViewModel.SetFolderId(PatternProject.ProjectKind == PatternProjectKind.Dalranix ? ConstantId.FloatAndLockOnePartFolderId : ConstantId.FloatAndLockKwOnePartFolderId, true, false);
+            KnitInOnePieceKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Row (no such module type here) */ };
+            KnitInOnePieceKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.FloatAndLock1Piece };
+            KnitInOnePieceKnittingActionSelectorViewModel.SetFolderId(false /* other version: PatternProject.ProjectKind == PatternProjectKind.Dalranix (no such project kind here) */ ? ConstantId.FloatAndLockOnePartFolderId : ConstantId.FloatAndLockKwOnePartFolderId, true, false);
             KnitInOnePieceKnittingActionSelectorViewModel.KeyOrId = ConfigurationData.KnitInOnePartKe;
-            KnitInOnePieceKnittingActionSelectorViewModel.VisibleRootId = PatternProject.ProjectKind == PatternProjectKind.Dalranix ? ConstantId.FloatAndLockOnePartFolderId : ConstantId.FloatAndLockKwOnePartFolderId;
+            KnitInOnePieceKnittingActionSelectorViewModel.VisibleRootId = false /* other version: PatternProject.ProjectKind == PatternProjectKind.Dalranix (no such project kind here) */ ? ConstantId.FloatAndLockOnePartFolderId : ConstantId.FloatAndLockKwOnePartFolderId;
 
-            KnitInTwoPiecesKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Row };
-            KnitInTwoPiecesKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.FloatAndLockTwoParts };
-            KnitInTwoPiecesKnittingActionSelectorViewModel.SetFolderId(PatternProject.ProjectKind == PatternProjectKind.Dalranix ? ConstantId.FloatAndLockTwoPartsFolderId : ConstantId.FloatAndLockKwTwoPartsFolderId, true, false);
+            KnitInTwoPiecesKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Row (no such module type here) */ };
+            KnitInTwoPiecesKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.FloatAndLock2Piece };
+            KnitInTwoPiecesKnittingActionSelectorViewModel.SetFolderId(false /* other version: PatternProject.ProjectKind == PatternProjectKind.Dalranix (no such project kind here) */ ? ConstantId.FloatAndLockTwoPartsFolderId : ConstantId.FloatAndLockKwTwoPartsFolderId, true, false);
             KnitInTwoPiecesKnittingActionSelectorViewModel.KeyOrId = ConfigurationData.KnitInTwoPartsKe;
-            KnitInTwoPiecesKnittingActionSelectorViewModel.VisibleRootId = PatternProject.ProjectKind == PatternProjectKind.Dalranix ? ConstantId.FloatAndLockTwoPartsFolderId : ConstantId.FloatAndLockKwTwoPartsFolderId;
+            KnitInTwoPiecesKnittingActionSelectorViewModel.VisibleRootId = false /* other version: PatternProject.ProjectKind == PatternProjectKind.Dalranix (no such project kind here) */ ? ConstantId.FloatAndLockTwoPartsFolderId : ConstantId.FloatAndLockKwTwoPartsFolderId;
 
             KnitInOnePieceKnittingActionSelectorViewModel.SelectionChanged += OnKnitInOnePieceKeChanged;
             KnitInTwoPiecesKnittingActionSelectorViewModel.SelectionChanged += OnKnitInTwoPiecesKeChanged;
@@ -943,7 +943,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                     {
                         // The matches are copied with ToArray before the loop, so the table is not
                         // enumerated while its items change.
-                        orderData.TableYc.Where(itemYc => itemYc.Key.GetTableColorType() == TableColorTypes.Double).ToArray().ForEach(
+                        orderData.TableYc.Where(itemYc => false /* other version: itemYc.Key.GetTableColorType() == TableColorTypes.Double (no such colour type here) */).ToArray().ForEach(
                             itemYc =>
                             {
                                 itemYc.IsFullyFashionBasePosition = false;
@@ -965,7 +965,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                     {
                         foreach (ISinglePatternData singlePattern in orderData.OrderedSinglePatterns)
                         {
-                            singlePattern.Configuration.UpdateYcTableForYgnf(orderData.TableYc);
+                            ConfigurationDependency.UpdateYcTableForYgnf(singlePattern.Configuration, orderData.TableYc);
                         }
                     }
                 }
@@ -1007,18 +1007,18 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             string message;
             switch (conflictMsgId)
             {
-                case ClampDisabledAfterKnitInConflict.FlagUnchecked:
-                    message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictFlagUnchecked"].ToString();
-                    break;
-                case ClampDisabledAfterKnitInConflict.FlagChecked:
-                    message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictFlagChecked"].ToString();
-                    break;
-                case ClampDisabledAfterKnitInConflict.KeWithSinValue:
-                    message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictKeWithSinValue"].ToString();
-                    break;
-                case ClampDisabledAfterKnitInConflict.KeWithoutSinValue:
-                    message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictKeWithoutSinValue"].ToString();
-                    break;
+                // case ClampDisabledAfterKnitInConflict.FlagUnchecked: (other version: no such conflict here)
+                //     message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictFlagUnchecked"].ToString();
+                //     break;
+                // case ClampDisabledAfterKnitInConflict.FlagChecked: (other version: no such conflict here)
+                //     message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictFlagChecked"].ToString();
+                //     break;
+                // case ClampDisabledAfterKnitInConflict.KeWithSinValue: (other version: no such conflict here)
+                //     message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictKeWithSinValue"].ToString();
+                //     break;
+                // case ClampDisabledAfterKnitInConflict.KeWithoutSinValue: (other version: no such conflict here)
+                //     message = Translation["ConfigurationControl_MessageBoxText_Ycr0lOrYcr0rConflictKeWithoutSinValue"].ToString();
+                //     break;
                 default:
                     return;
             }
@@ -1074,7 +1074,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             // Always goes through the shared machine-data dependency service, so the yarn carrier
             // table is rebuilt from the current machine and configuration as a whole, not only
             // from the value that just changed.
-            DependencyInjectionFactory.GetInstance<Business.IMachineDataDependencies>().UpdateYcTableMachineDependentData(this.PatternProject);
+            DependencyInjectionFactory.GetInstance<Business.IMachineDataDependencies>().UpdateYcTableMachineDependentData(this.PatternProject, false);
         }
 
         private void InitializeAutomaticClampAndCutControlWorkingModeCollections()

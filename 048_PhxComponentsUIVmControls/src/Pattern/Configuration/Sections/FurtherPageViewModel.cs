@@ -557,7 +557,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 new ComboItem<YarnLengthControlWorkingMode>
                 {
-                    Value = YarnLengthControlWorkingMode.NoCorrection,
+                    Value = YarnLengthControlWorkingMode.None,
                     Resource = "ConfigurationControl_ComboBoxItem_YclTabWorkingModeNone"
                 },
                 new ComboItem<YarnLengthControlWorkingMode>

@@ -334,27 +334,27 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 		private void UpdateOrInitializeKeSelectors()
 		{
 			// Intarsia.
-			JacquardIntarsiaStartKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Transition };
-			JacquardIntarsiaStartKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.JacquardIntarsiaTransitionStart };
+			JacquardIntarsiaStartKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Transition (no such module type here) */ };
+			JacquardIntarsiaStartKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.JacquardIntarsiaTransitionStart (no such sub type here) */ };
 			// Instead of triggering an extra KeyUpdate for empty string, we have to temporarily disable the event.
-			JacquardIntarsiaStartKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardIntarsiaTransitionStartFolderId, sendEvent: false, sendSelectionChanged: false);
+			JacquardIntarsiaStartKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardIntarsiaTransitionStartFolderId, initial: false, unblockFolderSelectionAfterUpdate: true);
 			// The folder has to be set before KeyOrId, because that call runs with events
 			// suppressed. Setting the key afterwards is then the only update the selector reports.
 			JacquardIntarsiaStartKnittingActionSelectorViewModel.KeyOrId = PatternCollectionViewModel.ConfigurationDataViewModel.JacquardIntarsiaStartKe;
 			JacquardIntarsiaStartKnittingActionSelectorViewModel.VisibleRootId = ConstantId.JacquardIntarsiaTransitionStartFolderId;
 
 			// Block Mode
-			JacquardBlockStartKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Transition };
-			JacquardBlockStartKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.JacquardBlockTransitionStart };
+			JacquardBlockStartKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Transition (no such module type here) */ };
+			JacquardBlockStartKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.JacquardBlockTransitionStart (no such sub type here) */ };
 			// Instead of triggering an extra KeyUpdate for empty string, we have to temporarily disable the event.
-			JacquardBlockStartKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardBlockTransitionStartFolderId, sendEvent: false, sendSelectionChanged: false);
+			JacquardBlockStartKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardBlockTransitionStartFolderId, initial: false, unblockFolderSelectionAfterUpdate: true);
 			JacquardBlockStartKnittingActionSelectorViewModel.KeyOrId = PatternCollectionViewModel.ConfigurationDataViewModel.JacquardBlockStartKe;
 			JacquardBlockStartKnittingActionSelectorViewModel.VisibleRootId = ConstantId.JacquardBlockTransitionStartFolderId;
 			// Block end has its own subtype and folder, separate from block start.
-			JacquardBlockEndKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Transition };
-			JacquardBlockEndKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.JacquardBlockTransitionEnd };
+			JacquardBlockEndKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Transition (no such module type here) */ };
+			JacquardBlockEndKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.JacquardBlockTransitionEnd (no such sub type here) */ };
 			// Instead of triggering an extra KeyUpdate for empty string, we have to temporarily disable the event.
-			JacquardBlockEndKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardBlockTransitionEndFolderId, sendEvent: false, sendSelectionChanged: false);
+			JacquardBlockEndKnittingActionSelectorViewModel.SetFolderId(ConstantId.JacquardBlockTransitionEndFolderId, initial: false, unblockFolderSelectionAfterUpdate: true);
 			JacquardBlockEndKnittingActionSelectorViewModel.KeyOrId = PatternCollectionViewModel.ConfigurationDataViewModel.JacquardBlockEndKe;
 			JacquardBlockEndKnittingActionSelectorViewModel.VisibleRootId = ConstantId.JacquardBlockTransitionEndFolderId;
 		}

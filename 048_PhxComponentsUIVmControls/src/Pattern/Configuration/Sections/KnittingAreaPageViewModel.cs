@@ -234,7 +234,7 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
     /// <summary>
     /// Gets a value indicating whether neither the clamp nor the tandem comb is used.
     /// </summary>
-    public bool NotCCCAndNotTandem => !this.PatternProject.PatternCollection.PatternConfiguration.UseClamp && this.PatternProject.PatternCollection.PatternConfiguration.CombUsage != CombUsage.Tandem;
+    public bool NotCCCAndNotTandem => !this.PatternProject.PatternCollection.PatternConfiguration.UseClamp && true /* other version: this.PatternProject.PatternCollection.PatternConfiguration.CombUsage != CombUsage.Tandem (no such comb usage here) */;
 
     /// <summary>
     /// Gets or sets a value indicating whether multi part knitting.
@@ -347,11 +347,11 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
                 // index 0. Entering 0 also stores index 0, so it reads back as 1.
                 var index = value > 0 ? value - 1 : value;
                 this.ConfigurationData.Sen1StartAtNeedleIndex = index;
-                // Entering an explicit needle always sets the start position to Middle, whatever
+                // Entering an explicit needle always sets the start position to that needle, whatever
                 // was chosen before. The item may be absent, which is why it is checked for null.
                 if (this.Sen1StartPosition != null)
                 {
-                    this.Sen1StartPosition.Value = global::Phx.Components.Data.PatternData.Config.Sen1StartPosition.Middle;
+                    this.Sen1StartPosition.Value = global::Phx.Components.Data.PatternData.Config.Sen1StartPosition.AtNeedle;
                 }
 
                 this.OnAutoPropertyChanged();
@@ -504,7 +504,7 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
             }
 
             // Either the granted right or a Cps5P project allows the standard machine maximum.
-            if (AccessSecurity.IsRightGranted(SecurityRights.BanalStitchReductionBedAccessTrxStitchRedDistFromMiddleNeedlesRule) || this.PatternProject.ProjectKind == PatternProjectKind.Cps5P)
+            if (AccessSecurity.IsRightGranted(SecurityRights.BanalStitchReductionBedAccessTrxStitchRedDistFromMiddleNeedlesRule) || false /* other version: this.PatternProject.ProjectKind == PatternProjectKind.Cps5P (no such project kind here) */)
             {
                 return ValueRanges.ConfigurationData_MultiFabricPiecesNumberOfRepeats_StandardMc_MaxValue;
             }
@@ -892,18 +892,18 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
                 this.OnPropertyChanged(() => this.SensUsed);
                 break;
 
-            case ConfigurationProperties.MultiFabricPieceDistance:
+            case ConfigurationProperties.MultiFabricPiecesDistanceFromMiddleNeedles:
                 // Each needle distance change refreshes its inch view. The needle items notify on
                 // their own.
                 this.OnPropertyChanged(() => this.MultiFabricPiecesDistanceFromMiddleInch);
                 break;
-            case ConfigurationProperties.MultiFabricPieceBorderDistance:
+            case ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles:
                 this.OnPropertyChanged(() => this.MultiFabricPiecesDistanceBetweenBordersInch);
                 break;
-            case ConfigurationProperties.MultiFabricPieceByDesignDistance:
+            case ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles:
                 this.OnPropertyChanged(() => this.MultiFabricPiecesByDesignDistanceFromMiddleInch);
                 break;
-            case ConfigurationProperties.MultiFabricPieceByDesignBorderDistance:
+            case ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles:
                 this.OnPropertyChanged(() => this.MultiFabricPiecesByDesignDistanceBetweenBordersInch);
                 break;
             default:
@@ -1094,7 +1094,7 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
     private void ConfigurationDataViewModelOnConfigurationChanged(object? sender, EventArgs<ConfigurationProperties> e)
     {
         // Only comb and clamp settings affect Is822Comb. All other properties are ignored here.
-        if (e.Argument == ConfigurationProperties.CombUsage || e.Argument == ConfigurationProperties.UseComb || e.Argument == ConfigurationProperties.UseClamp)
+        if (e.Argument == ConfigurationProperties.CombUsage || false /* other version: e.Argument == ConfigurationProperties.UseComb (no such property here) */ || e.Argument == ConfigurationProperties.UseClamp)
         {
             this.OnPropertyChanged(() => this.Is822Comb);
 
@@ -1198,11 +1198,11 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
     {
         this.ProtectionRowWithCombKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes>
         {
-            ModuleTypes.CompleteKnittingActions,
+            // ModuleTypes.CompleteKnittingActions, (other version: no such module type here)
         };
         this.ProtectionRowWithCombKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>
         {
-            ModuleSubTypes.ProtectionRowWithComb,
+            ModuleSubTypes.ProtectionRowsWithComb,
         };
         this.ProtectionRowWithCombKnittingActionSelectorViewModel.SetFolderId(ConstantId.ProtectionRowsWithCombFolderId);
         // Sets the current action from the configuration. The selection handler does not write it
@@ -1212,11 +1212,11 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
 
         this.ProtectionRowWithoutCombKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes>
         {
-            ModuleTypes.CompleteKnittingActions,
+            // ModuleTypes.CompleteKnittingActions, (other version: no such module type here)
         };
         this.ProtectionRowWithoutCombKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>
         {
-            ModuleSubTypes.ProtectionRowWithoutComb,
+            ModuleSubTypes.ProtectionRowsWithoutComb,
         };
         this.ProtectionRowWithoutCombKnittingActionSelectorViewModel.SetFolderId(ConstantId.ProtectionRowsWithoutCombFolderId);
         this.ProtectionRowWithoutCombKnittingActionSelectorViewModel.KeyOrId = this.ConfigurationData.ProtectionRowWithoutCombKe;
@@ -1224,11 +1224,11 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
 
         this.ProtectionRowKnotKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes>
         {
-            ModuleTypes.CompleteKnittingActions,
+            // ModuleTypes.CompleteKnittingActions, (other version: no such module type here)
         };
         this.ProtectionRowKnotKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>
         {
-            ModuleSubTypes.ProtectionRowKnot,
+            // ModuleSubTypes.ProtectionRowKnot, (other version: no such sub type here)
         };
         this.ProtectionRowKnotKnittingActionSelectorViewModel.SetFolderId(ConstantId.ProtectionRowsKnotFolderId);
         this.ProtectionRowKnotKnittingActionSelectorViewModel.KeyOrId = this.ConfigurationData.ProtectionRowKnotKe;

@@ -82,11 +82,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         }
 
         /// <inheritdoc/>
-        public override ResourceString TabName => this.Translation[nameof(Resources.Strings.SintralDiaConfigTab)];
+        public override ResourceString TabName => this.Translation["SintralDiaConfigTab"];
 
         /// <inheritdoc/>
         public override ConfigurationSectionInfoViewModel ConfigurationSectionInfoViewModel =>
-            this.RegionizedConfigurations.GetSectionViewModel(ConfigurationSection.Sintral, nameof(Resources.Strings.SintralDiaConfigTab));
+            this.RegionizedConfigurations.GetSectionViewModel(ConfigurationSection.Sintral, "SintralDiaConfigTab");
 
         /// <summary>
         /// Gets the cycle switch collection when switching off cycles in setup2.
@@ -115,7 +115,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 // The shared option list is attached on every read; if the item is not of the
                 // combo type, the pattern variable is null and null is returned.
-                if (this.RegionizedConfigurations.CycleSwitchInSintralSetup2 is RegionizedConfigurationComboItemViewModel<CycleSwitchInSintral> viewModel)
+                var viewModel = this.RegionizedConfigurations.CycleSwitchInSintralSetup2 as RegionizedConfigurationComboItemViewModel<CycleSwitchInSintral>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.CycleSwitchSetup2Collection;
                 }
@@ -165,7 +166,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 // The size table cycle uses its own list, while corrections and help counters
                 // share the help counter list.
-                if (this.RegionizedConfigurations.SizeTableCycle is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableCycle as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableCycleCollection;
                 }
@@ -181,7 +183,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableCorrectionLeft is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableCorrectionLeft as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     // Corrections and help counters use the help counter list, whose first entry
                     // means no counter selected.
@@ -199,7 +202,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableCorrectionRight is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableCorrectionRight as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -215,7 +219,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterLeft1 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterLeft1 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -231,7 +236,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterLeft2 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterLeft2 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -247,7 +253,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterLeft3 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterLeft3 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -263,7 +270,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterRight1 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterRight1 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -279,7 +287,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterRight2 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterRight2 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -295,7 +304,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             get
             {
-                if (this.RegionizedConfigurations.SizeTableHelpCounterRight3 is RegionizedConfigurationComboItemViewModel<short> viewModel)
+                var viewModel = this.RegionizedConfigurations.SizeTableHelpCounterRight3 as RegionizedConfigurationComboItemViewModel<short>;
+                if (viewModel != null)
                 {
                     viewModel.ComboItemCollection = this.SizeTableHelpCounterCollection;
                 }
@@ -316,19 +326,19 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         /// Gets the information viewModel for the group <see cref="ConfigurationGroup.SintralAndSetup"/>.
         /// </summary>
         public ConfigurationGroupInfoViewModel SintralAndSetupGroupInfoViewModel =>
-            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralAndSetup, nameof(Resources.Strings.SinSetDiaConfigSintralExpander));
+            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralAndSetup, "SinSetDiaConfigSintralExpander");
 
         /// <summary>
         /// Gets the information viewModel for the group <see cref="ConfigurationGroup.SintralWarp"/>.
         /// </summary>
         public ConfigurationGroupInfoViewModel SintralWarpGroupInfoViewModel =>
-            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralWarp, nameof(Resources.Strings.WarpDiaConfigSintralExpander));
+            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralWarp, "WarpDiaConfigSintralExpander");
 
         /// <summary>
         /// Gets the information viewModel for the group <see cref="ConfigurationGroup.SintralSize"/>.
         /// </summary>
         public ConfigurationGroupInfoViewModel SintralSizeGroupInfoViewModel =>
-            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralSize, nameof(Resources.Strings.SizeDiaConfigSintralExpander));
+            this.RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.SintralSize, "SizeDiaConfigSintralExpander");
 
         /// <summary>
         /// Gets the maximum value for warp kp thread tension.
@@ -362,7 +372,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         /// <summary>
         /// Gets a value indicating whether this page is edited by the user template editor.
         /// </summary>
-        public bool IsUserTemplateEditor => Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind == ApplicationKind.UserPatternWizard;
+        public bool IsUserTemplateEditor => Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind == ApplicationKind.UserTemplateEditor;
 
         /// <summary>
         /// Gets a value indicating whether the size group is enabled for the current comb and clamp setup.
@@ -392,7 +402,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                 if (!combClampPage.UseComb && combClampPage.UseClamp && !combClampPage.CombThreadViewModel.IsCombThreadDefinitionModule)
                 {
                     var combType = this.PatternProject.PatternCollection?.MachineData.Attrib.Comb.TypeId;
-                    return combType == CombType.ClampOnly || combType == CombType.ClampOnlyWide;
+                    return false; // other version: combType == CombType.ClampOnly || combType == CombType.ClampOnlyWide (no clamp-only comb types here)
                 }
 
                 // Every other combination, including comb without clamp or any definition module
@@ -595,23 +605,23 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             {
                 new ComboItem<CycleSwitchInSintral>
                 {
-                    Value = CycleSwitchInSintral.SetBeforeStart,
-                    Resource = nameof(Resources.Strings.SetBeforeStartDiaConfigSintralCheckbox),
+                    Value = CycleSwitchInSintral.BeforeStart,
+                    Resource = "SetBeforeStartDiaConfigSintralCheckbox",
                 },
                 new ComboItem<CycleSwitchInSintral>
                 {
-                    Value = CycleSwitchInSintral.SetAfterStart,
-                    Resource = nameof(Resources.Strings.SetAfterStartDiaConfigSintralCheckbox),
+                    Value = CycleSwitchInSintral.AfterStart,
+                    Resource = "SetAfterStartDiaConfigSintralCheckbox",
                 },
                 new ComboItem<CycleSwitchInSintral>
                 {
-                    Value = CycleSwitchInSintral.SetAsComment,
-                    Resource = nameof(Resources.Strings.SetAsCommentDiaConfigSintralCheckbox),
+                    Value = CycleSwitchInSintral.AsComment,
+                    Resource = "SetAsCommentDiaConfigSintralCheckbox",
                 },
                 new ComboItem<CycleSwitchInSintral>
                 {
-                    Value = CycleSwitchInSintral.NotInSin,
-                    Resource = nameof(Resources.Strings.Set2NotInSinDiaConfigSintralCheckbox),
+                    Value = CycleSwitchInSintral.None,
+                    Resource = "Set2NotInSinDiaConfigSintralCheckbox",
                 },
             };
         }
@@ -690,9 +700,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         /// </summary>
         private void ConfigurationDataViewModelOnConfigurationChanged(object sender, EventArgs<ConfigurationProperties> e)
         {
-            if (e.Argument == ConfigurationProperties.Comb
+            if (false /* other version: e.Argument == ConfigurationProperties.Comb
                 || e.Argument == ConfigurationProperties.Clamp
-                || e.Argument == ConfigurationProperties.CombType)
+                || e.Argument == ConfigurationProperties.CombType (no such properties here) */)
             {
                 this.OnPropertyChanged(() => this.IsSizeGroupEnabled);
             }

@@ -63,10 +63,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
             get { return Translation["YarnCarrierDiaConfigTab"]; }
         }
 
-        public bool IsPresserFootWAvailable => ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.PressureControlUeh)
+        public bool IsPresserFootWAvailable => false /* other version: ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.PressureControlUeh) (no such control data kind here) */
                                                     || ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.IsADF;
 
-        public override ConfigurationSectionInfoViewModel ConfigurationSectionInfoViewModel => RegionizedConfigurations.GetSectionViewModel(ConfigurationSection.YarnCarrier, nameof(YarnCarrierTabTextKey.YarnCarrierDiaConfigTab));
+        public override ConfigurationSectionInfoViewModel ConfigurationSectionInfoViewModel => RegionizedConfigurations.GetSectionViewModel(ConfigurationSection.YarnCarrier, "YarnCarrierDiaConfigTab");
 
         public RegionizedConfigurationItemViewModel<ushort> AdditionalDistanceForYcCorrection {
             get { return RegionizedConfigurations.AdditionalDistanceForYcCorrection; }
@@ -198,58 +198,58 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
 
         public ConfigurationGroupInfoViewModel TakeDownMainEmptyRowsGroupInfoViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.TakeDownMainEmptyRows,
-                                                                    nameof(YarnCarrierTabTextKey.TakeDownDiaConfigMoreVariableMLExpander)); }
+                                                                    "TakeDownDiaConfigMoreVariableMLExpander"); }
         }
 
         public ConfigurationGroupInfoViewModel CombineYcGroupInfoViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.CombineYc,
-                        nameof(YarnCarrierTabTextKey.CombineYCDiaConfigMoreCombiYCExpander)); }
+                        "CombineYCDiaConfigMoreCombiYCExpander"); }
         }
         public ConfigurationGroupInfoViewModel TakeDownOpenKwViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.OpenTakeDownKw,
-                                                                    nameof(YarnCarrierTabTextKey.OpenTakeDownKwExpander)); }
+                                                                    "OpenTakeDownKwExpander"); }
         }
         public ConfigurationGroupInfoViewModel  YcBasePositionGroupInfoViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.YcBasePosition,
-                                                            nameof(YarnCarrierTabTextKey.StartPositionSenDiaConfigSintralExpander)); }
+                                                            "StartPositionSenDiaConfigSintralExpander"); }
         }
 
         public ConfigurationGroupInfoViewModel KnitInGapGroupInfoViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.KnitInGap,
-                                                                    nameof(YarnCarrierTabTextKey.KnitInEmptySpaceDiaConfigClampExpanderCheckbox)); }
+                                                                    "KnitInEmptySpaceDiaConfigClampExpanderCheckbox"); }
         }
 
         public ConfigurationGroupInfoViewModel KnitInYarnCarrierViewModel {
             get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.KnitInYarnCarrierKw,
-                                                                    nameof(YarnCarrierTabTextKey.KnitInYarnCarrierExpander)); }
+                                                                    "KnitInYarnCarrierExpander"); }
         }
         public ConfigurationGroupInfoViewModel OptimizeYdGroupInfoViewModel {
-            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.OptimizeYd,  nameof(YarnCarrierTabTextKey.YDDiaConfigOptiExpander)); }
+            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.OptimizeYd,  "YDDiaConfigOptiExpander"); }
         }
 
         public ConfigurationGroupInfoViewModel YarnCarrierFurtherGroupInfoViewModel {
-            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.YarnCarrierFurther, nameof(YarnCarrierTabTextKey.Config_Label_Further)); }
+            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.YarnCarrierFurther, "Config_Label_Further"); }
         }
 
         public ConfigurationGroupInfoViewModel YarnCarrierBorderFixationGroupInfoViewModel {
-            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.YarnCarrierBorderFixation, nameof(YarnCarrierTabTextKey.Config_Label_BorderFixation)); }
+            get { return RegionizedConfigurations.GetGroupViewModel(ConfigurationGroup.YarnCarrierBorderFixation, "Config_Label_BorderFixation"); }
         }
 
         public bool HasMcClamping => PatternProject.PatternCollection.MachineData.Attrib.Clamp.IsClampPossible;
 
-        public bool HasComb => PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId!= CombType.None;
+        public bool HasComb => PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.CombNot;
 
         /// <summary>
         /// True when there is a comb, or when there is neither a comb nor clamping. The second case
         /// is what the name calls tandem.
         /// </summary>
-        public bool HasCombOrIsTandem => HasComb || (PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId== CombType.None && !HasMcClamping);
+        public bool HasCombOrIsTandem => HasComb || (PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot && !HasMcClamping);
 
         /// <summary>
         /// This simplifies to clamping possible or no comb. The left-hand negation of HasMcClamping
         /// adds nothing to the result.
         /// </summary>
-        public bool HasMcClampingOrIsTandem => HasMcClamping || (!HasMcClamping && (PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId== CombType.None));
+        public bool HasMcClampingOrIsTandem => HasMcClamping || (!HasMcClamping && (PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot));
 
         public IRegionizedConfigurationItemViewModel KnitYgHomeKe => RegionizedConfigurations.KnitYgHomeKe;
 
@@ -523,7 +523,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
                 // it off.
                 case ConfigurationProperties.IsNPJCombineYarnCarriers:
                     // Every change of NPJCombine needs recalculation of Yc-Movements
-                    DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().SetYcStateToInvalidAndForceRecalculation(PatternProject);
+                    DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().SetYcStateToInvalidAndForceRecalculation(PatternProject, null);
                     return;
             }
         }
@@ -534,37 +534,37 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
         /// only here, so calling this a second time would attach them twice.
         /// </summary>
         void UpdateOrInitializeKeSelectors() {
-            KnitYgHomeKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> {ModuleTypes.Ke};
-            KnitYgHomeKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> {ModuleSubTypes.Yg};
+            KnitYgHomeKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            KnitYgHomeKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.YGHome };
             // The folder is set before KeyOrId. The selected key is then resolved within the
             // folder the selector is rooted at.
             KnitYgHomeKnittingActionSelectorViewModel.SetFolderId(ConstantId.KnitYgHomeFolderId, true);
             KnitYgHomeKnittingActionSelectorViewModel.KeyOrId = ConfigurationData.KnitYgHomeKe;
             KnitYgHomeKnittingActionSelectorViewModel.VisibleRootId = ConstantId.KnitYgHomeFolderId;
 
-            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Ke };
-            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Ke };
-            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.Nl };
+            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.Nl (no such sub type here) */ };
             BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.SetFolderId(ConstantId.BorderFixationSubFolderId, true);
             BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.KeyOrId = ConfigurationData.BorderFixationRightAndLeftKnittingElement;
             BorderFixationRightAndLeftKnittingElementActionSelectorViewModel.VisibleRootId = ConstantId.BorderFixationSubFolderId;
 
-            YgForOpenNeckKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> {ModuleTypes.Ke};
-            YgForOpenNeckKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.Yg};
+            YgForOpenNeckKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            YgForOpenNeckKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.YGHome };
             // The open-neck selector uses the same Yg subtype and the same folder as the
             // yarn-guide-home selector, so both offer the same choices.
             YgForOpenNeckKnittingActionSelectorViewModel.SetFolderId(ConstantId.KnitYgHomeFolderId, true);
             YgForOpenNeckKnittingActionSelectorViewModel.KeyOrId = ConfigurationData.YgForOpenNeckKe;
             YgForOpenNeckKnittingActionSelectorViewModel.VisibleRootId = ConstantId.KnitYgHomeFolderId;
 
-            KnitInBetweenPiecesKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Ke };
-            KnitInBetweenPiecesKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.DazForKnittingPiecesTogether };
+            KnitInBetweenPiecesKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            KnitInBetweenPiecesKnittingActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.DazForKnittingPiecesTogether (no such sub type here) */ };
             KnitInBetweenPiecesKnittingActionSelectorViewModel.SetFolderId(ConstantId.KnitInBetweenPiecesFolderId, true);
             KnitInBetweenPiecesKnittingActionSelectorViewModel.KeyOrId = ConfigurationData.KnitInBetweenPartsKe;
             KnitInBetweenPiecesKnittingActionSelectorViewModel.VisibleRootId = ConstantId.KnitInBetweenPiecesFolderId;
 
-            KnitInYarnCarrierKwActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Ke };
-            KnitInYarnCarrierKwActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.DazForKnittingPiecesTogether };
+            KnitInYarnCarrierKwActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Ke (no such module type here) */ };
+            KnitInYarnCarrierKwActionSelectorViewModel.AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.DazForKnittingPiecesTogether (no such sub type here) */ };
             // The feature flag is read twice, once for the folder and once for the visible root.
             // Both must give the same answer, or the selection root and the visible root would
             // differ.
@@ -622,12 +622,12 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
         void InitializeKwOpenMainTakeDownKindCollection() {
             kwOpenMainTakeDownKindCollection = new List<ComboItem<KwOpenMainTakeDownKind>> {
                 new() {
-                    Value = Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.EmptyStrokes,
-                    Resource = nameof(YarnCarrierTabTextKey.EmptyStrokes)
+                    Value = Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.EmtpyStrokes,
+                    Resource = "EmptyStrokes"
                 },
                 new() {
                     Value = Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.WaitingTime,
-                    Resource = nameof(YarnCarrierTabTextKey.WaitingTime)
+                    Resource = "WaitingTime"
                 }
             };
         }

@@ -61,9 +61,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             {
                 IsBreadcrumbVisible = true,
                 ShowEmptyEntry = true,
-                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Module },
-                AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.Module_CombThread },
-                VisibleRootId = patternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Module (no such module type here) */ },
+                AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.Module_CombThread (no such sub type here) */ },
+                VisibleRootId = false /* other version: patternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                     ? ConstantId.RootCombThreadFolderId
                                     : ConstantId.RootCombThreadKwFolderId
             };
@@ -72,9 +72,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             {
                 IsBreadcrumbVisible = true,
                 ShowEmptyEntry = true,
-                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Module },
-                AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.Module_CombThreadForTwoPieces },
-                VisibleRootId = patternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Module (no such module type here) */ },
+                AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { /* other version: ModuleSubTypes.Module_CombThreadForTwoPieces (no such sub type here) */ },
+                VisibleRootId = false /* other version: patternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                     ? ConstantId.RootCombThreadFolderId
                                     : ConstantId.RootCombThreadKwFolderId
             };
@@ -99,8 +99,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             // Initial visibility: hidden when comb usage is UseAlwaysMatrixAbove or the machine
             // comb type is RundBCR. Later CombUsage changes reset it from the global configuration
             // alone.
-            if (globalConfiguration.CombUsage != CombUsage.UseAlwaysMatrixAbove &&
-                patternProjectDataViewModel.PatternCollectionViewModel.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.RundBCR)
+            if (true /* other version: globalConfiguration.CombUsage != CombUsage.UseAlwaysMatrixAbove &&
+                patternProjectDataViewModel.PatternCollectionViewModel.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.RundBCR (no such comb usage and comb type here) */)
             {
                 AreCombThreadValuesVisible = true;
             }
@@ -196,7 +196,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 // created for a key missing from the table, using the own-function label as both
                 // name and description. Adding it to the table raises the table's collection
                 // change, which rebuilds the item lists before the second lookup.
-                if (result == null && ApplicationSettings.ApplicationKind == ApplicationKind.JcadServer && configuration.SintralFunctionCombTheadKey.Key != 0)
+                if (result == null && false /* other version: ApplicationSettings.ApplicationKind == ApplicationKind.JcadServer (no such application kind here) */ && configuration.SintralFunctionCombTheadKey.Key != 0)
                 {
                     var newTableItem = TableGlobalSintralFunctionCallViewModel.CreateItem();
                     newTableItem.Description = this.Translation["SintralPage_Label_OwnFunction"].ToString();
@@ -253,7 +253,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                             .FirstOrDefault(m => m.Key.Key == configuration.SintralFunctionCombThead2PieceKey.Key);
 
                 // Same creation rule as the one-piece getter, keyed on the two-piece key.
-                if (result == null && ApplicationSettings.ApplicationKind == ApplicationKind.JcadServer && configuration.SintralFunctionCombThead2PieceKey.Key != 0)
+                if (result == null && false /* other version: ApplicationSettings.ApplicationKind == ApplicationKind.JcadServer (no such application kind here) */ && configuration.SintralFunctionCombThead2PieceKey.Key != 0)
                 {
                     var newTableItem = TableGlobalSintralFunctionCallViewModel.CreateItem();
                     newTableItem.Description = this.Translation["SintralPage_Label_OwnFunction"].ToString();
@@ -295,7 +295,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
         {
             // False while no configuration is assigned. Any type other than
             // CombThreadDefinitionModule reads as false.
-            get => configuration != null && configuration.UsedCombThreadType == CombThreadType.CombThreadDefinitionModule;
+            get => configuration != null && configuration.UsedCombThreadType == CombThreadType.KnittingElement;
             set
             {
                 if (configuration != null)
@@ -304,16 +304,16 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                     // The type is written only when it differs. UpdateCombThreadType below then
                     // writes it again and does the Sintral bookkeeping, so the property change is
                     // raised even when the value did not change.
-                    if (value && configuration.UsedCombThreadType != CombThreadType.CombThreadDefinitionModule)
+                    if (value && configuration.UsedCombThreadType != CombThreadType.KnittingElement)
                     {
                         configuration.UsedCombThreadType =
-                            CombThreadType.CombThreadDefinitionModule;
+                            CombThreadType.KnittingElement;
                     }
                     else if (!value && configuration.UsedCombThreadType !=
-                             CombThreadType.CombThreadDefinitionModuleDalranix)
+                             CombThreadType.SintralFunction)
                     {
                         configuration.UsedCombThreadType =
-                            CombThreadType.CombThreadDefinitionModuleDalranix;
+                            CombThreadType.SintralFunction;
                         
                     }
                     
@@ -329,7 +329,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
         /// configuration is set.
         /// </summary>
         public bool CanModifyCombThreadValues => 
-            configuration?.CombUsage == CombUsage.UseComb;
+            configuration?.CombUsage == CombUsage.Comb;
         
         public bool AreCombThreadValuesVisible
         {
@@ -349,8 +349,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
         /// configuration and UseComb on the global configuration. Both must hold.
         /// </summary>
         public bool AreSintralFunctionCombTheadEnabled => 
-            configuration is { UsedCombThreadType: CombThreadType.CombThreadDefinitionModuleDalranix } && 
-            globalConfiguration?.CombUsage == CombUsage.UseComb;
+            configuration is { UsedCombThreadType: CombThreadType.SintralFunction } && 
+            globalConfiguration?.CombUsage == CombUsage.Comb;
 
         #endregion
         
@@ -382,8 +382,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                     // browsed to is kept.
                     if (configuration == globalConfiguration || CombThread2PiecesKeSelectorVm.FolderId == Guid.Empty)
                     {
-                        CombThread2PiecesKeSelectorVm.SetFolderId(CombThread2PiecesKeSelectorVm
-                                                                  .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                        CombThread2PiecesKeSelectorVm.SetFolderId(false /* other version: CombThread2PiecesKeSelectorVm.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                                                   ? ConstantId.DalranixCombThreadFolderId
                                                                   : ConstantId.DalranixCombThreadKwFolderId);
                     }
@@ -399,8 +398,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 {
                     if (configuration == globalConfiguration || CombThread2PiecesKeSelectorVm.FolderId == Guid.Empty)
                     {
-                        CombThread2PiecesKeSelectorVm.SetFolderId(CombThread2PiecesKeSelectorVm
-                                                                  .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                        CombThread2PiecesKeSelectorVm.SetFolderId(false /* other version: CombThread2PiecesKeSelectorVm.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                                                   ? ConstantId.UserCombThreadFolderId
                                                                   : ConstantId.UserCombThreadKwFolderId);
                     }
@@ -430,8 +428,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 {
                     if (configuration == globalConfiguration || CombThreadKeSelectorVm.FolderId == Guid.Empty)
                     {
-                        CombThreadKeSelectorVm.SetFolderId(CombThreadKeSelectorVm
-                                                           .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                        CombThreadKeSelectorVm.SetFolderId(false /* other version: CombThreadKeSelectorVm.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                                            ? ConstantId.DalranixCombThreadFolderId
                                                            : ConstantId.DalranixCombThreadKwFolderId);
                     }
@@ -444,8 +441,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 {
                     if (configuration == globalConfiguration || CombThreadKeSelectorVm.FolderId == Guid.Empty)
                     {
-                        CombThreadKeSelectorVm.SetFolderId(CombThreadKeSelectorVm
-                                                           .PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp
+                        CombThreadKeSelectorVm.SetFolderId(false /* other version: CombThreadKeSelectorVm.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pp (no such project kind here) */
                                                            ? ConstantId.UserCombThreadFolderId
                                                            : ConstantId.UserCombThreadKwFolderId);
                     }
@@ -467,18 +463,18 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 // Captured after the setter has already written the new type. When called from
                 // IsCombThreadDefinitionModule with value false, this is therefore already true.
                 var wasUserCombThread = configuration.UsedCombThreadType ==
-                                        CombThreadType.CombThreadDefinitionModuleDalranix;
+                                        CombThreadType.SintralFunction;
 
                 var sintralFunctions = DependencyInjectionFactory.GetInstance<ISintralFunctions>();
 
                 configuration.UsedCombThreadType = isCombThreadModule
-                    ? CombThreadType.CombThreadDefinitionModule
-                    : CombThreadType.CombThreadDefinitionModuleDalranix;
+                    ? CombThreadType.KnittingElement
+                    : CombThreadType.SintralFunction;
 
                 // Leaving the Dalranix type unloads the table keys of both stored Sintral
                 // functions. This happens only for per-pattern configurations with a non-empty
                 // key, and the keys themselves stay in the configuration.
-                if (configuration.UsedCombThreadType != CombThreadType.CombThreadDefinitionModuleDalranix)
+                if (configuration.UsedCombThreadType != CombThreadType.SintralFunction)
                 {
                     if (configuration.SintralFunctionCombTheadKey.Key != Key16.Empty.Key &&
                         !configuration.IsProjectConfiguration)
@@ -518,7 +514,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 // update runs once if any single pattern is Dalranix with no one-piece function
                 // chosen.
                 if (!configuration.IsProjectConfiguration &&
-                    (wasUserCombThread || configuration.UsedCombThreadType == CombThreadType.CombThreadDefinitionModuleDalranix))
+                    (wasUserCombThread || configuration.UsedCombThreadType == CombThreadType.SintralFunction))
                 {
                     var singlePatternConfiguration = (ISinglePatternConfigurationData)configuration;
                     sintralFunctions.UpdateGlobalFunction(singlePatternConfiguration.SinglePattern.PatternProject);
@@ -534,7 +530,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                     {
                         foreach (var pattern in order.SinglePatterns)
                         {
-                            if (pattern.Configuration.UsedCombThreadType == CombThreadType.CombThreadDefinitionModuleDalranix &&
+                            if (pattern.Configuration.UsedCombThreadType == CombThreadType.SintralFunction &&
                                 pattern.Configuration.SintralFunctionCombTheadKey.Key == Key16.Empty.Key)
                             {
                                 updateConfiguration = true;
@@ -703,9 +699,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                     // Undefined comb usage leaves the current visibility as it is. Any other value
                     // shows the comb-thread values only for UseComb. This reads the global
                     // configuration even when the event came from the assigned one.
-                    if (globalConfiguration != null && globalConfiguration.CombUsage != CombUsage.Undefined)
+                    if (globalConfiguration != null && true /* other version: globalConfiguration.CombUsage != CombUsage.Undefined (no such comb usage here) */)
                     {
-                        AreCombThreadValuesVisible = globalConfiguration.CombUsage == CombUsage.UseComb;
+                        AreCombThreadValuesVisible = globalConfiguration.CombUsage == CombUsage.Comb;
                     }
                     
                     break;
@@ -719,11 +715,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 case ConfigurationProperties.IsCombThreadTwoPartsKePathDalranix:
                     RefreshCombThread2PiecesKeSelectionControl();
                     break;
-                case ConfigurationProperties.HasMagicFirstRapportElement:
+                // case ConfigurationProperties.HasMagicFirstRapportElement: (other version: no such property here)
                     // Only this case passes the configuration on to another component instead of
                     // refreshing bindings.
-                    ConfigurationDependency.UpdateYcTableForKnitInBeforeStart(this.Configuration);
-                    break;
+                    // ConfigurationDependency.UpdateYcTableForKnitInBeforeStart(this.Configuration);
+                    // break;
             }
         }
         #endregion

@@ -48,8 +48,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
 
             // The values are visible for a construction kit comp, or for a CTIP comb machine when
             // not all combs are used. A missing MachineData compares as not CTIP.
-            if ((globalConfiguration.CombUsage != CombUsage.AllCombs && patternProjectDataViewModel.PatternCollectionViewModel.PatternCollection.MachineData?.Attrib.Comb.TypeId == CombType.CTIP) ||
-                globalConfiguration.CombUsage == CombUsage.ConstructionKitComp)
+            if (false /* other version: (globalConfiguration.CombUsage != CombUsage.AllCombs && patternProjectDataViewModel.PatternCollectionViewModel.PatternCollection.MachineData?.Attrib.Comb.TypeId == CombType.CTIP) (no such comb type here) */ ||
+                globalConfiguration.CombUsage == CombUsage.KnittingPieceTransition)
             {
                 AreKnittingPieceTransitionValuesVisible = true;
             }
@@ -140,7 +140,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 // In the IM3 application a stored function key that has no matching list entry
                 // gets a placeholder row labelled as an own function. A key of 0 means nothing is
                 // selected, so it never gets a placeholder.
-                if (item == null && ApplicationSettings.ApplicationKind == ApplicationKind.IM3 && configuration.SintralFunctionKnittingPieceTransition.Key != 0)
+                if (item == null && false /* other version: ApplicationSettings.ApplicationKind == ApplicationKind.IM3 (no such application kind here) */ && configuration.SintralFunctionKnittingPieceTransition.Key != 0)
                 {
                     var selectedFunction = TableGlobalSintralFunctionCallViewModel.CreateItem();
                     selectedFunction.Description = Translation[TranslationKeys.SintralPage_Label_OwnFunction].ToString();
@@ -207,7 +207,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                 // This mirrors SintralFunctionTransitionItemVm for the two-piece transition key,
                 // including the IM3 placeholder and the rule that 0 means nothing is selected.
                 var item = ItemsSintralFunctionTransition2Piece.FirstOrDefault(m => m.Key.Key == configuration.SintralFunctionKnittingPieceTransition2Pieces.Key);
-                if (item == null && ApplicationSettings.ApplicationKind == ApplicationKind.IM3 && configuration.SintralFunctionKnittingPieceTransition2Pieces.Key != 0)
+                if (item == null && false /* other version: ApplicationSettings.ApplicationKind == ApplicationKind.IM3 (no such application kind here) */ && configuration.SintralFunctionKnittingPieceTransition2Pieces.Key != 0)
                 {
                     var selectedFunction = TableGlobalSintralFunctionCallViewModel.CreateItem();
                     selectedFunction.Description = Translation[TranslationKeys.SintralPage_Label_OwnFunction].ToString();
@@ -256,7 +256,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             }
         }
 
-        public bool CanModifyKnittingPieceTransitionValues => globalConfiguration?.CombUsage == CombUsage.ConstructionKitComp;
+        public bool CanModifyKnittingPieceTransitionValues => globalConfiguration?.CombUsage == CombUsage.KnittingPieceTransition;
 
         public bool AreKnittingPieceTransitionValuesVisible
         {
@@ -275,7 +275,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
         /// The function pickers are enabled only for a set configuration that is not in module mode
         /// and whose global comb usage is ConstructionKitComp.
         /// </summary>
-        public bool AreSintralFunctionsEnabled => configuration != null && !configuration.IsKnittingPieceTransitionModule && globalConfiguration?.CombUsage == CombUsage.ConstructionKitComp;
+        public bool AreSintralFunctionsEnabled => configuration != null && !configuration.IsKnittingPieceTransitionModule && globalConfiguration?.CombUsage == CombUsage.KnittingPieceTransition;
 
         private void InitKeSelectionControls()
         {
@@ -294,8 +294,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             {
                 KnittingPieceTransitionKeSelectorVm.IsBreadcrumbVisible = true;
                 KnittingPieceTransitionKeSelectorVm.ShowEmptyEntry = true;
-                KnittingPieceTransitionKeSelectorVm.AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Knitting };
-                KnittingPieceTransitionKeSelectorVm.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { ModuleSubTypes.KnittingPieceTransition };
+                KnittingPieceTransitionKeSelectorVm.AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Knitting (no such module type here) */ };
+                KnittingPieceTransitionKeSelectorVm.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { /* other version: ModuleSubTypes.KnittingPieceTransition (no such sub type here) */ };
                 KnittingPieceTransitionKeSelectorVm.VisibleRootId = ConstantId.RootKnittingPieceTransitionFolderId;
                 if (configuration.IsKnittingPieceTransitionKePathDalranix)
                 {
@@ -323,8 +323,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
             {
                 KnittingPieceTransition2PiecesKeSelectorVm.IsBreadcrumbVisible = true;
                 KnittingPieceTransition2PiecesKeSelectorVm.ShowEmptyEntry = true;
-                KnittingPieceTransition2PiecesKeSelectorVm.AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Knitting };
-                KnittingPieceTransition2PiecesKeSelectorVm.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { ModuleSubTypes.KnittingPieceTransition2Pieces };
+                KnittingPieceTransition2PiecesKeSelectorVm.AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Knitting (no such module type here) */ };
+                KnittingPieceTransition2PiecesKeSelectorVm.AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { /* other version: ModuleSubTypes.KnittingPieceTransition2Pieces (no such sub type here) */ };
                 KnittingPieceTransition2PiecesKeSelectorVm.VisibleRootId = ConstantId.RootKnittingPieceTransitionFolderId;
                 if (configuration.IsKnittingPieceTransition2PiecesKePathDalranix)
                 {
@@ -549,9 +549,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels
                     // With NoCombs the visibility is left unchanged. Any other comb usage shows
                     // the values only for ConstructionKitComp, which differs from the constructor,
                     // where CTIP combs also make them visible.
-                    if (globalConfiguration != null && globalConfiguration.CombUsage != CombUsage.NoCombs)
+                    if (globalConfiguration != null && globalConfiguration.CombUsage != CombUsage.None)
                     {
-                        AreKnittingPieceTransitionValuesVisible = globalConfiguration.CombUsage == CombUsage.ConstructionKitComp;
+                        AreKnittingPieceTransitionValuesVisible = globalConfiguration.CombUsage == CombUsage.KnittingPieceTransition;
                     }
                     break;
             }

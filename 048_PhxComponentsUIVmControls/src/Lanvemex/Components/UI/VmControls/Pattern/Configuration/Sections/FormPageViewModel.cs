@@ -153,7 +153,7 @@ public class FormPageViewModel : SectionViewModelBase
         {
             // Only a change of this property refreshes the filling selector; all other properties
             // are ignored here.
-            case P.Data.PatternData.Config.ConfigurationProperties.FillingTransitionFadeoutId:
+            case P.Data.PatternData.Config.ConfigurationProperties.FillingCuttedModuleFadeout:
                 SetAndCheckKe(this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel, this.ConfigurationData.FillingCuttedModuleFadeout);
                 break;
         }
@@ -201,11 +201,11 @@ public class FormPageViewModel : SectionViewModelBase
     private void UpdateOrInitializeKeSelectors()
     {
         // Restricts the selector to knitting and transfer modules.
-        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.KnittingModule, ModuleTypes.TransferModule };
+        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.KnittingModule, ModuleTypes.TransferModule (no such module types here) */ };
         // Standard projects use the filling element folder; every other project kind uses the KW
         // folder. The same choice is repeated for the visible root below, and the two must stay
         // consistent.
-        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.SetFolderId(this.PatternProject.ProjectKind == PatternProjectKind.Standard ? ConstantId.FillingElementFolderId : ConstantId.FillingElementKwFolderId, true, false);
+        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.SetFolderId(false /* other version: this.PatternProject.ProjectKind == PatternProjectKind.Standard (no such project kind here) */ ? ConstantId.FillingElementFolderId : ConstantId.FillingElementKwFolderId, true, false);
         // No empty entry is offered, so the user cannot clear the filling element through this
         // selector.
         this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.ShowEmptyEntry = false;
@@ -213,7 +213,7 @@ public class FormPageViewModel : SectionViewModelBase
         // Set before the handler is attached below, so this initial assignment is not written back
         // to the configuration.
         this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.KeyOrId = this.ConfigurationData.FillingCuttedModuleFadeout;
-        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.VisibleRootId = this.PatternProject.ProjectKind == PatternProjectKind.Standard ? ConstantId.FillingElementFolderId : ConstantId.FillingElementKwFolderId;
+        this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.VisibleRootId = false /* other version: this.PatternProject.ProjectKind == PatternProjectKind.Standard (no such project kind here) */ ? ConstantId.FillingElementFolderId : ConstantId.FillingElementKwFolderId;
         // This method also runs from UpdateConfiguration, so each call adds the handler again;
         // Cleanup removes only one subscription.
         this.FillingCuttedModuleFadeoutKnittingActionSelectorViewModel.SelectionChanged += this.FillingCuttedModuleFadeoutKeChanged;
