@@ -52,7 +52,7 @@ namespace ActiproSoftware.Windows.DocumentManagement
 
     public class RecentDocumentManager
     {
-        public ObservableCollection<IDocumentReference> Documents { get; } = new ObservableCollection<IDocumentReference>();
+        public ActiproSoftware.Windows.DeferrableObservableCollection<IDocumentReference> Documents { get; } = new ActiproSoftware.Windows.DeferrableObservableCollection<IDocumentReference>();
 
         public int MaxFilteredDocumentCount { get; set; } = 10;
 
@@ -66,6 +66,14 @@ namespace ActiproSoftware.Windows.DocumentManagement
         {
             var document = Documents.FirstOrDefault(d => d.Location == location) ?? new DocumentReference(location);
             NotifyDocumentOpened(document);
+            return document;
+        }
+
+        /// <summary>As NotifyDocumentOpened(location), the document shown under the given name.</summary>
+        public IDocumentReference NotifyDocumentOpened(Uri location, string name)
+        {
+            var document = NotifyDocumentOpened(location);
+            document.Name = name;
             return document;
         }
 

@@ -214,5 +214,11 @@ namespace Phx.Components.Infrastructure
         WSU = 0x8A000,
 
         DAT = 0x8B000,
+
+        /// <summary>
+        /// The Sintral check's messages on a technic state (an error at a program line); a new check
+        /// removes the earlier ones.
+        /// </summary>
+        Event = 0x8C000,
     }
 }

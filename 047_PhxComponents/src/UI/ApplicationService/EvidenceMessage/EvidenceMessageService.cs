@@ -145,13 +145,13 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                 case Data.PatternData.Tables.TableKind.TakeDownMain:
                     toolWindowManagerService.ShowTakeDownMainMainItems(keys);
                     break;
-                case Data.PatternData.Tables.TableKind.YarnMain:
+                case Data.PatternData.Tables.TableKind.Yci:
                     toolWindowManagerService.ShowYciMainItems(keys);
                     break;
-                case Data.PatternData.Tables.TableKind.YarnDelivery:
+                case Data.PatternData.Tables.TableKind.Ydi:
                     toolWindowManagerService.ShowYdiMainItems(keys);
                     break;
-                case Data.PatternData.Tables.TableKind.YarnPull:
+                case Data.PatternData.Tables.TableKind.Ypi:
                     toolWindowManagerService.ShowYpiMainItems(keys);
                     break;
                 case Data.PatternData.Tables.TableKind.StitchLengthGroup:
@@ -207,13 +207,13 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                 case Data.PatternData.Tables.TableKind.TakeDownMain:
                     toolWindowManagerService.ShowTakeDownMain();
                     break;
-                case Data.PatternData.Tables.TableKind.YarnMain:
+                case Data.PatternData.Tables.TableKind.Yci:
                     toolWindowManagerService.ShowYci();
                     break;
-                case Data.PatternData.Tables.TableKind.YarnDelivery:
+                case Data.PatternData.Tables.TableKind.Ydi:
                     toolWindowManagerService.ShowYdi();
                     break;
-                case Data.PatternData.Tables.TableKind.YarnPull:
+                case Data.PatternData.Tables.TableKind.Ypi:
                     toolWindowManagerService.ShowYpi();
                     break;
                 case Data.PatternData.Tables.TableKind.StitchLengthGroup:
@@ -237,16 +237,16 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                 case Data.PatternData.Tables.TableKind.PlatingColor:
                     toolWindowManagerService.ToolWindowPlatingColorViewModel.Show();
                     break;
-                case Data.PatternData.Tables.TableKind.UnNamed:
-                case Data.PatternData.Tables.TableKind.BarSetting:
-                case Data.PatternData.Tables.TableKind.FabricReversing:
-                case Data.PatternData.Tables.TableKind.FlagCount:
-                case Data.PatternData.Tables.TableKind.MainFunctionCall:
-                case Data.PatternData.Tables.TableKind.MicroPunching:
-                case Data.PatternData.Tables.TableKind.RapportParameter:
-                case Data.PatternData.Tables.TableKind.RepeatShapingCounter:
-                case Data.PatternData.Tables.TableKind.StitchLengthRatio:
-                case Data.PatternData.Tables.TableKind.TensionDisc:
+                // case Data.PatternData.Tables.TableKind.UnNamed: (other version)
+                // case Data.PatternData.Tables.TableKind.BarSetting: (other version)
+                // case Data.PatternData.Tables.TableKind.FabricReversing: (other version)
+                // case Data.PatternData.Tables.TableKind.FlagCount: (other version)
+                // case Data.PatternData.Tables.TableKind.MainFunctionCall: (other version)
+                // case Data.PatternData.Tables.TableKind.MicroPunching: (other version)
+                // case Data.PatternData.Tables.TableKind.RapportParameter: (other version)
+                // case Data.PatternData.Tables.TableKind.RepeatShapingCounter: (other version)
+                // case Data.PatternData.Tables.TableKind.StitchLengthRatio: (other version)
+                // case Data.PatternData.Tables.TableKind.TensionDisc: (other version)
                 default:
                     break;
             }
@@ -321,7 +321,7 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                     if (isAnyContent)
                     {
                         // Select the corresponding control data
-                        ushort heightForControlData = businessSelection.SelectControlData(_activeSearchQueryParser.SourceRows, ctrl).heightOfContent;
+                        uint heightForControlData = businessSelection.SelectControlData(_activeSearchQueryParser.SourceRows, ctrl).RowIndex;
 
                         // Control knitting area of single results into the view preview area
                         needleAreaToPreview.Union(new Point(0, heightForControlData));

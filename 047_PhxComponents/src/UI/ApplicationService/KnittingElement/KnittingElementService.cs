@@ -392,7 +392,7 @@ namespace Phx.Components.UI.ApplicationService.KnittingElement
                     var errors = moduleArrangementName.Item3;
                     if(errors != null)
                     {
-                        DragDropUtils.ShowFileError(moduleArrangementName.Item1, errors);
+                        DragDropUtils.ShowFileError(moduleArrangementName.Item1, errors, false);
                     }
                 }
             }
@@ -415,7 +415,7 @@ namespace Phx.Components.UI.ApplicationService.KnittingElement
                     var errors = colorArrangementName.Item3;
                     if(errors != null)
                     {
-                        DragDropUtils.ShowFileError(colorArrangementName.Item1, errors);
+                        DragDropUtils.ShowFileError(colorArrangementName.Item1, errors, false);
                     }
                 }
             }
@@ -439,7 +439,7 @@ namespace Phx.Components.UI.ApplicationService.KnittingElement
                     var errors = moduleName.Item3;
                     if(errors != null)
                     {
-                        DragDropUtils.ShowFileError(moduleName.Item1, errors);
+                        DragDropUtils.ShowFileError(moduleName.Item1, errors, false);
                     }
                 }
             }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -109,7 +110,7 @@ namespace Phx.Components.UI.ApplicationService.Order
                 string messageBoxText = orderDataViewModel.Translation["OrderTable_MsgBox_MissingResources"].ToString();
                 string messageBoxCaption = orderDataViewModel.Translation["OrderTable_MsgBox_CreateOrderTitle"].ToString();
 
-                PhxMessageBox.Show(trans: messageBoxText, title: messageBoxCaption, buttons: MessageBoxButton.OK, icon: MessageBoxImage.Error);
+                PhxMessageBox.Show(messageBoxText: messageBoxText, caption: messageBoxCaption, button: MessageBoxButton.OK, image: MessageBoxImage.Error);
                 return;
             }
 
@@ -406,7 +407,7 @@ namespace Phx.Components.UI.ApplicationService.Order
                     TranslationManager.Translation["ImportSinglePatternDialog_Title"].ToString();
 
                 singlePatternSelectionDialog.Init(temporaryPatternProjectViewModel, title, pv =>
-                    targetPatternProjectDataViewModel.ProjectKind != PatternProjectKind.DesignPattern ||
+                    true /* targetPatternProjectDataViewModel.ProjectKind != PatternProjectKind.DesignPattern: other version, no such member here */ ||
                     !pv.DesignState.HasAnyRasterFormData());
                 singlePatternSelectionDialog.DoModal(System.Windows.Application.Current.MainWindow, false);
 
@@ -432,7 +433,7 @@ namespace Phx.Components.UI.ApplicationService.Order
                 // orders or no patterns would throw here.
                 ISinglePatternData singlePatternData =
                     loadedPattern.Orders.First().SinglePatterns.First();
-                if (targetPatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignPattern &&
+                if (false /* targetPatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignPattern: other version, no such member here */ &&
                     singlePatternData.DesignState.HasAnyRasterFormData())
                 {
                     PhxMessageBox.Show(TranslationManager.Translation["MainWindow_ExportPatternToDesignPattern_NoRasterFrom"].ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
@@ -481,7 +482,7 @@ namespace Phx.Components.UI.ApplicationService.Order
                 fileDialog.AddPlace(myPatternFolderToAdd, Microsoft.WindowsAPICodePack.Shell.FileDialogAddPlaceLocation.Top);
             }
 
-            if (DependencyInjectionFactory.GetInstance<IInterProcessData>().GetUseMcJacquardMode() && targetPatternProjectDataViewModel.ProjectKind != PatternProjectKind.DesignPattern)
+            if (DependencyInjectionFactory.GetInstance<IInterProcessData>().GetUseMcJacquardMode() && true /* targetPatternProjectDataViewModel.ProjectKind != PatternProjectKind.DesignPattern: other version, no such member here */)
             {
                 fileDialog.Filters.Add(new CommonFileDialogFilter(TranslationManager.Translation["Dialogs_FileOpenDialog_FileDialogFilterJacquard"].ToString(), ".jac"));
             }
@@ -577,7 +578,7 @@ namespace Phx.Components.UI.ApplicationService.Order
             // selection dialog.
             ISinglePatternData singlePatternData =
                 loadedPattern.Orders.First().SinglePatterns.First();
-            if (targetPatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignPattern &&
+            if (false /* targetPatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignPattern: other version, no such member here */ &&
                 singlePatternData.DesignState.HasAnyRasterFormData())
             {
                 PhxMessageBox.Show(TranslationManager.Translation["MainWindow_ExportPatternToDesignPattern_NoRasterFrom"].ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);

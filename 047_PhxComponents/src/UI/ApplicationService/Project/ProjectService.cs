@@ -47,11 +47,11 @@ namespace Phx.Components.UI.ApplicationService.Project
             break;
           }
 
-        case PatternProjectKind.DesignPattern:
-          {
-            SavePatternFileAs(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextDesignPattern"].ToString(), ".sdpf");
-            break;
-          }
+        // case PatternProjectKind.DesignPattern: (other version)
+          // {
+            // SavePatternFileAs(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextDesignPattern"].ToString(), ".sdpf");
+            // break;
+          // }
 
         case PatternProjectKind.PatternKw:
           {
@@ -74,11 +74,11 @@ namespace Phx.Components.UI.ApplicationService.Project
             break;
           }
 
-        case PatternProjectKind.DesignPattern:
-          {
-            SavePatternFile(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextDesignPattern"].ToString(), ".sdpf");
-            break;
-          }
+        // case PatternProjectKind.DesignPattern: (other version)
+          // {
+            // SavePatternFile(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextDesignPattern"].ToString(), ".sdpf");
+            // break;
+          // }
 
         case PatternProjectKind.PatternKw:
           {
@@ -234,10 +234,10 @@ namespace Phx.Components.UI.ApplicationService.Project
         var lastFileLock = mainWindowService.GetFileLockMutex();
         // The lock on the previous file is released before the new one is taken, so only one file
         // lock is held at a time. ReleaseMutex has to run on the thread that acquired the mutex.
-        if (lastFileLock.Mutex != null)
+        if (lastFileLock.Item2 != null)
         {
-          lastFileLock.Mutex.ReleaseMutex();
-          lastFileLock.Mutex.Dispose();
+          lastFileLock.Item2.ReleaseMutex();
+          lastFileLock.Item2.Dispose();
         }
 
         // This uses the same name scheme as SelectFile, so other instances see the new file as in
@@ -318,10 +318,10 @@ namespace Phx.Components.UI.ApplicationService.Project
 
       IMainWindowService mainWindowService = DependencyInjectionFactory.GetInstance<IMainWindowService>();
       var lastFileLock = mainWindowService.GetFileLockMutex();
-      if (lastFileLock.Mutex != null)
+      if (lastFileLock.Item2 != null)
       {
-        lastFileLock.Mutex.ReleaseMutex();
-        lastFileLock.Mutex.Dispose();
+        lastFileLock.Item2.ReleaseMutex();
+        lastFileLock.Item2.Dispose();
       }
 
       var newFileLock = new Mutex(true, fileName.Replace("\\", "_").ToLower(), out bool createdNew);

@@ -260,7 +260,7 @@ internal class RecentFileService : IRecentFileService
 	    {
 		    jumpListTasks.Add(new JumpListLink(executible, Phx.Translation.TranslationManager.Translation["NewLineShapeKw_Taskbar"].ToString())
 		                      {
-			                      Arguments = $"-{StartOptions.NewLineShapeKW}",
+			                      Arguments = $"-{StartOptions.NewShapeKw}",
 			                      IconReference = new IconReference(iconFile, 12)
 		                      });
 	    }

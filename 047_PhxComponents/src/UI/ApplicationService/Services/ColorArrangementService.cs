@@ -54,7 +54,7 @@ namespace Phx.Components.UI.ApplicationService.Services
             // Colour arrangements use the FT default for FT fabric and the Kw default for every
             // other fabric type.
             var repositoryProvider = DependencyInjectionFactory.GetInstance<IRepositoryProvider>();
-            var defaultId = fabricType == FabricType.FT ? ConstantId.ColorArrangementDefaultId : ConstantId.ColorArrangementKwDefaultId;
+            var defaultId = fabricType == FabricType.FullyFashion ? ConstantId.ColorArrangementDefaultId : ConstantId.ColorArrangementKwDefaultId;
             // If the chosen default id is Guid.Empty, no repository lookup is made and the method
             // returns null.
             if (defaultId != Guid.Empty)
@@ -101,7 +101,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         {
             // This method returns null without a lookup only when the repository has no matching
             // item; unlike CreateNewColorArrangement it does not first test for Guid.Empty.
-            var defaultId = fabricType == FabricType.FT ? ConstantId.ColorArrangementDefaultId : ConstantId.ColorArrangementKwDefaultId;
+            var defaultId = fabricType == FabricType.FullyFashion ? ConstantId.ColorArrangementDefaultId : ConstantId.ColorArrangementKwDefaultId;
             var defaultItem = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(defaultId) as IRepositoryColorArrangement;
 
             if ((defaultItem != null) && defaultItem.ColorArrangementData != null)

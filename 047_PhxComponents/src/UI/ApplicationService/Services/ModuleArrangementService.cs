@@ -55,7 +55,7 @@ namespace Phx.Components.UI.ApplicationService.Services
             var repositoryProvider = DependencyInjectionFactory.GetInstance<IRepositoryProvider>();
             // Module arrangements use the FT default for FT fabric and the Kw default for every
             // other fabric type; unlike colour arrangements there is no Guid.Empty check.
-            var defaultId = fabricType == FabricType.FT ? ConstantId.DefaultModuleArrangementId : ConstantId.DefaultModuleArrangementKwId;
+            var defaultId = fabricType == FabricType.FullyFashion ? ConstantId.DefaultModuleArrangementId : ConstantId.DefaultModuleArrangementKwId;
             var defaultItem = repositoryProvider.GetItem(defaultId) as IRepositoryModuleArrangement;
 
             // A missing repository item, an item of another kind or one without data return null,
@@ -67,13 +67,14 @@ namespace Phx.Components.UI.ApplicationService.Services
                 var item = (IModuleArrangementData)defaultItem.ModuleArrangementData.PhxClone();
                 // For firmware defaults, every row of the clone is set to NoHookClear before the
                 // templates are loaded.
-                if (defaultItem.IsFirmware)
-                {
-                    foreach (var row in item.StateData.Rows)
-                    {
-                        row.Set(NeedleDataKind.NoHookClear);
-                    }
-                }
+                // other version: NeedleDataKind.NoHookClear is no kind here
+                // if (defaultItem.IsFirmware)
+                // {
+                    // foreach (var row in item.StateData.Rows)
+                    // {
+                        // row.Set(NeedleDataKind.NoHookClear);
+                    // }
+                // }
 
                 DependencyInjectionFactory.GetInstance<ITemplateManager>().LoadTemplates(item);
                 // A new identity keeps the clone from sharing the default's Id, which Id-based
@@ -102,7 +103,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         /// </returns>
         public IModuleArrangementData CreateNewLocalModuleArrangement(IPatternProjectData patternProject, FabricType fabricType)
         {
-            var defaultId = fabricType == FabricType.FT ? ConstantId.DefaultModuleArrangementId : ConstantId.DefaultModuleArrangementKwId;
+            var defaultId = fabricType == FabricType.FullyFashion ? ConstantId.DefaultModuleArrangementId : ConstantId.DefaultModuleArrangementKwId;
             var defaultItem = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(defaultId) as IRepositoryModuleArrangement;
 
             if ((defaultItem != null) && defaultItem.ModuleArrangementData != null)
@@ -115,13 +116,14 @@ namespace Phx.Components.UI.ApplicationService.Services
                 defaultItem.ModuleArrangementData.CopyTo(item);
                 // Firmware defaults get NoHookClear on every row of the copy, as in
                 // CreateNewModuleArrangement.
-                if (defaultItem.IsFirmware)
-                {
-                    foreach (var row in item.StateData.Rows)
-                    {
-                        row.Set(NeedleDataKind.NoHookClear);
-                    }
-                }
+                // other version: NeedleDataKind.NoHookClear is no kind here
+                // if (defaultItem.IsFirmware)
+                // {
+                    // foreach (var row in item.StateData.Rows)
+                    // {
+                        // row.Set(NeedleDataKind.NoHookClear);
+                    // }
+                // }
 
                 item.ChangeIdentity();
                 // Here segments are set up before the name and file path, the reverse of the

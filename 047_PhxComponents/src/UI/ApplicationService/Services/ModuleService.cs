@@ -12,6 +12,7 @@ using Phx.Translation;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using System.IO;
@@ -47,43 +48,43 @@ namespace Phx.Components.UI.ApplicationService.Services
 
             // Only DD fabric picks between two defaults per type: SingleJersey uses the plain
             // default id and every other technology uses the 1x1 variant.
-            if (fabricType == FabricType.DD)
+            if (fabricType == FabricType.FullyFashion)
             {
                 // Get Guid for defaut module to copy
                 switch (type)
                 {
-                    case ModuleTypes.DrawingElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.DrawingModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultDrawingElementId
                                  : ConstantId.DefaultDrawingElement1x1Id;
                         break;
-                    case ModuleTypes.TechnicElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.TechnicModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultTechnicElementId
                                  : ConstantId.DefaultTechnicElement1x1Id;
                         break;
                     case ModuleTypes.DesignTechnicModule:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultDesignTechnicElementId
                                  : ConstantId.DefaultDesignTechnicElement1x1Id;
                         break;
-                    case ModuleTypes.FormNarrowingElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.NarrowingFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormNarrowingElementId
                                  : ConstantId.DefaultFormNarrowingElement1x1Id;
                         break;
-                    case ModuleTypes.FormWideningElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.WideningFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormWideningElementId
                                  : ConstantId.DefaultFormWideningElement1x1Id;
                         break;
-                    case ModuleTypes.FormBindOffElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.BindOffFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormBindOffElementId
                                  : ConstantId.DefaultFormBindOffElement1x1Id;
                         break;
                     case ModuleTypes.JacquardElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultJacquardElementId
                                  : ConstantId.DefaultJacquardElement1x1Id;
                         break;
@@ -96,15 +97,15 @@ namespace Phx.Components.UI.ApplicationService.Services
                 {
                     // Outside DD only drawing and technic elements have a default template; the
                     // other listed types always get a blank module.
-                    case ModuleTypes.DrawingElement:
+                    case ModuleTypes.DrawingModule:
                         id = ConstantId.DefaultDrawingElementKw1x1L0Id;
                         break;
-                    case ModuleTypes.TechnicElement:
+                    case ModuleTypes.TechnicModule:
                         id = ConstantId.DefaultTechnicElementKwId;
                         break;
-                    case ModuleTypes.FormNarrowingElement:
-                    case ModuleTypes.FormWideningElement:
-                    case ModuleTypes.FormBindOffElement:
+                    case ModuleTypes.NarrowingFormModule:
+                    case ModuleTypes.WideningFormModule:
+                    case ModuleTypes.BindOffFormModule:
                     case ModuleTypes.JacquardElement:
                     case ModuleTypes.DesignTechnicModule:
                         id = Guid.Empty;
@@ -155,13 +156,13 @@ namespace Phx.Components.UI.ApplicationService.Services
 
             // A blank module starts with front action G, rear action K and no colour index on
             // either side.
-            newModule.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.G;
-            newModule.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.K;
+            // newModule.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.G;  (other version: NeedleActionId has no G/K here; the default needle data keeps its own value)
+            // newModule.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.K;  (other version: NeedleActionId has no G/K here; the default needle data keeps its own value)
             newModule.StateData.DefaultNeedleData.DefaultColorIndexFrontValue = Key16.Empty;
             newModule.StateData.DefaultNeedleData.DefaultColorIndexRearValue = Key16.Empty;
 
             // Create new module
-            if (fabricType == FabricType.DD)
+            if (fabricType == FabricType.FullyFashion)
             {
                 // Blank modules are always 50 by 50; DD sizes them per knitting technology, other
                 // fabrics use the Dy layer.
@@ -169,7 +170,7 @@ namespace Phx.Components.UI.ApplicationService.Services
             }
             else
             {
-                newModule.Create(50, 50, KwLayer.Dy);
+                newModule.Create(50, 50, KwLayer.L0 /* KwLayer.Dy: other version; Create tells only another version's right-knitting layer apart, so any layer here gives the same module */);
                 ((IRegionizedModuleData)newModule).ModuleType = type;
             }
 
@@ -200,43 +201,43 @@ namespace Phx.Components.UI.ApplicationService.Services
 
             Guid id = Guid.Empty;
 
-            if (fabricType == FabricType.DD)
+            if (fabricType == FabricType.FullyFashion)
             {
                 // Get Guid for defaut module to copy
                 switch (type)
                 {
-                    case ModuleTypes.DrawingElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.DrawingModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultDrawingElementId
                                  : ConstantId.DefaultDrawingElement1x1Id;
                         break;
-                    case ModuleTypes.TechnicElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.TechnicModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultTechnicElementId
                                  : ConstantId.DefaultTechnicElement1x1Id;
                         break;
                     case ModuleTypes.DesignTechnicModule:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultDesignTechnicElementId
                                  : ConstantId.DefaultDesignTechnicElement1x1Id;
                         break;
-                    case ModuleTypes.FormNarrowingElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.NarrowingFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormNarrowingElementId
                                  : ConstantId.DefaultFormNarrowingElement1x1Id;
                         break;
-                    case ModuleTypes.FormWideningElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.WideningFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormWideningElementId
                                  : ConstantId.DefaultFormWideningElement1x1Id;
                         break;
-                    case ModuleTypes.FormBindOffElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                    case ModuleTypes.BindOffFormModule:
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultFormBindOffElementId
                                  : ConstantId.DefaultFormBindOffElement1x1Id;
                         break;
                     case ModuleTypes.JacquardElement:
-                        id = knittingTechnology == KnittingTechnology.SingleJersey
+                        id = knittingTechnology == KnittingTechnology.AllNeedles
                                  ? ConstantId.DefaultJacquardElementId
                                  : ConstantId.DefaultJacquardElement1x1Id;
                         break;
@@ -247,15 +248,15 @@ namespace Phx.Components.UI.ApplicationService.Services
                 // Get Guid for defaut module to copy
                 switch (type)
                 {
-                    case ModuleTypes.DrawingElement:
+                    case ModuleTypes.DrawingModule:
                         id = ConstantId.DefaultDrawingElementKw1x1L0Id;
                         break;
-                    case ModuleTypes.TechnicElement:
+                    case ModuleTypes.TechnicModule:
                         id = ConstantId.DefaultTechnicElementKwId;
                         break;
-                    case ModuleTypes.FormNarrowingElement:
-                    case ModuleTypes.FormWideningElement:
-                    case ModuleTypes.FormBindOffElement:
+                    case ModuleTypes.NarrowingFormModule:
+                    case ModuleTypes.WideningFormModule:
+                    case ModuleTypes.BindOffFormModule:
                     case ModuleTypes.JacquardElement:
                     case ModuleTypes.DesignTechnicModule:
                         id = Guid.Empty;
@@ -298,8 +299,8 @@ namespace Phx.Components.UI.ApplicationService.Services
                     }
                 }
 
-                newModule.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.G;
-                newModule.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.K;
+                // newModule.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.G;  (other version: NeedleActionId has no G/K here; the default needle data keeps its own value)
+                // newModule.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.K;  (other version: NeedleActionId has no G/K here; the default needle data keeps its own value)
                 newModule.StateData.DefaultNeedleData.DefaultColorIndexFrontValue = Key16.Empty;
                 newModule.StateData.DefaultNeedleData.DefaultColorIndexRearValue = Key16.Empty;
 
@@ -307,19 +308,20 @@ namespace Phx.Components.UI.ApplicationService.Services
                 templateManager.LoadTemplates(newModule);
 
 
-                if (fabricType == FabricType.DD)
+                if (fabricType == FabricType.FullyFashion)
                 {
                     newModule.Create(50, 50, knittingTechnology);
                 }
                 else
                 {
-                    newModule.Create(50, 50, KwLayer.Dy);
+                    newModule.Create(50, 50, KwLayer.L0 /* KwLayer.Dy: other version; Create tells only another version's right-knitting layer apart, so any layer here gives the same module */);
 
                     // Only non-DD widening elements get the standard 1x1 subtype.
-                    if (type == ModuleTypes.FormWideningElement)
-                    {
-                        ((IRegionizedModuleData)newModule).ModuleSubType = ModuleSubTypes.FormWidOrNarKwStandard1x1;
-                    }
+                    // other version: ModuleSubTypes has no FormWidOrNarKwStandard1x1 here; the subtype keeps its value
+                    // if (type == ModuleTypes.WideningFormModule)
+                    // {
+                        // ((IRegionizedModuleData)newModule).ModuleSubType = ModuleSubTypes.FormWidOrNarKwStandard1x1;
+                    // }
                 }
 
                 // Design symbols are determined once the blank module exists, so the returned
@@ -626,8 +628,8 @@ namespace Phx.Components.UI.ApplicationService.Services
         {
             // The enclosing closing subtypes are allowed even when the element is a Start with row
             // range marks.
-            bool returnModule = module.ModuleSubType == ModuleSubTypes.FormNarrowingAndWideningEncClosingKw ||
-                                module.ModuleSubType == ModuleSubTypes.FormNarrowingAndWideningEncClosingKwRotatedElement;
+            bool returnModule = false /* module.ModuleSubType == ModuleSubTypes.FormNarrowingAndWideningEncClosingKw: other version, no such member here */ ||
+                                false /* module.ModuleSubType == ModuleSubTypes.FormNarrowingAndWideningEncClosingKwRotatedElement: other version, no such member here */;
 
             // Start cannot be added to a cam
             if (DragDropUtils.IsStartWithRowRangeMarks(module) && !(returnModule))
@@ -639,7 +641,7 @@ namespace Phx.Components.UI.ApplicationService.Services
             }
 
             // If the project is a cam aggregate then only module type Jacquard is allowed
-            if (moduleCollection.PatternProject.ProjectKind == PatternProjectKind.CamAggregate &&
+            if (false /* moduleCollection.PatternProject.ProjectKind == PatternProjectKind.CamAggregate: other version, no such member here */ &&
                 module.ModuleType != ModuleTypes.JacquardElement)
             {
                 if (showPossibleErrorMessage)

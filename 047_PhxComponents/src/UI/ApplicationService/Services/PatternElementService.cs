@@ -7,6 +7,7 @@ using Phx.Components.Business;
 using Phx.Components.Business.Localizing;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Translation;
 using Point = System.Windows.Point;
@@ -51,8 +52,8 @@ namespace Phx.Components.UI.ApplicationService.Services
 
       // Knitting selects the single jersey or the 1x1 template, and every other fabric type uses
       // the Kw template.
-      if (fabricType == FabricType.Knitting)
-        templateGuid = knittingTechnology == KnittingTechnology.SingleJersey ? ConstantId.DefaultPatternElementId : ConstantId.DefaultPatternElement1x1Id;
+      if (fabricType == FabricType.FullyFashion)
+        templateGuid = knittingTechnology == KnittingTechnology.AllNeedles ? ConstantId.DefaultPatternElementId : ConstantId.DefaultPatternElement1x1Id;
       else
         templateGuid = ConstantId.DefaultPatternElementKwId;
 
@@ -83,8 +84,8 @@ namespace Phx.Components.UI.ApplicationService.Services
       // and empty colour indexes.
       result = DependencyInjectionFactory.GetInstance<IPatternElementData>();
 
-      result.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = Components.Data.PatternData.State.NeedleActionId.FlatCAM;
-      result.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = Components.Data.PatternData.State.NeedleActionId.Blank;
+      // result.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = Components.Data.PatternData.State.NeedleActionId.FlatCAM;  (other version: NeedleActionId has no FlatCAM/Blank here; the default needle data keeps its own value)
+      // result.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = Components.Data.PatternData.State.NeedleActionId.Blank;  (other version: NeedleActionId has no FlatCAM/Blank here; the default needle data keeps its own value)
 
       result.StateData.DefaultNeedleData.DefaultColorIndexFrontValue = Key16.Empty;
       result.StateData.DefaultNeedleData.DefaultColorIndexRearValue = Key16.Empty;
@@ -106,8 +107,8 @@ namespace Phx.Components.UI.ApplicationService.Services
 
       Guid templateGuid;
 
-      if (fabricType == FabricType.Knitting)
-        templateGuid = knittingTechnology == KnittingTechnology.SingleJersey ? ConstantId.DefaultPatternElementId : ConstantId.DefaultPatternElement1x1Id;
+      if (fabricType == FabricType.FullyFashion)
+        templateGuid = knittingTechnology == KnittingTechnology.AllNeedles ? ConstantId.DefaultPatternElementId : ConstantId.DefaultPatternElement1x1Id;
       else
         templateGuid = ConstantId.DefaultPatternElementKwId;
       if (templateGuid != Guid.Empty)
@@ -128,8 +129,8 @@ namespace Phx.Components.UI.ApplicationService.Services
         }
       }
 
-      result.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = Components.Data.PatternData.State.NeedleActionId.FlatCAM;
-      result.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = Components.Data.PatternData.State.NeedleActionId.Blank;
+      // result.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = Components.Data.PatternData.State.NeedleActionId.FlatCAM;  (other version: NeedleActionId has no FlatCAM/Blank here; the default needle data keeps its own value)
+      // result.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = Components.Data.PatternData.State.NeedleActionId.Blank;  (other version: NeedleActionId has no FlatCAM/Blank here; the default needle data keeps its own value)
 
       result.StateData.DefaultNeedleData.DefaultColorIndexFrontValue = Key16.Empty;
       result.StateData.DefaultNeedleData.DefaultColorIndexRearValue = Key16.Empty;
@@ -290,8 +291,9 @@ namespace Phx.Components.UI.ApplicationService.Services
     {
       // Elements from General or Csd sources become Module elements once they are placed in a
       // project.
-      if (delocalizedPatternElement.MetaData.Source == PatternElementSource.General || delocalizedPatternElement.MetaData.Source == PatternElementSource.Csd)
-        delocalizedPatternElement.MetaData.Source = PatternElementSource.Module;
+      // other version: the sources General/Csd/Module (PatternElementSource) are no values here
+      // if (delocalizedPatternElement.MetaData.Source == PatternElementSource.General || delocalizedPatternElement.MetaData.Source == PatternElementSource.Csd)
+        // delocalizedPatternElement.MetaData.Source = PatternElementSource.Module;
 
       var localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
 
@@ -313,13 +315,14 @@ namespace Phx.Components.UI.ApplicationService.Services
         foreach (var row in patternElementData.StateData.Rows)
         {
           var transparencyData = row.GetOrDefault<Components.Data.PatternData.State.INeedleDataTransparency>(Components.Data.PatternData.State.NeedleDataKind.Transparency);
-          if(transparencyData.Occurrences.Any(needleTransparency => needleTransparency == Components.Data.PatternData.State.NeedleTransparency.PartialTransparent))
-          {
-            var transparencyDataWriteable = transparencyData.GetWriteable();
-            // Partial transparency is replaced by opaque for every needle in the row.
-            transparencyDataWriteable.Replace(Components.Data.PatternData.State.NeedleTransparency.PartialTransparent, Components.Data.PatternData.State.NeedleTransparency.Opaque);
-            row.Set(Components.Data.PatternData.State.NeedleDataKind.Transparency, transparencyDataWriteable);
-          }
+          // other version: partial transparency (NeedleTransparency PartialTransparent/Opaque) is no value here
+          // if(transparencyData.Occurrences.Any(needleTransparency => needleTransparency == Components.Data.PatternData.State.NeedleTransparency.PartialTransparent))
+          // {
+            // var transparencyDataWriteable = transparencyData.GetWriteable();
+            // // Partial transparency is replaced by opaque for every needle in the row.
+            // transparencyDataWriteable.Replace(Components.Data.PatternData.State.NeedleTransparency.PartialTransparent, Components.Data.PatternData.State.NeedleTransparency.Opaque);
+            // row.Set(Components.Data.PatternData.State.NeedleDataKind.Transparency, transparencyDataWriteable);
+          // }
 
           foreach (var kind in row.UsedControlData)
           {
@@ -358,8 +361,8 @@ namespace Phx.Components.UI.ApplicationService.Services
       }
 
       // Design projects must not receive elements that contain Raschel Jacquard modules.
-      if (patternElementCollection.PatternProject.ProjectKind == PatternProjectKind.DesignProject
-        && patternElementData.PatternProject.ModuleCollection.ModuleRegionHosts.Any(module => ((IRegionizedModuleData)module.Module).ModuleType == ModuleTypes.RaschelJacquard))
+      if (false /* patternElementCollection.PatternProject.ProjectKind == PatternProjectKind.DesignProject: other version, no such member here */
+        && patternElementData.PatternProject.ModuleCollection.ModuleRegionHosts.Any(module => false /* ((IRegionizedModuleData)module.Module).ModuleType == ModuleTypes.RaschelJacquard: other version, no such member here */))
       {
         PhxMessageBox.Show(TranslationManager.Translation["ComponentControls_MsgBox_ErrorPastePatternElement_NoJacquardSymbolModulesInDesignProject"].ToString(),
           TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);

@@ -126,7 +126,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 
 		public bool SaveLocalizedAllShapesAsNewFile(IShapeCollectionViewModel shapeCollectionViewModel)
 		{
-			ISingleShapeDataViewModel[] singleShapeViewModels = shapeCollectionViewModel.GetAllSingleShapeViewModels();
+			ISingleShapeDataViewModel[] singleShapeViewModels = shapeCollectionViewModel.GetAllSingleShapeViewModels().ToArray();
 			ISingleShapeData[] singleShapesToSave = singleShapeViewModels.Select(itm => itm.SingleShape).ToArray();
 
 			// With no shapes there is nothing to write, so false is returned before any dialog
@@ -145,7 +145,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 
 		public bool SaveLocalizedAllKwShapesAsNewFile(IShapeCollectionViewModel shapeCollectionViewModel)
 		{
-			ISingleShapeDataViewModel[] singleShapeViewModels = shapeCollectionViewModel.GetAllSingleShapeViewModels();
+			ISingleShapeDataViewModel[] singleShapeViewModels = shapeCollectionViewModel.GetAllSingleShapeViewModels().ToArray();
 			ISingleShapeData[] singleShapesToSave = singleShapeViewModels.Select(itm => itm.SingleShape).ToArray();
 
 			// With no shapes there is nothing to write, so false is returned before any dialog
@@ -334,7 +334,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 					// Hand knitting counts only when the imported project is a knit-frames project
 					// and its grading uses the hand knitting method; the grading checks below
 					// depend on this.
-					bool isHandKnittingMethod = schemaImportSchemaBasedFile.PatternProject.ProjectKind == PatternProjectKind.KnitFrames
+					bool isHandKnittingMethod = false /* schemaImportSchemaBasedFile.PatternProject.ProjectKind == PatternProjectKind.KnitFrames: other version, no such member here */
 												&& schemaImportSchemaBasedFile.Grading.GradingProperties.IsHandKnittingMethod;
 					bool compatibleShapeType = false;
 					bool compatibleShapeTypeWithStitchSize = false;
@@ -684,7 +684,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 					// Hand knitting counts only when the imported project is a knit-frames project
 					// and its grading uses the hand knitting method; the grading checks below
 					// depend on this.
-					bool isHandKnittingMethod = schemaImportSchemaBasedFile.PatternProject.ProjectKind == PatternProjectKind.KnitFrames
+					bool isHandKnittingMethod = false /* schemaImportSchemaBasedFile.PatternProject.ProjectKind == PatternProjectKind.KnitFrames: other version, no such member here */
 												&& schemaImportSchemaBasedFile.Grading.GradingProperties.IsHandKnittingMethod;
 					bool compatibleShapeType = false;
 					bool compatibleShapeTypeWithStitchSize = false;

@@ -324,10 +324,10 @@ namespace Phx.Components.UI.ApplicationService.Technic {
 
                 AsynchronousResult result = AsynchronousResult.Success;
 
-                // The old checker signals a failed start with ResultCode Unknown, the new one with
+                // The old checker signals a failed start with ResultCode AppError, the new one with
                 // ResultCode2 equal to -1.
                 if (
-                    !Features.IsFeatureEnabled(FeatureKind.NewSintralCheck) && sintralCheckResult.ResultCode == SintralCheckResultCode.Unknown ||
+                    !Features.IsFeatureEnabled(FeatureKind.NewSintralCheck) && sintralCheckResult.ResultCode == SintralCheckResultCode.AppError ||
                     Features.IsFeatureEnabled(FeatureKind.NewSintralCheck) && (int)sintralCheckResult.ResultCode2 == -1) {
 
                     MessageBox.Show("Ooops... SintralCheck konnte nicht gestartet werden");
@@ -528,7 +528,7 @@ namespace Phx.Components.UI.ApplicationService.Technic {
             }
 
             public SintralCheckMessage(ITechnicStateData state, EvidenceMessageKind shortSign, bool isCritical, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinNumberY, uint RowId, ControlDataKind? ControlKind)> pinPositions, int sintralLineNumber, int jacquardLineNumber, string messageText)
-                : base(EvidenceMessageKind.Event, MessageIds.SintralCheck, isCritical: true)
+                : base(EvidenceMessageKind.Event, MessageIds.SintralCheck, isError: true)
             {
                 Context = new WeakReference<object>(state);
                 AddParameter("SintralLineNumber", sintralLineNumber.ToString());
@@ -576,7 +576,7 @@ namespace Phx.Components.UI.ApplicationService.Technic {
                     var workflowFile = ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Default.xml";
                     // Tubular projects use their own workflow definition; every other project kind
                     // falls back to the default workflow file.
-                    if (technicalProcessing.PatternData.ProjectKind == PatternProjectKind.TubularPattern)
+                    if (technicalProcessing.PatternData.ProjectKind == PatternProjectKind.PatternKw)
                         workflowFile = ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Default-kw.xml";
                     technicalProcessing.LoadWorkflow(workflowFile);
 
@@ -630,7 +630,7 @@ namespace Phx.Components.UI.ApplicationService.Technic {
             technicalProcessing.PatternData = singlePatternDataViewModel.OrderDataViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.PatternProjectData;
             technicalProcessing.SinglePattern = singlePatternDataViewModel.SinglePattern;
 
-            if (technicalProcessing.PatternData.ProjectKind == PatternProjectKind.TubularPattern)
+            if (technicalProcessing.PatternData.ProjectKind == PatternProjectKind.PatternKw)
                 technicalProcessing.LoadWorkflow(ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Default-kw.xml");
             else technicalProcessing.LoadWorkflow(ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Default.xml");
 

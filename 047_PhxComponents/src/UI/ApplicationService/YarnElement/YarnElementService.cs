@@ -59,7 +59,7 @@ namespace Phx.Components.UI.ApplicationService.YarnElement
                     // recorded. If localization throws, the transaction is never resumed.
                     TransactionManagerInstance.PauseTransaction();
                     localizer.LocalizeYarnElement(yt.YarnTexture, patternProjectDataViewModel.YarnElementCollectionViewModel.YarnElementCollection,
-                        out var newYarnTexture, activateToRepository: false);
+                        out var newYarnTexture, addToCollection: false);
                     // The new element takes the old key so that ReplaceYarnTexture swaps it in
                     // place of the existing one instead of adding it.
                     newYarnTexture.Key = ye.Key;
@@ -72,7 +72,7 @@ namespace Phx.Components.UI.ApplicationService.YarnElement
                     // replacement enters the transaction.
                     TransactionManagerInstance.PauseTransaction();
                     localizer.LocalizeYarnElement(yt.YarnType, patternProjectDataViewModel.YarnElementCollectionViewModel.YarnElementCollection,
-                        out var newYarnType, activateToRepository: false);
+                        out var newYarnType, addToCollection: false);
                     // The old key is reused so that the replacement matches the existing yarn
                     // type.
                     newYarnType.Key = ye.Key;

@@ -26,4 +26,10 @@ public abstract class OpenViewParameterBase
     /// Set by the view manager when no view options for this view exist yet.
     /// </summary>
     public bool IsInitialOpening { get; set; }
+
+    /// <summary>
+    /// False for views of temporary data (the rasterform and search and replace previews) that a
+    /// saved view configuration could not open again.
+    /// </summary>
+    public bool CanBeSerialized { get; set; } = true;
 }

@@ -102,6 +102,11 @@ public abstract partial class MainWindowViewModelBase
         var viewConfiguration = new XElement("ViewConfiguration");
         foreach (var documentWindowViewModel in GetOpenDocumentWindowViewModels())
         {
+            if (!documentWindowViewModel.OpenViewParameter.CanBeSerialized)
+            {
+                continue;
+            }
+
             XElement view = documentWindowViewModel.OpenViewParameter switch
             {
                 OpenStitchNotationViewParameterBase parameter => OpenStitchNotationViewParameterSerializer.Save(parameter),
