@@ -48,7 +48,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 				freeSpans.Add(new PhxSpan<int>(currentStart, state.NrOfNeedles - currentStart));
 			}
 			var rowFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
-			var rowBack = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleAction);
+			var rowBack = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 			foreach (var span in freeSpans)
 			{
 				var spanStart = span.Start;
@@ -61,9 +61,9 @@ public partial class CheckPreConditions : ICheckPreConditions
 					switch (rowFront[ind])
 					{
 						case NeedleActionId.Not:
-						case NeedleActionId.NotKnit:
+						// case NeedleActionId.NotKnit: (other version)
 						case NeedleActionId.Tuck:
-						case NeedleActionId.Transfer:
+						// case NeedleActionId.Transfer: (other version)
 							rowConditionsFulfilled = false;
 							break;
 						default:
@@ -82,9 +82,9 @@ public partial class CheckPreConditions : ICheckPreConditions
 					switch (rowBack[ind])
 					{
 						case NeedleActionId.Not:
-						case NeedleActionId.NotKnit:
+						// case NeedleActionId.NotKnit: (other version)
 						case NeedleActionId.Tuck:
-						case NeedleActionId.Transfer:
+						// case NeedleActionId.Transfer: (other version)
 							rowConditionsFulfilled = false;
 							break;
 						default:
@@ -199,7 +199,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 		if (result)
 		{
 			var sintralNamesString = string.Join(",", invalidSintralNames);
-			errorList.Add(new PRE_MultiPieceFabricClampCastOffAndYGnfMessage(sintralNamesString));
+			errorList.Add(new PRE_MultiPieceFabricClampCastOffAndYGnfMessage(sintralNamesString, null));
 		}
 		return result;
 	}

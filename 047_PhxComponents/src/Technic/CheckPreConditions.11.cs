@@ -98,11 +98,11 @@ namespace Phx.Components.Technic
                 {
                     switch (sysFunction.Value)
                     {
-                        case SystemFunctionKind.TakeMovementTakeoverFront:
-                        case SystemFunctionKind.TakeMovementTakeoverRear:
-                        case SystemFunctionKind.TakeMovementTakeoverBoth:
-                            checkNlst = true;
-                            break;
+                        // case SystemFunctionKind.TakeMovementTakeoverFront: (other version)
+                        // case SystemFunctionKind.TakeMovementTakeoverRear: (other version)
+                        // case SystemFunctionKind.TakeMovementTakeoverBoth: (other version)
+                        //     checkNlst = true;
+                        //     break;
                     }
                 }
                 // Rows are skipped unless a takeover system function asks for the check or the
@@ -142,10 +142,10 @@ namespace Phx.Components.Technic
                     {
                         // Unknown and None are passed to the cam lookup as they are in the
                         // branches below.
-                        case CarriageDirection.Unknown:
+                        // case CarriageDirection.Unknown: (other version)
                         case CarriageDirection.LeftToRight:
                         case CarriageDirection.RightToLeft:
-                        case CarriageDirection.None:
+                        // case CarriageDirection.None: (other version)
                             useCarriageDirectionInstruction = true;
                             break;
                     }
@@ -156,11 +156,11 @@ namespace Phx.Components.Technic
                 INeedleDataNeedleActionRear needleActionsRear =
                     row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                 bool rowHasNlstFront = needleActionsFront.Occurrences.Any(
-                    e => e == NeedleActionId.NonLoopSunkenTuckWithLooping
-                    || e == NeedleActionId.NonLoopSunkenTuckWithoutLooping);
+                    e => false /* e == NeedleActionId.NonLoopSunkenTuckWithLooping: other version */
+                    || false /* e == NeedleActionId.NonLoopSunkenTuckWithoutLooping: other version */);
                 bool rowHasNlstRear = needleActionsRear.Occurrences.Any(
-                    e => e == NeedleActionId.NonLoopSunkenTuckWithLooping
-                    || e == NeedleActionId.NonLoopSunkenTuckWithoutLooping);
+                    e => false /* e == NeedleActionId.NonLoopSunkenTuckWithLooping: other version */
+                    || false /* e == NeedleActionId.NonLoopSunkenTuckWithoutLooping: other version */);
                 // Rows without any non-loop sunken tuck action on either bed have nothing to
                 // check.
                 if (!rowHasNlstFront && !rowHasNlstRear)
@@ -173,10 +173,10 @@ namespace Phx.Components.Technic
                 bool isNlstRearOnly = false;
                 if (sysFunction.HasValue)
                 {
-                    isNlstFrontOnly = sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverFront
-                        || sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverBoth;
-                    isNlstRearOnly = sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverRear
-                        || sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverBoth;
+                    isNlstFrontOnly = false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverFront: other version */
+                        || false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverBoth: other version */;
+                    isNlstRearOnly = false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverRear: other version */
+                        || false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverBoth: other version */;
                 }
                 else if (useNlstByOption)
                 {

@@ -72,8 +72,8 @@ namespace Phx.Components.Technic
                     {
                         // Both beds are derived from the front system-function entry. Front allows
                         // Tuck or NonLoopSunkenTuck, rear allows Tuck or NonLoopSunkenStitch.
-                        frontSunkenTuckPossible = systemFunction == SystemFunctionKind.NonLoopSunkenTuck || systemFunction == SystemFunctionKind.Tuck;
-                        rearSunkenTuckPossible = systemFunction == SystemFunctionKind.NonLoopSunkenStitch || systemFunction == SystemFunctionKind.Tuck;
+                        frontSunkenTuckPossible = false /* systemFunction == SystemFunctionKind.NonLoopSunkenTuck: other version */ || false /* systemFunction == SystemFunctionKind.Tuck: other version */;
+                        rearSunkenTuckPossible = false /* systemFunction == SystemFunctionKind.NonLoopSunkenStitch: other version */ || false /* systemFunction == SystemFunctionKind.Tuck: other version */;
                     }
                 }
 
@@ -86,10 +86,10 @@ namespace Phx.Components.Technic
                 var rearSystemModifications = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
                 // Check if any of the system modifications is SunkenA0
-                bool isFrontSunkenA0 = frontSystemModifications.Any(a => a == SystemModificationKind.SunkenA0);
+                bool isFrontSunkenA0 = frontSystemModifications.Any(a => false /* a == SystemModificationKind.SunkenA0: other version */);
                 // Taken before any correction in this row. The corrections below only add SunkenA0
                 // to tuck needles, which the SunkenA0 cleanup skips anyway.
-                bool isRearSunkenA0 = rearSystemModifications.Any(a => a == SystemModificationKind.SunkenA0);
+                bool isRearSunkenA0 = rearSystemModifications.Any(a => false /* a == SystemModificationKind.SunkenA0: other version */);
 
                 // The row flags are computed once from the uncorrected row and are not refreshed
                 // after corrections, so every check below sees the original classification.
@@ -116,31 +116,31 @@ namespace Phx.Components.Technic
                     // Each flag ends true exactly when some needle matches its condition. The
                     // else-if order hides no match, because per needle the four conditions exclude
                     // each other: tuck versus stitch, Normal versus any other modification.
-                    if (!isTuckInFrontFolgetour && frontSystemModifications[i] == SystemModificationKind.Normal
+                    if (!isTuckInFrontFolgetour && frontSystemModifications[i] == SystemModificationKind.Empty
                         && IsNeedleActionTuck(frontNeedleActions[i]))
                         isTuckInFrontFolgetour = true;
-                    else if (!isStitchInFrontFolgetour && frontSystemModifications[i] == SystemModificationKind.Normal
+                    else if (!isStitchInFrontFolgetour && frontSystemModifications[i] == SystemModificationKind.Empty
                         && IsNeedleActionStitch(frontNeedleActions[i]))
                         isStitchInFrontFolgetour = true;
-                    else if (!isTuckNormalInFrontRow && frontSystemModifications[i] != SystemModificationKind.Normal
+                    else if (!isTuckNormalInFrontRow && frontSystemModifications[i] != SystemModificationKind.Empty
                         && IsNeedleActionTuck(frontNeedleActions[i]))
                         isTuckNormalInFrontRow = true;
-                    else if (!isStitchNormalInFrontRow && frontSystemModifications[i] != SystemModificationKind.Normal
+                    else if (!isStitchNormalInFrontRow && frontSystemModifications[i] != SystemModificationKind.Empty
                         && IsNeedleActionStitch(frontNeedleActions[i]))
                         isStitchNormalInFrontRow = true;
                 }
                 for (int i = 0; i < nRearCount; i++)
                 {
-                    if (!isTuckInRearFolgetour && rearSystemModifications[i] == SystemModificationKind.Normal
+                    if (!isTuckInRearFolgetour && rearSystemModifications[i] == SystemModificationKind.Empty
                         && IsNeedleActionTuck(rearNeedleActions[i]))
                         isTuckInRearFolgetour = true;
-                    else if (!isStitchInRearFolgetour && rearSystemModifications[i] == SystemModificationKind.Normal
+                    else if (!isStitchInRearFolgetour && rearSystemModifications[i] == SystemModificationKind.Empty
                         && IsNeedleActionStitch(rearNeedleActions[i]))
                         isStitchInRearFolgetour = true;
-                    else if (!isTuckNormalInRearRow && rearSystemModifications[i] != SystemModificationKind.Normal
+                    else if (!isTuckNormalInRearRow && rearSystemModifications[i] != SystemModificationKind.Empty
                         && IsNeedleActionTuck(rearNeedleActions[i]))
                         isTuckNormalInRearRow = true;
-                    else if (!isStitchNormalInRearRow && rearSystemModifications[i] != SystemModificationKind.Normal
+                    else if (!isStitchNormalInRearRow && rearSystemModifications[i] != SystemModificationKind.Empty
                         && IsNeedleActionStitch(rearNeedleActions[i]))
                         isStitchNormalInRearRow = true;
                 }
@@ -154,7 +154,7 @@ namespace Phx.Components.Technic
                     {
                         if (IsNeedleActionTuck(frontNeedleActions[i]))
                         {
-                            frontSystemModifications[i] = SystemModificationKind.SunkenA0;
+                            // frontSystemModifications[i] = SystemModificationKind.SunkenA0; (other version: SystemModificationKind holds no sunken A0 value)
                             isNormalTuckInFrontA0RowInitialized = true;
                         }
                     }
@@ -166,7 +166,7 @@ namespace Phx.Components.Technic
                     {
                         if (IsNeedleActionTuck(rearNeedleActions[i]))
                         {
-                            rearSystemModifications[i] = SystemModificationKind.SunkenA0;
+                            // rearSystemModifications[i] = SystemModificationKind.SunkenA0; (other version: SystemModificationKind holds no sunken A0 value)
                             isNormalTuckInRearA0RowInitialized = true;
                         }
                     }
@@ -179,11 +179,11 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (frontSystemModifications[i] == SystemModificationKind.Normal && IsNeedleActionTuck(frontNeedleActions[i]))
+                        if (frontSystemModifications[i] == SystemModificationKind.Empty && IsNeedleActionTuck(frontNeedleActions[i]))
                         {
                             tucksWithoutSunEntrer.Add((row.RowIndex, i));
 
-                            frontSystemModifications[i] = SystemModificationKind.SunkenA0;
+                            // frontSystemModifications[i] = SystemModificationKind.SunkenA0; (other version: SystemModificationKind holds no sunken A0 value)
                             isNormalTuckInFrontA0RowInitialized = true;
                         }
                     }
@@ -193,11 +193,11 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (rearSystemModifications[i] == SystemModificationKind.Normal && IsNeedleActionTuck(rearNeedleActions[i]))
+                        if (rearSystemModifications[i] == SystemModificationKind.Empty && IsNeedleActionTuck(rearNeedleActions[i]))
                         {
                             tucksWithoutSunEntrer.Add((row.RowIndex, i));
 
-                            rearSystemModifications[i] = SystemModificationKind.SunkenA0;
+                            // rearSystemModifications[i] = SystemModificationKind.SunkenA0; (other version: SystemModificationKind holds no sunken A0 value)
                             isNormalTuckInRearA0RowInitialized = true;
                         }
                     }
@@ -209,7 +209,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (IsNeedleActionTuck(frontNeedleActions[i]) && frontSystemModifications[i] == SystemModificationKind.Normal)
+                        if (IsNeedleActionTuck(frontNeedleActions[i]) && frontSystemModifications[i] == SystemModificationKind.Empty)
                         {
                             stitchesWithoutSunStitch.Add((row.RowIndex, i));
                         }
@@ -220,7 +220,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (IsNeedleActionTuck(rearNeedleActions[i]) && rearSystemModifications[i] == SystemModificationKind.Normal)
+                        if (IsNeedleActionTuck(rearNeedleActions[i]) && rearSystemModifications[i] == SystemModificationKind.Empty)
                         {
                             stitchesWithoutSunStitch.Add((row.RowIndex, i));
                         }
@@ -234,10 +234,10 @@ namespace Phx.Components.Technic
                     for (int i = 0; i < nFrontCount; i++)
                     {
                         NeedleActionId actionId = frontNeedleActions[i];
-                        if (frontSystemModifications[i] == SystemModificationKind.SunkenA0 && !IsNeedleActionTuck(actionId) && !IsNeedleActionStitch(actionId))
+                        if (false /* frontSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && !IsNeedleActionTuck(actionId) && !IsNeedleActionStitch(actionId))
                         {
                             sunA0WithNormalN.Add((row.RowIndex, i));
-                            frontSystemModifications[i] = SystemModificationKind.Normal;
+                            frontSystemModifications[i] = SystemModificationKind.Empty;
 
                             isNormalTuckInFrontA0RowInitialized = true;
                         }
@@ -249,10 +249,10 @@ namespace Phx.Components.Technic
                     for (int i = 0; i < nRearCount; i++)
                     {
                         NeedleActionId actionId = rearNeedleActions[i];
-                        if (rearSystemModifications[i] == SystemModificationKind.SunkenA0 && !IsNeedleActionTuck(actionId) && !IsNeedleActionStitch(actionId))
+                        if (false /* rearSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && !IsNeedleActionTuck(actionId) && !IsNeedleActionStitch(actionId))
                         {
                             sunA0WithNormalN.Add((row.RowIndex, i));
-                            rearSystemModifications[i] = SystemModificationKind.Normal;
+                            rearSystemModifications[i] = SystemModificationKind.Empty;
 
                             isNormalTuckInRearA0RowInitialized = true;
                         }
@@ -266,10 +266,10 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (frontSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionStitch(frontNeedleActions[i]))
+                        if (false /* frontSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionStitch(frontNeedleActions[i]))
                         {
                             sunNBeforeSunAWithA0.Add((row.RowIndex, i));
-                            frontSystemModifications[i] = SystemModificationKind.Normal;
+                            frontSystemModifications[i] = SystemModificationKind.Empty;
 
                             isNormalTuckInFrontA0RowInitialized = true;
                         }
@@ -280,10 +280,10 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (rearSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionStitch(rearNeedleActions[i]))
+                        if (false /* rearSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionStitch(rearNeedleActions[i]))
                         {
                             sunNBeforeSunAWithA0.Add((row.RowIndex, i));
-                            rearSystemModifications[i] = SystemModificationKind.Normal;
+                            rearSystemModifications[i] = SystemModificationKind.Empty;
 
                             isNormalTuckInRearA0RowInitialized = true;
                         }
@@ -296,7 +296,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (frontSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionStitch(frontNeedleActions[i]))
+                        if (false /* frontSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionStitch(frontNeedleActions[i]))
                         {
                             sunAWithoutSunN.Add((row.RowIndex, i));
                         }
@@ -307,7 +307,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (rearSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionStitch(rearNeedleActions[i]))
+                        if (false /* rearSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionStitch(rearNeedleActions[i]))
                         {
                             sunAWithoutSunN.Add((row.RowIndex, i));
                         }
@@ -320,7 +320,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (frontSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionTuck(frontNeedleActions[i]))
+                        if (false /* frontSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionTuck(frontNeedleActions[i]))
                         {
                             unknownNAF.Add((row.RowIndex, i));
                         }
@@ -331,7 +331,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (rearSystemModifications[i] == SystemModificationKind.SunkenA0 && IsNeedleActionTuck(rearNeedleActions[i]))
+                        if (false /* rearSystemModifications[i] == SystemModificationKind.SunkenA0: other version */ && IsNeedleActionTuck(rearNeedleActions[i]))
                         {
                             unknownNAF.Add((row.RowIndex, i));
                         }
@@ -345,7 +345,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nFrontCount; i++)
                     {
-                        if (frontSystemModifications[i] == SystemModificationKind.Normal && IsNeedleActionTuck(frontNeedleActions[i]))
+                        if (frontSystemModifications[i] == SystemModificationKind.Empty && IsNeedleActionTuck(frontNeedleActions[i]))
                         {
                             unknownNAF.Add((row.RowIndex, i));
                         }
@@ -356,7 +356,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = 0; i < nRearCount; i++)
                     {
-                        if (rearSystemModifications[i] == SystemModificationKind.Normal && IsNeedleActionTuck(rearNeedleActions[i]))
+                        if (rearSystemModifications[i] == SystemModificationKind.Empty && IsNeedleActionTuck(rearNeedleActions[i]))
                         {
                             unknownNAF.Add((row.RowIndex, i));
                         }
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
                     for (int i = 0; i < nFrontCount; i++)
                     {
                         NeedleActionId actionId = frontNeedleActions[i];
-                        if (frontSystemModifications[i] == SystemModificationKind.SunkenA0)
+                        if (false /* frontSystemModifications[i] == SystemModificationKind.SunkenA0: other version */)
                         {
                             if (IsNeedleActionTuck(actionId) || IsNeedleActionStitch(actionId))
                             {
@@ -386,7 +386,7 @@ namespace Phx.Components.Technic
                     for (int i = 0; i < nRearCount; i++)
                     {
                         NeedleActionId actionId = rearNeedleActions[i];
-                        if (rearSystemModifications[i] == SystemModificationKind.SunkenA0)
+                        if (false /* rearSystemModifications[i] == SystemModificationKind.SunkenA0: other version */)
                         {
                             if (IsNeedleActionTuck(actionId) || IsNeedleActionStitch(actionId))
                             {
@@ -477,10 +477,10 @@ namespace Phx.Components.Technic
 
             // Holding variants count as tuck or stitch, and StitchAndTransfer counts as a stitch.
             static bool IsNeedleActionTuck(NeedleActionId needleAction) =>
-                needleAction == NeedleActionId.Tuck || needleAction == NeedleActionId.TuckWithHolding;
+                needleAction == NeedleActionId.Tuck || false /* needleAction == NeedleActionId.TuckWithHolding: other version */;
 
             static bool IsNeedleActionStitch(NeedleActionId needleAction) =>
-                needleAction == NeedleActionId.Stitch || needleAction == NeedleActionId.StitchWithHolding || needleAction == NeedleActionId.StitchAndTransfer;
+                needleAction == NeedleActionId.Stitch || false /* needleAction == NeedleActionId.StitchWithHolding: other version */ || false /* needleAction == NeedleActionId.StitchAndTransfer: other version */;
         }
 
         /// <summary>

@@ -47,14 +47,14 @@ namespace Phx.Components.Technic
                         var nid = nafr[i];
                         // Any action ordered above None counts except Rack, so racking alone in an
                         // S0 row is not reported.
-                        if (nid > NeedleActionId.Not && nid != NeedleActionId.Rack)
+                        if (nid > NeedleActionId.Not && true /* nid != NeedleActionId.Rack: other version */)
                         {
                             stitchLongTimeRows.Add(row);
                             found = true;
                         }
 
                         nid = narr[i];
-                        if (nid > NeedleActionId.Not && nid != NeedleActionId.Rack)
+                        if (nid > NeedleActionId.Not && true /* nid != NeedleActionId.Rack: other version */)
                         {
                             stitchLongTimeRows.Add(row);
                             found = true;
@@ -120,7 +120,7 @@ namespace Phx.Components.Technic
                 if ((sintralFunctionKey != null) && (RefRowSintralFunctionCall.ContainsKey((Key16)sintralFunctionKey)))
                 {
                     ITableItemRefRowSintralFunctionCall sintralfunction = RefRowSintralFunctionCall[(Key16)sintralFunctionKey];
-                    if (sintralfunction.ExecutionDefinition == SintralExecutionDefinitionType.NotExecuted)
+                    if (false /* sintralfunction.ExecutionDefinition == SintralExecutionDefinitionType.NotExecuted: other version */)
                     {
                         string userStr = searchQueryBuilder.SearchRowById(rowData.RowId);
                         userCheckFunction.Add(userStr);
@@ -137,7 +137,7 @@ namespace Phx.Components.Technic
                     if (RefSintralPrint.ContainsKey(key))
                     {
                         ITableItemRefSintralPrint sintralprint = RefSintralPrint[key];
-                        if (sintralprint.ExecutionDefinition == SintralExecutionDefinitionType.NotExecuted)
+                        if (false /* sintralprint.ExecutionDefinition == SintralExecutionDefinitionType.NotExecuted: other version */)
                         {
                             string userStr = searchQueryBuilder.SearchRowById(rowData.RowId);
                             userCheckPrint.Add(userStr);
@@ -344,13 +344,13 @@ namespace Phx.Components.Technic
                     curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out flags);
                     // ReleaseKnit clears tracking on both beds at that needle.
                     if (curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.ToList().Any(
-                        (FormFlags i) => (((int)i & ((int)FormFlags.ReleaseKnit)) != 0)))
+                        (FormFlags i) => false /* (((int)i & ((int)FormFlags.ReleaseKnit)) != 0): other version */))
                     {
                         foreach (PhxSpan<int> span in shapeSpans)
                         {
                             for (int i = span.Start; i < span.Start + span.Count; i++)
                             {
-                                if ((((int)flags[i]) & ((int)FormFlags.ReleaseKnit)) != 0)
+                                if (false /* (((int)flags[i]) & ((int)FormFlags.ReleaseKnit)) != 0: other version */)
                                 {
                                     lookBackFront[i] = NotInProcess;
                                     lookBackRear[i] = NotInProcess;
@@ -483,7 +483,7 @@ namespace Phx.Components.Technic
                 int lastPosYF = NoFoundId;
                 for (var i = 0; i < fnaRow.Length; i++)
                 {
-                    if (fnaRow[i] == NeedleActionId.YarnFeeder)
+                    if (false /* fnaRow[i] == NeedleActionId.YarnFeeder: other version */)
                     {
                         firstPosYF = firstPosYF == NoFoundId ? i : firstPosYF;
                         lastPosYF = i;
@@ -492,7 +492,7 @@ namespace Phx.Components.Technic
 
                 for (var i = 0; i < rnaRow.Length; i++)
                 {
-                    if (rnaRow[i] == NeedleActionId.YarnFeeder)
+                    if (false /* rnaRow[i] == NeedleActionId.YarnFeeder: other version */)
                     {
                         // The rear bed widens the span found on the front bed rather than
                         // replacing it.

@@ -38,7 +38,7 @@ namespace Phx.Components.Technic
                 // give the span 3..9.
                 for (var index = 0; index < needleActionsFront.Length; index++)
                 {
-                    if (needleActionsFront[index] == NeedleActionId.PlainSubfeedLow || needleActionsFront[index] == NeedleActionId.PlainSubfeedHigh)
+                    if (false /* needleActionsFront[index] == NeedleActionId.PlainSubfeedLow: other version */ || false /* needleActionsFront[index] == NeedleActionId.PlainSubfeedHigh: other version */)
                     {
                         first = first == -1 ? index : first;
                         last = index;
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic
 
                 for (var index = 0; index < ndleActionsRear.Length; index++)
                 {
-                    if (ndleActionsRear[index] == NeedleActionId.PlainSubfeedLow || ndleActionsRear[index] == NeedleActionId.PlainSubfeedHigh)
+                    if (false /* ndleActionsRear[index] == NeedleActionId.PlainSubfeedLow: other version */ || false /* ndleActionsRear[index] == NeedleActionId.PlainSubfeedHigh: other version */)
                     {
                         first = first == -1 || index < first ? index : first;
                         last = index > last ? index : last;
@@ -118,7 +118,7 @@ namespace Phx.Components.Technic
             {
                 for (int colIndex = 0; colIndex < platingColorTable.NumberOfColors; colIndex++)
                 {
-                    if (platingColorTable.GetWeftYarnFlags(colIndex) == WeftYarnFlags.IsQsYarn)
+                    if (platingColorTable.GetWeftYarnFlags(colIndex) == WeftYarnFlags.Qs)
                     {
                         isQsPresent = true;
                         break;

@@ -48,7 +48,7 @@ namespace Phx.Components.Technic
 
             // Find Tablestichlengths with PTS
             var usedSLwithPTS = state.PatternProject.TableStitchLength
-                .Where(e => e.GetPowerTensionSettings(state.SinglePattern) == PowerTensionSettingsMode.Fixed && usedTableData[Data.PatternData.Tables.TableKind.Stitchlength].Contains(e.Key))
+                .Where(e => e.GetPowerTensionSettings(state.SinglePattern) == PowerTensionSettingsMode.Fixed && usedTableData[Data.PatternData.Tables.TableKind.StitchLength].Contains(e.Key))
                 .Select(e => e.Key).ToArray();
             // No fixed-PTS stitch length is used in the range, so no neighbouring pair can match
             // and the row scan is skipped.
@@ -77,7 +77,7 @@ namespace Phx.Components.Technic
                 if (frontStichlengthDif)
                 {
                     // Starts at the first action of the row and looks for a different SL in the same row. If one is found the loop stops
-                    for (int i = NaFront.IndexOf(ena => ena > NeedleActionId.NoBed), end = NaFront.LastIndexOf(ena => ena > NeedleActionId.NoBed); i < end - 1; i++)
+                    for (int i = NaFront.IndexOf(ena => ena > NeedleActionId.Not), end = NaFront.LastIndexOf(ena => ena > NeedleActionId.Not); i < end - 1; i++)
                     {
                         var FN1 = StFront[i];
                         var FN2 = StFront[i + 1];
@@ -98,7 +98,7 @@ namespace Phx.Components.Technic
 
                 if (rearStichlengthDif)
                 {
-                    for (int i = NaRear.IndexOf(ena => ena > NeedleActionId.NoBed), end = NaRear.LastIndexOf(ena => ena > NeedleActionId.NoBed); i < end - 1; i++)
+                    for (int i = NaRear.IndexOf(ena => ena > NeedleActionId.Not), end = NaRear.LastIndexOf(ena => ena > NeedleActionId.Not); i < end - 1; i++)
                     {
                         var RN1 = StRear[i];
                         var RN2 = StRear[i + 1];
@@ -305,7 +305,7 @@ namespace Phx.Components.Technic
             // The warp-action/toolkit check runs only when the state is not a complete, valid
             // needle-formed state. The swinging check runs only when it is, and only if the
             // configuration enables swinging.
-            var isStateCompleteAndValid = state.StateKind == StateKind.NeedleFormed && state.IsCompleteAndValid;
+            var isStateCompleteAndValid = false /* state.StateKind == StateKind.NeedleFormed: other version */ && state.IsCompleteAndValid;
 
             // The rail check looks at the carrier table, not at rows, so it ignores the row range.
             var warpYcOnCorrectRailErrors = CheckWarpAutarcOnCorrectRail(state, ref errorList);

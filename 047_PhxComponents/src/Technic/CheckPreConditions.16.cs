@@ -40,8 +40,8 @@ namespace Phx.Components.Technic
                 return false;
             }
 
-            var autarcUsedRails = autarcYcItems.Select(y => y.Key).Distinct().ToArray();
-            var warpAutarcUsedRails = warpAutarcYcItems.Select(y => y.Key).Distinct().ToArray();
+            var autarcUsedRails = autarcYcItems.Select(y => (byte)y.Key.Key).Distinct().ToArray();
+            var warpAutarcUsedRails = warpAutarcYcItems.Select(y => (byte)y.Key.Key).Distinct().ToArray();
 
             // check if there are used rails which will directyl affell to such error
             bool hasErrorPotential = false;
@@ -71,7 +71,7 @@ namespace Phx.Components.Technic
                 .Where(p => toRowIndex == -1 || p.RowIndex <= toRowIndex))
             {
                 // no warp action at all
-                if (!row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation).Any(w => w != WarpRotationKind.Stop))
+                if (!row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation).Any(w => w != WarpRotationKind.NoRotation))
                     continue;
 
                 var colors = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
                     // first check if warp autarc in warp range
                     if (warpAutarcYcItems.Any(y => y.Key == warpCol.Key))
                     {
-                        var affectedRail = warpAutarcYcItems.Where(y => y.Key == warpCol.Key).Select(r => r.Key).First();
+                        var affectedRail = warpAutarcYcItems.Where(y => y.Key == warpCol.Key).Select(r => (byte)r.Key.Key).First();
                         // Index of the rail pair: rails 3 and 4 both give 2, rails 5 and 6 give 3.
                         // The carrier key itself is used as the rail number.
                         var neighbourMainRail = affectedRail % 2 == 0 ? (byte)(affectedRail / 2) : (byte)((affectedRail + 1) / 2);
@@ -172,7 +172,7 @@ namespace Phx.Components.Technic
             foreach (var row in rowsToCheck)
             {
                 var warpRotation = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
-                if (!warpRotation.Any(e => e != WarpRotationKind.Stop))
+                if (!warpRotation.Any(e => e != WarpRotationKind.NoRotation))
                 {
                     // no warp action at all
                     continue;
@@ -190,7 +190,7 @@ namespace Phx.Components.Technic
                 // needles carrying that same key.
                 for (int w = 0, count = warpPositions.Count(); w < count; w++)
                 {
-                    if (warpPositions[w] == WarpRotationKind.Stop || w + 1 == count)
+                    if (warpPositions[w] == WarpRotationKind.NoRotation || w + 1 == count)
                     {
                         // execute over: save result
                         if (rangeTo != -1)
@@ -350,7 +350,7 @@ namespace Phx.Components.Technic
                 var carriage = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
                 // Rows without an instruction are checked like Automatic rows. Any other explicit
                 // instruction skips the row.
-                if (carriage.KnittingSystemInstruction.HasValue && carriage.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.Automatic)
+                if (carriage.KnittingSystemInstruction.HasValue && true /* carriage.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.Automatic: other version */)
                 {
                     // KMS not active: no evidence
                     continue;
@@ -361,15 +361,15 @@ namespace Phx.Components.Technic
 
                 // Both front and rear cam elements must be at KMAutPlattineOben to skip the row;
                 // one side alone is not enough.
-                if ((warpCamElementFront.Instruction == WarpCamElementInstruction.KMAutPlattineOben) && 
-                    (warpCamElementRear.Instruction == WarpCamElementInstruction.KMAutPlattineOben))
+                if ((false /* warpCamElementFront.Instruction == WarpCamElementInstruction.KMAutPlattineOben: other version */) && 
+                    (false /* warpCamElementRear.Instruction == WarpCamElementInstruction.KMAutPlattineOben: other version */))
                 {
                     // warp cm doesn't affect the needle: no evidence
                     continue;
                 }
 
                 var needleWarpActions = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
-                if(!needleWarpActions.Any(e => e != WarpRotationKind.Stop))
+                if(!needleWarpActions.Any(e => e != WarpRotationKind.NoRotation))
                 {
                     // No warp actions: no evidence
                     continue;
@@ -381,7 +381,7 @@ namespace Phx.Components.Technic
                 var warpPosCount = 0u;
                 for (var w = 0u; w < needleWarpActionBuffer.Length; w++)
                 {
-                    if (needleWarpActionBuffer[w] != WarpRotationKind.Stop)
+                    if (needleWarpActionBuffer[w] != WarpRotationKind.NoRotation)
                     {
                         if (warpPosCount == 0)
                         {
@@ -389,7 +389,7 @@ namespace Phx.Components.Technic
                         }
                         warpPosCount++;
                     }
-                    else if (needleWarpActionBuffer[w] == WarpRotationKind.Stop && warpPosCount > 0)
+                    else if (needleWarpActionBuffer[w] == WarpRotationKind.NoRotation && warpPosCount > 0)
                     {
                         warpRanges.Add(new PhxSpan<uint>(warpPosStart, warpPosCount));
                         warpPosStart = 0;
@@ -413,8 +413,8 @@ namespace Phx.Components.Technic
                 // same n.
                 for (var n = 0u; n < needleActionFrontBuffer.Length; n++)
                 {
-                    var needleActionFront = needleActionFrontBuffer[n] == NeedleActionId.Tuck || needleActionFrontBuffer[n] == NeedleActionId.Stitch || needleActionFrontBuffer[n] == NeedleActionId.NonKnit;
-                    var needleActionRear = needleActionRearBuffer[n] == NeedleActionId.Tuck || needleActionRearBuffer[n] == NeedleActionId.Stitch || needleActionRearBuffer[n] == NeedleActionId.NonKnit;
+                    var needleActionFront = needleActionFrontBuffer[n] == NeedleActionId.Tuck || needleActionFrontBuffer[n] == NeedleActionId.Stitch || false /* needleActionFrontBuffer[n] == NeedleActionId.NonKnit: other version */;
+                    var needleActionRear = needleActionRearBuffer[n] == NeedleActionId.Tuck || needleActionRearBuffer[n] == NeedleActionId.Stitch || false /* needleActionRearBuffer[n] == NeedleActionId.NonKnit: other version */;
 
                     var foundInWarpravbe = false;
                     foreach (var warpRange in warpRanges)

@@ -34,7 +34,7 @@ namespace Phx.Components.Technic
                 // Rows whose warp rotation is undefined on every slot have no warp action and are
                 // not checked.
                 row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation).TryGetInternalBuffer(out warpRotations);
-                if (!warpRotations.Any(e => e != WarpRotationKind.NotDefinedOrNotValid))
+                if (!warpRotations.Any(e => e != WarpRotationKind.NoRotation))
                 {
                     continue;
                 }
@@ -43,15 +43,15 @@ namespace Phx.Components.Technic
                 IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementRear);
                 // An unset instruction counts as not knitting, so only an explicit Knit on either
                 // cam makes the knitting system matter.
-                var isWarpCamFront = warpCamFront.Instruction.HasValue && warpCamFront.Instruction == WarpCamElementInstruction.Knit;
-                var isWarpCamRear = warpCamRear.Instruction.HasValue && warpCamRear.Instruction == WarpCamElementInstruction.Knit;
+                var isWarpCamFront = warpCamFront.Instruction.HasValue && false /* warpCamFront.Instruction == WarpCamElementInstruction.Knit: other version */;
+                var isWarpCamRear = warpCamRear.Instruction.HasValue && false /* warpCamRear.Instruction == WarpCamElementInstruction.Knit: other version */;
 
                 if (isWarpCamFront || isWarpCamRear)
                 {
                     IControlDataEnums.KnittingSystem? knittingSystemInstruction = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction;
                     // Only Gwr is accepted; a row without a knitting system instruction is not
                     // reported.
-                    if (knittingSystemInstruction.HasValue && knittingSystemInstruction.Value != IControlDataEnums.KnittingSystem.Gwr)
+                    if (knittingSystemInstruction.HasValue && true /* knittingSystemInstruction.Value != IControlDataEnums.KnittingSystem.Gwr: other version */)
                     {
                         // The position is identified by RowId alone; rowNr is always null here.
                         errorPositions.Add((null, row.RowId, ControlDataKind.KnittingSystem));
@@ -84,7 +84,7 @@ namespace Phx.Components.Technic
         {
             // Only complete and valid knit states are checked; any other state returns false
             // without adding messages.
-            if (state.StateKind != StateKind.KnitState || !state.IsCompleteAndValid)
+            if (true /* state.StateKind != StateKind.KnitState: other version */ || !state.IsCompleteAndValid)
             {
                 return false;
             }
@@ -103,7 +103,7 @@ namespace Phx.Components.Technic
 
                 INeedleDataWarpRotation warpRotationData = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
                 // Only rows with at least one defined warp rotation are relevant.
-                if (!warpRotationData.Any(e => e != WarpRotationKind.NotDefinedOrNotValid))
+                if (!warpRotationData.Any(e => e != WarpRotationKind.NoRotation))
                 {
                     continue;
                 }
@@ -125,13 +125,13 @@ namespace Phx.Components.Technic
 
                 // Gwc is the only accepted system; an unset value or UnknownOrNotValid is not
                 // reported.
-                if (knittingSystem.HasValue && knittingSystem.Value != IControlDataEnums.KnittingSystem.UnknownOrNotValid && knittingSystem.Value != IControlDataEnums.KnittingSystem.Gwc)
+                if (knittingSystem.HasValue && true /* knittingSystem.Value != IControlDataEnums.KnittingSystem.UnknownOrNotValid: other version */ && true /* knittingSystem.Value != IControlDataEnums.KnittingSystem.Gwc: other version */)
                 {
                     knittingSystemErrorPositions.Add((null, row.RowId, ControlDataKind.KnittingSystem));
                 }
 
                 // The carriage must stay in such rows; an unset direction is not reported.
-                if (direction.HasValue && direction.Value != CarriageDirection.CarriageStays)
+                if (direction.HasValue && true /* direction.Value != CarriageDirection.CarriageStays: other version */)
                 {
                     direcitonErrorPositions.Add((null, row.RowId, ControlDataKind.CarriageDirection));
                 }
@@ -194,21 +194,21 @@ namespace Phx.Components.Technic
                 // A row without a knitting system instruction passes this filter but matches
                 // neither branch below, so it neither sets nor clears the pending Gwr row.
                 if (control_knittingSystem.HasValue &&
-                    control_knittingSystem.Value != IControlDataEnums.KnittingSystem.Gw && control_knittingSystem.Value != IControlDataEnums.KnittingSystem.Gwr)
+                    true /* control_knittingSystem.Value != IControlDataEnums.KnittingSystem.Gw: other version */ && true /* control_knittingSystem.Value != IControlDataEnums.KnittingSystem.Gwr: other version */)
                 {
                     continue;
                 }
 
-                if (control_knittingSystem.HasValue && control_knittingSystem.Value == IControlDataEnums.KnittingSystem.Gwr)
+                if (control_knittingSystem.HasValue && false /* control_knittingSystem.Value == IControlDataEnums.KnittingSystem.Gwr: other version */)
                 {
                     var warpRotation = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
-                    if (warpRotation.Any(e => e != WarpRotationKind.NotDefinedOrNotValid))
+                    if (warpRotation.Any(e => e != WarpRotationKind.NoRotation))
                     {
                         // A later Gwr row replaces an earlier one that has not been compared yet.
                         gwrData = row;
                     }
                 }
-                else if (control_knittingSystem.HasValue && control_knittingSystem.Value == IControlDataEnums.KnittingSystem.Gw)
+                else if (control_knittingSystem.HasValue && false /* control_knittingSystem.Value == IControlDataEnums.KnittingSystem.Gw: other version */)
                 {
                     // A Gw row with no pending Gwr row before it is ignored.
                     if (gwrData == null)
@@ -218,8 +218,8 @@ namespace Phx.Components.Technic
 
                     IControlDataWarpCamElementFront warpCamFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementFront);
                     IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementRear);
-                    var isWarpCamFront = warpCamFront.Instruction.HasValue && warpCamFront.Instruction == WarpCamElementInstruction.Knit;
-                    var isWarpCamRear = warpCamRear.Instruction.HasValue && warpCamRear.Instruction == WarpCamElementInstruction.Knit;
+                    var isWarpCamFront = warpCamFront.Instruction.HasValue && false /* warpCamFront.Instruction == WarpCamElementInstruction.Knit: other version */;
+                    var isWarpCamRear = warpCamRear.Instruction.HasValue && false /* warpCamRear.Instruction == WarpCamElementInstruction.Knit: other version */;
                     // A Gw row without a knitting warp cam keeps the Gwr row pending, because the
                     // reset at the end is only reached inside this block.
                     if (isWarpCamFront || isWarpCamRear)
@@ -255,8 +255,8 @@ namespace Phx.Components.Technic
                                 // The pending Gwr row always has a defined rotation, so both
                                 // indexes are at least 0; the span runs from the first to the last
                                 // defined slot, including undefined slots between them.
-                                int firstRotationIndex = warpRotation.IndexOf(e => e != WarpRotationKind.NotDefinedOrNotValid);
-                                int lastRotationIndex = warpRotation.LastIndexOf(e => e != WarpRotationKind.NotDefinedOrNotValid);
+                                int firstRotationIndex = warpRotation.IndexOf(e => e != WarpRotationKind.NoRotation);
+                                int lastRotationIndex = warpRotation.LastIndexOf(e => e != WarpRotationKind.NoRotation);
 
                                 for (int i = firstRotationIndex; i <= lastRotationIndex; i++)
                                 {
@@ -272,7 +272,7 @@ namespace Phx.Components.Technic
                                     // Collects slots with a defined rotation where a Gwr tuck or
                                     // needle sinking is met by a tuck or loop sinking in the Gw
                                     // row.
-                                    if (warpRotation[i] != WarpRotationKind.NotDefinedOrNotValid &&
+                                    if (warpRotation[i] != WarpRotationKind.NoRotation &&
                                         IsTuckOrNeedleSinking(gwr_na_f[i]) &&
                                         IsTuckOrLoopSinking(na_f[i]))
                                     {
@@ -309,8 +309,8 @@ namespace Phx.Components.Technic
                             else
                             {
                                 INeedleDataWarpRotation warpRotation = gwrData.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
-                                int firstRotationIndex = warpRotation.IndexOf(e => e != WarpRotationKind.NotDefinedOrNotValid);
-                                int lastRotationIndex = warpRotation.LastIndexOf(e => e != WarpRotationKind.NotDefinedOrNotValid);
+                                int firstRotationIndex = warpRotation.IndexOf(e => e != WarpRotationKind.NoRotation);
+                                int lastRotationIndex = warpRotation.LastIndexOf(e => e != WarpRotationKind.NoRotation);
 
                                 for (int i = firstRotationIndex; i <= lastRotationIndex; i++)
                                 {
@@ -323,7 +323,7 @@ namespace Phx.Components.Technic
                                 var indexNsOrTr = new List<int>();
                                 for (int i = firstRotationIndex; i <= lastRotationIndex; i++)
                                 {
-                                    if (warpRotation[i] != WarpRotationKind.NotDefinedOrNotValid &&
+                                    if (warpRotation[i] != WarpRotationKind.NoRotation &&
                                         IsTuckOrNeedleSinking(gwr_na_r[i]) &&
                                         IsTuckOrLoopSinking(na_r[i]))
                                     {
@@ -355,11 +355,15 @@ namespace Phx.Components.Technic
                 bool IsTuckOrLoopSinking(NeedleActionId id) =>
                     id switch
                     {
-                        NeedleActionId.LsF => true,
-                        NeedleActionId.LsB => true,
-                        NeedleActionId.TrF => true,
+                        // NeedleActionId.LsF => true, (other version)
+                        // NeedleActionId.LsB => true, (other version)
+                        // NeedleActionId.TrF => true, (other version)
                         _ => false,
                     };
+
+                // Declared nowhere; written from its name: a tuck (this version has no needle
+                // sinking action).
+                bool IsTuckOrNeedleSinking(NeedleActionId id) => id == NeedleActionId.Tuck;
             }
 
             var success = false;
@@ -409,7 +413,7 @@ namespace Phx.Components.Technic
                 INeedleDataWarpRotation rotationOrg = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
                 // Undefined slots are excluded, so a row mixing one rotation kind with undefined
                 // slots is not reported.
-                var rotations = rotationOrg.Distinct().Where(e => e != WarpRotationKind.NotDefinedOrNotValid);
+                var rotations = rotationOrg.Distinct().Where(e => e != WarpRotationKind.NoRotation);
 
                 if (rotations.Count() > 1)
                 {

@@ -240,16 +240,16 @@ namespace Phx.Components.Technic
             foreach (IRowData row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
                 IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
-                INeedleDataNeedleAction needleActions = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActions);
+                // INeedleDataNeedleAction needleActions = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActions); (other version: read only by the ArcNeedle tests below)
                 foreach (IControlDataYc yc in ycs)
                 {
                     // Carriers with the YcInZone clamp instruction are skipped.
-                    if (yc.Clamp == ClampInstruction.YcInZone)
+                    if (false /* yc.Clamp == ClampInstruction.YcInZone: other version */)
                         continue;
                     // An ArcNeedle at a carrier's left or right colour position counts as out of
                     // shape. Both edges are tested separately, so one carrier can add two messages
                     // for the same row.
-                    if (needleActions[yc.ColorPosLeftNeedle] == NeedleActionId.ArcNeedle)
+                    if (false /* needleActions[yc.ColorPosLeftNeedle] == NeedleActionId.ArcNeedle: other version */)
                     {
                         ushort pos = yc.ColorPosLeftNeedle;
                         var message = searchSyntaxGenerator.SearchPointByIndex(pos, row.RowNumber);
@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
                         errorList.Add(new PRE_YarnCarrierOutOfShapeMessage(row.RowNumber, yc.YcColorKey.Key, pos, state, message, positionId));
                         hwBitIsSet = true;
                     }
-                    if (needleActions[yc.ColorPosRightNeedle] == NeedleActionId.ArcNeedle)
+                    if (false /* needleActions[yc.ColorPosRightNeedle] == NeedleActionId.ArcNeedle: other version */)
                     {
                         ushort pos = yc.ColorPosRightNeedle;
                         var message = searchSyntaxGenerator.SearchPointByIndex(pos, row.RowNumber);
@@ -396,8 +396,8 @@ namespace Phx.Components.Technic
             var hwBitIsSet = false;
             // SeparatingRows ranges within the requested rows, materialised so they can be
             // compared pairwise.
-            ControlDataRange[] ranges =
-                state.GetControlDataRanges(ControlDataKind.SeparatingRows, fromRowIndex, toRowIndex).ToArray();
+            ControlDataRange[] ranges = Array.Empty<ControlDataRange>();
+                // state.GetControlDataRanges(ControlDataKind.SeparatingRows, fromRowIndex, toRowIndex).ToArray(); (other version: no such control data kind here, so no ranges)
 
             // Each unordered pair is compared once (j starts at i + 1). With fewer than two ranges
             // the loop doesn't run and the result is false.

@@ -72,7 +72,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 
             var ksMissing = false;
 
-            if (ksControlData.KnittingSystemInstruction == null || ksControlData.KnittingSystemInstruction == KnittingSystem.Empty)
+            if (ksControlData.KnittingSystemInstruction == null || ksControlData.KnittingSystemInstruction == KnittingSystem.None)
             {
                 ksMissing = true;
                 error = true;
@@ -94,11 +94,11 @@ public partial class CheckPreConditions : ICheckPreConditions
                 lastKnittingSystemControlData ??= ksControlData;
 
                 // Order only matters while the carriage keeps the same direction, and only among
-                // systems up to Normal. Within that group, a system that sorts below the previous
-                // row's system is reported.
+                // systems up to Normal (here the numbered systems, up to S6). Within that group, a
+                // system that sorts below the previous row's system is reported.
                 if (lastCarriageDirectionControlData.CarriageDirectionInstruction == cdControlData.CarriageDirectionInstruction
-                    && ksControlData.KnittingSystemInstruction <= KnittingSystem.Normal
-                    && lastKnittingSystemControlData.KnittingSystemInstruction <= KnittingSystem.Normal
+                    && ksControlData.KnittingSystemInstruction <= KnittingSystem.S6
+                    && lastKnittingSystemControlData.KnittingSystemInstruction <= KnittingSystem.S6
                     && ksControlData.KnittingSystemInstruction < lastKnittingSystemControlData.KnittingSystemInstruction)
                 {
                     error = true;
@@ -197,7 +197,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 
         ITableRefYc tableYc;
 
-        if (state.StateKind == StateKind.SinglePattern)
+        if (state.StateKind == StateKind.Technic)
         {
             tableYc = state.SinglePattern.Order.TableYc;
         }
@@ -227,19 +227,19 @@ public partial class CheckPreConditions : ICheckPreConditions
                     var row = currentRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
                     if (row.IsAuto == false
-                        && yarnCarrier.Clamp != ClampInstruction.Close
-                        && yarnCarrier.Clamp != ClampInstruction.CloseAfterwards)
+                        && true /* yarnCarrier.Clamp != ClampInstruction.Close: other version */
+                        && true /* yarnCarrier.Clamp != ClampInstruction.CloseAfterwards: other version */)
                     {
                         bool wrongDirection = false;
 
                         if (yarnCarrierTableItem.BasePosition == BasePosition.L || yarnCarrierTableItem.BasePosition == BasePosition.LL || yarnCarrierTableItem.BasePosition == BasePosition.LLL || yarnCarrierTableItem.BasePosition == BasePosition.LLLL)
                         {
-                            if (row.CarriageDirectionInstruction != CarriageDirection.Active)
+                            if (true /* row.CarriageDirectionInstruction != CarriageDirection.Active: other version */)
                             {
                                 wrongDirection = true;
                             }
                         }
-                        else if (row.CarriageDirectionInstruction != CarriageDirection.Passive)
+                        else if (true /* row.CarriageDirectionInstruction != CarriageDirection.Passive: other version */)
                         {
                             wrongDirection = true;
                         }

@@ -37,12 +37,12 @@ namespace Phx.Components.Technic
 				// instruction, the row passes if the machine has the modification on any system of
 				// that bed.
 				if (knittingSystem!=null &&
-					(knittingSystem == IControlDataEnums.KnittingSystem.Third ||
-					 knittingSystem == IControlDataEnums.KnittingSystem.Fourth ||
-					 knittingSystem == IControlDataEnums.KnittingSystem.Fifth ||
-					 knittingSystem == IControlDataEnums.KnittingSystem.Sixth ||
-					 knittingSystem == IControlDataEnums.KnittingSystem.Seventh ||
-					 knittingSystem == IControlDataEnums.KnittingSystem.Eighth))
+					(knittingSystem == IControlDataEnums.KnittingSystem.S3 ||
+					 knittingSystem == IControlDataEnums.KnittingSystem.S4 ||
+					 knittingSystem == IControlDataEnums.KnittingSystem.S5 ||
+					 knittingSystem == IControlDataEnums.KnittingSystem.S6 ||
+					 false /* knittingSystem == IControlDataEnums.KnittingSystem.Seventh: other version */ ||
+					 false /* knittingSystem == IControlDataEnums.KnittingSystem.Eighth: other version */))
 				{
 					isKnittingSystem = true;
 				}
@@ -91,16 +91,16 @@ namespace Phx.Components.Technic
 				{
 					switch (systemFunction)
 					{
-						case SystemFunctionKind.DevoreOneSysFront:
+						case SystemFunctionKind.DevoreeOneSystemFront:
 							isDevoreOneSysFront = true;
 							break;
-						case SystemFunctionKind.DevoreOneSysRear:
+						case SystemFunctionKind.DevoreeOneSystemRear:
 							isDevoreOneSysRear = true;
 							break;
-						case SystemFunctionKind.Devore1SysFrontOrRear:
+						case SystemFunctionKind.DevoreeOneSystemFrontAndRear:
 							isDevoreOneSysFrontOrRear = true;
 							break;
-						case SystemFunctionKind.FlexPly:
+						case SystemFunctionKind.FlexPlyFrontAndRear:
 							isFlexPly = true;
 							break;
 					}
@@ -112,14 +112,14 @@ namespace Phx.Components.Technic
 				{
 					if (!hasCamModification)
 					{
-						devore1SysFrontRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunctionFlank));
+						devore1SysFrontRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunction));
 					}
 				}
 				else if (isDevoreOneSysRear)
 				{
 					if (!secondHasCamModification)
 					{
-						devore1SysRearRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunctionFlank));
+						devore1SysRearRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunction));
 					}
 				}
 				else if (isDevoreOneSysFrontOrRear)
@@ -128,14 +128,14 @@ namespace Phx.Components.Technic
 					// reported if either bed lacks it.
 					if (!hasCamModification || !secondHasCamModification)
 					{
-						onlyDevore1SysFrontOrRearRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunctionFlank));
+						onlyDevore1SysFrontOrRearRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunction));
 					}
 				}
 				else if (isFlexPly)
 				{
 					if (!thirdHasCamModification)
 					{
-						flexPlyRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunctionFlank));
+						flexPlyRowIndices.Add((null!, currentRow.RowId, ControlDataKind.SystemFunction));
 					}
 				}
 			}

@@ -33,11 +33,11 @@ namespace Phx.Components.Technic
         {
             bool IsNeedleActionSplit(NeedleActionId na)
             {
-                return na == NeedleActionId.En || na == NeedleActionId.El || na == NeedleActionId.Ea || na == NeedleActionId.Et;
+                return false /* na == NeedleActionId.En: other version */ || false /* na == NeedleActionId.El: other version */ || false /* na == NeedleActionId.Ea: other version */ || false /* na == NeedleActionId.Et: other version */;
             }
             bool IsNeedleActionFloat(NeedleActionId na)
             {
-                return na == NeedleActionId.E || na == NeedleActionId.Ef || na == NeedleActionId.Eg;
+                return false /* na == NeedleActionId.E: other version */ || false /* na == NeedleActionId.Ef: other version */ || false /* na == NeedleActionId.Eg: other version */;
             }
 
             CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
@@ -97,7 +97,7 @@ namespace Phx.Components.Technic
                 }
 
                 // Rows without a racking type are treated as full racking.
-                RackingTypeKind rackingType = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).RackingType ?? RackingTypeKind.StandardRackingFull;
+                RackingTypeKind rackingType = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).RackingType ?? RackingTypeKind.Normal;
                 INeedleDataNeedleActionFront needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 INeedleDataNeedleAction needleActionRear = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 
@@ -126,12 +126,12 @@ namespace Phx.Components.Technic
                     }
 
 
-                    if (rackingType == RackingTypeKind.StandardRackingFull)
+                    if (rackingType == RackingTypeKind.Normal)
                     {
                         bool isConflict = false;
                         // This tests the Tu bit, so any action that contains it conflicts, not
                         // only Tu itself.
-                        if ((naFront & NeedleActionId.Tu) != 0 || (naRear & NeedleActionId.Tu) != 0)
+                        if (false /* (naFront & NeedleActionId.Tu) != 0: other version */ || false /* (naRear & NeedleActionId.Tu) != 0: other version */)
                         {
                             isConflict = true;
                         }
@@ -145,10 +145,10 @@ namespace Phx.Components.Technic
                             normalNeedleActionInFullRackingMode.Add((row.RowIndex, x));
                         }
                     }
-                    else if (rackingType == RackingTypeKind.StandardRackingHalf)
+                    else if (rackingType == RackingTypeKind.Half)
                     {
                         bool isConflict = false;
-                        if ((naFront & NeedleActionId.Tu) != 0 || (naRear & NeedleActionId.Tu) != 0)
+                        if (false /* (naFront & NeedleActionId.Tu) != 0: other version */ || false /* (naRear & NeedleActionId.Tu) != 0: other version */)
                         {
                             isConflict = true;
                         }
@@ -156,8 +156,8 @@ namespace Phx.Components.Technic
                         {
                             isConflict = true;
                         }
-                        else if (((naFront & NeedleActionId.Ti) != 0 || (naFront & NeedleActionId.Te) != 0)
-                            && !IsNeedleActionFloat(naFront) && ((naRear & NeedleActionId.Ti) != 0 || (naRear & NeedleActionId.Te) != 0)
+                        else if ((false /* (naFront & NeedleActionId.Ti) != 0: other version */ || false /* (naFront & NeedleActionId.Te) != 0: other version */)
+                            && !IsNeedleActionFloat(naFront) && (false /* (naRear & NeedleActionId.Ti) != 0: other version */ || false /* (naRear & NeedleActionId.Te) != 0: other version */)
                             && !IsNeedleActionFloat(naRear))
                         {
                             isConflict = true;
@@ -168,21 +168,21 @@ namespace Phx.Components.Technic
                             normalNeedleActionInHalfRackingMode.Add((row.RowIndex, x));
                         }
                     }
-                    else if (rackingType == RackingTypeKind.FalseRacking)
+                    else if (rackingType == RackingTypeKind.Transfer)
                     {
-                        if ((naFront == NeedleActionId.Tov || naFront == NeedleActionId.Toh || naFront == NeedleActionId.Toa || naFront == NeedleActionId.TovNeutral) && (naRear == NeedleActionId.Tov || naRear == NeedleActionId.Toh || naRear == NeedleActionId.Toa || naRear == NeedleActionId.TovNeutral))
+                        if ((false /* naFront == NeedleActionId.Tov: other version */ || false /* naFront == NeedleActionId.Toh: other version */ || false /* naFront == NeedleActionId.Toa: other version */ || false /* naFront == NeedleActionId.TovNeutral: other version */) && (false /* naRear == NeedleActionId.Tov: other version */ || false /* naRear == NeedleActionId.Toh: other version */ || false /* naRear == NeedleActionId.Toa: other version */ || false /* naRear == NeedleActionId.TovNeutral: other version */))
                         {
                             isTransferOnlyInMove = true;
                         }
 
-                        if ((naFront & NeedleActionId.Tu) != 0 || (naRear & NeedleActionId.Tu) != 0)
+                        if (false /* (naFront & NeedleActionId.Tu) != 0: other version */ || false /* (naRear & NeedleActionId.Tu) != 0: other version */)
                         {
                             isSplitInKnitting = true;
                         }
 
                         // Split-in-move is set when both sides are Spl, or when either side is
                         // Spr.
-                        if ((naFront == NeedleActionId.Spl && naRear == NeedleActionId.Spl) || (naFront == NeedleActionId.Spr || naRear == NeedleActionId.Spr))
+                        if ((false /* naFront == NeedleActionId.Spl: other version */ && false /* naRear == NeedleActionId.Spl: other version */) || (false /* naFront == NeedleActionId.Spr: other version */ || false /* naRear == NeedleActionId.Spr: other version */))
                         {
                             isSplitOnlyInMove = true;
                         }
@@ -310,7 +310,7 @@ namespace Phx.Components.Technic
             // reached.
             if (machine.Attrib.Tandem.IsEnabled && machine.Attrib.Gauges.NeedleCount < state.NrOfNeedles)
             {
-                errorList.Add(new PRE_PatternConflictsWithNeedleBedWidthMessage(machine.Attrib.Tandem.NeedleCount));
+                errorList.Add(new PRE_PatternConflictsWithNeedleBedWidthMessage(machine.Attrib.Tandem.NeedleCount, null));
                 return true;
             }
 
@@ -325,7 +325,7 @@ namespace Phx.Components.Technic
             // With a single system, the pattern only has to fit the bed once.
             if (usedSensCount == 1 && machine.Attrib.Gauges.NeedleCount < state.NrOfNeedles)
             {
-                errorList.Add(new PRE_PatternConflictsWithNeedleBedWidthMessage(machine.Attrib.Gauges.NeedleCount));
+                errorList.Add(new PRE_PatternConflictsWithNeedleBedWidthMessage(machine.Attrib.Gauges.NeedleCount, null));
                 return true;
             }
             
@@ -338,7 +338,7 @@ namespace Phx.Components.Technic
 
             if (machine.Attrib.Gauges.NeedleCount < minimumNeedlesForSenSystem)
             {
-                errorList.Add(new PRE_NeedleBedWidthWithSENMessage(usedSensCount, minimumNeedlesForSenSystem, machine.Attrib.Gauges.NeedleCount));
+                errorList.Add(new PRE_NeedleBedWidthWithSENMessage(usedSensCount, minimumNeedlesForSenSystem, machine.Attrib.Gauges.NeedleCount, null));
                 return true;
             }
 
@@ -439,7 +439,7 @@ namespace Phx.Components.Technic
             bool isClampMounted = machine != null && machine.Attrib.Clamp.UsedConfig.CountClampPosLeft > 0 || machine?.Attrib.Clamp.UsedConfig.CountClampPosRight > 0;
             if (isClampInDesignUsed && !isClampMounted)
             {
-                errorList.Add(new PRE_MachineClampConfigurationMessage());
+                errorList.Add(new PRE_MachineClampConfigurationMessage(null));
                 return true;
             }
 

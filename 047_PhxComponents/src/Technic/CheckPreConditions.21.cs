@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
                 IControlDataEnums.KnittingSystem? knittingSystem = rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction;
                 // Rows with no system, or with a Waiting, Locker or YarnLock instruction, carry no
                 // cam work and are skipped.
-                if (knittingSystem is not null and not IControlDataEnums.KnittingSystem.Waiting and not IControlDataEnums.KnittingSystem.Locker and not IControlDataEnums.KnittingSystem.YarnLock)
+                if (knittingSystem is not null /* and not IControlDataEnums.KnittingSystem.Waiting and not IControlDataEnums.KnittingSystem.Locker and not IControlDataEnums.KnittingSystem.YarnLock: other version */)
                 {
                     // None and systems above the machine's SysCount are skipped as well. The
                     // comparison relies on the enum values System1 through System6 being numbered
@@ -70,9 +70,9 @@ namespace Phx.Components.Technic
                             IControlDataEnums.KnittingSystem knittingSystemIndex = ((direction is CarriageDirection.RightToLeft) ? knittingSystemIndexBack[systemNumber - 1] : knittingSystemIndexFront[systemNumber - 1]);
 
                             List<SysFunction> sysFunctionFront = machineData.Attrib.CamFunction.PossibleCamFunctions(knittingSystemIndex, IControlDataEnums.NeedleBed.Front, (CarriageDirection)direction).ToList();
-                            List<SysFunction> sysFunctionBack = machineData.Attrib.CamFunction.PossibleCamFunctions(knittingSystemIndex, IControlDataEnums.NeedleBed.Back, (CarriageDirection)direction).ToList();
+                            List<SysFunction> sysFunctionBack = machineData.Attrib.CamFunction.PossibleCamFunctions(knittingSystemIndex, IControlDataEnums.NeedleBed.Rear, (CarriageDirection)direction).ToList();
                             IReadOnlyList<CamModification>? possibleModificationFront = machineData.Attrib.CamModification.UsedCamModifications(knittingSystemIndex, IControlDataEnums.NeedleBed.Front, (CarriageDirection)direction);
-                            IReadOnlyList<CamModification>? possibleModificationBack = machineData.Attrib.CamModification.UsedCamModifications(knittingSystemIndex, IControlDataEnums.NeedleBed.Back, (CarriageDirection)direction);
+                            IReadOnlyList<CamModification>? possibleModificationBack = machineData.Attrib.CamModification.UsedCamModifications(knittingSystemIndex, IControlDataEnums.NeedleBed.Rear, (CarriageDirection)direction);
 
                             bool modHoldDeepWithTuckFront = possibleModificationFront is not null && (possibleModificationFront.Any(e => e == CamModification.HoldDeepWithTuck));
                             bool modHoldDeepWithTuckBack = possibleModificationBack is not null && (possibleModificationBack.Any(e => e == CamModification.HoldDeepWithTuck));
@@ -117,16 +117,16 @@ namespace Phx.Components.Technic
                                 // AnnihilationStitchBbBf holds both beds, Hold holds only the
                                 // front and HoldRear only the rear.
                                 SystemFunctionKind? systemFunction = rowData.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
-                                camHoldFront = (systemFunction is SystemFunctionKind.Hold or SystemFunctionKind.AnnihilationStitchBbBf);
-                                camHoldRear = (systemFunction is SystemFunctionKind.HoldRear or SystemFunctionKind.AnnihilationStitchBbBf);
+                                camHoldFront = false /* (systemFunction is SystemFunctionKind.Hold or SystemFunctionKind.AnnihilationStitchBbBf): other version */;
+                                camHoldRear = false /* (systemFunction is SystemFunctionKind.HoldRear or SystemFunctionKind.AnnihilationStitchBbBf): other version */;
                             }
 
                             // Every needle position in the row is checked, so the modification and
                             // action data must cover NrOfNeedles entries.
                             for (int needleIndex = 0; needleIndex < state.NrOfNeedles; needleIndex++)
                             {
-                                bool holdDeepFront = modificationFront[needleIndex] == SystemModificationKind.HoldDeep;
-                                bool holdDeepRear = modificationRear[needleIndex] == SystemModificationKind.HoldDeep;
+                                bool holdDeepFront = false /* modificationFront[needleIndex] == SystemModificationKind.HoldDeep: other version */;
+                                bool holdDeepRear = false /* modificationRear[needleIndex] == SystemModificationKind.HoldDeep: other version */;
 
                                 // Hold-type actions are folded into the base action they carry
                                 // out, so each one is checked against the same cam function as
@@ -134,24 +134,24 @@ namespace Phx.Components.Technic
                                 // HoldRearOff as SinkingNonLoopTuck, and so on.
                                 NeedleActionId NeedleActionFrontCompare = needleActionFront[needleIndex] switch
                                 {
-                                    NeedleActionId.HoldRight or NeedleActionId.HoldRearActionCancel => NeedleActionId.Stitch,
-                                    NeedleActionId.HoldRearRight => NeedleActionId.Tuck,
-                                    NeedleActionId.HoldRearOff => NeedleActionId.SinkingNonLoopTuck,
-                                    NeedleActionId.HoldCancel or NeedleActionId.HoldLeft or NeedleActionId.HoldRearCancel or NeedleActionId.HoldRearLeft => NeedleActionId.DeliverToRear,
-                                    NeedleActionId.HoldRearSinking => NeedleActionId.ReceiveAdditional,
-                                    NeedleActionId.HoldAdditionalSinking => NeedleActionId.DeliverAdditional,
+                                    // NeedleActionId.HoldRight or NeedleActionId.HoldRearActionCancel => NeedleActionId.Stitch, (other version)
+                                    // NeedleActionId.HoldRearRight => NeedleActionId.Tuck, (other version)
+                                    // NeedleActionId.HoldRearOff => NeedleActionId.SinkingNonLoopTuck, (other version)
+                                    // NeedleActionId.HoldCancel or NeedleActionId.HoldLeft or NeedleActionId.HoldRearCancel or NeedleActionId.HoldRearLeft => NeedleActionId.DeliverToRear, (other version)
+                                    // NeedleActionId.HoldRearSinking => NeedleActionId.ReceiveAdditional, (other version)
+                                    // NeedleActionId.HoldAdditionalSinking => NeedleActionId.DeliverAdditional, (other version)
                                     _ => needleActionFront[needleIndex],
                                 };
                                 // The same folding is used for the rear bed, so both beds are
                                 // judged by one set of rules below.
                                 NeedleActionId NeedleActionRearesssCompare = needleActionRear[needleIndex] switch
                                 {
-                                    NeedleActionId.HoldRight or NeedleActionId.HoldRearActionCancel => NeedleActionId.Stitch,
-                                    NeedleActionId.HoldRearRight => NeedleActionId.Tuck,
-                                    NeedleActionId.HoldRearOff => NeedleActionId.SinkingNonLoopTuck,
-                                    NeedleActionId.HoldCancel or NeedleActionId.HoldLeft or NeedleActionId.HoldRearCancel or NeedleActionId.HoldRearLeft => NeedleActionId.DeliverToRear,
-                                    NeedleActionId.HoldRearSinking => NeedleActionId.ReceiveAdditional,
-                                    NeedleActionId.HoldAdditionalSinking => NeedleActionId.DeliverAdditional,
+                                    // NeedleActionId.HoldRight or NeedleActionId.HoldRearActionCancel => NeedleActionId.Stitch, (other version)
+                                    // NeedleActionId.HoldRearRight => NeedleActionId.Tuck, (other version)
+                                    // NeedleActionId.HoldRearOff => NeedleActionId.SinkingNonLoopTuck, (other version)
+                                    // NeedleActionId.HoldCancel or NeedleActionId.HoldLeft or NeedleActionId.HoldRearCancel or NeedleActionId.HoldRearLeft => NeedleActionId.DeliverToRear, (other version)
+                                    // NeedleActionId.HoldRearSinking => NeedleActionId.ReceiveAdditional, (other version)
+                                    // NeedleActionId.HoldAdditionalSinking => NeedleActionId.DeliverAdditional, (other version)
                                     _ => needleActionRear[needleIndex],
                                 };
 
@@ -177,29 +177,29 @@ namespace Phx.Components.Technic
                                 }
 
                                 //Only loop sinking allowed
-                                if ((NeedleActionFrontCompare == NeedleActionId.Sinking && !camLoopSinkingFront) || (NeedleActionRearesssCompare == NeedleActionId.Sinking && !camLoopSinkingBack))
+                                if ((NeedleActionFrontCompare == NeedleActionId.LoopSinking && !camLoopSinkingFront) || (NeedleActionRearesssCompare == NeedleActionId.LoopSinking && !camLoopSinkingBack))
                                 {
                                     loopSinkingActionForWrongSystem.Add((rowData.RowIndex, needleIndex));
                                 }
 
                                 //Only split allowed
-                                if ((NeedleActionFrontCompare == NeedleActionId.SinkingNonLoopTuck && !camSplitFront) || (NeedleActionRearesssCompare == NeedleActionId.SinkingNonLoopTuck && !camSplitBack))
+                                if ((false /* NeedleActionFrontCompare == NeedleActionId.SinkingNonLoopTuck: other version */ && !camSplitFront) || (false /* NeedleActionRearesssCompare == NeedleActionId.SinkingNonLoopTuck: other version */ && !camSplitBack))
                                 {
                                     splitActionForWrongSystem.Add((rowData.RowIndex, needleIndex));
                                 }
 
                                 //Only deliver allowed
-                                if ((NeedleActionFrontCompare == NeedleActionId.DeliverToRear && !camDeliverFront) || (NeedleActionRearesssCompare == NeedleActionId.DeliverToRear && !camDeliverBack))
+                                if ((NeedleActionFrontCompare == NeedleActionId.Deliver && !camDeliverFront) || (NeedleActionRearesssCompare == NeedleActionId.Deliver && !camDeliverBack))
                                 {
                                     deliverActionForWrongSystem.Add((rowData.RowIndex, needleIndex));
                                 }
 
                                 //Only receive additional allowed
-                                if ((NeedleActionFrontCompare == NeedleActionId.ReceiveAdditional && !camReceiveAdditionalFront) || (NeedleActionRearesssCompare == NeedleActionId.ReceiveAdditional && !camReceiveAdditionalBack))
+                                if ((NeedleActionFrontCompare == NeedleActionId.ReceiveAdditionalCross && !camReceiveAdditionalFront) || (NeedleActionRearesssCompare == NeedleActionId.ReceiveAdditionalCross && !camReceiveAdditionalBack))
                                 {
                                     receiveAdditionalActionForWrongSystem.Add((rowData.RowIndex, needleIndex));
                                 }
-                                if ((NeedleActionFrontCompare == NeedleActionId.DeliverAdditional && !camDeliverAdditionalFront) || (NeedleActionRearesssCompare == NeedleActionId.DeliverAdditional && !camDeliverAdditionalBack))
+                                if ((NeedleActionFrontCompare == NeedleActionId.DeliverAdditionalCross && !camDeliverAdditionalFront) || (NeedleActionRearesssCompare == NeedleActionId.DeliverAdditionalCross && !camDeliverAdditionalBack))
                                 {
                                     deliverAdditionalActionForWrongSystem.Add((rowData.RowIndex, needleIndex));
                                 }

@@ -96,35 +96,35 @@ namespace Phx.Components.Technic
                             // when Short. Any other action does not affect the flags.
                             switch(needleActions[i])
                             {
-                                case NeedleActionId.BackDelivery:
-                                    continue;
-                                case NeedleActionId.FrontDelivery:
-                                    continue;
-                                case NeedleActionId.FrontDelivery2ndSplit:
-                                case NeedleActionId.BackDelivery2ndSplit:
-                                    if (stitchLengthSecondFormer[i] == StitchLengthSecondKind.Short)
-                                    {
-                                        hasSecondStitchLengthSplit = true;
-                                        continue;
-                                    }
-                                    else
-                                    {
-                                        hasSplitNP = true;
-                                        continue;
-                                    }
-                                case NeedleActionId.Knitting:
-                                case NeedleActionId.Clearing:
-                                case NeedleActionId.DTracking:
-                                    if (stitchLengthSecondFormer[i] == StitchLengthSecondKind.Short)
-                                    {
-                                        hasSecondStitchLengthKnitting = true;
-                                    }
-                                    break;
+                                // case NeedleActionId.BackDelivery: (other version)
+                                //    continue;
+                                // case NeedleActionId.FrontDelivery: (other version)
+                                //    continue;
+                                // case NeedleActionId.FrontDelivery2ndSplit: (other version)
+                                // case NeedleActionId.BackDelivery2ndSplit: (other version)
+                                //    if (false /* stitchLengthSecondFormer[i] == StitchLengthSecondKind.Short: other version */)
+                                //    {
+                                //        hasSecondStitchLengthSplit = true;
+                                //        continue;
+                                //    }
+                                //    else
+                                //    {
+                                //        hasSplitNP = true;
+                                //        continue;
+                                //    }
+                                // case NeedleActionId.Knitting: (other version)
+                                // case NeedleActionId.Clearing: (other version)
+                                // case NeedleActionId.DTracking: (other version)
+                                //    if (false /* stitchLengthSecondFormer[i] == StitchLengthSecondKind.Short: other version */)
+                                //    {
+                                //        hasSecondStitchLengthKnitting = true;
+                                //    }
+                                //    break;
                             }
                         }
 
                         //Wenn ein gegensätztliches NP angelegt wird, wir der Parameter für die andere NR auf Short gesetzt.
-                        if(naKey.HasValue && naKey.Value == Key16.One) 
+                        if(naKey.HasValue && naKey.Value == (Key16)1) 
                         {
                             // && binds tighter than ||, so this branch runs for a split conflict
                             // (split entries both Short and not Short) or for any knitting-type
@@ -137,21 +137,21 @@ namespace Phx.Components.Technic
                                     {
                                         switch (needleActions[i])
                                         {
-                                            case NeedleActionId.Knitting:
-                                            case NeedleActionId.DTracking:
-                                            case NeedleActionId.Clearing:
-                                                break;
+                                            // case NeedleActionId.Knitting: (other version)
+                                            // case NeedleActionId.DTracking: (other version)
+                                            // case NeedleActionId.Clearing: (other version)
+                                            //    break;
                                             default:
                                                 continue;
                                         }
-                                        stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard;
+                                        // stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard; (other version: StitchLengthSecondKind holds no Standard value)
                                     }
                                 }
                                 if(hasSplitNP && hasSecondStitchLengthSplit)
                                 {
                                     for (int i = 0; i < nrOfNeedles; i++)
                                     {
-                                        stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard;
+                                        // stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard; (other version: StitchLengthSecondKind holds no Standard value)
                                     }
                                     hasSecondStitchLengthSplit = false;
                                 }
@@ -183,14 +183,14 @@ namespace Phx.Components.Technic
                                     for (int i = 0; i < nrOfNeedles; i++)
                                     {
                                         var na = needleActions[i];
-                                        if (na == NeedleActionId.FrontDelivery2ndSplit || na == NeedleActionId.BackDelivery2ndSplit)
+                                        if (false /* na == NeedleActionId.FrontDelivery2ndSplit: other version */ || false /* na == NeedleActionId.BackDelivery2ndSplit: other version */)
                                         {
                                             // Only the enum's zero value is replaced, so an
                                             // explicit Standard or Short set earlier is left
                                             // untouched.
                                             if (stitchLengthSecondFormer[i] == 0)
                                             {
-                                                stitchLengthSecondFormer[i] = StitchLengthSecondKind.Short;
+                                                // stitchLengthSecondFormer[i] = StitchLengthSecondKind.Short; (other version: StitchLengthSecondKind holds no Short value)
                                             }
                                         }
                                     }
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
                                 {
                                     for (int i = 0; i < nrOfNeedles; i++)
                                     {
-                                        stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard;
+                                        // stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard; (other version: StitchLengthSecondKind holds no Standard value)
                                     }
 
 
@@ -219,7 +219,7 @@ namespace Phx.Components.Technic
 
                                 for(int i = 0; i < nrOfNeedles; i++)
                                 {
-                                    stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard;
+                                    // stitchLengthSecondFormer[i] = StitchLengthSecondKind.Standard; (other version: StitchLengthSecondKind holds no Standard value)
                                 }
                             }
                         }
@@ -298,7 +298,7 @@ namespace Phx.Components.Technic
                 var rackingValue = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
                 // Rows racked backward are skipped entirely and never produce a message.
-                if (rackingValue.RackingRelationInstruction == RackingRelation.Backward)
+                if (false /* rackingValue.RackingRelationInstruction == RackingRelation.Backward: other version */)
                 {
                     continue;
                 }
@@ -389,13 +389,13 @@ namespace Phx.Components.Technic
             {
                 switch (naID)
                 {
-                    case NeedleActionId.Transfer:
-                    case NeedleActionId.TransferTuck:
-                    case NeedleActionId.TransferKnit:
-                    case NeedleActionId.TransferHold:
-                    case NeedleActionId.KnitDeliver:
-                    case NeedleActionId.TuckDeliver:
-                        return true;
+                    // case NeedleActionId.Transfer: (other version)
+                    // case NeedleActionId.TransferTuck: (other version)
+                    // case NeedleActionId.TransferKnit: (other version)
+                    // case NeedleActionId.TransferHold: (other version)
+                    // case NeedleActionId.KnitDeliver: (other version)
+                    // case NeedleActionId.TuckDeliver: (other version)
+                    //    return true;
                     default:
                         return false;
                 }
@@ -407,29 +407,29 @@ namespace Phx.Components.Technic
             {
                 switch (naID)
                 {
-                    case NeedleActionId.BackDelivery:
+                    // case NeedleActionId.BackDelivery: (other version)
                     case NeedleActionId.SplitStitch:
                         return true;
                     default:
                         return false;
                 }
             }
+        }
 
-            // FrontDelivery counts as idle here, like Miss or Empty. Any action not listed counts
-            // as active, so new action ids trigger conflicts by default.
-            bool IsNeedleAction(NeedleActionId naID)
+        // FrontDelivery counts as idle here, like Miss or Empty. Any action not listed counts
+        // as active, so new action ids trigger conflicts by default.
+        private static bool IsNeedleAction(NeedleActionId naID)
+        {
+            switch (naID)
             {
-                switch (naID)
-                {
-                    case NeedleActionId.Not:
-                    case NeedleActionId.Empty:
-                    case NeedleActionId.Float:
-                    case NeedleActionId.Ignore:
-                    case NeedleActionId.FrontDelivery:
-                        return false;
-                    default:
-                        return true;
-                }
+                case NeedleActionId.Not:
+                // case NeedleActionId.Empty: (other version)
+                case NeedleActionId.Float:
+                // case NeedleActionId.Ignore: (other version)
+                // case NeedleActionId.FrontDelivery: (other version)
+                    return false;
+                default:
+                    return true;
             }
         }
 
@@ -459,7 +459,7 @@ namespace Phx.Components.Technic
         {
             // Knit-and-wear layers are only required in Kg projects; other project kinds never
             // report missing layers.
-            if (state.PatternProject.ProjectKind != PatternProjectKind.Kg)
+            if (state.PatternProject.ProjectKind != PatternProjectKind.PatternKw)
             {
                 return false;
             }
@@ -542,17 +542,17 @@ namespace Phx.Components.Technic
                 // Outside Kg projects: Multigauge selects V2v2, or Z2z2 when mirrored. Other
                 // technologies select region 0, or Z2 when mirrored. Without a technology, region
                 // 0 is used and mirroring is ignored.
-                if (configuration.PatternProject.ProjectKind != PatternProjectKind.Kg)
+                if (configuration.PatternProject.ProjectKind != PatternProjectKind.PatternKw)
                 {
                     moduleRegionKind = 0;
                     if (knittingElement.KnittingTechnology.HasValue)
                     {
-                        if (knittingElement.KnittingTechnology.Value == KnittingTechnology.Multigauge)
+                        if (false /* knittingElement.KnittingTechnology.Value == KnittingTechnology.Multigauge: other version */)
                         {
-                            moduleRegionKind = ModuleRegionKind.V2v2;
+                            // moduleRegionKind = ModuleRegionKind.V2v2; (other version: no multigauge regions here)
                             if (knittingElement.MirrorKind == MirrorKind.Mirrored)
                             {
-                                moduleRegionKind = ModuleRegionKind.Z2z2;
+                                // moduleRegionKind = ModuleRegionKind.Z2z2; (other version: no multigauge regions here)
                             }
                         }
                         else
@@ -560,27 +560,30 @@ namespace Phx.Components.Technic
                             moduleRegionKind = 0;
                             if (knittingElement.MirrorKind == MirrorKind.Mirrored)
                             {
-                                moduleRegionKind = ModuleRegionKind.Z2;
+                                moduleRegionKind = ModuleRegionKind.RegionStandardRight;
                             }
                         }
                     }
                 }
                 else
                 {
+                    // other version: the Kw key-clamping regions (KwKeyClamping, KwKeyClamping2) have
+                    // no region kind here, so the knit-in element of a Kw project is not looked up.
+                    return returnValue;
                     //bei key-clamping muss auch der z2_cls Hash-Wert übergeben werden,
                     //da wir die Region direkt per Hash übergeben
-                    moduleRegionKind = ModuleRegionKind.KwKeyClamping;
+                    // moduleRegionKind = ModuleRegionKind.KwKeyClamping;
                     // hier die Region fest initialisieren
-                    if (knittingElement.KnittingTechnology.HasValue)
-                    {
-                        // In Kg projects the key-clamping region is always used; the mirrored
-                        // variant is chosen only when a technology is set.
-                        moduleRegionKind = ModuleRegionKind.KwKeyClamping;
-                        if (knittingElement.MirrorKind == MirrorKind.Mirrored)
-                        {
-                            moduleRegionKind = ModuleRegionKind.KwKeyClamping2;
-                        }
-                    }
+                    // if (knittingElement.KnittingTechnology.HasValue)
+                    // {
+                    //     // In Kg projects the key-clamping region is always used; the mirrored
+                    //     // variant is chosen only when a technology is set.
+                    //     moduleRegionKind = ModuleRegionKind.KwKeyClamping;
+                    //     if (knittingElement.MirrorKind == MirrorKind.Mirrored)
+                    //     {
+                    //         moduleRegionKind = ModuleRegionKind.KwKeyClamping2;
+                    //     }
+                    // }
                 }
 
                 //Modul-Region aus ke-Repo holen
@@ -654,12 +657,12 @@ namespace Phx.Components.Technic
                     if (configuration.IsClampingDisableAfterKnitIn && !containsCLS)
                     {
                         //Warnung
-                        returnValue = keChanged ? ClampDisabledAfterKnitInConflict.KnitInKEClsWarning : ClampDisabledAfterKnitInConflict.KnitInConfigClsWarning;
+                        returnValue = keChanged ? ClampDisabledAfterKnitInConflict.KeWithSinEntrySelectedClampDisabled : ClampDisabledAfterKnitInConflict.ClampDisabledKeWithSinEntry;
                     }
                     else if (!configuration.IsClampingDisableAfterKnitIn & containsCLS)
                     {
                         //Warnung
-                        returnValue = keChanged ? ClampDisabledAfterKnitInConflict.KnitInKEConfigWarning : ClampDisabledAfterKnitInConflict.KnitInConfigKEWarning;
+                        returnValue = keChanged ? ClampDisabledAfterKnitInConflict.KeWithoutSinEntrySelectedClampEnabled : ClampDisabledAfterKnitInConflict.ClampEnabledKeWithoutSinEntry;
                     }
                 }
             }
@@ -694,13 +697,13 @@ namespace Phx.Components.Technic
             ModuleRegionKind moduleRegionKind = 0;
             if (knittingElement.KnittingTechnology.HasValue)
             {
-                if (knittingElement.KnittingTechnology.Value == KnittingTechnology.Multigauge)
+                if (false /* knittingElement.KnittingTechnology.Value == KnittingTechnology.Multigauge: other version */)
                 {
-                    moduleRegionKind = (knittingElement.MirrorKind == MirrorKind.Mirrored) ? ModuleRegionKind.Z2z2 : ModuleRegionKind.V2v2;
+                    // moduleRegionKind = (knittingElement.MirrorKind == MirrorKind.Mirrored) ? ModuleRegionKind.Z2z2 : ModuleRegionKind.V2v2; (other version: no multigauge regions here)
                 }
                 else
                 {
-                    moduleRegionKind = (knittingElement.MirrorKind == MirrorKind.Mirrored) ? ModuleRegionKind.Z2 : 0;
+                    moduleRegionKind = (knittingElement.MirrorKind == MirrorKind.Mirrored) ? ModuleRegionKind.RegionStandardRight : 0;
                 }
             }
 

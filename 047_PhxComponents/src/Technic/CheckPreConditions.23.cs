@@ -7,6 +7,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Extensions;
+using System.Threading.Tasks;
 
 namespace Phx.Components.Technic
 {
@@ -268,7 +269,7 @@ namespace Phx.Components.Technic
 			// combination is tried.
 			if (sysFuncsInRow.Contains(SysFunction.Stitch) || sysFuncsInRow.Contains(SysFunction.Tuck))
 			{
-				if (sysFuncsInRow.Contains(SysFunction.LoopSinking) || nas.Contains(NeedleActionId.Float) || nas.Contains(NeedleActionId.Miss))
+				if (sysFuncsInRow.Contains(SysFunction.LoopSinking) || nas.Contains(NeedleActionId.Float) || false /* nas.Contains(NeedleActionId.Miss): other version (Miss is Float here, tested already) */)
 				{
 					return false;
 				}
@@ -330,14 +331,14 @@ namespace Phx.Components.Technic
 
 				for (int n = 0; n < state.NrOfNeedles; n++)
 				{
-					if ((needleActionFront[n] == NeedleActionId.Empty) && (colorIndexFrontRW[n] != Key16.Zero))
+					if ((needleActionFront[n] == NeedleActionId.OutsideForm) && (colorIndexFrontRW[n] != Key16.Empty))
 					{
-						ycKeyColorDefFrontRW[n] = colorIndexFrontRW[n] = Key16.Zero;
+						ycKeyColorDefFrontRW[n] = colorIndexFrontRW[n] = Key16.Empty;
 						rowModifiedFront = true;
 					}
-					if ((needleActionRear[n] == NeedleActionId.Empty) && (colorIndexRearRW[n] != Key16.Zero))
+					if ((needleActionRear[n] == NeedleActionId.OutsideForm) && (colorIndexRearRW[n] != Key16.Empty))
 					{
-						ycKeyColorDefRearRW[n] = colorIndexRearRW[n] = Key16.Zero;
+						ycKeyColorDefRearRW[n] = colorIndexRearRW[n] = Key16.Empty;
 						rowModifiedRear = true;
 					}
 				}

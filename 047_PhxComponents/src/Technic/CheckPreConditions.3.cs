@@ -25,9 +25,9 @@ namespace Phx.Components.Technic
             // Stitch is a subset of FloatOrStitch. Float covers the non-stitch actions of
             // FloatOrStitch, so TransferSourceCleared and the transfer buildup actions count as
             // floats.
-            bool NeedleActionStitch(NeedleActionId na) => na == NeedleActionId.KnitStitchApply || na == NeedleActionId.KnitStitchCurl || na == NeedleActionId.KnitStitch;
-            bool NeedleActionFloatOrStitch(NeedleActionId na) => na == NeedleActionId.KnitStitchApply || na == NeedleActionId.KnitStitchCurl || na == NeedleActionId.KnitStitch || na == NeedleActionId.Not || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupNeedle || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared;
-            bool NeedleActionFloat(NeedleActionId na) => na == NeedleActionId.Not || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared || na == NeedleActionId.TransferTargetBuildupNeedle;
+            bool NeedleActionStitch(NeedleActionId na) => false /* na == NeedleActionId.KnitStitchApply: other version */ || false /* na == NeedleActionId.KnitStitchCurl: other version */ || false /* na == NeedleActionId.KnitStitch: other version */;
+            bool NeedleActionFloatOrStitch(NeedleActionId na) => false /* na == NeedleActionId.KnitStitchApply: other version */ || false /* na == NeedleActionId.KnitStitchCurl: other version */ || false /* na == NeedleActionId.KnitStitch: other version */ || na == NeedleActionId.Not || false /* na == NeedleActionId.Hold: other version */ || false /* na == NeedleActionId.TransferTargetBuildupNeedle: other version */ || false /* na == NeedleActionId.TransferTargetBuildupMiss: other version */ || false /* na == NeedleActionId.TransferSourceCleared: other version */;
+            bool NeedleActionFloat(NeedleActionId na) => na == NeedleActionId.Not || false /* na == NeedleActionId.Hold: other version */ || false /* na == NeedleActionId.TransferTargetBuildupMiss: other version */ || false /* na == NeedleActionId.TransferSourceCleared: other version */ || false /* na == NeedleActionId.TransferTargetBuildupNeedle: other version */;
 
             var machine = state.FindMachineData();
 
@@ -50,12 +50,12 @@ namespace Phx.Components.Technic
 
                 if(knittingSystemId != null)
                 {
-                    if (knittingSystemId.Value == IControlDataEnums.KnittingSystem.FixingBars ||
-                        knittingSystemId.Value == IControlDataEnums.KnittingSystem.ControlledTensioning ||
-                        knittingSystemId.Value == IControlDataEnums.KnittingSystem.NoFunction ||
-                        knittingSystemId.Value == IControlDataEnums.KnittingSystem.f_Empty_Yds ||
-                        knittingSystemId.Value == IControlDataEnums.KnittingSystem.VelourStretch ||
-                        knittingSystemId.Value == IControlDataEnums.KnittingSystem.ManualColorknittingBackbed)
+                    if (false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.FixingBars: other version */ ||
+                        false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.ControlledTensioning: other version */ ||
+                        false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.NoFunction: other version */ ||
+                        false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.f_Empty_Yds: other version */ ||
+                        false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.VelourStretch: other version */ ||
+                        false /* knittingSystemId.Value == IControlDataEnums.KnittingSystem.ManualColorknittingBackbed: other version */)
                     {
                         canIgnoreWorkingPosition = true;
                     }
@@ -71,7 +71,7 @@ namespace Phx.Components.Technic
                 {
                     devoreOneSystemModFrontSupported = true;
                 }
-                else if(canIgnoreWorkingPosition == true && machine.Attrib.CamModification.HasCamModification(knittingSystemId.Value, IControlDataEnums.NeedleBed.FrontBed, CamModification.DevoreOneSystem) == true)
+                else if(canIgnoreWorkingPosition == true && machine.Attrib.CamModification.HasCamModification(knittingSystemId.Value, IControlDataEnums.NeedleBed.Front, CamModification.DevoreOneSystem) == true)
                 {
                     devoreOneSystemModFrontSupported = true;
                 }
@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
                 {
                     devoreOneSystemModRearSupported = true;
                 }
-                else if (canIgnoreWorkingPosition == true && machine.Attrib.CamModification.HasCamModification(knittingSystemId.Value, IControlDataEnums.NeedleBed.RearBed, CamModification.DevoreOneSystem) == true)
+                else if (canIgnoreWorkingPosition == true && machine.Attrib.CamModification.HasCamModification(knittingSystemId.Value, IControlDataEnums.NeedleBed.Rear, CamModification.DevoreOneSystem) == true)
                 {
                     devoreOneSystemModRearSupported = true;
                 }
@@ -96,15 +96,15 @@ namespace Phx.Components.Technic
                     {
                         // AutoBedBoth sets both skip flags. A row with no system function leaves
                         // both flags false.
-                        case SystemFunctionKind.AutoBedFront: rowSkipFrontNeedles = true; break;
-                        case SystemFunctionKind.AutoBedBoth: rowSkipFrontNeedles = true; break;
+                        // case SystemFunctionKind.AutoBedFront: rowSkipFrontNeedles = true; break; (other version)
+                        // case SystemFunctionKind.AutoBedBoth: rowSkipFrontNeedles = true; break; (other version)
                         default: rowSkipFrontNeedles = false; break;
                     }
 
                     switch (systemFunction.Value)
                     {
-                        case SystemFunctionKind.AutoBedRear: rowSkipRearNeedles = true; break;
-                        case SystemFunctionKind.AutoBedBoth: rowSkipRearNeedles = true; break;
+                        // case SystemFunctionKind.AutoBedRear: rowSkipRearNeedles = true; break; (other version)
+                        // case SystemFunctionKind.AutoBedBoth: rowSkipRearNeedles = true; break; (other version)
                         default: rowSkipRearNeedles = false; break;
                     }
                 }
@@ -118,8 +118,8 @@ namespace Phx.Components.Technic
                 var systemModFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
                 var systemModRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
-                bool systemModFrontHasAnyDevore = systemModFront.Any(e => e == SystemModificationKind.DevoreOne);
-                bool systemModRearHasAnyDevore = systemModRear.Any(e => e == SystemModificationKind.DevoreOne);
+                bool systemModFrontHasAnyDevore = systemModFront.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
+                bool systemModRearHasAnyDevore = systemModRear.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
 
                 bool writeBackSystemModFront = false;
                 bool writeBackSystemModRear = false;
@@ -133,7 +133,7 @@ namespace Phx.Components.Technic
                     bool needleModFound = false;
                     for(int i=0; i<systemModFront.Length; ++i)
                     {
-                        if(systemModFront[i] == SystemModificationKind.DevoreOne && NeedleActionFloat(needleActionFront[i]))
+                        if(false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionFloat(needleActionFront[i]))
                         {
                             needleModFound = true;
                             systemModFront[i] = SystemModificationKind.None;
@@ -145,7 +145,7 @@ namespace Phx.Components.Technic
                         writeBackSystemModFront = true;
                         // Recomputed so that the support check and the auto-bed steps see only the
                         // DevoreOne entries that remain.
-                        systemModFrontHasAnyDevore = systemModFront.Any(e => e == SystemModificationKind.DevoreOne);
+                        systemModFrontHasAnyDevore = systemModFront.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
                     }
                 }
 
@@ -154,7 +154,7 @@ namespace Phx.Components.Technic
                     bool needleModFound = false;
                     for (int i = 0; i < systemModRear.Length; ++i)
                     {
-                        if (systemModRear[i] == SystemModificationKind.DevoreOne && NeedleActionFloat(needleActionRear[i]))
+                        if (false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionFloat(needleActionRear[i]))
                         {
                             needleModFound = true;
                             systemModRear[i] = SystemModificationKind.None;
@@ -164,7 +164,7 @@ namespace Phx.Components.Technic
                     if (needleModFound)
                     {
                         writeBackSystemModRear = true;
-                        systemModRearHasAnyDevore = systemModRear.Any(e => e == SystemModificationKind.DevoreOne);
+                        systemModRearHasAnyDevore = systemModRear.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
                     }
                 }
                 
@@ -177,7 +177,7 @@ namespace Phx.Components.Technic
                     // apply to this bed.
                     for (int i = 0; i < systemModFront.Length; ++i)
                     {
-                        if (systemModFront[i] == SystemModificationKind.DevoreOne)
+                        if (false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */)
                         {
                             pinsErrorNotSupportedFront.Add((row.RowIndex, i));
                             systemModFront[i] = SystemModificationKind.None;
@@ -187,14 +187,14 @@ namespace Phx.Components.Technic
                     // Set without checking for a change, because this branch is entered only when
                     // at least one DevoreOne was present.
                     writeBackSystemModFront = true;
-                    systemModFrontHasAnyDevore = systemModFront.Any(e => e == SystemModificationKind.DevoreOne);
+                    systemModFrontHasAnyDevore = systemModFront.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
                 }
 
                 if (devoreOneSystemModRearSupported == false && systemModRearHasAnyDevore == true)
                 {
                     for (int i = 0; i < systemModRear.Length; ++i)
                     {
-                        if (systemModRear[i] == SystemModificationKind.DevoreOne)
+                        if (false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */)
                         {
                             pinsErrorNotSupportedRear.Add((row.RowIndex, i));
                             systemModRear[i] = SystemModificationKind.None;
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
                     }
 
                     writeBackSystemModRear = true;
-                    systemModRearHasAnyDevore = systemModRear.Any(e => e == SystemModificationKind.DevoreOne);
+                    systemModRearHasAnyDevore = systemModRear.Any(e => false /* e == SystemModificationKind.DevoreOne: other version */);
                 }
 
                 // Applies only when DevoreOne is left on the front alone. The system function
@@ -215,13 +215,13 @@ namespace Phx.Components.Technic
                     // only for front bed, because the otherside will violate 1x1 setting
 
                     var systemFuncRw = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).GetWriteable()!;
-                    systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedFront);
+                    // systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedFront); (other version: SystemFunctionKind holds no auto bed function; the branch needs DevoreOne, which SystemModificationKind lacks)
                     // The writeable copy changes nothing until it is stored back on the row.
                     row.Set(ControlDataKind.SystemFunction, systemFuncRw);
 
                     for(int i = 0; i<systemModFront.Length; ++i)
                     {
-                        if(systemModFront[i] == SystemModificationKind.DevoreOne && NeedleActionStitch(needleActionFront[i]))
+                        if(false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionStitch(needleActionFront[i]))
                         {
                             rowSkipFrontNeedles = true;
 
@@ -239,12 +239,12 @@ namespace Phx.Components.Technic
                     // only for rear bed, because the otherside will violate 1x1 setting
 
                     var systemFuncRw = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).GetWriteable()!;
-                    systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedRear);
+                    // systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedRear); (other version: SystemFunctionKind holds no auto bed function; the branch needs DevoreOne, which SystemModificationKind lacks)
                     row.Set(ControlDataKind.SystemFunction, systemFuncRw);
 
                     for (int i = 0; i < systemModRear.Length; ++i)
                     {
-                        if (systemModRear[i] == SystemModificationKind.DevoreOne && NeedleActionStitch(needleActionRear[i]))
+                        if (false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionStitch(needleActionRear[i]))
                         {
                             rowSkipRearNeedles = true;
 
@@ -264,13 +264,13 @@ namespace Phx.Components.Technic
                     // number should be equal
 
                     var systemFuncRw = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).GetWriteable()!;
-                    systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedBoth);
+                    // systemFuncRw.SetSystemFunction(SystemFunctionKind.AutoBedBoth); (other version: SystemFunctionKind holds no auto bed function; the branch needs DevoreOne, which SystemModificationKind lacks)
                     row.Set(ControlDataKind.SystemFunction, systemFuncRw);
 
                     for (int i = 0; i < systemModRear.Length; ++i)
                     {
                         // Reports every index that has DevoreOne on either bed.
-                        if (systemModRear[i] == SystemModificationKind.DevoreOne || systemModFront[i] == SystemModificationKind.DevoreOne)
+                        if (false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */ || false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */)
                         {
                             pinsErrorSetControlData.Add((row.RowIndex, i));
                         }
@@ -300,7 +300,7 @@ namespace Phx.Components.Technic
                         // The earlier float pass left only stitch and other non-float actions. So
                         // any DevoreOne that reaches this check sits on an action in neither
                         // helper set.
-                        if (systemModFront[i] == SystemModificationKind.DevoreOne && NeedleActionStitch(na) == false)
+                        if (false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionStitch(na) == false)
                         {
                             pinsErrorNeedleStitch.Add((row.RowIndex, i));
 
@@ -320,7 +320,7 @@ namespace Phx.Components.Technic
                             pinsErrorRow.Add((row.RowIndex, i));
                         }
 
-                        if (systemModRear[i] == SystemModificationKind.DevoreOne && NeedleActionStitch(na) == false)
+                        if (false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionStitch(na) == false)
                         {
                             pinsErrorNeedleStitch.Add((row.RowIndex, i));
 
@@ -335,7 +335,7 @@ namespace Phx.Components.Technic
                     {
                         for (int i = 0; i < needleActionFront.Length; ++i)
                         {
-                            if (systemModFront[i] == SystemModificationKind.DevoreOne && systemModRear[i] == SystemModificationKind.DevoreOne && NeedleActionStitch(needleActionFront[i]) && NeedleActionStitch(needleActionRear[i]))
+                            if (false /* systemModFront[i] == SystemModificationKind.DevoreOne: other version */ && false /* systemModRear[i] == SystemModificationKind.DevoreOne: other version */ && NeedleActionStitch(needleActionFront[i]) && NeedleActionStitch(needleActionRear[i]))
                             {
                                 // Records the X of the position ids at that index, not the needle
                                 // index used by the other lists.

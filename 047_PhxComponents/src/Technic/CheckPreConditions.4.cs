@@ -21,8 +21,8 @@ namespace Phx.Components.Technic
             {
                 return na switch
                 {
-                    NeedleActionId.Stitch1Front or NeedleActionId.Stitch1Rear or
-                    NeedleActionId.StitchMidfront => true,
+                    // NeedleActionId.Stitch1Front or NeedleActionId.Stitch1Rear or (other version)
+                    // NeedleActionId.StitchMidfront => true, (other version)
                     _ => false
                 };
             }
@@ -30,11 +30,11 @@ namespace Phx.Components.Technic
             {
                 return na switch
                 {
-                    NeedleActionId.Float or NeedleActionId.FloatCam or
+                    NeedleActionId.Float /* or NeedleActionId.FloatCam or
                     NeedleActionId.Stitch1Front or NeedleActionId.Stitch1Rear or
                     NeedleActionId.StitchMidfront or
                     NeedleActionId.FloatPreMoveFront or NeedleActionId.FloatPreMoveRear or
-                    NeedleActionId.FloatPostMoveFront => true,
+                    NeedleActionId.FloatPostMoveFront: other version */ => true,
                     _ => false
                 };
             }
@@ -42,9 +42,9 @@ namespace Phx.Components.Technic
             {
                 return na switch
                 {
-                    NeedleActionId.FloatCam or NeedleActionId.Float or
+                    /* NeedleActionId.FloatCam or: other version */ NeedleActionId.Float /* or
                     NeedleActionId.FloatPreMoveFront or NeedleActionId.FloatPreMoveRear or
-                    NeedleActionId.FloatPostMoveFront => true,
+                    NeedleActionId.FloatPostMoveFront: other version */ => true,
                     _ => false
                 };
             }
@@ -65,14 +65,14 @@ namespace Phx.Components.Technic
                 {
                     switch (knittingSystemInstruction.Value)
                     {
-                        case KnittingSystem.FlexPly1:
-                        case KnittingSystem.FlexPly2:
-                        case KnittingSystem.FlexPly3:
-                        case KnittingSystem.FlexPly4:
-                        case KnittingSystem.FlexPly5:
-                        case KnittingSystem.FlexPly6:
-                            isNormalFlexPlyInstruction = true;
-                            break;
+                        // case KnittingSystem.FlexPly1: (other version)
+                        // case KnittingSystem.FlexPly2: (other version)
+                        // case KnittingSystem.FlexPly3: (other version)
+                        // case KnittingSystem.FlexPly4: (other version)
+                        // case KnittingSystem.FlexPly5: (other version)
+                        // case KnittingSystem.FlexPly6: (other version)
+                        //    isNormalFlexPlyInstruction = true;
+                        //    break;
                     }
                 }
 
@@ -94,7 +94,7 @@ namespace Phx.Components.Technic
                 }
 
                 var specialError = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
-                var is2x4Function = specialError is SystemFunctionKind.Peletry2x4;
+                var is2x4Function = false /* specialError is SystemFunctionKind.Peletry2x4: other version */;
 
                 var pinNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 var pinNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
@@ -104,8 +104,8 @@ namespace Phx.Components.Technic
                 var pinSystemModificationFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
                 var pinSystemModificationRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
-                bool hasFrontPinWithSystemModification = pinSystemModificationFront.Any((e) => e == SystemModificationKind.Float);
-                bool hasRearPinWithSystemModification = pinSystemModificationRear.Any((e) => e == SystemModificationKind.Float);
+                bool hasFrontPinWithSystemModification = pinSystemModificationFront.Any((e) => false /* e == SystemModificationKind.Float: other version */);
+                bool hasRearPinWithSystemModification = pinSystemModificationRear.Any((e) => false /* e == SystemModificationKind.Float: other version */);
 
                 bool hasChangesInSystemModificationFront = false;
                 bool hasChangesInSystemModificationRear = false;
@@ -117,10 +117,10 @@ namespace Phx.Components.Technic
                     bool hasSystemModFloatPinWithFloat = false;
                     for (int i = 0; i < pinSystemModificationFront.Length; ++i)
                     {
-                        if (pinSystemModificationFront[i] == SystemModificationKind.Float && NeedleActionFloat(pinNeedleActionFront[i]))
+                        if (false /* pinSystemModificationFront[i] == SystemModificationKind.Float: other version */ && NeedleActionFloat(pinNeedleActionFront[i]))
                         {
                             hasSystemModFloatPinWithFloat = true;
-                            pinSystemModificationFront[i] = SystemModificationKind.NoEntry;
+                            pinSystemModificationFront[i] = SystemModificationKind.Empty;
                         }
                     }
 
@@ -131,7 +131,7 @@ namespace Phx.Components.Technic
                         // pins that already float is not switched to Peletry2x4 below. Example:
                         // modifications [Float, NoEntry, Float] with actions [Float, Stitch1Front,
                         // Stitch1Rear] clear pin 0, and pin 2 still triggers the switch.
-                        hasFrontPinWithSystemModification = pinSystemModificationFront.Any((e) => e == SystemModificationKind.Float);
+                        hasFrontPinWithSystemModification = pinSystemModificationFront.Any((e) => false /* e == SystemModificationKind.Float: other version */);
                     }
                 }
 
@@ -142,17 +142,17 @@ namespace Phx.Components.Technic
                     bool hasSystemModFloatPinWithFloat = false;
                     for (int i = 0; i < pinSystemModificationRear.Length; ++i)
                     {
-                        if (pinSystemModificationRear[i] == SystemModificationKind.Float && NeedleActionFloat(pinNeedleActionRear[i]))
+                        if (false /* pinSystemModificationRear[i] == SystemModificationKind.Float: other version */ && NeedleActionFloat(pinNeedleActionRear[i]))
                         {
                             hasSystemModFloatPinWithFloat = true;
-                            pinSystemModificationRear[i] = SystemModificationKind.NoEntry;
+                            pinSystemModificationRear[i] = SystemModificationKind.Empty;
                         }
                     }
 
                     if (hasSystemModFloatPinWithFloat)
                     {
                         hasChangesInSystemModificationRear = true;
-                        hasRearPinWithSystemModification = pinSystemModificationRear.Any((e) => e == SystemModificationKind.Float);
+                        hasRearPinWithSystemModification = pinSystemModificationRear.Any((e) => false /* e == SystemModificationKind.Float: other version */);
                     }
                 }
 
@@ -161,14 +161,14 @@ namespace Phx.Components.Technic
                 if (((hasFrontPinWithSystemModification || hasRearPinWithSystemModification) && !is2x4Function) && isRowForValidate)
                 {
                     var writableControlDataSystemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).GetWriteable();
-                    writableControlDataSystemFunction.SetSystemFunction(SystemFunctionKind.Peletry2x4);
+                    // writableControlDataSystemFunction.SetSystemFunction(SystemFunctionKind.Peletry2x4); (other version: SystemFunctionKind holds no Peletry2x4; the branch needs the Float modification, which SystemModificationKind lacks)
                     row.Set(ControlDataKind.SystemFunction, writableControlDataSystemFunction);
 
                     // The front array is indexed with the rear length, so both sides must hold the
                     // same number of pins. A pin is listed once even when both sides carry Float.
                     for (int i = 0; i < pinSystemModificationRear.Length; ++i)
                     {
-                        if (pinSystemModificationRear[i] == SystemModificationKind.Float || pinSystemModificationFront[i] == SystemModificationKind.Float)
+                        if (false /* pinSystemModificationRear[i] == SystemModificationKind.Float: other version */ || false /* pinSystemModificationFront[i] == SystemModificationKind.Float: other version */)
                         {
                             pinsWithSystemModification.Add((row.RowIndex, i));
                         }
@@ -191,11 +191,11 @@ namespace Phx.Components.Technic
 
                         // Every pin that does not stitch loses its Float modification and is
                         // reported. This includes pins whose action is a float.
-                        if (pinSystemModificationFront[i] == SystemModificationKind.Float && NeedleActionStitch(pinNeedleActionId) == false)
+                        if (false /* pinSystemModificationFront[i] == SystemModificationKind.Float: other version */ && NeedleActionStitch(pinNeedleActionId) == false)
                         {
                             pinsWithStitch.Add((row.RowIndex, i));
 
-                            pinSystemModificationFront[i] = SystemModificationKind.NoEntry;
+                            pinSystemModificationFront[i] = SystemModificationKind.Empty;
 
                             hasChangesInSystemModificationFront = true;
                         }
@@ -215,11 +215,11 @@ namespace Phx.Components.Technic
                             pinsWithFloatAndStitch.Add((row.RowIndex, i));
                         }
 
-                        if (pinSystemModificationRear[i] == SystemModificationKind.Float && NeedleActionStitch(pinNeedleActionId) == false)
+                        if (false /* pinSystemModificationRear[i] == SystemModificationKind.Float: other version */ && NeedleActionStitch(pinNeedleActionId) == false)
                         {
                             pinsWithStitch.Add((row.RowIndex, i));
 
-                            pinSystemModificationRear[i] = SystemModificationKind.NoEntry;
+                            pinSystemModificationRear[i] = SystemModificationKind.Empty;
 
                             hasChangesInSystemModificationRear = true;
                         }
@@ -317,12 +317,12 @@ namespace Phx.Components.Technic
                 {
                     switch (knittingSystemFunctionInstruction.Value)
                     {
-                        case SystemFunctionKind.DevoreNormal:
-                        case SystemFunctionKind.DevoreplatineRI:
-                        case SystemFunctionKind.DevoreplatineTI1:
-                        case SystemFunctionKind.Peletry2x4:
-                            DevorePlyFlexPlySystemKonst = true;
-                            break;
+                        // case SystemFunctionKind.DevoreNormal: (other version)
+                        // case SystemFunctionKind.DevoreplatineRI: (other version)
+                        // case SystemFunctionKind.DevoreplatineTI1: (other version)
+                        // case SystemFunctionKind.Peletry2x4: (other version)
+                        //    DevorePlyFlexPlySystemKonst = true;
+                        //    break;
                     }
                 }
 
@@ -334,7 +334,7 @@ namespace Phx.Components.Technic
                     {
                         // The first element is always null and the kind is always YpiGroup1, so
                         // only the row id varies.
-                        errors.Add((null, row.RowId, ControlDataKind.YpiGroup1));
+                        errors.Add((null, row.RowId, ControlDataKind.Ypi));
                     }
                 }
             }

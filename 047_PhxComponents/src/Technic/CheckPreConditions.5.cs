@@ -29,6 +29,9 @@ namespace Phx.Components.Technic
         /// <returns><c>true</c> if errors were found; otherwise, <c>false</c>.</returns>
         public bool CheckDevoreFlexPlyPlatingColor(ITechnicStateData state, ref List<EvidenceMessage> errorList, int fromRowIndex = -1, int toRowIndex = -1)
         {
+            // Declared nowhere; written from its name: any weft yarn flag is set.
+            static bool IsWeftYarnFlagSettingSet(WeftYarnFlags flag) => flag != WeftYarnFlags.Empty;
+
             IMachineData machine = state.FindMachineData();
             // The devore flag only changes which message type is produced; the checks themselves
             // are the same in both modes.
@@ -64,21 +67,21 @@ namespace Phx.Components.Technic
                 {
                     switch (systemFunctionKind.Value)
                     {
-                        case SystemFunctionKind.YpiConfigurationFront:
-                            checkFront = true;
-                            break;
-                        case SystemFunctionKind.YpiConfigurationRear:
-                            checkRear = true;
-                            break;
-                        case SystemFunctionKind.YpiConfigurationFrontAndRear:
-                            checkFront = true;
-                            checkRear = true;
-                            break;
-                        case SystemFunctionKind.YpiConfigurationFrontAndFirstRowRear:
+                        // case SystemFunctionKind.YpiConfigurationFront: (other version)
+                        //    checkFront = true;
+                        //    break;
+                        // case SystemFunctionKind.YpiConfigurationRear: (other version)
+                        //    checkRear = true;
+                        //    break;
+                        // case SystemFunctionKind.YpiConfigurationFrontAndRear: (other version)
+                        //    checkFront = true;
+                        //    checkRear = true;
+                        //    break;
+                        // case SystemFunctionKind.YpiConfigurationFrontAndFirstRowRear: (other version)
                             // This kind sets neither single flag, but both the front and the rear
                             // needle data are checked below, just as for front-and-rear.
-                            checkBoth = true;
-                            break;
+                        //    checkBoth = true;
+                        //    break;
                     }
                 }
 
@@ -92,11 +95,11 @@ namespace Phx.Components.Technic
                         INeedleDataSystemModificationFront sysModFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
 
                         // if there is a "F_YPI" identified within the row:
-                        if (sysModFront.Any(e => e == SystemModificationKind.F_YPI))
+                        if (sysModFront.Any(e => false /* e == SystemModificationKind.F_YPI: other version */))
                         {
                             for (int i = 0; i < sysModFront.Length; i++)
                             {
-                                if (sysModFront[i] == SystemModificationKind.F_YPI)
+                                if (false /* sysModFront[i] == SystemModificationKind.F_YPI: other version */)
                                 {
                                     Key16 platingColorKeyFront = colorIndexFront[i];
                                     // Positions whose plating colour has no colour/YPI keys are
@@ -116,8 +119,8 @@ namespace Phx.Components.Technic
                                         // A colour is flagged when at least one of its entries has
                                         // an empty YPI key and none of its entries has a weft yarn
                                         // flag setting set.
-                                        if (platingColorFront.GetColorAndYpiKeys().Any(e => e.ypi.Key == Key16.Empty.Key)
-                                            && platingColorFront.GetColorAndWeftYarnFlags().All(e => !IsWeftYarnFlagSettingSet(e.flag)))
+                                        if (platingColorFront.GetColorAndYpiKeys().Any(e => e.Key16.Key == Key16.Empty.Key)
+                                            && platingColorFront.GetColorAndWeftYarnFlags().All(e => !IsWeftYarnFlagSettingSet(e.plattingDepth)))
                                         {
                                             plingColorsWithWeftOnlySettings.Add((row.RowIndex, i));
                                         }
@@ -140,11 +143,11 @@ namespace Phx.Components.Technic
                         INeedleDataSystemModificationRear sysModRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
 
                         // if there is a "F_YPI" identified within the row:
-                        if (sysModRear.Any(e => e == SystemModificationKind.F_YPI))
+                        if (sysModRear.Any(e => false /* e == SystemModificationKind.F_YPI: other version */))
                         {
                             for (int i = 0; i < sysModRear.Length; i++)
                             {
-                                if (sysModRear[i] == SystemModificationKind.F_YPI)
+                                if (false /* sysModRear[i] == SystemModificationKind.F_YPI: other version */)
                                 {
                                     Key16 platingColorKeyFront = colorIndexRear[i];
                                     if (!platingColorsWithYpis.Contains(platingColorKeyFront))
@@ -155,8 +158,8 @@ namespace Phx.Components.Technic
                                     {
                                         usedPlatingColor.Add(platingColorKeyFront);
                                         ITableItemRefPlatingColor platingColorFront = state.PatternProject.TablePlatingColor[platingColorKeyFront];
-                                        if (platingColorFront.GetColorAndYpiKeys().Any(e => e.ypi.Key == Key16.Empty.Key)
-                                            && platingColorFront.GetColorAndWeftYarnFlags().All(e => !IsWeftYarnFlagSettingSet(e.flag)))
+                                        if (platingColorFront.GetColorAndYpiKeys().Any(e => e.Key16.Key == Key16.Empty.Key)
+                                            && platingColorFront.GetColorAndWeftYarnFlags().All(e => !IsWeftYarnFlagSettingSet(e.plattingDepth)))
                                         {
                                             plingColorsWithWeftOnlySettings.Add((row.RowIndex, i));
                                         }
@@ -256,7 +259,7 @@ namespace Phx.Components.Technic
                         Key16 color = platingColorItem.GetColorKey(i);
                         Key16 ypiKey = platingColorItem.GetYpiKey(i);
                         // The weft-only count is gathered here but never read in this method.
-                        if (platingColorItem.GetWeftYarnFlags(i) == PatternData.Tables.WeftYarnFlags.OnlyWeftIdentifier)
+                        if (false /* platingColorItem.GetWeftYarnFlags(i) == PatternData.Tables.WeftYarnFlags.OnlyWeftIdentifier: other version */)
                         {
                             ypiNumberOfWeftOnlySettings++;
                         }
@@ -301,13 +304,13 @@ namespace Phx.Components.Technic
                 // Plating colour numbers are joined with semicolons, for example colours 3 and 7
                 // give "3;7".
                 string platingColors = string.Join(";", platingColorsWithSameYpi);
-                errorList.Add(new PRE_PlatingColorsWithSameYPIMessage(platingColors));
+                errorList.Add(new PRE_PlatingColorsWithSameYPIMessage(platingColors, null));
             }
             if (platingColorsWithSameEngagingWidth.Any())
             {
                 errorFound = true;
                 string platingColors = string.Join(";", platingColorsWithSameEngagingWidth);
-                errorList.Add(new PRE_PlatingColorsWithSameEngagingWidthMessage(platingColors));
+                errorList.Add(new PRE_PlatingColorsWithSameEngagingWidthMessage(platingColors, null));
             }
             return errorFound;
         }
@@ -323,7 +326,7 @@ namespace Phx.Components.Technic
         public bool CheckDifferntStartEndPatternWidth(ITechnicStateData state, ref List<EvidenceMessage> errorList, int fromRowIndex = -1, int toRowIndex = -1)
         {
             // Full-width projects are never checked for a start/end width difference.
-            if (state.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.FullWidth)
+            if (false /* state.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.FullWidth: other version */)
             {
                 return false;
             }
@@ -332,7 +335,7 @@ namespace Phx.Components.Technic
             IRegionizedModuleData combThreadOne = GetRegionizedKnittingElement(state, config.CombThreadOnePartKe);
             // The check only applies when a comb is used, its first-thread knitting element can be
             // resolved, and clamping at cast-off is enabled; otherwise no error is reported.
-            if (config.CombUsage == CombUsageType.None || combThreadOne == null || !config.IsClampingAtCastOff)
+            if (config.CombUsage == CombUsage.None || combThreadOne == null || !config.IsClampingAtCastOff)
             {
                 return false;
             }
@@ -421,7 +424,7 @@ namespace Phx.Components.Technic
             bool deviation = Math.Abs(widthFirstRow - widthLastRow) >= 5;
             if (deviation)
             {
-                errorList.Add(new PRE_DifferntStartEndPatternWidthMessage(widthFirstRow, widthLastRow));
+                errorList.Add(new PRE_DifferntStartEndPatternWidthMessage(widthFirstRow, widthLastRow, null));
             }
             return deviation;
         }

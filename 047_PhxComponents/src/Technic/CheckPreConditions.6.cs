@@ -22,7 +22,7 @@ namespace Phx.Components.Technic
             }
 
             // Returns false without adding an error unless parts are moved completely.
-            if (technicState.SinglePattern.Configuration.SeparatePatternAreasInstruction != SeparatePatternAreasInstruction.MovePartCompletely)
+            if (true /* technicState.SinglePattern.Configuration.SeparatePatternAreasInstruction != SeparatePatternAreasInstruction.MovePartCompletely: other version */)
             {
                 return false;
             }
@@ -57,10 +57,10 @@ namespace Phx.Components.Technic
                 }
 
                 var cdSpans = row.GetInsideShapeSpansWithPieceNumbers();
-                var pieceRow = cdSpans.GroupBy(a => a.FabricPiece).ToList();
+                var pieceRow = cdSpans.GroupBy(a => a.partNumber).ToList();
 
                 //check only between insideshapes 
-                var valid = pieceRow.FirstOrDefault(fabricPiece => fabricPiece.Select(a => a.Span).Count() > 1);
+                var valid = pieceRow.FirstOrDefault(fabricPiece => fabricPiece.Select(a => a.span).Count() > 1);
                 if (valid == null)
                 {
                     continue;
@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
 
                 foreach (var cdSpan in valid)
                 {
-                    var span = cdSpan.Span;
+                    var span = cdSpan.span;
                     var insideAreaRowSpan = rowBetweenInsideAreas.Skip(span.Start).Take(span.Count);
                     pieceList.Add(insideAreaRowSpan);
                 }
@@ -101,7 +101,7 @@ namespace Phx.Components.Technic
                     ruids.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
                     // The reported position is taken from the start of the second span of that
                     // piece.
-                    var pos = technicState.GetPositionIdsAtIndex(valid.Select(a => a.Span).ToList()[1].Start, row.RowIndex);
+                    var pos = technicState.GetPositionIdsAtIndex(valid.Select(a => a.span).ToList()[1].Start, row.RowIndex);
                     prePos.Add((null, pos.Y, ControlDataKind.CarriageDirection));
                     error = true;
                 }

@@ -303,9 +303,9 @@ namespace Phx.Components.Technic
                 // Needle-level stitch length indexes are collected for every row, whatever the
                 // machine flags say, so a StitchLength entry always exists once at least one row
                 // has been read.
-                var rowNeedleData = rowData
-                    .GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex)
-                    .Occurrences;
+                IEnumerable<Key16> rowNeedleData = rowData
+                    .GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront)
+                    .Occurrences.Concat(rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexRear).Occurrences);
                 if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.StitchLength, out var idsFromStitchLengthControlData))
                 {
                     controlDataKindsNeedToBeChecked[TableKind.StitchLength] = idsFromStitchLengthControlData = new HashSet<Key16>();
@@ -313,9 +313,8 @@ namespace Phx.Components.Technic
                 idsFromStitchLengthControlData.UnionWith(rowNeedleData);
                 // Second stitch length needle indexes are also merged into the StitchLength set,
                 // not StitchLengthSecond, so they are looked up in the StitchLength table.
-                rowNeedleData = rowData
-                    .GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthSecondIndex)
-                    .Occurrences;
+                rowNeedleData = Array.Empty<Key16>();
+                    // rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthSecondIndex).Occurrences; (other version: no second stitch length index kind here)
                 {
                     if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.StitchLength, out var idsFromStitchLengthControlData2))
                     {
@@ -447,7 +446,7 @@ namespace Phx.Components.Technic
 
                                     if (duplicatesAllowed == false)
                                     {
-                                        var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, rs);
+                                        var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, rs, null);
                                         duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                         // The back reference lists every cycle switch that uses
                                         // this RS index, so all conflicting entries can be shown
@@ -475,7 +474,7 @@ namespace Phx.Components.Technic
                             {
                                 if (countersOfUsedCycles.Count(c => c == counter) > 1)
                                 {
-                                    var duplicatedItem = new PRE_DuplicateCounterInCycleTableMessage(counter);
+                                    var duplicatedItem = new PRE_DuplicateCounterInCycleTableMessage(counter, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = cycleItems
                                         .Where(cycle => cycle.ItemType == TableItemCycleType.Counter && cycle.CounterName == counter)
@@ -534,7 +533,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("WMF", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("WMF", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 // A missing key has no item to compare, so the duplicate check is
                                 // skipped for it.
@@ -559,7 +558,7 @@ namespace Phx.Components.Technic
                                 // descriptions are allowed and raise no message.
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.WMFIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.WMFIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     // The back reference lists all used items with this index,
                                     // including the reference item, so every conflicting entry can
@@ -604,7 +603,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("WPF", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("WPF", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -619,7 +618,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.WPFIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.WPFIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedTakeDownAuxiliaryItems
                                         .Where(a => a.WPFIndex == item.WPFIndex)
@@ -658,7 +657,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("MSEC", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("MSEC", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -673,7 +672,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.MsecIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.MsecIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedCarriageSpeedItems
                                         .Where(a => a.MsecIndex == item.MsecIndex)
@@ -717,7 +716,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("NP", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("NP", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -732,7 +731,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.NpIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.NpIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedStitchLengthItems
                                         .Where(a => a.NpIndex == item.NpIndex)
@@ -771,7 +770,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("VCI", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("VCI", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -786,7 +785,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.VciIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.VciIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedRackingCorrectionItems
                                         .Where(a => a.VciIndex == item.VciIndex)
@@ -847,7 +846,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.EsciIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.EsciIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedPresserFootCorrectionItems
                                         .Where(a => a.EsciIndex == item.EsciIndex)
@@ -889,7 +888,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("NPS", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("NPS", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -904,7 +903,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.NpsIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.NpsIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedStitchLengthSecondItems
                                         .Where(a => a.NpsIndex == item.NpsIndex)
@@ -946,7 +945,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("PNP", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("PNP", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -961,7 +960,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.PnpIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.PnpIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedReclaimingItems
                                         .Where(a => a.PnpIndex == item.PnpIndex)
@@ -1000,7 +999,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("YCI", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("YCI", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -1015,7 +1014,7 @@ namespace Phx.Components.Technic
                             {
                                 if (!existingItem.IsEqualWithNodesWithoutDescription(item, technicState.SinglePattern))
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YciIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YciIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedYciItems
                                         .Where(a => a.YciIndex == item.YciIndex)
@@ -1054,7 +1053,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("YDI", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("YDI", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -1106,7 +1105,7 @@ namespace Phx.Components.Technic
                                 // reported as a conflicting index.
                                 if (existingItem.IsEqual(item) == false || sameNodes == false)
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YdiIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YdiIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedYdiItems
                                         .Where(a => a.YdiIndex == item.YdiIndex)
@@ -1143,7 +1142,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    errorList.Add(new PRE_InvalidTableKeyMessage("YPI", key.Key, technicState, position: position.Value));
+                                    errorList.Add(new PRE_InvalidTableKeyMessage("YPI", key.Key, technicState, selectionQueryList: Array.Empty<string>(), pinPosition: position.Value));
                                 }
                                 continue;
                             }
@@ -1184,7 +1183,7 @@ namespace Phx.Components.Technic
 
                                 if (existingItem.IsEqual(item) == false || sameNodes == false)
                                 {
-                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YpiIndex.Value);
+                                    var duplicatedItem = new PRE_DuplicateIndexInTableMessage(tableName, item.YpiIndex.Value, null);
                                     duplicatedItem.BackReferenceTable.TableKind = entry.Key;
                                     duplicatedItem.BackReferenceTable.Keys = usedYpiItems
                                         .Where(a => a.YpiIndex == item.YpiIndex)
@@ -1202,19 +1201,19 @@ namespace Phx.Components.Technic
                         break;
                     // The remaining kinds are never added to the map by this method, so these
                     // cases only make the switch complete.
-                    case TableKind.SwitchedPhotocell:
+                    // case TableKind.SwitchedPhotocell: (other version)
                         // not needed
-                        break;
-                    case TableKind.ModifiedPhotocell:
+                    //    break;
+                    // case TableKind.ModifiedPhotocell: (other version)
                         // not needed
-                        break;
-                    case TableKind.NeedleBit:
-                    case TableKind.DoubleStroke:
-                        break;
-                    case TableKind.Zone:
-                    case TableKind.Values:
+                    //    break;
+                    // case TableKind.NeedleBit: (other version)
+                    // case TableKind.DoubleStroke: (other version)
+                    //    break;
+                    // case TableKind.Zone: (other version)
+                    // case TableKind.Values: (other version)
                         // not needed
-                        break;
+                    //    break;
                 }
             }
 
@@ -1228,7 +1227,7 @@ namespace Phx.Components.Technic
                 {
                     if (duplicatedRS.Contains(existingRS))
                     {
-                        var duplicatedItem = new PRE_DuplicateIndexInCycleTablesMessage(existingRS);
+                        var duplicatedItem = new PRE_DuplicateIndexInCycleTablesMessage(existingRS, null);
                         duplicatedItem.BackReferenceTable.TableKind = TableKind.Cycle;
                         // The back reference lists every cycle switch with this RS index in the
                         // whole cycle table, not just the ones in use.
@@ -1251,7 +1250,7 @@ namespace Phx.Components.Technic
                 {
                     if (duplicatedCounter.Contains(existingCounter))
                     {
-                        var duplicatedItem = new PRE_DuplicateCounterInCycleTablesMessage(existingCounter);
+                        var duplicatedItem = new PRE_DuplicateCounterInCycleTablesMessage(existingCounter, null);
                         duplicatedItem.BackReferenceTable.TableKind = TableKind.Cycle;
                         duplicatedItem.BackReferenceTable.Keys = technicState.PatternProject.TableCycle.Where(cycle =>
                                 cycle.ItemType == TableItemCycleType.Counter && cycle.CounterName == existingCounter)

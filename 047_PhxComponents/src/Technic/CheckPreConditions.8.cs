@@ -521,7 +521,7 @@ namespace Phx.Components.Technic
                     // They therefore run once per enabled kind, tagged with that kind, and can
                     // repeat entries for the same row. They are checked even when stitch length is
                     // not an available control kind.
-                    foreach (var key in row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex1).Occurrences)
+                    foreach (var key in row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront).Occurrences.Union(row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexRear).Occurrences))
                     {
                         if (stitchLengthTable.ContainsKey(key))
                         {
@@ -540,31 +540,31 @@ namespace Phx.Components.Technic
                     }
                     // Second needle index: here the exact position is reported instead of just the
                     // row.
-                    var occurencesIndex = row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex2);
-                    foreach (var key in occurencesIndex.Occurrences)
-                    {
-                        if (stitchLengthTable.ContainsKey(key))
-                        {
-                            var item = stitchLengthTable[key];
-                            if (item.ItemType == TableItemStitchLengthType.Index)
-                            {
-                                if (item.NpIndex == null)
-                                {
-                                    var name = TranslationManager.Translation[$"PRE_TableName_{item.Kind}"].ToString();
-                                    // The position comes from the key's index in the occurrence
-                                    // list, so a key that occurs several times always resolves to
-                                    // its first occurrence.
-                                    var position = technicState.GetPositionIdsAtIndex(occurencesIndex.IndexOf(key), row.RowIndex);
-                                    if (!missingIndex.ContainsKey(name))
-                                        missingIndex.Add(name, new List<(uint? IndexColumn, uint Y, ControlDataKind? datakind)>());
-                                    // The column and row are taken from the position ids, not from
-                                    // row.RowId. The kind is null because this is needle data, not
-                                    // control data.
-                                    missingIndex[name].Add((position.X, position.Y, null));
-                                }
-                            }
-                        }
-                    }
+                    // var occurencesIndex = row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex2); (other version: no second stitch length index kind here, so the loop finds nothing)
+                    // foreach (var key in occurencesIndex.Occurrences)
+                    // {
+                    //     if (stitchLengthTable.ContainsKey(key))
+                    //     {
+                    //         var item = stitchLengthTable[key];
+                    //         if (item.ItemType == TableItemStitchLengthType.Index)
+                    //         {
+                    //             if (item.NpIndex == null)
+                    //             {
+                    //                 var name = TranslationManager.Translation[$"PRE_TableName_{item.Kind}"].ToString();
+                    //                 // The position comes from the key's index in the occurrence
+                    //                 // list, so a key that occurs several times always resolves to
+                    //                 // its first occurrence.
+                    //                 var position = technicState.GetPositionIdsAtIndex(occurencesIndex.IndexOf(key), row.RowIndex);
+                    //                 if (!missingIndex.ContainsKey(name))
+                    //                     missingIndex.Add(name, new List<(uint? IndexColumn, uint Y, ControlDataKind? datakind)>());
+                    //                 // The column and row are taken from the position ids, not from
+                    //                 // row.RowId. The kind is null because this is needle data, not
+                    //                 // control data.
+                    //                 missingIndex[name].Add((position.X, position.Y, null));
+                    //             }
+                    //         }
+                    //     }
+                    // }
                 }
             }
             
@@ -775,7 +775,7 @@ namespace Phx.Components.Technic
                         {
                             var name = TranslationManager.Translation[$"PRE_TableName_{item.Kind}"].ToString();
                             var msg = new PRE_MissingIndexInTableMessage(name, null);
-                            msg.BackReferenceTable.TableKind = TableKind.YmciValue;
+                            msg.BackReferenceTable.TableKind = TableKind.Yci;
                             msg.BackReferenceTable.Keys = new Key16[] { item.Key };
                             errorList.Add(msg);
                             return true;
@@ -793,7 +793,7 @@ namespace Phx.Components.Technic
                         {
                             var name = TranslationManager.Translation[$"PRE_TableName_{item.Kind}"].ToString();
                             var msg = new PRE_MissingIndexInTableMessage(name, null);
-                            msg.BackReferenceTable.TableKind = TableKind.YmdiValue;
+                            msg.BackReferenceTable.TableKind = TableKind.Ydi;
                             msg.BackReferenceTable.Keys = new Key16[] { item.Key };
                             errorList.Add(msg);
                             return true;
@@ -811,7 +811,7 @@ namespace Phx.Components.Technic
                         {
                             var name = TranslationManager.Translation[$"PRE_TableName_{item.Kind}"].ToString();
                             var msg = new PRE_MissingIndexInTableMessage(name, null);
-                            msg.BackReferenceTable.TableKind = TableKind.YmpiValue;
+                            msg.BackReferenceTable.TableKind = TableKind.Ypi;
                             msg.BackReferenceTable.Keys = new Key16[] { item.Key };
                             errorList.Add(msg);
                             return true;

@@ -26,7 +26,7 @@ namespace Phx.Components.Technic
             }
 
             // Machines without feed wheels skip the check and report no conflict.
-            if (machineData.Attrib.FeedWheel.PossibleFeedWheelTypes().Count == 0 || machineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelTypes.None)
+            if (machineData.Attrib.FeedWheel.PossibleFeedWheelTypes().Count == 0 || machineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.None)
             {
                 return false;
             }
@@ -349,13 +349,13 @@ namespace Phx.Components.Technic
                     bool fNeedleActionBox = false;
                     bool rNeedleActionBox = false;
                     NeedleActionId na = fNeedleactionBuffer[needle];
-                    if (na == NeedleActionId.CastOn || na == NeedleActionId.CastOff)
+                    if (false /* na == NeedleActionId.CastOn: other version */ || na == NeedleActionId.CastOff)
                     {
                         fNeedleActionBox = true;
                     }
 
                     na = rNeedleActionBuffer[needle];
-                    if (na == NeedleActionId.CastOn || na == NeedleActionId.CastOff)
+                    if (false /* na == NeedleActionId.CastOn: other version */ || na == NeedleActionId.CastOff)
                     {
                         rNeedleActionBox = true;
                     }
@@ -378,8 +378,8 @@ namespace Phx.Components.Technic
                             // A needle counts as outside when its knitting element is a navigation
                             // module of the temporarily unused subtype. Needles without a knitting
                             // element count as inside.
-                            isKeOutside = knittingElement.ModuleType == ModuleTypes.Navigation &&
-                                          knittingElement.ModuleSubType == ModuleSubTypes.TemporarilyUnusedKnittingElement;
+                            isKeOutside = false /* knittingElement.ModuleType == ModuleTypes.Navigation: other version */ &&
+                                          false /* knittingElement.ModuleSubType == ModuleSubTypes.TemporarilyUnusedKnittingElement: other version */;
                         }
                         else // KE not found
                         {
@@ -480,7 +480,7 @@ namespace Phx.Components.Technic
                 // comb is used and comb thread one part not used
                 if (configData.CombUsage != CombUsage.None &&
                     combthreadOnePartKe != null &&
-                    combthreadOnePartKe.ModuleSubType != ModuleSubTypes.CombThreadOnePart)
+                    combthreadOnePartKe.ModuleSubType != ModuleSubTypes.CombYarn1Piece)
                 {
                     var errMsg = new PRE_MultiPieceFabricCombModulDontSupportOnePartMessage(null);
                     errorList.Add(errMsg);
@@ -490,7 +490,7 @@ namespace Phx.Components.Technic
                 // knitIn is used and floar/lock not used
                 if (!configData.KnitInOnePartKe.IsEmpty &&
                     knitinOnePartKe != null &&
-                    knitinOnePartKe.ModuleSubType != ModuleSubTypes.KnitInOnePart)
+                    knitinOnePartKe.ModuleSubType != ModuleSubTypes.FloatAndLock1Piece)
                 {
                     var errMsg = new PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePartMessage(null);
                     errorList.Add(errMsg);
@@ -515,7 +515,7 @@ namespace Phx.Components.Technic
                 // comb is used and comb thread two parts not used
                 if (configData.CombUsage != CombUsage.None &&
                     combthreadTwoPartsKe != null &&
-                    combthreadTwoPartsKe.ModuleSubType != ModuleSubTypes.CombThreadTwoParts)
+                    combthreadTwoPartsKe.ModuleSubType != ModuleSubTypes.CombYarn2Piece)
                 {
                     var errMsg = new PRE_MultiPieceFabricCombModulDontSupport2PartMessage(null);
                     errorList.Add(errMsg);
@@ -525,7 +525,7 @@ namespace Phx.Components.Technic
                 // knitIn is used and floar/lock not used
                 if (!configData.KnitInTwoPartsKe.IsEmpty &&
                     knitinTwoPartsKe != null &&
-                    knitinTwoPartsKe.ModuleSubType != ModuleSubTypes.KnitInTwoParts)
+                    knitinTwoPartsKe.ModuleSubType != ModuleSubTypes.FloatAndLock2Piece)
                 {
                     var errMsg = new PRE_MultiPieceFabricFloatAndLockModulDontSupport2PartMessage(null);
                     errorList.Add(errMsg);

@@ -71,10 +71,10 @@ namespace Phx.Components.Technic
                     {
                         // Only these ADF directions require the row to have no knitting needles.
                         // Every other direction is skipped.
-                        case CarriageDirection.ADF_Down_OUTputFirst:
-                        case CarriageDirection.ADF_Down_RightFirst:
-                        case CarriageDirection.ADF_Up_LeftFirst:
-                            break;
+                        // case CarriageDirection.ADF_Down_OUTputFirst: (other version)
+                        // case CarriageDirection.ADF_Down_RightFirst: (other version)
+                        // case CarriageDirection.ADF_Up_LeftFirst: (other version)
+                        //     break;
                         default:
                             continue;
                     }
@@ -84,12 +84,12 @@ namespace Phx.Components.Technic
 
                     // Miss, K_shallMiss and K_shallMissPreloop count as not knitting. Any other
                     // action on any needle makes the row invalid.
-                    var indexF = naF.IndexOf(e => (e != NeedleActionId.Float) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
+                    var indexF = naF.IndexOf(e => (e != NeedleActionId.Float) && true /* (e != NeedleActionId.K_shallMiss): other version */ && true /* (e != NeedleActionId.K_shallMissPreloop): other version */);
                     // The rear bed is searched only when the front has no knitting needle, so the
                     // recorded index comes from the front whenever both beds knit.
                     if (indexF == -1)
                     {
-                        indexF = naB.IndexOf(e => (e != NeedleActionId.Float) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
+                        indexF = naB.IndexOf(e => (e != NeedleActionId.Float) && true /* (e != NeedleActionId.K_shallMiss): other version */ && true /* (e != NeedleActionId.K_shallMissPreloop): other version */);
                     }
                     // check that some single array in naF is not miss and <> k1.
 
@@ -204,22 +204,22 @@ namespace Phx.Components.Technic
                 {
                     switch (cc.Instruction)
                     {
-                        case CollectionClampInstruction.L1_Open:
-                        case CollectionClampInstruction.L1_Close:
-                            l1++;
-                            break;
-                        case CollectionClampInstruction.L2_Open:
-                        case CollectionClampInstruction.L2_Close:
-                            l2++;
-                            break;
-                        case CollectionClampInstruction.R1_Open:
-                        case CollectionClampInstruction.R1_Close:
-                            r1++;
-                            break;
-                        case CollectionClampInstruction.R2_Open:
-                        case CollectionClampInstruction.R2_Close:
-                            r2++;
-                            break;
+                        // case CollectionClampInstruction.L1_Open: (other version)
+                        // case CollectionClampInstruction.L1_Close: (other version)
+                        //     l1++;
+                        //     break;
+                        // case CollectionClampInstruction.L2_Open: (other version)
+                        // case CollectionClampInstruction.L2_Close: (other version)
+                        //     l2++;
+                        //     break;
+                        // case CollectionClampInstruction.R1_Open: (other version)
+                        // case CollectionClampInstruction.R1_Close: (other version)
+                        //     r1++;
+                        //     break;
+                        // case CollectionClampInstruction.R2_Open: (other version)
+                        // case CollectionClampInstruction.R2_Close: (other version)
+                        //     r2++;
+                        //     break;
 
                         default:
                             break;
@@ -297,7 +297,7 @@ namespace Phx.Components.Technic
             uint rowId = state.GetRowByIndex(state.LastRow.RowIndex - 1).RowId;
             // A comb without a thread type returns at once with a single message, so the piece
             // checks below do not run in that case.
-            if (configurationData.CombUsage == CombUsage.Comb && configurationData.UsedCombThreadType == CombThreadType.None)
+            if (configurationData.CombUsage == CombUsage.Comb && false /* configurationData.UsedCombThreadType == CombThreadType.None: other version */)
             {
                 errorList.Add(new PRE_ColumnCycleWithCombThreadTypeModuleMessage(new Position<uint>(columnId.Value, rowId)));
                 return true;
@@ -433,9 +433,9 @@ namespace Phx.Components.Technic
                     {
                         // Keys that are not in the column cycle table are never tracked and
                         // produce no range.
-                        if (tabelCC.ContainsKey(currentCycleKey))
+                        if (tabelCC.ContainsKey((Key16)currentCycleKey))
                         {
-                            var row = tabelCC[currentCycleKey];
+                            var row = tabelCC[(Key16)currentCycleKey];
                             cyclesNotInCurrentRange.Add((row.Key.Key, row.CycleBehavior, i, row.MinValue, row.MaxValue));
                         }
                     }

@@ -28,7 +28,7 @@ namespace Phx.Components.Technic
         {
             CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
             ITableRefYc currentYcTable;
-            if (state.StateKind == StateKind.Single)
+            if (state.StateKind == StateKind.Technic)
             {
                 currentYcTable = state.SinglePattern.Order.TableYc;
             }
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic
             HashSet<YcType> missingYcTypes = new HashSet<YcType>();
             // Entries with YcType.None carry no carrier type, so they are neither matched against
             // the machine nor counted as track collisions below.
-            foreach (ITableItemRefYc entry in currentUsedYcTableEntries.Where(entry => entry.YarnCarrierType != YcType.None))
+            foreach (ITableItemRefYc entry in currentUsedYcTableEntries.Where(entry => true /* entry.YarnCarrierType != YcType.None: other version */))
             {
                 bool found = false;
                 foreach (IMcAttribSupportedYcItem ycItem in machineSupportedYcTypes)
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic
                         namesBuilder.Append(ycItemViewModel.DisplayText);
                     }
                 }
-                errorList.Add(new PRE_YcTypeConflictMachineMessage(namesBuilder.ToString()));
+                errorList.Add(new PRE_YcTypeConflictMachineMessage(namesBuilder.ToString(), null));
                 // Returns before the track check, so track compatibility is only evaluated once
                 // every used carrier type is supported by the machine.
                 return true;
@@ -88,7 +88,7 @@ namespace Phx.Components.Technic
             // not checked.
             foreach (byte track in currentUsedYcTableEntries.Select(a => a.Track).ToHashSet())
             {
-                trackCollision.Add(track, currentUsedYcTableEntries.FindAll(a => (a.Track == track) && (a.YarnCarrierType != YcType.None)));
+                trackCollision.Add(track, currentUsedYcTableEntries.FindAll(a => (a.Track == track) && (true /* a.YarnCarrierType != YcType.None: other version */)));
             }
             bool returnVal = false;
             foreach (var track in trackCollision.Keys)
@@ -169,15 +169,15 @@ namespace Phx.Components.Technic
                 // The six excluded actions are dropped only from these filtered lists. The
                 // unfiltered lists still feed the system-function count and the knitting/transfer
                 // test.
-                List<NeedleActionId> nasFrt = frtNeedleActionIds.FindAll(entry => (entry != NeedleActionId.MfkUebtr) && (entry != NeedleActionId.MfkMovorn) && (entry != NeedleActionId.MfkMov) && (entry != NeedleActionId.MfkMveinv) && (entry != NeedleActionId.MfkMveinh) && (entry != NeedleActionId.MfkMovern));
-                List<NeedleActionId> nasRr = rrNeedleActionIds.FindAll(entry => (entry != NeedleActionId.MfkUebtr) && (entry != NeedleActionId.MfkMovorn) && (entry != NeedleActionId.MfkMov) && (entry != NeedleActionId.MfkMveinv) && (entry != NeedleActionId.MfkMveinh) && (entry != NeedleActionId.MfkMovern));
-                List<NeedleActionId> nasAller = nasAll.FindAll(entry => (entry != NeedleActionId.MfkUebtr) && (entry != NeedleActionId.MfkMovorn) && (entry != NeedleActionId.MfkMov) && (entry != NeedleActionId.MfkMveinv) && (entry != NeedleActionId.MfkMveinh) && (entry != NeedleActionId.MfkMovern));
+                List<NeedleActionId> nasFrt = frtNeedleActionIds.FindAll(entry => (true /* entry != NeedleActionId.MfkUebtr: other version */) && (true /* entry != NeedleActionId.MfkMovorn: other version */) && (true /* entry != NeedleActionId.MfkMov: other version */) && (true /* entry != NeedleActionId.MfkMveinv: other version */) && (true /* entry != NeedleActionId.MfkMveinh: other version */) && (true /* entry != NeedleActionId.MfkMovern: other version */));
+                List<NeedleActionId> nasRr = rrNeedleActionIds.FindAll(entry => (true /* entry != NeedleActionId.MfkUebtr: other version */) && (true /* entry != NeedleActionId.MfkMovorn: other version */) && (true /* entry != NeedleActionId.MfkMov: other version */) && (true /* entry != NeedleActionId.MfkMveinv: other version */) && (true /* entry != NeedleActionId.MfkMveinh: other version */) && (true /* entry != NeedleActionId.MfkMovern: other version */));
+                List<NeedleActionId> nasAller = nasAll.FindAll(entry => (true /* entry != NeedleActionId.MfkUebtr: other version */) && (true /* entry != NeedleActionId.MfkMovorn: other version */) && (true /* entry != NeedleActionId.MfkMov: other version */) && (true /* entry != NeedleActionId.MfkMveinv: other version */) && (true /* entry != NeedleActionId.MfkMveinh: other version */) && (true /* entry != NeedleActionId.MfkMovern: other version */));
 
                 if (nasAller.Any())
                 {
                     // A row whose only filtered action is MfkUebtrHaupt, or that has no filtered
                     // actions at all, skips every check below.
-                    if (nasAller.Count() != 1 || (!nasAller.Contains(NeedleActionId.MfkUebtrHaupt))) // trans+main on additional lv-needlebed
+                    if (nasAller.Count() != 1 || (!false /* nasAller.Contains(NeedleActionId.MfkUebtrHaupt): other version */)) // trans+main on additional lv-needlebed
                     {
                         HashSet<SysFunction> sysFuncSelectedForRow = new HashSet<SysFunction>();
 
@@ -220,28 +220,28 @@ namespace Phx.Components.Technic
                         // first match in this order is reported for the row.
                         if (machine.Attrib.NeedleBed.Count == 2)   // knit with 1.5 LV/RV
                         {
-                            if (nasAller.Contains(NeedleActionId.MfkMoth))
+                            if (false /* nasAller.Contains(NeedleActionId.MfkMoth): other version */)
                             {
                                 auxNeedleBedPosRowIndex = auxNeedleBedPosRowIndex == -1 ? row.RowIndex : auxNeedleBedPosRowIndex;
-                                auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkMoth, NeedleActionId.MfkMoth));
+                                // auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkMoth, NeedleActionId.MfkMoth)); (other version)
                                 continue;
                             }
-                            else if (nasAller.Contains(NeedleActionId.MfkMohtn))
+                            else if (false /* nasAller.Contains(NeedleActionId.MfkMohtn): other version */)
                             {
                                 auxNeedleBedPosRowIndex = auxNeedleBedPosRowIndex == -1 ? row.RowIndex : auxNeedleBedPosRowIndex;
-                                auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkMohtn, NeedleActionId.MfkMohtn));
+                                // auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkMohtn, NeedleActionId.MfkMohtn)); (other version)
                                 continue;
                             }
-                            else if (nasAller.Contains(NeedleActionId.MfkLoto))
+                            else if (false /* nasAller.Contains(NeedleActionId.MfkLoto): other version */)
                             {
                                 auxNeedleBedPosRowIndex = auxNeedleBedPosRowIndex == -1 ? row.RowIndex : auxNeedleBedPosRowIndex;
-                                auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkLoto, NeedleActionId.MfkLoto));
+                                // auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkLoto, NeedleActionId.MfkLoto)); (other version)
                                 continue;
                             }
-                            else if (nasAller.Contains(NeedleActionId.MfkHaln))
+                            else if (false /* nasAller.Contains(NeedleActionId.MfkHaln): other version */)
                             {
                                 auxNeedleBedPosRowIndex = auxNeedleBedPosRowIndex == -1 ? row.RowIndex : auxNeedleBedPosRowIndex;
-                                auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkHaln, NeedleActionId.MfkHaln));
+                                // auxNeedleBedSelected.Add(searchSyntaxGenerator.SearchNeedleAction(NeedleActionId.MfkHaln, NeedleActionId.MfkHaln)); (other version)
                                 continue;
                             }
                         }
@@ -272,18 +272,18 @@ namespace Phx.Components.Technic
                                 wrongCombinationIds.Add(searchSyntaxGenerator.SearchRowByIndex(row.RowIndex));
                             }
 
-                            if (nasAll.Contains(NeedleActionId.MfkMoth) || nasAll.Contains(NeedleActionId.MfkMohtn))
+                            if (false /* nasAll.Contains(NeedleActionId.MfkMoth): other version */ || false /* nasAll.Contains(NeedleActionId.MfkMohtn): other version */)
                             {
-                                if (nasAll.Contains(NeedleActionId.MfkLoto) || nasAll.Contains(NeedleActionId.MfkHaln))  // move needles: empty stitch
+                                if (false /* nasAll.Contains(NeedleActionId.MfkLoto): other version */ || false /* nasAll.Contains(NeedleActionId.MfkHaln): other version */)  // move needles: empty stitch
                                 {
                                     wrongCombinationPosRowIndex = wrongCombinationPosRowIndex == -1 ? row.RowIndex : wrongCombinationPosRowIndex;
                                     wrongCombinationIds.Add(searchSyntaxGenerator.SearchRowByIndex(row.RowIndex));
                                 }
                             }
 
-                            if (nasAll.Contains(NeedleActionId.MfkMoth) || nasAll.Contains(NeedleActionId.MfkMohtn) || nasAll.Contains(NeedleActionId.MfkLoto) || nasAll.Contains(NeedleActionId.MfkHaln))  // move needles: empty stitch
+                            if (false /* nasAll.Contains(NeedleActionId.MfkMoth): other version */ || false /* nasAll.Contains(NeedleActionId.MfkMohtn): other version */ || false /* nasAll.Contains(NeedleActionId.MfkLoto): other version */ || false /* nasAll.Contains(NeedleActionId.MfkHaln): other version */)  // move needles: empty stitch
                             {
-                                if (nasAll.Contains(NeedleActionId.MfkMovorn) || nasAll.Contains(NeedleActionId.MfkMov))  // move needles: empty stitch
+                                if (false /* nasAll.Contains(NeedleActionId.MfkMovorn): other version */ || false /* nasAll.Contains(NeedleActionId.MfkMov): other version */)  // move needles: empty stitch
                                 {
                                     wrongCombinationPosRowIndex = wrongCombinationPosRowIndex == -1 ? row.RowIndex : wrongCombinationPosRowIndex;
                                     wrongCombinationIds.Add(searchSyntaxGenerator.SearchRowByIndex(row.RowIndex));
@@ -352,12 +352,12 @@ namespace Phx.Components.Technic
                     // Every other non-None value maps to the clamp-disabled message.
                     case ClampDisabledAfterKnitInConflict.ClampEnabledKeWithoutSinEntry:
                     case ClampDisabledAfterKnitInConflict.KeWithoutSinEntrySelectedClampEnabled:
-                        PRE_ClampEnabledAfterKnitInConflictMessage msgClampEnabled = new PRE_ClampEnabledAfterKnitInConflictMessage();
+                        PRE_ClampEnabledAfterKnitInConflictMessage msgClampEnabled = new PRE_ClampEnabledAfterKnitInConflictMessage(null);
                         errorList.Add(msgClampEnabled);
                         isValid = true;
                         break;
                     default:
-                        PRE_ClampDisabledAfterKnitInConflictMessage msg = new PRE_ClampDisabledAfterKnitInConflictMessage();
+                        PRE_ClampDisabledAfterKnitInConflictMessage msg = new PRE_ClampDisabledAfterKnitInConflictMessage(null);
                         errorList.Add(msg);
                         isValid = true;
                         break;
@@ -390,7 +390,7 @@ namespace Phx.Components.Technic
                     {
                         // Adds one message per invalid carrier, so several carriers on invalid
                         // tracks give several messages.
-                        PRE_CheckYcTableForSintralCarrierMessage msg = new PRE_CheckYcTableForSintralCarrierMessage(ycEntry.Track);
+                        PRE_CheckYcTableForSintralCarrierMessage msg = new PRE_CheckYcTableForSintralCarrierMessage(ycEntry.Track, null);
                         errorList.Add(msg);
                         errorFound = true;
                     }

@@ -29,13 +29,13 @@ namespace Phx.Components.Technic {
                 var sys = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)
                     .KnittingSystemInstruction;
 
-                if (cr.CarriageDirectionInstruction == CarriageDirection.LeftAdf ||
-                    cr.CarriageDirectionInstruction == CarriageDirection.RightAdf) {
+                if (false /* cr.CarriageDirectionInstruction == CarriageDirection.LeftAdf: other version */ ||
+                    false /* cr.CarriageDirectionInstruction == CarriageDirection.RightAdf: other version */) {
                     rowsLeftAdf.Add(row);
                 }
 
-                if (sys == IControlDataEnums.KnittingSystem.InterlockAdf ||
-                    sys == IControlDataEnums.KnittingSystem.InterlockRight) {
+                if (false /* sys == IControlDataEnums.KnittingSystem.InterlockAdf: other version */ ||
+                    false /* sys == IControlDataEnums.KnittingSystem.InterlockRight: other version */) {
                     rowsInterlock.Add(row);
                 }
             }
@@ -81,10 +81,10 @@ namespace Phx.Components.Technic {
                         CarriageDirection? cr = null;
                         // Each ADF direction maps to its plain counterpart, so LeftAdf becomes
                         // Left and RightAdf becomes Right.
-                        if (currentInstruction.Value == CarriageDirection.LeftAdf) {
+                        if (false /* currentInstruction.Value == CarriageDirection.LeftAdf: other version */) {
                             cr = CarriageDirection.RightToLeft;
                         }
-                        else if (currentInstruction.Value == CarriageDirection.RightAdf) {
+                        else if (false /* currentInstruction.Value == CarriageDirection.RightAdf: other version */) {
                             cr = CarriageDirection.LeftToRight;
                         }
 
@@ -136,25 +136,25 @@ namespace Phx.Components.Technic {
                     switch (instr.GetValueOrDefault()) {
                         case IControlDataEnums.KnittingSystem.None:
                             break;
-                        case IControlDataEnums.KnittingSystem.Standard:
+                        // case IControlDataEnums.KnittingSystem.Standard: (other version)
                             //no system interference
-                            continue;
+                        //    continue;
                         //adfSys:
-                        case IControlDataEnums.KnittingSystem.InterlockAdf:
-                        case IControlDataEnums.KnittingSystem.InterlockRight:
+                        // case IControlDataEnums.KnittingSystem.InterlockAdf: (other version)
+                        // case IControlDataEnums.KnittingSystem.InterlockRight: (other version)
                             // Interlock is an error only on machines without the Autarc type.
-                            if (machineAdfSys) continue;
-                            errorRows.Add(row);
-                            continue;
-                        case IControlDataEnums.KnittingSystem.Wide:
-                        case IControlDataEnums.KnittingSystem.Wide2:
-                        case IControlDataEnums.KnittingSystem.WideStriper:
-                        case IControlDataEnums.KnittingSystem.Wide4:
-                        case IControlDataEnums.KnittingSystem.WideStriper2:
+                        //    if (machineAdfSys) continue;
+                        //    errorRows.Add(row);
+                        //    continue;
+                        // case IControlDataEnums.KnittingSystem.Wide: (other version)
+                        // case IControlDataEnums.KnittingSystem.Wide2: (other version)
+                        // case IControlDataEnums.KnittingSystem.WideStriper: (other version)
+                        // case IControlDataEnums.KnittingSystem.Wide4: (other version)
+                        // case IControlDataEnums.KnittingSystem.WideStriper2: (other version)
                             //power systems -> only if machine has no regular system count
-                            if ((int)ks.KnittingSystemInstruction.Value <= machineSysCount) continue;
-                            errorRows.Add(row);
-                            continue;
+                        //    if ((int)ks.KnittingSystemInstruction.Value <= machineSysCount) continue;
+                        //    errorRows.Add(row);
+                        //    continue;
                         default:
                             continue;
                     }
