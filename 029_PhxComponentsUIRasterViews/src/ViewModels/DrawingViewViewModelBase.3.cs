@@ -112,7 +112,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     var localTranslation = TranslationManager.Translation["SymbolView_ErrorPopupMessage_TextRemovingNeedlesInRackingRegion"];
                     ErrorMessage = localTranslation.ToString();
                 }
-                evidence = stateSelection.ErrorMessages;
+                evidence = stateSelection.ErrorMessages.ToList();
             }
             else if (hasRowSelection || hasColumnSelection)
             {
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                         false, true, showRacking: false, rangeKind: RemoveSelectionRangeKind.SelectedFormsBlankedNeedles, need16Up: false);
                 }
 
-                evidence = stateSelection.ErrorMessages;
+                evidence = stateSelection.ErrorMessages.ToList();
             }
             else if (hasRowSelection || hasColumnSelection) {
                 var selectionDeleteDialogService = this.ApplicationService.DialogContainerService.SelectionDeleteDialogService;

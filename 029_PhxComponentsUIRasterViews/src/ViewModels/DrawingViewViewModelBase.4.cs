@@ -344,7 +344,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             var mousePosRelativeToRasterImage = new Point(mousePosRelativeToViewportSyncCrossHairNdAreaX, mousePosRelativeToViewportSyncCrossHairNdAreaY);
             mousePosRelativeToRasterImage.X = mousePosRelativeToRasterImage.X - SmoothScrollingOffsetForRasterImageInNdArea.Left;
             mousePosRelativeToRasterImage.Y = mousePosRelativeToRasterImage.Y - SmoothScrollingOffsetForRasterImageInNdArea.Top;
-            var cellRect = RasterImage.GetNdAreaInfoAtMousePosition((int)mousePosRelativeToRasterImage.X, (int)mousePosRelativeToRasterImage.Y).NdAreaCellRect;
+            var cellRect = RasterImage.GetNdAreaInfoAtMousePosition((int)mousePosRelativeToRasterImage.X, (int)mousePosRelativeToRasterImage.Y).Rect;
             if (cellRect == Rect.Empty)
             {
                 MouseSyncCrossHairNdAreaCellRect = new Rect();

@@ -358,7 +358,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 return false;
             }
 
-            var (formKey, _, _) = this.GetFormDataAtPosition(this.CurrentActionedMousePositionInStateRowColumIndex_Validated);
+            var (formKey, _, _, _, _) = this.GetFormDataAtPosition(this.CurrentActionedMousePositionInStateRowColumIndex_Validated);
             // The empty-key check runs first, so CanOpenLocalModuleForEditing is never asked about
             // an empty key.
             return formKey.Key != Data.KeKey16.Empty.Key && this.CanOpenLocalModuleForEditing(formKey);
@@ -366,7 +366,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         private void OnOpenLocalFormModuleExecute()
         {
-            var (formKey, _, _) = this.GetFormDataAtPosition(this.CurrentActionedMousePositionInStateRowColumIndex_Validated);
+            var (formKey, _, _, _, _) = this.GetFormDataAtPosition(this.CurrentActionedMousePositionInStateRowColumIndex_Validated);
             if (formKey.Key == Data.KeKey16.Empty.Key)
             {
                 return;
@@ -398,13 +398,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             {
                 var kaDetForm = DependencyInjectionFactory.GetInstance<IKADetermineFormModul>();
                 var rowData = VisualWorkingState?.GetRowByIndex(this.CurrentActionedMousePositionInStateRowColumIndex_Validated.Y);
-                // formRotationAndMirroring is passed by ref and filled by the call, but only the
+                // formRotationAndMirroring is passed out and filled by the call, but only the
                 // tile indexes are forwarded to the editor.
                 var calculatedRegionIndexPosition = kaDetForm.GetTilePositionOfFormModulAllRegionsBased(
                     this.VisualWorkingState,
                     rowData,
                     this.CurrentActionedMousePositionInStateRowColumIndex_Validated.X,
-                    ref formRotationAndMirroring);
+                    out formRotationAndMirroring);
                 // A negative coordinate means no tile was found on that axis. The index then stays
                 // null, and X and Y are handled on their own.
                 if (calculatedRegionIndexPosition.X >= 0)
