@@ -182,7 +182,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 var posFront = posX;
                 var posRear = posX;
                 var naFront = curRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetAt(posFront);
-                if (naFront == NeedleActionId.AMiss || naFront == NeedleActionId.Not)
+                if (false /* other version: naFront == NeedleActionId.AMiss (no such action here) */ || naFront == NeedleActionId.Not)
                 {
                     //move on with racking only if the front needleaction is a miss
                     var curRackingRearVal = curRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value;
@@ -197,7 +197,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     // posRear can become negative or reach past the row after the shift; GetAt
                     // receives it as is.
                     var naRear = curRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetAt(posRear);
-                    if (naRear != NeedleActionId.AMiss && naRear != NeedleActionId.Not)
+                    if (true /* other version: naRear != NeedleActionId.AMiss (no such action here) */ && naRear != NeedleActionId.Not)
                     {
                         posX = posRear;
                     }
@@ -509,7 +509,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 RasterImage?.VisibleControlData.ForEach(x =>
                 {
                     var controlDataKind = x.ToControlDataKind();
-                    if (controlDataKind != ControlDataKind.None)
+                    if (controlDataKind != (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */)
                     {
                         validationOptions.Add(controlDataKind);
                     }
@@ -526,7 +526,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
                 switch (stateOfCreation)
                 {
-                    case StateOfCreation.Success:
+                    case StateOfCreation.Succeed:
                         // nothing to do, ke is already created
                         break;
                     case StateOfCreation.ErrorWrongSourceStateKind:
@@ -553,10 +553,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             }
 
             return StateData.IsSelected &&
-                   (StateData.StateKind == StateKind.Vmf ||
-                    StateData.StateKind == StateKind.Smdb630 ||
-                    StateData.StateKind == StateKind.Design ||
-                    StateData.StateKind == StateKind.Knit);
+                   (/* other version: StateData.StateKind == StateKind.Vmf ||
+                    StateData.StateKind == StateKind.Smdb630 || (no such state kinds here) */
+                    StateData.StateKind == StateKind.Design /* ||
+                    StateData.StateKind == StateKind.Knit (other version) */);
         }
 
         /// <summary>
@@ -581,7 +581,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 RasterImage?.VisibleControlData.ForEach(x =>
                 {
                     var cControlDataKind = x.ToControlDataKind();
-                    if (cControlDataKind != ControlDataKind.None)
+                    if (cControlDataKind != (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */)
                     {
                         validationOptions.Add(cControlDataKind);
                     }
@@ -596,7 +596,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
                 switch (stateOfCreation)
                 {
-                    case StateOfCreation.Success:
+                    case StateOfCreation.Succeed:
                         // nothing to do, ke is already created
                         break;
                     case StateOfCreation.ErrorWrongSourceStateKind:

@@ -10,6 +10,7 @@ using Phx.Components.Native;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.Helpers;
+using System.Windows;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 
@@ -48,50 +49,50 @@ public abstract partial class DrawingViewViewModelBase :
         {
             switch (controlDataKindUnderMouse.Value)
             {
-                // These kinds have no editor to open from the drawing view, so a double action on
-                // them is ignored on purpose.
-                case RasterImageControlDataKind.DebugStateRowInfo:
-                case RasterImageControlDataKind.DebugStateColumnInfo:
-                case RasterImageControlDataKind.DebugBackground:
-                case RasterImageControlDataKind.Knot:
-                case RasterImageControlDataKind.Floated:
-                case RasterImageControlDataKind.Interflo:
-                case RasterImageControlDataKind.Intarsia:
-                case RasterImageControlDataKind.Flotte:
-                case RasterImageControlDataKind.Intarsie:
-                case RasterImageControlDataKind.Draped:
-                case RasterImageControlDataKind.Racking:
-                case RasterImageControlDataKind.YarnBreak:
-                case RasterImageControlDataKind.UntersetzungNadeldruck:
-                case RasterImageControlDataKind.StrickschlossReibung:
-                case RasterImageControlDataKind.Zwischenplatinenbetrieb:
-                case RasterImageControlDataKind.StrickschlossNadelauswahl:
-                case RasterImageControlDataKind.ÜberleitplatinenNadelauswahlVorne:
-                case RasterImageControlDataKind.ÜberleitplatinenNadelauswahlHinten:
-                case RasterImageControlDataKind.SinkerInvBack:
-                case RasterImageControlDataKind.WendeplatinenbetriebVorne:
-                case RasterImageControlDataKind.WendeplatinenbetriebHinten:
-                case RasterImageControlDataKind.Stehsystemsplatinen:
-                case RasterImageControlDataKind.Schiebesystemsplatinen:
-                case RasterImageControlDataKind.NadelauswahlVorne:
-                case RasterImageControlDataKind.NadelauswahlHinten:
-                case RasterImageControlDataKind.NadeldruckvariierungVorne:
-                case RasterImageControlDataKind.NadeldruckvariierungHinten:
-                case RasterImageControlDataKind.Stillegung:
-                case RasterImageControlDataKind.Laufweg:
-                case RasterImageControlDataKind.TransferUp:
-                case RasterImageControlDataKind.TransferDown:
-                case RasterImageControlDataKind.TransferTransfer:
-                case RasterImageControlDataKind.TransferNone:
-                case RasterImageControlDataKind.DrumCenterNotWork:
-                case RasterImageControlDataKind.IndividualProgramming:
-                case RasterImageControlDataKind.Freileiterungsvorspannung:
-                    break;
+                // other version (no such kinds here): these kinds have no editor to open from the drawing
+                // view, so a double action on them is ignored on purpose.
+                // case RasterImageControlDataKind.DebugStateRowInfo:
+                // case RasterImageControlDataKind.DebugStateColumnInfo:
+                // case RasterImageControlDataKind.DebugBackground:
+                // case RasterImageControlDataKind.Knot:
+                // case RasterImageControlDataKind.Floated:
+                // case RasterImageControlDataKind.Interflo:
+                // case RasterImageControlDataKind.Intarsia:
+                // case RasterImageControlDataKind.Flotte:
+                // case RasterImageControlDataKind.Intarsie:
+                // case RasterImageControlDataKind.Draped:
+                // case RasterImageControlDataKind.Racking:
+                // case RasterImageControlDataKind.YarnBreak:
+                // case RasterImageControlDataKind.UntersetzungNadeldruck:
+                // case RasterImageControlDataKind.StrickschlossReibung:
+                // case RasterImageControlDataKind.Zwischenplatinenbetrieb:
+                // case RasterImageControlDataKind.StrickschlossNadelauswahl:
+                // case RasterImageControlDataKind.ÜberleitplatinenNadelauswahlVorne:
+                // case RasterImageControlDataKind.ÜberleitplatinenNadelauswahlHinten:
+                // case RasterImageControlDataKind.SinkerInvBack:
+                // case RasterImageControlDataKind.WendeplatinenbetriebVorne:
+                // case RasterImageControlDataKind.WendeplatinenbetriebHinten:
+                // case RasterImageControlDataKind.Stehsystemsplatinen:
+                // case RasterImageControlDataKind.Schiebesystemsplatinen:
+                // case RasterImageControlDataKind.NadelauswahlVorne:
+                // case RasterImageControlDataKind.NadelauswahlHinten:
+                // case RasterImageControlDataKind.NadeldruckvariierungVorne:
+                // case RasterImageControlDataKind.NadeldruckvariierungHinten:
+                // case RasterImageControlDataKind.Stillegung:
+                // case RasterImageControlDataKind.Laufweg:
+                // case RasterImageControlDataKind.TransferUp:
+                // case RasterImageControlDataKind.TransferDown:
+                // case RasterImageControlDataKind.TransferTransfer:
+                // case RasterImageControlDataKind.TransferNone:
+                // case RasterImageControlDataKind.DrumCenterNotWork:
+                // case RasterImageControlDataKind.IndividualProgramming:
+                // case RasterImageControlDataKind.Freileiterungsvorspannung:
+                    // break;
 
                 // Each case below follows one pattern. It reads the key of its control data from
                 // the row, falls back to Key16.Empty when the row has no key, and asks the tool
                 // window to show and select that key.
-                case RasterImageControlDataKind.MainTakedown:
+                case RasterImageControlDataKind.TakeDownMain:
 
                     Key16? mainTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).Key;
                     // Key16.Empty is still passed on, so the tool window opens even when the row
@@ -101,12 +102,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowTakeDownMain(mainTakedownKey);
+                        toolWindowManagerService.ShowTakeDownMain([mainTakedownKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.AuxiliaryTakedown:
+                case RasterImageControlDataKind.TakeDownAuxiliary:
 
                     Key16? auxiliaryTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary).Key;
                     Key16 auxiliaryTakedownKey = auxiliaryTakedown.HasValue ? auxiliaryTakedown.Value : Key16.Empty;
@@ -114,7 +115,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowTakeDownAuxiliary(auxiliaryTakedownKey);
+                        toolWindowManagerService.ShowTakeDownAuxiliary([auxiliaryTakedownKey]);
                     }
 
                     break;
@@ -127,7 +128,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowCarriageSpeed(carriageSpeedKey);
+                        toolWindowManagerService.ShowCarriageSpeed([carriageSpeedKey]);
                     }
 
                     break;
@@ -146,7 +147,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                     break;
 
-                case RasterImageControlDataKind.SintralFunctionCall:
+                case RasterImageControlDataKind.SintralFunction:
 
                     Key16? sintralFunctionCall = stateRowAtMousePosition.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.SintralFunction).Key;
                     Key16 sintralFunctionCallKey = sintralFunctionCall.HasValue ? sintralFunctionCall.Value : Key16.Empty;
@@ -154,7 +155,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowRowSintralFunctionCall(sintralFunctionCallKey);
+                        toolWindowManagerService.ShowRowSintralFunctionCall([sintralFunctionCallKey]);
                     }
 
                     break;
@@ -167,7 +168,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowPresserFootCorrection(presserFootCorrectionKey);
+                        toolWindowManagerService.ShowPresserFootCorrection([presserFootCorrectionKey]);
                     }
 
                     break;
@@ -182,7 +183,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowStitchLength(stitchLengthFrontKey);
+                        toolWindowManagerService.ShowStitchLength([stitchLengthFrontKey]);
                     }
 
                     break;
@@ -195,14 +196,14 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowStitchLength(stitchLengthRearKey);
+                        toolWindowManagerService.ShowStitchLength([stitchLengthRearKey]);
                     }
 
                     break;
 
                 // The second stitch length kinds share one tool window for front and rear, just
                 // like the first stitch length.
-                case RasterImageControlDataKind.SecondStitchLengthFront:
+                case RasterImageControlDataKind.StitchLengthSecondFront:
 
                     Key16? additionalStitchLengthFront = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront).Key;
                     Key16 additionalStitchLengthFrontKey = additionalStitchLengthFront.HasValue ? additionalStitchLengthFront.Value : Key16.Empty;
@@ -210,12 +211,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowStitchLengthSecond(additionalStitchLengthFrontKey);
+                        toolWindowManagerService.ShowStitchLengthSecond([additionalStitchLengthFrontKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.SecondStitchLengthRear:
+                case RasterImageControlDataKind.StitchLengthSecondRear:
 
                     Key16? additionalStitchLengthRear = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear).Key;
                     Key16 additionalStitchLengthRearKey = additionalStitchLengthRear.HasValue ? additionalStitchLengthRear.Value : Key16.Empty;
@@ -223,7 +224,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowStitchLengthSecond(additionalStitchLengthRearKey);
+                        toolWindowManagerService.ShowStitchLengthSecond([additionalStitchLengthRearKey]);
                     }
 
                     break;
@@ -237,7 +238,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowReclaiming(reclaimFrontKey);
+                        toolWindowManagerService.ShowReclaiming([reclaimFrontKey]);
                     }
 
                     break;
@@ -250,12 +251,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowReclaiming(reclaimRearKey);
+                        toolWindowManagerService.ShowReclaiming([reclaimRearKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.YDI:
+                case RasterImageControlDataKind.Ydi:
 
                     Key16? ydi = stateRowAtMousePosition.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi).Key;
                     Key16 ydiKey = ydi.HasValue ? ydi.Value : Key16.Empty;
@@ -263,7 +264,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowYdi(ydiKey);
+                        toolWindowManagerService.ShowYdi([ydiKey]);
                     }
 
                     break;
@@ -282,7 +283,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                     break;
 
-                case RasterImageControlDataKind.RowRangeMark:
+                case RasterImageControlDataKind.RowRangeMarks:
 
                     // Row range marks belong to a module, so this kind only works when the state
                     // data is module state data. Other state data ignores the action.
@@ -301,7 +302,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                     break;
 
-                case RasterImageControlDataKind.Ma:
+                case RasterImageControlDataKind.MA:
 
                     // The module arrangement opens in an editor, not a tool window, so an empty
                     // key is skipped instead of opening an empty editor.
@@ -340,12 +341,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowRackingCorrection(rackingCorrectionKey);
+                        toolWindowManagerService.ShowRackingCorrection([rackingCorrectionKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.YPI:
+                case RasterImageControlDataKind.Ypi:
 
                     Key16? ypi = stateRowAtMousePosition.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).Key;
                     Key16 ypiKey = ypi.HasValue ? ypi.Value : Key16.Empty;
@@ -353,12 +354,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowYpi(ypiKey);
+                        toolWindowManagerService.ShowYpi([ypiKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.YCI:
+                case RasterImageControlDataKind.Yci:
 
                     Key16? yci = stateRowAtMousePosition.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).Key;
                     Key16 yciKey = yci.HasValue ? yci.Value : Key16.Empty;
@@ -366,12 +367,12 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowYci(yciKey);
+                        toolWindowManagerService.ShowYci([yciKey]);
                     }
 
                     break;
 
-                case RasterImageControlDataKind.YCLI:
+                case RasterImageControlDataKind.Ycli:
 
                     Key16? ycli = stateRowAtMousePosition.GetOrDefault<IControlDataYcli>(ControlDataKind.Ycli).Key;
                     Key16 yckiKey = ycli.HasValue ? ycli.Value : Key16.Empty;
@@ -379,13 +380,13 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowYcli(yckiKey);
+                        toolWindowManagerService.ShowYcli([yckiKey]);
                     }
 
                     break;
                 // The case name and the control data kind are spelled differently, Furnisseur and
                 // Fournisseur. Both spellings are used exactly as declared.
-                case RasterImageControlDataKind.Furnisseur:
+                case RasterImageControlDataKind.Fournisseur:
 
                     // Get referenced Fournisseurs.
                     Key16? fournisseur = stateRowAtMousePosition.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur).Key;
@@ -394,7 +395,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowFournisseur(fournisseurKey);
+                        toolWindowManagerService.ShowFournisseur([fournisseurKey]);
                     }
 
                     break;
@@ -409,7 +410,7 @@ public abstract partial class DrawingViewViewModelBase :
                     if (toolWindowManagerService != null)
                     {
                         // Open tool window and locate corresponding item.
-                        toolWindowManagerService.ShowNeedleBedDistanceItem(needleBedDistanceKey);
+                        toolWindowManagerService.ShowNeedleBedDistanceItem([needleBedDistanceKey]);
                     }
 
                     break;

@@ -346,7 +346,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
                 canOpen = false;
             }
 
-            if (moduleData.ModuleType == ModuleTypes.TemplateModule)
+            if (false /* other version: moduleData.ModuleType == ModuleTypes.TemplateModule (no such module type here) */)
             {
                 canOpen = false;
             }
@@ -362,7 +362,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
     protected bool OnOpenJacquardConfigDialogCanExecute(bool onlyOnSelection)
     {
         if (onlyOnSelection && StateData != null &&
-            StateData.StateKind is StateKind.Standard or StateKind.PendingForm)
+            false /* other version: StateData.StateKind is StateKind.Standard or StateKind.PendingForm (no such state kinds here) */)
         {
             return StateData.IsSelected;
         }
@@ -372,7 +372,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
     protected void OnCreateJacquardFromSelectionCommandExecute()
     {
-        if (StateData.StateKind is StateKind.Standard or StateKind.PendingForm)
+        if (false /* other version: StateData.StateKind is StateKind.Standard or StateKind.PendingForm (no such state kinds here) */)
         {
             ApplicationService.DialogContainerService.JacquardDialogService.OpenDialog();
         }
@@ -513,7 +513,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
             return false;
         }
 
-        if (module2.ModuleType == ModuleTypes.TemplateModule)
+        if (false /* other version: module2.ModuleType == ModuleTypes.TemplateModule (no such module type here) */)
         {
             return false;
         }
@@ -530,8 +530,8 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
         }
 
         // The empty branch keeps setOffsetByRow as set above; every other state kind clears it.
-        if (StateData.StateKind == StateKind.Standard ||
-            (StateData.StateKind == StateKind.PendingForm && onlySelectedPatternStates == StateKind.Standard))
+        if (false /* other version: StateData.StateKind == StateKind.Standard ||
+            (StateData.StateKind == StateKind.PendingForm && onlySelectedPatternStates == StateKind.Standard) (no such state kinds here) */)
         {
         }
         else
@@ -583,7 +583,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
         // True for local stitch patterns and start modules, which then open with design rows
         // hidden and technic rows shown.
-        var moduleFilterOptions = module2.ModuleType is ModuleTypes.StitchPatternLocal or ModuleTypes.StartElement;
+        var moduleFilterOptions = module2.ModuleType is /* other version: ModuleTypes.StitchPatternLocal or (no such module type here) */ ModuleTypes.StartElement;
 
         var patternFilterOptions = new KnittingElementFilterOptions
         {

@@ -126,12 +126,8 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 			
 		// These module types share the form needle attribute; Jacquard has its own, and every
 		// other type falls through to the knitting element attribute.
-		if (moduleType is ModuleTypes.Form
-			or ModuleTypes.PresserLock
-			or ModuleTypes.MotifIntarsia
-			or ModuleTypes.Picture
-			or ModuleTypes.Icon
-			or ModuleTypes.Graphic)
+		if (false /* other version: moduleType is ModuleTypes.Form or ModuleTypes.PresserLock or ModuleTypes.MotifIntarsia
+			or ModuleTypes.Picture or ModuleTypes.Icon or ModuleTypes.Graphic (no such module types here) */)
 		{
 			var attributeFormNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
 			attributeFormNeedleData.ModuleRegionHost = moduleLocalViewModel.ModuleRegionHost;
@@ -144,10 +140,10 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 			attributeFormNeedleData.ModuleRegionHost.Module = moduleLocalViewModel.ModuleData;
 			attributeFormNeedleData.ModuleRegionHost.CheckAndSetActiveRegion();
 				
-			GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.Form, out var GS_DrawingAttribute);
+			GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out var GS_DrawingAttribute);
 			if (!attributeFormNeedleData.Equals(GS_DrawingAttribute))
 			{
-				GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Form, attributeFormNeedleData);
+				GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, attributeFormNeedleData);
 			}
 
 			return;
@@ -183,7 +179,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 	{
 		// Knitting element previews are disabled while a pending form state is shown; with no
 		// state data the check passes because null differs from PendingFormState.
-		if (obj is ICheckableCommandParameter cb && StateData?.StateKind != StateKind.PendingFormState)
+		if (obj is ICheckableCommandParameter cb && true /* other version: StateData?.StateKind != StateKind.PendingFormState (no such state kind here) */)
 		{
 			cb.IsChecked = RasterViewOptionsViewModelBase.GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.IsControlDataKnittingElementPreviewActive;
 			cb.Handled = true;
@@ -195,7 +191,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
 	protected bool OnShowTooltipNeedleDataKePreviewCanExecute(object obj)
 	{
-		if (obj is ICheckableCommandParameter cb && StateData?.StateKind != StateKind.PendingFormState)
+		if (obj is ICheckableCommandParameter cb && true /* other version: StateData?.StateKind != StateKind.PendingFormState (no such state kind here) */)
 		{
 			cb.IsChecked = RasterViewOptionsViewModelBase.GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.IsKnittingElementPreviewActive;
 			cb.Handled = true;
@@ -582,7 +578,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 		var kind = this.StateData.StateKind;
 		// Columns cannot be removed from form or complex form states; other kinds defer to
 		// CanRemoveColumnOfCurrentMousePosition.
-		if (kind == StateKind.FormState || kind == StateKind.ComplexFormState)
+		if (false /* other version: kind == StateKind.FormState || kind == StateKind.ComplexFormState (no such state kinds here) */)
 		{
 			return false;
 		}
@@ -603,7 +599,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 		}
 
 		var kind = this.StateData.StateKind;
-		if (kind == StateKind.FormState || kind == StateKind.ComplexFormState)
+		if (false /* other version: kind == StateKind.FormState || kind == StateKind.ComplexFormState (no such state kinds here) */)
 		{
 			return false;
 		}
@@ -619,7 +615,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 		}
 
 		var kind = this.StateData.StateKind;
-		if (kind == StateKind.FormState || kind == StateKind.ComplexFormState)
+		if (false /* other version: kind == StateKind.FormState || kind == StateKind.ComplexFormState (no such state kinds here) */)
 		{
 			return false;
 		}
