@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
@@ -12,7 +14,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels;
 /// What the visual hosts, the main window and the derived views call on every drawing view: the
 /// mouse buttons and moves the hosts pass on (handed to the drawing tools controller), the hot key
 /// removal of the selection, cut, the view synchronisation cross-hair, the state dependent needle
-/// area bar and the hot key that opens the module under the mouse.
+/// area bar, the hot key that opens the module under the mouse, the cell under a mouse that stays
+/// still while the view scrolls, the warp needle bar's height and going to the selection.
 /// </summary>
 public abstract partial class DrawingViewViewModelBase
 {
@@ -104,6 +107,71 @@ public abstract partial class DrawingViewViewModelBase
     /// </summary>
     protected virtual void InitStateDependentRasterImageNeedleAreaBar(IRasterImage rasterImage, IStateDataBase stateDataBase)
     {
+    }
+
+    /// <summary>
+    /// Scrolls the view to the selection: the lowest row with a selected needle (or a selected
+    /// row), at its first selected needle, else at the first selected column.
+    /// </summary>
+    public void GoToSelection()
+    {
+        var stateData = StateData;
+        if (stateData == null)
+        {
+            return;
+        }
+
+        var selectedColumn = stateData.Columns.ToList().FindIndex(column => column.IsColumnSelected);
+        foreach (var row in stateData.Rows)
+        {
+            var selection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
+            var selectedNeedle = Enumerable.Range(0, stateData.NrOfNeedles)
+                .FirstOrDefault(index => (selection[index] & SelectionKind.Selection) == SelectionKind.Selection, -1);
+            if (selectedNeedle >= 0 || row.IsRowSelected || selectedColumn >= 0)
+            {
+                ScrollToNeedlePositionIndex(new Position<int>(selectedNeedle >= 0 ? selectedNeedle : System.Math.Max(selectedColumn, 0), row.RowIndex));
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Shows the warp needle rear bar one row of cells high at the view's zoom.
+    /// </summary>
+    protected internal void FitWarpRearBarHeight()
+    {
+        if (RasterImage != null)
+        {
+            RasterImage.RearBars.WarpRotation.Height = (int)ZoomValue;
+        }
+    }
+
+    /// <summary>
+    /// Works out the cell under the mouse again when the needle area has scrolled under a mouse
+    /// that stays still.
+    /// </summary>
+    protected void SyncLastMousePosition()
+    {
+        if (IsMouseOverNdArea)
+        {
+            UpdateCurrentMousePositionPropertiesInNdArea(new Point(MousePosRelativeToViewportNdAreaX, MousePosRelativeToViewportNdAreaY), true);
+        }
+    }
+
+    /// <summary>
+    /// Entering or leaving the needle area updates the cursor echoes as the control data area does
+    /// (visibility, the needle area brush, the raster image echo); entering shows the global status
+    /// item of the control data header.
+    /// </summary>
+    protected virtual void UpdateMouseOverNdAreaHasChangedDependentProperties(bool isMouseOverNdArea)
+    {
+        CursorEchoViewModel?.UpdateCursorEchosVisibility();
+        CursorEchoViewModel?.UpdateNdAreaFillBrush();
+        CursorEchoViewModel?.UpdateRasterImageCursorEcho();
+        if (isMouseOverNdArea)
+        {
+            CdHeaderManagementViewModel?.SetGlobalStatusItemVisible();
+        }
     }
 
     /// <summary>
