@@ -7,6 +7,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 
@@ -133,6 +134,16 @@ public abstract partial class DrawingViewViewModelBase
                 return;
             }
         }
+    }
+
+    /// <summary>
+    /// The jacquard table item of the jacquard key at the state position (read as
+    /// GetJacquardItemAtPosition reads it), or null when the position holds none.
+    /// </summary>
+    protected ITableItemJacquardViewModel GetJacquardToSelect(Position<int> positionInStateCoordinates)
+    {
+        var jacquardItem = StateData == null ? null : GetJacquardItemAtPosition(StateData, positionInStateCoordinates);
+        return jacquardItem == null ? null : PatternProjectDataViewModel.TableJacquardViewModel.Items.FirstOrDefault(item => item.Key.Equals(jacquardItem.Key));
     }
 
     /// <summary>

@@ -745,7 +745,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 // Jacquard design projects use their own resize dialog. All other project kinds
                 // use the plain pattern resize dialog. Both dialogs are modal and are cleaned up
                 // after they close.
-                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.JacquardDesign)
+                if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.JacquardDesign (no such project kind here) */)
                 {
                     var resizeDesignPatternDialog = DependencyInjectionFactory.GetInstance<IResizeDesignPatternDialog>();
                     resizeDesignPatternDialog.Init(designState);
