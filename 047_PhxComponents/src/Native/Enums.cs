@@ -15,7 +15,12 @@ public enum RasterSituation
    /// <summary>
    /// The nd area bitmap is drawn; only then do the raster views read its cell size.
    /// </summary>
-   BitmapNdAreaOk
+   BitmapNdAreaOk,
+   /// <summary>
+   /// The raster image's usual situation; only then do the drawing views rebuild their cursor
+   /// echo bitmaps.
+   /// </summary>
+   CommonState
 }
 
 /// <summary>

@@ -726,7 +726,7 @@ public class CursorEchoViewModel : ViewModelBase
             placeholderDrawingAttribute.SourcePatternElementData = drawingToolText.DrawingBusinessTextViewModel.PreviewPatternElement;
 
             IDictionaryDrawingAttributes drawingAttributes = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
-            drawingAttributes.Add(DrawingAttributeKind.DrawingAttributePatternElement, placeholderDrawingAttribute);
+            drawingAttributes.Add(DrawingAttributeKind.PatternElement, placeholderDrawingAttribute);
 
             echo = rasterImage.CreateCursorEcho(drawingAttributes, drawingAttributeInsertMode);
         }
@@ -1177,7 +1177,7 @@ public class CursorEchoViewModel : ViewModelBase
             ControlDataKind controlDataKind = this.GlobalStatus.DrawingAttributes.GetControlDataKind(drawingAttributeKind);
 
             // ControlDataKind.None attributes contribute no columns.
-            if ((controlDataKind != ControlDataKind.None) && (colummVisibleInformation is not null))
+            if ((controlDataKind != (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */) && (colummVisibleInformation is not null))
             {
                 foreach ((RasterImageControlDataKind controlDataKind, int coloumnIndex, int visibleRange) item in colummVisibleInformation)
                 {

@@ -693,7 +693,7 @@ public class LayerSwitcherViewModel : ViewModelBase
 
         // For 2nd Bar Pattern
         if (DesignViewViewModel.StateData is ISinglePatternStateDataBase stateData &&
-            stateData.SinglePattern.KnittingTechnology == KnittingTechnology.SPX)
+            false /* other version: stateData.SinglePattern.KnittingTechnology == KnittingTechnology.SPX (no such technology here) */)
         {
             // With SPX technology the column step is doubled, so one pad step moves the anchor two
             // needles.

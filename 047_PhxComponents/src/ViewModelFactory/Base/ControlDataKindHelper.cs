@@ -12,7 +12,7 @@ namespace Phx.Components.ViewModelFactory.Base
         /// <summary>
         /// Return the Group of the ControlDataKind
         /// </summary>
-        public static ControlDataGroupKind GetControlDataGroupKindOfControlDataKind(RasterImageControlDataKind rasterImageControlDataKind)
+        public static ControlDataGroupKind GetControlDataGroupKindOfControlDataKind(this RasterImageControlDataKind rasterImageControlDataKind)
         {
             // Kinds that are not listed below, including RowNumber, RowNumberVisual and RowId,
             // fall through to the default and are grouped as NumericRow. A new kind gets that

@@ -405,7 +405,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             // column is made visible.
             if (RasterViewViewModel.RasterImage?.VisibleControlData.Length == 0)
             {
-                RasterViewViewModel.SetVisibleControlData(RasterViewViewModel.PersistentControlDataKind);
+                RasterViewViewModel.SetVisibleControlData([RasterViewViewModel.PersistentControlDataKind]);
             }
         }
 
@@ -635,7 +635,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                 }
             }
 
-            if (drawingAttributes.TryGetValue(DrawingAttributeKind.ViewModelPatternElement, out object s) && s != null)
+            if (drawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out object s) && s != null)
             {
                 if (s is IDrawingAttribute.IDrawingAttributePatternElement drawingAttributePatternElement && drawingAttributePatternElement.SourcePatternElementData != null)
                 {
@@ -647,7 +647,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                     }
                 }
             }
-            else if (drawingAttributes.TryGetValue(DrawingAttributeKind.ViewModelKnittingElement, out s) && s != null)
+            else if (drawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out s) && s != null)
             {
                 if (s is IDrawingAttribute.IDrawingAttributeKnittingElement drawingAttributeKnittingElement && drawingAttributeKnittingElement.ModuleRegionHost != null)
                 {
