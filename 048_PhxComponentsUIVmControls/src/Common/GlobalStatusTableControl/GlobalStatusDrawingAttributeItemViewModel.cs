@@ -24,21 +24,21 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                 // rows of one group share a background.
                 switch (DrawingAttributeKind)
                 {
-                    case DrawingAttributeKind.Unknown:
-                        return Colors.Transparent;
-                    case DrawingAttributeKind.Intarsia:
-                        return ApplicationSettings.DefaultColors.ColorGroupIntarsia;
-                    case DrawingAttributeKind.Transfer:
-                        return ApplicationSettings.DefaultColors.ColorGroupTransfer;
+                    // other version: case DrawingAttributeKind.Unknown: (no such kind here)
+                        // return Colors.Transparent;
+                    // other version: case DrawingAttributeKind.Intarsia: (no such kind here)
+                        // return ApplicationSettings.DefaultColors.ColorGroupIntarsia;
+                    // other version: case DrawingAttributeKind.Transfer: (no such kind here)
+                        // return ApplicationSettings.DefaultColors.ColorGroupTransfer;
                     case DrawingAttributeKind.KwLayer:
                         return ApplicationSettings.DefaultColors.ColorGroupKwLayer;
                   
                     // These four kinds of stitch length all share one group colour.
-                    case DrawingAttributeKind.StitchLength_SublayerObject:
-                    case DrawingAttributeKind.SublayerAttribute_StitchLength:
-                    case DrawingAttributeKind.SublayerObject_StitchLength:
-                    case DrawingAttributeKind.StitchLength_NetObject:
-                        return ApplicationSettings.DefaultColors.ColorGroupStitchLength;
+                    // other version: case DrawingAttributeKind.StitchLength_SublayerObject: (no such kind here)
+                    // other version: case DrawingAttributeKind.SublayerAttribute_StitchLength: (no such kind here)
+                    // other version: case DrawingAttributeKind.SublayerObject_StitchLength: (no such kind here)
+                    // other version: case DrawingAttributeKind.StitchLength_NetObject: (no such kind here)
+                        // return ApplicationSettings.DefaultColors.ColorGroupStitchLength;
 
                 }
                 // Kinds with no case above, including Unknown, get a transparent background.

@@ -122,15 +122,15 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     return;
                 // Choosing a selection attribute removes every other row. The selection row is
                 // then the only entry in the panel.
-                case DrawingAttributeKind.Selection:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DrawingFrame2_16, ToolTip = Translation[StringKeys.SelectionRibbonGroup].ToString() };
-                    // ToList takes a snapshot before removing, because removing from
-                    // GlobalStatusDrawingAttributes while enumerating it directly would throw. The
-                    // lambda parameter named item hides the outer item only inside the lambda.
-                    GlobalStatusDrawingAttributes.Where(item => item.DrawingAttributeKind != drawingKind).ToList().ForEach(item => GlobalStatusDrawingAttributes.Remove(item));
-                    break;
-                case DrawingAttributeKind.CaCd:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.CaCdSubContextRowBar16, ToolTip = Translation[StringKeys.SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipCA].ToString() };
+                // other version: case DrawingAttributeKind.Selection: (no such kind here)
+                    // item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DrawingFrame2_16, ToolTip = Translation[StringKeys.SelectionRibbonGroup].ToString() };
+                    // // ToList takes a snapshot before removing, because removing from
+                    // // GlobalStatusDrawingAttributes while enumerating it directly would throw. The
+                    // // lambda parameter named item hides the outer item only inside the lambda.
+                    // GlobalStatusDrawingAttributes.Where(item => item.DrawingAttributeKind != drawingKind).ToList().ForEach(item => GlobalStatusDrawingAttributes.Remove(item));
+                    // break;
+                case DrawingAttributeKind.CA:
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "CaCdSubContextRowBar16", ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipCA"].ToString() };
                     if (dataValue is IControlDataCA controlDataCa)
                     {
                         // A null key falls back to Key16.Empty so the lookup still runs. When no
@@ -361,8 +361,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.Ma:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.KaCdSubContextRowBar16, ToolTip = Translation[StringKeys.SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipMA].ToString() };
+                case DrawingAttributeKind.MA:
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "KaCdSubContextRowBar16", ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipMA"].ToString() };
                     if (dataValue is IControlDataMa gsl)
                     {
                         var gsKey = gsl.Key ?? Phx.Components.Data.Key16.Empty;
@@ -548,11 +548,11 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             // left-stepping indicator is shown.
                             if (optionsInstance.ChangeValueByIncrementing is { } toggle && toggle)
                             {
-                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "+1>", ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdNextRightRackingValue].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
+                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "+1>", ToolTip = Translation["SymbolView_MenuItem_CdNextRightRackingValue"].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
                             }
                             else
                             {
-                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "<+1", ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdNextLeftRackingValue].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
+                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "<+1", ToolTip = Translation["SymbolView_MenuItem_CdNextLeftRackingValue"].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
                             }
 
                             item.ItemDetails = cdValue;
@@ -563,7 +563,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         // replaced.
                         if (dataValue is IDrawingAttributeDelete)
                         {
-                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorResourceKey = IconResourceKeys.KeepLastRackingValueCd16, IndicatorColor = Colors.WhiteSmoke, ToolTip = gcViewModel?.DisplayName };
+                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorResourceKey = "KeepLastRackingValueCd16", IndicatorColor = Colors.WhiteSmoke, ToolTip = gcViewModel?.DisplayName };
                         }
                         else
                         {
@@ -597,20 +597,20 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     {
                         item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                         {
-                            ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow].ToString(),
-                            IconResourceKey = IconResourceKeys.ShowDesignRows16
+                            ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow"].ToString(),
+                            IconResourceKey = "ShowDesignRows16"
                         };
                         break;
                     }
 
                     item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                     {
-                        ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag].ToString(),
-                        IconResourceKey = IconResourceKeys.ShowTechnicalRows16
+                        ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag"].ToString(),
+                        IconResourceKey = "ShowTechnicalRows16"
                     };
                     break;
 
-                case DrawingAttributeKind.RowSintralFunctionCall:
+                case DrawingAttributeKind.SintralFunction:
                     {
                         var myViewModel = patternProjectDataViewModel!.TableRowSintralFunctionCallViewModel;
                         item.ItemHeader = myViewModel;
@@ -712,7 +712,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                                 var myViewModel2 = PatternProjectDataViewModel!.ControlDataTakeDownMainAdditionalViewModel;
                                 // The shared take-down writer is set to the opening instruction
                                 // before the additional item is built from the current value.
-                                DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>().SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Opening);
+                                // DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>().SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Opening); (other version: TakeDownMain holds Index and W0 only)
                                 // The details item comes from the additional take-down repository,
                                 // not from the main take-down table used for the header.
                                 var item2 = myViewModel2.CreateNewItem(value2.GetWriteable());
@@ -738,7 +738,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.TransferCastingoffCombine:
+                case DrawingAttributeKind.TransferCastingOffCombine:
                     {
                         var myViewModel = patternProjectDataViewModel!.ControlDataTransferCastingOffCombineViewModel;
                         item.ItemHeader = myViewModel;
@@ -906,8 +906,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.TableColor:
-                case DrawingAttributeKind.TableColorComplex:
+                case DrawingAttributeKind.Color:
+                // other version: case DrawingAttributeKind.TableColorComplex: (no such kind here)
                     {
                         // A value that is not a color reference removes the TableColor row. This
                         // happens even when the kind being updated is TableColorComplex, whose own
@@ -915,7 +915,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         var tableItem = dataValue as ITableItemRefColor;
                         if (tableItem == null)
                         {
-                            GlobalStatusDrawingAttributes.RemoveAll(x => x.DrawingAttributeKind == DrawingAttributeKind.TableColor);
+                            GlobalStatusDrawingAttributes.RemoveAll(x => x.DrawingAttributeKind == DrawingAttributeKind.Color);
                             break;
                         }
 
@@ -924,47 +924,47 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         var tableItemRefBaseColor = ColorTableKeyExtension.GetTableColorType(((ITableItemRefBase)tableItem).Key);
                         var header = new GlobalStatusIconResourceKeyAndTooltip
                         {
-                            ToolTip = Translation[StringKeys.ShowTablePatternColorRibbonCommandTooltipHeader].ToString()
+                            ToolTip = Translation["ShowTablePatternColorRibbonCommandTooltipHeader"].ToString()
                         };
                         switch (tableItemRefBaseColor)
                         {
-                            case TableColorTypes.Empty:
+                            case TableColorTypes.None:
                             case TableColorTypes.YarnColor:
-                                header.IconResourceKey = IconResourceKeys.YarnColors16;
+                                header.IconResourceKey = "YarnColors16";
                                 break;
                             case TableColorTypes.YarnCarrierColor:
-                                header.IconResourceKey = IconResourceKeys.YarnCarrierColorBase16;
+                                header.IconResourceKey = "YarnCarrierColorBase16";
                                 break;
-                            case TableColorTypes.Magazine:
-                                header.IconResourceKey = IconResourceKeys.MagazineColorBase32;
+                            case TableColorTypes.MagazinColor:
+                                header.IconResourceKey = "MagazineColorBase32";
                                 break;
-                            case TableColorTypes.YarnCarrierPlating:
-                                header.IconResourceKey = IconResourceKeys.YarnCarrierPlating16;
+                            case TableColorTypes.PlatingYcColor:
+                                header.IconResourceKey = "YarnCarrierPlating16";
                                 break;
-                            case TableColorTypes.TechColorSeparation:
-                                header.IconResourceKey = IconResourceKeys.TechColorSeparateBase32;
+                            case TableColorTypes.TechnicColor:
+                                header.IconResourceKey = "TechColorSeparateBase32";
                                 break;
-                            case TableColorTypes.Plating:
-                                header.IconResourceKey = IconResourceKeys.PlatingColorBase16;
+                            case TableColorTypes.PlatingColor:
+                                header.IconResourceKey = "PlatingColorBase16";
                                 break;
                             case TableColorTypes.MultiSystemColor:
-                                header.IconResourceKey = IconResourceKeys.MultiSystemColorBase16;
+                                header.IconResourceKey = "MultiSystemColorBase16";
                                 break;
-                            case TableColorTypes.MultiSystemColorInterwoven:
-                                header.IconResourceKey = IconResourceKeys.MultiSystemColorBase16;
-                                break;
-                            case TableColorTypes.ColorTable:
-                                // These three types write a resource key string into ItemHeader.
-                                // It is overwritten by the header object set just after the
-                                // switch, so their header icon stays unset.
-                                item.ItemHeader = IconResourceKeys.YarnColors16;
-                                break;
-                            case TableColorTypes.ColorTableInterwoven:
-                                item.ItemHeader = IconResourceKeys.Jacquard16;
-                                break;
-                            case TableColorTypes.ColorTableMultiSystem:
-                                item.ItemHeader = IconResourceKeys.MultiSystemColorBase32;
-                                break;
+                            // other version: case TableColorTypes.MultiSystemColorInterwoven: (no such colour type here)
+                                // header.IconResourceKey = "MultiSystemColorBase16";
+                                // break;
+                            // other version: case TableColorTypes.ColorTable: (no such colour type here)
+                                // // These three types write a resource key string into ItemHeader.
+                                // // It is overwritten by the header object set just after the
+                                // // switch, so their header icon stays unset.
+                                // item.ItemHeader = "YarnColors16";
+                                // break;
+                            // other version: case TableColorTypes.ColorTableInterwoven: (no such colour type here)
+                                // item.ItemHeader = "Jacquard16";
+                                // break;
+                            // other version: case TableColorTypes.ColorTableMultiSystem: (no such colour type here)
+                                // item.ItemHeader = "MultiSystemColorBase32";
+                                // break;
                         }
 
                         item.ItemHeader = header;
@@ -976,12 +976,12 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                                 // An empty color shows a delete-color indicator instead of the
                                 // table entry. The break leaves the whole case, so the entry
                                 // itself is never shown.
-                                if (gsTableItem.ColorType == TableColorTypes.Empty)
+                                if (gsTableItem.ColorType == TableColorTypes.None)
                                 {
                                     item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                                     {
-                                        IconResourceKey = IconResourceKeys.DeletePatternColor16,
-                                        ToolTip = Translation[StringKeys.TableColor_EmptyColorText].ToString()
+                                        IconResourceKey = "DeletePatternColor16",
+                                        ToolTip = Translation["TableColor_EmptyColorText"].ToString()
                                     };
                                     break;
                                 }
@@ -993,7 +993,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.NeedleAction:
+                case DrawingAttributeKind.NeedleActions:
                     {
                         if (dataValue is not IDrawingAttributeNeedleActions needleActionInstance)
                         {
@@ -1008,7 +1008,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             break;
                         }
 
-                        var parent = new GlobalStatusIconResourceKeyAndTooltip { ToolTip = vm.DisplayName, IconResourceKey = IconResourceKeys.NeedleActionStitch };
+                        var parent = new GlobalStatusIconResourceKeyAndTooltip { ToolTip = vm.DisplayName, IconResourceKey = "NeedleActionStitch" };
                         item.ItemHeader = parent;
                         // Needle actions are matched by symbol id only. When none matches, the
                         // details become null while the header still shows the action group.
@@ -1017,7 +1017,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.Symbol:
+                case DrawingAttributeKind.SymbolId:
                     {
                         if (dataValue is not SymbolId symbolId)
                         {
@@ -1041,13 +1041,13 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.StitchLength:
+                case DrawingAttributeKind.StitchLengthFront:
                     {
                         var myViewModel = patternProjectDataViewModel!.TableStitchLengthViewModel;
                         // The header is the raster image entry for the stitch-length kind. The
                         // table view model supplies only the details and serves as the default
                         // handler's fallback.
-                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLength);
+                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthFront);
                         var tableItemRefBase = dataValue as ITableItemRefStitchLength;
                         if (tableItemRefBase != null)
                         {
@@ -1066,36 +1066,36 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.StitchLengthFix:
-                    {
-                        // The fixed variant uses the same stitch-length table as plain stitch
-                        // length. Only the header entry differs.
-                        var myViewModel = patternProjectDataViewModel!.TableStitchLengthViewModel;
-                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthFix);
-                        var tableItemRefBase = dataValue as ITableItemRefStitchLength;
-                        if (tableItemRefBase != null)
-                        {
-                            var gsTableItem = myViewModel.Items.FirstOrDefault(a => a.DataItem == tableItemRefBase);
-                            item.ItemDetails = gsTableItem;
-                        }
-                        else
-                        {
-                            if (dataValue is IEnumerable<ITableItemRefBase>)
-                            {
-                                item.ItemDetails = null;
-                            }
-                        }
+                // other version: case DrawingAttributeKind.StitchLengthFix: (no such kind here)
+                    // {
+                        // // The fixed variant uses the same stitch-length table as plain stitch
+                        // // length. Only the header entry differs.
+                        // var myViewModel = patternProjectDataViewModel!.TableStitchLengthViewModel;
+                        // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthFix);
+                        // var tableItemRefBase = dataValue as ITableItemRefStitchLength;
+                        // if (tableItemRefBase != null)
+                        // {
+                            // var gsTableItem = myViewModel.Items.FirstOrDefault(a => a.DataItem == tableItemRefBase);
+                            // item.ItemDetails = gsTableItem;
+                        // }
+                        // else
+                        // {
+                            // if (dataValue is IEnumerable<ITableItemRefBase>)
+                            // {
+                                // item.ItemDetails = null;
+                            // }
+                        // }
 
-                        SetItemDetailsDefaultHandler(dataValue, item, myViewModel);
-                        break;
-                    }
+                        // SetItemDetailsDefaultHandler(dataValue, item, myViewModel);
+                        // break;
+                    // }
 
-                case DrawingAttributeKind.StitchLengthTransfer:
+                case DrawingAttributeKind.StitchLengthSecondFront:
                     {
                         // Both transfer variants look up entries in the second stitch-length
                         // table.
                         var myViewModel = patternProjectDataViewModel!.TableStitchLengthSecondViewModel;
-                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthTransfer);
+                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthSecondFront);
                         var tableItemRefBaseSecond = dataValue as ITableItemRefStitchLengthSecond;
                         if (tableItemRefBaseSecond != null)
                         {
@@ -1114,29 +1114,29 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.StitchLengthTransferFix:
-                    {
-                        var myViewModel = patternProjectDataViewModel!.TableStitchLengthSecondViewModel;
-                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthTransferFix);
-                        var tableItemRefBaseSecond = dataValue as ITableItemRefStitchLengthSecond;
-                        if (tableItemRefBaseSecond != null)
-                        {
-                            var gsTableItem = myViewModel.Items.FirstOrDefault(a => a.DataItem == tableItemRefBaseSecond);
-                            item.ItemDetails = gsTableItem;
-                        }
-                        else
-                        {
-                            if (dataValue is IEnumerable<ITableItemRefBase>)
-                            {
-                                item.ItemDetails = null;
-                            }
-                        }
+                // other version: case DrawingAttributeKind.StitchLengthTransferFix: (no such kind here)
+                    // {
+                        // var myViewModel = patternProjectDataViewModel!.TableStitchLengthSecondViewModel;
+                        // item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.StitchLengthTransferFix);
+                        // var tableItemRefBaseSecond = dataValue as ITableItemRefStitchLengthSecond;
+                        // if (tableItemRefBaseSecond != null)
+                        // {
+                            // var gsTableItem = myViewModel.Items.FirstOrDefault(a => a.DataItem == tableItemRefBaseSecond);
+                            // item.ItemDetails = gsTableItem;
+                        // }
+                        // else
+                        // {
+                            // if (dataValue is IEnumerable<ITableItemRefBase>)
+                            // {
+                                // item.ItemDetails = null;
+                            // }
+                        // }
 
-                        SetItemDetailsDefaultHandler(dataValue, item, myViewModel);
-                        break;
-                    }
+                        // SetItemDetailsDefaultHandler(dataValue, item, myViewModel);
+                        // break;
+                    // }
 
-                case DrawingAttributeKind.NeedleBarMarkId:
+                case DrawingAttributeKind.NeedleRangeMarks:
                     {
                         if (dataValue is not NeedleRangeMark skm)
                         {
@@ -1156,7 +1156,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.KnittingElementHelper:
+                case DrawingAttributeKind.KnittingElement:
                     {
                         if (dataValue is not IDrawingAttributeKnittingElement service)
                         {
@@ -1189,23 +1189,23 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         if (vm == null)
                         {
                             vm = new DefaultPatternElementLocalViewModel();
-                            var nameSourceKnittingElement = Translation[StringKeys.PasteBufferStartRibbonGroup].ToString();
+                            var nameSourceKnittingElement = Translation["PasteBufferStartRibbonGroup"].ToString();
                             switch (drawingAttributePatternElement.SourcePatternElementData.MetaData.SourceStateKind)
                             {
-                                case StateKind.DesignState:
-                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceDesignState].ToString();
+                                case StateKind.Design:
+                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceDesignState"].ToString();
                                     break;
-                                case StateKind.ExpandedState:
-                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceExpandedState].ToString();
+                                case StateKind.Expanded:
+                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceExpandedState"].ToString();
                                     break;
-                                case StateKind.TechnicState:
-                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceTechnicState].ToString();
+                                case StateKind.Technic:
+                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceTechnicState"].ToString();
                                     break;
-                                case StateKind.KnittingElementState:
-                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceKnittingElementState].ToString();
+                                case StateKind.KnittingElement:
+                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceKnittingElementState"].ToString();
                                     break;
-                                case StateKind.PatternElementState:
-                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourcePatternElementState].ToString();
+                                case StateKind.PatternElement:
+                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourcePatternElementState"].ToString();
                                     break;
                             }
 
@@ -1233,7 +1233,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.FormNeedleData:
+                case DrawingAttributeKind.ShapeAttribute:
                     // Form needle data fills its own rows elsewhere. The row fetched above for
                     // this kind is left untouched here.
                     UpdateFormDrawingAttributeItem(dataValue as IDrawingAttributeFormNeedleData);
@@ -1266,37 +1266,37 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     break;
                 // A delete value and a default value get different headers. Any other value leaves
                 // the header unchanged, and the details are never set here.
-                case DrawingAttributeKind.Delete:
+                case DrawingAttributeKind.GlobalControlData:
                     if (dataValue is IDrawingAttributeDelete)
                     {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DeleteColumnValues16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDeleteControlData].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "DeleteColumnValues16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteControlData"].ToString() };
                     }
                     else if (dataValue is IDrawingAttributeDefault)
                     {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.CdDrawingAttributeDefaultsAll16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDefaultControlData].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "CdDrawingAttributeDefaultsAll16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDefaultControlData"].ToString() };
                     }
 
                     break;
-                case DrawingAttributeKind.DeleteNeedleData:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DeleteNeedleData16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDeleteNeedleData].ToString() };
+                case DrawingAttributeKind.GlobalNeedleData:
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "DeleteNeedleData16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteNeedleData"].ToString() };
                     break;
-                case DrawingAttributeKind.DeleteAll:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Delete16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDelete].ToString() };
+                case DrawingAttributeKind.GlobalDelete:
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "Delete16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDelete"].ToString() };
                     // The delete-all row uses the same icon and tooltip for both header and
                     // details.
                     item.ItemDetails = item.ItemHeader;
                     break;
-                case DrawingAttributeKind.KwSystemLayerTop:
+                case DrawingAttributeKind.GlobalDeleteFinishingLayer:
                     // These tooltips are fixed English text and are not taken from the translation
                     // table.
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.TopLayer16, ToolTip = "Finishing Layer" };
-                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Eraser16, ToolTip = "Erases Finishing Layer Data" };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "TopLayer16", ToolTip = "Finishing Layer" };
+                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "Eraser16", ToolTip = "Erases Finishing Layer Data" };
                     break;
-                case DrawingAttributeKind.TransparentTop:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.TopLayer16, ToolTip = "Finishing Layer" };
-                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PendingFormTransparency16, ToolTip = "Makes Shape Data transparent" };
+                case DrawingAttributeKind.PendingFormTransparency:
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "TopLayer16", ToolTip = "Finishing Layer" };
+                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "PendingFormTransparency16", ToolTip = "Makes Shape Data transparent" };
                     break;
-                case DrawingAttributeKind.Ycl:
+                case DrawingAttributeKind.JacquardTableItem:
                     {
                         var tableItemRefJacquard = dataValue as ITableItemRefJacquard;
                         if (tableItemRefJacquard == null)
@@ -1344,32 +1344,32 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.WarpRotationKind:
-                    if (dataValue is WarpRotationKind warpRotationKind)
-                    {
-                        // Rotations outside the listed values map to the default symbol id. The
-                        // lookup may then find no symbol, and the details keep their previous
-                        // value.
-                        var warpSymbolId = warpRotationKind switch
-                        {
-                            WarpRotationKind.Rotation0 => SymbolId.ZoomFlexibility,
-                            WarpRotationKind.Rotation90 => SymbolId.IconWarpRotation90,
-                            WarpRotationKind.Rotation180 => SymbolId.IconWarpRotation180,
-                            WarpRotationKind.Rotation270 => SymbolId.IconWarpRotation270,
-                            WarpRotationKind.RotationCrossover => SymbolId.IconWarpRotationCrossOver,
-                            _ => default
-                        };
-                        var svm = Factory.GetSymbolViewModel();
-                        var warpSymbol = svm.Items.FirstOrDefault(itm => itm.Value == warpSymbolId);
-                        if (warpSymbol != null)
-                        {
-                            item.ItemDetails = warpSymbol;
-                        }
+                // other version: case DrawingAttributeKind.WarpRotationKind: (its rotations Rotation0 ... RotationCrossover are another version's; WarpRotationKind here holds NoRotation, RearSide*, FrontSide*)
+                    // if (dataValue is WarpRotationKind warpRotationKind)
+                    // {
+                        // // Rotations outside the listed values map to the default symbol id. The
+                        // // lookup may then find no symbol, and the details keep their previous
+                        // // value.
+                        // var warpSymbolId = warpRotationKind switch
+                        // {
+                            // WarpRotationKind.Rotation0 => SymbolId.ZoomFlexibility,
+                            // WarpRotationKind.Rotation90 => SymbolId.IconWarpRotation90,
+                            // WarpRotationKind.Rotation180 => SymbolId.IconWarpRotation180,
+                            // WarpRotationKind.Rotation270 => SymbolId.IconWarpRotation270,
+                            // WarpRotationKind.RotationCrossover => SymbolId.IconWarpRotationCrossOver,
+                            // _ => default
+                        // };
+                        // var svm = Factory.GetSymbolViewModel();
+                        // var warpSymbol = svm.Items.FirstOrDefault(itm => itm.Value == warpSymbolId);
+                        // if (warpSymbol != null)
+                        // {
+                            // item.ItemDetails = warpSymbol;
+                        // }
 
-                        item.ItemHeader = svm;
-                    }
+                        // item.ItemHeader = svm;
+                    // }
 
-                    break;
+                    // break;
                 case DrawingAttributeKind.WarpCamElementFront:
                     {
                         var myViewModel = patternProjectDataViewModel!.ControlDataWarpCamElementFrontViewModel;
@@ -1412,12 +1412,12 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.FournisseurIndex:
+                case DrawingAttributeKind.Fournisseur:
                     {
                         var myViewModel = patternProjectDataViewModel!.TableFournisseurIndexViewModel;
                         // A table reference shows the table entry. A fournisseur control-data
                         // value instead shows an item from the additional fournisseur repository.
-                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.FournisseurIndex);
+                        item.ItemHeader = RasterImageControlDataKindViewModel.GetItem(RasterImageControlDataKind.Fournisseur);
                         var tableItemRefBase = dataValue as ITableItemRefFournisseurIndex;
                         if (tableItemRefBase != null)
                         {
@@ -1452,7 +1452,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         break;
                     }
 
-                case DrawingAttributeKind.FormInsideOutside:
+                case DrawingAttributeKind.InsideOutsideForm:
                     {
                         if (dataValue is not IDrawingAttributeInsideOutsideForm gsOutsideForm)
                         {
@@ -1463,8 +1463,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         // icon wins.
                         if (gsOutsideForm.IsInsideForm)
                         {
-                            item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.ShowBigShapeSymbols16, ToolTip = Translation[StringKeys.ShapeAttributeSymbols_ToolWindowTitle].ToString() };
-                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.InsideForm16, ToolTip = Translation[StringKeys.ShapeAttributeSymbolsControl_InsideFormTooltip].ToString() };
+                            item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "ShowBigShapeSymbols16", ToolTip = Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString() };
+                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "InsideForm16", ToolTip = Translation["ShapeAttributeSymbolsControl_InsideFormTooltip"].ToString() };
                         }
 
                         // When neither flag is set, the row keeps its previous header and details.
@@ -1473,8 +1473,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             break;
                         }
 
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.ShowBigShapeSymbols16, ToolTip = Translation[StringKeys.ShapeAttributeSymbols_ToolWindowTitle].ToString() };
-                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.OutsideForm16, ToolTip = Translation[StringKeys.ShapeAttributeSymbolsControl_OutsideFormTooltip].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "ShowBigShapeSymbols16", ToolTip = Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString() };
+                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "OutsideForm16", ToolTip = Translation["ShapeAttributeSymbolsControl_OutsideFormTooltip"].ToString() };
                         break;
                     }
 
@@ -1498,14 +1498,14 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
 
                         // The row is marked for deletion whenever the form needle data attribute
                         // asks to delete. The border color value itself plays no part in this.
-                        GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormNeedleData, out object? colorIndexDataValue);
+                        GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out object? colorIndexDataValue);
                         var gsformNeedleDataValue = colorIndexDataValue as IDrawingAttributeFormNeedleData;
                         item.IsDelete = gsformNeedleDataValue is { } && gsformNeedleDataValue.DoDelete;
                         SetItemDetailsDefaultHandler(dataValue, item, colorIndexTable);
                         break;
                     }
 
-                case DrawingAttributeKind.FormMarks:
+                case DrawingAttributeKind.FormMark:
                     {
                         var formMarksVm = patternProjectDataViewModel!.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel?.TableFormMarksViewModel;
                         if (formMarksVm != null)
@@ -1520,443 +1520,443 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             item.ItemDetails = formMarkItem;
                         }
 
-                        GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormNeedleData, out object? formMarkDataValue);
+                        GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out object? formMarkDataValue);
                         var needleDataValue = formMarkDataValue as IDrawingAttributeFormNeedleData;
                         item.IsDelete = needleDataValue is { } && needleDataValue.DoDelete;
                         SetItemDetailsDefaultHandler(dataValue, item, formMarksVm);
                         break;
                     }
 
-                case DrawingAttributeKind.TableValue:
-                    {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PrintTables16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
-                        // The table value is told apart only by its runtime type. The branches are
-                        // tried in order and the first match wins; an unrecognised type falls
-                        // through to the generic table icon at the end.
-                        if (dataValue is DirectionType type)
-                        {
-                            var o2 = type;
-                            var directionTypeViewModel = Factory.GetDirectionTypeViewModel();
-                            var gsDirectionItem = directionTypeViewModel.Items.FirstOrDefault(a => a.DataItem == o2);
-                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
-                        }
-                        else
-                        {
-                            if (dataValue is ShapeSideAnchor shapeSideAnchor)
-                            {
-                                var o3 = shapeSideAnchor;
-                                var shapeMarkAlignmentViewModel = Factory.GetShapeMarkAlignmentViewModel();
-                                var gsDirectionItem = shapeMarkAlignmentViewModel.Items.FirstOrDefault(x => x.Value == o3);
-                                item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Dummy16, ToolTip = gsDirectionItem?.DisplayText };
-                            }
-                            else
-                            {
-                                if (dataValue is BindingType bindingType)
-                                {
-                                    var o4 = bindingType;
-                                    string? toolTip;
-                                    string? resourceKeyIcon;
-                                    switch (o4)
-                                    {
-                                        case BindingType.Undefined:
-                                            resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                            break;
-                                        case BindingType.BindingOn:
-                                            resourceKeyIcon = IconResourceKeys.IntarsiaBindingOn16;
-                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingOn].ToString();
-                                            break;
-                                        case BindingType.BindingOff:
-                                            resourceKeyIcon = IconResourceKeys.IntarsiaBindingOff16;
-                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingOff].ToString();
-                                            break;
-                                        default:
-                                            resourceKeyIcon = string.Empty;
-                                            toolTip = string.Empty;
-                                            break;
-                                    }
+                // other version: case DrawingAttributeKind.TableValue: (no such kind here)
+                    // {
+                        // item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PrintTables16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
+                        // // The table value is told apart only by its runtime type. The branches are
+                        // // tried in order and the first match wins; an unrecognised type falls
+                        // // through to the generic table icon at the end.
+                        // if (dataValue is DirectionType type)
+                        // {
+                            // var o2 = type;
+                            // var directionTypeViewModel = Factory.GetDirectionTypeViewModel();
+                            // var gsDirectionItem = directionTypeViewModel.Items.FirstOrDefault(a => a.DataItem == o2);
+                            // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
+                        // }
+                        // else
+                        // {
+                            // if (dataValue is ShapeSideAnchor shapeSideAnchor)
+                            // {
+                                // var o3 = shapeSideAnchor;
+                                // var shapeMarkAlignmentViewModel = Factory.GetShapeMarkAlignmentViewModel();
+                                // var gsDirectionItem = shapeMarkAlignmentViewModel.Items.FirstOrDefault(x => x.Value == o3);
+                                // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Dummy16, ToolTip = gsDirectionItem?.DisplayText };
+                            // }
+                            // else
+                            // {
+                                // if (dataValue is BindingType bindingType)
+                                // {
+                                    // var o4 = bindingType;
+                                    // string? toolTip;
+                                    // string? resourceKeyIcon;
+                                    // switch (o4)
+                                    // {
+                                        // case BindingType.Undefined:
+                                            // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                            // break;
+                                        // case BindingType.BindingOn:
+                                            // resourceKeyIcon = IconResourceKeys.IntarsiaBindingOn16;
+                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingOn].ToString();
+                                            // break;
+                                        // case BindingType.BindingOff:
+                                            // resourceKeyIcon = IconResourceKeys.IntarsiaBindingOff16;
+                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingOff].ToString();
+                                            // break;
+                                        // default:
+                                            // resourceKeyIcon = string.Empty;
+                                            // toolTip = string.Empty;
+                                            // break;
+                                    // }
 
-                                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                }
-                                else
-                                {
-                                    if (dataValue is BindingDirection bindingDirection)
-                                    {
-                                        var o5 = bindingDirection;
-                                        string? toolTip;
-                                        string? resourceKeyIcon;
-                                        switch (o5)
-                                        {
-                                            case BindingDirection.KnitIn:
-                                                resourceKeyIcon = IconResourceKeys.IntarsiaBindingLeftSideDirectionKnitIn16;
-                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingToRight].ToString();
-                                                break;
-                                            case BindingDirection.KnitOut:
-                                                resourceKeyIcon = IconResourceKeys.IntarsiaBindingLeftSideDirectionKnitOut16;
-                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingToLeft].ToString();
-                                                break;
-                                            default:
-                                                resourceKeyIcon = string.Empty;
-                                                toolTip = string.Empty;
-                                                break;
-                                        }
+                                    // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                // }
+                                // else
+                                // {
+                                    // if (dataValue is BindingDirection bindingDirection)
+                                    // {
+                                        // var o5 = bindingDirection;
+                                        // string? toolTip;
+                                        // string? resourceKeyIcon;
+                                        // switch (o5)
+                                        // {
+                                            // case BindingDirection.KnitIn:
+                                                // resourceKeyIcon = IconResourceKeys.IntarsiaBindingLeftSideDirectionKnitIn16;
+                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingToRight].ToString();
+                                                // break;
+                                            // case BindingDirection.KnitOut:
+                                                // resourceKeyIcon = IconResourceKeys.IntarsiaBindingLeftSideDirectionKnitOut16;
+                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_LeftBindingToLeft].ToString();
+                                                // break;
+                                            // default:
+                                                // resourceKeyIcon = string.Empty;
+                                                // toolTip = string.Empty;
+                                                // break;
+                                        // }
 
-                                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                    }
-                                    else
-                                    {
-                                        if (dataValue is ClampKind clampKind)
-                                        {
-                                            var o6 = clampKind;
-                                            var clampKindViewModel = Factory.GetClampKindViewModel();
-                                            var gsDirectionItem = clampKindViewModel.Items.FirstOrDefault(x => x.Value == o6);
-                                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
-                                        }
-                                        else
-                                        {
-                                            // Row information dictionaries are told apart by their
-                                            // value type (ushort or short) and by the type of
-                                            // their first key. First throws on an empty
-                                            // dictionary.
-                                            if (dataValue is Dictionary<Enum, ushort?> rowInformations && rowInformations.Keys.First() is ClampRowKind)
-                                            {
-                                                var o8 = rowInformations.Keys.First() as ClampRowKind?;
-                                                var clampRowKindViewModel = Factory.GetClampRowKindViewModel();
-                                                var gsDirectionItem = clampRowKindViewModel.Items.FirstOrDefault(x => x.Value == o8);
-                                                item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
-                                            }
-                                            else
-                                            {
-                                                if (dataValue is ClampOpen clampOpen)
-                                                {
-                                                    string? toolTip;
-                                                    string? resourceKeyIcon;
-                                                    switch (clampOpen)
-                                                    {
-                                                        case ClampOpen.Undefined:
-                                                            resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                            break;
-                                                        case ClampOpen.OpenAfterXRows:
-                                                            resourceKeyIcon = IconResourceKeys.CdClampOpenAfterNPatternRows16;
-                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampOpenInXRows].ToString();
-                                                            break;
-                                                        default:
-                                                            resourceKeyIcon = string.Empty;
-                                                            toolTip = string.Empty;
-                                                            break;
-                                                    }
+                                        // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                    // }
+                                    // else
+                                    // {
+                                        // if (dataValue is ClampKind clampKind)
+                                        // {
+                                            // var o6 = clampKind;
+                                            // var clampKindViewModel = Factory.GetClampKindViewModel();
+                                            // var gsDirectionItem = clampKindViewModel.Items.FirstOrDefault(x => x.Value == o6);
+                                            // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
+                                        // }
+                                        // else
+                                        // {
+                                            // // Row information dictionaries are told apart by their
+                                            // // value type (ushort or short) and by the type of
+                                            // // their first key. First throws on an empty
+                                            // // dictionary.
+                                            // if (dataValue is Dictionary<Enum, ushort?> rowInformations && rowInformations.Keys.First() is ClampRowKind)
+                                            // {
+                                                // var o8 = rowInformations.Keys.First() as ClampRowKind?;
+                                                // var clampRowKindViewModel = Factory.GetClampRowKindViewModel();
+                                                // var gsDirectionItem = clampRowKindViewModel.Items.FirstOrDefault(x => x.Value == o8);
+                                                // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = gsDirectionItem?.IndicatorIconResource, ToolTip = gsDirectionItem?.DisplayText };
+                                            // }
+                                            // else
+                                            // {
+                                                // if (dataValue is ClampOpen clampOpen)
+                                                // {
+                                                    // string? toolTip;
+                                                    // string? resourceKeyIcon;
+                                                    // switch (clampOpen)
+                                                    // {
+                                                        // case ClampOpen.Undefined:
+                                                            // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                            // break;
+                                                        // case ClampOpen.OpenAfterXRows:
+                                                            // resourceKeyIcon = IconResourceKeys.CdClampOpenAfterNPatternRows16;
+                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampOpenInXRows].ToString();
+                                                            // break;
+                                                        // default:
+                                                            // resourceKeyIcon = string.Empty;
+                                                            // toolTip = string.Empty;
+                                                            // break;
+                                                    // }
 
-                                                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                }
-                                                else
-                                                {
-                                                    // Border position, row placement, and clamp-open
-                                                    // data all arrive as dictionaries. Only the first
-                                                    // key decides the icon; the row counts held as
-                                                    // values are not shown.
-                                                    if (dataValue is Dictionary<Enum, short?> rowInformationsBorder && rowInformationsBorder.Keys.First() is YcBorderPosInstruction)
-                                                    {
-                                                        var o9 = rowInformationsBorder.Keys.First() as YcBorderPosInstruction?;
-                                                        string? toolTip;
-                                                        string? resourceKeyIcon;
-                                                        switch (o9)
-                                                        {
-                                                            case YcBorderPosInstruction.Stay:
-                                                                resourceKeyIcon = IconResourceKeys.DoNothing16;
-                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_DoNothing].ToString();
-                                                                break;
-                                                            case YcBorderPosInstruction.SEN:
-                                                                resourceKeyIcon = IconResourceKeys.ToSenBorder16;
-                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_OnSenPos].ToString();
-                                                                break;
-                                                            case YcBorderPosInstruction.WP:
-                                                                resourceKeyIcon = IconResourceKeys.YarnCarrierWaitingPosition16;
-                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_OnWPos].ToString();
-                                                                break;
-                                                            case YcBorderPosInstruction.Clamp:
-                                                                resourceKeyIcon = IconResourceKeys.ClampTableHeader16;
-                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampPos].ToString();
-                                                                break;
-                                                            default:
-                                                                resourceKeyIcon = string.Empty;
-                                                                toolTip = string.Empty;
-                                                                break;
-                                                        }
+                                                    // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                // }
+                                                // else
+                                                // {
+                                                    // // Border position, row placement, and clamp-open
+                                                    // // data all arrive as dictionaries. Only the first
+                                                    // // key decides the icon; the row counts held as
+                                                    // // values are not shown.
+                                                    // if (dataValue is Dictionary<Enum, short?> rowInformationsBorder && rowInformationsBorder.Keys.First() is YcBorderPosInstruction)
+                                                    // {
+                                                        // var o9 = rowInformationsBorder.Keys.First() as YcBorderPosInstruction?;
+                                                        // string? toolTip;
+                                                        // string? resourceKeyIcon;
+                                                        // switch (o9)
+                                                        // {
+                                                            // case YcBorderPosInstruction.Stay:
+                                                                // resourceKeyIcon = IconResourceKeys.DoNothing16;
+                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_DoNothing].ToString();
+                                                                // break;
+                                                            // case YcBorderPosInstruction.SEN:
+                                                                // resourceKeyIcon = IconResourceKeys.ToSenBorder16;
+                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_OnSenPos].ToString();
+                                                                // break;
+                                                            // case YcBorderPosInstruction.WP:
+                                                                // resourceKeyIcon = IconResourceKeys.YarnCarrierWaitingPosition16;
+                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_OnWPos].ToString();
+                                                                // break;
+                                                            // case YcBorderPosInstruction.Clamp:
+                                                                // resourceKeyIcon = IconResourceKeys.ClampTableHeader16;
+                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampPos].ToString();
+                                                                // break;
+                                                            // default:
+                                                                // resourceKeyIcon = string.Empty;
+                                                                // toolTip = string.Empty;
+                                                                // break;
+                                                        // }
 
-                                                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                    }
-                                                    else
-                                                    {
-                                                        if (dataValue is YcInSystem ycInSystem)
-                                                        {
-                                                            string? toolTip;
-                                                            string? resourceKeyIcon;
-                                                            // Knitting system values are tinted with that
-                                                            // system's default color. The automatic value stays
-                                                            // white.
-                                                            var iconColor = Colors.White;
-                                                            switch (ycInSystem)
-                                                            {
-                                                                case YcInSystem.Undefined:
-                                                                    resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                    break;
-                                                                case YcInSystem.S1:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS1].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S1];
-                                                                    break;
-                                                                case YcInSystem.S2:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS2].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S2];
-                                                                    break;
-                                                                case YcInSystem.S3:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS3].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S3];
-                                                                    break;
-                                                                case YcInSystem.S4:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS4].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S4];
-                                                                    break;
-                                                                case YcInSystem.S5:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS5].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S5];
-                                                                    break;
-                                                                case YcInSystem.S6:
-                                                                    resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
-                                                                    toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS6].ToString();
-                                                                    iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S6];
-                                                                    break;
-                                                                default:
-                                                                    resourceKeyIcon = string.Empty;
-                                                                    toolTip = string.Empty;
-                                                                    break;
-                                                            }
+                                                        // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                    // }
+                                                    // else
+                                                    // {
+                                                        // if (dataValue is YcInSystem ycInSystem)
+                                                        // {
+                                                            // string? toolTip;
+                                                            // string? resourceKeyIcon;
+                                                            // // Knitting system values are tinted with that
+                                                            // // system's default color. The automatic value stays
+                                                            // // white.
+                                                            // var iconColor = Colors.White;
+                                                            // switch (ycInSystem)
+                                                            // {
+                                                                // case YcInSystem.Undefined:
+                                                                    // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                    // break;
+                                                                // case YcInSystem.S1:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS1].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S1];
+                                                                    // break;
+                                                                // case YcInSystem.S2:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS2].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S2];
+                                                                    // break;
+                                                                // case YcInSystem.S3:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS3].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S3];
+                                                                    // break;
+                                                                // case YcInSystem.S4:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS4].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S4];
+                                                                    // break;
+                                                                // case YcInSystem.S5:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS5].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S5];
+                                                                    // break;
+                                                                // case YcInSystem.S6:
+                                                                    // resourceKeyIcon = IconResourceKeys.ArrowShowSubline9x16;
+                                                                    // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_YcInSystemS6].ToString();
+                                                                    // iconColor = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S6];
+                                                                    // break;
+                                                                // default:
+                                                                    // resourceKeyIcon = string.Empty;
+                                                                    // toolTip = string.Empty;
+                                                                    // break;
+                                                            // }
 
-                                                            // The indicator text repeats the tooltip, so the
-                                                            // translated system name is shown inline as well.
-                                                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorText = toolTip, IndicatorResourceKey = resourceKeyIcon, IndicatorColor = iconColor, ToolTip = toolTip };
-                                                        }
-                                                        else
-                                                        {
-                                                            if (dataValue is SwingYc swingYc)
-                                                            {
-                                                                string? toolTip;
-                                                                string? resourceKeyIcon;
-                                                                switch (swingYc)
-                                                                {
-                                                                    case SwingYc.Undefined:
-                                                                        resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                        break;
-                                                                    case SwingYc.LeftOrRight:
-                                                                        resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelEnabled16;
-                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcLeftAndRight].ToString();
-                                                                        break;
-                                                                    case SwingYc.No:
-                                                                        resourceKeyIcon = IconResourceKeys.YarnCarrierNormal16;
-                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcNot].ToString();
-                                                                        break;
-                                                                    case SwingYc.ToLeft:
-                                                                        resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelToLeft16;
-                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcLeft].ToString();
-                                                                        break;
-                                                                    case SwingYc.ToRight:
-                                                                        resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelToRight16;
-                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcRight].ToString();
-                                                                        break;
-                                                                    default:
-                                                                        resourceKeyIcon = string.Empty;
-                                                                        toolTip = string.Empty;
-                                                                        break;
-                                                                }
+                                                            // // The indicator text repeats the tooltip, so the
+                                                            // // translated system name is shown inline as well.
+                                                            // item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorText = toolTip, IndicatorResourceKey = resourceKeyIcon, IndicatorColor = iconColor, ToolTip = toolTip };
+                                                        // }
+                                                        // else
+                                                        // {
+                                                            // if (dataValue is SwingYc swingYc)
+                                                            // {
+                                                                // string? toolTip;
+                                                                // string? resourceKeyIcon;
+                                                                // switch (swingYc)
+                                                                // {
+                                                                    // case SwingYc.Undefined:
+                                                                        // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                        // break;
+                                                                    // case SwingYc.LeftOrRight:
+                                                                        // resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelEnabled16;
+                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcLeftAndRight].ToString();
+                                                                        // break;
+                                                                    // case SwingYc.No:
+                                                                        // resourceKeyIcon = IconResourceKeys.YarnCarrierNormal16;
+                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcNot].ToString();
+                                                                        // break;
+                                                                    // case SwingYc.ToLeft:
+                                                                        // resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelToLeft16;
+                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcLeft].ToString();
+                                                                        // break;
+                                                                    // case SwingYc.ToRight:
+                                                                        // resourceKeyIcon = IconResourceKeys.YarnCarrierSwivelToRight16;
+                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_SwingYcRight].ToString();
+                                                                        // break;
+                                                                    // default:
+                                                                        // resourceKeyIcon = string.Empty;
+                                                                        // toolTip = string.Empty;
+                                                                        // break;
+                                                                // }
 
-                                                                item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                            }
-                                                            else
-                                                            {
-                                                                if (dataValue is FirstKnittingDirection firstKnittingDirection2)
-                                                                {
-                                                                    string? toolTip;
-                                                                    string? resourceKeyIcon;
-                                                                    switch (firstKnittingDirection2)
-                                                                    {
-                                                                        case FirstKnittingDirection.Undefined:
-                                                                            resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                            break;
-                                                                        case FirstKnittingDirection.KnitInLeft:
-                                                                            resourceKeyIcon = IconResourceKeys.StartDirectionToLeft16;
-                                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInToLeft].ToString();
-                                                                            break;
-                                                                        case FirstKnittingDirection.KnitInRight:
-                                                                            resourceKeyIcon = IconResourceKeys.StartDirectionToRight16;
-                                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInToRight].ToString();
-                                                                            break;
-                                                                        default:
-                                                                            resourceKeyIcon = string.Empty;
-                                                                            toolTip = string.Empty;
-                                                                            break;
-                                                                    }
+                                                                // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                            // }
+                                                            // else
+                                                            // {
+                                                                // if (dataValue is FirstKnittingDirection firstKnittingDirection2)
+                                                                // {
+                                                                    // string? toolTip;
+                                                                    // string? resourceKeyIcon;
+                                                                    // switch (firstKnittingDirection2)
+                                                                    // {
+                                                                        // case FirstKnittingDirection.Undefined:
+                                                                            // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                            // break;
+                                                                        // case FirstKnittingDirection.KnitInLeft:
+                                                                            // resourceKeyIcon = IconResourceKeys.StartDirectionToLeft16;
+                                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInToLeft].ToString();
+                                                                            // break;
+                                                                        // case FirstKnittingDirection.KnitInRight:
+                                                                            // resourceKeyIcon = IconResourceKeys.StartDirectionToRight16;
+                                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInToRight].ToString();
+                                                                            // break;
+                                                                        // default:
+                                                                            // resourceKeyIcon = string.Empty;
+                                                                            // toolTip = string.Empty;
+                                                                            // break;
+                                                                    // }
 
-                                                                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                                }
-                                                                else
-                                                                {
-                                                                    if (dataValue is KnitOutDirection knitOutDirectionkw)
-                                                                    {
-                                                                        string? toolTip;
-                                                                        string? resourceKeyIcon;
-                                                                        switch (knitOutDirectionkw)
-                                                                        {
-                                                                            case KnitOutDirection.Undefined:
-                                                                                resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                                break;
-                                                                            case KnitOutDirection.Left:
-                                                                                resourceKeyIcon = IconResourceKeys.KnitOutToLeft16;
-                                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToLeft].ToString();
-                                                                                break;
-                                                                            case KnitOutDirection.Right:
-                                                                                resourceKeyIcon = IconResourceKeys.KnitOutToRight16;
-                                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToRight].ToString();
-                                                                                break;
-                                                                            case KnitOutDirection.OppositeIo:
-                                                                                resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToPosition].ToString();
-                                                                                break;
-                                                                            case KnitOutDirection.NoMovement:
-                                                                                resourceKeyIcon = IconResourceKeys.KnitOutNot16;
-                                                                                toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_DoNotKnitOut].ToString();
-                                                                                break;
-                                                                            default:
-                                                                                resourceKeyIcon = string.Empty;
-                                                                                toolTip = string.Empty;
-                                                                                break;
-                                                                        }
+                                                                    // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                                // }
+                                                                // else
+                                                                // {
+                                                                    // if (dataValue is KnitOutDirection knitOutDirectionkw)
+                                                                    // {
+                                                                        // string? toolTip;
+                                                                        // string? resourceKeyIcon;
+                                                                        // switch (knitOutDirectionkw)
+                                                                        // {
+                                                                            // case KnitOutDirection.Undefined:
+                                                                                // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                                // break;
+                                                                            // case KnitOutDirection.Left:
+                                                                                // resourceKeyIcon = IconResourceKeys.KnitOutToLeft16;
+                                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToLeft].ToString();
+                                                                                // break;
+                                                                            // case KnitOutDirection.Right:
+                                                                                // resourceKeyIcon = IconResourceKeys.KnitOutToRight16;
+                                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToRight].ToString();
+                                                                                // break;
+                                                                            // case KnitOutDirection.OppositeIo:
+                                                                                // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutToPosition].ToString();
+                                                                                // break;
+                                                                            // case KnitOutDirection.NoMovement:
+                                                                                // resourceKeyIcon = IconResourceKeys.KnitOutNot16;
+                                                                                // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_DoNotKnitOut].ToString();
+                                                                                // break;
+                                                                            // default:
+                                                                                // resourceKeyIcon = string.Empty;
+                                                                                // toolTip = string.Empty;
+                                                                                // break;
+                                                                        // }
 
-                                                                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        // Weft yarn flags show a fixed "Qs" indicator
-                                                                        // whatever flags are set.
-                                                                        if (dataValue is WeftYarnFlags)
-                                                                        {
-                                                                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip
-                                                                            {
-                                                                                IndicatorText = "Qs",
-                                                                                IndicatorResourceKey = IconResourceKeys.ArrowShowSubline9x16,
-                                                                                IndicatorColor = Colors.White,
-                                                                                ToolTip = "Qs"
-                                                                            };
-                                                                        }
-                                                                        else
-                                                                        {
-                                                                            if (dataValue is Dictionary<Enum, short?> rowInformationsPlacement && rowInformationsPlacement.Keys.First() is KnittingRowPlacement)
-                                                                            {
-                                                                                var o10 = rowInformationsPlacement.Keys.First() as KnittingRowPlacement?;
-                                                                                string? toolTip;
-                                                                                string? resourceKeyIcon;
-                                                                                switch (o10)
-                                                                                {
-                                                                                    case KnittingRowPlacement.Undefined:
-                                                                                        resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                                        break;
-                                                                                    case KnittingRowPlacement.KnitInExtraRow:
-                                                                                        resourceKeyIcon = IconResourceKeys.KnitInExtraRow16;
-                                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutPlacementExtraRow].ToString();
-                                                                                        break;
-                                                                                    case KnittingRowPlacement.TechnicalRow:
-                                                                                        resourceKeyIcon = IconResourceKeys.KnitInPatternRowsOffset16;
-                                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInRowPlacementPatternRow].ToString();
-                                                                                        break;
-                                                                                    case KnittingRowPlacement.PatternRow:
-                                                                                        resourceKeyIcon = IconResourceKeys.KnitOutPatternRowsOffset16;
-                                                                                        toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInPlacementTechnicalRow].ToString();
-                                                                                        break;
-                                                                                    default:
-                                                                                        resourceKeyIcon = string.Empty;
-                                                                                        toolTip = string.Empty;
-                                                                                        break;
-                                                                                }
+                                                                        // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                                    // }
+                                                                    // else
+                                                                    // {
+                                                                        // // Weft yarn flags show a fixed "Qs" indicator
+                                                                        // // whatever flags are set.
+                                                                        // if (dataValue is WeftYarnFlags)
+                                                                        // {
+                                                                            // item.ItemDetails = new GlobalStatusIndicatorAndTooltip
+                                                                            // {
+                                                                                // IndicatorText = "Qs",
+                                                                                // IndicatorResourceKey = IconResourceKeys.ArrowShowSubline9x16,
+                                                                                // IndicatorColor = Colors.White,
+                                                                                // ToolTip = "Qs"
+                                                                            // };
+                                                                        // }
+                                                                        // else
+                                                                        // {
+                                                                            // if (dataValue is Dictionary<Enum, short?> rowInformationsPlacement && rowInformationsPlacement.Keys.First() is KnittingRowPlacement)
+                                                                            // {
+                                                                                // var o10 = rowInformationsPlacement.Keys.First() as KnittingRowPlacement?;
+                                                                                // string? toolTip;
+                                                                                // string? resourceKeyIcon;
+                                                                                // switch (o10)
+                                                                                // {
+                                                                                    // case KnittingRowPlacement.Undefined:
+                                                                                        // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                                        // break;
+                                                                                    // case KnittingRowPlacement.KnitInExtraRow:
+                                                                                        // resourceKeyIcon = IconResourceKeys.KnitInExtraRow16;
+                                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitOutPlacementExtraRow].ToString();
+                                                                                        // break;
+                                                                                    // case KnittingRowPlacement.TechnicalRow:
+                                                                                        // resourceKeyIcon = IconResourceKeys.KnitInPatternRowsOffset16;
+                                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInRowPlacementPatternRow].ToString();
+                                                                                        // break;
+                                                                                    // case KnittingRowPlacement.PatternRow:
+                                                                                        // resourceKeyIcon = IconResourceKeys.KnitOutPatternRowsOffset16;
+                                                                                        // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_KnitInPlacementTechnicalRow].ToString();
+                                                                                        // break;
+                                                                                    // default:
+                                                                                        // resourceKeyIcon = string.Empty;
+                                                                                        // toolTip = string.Empty;
+                                                                                        // break;
+                                                                                // }
 
-                                                                                item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                                            }
-                                                                            else
-                                                                            {
-                                                                                if (dataValue is Dictionary<Enum, ushort?> yarnCarrierInformation && yarnCarrierInformation.Keys.First() is ClampOpen)
-                                                                                {
-                                                                                    var o12 = yarnCarrierInformation.Keys.First() as ClampOpen?;
-                                                                                    string? toolTip;
-                                                                                    string? resourceKeyIcon;
-                                                                                    switch (o12)
-                                                                                    {
-                                                                                        case ClampOpen.Undefined:
-                                                                                            resourceKeyIcon = IconResourceKeys.AutomaticValue16;
-                                                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
-                                                                                            break;
-                                                                                        case ClampOpen.OpenAfterXRows:
-                                                                                            resourceKeyIcon = IconResourceKeys.CdClampOpenAfterNPatternRows16;
-                                                                                            toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampOpenInXRows].ToString();
-                                                                                            break;
-                                                                                        default:
-                                                                                            resourceKeyIcon = string.Empty;
-                                                                                            toolTip = string.Empty;
-                                                                                            break;
-                                                                                    }
+                                                                                // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                                            // }
+                                                                            // else
+                                                                            // {
+                                                                                // if (dataValue is Dictionary<Enum, ushort?> yarnCarrierInformation && yarnCarrierInformation.Keys.First() is ClampOpen)
+                                                                                // {
+                                                                                    // var o12 = yarnCarrierInformation.Keys.First() as ClampOpen?;
+                                                                                    // string? toolTip;
+                                                                                    // string? resourceKeyIcon;
+                                                                                    // switch (o12)
+                                                                                    // {
+                                                                                        // case ClampOpen.Undefined:
+                                                                                            // resourceKeyIcon = IconResourceKeys.AutomaticValue16;
+                                                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_Automatic].ToString();
+                                                                                            // break;
+                                                                                        // case ClampOpen.OpenAfterXRows:
+                                                                                            // resourceKeyIcon = IconResourceKeys.CdClampOpenAfterNPatternRows16;
+                                                                                            // toolTip = Translation[StringKeys.YarnCarrierDialog_FPM_ClampOpenInXRows].ToString();
+                                                                                            // break;
+                                                                                        // default:
+                                                                                            // resourceKeyIcon = string.Empty;
+                                                                                            // toolTip = string.Empty;
+                                                                                            // break;
+                                                                                    // }
 
-                                                                                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
-                                                                                }
-                                                                                else
-                                                                                {
-                                                                                    if (dataValue is KnittingElementHelperEnum)
-                                                                                    {
-                                                                                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.NoTechnicElement16, ToolTip = Translation[StringKeys.YarnCarrierDialog_FPM_NoTechnicElementAssigned].ToString() };
-                                                                                    }
-                                                                                    else
-                                                                                    {
-                                                                                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PrintTables16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
-                                                                                    }
-                                                                                }
-                                                                            }
-                                                                        }
-                                                                    }
-                                                                }
-                                                            }
-                                                        }
-                                                    }
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                        }
+                                                                                    // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = resourceKeyIcon, ToolTip = toolTip };
+                                                                                // }
+                                                                                // else
+                                                                                // {
+                                                                                    // if (dataValue is KnittingElementHelperEnum)
+                                                                                    // {
+                                                                                        // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.NoTechnicElement16, ToolTip = Translation[StringKeys.YarnCarrierDialog_FPM_NoTechnicElementAssigned].ToString() };
+                                                                                    // }
+                                                                                    // else
+                                                                                    // {
+                                                                                        // item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PrintTables16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
+                                                                                    // }
+                                                                                // }
+                                                                            // }
+                                                                        // }
+                                                                    // }
+                                                                // }
+                                                            // }
+                                                        // }
+                                                    // }
+                                                // }
+                                            // }
+                                        // }
+                                    // }
+                                // }
+                            // }
+                        // }
 
-                        break;
-                    }
+                        // break;
+                    // }
 
-                case DrawingAttributeKind.FormOpenings:
-                    {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.RowNumberSubContextRowBar16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
+                // other version: case DrawingAttributeKind.FormOpenings: (no such kind here)
+                    // {
+                        // item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.RowNumberSubContextRowBar16, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_TableValue].ToString() };
 
-                        // The value is shown through its ToString text. A null value yields null
-                        // text.
-                        item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorText = dataValue?.ToString(), IndicatorResourceKey = IconResourceKeys.ArrowShowSubline9x16, IndicatorColor = Colors.White, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_Number].ToString() };
-                        break;
-                    }
+                        // // The value is shown through its ToString text. A null value yields null
+                        // // text.
+                        // item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorText = dataValue?.ToString(), IndicatorResourceKey = IconResourceKeys.ArrowShowSubline9x16, IndicatorColor = Colors.White, ToolTip = Translation[StringKeys.GlobalStatusTable_ToolTip_Number].ToString() };
+                        // break;
+                    // }
 
-                case DrawingAttributeKind.TopFormPositioning:
-                case DrawingAttributeKind.FormPositioning:
-                    // Both positioning kinds leave the row exactly as it was fetched.
-                    break;
+                // other version: case DrawingAttributeKind.TopFormPositioning: (no such kind here)
+                // other version: case DrawingAttributeKind.FormPositioning: (no such kind here)
+                    // // Both positioning kinds leave the row exactly as it was fetched.
+                    // break;
                 case DrawingAttributeKind.NeedleBedDistance:
                     {
                         var CarriageSpeedRefKind = patternProjectDataViewModel!.TableNeedleBedDistanceViewModel;
