@@ -836,9 +836,9 @@ namespace Phx.Components.Business
             if (singlePattern != null)
             {
                 // An item counts as used when its key appears among the pattern's
-                // NeedlePenetration table keys.
+                // stitch length table keys.
                 if (singlePattern.UsedInformation
-                    .GetUsedTableKeys(TableKind.NeedlePenetration).Contains(item.Key))
+                    .GetUsedTableKeys(TableKind.StitchLength).Contains(item.Key)) // NeedlePenetration (other version): the stitch length table, whose items this exports
                 {
                     isUsedInPattern = true;
                 }
