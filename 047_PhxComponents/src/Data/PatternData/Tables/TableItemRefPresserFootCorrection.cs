@@ -820,11 +820,11 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         foreach (var attrib in node.AttribIterator())
                         {
-                            if (attrib == XmlKind.XmlAttribVersion)
+                            if (attrib.XmlKind == XmlKind.XmlAttribVersion)
                             {
                                 continue;
                             }
-                            else if (attrib == XmlKind.XmlAttribItemType)
+                            else if (attrib.XmlKind == XmlKind.XmlAttribItemType)
                             {
                                 // Enum.TryParse writes straight into itemType, so on failure the
                                 // field is reset to the enum default instead of keeping its prior
@@ -834,7 +834,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
                                 }
                             }
-                            else if (attrib == XmlKind.XmlAttribEsciIndex)
+                            else if (attrib.XmlKind == XmlKind.XmlAttribEsciIndex)
                             {
                                 if (!node.AttribIteratorValue(out string esciIndexString))
                                 {
@@ -871,7 +871,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                         foreach (var item in node.ElementIterator())
                         {
-                            if (item == XmlKind.XmlElementN0)
+                            if (item.XmlKind == XmlKind.XmlElementN0)
                             {
                                 // A failing main node aborts the load. Attributes processed before
                                 // this point remain set on the item.
@@ -880,7 +880,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     return false;
                                 }
                             }
-                            else if (item == XmlKind.XmlElementN1)
+                            else if (item.XmlKind == XmlKind.XmlElementN1)
                             {
                                 // A sub node without a parseable "t0" key aborts the whole load
                                 // with false. Elements and attributes already read stay applied.
@@ -901,7 +901,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 // this item here.
                                 nodes[pressureForceNode.SinglePatternKey] = pressureForceNode;
                             }
-                            else if (item == XmlKind.XmlElementPb)
+                            else if (item.XmlKind == XmlKind.XmlElementPb)
                             {
                                 if (!base.Load(item))
                                 {

@@ -818,7 +818,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 2:
                     // The None type is not written. Load turns a missing type into Index, so a
                     // stored None does not come back as None.
-                    if (this.itemType != TableItemRackingCorrectionType.None)
+                    if (this.itemType != (TableItemRackingCorrectionType)0)
                     {
                         targetNode.SetAttributeValue("t0", this.itemType);
                     }
@@ -864,7 +864,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 2:
                     foreach (var kindAttrib in node.AttribIterator())
                     {
-                        switch (kindAttrib)
+                        switch (kindAttrib.XmlKind)
                         {
                             case XmlKind.vS0:
                                 break;
@@ -902,7 +902,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
                     foreach (var kindElement in node.ElementIterator(out YElement childNode))
                     {
-                        switch (kindElement)
+                        switch (childNode.XmlKind)
                         {
                             case XmlKind.vS0_n0:
                                 if (!this.mainNode.Load(childNode))
@@ -941,7 +941,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 break;
                         }
                     }
-                    if (this.itemType == TableItemRackingCorrectionType.None)
+                    if (this.itemType == (TableItemRackingCorrectionType)0)
                     {
                         // This one correction uses the property setter, so it records an undo step
                         // and publishes change events even during load.

@@ -940,15 +940,15 @@ namespace Phx.Components.Data.PatternData.Tables
 				case 1:
 					foreach (var attrib in node.AttribIterator())
 					{
-						switch (attrib.XmlKind())
+						switch (attrib.XmlKind)
 						{
 							case XmlKind.Lang:
 								break;
 							case XmlKind.t0:
 								string typeString;
-								if (!attrib.AttribIteratorValue(out typeString))
+								if (!attrib.Value(out typeString))
 								{
-									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind(), FileReport.ErrorType.InvalidValue);
+									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind, FileReport.ErrorType.InvalidValue);
 									continue;
 								}
 
@@ -957,15 +957,15 @@ namespace Phx.Components.Data.PatternData.Tables
 								// event and does not mark the table modified.
 								if (!Enum.TryParse<TableItemYcliType>(typeString, out this.itemType))
 								{
-									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind(), FileReport.ErrorType.InvalidValue);
+									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind, FileReport.ErrorType.InvalidValue);
 								}
 
 								break;
 							case XmlKind.t1:
 								string indexString;
-								if (!attrib.AttribIteratorValue(out indexString))
+								if (!attrib.Value(out indexString))
 								{
-									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind(), FileReport.ErrorType.InvalidValue);
+									FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind, FileReport.ErrorType.InvalidValue);
 									continue;
 								}
 
@@ -973,7 +973,7 @@ namespace Phx.Components.Data.PatternData.Tables
 								{
 									if (!ushort.TryParse(indexString, out var index))
 									{
-										FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind(), FileReport.ErrorType.InvalidValue);
+										FileReportWriter.AddError(node.Name.LocalName, attrib.XmlKind, FileReport.ErrorType.InvalidValue);
 										continue;
 									}
 
@@ -986,14 +986,14 @@ namespace Phx.Components.Data.PatternData.Tables
 
 								break;
 							default:
-								FileReportWriter.AddWarning(node.Name.LocalName, attrib.XmlKind(), FileReport.WarningType.ValueIgnored);
+								FileReportWriter.AddWarning(node.Name.LocalName, attrib.XmlKind, FileReport.WarningType.ValueIgnored);
 									break;
 						}
 					}
 
 					foreach (var subNode in node.ElementIterator())
 					{
-						switch (subNode.XmlKind())
+						switch (subNode.XmlKind)
 						{
 							case XmlKind.n0:
 								if (!this.mainNode.Load(subNode))

@@ -640,24 +640,24 @@ namespace Phx.Components.Data.PatternData.Tables
         case 2:
           foreach (var attribute in node.AttribIterator())
           {
-            switch (attribute.Kind)
+            switch (attribute.XmlKind)
             {
               case XmlKind.VersionAttribute:
                 break;
               case XmlKind.Attribute_t0:
                 // On a failed parse Enum.TryParse still writes to the field, resetting it to the
                 // default of TableItemYdiType; the error is reported and loading goes on.
-                if (attribute.AttribIteratorValue(out var itemTypeString) && Enum.TryParse(itemTypeString, out this.itemType))
+                if (attribute.Value(out var itemTypeString) && Enum.TryParse(itemTypeString, out this.itemType))
                 {
                   break;
                 }
                 else
                 {
-                  FileReportWriter.AddError(node.Name.LocalName, attribute.Kind, FileReport.ErrorType.InvalidValue, false);
+                  FileReportWriter.AddError(node.Name.LocalName, attribute.XmlKind, FileReport.ErrorType.InvalidValue, false);
                   break;
                 }
               case XmlKind.Attribute_t1:
-                if (attribute.AttribIteratorValue(out var ydiIndex))
+                if (attribute.Value(out var ydiIndex))
                 {
                   // An empty t1 value is read as "no index" and clears the field rather than being
                   // reported as invalid.
@@ -670,7 +670,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
                     else
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, attribute.Kind, FileReport.ErrorType.InvalidValue, false);
+                      FileReportWriter.AddError(node.Name.LocalName, attribute.XmlKind, FileReport.ErrorType.InvalidValue, false);
                       break;
                     }
                   }
@@ -678,20 +678,20 @@ namespace Phx.Components.Data.PatternData.Tables
                 }
                 else
                 {
-                  FileReportWriter.AddError(node.Name.LocalName, attribute.Kind, FileReport.ErrorType.InvalidValue, false);
+                  FileReportWriter.AddError(node.Name.LocalName, attribute.XmlKind, FileReport.ErrorType.InvalidValue, false);
                   break;
                 }
                 break;
               default:
                 // Unknown attributes produce a warning only and loading goes on.
-                FileReportWriter.AddWarning(node.Name.LocalName, attribute.Kind, FileReport.WarningType.ValueIgnored);
+                FileReportWriter.AddWarning(node.Name.LocalName, attribute.XmlKind, FileReport.WarningType.ValueIgnored);
                 break;
             }
           }
 
           foreach (var element in node.ElementIterator())
           {
-            switch (element.ElementIteratorXmlKind())
+            switch (element.XmlKind)
             {
               case XmlKind.Element_n0:
                 // A failure inside the main node stops the load at once; attributes read before it
