@@ -465,7 +465,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
     private void OnUpdateThumbnailRequest(object sender, EventArgs eventArgs)
     {
         using var renderer = DependencyInjectionFactory.GetInstance<IRasterImageThumbnail>();
-        renderer.SetStateAndFilter(this.stateData);
+        renderer.SetStateAndFilter(this.stateData, null);
         var thumbnailImage = renderer.CreateThumbnail(128, 128);
         this.metaData.Thumbnail.ThumbnailData = thumbnailImage.ToByteArray();
     }
@@ -791,7 +791,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
 
     public YElement Save(IStorageSchema schema, YElement targetNode)
     {
-        var version = schema[StorageDataIdentifier.ModuleArrangementData];
+        var version = schema[StorageDataIdentifier.dataset324 /* ModuleArrangementData: chosen, the first free number after the module arrangement sets 319-323 */];
         // A version of -1 means the schema does not store this data kind at all.
         if (version == -1)
         {
@@ -1065,7 +1065,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                 var renderer = DependencyInjectionFactory.GetInstance<IRasterImageThumbnail>();
                 if (renderer != null)
                 {
-                    renderer.SetStateAndFilter(this.stateData);
+                    renderer.SetStateAndFilter(this.stateData, null);
                     // Rendered at 1000 by 1000, then encoded as PNG and converted to JPEG for the
                     // meta block.
                     var nvrImage = renderer.CreateThumbnail(1000, 1000);

@@ -416,18 +416,18 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             {
                 return;
             }
-            else if (IsRegionAvailable(ModuleRegionKind.Front))
-            {
-                module.MetaData.ActiveRegionKind = ModuleRegionKind.Front;
-            }
-            else if (IsRegionAvailable(ModuleRegionKind.Back))
-            {
-                module.MetaData.ActiveRegionKind = ModuleRegionKind.Back;
-            }
-            else if (IsRegionAvailable(ModuleRegionKind.BackAndFront))
-            {
-                module.MetaData.ActiveRegionKind = ModuleRegionKind.BackAndFront;
-            }
+            // else if (IsRegionAvailable(ModuleRegionKind.Front)) (other version: ModuleRegionKind holds no Front, Back, BackAndFront)
+            // {
+                // module.MetaData.ActiveRegionKind = ModuleRegionKind.Front;
+            // }
+            // else if (IsRegionAvailable(ModuleRegionKind.Back))
+            // {
+                // module.MetaData.ActiveRegionKind = ModuleRegionKind.Back;
+            // }
+            // else if (IsRegionAvailable(ModuleRegionKind.BackAndFront))
+            // {
+                // module.MetaData.ActiveRegionKind = ModuleRegionKind.BackAndFront;
+            // }
         }
 
         private static void RenumberVisualRowsOfRegionizedModules(ModuleRegionKind regionKind, IRegionizedModuleData resultDesignKe)

@@ -145,10 +145,10 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     metaData.Thumbnail.UpdateThumbnailRequest += OnUpdateThumbnailRequest;
     // Ribbing technique projects preset the matching fabric type; every other project kind leaves
     // it unknown.
-    metaData.FabricType =
-      false /* this.patternProject.ProjectKind == PatternProjectKind.RibbingTechnique: other version, no such kind here */
-      ? FabricType.RibbingTechnique
-      : FabricType.Unknown;
+    // metaData.FabricType = (other version: FabricType holds no RibbingTechnique, Unknown)
+      // false /* this.patternProject.ProjectKind == PatternProjectKind.RibbingTechnique: other version, no such kind here */
+      // ? FabricType.RibbingTechnique
+      // : FabricType.Unknown;
     tableRowRangeMark = new(this);
     tableFormBorderColor = new(this);
     tableFormPiece = new(this);
@@ -303,8 +303,8 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       return;
 
     diamond = null;
-    if (metaData.Source == PatternElementSource.Diamond)
-      metaData.Source = PatternElementSource.NewPatternElement;
+    // if (metaData.Source == PatternElementSource.Diamond) (other version: PatternElementSource holds no NewPatternElement)
+      // metaData.Source = PatternElementSource.NewPatternElement;
   }
 
   /// <summary>
@@ -603,8 +603,8 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     metaData.IsFirmware = false;
     metaData.IsFromDb = false;
     metaData.IsOutOfDate = false;
-    metaData.IsHiddenRendaren = false;
-    metaData.IsHiddenRendarenDesign = false;
+    metaData.IsHiddenCps = false;
+    metaData.IsHiddenCpsDesign = false;
     // A colour change is forced when the repository already knows the old id, so the two items do
     // not share one colour.
     if (!changeColor && DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(id) != null)
@@ -1091,7 +1091,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
             // owning project's module collection.
             case "n1":
               var modules = patternProject.ModuleCollection;
-              var module = modules.CreateModule(ModuleTypes.Module);
+              var module = modules.CreateModule(ModuleTypes.DrawingModule);
               if (!module.Load(iteratorNode))
                 return false;
 

@@ -410,7 +410,7 @@ if (source != value)
 // equality check above compares the value before this coercion.
 if (patternElement?.DiamondData == null && false /* value == PatternElementSource.Dita: other version, no such member here */)
 {
-value = PatternElementSource.None;
+// value = PatternElementSource.None; (other version: PatternElementSource holds no None; the branch cannot run here)
 }
 // Source is recorded for undo but does not mark the element modified.
 AddTransactionTask(source, value, PatternElementMetaDataProperties.Source);
@@ -670,7 +670,7 @@ if (!string.IsNullOrEmpty(filePath))
 {
 targetNode.SetAttributeValue("t1", filePath);
 }
-if (fabricType != FabricType.None)
+if (true /* fabricType != FabricType.None: other version, no such member here */)
 {
 targetNode.SetAttributeValue("t2", fabricType);
 }
@@ -696,7 +696,7 @@ if (true /* sourceStateKind != StateKind.None: other version, no such member her
 {
 targetNode.SetAttributeValue("t9", sourceStateKind);
 }
-if (knittingTechnology != KnittingTechnology.None)
+if (true /* knittingTechnology != KnittingTechnology.None: other version, no such member here */)
 {
 targetNode.SetAttributeValue("m0", knittingTechnology);
 }

@@ -480,7 +480,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             // The project XML, the meta block and the warrant file are written into the working
             // directory first; the zip below packs whatever files are in that directory, so these
             // writes must come before the archive is built.
-            var projectName = WorkingDirectory + "Project" + Phx.Components.Data.XmlExtensions.XmlExtXml;
+            var projectName = WorkingDirectory + "Project" + Phx.Components.Infrastructure.ApplicationSettings.FileExtensions.XmlExtension;
             xDoc.Save(projectName);
             CreateMetaBlock( schema).Save(WorkingDirectory + "metablock.xml");
 
@@ -643,7 +643,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             IoStatus.IsLoadingOrCloningActive = true;
 
             // project mit speziellem Schema laden
-            var projectName = WorkingDirectory + "Project" + Phx.Components.Data.XmlExtensions.XmlExtXml;
+            var projectName = WorkingDirectory + "Project" + Phx.Components.Infrastructure.ApplicationSettings.FileExtensions.XmlExtension;
             var xDocProject = YDocument.Load(projectName);
             if (!patternProject.Load(xDocProject.Root))
             {
@@ -755,7 +755,7 @@ namespace Phx.Components.Data.PatternData.Pattern
         {
             int schemaVersion = schema[StorageDataIdentifier.dataset260];
 
-            if (schemaVersion != StorageSchema.InvalidSchemaVersion)
+            if (schemaVersion != (int)DataVersionState.Missing)
             {
                 if (schemaVersion == 2)
                 {
@@ -815,7 +815,7 @@ namespace Phx.Components.Data.PatternData.Pattern
         {
             int schemaVersion = node.VersionAttribute();
 
-            if (schemaVersion != StorageSchema.InvalidSchemaVersion)
+            if (schemaVersion != (int)DataVersionState.Missing)
             {
                 if (schemaVersion == 2)
                 {

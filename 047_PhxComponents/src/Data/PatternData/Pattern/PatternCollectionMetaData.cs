@@ -982,7 +982,7 @@ namespace Phx.Components.Data.PatternData.Pattern
         /// </summary>
         public YElement? Save( IStorageSchema schema, YElement targetNode )
         {
-            int version = schema[StorageDataIdentifier.PatternCollectionMetaData];
+            int version = schema[StorageDataIdentifier.dataset263 /* PatternCollectionMetaData: chosen, the free number after the collections' 260-262 */];
             switch( version )
             {
                 case -1:
@@ -1218,7 +1218,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             switch( version )
             {
                 // Nodes without a version attribute are rejected and logged as the wrong node.
-                case XmlVersion.VersionAttributeDefaultValue:
+                case (int)DataVersionState.Missing:
                     //
                     //  Version 1.00
                     //

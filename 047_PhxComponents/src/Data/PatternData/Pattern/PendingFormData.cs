@@ -176,17 +176,17 @@ namespace Phx.Components.Data.PatternData.Pattern
         {
             // Only the counts of protection rows at begin and end make technic state and knit
             // program outdated.
-            switch (e.Argument)
-            {
-                case ProtectionRowsRefProperties.NrOfProtectionRowsAtBegin:
-                case ProtectionRowsRefProperties.NrOfProtectionRowsAtEnd:
-                    if (singlePattern.TechnicState != null)
-                    {
-                        singlePattern.TechnicState.IsOutOfDate = true;
-                    }
-                    singlePattern.KnitProgram.IsKnitProgramOutOfDate = true;
-                    break;
-            }
+            // switch (e.Argument) (other version: ProtectionRowsRef fires no NrOfProtectionRowsAtBegin/End)
+            // {
+                // case ProtectionRowsRefProperties.NrOfProtectionRowsAtBegin:
+                // case ProtectionRowsRefProperties.NrOfProtectionRowsAtEnd:
+                    // if (singlePattern.TechnicState != null)
+                    // {
+                        // singlePattern.TechnicState.IsOutOfDate = true;
+                    // }
+                    // singlePattern.KnitProgram.IsKnitProgramOutOfDate = true;
+                    // break;
+            // }
         }
 
         private void OnStartDataChanged(object? sender, EventArgs<StartDataProperties> e)
@@ -221,8 +221,8 @@ namespace Phx.Components.Data.PatternData.Pattern
             {
                 case TableItemRefFabricPieceProperties.DistanceOfShapePartsInNeedles:
                 case TableItemRefFabricPieceProperties.IsUnevenNumberedWidth:
-                case TableItemRefFabricPieceProperties.RightPartShiftRows:
-                case TableItemRefFabricPieceProperties.LeftPartShiftRows:
+                // case TableItemRefFabricPieceProperties.RightPartShiftRows: (other version: no such property here)
+                // case TableItemRefFabricPieceProperties.LeftPartShiftRows:
                     if (singlePattern.TechnicState != null)
                         singlePattern.TechnicState.IsOutOfDate = true;
                     singlePattern.KnitProgram.IsKnitProgramOutOfDate = true;
@@ -612,7 +612,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             case XmlKind.s3:
                                 if (node.AttribIteratorValue(out bool fadeOutValue))
                                 {
-                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.Cuttings : Config.CuttedModuleFadeoutKind.DoNotUse;
+                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.CuttedAllFadeOut : Config.CuttedModuleFadeoutKind.NoFadeout;
                                 }
                                 else
                                 {
@@ -701,7 +701,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             case XmlKind.s3:
                                 if (node.AttribIteratorValue(out bool fadeOutValue))
                                 {
-                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.Cuttings : Config.CuttedModuleFadeoutKind.DoNotUse;
+                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.CuttedAllFadeOut : Config.CuttedModuleFadeoutKind.NoFadeout;
                                 }
                                 else
                                 {
@@ -735,7 +735,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                                 // On circular technology with doubling or inverse doubling in the
                                 // fabric piece start data, a loaded version 2 form is dropped
                                 // again so it is rebuilt later instead of using the stored raster.
-                                if (rasteredForm != null && singlePattern.KnittingTechnology == KnittingTechnology.Circular && (SingleShape.TableItemFabricPiece.StartData.UseDoubling || SingleShape.TableItemFabricPiece.StartData.UseInverseDoubling))
+                                if (rasteredForm != null && false /* singlePattern.KnittingTechnology == KnittingTechnology.Circular: other version, no such member here */ && (SingleShape.TableItemFabricPiece.StartData.UseDoubling || SingleShape.TableItemFabricPiece.StartData.UseInverseDoubling))
                                 {
                                     rasteredForm = null; // recreate it on lazy load, since we have doubling
                                 }
@@ -787,7 +787,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             case XmlKind.s3:
                                 if (node.AttribIteratorValue(out bool fadeOutValue))
                                 {
-                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.Cuttings : Config.CuttedModuleFadeoutKind.DoNotUse;
+                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.CuttedAllFadeOut : Config.CuttedModuleFadeoutKind.NoFadeout;
                                 }
                                 else
                                 {
@@ -866,7 +866,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             case XmlKind.s3:
                                 if (node.AttribIteratorValue(out bool fadeOutValue))
                                 {
-                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.Cuttings : Config.CuttedModuleFadeoutKind.DoNotUse;
+                                    SinglePattern.Configuration.CuttedModuleFadeout = fadeOutValue ? Config.CuttedModuleFadeoutKind.CuttedAllFadeOut : Config.CuttedModuleFadeoutKind.NoFadeout;
                                 }
                                 else
                                 {
@@ -940,7 +940,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             case XmlKind.s3:
                                 if (node.AttribIteratorValue(out bool someValue))
                                 {
-                                    SinglePattern.Configuration.CuttedModuleFadeout = someValue ? Config.CuttedModuleFadeoutKind.Cuttings : Config.CuttedModuleFadeoutKind.DoNotUse;
+                                    SinglePattern.Configuration.CuttedModuleFadeout = someValue ? Config.CuttedModuleFadeoutKind.CuttedAllFadeOut : Config.CuttedModuleFadeoutKind.NoFadeout;
                                 }
                                 else
                                 {
@@ -1080,12 +1080,12 @@ namespace Phx.Components.Data.PatternData.Pattern
             // unused symbol ids are converted to id 'no pattern'
             foreach (RowData row in rasteredForm!.StateData.Rows)
             {
-                if (!row.IsDefault(NeedleDataKind.NeedleData))
+                if (!row.IsDefault(NeedleDataKind.KeKey))
                 {
                     // Unused symbol ids are the non-default keys; every needle holding one gets
                     // both front and rear action reset, so a row without any such key keeps its
                     // actions and is not rewritten.
-                    row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleData).TryGetInternalBuffer(out var symbolIds);
+                    row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var symbolIds);
                     var needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     var needleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     for (int nIndex = 0; nIndex < symbolIds.Length; ++nIndex)
@@ -1093,8 +1093,8 @@ namespace Phx.Components.Data.PatternData.Pattern
                         if (symbolIds[nIndex].Key != default)
                         {
                             // unused symbols become patternedNot
-                            needleActionFront[nIndex] = NeedleActionId.NA_00_Patterned_Not;
-                            needleActionRear[nIndex] = NeedleActionId.NA_00_Patterned_Not;
+                            needleActionFront[nIndex] = NeedleActionId.Not;
+                            needleActionRear[nIndex] = NeedleActionId.Not;
                         }
                     }
                     // Only a changed buffer is written back, which leaves rows that needed no

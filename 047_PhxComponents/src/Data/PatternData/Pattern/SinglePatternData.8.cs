@@ -308,7 +308,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
 
                 if (tableItemCarriageSpeed?.Table != null)
                 {
-                    this.PatternUpdateIfTableItemRefParameterItemIsUsed(tableItemCarriageSpeed);
+                    PatternUpdateIfTableItemRefParameterItemIsUsed(tableItemCarriageSpeed);
                 }
 
                 return;
@@ -536,7 +536,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
 
                 if (tableItemYci?.Table != null)
                 {
-                    this.PatternUpdateIfTableItemRefParameterItemIsUsed(tableItemYci);
+                    PatternUpdateIfTableItemRefParameterItemIsUsed(tableItemYci);
                 }
 
                 return;
@@ -620,13 +620,13 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             // Änderung an der order selber, gibt fun Fehlern beim öffnen von workflows
             if (nodeYc.SinglePatternKey.Key == 0 || nodeYc.SinglePatternKey.Key == Key.Key)
             {
-                var tableItemYc = nodeYc.TableItemYc;
+                var nodeTableItemYc = nodeYc.TableItemYc;
 
                 // Only carriers the technical layout uses mark the knit program, so without a
                 // layout nothing is flagged.
-                if (tableItemYc?.Table != null &&
+                if (nodeTableItemYc?.Table != null &&
                     TechnicState != null &&
-                    TechnicState.UsedYarnCarriers.Contains(tableItemYc.Key))
+                    TechnicState.UsedYarnCarriers.Contains(nodeTableItemYc.Key))
                 {
                     knitProgram.IsKnitProgramOutOfDate = true;
                 }

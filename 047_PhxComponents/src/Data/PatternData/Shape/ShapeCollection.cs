@@ -763,19 +763,19 @@ namespace Phx.Components.Data.PatternData.Shape
             string fileName = ApplicationSettings.Directories.TempDirectory + "shape";
             switch (patternProject.ProjectKind)
             {
-                case PatternProjectKind.MatrixShape:
+                case PatternProjectKind.LineShapes:
                     fileName += ".slsf";
                     break;
 
-                case PatternProjectKind.PhxStandardShape:
+                case PatternProjectKind.LineShapesKw:
                     fileName += ".slsfkw";
                     break;
 
-                case PatternProjectKind.ShapeFromFabricdLibrary:
+                case PatternProjectKind.RasterForms:
                     fileName += ".srf";
                     break;
 
-                case PatternProjectKind.ShapeFromKnittingWear:
+                case PatternProjectKind.GradingShapes:
                     fileName += ".sgsf";
                     break;
 

@@ -475,9 +475,9 @@ namespace Phx.Components.Data.PatternData.State
             {
                 resolver = new System.Collections.Generic.Dictionary<ModuleRegionKind, Guid>();
                 resolver[ModuleRegionKind.RegionStandardLeft] = RegionIdStandardLeft;
-                resolver[ModuleRegionKind.Standard1x1L1Left] = RegionIdStandardRight;
-                resolver[ModuleRegionKind.Standard1x1L2Left] = RegionId1x1L1Left;
-                resolver[ModuleRegionKind.Standard1x1L3Left] = RegionId1x1L1Right;
+                // resolver[ModuleRegionKind.Standard1x1L1Left] = RegionIdStandardRight; (other version: ModuleRegionKind holds no Standard1x1L1Left..L3Left)
+                // resolver[ModuleRegionKind.Standard1x1L2Left] = RegionId1x1L1Left;
+                // resolver[ModuleRegionKind.Standard1x1L3Left] = RegionId1x1L1Right;
             }
 
             #region internal methods

@@ -360,7 +360,7 @@ namespace Phx.Components.Data.PatternData.State
       {
         foreach (var element in node.Elements())
         {
-          switch (element.Name.LocalName)
+          switch (element.XmlKind)
           {
             case XmlKind.b:
               if (!base.Load(element))

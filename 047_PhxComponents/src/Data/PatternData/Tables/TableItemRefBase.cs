@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// Is an ITableItemRefBase
     /// </summary>
     [Serializable]
-    internal abstract class TableItemRefBase : ITableItemRefBase
+    internal abstract class TableItemRefBase : ITableItemRefBase, IModifyEnqueue
     {
         #region Public functions
 

@@ -487,10 +487,10 @@ namespace Phx.Components.Data.PatternData.Tables
 					{
 						switch (ia)
 						{
-							case (XmlKind)StringToID.v:
+							case XmlKind.v:
 								break;
 
-							case (XmlKind)TableRefColorParameterP.t0:
+							case XmlKind.t0:
 								// When the value cannot be read, the error is reported and loading
 								// goes on.
 								if (!node.AttribIteratorValue(out this.description))
@@ -510,7 +510,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					{
 						switch (ie)
 						{
-							case (XmlKind)TableRefColorParameterP.n0:
+							case XmlKind.n0:
 								if (!this.additionalParameter.Load(element))
 								{
 									// A sub-parameter that fails to load stops the whole load at
@@ -519,49 +519,49 @@ namespace Phx.Components.Data.PatternData.Tables
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n1:
+							case XmlKind.n1:
 								if (!this.borderProcessingParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n2:
+							case XmlKind.n2:
 								if (!this.knitInParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n3:
+							case XmlKind.n3:
 								if (!this.yarnCarrierParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n4:
+							case XmlKind.n4:
 								if (!this.intarsiaBindingParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n5:
+							case XmlKind.n5:
 								if (!this.knitOutParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.n6:
+							case XmlKind.n6:
 								if (!this.clampParameter.Load(element))
 								{
 									return false;
 								}
 								break;
 
-							case (XmlKind)TableRefColorParameterP.pb:
+							case XmlKind.pb:
 								if (!base.Load(element))
 								{
 									return false;

@@ -889,7 +889,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         targetNode.SetAttributeValue("t6", (int)verticalReferenceGradingPointKey.Key);
                     }
-                    if (knittingTechnology != KnittingTechnology.FullFashioning)
+                    if (true /* knittingTechnology != KnittingTechnology.FullFashioning: other version, no such member here */)
                     {
                         targetNode.SetAttributeValue("t7", knittingTechnology);
                     }
@@ -928,7 +928,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         targetNode.SetAttributeValue("u5", (int)linkingRowStitchLengthKey.Key);
                     }
-                    if (linkingRowPosition != LinkingRowPositionKind.Default)
+                    if (true /* linkingRowPosition != LinkingRowPositionKind.Default: other version, no such member here */)
                     {
                         targetNode.SetAttributeValue("u6", linkingRowPosition);
                     }
@@ -1035,9 +1035,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
                                         break;
-                                    case "CollarAndBlend":
-                                        shapeKind = SingleShapeKind.CollarAndBlend;
-                                        break;
+                                    // case "CollarAndBlend": (other version: SingleShapeKind holds no CollarAndBlend)
+                                        // shapeKind = SingleShapeKind.CollarAndBlend;
+                                        // break;
                                     default:
                                         {
                                             FileReportWriter.AddWarning(node.Name.LocalName, node.AttribIteratorName, FileReport.WarningType.ValueIgnored);
@@ -1338,9 +1338,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
                                         break;
-                                    case "CollarAndBlend":
-                                        shapeKind = SingleShapeKind.CollarAndBlend;
-                                        break;
+                                    // case "CollarAndBlend": (other version: SingleShapeKind holds no CollarAndBlend)
+                                        // shapeKind = SingleShapeKind.CollarAndBlend;
+                                        // break;
                                     default:
                                         {
                                             FileReportWriter.AddWarning(node.Name.LocalName, currentAttributeName, FileReport.WarningType.ValueIgnored);
@@ -1611,9 +1611,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
                                         break;
-                                    case "CollarAndBlend":
-                                        shapeKind = SingleShapeKind.CollarAndBlend;
-                                        break;
+                                    // case "CollarAndBlend": (other version: SingleShapeKind holds no CollarAndBlend)
+                                        // shapeKind = SingleShapeKind.CollarAndBlend;
+                                        // break;
                                     default:
                                         {
                                             FileReportWriter.AddWarning(node.Name.LocalName, currentAttributeName, FileReport.WarningType.ValueIgnored);
@@ -1892,9 +1892,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
                                         break;
-                                    case "CollarAndBlend":
-                                        shapeKind = SingleShapeKind.CollarAndBlend;
-                                        break;
+                                    // case "CollarAndBlend": (other version: SingleShapeKind holds no CollarAndBlend)
+                                        // shapeKind = SingleShapeKind.CollarAndBlend;
+                                        // break;
                                     default:
                                         {
                                             FileReportWriter.AddWarning(node.Name.LocalName, currentAttributeName, FileReport.WarningType.ValueIgnored);

@@ -1121,7 +1121,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue("t1", this.description);
                         }
 
-                        if (this.colorUsage != JacquardUseColors.Undefined)
+                        if (true /* this.colorUsage != JacquardUseColors.Undefined: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("t2", this.colorUsage);
                         }
@@ -1151,7 +1151,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue("t9", this.knittingLayer);
                         }
 
-                        if (this.knittingTechnology != Data.PatternData.KnittingTechnology.Undefined)
+                        if (true /* this.knittingTechnology != Data.PatternData.KnittingTechnology.Undefined: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("u0", this.knittingTechnology);
                         }
@@ -1171,12 +1171,12 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue("u3", this.offsetTransitionStart);
                         }
 
-                        if (this.pictureSide != JacquardPictureSide.Undefined)
+                        if (true /* this.pictureSide != JacquardPictureSide.Undefined: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("u4", this.pictureSide);
                         }
 
-                        if (this.stitchLengthUsage != JacquardUseOfStitchLength.Undefined)
+                        if (true /* this.stitchLengthUsage != JacquardUseOfStitchLength.Undefined: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("u5", this.stitchLengthUsage);
                         }

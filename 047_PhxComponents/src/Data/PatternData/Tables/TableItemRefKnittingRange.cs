@@ -656,7 +656,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         var ca = (IControlDataCA)value;
                         // A CA entry registers its key in two places: as a module reference and as
                         // a color arrangement reference. RemoveControlDataValue must release both.
-                        UpdateModuleUsed(KeKey16.Empty, ca.Key != null ? new KeKey16(ca.Key.Value) : KeKey16.Empty, this);
+                        UpdateModuleUsed(KeKey16.Empty, ca.Key != null ? new KeKey16(ca.Key.Value, KnittingElements.ModuleRegionKind.RegionStandardLeft) : KeKey16.Empty, this);
                         UpdateColorArrangementUsed(Key16.Empty, ca.Key ?? Key16.Empty, this);
                         break;
 
@@ -670,9 +670,9 @@ namespace Phx.Components.Data.PatternData.Tables
                         UpdateTableUsed(Key16.Empty, takeDownA.Key ?? Key16.Empty, TableKind.TakeDownAuxiliary, this);
                         break;
 
-                    case ControlDataKind.Marker:
-                        // no used info
-                        break;
+                    // case ControlDataKind.Marker: (other version: ControlDataKind holds no Marker)
+                        // // no used info
+                        // break;
                 }
 
                 // The stored type is the concrete ControlDataBase. A value that implements only
@@ -710,7 +710,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     case ControlDataKind.CA:
                         var ca = (IControlDataCA)controlData[value.Kind];
-                        UpdateModuleUsed(ca.Key != null ? new KeKey16(ca.Key.Value) : KeKey16.Empty, KeKey16.Empty, this);
+                        UpdateModuleUsed(ca.Key != null ? new KeKey16(ca.Key.Value, KnittingElements.ModuleRegionKind.RegionStandardLeft) : KeKey16.Empty, KeKey16.Empty, this);
                         UpdateColorArrangementUsed(ca.Key ?? Key16.Empty, Key16.Empty, this);
                         break;
 
@@ -724,9 +724,9 @@ namespace Phx.Components.Data.PatternData.Tables
                         UpdateTableUsed(takeDownA.Key ?? Key16.Empty, Key16.Empty, TableKind.TakeDownAuxiliary, this);
                         break;
 
-                    case ControlDataKind.Marker:
-                        // no used info
-                        break;
+                    // case ControlDataKind.Marker: (other version: ControlDataKind holds no Marker)
+                        // // no used info
+                        // break;
                 }
 
                 // The entry is removed only after its table usage has been released, because the

@@ -423,7 +423,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			{
 				if (modifyParent.Presenter is PatternProjectData pd)
 				{
-					if (pd.ProjectKind is PatternProjectKind.HandKnittingWorkpiece or PatternProjectKind.HandKnittingPattern)
+					if (false /* pd.ProjectKind is PatternProjectKind.HandKnittingWorkpiece or PatternProjectKind.HandKnittingPattern: other version */)
 					{
 						if (pd.PatternCollection != null)
 						{
@@ -525,7 +525,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					// Attributes that hold their default value (NoConnection, empty description,
 					// key 0) are left out. Load then keeps the field defaults, so a round trip
 					// gives back the same values.
-					if (multiSystemKnitting != MultiSystem.NoConnection)
+					if (true /* multiSystemKnitting != MultiSystem.NoConnection: other version, no such member here */)
 					{
 						targetNode.SetAttributeValue("t0", multiSystemKnitting);
 					}

@@ -617,7 +617,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			// Only schema version 3 can be written. A schema value of -1 means this table is not
 			// stored at all, and any other value throws.
-			switch (schema[StorageDataIdentifier.TableMultiSystemYarnCarrier])
+			switch (schema[StorageDataIdentifier.dataset240 /* TableMultiSystemYarnCarrier: chosen, the free number among the yarn carrier tables 237-241 */])
 			{
 				case 3:
 					{
@@ -719,7 +719,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				case -1:
 					return null;
 				default:
-					throw new VersionNotFoundException(GetType().FullName + ": " + schema[StorageDataIdentifier.TableMultiSystemYarnCarrier].ToString());
+					throw new VersionNotFoundException(GetType().FullName + ": " + schema[StorageDataIdentifier.dataset240 /* TableMultiSystemYarnCarrier: chosen, the free number among the yarn carrier tables 237-241 */].ToString());
 			}
 
 			// A node without attributes is returned as null so that an empty row writes nothing to

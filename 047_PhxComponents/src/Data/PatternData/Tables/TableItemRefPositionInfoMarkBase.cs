@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case 2:
                         // OriginPoint is the default and is not written; a reload keeps the
                         // field's current value when m0 is missing.
-                        if (this.originPointAllSizes != OriginKind.OriginPoint)
+                        if (true /* this.originPointAllSizes != OriginKind.OriginPoint: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("m0", this.originPointAllSizes);
                         }
@@ -194,7 +194,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (node.AttribIteratorValue<bool>(out bool value))
                                 {
-                                    this.originPointAllSizes = value ? OriginKind.StitchCenter : OriginKind.OriginPoint;
+                                    // this.originPointAllSizes = value ? OriginKind.StitchCenter : OriginKind.OriginPoint; (other version: OriginKind holds no StitchCenter, OriginPoint)
                                 }
                                 else
                                 {

@@ -147,7 +147,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 	#region QualityUnit
 
-	private YarnQualityUnit qualityUnit = YarnQualityUnit.Unknown;
+	private YarnQualityUnit qualityUnit = (YarnQualityUnit)0;
 
 	[System.Reflection.Obfuscation]
 	public YarnQualityUnit QualityUnit
@@ -508,7 +508,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 					if ( !string.IsNullOrEmpty( this.yarnNumber ) )
 						targetNode.SetAttributeValue( "t0", this.yarnNumber );
 
-					if ( this.qualityUnit != YarnQualityUnit.Unknown )
+					if ( this.qualityUnit != (YarnQualityUnit)0 )
 						targetNode.SetAttributeValue( "t1", this.qualityUnit );
 
 					if ( !this.quality.Equals( 32.0d ) )
@@ -578,7 +578,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 			case 4:
 				// Version 4 files predate a stored unit. The unit is preset to Irish before the
 				// attributes are read, so a t1 attribute in the same node still overrides it.
-				this.qualityUnit = YarnQualityUnit.Irish; // baked in value
+				// this.qualityUnit = YarnQualityUnit.Irish; // baked in value (other version: YarnQualityUnit holds no Irish)
 
 				// Version 4 has no default branch, so unknown attributes, including "v", pass
 				// silently. Versions 5 to 7 report them as ignored values instead.

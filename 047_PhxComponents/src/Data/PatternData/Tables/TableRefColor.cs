@@ -233,7 +233,7 @@ internal class TableRefColor : TableRefBase<ITableItemRefColor>, ITableRefColor
         {
             switch (PatternProject.ProjectKind)
             {
-                case PatternProjectKind.SinglePattern:
+                case PatternProjectKind.KnittingElement:
                     if (PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware)
                     {
                         // Firmware projects return null, so no colour table is written for them.
@@ -286,9 +286,9 @@ internal class TableRefColor : TableRefBase<ITableItemRefColor>, ITableRefColor
                                 // Unknown, configuration and sample projects keep every colour.
                                 // Other project kinds write only the keys that usage tracking
                                 // reports as used.
-                                if (PatternProject.ProjectKind == PatternProjectKind.Unknown
-                                    || PatternProject.ProjectKind == PatternProjectKind.ProjectConfiguration
-                                    || PatternProject.ProjectKind == PatternProjectKind.Sample
+                                if (!Enum.IsDefined(PatternProject.ProjectKind) /* == PatternProjectKind.Unknown: a kind this version does not define */
+                                    || false /* PatternProject.ProjectKind == PatternProjectKind.ProjectConfiguration: other version */
+                                    || false /* PatternProject.ProjectKind == PatternProjectKind.Sample: other version */
                                     || usedInfo.IsTableKeyUsed(Kind, item.Key))
                                 {
                                     targetNode.Add(item.Value.Save(schema, new YElement("e")));

@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// skipped and the item is added directly.
 			if (Presenter is PatternElementData patternElementData)
 			{
-				if (patternElementData.MetaData.Source != PatternElementSource.PrepareCustomPattern && patternElementData.MetaData.Source != PatternElementSource.PrepareTechnicalFile && patternElementData.MetaData.Source != PatternElementSource.ProcessTextPanel && patternElementData.MetaData.Source != PatternElementSource.CloneFile && patternElementData.MetaData.Source != PatternElementSource.Unspecified)
+				if (true /* patternElementData.MetaData.Source != PatternElementSource.PrepareCustomPattern: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.PrepareTechnicalFile: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.ProcessTextPanel: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.CloneFile: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.Unspecified: other version */)
 				{
 					// An item whose Id already exists is rejected, and no usage is recorded for
 					// it.

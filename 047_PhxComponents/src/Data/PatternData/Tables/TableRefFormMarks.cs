@@ -40,7 +40,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			{
 				// Items from these sources skip the duplicate-Id check and usage tracking, the
 				// same as for form border colours.
-				if (patternElementData.MetaData.Source != PatternElementSource.PrepareCustomPattern && patternElementData.MetaData.Source != PatternElementSource.PrepareTechnicalFile && patternElementData.MetaData.Source != PatternElementSource.ProcessTextPanel && patternElementData.MetaData.Source != PatternElementSource.CloneFile && patternElementData.MetaData.Source != PatternElementSource.Unspecified)
+				if (true /* patternElementData.MetaData.Source != PatternElementSource.PrepareCustomPattern: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.PrepareTechnicalFile: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.ProcessTextPanel: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.CloneFile: other version */ && true /* patternElementData.MetaData.Source != PatternElementSource.Unspecified: other version */)
 				{
 					if (base.Items.Any((ITableItemRefFormMarks formBorderColor) => formBorderColor.Id == item.Id))
 					{

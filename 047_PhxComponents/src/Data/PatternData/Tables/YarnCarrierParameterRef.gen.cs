@@ -52,15 +52,15 @@ namespace Phx.Components.Data.PatternData.Tables
 											{
 												switch (attribIterator)
 												{
-													case (XmlKind)Phx.Components.Data.PatternData.StringToID.v:
+													case XmlKind.v:
 														break;
 
-													case (XmlKind)Phx.Components.Data.PatternData.Tables.TableRefColorParameterP.t0:
+													case XmlKind.t0:
 														{
 															string value;
-															Phx.Components.Data.PatternData.Pattern.SwingYc result;
+															Phx.Components.Data.PatternData.Tables.SwingYc result;
 
-															if (!node.AttribIteratorValue(out value) || !Enum.TryParse<Phx.Components.Data.PatternData.Pattern.SwingYc>(value, out result))
+															if (!node.AttribIteratorValue(out value) || !Enum.TryParse<Phx.Components.Data.PatternData.Tables.SwingYc>(value, out result))
 															{
 																Phx.Components.Data.PatternData.FileReportWriter.AddError(node.Name.LocalName, attribIterator, Phx.Components.Data.PatternData.FileReport.ErrorType.InvalidValue);
 															}

@@ -256,7 +256,7 @@ namespace Phx.Components.Data.PatternData.Shape
                 default:
                     FileReportWriter.AddError(
                         node.Name.LocalName,
-                        nameof(UnityExchangeFormat.VersionAttribute),
+                        nameof(XmlKind.VersionAttribute),
                         FileReport.ErrorType.VersionUnsupported);
                     // An unsupported version is reported but still returns true, so the caller
                     // goes on with an item left at its default values.
@@ -749,7 +749,7 @@ namespace Phx.Components.Data.PatternData.Shape
                             default:
                                 FileReportWriter.AddError(
                                     node.Name.LocalName,
-                                    nameof(IStorageSchema.VersionAttribute),
+                                    nameof(XmlKind.VersionAttribute),
                                     FileReport.ErrorType.VersionUnsupported);
                                 break;
                         }
@@ -833,7 +833,7 @@ namespace Phx.Components.Data.PatternData.Shape
                 default:
                     FileReportWriter.AddError(
                         node.Name.LocalName,
-                        nameof(IStorageSchema.VersionAttribute),
+                        nameof(XmlKind.VersionAttribute),
                         FileReport.ErrorType.VersionUnsupported);
                     // An unsupported version is reported but still returns true, so the caller
                     // goes on with an item left at its default values.
