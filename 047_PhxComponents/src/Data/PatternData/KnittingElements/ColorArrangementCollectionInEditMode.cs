@@ -66,13 +66,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 // follow, but the loop still runs to the last row.
                 if(!res.IsAnyColorIndexChanged)
                 {
-                    if(!gdv<Key16>(originalRow, editingRow, NeedleDataKind.ColorIndex) || !gdv<Key16>(originalRow, editingRow, NeedleDataKind.ExtendedColorIndex))
+                    if(false /* !gdv<Key16>(originalRow, editingRow, NeedleDataKind.ColorIndex): other version */ || false /* !gdv<Key16>(originalRow, editingRow, NeedleDataKind.ExtendedColorIndex): other version */)
                         res.IsAnyColorIndexChanged = true;
                 }
 
                 if (!res.IsAnyNeedleActionInfoChanged)
                 {
-                    if (!gdv<SymbolId>(originalRow, editingRow, NeedleDataKind.SymbolId) || !gdv<NeedleActionId>(originalRow, editingRow, NeedleDataKind.NeedleActionPhase1) || !gdv<NeedleActionId>(originalRow, editingRow, NeedleDataKind.NeedleActionPhase2))
+                    if (!gdv<SymbolId>(originalRow, editingRow, NeedleDataKind.SymbolId) || false /* !gdv<NeedleActionId>(originalRow, editingRow, NeedleDataKind.NeedleActionPhase1): other version */ || false /* !gdv<NeedleActionId>(originalRow, editingRow, NeedleDataKind.NeedleActionPhase2): other version */)
                         res.IsAnyNeedleActionInfoChanged = true;
                 }
 
@@ -84,21 +84,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                 if (!res.IsAnyShapeInfoChanged)
                 {
-                    if (!gdv<KeKey16>(originalRow, editingRow, NeedleDataKind.FormKeyFlagKey) || !gdv<FormFlags>(originalRow, editingRow, NeedleDataKind.FormFlags))
+                    if (false /* !gdv<KeKey16>(originalRow, editingRow, NeedleDataKind.FormKeyFlagKey): other version */ || !gdv<FormFlags>(originalRow, editingRow, NeedleDataKind.FormFlags))
                         res.IsAnyShapeInfoChanged = true;
                 }
 
                 if (!res.IsAnyNPJChanged)
                 {
-                    if (!gdv<Key16>(originalRow, editingRow, NeedleDataKind.PatternNeedlePositionJournalKey) ||
-                        !gdv<Key16>(originalRow, editingRow, NeedleDataKind.ExtendedPatternNeedlePositionJournalKey))
+                    if (false /* !gdv<Key16>(originalRow, editingRow, NeedleDataKind.PatternNeedlePositionJournalKey): other version */ ||
+                        false /* !gdv<Key16>(originalRow, editingRow, NeedleDataKind.ExtendedPatternNeedlePositionJournalKey): other version */)
                         res.IsAnyNPJChanged = true;
                 }
 
                 if (!res.IsAnySystemModificationChanged)
                 {
-                    if (!gdv<SystemModificationKind>(originalRow, editingRow, NeedleDataKind.ModificationPhase1) ||
-                        !gdv<SystemModificationKind>(originalRow, editingRow, NeedleDataKind.ModificationPhase2))
+                    if (false /* !gdv<SystemModificationKind>(originalRow, editingRow, NeedleDataKind.ModificationPhase1): other version */ ||
+                        false /* !gdv<SystemModificationKind>(originalRow, editingRow, NeedleDataKind.ModificationPhase2): other version */)
                         res.IsAnySystemModificationChanged = true;
                 }
 

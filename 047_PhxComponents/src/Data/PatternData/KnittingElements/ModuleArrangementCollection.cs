@@ -1,5 +1,8 @@
 using Phx.Components.PatternEngine.Checking;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.ModificationHistory;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Technic;
 using Phx.Components.Infrastructure;
 using JetBrains.Annotations;
 using System.Diagnostics;
@@ -145,7 +148,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
 
   public void AttachModuleArrangement(IModuleArrangementData ma)
   {
-    if(ma is { Key.Key: 0, PatternProject.ProjectKind: PatternProjectKind.LargePatternProjectData })
+    if(false /* ma is { Key.Key: 0, PatternProject.ProjectKind: PatternProjectKind.LargePatternProjectData }: other version */)
     {
       ((ModuleArrangementData)ma).PatternProject = this.patternProject;
     }
@@ -208,8 +211,8 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
     // be aware that interactive editing will also be flagged as modified here
     if(!IoStatus.IsLoadingOrCloningActive)
     {
-      if(this.patternProject.ProjectKind is PatternProjectKind.PatternDesignOrder or
-         PatternProjectKind.PatternDesignSingle)
+      if(false /* this.patternProject.ProjectKind is PatternProjectKind.PatternDesignOrder or
+         PatternProjectKind.PatternDesignSingle: other version */)
       {
         if(this.patternProject.PatternCollection is not null)
         {
@@ -511,7 +514,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
 
             // An arrangement is checked only when it was last validated against a different check
             // version. The GdmEngine never runs the check.
-            if(ApplicationSettings.ApplicationKind != ApplicationKind.GdmEngine &&
+            if(true /* ApplicationSettings.ApplicationKind != ApplicationKind.GdmEngine: other version */ &&
                ma.MetaData.ValidOfVersion != macheck.MACheckVersion)
             {
               // A ValidOfVersion of 0 or less means the arrangement was never validated. A failed

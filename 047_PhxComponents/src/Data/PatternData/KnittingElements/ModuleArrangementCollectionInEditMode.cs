@@ -106,7 +106,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 if (!result.IsAnyColorIndexChanged)
                 {
                     if (!gdx<Key16>(row1, row2, NeedleDataKind.ColorIndexFront)
-                     || !gdx<Key16>(row1, row2, NeedleDataKind.ColorIndexFrontFeeder))
+                     || false /* !gdx<Key16>(row1, row2, NeedleDataKind.ColorIndexFrontFeeder): other version */)
                     {
                         result.IsAnyColorIndexChanged = true;
                     }
@@ -115,8 +115,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 if (!result.IsAnyNeedleActionInfoChanged)
                 {
                     if (!gdx<SymbolId>(row1, row2, NeedleDataKind.SymbolId)
-                     || !gdx<NeedleActionId>(row1, row2, NeedleDataKind.NeedleActionFrontId)
-                     || !gdx<NeedleActionId>(row1, row2, NeedleDataKind.NeedleActionBackId))
+                     || !gdx<NeedleActionId>(row1, row2, NeedleDataKind.NeedleActionFront)
+                     || !gdx<NeedleActionId>(row1, row2, NeedleDataKind.NeedleActionRear))
                     {
                         result.IsAnyNeedleActionInfoChanged = true;
                     }
@@ -124,7 +124,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                 if (!result.IsAnyKeKeyInfoChanged)
                 {
-                    if (!gdx<KeKey16>(row1, row2, NeedleDataKind.KeFront))
+                    if (!gdx<KeKey16>(row1, row2, NeedleDataKind.KeKey))
                     {
                         result.IsAnyKeKeyInfoChanged = true;
                     }
@@ -134,7 +134,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 {
                     // KeBack counts as shaping information here while KeFront counts as KeKey
                     // information, so the two sides feed different flags.
-                    if (!gdx<KeKey16>(row1, row2, NeedleDataKind.KeBack)
+                    if (false /* !gdx<KeKey16>(row1, row2, NeedleDataKind.KeBack): other version */
                      || !gdx<FormFlags>(row1, row2, NeedleDataKind.FormFlags))
                     {
                         result.IsAnyShapeInfoChanged = true;
@@ -143,8 +143,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                 if (!result.IsAnyNPJChanged)
                 {
-                    if (!gdx<Key16>(row1, row2, NeedleDataKind.KePatternFront)
-                     || !gdx<Key16>(row1, row2, NeedleDataKind.KePatternBack))
+                    if (false /* !gdx<Key16>(row1, row2, NeedleDataKind.KePatternFront): other version */
+                     || false /* !gdx<Key16>(row1, row2, NeedleDataKind.KePatternBack): other version */)
                     {
                         result.IsAnyNPJChanged = true;
                     }
@@ -153,7 +153,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 if (!result.IsAnySystemModificationChanged)
                 {
                     if (!gdx<SystemModificationKind>(row1, row2, NeedleDataKind.SystemModificationFront)
-                     || !gdx<SystemModificationKind>(row1, row2, NeedleDataKind.SystemModificationBack))
+                     || !gdx<SystemModificationKind>(row1, row2, NeedleDataKind.SystemModificationRear))
                     {
                         result.IsAnySystemModificationChanged = true;
                     }

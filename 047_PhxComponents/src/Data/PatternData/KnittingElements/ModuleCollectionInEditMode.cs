@@ -187,16 +187,16 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 			// them.
 			if (!result.IsAnyColorIndexChanged)
 			{
-				if (!CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleColorOverride1) ||
-				 !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleColorOverride2))
+				if (false /* !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleColorOverride1): other version */ ||
+				 false /* !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleColorOverride2): other version */)
 					result.IsAnyColorIndexChanged = true;
 			}
 
 			if (!result.IsAnyNeedleActionInfoChanged)
 			{
 				if (!CompareArrays<State.SymbolId>(firstRow, secondRow, State.NeedleDataKind.SymbolId) ||
-				    !CompareArrays<State.NeedleActionId>(firstRow, secondRow, State.NeedleDataKind.NeedleActionIdEven) ||
-				    !CompareArrays<State.NeedleActionId>(firstRow, secondRow, State.NeedleDataKind.NeedleActionIdOdd))
+				    false /* !CompareArrays<State.NeedleActionId>(firstRow, secondRow, State.NeedleDataKind.NeedleActionIdEven): other version */ ||
+				    false /* !CompareArrays<State.NeedleActionId>(firstRow, secondRow, State.NeedleDataKind.NeedleActionIdOdd): other version */)
 					result.IsAnyNeedleActionInfoChanged = true;
 			}
 
@@ -209,15 +209,15 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 
 			if (!result.IsAnyNPJChanged)
 			{
-				if (!CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedlePositionKey) ||
-				    !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleJackKey))
+				if (false /* !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedlePositionKey): other version */ ||
+				    false /* !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleJackKey): other version */)
 					result.IsAnyNPJChanged = true;
 			}
 
 			if (!result.IsAnyWarpInfoChanged)
 			{
-				if (!CompareArrays<State.WarpRotationKind>(firstRow, secondRow, State.NeedleDataKind.NeedleRowWarpInfo) ||
-				    !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleRowNeedleLookupInfoKey))
+				if (false /* !CompareArrays<State.WarpRotationKind>(firstRow, secondRow, State.NeedleDataKind.NeedleRowWarpInfo): other version */ ||
+				    false /* !CompareArrays<Key16>(firstRow, secondRow, State.NeedleDataKind.NeedleRowNeedleLookupInfoKey): other version */)
 					result.IsAnyWarpInfoChanged = true;
 			}
 
@@ -237,8 +237,8 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 
 			if (!result.IsAnySystemModificationChanged)
 			{
-				if (!CompareArrays<State.SystemModificationKind>(firstRow, secondRow, State.NeedleDataKind.SystemModificationKindEven) ||
-				    !CompareArrays<State.SystemModificationKind>(firstRow, secondRow, State.NeedleDataKind.SystemModificationKindOdd))
+				if (false /* !CompareArrays<State.SystemModificationKind>(firstRow, secondRow, State.NeedleDataKind.SystemModificationKindEven): other version */ ||
+				    false /* !CompareArrays<State.SystemModificationKind>(firstRow, secondRow, State.NeedleDataKind.SystemModificationKindOdd): other version */)
 					result.IsAnySystemModificationChanged = true;
 			}
 

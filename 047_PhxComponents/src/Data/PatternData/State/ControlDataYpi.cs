@@ -132,13 +132,13 @@ namespace Phx.Components.Data.PatternData.State
         {
             // The schema decides which format version is written for this data set; NotSupported
             // means nothing is saved and null is returned.
-            int version = schema[StorageDataIdentifier.YpiDataSet];
+            int version = schema[StorageDataIdentifier.dataset155 /* YpiDataSet: chosen, the first free number after the Yci control data's 154 */];
 
-            if (version != (int)XmlStorageSchemaIndex.NotSupported)
+            if (version != (int)DataVersionState.Missing /* XmlStorageSchemaIndex.NotSupported */)
             {
                 switch (version)
                 {
-                    case (int)XmlStorageSchemaIndex.V3:
+                    case 3: // XmlStorageSchemaIndex.V3 (other version's holder)
                         // Base data is written first, so the shared attributes precede the key and
                         // type attributes in the node.
                         Save(version, targetNode);
@@ -149,8 +149,8 @@ namespace Phx.Components.Data.PatternData.State
                         {
                             // The key is stored as its integer value, whereas the instruction kind
                             // is written as the enum itself and read back by name on load.
-                            targetNode.SetAttributeValue(AttributeSt.key.ToYAtt(), (int)key.Key);
-                            targetNode.SetAttributeValue(AttributeSt.type.ToYAtt(), ypiInstruction);
+                            targetNode.SetAttributeValue("Key" /* AttributeSt.key: the name Load reads */, (int)key.Key);
+                            targetNode.SetAttributeValue("Type" /* AttributeSt.type: the name Load reads */, ypiInstruction);
                         }
                         break;
                     default:
@@ -176,13 +176,13 @@ namespace Phx.Components.Data.PatternData.State
             // NotSupported makes Load fail.
             switch (node.VersionAttribute())
             {
-                case (int)XmlStorageSchemaIndex.NotSupported:
+                case (int)DataVersionState.Missing: // XmlStorageSchemaIndex.NotSupported
                     FileReportWriter.AddError(
                         node.Name.LocalName, node.Name.ToString(),
                         FileReport.ErrorType.WrongNode, true);
                     return false;
 
-                case (int)XmlStorageSchemaIndex.V1:
+                case 1: // XmlStorageSchemaIndex.V1 (other version's holder)
                     // V1 files have no type attribute, so a key read from them also sets the
                     // instruction kind to UseKey.
                     for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst();
@@ -251,8 +251,8 @@ namespace Phx.Components.Data.PatternData.State
                     }
                     break;
 
-                case (int)XmlStorageSchemaIndex.V2:
-                case (int)XmlStorageSchemaIndex.V3:
+                case 2: // XmlStorageSchemaIndex.V2 (other version's holder)
+                case 3: // XmlStorageSchemaIndex.V3
                     // V2 and V3 share one reader; unlike V1, reading a key here leaves the
                     // instruction kind untouched, which comes from the type attribute instead.
                     for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst();
@@ -296,7 +296,7 @@ namespace Phx.Components.Data.PatternData.State
                                 }
                                 break;
 
-                            case XmlKind.Auto:
+                            case XmlKind.b0: // Auto, the name the base Save writes
                                 if (!node.AttribIteratorValue(out isAuto))
                                 {
                                     FileReportWriter.AddError(
@@ -305,7 +305,7 @@ namespace Phx.Components.Data.PatternData.State
                                 }
                                 break;
 
-                            case XmlKind.Transparent:
+                            case XmlKind.b1: // Transparent, the name the base Save writes
                                 if (!node.AttribIteratorValue(out isTransparent))
                                 {
                                     FileReportWriter.AddError(

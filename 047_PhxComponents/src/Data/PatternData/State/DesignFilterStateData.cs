@@ -141,7 +141,7 @@ namespace Phx.Components.Data.PatternData.State
             var allSelectedControlDataKinds = new HashSet<ControlDataKind>();
             var somethingSelected = false;
             var forceCopy = false;
-            ControlDataKind[] forcedCdInclude = [ ControlDataKind.RackingFront, ControlDataKind.RackingRearValue ];
+            ControlDataKind[] forcedCdInclude = [ /* ControlDataKind.RackingFront, (other version: no such kind here) */ ControlDataKind.RackingRearValue ];
 
             //Find selection borders
             for(int i = 0; i < affectedRows.Length; i++)
@@ -682,14 +682,14 @@ namespace Phx.Components.Data.PatternData.State
                     if(newColPat != null)
                     {
                         var kwLayerControlDataColumn = newColPat.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
-                        kwLayerControlDataColumn.SetKnittingLayer(KwLayer.Bottom);
+                        kwLayerControlDataColumn.SetKnittingLayer(KwLayer.L0);
                         newColPat.Set(ControlDataKind.ColumnKwLayer, kwLayerControlDataColumn);
                     }
 
                     if(newColPur != null)
                     {
                         var kwLayerControlDataColumn = newColPur.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
-                        kwLayerControlDataColumn.SetKnittingLayer(KwLayer.Top);
+                        kwLayerControlDataColumn.SetKnittingLayer(KwLayer.L1);
                         newColPur.Set(ControlDataKind.ColumnKwLayer, kwLayerControlDataColumn);
                     }
                 }

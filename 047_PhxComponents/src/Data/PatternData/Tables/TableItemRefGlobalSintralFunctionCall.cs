@@ -326,9 +326,9 @@ namespace Phx.Components.Data.PatternData.Tables
 
         public override YElement Save(IStorageSchema schema, YElement targetNode)
         {
-            const StorageDataVersion version = StorageDataVersion.version2Int1;
+            const int version = 2; // StorageDataVersion.version2Int1 (other version's holder)
 
-            if (schema[(StorageDataIdentifier.dataset033)] == StorageDataVersion.versionNotSaved)
+            if (schema[(StorageDataIdentifier.dataset033)] == (int)DataVersionState.Missing /* StorageDataVersion.versionNotSaved */)
             {
                 return null;
             }
@@ -369,7 +369,7 @@ namespace Phx.Components.Data.PatternData.Tables
             }
             else
             {
-                StorageDataVersion storageDataVersion = schema[(StorageDataIdentifier.dataset033)];
+                int storageDataVersion = schema[(StorageDataIdentifier.dataset033)];
                 throw new System.Data.VersionNotFoundException(this.GetType().FullName + ": " + storageDataVersion.ToString());
             }
 
@@ -391,7 +391,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                         return false;
                     }
-                case (int)(StorageDataVersion.version2Int1):
+                case 2: // StorageDataVersion.version2Int1 (other version's holder)
                     {
                         for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst(); xmlKind != XmlKind.Unknown; xmlKind = node.AttribIteratorXmlKindNext())
                         {

@@ -1490,8 +1490,8 @@ namespace Phx.Components.Data.PatternData.Tables
                                     // Only in versions 2 and 3 is this literal value accepted and
                                     // mapped to IsChunkingRight instead of being reported as an
                                     // error.
-                                    if (value == "QIxrovel") this.weftYarnFlags1 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags1 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1499,8 +1499,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags2))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags2 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags2 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1508,8 +1508,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags3))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags3 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags3 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1517,8 +1517,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags4))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags4 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags4 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1526,8 +1526,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags5))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags5 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags5 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1535,8 +1535,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags6))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags6 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags6 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1544,8 +1544,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags7))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags7 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags7 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }
@@ -1553,8 +1553,8 @@ namespace Phx.Components.Data.PatternData.Tables
                             {
                                 if (!node.AttribIteratorValue(out string value) || !Enum.TryParse(value, out this.weftYarnFlags8))
                                 {
-                                    if (value == "QIxrovel") this.weftYarnFlags8 = WeftYarnFlags.IsChunkingRight;
-                                    else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
+                                    // if (value == "QIxrovel") this.weftYarnFlags8 = WeftYarnFlags.IsChunkingRight; (other version: WeftYarnFlags holds no IsChunkingRight)
+                                    /* else */ FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
                             }

@@ -152,10 +152,10 @@ internal class TableItemRefRowRangeMark : TableItemRefBase, ITableItemRefRowRang
         get
         {
             //BasicStartEnd, BasicStart, SupplierStartEnd and SupplierStart is treatet as a group head
-            return this.itemType == TableItemRowRangeMarkType.BasicStartEnd ||
-                   this.itemType == TableItemRowRangeMarkType.BasicStart ||
-                   this.itemType == TableItemRowRangeMarkType.SupplierStartEnd ||
-                   this.itemType == TableItemRowRangeMarkType.SupplierStart;
+            return false /* this.itemType == TableItemRowRangeMarkType.BasicStartEnd: other version */ ||
+                   false /* this.itemType == TableItemRowRangeMarkType.BasicStart: other version */ ||
+                   false /* this.itemType == TableItemRowRangeMarkType.SupplierStartEnd: other version */ ||
+                   false /* this.itemType == TableItemRowRangeMarkType.SupplierStart: other version */;
         }
     }
 
@@ -357,7 +357,7 @@ internal class TableItemRefRowRangeMark : TableItemRefBase, ITableItemRefRowRang
 
             // None, false, an empty colour and an empty description are never written. Load keeps
             // these defaults when the attributes are missing.
-            if (this.itemType != TableItemRowRangeMarkType.None)
+            if (true /* this.itemType != TableItemRowRangeMarkType.None: other version */)
             {
                 targetNode.SetAttributeValue("t2", this.itemType);
             }

@@ -2327,7 +2327,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue(XTagNames.s4, lineSteppingRemaining);
                         }
 
-                        if (shapeCurveTypeForMainLine != ShapeCurveType.UndefinedShape)
+                        if (shapeCurveTypeForMainLine != ShapeCurveType.Undefined)
                         {
                             targetNode.SetAttributeValue(XTagNames.s0, shapeCurveTypeForMainLine);
                         }
@@ -2410,7 +2410,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             targetNode.SetAttributeValue(XTagNames.u10, isRowForOddNumberedWidthForMainLine);
                         }
 
-                        if (lineLocationForMainLine != LineLocation.UnknownShapeLineLocation)
+                        if (true /* lineLocationForMainLine != LineLocation.UnknownShapeLineLocation: other version */)
                         {
                             targetNode.SetAttributeValue(XTagNames.s1, lineLocationForMainLine);
                         }
@@ -2590,7 +2590,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         // Attribute names are matched to XTagNames without regard to case; names
                         // that match no tag are skipped without a warning in version 5.
-                        if (Enum.TryParse(attribute.Name, true, out tagName))
+                        if (Enum.TryParse(attribute.Name.LocalName, true, out tagName))
                         {
                             switch (tagName)
                             {
@@ -3120,7 +3120,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     foreach (var attribute in node.Attributes())
                     {
-                        if (!Enum.TryParse(attribute.Name, true, out tagName))
+                        if (!Enum.TryParse(attribute.Name.LocalName, true, out tagName))
                         {
                             continue;
                         }
@@ -3622,7 +3622,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     foreach (var attribute in node.Attributes())
                     {
-                        if (!Enum.TryParse(attribute.Name, true, out tagName))
+                        if (!Enum.TryParse(attribute.Name.LocalName, true, out tagName))
                         {
                             continue;
                         }

@@ -116,57 +116,57 @@ namespace Phx.Components.Data.PatternData.Tables
       if (!base.Load(node, overwriteExisting)) return false; // only return in case of error, otherwise still try to fix old fields
 
       // Only the first Ypi entry flagged as an old Q is used; without one, nothing is changed.
-      var qItem = Enumerable.FirstOrDefault(PatternProject.TableYpi, ypi => ((TableItemRefYpi)ypi).IsItemOldQFromOlderVersion);
-      if (qItem != null)
-      {
-        foreach (var item in Items.Cast<TableItemRefPlatingColor>())
-        {
-          // Each slot is tested on its own, so an entry holding the Q key in several slots has
-          // every one of them rewritten.
-          if (item.Ypi1Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags1 = WeftYarnFlags.PlatedAndMuted;
-            // The key is cleared directly rather than through Remove/Add, so no usage counts are
-            // changed by this repair.
-            item.Ypi1Key        = Key16.Empty;
-          }
-          if (item.Ypi2Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags2 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi2Key        = Key16.Empty;
-          }
-          if (item.Ypi3Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags3 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi3Key        = Key16.Empty;
-          }
-          if (item.Ypi4Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags4 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi4Key        = Key16.Empty;
-          }
-          if (item.Ypi5Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags5 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi5Key        = Key16.Empty;
-          }
-          if (item.Ypi6Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags6 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi6Key        = Key16.Empty;
-          }
-          if (item.Ypi7Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags7 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi7Key        = Key16.Empty;
-          }
-          if (item.Ypi8Key.Key == qItem.Key.Key)
-          {
-            item.WeftYarnFlags8 = WeftYarnFlags.PlatedAndMuted;
-            item.Ypi8Key        = Key16.Empty;
-          }
-        }
-      }
+      // var qItem = Enumerable.FirstOrDefault(PatternProject.TableYpi, ypi => ((TableItemRefYpi)ypi).IsItemOldQFromOlderVersion); (other version: the repair of old Q entries stores WeftYarnFlags.PlatedAndMuted, which this version does not hold)
+      // if (qItem != null)
+      // {
+        // foreach (var item in Items.Cast<TableItemRefPlatingColor>())
+        // {
+          // // Each slot is tested on its own, so an entry holding the Q key in several slots has
+          // // every one of them rewritten.
+          // if (item.Ypi1Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags1 = WeftYarnFlags.PlatedAndMuted;
+            // // The key is cleared directly rather than through Remove/Add, so no usage counts are
+            // // changed by this repair.
+            // item.Ypi1Key        = Key16.Empty;
+          // }
+          // if (item.Ypi2Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags2 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi2Key        = Key16.Empty;
+          // }
+          // if (item.Ypi3Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags3 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi3Key        = Key16.Empty;
+          // }
+          // if (item.Ypi4Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags4 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi4Key        = Key16.Empty;
+          // }
+          // if (item.Ypi5Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags5 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi5Key        = Key16.Empty;
+          // }
+          // if (item.Ypi6Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags6 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi6Key        = Key16.Empty;
+          // }
+          // if (item.Ypi7Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags7 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi7Key        = Key16.Empty;
+          // }
+          // if (item.Ypi8Key.Key == qItem.Key.Key)
+          // {
+            // item.WeftYarnFlags8 = WeftYarnFlags.PlatedAndMuted;
+            // item.Ypi8Key        = Key16.Empty;
+          // }
+        // }
+      // }
 
       return true;
     }

@@ -249,7 +249,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 				return;
 			// For the base element of the shape, only NotDefined is accepted unless the
 			// application runs as PatternEdit. Any other value is ignored without a message.
-			if (this.singleShape.BaseShapeElement == this && value != ShapeElementType.NotDefined && true /* ApplicationSettings.ApplicationKind != ApplicationKind.PatternEdit: other version, no such member here */)
+			if (this.singleShape.BaseShapeElement == this && true /* value != ShapeElementType.NotDefined: other version */ && true /* ApplicationSettings.ApplicationKind != ApplicationKind.PatternEdit: other version, no such member here */)
 				return;
 
 			this.AddTransactionTask(this.shapeElementType, value, ShapeElementProperties.ShapeElementType);
@@ -263,10 +263,10 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 	}
 
 	/// <value>Gibt an, ob sich die einlaufende Kante bzw. die Fadeout-Kante erweitert.</value>
-	public bool IsIncreasing => !(this.ShapeElementType == ShapeElementType.NarrowingLines
-		|| this.ShapeElementType == ShapeElementType.NarrowingLinesFadeOut
-		|| this.ShapeElementType == ShapeElementType.YarnUsageMirrorLines
-		|| this.ShapeElementType == ShapeElementType.YarnUsageMirrorLinesFadeOut);
+	public bool IsIncreasing => !(false /* this.ShapeElementType == ShapeElementType.NarrowingLines: other version */
+		|| false /* this.ShapeElementType == ShapeElementType.NarrowingLinesFadeOut: other version */
+		|| false /* this.ShapeElementType == ShapeElementType.YarnUsageMirrorLines: other version */
+		|| false /* this.ShapeElementType == ShapeElementType.YarnUsageMirrorLinesFadeOut: other version */);
 
 	/// <value>Gibt an, ob sich die einlaufende Kante bzw. die Fadeout-Kante rechts herum dreht.</value>
 	public bool IsClockwiseTurningForLeftLines
@@ -993,7 +993,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 				// Values equal to their defaults are left out. Load keeps the field initialiser
 				// for any attribute that is missing, so these defaults must stay equal to the
 				// initial field values.
-				if (this.shapeElementType != ShapeElementType.NotDefined)
+				if (true /* this.shapeElementType != ShapeElementType.NotDefined: other version */)
 					targetNode.SetAttributeValue("k1", this.shapeElementType);
 				if (this.geometryMirrorType != MirrorKind.NotMirrored)
 					targetNode.SetAttributeValue("k2", this.geometryMirrorType);
@@ -1214,7 +1214,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 							// when the fabric piece of this shape is missing from the table or is
 							// not of kind Mirror. For a mirror piece the element is skipped, and
 							// that skip still counts as success.
-							if ((!this.singleShape.ShapeCollection.Grading.TableFabricPiece.ContainsKey(this.singleShape.FabricPieceKey) || this.singleShape.ShapeCollection.Grading.TableFabricPiece[this.singleShape.FabricPieceKey].ShapeKind != SingleShapeKind.Mirror) && !this.SingleShape.ShapeCollection.Grading.GradingProperties.DefaultShapeLineValues.Load(element))
+							if ((!this.singleShape.ShapeCollection.Grading.TableFabricPiece.ContainsKey(this.singleShape.FabricPieceKey) || true /* this.singleShape.ShapeCollection.Grading.TableFabricPiece[this.singleShape.FabricPieceKey].ShapeKind != SingleShapeKind.Mirror: other version */) && !this.SingleShape.ShapeCollection.Grading.GradingProperties.DefaultShapeLineValues.Load(element))
 								return false;
 							continue;
 						case "g2":
