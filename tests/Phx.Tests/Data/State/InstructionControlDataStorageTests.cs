@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 
@@ -10,18 +11,21 @@ using Xunit;
 namespace Phx.Tests.Data.State
 {
   /// <summary>
-  /// A row's collection chamber monitoring instruction is saved under "c0" (data set 102) and read
-  /// back by that name; the auto and transparent modes go out and come back as the base flags.
+  /// A row's instruction settings load back from what their Save writes: the collection chamber
+  /// monitoring instruction under "c0" (data set 102), the yarn carrier call (Ypi) as its key and
+  /// instruction kind (version 3); the auto and transparent modes go out and come back as the base flags.
   /// </summary>
-  public class ChamberMonitoringStorageTests
+  public class InstructionControlDataStorageTests
   {
     private sealed class Schema : IStorageSchema
     {
+      private readonly int version;
+      public Schema(int version = 1) { this.version = version; }
       public string SchemaVersion => "1";
       public double SchemaVersionNumeric => 1;
       public string SchemaTitle => "test";
-      public int this[Enum id] => 1;
-      public int GetVersion(Enum id) => 1;
+      public int this[Enum id] => version;
+      public int GetVersion(Enum id) => version;
       public bool LoadSchema(string version) => true;
       public bool LoadLatestSchema() => true;
       public string LatestSchemaVersion => "1";
@@ -49,6 +53,21 @@ namespace Phx.Tests.Data.State
       Assert.True(loadedTransparent.Load(transparent.Save(new Schema(), new YElement("d0"))));
       Assert.True(loadedTransparent.IsTransparent);
       Assert.Null(loadedTransparent.CollectionChamberMonitoringInstruction);
+    }
+
+    [Fact]
+    public void YarnCarrierCall_KeyAndKind_LoadBack()
+    {
+      var data = new ControlDataYpi(new Key16(5));
+      YElement saved = data.Save(new Schema(3), new YElement("d0"));
+      Assert.Equal("5", saved.Attribute("Key").Value);
+      Assert.Equal("Key", saved.Attribute("Type").Value);
+
+      var loaded = new ControlDataYpi();
+      Assert.True(loaded.Load(saved));
+      Assert.False(loaded.IsAuto);
+      Assert.Equal(YpiInstructionKind.Key, loaded.YpiInstruction);
+      Assert.Equal((ushort)5, loaded.Key!.Value.Key);
     }
   }
 }
