@@ -94,7 +94,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             rasterImage.Width = VirtualPanelSizeOfNdExecutionArea.Width;
             rasterImage.Height = VirtualPanelSizeOfNdExecutionArea.Height;
 
-            rasterImage.BackgroundMode = RasterImageBackgroundMode.All;
+            // rasterImage.BackgroundMode = RasterImageBackgroundMode.All; (other version: RasterImageBackgroundMode holds no such mode)
             rasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.RepeatedDraw;
 
             rasterImage.Mask.EnableMaskingForMultiRegionKnittingElements();

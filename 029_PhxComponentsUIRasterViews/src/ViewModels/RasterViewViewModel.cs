@@ -2298,7 +2298,7 @@ public class RasterViewViewModel :
     {
         // InitRasterImage must run before the zoom is set, because the ZoomValue setter pushes the
         // zoom into the raster image and reads its cell size.
-        PersistentControlDataKind = RasterImageControlDataKind.RasterImageIdentifiedInProject;
+        // PersistentControlDataKind = RasterImageControlDataKind.RasterImageIdentifiedInProject; (other version: RasterImageControlDataKind holds no such kind)
         InitRasterImage();
         ZoomValue = initialZoomValue;
     }
@@ -2320,7 +2320,7 @@ public class RasterViewViewModel :
         RasterImage.VerticalOffset = VerticalOffsetNdArea;
         RasterImage.Width = ViewportWidthNdArea;
         RasterImage.Height = ViewportHeightNdArea;
-        RasterImage.BackgroundMode = RasterImageBackgroundMode.BackgroundWhileRasterize;
+        // RasterImage.BackgroundMode = RasterImageBackgroundMode.BackgroundWhileRasterize; (other version: RasterImageBackgroundMode holds no such mode)
         RasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.SingleShapeHighLevel;
         RasterImage.VisibleColumnData = new RasterImageColumnDataKind[1];
         RasterImage.IsDefaultControlDataVisible = true;
