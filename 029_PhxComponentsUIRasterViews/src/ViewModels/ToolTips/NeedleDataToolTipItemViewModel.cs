@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -208,9 +208,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
       }
     }
 
-    public bool IsDebugItem => ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.Needle && (ToolTipConfigurationNeedleKind)ToolTipConfigurationItemViewModel.Type == ToolTipConfigurationNeedleKind.DebugPatternInformation;
+    public bool IsDebugItem => ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.NeedleData && (ToolTipConfigurationNeedleKind)ToolTipConfigurationItemViewModel.Type == ToolTipConfigurationNeedleKind.DebugInfo;
 
-    public bool IsShapeNameItem => ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.Needle && (ToolTipConfigurationNeedleKind)ToolTipConfigurationItemViewModel.Type == ToolTipConfigurationNeedleKind.ShapeName;
+    public bool IsShapeNameItem => ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.NeedleData && (ToolTipConfigurationNeedleKind)ToolTipConfigurationItemViewModel.Type == ToolTipConfigurationNeedleKind.ShapeName;
 
     /// <summary>
     /// Same unit substitution as IndicatorText, applied to the short text, with the extra
@@ -292,7 +292,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
     {
       switch (ToolTipConfigurationItemViewModel.Category)
       {
-        case ToolTipConfigurationCategory.Needle:
+        case ToolTipConfigurationCategory.NeedleData:
           UpdateNeedleData();
           break;
         case ToolTipConfigurationCategory.ControlData:
@@ -348,7 +348,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
       isStitchDensityInInch = false;
       switch (stateData.StateKind)
       {
-        case StateKind.Basic:
+        case StateKind.Design:
           stitchDensityNeedles = stateData.StitchDensityNeedles;
           stitchDensityRows = stateData.StitchDensityRows;
           isStitchDensityInInch = stateData.IsStitchDensityInInch;
@@ -372,10 +372,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         // Basic or Item projects that have a pattern collection. That lookup indexes [0] without
         // checking the count. If the module has MetaData, its own density overrides the default,
         // so the MetaData block must stay after the project block.
-        case StateKind.Module:
+        case StateKind.KnittingElement:
           IModuleStateData moduleStateData = (IModuleStateData)stateData;
           IPatternProjectData patternProject = moduleStateData.PatternProject;
-          if (patternProject.ProjectKind == PatternProjectKind.Basic || patternProject.ProjectKind == PatternProjectKind.Item)
+          if (false /* patternProject.ProjectKind == PatternProjectKind.Basic || patternProject.ProjectKind == PatternProjectKind.Item (other version) */)
           {
             if (patternProject.PatternCollection != null)
             {
@@ -396,10 +396,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         // Same precedence as the Module case: project default first, then the element's own values
         // when MetaData is present.
-        case StateKind.Element:
+        case StateKind.PatternElement:
           IPatternElementStateData patternElementStateData = (IPatternElementStateData)stateData;
           IPatternProjectData patternProject2 = patternElementStateData.PatternProject;
-          if (patternProject2.ProjectKind == PatternProjectKind.Basic || patternProject2.ProjectKind == PatternProjectKind.Item)
+          if (false /* patternProject2.ProjectKind == PatternProjectKind.Basic || patternProject2.ProjectKind == PatternProjectKind.Item (other version) */)
           {
             if (patternProject2.PatternCollection != null)
             {
@@ -418,7 +418,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case StateKind.Yarn:
+        case StateKind.YarnCarrier:
           IYcStateData ycStateData = (IYcStateData)stateData;
           {
             stitchDensityNeedles = ycStateData.SinglePattern.DesignState.StitchDensityNeedles;
@@ -647,7 +647,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         // Only Technic and Basic states show the raw state row, 1-based, with the "T" suffix.
         // Other states show nothing.
         case ToolTipConfigurationDrawingType.NeedleActualPositionY:
-          if (CurrentRowData.State.StateKind == StateKind.Technic || CurrentRowData.State.StateKind == StateKind.Basic)
+          if (CurrentRowData.State.StateKind == StateKind.Technic || CurrentRowData.State.StateKind == StateKind.Design)
             DisplayString = $"> {StateCoordinate.X + 1} ^ {StateCoordinate.Y + 1} T";
           else
             DisplayString = string.Empty;
@@ -1018,7 +1018,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               value = GetImperialValue(CurrentRowData, right, 0);
             }
 
-            if (ToolTipConfigurationViewModel.ThresholdReferenceType == ToolTipConfigurationThresholdType.NeedleSpacing)
+            if (ToolTipConfigurationViewModel.ThresholdReferenceType == ToolTipConfigurationThresholdType.Gauge)
             {
               // recalculate the threshold:
               // * calculate the threshold to stitching needle distance
@@ -1101,7 +1101,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             var currentWarpRotation = CurrentRowData.GetNeedleDataAt<WarpRotationKind>(NeedleDataKind.WarpRotation, StateCoordinate.X,
                                                                                        MouseOverStateDataViewModel.MouseOverStateDataDataSource.GetShowRacking());
             // CRITICAL!! When Controls and Technic are switched on II & STS at the same time you can get a different row!
-            if (currentWarpRotation != WarpRotationKind.NotSetInProject)
+            if (true /* currentWarpRotation != WarpRotationKind.NotSetInProject (other version) */)
             {
               // The unsigned cast folds the range check into one comparison: only values 1 to 4
               // pass. 0 wraps to a large number and is rejected. For rejected values the break
@@ -1123,9 +1123,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
 
           break;
-        case ToolTipConfigurationNeedleKind.WarpColorYc:
+        case ToolTipConfigurationNeedleKind.WarpYcColorKey:
           {
-            var warpYcColor = CurrentRowData.GetNeedleDataAt<Key16>(NeedleDataKind.WarpColorYc, StateCoordinate.X, MouseOverStateDataViewModel.MouseOverStateDataDataSource.GetShowRacking());
+            var warpYcColor = CurrentRowData.GetNeedleDataAt<Key16>(NeedleDataKind.WarpYcColorKey, StateCoordinate.X, MouseOverStateDataViewModel.MouseOverStateDataDataSource.GetShowRacking());
             if (!warpYcColor.Equals(Key16.Empty))
             {
               // FirstOrDefault followed by .IndicatorText throws NullReferenceException when no
@@ -1142,7 +1142,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             }
           }
           break;
-        case ToolTipConfigurationNeedleKind.Wale:
+        case ToolTipConfigurationNeedleKind.Color:
           // A single space, rather than empty, keeps the entry shown while the content comes from
           // DisplayData.
           if (MouseOverStateDataViewModel.TableItemColorViewModel != null)
@@ -1156,7 +1156,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
 
           break;
-        case ToolTipConfigurationNeedleKind.Action:
+        case ToolTipConfigurationNeedleKind.NeedleAction:
           if (MouseOverStateDataViewModel.NeedleActionItemViewModel != null)
           {
             DisplayData = MouseOverStateDataViewModel.NeedleActionItemViewModel;
@@ -1168,7 +1168,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
 
           break;
-        case ToolTipConfigurationNeedleKind.RangeMark:
+        case ToolTipConfigurationNeedleKind.NeedleRangeMark:
           if (MouseOverStateDataViewModel.NeedleRangeMarkViewModel != null)
           {
             DisplayData = MouseOverStateDataViewModel.NeedleRangeMarkViewModel;
@@ -1180,7 +1180,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
 
           break;
-        case ToolTipConfigurationNeedleKind.Graphic:
+        case ToolTipConfigurationNeedleKind.Symbol:
           if (MouseOverStateDataViewModel.SymbolItemViewModel != null)
           {
             DisplayData = MouseOverStateDataViewModel.SymbolItemViewModel;
@@ -1233,7 +1233,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           GetValidStitchLengthSecond(StateCoordinate, CurrentRowData, out StitchLengthSecondKind stitchLengthSecondFront, out var _);
           // The second stitch length is shown only where the needle is marked Collar. The control
           // data key then selects the table item.
-          if (stitchLengthSecondFront == StitchLengthSecondKind.Collar)
+          if (stitchLengthSecondFront == StitchLengthSecondKind.Valid)
           {
             IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             var stitchLengthSecondFrontKey = stitchLengthSecondFrontValue.Key;
@@ -1266,7 +1266,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         case ToolTipConfigurationNeedleKind.StitchLengthSecondRear:
           {
             GetValidStitchLengthSecond(StateCoordinate, CurrentRowData, out var _, out var stitchLengthSecondRear);
-            if (stitchLengthSecondRear == StitchLengthSecondKind.Collar)
+            if (stitchLengthSecondRear == StitchLengthSecondKind.Valid)
             {
               IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
               var stitchLengthSecondRearKey = stitchLengthSecondRearValue.Key;
@@ -1297,7 +1297,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         // Builds up to two containers, the form-module action first and the knitting-element
         // module second, and publishes them through CheckAndUpdateContainerCollection. If neither
         // exists, an empty list is passed, which clears a previous collection.
-        case ToolTipConfigurationNeedleKind.KeKey:
+        case ToolTipConfigurationNeedleKind.KnittingElementName:
           {
             KeKey16 knittingElementKey = MouseOverStateDataViewModel.KnittingElementKey;
             KeKey16 formModuleKey = MouseOverStateDataViewModel.FormModuleKey;
@@ -1414,7 +1414,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
                 // The jacquard key is used with its flags removed. Key 0, or a key with no table
                 // item, leaves the text empty but keeps the previous DisplayData.
-                case ToolTipConfigurationNeedleKind.KeKeyDescription:
+                case ToolTipConfigurationNeedleKind.Jacquard:
                 {
                     var jacquardKey = MouseOverStateDataViewModel.JacquardKey.UnFlaggedKey;
                     DisplayString = string.Empty;
@@ -1447,18 +1447,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
       switch (type)
       {
-        case ToolTipConfigurationControlKind.ControlDataSintralRowNo:
+        case ToolTipConfigurationControlKind.SintralRowNo:
           var currentSintralRowNumber = GetValidControlData<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number;
           // 0 or negative numbers mean not set and are shown as empty.
           DisplayString = currentSintralRowNumber > 0 ? currentSintralRowNumber.ToString() : string.Empty;
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataStrokeNumber:
+        case ToolTipConfigurationControlKind.StrokeNumber:
           var strokeNumber = GetValidControlData<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number;
           DisplayString = strokeNumber > 0 ? strokeNumber.ToString() : string.Empty;
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataCarriageDirection:
+        case ToolTipConfigurationControlKind.CarriageDirection:
           var carriageDirectionValue = GetValidControlData<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
           if (carriageDirectionValue.IsAuto)
           {
@@ -1483,7 +1483,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataKnittingSystem:
+        case ToolTipConfigurationControlKind.KnittingSystem:
           var knittingSystemValue = GetValidControlData<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
           if (knittingSystemValue.IsAuto)
           {
@@ -1509,7 +1509,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataHoldDownRear:
+        case ToolTipConfigurationControlKind.HoldDownRear:
           var holdDownRearValue = GetValidControlData<IControlDataHoldDownRear>(ControlDataKind.HoldDownRear);
           if (holdDownRearValue.IsAuto)
           {
@@ -1533,7 +1533,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataHoldDownFront:
+        case ToolTipConfigurationControlKind.HoldDownFront:
           var holdDownFrontValue = GetValidControlData<IControlDataHoldDownFront>(ControlDataKind.HoldDownFront);
           if (holdDownFrontValue.IsAuto)
           {
@@ -1557,7 +1557,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataPresserFoot:
+        case ToolTipConfigurationControlKind.PresserFootE:
           var presserFootESpecValue = GetValidControlData<IControlDataPresserFootE>(ControlDataKind.PresserFootE);
           if (presserFootESpecValue.IsAuto)
           {
@@ -1582,7 +1582,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataPresserFootWool:
+        case ToolTipConfigurationControlKind.PresserFootW:
           var presserFootWSpecValue = GetValidControlData<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
           if (presserFootWSpecValue.IsAuto)
           {
@@ -1605,7 +1605,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataPresserFootStitch:
+        case ToolTipConfigurationControlKind.PresserFootS:
           var presserFootSSpecValue = GetValidControlData<IControlDataPresserFootS>(ControlDataKind.PresserFootS);
           if (presserFootSSpecValue.IsAuto)
           {
@@ -1630,7 +1630,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataTakeDownMainRef:
+        case ToolTipConfigurationControlKind.TakeDownMain:
           ITableItemTakeDownMainViewModel tableItemTakeDownMainViewModel = MouseOverStateDataViewModel.TableItemTakeDownMainViewModel;
 
           if (tableItemTakeDownMainViewModel != null)
@@ -1649,7 +1649,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataTakeDownMainOpen:
+        case ToolTipConfigurationControlKind.TakeDownMainOpen:
           var takeDownMainOpenValue = GetValidControlData<IControlDataTakeDownMainOpen>(ControlDataKind.TakeDownMainOpen);
           if (takeDownMainOpenValue.IsAuto)
           {
@@ -1675,7 +1675,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataTakeDownAuxiliaryRef:
+        case ToolTipConfigurationControlKind.TakeDownAuxiliary:
           ITableItemTakeDownAuxiliaryViewModel tableItemTakeDownAuxiliaryViewModel = MouseOverStateDataViewModel.TableItemTakeDownAuxiliaryViewModel;
 
           if (tableItemTakeDownAuxiliaryViewModel != null)
@@ -1694,7 +1694,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataComb:
+        case ToolTipConfigurationControlKind.Comb:
           var combValue = GetValidControlData<IControlDataComb>(ControlDataKind.Comb);
           if (combValue.IsAuto)
           {
@@ -1720,7 +1720,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataCarriageSpeedRef:
+        case ToolTipConfigurationControlKind.CarriageSpeed:
           ITableItemCarriageSpeedViewModel tableItemCarriageSpeedViewModel = MouseOverStateDataViewModel.TableItemCarriageSpeedViewModel;
 
           if (tableItemCarriageSpeedViewModel != null)
@@ -1739,7 +1739,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataStitchLengthRearOrCA:
+        case ToolTipConfigurationControlKind.StitchLengthRear:
           ITableItemStitchLengthViewModel tableItemStitchLengthRearViewModel = MouseOverStateDataViewModel.StitchLengthRearItemViewModel;
 
           if (tableItemStitchLengthRearViewModel != null)
@@ -1757,7 +1757,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataStitchLengthFrontOrCE:
+        case ToolTipConfigurationControlKind.StitchLengthFront:
           ITableItemStitchLengthViewModel tableItemStitchLengthFrontViewModel = MouseOverStateDataViewModel.StitchLengthFrontItemViewModel;
 
           if (tableItemStitchLengthFrontViewModel != null)
@@ -1776,7 +1776,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataStitchLengthSecondFrontOrCE:
+        case ToolTipConfigurationControlKind.StitchLengthSecondFront:
           {
             IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             var stitchLengthSecondFrontKey = stitchLengthSecondFrontValue.Key;
@@ -1805,7 +1805,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataStitchLengthSecondRearOrCA:
+        case ToolTipConfigurationControlKind.StitchLengthSecondRear:
           {
             IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
             var stitchLengthSecondRearKey = stitchLengthSecondRearValue.Key;
@@ -1834,7 +1834,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           }
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataReclaimingRefFront:
+        case ToolTipConfigurationControlKind.ReclaimingFront:
           {
             IControlDataReclaimingFront reclaimingFrontValue = GetValidControlData<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront);
             var reclaimingFrontKey = reclaimingFrontValue.Key;
@@ -1866,7 +1866,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataReclaimingRefRear:
+        case ToolTipConfigurationControlKind.ReclaimingRear:
           {
             IControlDataReclaimingRear reclaimingRearValue = GetValidControlData<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear);
             var reclaimingRearKey = reclaimingRearValue.Key;
@@ -1898,7 +1898,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataCycles:
+        case ToolTipConfigurationControlKind.Cycles:
           var cyclesValue = GetValidControlData<IControlDataCycles>(ControlDataKind.Cycles);
           if (cyclesValue.IsAuto)
           {
@@ -1949,7 +1949,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataRackingCorrectionRefFront:
+        case ToolTipConfigurationControlKind.RackingCorrection:
           {
             IControlDataRackingCorrection rackingCorrectionValue = GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
             var rackingCorrectionKey = rackingCorrectionValue.Key;
@@ -1980,7 +1980,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataRackingCorrectionRefRear:
+        case ToolTipConfigurationControlKind.RackingCorrectionAdditionalRear:
           {
             bool addOperation = true;
             // Skipped only when a single pattern is known and its additional bed is not divisible.
@@ -2024,7 +2024,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataRackingCorrectionRefAdditionalFront:
+        case ToolTipConfigurationControlKind.RackingCorrectionAdditionalFront:
           {
             bool addOperation = true;
             if (SinglePatternDataViewModel != null && !SinglePatternDataViewModel.OrderDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineNeedleBedViewModel
@@ -2067,7 +2067,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataRackingAdditionalRearValue:
+        case ToolTipConfigurationControlKind.RackingAdditionalRearValue:
           {
             IControlDataRackingAdditionalRearValue rackingAdditionalRearValueValue =
               GetValidControlData<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
@@ -2093,7 +2093,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataRackingAdditionalFrontValue:
+        case ToolTipConfigurationControlKind.RackingAdditionalFrontValue:
           {
             IControlDataRackingAdditionalFrontValue rackingAdditionalFrontValueValue =
               GetValidControlData<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
@@ -2119,7 +2119,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataYci:
+        case ToolTipConfigurationControlKind.Yci:
           {
             Key16? controlDataYciKey = GetValidControlData<IControlDataYci>(ControlDataKind.Yci).Key;
             // Key 0 is treated like a missing key.
@@ -2145,7 +2145,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataYpiRef:
+        case ToolTipConfigurationControlKind.Ypi:
           {
             Key16? ypiValueKey = GetValidControlData<IControlDataYpi>(ControlDataKind.Ypi).Key;
             if (ypiValueKey == null)
@@ -2174,7 +2174,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
           break;
 
-        case ToolTipConfigurationControlKind.ControlDataYcsRef:
+        case ToolTipConfigurationControlKind.Ycs:
           var ycsValue = GetValidControlData<IControlDataYcs>(ControlDataKind.Ycs);
           if (ycsValue.IsAuto)
           {
