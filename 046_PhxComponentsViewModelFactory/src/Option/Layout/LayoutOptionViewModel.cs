@@ -50,37 +50,37 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
 
             switch (mainWindowType)
             {
-                case MainWindowType.PatternWindow:
+                case MainWindowType.Pattern:
                     layoutXml = "MainWindowPatternLayout.xml";
                     break;
-                case MainWindowType.KwPatternWindow:
+                case MainWindowType.KwPattern:
                     layoutXml = "MainWindowKwPatternLayout.xml";
                     break;
-                case MainWindowType.McJacquardWindow:
+                case MainWindowType.McJacquard:
                     layoutXml = "MainWindowMcJacquardLayout.xml";
                     break;
-                case MainWindowType.DesignPatternWindow:
+                case MainWindowType.DesignPattern:
                     layoutXml = "MainWindowDesignPatternLayout.xml";
                     break;
-                case MainWindowType.PatternElementWindow:
+                case MainWindowType.PatternElement:
                     layoutXml = "MainWindowPatternElementLayout.xml";
                     break;
-                case MainWindowType.ColorArrangeElementWindow:
+                case MainWindowType.ColorArrangeElement:
                     layoutXml = "MainWindowColorArrangeElementLayout.xml";
                     break;
-                case MainWindowType.KnittingArrangeElementWindow:
+                case MainWindowType.KnittingArrangeElement:
                     layoutXml = "MainWindowKnittingArrangeElementLayout.xml";
                     break;
-                case MainWindowType.KnittingElementWindow:
+                case MainWindowType.KnittingElement:
                     layoutXml = "MainWindowKnittingElementLayout.xml";
                     break;
-                case MainWindowType.ShapeEditorWindow:
+                case MainWindowType.LineShape:
                     layoutXml = "MainWindowShapeEditorLayout.xml";
                     break;
-                case MainWindowType.KwShapeEditorWindow:
+                case MainWindowType.LineShapeKw:
                     layoutXml = "MainWindowShapeEditorKwLayout.xml";
                     break;
-                case MainWindowType.ShapeGradingWindow:
+                case MainWindowType.GradingShape:
                     layoutXml = "MainWindowShapeGradingLayout.xml";
                     break;
             }
@@ -108,37 +108,37 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
 
             switch (mainWindowType)
             {
-                case MainWindowType.PatternWindow:
+                case MainWindowType.Pattern:
                     viewConfigurationXml = "MainWindowPatternViewConfiguration.xml";
                     break;
-                case MainWindowType.KwPatternWindow:
+                case MainWindowType.KwPattern:
                     viewConfigurationXml = "MainWindowKwPatternViewConfiguration.xml";
                     break;
-                case MainWindowType.McJacquardWindow:
+                case MainWindowType.McJacquard:
                     viewConfigurationXml = "MainWindowMcJacquardViewConfiguration.xml";
                     break;
-                case MainWindowType.DesignPatternWindow:
+                case MainWindowType.DesignPattern:
                     viewConfigurationXml = "MainWindowDesignPatternViewConfiguration.xml";
                     break;
-                case MainWindowType.PatternElementWindow:
+                case MainWindowType.PatternElement:
                     viewConfigurationXml = "MainWindowPatternElementViewConfiguration.xml";
                     break;
-                case MainWindowType.ColorArrangeElementWindow:
+                case MainWindowType.ColorArrangeElement:
                     viewConfigurationXml = "MainWindowColorArrangeElementViewConfiguration.xml";
                     break;
-                case MainWindowType.KnittingArrangeElementWindow:
+                case MainWindowType.KnittingArrangeElement:
                     viewConfigurationXml = "MainWindowKnittingArrangeElementViewConfiguration.xml";
                     break;
-                case MainWindowType.KnittingElementWindow:
+                case MainWindowType.KnittingElement:
                     viewConfigurationXml = "MainWindowKnittingElementViewConfiguration.xml";
                     break;
-                case MainWindowType.ShapeEditorWindow:
+                case MainWindowType.LineShape:
                     viewConfigurationXml = "MainWindowShapeEditorViewConfiguration.xml";
                     break;
-                case MainWindowType.KwShapeEditorWindow:
+                case MainWindowType.LineShapeKw:
                     viewConfigurationXml = "MainWindowShapeEditorKwViewConfiguration.xml";
                     break;
-                case MainWindowType.ShapeGradingWindow:
+                case MainWindowType.GradingShape:
                     viewConfigurationXml = "MainWindowShapeGradingViewConfiguration.xml";
                     break;
             }
