@@ -49,13 +49,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common
             // from texture at -1 and from pattern at -2. Other kinds get neither option.
             switch (parentElement.ElementKind)
             {
-                case YarnElementKind.Weft:
-                    this.colorsFromPatternIndex = -1;
-                    break;
-                case YarnElementKind.TextureWarp:
-                    colorsFromTextureIndex = -1;
-                    colorsFromPatternIndex = -2;
-                    break;
+                // case YarnElementKind.Weft: (other version)
+                //     this.colorsFromPatternIndex = -1;
+                //     break;
+                // case YarnElementKind.TextureWarp: (other version)
+                //     colorsFromTextureIndex = -1;
+                //     colorsFromPatternIndex = -2;
+                //     break;
             }
 
             YarnColorCollectionData = yarnColorCollectionData;

@@ -97,7 +97,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
         {
             // An availability change can also change what IsEnabled reports, so both raise
             // IsEnabled; Check and IsAvailable get no property change of their own.
-            if (e.Argument == CombProperties.IsEnabled || e.Argument == CombProperties.Availability)
+            if (e.Argument == CombProperties.IsEnabled /* || e.Argument == CombProperties.Availability (other version: CombProperties holds no Availability) */)
                 OnPropertyChanged(() => IsEnabled);
 
             _attributeChangedUiWeakEvent.FireEvent(this, new EventArgs<CombProperties>(e.Argument));

@@ -192,11 +192,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
                     OnPropertyChanged(() => NeedleHookGaugeId);
                     break;
                 
-                case GaugeProperties.GaugeCount:
-                    OnPropertyChanged(() => GaugeId);
-                    // The parent's full name depends on the gauge count, so it is rebuilt here.
-                    ParentViewModel.UpdateFullName();
-                    break;
+                // case GaugeProperties.GaugeCount: (other version)
+                //     OnPropertyChanged(() => GaugeId);
+                //     // The parent's full name depends on the gauge count, so it is rebuilt here.
+                //     ParentViewModel.UpdateFullName();
+                //     break;
 
                 case GaugeProperties.NeedleHookGaugeId:
                     OnPropertyChanged(() => NeedleHookGaugeId);

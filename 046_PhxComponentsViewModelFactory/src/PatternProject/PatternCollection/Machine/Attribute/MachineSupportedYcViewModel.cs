@@ -128,11 +128,11 @@ public class MachineSupportedYcViewModel : BindingBase, IMachineSupportedYcViewM
         {
             // An IntarsiaMarginAutarcMax change refreshes the drive type binding; other arguments
             // only get forwarded.
-            case SupportedYcProperties.IntarsiaMarginAutarcMax:
-            {
-                OnPropertyChanged(() => IntarsiaYarnCarrierDriveType);
-                break;
-            }
+            // case SupportedYcProperties.IntarsiaMarginAutarcMax: (other version)
+            // {
+            //     OnPropertyChanged(() => IntarsiaYarnCarrierDriveType);
+            //     break;
+            // }
             case SupportedYcProperties.PossibleYarnCarrierTypes:
             {
                 OnPropertyChanged(() => PossibleYcTypes);

@@ -142,13 +142,13 @@ public class MachineTandemViewModel : BindingBase, IMachineTandemViewModel, ICle
             }
             // Coupling width, needle bed width and needle count can change together, so all three
             // are raised.
-            case TandemProperties.Attribute:
-            {
-                OnPropertyChanged(() => CouplingWidth);
-                OnPropertyChanged(() => NeedleBedWidth);
-                OnPropertyChanged(() => NeedleCount);
-                break;
-            }
+            // case TandemProperties.Attribute: (other version)
+            // {
+            //     OnPropertyChanged(() => CouplingWidth);
+            //     OnPropertyChanged(() => NeedleBedWidth);
+            //     OnPropertyChanged(() => NeedleCount);
+            //     break;
+            // }
         }
 
         // Every argument is forwarded to listeners, even those with no matching property refresh

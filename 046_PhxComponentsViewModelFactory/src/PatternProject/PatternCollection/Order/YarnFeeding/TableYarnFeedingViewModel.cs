@@ -125,8 +125,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
                     isTechnicalProcessingRunning = true;
                     break;
 
-                case TechnicalProcessingStatusMessage.Status.Error:
-                case TechnicalProcessingStatusMessage.Status.Cancel:
+                // case TechnicalProcessingStatusMessage.Status.Error: (other version)
+                // case TechnicalProcessingStatusMessage.Status.Cancel: (other version)
                 case TechnicalProcessingStatusMessage.Status.Completed:
                     isTechnicalProcessingRunning = false;
                     break;

@@ -65,9 +65,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
             // Crossing modules always offer Off in addition to what the module data reports; the
             // list from the out parameter must therefore accept Add.
-            if (regionizedModule.ModuleType == ModuleTypes.Crossing)
+            if (false /* regionizedModule.ModuleType == ModuleTypes.Crossing (other version: ModuleTypes holds no Crossing) */)
             {
-                shapeNarrowingOverlapWidth.Add(ShapeOverlapWidthNarrowing.Off);
+                // shapeNarrowingOverlapWidth.Add(ShapeOverlapWidthNarrowing.Off); (other version)
             }
         }
     }

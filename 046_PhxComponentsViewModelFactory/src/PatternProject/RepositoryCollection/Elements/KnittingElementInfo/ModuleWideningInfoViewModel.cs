@@ -42,7 +42,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             // must accept Add.
             if (regionizedModule.ModuleType == ModuleTypes.JacquardElement)
             {
-                shapeOverlapWidthWidening.Add(ShapeOverlapWidthWidening.Off);
+                // shapeOverlapWidthWidening.Add(ShapeOverlapWidthWidening.Off); (other version: ShapeOverlapWidthWidening holds no Off)
             }
         }
     }
