@@ -143,10 +143,10 @@ namespace Phx.Components.Technic
             }
 
             var needleDataNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
-            _ = needleDataNeedleActionFront.TryGetInternalBuffer(out var needleActionFront);
+            needleDataNeedleActionFront.TryGetInternalBuffer(out var needleActionFront);
 
             var needleDataNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
-            _ = needleDataNeedleActionRear.TryGetInternalBuffer(out var needleActionRear);
+            needleDataNeedleActionRear.TryGetInternalBuffer(out var needleActionRear);
 
             var needleDataStitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
             var needleDataStitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
@@ -265,56 +265,58 @@ namespace Phx.Components.Technic
                 typeOfSinkingNeedleProcessing == FormFlags.None)
             {
                 // Use Standard
-                kniteDataNeedleSink21 = FormFlags.KniteDataNeedleSink21;
-                kniteDataNeedleSink62 = FormFlags.KniteDataNeedleSink62;
-                typeOfSinkingNeedleProcessing = FormFlags.TypeOfSinkingNeedleProcessing;
+                // kniteDataNeedleSink21 = FormFlags.KniteDataNeedleSink21; (other version: FormFlags holds no needle sink flags)
+                // kniteDataNeedleSink62 = FormFlags.KniteDataNeedleSink62; (other version)
+                // typeOfSinkingNeedleProcessing = FormFlags.TypeOfSinkingNeedleProcessing; (other version)
             }
 
 
             // Covers every row of the given state, independent of any row range.
-            foreach (var row in state.GetRowRange(0, state.NrOfRows - 1))
-            {
-                var systemModificationFront =
-                    row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind
-                        .ValSystemModificationFront);
-                var systemModificationRear =
-                    row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind
-                        .ValSystemModificationRear);
+            // other version: the needle sink modification (SystemModificationKind.KniteDataNeedleSink21) and the
+            // ValSystemModification needle data kinds are not held here, so no row is marked.
+            // foreach (var row in state.GetRowRange(0, state.NrOfRows - 1))
+            // {
+            //     var systemModificationFront =
+            //         row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind
+            //             .ValSystemModificationFront);
+            //     var systemModificationRear =
+            //         row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind
+            //             .ValSystemModificationRear);
 
-                var hasKniteDataNeedleSink21 =
-                    systemModificationFront.Any(b => b == SystemModificationKind.KniteDataNeedleSink21);
-                var hasKniteDataNeedleSink62 =
-                    systemModificationRear.Any(b => b == SystemModificationKind.KniteDataNeedleSink21);
+            //     var hasKniteDataNeedleSink21 =
+            //         systemModificationFront.Any(b => b == SystemModificationKind.KniteDataNeedleSink21);
+            //     var hasKniteDataNeedleSink62 =
+            //         systemModificationRear.Any(b => b == SystemModificationKind.KniteDataNeedleSink21);
 
-                if (hasKniteDataNeedleSink21 || hasKniteDataNeedleSink62)
-                {
-                    var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
-                        .GetWriteable();
-                    for (var i = 0; i < state.NrOfNeedles; i++)
-                    {
-                        var front = systemModificationFront[i] == SystemModificationKind.KniteDataNeedleSink21;
-                        var rear = systemModificationRear[i] == SystemModificationKind.KniteDataNeedleSink21;
+            //     if (hasKniteDataNeedleSink21 || hasKniteDataNeedleSink62)
+            //     {
+            //         var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
+            //             .GetWriteable();
+            //         for (var i = 0; i < state.NrOfNeedles; i++)
+            //         {
+            //             var front = systemModificationFront[i] == SystemModificationKind.KniteDataNeedleSink21;
+            //             var rear = systemModificationRear[i] == SystemModificationKind.KniteDataNeedleSink21;
 
-                        // A needle marked on both beds gets the combined value rather than either
-                        // single-bed value.
-                        if (front && rear)
-                        {
-                            formFlags[i] = typeOfSinkingNeedleProcessing;
-                        }
-                        else if (front)
-                        {
-                            formFlags[i] = kniteDataNeedleSink21;
-                        }
-                        else if (rear)
-                        {
-                            formFlags[i] = kniteDataNeedleSink62;
-                        }
-                    }
+            //             // A needle marked on both beds gets the combined value rather than either
+            //             // single-bed value.
+            //             if (front && rear)
+            //             {
+            //                 formFlags[i] = typeOfSinkingNeedleProcessing;
+            //             }
+            //             else if (front)
+            //             {
+            //                 formFlags[i] = kniteDataNeedleSink21;
+            //             }
+            //             else if (rear)
+            //             {
+            //                 formFlags[i] = kniteDataNeedleSink62;
+            //             }
+            //         }
 
-                    // Only rows with at least one marked needle are written.
-                    row.Set(NeedleDataKind.FormFlags, formFlags);
-                }
-            }
+            //         // Only rows with at least one marked needle are written.
+            //         row.Set(NeedleDataKind.FormFlags, formFlags);
+            //     }
+            // }
         }
 
 
