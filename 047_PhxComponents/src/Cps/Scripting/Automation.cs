@@ -157,14 +157,14 @@ namespace Cps.Scripting
                 StartData = DependencyInjectionFactory.GetInstance<Phx.Components.Data.PatternData.Start.IStartData>(),
                 UseStart = false,
                 SelectedFabricType = FabricType.FullyFashion,
-                SelectedKnittingTechnology = KnittingTechnology.FullyFashioned
+                SelectedKnittingTechnology = KnittingTechnology.AllNeedles
             };
 
             ISinglePatternData createdPattern;
-            ErrorCode rtnCode = orderManagement.CreateFirstOrderWithNewSinglePattern(patterns, ref creatingInfo, out createdPattern);
+            OrderErrorCode rtnCode = orderManagement.CreateFirstOrderWithNewSinglePattern(patterns, ref creatingInfo, out createdPattern);
             // Any error code other than OK aborts the call before a pool entry is added, so a
             // failed create leaves the pool unchanged.
-            if(Phx.Components.Data.ErrorCode.OK != rtnCode) throw new Exception($"Failed to create pattern.");
+            if(OrderErrorCode.Ok != rtnCode) throw new Exception($"Failed to create pattern.");
 
             var id = Guid.NewGuid();
             DataPool[id] = VMFactory.GetPatternProjectDataViewModel(patterns.PatternProject).PatternCollectionViewModel;
@@ -197,7 +197,7 @@ namespace Cps.Scripting
             // Success is decided by the LoadResult alone. Any other result falls through to a null
             // return. new Uri throws on a relative or malformed path rather than returning a
             // failure.
-            bool ok = imageAlgorithm.LoadImage(new Uri(filename)) == Phx.Components.AlgorithmInterface.AICAdvanced.LoadResult.Success;
+            bool ok = imageAlgorithm.LoadImage(new Uri(filename)) == ImageToPatternElementResult.Success;
             if (ok)
             {
                 var patternElementData = imageAlgorithm.ConvertImage();
@@ -224,12 +224,12 @@ namespace Cps.Scripting
                         StartData = DependencyInjectionFactory.GetInstance<Phx.Components.Data.PatternData.Start.IStartData>(),
                         UseStart = false,
                         SelectedFabricType = FabricType.FullyFashion,
-                        SelectedKnittingTechnology = KnittingTechnology.FullyFashioned
+                        SelectedKnittingTechnology = KnittingTechnology.AllNeedles
                     };
 
                     ISinglePatternData createdPattern;
-                    ErrorCode rtnCode = orderManagement.CreateFirstOrderWithNewSinglePattern(patterns, ref creatingInfo, out createdPattern);
-                    if(Phx.Components.Data.ErrorCode.OK != rtnCode) throw new Exception($"Failed to create pattern.");
+                    OrderErrorCode rtnCode = orderManagement.CreateFirstOrderWithNewSinglePattern(patterns, ref creatingInfo, out createdPattern);
+                    if(OrderErrorCode.Ok != rtnCode) throw new Exception($"Failed to create pattern.");
 
                     // The pattern element is added only after the order exists. If creation fails,
                     // the exception fires first and the collection gets no element.

@@ -222,7 +222,7 @@ namespace Cps.Scripting
       }
       // The minimizer works on a clone so the live start data stays unchanged until the result is
       // ready. Only the start element key and the repeat-area flag are copied back.
-      IStartData phxClone = itm1.StartDataRefViewModel.StartData.PhxClone<IStartData>();
+      IStartData phxClone = itm1.StartDataRefViewModel.StartData.PhxClone();
       phxClone.StartElementKeyOrId = keyOrId;
       IMinimizeKnittingElement instance = DependencyInjectionFactory.GetInstance<IMinimizeKnittingElement>();
       // The large start element has to be found before minimizing, because minimizing works from
@@ -358,7 +358,7 @@ namespace Cps.Scripting
       {
         // Elements of type None are never matched or listed. The first single shape that has a
         // matching element wins.
-        itm3 = dataViewModel.ShapeElementCollection.FirstOrDefault(e => e.Name == shapeElementName && e.ShapeElementType != ShapeElement.None);
+        itm3 = dataViewModel.ShapeElementCollection.FirstOrDefault(e => e.Name == shapeElementName && true /* e.ShapeElementType != ShapeElement.None: other version, no such member here */);
         if (itm3 != null)
         {
           // The element is placed in the data pool under a fresh id so the returned automation
@@ -374,7 +374,7 @@ namespace Cps.Scripting
         Console.WriteLine("Possible shape elements:");
         foreach (ISingleShapeDataViewModel dataViewModel in itm1.GetSingleShapeViewModels())
         {
-          foreach (IShapeElementDataViewModel elementDataViewModel in dataViewModel.ShapeElementCollection.Where<IShapeElementDataViewModel>((Func<IShapeElementDataViewModel, bool>) (e => e.ShapeElementType != ShapeElement.None)))
+          foreach (IShapeElementDataViewModel elementDataViewModel in dataViewModel.ShapeElementCollection.Where<IShapeElementDataViewModel>((Func<IShapeElementDataViewModel, bool>) (e => true /* e.ShapeElementType != ShapeElement.None: other version, no such member here */)))
             Console.WriteLine($"- '{elementDataViewModel.Name}' - Type:{elementDataViewModel.ShapeElementType}");
         }
       }

@@ -163,7 +163,7 @@ namespace Cps.Scripting
                 create.CombAndClampData.IsClampingAtCastOff = isClampingAtCastOff;
                 // Only grading projects can be turned into patterns; a shape collection without a
                 // pattern project fails here with a null reference rather than this exception.
-                if (create.ShapeData.PatternProject.ProjectKind != PatternProjectKind.Grading) throw new NotSupportedException("Must be a grading shape");
+                if (create.ShapeData.PatternProject.ProjectKind != PatternProjectKind.GradingShapes) throw new NotSupportedException("Must be a grading shape");
                 var fabricPieces = new List<Phx.Components.Data.Key16>();
                 // The cast throws if any element is not a SingleShapeAutomation; elements whose
                 // pool entry is not a single shape view model are skipped.
@@ -177,7 +177,10 @@ namespace Cps.Scripting
                 
                 // Pieces are passed in the order of the input array, duplicates included. A null
                 // result from the converter makes this method return null.
-                var pattern = create.CreatePatternFromShape(fabricPieces.ToArray());
+                // The pattern's machine is set up as Automation.CreatePatternFromImage sets its own.
+                var machineData = Phx.DependencyInjectionFactory.GetInstance<Phx.Components.Data.PatternData.Machine.IMachineData>();
+                machineData.Init(255, 8, 8, Phx.Components.Data.PatternData.Machine.SetupType.Setup2, false, 0, true);
+                var pattern = create.CreatePatternFromShape(fabricPieces.ToArray(), machineData);
                 if (pattern != null)
                 {
                     var id = Guid.NewGuid();

@@ -234,7 +234,7 @@ namespace Cps.Scripting
             // The file name is wrapped in an absolute Uri, so a relative path throws. Any status
             // other than Ok skips the import and still returns true.
             var status = imageToPatternElement.LoadImage(new Uri(imageFileName));
-            if (status == Phx.Components.Business.ImageToPatternState.Ok)
+            if (status == Phx.Components.Business.ImageToPatternElementResult.Success)
             {
                 // Convert it and maybe take over size
                 var pattern = imageToPatternElement.ConvertImage() as IPatternElementData;
@@ -306,7 +306,7 @@ namespace Cps.Scripting
                 {
                     // A writable copy of the visibility data is taken; it only takes effect
                     // through the Set call below.
-                    var colVisibilityData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Visibility).GetWriteable();
+                    var colVisibilityData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     var colData = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     bool needsChange = false;
                     for (int n = 0; n < state.NrOfNeedles; n++)
@@ -316,12 +316,12 @@ namespace Cps.Scripting
                         if (colData[n].Key == (ushort)colorId)
                         {
                             needsChange = true;
-                            colVisibilityData[n] = Phx.Components.Data.PatternData.State.NeedleTransparency.OccupiedSpace;
+                            colVisibilityData[n] = Phx.Components.Data.PatternData.State.NeedleTransparency.OutsideForm;
                         }
                     }
                     // Rows without a matching colour are left untouched.
                     if (needsChange)
-                        rowData.Set(NeedleDataKind.Visibility, colVisibilityData);
+                        rowData.Set(NeedleDataKind.Transparency, colVisibilityData);
                 }
             }
         }

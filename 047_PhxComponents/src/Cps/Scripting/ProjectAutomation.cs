@@ -17,6 +17,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 
 namespace Cps.Scripting
 {
@@ -328,12 +329,12 @@ namespace Cps.Scripting
                         // is Fill(0, 119, key).
                         foreach (var row in singlePatternViewModel.DesignState.Rows)
                         {
-                            var color = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.C1).GetWriteable();
+                            var color = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                             color.Fill(0, numberOfNeedles - 1, selectedColorKey);
-                            row.Set(NeedleDataKind.C1, color);
-                            var rearColor = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.C2).GetWriteable();
+                            row.Set(NeedleDataKind.ColorIndexFront, color);
+                            var rearColor = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                             rearColor.Fill(0, numberOfNeedles - 1, selectedColorKey);
-                            row.Set(NeedleDataKind.C2, rearColor);
+                            row.Set(NeedleDataKind.ColorIndexRear, rearColor);
                         }
                         DependencyInjectionFactory.GetInstance<IApplicationService>().SinglePatternService.AddSingleShapeToSinglePattern(singleShapeViewModel, singlePatternViewModel, true, true, null);
                     }

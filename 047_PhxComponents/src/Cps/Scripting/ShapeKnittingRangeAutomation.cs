@@ -114,7 +114,7 @@ namespace Cps.Scripting
                 // compared, ignoring case.
                 if (String.Compare(Phx.Translation.TranslationManager.GetTextByGID(colorArrangementData.MetaData.Name), colorArrangementName, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    KnittingRangeItem.ColorArrangementKey = new Phx.Components.Data.KeKey16(colorArrangementData.Key, Phx.Components.Data.PatternData.KnittingTechnology.Single, Phx.Components.Data.PatternData.MirrorKind.Unmirrorable);
+                    KnittingRangeItem.ColorArrangementKey = new Phx.Components.Data.KeKey16(colorArrangementData.Key, Phx.Components.Data.PatternData.KnittingTechnology.AllNeedles, Phx.Components.Data.PatternData.MirrorKind.NotMirrored);
                     return true;
                 }
             }
@@ -137,7 +137,7 @@ namespace Cps.Scripting
                                                                       ShapeCollection.PatternProjectDataViewModel.ColorArrangementCollectionViewModel.ColorArrangementCollection,
                                                                       out Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData colorArrangementData2,
                                                                       true);
-            KnittingRangeItem.ColorArrangementKey = new Phx.Components.Data.KeKey16(colorArrangementData2.Key, Phx.Components.Data.PatternData.KnittingTechnology.Single, Phx.Components.Data.PatternData.MirrorKind.Unmirrorable);
+            KnittingRangeItem.ColorArrangementKey = new Phx.Components.Data.KeKey16(colorArrangementData2.Key, Phx.Components.Data.PatternData.KnittingTechnology.AllNeedles, Phx.Components.Data.PatternData.MirrorKind.NotMirrored);
 
             return true;
         }
