@@ -186,7 +186,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeList
         /// <summary>
         /// Is KW shape list?
         /// </summary>
-        public bool IsKw => this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwFront || this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwRear;
+        public bool IsKw => false /* other version: this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwFront || this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwRear (no such kinds here) */;
 
         /// <summary>
         /// Gets the SaveAllShapesToFileCommand
@@ -665,7 +665,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeList
         {
             // Renumbers only for changes that a drag-drop makes to the collection. Changes from
             // adding or removing sizes keep the SortIndex set by the business layer.
-            if (DragDrop.IsModifyCollectionWhileDrop)
+            if (GongSolutions.Wpf.DragDrop.DragDrop.IsModifyCollectionWhileDrop)
             {
                 using (TransactionUnit transactionUnit = new TransactionUnit(TransactionId.ShapeListSetShapeSizeSortIndex))
                 {
@@ -917,7 +917,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeList
             dialog.Init(ShapeCollectionViewModel.ShapeCollection);
             dialog.DoModal(Application.Current.MainWindow, false);
             // Only Abort cancels the command. Any other exit state continues.
-            if (dialog.ExitState == DialogExitState.Abort)
+            if (dialog.ExitState == DialogExitState.Cancel)
             {
                 return;
             }

@@ -46,7 +46,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ISelectable
         // which opens the design pattern dialog for PatternProcessProcessing projects.
         CreateNewPatternCommand = new(OnCreateNewPatternCommandExecute)
         {
-            LabelTranslationKey = singleShapeDataViewModel.SingleShape.PatternProject.ProjectKind == PatternProjectKind.PatternProcessProcessing ? "SinglePatternManagement_ShapeGoesToNewDesignPattern" : "SinglePatternManagement_ShapeGoesToNewPattern"
+            LabelTranslationKey = false /* other version: singleShapeDataViewModel.SingleShape.PatternProject.ProjectKind == PatternProjectKind.PatternProcessProcessing (no such kind here) */ ? "SinglePatternManagement_ShapeGoesToNewDesignPattern" : "SinglePatternManagement_ShapeGoesToNewPattern"
         };
         RemoveSingleShapeFromSinglePatternCommand = new(OnRemoveSingleShapeFromSinglePatternCommandExecute, OnRemoveSingleShapeFromSinglePatternCommandCanExecute) { LabelTranslationKey = "ShapeListControl_RemoveFromDesignState" };
         RemoveSingleShapeFromFirstSinglePatternCommand = new(OnRemoveSingleShapeFromFirstSinglePatternCommandExecute, OnRemoveSingleShapeFromFirstSinglePatternCommandCanExecute) { LabelTranslationKey = "ShapeListControl_RemovePendingForm" };
@@ -121,7 +121,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ISelectable
             // OrderCollection, which is why Last() is read right after.
             DependencyInjectionFactory.GetInstance<IApplicationService>().OrderService.CreateNewOrder(ParentViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.PatternCollectionViewModel);
             order = ParentViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.OrderCollection.Last();
-            if (SingleShapeDataViewModel.SingleShape.PatternProject.ProjectKind == PatternProjectKind.PatternProcessProcessing)
+            if (false /* other version: SingleShapeDataViewModel.SingleShape.PatternProject.ProjectKind == PatternProjectKind.PatternProcessProcessing (no such kind here) */)
             {
                 // With true, the new order is removed again if the dialog creates no pattern, so
                 // cancelling leaves no empty order behind.
