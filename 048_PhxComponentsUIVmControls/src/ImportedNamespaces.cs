@@ -4,6 +4,7 @@
 // are declared here empty, so the using lines name namespaces that exist and import nothing. Left
 // out on purpose: names that would hide a type or namespace of the same name in the files around them.
 
+namespace HelpTopicIds.Context.Relevant { }
 namespace Lanvemex.Basics.DataStructures { }
 namespace Lanvemex.Data { }
 namespace Lanvemex.Foundation.Framework.Models { }
@@ -117,6 +118,7 @@ namespace Phx.Components.Data.Helpers { }
 namespace Phx.Components.Data.HotkeyConfiguration { }
 namespace Phx.Components.Data.Identifier { }
 namespace Phx.Components.Data.Key16Helpers { }
+namespace Phx.Components.Data.Models.PhxProject { }
 namespace Phx.Components.Data.PatternData.Base { }
 namespace Phx.Components.Data.PatternData.Base.Enums { }
 namespace Phx.Components.Data.PatternData.BaseTypes { }
@@ -255,6 +257,7 @@ namespace Phx.Components.Infrastructure.Messages { }
 namespace Phx.Components.Infrastructure.Messaging { }
 namespace Phx.Components.Infrastructure.Mvvm { }
 namespace Phx.Components.Infrastructure.NotificationManager.Templates { }
+namespace Phx.Components.Infrastructure.SecurityEntities { }
 namespace Phx.Components.Infrastructure.TableInstances { }
 namespace Phx.Components.Infrastructure.Validation { }
 namespace Phx.Components.Language.Reader { }
@@ -842,4 +845,5 @@ namespace Phx.ViewModels.CounterAndLooseEnds { }
 namespace Phx.Widgets.Localization { }
 namespace Phx.WpfHelpers.Commands { }
 namespace Phx.WpfHelpers.ViewModels { }
+namespace SystemInterface.Threading { }
 namespace Xmp.Interfaces { }

@@ -20,7 +20,7 @@ using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
 {
-    [HelpTopic(Dalranix.Phx.HelpManagement.Model.HelpTopicId.CadKnittingElementSymbol)]
+    [HelpTopic(HelpTopicId.CadKnittingElementSymbol)]
     public class KnittingElementSymbolsViewModel : ToolWindowContentViewModelBase
     {
         private bool isMcJacTabVisible;
