@@ -327,7 +327,7 @@ namespace Phx.Components.Data.PatternData.State
                                     tempSelection[x] = tempSelection[x] | SelectionKind.Selection;
                                 }
                             }
-                            newSelection = tempSelection;
+                            newSelection = (INeedleDataSelection)tempSelection;
                         }
                         else
                         {
@@ -731,15 +731,15 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     // If the single layer is neither Top nor Bottom, only rows without a layer or
                     // with an Undefined layer are removed.
-                    var removingKwLayer = KwLayer.Undefined;
+                    KwLayer? removingKwLayer = null; // KwLayer.Undefined (other version: no row holds it here)
 
-                    if(false /* existingKwLayers.FirstOrDefault() == KwLayer.Top: other version, no such member here */)
+                    if(existingKwLayers.FirstOrDefault() == KwLayer.L1)
                     {
-                        removingKwLayer = KwLayer.Bottom;
+                        removingKwLayer = KwLayer.L0;
                     }
-                    else if(false /* existingKwLayers.FirstOrDefault() == KwLayer.Bottom: other version, no such member here */)
+                    else if(existingKwLayers.FirstOrDefault() == KwLayer.L0)
                     {
-                        removingKwLayer = KwLayer.Top;
+                        removingKwLayer = KwLayer.L1;
                     }
 
                     var rowsDataToBeRemoved = patternElement.StateData.Rows.Where(rowData =>
@@ -778,8 +778,8 @@ namespace Phx.Components.Data.PatternData.State
         {
 			// Source-needle and source-row buffers are read without checking the result, so both
 			// must be present whenever a filter mode dereferences them below.
-			rowDesignFilterState.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedlePhysical).TryGetInternalBuffer(out var sourceNeedles);
-			rowDesignFilterState.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRowPhysical).TryGetInternalBuffer(out var sourceRows);
+			rowDesignFilterState.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).TryGetInternalBuffer(out var sourceNeedles);
+			rowDesignFilterState.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).TryGetInternalBuffer(out var sourceRows);
 
     		var patterningFilter = false;
     		var purlingFilter = false;
@@ -895,8 +895,8 @@ namespace Phx.Components.Data.PatternData.State
         private T[] CopySelectionAreaHelperWithRacking_DesignFilterState<T>(INeedleDataSelection selection, NeedleDataBase<T> sourceDesignFilterState, int start, int end, int rackingValue, RowData rowDesignFilterState)
             where T : struct
         {
-			rowDesignFilterState.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedlePhysical).TryGetInternalBuffer(out var sourceNeedles);
-			rowDesignFilterState.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRowPhysical).TryGetInternalBuffer(out var sourceRows);
+			rowDesignFilterState.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).TryGetInternalBuffer(out var sourceNeedles);
+			rowDesignFilterState.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).TryGetInternalBuffer(out var sourceRows);
 
     		var patterningFilter = false;
     		var purlingFilter = false;
