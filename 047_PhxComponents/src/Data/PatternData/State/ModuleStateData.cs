@@ -752,7 +752,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
 					// outputRowRanges is indexed by row; the loop skips rows that have no entry in
 					// the recorded area dictionary.
-					GetBoundariesOfArea(input: dictionary, outputBoundingBox: out var outputBoundingBox, outputRowRanges: out var outputRowRanges, outputOriginalNeedleRows: out var outputOriginalNeedleRows);
+					GetBoundariesOfArea(dictionary, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
 					int num = (int)outputBoundingBox.Top;
 					int num2 = (int)outputBoundingBox.Bottom;
 					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
@@ -1115,7 +1115,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 					StateDirection stateDirection = (StateDirection)iTaskItemDataObject.Parameters[1];
 					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
-					GetBoundariesOfArea(input: dictionary, outputBoundingBox: out var outputBoundingBox, outputRowRanges: out var outputRowRanges, outputOriginalNeedleRows: out var outputOriginalNeedleRows);
+					GetBoundariesOfArea(dictionary, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
 					int num3 = (int)outputBoundingBox.Top;
 					int num4 = (int)outputBoundingBox.Bottom;
 					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
