@@ -32,4 +32,10 @@ public enum NeedleTransparency : byte
 	ControlNeedleAflJ = 7,
 	/// <summary>A needle the design filter leaves out: it does not knit in the next row (put).</summary>
 	NotKnitNextRowPut = 8,
+	/// <summary>A needle a repetition element copies from its repeat ranges: shown and knitted as the source needle is.</summary>
+	Auto = 9,
+	/// <summary>A needle of a repeat range in a fabric pattern that carries no symbol: the element lets the pattern below through.</summary>
+	Transparent = 10,
+	/// <summary>A needle of a repetition element that no repeat range covers: the element leaves it out entirely.</summary>
+	FullyTransparent = 11,
 }

@@ -9,6 +9,8 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
+using Phx.Components.Data.PatternData;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Extensions;
 using CartesianRectangle = System.Drawing.Rectangle;
 
@@ -172,22 +174,22 @@ namespace Phx.Components.Business {
 			IStateDataBase sourceState = GetSourceStateAndQuery(out List<string> sourceColumnLabels);
 
 			if (!areas.ContainsKey(NeedleRangeMark.RepeatRange1)) {
-				Messages.Add(new PER_MissingRepeatRange1InComplexMessage(sourceState, sourceColumnLabels));
+				Messages.Add(new PER_MissingRepeatRange1InComplexMessage(sourceState, sourceColumnLabels, null));
 				isValid = false;
 			}
 
 			if (!areas.ContainsKey(NeedleRangeMark.RepeatRange2)) {
-				Messages.Add(new PER_MissingRepeatRange2InComplexMessage(sourceState, sourceColumnLabels));
+				Messages.Add(new PER_MissingRepeatRange2InComplexMessage(sourceState, sourceColumnLabels, null));
 				isValid = false;
 			}
 
 			if (!areas.ContainsKey(NeedleRangeMark.StartRange)) {
-				Messages.Add(new PER_MissingStartRangeInComplexMessage(sourceState, sourceColumnLabels));
+				Messages.Add(new PER_MissingStartRangeInComplexMessage(sourceState, sourceColumnLabels, null));
 				isValid = false;
 			}
 
 			if (!areas.ContainsKey(NeedleRangeMark.EndRange)) {
-				Messages.Add(new PER_MissingEndRangeInComplexMessage(sourceState, sourceColumnLabels));
+				Messages.Add(new PER_MissingEndRangeInComplexMessage(sourceState, sourceColumnLabels, null));
 				isValid = false;
 			}
 
@@ -199,7 +201,7 @@ namespace Phx.Components.Business {
 			// equal before pairing.
 			if (areas[NeedleRangeMark.RepeatRange1].Count != areas[NeedleRangeMark.RepeatRange2].Count) {
 				Messages.Add(new PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMessage(sourceState,
-					sourceColumnLabels));
+					sourceColumnLabels, null));
 
 				return false;
 			}
@@ -220,7 +222,7 @@ namespace Phx.Components.Business {
 				// validation.
 				if (startRanges.Length != 1) {
 					Messages.Add(new PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMessage(sourceState,
-						sourceColumnLabels));
+						sourceColumnLabels, null));
 
 					return false;
 				}
@@ -232,7 +234,7 @@ namespace Phx.Components.Business {
 
 				if (rects2.Length != 1) {
 					Messages.Add(new PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMessage(sourceState,
-						sourceColumnLabels));
+						sourceColumnLabels, null));
 
 					return false;
 				}
@@ -246,7 +248,7 @@ namespace Phx.Components.Business {
 					.ToArray();
 				if (endRanges.Length != 1) {
 					Messages.Add(new PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessage(sourceState,
-						sourceColumnLabels));
+						sourceColumnLabels, null));
 
 					return false;
 				}
@@ -288,7 +290,7 @@ namespace Phx.Components.Business {
 					if (firstWidth != secondWidth) {
 						Messages.Add(
 							new PER_VerticalNeighboursOfRepetitionUnitsHasNotSameWidthOfRepeatRangeInComplexMessage(
-								sourceState, sourceColumnLabels));
+								sourceState, sourceColumnLabels, null));
 
 						return false;
 					}
@@ -296,7 +298,7 @@ namespace Phx.Components.Business {
 					if (absOnWidth1 != absOnWidth2) {
 						Messages.Add(
 							new PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplexMessage(sourceState,
-								sourceColumnLabels));
+								sourceColumnLabels, null));
 
 						return false;
 					}
@@ -321,7 +323,7 @@ namespace Phx.Components.Business {
 					if (firstHeight != secondHeight) {
 						Messages.Add(
 							new PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplexMessage(
-								sourceState, sourceColumnLabels));
+								sourceState, sourceColumnLabels, null));
 
 						return false;
 					}
@@ -329,7 +331,7 @@ namespace Phx.Components.Business {
 					if (absOnHeight1 != absOnHeight2) {
 						Messages.Add(
 							new PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplexMessage(sourceState,
-								sourceColumnLabels));
+								sourceColumnLabels, null));
 
 						return false;
 					}

@@ -72,7 +72,7 @@ class PatternElementRepetitionUtilities
                 var testRectangle = rectangle;
                 // Only the inflated copy is used to find touching blocks, so a block ending on the
                 // row above still counts; the unchanged rectangle is what gets merged.
-                testRectangle.Inflate(0, 1, 0, 0);
+                testRectangle = CartesianRectangle.FromLTRB(testRectangle.Left, testRectangle.Top - 1, testRectangle.Right, testRectangle.Bottom);
                 var intersectionRects = areas[range.Value].Where(a => a.IntersectsWith(testRectangle)).ToArray();
                 if (intersectionRects.Any())
                 {

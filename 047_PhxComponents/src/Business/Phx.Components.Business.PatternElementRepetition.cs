@@ -142,7 +142,7 @@ namespace Phx.Components.Business
 
             // Marks from all rows are merged into one distinct set. Positions and row counts are
             // lost, so only which kinds of mark occur can decide the repeat kind.
-            var set = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RepetitionRange))
+            var set = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks))
                                .SelectMany(a => a.Occurrences).ToHashSet();
 
             // None appears on unmarked needles and must not count as a mark.
@@ -151,7 +151,7 @@ namespace Phx.Components.Business
             // The number of distinct occupancy marks chooses the kind. No marks gives Invalid with
             // a message, one mark gives Simply, and two marks give an Aran kind decided by the
             // start/end marks. Any other count leaves the type Invalid.
-            var list1 = set.Where(a => a is NeedleRangeMark.Occupancy or NeedleRangeMark.OccupancyLeftNeedle3).ToList();
+            var list1 = set.Where(a => a is NeedleRangeMark.RepeatRange1 or NeedleRangeMark.RepeatRange2).ToList();
 
             // With two occupancy marks, no start/end marks gives SimplyAran and both give
             // ComplexAran. Exactly one start/end mark reports the missing one below and leaves the
@@ -189,7 +189,7 @@ namespace Phx.Components.Business
                 {
                     if ( !moduleRegionKind.HasValue )
                     {
-                        result.Messages.Add(new PER_NoRepeatRangeFoundMessage(SourcePatternElement.StateData, String.Empty));
+                        result.Messages.Add(new PER_NoRepeatRangeFoundMessage(SourcePatternElement.StateData, String.Empty, null));
                     }
                     else
                     {
@@ -208,7 +208,7 @@ namespace Phx.Components.Business
                             result.Messages.Add(
                                                 new PER_NoRepeatRangeFoundMessage(
                                                                                   SourceModule.StateData,
-                                                                                  searchQueryBuilder));
+                                                                                  searchQueryBuilder, null));
                         }
                     }
                 }
@@ -253,7 +253,7 @@ namespace Phx.Components.Business
                                                                                                   NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                                   RegionKindToString(moduleRegionKind.Value),
                                                                                                   SourceModule.StateData,
-                                                                                                  enumerable));
+                                                                                                  enumerable, null));
                                 }
                             }
                         }
@@ -265,7 +265,7 @@ namespace Phx.Components.Business
                                                     new PER_MissingStartOrEndRangeMessage(
                                                                                           NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                           SourcePatternElement.StateData,
-                                                                                          String.Empty));
+                                                                                          String.Empty, null));
                             }
                             else
                             {
@@ -282,7 +282,7 @@ namespace Phx.Components.Business
                                                         new PER_MissingStartOrEndRangeMessage(
                                                                                               NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                               SourceModule.StateData,
-                                                                                              searchQueryBuilder));
+                                                                                              searchQueryBuilder, null));
                                 }
                             }
                         }
@@ -312,7 +312,7 @@ namespace Phx.Components.Business
                                                                                                                          .ChangeNeedleActionEnd),
                                                                                                                   RegionKindToString(moduleRegionKind.Value),
                                                                                                                   SourceModule.StateData,
-                                                                                                                  enumerable));
+                                                                                                                  enumerable, null));
                                 }
                             }
                         }
@@ -324,7 +324,7 @@ namespace Phx.Components.Business
                                                     new PER_MissingStartOrEndRangeMessage(
                                                                                           NeedleRangeMarkToString(
                                                                                               NeedleRangeMark.ChangeNeedleActionEnd), SourcePatternElement.StateData,
-                                                                                          String.Empty));
+                                                                                          String.Empty, null));
                             }
                             else
                             {
@@ -341,7 +341,7 @@ namespace Phx.Components.Business
                                                         new PER_MissingStartOrEndRangeMessage(
                                                                                               NeedleRangeMarkToString(
                                                                                                   NeedleRangeMark.ChangeNeedleActionEnd),
-                                                                                              SourceModule.StateData, searchQueryBuilder));
+                                                                                              SourceModule.StateData, searchQueryBuilder, null));
                                 }
                             }
                         }
@@ -605,9 +605,9 @@ namespace Phx.Components.Business
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegionStandardLeft"].ToString(),
                 ModuleRegionKind.RegionStandardRight => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegionStandardRight"].ToString(),
-                ModuleRegionKind.OccupancyCheck1X1L1 => TranslationManager.Translation[
+                ModuleRegionKind.Region1x1L1Left => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegion1x1L1Left"].ToString(),
-                ModuleRegionKind.OccupancyCheckRightNeedle => TranslationManager.Translation[
+                ModuleRegionKind.Region1x1L1Right => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegion1x1L1Right"].ToString(),
                 _ => $"#KM: {regionKind}",
             };
@@ -622,12 +622,12 @@ namespace Phx.Components.Business
             {
                 NeedleRangeMark.StartRange => TranslationManager.Translation["TPL_5A79B40B-BE8A-4DB9-9230-A33A42209FA5"].ToString(),
                 NeedleRangeMark.ChangeNeedleActionEnd => TranslationManager.Translation["TPL_8B24E382-81E9-4274-A6B9-0D275A3A412B"].ToString(),
-                NeedleRangeMark.Occupancy => TranslationManager.Translation["TPL_95EC958B-35D2-474D-BEDB-CDD8CC04D7AB"].ToString(),
-                NeedleRangeMark.OccupancyLeftNeedle3 => TranslationManager.Translation["TPL_6CC20C95-0B20-4AAA-B85A-9953E4314905"].ToString(),
+                NeedleRangeMark.RepeatRange1 => TranslationManager.Translation["TPL_95EC958B-35D2-474D-BEDB-CDD8CC04D7AB"].ToString(),
+                NeedleRangeMark.RepeatRange2 => TranslationManager.Translation["TPL_6CC20C95-0B20-4AAA-B85A-9953E4314905"].ToString(),
                 NeedleRangeMark.OccupancyGroup1 => TranslationManager.Translation["SymbolId_OccupancyGroup1"].ToString(),
                 NeedleRangeMark.OccupancyGroup2 => TranslationManager.Translation["SymbolId_OccupancyGroup2"].ToString(),
                 NeedleRangeMark.ChangeNeedleActionStart => TranslationManager.Translation["SymbolId_ChangeNeedleActionStart"].ToString(),
-                NeedleRangeMark.ChangeNeedleActionMulti => TranslationManager.Translation["SymbolId_ChangeNeedleActionEnd"].ToString(),
+                // NeedleRangeMark.ChangeNeedleActionMulti => TranslationManager.Translation["SymbolId_ChangeNeedleActionEnd"].ToString(), (other version)
                 _ => $"#KM: {rangeMark}",
             };
         }

@@ -59,7 +59,7 @@ public abstract class RepetitionCalculatorBase
 
         // Without pattern element state, the size comes from the module's region, chosen the same
         // way as SourceRegionizedModuleData.
-        var state = SourcePatternElementData?.StateData;
+        IStateDataBase? state = SourcePatternElementData?.StateData;
         if (state is null)
         {
             var mrh = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
@@ -164,7 +164,7 @@ public abstract class RepetitionCalculatorBase
     /// The state.
     /// </value>
     internal IStateDataBase State
-        => SourceRegionizedModuleData?.StateData ?? SourcePatternElementData!.StateData;
+        => (IStateDataBase?)SourceRegionizedModuleData?.StateData ?? SourcePatternElementData!.StateData;
 
     /// <summary>
     /// Gets the source module data.
@@ -297,7 +297,7 @@ public abstract class RepetitionCalculatorBase
             return;
         }
 
-        var fabricPattern = targetState.StateKind == StateKind.FabricPattern;
+        var fabricPattern = false; // targetState.StateKind == StateKind.FabricPattern (other version: StateKind holds no fabric pattern)
         for (var index = 0; index < sourceRect.Height; index++)
         {
             var sourceRowIndex = sourceRect.Y + index;
@@ -365,7 +365,7 @@ public abstract class RepetitionCalculatorBase
                 foreach (var kind in usedNeedleData)
                 {
                     // NeedleTransparency, NeedleRangeMark and ActionEditRange shouldn't be copied
-                    if (kind is not NeedleDataKind.NeedleRangeMarks and not NeedleDataKind.ActionEditRange and not NeedleDataKind.Transparency)
+                    if (kind is not NeedleDataKind.NeedleRangeMarks /* and not NeedleDataKind.ActionEditRange (other version) */ and not NeedleDataKind.Transparency)
                     {
                         var needleData = sourceRow.GetOrDefault<INeedleDataBase>(kind)!;
                         var setReadableRangeData = targetRow.GetOrDefault<INeedleDataBase>(kind)!.GetWriteable();
