@@ -42,7 +42,7 @@ public class KASearchAttributs : IKASearchAttributs {
 	/// <summary>
 	/// Starts at KwLayer.Null, so a layer that was never set stays apart from any real layer.
 	/// </summary>
-	private KwLayer layerInOut = KwLayer.Null;
+	private KwLayer layerInOut; // = KwLayer.Null; (other version: KwLayer holds no "nothing" value)
 	private int lengthNarrowingWidening;
 	private ShapeNarrowingLook shapeLyingOut;
 	private ShapeNarrowingLook shapeLyingOut2;
