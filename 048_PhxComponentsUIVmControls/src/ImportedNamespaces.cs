@@ -399,7 +399,6 @@ namespace Phx.Components.UI.Interfaces.Drawing { }
 namespace Phx.Components.UI.Interfaces.Drawing.MouseHandler { }
 namespace Phx.Components.UI.Main { }
 namespace Phx.Components.UI.Picking { }
-namespace Phx.Components.UI.ResourceDictionaries.Keys { }
 namespace Phx.Components.UI.Services { }
 namespace Phx.Components.UI.StateMachine.Transitions.Helpers.PatternStructureTree { }
 namespace Phx.Components.UI.StateMachine.Transitions.Helpers.PatternStructureTree.Sort { }

@@ -130,7 +130,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     // GlobalStatusDrawingAttributes.Where(item => item.DrawingAttributeKind != drawingKind).ToList().ForEach(item => GlobalStatusDrawingAttributes.Remove(item));
                     // break;
                 case DrawingAttributeKind.CA:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "CaCdSubContextRowBar16", ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipCA"].ToString() };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.CaCdSubContextRowBar16, ToolTip = Translation[StringKeys.SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipCA].ToString() };
                     if (dataValue is IControlDataCA controlDataCa)
                     {
                         // A null key falls back to Key16.Empty so the lookup still runs. When no
@@ -362,7 +362,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     }
 
                 case DrawingAttributeKind.MA:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "KaCdSubContextRowBar16", ToolTip = Translation["SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipMA"].ToString() };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.KaCdSubContextRowBar16, ToolTip = Translation[StringKeys.SymbolView_DrawingAttributesPanel_DrawingAttributeTooltipMA].ToString() };
                     if (dataValue is IControlDataMa gsl)
                     {
                         var gsKey = gsl.Key ?? Phx.Components.Data.Key16.Empty;
@@ -548,11 +548,11 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             // left-stepping indicator is shown.
                             if (optionsInstance.ChangeValueByIncrementing is { } toggle && toggle)
                             {
-                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "+1>", ToolTip = Translation["SymbolView_MenuItem_CdNextRightRackingValue"].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
+                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "+1>", ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdNextRightRackingValue].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
                             }
                             else
                             {
-                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "<+1", ToolTip = Translation["SymbolView_MenuItem_CdNextLeftRackingValue"].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
+                                cdValue = new GlobalStatusIndicatorAndTooltip { IndicatorText = "<+1", ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdNextLeftRackingValue].ToString(), IndicatorColor = Color.FromRgb(111, 211, 255) };
                             }
 
                             item.ItemDetails = cdValue;
@@ -563,7 +563,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         // replaced.
                         if (dataValue is IDrawingAttributeDelete)
                         {
-                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorResourceKey = "KeepLastRackingValueCd16", IndicatorColor = Colors.WhiteSmoke, ToolTip = gcViewModel?.DisplayName };
+                            item.ItemDetails = new GlobalStatusIndicatorAndTooltip { IndicatorResourceKey = IconResourceKeys.KeepLastRackingValueCd16, IndicatorColor = Colors.WhiteSmoke, ToolTip = gcViewModel?.DisplayName };
                         }
                         else
                         {
@@ -597,16 +597,16 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                     {
                         item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                         {
-                            ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow"].ToString(),
-                            IconResourceKey = "ShowDesignRows16"
+                            ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdYcsRowNumberVisualSetAsDesignRow].ToString(),
+                            IconResourceKey = IconResourceKeys.ShowDesignRows16
                         };
                         break;
                     }
 
                     item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                     {
-                        ToolTip = Translation["SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag"].ToString(),
-                        IconResourceKey = "ShowTechnicalRows16"
+                        ToolTip = Translation[StringKeys.SymbolView_MenuItem_CdYcsRowNumberVisualRemoveDesignRowFlag].ToString(),
+                        IconResourceKey = IconResourceKeys.ShowTechnicalRows16
                     };
                     break;
 
@@ -924,31 +924,31 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         var tableItemRefBaseColor = ColorTableKeyExtension.GetTableColorType(((ITableItemRefBase)tableItem).Key);
                         var header = new GlobalStatusIconResourceKeyAndTooltip
                         {
-                            ToolTip = Translation["ShowTablePatternColorRibbonCommandTooltipHeader"].ToString()
+                            ToolTip = Translation[StringKeys.ShowTablePatternColorRibbonCommandTooltipHeader].ToString()
                         };
                         switch (tableItemRefBaseColor)
                         {
                             case TableColorTypes.None:
                             case TableColorTypes.YarnColor:
-                                header.IconResourceKey = "YarnColors16";
+                                header.IconResourceKey = IconResourceKeys.YarnColors16;
                                 break;
                             case TableColorTypes.YarnCarrierColor:
-                                header.IconResourceKey = "YarnCarrierColorBase16";
+                                header.IconResourceKey = IconResourceKeys.YarnCarrierColorBase16;
                                 break;
                             case TableColorTypes.MagazinColor:
-                                header.IconResourceKey = "MagazineColorBase32";
+                                header.IconResourceKey = IconResourceKeys.MagazineColorBase32;
                                 break;
                             case TableColorTypes.PlatingYcColor:
-                                header.IconResourceKey = "YarnCarrierPlating16";
+                                header.IconResourceKey = IconResourceKeys.YarnCarrierPlating16;
                                 break;
                             case TableColorTypes.TechnicColor:
-                                header.IconResourceKey = "TechColorSeparateBase32";
+                                header.IconResourceKey = IconResourceKeys.TechColorSeparateBase32;
                                 break;
                             case TableColorTypes.PlatingColor:
-                                header.IconResourceKey = "PlatingColorBase16";
+                                header.IconResourceKey = IconResourceKeys.PlatingColorBase16;
                                 break;
                             case TableColorTypes.MultiSystemColor:
-                                header.IconResourceKey = "MultiSystemColorBase16";
+                                header.IconResourceKey = IconResourceKeys.MultiSystemColorBase16;
                                 break;
                             // other version: case TableColorTypes.MultiSystemColorInterwoven: (no such colour type here)
                                 // header.IconResourceKey = "MultiSystemColorBase16";
@@ -980,8 +980,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                                 {
                                     item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip
                                     {
-                                        IconResourceKey = "DeletePatternColor16",
-                                        ToolTip = Translation["TableColor_EmptyColorText"].ToString()
+                                        IconResourceKey = IconResourceKeys.DeletePatternColor16,
+                                        ToolTip = Translation[StringKeys.TableColor_EmptyColorText].ToString()
                                     };
                                     break;
                                 }
@@ -1008,7 +1008,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             break;
                         }
 
-                        var parent = new GlobalStatusIconResourceKeyAndTooltip { ToolTip = vm.DisplayName, IconResourceKey = "NeedleActionStitch" };
+                        var parent = new GlobalStatusIconResourceKeyAndTooltip { ToolTip = vm.DisplayName, IconResourceKey = IconResourceKeys.NeedleActionStitch };
                         item.ItemHeader = parent;
                         // Needle actions are matched by symbol id only. When none matches, the
                         // details become null while the header still shows the action group.
@@ -1189,23 +1189,23 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         if (vm == null)
                         {
                             vm = new DefaultPatternElementLocalViewModel();
-                            var nameSourceKnittingElement = Translation["PasteBufferStartRibbonGroup"].ToString();
+                            var nameSourceKnittingElement = Translation[StringKeys.PasteBufferStartRibbonGroup].ToString();
                             switch (drawingAttributePatternElement.SourcePatternElementData.MetaData.SourceStateKind)
                             {
                                 case StateKind.Design:
-                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceDesignState"].ToString();
+                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceDesignState].ToString();
                                     break;
                                 case StateKind.Expanded:
-                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceExpandedState"].ToString();
+                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceExpandedState].ToString();
                                     break;
                                 case StateKind.Technic:
-                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceTechnicState"].ToString();
+                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceTechnicState].ToString();
                                     break;
                                 case StateKind.KnittingElement:
-                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourceKnittingElementState"].ToString();
+                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourceKnittingElementState].ToString();
                                     break;
                                 case StateKind.PatternElement:
-                                    nameSourceKnittingElement = Translation["Clipboard_PatternElement_Name_SourcePatternElementState"].ToString();
+                                    nameSourceKnittingElement = Translation[StringKeys.Clipboard_PatternElement_Name_SourcePatternElementState].ToString();
                                     break;
                             }
 
@@ -1269,19 +1269,19 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                 case DrawingAttributeKind.GlobalControlData:
                     if (dataValue is IDrawingAttributeDelete)
                     {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "DeleteColumnValues16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteControlData"].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DeleteColumnValues16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDeleteControlData].ToString() };
                     }
                     else if (dataValue is IDrawingAttributeDefault)
                     {
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "CdDrawingAttributeDefaultsAll16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDefaultControlData"].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.CdDrawingAttributeDefaultsAll16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDefaultControlData].ToString() };
                     }
 
                     break;
                 case DrawingAttributeKind.GlobalNeedleData:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "DeleteNeedleData16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDeleteNeedleData"].ToString() };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.DeleteNeedleData16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDeleteNeedleData].ToString() };
                     break;
                 case DrawingAttributeKind.GlobalDelete:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "Delete16", ToolTip = Translation["MainWindow_ButtonTooltip_GlobalDelete"].ToString() };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Delete16, ToolTip = Translation[StringKeys.MainWindow_ButtonTooltip_GlobalDelete].ToString() };
                     // The delete-all row uses the same icon and tooltip for both header and
                     // details.
                     item.ItemDetails = item.ItemHeader;
@@ -1289,12 +1289,12 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                 case DrawingAttributeKind.GlobalDeleteFinishingLayer:
                     // These tooltips are fixed English text and are not taken from the translation
                     // table.
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "TopLayer16", ToolTip = "Finishing Layer" };
-                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "Eraser16", ToolTip = "Erases Finishing Layer Data" };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.TopLayer16, ToolTip = "Finishing Layer" };
+                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.Eraser16, ToolTip = "Erases Finishing Layer Data" };
                     break;
                 case DrawingAttributeKind.PendingFormTransparency:
-                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "TopLayer16", ToolTip = "Finishing Layer" };
-                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "PendingFormTransparency16", ToolTip = "Makes Shape Data transparent" };
+                    item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.TopLayer16, ToolTip = "Finishing Layer" };
+                    item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.PendingFormTransparency16, ToolTip = "Makes Shape Data transparent" };
                     break;
                 case DrawingAttributeKind.JacquardTableItem:
                     {
@@ -1463,8 +1463,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         // icon wins.
                         if (gsOutsideForm.IsInsideForm)
                         {
-                            item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "ShowBigShapeSymbols16", ToolTip = Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString() };
-                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "InsideForm16", ToolTip = Translation["ShapeAttributeSymbolsControl_InsideFormTooltip"].ToString() };
+                            item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.ShowBigShapeSymbols16, ToolTip = Translation[StringKeys.ShapeAttributeSymbols_ToolWindowTitle].ToString() };
+                            item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.InsideForm16, ToolTip = Translation[StringKeys.ShapeAttributeSymbolsControl_InsideFormTooltip].ToString() };
                         }
 
                         // When neither flag is set, the row keeps its previous header and details.
@@ -1473,8 +1473,8 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             break;
                         }
 
-                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "ShowBigShapeSymbols16", ToolTip = Translation["ShapeAttributeSymbols_ToolWindowTitle"].ToString() };
-                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = "OutsideForm16", ToolTip = Translation["ShapeAttributeSymbolsControl_OutsideFormTooltip"].ToString() };
+                        item.ItemHeader = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.ShowBigShapeSymbols16, ToolTip = Translation[StringKeys.ShapeAttributeSymbols_ToolWindowTitle].ToString() };
+                        item.ItemDetails = new GlobalStatusIconResourceKeyAndTooltip { IconResourceKey = IconResourceKeys.OutsideForm16, ToolTip = Translation[StringKeys.ShapeAttributeSymbolsControl_OutsideFormTooltip].ToString() };
                         break;
                     }
 
