@@ -27,7 +27,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                 var viewModel = needleDataToolTipItemViewModel;
                 switch (viewModel.ToolTipConfigurationItemViewModel.Category)
                 {
-                case ToolTipConfigurationCategory.Needle:
+                case ToolTipConfigurationCategory.NeedleData:
                     // Stitch length for general and for jacquard share one template, and so do
                     // their second stitch lengths.
                     switch ((ToolTipConfigurationNeedleKind)viewModel.ToolTipConfigurationItemViewModel.Type)
@@ -40,17 +40,17 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                         return SymbolDataTemplate;
                     case ToolTipConfigurationNeedleKind.NeedleRangeMark:
                         return NeedleRangeMarkDataTemplate;
-                    case ToolTipConfigurationNeedleKind.General_StitchLength:
-                    case ToolTipConfigurationNeedleKind.Jacquard_StitchLength:
+                    case ToolTipConfigurationNeedleKind.StitchLengthFront:
+                    case ToolTipConfigurationNeedleKind.StitchLengthRear:
                         return StitchLengthDataTemplate;
-                    case ToolTipConfigurationNeedleKind.General_SecondStitchLength:
-                    case ToolTipConfigurationNeedleKind.Jacquard_SecondStitchLength:
+                    case ToolTipConfigurationNeedleKind.StitchLengthSecondFront:
+                    case ToolTipConfigurationNeedleKind.StitchLengthSecondRear:
                         return StitchLengthSecondDataTemplate;
-                    case ToolTipConfigurationNeedleKind.KnittingElement:
+                    case ToolTipConfigurationNeedleKind.KnittingElementName:
                         return KnittingElementDataTemplate;
                     case ToolTipConfigurationNeedleKind.ShapeName:
                         return ShapeNameDataTemplate;
-                    case ToolTipConfigurationNeedleKind.Jacquard_MachineElectronicsActive:
+                    case ToolTipConfigurationNeedleKind.Jacquard:
                         return JacquardDataTemplate;
                     case ToolTipConfigurationNeedleKind.WarpYcColorKey:
                         return WarpYcColorKeyDataTemplate;
@@ -60,54 +60,54 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
 
                     // A needle kind not listed breaks out to the string template at the end.
                     break;
-                case ToolTipConfigurationCategory.Control:
+                case ToolTipConfigurationCategory.ControlData:
                     // Several numeric kinds share DefaultDataTemplate, and the counts of lowered
                     // and knitted reuse the stitch length templates.
                     switch ((ToolTipConfigurationControlKind)viewModel.ToolTipConfigurationItemViewModel.Type)
                     {
-                    case ToolTipConfigurationControlKind.RollNumber:
-                    case ToolTipConfigurationControlKind.Note:
-                        return StringDataTemplate;
-                    case ToolTipConfigurationControlKind.PartNumber:
-                    case ToolTipConfigurationControlKind.PartsRepeatNumber:
-                    case ToolTipConfigurationControlKind.StartFlankNumber:
-                    case ToolTipConfigurationControlKind.RepeatNumber:
-                    case ToolTipConfigurationControlKind.RapportNumber:
-                    case ToolTipConfigurationControlKind.StartRapportNumber:
-                    case ToolTipConfigurationControlKind.RapportLength:
-                        return DefaultDataTemplate;
-                    case ToolTipConfigurationControlKind.MainTakeDown:
-                        return TakeDownMainDataTemplate;
-                    case ToolTipConfigurationControlKind.FullDetailedMainTakeDown:
-                        return DefaultDataTemplate;
-                    case ToolTipConfigurationControlKind.AuxiliaryTakeDown:
-                        return TakeDownAuxiliaryDataTemplate;
-                    case ToolTipConfigurationControlKind.FullDetailedAuxiliaryTakeDown:
-                        return DefaultDataTemplate;
+                    // case ToolTipConfigurationControlKind.RollNumber: (other version)
+                    // case ToolTipConfigurationControlKind.Note: (other version)
+                        // return StringDataTemplate;
+                    // case ToolTipConfigurationControlKind.PartNumber: (other version)
+                    // case ToolTipConfigurationControlKind.PartsRepeatNumber: (other version)
+                    // case ToolTipConfigurationControlKind.StartFlankNumber: (other version)
+                    // case ToolTipConfigurationControlKind.RepeatNumber: (other version)
+                    // case ToolTipConfigurationControlKind.RapportNumber: (other version)
+                    // case ToolTipConfigurationControlKind.StartRapportNumber: (other version)
+                    // case ToolTipConfigurationControlKind.RapportLength: (other version)
+                        // return DefaultDataTemplate;
+                    // case ToolTipConfigurationControlKind.MainTakeDown: (other version)
+                        // return TakeDownMainDataTemplate;
+                    // case ToolTipConfigurationControlKind.FullDetailedMainTakeDown: (other version)
+                        // return DefaultDataTemplate;
+                    // case ToolTipConfigurationControlKind.AuxiliaryTakeDown: (other version)
+                        // return TakeDownAuxiliaryDataTemplate;
+                    // case ToolTipConfigurationControlKind.FullDetailedAuxiliaryTakeDown: (other version)
+                        // return DefaultDataTemplate;
                     case ToolTipConfigurationControlKind.CarriageSpeed:
                         return CarriageSpeedDataTemplate;
-                    case ToolTipConfigurationControlKind.NumberOfLowered:
-                    case ToolTipConfigurationControlKind.NumberOfKnitted:
-                        return StitchLengthDataTemplate;
-                    case ToolTipConfigurationControlKind.SecondNumberOfLowered:
-                    case ToolTipConfigurationControlKind.SecondNumberOfKnitted:
-                        return StitchLengthSecondDataTemplate;
-                    case ToolTipConfigurationControlKind.NumberOfGripper:
-                    case ToolTipConfigurationControlKind.NumberOfReleasingWheels:
-                        return ReclaimingDataTemplate;
-                    case ToolTipConfigurationControlKind.CycleNumber:
-                        return CycleDataTemplate;
+                    // case ToolTipConfigurationControlKind.NumberOfLowered: (other version)
+                    // case ToolTipConfigurationControlKind.NumberOfKnitted: (other version)
+                        // return StitchLengthDataTemplate;
+                    // case ToolTipConfigurationControlKind.SecondNumberOfLowered: (other version)
+                    // case ToolTipConfigurationControlKind.SecondNumberOfKnitted: (other version)
+                        // return StitchLengthSecondDataTemplate;
+                    // case ToolTipConfigurationControlKind.NumberOfGripper: (other version)
+                    // case ToolTipConfigurationControlKind.NumberOfReleasingWheels: (other version)
+                        // return ReclaimingDataTemplate;
+                    // case ToolTipConfigurationControlKind.CycleNumber: (other version)
+                        // return CycleDataTemplate;
                     case ToolTipConfigurationControlKind.RackingCorrection:
                         return RackingCorrectionDataTemplate;
                     // Additional correction 2 maps to the front template and 1 to the rear, as
                     // written here.
-                    case ToolTipConfigurationControlKind.AdditionalRackingCorrection2:
-                        return RackingCorrectionAdditionalFrontDataTemplate;
-                    case ToolTipConfigurationControlKind.AdditionalRackingCorrection1:
-                        return RackingCorrectionAdditionalRearDataTemplate;
-                    case ToolTipConfigurationControlKind.RowNumber:
-                    case ToolTipConfigurationControlKind.StitchSize:
-                        return DefaultDataTemplate;
+                    // case ToolTipConfigurationControlKind.AdditionalRackingCorrection2: (other version)
+                        // return RackingCorrectionAdditionalFrontDataTemplate;
+                    // case ToolTipConfigurationControlKind.AdditionalRackingCorrection1: (other version)
+                        // return RackingCorrectionAdditionalRearDataTemplate;
+                    // case ToolTipConfigurationControlKind.RowNumber: (other version)
+                    // case ToolTipConfigurationControlKind.StitchSize: (other version)
+                        // return DefaultDataTemplate;
                     case ToolTipConfigurationControlKind.Yci:
                         return YciDataTemplate;
                     case ToolTipConfigurationControlKind.Ypi:
@@ -120,11 +120,11 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                 case ToolTipConfigurationCategory.Drawing:
                     switch ((ToolTipConfigurationDrawingType)viewModel.ToolTipConfigurationItemViewModel.Type)
                     {
-                    case ToolTipConfigurationDrawingType.CellSize:
-                    case ToolTipConfigurationDrawingType.RowHeight:
-                        return DrawingToolSizeTemplate;
-                    case ToolTipConfigurationDrawingType.KnittingElementCount:
-                        return DrawingToolSizeKnittingElementCountTemplate;
+                    // case ToolTipConfigurationDrawingType.CellSize: (other version)
+                    // case ToolTipConfigurationDrawingType.RowHeight: (other version)
+                        // return DrawingToolSizeTemplate;
+                    // case ToolTipConfigurationDrawingType.KnittingElementCount: (other version)
+                        // return DrawingToolSizeKnittingElementCountTemplate;
                     }
 
                     // Drawing types not listed here also fall through to the string template.

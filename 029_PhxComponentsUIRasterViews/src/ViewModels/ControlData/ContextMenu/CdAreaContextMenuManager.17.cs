@@ -100,20 +100,20 @@ public partial class CdAreaContextMenuManager : ICleanup
     } =
     [
         ControlDataKind.CarriageSpeed,
-        ControlDataKind.ScissorsPosition,
-        ControlDataKind.PresserFoot,
+        // ControlDataKind.ScissorsPosition, (other version)
+        // ControlDataKind.PresserFoot, (other version)
         ControlDataKind.RackingCorrection,
-        ControlDataKind.RackingCorrectionFrontAdditional,
-        ControlDataKind.RackingCorrectionRearAdditional,
-        ControlDataKind.RackingCorrectionLeftAdditional,
-        ControlDataKind.RackingCorrectionRightAdditional,
-        ControlDataKind.TakeDownCode,
-        ControlDataKind.TakeDownCodeAuxiliary,
-        ControlDataKind.StitchLength,
-        ControlDataKind.StitchLengthAuxiliary,
-        ControlDataKind.TempoCode,
+        // ControlDataKind.RackingCorrectionFrontAdditional, (other version)
+        // ControlDataKind.RackingCorrectionRearAdditional, (other version)
+        // ControlDataKind.RackingCorrectionLeftAdditional, (other version)
+        // ControlDataKind.RackingCorrectionRightAdditional, (other version)
+        // ControlDataKind.TakeDownCode, (other version)
+        // ControlDataKind.TakeDownCodeAuxiliary, (other version)
+        // ControlDataKind.StitchLength, (other version)
+        // ControlDataKind.StitchLengthAuxiliary, (other version)
+        // ControlDataKind.TempoCode, (other version)
         ControlDataKind.Ypi,
-        ControlDataKind.YpiAdditiveFunction,
+        // ControlDataKind.YpiAdditiveFunction, (other version)
         ControlDataKind.PresserFootCorrection,
     ];
 
@@ -158,10 +158,10 @@ public partial class CdAreaContextMenuManager : ICleanup
     private ContextMenuRepositoryItemViewModel CreateQwShotContextMenuRepositoryItemViewModel(List<IControlDataItemYpiAdditionalViewModel> additionalItemViewModels)
     {
         IControlDataYpiRw qwShot = DependencyInjectionFactory.GetInstance<IControlDataYpiRw>();
-        qwShot.SetYpiInstruction(YpiInstructionKind.QuarterShot);
+        qwShot.SetYpiInstruction(YpiInstructionKind.Qw);
         return new(
                     ControlDataKind.Ypi,
-                    additionalItemViewModels.FirstOrDefault(d => d.YpiInstructionKind == YpiInstructionKind.QuarterShot))
+                    additionalItemViewModels.FirstOrDefault(d => d.YpiInstructionKind == YpiInstructionKind.Qw))
         {
             ContextMenuCdAreaActiveItemCommand = new(() => SetGlobalStatusAndStartDrawing(ControlDataKind.Ypi, qwShot)),
             ContextMenuCdDefaultAreaActiveItemCommand = new(() => SetDefaultControlData(qwShot)),
@@ -195,6 +195,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                 return new TableItemTakeDownMainViewModelRegionNode(
                       repositoryItem as ITableItemTakeDownMainViewModel,
                       Key16.Empty,
+                      /* other version: the project kinds PatternCollection and SinglePattern are not here, so the test is false:
                       DrawingViewViewModelBase.PatternProjectDataViewModel is { ProjectKind: PatternProjectKind.PatternCollection } ||
                       DrawingViewViewModelBase.PatternProjectDataViewModel is { ProjectKind: PatternProjectKind.SinglePattern }
                           ? DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel is not null && DrawingViewViewModelBase.PatternProjectDataViewModel
@@ -202,7 +203,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                                       .MachineBandTakeDownViewModel.IsAvailable
                                 ? UiTakeDownDataVisibility.Band
                                 : UiTakeDownDataVisibility.None
-                          : UiTakeDownDataVisibility.All);
+                          : */ UiTakeDownDataVisibility.All);
             case TableKind.TakeDownAuxiliary:
                 return new TableItemTakeDownAuxiliaryViewModelRegionNode(
                       repositoryItem as ITableItemTakeDownAuxiliaryViewModel, Key16.Empty);
@@ -219,8 +220,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                 // Both conditions test the same value, so this branch is taken for every project
                 // kind other than PatternCollection, and both additional racking directions are
                 // shown.
-                if (DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.PatternCollection &&
-                    DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.PatternCollection)
+                if (true /* other version: DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.PatternCollection (twice; no such kind here) */)
                 {
                     rackingCorrectionRegionNode.IsAdditionalFrontRearVisible = true;
                     rackingCorrectionRegionNode.IsAdditionalLeftRightVisible = true;
@@ -234,13 +234,13 @@ public partial class CdAreaContextMenuManager : ICleanup
 
                 return rackingCorrectionRegionNode;
             }
-            case TableKind.StitchLengthAuxiliary:
+            case TableKind.StitchLengthSecond:
                 return new TableItemStitchLengthSecondViewModelRegionNode(
                       repositoryItem as ITableItemStitchLengthSecondViewModel, Key16.Empty);
             case TableKind.Reclaiming:
                 return new TableItemReclaimingViewModelRegionNode(
                       repositoryItem as ITableItemReclaimingViewModel, Key16.Empty);
-            case TableKind.YpiText:
+            case TableKind.Ypi:
                 return new TableItemYpiViewModelRegionNode(repositoryItem as ITableItemYpiViewModel,
                                   Key16.Empty);
             case TableKind.PresserFootCorrection:
@@ -325,7 +325,7 @@ public partial class CdAreaContextMenuManager : ICleanup
             // A cached menu is rebuilt when its favorite flags changed. Region menus are always
             // rebuilt, because their content depends on state that is not tracked here.
             if (HasControlDataTypeFavoriteFlagAndHasFavoriteFlagChanged(contextKey)
-                || contextKey is RasterImageControlDataKind.ManufacturingAreaRegion or RasterImageControlDataKind.RegionNodeArea)
+                || false /* other version: contextKey is RasterImageControlDataKind.ManufacturingAreaRegion or RasterImageControlDataKind.RegionNodeArea (no region indicator kinds here) */)
             {
                 CreateAndCacheContextMenu(contextKey);
             }
@@ -337,7 +337,7 @@ public partial class CdAreaContextMenuManager : ICleanup
             CreateAndCacheContextMenu(contextKey);
             // Region indicators map to ControlDataKind.None. Only those update the global state
             // flag when they are built.
-            if (rasterImageControlDataKind.ToControlDataKind() == ControlDataKind.None)
+            if (rasterImageControlDataKind.ToControlDataKind() == (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */)
             {
                 UpdateGlobalStateFlag(contextKey);
             }
@@ -351,11 +351,11 @@ public partial class CdAreaContextMenuManager : ICleanup
         }
 
         // Only check if it's not a region indicator
-        if (rasterImageControlDataKind.ToControlDataKind() != ControlDataKind.None)
+        if (rasterImageControlDataKind.ToControlDataKind() != (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */)
         {
             // Values and checkmarks live in the cached items, so they are refreshed for the row
             // under the mouse on every open. Region indicators have no row values to refresh.
-            RefreshMenuItemValues(rasterImageControlDataKind.Value, DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated);
+            RefreshMenuItemValues(rasterImageControlDataKind.ToControlDataKind(), DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated);
         }
 
         return this.controlDataKindContextMenuItemsCache[contextKey];
@@ -451,7 +451,7 @@ public partial class CdAreaContextMenuManager : ICleanup
     {
         // The casts assume ControlDataKind and RasterImageControlDataKind share numeric values for
         // the kinds that have menus. None is excluded because it stands for region indicators.
-        if (kind == ControlDataKind.None ||
+        if (kind == (ControlDataKind)0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */ ||
             !controlDataKindContextMenuItemsCache.ContainsKey((RasterImageControlDataKind)(byte)kind))
         {
             return;
@@ -466,9 +466,7 @@ public partial class CdAreaContextMenuManager : ICleanup
     private void Add_Transparent_Default_Delete_MenuItems(ControlDataKind kind, ref List<ContextMenuItemBaseViewModel> menuItems)
     {
         // no transparent values for intarsia column adjustment position and left selvedge continuation weft selection
-        if (kind is not ControlDataKind.IntarsiaColumnAdjustmentPosition and
-                not ControlDataKind.LeftSelvedgeContinuationWeft and
-                not ControlDataKind.None)
+        if (kind is not 0 /* ControlDataKind.None (0 is "no control data kind" here); other version: not IntarsiaColumnAdjustmentPosition and not LeftSelvedgeContinuationWeft (no such kinds here) */)
         {
             ContextMenuItemBaseViewModel menuItemModel = GetTransparentItemOf(kind);
 
@@ -479,7 +477,7 @@ public partial class CdAreaContextMenuManager : ICleanup
         }
 
         // no default values for left selvedge continuation weft selection
-        if (kind is not ControlDataKind.LeftSelvedgeContinuationWeft)
+        if (true /* other version: kind is not ControlDataKind.LeftSelvedgeContinuationWeft (no such kind here) */)
         {
             // Unlike the transparent and delete entries, the default entry is added without a null
             // check.

@@ -42,9 +42,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // Removing rows is not offered while a shape is being edited or created, or in
             // appearance state.
-            if (DrawingViewViewModelBase.StateData.StateKind == StateKind.EditShape ||
-                DrawingViewViewModelBase.StateData.StateKind == StateKind.NewShape ||
-                DrawingViewViewModelBase.StateData.StateKind == StateKind.Appearance)
+            if (false /* DrawingViewViewModelBase.StateData.StateKind == StateKind.EditShape (other version) */ ||
+                false /* DrawingViewViewModelBase.StateData.StateKind == StateKind.NewShape (other version) */ ||
+                false /* DrawingViewViewModelBase.StateData.StateKind == StateKind.Appearance (other version) */)
             {
                 return false;
             }

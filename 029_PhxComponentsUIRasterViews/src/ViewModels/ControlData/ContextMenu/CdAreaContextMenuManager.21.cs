@@ -50,18 +50,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 							// Yak and Yaa are edited as a pair. Add sets the delete attribute for
 							// the clicked kind, and AddAdditive adds the same attribute for the
 							// partner kind so one drawing action affects both areas.
-							case ControlDataKind.Yak:
-								((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-								GlobalStatus.DrawingAttributes.AddAdditive(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yaa), DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-								StartCdAreaDrawingTool();
-								break;
-							case ControlDataKind.Yaa:
-								((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-								GlobalStatus.DrawingAttributes.AddAdditive(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yak), DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-								StartCdAreaDrawingTool();
-								break;
+							// case ControlDataKind.Yak: (other version)
+								// ((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+								// GlobalStatus.DrawingAttributes.AddAdditive(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yaa), DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+								// StartCdAreaDrawingTool();
+								// break;
+							// case ControlDataKind.Yaa: (other version)
+								// ((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+								// GlobalStatus.DrawingAttributes.AddAdditive(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yak), DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+								// StartCdAreaDrawingTool();
+								// break;
 							// Every other kind takes a single attribute through the shared helper,
 							// which also starts the drawing tool.
 							default:
@@ -87,7 +87,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 							{
 								// These kinds hold extra content that is cleared before the area
 								// is switched to automatic.
-								case ControlDataKind.YdiStitchPatternPiezo:
+								case ControlDataKind.SintralPrint:
 									((IControlDataSintralPrintRw)controlDataWriteable).Clear();
 									break;
 								case ControlDataKind.Cycles:
@@ -96,22 +96,22 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 								// Yak and Yaa form a fixed area together, so setting one to
 								// automatic also sets its partner; otherwise the pair would stay
 								// half fixed.
-								case ControlDataKind.Yak:
-									////For fixed height, automatic setting of height isn't working for fixed areas
-									////Fixed areas are defined by 2 areas with one yak and one yaa area
-									var yaaAreaWriteable =
-										DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yaa).GetWriteable();
-									yaaAreaWriteable.IsAuto = true;
-									DrawingViewViewModelBase.StateData.DefaultControlData.Set(yaaAreaWriteable);
-									break;
-								case ControlDataKind.Yaa:
-									////For fixed height, automatic setting of height isn't working for fixed areas
-									////Fixed areas are defined by 2 areas with one yak and one yaa area
-									var yakAreaWriteable =
-										DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yak).GetWriteable();
-									yakAreaWriteable.IsAuto = true;
-									DrawingViewViewModelBase.StateData.DefaultControlData.Set(yakAreaWriteable);
-									break;
+								// case ControlDataKind.Yak: (other version)
+									// ////For fixed height, automatic setting of height isn't working for fixed areas
+									// ////Fixed areas are defined by 2 areas with one yak and one yaa area
+									// var yaaAreaWriteable =
+										// DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yaa).GetWriteable();
+									// yaaAreaWriteable.IsAuto = true;
+									// DrawingViewViewModelBase.StateData.DefaultControlData.Set(yaaAreaWriteable);
+									// break;
+								// case ControlDataKind.Yaa: (other version)
+									// ////For fixed height, automatic setting of height isn't working for fixed areas
+									// ////Fixed areas are defined by 2 areas with one yak and one yaa area
+									// var yakAreaWriteable =
+										// DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yak).GetWriteable();
+									// yakAreaWriteable.IsAuto = true;
+									// DrawingViewViewModelBase.StateData.DefaultControlData.Set(yakAreaWriteable);
+									// break;
 							}
 
 							// The area itself is updated last, after any partner, and is written
@@ -147,22 +147,22 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 						{
 							// As in the delete entry, the transparent attribute is set for Yak and
 							// added for Yaa, so both areas change together.
-							case ControlDataKind.Yak:
-								((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
-								GlobalStatus.DrawingAttributes.AddAdditive(
-									GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yaa),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
-								StartCdAreaDrawingTool();
-								break;
-							case ControlDataKind.Yaa:
-								((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
-								GlobalStatus.DrawingAttributes.AddAdditive(
-									GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yak),
-									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
-								StartCdAreaDrawingTool();
-								break;
+							// case ControlDataKind.Yak: (other version)
+								// ((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
+								// GlobalStatus.DrawingAttributes.AddAdditive(
+									// GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yaa),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
+								// StartCdAreaDrawingTool();
+								// break;
+							// case ControlDataKind.Yaa: (other version)
+								// ((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).Add(GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(kind),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
+								// GlobalStatus.DrawingAttributes.AddAdditive(
+									// GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(ControlDataKind.Yak),
+									// DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
+								// StartCdAreaDrawingTool();
+								// break;
 							default:
 								SetGlobalStatusAndStartDrawing(kind,
 									DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeCdTransparent>());
@@ -178,7 +178,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 							var controlDataWriteable = controlDataBase.GetWriteable();
 							switch (controlDataWriteable.Kind)
 							{
-								case ControlDataKind.YdiStitchPatternPiezo:
+								case ControlDataKind.SintralPrint:
 									((IControlDataSintralPrintRw)controlDataWriteable).Clear();
 									break;
 								case ControlDataKind.Cycles:
@@ -186,24 +186,24 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 									break;
 								// Transparency is mirrored onto the Yaa partner for the same
 								// reason as in the automatic case.
-								case ControlDataKind.Yak:
-									////For fixed height, transparent mode isn't working for fixed areas
-									////Fixed areas are defined by 2 areas with one yak and one yaa area
-									var yaaAreaWriteable =
-										DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yaa)
-											.GetWriteable();
-									yaaAreaWriteable.IsTransparent = true;
-									DrawingViewViewModelBase.StateData.DefaultControlData.Set(yaaAreaWriteable);
-									break;
-								case ControlDataKind.Yaa:
-									////For fixed height, transparent mode isn't working for fixed areas
-									////Fixed areas are defined by 2 areas with one yak and one yaa area
-									var yakAreaWriteable =
-										DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yak)
-											.GetWriteable();
-									yakAreaWriteable.IsTransparent = true;
-									DrawingViewViewModelBase.StateData.DefaultControlData.Set(yakAreaWriteable);
-									break;
+								// case ControlDataKind.Yak: (other version)
+									// ////For fixed height, transparent mode isn't working for fixed areas
+									// ////Fixed areas are defined by 2 areas with one yak and one yaa area
+									// var yaaAreaWriteable =
+										// DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yaa)
+											// .GetWriteable();
+									// yaaAreaWriteable.IsTransparent = true;
+									// DrawingViewViewModelBase.StateData.DefaultControlData.Set(yaaAreaWriteable);
+									// break;
+								// case ControlDataKind.Yaa: (other version)
+									// ////For fixed height, transparent mode isn't working for fixed areas
+									// ////Fixed areas are defined by 2 areas with one yak and one yaa area
+									// var yakAreaWriteable =
+										// DrawingViewViewModelBase.StateData.DefaultControlData.Get(ControlDataKind.Yak)
+											// .GetWriteable();
+									// yakAreaWriteable.IsTransparent = true;
+									// DrawingViewViewModelBase.StateData.DefaultControlData.Set(yakAreaWriteable);
+									// break;
 							}
 
 							// Unlike the delete entry, the transaction opens only here, so the
@@ -242,60 +242,60 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 			{
 				// Front and back share one flag, so the first of the two kinds checked consumes
 				// the change.
-				case RasterImageControlDataKind.StitchLengthFormulaFront:
-				case RasterImageControlDataKind.StitchLengthFormulaBack:
-					if (hasStitchLengthTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasStitchLengthTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.StitchLengthFront: (other version)
+				// case RasterImageControlDataKind.StitchLengthRear: (other version)
+					// if (hasStitchLengthTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasStitchLengthTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.StitchLengthFormulaSecondFront:
-				case RasterImageControlDataKind.StitchLengthFormulaSecondBack:
-					if (hasStitchLengthSecondTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasStitchLengthSecondTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
-				case RasterImageControlDataKind.TakeDownFormulaMain:
-					if (hasTakeDownMainTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasTakeDownMainTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.StitchLengthSecondFront: (other version)
+				// case RasterImageControlDataKind.StitchLengthSecondRear: (other version)
+					// if (hasStitchLengthSecondTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasStitchLengthSecondTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
+				// case RasterImageControlDataKind.TakeDownMain: (other version)
+					// if (hasTakeDownMainTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasTakeDownMainTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.TakeDownFormulaAuxiliary:
-					if (hasTakeDownAuxiliaryTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasTakeDownAuxiliaryTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
-				case RasterImageControlDataKind.CarriageSpeedFormula:
-					if (hasCarriageSpeedTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasCarriageSpeedTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.TakeDownAuxiliary: (other version)
+					// if (hasTakeDownAuxiliaryTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasTakeDownAuxiliaryTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
+				// case RasterImageControlDataKind.CarriageSpeed: (other version)
+					// if (hasCarriageSpeedTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasCarriageSpeedTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.HoldDownFormulaFront:
-				case RasterImageControlDataKind.HoldDownFormulaBack:
-					if (hasHoldDownTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasHoldDownTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.HoldDownFront: (other version)
+				// case RasterImageControlDataKind.HoldDownRear: (other version)
+					// if (hasHoldDownTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasHoldDownTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
 				case RasterImageControlDataKind.PresserFootCorrection:
 					if (hasPresserFootCorrectionTableItemsFavoriteChangedAfterLastMenuBuild)
@@ -306,17 +306,17 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 					else
 						return false;
 
-				case RasterImageControlDataKind.ReclaimingFormulaFront:
-				case RasterImageControlDataKind.ReclaimingFormulaBack:
-					if (hasReclaimingTableItemsFavoriteChangedAfterLastMenuBuild)
-					{
-						hasReclaimingTableItemsFavoriteChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.ReclaimingFront: (other version)
+				// case RasterImageControlDataKind.ReclaimingRear: (other version)
+					// if (hasReclaimingTableItemsFavoriteChangedAfterLastMenuBuild)
+					// {
+						// hasReclaimingTableItemsFavoriteChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.YdiStitchPatternPiezo:
+				case RasterImageControlDataKind.Ydi:
 					if (hasYdiTableItemsFavoriteChangedAfterLastMenuBuild)
 					{
 						hasYdiTableItemsFavoriteChangedAfterLastMenuBuild = false;
@@ -334,7 +334,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 					else
 						return false;
 
-				case RasterImageControlDataKind.YpiStitchPatternMotifAddOn:
+				case RasterImageControlDataKind.Ypi:
 					if (hasYpiTableItemsFavoriteChangedAfterLastMenuBuild)
 					{
 						hasYpiTableItemsFavoriteChangedAfterLastMenuBuild = false;
@@ -343,7 +343,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 					else
 						return false;
 
-				case RasterImageControlDataKind.YciStitchPatternNoticeAddOn:
+				case RasterImageControlDataKind.Yci:
 					if (hasYciTableItemsFavoriteChangedAfterLastMenuBuild)
 					{
 						hasYciTableItemsFavoriteChangedAfterLastMenuBuild = false;
@@ -353,25 +353,25 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 						return false;
 
 				// Yam and Yal follow the knitting element collection instead of a favourite flag.
-				case RasterImageControlDataKind.Yam:
-					if (hasColorArrangementsCollectionChangedAfterLastMenuBuild)
-					{
-						hasColorArrangementsCollectionChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.Yam: (other version)
+					// if (hasColorArrangementsCollectionChangedAfterLastMenuBuild)
+					// {
+						// hasColorArrangementsCollectionChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.Yal:
-					if (hasModuleArrangementsCollectionChangedAfterLastMenuBuild)
-					{
-						hasModuleArrangementsCollectionChangedAfterLastMenuBuild = false;
-						return true;
-					}
-					else
-						return false;
+				// case RasterImageControlDataKind.Yal: (other version)
+					// if (hasModuleArrangementsCollectionChangedAfterLastMenuBuild)
+					// {
+						// hasModuleArrangementsCollectionChangedAfterLastMenuBuild = false;
+						// return true;
+					// }
+					// else
+						// return false;
 
-				case RasterImageControlDataKind.YdiRackingCorrectionMarkingOnly:
+				case RasterImageControlDataKind.RackingCorrection:
 					if (hasRackingCorrectionTableItemsFavoriteChangedAfterLastMenuBuild)
 					{
 						hasRackingCorrectionTableItemsFavoriteChangedAfterLastMenuBuild = false;
@@ -418,15 +418,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 		{
 			// A deleted item is handled like a favourite change, because either one changes which
 			// entries the menu lists.
-			if (e.SecondArgument.Equals(TableItemRefStitchLengthSecondProperties.Favorite) ||
-			    e.SecondArgument.Equals(TableItemRefStitchLengthSecondProperties.Deleted))
+			if (e.SecondArgument.Equals(TableItemRefStitchLengthSecondProperties.IsFavorite) ||
+			    false /* e.SecondArgument.Equals(TableItemRefStitchLengthSecondProperties.Deleted) (other version: no such property) */)
 				hasStitchLengthSecondTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
 		void OnStitchLengthTableItemChanged(object sender, EventArgs<ITableItemStitchLengthViewModel, TableItemRefStitchLengthProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefStitchLengthProperties.Favorite) ||
-			    e.SecondArgument.Equals(TableItemRefStitchLengthProperties.Deleted))
+			if (e.SecondArgument.Equals(TableItemRefStitchLengthProperties.IsFavorite) ||
+			    false /* e.SecondArgument.Equals(TableItemRefStitchLengthProperties.Deleted) (other version: no such property) */)
 				hasStitchLengthTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -443,7 +443,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 		{
 			// Only the Favorite property counts here; item deletion is covered by the
 			// collection-changed handler.
-			if (e.SecondArgument.Equals(TableItemRefCarriageSpeedProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefCarriageSpeedProperties.IsFavorite))
 				hasCarriageSpeedTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -454,13 +454,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableCycleViewModelOnItemChanged(object sender, EventArgs<ITableItemCycleViewModel, TableItemRefCycleProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefCycleProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefCycleProperties.IsFavorite))
 				hasCycleTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
 		void OnTablePresserFootCorrectionViewModelOnItemChanged(object sender, EventArgs<ITableItemPresserFootCorrectionViewModel, TableItemRefPresserFootCorrectionProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefPresserFootCorrectionProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefPresserFootCorrectionProperties.IsFavorite))
 				hasPresserFootCorrectionTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -476,7 +476,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableRackingCorrectionViewModelViewModelOnItemChanged(object sender, EventArgs<ITableItemRackingCorrectionViewModel, TableItemRefRackingCorrectionProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefRackingCorrectionProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefRackingCorrectionProperties.IsFavorite))
 				hasRackingCorrectionTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -489,7 +489,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableReclaimingViewModelOnItemChanged(object sender, EventArgs<ITableItemReclaimingViewModel, TableItemRefReclaimingProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefReclaimingProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefReclaimingProperties.IsFavorite))
 				hasReclaimingTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -511,7 +511,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableTakeDownAuxiliaryViewModelOnItemChanged(object sender, EventArgs<ITableItemTakeDownAuxiliaryViewModel, TableItemRefTakeDownAuxiliaryProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefTakeDownAuxiliaryProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefTakeDownAuxiliaryProperties.IsFavorite))
 				hasTakeDownAuxiliaryTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -524,7 +524,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableTakeDownMainViewModelOnItemChanged(object sender, EventArgs<ITableItemTakeDownMainViewModel, TableItemRefTakeDownMainProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefTakeDownMainProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefTakeDownMainProperties.IsFavorite))
 				hasTakeDownMainTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -535,7 +535,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableYciViewModelOnItemChanged(object sender, EventArgs<ITableItemYciViewModel, TableItemRefYciProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefYciProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefYciProperties.IsFavorite))
 				hasYciTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -546,7 +546,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableYdiViewModelOnItemChanged(object sender, EventArgs<ITableItemYdiViewModel, TableItemRefYdiProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefYdiProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefYdiProperties.IsFavorite))
 				hasYdiTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 
@@ -557,7 +557,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 		void OnTableYpiViewModelOnItemChanged(object sender, EventArgs<ITableItemYpiViewModel, TableItemRefYpiProperties> e)
 		{
-			if (e.SecondArgument.Equals(TableItemRefYpiProperties.Favorite))
+			if (e.SecondArgument.Equals(TableItemRefYpiProperties.IsFavorite))
 				hasYpiTableItemsFavoriteChangedAfterLastMenuBuild = true;
 		}
 	}

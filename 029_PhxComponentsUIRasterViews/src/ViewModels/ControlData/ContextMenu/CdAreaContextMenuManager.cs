@@ -375,10 +375,10 @@ public partial class CdAreaContextMenuManager : ICleanup
         // through to the selection check.
         switch(DrawingViewViewModelBase.StateData.StateKind)
         {
-            case StateKind.Yarns:
-            case StateKind.SymbolRoot:
-            case StateKind.Lycra:
-                return false;
+            // case StateKind.Yarns: (other version)
+            // case StateKind.SymbolRoot: (other version)
+            // case StateKind.Lycra: (other version)
+                // return false;
         }
 
         return DrawingViewViewModelBase.StateData.Rows.Any(d => d.IsRowSelected);
@@ -400,10 +400,10 @@ public partial class CdAreaContextMenuManager : ICleanup
 
         switch(DrawingViewViewModelBase.StateData.StateKind)
         {
-            case StateKind.Yarns:
-            case StateKind.SymbolRoot:
-            case StateKind.Lycra:
-                return false;
+            // case StateKind.Yarns: (other version)
+            // case StateKind.SymbolRoot: (other version)
+            // case StateKind.Lycra: (other version)
+                // return false;
         }
 
         return DrawingViewViewModelBase.StateData.Rows.Any(d => d.IsRowSelected);
@@ -425,10 +425,10 @@ public partial class CdAreaContextMenuManager : ICleanup
 
         switch(DrawingViewViewModelBase.StateData.StateKind)
         {
-            case StateKind.Yarns:
-            case StateKind.SymbolRoot:
-            case StateKind.Lycra:
-                return false;
+            // case StateKind.Yarns: (other version)
+            // case StateKind.SymbolRoot: (other version)
+            // case StateKind.Lycra: (other version)
+                // return false;
         }
 
         // Returns true as soon as any row is selected. The direction of the search does not affect
@@ -461,10 +461,10 @@ public partial class CdAreaContextMenuManager : ICleanup
 
         switch(DrawingViewViewModelBase.StateData.StateKind)
         {
-            case StateKind.Yarns:
-            case StateKind.SymbolRoot:
-            case StateKind.Lycra:
-                return false;
+            // case StateKind.Yarns: (other version)
+            // case StateKind.SymbolRoot: (other version)
+            // case StateKind.Lycra: (other version)
+                // return false;
         }
 
         for(int i = DrawingViewViewModelBase.StateData.Rows.Count - 1; i >= 0; i--)
@@ -523,7 +523,7 @@ public partial class CdAreaContextMenuManager : ICleanup
 
             // verify if row content is relevant and if content is empty and if racking max values are not explicit set or invalid...
             IControlDataRackingRearValue rackingData = DrawingViewViewModelBase.StateData.Rows[i].GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
-            if (rackingData.IsUnknown || rackingData.IsTransparent || rackingData.RackingMaxInstruction is RackingMax.Initial or RackingMax.Uninitial || !rackingData.Value.HasValue)
+            if (rackingData.IsUnknown || rackingData.IsTransparent || false /* other version: rackingData.RackingMaxInstruction is RackingMax.Initial or RackingMax.Uninitial (no such values here) */ || !rackingData.Value.HasValue)
             {
                 // An unusable or empty racking entry breaks the chain, so the next relative row
                 // counts from 0 again.
@@ -540,7 +540,7 @@ public partial class CdAreaContextMenuManager : ICleanup
             }
 
             // view model represents relative value
-            if (rackingData.RackingRelationInstruction is RackingRelation.Realtive)
+            if (rackingData.RackingRelationInstruction is RackingRelation.Relative)
             {
                 if (DrawingViewViewModelBase.StateData.Rows[i].IsRowSelected)
                 {
@@ -594,7 +594,7 @@ public partial class CdAreaContextMenuManager : ICleanup
 
             // verify if row content is relevant and if content is empty and if racking max values are not explicit set or invalid...
             IControlDataRackingRearValue rackingData = DrawingViewViewModelBase.StateData.Rows[i].GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
-            if (rackingData.IsUnknown || rackingData.IsTransparent || rackingData.RackingMaxInstruction is RackingMax.Initial or RackingMax.Uninitial || !rackingData.Value.HasValue)
+            if (rackingData.IsUnknown || rackingData.IsTransparent || false /* other version: rackingData.RackingMaxInstruction is RackingMax.Initial or RackingMax.Uninitial (no such values here) */ || !rackingData.Value.HasValue)
             {
                 // An empty or invalid entry restarts the chain at 0, the same way as the absolute
                 // conversion does.
@@ -619,7 +619,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                     rackingAbsoluteValue = rackingData.Value.Value;
                     IControlDataRackingRearValueRw rwData = rackingData.GetWriteable();
                     rwData.SetValue(rackingValue);
-                    rwData.SetRackingRelationInstruction(RackingRelation.Realtive);
+                    rwData.SetRackingRelationInstruction(RackingRelation.Relative);
                     DrawingViewViewModelBase.StateData.Rows[i].Set(ControlDataKind.RackingRearValue, rwData);
                 }
                 else
@@ -633,7 +633,7 @@ public partial class CdAreaContextMenuManager : ICleanup
             }
 
             // view model represents relative value
-            if (rackingData.RackingRelationInstruction is RackingRelation.Realtive)
+            if (rackingData.RackingRelationInstruction is RackingRelation.Relative)
             {
                 // Relative rows that are not converted still move the running absolute position
                 // forward.
@@ -713,7 +713,7 @@ public partial class CdAreaContextMenuManager : ICleanup
         {
             // The active state is set to null before the state data is assigned. This makes the
             // drawing take the unfiltered state even if it was already active.
-            drawing.SetCurrentActiveStateOrFilter(null);
+            drawing.SetCurrentActiveStateOrFilter((IStateDataBase)null);
             drawing.SetCurrentActiveStateOrFilter(DrawingViewViewModelBase.StateData);
             Position<int> graspStart = new(0, row.RowIndex);
             drawing.AddGrasper(ref graspStart);
@@ -779,10 +779,10 @@ public partial class CdAreaContextMenuManager : ICleanup
 
         switch(DrawingViewViewModelBase.StateData.StateKind)
         {
-            case StateKind.Yarns:
-            case StateKind.SymbolRoot:
-            case StateKind.Lycra:
-                return false;
+            // case StateKind.Yarns: (other version)
+            // case StateKind.SymbolRoot: (other version)
+            // case StateKind.Lycra: (other version)
+                // return false;
         }
 
         return true;

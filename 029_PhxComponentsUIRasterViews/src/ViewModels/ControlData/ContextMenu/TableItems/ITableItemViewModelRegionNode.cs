@@ -6,7 +6,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Table
     /// <summary>
     /// helper interface to get access to the RegionNodeKey and the TableItemViewModel
     /// </summary>
-    internal interface ITableItemViewModelRegionNode
+    internal interface ITableItemViewModelRegionNode : Phx.Components.ViewModelFactory.Base.IRepositoryItem
     {
         /// <summary>
         /// gets or sets the RegionNodeKey
