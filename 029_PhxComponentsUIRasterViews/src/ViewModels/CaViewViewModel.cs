@@ -458,7 +458,7 @@ public class CaViewViewModel : CaMaViewViewModel
                 // example, a segment starting at 4 with Count 3 covers needles 4, 5 and 6 but not
                 // 7.
                 var segment = segments.Segments.FirstOrDefault(segment => positionInStateCoordinates.X >= segment.StartPosition && positionInStateCoordinates.X < segment.StartPosition + segment.Count);
-                if (segment != null && segment.CaSegmentKind == CaSegmentKind.CaSegmentKind_Colour)
+                if (segment != null && false /* segment.CaSegmentKind == CaSegmentKind.CaSegmentKind_Colour (other version) */)
                 {
                     var searchRow = StateData.Rows.FirstOrDefault(rowData => rowData.IsSearchRow());
                     if (searchRow != null)
@@ -682,7 +682,7 @@ public class CaViewViewModel : CaMaViewViewModel
         // Only open views whose state is a jacquard-creation or select-in-pattern state are passed
         // to the selection business.
         var determinedStates = ((DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetAllViews()).OfType<IDocumentWindowStateDataViewModelBase>()).ToArray();
-        var states = determinedStates.Where(view => view.StateData != null && (view.StateData.StateKind == StateKind.CreateJacquard || view.StateData.StateKind == StateKind.SelectJacquardInPattern)).Select(view => view.StateData).ToArray();
+        var states = determinedStates.Where(view => view.StateData != null && (false /* view.StateData.StateKind == StateKind.CreateJacquard (other version) */ || false /* view.StateData.StateKind == StateKind.SelectJacquardInPattern (other version) */)).Select(view => view.StateData).ToArray();
         bool result;
         using (new TransactionUnit(TransactionIds.CaViewViewModel_OnSelectJacquardInPatternExecute))
         {

@@ -240,7 +240,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         /// </summary>
         public bool CanProtectSelection()
         {
-            if (StateData?.StateKind == StateKind.Standard)
+            if (false /* StateData?.StateKind == StateKind.Standard (other version) */)
                 return false;
             return StateData?.IsSelected ?? false;
         }
@@ -249,7 +249,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         {
             if (StateData != null)
             {
-                if (StateData.StateKind == StateKind.Standard)
+                if (false /* StateData.StateKind == StateKind.Standard (other version) */)
                     return false;
 
                 // Removing protection across the pattern needs protected ranges; removing it at
@@ -263,7 +263,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         {
             if (StateData != null)
             {
-                if (StateData.StateKind == StateKind.Standard)
+                if (false /* StateData.StateKind == StateKind.Standard (other version) */)
                     return false;
 
                 return HasStateProtectedRanges && StateData.IsSelected;
@@ -396,7 +396,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             {
                 // Elements that came from the symbol browser are marked as created from selection
                 // before they are localized.
-                if (patternElement.MetaData.Source == PatternElementSource.PhxSymbolBrowser)
+                if (false /* patternElement.MetaData.Source == PatternElementSource.PhxSymbolBrowser (other version) */)
                 {
                     patternElement.MetaData.Source = PatternElementSource.FromSelection;
                 }

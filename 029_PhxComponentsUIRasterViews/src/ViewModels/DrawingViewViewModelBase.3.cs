@@ -248,7 +248,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             OpenViewParameterBase openViewParameter;
             // Elements from the CA import tab open as a rasterform view; all other elements open
             // as a plain pattern element view, always floating.
-            if (patternElementLocalViewModel.MetaDataViewModel.Source == PatternElementSource.IsOnCaImportTab) {
+            if (false /* patternElementLocalViewModel.MetaDataViewModel.Source == PatternElementSource.IsOnCaImportTab (other version) */) {
                 openViewParameter = new OpenRasterViewPatternElementRasterformParameter {
                     StateData = patternElementCopy.StateData, 
                     PatternElementLocalViewModel = patternElementLocalViewModel,

@@ -255,7 +255,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             // Only the cycle tool attributes drive the info box. When the attribute is present the
             // cycle quick help is shown, and when it is absent the box is cleared.
-            if (e.Argument == DrawingAttributeKind.ToolCycleKind || e.Argument == DrawingAttributeKind.ToolFsActivated)
+            if (false /* e.Argument == DrawingAttributeKind.ToolCycleKind (other version) */ || false /* e.Argument == DrawingAttributeKind.ToolFsActivated (other version) */)
             {
                 if (((IDrawingAttribute.IDictionaryDrawingAttributes)sender).TryGetValue(e.Argument, out value))
                 {
@@ -327,7 +327,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     // row at the mirror index, replacing the key read from the needle. This
                     // happens only when the needle carried a module key.
                     var state = StateData.StateKind;
-                    if (state == StateKind.Ds || state == StateKind.Fs || state == StateKind.Sk)
+                    if (false /* state == StateKind.Ds (other version) */ || false /* state == StateKind.Fs (other version) */ || false /* state == StateKind.Sk (other version) */)
                     {
                         var ca = this.PatternProjectData.ColorArrangementCollection.GetColorArrangement(key);
                         if (ca != null && mode != null)
@@ -390,11 +390,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             // Tile indexes are computed only for form table module types. Other modules open
             // without a tile position.
             if (module != null
-                && (module.ModuleType == ModuleTypes.FormTable
-                    || module.ModuleType == ModuleTypes.FormTableKA
-                    || module.ModuleType == ModuleTypes.FormTableInvert
-                    || module.ModuleType == ModuleTypes.FormTableInvertKA
-                    || module.ModuleType == ModuleTypes.FormTableTileBased))
+                && (false /* module.ModuleType == ModuleTypes.FormTable (other version) */
+                    || false /* module.ModuleType == ModuleTypes.FormTableKA (other version) */
+                    || false /* module.ModuleType == ModuleTypes.FormTableInvert (other version) */
+                    || false /* module.ModuleType == ModuleTypes.FormTableInvertKA (other version) */
+                    || false /* module.ModuleType == ModuleTypes.FormTableTileBased (other version) */))
             {
                 var kaDetForm = DependencyInjectionFactory.GetInstance<IKADetermineFormModul>();
                 var rowData = VisualWorkingState?.GetRowByIndex(this.CurrentActionedMousePositionInStateRowColumIndex_Validated.Y);

@@ -118,7 +118,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          var stateKind = StateData.StateKind;
          // Rear bar and sinker bar states never allow deleting KW needle pairs, whatever is
          // selected.
-         if (stateKind == StateKind.KwRearBar || stateKind == StateKind.KwSinkerBar)
+         if (false /* stateKind == StateKind.KwRearBar (other version) */ || false /* stateKind == StateKind.KwSinkerBar (other version) */)
          {
             return false;
          }
@@ -157,7 +157,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
       private void DuplicateNeedleCommandExecute()
       {
          // YJI patterns allow twice the needle count. For example, a limit of 100 becomes 200.
-         var isYji = StateData is ISinglePatternStateDataBase singlePattern && singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI;
+         var isYji = StateData is ISinglePatternStateDataBase singlePattern && false /* singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI (other version) */;
          var needleMaxCount = ValueRanges.Pattern_MaxNeedles;
          if (isYji)
          {
@@ -191,7 +191,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
       private void DuplicateNeedleSelectionCommandExecute()
       {
-         var isYji = StateData is ISinglePatternStateDataBase singlePattern && singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI;
+         var isYji = StateData is ISinglePatternStateDataBase singlePattern && false /* singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI (other version) */;
          var needleMaxCount = ValueRanges.Pattern_MaxNeedles;
          if (isYji)
          {
@@ -250,7 +250,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
       private void InsertEmptyNeedleToCommandExecute(bool toLeft)
       {
-         var isYji = StateData is ISinglePatternStateDataBase singlePattern && singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI;
+         var isYji = StateData is ISinglePatternStateDataBase singlePattern && false /* singlePattern.SinglePattern.KnittingTechnology == KnittingTechnology.YJI (other version) */;
          var needleMaxCount = ValueRanges.Pattern_MaxNeedles;
          if (isYji)
          {
@@ -450,18 +450,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                                                                           DesignFilterStateKind.CustomDownwardsStitchesMarkerStitchSizeShowOne |
                                                                           DesignFilterStateKind.Kw00NeedleCrash))
             {
-               case DesignFilterStateKind.Kw45NeedleCrash:
-                  // In this filter a shown column maps to the odd state column. For example,
-                  // column 3 becomes 7.
-                  mousePositionX = mousePositionX * 2 + 1;
-                  mousePositionXForNotValidated =  mousePositionXForNotValidated * 2 + 1;
-                  break;
-               case DesignFilterStateKind.KwI3NeedleCrash:               
-                  // In this filter a shown column maps to the even state column. For example,
-                  // column 3 becomes 6.
-                  mousePositionX = mousePositionX * 2;
-                  mousePositionXForNotValidated = mousePositionXForNotValidated * 2;
-                  break;
+               // case DesignFilterStateKind.Kw45NeedleCrash: (other version)
+                  // // In this filter a shown column maps to the odd state column. For example,
+                  // // column 3 becomes 7.
+                  // mousePositionX = mousePositionX * 2 + 1;
+                  // mousePositionXForNotValidated =  mousePositionXForNotValidated * 2 + 1;
+                  // break;
+               // case DesignFilterStateKind.KwI3NeedleCrash: (other version)
+                  // // In this filter a shown column maps to the even state column. For example,
+                  // // column 3 becomes 6.
+                  // mousePositionX = mousePositionX * 2;
+                  // mousePositionXForNotValidated = mousePositionXForNotValidated * 2;
+                  // break;
             }
          } 
 
@@ -487,14 +487,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          var controlDataColumnKwLayer = columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
 
          // ...XOR or needle not to be deleted.
-         if (controlDataColumnKwLayer.KnittingLayer == null || controlDataColumnKwLayer.KnittingLayer == KwLayer.XOR)
+         if (controlDataColumnKwLayer.KnittingLayer == null || false /* controlDataColumnKwLayer.KnittingLayer == KwLayer.XOR (other version) */)
          {
             // A column without a layer, or with XOR, has no partner, so only that single column is
             // removed.
             secondGrasperPoint = firstGrasperPoint;
          }
          // ...or its partner on the right.
-         else if (controlDataColumnKwLayer.KnittingLayer == KwLayer.Right)
+         else if (false /* controlDataColumnKwLayer.KnittingLayer == KwLayer.Right (other version) */)
          {
             // Nothing is deleted when the right neighbour is missing or when only two needles
             // remain. In that case no error message is set and the graspers stay as they are until
@@ -506,7 +506,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             secondGrasperPoint = new Position<int>(firstGrasperPoint.X + 1, firstGrasperPoint.Y);
          }
          // ...or its partner on the left.
-         else if (controlDataColumnKwLayer.KnittingLayer == KwLayer.Left)
+         else if (false /* controlDataColumnKwLayer.KnittingLayer == KwLayer.Left (other version) */)
          {
             // The same rule applies to the left partner: it must exist, and the last two needles
             // are never removed.

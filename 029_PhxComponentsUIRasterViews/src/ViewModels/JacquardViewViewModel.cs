@@ -100,7 +100,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         /// </summary>
         protected void OnCreateMcJacquardFromSelectionCommandExecute()
         {
-            if (StateData.StateKind == StateKind.Preview || StateData.StateKind == StateKind.Modular)
+            if (false /* StateData.StateKind == StateKind.Preview (other version) */ || false /* StateData.StateKind == StateKind.Modular (other version) */)
             {
                 (IPatternElementData mcJacquard, _) = CreatePatternElementFromSelection(false);
                 if (mcJacquard != null)

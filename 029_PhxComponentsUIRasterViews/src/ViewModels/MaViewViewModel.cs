@@ -178,7 +178,7 @@ public class MaViewViewModel : CaMaViewViewModel
         // missing piece yields false.
         if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedIsPresent, out IDrawingAttributeKnittingElement drawingAttributeKnittingElement)
             && drawingAttributeKnittingElement != null
-            && drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.Magic)
+            && false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.Magic (other version) */)
         {
             return true;
         }
@@ -193,9 +193,9 @@ public class MaViewViewModel : CaMaViewViewModel
         // The property pattern skips a null attribute or a missing region host before the module
         // type is read.
         if (drawingAttribute is IDrawingAttributeKnittingElement { ModuleRegionHost: { } } drawingAttributeKnittingElement
-            && (drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic
-                || drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual
-                || drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.ShapeActuator))
+            && (false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version) */
+                || false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version) */
+                || false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.ShapeActuator (other version) */))
         {
             return true;
         }
@@ -215,13 +215,13 @@ public class MaViewViewModel : CaMaViewViewModel
                 // Narrowing at Position0 counts as automatic only for dynamic flat shaping, and
                 // widening at Position0 only for manual flat shaping; other pairings do not.
                 if (FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
-                    && drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic)
+                    && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version) */)
                 {
                     return true;
                 }
 
                 if (FormFlagsEncoder.GetWideningSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
-                    && drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual)
+                    && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version) */)
                 {
                     return true;
                 }

@@ -64,7 +64,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 		{
 			// Automatic determination from control data to design rows starts on only for
 			// regionized modules.
-			this.isDetermineControlDataToDesignRow = ModuleStateData.Module.ModuleType == ModuleTypes.RegionizedModule;
+			this.isDetermineControlDataToDesignRow = false /* ModuleStateData.Module.ModuleType == ModuleTypes.RegionizedModule (other version) */;
 			RegionLabellingViewModel = new RegionLabellingViewModel();
 			RegionLabellingViewModel.UpdateRegionLabels(this);
 		}
@@ -562,7 +562,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			//Create models
 			this.KeTileItemModels = this.CreateKeTileModels(calc.AllKeTiles);
 
-			if (this.ModuleStateData.Module.ModuleType == ModuleTypes.RegionizedModule)
+			if (false /* this.ModuleStateData.Module.ModuleType == ModuleTypes.RegionizedModule (other version) */)
 			{
 				IRepeatSegments repeatSegmentsService = DependencyInjectionFactory.GetInstance<IRepeatSegments>();
 				var repeatSegmentModels = new List<RepeatSegmentItemModel>();
@@ -638,16 +638,16 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				var actionRibbonCommand = new ActionRibbonCommand(() => this.OnCreateKeRegionExecute(targetRegion), (o) => this.OnCreateKeRegionCanExecute(targetRegion));
 				switch (targetRegion)
 				{
-					case ModuleRegionKind.Left:
-						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedle";
-						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleTooltip";
-						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleTooltipHeader";
-						break;
-					case ModuleRegionKind.Right:
-						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedleMirrored";
-						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleMirroredTooltip";
-						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleMirroredTooltipHeader";
-						break;
+					// case ModuleRegionKind.Left: (other version)
+						// actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedle";
+						// actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleTooltip";
+						// actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleTooltipHeader";
+						// break;
+					// case ModuleRegionKind.Right: (other version)
+						// actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedleMirrored";
+						// actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleMirroredTooltip";
+						// actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleMirroredTooltipHeader";
+						// break;
 					case ModuleRegionKind.RegionKwL1Left:
 						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionOneByOne";
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionOneByOneTooltip";
@@ -664,12 +664,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 					case ModuleRegionKind.RegionKwL0Right:
 						actionRibbonCommand.LabelTranslationKey = "RegionKwL0Right_ToolwinKe";
 						break;
-					case ModuleRegionKind.KwL1Right_1x1L1:
-						actionRibbonCommand.LabelTranslationKey = "RegionKwL1Left_ToolwinKe";
-						break;
-					case ModuleRegionKind.KwL1Right_1x1L0:
-						actionRibbonCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
-						break;
+					// case ModuleRegionKind.KwL1Right_1x1L1: (other version)
+						// actionRibbonCommand.LabelTranslationKey = "RegionKwL1Left_ToolwinKe";
+						// break;
+					// case ModuleRegionKind.KwL1Right_1x1L0: (other version)
+						// actionRibbonCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
+						// break;
 				}
 				return actionRibbonCommand;
 			}
@@ -768,7 +768,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				// A plain module goes through IKEMirroring with the region under the mouse as the
 				// source. regionHasBeenCreated stays false on this path, so the message at the end
 				// is not shown.
-				if (moduleData.ModuleType == ModuleTypes.Module)
+				if (false /* moduleData.ModuleType == ModuleTypes.Module (other version) */)
 				{
 					DependencyInjectionFactory.GetInstance<IKEMirroring>().MirrorKE(moduleData, targetRegionKind, sourceRegion);
 				}

@@ -210,14 +210,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             // it separately, since native processing runs async and a situation can be stale.
             base.OnRasterImageOnVirtualPanelSizeInstancesChanged(sender, e);
 
-            if (this.RasterImage?.CurrentSituation == RasterSituation.ZoomDefaultSize)
+            if (false /* this.RasterImage?.CurrentSituation == RasterSituation.ZoomDefaultSize (other version) */)
             {
                 this.ZoomValue = this.GetStateSizeDependentZoomValues(this.RasterImage?.State);
             }
 
             // Clearing drops image and state so the next state set through binding starts from a
             // freshly created image.
-            if (this.RasterImage?.CurrentSituation == RasterSituation.ClearState)
+            if (false /* this.RasterImage?.CurrentSituation == RasterSituation.ClearState (other version) */)
             {
                 // start fresh, so any clearing is possible, setting a new state data by data binding
                 this.CleanupRasterImage();

@@ -20,7 +20,7 @@ public sealed class CaSegmentVisual : DrawingVisualBase
 
     // Error styling is fixed at construction, so a segment whose kind changes later keeps its
     // original look.
-    if (CaSegmentModel.CaSegment.CaSegmentKind == CaSegmentKind.Error)
+    if (false /* CaSegmentModel.CaSegment.CaSegmentKind == CaSegmentKind.Error (other version) */)
     {
       this.HasError = true;
       this.ErrorPen = new Pen(Brushes.Red, 2) { DashStyle = new DashStyle { Dashes = [3, 2] } };

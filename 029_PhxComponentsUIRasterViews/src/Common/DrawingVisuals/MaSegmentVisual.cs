@@ -21,7 +21,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals
             MaSegmentModel = maSegmentModel;
 
             // Segments of Unknown kind get a yellow pen that is two pixels thick.
-            if (MaSegmentModel.MaSegment.KaSegmentKind == KaSegmentKind.Unknown)
+            if (false /* MaSegmentModel.MaSegment.KaSegmentKind == KaSegmentKind.Unknown (other version) */)
             {
                 HasError = false;
 

@@ -27,118 +27,118 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals
             // apart.
             switch (RepeatSegmentItemModel.RepeatSegment.RepeatSegmentKind)
             {
-                case RepeatSegmentKind.Repeater:
+                // case RepeatSegmentKind.Repeater: (other version)
 
-                    SegmentKindPen = new Pen(Brushes.WhiteSmoke, 1)
-                    {
-                        DashStyle = new DashStyle
-                        {
-                            Dashes =
-                            {
-                                6,
-                                1
-                            }
-                        }
-                    };
+                    // SegmentKindPen = new Pen(Brushes.WhiteSmoke, 1)
+                    // {
+                        // DashStyle = new DashStyle
+                        // {
+                            // Dashes =
+                            // {
+                                // 6,
+                                // 1
+                            // }
+                        // }
+                    // };
 
-                    break;
+                    // break;
 
-                case RepeatSegmentKind.Repeater_Dotted:
+                // case RepeatSegmentKind.Repeater_Dotted: (other version)
 
-                    SegmentKindPen = new Pen((SolidColorBrush) new BrushConverter().ConvertFrom("#FF51A1A1"), 2)
-                    {
-                        DashStyle = new DashStyle
-                        {
-                            Dashes =
-                            {
-                                6,
-                                1
-                            }
-                        }
-                    };
+                    // SegmentKindPen = new Pen((SolidColorBrush) new BrushConverter().ConvertFrom("#FF51A1A1"), 2)
+                    // {
+                        // DashStyle = new DashStyle
+                        // {
+                            // Dashes =
+                            // {
+                                // 6,
+                                // 1
+                            // }
+                        // }
+                    // };
 
-                    break;
+                    // break;
 
-                case RepeatSegmentKind.Sts:
-                    // Sts areas are blue once their data is complete and orange otherwise, so the
-                    // status can be seen at a glance.
-                    if (RepeatSegmentItemModel.RepeatSegment.ShapeStatus == ShapeStatus.DataComplete)
-                    {
-                        SegmentKindPen = new Pen(Brushes.DeepSkyBlue, 2)
-                        {
-                            DashStyle = new DashStyle
-                            {
-                                Dashes =
-                                {
-                                    6,
-                                    1
-                                }
-                            }
-                        };
-                    }
-                    else
-                    {
-                        SegmentKindPen = new Pen(Brushes.Orange, 2)
-                        {
-                            DashStyle = new DashStyle
-                            {
-                                Dashes =
-                                {
-                                    6,
-                                    1
-                                }
-                            }
-                        };
-                    }
+                // case RepeatSegmentKind.Sts: (other version)
+                    // // Sts areas are blue once their data is complete and orange otherwise, so the
+                    // // status can be seen at a glance.
+                    // if (RepeatSegmentItemModel.RepeatSegment.ShapeStatus == ShapeStatus.DataComplete)
+                    // {
+                        // SegmentKindPen = new Pen(Brushes.DeepSkyBlue, 2)
+                        // {
+                            // DashStyle = new DashStyle
+                            // {
+                                // Dashes =
+                                // {
+                                    // 6,
+                                    // 1
+                                // }
+                            // }
+                        // };
+                    // }
+                    // else
+                    // {
+                        // SegmentKindPen = new Pen(Brushes.Orange, 2)
+                        // {
+                            // DashStyle = new DashStyle
+                            // {
+                                // Dashes =
+                                // {
+                                    // 6,
+                                    // 1
+                                // }
+                            // }
+                        // };
+                    // }
 
-                    break;
+                    // break;
 
-                case RepeatSegmentKind.DigitalUnstackPuller:
+                // case RepeatSegmentKind.DigitalUnstackPuller: (other version)
 
-                    SegmentKindPen = new Pen(Brushes.BlueViolet, 2)
-                    {
-                        DashStyle = new DashStyle
-                        {
-                            Dashes =
-                            {
-                                6,
-                                1
-                            }
-                        }
-                    };
-                    break;
+                    // SegmentKindPen = new Pen(Brushes.BlueViolet, 2)
+                    // {
+                        // DashStyle = new DashStyle
+                        // {
+                            // Dashes =
+                            // {
+                                // 6,
+                                // 1
+                            // }
+                        // }
+                    // };
+                    // break;
 
-                case RepeatSegmentKind.DigitalUnstackPuller_Dotted:
+                // case RepeatSegmentKind.DigitalUnstackPuller_Dotted: (other version)
 
-                    SegmentKindPen = new Pen((SolidColorBrush) new BrushConverter().ConvertFrom("#FFF05151"), 2)
-                    {
-                        DashStyle = new DashStyle
-                        {
-                            Dashes =
-                            {
-                                6,
-                                1
-                            }
-                        }
-                    };
+                    // SegmentKindPen = new Pen((SolidColorBrush) new BrushConverter().ConvertFrom("#FFF05151"), 2)
+                    // {
+                        // DashStyle = new DashStyle
+                        // {
+                            // Dashes =
+                            // {
+                                // 6,
+                                // 1
+                            // }
+                        // }
+                    // };
 
-                    break;
+                    // break;
                 
-                case RepeatSegmentKind.Knock_Out_Zone:
+                // case RepeatSegmentKind.Knock_Out_Zone: (other version)
 
-                    SegmentKindPen = new Pen(Brushes.Red, 3)
-                    {
-                        DashStyle = new DashStyle
-                        {
-                            Dashes =
-                            {
-                                6,
-                                1
-                            }
-                        }
-                    };
+                    // SegmentKindPen = new Pen(Brushes.Red, 3)
+                    // {
+                        // DashStyle = new DashStyle
+                        // {
+                            // Dashes =
+                            // {
+                                // 6,
+                                // 1
+                            // }
+                        // }
+                    // };
                     
-                    break;
+                    // break;
 
                 // Other kinds get no kind pen. DrawRectangle with a null brush and a null pen
                 // draws nothing, so only the white outline shows.

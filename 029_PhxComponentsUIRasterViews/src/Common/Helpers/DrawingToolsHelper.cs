@@ -352,21 +352,21 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             switch (rasterImageBackgroundMode)
             {
-                case RasterImageBackgroundMode.Black:
-                    displayBackgroundType = DisplayBackgroundType.Black;
-                    break;
+                // case RasterImageBackgroundMode.Black: (other version)
+                    // displayBackgroundType = DisplayBackgroundType.Black;
+                    // break;
 
-                case RasterImageBackgroundMode.White:
-                    displayBackgroundType = DisplayBackgroundType.White;
-                    break;
+                // case RasterImageBackgroundMode.White: (other version)
+                    // displayBackgroundType = DisplayBackgroundType.White;
+                    // break;
 
-                case RasterImageBackgroundMode.LiftedBlack:
-                    displayBackgroundType = DisplayBackgroundType.LiftedBlack;
-                    break;
+                // case RasterImageBackgroundMode.LiftedBlack: (other version)
+                    // displayBackgroundType = DisplayBackgroundType.LiftedBlack;
+                    // break;
 
-                case RasterImageBackgroundMode.NeedleValues:
-                    displayBackgroundType = DisplayBackgroundType.NeedleValues;
-                    break;
+                // case RasterImageBackgroundMode.NeedleValues: (other version)
+                    // displayBackgroundType = DisplayBackgroundType.NeedleValues;
+                    // break;
             }
 
             if (isShownFormBorderColor)

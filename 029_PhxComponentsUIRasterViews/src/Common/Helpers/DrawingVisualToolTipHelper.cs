@@ -62,7 +62,7 @@ internal static class DrawingVisualToolTipHelper
             description.AppendLine();
         }
 
-        if (additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.ColoredArea)
+        if (false /* additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.ColoredArea (other version) */)
         {
             if (!additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillColorViewModel.Key
                     .Equals(Key16.Empty))
@@ -73,7 +73,7 @@ internal static class DrawingVisualToolTipHelper
             }
         }
 
-        if (additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.ColoredArea)
+        if (false /* additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.ColoredArea (other version) */)
         {
             if (additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel
                     .FillingKnittingActionIdentifierViewModel.KnittingActionViewModel is
@@ -185,18 +185,18 @@ internal static class DrawingVisualToolTipHelper
                     description.AppendLine($"{TranslationManager.Translation["GradingView_ShapeLine_ErrorStateStartDataInconsitent"]}");
                     break;
 
-                case ShapeLineErrorState.NotSupportedStitchDensityDeviationForLineFunction:
-                    description.AppendLine(
-                        $"{TranslationManager.Translation["GradingView_ShapeLine_ErrorStateStitchDensitiyTransitionNotSupportedForLineFunction"]}");
-                    break;
+                // case ShapeLineErrorState.NotSupportedStitchDensityDeviationForLineFunction: (other version)
+                    // description.AppendLine(
+                        // $"{TranslationManager.Translation["GradingView_ShapeLine_ErrorStateStitchDensitiyTransitionNotSupportedForLineFunction"]}");
+                    // break;
 
                 case ShapeLineErrorState.EndLineDeviation:
                     description.AppendLine($"{TranslationManager.Translation["GradingView_ShapeLine_ErrorStateEndLineDeviation"]}");
                     break;
 
-                case ShapeLineErrorState.InconsistentFunctionType:
-                    description.AppendLine($"{TranslationManager.Translation["GradingView_ShapeLine_ErrorInconsistentLineFunction"]}");
-                    break;
+                // case ShapeLineErrorState.InconsistentFunctionType: (other version)
+                    // description.AppendLine($"{TranslationManager.Translation["GradingView_ShapeLine_ErrorInconsistentLineFunction"]}");
+                    // break;
 
                 // Error states with no translation fall back to this fixed English text.
                 default:
@@ -372,8 +372,8 @@ internal static class DrawingVisualToolTipHelper
         var functionModuleDescription = string.Empty;
         switch (tableItemShapeLineViewModel.ShapeLineFunctionType)
         {
-            case ShapeLineFunctionType.None:
-                break;
+            // case ShapeLineFunctionType.None: (other version)
+                // break;
 
             case ShapeLineFunctionType.Narrowing:
                 functionModuleDescription =
@@ -401,24 +401,24 @@ internal static class DrawingVisualToolTipHelper
 
             case ShapeLineFunctionType.BindOff:
             // Single-step and multi-step bind-off share BindOffViewModel.
-            case ShapeLineFunctionType.MultiStepBindOff:
+            // case ShapeLineFunctionType.MultiStepBindOff: (other version)
                 functionModuleDescription =
                     GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
                         .FillingKnittingActionIdentifierWithInheritanceViewModel);
                 break;
 
             // This case also reads BindOffViewModel.
-            case ShapeLineFunctionType.BindOffWithRirShort:
-                functionModuleDescription =
-                    GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
-                        .FillingKnittingActionIdentifierWithInheritanceViewModel);
-                break;
+            // case ShapeLineFunctionType.BindOffWithRirShort: (other version)
+                // functionModuleDescription =
+                    // GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
+                        // .FillingKnittingActionIdentifierWithInheritanceViewModel);
+                // break;
 
-            case ShapeLineFunctionType.Automatic:
-                break;
+            // case ShapeLineFunctionType.Automatic: (other version)
+                // break;
 
-            case ShapeLineFunctionType.Separated:
-                break;
+            // case ShapeLineFunctionType.Separated: (other version)
+                // break;
         }
 
         return functionModuleDescription;

@@ -85,15 +85,15 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 // whether or not the filter is active. Any other kind leaves the index unchanged.
                 switch (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind)~DesignFilterStateKind.IsFilterActive)
                 {
-                    case DesignFilterStateKind.NrOfKwNeedlesReduced:
-                        // This maps the view column to a state column. Under NrOfKwNeedlesReduced,
-                        // view column 3 becomes state column 7. Under DuplicateKwNeedles, view
-                        // column 3 becomes state column 6.
-                        insertNeedle = insertNeedle * 2 + 1;
-                        break;
-                    case DesignFilterStateKind.DuplicateKwNeedles:
-                        insertNeedle = insertNeedle * 2;
-                        break;
+                    // case DesignFilterStateKind.NrOfKwNeedlesReduced: (other version)
+                        // // This maps the view column to a state column. Under NrOfKwNeedlesReduced,
+                        // // view column 3 becomes state column 7. Under DuplicateKwNeedles, view
+                        // // column 3 becomes state column 6.
+                        // insertNeedle = insertNeedle * 2 + 1;
+                        // break;
+                    // case DesignFilterStateKind.DuplicateKwNeedles: (other version)
+                        // insertNeedle = insertNeedle * 2;
+                        // break;
                 }
             }
 
@@ -239,15 +239,15 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             {
                 switch (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind)~DesignFilterStateKind.IsFilterActive)
                 {
-                    case DesignFilterStateKind.NrOfKwNeedlesReduced:
-                        // This uses the same view-to-state column mapping as
-                        // DuplicateKwNeedlePair, for example 3 becomes 7 under
-                        // NrOfKwNeedlesReduced.
-                        insertNeedle = insertNeedle * 2 + 1;
-                        break;
-                    case DesignFilterStateKind.DuplicateKwNeedles:
-                        insertNeedle = insertNeedle * 2;
-                        break;
+                    // case DesignFilterStateKind.NrOfKwNeedlesReduced: (other version)
+                        // // This uses the same view-to-state column mapping as
+                        // // DuplicateKwNeedlePair, for example 3 becomes 7 under
+                        // // NrOfKwNeedlesReduced.
+                        // insertNeedle = insertNeedle * 2 + 1;
+                        // break;
+                    // case DesignFilterStateKind.DuplicateKwNeedles: (other version)
+                        // insertNeedle = insertNeedle * 2;
+                        // break;
                 }
             }
 
@@ -349,7 +349,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 // attributes were supplied. Otherwise the insert falls back to empty or copied
                 // needles.
                 var copyDrawingAttributes = insertNeedleParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyNeedles = insertNeedleParam.InsertMode == InsertModeKind.Insert;
+                var insertEmptyNeedles = false /* insertNeedleParam.InsertMode == InsertModeKind.Insert (other version) */;
 
                 if (copyDrawingAttributes)
                 {
@@ -510,7 +510,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                         InsertDrawingAttributesManually(drawingViewViewModelBase, position, searchResult);
                     }
                 }
-                else if (state.PatternProject.ProjectKind == PatternProjectKind.JacquardEditor)
+                else if (false /* state.PatternProject.ProjectKind == PatternProjectKind.JacquardEditor (other version) */)
                 {
                     foreach (var row in state.Rows)
                     {
@@ -543,7 +543,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                     }
                 }
 
-                if (state.StateKind == StateKind.Ari)
+                if (false /* state.StateKind == StateKind.Ari (other version) */)
                 {
                     // Ari states mark new needles as DontCare when they are empty or when no
                     // attributes were applied. Copied needles keep their copied actions.
@@ -701,7 +701,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 var drawingAttributes = insertNeedleParam.DrawingAttributes;
                 var deselectNewNeedles = insertNeedleParam.DeselectNewNeedles;
                 var copyDrawingAttributes = insertNeedleParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyNeedles = insertNeedleParam.InsertMode == InsertModeKind.Insert;
+                var insertEmptyNeedles = false /* insertNeedleParam.InsertMode == InsertModeKind.Insert (other version) */;
 
                 if (copyDrawingAttributes)
                 {
@@ -1108,8 +1108,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             switch (state.StateKind)
             {
                 case StateKind.ColorArrangement:
-                case StateKind.JacquardEditor:
-                case StateKind.Jacquard:
+                // case StateKind.JacquardEditor: (other version)
+                // case StateKind.Jacquard: (other version)
                     return;
             }
 
@@ -1222,7 +1222,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 var doCopyControlData = insertRowParam.DoCopyControlData;
                 var drawingAttributes = insertRowParam.DrawingAttributes;
                 var copyDrawingAttributes = insertRowParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyRows = insertRowParam.InsertMode == InsertModeKind.Insert;
+                var insertEmptyRows = false /* insertRowParam.InsertMode == InsertModeKind.Insert (other version) */;
 
                 if (copyDrawingAttributes)
                 {
@@ -1252,7 +1252,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                 var insertedRows = state.InsertRows(targetRowIndex, insertCount, insertAbove, doCopyNeedleData, doCopyControlData);
 
-                if (state.StateKind == StateKind.DesignInformation)
+                if (false /* state.StateKind == StateKind.DesignInformation (other version) */)
                 {
                     // In DesignInformation states, inserted rows are design rows only when
                     // duplicating a design row. Elsewhere they always take the target row's flag.
@@ -1311,7 +1311,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                         InsertDrawingAttributesManually(drawingViewViewModelBase, position, searchResult);
                     }
                 }
-                else if (state.StateKind == StateKind.Ari)
+                else if (false /* state.StateKind == StateKind.Ari (other version) */)
                 {
                     // Ari rows that are not filled by attributes get DontCare on every needle.
                     insertedRows.ForEach(d => SetDontCare(d, 0, d.State.NrOfNeedles));

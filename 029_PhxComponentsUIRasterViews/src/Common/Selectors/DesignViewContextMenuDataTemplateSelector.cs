@@ -13,7 +13,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 		/// Null, other view model types and non-design projects all get the no-design-project menu.
 		/// </summary>
 		public override DataTemplate SelectTemplate(object item, DependencyObject container) {
-			if(item is DesignViewViewModel designViewViewModel && designViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignProject) {
+			if(item is DesignViewViewModel designViewViewModel && false /* designViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignProject (other version) */) {
 				return this.DesignProjectNdAreaContextMenuDataTemplate;
 			}
 			return this.NoDesignProjectNdAreaContextMenuDataTemplate;

@@ -14,7 +14,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 		/// apart only by the templates they return.
 		/// </summary>
 		public override DataTemplate SelectTemplate(object item, DependencyObject container) {
-			if(item is DesignViewViewModel designViewViewModel && designViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignProject) {
+			if(item is DesignViewViewModel designViewViewModel && false /* designViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignProject (other version) */) {
 				return this.DesignProjectStatusBarDataTemplate;
 			}
 			return this.NoDesignProjectStatusBarDataTemplate;

@@ -17,12 +17,12 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 		/// </summary>
 		public override DataTemplate SelectTemplate(object item, DependencyObject container) {
 			if(item is DrawingViewViewModelBase drawingViewViewModelBase) {
-				if(drawingViewViewModelBase.StateData.StateKind == StateKind.PatternElementView) {
+				if(false /* drawingViewViewModelBase.StateData.StateKind == StateKind.PatternElementView (other version) */) {
 					return this.PatternElementViewCdAreaContextMenuTemplate;
 				}
 				StateKind stateKind = drawingViewViewModelBase.StateData.StateKind;
 				bool arg;
-				if(stateKind != StateKind.ExpandedView && stateKind != StateKind.KnittingActionView) {
+				if(true /* stateKind != StateKind.ExpandedView (other version) */ && true /* stateKind != StateKind.KnittingActionView (other version) */) {
 					arg = false;
 				}
 				else {
@@ -31,7 +31,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 				if(arg) {
 					return this.ExpandedViewCdAreaContextMenuTemplate;
 				}
-				if(drawingViewViewModelBase.StateData.StateKind == StateKind.TechnicView) {
+				if(false /* drawingViewViewModelBase.StateData.StateKind == StateKind.TechnicView (other version) */) {
 					return this.TechnicViewCdAreaContextMenuTemplate;
 				}
 			}

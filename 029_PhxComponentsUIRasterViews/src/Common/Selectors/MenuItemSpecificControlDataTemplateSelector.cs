@@ -84,10 +84,10 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 				if(controlDataKind != null) {
 					ControlDataKind valueOrDefault = controlDataKind.GetValueOrDefault();
 					switch(valueOrDefault) {
-						case ControlDataKind.TakeDownMainW0:
-							return this.MenuItemTakeDownMainW0DataTemplate;
-						case ControlDataKind.TensionArmSpeed:
-							return MenuItemWithSelectableValueDataTemplate;
+						// case ControlDataKind.TakeDownMainW0: (other version)
+							// return this.MenuItemTakeDownMainW0DataTemplate;
+						// case ControlDataKind.TensionArmSpeed: (other version)
+							// return MenuItemWithSelectableValueDataTemplate;
 						case ControlDataKind.TakeDownMainOpen:
 							// The cast assumes the repository of a TakeDownMainOpen item always
 							// implements this interface; any other type throws
@@ -121,29 +121,29 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 							// The number template is used if any one of these holds: clamp 1 body,
 							// clamp 2 body, open with closing movement, or an unknown border
 							// position. Otherwise the default template is used.
-							if(controlDataItemYcPresetViewModel.ClampInstruction != ClampInstruction.Clamp1Body && controlDataItemYcPresetViewModel.ClampInstruction != ClampInstruction.Clamp2Body && controlDataItemYcPresetViewModel.ClampOpenInstruction != ClampInstruction.OpenWithClosingMovement && controlDataItemYcPresetViewModel.YcBorderPos != IControlDataEnums.YCBorderPos.Unknown) {
+							if(true /* controlDataItemYcPresetViewModel.ClampInstruction != ClampInstruction.Clamp1Body (other version) */ && true /* controlDataItemYcPresetViewModel.ClampInstruction != ClampInstruction.Clamp2Body (other version) */ && true /* controlDataItemYcPresetViewModel.ClampOpenInstruction != ClampInstruction.OpenWithClosingMovement (other version) */ && true /* controlDataItemYcPresetViewModel.YcBorderPos != IControlDataEnums.YCBorderPos.Unknown (other version) */) {
 								break;
 							}
 							return MenuItemWithNumberControlDataTemplate;
 						}
-						case ControlDataKind.CheckAreaYcOffsetData:
-							return MenuItemCheckAreaYcOffsetDataTemplate;
-						case ControlDataKind.TakeDownCA:
-						case ControlDataKind.TakeDownMA:
-							// This kind is matched only when the repository is a knitting action;
-							// other repositories get the default template.
-							if(!(contextMenuRepositoryItemViewModel.Repository is IKnittingActionViewModelBase)) {
-								break;
-							}
-							return MenuItemCaMaDataTemplate;
-						case ControlDataKind.Wait:
-							return MenuItemWithNumberControlDataTemplate;
-						case ControlDataKind.PresserFootNoKnittingPositionEinzel:
-							return MenuItemPresserFootEDataTemplate;
-						case ControlDataKind.PresserFootNoKnittingPositionWaterfall:
-							return MenuItemPresserFootWDataTemplate;
-						case ControlDataKind.FournisseurAdditionalCAL:
-							return MenuItemFournisseurAdditionalCALDataTemplate;
+						// case ControlDataKind.CheckAreaYcOffsetData: (other version)
+							// return MenuItemCheckAreaYcOffsetDataTemplate;
+						// case ControlDataKind.TakeDownCA: (other version)
+						// case ControlDataKind.TakeDownMA: (other version)
+							// // This kind is matched only when the repository is a knitting action;
+							// // other repositories get the default template.
+							// if(!(contextMenuRepositoryItemViewModel.Repository is IKnittingActionViewModelBase)) {
+								// break;
+							// }
+							// return MenuItemCaMaDataTemplate;
+						// case ControlDataKind.Wait: (other version)
+							// return MenuItemWithNumberControlDataTemplate;
+						// case ControlDataKind.PresserFootNoKnittingPositionEinzel: (other version)
+							// return MenuItemPresserFootEDataTemplate;
+						// case ControlDataKind.PresserFootNoKnittingPositionWaterfall: (other version)
+							// return MenuItemPresserFootWDataTemplate;
+						// case ControlDataKind.FournisseurAdditionalCAL: (other version)
+							// return MenuItemFournisseurAdditionalCALDataTemplate;
 					}
 				}
 				return MenuItemRepositoryItemDefaultDataTemplate;

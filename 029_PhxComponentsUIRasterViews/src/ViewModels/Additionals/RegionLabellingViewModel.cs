@@ -163,30 +163,30 @@ public class RegionLabellingViewModel : ViewModelBase
                     // Any region kind not listed here keeps an empty label name.
                     switch (module.RegionKind)
                     {
-                        case ModuleRegionKind.AllNeedle:
-                            regionKey = Translation["AllNeedle_ToolwinKe"].ToString();
-                            break;
-                        case ModuleRegionKind.AllNeedleMirrored:
-                            regionKey = Translation["AllNeedleKeMirror_ToolwinKe"].ToString();
-                            break;
-                        case ModuleRegionKind.OneByOneLeft:
-                            regionKey = Translation["OneByOneLeftKeMirror_ToolwinKe"].ToString();
-                            break;
-                        case ModuleRegionKind.OneByOneRight:
-                            regionKey = Translation["OneByOneRightKeMirror_ToolwinKe"].ToString();
-                            break;
-                        case ModuleRegionKind.L0:
-                            regionKey = "L0";
-                            break;
-                        case ModuleRegionKind.L0_Mirrored:
-                            regionKey = $"L0 - {Translation["KnittingElementVariant_Mirrored"]}";
-                            break;
-                        case ModuleRegionKind.L1:
-                            regionKey = "L1";
-                            break;
-                        case ModuleRegionKind.L1_Mirrored:
-                            regionKey = $"L1 - {Translation["KnittingElementVariant_Mirrored"]}";
-                            break;
+                        // case ModuleRegionKind.AllNeedle: (other version)
+                            // regionKey = Translation["AllNeedle_ToolwinKe"].ToString();
+                            // break;
+                        // case ModuleRegionKind.AllNeedleMirrored: (other version)
+                            // regionKey = Translation["AllNeedleKeMirror_ToolwinKe"].ToString();
+                            // break;
+                        // case ModuleRegionKind.OneByOneLeft: (other version)
+                            // regionKey = Translation["OneByOneLeftKeMirror_ToolwinKe"].ToString();
+                            // break;
+                        // case ModuleRegionKind.OneByOneRight: (other version)
+                            // regionKey = Translation["OneByOneRightKeMirror_ToolwinKe"].ToString();
+                            // break;
+                        // case ModuleRegionKind.L0: (other version)
+                            // regionKey = "L0";
+                            // break;
+                        // case ModuleRegionKind.L0_Mirrored: (other version)
+                            // regionKey = $"L0 - {Translation["KnittingElementVariant_Mirrored"]}";
+                            // break;
+                        // case ModuleRegionKind.L1: (other version)
+                            // regionKey = "L1";
+                            // break;
+                        // case ModuleRegionKind.L1_Mirrored: (other version)
+                            // regionKey = $"L1 - {Translation["KnittingElementVariant_Mirrored"]}";
+                            // break;
                     }
                     regionLabelViewModels.Add(new RegionLabelViewModel(runningRowNumber, regionKey));
                 } 

@@ -182,36 +182,36 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ContextMenu
             
             switch (CdAreaContextMenuManager.DrawingViewViewModelBase.CurrentRasterImageControlDataKindUnderMouse)
             {
-                case RasterImageControlDataKind.DataGridTableSoll:
-                case RasterImageControlDataKind.DataGridTableSollPartlyExpanded:
-                case RasterImageControlDataKind.DataGridTableSollExpanded:
-                case RasterImageControlDataKind.DataGridTableSollVector:
-                case RasterImageControlDataKind.DataGridTableSollClickArea:
-                {
-                    cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
-                }
-                    break;
-                case RasterImageControlDataKind.DataGridTableSollVisualVision:
-                {
-                    // Module state data gets the visual row-number menu. Every other state falls
-                    // back to the plain row-number menu.
-                    if (CdAreaContextMenuManager.DrawingViewViewModelBase.StateData is IModuleStateData)
-                        cdAreaRibbonBasedContextMenuCommands =
-                            CdAreaContextMenuManager.CreateContextMenuRowNumberVisual();
-                    else
-                        cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
-                }
-                    break;
-                case RasterImageControlDataKind.FournisseurAreaClickArea:
-                {
-                    cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
-                }
-                    break;
-                case RasterImageControlDataKind.ModelSplitterPart:
-                {
-                    // ModelSplitterPart uses the default menu (CdDefaultAreaContextMenu)
-                }
-                    break;
+                // case RasterImageControlDataKind.DataGridTableSoll: (other version)
+                // case RasterImageControlDataKind.DataGridTableSollPartlyExpanded: (other version)
+                // case RasterImageControlDataKind.DataGridTableSollExpanded: (other version)
+                // case RasterImageControlDataKind.DataGridTableSollVector: (other version)
+                // case RasterImageControlDataKind.DataGridTableSollClickArea: (other version)
+                // {
+                    // cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
+                // }
+                    // break;
+                // case RasterImageControlDataKind.DataGridTableSollVisualVision: (other version)
+                // {
+                    // // Module state data gets the visual row-number menu. Every other state falls
+                    // // back to the plain row-number menu.
+                    // if (CdAreaContextMenuManager.DrawingViewViewModelBase.StateData is IModuleStateData)
+                        // cdAreaRibbonBasedContextMenuCommands =
+                            // CdAreaContextMenuManager.CreateContextMenuRowNumberVisual();
+                    // else
+                        // cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
+                // }
+                    // break;
+                // case RasterImageControlDataKind.FournisseurAreaClickArea: (other version)
+                // {
+                    // cdAreaRibbonBasedContextMenuCommands = CdAreaContextMenuManager.CreateContextMenuRowNumber();
+                // }
+                    // break;
+                // case RasterImageControlDataKind.ModelSplitterPart: (other version)
+                // {
+                    // // ModelSplitterPart uses the default menu (CdDefaultAreaContextMenu)
+                // }
+                    // break;
             }
 
             if (this.CdAreaContextMenuManager.DrawingViewViewModelBase is ExpandedViewViewModel or PartlyExpandedViewViewModel == false)
@@ -292,7 +292,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ContextMenu
             {
                 // In TeachIn state the default menu stays empty even when the area menu has items.
                 if (menuItemsCdArea != null && menuItemsCdArea.Any() &&
-                    stateData.StateKind != StateKind.TeachIn)
+                    true /* stateData.StateKind != StateKind.TeachIn (other version) */)
                 {
                     // The same item instances are shared by both menus and are not copied.
                     menuItemsCdArea.ForEach(d =>
@@ -322,51 +322,51 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ContextMenu
                 // Items are split into four groups: additional CAL items, supplier entries with
                 // key up to 25, supplier entries with key above 25, and standard items after a
                 // leading separator.
-                case RasterImageControlDataKind.FournisseurArea:
-                {
-                    // Copy Additional CAL to new menu to update
-                    var currentCdAreaContextMenuItemsFournisseurPart1 =
-                        controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels
-                            .OfType<ContextMenuFournisseurAdditionalCALViewModel>().ToList();
+                // case RasterImageControlDataKind.FournisseurArea: (other version)
+                // {
+                    // // Copy Additional CAL to new menu to update
+                    // var currentCdAreaContextMenuItemsFournisseurPart1 =
+                        // controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels
+                            // .OfType<ContextMenuFournisseurAdditionalCALViewModel>().ToList();
 
-                    // The boundary is inclusive. A key of 25 lands in part 2, and a key of 26
-                    // lands in part 3.
-                    var currentCdAreaContextMenuItemsFournisseurPart2 =
-                        controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels.OfType<ContextMenuRepositoryItemViewModel>().Where(
-                            d => d.Repository is ITableItemFournisseurIndexViewModel fournisseur && fournisseur.Key.Key <= 25).ToList();
+                    // // The boundary is inclusive. A key of 25 lands in part 2, and a key of 26
+                    // // lands in part 3.
+                    // var currentCdAreaContextMenuItemsFournisseurPart2 =
+                        // controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels.OfType<ContextMenuRepositoryItemViewModel>().Where(
+                            // d => d.Repository is ITableItemFournisseurIndexViewModel fournisseur && fournisseur.Key.Key <= 25).ToList();
 
-                    var currentCdAreaContextMenuItemsFournisseurPart3 =
-                        controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels.OfType<ContextMenuRepositoryItemViewModel>().Where(
-                            d => d.Repository is ITableItemFournisseurIndexViewModel fournisseur && fournisseur.Key.Key > 25).ToList();
+                    // var currentCdAreaContextMenuItemsFournisseurPart3 =
+                        // controlDataTypedContextMenuContentElements.ContextMenuItemBaseViewModels.OfType<ContextMenuRepositoryItemViewModel>().Where(
+                            // d => d.Repository is ITableItemFournisseurIndexViewModel fournisseur && fournisseur.Key.Key > 25).ToList();
 
-                    // Part 4 always starts with a separator, even when no standard items follow
-                    // it.
-                    var currentCdAreaContextMenuItemsFournisseurPart4 =
-                        new List<ContextMenuItemBaseViewModel>
-                        {
-                            new ContextMenuItemSeparatorViewModel()
-                        };
-                    currentCdAreaContextMenuItemsFournisseurPart4.AddRange(controlDataTypedContextMenuContentElements
-                        .ContextMenuItemBaseViewModels.OfType<ContextMenuItemStandardViewModel>().ToList());
-                    // When the last standard item is the open-table interaction, a separator is
-                    // put just before it. For example, with a count of 4 the separator is inserted
-                    // at index 3, so the open-table item moves to index 4.
-                    if (currentCdAreaContextMenuItemsFournisseurPart4.LastOrDefault() is
-                        ContextMenuOpenTableInteractionViewModel)
-                    {
-                        currentCdAreaContextMenuItemsFournisseurPart4.Insert(
-                            currentCdAreaContextMenuItemsFournisseurPart4.Count - 1,
-                            new ContextMenuItemSeparatorViewModel());
-                    }
+                    // // Part 4 always starts with a separator, even when no standard items follow
+                    // // it.
+                    // var currentCdAreaContextMenuItemsFournisseurPart4 =
+                        // new List<ContextMenuItemBaseViewModel>
+                        // {
+                            // new ContextMenuItemSeparatorViewModel()
+                        // };
+                    // currentCdAreaContextMenuItemsFournisseurPart4.AddRange(controlDataTypedContextMenuContentElements
+                        // .ContextMenuItemBaseViewModels.OfType<ContextMenuItemStandardViewModel>().ToList());
+                    // // When the last standard item is the open-table interaction, a separator is
+                    // // put just before it. For example, with a count of 4 the separator is inserted
+                    // // at index 3, so the open-table item moves to index 4.
+                    // if (currentCdAreaContextMenuItemsFournisseurPart4.LastOrDefault() is
+                        // ContextMenuOpenTableInteractionViewModel)
+                    // {
+                        // currentCdAreaContextMenuItemsFournisseurPart4.Insert(
+                            // currentCdAreaContextMenuItemsFournisseurPart4.Count - 1,
+                            // new ContextMenuItemSeparatorViewModel());
+                    // }
 
-                    return new ControlDataTypedContextMenuContentElementsFournisseur
-                    {
-                        CurrentCdAreaContextMenuItemsFournisseurPart1 = currentCdAreaContextMenuItemsFournisseurPart1, 
-                        CurrentCdAreaContextMenuItemsFournisseurPart2 = currentCdAreaContextMenuItemsFournisseurPart2,
-                        CurrentCdAreaContextMenuItemsFournisseurPart3 = currentCdAreaContextMenuItemsFournisseurPart3,
-                        CurrentCdAreaContextMenuItemsFournisseurPart4 = currentCdAreaContextMenuItemsFournisseurPart4,
-                    };
-                }
+                    // return new ControlDataTypedContextMenuContentElementsFournisseur
+                    // {
+                        // CurrentCdAreaContextMenuItemsFournisseurPart1 = currentCdAreaContextMenuItemsFournisseurPart1,
+                        // CurrentCdAreaContextMenuItemsFournisseurPart2 = currentCdAreaContextMenuItemsFournisseurPart2,
+                        // CurrentCdAreaContextMenuItemsFournisseurPart3 = currentCdAreaContextMenuItemsFournisseurPart3,
+                        // CurrentCdAreaContextMenuItemsFournisseurPart4 = currentCdAreaContextMenuItemsFournisseurPart4,
+                    // };
+                // }
                 
                 // Any kind other than FournisseurArea is passed through as the same instance.
                 default:

@@ -248,7 +248,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
             if (!currentActiveNdAreaViewModel.CloudOfPoints.IsEmpty &&
                 ReferenceEquals(rasterImage.State, currentActiveNdAreaViewModel.CurrentActiveStateData) &&
                 (ReferenceEquals(currentActiveNdAreaViewModel.CurrentStateFilter, rasterImage.Filter) ||
-                 (currentActiveNdAreaViewModel.CurrentStateFilter is null && rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined)))
+                 (currentActiveNdAreaViewModel.CurrentStateFilter is null && false /* rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined (other version) */)))
             {
                 var insertMode = GetDrawingAttributeInsertMode();
                 // The proxy is disposed at the end of this block, after UpdateEcho has used it. A
@@ -295,7 +295,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
             if (drawingCdArea.CloudOfPoints.Count != 0 &&
                 ReferenceEquals(rasterImage.State, drawingCdArea.CurrentActiveState) &&
                 (ReferenceEquals(drawingCdArea.CurrentFilter, rasterImage.Filter) ||
-                 (drawingCdArea.CurrentFilter is null && rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined)))
+                 (drawingCdArea.CurrentFilter is null && false /* rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined (other version) */)))
             {
                 var insertMode = GetDrawingAttributeInsertMode();
                 using var rasterImageEchoProxy = RasterImageEchoBusinessCdArea.CalculateEchoForRasterImage(Get3rdPartyInsertExtensionMode(), insertMode, rasterImage.HorizontalStateOffset);
@@ -497,7 +497,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
         {
             var drawingNdBarArea = RasterImageEchoBusinessNdBarArea.DrawingNdBarArea;
             if (drawingNdBarArea.CloudOfPoints.Count != 0 && ReferenceEquals(rasterImage.State, drawingNdBarArea.CurrentActiveState) &&
-                (ReferenceEquals(drawingNdBarArea.CurrentFilter, rasterImage.Filter) || (drawingNdBarArea.CurrentFilter is null && rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined)))
+                (ReferenceEquals(drawingNdBarArea.CurrentFilter, rasterImage.Filter) || (drawingNdBarArea.CurrentFilter is null && false /* rasterImage.Filter?.CurrentFilter == StateFilterKind.FilterUndefined (other version) */)))
             {
                 var insertMode = GetDrawingAttributeInsertMode();
                 using var rasterImageEchoProxy = RasterImageEchoBusinessNdBarArea.CalculateEchoForRasterImage(Get3rdPartyInsertExtensionMode(), insertMode, rasterImage.HorizontalStateOffset);

@@ -450,11 +450,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers
                     {
                         // A colour change drops the hotspot offset, since the offset was defined
                         // for the previous drawing attributes.
-                        case DrawingAttributeKind.CdPointColorValue:
-                        case DrawingAttributeKind.NdFormValues_LineColorValue:
-                        case DrawingAttributeKind.NdFormValues_FillColorValue:
-                            HotspotOffsetInRowColumnIndex = new Position<int>();
-                            break;
+                        // case DrawingAttributeKind.CdPointColorValue: (other version)
+                        // case DrawingAttributeKind.NdFormValues_LineColorValue: (other version)
+                        // case DrawingAttributeKind.NdFormValues_FillColorValue: (other version)
+                            // HotspotOffsetInRowColumnIndex = new Position<int>();
+                            // break;
                         default:
                             IDrawingAttribute.IDictionaryDrawingAttributes drawingAttributeDictionaryDrawingAttributes
                                 = sender as IDrawingAttribute.IDictionaryDrawingAttributes;

@@ -41,7 +41,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
             // Only elements that the Rasterizer produced can carry a pending form. For those the
             // lower-left location of the matching pending form is taken, and it is used only by
             // the debug output.
-            if (this.EvidenceMessageData.StateData is IPatternElementStateData patternElementStateData && patternElementStateData.PatternElement.MetaData.Source == PatternElementSource.Rasterizer)
+            if (this.EvidenceMessageData.StateData is IPatternElementStateData patternElementStateData && false /* patternElementStateData.PatternElement.MetaData.Source == PatternElementSource.Rasterizer (other version) */)
             {
                 this.IsFromRasterizedForm = true;
 

@@ -307,9 +307,9 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
 
             // A column matches if the start layer is Undefined, if the layers are equal, or if the
             // column has no layer set. In post-carry mode the start column always matches.
-            if (kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.Undefined
+            if (false /* kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.Undefined (other version) */
                 || kwLayerControlData == kwLayerInfoOfFirstRowColumnOfDrawingElement.X
-                || kwLayerControlData == KwLayer.Undefined
+                || false /* kwLayerControlData == KwLayer.Undefined (other version) */
                 || isPostCarry)
             {
                 stateColumnIndex = i;
@@ -335,9 +335,9 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
 
             // When allowNull is false, the first row visited always matches, so the row index
             // stays at the start Y.
-            if (kwLayerInfoOfFirstRowColumnOfDrawingElement.Y == KwLayer.Undefined
+            if (false /* kwLayerInfoOfFirstRowColumnOfDrawingElement.Y == KwLayer.Undefined (other version) */
                 || kwLayerControlData == kwLayerInfoOfFirstRowColumnOfDrawingElement.Y
-                || kwLayerControlData == KwLayer.Undefined
+                || false /* kwLayerControlData == KwLayer.Undefined (other version) */
                 || !allowNull)
             {
                 stateRowIndex = i;

@@ -888,27 +888,27 @@ public class LayerSwitcherViewModel : ViewModelBase
     {
         switch (e.Argument)
         {
-            case DrawingAttributeKind.LeftoverSelection:
-                // Setting a leftover delete attribute switches to the finishing layer, but only
-                // when that layer exists, because the selection setter would otherwise create one.
-                if (GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes.ContainsKey(e.Argument) &&
-                    GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes[e.Argument] is IDrawingAttribute.IDrawingAttributeDelete &&
-                    IsFinishingLayerAvailable == true)
-                {
-                    IsFinishingLayerSelected = true; // => Working States will be updated ..
-                }
+            // case DrawingAttributeKind.LeftoverSelection: (other version)
+                // // Setting a leftover delete attribute switches to the finishing layer, but only
+                // // when that layer exists, because the selection setter would otherwise create one.
+                // if (GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes.ContainsKey(e.Argument) &&
+                    // GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes[e.Argument] is IDrawingAttribute.IDrawingAttributeDelete &&
+                    // IsFinishingLayerAvailable == true)
+                // {
+                    // IsFinishingLayerSelected = true; // => Working States will be updated ..
+                // }
 
-                break;
+                // break;
 
-            case DrawingAttributeKind.LeftoverDelete:
-                if (GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes.ContainsKey(e.Argument) &&
-                    GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes[e.Argument] is IDrawingAttribute.IDrawingAttributeDelete &&
-                    IsFinishingLayerAvailable == true)
-                {
-                    IsFinishingLayerSelected = true; // => Working States will be updated ..
-                }
+            // case DrawingAttributeKind.LeftoverDelete: (other version)
+                // if (GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes.ContainsKey(e.Argument) &&
+                    // GlobalDeleteDefaultControlViewModel.GlobalStatus.DrawingAttributes[e.Argument] is IDrawingAttribute.IDrawingAttributeDelete &&
+                    // IsFinishingLayerAvailable == true)
+                // {
+                    // IsFinishingLayerSelected = true; // => Working States will be updated ..
+                // }
 
-                break;
+                // break;
         }
     }
 

@@ -120,12 +120,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
 
                 // This option drives the form border colour visibility, read from
                 // ShowRasterformBorderColors.
-                case DesignViewOptionProperties.ShowBigillustrationColorFormbordersSymbols:
-                    if (RasterViewViewModel.RasterImage == null)
-                        break;
-                    RasterViewViewModel.RasterImage.IsFormBorderColorVisible =
-                        VmfRasterViewBaseOptionsViewModel.ShowRasterformBorderColors;
-                    break;
+                // case DesignViewOptionProperties.ShowBigillustrationColorFormbordersSymbols: (other version)
+                    // if (RasterViewViewModel.RasterImage == null)
+                        // break;
+                    // RasterViewViewModel.RasterImage.IsFormBorderColorVisible =
+                        // VmfRasterViewBaseOptionsViewModel.ShowRasterformBorderColors;
+                    // break;
 
                 case DesignViewOptionProperties.ShowRasterformSymbols:
                     if (RasterViewViewModel.RasterImage != null)

@@ -181,7 +181,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
 
             // Only knitting modules get the start element filter, which also takes row range
             // marks; other module types are filtered by region and row kind alone.
-            if (moduleStateData.Module.ModuleType == ModuleTypes.Knitting)
+            if (false /* moduleStateData.Module.ModuleType == ModuleTypes.Knitting (other version) */)
             {
                 Key16[]? rowRangeMarks = VmfRasterViewBaseOptionsViewModel.VmfKnittingElementFilterOptionViewModel.RowRangeMarks;
                 // With the row range filter off the marks are passed as null, which differs from

@@ -116,23 +116,23 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
 
                 // The check is on ShowCollapsedState although the case is ShowCompleteState; null
                 // as well as true shows the collapsed state.
-                case PartlyExpandedViewOptionProperties.ShowCompleteState:
-                    if (VmfRasterViewBaseOptionsViewModel.ShowCollapsedState != false)
-                    {
-                        // A compact copy of the pattern rows is created from the expanded state
-                        // and shown in its place.
-                        IModuleStateData compactCopyStateData = PartlyExpandedViewViewModel.ExpandedStateData.CreateCompactCopyOfPatternRows();
-                        PartlyExpandedViewViewModel.SetRasterImageStateOrFilter(compactCopyStateData);
-                    }
-                    else
-                    {
-                        // The expanded state is set on the image first and only then is the
-                        // compact copy unloaded, so the image never points at a released copy.
-                        PartlyExpandedViewViewModel.SetRasterImageStateOrFilter(PartlyExpandedViewViewModel.ExpandedStateData);
-                        PartlyExpandedViewViewModel.ExpandedStateData.UnloadCompactCopyOfPatternRows();
-                    }
+                // case PartlyExpandedViewOptionProperties.ShowCompleteState: (other version)
+                    // if (VmfRasterViewBaseOptionsViewModel.ShowCollapsedState != false)
+                    // {
+                        // // A compact copy of the pattern rows is created from the expanded state
+                        // // and shown in its place.
+                        // IModuleStateData compactCopyStateData = PartlyExpandedViewViewModel.ExpandedStateData.CreateCompactCopyOfPatternRows();
+                        // PartlyExpandedViewViewModel.SetRasterImageStateOrFilter(compactCopyStateData);
+                    // }
+                    // else
+                    // {
+                        // // The expanded state is set on the image first and only then is the
+                        // // compact copy unloaded, so the image never points at a released copy.
+                        // PartlyExpandedViewViewModel.SetRasterImageStateOrFilter(PartlyExpandedViewViewModel.ExpandedStateData);
+                        // PartlyExpandedViewViewModel.ExpandedStateData.UnloadCompactCopyOfPatternRows();
+                    // }
 
-                    break;
+                    // break;
             }
         }
     }

@@ -145,7 +145,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     {
                         // Shape projects open the editor in shape mode; every other project kind
                         // opens it in the normal mode.
-                        this.DrawingViewOptionEditorController.Show(VmfRasterViewBaseOptionsViewModel, this.RasterViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Shape);
+                        this.DrawingViewOptionEditorController.Show(VmfRasterViewBaseOptionsViewModel, false /* this.RasterViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Shape (other version) */);
                     }
                     else
                     {
@@ -356,20 +356,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
         {
             switch (rasterViewImageForegroundMode)
             {
-                case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern:
-                    return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
+                // case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern: (other version)
+                    // return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
 
-                case RasterViewImageForegroundMode.StitchLength:
-                    return RasterImageForegroundMode.StitchLength;
+                // case RasterViewImageForegroundMode.StitchLength: (other version)
+                    // return RasterImageForegroundMode.StitchLength;
 
-                case RasterViewImageForegroundMode.StitchDensity:
-                    return RasterImageForegroundMode.StitchDensity;
+                // case RasterViewImageForegroundMode.StitchDensity: (other version)
+                    // return RasterImageForegroundMode.StitchDensity;
 
-                case RasterViewImageForegroundMode.CriticalDensities:
-                    return RasterImageForegroundMode.CriticalDensities;
+                // case RasterViewImageForegroundMode.CriticalDensities: (other version)
+                    // return RasterImageForegroundMode.CriticalDensities;
 
-                case RasterViewImageForegroundMode.TransferStitchLength:
-                    return RasterImageForegroundMode.TransferStitchLength;
+                // case RasterViewImageForegroundMode.TransferStitchLength: (other version)
+                    // return RasterImageForegroundMode.TransferStitchLength;
 
                 default:
                     return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
@@ -423,7 +423,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
             if (CurrentDisplayParameterOptionViewModel == null) return;
 
             // if present, the width/height of the knitted fabric background yarn may have changed (when selecting existing floats, the height may have changed)
-            if (e.Argument == DrawingAttributeKind.SelectedPatternElements)
+            if (false /* e.Argument == DrawingAttributeKind.SelectedPatternElements (other version) */)
             {
                 var activeView = DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetActiveView();
                 if (activeView != null)
@@ -437,7 +437,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     {
                         // The view mode is only passed on to elements that come from
                         // NdStitchTextileCloth.
-                        if (drawingAttributePatternElement != null && drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.NdStitchTextileCloth)
+                        if (drawingAttributePatternElement != null && false /* drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.NdStitchTextileCloth (other version) */)
                         {
                             drawingAttributePatternElement.SetViewMode(CurrentDisplayParameterOptionViewModel.Foreground, CurrentDisplayParameterOptionViewModel.Background, CurrentDisplayParameterOptionViewModel.MiddleHorizontal);
                         }
@@ -473,20 +473,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
             var rasterViewImageForegroundMode = CurrentDisplayParameterOptionViewModel.Foreground;
             switch (rasterViewImageForegroundMode)
             {
-                case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern:
-                case RasterViewImageForegroundMode.StitchLength:
-                case RasterViewImageForegroundMode.StitchDensity:
-                case RasterViewImageForegroundMode.CriticalDensities:
-                case RasterViewImageForegroundMode.TransferStitchLength:
-                    rasterImage.ForegroundMode = GetRasterImageForegroundMode(CurrentDisplayParameterOptionViewModel.Foreground);
-                    // Every color-based foreground mode turns the symbols off. In Symbols mode the
-                    // foreground mode is left as it was and only the symbols are turned on.
-                    rasterImage.SymbolMode = RasterImageSymbolMode.NoSymbols;
-                    break;
+                // case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern: (other version)
+                // case RasterViewImageForegroundMode.StitchLength: (other version)
+                // case RasterViewImageForegroundMode.StitchDensity: (other version)
+                // case RasterViewImageForegroundMode.CriticalDensities: (other version)
+                // case RasterViewImageForegroundMode.TransferStitchLength: (other version)
+                    // rasterImage.ForegroundMode = GetRasterImageForegroundMode(CurrentDisplayParameterOptionViewModel.Foreground);
+                    // // Every color-based foreground mode turns the symbols off. In Symbols mode the
+                    // // foreground mode is left as it was and only the symbols are turned on.
+                    // rasterImage.SymbolMode = RasterImageSymbolMode.NoSymbols;
+                    // break;
 
-                case RasterViewImageForegroundMode.Symbols:
-                    rasterImage.SymbolMode = RasterImageSymbolMode.SymbolsOnKnittedFabric;
-                    break;
+                // case RasterViewImageForegroundMode.Symbols: (other version)
+                    // rasterImage.SymbolMode = RasterImageSymbolMode.SymbolsOnKnittedFabric;
+                    // break;
             }
         }
 
@@ -566,31 +566,31 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     }
 
                     break;
-                case SymbolViewToolTipOptionProperties.CurrentConfigurationType:
+                // case SymbolViewToolTipOptionProperties.CurrentConfigurationType: (other version)
 
-                    switch (GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CurrentConfigurationType)
-                    {
-                        case ToolTipConfigurationType.Comma:
+                    // switch (GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CurrentConfigurationType)
+                    // {
+                        // case ToolTipConfigurationType.Comma:
 
-                            var commaToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CommaConfigurationViewModel;
-                            drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(commaToolTipConfigurationViewModel);
+                            // var commaToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CommaConfigurationViewModel;
+                            // drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(commaToolTipConfigurationViewModel);
 
-                            break;
-                        case ToolTipConfigurationType.Dot:
+                            // break;
+                        // case ToolTipConfigurationType.Dot:
 
-                            var dotToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.DotConfigurationViewModel;
-                            drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(dotToolTipConfigurationViewModel);
+                            // var dotToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.DotConfigurationViewModel;
+                            // drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(dotToolTipConfigurationViewModel);
 
-                            break;
-                        case ToolTipConfigurationType.Minus:
+                            // break;
+                        // case ToolTipConfigurationType.Minus:
 
-                            var minusToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.MinusConfigurationViewModel;
-                            drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(minusToolTipConfigurationViewModel);
+                            // var minusToolTipConfigurationViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.MinusConfigurationViewModel;
+                            // drawingViewViewModel.NeedleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(minusToolTipConfigurationViewModel);
 
-                            break;
-                    }
+                            // break;
+                    // }
 
-                    break;
+                    // break;
             }
         }
         #endregion

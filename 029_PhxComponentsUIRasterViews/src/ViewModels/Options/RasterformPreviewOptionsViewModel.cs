@@ -90,17 +90,17 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
             
             switch (property)
             {
-                case RasterformPreviewOptionProperties.ShowKnittingElementBorders:
-                {
-                    // The image is read again here because change events can arrive while no
-                    // raster image is attached.
-                    var rasterImage = RasterViewViewModel.RasterImage;
-                    if (rasterImage != null)
-                    {
-                        rasterImage.IsKnittingElementBorder = VmfRasterViewBaseOptionsViewModel.ShowKnittingElementBorder;
-                    }
-                    break;
-                }
+                // case RasterformPreviewOptionProperties.ShowKnittingElementBorders: (other version)
+                // {
+                    // // The image is read again here because change events can arrive while no
+                    // // raster image is attached.
+                    // var rasterImage = RasterViewViewModel.RasterImage;
+                    // if (rasterImage != null)
+                    // {
+                        // rasterImage.IsKnittingElementBorder = VmfRasterViewBaseOptionsViewModel.ShowKnittingElementBorder;
+                    // }
+                    // break;
+                // }
             }
         }
     }

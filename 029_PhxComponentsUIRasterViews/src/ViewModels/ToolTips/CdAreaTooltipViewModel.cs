@@ -219,21 +219,21 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
         {
             switch (e.Argument)
             {
-                case DrawingAttributeKind.RasterformLengthNeedle:
-                    (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaOverLengthNeedle);
-                    break;
-                case DrawingAttributeKind.RasterformLengthStitch:
-                    (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaOverLengthStitch);
-                    break;
-                case DrawingAttributeKind.NecPressingWidth:
-                    (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaNarrowPressingMa);
-                    break;
-                case DrawingAttributeKind.RasterformWideningWidth:
-                    (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaExcessWidth);
-                    break;
-                case DrawingAttributeKind.StateRowCount:
-                    (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaKnittingV);
-                    break;
+                // case DrawingAttributeKind.RasterformLengthNeedle: (other version)
+                    // (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaOverLengthNeedle);
+                    // break;
+                // case DrawingAttributeKind.RasterformLengthStitch: (other version)
+                    // (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaOverLengthStitch);
+                    // break;
+                // case DrawingAttributeKind.NecPressingWidth: (other version)
+                    // (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaNarrowPressingMa);
+                    // break;
+                // case DrawingAttributeKind.RasterformWideningWidth: (other version)
+                    // (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaExcessWidth);
+                    // break;
+                // case DrawingAttributeKind.StateRowCount: (other version)
+                    // (this.ContentAsVmFactoryRepository as ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.GsaKnittingV);
+                    // break;
             }
         }
     }
@@ -309,14 +309,14 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
         {
             switch (controlDataRasterImageKind)
             {
-                case RasterImageControlDataKind.SpecificNumber0:
-                case RasterImageControlDataKind.SpecificNumber1:
-                case RasterImageControlDataKind.SpecificNumber2:
-                {
-                    this.ContentAsVmFactoryRepository = this.DrawingViewViewModelBase.GetSpecificNumberToolTipViewModel(this.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated, out var headerText);
-                    this.HeaderText = headerText;
-                    return;
-                }
+                // case RasterImageControlDataKind.SpecificNumber0: (other version)
+                // case RasterImageControlDataKind.SpecificNumber1: (other version)
+                // case RasterImageControlDataKind.SpecificNumber2: (other version)
+                // {
+                    // this.ContentAsVmFactoryRepository = this.DrawingViewViewModelBase.GetSpecificNumberToolTipViewModel(this.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated, out var headerText);
+                    // this.HeaderText = headerText;
+                    // return;
+                // }
             }
         }
 
@@ -327,55 +327,55 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
 
         switch (repositoryItem.Kind)
         {
-            case ControlDataKind.GsbPadding0:
-            case ControlDataKind.GsbPadding1:
+            // case ControlDataKind.GsbPadding0: (other version)
+            // case ControlDataKind.GsbPadding1: (other version)
 
-                // Only a padding entry that is neither auto nor transparent gets a tooltip;
-                // otherwise the content is cleared.
-                var toolTip = repositoryItem is { IsAuto: false, IsTransparent: false } ? controlDataToolTipViewModel as ControlDataCaMaToolTipItemViewModelBase : null;
+                // // Only a padding entry that is neither auto nor transparent gets a tooltip;
+                // // otherwise the content is cleared.
+                // var toolTip = repositoryItem is { IsAuto: false, IsTransparent: false } ? controlDataToolTipViewModel as ControlDataCaMaToolTipItemViewModelBase : null;
 
-                if (this.ToolTipOptionViewModel is not null && this.ToolTipOptionViewModel.IsControlDataKnittingElementPreviewActive)
-                {
-                    var previewStateData = toolTip is not null ? toolTip.GetPreviewStateData() : null;
+                // if (this.ToolTipOptionViewModel is not null && this.ToolTipOptionViewModel.IsControlDataKnittingElementPreviewActive)
+                // {
+                    // var previewStateData = toolTip is not null ? toolTip.GetPreviewStateData() : null;
 
-                    if (previewStateData is not null)
-                    {
-                        // The first preview creates the view; later previews only swap its state
-                        // data so the same view is reused.
-                        if (this.fullSizeRasterView == null)
-                        {
-                            this.fullSizeRasterView = new FullSizeRasterView();
-                            this.fullSizeRasterViewViewModel = new FullSizeRasterViewViewModel(previewStateData, 9);
-                            this.fullSizeRasterView.DataContext = this.fullSizeRasterViewViewModel;
-                        }
-                        else
-                        {
-                            this.fullSizeRasterViewViewModel.StateData = previewStateData;
-                        }
+                    // if (previewStateData is not null)
+                    // {
+                        // // The first preview creates the view; later previews only swap its state
+                        // // data so the same view is reused.
+                        // if (this.fullSizeRasterView == null)
+                        // {
+                            // this.fullSizeRasterView = new FullSizeRasterView();
+                            // this.fullSizeRasterViewViewModel = new FullSizeRasterViewViewModel(previewStateData, 9);
+                            // this.fullSizeRasterView.DataContext = this.fullSizeRasterViewViewModel;
+                        // }
+                        // else
+                        // {
+                            // this.fullSizeRasterViewViewModel.StateData = previewStateData;
+                        // }
 
-                        toolTip.KnittingElementPreview = this.fullSizeRasterView;
-                    }
-                }
+                        // toolTip.KnittingElementPreview = this.fullSizeRasterView;
+                    // }
+                // }
 
-                this.ContentAsVmFactoryRepository = toolTip;
-                break;
+                // this.ContentAsVmFactoryRepository = toolTip;
+                // break;
 
-            case ControlDataKind.GssFullColorChange:
-                this.HeaderText = TranslationManager.Translation["ShowYarnCarrierCdSubContextRowBar"].ToString();
-                break;
+            // case ControlDataKind.GssFullColorChange: (other version)
+                // this.HeaderText = TranslationManager.Translation["ShowYarnCarrierCdSubContextRowBar"].ToString();
+                // break;
 
-            case ControlDataKind.Code:
-            case ControlDataKind.GssLoopFloatNoneIntarsia:
-            case ControlDataKind.GssLoopFloatSectionedIntarsia:
-                this.ContentAsVmFactoryRepository = controlDataToolTipViewModel;
-                this.FooterText = null;
-                break;
+            // case ControlDataKind.Code: (other version)
+            // case ControlDataKind.GssLoopFloatNoneIntarsia: (other version)
+            // case ControlDataKind.GssLoopFloatSectionedIntarsia: (other version)
+                // this.ContentAsVmFactoryRepository = controlDataToolTipViewModel;
+                // this.FooterText = null;
+                // break;
 
-            case ControlDataKind.Yoke:
-                // A transparent yoke shows no content even if it is auto; other kinds also hide
-                // auto entries.
-                this.ContentAsVmFactoryRepository = repositoryItem.IsTransparent ? null : controlDataToolTipViewModel;
-                break;
+            // case ControlDataKind.Yoke: (other version)
+                // // A transparent yoke shows no content even if it is auto; other kinds also hide
+                // // auto entries.
+                // this.ContentAsVmFactoryRepository = repositoryItem.IsTransparent ? null : controlDataToolTipViewModel;
+                // break;
 
             default:
                 this.ContentAsVmFactoryRepository = repositoryItem is { IsAuto: false, IsTransparent: false } ? controlDataToolTipViewModel : null;
@@ -398,7 +398,7 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
 
         // After a manual reset the cached preview may refer to modules that no longer exist, so it
         // is dropped and rebuilt on the next hover.
-        if (eventArgs.FirstArgument == ModuleCollectionChangeType.ManuallyReset)
+        if (false /* eventArgs.FirstArgument == ModuleCollectionChangeType.ManuallyReset (other version) */)
         { // Clean FullSizeRasterViewTooltip
             if (this.fullSizeRasterViewViewModel != null)
             {

@@ -183,21 +183,21 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             // as it is.
             switch (e.Argument)
             {
-                case DrawingAttributeKind.StitchControlDataSetting_CounterweightType:
-                    (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.CwType);
-                    break;
-                case DrawingAttributeKind.StitchControlDataSetting_NonKnitPlateDirectorySetting:
-                    (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.NkpDir);
-                    break;
-                case DrawingAttributeKind.Menu_FsSettings_YarnCarrierSystemSetting:
-                    (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.Ycs);
-                    break;
-                case DrawingAttributeKind.SelectedCsgFilePath:
-                    (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.Csg);
-                    break;
-                case DrawingAttributeKind.StitchControlDataSetting_KnitPlateDirectorySetting:
-                    (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.PpDir);
-                    break;
+                // case DrawingAttributeKind.StitchControlDataSetting_CounterweightType: (other version)
+                    // (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.CwType);
+                    // break;
+                // case DrawingAttributeKind.StitchControlDataSetting_NonKnitPlateDirectorySetting: (other version)
+                    // (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.NkpDir);
+                    // break;
+                // case DrawingAttributeKind.Menu_FsSettings_YarnCarrierSystemSetting: (other version)
+                    // (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.Ycs);
+                    // break;
+                // case DrawingAttributeKind.SelectedCsgFilePath: (other version)
+                    // (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.Csg);
+                    // break;
+                // case DrawingAttributeKind.StitchControlDataSetting_KnitPlateDirectorySetting: (other version)
+                    // (ContentAsVmFactoryRepository as UI.RasterViews.ViewModels.CdArea.ToolTip.ControlDataToolTipInTableStyleViewModel)?.UpdateForGsValues(ControlDataKind.PpDir);
+                    // break;
             }
         }
 
@@ -207,7 +207,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             // yarn-carrier index.
             var currentTopMostRowData = StateDataBusinessHelper.GetRowByIndexOfTopmostState(
                 DrawingViewViewModelBase, DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated);
-            if (DrawingViewViewModelBase.CurrentRasterImageControlDataKindUnderMouse == RasterImageControlDataKind.YarnCarrierIndex)
+            if (false /* DrawingViewViewModelBase.CurrentRasterImageControlDataKindUnderMouse == RasterImageControlDataKind.YarnCarrierIndex (other version) */)
             {
                 SetYcsTooltipContent(currentTopMostRowData);
             }
@@ -256,7 +256,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             FooterText = $"# {currentMousePositionInStateColumnIndex}";
             // An unknown kind still updates the footer and StartColumn, but the previous content
             // is kept.
-            if (indexType == ControlDataKind.Unknown)
+            if (indexType == (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */)
             {
                 return;
             }
@@ -282,7 +282,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
             // Only a removal drops the cached full-size view and its view model; additions and
             // other change types leave them in place.
-            if (eventArgs.FirstArgument == ModuleCollectionChangeType.Removing)
+            if (false /* eventArgs.FirstArgument == ModuleCollectionChangeType.Removing (other version) */)
             {
                 if (fullSizeRasterViewViewModel != null)
                 {

@@ -190,14 +190,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           {
             switch ((ToolTipConfigurationDrawingType)ToolTipConfigurationItemViewModel.Type)
             {
-              case ToolTipConfigurationDrawingType.NdAreaHeight:
-              case ToolTipConfigurationDrawingType.DrawLineLength:
-              case ToolTipConfigurationDrawingType.SelectionHeight:
-              case ToolTipConfigurationDrawingType.DrawPolygonLength:
-              case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue:
-              case ToolTipConfigurationDrawingType.NumberOfNumerics:
-                // Replace is case-sensitive and acts on every "mm" in the text.
-                return ToolTipConfigurationItemViewModel.TypeViewModel.IndicatorText.Replace(@"mm", temp);
+              // case ToolTipConfigurationDrawingType.NdAreaHeight: (other version)
+              // case ToolTipConfigurationDrawingType.DrawLineLength: (other version)
+              // case ToolTipConfigurationDrawingType.SelectionHeight: (other version)
+              // case ToolTipConfigurationDrawingType.DrawPolygonLength: (other version)
+              // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue: (other version)
+              // case ToolTipConfigurationDrawingType.NumberOfNumerics: (other version)
+                // // Replace is case-sensitive and acts on every "mm" in the text.
+                // return ToolTipConfigurationItemViewModel.TypeViewModel.IndicatorText.Replace(@"mm", temp);
             }
           }
         }
@@ -228,14 +228,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           {
             switch ((ToolTipConfigurationDrawingType)ToolTipConfigurationItemViewModel.Type)
             {
-              case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimension:
-              case ToolTipConfigurationDrawingType.NdAreaHeight:
-              case ToolTipConfigurationDrawingType.DrawLineLength:
-              case ToolTipConfigurationDrawingType.SelectionHeight:
-              case ToolTipConfigurationDrawingType.DrawPolygonLength:
-              case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue:
-              case ToolTipConfigurationDrawingType.NumberOfNumerics:
-                return ToolTipConfigurationItemViewModel.TypeViewModel.ShortDisplayText.Replace(@"mm", temp);
+              // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimension: (other version)
+              // case ToolTipConfigurationDrawingType.NdAreaHeight: (other version)
+              // case ToolTipConfigurationDrawingType.DrawLineLength: (other version)
+              // case ToolTipConfigurationDrawingType.SelectionHeight: (other version)
+              // case ToolTipConfigurationDrawingType.DrawPolygonLength: (other version)
+              // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue: (other version)
+              // case ToolTipConfigurationDrawingType.NumberOfNumerics: (other version)
+                // return ToolTipConfigurationItemViewModel.TypeViewModel.ShortDisplayText.Replace(@"mm", temp);
             }
           }
         }
@@ -550,506 +550,506 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         // The tool is detected by the drawing's runtime interface, tested in the order listed. An
         // object implementing several of these interfaces matches the first case. Unknown tools
         // clear both the text and the icon.
-        case ToolTipConfigurationDrawingType.ToolMode:
-          // Using Icon for type and Type&name for displaytext because these tooltips were and are NOT dynamic!
-          switch (currentDrawingInfo)
-          {
-            case IDrawing2Circle:
-              DisplayString = Translation[@"DrawEllipseStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Ellipse16";
-              break;
+        // case ToolTipConfigurationDrawingType.ToolMode: (other version)
+          // // Using Icon for type and Type&name for displaytext because these tooltips were and are NOT dynamic!
+          // switch (currentDrawingInfo)
+          // {
+            // case IDrawing2Circle:
+              // DisplayString = Translation[@"DrawEllipseStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Ellipse16";
+              // break;
 
-            case IDrawing2Line:
-              DisplayString = Translation[@"DrawLineStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Line16";
-              break;
+            // case IDrawing2Line:
+              // DisplayString = Translation[@"DrawLineStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Line16";
+              // break;
 
-            case IDrawing2MultiCopy:
-              DisplayString = Translation[@"MultiCopyStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Multicopy16";
-              break;
+            // case IDrawing2MultiCopy:
+              // DisplayString = Translation[@"MultiCopyStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Multicopy16";
+              // break;
 
-            case IDrawing2Pencil:
-              DisplayString = Translation[@"DrawPencilStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Pencil16";
-              break;
+            // case IDrawing2Pencil:
+              // DisplayString = Translation[@"DrawPencilStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Pencil16";
+              // break;
 
-            case IDrawing2Polygon:
-              DisplayString = Translation[@"DrawPolygonStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "PolylineOpenToolOption16";
-              break;
+            // case IDrawing2Polygon:
+              // DisplayString = Translation[@"DrawPolygonStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "PolylineOpenToolOption16";
+              // break;
 
-            case IDrawing2Rectangle:
-              DisplayString = Translation[@"DrawRectangleStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Rectangle16";
-              break;
+            // case IDrawing2Rectangle:
+              // DisplayString = Translation[@"DrawRectangleStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Rectangle16";
+              // break;
 
-            case IDrawing2Spline:
-              DisplayString = Translation[@"DrawSplineStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "Spline16";
-              break;
+            // case IDrawing2Spline:
+              // DisplayString = Translation[@"DrawSplineStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "Spline16";
+              // break;
 
-            case IDrawing2Text:
-              DisplayString = Translation[@"DrawTextStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "TextTool16";
-              break;
+            // case IDrawing2Text:
+              // DisplayString = Translation[@"DrawTextStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "TextTool16";
+              // break;
 
-            case IDrawing2InsertRows:
-              DisplayString = Translation[@"InsertRow_StartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "InsertRow16";
-              break;
+            // case IDrawing2InsertRows:
+              // DisplayString = Translation[@"InsertRow_StartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "InsertRow16";
+              // break;
 
-            case IDrawing2InsertNeedles:
-              DisplayString = Translation[@"InsertColumn_StartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "InsertColumn16";
-              break;
+            // case IDrawing2InsertNeedles:
+              // DisplayString = Translation[@"InsertColumn_StartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "InsertColumn16";
+              // break;
 
-            case IDrawing2DeleteRows:
-              DisplayString = Translation[@"DeleteRow_StartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "DeleteRow16";
-              break;
+            // case IDrawing2DeleteRows:
+              // DisplayString = Translation[@"DeleteRow_StartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "DeleteRow16";
+              // break;
 
-            case IDrawing2DeleteNeedles:
-              DisplayString = Translation[@"DeleteColumn_StartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "DeleteColumn16";
-              break;
+            // case IDrawing2DeleteNeedles:
+              // DisplayString = Translation[@"DeleteColumn_StartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "DeleteColumn16";
+              // break;
 
-            case IDrawing2Move:
-              DisplayString = Translation[@"DrawingToolMoveTooltipHeader"].ToString();
-              IconResource = "MoveWithKeyboardKeys16";
-              break;
+            // case IDrawing2Move:
+              // DisplayString = Translation[@"DrawingToolMoveTooltipHeader"].ToString();
+              // IconResource = "MoveWithKeyboardKeys16";
+              // break;
 
-            case IDrawing2MoveShape:
-              DisplayString = Translation[@"DrawingToolMoveShapeTooltipHeader"].ToString();
-              IconResource = "Shape16";
-              break;
+            // case IDrawing2MoveShape:
+              // DisplayString = Translation[@"DrawingToolMoveShapeTooltipHeader"].ToString();
+              // IconResource = "Shape16";
+              // break;
 
-            case IDrawing2Filling:
-            case IDrawing2FillingLine:
-              DisplayString = Translation[@"DrawFillingStartRibbonCommandTooltipHeader"].ToString();
-              IconResource = "DrawMagicWand16";
-              break;
+            // case IDrawing2Filling:
+            // case IDrawing2FillingLine:
+              // DisplayString = Translation[@"DrawFillingStartRibbonCommandTooltipHeader"].ToString();
+              // IconResource = "DrawMagicWand16";
+              // break;
 
-            default:
-              DisplayString = string.Empty;
-              IconResource = string.Empty;
-              break;
-          }
+            // default:
+              // DisplayString = string.Empty;
+              // IconResource = string.Empty;
+              // break;
+          // }
 
-          break;
+          // break;
 
         // X is shown 1-based (StateCoordinate.X + 1). Y is the visual row number, not the state
         // row index.
-        case ToolTipConfigurationDrawingType.NeedleActualPositionX:
-          DisplayString = $"> {StateCoordinate.X + 1} ^ {CurrentRowData.VisualRowNumber} D";
-          break;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionX: (other version)
+          // DisplayString = $"> {StateCoordinate.X + 1} ^ {CurrentRowData.VisualRowNumber} D";
+          // break;
 
         // Only Technic and Basic states show the raw state row, 1-based, with the "T" suffix.
         // Other states show nothing.
-        case ToolTipConfigurationDrawingType.NeedleActualPositionY:
-          if (CurrentRowData.State.StateKind == StateKind.Technic || CurrentRowData.State.StateKind == StateKind.Design)
-            DisplayString = $"> {StateCoordinate.X + 1} ^ {StateCoordinate.Y + 1} T";
-          else
-            DisplayString = string.Empty;
-          break;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionY: (other version)
+          // if (CurrentRowData.State.StateKind == StateKind.Technic || CurrentRowData.State.StateKind == StateKind.Design)
+            // DisplayString = $"> {StateCoordinate.X + 1} ^ {StateCoordinate.Y + 1} T";
+          // else
+            // DisplayString = string.Empty;
+          // break;
 
-        case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimension:
-          {
-            Position<double> value;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimension: (other version)
+          // {
+            // Position<double> value;
 
-            if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-            {
-              // X is made 1-based before the conversion, so needle 0 already has a non-zero
-              // length. Y uses the visual row number, as in NeedleActualPositionX.
-              value = GetMetricValue(CurrentRowData, StateCoordinate.X + 1, CurrentRowData.VisualRowNumber);
-            }
-            else
-            {
-              value = GetImperialValue(CurrentRowData, StateCoordinate.X + 1, CurrentRowData.VisualRowNumber);
-            }
+            // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+            // {
+              // // X is made 1-based before the conversion, so needle 0 already has a non-zero
+              // // length. Y uses the visual row number, as in NeedleActualPositionX.
+              // value = GetMetricValue(CurrentRowData, StateCoordinate.X + 1, CurrentRowData.VisualRowNumber);
+            // }
+            // else
+            // {
+              // value = GetImperialValue(CurrentRowData, StateCoordinate.X + 1, CurrentRowData.VisualRowNumber);
+            // }
 
-            DisplayString = $"X {value.X}\tY {value.Y}";
-          }
-          break;
+            // DisplayString = $"X {value.X}\tY {value.Y}";
+          // }
+          // break;
 
         // In Technic states the Y offset is an index into the module's own rows, and the visual
         // row number of that module row is shown. If the module or row cannot be found, an error
         // text is shown. Key 0 means no knitting element is under the mouse.
-        case ToolTipConfigurationDrawingType.NeedleActualPositionKnittingElement:
-          {
-            KeKey16 moduleKeKey = MouseOverStateDataViewModel.KnittingElementKey;
-            if (CurrentRowData.State.StateKind == StateKind.Technic)
-            {
-              if (moduleKeKey.Key != 0)
-              {
-                ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
-                ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionKnittingElement: (other version)
+          // {
+            // KeKey16 moduleKeKey = MouseOverStateDataViewModel.KnittingElementKey;
+            // if (CurrentRowData.State.StateKind == StateKind.Technic)
+            // {
+              // if (moduleKeKey.Key != 0)
+              // {
+                // ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
+                // ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
 
-                // Find the corresponding RowData
-                IRowData targetRowData = CurrentRowData.State.FindModulesDataPresenter().GetModuleRegionHost(moduleKeKey.UnFlaggedKey)?.Module.StateData.GetRowByIndex(kex2);
-                if (targetRowData != null)
-                  DisplayString = $"X {kex + 1}\tY {targetRowData.VisualRowNumber}";
-                else
-                  DisplayString = "ERROR: Module Offset is out of Range";
-              }
-              else
-              {
-                DisplayString = string.Empty;
-              }
-            }
-            else
-            {
-              if (moduleKeKey.Key != 0)
-              {
-                ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
-                ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
-                DisplayString = $"X {kex + 1}\tY {kex2 + 1}";
-              }
-              else
-              {
-                DisplayString = string.Empty;
-              }
-            }
-          }
-          break;
+                // // Find the corresponding RowData
+                // IRowData targetRowData = CurrentRowData.State.FindModulesDataPresenter().GetModuleRegionHost(moduleKeKey.UnFlaggedKey)?.Module.StateData.GetRowByIndex(kex2);
+                // if (targetRowData != null)
+                  // DisplayString = $"X {kex + 1}\tY {targetRowData.VisualRowNumber}";
+                // else
+                  // DisplayString = "ERROR: Module Offset is out of Range";
+              // }
+              // else
+              // {
+                // DisplayString = string.Empty;
+              // }
+            // }
+            // else
+            // {
+              // if (moduleKeKey.Key != 0)
+              // {
+                // ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
+                // ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
+                // DisplayString = $"X {kex + 1}\tY {kex2 + 1}";
+              // }
+              // else
+              // {
+                // DisplayString = string.Empty;
+              // }
+            // }
+          // }
+          // break;
 
-        case ToolTipConfigurationDrawingType.NeedleActualPositionModuleValue:
-          {
-            // The key comes from the row's KeKeys needle data at the cursor X. The text is shown
-            // only in Technic states when that key is non-zero, using the mouse-over offsets.
-            KeKey16 backKeKeys = CurrentRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)[StateCoordinate.X];
-            if (CurrentRowData.State.StateKind == StateKind.Technic)
-            {
-              if (backKeKeys.Key != 0)
-              {
-                ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
-                ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
-                DisplayString = $"X {kex + 1}\tY {kex2 + 1}";
-              }
-              else
-              {
-                DisplayString = string.Empty;
-              }
-            }
-            else
-            {
-              DisplayString = string.Empty;
-            }
-          }
-          break;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionModuleValue: (other version)
+          // {
+            // // The key comes from the row's KeKeys needle data at the cursor X. The text is shown
+            // // only in Technic states when that key is non-zero, using the mouse-over offsets.
+            // KeKey16 backKeKeys = CurrentRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)[StateCoordinate.X];
+            // if (CurrentRowData.State.StateKind == StateKind.Technic)
+            // {
+              // if (backKeKeys.Key != 0)
+              // {
+                // ushort kex = MouseOverStateDataViewModel.KnittingElementOffsetX;
+                // ushort kex2 = MouseOverStateDataViewModel.KnittingElementOffsetY;
+                // DisplayString = $"X {kex + 1}\tY {kex2 + 1}";
+              // }
+              // else
+              // {
+                // DisplayString = string.Empty;
+              // }
+            // }
+            // else
+            // {
+              // DisplayString = string.Empty;
+            // }
+          // }
+          // break;
 
         // Distance from the cursor needle to the needle bed centre column. A positive result means
         // the centre lies to the right and is shown as "n <I"; a negative one is shown as "I> n"
         // with its absolute value. Example: centre 100, cursor 97 gives "3 <I". If no column is
         // flagged as centre, DisplayString keeps its previous value.
-        case ToolTipConfigurationDrawingType.NeedleActualPositionCenter2:
-          {
-            IColumnData center = CurrentRowData.State.Columns.FirstOrDefault(column => column.IsNeedleBedCenter);
-            if (center == null) break;
-            int xDist = center.ColumnNumber - StateCoordinate.X;
-            if (xDist > 0)
-              DisplayString = $"{xDist} <I";
-            else if (xDist < 0)
-            {
-              xDist = Math.Abs(xDist);
-              DisplayString = $"I> {xDist}";
-            }
-            else
-              DisplayString = "|||x|||";
-          }
-          break;
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionCenter2: (other version)
+          // {
+            // IColumnData center = CurrentRowData.State.Columns.FirstOrDefault(column => column.IsNeedleBedCenter);
+            // if (center == null) break;
+            // int xDist = center.ColumnNumber - StateCoordinate.X;
+            // if (xDist > 0)
+              // DisplayString = $"{xDist} <I";
+            // else if (xDist < 0)
+            // {
+              // xDist = Math.Abs(xDist);
+              // DisplayString = $"I> {xDist}";
+            // }
+            // else
+              // DisplayString = "|||x|||";
+          // }
+          // break;
 
-        case ToolTipConfigurationDrawingType.NdAreaHeight:
-        case ToolTipConfigurationDrawingType.NdAreaWidth:
-          // Bounds in 1-based terms. Example: X 4, Width 3 gives left 5 and right 8; Y 2, Height 5
-          // gives top 3 and bottom 7. So bottom is the inclusive last row, while right is one past
-          // the last needle. The Width type shows these raw numbers, and the Height type shows
-          // both corners converted to lengths.
-          if (currentDrawingInfo != null && boundsInNd.Width > 0 && boundsInNd.Height > 0)
-          {
-            int top = boundsInNd.Y + 1;
-            int bottom = boundsInNd.Y + boundsInNd.Height;
-            int left = boundsInNd.X + 1;
-            int right = left + boundsInNd.Width;
-            if (type == ToolTipConfigurationDrawingType.NdAreaHeight)
-            {
-              Position<double> tightPos;
-              Position<double> loosePos;
-              if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-              {
-                tightPos = GetMetricValue(CurrentRowData, left, top);
-                loosePos = GetMetricValue(CurrentRowData, right, bottom);
-              }
-              else
-              {
-                tightPos = GetImperialValue(CurrentRowData, left, top);
-                loosePos = GetImperialValue(CurrentRowData, right, bottom);
-              }
+        // case ToolTipConfigurationDrawingType.NdAreaHeight: (other version)
+        // case ToolTipConfigurationDrawingType.NdAreaWidth: (other version)
+          // // Bounds in 1-based terms. Example: X 4, Width 3 gives left 5 and right 8; Y 2, Height 5
+          // // gives top 3 and bottom 7. So bottom is the inclusive last row, while right is one past
+          // // the last needle. The Width type shows these raw numbers, and the Height type shows
+          // // both corners converted to lengths.
+          // if (currentDrawingInfo != null && boundsInNd.Width > 0 && boundsInNd.Height > 0)
+          // {
+            // int top = boundsInNd.Y + 1;
+            // int bottom = boundsInNd.Y + boundsInNd.Height;
+            // int left = boundsInNd.X + 1;
+            // int right = left + boundsInNd.Width;
+            // if (false /* type == ToolTipConfigurationDrawingType.NdAreaHeight (other version) */)
+            // {
+              // Position<double> tightPos;
+              // Position<double> loosePos;
+              // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+              // {
+                // tightPos = GetMetricValue(CurrentRowData, left, top);
+                // loosePos = GetMetricValue(CurrentRowData, right, bottom);
+              // }
+              // else
+              // {
+                // tightPos = GetImperialValue(CurrentRowData, left, top);
+                // loosePos = GetImperialValue(CurrentRowData, right, bottom);
+              // }
 
-              DisplayString = $"{tightPos.X}\t/\t{tightPos.Y}" + Environment.NewLine;
-              DisplayString += $"{loosePos.X}\t/\t{loosePos.Y} ";
-            }
-            else
-            {
-              DisplayString = $"{left}\t/\t{top}" + Environment.NewLine;
-              DisplayString += $"{right}\t/\t{bottom} ";
-            }
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+              // DisplayString = $"{tightPos.X}\t/\t{tightPos.Y}" + Environment.NewLine;
+              // DisplayString += $"{loosePos.X}\t/\t{loosePos.Y} ";
+            // }
+            // else
+            // {
+              // DisplayString = $"{left}\t/\t{top}" + Environment.NewLine;
+              // DisplayString += $"{right}\t/\t{bottom} ";
+            // }
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
 
-        case ToolTipConfigurationDrawingType.DrawLineLength:
-        case ToolTipConfigurationDrawingType.DrawPolygonLength:
-          // Sums the straight segments between consecutive graspers, each converted to a length
-          // first. A single grasper, or coincident points, gives 0 and an empty text. Example with
-          // metric density 1 on both axes: graspers (0,0) and (3,4) convert to (0,0) and
-          // (300,400), giving 500.
-          if (currentDrawingInfo is IDrawing2Line
-              || currentDrawingInfo is IDrawing2Polygon
-             )
-          {
-            if (currentDrawingInfo.Graspers.Any())
-            {
-              double distance = 0;
-              Position<int>? from = null;
-              Position<int>? to = null;
+        // case ToolTipConfigurationDrawingType.DrawLineLength: (other version)
+        // case ToolTipConfigurationDrawingType.DrawPolygonLength: (other version)
+          // // Sums the straight segments between consecutive graspers, each converted to a length
+          // // first. A single grasper, or coincident points, gives 0 and an empty text. Example with
+          // // metric density 1 on both axes: graspers (0,0) and (3,4) convert to (0,0) and
+          // // (300,400), giving 500.
+          // if (currentDrawingInfo is IDrawing2Line
+              // || currentDrawingInfo is IDrawing2Polygon
+             // )
+          // {
+            // if (currentDrawingInfo.Graspers.Any())
+            // {
+              // double distance = 0;
+              // Position<int>? from = null;
+              // Position<int>? to = null;
 
-              foreach (Position<int> coordinate in currentDrawingInfo.Graspers)
-              {
-                // The first point only seeds "from". The second fills "to". Each later point
-                // shifts the pair forward, so every segment is measured exactly once.
-                if (!from.HasValue)
-                {
-                  from = coordinate;
-                }
-                else
-                {
-                  if (to.HasValue)
-                  {
-                    from = to;
-                    to = coordinate;
-                  }
-                  if (!to.HasValue)
-                    to = coordinate;
-                  Position<double> fromPos;
-                  Position<double> toPos;
-                  if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-                  {
-                    fromPos = GetMetricValue(CurrentRowData, from.Value.X, from.Value.Y);
-                    toPos = GetMetricValue(CurrentRowData, to.Value.X, to.Value.Y);
-                  }
-                  else
-                  {
-                    fromPos = GetImperialValue(CurrentRowData, from.Value.X, from.Value.Y);
-                    toPos = GetImperialValue(CurrentRowData, to.Value.X, to.Value.Y);
-                  }
+              // foreach (Position<int> coordinate in currentDrawingInfo.Graspers)
+              // {
+                // // The first point only seeds "from". The second fills "to". Each later point
+                // // shifts the pair forward, so every segment is measured exactly once.
+                // if (!from.HasValue)
+                // {
+                  // from = coordinate;
+                // }
+                // else
+                // {
+                  // if (to.HasValue)
+                  // {
+                    // from = to;
+                    // to = coordinate;
+                  // }
+                  // if (!to.HasValue)
+                    // to = coordinate;
+                  // Position<double> fromPos;
+                  // Position<double> toPos;
+                  // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+                  // {
+                    // fromPos = GetMetricValue(CurrentRowData, from.Value.X, from.Value.Y);
+                    // toPos = GetMetricValue(CurrentRowData, to.Value.X, to.Value.Y);
+                  // }
+                  // else
+                  // {
+                    // fromPos = GetImperialValue(CurrentRowData, from.Value.X, from.Value.Y);
+                    // toPos = GetImperialValue(CurrentRowData, to.Value.X, to.Value.Y);
+                  // }
 
-                  // Min/max subtraction yields absolute deltas, so the direction of the segment
-                  // does not matter.
-                  double xMin = Math.Min(fromPos.X, toPos.X);
-                  double xMax = Math.Max(fromPos.X, toPos.X);
-                  double yMin = Math.Min(fromPos.Y, toPos.Y);
-                  double yMax = Math.Max(fromPos.Y, toPos.Y);
+                  // // Min/max subtraction yields absolute deltas, so the direction of the segment
+                  // // does not matter.
+                  // double xMin = Math.Min(fromPos.X, toPos.X);
+                  // double xMax = Math.Max(fromPos.X, toPos.X);
+                  // double yMin = Math.Min(fromPos.Y, toPos.Y);
+                  // double yMax = Math.Max(fromPos.Y, toPos.Y);
 
-                  xMax -= xMin;
-                  yMax -= yMin;
+                  // xMax -= xMin;
+                  // yMax -= yMin;
 
-                  distance += Math.Sqrt(xMax * xMax + yMax * yMax);
-                }
-              }
+                  // distance += Math.Sqrt(xMax * xMax + yMax * yMax);
+                // }
+              // }
 
-              if (distance > 0.0)
-              {
-                distance = Math.Round(distance, 2, MidpointRounding.AwayFromZero);
-                DisplayString = $"{distance}";
-              }
-              else
-              {
-                DisplayString = string.Empty;
-              }
-            }
-            else
-            {
-              DisplayString = string.Empty;
-            }
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+              // if (distance > 0.0)
+              // {
+                // distance = Math.Round(distance, 2, MidpointRounding.AwayFromZero);
+                // DisplayString = $"{distance}";
+              // }
+              // else
+              // {
+                // DisplayString = string.Empty;
+              // }
+            // }
+            // else
+            // {
+              // DisplayString = string.Empty;
+            // }
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
 
-        case ToolTipConfigurationDrawingType.SelectionHeight:
-        case ToolTipConfigurationDrawingType.SelectionWidth:
-          // Converts the bounds to inclusive counts. bottom becomes Height (example: 7 - 3 + 1 =
-          // 5). right becomes Width + 1 (example: Width 3 gives 4), because right was already one
-          // past the last needle. The Height type converts these counts to lengths.
-          if (currentDrawingInfo != null && boundsInNd.Width > 0 && boundsInNd.Height > 0)
-          {
-            int top = boundsInNd.Y + 1;
-            int bottom = boundsInNd.Y + boundsInNd.Height;
-            int left = boundsInNd.X + 1;
-            int right = left + boundsInNd.Width;
-            right -= left;
-            bottom -= top;
-            right++;
-            bottom++;
-            if (type == ToolTipConfigurationDrawingType.SelectionHeight)
-            {
-              Position<double> value;
-              if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-              {
-                value = GetMetricValue(CurrentRowData, right, bottom);
-              }
-              else
-              {
-                value = GetImperialValue(CurrentRowData, right, bottom);
-              }
+        // case ToolTipConfigurationDrawingType.SelectionHeight: (other version)
+        // case ToolTipConfigurationDrawingType.SelectionWidth: (other version)
+          // // Converts the bounds to inclusive counts. bottom becomes Height (example: 7 - 3 + 1 =
+          // // 5). right becomes Width + 1 (example: Width 3 gives 4), because right was already one
+          // // past the last needle. The Height type converts these counts to lengths.
+          // if (currentDrawingInfo != null && boundsInNd.Width > 0 && boundsInNd.Height > 0)
+          // {
+            // int top = boundsInNd.Y + 1;
+            // int bottom = boundsInNd.Y + boundsInNd.Height;
+            // int left = boundsInNd.X + 1;
+            // int right = left + boundsInNd.Width;
+            // right -= left;
+            // bottom -= top;
+            // right++;
+            // bottom++;
+            // if (false /* type == ToolTipConfigurationDrawingType.SelectionHeight (other version) */)
+            // {
+              // Position<double> value;
+              // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+              // {
+                // value = GetMetricValue(CurrentRowData, right, bottom);
+              // }
+              // else
+              // {
+                // value = GetImperialValue(CurrentRowData, right, bottom);
+              // }
 
-              DisplayString = $"{value.X}\t/\t{value.Y} ";
-            }
-            else
-            {
-              DisplayString = $"{right}\t/\t{bottom} ";
-            }
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+              // DisplayString = $"{value.X}\t/\t{value.Y} ";
+            // }
+            // else
+            // {
+              // DisplayString = $"{right}\t/\t{bottom} ";
+            // }
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
 
-        case ToolTipConfigurationDrawingType.SelectionNumberOfActiveNeedles:
-          DisplayString = " ";
-          break;
+        // case ToolTipConfigurationDrawingType.SelectionNumberOfActiveNeedles: (other version)
+          // DisplayString = " ";
+          // break;
 
-        case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionSelection:
-        case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue:
-          // Only shown while a selection with positive size exists. The offset is cursor minus
-          // selection start, which is why the sign is flipped after subtracting. Example: start
-          // 10, cursor 14 gives 4. Coordinates are truncated to int before the subtraction is
-          // negated.
-          if (ParentViewModel.SelectionSizeHeight > 0.0 && ParentViewModel.SelectionSizeWidth > 0.0)
-          {
-            // Fist get the scroll offset, then the mouse-position (for measurement purpose and nd-offset
-            int mouseX = (int)(ParentViewModel.SelectionStartPointX - StateCoordinate.X);
-            int mouseY = (int)(ParentViewModel.SelectionStartPointY - StateCoordinate.Y);
-            mouseX *= -1;
-            mouseY *= -1;
-            if (type == ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue)
-            {
-              Position<double> value;
-              if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-              {
-                value = GetMetricValue(CurrentRowData, mouseX, mouseY);
-              }
-              else
-              {
-                value = GetImperialValue(CurrentRowData, mouseX, mouseY);
-              }
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionSelection: (other version)
+        // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue: (other version)
+          // // Only shown while a selection with positive size exists. The offset is cursor minus
+          // // selection start, which is why the sign is flipped after subtracting. Example: start
+          // // 10, cursor 14 gives 4. Coordinates are truncated to int before the subtraction is
+          // // negated.
+          // if (ParentViewModel.SelectionSizeHeight > 0.0 && ParentViewModel.SelectionSizeWidth > 0.0)
+          // {
+            // // Fist get the scroll offset, then the mouse-position (for measurement purpose and nd-offset
+            // int mouseX = (int)(ParentViewModel.SelectionStartPointX - StateCoordinate.X);
+            // int mouseY = (int)(ParentViewModel.SelectionStartPointY - StateCoordinate.Y);
+            // mouseX *= -1;
+            // mouseY *= -1;
+            // if (false /* type == ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue (other version) */)
+            // {
+              // Position<double> value;
+              // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+              // {
+                // value = GetMetricValue(CurrentRowData, mouseX, mouseY);
+              // }
+              // else
+              // {
+                // value = GetImperialValue(CurrentRowData, mouseX, mouseY);
+              // }
 
-              DisplayString = $"{value.X}\t{value.Y}";
-            }
-            else
-            {
-              DisplayString = $"{mouseX}\t{mouseY}";
-            }
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+              // DisplayString = $"{value.X}\t{value.Y}";
+            // }
+            // else
+            // {
+              // DisplayString = $"{mouseX}\t{mouseY}";
+            // }
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
 
         // Compares the selection width, counted as Width + 1 as in SelectionWidth, against the
         // configured stitch threshold, and shows only the relation to the threshold.
-        case ToolTipConfigurationDrawingType.NumberOfStitches:
-          if (currentDrawingInfo?.CountOfHitPoints > 0)
-          {
-            ushort threshold = ToolTipConfigurationViewModel.ThresholdStitch;
-            int left = boundsInNd.X + 1;
-            int right = left + boundsInNd.Width;
-            right -= left;
-            right++;
+        // case ToolTipConfigurationDrawingType.NumberOfStitches: (other version)
+          // if (currentDrawingInfo?.CountOfHitPoints > 0)
+          // {
+            // ushort threshold = ToolTipConfigurationViewModel.ThresholdStitch;
+            // int left = boundsInNd.X + 1;
+            // int right = left + boundsInNd.Width;
+            // right -= left;
+            // right++;
 
-            if (right < threshold)
-              DisplayString = $"< {threshold}";
-            else if (right > threshold)
-              DisplayString = $"> {threshold}";
-            else
-              DisplayString = $"= {threshold}";
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+            // if (right < threshold)
+              // DisplayString = $"< {threshold}";
+            // else if (right > threshold)
+              // DisplayString = $"> {threshold}";
+            // else
+              // DisplayString = $"= {threshold}";
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
 
         // In NeedleSpacing mode, the needle count (right) is compared against threshold * machine
         // gauge density. Example: threshold 2 at density 7 gives 14 needles. Otherwise the
         // converted X length is compared to the threshold. With no pattern collection view model,
         // NeedleSpacing mode leaves DisplayString unchanged.
-        case ToolTipConfigurationDrawingType.NumberOfNumerics:
-        case ToolTipConfigurationDrawingType.NumberOfNumericsMm:
-          if (currentDrawingInfo?.CountOfHitPoints > 0)
-          {
-            double threshold = ToolTipConfigurationViewModel.ThresholdNumeric;
-            int left = boundsInNd.X + 1;
-            int right = left + boundsInNd.Width;
-            right -= left;
-            right++;
+        // case ToolTipConfigurationDrawingType.NumberOfNumerics: (other version)
+        // case ToolTipConfigurationDrawingType.NumberOfNumericsMm: (other version)
+          // if (currentDrawingInfo?.CountOfHitPoints > 0)
+          // {
+            // double threshold = ToolTipConfigurationViewModel.ThresholdNumeric;
+            // int left = boundsInNd.X + 1;
+            // int right = left + boundsInNd.Width;
+            // right -= left;
+            // right++;
 
-            Position<double> value;
-            if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
-            {
-              // Y is 0 because only the width is converted for this comparison.
-              value = GetMetricValue(CurrentRowData, right, 0);
-            }
-            else
-            {
-              value = GetImperialValue(CurrentRowData, right, 0);
-            }
+            // Position<double> value;
+            // if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Metric)
+            // {
+              // // Y is 0 because only the width is converted for this comparison.
+              // value = GetMetricValue(CurrentRowData, right, 0);
+            // }
+            // else
+            // {
+              // value = GetImperialValue(CurrentRowData, right, 0);
+            // }
 
-            if (ToolTipConfigurationViewModel.ThresholdReferenceType == ToolTipConfigurationThresholdType.Gauge)
-            {
-              // recalculate the threshold:
-              // * calculate the threshold to stitching needle distance
-              // * Recalculate the threshold
-              if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
-              {
-                double needleSize = threshold * PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineGaugesViewModel.Density;
-                if (right < needleSize)
-                  DisplayString = $"< {threshold}";
-                else if (right > needleSize)
-                  DisplayString = $"> {threshold}";
-                else
-                  DisplayString = $"= {threshold}";
-              }
-            }
-            else
-            {
-              if (value.X < threshold)
-                DisplayString = $"< {threshold}";
-              else if (value.X > threshold)
-                DisplayString = $"> {threshold}";
-              else
-                DisplayString = $"= {threshold}";
-            }
-          }
-          else
-          {
-            DisplayString = string.Empty;
-          }
+            // if (ToolTipConfigurationViewModel.ThresholdReferenceType == ToolTipConfigurationThresholdType.Gauge)
+            // {
+              // // recalculate the threshold:
+              // // * calculate the threshold to stitching needle distance
+              // // * Recalculate the threshold
+              // if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
+              // {
+                // double needleSize = threshold * PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineGaugesViewModel.Density;
+                // if (right < needleSize)
+                  // DisplayString = $"< {threshold}";
+                // else if (right > needleSize)
+                  // DisplayString = $"> {threshold}";
+                // else
+                  // DisplayString = $"= {threshold}";
+              // }
+            // }
+            // else
+            // {
+              // if (value.X < threshold)
+                // DisplayString = $"< {threshold}";
+              // else if (value.X > threshold)
+                // DisplayString = $"> {threshold}";
+              // else
+                // DisplayString = $"= {threshold}";
+            // }
+          // }
+          // else
+          // {
+            // DisplayString = string.Empty;
+          // }
 
-          break;
+          // break;
       }
     }
 
@@ -1330,20 +1330,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               // list lacks that value. NotSet and unlisted kinds get no label.
               switch (moduleRegionKind)
               {
-                case ModuleRegionKind.MutterRing:
-                  regionType = "(" + mirrorKindViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror).DisplayText + ")";
-                  break;
+                // case ModuleRegionKind.MutterRing: (other version)
+                  // regionType = "(" + mirrorKindViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror (other version) */).DisplayText + ")";
+                  // break;
 
-                case ModuleRegionKind.Clouding:
-                  regionType = "(" + knittingTechnologyViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == KnittingTechnology.Linear).DisplayText + ")";
-                  break;
+                // case ModuleRegionKind.Clouding: (other version)
+                  // regionType = "(" + knittingTechnologyViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == KnittingTechnology.Linear (other version) */).DisplayText + ")";
+                  // break;
 
-                case ModuleRegionKind.CloudingClone:
-                  regionType = $"({knittingTechnologyViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == KnittingTechnology.Linear).DisplayText} {mirrorKindViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror).DisplayText})";
-                  break;
+                // case ModuleRegionKind.CloudingClone: (other version)
+                  // regionType = $"({knittingTechnologyViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == KnittingTechnology.Linear (other version) */).DisplayText} {mirrorKindViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror (other version) */).DisplayText})";
+                  // break;
 
-                case ModuleRegionKind.NotSet:
-                  break;
+                // case ModuleRegionKind.NotSet: (other version)
+                  // break;
               }
 
               tempCollection.Add(new NeedleDataToolTipContainer
@@ -1369,20 +1369,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               string regionType = string.Empty;
               switch (moduleRegionKind)
               {
-                case ModuleRegionKind.MutterRing:
-                  regionType = "(" + mirrorKindViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror).DisplayText + ")";
-                  break;
+                // case ModuleRegionKind.MutterRing: (other version)
+                  // regionType = "(" + mirrorKindViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror (other version) */).DisplayText + ")";
+                  // break;
 
-                case ModuleRegionKind.Clouding:
-                  regionType = "(" + knittingTechnologyViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == KnittingTechnology.Linear).DisplayText + ")";
-                  break;
+                // case ModuleRegionKind.Clouding: (other version)
+                  // regionType = "(" + knittingTechnologyViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == KnittingTechnology.Linear (other version) */).DisplayText + ")";
+                  // break;
 
-                case ModuleRegionKind.CloudingClone:
-                  regionType = $"({knittingTechnologyViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == KnittingTechnology.Linear).DisplayText} {mirrorKindViewModel.Items.First(itm => itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror).DisplayText})";
-                  break;
+                // case ModuleRegionKind.CloudingClone: (other version)
+                  // regionType = $"({knittingTechnologyViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == KnittingTechnology.Linear (other version) */).DisplayText} {mirrorKindViewModel.Items.First(itm => false /* itm.Value.GetValueOrDefault() == MirrorKind.LeftMirror (other version) */).DisplayText})";
+                  // break;
 
-                case ModuleRegionKind.NotSet:
-                  break;
+                // case ModuleRegionKind.NotSet: (other version)
+                  // break;
               }
 
               tempCollection.Add(new NeedleDataToolTipContainer

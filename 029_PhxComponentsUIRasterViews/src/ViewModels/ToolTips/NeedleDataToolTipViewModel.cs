@@ -638,12 +638,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             {
                 // Both a translation change and a collection property change refresh the item
                 // texts.
-                case ToolTipConfigurationViewModelProperties.Translation:
-                    this.OnLanguageChanged();
-                    break;
-                case ToolTipConfigurationViewModelProperties.ToolTipConfigurationCollection:
-                    this.OnLanguageChanged();
-                    break;
+                // case ToolTipConfigurationViewModelProperties.Translation: (other version)
+                    // this.OnLanguageChanged();
+                    // break;
+                // case ToolTipConfigurationViewModelProperties.ToolTipConfigurationCollection: (other version)
+                    // this.OnLanguageChanged();
+                    // break;
             }
         }
 
@@ -695,7 +695,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             }
 
             // prevent a custom symbol preview of itself
-            if (regionizedModuleData.ModuleType == ModuleTypes.CustomSymbol)
+            if (false /* regionizedModuleData.ModuleType == ModuleTypes.CustomSymbol (other version) */)
             {
                 this.FullSizeRasterViewKnittingElementPreviewViewModel = null;
                 return;

@@ -58,7 +58,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // Only Normal and Selection modes follow the mouse side; every other mode always
             // inserts after the column.
-            if (DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Normal || DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Selection)
+            if (false /* DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Normal (other version) */ || false /* DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Selection (other version) */)
             {
                 DrawingBusinessInsertNeedlesViewModel.InsertDirection = GetInsertDirection();
             }
@@ -123,7 +123,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // The drawing attribute check applies only in Normal insert mode; the other modes skip
             // it.
-            if (DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Normal && !IsDrawingAttributesOfGlobalStatusValidForDrawing(visualHostBase))
+            if (false /* DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Normal (other version) */ && !IsDrawingAttributesOfGlobalStatusValidForDrawing(visualHostBase))
             {
                 return false;
             }

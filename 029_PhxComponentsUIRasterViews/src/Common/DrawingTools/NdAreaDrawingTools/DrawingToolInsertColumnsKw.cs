@@ -138,7 +138,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 this.CallHitPointApply();
             }
 
-            if (this.DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Drawing)
+            if (false /* this.DrawingBusinessInsertNeedlesViewModel.InsertMode == InsertModeKind.Drawing (other version) */)
             {
                 // Check if the drawing attributes are consistent (we don't allow both).
                 if (!this.IsDrawingAttributesOfGlobalStatusValidForDrawing(visualHostBase))

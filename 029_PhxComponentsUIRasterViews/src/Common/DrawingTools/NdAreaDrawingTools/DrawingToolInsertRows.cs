@@ -89,7 +89,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // The mouse half of the row picks the side: nearer the next row inserts at the bottom,
             // otherwise at the top. In NewPattern mode the direction is left alone.
             if (this.DrawingBusinessInsertRowsViewModel is not null &&
-                this.DrawingBusinessInsertRowsViewModel.InsertMode != InsertModeKind.NewPattern)
+                true /* this.DrawingBusinessInsertRowsViewModel.InsertMode != InsertModeKind.NewPattern (other version) */)
             {
                 this.DrawingBusinessInsertRowsViewModel.InsertDirection =
                     this.DrawingViewViewModelBase.IsCurrentMousePositionCloserNextThanPrevRow
@@ -156,7 +156,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 }
             }
 
-            if (this.DrawingBusinessInsertRowsViewModel.InsertMode == InsertModeKind.Drawing)
+            if (false /* this.DrawingBusinessInsertRowsViewModel.InsertMode == InsertModeKind.Drawing (other version) */)
             {
                 // Check if the drawing attributes are consistent (we don't allow both)
                 if (!this.IsDrawingAttributesOfGlobalStatusValidForDrawing(visualHostBase))

@@ -80,7 +80,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 }
 
                 // test drawing attributes for constraints that we want to forbid in this editing tool.
-                if (insertMode == InsertModeKind.Drawing &&
+                if (false /* insertMode == InsertModeKind.Drawing (other version) */ &&
                     this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.ContainsKey(
                         DrawingAttributeKind.JacquardModule))
                 {

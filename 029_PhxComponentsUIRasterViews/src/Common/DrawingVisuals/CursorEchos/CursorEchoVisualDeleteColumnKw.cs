@@ -46,7 +46,7 @@ public sealed class CursorEchoVisualDeleteColumnKw : CursorEchoVisualDeleteColum
                 if (filterKind is DesignFilterStateKind.None or DesignFilterStateKind.All or DesignFilterStateKind.L1L0)
                 {
                     var columnDataKwLayer = stateDataBase.GetColumnByIndex(columnPosition)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                    if (columnDataKwLayer != null && columnDataKwLayer == KwLayer.L1L0)
+                    if (columnDataKwLayer != null && false /* columnDataKwLayer == KwLayer.L1L0 (other version) */)
                     {
                         // At column 0 this gives -1, so the echo is drawn one cell to the left of
                         // the area.

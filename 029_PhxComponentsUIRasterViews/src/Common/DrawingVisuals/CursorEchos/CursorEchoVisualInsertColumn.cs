@@ -83,24 +83,24 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 		{
 			switch (this.CurrentActiveIDrawing2InsertNeedles.InsertMode)
 			{
-				case InsertModeKind.Ghost:
-				case InsertModeKind.New:
-					this.StandardPenBrush = Brushes.Yellow;
+				// case InsertModeKind.Ghost: (other version)
+				// case InsertModeKind.New: (other version)
+					// this.StandardPenBrush = Brushes.Yellow;
 					
-					this.StandardFillBrush = Brushes.Gray;
+					// this.StandardFillBrush = Brushes.Gray;
 					
-					// This is a half-transparent yellow, so the raster stays visible under the
-					// label.
-					this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
+					// // This is a half-transparent yellow, so the raster stays visible under the
+					// // label.
+					// this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
 
-					this.LabelTextBrush = Brushes.Black;
+					// this.LabelTextBrush = Brushes.Black;
 
-					this.PenDefaultThickness = 2;
+					// this.PenDefaultThickness = 2;
 
-					this.Label = "Insert new " + this.CurrentActiveIDrawing2InsertNeedles.InsertCount;
-					this.CreateInsertDrawingAttributesColumnCursor(this.CurrentActiveIDrawing2InsertNeedles.InsertCount);
+					// this.Label = "Insert new " + this.CurrentActiveIDrawing2InsertNeedles.InsertCount;
+					// this.CreateInsertDrawingAttributesColumnCursor(this.CurrentActiveIDrawing2InsertNeedles.InsertCount);
 
-					break;
+					// break;
 
 				case InsertModeKind.Duplicate:
 

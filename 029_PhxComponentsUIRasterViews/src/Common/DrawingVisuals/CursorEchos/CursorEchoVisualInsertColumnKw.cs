@@ -61,7 +61,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 						if (imageState is IDesignFilterStateData designFilterStateData)
 							filterKnittingType = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.FilterOutDefinedStatesForFilter;
 
-						if (filterKnittingType == DesignFilterStateKind.NoFilter || filterKnittingType == DesignFilterStateKind.FilterKw1 || filterKnittingType == DesignFilterStateKind.FilterKw2)
+						if (false /* filterKnittingType == DesignFilterStateKind.NoFilter (other version) */ || false /* filterKnittingType == DesignFilterStateKind.FilterKw1 (other version) */ || false /* filterKnittingType == DesignFilterStateKind.FilterKw2 (other version) */)
 						{
 							// The state column index is relative to the horizontal offset. A
 							// missing column gives null, which never equals NoLayer, so the
@@ -70,7 +70,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 							// A column with no knitting layer moves the duplicate marker one
 							// column to the left, onto its partner column.
-							if (knittingLayer == KwLayer.NoLayer)
+							if (false /* knittingLayer == KwLayer.NoLayer (other version) */)
 								actionedColumnIndexPosition--;
 						}
 					}
@@ -123,7 +123,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 						// Only the width of the duplicate shape depends on this filter check; new
 						// and ghost inserts ignore it.
-						if (filterKnittingType == DesignFilterStateKind.FilterKw3 || filterKnittingType == DesignFilterStateKind.FilterKw4)
+						if (false /* filterKnittingType == DesignFilterStateKind.FilterKw3 (other version) */ || false /* filterKnittingType == DesignFilterStateKind.FilterKw4 (other version) */)
 							echoWidth = this.VisualHostBase.NdAreaCellSize.Width;
 					}
 				}
@@ -131,22 +131,22 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 			switch (this.CurrentActiveIDrawing2InsertNeedles.InsertMode)
 			{
-				case InsertModeKind.Ghost:
-				case InsertModeKind.New:
-					this.StandardPenBrush = Brushes.Yellow;
+				// case InsertModeKind.Ghost: (other version)
+				// case InsertModeKind.New: (other version)
+					// this.StandardPenBrush = Brushes.Yellow;
 					
-					this.StandardFillBrush = Brushes.Gray;
+					// this.StandardFillBrush = Brushes.Gray;
 					
-					this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
+					// this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
 
-					this.LabelTextBrush = Brushes.Black;
+					// this.LabelTextBrush = Brushes.Black;
 
-					this.PenDefaultThickness = 2;
+					// this.PenDefaultThickness = 2;
 
-					this.Label = "Insert new L1/L0: " + this.CurrentActiveIDrawing2InsertNeedles.InsertCount;
-					this.CreateInsertDrawingAttributesColumnCursor(this.CurrentActiveIDrawing2InsertNeedles.InsertCount);
+					// this.Label = "Insert new L1/L0: " + this.CurrentActiveIDrawing2InsertNeedles.InsertCount;
+					// this.CreateInsertDrawingAttributesColumnCursor(this.CurrentActiveIDrawing2InsertNeedles.InsertCount);
 
-					break;
+					// break;
 
 				case InsertModeKind.Duplicate:
 

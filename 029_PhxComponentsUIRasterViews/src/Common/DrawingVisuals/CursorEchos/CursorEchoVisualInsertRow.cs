@@ -71,21 +71,21 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 		{
 			switch (this.CurrentActiveIDrawing2InsertRows.InsertMode)
 			{
-				case InsertModeKind.Ghost:
-				case InsertModeKind.New:
-					this.StandardFillBrush = Brushes.Gray;
-					this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
+				// case InsertModeKind.Ghost: (other version)
+				// case InsertModeKind.New: (other version)
+					// this.StandardFillBrush = Brushes.Gray;
+					// this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
 					
-					this.StandardPenBrush = Brushes.Yellow;
+					// this.StandardPenBrush = Brushes.Yellow;
 
-					this.PenDefaultThickness = 2;
+					// this.PenDefaultThickness = 2;
 
-					this.LabelTextBrush = Brushes.Black;
-					this.Label = $"Insert new {CurrentActiveIDrawing2InsertRows.InsertCount}";
+					// this.LabelTextBrush = Brushes.Black;
+					// this.Label = $"Insert new {CurrentActiveIDrawing2InsertRows.InsertCount}";
 
-					this.CreateInsertDrawingAttributesRowCursor(this.CurrentActiveIDrawing2InsertRows.InsertCount);
+					// this.CreateInsertDrawingAttributesRowCursor(this.CurrentActiveIDrawing2InsertRows.InsertCount);
 
-					break;
+					// break;
 
 				case InsertModeKind.Duplicate:
 					this.StandardFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#20FFFF00");

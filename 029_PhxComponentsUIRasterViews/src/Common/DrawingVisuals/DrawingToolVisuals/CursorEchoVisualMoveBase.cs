@@ -162,34 +162,34 @@ public abstract class CursorEchoVisualMoveBase : CursorEchoVisualForIDrawingBase
         var offset = 2;
         switch (Drawing2Move.MoveMode)
         {
-            case MoveModeKind.Move:
-                // dest_DecT.Rect rect
-                destinationInsertSeparatorRect = destinationRect;
-                break;
-            case MoveModeKind.InsertUpperNdArea:
-                // dest_DecDepth.Top separator rect
-                destinationInsertSeparatorRect =
-                    new Rect(new Point(0, yLineDest - offset),
-                        new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
-                break;
-            case MoveModeKind.InsertLowerNdArea:
-                // dest_DecDepth.bottom separator rect
-                var yLineDest1 = yLineDest + VisualHostBase.NdAreaCellSize.Height;
-                destinationInsertSeparatorRect =
-                    new Rect(new Point(0, yLineDest1 - offset),
-                        new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
-                break;
-            case MoveModeKind.InsertAfterValue:
-                // An after-insert puts the bar on the right edge of the destination column, one
-                // cell width past xDest.
-                var xLineDest2 = xDest + 1 * VisualHostBase.NdAreaCellSize.Width;
-                destinationInsertSeparatorRect = new Rect(new Point(xLineDest2 - offset, 0),
-                    new Size(2 * offset, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
-                break;
-            case MoveModeKind.InsertBeforeValue:
-                destinationInsertSeparatorRect = new Rect(new Point(xDest, 0),
-                    new Size(2 * offset, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
-                break;
+            // case MoveModeKind.Move: (other version)
+                // // dest_DecT.Rect rect
+                // destinationInsertSeparatorRect = destinationRect;
+                // break;
+            // case MoveModeKind.InsertUpperNdArea: (other version)
+                // // dest_DecDepth.Top separator rect
+                // destinationInsertSeparatorRect =
+                    // new Rect(new Point(0, yLineDest - offset),
+                        // new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
+                // break;
+            // case MoveModeKind.InsertLowerNdArea: (other version)
+                // // dest_DecDepth.bottom separator rect
+                // var yLineDest1 = yLineDest + VisualHostBase.NdAreaCellSize.Height;
+                // destinationInsertSeparatorRect =
+                    // new Rect(new Point(0, yLineDest1 - offset),
+                        // new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
+                // break;
+            // case MoveModeKind.InsertAfterValue: (other version)
+                // // An after-insert puts the bar on the right edge of the destination column, one
+                // // cell width past xDest.
+                // var xLineDest2 = xDest + 1 * VisualHostBase.NdAreaCellSize.Width;
+                // destinationInsertSeparatorRect = new Rect(new Point(xLineDest2 - offset, 0),
+                    // new Size(2 * offset, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
+                // break;
+            // case MoveModeKind.InsertBeforeValue: (other version)
+                // destinationInsertSeparatorRect = new Rect(new Point(xDest, 0),
+                    // new Size(2 * offset, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
+                // break;
         }
     }
 

@@ -45,21 +45,21 @@ public sealed class CursorEchoVisualMoveCdArea : CursorEchoVisualMoveBase
         // previous rect.
         switch (Drawing2Move.MoveMode)
         {
-            case MoveModeKind.Move:
-                // dest_DecT.Rect rect
-                destinationInsertSeparatorRect = destinationRect;
-                break;
-            case MoveModeKind.InsertUpperNdArea:
-                // dest_DecDepth.Top separator rect
-                destinationInsertSeparatorRect = new Rect(new Point(0, yLineDest - offset),
-                    new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
-                break;
-            case MoveModeKind.InsertLowerNdArea:
-                // dest_DecDepth.bottom separator rect
-                var yLineDest1 = yLineDest + VisualHostBase.NdAreaCellSize.Height;
-                destinationInsertSeparatorRect = new Rect(new Point(0, yLineDest1 - offset),
-                    new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
-                break;
+            // case MoveModeKind.Move: (other version)
+                // // dest_DecT.Rect rect
+                // destinationInsertSeparatorRect = destinationRect;
+                // break;
+            // case MoveModeKind.InsertUpperNdArea: (other version)
+                // // dest_DecDepth.Top separator rect
+                // destinationInsertSeparatorRect = new Rect(new Point(0, yLineDest - offset),
+                    // new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
+                // break;
+            // case MoveModeKind.InsertLowerNdArea: (other version)
+                // // dest_DecDepth.bottom separator rect
+                // var yLineDest1 = yLineDest + VisualHostBase.NdAreaCellSize.Height;
+                // destinationInsertSeparatorRect = new Rect(new Point(0, yLineDest1 - offset),
+                    // new Size(VisualHostBase.VirtualPanelSizeOfExecutionArea.Width, 2 * offset));
+                // break;
         }
     }
 
@@ -78,7 +78,7 @@ public sealed class CursorEchoVisualMoveCdArea : CursorEchoVisualMoveBase
 
         if (Drawing2Move.WorkingMode == WorkingModeKind.Active)
         {
-            if (Drawing2Move.MoveMode == MoveModeKind.Move)
+            if (false /* Drawing2Move.MoveMode == MoveModeKind.Move (other version) */)
             {
                 // In move mode a solid outline is drawn first and the animated dashes on top, so
                 // the gaps between dashes still show an edge.

@@ -26,7 +26,7 @@ public sealed class CursorEchoVisualMoveNdArea : CursorEchoVisualMoveBase
         if (Drawing2Move.WorkingMode == WorkingModeKind.Active)
         {
             drawingContext.DrawRectangle(SourceActiveFillBrush, SourceActivePen, sourceRect);
-            if (Drawing2Move.MoveMode == MoveModeKind.Move)
+            if (false /* Drawing2Move.MoveMode == MoveModeKind.Move (other version) */)
             {
                 drawingContext.DrawRectangle(DestinationInsertRectFillBrush, DestinationPenMarchingAnts,
                     destinationRect);

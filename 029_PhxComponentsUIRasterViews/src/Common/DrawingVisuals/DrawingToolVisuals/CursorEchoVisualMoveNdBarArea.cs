@@ -29,7 +29,7 @@ public sealed class CursorEchoVisualMoveNdBarArea : CursorEchoVisualMoveBase
         if (Drawing2Move.WorkingMode == WorkingModeKind.Active)
         {
             drawingContext.DrawRectangle(SourceActiveFillBrush, SourceActivePen, sourceRect);
-            if (Drawing2Move.MoveMode == MoveModeKind.Move)
+            if (false /* Drawing2Move.MoveMode == MoveModeKind.Move (other version) */)
             {
                 drawingContext.DrawRectangle(DestinationInsertRectFillBrush, DestinationPenMarchingAnts,
                     destinationRect);
@@ -38,8 +38,8 @@ public sealed class CursorEchoVisualMoveNdBarArea : CursorEchoVisualMoveBase
             {
                 // Row insert modes draw nothing at the destination here, because this visual only
                 // handles column bars.
-                if (Drawing2Move.MoveMode == MoveModeKind.InsertBeforeValue ||
-                    Drawing2Move.MoveMode == MoveModeKind.InsertAfterValue)
+                if (false /* Drawing2Move.MoveMode == MoveModeKind.InsertBeforeValue (other version) */ ||
+                    false /* Drawing2Move.MoveMode == MoveModeKind.InsertAfterValue (other version) */)
                     drawingContext.DrawRectangle(DestinationSeparatorRectFillBrush, SourceIdlePen,
                         destinationInsertSeparatorRect);
             }
@@ -77,16 +77,16 @@ public sealed class CursorEchoVisualMoveNdBarArea : CursorEchoVisualMoveBase
         // Draw does not use it for them.
         switch (Drawing2Move.MoveMode)
         {
-            case MoveModeKind.InsertAfterValue:
-                var xLineDest2 = xDest + 1 * VisualHostBase.NdAreaCellSize.Width;
-                destinationInsertSeparatorRect = new Rect(new Point(xLineDest2 - offset, 0),
-                    new Size(2 * offset, VisualHostBase.ActualHeight));
-                break;
-            case MoveModeKind.InsertBeforeValue:
-                destinationInsertSeparatorRect =
-                    new Rect(new Point(xDest, 0),
-                        new Size(2 * offset, VisualHostBase.ActualHeight));
-                break;
+            // case MoveModeKind.InsertAfterValue: (other version)
+                // var xLineDest2 = xDest + 1 * VisualHostBase.NdAreaCellSize.Width;
+                // destinationInsertSeparatorRect = new Rect(new Point(xLineDest2 - offset, 0),
+                    // new Size(2 * offset, VisualHostBase.ActualHeight));
+                // break;
+            // case MoveModeKind.InsertBeforeValue: (other version)
+                // destinationInsertSeparatorRect =
+                    // new Rect(new Point(xDest, 0),
+                        // new Size(2 * offset, VisualHostBase.ActualHeight));
+                // break;
         }
     }
 }

@@ -103,40 +103,40 @@ public sealed class CursorEchoVisualMoveNdSearchArea : CursorEchoVisualMoveBase
         switch (Drawing2Move.MoveMode)
         {
             // Moves placed before the target show no separator.
-            case MoveModeKind.InsertBefore:
-            {
-                destinationInsertSeparatorRect = default;
-                break;
-            }
+            // case MoveModeKind.InsertBefore: (other version)
+            // {
+                // destinationInsertSeparatorRect = default;
+                // break;
+            // }
 
             // Moves placed after the target show no separator either.
-            case MoveModeKind.InsertAfter:
-            {
-                destinationInsertSeparatorRect = default;
-                break;
-            }
+            // case MoveModeKind.InsertAfter: (other version)
+            // {
+                // destinationInsertSeparatorRect = default;
+                // break;
+            // }
 
             // When both insert flags are set, the bar is drawn one cell to the right of the
             // destination x, covering x - 2 to x + 2, and spans the full execution-area height.
-            case MoveModeKind.InsertBefore | MoveModeKind.InsertAfter:
-            {
-                // create separators hight lined rectangle
-                double platePosition = xLocation + (1 * VisualHostBase.NdAreaCellSize.Width);
-                // With a cell width of 20 and an xLocation of 40, the bar covers x from 58 to 62.
-                destinationInsertSeparatorRect = new Rect(new Point(platePosition - halfThickness, 0), new Size(2 * halfThickness, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
-                break;
-            }
+            // case MoveModeKind.InsertBefore | MoveModeKind.InsertAfter: (other version)
+            // {
+                // // create separators hight lined rectangle
+                // double platePosition = xLocation + (1 * VisualHostBase.NdAreaCellSize.Width);
+                // // With a cell width of 20 and an xLocation of 40, the bar covers x from 58 to 62.
+                // destinationInsertSeparatorRect = new Rect(new Point(platePosition - halfThickness, 0), new Size(2 * halfThickness, VisualHostBase.VirtualPanelSizeOfExecutionArea.Height));
+                // break;
+            // }
 
             // InsertAt places the bar at the destination's left edge, starting there rather than
             // centred on it.
-            case MoveModeKind.InsertAt:
-            {
-                // create separators wide lined rectangle
-                destinationInsertSeparatorRect = new Rect(new Point(xLocation, 0), new Size(2 * halfThickness, VisualHostBase.Height));
-                // This bar uses the host's Height, unlike the other case, which uses the
-                // execution-area height.
-                break;
-            }
+            // case MoveModeKind.InsertAt: (other version)
+            // {
+                // // create separators wide lined rectangle
+                // destinationInsertSeparatorRect = new Rect(new Point(xLocation, 0), new Size(2 * halfThickness, VisualHostBase.Height));
+                // // This bar uses the host's Height, unlike the other case, which uses the
+                // // execution-area height.
+                // break;
+            // }
         }
     }
 

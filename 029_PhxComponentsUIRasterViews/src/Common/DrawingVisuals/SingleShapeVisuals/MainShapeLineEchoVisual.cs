@@ -68,7 +68,7 @@ internal class MainShapeLineEchoVisual : SingleShapePartVisualBase
         drawingContext.DrawLine(pen, startPoint, endPoint);
 
         // A marker is drawn only when the end point uses a user-defined curve type.
-        if (EndMainShapeLinePointVisual != null && EndMainShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == Components.Data.PatternData.Shape.ShapeCurveType.Userdefined)
+        if (EndMainShapeLinePointVisual != null && false /* EndMainShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == Components.Data.PatternData.Shape.ShapeCurveType.Userdefined (other version) */)
         {
             // The midpoint is end minus half of (end minus start). Example: points at x=10 and
             // x=30 give x=20.

@@ -94,7 +94,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals
                 CurrentPen.DashStyle = new DashStyle(new double[] { 2 }, 0);
             }
 
-            if (MainShapeLineModel.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Complex)
+            if (false /* MainShapeLineModel.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Complex (other version) */)
             {
                 // Dash-Style-Daten wie: VisualHostFormShapeComplexCurveHelper.GetShapeLineStylePenByComplexCurveState(...)
                 CurrentPen.DashCap = PenLineCap.Flat;

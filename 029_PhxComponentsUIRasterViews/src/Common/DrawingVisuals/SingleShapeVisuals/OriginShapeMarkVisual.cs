@@ -53,7 +53,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals
 
         public override void InitScreenTip(ScreenTipWithErrorState screenTip)
         {
-            screenTip.Header = OriginShapeMarkModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.Standard
+            screenTip.Header = false /* OriginShapeMarkModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.Standard (other version) */
                 ? TranslationManager.Translation["ShapeMarkVectorGks_RootPoint"].ToString()
                 : TranslationManager.Translation["ShapeMarkVectorGks_RootPoint_AdditionalShapeElement"].ToString();
 

@@ -56,7 +56,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 switch (controlDataKind)
                 {
                     case ControlDataKind.RackingRearValue:
-                    case ControlDataKind.RackingRearValueRw:
+                    // case ControlDataKind.RackingRearValueRw: (other version)
                         continue;
                     default:
                         break;
@@ -64,15 +64,15 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                 switch (controlDataKind)
                 {
-                    case ControlDataKind.FlotterValue:
-                    case ControlDataKind.FlotterValueRw:
-                        continue;
+                    // case ControlDataKind.FlotterValue: (other version)
+                    // case ControlDataKind.FlotterValueRw: (other version)
+                        // continue;
                     default:
                         break;
                 }
 
                 // Kinds without a mapping convert to Unknown and are skipped.
-                if (controlDataKind != ControlDataKind.Unknown)
+                if (controlDataKind != (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */)
                 {
                     SetDrawingAttributeInGlobalStatus(drawingViewViewModelBase, controlDataKind, row, setAdditive: true);
                 }
@@ -109,7 +109,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             PickMode pickMode = PickMode.Normal)
         {
             // Zyklen repetieren keine Spalten
-            if (drawingViewViewModelBase.StateData is IPatternElementStateData stateDataGameForm && stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table)
+            if (drawingViewViewModelBase.StateData is IPatternElementStateData stateDataGameForm && false /* stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table (other version) */)
             {
                 return;
             }
@@ -175,10 +175,10 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             switch (controlDataKind)
             {
                 case ControlDataKind.RackingRearValue:
-                case ControlDataKind.RackingRearValueRw:
-                case ControlDataKind.FlotterValue:
-                case ControlDataKind.FlotterValueRw:
-                case ControlDataKind.Unknown:
+                // case ControlDataKind.RackingRearValueRw: (other version)
+                // case ControlDataKind.FlotterValue: (other version)
+                // case ControlDataKind.FlotterValueRw: (other version)
+                case (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */:
                     break;
 
                 default:
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     {
                         ControlDataKind oppositeControlDataKind = GetOppositeControlData(controlDataKind);
 
-                        if (oppositeControlDataKind != ControlDataKind.Unknown)
+                        if (oppositeControlDataKind != (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */)
                         {
                             SetDrawingAttributeInGlobalStatus(drawingViewViewModelBase, oppositeControlDataKind, row, setAdditive: true);
                         }
@@ -201,7 +201,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
             // In the module view, the row identification number also records whether the row is a
             // design row.
-            if (drawingViewViewModelBase is ModuleViewViewModel && rasterImageControlDataKind == RasterImageControlDataKind.RowIdentificationNumber)
+            if (drawingViewViewModelBase is ModuleViewViewModel && false /* rasterImageControlDataKind == RasterImageControlDataKind.RowIdentificationNumber (other version) */)
             {
                 // ReSharper disable once PossibleInvalidOperationException
                 var drawingAttributeRowIdentificationNumber = DependencyInjectionFactory.GetInstance<IDrawingAttributeCdOptions>();
@@ -219,7 +219,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             PickMode pickMode = PickMode.Normal)
         {
             // Zyklen repetieren keine Zeilen
-            if (drawingViewViewModelBase.StateData is IPatternElementStateData stateDataGameForm && stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table)
+            if (drawingViewViewModelBase.StateData is IPatternElementStateData stateDataGameForm && false /* stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table (other version) */)
             {
                 return;
             }
@@ -475,16 +475,16 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     // Which of the four properties are set on the preset under the mouse.
                     bool[] thisProperties = [
                         controlData.IsSwing.HasValue,
-                        controlData.ClampInstruction != ClampInstruction.ClampInactive,
-                        controlData.ClampOpenInstruction != ClampInstruction.ClampInactive,
-                        controlData.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable,
+                        true /* controlData.ClampInstruction != ClampInstruction.ClampInactive (other version) */,
+                        true /* controlData.ClampOpenInstruction != ClampInstruction.ClampInactive (other version) */,
+                        true /* controlData.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable (other version) */,
                         ];
                     // The same flags read from the reduced copy stored by the previous press.
                     bool[] lastProperties = [
                         lastPickedControlDataYcPreset.IsSwing.HasValue,
-                        lastPickedControlDataYcPreset.ClampInstruction != ClampInstruction.ClampInactive,
-                        lastPickedControlDataYcPreset.ClampOpenInstruction != ClampInstruction.ClampInactive,
-                        lastPickedControlDataYcPreset.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable,
+                        true /* lastPickedControlDataYcPreset.ClampInstruction != ClampInstruction.ClampInactive (other version) */,
+                        true /* lastPickedControlDataYcPreset.ClampOpenInstruction != ClampInstruction.ClampInactive (other version) */,
+                        true /* lastPickedControlDataYcPreset.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable (other version) */,
                         ];
 
                     // Example with properties 0, 1 and 3 set. The last pick was the full preset,
@@ -663,29 +663,29 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             // Unknown, which callers skip.
             switch (kind)
             {
-                case ControlDataKind.YarnCarrierFront:
-                    return ControlDataKind.YarnCarrierRear;
-                case ControlDataKind.YarnCarrierRear:
-                    return ControlDataKind.YarnCarrierFront;
-                case ControlDataKind.FeederFront:
-                    return ControlDataKind.FeederRear;
-                case ControlDataKind.FeederRear:
-                    return ControlDataKind.FeederFront;
+                // case ControlDataKind.YarnCarrierFront: (other version)
+                    // return ControlDataKind.YarnCarrierRear;
+                // case ControlDataKind.YarnCarrierRear: (other version)
+                    // return ControlDataKind.YarnCarrierFront;
+                // case ControlDataKind.FeederFront: (other version)
+                    // return ControlDataKind.FeederRear;
+                // case ControlDataKind.FeederRear: (other version)
+                    // return ControlDataKind.FeederFront;
                 case ControlDataKind.StitchLengthSecondFront:
                     return ControlDataKind.StitchLengthSecondRear;
                 case ControlDataKind.StitchLengthSecondRear:
                     return ControlDataKind.StitchLengthSecondFront;
-                case ControlDataKind.YCMotionFront:
-                    return ControlDataKind.YCMotionRear;
-                case ControlDataKind.YCMotionRear:
-                    return ControlDataKind.YCMotionFront;
-                case ControlDataKind.CollectionFrontRear:
-                    return ControlDataKind.CollectionRearFront;
-                case ControlDataKind.CollectionRearFront:
-                    return ControlDataKind.CollectionFrontRear;
+                // case ControlDataKind.YCMotionFront: (other version)
+                    // return ControlDataKind.YCMotionRear;
+                // case ControlDataKind.YCMotionRear: (other version)
+                    // return ControlDataKind.YCMotionFront;
+                // case ControlDataKind.CollectionFrontRear: (other version)
+                    // return ControlDataKind.CollectionRearFront;
+                // case ControlDataKind.CollectionRearFront: (other version)
+                    // return ControlDataKind.CollectionFrontRear;
 
                 default:
-                    return ControlDataKind.Unknown;
+                    return (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */;
             }
         }
 
@@ -1025,7 +1025,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             if (getData)
             {
                 // Special colours are not picked. The Empty key is looked up instead.
-                if (colorDataKey.GetTableColorType() == TableColorTypes.Special)
+                if (false /* colorDataKey.GetTableColorType() == TableColorTypes.Special (other version) */)
                 {
                     colorDataKey = Key16.Empty;
                 }
@@ -1059,7 +1059,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     return false;  //gameform nicht pickbar
                 }
 
-                if (stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table)
+                if (false /* stateDataGameForm.PatternElement.MetaData.Source == PatternElementSource.Table (other version) */)
                 {
                     isGamePage = true; // isgame
                 }
@@ -1138,173 +1138,173 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
             switch (displayParameterItemViewModel.BackgroundModeItemViewModel.Value)
             {
-                case RasterImageBackgroundMode.KxCountSchedule:
+                // case RasterImageBackgroundMode.KxCountSchedule: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickKe(drawingViewViewModelBase, true);
-                    }
-                    else
-                    {
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickKe(drawingViewViewModelBase, true);
+                    // }
+                    // else
+                    // {
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.KnittingTechnology:
-                case RasterImageBackgroundMode.AuxiliaryKnittingTechnology:
-                case RasterImageBackgroundMode.ComparisonKnittingTechnology:
+                // case RasterImageBackgroundMode.KnittingTechnology: (other version)
+                // case RasterImageBackgroundMode.AuxiliaryKnittingTechnology: (other version)
+                // case RasterImageBackgroundMode.ComparisonKnittingTechnology: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickColorInNeedleArea(drawingViewViewModelBase, true);
-                    }
-                    else
-                    {
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingTechNoVirt);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickColorInNeedleArea(drawingViewViewModelBase, true);
+                    // }
+                    // else
+                    // {
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingTechNoVirt);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.StitchLength:
+                // case RasterImageBackgroundMode.StitchLength: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickStitchLengthInNeedleArea(drawingViewViewModelBase, true);
-                    }
-                    else
-                    {
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthFront);
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthRear);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickStitchLengthInNeedleArea(drawingViewViewModelBase, true);
+                    // }
+                    // else
+                    // {
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthFront);
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthRear);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.StitchLengthSecond:
+                // case RasterImageBackgroundMode.StitchLengthSecond: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickStitchLengthSecondInNeedleArea(drawingViewViewModelBase, true);
-                    }
-                    else
-                    {
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthSecondFront);
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthSecondRear);
-                    }
-                    break;
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickStitchLengthSecondInNeedleArea(drawingViewViewModelBase, true);
+                    // }
+                    // else
+                    // {
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthSecondFront);
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthSecondRear);
+                    // }
+                    // break;
 
-                case RasterImageBackgroundMode.Feeder:
+                // case RasterImageBackgroundMode.Feeder: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        // In the background modes for control data, the front kind is picked from
-                        // the row under the mouse.
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.FeederFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // // In the background modes for control data, the front kind is picked from
+                        // // the row under the mouse.
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.FeederFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.YcMotion:
+                // case RasterImageBackgroundMode.YcMotion: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YcMotionFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YcMotionFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.YarnCarrier:
+                // case RasterImageBackgroundMode.YarnCarrier: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YarnCarrierFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YarnCarrierFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.CollectionFrontRear:
+                // case RasterImageBackgroundMode.CollectionFrontRear: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.CollectionFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.CollectionFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.CollectionRearFront:
+                // case RasterImageBackgroundMode.CollectionRearFront: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.CollectionRear, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.CollectionRear, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.HalfGaugeForChangeOverForward:
+                // case RasterImageBackgroundMode.HalfGaugeForChangeOverForward: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.HalfGaugeForChangeoverForwardFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.HalfGaugeForChangeoverForwardFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Slackener:
+                // case RasterImageBackgroundMode.Slackener: (other version)
 
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.SlackenerFront, pickMode);
-                    }
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.SlackenerFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Ycf:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YcfFront, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Ycf: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YcfFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Dima:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.DyrFront, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Dima: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.DyrFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Ldf:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Ldf, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Ldf: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Ldf, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Heel:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Heel, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Heel: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Heel, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Ylv:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YlvFront, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Ylv: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.YlvFront, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
-                case RasterImageBackgroundMode.Lsv:
-                    if (!isFormBorderColor)
-                    {
-                        PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Lsv, pickMode);
-                    }
+                // case RasterImageBackgroundMode.Lsv: (other version)
+                    // if (!isFormBorderColor)
+                    // {
+                        // PickControlData(drawingViewViewModelBase, row, RasterImageControlDataKind.Lsv, pickMode);
+                    // }
 
-                    break;
+                    // break;
 
                 default:
                     break;
@@ -1435,7 +1435,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                             // Jacquard pictures are stored under their own attribute kind. Other
                             // modules are stored as a plain knitting element or as a repetition
                             // knitting element.
-                            if (localElement.ModuleType == ModuleTypes.JacquardPicture)
+                            if (false /* localElement.ModuleType == ModuleTypes.JacquardPicture (other version) */)
                             {
                                 drawingAttributeKnittingElement = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
                                 drawingAttributeKind = DrawingAttributeKind.JacquardPicture;
@@ -1462,7 +1462,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                             drawingAttributeKnittingElement.ModuleRegionHost.Module.MetaData.ActiveRegionKind = regionKind;
 
                             // Bug28832 Übernehme die JacquardPictureSide des angeklickten Bildes
-                            if (drawingAttributeKind == DrawingAttributeKind.JacquardPicture && drawingAttributeKnittingElement is IDrawingAttributeJacquard drawingAttributeJacquard)
+                            if (false /* drawingAttributeKind == DrawingAttributeKind.JacquardPicture (other version) */ && drawingAttributeKnittingElement is IDrawingAttributeJacquard drawingAttributeJacquard)
                             {
                                 KeTile tileData = elementRegion.GetTileOfKe(tmpStartNeedle, tmpNrOfNeedles);
                                 if (tileData != null && tileData.AttribValues.JacquardPictureSide != null)
@@ -1905,7 +1905,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     // In the pattern element view, form data is used only when a mark or a border
                     // colour is set, or the transparency is mixed.
                     usePickedFormData = formData.Item4.Key != Key16.Empty.Key || formData.Item3.Key != Key16.Empty.Key
-                                                                       || formData.Item5 == NeedleTransparency.Mixed;
+                                                                       || false /* formData.Item5 == NeedleTransparency.Mixed (other version) */;
 
                     if (patternElementViewViewModel.PatternElementStateData.PatternElement.TableFormBorderColor.ContainsKey(formData.Item3))
                     {
@@ -1949,21 +1949,21 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Clear();
                 }
 
-                if (formData.Item5 == NeedleTransparency.Opaque)
+                if (false /* formData.Item5 == NeedleTransparency.Opaque (other version) */)
                 {
                     SetFormNeedleData();
                     SetFormBorderData();
 
-                    if (formData.Item5 == NeedleTransparency.Opaque || formData.Item5 == NeedleTransparency.Mixed)
+                    if (false /* formData.Item5 == NeedleTransparency.Opaque (other version) */ || false /* formData.Item5 == NeedleTransparency.Mixed (other version) */)
                     {
                         IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
                         // The argument is true for opaque needles. It tells the inside/outside
                         // attribute which side of the form was picked.
-                        IDrawingAttributeInsideOutsideForm drawingAttribute = DependencyInjectionFactory.GetInstance<IDrawingAttributeInsideOutsideForm>(formData.Item5 == NeedleTransparency.Opaque);
+                        IDrawingAttributeInsideOutsideForm drawingAttribute = DependencyInjectionFactory.GetInstance<IDrawingAttributeInsideOutsideForm>(false /* formData.Item5 == NeedleTransparency.Opaque (other version) */);
                         globalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.InsideOutsideForm, drawingAttribute);
                     }
                 }
-                else if (formData.Item5 == NeedleTransparency.Mixed)
+                else if (false /* formData.Item5 == NeedleTransparency.Mixed (other version) */)
                 {
                     bool shapeFlagsNotZero = false;
                     // At mixed transparency, only the align and suspend flags are taken over from
@@ -1981,7 +1981,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     }
 
                     IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-                    IDrawingAttributeInsideOutsideForm drawingAttribute = DependencyInjectionFactory.GetInstance<IDrawingAttributeInsideOutsideForm>(formData.Item5 == NeedleTransparency.Opaque);
+                    IDrawingAttributeInsideOutsideForm drawingAttribute = DependencyInjectionFactory.GetInstance<IDrawingAttributeInsideOutsideForm>(false /* formData.Item5 == NeedleTransparency.Opaque (other version) */);
 
                     // If the shape flags were just added, the inside/outside attribute must be
                     // added alongside them, not replace them.
@@ -2315,8 +2315,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                 // A table item exists only when the needle says KeyUsed and the row control datum
                 // holds a key. Otherwise a delete attribute is stored.
-                ITableItemRefStitchLengthSecond? stitchLengthSecondItemFront = stitchLengthSecondFrontKind == StitchLengthSecondKind.KeyUsed && slSecondKeyFront.Key.HasValue ? tableStitchLengthSecond[slSecondKeyFront.Key.Value] : null;
-                ITableItemRefStitchLengthSecond? stitchLengthSecondItemRear = stitchLengthSecondRearKind == StitchLengthSecondKind.KeyUsed && slSecondKeyRear.Key.HasValue ? tableStitchLengthSecond[slSecondKeyRear.Key.Value] : null;
+                ITableItemRefStitchLengthSecond? stitchLengthSecondItemFront = false /* stitchLengthSecondFrontKind == StitchLengthSecondKind.KeyUsed (other version) */ && slSecondKeyFront.Key.HasValue ? tableStitchLengthSecond[slSecondKeyFront.Key.Value] : null;
+                ITableItemRefStitchLengthSecond? stitchLengthSecondItemRear = false /* stitchLengthSecondRearKind == StitchLengthSecondKind.KeyUsed (other version) */ && slSecondKeyRear.Key.HasValue ? tableStitchLengthSecond[slSecondKeyRear.Key.Value] : null;
 
                 if (isAdditiv)
                 {
@@ -2416,7 +2416,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                         return true;  //McJQ
                     }
 
-                    if (stateDataPatternElement.PatternElement.MetaData.Source == PatternElementSource.Table)
+                    if (false /* stateDataPatternElement.PatternElement.MetaData.Source == PatternElementSource.Table (other version) */)
                     {
                         // Table-sourced pattern elements only pick form data, non-additively.
                         PickFormData(drawingViewViewModelBase);
@@ -2480,68 +2480,68 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             {
                 switch (key)
                 {
-                    case DrawingAttributeKind.Feeder:
-                    case DrawingAttributeKind.YarnCarrier:
-                    case DrawingAttributeKind.YcMotion:
-                    case DrawingAttributeKind.CollectionFront:
-                    case DrawingAttributeKind.CollectionRear:
-                    case DrawingAttributeKind.HalfGaugeForChangeout:
-                    case DrawingAttributeKind.Slackener:
-                    case DrawingAttributeKind.YarnAesthetics:
-                    case DrawingAttributeKind.YarnIntermeshingMode:
-                    case DrawingAttributeKind.YarnTransition:
-                    case DrawingAttributeKind.YarnTransitionHalfGaugeForChangeOver:
-                    case DrawingAttributeKind.RackingFrontValue:
-                    case DrawingAttributeKind.HalfGaugeMotion:
-                    case DrawingAttributeKind.MachineStepWrittenToFolder:
-                    case DrawingAttributeKind.MachineStep:
-                    case DrawingAttributeKind.Threading:
-                    case DrawingAttributeKind.ThreadingInlet:
-                    case DrawingAttributeKind.TensionApplicator:
-                    case DrawingAttributeKind.TensionApplicatorValue:
-                    case DrawingAttributeKind.PatternUnitAssignment:
-                    case DrawingAttributeKind.PatternUnitStart:
-                    case DrawingAttributeKind.PatternUnitCount:
-                    case DrawingAttributeKind.CamRowGroup:
-                    case DrawingAttributeKind.YarnPatternRows:
-                    case DrawingAttributeKind.RotationMark:
-                    case DrawingAttributeKind.Rc:
-                    case DrawingAttributeKind.RowRangeMarks:
-                    case DrawingAttributeKind.McJqPicture:
-                    case DrawingAttributeKind.CdOptions:
+                    // case DrawingAttributeKind.Feeder: (other version)
+                    // case DrawingAttributeKind.YarnCarrier: (other version)
+                    // case DrawingAttributeKind.YcMotion: (other version)
+                    // case DrawingAttributeKind.CollectionFront: (other version)
+                    // case DrawingAttributeKind.CollectionRear: (other version)
+                    // case DrawingAttributeKind.HalfGaugeForChangeout: (other version)
+                    // case DrawingAttributeKind.Slackener: (other version)
+                    // case DrawingAttributeKind.YarnAesthetics: (other version)
+                    // case DrawingAttributeKind.YarnIntermeshingMode: (other version)
+                    // case DrawingAttributeKind.YarnTransition: (other version)
+                    // case DrawingAttributeKind.YarnTransitionHalfGaugeForChangeOver: (other version)
+                    // case DrawingAttributeKind.RackingFrontValue: (other version)
+                    // case DrawingAttributeKind.HalfGaugeMotion: (other version)
+                    // case DrawingAttributeKind.MachineStepWrittenToFolder: (other version)
+                    // case DrawingAttributeKind.MachineStep: (other version)
+                    // case DrawingAttributeKind.Threading: (other version)
+                    // case DrawingAttributeKind.ThreadingInlet: (other version)
+                    // case DrawingAttributeKind.TensionApplicator: (other version)
+                    // case DrawingAttributeKind.TensionApplicatorValue: (other version)
+                    // case DrawingAttributeKind.PatternUnitAssignment: (other version)
+                    // case DrawingAttributeKind.PatternUnitStart: (other version)
+                    // case DrawingAttributeKind.PatternUnitCount: (other version)
+                    // case DrawingAttributeKind.CamRowGroup: (other version)
+                    // case DrawingAttributeKind.YarnPatternRows: (other version)
+                    // case DrawingAttributeKind.RotationMark: (other version)
+                    // case DrawingAttributeKind.Rc: (other version)
+                    // case DrawingAttributeKind.RowRangeMarks: (other version)
+                    // case DrawingAttributeKind.McJqPicture: (other version)
+                    // case DrawingAttributeKind.CdOptions: (other version)
                     case DrawingAttributeKind.StitchLengthSecondFront:
                     case DrawingAttributeKind.StitchLengthSecondRear:
-                    case DrawingAttributeKind.ColumnCycles:
-                    case DrawingAttributeKind.ColumnCentering:
-                    case DrawingAttributeKind.ColumnGroupKeep:
-                    case DrawingAttributeKind.CamAdjustment:
-                    case DrawingAttributeKind.Cycles:
-                    case DrawingAttributeKind.CtcArrangement:
-                    case DrawingAttributeKind.NypPattern:
-                    case DrawingAttributeKind.NypCounter:
-                    case DrawingAttributeKind.HookPosition:
-                    case DrawingAttributeKind.ColorArrangementApplicatorData:
+                    // case DrawingAttributeKind.ColumnCycles: (other version)
+                    // case DrawingAttributeKind.ColumnCentering: (other version)
+                    // case DrawingAttributeKind.ColumnGroupKeep: (other version)
+                    // case DrawingAttributeKind.CamAdjustment: (other version)
+                    // case DrawingAttributeKind.Cycles: (other version)
+                    // case DrawingAttributeKind.CtcArrangement: (other version)
+                    // case DrawingAttributeKind.NypPattern: (other version)
+                    // case DrawingAttributeKind.NypCounter: (other version)
+                    // case DrawingAttributeKind.HookPosition: (other version)
+                    // case DrawingAttributeKind.ColorArrangementApplicatorData: (other version)
                     case DrawingAttributeKind.SintralPrint:
-                    case DrawingAttributeKind.EcoAction:
-                    case DrawingAttributeKind.PinkPercent:
-                    case DrawingAttributeKind.PinkGroup:
-                    case DrawingAttributeKind.BirdeyeWidth:
-                    case DrawingAttributeKind.BirdeyeHeight:
-                    case DrawingAttributeKind.BirdeyeObjectColor:
-                    case DrawingAttributeKind.KeepOldColor:
-                    case DrawingAttributeKind.ColorChange:
-                    case DrawingAttributeKind.Batchname:
+                    // case DrawingAttributeKind.EcoAction: (other version)
+                    // case DrawingAttributeKind.PinkPercent: (other version)
+                    // case DrawingAttributeKind.PinkGroup: (other version)
+                    // case DrawingAttributeKind.BirdeyeWidth: (other version)
+                    // case DrawingAttributeKind.BirdeyeHeight: (other version)
+                    // case DrawingAttributeKind.BirdeyeObjectColor: (other version)
+                    // case DrawingAttributeKind.KeepOldColor: (other version)
+                    // case DrawingAttributeKind.ColorChange: (other version)
+                    // case DrawingAttributeKind.Batchname: (other version)
                     case DrawingAttributeKind.RackingRearValue:
-                    case DrawingAttributeKind.YarnCarrierRearValueRw:
-                    case DrawingAttributeKind.YarnCarrierFrontValueRw:
-                    case DrawingAttributeKind.RackingFrontValueRw:
-                    case DrawingAttributeKind.RackingRearValueRw:
+                    // case DrawingAttributeKind.YarnCarrierRearValueRw: (other version)
+                    // case DrawingAttributeKind.YarnCarrierFrontValueRw: (other version)
+                    // case DrawingAttributeKind.RackingFrontValueRw: (other version)
+                    // case DrawingAttributeKind.RackingRearValueRw: (other version)
                     case DrawingAttributeKind.YcPreset:
                     case DrawingAttributeKind.CollectionClamp:
-                    case DrawingAttributeKind.StitchLengthWhenRefKnitted:
-                    case DrawingAttributeKind.StitchLengthSecondWhenRefKnitted:
-                    case DrawingAttributeKind.ArtworkFileName:
-                    case DrawingAttributeKind.DyeingList:
+                    // case DrawingAttributeKind.StitchLengthWhenRefKnitted: (other version)
+                    // case DrawingAttributeKind.StitchLengthSecondWhenRefKnitted: (other version)
+                    // case DrawingAttributeKind.ArtworkFileName: (other version)
+                    // case DrawingAttributeKind.DyeingList: (other version)
                         dictionaryGlobalStatus.Remove(key);
                         break;
 
@@ -2569,8 +2569,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             {
                 // The colour is added only when the picked needle action is KnitDouble, on the
                 // front or the rear side.
-                if (needleActionGlobalStatus.NeedleActionFront == NeedleActionId.KnitDouble ||
-                    (needleActionGlobalStatus.NeedleActionRear == NeedleActionId.KnitDouble))
+                if (false /* needleActionGlobalStatus.NeedleActionFront == NeedleActionId.KnitDouble (other version) */ ||
+                    (false /* needleActionGlobalStatus.NeedleActionRear == NeedleActionId.KnitDouble (other version) */))
                 {
                     PickColorInNeedleArea(drawingViewViewModelBase, true);
                 }

@@ -231,12 +231,12 @@ public class CdAreaTooltipTemplateSelector : DataTemplateSelector
         {
             switch (header.Kind)
             {
-                case ControlDataKind.CycleLayer:
-                    return ControlDataTooltipCollectionCyclesHeaderTemplate;
+                // case ControlDataKind.CycleLayer: (other version)
+                    // return ControlDataTooltipCollectionCyclesHeaderTemplate;
                 case ControlDataKind.ColumnCycles:
                     return ControlDataTooltipCollectionColumnCyclesHeaderTemplate;
-                case ControlDataKind.RowRange:
-                    return ControlDataTooltipCollectionRowRangeMarkHeaderTemplate;
+                // case ControlDataKind.RowRange: (other version)
+                    // return ControlDataTooltipCollectionRowRangeMarkHeaderTemplate;
                 case ControlDataKind.SintralPrint:
                     return ControlDataCollectionTooltipSintralPrintHeaderTemplate;
                 case ControlDataKind.Yci:
@@ -245,14 +245,14 @@ public class CdAreaTooltipTemplateSelector : DataTemplateSelector
                     return ControlDataTooltipCollectionYcliItemHeaderTemplate;
                 case ControlDataKind.Ydi:
                     return ControlDataToolTipInTableStyleYdiHeaderDataTemplate;
-                case ControlDataKind.Ycp:
-                    return ControlDataToolTipWithMultipleItemsYcPresetHeaderDataTemplate;
-                case ControlDataKind.Ocm:
-                    return ControlDataToolTipWithMultipleItemsCollectionClampHeaderDataTemplate;
+                // case ControlDataKind.Ycp: (other version)
+                    // return ControlDataToolTipWithMultipleItemsYcPresetHeaderDataTemplate;
+                // case ControlDataKind.Ocm: (other version)
+                    // return ControlDataToolTipWithMultipleItemsCollectionClampHeaderDataTemplate;
                 // Both stitch length kinds share one header template.
-                case ControlDataKind.StitchLength:
-                case ControlDataKind.StitchLengthSecond:
-                    return ControlDataTooltipCollectionStitchLengthHeaderTemplate;
+                // case ControlDataKind.StitchLength: (other version)
+                // case ControlDataKind.StitchLengthSecond: (other version)
+                    // return ControlDataTooltipCollectionStitchLengthHeaderTemplate;
             }
         }
 

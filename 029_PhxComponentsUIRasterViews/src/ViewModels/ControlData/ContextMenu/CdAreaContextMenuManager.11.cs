@@ -62,7 +62,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             {
                 // Specials
                 var lUsedSitchLength = pTableStitchLengthVm.Items.Where(d =>
-                        d.ItemType == TableItemStitchLengthType.Special && (d.IsUsed || d.IsFavorite || d.IsUsedInSintralFunction))
+                        false /* d.ItemType == TableItemStitchLengthType.Special (other version) */ && (d.IsUsed || d.IsFavorite || d.IsUsedInSintralFunction))
                     .OrderBy(itm => itm.NpIndex);
 
                 // Specials come first, ordered by NpIndex rather than SortIndex, and always
@@ -71,14 +71,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
                 // Stitch Lengths: first all FIRMWARE-Stitch Lengths, then those used in Sintral functions, then all others
                 var ls = pTableStitchLengthVm.Items.Where(d =>
-                        d.ItemType == TableItemStitchLengthType.Standard &&
+                        false /* d.ItemType == TableItemStitchLengthType.Standard (other version) */ &&
                         d is { IsFirmware: true, IsUsedInSintralFunction: false } && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex).Union(
                         pTableStitchLengthVm.Items.Where(d =>
-                                d.ItemType == TableItemStitchLengthType.Standard &&
+                                false /* d.ItemType == TableItemStitchLengthType.Standard (other version) */ &&
                                 d is { IsUsedInSintralFunction: true })
                             .OrderBy(d => d.SortIndex)).Union(
                         pTableStitchLengthVm.Items.Where(d =>
-                                d.ItemType == TableItemStitchLengthType.Standard && d is { IsUsedInSintralFunction: false, IsFirmware: false } &&
+                                false /* d.ItemType == TableItemStitchLengthType.Standard (other version) */ && d is { IsUsedInSintralFunction: false, IsFirmware: false } &&
                                 (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
                 // Union keeps the first occurrence of each item and drops later duplicates, so the

@@ -34,7 +34,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 			{
 				AddParameterTableRefByItems<T>(viewModel.DataTable,
 					viewModel.Items.Where(d =>
-						d.ItemType == TableItemStitchLengthSecondType.HardwareParameter &&
+						false /* d.ItemType == TableItemStitchLengthSecondType.HardwareParameter (other version) */ &&
 						(d.IsUsed || d.IsFavorite))
 					.OrderBy(d => d.SortIndex), list, false);
 
@@ -44,26 +44,26 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				// in two groups stays in the earlier one.
 				var items = viewModel.Items
 				.Where(d =>
-					d.ItemType == TableItemStitchLengthSecondType.FunctionSingle && d.IsFirmware &&
+					false /* d.ItemType == TableItemStitchLengthSecondType.FunctionSingle (other version) */ && d.IsFirmware &&
 					(d.IsUsed || d.IsFavorite))
 				.OrderBy(d => d.SortIndex)
 				.Union(viewModel.Items.Where(d =>
-					d.ItemType == TableItemStitchLengthSecondType.FunctionSingle && d.IsUsedInSintralFunction)
+					false /* d.ItemType == TableItemStitchLengthSecondType.FunctionSingle (other version) */ && d.IsUsedInSintralFunction)
 				.OrderBy(d => d.SortIndex))
 				.Union(viewModel.Items.Where(d =>
-					d.ItemType == TableItemStitchLengthSecondType.FunctionSingle &&
+					false /* d.ItemType == TableItemStitchLengthSecondType.FunctionSingle (other version) */ &&
 					d is { IsFirmware: false, IsUsedInSintralFunction: false } && (d.IsUsed || d.IsFavorite))
 				.OrderBy(d => d.SortIndex));
 
 				AddParameterTableRefByItems<T>(viewModel.DataTable, items, list, true);
 
 				items = viewModel.Items
-				.Where(d => d.ItemType == TableItemStitchLengthSecondType.Function && d.IsFirmware &&
+				.Where(d => false /* d.ItemType == TableItemStitchLengthSecondType.Function (other version) */ && d.IsFirmware &&
 					(d.IsUsed || d.IsFavorite))
 				.OrderBy(d => d.SortIndex)
-				.Union(viewModel.Items.Where(d => d.ItemType == TableItemStitchLengthSecondType.Function && d.IsUsedInSintralFunction)
+				.Union(viewModel.Items.Where(d => false /* d.ItemType == TableItemStitchLengthSecondType.Function (other version) */ && d.IsUsedInSintralFunction)
 				.OrderBy(d => d.SortIndex))
-				.Union(viewModel.Items.Where(d => d.ItemType == TableItemStitchLengthSecondType.Function &&
+				.Union(viewModel.Items.Where(d => false /* d.ItemType == TableItemStitchLengthSecondType.Function (other version) */ &&
 					d is { IsFirmware: false, IsUsedInSintralFunction: false } && (d.IsUsed || d.IsFavorite))
 				.OrderBy(d => d.SortIndex));
 

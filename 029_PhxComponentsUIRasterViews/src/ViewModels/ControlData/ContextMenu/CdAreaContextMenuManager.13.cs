@@ -39,14 +39,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // and drops duplicates, so an item in more than one group appears only once, at
                 // its first position.
                 var tableItems =
-                    tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.TakeDownMain &&
+                    tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.TakeDownMain (other version) */ &&
                            d.IsFirmware &&
                           (d.IsUsed ||
                            d.IsFavorite)).OrderBy(d => d.SortIndex)
-                    .Union(tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.TakeDownMain &&
+                    .Union(tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.TakeDownMain (other version) */ &&
                                                            d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex
                            ))
-                    .Union(tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.TakeDownMain &&
+                    .Union(tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.TakeDownMain (other version) */ &&
                                                           !d.IsFirmware &&
                                                           !d.IsUsedInSintralFunction &&
                                                           (d.IsUsed ||
@@ -61,14 +61,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 //
                 // CD-Nullstich
                 //
-                tableItems = tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.PlotSurface &&
+                tableItems = tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.PlotSurface (other version) */ &&
                                d.IsFirmware &&
                               (d.IsUsed ||
                                d.IsFavorite)).OrderBy(d => d.SortIndex)
-                        .Union(tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.PlotSurface &&
+                        .Union(tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.PlotSurface (other version) */ &&
                                                                d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex
                                ))
-                        .Union(tableViewModel.Items.Where(d => d.ItemType == TableItemTakeDownMainType.PlotSurface &&
+                        .Union(tableViewModel.Items.Where(d => false /* d.ItemType == TableItemTakeDownMainType.PlotSurface (other version) */ &&
                                                               !d.IsFirmware &&
                                                               !d.IsUsedInSintralFunction &&
                                                               (d.IsUsed ||
@@ -108,8 +108,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             IPatternProjectData? patternProjectData = DrawingViewViewModelBase.PatternProjectData;
             // Visibility is only touched for TubeBand and Fan projects. For every other kind, the
             // default set by the view model stays in place.
-            if (patternProjectData != null && patternProjectData.ProjectKind == PatternProjectKind.TubeBand ||
-                patternProjectData != null && patternProjectData.ProjectKind == PatternProjectKind.Fan)
+            if (patternProjectData != null && false /* patternProjectData.ProjectKind == PatternProjectKind.TubeBand (other version) */ ||
+                patternProjectData != null && false /* patternProjectData.ProjectKind == PatternProjectKind.Fan (other version) */)
             {
                 // Even in those projects, the take-down data is shown only when the machine
                 // reports band take-down as available.

@@ -45,18 +45,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // keeps the first occurrence, so an entry matching several groups appears once, in
                 // its earliest group, each group sorted by SortIndex.
                 var favorites_and_used_items =
-                     table.Items.Where(d => d.ItemType == TableItemYciType.Yci && d.IsFirmware && (d.IsUsed || d.IsFavorite))
+                     table.Items.Where(d => false /* d.ItemType == TableItemYciType.Yci (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite))
                      .OrderBy(d => d.SortIndex).Union(
-                     table.Items.Where(d => d.ItemType == TableItemYciType.Yci && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).Union(
-                     table.Items.Where(d => d.ItemType == TableItemYciType.Yci && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite))
+                     table.Items.Where(d => false /* d.ItemType == TableItemYciType.Yci (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).Union(
+                     table.Items.Where(d => false /* d.ItemType == TableItemYciType.Yci (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite))
                      .OrderBy(d => d.SortIndex));
                 AddParameterTableRefByItems<IControlDataYciRw>(table.DataTable, favorites_and_used_items, context_menu_items, true);
 
                 // yi
                 favorites_and_used_items =
-                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && d.ItemType == TableItemYciType.Yi && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex).Union(
-                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && d.ItemType == TableItemYciType.Yi && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).Union(
-                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && d.ItemType == TableItemYciType.Yi && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && false /* d.ItemType == TableItemYciType.Yi (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex).Union(
+                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && false /* d.ItemType == TableItemYciType.Yi (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).Union(
+                    table.Items.Where(d => d.DataItem != table.DataTable.Yc && false /* d.ItemType == TableItemYciType.Yi (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
                 AddParameterTableRefByItems<IControlDataYciRw>(table.DataTable, favorites_and_used_items, context_menu_items, true);
             }
 

@@ -82,7 +82,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 var tableItems = tableVm.Items;
 
                 // Parameter
-                var allItems = tableItems.Where(d => d.ItemType == TableItemTakeDownAuxiliaryType.Parameter)
+                var allItems = tableItems.Where(d => false /* d.ItemType == TableItemTakeDownAuxiliaryType.Parameter (other version) */)
                     .ToList();
                 var firmwareItems = allItems.Where(d => d.IsFirmware && (d.IsUsed || d.IsFavorite))
                     .OrderBy(d => d.SortIndex).ToList();
@@ -96,7 +96,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     firmwareItems.Union(intralFunctionItems).Union(otherItems).ToList(), items, false);
 
                 // Attachment
-                var attachmentItems = tableItems.Where(d => d.ItemType == TableItemTakeDownAuxiliaryType.Attachment)
+                var attachmentItems = tableItems.Where(d => false /* d.ItemType == TableItemTakeDownAuxiliaryType.Attachment (other version) */)
                     .ToList();
                 var allAttachmentItems = attachmentItems.Where(d => d.IsFirmware && (d.IsUsed || d.IsFavorite))
                     .OrderBy(d => d.SortIndex).ToList();

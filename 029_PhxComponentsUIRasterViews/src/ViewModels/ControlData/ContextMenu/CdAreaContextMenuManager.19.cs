@@ -24,9 +24,9 @@ public partial class CdAreaContextMenuManager : ICleanup
         // at all reaches the default branch.
         switch (rasterImageControlDataKind)
         {
-            case RasterImageControlDataKind.CodingStroke:
-                CreateContextMenuStroke();
-                break;
+            // case RasterImageControlDataKind.CodingStroke: (other version)
+                // CreateContextMenuStroke();
+                // break;
             case RasterImageControlDataKind.CarriageDirection:
                 CreateContextMenuCarriageDirection();
                 break;
@@ -65,9 +65,9 @@ public partial class CdAreaContextMenuManager : ICleanup
             case RasterImageControlDataKind.SintralPrint:
                 CreateContextSintralPrint();
                 break;
-            case RasterImageControlDataKind.SintralFunctionCall:
-                CreateContextRowSintralFunctionCall();
-                break;
+            // case RasterImageControlDataKind.SintralFunctionCall: (other version)
+                // CreateContextRowSintralFunctionCall();
+                // break;
             // Transfer carriage
             case RasterImageControlDataKind.TransferSurrounding:
                 CreateContextMenuTransferSurrounding();
@@ -126,12 +126,12 @@ public partial class CdAreaContextMenuManager : ICleanup
                 CreateContextMenuStitchLengthSecond<IControlDataStitchLengthSecondRearRw>();
                 break;
             // reclaiming
-            case RasterImageControlDataKind.ReclaimFront:
-                CreateContextMenuReclaiming<IControlDataReclaimingFrontRw>();
-                break;
-            case RasterImageControlDataKind.ReclaimRear:
-                CreateContextMenuReclaiming<IControlDataReclaimingRearRw>();
-                break;
+            // case RasterImageControlDataKind.ReclaimFront: (other version)
+                // CreateContextMenuReclaiming<IControlDataReclaimingFrontRw>();
+                // break;
+            // case RasterImageControlDataKind.ReclaimRear: (other version)
+                // CreateContextMenuReclaiming<IControlDataReclaimingRearRw>();
+                // break;
             // Cycle
             case RasterImageControlDataKind.Ydi:
                 CreateContextMenuYdi();
@@ -145,12 +145,12 @@ public partial class CdAreaContextMenuManager : ICleanup
             case RasterImageControlDataKind.RowRangeMarks:
                 CreateContextMenuRowRangeMarks();
                 break;
-            case RasterImageControlDataKind.Ma:
-                CreateContextMenuMa();
-                break;
-            case RasterImageControlDataKind.Ca:
-                CreateContextMenuCa();
-                break;
+            // case RasterImageControlDataKind.Ma: (other version)
+                // CreateContextMenuMa();
+                // break;
+            // case RasterImageControlDataKind.Ca: (other version)
+                // CreateContextMenuCa();
+                // break;
             // Racking
             case RasterImageControlDataKind.RackingCorrection:
                 CreateContextMenuRackingCorrection();
@@ -199,8 +199,8 @@ public partial class CdAreaContextMenuManager : ICleanup
                 break;
             // Isolated coding dots deliberately create no menu. The case still ends with a break
             // rather than a return; this is equivalent here, because nothing follows the switch.
-            case RasterImageControlDataKind.IsolatedCodingDots:
-                break;
+            // case RasterImageControlDataKind.IsolatedCodingDots: (other version)
+                // break;
             case RasterImageControlDataKind.CheckAreaYcOffset:
                 CreateContextMenuCheckAreaYcOffset();
                 break;

@@ -89,26 +89,26 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             {
                 switch (kind)
                 {
-                    case ControlDataKind.TakeDownMainAdditional:
-                        if (item.Repository is IControlDataItemTakeDownMainAdditionalViewModel repositoryTdmainAdditional)
-                        {
-                            if (repositoryTdmainAdditional.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.SelectValue)
-                            {
-                                if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTakeDownMain data)
-                                {
-                                    if (data.Value.HasValue)
-                                    {
-                                        item.Value = data.Value;
-                                    }
-                                }
-                            }
-                        }
+                    // case ControlDataKind.TakeDownMainAdditional: (other version)
+                        // if (item.Repository is IControlDataItemTakeDownMainAdditionalViewModel repositoryTdmainAdditional)
+                        // {
+                            // if (false /* repositoryTdmainAdditional.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.SelectValue (other version) */)
+                            // {
+                                // if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTakeDownMain data)
+                                // {
+                                    // if (data.Value.HasValue)
+                                    // {
+                                        // item.Value = data.Value;
+                                    // }
+                                // }
+                            // }
+                        // }
 
-                        break;
+                        // break;
 
                     case ControlDataKind.TakeDownMainOpen:
                         var repositoryTdmainOpen = (IControlDataItemTakeDownMainOpenViewModel)item.Repository;
-                        if (repositoryTdmainOpen.TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.SelectValue)
+                        if (false /* repositoryTdmainOpen.TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.SelectValue (other version) */)
                         {
                             if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTakeDownMainOpen data)
                             {
@@ -122,7 +122,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         break;
                     case ControlDataKind.Comb:
                         var repositoryComb = (IControlDataItemCombViewModel)item.Repository;
-                        if (repositoryComb.CombInstruction == CombInstruction.SelectTopPosition)
+                        if (false /* repositoryComb.CombInstruction == CombInstruction.SelectTopPosition (other version) */)
                         {
                             if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataComb data)
                             {
@@ -147,30 +147,30 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         }
 
                         break;
-                    case ControlDataKind.Transfer:
-                        if (item.Repository is IControlDataItemTransferSurroundingViewModel repositoryTransferPart)
-                        {
-                            // The item is updated only when its instruction is set (non-zero) and
-                            // equals the instruction of the current data, or when forceUpdate is
-                            // true. With forceUpdate, every item with a set instruction receives
-                            // the data value.
-                            if (repositoryTransferPart.TransferSurroundingInstruction != 0 && (repositoryTransferPart.TransferSurroundingInstruction == ((IControlDataTransferSurrounding)controlDataBaseOfGlobalStatusOrCurrentRowData).TransferSurroundingInstruction || forceUpdate))
-                            {
-                                if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTransferSurrounding data)
-                                {
-                                    if (data.Value.HasValue)
-                                    {
-                                        item.Value = data.Value;
-                                    }
-                                }
-                            }
-                        }
+                    // case ControlDataKind.Transfer: (other version)
+                        // if (item.Repository is IControlDataItemTransferSurroundingViewModel repositoryTransferPart)
+                        // {
+                            // // The item is updated only when its instruction is set (non-zero) and
+                            // // equals the instruction of the current data, or when forceUpdate is
+                            // // true. With forceUpdate, every item with a set instruction receives
+                            // // the data value.
+                            // if (repositoryTransferPart.TransferSurroundingInstruction != 0 && (repositoryTransferPart.TransferSurroundingInstruction == ((IControlDataTransferSurrounding)controlDataBaseOfGlobalStatusOrCurrentRowData).TransferSurroundingInstruction || forceUpdate))
+                            // {
+                                // if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTransferSurrounding data)
+                                // {
+                                    // if (data.Value.HasValue)
+                                    // {
+                                        // item.Value = data.Value;
+                                    // }
+                                // }
+                            // }
+                        // }
 
-                        break;
+                        // break;
                     case ControlDataKind.TransferMultiSystem:
                         // If no TransferMultiSystem instruction is set or if it doesn't contain a multi selection, do nothing.
                         if (item.Repository is IControlDataItemTransferMultiSystemViewModel repositoryMultiGap &&
-                            repositoryMultiGap.TransferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.NotUsed &&
+                            true /* repositoryMultiGap.TransferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.NotUsed (other version) */ &&
                             repositoryMultiGap.TransferMultiSystemInstruction == ((IControlDataTransferMultiSystem)controlDataBaseOfGlobalStatusOrCurrentRowData).TransferMultiSystemInstruction
                             && controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataTransferMultiSystem data1)
                         {
@@ -181,23 +181,23 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                 // These four instructions copy only the distance, racking distance
                                 // and direction. Instructions not listed here leave the repository
                                 // untouched.
-                                case IControlDataEnums.TransferMultiSystem.TransferNumberSeries:
-                                case IControlDataEnums.TransferMultiSystem.TransferFromMaterialToZigZagPresserFoot:
-                                case IControlDataEnums.TransferMultiSystem.SetTransferLeft:
-                                case IControlDataEnums.TransferMultiSystem.TransferMaterialToFreeDefinedOrder:
-                                    repositoryMultiGap.MaxDistance = data1.MaxDistance;
-                                    repositoryMultiGap.DistanceFromRacking = data1.DistanceFromRacking;
-                                    repositoryMultiGap.TransferDirectionInstruction = data1.TransferDirectionInstruction;
-                                    break;
+                                // case IControlDataEnums.TransferMultiSystem.TransferNumberSeries: (other version)
+                                // case IControlDataEnums.TransferMultiSystem.TransferFromMaterialToZigZagPresserFoot: (other version)
+                                // case IControlDataEnums.TransferMultiSystem.SetTransferLeft: (other version)
+                                // case IControlDataEnums.TransferMultiSystem.TransferMaterialToFreeDefinedOrder: (other version)
+                                    // repositoryMultiGap.MaxDistance = data1.MaxDistance;
+                                    // repositoryMultiGap.DistanceFromRacking = data1.DistanceFromRacking;
+                                    // repositoryMultiGap.TransferDirectionInstruction = data1.TransferDirectionInstruction;
+                                    // break;
 
                                 //Direct drive directions
-                                case IControlDataEnums.TransferMultiSystem.TransferDirectDrive:
-                                    repositoryMultiGap.MaxDistance = data1.MaxDistance;
-                                    repositoryMultiGap.DistanceFromRacking = data1.DistanceFromRacking;
-                                    repositoryMultiGap.TransferDirectionInstruction = data1.TransferDirectionInstruction;
-                                    repositoryMultiGap.FreeDefinedOrderValueLeft = data1.FreeDefinedOrderValueLeft;
-                                    repositoryMultiGap.FreeDefinedOrderValueRight = data1.FreeDefinedOrderValueRight;
-                                    break;
+                                // case IControlDataEnums.TransferMultiSystem.TransferDirectDrive: (other version)
+                                    // repositoryMultiGap.MaxDistance = data1.MaxDistance;
+                                    // repositoryMultiGap.DistanceFromRacking = data1.DistanceFromRacking;
+                                    // repositoryMultiGap.TransferDirectionInstruction = data1.TransferDirectionInstruction;
+                                    // repositoryMultiGap.FreeDefinedOrderValueLeft = data1.FreeDefinedOrderValueLeft;
+                                    // repositoryMultiGap.FreeDefinedOrderValueRight = data1.FreeDefinedOrderValueRight;
+                                    // break;
                             }
                         }
 
@@ -261,63 +261,63 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         }
 
                         break;
-                    case ControlDataKind.CollectionClampOffset:
-                        var repositoryCollectionClamp = (IControlDataItemCollectionClampViewModel)item.Repository;
-                        if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataCollectionClamp data4)
-                        {
-                            // Only the offset rows of the first clamp item are shown; any further
-                            // items are not read here.
-                            repositoryCollectionClamp.Value = data4.Items.FirstOrDefault()!.InstructionOffsetRows;
-                        }
+                    // case ControlDataKind.CollectionClampOffset: (other version)
+                        // var repositoryCollectionClamp = (IControlDataItemCollectionClampViewModel)item.Repository;
+                        // if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataCollectionClamp data4)
+                        // {
+                            // // Only the offset rows of the first clamp item are shown; any further
+                            // // items are not read here.
+                            // repositoryCollectionClamp.Value = data4.Items.FirstOrDefault()!.InstructionOffsetRows;
+                        // }
 
-                        break;
-                    case ControlDataKind.YcOffset:
+                        // break;
+                    // case ControlDataKind.YcOffset: (other version)
 
-                        var repositoryYcOffset = (IControlDataItemYcPresetViewModel)item.Repository;
-                        if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataYcPreset data5)
-                        {
-                            // Four clamp instructions carry a row offset, and they are checked
-                            // first. If the item has one of them, the open-offset and
-                            // border-position branches below are not reached even when they would
-                            // also match.
-                            if (repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndClose ||
-                                repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndCloseAndSetClosingDelay
-                                || repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndOpen ||
-                                repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndOpenAndSetOpeningDelay)
-                            {
-                                if (!data5.ClampOffsetRows.HasValue)
-                                {
-                                    // continue moves on to the next menu item, so an item whose
-                                    // data has no offset keeps its previous value.
-                                    continue;
-                                }
+                        // var repositoryYcOffset = (IControlDataItemYcPresetViewModel)item.Repository;
+                        // if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataYcPreset data5)
+                        // {
+                            // // Four clamp instructions carry a row offset, and they are checked
+                            // // first. If the item has one of them, the open-offset and
+                            // // border-position branches below are not reached even when they would
+                            // // also match.
+                            // if (false /* repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndClose (other version) */ ||
+                                // false /* repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndCloseAndSetClosingDelay (other version) */
+                                // || false /* repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndOpen (other version) */ ||
+                                // false /* repositoryYcOffset.ClampInstruction == ClampInstruction.SelectOffsetAndOpenAndSetOpeningDelay (other version) */)
+                            // {
+                                // if (!data5.ClampOffsetRows.HasValue)
+                                // {
+                                    // // continue moves on to the next menu item, so an item whose
+                                    // // data has no offset keeps its previous value.
+                                    // continue;
+                                // }
 
-                                item.Value = data5.ClampOffsetRows;
-                            }
-                            else if (repositoryYcOffset.ClampOpenInstruction == ClampInstruction.SelectValue &&
-                                     repositoryYcOffset.ClampOpenInstruction == data5.ClampOpenInstruction)
-                            {
-                                if (!data5.ClampOpenOffsetRows.HasValue)
-                                {
-                                    continue;
-                                }
+                                // item.Value = data5.ClampOffsetRows;
+                            // }
+                            // else if (false /* repositoryYcOffset.ClampOpenInstruction == ClampInstruction.SelectValue (other version) */ &&
+                                     // repositoryYcOffset.ClampOpenInstruction == data5.ClampOpenInstruction)
+                            // {
+                                // if (!data5.ClampOpenOffsetRows.HasValue)
+                                // {
+                                    // continue;
+                                // }
 
-                                item.Value = data5.ClampOpenOffsetRows;
-                            }
-                            else if (repositoryYcOffset.YcBorderPos == IControlDataEnums.YCBorderPos.YcBorderPosOffset &&
-                                     repositoryYcOffset.YcBorderPos == data5.YcBorderPos &&
-                                     data5.YcBorderPosOffsetNeedle.HasValue)
-                            {
-                                if (!data5.YcBorderPosOffsetNeedle.HasValue)
-                                {
-                                    continue;
-                                }
+                                // item.Value = data5.ClampOpenOffsetRows;
+                            // }
+                            // else if (false /* repositoryYcOffset.YcBorderPos == IControlDataEnums.YCBorderPos.YcBorderPosOffset (other version) */ &&
+                                     // repositoryYcOffset.YcBorderPos == data5.YcBorderPos &&
+                                     // data5.YcBorderPosOffsetNeedle.HasValue)
+                            // {
+                                // if (!data5.YcBorderPosOffsetNeedle.HasValue)
+                                // {
+                                    // continue;
+                                // }
 
-                                item.Value = data5.YcBorderPosOffsetNeedle;
-                            }
-                        }
+                                // item.Value = data5.YcBorderPosOffsetNeedle;
+                            // }
+                        // }
 
-                        break;
+                        // break;
                     case ControlDataKind.CheckAreaYcOffset:
                         var repositoryCheckAreaYcOffset = (IControlDataItemCheckAreaYcOffsetViewModel)item.Repository;
                         var controlDataCheckAreaYcOffset = (IControlDataCheckAreaYcOffset)controlDataBaseOfGlobalStatusOrCurrentRowData!;
@@ -325,7 +325,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         // The values are replaced only when no entry of the repository is of kind
                         // Value, or when forceUpdate is set. Entries the user has set to a
                         // concrete value are otherwise kept.
-                        if ((repositoryCheckAreaYcOffset.Values.All(d => d.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Value)) || forceUpdate)
+                        if ((repositoryCheckAreaYcOffset.Values.All(d => true /* d.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Value (other version) */)) || forceUpdate)
                         {
                             if (controlDataCheckAreaYcOffset?.Values != null && controlDataCheckAreaYcOffset.Values.Any())
                             {
@@ -388,15 +388,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
                         break;
 
-                    case ControlDataKind.FournisseurAdditionalCAL:
-                        if (item is ContextMenuFournisseurAdditionalCALViewModel contextMenuFournisseurAdditionalCALViewModel)
-                        {
-                            // When no pattern collection is loaded, NotSet is passed so the items
-                            // still update without a feed wheel type.
-                            contextMenuFournisseurAdditionalCALViewModel.UpdateValues(DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ?? Data.PatternData.Machine.FeedWheelType.NotSet);
-                        }
+                    // case ControlDataKind.FournisseurAdditionalCAL: (other version)
+                        // if (item is ContextMenuFournisseurAdditionalCALViewModel contextMenuFournisseurAdditionalCALViewModel)
+                        // {
+                            // // When no pattern collection is loaded, NotSet is passed so the items
+                            // // still update without a feed wheel type.
+                            // contextMenuFournisseurAdditionalCALViewModel.UpdateValues(DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ?? Data.PatternData.Machine.FeedWheelType.NotSet);
+                        // }
 
-                        break;
+                        // break;
                 }
             }
 

@@ -200,7 +200,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 				// Stitch-length headers and the mm setting exist only for the Stitch and Punch1
 				// menus.
-				if (controlDataKindX == RasterImageControlDataKind.Stitch || controlDataKindX == RasterImageControlDataKind.Punch1)
+				if (false /* controlDataKindX == RasterImageControlDataKind.Stitch (other version) */ || false /* controlDataKindX == RasterImageControlDataKind.Punch1 (other version) */)
 				{
 					if (this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel != null)
 					{

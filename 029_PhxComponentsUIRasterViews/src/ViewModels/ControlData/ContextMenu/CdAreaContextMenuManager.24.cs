@@ -52,7 +52,7 @@ public partial class CdAreaContextMenuManager : ICleanup
     /// first.
     /// </summary>
     private bool RackingRearValueCreationHandler(IControlDataItemRackingRearValueViewModel rackingRearValueItemViewModel) =>
-        rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.RackingAndRow
-        && rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.Racking;
+        false /* rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.RackingAndRow (other version) */
+        && false /* rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.Racking (other version) */;
     #endregion
 }

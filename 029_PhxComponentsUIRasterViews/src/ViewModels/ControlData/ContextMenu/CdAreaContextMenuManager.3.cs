@@ -185,15 +185,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // kinds, the menu ends with the two update entries.
             switch (DrawingViewViewModelBase.PatternProjectDataViewModel.ProjectKind)
             {
-                case Data.PatternData.PatternProject.PatternProjectKind.Dalranix:
-                case Data.PatternData.PatternProject.PatternProjectKind.Impression:
-                    itemsOfZC.Add(new DrawingAttributeCdOptionsViewModel(null)
-                    {
-                        ContextMenuItemType = ContextMenuItemType.ShowCaAssignmentDialog,
-                        IsVisible = true,
-                        IsRowDependent = false
-                    });
-                    break;
+                // case Data.PatternData.PatternProject.PatternProjectKind.Dalranix: (other version)
+                // case Data.PatternData.PatternProject.PatternProjectKind.Impression: (other version)
+                    // itemsOfZC.Add(new DrawingAttributeCdOptionsViewModel(null)
+                    // {
+                        // ContextMenuItemType = ContextMenuItemType.ShowCaAssignmentDialog,
+                        // IsVisible = true,
+                        // IsRowDependent = false
+                    // });
+                    // break;
             }
 
             // The indexer replaces any earlier list for this kind, so rebuilding a menu overwrites
@@ -258,7 +258,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     {
                         SetDefaultControlData(itemViewModel.ControlData);
                     }),
-                    ContextMenuItemScope = itemViewModel.Values.First().CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default
+                    ContextMenuItemScope = false /* itemViewModel.Values.First().CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default (other version) */
                         ? ContextMenuItemScope.ForDefaultOnly
                         : ContextMenuItemScope.All
                 });                
@@ -277,7 +277,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // skipped, so the result carries every real offset kind.
             foreach (IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKind in Enum.GetValues(typeof(IControlDataEnums.CheckAreaYcOffsetKind)))
             {
-                if (checkAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default)
+                if (false /* checkAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default (other version) */)
                     continue;
 
                 defaultItemCheckAreaYcOffsetData.Add(new CheckAreaYcOffsetData(checkAreaYcOffsetKind, value: 0));

@@ -36,8 +36,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             var menuItems = new List<ContextMenuItemBaseViewModel>();
             var fromL36ToR36_contextMenuRackingItemViewModels = new List<ContextMenuRackingItemViewModel>();
 
-            foreach (var rackingRearValueItemViewModel in controlDataRepositoryRackingRearValue.Where(rackingRearValueItemViewModel => rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.Striving &&
-                                                                                                                                        rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.Striving))
+            foreach (var rackingRearValueItemViewModel in controlDataRepositoryRackingRearValue.Where(rackingRearValueItemViewModel => false /* rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.Striving (other version) */ &&
+                                                                                                                                        false /* rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.Striving (other version) */))
             {
                 // Each striving value is paired with the relative entry of the same value, or with
                 // null when the repository has no such entry.
@@ -49,9 +49,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // when the state is not module state, unless the state is color or module arrangement
             // (see next step).
             var showResetIsRelative = moduleStateData is not null &&
-                                      moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRing &&
-                                      moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRingForLowerThread &&
-                                      moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRingForUpperThread && moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeSlotRingForUpperThread;
+                                      true /* moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRing (other version) */ &&
+                                      true /* moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRingForLowerThread (other version) */ &&
+                                      true /* moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeRingForUpperThread (other version) */ && true /* moduleStateData.Module.ModuleType != Data.PatternData.KnittingElements.ModuleTypes.RaringSchemeSlotRingForUpperThread (other version) */;
 
             showResetIsRelative |= DrawingViewViewModelBase.StateData is IColorArrangementStateData || DrawingViewViewModelBase.StateData is IModuleArrangementStateData;
 

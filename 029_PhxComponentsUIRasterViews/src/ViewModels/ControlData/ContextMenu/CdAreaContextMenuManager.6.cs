@@ -53,24 +53,24 @@ public partial class CdAreaContextMenuManager : ICleanup
                                                                             // interface expected for its table kind.
                                                                             switch (table.Kind)
                                                                             {
-                                                                                case TableKind.CdPatternArea: //< Implicit cast hack
-                                                                                    var tableItemsPatternArea =
-                                                                                        new List<ITableItemRefCycle>
-                                                                                        {
-                                                                                            (ITableItemRefCycle)tableItem
-                                                                                        };
-                                                                                    SetRefGlobalStatusControlData(table.Kind,
-                                                                                                                  tableItemsPatternArea);
-                                                                                    break;
-                                                                                case TableKind.ColumnRangeMarks: //< Implicit cast hack
-                                                                                    var tableItemsColumnRangeMark =
-                                                                                        new List<ITableItemRefColumnCycle>
-                                                                                        {
-                                                                                            (ITableItemRefColumnCycle)tableItem
-                                                                                        };
-                                                                                    SetRefGlobalStatusControlData(table.Kind,
-                                                                                                                  tableItemsColumnRangeMark);
-                                                                                    break;
+                                                                                // case TableKind.CdPatternArea: //< Implicit cast hack (other version)
+                                                                                    // var tableItemsPatternArea =
+                                                                                        // new List<ITableItemRefCycle>
+                                                                                        // {
+                                                                                            // (ITableItemRefCycle)tableItem
+                                                                                        // };
+                                                                                    // SetRefGlobalStatusControlData(table.Kind,
+                                                                                                                  // tableItemsPatternArea);
+                                                                                    // break;
+                                                                                // case TableKind.ColumnRangeMarks: //< Implicit cast hack (other version)
+                                                                                    // var tableItemsColumnRangeMark =
+                                                                                        // new List<ITableItemRefColumnCycle>
+                                                                                        // {
+                                                                                            // (ITableItemRefColumnCycle)tableItem
+                                                                                        // };
+                                                                                    // SetRefGlobalStatusControlData(table.Kind,
+                                                                                                                  // tableItemsColumnRangeMark);
+                                                                                    // break;
                                                                                 case TableKind.RowRangeMark: //< Implicit cast hack
                                                                                     var tableItemsRowRange =
                                                                                         new List<ITableItemRefRowRangeMark>
@@ -93,11 +93,11 @@ public partial class CdAreaContextMenuManager : ICleanup
                                                                                 // control data kind rather than the table kind,
                                                                                 // which picks the ControlDataKind overload; this
                                                                                 // needs controlData to be non-null.
-                                                                                case TableKind.StitchPattern:
-                                                                                case TableKind.StitchLengthSubTables:
-                                                                                case TableKind.StitchPatternWithXfersOnlyYarn:
-                                                                                    SetRefGlobalStatusControlData(controlData.Kind, tableItem);
-                                                                                    break;
+                                                                                // case TableKind.StitchPattern: (other version)
+                                                                                // case TableKind.StitchLengthSubTables: (other version)
+                                                                                // case TableKind.StitchPatternWithXfersOnlyYarn: (other version)
+                                                                                    // SetRefGlobalStatusControlData(controlData.Kind, tableItem);
+                                                                                    // break;
                                                                                 default:
                                                                                     SetRefGlobalStatusControlData(table.Kind, tableItem);
                                                                                     break;
@@ -171,62 +171,62 @@ public partial class CdAreaContextMenuManager : ICleanup
         {
             switch (table.Kind)
             {
-                case TableKind.StitchLengthSubTables:
-                    menuItems.Add(new ContextMenuTableHeaderStitchLengthItemViewModel(table.Kind, false));
-                    break;
-                case TableKind.RackingCorrectionSubTables:
-                    var contextMenuTableHeaderRackingCorrectionItemViewModel =
-                        new ContextMenuTableHeaderRackingCorrectionItemViewModel(table.Kind, false);
-                    // On project kinds other than Desktop and Pob4, both additional racking
-                    // columns are shown. On Desktop or Pob4 they depend on the bed: with more than
-                    // two beds, a divisible additional bed shows only left/right and a
-                    // non-divisible one only front/rear; with two beds or fewer the header
-                    // defaults are kept.
-                    if (DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Desktop &&
-                        DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Pob4)
-                    {
-                        contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = true;
-                        contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = true;
-                    }
-                    else
-                    {
-                        if (DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.NeedleBed.Count >
-                            2)
-                        {
-                            if (DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.NeedleBed
-                                                        .IsAdditionalBedDivisible)
-                            {
-                                contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = false;
-                                contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = true;
-                            }
-                            else
-                            {
-                                contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = true;
-                                contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = false;
-                            }
-                        }
-                    }
+                // case TableKind.StitchLengthSubTables: (other version)
+                    // menuItems.Add(new ContextMenuTableHeaderStitchLengthItemViewModel(table.Kind, false));
+                    // break;
+                // case TableKind.RackingCorrectionSubTables: (other version)
+                    // var contextMenuTableHeaderRackingCorrectionItemViewModel =
+                        // new ContextMenuTableHeaderRackingCorrectionItemViewModel(table.Kind, false);
+                    // // On project kinds other than Desktop and Pob4, both additional racking
+                    // // columns are shown. On Desktop or Pob4 they depend on the bed: with more than
+                    // // two beds, a divisible additional bed shows only left/right and a
+                    // // non-divisible one only front/rear; with two beds or fewer the header
+                    // // defaults are kept.
+                    // if (true /* DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Desktop (other version) */ &&
+                        // true /* DrawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Pob4 (other version) */)
+                    // {
+                        // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = true;
+                        // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = true;
+                    // }
+                    // else
+                    // {
+                        // if (DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.NeedleBed.Count >
+                            // 2)
+                        // {
+                            // if (DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.NeedleBed
+                                                        // .IsAdditionalBedDivisible)
+                            // {
+                                // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = false;
+                                // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = true;
+                            // }
+                            // else
+                            // {
+                                // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalFrontRearVisible = true;
+                                // contextMenuTableHeaderRackingCorrectionItemViewModel.IsAdditionalLeftRightVisible = false;
+                            // }
+                        // }
+                    // }
 
-                    menuItems.Add(contextMenuTableHeaderRackingCorrectionItemViewModel);
-                    break;
-                case TableKind.TakeDownMainSubTables:
-                    var contextMenuTableHeaderTakeDownMainItemViewModel =
-                        new ContextMenuTableHeaderTakeDownMainItemViewModel(table.Kind, false);
-                    // Only Desktop and Pob4 projects choose between twin and single take-down
-                    // columns, twin when band take-down is available; other project kinds keep the
-                    // header's default visibility.
-                    if (DrawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Desktop ||
-                        DrawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Pob4)
-                    {
-                        contextMenuTableHeaderTakeDownMainItemViewModel.TakeDownDataVisibility =
-                            DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown
-                                                    .IsAvailable
-                                ? UiTakeDownDataVisibility.TakeDownDataTwin
-                                : UiTakeDownDataVisibility.TakeDownDataSingle;
-                    }
+                    // menuItems.Add(contextMenuTableHeaderRackingCorrectionItemViewModel);
+                    // break;
+                // case TableKind.TakeDownMainSubTables: (other version)
+                    // var contextMenuTableHeaderTakeDownMainItemViewModel =
+                        // new ContextMenuTableHeaderTakeDownMainItemViewModel(table.Kind, false);
+                    // // Only Desktop and Pob4 projects choose between twin and single take-down
+                    // // columns, twin when band take-down is available; other project kinds keep the
+                    // // header's default visibility.
+                    // if (false /* DrawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Desktop (other version) */ ||
+                        // false /* DrawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Pob4 (other version) */)
+                    // {
+                        // contextMenuTableHeaderTakeDownMainItemViewModel.TakeDownDataVisibility =
+                            // DrawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown
+                                                    // .IsAvailable
+                                // ? UiTakeDownDataVisibility.TakeDownDataTwin
+                                // : UiTakeDownDataVisibility.TakeDownDataSingle;
+                    // }
 
-                    menuItems.Add(contextMenuTableHeaderTakeDownMainItemViewModel);
-                    break;
+                    // menuItems.Add(contextMenuTableHeaderTakeDownMainItemViewModel);
+                    // break;
                 default:
                     menuItems.Add(new ContextMenuTableHeaderItemViewModel(table.Kind, false));
                     break;
@@ -243,7 +243,7 @@ public partial class CdAreaContextMenuManager : ICleanup
         // The closing separator is skipped only for indexed take-down aux sub-tables, so that
         // group runs straight into whatever follows; every other group, and any non-indexed call,
         // ends with a separator.
-        if (table.Kind != TableKind.TakeDownAuxSubTables || isNoIndexedValue)
+        if (true /* table.Kind != TableKind.TakeDownAuxSubTables (other version) */ || isNoIndexedValue)
         {
             menuItems.Add(new ContextMenuItemSeparatorViewModel());
         }

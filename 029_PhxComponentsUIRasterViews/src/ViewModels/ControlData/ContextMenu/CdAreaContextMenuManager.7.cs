@@ -32,7 +32,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             {
                 var baseColumnCyclesUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column (other version) */) &&
                                 d.IsFirmware &&
                                 (d.IsUsed || d.IsFavorite))
                     .OrderBy(d => d.SortIndex);
@@ -41,14 +41,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // favourite, unlike the other two groups.
                 var baseColumnCyclesUsedInSintralFunction =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column) && d.IsUsedInSintralFunction)
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column (other version) */) && d.IsUsedInSintralFunction)
                     .OrderBy(d => d.SortIndex);
 
                 // Excludes Sintral function items so this group never overlaps the second one; it
                 // only lists non-firmware items that are used or marked as favourite.
                 var baseColumnCyclesNotUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Column (other version) */) &&
                                 !d.IsFirmware &&
                                 !d.IsUsedInSintralFunction &&
                                 (d.IsUsed || d.IsFavorite))
@@ -69,19 +69,19 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
                 var columnTimingsUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle (other version) */) &&
                                 d.IsFirmware &&
                                 (d.IsUsed || d.IsFavorite))
                     .OrderBy(d => d.SortIndex);
 
                 var columnTimingsUsedInSintralFunction =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle) && d.IsUsedInSintralFunction)
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle (other version) */) && d.IsUsedInSintralFunction)
                     .OrderBy(d => d.SortIndex);
 
                 var columnTimingsNotUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Cycle (other version) */) &&
                                 !d.IsFirmware &&
                                 !d.IsUsedInSintralFunction &&
                                 (d.IsUsed || d.IsFavorite))
@@ -101,19 +101,19 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
                 var baseRowsUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row (other version) */) &&
                                 d.IsFirmware &&
                                 (d.IsUsed || d.IsFavorite))
                     .OrderBy(d => d.SortIndex);
 
                 var baseRowsUsedInSintralFunction =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row) && d.IsUsedInSintralFunction)
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row (other version) */) && d.IsUsedInSintralFunction)
                     .OrderBy(d => d.SortIndex);
 
                 var baseRowsNotUsedFirmware =
                     columnCycleTable.Items
-                    .Where(d => (d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row) &&
+                    .Where(d => (false /* d.ItemType == Components.Data.PatternData.Tables.TableItemColumnCycleType.Row (other version) */) &&
                                 !d.IsFirmware &&
                                 !d.IsUsedInSintralFunction &&
                                 (d.IsUsed || d.IsFavorite))

@@ -53,9 +53,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // first, then Sintral-used entries, then other used or favourite ones; an item
                 // matching several groups appears once, at its earliest group.
                 var results = tablePresserFootCorrectionViewModel.Items.
-                    Where(d => d.ItemType == TableItemPresserFootCorrectionType.Standard && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex).
-                    Union(tablePresserFootCorrectionViewModel.Items.Where(d => d.ItemType == TableItemPresserFootCorrectionType.Standard && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).
-                    Union(tablePresserFootCorrectionViewModel.Items.Where(d => d.ItemType == TableItemPresserFootCorrectionType.Standard && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+                    Where(d => false /* d.ItemType == TableItemPresserFootCorrectionType.Standard (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex).
+                    Union(tablePresserFootCorrectionViewModel.Items.Where(d => false /* d.ItemType == TableItemPresserFootCorrectionType.Standard (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex)).
+                    Union(tablePresserFootCorrectionViewModel.Items.Where(d => false /* d.ItemType == TableItemPresserFootCorrectionType.Standard (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
                 AddParameterTableRefByItems<IControlDataPresserFootCorrectionRw>(tablePresserFootCorrectionViewModel.DataTable, results, items, false);
             }

@@ -51,19 +51,19 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // used or marked favourite, then items used in a Sintral function, then non-firmware
             // items that are used or favourite. Union keeps the first occurrence of an item, so an
             // item matching several groups shows up only in its earliest group.
-            var parameters = table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.SintralParameter && d.IsFirmware && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ).
-                                   Union( table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.SintralParameter && d.IsUsedInSintralFunction )
+            var parameters = table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.SintralParameter (other version) */ && d.IsFirmware && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ).
+                                   Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.SintralParameter (other version) */ && d.IsUsedInSintralFunction )
                                                .OrderBy( d => d.SortIndex ) ).
-                                   Union( table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.SintralParameter && !d.IsFirmware && !d.IsUsedInSintralFunction && ( d.IsUsed || d.IsFavorite ) )
+                                   Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.SintralParameter (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && ( d.IsUsed || d.IsFavorite ) )
                                                .OrderBy( d => d.SortIndex ) );
             // Parameter entries go in with IsClosed false and input valves with IsClosed true.
             // Keep this order so the menu lists parameters before valves.
             AddParameterTableRefByItems( table.DataTable, parameters, contextMenuItems, IsClosed: false );
             // Input valves follow the same three-group order and Union de-duplication as the
             // parameters, so they always come after every parameter entry.
-            var inputValves = table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.InputValve && d.IsFirmware && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ).
-                               Union( table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.InputValve && d.IsUsedInSintralFunction ).OrderBy( d => d.SortIndex ) ).
-                               Union( table.Items.Where( d => d.ItemType == TableItemRackingCorrectionType.InputValve && !d.IsFirmware && !d.IsUsedInSintralFunction && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ) );
+            var inputValves = table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && d.IsFirmware && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ).
+                               Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && d.IsUsedInSintralFunction ).OrderBy( d => d.SortIndex ) ).
+                               Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ) );
             AddParameterTableRefByItems( table.DataTable, inputValves, contextMenuItems, IsClosed: true );
          }
 

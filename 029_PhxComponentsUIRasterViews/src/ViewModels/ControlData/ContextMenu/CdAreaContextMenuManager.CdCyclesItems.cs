@@ -28,9 +28,9 @@ public partial class CdAreaContextMenuManager
             // only the first occurrence, so a firmware cycle also used in Sintral stays in the
             // firmware group.
             var dataTables = dm.Items
-                               .Where(d => d.ItemType == TableItemCycleType.Default && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
-                               .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Default && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
-                               .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Default && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+                               .Where(d => false /* d.ItemType == TableItemCycleType.Default (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
+                               .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Default (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
+                               .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Default (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
             // Default cycles are added without the extra flag; switchable and toggle cycles pass
             // true.
@@ -38,17 +38,17 @@ public partial class CdAreaContextMenuManager
 
             // Same three-group ordering, limited to switchable cycles.
             dataTables = dm.Items
-                           .Where(d => d.ItemType == TableItemCycleType.Switchable && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
-                           .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Switchable && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
-                           .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Switchable && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+                           .Where(d => false /* d.ItemType == TableItemCycleType.Switchable (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
+                           .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Switchable (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
+                           .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Switchable (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
             AddParameterTableRefByItems(dm.DataTable, dataTables, list, true);
 
             // Same three-group ordering, limited to toggle cycles.
             dataTables = dm.Items
-                           .Where(d => d.ItemType == TableItemCycleType.Toggle && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
-                           .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Toggle && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
-                           .Union(dm.Items.Where(d => d.ItemType == TableItemCycleType.Toggle && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+                           .Where(d => false /* d.ItemType == TableItemCycleType.Toggle (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
+                           .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Toggle (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
+                           .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Toggle (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
             AddParameterTableRefByItems(dm.DataTable, dataTables, list, true);
         }

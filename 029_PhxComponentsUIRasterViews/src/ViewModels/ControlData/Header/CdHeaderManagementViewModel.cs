@@ -326,13 +326,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
 
                     var patternProjectData = RasterViewViewModel.PatternProjectData;
 
-                    if (patternProjectData?.ProjectKind == PatternProjectKind.Collection || patternProjectData?.ProjectKind == PatternProjectKind.Db)
+                    if (false /* patternProjectData?.ProjectKind == PatternProjectKind.Collection (other version) */ || false /* patternProjectData?.ProjectKind == PatternProjectKind.Db (other version) */)
                     {
                         // Collection and Db projects start collapsed only when the collection has
                         // a file path. Otherwise they start expanded.
                         collapsed = !string.IsNullOrEmpty(patternProjectData.PatternCollection.MetaData.FilePath);
                     }
-                    else if (patternProjectData?.ProjectKind == PatternProjectKind.Import)
+                    else if (false /* patternProjectData?.ProjectKind == PatternProjectKind.Import (other version) */)
                     {
                         collapsed = false;
                     }
@@ -380,7 +380,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             {
                 // With no stored layout, only Import projects keep the computed state. Every other
                 // project kind starts collapsed.
-                if (RasterViewViewModel.PatternProjectData?.ProjectKind != PatternProjectKind.Import)
+                if (true /* RasterViewViewModel.PatternProjectData?.ProjectKind != PatternProjectKind.Import (other version) */)
                 {
                     collapsed = true;
                 }
@@ -691,7 +691,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             foreach (var kind in stateDataSupportedRasterImageControlDataKind)
             {
                 // Outside the design state, penetration factor is never treated as used.
-                if (kind == RasterImageControlDataKind.PenetrationFactor && RasterViewViewModel.StateData.StateKind != StateKind.Design)
+                if (false /* kind == RasterImageControlDataKind.PenetrationFactor (other version) */ && RasterViewViewModel.StateData.StateKind != StateKind.Design)
                 {
                     // skip penetration factor CD in the control column layout as it does not have any usage in the control student stripe view.
                     continue;
@@ -708,9 +708,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             // only for Contains.
             rasterImageControlDataKindsWithFixedItems.Add(RasterViewViewModel.PersistentControlDataKind);
 
-            if (RasterViewViewModel.StateData.StateKind == StateKind.RackState ||
-                RasterViewViewModel.StateData.StateKind == StateKind.FeederState ||
-                RasterViewViewModel.StateData.StateKind == StateKind.LayoutState ||
+            if (false /* RasterViewViewModel.StateData.StateKind == StateKind.RackState (other version) */ ||
+                false /* RasterViewViewModel.StateData.StateKind == StateKind.FeederState (other version) */ ||
+                false /* RasterViewViewModel.StateData.StateKind == StateKind.LayoutState (other version) */ ||
                 RasterViewViewModel.StateData.StateKind == StateKind.KnittingElement ||
                 RasterViewViewModel.StateData.StateKind == StateKind.Design)
             {
@@ -885,9 +885,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                     {
                         var singlePatternViewModel = patternCollectionViewModel.GetSinglePatternViewModel(singlePatternStateData.SinglePattern);
 
-                        if (singlePatternViewModel != null && singlePatternViewModel.ConfigurationDataViewModel.YarnLengthControlWorkingMode == YarnLengthControlWorkingMode.ConstrictorLengthPer100DvwSignalHighLow)
+                        if (singlePatternViewModel != null && false /* singlePatternViewModel.ConfigurationDataViewModel.YarnLengthControlWorkingMode == YarnLengthControlWorkingMode.ConstrictorLengthPer100DvwSignalHighLow (other version) */)
                         {
-                            var cdHeaderItem = cdHeaderItemViewModels.FirstOrDefault(itm => itm.RasterImageControlDataKind == RasterImageControlDataKind.YarnLength);
+                            var cdHeaderItem = cdHeaderItemViewModels.FirstOrDefault(itm => false /* itm.RasterImageControlDataKind == RasterImageControlDataKind.YarnLength (other version) */);
 
                             if (cdHeaderItem != null)
                             {
@@ -896,7 +896,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                         }
                         else
                         {
-                            var cdHeaderItem = cdHeaderItemViewModels.FirstOrDefault(itm => itm.RasterImageControlDataKind == RasterImageControlDataKind.YarnLength);
+                            var cdHeaderItem = cdHeaderItemViewModels.FirstOrDefault(itm => false /* itm.RasterImageControlDataKind == RasterImageControlDataKind.YarnLength (other version) */);
 
                             if (cdHeaderItem != null)
                             {

@@ -43,8 +43,8 @@ public class MainShapeLineModel : SingleShapePartModel
 
     internal bool IsLineError => TableItemShapeLineViewModel?.ErrorState != LineErrorState.Ok;
 
-    internal bool IsLineLocationLeftHalf => TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.FirstHalf;
-    internal bool IsLineLocationRightHalf => TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.SecondHalf;
+    internal bool IsLineLocationLeftHalf => false /* TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.FirstHalf (other version) */;
+    internal bool IsLineLocationRightHalf => false /* TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.SecondHalf (other version) */;
     internal IEnumerable<SubLineRasterizedInfo> RasterizedInfos { get; set; }
 
     public void Cleanup()
@@ -82,7 +82,7 @@ public class MainShapeLineModel : SingleShapePartModel
         yield return sl;
 
         // Combining is not offered at all for matching shapes, rather than shown disabled.
-        if (this.SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType != ShapeInputType.Matching)
+        if (true /* this.SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType != ShapeInputType.Matching (other version) */)
         {
             sl = new(CombineShapeLines_Executed, CombineShapeLines_CanExecute);
             sl.InitAsCombineShapeLinesCommand();
@@ -130,7 +130,7 @@ public class MainShapeLineModel : SingleShapePartModel
     {
         
         // x stitches means x loops/2 in half-gauge
-        var xFactor = this.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.HalfGauge ? 2 : 1;
+        var xFactor = false /* this.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.HalfGauge (other version) */ ? 2 : 1;
         // The end point is the absolute position of the last sub-line; all other positions are
         // found by walking back from it. Only X is scaled, so in half-gauge an end point at (10,
         // 40) becomes (20, 40).
@@ -262,7 +262,7 @@ public class MainShapeLineModel : SingleShapePartModel
     {
         // Only free-form shapes take new grading points, and the winged-shirt curve type is
         // excluded.
-        return SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.FreeForm) && TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DpWingedShirtY;
+        return SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.FreeForm) && true /* TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DpWingedShirtY (other version) */;
     }
 
     private void NewGradingPointForShapeLineLis_Executed()
@@ -275,7 +275,7 @@ public class MainShapeLineModel : SingleShapePartModel
         }
 
         // x stitches means x loops/2 in half-gauge
-        var xFactor = SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.HalfGauge ? 0.5 : 1;
+        var xFactor = false /* SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.HalfGauge (other version) */ ? 0.5 : 1;
         // The mouse column relative to the anchor is halved in half-gauge before truncating, so
         // columns 7 and 6 both map to stitch 3.
         var posX = (int)((SingleShapeViewModel.DesignViewViewModel.CurrentActionedMousePositionInStateRowColumIndex_Validated.X - (int)SingleShapeViewModel.PendingFormAnchorModel.AnchorPointInStitches.X) * xFactor);
@@ -337,37 +337,37 @@ public class MainShapeLineModel : SingleShapePartModel
         {
             // Changing the line step also shifts the knitting range and changes the control
             // dimensions, not only the drawn lines.
-            case TableItemShapeLineViewModelProperties.Linestep:
-                SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.KnittingRangePlacement;
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ControlDimensions;
-                break;
-            case TableItemShapeLineViewModelProperties.ShapeCurveType:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
-            case TableItemShapeLineViewModelProperties.LinesparkWidth:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
-            case TableItemShapeLineViewModelProperties.LinesparkHeight:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
-            case TableItemShapeLineViewModelProperties.WaveAmplitudeWidthFactor:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
-            case TableItemShapeLineViewModelProperties.WaveAmplitudeHeightFactor:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
-            case TableItemShapeLineViewModelProperties.SymmetricalShapeLineId:
-                SingleShapeViewModel.UpdateKindAfterTransaction |=
-                    UpdateKindAfterTransaction.ShapeLines;
-                break;
+            // case TableItemShapeLineViewModelProperties.Linestep: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.KnittingRangePlacement;
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ControlDimensions;
+                // break;
+            // case TableItemShapeLineViewModelProperties.ShapeCurveType: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
+            // case TableItemShapeLineViewModelProperties.LinesparkWidth: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
+            // case TableItemShapeLineViewModelProperties.LinesparkHeight: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
+            // case TableItemShapeLineViewModelProperties.WaveAmplitudeWidthFactor: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
+            // case TableItemShapeLineViewModelProperties.WaveAmplitudeHeightFactor: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
+            // case TableItemShapeLineViewModelProperties.SymmetricalShapeLineId: (other version)
+                // SingleShapeViewModel.UpdateKindAfterTransaction |=
+                    // UpdateKindAfterTransaction.ShapeLines;
+                // break;
             // Any property not listed only makes the shape layer visible again without
             // recalculating lines.
             default:

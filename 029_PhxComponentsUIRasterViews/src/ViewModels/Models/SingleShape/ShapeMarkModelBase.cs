@@ -51,7 +51,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
       //// Only one X position for the shape mark is stored in sw1 shape mark position.
       //// In sw2, each stitch will be outlined individually. Therefore twice as many values
       //// are required. For this reason, this X value has to be changed here in sw2.
-      var scaleFactorSW2 = SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.TFP5 ? 2 : 1;
+      var scaleFactorSW2 = false /* SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.TFP5 (other version) */ ? 2 : 1;
       // Example: under TFP5 a stored X of 7 becomes 14. Any other technology keeps 7.
       tempPosition.X = tempPosition.X * scaleFactorSW2;
 
@@ -181,25 +181,25 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 
       switch (e.Argument)
       {
-        case TableItemRefShapeMarkProperties.ShapeMarkType:
-        // Type and distance changes also flag dimensions and range placement, not just the marks.
-        case TableItemRefShapeMarkProperties.ShapeMarkDistanceInStitches:          
-          // shape marks are not shifted along with shape mark points (bug #126418)
-          this.SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks | UpdateKindAfterTransaction.ControlDimensions | UpdateKindAfterTransaction.KnittingRangePlacement;
-          break;
+        // case TableItemRefShapeMarkProperties.ShapeMarkType: (other version)
+        // // Type and distance changes also flag dimensions and range placement, not just the marks.
+        // case TableItemRefShapeMarkProperties.ShapeMarkDistanceInStitches: (other version)
+          // // shape marks are not shifted along with shape mark points (bug #126418)
+          // this.SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks | UpdateKindAfterTransaction.ControlDimensions | UpdateKindAfterTransaction.KnittingRangePlacement;
+          // break;
         // These properties affect only how the marks are drawn, so only ShapeMarks is flagged.
-        case TableItemRefShapeMarkProperties.RepetitionCount:
-        case TableItemRefShapeMarkProperties.MarkFirstStitch:
-        case TableItemRefShapeMarkProperties.MarkLastStitch:
-        case TableItemRefShapeMarkProperties.MarkingRepetitionCount:
-        case TableItemRefShapeMarkProperties.RepeatStitchesOnBorderline:
-        case TableItemRefShapeMarkProperties.RepeatWidthBack:
-        case TableItemRefShapeMarkProperties.RepeatWidthFront:
-        case TableItemRefShapeMarkProperties.FixRangeBoundary:
-          // Flags are OR-ed so that changes within one transaction add up. Unlisted properties add
-          // no flag.
-          this.SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
-          break;
+        // case TableItemRefShapeMarkProperties.RepetitionCount: (other version)
+        // case TableItemRefShapeMarkProperties.MarkFirstStitch: (other version)
+        // case TableItemRefShapeMarkProperties.MarkLastStitch: (other version)
+        // case TableItemRefShapeMarkProperties.MarkingRepetitionCount: (other version)
+        // case TableItemRefShapeMarkProperties.RepeatStitchesOnBorderline: (other version)
+        // case TableItemRefShapeMarkProperties.RepeatWidthBack: (other version)
+        // case TableItemRefShapeMarkProperties.RepeatWidthFront: (other version)
+        // case TableItemRefShapeMarkProperties.FixRangeBoundary: (other version)
+          // // Flags are OR-ed so that changes within one transaction add up. Unlisted properties add
+          // // no flag.
+          // this.SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
+          // break;
       }
     }
 

@@ -44,7 +44,7 @@ public class DisplayParameterControlViewModel : PopupViewModelBase, ICleanup
 
 		#region Display Properties for Subproject Raster view
 
-		if (RasterViewOptionsViewModelBase.RasterViewViewModel.StateData.StateKind == StateKind.Pattern)
+		if (false /* RasterViewOptionsViewModelBase.RasterViewViewModel.StateData.StateKind == StateKind.Pattern (other version) */)
 		{
 			// A pattern-state view gets the technic background modes and any other state gets the
 			// design ones. For Design and Pattern projects UpdateMachineDependencies replaces this
@@ -367,7 +367,7 @@ public class DisplayParameterControlViewModel : PopupViewModelBase, ICleanup
 		{
 			// Sample projects hide the stitch-length group and the fully disabled preset. All
 			// other projects hide only the pattern-color background preset.
-			if (RasterViewOptionsViewModelBase.RasterViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample)
+			if (false /* RasterViewOptionsViewModelBase.RasterViewViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample (other version) */)
 			{
 				return !item.IsUserDefined && item.Id != SymbolViewDisplayParameterDefaultOption.StitchLengthGroupId &&
 				       item.Id != SymbolViewDisplayParameterDefaultOption.BackgroundAndForegroundDisabled;
@@ -398,7 +398,7 @@ public class DisplayParameterControlViewModel : PopupViewModelBase, ICleanup
 
 		IList<IRasterImageBackgroundModeItemViewModel> rasterImageBackgroundModeViewModels;
 
-		if (RasterViewOptionsViewModelBase.RasterViewViewModel.StateData.StateKind == StateKind.Pattern)
+		if (false /* RasterViewOptionsViewModelBase.RasterViewViewModel.StateData.StateKind == StateKind.Pattern (other version) */)
 		{
 			rasterImageBackgroundModeViewModels = RasterImageBackgroundModeViewModel.GetItemsForTechnicViewConfiguration();
 		}

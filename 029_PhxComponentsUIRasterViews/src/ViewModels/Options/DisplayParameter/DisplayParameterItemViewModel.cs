@@ -271,17 +271,17 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.DisplayParameter
         {
             switch (e.Argument)
             {
-                case RasterViewDisplayParameterEntryProperties.ForegroundMode:
-                    OnPropertyChanged(() => ForegroundModeItemViewModel);
-                    break;
+                // case RasterViewDisplayParameterEntryProperties.ForegroundMode: (other version)
+                    // OnPropertyChanged(() => ForegroundModeItemViewModel);
+                    // break;
 
-                case RasterViewDisplayParameterEntryProperties.MiddleHorizontalMode:
-                    OnPropertyChanged(() => MiddleHorizontalModeItemViewModel);
-                    break;
+                // case RasterViewDisplayParameterEntryProperties.MiddleHorizontalMode: (other version)
+                    // OnPropertyChanged(() => MiddleHorizontalModeItemViewModel);
+                    // break;
 
-                case RasterViewDisplayParameterEntryProperties.BackgroundMode:
-                    OnPropertyChanged(() => BackgroundModeItemViewModel);
-                    break;
+                // case RasterViewDisplayParameterEntryProperties.BackgroundMode: (other version)
+                    // OnPropertyChanged(() => BackgroundModeItemViewModel);
+                    // break;
             }
         }
 

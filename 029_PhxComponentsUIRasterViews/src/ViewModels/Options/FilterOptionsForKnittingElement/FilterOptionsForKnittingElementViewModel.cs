@@ -61,7 +61,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
 
             // The design-row toggle is disabled for hosiery modules.
             this.DesignRowCommand = new ActionRibbonCommand(this.OnDesignRowCommandExecute,
-                o => this.ModuleStateData.Module.ModuleType != ModuleTypes.Hosiery,
+                o => true /* this.ModuleStateData.Module.ModuleType != ModuleTypes.Hosiery (other version) */,
                 true);
 
             this.TechnicRowCommand = new ActionRibbonCommand(this.OnTechnicRowCommandExecute);
@@ -250,9 +250,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
         {
             switch (e.Argument)
             {
-                case KnittingElementFilterOptionProperties.RowRangeMarkFilterIsActive:
-                    this.OnPropertyChanged(() => IsRowRangeMarkFilterActive);
-                    break;
+                // case KnittingElementFilterOptionProperties.RowRangeMarkFilterIsActive: (other version)
+                    // this.OnPropertyChanged(() => IsRowRangeMarkFilterActive);
+                    // break;
             }
         }
         private void RegionItemOnActiveChanged()

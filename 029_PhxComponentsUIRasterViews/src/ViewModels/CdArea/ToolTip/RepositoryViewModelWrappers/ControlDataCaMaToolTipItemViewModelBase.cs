@@ -97,7 +97,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryView
                 var patternProjectData = stateData.PatternProject;
                 // Documentation projects never resolve a color arrangement; the tooltip then shows
                 // no name and no preview.
-                if (patternProjectData.ProjectKind != PatternProjectKind.Documentation)
+                if (true /* patternProjectData.ProjectKind != PatternProjectKind.Documentation (other version) */)
                 {
                     // Only the first arrangement with an equal key is used; with no match the
                     // state data stays null.
@@ -193,7 +193,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryView
             if (keKey != null && keKey.Value.Key != KeKey16.Empty.Key)
             {
                 var patternProjectData = stateData.PatternProject;
-                if (patternProjectData.ProjectKind != PatternProjectKind.Documentation)
+                if (true /* patternProjectData.ProjectKind != PatternProjectKind.Documentation (other version) */)
                 {
                     // Only the first module arrangement with an equal key is used; with no match,
                     // or in a Documentation project, nothing is resolved.

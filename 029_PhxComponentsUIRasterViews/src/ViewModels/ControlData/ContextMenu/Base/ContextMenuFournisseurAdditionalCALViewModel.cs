@@ -92,22 +92,22 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
     {
       switch (feedWheelType)
       {
-        case FeedWheelType.NotDefined:
+        // case FeedWheelType.NotDefined: (other version)
 
-          this.CurrentPossibleFournisseurGroupValues = Enumerable.Empty<byte>();
-          break;
+          // this.CurrentPossibleFournisseurGroupValues = Enumerable.Empty<byte>();
+          // break;
 
-        case FeedWheelType.SystemSerial:
+        // case FeedWheelType.SystemSerial: (other version)
 
-          this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupSerialValues;
-          break;
+          // this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupSerialValues;
+          // break;
 
-        case FeedWheelType.System16Roller:
-        case FeedWheelType.System16ToStitch:
-        case FeedWheelType.System32:
+        // case FeedWheelType.System16Roller: (other version)
+        // case FeedWheelType.System16ToStitch: (other version)
+        // case FeedWheelType.System32: (other version)
 
-          this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupCANValues;
-          break;
+          // this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupCANValues;
+          // break;
 
         default:
 

@@ -130,7 +130,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
             // the pointer has no control data kind, or the pointer is at or below the last row of
             // the state (row index Y >= NrOfRows). The early return leaves the previous commands,
             // icon and text in place.
-            if (toolWindowManagerService is null || controlDataKind == ControlDataKind.Undefined ||
+            if (toolWindowManagerService is null || false /* controlDataKind == ControlDataKind.Undefined (other version) */ ||
                 this.ContextMenuManager.DrawingViewViewModelBase.StateData.NrOfRows <= this.ContextMenuManager.DrawingViewViewModelBase.CurrentMousePositionInVirtualRowColumnIndex_NotValidated.Y)
             {
                 return;

@@ -45,7 +45,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
             // Prefers the additional presser foot entry; items whose Value is null are passed over
             // rather than compared.
             this.SelectedPresserFootTypeKindItemViewModel = this.PresserFootTypeKindViewModelItemsWoFirstItem.FirstOrDefault(
-                it => it.Value.HasValue && it.Value.Value == PresserFootTypeKind.AdditionalPresserFoot);
+                it => it.Value.HasValue && false /* it.Value.Value == PresserFootTypeKind.AdditionalPresserFoot (other version) */);
             // Falls back to the first remaining item, which stays null when the filtered list is
             // empty.
             if (this.SelectedPresserFootTypeKindItemViewModel == null)

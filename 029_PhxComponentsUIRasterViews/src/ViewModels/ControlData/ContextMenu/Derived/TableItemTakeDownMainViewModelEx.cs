@@ -32,12 +32,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Deriv
         {
           switch (beltAction.GetValueOrDefault())
           {
-            case BeltActionType.None:
-              return "TakeDownMain_BeltActionType_Wb";
-            case BeltActionType.InboundRelieve:
-              return "TakeDownMain_BeltActionType_WbRelieve";
-            case BeltActionType.OutboundOpen:
-              return "TakeDownMain_BeltActionType_WbOpen";
+            // case BeltActionType.None: (other version)
+              // return "TakeDownMain_BeltActionType_Wb";
+            // case BeltActionType.InboundRelieve: (other version)
+              // return "TakeDownMain_BeltActionType_WbRelieve";
+            // case BeltActionType.OutboundOpen: (other version)
+              // return "TakeDownMain_BeltActionType_WbOpen";
           }
         }
 

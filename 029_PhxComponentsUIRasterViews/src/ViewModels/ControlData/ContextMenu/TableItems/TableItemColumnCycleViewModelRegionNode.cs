@@ -24,9 +24,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Table
                 {
                     switch (SpecificTableItemViewModel.ItemType)
                     {
-                        case TableItemColumnCycleType.Mask:
-                            // Mask items must implement IIndicatorViewModel, or this cast throws.
-                            return ((IIndicatorViewModel)SpecificTableItemViewModel).IndicatorText;
+                        // case TableItemColumnCycleType.Mask: (other version)
+                            // // Mask items must implement IIndicatorViewModel, or this cast throws.
+                            // return ((IIndicatorViewModel)SpecificTableItemViewModel).IndicatorText;
 
                         case TableItemColumnCycleType.Counter:
                             // The counters 137 and 140 have fixed symbols. Any other counter is

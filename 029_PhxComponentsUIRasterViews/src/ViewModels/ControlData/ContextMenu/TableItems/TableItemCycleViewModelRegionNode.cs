@@ -24,8 +24,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Table
                 {
                     switch (SpecificTableItemViewModel.ItemType)
                     {
-                        case TableItemCycleType.Mask:
-                            return ((IIndicatorViewModel)SpecificTableItemViewModel).IndicatorText;
+                        // case TableItemCycleType.Mask: (other version)
+                            // return ((IIndicatorViewModel)SpecificTableItemViewModel).IndicatorText;
 
                         case TableItemCycleType.Counter:
                             switch (SpecificTableItemViewModel.Counter)

@@ -172,7 +172,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
 			if (!isInIntit)
 			{
 				// Only a non-empty selection in a head-type group narrows the other groups.
-				if (key.HasValue && sender is RowRangeMarkGroupViewModel rowRangeMarkGroupViewModel && rowRangeMarkGroupViewModel.GroupItem.ItemType == TableItemRowRangeMarkType.Head)
+				if (key.HasValue && sender is RowRangeMarkGroupViewModel rowRangeMarkGroupViewModel && false /* rowRangeMarkGroupViewModel.GroupItem.ItemType == TableItemRowRangeMarkType.Head (other version) */)
 				{
 					IEnumerable<Key16> availableSubKeys = rowRangeGrouper.GetAvailableSubKeys(key.Value);
 					if (availableSubKeys != null)

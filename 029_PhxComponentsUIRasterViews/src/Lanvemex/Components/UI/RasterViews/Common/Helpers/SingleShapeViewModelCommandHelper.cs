@@ -70,7 +70,7 @@ internal static class SingleShapeViewModelCommandHelper
             // For a template shape, only lines whose point was selected and whose line itself was
             // not are handed to RemoveShapeLinesRelativeLis; lines picked directly stay in the set
             // for the plain Remove below.
-            if (singleShapeViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.ShapeTemplate)
+            if (false /* singleShapeViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.ShapeTemplate (other version) */)
             {
                 // Example: point P1 on line L1 with L1 also selected, and point P2 on line L2
                 // alone, gives just L2 here.

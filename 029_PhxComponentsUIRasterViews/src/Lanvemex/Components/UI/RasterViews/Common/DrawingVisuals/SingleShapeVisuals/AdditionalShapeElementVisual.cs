@@ -43,21 +43,21 @@ public sealed class AdditionalShapeElementVisual : SingleShapePartVisualMoveable
         // option needs a new visual.
         switch (additionalShapeElementModel.ShapeElementDataViewModel.ShapeElementType)
         {
-            case ShapeElementType.PaternPieceHole:
-            case ShapeElementType.PaternPieceNotch:
-                this.StandardFillBrush = ColorResources.ShapeElementHoleFill;
-                break;
-            case ShapeElementType.DartNeckObliqueAngle:
-                this.StandardFillBrush = ColorResources.DartBrushImitatedNeck;
-                break;
-            case ShapeElementType.DartNormal:
-                this.StandardFillBrush = ColorResources.DartBrushStandard;
-                break;
-            case ShapeElementType.PaternPieceGore:
-                this.StandardFillBrush = ColorResources.GoreBrushStandard;
-                break;
-            case ShapeElementType.None:
-            case ShapeElementType.ContourAuxiliaryLine:
+            // case ShapeElementType.PaternPieceHole: (other version)
+            // case ShapeElementType.PaternPieceNotch: (other version)
+                // this.StandardFillBrush = ColorResources.ShapeElementHoleFill;
+                // break;
+            // case ShapeElementType.DartNeckObliqueAngle: (other version)
+                // this.StandardFillBrush = ColorResources.DartBrushImitatedNeck;
+                // break;
+            // case ShapeElementType.DartNormal: (other version)
+                // this.StandardFillBrush = ColorResources.DartBrushStandard;
+                // break;
+            // case ShapeElementType.PaternPieceGore: (other version)
+                // this.StandardFillBrush = ColorResources.GoreBrushStandard;
+                // break;
+            // case ShapeElementType.None: (other version)
+            // case ShapeElementType.ContourAuxiliaryLine: (other version)
             default:
                 // A fill colour key of 0 means no colour was picked, so beige is used; any other
                 // key takes the brush of the chosen colour.

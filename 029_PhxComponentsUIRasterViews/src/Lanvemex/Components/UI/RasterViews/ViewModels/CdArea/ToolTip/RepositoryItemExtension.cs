@@ -83,30 +83,30 @@ internal static class RepositoryItemExtension
                 // mouse, not from the item itself.
                 return GetSpecificNumberToolTipViewModel(drawingViewViewModelBase, rowOrColumnIndex, out screenTipHeader);
 
-            case ControlDataKind.ColDecreaseCarrier:
-            case ControlDataKind.MultiSystemDivision:
-            case ControlDataKind.SystemHardBorder:
+            // case ControlDataKind.ColDecreaseCarrier: (other version)
+            // case ControlDataKind.MultiSystemDivision: (other version)
+            // case ControlDataKind.SystemHardBorder: (other version)
             case ControlDataKind.YcPreset:
-            case ControlDataKind.YcOpenLength:
-            case ControlDataKind.YcCloseLength:
-            case ControlDataKind.MultiSystemPatternNo:
-            case ControlDataKind.SpiPriority:
-            case ControlDataKind.ColCenter:
-            case ControlDataKind.CollectionChamberClamp:
-            case ControlDataKind.ColCamElementNo:
+            // case ControlDataKind.YcOpenLength: (other version)
+            // case ControlDataKind.YcCloseLength: (other version)
+            // case ControlDataKind.MultiSystemPatternNo: (other version)
+            // case ControlDataKind.SpiPriority: (other version)
+            // case ControlDataKind.ColCenter: (other version)
+            // case ControlDataKind.CollectionChamberClamp: (other version)
+            // case ControlDataKind.ColCamElementNo: (other version)
                 // These kinds are shown in the generic table-style tooltip.
                 return item.GetSpecificToolTipInTableStyleItemsViewModel(drawingViewViewModelBase, rowOrColumnIndex, out screenTipHeader);
 
-            case ControlDataKind.ColCycles:
-                // Column cycles use the same table-style view model. Only the column index
-                // parameter differs.
-                return item.GetSpecificColumCyclesToolTipInTableStyleItemsViewModel(drawingViewViewModelBase, rowOrColumnIndex, out screenTipHeader);
+            // case ControlDataKind.ColCycles: (other version)
+                // // Column cycles use the same table-style view model. Only the column index
+                // // parameter differs.
+                // return item.GetSpecificColumCyclesToolTipInTableStyleItemsViewModel(drawingViewViewModelBase, rowOrColumnIndex, out screenTipHeader);
             
-            case ControlDataKind.WorkArea:
-                return ((IControlDataCA)item).GetSpecificCaToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
+            // case ControlDataKind.WorkArea: (other version)
+                // return ((IControlDataCA)item).GetSpecificCaToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
 
-            case ControlDataKind.ManualMarker:
-                return ((IControlDataMa)item).GetSpecificMaToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
+            // case ControlDataKind.ManualMarker: (other version)
+                // return ((IControlDataMa)item).GetSpecificMaToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
             
             case ControlDataKind.Stroke:
                 return ((IControlDataStroke)item).GetSpecificToolTipViewModel(drawingViewViewModelBase, rowOrColumnIndex, out screenTipHeader);
@@ -208,9 +208,9 @@ internal static class RepositoryItemExtension
                 return ((IControlDataRackingAdditionalRearValue)item).GetSpecificToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
 
             // SeparateKwGe has no tooltip. It returns the same empty result as unknown kinds.
-            case ControlDataKind.SeparateKwGe:
-                screenTipHeader = string.Empty;
-                return null;
+            // case ControlDataKind.SeparateKwGe: (other version)
+                // screenTipHeader = string.Empty;
+                // return null;
 
             case ControlDataKind.KwLayer:
                 return ((IControlDataKwLayer)item).GetSpecificToolTipViewModel(drawingViewViewModelBase, out screenTipHeader);
@@ -374,7 +374,7 @@ internal static class RepositoryItemExtension
     {
         // The ATorArb instruction is shown through the additional take-down repository instead of
         // the take-down table. Its header therefore comes from that repository.
-        if (item.TakeDownMainInstruction == Phx.Components.Data.PatternData.State.IControlDataEnums.TakeDownMain.ATorArb)
+        if (false /* item.TakeDownMainInstruction == Phx.Components.Data.PatternData.State.IControlDataEnums.TakeDownMain.ATorArb (other version) */)
         {
             var additionalTakeDown = drawingViewViewModelBase.PatternProjectDataViewModel.ControlDataTakeDownMainAdditionalViewModel;
             screenTipHeader = additionalTakeDown.DisplayName;
@@ -396,8 +396,8 @@ internal static class RepositoryItemExtension
             // returned even though the header is already set.
             var tableItem = tableViewModel.Items.FirstOrDefault(_ => _.Key.Equals(item.Key));
 
-            if (drawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Jacquard
-             || drawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.HighTack)
+            if (false /* drawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.Jacquard (other version) */
+             || false /* drawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.HighTack (other version) */)
             {
                 // In Jacquard and HighTack projects, band take-down availability picks both the
                 // header and the visible data: Amount when a band take-down is available, Mode
@@ -714,8 +714,8 @@ internal static class RepositoryItemExtension
             {
                 var viewModel = new TableItemRackingCorrectionViewModelRegionNode(tableItem, patternKey);
 
-                if (drawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Jacquard
-                 && drawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Jacquard)
+                if (true /* drawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Jacquard (other version) */
+                 && true /* drawingViewViewModelBase.PatternProjectData.ProjectKind != PatternProjectKind.Jacquard (other version) */)
                 {
                     viewModel.IsAdditionalFrontRearVisible = true;
                     viewModel.IsAdditionalLeftRightVisible = true;
@@ -831,7 +831,7 @@ internal static class RepositoryItemExtension
         {
             // A jump marker also uses the additional repository. All other instructions fall
             // through to the table lookup.
-            if (item.YpiInstruction == YpiInstructionKind.JumpMarker)
+            if (false /* item.YpiInstruction == YpiInstructionKind.JumpMarker (other version) */)
             {
                 var ypiAdditionalrepo = drawingViewViewModelBase.PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel;
                 screenTipHeader = ypiAdditionalrepo.DisplayName;
@@ -1008,7 +1008,7 @@ internal static class RepositoryItemExtension
         }
 
         // NoChange counts as unset. A clamp match also needs equal offset rows.
-        if (ycPresetControlData.ClampInstruction != ClampInstruction.NoChange && ycPresetControlData.ClampInstruction == controlDataItemYcPresetRepository.ClampInstruction &&
+        if (true /* ycPresetControlData.ClampInstruction != ClampInstruction.NoChange (other version) */ && ycPresetControlData.ClampInstruction == controlDataItemYcPresetRepository.ClampInstruction &&
                  ycPresetControlData.ClampOffsetRows == controlDataItemYcPresetRepository.ClampOffsetRows)
         {
             return true;
@@ -1016,7 +1016,7 @@ internal static class RepositoryItemExtension
 
         // The clamp-open instruction follows the same rule: NoChange is skipped, and the offset
         // rows must match too.
-        if (ycPresetControlData.ClampOpenInstruction != ClampInstruction.NoChange && ycPresetControlData.ClampOpenInstruction == controlDataItemYcPresetRepository.ClampOpenInstruction &&
+        if (true /* ycPresetControlData.ClampOpenInstruction != ClampInstruction.NoChange (other version) */ && ycPresetControlData.ClampOpenInstruction == controlDataItemYcPresetRepository.ClampOpenInstruction &&
             ycPresetControlData.ClampOpenOffsetRows == controlDataItemYcPresetRepository.ClampOpenOffsetRows)
         {
             return true;
@@ -1024,7 +1024,7 @@ internal static class RepositoryItemExtension
 
         // AllDefect2P counts as the unset border position. A match also needs equal needle
         // offsets.
-        if (ycPresetControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.AllDefect2P && ycPresetControlData.YcBorderPos == controlDataItemYcPresetRepository.YcBorderPos &&
+        if (true /* ycPresetControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.AllDefect2P (other version) */ && ycPresetControlData.YcBorderPos == controlDataItemYcPresetRepository.YcBorderPos &&
             ycPresetControlData.YcBorderPosOffsetNeedle == controlDataItemYcPresetRepository.YcBorderPosOffsetNeedle)
         {
             return true;

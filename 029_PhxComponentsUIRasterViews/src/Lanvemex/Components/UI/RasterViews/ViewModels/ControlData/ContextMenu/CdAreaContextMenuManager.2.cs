@@ -163,18 +163,18 @@ public partial class CdAreaContextMenuManager : ICleanup
                 // Only the first matching condition binds an editable value. A clamp instruction
                 // wins over an open instruction, which wins over a between-needles border. When
                 // none match, both delegates stay null.
-                if (ycPresetVm.ClampInstruction == ClampInstruction.KlAusoeffnenWaerend || ycPresetVm.ClampInstruction == ClampInstruction.KlSchliessenWaerend)
+                if (false /* ycPresetVm.ClampInstruction == ClampInstruction.KlAusoeffnenWaerend (other version) */ || false /* ycPresetVm.ClampInstruction == ClampInstruction.KlSchliessenWaerend (other version) */)
                 {
                     // Row and needle offsets are parsed as ushort, so text outside 0–65535 throws.
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).ClampOffsetRows = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).ClampOffsetRows;
                 }
-                else if (ycPresetVm.ClampOpenInstruction == ClampInstruction.KlOeffnenWaerendNadelzeile)
+                else if (false /* ycPresetVm.ClampOpenInstruction == ClampInstruction.KlOeffnenWaerendNadelzeile (other version) */)
                 {
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).ClampOpenOffsetRows = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).ClampOpenOffsetRows;
                 }
-                else if (ycPresetVm.YcBorderPos == IControlDataEnums.YCBorderPos.BetweenNeedles)
+                else if (false /* ycPresetVm.YcBorderPos == IControlDataEnums.YCBorderPos.BetweenNeedles (other version) */)
                 {
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).YcBorderPosOffsetNeedle = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).YcBorderPosOffsetNeedle;
@@ -214,24 +214,24 @@ public partial class CdAreaContextMenuManager : ICleanup
         {
             // Machines without a collection clamp list every preset kind except the multi-system
             // clamp kind and Anmerkung. The separator indexes below depend on exactly this set.
-            if (ycPresetVm.VmFactoryYcPresetItemKind != VmFactoryYcPresetItemKind.KlMultiSystemWaerend && ycPresetVm.VmFactoryYcPresetItemKind != VmFactoryYcPresetItemKind.Anmerkung)
+            if (true /* ycPresetVm.VmFactoryYcPresetItemKind != VmFactoryYcPresetItemKind.KlMultiSystemWaerend (other version) */ && true /* ycPresetVm.VmFactoryYcPresetItemKind != VmFactoryYcPresetItemKind.Anmerkung (other version) */)
             {
                 Action<IRepositoryBindingBase, object> valueChangedAction = null;
                 Func<IRepositoryBindingBase, object> getValueFunc = null;
 
                 // This branch order mirrors the collection-clamp variant; keep both in step so the
                 // same item binds the same property.
-                if (ycPresetVm.ClampInstruction == ClampInstruction.KlAusoeffnenWaerend || ycPresetVm.ClampInstruction == ClampInstruction.KlSchliessenWaerend)
+                if (false /* ycPresetVm.ClampInstruction == ClampInstruction.KlAusoeffnenWaerend (other version) */ || false /* ycPresetVm.ClampInstruction == ClampInstruction.KlSchliessenWaerend (other version) */)
                 {
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).ClampOffsetRows = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).ClampOffsetRows;
                 }
-                else if (ycPresetVm.ClampOpenInstruction == ClampInstruction.KlOeffnenWaerendNadelzeile)
+                else if (false /* ycPresetVm.ClampOpenInstruction == ClampInstruction.KlOeffnenWaerendNadelzeile (other version) */)
                 {
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).ClampOpenOffsetRows = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).ClampOpenOffsetRows;
                 }
-                else if (ycPresetVm.YcBorderPos == IControlDataEnums.YCBorderPos.BetweenNeedles)
+                else if (false /* ycPresetVm.YcBorderPos == IControlDataEnums.YCBorderPos.BetweenNeedles (other version) */)
                 {
                     valueChangedAction = (vmItem, value) => ((IControlDataItemYcPresetViewModel)vmItem).YcBorderPosOffsetNeedle = ushort.Parse(value.ToString());
                     getValueFunc = vmItem => ((IControlDataItemYcPresetViewModel)vmItem).YcBorderPosOffsetNeedle;

@@ -41,15 +41,15 @@ public partial class CdAreaContextMenuManager : ICleanup
             // Union keeps the first occurrence and drops later duplicates, so a firmware speed
             // also used in a Sintral function appears once, in the firmware group. Group order is
             // firmware, then Sintral function, then the remaining used or favourite entries.
-            var speed = ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.Speed && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
-                .Union(ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.Speed && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
-                .Union(ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.Speed && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+            var speed = ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
+                .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
+                .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
             AddParameterTableRefByItems(ctableCarriageSpeed.DataTable, speed, result, true);
 
             // Row speeds follow the same three-group rule as plain speeds, listed after them.
-            var rows = ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.RowsSpeed && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
-                .Union(ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.RowsSpeed && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
-                .Union(ctableCarriageSpeed.Items.Where(d => d.ItemType == TableItemCarriageSpeedType.RowsSpeed && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
+            var rows = ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
+                .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
+                .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
             AddParameterTableRefByItems(ctableCarriageSpeed.DataTable, rows, result, true);
         }
         // Passed by ref, so the method may replace the list; the separator and command are added

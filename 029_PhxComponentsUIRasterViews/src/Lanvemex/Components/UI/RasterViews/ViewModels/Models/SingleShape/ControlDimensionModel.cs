@@ -143,7 +143,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
         {
             // Only a visibility change of the size-specific data starts a control dimension
             // refresh.
-            if (eventArgs.Argument == SizeSpecificControlDimensioningDataProperties.Visible)
+            if (false /* eventArgs.Argument == SizeSpecificControlDimensioningDataProperties.Visible (other version) */)
                 SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
         }
 

@@ -31,7 +31,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTo
             var x = AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.StatusInfoDeltaMovementRowsColumns.X;
             var y = AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.StatusInfoDeltaMovementRowsColumns.Y;
 
-            if (AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Jacquard)
+            if (false /* AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Jacquard (other version) */)
             {
                 // In case of jacquard, the horizontal delta is calculated on number of needles.
                 // In the jacquard pattern, each dot on the first row is displayed two times horizontally on the cps pattern drawing control.
