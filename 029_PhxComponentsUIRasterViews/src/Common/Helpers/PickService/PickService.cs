@@ -1350,7 +1350,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
             if (getData)
             {
-                DrawingAttributeKind global = DrawingAttributeKind.JacquardData;
+                DrawingAttributeKind global = DrawingAttributeKind.JacquardTableItem;
 
                 // Nothing under the mouse removes any earlier jacquard pick.
                 if (tmpJacquardData == null)
@@ -1382,7 +1382,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         /// <param name="isAdditiv">Nadelelement überschreiben (false) oder die vorher aufgenommenen ControlData ergänzen (true)</param>
         private static DrawingAttributeKind PickKe(DrawingViewViewModelBase drawingViewViewModelBase, bool isAdditiv = false)
         {
-            DrawingAttributeKind kind = DrawingAttributeKind.Default;
+            DrawingAttributeKind kind = DrawingAttributeKind.None;
 
             KeKey16 tmpKey16 = KeKey16.Empty;
             ushort tmpStartNeedle = 0;
@@ -1550,7 +1550,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         /// <param name="isAdditiv">Nadelelement überschreiben (false) oder die vorher aufgenommenen ControlData ergänzen (true)</param>
         private static DrawingAttributeKind PickKeOrSymbolOrNeedleAction(DrawingViewViewModelBase drawingViewViewModelBase, bool isAdditiv = false)
         {
-            DrawingAttributeKind kind = DrawingAttributeKind.Default;
+            DrawingAttributeKind kind = DrawingAttributeKind.None;
 
             KeKey16 tmpKey16 = KeKey16.Empty;
             SymbolId symbolId = SymbolId.Empty;
@@ -1615,14 +1615,14 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     {
                         if (isAdditiv)
                         {
-                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.Symbol, symbolId);
+                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.SymbolId, symbolId);
                         }
                         else
                         {
-                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Symbol, symbolId);
+                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.SymbolId, symbolId);
                         }
 
-                        kind = DrawingAttributeKind.Symbol;
+                        kind = DrawingAttributeKind.SymbolId;
                     }
                 }
                 else
@@ -1641,7 +1641,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         /// <param name="isAdditiv">Nadeaktion überschreiben (false) oder die vorher aufgenommenen ControlData ergänzen (true)</param>
         private static DrawingAttributeKind PickNeedleAction(DrawingViewViewModelBase drawingViewViewModelBase, bool isAdditiv = false)
         {
-            DrawingAttributeKind kind = DrawingAttributeKind.Default;
+            DrawingAttributeKind kind = DrawingAttributeKind.None;
 
             NeedleActionId actionFront = NeedleActionId.Unknown;
             NeedleActionId actionRear = NeedleActionId.Unknown;
@@ -1682,14 +1682,14 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                 if (isAdditiv)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.NeedleAction, dataValue);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.NeedleActions, dataValue);
                 }
                 else
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.NeedleAction, dataValue);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.NeedleActions, dataValue);
                 }
 
-                kind = DrawingAttributeKind.NeedleAction;
+                kind = DrawingAttributeKind.NeedleActions;
             }
 
             return kind;
@@ -1975,7 +1975,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                         formData.Item2 &= alignAndSuspendFlags;
                         var drawingAttributeKeFormData = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
                         drawingAttributeKeFormData.CheckAndSetShapeFlags(formData.Item2);
-                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormNeedleData, drawingAttributeKeFormData);
+                        drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeKeFormData);
 
                         shapeFlagsNotZero = true;
                     }
@@ -2037,11 +2037,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                 if (isAdditiv)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.FormNeedleData, drawingAttributeFormNeedleData);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
                 }
                 else
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormNeedleData, drawingAttributeFormNeedleData);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
                 }
             }
 
@@ -2061,11 +2061,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                 if (formMarksItem != null)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.FormMarks, formMarksItem);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.FormMark, formMarksItem);
                 }
                 else if (!isAdditiv)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormMarks);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormMark);
                 }
             }
 
@@ -2457,7 +2457,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 // Jacquard data is added only on a row range mark symbol.
                 if (symbolId == SymbolId.RowRangeMark && jacquardData != null)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.JacquardData, jacquardData);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.JacquardTableItem, jacquardData);
                 }
 
                 return true; // IPatternElementStateData and IModuleStateData, IColorArrangementStateData
@@ -2565,7 +2565,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         private static void PickColorOnKnitDouble(DrawingViewViewModelBase drawingViewViewModelBase)
         {
             if (drawingViewViewModelBase.GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttributeNeedleActions>
-       (DrawingAttributeKind.NeedleAction, out IDrawingAttributeNeedleActions? needleActionGlobalStatus))
+       (DrawingAttributeKind.NeedleActions, out IDrawingAttributeNeedleActions? needleActionGlobalStatus))
             {
                 // The colour is added only when the picked needle action is KnitDouble, on the
                 // front or the rear side.
