@@ -218,7 +218,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			// Without a filter, all state rows count as the filtered rows.
 			IReadOnlyList<IRowData> filteredRows = RasterImage.Filter?.GetFilteredRows() ?? StateData.Rows.ToArray();
 
-			var visibleControlData = RasterImage.VisibleControlData.Select(d => d.ToControlDataKind()).Where(d => d is not ControlDataKind.None).ToArray();
+			var visibleControlData = RasterImage.VisibleControlData.Select(d => d.ToControlDataKind()).Where(d => d is not 0 /* ControlDataKind.None (other version; 0 is "no control data kind" here) */).ToArray();
 
 			bool isIgnoringFilter = false;
 			Stream? currentSelectionStream = null;
@@ -608,25 +608,21 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			}
 		}
 
-		public ActionRibbonCommand? Create1x1L1LeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Left);
+		public ActionRibbonCommand? Create1x1L1LeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Region1x1L1Left);
 
-		public ActionRibbonCommand? Create1x1L1RightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Right);
+		public ActionRibbonCommand? Create1x1L1RightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Region1x1L1Right);
 
-		public ActionRibbonCommand? CreateStandardLeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Left);
+		public ActionRibbonCommand? CreateStandardLeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionStandardLeft);
 
-		public ActionRibbonCommand? CreateStandardRightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Right);
+		public ActionRibbonCommand? CreateStandardRightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionStandardRight);
 
 		public ActionRibbonCommand? CreateRegionKwL0LeftCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL0Left);
 
 		public ActionRibbonCommand? CreateRegionKwL0RightCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL0Right);
 
-		/// <summary>
-		/// The Left and Right names on these two properties map to the 1x1L1 and 1x1L0 variants of
-		/// KwL1Right.
-		/// </summary>
-		public ActionRibbonCommand? CreateRegionKwL1LeftCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL1Right_1x1L1);
+		public ActionRibbonCommand? CreateRegionKwL1LeftCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Left);
 
-		public ActionRibbonCommand? CreateRegionKwL1RightCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL1Right_1x1L0);
+		public ActionRibbonCommand? CreateRegionKwL1RightCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Right);
 
 		private ActionRibbonCommand? GetCreateRegionCommand(ModuleRegionKind targetRegion)
 		{
@@ -638,22 +634,22 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				var actionRibbonCommand = new ActionRibbonCommand(() => this.OnCreateKeRegionExecute(targetRegion), (o) => this.OnCreateKeRegionCanExecute(targetRegion));
 				switch (targetRegion)
 				{
-					// case ModuleRegionKind.Left: (other version)
-						// actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedle";
-						// actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleTooltip";
-						// actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleTooltipHeader";
-						// break;
-					// case ModuleRegionKind.Right: (other version)
-						// actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedleMirrored";
-						// actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleMirroredTooltip";
-						// actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleMirroredTooltipHeader";
-						// break;
-					case ModuleRegionKind.RegionKwL1Left:
+					case ModuleRegionKind.RegionStandardLeft:
+						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedle";
+						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleTooltip";
+						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleTooltipHeader";
+						break;
+					case ModuleRegionKind.RegionStandardRight:
+						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionAllNeedleMirrored";
+						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleMirroredTooltip";
+						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleMirroredTooltipHeader";
+						break;
+					case ModuleRegionKind.Region1x1L1Left:
 						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionOneByOne";
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionOneByOneTooltip";
 						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionOneByOneTooltipHeader";
 						break;
-					case ModuleRegionKind.RegionKwL1Right:
+					case ModuleRegionKind.Region1x1L1Right:
 						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionOneByOneMirrored";
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionOneByOneMirroredTooltip";
 						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionOneByOneMirroredTooltipHeader";
@@ -664,12 +660,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 					case ModuleRegionKind.RegionKwL0Right:
 						actionRibbonCommand.LabelTranslationKey = "RegionKwL0Right_ToolwinKe";
 						break;
-					// case ModuleRegionKind.KwL1Right_1x1L1: (other version)
-						// actionRibbonCommand.LabelTranslationKey = "RegionKwL1Left_ToolwinKe";
-						// break;
-					// case ModuleRegionKind.KwL1Right_1x1L0: (other version)
-						// actionRibbonCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
-						// break;
+					case ModuleRegionKind.RegionKwL1Left:
+						actionRibbonCommand.LabelTranslationKey = "RegionKwL1Left_ToolwinKe";
+						break;
+					case ModuleRegionKind.RegionKwL1Right:
+						actionRibbonCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
+						break;
 				}
 				return actionRibbonCommand;
 			}
@@ -801,14 +797,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 					// position.
 					IList<ModuleRegionKind> regionOrder = new List<ModuleRegionKind>
 					{
-						ModuleRegionKind.Left,
-						ModuleRegionKind.Right,
-						ModuleRegionKind.RegionKwL1Left,
-						ModuleRegionKind.RegionKwL1Right,
+						ModuleRegionKind.RegionStandardLeft,
+						ModuleRegionKind.RegionStandardRight,
+						ModuleRegionKind.Region1x1L1Left,
+						ModuleRegionKind.Region1x1L1Right,
 						ModuleRegionKind.RegionKwL0Left,
 						ModuleRegionKind.RegionKwL0Right,
-						ModuleRegionKind.KwL1Right_1x1L1,
-						ModuleRegionKind.KwL1Right_1x1L0
+						ModuleRegionKind.RegionKwL1Left,
+						ModuleRegionKind.RegionKwL1Right
 					};
 
 					ModuleRegionKind[] existingRegionKinds = this.ModuleStateData.Regions.Select(region => region.RegionKind).ToArray();
@@ -880,14 +876,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				// in this switch as well as in GetCreateRegionCommand.
 				string kERegionName = targetRegionKind switch
 				{
-					ModuleRegionKind.Left => this.Translation["CreateKeRegionAllNeedle"].ToString(),
-					ModuleRegionKind.Right => this.Translation["CreateKeRegionAllNeedleMirrored"].ToString(),
-					ModuleRegionKind.RegionKwL1Left => this.Translation["CreateKeRegionOneByOne"].ToString(),
-					ModuleRegionKind.RegionKwL1Right => this.Translation["CreateKeRegionOneByOneMirrored"].ToString(),
+					ModuleRegionKind.RegionStandardLeft => this.Translation["CreateKeRegionAllNeedle"].ToString(),
+					ModuleRegionKind.RegionStandardRight => this.Translation["CreateKeRegionAllNeedleMirrored"].ToString(),
+					ModuleRegionKind.Region1x1L1Left => this.Translation["CreateKeRegionOneByOne"].ToString(),
+					ModuleRegionKind.Region1x1L1Right => this.Translation["CreateKeRegionOneByOneMirrored"].ToString(),
 					ModuleRegionKind.RegionKwL0Left => this.Translation["RegionKwL0Left"].ToString(),
 					ModuleRegionKind.RegionKwL0Right => this.Translation["RegionKwL0Right"].ToString(),
-					ModuleRegionKind.KwL1Right_1x1L1 => this.Translation["RegionKwL1Left"].ToString(),
-					ModuleRegionKind.KwL1Right_1x1L0 => this.Translation["RegionKwL1Right"].ToString(),
+					ModuleRegionKind.RegionKwL1Left => this.Translation["RegionKwL1Left"].ToString(),
+					ModuleRegionKind.RegionKwL1Right => this.Translation["RegionKwL1Right"].ToString(),
 					_ => throw new ArgumentOutOfRangeException(nameof(targetRegionKind), targetRegionKind, null)
 				};
 

@@ -75,54 +75,54 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
 			});
 			switch (sourceRegion)
 			{
-			// case ModuleRegionKind.All: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "AllNeedleKe24x16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "AllNeedleKe24x16";
-				// ActivateFilterCommand.LabelTranslationKey = "AllNeedle_ToolwinKe";
-				// ButtonSize = new Size(24.0, 16.0);
-				// break;
-			// case ModuleRegionKind.MirrorAll: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "AllNeedleKeMirror38x16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "AllNeedleKeMirror38x16";
-				// ActivateFilterCommand.LabelTranslationKey = "AllNeedleKeMirror_ToolwinKe";
-				// ButtonSize = new Size(38.0, 16.0);
-				// break;
-			// case ModuleRegionKind.PatternGeneratedLeft: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "OneByOneLeftKe24x16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "OneByOneLeftKe24x16";
-				// ActivateFilterCommand.LabelTranslationKey = "OneByOneLeftKeMirror_ToolwinKe";
-				// ButtonSize = new Size(24.0, 16.0);
-				// break;
-			// case ModuleRegionKind.PatternGeneratedRight: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "OneByOneRightKeMirror38x16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "OneByOneRightKeMirror38x16";
-				// ActivateFilterCommand.LabelTranslationKey = "OneByOneRightKeMirror_ToolwinKe";
-				// ButtonSize = new Size(38.0, 16.0);
-				// break;
-			// case ModuleRegionKind.L0Left: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "L0_16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "L0_16";
-				// ActivateFilterCommand.LabelTranslationKey = "RegionKwL0Left_ToolwinKe";
-				// ButtonSize = new Size(16.0, 16.0);
-				// break;
-			// case ModuleRegionKind.L0Right: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "L0_Mirrored_30";
-				// ActivateFilterCommand.ImageSourceLargeKey = "L0_Mirrored_30";
-				// ActivateFilterCommand.LabelTranslationKey = "RegionKwL0Right_ToolwinKe";
-				// ButtonSize = new Size(30.0, 16.0);
-				// break;
-			// case ModuleRegionKind.L1Left: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "L1_16";
-				// ActivateFilterCommand.ImageSourceLargeKey = "L1_16";
-				// ActivateFilterCommand.LabelTranslationKey = "RegionKwL0Left_ToolwinKe";
-				// ButtonSize = new Size(16.0, 16.0);
-				// break;
-			// case ModuleRegionKind.L1Right: (other version)
-				// ActivateFilterCommand.ImageSourceSmallKey = "L1_Mirrored_30";
-				// ActivateFilterCommand.ImageSourceLargeKey = "L1_Mirrored_30";
-				// ActivateFilterCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
-				// ButtonSize = new Size(30.0, 16.0);
-				// break;
+			case ModuleRegionKind.RegionStandardLeft:
+				ActivateFilterCommand.ImageSourceSmallKey = "AllNeedleKe24x16";
+				ActivateFilterCommand.ImageSourceLargeKey = "AllNeedleKe24x16";
+				ActivateFilterCommand.LabelTranslationKey = "AllNeedle_ToolwinKe";
+				ButtonSize = new Size(24.0, 16.0);
+				break;
+			case ModuleRegionKind.RegionStandardRight:
+				ActivateFilterCommand.ImageSourceSmallKey = "AllNeedleKeMirror38x16";
+				ActivateFilterCommand.ImageSourceLargeKey = "AllNeedleKeMirror38x16";
+				ActivateFilterCommand.LabelTranslationKey = "AllNeedleKeMirror_ToolwinKe";
+				ButtonSize = new Size(38.0, 16.0);
+				break;
+			case ModuleRegionKind.Region1x1L1Left:
+				ActivateFilterCommand.ImageSourceSmallKey = "OneByOneLeftKe24x16";
+				ActivateFilterCommand.ImageSourceLargeKey = "OneByOneLeftKe24x16";
+				ActivateFilterCommand.LabelTranslationKey = "OneByOneLeftKeMirror_ToolwinKe";
+				ButtonSize = new Size(24.0, 16.0);
+				break;
+			case ModuleRegionKind.Region1x1L1Right:
+				ActivateFilterCommand.ImageSourceSmallKey = "OneByOneRightKeMirror38x16";
+				ActivateFilterCommand.ImageSourceLargeKey = "OneByOneRightKeMirror38x16";
+				ActivateFilterCommand.LabelTranslationKey = "OneByOneRightKeMirror_ToolwinKe";
+				ButtonSize = new Size(38.0, 16.0);
+				break;
+			case ModuleRegionKind.RegionKwL0Left:
+				ActivateFilterCommand.ImageSourceSmallKey = "L0_16";
+				ActivateFilterCommand.ImageSourceLargeKey = "L0_16";
+				ActivateFilterCommand.LabelTranslationKey = "RegionKwL0Left_ToolwinKe";
+				ButtonSize = new Size(16.0, 16.0);
+				break;
+			case ModuleRegionKind.RegionKwL0Right:
+				ActivateFilterCommand.ImageSourceSmallKey = "L0_Mirrored_30";
+				ActivateFilterCommand.ImageSourceLargeKey = "L0_Mirrored_30";
+				ActivateFilterCommand.LabelTranslationKey = "RegionKwL0Right_ToolwinKe";
+				ButtonSize = new Size(30.0, 16.0);
+				break;
+			case ModuleRegionKind.RegionKwL1Left:
+				ActivateFilterCommand.ImageSourceSmallKey = "L1_16";
+				ActivateFilterCommand.ImageSourceLargeKey = "L1_16";
+				ActivateFilterCommand.LabelTranslationKey = "RegionKwL1Left_ToolwinKe";
+				ButtonSize = new Size(16.0, 16.0);
+				break;
+			case ModuleRegionKind.RegionKwL1Right:
+				ActivateFilterCommand.ImageSourceSmallKey = "L1_Mirrored_30";
+				ActivateFilterCommand.ImageSourceLargeKey = "L1_Mirrored_30";
+				ActivateFilterCommand.LabelTranslationKey = "RegionKwL1Right_ToolwinKe";
+				ButtonSize = new Size(30.0, 16.0);
+				break;
 			}
 			// The bitmap is rendered once at the button size, so changing ButtonSize later does
 			// not redraw it.
