@@ -204,11 +204,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             }
             var insertNeedleParam = new InsertNeedleParameter
             {
-                CopyMode = CopyModeKind.Empty,
+                CopyMode = CopyModeKind.None,
                 DeselectNewNeedles = true,
                 InsertCount = 1,
                 InsertDirection = toLeft ? InsertDirectionHorizontalKind.Left : InsertDirectionHorizontalKind.Right,
-                InsertMode = InsertModeKind.Insert,
+                InsertMode = InsertModeKind.Empty,
                 InsertNeedle = insertNeedle
             };
 
@@ -291,11 +291,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             var insertNeedleParam = new InsertNeedleParameter
             {
-                CopyMode = CopyModeKind.Empty,
+                CopyMode = CopyModeKind.None,
                 DeselectNewNeedles = true,
                 InsertCount = 1,
                 InsertDirection = toLeft ? InsertDirectionHorizontalKind.Left : InsertDirectionHorizontalKind.Right,
-                InsertMode = InsertModeKind.Insert,
+                InsertMode = InsertModeKind.Empty,
                 InsertNeedle = insertNeedle
             };
 
@@ -349,7 +349,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 // attributes were supplied. Otherwise the insert falls back to empty or copied
                 // needles.
                 var copyDrawingAttributes = insertNeedleParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyNeedles = false /* insertNeedleParam.InsertMode == InsertModeKind.Insert (other version) */;
+                var insertEmptyNeedles = insertNeedleParam.InsertMode == InsertModeKind.Empty;
 
                 if (copyDrawingAttributes)
                 {
@@ -701,7 +701,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 var drawingAttributes = insertNeedleParam.DrawingAttributes;
                 var deselectNewNeedles = insertNeedleParam.DeselectNewNeedles;
                 var copyDrawingAttributes = insertNeedleParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyNeedles = false /* insertNeedleParam.InsertMode == InsertModeKind.Insert (other version) */;
+                var insertEmptyNeedles = insertNeedleParam.InsertMode == InsertModeKind.Empty;
 
                 if (copyDrawingAttributes)
                 {
@@ -1050,11 +1050,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             var insertRowParam = new InsertRowParameter
             {
-                CopyMode = CopyModeKind.Empty,
+                CopyMode = CopyModeKind.None,
                 DeselectNewRows = true,
                 InsertCount = 1,
                 InsertDirection = InsertDirectionVerticalKind.Above,
-                InsertMode = InsertModeKind.Insert,
+                InsertMode = InsertModeKind.Empty,
                 TargetRow = duplicateRow
             };
 
@@ -1081,11 +1081,11 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             var insertRowParam = new InsertRowParameter
             {
-                CopyMode = CopyModeKind.Empty,
+                CopyMode = CopyModeKind.None,
                 DeselectNewRows = true,
                 InsertCount = 1,
                 InsertDirection = InsertDirectionVerticalKind.Below,
-                InsertMode = InsertModeKind.Insert,
+                InsertMode = InsertModeKind.Empty,
                 TargetRow = duplicateRow
             };
 
@@ -1222,7 +1222,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 var doCopyControlData = insertRowParam.DoCopyControlData;
                 var drawingAttributes = insertRowParam.DrawingAttributes;
                 var copyDrawingAttributes = insertRowParam.IsInsertModeDrawingAttributes && drawingAttributes != null;
-                var insertEmptyRows = false /* insertRowParam.InsertMode == InsertModeKind.Insert (other version) */;
+                var insertEmptyRows = insertRowParam.InsertMode == InsertModeKind.Empty;
 
                 if (copyDrawingAttributes)
                 {
