@@ -48,43 +48,43 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip
 			gsStatus.DrawingAttributes.TryGetValue(drawingAttributeKind, kind, out var drawingAttribute);
 			switch (kind)
 			{
-				// case ControlDataKind.CycleBegin: (other version)
-					// // Clear every highlight before the type check, so a missing or mismatched
-					// // attribute leaves no stale entries marked.
-					// Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
-					// if (drawingAttribute is not IControlDataCycles controlDataCycle) return;
-					// // Only the first wrapper whose repository key matches each selected key is
-					// // marked. Any later duplicates stay unmarked.
-					// controlDataCycle.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
-					// break;
-				// case ControlDataKind.ColumnCycleBegin: (other version)
-					// Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
-					// if (drawingAttribute is not IControlDataColumnCycles controlDataColumnCycle) return;
-					// controlDataColumnCycle.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
-					// break;
-				// case ControlDataKind.RowRangeBegin: (other version)
-					// Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
-					// if (drawingAttribute is not IControlDataRowRangeMarks rowRangeMarks) return;
-					// rowRangeMarks.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
-					// break;
-				// case ControlDataKind.SintralPrintOn: (other version)
-					// Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
-					// var keySintralPrint = (drawingAttribute as IControlDataSintralPrint)?.Keys;
-					// if (keySintralPrint == null) return;
-					// foreach (var key in keySintralPrint)
-					// {
-						// foreach (var item in Items)
-						// {
-							// // Wrappers without a repository are skipped. The inner break marks
-							// // just the first match per key, the same as FirstOrDefault above.
-							// if (item is ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel> { Repository: not null } vm && vm.Repository.Key.Key == key.Key)
-							// {
-								// vm.IsGlobalState = true;
-								// break;
-							// }
-						// }
-					// }
-					// break;
+				case ControlDataKind.Cycles:
+					// Clear every highlight before the type check, so a missing or mismatched
+					// attribute leaves no stale entries marked.
+					Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
+					if (drawingAttribute is not IControlDataCycles controlDataCycle) return;
+					// Only the first wrapper whose repository key matches each selected key is
+					// marked. Any later duplicates stay unmarked.
+					controlDataCycle.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
+					break;
+				case ControlDataKind.ColumnCycles:
+					Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
+					if (drawingAttribute is not IControlDataColumnCycles controlDataColumnCycle) return;
+					controlDataColumnCycle.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
+					break;
+				case ControlDataKind.RowRangeMarks:
+					Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
+					if (drawingAttribute is not IControlDataRowRangeMarks rowRangeMarks) return;
+					rowRangeMarks.Keys.ForEach(_ => Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().FirstOrDefault(_2 => _2.Repository.Key.Key == _.Key)?.SetGlobalState());
+					break;
+				case ControlDataKind.SintralPrint:
+					Items.OfType<ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel>>().ForEach(d => d.IsGlobalState = false);
+					var keySintralPrint = (drawingAttribute as IControlDataSintralPrint)?.Keys;
+					if (keySintralPrint == null) return;
+					foreach (var key in keySintralPrint)
+					{
+						foreach (var item in Items)
+						{
+							// Wrappers without a repository are skipped. The inner break marks
+							// just the first match per key, the same as FirstOrDefault above.
+							if (item is ControlDataToolTipMultipleItemsWrapperViewModelBase<ITableItemRefBaseViewModel> { Repository: not null } vm && vm.Repository.Key.Key == key.Key)
+							{
+								vm.IsGlobalState = true;
+								break;
+							}
+						}
+					}
+					break;
 				// case ControlDataKind.YcPresetRegion: (other version)
                     // // Presets match by value, not by key. Each wrapper gets true or false in one
                     // // pass, so no separate reset is needed. Only wrappers typed over

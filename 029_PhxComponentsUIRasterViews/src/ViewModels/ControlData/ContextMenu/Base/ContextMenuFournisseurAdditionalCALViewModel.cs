@@ -92,22 +92,23 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
     {
       switch (feedWheelType)
       {
-        // case FeedWheelType.NotDefined: (other version)
+        case FeedWheelType.None:
 
-          // this.CurrentPossibleFournisseurGroupValues = Enumerable.Empty<byte>();
-          // break;
+          this.CurrentPossibleFournisseurGroupValues = Enumerable.Empty<byte>();
+          break;
 
-        // case FeedWheelType.SystemSerial: (other version)
+        case FeedWheelType.Memminger_EFS_Serial:
 
-          // this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupSerialValues;
-          // break;
+          this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupSerialValues;
+          break;
 
-        // case FeedWheelType.System16Roller: (other version)
-        // case FeedWheelType.System16ToStitch: (other version)
-        // case FeedWheelType.System32: (other version)
+        case FeedWheelType.Memminger_EFS_CAN:
+        case FeedWheelType.Memminger_ATC_CAN:
+        case FeedWheelType.BTSR_CAN:
+        case FeedWheelType.LGL_CAN:
 
-          // this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupCANValues;
-          // break;
+          this.CurrentPossibleFournisseurGroupValues = this.ControlDataItemFournisseurAdditionalViewModel.PossibleFournisseurGroupCANValues;
+          break;
 
         default:
 

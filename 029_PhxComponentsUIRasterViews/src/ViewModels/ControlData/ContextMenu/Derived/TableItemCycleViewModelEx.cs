@@ -22,10 +22,10 @@ internal class TableItemCycleViewModelEx : TableItemViewModelEx<ITableItemCycleV
 				{
 					// case TableItemCycleType.NormalCycle: (other version)
 						// return this.SpecificTableItemViewModel.IndicatorText;
-					// case TableItemCycleType.RepeatCycle: (other version)
-						// // Counters 140 and 137 map to fixed markers; any other counter shows as
-						// // '#' plus its number, so a counter of 5 gives "#5".
-						// return this.SpecificTableItemViewModel.Counter == (byte)140 ? "=^=" : this.SpecificTableItemViewModel.Counter == (byte)137 ? "E" : '#'.ToString() + this.SpecificTableItemViewModel.Counter.ToString();
+					case TableItemCycleType.Counter:
+						// Counters 140 and 137 map to fixed markers; any other counter shows as
+						// '#' plus its number, so a counter of 5 gives "#5".
+						return this.SpecificTableItemViewModel.Counter == (byte)140 ? "=^=" : this.SpecificTableItemViewModel.Counter == (byte)137 ? "E" : '#'.ToString() + this.SpecificTableItemViewModel.Counter.ToString();
 				}
 			}
 			// A missing view model or any other cycle type yields an empty text rather than null.

@@ -32,12 +32,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Deriv
         {
           switch (beltAction.GetValueOrDefault())
           {
-            // case BeltActionType.None: (other version)
-              // return "TakeDownMain_BeltActionType_Wb";
-            // case BeltActionType.InboundRelieve: (other version)
-              // return "TakeDownMain_BeltActionType_WbRelieve";
-            // case BeltActionType.OutboundOpen: (other version)
-              // return "TakeDownMain_BeltActionType_WbOpen";
+            case BeltActionType.Wb:
+              return "TakeDownMain_BeltActionType_Wb";
+            case BeltActionType.WbRelieve:
+              return "TakeDownMain_BeltActionType_WbRelieve";
+            case BeltActionType.WbOpen:
+              return "TakeDownMain_BeltActionType_WbOpen";
           }
         }
 
