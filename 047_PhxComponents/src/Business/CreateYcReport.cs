@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
@@ -15,8 +15,9 @@ using System.IO;
 using System.Text;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Color = MigraDoc.DocumentObjectModel.Color;
-using Colors = MigraDoc.DocumentObjectModel.Colors;
+using Color = MigraDocCore.DocumentObjectModel.Color;
+using Colors = MigraDocCore.DocumentObjectModel.Colors;
+using ImageSource = MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource;
 
 namespace Phx.Components.Business;
 
@@ -106,12 +107,14 @@ internal class CreateYcReport : ICreateYcReport
     /// </summary>
     public void CreateDocument(string patternName)
     {
+        // MigraDocCore reads image files through the image source the program sets.
+        ImageSource.ImageSourceImpl ??= new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
         document = new Document
         {
             Info =
             {
                 Title = $"Pattern No.: {patternName}",
-                Author = App.Footer
+                // Author = App.Footer (other version: the main application's footer text; the core reaches no App)
             }
         };
 
@@ -128,7 +131,7 @@ internal class CreateYcReport : ICreateYcReport
         // Every Heading1 paragraph begins a new page. CreateHeader relies on this to start each
         // order on its own page.
         styleHeading1.ParagraphFormat.PageBreakBefore = true;
-        styleHeading1.ParagraphFormat.Shading.Color = Color.FromArgb(255, 1, 125, 195);
+        styleHeading1.ParagraphFormat.Shading.Color = new Color(255, 1, 125, 195);
         // 16 points of space after the heading.
         styleHeading1.ParagraphFormat.SpaceAfter = WIDTH_OF_BLOCK_D;
         styleHeading1.ParagraphFormat.Borders.Right = new()
@@ -188,7 +191,7 @@ internal class CreateYcReport : ICreateYcReport
         fileStream.Close();
         tempFileNames.Add(file1);
 
-        Image image2 = paragraph.AddImage(file1);
+        Image image2 = paragraph.AddImage(ImageSource.FromFile(file1));
 
         // Half height with a locked aspect ratio keeps the logo's proportions.
         image2.ScaleHeight = 0.5;
@@ -250,7 +253,7 @@ internal class CreateYcReport : ICreateYcReport
 
         foreach (KeyValuePair<YcType, string> imageFile in imageFiles)
         {
-            paragraph.AddImage(imageFile.Value);
+            paragraph.AddImage(ImageSource.FromFile(imageFile.Value));
             paragraph.AddText($"{imageFile.Key}");
             paragraph.AddTab();
         }
@@ -422,44 +425,44 @@ internal class CreateYcReport : ICreateYcReport
                 switch (tableItem.BasePosition)
                 {
                     case BasePosition.L:
-                        ycRow.Cells[COLUMN_INDEX_L_C1].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_L_C1].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         // AddYarnCarrierDescription must run first, because it fills infos, which
                         // AddAdditionalDescription consumes.
                         AddYarnCarrierDescription(tableItem, BasePosition.Left, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Left, ycRow);
                         break;
                     case BasePosition.LL:
-                        ycRow.Cells[COLUMN_INDEX_L_C2].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_L_C2].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Left, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Left, ycRow);
                         break;
                     case BasePosition.LLL:
-                        ycRow.Cells[COLUMN_INDEX_L_C3].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_L_C3].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Left, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Left, ycRow);
                         break;
                     case BasePosition.LLLL:
-                        ycRow.Cells[COLUMN_INDEX_L_C4].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_L_C4].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Left, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Left, ycRow);
                         break;
                     case BasePosition.R:
-                        ycRow.Cells[COLUMN_INDEX_R_C1].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_R_C1].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Right, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Right, ycRow);
                         break;
                     case BasePosition.RR:
-                        ycRow.Cells[COLUMN_INDEX_R_C2].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_R_C2].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Right, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Right, ycRow);
                         break;
                     case BasePosition.RRR:
-                        ycRow.Cells[COLUMN_INDEX_R_C3].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_R_C3].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Right, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Right, ycRow);
                         break;
                     case BasePosition.RRRR:
-                        ycRow.Cells[COLUMN_INDEX_R_C4].AddImage(imageFiles[tableItem.YarnCarrierType]);
+                        ycRow.Cells[COLUMN_INDEX_R_C4].AddImage(ImageSource.FromFile(imageFiles[tableItem.YarnCarrierType]));
                         AddYarnCarrierDescription(tableItem, BasePosition.Right, ycRow);
                         AddAdditionalDescription(yarnFeedingTableItem, tableItem, BasePosition.Right, ycRow);
                         break;
@@ -995,7 +998,7 @@ internal class CreateYcReport : ICreateYcReport
         Section section = document.AddSection();
         section.AddParagraph().Format.SpaceAfter = "3cm";
 
-        Image image = section.AddImage(@"../../images/Logo landscape.png");
+        Image image = section.AddImage(ImageSource.FromFile(@"../../images/Logo landscape.png"));
         image.Width = "10cm";
 
         // Create paragraph with text and vertical spacing;
