@@ -69,5 +69,31 @@ namespace Phx.Tests.Data.State
       Assert.Equal(YpiInstructionKind.Key, loaded.YpiInstruction);
       Assert.Equal((ushort)5, loaded.Key!.Value.Key);
     }
+
+    [Fact]
+    public void ExplicitAndTransparentModes_LoadBackFromTheBaseFlags()
+    {
+      var explicitEntries = new Func<ControlDataBase>[]
+      {
+        () => new ControlDataKwLayer(KwLayer.L1),
+        () => new ControlDataKnittingOut(true),
+        () => new ControlDataKnittingSystem(IControlDataEnums.KnittingSystem.S2),
+        () => new ControlDataKwNarrowingSequence(IControlDataEnums.KwNarrowingSequence.Delayed),
+        () => new ControlDataKwStructureTransferSequence(IControlDataEnums.KwStructureTransferSequence.Delayed),
+      };
+      foreach (var create in explicitEntries)
+      {
+        ControlDataBase data = create();
+        ControlDataBase loaded = create();
+        loaded.IsAuto = true;
+        Assert.True(loaded.Load(data.Save(new Schema(), new YElement("d0"))));
+        Assert.False(loaded.IsAuto, data.GetType().Name);
+
+        data.IsTransparent = true;
+        loaded = create();
+        Assert.True(loaded.Load(data.Save(new Schema(), new YElement("d0"))));
+        Assert.True(loaded.IsTransparent, data.GetType().Name);
+      }
+    }
   }
 }

@@ -128,12 +128,12 @@ namespace Phx.Components.Data.PatternData.State {
                             FileReportWriter.AddError(node.Name.LocalName, attrKind, FileReport.ErrorType.InvalidValue, false);
                     }
                     break;
-                    case XmlKind.auto: {
+                    case XmlKind.b0: {
                         if (!node.AttribIteratorValue(out isAuto))
                             FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
                     }
                     break;
-                    case XmlKind.transparent: {
+                    case XmlKind.b1: {
                         if (!node.AttribIteratorValue(out isTransparent))
                             FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
                     }
