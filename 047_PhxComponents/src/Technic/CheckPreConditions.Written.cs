@@ -11,7 +11,8 @@ namespace Phx.Components.Technic
 {
     /// <summary>
     /// The checks the interface and the registry name that no piece held: CheckAuxNeedleBeds,
-    /// CheckIfAllColorsHaveNeedleActions, CheckSecondStichLength, CheckSymbolId, CheckClampInPattern.
+    /// CheckIfAllColorsHaveNeedleActions, CheckSecondStichLength, CheckSymbolId, CheckClampInPattern;
+    /// and the variable stitch length helpers of CheckVariableStitchLength.
     /// </summary>
     public partial class CheckPreConditions : ICheckPreConditions
     {
@@ -272,6 +273,65 @@ namespace Phx.Components.Technic
             }
 
             return isConflict;
+        }
+
+        // The variable stitch length (VSL) helpers of CheckVariableStitchLength (.14), declared nowhere.
+        // A break needle is one that knits in the row (the knitting actions, floats included); subgroups
+        // are the runs of break needles as (start, length); in a run, the floats are the needles whose
+        // stitch length is free, filled from their neighbours.
+
+        private static bool IsBreak(NeedleActionId na) => na.IsKnitting();
+
+        /// <summary>Adds every run of break needles of the row as (start, length).</summary>
+        private static void FindAllVslSubGroups(INeedleDataNeedleAction na, ref List<(int startIndex, int endIndex)> subGroups)
+        {
+            for (int i = 0; i < na.Length; i++)
+            {
+                if (!IsBreak(na[i]))
+                {
+                    continue;
+                }
+
+                int start = i;
+                while (i + 1 < na.Length && IsBreak(na[i + 1]))
+                {
+                    i++;
+                }
+
+                subGroups.Add((start, i - start + 1));
+            }
+        }
+
+        /// <summary>True when the run holds float needles, whose stitch length is filled from their neighbours.</summary>
+        private static bool IsVslSubGroup(INeedleDataNeedleAction na, (int startIndex, int endIndex) subGroup)
+        {
+            List<(int startIndex, int endIndex)> floats = new();
+            FindAllVslSubGroup(na, subGroup, ref floats);
+            return floats.Any();
+        }
+
+        /// <summary>Adds the runs of floats (float, float with transfer, deliver float, cast-off float) in the run as (start, length).</summary>
+        private static void FindAllVslSubGroup(INeedleDataNeedleAction na, (int startIndex, int endIndex) subGroup, ref List<(int startIndex, int endIndex)> vslSubGroups)
+        {
+            static bool IsFloat(NeedleActionId id) => id is NeedleActionId.Float or NeedleActionId.FloatWithTransferFront or NeedleActionId.FloatWithTransferRear
+                or NeedleActionId.DeliverFloat or NeedleActionId.CastOffFloat or NeedleActionId.DeliverFloatWithTransferToThisSide;
+
+            int end = subGroup.startIndex + subGroup.endIndex;
+            for (int i = subGroup.startIndex; i < end; i++)
+            {
+                if (!IsFloat(na[i]))
+                {
+                    continue;
+                }
+
+                int start = i;
+                while (i + 1 < end && IsFloat(na[i + 1]))
+                {
+                    i++;
+                }
+
+                vslSubGroups.Add((start, i - start + 1));
+            }
         }
     }
 }
