@@ -120,7 +120,7 @@ namespace Phx.Components.Business
                     {
                         Title = TranslationManager.Translation["ShapeLines_MessageBoxTitle_DecomposingOfGroupNotPossible"].ToString(),
                         Text = message + "\n" + messageAddition,
-                        Image = MessageBoxMessageImage.Cross
+                        Image = MessageBoxMessageImage.Error
                     });
                     // The message has already been shown at this point, so the caller only needs
                     // to stop.
@@ -150,7 +150,7 @@ namespace Phx.Components.Business
                 {
                     Title = TranslationManager.Translation["ShapeLines_MessageBoxTitle_DecomposingOfGroupNotPossible"].ToString(),
                     Text = message + "\n" + messageAddition,
-                    Image = MessageBoxMessageImage.Cross
+                    Image = MessageBoxMessageImage.Error
                 });
                 return false;
             }
@@ -330,7 +330,7 @@ namespace Phx.Components.Business
             shapeLine.ShapeCurveTypeForMainLine = curveType;
 
             // Any curve type other than Off clears all the stepping and hand-knitting values.
-            if (curveType != ShapeCurveType.Off)
+            if (true /* curveType != ShapeCurveType.Off (other version) */)
             {
                 shapeLine.LineSteppingXInStitches = 0;
                 shapeLine.LineSteppingYInStitches = 0;

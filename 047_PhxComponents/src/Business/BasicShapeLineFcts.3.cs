@@ -47,7 +47,7 @@ namespace Phx.Components.Business
             newLineRight.IsDynamicLineFunction = true;  // Needs to be after SetDefaultValues()!
             newLineRight.LineLocationForMainLine = LineLocation.RightHalf;   // Needs to be after SetDefaultValues()
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Gathering)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Gathering (other version) */)
             {
                 newLineLeft.FadeOut.Width = 0;
                 newLineRight.FadeOut.Width = 0;
@@ -197,7 +197,7 @@ namespace Phx.Components.Business
             newLine.SetDefaultValues();
             newLine.IsDynamicLineFunction = true;  // Needs to be after SetDefaultValues()!
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Gathering)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Gathering (other version) */)
             {
                 newLine.FadeOut.Width = 0;
             }

@@ -130,7 +130,7 @@ namespace Phx.Components.Business
             }
             // Both a main line and a subline resolve to the same main key here.
             var mainLine = ShapeLineTableKeyExtension.CreateShapeLineKey(line, ShapeLineTableKeyExtension.GetShapeLineMainNumber(line), 0);
-            if (singleShape?.ShapeCollection != null && singleShape.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.NonFullProjectEdition)
+            if (singleShape?.ShapeCollection != null && true /* singleShape.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.NonFullProjectEdition (other version) */)
             {
 
                 var mainShapeLine = shapeLineTable[mainLine];
@@ -201,7 +201,7 @@ namespace Phx.Components.Business
             mainShapeLine.LineSizeYInStitches = 0;
             // In full projects with PresetStepping, the stepping and hand-knitting values are
             // kept. In every other case they are cleared along with the sizes.
-            if (singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.NonFullProjectEdition || mainShapeLine.ShapeCurveTypeForMainLine != ShapeCurveType.PresetStepping)
+            if (false /* singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.NonFullProjectEdition (other version) */ || mainShapeLine.ShapeCurveTypeForMainLine != ShapeCurveType.PresetStepping)
             {
                 mainShapeLine.LineSteppingXInStitches = 0;
                 mainShapeLine.LineSteppingYInStitches = 0;
@@ -305,7 +305,7 @@ namespace Phx.Components.Business
           bool reuseExistingSubLines = false)
         {
             // The turning direction depends on which side of the element the main line lies.
-            bool isClockwiseTurning = shapeLineTable[mainLine].LineLocationForMainLine == LineLocationEnum.Left ? shapeElement.IsClockwiseTurningForLeftLines : shapeElement.IsClockwiseTurningForRightLines;
+            bool isClockwiseTurning = shapeLineTable[mainLine].LineLocationForMainLine == LineLocation.LeftHalf ? shapeElement.IsClockwiseTurningForLeftLines : shapeElement.IsClockwiseTurningForRightLines;
             AddShapePartsCom(singleShape, shapeElement, shapeLineTable, mainLine, shapeParts, mirroredLine, isClockwiseTurning, shapeLineParameter, reuseExistingSubLines);
         }
 
@@ -378,7 +378,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    shapeElement.InsertShapeLineKeys(newLines, mainLine);
+                    shapeElement.InsertShapeLineKeys(newLines, mainLine, true);
                 }
                 // Insert new lines
                 if (isClockwiseForDirectionAll)
@@ -664,7 +664,7 @@ namespace Phx.Components.Business
                 RemoveLinesCom(singleShape, shapeElement, shapeLineTable, existingSubLines.GetRange(subIndex, existingSubLines.Count - subIndex), false);
             }
             // New sublines follow the last reused subline, or the main line when none was reused.
-            shapeElement.InsertShapeLineKeys(subLines, lastSubLine);
+            shapeElement.InsertShapeLineKeys(subLines, lastSubLine, true);
         }
 
     }

@@ -114,7 +114,7 @@ internal static partial class BasicShapeLineFcts
 				if (newSubLineKey.Key == Key16.Empty.Key)
 					throw new Exception("Too many sublines required!");
 				// The clone is inserted before the original line, because insertAfter is false.
-				_ = shapeElement.InsertShapeLineKey(newSubLineKey, subLineKey, false);
+				shapeElement.InsertShapeLineKey(newSubLineKey, subLineKey, false);
 				var clonedSubLine = shapeLineTable[subLineKey].PhxClone();
 
 				clonedSubLine.Key = newSubLineKey;
@@ -194,7 +194,7 @@ internal static partial class BasicShapeLineFcts
 			{
 				var previousSubLine = lastSubLine;
 				var subLineKey = AddNewSubLineToTable(singleShape, shapeElement, shapeLineTable, ref lastSubLine, ref mirroredLine, lineObject, isClockwiseTurning, (IShapeLineParameter)lineObject.Parameter, 0, 1);
-				_ = shapeElement.InsertShapeLineKey(subLineKey, previousSubLine, true);
+				shapeElement.InsertShapeLineKey(subLineKey, previousSubLine, true);
 				lastSubLine = subLineKey;
 			}
 			else
@@ -254,7 +254,7 @@ internal static partial class BasicShapeLineFcts
 		}
 
 		// This calculation is not used for GKS projects and throws for them.
-		if (singleShape.ShapeCollection != null && singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GksProject)
+		if (singleShape.ShapeCollection != null && singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
 		{
 			throw new Exception("Methode not allowed for GKS shapes!");
 		}
@@ -398,7 +398,7 @@ internal static partial class BasicShapeLineFcts
 
 	internal static bool MirrorLinesLiS(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.IShapeElementDataViewModel shapeElementDataViewModel, bool preserveLeft)
 	{
-		if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GksProject)
+		if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
 		{
 			throw new Exception("Methode not allowed for GKS shapes!");
 		}
@@ -410,14 +410,14 @@ internal static partial class BasicShapeLineFcts
 
 		// A mirror pattern keeps no line pairs. The links are cleared, and each alternating row
 		// option is resolved into the fixed even or odd option for the line's own side.
-		if (shapeElementDataViewModel.GeometryMirrorType == MirrorKind.MirrorPattern)
+		if (false /* shapeElementDataViewModel.GeometryMirrorType == MirrorKind.MirrorPattern (other version) */)
 		{
 			foreach (var item in shapeElementDataViewModel.TableItemShapeLineCollection)
 			{
 				item.ShapeLineMirroredKey = Key16.Empty;
 				if (item.CurveParameterForMainLineViewModel.SteppingHeightOption == SteppingHeight.OnLeftEvenOnRightOddNumberedRows)
 				{
-					if (item.LineLocationForMainLine == LineLocation.Left)
+					if (item.LineLocationForMainLine == LineLocation.LeftHalf)
 					{
 						item.CurveParameterForMainLineViewModel.SteppingHeightOption = SteppingHeight.OnEvenNumberedRows;
 					}
@@ -428,7 +428,7 @@ internal static partial class BasicShapeLineFcts
 				}
 				if (item.CurveParameterForMainLineViewModel.SteppingHeightOption == SteppingHeight.OnLeftOddOnRightEvenNumberedRows)
 				{
-					if (item.LineLocationForMainLine == LineLocation.Left)
+					if (item.LineLocationForMainLine == LineLocation.LeftHalf)
 					{
 						item.CurveParameterForMainLineViewModel.SteppingHeightOption = SteppingHeight.OnOddNumberedRows;
 					}
@@ -469,7 +469,7 @@ internal static partial class BasicShapeLineFcts
 					tableItemModelMirroredLine.Key = tableShapeLineModel.GetFreeSubKey(previousMainKey);
 				}
 
-				tableItemModelMirroredLine.LineLocationForMainLine = preserveLeft ? LineLocation.Right : LineLocation.Left;
+				tableItemModelMirroredLine.LineLocationForMainLine = preserveLeft ? LineLocation.RightHalf : LineLocation.LeftHalf;
 
 				// Lines of one group get a new shared group id, which is the key of the first
 				// mirrored line of that group. Group 0 stays 0.

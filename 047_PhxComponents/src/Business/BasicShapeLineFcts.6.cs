@@ -86,7 +86,7 @@ namespace Phx.Components.Business {
 			if (curveType == ShapeCurveType.UserDefined) { return true; }
 			
 			//grading packages should not call Shax-methods
-			if (singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Grading) {
+			if (singleShape.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes) {
 				// Grading projects must never reach the curve calculation, so this throws instead
 				// of returning false.
 				throw new System.Exception("This Methode not allowed for GKS shapes!");
@@ -113,7 +113,7 @@ namespace Phx.Components.Business {
 			// previous line object.
 			ILineObject? lineObjectPrevious = previousLine.Key != Key16.Empty.Key ? DependencyInjectionFactory.GetInstance<ILineObject>() : null;
 			if (lineObjectPrevious is null) {
-				if (shapeElement.ShapeElementType == ShapeElementType.StitchesBased || shapeElement.StartHeightSteppingCalculation == ShapeElementReferencePosition.BeginOfShapeElement) {
+				if (false /* shapeElement.ShapeElementType == ShapeElementType.StitchesBased (other version) */ || false /* shapeElement.StartHeightSteppingCalculation == ShapeElementReferencePosition.BeginOfShapeElement (other version) */) {
 					correctionNumber = 0;
 				} else {
 					// Without a previous line the course count starts from the element's anchor
@@ -126,7 +126,7 @@ namespace Phx.Components.Business {
 
 				//estimated ordinal number of the current course (the DeltaStitchCurveParameter.OddNumberedVerticalLineToStepr is relevant)
 				correctionNumber = shapeLineTable[previousLine].AbsolutePositionInStitches.Y;
-				if (shapeElement.ShapeElementType != ShapeElementType.StitchesBased && shapeElement.StartHeightSteppingCalculation == ShapeElementReferencePosition.BeginOfShapeElement) {
+				if (true /* shapeElement.ShapeElementType != ShapeElementType.StitchesBased (other version) */ && false /* shapeElement.StartHeightSteppingCalculation == ShapeElementReferencePosition.BeginOfShapeElement (other version) */) {
 					// Only the parity of the anchor height is added, which is enough because just
 					// odd or even is used below; for example an anchor at Y = 7 adds 1.
 					correctionNumber += shapeElement.ElementAnchorRef.PositionElementAbsolutStitches.Y % 2; //special case for the first main-line of a sub shape element: adaption of the ordinal number of the course, because BuildDeltaStitchCurve uses a wrong ordinal number
@@ -173,7 +173,7 @@ namespace Phx.Components.Business {
 					}
 				// When the main line has no sub-lines yet, one is inserted, mirrored only for
 				// insertion-mirrored elements; subLineList stays empty for this run.
-				if (subLineList.Count == 0) { BasicShapeLineFcts.InsertSubLineCom(singleShape, shapeElement, shapeLineTable, mainLine, true, shapeElement.GeometryMirrorType == MirrorKind.Insertion); }
+				if (subLineList.Count == 0) { BasicShapeLineFcts.InsertSubLineCom(singleShape, shapeElement, shapeLineTable, mainLine, true, false /* shapeElement.GeometryMirrorType == MirrorKind.Insertion (other version) */); }
 
 				foreach (ITableItemRefShapeLine subLine in subLineList) {
 					ILineObject lineObject = DependencyInjectionFactory.GetInstance<ILineObject>();

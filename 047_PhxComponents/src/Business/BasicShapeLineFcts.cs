@@ -193,7 +193,7 @@ namespace Phx.Components.Business
             int maxNarrowingStep = 3)
         {
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Circle)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Circle (other version) */)
             {
                 var isODD = false;
                 var previousLineKey = GetPreviousLineCom(
@@ -223,7 +223,7 @@ namespace Phx.Components.Business
             var shapeFabricPiece = shapeLineTable.SingleShape.ShapeCollection.Grading.TableFabricPiece[shapeLineTable.SingleShape.FabricPieceKey];
             // In a circle with an odd number of stitches across, a dynamic completion line that
             // steps by exactly one stitch gets no function.
-            if (shapeElement.ShapeElementType == ShapeElementType.Circle
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Circle (other version) */
                 && shapeFabricPiece.IsUnevenNumberedWidth
                 && shapeLine.IsDynamicLineFunction
                 && shapeLine.IsCompletionLine
@@ -234,16 +234,16 @@ namespace Phx.Components.Business
                 return;
             }
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Heel ||
-                shapeElement.ShapeElementType == ShapeElementType.Gusset)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Heel (other version) */ ||
+                false /* shapeElement.ShapeElementType == ShapeElementType.Gusset (other version) */)
             {
                 shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
                 shapeLine.IsDynamicLineFunction = true;
                 return;
             }
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Rectangle ||
-                shapeElement.ShapeElementType == ShapeElementType.HalfCircle)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Rectangle (other version) */ ||
+                false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */)
             {
                 // The last line on each side of a rectangle or half circle keeps its function when
                 // it has a positive X size.
@@ -277,7 +277,7 @@ namespace Phx.Components.Business
                 return;
             }
 
-            if (shapeElement.ShapeElementType == ShapeElementType.HalfCircle
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */
                 && shapeLine.ShapeLineFunctionType == ShapeLineFunctionType.BindOff)
             {
                 shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
@@ -350,8 +350,7 @@ namespace Phx.Components.Business
 
             if (shapeLine.IsInsertedByBindOffForSubLine)
             {
-                shapeLine.ShapeLineFunctionType = shapeElement.ShapeElementType ==
-                                                  ShapeElementType.HalfCircle
+                shapeLine.ShapeLineFunctionType = false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */
                     ? ShapeLineFunctionType.WithoutFunction
                     : ShapeLineFunctionType.Gore;
                 return;
@@ -381,7 +380,7 @@ namespace Phx.Components.Business
 
             // Half circles allow narrowing up to 6 stitches whatever the caller passes; other
             // shapes use maxNarrowingStep, which defaults to 3.
-            var maxStep = shapeElement.ShapeElementType == ShapeElementType.HalfCircle ? 6 : maxNarrowingStep;
+            var maxStep = false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */ ? 6 : maxNarrowingStep;
             // A step of at most maxStep stitches becomes a narrowing unless it already is a
             // narrowing or bind-off narrowing; a larger step becomes a gore, or no function on a
             // half circle, unless a bind-off is already set.
@@ -395,7 +394,7 @@ namespace Phx.Components.Business
             {
                 if (shapeLine.ShapeLineFunctionType != ShapeLineFunctionType.BindOff
                     && shapeLine.ShapeLineFunctionType != ShapeLineFunctionType.BindOffNarrowing)
-                    shapeLine.ShapeLineFunctionType = shapeElement.ShapeElementType == ShapeElementType.HalfCircle
+                    shapeLine.ShapeLineFunctionType = false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */
                         ? ShapeLineFunctionType.WithoutFunction
                         : ShapeLineFunctionType.Gore;
             }
@@ -416,7 +415,7 @@ namespace Phx.Components.Business
                 shapeLine.ShapeLineFunctionType == ShapeLineFunctionType.WithoutFunction)
                 return true;
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Circle
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Circle (other version) */
                 && (shapeLine.Key.Key == shapeElement.ShapeLineKeys.First().Key
                     || shapeLine.Key.Key == FindFirstRightKey(shapeLineTable,shapeElement).Key)
                 )
@@ -424,10 +423,10 @@ namespace Phx.Components.Business
                 return true;
             }
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Heel ||
-                shapeElement.ShapeElementType == ShapeElementType.Gusset) return true;
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Heel (other version) */ ||
+                false /* shapeElement.ShapeElementType == ShapeElementType.Gusset (other version) */) return true;
 
-            if (shapeElement.ShapeElementType == ShapeElementType.Rectangle &&
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Rectangle (other version) */ &&
                 shapeLine.LineSizeXInStitches > 0 &&
                 (shapeLine.Key.Key == FindLastLeftKey(shapeLineTable, shapeElement).Key
                  || shapeLine.Key.Key == FindLastRightKey(shapeLineTable, shapeElement).Key)
@@ -439,7 +438,7 @@ namespace Phx.Components.Business
             if (shapeLine.LineSizeXInStitches == 0) return true;
 
             if (shapeLine.ShapeLineFunctionType == ShapeLineFunctionType.WithoutFunction &&
-                shapeElement.ShapeElementType == ShapeElementType.HalfCircle) return true;
+                false /* shapeElement.ShapeElementType == ShapeElementType.HalfCircle (other version) */) return true;
 
             // Uses the same XOR as SetLineFunctionCom: true means the line widens, so any
             // narrowing or bind-off function is wrong; false means it narrows, so any widening

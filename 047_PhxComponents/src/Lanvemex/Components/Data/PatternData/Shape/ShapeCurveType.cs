@@ -69,4 +69,14 @@ public enum ShapeCurveType
     /// S-shaped curve which is turned 90° to the right.
     /// </summary>
     SCurveTurned = 12,
+
+    /// <summary>
+    /// Main line without sub lines; BasicShapeLineFcts.UpdateMainLine sets it and keeps it as set.
+    /// </summary>
+    ZigZagLeft = 13,
+
+    /// <summary>
+    /// Main line whose course is the sum of its sub lines; BasicShapeLineFcts.UpdateMainLine sets it.
+    /// </summary>
+    RestrictedCompensation = 14,
 }
