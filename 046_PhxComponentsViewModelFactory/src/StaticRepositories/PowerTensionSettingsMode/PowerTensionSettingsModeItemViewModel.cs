@@ -27,18 +27,18 @@ public class PowerTensionSettingsModeItemViewModel : StaticRepositoryItem<Data.P
     {
         switch (Value)
         {
-            // Mandatory and Unavailable use fixed symbols and need no translation; only Optional
+            // Fixed and Variable use fixed symbols and need no translation; only SwingStroke
             // is translated.
-            case Data.PatternData.Tables.PowerTensionSettingsMode.Mandatory:
+            case Data.PatternData.Tables.PowerTensionSettingsMode.Fixed:
                 IndicatorText = "!";
                 DisplayText = "!";
                 break;
-            case Data.PatternData.Tables.PowerTensionSettingsMode.Optional:
+            case Data.PatternData.Tables.PowerTensionSettingsMode.SwingStroke:
                 // Label and indicator share one translation key, so both show the same text.
                 DisplayText = Translation["StitchLengthTable_PtsExtraRow"].ToString();
                 IndicatorText = Translation["StitchLengthTable_PtsExtraRow"].ToString();
                 break;
-            case Data.PatternData.Tables.PowerTensionSettingsMode.Unavailable:
+            case Data.PatternData.Tables.PowerTensionSettingsMode.Variable:
                 DisplayText = "==";
                 IndicatorText = "==";
                 break;

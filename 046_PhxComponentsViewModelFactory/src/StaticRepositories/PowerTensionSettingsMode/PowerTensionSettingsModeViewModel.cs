@@ -4,7 +4,7 @@ using Phx.Components.ViewModelFactory.Base;
 namespace Phx.Components.ViewModelFactory.StaticRepositories.PowerTensionSettingsMode;
 
 /// <summary>
-/// Holds exactly Mandatory, Optional and Unavailable in that order, not every enum member.
+/// Holds exactly Fixed, SwingStroke and Variable in that order, not every enum member.
 /// </summary>
 public class PowerTensionSettingsModeViewModel : StaticRepository<IPowerTensionSettingsModeItemViewModel, Data.PatternData.Tables.PowerTensionSettingsMode?>,
     IPowerTensionSettingsModeViewModel
@@ -14,9 +14,9 @@ public class PowerTensionSettingsModeViewModel : StaticRepository<IPowerTensionS
     public PowerTensionSettingsModeViewModel()
     {
         var items = new AsyncObservableCollection<IPowerTensionSettingsModeItemViewModel>();
-        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.Mandatory));
-        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.Optional));
-        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.Unavailable));
+        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.Fixed));
+        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.SwingStroke));
+        items.Add(CreateNewItem(Data.PatternData.Tables.PowerTensionSettingsMode.Variable));
         // The list is filled before being assigned, so InternalItems is never seen partly filled.
         InternalItems = items;
     }
