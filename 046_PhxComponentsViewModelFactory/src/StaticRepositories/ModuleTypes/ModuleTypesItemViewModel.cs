@@ -30,15 +30,15 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
             // "_White", so each icon resource needs a matching white resource.
             switch (this.Value)
             {
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Dummy:
-                    this.IndicatorIconResource = "Dummy16";
-                    this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
-                    break;
+                // case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Dummy: (other version)
+                //     this.IndicatorIconResource = "Dummy16";
+                //     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
+                //     break;
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.DrawingModule:
                     this.IndicatorIconResource = "DrawingModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Technic:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.TechnicModule:
                     this.IndicatorIconResource = "TechnicModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
@@ -47,10 +47,10 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule:
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningRandBASt:
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Decrease:
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.End:
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.LooseCast:
+                // case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningRandBASt: (other version)
+                // case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Decrease: (other version)
+                // case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.End: (other version)
+                // case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.LooseCast: (other version)
                     this.IndicatorIconResource = "Shape16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
@@ -58,7 +58,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     this.IndicatorIconResource = "JacquardModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Design:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.DesignTechnicModule:
                     // Design deliberately reuses the technic icon.
                     this.IndicatorIconResource = "TechnicModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -67,8 +67,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     // This relies on the numeric order of the enum: members declared between
                     // LooseCast and Jacquard fall back to the dummy icon, while any other unlisted
                     // member gets no icon at all.
-                    if (this.Value > Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.LooseCast
-                        && this.Value < Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement)
+                    if (false) // this.Value > Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.LooseCast && this.Value < Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement (other version: no LooseCast here)
                     {
                         this.IndicatorIconResource = "Dummy16";
                         this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
