@@ -385,14 +385,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
 
         /// <summary>
         /// Chooses which stored field the setup editor shows. The node's own Type wins, then the
-        /// main node's Type, and Pressure is the default. Pressure maps to Value and
-        /// PressureDifference maps to MaxValue, both in tenths. Any other type reads as 0.
+        /// main node's Type, and WM is the default. WM maps to Value and
+        /// WMN maps to MaxValue, both in tenths. Any other type reads as 0.
         /// </summary>
         public double? MaxValueForSetupEditor
         {
             get
             {
-                var usedType = WMNType.Pressure;
+                var usedType = WMNType.WM;
                 if (NodeItem.Type.HasValue)
                 {
                     usedType = NodeItem.Type.Value;
@@ -404,11 +404,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
 
                 switch (usedType)
                 {
-                    case WMNType.Pressure:
+                    case WMNType.WM:
                         var pressureValue = NodeItem.Value;
                         if (!pressureValue.HasValue) return null;
                         return (double) pressureValue/10;
-                    case WMNType.PressureDifference:
+                    case WMNType.WMN:
                         var pressureDifferenceValue = NodeItem.MaxValue;
                         if (!pressureDifferenceValue.HasValue) return null;
                         return (double) pressureDifferenceValue/10;
@@ -422,7 +422,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 // getter read from.
                 if (MaxValueForSetupEditor.Equals(value)) { return; }
 
-                var usedType = WMNType.Pressure;
+                var usedType = WMNType.WM;
                 if (NodeItem.Type.HasValue)
                 {
                     usedType = NodeItem.Type.Value;
@@ -438,15 +438,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 TransactionManagerHelper.UseTransaction((TransactionId) 60294, () =>
                 {
                     ParentViewModel.IsOverwritable = false;
-                    // For any type other than Pressure or PressureDifference, the transaction
+                    // For any type other than WM or WMN, the transaction
                     // still runs and clears IsOverwritable, but it stores no value. Unlike the
                     // MaxValue setter, this path leaves IsMaxValueModifiedByUser unchanged.
                     switch (usedType)
                     {
-                        case WMNType.Pressure:
+                        case WMNType.WM:
                             NodeItem.Value = newValue;
                             break;
-                        case WMNType.PressureDifference:
+                        case WMNType.WMN:
                             NodeItem.MaxValue = newValue;
                             break;
                     }
