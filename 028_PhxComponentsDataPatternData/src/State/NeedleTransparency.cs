@@ -38,4 +38,6 @@ public enum NeedleTransparency : byte
 	Transparent = 10,
 	/// <summary>A needle of a repetition element that no repeat range covers: the element leaves it out entirely.</summary>
 	FullyTransparent = 11,
+	/// <summary>No transparency read: the raster views' form lookup at a position outside the state, and the pick's form data before it reads one.</summary>
+	NoTransparency = 12,
 }

@@ -199,4 +199,13 @@ public abstract partial class DrawingViewViewModelBase
         var (keKey, posX, posY) = GetKnittingElementNeedleDataAtPosition(VisualWorkingState, CurrentMousePositionInStateRowColumnIndex_Validated);
         return OpenLocalModuleForEditing(keKey, posY, posX);
     }
+
+    /// <summary>
+    /// The colour pick: the front colour key of the needle at the position in a row of the view's
+    /// working state (the row the pick service reads from VisualWorkingState).
+    /// </summary>
+    internal Key16 PickViewDependentColorKeyFront(IRowData row, Position<int> position)
+    {
+        return row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetAt(position.X);
+    }
 }

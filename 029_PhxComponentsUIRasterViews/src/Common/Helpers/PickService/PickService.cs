@@ -206,7 +206,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 // ReSharper disable once PossibleInvalidOperationException
                 var drawingAttributeRowIdentificationNumber = DependencyInjectionFactory.GetInstance<IDrawingAttributeCdOptions>();
                 drawingAttributeRowIdentificationNumber.RowDataAttributeIsDesignRow = row.IsDesignRow;
-                drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.CdOptions, drawingAttributeRowIdentificationNumber);
+                // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.CdOptions, drawingAttributeRowIdentificationNumber); (other version: no row identification number or cd options kind here)
             }
         }
 
@@ -475,16 +475,16 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     // Which of the four properties are set on the preset under the mouse.
                     bool[] thisProperties = [
                         controlData.IsSwing.HasValue,
-                        true /* controlData.ClampInstruction != ClampInstruction.ClampInactive (other version) */,
-                        true /* controlData.ClampOpenInstruction != ClampInstruction.ClampInactive (other version) */,
-                        true /* controlData.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable (other version) */,
+                        controlData.ClampInstruction != ClampInstruction.Undefined,
+                        controlData.ClampOpenInstruction != ClampInstruction.Undefined,
+                        controlData.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined,
                         ];
                     // The same flags read from the reduced copy stored by the previous press.
                     bool[] lastProperties = [
                         lastPickedControlDataYcPreset.IsSwing.HasValue,
-                        true /* lastPickedControlDataYcPreset.ClampInstruction != ClampInstruction.ClampInactive (other version) */,
-                        true /* lastPickedControlDataYcPreset.ClampOpenInstruction != ClampInstruction.ClampInactive (other version) */,
-                        true /* lastPickedControlDataYcPreset.YcBorderPos != IControlDataEnums.YCBorderPos.Unavailable (other version) */,
+                        lastPickedControlDataYcPreset.ClampInstruction != ClampInstruction.Undefined,
+                        lastPickedControlDataYcPreset.ClampOpenInstruction != ClampInstruction.Undefined,
+                        lastPickedControlDataYcPreset.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined,
                         ];
 
                     // Example with properties 0, 1 and 3 set. The last pick was the full preset,
@@ -539,24 +539,24 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                         case 4: // keine Eigenschaft gefunden => unverändert übernehmen
                             break;
                         case 0: // nur IsSwing übernehmen
-                            tmpYcPreset.SetClampInstruction(ClampInstruction.ClampInactive);
-                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.ClampInactive);
-                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Unavailable);
+                            tmpYcPreset.SetClampInstruction(ClampInstruction.Undefined);
+                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.Undefined);
+                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Undefined);
                             break;
                         case 1: // nur ClampInstruction übernehmen
                             tmpYcPreset.IsSwing = null;
-                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.ClampInactive);
-                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Unavailable);
+                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.Undefined);
+                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Undefined);
                             break;
                         case 2: // nur ClampOpenInstruction übernehmen
                             tmpYcPreset.IsSwing = null;
-                            tmpYcPreset.SetClampInstruction(ClampInstruction.ClampInactive);
-                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Unavailable);
+                            tmpYcPreset.SetClampInstruction(ClampInstruction.Undefined);
+                            tmpYcPreset.SetYcBorderPos(IControlDataEnums.YCBorderPos.Undefined);
                             break;
                         case 3: // nur YcBorderPos übernehmen
                             tmpYcPreset.IsSwing = null;
-                            tmpYcPreset.SetClampInstruction(ClampInstruction.ClampInactive);
-                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.ClampInactive);
+                            tmpYcPreset.SetClampInstruction(ClampInstruction.Undefined);
+                            tmpYcPreset.SetClampOpenInstruction(ClampInstruction.Undefined);
                             break;
                     }
                 }
@@ -978,6 +978,85 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         }
 
         /// <summary>
+        /// F5 pick in the needle area (written from its caller and <see cref="ToggleF5DataKind"/>):
+        /// each press picks the next part of the needle under the mouse in the order of that enum -
+        /// first all of them (needle actions, the system modification of both beds, the needle range
+        /// mark), then the needle actions, then each system modification alone (not sunken or motif
+        /// thread, front, then rear, as the system modification list offers them), then the range
+        /// mark; parts the needle does not hold are skipped, and after the last the cycle starts
+        /// again. An empty global status starts it again, as the form data pick does.
+        /// </summary>
+        private static void PickF5InNeedleArea(DrawingViewViewModelBase drawingViewViewModelBase)
+        {
+            IStateDataBase? stateData = drawingViewViewModelBase.VisualWorkingState;
+            var point = new Position<int>(
+                drawingViewViewModelBase.CurrentMousePositionInStateColumnIndex_NotValidated,
+                drawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated);
+
+            IRowData? row = point.X >= 0 && point.Y >= 0 && stateData != null && point.Y < stateData.NrOfRows ? stateData.GetRowByIndex(point.Y) : null;
+            if (row == null)
+            {
+                return;
+            }
+
+            IDictionaryDrawingAttributes drawingAttributes = drawingViewViewModelBase.GlobalStatus.DrawingAttributes;
+            if (drawingAttributes.Count == 0)
+            {
+                PickF5Counter = ToggleF5DataKind.AllData;
+            }
+
+            SystemModificationKind front = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetAt(point.X);
+            SystemModificationKind rear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetAt(point.X);
+            bool hasRangeMark = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetAt(point.X) != NeedleRangeMark.None;
+
+            List<ToggleF5DataKind> availableKinds = [ToggleF5DataKind.AllData, ToggleF5DataKind.NeedleAction];
+            if (front == SystemModificationKind.NotSunken) availableKinds.Add(ToggleF5DataKind.SystemModification_NotSunkenFront);
+            if (front == SystemModificationKind.MotivThread) availableKinds.Add(ToggleF5DataKind.SystemModification_Devoree1SysMotivFront);
+            if (rear == SystemModificationKind.NotSunken) availableKinds.Add(ToggleF5DataKind.SystemModification_NotSunkenRear);
+            if (rear == SystemModificationKind.MotivThread) availableKinds.Add(ToggleF5DataKind.SystemModification_Devoree1SysMotivRear);
+            if (hasRangeMark) availableKinds.Add(ToggleF5DataKind.NeedleRangeMark);
+
+            ToggleF5DataKind toggleKind = availableKinds.FirstOrDefault(kind => kind >= PickF5Counter, ToggleF5DataKind.AllData);
+            drawingAttributes.Clear();
+
+            void AddSystemModification(SystemModificationKind frontKind, SystemModificationKind rearKind)
+            {
+                if (frontKind != SystemModificationKind.Empty || rearKind != SystemModificationKind.Empty)
+                {
+                    var systemModification = DependencyInjectionFactory.GetInstance<IDrawingAttributeSystemModificationNeedleData>();
+                    systemModification.Front = frontKind;
+                    systemModification.Rear = rearKind;
+                    drawingAttributes.AddAdditive(DrawingAttributeKind.SystemModification, systemModification);
+                }
+            }
+
+            switch (toggleKind)
+            {
+                case ToggleF5DataKind.AllData:
+                    PickNeedleAction(drawingViewViewModelBase, true);
+                    AddSystemModification(front, rear);
+                    PickNeedleRangeMark(drawingViewViewModelBase, true, false);
+                    break;
+                case ToggleF5DataKind.NeedleAction:
+                    PickNeedleAction(drawingViewViewModelBase);
+                    break;
+                case ToggleF5DataKind.SystemModification_NotSunkenFront:
+                case ToggleF5DataKind.SystemModification_Devoree1SysMotivFront:
+                    AddSystemModification(front, SystemModificationKind.Empty);
+                    break;
+                case ToggleF5DataKind.SystemModification_NotSunkenRear:
+                case ToggleF5DataKind.SystemModification_Devoree1SysMotivRear:
+                    AddSystemModification(SystemModificationKind.Empty, rear);
+                    break;
+                case ToggleF5DataKind.NeedleRangeMark:
+                    PickNeedleRangeMark(drawingViewViewModelBase, false, false);
+                    break;
+            }
+
+            PickF5Counter = availableKinds[(availableKinds.IndexOf(toggleKind) + 1) % availableKinds.Count];
+        }
+
+        /// <summary>
         /// Counter für Doppeltes/Dreifaches F5
         /// </summary>
         private static ToggleF5DataKind PickF5Counter { get; set; }
@@ -1030,16 +1109,16 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     colorDataKey = Key16.Empty;
                 }
 
-                // The colour is stored under KnittingTechNoVirt.
+                // The colour is stored under Color.
                 ITableItemRefColor picked_color = drawingViewViewModelBase.PatternProjectDataViewModel.PatternProjectData.TableColor[colorDataKey];
 
                 if (isAdditiv)
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.KnittingTechNoVirt, picked_color);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.Color, picked_color);
                 }
                 else
                 {
-                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.KnittingTechNoVirt, picked_color);
+                    drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Color, picked_color);
                 }
             }
         }
@@ -1161,7 +1240,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     // }
                     // else
                     // {
-                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingTechNoVirt);
+                        // drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.Color);
                     // }
 
                     // break;
@@ -1438,7 +1517,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                             if (false /* localElement.ModuleType == ModuleTypes.JacquardPicture (other version) */)
                             {
                                 drawingAttributeKnittingElement = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
-                                drawingAttributeKind = DrawingAttributeKind.JacquardPicture;
+                                drawingAttributeKind = DrawingAttributeKind.Jacquard;
                             }
                             else
                             {
@@ -1462,7 +1541,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                             drawingAttributeKnittingElement.ModuleRegionHost.Module.MetaData.ActiveRegionKind = regionKind;
 
                             // Bug28832 Übernehme die JacquardPictureSide des angeklickten Bildes
-                            if (false /* drawingAttributeKind == DrawingAttributeKind.JacquardPicture (other version) */ && drawingAttributeKnittingElement is IDrawingAttributeJacquard drawingAttributeJacquard)
+                            if (drawingAttributeKind == DrawingAttributeKind.Jacquard && drawingAttributeKnittingElement is IDrawingAttributeJacquard drawingAttributeJacquard)
                             {
                                 KeTile tileData = elementRegion.GetTileOfKe(tmpStartNeedle, tmpNrOfNeedles);
                                 if (tileData != null && tileData.AttribValues.JacquardPictureSide != null)
@@ -1503,7 +1582,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 }
                 else if (tmpJacquardData != null)
                 {
-                    IModuleLocalViewModel? localElement = vmProvider.ModuleCollectionViewModel.GetModuleLocalViewModel(tmpJacquardData.JacquardKnittingElement.GetKeKey());
+                    IModuleLocalViewModel? localElement = vmProvider.ModuleCollectionViewModel.GetModuleLocalViewModel(tmpJacquardData.JacquardKnittingElement.Key);
 
                     if (localElement != null)
                     {
@@ -1516,14 +1595,14 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
 
                         if (isAdditiv)
                         {
-                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.JacquardPicture, drawingAttributeKeReference);
+                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.Jacquard, drawingAttributeKeReference);
                         }
                         else
                         {
-                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.JacquardPicture, drawingAttributeKeReference);
+                            drawingViewViewModelBase.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, drawingAttributeKeReference);
                         }
 
-                        kind = DrawingAttributeKind.JacquardPicture;
+                        kind = DrawingAttributeKind.Jacquard;
                     }
                     else
                     {
@@ -1643,8 +1722,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
         {
             DrawingAttributeKind kind = DrawingAttributeKind.None;
 
-            NeedleActionId actionFront = NeedleActionId.Unknown;
-            NeedleActionId actionRear = NeedleActionId.Unknown;
+            NeedleActionId actionFront = default; // NeedleActionId.Unknown (other version); read only after the row sets it
+            NeedleActionId actionRear = default; // NeedleActionId.Unknown (other version); read only after the row sets it
 
             bool getData = false;
 
@@ -1743,8 +1822,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 return false;
             }
 
-            // Border colours exist only in data set and pattern element states.
-            if (drawingViewViewModelBase.StateData.StateKind is not (StateKind.DataSet or
+            // Border colours exist only in design and pattern element states.
+            if (drawingViewViewModelBase.StateData.StateKind is not (StateKind.Design or
                                                                      StateKind.PatternElement))
             {
                 return false;
@@ -1853,7 +1932,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 FormFlags.None,
                 Key16.Empty,
                 Key16.Empty,
-                NeedleTransparency.Opaque
+                NeedleTransparency.NoTransparency
                 );
 
             bool getData = false;
@@ -1968,7 +2047,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     bool shapeFlagsNotZero = false;
                     // At mixed transparency, only the align and suspend flags are taken over from
                     // the form flags.
-                    FormFlags alignAndSuspendFlags = FormFlags.AlignLeft | FormFlags.AlignRight | FormFlags.SuspendTop | FormFlags.SuspendBottom;
+                    FormFlags alignAndSuspendFlags = FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight | FormFlags.BasicSuspendUp | FormFlags.BasicSuspendDown;
 
                     if ((formData.Item2 & alignAndSuspendFlags) != FormFlags.None)
                     {
@@ -2074,14 +2153,14 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
             {
                 (ToggleFormDataKind Kind, FormFlags Flag)[] formSymbols =
                 [
-                    (ToggleFormDataKind.FormSymbol_AlignLeft, FormFlags.AlignLeft),
-                    (ToggleFormDataKind.FormSymbol_AlignRight, FormFlags.AlignRight),
-                    (ToggleFormDataKind.FormSymbol_SuspendTop, FormFlags.SuspendTop),
-                    (ToggleFormDataKind.FormSymbol_SuspendBottom, FormFlags.SuspendBottom),
-                    (ToggleFormDataKind.FormSymbol_Gore, FormFlags.Gore),
-                    (ToggleFormDataKind.FormSymbol_Separate, FormFlags.Separate),
-                    (ToggleFormDataKind.FormSymbol_KnitThroughNeckLeft, FormFlags.KnitThroughNeckLeft),
-                    (ToggleFormDataKind.FormSymbol_KnitThroughNeckRight, FormFlags.KnitThroughNeckRight),
+                    (ToggleFormDataKind.FormSymbol_AlignLeft, FormFlags.BasicDockingLeft),
+                    (ToggleFormDataKind.FormSymbol_AlignRight, FormFlags.BasicDockingRight),
+                    (ToggleFormDataKind.FormSymbol_SuspendTop, FormFlags.BasicSuspendUp),
+                    (ToggleFormDataKind.FormSymbol_SuspendBottom, FormFlags.BasicSuspendDown),
+                    (ToggleFormDataKind.FormSymbol_Gore, FormFlags.BasicGore),
+                    (ToggleFormDataKind.FormSymbol_Separate, FormFlags.BasicSeparation),
+                    (ToggleFormDataKind.FormSymbol_KnitThroughNeckLeft, FormFlags.BasicKnitThroughNeckLeft),
+                    (ToggleFormDataKind.FormSymbol_KnitThroughNeckRight, FormFlags.BasicKnitThroughNeckRight),
                     (ToggleFormDataKind.FormSymbol_Fadeout, FormFlags.Fadeout),
                     (ToggleFormDataKind.FormSymbol_BorderStitchLengthFront, FormFlags.BorderStitchLengthFront),
                     (ToggleFormDataKind.FormSymbol_BorderStitchLengthRear, FormFlags.BorderStitchLengthRear),
@@ -2141,7 +2220,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                             formData.Item4 = Key16.Empty;
                             // Picking the module keeps only its shape flags and drops border
                             // colour and marks.
-                            formData.Item2 &= FormFlags.ShapeFlags;
+                            // formData.Item2 &= FormFlags.ShapeFlags; (other version: every form flag here is a shape flag, as Form.ShapeFlags reads them)
                             break;
 
                         case ToggleFormDataKind.FormBorderColor:
@@ -2396,7 +2475,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     knittingElementFront = drawingViewViewModelBase.GetKnittingElementNeedleDataAtPosition(stateData, point).Item1;
                     (var rawFormDataModuleId, var rawFormShapeFlags, _, _, _) = drawingViewViewModelBase.GetFormDataAtPosition(stateData, point);
                     // Only shape flags decide whether the position belongs to a form.
-                    formShapeFlags = rawFormShapeFlags & FormFlags.ShapeFlags;
+                    formShapeFlags = rawFormShapeFlags; // & FormFlags.ShapeFlags (other version: every form flag here is a shape flag, as Form.ShapeFlags reads them)
                     formDataModuleId = rawFormDataModuleId;
                     jacquardData = drawingViewViewModelBase.GetJacquardItemAtPosition(stateData, point);
                     getData = true;
