@@ -118,11 +118,8 @@ public static class ConvertTable2ControlData
 
             case TableKind.TakeDownMain:
             {
-                // The instruction must be switched to Key, because the reverse lookup only
-                // resolves an item when the instruction is Key; a key set without it would never
-                // be found again.
                 IControlDataTakeDownMainRw takeDownMain = (IControlDataTakeDownMainRw)returnValue;
-                takeDownMain.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Key);
+                // takeDownMain.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Key); (other version: no Key instruction here; the key is read whatever the instruction)
                 // Take-down main stores a key-or-value field, so only the inner Key of the
                 // reference is passed here.
                 takeDownMain.SetKeyOrValue(tableItem.Key.Key);
