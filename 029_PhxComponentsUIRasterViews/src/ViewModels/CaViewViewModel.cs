@@ -31,7 +31,7 @@ public class CaViewViewModel : CaMaViewViewModel
         
     public CaViewViewModel(IColorArrangementStateViewModel colorArrangementStateDataViewModel, IVmfCaViewOptionsViewModel vmfCaViewOptionsViewModel) : base(colorArrangementStateDataViewModel, vmfCaViewOptionsViewModel) 
     {
-        transactionIdStateDataModified = TransactionIds.CaViewViewModel_drawing;
+        transactionIdStateDataModified = TransactionId.StateData_ColorArrangementModified;
     }
 
     public IReadOnlyCollection<CaSegmentModel> CaSegmentModels 
@@ -147,7 +147,7 @@ public class CaViewViewModel : CaMaViewViewModel
         UpdateCaSegmentModels();
         // The flag depends only on the search rows, so listeners are notified only when a change
         // touches the first 16 rows.
-        if ((e.Kind & StateChange.First16Rows) > 0)
+        if (e.ChangedRows.Any(row => row < 16)) // (e.Kind & StateChange.First16Rows) > 0: other version; the message names the changed rows here
         {
             OnPropertyChanged(() => HasAlternativeExcessWidthRowInSearchArea);
         }
@@ -383,11 +383,11 @@ public class CaViewViewModel : CaMaViewViewModel
         }
         // The segment edits run inside weak transactions grouped under TransactionGroupId. The
         // mirror and row commands use full transaction units.
-        using (new WeakTransactionUnit(TransactionIds.CaSegments_InsertEmptySegmentAtNeedlePosition, TransactionGroupId))
+        using (new WeakTransactionUnit(TransactionId.ColorArrangement_InsertEmptySegment, TransactionGroupId))
         {
             ICASegments segments = DependencyInjectionFactory.GetInstance<ICASegments>();
             segments.Init(colorArrangementStateData.ColorArrangement);
-            segments.InsertEmptySegmentAtNeedlePosition(CurrentActionedMousePositionInStateRowColumIndex_Validated.X, isRightSide, CaSegmentKind.CaSegmentKind_Colour, numberOfColorColumns);
+            segments.InsertEmptySegmentAtNeedlePosition(CurrentActionedMousePositionInStateRowColumIndex_Validated.X, isRightSide, CaSegmentKind.ColorSegment, numberOfColorColumns);
         }
     }
 
@@ -458,7 +458,7 @@ public class CaViewViewModel : CaMaViewViewModel
                 // example, a segment starting at 4 with Count 3 covers needles 4, 5 and 6 but not
                 // 7.
                 var segment = segments.Segments.FirstOrDefault(segment => positionInStateCoordinates.X >= segment.StartPosition && positionInStateCoordinates.X < segment.StartPosition + segment.Count);
-                if (segment != null && false /* segment.CaSegmentKind == CaSegmentKind.CaSegmentKind_Colour (other version) */)
+                if (segment != null && segment.CaSegmentKind == CaSegmentKind.ColorSegment)
                 {
                     var searchRow = StateData.Rows.FirstOrDefault(rowData => rowData.IsSearchRow());
                     if (searchRow != null)
@@ -523,20 +523,20 @@ public class CaViewViewModel : CaMaViewViewModel
                   
             // Front and rear needle actions are filled with not-working values so that the
             // inserted row knits nothing on either bed.
-            var needleActionFrontRowData = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.Needle).GetWriteable();
-            needleActionFrontRowData.Fill(0,needleActionFrontRowData.Length,NeedleActionId.NotWorkingFrontNeedle);
-            newRow.Set(NeedleDataKind.Needle,needleActionFrontRowData); 
+            var needleActionFrontRowData = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            needleActionFrontRowData.Fill(0,needleActionFrontRowData.Length,NeedleActionId.Not);
+            newRow.Set(NeedleDataKind.NeedleActionFront,needleActionFrontRowData); 
             
             
-            var needleActionRearRowData = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleRear).GetWriteable();
-            needleActionRearRowData.Fill(0,needleActionRearRowData.Length,NeedleActionId.NotWorkingRearNeedle);
-            newRow.Set(NeedleDataKind.NeedleRear,needleActionRearRowData); 
+            var needleActionRearRowData = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            needleActionRearRowData.Fill(0,needleActionRearRowData.Length,NeedleActionId.Not);
+            newRow.Set(NeedleDataKind.NeedleActionRear,needleActionRearRowData); 
 
                 
 
             // The row is built outside the transaction and inserted at index 0 in a single step,
             // so the whole addition forms one transaction.
-            using (new TransactionUnit(TransactionIds.CaViewViewModel_AddAlternativeExcessWidthInSearchArea, true, TransactionGroupId))
+            using (new TransactionUnit(TransactionId.ColorArrangement_AddAlternativeExcessWitdhRow, true, TransactionGroupId))
             {
                 stateData.InsertRows(0, new [] {newRow},false);
             }
@@ -585,7 +585,7 @@ public class CaViewViewModel : CaMaViewViewModel
         {
             return;
         }
-        using (new WeakTransactionUnit(TransactionIds.CaSegments_RemoveSegmentAtNeedlePosition, TransactionGroupId))
+        using (new WeakTransactionUnit(TransactionId.ColorArrangement_RemoveSegment, TransactionGroupId))
         {
             ICASegments segments = DependencyInjectionFactory.GetInstance<ICASegments>();
             segments.Init(colorArrangementStateData.ColorArrangement);
@@ -609,7 +609,7 @@ public class CaViewViewModel : CaMaViewViewModel
         {
             return;
         }
-        using (new WeakTransactionUnit(TransactionIds.CaSegments_DuplicateSegmentAtNeedlePosition, TransactionGroupId))
+        using (new WeakTransactionUnit(TransactionId.ColorArrangement_DuplicateSegment, TransactionGroupId))
         {
             ICASegments segments = DependencyInjectionFactory.GetInstance<ICASegments>();
             segments.Init(colorArrangementStateData.ColorArrangement);
@@ -620,7 +620,7 @@ public class CaViewViewModel : CaMaViewViewModel
     private void OnMirrorNeedleBedSideCommandExecute()
     {
         ICAMirroring mirroringBusiness = DependencyInjectionFactory.GetInstance<ICAMirroring>();
-        using (new TransactionUnit(TransactionIds.CaViewViewModel_MirrorNeedleBedSide, true,TransactionGroupId))
+        using (new TransactionUnit(TransactionId.ColorArrangement_MirrorNeedleBedSide_Changed, true,TransactionGroupId))
         {
             mirroringBusiness.MirrorNeedleBedSide(ColorArrangeElementData!);
         }
@@ -629,7 +629,7 @@ public class CaViewViewModel : CaMaViewViewModel
     private void OnMirrorOnVerticalAxisCommandExecute()
     {
         ICAMirroring mirroringBusiness = DependencyInjectionFactory.GetInstance<ICAMirroring>();
-        using (new TransactionUnit(TransactionIds.CaViewViewModel_MirrorOnVerticalAxis, true, TransactionGroupId))
+        using (new TransactionUnit(TransactionId.ColorArrangement_MirrorOnVerticalAxis_Changed, true, TransactionGroupId))
         {
             mirroringBusiness.MirrorOverVerticalAxis(ColorArrangeElementData!);
         }
@@ -658,7 +658,7 @@ public class CaViewViewModel : CaMaViewViewModel
         var alternativeExcessRow = StateData!.Rows.FirstOrDefault(row => row.IsAlternativeExcessWidthRow());
         if (alternativeExcessRow != null)
         {
-            using (new TransactionUnit(TransactionIds.CaViewViewModel_RemoveAlternativeExcessWidthInSearchArea, true,TransactionGroupId))
+            using (new TransactionUnit(TransactionId.ColorArrangement_RemoveAlternativeExcessWitdhRow, true,TransactionGroupId))
             {
                 StateData.RemoveRow(alternativeExcessRow);
             }
@@ -684,7 +684,7 @@ public class CaViewViewModel : CaMaViewViewModel
         var determinedStates = ((DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetAllViews()).OfType<IDocumentWindowStateDataViewModelBase>()).ToArray();
         var states = determinedStates.Where(view => view.StateData != null && (false /* view.StateData.StateKind == StateKind.CreateJacquard (other version) */ || false /* view.StateData.StateKind == StateKind.SelectJacquardInPattern (other version) */)).Select(view => view.StateData).ToArray();
         bool result;
-        using (new TransactionUnit(TransactionIds.CaViewViewModel_OnSelectJacquardInPatternExecute))
+        using (new TransactionUnit(TransactionId.PD_SelectJacquardInPattern))
         {
             result = projectWiseHelper.SelectJacquardInPattern(jacquardToSelect.Key, states);
         }

@@ -56,7 +56,7 @@ public class EvidenceMessagesViewModel : PopupViewModelBase
     {
         this.Host = host;
 
-        this.ClosePopupCommand = new ActionCommands.ActionCommand(this.OnClosePopupCommandExecute, canExecute: true);
+        this.ClosePopupCommand = new ActionCommands.ActionCommand(this.OnClosePopupCommandExecute);
 
         if (this.Host is TechnicViewViewModel technicViewViewModel)
         {

@@ -440,12 +440,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetGlobalStatusAndStartDrawing(kind, controlData);
-                }, canExecute: true),
+                }),
 
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetDefaultControlData(controlData);
-                }, canExecute: true)
+                })
             };
             return contextMenuItem;
         }
@@ -468,12 +468,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetGlobalStatusAndStartDrawing(kind, controlData);
-                }, canExecute: true),
+                }),
 
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetDefaultControlData(controlData);
-                }, canExecute: true)
+                })
             };
             return contextMenuItem;
         }
@@ -498,12 +498,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetGlobalStatusAndStartDrawing(kind, controlData);
-                }, canExecute: true),
+                }),
 
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetDefaultControlData(controlData);
-                }, canExecute: true),
+                }),
                 SetValue = setValue,
                 GetValue = getValue
             };
@@ -530,12 +530,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetGlobalStatusAndStartDrawing(kind, controlData);
-                }, canExecute: true),
+                }),
 
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
                 {
                     SetDefaultControlData(controlData);
-                }, canExecute: true),
+                }),
 
                 AdditionalCommand = additionalCommand,
                 AdditionalCommandIconResource = additionalCommandIconResource
@@ -565,14 +565,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         // time, not at creation.
                         SetGlobalStatusAndStartDrawing(controlDataKind,
                             multiSystemVmItem.ControlDataMultiSystem);
-                    }, canExecute: true),
+                    }),
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(
                     () =>
                     {
                         // This also reads ControlDataMultiSystem at click time, so drawing and
                         // setting the default use the same current value.
                         SetDefaultControlData(multiSystemVmItem.ControlDataMultiSystem);
-                    }, canExecute: true)
+                    })
             };
             return multiSystemVmItem;
         }
