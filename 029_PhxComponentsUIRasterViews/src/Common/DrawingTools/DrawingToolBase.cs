@@ -20,6 +20,7 @@ using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers;
 using Phx.Components.ViewModelFactory.Drawing;
+using Phx.Components.UI.UserControls.ShapeShared.Helpers;
 
 /// <summary>
 ///   DrawingToolBase class. 
@@ -461,7 +462,7 @@ public abstract class DrawingToolBase
         // The ellipse radius is fixed at 3 by 3 in the host's coordinates, so the tolerance does
         // not follow the zoom value.
         var range = CalculateHitTestRadiusPoint();
-        var ellipseGeometry = GeometryHelpers.CreateEllipseGeometry(currentMousePosition, range, true);
+        var ellipseGeometry = GeometryHelpers.GetEllipseGeometry(currentMousePosition, range, true);
 
         VisualTreeHelper.HitTest(
             visualHostBase,

@@ -4,6 +4,7 @@ using System.Windows.Media;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.Native.Drawing;
+using Phx.Components.UI.UserControls.ShapeShared.Helpers;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos;
 

@@ -4,6 +4,7 @@ using System.Windows.Media;
 using Helpers;
 using RasterViews.Common.VisualHosts;
 using ViewModelFactory.Drawing;
+using Phx.Components.UI.UserControls.ShapeShared.Helpers;
 
 /// <summary>
 /// Delete drawing tool base class.

@@ -23,5 +23,31 @@ namespace Phx.Components.Native
         /// it must be inserted again.
         /// </summary>
         IsSubtractiveControlDataOrSelection = 2,
+
+        /// <summary>
+        /// The echo may extend over the drawn range (the control data context menu deletes a row
+        /// with it).
+        /// </summary>
+        EchoExtensionIsAllowed,
+
+        /// <summary>
+        /// The extension follows the drawing (the raster views' column drawings use it).
+        /// </summary>
+        Auto,
+
+        /// <summary>
+        /// Third-party drawings: the extension is rectangular (no modifier, or another combination).
+        /// </summary>
+        RectangleExtension,
+
+        /// <summary>
+        /// Third-party drawings: the extension is triangular (Ctrl alone).
+        /// </summary>
+        TriangleExtension,
+
+        /// <summary>
+        /// Third-party drawings: the extension is rhomboid (Ctrl+Alt).
+        /// </summary>
+        RhombiExtension,
     }
 }

@@ -79,6 +79,17 @@ namespace Phx.Components.UI.UserControls.ShapeShared.Helpers
             return ellipseGeometry;
         }
 
+        /// <summary>
+        /// The fill of the raster views' delete tools and cursor echoes (written from its callers):
+        /// the given translucent colour, frozen so that every visual can share it.
+        /// </summary>
+        public static Brush CreateDrawingDeleteFillBrush(SolidColorBrush colorBrush)
+        {
+            SolidColorBrush brush = colorBrush.Clone();
+            brush.Freeze();
+            return brush;
+        }
+
         internal static Point CalculateRectanglePositionFromMouseCursor(Point currentMousePosition, Size hitTestRange)
         {
             // The mouse position becomes the centre of the hit-test rectangle: a 10 by 6 range at
