@@ -89,18 +89,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         #region Command Copy
 
         /// <summary>
-        /// Collects what the Loaded selection covers across the given rows and columns. The first
-        /// tuple item is true if any cell carries the Loaded flag. The third item lists rows whose
-        /// every needle is Loaded, and the fourth flags columns that are Loaded in every row. Each
+        /// Collects what the selection covers across the given rows and columns. The first
+        /// tuple item is true if any cell carries the Selection flag. The third item lists rows whose
+        /// every needle is selected, and the fourth flags columns that are selected in every row. Each
         /// row's selection buffer must hold at least columns.Count entries.
         /// </summary>
         private static (bool anythingLoadedSelection, bool stateDataAreSelections, IRowData[] completelySelectedRows, bool[] completelySelectedColumns) GetSelectionInfos(IReadOnlyList<IRowData> rows, IReadOnlyList<IColumnData> columns)
         {
-            bool stateDataAreSelections = rows.Any(d => d.ControlDataSelections.ContainsKey(SelectionKind.Loaded) && d.ControlDataSelections[SelectionKind.Loaded].Any());
-            // A row counts here only if all of its needle selections include Loaded. A row with
+            bool stateDataAreSelections = rows.Any(d => d.ControlDataSelections.ContainsKey(SelectionKind.Selection) && d.ControlDataSelections[SelectionKind.Selection].Any());
+            // A row counts here only if all of its needle selections include Selection. A row with
             // one unselected needle is left out.
-            var anythingLoadedSelection = rows.Where(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.All(selection => (selection & SelectionKind.Loaded) == SelectionKind.Loaded)).ToArray();
-            // Every column starts as complete, and any row that lacks Loaded at that index clears
+            var anythingLoadedSelection = rows.Where(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.All(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection)).ToArray();
+            // Every column starts as complete, and any row that lacks Selection at that index clears
             // it. With zero rows all columns stay true.
             bool[] completelySelectedColumns = Enumerable.Repeat(true, columns.Count).ToArray();
             bool anythingLoadedSelected = false;
@@ -112,11 +112,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 selectionData.TryGetInternalBuffer(out SelectionKind[] selections);
                 for (int i = 0; i < columns.Count; i++)
                 {
-                    if ((selections[i] & SelectionKind.Loaded) != SelectionKind.Loaded)
+                    if ((selections[i] & SelectionKind.Selection) != SelectionKind.Selection)
                     {
                         completelySelectedColumns[i] = false;
                     }
-                    else if ((selections[i] & SelectionKind.Loaded) == SelectionKind.Loaded)
+                    else if ((selections[i] & SelectionKind.Selection) == SelectionKind.Selection)
                     {
                         anythingLoadedSelected = true;
                     }
@@ -313,7 +313,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             // The colour arrangement key is wrapped without flags so it can go through the same
             // module permission check.
-            return this.CanOpenLocalModuleForEditing(new Data.KeKey16(keyFromNeedle, default, default));
+            return this.CanOpenLocalModuleForEditing(new Data.KeKey16(keyFromNeedle, default(KnittingTechnology), default));
         }
 
         private void OnOpenLocalColorArrangementExecute()
@@ -338,7 +338,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                             // past the search row.
                             if (searchRow != null && mir < ca.StateData.NrOfNeedles)
                             {
-                                colaModuleKey = searchRow.GetNeedleDataAt<Data.Key16>(NeedleDataKind.ColaModuleKey, mir, false);
+                                // colaModuleKey = searchRow.GetNeedleDataAt<Data.Key16>(NeedleDataKind.ColaModuleKey, mir, false); (other version: no colour arrangement module key data here)
                             }
                         }
                     }
@@ -448,7 +448,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 return false;
             }
 
-            return this.CanOpenLocalModuleForEditing(new Data.KeKey16(maDataAtPosition.Key.Value, default, default));
+            return this.CanOpenLocalModuleForEditing(new Data.KeKey16(maDataAtPosition.Key.Value, default(KnittingTechnology), default));
         }
 
         private void OnOpenLocalModuleArrangementExecute()

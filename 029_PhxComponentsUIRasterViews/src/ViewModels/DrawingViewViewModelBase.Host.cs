@@ -6,6 +6,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
+using Phx.Components.UI.RasterViews.Common.DrawingTools;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
 
@@ -207,5 +208,15 @@ public abstract partial class DrawingViewViewModelBase
     internal Key16 PickViewDependentColorKeyFront(IRowData row, Position<int> position)
     {
         return row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetAt(position.X);
+    }
+
+    /// <summary>
+    /// The transaction a drawing tool's apply is recorded under: the view's state data modified id,
+    /// which each view sets for its own data (colour and module arrangement, pattern element views)
+    /// and nothing else reads; no tool names an id of its own.
+    /// </summary>
+    internal TransactionId GetTransactionIdForDrawing(DrawingToolBase drawingTool)
+    {
+        return transactionIdStateDataModified;
     }
 }

@@ -283,8 +283,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			// selection is restored below.
 			Position<int> startPosition = DrawingToolsHelper.GetBottomLeftPositionOfBoundedRectOfStateSelection(this).BottomLeftPosition;
 			bool isNoRowOfCurrentFilterSelected = !filteredRows.Any(row => row.IsRowSelected);
-			bool isAnyDesignNeedleSelected = filteredRows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Neighbourhood).Occurrences
-				.Any(selection => (selection & SelectionKind.Needle) == SelectionKind.Needle));
+			bool isAnyDesignNeedleSelected = filteredRows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences
+				.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
 			bool isNeedleColumnSelected = this.StateData.IsNeedleColumnSelected;
 			// When no filtered row is selected, no needle carries the Needle selection flag and a
 			// needle column is selected, the copy keeps every row kind. Otherwise the copy is cut
@@ -705,8 +705,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				{
 					rowDatasToCheck.AddRange(StateData.Rows);
 				}
-				isColumnSelected = rowDatasToCheck.Where(d => d.IsDesignRow).Any(_1 => _1.IsRowSelected || _1.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Neighbourhood).Occurrences
-					.Any(d => d.HasFlag(SelectionKind.Needle)));
+				isColumnSelected = rowDatasToCheck.Where(d => d.IsDesignRow).Any(_1 => _1.IsRowSelected || _1.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences
+					.Any(d => d.HasFlag(SelectionKind.Selection)));
 			}
 			return isColumnSelected;
 

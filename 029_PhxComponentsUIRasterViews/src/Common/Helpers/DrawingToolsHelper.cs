@@ -91,7 +91,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                     for (var needleIndex = 0; needleIndex < selections.Length; needleIndex++)
                     {
-                        if (selections[needleIndex].HasFlag(SelectionKind.Marked))
+                        if (selections[needleIndex].HasFlag(SelectionKind.Selection))
                         {
                             lowerRowIndex = System.Math.Min(i, lowerRowIndex);
                             leftNeedleIndex = System.Math.Min(needleIndex, leftNeedleIndex);
@@ -134,7 +134,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             var entireRowSelections = state.Rows.Where(row =>
                 row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences
-                    .All(selection => ((int)selection & (int)SelectionKind.Marked) == (int)SelectionKind.Marked
+                    .All(selection => ((int)selection & (int)SelectionKind.Selection) == (int)SelectionKind.Selection
                 )).ToArray();
 
             // These are rows that carry a needle selection with at least one unmarked needle,
@@ -142,7 +142,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             var markSelections = state.Rows.Where(row => !row.IsDefault(NeedleDataKind.Selection) &&
                                                        row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.None) &&
             row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection =>
-                ((int)selection & (int)SelectionKind.Marked) != (int)SelectionKind.Marked)).ToArray();
+                ((int)selection & (int)SelectionKind.Selection) != (int)SelectionKind.Selection)).ToArray();
 
             // A row counts here if any of its control data kinds has any selected entry, and such
             // a row blocks both add commands.
@@ -172,12 +172,12 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 {
                     // This indexes the buffer up to NrOfNeedles, so every row's selection buffer
                     // must be at least that long.
-                    if ((selections[columnSelectedIndex] & SelectionKind.Marked) != SelectionKind.Marked)
+                    if ((selections[columnSelectedIndex] & SelectionKind.Selection) != SelectionKind.Selection)
                     {
                         columnSelectedInfo[columnSelectedIndex] = false;
                     }
 
-                    if ((selections[columnSelectedIndex] & SelectionKind.Marked) == SelectionKind.Marked)
+                    if ((selections[columnSelectedIndex] & SelectionKind.Selection) == SelectionKind.Selection)
                     {
                         markInCol[columnSelectedIndex] = true;
                     }
@@ -220,7 +220,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                     // columns. The break leaves only the inner loop, which is enough because the
                     // flag never resets.
                     if (!columnSelectedInfo[columnSelectedIndex] &&
-                        (selections[columnSelectedIndex] & SelectionKind.Marked) == SelectionKind.Marked)
+                        (selections[columnSelectedIndex] & SelectionKind.Selection) == SelectionKind.Selection)
                     {
                         allCols = true;
                         break;
@@ -373,7 +373,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             {
                 // DisplayBackgroundType is combined as flags, so the border color is added on top
                 // of the chosen background.
-                displayBackgroundType |= DisplayBackgroundType.ShowFormBorderColor;
+                displayBackgroundType |= DisplayBackgroundType.BorderColor;
             }
 
             return displayBackgroundType;
