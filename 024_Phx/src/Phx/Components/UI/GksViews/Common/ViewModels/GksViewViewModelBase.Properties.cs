@@ -51,8 +51,11 @@ public abstract partial class GksViewViewModelBase
     /// <summary>The selection of the mixed items (fabric pieces, reference images) of the view.</summary>
     public SelectionService MixedItemSelectionService { get; } = new SelectionService();
 
+    /// <summary>The global status (its selections of shape objects, grading point groups).</summary>
+    public IGlobalStatus GlobalStatus => DependencyInjectionFactory.GetInstance<IGlobalStatus>();
+
     /// <summary>The selection service of the global status (shape objects, grading point groups).</summary>
-    public ISelectionService GlobalStatusSelectionService => DependencyInjectionFactory.GetInstance<IGlobalStatus>().SelectionService;
+    public ISelectionService GlobalStatusSelectionService => GlobalStatus.SelectionService;
 
     /// <summary>What the view renews after the running transaction (flags).</summary>
     protected UpdateKindAfterTransaction UpdateKindAfterTransaction { get; set; }
