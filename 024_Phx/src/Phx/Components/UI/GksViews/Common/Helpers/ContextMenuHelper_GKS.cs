@@ -34,7 +34,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             foreach (ActionRibbonCommand item in additionalShapeElement.SingleShapePartViewModelBase.ActionRibbonCommands_GKS)
             {
-                _ = menu.AddActionRibbonCommandToMenu(item);
+                ContextMenuHelper.AddActionRibbonCommandToMenu(menu, item);
             }
 
             // Nothing is inserted when no items are present.
@@ -67,9 +67,9 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // Lookup by label key ties the menu to the translation keys the view model assigns to
             // its commands.
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "GksView2_EditCommand");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_Dimension_SetMaster");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
 
             // StaysOpenOnClick keeps the popup open after a click, so several flips can be applied
             // in a row.
@@ -84,18 +84,18 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             // The flip commands are fetched by exact key match; the order here sets their order in
             // the popup.
-            _ = popupMenu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_InvertPoints")));
-            _ = popupMenu.AddActionRibbonCommandToMenu();
-            _ = popupMenu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipDownOverUp")));
-            _ = popupMenu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipUpOverDown")));
-            _ = popupMenu.AddActionRibbonCommandToMenu();
-            _ = popupMenu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipLeftOverRight")));
-            _ = popupMenu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipRightOverLeft")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_InvertPoints")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, null);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipDownOverUp")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipUpOverDown")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, null);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipLeftOverRight")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("SingleShapeBox_Dimension_FlipRightOverLeft")));
 
-            _ = menu.AddActionRibbonCommandToMenu();
-            _ = menu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("ShapeGradingViewModel_DrawingToolCopyDimension_Label")));
-            _ = menu.AddActionRibbonCommandToMenu();
-            _ = menu.AddActionRibbonCommandToMenu(commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("ShapeGradingViewModel_DrawingToolEraser_Label")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("ShapeGradingViewModel_DrawingToolCopyDimension_Label")));
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, commands.FirstOrDefault(command => command.LabelTranslationKey.Equals("ShapeGradingViewModel_DrawingToolEraser_Label")));
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             foreach (ActionRibbonCommand item in knittingRangePlacement.SingleShapePartViewModelBase.ActionRibbonCommands_NLS)
             {
-                _ = menu.AddActionRibbonCommandToMenu(item);
+                ContextMenuHelper.AddActionRibbonCommandToMenu(menu, item);
             }
 
             // Same placement scheme as the extra shape element menu, but after the first command
@@ -161,13 +161,13 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             _ = menu.Items.Add(ShapeSharedContextMenuHelper.CreateKnittingRangePlacementRibbonPopupButton(shapeMarkGradingBase.TableItemShapeMarkViewModel, shapeMarkGradingBase.ShapeMarkViewModelBase.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel.Items));
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             // Null entries are dropped once here, so the key lookups below never see a null
             // command.
             System.Collections.Generic.List<ActionRibbonCommand> commands = shapeMarkGradingBase.SingleShapePartViewModelBase.ActionRibbonCommands_GKS.Where(command => command != null).ToList();
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddDimensionHorizontal_Label");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddDimensionVertical_Label");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddControlDimensionHorizontal_Label");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddControlDimensionVertical_Label");
 
@@ -179,11 +179,11 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 return;
             }
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolCreateSymmetry_Label");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolRemoveSymmetry_Label");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolRemoveJointOfPoints_Label");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             // The rearrange popup acts on the whole grading view, reached through the single shape
             // view model.
             _ = menu.Items.Add(GksViewsContextMenuHelper.CreateRearrangeItemsPopupButton(shapeMarkGradingBase.SingleShapePartViewModelBase.GksSingleShapeViewModel.GksViewViewModelBase));
@@ -192,13 +192,13 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_Y_Position_Setzen");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_SetToMiddleOfSymmetry");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_SetToOuterLine");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolEraser_Label");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingMoveProperties_Label");
             // The mark's own property command comes last, after the move properties entry found by
             // key.
-            _ = menu.AddActionRibbonCommandToMenu(shapeMarkGradingBase.ShapeMarkViewModelBase.ShowShapeMarkPropertiesCommand);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, shapeMarkGradingBase.ShapeMarkViewModelBase.ShowShapeMarkPropertiesCommand);
         }
 
         /// <summary>
@@ -233,10 +233,10 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddShapeMarkPointMirrored_Label");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ShapeGradingViewModel_DrawingToolAddShapeMarkPointUnmirrored_Label");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_RemoveSymmetryFromAllGradingPoints");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "SingleShapeBox_RemoveSymmetryFromAllMarkPoints");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             // The restore popup groups grading points and mark points, each in both directions.
             PopupButton popupButton1 = new PopupButton
             {
@@ -249,10 +249,10 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, popupMenu1, "SingleShapeBox_RestoreSymmetryFromAllGradingPointsLeftToRight");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, popupMenu1, "SingleShapeBox_RestoreSymmetryFromAllGradingPointsRightToLeft");
-            _ = popupMenu1.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu1, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, popupMenu1, "SingleShapeBox_RestoreSymmetryFromAllMarkPointsLeftToRight");
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, popupMenu1, "SingleShapeBox_RestoreSymmetryFromAllMarkPointsRightToLeft");
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             IShapeElementTypeViewModel shapeElementTypeViewModel = Factory.GetShapeElementTypeViewModel();
             PopupButton popupButton2 = new PopupButton
             {
@@ -279,11 +279,11 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
                 // Each loop pass has its own item, so each submenu's commands create the element
                 // type of their own row.
-                _ = popupMenuSubMenu.AddActionRibbonCommandToMenu(new ActionRibbonCommand(() => gksSingleShapeViewModel.NewSymmetricalShapeElement_Executed(item.Value))
+                ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenuSubMenu, new ActionRibbonCommand(() => gksSingleShapeViewModel.NewSymmetricalShapeElement_Executed(item.Value))
                 {
                     LabelTranslationKey = "SingleShapeBox_NewSingleShapeElement_Symmetrical"
                 });
-                _ = popupMenuSubMenu.AddActionRibbonCommandToMenu(new ActionRibbonCommand(() => gksSingleShapeViewModel.NewAsymmetricalShapeElement_Executed(item.Value))
+                ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenuSubMenu, new ActionRibbonCommand(() => gksSingleShapeViewModel.NewAsymmetricalShapeElement_Executed(item.Value))
                 {
                     LabelTranslationKey = "SingleShapeBox_NewSingleShapeElement_Asymmetrical"
                 });
@@ -293,30 +293,30 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // InitAsNewDartShapeElementCommand supplies its label and look.
             ActionRibbonCommand actionRibbonCommandNewDart = new(() => gksSingleShapeViewModel.NewAsymmetricalShapeElement_Executed(Data.PatternData.Shape.ShapeElementType.Dart));
             ActionRibbonCommandInitializer.InitAsNewDartShapeElementCommand(actionRibbonCommandNewDart);
-            _ = popupMenu2.AddActionRibbonCommandToMenu(actionRibbonCommandNewDart);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(popupMenu2, actionRibbonCommandNewDart);
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             // Built here rather than looked up by key, so the entry is present whatever
             // ActionRibbonCommands_GKS holds.
-            _ = menu.AddActionRibbonCommandToMenu(new ActionRibbonCommand(() => gksSingleShapeViewModel.LoadBackgroundImageCommand_Executed())
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, new ActionRibbonCommand(() => gksSingleShapeViewModel.LoadBackgroundImageCommand_Executed())
             {
                 LabelTranslationKey = "SingleShapeTypeViewModel_LoadBackgroundImage"
             });
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "Paste");
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             // Also built locally; the same Delete16 drawing is rendered at 16 and 32 pixels for
             // the small and large image.
-            _ = menu.AddActionRibbonCommandToMenu(new ActionRibbonCommand(() => gksSingleShapeViewModel.DeleteAllDimensions_Executed())
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, new ActionRibbonCommand(() => gksSingleShapeViewModel.DeleteAllDimensions_Executed())
             {
                 ImageSourceSmall = Phx.ImageLibrary.LoadDrawingBrush("Delete16", false).CreateBitmap(16, 16, true),
                 ImageSourceLarge = Phx.ImageLibrary.LoadDrawingBrush("Delete16", false).CreateBitmap(32, 32, true),
                 LabelTranslationKey = "SingleShapeBox_DeleteAllDimensions"
             });
 
-            _ = menu.AddActionRibbonCommandToMenu();
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, null);
             GksViewsContextMenuHelper.AddActionCommandToMenuBasedOnLabelTranslationKey(commands, menu, "ComponentControls_ShapeSizeListControl_ContextMenu_ShowSingleShapeTypePropertiesDialogCommand");
         }
 

@@ -28,7 +28,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 actionRibbonCommands.FirstOrDefault(command => command.LabelTranslationKey.Equals(labelTranslationKey));
             if (command != null)
             {
-                menu.AddActionRibbonCommandToMenu(command);
+                ContextMenuHelper.AddActionRibbonCommandToMenu(menu, command);
             }
         }
 
@@ -49,10 +49,10 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             var rearrangeTools = DependencyInjectionFactory.GetInstance<IApplicationService>().RearrangeTools;
             // The order set here is the order the four arrange commands show in the menu.
-            menu.AddActionRibbonCommandToMenu(rearrangeTools.ArrangeObjectBringToFrontCommand);
-            menu.AddActionRibbonCommandToMenu(rearrangeTools.ArrangeObjectSendToBackCommand);
-            menu.AddActionRibbonCommandToMenu(rearrangeTools.ArrangeObjectBringForwardCommand);
-            menu.AddActionRibbonCommandToMenu(rearrangeTools.ArrangeObjectSendBackwardCommand);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, rearrangeTools.ArrangeObjectBringToFrontCommand);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, rearrangeTools.ArrangeObjectSendToBackCommand);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, rearrangeTools.ArrangeObjectBringForwardCommand);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, rearrangeTools.ArrangeObjectSendBackwardCommand);
             return titleItem;
         }
     }
