@@ -2,6 +2,7 @@ using Phx.Components.Business;
 using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
+using Phx.Extensions.UI;
 using System.Windows.Media;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.GksViews.Common.Helpers;

@@ -3,6 +3,7 @@ using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
+using Phx.Extensions;
 using System.Windows.Media;
 using Phx.Components.UI.GksViews.Common.Helpers;
 

@@ -90,7 +90,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece
         /// </summary>
         /// <returns>Gets the command or sets the command</returns>
         public ActionRibbonCommand CombineFabricPieceCommand =>
-            combineFabricPieceCommand ?? (combineFabricPieceCommand = new ActionRibbonCommand(CombineFabricPieceCommand_Executed, CombineFabricPieceCommand_CanExecute).AlsoDo(ActionRibbonCommandInitializer.InitAsCombineFabricPieceCommand));
+            combineFabricPieceCommand ?? (combineFabricPieceCommand = new ActionRibbonCommand(CombineFabricPieceCommand_Executed, CombineFabricPieceCommand_CanExecute).Set(ActionRibbonCommandInitializer.InitAsCombineFabricPieceCommand));
 
         /// <summary>
         /// Gets or sets the output data for debugging
@@ -230,21 +230,21 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece
         /// </summary>
         /// <returns>Gets the command or sets the command</returns>
         public ActionRibbonCommand MinimizeFabricPieceCommand =>
-            minimizeFabricPieceCommand ?? (minimizeFabricPieceCommand = new ActionRibbonCommand(MinimizeFabricPieceCommand_Executed).AlsoDo(ActionRibbonCommandInitializer.InitAsHideFabricPieceCommand));
+            minimizeFabricPieceCommand ?? (minimizeFabricPieceCommand = new ActionRibbonCommand(MinimizeFabricPieceCommand_Executed).Set(ActionRibbonCommandInitializer.InitAsHideFabricPieceCommand));
 
         /// <summary>
         /// Gets the actiPro ribbon command for <see cref="Side.SideNeededHelper.RenameFabricPieceCommand"/>
         /// </summary>
         /// <returns>Gets the command or sets the command</returns>
         public ActionRibbonCommand RenameFabricPieceCommand =>
-            renameFabricPieceCommand ?? (renameFabricPieceCommand = new ActionRibbonCommand(() => { IsRenamingTextBlockInEditMode = true; }).AlsoDo(ActionRibbonCommandInitializer.InitAsRenameFabricPieceCommand));
+            renameFabricPieceCommand ?? (renameFabricPieceCommand = new ActionRibbonCommand(() => { IsRenamingTextBlockInEditMode = true; }).Set(ActionRibbonCommandInitializer.InitAsRenameFabricPieceCommand));
 
         /// <summary>
         /// Gets the actiPro ribbon command for <see cref="Side.SideNeededHelper.ShowFabricPiecePropertiesDialogCommand"/>
         /// </summary>
         /// <returns>Gets the command or sets the command</returns>
         public ActionRibbonCommand ShowFabricPiecePropertiesDialogCommand =>
-            showFabricPiecePropertiesDialogCommand ?? (showFabricPiecePropertiesDialogCommand = new ActionRibbonCommand(ShowFabricPiecePropertiesDialogCommand_Executed).AlsoDo(ActionRibbonCommandInitializer.InitAsShowFabricPiecePropertiesDialogCommand));
+            showFabricPiecePropertiesDialogCommand ?? (showFabricPiecePropertiesDialogCommand = new ActionRibbonCommand(ShowFabricPiecePropertiesDialogCommand_Executed).Set(ActionRibbonCommandInitializer.InitAsShowFabricPiecePropertiesDialogCommand));
 
         /// <summary>
         /// Gets the size of <see cref="FabricPieceContainerOffset"/>

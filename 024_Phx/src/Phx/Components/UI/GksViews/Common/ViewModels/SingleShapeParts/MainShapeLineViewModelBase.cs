@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using Phx.Extensions.UI;
 using BasicControls.ActionCommands;
 using BasicControls.Helpers;
 using Business;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using Phx.Extensions.UI;
 
 using Business;
 using Data.PatternData;
