@@ -58,7 +58,7 @@ public abstract partial class GksViewViewModelBase
     public ISelectionService GlobalStatusSelectionService => GlobalStatus.SelectionService;
 
     /// <summary>What the view renews after the running transaction (flags).</summary>
-    protected UpdateKindAfterTransaction UpdateKindAfterTransaction { get; set; }
+    internal UpdateKindAfterTransaction UpdateKindAfterTransaction { get; set; }
 
     /// <summary>
     /// The zoom and scroll settings of the grading views last opened, by pattern path (at most 11);
