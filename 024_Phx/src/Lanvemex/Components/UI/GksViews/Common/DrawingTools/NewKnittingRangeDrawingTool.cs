@@ -56,7 +56,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             }
             else
             {
-                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Default;
+                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
             }
         }
 

@@ -141,7 +141,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             if (IsMultiAction)
                 RepeatAction(singleShapePartViewModel);
             else
-                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.None;
+                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             if (IsMultiAction)
                 RepeatAction(clickedViewModel);
             else
-                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.None;
+                GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
         }
 
         private void IdentifyTargetsForStep2(SingleShapePartViewModel singleShapePartViewModel)

@@ -137,15 +137,15 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
         {
             switch (originalDrawingToolKind)
             {
-                case DrawingToolKind.NewAsymmetricalEndPoint:
-                    return DrawingToolKind.NewSymmetricalEndPoint;
-                case DrawingToolKind.NewSymmetricalEndPoint:
-                    return DrawingToolKind.NewAsymmetricalEndPoint;
+                case DrawingToolKind.NewAsymmetricalShapeLinePoint:
+                    return DrawingToolKind.NewSymmetricalShapeLinePoint;
+                case DrawingToolKind.NewSymmetricalShapeLinePoint:
+                    return DrawingToolKind.NewAsymmetricalShapeLinePoint;
 
-                case DrawingToolKind.NewAsymmetricalMarkPoint:
-                    return DrawingToolKind.NewSymmetricalMarkPoint;
-                case DrawingToolKind.NewSymmetricalMarkPoint:
-                    return DrawingToolKind.NewAsymmetricalMarkPoint;
+                case DrawingToolKind.NewAsymmetricalShapeMarkPoint:
+                    return DrawingToolKind.NewSymmetricalShapeMarkPoint;
+                case DrawingToolKind.NewSymmetricalShapeMarkPoint:
+                    return DrawingToolKind.NewAsymmetricalShapeMarkPoint;
 
                 case DrawingToolKind.NewHorizontalDimension:
                     return DrawingToolKind.NewVerticalDimension;
@@ -302,15 +302,15 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                     break;
                 // For paired kinds the partner's instance is reused if it already exists; a new
                 // tool is made only for the first of the pair.
-                case DrawingToolKind.NewAsymmetricalEndPoint:
-                case DrawingToolKind.NewSymmetricalEndPoint:
+                case DrawingToolKind.NewAsymmetricalShapeLinePoint:
+                case DrawingToolKind.NewSymmetricalShapeLinePoint:
                     if (!UseOppositeDrawingTool(drawingToolKind))
                     {
                         drawingTools[drawingToolKind] = new NewShapeLinePointDrawingTool(GksViewViewModelBase);
                     }
                     break;
-                case DrawingToolKind.NewAsymmetricalMarkPoint:
-                case DrawingToolKind.NewSymmetricalMarkPoint:
+                case DrawingToolKind.NewAsymmetricalShapeMarkPoint:
+                case DrawingToolKind.NewSymmetricalShapeMarkPoint:
                     if (!UseOppositeDrawingTool(drawingToolKind))
                     {
                         drawingTools[drawingToolKind] = new NewShapeMarkPointDrawingTool(GksViewViewModelBase);
@@ -343,10 +343,10 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                 case DrawingToolKind.MakeSymmetrical:
                     drawingTools[drawingToolKind] = new MakeSymmetricalDrawingTool(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.MakeAsymmetrical:
+                case DrawingToolKind.RemoveSymmetry:
                     drawingTools[drawingToolKind] = new RemoveSymmetryDrawingTool(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.MirrorPointsVerticalOnOriginAxis:
+                case DrawingToolKind.MirrorPointsVerticalOnOriginPointAxis:
                     drawingTools[drawingToolKind] = new MirrorPointsVerticalOnOriginAxisDrawingTool(GksViewViewModelBase);
                     break;
                 // The horizontal and vertical mirror kinds get separate instances, because no
@@ -375,16 +375,16 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                 case DrawingToolKind.CopyProperties:
                     drawingTools[drawingToolKind] = new CopyPropertiesDrawingTool(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.Erase:
+                case DrawingToolKind.Eraser:
                     drawingTools[drawingToolKind] = new EraserDrawingTool(GksViewViewModelBase);
                     break;
                 case DrawingToolKind.CombineFabricPieces:
                     drawingTools[drawingToolKind] = new CombineFabricPiecesDrawingTool(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.MovePointAnchorOfBaseShapeElement:
+                case DrawingToolKind.MoveAnchorOfBaseShapeElement:
                     drawingTools[drawingToolKind] = new MoveAnchorOfBaseShapeElementPointDrawingTool(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.MovePointAnchorOfAdditionalShapeElement:
+                case DrawingToolKind.MoveAnchorOfAdditionalShapeElement:
                     drawingTools[drawingToolKind] = new MoveAnchorOfAdditionalShapeElementPointDrawingTool(GksViewViewModelBase);
                     break;
                 // A kind not listed here gets no entry, so the lookup below throws
@@ -410,7 +410,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
 
             switch (newDrawingToolKind)
             {
-                case DrawingToolKind.NewSymmetricalEndPoint:
+                case DrawingToolKind.NewSymmetricalShapeLinePoint:
                     if (drawingToolBase is NewShapeLinePointDrawingTool endPointDrawingTool)
                     {
                         // The flag is set before identifying targets, because the targets are
@@ -419,14 +419,14 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                         DrawingTargetsHelper.IdentifyTargetsForNewEndPoint(GksViewViewModelBase, endPointDrawingTool.IsSymmetrical);
                     }
                     break;
-                case DrawingToolKind.NewAsymmetricalEndPoint:
+                case DrawingToolKind.NewAsymmetricalShapeLinePoint:
                     if (drawingToolBase is NewShapeLinePointDrawingTool newShapeLinePointDrawingTool)
                     {
                         newShapeLinePointDrawingTool.IsSymmetrical = false;
                         DrawingTargetsHelper.IdentifyTargetsForNewEndPoint(GksViewViewModelBase, newShapeLinePointDrawingTool.IsSymmetrical);
                     }
                     break;
-                case DrawingToolKind.NewSymmetricalMarkPoint:
+                case DrawingToolKind.NewSymmetricalShapeMarkPoint:
                     if (drawingToolBase is NewShapeMarkPointDrawingTool newShapeMarkPointSymmetricalDrawingTool)
                     {
                         newShapeMarkPointSymmetricalDrawingTool.IsSymmetrical = true;
@@ -436,7 +436,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                     // the tool is not the expected type.
                     DrawingTargetsHelper.IdentifyTargetsForNewMarkPoint(GksViewViewModelBase);
                     break;
-                case DrawingToolKind.NewAsymmetricalMarkPoint:
+                case DrawingToolKind.NewAsymmetricalShapeMarkPoint:
                     if (drawingToolBase is NewShapeMarkPointDrawingTool newShapeMarkPointAsymmetricalDrawingTool)
                     {
                         newShapeMarkPointAsymmetricalDrawingTool.IsSymmetrical = false;
@@ -573,8 +573,8 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                     break;
                 // Anchor moving tools are left untouched on activation: no reset and no target
                 // identification.
-                case DrawingToolKind.MovePointAnchorOfBaseShapeElement:
-                case DrawingToolKind.MovePointAnchorOfAdditionalShapeElement:
+                case DrawingToolKind.MoveAnchorOfBaseShapeElement:
+                case DrawingToolKind.MoveAnchorOfAdditionalShapeElement:
                     break;
                 default:
                     // Every other kind is reset on activation, so a reused instance starts fresh
@@ -1020,11 +1020,11 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             IsMultiAction = true;
         }
 
-        private bool EraserDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.Erase);
+        private bool EraserDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.Eraser);
 
         private void EraserDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.Erase;
+            CurrentActiveDrawingToolKind = DrawingToolKind.Eraser;
             IsMultiAction = true;
         }
 
@@ -1044,11 +1044,11 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             IsMultiAction = true;
         }
 
-        private bool MakeAsymmetricalDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.MakeAsymmetrical);
+        private bool MakeAsymmetricalDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.RemoveSymmetry);
 
         private void MakeAsymmetricalDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.MakeAsymmetrical;
+            CurrentActiveDrawingToolKind = DrawingToolKind.RemoveSymmetry;
             IsMultiAction = true;
         }
 
@@ -1076,27 +1076,27 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             IsMultiAction = true;
         }
 
-        private bool MakeZwoPointsSymmetricalDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.MirrorPointsVerticalOnOriginAxis);
+        private bool MakeZwoPointsSymmetricalDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.MirrorPointsVerticalOnOriginPointAxis);
 
         private void MakeZwoPointsSymmetricalDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.MirrorPointsVerticalOnOriginAxis;
+            CurrentActiveDrawingToolKind = DrawingToolKind.MirrorPointsVerticalOnOriginPointAxis;
             IsMultiAction = true;
         }
 
-        private bool NewAsymmetricalEndPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewAsymmetricalEndPoint);
+        private bool NewAsymmetricalEndPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewAsymmetricalShapeLinePoint);
 
         private void NewAsymmetricalEndPointDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.NewAsymmetricalEndPoint;
+            CurrentActiveDrawingToolKind = DrawingToolKind.NewAsymmetricalShapeLinePoint;
             IsMultiAction = true;
         }
 
-        private bool NewAsymmetricalMarkPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewAsymmetricalMarkPoint);
+        private bool NewAsymmetricalMarkPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewAsymmetricalShapeMarkPoint);
 
         private void NewAsymmetricalMarkPointDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.NewAsymmetricalMarkPoint;
+            CurrentActiveDrawingToolKind = DrawingToolKind.NewAsymmetricalShapeMarkPoint;
             IsMultiAction = true;
         }
 
@@ -1124,19 +1124,19 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             IsMultiAction = true;
         }
 
-        private bool NewSymmetricalEndPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewSymmetricalEndPoint);
+        private bool NewSymmetricalEndPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewSymmetricalShapeLinePoint);
 
         private void NewSymmetricalEndPointDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.NewSymmetricalEndPoint;
+            CurrentActiveDrawingToolKind = DrawingToolKind.NewSymmetricalShapeLinePoint;
             IsMultiAction = true;
         }
 
-        private bool NewSymmetricalMarkPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewSymmetricalMarkPoint);
+        private bool NewSymmetricalMarkPointDrawingToolCommand_CanExecute(object obj) => CanExecuteHandler(obj, DrawingToolKind.NewSymmetricalShapeMarkPoint);
 
         private void NewSymmetricalMarkPointDrawingToolCommand_Executed()
         {
-            CurrentActiveDrawingToolKind = DrawingToolKind.NewSymmetricalMarkPoint;
+            CurrentActiveDrawingToolKind = DrawingToolKind.NewSymmetricalShapeMarkPoint;
             IsMultiAction = true;
         }
 

@@ -57,7 +57,7 @@ internal class EraserDrawingTool : DrawingToolBase
         {
             // In single-action mode the tool hands control back to the default tool after one
             // deletion.
-            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Default;
+            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Pointer;
         }
     }
 

@@ -69,7 +69,7 @@ internal class JoinPointsDrawingToolBase : PointsDrawingToolBase
         }
         else
         {
-            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Default;
+            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Pointer;
         }
     }
 

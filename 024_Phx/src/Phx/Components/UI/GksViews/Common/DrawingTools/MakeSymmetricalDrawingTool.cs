@@ -50,7 +50,7 @@ internal class MakeSymmetricalDrawingTool : PointsDrawingToolBase
         }
         else
         {
-            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Default;
+            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Pointer;
         }
     }
 

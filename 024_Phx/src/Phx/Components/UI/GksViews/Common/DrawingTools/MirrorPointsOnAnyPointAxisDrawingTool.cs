@@ -141,7 +141,7 @@ internal class MirrorPointsOnAnyPointAxisDrawingTool : PointsDrawingToolBase
         }
         else
         {
-            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Default;
+            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Pointer;
         }
     }
 

@@ -91,7 +91,7 @@ internal class MirrorPointsVerticalOnOriginAxisDrawingTool : PointsDrawingToolBa
         }
         else
         {
-            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Default;
+            GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = Phx.Components.UI.IGksViews.DrawingTools.DrawingToolKind.Pointer;
         }
     }
 

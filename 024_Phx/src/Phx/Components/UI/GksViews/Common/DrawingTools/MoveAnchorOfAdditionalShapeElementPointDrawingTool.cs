@@ -63,7 +63,7 @@ internal class MoveAnchorOfAdditionalShapeElementPointDrawingTool : MoveAnchorOf
             }
         }
         // After one move the tool always returns to the default tool, even in multi-action mode.
-        GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Default;
+        GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
     }
 
     internal override void Reset()

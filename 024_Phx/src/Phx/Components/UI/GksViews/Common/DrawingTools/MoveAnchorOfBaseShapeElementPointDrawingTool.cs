@@ -56,7 +56,7 @@ internal class MoveAnchorOfBaseShapeElementPointDrawingTool : MoveAnchorOfShapeE
             }
         }
         // The tool always ends after one edit, whatever IsMultiAction is.
-        GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Default;
+        GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
     }
 
     internal override void Reset()

@@ -117,7 +117,7 @@ internal abstract class MoveAnchorOfShapeElementPointDrawingToolBase : DrawingTo
     {
         base.Reset();
         // After a reset no drawing tool stays active.
-        this.GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.None;
+        this.GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
     }
 
     #endregion internal methods

@@ -91,7 +91,7 @@ internal class NewDimensionDrawingToolBase : DrawingToolBase
         }
         else
         {
-            this.GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.None;
+            this.GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
         }
     }
 

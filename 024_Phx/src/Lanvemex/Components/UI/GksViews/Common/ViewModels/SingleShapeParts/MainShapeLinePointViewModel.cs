@@ -242,7 +242,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetHorizontalControlDimensioningTool);
+            DrawingToolKind.NewHorizontalControlDimension_GKS);
     }
 
     private void NewHorizontalControlDimension_NLS_Executed()
@@ -250,7 +250,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetHorizontalControlDimensioningTool_NLS);
+            DrawingToolKind.NewHorizontalControlDimension_NLS);
     }
 
     private void NewHorizontalDimension_Executed()
@@ -258,7 +258,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetHorizontalDimensioningTool);
+            DrawingToolKind.NewHorizontalDimension);
     }
 
     private void NewJoinPointsHorizontal_NLS_DrawingToolCommand_Executed()
@@ -266,7 +266,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewJoinPoints_NLS(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetJoinPointsHorizontal_NLS);
+            DrawingToolKind.JoinPointsHorizontal_NLS);
     }
 
     private void NewJoinPointsVertical_NLS_DrawingToolCommand_Executed()
@@ -274,7 +274,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewJoinPoints_NLS(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetJoinPointsVertical_NLS);
+            DrawingToolKind.JoinPointsVertical_NLS);
     }
 
     private bool NewtHorizontalDimension_CanExecute(object obj) => true;
@@ -286,7 +286,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetVerticalControlDimensioningTool);
+            DrawingToolKind.NewVerticalControlDimension_GKS);
     }
 
     private void NewVerticalControlDimension_NLS_Executed()
@@ -294,7 +294,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetVerticalControlDimensioningTool_NLS);
+            DrawingToolKind.NewVerticalControlDimension_NLS);
     }
 
     private bool NewVerticalDimension_CanExecute(object obj) => true;
@@ -304,7 +304,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.SetNewDimensionCommandHandler(
             GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController,
             this,
-            DrawingToolKind.SetVerticalDimensioningTool);
+            DrawingToolKind.NewVerticalDimension);
     }
 
     /// <summary>

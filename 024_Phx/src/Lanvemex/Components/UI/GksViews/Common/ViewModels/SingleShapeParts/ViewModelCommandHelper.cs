@@ -112,9 +112,9 @@ internal static class ViewModelCommandHelper
     {
         // The active kind is set before the tool itself, matching the other tool starters here;
         // MakeSymmetricalCommandHandler does not set it.
-        drawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.MirrorPointsVertical;
+        drawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.MirrorPointsVerticalOnOriginPointAxis;
 
-        if (drawingToolsController.SetDrawingTool(DrawingToolKind.MirrorPointsVertical) is MirrorPointsVerticalOnOriginAxisDrawingTool mirrorPointsVerticalOnOriginAxisDrawingTool)
+        if (drawingToolsController.SetDrawingTool(DrawingToolKind.MirrorPointsVerticalOnOriginPointAxis) is MirrorPointsVerticalOnOriginAxisDrawingTool mirrorPointsVerticalOnOriginAxisDrawingTool)
         {
             mirrorPointsVerticalOnOriginAxisDrawingTool.IsMultiAction = false;
             // Starting from the given point means the user only has to pick the second point of

@@ -188,7 +188,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     /// <param name="isSymmetrical"><c>true</c> creates a new symmetrical grading point, otherwise <c>false</c></param>
     private void NewShapeMarkPoint_Executed(bool isSymmetrical)
     {
-        NewShapeMarkPointDrawingTool? drawingTool = GksViewViewModelBase.DrawingToolsController.SetDrawingTool(DrawingToolKind.NewShapeMarkPoint) as NewShapeMarkPointDrawingTool;
+        NewShapeMarkPointDrawingTool? drawingTool = GksViewViewModelBase.DrawingToolsController.SetDrawingTool(DrawingToolKind.NewAsymmetricalShapeMarkPoint) as NewShapeMarkPointDrawingTool;
 
         // Returns without action when the controller does not hand back a
         // NewShapeMarkPointDrawingTool.

@@ -89,10 +89,10 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 		private void CopyDimension_Executed()
 		{
 			var drawingToolsController = GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController;
-			drawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.CopyGradingDimensionTool;
+			drawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.CopyDimension;
 			// The tool is started only if SetDrawingTool hands back a
 			// CopyGradingDimensionDrawingTool. IsMultiAction is false, so it copies a single time.
-			if (drawingToolsController.SetDrawingTool(DrawingToolKind.CopyGradingDimensionTool) is CopyGradingDimensionDrawingTool dimensionTool)
+			if (drawingToolsController.SetDrawingTool(DrawingToolKind.CopyDimension) is CopyGradingDimensionDrawingTool dimensionTool)
 			{
 				dimensionTool.IsMultiAction = false;
 				dimensionTool.StartAction(drawingToolsController.SingleShapeVisualHostMouseButtonActioned, this, GksSingleShapeViewModel.GksViewViewModelBase.MouseButtonActionPositionInScaleUnit);

@@ -505,7 +505,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 
 	private void NewAsymmetricalEndPointDrawingToolCommand_Executed()
 	{
-		this.NewEndPointAction(DrawingToolKind.NewMainShapeLinePoint);
+		this.NewEndPointAction(DrawingToolKind.NewAsymmetricalShapeLinePoint);
 	}
 
 	/// <summary>
@@ -520,7 +520,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 			return;
 		}
 
-		drawingTool.IsSymmetrical = newDrawingToolKind == DrawingToolKind.NewMainShapeLinePointSymmetrical;
+		drawingTool.IsSymmetrical = newDrawingToolKind == DrawingToolKind.NewSymmetricalShapeLinePoint;
 		// The tool performs a single action and then stops instead of staying active.
 		drawingTool.IsMultiAction = false;
 		drawingTool.NewGradingPointAction(this, drawingToolsController.SingleShapeVisualHostPositionMouseButtonActioned);
@@ -573,7 +573,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 
 	private void NewSymmetricalEndPointDrawingToolCommand_Executed()
 	{
-		this.NewEndPointAction(DrawingToolKind.NewMainShapeLinePointSymmetrical);
+		this.NewEndPointAction(DrawingToolKind.NewSymmetricalShapeLinePoint);
 	}
 
 	/// <summary>

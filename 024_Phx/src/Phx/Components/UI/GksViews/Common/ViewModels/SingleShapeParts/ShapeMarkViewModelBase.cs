@@ -151,7 +151,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         protected void NewHorizontalControlDimension_Executed()
         {
             // Starts an interactive dimension tool anchored on this mark; see SetDrawingToolKind.
-            SetDrawingToolKind(DrawingToolKind.NewHorizontalControlDimension);
+            SetDrawingToolKind(DrawingToolKind.NewHorizontalControlDimension_GKS);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         protected void NewHorizontalControlDimension_NLS_Executed()
         {
             // NLS variants hand the choice to the helper instead of starting the tool directly.
-            ViewModelCommandHelper.SetNewDimensionCommandHandler(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.NewHorizontalControlDimensionNLS);
+            ViewModelCommandHelper.SetNewDimensionCommandHandler(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.NewHorizontalControlDimension_NLS);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         protected void NewJoinPointsHorizontal_NLS_DrawingToolCommand_Executed()
         {
-            ViewModelCommandHelper.SetNewJoinPoints_NLS(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.JoinPointsHorizontal);
+            ViewModelCommandHelper.SetNewJoinPoints_NLS(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.JoinPointsHorizontal_NLS);
         }
 
 
@@ -185,7 +185,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         protected void NewJoinPointsVertical_NLS_DrawingToolCommand_Executed()
         {
-            ViewModelCommandHelper.SetNewJoinPoints_NLS(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.JoinPointsVertical);
+            ViewModelCommandHelper.SetNewJoinPoints_NLS(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.JoinPointsVertical_NLS);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         protected void NewVerticalControlDimension_Executed()
         {
-            SetDrawingToolKind(DrawingToolKind.NewVerticalControlDimension);
+            SetDrawingToolKind(DrawingToolKind.NewVerticalControlDimension_GKS);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         protected void NewVerticalControlDimension_NLS_Executed()
         {
-            ViewModelCommandHelper.SetNewDimensionCommandHandler(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.NewVerticalControlDimensionNLS);
+            ViewModelCommandHelper.SetNewDimensionCommandHandler(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this, DrawingToolKind.NewVerticalControlDimension_NLS);
         }
 
 
