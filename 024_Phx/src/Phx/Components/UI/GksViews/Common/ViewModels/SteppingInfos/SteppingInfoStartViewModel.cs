@@ -115,19 +115,19 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
                 GradingPropertiesDataViewModel.IsHandKnittingMethod;
 
             // With the hand knitting method the height is given in Touren, otherwise in stitches.
-            var heightSuffix = isPtr ? Translation.TranslationManager.Translation["SingleShapeViewModel_Touren"].ToString() :
-                    Translation.TranslationManager.Translation["ShapeGradingProperties_RadioBttn_Stitch"].ToString();
+            var heightSuffix = isPtr ? Phx.Translation.TranslationManager.Translation["SingleShapeViewModel_Touren"].ToString() :
+                    Phx.Translation.TranslationManager.Translation["ShapeGradingProperties_RadioBttn_Stitch"].ToString();
             // Integer division halves the stitch count for Touren and drops an odd remainder, e.g.
             // 7 stitches give 3 Touren.
             startHeightInStitches = isPtr ? startHeightInStitches / 2 : startHeightInStitches;
-            allInfo.AppendLine(string.Format(Translation.TranslationManager.Translation["SingleShapeViewModel_Stepping_Info_Height"].ToString(), startHeightInStitches, heightSuffix));
+            allInfo.AppendLine(string.Format(Phx.Translation.TranslationManager.Translation["SingleShapeViewModel_Stepping_Info_Height"].ToString(), startHeightInStitches, heightSuffix));
 
             // Width in Stitches
             int startWidthInStitches = GetStartWidthInStitches(shapeElementDataViewModel);
             // Append, not AppendLine, so the yarn block below starts directly after the width
             // line.
-            allInfo.Append(string.Format(Translation.TranslationManager.Translation["SingleShapeViewModel_Stepping_Info_Width"].ToString(), startWidthInStitches,
-               Translation.TranslationManager.Translation["ShapeGradingProperties_RadioBttn_Stitch"]));
+            allInfo.Append(string.Format(Phx.Translation.TranslationManager.Translation["SingleShapeViewModel_Stepping_Info_Width"].ToString(), startWidthInStitches,
+               Phx.Translation.TranslationManager.Translation["ShapeGradingProperties_RadioBttn_Stitch"]));
 
             // The start data's own colour wins; only an empty key falls back to the fabric piece's
             // pattern colour.
@@ -163,7 +163,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
                 .Where(m => m.IsMainLine
                             && m.IsStartGeometry
                             && m.LineSizeYInStitches > 0
-                            && m.LineLocationForMainLine.Equals(LineLocation.Left)
+                            && m.LineLocationForMainLine.Equals(LineLocation.LeftHalf)
                            )
                 .Sum(m => m.LineSizeYInStitches);
 
@@ -171,7 +171,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
                  .Where(m => m.IsMainLine
                              && m.IsStartGeometry
                              && m.LineSizeYInStitches > 0
-                             && m.LineLocationForMainLine.Equals(LineLocation.Right)
+                             && m.LineLocationForMainLine.Equals(LineLocation.RightHalf)
                             )
                  .Sum(m => m.LineSizeYInStitches);
 
@@ -189,14 +189,14 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             int leftStartWidth = shapeElementDataViewModel.TableItemShapeLineCollection
                 .Where(m => m.IsMainLine
                             && m.IsStartGeometry
-                            && m.LineLocationForMainLine.Equals(LineLocation.Left)
+                            && m.LineLocationForMainLine.Equals(LineLocation.LeftHalf)
                            )
                 .Sum(m => m.LineSizeXInStitches);
 
             int rightStartWidth = shapeElementDataViewModel.TableItemShapeLineCollection
                  .Where(m => m.IsMainLine
                              && m.IsStartGeometry
-                             && m.LineLocationForMainLine.Equals(LineLocation.Right)
+                             && m.LineLocationForMainLine.Equals(LineLocation.RightHalf)
                             )
                  .Sum(m => m.LineSizeXInStitches);
 
