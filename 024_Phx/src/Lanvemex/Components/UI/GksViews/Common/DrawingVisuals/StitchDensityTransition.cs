@@ -61,7 +61,7 @@ public sealed class StitchDensityTransition : DrawingVisualBase, IHitTest
 
         // The arrow direction depends on the line side and the sign of its x size: left side with
         // negative size points left, right side with non-negative size points left.
-        if (this.stitchDensityTransitionViewModel.TableItemShapeLineViewModel.LineLocationForMainLine == Phx.Components.Data.PatternData.Shape.LineLocation.Left)
+        if (this.stitchDensityTransitionViewModel.TableItemShapeLineViewModel.LineLocationForMainLine == Phx.Components.Data.PatternData.Shape.LineLocation.LeftHalf)
         {
             Geometry = this.stitchDensityTransitionViewModel.TableItemShapeLineViewModel.LineSizeXInStitches < 0 ? CreateTriangleGeometry(true) : CreateTriangleGeometry();
         }

@@ -87,13 +87,13 @@ namespace Phx.Components.UI.GksViews.Common.Actions
         {
             switch (this.DrawingVisual.GradingPointGroupingGrasperPositions)
             {
-                case Components.Business.GradingPointGroupingGrasperPositions.Top:
+                case Components.Business.GradingPointGroupingGrasperPositions.TopMiddle:
                     return new Point(0, delta.Y);
-                case Components.Business.GradingPointGroupingGrasperPositions.Right:
+                case Components.Business.GradingPointGroupingGrasperPositions.MiddleRight:
                     return new Point(delta.X, 0);
-                case Components.Business.GradingPointGroupingGrasperPositions.Left:
+                case Components.Business.GradingPointGroupingGrasperPositions.MiddleLeft:
                     return new Point(delta.X, 0);
-                case Components.Business.GradingPointGroupingGrasperPositions.Bottom:
+                case Components.Business.GradingPointGroupingGrasperPositions.BottomMiddle:
                     return new Point(0, delta.Y);
                 default:
                     return delta;
@@ -111,22 +111,22 @@ namespace Phx.Components.UI.GksViews.Common.Actions
                 case Components.Business.GradingPointGroupingGrasperPositions.TopLeft:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.TopRight, this.OriginGroupBoundingRect.BottomLeft.Addition(this.newAbsolutePosition));
                     break;
-                case Components.Business.GradingPointGroupingGrasperPositions.Top:
+                case Components.Business.GradingPointGroupingGrasperPositions.TopMiddle:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.TopLeft, this.OriginGroupBoundingRect.BottomRight.Addition(this.newAbsolutePosition));
                     break;
                 case Components.Business.GradingPointGroupingGrasperPositions.TopRight:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.TopLeft, this.OriginGroupBoundingRect.BottomRight.Addition(this.newAbsolutePosition));
                     break;
-                case Components.Business.GradingPointGroupingGrasperPositions.Left:
+                case Components.Business.GradingPointGroupingGrasperPositions.MiddleLeft:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.BottomRight, this.OriginGroupBoundingRect.TopLeft.Addition(this.newAbsolutePosition));
                     break;
                 case Components.Business.GradingPointGroupingGrasperPositions.BottomLeft:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.BottomRight, this.OriginGroupBoundingRect.TopLeft.Addition(this.newAbsolutePosition));
                     break;
-                case Components.Business.GradingPointGroupingGrasperPositions.Right:
+                case Components.Business.GradingPointGroupingGrasperPositions.MiddleRight:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.BottomLeft, this.OriginGroupBoundingRect.TopRight.Addition(this.newAbsolutePosition));
                     break;
-                case Components.Business.GradingPointGroupingGrasperPositions.Bottom:
+                case Components.Business.GradingPointGroupingGrasperPositions.BottomMiddle:
                     this.CorrespondingGradingPointsGroupRectVisual!.boundingRect = new Rect(this.OriginGroupBoundingRect.BottomLeft, this.OriginGroupBoundingRect.TopRight.Addition(this.newAbsolutePosition));
                     break;
                 case Components.Business.GradingPointGroupingGrasperPositions.BottomRight:

@@ -115,7 +115,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                     point = GradingPointsGroupViewModel.BoundingRect.BottomLeft.Subtract(outlineWidtHalves);
                     break;
 
-                case GradingPointGroupingGrasperPositions.BottomCenter:
+                case GradingPointGroupingGrasperPositions.BottomMiddle:
                     // Centre handles use the midpoint of the relevant edge; a rect from x 10 to 30
                     // at bottom y 50 puts this anchor at (20, 50) before centring.
                     point = new Point((GradingPointsGroupViewModel.BoundingRect.BottomLeft.X + GradingPointsGroupViewModel.BoundingRect.BottomRight.X) / 2, GradingPointsGroupViewModel.BoundingRect.BottomLeft.Y).Subtract(outlineWidtHalves);
@@ -137,7 +137,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                     point = GradingPointsGroupViewModel.BoundingRect.TopLeft.Subtract(outlineWidtHalves);
                     break;
 
-                case GradingPointGroupingGrasperPositions.TopCenter:
+                case GradingPointGroupingGrasperPositions.TopMiddle:
                     point = new Point((GradingPointsGroupViewModel.BoundingRect.TopRight.X + GradingPointsGroupViewModel.BoundingRect.TopLeft.X) / 2, GradingPointsGroupViewModel.BoundingRect.TopLeft.Y).Subtract(outlineWidtHalves);
                     break;
 
@@ -285,8 +285,8 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                 case GradingPointGroupingGrasperPositions.TopRight:
                     Cursor = MouseCursorResource.ResizeDiagonalRightTop;
                     break;
-                case GradingPointGroupingGrasperPositions.TopCenter:
-                case GradingPointGroupingGrasperPositions.BottomCenter:
+                case GradingPointGroupingGrasperPositions.TopMiddle:
+                case GradingPointGroupingGrasperPositions.BottomMiddle:
                     Cursor = MouseCursorResource.ResizeVertical;
                     break;
                 case GradingPointGroupingGrasperPositions.BottomRight:

@@ -68,7 +68,7 @@ internal sealed class LineDependentShapeMark
     Point lineEndPoint;
     // The ring sits up and outward from the edge: to the left for a right main line, to the right
     // for any other line.
-    if (LineDependentShapeMarkViewModel.TableItemShapeLineViewModel.LineLocationForMainLine.Equals(LineLocation.Right))
+    if (LineDependentShapeMarkViewModel.TableItemShapeLineViewModel.LineLocationForMainLine.Equals(LineLocation.RightHalf))
     {
       // Subtracting lineLength from both coordinates moves the ring diagonally up and to the left.
       lineStartPoint = UiPointInCmOrStitches.Subtract(lineLength);

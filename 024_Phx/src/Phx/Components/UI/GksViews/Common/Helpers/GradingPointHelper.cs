@@ -144,12 +144,12 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
       // Every mirroring dependency that is not on the vertical origin axis counts as optional-axis
       // mirroring.
       gradingPoint.IsMirroredOnOptionalAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Mirroring && !d.IsMirroredOnVerticalOriginAxis);
-      gradingPoint.HasHorizontalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.Horizontal);
-      gradingPoint.HasVerticalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.Vertical);
+      gradingPoint.HasHorizontalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.OnHorizontalAxis);
+      gradingPoint.HasVerticalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.OnVerticalAxis);
       // An axis dependency with Both orientation sets the vertical and the horizontal symmetry
       // flag.
-      gradingPoint.HasVerticalSymmetryAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Axis && (d.Orientation.Equals(GradingPointDependencyOrientation.Vertical) || d.Orientation.Equals(GradingPointDependencyOrientation.Both)));
-      gradingPoint.HasHorizontalSymmetryAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Axis && (d.Orientation.Equals(GradingPointDependencyOrientation.Horizontal) || d.Orientation.Equals(GradingPointDependencyOrientation.Both)));
+      gradingPoint.HasVerticalSymmetryAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Axis && (d.Orientation.Equals(GradingPointDependencyOrientation.OnVerticalAxis) || d.Orientation.Equals(GradingPointDependencyOrientation.OnBothAxis)));
+      gradingPoint.HasHorizontalSymmetryAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Axis && (d.Orientation.Equals(GradingPointDependencyOrientation.OnHorizontalAxis) || d.Orientation.Equals(GradingPointDependencyOrientation.OnBothAxis)));
       gradingPoint.HasPositionDependency = gradingPoint.TableItemGradingPointViewModel.HasPositionDependency;
       gradingPoint.HasMirroringDependency = gradingPoint.TableItemGradingPointViewModel.HasMirroringDependency;
       gradingPoint.HasAxisDependency = gradingPoint.TableItemGradingPointViewModel.HasAxisDependency;

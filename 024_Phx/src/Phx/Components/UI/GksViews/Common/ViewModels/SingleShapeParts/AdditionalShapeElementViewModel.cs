@@ -310,29 +310,29 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
                 if (dependencies.Any())
                 {
                     // direction point has a combination with horizontal and vertical (or both)
-                    if (dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.Combination))
+                    if (dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.OnBothAxis))
                     {
-                        return GradingPointDependencyOrientation.Combination;
+                        return GradingPointDependencyOrientation.OnBothAxis;
                     }
 
-                    var hasVertical = dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.Vertical);
-                    var hasHorizontal = dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.Horizontal);
+                    var hasVertical = dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.OnVerticalAxis);
+                    var hasHorizontal = dependencies.Any(m => m.Orientation == GradingPointDependencyOrientation.OnHorizontalAxis);
 
                     // Separate horizontal and vertical dependencies add up to a combination, so
                     // one Vertical plus one Horizontal entry yields Combination.
                     if (hasHorizontal && hasVertical)
                     {
-                        return GradingPointDependencyOrientation.Combination;
+                        return GradingPointDependencyOrientation.OnBothAxis;
                     }
 
                     if (hasHorizontal)
                     {
-                        return GradingPointDependencyOrientation.Horizontal;
+                        return GradingPointDependencyOrientation.OnHorizontalAxis;
                     }
 
                     if (hasVertical)
                     {
-                        return GradingPointDependencyOrientation.Vertical;
+                        return GradingPointDependencyOrientation.OnVerticalAxis;
                     }
                 }
             }
@@ -411,7 +411,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
         }
 
         var originDependencyOrientation = GetOriginPointDependencyToOriginPointOfBaseShapeElement();
-        if (originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.Combination))
+        if (originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.OnBothAxis))
         {
             MovingFixedDirectionType = FixedDirectionType.Xy;
             return;
@@ -420,7 +420,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
         // Horizontal fixing comes from any point fixed in X, or from a vertical dependency on the
         // base origin; example: no X points but a Vertical dependency gives X.
         var fixedDirectionHorizontal = mainShapeLinePoints.Any(gradingPoint => gradingPoint.FixedDirectionTypeOfPoint.Equals(FixedDirectionType.X));
-        if (!fixedDirectionHorizontal && originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.Vertical))
+        if (!fixedDirectionHorizontal && originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.OnVerticalAxis))
         {
             fixedDirectionHorizontal = true;
         }
@@ -436,7 +436,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
         }
 
         // A horizontal dependency fixes vertical movement, the mirror image of the rule above.
-        if (!fixedDirectionVertical && originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.Horizontal))
+        if (!fixedDirectionVertical && originDependencyOrientation is not null && originDependencyOrientation.Equals(GradingPointDependencyOrientation.OnHorizontalAxis))
         {
             fixedDirectionVertical = true;
         }

@@ -80,7 +80,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         private static Point CalcAbsolutePositionInCm(ITableItemShapeMarkViewModel tableItemShapeMarkViewModel)
         {
-            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.Left)
+            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtStartPosition)
             {
                 return tableItemShapeMarkViewModel.TableItemShapeLineViewModel.AbsolutePositionInCm;
             }
@@ -108,7 +108,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         private static Point CalcAbsolutePositionInStitches(ITableItemShapeMarkViewModel tableItemShapeMarkViewModel)
         {
-            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.Left)
+            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtStartPosition)
             {
                 return tableItemShapeMarkViewModel.TableItemShapeLineViewModel.AbsolutePositionInStitches.ToPoint();
             }

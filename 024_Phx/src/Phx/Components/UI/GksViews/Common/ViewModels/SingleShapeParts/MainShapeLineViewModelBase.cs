@@ -86,13 +86,13 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 	/// Gets a value indicating whether this instance is on the left hand side relative to the origin of the shape.
 	/// </summary>
 	/// <value><c>true</c> if this instance is on the left side; otherwise, <c>false</c>.</value>
-	internal bool IsLineLocationLeftHalf => this.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.Left;
+	internal bool IsLineLocationLeftHalf => this.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.LeftHalf;
 
 	/// <summary>
 	/// Gets a value indicating whether this instance is on the right hand side relative to the origin of the shape.
 	/// </summary>
 	/// <value><c>true</c> if this instance is on the right side; otherwise, <c>false</c>.</value>
-	internal bool IsLineLocationRightHalf => this.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.Right;
+	internal bool IsLineLocationRightHalf => this.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.RightHalf;
 
 	/// <summary>
 	/// Gets a value indicating whether this shape line is the starting shape line of the entire shape line set.<br/>

@@ -91,7 +91,7 @@ public sealed class SteppingInfoSummaryViewModel : SteppingInfoTextViewModelBase
       // Start lines of the main line are left out of the height.
       if (item.IsMainLine && !item.IsStartForMainLine)
       {
-        if (item.LineLocationForMainLine == LineLocation.Top)
+        if (item.LineLocationForMainLine == LineLocation.LeftHalf)
         {
           currentUpperWaveCount += item.LineSizeYInStitches;
           upperWaveCount = Math.Max(upperWaveCount, currentUpperWaveCount);
@@ -131,7 +131,7 @@ public sealed class SteppingInfoSummaryViewModel : SteppingInfoTextViewModelBase
     {
       if (shapeLine.IsMainLine)
       {
-        if (shapeLine.LineLocationForMainLine == LineLocation.Top)
+        if (shapeLine.LineLocationForMainLine == LineLocation.LeftHalf)
         {
           currentLeft = currentLeft + shapeLine.LineSizeXInStitches;
           left = Math.Max(left, currentLeft);
@@ -182,13 +182,13 @@ public sealed class SteppingInfoSummaryViewModel : SteppingInfoTextViewModelBase
     // Stitch density transition sub-lines count toward the end width as well as main lines.
     var leftLines =
       shapeElementDataViewModel.TableItemShapeLineCollection
-        .Where(m => m.LineLocationForMainLine.Equals(LineLocation.Top) && (m.IsMainLine || m.IsStitchDensityTransitionForSubLine))
+        .Where(m => m.LineLocationForMainLine.Equals(LineLocation.LeftHalf) && (m.IsMainLine || m.IsStitchDensityTransitionForSubLine))
         .OrderBy(m => m.SortIndex)
         .ToList();
 
     var rightLines =
       shapeElementDataViewModel.TableItemShapeLineCollection
-        .Where(m => m.LineLocationForMainLine.Equals(LineLocation.Bottom) && (m.IsMainLine || m.IsStitchDensityTransitionForSubLine))
+        .Where(m => m.LineLocationForMainLine.Equals(LineLocation.RightHalf) && (m.IsMainLine || m.IsStitchDensityTransitionForSubLine))
         .OrderBy(m => m.SortIndex)
         .ToList();
 
