@@ -84,7 +84,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     public ModuleData()
     {
       id = Guid.NewGuid();
-      key = new KeKey16(0, 0);
+      key = new KeKey16(new Key16(0), 0);
 
       metaData = new ModuleMetaData(this);
       metaData.Thumbnail.UpdateThumbnailRequest += OnUpdateThumbnailRequest;
@@ -104,7 +104,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     public ModuleData(ModuleTypes type)
     {
       id = Guid.NewGuid();
-      key = new KeKey16(0, 0);
+      key = new KeKey16(new Key16(0), 0);
 
       moduleType = type;
 
@@ -576,8 +576,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       stateData.Presenter = this;
 
       stateData.AddRegion(stateData.FirstRow.RowId, stateData.LastRow.RowId);
-      if (false /* technology == KnittingTechnology.FullKnittingWidth: other version, no such member here */)
-        stateData.Regions.First().RegionKind = ModuleRegionKind.KnittingRight;
+      // if (false /* technology == KnittingTechnology.FullKnittingWidth: other version, no such member here */)
+      //   stateData.Regions.First().RegionKind = ModuleRegionKind.KnittingRight; (other version: ModuleRegionKind holds no KnittingRight)
 
       metaData.AddModificationToHistory(new ModificationHistoryItem(ModificationHistoryClassification.Created));
 
@@ -610,7 +610,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       stateData.Presenter = this;
 
       stateData.AddRegion(stateData.FirstRow.RowId, stateData.LastRow.RowId);
-      stateData.Regions.First().RegionKind = false /* knittingLayer == KwLayer.RightKnitting: other version, no such member here */ ? ModuleRegionKind.KnittingRightMarkingOnly : ModuleRegionKind.KnittingLeftMarkingOnly;
+      // stateData.Regions.First().RegionKind = false /* knittingLayer == KwLayer.RightKnitting: other version, no such member here */ ? ModuleRegionKind.KnittingRightMarkingOnly : ModuleRegionKind.KnittingLeftMarkingOnly; (other version: ModuleRegionKind holds no marking-only regions; the region keeps its kind)
 
       metaData.AddModificationToHistory(new ModificationHistoryItem(ModificationHistoryClassification.Created));
 
@@ -682,7 +682,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
           // Create gives the clone a new id and history entry. CopyTo then overwrites them with
           // this module's values.
-          clonedModule.Create(stateData.NrOfNeedles, stateData.NrOfRows, KnittingTechnology.None);
+          clonedModule.Create(stateData.NrOfNeedles, stateData.NrOfRows, KnittingTechnology.AllNeedles /* None: other version, no such member here; Create gives no technology of this version a region of its own */);
           this.CopyTo(clonedModule);
         }
         else
@@ -806,10 +806,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     }
 
     /// <summary>
-    /// Picks the region to draw. For fully fashioned fabric it is the reference region, then the
-    /// right knitting region, then the first region. Other fabrics use the left marking region,
-    /// then the right marking region, then the first region. With no regions at all, the default
-    /// kind is kept.
+    /// Picks the region to draw: the region of the default kind, else the first region (the other
+    /// version's reference, knitting and marking regions it preferred have no kind here). With no
+    /// regions at all, the default kind is kept.
     /// </summary>
     private void OnUpdateThumbnailRequest(object sender, EventArgs eventArgs)
     {
@@ -819,10 +818,10 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
         if (metaData.FabricType == FabricType.FullyFashion)
         {
-          var regionKind = ModuleRegionKind.KnittingReference;
+          var regionKind = default(ModuleRegionKind); // ModuleRegionKind.KnittingReference: other version, no such region kind here
           if ((stateData.Regions.Count > 0) && stateData.Regions.All(region => region.RegionKind != regionKind))
           {
-            regionKind = ModuleRegionKind.KnittingRight;
+            // regionKind = ModuleRegionKind.KnittingRight; (other version: no such region kind here)
             if (stateData.Regions.All(region => region.RegionKind != regionKind))
             {
               regionKind = stateData.Regions[0].RegionKind;
@@ -874,10 +873,10 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         }
         else
         {
-          var regionKind = ModuleRegionKind.KnittingLeftMarkingOnly;
+          var regionKind = default(ModuleRegionKind); // ModuleRegionKind.KnittingLeftMarkingOnly: other version, no such region kind here
           if ((stateData.Regions.Count > 0) && stateData.Regions.All(region => region.RegionKind != regionKind))
           {
-            regionKind = ModuleRegionKind.KnittingRightMarkingOnly;
+            // regionKind = ModuleRegionKind.KnittingRightMarkingOnly; (other version: no such region kind here)
             if (stateData.Regions.All(region => region.RegionKind != regionKind))
             {
               regionKind = stateData.Regions[0].RegionKind;
@@ -1525,42 +1524,37 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 {
                     break;
                 }
-                else if (value == "MarkingFormModule")
-                {
-                    moduleType = ModuleTypes.MarkingFormModule;
-                    break;
-                }
+                // else if (value == "MarkingFormModule")
+                // {
+                //     moduleType = ModuleTypes.MarkingFormModule;
+                //     break;
+                // } (other version: ModuleTypes holds no MarkingFormModule; the name is reported like any unknown one)
                 FileReportWriter.AddError(node.Name.LocalName, attributeXmlKind, FileReport.ErrorType.InvalidValue);
                 break;
               }
-              // In format 6 a multi-gauge transfer module always gets
-              // MultiGaugeTransferCoarseToFine, whatever the attribute holds. This works only when
-              // the type attribute comes before the subtype attribute on the node.
               case XmlKind.KeIdType:
               {
-                  if (false /* moduleType == ModuleTypes.MultiGaugeTransferModule: other version, no such member here */)
-                  {
-                      moduleSubType = ModuleSubTypes.MultiGaugeTransferCoarseToFine;
-                      break;
-                  }
-                  // Names that Enum.TryParse rejects are mapped by hand here. The names
-                  // "JacquardNetEndNetTransfer" and "MarkingFormModule" also change the module
-                  // type, not only the subtype.
+                  // if (false /* moduleType == ModuleTypes.MultiGaugeTransferModule: other version, no such member here */)
+                  // {
+                      // moduleSubType = ModuleSubTypes.MultiGaugeTransferCoarseToFine;
+                      // break;
+                  // } (other version: ModuleSubTypes holds no MultiGaugeTransferCoarseToFine)
+                  // Names that Enum.TryParse rejects are mapped by hand here.
                   if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out moduleSubType))
                   {
                       break;
                   }
-                  else if (value == "MultiGaugeTransferCoarseToFine")
-                  {
-                      moduleSubType = ModuleSubTypes.MultiGaugeTransferCoarseToFine;
-                      break;
-                  }
-                  else if (value == "JacquardNetEndNetTransfer")
-                  {
-                      moduleType = ModuleTypes.MultiGaugeTransferModule;
-                      moduleSubType = ModuleSubTypes.JacquardNetEndNetTransfer;
-                      break;
-                  }
+                  // else if (value == "MultiGaugeTransferCoarseToFine")
+                  // {
+                      // moduleSubType = ModuleSubTypes.MultiGaugeTransferCoarseToFine;
+                      // break;
+                  // }
+                  // else if (value == "JacquardNetEndNetTransfer")
+                  // {
+                      // moduleType = ModuleTypes.MultiGaugeTransferModule;
+                      // moduleSubType = ModuleSubTypes.JacquardNetEndNetTransfer;
+                      // break;
+                  // } (other version: ModuleTypes/ModuleSubTypes hold none of these; the names are reported like any unknown one)
                   else if (value == "Fixed")
                   {
                       moduleSubType = (ModuleSubTypes)ModuleSubTypes.Fixed;
@@ -1571,11 +1565,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                       moduleSubType = (ModuleSubTypes)ModuleSubTypesDesign.OrnamentalStitchJacquard;
                       break;
                   }
-                  else if (value == "MarkingFormModule")
-                  {
-                      moduleType = ModuleTypes.MarkingFormModule;
-                      break;
-                  }
+                  // else if (value == "MarkingFormModule")
+                  // {
+                  //     moduleType = ModuleTypes.MarkingFormModule;
+                  //     break;
+                  // } (other version: ModuleTypes holds no MarkingFormModule; the name is reported like any unknown one)
                   FileReportWriter.AddError(node.Name.LocalName, attributeXmlKind, FileReport.ErrorType.InvalidValue);
                   break;
               }
@@ -1722,11 +1716,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 {
                     break;
                 }
-                else if (value == "MarkingFormModule")
-                {
-                    moduleType = ModuleTypes.MarkingFormModule;
-                    break;
-                }
+                // else if (value == "MarkingFormModule")
+                // {
+                //     moduleType = ModuleTypes.MarkingFormModule;
+                //     break;
+                // } (other version: ModuleTypes holds no MarkingFormModule; the name is reported like any unknown one)
                 FileReportWriter.AddError(node.Name.LocalName, attributeXmlKind, FileReport.ErrorType.InvalidValue);
                 break;
               }
@@ -1885,11 +1879,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 {
                     break;
                 }
-                else if (value == "MarkingFormModule")
-                {
-                    moduleType = ModuleTypes.MarkingFormModule;
-                    break;
-                }
+                // else if (value == "MarkingFormModule")
+                // {
+                //     moduleType = ModuleTypes.MarkingFormModule;
+                //     break;
+                // } (other version: ModuleTypes holds no MarkingFormModule; the name is reported like any unknown one)
                 FileReportWriter.AddError(node.Name.LocalName, attributeXmlKind, FileReport.ErrorType.InvalidValue);
                 break;
               }
@@ -2886,16 +2880,16 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 // is overwritten on both beds.
                 if (symbolIdBuffer[i] != SymbolId.Kkn)
                 {
-                    if (true /* buffer[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
-                    {
-                        buffer[i] = NeedleActionId.MoveToBedCenterU;
-                        changedFront = true;
-                    }
-                    if (true /* buffer2[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
-                    {
-                        buffer2[i] = NeedleActionId.MoveToBedCenterU;
-                        changedRear = true;
-                    }
+                    // if (true /* buffer[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
+                    // {
+                        // buffer[i] = NeedleActionId.MoveToBedCenterU;
+                        // changedFront = true;
+                    // }
+                    // if (true /* buffer2[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
+                    // {
+                        // buffer2[i] = NeedleActionId.MoveToBedCenterU;
+                        // changedRear = true;
+                    // } (other version: NeedleActionId holds no MoveToBedCenterU, so the conversion changes nothing)
 
                 }
             }
