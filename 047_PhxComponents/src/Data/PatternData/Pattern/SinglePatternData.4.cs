@@ -41,7 +41,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     // The reference copy has the same needle count as the pattern. It is
                     // registered on the order only for the comparison and is removed again
                     // afterwards.
-                    var singlePatternCopy = order.CreateSinglePattern(DesignState.NrOfNeedles, needlesLeft: 5);
+                    var singlePatternCopy = order.CreateSinglePattern(DesignState.NrOfNeedles, 1 /* needlesLeft: 5: another version's parameter; the copy needs only its base row */);
                     // ushort.MaxValue is used as the key so the temporary pattern doesn't take the
                     // key of a real pattern in the order.
                     singlePatternCopy.Key = new Key16(ushort.MaxValue);
@@ -49,7 +49,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     // The first row after the inserted start becomes the base row of the copy,
                     // including its vertical properties. The start is then rebuilt on top of it,
                     // just as it would be generated now.
-                    DesignState.GetRowByIndex(lastRow.RowIndex + 1).CopyTo(singlePatternCopy.DesignState.FirstRow, copyVerticalProps: true);
+                    DesignState.GetRowByIndex(lastRow.RowIndex + 1).CopyTo(singlePatternCopy.DesignState.FirstRow);
                     singlePatternCopy.DesignState.FirstRow.RowNumber = 1;
                     if (StartData.UseDoubling)
                     {
@@ -69,7 +69,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                         if (firstCount < StartData.DoublingWidthLeft)
                         {
                             var countToDelete = StartData.DoublingWidthLeft - firstCount;
-                            singlePatternCopy.DesignState.RemoveNeedles(start: 0, end: countToDelete, appendSpace: false);
+                            singlePatternCopy.DesignState.RemoveNeedles(0, countToDelete);
                         }
 
                         if (lastCount < StartData.DoublingWidthRight)
@@ -77,7 +77,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             var countToDelete = StartData.DoublingWidthRight - lastCount;
                             // The copy's NrOfNeedles is read after the left-side removal, so the
                             // right cut is measured from the already shortened width.
-                            singlePatternCopy.DesignState.RemoveNeedles(start: singlePatternCopy.DesignState.NrOfNeedles - countToDelete, end: countToDelete, appendSpace: false);
+                            singlePatternCopy.DesignState.RemoveNeedles(singlePatternCopy.DesignState.NrOfNeedles - countToDelete, countToDelete);
                         }
                     }
                     if (!this.PickingUpElementKeyOrId.IsEmpty)
@@ -340,7 +340,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                 this.usedInformation.AddChild(singlePatternPendingForm.RasteredForm.UsedInformation);
             }
 
-            DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors);
+            // DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors); (other version: no message has these kinds here)
             return singlePatternPendingForm;
         }
         IPendingFormData ISinglePatternData.CreateTemporaryPendingForm(IPendingFormData soucePendingForm, IPatternElementData form)
@@ -375,7 +375,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                 this.usedInformation.AddChild(singlePatternPendingForm.RasteredForm.UsedInformation);
             }
             SetModified();
-            DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors);
+            // DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors); (other version: no message has these kinds here)
             return singlePatternPendingForm;
         }
 
@@ -394,12 +394,11 @@ namespace Phx.Components.Data.PatternData.Pattern
                 AddTransactionTask(pendingFormData, (PendingFormData)null, PendingFormsChangeType.Removed);
                 this.pendingForms.Remove(pendingFormData);
                 FirePendingFormItemsCollectionChangedEvent(PendingFormsChangeType.Removed, pendingFormData);
-                // When the last pending form is gone, the finishing state and the remaining other
-                // errors no longer apply.
+                // When the last pending form is gone, the finishing state no longer applies.
                 if (this.pendingForms.Count == 0)
                 {
                     DesignState.RemoveFinishingState();
-                    DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors);
+                    // DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors); (other version: no message has this kind here)
                 }
                 if (ApplicationConfiguration.IsDataChangeEventEnabled)
                 {
@@ -438,7 +437,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             {
                 this.usedInformation.AddChild(pendingFormData.RasteredForm.UsedInformation);
             }
-            DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors);
+            // DesignState.RemoveEvidenceMessages(EvidenceMessageKind.OtherErrors | EvidenceMessageKind.RunOutErrors); (other version: no message has these kinds here)
         }
 
         private void FirePendingFormItemsCollectionChangedEvent(PendingFormsChangeType changeType, IPendingFormData item)

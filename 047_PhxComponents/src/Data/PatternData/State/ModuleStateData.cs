@@ -195,13 +195,13 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		using IRasterImageThumbnail rasterImageThumbnail = DependencyInjectionFactory.GetInstance<IRasterImageThumbnail>();
 		IKnittingElementStateFilter instance = DependencyInjectionFactory.GetInstance<IKnittingElementStateFilter>();
-		// The preview prefers the region kind that has the default enum value, then
-		// CustomerModule, then the kind of the first region. With no regions the default kind is
-		// passed.
+		// The preview prefers the region kind that has the default enum value, then the kind of
+		// the first region (the other version's CustomerModule next has no kind here). With no
+		// regions the default kind is passed.
 		ModuleRegionKind regionKind = default(ModuleRegionKind);
 		if (Regions.Count > 0 && Regions.All((ModuleRegionData region) => region.RegionKind != regionKind))
 		{
-			regionKind = ModuleRegionKind.CustomerModule;
+			// regionKind = ModuleRegionKind.CustomerModule; (other version: ModuleRegionKind holds no CustomerModule)
 			if (Regions.All((ModuleRegionData region) => region.RegionKind != regionKind))
 			{
 				regionKind = Regions.First().RegionKind;
@@ -230,7 +230,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			// instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
 			// break;
 		default:
-			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
+			instance.Init(this, isDesignRowsVisible: true, isTechnicRowsVisible: true, new[] { regionKind });
 			break;
 		}
 		rasterImageThumbnail.SetStateAndFilter(this, instance);
@@ -459,7 +459,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		list.RemoveRange(num3, num4);
 		// The anchor row is looked up again after the block has been removed, because removing the
 		// block shifts the indexes of the rows behind it.
-		int num5 = list.IndexOf(GetRowByUid(num2)) + (flag ? 1 : 0);
+		int num5 = list.IndexOf((RowData)GetRowByUid(num2)) + (flag ? 1 : 0);
 		list.InsertRange(num5, list2);
 		rows = list;
 		// All rows are renumbered from index 0 because the move can change indexes on both sides
@@ -517,7 +517,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			width = GetWidthOfRegionRows(array);
 		}
 		ModuleStateData moduleStateData = new ModuleStateData();
-		moduleStateData.defaultNeedleData.InitFrom(defaultNeedleData, withUnsupportedKinds: false);
+		moduleStateData.defaultNeedleData.InitFrom(defaultNeedleData);
 		moduleStateData.defaultNeedleData.AllocDefaultBuffers(width);
 		moduleStateData.defaultControlDataOfState.InitFrom(defaultControlDataOfState);
 		moduleStateData.CreateStateData(NrOfNeedles, array.Length);
@@ -565,7 +565,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
 			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
-			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdStuSymbol);
+			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 			num = Math.Max(num, orDefault3.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
 			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
 			num = Math.Max(num, orDefault4.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
@@ -797,13 +797,13 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 						{
 							int num3 = num12 - num13;
 							int num4 = num13 + val2;
-							PasteNeedles(num4, num4, num3, deselect: false, rowData, rows[i], pasteComms: false);
+							PasteNeedles(num4, num4, num3, false, rowData, rows[i]);
 						}
 						else
 						{
 							int num5 = num12;
 							int num6 = num13 - num12;
-							PasteNeedles(num5, num5, num6, deselect: false, rowData, rows[i], pasteComms: false);
+							PasteNeedles(num5, num5, num6, false, rowData, rows[i]);
 						}
 					}
 					break;
@@ -1049,7 +1049,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					{
 						RowData rowData3 = (RowData)iTaskItemDataObject.Parameters[2];
 						RowData rowData4 = CreateUnattachedRow();
-						rowData3.CopyTo(rowData4, deepCopy: true);
+						rowData3.CopyTo(rowData4);
 						list.Add(rowData4);
 					}
 					rows = list;
@@ -1158,13 +1158,13 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 						{
 							int num10 = num8;
 							int val2 = num9 - num8;
-							PasteNeedles(num10, num10, val2, deselect: false, rowData, rows[j], pasteComms: false);
+							PasteNeedles(num10, num10, val2, false, rowData, rows[j]);
 						}
 						else
 						{
 							int num11 = num8 - num9;
 							int num12 = num9 + val;
-							PasteNeedles(num12, num12, num11, deselect: false, rowData, rows[j], pasteComms: false);
+							PasteNeedles(num12, num12, num11, false, rowData, rows[j]);
 						}
 					}
 					break;
