@@ -1304,7 +1304,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                         case XmlKind.n0:
 
                             // The first shape element node becomes the base element; every later
-                            // one becomes an additional Grayish element.
+                            // one becomes an additional element (type Base until its own type is loaded).
                             if (baseShapeElement is null)
                             {
                                 if (!CreateBaseShapeElement().Load(child))
@@ -1314,7 +1314,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                var shapeElement = CreateAdditionalShapeElement(ShapeElementType.Grayish);
+                                var shapeElement = CreateAdditionalShapeElement(ShapeElementType.Base);
                                 if (!shapeElement.Load(child))
                                 {
                                     return false;
@@ -1418,12 +1418,12 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     }
                 }
 
-                // Versions 3 to 7 force the base element to Grayish after loading. Without a
+                // Versions 3 to 7 force the base element to Base after loading. Without a
                 // mirror they also reset the fabric piece's shape part distance to 0. Version 8
                 // leaves both as loaded.
                 if (baseShapeElement != null)
                 {
-                    baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+                    baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
                     if (baseShapeElement.GeometryMirrorType == MirrorKind.None && TableItemFabricPiece != null)
                     {
@@ -1616,7 +1616,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             // with, even an empty one.
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
-                                    : CreateAdditionalShapeElement(ShapeElementType.Grayish)
+                                    : CreateAdditionalShapeElement(ShapeElementType.Base)
                                 ).Load(child))
                             {
                                 return false;
@@ -1710,7 +1710,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                 if (baseShapeElement != null)
                 {
-                    baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+                    baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
                     if (baseShapeElement.GeometryMirrorType == MirrorKind.None && TableItemFabricPiece != null)
                     {
@@ -1912,7 +1912,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
-                                    : CreateAdditionalShapeElement(ShapeElementType.Grayish)
+                                    : CreateAdditionalShapeElement(ShapeElementType.Base)
                                 ).Load(child))
                             {
                                 return false;
@@ -2005,7 +2005,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                 if (baseShapeElement != null)
                 {
-                    baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+                    baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
                     if (baseShapeElement.GeometryMirrorType == MirrorKind.None && TableItemFabricPiece != null)
                     {
@@ -2195,7 +2195,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
-                                    : CreateAdditionalShapeElement(ShapeElementType.Grayish)
+                                    : CreateAdditionalShapeElement(ShapeElementType.Base)
                                 ).Load(child))
                             {
                                 return false;
@@ -2296,7 +2296,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                 if (baseShapeElement != null)
                 {
-                    baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+                    baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
                     if (baseShapeElement.GeometryMirrorType == MirrorKind.None && TableItemFabricPiece != null)
                     {
@@ -2484,7 +2484,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
-                                    : CreateAdditionalShapeElement(ShapeElementType.Grayish)
+                                    : CreateAdditionalShapeElement(ShapeElementType.Base)
                                 ).Load(child))
                             {
                                 return false;
@@ -2585,7 +2585,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                 if (baseShapeElement != null)
                 {
-                    baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+                    baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
                     if (baseShapeElement.GeometryMirrorType == MirrorKind.None && TableItemFabricPiece != null)
                     {
@@ -2775,7 +2775,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
-                                    : CreateAdditionalShapeElement(ShapeElementType.Grayish)
+                                    : CreateAdditionalShapeElement(ShapeElementType.Base)
                                 ).Load(child))
                             {
                                 return false;
@@ -2909,7 +2909,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
     /// <summary>
     /// Replaces any existing base element without an undo task and without releasing the old one.
-    /// Outside loading it also raises the base element change. While loading the Grayish type is
+    /// Outside loading it also raises the base element change. While loading the Base type is
     /// left to the caller or the post-load fix-up.
     /// </summary>
     [NotNull]
@@ -2922,7 +2922,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
         if (!IoStatus.IsLoadingOrCloningActive)
         {
-            baseShapeElement.ShapeElementType = ShapeElementType.Grayish;
+            baseShapeElement.ShapeElementType = ShapeElementType.Base;
 
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {

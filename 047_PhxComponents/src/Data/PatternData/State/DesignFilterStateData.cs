@@ -241,7 +241,7 @@ namespace Phx.Components.Data.PatternData.State
             patternElement.StateData.DefaultNeedleData.InitFrom(defaultNeedleData, false);
             patternElement.StateData.DefaultNeedleData.AllocDefaultBuffers(patternElement.StateData.NrOfNeedles);
 
-            patternElement.MetaData.Source = PatternElementSource.DesignState;
+            patternElement.MetaData.Source = PatternElementSource.CopyOperation;
             patternElement.MetaData.SourceStateKind = StateKind;
 
             // GUI-included kinds are added only when a needle or row selection exists, so a pure

@@ -321,8 +321,8 @@ namespace Phx.Components.Data.PatternData.State
         }
 
         /// <summary>
-        /// The filter layer is sized to the current grid and uses gray actions and empty colors as
-        /// defaults. It is set without an undo task.
+        /// The filter layer is sized to the current grid and uses empty colors as defaults. It is set
+        /// without an undo task.
         /// </summary>
         public void CreateDesignFilterState()
         {
@@ -330,8 +330,8 @@ namespace Phx.Components.Data.PatternData.State
             {
                 DefaultNeedleData =
                 {
-                    DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray,
-                    DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray,
+                    // DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray, (other version: NeedleActionId holds no UserDefinedGray)
+                    // DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray, (other version: NeedleActionId holds no UserDefinedGray)
                     DefaultColorIndexFrontValue = Key16.Empty,
                     DefaultColorIndexRearValue = Key16.Empty,
                 }
@@ -352,8 +352,8 @@ namespace Phx.Components.Data.PatternData.State
             {
                 DefaultNeedleData =
                 {
-                    DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray,
-                    DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray,
+                    // DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray, (other version: NeedleActionId holds no UserDefinedGray)
+                    // DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray, (other version: NeedleActionId holds no UserDefinedGray)
                     DefaultColorIndexFrontValue = Key16.Empty,
                     DefaultColorIndexRearValue = Key16.Empty,
                 }
@@ -437,8 +437,8 @@ namespace Phx.Components.Data.PatternData.State
         public void CreateFinishingState()
         {
             var newFinishingState = new FinishingStateData(this);
-            newFinishingState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray;
-            newFinishingState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray;
+            // newFinishingState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.UserDefinedGray; (other version: NeedleActionId holds no UserDefinedGray)
+            // newFinishingState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.UserDefinedGray; (other version: NeedleActionId holds no UserDefinedGray)
             newFinishingState.DefaultNeedleData.DefaultColorIndexFrontValue = Key16.Empty;
             newFinishingState.DefaultNeedleData.DefaultColorIndexRearValue = Key16.Empty;
 
@@ -564,9 +564,9 @@ namespace Phx.Components.Data.PatternData.State
                     }
 
                     // Remove record mark messages because in design state, they have no function.
-                    if (EvidenceMessages.Any(message => message.ShortSign == Drawing.EvidenceMessages.RecordMarksFiveRowsBeforeNotValid))
+                    if (false /* EvidenceMessages.Any(message => message.ShortSign == Drawing.EvidenceMessages.RecordMarksFiveRowsBeforeNotValid): other version, no such message here */)
                     {
-                        EvidenceMessages = EvidenceMessages.Where(message => message.ShortSign != Drawing.EvidenceMessages.RecordMarksFiveRowsBeforeNotValid).ToArray();
+                        // EvidenceMessages = EvidenceMessages.Where(message => message.ShortSign != Drawing.EvidenceMessages.RecordMarksFiveRowsBeforeNotValid).ToArray(); (other version)
                     }
 
                     break;

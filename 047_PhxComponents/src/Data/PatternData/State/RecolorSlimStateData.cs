@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.State
       for (int rowno = thumbnailDimension.Height - 1; rowno >= 0; rowno--)
       {
         var yCRow = yCRowData[(int)(rowno * stepHeight)];
-        var nd = yCRow.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.Stitch1Color);
+        var nd = yCRow.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcDefinitionColorKeyFront);
 
         for (int pixelno = 0; pixelno < thumbnailDimension.Width; pixelno++)
         {
@@ -553,21 +553,21 @@ namespace Phx.Components.Data.PatternData.State
           {
             // Only the two stitch colour layers count as colour use here; every other needle data
             // kind is ignored, and key 0 is never recorded.
-            // other version: case NeedleDataKind.Stitch1Color: (no such kind here)
-            // other version: case NeedleDataKind.Stitch2Color: (no such kind here)
-              // var nd = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(kind);
-              // lock (tableKeys[(int)TableKind.Color])
-              // {
-                // foreach (var key in nd.Occurrences)
-                // {
-                  // if (key.Key != 0)
-                  // {
-                    // tableKeys[(int)TableKind.Color].Add(key);
-                  // }
-                // }
-              // }
+            case NeedleDataKind.YcDefinitionColorKeyFront:
+            case NeedleDataKind.YcDefinitionColorKeyRear:
+              var nd = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(kind);
+              lock (tableKeys[(int)TableKind.Color])
+              {
+                foreach (var key in nd.Occurrences)
+                {
+                  if (key.Key != 0)
+                  {
+                    tableKeys[(int)TableKind.Color].Add(key);
+                  }
+                }
+              }
 
-              // break;
+              break;
           }
         }
       });
