@@ -426,10 +426,9 @@ namespace Phx.Components.Data.PatternData.Pattern {
             // Welche Werte vor recolor verwendet werden müssen
             recolorDesignStateData.DefaultControlData.InitFrom(recolorSlimStateData.DefaultControlData);
             recolorDesignStateData.DefaultNeedleData.InitFrom(recolorSlimStateData.DefaultNeedleData, true);
-            // Both needle action defaults are forced to PartlyKnit after InitFrom, which overrides
-            // whatever values were copied from the slim state.
-            recolorDesignStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.PartlyKnit;
-            recolorDesignStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.PartlyKnit;
+            // The needle action defaults keep the values copied from the slim state.
+            // recolorDesignStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.PartlyKnit; (other version: NeedleActionId holds no PartlyKnit)
+            // recolorDesignStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.PartlyKnit; (other version: NeedleActionId holds no PartlyKnit)
             return true;
         }
 

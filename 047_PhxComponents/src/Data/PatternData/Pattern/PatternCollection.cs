@@ -230,7 +230,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     // values are never drawn here, and the last colour is never drawn in the loops
                     // below.
                     var r = rnd.Next(1, actionNames.Length - 1);
-                    naArr[i] = (NeedleActionId?)actionNames.GetValue(r) ?? NeedleActionId.KniColor;
+                    naArr[i] = (NeedleActionId)actionNames.GetValue(r)!; // ?? NeedleActionId.KniColor: other version, no such member here (GetValue of an index in range is never null)
                 }
 
                 // The direct data is closed with true and the writeable copy is set back into the

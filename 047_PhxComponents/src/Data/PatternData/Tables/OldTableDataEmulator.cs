@@ -27,8 +27,8 @@ namespace Phx.Components.Data.PatternData.Tables
             var shapeSizeData = patternProject.ShapeCollection.CreateShapeSize(null);
             patternProject.PatternCollection.CreateOrder();
             patternProject.ShapeCollection.CreateNewSingleShape(shapeSizeData);
-            var module = patternProject.ModuleCollection.CreateModule(KnittingElements.ModuleTypes.Standard);
-            module.Create(Guid.NewGuid(), 1, 1, KnittingTechnology.Flat);
+            var module = patternProject.ModuleCollection.CreateModule(KnittingElements.ModuleTypes.DrawingModule);
+            module.Create(Guid.NewGuid(), 1, 1, KnittingTechnology.AllNeedles);
             patternProject.ModuleCollection.AddModule(module);
         }
 
@@ -411,9 +411,8 @@ namespace Phx.Components.Data.PatternData.Tables
         }
 
         /// <summary>
-        /// Derived from the property name, so renaming TableData changes the file that
-        /// LoadTemporary looks for.
+        /// The file that LoadTemporary looks for.
         /// </summary>
-        static string TemporaryFileName => nameof(PatternDataContainer.TableData) + ".xml";
+        static string TemporaryFileName => "TableData" /* nameof(PatternDataContainer.TableData): another version's container, declared nowhere */ + ".xml";
     }
 }

@@ -273,7 +273,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
             IModuleRegionHost m = singleShape.ShapeCollection.PatternProject.ModuleCollection.GetModuleRegionHost(uik.Key);
             // Only shape modules with a valid version (0 or more) can supply the widening element.
-            if (m == null || m.Module.MetaData.ValidOfVersion < 0 || m.Module.ModuleType != ModuleTypes.Shape)
+            if (m == null || m.Module.MetaData.ValidOfVersion < 0 || true /* m.Module.ModuleType != ModuleTypes.Shape: other version, no such module type here */)
             {
                 return false;
             }
@@ -281,7 +281,7 @@ namespace Phx.Components.Data.PatternData.Tables
             IRegionizedModuleData z = GetRegionizedKnittingElementDataByRule(
                 m,
                 uik,
-                targetKnittingTechnology == KnittingTechnology.Shape1x1,
+                false /* targetKnittingTechnology == KnittingTechnology.Shape1x1: other version, no such member here */,
                 subShapeLine.LineLocationForMainLine == LineLocation.RightHalf);
             if (z == null)
             {
@@ -335,101 +335,105 @@ namespace Phx.Components.Data.PatternData.Tables
             // null if its regions are missing. The requested technology, by contrast, falls back
             // to the other one. Mirroring comes from uik if set, otherwise from whether the line
             // is in the right half.
-            KnittingTechnology kt = isShape1x1 ? KnittingTechnology.Shape1x1 : KnittingTechnology.Shape2x2;
-            MirrorKind mirror = isRightLine ? MirrorKind.Mirrored : MirrorKind.NotMirrored;
+            // Other version: every arm of this rule names a shape knitting technology (Shape1x1,
+            // Shape2x2) or a form region kind (KnittingForm, ShapeForm, Form1x1Pocket, TransferForm1x1)
+            // that this version does not have, so no region of a module matches.
+            // KnittingTechnology kt = isShape1x1 ? KnittingTechnology.Shape1x1 : KnittingTechnology.Shape2x2;
+            // MirrorKind mirror = isRightLine ? MirrorKind.Mirrored : MirrorKind.NotMirrored;
 
-            // primary knittingtechnology
-            if (uik.KnittingTechnology.HasValue)
-            {
-                switch (uik.KnittingTechnology.Value)
-                {
-                    case KnittingTechnology.Shape2x2:
-                        if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm))
-                        {
-                            return null;
-                        }
+            // // primary knittingtechnology
+            // if (uik.KnittingTechnology.HasValue)
+            // {
+            //     switch (uik.KnittingTechnology.Value)
+            //     {
+            //         case KnittingTechnology.Shape2x2:
+            //             if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm))
+            //             {
+            //                 return null;
+            //             }
 
-                        break;
+            //             break;
 
-                    case KnittingTechnology.Shape1x1:
-                        if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1))
-                        {
-                            return null;
-                        }
+            //         case KnittingTechnology.Shape1x1:
+            //             if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1))
+            //             {
+            //                 return null;
+            //             }
 
-                        break;
-                }
+            //             break;
+            //     }
 
-                // An explicit technology on the element overrides the requested one.
-                kt = uik.KnittingTechnology.Value;
-            }
+            //     // An explicit technology on the element overrides the requested one.
+            //     kt = uik.KnittingTechnology.Value;
+            // }
 
-            // secondary knittingtechnology
-            else
-            {
-                switch (kt)
-                {
-                    case KnittingTechnology.Shape2x2:
-                        if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm))
-                        {
-                            // Fallback only swaps technology; if neither technology has its
-                            // regions, the later GetRegionizedModule call decides the result.
-                            kt = KnittingTechnology.Shape1x1;
-                        }
+            // // secondary knittingtechnology
+            // else
+            // {
+            //     switch (kt)
+            //     {
+            //         case KnittingTechnology.Shape2x2:
+            //             if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm))
+            //             {
+            //                 // Fallback only swaps technology; if neither technology has its
+            //                 // regions, the later GetRegionizedModule call decides the result.
+            //                 kt = KnittingTechnology.Shape1x1;
+            //             }
 
-                        break;
+            //             break;
 
-                    case KnittingTechnology.Shape1x1:
-                        if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1))
-                        {
-                            kt = KnittingTechnology.Shape2x2;
-                        }
+            //         case KnittingTechnology.Shape1x1:
+            //             if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket) && !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1))
+            //             {
+            //                 kt = KnittingTechnology.Shape2x2;
+            //             }
 
-                        break;
-                }
-            }
+            //             break;
+            //     }
+            // }
 
-            // primary mirrorkind
-            if (uik.MirrorKind.HasValue)
-            {
-                mirror = uik.MirrorKind.Value;
-            }
+            // // primary mirrorkind
+            // if (uik.MirrorKind.HasValue)
+            // {
+            //     mirror = uik.MirrorKind.Value;
+            // }
 
-            // secondary mirrorkind
-            // default: alwaysNotMirrored is allways available in KnittingElement, for compatibility description, see CPSPower (MachineColoring)
-            // else: always take right overlap if left one not exists, and vice versa.
+            // // secondary mirrorkind
+            // // default: alwaysNotMirrored is allways available in KnittingElement, for compatibility description, see CPSPower (MachineColoring)
+            // // else: always take right overlap if left one not exists, and vice versa.
 
-            switch (kt)
-            {
-                case KnittingTechnology.Shape2x2:
-                    if (mirror == MirrorKind.NotMirrored)
-                    {
-                        // Each technology prefers one region per mirror side and falls back to the
-                        // other region of the same technology.
-                        return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm)
-                            ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingForm)
-                            : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.ShapeForm);
-                    }
+            // switch (kt)
+            // {
+            //     case KnittingTechnology.Shape2x2:
+            //         if (mirror == MirrorKind.NotMirrored)
+            //         {
+            //             // Each technology prefers one region per mirror side and falls back to the
+            //             // other region of the same technology.
+            //             return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.KnittingForm)
+            //                 ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingForm)
+            //                 : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.ShapeForm);
+            //         }
 
-                    return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm)
-                        ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.ShapeForm)
-                        : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingForm);
+            //         return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.ShapeForm)
+            //             ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.ShapeForm)
+            //             : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingForm);
 
-                case KnittingTechnology.Shape1x1:
-                    if (mirror == MirrorKind.NotMirrored)
-                    {
-                        return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket)
-                            ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Form1x1Pocket)
-                            : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.TransferForm1x1);
-                    }
+            //     case KnittingTechnology.Shape1x1:
+            //         if (mirror == MirrorKind.NotMirrored)
+            //         {
+            //             return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Form1x1Pocket)
+            //                 ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Form1x1Pocket)
+            //                 : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.TransferForm1x1);
+            //         }
 
-                    return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1)
-                        ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.TransferForm1x1)
-                        : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Form1x1Pocket);
+            //         return moduleRegionHost.IsRegionAvailable(ModuleRegionKind.TransferForm1x1)
+            //             ? moduleRegionHost.GetRegionizedModule(ModuleRegionKind.TransferForm1x1)
+            //             : moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Form1x1Pocket);
 
-                default:
-                    return null;
-            }
+            //     default:
+            //         return null;
+            // }
+            return null;
         }
 
         #endregion
