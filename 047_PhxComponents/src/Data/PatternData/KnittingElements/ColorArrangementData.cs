@@ -105,7 +105,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // Only a standalone element owns its working directory, so only a standalone element
             // deletes it.
-            if (false /* patternProject.ProjectKind == PatternProjectKind.StandAlone: other version, no such kind here */ && Directory.Exists(WorkingDirectory))
+            if (patternProject.ProjectKind == PatternProjectKind.ColorArrangement && Directory.Exists(WorkingDirectory))
             {
                 DirectoryEx.DeleteLockedDirectory(WorkingDirectory);
             }
@@ -155,7 +155,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         /// <summary>
         /// All elements encapsulation need to change the EditMode flag to false
         /// </summary>
-        public bool IsStandAlone => false /* patternProject.ProjectKind == PatternProjectKind.StandAlone: other version, no such kind here */;
+        public bool IsStandAlone => patternProject.ProjectKind == PatternProjectKind.ColorArrangement;
 
         /// <summary>
         /// The check compares references, so an equal but separate arrangement does not count as
@@ -609,7 +609,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         public bool SaveFile(string fileName, IStorageSchema schema, bool isModifyHistory)
         {
             // Check if colorarrangement is a stand alone element
-            if (true /* patternProject.ProjectKind != PatternProjectKind.StandAlone: other version, no such kind here */)
+            if (patternProject.ProjectKind != PatternProjectKind.ColorArrangement)
             {
                 return false;
             }
@@ -708,7 +708,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         public bool SaveAsFileStream(IStorageSchema schema, Stream stream, bool createMetaBlock = true, bool addHistory = true)
         {
             // Check if colorarrangement is a stand alone element
-            if (true /* patternProject.ProjectKind != PatternProjectKind.StandAlone: other version, no such kind here */)
+            if (patternProject.ProjectKind != PatternProjectKind.ColorArrangement)
             {
                 return false;
             }
@@ -914,7 +914,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 return null;
             }
 
-            if (false /* patternProject.ProjectKind == PatternProjectKind.StandAlone: other version, no such kind here */)
+            if (patternProject.ProjectKind == PatternProjectKind.ColorArrangement)
             {
                 targetNode.SetAttributeValue("schema", schema.SchemaVersion);
                 targetNode.SetAttributeValue("mssv", schema.MinimalSupportedSoftwareVersion);

@@ -151,7 +151,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     {
       metaData.Thumbnail.UpdateThumbnailRequest -= OnUpdateThumbnailRequest;
 
-      if (false /* PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+      if (PatternProject.ProjectKind == PatternProjectKind.KnittingElement)
       {
         if (Directory.Exists(WorkingDirectory))
         {
@@ -197,7 +197,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public bool IsStandAlone
     {
-      get { return false /* PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData: other version, no such kind here */; }
+      get { return PatternProject.ProjectKind == PatternProjectKind.KnittingElement; }
     }
 
     public bool IsLocalAndAttached
@@ -969,7 +969,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     /// </summary>
     public bool SaveFile(string fileName, IStorageSchema schema, bool isModifyHistory)
     {
-      if(true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+      if(PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
         return false;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1040,7 +1040,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public bool SaveAsFileStream(IStorageSchema schema, System.IO.Stream stream, bool createMetaBlock= true, bool isModifyHistory = true)
     {
-      if (true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+      if (PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
           return false;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1096,7 +1096,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public byte[] SaveAsFileStream(IStorageSchema schema, bool createMetaBlock = true, bool addHistory = true)
     {
-      if (true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+      if (PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
           return null;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1292,7 +1292,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // The key is written only for modules inside a project. Loaders likewise ignore KeId
             // for stand-alone projects, so a stand-alone module keeps the key it already has.
-            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+            if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
             {
                 targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1347,7 +1347,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           {
             targetNode.SetAttributeValue("t0", id);
 
-            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+            if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
             {
               targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1389,7 +1389,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           {
             targetNode.SetAttributeValue("t0", id);
 
-            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+            if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
             {
               targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1498,7 +1498,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -1691,7 +1691,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -1852,7 +1852,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2013,7 +2013,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2160,7 +2160,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         }
                     case XmlKind.KeId:
                         {
-                            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                            if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                             {
                                 if (node.AttribIteratorValue(out key))
                                 {
@@ -2306,7 +2306,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2441,7 +2441,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2588,7 +2588,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
+                if (this.PatternProject.ProjectKind != PatternProjectKind.KnittingElement)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
