@@ -603,6 +603,7 @@ namespace Phx.Components.ViewModelControls.Dialogs { }
 namespace Phx.Components.ViewModelFactory.Base.BasicControls.RelayCommandBase { }
 namespace Phx.Components.ViewModelFactory.Base.CompareTable { }
 namespace Phx.Components.ViewModelFactory.Base.Data { }
+namespace Phx.Components.ViewModelFactory.Base.Events { }
 namespace Phx.Components.ViewModelFactory.Base.MachineParameter { }
 namespace Phx.Components.ViewModelFactory.Base.Pattern { }
 namespace Phx.Components.ViewModelFactory.Base.Pattern.Configuration { }

@@ -39,11 +39,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli
         #region properties
 
         /// <inheritdoc />
-        public override bool CanDrag => IsMainItem && ItemViewModel.ItemType == TableItemYcliType.MechanicalIndex;
+        public override bool CanDrag => IsMainItem && ItemViewModel.ItemType == TableItemYcliType.Index;
 
         /// <inheritdoc />
         public override bool CanDrop => IsMainItem && (ItemViewModel.ItemType == TableItemYcliType.DirectValue ||
-                                                       ItemViewModel.ItemType == TableItemYcliType.MechanicalIndex);
+                                                       ItemViewModel.ItemType == TableItemYcliType.Index);
 
         /// <inheritdoc />
         public override void ChangeToDirectValue()
@@ -54,7 +54,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli
         /// <inheritdoc />
         public override void ChangeToIndexValue()
         {
-            ItemViewModel.ItemType = TableItemYcliType.MechanicalIndex;
+            ItemViewModel.ItemType = TableItemYcliType.Index;
         }
 
         public override bool IsInGlobalStatus

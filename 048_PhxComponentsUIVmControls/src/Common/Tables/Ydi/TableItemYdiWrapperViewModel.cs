@@ -117,10 +117,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ydi
         /// and other row types stay fixed.
         /// </summary>
         public override bool CanDrag => this.IsMainItem 
-                                        && (this.ItemViewModel.ItemType == TableItemYdiType.Step || this.ItemViewModel.ItemType == TableItemYdiType.Note);
+                                        && false /* other version: (this.ItemViewModel.ItemType == TableItemYdiType.Step || this.ItemViewModel.ItemType == TableItemYdiType.Note) */;
 
         public override bool CanDrop => this.IsMainItem 
-                                        && (this.ItemViewModel.ItemType == TableItemYdiType.Step || this.ItemViewModel.ItemType == TableItemYdiType.Note);
+                                        && false /* other version: (this.ItemViewModel.ItemType == TableItemYdiType.Step || this.ItemViewModel.ItemType == TableItemYdiType.Note) */;
 
         public override bool IsInGlobalStatus
         {
