@@ -31,9 +31,9 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition
         /// </summary>
         public object BindingObject { get; set; }
 
-        public ColumnProperties ColumnProperties { get; } = new ColumnProperties();
+        public ColumnProperties ColumnProperties { get; private set; } = new ColumnProperties();
 
-        public CellProperties CellProperties { get; } = new CellProperties();
+        public CellProperties CellProperties { get; private set; } = new CellProperties();
 
         /// <summary>
         /// Path of the property that the delete command clears instead of the cell binding.
@@ -53,5 +53,31 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition
         public object ResetValue { get; set; }
 
         public Binding ResetValueBinding { get; set; }
+
+        /// <summary>
+        /// A copy of this column definition for a second grid: the same settings, with column and
+        /// cell properties of its own, so the copy's caption, editing or visibility can change
+        /// without changing this column.
+        /// </summary>
+        public ColumnPropertyWrapper PhxClone()
+        {
+            var clone = (ColumnPropertyWrapper)MemberwiseClone();
+            clone.ColumnProperties = CopySettableProperties(ColumnProperties, new ColumnProperties());
+            clone.CellProperties = CopySettableProperties(CellProperties, new CellProperties());
+            return clone;
+        }
+
+        private static T CopySettableProperties<T>(T source, T target)
+        {
+            foreach (System.Reflection.PropertyInfo property in typeof(T).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(target, property.GetValue(source));
+                }
+            }
+
+            return target;
+        }
     }
 }
