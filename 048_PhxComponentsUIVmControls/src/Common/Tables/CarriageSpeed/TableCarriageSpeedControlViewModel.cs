@@ -140,11 +140,11 @@ public sealed class TableCarriageSpeedControlViewModel :
 
         // Machine and order patterns share the setup carriage speed topic; macro setups have their
         // own; every other project kind gets the general table topic.
-        if (PatternProjectDataViewModel.ProjectKind is PatternProjectKind.MachinePattern or PatternProjectKind.OrderPattern)
+        if (false /* other version: PatternProjectDataViewModel.ProjectKind is PatternProjectKind.MachinePattern or PatternProjectKind.OrderPattern */)
         {
             ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.UserControlTools_TableParameterEditor_SetupCarriageSpeed));
         }
-        else if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MacroSetup)
+        else if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MacroSetup */)
         {
             ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.Macro_Functions_Tools_Parameter_Setup_Carriage_Speed));
         }
@@ -253,7 +253,7 @@ public sealed class TableCarriageSpeedControlViewModel :
     {
         // The MSEC index is copied only between rows of the same type and only for Normal rows;
         // captions keep their own index.
-        if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && wrapperItem.ItemViewModel.ItemType == TableItemCarriageSpeedType.Normal)
+        if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && false /* other version: wrapperItem.ItemViewModel.ItemType == TableItemCarriageSpeedType.Normal */)
         {
             wrapperItem.ItemViewModel.MsecIndex = clipboardItem.MsecIndex;
         }
@@ -301,8 +301,8 @@ public sealed class TableCarriageSpeedControlViewModel :
         // otherwise all non firmware main rows are.
         if (ActiveTableFilter == TableFilter.Firmware)
         {
-            return InternalItems.Where(itm => itm.IsMainItem && itm.ItemViewModel.IsFirmware && (itm.ItemViewModel.ItemType == TableItemCarriageSpeedType.Normal ||
-                                                                                                 itm.ItemViewModel.ItemType == TableItemCarriageSpeedType.Caption))
+            return InternalItems.Where(itm => itm.IsMainItem && itm.ItemViewModel.IsFirmware && false /* other version: (itm.ItemViewModel.ItemType == TableItemCarriageSpeedType.Normal ||
+                                                                                                 itm.ItemViewModel.ItemType == TableItemCarriageSpeedType.Caption) */)
                 .ToList();
         }
 
@@ -318,7 +318,7 @@ public sealed class TableCarriageSpeedControlViewModel :
     protected override void OnAddItemCommandExecute()
     {
         ITableItemRefCarriageSpeed newTableItem = TableBaseViewModel.CreateItem();
-        newTableItem.ItemType = TableItemCarriageSpeedType.Normal;
+        // newTableItem.ItemType = TableItemCarriageSpeedType.Normal; (other version)
         newTableItem.IsFavorite = true;
         var newItemViewModel = TableBaseViewModel.AddItem(newTableItem);
         if (newItemViewModel != null)
@@ -462,7 +462,7 @@ public sealed class TableCarriageSpeedControlViewModel :
         {
             return false;
         }
-        if (temp.ItemViewModel.ItemType == TableItemCarriageSpeedType.Caption)
+        if (false /* other version: temp.ItemViewModel.ItemType == TableItemCarriageSpeedType.Caption */)
         {
             return false;
         }

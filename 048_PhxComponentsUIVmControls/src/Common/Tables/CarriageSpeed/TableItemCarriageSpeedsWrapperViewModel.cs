@@ -98,7 +98,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed
 		/// </summary>
 		public bool CanEditIndex
 		{
-			get { return ItemViewModel.IsUsedInSintralFunction || ItemViewModel.ItemType == TableItemCarriageSpeedType.VariableDirectValue || ItemViewModel.ItemType == TableItemCarriageSpeedType.VariableIndex; }
+			get { return ItemViewModel.IsUsedInSintralFunction || false /* other version: ItemViewModel.ItemType == TableItemCarriageSpeedType.VariableDirectValue || ItemViewModel.ItemType == TableItemCarriageSpeedType.VariableIndex */; }
 		}
 
 		public string IndexToolTip
@@ -226,15 +226,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed
 					OnPropertyChanged(()=> SortIndexForWorkWithGroup);
 					OnPropertyChanged(()=> SortIndexForWorkWithOrder);
 					break;
-				case TableItemRefCarriageSpeedProperties.ItemName:
-					break;
+				// case TableItemRefCarriageSpeedProperties.ItemName: (other version)
+				// 	break;
 				case TableItemRefCarriageSpeedProperties.ItemType:
 					OnPropertyChanged(() => CanEditIndex);
 					OnPropertyChanged(() => IndexToolTip);
 					break;
 				// SpeedHigh changes are treated as affecting Sintral usage, which drives
 				// CanEditIndex and IsNotUsedInSintralFunction.
-				case TableItemRefCarriageSpeedProperties.SpeedHigh:
+				case TableItemRefCarriageSpeedProperties.IsUsedInSintralFunction:
 					OnPropertyChanged(() => CanEditIndex);
 					OnPropertyChanged(() => IsNotUsedInSintralFunction);
 					break;

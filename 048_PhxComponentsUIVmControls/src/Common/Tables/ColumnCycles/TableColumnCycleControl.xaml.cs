@@ -48,7 +48,7 @@ public partial class TableColumnCycleControl
             {
                 // Apply correct width explicitly
                 OnColumnWidthChanged(null,
-                    new DataGridBase.DataGridColumnWidthChangedEventArgs(dataGridColumn: itm));
+                    new DataGridBase.DataGridColumnWidthChangedEventArgs(itm));
             });
             // Handle column width changes proactively to maintain synchronized widths
             DataGridControl.ColumnWidthChanged += OnColumnWidthChanged;

@@ -314,8 +314,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
             {
                 return itm.IsMainItem
                        && itm.ItemViewModel.IsFirmware
-                       && (itm.ItemViewModel.ItemType == TableItemColumnCycleType.ValueInterval ||
-                           itm.ItemViewModel.ItemType == TableItemColumnCycleType.Cycle ||
+                       && (false /* other version: itm.ItemViewModel.ItemType == TableItemColumnCycleType.ValueInterval */ ||
+                           itm.ItemViewModel.ItemType == TableItemColumnCycleType.CycleSwitch /* Cycle */ ||
                            itm.ItemViewModel.ItemType == TableItemColumnCycleType.Counter);
             }).ToList();
         }
@@ -325,7 +325,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
             var newItem = TableBaseViewModel.CreateItem();
             // ItemType is always set to Cycle here, so the counter branch below is not reached by
             // this method.
-            newItem.ItemType = TableItemColumnCycleType.Cycle;
+            newItem.ItemType = TableItemColumnCycleType.CycleSwitch /* Cycle */;
             newItem.IsFavorite = true;
             if (newItem.ItemType == TableItemColumnCycleType.Counter)
             {

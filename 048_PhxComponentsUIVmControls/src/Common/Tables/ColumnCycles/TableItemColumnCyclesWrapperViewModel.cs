@@ -37,7 +37,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
     /// <summary>
     /// An index row used in a Sintral function cannot become a direct value.
     /// </summary>
-    public override bool CanChangeToDirectValue => ItemViewModel.ItemType == TableItemColumnCycleType.IndexValue &&
+    public override bool CanChangeToDirectValue => ItemViewModel.ItemType == TableItemColumnCycleType.CycleSwitch &&
                                           !ItemViewModel.IsUsedInSintralFunction;
 
     public override bool CanChangeToIndexValue => ItemViewModel.ItemType == TableItemColumnCycleType.DirectValue;
@@ -56,7 +56,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
               return false;
             }
           }
-          return ItemViewModel.ItemType == TableItemColumnCycleType.ReferenceValue || ItemViewModel.ItemType == TableItemColumnCycleType.IndexValue;
+          return false /* other version: ItemViewModel.ItemType == TableItemColumnCycleType.ReferenceValue */ || ItemViewModel.ItemType == TableItemColumnCycleType.CycleSwitch;
         }
         return false;
       }
@@ -109,9 +109,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
     {
       get
       {
-        yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.Cycle);
-        yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.CycleRepeat);
-        yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.CycleCutter);
+        // yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.Cycle); (other version)
+        // yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.CycleRepeat); (other version)
+        // yield return TableColumnCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == ColumnCycleBehaviorType.CycleCutter); (other version)
+        yield break;
       }
     }
 
@@ -143,12 +144,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
       {
         switch (ItemViewModel.CycleBehavior)
         {
-          case ColumnCycleBehaviorType.Cycle:
-            return 0;
-          case ColumnCycleBehaviorType.CycleCutter:
-            return 0;
-          case ColumnCycleBehaviorType.CycleRepeat:
-            return ValueRanges.Table_Cycle_Max_MinValue;
+          // Other version (column cycle behaviours this version does not have):
+          // case ColumnCycleBehaviorType.Cycle:
+          //   return 0;
+          // case ColumnCycleBehaviorType.CycleCutter:
+          //   return 0;
+          // case ColumnCycleBehaviorType.CycleRepeat:
+          //   return ValueRanges.Table_Cycle_Max_MinValue;
           default:
             return ValueRanges.Table_Cycle_Max_MinValue;
         }
@@ -166,10 +168,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
       {
         switch (ItemViewModel.CycleBehavior)
         {
-          case ColumnCycleBehaviorType.Cycle:
-          case ColumnCycleBehaviorType.CycleCutter:
-          case ColumnCycleBehaviorType.CycleRepeat:
-            return 0;
+          // Other version (column cycle behaviours this version does not have):
+          // case ColumnCycleBehaviorType.Cycle:
+          // case ColumnCycleBehaviorType.CycleCutter:
+          // case ColumnCycleBehaviorType.CycleRepeat:
+          //   return 0;
           default:
             return ValueRanges.Table_Cycle_Min_MinValue;
         }
@@ -201,7 +204,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
 
     public override void ChangeToIndexValue()
     {
-      ItemViewModel.ItemType = TableItemColumnCycleType.IndexValue;
+      ItemViewModel.ItemType = TableItemColumnCycleType.CycleSwitch;
     }
 
 
@@ -321,9 +324,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
           OnPropertyChanged(() => SortIndexForWorkWithGroup);
           OnPropertyChanged(() => SortIndexForWorkWithOrder);
           break;
-        case TableItemRefColumnCycleProperties.IndexValueTypeComment:
-          OnPropertyChanged(() => IsNotUsedInSintralFunction);
-          break;
+        // case TableItemRefColumnCycleProperties.IndexValueTypeComment: (other version)
+        //   OnPropertyChanged(() => IsNotUsedInSintralFunction);
+        //   break;
       }
     }
   }

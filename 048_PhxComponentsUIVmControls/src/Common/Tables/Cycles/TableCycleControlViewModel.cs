@@ -259,7 +259,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
                 ColumnProperties =
                 {
                     TranslationKey = "RSValueHeaderTables",
-                    TranslationToolTipKey = IndexType == TableItemCycleType.CycleChart ? "RSValueTooltipTables" : "CounterValueToolTipTables"
+                    TranslationToolTipKey = IndexType == TableItemCycleType.CycleSwitch ? "RSValueTooltipTables" : "CounterValueToolTipTables"
                 },
                 OnlyUseDefaultValueInEditMode = true,
                 CanBeNullBinding = new Binding(Property.NameOf(() => DummyItem.IsSinglePatternItem))
@@ -333,7 +333,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
 
             // Counters have no setup column. This matches ItemsFilterSetup, which never shows
             // counters.
-            if (IndexType != TableItemCycleType.CycleCounter)
+            if (IndexType != TableItemCycleType.Counter)
             {
                 ColumnsSource.Add(CreateColumnIsInSetup(CycleColumns.IsInSetup));
             }
@@ -406,15 +406,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             // empty list.
             switch (IndexType)
             {
-                case TableItemCycleType.CycleCounter:
+                case TableItemCycleType.Counter:
                     return ActiveTableFilter == TableFilter.FirmwareParameter
                         ? InternalItems.Where(itm => itm.IsMainItem && itm.ItemViewModel.IsFirmware && itm.ItemViewModel.ItemType == IndexType).ToList()
                         : InternalItems.Where(itm => itm.IsMainItem && !itm.ItemViewModel.IsFirmware && itm.ItemViewModel.ItemType == IndexType).ToList();
 
-                case TableItemCycleType.CycleChart:
+                case TableItemCycleType.CycleSwitch:
                     return ActiveTableFilter == TableFilter.FirmwareParameter
-                        ? InternalItems.Where(itm => itm.IsMainItem && itm.ItemViewModel.IsFirmware && (itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice || itm.ItemViewModel.ItemType == IndexType)).ToList()
-                        : InternalItems.Where(itm => itm.IsMainItem && !itm.ItemViewModel.IsFirmware && (itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice || itm.ItemViewModel.ItemType == IndexType)).ToList();
+                        ? InternalItems.Where(itm => itm.IsMainItem && itm.ItemViewModel.IsFirmware && (itm.ItemViewModel.ItemType == TableItemCycleType.Direct || itm.ItemViewModel.ItemType == IndexType)).ToList()
+                        : InternalItems.Where(itm => itm.IsMainItem && !itm.ItemViewModel.IsFirmware && (itm.ItemViewModel.ItemType == TableItemCycleType.Direct || itm.ItemViewModel.ItemType == IndexType)).ToList();
             }
 
             return Enumerable.Empty<TableItemCyclesWrapperViewModel>().ToList();
@@ -429,7 +429,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             newItem.ItemType = IndexType;
             newItem.IsFavorite = true;
 
-            if (newItem.ItemType == TableItemCycleType.CycleCounter)
+            if (newItem.ItemType == TableItemCycleType.Counter)
             {
                 newItem.CounterName = PossibleCounterNames.First();
             }
@@ -491,7 +491,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
                 var template = ColumnsSource.First(itm => (CycleColumns)itm.ColumnIdentification == CycleColumns.IsFromTemplate);
                 var matching = ColumnsSource.First(itm => (CycleColumns)itm.ColumnIdentification == CycleColumns.MatchingName);
                 matching.ColumnProperties.IsVisible = ActiveTableFilter != TableFilter.FirmwareParameter;
-                if (IndexType == TableItemCycleType.CycleCounter)
+                if (IndexType == TableItemCycleType.Counter)
                 {
                     rs.ColumnProperties.IsVisible = false;
                     counter.ColumnProperties.IsVisible = true;
@@ -564,15 +564,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             {
                 switch (IndexType)
                 {
-                    case TableItemCycleType.CycleChart:
-                        if (itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice || itm.ItemViewModel.ItemType == TableItemCycleType.CycleCounter)
+                    case TableItemCycleType.CycleSwitch:
+                        if (itm.ItemViewModel.ItemType == TableItemCycleType.Direct || itm.ItemViewModel.ItemType == TableItemCycleType.Counter)
                         {
                             return false;
                         }
 
                         break;
 
-                    case TableItemCycleType.CycleCounter:
+                    case TableItemCycleType.Counter:
                         return false;
                 }
 
@@ -596,11 +596,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             var itmValid = false;
             switch (IndexType)
             {
-                case TableItemCycleType.CycleChart:
-                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice;
+                case TableItemCycleType.CycleSwitch:
+                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.Direct;
                     break;
 
-                case TableItemCycleType.CycleCounter:
+                case TableItemCycleType.Counter:
                     itmValid = itm.ItemViewModel.ItemType == IndexType;
                     break;
             }
@@ -618,11 +618,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             var itmValid = false;
             switch (IndexType)
             {
-                case TableItemCycleType.CycleChart:
-                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice;
+                case TableItemCycleType.CycleSwitch:
+                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.Direct;
                     break;
 
-                case TableItemCycleType.CycleCounter:
+                case TableItemCycleType.Counter:
                     itmValid = itm.ItemViewModel.ItemType == IndexType;
                     break;
             }
@@ -640,11 +640,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             var itmValid = false;
             switch (IndexType)
             {
-                case TableItemCycleType.CycleChart:
-                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.CycleDevice;
+                case TableItemCycleType.CycleSwitch:
+                    itmValid = itm.ItemViewModel.ItemType == IndexType || itm.ItemViewModel.ItemType == TableItemCycleType.Direct;
                     break;
 
-                case TableItemCycleType.CycleCounter:
+                case TableItemCycleType.Counter:
                     itmValid = itm.ItemViewModel.ItemType == IndexType;
                     break;
             }
@@ -723,7 +723,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
                     {
                         // The chart and counter tables are partners: a fresh selection in one
                         // clears the rows and cells selected in the other.
-                        if (IndexType == TableItemCycleType.CycleChart)
+                        if (IndexType == TableItemCycleType.CycleSwitch)
                         {
                             setupEditorVm.CycleContainerViewModel.TableCycleOverviewControlViewModel.CounterViewModel.InternalItems.ForEach(x => x.UnSelect());
                             setupEditorVm.CycleContainerViewModel.TableCycleOverviewControlViewModel.CounterViewModel.SelectedDataGridCells.Clear();

@@ -18,7 +18,7 @@ public class TableCycleOverviewControlViewModel : ToolWindowContentViewModelBase
 {
     public TableCycleOverviewControlViewModel(ITableCycleViewModel tableBaseViewModel)
     {
-        CycleViewModel = new TableCycleControlViewModel(tableBaseViewModel, TableItemCycleType.Cycle);
+        CycleViewModel = new TableCycleControlViewModel(tableBaseViewModel, TableItemCycleType.CycleSwitch);
         CounterViewModel = new TableCycleControlViewModel(tableBaseViewModel, TableItemCycleType.Counter);
     }
 

@@ -42,7 +42,7 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
 
     public override void ChangeToIndexValue()
     {
-        ItemViewModel.ItemType = TableItemCycleType.Cycle;
+        ItemViewModel.ItemType = TableItemCycleType.CycleSwitch;
     }
 
     public TableItemCyclesWrapperViewModel(TableCycleControlViewModel parentViewModel, ITableItemCycleViewModel itemViewModel)
@@ -69,7 +69,7 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
     /// <summary>
     /// Switching to a direct value is blocked while the entry is used in a Sintral function.
     /// </summary>
-    public override bool CanChangeToDirectValue => ItemViewModel.ItemType == TableItemCycleType.Cycle && !ItemViewModel.IsUsedInSintralFunction;
+    public override bool CanChangeToDirectValue => ItemViewModel.ItemType == TableItemCycleType.CycleSwitch && !ItemViewModel.IsUsedInSintralFunction;
 
     public override bool CanChangeToIndexValue => ItemViewModel.ItemType == TableItemCycleType.DirectValue;
 
@@ -77,7 +77,7 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
     /// Only main items of type Counter or Cycle can be dragged; under the All or MachineBaseOnly
     /// filter, firmware entries are also excluded.
     /// </summary>
-    public override bool CanDrag => IsMainItem ? (ParentViewModel.ActiveTableFilter is TableFilter.All or TableFilter.MachineBaseOnly ? ItemViewModel.IsFirmware is false : true) && (ItemViewModel.ItemType == TableItemCycleType.Counter || ItemViewModel.ItemType == TableItemCycleType.Cycle) : false;
+    public override bool CanDrag => IsMainItem ? (ParentViewModel.ActiveTableFilter is TableFilter.All or TableFilter.MachineBaseOnly ? ItemViewModel.IsFirmware is false : true) && (ItemViewModel.ItemType == TableItemCycleType.Counter || ItemViewModel.ItemType == TableItemCycleType.CycleSwitch) : false;
 
     public override bool CanDrop => IsMainItem;
 
@@ -123,11 +123,12 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
     {
         get
         {
-            yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Contactless);
-            yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Contact);
-            yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Both);
-            yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.ContactlessAndCounter);
-            yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Neither);
+            // yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Contactless); (other version)
+            // yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Contact); (other version)
+            // yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Both); (other version)
+            // yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.ContactlessAndCounter); (other version)
+            // yield return TableCycleControlViewModel.CycleBehaviorTypeViewModel.Items.First(itm => itm.Value == CycleBehaviorType.Neither); (other version)
+            yield break;
         }
     }
 
@@ -159,10 +160,10 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
         {
             return ItemViewModel.CycleBehavior switch
             {
-                CycleBehaviorType.Contact => 0,
-                CycleBehaviorType.Both => 0,
-                CycleBehaviorType.ContactlessAndCounter => 0,
-                CycleBehaviorType.Neither => 0,
+                // CycleBehaviorType.Contact => 0, (other version)
+                // CycleBehaviorType.Both => 0, (other version)
+                // CycleBehaviorType.ContactlessAndCounter => 0, (other version)
+                // CycleBehaviorType.Neither => 0, (other version)
                 _ => ValueRanges.Table_Cycle_Max_MinValue
             };
         }
@@ -179,7 +180,7 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
         {
             return ItemViewModel.CycleBehavior switch
             {
-                CycleBehaviorType.ContactlessAndCycle or CycleBehaviorType.Contact or CycleBehaviorType.Both or CycleBehaviorType.ContactlessAndCounter or CycleBehaviorType.Neither => 0,
+                // CycleBehaviorType.ContactlessAndCycle or CycleBehaviorType.Contact or CycleBehaviorType.Both or CycleBehaviorType.ContactlessAndCounter or CycleBehaviorType.Neither => 0, (other version)
                 _ => ValueRanges.Table_Cycle_Min_MinValue
             };
         }
@@ -250,20 +251,20 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
     {
         switch (e.Argument)
         {
-            case TableItemRefCycleProperties.BaseColor:
+            case TableItemRefCycleProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
                 break;
 
             // A type change can alter the tooltip and both range minimums, so all are refreshed
             // together.
-            case TableItemRefCycleProperties.Type:
+            case TableItemRefCycleProperties.ItemType:
                 OnPropertyChanged(() => IndexToolTip);
                 OnPropertyChanged(() => MaxRangeMinimum);
                 OnPropertyChanged(() => MinRangeMinimum);
                 OnPropertyChanged(() => CycleBehaviorTypeItems);
                 break;
 
-            case TableItemRefCycleProperties.Name:
+            case TableItemRefCycleProperties.CounterName:
                 OnPropertyChanged(() => CounterName);
                 break;
 
@@ -274,9 +275,9 @@ public class TableItemCyclesWrapperViewModel : TableItemBaseWrapperViewModel<ITa
                 OnPropertyChanged(() => SortIndexForWorkWithOrder);
                 break;
 
-            case TableItemRefCycleProperties.CanBeContactless:
-                OnPropertyChanged(() => IsNotUsedInSintralFunction);
-                break;
+            // case TableItemRefCycleProperties.CanBeContactless: (other version)
+            //     OnPropertyChanged(() => IsNotUsedInSintralFunction);
+            //     break;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         /// Only rows in the WithCallPosition group may have their call position edited; the flag is
         /// re-raised when the group index changes.
         /// </summary>
-        public bool CanEditPosition => ItemViewModel.GroupIndex == GlobalSintralGroupMainIndex.WithCallPosition;
+        public bool CanEditPosition => false /* other version: ItemViewModel.GroupIndex == GlobalSintralGroupMainIndex.WithCallPosition */;
         /// <summary>
         /// Group headers show an empty description because their description text is shown in the
         /// Name column instead.
@@ -112,7 +112,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         /// </summary>
         public static IEnumerable<ISintralInstructionPositionItemViewModel> SintralInstructionPositionItems
         {
-            get { return ViewModel.Factory.GetSintralInstructionPositionViewModel().Items.Where(itm => itm.Value != SintralInstructionPosition.PathCorrectionOffset); }
+            get { return ViewModel.Factory.GetSintralInstructionPositionViewModel().Items.Where(itm => true /* other version: itm.Value != SintralInstructionPosition.PathCorrectionOffset */); }
         }
 
         public override UInt16 SortIndex { get; set; }

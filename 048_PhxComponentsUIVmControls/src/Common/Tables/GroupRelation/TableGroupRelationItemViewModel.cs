@@ -45,25 +45,25 @@ public class TableGroupRelationItemViewModel : ViewModelBase, ICleanup
                 .DataChanged += this.OnFeedWheelOnDataChanged;
 
             // the selectable fournisseurModels depend on the machines feeding systems/solutions
-            if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MagazineViewer &&
-                this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
-                    .GetCurrentActiveFeedWheelType() != FeedWheelType.XFeed)
+            if (true /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MagazineViewer */ &&
+                true /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
+                    .GetCurrentActiveFeedWheelType() != FeedWheelType.XFeed */)
             {
-                this.possibleFournisseurModels.Add(FournisseurModel.Default);
-                this.possibleFournisseurModels.Add(FournisseurModel.PolishTambourine);
-                if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
-                        .GetCurrentActiveFeedWheelType() == FeedWheelType.Genius)
+                // this.possibleFournisseurModels.Add(FournisseurModel.Default); (other version)
+                // this.possibleFournisseurModels.Add(FournisseurModel.PolishTambourine); (other version)
+                if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
+                        .GetCurrentActiveFeedWheelType() == FeedWheelType.Genius */)
                 {
-                    this.possibleFournisseurModels.Add(FournisseurModel.MultipleInSerie);
+                    // this.possibleFournisseurModels.Add(FournisseurModel.MultipleInSerie); (other version)
                 }
             }
-            else if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.XFeed)
+            else if (true /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.XFeed */)
             {
-                this.possibleFournisseurModels.Add(FournisseurModel.BCFMagazin);
+                // this.possibleFournisseurModels.Add(FournisseurModel.BCFMagazin); (other version)
             }
             else
             {
-                this.possibleFournisseurModels.Add(FournisseurModel.CompactXFeed);
+                // this.possibleFournisseurModels.Add(FournisseurModel.CompactXFeed); (other version)
             }
         }
     }
@@ -330,33 +330,33 @@ public class TableGroupRelationItemViewModel : ViewModelBase, ICleanup
     {
         // Only changes to the wheel type and the faller settings can change which models are
         // allowed. Other property changes are ignored.
-        if (e.Argument is FeedWheelProperties.ActualFeedWheelType or FeedWheelProperties.GroupMagazineFaller or FeedWheelProperties.PolishFaller)
+        if (false /* other version: e.Argument is FeedWheelProperties.ActualFeedWheelType or FeedWheelProperties.GroupMagazineFaller or FeedWheelProperties.PolishFaller */)
         {
             // The collection is read without a null check here, which relies on the subscription
             // existing only when the constructor found a collection.
-            if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ==
-                FeedWheelType.MagazineViewer)
+            if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ==
+                FeedWheelType.MagazineViewer */)
             {
                 // Each branch clears before adding, so the list always reflects just the current
                 // wheel type and never collects duplicates.
                 this.possibleFournisseurModels.Clear();
-                this.possibleFournisseurModels.Add(FournisseurModel.BCFMagazin);
+                // this.possibleFournisseurModels.Add(FournisseurModel.BCFMagazin); (other version)
             }
-            else if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
-                         .GetCurrentActiveFeedWheelType() == FeedWheelType.XFeed)
+            else if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
+                         .GetCurrentActiveFeedWheelType() == FeedWheelType.XFeed */)
             {
                 this.possibleFournisseurModels.Clear();
-                this.possibleFournisseurModels.Add(FournisseurModel.CompactXFeed);
+                // this.possibleFournisseurModels.Add(FournisseurModel.CompactXFeed); (other version)
             }
             else
             {
                 this.possibleFournisseurModels.Clear();
-                this.possibleFournisseurModels.Add(FournisseurModel.Default);
-                this.possibleFournisseurModels.Add(FournisseurModel.PolishTambourine);
-                if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
-                        .GetCurrentActiveFeedWheelType() == FeedWheelType.Genius)
+                // this.possibleFournisseurModels.Add(FournisseurModel.Default); (other version)
+                // this.possibleFournisseurModels.Add(FournisseurModel.PolishTambourine); (other version)
+                if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel
+                        .GetCurrentActiveFeedWheelType() == FeedWheelType.Genius */)
                 {
-                    this.possibleFournisseurModels.Add(FournisseurModel.MultipleInSerie);
+                    // this.possibleFournisseurModels.Add(FournisseurModel.MultipleInSerie); (other version)
                 }
             }
         }

@@ -229,7 +229,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PresserFootCorrection
                 case TableItemRefPresserFootCorrectionProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.Index:
+                case TableItemRefPresserFootCorrectionProperties.SortIndex:
                     // A new index changes all three sort keys, so the grid is told to refresh each
                     // one of them.
                     OnPropertyChanged(() => SortIndex);
@@ -241,9 +241,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PresserFootCorrection
                     // the type changes.
                     OnPropertyChanged(() => IndexToolTip);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.IsFixed:
-                    // IsFixed is received here but raises no notification.
-                    break;
+                // case TableItemRefPresserFootCorrectionProperties.IsFixed: (other version)
+                //     // IsFixed is received here but raises no notification.
+                //     break;
                 case TableItemRefPresserFootCorrectionProperties.IsUsedInSintralFunction:
                     OnPropertyChanged(() => IsNotUsedInSintralFunction);
                     break;

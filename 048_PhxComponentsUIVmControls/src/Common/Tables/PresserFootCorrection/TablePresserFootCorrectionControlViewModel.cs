@@ -125,8 +125,8 @@ public class TablePresserFootCorrectionControlViewModel :
 
         // Only pattern table projects and their difference editor listen for machine exchanges.
         // The handler is called once right away so visibility matches the current machine.
-        if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternTable ||
-            this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternTableDifferenceEditor)
+        if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternTable ||
+            this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternTableDifferenceEditor */)
         {
             this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged +=
                 this.OnMachineViewModelChanged;
@@ -464,7 +464,7 @@ public class TablePresserFootCorrectionControlViewModel :
     {
         // New entries are always user entries and are marked as favourites.
         var item = this.TableBaseViewModel.CreateItem();
-        item.ItemType = TableItemPresserFootCorrectionType.User;
+        // item.ItemType = TableItemPresserFootCorrectionType.User; (other version)
         item.IsFavorite = true;
         var newItemViewModel = this.TableBaseViewModel.AddItem(item);
 
@@ -620,7 +620,7 @@ public class TablePresserFootCorrectionControlViewModel :
     {
         if (o is TableItemPresserFootCorrectionWrapperViewModel wrapper && wrapper.IsSubItemVisible)
         {
-            if (wrapper.ItemViewModel.ItemType == TableItemPresserFootCorrectionType.Element)
+            if (false /* other version: wrapper.ItemViewModel.ItemType == TableItemPresserFootCorrectionType.Element */)
             {
                 return false;
             }

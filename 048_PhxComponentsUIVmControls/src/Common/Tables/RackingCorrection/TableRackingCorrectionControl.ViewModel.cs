@@ -80,8 +80,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RackingCorrection
             // Only pattern projects and copy sessions have machine data to follow. Other project
             // kinds keep the MachineNeedleBedType they start with, and their visibility is set
             // only by the call above.
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternProject
-                || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CopySession)
+            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern
+                || false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CopySession */)
             {
                 // Re-evaluates the bed layout whenever the machine is exchanged, so the
                 // additional-bed columns follow the new machine.
@@ -576,7 +576,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RackingCorrection
         protected override void OnAddItemCommandExecute()
         {
             var newItem = TableBaseViewModel.CreateItem();
-            newItem.ItemType = TableItemRackingCorrectionType.IndividualSintra;
+            // newItem.ItemType = TableItemRackingCorrectionType.IndividualSintra; (other version)
             newItem.IsFavorite = true;
 
             var newItemViewModel = TableBaseViewModel.AddItem(newItem);
@@ -813,7 +813,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RackingCorrection
 
             if (itm.IsSubItemVisible)
             {
-                if (itm.ItemViewModel.ItemType == TableItemRackingCorrectionType.MasterIndividual)
+                if (false /* other version: itm.ItemViewModel.ItemType == TableItemRackingCorrectionType.MasterIndividual */)
                 {
                     return false;
                 }

@@ -62,8 +62,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
             // Only Atc and PhsWindow projects listen for machine and feed wheel changes. Cleanup
             // checks the same two kinds, so the unsubscribe matches this subscribe, as long as the
             // project kind and collection stay the same while this instance lives.
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Atc
-                || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PhsWindow)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Atc
+                || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PhsWindow */)
             {
                 PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged += this.OnMachineChanged;
                 PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged +=
@@ -148,8 +148,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
         {
             if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
             {
-                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Atc
-                    || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PhsWindow)
+                if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Atc
+                    || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PhsWindow */)
                 {
                     PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged -= this.OnMachineChanged;
                     PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged -=
@@ -443,7 +443,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
                 {
                     // REC is hidden only for the BTSR feed wheel type. When the pattern collection
                     // is null, visibility is left as it was and only the base update runs.
-                    rec.ColumnProperties.IsVisible = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR;
+                    rec.ColumnProperties.IsVisible = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR_CAN /* BTSR */;
                 }
             }
 
@@ -521,9 +521,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
         {
             // Only the feed wheel type properties affect REC visibility and the value ranges.
             // Other feed wheel changes are ignored.
-            if (e.Argument == FeedWheelProperties.FeedWheelTypeClutch
+            if (false /* other version: e.Argument == FeedWheelProperties.FeedWheelTypeClutch
                 || e.Argument == FeedWheelProperties.FeedWheelTypeMultigrip
-                || e.Argument == FeedWheelProperties.FeedWheelTypeFixed)
+                || e.Argument == FeedWheelProperties.FeedWheelTypeFixed */)
             {
                 this.UpdateColumnVisibility();
                 this.UpdateTableMinMaxValues();
@@ -538,8 +538,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
             // gets the BTSR limits. When the pattern collection is null, both comparisons see
             // null, so the first branch is taken, but its inner null check then skips every
             // assignment.
-            if (this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MultiGrip
-                && this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.LGL)
+            if (true /* other version: this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MultiGrip */
+                && this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.LGL_CAN /* LGL */)
             {
                 if (this.ColumnsSource.Any())
                 {
@@ -564,7 +564,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Sfo
                     }
                 }
             }
-            else if (this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.LGL)
+            else if (this.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.LGL_CAN /* LGL */)
             {
                 if (this.ColumnsSource.Any())
                 {

@@ -226,10 +226,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
 					OnPropertyChanged(() => SortIndexForWorkWithGroup);
 					OnPropertyChanged(() => SortIndexForWorkWithOrder);
 					break;
-				case TableItemRefSfoInitProperties.Color:
+				case TableItemRefSfoInitProperties.ItemColor:
 					OnPropertyChanged(() => ItemColor);
 					break;
-				case TableItemRefSfoInitProperties.Fournisseur:
+				case TableItemRefSfoInitProperties.FournisseurGroup:
 					OnPropertyChanged(() => FournisseurGroup);
 					break;
 			}

@@ -49,7 +49,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
       // Machine and feed-wheel events are subscribed only for Series and Sample projects. Cleanup
       // uses the same condition, so every subscription is removed again. Keep the two checks
       // identical.
-      if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Series || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample)
+      if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Series || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample */)
       {
         PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged += OnMachineChanged;
         PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged += OnFeedWheelOnDataChanged;
@@ -111,7 +111,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
     /// </summary>
     public override void Cleanup()
     {
-      if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Series || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample)
+      if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Series || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample */)
       {
         // This assumes the pattern collection is present. The constructor's early return for a
         // missing collection has no counterpart here.
@@ -429,21 +429,21 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
         {
           // REC and PREC are both hidden when the active feed-wheel type is BTSR. The block below
           // can then override PREC visibility, so the order of these assignments matters.
-          recDataGridCell.ColumnProperties.IsVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR;
-          precDataGridCell.ColumnProperties.IsVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR;
+          recDataGridCell.ColumnProperties.IsVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR_CAN /* BTSR */;
+          precDataGridCell.ColumnProperties.IsVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.BTSR_CAN /* BTSR */;
 
           // For feed-wheel types other than MGL and Opitec, PREC is shown only when the first
           // order has no fournisseur group with model MGL. With no order, the value set above
           // stays as it is.
           if (PatternProjectDataViewModel.PatternCollectionViewModel != null &&
-              PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MGL && 
-              PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.Opitec)
+              true /* other version: PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MGL && 
+              PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.Opitec */)
           {
             var order = PatternProjectDataViewModel.PatternCollectionViewModel.OrderCollection.FirstOrDefault();
 
             if (order != null)
             {
-              var fournisseurGroup = ((ITableRefFournisseurGroupViewModel)order.TableFournisseurGroupViewModel).Items.FirstOrDefault(x => x.Model == FournisseurModel.MGL);
+              var fournisseurGroup = ((ITableFournisseurGroupViewModel)order.TableFournisseurGroupViewModel).Items.FirstOrDefault(x => false /* other version: x.Model == FournisseurModel.MGL */);
 
               precDataGridCell.ColumnProperties.IsVisible = fournisseurGroup == null;
             }
@@ -463,7 +463,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
     {
       // Only feed-wheel changes for BTSR, Opitec or MGL affect the visible columns and their
       // limits. Other property changes are ignored.
-      if (e.Argument == FeedWheelProperties.BTSR || e.Argument == FeedWheelProperties.Opitec || e.Argument == FeedWheelProperties.MGL)
+      if (false /* other version: e.Argument == FeedWheelProperties.BTSR || e.Argument == FeedWheelProperties.Opitec || e.Argument == FeedWheelProperties.MGL */)
       {
         UpdateColumnVisibility();
         UpdateTableMinMaxValues();
@@ -480,8 +480,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
     private void UpdateTableMinMaxValues()
     {
       //force update all values in all cells
-      if (PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MGL &&
-          PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.Opitec)
+      if (true /* other version: PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.MGL &&
+          PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.Opitec */)
       {
         if (!ColumnsSource.Any())
           return;
@@ -531,7 +531,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.SfoInit
         return;
       }
 
-      if (PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.Opitec)
+      if (false /* other version: PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.Opitec */)
       {
         if (ColumnsSource.Any())
         {

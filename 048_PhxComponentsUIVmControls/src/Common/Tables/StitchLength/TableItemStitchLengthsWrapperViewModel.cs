@@ -429,11 +429,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             switch (e.Argument) {
                 // Yarn-length changes need no refresh here; they fall through to an empty break on
                 // purpose.
-                case TableItemRefNodeStitchLengthProperties.InvariantYarnLength:
-                case TableItemRefNodeStitchLengthProperties.TransferYarnLength:
-                case TableItemRefNodeStitchLengthProperties.TakedownYarnLength:
-                case TableItemRefNodeStitchLengthProperties.NaturalYarnLength:
-                    break;
+                // Other version (no yarn length properties here):
+                // case TableItemRefNodeStitchLengthProperties.InvariantYarnLength:
+                // case TableItemRefNodeStitchLengthProperties.TransferYarnLength:
+                // case TableItemRefNodeStitchLengthProperties.TakedownYarnLength:
+                // case TableItemRefNodeStitchLengthProperties.NaturalYarnLength:
+                //     break;
                 case TableItemRefNodeStitchLengthProperties.IsProtect:
                     OnPropertyChanged(() => IsProtect);
 
@@ -465,16 +466,17 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                     OnPropertyChanged(() => IndexToolTip);
 
                     break;
-                case TableItemRefStitchLengthProperties.Name:
-                    // A name change can alter whether the item counts as used in a Sintral
-                    // function.
-                    OnPropertyChanged(() => IsNotUsedInSintralFunction);
-                    break;
+                // Other version (the item has no name property here):
+                // case TableItemRefStitchLengthProperties.Name:
+                //     // A name change can alter whether the item counts as used in a Sintral
+                //     // function.
+                //     OnPropertyChanged(() => IsNotUsedInSintralFunction);
+                //     break;
                 case TableItemRefStitchLengthProperties.TableItemStitchLengthGroupKey:
                     UpdateStitchLengthGroup();
                     break;
-                case TableItemRefStitchLengthProperties.NpgkIndex:
-                    break;
+                // case TableItemRefStitchLengthProperties.NpgkIndex: (other version)
+                //     break;
             }
         }
     }

@@ -39,6 +39,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLen
 using Phx.Components.ViewModelFactory.StaticRepositories.PowerTensionSettingsMode;
 using Phx.Extensions;
 using Microsoft.WindowsAPICodePack.Dialogs;
+using BooleanInvertConverter = Phx.Components.UI.UserControls.HueSlider.Converters.BoolToInvertedBoolConverter;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
 {
@@ -184,8 +185,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
         {
             get
             {
-                return this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile ||
-                 this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject;
+                return false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile ||
+                 this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject */;
             }
         }
 
@@ -382,7 +383,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             // For example, 2.5 becomes "2.50", 0 becomes "0.00" and -1 becomes "-".
             var columnFormatDecimalPlaces = "0.00;-;0.00";
 
-            if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject)
+            if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject */)
             {
                 if (this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.IsMachineSType())
                 {
@@ -562,7 +563,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
         {
             // NpIndex is copied only when both items are user-defined, so the indexes of firmware
             // entries are never overwritten by a paste.
-            if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && wrapperItem.ItemViewModel.ItemType == TableItemStitchLengthType.UserDefined)
+            if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && false /* other version: wrapperItem.ItemViewModel.ItemType == TableItemStitchLengthType.UserDefined */)
             {
                 wrapperItem.ItemViewModel.NpIndex = clipboardItem.NpIndex;
             }
@@ -647,7 +648,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             // Outside raw and default projects, and in either template editor, a new item gets a
             // value for every gauge column. Otherwise it gets a value for the machine's gauge
             // only.
-            if ((this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.RawFile && this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DefaultProject) || TableBaseControlViewModel.IsTemplateEditor || this.IsUserTemplateEditor)
+            if ((true /* other version: this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.RawFile && this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DefaultProject */) || TableBaseControlViewModel.IsTemplateEditor || this.IsUserTemplateEditor)
             {
                 foreach (var item in this.ColumnsSource.OfType<GaugeNumberColumnPropertyWrapper>())
                 {
@@ -674,7 +675,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             }
 
             // New entries are always user-defined and marked as favourites.
-            newItem.ItemType = TableItemStitchLengthType.UserDefined;
+            // newItem.ItemType = TableItemStitchLengthType.UserDefined; (other version)
             newItem.IsFavorite = true;
 
             var newItemViewModel = this.TableBaseViewModel.AddItem(newItem);
@@ -801,7 +802,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
 
                     colCorrNpR.ColumnProperties.IsVisible = true;
                 }
-                else if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SetupImagePreview)
+                else if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SetupImagePreview */)
                 {
                     // The setup preview shows exactly one gauge column: the machine's gauge, in mm
                     // or NP depending on the unit setting. For example, with gauge 7 in mm mode,
@@ -847,7 +848,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                 {
                     // Raw files and default projects show only the machine's gauge in the active
                     // unit. NPR is shown only when tandem is enabled on the machine.
-                    if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject)
+                    if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject */)
                     {
                         var machineGauge = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineGaugesViewModel.GaugeId;
                         foreach (var item in this.ColumnsSource.OfType<GaugeNumberColumnPropertyWrapper>())
@@ -871,7 +872,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                         var isTandemEnabled = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineTandemViewModel.IsEnabled;
                         colCorrNpR.ColumnProperties.IsVisible = isTandemEnabled;
                     }
-                    else if (this.PatternProjectDataViewModel.ShapeCollectionViewModel != null && this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MultidirectionalShape)
+                    else if (this.PatternProjectDataViewModel.ShapeCollectionViewModel != null && false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MultidirectionalShape */)
                     {
                         // Multidirectional shapes show NP columns for the gauges used by fabric
                         // pieces, each once. Gauge id 0 is removed so it never makes a column
@@ -1073,7 +1074,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
 
             // The number format depends on the machine type, so it is reapplied when the machine
             // is exchanged.
-            if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject)
+            if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject */)
             {
                 var columnFormatDecimalPlaces = "0.00;-;0.00";
 
@@ -1146,11 +1147,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             // else as CSV.
             if (dialog.FileName != null && dialog.FileName.Contains(".xml"))
             {
-                export.ExportNpTableXml(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting, this.ActiveTableFilter, this.IsStitchLengthInMm);
+                export.ExportNpTableXml(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, false /* other version: this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting */, this.ActiveTableFilter, this.IsStitchLengthInMm);
             }
             else
             {
-                export.ExportNpTableCsv(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting, this.ActiveTableFilter, this.IsStitchLengthInMm);
+                export.ExportNpTableCsv(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, false /* other version: this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting */, this.ActiveTableFilter, this.IsStitchLengthInMm);
             }
 
             Mouse.OverrideCursor = mouseState;
@@ -1170,11 +1171,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
 
                 if (dialog.FileName != null && dialog.FileName.Contains(".xml"))
                 {
-                    import.ImportNpTableXml(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting, this.ActiveTableFilter, this.IsStitchLengthInMm);
+                    import.ImportNpTableXml(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, false /* other version: this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting */, this.ActiveTableFilter, this.IsStitchLengthInMm);
                 }
                 else
                 {
-                    import.ImportNpTableCsv(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting, this.ActiveTableFilter, this.IsStitchLengthInMm);
+                    import.ImportNpTableCsv(this.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.SinglePattern, dialog.FileName, false /* other version: this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Reporting */, this.ActiveTableFilter, this.IsStitchLengthInMm);
                 }     
             }
         }
@@ -1264,7 +1265,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                 return false;
             }
 
-            if (item.ItemViewModel.ItemType == TableItemStitchLengthType.OwnPattern)
+            if (false /* other version: item.ItemViewModel.ItemType == TableItemStitchLengthType.OwnPattern */)
             {
                 return false;
             }
@@ -1284,13 +1285,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
             {
                 switch (this.PatternProjectDataViewModel.ProjectKind)
                 {
-                    case PatternProjectKind.MultidirectionalShape:
-                        ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.TableStitchLengthUsedShape_Window));
-                        break;
-                    case PatternProjectKind.TemplateEditor:
-                    case PatternProjectKind.UserTemplateEditor:
-                        ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.TableStitchLengthTemplateEditor_Window));
-                        break;
+                    // Other version (project kinds this version does not have):
+                    // case PatternProjectKind.MultidirectionalShape:
+                    // ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.TableStitchLengthUsedShape_Window));
+                    // break;
+                    // case PatternProjectKind.TemplateEditor:
+                    // case PatternProjectKind.UserTemplateEditor:
+                    // ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.TableStitchLengthTemplateEditor_Window));
+                    // break;
                     default:
                         ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.TableStitchLength_Window));
                         break;

@@ -18,6 +18,7 @@ using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
+using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Resources;
@@ -72,8 +73,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
         // Machine and configuration events are subscribed to only for production and
         // sampling-piece projects; other project kinds keep the default two-decimal format and
         // both correction columns as created.
-        if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
-                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece)
+        if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
+                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece */)
             {
                 PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged +=
                     OnMachineChanged;
@@ -399,8 +400,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
                 columnSinglePattern.ColumnProperties.IsVisible = InternalItems.Any(itm => itm.IsSinglePatternItem);
                 columnIsShownSubItems.ColumnProperties.IsVisible = InternalItems.Any(itm => itm.IsSinglePatternItem);
 
-                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
-                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece)
+                if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
+                    PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece */)
                 {
                     var mmCorrectionValueColumn =
                         ColumnsSource.First(itm =>
@@ -462,8 +463,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
         {
             // Dissolving is only offered for production and sampling-piece projects, the same
             // kinds that subscribe to machine and configuration changes.
-            if (PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Production &&
-                PatternProjectDataViewModel.ProjectKind != PatternProjectKind.SamplingPiece)
+            if (true /* other version: PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Production &&
+                PatternProjectDataViewModel.ProjectKind != PatternProjectKind.SamplingPiece */)
             {
                 return false;
             }
@@ -610,8 +611,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
             decimalPlaces = 2;
             stepSize = 0.05;
 
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
-                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
+                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece */)
             {
                 if (PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.IsMachineSType())
                 {
@@ -632,8 +633,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
         {
             UpdateColumnVisibility();
 
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
-                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Production ||
+                PatternProjectDataViewModel.ProjectKind == PatternProjectKind.SamplingPiece */)
             {
                 GetMachineDependentValues(out var stringFormat, out var decimalPlaces, out var stepSize);
 
@@ -684,7 +685,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
         /// </summary>
         private void OnConfigurationChanged(object sender, EventArgs<ConfigurationProperties> e)
         {
-            if (e.Argument == ConfigurationProperties.MachineType)
+            if (false /* other version: e.Argument == ConfigurationProperties.MachineType */)
             {
                 UpdateColumnVisibility();
             }

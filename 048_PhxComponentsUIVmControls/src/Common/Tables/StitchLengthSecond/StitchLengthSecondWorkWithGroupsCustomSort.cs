@@ -32,7 +32,7 @@ internal class StitchLengthSecondWorkWithGroupsCustomSort : IComparer
         {
             if (leftSide.ItemViewModel.ItemType is TableItemStitchLengthSecondType.DirectValue or TableItemStitchLengthSecondType.IndexValue)
             {
-                if (rightSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue)
+                if (false /* other version: rightSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue */)
                 {
                     return LeftItemToUpper;
                 }
@@ -54,9 +54,9 @@ internal class StitchLengthSecondWorkWithGroupsCustomSort : IComparer
                 return (int)(leftSide.SortIndexForWorkWithGroup * (decimal)TableCustomSort.SubSubPower - rightSide.SortIndexForWorkWithGroup * (decimal)TableCustomSort.SubSubPower);
             }
 
-            if (leftSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue)
+            if (false /* other version: leftSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue */)
             {
-                return rightSide.ItemViewModel.ItemType != TableItemStitchLengthSecondType.SinglePatternValue
+                return true /* other version: rightSide.ItemViewModel.ItemType != TableItemStitchLengthSecondType.SinglePatternValue */
                     ? LeftItemToLower
                     : (int)(leftSide.SortIndexForWorkWithGroup * (decimal)TableCustomSort.SubSubPower - rightSide.SortIndexForWorkWithGroup * (decimal)TableCustomSort.SubSubPower);
             }

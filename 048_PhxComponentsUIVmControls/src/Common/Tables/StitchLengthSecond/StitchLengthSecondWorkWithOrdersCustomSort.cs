@@ -32,7 +32,7 @@ internal class StitchLengthSecondWorkWithOrdersCustomSort : IComparer
         {
             if (leftSide.ItemViewModel.ItemType is TableItemStitchLengthSecondType.DirectValue or TableItemStitchLengthSecondType.IndexValue)
             {
-                if (rightSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue)
+                if (false /* other version: rightSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue */)
                 {
                     return LeftItemToUpper;
                 }
@@ -54,9 +54,9 @@ internal class StitchLengthSecondWorkWithOrdersCustomSort : IComparer
                 return (int)(leftSide.SortIndexForWorkWithOrder * (decimal)TableCustomSort.SubSubPower - rightSide.SortIndexForWorkWithOrder * (decimal)TableCustomSort.SubSubPower);
             }
 
-            if (leftSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue)
+            if (false /* other version: leftSide.ItemViewModel.ItemType == TableItemStitchLengthSecondType.SinglePatternValue */)
             {
-                return rightSide.ItemViewModel.ItemType != TableItemStitchLengthSecondType.SinglePatternValue
+                return true /* other version: rightSide.ItemViewModel.ItemType != TableItemStitchLengthSecondType.SinglePatternValue */
                     ? LeftItemToLower
                     : (int)(leftSide.SortIndexForWorkWithOrder * (decimal)TableCustomSort.SubSubPower - rightSide.SortIndexForWorkWithOrder * (decimal)TableCustomSort.SubSubPower);
             }

@@ -157,8 +157,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthSecond
                 ColumnProperties =
                 {
                     IsAvailableInHeaderContextMenu = false,
-                    TranslationKey = Property.NameOf(() => UIStrings.NPSIndexHeaderTables),
-                    TranslationToolTipKey = Property.NameOf(() => UIStrings.NPSIndexTooltipTables),
+                    TranslationKey = "NPSIndexHeaderTables",
+                    TranslationToolTipKey = "NPSIndexTooltipTables",
                     SortMemberPath = Property.NameOf(() => DummyItem.CurrentNodeViewModel.NpsIndexSortable)
                 }
             };
@@ -184,8 +184,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthSecond
                 },
                 ColumnProperties =
                 {
-                    TranslationKey = Property.NameOf(() => UIStrings.NPSValueHeaderTables),
-                    TranslationToolTipKey = Property.NameOf(() => UIStrings.NPSValueTooltipTables)
+                    TranslationKey = "NPSValueHeaderTables",
+                    TranslationToolTipKey = "NPSValueTooltipTables"
                 }
             };
             ColumnsSource.Add(value);
@@ -267,7 +267,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthSecond
         {
             ITableItemRefStitchLengthSecond newTableItem = TableBaseViewModel.CreateItem();
             // New entries are always custom and favourite, so they show up under the own filter.
-            newTableItem.ItemType = TableItemStitchLengthSecondType.Custom;
+            // newTableItem.ItemType = TableItemStitchLengthSecondType.Custom; (other version)
             newTableItem.IsFavorite = true;
 
             ITableItemStitchLengthSecondViewModel newItemViewModel = TableBaseViewModel.AddItem(newTableItem);
@@ -410,7 +410,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthSecond
                 return false;
             }
 
-            if (viewModel.ItemViewModel.ItemType == TableItemStitchLengthSecondType.Standard)
+            if (false /* other version: viewModel.ItemViewModel.ItemType == TableItemStitchLengthSecondType.Standard */)
             {
                 return false;
             }

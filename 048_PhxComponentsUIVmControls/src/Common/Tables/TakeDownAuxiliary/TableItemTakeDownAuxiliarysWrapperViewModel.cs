@@ -9,6 +9,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownA
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.Data;
 using Phx.Components.UI.VmControls.Common.Tables.Filter;
+using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenInstruction;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownAuxiliary;
 
@@ -103,6 +104,11 @@ public class TableItemTakeDownAuxiliarysWrapperViewModel :
     /// </summary>
     public string IndexToolTip => this.ItemViewModel.ItemType == TableItemTakeDownAuxiliaryType.DirectValue
         ? this.Translation["Table_DirectValue"].ToString() : string.Empty;
+
+    /// <summary>
+    /// The open instructions the open instruction column offers.
+    /// </summary>
+    public IEnumerable<ITakeDownAuxiliaryOpenInstructionItemViewModel> TakeDownAuxiliaryOpenInstructionItems => Phx.Components.ViewModelFactory.ViewModel.Factory.GetTakeDownAuxiliaryOpenInstructionViewModel().Items;
 
     /// <summary>
     /// Setting the same value again does nothing. Otherwise the parent is told only after the base
@@ -219,7 +225,7 @@ public class TableItemTakeDownAuxiliarysWrapperViewModel :
     {
         switch (e.Argument)
         {
-            case TableItemRefTakeDownAuxiliaryProperties.Color:
+            case TableItemRefTakeDownAuxiliaryProperties.ItemColor:
                 this.OnPropertyChanged(() => this.ItemColor);
                 break;
             // A change of sort index affects all three sort-index views, so each one is refreshed.
@@ -230,12 +236,12 @@ public class TableItemTakeDownAuxiliarysWrapperViewModel :
                 break;
             // The tooltip depends on the item type, so it is refreshed when the index value
             // changes.
-            case TableItemRefTakeDownAuxiliaryProperties.IndexValue:
+            case TableItemRefTakeDownAuxiliaryProperties.ItemType:
                 this.OnPropertyChanged(() => this.IndexToolTip);
                 break;
             // Only properties listed here refresh the display. Any other change leaves bindings as
             // they were.
-            case TableItemRefTakeDownAuxiliaryProperties.DirectValueIsUsed:
+            case TableItemRefTakeDownAuxiliaryProperties.IsUsedInSintralFunction:
                 this.OnPropertyChanged(() => this.IsNotUsedInSintralFunction);
                 break;
         }

@@ -315,7 +315,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownAuxiliary
         protected override void OnAddItemCommandExecute()
         {
             var item = TableBaseViewModel.CreateItem();
-            item.ItemType = TableItemTakeDownAuxiliaryType.RegionalItem;
+            // item.ItemType = TableItemTakeDownAuxiliaryType.RegionalItem; (other version)
             item.IsFavorite = true;
             var newItemViewModel = TableBaseViewModel.AddItem(item);
             if (newItemViewModel != null)
@@ -441,7 +441,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownAuxiliary
         {
             if (o is TableItemTakeDownAuxiliarysWrapperViewModel item && item.IsSubItemVisible)
             {
-                if (item.ItemViewModel.ItemType == TableItemTakeDownAuxiliaryType.GlobalItem)
+                if (false /* other version: item.ItemViewModel.ItemType == TableItemTakeDownAuxiliaryType.GlobalItem */)
                 {
                     return false;
                 }

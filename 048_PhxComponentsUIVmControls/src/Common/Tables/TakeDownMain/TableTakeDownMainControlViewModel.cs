@@ -26,6 +26,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownM
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
 using Phx.Components.ViewModelFactory.StaticRepositories.WMNType;
 using Phx.Extensions.UI;
+using Phx.Tools;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownMain
 {
@@ -678,7 +679,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownMain
         protected override void OnAddItemCommandExecute()
         {
             var item = TableBaseViewModel.CreateItem();
-            item.ItemType = TableItemTakeDownMainType.UserDefined;
+            // item.ItemType = TableItemTakeDownMainType.UserDefined; (other version)
             item.IsFavorite = true;
             ITableItemTakeDownMainViewModel newItemViewModel = TableBaseViewModel.AddItem(item);
             // ReSharper disable once MergeConditionalExpression
@@ -727,8 +728,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownMain
             {
                 // Null-safe because the pattern collection can be missing. In that case
                 // isOneNeedle is false.
-                var isOneNeedle = PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData
-                                      .NeedleSelection == NeedleSelectionType.One;
+                var isOneNeedle = false /* other version: PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData
+                                      .NeedleSelection == NeedleSelectionType.One */;
                 ColumnPropertyWrapper isFirmware = ColumnsSource.First(itm =>
                     (TakeDownMainColumns)itm.ColumnIdentification == TakeDownMainColumns.IsFirmware);
                 ColumnPropertyWrapper singlePattern = ColumnsSource.First(itm =>
@@ -897,7 +898,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownMain
                 return false;
             }
 
-            if (item.ItemViewModel.ItemType == TableItemTakeDownMainType.TappetMainDefault)
+            if (false /* other version: item.ItemViewModel.ItemType == TableItemTakeDownMainType.TappetMainDefault */)
             {
                 return false;
             }
@@ -907,8 +908,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownMain
             // even for collapsed rows.
             if (!item.IsMainItem)
             {
-                item.ResolvedVisibility = PatternProjectDataViewModel.StatusViewModel.ReportingState ==
-                                                ReportingState.Export ||
+                item.ResolvedVisibility = false /* other version: PatternProjectDataViewModel.StatusViewModel.ReportingState ==
+                                                ReportingState.Export */ ||
                                             item.CurrentNodeViewModel.SinglePatternDataViewModel.IsCurrent;
                 if (!item.IsSubItemVisible)
                 {

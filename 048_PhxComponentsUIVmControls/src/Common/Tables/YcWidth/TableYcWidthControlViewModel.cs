@@ -141,11 +141,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YcWidth
             {
                 return false;
             }
-            if (item.ItemViewModel.YarnCarrierType == YcType.Ycc80 ||
+            if (false /* other version: item.ItemViewModel.YarnCarrierType == YcType.Ycc80 ||
                item.ItemViewModel.YarnCarrierType == YcType.Ycc40 ||
                item.ItemViewModel.YarnCarrierType == YcType.Ycc20 ||
                item.ItemViewModel.YarnCarrierType == YcType.Ycc10 ||
-               item.ItemViewModel.YarnCarrierType == YcType.Ycc6
+               item.ItemViewModel.YarnCarrierType == YcType.Ycc6 */
                )
             {
                 return true;
@@ -202,22 +202,22 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YcWidth
 
             if (wrapper != null)
             {
-                if (wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc6 &&
+                if (true /* other version: wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc6 &&
                    wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc80 &&
                    wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc40 &&
                    wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc20 &&
-                   wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc10
+                   wrapper.ItemViewModel.YarnCarrierType != YcType.Ycc10 */
                      )
                 {
                     // This wrapper is removed without Cleanup, unlike on the Remove path.
                     YcItems.Remove(wrapper);
                 }
             }
-            else if (e.FirstArgument.YarnCarrierType == YcType.Ycc80 ||
+            else if (false /* other version: e.FirstArgument.YarnCarrierType == YcType.Ycc80 ||
                      e.FirstArgument.YarnCarrierType == YcType.Ycc40 ||
                      e.FirstArgument.YarnCarrierType == YcType.Ycc20 ||
                      e.FirstArgument.YarnCarrierType == YcType.Ycc10 ||
-                     e.FirstArgument.YarnCarrierType == YcType.Ycc6)
+                     e.FirstArgument.YarnCarrierType == YcType.Ycc6 */)
             {
 
                 TableItemYcWidthWrapperViewModel newwrapper = new TableItemYcWidthWrapperViewModel(this, e.FirstArgument);
@@ -225,11 +225,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YcWidth
             }
             // Assigning the filter again makes the view re-filter, so a change in machine validity
             // or type takes effect on screen.
-            if (e.FirstArgument.YarnCarrierType == YcType.Ycc80 ||
+            if (false /* other version: e.FirstArgument.YarnCarrierType == YcType.Ycc80 ||
                e.FirstArgument.YarnCarrierType == YcType.Ycc40 ||
                e.FirstArgument.YarnCarrierType == YcType.Ycc20 ||
                e.FirstArgument.YarnCarrierType == YcType.Ycc10 ||
-               e.FirstArgument.YarnCarrierType == YcType.Ycc6)
+               e.FirstArgument.YarnCarrierType == YcType.Ycc6 */)
             {
                 ListCollectionView.Filter = ItemsFilter;
             }

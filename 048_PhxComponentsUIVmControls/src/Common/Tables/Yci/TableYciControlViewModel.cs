@@ -65,7 +65,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
 
         public TableYciControlViewModel(ITableYciViewModel tableBaseViewModel) : base(tableBaseViewModel)
         {
-            if (PatternProjectDataViewModel.ProjectKind is PatternProjectKind.ProjectWithMachine or PatternProjectKind.StandAloneMachine)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind is PatternProjectKind.ProjectWithMachine or PatternProjectKind.StandAloneMachine */)
             {
                 PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged += OnMachineChanged; 
             }
@@ -84,7 +84,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
             // The first Special entry starts selected, so the detail view opens on it. If there
             // are no Special entries, nothing is preselected and SetSelectedItem clears the detail
             // view.
-            TableItemYciWrapperViewModel selectedItemWrapper = InternalItems.FirstOrDefault(itm => itm.ItemViewModel.ItemType == TableItemYciType.Special);
+            TableItemYciWrapperViewModel selectedItemWrapper = InternalItems.FirstOrDefault(itm => itm.ItemViewModel.ItemType == TableItemYciType.Direct);
             if (selectedItemWrapper != null)
             {
                 selectedItemWrapper.IsSelectedInternal = true;
@@ -195,10 +195,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
         /// </summary>
         public ListCollectionView SpecialItemsView { get; }
 
-        public bool IsStandAlone => PatternProjectDataViewModel.ProjectKind is PatternProjectKind.DataAddOnForFirmwareStandAloneMachine
+        public bool IsStandAlone => false /* other version: PatternProjectDataViewModel.ProjectKind is PatternProjectKind.DataAddOnForFirmwareStandAloneMachine
                                                             or PatternProjectKind.StandAloneDesigner
                                                             or PatternProjectKind.Firmware
-                                                            or PatternProjectKind.TeachIn;
+                                                            or PatternProjectKind.TeachIn */;
 
         public TableDataGridBase TableSpecialItems { get; set; }
         public TableDataGridBase TableNormalItems { get; set; }
@@ -209,7 +209,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
         {
             // This uses the same project-kind check as the subscription in the constructor, so the
             // handler is removed exactly when it was added.
-            if (PatternProjectDataViewModel.ProjectKind is PatternProjectKind.ProjectWithMachine or PatternProjectKind.StandAloneMachine)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind is PatternProjectKind.ProjectWithMachine or PatternProjectKind.StandAloneMachine */)
             {
                 PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged -= OnMachineChanged;
             }
@@ -327,7 +327,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
         {
             // The index is copied only from Normal to Normal. Special entries keep their own
             // index.
-            if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && wrapperItem.ItemViewModel.ItemType == TableItemYciType.Normal)
+            if (clipboardItem.ItemType == wrapperItem.ItemViewModel.ItemType && wrapperItem.ItemViewModel.ItemType == TableItemYciType.Index)
             {
                 wrapperItem.ItemViewModel.YciIndex = clipboardItem.YciIndex;
             }
@@ -404,7 +404,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
             // New entries are always Normal and marked as favorite, so they show in the normal
             // grid.
             ITableItemRefYci newItem = TableBaseViewModel.CreateItem();
-            newItem.ItemType = TableItemYciType.Normal;
+            newItem.ItemType = TableItemYciType.Index;
             newItem.IsFavorite = true;
 
             ITableItemYciViewModel newItemViewModel = TableBaseViewModel.AddItem(newItem);
@@ -444,7 +444,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
                                                                                                 .Any(itm => !itm.ItemViewModel.IsReferenced
                                                                                                             && !itm.ItemViewModel.IsUsedInSintralFunction
                                                                                                             && itm.IsMainItem
-                                                                                                            && itm.ItemViewModel.ItemType is TableItemYciType.Special or TableItemYciType.Normal
+                                                                                                            && itm.ItemViewModel.ItemType is TableItemYciType.Direct or TableItemYciType.Index
                                                                                                             || itm.IsSinglePatternItem);
 
         protected override void SelectionChanged()
@@ -503,7 +503,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
             // ReSharper disable once ConvertToLocalFunction
             if (o is TableItemYciWrapperViewModel item)
             {
-                return item.ItemViewModel.ItemType == TableItemYciType.Normal && BaseOwnItemFilter(item);
+                return item.ItemViewModel.ItemType == TableItemYciType.Index && BaseOwnItemFilter(item);
 
             }
 
@@ -592,7 +592,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci
             // ReSharper disable once ConvertToLocalFunction
             if (o is TableItemYciWrapperViewModel item)
             {
-                return item.ItemViewModel.ItemType == TableItemYciType.Special && BaseOwnItemFilter(item);
+                return item.ItemViewModel.ItemType == TableItemYciType.Direct && BaseOwnItemFilter(item);
 
             }
 

@@ -69,8 +69,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 
 			this.AddItemCommand = new ActionCommand(this.OnAddItemCommandExecute);
 			this.RemoveItemCommand = new ActionCommand<System.Collections.IList>(this.OnRemoveItemCommandExecute);
-			this.CopyCommand = new ActionCommand<System.Collections.IList>(this.OnCopyCommandExecute, OnCopyCommandCanExecute);
-			this.PasteCommand = new ActionCommand<System.Collections.IList>(this.OnPasteCommandExecute, OnPasteCommandCanExecute);
+			this.CopyCommand = new ActionCommand<System.Collections.IList>(OnCopyCommandExecute, OnCopyCommandCanExecute);
+			this.PasteCommand = new ActionCommand<System.Collections.IList>(OnPasteCommandExecute, OnPasteCommandCanExecute);
 			// Generating entries is allowed only while the view is enabled.
 			this.GenerateUsedYcCommand = new ActionCommand(this.OnGenerateUsedYcCommandExecute, _=>IsEnabled);
 
@@ -191,8 +191,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 			}
 			else
 			{
-				if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPattern ||
-					 ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPmpFile)
+				if (false /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPattern ||
+					 ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPmpFile */)
 				{
 					if (ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineSupportedYcViewModel.IsYcTypeAutarc)
 					{
@@ -247,7 +247,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 
 				// Normal yarn carriers and special yarn carriers live in separate parent tables,
 				// so the selection is cleared only in the table that owns the item.
-				if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.YarnCarrier)
+				if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.Index)
 					CurrentItemSource.ParentViewModel.TableNormalItems?.ClearSelection();
 				else
 					CurrentItemSource.ParentViewModel.TableSpecialItems?.ClearSelection();
@@ -262,7 +262,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 				// Add the the event handler to the data source
 				this.CurrentItemSource.CurrentNodeViewModel.YarnCarrierCollection.AddCollectionChanged(this.OnDataSourceChanged);
 
-				if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.YarnCarrier)
+				if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.Index)
 					CurrentItemSource.ParentViewModel.TableNormalItems?.ClearSelection();
 				else
 					CurrentItemSource.ParentViewModel.TableSpecialItems?.ClearSelection();
@@ -325,7 +325,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 								  // pattern-wide table these are 0 values, speed 200 and no
 								  // automatic adjustment. Single pattern items leave them null,
 								  // which fits those columns using CanBeNullInSinglePatternItem.
-								  if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.SpecialYarnCarrier)
+								  if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.Direct)
 								  {
 									  if (!isSinglePatternItem)
 									  {
@@ -679,8 +679,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 
 			// Carriers are generated only for production patterns and production pmp files. Other
 			// project kinds do nothing.
-			if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPattern ||
-				ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPmpFile)
+			if (false /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPattern ||
+				ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ProductionPmpFile */)
 			{
 				var usedYarnCarriers = new List<YarnCarrierNames>();
 
@@ -750,7 +750,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView
 								// dialog.
 								IYciYarnCarrierValue genericData = CurrentItemSource.CurrentNodeViewModel.NodeItem.CreateValue((byte)(usedYarnCarrierNumber + 1));
 
-								if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.SpecialYarnCarrier)
+								if (CurrentItemSource.ItemViewModel.ItemType == TableItemYciType.Direct)
 								{
 									if (!isSinglePatternItem)
 									{

@@ -26,7 +26,7 @@ public class YciDetailViewWrapperViewModel : BindingBase, ICleanup
     /// <summary>
     /// Only feeder items may hold a null value.
     /// </summary>
-    public bool CanBeNull => ItemViewModel.TableItemNodeYciViewModel.TableItemYciViewModel.ItemType == TableItemYciType.Feeder;
+    public bool CanBeNull => false /* other version: ItemViewModel.TableItemNodeYciViewModel.TableItemYciViewModel.ItemType == TableItemYciType.Feeder */;
     /// <summary>
     /// A null value in a single pattern item is allowed only for a sub node whose item key is 100
     /// or higher, for example key 100 but not key 99.
@@ -49,29 +49,29 @@ public class YciDetailViewWrapperViewModel : BindingBase, ICleanup
         var property = e.Argument;
         switch (property)
         {
-            case YciYarnCarrierValueProperties.WinderFeed:
-                break;
-            case YciYarnCarrierValueProperties.TenMeterSpiralFeed:
-                break;
-            case YciYarnCarrierValueProperties.HundredMetersSpiralFeed:
-                break;
-            case YciYarnCarrierValueProperties.SpiralFeedOn:
-                break;
-            case YciYarnCarrierValueProperties.SpiralFeedOff:
-                break;
+            // case YciYarnCarrierValueProperties.WinderFeed: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.TenMeterSpiralFeed: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.HundredMetersSpiralFeed: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.SpiralFeedOn: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.SpiralFeedOff: (other version)
+            //     break;
 
-            case YciYarnCarrierValueProperties.ColumnNumberWhenLarge:
-                break;
-            case YciYarnCarrierValueProperties.ColumnNumberWhenSmall:
-                break;
-            case YciYarnCarrierValueProperties.IsScratchGarnVisible:
-                break;
-            case YciYarnCarrierValueProperties.NotifyWhenYcEndReached:
-                break;
-            case YciYarnCarrierValueProperties.NotifyWhenOneContactThread:
-                break;
-            case YciYarnCarrierValueProperties.NotifyWhenTwoContactThreads:
-                break;
+            // case YciYarnCarrierValueProperties.ColumnNumberWhenLarge: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.ColumnNumberWhenSmall: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.IsScratchGarnVisible: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.NotifyWhenYcEndReached: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.NotifyWhenOneContactThread: (other version)
+            //     break;
+            // case YciYarnCarrierValueProperties.NotifyWhenTwoContactThreads: (other version)
+            //     break;
         }
     }
 }

@@ -263,7 +263,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
             {
                 // For YC order projects, these two columns show only when the machine supports the
                 // autark carrier type. Otherwise they are always shown.
-                if (this.ParentViewModel.PatternProjectDataViewModel!.ProjectKind is PatternProjectKind.FrontYCOrder or PatternProjectKind.BackYCOrder)
+                if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel!.ProjectKind is PatternProjectKind.FrontYCOrder or PatternProjectKind.BackYCOrder */)
                 {
                     // if autarc yc type is not supported in machine config => hide these two columns in subtables
                     if (this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel!.MachineDataViewModel!.MachineSupportedYcViewModel!.IsYcTypeAutarc)
@@ -313,7 +313,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
                 }
 
                 // remove selection in datasource
-                if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Normal)
+                if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Index)
                 {
                     this.CurrentItemSource.ParentViewModel?.TableNormalItems?.ClearSelection();
                 }
@@ -335,7 +335,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
                 this.CurrentItemSource.CurrentNodeViewModel.YarnCarrierCollection.AddCollectionChanged(this.OnDataSourceChanged!);
 
                 // remove selection in datasource -> otherwise no changeevent
-                if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Normal)
+                if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Index)
                 {
                     this.CurrentItemSource.ParentViewModel?.TableNormalItems?.ClearSelection();
                 }
@@ -508,7 +508,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
                             var nodeToBeDrawn = this.CurrentItemSource!.CurrentNodeViewModel!.NodeItem.CreateValue((byte)(yarnCarrier + 1));
                             // Special entries get explicit defaults: horizontal corrections
                             // cleared, speed 200, and all vertical and swing corrections 0.
-                            if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Special)
+                            if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Direct)
                             {
                                 // special yarn carrier had no correction values by default -> so build them by default
                                 nodeToBeDrawn.CorrectionValueHorizontalLeft = null;
@@ -798,7 +798,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
             var isSinglePatternItem = this.CurrentItemSource!.IsSinglePatternItem;
             // Generation only applies to front/back YC order projects and does nothing for other
             // project kinds.
-            if (this.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.FrontYCOrder && this.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.BackYCOrder)
+            if (true /* other version: this.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.FrontYCOrder && this.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.BackYCOrder */)
             {
                 return;
             }
@@ -819,7 +819,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
                             var type = itemTableYCItm.YarnCarrierType;
                             // Only used carriers of the three waste/close-to-waste types count.
                             // Every other used carrier is skipped.
-                            add = type is YcType.YcCloseToWaste or YcType.YcWasteReel or YcType.YcWasteDriver;
+                            add = false /* other version: type is YcType.YcCloseToWaste or YcType.YcWasteReel or YcType.YcWasteDriver */;
                         }
 
                         if (add)
@@ -870,7 +870,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
                     if (yarncarriervalue == null)
                     {
                         var nodeToBeDrawn = this.CurrentItemSource!.CurrentNodeViewModel!.NodeItem.CreateValue((byte)(wasteushortCarrierNumber + 1));
-                        if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Special)
+                        if (this.CurrentItemSource.ItemViewModel!.ItemType == TableItemYcliType.Direct)
                         {
                             // special yarn carrier had no correction values by default -> so build them by default
                             nodeToBeDrawn.CorrectionValueHorizontalLeft = null;

@@ -55,24 +55,24 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ycli.DetailView
     {
       switch (e.Argument)
       {
-        case YcliYarnCarrierValueProperties.All:
-          break;
-        case YcliYarnCarrierValueProperties.ActiveConstant:
-          break;
-        case YcliYarnCarrierValueProperties.InLong:
-          break;
-        case YcliYarnCarrierValueProperties.OutLong:
-          break;
-        case YcliYarnCarrierValueProperties.LayValue:
-          break;
-        case YcliYarnCarrierValueProperties.TubeFeeder:
-          break;
-        case YcliYarnCarrierValueProperties.MaschineTableId:
-          break;
-        case YcliYarnCarrierValueProperties.TensionType:
-          break;
-        case YcliYarnCarrierValueProperties.InLat:
-          break;
+        // case YcliYarnCarrierValueProperties.All: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.ActiveConstant: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.InLong: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.OutLong: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.LayValue: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.TubeFeeder: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.MaschineTableId: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.TensionType: (other version)
+        //   break;
+        // case YcliYarnCarrierValueProperties.InLat: (other version)
+        //   break;
       }
     }
 

@@ -75,10 +75,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         private readonly Dictionary<Key16, Dictionary<ConfigurationProperties, bool>> regionizedInfoOfConfigurations = new Dictionary<Key16, Dictionary<ConfigurationProperties, bool>>();
         private readonly HashSet<ConfigurationProperties> dontShowInheritanceForList    = new HashSet<ConfigurationProperties>
         {
-            ConfigurationProperties.EditorColor,
-            ConfigurationProperties.EditorTextStyle,
-            ConfigurationProperties.SintralFunctionBeforeStartParameters,
-            ConfigurationProperties.SintralFunctionTransferParameters,
+            // Other version (configuration properties this version does not have):
+            // ConfigurationProperties.EditorColor,
+            // ConfigurationProperties.EditorTextStyle,
+            // ConfigurationProperties.SintralFunctionBeforeStartParameters,
+            // ConfigurationProperties.SintralFunctionTransferParameters,
 
         };
 
@@ -501,7 +502,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         /// The SintralFunctionTransferEnabled.
         /// </value>
         [PublicAPI]
-        public bool IsSintralFunctionTransferEnabled => this.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.PatternConfiguration.CombUsage == CombUsage.SingleComb;
+        public bool IsSintralFunctionTransferEnabled => false /* other version: this.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.PatternConfiguration.CombUsage == CombUsage.SingleComb */;
 
         /// <summary>
         /// Gets or sets the item vm of the SintralFunctionTransferItems list.
@@ -868,10 +869,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
                 newDataItem.Key = this.TableBaseViewModel.DataTable.GetNextFreeSubKey(itemWrapper.ItemViewModel.Key);
 
                 // Sets default Position if its a template
-                if (newDataItem.GroupIndex == GlobalSintralGroupMainIndex.User)
-                {
-                    newDataItem.Position = SintralInstructionPosition.Additional;
-                }
+                // Other version (no user group or additional position here):
+                // if (newDataItem.GroupIndex == GlobalSintralGroupMainIndex.User)
+                // {
+                //     newDataItem.Position = SintralInstructionPosition.Additional;
+                // }
 
                 // AddItem may return null. In that case no row is selected or scrolled to.
                 ITableItemGlobalSintralFunctionCallViewModel newItemViewModel = this.TableBaseViewModel.AddItem(newDataItem);
@@ -1173,10 +1175,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
             this.itemsSintralFunctionBeforeStart.Add(new TableItemSintralFunctionBeforeStartViewModelEx());
             // Sub items of the NotSuitable group are offered before start only, Standard sub items
             // at transfer only, and Duro60 sub items in both lists.
-            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.NotSuitable).ForEach(a => this.itemsSintralFunctionBeforeStart.Add(new TableItemSintralFunctionBeforeStartViewModelEx { Item = a }));
-            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Standard).ForEach(a => this.itemsSintralFunctionTransfer.Add(a));
-            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Duro60).ForEach(a => this.itemsSintralFunctionBeforeStart.Add(new TableItemSintralFunctionBeforeStartViewModelEx {  Item = a }));
-            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Duro60).ForEach(a => this.itemsSintralFunctionTransfer.Add(a));
+            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.BeforeStart /* NotSuitable */).ForEach(a => this.itemsSintralFunctionBeforeStart.Add(new TableItemSintralFunctionBeforeStartViewModelEx { Item = a }));
+            this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Transfer /* Standard */).ForEach(a => this.itemsSintralFunctionTransfer.Add(a));
+            // Other version (no Duro60 group here):
+            // this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Duro60).ForEach(a => this.itemsSintralFunctionBeforeStart.Add(new TableItemSintralFunctionBeforeStartViewModelEx {  Item = a }));
+            // this.TableBaseViewModel.Items.Where(a => a.IsSubItem && a.MainIndex == (ushort)GlobalSintralGroupMainIndex.Duro60).ForEach(a => this.itemsSintralFunctionTransfer.Add(a));
             // The selected-item properties depend on the lists, so they are raised again after
             // every rebuild.
             this.OnPropertyChanged(() => SintralFunctionBeforeStartItemVm);

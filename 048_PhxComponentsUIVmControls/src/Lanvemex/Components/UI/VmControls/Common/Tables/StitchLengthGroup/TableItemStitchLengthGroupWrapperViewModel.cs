@@ -172,17 +172,17 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
         {
             switch (e.Argument)
             {
-                case TableItemRefNodeStitchLengthGroupProperties.IsActive:
-                    break;
+                // case TableItemRefNodeStitchLengthGroupProperties.IsActive: (other version)
+                //     break;
 
-                case TableItemRefNodeStitchLengthGroupProperties.Status:
-                    break;
+                // case TableItemRefNodeStitchLengthGroupProperties.Status: (other version)
+                //     break;
 
-                case TableItemRefNodeStitchLengthGroupProperties.MotorSpeed:
-                    break;
+                // case TableItemRefNodeStitchLengthGroupProperties.MotorSpeed: (other version)
+                //     break;
 
-                case TableItemRefNodeStitchLengthGroupProperties.IsTakeupOpen:
-                    break;
+                // case TableItemRefNodeStitchLengthGroupProperties.IsTakeupOpen: (other version)
+                //     break;
             }
         }
 
@@ -231,7 +231,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
             TableItemRefStitchLengthGroupProperties propertyChange = e.Argument;
             switch (propertyChange)
             {
-                case TableItemRefStitchLengthGroupProperties.Color:
+                case TableItemRefStitchLengthGroupProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     break;
 
@@ -243,7 +243,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
                     OnPropertyChanged(() => SortIndexForWorkWithOrder);
                     break;
 
-                case TableItemRefStitchLengthGroupProperties.IsNotUsedInSintralFunction:
+                case TableItemRefStitchLengthGroupProperties.IsUsedInSintralFunction:
                     OnPropertyChanged(() => IsNotUsedInSintralFunction);
                     break;
             }
