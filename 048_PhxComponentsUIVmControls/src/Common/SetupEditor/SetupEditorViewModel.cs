@@ -55,7 +55,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
             switch (PatternProjectDataViewModel.ProjectKind)
             {
                 case PatternProjectKind.Pattern:
-                case PatternProjectKind.DoubleBed:
+                // case PatternProjectKind.DoubleBed: (other version)
                     YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
                     FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
                     YarnMeasureWheelContainerViewModel = new YarnMeasureWheelContainerViewModel(this);
@@ -69,31 +69,32 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
                     NeedleBedDistanceContainerViewModel = new NeedleBedDistanceContainerViewModel(this);
                     break;
 
-                case PatternProjectKind.Shape:
-                    YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
-                    CommentContainerViewModel = new ShapeCommentContainerViewModel(this);
-                    break;
-
-                case PatternProjectKind.Fasonstricken:
-                    FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
-                    break;
-
-                case PatternProjectKind.Tubular:
-                    YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
-                    FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
-                    break;
-
-                case PatternProjectKind.Strip:
-                case PatternProjectKind.Panel:
-                    YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
-                    FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
-                    StitchDensityContainerViewModel = new StitchDensityContainerViewModel(this);
-                    SintralContainerViewModel = new SintralContainerViewModel(this)
-                    {
-                        ShowSeparator = true,
-                        Title = Translation["OtherToolwinExpand"].ToString(),
-                    };
-                    break;
+                // Other version (project kinds this version does not have):
+                // case PatternProjectKind.Shape:
+                //     YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
+                //     CommentContainerViewModel = new ShapeCommentContainerViewModel(this);
+                //     break;
+                //
+                // case PatternProjectKind.Fasonstricken:
+                //     FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
+                //     break;
+                //
+                // case PatternProjectKind.Tubular:
+                //     YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
+                //     FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
+                //     break;
+                //
+                // case PatternProjectKind.Strip:
+                // case PatternProjectKind.Panel:
+                //     YarnCarrierContainerViewModel = new YarnCarrierContainerViewModel(this);
+                //     FournisseurContainerViewModel = new FournisseurContainerViewModel(this);
+                //     StitchDensityContainerViewModel = new StitchDensityContainerViewModel(this);
+                //     SintralContainerViewModel = new SintralContainerViewModel(this)
+                //     {
+                //         ShowSeparator = true,
+                //         Title = Translation["OtherToolwinExpand"].ToString(),
+                //     };
+                //     break;
             }
 
             if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
@@ -132,8 +133,8 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
 
             if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
             {
-                var isPresserFootVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || 
-                                           PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3;
+                var isPresserFootVisible = false /* other version: PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || 
+                                           PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3 */;
                 this.PresserFootCorrectionContainerViewModel.IsVisible = isPresserFootVisible;
             }
 
@@ -169,7 +170,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
             // Only Pattern and DoubleBed projects may toggle the reporting state. Every other kind
             // leaves this false.
             this.CanChangeReportingStateProject = false;
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern || PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DoubleBed)
+            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern || false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DoubleBed */)
             {
                 this.CanChangeReportingStateProject = true;
             }
@@ -244,8 +245,8 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
 
             if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
             {
-                var isPresserFootVisible = PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || 
-                                           PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3;
+                var isPresserFootVisible = false /* other version: PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || 
+                                           PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3 */;
                 this.PresserFootCorrectionContainerViewModel.IsVisible = isPresserFootVisible;
             }
 
@@ -611,7 +612,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
 
                     switch (this.CarriageSpeedContainerViewModel.ActiveTakeDownSubTab)
                     {
-                        case CarriageSpeedSubTab.Main:
+                        case CarriageSpeedSubTab.CarriageSpeed:
                             tableFilter = this.CarriageSpeedContainerViewModel.CarriageSpeedSubContainerViewModel.TableCarriageSpeedControlViewModel.ActiveTableFilter;
                             break;
                     }
@@ -946,7 +947,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
         /// </summary>
         private void OnFeedWheelOnDataChanged(object sender, EventArgs<FeedWheelProperties> e)
         {
-            if (e.Argument == FeedWheelProperties.MachineType || e.Argument == FeedWheelProperties.MainRous || e.Argument == FeedWheelProperties.MachineSetupFf2485CfdFstl)
+            if (false /* other version: e.Argument == FeedWheelProperties.MachineType || e.Argument == FeedWheelProperties.MainRous || e.Argument == FeedWheelProperties.MachineSetupFf2485CfdFstl */)
             {
                 this.UpdateMachineDependencies();
             }
@@ -965,12 +966,12 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
             }
             var machineDataViewModel = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel;
             machineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged += this.OnFeedWheelOnDataChanged;
-            var isPresserFootType = machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3;
+            var isPresserFootType = false /* other version: machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3 */;
             var isNeedleBedAdjustable = machineDataViewModel.MachineData.Attrib.BaseData.IsNeedleBedGapAdjustable;
             var feedWheelType = machineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType();
             if (this.FournisseurContainerViewModel != null && !this.IsUsedInTemplateEditor)
             {
-                this.FournisseurContainerViewModel.IsVisible = feedWheelType != FeedWheelType.F;
+                this.FournisseurContainerViewModel.IsVisible = true /* other version: feedWheelType != FeedWheelType.F */;
             }
 
             if (this.PresserFootCorrectionContainerViewModel != null)
@@ -990,8 +991,9 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
         /// </summary>
         private void OnSetReportingStateProjectCommandExecute()
         {
-            var newstate = this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.NotReported ? ReportingState.Reported : ReportingState.NotReported;
-            this.PatternProjectDataViewModel.StatusViewModel.ReportingState = newstate;
+            // Other version (ReportingState holds no reported/not reported states here):
+            // var newstate = this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.NotReported ? ReportingState.Reported : ReportingState.NotReported;
+            // this.PatternProjectDataViewModel.StatusViewModel.ReportingState = newstate;
         }
 
         /// <summary>

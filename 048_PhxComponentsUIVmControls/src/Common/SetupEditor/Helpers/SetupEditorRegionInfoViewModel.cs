@@ -204,9 +204,9 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.Helpers
                
                 // A new order changes the outer part of the packed sort key, so SortIndex must be
                 // re-read.
-                case SinglePatternProperties.OrderDataViewModel:
-                    this.OnPropertyChanged(() => this.SortIndex);
-                    break;        
+                // case SinglePatternProperties.OrderDataViewModel: (other version: no such property change here)
+                //     this.OnPropertyChanged(() => this.SortIndex);
+                //     break;        
                     
                 case SinglePatternProperties.SortIndexInOrder:
                     this.OnPropertyChanged(() => this.SortIndex);

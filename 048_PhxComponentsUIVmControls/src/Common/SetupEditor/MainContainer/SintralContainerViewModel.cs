@@ -37,7 +37,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer
 
             // The global function sub-tab is created only for these two project kinds, so its
             // property stays null everywhere else and every use of it has to allow for null.
-            if (PatternProjectDataViewModel.ProjectKind is PatternProjectKind.SttProgressive6000 or PatternProjectKind.GmgPoint500_GmgWorks)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind is PatternProjectKind.SttProgressive6000 or PatternProjectKind.GmgPoint500_GmgWorks */)
             {
                 SintralGlobalFunctionSubContainerViewModel = new SintralGlobalFunctionSubContainerViewModel(this);
             }

@@ -50,25 +50,26 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer
             // correction sub-tab.
             switch (PatternProjectDataViewModel.ProjectKind)
             {
-                case PatternProjectKind.SttProgressive6000:
-                case PatternProjectKind.GmgPoint500_GmgWorks:
-                    //stitch correction machine configuration only for STT6500 and GMGPoint500
-                    StitchLengthCorrectionSubContainerViewModel = new StitchLengthCorrectionSubContainerViewModel(this);
-                    break;
-
-                case PatternProjectKind.GmgCompact:
-                case PatternProjectKind.GmgCompactVariabel70:
-                case PatternProjectKind.WmgVario_WmgProgressBasic:
-                case PatternProjectKind.GmgSelECT_GmgProgress:
-                case PatternProjectKind.GmgSelECTVariabel70:
-                case PatternProjectKind.WmgVarioVariabel70:
-                    {
-                        //not available for GMG COMPACT KLS 
-                        StitchLengthNpgkSubContainerViewModel.IsVisible = false;
-                        StitchLengthNpsSubContainerViewModel.IsVisible = true;
-                        StitchLengthPnpSubContainerViewModel.IsVisible = true;
-                        break;
-                    }
+                // Other version (machine project kinds this version does not have):
+                // case PatternProjectKind.SttProgressive6000:
+                // case PatternProjectKind.GmgPoint500_GmgWorks:
+                //     //stitch correction machine configuration only for STT6500 and GMGPoint500
+                //     StitchLengthCorrectionSubContainerViewModel = new StitchLengthCorrectionSubContainerViewModel(this);
+                //     break;
+                //
+                // case PatternProjectKind.GmgCompact:
+                // case PatternProjectKind.GmgCompactVariabel70:
+                // case PatternProjectKind.WmgVario_WmgProgressBasic:
+                // case PatternProjectKind.GmgSelECT_GmgProgress:
+                // case PatternProjectKind.GmgSelECTVariabel70:
+                // case PatternProjectKind.WmgVarioVariabel70:
+                //     {
+                //         //not available for GMG COMPACT KLS 
+                //         StitchLengthNpgkSubContainerViewModel.IsVisible = false;
+                //         StitchLengthNpsSubContainerViewModel.IsVisible = true;
+                //         StitchLengthPnpSubContainerViewModel.IsVisible = true;
+                //         break;
+                //     }
             }
 
             // The correction sub-tab is kept in the collection but hidden, so it can still be

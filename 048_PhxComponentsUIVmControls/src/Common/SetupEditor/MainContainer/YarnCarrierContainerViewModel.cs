@@ -63,8 +63,8 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
          // before YcWidth is added to the list, so its first visibility is already set.
          if (this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null
              && !this.SetupEditorViewModel.IsUsedInTemplateEditor) {
-            var isNarrowGaiter = this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.NarrowGaiter ||
-                                 this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.VeryNarrowGaiter;
+            var isNarrowGaiter = false /* other version: this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.NarrowGaiter ||
+                                 this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.VeryNarrowGaiter */;
             this.YcWidthSubContainerViewModel.IsVisible = isNarrowGaiter;
             this.YcliSubContainerViewModel.IsVisible = isNarrowGaiter;
          }
@@ -204,8 +204,8 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
          if (this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null &&
              !this.SetupEditorViewModel.IsUsedInTemplateEditor) {
             var ptrsGenIINotAvailable = this.MachineDataViewModel.MachineSupportedYcViewModel.IsYcTypeAutarc;
-            var isNarrowGaiter = this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.NarrowGaiter ||
-                                 this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.VeryNarrowGaiter;
+            var isNarrowGaiter = false /* other version: this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.NarrowGaiter ||
+                                 this.SetupEditorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.VeryNarrowGaiter */;
             this.YpiSubContainerViewModel.IsVisible = ptrsGenIINotAvailable;
             // YcWidth exists exactly when a pattern collection exists, so this check also covers
             // Ycli.

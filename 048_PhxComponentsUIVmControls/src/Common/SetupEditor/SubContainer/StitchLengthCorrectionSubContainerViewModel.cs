@@ -131,8 +131,8 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.SubContainer
 
             // Only properties that are set on this pattern itself count, not inherited ones.
             var properties = StitchLengthContainerViewModel.SetupEditorViewModel.CurrentSinglePatternDataViewModel.ConfigurationDataViewModel.ConfigurationData.GetNoneInheritProperties().ToList();
-            var npProperties = new[] { ConfigurationProperties.StitchLengthNpStVector, ConfigurationProperties.StitchLengthNpStCorrectionMax, ConfigurationProperties.StitchLengthNpStHoldPointMultiplicatorStL2, ConfigurationProperties.StitchLengthNpStHoldPointMultiplicatorStL3 };
-            var npsk = ConfigurationProperties.StitchLengthNpsStFutureUsage20;
+            var npProperties = new ConfigurationProperties[] { /* other version: ConfigurationProperties.StitchLengthNpStVector, ConfigurationProperties.StitchLengthNpStCorrectionMax, ConfigurationProperties.StitchLengthNpStHoldPointMultiplicatorStL2, ConfigurationProperties.StitchLengthNpStHoldPointMultiplicatorStL3 */ };
+            // var npsk = ConfigurationProperties.StitchLengthNpsStFutureUsage20; (other version)
             var isNprVisible = false;
             var isNpSkVisible = false;
 
@@ -161,7 +161,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.SubContainer
 
             // The flags only ever move from false to true here, so the machine checks and the
             // property checks combine as an OR.
-            if (properties.Contains(npsk))
+            if (false /* other version: properties.Contains(npsk) */)
             {
                 isNpSkVisible = true;
             }
