@@ -17,7 +17,7 @@ namespace Phx.Components.Technic
 		{
 			get
 			{
-				return EvidenceMessageKind.CPS_01.ToString();
+				return EvidenceMessageKind.PRE.ToString(); // CPS_01: other version; its messages are PRE messages
 			}
 		}
 
@@ -88,15 +88,15 @@ namespace Phx.Components.Technic
 			// when adding actions.
 			List<NeedleActionId> needleActions = new List<NeedleActionId>
 			{
-				NeedleActionId.TuckLeftReceiveFront,
-				NeedleActionId.TuckRightReceiveFront,
-				NeedleActionId.TransferLeftReceiveFront,
-				NeedleActionId.TransferRightReceiveFront,
-				NeedleActionId.FormAndTuckOnFrontToRearNeedle,
-				NeedleActionId.LpTransferAndKnitFTab3,
-				NeedleActionId.KnitAndTransferLFrontNeedle,
-				NeedleActionId.FormAndTuckOnRearToFrontNeedle,
-				NeedleActionId.FormAndTuckReceiveFromLpFront
+				// NeedleActionId.TuckLeftReceiveFront, (other version)
+				// NeedleActionId.TuckRightReceiveFront, (other version)
+				// NeedleActionId.TransferLeftReceiveFront, (other version)
+				// NeedleActionId.TransferRightReceiveFront, (other version)
+				// NeedleActionId.FormAndTuckOnFrontToRearNeedle, (other version)
+				// NeedleActionId.LpTransferAndKnitFTab3, (other version)
+				// NeedleActionId.KnitAndTransferLFrontNeedle, (other version)
+				// NeedleActionId.FormAndTuckOnRearToFrontNeedle, (other version)
+				// NeedleActionId.FormAndTuckReceiveFromLpFront (other version)
 			};
 			for (int i = firstRowIndex; i <= toRowIndex; i++)
 			{
@@ -109,13 +109,14 @@ namespace Phx.Components.Technic
 				// Skips rows with none of the listed front-receiving actions, and rows already
 				// FrontDouble, so repeated runs do not rewrite rows.
 				if (!occurrencesFront.Union(occurrencesRear).Intersect(needleActions).Any()
-					|| rackingTypeKind == RackingTypeKind.FrontDouble)
+					|| false /* rackingTypeKind == RackingTypeKind.FrontDouble: other version */)
 				{
 					continue;
 				}
-				IControlDataRackingRearTypeRw rackingTypeRw = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
-				rackingTypeRw.SetRackingType(RackingTypeKind.FrontDouble);
-				row.Set(ControlDataKind.RackingRearType, rackingTypeRw);
+				// (other version: RackingTypeKind holds no FrontDouble, and the receive actions above are another version's)
+				// IControlDataRackingRearTypeRw rackingTypeRw = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
+				// rackingTypeRw.SetRackingType(RackingTypeKind.FrontDouble);
+				// row.Set(ControlDataKind.RackingRearType, rackingTypeRw);
 			}
 		}
 
@@ -142,7 +143,7 @@ namespace Phx.Components.Technic
 			{
 				if (instance != null)
 				{
-					instance.ReplaceTransferToOutsideForm(row, NeedleActionId.DeliverToOutsideForm);
+					// instance.ReplaceTransferToOutsideForm(row, NeedleActionId.DeliverToOutsideForm); (other version: NeedleActionId holds no DeliverToOutsideForm)
 				}
 			}
 		}
@@ -233,13 +234,13 @@ namespace Phx.Components.Technic
 			int firstRowIndex = Math.Max(1, fromRowIndex);
 			List<NeedleActionId> needleActions = new List<NeedleActionId>
 			{
-				NeedleActionId.TuckLeftReceiveFront,
-				NeedleActionId.TuckRightReceiveFront,
-				NeedleActionId.TransferLeftReceiveFront,
-				NeedleActionId.TransferRightReceiveFront,
-				NeedleActionId.FormAndTuckOnFrontToRearNeedle,
-				NeedleActionId.FormAndTuckOnRearToFrontNeedle,
-				NeedleActionId.FormAndTuckReceiveFromLpFront
+				// NeedleActionId.TuckLeftReceiveFront, (other version)
+				// NeedleActionId.TuckRightReceiveFront, (other version)
+				// NeedleActionId.TransferLeftReceiveFront, (other version)
+				// NeedleActionId.TransferRightReceiveFront, (other version)
+				// NeedleActionId.FormAndTuckOnFrontToRearNeedle, (other version)
+				// NeedleActionId.FormAndTuckOnRearToFrontNeedle, (other version)
+				// NeedleActionId.FormAndTuckReceiveFromLpFront (other version)
 			};
 			List<string> transferRows = [];
 			List<(uint?, uint, ControlDataKind?)> transferPositions = [];
@@ -266,148 +267,150 @@ namespace Phx.Components.Technic
 				{
 					switch (systemFunction.Value)
 					{
-						case SystemFunctionKind.DoubleHull:
-							skipFront = true;
-							break;
-						case SystemFunctionKind.TwixtPlating:
-							skipRear = true;
-							break;
-						case SystemFunctionKind.DoubleHullAndTwixtPlating:
-							skipRear = true;
-							skipFront = true;
-							break;
+						// case SystemFunctionKind.DoubleHull: (other version)
+						// 	skipFront = true;
+						// 	break;
+						// case SystemFunctionKind.TwixtPlating: (other version)
+						// 	skipRear = true;
+						// 	break;
+						// case SystemFunctionKind.DoubleHullAndTwixtPlating: (other version)
+						// 	skipRear = true;
+						// 	skipFront = true;
+						// 	break;
 					}
 				}
 				bool frontChanged = false;
 				bool rearChanged = false;
 				IReadOnlyCollection<NeedleActionId> occurrencesFront = actionsFront.Occurrences;
 				IReadOnlyCollection<NeedleActionId> occurrencesRear = actionsRear.Occurrences;
-				// A knit-and-tuck transfer on a needle that held nothing in the previous row
-				// becomes a plain transfer of the same direction.
-				if (!skipFront && (occurrencesFront.Contains(NeedleActionId.KnitAndTuckTransferLFrontNeedle) || occurrencesFront.Contains(NeedleActionId.KnitAndTuckTransferRFrontNeedle)))
-				{
-					for (int j = 0; j < actionsFront.Length; j++)
-					{
-						if (allocationsFront[j] == NeedleAllocationId.Free)
-						{
-							if (actionsFront[j] == NeedleActionId.KnitAndTuckTransferLFrontNeedle)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsFront)[j] = NeedleActionId.TransferLFrontNeedle;
-								frontChanged = true;
-							}
-							else if (actionsFront[j] == NeedleActionId.KnitAndTuckTransferRFrontNeedle)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsFront)[j] = NeedleActionId.TransferRFrontNeedle;
-								frontChanged = true;
-							}
-						}
-					}
-				}
-				// The rear bed is tested against the FrontNeedle variants of the action IDs, the
-				// same IDs as the front pass.
-				if (!skipRear && (occurrencesRear.Contains(NeedleActionId.KnitAndTuckTransferLFrontNeedle) || occurrencesRear.Contains(NeedleActionId.KnitAndTuckTransferRFrontNeedle)))
-				{
-					for (int k = 0; k < actionsRear.Length; k++)
-					{
-						if (allocationsRear[k] == NeedleAllocationId.Free)
-						{
-							if (actionsRear[k] == NeedleActionId.KnitAndTuckTransferLFrontNeedle)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsRear)[k] = NeedleActionId.TransferLFrontNeedle;
-								rearChanged = true;
-							}
-							else if (actionsRear[k] == NeedleActionId.KnitAndTuckTransferRFrontNeedle)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsRear)[k] = NeedleActionId.TransferRFrontNeedle;
-								rearChanged = true;
-							}
-						}
-					}
-				}
-				// A missing rack value counts as 0, so the beds are aligned needle for needle.
-				sbyte rackOffset = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
-				if (occurrencesFront.Intersect(needleActions).Any() && occurrencesRear.Contains(NeedleActionId.Stitch))
-				{
-					for (int l = 0; l < actionsFront.Length; l++)
-					{
-						// With a rack offset, front needle l faces rear needle l - rackOffset, so
-						// this tests the opposite needle for Knit. Indices are not range-checked
-						// here; a non-zero offset near either end can reach outside the rear
-						// array.
-						if (actionsRear[l - rackOffset] != NeedleActionId.Stitch)
-						{
-							continue;
-						}
-						if (actionsFront[l] == NeedleActionId.TuckLeftReceiveFront)
-						{
-							((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.DeliverToOutsideForm;
-							frontChanged = true;
-							Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
-							transferPositions.Add((position.X, position.Y, null));
-							transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-						}
-						else if (actionsFront[l] == NeedleActionId.TransferLeftReceiveFront)
-						{
-							// The replacement action depends on what the needle held before this
-							// row. A free needle gets Tuck, reported as an auto transfer; an
-							// occupied one gets DeliverToOutsideForm, reported as a transfer.
-							if (allocationsFront[l] == NeedleAllocationId.Free)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.Tuck;
-								Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
-								autoTransferPositions.Add((position.X, position.Y, null));
-								autoTransferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-							}
-							else
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.DeliverToOutsideForm;
-								Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
-								transferPositions.Add((position.X, position.Y, null));
-								transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-							}
-							frontChanged = true;
-						}
-					}
-				}
-				if (occurrencesRear.Intersect(needleActions).Any() && occurrencesFront.Contains(NeedleActionId.Stitch))
-				{
-					for (int m = 0; m < actionsRear.Length; m++)
-					{
-						// The mirror of the front pass: rear needle m faces front needle m +
-						// rackOffset. Any change to the offset sign must be made in both passes
-						// together.
-						if (actionsFront[m + rackOffset] != NeedleActionId.Stitch)
-						{
-							continue;
-						}
-						if (actionsRear[m] == NeedleActionId.TuckLeftReceiveFront)
-						{
-							((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.DeliverToOutsideForm;
-							rearChanged = true;
-							Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
-							transferPositions.Add((position.X, position.Y, null));
-							transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-						}
-						else if (actionsRear[m] == NeedleActionId.TransferLeftReceiveFront)
-						{
-							if (allocationsRear[m] == NeedleAllocationId.Free)
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.Tuck;
-								Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
-								autoTransferPositions.Add((position.X, position.Y, null));
-								autoTransferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-							}
-							else
-							{
-								((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.DeliverToOutsideForm;
-								Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
-								transferPositions.Add((position.X, position.Y, null));
-								transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
-							}
-							rearChanged = true;
-						}
-					}
-				}
+				// (other version: the knit-and-tuck transfer and receive actions these four passes rewrite, and the
+				// DeliverToOutsideForm/TransferL/RFrontNeedle they store, are another version's; NeedleActionId holds none of them)
+				// // A knit-and-tuck transfer on a needle that held nothing in the previous row
+				// // becomes a plain transfer of the same direction.
+				// if (!skipFront && (occurrencesFront.Contains(NeedleActionId.KnitAndTuckTransferLFrontNeedle) || occurrencesFront.Contains(NeedleActionId.KnitAndTuckTransferRFrontNeedle)))
+				// {
+				// 	for (int j = 0; j < actionsFront.Length; j++)
+				// 	{
+				// 		if (allocationsFront[j] == NeedleAllocationId.Free)
+				// 		{
+				// 			if (actionsFront[j] == NeedleActionId.KnitAndTuckTransferLFrontNeedle)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsFront)[j] = NeedleActionId.TransferLFrontNeedle;
+				// 				frontChanged = true;
+				// 			}
+				// 			else if (actionsFront[j] == NeedleActionId.KnitAndTuckTransferRFrontNeedle)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsFront)[j] = NeedleActionId.TransferRFrontNeedle;
+				// 				frontChanged = true;
+				// 			}
+				// 		}
+				// 	}
+				// }
+				// // The rear bed is tested against the FrontNeedle variants of the action IDs, the
+				// // same IDs as the front pass.
+				// if (!skipRear && (occurrencesRear.Contains(NeedleActionId.KnitAndTuckTransferLFrontNeedle) || occurrencesRear.Contains(NeedleActionId.KnitAndTuckTransferRFrontNeedle)))
+				// {
+				// 	for (int k = 0; k < actionsRear.Length; k++)
+				// 	{
+				// 		if (allocationsRear[k] == NeedleAllocationId.Free)
+				// 		{
+				// 			if (actionsRear[k] == NeedleActionId.KnitAndTuckTransferLFrontNeedle)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsRear)[k] = NeedleActionId.TransferLFrontNeedle;
+				// 				rearChanged = true;
+				// 			}
+				// 			else if (actionsRear[k] == NeedleActionId.KnitAndTuckTransferRFrontNeedle)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsRear)[k] = NeedleActionId.TransferRFrontNeedle;
+				// 				rearChanged = true;
+				// 			}
+				// 		}
+				// 	}
+				// }
+				// // A missing rack value counts as 0, so the beds are aligned needle for needle.
+				// sbyte rackOffset = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
+				// if (occurrencesFront.Intersect(needleActions).Any() && occurrencesRear.Contains(NeedleActionId.Stitch))
+				// {
+				// 	for (int l = 0; l < actionsFront.Length; l++)
+				// 	{
+				// 		// With a rack offset, front needle l faces rear needle l - rackOffset, so
+				// 		// this tests the opposite needle for Knit. Indices are not range-checked
+				// 		// here; a non-zero offset near either end can reach outside the rear
+				// 		// array.
+				// 		if (actionsRear[l - rackOffset] != NeedleActionId.Stitch)
+				// 		{
+				// 			continue;
+				// 		}
+				// 		if (actionsFront[l] == NeedleActionId.TuckLeftReceiveFront)
+				// 		{
+				// 			((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.DeliverToOutsideForm;
+				// 			frontChanged = true;
+				// 			Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
+				// 			transferPositions.Add((position.X, position.Y, null));
+				// 			transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 		}
+				// 		else if (actionsFront[l] == NeedleActionId.TransferLeftReceiveFront)
+				// 		{
+				// 			// The replacement action depends on what the needle held before this
+				// 			// row. A free needle gets Tuck, reported as an auto transfer; an
+				// 			// occupied one gets DeliverToOutsideForm, reported as a transfer.
+				// 			if (allocationsFront[l] == NeedleAllocationId.Free)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.Tuck;
+				// 				Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
+				// 				autoTransferPositions.Add((position.X, position.Y, null));
+				// 				autoTransferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 			}
+				// 			else
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsFront)[l] = NeedleActionId.DeliverToOutsideForm;
+				// 				Position<uint> position = base.State.GetPositionIdsAtIndex(l, row.RowIndex);
+				// 				transferPositions.Add((position.X, position.Y, null));
+				// 				transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 			}
+				// 			frontChanged = true;
+				// 		}
+				// 	}
+				// }
+				// if (occurrencesRear.Intersect(needleActions).Any() && occurrencesFront.Contains(NeedleActionId.Stitch))
+				// {
+				// 	for (int m = 0; m < actionsRear.Length; m++)
+				// 	{
+				// 		// The mirror of the front pass: rear needle m faces front needle m +
+				// 		// rackOffset. Any change to the offset sign must be made in both passes
+				// 		// together.
+				// 		if (actionsFront[m + rackOffset] != NeedleActionId.Stitch)
+				// 		{
+				// 			continue;
+				// 		}
+				// 		if (actionsRear[m] == NeedleActionId.TuckLeftReceiveFront)
+				// 		{
+				// 			((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.DeliverToOutsideForm;
+				// 			rearChanged = true;
+				// 			Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
+				// 			transferPositions.Add((position.X, position.Y, null));
+				// 			transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 		}
+				// 		else if (actionsRear[m] == NeedleActionId.TransferLeftReceiveFront)
+				// 		{
+				// 			if (allocationsRear[m] == NeedleAllocationId.Free)
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.Tuck;
+				// 				Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
+				// 				autoTransferPositions.Add((position.X, position.Y, null));
+				// 				autoTransferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 			}
+				// 			else
+				// 			{
+				// 				((INeedleDataBaseRw<NeedleActionId>)actionsRear)[m] = NeedleActionId.DeliverToOutsideForm;
+				// 				Position<uint> position = base.State.GetPositionIdsAtIndex(m, row.RowIndex);
+				// 				transferPositions.Add((position.X, position.Y, null));
+				// 				transferRows.Add(searchQueryBuilder.SearchRowById(row.RowId));
+				// 			}
+				// 			rearChanged = true;
+				// 		}
+				// 	}
+				// }
 				// Rows are written back only when something changed, which avoids rewriting
 				// untouched rows.
 				if (frontChanged)
