@@ -115,7 +115,7 @@ namespace Phx.Components.Technic
 		{
 			get
 			{
-				return TechnicProcessingStepMessageSources.IPTTable.ToString();
+				return EvidenceMessageKind.IPT.ToString();
 			}
 		}
 
@@ -174,16 +174,16 @@ namespace Phx.Components.Technic
 			if (MachineData.IsControlDataAvailable(ControlDataKind.CarriageSpeed))
 				HandleCarriageSpeedTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.StitchLength))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.StitchLengthFront))
 				HandleStitchLengthTable();
 
 			if (MachineData.IsControlDataAvailable(ControlDataKind.RackingCorrection))
 				HandleRackingCorrectionTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.StitchLengthSecond))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.StitchLengthSecondFront))
 				HandleStitchLengthSecondTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.Reclaiming))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.ReclaimingFront))
 				HandleReclaimingTable();
 
 			if (MachineData.IsControlDataAvailable(ControlDataKind.PresserFootCorrection))
@@ -235,7 +235,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? indexCandidate = FindNextFreeRSIndex();
 							if (!indexCandidate.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableCycle.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableCycle.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 											TableKind = item.Kind, Keys = new[] { item.Key }
@@ -257,7 +257,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableTakeDownMain.GetNextFreeWMFIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableTakeDownMain.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableTakeDownMain.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -277,7 +277,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableTakeDownAuxiliary.GetNextFreeWPFIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableTakeDownAuxiliary.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableTakeDownAuxiliary.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -298,7 +298,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableCarriageSpeed.GetNextFreeMSECIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableCarriageSpeed.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableCarriageSpeed.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -325,7 +325,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableStitchLength.GetNextFreeNPIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableStitchLength.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableStitchLength.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -345,7 +345,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableRackingCorrection.GetNextFreeVCIIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableRackingCorrection.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableRackingCorrection.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -365,7 +365,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tablePresserFootCorrection.GetNextFreeESCIIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tablePresserFootCorrection.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tablePresserFootCorrection.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -385,7 +385,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableStitchLengthSecond.GetNextFreeNPSIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableStitchLengthSecond.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableStitchLengthSecond.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -405,7 +405,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableReclaiming.GetNextFreePNPIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableReclaiming.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableReclaiming.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -425,7 +425,7 @@ namespace Phx.Components.Technic
 					{
 						ushort? buffer = tableYpi.GetNextFreeYpiIndex();
 						if (!buffer.HasValue)
-							AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYpi.Kind.ToString()].ToString())
+							AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYpi.Kind.ToString()].ToString(), null)
 							{
 								BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -445,7 +445,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableYdi.GetNextFreeYdiIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYdi.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYdi.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
@@ -465,7 +465,7 @@ namespace Phx.Components.Technic
 						{
 							ushort? buffer = tableYci.GetNextFreeYciIndex();
 							if (!buffer.HasValue)
-								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYci.Kind.ToString()].ToString())
+								AddMessage(new IPT_NoFreeIndexMessage(TranslationManager.Translation[tableYci.Kind.ToString()].ToString(), null)
 								{
 									BackReferenceTable = {
 									TableKind = item.Kind, Keys = new[] { item.Key }
