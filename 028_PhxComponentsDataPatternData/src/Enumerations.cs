@@ -227,4 +227,11 @@ public enum MirrorKind
     None = NotMirrored,
     NoMirror = NotMirrored,
     Original = NotMirrored,
+    /// <summary>
+    /// Mirrored on the vertical axis: the right half mirrors the left (a mark's module opposite to
+    /// NotMirrored; an element whose base points are read from its left half only).
+    /// </summary>
+    Vertical = Mirrored,
+    OnVerticalAxis = Mirrored,
+    MirroredVertical = Mirrored,
 }

@@ -57,7 +57,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
             // their own origin grading point.
             if (shapeElement.ShapeElementType == ShapeElementType.Polyline)
             {
-                mirrorDependency = shapeLineGradingPoint.Dependencies.FirstOrDefault(dep => dep.Kind == GradingPointDependencyKind.FllineMirror 
+                mirrorDependency = shapeLineGradingPoint.Dependencies.FirstOrDefault(dep => dep.Kind == GradingPointDependendyKind.Mirror 
                     && dep.KindMirrorGradingPointAxis.HasValue && dep.KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key);
 
                 if (mirrorDependency is null)
@@ -67,7 +67,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
             }
             else
             {
-                mirrorDependency = shapeLineGradingPoint.Dependencies.FirstOrDefault(dep => dep.Kind == GradingPointDependencyKind.FllineMirror
+                mirrorDependency = shapeLineGradingPoint.Dependencies.FirstOrDefault(dep => dep.Kind == GradingPointDependendyKind.Mirror
                     && dep.KindMirrorGradingPointAxis.HasValue && dep.KindMirrorGradingPointAxis.Value.Key == shapeElement.OriginGradingPointKey.Key);
 
                 if (mirrorDependency is null)

@@ -243,7 +243,7 @@ namespace Phx.Components.Business
 
                                 // The first lines are adjusted only if the left line's grading
                                 // point declares the right line's point as its mirror partner.
-                                if (tableGradingPoint[firstLeftLine.GradingPointKey].Dependencies.Any(dp => dp.Kind == GradingPointDependendyKind.Mirroring
+                                if (tableGradingPoint[firstLeftLine.GradingPointKey].Dependencies.Any(dp => dp.Kind == GradingPointDependendyKind.Mirror
                                 && dp.KindMirrorGradingPointMirrored.HasValue
                                 && dp.KindMirrorGradingPointMirrored.Value.Key == firstRightLine.GradingPointKey.Key))
                                 {
@@ -311,7 +311,7 @@ namespace Phx.Components.Business
                             {
                                 var lastLeftMainLine = shapeLineTable[lastLeftMainLineKey];
                                 var lastRightMainLine = shapeLineTable[lastRightMainLineKey];
-                                if (tableGradingPoint[lastLeftMainLine.GradingPointKey].Dependencies.Any(dp => dp.Kind == GradingPointDependendyKind.Mirroring
+                                if (tableGradingPoint[lastLeftMainLine.GradingPointKey].Dependencies.Any(dp => dp.Kind == GradingPointDependendyKind.Mirror
                                 && dp.KindMirrorGradingPointMirrored.HasValue
                                 && dp.KindMirrorGradingPointMirrored.Value.Key == lastRightMainLine.GradingPointKey.Key))
                                 {
@@ -424,11 +424,11 @@ namespace Phx.Components.Business
                                 // main lines on x-achsis, other elements on an axis inserted for all sizes
                                 bool keepMirroring =
                                     shapeElement.ShapeElementType == ShapeElementType.Base && lastLineForShapeElementIsLeftEndLine
-                                        && numDependency.Kind == GradingPointDependendyKind.Mirroring
+                                        && numDependency.Kind == GradingPointDependendyKind.Mirror
                                         && (!numDependency.KindMirrorGradingPointAxis.HasValue
                                             || numDependency.KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key)
                                     || shapeElement.ShapeElementType != ShapeElementType.Base && lastLineForShapeElementIsLeftEndLine
-                                        && numDependency.Kind == GradingPointDependendyKind.Mirroring
+                                        && numDependency.Kind == GradingPointDependendyKind.Mirror
                                         && numDependency.KindMirrorGradingPointAxis.HasValue
                                         && tableGradingPoint[(Key16)numDependency.KindMirrorGradingPointAxis].OriginKind == OriginKind.InsertedAntAllSizes;
 
@@ -749,7 +749,7 @@ namespace Phx.Components.Business
                             {
                                 foreach (var numDependency in gradingPoint.Dependencies.ToList())
                                 {
-                                    if (numDependency.Kind == GradingPointDependendyKind.Mirroring
+                                    if (numDependency.Kind == GradingPointDependendyKind.Mirror
                                         && numDependency.KindMirrorGradingPointAxis.HasValue
                                         && numDependency.KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key)
                                     {

@@ -73,7 +73,7 @@ namespace Phx.Components.Business
                                 {
                                     // A mirror that is itself being removed is not a valid target,
                                     // so only mirrors outside the removal list are taken.
-                                    return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                    return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                 });
                                 if (gpdvm?.KindMirrorGradingPointMirroredViewModel != null)
                                 {
@@ -88,7 +88,7 @@ namespace Phx.Components.Business
                             {
                                 var gpdvm = item.EndGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                     {
-                                        return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                        return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                     });
                                 if (gpdvm?.KindMirrorGradingPointMirroredViewModel != null)
                                 {
@@ -129,7 +129,7 @@ namespace Phx.Components.Business
 
                                 var gpdvm = item.StartGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                     {
-                                        return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                        return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                     });
                                 if (gpdvm?.KindMirrorGradingPointMirroredViewModel != null)
                                 {
@@ -143,7 +143,7 @@ namespace Phx.Components.Business
 
                                 var gpdvm2 = item.EndGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                     {
-                                        return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                        return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                     });
                                 if (gpdvm2?.KindMirrorGradingPointMirroredViewModel != null)
                                 {
@@ -171,7 +171,7 @@ namespace Phx.Components.Business
                                 {
                                     var gpdvm2 = item.EndGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                         {
-                                            return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                            return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                         });
                                     if (gpdvm2?.KindMirrorGradingPointMirroredViewModel != null)
                                     {
@@ -200,7 +200,7 @@ namespace Phx.Components.Business
                                 {
                                     var gpdvm = item.StartGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                         {
-                                            return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                            return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                         });
                                     if (gpdvm?.KindMirrorGradingPointMirroredViewModel != null)
                                     {
@@ -237,7 +237,7 @@ namespace Phx.Components.Business
                                     {
                                         var gpdvm = item.StartGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                             {
-                                                return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                                return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                             });
                                         if (gpdvm?.KindMirrorGradingPointMirroredViewModel != null)
                                         {
@@ -254,7 +254,7 @@ namespace Phx.Components.Business
                                     {
                                         var gpdvm2 = item.EndGradingPointViewModel.GradingPointDependenciesCollection.FirstOrDefault((dp) =>
                                             {
-                                                return (dp.Kind == GradingPointDependencyKind.Mirrored && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
+                                                return (dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis && !gradingPointsToRemove.Contains(dp.KindMirrorGradingPointMirroredViewModel));
                                             });
                                         if (gpdvm2?.KindMirrorGradingPointMirroredViewModel != null)
                                         {

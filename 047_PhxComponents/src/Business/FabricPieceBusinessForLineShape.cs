@@ -199,33 +199,33 @@ namespace Phx.Components.Business
         // Only a leading Left or Top seeds a counter; a leading Right or Bottom sets just the
         // running direction. actualVectorDirection changes only on Top and Bottom, so it records
         // whether the current step is rising or falling.
-        Direction vectorDirectionAntecessor = singleVectorSteps[0];
-        var actualVectorDirection = vectorDirectionAntecessor == Direction.Left ? Direction.Bottom : Direction.Top;
+        IFabricPieceBusinessBase.Direction vectorDirectionAntecessor = singleVectorSteps[0];
+        var actualVectorDirection = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Left ? IFabricPieceBusinessBase.Direction.Bottom : IFabricPieceBusinessBase.Direction.Top;
 
-        int stepX = vectorDirectionAntecessor == Direction.Left ? 1 : 0;
-        int stepY = vectorDirectionAntecessor == Direction.Top ? 1 : 0;
+        int stepX = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Left ? 1 : 0;
+        int stepY = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Top ? 1 : 0;
         // Example on the left side: Top, Top, Left, Top, Left gives (1, 2) and then (1, 1). The
         // Left after two Tops joins the rising step, and the next Top closes it.
         for (int i = 1; i < singleVectorSteps.Count; i++)
         {
-          Direction vectorDirection = singleVectorSteps[i];
+          IFabricPieceBusinessBase.Direction vectorDirection = singleVectorSteps[i];
           if (vectorDirection != vectorDirectionAntecessor)
           {
             switch (vectorDirection)
             {
               // Every turn to Top closes the current step, even a purely sideways one, and opens a
               // new rising step with y = 1.
-              case Direction.Top:
+              case IFabricPieceBusinessBase.Direction.Top:
                 singleSteps.Add(new Position<int>(stepX, stepY));
                 stepX = 0;
                 stepY = 0;
-                actualVectorDirection = Direction.Top;
+                actualVectorDirection = IFabricPieceBusinessBase.Direction.Top;
                 stepY++;
                 break;
-              case Direction.Right:
+              case IFabricPieceBusinessBase.Direction.Right:
                 // A sideways move after a fall closes the step; after a rise it widens the current
                 // step.
-                if (actualVectorDirection == Direction.Bottom)
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Bottom)
                 {
                   singleSteps.Add(new Position<int>(stepX, stepY));
                   stepX = 0;
@@ -234,23 +234,23 @@ namespace Phx.Components.Business
 
                 stepX--;
                 break;
-              case Direction.Bottom:
+              case IFabricPieceBusinessBase.Direction.Bottom:
                 // A turn from rising to falling emits the rise and the sideways part as two
                 // separate steps, (0, y) and then (x, 0), so a falling run never starts inside a
                 // rising step.
-                if (actualVectorDirection == Direction.Top)
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Top)
                 {
                   singleSteps.Add(new Position<int>(0, stepY));
                   singleSteps.Add(new Position<int>(stepX, 0));
                   stepX = 0;
                   stepY = 0;
-                  actualVectorDirection = Direction.Bottom; // This will set the actual value for the next case
+                  actualVectorDirection = IFabricPieceBusinessBase.Direction.Bottom; // This will set the actual value for the next case
                 }
 
                 stepY--;
                 break;
-              case Direction.Left:
-                if (actualVectorDirection == Direction.Bottom)
+              case IFabricPieceBusinessBase.Direction.Left:
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Bottom)
                 {
                   singleSteps.Add(new Position<int>(stepX, stepY));
                   stepX = 0;
@@ -268,16 +268,16 @@ namespace Phx.Components.Business
             // Repeating the previous direction extends the current step and emits nothing.
             switch (vectorDirection)
             {
-              case Direction.Top:
+              case IFabricPieceBusinessBase.Direction.Top:
                 stepY++;
                 break;
-              case Direction.Right:
+              case IFabricPieceBusinessBase.Direction.Right:
                 stepX--;
                 break;
-              case Direction.Bottom:
+              case IFabricPieceBusinessBase.Direction.Bottom:
                 stepY--;
                 break;
-              case Direction.Left:
+              case IFabricPieceBusinessBase.Direction.Left:
                 stepX++;
                 break;
             }
@@ -289,27 +289,27 @@ namespace Phx.Components.Business
       }
       else
       {
-        Direction vectorDirectionAntecessor = singleVectorSteps[0];
-        var actualVectorDirection = vectorDirectionAntecessor == Direction.Right ? Direction.Bottom : Direction.Top;
+        IFabricPieceBusinessBase.Direction vectorDirectionAntecessor = singleVectorSteps[0];
+        var actualVectorDirection = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Right ? IFabricPieceBusinessBase.Direction.Bottom : IFabricPieceBusinessBase.Direction.Top;
 
-        int stepX = vectorDirectionAntecessor == Direction.Right ? 1 : 0;
-        int stepY = vectorDirectionAntecessor == Direction.Top ? 1 : 0;
+        int stepX = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Right ? 1 : 0;
+        int stepY = vectorDirectionAntecessor == IFabricPieceBusinessBase.Direction.Top ? 1 : 0;
         for (int i = 1; i < singleVectorSteps.Count; i++)
         {
-          Direction vectorDirection = singleVectorSteps[i];
+          IFabricPieceBusinessBase.Direction vectorDirection = singleVectorSteps[i];
           if (vectorDirection != vectorDirectionAntecessor)
           {
             switch (vectorDirection)
             {
-              case Direction.Top:
+              case IFabricPieceBusinessBase.Direction.Top:
                 singleSteps.Add(new Position<int>(stepX, stepY));
                 stepX = 0;
                 stepY = 0;
-                actualVectorDirection = Direction.Top;
+                actualVectorDirection = IFabricPieceBusinessBase.Direction.Top;
                 stepY++;
                 break;
-              case Direction.Right:
-                if (actualVectorDirection == Direction.Bottom)
+              case IFabricPieceBusinessBase.Direction.Right:
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Bottom)
                 {
                   singleSteps.Add(new Position<int>(stepX, stepY));
                   stepX = 0;
@@ -318,20 +318,20 @@ namespace Phx.Components.Business
 
                 stepX++;
                 break;
-              case Direction.Bottom:
-                if (actualVectorDirection == Direction.Top)
+              case IFabricPieceBusinessBase.Direction.Bottom:
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Top)
                 {
                   singleSteps.Add(new Position<int>(0, stepY));
                   singleSteps.Add(new Position<int>(stepX, 0));
                   stepX = 0;
                   stepY = 0;
-                  actualVectorDirection = Direction.Bottom; // This will set the actual value for the next case
+                  actualVectorDirection = IFabricPieceBusinessBase.Direction.Bottom; // This will set the actual value for the next case
                 }
 
                 stepY--;
                 break;
-              case Direction.Left:
-                if (actualVectorDirection == Direction.Bottom)
+              case IFabricPieceBusinessBase.Direction.Left:
+                if (actualVectorDirection == IFabricPieceBusinessBase.Direction.Bottom)
                 {
                   singleSteps.Add(new Position<int>(stepX, stepY));
                   stepX = 0;
@@ -348,16 +348,16 @@ namespace Phx.Components.Business
           {
             switch (vectorDirection)
             {
-              case Direction.Top:
+              case IFabricPieceBusinessBase.Direction.Top:
                 stepY++;
                 break;
-              case Direction.Right:
+              case IFabricPieceBusinessBase.Direction.Right:
                 stepX++;
                 break;
-              case Direction.Bottom:
+              case IFabricPieceBusinessBase.Direction.Bottom:
                 stepY--;
                 break;
-              case Direction.Left:
+              case IFabricPieceBusinessBase.Direction.Left:
                 stepX--;
                 break;
             }

@@ -570,7 +570,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
          {
              foreach (IGradingPointDependencyViewModel gpBaseDependency in gp1ToMove.GradingPointDependenciesCollection)
              {
-                 if (gpBaseDependency.Kind == GradingPointDependencyKind.MirrorringHorizontal
+                 if (gpBaseDependency.Kind == GradingPointDependendyKind.Mirror
                      && !gpBaseDependency.IsMirroredOnVerticalOriginAxis && gpBaseDependency.KindMirrorGradingPointMirroredViewModel != null
                      && gpMovingRelatedPointsCollection.Contains(gpBaseDependency.KindMirrorGradingPointMirroredViewModel))
                  {

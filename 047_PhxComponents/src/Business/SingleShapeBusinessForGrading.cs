@@ -24,6 +24,25 @@ namespace Phx.Components.Business
     /// </summary>
     internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading
     {
+        /// <summary>
+        /// The shape line table of the current single shape, which the grading calculation changes in
+        /// place: it backs up and restores the lines' positions and adds lines whose keys it inserts
+        /// into the shape elements.
+        /// </summary>
+        private ITableRefShapeLine TableShapeLineClone => SingleShapeDataViewModel.SingleShape.TableShapeLine;
+
+        /// <summary>
+        /// The shape mark table of the current single shape (marks' positions backed up and restored
+        /// like the lines').
+        /// </summary>
+        private ITableRefShapeMark TableShapeMarkClone => SingleShapeDataViewModel.SingleShape.TableShapeMark;
+
+        /// <summary>
+        /// The grading points a mirroring call has already moved, each with its direction (true:
+        /// horizontal); set for one top-level call (SetMirrowedX), null otherwise.
+        /// </summary>
+        private List<Tuple<ITableItemGradingPointViewModel, bool>> processedGpAndDirection;
+
         #region ISingleShapeBusinessForGrading Implementation
 
         /// <summary>

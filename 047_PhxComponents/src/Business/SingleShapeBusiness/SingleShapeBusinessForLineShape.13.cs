@@ -318,7 +318,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             }
                         }
 
-                        if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Mirroring)
+                        if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Mirror)
                         {
                             // For mirroring, X is opposite and Y is equal. For example, a fixed
                             // partner at (12, 40) puts this mark at (-12, 40).

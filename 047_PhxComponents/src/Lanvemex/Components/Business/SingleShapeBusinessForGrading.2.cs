@@ -284,7 +284,7 @@ namespace Phx.Components.Business
                 }
                 // The mirror is found through the OnOrigin dependency whose mirror axis is the
                 // shape's origin grading point.
-                var mgp = originGradingPoint.GradingPointDependenciesCollection.FirstOrDefault(dp => dp.Kind == GradingPointDependencyKind.OnOrigin && (dp.KindMirrorGradingPointAxis?.Key == shape.ShapeElementData.OriginGradingPoint?.Key.Key))?.KindMirrorGradingPointMirroredViewModel;
+                var mgp = originGradingPoint.GradingPointDependenciesCollection.FirstOrDefault(dp => dp.Kind == GradingPointDependendyKind.Mirror && (dp.KindMirrorGradingPointAxis?.Key == shape.ShapeElementData.OriginGradingPoint?.Key.Key))?.KindMirrorGradingPointMirroredViewModel;
                 if (mgp == null)
                 {
                     return null;
@@ -310,7 +310,7 @@ namespace Phx.Components.Business
                 // the same origin axis through an OnOrigin dependency. In every other case the
                 // result is null.
                 if (prevGradingPoint != null && prevMirroredGradingPoint != null
-                    && prevGradingPoint.GradingPointDependenciesCollection.Any(dp => dp.Kind == GradingPointDependencyKind.OnOrigin && dp.KindMirrorGradingPointAxis?.Key == shape.ShapeElementData.OriginGradingPoint?.Key.Key
+                    && prevGradingPoint.GradingPointDependenciesCollection.Any(dp => dp.Kind == GradingPointDependendyKind.Mirror && dp.KindMirrorGradingPointAxis?.Key == shape.ShapeElementData.OriginGradingPoint?.Key.Key
                                                                                       && dp.KindMirrorGradingPointMirrored?.Key == prevMirroredGradingPoint.Key.Key
                     ))
 
