@@ -229,9 +229,11 @@ public enum MirrorKind
     Original = NotMirrored,
     /// <summary>
     /// Mirrored on the vertical axis: the right half mirrors the left (a mark's module opposite to
-    /// NotMirrored; an element whose base points are read from its left half only).
+    /// NotMirrored; an element whose base points are read from its left half only, or drawn as one
+    /// half doubled on the vertical axis).
     /// </summary>
     Vertical = Mirrored,
     OnVerticalAxis = Mirrored,
     MirroredVertical = Mirrored,
+    VerticalOriginalShapeDoubled = Mirrored,
 }

@@ -10,5 +10,11 @@ namespace Phx.Components.Data.PatternData.Tables
         Cut,
         RemoveRow,
         RemoveSubRow,
+
+        /// <summary>
+        /// The range ends at the selected dimension: the end rule a main range with sub ranges and a
+        /// measured or formula height gets when none is set.
+        /// </summary>
+        SelectedDimension,
     }
 }

@@ -19,5 +19,20 @@ namespace Phx.Components.Data.PatternData.Tables
         RightLeg = 8,
         Skirt = 9,
         Head = 10,
+
+        /// <summary>
+        /// A fabric piece made as a line shape (the line shape business gives it to its new pieces).
+        /// </summary>
+        LineShape = 11,
+
+        /// <summary>
+        /// A fabric piece made for a body shape (the grading business gives it to its new pieces).
+        /// </summary>
+        BodyShape = 12,
+
+        /// <summary>
+        /// A fabric piece made from a group of shapes (the grading business's grouped pieces).
+        /// </summary>
+        ShapeGroup = 13,
     }
 }

@@ -166,11 +166,11 @@ namespace Phx.Components.Business
             // new type. That value is applied to the matching element in every size, so all sizes
             // stay in the same stacking order.
             if (!((shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base ||
-                shapeElementDataViewModel.ShapeElementType == ShapeElementType.SeamAllowance ||
-                shapeElementDataViewModel.ShapeElementType == ShapeElementType.SideLayout) &&
+                false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.SeamAllowance (other version) */ ||
+                false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.SideLayout (other version) */) &&
                 (shapeElementType == ShapeElementType.Base ||
-                shapeElementType == ShapeElementType.SeamAllowance ||
-                shapeElementType == ShapeElementType.SideLayout)))
+                false /* shapeElementType == ShapeElementType.SeamAllowance (other version) */ ||
+                false /* shapeElementType == ShapeElementType.SideLayout (other version) */)))
             {
                 zIndex = Shaping.RearrangeBusinessInternal.GetNewFrontZIndexForShapeElement(fabricPiece, shapeElementType);
             }
@@ -183,7 +183,7 @@ namespace Phx.Components.Business
                     {
                         thisShapeElementDataViewModel.ShapeElementType = shapeElementType;
                         thisShapeElementDataViewModel.ZIndex = zIndex;
-                        if (shapeElementType == ShapeElementType.SideLayout)
+                        if (false /* shapeElementType == ShapeElementType.SideLayout (other version) */)
                         {
                             foreach (var shapeLineViewModel in thisShapeElementDataViewModel.TableItemShapeLineCollection.Where(sl => sl.IsMainLine))
                             {
@@ -327,7 +327,7 @@ namespace Phx.Components.Business
                 var info = Shaping.GradingPointBusinessInternal.GetGradingLineCalculatorInfo(point, fabricPieceViewModel.GetSingleShapeViewModels().First());
                 if (info != null && info.IsShapeMark)
                 {
-                    if (((ITableItemShapeMarkViewModel)info).OriginPointAllSizes != OriginKind.TopLeft)
+                    if (true /* ((ITableItemShapeMarkViewModel)info).OriginPointAllSizes != OriginKind.TopLeft (other version) */)
                     {
                         Shaping.GradingPointBusinessInternal.RemoveGradingPointOfMark(point, ref elementToDeleteKeys);
                     }

@@ -177,7 +177,7 @@ namespace Phx.Components.Business
     {
       // Only grading projects keep one single shape per size with grading points, so other project
       // kinds are refused before anything is created.
-      if (fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.k03_Grading)
+      if (fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.GradingShapes)
       {
         PhxMessageBox.Show("Method CreateBaseShapeElementForGrading() not valid in this mode!");// this message is not translatable
         return;

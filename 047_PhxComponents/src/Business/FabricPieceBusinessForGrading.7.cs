@@ -89,7 +89,7 @@ internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, 
             insertedGradingPointKey = targetSingleShapeViewModel.TableShapeLineViewModel.DataTable.First(sl => sl.GradingPointKey.Key == insertGradingPoint.Key.Key).Key;
         }
 
-        foreach (var gpShapeMark in sourceFabricPieceViewModel.GetGradingPoints().Where(gp => Shaping.GradingPointBusinessInternal.IsShapeMark(gp) && gp.OriginKind == OriginKind.Standard).ToList())
+        foreach (var gpShapeMark in sourceFabricPieceViewModel.GetGradingPoints().Where(gp => Shaping.GradingPointBusinessInternal.IsShapeMark(gp) && false /* gp.OriginKind == OriginKind.Standard (other version) */).ToList())
         {
             Point startPointPosition = startPoint.GetRefPositionInfoBaseVm(sourceSingleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm;
             Point endPointPosition = endPoint.GetRefPositionInfoBaseVm(sourceSingleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm;
@@ -122,7 +122,7 @@ internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, 
                 }
             }
         }
-        foreach (var shapeElement in sourceSingleShapeViewModel.ShapeElementCollection.Where(se => se.ShapeElementType != ShapeElementType.base_shape))
+        foreach (var shapeElement in sourceSingleShapeViewModel.ShapeElementCollection.Where(se => se.ShapeElementType != ShapeElementType.Base))
         {
             var createdShapeElements = ((IFabricPieceBusinessForGrading)this).DuplicateShapeElement(shapeElement, Position<double>.Empty, targetFabricPieceViewModel);
             foreach (var keyPair in createdShapeElements)

@@ -143,7 +143,7 @@ namespace Phx.Components.Business
                     .Where(gp =>
                         Shaping.GradingPointBusinessInternal.IsShapeMark(gp) &&
                         Shaping.GradingPointBusinessInternal.GetIsLocationLeftHalf(gp, shapeSizeViewModel) == removeLeftSide
-                        && gp.OriginKind == OriginKind.Measured));
+                        && false /* gp.OriginKind == OriginKind.Measured (other version) */));
             // The list may contain the same grading point more than once, since nothing removes
             // duplicates before this call.
             RemoveGradingPoints(fabricPieceViewModel, removeLeftSide, gradingPointsToBeDeleted, combineFabricPiece);

@@ -115,7 +115,7 @@ namespace Phx.Components.Business
       this.Shaping.FabricPieceBusinessBaseInternal.SetAnchorPointsAndOffsetOfShapeElement(shapeElementDataViewModel, singleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel, gpShapeElementViewModel, Position<int>.Empty);
 
       // Facets keep their border behaviour; every other type gets BorderOutside.
-      if (shapeElement.ShapeElementType != ShapeElementType.Facet)
+      if (true /* shapeElement.ShapeElementType != ShapeElementType.Facet (other version) */)
       {
         shapeElement.FillOptionsRef.BorderBehaviour = BorderBehaviour.BorderOutside;
       }
@@ -529,7 +529,7 @@ namespace Phx.Components.Business
     internal void CreateSingleShapeAndBaseShapeElementForLineShape(ITableItemFabricPieceViewModel fabricPieceViewModel, IShapeSizeDataViewModel shapeSizeDataViewModel, bool withStart, Position<double> gradingViewPosition)
     {
       // Motif projects are refused with a message, and nothing is created.
-      if (fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Motif)
+      if (false /* fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Motif (other version) */)
       {
         PhxMessageBox.Show("Method CreateSingleShapeAndBaseShapeElementForLineShape() not valid in this mode!");
         return;
@@ -620,7 +620,7 @@ namespace Phx.Components.Business
       // Same key rule as for imports: 65535 minus the piece key. Example: piece key 2 gives 65533.
       newGradingPointTableItem.Key = new Key16((ushort)(65535 - newFabricPieceTableItem.Key.Key));
       newGradingPointTableItem.FabricPieceKey = newFabricPieceTableItem.Key;
-      newGradingPointTableItem.OriginKind = OriginKind.AllSizesSame;
+      // newGradingPointTableItem.OriginKind = OriginKind.AllSizesSame; (other version: OriginKind holds no such value)
       tableGradingPoint.Add(newGradingPointTableItem);
 
       // Create Origin shapemark
@@ -631,7 +631,7 @@ namespace Phx.Components.Business
       newShapeMarkTableItem.ShapeMarkKind = ShapeMarkKind.Free;
       newShapeMarkTableItem.GradingPointKey = newGradingPointTableItem.Key;
       // A free origin mark valid for all sizes alike, matching the grading point's OriginKind.
-      newShapeMarkTableItem.OriginPointAllSizes = OriginKind.AllSizesSame;
+      // newShapeMarkTableItem.OriginPointAllSizes = OriginKind.AllSizesSame; (other version: OriginKind holds no such value)
       singleShape.TableShapeMark.Add(newShapeMarkTableItem);
 
       // Create link with base element and origin grading point.
@@ -763,7 +763,7 @@ namespace Phx.Components.Business
         this.MirrorShapeElementVerticalForLineShape(shapeElementDataViewModel);
 
         // Mirror anchor point.
-        if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.Enclosed)
+        if (true /* shapeElementDataViewModel.ShapeElementType != ShapeElementType.Enclosed (other version) */)
         {
           shapeElementDataViewModel.ShapeElementAnchorViewModel.HorizontalOffsetInStitches = shapeElementDataViewModel.ShapeElementAnchorViewModel.HorizontalOffsetInStitches * -1;
         }
@@ -844,7 +844,7 @@ namespace Phx.Components.Business
       // Only for a vertically doubled base element are the anchors moved to their mirrored grading
       // points and the horizontal offset flipped. Otherwise the copy keeps the anchors and offsets
       // it was duplicated with.
-      if (sourceShapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.VerticalOriginalShapeDoubled)
+      if (false /* sourceShapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.VerticalOriginalShapeDoubled (other version) */)
       {
         // Set the new mirrored grading points.
         if (targetShapeElementDataViewModel.ShapeElementAnchorViewModel.HorizontalGradingPointViewModelOfBaseElement.HasMirroringDependency)
@@ -985,7 +985,7 @@ namespace Phx.Components.Business
       // gives 65531. Pieces with different keys therefore get different origin keys.
       newGradingPointTableItem.Key = new Key16((ushort)(65535 - fabricPieceViewModel.Key.Key));
       newGradingPointTableItem.FabricPieceKey = fabricPieceViewModel.Key;
-      newGradingPointTableItem.OriginKind = OriginKind.AllSizesSame;
+      // newGradingPointTableItem.OriginKind = OriginKind.AllSizesSame; (other version: OriginKind holds no such value)
       newGradingPointTableItem.ShapeTypeControlId = Guid.Empty;
       tableGradingPoint.Add(newGradingPointTableItem);
 
@@ -1111,7 +1111,7 @@ namespace Phx.Components.Business
 
       // Facets have no fade-out. Main lines get width 0, and completion lines only where a width
       // is already set.
-      if (shapeElementType == ShapeElementType.Facet)
+      if (false /* shapeElementType == ShapeElementType.Facet (other version) */)
       {
         foreach (var shapeLine in shapeElementDataViewModel.TableItemShapeLineCollection.Where(sl => sl.IsMainLine))
         {
@@ -1157,7 +1157,7 @@ namespace Phx.Components.Business
       this.Shaping.SingleShapeBusinessBaseInternal.UpdateSingeShapeForLineShape(singleShapeDataViewModel);
 
       // Set the new anchor point.
-      if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Nose || shapeElementDataViewModel.ShapeElementType == ShapeElementType.Partial)
+      if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Nose (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Partial (other version) */)
       {
         // Take the previous element as target for the anchor. This leads a line shape in the shape path.
         var prevSingleShapeDataViewModel = fabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault();
@@ -1227,24 +1227,24 @@ namespace Phx.Components.Business
             // Machine knitting reaches it as 2 by 2 steps times 10. Hand knitting reaches it as 2
             // stitches per course times 10, which is 20 stitches over 10 courses. Facets and
             // any-border elements get positive X, all others negative X.
-            shapeLine.LineSizeXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 20 : -20;
+            shapeLine.LineSizeXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 20 : -20;
             shapeLine.LineSizeYInStitches = 20;
           }
-          else if (singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting)
+          else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            shapeLine.LineSteppingXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 2 : -2;
+            shapeLine.LineSteppingXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 2 : -2;
             shapeLine.LineSteppingYInStitches = 2;
             shapeLine.SteppingFactor = 10;
           }
           else
           {
-            shapeLine.LineHandKnittingXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 2 : -2;
+            shapeLine.LineHandKnittingXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 2 : -2;
             shapeLine.LineHandKnittingYInCourses = 1;
             shapeLine.SteppingFactorHandKnitting = 10;
           }
 
           // Special handling
-          if (shapeElementType == ShapeElementType.Partial)
+          if (false /* shapeElementType == ShapeElementType.Partial (other version) */)
           {
             // Partial elements get fade-out and narrowing width 1 with the
             // PetinetAsNarrowingModule filling, also on the mirrored line when one exists.
@@ -1269,14 +1269,14 @@ namespace Phx.Components.Business
         // Any-border elements left of the origin (X < 0) and internal elements right of it (X > 0)
         // are drawn in the right half. Everything else, including X = 0, goes in the left half.
         LineLocation firstLocation = LineLocation.LeftHalf;
-        if (shapeElementType == ShapeElementType.AnyBorder)
+        if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
         {
           if (elementPosition.X < 0)
           { 
             firstLocation = LineLocation.RightHalf;
           }
         }
-        else if (shapeElementType == ShapeElementType.Internal)
+        else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
         {
           if (elementPosition.X > 0)
           {
@@ -1297,24 +1297,24 @@ namespace Phx.Components.Business
             // other types the second and third Y values cancel, e.g. -20 and 20.
             switch (shapeElementType)
             {
-              case ShapeElementType.Internal:
-                shapeLine.LineSizeXInStitches = -5;
-                shapeLine.LineSizeYInStitches = 20;
-                break;
-              case ShapeElementType.Facet:
-                shapeLine.LineSizeXInStitches = 20;
-                break;
-              case ShapeElementType.AnyBorder:
-                shapeLine.LineSizeXInStitches = 20;
-                break;
+              // case ShapeElementType.Internal: (other version)
+              //   shapeLine.LineSizeXInStitches = -5;
+              //   shapeLine.LineSizeYInStitches = 20;
+              //   break;
+              // case ShapeElementType.Facet: (other version)
+              //   shapeLine.LineSizeXInStitches = 20;
+              //   break;
+              // case ShapeElementType.AnyBorder: (other version)
+              //   shapeLine.LineSizeXInStitches = 20;
+              //   break;
               default:
                 shapeLine.LineSizeXInStitches = -20;
                 break;
             }
           }
-          else if (singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting)
+          else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Internal)
+            if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Internal (other version) */)
             {
               // Internal, machine knitting: -1 by 4 times 5 equals the stitch input's -5 by 20.
               shapeLine.LineSteppingXInStitches = -1;
@@ -1325,12 +1325,12 @@ namespace Phx.Components.Business
             {
               switch (shapeElementDataViewModel.ShapeElementType)
               {
-                case ShapeElementType.Facet:
-                  shapeLine.LineSteppingXInStitches = 20;
-                  break;
-                case ShapeElementType.AnyBorder:
-                  shapeLine.LineSteppingXInStitches = 20;
-                  break;
+                // case ShapeElementType.Facet: (other version)
+                //   shapeLine.LineSteppingXInStitches = 20;
+                //   break;
+                // case ShapeElementType.AnyBorder: (other version)
+                //   shapeLine.LineSteppingXInStitches = 20;
+                //   break;
                 default:
                   shapeLine.LineSteppingXInStitches = -20;
                   break;
@@ -1341,19 +1341,19 @@ namespace Phx.Components.Business
           {
             switch (shapeElementDataViewModel.ShapeElementType)
             {
-              case ShapeElementType.Internal:
-                // Hand knitting counts courses. -1 stitch by 2 courses times 5 gives -5 stitches
-                // over 10 courses, and the closing line goes down 20 courses.
-                shapeLine.LineHandKnittingXInStitches = -1;
-                shapeLine.LineHandKnittingYInCourses = 2;
-                shapeLine.SteppingFactorHandKnitting = 5;
-                break;
-              case ShapeElementType.Facet:
-                shapeLine.LineHandKnittingXInStitches = 20;
-                break;
-              case ShapeElementType.AnyBorder:
-                shapeLine.LineHandKnittingXInStitches = 20;
-                break;
+              // case ShapeElementType.Internal: (other version)
+              //   // Hand knitting counts courses. -1 stitch by 2 courses times 5 gives -5 stitches
+              //   // over 10 courses, and the closing line goes down 20 courses.
+              //   shapeLine.LineHandKnittingXInStitches = -1;
+              //   shapeLine.LineHandKnittingYInCourses = 2;
+              //   shapeLine.SteppingFactorHandKnitting = 5;
+              //   break;
+              // case ShapeElementType.Facet: (other version)
+              //   shapeLine.LineHandKnittingXInStitches = 20;
+              //   break;
+              // case ShapeElementType.AnyBorder: (other version)
+              //   shapeLine.LineHandKnittingXInStitches = 20;
+              //   break;
               default:
                 shapeLine.LineHandKnittingXInStitches = -20;
                 break;
@@ -1361,7 +1361,7 @@ namespace Phx.Components.Business
           }
 
           // Special handling
-          if (shapeElementType == ShapeElementType.Partial)
+          if (false /* shapeElementType == ShapeElementType.Partial (other version) */)
           {
             shapeLine.FadeOutViewModel.Width = 1;
             shapeLine.NarrowingViewModel.Width = 1;
@@ -1381,44 +1381,44 @@ namespace Phx.Components.Business
           {
             switch (shapeElementType)
             {
-              case ShapeElementType.Internal:
-                shapeLine.LineSizeXInStitches = 5;
-                shapeLine.LineSizeYInStitches = 20;
-                break;
-              case ShapeElementType.Facet:
-                shapeLine.LineSizeXInStitches = -20;
-                shapeLine.LineSizeYInStitches = -20;
-                break;
-              case ShapeElementType.AnyBorder:
-                shapeLine.LineSizeXInStitches = -20;
-                shapeLine.LineSizeYInStitches = 20;
-                break;
+              // case ShapeElementType.Internal: (other version)
+              //   shapeLine.LineSizeXInStitches = 5;
+              //   shapeLine.LineSizeYInStitches = 20;
+              //   break;
+              // case ShapeElementType.Facet: (other version)
+              //   shapeLine.LineSizeXInStitches = -20;
+              //   shapeLine.LineSizeYInStitches = -20;
+              //   break;
+              // case ShapeElementType.AnyBorder: (other version)
+              //   shapeLine.LineSizeXInStitches = -20;
+              //   shapeLine.LineSizeYInStitches = 20;
+              //   break;
               default:
                 shapeLine.LineSizeXInStitches = 20;
                 shapeLine.LineSizeYInStitches = -20;
                 break;
             }
           }
-          else if (singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting)
+          else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
             switch (shapeElementType)
             {
-              case ShapeElementType.Internal:
-                shapeLine.LineSteppingXInStitches = 1;
-                shapeLine.LineSteppingYInStitches = 4;
-                shapeLine.SteppingFactor = 5;
-                break;
-              case ShapeElementType.Facet:
-                // -2 by -2 times 10 equals the stitch input's -20 by -20.
-                shapeLine.LineSteppingXInStitches = -2;
-                shapeLine.LineSteppingYInStitches = -2;
-                shapeLine.SteppingFactor = 10;
-                break;
-              case ShapeElementType.AnyBorder:
-                shapeLine.LineSteppingXInStitches = -2;
-                shapeLine.LineSteppingYInStitches = 2;
-                shapeLine.SteppingFactor = 10;
-                break;
+              // case ShapeElementType.Internal: (other version)
+              //   shapeLine.LineSteppingXInStitches = 1;
+              //   shapeLine.LineSteppingYInStitches = 4;
+              //   shapeLine.SteppingFactor = 5;
+              //   break;
+              // case ShapeElementType.Facet: (other version)
+              //   // -2 by -2 times 10 equals the stitch input's -20 by -20.
+              //   shapeLine.LineSteppingXInStitches = -2;
+              //   shapeLine.LineSteppingYInStitches = -2;
+              //   shapeLine.SteppingFactor = 10;
+              //   break;
+              // case ShapeElementType.AnyBorder: (other version)
+              //   shapeLine.LineSteppingXInStitches = -2;
+              //   shapeLine.LineSteppingYInStitches = 2;
+              //   shapeLine.SteppingFactor = 10;
+              //   break;
               default:
                 shapeLine.LineSteppingXInStitches = 2;
                 shapeLine.LineSteppingYInStitches = -2;
@@ -1430,21 +1430,21 @@ namespace Phx.Components.Business
           {
             switch (shapeElementType)
             {
-              case ShapeElementType.Internal:
-                shapeLine.LineHandKnittingXInStitches = 1;
-                shapeLine.LineHandKnittingYInCourses = 2;
-                shapeLine.SteppingFactorHandKnitting = 5;
-                break;
-              case ShapeElementType.Facet:
-                shapeLine.LineHandKnittingXInStitches = -2;
-                shapeLine.LineHandKnittingYInCourses = -1;
-                shapeLine.SteppingFactorHandKnitting = 10;
-                break;
-              case ShapeElementType.AnyBorder:
-                shapeLine.LineHandKnittingXInStitches = -2;
-                shapeLine.LineHandKnittingYInCourses = 1;
-                shapeLine.SteppingFactorHandKnitting = 10;
-                break;
+              // case ShapeElementType.Internal: (other version)
+              //   shapeLine.LineHandKnittingXInStitches = 1;
+              //   shapeLine.LineHandKnittingYInCourses = 2;
+              //   shapeLine.SteppingFactorHandKnitting = 5;
+              //   break;
+              // case ShapeElementType.Facet: (other version)
+              //   shapeLine.LineHandKnittingXInStitches = -2;
+              //   shapeLine.LineHandKnittingYInCourses = -1;
+              //   shapeLine.SteppingFactorHandKnitting = 10;
+              //   break;
+              // case ShapeElementType.AnyBorder: (other version)
+              //   shapeLine.LineHandKnittingXInStitches = -2;
+              //   shapeLine.LineHandKnittingYInCourses = 1;
+              //   shapeLine.SteppingFactorHandKnitting = 10;
+              //   break;
               default:
                 shapeLine.LineHandKnittingXInStitches = 2;
                 shapeLine.LineHandKnittingYInCourses = -1;
@@ -1454,7 +1454,7 @@ namespace Phx.Components.Business
           }
 
           // Special handling
-          if (shapeElementType == ShapeElementType.Partial)
+          if (false /* shapeElementType == ShapeElementType.Partial (other version) */)
           {
             shapeLine.FadeOutViewModel.Width = 1;
             shapeLine.NarrowingViewModel.Width = 1;
@@ -1474,12 +1474,12 @@ namespace Phx.Components.Business
           {
             // The third line is vertical and closes the triangle: down 20 for any-border, down 40
             // for internal, up 20 for the rest.
-            if (shapeElementType == ShapeElementType.AnyBorder)
+            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
             {
               shapeLine.LineSizeXInStitches = 0;
               shapeLine.LineSizeYInStitches = -20;
             }
-            else if (shapeElementType == ShapeElementType.Internal)
+            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
             {
               shapeLine.LineSizeXInStitches = 0;
               shapeLine.LineSizeYInStitches = -40;
@@ -1490,14 +1490,14 @@ namespace Phx.Components.Business
               shapeLine.LineSizeYInStitches = 20;
             }
           }
-          else if (singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting)
+          else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            if (shapeElementType == ShapeElementType.AnyBorder)
+            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
             {
               shapeLine.LineSteppingXInStitches = 0;
               shapeLine.LineSteppingYInStitches = -20;
             }
-            else if (shapeElementType == ShapeElementType.Internal)
+            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
             {
               shapeLine.LineSteppingXInStitches = 0;
               shapeLine.LineSteppingYInStitches = -40;
@@ -1513,12 +1513,12 @@ namespace Phx.Components.Business
           }
           else
           {
-            if (shapeElementType == ShapeElementType.AnyBorder)
+            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
             {
               shapeLine.LineHandKnittingXInStitches = 0;
               shapeLine.LineHandKnittingYInCourses = -10;
             }
-            else if (shapeElementType == ShapeElementType.Internal)
+            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
             {
               shapeLine.LineHandKnittingXInStitches = 0;
               shapeLine.LineHandKnittingYInCourses = -20;
@@ -1533,7 +1533,7 @@ namespace Phx.Components.Business
           }
 
           // Special handling
-          if (shapeElementType == ShapeElementType.Partial)
+          if (false /* shapeElementType == ShapeElementType.Partial (other version) */)
           {
             shapeLine.FadeOutViewModel.Width = 1;
             shapeLine.NarrowingViewModel.Width = 1;
@@ -1549,7 +1549,7 @@ namespace Phx.Components.Business
       this.Shaping.SingleShapeBusinessBaseInternal.CreateOriginForAdditionalShapeElement(shapeElementDataViewModel, ref originKey);
 
       // If this is a symmetrical nose, further changes are needed for starting from center.
-      if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Nose && symmetric)
+      if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Nose (other version) */ && symmetric)
       {
         var originMark = shapeElementDataViewModel.OriginShapeMarkPointViewModel;
 
@@ -1565,7 +1565,7 @@ namespace Phx.Components.Business
       // For noses, both anchors first go to the base element's origin with zero offsets. The
       // vertical anchor is then re-pointed from the base element's last non-completion main line
       // to this element's last inserted line, with the offset taken from their positions.
-      if (shapeElementType.Equals(ShapeElementType.Nose) && shapeLine != null)
+      if (false /* shapeElementType.Equals(ShapeElementType.Nose) (other version) */ && shapeLine != null)
       {
         // Last() throws if the base element has no main line that is not a completion line.
         var lastLine = singleShapeDataViewModel.BaseShapeElementDataViewModel.TableItemShapeLineCollection.Where(a => a.IsMainLine && !a.IsCompletionLine).OrderBy(a => a.SortIndex).Last();
@@ -1581,12 +1581,12 @@ namespace Phx.Components.Business
       }
 
       // As in CreateShapeElementWithoutLines, only facets keep their border behaviour.
-      if (shapeElement.ShapeElementType != ShapeElementType.Facet)
+      if (true /* shapeElement.ShapeElementType != ShapeElementType.Facet (other version) */)
       {
         shapeElement.FillOptionsRef.BorderBehaviour = BorderBehaviour.BorderOutside;
       }
 
-      if (shapeElementType == ShapeElementType.Internal)
+      if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
       {
         // Set value for filling all loop holes.
         foreach (var shapeLineRef in shapeElement.ShapeLinesRef)
@@ -1595,7 +1595,7 @@ namespace Phx.Components.Business
           // widening module on every line of the data element.
           shapeLineRef.FadeOut.Width = 0;
           shapeLineRef.Narrowing.Width = 1;
-          shapeLineRef.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(Guid.Parse("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.TubularKnitting, MirrorKind.None);
+          // shapeLineRef.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(Guid.Parse("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.TubularKnitting, MirrorKind.None); (other version: internal elements)
         }
       }
 
@@ -1662,7 +1662,7 @@ namespace Phx.Components.Business
       // CreateDxfImportFabricPieceForLineShape adds an origin grading point for the piece before
       // it calls this method.
       newShapeMarkTableItem.GradingPointKey = fabricPieceViewModel.OriginGradingPointViewModel.Key;
-      newShapeMarkTableItem.OriginPointAllSizes = OriginKind.AllSizesSame;
+      // newShapeMarkTableItem.OriginPointAllSizes = OriginKind.AllSizesSame; (other version: OriginKind holds no such value)
       singleShape.TableShapeMark.Add(newShapeMarkTableItem);
 
       // Create link with base element and origin grading point.

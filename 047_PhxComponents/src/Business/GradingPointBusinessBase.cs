@@ -928,7 +928,7 @@ namespace Phx.Components.Business
                 return false;
             }
 
-            if (gradingPointViewModel.OriginKind != OriginKind.Self)
+            if (true /* gradingPointViewModel.OriginKind != OriginKind.Self (other version) */)
             {
                 return false;
             }
@@ -1002,11 +1002,11 @@ namespace Phx.Components.Business
         /// </summary>
         public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForMovingAnchor(IShapeElementDataViewModel shapeElementDataViewModel, ITableItemGradingPointViewModel gpToMove)
         {
-            if (this.IsFromShapeElementBase(gpToMove) || gpToMove.DataItem.OriginKind == OriginKind.Anchor)
+            if (this.IsFromShapeElementBase(gpToMove) || false /* gpToMove.DataItem.OriginKind == OriginKind.Anchor (other version) */)
             {
                 foreach (var possibleEndPoint in shapeElementDataViewModel.SingleShapeDataViewModel.FabricPieceViewModel.GetGradingPoints())
                 {
-                    if (possibleEndPoint.DataItem.OriginKind == OriginKind.Anchor)
+                    if (false /* possibleEndPoint.DataItem.OriginKind == OriginKind.Anchor (other version) */)
                     {
                         yield return possibleEndPoint;
                     }

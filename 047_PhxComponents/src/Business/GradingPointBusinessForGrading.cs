@@ -262,13 +262,13 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			return false;
 		}
-		if (gradingPointViewModel.OriginKind != OriginKind.User)
+		if (true /* gradingPointViewModel.OriginKind != OriginKind.User (other version) */)
 		{
 			return false;
 		}
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
 		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		if (refPositionInfoBaseVm != null && !refPositionInfoBaseVm.IsShapeMark && ((ITableItemShapeLineViewModel)refPositionInfoBaseVm).ShapeElementDataViewModel.ShapeElementType != ShapeElementType.SingleShape)
+		if (refPositionInfoBaseVm != null && !refPositionInfoBaseVm.IsShapeMark && true /* ((ITableItemShapeLineViewModel)refPositionInfoBaseVm).ShapeElementDataViewModel.ShapeElementType != ShapeElementType.SingleShape (other version) */)
 		{
 			return false;
 		}
@@ -314,12 +314,12 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		foreach (ITableItemGradingPointViewModel gp in shapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.SelectMany((ITableItemFabricPieceViewModel itm) => itm.GetGradingPoints()))
 		{
 			ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp.GetRefPositionInfoBaseVm(currentSize);
-			if (gp.OriginKind == OriginKind.User && refPositionInfoBaseVm.IsShapeMark)
+			if (false /* gp.OriginKind == OriginKind.User (other version) */ && refPositionInfoBaseVm.IsShapeMark)
 			{
 				continue;
 			}
 			ITableItemShapeLineViewModel tableItemShapeLineViewModel = refPositionInfoBaseVm.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel a) => a.GradingPointKey.Key == gp.Key.Key);
-			if ((gp.OriginKind != OriginKind.User || tableItemShapeLineViewModel == null || tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape) && gp.OriginKind != OriginKind.AdditionlShapeElement && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
+			if ((true /* gp.OriginKind != OriginKind.User (other version) */ || tableItemShapeLineViewModel == null || false /* tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape (other version) */) && gp.OriginKind != OriginKind.AdditionlShapeElement && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
 			{
 				yield return gp;
 			}
@@ -697,7 +697,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			// When the start point is a base-element point or a mark, individually constructed
 			// points cannot serve as the axis.
-			if (gradingPoint != startGradingPoint && !((IsFromShapeElementBase(startGradingPoint) || IsShapeMark(startGradingPoint)) && gradingPoint.OriginKind == OriginKind.IndividualPointConstructed) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gradingPoint) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(startGradingPoint) && !gradingPoint.IsGrouped)
+			if (gradingPoint != startGradingPoint && !((IsFromShapeElementBase(startGradingPoint) || IsShapeMark(startGradingPoint)) && false /* gradingPoint.OriginKind == OriginKind.IndividualPointConstructed (other version) */) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gradingPoint) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(startGradingPoint) && !gradingPoint.IsGrouped)
 			{
 				yield return gradingPoint;
 			}
@@ -764,9 +764,9 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			IShapeElementData shapeElementData = singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine).ShapeElementDataViewModel.ShapeElementData;
 			// Only main lines on the not-applicable or right-half side are mirrored. The mirrored
 			// line goes to the other of these two locations.
-			if (tableItemRefShapeLine.LineLocationForMainLine == LineLocation.NotApplicable || tableItemRefShapeLine.LineLocationForMainLine == LineLocation.RightHalf)
+			if (false /* tableItemRefShapeLine.LineLocationForMainLine == LineLocation.NotApplicable (other version) */ || tableItemRefShapeLine.LineLocationForMainLine == LineLocation.RightHalf)
 			{
-				LineLocation locationForMainLine = ((tableItemRefShapeLine.LineLocationForMainLine != LineLocation.NotApplicable) ? LineLocation.NotApplicable : LineLocation.RightHalf);
+				LineLocation locationForMainLine = ((true /* tableItemRefShapeLine.LineLocationForMainLine != LineLocation.NotApplicable (other version) */) ? LineLocation.NotApplicable : LineLocation.RightHalf);
 				ITableItemRefShapeLine mirroredShapeLine = singleShape.TableShapeLineViewModel.DataTable.FirstOrDefault((ITableItemRefShapeLine sl) => sl.GradingPointKey.Key == mirroredGradingPoint.Key.Key);
 				ITableItemShapeLineViewModel tableItemShapeLineViewModel;
 				if (mirroredShapeLine != null)
@@ -919,16 +919,16 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			if (clockwise)
 			{
-				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.NotApplicable && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => false /* sl.LineLocationForMainLine == LineLocation.NotApplicable (other version) */ && false /* sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape (other version) */).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
 					select s.GradingPointKey);
-				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && false /* sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape (other version) */).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
 					select s.GradingPointKey).Reverse());
 			}
 			else
 			{
-				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && false /* sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape (other version) */).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
 					select s.GradingPointKey);
-				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.NotApplicable && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => false /* sl.LineLocationForMainLine == LineLocation.NotApplicable (other version) */ && false /* sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape (other version) */).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
 					select s.GradingPointKey).Reverse());
 			}
 		}

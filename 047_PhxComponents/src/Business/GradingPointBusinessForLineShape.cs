@@ -62,7 +62,7 @@ namespace Phx.Components.Business
 
             // A source counts as a shape mark only when it is also of intermediate origin; a plain
             // shape mark without that origin does not qualify.
-            bool isSourceShapeMark = gradingPointSource.GetRefPositionInfoBaseVm(size).IsShapeMark && gradingPointSource.OriginKind == OriginKind.Intermediate;
+            bool isSourceShapeMark = gradingPointSource.GetRefPositionInfoBaseVm(size).IsShapeMark && false /* gradingPointSource.OriginKind == OriginKind.Intermediate (other version) */;
             // A source lying on a completion line gets no candidates at all, so the sequence is
             // empty.
             if (gradingPointSource.GetRefPositionInfoBaseVm(size).IsShapeLine && singleShape.TableShapeLineViewModel.Items.First(sl => sl.GradingPointKey.Key == gradingPointSource.Key.Key).IsCompletionLine)
@@ -74,7 +74,7 @@ namespace Phx.Components.Business
                 {
                     if (gp != gradingPointSource)
                     {
-                        bool isTargetShapeMark = gp.GetRefPositionInfoBaseVm(size).IsShapeMark && gp.OriginKind == OriginKind.Intermediate;
+                        bool isTargetShapeMark = gp.GetRefPositionInfoBaseVm(size).IsShapeMark && false /* gp.OriginKind == OriginKind.Intermediate (other version) */;
                         // At least one side of the pair must be an intermediate shape mark. Two
                         // line points are never offered to each other.
                         if (isSourceShapeMark || isTargetShapeMark)

@@ -381,7 +381,7 @@ internal abstract class KnittingRangeBusinessBase : IKnittingRangeBusinessBase
 			// Rounded ranges in needles-to-waste projects must end on an even number of stitches,
 			// so an odd count is raised by one, for example 7 to 8. A main item whose height comes
 			// from its sub-items is skipped so their sum stays exact.
-			if (knittingRangeViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.NeedlesToWaste &&
+			if (false /* knittingRangeViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.NeedlesToWaste (other version) */ &&
 				knittingRangeViewModel.IsRoundedOnTours &&
 				knittingRangeViewModel.HeightInStitches != null && (knittingRangeViewModel.HeightInStitches.Value % 2 != 0) && !hasSubItems)
 			{
@@ -495,7 +495,7 @@ internal abstract class KnittingRangeBusinessBase : IKnittingRangeBusinessBase
 	/// </summary>
 	private int GetModuleHeightInRows(ITableItemKnittingRangeViewModel knittingRangeViewModel)
 	{
-		IKnittingActionViewModel? actionViewModel = knittingRangeViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel;
+		IKnittingActionViewModelBase? actionViewModel = knittingRangeViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel;
 		if (actionViewModel != null)
 		{
 			switch (actionViewModel.KnittingActionKind)

@@ -32,7 +32,7 @@ internal abstract class KnittingRangePlacementBusinessBase : IKnittingRangePlace
             || changedValue == KnittingRangePlacementDataProperties.IsRoundedOnTours
             || changedValue == KnittingRangePlacementDataProperties.IsInside
             || changedValue == KnittingRangePlacementDataProperties.ZIndex
-            || changedValue == KnittingRangePlacementDataProperties.IsSelectedForKnittingRangeToMove)
+            || false /* changedValue == KnittingRangePlacementDataProperties.IsSelectedForKnittingRangeToMove (other version) */)
         {
             this.WriteKnittingRangeData(changedKnittingRangePlacementDataViewModel, true);
         }

@@ -83,15 +83,15 @@ internal class KnittingRangePlacementBusinessForGrading : KnittingRangePlacement
                     // For the measurement end, the repeat count rounds up so the target is reached
                     // or passed; otherwise it rounds down and the rest is handled below. A
                     // minHeight of zero makes this division infinite or NaN before the cast.
-                    factor = tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurement ? (int)Math.Ceiling(knittingRangeHeight / minHeight) : (int)Math.Floor(knittingRangeHeight / minHeight);
+                    factor = false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurement (other version) */ ? (int)Math.Ceiling(knittingRangeHeight / minHeight) : (int)Math.Floor(knittingRangeHeight / minHeight);
                     // The rest is the target minus whole repeats; it is negative when the count
                     // was rounded up.
                     restHeight = knittingRangeHeight - (minHeight * factor);
                 }
 
                 // These cases use whole repeats only, with no partial repeat added.
-                if (!isHeightByMeasurmentOrFormula || tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurement
-                                                    || tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurementFloor)
+                if (!isHeightByMeasurmentOrFormula || false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurement (other version) */
+                                                    || false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurementFloor (other version) */)
                 {
                     var heightInCm = minHeight * factor;
                     var heightInStitches = minHeightInStitches * factor;
@@ -140,7 +140,7 @@ internal class KnittingRangePlacementBusinessForGrading : KnittingRangePlacement
                         }
                         else
                         {
-                            if (tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.restMod2)
+                            if (false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.restMod2 (other version) */)
                             {
                                 // With rounding on tours, the rest is rounded to a multiple of two
                                 // rows, keeping the total even.
@@ -162,14 +162,14 @@ internal class KnittingRangePlacementBusinessForGrading : KnittingRangePlacement
                                 heightInCm += restHeightInCm;
                                 heightInStitches += stitchesForTheRestHeight;
                             }
-                            else if (tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.rest)
+                            else if (false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.rest (other version) */)
                             {
                                 // The rest mode always adds the whole sub type that did not fit,
                                 // so the height can go past the target.
                                 heightInCm += subKnittingRangeTypeHeight.Height;
                                 heightInStitches += subKnittingRangeTypeHeight.HeightInStitches;
                             }
-                            else if (tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurementRest && heightInStitches == 0)
+                            else if (false /* tableItemKnittingRange.KnittingRangeEnd == KnittingRangeEnd.measurementRest (other version) */ && heightInStitches == 0)
                             {
                                 heightInStitches = 2;
                                 var stitchDensityViewModel = tableKnittingRangeViewModel.Items.First(itm => itm.Key.Equals(subKnittingRangeTypeHeight.Key)).StitchDensityViewModel ?? fabricPieceViewModel.StitchDensityPatternViewModel;

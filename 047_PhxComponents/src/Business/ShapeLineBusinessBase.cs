@@ -305,7 +305,7 @@ namespace Phx.Components.Business
         /// </summary>
         public Key16 CopyMarksToMirroredShapeLine(ITableItemShapeLineViewModel shapeLineViewModel, ITableItemShapeLineViewModel mirroredShapeLineViewModel = null)
         {
-            if (shapeLineViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Gks)
+            if (shapeLineViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
             {
                 PhxMessageBox.Show("Method CopyMarksToMirroredShapeLine() not valid for GKS!");
                 return Key16.Empty;
@@ -338,7 +338,7 @@ namespace Phx.Components.Business
         /// </summary>
         public HashSet<Key16> GetShapeLinesWithAnchor(List<ITableItemShapeLineViewModel> linesToCheck)
         {
-            if (linesToCheck.First().SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Gks)
+            if (linesToCheck.First().SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
             {
                 PhxMessageBox.Show("Method GetShapeLinesWithAnchor() not valid for GKS!");
                 return null;

@@ -125,7 +125,7 @@ namespace Phx.Components.Business
                 // A stepping main line left without sub lines would keep stale remainders from the
                 // removed sub lines, so they are reset on both sides before the geometry is
                 // recalculated.
-                if (mainLine.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Stepping && mainLine.IsMainLine && !mainLine.SubTableItemShapeLineCollection.Any())
+                if (mainLine.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Steps && mainLine.IsMainLine && !mainLine.SubTableItemShapeLineCollection.Any())
                 {
                     mainLine.LineSteppingRemainingXInStitches = 0;
                     mainLine.LineSteppingRemainingYInStitches = 0;
@@ -281,10 +281,10 @@ namespace Phx.Components.Business
                 {
                     mainLineViewModel.ErrorState = ShapeLineErrorState.None;
                 }
-                ITableItemShapeLineViewModel? mirroredViewModel = mainLineViewModel.ShapeLineMirroredViewModel;
-                if (mirroredViewModel != null && mirroredViewModel.ErrorState == ShapeLineErrorState.InconsistentLineFunction)
+                ITableItemShapeLineViewModel? mainLineMirroredViewModel = mainLineViewModel.ShapeLineMirroredViewModel;
+                if (mainLineMirroredViewModel != null && mainLineMirroredViewModel.ErrorState == ShapeLineErrorState.InconsistentLineFunction)
                 {
-                    mirroredViewModel.ErrorState = ShapeLineErrorState.None;
+                    mainLineMirroredViewModel.ErrorState = ShapeLineErrorState.None;
                 }
             }
             var singleShape = modifiedShapeLine.ShapeElementDataViewModel.SingleShapeDataViewModel.SingleShape;
@@ -426,7 +426,7 @@ namespace Phx.Components.Business
                 default:
                     UpdateShapeLineGeometry(modifiedShapeLine, CoordinateType.Stitch);
                     break;
-                case ShapeInputType.Stepping:
+                case ShapeInputType.Steps:
                     UpdateShapeLineGeometry(modifiedShapeLine, CoordinateType.Step);
                     break;
                 case ShapeInputType.HandKnitting:
@@ -535,7 +535,7 @@ namespace Phx.Components.Business
             }
             var newLine = shapeElementDataViewModel.TableItemShapeLineCollection.First(sl => sl.Key.Key == newLineKey.Key);
 
-            if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Stepping)
+            if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Steps)
             {
                 newLine.LineSteppingXInStitches = deltaX;
                 newLine.LineSteppingYInStitches = deltaY;
@@ -762,7 +762,7 @@ namespace Phx.Components.Business
             }
 
             var newTableItemShapeLine = shapeLineTable.DataTable[newLineKey];
-            if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Flare)
+            if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Flare (other version) */)
             {
                 newTableItemShapeLine.IsDynamicLineFunction = false;
                 newTableItemShapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
@@ -785,7 +785,7 @@ namespace Phx.Components.Business
                 newGradingPoint);
             var mainLineViewModel = shapeElementDataViewModel.TableItemShapeLineCollection.First(sl => sl.Key.Key == newTableItemShapeLine.Key.Key);
             newTableItemShapeLine.GradingPointKey = newGradingPoint.Key;
-            if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Stepping)
+            if (shapeElementDataViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Steps)
             {
                 // One stitch of width, positive when increasing and negative when narrowing, with
                 // no height.
@@ -816,7 +816,7 @@ namespace Phx.Components.Business
             {
                 lastAddedLine.CopyAttributesTo(mainLineViewModel.DataItem);
             }
-            else if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Flare)
+            else if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Flare (other version) */)
             {
                 //necessary for Start-Module stuff
                 var se = shapeElementDataViewModel.OriginShapeMarkPointViewModel;
@@ -837,7 +837,7 @@ namespace Phx.Components.Business
             // Removing the grading point with its dependents takes the line with it; this must
             // happen before the start module is rebuilt.
             Shaping.GradingPointBusiness.Remove(lineToRemove.TableItemGradingPointViewModel, true);
-            if (shapeElementViewModel.ShapeElementType == ShapeElementType.Flare)
+            if (false /* shapeElementViewModel.ShapeElementType == ShapeElementType.Flare (other version) */)
             {
                 //necessary for Start-Module stuff
                 var se = shapeElementViewModel.OriginShapeMarkPointViewModel;

@@ -53,7 +53,7 @@ namespace Phx.Components.Business
 
             // The selection is cleared only after marks were removed, so it is not left pointing
             // at deleted marks; an empty or missing selection is skipped.
-            var items = Components.Business.DependencyInjectionFactory.GetInstance<IGlobalStatus>().SelectionService
+            var items = DependencyInjectionFactory.GetInstance<IGlobalStatus>().SelectionService
                 .SelectedLineDependentShapeMarkViewModels;
             if (items == null || !items.SelectedItems.Any())
             {
@@ -73,7 +73,7 @@ namespace Phx.Components.Business
         {
             int xValue;
             int yValue;
-            if (tableItemShapeMarkViewModel.MarkContentKind == MarkContentKind.FreeComponentAlignmentMarkContent)
+            if (false /* tableItemShapeMarkViewModel.MarkContentKind == MarkContentKind.FreeComponentAlignmentMarkContent (other version) */)
             {
                 // get the center of the associated module
                 var moduleVm = tableItemShapeMarkViewModel.KnittingActionIdentifierViewModel.KnittingActionViewModel
@@ -90,22 +90,22 @@ namespace Phx.Components.Business
                 var mirrorKind = tableItemShapeMarkViewModel.DataItem.KnittingElement.MirrorKind.GetValueOrDefault();
                 // Knit not mirrored keeps Unset, so the lookup below falls back to the first
                 // regionized module.
-                var regionKind = ModuleRegionKind.Unset;
-                if (knittingTechnology == KnittingTechnology.Knit && mirrorKind == MirrorKind.MirroredVertical)
-                {
-                    regionKind = ModuleRegionKind.KnitMirroredVertical;
-                }
-                else if (knittingTechnology == KnittingTechnology.Purl && mirrorKind == MirrorKind.NotMirrored)
-                {
-                    regionKind = ModuleRegionKind.PurlNotMirrored;
-                }
-                else if (knittingTechnology == KnittingTechnology.Purl && mirrorKind == MirrorKind.MirroredVertical)
-                {
-                    regionKind = ModuleRegionKind.PurlMirroredVertical;
-                }
+                // var regionKind = ModuleRegionKind.Unset; (other version: the region kinds of Knit/Purl modules are another encoding)
+                // if (knittingTechnology == KnittingTechnology.Knit && mirrorKind == MirrorKind.MirroredVertical)
+                // {
+                    // regionKind = ModuleRegionKind.KnitMirroredVertical;
+                // }
+                // else if (knittingTechnology == KnittingTechnology.Purl && mirrorKind == MirrorKind.NotMirrored)
+                // {
+                    // regionKind = ModuleRegionKind.PurlNotMirrored;
+                // }
+                // else if (knittingTechnology == KnittingTechnology.Purl && mirrorKind == MirrorKind.MirroredVertical)
+                // {
+                    // regionKind = ModuleRegionKind.PurlMirroredVertical;
+                // }
 
                 // find the regionized module of the region kind or the first regionized module
-                var regionizedModuleVm = moduleVm.RegionizedModuleViewModels.FirstOrDefault(itm => itm.RegionKind == regionKind);
+                var regionizedModuleVm = moduleVm.RegionizedModuleViewModels.FirstOrDefault(itm => false /* itm.RegionKind == regionKind (other version) */);
                 if (regionizedModuleVm == null)
                 {
                     regionizedModuleVm = moduleVm.RegionizedModuleViewModels.FirstOrDefault();
@@ -179,7 +179,7 @@ namespace Phx.Components.Business
             // not mirrored. This sets the view model's MirrorKind, not DataItem's.
             if (tableItemShapeMarkViewModel.ShapeMarkKind == ShapeMarkKind.LineDependend)
             {
-                tableItemShapeMarkViewModel.MirrorKind = tableItemShapeMarkViewModel.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.LeftOrTop
+                tableItemShapeMarkViewModel.MirrorKind = tableItemShapeMarkViewModel.TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.LeftHalf
                     ? MirrorKind.NotMirrored
                     : MirrorKind.MirroredVertical;
                 return;

@@ -238,8 +238,8 @@ namespace Phx.Components.Business
       XElement shapingSettings = instance.GetFullyFashionShapeSettings();
       gradingPropertiesData.StitchDensityTo = commonStitchDensitySetting;
       gradingPropertiesData.UserInputUnit = commonIsUserInputCmSetting
-                                                ? ShapeInputUnit.MetricInCm
-                                                : ShapeInputUnit.ImperialInInch;
+                                                ? ShapeInputUnit.cm
+                                                : ShapeInputUnit.inch;
       if (shapingSettings != null)
       {
         // Any failure while parsing or loading the stored settings is swallowed, so bad settings
@@ -272,8 +272,8 @@ namespace Phx.Components.Business
       XElement shapingSettings = instance.GetKWShapeSettings();
       gradingPropertiesData.StitchDensityTo = commonStitchDensitySetting;
       gradingPropertiesData.UserInputUnit = commonIsUserInputCmSetting
-                                                ? ShapeInputUnit.MetricInCm
-                                                : ShapeInputUnit.ImperialInInch;
+                                                ? ShapeInputUnit.cm
+                                                : ShapeInputUnit.inch;
       if (shapingSettings != null)
       {
         try

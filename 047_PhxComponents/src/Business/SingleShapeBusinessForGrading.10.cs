@@ -358,7 +358,7 @@ namespace Phx.Components.Business
             }
 
             // Two grading points are both shape lines and both located at the hem line
-            else if (gpMainLine_StartShapeLineViewModel != null && gpMainLine_EndShapeLineViewModel != null && gpMainLine_StartShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine && gpMainLine_EndShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine)
+            else if (gpMainLine_StartShapeLineViewModel != null && gpMainLine_EndShapeLineViewModel != null && false /* gpMainLine_StartShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine (other version) */ && gpMainLine_EndShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine)
             {
                 // Left grading point will be moved with the right grading point as reference point
                 if (!leftGpCalculatorInfo.IsAbsolutePositionXFixedAllSizes && rightGpCalculatorInfo.IsAbsolutePositionXFixedAllSizes)
@@ -476,7 +476,7 @@ namespace Phx.Components.Business
             {
                 bool bIsLastGradingPoint = Shaping.GradingPointBusinessInternal.IsLastGradingPoint(gpStart);
 
-                if (gpMainLine_StartShapeElement != null && bIsLastGradingPoint && gpMainLine_StartShapeElement.ShapeElementType == ShapeElementType.Line && gpStartLineCalculatorInfo.IsAbsolutePositionXFixedAllSizes)
+                if (gpMainLine_StartShapeElement != null && bIsLastGradingPoint && false /* gpMainLine_StartShapeElement.ShapeElementType == ShapeElementType.Line (other version) */ && gpStartLineCalculatorInfo.IsAbsolutePositionXFixedAllSizes)
                 {
                     ITableItemGradingPointViewModel otherGp = GetOtherEndPoint(gpMainLine_StartShapeElement, gpStart);
                     if (otherGp != null)
@@ -507,7 +507,7 @@ namespace Phx.Components.Business
             {
                 bool bIsLastGradingPoint = Shaping.GradingPointBusinessInternal.IsLastGradingPoint(gpEnd);
 
-                if (gpMainLine_EndShapeElement != null && bIsLastGradingPoint && gpMainLine_EndShapeElement.ShapeElementType == ShapeElementType.Line && gpEndLineCalculatorInfo.IsAbsolutePositionXFixedAllSizes)
+                if (gpMainLine_EndShapeElement != null && bIsLastGradingPoint && false /* gpMainLine_EndShapeElement.ShapeElementType == ShapeElementType.Line (other version) */ && gpEndLineCalculatorInfo.IsAbsolutePositionXFixedAllSizes)
                 {
                     ITableItemGradingPointViewModel otherGp = GetOtherEndPoint(gpMainLine_EndShapeElement, gpEnd);
                     if (otherGp != null)

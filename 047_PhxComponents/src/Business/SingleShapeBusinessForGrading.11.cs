@@ -381,7 +381,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
         {
 			bool lastPoint1 = Shaping.GradingPointBusinessInternal.IsLastGradingPoint(gpLine);
 
-			if (shapeElementDataViewModel1 != null && lastPoint1 && shapeElementDataViewModel1.ShapeElementType == ShapeElementType.Line 
+			if (shapeElementDataViewModel1 != null && lastPoint1 && false /* shapeElementDataViewModel1.ShapeElementType == ShapeElementType.Line (other version) */ 
 				&& gradLineInfo1.IsAbsolutePositionXFixedAllSizes)
 			{
 				ITableItemGradingPointViewModel? otherPoint = GetOtherEndPoint(shapeElementDataViewModel1, gpLine);
@@ -407,7 +407,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 		if (!gradLineInfo2.IsShapeMark && !gpEnd.IsMirroredOnVerticalOriginAxis && gpLine2 != null)
 		{
 			bool lastPoint2 = Shaping.GradingPointBusinessInternal.IsLastGradingPoint(gpLine2);
-			if (shapeElementDataViewModel2 != null && lastPoint2 && shapeElementDataViewModel2.ShapeElementType == ShapeElementType.Line
+			if (shapeElementDataViewModel2 != null && lastPoint2 && false /* shapeElementDataViewModel2.ShapeElementType == ShapeElementType.Line (other version) */
 				&& gradLineInfo2.IsAbsolutePositionXFixedAllSizes)
 			{
 				ITableItemGradingPointViewModel? otherPoint = GetOtherEndPoint(shapeElementDataViewModel2, gpLine2);

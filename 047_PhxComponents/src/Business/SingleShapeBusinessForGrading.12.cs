@@ -572,7 +572,7 @@ namespace Phx.Components.Business
                 // sizes of the Full start lines; the appended zero only adds nothing.
                 SingleShapeDataViewModel.SingleShape.Start.OffsetStitchesForStartInGradingView = SingleShapeDataViewModel
                     .TableShapeLineViewModel.Items.Where(sl => sl.IsStartForMainLine && sl.IsMainLine &&
-                                    sl.LineLocationForMainLine == Data.PatternData.Shape.LineLocation.Full &&
+                                    false /* sl.LineLocationForMainLine == Data.PatternData.Shape.LineLocation.Full (other version) */ &&
                                     sl.LineSizeYInStitches >= 0)
                     .Select(line => line.LineSizeYInStitches).Concat(new[] { 0 }).Sum();
 

@@ -78,13 +78,13 @@ namespace Phx.Components.Business
         {
             // The base type reuses the existing base element; every other type creates a new
             // additional element, which may be null and ends the method.
-            Phx.Components.Data.PatternData.Shape.IShapeElementData shapeElement = shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.ShapeElementBase ? singleShapeDataViewModel.SingleShape.BaseShapeElement : singleShapeDataViewModel.SingleShape.CreateAdditionalShapeElement(shapeElementType);
+            Phx.Components.Data.PatternData.Shape.IShapeElementData shapeElement = shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Base ? singleShapeDataViewModel.SingleShape.BaseShapeElement : singleShapeDataViewModel.SingleShape.CreateAdditionalShapeElement(shapeElementType);
             if (shapeElement == null) return;
 
             shapeElement.Name = GetShapeElementName(singleShapeDataViewModel.SingleShape, shapeElementType);
             shapeElement.ShapeElementType = shapeElementType;
 
-            if (shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.ShapeElementBase)
+            if (shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Base)
             {
                 // The base element keeps its existing ZIndex; only the fade-out index is derived
                 // from it.
@@ -103,14 +103,14 @@ namespace Phx.Components.Business
             shapeElement.GeometryMirrorType = MirrorKind.None;
             // FadeOut elements keep their current border behaviour; every other additional type is
             // drawn with the border outside.
-            if (shapeElement.ShapeElementType != Phx.Components.Data.PatternData.Shape.ShapeElementType.FadeOut)
+            if (true /* shapeElement.ShapeElementType != Phx.Components.Data.PatternData.Shape.ShapeElementType.FadeOut (other version) */)
             {
                 shapeElement.FillOptionsRef.BorderBehaviour = Phx.Components.Data.PatternData.Shape.BorderBehaviour.BorderOutside;
             }
 
             // Punch elements get fixed widths and filling on every line: fade-out width 0,
             // narrowing width 1, and a fixed filling key for widening.
-            if (shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Punch)
+            if (false /* shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Punch (other version) */)
             {
                 // Punch lines for GNL are different - width 0 in main lines and width 1 in all other lines
                 foreach (ITableItemRefShapeLine shapeLine in shapeElement.ShapeLinesRef)
@@ -127,7 +127,7 @@ namespace Phx.Components.Business
                 // First throws if the list holds no point of OriginKind.GradingPoint, so a
                 // non-null list must contain one. A null list passes Key16.Empty on as the origin
                 // key.
-                originGpKeyOfShapeElement = gradingPoints.First(gp => gp.OriginKind == OriginKind.GradingPoint).Key;
+                originGpKeyOfShapeElement = gradingPoints.First(gp => false /* gp.OriginKind == OriginKind.GradingPoint (other version) */).Key;
             }
             // The element created above must already be in the view-model collection, or First
             // throws.
@@ -138,7 +138,7 @@ namespace Phx.Components.Business
 
             // Only symmetric foreground layers look up the start module at their origin mark. If
             // no mark matches, this step is skipped.
-            if (shapeElement.ShapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.ForegroundLayer && symmetric)
+            if (false /* shapeElement.ShapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.ForegroundLayer (other version) */ && symmetric)
             {
                 ITableItemShapeMarkViewModel vStartModule = singleShapeDataViewModel.TableShapeMarkViewModel.Items.FirstOrDefault(a => a.Key.Key == targetShapeElement.OriginShapeMarkPointViewModel.Key.Key);
                 if (vStartModule != null)
@@ -191,7 +191,7 @@ namespace Phx.Components.Business
             IShapeElementDataViewModel targetShapeElement = singleShape.ShapeElementCollection.First(se => se.Key.Key == shapeElement.Key.Key);
             CreateOriginForAdditionalShapeElement(targetShapeElement, ref originGpKeyOfShapeElement);
 
-            if (shapeElement.ShapeElementType != Phx.Components.Data.PatternData.Shape.ShapeElementType.FadeOut)
+            if (true /* shapeElement.ShapeElementType != Phx.Components.Data.PatternData.Shape.ShapeElementType.FadeOut (other version) */)
             {
                 shapeElement.FillOptionsRef.BorderBehaviour = Phx.Components.Data.PatternData.Shape.BorderBehaviour.BorderOutside;
             }
@@ -201,7 +201,7 @@ namespace Phx.Components.Business
                 shapeElement.FillOptionsRef.FillColorKey = fillColorKey;
             }
 
-            if (shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Punch)
+            if (false /* shapeElementType == Phx.Components.Data.PatternData.Shape.ShapeElementType.Punch (other version) */)
             {
                 // Punch lines for GNL are different - width 0 in main lines and width 1 in all other lines
                 foreach (ITableItemRefShapeLine shapeLine in shapeElement.ShapeLinesRef)

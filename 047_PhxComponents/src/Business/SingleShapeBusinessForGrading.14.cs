@@ -116,10 +116,10 @@ namespace Phx.Components.Business
             bool symmetric,
             Position<double> elementPosition)
         {
-            var width = shapeElement.ShapeElementType == ShapeElementType.SmallSeam ? 4 : 10;
-            var height = shapeElement.ShapeElementType == ShapeElementType.SmallSeam ? 12 : 10;
+            var width = false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */ ? 4 : 10;
+            var height = false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */ ? 12 : 10;
 
-            var isPetinet = shapeElement.ShapeElementType == ShapeElementType.Petinet;
+            var isPetinet = false /* shapeElement.ShapeElementType == ShapeElementType.Petinet (other version) */;
 
             if (symmetric)
             {
@@ -135,7 +135,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -158,7 +158,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -181,7 +181,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -204,7 +204,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -247,7 +247,7 @@ namespace Phx.Components.Business
             }
             else
             {
-                var location = shapeElement.ShapeElementType == ShapeElementType.SmallSeam &&
+                var location = false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */ &&
                                elementPosition.X > 0
                     ? LineLocation.RightHalf
                     : LineLocation.LeftHalf;
@@ -259,7 +259,7 @@ namespace Phx.Components.Business
                 var tableItemShapeLine =
                     singleShapeDataViewModel.TableShapeLineViewModel.DataTable[newKey];
                 tableItemShapeLine.LineSizeXInCm =
-                    shapeElement.ShapeElementType == ShapeElementType.SmallSeam
+                    false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */
                         ? -width
                         : 0;
                 tableItemShapeLine.LineSizeYInCm = height;
@@ -269,7 +269,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -288,7 +288,7 @@ namespace Phx.Components.Business
                     singleShapeDataViewModel.TableShapeLineViewModel.DataTable[newKey];
                 tableItemShapeLine.LineSizeXInCm = width;
                 tableItemShapeLine.LineSizeYInCm =
-                    shapeElement.ShapeElementType == ShapeElementType.SmallSeam
+                    false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */
                         ? height
                         : 0;
                 tableItemShapeLine.GradingPointKey = gradingPoints[1].Key;
@@ -297,7 +297,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;
@@ -314,10 +314,10 @@ namespace Phx.Components.Business
 
                 tableItemShapeLine =
                     singleShapeDataViewModel.TableShapeLineViewModel.DataTable[newKey];
-                tableItemShapeLine.LineSizeXInCm = shapeElement.ShapeElementType == ShapeElementType.SmallSeam
+                tableItemShapeLine.LineSizeXInCm = false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */
                     ? 0
                     : -width;
-                tableItemShapeLine.LineSizeYInCm = shapeElement.ShapeElementType == ShapeElementType.SmallSeam
+                tableItemShapeLine.LineSizeYInCm = false /* shapeElement.ShapeElementType == ShapeElementType.SmallSeam (other version) */
                     ? height * -2
                     : -height;
                 tableItemShapeLine.GradingPointKey = gradingPoints[2].Key;
@@ -326,7 +326,7 @@ namespace Phx.Components.Business
                     tableItemShapeLine.FadeOut.Width = 0;
                 }
 
-                if (shapeElement.ShapeElementType == ShapeElementType.Zigzag)
+                if (false /* shapeElement.ShapeElementType == ShapeElementType.Zigzag (other version) */)
                 {
                     tableItemShapeLine.FadeOut.Width = 1;
                     tableItemShapeLine.Narrowing.Width = 1;

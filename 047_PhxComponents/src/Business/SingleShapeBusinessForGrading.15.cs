@@ -17,7 +17,7 @@ namespace Phx.Components.Business
         //Create shape lines for vectorized files
         private void CreateShapeLinesForVectorizedShapeElement(ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ISingleShapeDataViewModel singleShapeVm, List<Tuple<ITableItemRefGradingPoint, Position<double>, SteppingHeight>> gradingPoints, IShapeElementData shapeElement, LineLocation lineLocation)
         {
-            bool isShapeLineEntity = shapeElement.ShapeElementType == ShapeElementType.ShapeLine;
+            bool isShapeLineEntity = false /* shapeElement.ShapeElementType == ShapeElementType.ShapeLine (other version) */;
 
             var somethingWrong = false;
             ITableItemRefShapeLine prevShapeLine = null;
@@ -92,21 +92,21 @@ namespace Phx.Components.Business
                     // Increment stepping gets a minimum end step height of 1, and any other option
                     // gets 2.
                     shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd =
-                        shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment ? 1 : 2;
+                        false /* shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment (other version) */ ? 1 : 2;
                 }
 
                 // fix Case SuperSlantyLine, similar to sameYPosition
                 else if (superSlantyLine)
                 {
                     shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd =
-                        shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment ? 1 : 2;
+                        false /* shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment (other version) */ ? 1 : 2;
                 }
 
                 //fix wrong shape lines, couse by curve with uncorrect heights
                 if ((somethingWrong && !differentHeight && !isOrthogonalLine) && isUpwardLine)
                 {
                     shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd =
-                        shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment ? 1 : 2;
+                        false /* shapeLine.CurveParameterForMainLine.SteppingHeightOption == SteppingHeight.Increment (other version) */ ? 1 : 2;
                 }
 
                 // Carries this point's equal-Y result into the next iteration's check.

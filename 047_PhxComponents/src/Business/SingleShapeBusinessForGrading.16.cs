@@ -111,7 +111,7 @@ namespace Phx.Components.Business
                                 // reset.
                                 double tmpValue = currentBaseElementVM.OriginShapeMarkPointViewModel.TargetPositionInCm.X;
                                 currentBaseElementVM.OriginShapeMarkPointViewModel.TargetPositionInCm = new Point(originOffsetX, currentBaseElementVM.OriginShapeMarkPointViewModel.TargetPositionInCm.Y);
-                                if (currentBaseElementVM.ShapeElementType != ShapeElementType.Start)
+                                if (true /* currentBaseElementVM.ShapeElementType != ShapeElementType.Start (other version) */)
                                 {
                                     // Non-start elements shifted here are remembered; later they
                                     // decide the V start handling and are passed to
@@ -144,7 +144,7 @@ namespace Phx.Components.Business
 
             foreach (var shapeMark in this.TableShapeMarkClone)
             {
-                if (shapeMark.ShapeMarkKind != ShapeMarkKind.HighlightingMarker)
+                if (true /* shapeMark.ShapeMarkKind != ShapeMarkKind.HighlightingMarker (other version) */)
                 {
                     shapeMark.BackupPositionBeforeRasterize();
                 }
@@ -154,7 +154,7 @@ namespace Phx.Components.Business
             if (processStartOnly)
             {
                 foreach (var currentBaseElementVM in this.SingleShapeDataViewModel.ShapeElementCollection.Where(
-                    se => se.ShapeElementType == ShapeElementType.DalranixModule_V &&
+                    se => false /* se.ShapeElementType == ShapeElementType.DalranixModule_V (other version) */ &&
                     Shaping.SingleShapeBusinessBaseInternal.IsDalranix_V_StartModule(se.OriginShapeMarkPointViewModel.KnittingElement, this.SingleShapeDataViewModel.ShapeCollectionViewModel)))
                 {
                     // A V start module is treated as odd-width only when it was shifted above and
@@ -167,7 +167,7 @@ namespace Phx.Components.Business
             foreach (var currentBaseElementVM in this.SingleShapeDataViewModel.ShapeElementCollection)
             {
                 //Rasterize modules which shapeline or grading defintion has change
-                if (currentBaseElementVM.ShapeElementType != ShapeElementType.Start)
+                if (true /* currentBaseElementVM.ShapeElementType != ShapeElementType.Start (other version) */)
                 {
                     // In start-only mode nothing but the start element is rasterized.
                     if (processStartOnly)
@@ -178,7 +178,7 @@ namespace Phx.Components.Business
                     PreProcessShapeElement(currentBaseElementVM);
                 }
 
-                if (processStartOnly && currentBaseElementVM.ShapeElementType == ShapeElementType.Start)
+                if (processStartOnly && false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */)
                 {
                     // The start offset is reset before being recomputed as the maximum row count
                     // reached by start lines.
@@ -186,10 +186,10 @@ namespace Phx.Components.Business
                 }
 
                 bool isMStartModInWidthParity = listModShapes.Contains(currentBaseElementVM) ||
-                                                (currentBaseElementVM.ShapeElementType == ShapeElementType.Start && this.SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenNumberedWidth);
+                                                (false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */ && this.SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenNumberedWidth);
 
                 // + 1. find end (sub) shape lines of module
-                if (currentBaseElementVM.ShapeElementType == ShapeElementType.Start && processStartOnly)
+                if (false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */ && processStartOnly)
                 {
                     var lastLeftLine = currentBaseElementVM.TableItemShapeLineCollection.Where(sl => sl.IsMainLine && sl.LineLocationForMainLine == LineLocation.LeftHalf)
                                                                                              .OrderBy(sl => sl.SortIndex).LastOrDefault();
@@ -230,7 +230,7 @@ namespace Phx.Components.Business
                 var anchorPosition = new Position<double>(this.SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.TargetPositionInCm.X, 0);
 
                 var cumulativeStitchPosition = new Position <int>(0, 0);
-                if (currentBaseElementVM.ShapeElementType != ShapeElementType.Start)
+                if (true /* currentBaseElementVM.ShapeElementType != ShapeElementType.Start (other version) */)
                 {
                     var stitchDensityAreasModule = this.GetStitchDensityAreasByBaseElementShapeLines(null);
                     CalcAnchorPosition(currentBaseElementVM, stitchDensityAreasModule, endLineLeft, endLineRight, listModShapes, ref anchorPosition, ref cumulativeStitchPosition, allowedDeviationDefault, allowedDeviationY);
@@ -267,7 +267,7 @@ namespace Phx.Components.Business
                         // and to CalcStitchesAndSteps, while stepsCounter feeds the stored stitch
                         // position.
                         int  beginToGrid = cumulativeStitchPosition.Y; // leave it!
-                        if (currentBaseElementVM.ShapeElementType != ShapeElementType.Start && currentBaseElementVM.StartHeightSteppingCalculation == ShapeElementReferencePosition.StartFromStart)
+                        if (true /* currentBaseElementVM.ShapeElementType != ShapeElementType.Start (other version) */ && false /* currentBaseElementVM.StartHeightSteppingCalculation == ShapeElementReferencePosition.StartFromStart (other version) */)
                         {
                             // Elements measured from the start count rows from the start's grading
                             // offset, so their row parity lines up with the start.
@@ -410,7 +410,7 @@ namespace Phx.Components.Business
                                 else
                                 {
                                     var targetPositionReevaluationX = IsSamePositionFromOtherGpAvailable(targetPositionX, true, (LineLocation)loc, allowedDeviationX, 
-                                                                                     currentBaseElementVM.ShapeElementType == ShapeElementType.Start);
+                                                                                     false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */);
 
                                     // Snapping to another grading point's matching position is
                                     // skipped for initial lines, which keep their own target.
@@ -471,7 +471,7 @@ namespace Phx.Components.Business
                                 }
                                 else
                                 {
-                                    var targetPositionReevaluationY = IsSamePositionFromOtherGpAvailable(targetPositionY, false, (LineLocation)loc, allowedDeviationY, currentBaseElementVM.ShapeElementType == ShapeElementType.Start);
+                                    var targetPositionReevaluationY = IsSamePositionFromOtherGpAvailable(targetPositionY, false, (LineLocation)loc, allowedDeviationY, false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */);
 
                                     if (targetPositionReevaluationY.Item1 && !isInitialYShapeline)
                                     {
@@ -509,7 +509,7 @@ namespace Phx.Components.Business
                                 calcAllShapeLines || autoCalc ||
                                 crossingStitchDensityArea ||
                                 modLine == shapeLine || mirrored == shapeLine ||
-                                userDefinedCurveModified || currentBaseElementVM.ShapeElementType != ShapeElementType.Start ||
+                                userDefinedCurveModified || true /* currentBaseElementVM.ShapeElementType != ShapeElementType.Start (other version) */ ||
                                 calculateNewCurveSteppingX || calculateNewCurveSteppingY
                                 )
                             {
@@ -578,7 +578,7 @@ namespace Phx.Components.Business
                 }
 
                 // In start-only mode processing ends after the start element.
-                if (processStartOnly && currentBaseElementVM.ShapeElementType == ShapeElementType.Start)
+                if (processStartOnly && false /* currentBaseElementVM.ShapeElementType == ShapeElementType.Start (other version) */)
                 {
                     break;
                 }
@@ -609,7 +609,7 @@ namespace Phx.Components.Business
             }
             foreach (var shapeMark in this.TableShapeMarkClone)
             {
-                if (shapeMark.ShapeMarkKind != ShapeMarkKind.HighlightingMarker)
+                if (true /* shapeMark.ShapeMarkKind != ShapeMarkKind.HighlightingMarker (other version) */)
                 {
                     shapeMark.RestorePositionAfterRasterize();
                 }

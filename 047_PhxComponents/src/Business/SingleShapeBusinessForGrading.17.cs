@@ -136,7 +136,7 @@ namespace Phx.Components.Business
                 // middle line the X is mirrored, and the X length is recomputed so the line spans
                 // from the mirrored origin to its target. A CenterMiddle element without uneven
                 // processing keeps the start at 0,0.
-                if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.CenterMiddle)
+                if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.CenterMiddle (other version) */)
                 {
                     if (isUnevenNumberedWidthProcessing)
                     {
@@ -1044,7 +1044,7 @@ namespace Phx.Components.Business
             {
                 // With the "One" logic, a hand-knitted widening that is not user-defined gets its
                 // first step after the start adjusted.
-                if (this.SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.FirstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.One && mainShapeLine.ShapeCurveTypeForMainLine != ShapeCurveType.UserDefined && mainShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Widening)
+                if (false /* this.SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.FirstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.One (other version) */ && mainShapeLine.ShapeCurveTypeForMainLine != ShapeCurveType.UserDefined && mainShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Widening)
                 {
                     this.ProcessWideningAfterStartInHandKnittingMethod(mainShapeLine);
                 }

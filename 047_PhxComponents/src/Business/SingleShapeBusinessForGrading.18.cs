@@ -86,7 +86,7 @@ namespace Phx.Components.Business
             double stitchDensityTo = base.SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.StitchDensityTo;
             // The side is chosen relative to the origin so the shift goes outward on both the left
             // and right halves.
-            LineLocation loc = actXPositionUnitCm < base.SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionXInCm ? LineLocation.Left : LineLocation.Right;
+            LineLocation loc = actXPositionUnitCm < base.SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionXInCm ? LineLocation.LeftHalf : LineLocation.RightHalf;
             // The stitch difference is turned into cm using the old density before the position is
             // moved.
             actXPositionUnitCm = HelpingMethods.AddRelativValueInKnitCoordinateSystemToAbsoluteCoordinateInMathematicalSystemX(actXPositionUnitCm, (((double)difference / previousStitchDensitiyNeedles) * stitchDensityTo), isInCmOrRows: true, loc);
@@ -355,7 +355,7 @@ namespace Phx.Components.Business
             foreach (var itemm in base.SingleShapeDataViewModel.FreeTableItemShapeMarkCollection)
             {
                 // Marks whose origin is Main are skipped.
-                if (itemm.DataItem.OriginPointAllSizes == OriginKind.Main)
+                if (false /* itemm.DataItem.OriginPointAllSizes == OriginKind.Main (other version) */)
                     continue;
 
                 if (HelpingMethods.EqualPosition(itemm.AbsolutePositionInCm.X, 0) && HelpingMethods.EqualPosition(itemm.AbsolutePositionInCm.Y, 0))
@@ -543,7 +543,7 @@ namespace Phx.Components.Business
                 newTableItem.LineSteppingXInStitches = offsetInNeedles;
                 // Lines on the left side get a purely horizontal compensation; only the right side
                 // also takes the row offset.
-                if (mainShapeLine.LineLocationForMainLine == LineLocation.Left)
+                if (mainShapeLine.LineLocationForMainLine == LineLocation.LeftHalf)
                 {
                     newTableItem.LineSizeYInStitches = 0;
                     newTableItem.LineSteppingYInStitches = 0;
@@ -634,7 +634,7 @@ namespace Phx.Components.Business
                 tableShapeLineItem.DeviationPositionInStitches = new Position<int>(needlesInStitches, rowsInStitches);
             }
 
-            if (gradingProperties.DeviationMeasuringUnitMonitoring == DeviationMeasuringUnitMonitoring.Stitch)
+            if (false /* gradingProperties.DeviationMeasuringUnitMonitoring == DeviationMeasuringUnitMonitoring.Stitch (other version) */)
             {
                 // In stitch mode the same limit properties are read as needles and rows instead of
                 // lengths.

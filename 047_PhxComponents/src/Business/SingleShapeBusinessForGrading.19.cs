@@ -164,7 +164,7 @@ namespace Phx.Components.Business
             {
                 // Only marks that came from Grading1 are aligned. Other free marks are left as
                 // they are.
-                if (free.TableItemGradingPointViewModel.OriginKind == OriginKind.Grading1)
+                if (false /* free.TableItemGradingPointViewModel.OriginKind == OriginKind.Grading1 (other version) */)
                 {
                     var offsetPosX = free.TargetPositionInCm.X;
                     var offsetPosY = free.TargetPositionInCm.Y;

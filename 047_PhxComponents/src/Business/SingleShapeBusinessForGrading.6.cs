@@ -296,7 +296,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
         // Diese Fälle sind normalerweise produktionsbedingt nicht zulässig.
 
         Position<double> beginPos;
-        if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece)
+        if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece (other version) */)
         {
             beginPos = new Position<double>(0, 0);
         }
@@ -446,14 +446,14 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 
     private void DetectInsideStart(IShapeElementDataViewModel shapeElementDataViewModel)
     {
-        if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece)
+        if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece (other version) */)
         {
             return;
         }
 
         // The SupportFabricPiece case has already returned above, so lastY always comes from the
         // origin mark here.
-        var lastY = shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece
+        var lastY = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.SupportFabricPiece (other version) */
             ? 0
             : shapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionYInStitches;
 

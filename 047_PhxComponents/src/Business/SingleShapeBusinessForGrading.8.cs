@@ -260,9 +260,9 @@ namespace Phx.Components.Business
             var result = false;
             // This is the side opposite the main line's location, used to find the last line on
             // the other side.
-            var lineLocation = tableItemRefShapeLine.LineLocationForMainLine == LineLocation.OnLeftSide
-                ? LineLocation.OnRightSide
-                : LineLocation.OnLeftSide;
+            var lineLocation = tableItemRefShapeLine.LineLocationForMainLine == LineLocation.LeftHalf
+                ? LineLocation.RightHalf
+                : LineLocation.LeftHalf;
             var shapeElement = tableItemRefShapeLine.ShapeElementDataViewModel.ShapeElementData;
             var table = tableItemRefShapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable;
             var pairedShapeLine = shapeElement.GetLastLineCom(table, tableItemRefShapeLine.LineLocationForMainLine, 

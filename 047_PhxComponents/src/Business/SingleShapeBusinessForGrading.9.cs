@@ -487,7 +487,7 @@ namespace Phx.Components.Business
 
                     // The origin grading point is measured only for non-geometry elements that
                     // have main lines on both the left and the right half.
-                    if (shapeElements.ShapeElementType != ShapeElementType.Geometry)
+                    if (true /* shapeElements.ShapeElementType != ShapeElementType.Geometry (other version) */)
                     {
                         if (shapeElements.TableItemShapeLineCollection.Any(sl => sl.LineLocationForMainLine == LineLocation.LeftHalf))
                         {

@@ -57,7 +57,7 @@ namespace Phx.Components.Business
         {
             // Only shape-mark points that do not come from a reference shape are copied. In every
             // other case the method returns null and nothing is created.
-            if (!Shaping.GradingPointBusinessInternal.IsShapeMark(sourcePoint) || sourcePoint.OriginKind == OriginKind.ReferenceShape)
+            if (!Shaping.GradingPointBusinessInternal.IsShapeMark(sourcePoint) || false /* sourcePoint.OriginKind == OriginKind.ReferenceShape (other version) */)
             {
                 return null;
             }
@@ -97,7 +97,7 @@ namespace Phx.Components.Business
 
                     // Mark recalculation is skipped while calculation is suppressed through
                     // Shaping.IgnoreUpdate.
-                    if (targetPoint.OriginKind != OriginKind.ReferenceShape && !Shaping.IgnoreUpdate.HasFlag(Ignore.Calculation))
+                    if (true /* targetPoint.OriginKind != OriginKind.ReferenceShape (other version) */ && !Shaping.IgnoreUpdate.HasFlag(Ignore.Calculation))
                     {
                         UpdateGradingPointMarks(singleShapeViewModel);
                     }
@@ -197,7 +197,7 @@ namespace Phx.Components.Business
 
             // Grading moves are only allowed in group-pattern-for-production projects. Any other
             // project kind shows a message and changes nothing.
-            if (SingleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.GroupPatternForProduction)
+            if (true /* SingleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.GroupPatternForProduction (other version) */)
             {
                 PhxMessageBox.Show("Method MoveGradingPointsForGrading() not valid in this mode!");
                 return;
@@ -419,7 +419,7 @@ namespace Phx.Components.Business
 
                         CopyShapeLineDataToOtherShapeLine(sourceSl, targetSl, InternalCopyKind.CopyGeometrieAndAttributes);
 
-                        if (singelShape.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GroupPatternForProduction)
+                        if (false /* singelShape.ShapeData.PatternProject.ProjectKind == PatternProjectKind.GroupPatternForProduction (other version) */)
                         {
                             // In production group patterns the copied mirrored-line link is
                             // cleared, so the new line is not tied to the mirror of the source

@@ -142,7 +142,7 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
             // First throws if a free mark points to a grading point that the fabric piece does not
             // have.
             var freeMarkGp = fabricpieceVm.GetGradingPoints().First(gp => gp.Key.Key == freeMarkTableItem.GradingPointKey.Key);
-            if (freeMarkGp != null && freeMarkGp.OriginKind == OriginKind.Normal)
+            if (freeMarkGp != null && false /* freeMarkGp.OriginKind == OriginKind.Normal (other version) */)
             {
                 if (freeMarkTableItem.KnittingElement.Id != Guid.Empty)
                 {

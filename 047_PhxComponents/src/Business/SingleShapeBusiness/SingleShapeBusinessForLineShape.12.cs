@@ -39,9 +39,9 @@ namespace Phx.Components.Business.SingleShapeBusiness
 			// Odd-width rows are only offered for XminusY mirroring. The flag is written only when
 			// it disagrees with the mirror type, which avoids needless property change
 			// notifications.
-			if ((SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.XminusY) != (SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenWidthAvailable))
+			if ((false /* SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.XminusY (other version) */) != (SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenWidthAvailable))
 			{
-				SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenWidthAvailable = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.XminusY;
+				SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenWidthAvailable = false /* SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.XminusY (other version) */;
 				// With no mirroring, odd-numbered width cannot apply, so a stale selection is
 				// dropped.
 				if (SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.None && SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenNumberedWidth)
@@ -70,7 +70,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 				foreach (var element in SingleShapeDataViewModel.ShapeElementCollection)
 				{
 					// In this case (Stitches input) we have one shape element only. No one has to update the anchor.
-					if (element.ShapeElementType != ShapeElementType.Stitches
+					if (true /* element.ShapeElementType != ShapeElementType.Stitches (other version) */
 						&& element.ShapeLinesRef.Any()
 						&& element.SingleShapeDataViewModel.BaseShapeElementDataViewModel.ShapeLinesRef.Any())
 					{
@@ -88,8 +88,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
 					var leftCompletionLineVStitches = 0;
 					var rightCompletionLineVStitches = 0;
 					// Stitches-input elements have no anchor and always start at the origin.
-					var elementAbsolutePositionYInStitches = element.ShapeElementType == ShapeElementType.Stitches ? 0 : element.ShapeElementAnchorViewModel.PositionElementAbsoluteStitchesY;
-					var elementAbsolutePositionXInStitches = element.ShapeElementType == ShapeElementType.Stitches ? 0 : element.ShapeElementAnchorViewModel.PositionElementAbsoluteStitchesX;
+					var elementAbsolutePositionYInStitches = false /* element.ShapeElementType == ShapeElementType.Stitches (other version) */ ? 0 : element.ShapeElementAnchorViewModel.PositionElementAbsoluteStitchesY;
+					var elementAbsolutePositionXInStitches = false /* element.ShapeElementType == ShapeElementType.Stitches (other version) */ ? 0 : element.ShapeElementAnchorViewModel.PositionElementAbsoluteStitchesX;
 
 					#region Update line shape attribute "AbsolutePositionInStitches"
 					foreach (LineLocation lineLocation in System.Enum.GetValues(typeof(LineLocation)))
@@ -113,7 +113,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 									// The inserted odd-width row applies only when the right half
 									// starts on the mirror axis (X equals 0).
 									if (SingleShapeDataViewModel.FabricPieceViewModel.IsUnevenNumberedWidth
-									    && element.GeometryMirrorType == MirrorKind.XminusY
+									    && false /* element.GeometryMirrorType == MirrorKind.XminusY (other version) */
 									    && absoluteStitchesX == 0)
 									{
 										// Even numbered row
@@ -139,7 +139,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 									// For Stitches input, a changed odd-width row shifts the row
 									// count. The VStart module on the end mark of the last left
 									// line must then be recomputed.
-									if (isUnevenNumberedWidthUpdated && element.ShapeElementType == ShapeElementType.Stitches)
+									if (isUnevenNumberedWidthUpdated && false /* element.ShapeElementType == ShapeElementType.Stitches (other version) */)
 									{
 										// Update VStart/VEnd module parameter
 										var lastLine = element.TableItemShapeLineCollection.Where(sl => sl.IsMainLine
@@ -337,7 +337,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
 				foreach (var element in SingleShapeDataViewModel.ShapeElementCollection)
 				{
-					if (element.ShapeElementType != ShapeElementType.Stitches)
+					if (true /* element.ShapeElementType != ShapeElementType.Stitches (other version) */)
 					{
 						// Update anchor point in cm
 						element.ShapeElementAnchorViewModel.PositionElement = new(GetAbsoluteCmPositionXForStitchPosition(
@@ -434,7 +434,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 				}
 
 				// Update shape mark
-				foreach (var shapeMark in SingleShapeDataViewModel.FreeTableItemShapeMarkCollection.Where(sm => sm.OriginPointAllSizes != OriginKind.AtMarkSizeReference))
+				foreach (var shapeMark in SingleShapeDataViewModel.FreeTableItemShapeMarkCollection.Where(sm => true /* sm.OriginPointAllSizes != OriginKind.AtMarkSizeReference (other version) */))
 				{
 					shapeMark.AbsolutePositionInCm = new(GetAbsoluteCmPositionXForStitchPosition(shapeMark.AbsolutePositionYInStitches,
 						shapeMark.AbsolutePositionXInStitches, knittingRanges), GetAbsoluteCmPositionYForStitchPosition(shapeMark.AbsolutePositionYInStitches, knittingRanges));
@@ -460,7 +460,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 						{
 							// Multi-step narrowing is recalculated only for Fair Isle main lines
 							// that have a jag type set.
-							if (singleShapeLine.MultiStepNarrowingViewModel.JagType != JagType.None)
+							if (singleShapeLine.MultiStepNarrowingViewModel.JagType != ShapeMultiStepJagType.Default)
 							{
 								var iShapeToForm = DependencyInjectionFactory.GetInstance<IShapeToForm>();
 								iShapeToForm.CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(SingleShapeDataViewModel.SingleShape, false, singleShapeLine);

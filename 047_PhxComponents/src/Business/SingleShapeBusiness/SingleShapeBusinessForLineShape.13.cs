@@ -284,7 +284,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         moveAndFix = true;
                     }
 
-                    foreach (var gradingPointDependencyViewModel in tableItemShapeMarkViewModel.TableItemGradingPointViewModel.GradingPointDependenciesCollection.Where(dp => dp.Orientation != GradingPointDependencyOrientation.Undefined))
+                    foreach (var gradingPointDependencyViewModel in tableItemShapeMarkViewModel.TableItemGradingPointViewModel.GradingPointDependenciesCollection.Where(dp => true /* dp.Orientation != GradingPointDependencyOrientation.Undefined (other version) */))
                     {
                         if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Position)
                         {

@@ -38,7 +38,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 {
                     ITableItemGradingPointViewModel? startOriginPoint = shapeElementDataViewModel.SingleShapeDataViewModel
                         .FabricPieceViewModel.GetGradingPoints()
-                        .FirstOrDefault(gp => gp.OriginKind == OriginKind.ShapeGlobal);
+                        .FirstOrDefault(gp => false /* gp.OriginKind == OriginKind.ShapeGlobal (other version) */);
                     if(startOriginPoint != null)
                     {
                         shapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel
@@ -74,7 +74,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 {
                     ITableItemGradingPointViewModel? startOriginPoint = shapeElementDataViewModel.SingleShapeDataViewModel
                         .FabricPieceViewModel.GetGradingPoints()
-                        .FirstOrDefault(gp => gp.OriginKind == OriginKind.ShapeGlobal);
+                        .FirstOrDefault(gp => false /* gp.OriginKind == OriginKind.ShapeGlobal (other version) */);
                     if (startOriginPoint != null)
                     {
                         shapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel
@@ -158,8 +158,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
             int posXOfBaseElement = 0;
             // A ShapeGlobal base anchor counts as 0. Any other kind must match a base shape line
             // by grading point key, and First throws if no line matches.
-            if (shapeElementDataViewModel.ShapeElementAnchorViewModel
-                    .HorizontalGradingPointViewModelOfBaseElement.OriginKind != OriginKind.ShapeGlobal)
+            if (true /* shapeElementDataViewModel.ShapeElementAnchorViewModel
+                    .HorizontalGradingPointViewModelOfBaseElement.OriginKind != OriginKind.ShapeGlobal (other version) */)
             {
                 posXOfBaseElement = shapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel
                     .ShapeLinesRef
@@ -169,8 +169,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
             }
 
             int posYOfBaseElement = 0;
-            if (shapeElementDataViewModel.ShapeElementAnchorViewModel
-                    .VerticalGradingPointViewModelOfBaseElement.OriginKind != OriginKind.ShapeGlobal)
+            if (true /* shapeElementDataViewModel.ShapeElementAnchorViewModel
+                    .VerticalGradingPointViewModelOfBaseElement.OriginKind != OriginKind.ShapeGlobal (other version) */)
             {
                 posYOfBaseElement = shapeElementDataViewModel.SingleShapeDataViewModel.BaseShapeElementDataViewModel
                     .ShapeLinesRef
@@ -183,8 +183,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
             // A ShapeLocal anchor on this element counts as 0. For any other kind, the anchor
             // position is the sum of the main line sizes at the same line location, taken in
             // SortIndex order up to and including the anchor line.
-            if (shapeElementDataViewModel.ShapeElementAnchorViewModel
-                    .HorizontalGradingPointViewModel.OriginKind != OriginKind.ShapeLocal)
+            if (true /* shapeElementDataViewModel.ShapeElementAnchorViewModel
+                    .HorizontalGradingPointViewModel.OriginKind != OriginKind.ShapeLocal (other version) */)
             {
                 var shapeLineAdditionalElementHorizontalAnchorPosX = shapeElementDataViewModel.ShapeLinesRef
                     .FirstOrDefault(sl =>
@@ -222,8 +222,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
             }
 
             int posYAdditionalShapeElement = 0;
-            if (shapeElementDataViewModel.ShapeElementAnchorViewModel
-                    .VerticalGradingPointViewModel.OriginKind != OriginKind.ShapeLocal)
+            if (true /* shapeElementDataViewModel.ShapeElementAnchorViewModel
+                    .VerticalGradingPointViewModel.OriginKind != OriginKind.ShapeLocal (other version) */)
             {
                 ITableItemRefShapeLine? shapeLineAdditionalElementVerticalAnchorPosY =
                     shapeElementDataViewModel.ShapeLinesRef

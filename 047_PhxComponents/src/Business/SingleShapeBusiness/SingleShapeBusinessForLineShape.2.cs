@@ -91,7 +91,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             // When the insert fails, combine is cleared so the source sub-lines
                             // are not removed and the source line is not deleted. Sub-lines
                             // inserted before the failure stay on the target.
-                            if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, insertAfterParent: true, createRespectiveShapeLineMirrored: mirrored))
+                            if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, true, mirrored))
                             {
                                 combine = false;
 
@@ -108,7 +108,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             // by InsertSubLine survives.
                             Key16 shapeLineMirroredKey = parentMainLine.ShapeLineMirroredKey;
 
-                            subLine.DataItem.PhxClone().CopyTo(parentMainLine.DataItem, makeShallowCopy: false);
+                            subLine.DataItem.PhxClone().CopyTo(parentMainLine.DataItem);
                             parentMainLine.ShapeLineMirroredKey = shapeLineMirroredKey;
 
                             // A copied line whose function type differs from the target's can no
@@ -137,7 +137,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
                                 shapeLineMirroredKey = newMirroredSubLine.ShapeLineMirroredKey;
 
-                                mirroredSubLine.DataItem.PhxClone().CopyTo(newMirroredSubLine.DataItem, makeShallowCopy: false);
+                                mirroredSubLine.DataItem.PhxClone().CopyTo(newMirroredSubLine.DataItem);
                                 newMirroredSubLine.ShapeLineMirroredKey = shapeLineMirroredKey;
 
                                 if (newMirroredSubLine.ShapeLineFunctionType != parentMirroredMainLine.ShapeLineFunctionType)
@@ -192,7 +192,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         lineSteppingYInStitches = combineMainLine.LineSteppingRemainingYInStitches;
                     }
 
-                    if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, insertAfterParent: true, createRespectiveShapeLineMirrored: mirrored))
+                    if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, true, mirrored))
                     {
                         break;
                     }
@@ -209,7 +209,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     {
                         Key16 shapeLineMirroredKey = parentMainLine.ShapeLineMirroredKey;
 
-                        combineMainLine.DataItem.PhxClone().CopyTo(parentMainLine.DataItem, makeShallowCopy: false);
+                        combineMainLine.DataItem.PhxClone().CopyTo(parentMainLine.DataItem);
                         parentMainLine.ShapeLineMirroredKey = shapeLineMirroredKey;
 
                         // The grading point and remainders belong to the source line. Clearing
@@ -267,7 +267,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         {
                             Key16 shapeLineMirroredKey = parentMirroredLine.ShapeLineMirroredKey;
 
-                            mirroredCombineMainLine.DataItem.PhxClone().CopyTo(parentMirroredLine.DataItem, makeShallowCopy: false);
+                            mirroredCombineMainLine.DataItem.PhxClone().CopyTo(parentMirroredLine.DataItem);
                             parentMirroredLine.ShapeLineMirroredKey = shapeLineMirroredKey;
 
                             parentMirroredLine.GradingPointKey = Key16.Empty;
@@ -310,7 +310,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
                     if (lineSteppingXInStitches != 0 || lineSteppingYInStitches != 0)
                     {
-                        if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, insertAfterParent: true, createRespectiveShapeLineMirrored: mirrored))
+                        if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, true, mirrored))
                         {
                             break;
                         }
@@ -319,7 +319,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
                         Key16 mirroredShapeLineKey = newLine.ShapeLineMirroredKey;
 
-                        parentMainLine.DataItem.PhxClone().CopyTo(newLine.DataItem, makeShallowCopy: false);
+                        parentMainLine.DataItem.PhxClone().CopyTo(newLine.DataItem);
                         newLine.ShapeLineMirroredKey = mirroredShapeLineKey;
 
                         // If both axes have a remainder, it becomes one diagonal step with factor
@@ -362,7 +362,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             ITableItemShapeLineViewModel newMirroredMainLine = parentMirroredMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
                             Key16 shapeLineMirroredKey = newMirroredMainLine.ShapeLineMirroredKey;
 
-                            parentMirroredLine.DataItem.PhxClone().CopyTo(newMirroredMainLine.DataItem, makeShallowCopy: false);
+                            parentMirroredLine.DataItem.PhxClone().CopyTo(newMirroredMainLine.DataItem);
                             newMirroredMainLine.ShapeLineMirroredKey = shapeLineMirroredKey;
 
                             if (mLineSteppingXInStitches != 0 && mLineSteppingYInStitches != 0)

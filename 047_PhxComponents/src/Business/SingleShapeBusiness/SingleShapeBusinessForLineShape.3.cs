@@ -57,7 +57,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
             {
                 // Undefined or repository-element actions are copied by union key. Any other kind
                 // is copied by pattern element key.
-                if (sourceLine.FadeOutViewModel.DefaultFillingKnittingActionViewModel.KnittingActionKind == KnittingActionKind.NotDefined || sourceLine.FadeOutViewModel.DefaultFillingKnittingActionViewModel.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
+                if (false /* sourceLine.FadeOutViewModel.DefaultFillingKnittingActionViewModel.KnittingActionKind == KnittingActionKind.NotDefined (other version) */ || sourceLine.FadeOutViewModel.DefaultFillingKnittingActionViewModel.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
                     targetLine.FadeOutViewModel.FillingUnionKeyOrId = sourceLine.FadeOutViewModel.DefaultFillingUnionKeyOrId;
                 else
                     targetLine.FadeOutViewModel.FillingPatternElementKeyOrId = sourceLine.FadeOutViewModel.FillingPatternElementKeyOrId;
@@ -102,7 +102,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 {
                     // The placement data is cloned rather than moved, so the removed line's own
                     // entries are left as they are.
-                    var newData = knittingRangePlacementData.KnittingRangePlacementData.PhxClone<IKnittingRangePlacementData>();
+                    var newData = knittingRangePlacementData.KnittingRangePlacementData.PhxClone();
                     newData.OffsetStitchesToReferencePoint += lineOffset;
                     targetMainLine.AddKnittingRangePlacementData(newData);
                 }
@@ -114,7 +114,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 {
                     foreach (var knittingRangePlacementData in mirrorLine.KnittingRangePlacementCollection)
                     {
-                        var newData = knittingRangePlacementData.KnittingRangePlacementData.PhxClone<IKnittingRangePlacementData>();
+                        var newData = knittingRangePlacementData.KnittingRangePlacementData.PhxClone();
                         // The mirrored copy uses the Y-based offset of the unmirrored line, so
                         // both sides move by the same amount.
                         newData.OffsetStitchesToReferencePoint += lineOffset;

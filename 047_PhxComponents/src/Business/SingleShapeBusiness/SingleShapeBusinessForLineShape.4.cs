@@ -244,14 +244,14 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
             var originGp = this.SingleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel;
             // Ties the new point to its mirror across the vertical axis through the fabric piece
             // origin.
-            this.SetGradingPointMirroring(originGp, gpVm, gpVmMirrored, false, GradingPointDependencyOrientation.OnVerticalAxis);
+            this.Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(gpVm, gpVmMirrored, false, GradingPointDependencyOrientation.OnVerticalAxis, originGp);
         }
 
         var row = singleShapeDataViewModel.TableShapeMarkViewModel.CreateItem();
         row.GradingPointKey = gpVm.Key;
         row.MarkContentKind = markContentKind;
         row.AbsolutePositionInStitches = new Position<int>(absolutePositionInStitchesX, absolutePositionInStitchesY);
-        row.Alignment = absolutePositionInStitchesX < 0 ? ShapeSideAnchor.CenterLeft : ShapeSideAnchor.CenterRight;
+        // row.Alignment = absolutePositionInStitchesX < 0 ? ShapeSideAnchor.CenterLeft : ShapeSideAnchor.CenterRight; (other version: ShapeSideAnchor holds no centre anchors)
         row.PositionAtShapeLine = ShapeMarkLinePos.AtStartPosition;
 
         // Reihenfolge setzen
@@ -269,7 +269,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
             rowMirrored.AbsolutePositionInStitches = new Position<int>(-row.AbsolutePositionInStitches.X, row.AbsolutePositionInStitches.Y);
             // Uses the adjusted X, so the mirrored alignment is always the opposite of the
             // original's: X -1 gives the original CenterLeft and the mirror at +1 CenterRight.
-            rowMirrored.Alignment = absolutePositionInStitchesX > 0 ? ShapeSideAnchor.CenterLeft : ShapeSideAnchor.CenterRight;
+            // rowMirrored.Alignment = absolutePositionInStitchesX > 0 ? ShapeSideAnchor.CenterLeft : ShapeSideAnchor.CenterRight; (other version: ShapeSideAnchor holds no centre anchors)
             rowMirrored.PositionAtShapeLine = ShapeMarkLinePos.AtStartPosition;
 
             // Reihenfolge setzen

@@ -107,7 +107,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 }
 
                 // v2.10 Refactoring line dependend cross reference:
-                if (targetShapeLineVm.ShapeLineMirroredViewModel != null && targetShapeLineVm.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.BothSidesShapeLine)
+                if (targetShapeLineVm.ShapeLineMirroredViewModel != null && false /* targetShapeLineVm.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.BothSidesShapeLine (other version) */)
                 {
                     CopyShapeLineAttributesToOtherShapeLine(targetShapeLineVm, targetShapeLineVm.ShapeLineMirroredViewModel);
                 }
@@ -154,7 +154,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
             // value is restored afterwards, so a caller that had already suppressed updates keeps
             // that setting.
             var ignore = Shaping.IgnoreUpdate;
-            Shaping.IgnoreUpdate = Methods.Business.Ignore.CalculationAndRasterize;
+            Shaping.IgnoreUpdate = Ignore.CalculationAndRasterize;
 
             var targetStitchesPositions = new Dictionary<UInt16, Position<Int32>>();
             // Only the rows ratio is computed. Stitch offsets of the knitting range placements are
@@ -218,7 +218,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 return;
 
             var ignore = Shaping.IgnoreUpdate;
-            Shaping.IgnoreUpdate = Methods.Business.Ignore.CalculationAndRasterize;
+            Shaping.IgnoreUpdate = Ignore.CalculationAndRasterize;
 
             var targetStitchesPositions = new Dictionary<UInt16, Position<Int32>>();
             // The scale factors come from the spread of the base element's shape lines between
@@ -274,7 +274,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 return;
 
             var ignore = Shaping.IgnoreUpdate;
-            Shaping.IgnoreUpdate = Methods.Business.Ignore.CalculationAndRasterize;
+            Shaping.IgnoreUpdate = Ignore.CalculationAndRasterize;
 
             var targetStitchesPositions = new Dictionary<UInt16, Position<Int32>>();
             // The cast to Double avoids integer division. For example, a target of 60 over a

@@ -112,7 +112,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
         {
             // Punkte mit OriginKind.Zero brauchen hier nicht verschoben zu werden
 
-            if (shapeMark.OriginPointAllSizes == OriginKind.Zero)
+            if (false /* shapeMark.OriginPointAllSizes == OriginKind.Zero (other version) */)
             {
                 return;
             }
@@ -135,7 +135,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 // line chains start from this default position.
                 Position<int> origin = new Position<int>();
 
-                if (shapeElement.ShapeElementType != ShapeElementType.Additional)
+                if (true /* shapeElement.ShapeElementType != ShapeElementType.Additional (other version) */)
                 {
                     origin = targetStitchPositions[shapeElement.OriginShapeMarkPointViewModel.GradingPointKey.Key];
                     Position<int> anchorHorizontal = targetStitchPositions[shapeElement.ShapeElementAnchorViewModel.HorizontalGradingPointKey.Key];
@@ -214,14 +214,14 @@ namespace Phx.Components.Business.SingleShapeBusiness
                                 shapeLine.LineSteppingXInStitches = widthDifferenceForLine;
                                 shapeLine.LineSteppingYInStitches = heightDifferenceForLine;
 
-                                this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, CoordinateType.Step);
+                                this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, Phx.Components.Business.CoordinateType.Step);
                             }
                             else
                             {
                                 shapeLine.LineSizeXInStitches = widthDifferenceForLine;
                                 shapeLine.LineSizeYInStitches = heightDifferenceForLine;
 
-                                this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, CoordinateType.Stitch);
+                                this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, Phx.Components.Business.CoordinateType.Stitch);
                             }
 
                             // Continues from the exact target, not from the rebuilt geometry, so
@@ -306,7 +306,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             }
                         }
 
-                        this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, CoordinateType.Stitch);
+                        this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, Phx.Components.Business.CoordinateType.Stitch);
                     }
                 }
             }
@@ -387,7 +387,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.Undefined;
                         }
 
-                        this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, CoordinateType.Step);
+                        this.Shaping.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, Phx.Components.Business.CoordinateType.Step);
                     }
                 }
             }

@@ -156,7 +156,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
         List<ITableItemGradingPointViewModel> gradingPointsToUpdate = new();
         foreach (var itemGrp in gradingPoints)
         {
-            if (itemGrp is not null && itemGrp.OriginKind == OriginKind.NobleSide)
+            if (itemGrp is not null && false /* itemGrp.OriginKind == OriginKind.NobleSide (other version) */)
             {
                 // Prüfen, ob dieser GP ein gespiegelter Büddel ist. Wenn dies so ist, dann nur den (Original) Büddel auf der rechten Seite aktualisieren.
                 var itemGrpMirrored = itemGrp.IsMirroredOnVerticalOriginAxis ? itemGrp.GradingPointDependenciesCollection.First(dep => dep.IsMirroredOnVerticalOriginAxis).KindMirrorGradingPointMirroredViewModel : null;

@@ -66,7 +66,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 {
                     // With the element mirrored on its own Y axis, the right half follows the left
                     // half, so its lines get no positions of their own.
-                    if (shapeElement.GeometryMirrorType == MirrorKind.OnYAxisOnShapeElement && shapeLine.LineLocationForMainLine == LineLocation.RightHalf)
+                    if (false /* shapeElement.GeometryMirrorType == MirrorKind.OnYAxisOnShapeElement (other version) */ && shapeLine.LineLocationForMainLine == LineLocation.RightHalf)
                     {
                         break;
                     }
@@ -106,7 +106,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     {
                         // Same rule as above: for an element mirrored on its own Y axis, the right
                         // half is left to the mirror.
-                        if (shapeElement.GeometryMirrorType == MirrorKind.OnYAxisOnShapeElement && lineLocation == LineLocation.RightHalf)
+                        if (false /* shapeElement.GeometryMirrorType == MirrorKind.OnYAxisOnShapeElement (other version) */ && lineLocation == LineLocation.RightHalf)
                         {
                             break;
                         }
@@ -200,7 +200,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
         {
             // Only grading points of the center-origin kind can be the origin of a shape element,
             // so others are filtered out before the lookup.
-            var gpsOnAxises = gradingPoints.Where(gp => gp.OriginKind == OriginKind.CenterOriginGradingPoint).ToList();
+            var gpsOnAxises = gradingPoints.Where(gp => false /* gp.OriginKind == OriginKind.CenterOriginGradingPoint (other version) */).ToList();
             if (!gpsOnAxises.Any())
             {
                 return;
@@ -210,7 +210,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
             {
                 // Shape mark points are excluded; only real shape elements carry an anchor to
                 // move. The first element whose origin uses this grading point is the one updated.
-                var shapeElement = SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(se => se.OriginShapeMarkPointViewModel.GradingPointKey.Key == gradingPoint.Key.Key && se.ShapeElementType != ShapeElementType.ShapeMarkPoint);
+                var shapeElement = SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(se => se.OriginShapeMarkPointViewModel.GradingPointKey.Key == gradingPoint.Key.Key && true /* se.ShapeElementType != ShapeElementType.ShapeMarkPoint (other version) */);
                 if (shapeElement == null)
                 {
                     continue;

@@ -200,7 +200,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 						}
 
 						Key16 tempKey16 = targetSubLine.ShapeLineMirroredKey;
-						(sourceSubLine.DataItem.PhxClone() as ShapeLineDataBase).CopyTo(targetSubLine.DataItem, false);
+						(sourceSubLine.DataItem.PhxClone() as ITableItemRefBase).CopyTo(targetSubLine.DataItem, false);
 						targetSubLine.ShapeLineMirroredKey = tempKey16;   // don't copy mirror key
 
                         // A sub-line whose function type differs from its main line cannot follow
@@ -222,7 +222,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 							// counterpart.
 							ITableItemShapeLineViewModel mirroredTargetSubLine =mirroredMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
 							Key16 tempKeyM = mirroredTargetSubLine.ShapeLineMirroredKey;
-							(mirroredSourceSubLine.DataItem.PhxClone() as ShapeLineDataBase).CopyTo(mirroredTargetSubLine.DataItem, false);
+							(mirroredSourceSubLine.DataItem.PhxClone() as ITableItemRefBase).CopyTo(mirroredTargetSubLine.DataItem, false);
 							mirroredTargetSubLine.ShapeLineMirroredKey = tempKeyM;   // don't copy mirror key
 
 							if (mirroredTargetSubLine.ShapeLineFunctionType != mirroredMainLine.ShapeLineFunctionType)
@@ -261,7 +261,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 					}
 					targetSubLine = targetMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
 					Key16 tempKey16 = targetSubLine.ShapeLineMirroredKey;
-					(sourceMainLine.DataItem.PhxClone() as ShapeLineDataBase).CopyTo(targetSubLine.DataItem, false);
+					(sourceMainLine.DataItem.PhxClone() as ITableItemRefBase).CopyTo(targetSubLine.DataItem, false);
 					targetSubLine.ShapeLineMirroredKey = tempKey16;   // don't copy mirror key
 					// The source main line's data is copied whole, so its knitting ranges, marks
 					// and grading point would be duplicated on the new sub-line; they are stripped
@@ -291,7 +291,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 					{
 						ITableItemShapeLineViewModel mirroredTargetSubLine = mirroredMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
 						Key16 tempKeyM = mirroredTargetSubLine.ShapeLineMirroredKey;
-						(mirroredSourceSubLine.DataItem.PhxClone() as ShapeLineDataBase).CopyTo(mirroredTargetSubLine.DataItem, false);
+						(mirroredSourceSubLine.DataItem.PhxClone() as ITableItemRefBase).CopyTo(mirroredTargetSubLine.DataItem, false);
 						mirroredTargetSubLine.ShapeLineMirroredKey = tempKeyM;   // don't copy mirror key
 						mirroredTargetSubLine.GradingPointKey = Key16.Empty;   // but the key of the table item attribute ( you can't have more than one line with the same grading point)
 

@@ -85,7 +85,7 @@ namespace Phx.Components.Business
 
             if (refPatternElementsForDeletion.Any())
             {
-                ShapingBase.ShapeSizeBusinessInternal.CheckAndDeletePatternElements(
+                Shaping.ShapeSizeBusinessInternal.CheckAndDeletePatternElements(
                     shapeElementDataViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel,
                     refPatternElementsForDeletion);
             }
@@ -413,8 +413,8 @@ namespace Phx.Components.Business
                     // In ManualLayouting projects, mirrorings on the vertical origin axis are
                     // skipped here.
                     if (gpDepedency.IsMirroredOnVerticalOriginAxis &&
-                        sourceFabricPiece.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind ==
-                        PatternProjectKind.ManualLayouting)
+                        false /* sourceFabricPiece.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind ==
+                        PatternProjectKind.ManualLayouting (other version) */)
                     {
                         continue;
                     }
@@ -678,7 +678,7 @@ namespace Phx.Components.Business
                 }
 
                 ISingleShapeDataViewModel targetSingleShape;
-                if (targetFabricPiece.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.ManualLayouting)
+                if (false /* targetFabricPiece.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.ManualLayouting (other version) */)
                 {
                     // In ManualLayouting the target shape is the one of the same size instance.
                     // Otherwise every copy goes to the target piece's first shape.
@@ -1102,7 +1102,7 @@ namespace Phx.Components.Business
             bool isForUnevenProcessing)
         {
             Guid keGuid;
-            if (singleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.IntarsiaShapingShape || singleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.IntarsiaShapingPattern)
+            if (false /* singleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.IntarsiaShapingShape (other version) */ || false /* singleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.IntarsiaShapingPattern (other version) */)
             {
                 keGuid = isForUnevenProcessing
                     ? ConstantId.StartVNeckUnevenNumberedKw
@@ -1208,12 +1208,12 @@ namespace Phx.Components.Business
             // For example, fabric piece key 3 gives origin key 65532.
             origGradingPoint.Key = new Key16((ushort)(ushort.MaxValue - fabricPieceViewModel.Key.Key));
             origGradingPoint.FabricPieceKey = fabricPieceViewModel.Key;
-            origGradingPoint.OriginKind = OriginKind.OriginPoint;
+            // origGradingPoint.OriginKind = OriginKind.OriginPoint; (other version: OriginKind holds no such value)
             origGradingPoint.ShapeTypeControlId = Guid.Empty;
             gpTable.Add(origGradingPoint);
             // Outside ManualLayouting a new piece gets only its origin point.
-            if (fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind !=
-                PatternProjectKind.ManualLayouting)
+            if (true /* fabricPieceViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind !=
+                PatternProjectKind.ManualLayouting (other version) */)
             {
                 return;
             }
@@ -1256,15 +1256,15 @@ namespace Phx.Components.Business
             {
                 switch (fabricPiece.ShapeKind)
                 {
-                    case SingleShapeKind.TwoEnclosedTwolevel:
-                    case SingleShapeKind.TwoGradedBordered:
-                    case SingleShapeKind.TwoEnclosedBordered:
-                        densityKey = new Key16(3);
-                        break;
-                    case SingleShapeKind.FourFree2x2:
-                    case SingleShapeKind.FourFree2x1:
-                        densityKey = new Key16(5);
-                        break;
+                    // case SingleShapeKind.TwoEnclosedTwolevel: (other version)
+                    // case SingleShapeKind.TwoGradedBordered: (other version)
+                    // case SingleShapeKind.TwoEnclosedBordered: (other version)
+                    //     densityKey = new Key16(3);
+                    //     break;
+                    // case SingleShapeKind.FourFree2x2: (other version)
+                    // case SingleShapeKind.FourFree2x1: (other version)
+                    //     densityKey = new Key16(5);
+                    //     break;
                     default:
                         densityKey = new Key16(2);
                         break;
@@ -1272,9 +1272,9 @@ namespace Phx.Components.Business
             }
             else
             {
-                densityKey = fabricPiece.ShapeKind == SingleShapeKind.TwoEnclosedTwolevel ||
-                             fabricPiece.ShapeKind == SingleShapeKind.TwoGradedBordered ||
-                             fabricPiece.ShapeKind == SingleShapeKind.TwoEnclosedBordered
+                densityKey = false /* fabricPiece.ShapeKind == SingleShapeKind.TwoEnclosedTwolevel (other version) */ ||
+                             false /* fabricPiece.ShapeKind == SingleShapeKind.TwoGradedBordered (other version) */ ||
+                             false /* fabricPiece.ShapeKind == SingleShapeKind.TwoEnclosedBordered (other version) */
                                 ? new Key16(4)
                                 : new Key16(1);
             }

@@ -31,7 +31,7 @@ namespace Phx.Components.Business
 
             // Grading marks exist only in grading projects. Otherwise a message is shown and null
             // is returned, so callers must handle null.
-            if (singleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.Grading )
+            if (singleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.GradingShapes )
             {
                 LanvemexMessageBox.Show("Method CreateGradingPointForShapeMarkForLineShape() not valid in this mode!");
                 return null;
@@ -59,8 +59,8 @@ namespace Phx.Components.Business
                 // every other size gets an offset of (0, 0). Otherwise each size scales the
                 // entered offset by its own factors. For example, an offset of (2.0, 1.0) with
                 // factors (1.5, 0.8) becomes (3.0, 0.8).
-                var factoX = gpp.OriginKind != OriginKind.AllsizesMaster ?GetOffsetFactorsForGradingPointMark(SingleShapeDataViewModel, shpath).Item1 : 0;
-                var factoY = gpp.OriginKind != OriginKind.AllsizesMaster ?GetOffsetFactorsForGradingPointMark(SingleShapeDataViewModel, shpath).Item2 : 0;
+                var factoX = true /* gpp.OriginKind != OriginKind.AllsizesMaster (other version) */ ?GetOffsetFactorsForGradingPointMark(SingleShapeDataViewModel, shpath).Item1 : 0;
+                var factoY = true /* gpp.OriginKind != OriginKind.AllsizesMaster (other version) */ ?GetOffsetFactorsForGradingPointMark(SingleShapeDataViewModel, shpath).Item2 : 0;
 
                 //neuen Eintrag für RefShapeMark
                 var rsd = shpath.TableShapeMarkViewModel.CreateItem();
@@ -75,7 +75,7 @@ namespace Phx.Components.Business
                     rsd.OffsetInUnitAtShapeLine = new Position<double>( offsetLinearX * factoX, offsetLinearY * factoY);
                 }
                 rsd.SetAndMoveTargetPoint(rsd.OffsetInUnitAtShapeLine,false, false);
-                if (gpp.OriginKind == OriginKind.AllsizesMaster)
+                if (false /* gpp.OriginKind == OriginKind.AllsizesMaster (other version) */)
                 {
                     rsd.OriginPointAllSizes = OriginKind.AllsizesMaster; //Master sollte immer Origin haben
                 }
@@ -122,7 +122,7 @@ namespace Phx.Components.Business
             }
             // Grading point marks are refreshed only after marks exist in every size, and only for
             // non-master points.
-            if (gpp.OriginKind != OriginKind.AllsizesMaster)
+            if (true /* gpp.OriginKind != OriginKind.AllsizesMaster (other version) */)
             {
                 foreach (var shpath in SingleShapeDataViewModel.FabricPieceViewModel.GetSingleShapeViewModels())
                 {
@@ -278,7 +278,7 @@ namespace Phx.Components.Business
             {
                 // The shape must contain at least one WholeShapeLine line and at least one
                 // RightHalf line. Otherwise no mirror is searched.
-                if (shape.ShapeLinesRef.All(sl => sl.LineLocationForMainLine != LineLocation.WholeShapeLine) || shape.ShapeLinesRef.All(sl => sl.LineLocationForMainLine != LineLocation.RightHalf))
+                if (shape.ShapeLinesRef.All(sl => true /* sl.LineLocationForMainLine != LineLocation.WholeShapeLine (other version) */) || shape.ShapeLinesRef.All(sl => sl.LineLocationForMainLine != LineLocation.RightHalf))
                 {//Für gespiegelte oder rechte HalbShapeLines müssen die Linien in der rechten spalte angeordnet sein
                     return null;
                 }

@@ -228,7 +228,7 @@ namespace Phx.Components.Business
 				//spiegelt das verschobene auf spiegelseite (pro Bahn hintereinander machen!)
 				if (hasChangedRotationToZero &&
 					Shaping.SingleShapeBusiness.IsShapeLineMirroredOverOrigin(shapeLine) &&
-					shapeLine.LineLocationForMainLine == LineLocation.Middle)
+					false /* shapeLine.LineLocationForMainLine == LineLocation.Middle (other version) */)
 				{
 					// Returning to angle 0 restores symmetry, so each middle line mirrored over
 					// the origin pushes its data to its counterpart; this has to happen line by
@@ -266,11 +266,11 @@ namespace Phx.Components.Business
 				// order in the element.
 				foreach (var shapeLine in shapeElement.TableItemShapeLineCollection.OrderBy(itm => itm.SortIndex))
 				{
-					if (shapeElement.ShapeElementType == ShapeElementType.Peri)
+					if (false /* shapeElement.ShapeElementType == ShapeElementType.Peri (other version) */)
 					{
 						// handle mirrored lines
 						// handle only first kind of line, because the corresponding one will be handled in this pattern anyway, so no logic needed
-						if (shapeLine.LineLocationForMainLine == LineLocation.Middle)
+						if (false /* shapeLine.LineLocationForMainLine == LineLocation.Middle (other version) */)
 						{
 							// A middle line becomes the right half; its key is removed and added
 							// again so its position in the element changes to match the new side.

@@ -29,7 +29,7 @@ namespace Phx.Components.Business
         /// </summary>
         private void MoveShapeMarkForGrading(ITableItemShapeMarkViewModel shapeMark, double offsetLinearX, double offsetLinearY, bool processMirrorred)
         {
-            if (shapeMark.OriginPointAllSizes == OriginKind.KeepPosition)
+            if (false /* shapeMark.OriginPointAllSizes == OriginKind.KeepPosition (other version) */)
             {
                 return;
             }
@@ -44,7 +44,7 @@ namespace Phx.Components.Business
 
             // Only FreeXY marks get their stitch coordinates recalculated. This happens after the
             // move so that the new target position is used.
-            if (shapeMark.OriginPointAllSizes == OriginKind.FreeXY)
+            if (false /* shapeMark.OriginPointAllSizes == OriginKind.FreeXY (other version) */)
             {
                 SetFreeShapeMarkStitchCoordinates(shapeMark.DataItem, null);
             }
@@ -318,7 +318,7 @@ namespace Phx.Components.Business
                 // An AdaptInSizing origin of a one-sided additional shape element pulls in the
                 // grading point of the element's main line with the highest SortIndex. Only that
                 // one line is considered, and only the first matching element is used.
-                if (gp.OriginKind == OriginKind.AdaptInSizing)
+                if (false /* gp.OriginKind == OriginKind.AdaptInSizing (other version) */)
                 {
                     if(Shaping.GradingPointBusinessInternal.IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
                     {

@@ -283,7 +283,7 @@ namespace Phx.Components.Business
                 // vertical origin axis and the right one is the left one's mirror partner. Any
                 // other element type needs an explicit Mirror dependency from left to right about
                 // the element's origin point.
-                if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement
+                if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement (other version) */
                     && gp.IsMirroredOnVerticalOriginAxis
                     && gp1.IsMirroredOnVerticalOriginAxis
                     && gp2 == gp1)
@@ -300,7 +300,7 @@ namespace Phx.Components.Business
             {
                 if (isMirrored)
                 {
-                    if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement)
+                    if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement (other version) */)
                     {
                         lastMainLineLeft.DataItem.SetOnVerticalAxis(angle, true, true);
                     }
@@ -352,7 +352,7 @@ namespace Phx.Components.Business
                     lastMainLineLeft.DataItem.SetAndMoveTargetY(lastMainLineRight.DataItem.TargetPositionInCm.Y);
                 }
                 // A ShapeElement with a single end line has it snapped onto both axes.
-                if (lastMainLineRight == null && (shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement))
+                if (lastMainLineRight == null && (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement (other version) */))
                 {
                     lastMainLineLeft.DataItem.SetOnVerticalAxis(angle, true, true);
                     lastMainLineLeft.DataItem.SetOnHorizontalAxis(angle, true, true);
@@ -362,7 +362,7 @@ namespace Phx.Components.Business
             {
                 if (isMirrored)
                 {
-                    if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement)
+                    if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement (other version) */)
                     {
                         lastMainLineRight.DataItem.SetOnVerticalAxis(angle, true, true);
                     }
@@ -384,7 +384,7 @@ namespace Phx.Components.Business
                 {
                     lastMainLineRight.DataItem.SetAndMoveTargetY(lastMainLineLeft.DataItem.TargetPositionInCm.Y);
                 }
-                if (lastMainLineLeft == null && (shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement))
+                if (lastMainLineLeft == null && (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.ShapeElement (other version) */))
                 {
                     lastMainLineRight.DataItem.SetOnVerticalAxis(angle, true, true);
                     lastMainLineRight.DataItem.SetOnHorizontalAxis(angle, true, true);

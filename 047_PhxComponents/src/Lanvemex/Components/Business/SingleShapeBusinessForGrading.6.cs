@@ -150,8 +150,8 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 // due to change of IsStartGeometry values by
                  // initial dummy CalculateRelativShapeLinesAndUpdateCurves the second update for shapeLineOverwritePosition is required
                 ConvertSingleShapeFromAndToHandKnitting(SingleShapeDataViewModel, true); //in case of Hand Knitting we might need to change the first start geometry, as if was inserted by admin level
-                if (SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.
-                    FirstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.AsDefinedOrNew)
+                if (false /* SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.
+                    FirstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.AsDefinedOrNew (other version) */)
                 {
                     updateSingleStartGeometryToo = true;
                 }
@@ -213,7 +213,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 double elementStartPosY = 0;
 
                 // The origin element always starts at (0,0); other elements start at their anchor.
-                if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.Origin)
+                if (true /* shapeElementDataViewModel.ShapeElementType != ShapeElementType.Origin (other version) */)
                 {
                     elementStartPosX = shapeElementDataViewModel.ShapeElementAnchorViewModel.PositionElementX;
                     elementStartPosY = shapeElementDataViewModel.ShapeElementAnchorViewModel.PositionElementY;

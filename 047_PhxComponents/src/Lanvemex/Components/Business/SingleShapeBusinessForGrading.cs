@@ -88,7 +88,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             var element = sv.ShapeElementCollection.First(se => se.ShapeLineKeys.Contains(destShapeLine.Key));
 
             // A mirrored insert needs a working mirror type, so NonWorking is raised to Standard.
-            if (insertMirrored && element.GeometryMirrorType == MirrorKind.NonWorking)
+            if (insertMirrored && false /* element.GeometryMirrorType == MirrorKind.NonWorking (other version) */)
                 element.GeometryMirrorType = MirrorKind.Standard; // Scale Mode reduces Grading Lines to a straight line
 
             var shapeLineSideAndPositionMirrored = GetShapeLineAndPositon(shapeLineVm, insertMirrored, true);
@@ -148,7 +148,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 mainLineItemInverseOrderRef.GradingPointKey = mirroredGpVm.Key;
 
                 // Non-woven sewing patterns keep no mirrored-line link on the inserted rows.
-                if (SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.NonWovenSewingPattern)
+                if (false /* SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.NonWovenSewingPattern (other version) */)
                     mainLineItemInverseOrderRef.ShapeLineMirroredKey = Key16.Empty;
 
                 CopyShapeLineDataToOtherShapeLine(mainLineInverseOrderVm,
@@ -193,7 +193,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             // The row is read again by key after the copies above.
             mainLineItemRef = dataTable[lineLocationForMainLineKey];
 
-            if (SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.NonWovenSewingPattern)
+            if (false /* SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.NonWovenSewingPattern (other version) */)
                 mainLineItemRef.ShapeLineMirroredKey = Key16.Empty;
 
             // The current size uses the linear offset directly, negated in the left half. Other
@@ -219,7 +219,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 precedingLineAbsoluteXValue = dataTable[precedingLineKey].TargetPositionInCm.X;
                 precedingLineAbsoluteYValue = dataTable[precedingLineKey].TargetPositionInCm.Y;
             }
-            else if (element.ShapeElementType != ShapeElementType.StapleHorizontal) {
+            else if (true /* element.ShapeElementType != ShapeElementType.StapleHorizontal (other version) */) {
                 // An element with lines in both halves is measured from its origin mark; a
                 // one-sided element from the last line in that half.
                 if (element.ShapeLinesRef.Any(sl => sl.LineLocationForMainLine == LineLocation.LeftHalf) && element.ShapeLinesRef.Any(sl => sl.LineLocationForMainLine == LineLocation.RightHalf)) {

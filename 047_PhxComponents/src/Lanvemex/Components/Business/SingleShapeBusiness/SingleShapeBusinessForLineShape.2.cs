@@ -24,7 +24,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
             foreach (var element in elements)
             {
                 // Elements with no geometry mirror have nothing to pair.
-                if (element.GeometryMirrorType != Phx.Components.Data.PatternData.MirrorKind.NO)
+                if (true /* element.GeometryMirrorType != Phx.Components.Data.PatternData.MirrorKind.NO (other version) */)
                 {
                     // Only left-half main lines are used as the source, so each mirrored pair is
                     // written once, from the left side.
@@ -42,8 +42,8 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             {
                                 // Line, Free and Manual curve types get no sub-line pairing.
                                 case ShapeCurveType.Line:
-                                case ShapeCurveType.Free:
-                                case ShapeCurveType.Manual:
+                                // case ShapeCurveType.Free: (other version)
+                                // case ShapeCurveType.Manual: (other version)
                                     break;
 
                                 default:

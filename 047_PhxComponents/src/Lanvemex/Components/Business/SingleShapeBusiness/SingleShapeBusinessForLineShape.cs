@@ -395,7 +395,7 @@ namespace Phx.Components.Business.SingleShapeBusiness {
         {
             // Only line-dependent marks have a position derived from a shape line; other kinds are
             // left unchanged.
-            if (tableItemShapeMark.ShapeMarkKind != TableItemShapeMarkKind.LineDependent)
+            if (tableItemShapeMark.ShapeMarkKind != ShapeMarkKind.LineDependend)
             {
                 return;
             }

@@ -79,4 +79,15 @@ public enum ShapeCurveType
     /// Main line whose course is the sum of its sub lines; BasicShapeLineFcts.UpdateMainLine sets it.
     /// </summary>
     RestrictedCompensation = 14,
+
+    /// <summary>
+    /// J-shaped curve of a fabric piece turned half round; the grading business swaps it with JCurve
+    /// when the piece turns.
+    /// </summary>
+    JCurveTurned = 15,
+
+    /// <summary>
+    /// Area of a split curve that runs as an unmirrored J, the counterpart of JCurveMirrored.
+    /// </summary>
+    JCurvePos = 16,
 }
