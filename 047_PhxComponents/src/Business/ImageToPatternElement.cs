@@ -146,10 +146,10 @@ namespace Phx.Components.Business
 
             IPatternElementData peData = DependencyInjectionFactory.GetInstance<IPatternElementData>();
             IPatternElementStateData peStateData = peData.StateData;
-            peStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.A;
-            peStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.A;
+            // peStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.A; (other version: NeedleActionId holds no A; the default needle data keeps its own values)
+            // peStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.A; (other version)
             peData.CreatePatternElement(this.writeableBitmap.PixelWidth, this.writeableBitmap.PixelHeight);
-            peData.MetaData.Source = PatternElementSource.Import;
+            peData.MetaData.Source = PatternElementSource.ImageImport;
             peData.MetaData.Name = Path.GetFileNameWithoutExtension(this.imageFileName) ?? string.Empty;
             var tabelle = peData.PatternProject.TableColor;
             // An empty color table is replaced by a loaded template; otherwise the table passed to
@@ -171,7 +171,7 @@ namespace Phx.Components.Business
                 // to row 9.
                 int currentLine = this.writeableBitmap.PixelHeight - 1 - y;
                 IRowData rowData = peStateData.GetRowByIndex(currentLine);
-                rowData.RowKind = RowKind.SingleRow;
+                // rowData.RowKind = RowKind.SingleRow; (other version: RowKind holds no SingleRow; the row keeps its kind)
 
                 INeedleDataColorIndexFrontRw needleDataColorIndexFrontRw = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 INeedleDataColorIndexRearRw needleDataColorIndexRearRw = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();

@@ -54,8 +54,8 @@ namespace Phx.Components.Business.Importers {
             if (leftSteps.Count + rightSteps.Count > 654) {
                 var imageImport = DependencyInjectionFactory.GetInstance<IImageImport>();
                 var totalColors = imageImport.GetTotalColors(writeableBitmap, null, out _);
-                var colorMap = imageImport.GetReducedColorMap(2, totalColors.ToList(), ColorReductionType.MedianCutColorReducer);
-                var reducedBitmapSource = imageImport.GetReducedBitmapSource(writeableBitmap, colorMap);
+                var colorMap = imageImport.GetReducedColorMap(2, totalColors.ToList(), ColorReductionType.MedianCutColorReducer, null);
+                var reducedBitmapSource = imageImport.GetReducedBitmapSource(writeableBitmap, colorMap, null);
                 writeableBitmap = BitmapFactory.ConvertToPbgra32Format(reducedBitmapSource);
                 if (writeableBitmap == null) {
                     return null;
@@ -152,8 +152,8 @@ namespace Phx.Components.Business.Importers {
             if (leftSteps.Count + rightSteps.Count > 654) {
                 var imageImport = DependencyInjectionFactory.GetInstance<IImageImport>();
                 var totalColors = imageImport.GetTotalColors(bitmap, null, out _);
-                var colorMap = imageImport.GetReducedColorMap(2, totalColors.ToList(), ColorReductionType.MedianCutColorReducer);
-                var bitmapSource = imageImport.GetReducedBitmapSource(bitmap, colorMap);
+                var colorMap = imageImport.GetReducedColorMap(2, totalColors.ToList(), ColorReductionType.MedianCutColorReducer, null);
+                var bitmapSource = imageImport.GetReducedBitmapSource(bitmap, colorMap, null);
                 bitmap = BitmapFactory.ConvertToPbgra32Format(bitmapSource);
                 if (bitmap == null) {
                     return null;
@@ -217,10 +217,10 @@ namespace Phx.Components.Business.Importers {
             var newFabricPiece = tableFabricPiece.CreateItem();
             newFabricPiece.Key = tableFabricPiece.GetNextFreeMainKey();
             newFabricPiece.Name = fileName;
-            newFabricPiece.StitchDensityPatternKey = 1;
-            newFabricPiece.StitchDensityStartKey = 1;
+            newFabricPiece.StitchDensityPatternKey = (Key16)1;
+            newFabricPiece.StitchDensityStartKey = (Key16)1;
             newFabricPiece.FillKnittingElementOrNeedleAction = new UnionKeKeyOrId(ConstantId.DefaultFillKnittingElementId);
-            newFabricPiece.PatternColorKey = 1;
+            newFabricPiece.PatternColorKey = (Key16)1;
             newFabricPiece.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = new UnionKeKeyOrId(ConstantId.DefaultProtectionRowsModuleWithComb);
             tableFabricPiece.Add(newFabricPiece);
 
@@ -249,7 +249,7 @@ namespace Phx.Components.Business.Importers {
             // GetNextFreeMainKey.
             newGradingPoint.Key = (Key16)(65535 - newFabricPiece.Key.Key);
             newGradingPoint.FabricPieceKey = newFabricPiece.Key;
-            newGradingPoint.OriginKind = OriginKind.AllSizes;
+            // newGradingPoint.OriginKind = OriginKind.AllSizes; (other version: OriginKind holds no such value)
             tableGradingPoint.Add(newGradingPoint);
 
             // Create shape mark
@@ -258,7 +258,7 @@ namespace Phx.Components.Business.Importers {
             newShapeMark.Key = tableShapeMark.GetNextFreeKey();
             newShapeMark.ShapeMarkKind = ShapeMarkKind.Free;
             newShapeMark.GradingPointKey = newGradingPoint.Key;
-            newShapeMark.OriginPointAllSizes = OriginKind.AllSizes;
+            // newShapeMark.OriginPointAllSizes = OriginKind.AllSizes; (other version: OriginKind holds no such value)
             newSingleShape.TableShapeMark.Add(newShapeMark);
 
             // The origin grading point is attached only when a base element exists.
