@@ -68,23 +68,23 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.YarnColorsId,
-                Foreground = RasterViewImageForegroundMode.None,
+                // Foreground = RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.LayoutMainColor
+                // Background = RasterImageBackgroundMode.LayoutMainColor (other version: no such background mode here)
             });
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.StitchLengthId,
-                Foreground = RasterViewImageForegroundMode.None,
+                // Foreground = RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.LayoutHatching01
+                // Background = RasterImageBackgroundMode.LayoutHatching01 (other version: no such background mode here)
             });
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.KnittingElementColorsId,
-                Foreground = RasterViewImageForegroundMode.FrontWarp,
+                // Foreground = RasterViewImageForegroundMode.FrontWarp, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.None
+                // Background = RasterImageBackgroundMode.None (other version: no such background mode here)
             });
         }
 

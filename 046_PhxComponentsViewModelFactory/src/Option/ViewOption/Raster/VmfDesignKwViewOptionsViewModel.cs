@@ -243,13 +243,10 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
                                 this.isRasterformBorderColorTableVisible = Convert.ToBoolean(loadAttribute.Value);
                                 break;
 
-                            // The layout can also come from a DockingLayout string attribute.
-                            // Child elements are read after all attributes, so a Layout element
-                            // overrides it.
-                            case DesignViewOptionProperties.DockingLayout:
-                                var layoutString = Convert.ToString(loadAttribute.Value);
-                                layout = DockSiteLayoutHelper.ConvertLayoutStringToXmlLayout(layoutString);
-                                break;
+                            // case DesignViewOptionProperties.DockingLayout: (other version: a layout string attribute; the layout is read from the Layout element)
+                            //     var layoutString = Convert.ToString(loadAttribute.Value);
+                            //     layout = DockSiteLayoutHelper.ConvertLayoutStringToXmlLayout(layoutString);
+                            //     break;
                         }
                     }
 
@@ -358,37 +355,37 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
             this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.YarnColorsId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.None,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.InnerPatternColor,
+                // Background = RasterImageBackgroundMode.InnerPatternColor, (other version: no such background mode here)
             });
             this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.BackgroundPatternColorAndForegroundDisabled,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.BackgroundColor,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.BackgroundColor, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.InnerPatternColor,
+                // Background = RasterImageBackgroundMode.InnerPatternColor, (other version: no such background mode here)
             });
             this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.StitchLengthId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.None,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.StitchLengthValue,
+                // Background = RasterImageBackgroundMode.StitchLengthValue, (other version: no such background mode here)
             });
             this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.KnittingElementColorsId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Symbol,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Symbol, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.None,
+                // Background = RasterImageBackgroundMode.None, (other version: no such background mode here)
             });
             this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.BackgroundAndForegroundDisabled,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.BackgroundColor,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.BackgroundColor, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.SimulationViewBackgroundColor,
+                // Background = RasterImageBackgroundMode.SimulationViewBackgroundColor, (other version: no such background mode here)
             });
         }
 

@@ -149,25 +149,25 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.YarnColorsId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Standard,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Standard, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.YarnColor|RasterImageBackgroundMode.ColorBar
+                // Background = RasterImageBackgroundMode.YarnColor|RasterImageBackgroundMode.ColorBar (other version: no such background mode here)
             });
 
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.StitchLengthId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Standard,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Standard, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.Pattern|RasterImageBackgroundMode.ColorSection
+                // Background = RasterImageBackgroundMode.Pattern|RasterImageBackgroundMode.ColorSection (other version: no such background mode here)
             });
 
             DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
             {
                 Id = SymbolViewDisplayParameterDefaultOption.KnittingElementColorsId,
-                Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Inverted,
+                // Foreground = RasterImageForegroundMode.RasterViewImageForegroundMode.Inverted, (other version: no such foreground mode here)
                 MiddleHorizontal = null,
-                Background = RasterImageBackgroundMode.ColorBar
+                // Background = RasterImageBackgroundMode.ColorBar (other version: no such background mode here)
             });
         }
 

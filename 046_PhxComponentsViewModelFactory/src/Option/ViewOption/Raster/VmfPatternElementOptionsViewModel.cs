@@ -136,23 +136,23 @@ public partial class VmfPatternElementOptionsViewModel : VmfRasterViewBaseOption
         this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
         {
             Id = SymbolViewDisplayParameterDefaultOption.YarnColorsId,
-            Foreground = RasterViewImageForegroundMode.None,
+            // Foreground = RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
             MiddleHorizontal = null,
-            Background = Native.RasterImageBackgroundMode.Cell,
+            // Background = Native.RasterImageBackgroundMode.Cell, (other version: no such background mode here)
         });
         this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
         {
             Id = SymbolViewDisplayParameterDefaultOption.StitchLengthId,
-            Foreground = RasterViewImageForegroundMode.None,
+            // Foreground = RasterViewImageForegroundMode.None, (other version: no such foreground mode here)
             MiddleHorizontal = null,
-            Background = Native.RasterImageBackgroundMode.ValueYellow,
+            // Background = Native.RasterImageBackgroundMode.ValueYellow, (other version: no such background mode here)
         });
         this.DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel
         {
             Id = SymbolViewDisplayParameterDefaultOption.KnittingElementColorsId,
-            Foreground = RasterViewImageForegroundMode.Cell,
+            // Foreground = RasterViewImageForegroundMode.Cell, (other version: no such foreground mode here)
             MiddleHorizontal = null,
-            Background = Native.RasterImageBackgroundMode.Black,
+            // Background = Native.RasterImageBackgroundMode.Black, (other version: no such background mode here)
         });
     }
 

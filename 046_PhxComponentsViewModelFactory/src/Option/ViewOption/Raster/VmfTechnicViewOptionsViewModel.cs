@@ -140,27 +140,27 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 		protected override void SetDefaultDisplayParameter() {
 			DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel {
 				Id = SymbolViewDisplayParameterDefaultOption.YarnColorsId,
-				Foreground = RasterViewImageForegroundMode.First,
+				// Foreground = RasterViewImageForegroundMode.First, (other version: no such foreground mode here)
 				MiddleHorizontal = null,
-				Background = RasterImageBackgroundMode.Second
+				// Background = RasterImageBackgroundMode.Second (other version: no such background mode here)
 			});
 			DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel {
 				Id = SymbolViewDisplayParameterDefaultOption.StitchLengthId,
-				Foreground = RasterViewImageForegroundMode.First,
+				// Foreground = RasterViewImageForegroundMode.First, (other version: no such foreground mode here)
 				MiddleHorizontal = null,
-				Background = RasterImageBackgroundMode.Fourth
+				// Background = RasterImageBackgroundMode.Fourth (other version: no such background mode here)
 			});
 			DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel {
 				Id = SymbolViewDisplayParameterDefaultOption.KnittingElementColorsId,
-				Foreground = RasterViewImageForegroundMode.Second,
+				// Foreground = RasterViewImageForegroundMode.Second, (other version: no such foreground mode here)
 				MiddleHorizontal = null,
-				Background = RasterImageBackgroundMode.First
+				// Background = RasterImageBackgroundMode.First (other version: no such background mode here)
 			});
 			DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel {
 				Id = SymbolViewDisplayParameterDefaultOption.YarnCarrierColorsId,
-				Foreground = RasterViewImageForegroundMode.First,
+				// Foreground = RasterViewImageForegroundMode.First, (other version: no such foreground mode here)
 				MiddleHorizontal = null,
-				Background = RasterImageBackgroundMode.Third
+				// Background = RasterImageBackgroundMode.Third (other version: no such background mode here)
 			});
 		}
 

@@ -200,9 +200,9 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 		protected override void SetDefaultDisplayParameter() {
 			DisplayParameterOptionViewModel.AddEntry(new RasterViewDisplayParameterEntryViewModel {
 				Id = SymbolViewDisplayParameterDefaultOption.YarnCarrierColorsId,
-				Foreground = RasterViewImageForegroundMode.First,
+				// Foreground = RasterViewImageForegroundMode.First, (other version: no such foreground mode here)
 				MiddleHorizontal = null,
-				Background = RasterImageBackgroundMode.Third
+				// Background = RasterImageBackgroundMode.Third (other version: no such background mode here)
 			});
 		}
 

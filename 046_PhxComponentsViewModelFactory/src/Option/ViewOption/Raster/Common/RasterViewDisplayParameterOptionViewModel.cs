@@ -29,40 +29,40 @@ public class RasterViewDisplayParameterOptionViewModel : BindingBase, IRasterVie
         // Id overwrite their settings through AddEntry instead of adding duplicates.
         Items.Add(new RasterViewDisplayParameterEntryViewModel
         {
-            Foreground = RasterViewImageForegroundMode.ForegroundOriginal,
-            Background = RasterImageBackgroundMode.ClearTrnsparent,
+            // Foreground = RasterViewImageForegroundMode.ForegroundOriginal, (other version: no such foreground mode here)
+            // Background = RasterImageBackgroundMode.ClearTrnsparent, (other version: no such background mode here)
             IsUserDefined = true,
             Id = SymbolViewDisplayParameterDefaultOption.UserDefinitionId1
         });
 
         Items.Add(new RasterViewDisplayParameterEntryViewModel
         {
-            Foreground = RasterViewImageForegroundMode.ForegroundOriginal,
-            Background = RasterImageBackgroundMode.BlackIsTransparent,
+            // Foreground = RasterViewImageForegroundMode.ForegroundOriginal, (other version: no such foreground mode here)
+            // Background = RasterImageBackgroundMode.BlackIsTransparent, (other version: no such background mode here)
             IsUserDefined = true,
             Id = SymbolViewDisplayParameterDefaultOption.UserDefinitionId2
         });
 
         Items.Add(new RasterViewDisplayParameterEntryViewModel
         {
-            Foreground = RasterViewImageForegroundMode.ForegroundOriginal,
-            Background = RasterImageBackgroundMode.BlackIsTransparent,
+            // Foreground = RasterViewImageForegroundMode.ForegroundOriginal, (other version: no such foreground mode here)
+            // Background = RasterImageBackgroundMode.BlackIsTransparent, (other version: no such background mode here)
             IsUserDefined = true,
             Id = SymbolViewDisplayParameterDefaultOption.UserDefinitionId3
         });
 
         Items.Add(new RasterViewDisplayParameterEntryViewModel
         {
-            Foreground = RasterViewImageForegroundMode.ForegroundOriginal,
-            Background = RasterImageBackgroundMode.BlackIsTransparent,
+            // Foreground = RasterViewImageForegroundMode.ForegroundOriginal, (other version: no such foreground mode here)
+            // Background = RasterImageBackgroundMode.BlackIsTransparent, (other version: no such background mode here)
             IsUserDefined = true,
             Id = SymbolViewDisplayParameterDefaultOption.UserDefinitionId4
         });
 
         Items.Add(new RasterViewDisplayParameterEntryViewModel
         {
-            Foreground = RasterViewImageForegroundMode.ForegroundOriginal,
-            Background = RasterImageBackgroundMode.BlackIsTransparent,
+            // Foreground = RasterViewImageForegroundMode.ForegroundOriginal, (other version: no such foreground mode here)
+            // Background = RasterImageBackgroundMode.BlackIsTransparent, (other version: no such background mode here)
             IsUserDefined = true,
             Id = SymbolViewDisplayParameterDefaultOption.UserDefinitionId5
         });
