@@ -90,7 +90,7 @@ public class TableColorCombinationControlViewModel : TableBaseControlViewModel<I
 
         // Created before the initial item load below, because SelectedItem's setter calls Update2
         // on it and would fail if it were still null.
-        ColorCombinationSelectedItemViewModel = new ColorCombinationSelectedItemViewModel(this.PatternProjectDataViewModel, this);
+        ColorCombinationSelectedItemViewModel = new ColorCombinationSelectedItemViewModel(this.PatternProjectDataViewModel, this, null);
             
         // Feeds the items already in the table through the same handler used for later additions,
         // so existing combinations get wrappers as well.
@@ -198,7 +198,7 @@ public class TableColorCombinationControlViewModel : TableBaseControlViewModel<I
             ITableItemColorSchemaViewModel firstItem = PatternProjectDataViewModel.TableColorSchemaViewModel.Items.First();
             // Only colours that both appear in the pattern's used keys and exist in the colour
             // table are added; an unused colour key is skipped.
-            List<Key16> usedKeys = SelectedSinglePatternDataViewModel.SinglePattern.UsedInformation.GetUsedTableKeys(TableKind.YarnColor).ToList();
+            List<Key16> usedKeys = SelectedSinglePatternDataViewModel.SinglePattern.UsedInformation.GetUsedTableKeys(TableKind.Color).ToList();
             foreach (var itm in PatternProjectDataViewModel.TableColorViewModel.Items.Where(itm => usedKeys.Contains(itm.Key)).ToList()) {
                 var newItem2 = new YarnColorCombinationItem() {IsMainColor = false, ColorSchemaKey = firstItem.Key, YarnColorKey = itm.Key};
                 newItem.Add(newItem2);
@@ -208,7 +208,7 @@ public class TableColorCombinationControlViewModel : TableBaseControlViewModel<I
         {
             // With no schema available, the entries are tied to schema key 0 instead of a real
             // schema.
-            List<Key16> usedKeys = SelectedSinglePatternDataViewModel.SinglePattern.UsedInformation.GetUsedTableKeys(TableKind.YarnColor).ToList();
+            List<Key16> usedKeys = SelectedSinglePatternDataViewModel.SinglePattern.UsedInformation.GetUsedTableKeys(TableKind.Color).ToList();
             foreach (var itm in PatternProjectDataViewModel.TableColorViewModel.Items.Where(itm => usedKeys.Contains(itm.Key)).ToList()) {
                 var newItem2 = new YarnColorCombinationItem() {IsMainColor = false, ColorSchemaKey = new Key16(0), YarnColorKey = itm.Key};
                 newItem.Add(newItem2);
