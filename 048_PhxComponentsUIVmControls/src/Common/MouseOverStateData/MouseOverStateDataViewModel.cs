@@ -154,19 +154,20 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
         /// Shape flags that are shown as separate items in ShapeFlagItemViewModels. Module region
         /// flags are masked out before this list is checked.
         /// </summary>
-        private static readonly FormFlags[] formFlagsWoModules = new[]
+        private static readonly FormFlags[] formFlagsWoModules = new FormFlags[]
         {
-            FormFlags.RegularTube,
-            FormFlags.TubeRound,
-            FormFlags.TubeRoundAndNoHook,
-            FormFlags.ModulesInUse90Deg,
-            FormFlags.ModulesInUse180Deg,
-            FormFlags.RegularFormNoYarnWindings,
-            FormFlags.DoubleTubeFront,
-            FormFlags.DoubleTubeRear,
-            FormFlags.TranslationCabledFormSelectedToTenterFront,
-            FormFlags.TranslationCabledFormSelectedToTenterRear,
-            FormFlags.TranslationCabledFormHasYarnWindings,
+            // (other version: FormFlags holds none of these flags)
+            // FormFlags.RegularTube,
+            // FormFlags.TubeRound,
+            // FormFlags.TubeRoundAndNoHook,
+            // FormFlags.ModulesInUse90Deg,
+            // FormFlags.ModulesInUse180Deg,
+            // FormFlags.RegularFormNoYarnWindings,
+            // FormFlags.DoubleTubeFront,
+            // FormFlags.DoubleTubeRear,
+            // FormFlags.TranslationCabledFormSelectedToTenterFront,
+            // FormFlags.TranslationCabledFormSelectedToTenterRear,
+            // FormFlags.TranslationCabledFormHasYarnWindings,
         };
 
         public NeedleActionIds DebugNeedleActions { get; } = new NeedleActionIds();
@@ -398,7 +399,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             }
         }
 
-        public bool IsTechnicStateOrRecolorSlimState => StateData.StateKind == StateKind.TechnicState || StateData.StateKind == StateKind.RecolorSlimState;
+        public bool IsTechnicStateOrRecolorSlimState => StateData.StateKind == StateKind.Technic || StateData.StateKind == StateKind.RecolorSlim;
 
         public bool IsTooltipVisible => IsRightGranted(SecurityRights.TechnicStateDeepInfo);
 
@@ -1164,12 +1165,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
             if (front.Key == 0)
             {
-                front = row.GetNeedleDataAt<Key16>(NeedleDataKind.ColorKeyFront, cursorPosition.X, singleBedMode);
+                front = row.GetNeedleDataAt<Key16>(NeedleDataKind.ColorIndexFront, cursorPosition.X, singleBedMode);
             }
 
             if (rear.Key == 0)
             {
-                rear = row.GetNeedleDataAt<Key16>(NeedleDataKind.ColorKeyRear, cursorPosition.X, singleBedMode);
+                rear = row.GetNeedleDataAt<Key16>(NeedleDataKind.ColorIndexRear, cursorPosition.X, singleBedMode);
             }
         }
 
@@ -1193,12 +1194,36 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             if (knittingElementKey.Key == 0)
             {
                 knittingElementKey = row.GetNeedleDataAt<KeKey16>(
-                    NeedleDataKind.ModuleKey,
+                    NeedleDataKind.KeKey,
                     cursorPosition.X,
                     showRacking);
             }
 
             return knittingElementKey;
+        }
+
+        private static void GetValidKnittingActionValues(
+            Position<int> cursorPosition,
+            bool showRacking,
+            IRowData row,
+            out SymbolId symbolId,
+            out ushort offsetX,
+            out ushort offsetY)
+        {
+            symbolId = row.GetNeedleDataAt<SymbolId>(NeedleDataKind.SymbolId, cursorPosition.X, showRacking);
+            offsetX = row.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetX, cursorPosition.X, showRacking);
+            offsetY = row.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetY, cursorPosition.X, showRacking);
+        }
+
+        private static void GetValidNeedleAction(
+            Position<int> cursorPosition,
+            bool showRacking,
+            IRowData row,
+            out NeedleActionId front,
+            out NeedleActionId rear)
+        {
+            front = row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, cursorPosition.X, showRacking);
+            rear = row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, cursorPosition.X, showRacking);
         }
 
         private static void GetValidShapeData(
@@ -1211,17 +1236,17 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             out Key16 formMarkKey)
         {
             formModuleKey = row.GetNeedleDataAt<KeKey16>(
-                NeedleDataKind.ModuleShapeKey,
+                NeedleDataKind.FormModuleKey,
                 cursorPosition.X,
                 showRacking);
 
             formFlags = row.GetNeedleDataAt<FormFlags>(
-                NeedleDataKind.ShapeFlagsExt,
+                NeedleDataKind.FormFlags,
                 cursorPosition.X,
                 showRacking);
 
             formBorderColorKey = row.GetNeedleDataAt<Key16>(
-                NeedleDataKind.FormBorderKey,
+                NeedleDataKind.FormBorderColorKey,
                 cursorPosition.X,
                 showRacking);
 
@@ -1244,7 +1269,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             if (stitchLengthFront.Key == 0)
             {
                 stitchLengthFront = row.GetNeedleDataAt<Key16>(
-                    NeedleDataKind.StitchLengthKeyFront,
+                    NeedleDataKind.StitchLengthIndexFront,
                     cursorPosition.X,
                     showRacking);
             }
@@ -1252,7 +1277,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             if (stitchLengthRear.Key == 0)
             {
                 stitchLengthRear = row.GetNeedleDataAt<Key16>(
-                    NeedleDataKind.StitchLengthKeyRear,
+                    NeedleDataKind.StitchLengthIndexRear,
                     cursorPosition.X,
                     showRacking);
             }
@@ -1272,13 +1297,13 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
             if (front.Key == 0)
             {
-                front = row.GetNeedleDataAt<Key16>(NeedleDataKind.YcDefinitionKeyFront, cursorPosition.X,
+                front = row.GetNeedleDataAt<Key16>(NeedleDataKind.YcDefinitionColorKeyFront, cursorPosition.X,
                     singleBedMode);
             }
 
             if (rear.Key == 0)
             {
-                rear = row.GetNeedleDataAt<Key16>(NeedleDataKind.YcDefinitionKeyRear, cursorPosition.X, singleBedMode);
+                rear = row.GetNeedleDataAt<Key16>(NeedleDataKind.YcDefinitionColorKeyRear, cursorPosition.X, singleBedMode);
             }
         }
 
@@ -1349,9 +1374,9 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             {
                 // Only the module region part of the shape flags affects the brush, so other shape
                 // flags do not change the module preview.
-                var flags = FormFlags & FormFlags.AllModuleRegionShapeFlagsMask;
+                var flags = FormFlags & FormFlags.ReservedForNarrowingAndWidening;
                 var brush = GetInstance<IKnitVectorCache2>()
-                    .GetShapeSymbolBrush(moduleViewModel.ModuleType, KwLayerVisualInfo.Default, flags, (Color)moduleViewModel.MetaData.Color);
+                    .GetShapeSymbolBrush(moduleViewModel.ModuleType, KwLayerVisualInfo.None, flags, moduleViewModel.MetaData.Color.Color);
                 FormModuleContentBrush = brush;
                 return;
             }
@@ -1375,12 +1400,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             if (IsRightGranted(SecurityRights.TechnicStateDeepInfo))
             {
                 YcDefinitionColorFrontKey = row.GetNeedleDataAt<Key16>(
-                    NeedleDataKind.YcDefinitionKeyFront,
+                    NeedleDataKind.YcDefinitionColorKeyFront,
                     StateCoordinate.X,
                     showRacking);
 
                 YcDefinitionColorRearKey = row.GetNeedleDataAt<Key16>(
-                    NeedleDataKind.YcDefinitionKeyRear,
+                    NeedleDataKind.YcDefinitionColorKeyRear,
                     StateCoordinate.X,
                     showRacking);
             }
@@ -1676,12 +1701,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     // a combined entry in the needle action table.
                     if (NeedleActions.Front == NeedleActionId.Not)
                     {
-                        NeedleActions.Front = NeedleActionId.MissStitchFront;
+                        // NeedleActions.Front = NeedleActionId.MissStitchFront; (other version: NeedleActionId holds no miss stitch)
                     }
 
                     if (NeedleActions.Rear == NeedleActionId.Not)
                     {
-                        NeedleActions.Rear = NeedleActionId.MissStitchRear;
+                        // NeedleActions.Rear = NeedleActionId.MissStitchRear; (other version: NeedleActionId holds no miss stitch)
                     }
 
                     SymbolId = symbolId;
@@ -1740,12 +1765,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     {
                         if (NeedleActions.Front == NeedleActionId.Not)
                         {
-                            NeedleActions.Front = NeedleActionId.MissStitchFront;
+                            // NeedleActions.Front = NeedleActionId.MissStitchFront; (other version: NeedleActionId holds no miss stitch)
                         }
 
                         if (NeedleActions.Rear == NeedleActionId.Not)
                         {
-                            NeedleActions.Rear = NeedleActionId.MissStitchRear;
+                            // NeedleActions.Rear = NeedleActionId.MissStitchRear; (other version: NeedleActionId holds no miss stitch)
                         }
                     }
                 }
@@ -1761,7 +1786,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             var row = CurrentRow;
             var showRacking = MouseOverStateDataDataSource.GetShowRacking();
             var nrmKey = row.GetNeedleDataAt<NeedleRangeMark>(
-                NeedleDataKind.NrmKey,
+                NeedleDataKind.NeedleRangeMarks,
                 StateCoordinate.X,
                 showRacking);
 
@@ -2086,26 +2111,26 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
                 switch (moduleRegionKind)
                 {
-                    case ModuleRegionKind.Mirrored:
-                        // First throws if the mirror kind table has no Yes entry.
-                        ModuleRegionKindDisplayName = "(" + looktMirrorKind.Items
-                                                          .First(itm => itm.Value == MirrorKind.Yes).DisplayText + ")";
+                    // other version: case ModuleRegionKind.Mirrored: (ModuleRegionKind holds no such region)
+                        // // First throws if the mirror kind table has no Yes entry.
+                        // ModuleRegionKindDisplayName = "(" + looktMirrorKind.Items
+                                                          // .First(itm => itm.Value == MirrorKind.Yes).DisplayText + ")";
 
-                        break;
-                    case ModuleRegionKind.ApplyOnKnitLayer:
-                        ModuleRegionKindDisplayName = "(" + ktData.Items
-                                                          .First(itm => itm.Value == KnittingTechnology.W).DisplayText + ")";
+                        // break;
+                    // other version: case ModuleRegionKind.ApplyOnKnitLayer: (ModuleRegionKind holds no such region)
+                        // ModuleRegionKindDisplayName = "(" + ktData.Items
+                                                          // .First(itm => itm.Value == KnittingTechnology.W).DisplayText + ")";
 
-                        break;
-                    case ModuleRegionKind.ActionRowLimiter:
-                        ModuleRegionKindDisplayName =
-                            $"({ktData.Items.First(itm => itm.Value == KnittingTechnology.W).DisplayText} {looktMirrorKind.Items.First(itm => itm.Value == MirrorKind.Yes).DisplayText})";
+                        // break;
+                    // other version: case ModuleRegionKind.ActionRowLimiter: (ModuleRegionKind holds no such region)
+                        // ModuleRegionKindDisplayName =
+                            // $"({ktData.Items.First(itm => itm.Value == KnittingTechnology.W).DisplayText} {looktMirrorKind.Items.First(itm => itm.Value == MirrorKind.Yes).DisplayText})";
 
-                        break;
-                    // The master module region adds no suffix, so the display name stays empty.
-                    case ModuleRegionKind.MasterModule:
+                        // break;
+                    // // The master module region adds no suffix, so the display name stays empty.
+                    // other version: case ModuleRegionKind.MasterModule: (ModuleRegionKind holds no such region)
 
-                        break;
+                        // break;
                 }
 
                 if (isTooltipVisible)
@@ -2241,7 +2266,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
                 // Module region bits are stripped first, so only the plain shape flags listed in
                 // formFlagsWoModules can produce items.
-                var flag32NoShape = FormFlags & ~FormFlags.AllModuleRegionShapeFlagsMask;
+                var flag32NoShape = FormFlags & ~FormFlags.ReservedForNarrowingAndWidening;
 
                 foreach (var flag in formFlagsWoModules)
                 {
@@ -2311,12 +2336,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
             // A coloured yarn carrier colour is replaced by the carrier colour whose first
             // assigned technic colour is this entry. The result is null when no carrier matches.
-            if (YarnCarrierOrYarnCarrierAssignColorViewModel.ColorType == TableColorTypes.ColoredYc)
+            if (false) // YarnCarrierOrYarnCarrierAssignColorViewModel.ColorType == TableColorTypes.ColoredYc (other version: no such colour type)
             {
                 var ycTable = orderViewModel.TableYcViewModel;
                 // Recolor slim states read carriers from their own yarn carrier table rather than
                 // the order's table.
-                if (StateData.StateKind == StateKind.RecolorSlimState && orderViewModel.RecolorSlimStateViewModel != null)
+                if (StateData.StateKind == StateKind.RecolorSlim && orderViewModel.RecolorSlimStateViewModel != null)
                 {
                     ycTable = orderViewModel.RecolorSlimStateViewModel.TableYcViewModel;
                 }
@@ -2336,7 +2361,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             // set nothing.
             switch (colorViewModel.ColorType)
             {
-                case TableColorTypes.MultiSystemYarn:
+                case TableColorTypes.MultiSystemYcColor:
                 {
                     TableItemMultiSystemYarnCarrierViewModel = orderViewModel.TableMultiSystemYarnCarrierViewModel
                         .Items.FirstOrDefault(itm =>
@@ -2344,7 +2369,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
                     break;
                 }
-                case TableColorTypes.Plating:
+                case TableColorTypes.PlatingYcColor:
                 {
                     TableItemPlatingYarnCarrierViewModel = orderViewModel.TablePlatingYarnCarrierViewModel
                         .Items.FirstOrDefault(itm =>
