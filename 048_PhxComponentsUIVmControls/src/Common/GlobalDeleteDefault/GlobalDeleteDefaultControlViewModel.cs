@@ -37,13 +37,13 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
         PatternProjectDataViewModel = patternProjectDataViewModel;
         GlobalStatus.DrawingAttributes.Changed += OnDrawingAttributesChanged;
         // The flags are read from the current global state once, so the buttons show modes already
-        // set before this view model existed; NeedleRangeMark and FormTransparency are not read
+        // set before this view model existed; GlobalDeleteFinishingLayer and PendingFormTransparency are not read
         // here and stay false until their change event arrives.
         OnDrawingAttributesChanged(GlobalStatus,
-            new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.FormDefault));
+            new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.GlobalControlData));
         OnDrawingAttributesChanged(GlobalStatus,
-            new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.DeleteNeedleData));
-        OnDrawingAttributesChanged(GlobalStatus, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.Delete));
+            new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.GlobalNeedleData));
+        OnDrawingAttributesChanged(GlobalStatus, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.GlobalDelete));
         GlobalDeleteControlDataCommand = new ActionRibbonCommand(OnGlobalDeleteControlDataCommandExecute)
         {
             LabelTranslationKey = "MainWindow_Button_GlobalDeleteControlData",
@@ -212,14 +212,14 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
 
     /// <summary>
     /// Each kind drives its own toggle flag; a flag is true only when the stored attribute has the
-    /// matching interface, so a FormDefault entry sets at most one of the default and
+    /// matching interface, so a GlobalControlData entry sets at most one of the default and
     /// delete-control-data flags. Kinds not listed are ignored.
     /// </summary>
     private void OnDrawingAttributesChanged(object sender, EventArgs<DrawingAttributeKind> e)
     {
         switch (e.Argument)
         {
-            case DrawingAttributeKind.DeleteNeedleData:
+            case DrawingAttributeKind.GlobalNeedleData:
                 if (GlobalStatus.DrawingAttributes.ContainsKey(e.Argument))
                 {
                     IsGlobalDeleteNeedleDataActive =
@@ -231,7 +231,7 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
                 }
 
                 break;
-            case DrawingAttributeKind.Delete:
+            case DrawingAttributeKind.GlobalDelete:
                 if (GlobalStatus.DrawingAttributes.ContainsKey(e.Argument))
                 {
                     IsGlobalDeleteActive =
@@ -243,8 +243,8 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
                 }
 
                 break;
-            case DrawingAttributeKind.FormDefault:
-                // FormDefault is shared by two buttons: a default attribute lights the default
+            case DrawingAttributeKind.GlobalControlData:
+                // GlobalControlData is shared by two buttons: a default attribute lights the default
                 // button and a delete attribute lights the delete-control-data button.
                 if (GlobalStatus.DrawingAttributes.ContainsKey(e.Argument))
                 {
@@ -260,7 +260,7 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
                 }
 
                 break;
-            case DrawingAttributeKind.FormTransparency:
+            case DrawingAttributeKind.PendingFormTransparency:
                 if (GlobalStatus.DrawingAttributes.ContainsKey(e.Argument))
                 {
                     IsPendingFormTransparencyActive =
@@ -272,7 +272,7 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
                 }
 
                 break;
-            case DrawingAttributeKind.NeedleRangeMark:
+            case DrawingAttributeKind.GlobalDeleteFinishingLayer:
                 if (GlobalStatus.DrawingAttributes.ContainsKey(e.Argument))
                 {
                     IsGlobalDeleteFinishingLayerActive =
@@ -289,14 +289,14 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
 
     /// <summary>
     /// Acts as a toggle: if the default mode is on, every drawing attribute is cleared, not just
-    /// FormDefault; otherwise FormDefault is added without clearing others.
+    /// GlobalControlData; otherwise GlobalControlData is added without clearing others.
     /// </summary>
     private static void OnGlobalDefaultControlDataCommandExecute()
     {
-        // A FormDefault entry holding a delete attribute does not count as on, so this branch adds
-        // another FormDefault entry over it.
-        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.FormDefault) &&
-            GlobalStatus.DrawingAttributes[DrawingAttributeKind.FormDefault] is
+        // A GlobalControlData entry holding a delete attribute does not count as on, so this branch adds
+        // another GlobalControlData entry over it.
+        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.GlobalControlData) &&
+            GlobalStatus.DrawingAttributes[DrawingAttributeKind.GlobalControlData] is
                 IDrawingAttribute.IDrawingAttributeDefault)
         {
             GlobalStatus.DrawingAttributes.Clear();
@@ -304,35 +304,35 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
         else
         {
             var attribute = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDefault>();
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormDefault, attribute);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.GlobalControlData, attribute);
         }
     }
 
     /// <summary>
-    /// Presence of the Delete key alone counts as on, whatever attribute it holds; turning off
+    /// Presence of the GlobalDelete key alone counts as on, whatever attribute it holds; turning off
     /// clears all attributes.
     /// </summary>
     private static void OnGlobalDeleteCommandExecute()
     {
-        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.Delete))
+        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.GlobalDelete))
         {
             GlobalStatus.DrawingAttributes.Clear();
         }
         else
         {
             var attribute = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>();
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Delete, attribute);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.GlobalDelete, attribute);
         }
     }
 
     /// <summary>
-    /// Mirrors the default toggle for the same FormDefault key, but switches off only when it holds
+    /// Mirrors the default toggle for the same GlobalControlData key, but switches off only when it holds
     /// a delete attribute.
     /// </summary>
     private static void OnGlobalDeleteControlDataCommandExecute()
     {
-        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.FormDefault) &&
-            GlobalStatus.DrawingAttributes[DrawingAttributeKind.FormDefault] is IDrawingAttribute.IDrawingAttributeDelete
+        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.GlobalControlData) &&
+            GlobalStatus.DrawingAttributes[DrawingAttributeKind.GlobalControlData] is IDrawingAttribute.IDrawingAttributeDelete
            )
         {
             GlobalStatus.DrawingAttributes.Clear();
@@ -340,24 +340,24 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
         else
         {
             var attribute = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>();
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormDefault, attribute);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.GlobalControlData, attribute);
         }
     }
 
     /// <summary>
-    /// The finishing-layer eraser is stored under NeedleRangeMark; turning it off clears all
+    /// The finishing-layer eraser is stored under GlobalDeleteFinishingLayer; turning it off clears all
     /// attributes.
     /// </summary>
     private static void OnGlobalDeleteFinishingLayerCommandExecute()
     {
-        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.NeedleRangeMark))
+        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.GlobalDeleteFinishingLayer))
         {
             GlobalStatus.DrawingAttributes.Clear();
         }
         else
         {
             var attribute = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>();
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.NeedleRangeMark, attribute);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.GlobalDeleteFinishingLayer, attribute);
         }
     }
 
@@ -373,47 +373,47 @@ public class GlobalDeleteDefaultControlViewModel : BindingBase, ICleanup
         var actionsDelete = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeNeedleActions>(
             new NeedleActionIds
             {
-                Front = NeedleActionId.DeleteEntryAndExit,
-                Rear = NeedleActionId.DeleteEntryAndExit
+                // Front = NeedleActionId.DeleteEntryAndExit, (other version: NeedleActionId holds no such action)
+                // Rear = NeedleActionId.DeleteEntryAndExit
             });
 
-        // Both needle sides use DeleteEntryAndExit, and DoDelete marks the actions as a delete
-        // rather than a placement.
+        // DoDelete marks the actions as a delete rather than a placement.
         actionsDelete.DoDelete = true;
         GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.NeedleActions, actionsDelete);
 
         // The line colour entry is the colour table row for Key16.Empty; this indexer must find
         // that row or the call fails.
-        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.LineColorRef,
+        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.Color,
             PatternProjectDataViewModel.TableColorViewModel.DataTable[Key16.Empty]);
 
         var formNeedleData =
             DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeFormNeedleData>();
         // Shape flags are set to zero before the form needle data is added.
         formNeedleData.CheckAndSetShapeFlags(0);
-        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.FormNeedleData, formNeedleData);
+        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.ShapeAttribute, formNeedleData);
 
-        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.CrossEntry,
-            DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.CrossExit,
-            DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.NeedleSpaceMark, NeedleRangeMark.None);
+        // (other version: DrawingAttributeKind holds no CrossEntry/CrossExit)
+        // GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.CrossEntry,
+        //     DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+        // GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.CrossExit,
+        //     DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+        GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.NeedleRangeMarks, NeedleRangeMark.None);
     }
     
     /// <summary>
-    /// Pending form transparency is stored as a delete attribute under FormTransparency; turning it
+    /// Pending form transparency is stored as a delete attribute under PendingFormTransparency; turning it
     /// off clears all attributes.
     /// </summary>
     private static void OnPendingFormTransparencyCommandExecute()
     {
-        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.FormTransparency))
+        if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.PendingFormTransparency))
         {
             GlobalStatus.DrawingAttributes.Clear();
         }
         else
         {
             var attribute = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>();
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormTransparency, attribute);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.PendingFormTransparency, attribute);
         }
     }
 
