@@ -89,9 +89,9 @@ public interface IToolWindowPatternElementViewModel : IToolWindowViewModel
 }
 
 /// <summary>
-/// Tool window of the row range marks of a module.
+/// Tool window of the row range marks of a module; the open table menu entry scrolls it to a mark.
 /// </summary>
-public interface IToolWindowRowRangeMarkViewModel : IToolWindowViewModel
+public interface IToolWindowRowRangeMarkViewModel : ITableToolWindowViewModel<Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef.ITableItemRowRangeMarkViewModel>
 {
 }
 

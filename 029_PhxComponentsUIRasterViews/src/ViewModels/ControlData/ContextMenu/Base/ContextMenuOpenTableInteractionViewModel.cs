@@ -148,7 +148,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
             {
                 // GetOrDefault can return null for a row that holds no data of this kind. That
                 // null then goes through the comparison below and matches no case.
-                controlData = this.ContextMenuManager.DrawingViewViewModelBase.GetRowByIndexOfTopmostState(this.ContextMenuManager.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated).GetOrDefault(controlDataKind);
+                controlData = StateDataBusinessHelper.GetRowByIndexOfTopmostState(this.ContextMenuManager.DrawingViewViewModelBase, this.ContextMenuManager.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated).GetOrDefault(controlDataKind);
             }
             else if (this.ContextMenuManager.DrawingViewViewModelBase.IsMouseOverNdBarArea)
             {
@@ -306,7 +306,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
                 // selection.
                 if (rowRangeMarks.Keys.Length == 1 && !rowRangeMarks.IsAuto && !rowRangeMarks.IsTransparent)
                 {
-                    var tableRowRangeMark = moduleTable.TableRowRangeMark.GetTableRowRangeMarkViewModel();
+                    var tableRowRangeMark = Factory.GetTableRowRangeMarkViewModel(moduleTable.TableRowRangeMark);
                     // The first item whose key matches wins. If none matches, the item view model
                     // stays null and only the window is opened.
                     var itemVm = tableRowRangeMark?.Items.FirstOrDefault(itm => itm.Key.Key == rowRangeMarks.Keys[0].Key);
