@@ -72,8 +72,8 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangeP
                     IShapingLineShape shapingLineShape = this.ApplicationService.ShapeService.ShapingBase as IShapingLineShape;
                     IShapingGrading shapingGrading = this.ApplicationService.ShapeService.ShapingBase as IShapingGrading;
 
-                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.Outside);
-                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.Outside);
+                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.IsInside);
+                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.IsInside);
 
                 }
             }
@@ -126,8 +126,8 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangeP
                     IShapingLineShape shapingLineShape = this.ApplicationService.ShapeService.ShapingBase as IShapingLineShape;
                     IShapingGrading shapingGrading = this.ApplicationService.ShapeService.ShapingBase as IShapingGrading;
 
-                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.OffsetToContour);
-                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.OffsetToContour);
+                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.OffsetToReferencePoint);
+                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.OffsetToReferencePoint);
                 }
 
                 OnAutoPropertyChanged();
@@ -201,8 +201,8 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangeP
                 {
                     KnittingRangePlacementDataViewModel.KnittingRangePlacementData.KnittingRangeTableItemKey = _selectedTableItemKnittingRangeViewModel.Key;
 
-                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.KnittingRangeType);
-                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.KnittingRangeType);
+                    shapingLineShape?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.KnittingRangeTableItemKey);
+                    shapingGrading?.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(KnittingRangePlacementDataViewModel, KnittingRangePlacementDataProperties.KnittingRangeTableItemKey);
                 }
 
                 OnAutoPropertyChanged();
@@ -243,34 +243,42 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangeP
             switch (eventArgs.Argument)
             {
                 case KnittingRangePlacementDataProperties.Id:
-                case KnittingRangePlacementDataProperties.KnittingRangeId:
-                case KnittingRangePlacementDataProperties.KnittingRangeType:
+                // other version: case KnittingRangePlacementDataProperties.KnittingRangeId:
+                case KnittingRangePlacementDataProperties.KnittingRangeTableItemKey:
+                // The properties of this version the editor does not show.
+                case KnittingRangePlacementDataProperties.ShapeMarkKey:
+                case KnittingRangePlacementDataProperties.IsRoundedOnTours:
+                case KnittingRangePlacementDataProperties.CalculatedOffsetInCm:
+                case KnittingRangePlacementDataProperties.ZIndex:
+                case KnittingRangePlacementDataProperties.Height:
+                case KnittingRangePlacementDataProperties.SubKnittingRangeTypeHeightsNew:
+                case KnittingRangePlacementDataProperties.IsHeightNegativeError:
                     break;
-                case KnittingRangePlacementDataProperties.Outside:
+                case KnittingRangePlacementDataProperties.IsInside:
                     OnPropertyChanged(() => IsKnittingAreaInsideOffset);
                     break;
-                case KnittingRangePlacementDataProperties.OffsetToContour:
+                case KnittingRangePlacementDataProperties.OffsetToReferencePoint:
                     OnPropertyChanged(() => OffsetToReferencePointInCm);
                     OnPropertyChanged(() => OffsetToReferencePointInStitches);
                     break;
                 // A change in either unit updates both displays, because each is derived from the
                 // same stored offset.
-                case KnittingRangePlacementDataProperties.OffsetToContourInStitches:
+                case KnittingRangePlacementDataProperties.OffsetStitchesToReferencePoint:
                     OnPropertyChanged(() => OffsetToReferencePointInCm);
                     OnPropertyChanged(() => OffsetToReferencePointInStitches);
                     break;
-                case KnittingRangePlacementDataProperties.ControlPointMode:
-                    break;
-                case KnittingRangePlacementDataProperties.ProfileReferenceOffset:
-                    break;
-                case KnittingRangePlacementDataProperties.ProfileReferenceOffsetInStitches:
-                    break;
-                case KnittingRangePlacementDataProperties.ProfileReferenceType:
-                    break;
-                case KnittingRangePlacementDataProperties.ProfileSegmentMode:
-                    break;
-                case KnittingRangePlacementDataProperties.UnitMode:
-                    break;
+                // other version: case KnittingRangePlacementDataProperties.ControlPointMode:
+                    // break;
+                // other version: case KnittingRangePlacementDataProperties.ProfileReferenceOffset:
+                    // break;
+                // other version: case KnittingRangePlacementDataProperties.ProfileReferenceOffsetInStitches:
+                    // break;
+                // other version: case KnittingRangePlacementDataProperties.ProfileReferenceType:
+                    // break;
+                // other version: case KnittingRangePlacementDataProperties.ProfileSegmentMode:
+                    // break;
+                // other version: case KnittingRangePlacementDataProperties.UnitMode:
+                    // break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }

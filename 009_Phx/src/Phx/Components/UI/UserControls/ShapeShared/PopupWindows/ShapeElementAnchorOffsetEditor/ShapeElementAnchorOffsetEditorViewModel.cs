@@ -130,20 +130,26 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAn
         {
             switch (eventArgs.Argument)
             {
-                case ShapeElementAnchorRefProperties.HorizontalAnchorPosition:
+                case ShapeElementAnchorRefProperties.HorizontalOffsetInStitches:
                     OnPropertyChanged(() => HorizontalOffsetInStitches);
                     break;
-                case ShapeElementAnchorRefProperties.VerticalAnchorPosition:
+                case ShapeElementAnchorRefProperties.VerticalOffsetInStitches:
                     OnPropertyChanged(() => VerticalOffsetInStitches);
                     break;
                 // These anchor changes do not affect the displayed offsets and are ignored on
                 // purpose.
-                case ShapeElementAnchorRefProperties.TakeElementAnchorOver:
-                case ShapeElementAnchorRefProperties.TopGradingPoint:
-                case ShapeElementAnchorRefProperties.LeftGradingPoint:
-                case ShapeElementAnchorRefProperties.AnchorElementId:
-                case ShapeElementAnchorRefProperties.HasRelativeElement:
-                case ShapeElementAnchorRefProperties.Origin:
+                // other version: case ShapeElementAnchorRefProperties.TakeElementAnchorOver:
+                // other version: case ShapeElementAnchorRefProperties.TopGradingPoint:
+                // other version: case ShapeElementAnchorRefProperties.LeftGradingPoint:
+                // other version: case ShapeElementAnchorRefProperties.AnchorElementId:
+                // other version: case ShapeElementAnchorRefProperties.HasRelativeElement:
+                // other version: case ShapeElementAnchorRefProperties.Origin:
+                case ShapeElementAnchorRefProperties.PositionElement:
+                case ShapeElementAnchorRefProperties.PositionElementAbsolutStitches:
+                case ShapeElementAnchorRefProperties.HorizontalGradingPointKeyOfBaseElement:
+                case ShapeElementAnchorRefProperties.HorizontalGradingPointKey:
+                case ShapeElementAnchorRefProperties.VerticalGradingPointKeyOfBaseElement:
+                case ShapeElementAnchorRefProperties.VerticalGradingPointKey:
                     break;
                 default:
                     // A value not listed above throws, so every new anchor property must be added
