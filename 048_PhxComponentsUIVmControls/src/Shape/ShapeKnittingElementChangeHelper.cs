@@ -44,10 +44,10 @@ namespace Phx.Components.UI.VmControls.Shape
                         {
                             var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
                             // Attributes are copied only from a line whose mirror type is
-                            // MirroredToOrigin. The copy runs inside the transaction, so undo
+                            // Mirrored. The copy runs inside the transaction, so undo
                             // reverts both lines together.
                             if (changedItem.ShapeElementDataViewModel.AttributesMirrorType ==
-                                MirrorKind.MirroredToOrigin)
+                                MirrorKind.Mirrored)
                                 shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                         }
                     });
@@ -103,7 +103,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -124,7 +124,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -148,7 +148,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -169,7 +169,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.VmControls.Shape
                         if (isGks == false)
                         {
                             var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                            if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                            if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                                 shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                         }
                     });
@@ -211,7 +211,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -232,7 +232,7 @@ namespace Phx.Components.UI.VmControls.Shape
                     if (isGks == false)
                     {
                         var shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirroredToOrigin)
+                        if (changedItem.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                             shapingBase.ShapeLineBusiness.CopyAttributesToMirroredLine(changedItem);
                     }
                 });
@@ -311,7 +311,7 @@ namespace Phx.Components.UI.VmControls.Shape
             {
                 changedItem.FillKnittingElement = newValue;
                 changedItem.FillPatternElement = Guid.Empty;
-                changedItem.FillKind = FillKind.KnittingElement;
+                // changedItem.FillKind = FillKind.KnittingElement; (other version: FillKind here is plane or image)
             });
 
             if (isGks == false)
@@ -324,7 +324,7 @@ namespace Phx.Components.UI.VmControls.Shape
             {
                 changedItem.FillPatternElement = newValue;
                 changedItem.FillKnittingElement = new UnionKeKeyOrId(Guid.Empty);
-                changedItem.FillKind = FillKind.PatternElement;
+                // changedItem.FillKind = FillKind.PatternElement; (other version: FillKind here is plane or image)
             });
 
             if (isGks == false)
@@ -507,7 +507,7 @@ namespace Phx.Components.UI.VmControls.Shape
             {
                 changedItem.FillKnittingElementOrNeedleAction = newValue;
                 changedItem.FillPatternElement = Guid.Empty;
-                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.FabricPieceBusiness.UpdateFabricPieceProperty(changedItem, TableItemRefFabricPieceProperties.FillId);
+                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.FabricPieceBusiness.UpdateFabricPieceProperty(changedItem, TableItemRefFabricPieceProperties.FillKnittingElementOrNeedleAction);
             }
         }
 
@@ -519,7 +519,7 @@ namespace Phx.Components.UI.VmControls.Shape
                 // The reverse of the knitting-element fill: the knitting-element slot is set to an
                 // empty-Guid key.
                 changedItem.FillKnittingElementOrNeedleAction = new UnionKeKeyOrId(Guid.Empty);
-                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.FabricPieceBusiness.UpdateFabricPieceProperty(changedItem, TableItemRefFabricPieceProperties.FillPatternElementKeyOrId);
+                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.FabricPieceBusiness.UpdateFabricPieceProperty(changedItem, TableItemRefFabricPieceProperties.FillPatternElement);
             }
         }
 
@@ -532,10 +532,10 @@ namespace Phx.Components.UI.VmControls.Shape
             using (new TransactionUnit(TransactionId.ModifyKnittingRangeFill, true))
             {
                 // Setting FillId clears the pattern element, so a knitting range holds at most one
-                // fill kind. The update names only the Fill property.
+                // fill kind. The update names only the FillId property.
                 changedItem.FillId = newValue;
                 changedItem.FillPatternElementKeyOrId = Guid.Empty;
-                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.KnittingRangeBusiness.UpdateKnittingRange(changedItem, TableItemRefKnittingRangeProperties.Fill);
+                DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.KnittingRangeBusiness.UpdateKnittingRange(changedItem, TableItemRefKnittingRangeProperties.FillId);
             }
         }
 
@@ -583,10 +583,10 @@ namespace Phx.Components.UI.VmControls.Shape
                             if (localizedColorArrangement != null)
                             {
                                 // Keys built from a localized repository arrangement always use
-                                // Single technology and Origin mirroring, whatever the repository
+                                // AllNeedles technology and Original mirroring, whatever the repository
                                 // item carries.
-                                KnittingTechnology knittingTechnology = KnittingTechnology.Single;
-                                MirrorKind mirrorKind = MirrorKind.Origin;
+                                KnittingTechnology knittingTechnology = KnittingTechnology.AllNeedles;
+                                MirrorKind mirrorKind = MirrorKind.Original;
 
                                 changedItem.ColorArrangementKey = new KeKey16(localizedColorArrangement.Key, knittingTechnology, mirrorKind);
                             }
@@ -595,15 +595,15 @@ namespace Phx.Components.UI.VmControls.Shape
                     else
                     {
                         // A plain key keeps its own technology and mirror kind where it has them.
-                        // Missing parts fall back to Single and Origin, the same defaults as in
+                        // Missing parts fall back to AllNeedles and Original, the same defaults as in
                         // the id branch.
-                        KnittingTechnology knittingTechnology = KnittingTechnology.Single;
+                        KnittingTechnology knittingTechnology = KnittingTechnology.AllNeedles;
                         if (newValue.KnittingTechnology.HasValue)
                         {
                             knittingTechnology = newValue.KnittingTechnology.Value;
                         }
 
-                        MirrorKind mirrorKind = MirrorKind.Origin;
+                        MirrorKind mirrorKind = MirrorKind.Original;
                         if (newValue.MirrorKind.HasValue)
                         {
                             mirrorKind = newValue.MirrorKind.Value;
@@ -612,9 +612,8 @@ namespace Phx.Components.UI.VmControls.Shape
                         changedItem.ColorArrangementKey = new KeKey16(newValue.Key, knittingTechnology, mirrorKind);
                     }
 
-                    // This runs in both branches, even when the id did not resolve, so the range
-                    // business layer always sees the change to ColorArrangementKey.
-                    DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.KnittingRangeBusiness.UpdateKnittingRange(changedItem, TableItemRefKnittingRangeProperties.ColorArrangementKey);
+                    // (other version: TableItemRefKnittingRangeProperties holds no ColorArrangementKey, and UpdateKnittingRange has no arm for it)
+                    // DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.KnittingRangeBusiness.UpdateKnittingRange(changedItem, TableItemRefKnittingRangeProperties.ColorArrangementKey);
                 }
             }
         }

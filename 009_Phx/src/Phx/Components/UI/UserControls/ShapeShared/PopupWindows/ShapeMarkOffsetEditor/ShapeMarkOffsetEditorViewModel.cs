@@ -52,9 +52,10 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
                     ShowEmptyEntry = true,
 
                     AllowedKnittingElementTypes = new List<ModuleTypes>() {
-                                                                ModuleTypes.PatternElementMesh,
-                                                                ModuleTypes.PatternElementPosition,
-                                                                ModuleTypes.PatternElementPositionList },
+                                                                ModuleTypes.PatternElement },
+                                                                // (other version: ModuleTypes.PatternElementMesh,
+                                                                // ModuleTypes.PatternElementPosition,
+                                                                // ModuleTypes.PatternElementPositionList)
                     ShowChangeDirectoryEntry = true,
                     ShowDataBaseFolder = true,
                 }
@@ -62,7 +63,7 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
 
             // Knit and KampKnit projects look in their own folder for shape marks. Every other
             // project kind uses the general shape mark folder.
-            if (tableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind is PatternProject.PatternProjectKind.Knit or PatternProject.PatternProjectKind.KampKnit)
+            if (false /* tableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind is PatternProject.PatternProjectKind.Knit or PatternProject.PatternProjectKind.KampKnit (other version) */)
             {
                 KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.ShapeMarkKwFolderId;
             }
@@ -118,15 +119,15 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
         public static IShapeMarkLinePosViewModel ShapeMarkLinePosViewModel => ViewModel.Factory.GetShapeMarkLinePosViewModel();
 
         public IShapeMarkLinePosItemViewModel ShapeMarkStartPositionViewModel =>
-            ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.Start);
+            ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.AtStartPosition);
 
         public IShapeMarkLinePosItemViewModel ShapeMarkEndPositionViewModel =>
-            ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.End);
+            ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.AtEndPosition);
 
         public ShapeMarkLinePos PositionAtShapeLine
         {
             // With no item set, the getter reports End.
-            get => TableItemShapeMarkViewModel?.PositionAtShapeLine ?? ShapeMarkLinePos.End;
+            get => TableItemShapeMarkViewModel?.PositionAtShapeLine ?? ShapeMarkLinePos.AtEndPosition;
             set
             {
                 if (PositionAtShapeLine == value || TableItemShapeMarkViewModel == null)
@@ -179,7 +180,7 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
 
                     // The folder is set again because the project kind of the new item can differ
                     // from that of the item given to the constructor.
-                    if (TableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind is PatternProject.PatternProjectKind.Knit or PatternProject.PatternProjectKind.KampKnit)
+                    if (false /* TableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind is PatternProject.PatternProjectKind.Knit or PatternProject.PatternProjectKind.KampKnit (other version) */)
                     {
                         KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.ShapeMarkKwFolderId;
                     }
@@ -214,7 +215,7 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
         /// IsGks reads the kind from the pattern data model, not from the project view model used
         /// elsewhere in this class.
         /// </summary>
-        private bool IsGks => TableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProject.PatternProjectKind.ControlKnittingStripPattern;
+        private bool IsGks => TableItemShapeMarkViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProject.PatternProjectKind.GradingShapes;
 
         #endregion Properties
 
@@ -299,17 +300,18 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
                         KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(TableItemShapeMarkViewModel.KnittingElement, false);
                     }
                     break;
-                case TableItemRefShapeMarkProperties.OffsetXInStitchesAtShapeLine:
+                // other version: case TableItemRefShapeMarkProperties.OffsetXInStitchesAtShapeLine:
+                case TableItemRefShapeMarkProperties.OffsetInStitchesAtShapeLine:
                     // Both offsets are raised for either change, because one Point write can
                     // change X and Y together.
                     OnPropertyChanged(() => VerticalOffsetInStitches);
                     OnPropertyChanged(() => HorizontalOffsetInStitches);
                     break;
 
-                case TableItemRefShapeMarkProperties.OffsetYInStitchesAtShapeLine:
-                    OnPropertyChanged(() => VerticalOffsetInStitches);
-                    OnPropertyChanged(() => HorizontalOffsetInStitches);
-                    break;
+                // other version: case TableItemRefShapeMarkProperties.OffsetYInStitchesAtShapeLine:
+                    // OnPropertyChanged(() => VerticalOffsetInStitches);
+                    // OnPropertyChanged(() => HorizontalOffsetInStitches);
+                    // break;
             }
         }
 
