@@ -9,6 +9,7 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
 using Phx.Extensions.UI;
+using Phx.Tools;
 using Phx.Translation;
 
 using System;
@@ -68,7 +69,7 @@ namespace Phx.Components.UI.UserControls.ShapeShared.Helpers
 		{
 			// The text and the border use the complementary colour of the range colour so the
 			// number stays readable on any fill.
-			Brush fontColor = ColorComplementary.GetBrush((Color)tableItemKnittingRangeViewModel.ItemColor);
+			Brush fontColor = ColorComplementary.GetBrush(tableItemKnittingRangeViewModel.ItemColor.Color);
 
 			// The icon shows the key divided by 100 using integer division, so a key of 300 and
 			// one of 399 both show 3.
