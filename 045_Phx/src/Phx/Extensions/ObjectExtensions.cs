@@ -16,5 +16,11 @@ namespace Phx.Extensions
             action(item);
             return item;
         }
+
+        /// <summary>
+        /// Hands the item to the function and returns its result (the raster shape host's
+        /// deselection passes a filtered sequence on this way).
+        /// </summary>
+        public static TResult Pipe<T, TResult>(this T item, Func<T, TResult> function) => function(item);
     }
 }

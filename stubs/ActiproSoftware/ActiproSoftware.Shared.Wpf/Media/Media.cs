@@ -36,7 +36,7 @@ namespace ActiproSoftware.Windows.Media
 
     public static class VisualTreeHelperExtended
     {
-        public static DependencyObject GetAncestor(DependencyObject obj, Type ancestorType)
+        public static DependencyObject GetAncestor(this DependencyObject obj, Type ancestorType)
         {
             for (var current = GetParent(obj); current != null; current = GetParent(current))
                 if (ancestorType.IsInstanceOfType(current)) return current;

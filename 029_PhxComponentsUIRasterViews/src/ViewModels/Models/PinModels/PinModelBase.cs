@@ -30,7 +30,12 @@ public class PinModelBase
     Comment,
     Warning,
     Error,
-    Reference
+    Reference,
+
+    /// <summary>
+    /// The pin of an evidence message that is no error.
+    /// </summary>
+    Info
   };
     
 }

@@ -9,5 +9,11 @@ namespace Phx.Components.Native
         ColumnId,
         ColumnKwLayer,
         ColumnCycles,
+
+        /// <summary>
+        /// The needle area itself: the bar drawing tools' position kind when the mouse is over the
+        /// needle area rather than over a column bar.
+        /// </summary>
+        NeedleData,
     }
 }

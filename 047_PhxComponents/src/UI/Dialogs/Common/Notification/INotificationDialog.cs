@@ -25,5 +25,10 @@ public enum NotificationDialogSize
 {
     Small,
     Medium,
-    Large
+    Large,
+
+    /// <summary>
+    /// The short notice a drawing tool shows over the main window after pasting in echo mode.
+    /// </summary>
+    RadiusMode,
 }
