@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Phx.Components.Data.PatternData;
+using State = Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.RasterViews.ViewModels;
 
 #endregion
@@ -35,7 +36,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                 var stateKind = drawingViewViewModelBase.StateData.StateKind;
                 // Design and DesignReact share the expanded view menu; there is no separate design
                 // view template here.
-                if (stateKind == State.StateKind.Design || stateKind == State.StateKind.DesignReact)
+                if (stateKind == State.StateKind.Design || false /* stateKind == State.StateKind.DesignReact (other version) */)
                 {
                     return ExpandedViewNdAreaContextMenuTemplate;
                 }

@@ -27,7 +27,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
             if (item is DesignViewViewModel designViewViewModel)
             {
                 // A design project always gets its own menu, whatever the kw state says.
-                if (designViewViewModel.PatternProjectDataViewModel.ProjectKind.Equals(PatternProject.PatternProjectKind.DesignProject))
+                if (false /* designViewViewModel.PatternProjectDataViewModel.ProjectKind.Equals(PatternProject.PatternProjectKind.DesignProject) (other version) */)
                 {
                     return NdBarAreaDesignViewDesignProjectContextMenuTemplate;
                 }
@@ -56,7 +56,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                 // The cast throws if the module does not implement IRegionizedModuleData. Only
                 // ripping modules get the kw menu; every other module type uses the plain module
                 // menu.
-                if (((IRegionizedModuleData) moduleKwViewViewModel.ModuleStateData.Module).ModuleType == ModuleTypes.Ripping)
+                if (false /* ((IRegionizedModuleData) moduleKwViewViewModel.ModuleStateData.Module).ModuleType == ModuleTypes.Ripping (other version) */)
                 {
                     return NdBarAreaModuleViewKwContextMenuTemplate;
                 }

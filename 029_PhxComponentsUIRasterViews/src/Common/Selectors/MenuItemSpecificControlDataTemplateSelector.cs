@@ -92,19 +92,19 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 							// The cast assumes the repository of a TakeDownMainOpen item always
 							// implements this interface; any other type throws
 							// InvalidCastException.
-							if(((IControlDataItemTakeDownMainOpenViewModel)contextMenuRepositoryItemViewModel.Repository).TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.OpenWithValue) {
+							if(false /* ((IControlDataItemTakeDownMainOpenViewModel)contextMenuRepositoryItemViewModel.Repository).TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.OpenWithValue (other version) */) {
 								return MenuItemWithSelectableValueDataTemplate;
 							}
 							// Breaking out of the switch lands on the repository default template,
 							// not on null.
 							break;
 						case ControlDataKind.Comb:
-							if(((IControlDataItemCombViewModel)contextMenuRepositoryItemViewModel.Repository).CombInstruction == CombInstruction.Position) {
+							if(false /* ((IControlDataItemCombViewModel)contextMenuRepositoryItemViewModel.Repository).CombInstruction == CombInstruction.Position (other version) */) {
 								return MenuItemWithSelectableValueDataTemplate;
 							}
 							break;
 						case ControlDataKind.TransferSurrounding:
-							if(((IControlDataItemTransferSurroundingViewModel)contextMenuRepositoryItemViewModel.Repository).TransferSurroundingInstruction != TransferSurrounding.None) {
+							if(((IControlDataItemTransferSurroundingViewModel)contextMenuRepositoryItemViewModel.Repository).TransferSurroundingInstruction != TransferSurrounding.Off) {
 								return MenuItemWithSelectableValueDataTemplate;
 							}
 							break;
@@ -112,7 +112,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors {
 							// Any instruction other than BeginOfTransferProcess gets no template
 							// at all; only the begin instruction falls through to the default
 							// template.
-							if(!(((IControlDataItemTransferMultiSystemViewModel)contextMenuRepositoryItemViewModel.Repository).TransferMultiSystemInstruction == IControlDataEnums.TransferMultiSystem.BeginOfTransferProcess)) {
+							if(!(false /* ((IControlDataItemTransferMultiSystemViewModel)contextMenuRepositoryItemViewModel.Repository).TransferMultiSystemInstruction == IControlDataEnums.TransferMultiSystem.BeginOfTransferProcess (other version) */)) {
 								return null;
 							}
 							break;

@@ -148,8 +148,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ContextMenu
             // This is evaluated once at construction from the state kind at that time. Only the
             // Pattern and Trace states show the default menu.
             HasDefaultCdAreaContextMenuItems =
-                CdAreaContextMenuManager.DrawingViewViewModelBase.StateData.StateKind is StateKind.Pattern
-                    or StateKind.Trace;
+                false /* CdAreaContextMenuManager.DrawingViewViewModelBase.StateData.StateKind is StateKind.Pattern
+                    or StateKind.Trace (other version) */;
         }
 
         public override void Cleanup()

@@ -16,7 +16,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
         /// </summary>
         /// <param name="controlDataItemPresserFootEViewModel">ControlData-PresserfootE-Datensatz</param>
         public ContextMenuPresserFootEItemViewModel(IControlDataItemPresserFootEViewModel controlDataItemPresserFootEViewModel)
-            : base(ControlDataKind.PresserFootE, controlDataItemPresserFootEViewModel)
+            : base(Phx.Components.Data.PatternData.State.ControlDataKind.PresserFootE, controlDataItemPresserFootEViewModel)
         {
         }
 

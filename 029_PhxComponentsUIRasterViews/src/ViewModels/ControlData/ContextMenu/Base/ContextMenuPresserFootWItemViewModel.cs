@@ -16,7 +16,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
         /// </summary>
         /// <param name="controlDataItemPresserFootWViewModel">ControlData-PresserfootW-Datensatz</param>
         public ContextMenuPresserFootWItemViewModel(IControlDataItemPresserFootWViewModel controlDataItemPresserFootWViewModel)
-            : base(ControlDataKind.PresserFootW, controlDataItemPresserFootWViewModel)
+            : base(Phx.Components.Data.PatternData.State.ControlDataKind.PresserFootW, controlDataItemPresserFootWViewModel)
         {
         }
 

@@ -71,7 +71,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Deriv
         }
       }
     }
-    public ITableItemRefBaseViewModel TableItemViewModel { get; } 
+    public TTableItemVm TableItemViewModel { get; } 
+
+    ITableItemRefBaseViewModel IParameterTableItemViewModelEx.TableItemViewModel => this.TableItemViewModel;
     #endregion // Properties
 
     #region ITableItemViewModelEx Memebers
