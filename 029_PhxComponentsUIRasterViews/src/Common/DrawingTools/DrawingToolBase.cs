@@ -127,7 +127,7 @@ public abstract class DrawingToolBase
             notificationDialog.NotificationDialogSize = NotificationDialogSize.RadiusMode;
             notificationDialog.Message = "Pasted...";
 
-            notificationDialog.DoNonModal(owner: Application.Current.MainWindow, focus: true);
+            notificationDialog.DoNonModal(owner: Application.Current.MainWindow);
         }
     }
 

@@ -173,7 +173,7 @@ internal static class DrawingVisualToolTipHelper
         var description = new StringBuilder();
         // The null-conditional makes a null shape line count as "not Ok", but the switch below
         // dereferences it anyway. The header above has already read it without a null check.
-        if (mainShapeLineModel.TableItemShapeLineViewModel?.ErrorState is not ShapeLineErrorState.Ok)
+        if (mainShapeLineModel.TableItemShapeLineViewModel?.ErrorState is not ShapeLineErrorState.None)
         {
             switch (mainShapeLineModel.TableItemShapeLineViewModel.ErrorState)
             {

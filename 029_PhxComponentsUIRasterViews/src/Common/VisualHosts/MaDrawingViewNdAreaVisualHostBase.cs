@@ -109,7 +109,7 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
         private static void CurrentActionedRowColumnIndexPositionPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
             (d as VisualHostBase)?.RenderedVisualCollection
                                  .OfType<CursorEchoVisualInsertModuleInMa>()
-                                 .ForEach(_ => _.UpdateValuesForRowColumnIndexPosition(e.OldValue as IPosition));
+                                 .ForEach(_ => _.UpdateValuesForRowColumnIndexPosition(e.OldValue as IPosition?));
 
         #endregion
     }

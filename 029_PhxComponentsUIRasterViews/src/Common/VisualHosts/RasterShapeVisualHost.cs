@@ -426,7 +426,7 @@ public class RasterShapeVisualHost : VisualHostBase
         RasterShapeVisualHost.ContextMenu.Items.Add(menu);
         foreach (ActionRibbonCommand<object> rasterShapeVisualHostActionRibbonCommand in singleShapeVm.ActionRibbonCommands)
         {
-            menu.AddActionRibbonCommandToMenu(rasterShapeVisualHostActionRibbonCommand, null);
+            ContextMenuHelper.AddActionRibbonCommandToMenu(menu, rasterShapeVisualHostActionRibbonCommand, null);
         }
     }
 }

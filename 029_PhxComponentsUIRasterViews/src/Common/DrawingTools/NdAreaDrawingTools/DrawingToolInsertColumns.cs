@@ -92,9 +92,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 !DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.Any() && 
                 DrawingToolsHelper.CheckSelectionForActivateInsertRowsOrNeedles(DrawingViewViewModelBase.StateData).Item4)
             {
-                // The selection is copied to the clipboard before insert mode switches to Normal.
+                // The selection is copied to the clipboard.
                 DrawingViewViewModelBase.CopySelectionToClipboard();
-                DrawingBusinessInsertNeedlesViewModel.InsertMode = InsertModeKind.Normal;
+                // DrawingBusinessInsertNeedlesViewModel.InsertMode = InsertModeKind.Normal; (other version: InsertModeKind holds no Normal)
             }
         }
 

@@ -71,9 +71,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     // collapsed view still counts as Invalid or Technical here and falls back to
                     // the base direction.
                     var designFilterStateCode = designFilterState.DesignFilterStateKind &
-                                                (~(DesignFilterStateKind.SelectiveProductInformation |
-                                                   DesignFilterStateKind.AllProductInformation));
-                    if (designFilterStateCode is DesignFilterStateKind.Invalid or DesignFilterStateKind.Technical)
+                                                (~DesignFilterStateKind.IsFoldedAndCollapsedFlag);
+                    if (false /* designFilterStateCode is DesignFilterStateKind.Invalid or DesignFilterStateKind.Technical (other version) */)
                     {
                         return base.GetInsertDirection();
                     }
@@ -121,7 +120,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // folded in or collapsed. Any one of the two flags is enough to block it.
                 if (designFilterState != null &&
                     (designFilterState.DesignFilterStateKind &
-                     (DesignFilterStateKind.SelectiveProductInformation | DesignFilterStateKind.AllProductInformation)) != 0)
+                     DesignFilterStateKind.IsFoldedAndCollapsedFlag) != 0)
                 {
                     this.DrawingViewViewModelBase.ErrorMessage =
                         this.DrawingViewViewModelBase.Translation["RasterView_Error_Message_NoSizeChangeWhenFoldedInOrCollapsed"].ToString();

@@ -245,11 +245,12 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     out IDrawingAttributeKnittingElement drawingAttributeKnittingElement))
             {
                 // is there a valid pattern element within it? old path as fallback
-                this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.TryGetValue(
-                    DrawingAttributeKind.LocalizedPatternElement,
-                    out object oldDrawingAttribute);
+                // (other version: DrawingAttributeKind holds no LocalizedPatternElement)
+                // this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.TryGetValue(
+                //     DrawingAttributeKind.LocalizedPatternElement,
+                //     out object oldDrawingAttribute);
 
-                drawingAttributeKnittingElement = oldDrawingAttribute as IDrawingAttributeKnittingElement;
+                // drawingAttributeKnittingElement = oldDrawingAttribute as IDrawingAttributeKnittingElement;
             }
 
             var module = drawingAttributeKnittingElement?.ModuleRegionHost?.Module;
@@ -261,7 +262,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // Plain modules are inserted only when the echo business exists, a raster image is
                 // present, and an echo is produced. Otherwise the click does nothing, but it still
                 // counts as handled.
-                if (ModuleTypes.Module == module.ModuleType)
+                if (false /* ModuleTypes.Module == module.ModuleType (other version) */)
                 {
                     IRegionizedModuleData activeRegionizedModule = drawingAttributeKnittingElement.ModuleRegionHost.GetActiveRegionizedModule();
 
@@ -313,9 +314,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
                 // This is a separate if and not an else, so form and echo modules are handled here
                 // without the echo gate used for plain modules.
-                if (ModuleTypes.FormNdNeedle == module.ModuleType ||
+                if (false /* ModuleTypes.FormNdNeedle == module.ModuleType ||
                     ModuleTypes.FormNdRow == module.ModuleType ||
-                    ModuleTypes.EchoLeftRight == module.ModuleType)
+                    ModuleTypes.EchoLeftRight == module.ModuleType (other version) */)
                 {
                     if (drawingAttributeKnittingElement is IDrawingAttributeFormNeedleData
                         {

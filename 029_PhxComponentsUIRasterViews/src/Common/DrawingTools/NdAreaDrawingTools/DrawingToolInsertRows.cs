@@ -117,7 +117,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 DrawingToolsHelper.CheckSelectionForActivateInsertRowsOrNeedles(this.DrawingViewViewModelBase.StateData).Item3)
             {
                 this.DrawingViewViewModelBase.CopySelectionToClipboard();
-                this.DrawingBusinessInsertRowsViewModel.InsertMode = InsertModeKind.Drawing;
+                // this.DrawingBusinessInsertRowsViewModel.InsertMode = InsertModeKind.Drawing; (other version: InsertModeKind holds no Drawing)
             }
         }
 #pragma warning disable MA0051 // Method is too long

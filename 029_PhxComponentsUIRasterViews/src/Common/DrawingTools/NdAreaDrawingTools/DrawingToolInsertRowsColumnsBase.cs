@@ -81,8 +81,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
                 // test drawing attributes for constraints that we want to forbid in this editing tool.
                 if (false /* insertMode == InsertModeKind.Drawing (other version) */ &&
-                    this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.ContainsKey(
-                        DrawingAttributeKind.JacquardModule))
+                    false /* this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.ContainsKey(
+                        DrawingAttributeKind.JacquardModule) (other version) */)
                 {
                     this.DrawingViewViewModelBase.ErrorMessage =
                         TranslationManager.Translation["SSE_InsertJacquardModuleNotSupportedMessage"].ToString();

@@ -358,7 +358,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 				this.CallHitPointApply();
 			}
 			this.CurrentActionedVisualHost = visualHostBase;
-			this.StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, doApplyInTwoStepWorkingMode: false);
+			this.StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex);
 			// StartAction leaves nil unchanged. Only OneStepIsActive moves on to TwoStepIsActive
 			// here.
 			if (this.WorkingMode == WorkingModeKind.Active)

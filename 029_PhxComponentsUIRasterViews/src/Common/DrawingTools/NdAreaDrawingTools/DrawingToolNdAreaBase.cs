@@ -195,7 +195,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         protected bool CanStartActionInNdArea(bool isExternalTriggeringAllowed = false)
         {
             // sometimes IsLoadingOrCloningActive isn't switch off properly (Hotfix: 12641）
-            if (Data.PatternData.IoStatus.IsLoadingOrCloningActive)
+            if (Infrastructure.IoStatus.IsLoadingOrCloningActive)
             {
                 // See: Order.LockForExpandedStates
                 if (this.DrawingViewViewModelBase.StateDataBaseViewModel.State is Data.PatternData.State.ISinglePatternStateDataBase iSinglePatternStateDataBase)
@@ -211,7 +211,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // Only after the user agrees is the stuck flag cleared; either way the checks go
                 // on, so answering No does not by itself block drawing.
                 if (PhxMessageBox.Show("IsLoadingOrCloningActive prevents start drawing.\n Fix it?", "Phx.Components.Data.PatternData.IoStatus.IsLoadingOrCloningActive failed", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-                    Data.PatternData.IoStatus.IsLoadingOrCloningActive = false;
+                    Infrastructure.IoStatus.IsLoadingOrCloningActive = false;
             }
 
             // Overrules cutting mode.

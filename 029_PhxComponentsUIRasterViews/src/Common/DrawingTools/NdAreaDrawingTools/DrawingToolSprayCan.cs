@@ -166,14 +166,15 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // If the start cell lies outside the state data, the previous scope is kept.
                 if (rowData != null && columnData != null)
                 {
-                    if (columnData.IsColumnSelected || rowData.IsRowSelected || (rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(out SelectionKind[] selectionKindBuffer)
-                        && selectionKindBuffer[columnData.ColumnIndex].HasFlag(SelectionKind.InCell)))
+                    rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(out SelectionKind[] selectionKindBuffer);
+                    if (columnData.IsColumnSelected || rowData.IsRowSelected || (selectionKindBuffer != null
+                        && selectionKindBuffer[columnData.ColumnIndex].HasFlag(SelectionKind.Selection)))
                     {
-                        DrawingNdAreaSprayCanViewModel.ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.Selection;
+                        DrawingNdAreaSprayCanViewModel.ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.InsideSelection;
                     }
                     else
                     {
-                        DrawingNdAreaSprayCanViewModel.ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.WholeStateData;
+                        DrawingNdAreaSprayCanViewModel.ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.None;
                     }
                 }
             }

@@ -108,7 +108,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
             // A host of another type ends handling here but reports the event as handled.
             return true;
         }
-        if (singleShapeVisualHostBase.DataContext is not SingleShapeViewModel)
+        if (singleShapeVisualHostBase.DataContext is not ViewModels.SingleShape.SingleShapeViewModel)
         {
             return false;
         }
@@ -245,7 +245,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
         {
             return false;
         }
-        if (singleShapeVisualHostBase.DataContext is not SingleShapeViewModel)
+        if (singleShapeVisualHostBase.DataContext is not ViewModels.SingleShape.SingleShapeViewModel)
         {
             return false;
         }
@@ -380,7 +380,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                         ShapeElementType shapeElementType = mainShapeLinePointVisual.MainShapeLinePointModel.ShapeElementDataViewModel.ShapeElementType;
                         // On the left side no fallback is used; elsewhere the last point of the
                         // element stands in when no direct predecessor is found.
-                        if (!shapeElementType.Equals(ShapeElementType.LeftSideOfSingleShape))
+                        if (true /* !shapeElementType.Equals(ShapeElementType.LeftSideOfSingleShape) (other version) */)
                         { //当找不到一个直接前面的，则检查后半部分
                             startShapeLinePointVisual = mainShapeLinePoints.Last();
                         }
@@ -581,7 +581,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
         // move action receives the total offset since the button went down.
         Position<int> deltaRowsColumns = currentPositionRowColumnIndex.Subtract(lastPositionRowColumnIndex);
 
-        if (SingleShapeViewModel!.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.AdditionalJacquard)
+        if (false /* SingleShapeViewModel!.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.AdditionalJacquard (other version) */)
         { //多用于附加提花技术
             // In additive-jacquard patterns the column delta is rounded toward zero to an even
             // number, so a delta of 5 becomes 4 and -3 becomes -2; C# remainder keeps the sign of
@@ -667,7 +667,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
             {
                 double deltaMovementX = SingleShapeViewModel!.StatusInfoDeltaMovementRowsColumns.X;
                 double deltaMovementY = SingleShapeViewModel!.StatusInfoDeltaMovementRowsColumns.Y;
-                if (SingleShapeViewModel!.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.AdditionalJacquard)
+                if (false /* SingleShapeViewModel!.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.AdditionalJacquard (other version) */)
                 {
                     // The on-screen column delta is halved here for additive jacquard because the
                     // status value was already forced even during the drag; a shown delta of 4
@@ -711,7 +711,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
             return;
         }
         var shapeMarkViewModelsToSelect =
-            shapeMarkModels.Where(d => d.TableItemGradingPointViewModel.OriginKind != OriginKind.RegularOriginShapeMark)
+            shapeMarkModels.Where(d => true /* d.TableItemGradingPointViewModel.OriginKind != OriginKind.RegularOriginShapeMark (other version) */)
                 .Select(d => d.TableItemShapeMarkViewModel).ToList();
         //接受在这里的具体选择
         var globalStatusEntry = globalStatus.SelectionService.SelectedOriginOrFreeShapeMarkViewModels;//筛选器

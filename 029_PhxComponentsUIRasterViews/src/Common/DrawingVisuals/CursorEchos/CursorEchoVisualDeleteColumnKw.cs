@@ -34,16 +34,17 @@ public sealed class CursorEchoVisualDeleteColumnKw : CursorEchoVisualDeleteColum
             var stateDataBase = drawinViewVisualHost.RasterImage?.State;
             if (stateDataBase != null)
             {
-                var filterKind = DesignFilterStateKind.None;
-                if (stateDataBase is IDesignFilterStateData designFilterStateData)
-                {
-                    // The Mask flag is removed so the comparisons below see only the filter kind.
-                    filterKind = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.Mask;
-                }
+                // (other version: the filter kinds read here are another version's; the test reads false)
+                // var filterKind = DesignFilterStateKind.None;
+                // if (stateDataBase is IDesignFilterStateData designFilterStateData)
+                // {
+                //     // The Mask flag is removed so the comparisons below see only the filter kind.
+                //     filterKind = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.Mask;
+                // }
 
                 // The shift applies only when both layers are shown, which is when the echo is two
                 // cells wide.
-                if (filterKind is DesignFilterStateKind.None or DesignFilterStateKind.All or DesignFilterStateKind.L1L0)
+                if (false /* filterKind is DesignFilterStateKind.None or DesignFilterStateKind.All or DesignFilterStateKind.L1L0 (other version) */)
                 {
                     var columnDataKwLayer = stateDataBase.GetColumnByIndex(columnPosition)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
                     if (columnDataKwLayer != null && false /* columnDataKwLayer == KwLayer.L1L0 (other version) */)
@@ -73,13 +74,14 @@ public sealed class CursorEchoVisualDeleteColumnKw : CursorEchoVisualDeleteColum
             var stateDataBase = drawinViewVisualHost.RasterImage?.State;
             if (stateDataBase != null)
             {
-                var filterKind = DesignFilterStateKind.None;
-                if (stateDataBase is IDesignFilterStateData designFilterStateData)
-                {
-                    filterKind = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.Mask;
-                }
+                // (other version: the filter kinds read here are another version's; the test reads false)
+                // var filterKind = DesignFilterStateKind.None;
+                // if (stateDataBase is IDesignFilterStateData designFilterStateData)
+                // {
+                //     filterKind = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.Mask;
+                // }
 
-                if (filterKind is DesignFilterStateKind.L1 or DesignFilterStateKind.L0)
+                if (false /* filterKind is DesignFilterStateKind.L1 or DesignFilterStateKind.L0 (other version) */)
                 {
                     deleteRectWidth = VisualHostBase.NdAreaCellSize.Width;
                 }

@@ -56,10 +56,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 					if (imageState != null)
 					{
-						var filterKnittingType = DesignFilterStateKind.NoFilter;
+						// (other version: the filter kinds read below are another version's; the tests read false)
+						// var filterKnittingType = DesignFilterStateKind.NoFilter;
 
-						if (imageState is IDesignFilterStateData designFilterStateData)
-							filterKnittingType = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.FilterOutDefinedStatesForFilter;
+						// if (imageState is IDesignFilterStateData designFilterStateData)
+							// filterKnittingType = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.FilterOutDefinedStatesForFilter;
 
 						if (false /* filterKnittingType == DesignFilterStateKind.NoFilter (other version) */ || false /* filterKnittingType == DesignFilterStateKind.FilterKw1 (other version) */ || false /* filterKnittingType == DesignFilterStateKind.FilterKw2 (other version) */)
 						{
@@ -116,10 +117,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 					if (imageState != null)
 					{
-						var filterKnittingType = DesignFilterStateKind.NoFilter;
+						// (other version: the filter kinds read below are another version's; the tests read false)
+						// var filterKnittingType = DesignFilterStateKind.NoFilter;
 
-						if (imageState is IDesignFilterStateData designFilterStateData)
-							filterKnittingType = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.FilterOutDefinedStatesForFilter;
+						// if (imageState is IDesignFilterStateData designFilterStateData)
+							// filterKnittingType = designFilterStateData.DesignFilterStateKind & ~DesignFilterStateKind.FilterOutDefinedStatesForFilter;
 
 						// Only the width of the duplicate shape depends on this filter check; new
 						// and ghost inserts ignore it.

@@ -69,6 +69,18 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 		#region Methods
 		/// <summary>
+		/// Moves the marker to the column of the position the module arrangement hosts hand on;
+		/// without a position it stays where it is.
+		/// </summary>
+		internal void UpdateValuesForRowColumnIndexPosition(Phx.Components.Data.Position<int>? position)
+		{
+			if (position is { } actionedPosition)
+			{
+				this.CurrentActionedColumnIndexPosition = actionedPosition.X;
+			}
+		}
+
+		/// <summary>
 		/// Draws a closed bar about four units wide with a small tip at y = 12. It runs down the
 		/// full host height at the right edge of the first cell.
 		/// </summary>

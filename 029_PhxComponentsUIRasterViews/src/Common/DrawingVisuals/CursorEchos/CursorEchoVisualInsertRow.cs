@@ -91,7 +91,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 					this.StandardFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#20FFFF00");
 					this.LabelFillBrush = (SolidColorBrush) new BrushConverter().ConvertFrom("#C0FFFF00");
 
-					var withControlData = this.CurrentActiveIDrawing2InsertRows.CopyMode.HasFlag(CopyModeKind.IncludeControlData) ? "with ControlData" : "without ControlData";
+					var withControlData = this.CurrentActiveIDrawing2InsertRows.CopyMode.HasFlag(CopyModeKind.ControlData) ? "with ControlData" : "without ControlData";
 
 					this.LabelTextBrush = Brushes.Black;
 					this.Label = $"Insert duplicate {withControlData}: {CurrentActiveIDrawing2InsertRows.InsertCount}";

@@ -7,6 +7,7 @@ using Phx.Components.UI.BasicControls.Controls;
 using RasterViews.Common.VisualHosts;
 using RasterViews.ViewModels.Models;
 using ViewModelFactory.Drawing;
+using Phx.Extensions.UI;
 
 /// <summary>
 /// Class representing the graphical grasper.

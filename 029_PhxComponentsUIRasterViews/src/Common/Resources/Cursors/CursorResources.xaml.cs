@@ -148,7 +148,7 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Cursors
 			var cursor = ResourceDictionaryWrapper.GetValue(key);
 			// A missing entry falls back to the arrow cursor, so callers get a usable cursor and
 			// not null.
-			if (cursor == null) return Cursors.Arrow;
+			if (cursor == null) return System.Windows.Input.Cursors.Arrow;
 
 			// An entry that exists but is not a Cursor still comes back as null through the 'as'
 			// cast.

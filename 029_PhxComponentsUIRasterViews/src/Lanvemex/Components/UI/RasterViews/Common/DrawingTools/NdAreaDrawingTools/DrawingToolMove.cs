@@ -331,7 +331,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		DrawingBusinessViewModel.ResetAllGraspers();
 		if (visualHostBase is DrawingViewVisualHostBase drawingViewVisualHostBase)
 		{
-			base.DrawingViewViewModelBase.SetGlobalStatusCurrentActiveDrawingStateAndFilter(drawingViewVisualHostBase.RasterImage.Filter, includeMoveArea: false);
+			base.DrawingViewViewModelBase.SetGlobalStatusCurrentActiveDrawingStateAndFilter(drawingViewVisualHostBase.RasterImage.Filter);
 		}
 		base.WorkingMode = WorkingModeKind.Active;
 		((IDrawingNdAreaBaseViewModel)DrawingBusinessMoveViewModel).AddGrasper(ref startGrasperPosition);
