@@ -40,7 +40,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 commaConfigurationViewModel.RemoveItem(configurationItemViewModel);
             }
             IToolTipConfigurationItemViewModel newMcKapConfigItemViewModel = commaConfigurationViewModel.CreateItem();
-            newMcKapConfigItemViewModel.Category = ToolTipConfigurationCategory.Needle;
+            newMcKapConfigItemViewModel.Category = ToolTipConfigurationCategory.NeedleData;
             newMcKapConfigItemViewModel.Type = ToolTipConfigurationNeedleKind.Symbol;
             commaConfigurationViewModel.AddItem(newMcKapConfigItemViewModel);
 
@@ -50,7 +50,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 minusConfigurationViewModel.RemoveItem(configurationItemViewModel);
             }
             newMcKapConfigItemViewModel = minusConfigurationViewModel.CreateItem();
-            newMcKapConfigItemViewModel.Category = ToolTipConfigurationCategory.Needle;
+            newMcKapConfigItemViewModel.Category = ToolTipConfigurationCategory.NeedleData;
             newMcKapConfigItemViewModel.Type = ToolTipConfigurationNeedleKind.Symbol;
             minusConfigurationViewModel.AddItem(newMcKapConfigItemViewModel);
         }

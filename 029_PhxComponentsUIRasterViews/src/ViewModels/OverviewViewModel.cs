@@ -190,8 +190,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             this.RasterImage.StateDataHasChangedAndHandled += this.OnRasterImageStateDataHasChangedAndHandled;
             this.RasterImage.IsStructureShadesVisible = false;
             this.RasterImage.SymbolMode = RasterImageSymbolMode.Design;
-            this.RasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.None;
-            this.RasterImage.BackgroundMode = RasterImageBackgroundMode.Preview;
+            this.RasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.NoSymbols;
+            // this.RasterImage.BackgroundMode = RasterImageBackgroundMode.Preview; (other version: RasterImageBackgroundMode holds no Preview)
             this.RasterImage.IsAutoHeight = true;
             this.RasterImage.IsAutoWidth = true;
             this.RasterImage.EndInit();

@@ -134,9 +134,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                         // Symbols off wins over size; when on, ShowBigShapeSymbol picks big,
                         // otherwise small.
                         RasterViewViewModel.RasterImage.ShapeSymbolMode =
-                            !VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols ? RasterImageShapeSymbolMode.NoSymbol :
-                            VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol ? RasterImageShapeSymbolMode.BigSymbol :
-                                                                            RasterImageShapeSymbolMode.SmallSymbol;
+                            !VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols ? RasterImageShapeSymbolMode.NoSymbols :
+                            VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol ? RasterImageShapeSymbolMode.BigSymbols :
+                                                                            RasterImageShapeSymbolMode.SmallSymbols;
                         //needed to react to ShowSmallSymbol
                         ExpandedViewViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.DrawingBusinessNdAreaViewModel.ShowFormSymbolsMode =
                             VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols;

@@ -103,10 +103,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                         // Symbols off gives None whatever the big symbol setting is; only with
                         // symbols on does ShowBigShapeSymbol choose between Big and Normal.
                         rasterImage.ShapeSymbolMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols != true
-                            ? RasterImageShapeSymbolMode.None
+                            ? RasterImageShapeSymbolMode.NoSymbols
                             : VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol == true
-                                ? RasterImageShapeSymbolMode.Big
-                                : RasterImageShapeSymbolMode.Normal;
+                                ? RasterImageShapeSymbolMode.BigSymbols
+                                : RasterImageShapeSymbolMode.SmallSymbols;
                         // The active drawing tool gets the same symbol setting so drawing matches
                         // what the image shows.
                         PartlyExpandedViewViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.DrawingBusinessNdAreaViewModel.ShowFormSymbolsMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols;

@@ -106,10 +106,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                         // Symbols off gives None; with symbols on, ShowBigShapeSymbol picks Big,
                         // otherwise Normal, with null counting as not big.
                         rasterImage.ShapeSymbolMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols != true
-                            ? RasterImageShapeSymbolMode.None
+                            ? RasterImageShapeSymbolMode.NoSymbols
                             : VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol == true
-                                ? RasterImageShapeSymbolMode.Big
-                                : RasterImageShapeSymbolMode.Normal;
+                                ? RasterImageShapeSymbolMode.BigSymbols
+                                : RasterImageShapeSymbolMode.SmallSymbols;
                         // The active drawing tool follows the same symbol setting as the image.
                         PatternElementRasterformViewViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.DrawingBusinessNdAreaViewModel.ShowFormSymbolsMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols;
                     }

@@ -112,10 +112,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                         // Symbols off gives None; with symbols on, ShowBigShapeSymbol picks Big,
                         // otherwise Normal, with null counting as not big.
                         rasterImage.ShapeSymbolMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols != true
-                            ? RasterImageShapeSymbolMode.None
+                            ? RasterImageShapeSymbolMode.NoSymbols
                             : VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol == true
-                                ? RasterImageShapeSymbolMode.Big
-                                : RasterImageShapeSymbolMode.Normal;
+                                ? RasterImageShapeSymbolMode.BigSymbols
+                                : RasterImageShapeSymbolMode.SmallSymbols;
                         // Keeps the active drawing tool's symbol display in step with the image.
                         PatternElementViewViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.DrawingBusinessNdAreaViewModel.ShowFormSymbolsMode = VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols;
                     }

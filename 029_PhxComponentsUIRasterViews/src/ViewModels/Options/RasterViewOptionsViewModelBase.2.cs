@@ -304,8 +304,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                 case RasterViewBaseOptionProperties.ShowBigShapeSymbol:
                     // When big shape symbols are on, the shape mode shows two shape types;
                     // otherwise it uses the normal mode.
-                    if (VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol) rasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.Normal2ShapeTypes;
-                    else rasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.Normal;
+                    if (VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol) rasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.BigSymbols;
+                    else rasterImage.ShapeSymbolMode = RasterImageShapeSymbolMode.SmallSymbols;
 
                     var drawingViewViewModel = this.RasterViewViewModel as DrawingViewViewModelBase;
                     if (drawingViewViewModel != null)
@@ -317,7 +317,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
 
                     break;
                 case RasterViewBaseOptionProperties.ShowNeedleAllocation:
-                    rasterImage.NeedleAllocationMode = VmfRasterViewBaseOptionsViewModel.ShowNeedleAllocation ? RasterImageNeedleAllocationMode.NeedleNumberingDescriptionOnly : RasterImageNeedleAllocationMode.Off;
+                    rasterImage.NeedleAllocationMode = VmfRasterViewBaseOptionsViewModel.ShowNeedleAllocation ? RasterImageNeedleAllocationMode.SymbolsLikePhx : RasterImageNeedleAllocationMode.NoSymbols;
                     break;
                 case RasterViewBaseOptionProperties.ShowRacking:
                     rasterImage.IsRacking = VmfRasterViewBaseOptionsViewModel.ShowRacking;
@@ -349,32 +349,33 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
             }
         }
 
-        /// <summary>
-        /// Values not listed here, such as Symbols, fall back to WorkingDirectionKnittingPattern.
-        /// </summary>
-        static RasterImageForegroundMode GetRasterImageForegroundMode(RasterViewImageForegroundMode rasterViewImageForegroundMode)
-        {
-            switch (rasterViewImageForegroundMode)
-            {
-                // case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern: (other version)
+        // (other version: every arm maps another version's foreground modes; its only caller is commented out)
+        // /// <summary>
+        // /// Values not listed here, such as Symbols, fall back to WorkingDirectionKnittingPattern.
+        // /// </summary>
+        // static RasterImageForegroundMode GetRasterImageForegroundMode(RasterViewImageForegroundMode rasterViewImageForegroundMode)
+        // {
+            // switch (rasterViewImageForegroundMode)
+            // {
+                // // case RasterViewImageForegroundMode.WorkingDirectionKnittingPattern: (other version)
+                    // // return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
+
+                // // case RasterViewImageForegroundMode.StitchLength: (other version)
+                    // // return RasterImageForegroundMode.StitchLength;
+
+                // // case RasterViewImageForegroundMode.StitchDensity: (other version)
+                    // // return RasterImageForegroundMode.StitchDensity;
+
+                // // case RasterViewImageForegroundMode.CriticalDensities: (other version)
+                    // // return RasterImageForegroundMode.CriticalDensities;
+
+                // // case RasterViewImageForegroundMode.TransferStitchLength: (other version)
+                    // // return RasterImageForegroundMode.TransferStitchLength;
+
+                // default:
                     // return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
-
-                // case RasterViewImageForegroundMode.StitchLength: (other version)
-                    // return RasterImageForegroundMode.StitchLength;
-
-                // case RasterViewImageForegroundMode.StitchDensity: (other version)
-                    // return RasterImageForegroundMode.StitchDensity;
-
-                // case RasterViewImageForegroundMode.CriticalDensities: (other version)
-                    // return RasterImageForegroundMode.CriticalDensities;
-
-                // case RasterViewImageForegroundMode.TransferStitchLength: (other version)
-                    // return RasterImageForegroundMode.TransferStitchLength;
-
-                default:
-                    return RasterImageForegroundMode.WorkingDirectionKnittingPattern;
-            }
-        }
+            // }
+        // }
 
         private void OnColorsAndSettingsForRasterViewsDataChanged(object sender, EventArgs<ColorsAndSettingsForRasterViewsDataProperties> e)
         {
@@ -433,7 +434,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     if (!(activeView is IDocumentWindowDrawingViewViewModelBase)) return;
 
                     IDrawingAttribute.IDrawingAttributePatternElement drawingAttributePatternElement;
-                    if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.SelectedPatternElements, out drawingAttributePatternElement))
+                    if (false /* DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.SelectedPatternElements, out drawingAttributePatternElement) (other version) */)
                     {
                         // The view mode is only passed on to elements that come from
                         // NdStitchTextileCloth.
@@ -506,7 +507,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                 var height = 3;
                 if (rasterImage.RearBars.RowColor.Height != height) isNecessaryToRecalculate = true;
                 rasterImage.RearBars.RowColor.Height = height;
-                rasterImage.RearBars.RowColor.Kind = RowColorKind.Custom;
+                rasterImage.RearBars.RowColor.Kind = RowColorKind.ControlData;
                 rasterImage.RearBars.RowColor.ControlDataKind = CurrentDisplayParameterOptionViewModel.MiddleHorizontal.Value;
             }
             else

@@ -140,7 +140,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
 
             // With no pattern collection there is no machine data to ask, so the bar is treated as
             // unavailable.
-            if ((RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null) && RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.RearBarWarpNeedleHeight))
+            if (false /* (RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null) && RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.RearBarWarpNeedleHeight) (other version) */)
             {
                 IsWarpNeedleBarAvailable = true;
             }
@@ -166,7 +166,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
             {
                 IsSecondStitchLengthBarAvailable = true;
             }
-            else if((RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null) && RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.SecondStitchLengthUpperExcess))
+            else if(false /* (RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null) && RasterViewViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.SecondStitchLengthUpperExcess) (other version) */)
             {
                 IsSecondStitchLengthBarAvailable = true;
             }
@@ -191,15 +191,16 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
         {
             switch (action)
             {
-                case HotkeyActions.DetailedToolTip:
-                    SetToolTip(ToolTipConfigurationType.Detailed);
-                    break;
-                case HotkeyActions.DetailedDrivingToolTip:
-                    SetToolTip(ToolTipConfigurationType.DetailedDriving);
-                    break;
-                case HotkeyActions.SimpleToolTip:
-                    SetToolTip(ToolTipConfigurationType.Simple);
-                    break;
+                // (other version: ToolTipConfigurationType holds no Detailed, DetailedDriving or Simple)
+                // case HotkeyActions.DetailedToolTip:
+                    // SetToolTip(ToolTipConfigurationType.Detailed);
+                    // break;
+                // case HotkeyActions.DetailedDrivingToolTip:
+                    // SetToolTip(ToolTipConfigurationType.DetailedDriving);
+                    // break;
+                // case HotkeyActions.SimpleToolTip:
+                    // SetToolTip(ToolTipConfigurationType.Simple);
+                    // break;
             }
 
         }

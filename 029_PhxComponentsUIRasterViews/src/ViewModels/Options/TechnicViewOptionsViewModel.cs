@@ -103,8 +103,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     if (rasterImage != null)
                     {
                         rasterImage.YarnCarrierMovementMode = this.VmfRasterViewBaseOptionsViewModel.ShowYarnCarrier
-                            ? RasterImageYarnCarrierMovementMode.HorizontalMovementEnabled
-                            : RasterImageYarnCarrierMovementMode.HorizontalMovementDisabled;
+                            ? RasterImageYarnCarrierMovementMode.YarnCarrierMovemenents
+                            : RasterImageYarnCarrierMovementMode.NoYarnCarrierMovements;
                     }
                     break;
                 case TechnicViewOptionProperties.ShowWarpNeedleBar:
@@ -120,8 +120,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                         // ShowRasterformSymbols false the mode is NoSymbol whatever
                         // ShowBigShapeSymbol is.
                         rasterImage.ShapeSymbolMode = this.VmfRasterViewBaseOptionsViewModel.ShowRasterformSymbols
-                            ? (this.VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol ? RasterImageShapeSymbolMode.Large : RasterImageShapeSymbolMode.Normal)
-                            : RasterImageShapeSymbolMode.NoSymbol;
+                            ? (this.VmfRasterViewBaseOptionsViewModel.ShowBigShapeSymbol ? RasterImageShapeSymbolMode.BigSymbols : RasterImageShapeSymbolMode.SmallSymbols)
+                            : RasterImageShapeSymbolMode.NoSymbols;
                         // The drawing tool's form-symbol flag is kept in step with the image so
                         // drawing and display agree.
                         this.TechnicViewViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.DrawingBusinessNdAreaViewModel.ShowFormSymbolsMode =

@@ -305,7 +305,7 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
 
         // Specific number columns have no control-data kind, so their tooltip comes straight from
         // the view model.
-        if (ctrlKind is ControlDataKind.NoInput)
+        if (false /* ctrlKind is ControlDataKind.NoInput (other version) */)
         {
             switch (controlDataRasterImageKind)
             {

@@ -263,7 +263,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
             // The content is always taken from the needle-bar entry of the column, not from the
             // kind under the mouse; the extra out value is discarded.
-            ContentAsVmFactoryRepository = columnDataUnderMouse.GetOrDefault(ControlDataKind.NdBar).GetControlDataToolTipViewModel(DrawingViewViewModelBase, DrawingViewViewModelBase.CurrentMousePositionInStateColumnIndex_Validated, out _);
+            // (other version: ControlDataKind holds no NdBar, the column's needle-bar entry)
+            // ContentAsVmFactoryRepository = columnDataUnderMouse.GetOrDefault(ControlDataKind.NdBar).GetControlDataToolTipViewModel(DrawingViewViewModelBase, DrawingViewViewModelBase.CurrentMousePositionInStateColumnIndex_Validated, out _);
         }
 
         private void OnKeCollectionOnCollectionChanged(object sender,

@@ -112,7 +112,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
     // Convenience Properties
     public MouseOverStateDataViewModel MouseOverStateDataViewModel => ParentViewModel.MouseOverStateDataViewModel;
     public IPatternProjectDataViewModel PatternProjectDataViewModel => MouseOverStateDataViewModel.PatternProjectDataViewModel;
-    public Position<int> StateCoordinate => ParentViewModel.StateCoordinate;
+    public Position<int> StateCoordinate => ParentViewModel.StateCoordinate.GetValueOrDefault();
     public IRowData CurrentRowData => ParentViewModel.CurrentRowData;
 
     /// <summary>

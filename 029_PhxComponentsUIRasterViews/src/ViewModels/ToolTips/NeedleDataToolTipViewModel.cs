@@ -412,7 +412,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             // The knitting element item is always added after the configured ones, with SortIndex
             // 99 placing it after configured entries with smaller indexes. It is kept out of the
             // configuration collection, so Remove events never delete it.
-            var defaultToolTipConfigurationItemViewModel = new DefaultToolTipConfigurationItemViewModel { Category = ToolTipConfigurationCategory.None, Type = ToolTipConfigurationNeedleKind.KnittingElement, SortIndex = 99 };
+            var defaultToolTipConfigurationItemViewModel = new DefaultToolTipConfigurationItemViewModel { Category = ToolTipConfigurationCategory.NeedleData, Type = ToolTipConfigurationNeedleKind.KnittingElementName, SortIndex = 99 };
             var defaultToolTipItem = new NeedleDataToolTipItemViewModel(this, this.CurrentToolTipConfigurationViewModel, defaultToolTipConfigurationItemViewModel);
             this.ToolTipItems.Add(defaultToolTipItem);
 

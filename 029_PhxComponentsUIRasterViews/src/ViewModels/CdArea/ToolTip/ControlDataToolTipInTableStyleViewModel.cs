@@ -23,6 +23,25 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip
 	/// </summary>
 	internal class ControlDataToolTipInTableStyleViewModel : BindingBase, IRepositoryItem
 	{
+		/// <summary>
+		/// Lists the control data entry at the spot under the repository's name (no file held this
+		/// constructor; written from RepositoryItemExtension, whose only table-style kind here is the
+		/// yarn carrier preset) and marks the entries the global status draws with.
+		/// </summary>
+		internal ControlDataToolTipInTableStyleViewModel(IControlDataBase item, DrawingViewViewModelBase drawingViewViewModelBase, Key16 patternKey)
+		{
+			PatternProjectDataViewModel = drawingViewViewModelBase.PatternProjectDataViewModel;
+			Items = new List<object>();
+			if (item is IControlDataYcPreset controlDataYcPreset)
+			{
+				var repository = PatternProjectDataViewModel.ControlDataYcPresetViewModel;
+				HeaderDescription = repository.DisplayName;
+				Items.Add(new ControlDataYcPresetToolTipItemViewModel(repository.CreateNewItem(controlDataYcPreset.GetWriteable())));
+			}
+
+			UpdateForGsValues(item.Kind);
+		}
+
 		public IPatternProjectDataViewModel PatternProjectDataViewModel { get; }
 		public string HeaderDescription { get; set; }
 		public List<object> Items { get; set; }

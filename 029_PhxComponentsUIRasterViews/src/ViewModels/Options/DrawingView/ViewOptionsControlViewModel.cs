@@ -253,9 +253,9 @@ public abstract class ViewOptionsControlViewModel<TOptionViewModel> : ViewOption
     /// <param name="e">The color.</param>
     private void OnHelpLineColorChanged(object sender, DataColor e)
     {
-        // MainLine and HelpLine are typed as Color, so the DataColor is cast. The raster data
+        // MainLine and HelpLine are typed as Color, so the DataColor's Color is taken. The raster data
         // colours below take the DataColor itself.
-        GridOptionViewModel.HelpLine = (Color)HelpLineColorOption.DataColor;
+        GridOptionViewModel.HelpLine = HelpLineColorOption.DataColor.Color;
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public abstract class ViewOptionsControlViewModel<TOptionViewModel> : ViewOption
     /// <param name="e">The <see cref="DataColor" /> instance containing the event data.</param>
     private void OnMainLineColorChanged(object sender, DataColor e)
     {
-        GridOptionViewModel.MainLine = (Color)MainLineColorOption.DataColor;
+        GridOptionViewModel.MainLine = MainLineColorOption.DataColor.Color;
     }
 
     /// <summary>

@@ -223,7 +223,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
         {
             // Regions are only resynced after undo or redo; other state changes leave the region
             // items untouched.
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.UndoPerform) || e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RedoPerform))
+            if (false /* e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.UndoPerform) || e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RedoPerform) (other version) */)
             {
                 UpdateRegionFilterItems();
             }

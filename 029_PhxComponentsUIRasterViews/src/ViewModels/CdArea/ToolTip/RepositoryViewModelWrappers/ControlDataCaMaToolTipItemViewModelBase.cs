@@ -233,7 +233,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryView
         public string IndicatorText =>
             $"{RowRangeMarkItemViewModel.SubIndex}/{RowRangeMarkItemViewModel.MainIndex}";
 
-        public System.Windows.Media.Color IndicatorColor => RowRangeMarkItemViewModel.ItemColor;
+        public System.Windows.Media.Color IndicatorColor => RowRangeMarkItemViewModel.ItemColor.Color;
 
         public bool IsGroupHeader => RowRangeMarkItemViewModel.IsGroupHeadValue;
     }

@@ -70,7 +70,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip;
 /// </summary>
 internal static class RepositoryItemExtension
 {
-    internal static IRepositoryItem? GetControlDataToolTipViewModel(IControlDataBase item, DrawingViewViewModelBase drawingViewViewModelBase, int rowOrColumnIndex, out string? screenTipHeader)
+    internal static IRepositoryItem? GetControlDataToolTipViewModel(this IControlDataBase item, DrawingViewViewModelBase drawingViewViewModelBase, int rowOrColumnIndex, out string? screenTipHeader)
     {
         // Each control data kind is dispatched to its own tooltip builder. The cast in each case
         // relies on the kind matching the interface.
@@ -400,10 +400,10 @@ internal static class RepositoryItemExtension
              || false /* drawingViewViewModelBase.PatternProjectData.ProjectKind == PatternProjectKind.HighTack (other version) */)
             {
                 // In Jacquard and HighTack projects, band take-down availability picks both the
-                // header and the visible data: Amount when a band take-down is available, Mode
+                // header and the visible data: the belt data when a band take-down is available, the roller data
                 // otherwise.
                 screenTipHeader = TranslationManager.Translation[drawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown.IsAvailable ? "SymbolView_Tooltip_TitleWazTypeWBF" : "SymbolView_Tooltip_TitleWazTypeWMF"].ToString();
-                return tableItem is null ? null : new TableItemTakeDownMainViewModelRegionNode(tableItem, patternKey, drawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown.IsAvailable ? UiTakeDownDataVisibility.Amount : UiTakeDownDataVisibility.Mode);
+                return tableItem is null ? null : new TableItemTakeDownMainViewModelRegionNode(tableItem, patternKey, drawingViewViewModelBase.PatternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown.IsAvailable ? UiTakeDownDataVisibility.BeltTakeDown : UiTakeDownDataVisibility.RollerTakeDown);
             }
 
             // All other project kinds show every take-down field.
@@ -820,7 +820,7 @@ internal static class RepositoryItemExtension
     {
         // These set instructions are shown through the additional YPI repository instead of the
         // YPI table.
-        if (item.YpiInstruction is YpiInstructionKind.SetPin or YpiInstructionKind.SetReclaim or YpiInstructionKind.SetTakedown or YpiInstructionKind.SetTppKnitterTakedown or YpiInstructionKind.SetJacq)
+        if (false /* item.YpiInstruction is YpiInstructionKind.SetPin or YpiInstructionKind.SetReclaim or YpiInstructionKind.SetTakedown or YpiInstructionKind.SetTppKnitterTakedown or YpiInstructionKind.SetJacq (other version) */)
         {
             var ypiAdditionalrepo = drawingViewViewModelBase.PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel;
             screenTipHeader = ypiAdditionalrepo.DisplayName;
