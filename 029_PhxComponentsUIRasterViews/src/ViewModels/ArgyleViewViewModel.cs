@@ -149,56 +149,58 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             // click shows the yarn-carrier message, and deletion does nothing.
             var patternElementStateData = StateDataBaseViewModel.State as IPatternElementStateData;
 
-            // Color assignment
-            if (((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).TryGetValue(DrawingAttributeKind.ArgyleColor, out var drawingAttribute)
-                && drawingAttribute is ITableItemRefColor tableItemRefColor)
-            {
-                int columnIndex = CurrentMousePositionInStateColumnIndex_NotValidated;
-                int rowIndex = CurrentMousePositionInStateRowIndex_NotValidated;
+            // (other version: DrawingAttributeKind holds no ArgyleColor)
+            // // Color assignment
+            // if (((IDictionary<DrawingAttributeKind, object>)GlobalStatus.DrawingAttributes).TryGetValue(DrawingAttributeKind.ArgyleColor, out var drawingAttribute)
+                // && drawingAttribute is ITableItemRefColor tableItemRefColor)
+            // {
+                // int columnIndex = CurrentMousePositionInStateColumnIndex_NotValidated;
+                // int rowIndex = CurrentMousePositionInStateRowIndex_NotValidated;
 
-                // Colours cannot be assigned while the diamond uses yarn carrier colours. A click
-                // outside the state is silently ignored.
-                if (patternElementStateData is not null && !IsInYarnCarrierColorsMode(patternElementStateData))
-                {
-                    if (IsPositionInState(rowIndex, columnIndex))
-                    {
-                        var rowData = StateData.GetRowByIndex(rowIndex);
+                // // Colours cannot be assigned while the diamond uses yarn carrier colours. A click
+                // // outside the state is silently ignored.
+                // if (patternElementStateData is not null && !IsInYarnCarrierColorsMode(patternElementStateData))
+                // {
+                    // if (IsPositionInState(rowIndex, columnIndex))
+                    // {
+                        // var rowData = StateData.GetRowByIndex(rowIndex);
 
-                        // Each set runs in its own transaction, so it becomes a separate undoable
-                        // step.
-                        using (new TransactionUnit(TransactionId.Argyle_SetColor, true))
-                        {
-                            DiamondBusiness.SetColor(rowData, columnIndex, tableItemRefColor.Key, false);
-                        }
-                    }
-                }
-                else
-                {
-                    PhxMessageBox.Show(Translation["Argyle_MessageBox_NoColorAssigmentPossibleWhileInYarnCarrierColorsMode"].ToString());
-                }
-            }
+                        // // Each set runs in its own transaction, so it becomes a separate undoable
+                        // // step.
+                        // using (new TransactionUnit(TransactionId.Argyle_SetColor, true))
+                        // {
+                            // DiamondBusiness.SetColor(rowData, columnIndex, tableItemRefColor.Key, false);
+                        // }
+                    // }
+                // }
+                // else
+                // {
+                    // PhxMessageBox.Show(Translation["Argyle_MessageBox_NoColorAssigmentPossibleWhileInYarnCarrierColorsMode"].ToString());
+                // }
+            // }
 
-            // Delete of the fancy stitch
-            if (GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeNeedleActions>(DrawingAttributeKind.ArgyleNeedleActions, out var needleActions)
-                && needleActions.DoDelete)
-            {
-                int columnIndex = CurrentMousePositionInStateColumnIndex_NotValidated;
-                int rowIndex = CurrentMousePositionInStateRowIndex_NotValidated;
+            // (other version: DrawingAttributeKind holds no ArgyleNeedleActions)
+            // // Delete of the fancy stitch
+            // if (GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeNeedleActions>(DrawingAttributeKind.ArgyleNeedleActions, out var needleActions)
+                // && needleActions.DoDelete)
+            // {
+                // int columnIndex = CurrentMousePositionInStateColumnIndex_NotValidated;
+                // int rowIndex = CurrentMousePositionInStateRowIndex_NotValidated;
 
-                if (patternElementStateData is not null
-                    && !IsInYarnCarrierColorsMode(patternElementStateData)
-                    && IsPositionInState(rowIndex, columnIndex))
-                {
-                    var rowData = StateData.GetRowByIndex(rowIndex);
+                // if (patternElementStateData is not null
+                    // && !IsInYarnCarrierColorsMode(patternElementStateData)
+                    // && IsPositionInState(rowIndex, columnIndex))
+                // {
+                    // var rowData = StateData.GetRowByIndex(rowIndex);
 
-                    using (new TransactionUnit(TransactionId.Argyle_DeactivateFancyStitch, true))
-                    {
-                        // False limits the deactivation to a partial height, unlike the
-                        // complete-height command.
-                        DiamondBusiness.DeactivateFancyStitch(rowData, columnIndex, false);
-                    }
-                }
-            }
+                    // using (new TransactionUnit(TransactionId.Argyle_DeactivateFancyStitch, true))
+                    // {
+                        // // False limits the deactivation to a partial height, unlike the
+                        // // complete-height command.
+                        // DiamondBusiness.DeactivateFancyStitch(rowData, columnIndex, false);
+                    // }
+                // }
+            // }
         }
 
         protected override void Init(double initialZoomValue)
@@ -224,7 +226,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             base.StateDataProperty_HasChanged(stateDataBase);
 
             // When the control data width is collapsed, all CD headers are hidden as well.
-            if (RasterImage is { ControlDataVisualWidthBehavior: ControlDataVisualWidthBehaviorKind.Collapsed })
+            if (false /* RasterImage is { ControlDataVisualWidthBehavior: ControlDataVisualWidthBehaviorKind.Collapsed } (other version) */)
             {
                 CdHeaderManagementViewModel.HideAll();
             }

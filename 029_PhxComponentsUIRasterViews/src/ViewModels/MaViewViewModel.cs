@@ -176,9 +176,9 @@ public class MaViewViewModel : CaMaViewViewModel
     {
         // True only when a need-present attribute exists, is not null and its module is Magic; any
         // missing piece yields false.
-        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedIsPresent, out IDrawingAttributeKnittingElement drawingAttributeKnittingElement)
+        if (false /* GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedIsPresent, out IDrawingAttributeKnittingElement drawingAttributeKnittingElement)
             && drawingAttributeKnittingElement != null
-            && false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.Magic (other version) */)
+            && drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.Magic (other version) */)
         {
             return true;
         }
@@ -188,14 +188,15 @@ public class MaViewViewModel : CaMaViewViewModel
 
     public bool IsGlobalStatusShapeElement()
     {
-        GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormsShape, out object drawingAttribute);
+        // (other version: DrawingAttributeKind holds no FormsShape)
+        // GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormsShape, out object drawingAttribute);
 
         // The property pattern skips a null attribute or a missing region host before the module
         // type is read.
-        if (drawingAttribute is IDrawingAttributeKnittingElement { ModuleRegionHost: { } } drawingAttributeKnittingElement
-            && (false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version) */
-                || false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version) */
-                || false /* drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.ShapeActuator (other version) */))
+        if (false /* drawingAttribute is IDrawingAttributeKnittingElement { ModuleRegionHost: { } } drawingAttributeKnittingElement
+            && (drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version)
+                || drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version)
+                || drawingAttributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.ShapeActuator (other version)) */)
         {
             return true;
         }
@@ -207,26 +208,27 @@ public class MaViewViewModel : CaMaViewViewModel
     {
         // Only form-needle attributes can report stepping; any other attribute kind, or none,
         // gives false.
-        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormsShape, out IDrawingAttributeKnittingElement drawingAttributeKnittingElement))
-        {
-            if (drawingAttributeKnittingElement is IDrawingAttributeFormNeedleData drawingAttributeFormNeedleData)
-            {
-                FormFlags formFlags = drawingAttributeFormNeedleData.FormFlags;
-                // Narrowing at Position0 counts as automatic only for dynamic flat shaping, and
-                // widening at Position0 only for manual flat shaping; other pairings do not.
-                if (FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
-                    && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version) */)
-                {
-                    return true;
-                }
+        // (other version: DrawingAttributeKind holds no FormsShape, ShapeSteppingDirection no Position0)
+        // if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormsShape, out IDrawingAttributeKnittingElement drawingAttributeKnittingElement))
+        // {
+            // if (drawingAttributeKnittingElement is IDrawingAttributeFormNeedleData drawingAttributeFormNeedleData)
+            // {
+                // FormFlags formFlags = drawingAttributeFormNeedleData.FormFlags;
+                // // Narrowing at Position0 counts as automatic only for dynamic flat shaping, and
+                // // widening at Position0 only for manual flat shaping; other pairings do not.
+                // if (FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
+                    // && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingDynamic (other version) */)
+                // {
+                    // return true;
+                // }
 
-                if (FormFlagsEncoder.GetWideningSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
-                    && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version) */)
-                {
-                    return true;
-                }
-            }
-        }
+                // if (FormFlagsEncoder.GetWideningSteppingDirection(formFlags) == ShapeSteppingDirection.Position0
+                    // && false /* drawingAttributeFormNeedleData.ModuleRegionHost.Module.ModuleType == ModuleTypes.FlatShapingManual (other version) */)
+                // {
+                    // return true;
+                // }
+            // }
+        // }
 
         return false;
     }

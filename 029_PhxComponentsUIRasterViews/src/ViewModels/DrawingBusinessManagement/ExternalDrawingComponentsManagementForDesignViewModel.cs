@@ -106,7 +106,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement
                     info.Graspers = drawing2MultiGraspers.Graspers.Count - 1;
                 }
 
-                info.DrawingAreaScopeKind = DrawingAreaScopeKind.Ph03Points;
+                info.DrawingAreaScopeKind = DrawingAreaScopeKind.NdAreaWithMultiGrasper;
             }
             // Get display information from general design ND area information
             else if (drawingViewModel.Graspers != null)
@@ -122,14 +122,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement
                     var toY1Based = fromY1Based + bounding.Height - 1;
                     UpdateFromToPositionsOfMouseOverStateData(info, fromX1Based, fromY1Based, toX1Based, toY1Based);
 
-                    info.DrawingAreaScopeKind = DrawingAreaScopeKind.Ph01Points;
+                    info.DrawingAreaScopeKind = DrawingAreaScopeKind.NdArea;
                 }
             }
             else
             {
-                // Ph00 is set only when there are no graspers at all; an empty but present
+                // Undefined is set only when there are no graspers at all; an empty but present
                 // collection leaves the scope kind untouched.
-                info.DrawingAreaScopeKind = DrawingAreaScopeKind.Ph00Points;
+                info.DrawingAreaScopeKind = DrawingAreaScopeKind.Undefined;
             }
         }
 

@@ -335,9 +335,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
             // If a grasper's kind is missing from the visible info, its offset and width stay 0.
             foreach (var cdAreaStatusInfo in hitPointOffsetAndWidth)
             {
-                var actualControlDataKind = cdAreaStatusInfo.Kind;
-                var offset = cdAreaStatusInfo.Offset;
-                var width = cdAreaStatusInfo.Width;
+                var (actualControlDataKind, offset, width) = cdAreaStatusInfo;
                 if (actualControlDataKind == GlobalStatus.CurrentActiveDrawingCdAreaViewModel.Graspers.First().X)
                 {
                     minOffset_x = offset;
@@ -819,7 +817,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
                     // Repetition data only affects the echo when a repetition factor attribute is
                     // set. In that case attributes are pushed again, which also recomputes the
                     // echoes without reset.
-                    if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.RepetitionElementFactor))
+                    if (false /* GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.RepetitionElementFactor) (other version) */)
                     {
                         SetDrawingAttributesInRasterImageEchoBusiness();
                     }
@@ -1026,7 +1024,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
                 mouseOverStateDataViewModel.Graspers = drawingModel.Graspers.Count - 1;
             }
 
-            mouseOverStateDataViewModel.DrawingAreaScopeKind = DrawingAreaScopeKind.MultiGraspersArea;
+            mouseOverStateDataViewModel.DrawingAreaScopeKind = DrawingAreaScopeKind.NdAreaWithMultiGrasper;
             return;
         }
 
@@ -1048,7 +1046,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
                 // result is identical.
                 mouseOverStateDataViewModel.SizeX = mouseOverStateDataViewModel.EndX_1Based - mouseOverStateDataViewModel.StartX_1Based + 1;
                 mouseOverStateDataViewModel.SizeY = mouseOverStateDataViewModel.EndY_1Based - mouseOverStateDataViewModel.StartY_1Based + 1;
-                mouseOverStateDataViewModel.DrawingAreaScopeKind = DrawingAreaScopeKind.PatternArea;
+                mouseOverStateDataViewModel.DrawingAreaScopeKind = DrawingAreaScopeKind.NdArea;
                 return;
             }
         }

@@ -872,7 +872,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers
             // A null tool or one whose working mode is None has nothing in progress, so it is left
             // alone.
             if (drawingToolBusinessRespondingBase == null
-                || drawingToolBusinessRespondingBase.DrawingBusinessViewModel.WorkingMode == ToolWorkingMode.None)
+                || drawingToolBusinessRespondingBase.DrawingBusinessViewModel.WorkingMode == WorkingModeKind.Idle)
             {
                 return; // this tool does not need to be reseted anyway
             }

@@ -262,12 +262,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 									knittingElementRepetition
 										.ModuleRegionHost
 										.GetActiveRegionizedDesignModule()
-										.GetDrawingSizeOfKnittingElementDesign()
+										.GetDrawingSizeOfKnittingElementDesign(out _)
 										.Width;
 								var widthActiveKnittingElement =
 									knittingElementRepetition
 										.ActiveRegionizedDesignModuleData
-										.GetDrawingSizeOfKnittingElementDesign()
+										.GetDrawingSizeOfKnittingElementDesign(out _)
 										.Width;
 
 								repetitionElementStartPositionInRowColumnIndex.X +=
@@ -362,11 +362,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 								knittingElementRepetition
 									.ModuleRegionHost
 									.GetActiveRegionizedDesignModule()
-									.GetDrawingSizeOfKnittingElementDesign().Width;
+									.GetDrawingSizeOfKnittingElementDesign(out _).Width;
 							var widthActiveKnittingElement =
 								knittingElementRepetition
 									.ActiveRegionizedDesignModuleData
-									.GetDrawingSizeOfKnittingElementDesign().Width;
+									.GetDrawingSizeOfKnittingElementDesign(out _).Width;
 
 							repetitionElementStartPositionInRowColumnIndex.X +=
 								widthSourceKnittingElement -

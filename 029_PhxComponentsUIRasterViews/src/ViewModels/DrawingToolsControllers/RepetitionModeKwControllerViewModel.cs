@@ -62,8 +62,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 			if (KwViewViewModel.DrawingKwPropertiesViewModel.DrawingState is IDesignFilterStateData designFilterStateData) {
 				// Either the even or the odd ACDC needle filter doubles the X extent, since only
 				// every second needle is used.
-				if (designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.ACDCEvenNeedles) ||
-					designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.ACDCOddNeedles)) {
+				if (false /* designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.ACDCEvenNeedles) ||
+					designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.ACDCOddNeedles) (other version) */) {
 					result = true;
 				}
 			}

@@ -1008,9 +1008,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
 
         private void TechnicState_PropertyChanged(object sender, EventArgs<string> e)
         {
-            // Only changes to the Model property affect the out-of-date flag. All other property
+            // Only changes to the IsOutOfDate property affect the out-of-date flag. All other property
             // names are ignored.
-            if (e.Argument == TechnicStateDataProperties.Model.ToString())
+            if (e.Argument == TechnicStateDataProperties.IsOutOfDate.ToString())
             {
                 this.IsTechnicStateOutOfDate = TechnicState.IsOutOfDate;
             }

@@ -789,13 +789,13 @@ public class EvidenceMessagesViewModel : PopupViewModelBase
                     // An offset is only computed when the first back-reference pin has a column
                     // uid and both its row and column are found; otherwise the view opens without
                     // an offset.
-                    ColumnUid: not null, RowUid: var rowUid
+                    x: not null, y: var rowUid
                 } firstBackReferencePins)
         {
             IColumnData columnData = null;
             IRowData rowData = singlePatternToShow.ExpandedState.GetRowByUid(rowUid);
 
-            if (firstBackReferencePins.ColumnUid is { } columnUid)
+            if (firstBackReferencePins.x is { } columnUid)
             {
                 columnData = singlePatternToShow.ExpandedState.GetColumnByUid(columnUid);
             }
@@ -859,8 +859,7 @@ public class EvidenceMessagesViewModel : PopupViewModelBase
                 // set the highlight marking of the message on the corresponding state (only one message will be highlighted)
                 DependencyInjectionFactory.GetInstance<IApplicationService>().EvidenceMessageService
                     .HighlightMessage(evidenceMessageItemViewModel.EvidenceMessageData,
-                        doForceTheGoToButtonVisible: false,
-                        doCenterSelectionInView: false);
+                        centerSelectionInView: false);
             }
         }
         else
@@ -879,7 +878,7 @@ public class EvidenceMessagesViewModel : PopupViewModelBase
             // Any row that the filter hides and that carries a non-default selection counts as a
             // hidden selected message, and the whole filter is then turned off.
             var isFilterHidesSelectedMessages =
-                hostWithFilter.RasterImageStateFilter.StateData.Rows.Except(rowsAndColumns.Rows)
+                hostWithFilter.RasterImageStateFilter.StateData.Rows.Except(rowsAndColumns.rows)
                     .Any(d => !d.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IsDefault);
 
             if (isFilterHidesSelectedMessages)
@@ -964,7 +963,7 @@ public class EvidenceMessagesViewModel : PopupViewModelBase
             .ToList();
 
         DependencyInjectionFactory.GetInstance<IApplicationService>().EvidenceMessageService
-            .HighlightMessages(selectedMessageDatas, doForceTheGoToButtonVisible: true, doCenterSelectionInView);
+            .HighlightMessages(selectedMessageDatas, centerSelectionInView: doCenterSelectionInView);
 
         this.CheckSelectionInStateAndDeactivateFilter();
     }

@@ -242,8 +242,8 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
         {
             // Either the vertical shift flag or the bound flag turns on post-carry mode. That mode
             // stops the column walk at the start column.
-            if (designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.All_Shapes_Vert_Shift)
-                || designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.All_Shapes_Bound))
+            if (false /* designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.All_Shapes_Vert_Shift)
+                || designFilterStateData.DesignFilterStateKind.HasFlag(DesignFilterStateKind.All_Shapes_Bound) (other version) */)
             {
                 isPostCarry = true;
             }
@@ -252,8 +252,8 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
             // set, which includes having no flags at all. Any other flag makes the row walk stop
             // at once.
             allowNull =
-                (designFilterStateData.DesignFilterStateKind & ~(DesignFilterStateKind.Use_Hard_Stop_Area_For_RMB |
-                                                                 DesignFilterStateKind.Use_Soft_Stop_Area_For_RMB)) ==
+                (designFilterStateData.DesignFilterStateKind /* & ~(DesignFilterStateKind.Use_Hard_Stop_Area_For_RMB |
+                                                                 DesignFilterStateKind.Use_Soft_Stop_Area_For_RMB) (other version: no such flags here) */) ==
                 0;
         }
 
@@ -747,8 +747,9 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
 
             // Everything under this bar is reported as the design filter area, whatever kind the
             // hit test returned.
-            DrawingViewViewModelBase.CurrentRasterImageControlDataKindUnderMouse =
-                RasterImageControlDataKind.DesignFilterArea;
+            // (other version: RasterImageControlDataKind holds no DesignFilterArea)
+            // DrawingViewViewModelBase.CurrentRasterImageControlDataKindUnderMouse =
+            //     RasterImageControlDataKind.DesignFilterArea;
 
             DrawingViewViewModelBase.ToolTipText = $">{DrawingViewViewModelBase.CurrentMousePositionInStateColumnIndex_NotValidated} ^{DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated}";
 

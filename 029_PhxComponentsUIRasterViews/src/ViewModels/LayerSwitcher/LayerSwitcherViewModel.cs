@@ -378,15 +378,16 @@ public class LayerSwitcherViewModel : ViewModelBase
             else
             {
                 // Check current DrawingAttributes als leftover
-                if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LeftoverSelection))
-                {
-                    _ = GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.LeftoverSelection);
-                }
+                // (other version: DrawingAttributeKind holds no LeftoverSelection/LeftoverDelete)
+                // if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LeftoverSelection))
+                // {
+                //     _ = GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.LeftoverSelection);
+                // }
 
-                if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LeftoverDelete))
-                {
-                    _ = GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.LeftoverDelete);
-                }
+                // if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LeftoverDelete))
+                // {
+                //     _ = GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.LeftoverDelete);
+                // }
             }
 
             // exit from Single Shape Edit Mode

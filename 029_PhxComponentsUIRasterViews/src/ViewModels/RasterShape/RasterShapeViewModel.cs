@@ -307,7 +307,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
             this.FormPiecePositionInfos =
                 this.KwFormPiecePatternHanding.GetAllFormPiecePositionInfos(
                     this.DesignViewViewModel.SinglePatternDataViewModel.SinglePattern,
-                    this.DesignViewViewModel.StateData);
+                    this.DesignViewViewModel.StateData, false, false);
         }
         /// <summary>
         /// Moves the form pieces behind the given contour models by moveDelta, converted to whole
@@ -333,7 +333,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
                     this.DesignViewViewModel.SinglePatternDataViewModel.SinglePattern,
                     this.DesignViewViewModel.StateData,
                     formPiecesToMove,
-                    moveDelta.ToPositionInt());
+                    moveDelta.ToPositionInt(), Phx.Components.Data.PatternData.State.KwLayer.L0L1, false, false);
             }
 
             mergedTransaction.Close();

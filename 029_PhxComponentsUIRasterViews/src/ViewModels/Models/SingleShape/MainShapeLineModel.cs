@@ -41,7 +41,7 @@ public class MainShapeLineModel : SingleShapePartModel
     
     public ITableItemShapeLineViewModel TableItemShapeLineViewModel { get; }
 
-    internal bool IsLineError => TableItemShapeLineViewModel?.ErrorState != LineErrorState.Ok;
+    internal bool IsLineError => TableItemShapeLineViewModel?.ErrorState != ShapeLineErrorState.None;
 
     internal bool IsLineLocationLeftHalf => false /* TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.FirstHalf (other version) */;
     internal bool IsLineLocationRightHalf => false /* TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.SecondHalf (other version) */;
@@ -68,37 +68,37 @@ public class MainShapeLineModel : SingleShapePartModel
         // Completion lines cannot take curve parameters, be inserted before or be deleted; the
         // same guard is used on all three commands.
         var cc = new ActionRibbonCommand(OpenShapeLineCurveParameterPopupCommand_Executed, _ => !TableItemShapeLineViewModel.IsCompletionLine, true);
-        cc.InitAsLineShapeCurveParameterPopupCommand();
+        ActionRibbonCommandInitializer.InitAsLineShapeCurveParameterPopupCommand(cc);
         yield return cc;
         // A null entry separates ribbon command groups.
         yield return null;
 
         var np2 = new ActionRibbonCommand(NewGradingPointForShapeLineLis_Executed, NewGradingPointForShapeLineLis_CanExecute);
-        np2.InitAsNewEndPointAsymmetricalCommand();
+        ActionRibbonCommandInitializer.InitAsNewEndPointAsymmetricalCommand(np2);
         yield return np2;
 
         var sl = new ActionRibbonCommand(InsertShapeLine_Executed, _ => !TableItemShapeLineViewModel.IsCompletionLine);
-        sl.InitAsInsertShapeLineCommand();
+        ActionRibbonCommandInitializer.InitAsInsertShapeLineCommand(sl);
         yield return sl;
 
         // Combining is not offered at all for matching shapes, rather than shown disabled.
         if (true /* this.SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType != ShapeInputType.Matching (other version) */)
         {
             sl = new(CombineShapeLines_Executed, CombineShapeLines_CanExecute);
-            sl.InitAsCombineShapeLinesCommand();
+            ActionRibbonCommandInitializer.InitAsCombineShapeLinesCommand(sl);
             yield return sl;
         }
 
         yield return null;
 
         sl = new ActionRibbonCommand(DeleteLine_Executed, _ => !TableItemShapeLineViewModel.IsCompletionLine);
-        sl.InitAsDeleteLineCommand();
+        ActionRibbonCommandInitializer.InitAsDeleteLineCommand(sl);
         yield return sl;
         yield return null;
         // The final argument matches the curve-parameter command, whose CanExecute also reports a
         // checked state through the parameter.
         sl = new ActionRibbonCommand(OpenShapeLineAttributesCommand_Executed, OpenShapeLineAttributesCommand_CanExecute, true);
-        sl.InitAsLineShapeEnironmentShapeLineAttributesCommand();
+        ActionRibbonCommandInitializer.InitAsLineShapeEnironmentShapeLineAttributesCommand(sl);
         yield return sl;
     }
 
@@ -262,7 +262,7 @@ public class MainShapeLineModel : SingleShapePartModel
     {
         // Only free-form shapes take new grading points, and the winged-shirt curve type is
         // excluded.
-        return SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.FreeForm) && true /* TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DpWingedShirtY (other version) */;
+        return false /* SingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.FreeForm) (other version) */ && true /* TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DpWingedShirtY (other version) */;
     }
 
     private void NewGradingPointForShapeLineLis_Executed()
@@ -286,7 +286,7 @@ public class MainShapeLineModel : SingleShapePartModel
         var posY = SingleShapeViewModel.DesignViewViewModel.CurrentActionedMousePositionInStateRowColumIndex_Validated.Y - (int)SingleShapeViewModel.PendingFormAnchorModel.AnchorPointInStitches.Y;
         posY -= TableItemShapeLineViewModel.AbsolutePositionYInStitches;
         posY++;//because line is +1 longer than linestepping
-        using TransactionUnit transactionUnit = new TransactionUnit(TransactionIdBase.PendingNewGeadingPointIdFirst);
+        using TransactionUnit transactionUnit = new TransactionUnit(TransactionId.NewGradingPoint);
         shapingLineShape.SingleShapeBusiness.CreateGradingPointForShapeLineLis(this.TableItemShapeLineViewModel, posX, posY);
     }
 

@@ -78,7 +78,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
     {
       // Insert is always offered but disabled on a completion line. Delete, by contrast, is left
       // out of the list entirely.
-      var insertShapeLineCommand = new ActionRibbonCommand(InsertShapeLine_Executed, canExecuteTarget: _ => !TableItemShapeLineViewModel.IsCompletionLine);
+      var insertShapeLineCommand = new ActionRibbonCommand(InsertShapeLine_Executed, _ => !TableItemShapeLineViewModel.IsCompletionLine);
 
       ActionRibbonCommandInitializer.InitAsInsertShapeLineCommand(insertShapeLineCommand);
 

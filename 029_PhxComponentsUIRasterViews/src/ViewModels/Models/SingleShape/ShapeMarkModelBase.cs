@@ -85,10 +85,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
           var command = new ActionRibbonCommand(() =>
           {
             var toolWindowModel = DependencyInjectionFactory.GetInstance<IApplicationService>().ToolWindowManagerService.ToolWindowShapeMarkPropertyViewModel;
-            // Show is used together with isCheckable, and the checked state comes from the
+            // Show is used together with the checkable flag, and the checked state comes from the
             // can-execute handler.
             toolWindowModel.Show();
-          }, OnShowShapeMarkPropertiesCommandCanExecute, isCheckable: true)
+          }, OnShowShapeMarkPropertiesCommandCanExecute, true)
           {
             ScreenTipDescriptionTranslationKey = "ShowShapeMarkPropertiesTooltip",
             ScreenTipHeaderTranslationKey = "ShowShapeMarkPropertiesTooltipHeader",
