@@ -799,7 +799,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // shape, so the X offset grows with the count. For example, 3 placements with a bar
             // width of 20 give an offset of (-60, 0). The offset is only added when the show mode
             // is not None.
-            return new Point(-knittingRangeViewModels.Count * GeometryHelpers.KnittingRangeControlBarWidth, 0);
+            return new Point(-knittingRangeViewModels.Count * UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth, 0);
         }
 
         private static IEnumerable<Point> GetAllLeftTopmostPositionsOfSingleShapeParts(GksSingleShapeViewModel gksSingleShapeViewModel)

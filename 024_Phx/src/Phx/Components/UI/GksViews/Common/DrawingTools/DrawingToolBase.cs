@@ -181,7 +181,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
 
             // Hittest within 1mm distance from current mouse position
             Point hitTestRadiusPoint = CalculateHitTestRadiusPoint();
-            EllipseGeometry ellipseGeometry = GeometryHelpers.GetEllipseGeometry(currentMousePosition, hitTestRadiusPoint, true);
+            EllipseGeometry ellipseGeometry = UserControls.ShapeShared.Helpers.GeometryHelpers.GetEllipseGeometry(currentMousePosition, hitTestRadiusPoint, true);
 
             VisualTreeHelper.HitTest(singleShapeVisualHostBase,
                                      MyHitTestFilter,

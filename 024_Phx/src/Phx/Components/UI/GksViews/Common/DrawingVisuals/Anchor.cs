@@ -252,9 +252,9 @@ internal sealed class Anchor : DrawingVisualMoveable
         // The base marker image sits left of its point and the additional marker right of its
         // point, so the two do not overlap.
         var baseImageRect = new System.Windows.Rect(PointGeometryBaseShapeElement.Center.SubtractX(markerSize.Width), markerSize);
-        drawingContext.DrawImage(GeometryHelpers.AnchorBaseShapeElementImage, baseImageRect);
+        drawingContext.DrawImage(UserControls.ShapeShared.Helpers.GeometryHelpers.AnchorBaseShapeElementImage, baseImageRect);
         var additionalImageRect = new System.Windows.Rect(PointGeometryAdditionalShapeElement.Center, markerSize);
-        drawingContext.DrawImage(GeometryHelpers.AnchorAdditionalShapeElementImage, additionalImageRect);
+        drawingContext.DrawImage(UserControls.ShapeShared.Helpers.GeometryHelpers.AnchorAdditionalShapeElementImage, additionalImageRect);
 
         if (DrawingVisualState.IsSelected)
         {

@@ -334,18 +334,18 @@ internal sealed class KnittingRangePlacement
 
     // Bars start two bar widths left of the shape and move one width further left per column;
     // column 2 starts at minX - 4 * width.
-    var xStartPos = KnittingRangePlacementViewModel.GksSingleShapeViewModel.MinShapeLinePointPositionInCm.X - 2 * GeometryHelpers.KnittingRangeControlBarWidth;
-    xStartPos -= i * GeometryHelpers.KnittingRangeControlBarWidth;
+    var xStartPos = KnittingRangePlacementViewModel.GksSingleShapeViewModel.MinShapeLinePointPositionInCm.X - 2 * UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth;
+    xStartPos -= i * UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth;
 
     var upperPoint = new Point(xStartPos, yStartPos);
-    var size = new Size(GeometryHelpers.KnittingRangeControlBarWidth, totalHeight);
+    var size = new Size(UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth, totalHeight);
     ControlBarRect = new Rect(upperPoint, size);
   }
 
   private void CreateLabelRect()
   {
-    LabelRect = new Rect(ControlBarRect.TopLeft.SubtractY(GeometryHelpers.KnittingRangeControlBarLabelHeight),
-      new Size(GeometryHelpers.KnittingRangeControlBarWidth, GeometryHelpers.KnittingRangeControlBarLabelHeight));
+    LabelRect = new Rect(ControlBarRect.TopLeft.SubtractY(UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarLabelHeight),
+      new Size(UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth, UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarLabelHeight));
   }
 
   private void CreateLabelText()
@@ -360,7 +360,7 @@ internal sealed class KnittingRangePlacement
       VisualHelperClass.PixelsPerDip);
     // Centers the text horizontally over the bar and places it just above the bar's top edge,
     // inside the label rectangle.
-    var xStartPos = (GeometryHelpers.KnittingRangeControlBarWidth - FormattedLabelText.Width) / 2;
+    var xStartPos = (UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth - FormattedLabelText.Width) / 2;
     LabelTextPos = ControlBarRect.TopLeft.SubtractY(FormattedLabelText.Height).AdditionX(xStartPos);
   }
 

@@ -39,7 +39,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                 var infoRect = new Rect(middlePoint, new Size(3 * ZoomRescalingFactor, 3 * ZoomRescalingFactor));
 
                 drawingContext.DrawRectangle(Brushes.White, null, infoRect);
-                drawingContext.DrawRectangle(GeometryHelpers.ShapeCurveTypeUserDefinedBrush, null, infoRect);
+                drawingContext.DrawRectangle(UserControls.ShapeShared.Helpers.GeometryHelpers.ShapeCurveTypeUserDefinedBrush, null, infoRect);
             }
         }
     }

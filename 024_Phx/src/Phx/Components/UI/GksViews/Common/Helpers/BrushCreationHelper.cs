@@ -176,7 +176,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             var rectangle = new Rectangle
             {
                 Height = knittingRangePlacementViewModel.HeightInCmOrStitches,
-                Width = isControlBar ? GeometryHelpers.KnittingRangeControlBarWidth : 1000,
+                Width = isControlBar ? UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth : 1000,
             };
 
             // When the height is negative the rectangle keeps no fill, and only the control bar
@@ -197,14 +197,14 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             if (isControlBar)
             {
-                var errorRectSize = GeometryHelpers.KnittingRangeControlBarWidth;
+                var errorRectSize = UserControls.ShapeShared.Helpers.GeometryHelpers.KnittingRangeControlBarWidth;
                 if (knittingRangePlacementViewModel.KnittingRangePlacementDataViewModel.IsHeightNegativeError)
                 {
                     var errorMarker = new Rectangle
                     {
                         Height = errorRectSize,
                         Width = errorRectSize,
-                        Fill = GeometryHelpers.ErrorBrush,
+                        Fill = UserControls.ShapeShared.Helpers.GeometryHelpers.ErrorBrush,
                         Margin = new Thickness(0),
                     };
                     container.Children.Add(errorMarker);
