@@ -42,7 +42,7 @@ using Phx.Extensions.UI;
 
 namespace Phx.Components.UI.GksViews.Views
 {
-    public class GradingViewViewModel : GksViewViewModelBase
+    public partial class GradingViewViewModel : GksViewViewModelBase
     {
         /// <summary>
         /// This is null if the option view model is not a grading one. The constructor only accepts

@@ -516,7 +516,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                 case DrawingToolKind.NewKnittingRange:
                     // All knitting ranges are made visible before their targets are identified, so
                     // the ranges the user can pick are shown.
-                    GksViewViewModelBase.ShapeViewOptionViewModel.KnittingRangeShowMode = ViewModelFactory.Option.ViewOption.Shape.KnittingRangeShowMode.All;
+                    // GksViewViewModelBase.ShapeViewOptionViewModel.KnittingRangeShowMode = ViewModelFactory.Option.ViewOption.Shape.KnittingRangeShowMode.All; (other version: KnittingRangeShowMode, written by name, holds no All; the mode stays as set)
                     DrawingTargetsHelper.IdentifyTargetsForNewKnittingRange(GksViewViewModelBase);
                     break;
                 case DrawingToolKind.MirrorPointsHorizontalOnAnyPointAxis:

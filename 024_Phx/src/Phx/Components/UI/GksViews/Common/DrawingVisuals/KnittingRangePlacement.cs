@@ -369,22 +369,22 @@ internal sealed class KnittingRangePlacement
   {
     switch (KnittingRangeShowMode)
     {
-      case KnittingRangeShowMode.DefaultColor:
+      case KnittingRangeShowMode.TableItemColorsVisible:
         StandardFillBrush = KnittingRangePlacementViewModel.ContourDefaultColorBrush;
         ControlBarFillBrush = KnittingRangePlacementViewModel.ControlBarDefaultColorBrush;
         break;
 
-      case KnittingRangeShowMode.YarnColor:
+      case KnittingRangeShowMode.YarnColorsVisible:
         StandardFillBrush = KnittingRangePlacementViewModel.ContourYarnColorBrush;
         ControlBarFillBrush = KnittingRangePlacementViewModel.ControlBarYarnColorBrush;
         break;
 
-      case KnittingRangeShowMode.CaColor:
+      case KnittingRangeShowMode.CaColorsVisible:
         StandardFillBrush = KnittingRangePlacementViewModel.ContourCaColorBrush;
         ControlBarFillBrush = KnittingRangePlacementViewModel.ControlBarCaColorBrush;
         break;
 
-      case KnittingRangeShowMode.NoColor:
+      case KnittingRangeShowMode.Hide:
       // Unknown modes fall back to transparent, as NoColor does, so the range stays clickable but
       // unshaded.
       default:

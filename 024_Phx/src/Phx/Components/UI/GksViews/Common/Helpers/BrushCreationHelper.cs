@@ -297,13 +297,13 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             switch (knittingRangeShowMode)
             {
-                case KnittingRangeShowMode.KnittingRangeColor:
+                case KnittingRangeShowMode.TableItemColorsVisible:
                     dataColor = tableItemKnittingRangeViewModel.ItemColor;
                     break;
-                case KnittingRangeShowMode.YarnColor:
+                case KnittingRangeShowMode.YarnColorsVisible:
                     dataColor = tableItemKnittingRangeViewModel.YarnColorViewModel.ItemColor;
                     break;
-                case KnittingRangeShowMode.KnittingArtColor:
+                case KnittingRangeShowMode.CaColorsVisible:
                     // For the knitting technique mode, a colour exists only when the action is an
                     // IModuleViewModelBase.
                     var knitElementRefViewModel = tableItemKnittingRangeViewModel.ColorArrangementKnittingActionIdentifierViewModel.KnittingActionViewModel as IModuleViewModelBase;

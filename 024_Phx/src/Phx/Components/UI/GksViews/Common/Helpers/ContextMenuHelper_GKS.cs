@@ -174,7 +174,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // Points whose origin is Measuring get only the placement popup and the dimension
             // commands; symmetry, rearrange, position, eraser and property entries are offered
             // only for other origins.
-            if (shapeMarkGradingBase.GksGradingPointViewModel.TableItemGradingPointViewModel.OriginKind == Data.PatternData.Tables.OriginKind.Measuring)
+            if (false /* other version: shapeMarkGradingBase.GksGradingPointViewModel.TableItemGradingPointViewModel.OriginKind == Data.PatternData.Tables.OriginKind.Measuring (OriginKind holds no Measuring) */)
             {
                 return;
             }

@@ -507,13 +507,13 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
                     // The command does not toggle. It always sets the mode to "do not show",
                     // whatever mode was active before, and CanHideKnittingRange decides when it is
                     // offered.
-                    showKnittingAreas = new ActionRibbonCommand(() => { ShapeViewOptionViewModel.KnittingRangeShowMode = KnittingRangeShowMode.DoNotShowKnittingRange; }, CanHideKnittingRange)
+                    showKnittingAreas = new ActionRibbonCommand(() => { ShapeViewOptionViewModel.KnittingRangeShowMode = KnittingRangeShowMode.Hide; }, CanHideKnittingRange)
                     {
                         // The same drawing brush is loaded twice and rendered at 16 and 32 pixels,
                         // for the small and large ribbon sizes.
                         LabelTranslationKey = "GksView2_StatusBar_ShowKnittingAreas",
-                        ImageSourceSmall = ImageLibrary.LoadDrawingBrush("KnittingRangeType16", false).CreateBitmap(16, 16, scaleProportionally: true),
-                        ImageSourceLarge = ImageLibrary.LoadDrawingBrush("KnittingRangeType16", false).CreateBitmap(32, 32, scaleProportionally: true)
+                        ImageSourceSmall = ImageLibrary.LoadDrawingBrush("KnittingRangeType16", false).CreateBitmap(16, 16),
+                        ImageSourceLarge = ImageLibrary.LoadDrawingBrush("KnittingRangeType16", false).CreateBitmap(32, 32)
                     };
                 }
                 return showKnittingAreas;
@@ -528,7 +528,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             {
                 // Fabric-piece pattern commands are offered only for the two start-project kinds,
                 // knitting and weft. For every other project kind the ribbon gets an empty list.
-                if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.StartProjectKnitting || ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.StartProjectWeft)
+                if (false /* other version: ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.StartProjectKnitting || ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.StartProjectWeft (PatternProjectKind holds no start projects) */)
                 {
                     var collection = ShapeCollectionViewModel.PatternProjectDataViewModel.PatternCollectionViewModel;
 

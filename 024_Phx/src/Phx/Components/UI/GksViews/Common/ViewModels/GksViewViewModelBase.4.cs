@@ -57,7 +57,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             }
 
             // One transaction for all images, so a single undo restores the whole selection.
-            using var tu = new TransactionUnit();
+            using var tu = new TransactionUnit(TransactionId.UnNamed);
             foreach (ReferenceImageViewModel referenceImageViewModel in referenceImageViewModels)
             {
                 // The image is dropped from the shared pool as well as from the current size's

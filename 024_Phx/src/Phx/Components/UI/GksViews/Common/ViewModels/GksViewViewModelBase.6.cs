@@ -40,6 +40,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.For
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.Tables;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels
 {
@@ -291,8 +292,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
         {
             // Only the two after-knit checking values trigger a refresh. Other property changes on
             // the grading measurement leave the summaries untouched.
-            if (e.PropertyName == nameof(GradingMeasurementViewModel.NeedlesAfterKnitForChecking) ||
-                e.PropertyName == nameof(GradingMeasurementViewModel.RowsAfterKnitForChecking) )
+            if (e.PropertyName == nameof(ITableItemStitchDensityViewModel.NeedlesAfterKnitForChecking) ||
+                e.PropertyName == nameof(ITableItemStitchDensityViewModel.RowsAfterKnitForChecking) )
             {
                 foreach (var fabricPieceViewModel in MixedItems.OfType<GksFabricPieceViewModel>())
                 {

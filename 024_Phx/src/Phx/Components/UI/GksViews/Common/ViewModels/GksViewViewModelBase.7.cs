@@ -108,7 +108,7 @@ public abstract partial class GksViewViewModelBase :
             // this yields null.
             if (gradingPointDependencyViewModel.IsMirroredOnVerticalOriginAxis)
                 yield return
-                    gradingPointViewModels.FirstOrDefault(m => m.TableItemGradingPointViewModel.OriginKind.Equals(OriginKind.Vertical));
+                    gradingPointViewModels.FirstOrDefault(m => false /* other version: m.TableItemGradingPointViewModel.OriginKind.Equals(OriginKind.Vertical) (OriginKind holds no Vertical) */);
         }
 
         // The second pass yields, for each dependency in turn, its axis points 1 and 2, then the
@@ -162,7 +162,7 @@ public abstract partial class GksViewViewModelBase :
 
     void GradingDataViewModelOnItemChanged(object sender, EventArgs<GradingDataProperties> eventArgs)
     {
-        if (eventArgs.Argument == GradingDataProperties.QualifyLastPointTolerance)
+        if (false /* other version: eventArgs.Argument == GradingDataProperties.QualifyLastPointTolerance (GradingDataProperties holds no QualifyLastPointTolerance) */)
         {
             // Only a change to the last-point tolerance marks the shape sizes for refresh. All
             // other grading data changes leave the pending update kind untouched.
@@ -174,7 +174,7 @@ public abstract partial class GksViewViewModelBase :
     {
         switch (eventArgs.Argument)
         {
-            case GradingPropertiesDataProperties.UnitKind:
+            case GradingPropertiesDataProperties.UserInputUnit:
                 // A unit change alters both the unit flag and how the summed length is shown, so
                 // both are raised.
                 OnPropertyChanged(() => IsInputInCm);
@@ -211,9 +211,9 @@ public abstract partial class GksViewViewModelBase :
                          .IsShowAndUseShape)
                      .OrderBy(fp => fp.TableItemFabricPieceViewModel.Key.Key))
         {
-            if (fabricPieceViewModel.TableItemFabricPieceViewModel.ShapeKind == SingleShapeKind.Origin ||
+            if (false /* other version: fabricPieceViewModel.TableItemFabricPieceViewModel.ShapeKind == SingleShapeKind.Origin ||
                 fabricPieceViewModel.TableItemFabricPieceViewModel.ShapeKind == SingleShapeKind.Blade ||
-                fabricPieceViewModel.TableItemFabricPieceViewModel.ShapeKind == SingleShapeKind.Pocket)
+                fabricPieceViewModel.TableItemFabricPieceViewModel.ShapeKind == SingleShapeKind.Pocket (SingleShapeKind holds no Origin, Blade, Pocket) */)
             {
                 origins.Add(fabricPieceViewModel);
             }

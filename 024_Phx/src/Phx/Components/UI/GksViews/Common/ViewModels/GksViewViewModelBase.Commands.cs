@@ -187,7 +187,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
         {
             // This command sets the mode to YarnColor rather than toggling it, so pressing it
             // again leaves the mode unchanged.
-            get => this.showYarnColorCommand ??= new(() => ShapeViewOptionViewModel.KnittingRangeShowMode = KnittingRangeShowMode.YarnColor,
+            get => this.showYarnColorCommand ??= new(() => ShapeViewOptionViewModel.KnittingRangeShowMode = KnittingRangeShowMode.YarnColorsVisible,
                 this.CanShowYarnColor, true) { ImageSourceSmall = Phx.ImageLibrary.LoadDrawingBrush("YarnColor16", false).CreateBitmap(16, 16, true), ScreenTipHeaderTranslationKey = "ShapeGradingYarnView_ShowYarnColor" };
         }
 
@@ -453,7 +453,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             {
                 // The yarn color toggle shows as checked only while the knitting range show mode
                 // is YarnColor.
-                parameter.IsChecked = this.ShapeViewOptionViewModel.KnittingRangeShowMode.Equals(KnittingRangeShowMode.YarnColor);
+                parameter.IsChecked = this.ShapeViewOptionViewModel.KnittingRangeShowMode.Equals(KnittingRangeShowMode.YarnColorsVisible);
                 parameter.Handled = true;
             }
 

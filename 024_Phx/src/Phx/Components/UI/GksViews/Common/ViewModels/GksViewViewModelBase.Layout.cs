@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Input;
 using Phx.Components.Data;
+using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 
@@ -74,5 +75,38 @@ public abstract partial class GksViewViewModelBase
     public void Handle(TransactionChangedMessage message)
     {
         UpdateMixedItems();
+    }
+
+    /// <summary>
+    /// The symmetry axis toggle shows as checked while the axis is visible (as the other show
+    /// toggles of the view).
+    /// </summary>
+    private bool ShowSymmetryAxisCommand_CanExecute(object o)
+    {
+        if (o is ICheckableCommandParameter parameter)
+        {
+            parameter.IsChecked = IsSymmetryAxisVisible;
+            parameter.Handled = true;
+        }
+
+        return true;
+    }
+
+    /// <summary>The tool tip toggle switches the tool tips of the view on and off.</summary>
+    private void ShowToolTipCommand_Executed()
+    {
+        IsToolTipVisible = !IsToolTipVisible;
+    }
+
+    /// <summary>The tool tip toggle shows as checked while the tool tips are on.</summary>
+    private bool ShowToolTipCommand_CanExecute(object o)
+    {
+        if (o is ICheckableCommandParameter parameter)
+        {
+            parameter.IsChecked = IsToolTipVisible;
+            parameter.Handled = true;
+        }
+
+        return true;
     }
 }

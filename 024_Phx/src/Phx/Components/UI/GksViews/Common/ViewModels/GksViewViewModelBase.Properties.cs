@@ -57,6 +57,12 @@ public abstract partial class GksViewViewModelBase
     /// <summary>The selection service of the global status (shape objects, grading point groups).</summary>
     public ISelectionService GlobalStatusSelectionService => GlobalStatus.SelectionService;
 
+    /// <summary>Whether the grading properties take lengths in cm (else in inches).</summary>
+    public bool IsInputInCm => ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.IsInputInCm;
+
+    /// <summary>How often the debug multi refresh command refreshes the view's items.</summary>
+    public int MultiRefreshCommandSteps { get; set; }
+
     /// <summary>What the view renews after the running transaction (flags).</summary>
     internal UpdateKindAfterTransaction UpdateKindAfterTransaction { get; set; }
 

@@ -58,7 +58,7 @@ namespace Phx.Components.UI.GksViews.Common.PopupWindows.BackgroundImageOffsetEd
                 {
                     return;
                 }
-                using (new Data.TransactionUnit())
+                using (new Data.TransactionUnit(Data.TransactionId.UnNamed))
                 {
                     // Position is replaced as a whole, keeping the current Y, because only
                     // complete positions are assigned.
@@ -84,7 +84,7 @@ namespace Phx.Components.UI.GksViews.Common.PopupWindows.BackgroundImageOffsetEd
                     return;
                 }
 
-                using (new Data.TransactionUnit())
+                using (new Data.TransactionUnit(Data.TransactionId.UnNamed))
                 {
                     BackgroundImageViewModel.TableItemBackgroundImageViewModel.MidBottomOffsetToSingleShapeOriginPoint =
                         new Data.Position<double>(BackgroundImageViewModel.TableItemBackgroundImageViewModel.MidBottomOffsetToSingleShapeOriginPoint.X, value);

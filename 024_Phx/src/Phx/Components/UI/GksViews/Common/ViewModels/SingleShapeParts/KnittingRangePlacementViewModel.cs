@@ -198,27 +198,27 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             ContourDefaultColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                                   this,
-                                                                                                  KnittingRangeShowMode.Item,
+                                                                                                  KnittingRangeShowMode.TableItemColorsVisible,
                                                                                                   false);
             ContourYarnColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                                this,
-                                                                                               KnittingRangeShowMode.Yarn,
+                                                                                               KnittingRangeShowMode.YarnColorsVisible,
                                                                                                false);
             ContourCaColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                              this,
-                                                                                             KnittingRangeShowMode.ColorArrangement,
+                                                                                             KnittingRangeShowMode.CaColorsVisible,
                                                                                              false);
             ControlBarDefaultColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                                      this,
-                                                                                                     KnittingRangeShowMode.Item,
+                                                                                                     KnittingRangeShowMode.TableItemColorsVisible,
                                                                                                      true);
             ControlBarYarnColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                                   this,
-                                                                                                  KnittingRangeShowMode.Yarn,
+                                                                                                  KnittingRangeShowMode.YarnColorsVisible,
                                                                                                   true);
             ControlBarCaColorBrush = BrushCreationHelper.CreateKnittingRangeYarnOrItemFillBrush(gksSingleShapeViewModel,
                                                                                                 this,
-                                                                                                KnittingRangeShowMode.ColorArrangement,
+                                                                                                KnittingRangeShowMode.CaColorsVisible,
                                                                                                 true);
         }
 
