@@ -5,6 +5,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.IGksViews.DrawingTools;
 using Phx.Components.UI.GksViews.Common.DrawingVisuals;
 using Phx.Components.UI.GksViews.Common.Helpers;
 using Phx.Components.UI.GksViews.Common.Resources;
@@ -113,7 +114,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
 			}
 			else
 			{
-				GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Default;
+				GksViewViewModelBase.DrawingToolsController.CurrentActiveDrawingToolKind = DrawingToolKind.Pointer;
 			}
 		}
 	}

@@ -175,9 +175,9 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // once, after the loop, as an asymmetric command only.
             foreach (var itemViewModel in shapeElementTypeViewModel.Items.Where(
                 item =>
-                !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.AdditiveShapeElement) // Дополнительные элементы выкройки добавляются в контекстное меню выкройки отдельной командой.
-                && !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.KnittingRange)
-                && !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.DartByGrading))  
+                true /* other version: !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.AdditiveShapeElement) (ShapeElementType holds no AdditiveShapeElement) */ // Дополнительные элементы выкройки добавляются в контекстное меню выкройки отдельной командой.
+                && true /* other version: !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.KnittingRange) (ShapeElementType holds no KnittingRange) */
+                && !item.Value.Equals(Phx.Components.Data.PatternData.Shape.ShapeElementType.Dart))  
                    )
             {
                 // Each remaining element type gets a submenu with a symmetric and an asymmetric
@@ -210,7 +210,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             }
 
            var newDartAction = new BasicControls.ActionCommands.ActionRibbonCommand(
-                () => singleShapeViewModel.NewAsymmetricalShapeElement_NLS_Executed(Phx.Components.Data.PatternData.Shape.ShapeElementType.DartByGrading));
+                () => singleShapeViewModel.NewAsymmetricalShapeElement_NLS_Executed(Phx.Components.Data.PatternData.Shape.ShapeElementType.Dart));
             BasicControls.Helpers.ActionRibbonCommandInitializer.InitAsNewDartShapeElementCommand(newDartAction);
 
             BasicControls.Helpers.ContextMenuHelper.AddActionRibbonCommandToMenu(menuNewShapeElement, newDartAction);

@@ -117,7 +117,7 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
 
         // Carriage lines keep a null start when no previous point is found; other elements fall
         // back to the last related point. Last throws on an empty list.
-        if (startPoint == null && !shapeLinePointToMoveVisual.MainShapeLinePointViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.CarriageLine)) 
+        if (startPoint == null && true /* other version: !shapeLinePointToMoveVisual.MainShapeLinePointViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.CarriageLine) (ShapeElementType holds no CarriageLine) */) 
         {
             // Fallback: Get last point from previous line if the point we are moving not appears as defined
 

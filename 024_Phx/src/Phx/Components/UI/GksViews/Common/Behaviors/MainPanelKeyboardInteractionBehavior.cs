@@ -35,7 +35,7 @@ namespace Phx.Components.UI.GksViews.Common.Behaviors
 
     private void AssociatedObjectOnPreviewKeyDown(object sender, KeyEventArgs keyEventArgs)
     {
-      (this.AssociatedObject.DataContext as GksViewViewModelBase)?.HandlePreviewKeyDown(sender, keyEventArgs);
+      (this.AssociatedObject.DataContext as GksViewViewModelBase)?.HandlePreviewKeyDown(keyEventArgs);
       
       // Arrow keys inside text boxes are left alone so the caret still moves.
       if (keyEventArgs.OriginalSource is TextBoxBase)

@@ -105,7 +105,7 @@ internal class NewDimensionDrawingToolBase : DrawingToolBase
         var startGradingPointViewModel = dimensionViewModel.StartGradingPoint;
         var delta = PointExtension.Subtract(dimensionViewModel.EndGradingPoint.AbsolutePositionInCmOrStitches, startGradingPointViewModel.AbsolutePositionInCmOrStitches);
 
-        if (dimensionViewModel.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputUnit == ShapeInputUnit.Cm
+        if (dimensionViewModel.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputUnit == ShapeInputUnit.cm
             && !dimensionViewModel.GksSingleShapeViewModel.GksViewViewModelBase.IsViewInStitchUnit)
         {
             // Cm values are divided by 2.54 when the view is not in stitches. Example: a delta of

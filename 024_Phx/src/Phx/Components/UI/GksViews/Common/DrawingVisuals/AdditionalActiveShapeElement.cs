@@ -46,7 +46,7 @@ internal sealed class AdditionalActiveShapeElement : AdditionalShapeElementBase,
 		switch (shapeElementDataViewModel.ShapeElementType)
 		{
 		case ShapeElementType.Hole:
-		case ShapeElementType.Eyelet:
+		// case ShapeElementType.Eyelet: (other version: ShapeElementType holds no Eyelet)
 			base.StandardFillBrush = ColorResource.ShapeElementHoleFill;
 			break;
 		case ShapeElementType.ImitatedNeck:

@@ -95,7 +95,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                 CalculateInfoRect(ref errorRect, errorRectLocation);
             }
             else if (!shapeLineViewModel.IsLineMirrored &&
-                     shapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.StandardSingleShapeElement)
+                     shapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.Base)
             {
                 StandardPenBrush = ColorResource.ShapeLineUnMirrored;
             }

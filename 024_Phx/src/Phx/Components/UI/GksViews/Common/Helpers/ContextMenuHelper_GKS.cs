@@ -265,7 +265,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             // Dart, DartLeft and None get no symmetrical/asymmetrical submenu; a dart is offered
             // once, below, as a plain entry.
-            foreach (IShapeElementTypeItemViewModel item in shapeElementTypeViewModel.Items.Where(item => item.Value != Data.PatternData.Shape.ShapeElementType.DartLeft && item.Value != Data.PatternData.Shape.ShapeElementType.None && item.Value != Data.PatternData.Shape.ShapeElementType.Dart))
+            foreach (IShapeElementTypeItemViewModel item in shapeElementTypeViewModel.Items.Where(item => true /* other version: item.Value != Data.PatternData.Shape.ShapeElementType.DartLeft (ShapeElementType holds no DartLeft) */ && true /* other version: item.Value != Data.PatternData.Shape.ShapeElementType.None (ShapeElementType holds no None) */ && item.Value != Data.PatternData.Shape.ShapeElementType.Dart))
             {
                 PopupButton popupButtonSubMenu = new PopupButton
                 {

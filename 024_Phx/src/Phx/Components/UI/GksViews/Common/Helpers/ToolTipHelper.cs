@@ -128,8 +128,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             // The fill colour line is only added for fill elements with a colour key other than
             // Key16.Empty.
-            if (additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementType ==
-                ShapeElementType.Fill)
+            if (false /* other version: additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementType ==
+                ShapeElementType.Fill (ShapeElementType holds no Fill) */)
             {
                 if (!additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillColorViewModel.Key.Equals(Key16.Empty)) // add fill color info
                 {
@@ -141,8 +141,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             
 
             // The module line is only added for fill elements that have a filling module assigned.
-            if ((additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementType ==
-                 ShapeElementType.Fill) && additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel != null)
+            if ((false /* other version: additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementType ==
+                 ShapeElementType.Fill (ShapeElementType holds no Fill) */) && additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel != null)
             {
                 stringBuilder.AppendLine($"{TranslationManager.Translation["ShapeMarkPropertiesControl_Module"]}: {additionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel.Name}");
             }

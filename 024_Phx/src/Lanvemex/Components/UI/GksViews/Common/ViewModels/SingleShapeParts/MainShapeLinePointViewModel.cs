@@ -111,7 +111,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         yield return null;
 
         // This command has no initializer, so its label comes only from LabelTranslationKey.
-        var setYPositionCommands = new ActionRibbonCommand(AllSizesSetYPosition_Executed, canExecute: _ => AllSizesSetYPosition_CanExecute())
+        var setYPositionCommands = new ActionRibbonCommand(AllSizesSetYPosition_Executed, canExecuteHandler: _ => AllSizesSetYPosition_CanExecute())
         {
             LabelTranslationKey = "SingleShapeBox_Y_Position_Setzen"
         };
@@ -161,7 +161,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
 
         // CanExecute re-reads IsCompletionLine on every query, so the command follows later
         // changes of the line.
-        var insertShapeLineCommand = new ActionRibbonCommand(InsertShapeLine_Executed, canExecute: _ => !TableItemShapeLineViewModel.IsCompletionLine);
+        var insertShapeLineCommand = new ActionRibbonCommand(InsertShapeLine_Executed, canExecuteHandler: _ => !TableItemShapeLineViewModel.IsCompletionLine);
         ActionRibbonCommandInitializer.InitAsInsertShapeLineCommand(insertShapeLineCommand);
         yield return insertShapeLineCommand;
 

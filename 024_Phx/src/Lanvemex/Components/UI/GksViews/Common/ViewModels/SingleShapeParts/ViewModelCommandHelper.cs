@@ -356,7 +356,7 @@ internal static class ViewModelCommandHelper
         {
             // For LIS shapes, a point is removed relative to its line, unless that line is already
             // being deleted as a whole.
-            if (mainShapeLinePointViewModels.First().TableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.LIS)
+            if (false /* other version: mainShapeLinePointViewModels.First().TableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.LIS (ShapeInputType holds no LIS) */)
             {
                 IEnumerable<MainShapeLinePointViewModel> mainShapeLinePointViewModelsToRemove =
                     mainShapeLinePointViewModels.Where(m => !tableItemShapeLineViewModels.Contains(m.TableItemShapeLineViewModel));

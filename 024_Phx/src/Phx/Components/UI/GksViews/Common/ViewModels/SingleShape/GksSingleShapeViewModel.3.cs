@@ -363,7 +363,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
                 if (newShapeLineViewModel != null)
                 {
                     //Special default position of handknittern shapes 
-                    if (shapeLineViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.PushPullShape)
+                    if (false /* other version: shapeLineViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.PushPullShape (ShapeInputType holds no PushPullShape) */)
                     {
                         // Push-pull shapes use a default height of 5 courses, others 10 stitches,
                         // each with geometry recalculated in the matching coordinate type.

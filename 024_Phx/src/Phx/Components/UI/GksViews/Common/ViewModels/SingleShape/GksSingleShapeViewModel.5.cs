@@ -80,10 +80,10 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 			// The lambda captures the symmetry flag; the same init call is not shared with the
 			// asymmetrical command, which gets its own instance below.
 			ActionRibbonCommand actionRibbonCommand = new ActionRibbonCommand(() => NewShapeMarkPoint_Executed(true));
-			actionRibbonCommand.InitAsNewSymmetricalShapeMarkPointCommand();
+			ActionRibbonCommandInitializer.InitAsNewSymmetricalShapeMarkPointCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			actionRibbonCommand = new ActionRibbonCommand(() => NewShapeMarkPoint_Executed(false));
-			actionRibbonCommand.InitAsNewAsymmetricalShapeMarkPointCommand();
+			ActionRibbonCommandInitializer.InitAsNewAsymmetricalShapeMarkPointCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			yield return new ActionRibbonCommand(RemoveSymmetryForAllShapeLinePoints_Executed, RemoveSymmetryForAllShapeLinePoints_CanExecute)
 				{
@@ -116,10 +116,10 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 				LabelTranslationKey = "SingleShape_RemoveStartupMapping"
 				};
 			actionRibbonCommand = new ActionRibbonCommand(PasteShapeElement_Executed, PasteShapeElement_CanExecute);
-			actionRibbonCommand.InitAsPasteShapeElementCommand();
+			ActionRibbonCommandInitializer.InitAsPasteShapeElementCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			actionRibbonCommand = new ActionRibbonCommand(ShowFabricPiecePropertiesDialogCommand_Executed);
-			actionRibbonCommand.InitAsShowFabricPiecePropertiesDialogCommand();
+			ActionRibbonCommandInitializer.InitAsShowFabricPiecePropertiesDialogCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			}
 
@@ -130,36 +130,36 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 		private IEnumerable<ActionRibbonCommand> CreateActionCommands_NLS()
 			{
 			ActionRibbonCommand actionRibbonCommand = new ActionRibbonCommand(() => NewShapeMarkPoint_NLS_Executed(true));
-			actionRibbonCommand.InitAsNewSymmetricalShapeMarkPointCommand();
+			ActionRibbonCommandInitializer.InitAsNewSymmetricalShapeMarkPointCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			actionRibbonCommand = new ActionRibbonCommand(() => NewShapeMarkPoint_NLS_Executed(false));
-			actionRibbonCommand.InitAsNewAsymmetricalShapeMarkPointCommand();
+			ActionRibbonCommandInitializer.InitAsNewAsymmetricalShapeMarkPointCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			yield return null;
 			actionRibbonCommand = new ActionRibbonCommand(OnMirrorSingleShapeVerticallyExecute, _ => true);
-			actionRibbonCommand.InitAsMirrorSingleShapeVerticallyCommand();
+			ActionRibbonCommandInitializer.InitAsMirrorSingleShapeVerticallyCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			yield return null;
 			yield return GksViewViewModelBase.ShowToolTipCommand;
 			yield return null;
 			actionRibbonCommand = new ActionRibbonCommand(PasteShapeElement_Executed, PasteShapeElement_CanExecute);
-			actionRibbonCommand.InitAsPasteShapeElementCommand();
+			ActionRibbonCommandInitializer.InitAsPasteShapeElementCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			yield return null;
 			actionRibbonCommand = new ActionRibbonCommand(CreateVerticalControlDimensionsOfShapeElement_Executed);
-			actionRibbonCommand.InitAsCreateVerticalControlDimensionsOfShapeElementCommand();
+			ActionRibbonCommandInitializer.InitAsCreateVerticalControlDimensionsOfShapeElementCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			actionRibbonCommand = new ActionRibbonCommand(CreateHorizontalControlDimensionsOfShapeElement_Executed);
-			actionRibbonCommand.InitAsCreateHorizontalControlDimensionsOfShapeElementCommand();
+			ActionRibbonCommandInitializer.InitAsCreateHorizontalControlDimensionsOfShapeElementCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			actionRibbonCommand = new ActionRibbonCommand(DeleteAllControlDimensionsOfThisShapeElement_Executed);
-			actionRibbonCommand.InitAsDeleteAllControlDimensionsOfThisShapeElementCommand();
+			ActionRibbonCommandInitializer.InitAsDeleteAllControlDimensionsOfThisShapeElementCommand(actionRibbonCommand);
 			yield return actionRibbonCommand;
 			yield return null;
 
 			// The resize command is offered only for shapes entered with the ruler input type; for
 			// other shapes the menu shows no resize entry.
-			if (SingleShape.ShapeInputType == ShapeInputType.Ruler)
+			if (false /* other version: SingleShape.ShapeInputType == ShapeInputType.Ruler (ShapeInputType holds no Ruler) */)
 				{
 				actionRibbonCommand = new ActionRibbonCommand(() =>
 				{
@@ -187,8 +187,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 				// its own (default key) or uses the same stitch density as the fabric piece. A
 				// single range with a different density disables the command.
 				return !usedKeys.Any(k => k.Key != default && k.Key != SingleShape.TableItemFabricPiece.StitchDensityPatternKey.Key);
-				}, useParameterizedExecuteDelegate: true);
-				actionRibbonCommand.InitAsOpenResizeShapeCommand();
+				});
+				ActionRibbonCommandInitializer.InitAsOpenResizeShapeCommand(actionRibbonCommand);
 				yield return actionRibbonCommand;
 				}
 
@@ -241,7 +241,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 			// Only marks whose origin is a free entry in all sizes become free mark view models;
 			// other marks are not included in this list.
 			FreeShapeMarkViewModels = SingleShapeDataViewModel.FreeTableItemShapeMarkCollection
-				.Where(m => m.OriginPointAllSizes.Equals(OriginKind.FreeEntry))
+				.Where(m => false /* other version: m.OriginPointAllSizes.Equals(OriginKind.FreeEntry) (OriginKind holds no FreeEntry) */)
 				.Select(vm => new FreeShapeMarkViewModel(this, vm))
 				.ToList();
 			}
@@ -253,7 +253,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 		/// </summary>
 		private void CreateHorizontalControlDimensionsOfShapeElement_Executed()
 			{
-			List<MainShapeLinePointViewModel> shapeLinePointViewModels = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Horizontally
+			List<MainShapeLinePointViewModel> shapeLinePointViewModels = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Mirrored
 	? MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList()
 	: MainShapeLinePointViewModelsOfAllShapeElements.Where(static m => m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList();
 

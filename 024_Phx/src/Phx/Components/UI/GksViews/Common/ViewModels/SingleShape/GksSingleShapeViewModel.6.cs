@@ -247,7 +247,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     {
         // With a vertical mirror, only the base element's left-half points are used, since the
         // right half mirrors them. Otherwise every base-element point is used.
-        var mainShapeLinePoints = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Vertical
+        var mainShapeLinePoints = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Mirrored
             ? MainShapeLinePointViewModelsOfAllShapeElements
                 .Where(m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList()
             : MainShapeLinePointViewModelsOfAllShapeElements

@@ -469,7 +469,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
 
         // Manually placed points are left out, because only points whose position is derived from
         // the origin can lose their mirroring.
-        return freeShapeMarkViewModels.ToList().Where(gradingPoint => gradingPoint.TableItemShapeMarkViewModel.OriginPointAllSizes != OriginKind.Manual && gradingPoint.IsMirroredOnVerticalOriginAxis).ToList().Any();
+        return freeShapeMarkViewModels.ToList().Where(gradingPoint => true /* other version: gradingPoint.TableItemShapeMarkViewModel.OriginPointAllSizes != OriginKind.Manual (OriginKind holds no Manual) */ && gradingPoint.IsMirroredOnVerticalOriginAxis).ToList().Any();
     }
 
     /// <summary>
@@ -500,7 +500,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     {
         // Same test as for mark points, but over the fabric piece grading points and their own
         // origin kind.
-        return SingleShapeDataViewModel.FabricPieceViewModel.GetGradingPoints().ToList().Where(m => m.OriginKind != OriginKind.Manual && m.IsMirroredOnVerticalOriginAxis).ToList().Any();
+        return SingleShapeDataViewModel.FabricPieceViewModel.GetGradingPoints().ToList().Where(m => true /* other version: m.OriginKind != OriginKind.Manual (OriginKind holds no Manual) */ && m.IsMirroredOnVerticalOriginAxis).ToList().Any();
     }
 
     /// <summary>

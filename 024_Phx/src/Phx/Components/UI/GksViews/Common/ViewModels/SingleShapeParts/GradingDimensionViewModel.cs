@@ -108,7 +108,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 		{
 			// Edit
 			var editCommand = new ActionRibbonCommand(EditCommand_Executed);
-			editCommand.InitAsEditCommand();
+			ActionRibbonCommandInitializer.InitAsEditCommand(editCommand);
 			yield return editCommand;
 
 			// The third argument marks this as a checkable command; MasterDimension_CanExecute
@@ -142,12 +142,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 
 			// Copy
 			var copyDimensionCommand = new ActionRibbonCommand(CopyDimension_Executed, CopyDimension_CanExecute);
-			copyDimensionCommand.InitAsCopyDimensionCommand();
+			ActionRibbonCommandInitializer.InitAsCopyDimensionCommand(copyDimensionCommand);
 			yield return copyDimensionCommand;
 
 			// Delete
 			var deleteCommand = new ActionRibbonCommand(DeleteCommand_Executed);
-			deleteCommand.InitAsEraserCommand();
+			ActionRibbonCommandInitializer.InitAsEraserCommand(deleteCommand);
 			yield return deleteCommand;
 		}
 

@@ -260,7 +260,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 	protected override IEnumerable<ActionRibbonCommand> CreateActionCommands_NLS()
 	{
 		// The curve parameter popup is offered only for shapes entered as shape sizes.
-		if (this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes))
+		if (false /* other version: this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes) (ShapeInputType holds no ShapeSizes) */)
 		{
 			var lineShapeCurveParameterPopupCommand = new ActionRibbonCommand(this.OpenShapeLineCurveParameterPopupCommand_Executed,
 				_ => !this.TableItemShapeLineViewModel.IsCompletionLine, true);
@@ -288,7 +288,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 		yield return insertShapeLine;
 
 		// Combining is offered for every input type except single shape lines.
-		if (this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType != ShapeInputType.ShapeLine)
+		if (true /* other version: this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType != ShapeInputType.ShapeLine (ShapeInputType holds no ShapeLine) */)
 		{
 			var combineShapeLines = new ActionRibbonCommand(this.CombineShapeLines_Executed, this.CombineShapeLines_CanExecute);
 			ActionRibbonCommandInitializer.InitAsCombineShapeLinesCommand(combineShapeLines);
@@ -528,7 +528,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 
 	private bool NewGradingPointForShapeLineLis_CanExecute(object obj)
 	{
-		if (this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes) && this.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Spiral)
+		if (false /* other version: this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes) (ShapeInputType holds no ShapeSizes) */ && this.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Spiral)
 		{
 			return true;
 		}

@@ -76,7 +76,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             // First throws if the shape has no Big element, so every active shape is expected to
             // have one.
             Text = GetStartDescriptionInfo(GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection
-                .First(m => m.ShapeElementType.Equals(ShapeElementType.Big)));
+                .First(m => m.ShapeElementType.Equals(ShapeElementType.Base)));
         }
 
         /// <summary>

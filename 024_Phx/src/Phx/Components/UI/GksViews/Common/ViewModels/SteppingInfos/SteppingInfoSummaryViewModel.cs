@@ -59,7 +59,7 @@ public sealed class SteppingInfoSummaryViewModel : SteppingInfoTextViewModelBase
     // Labels of pieces outside the active size keep their last text.
     if (!this.GksSingleShapeViewModel.IsSingleShapeForActiveSize) return;
     // First throws if the piece has no element of type Real.
-    this.Text = this.GetSummaryInfo(this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.First(m => m.ShapeElementType.Equals(ShapeElementType.Real)));
+    this.Text = this.GetSummaryInfo(this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.First(m => m.ShapeElementType.Equals(ShapeElementType.Base)));
   }
 
   private string GetSummaryInfo(IShapeElementDataViewModel shapeElementDataViewModel)
