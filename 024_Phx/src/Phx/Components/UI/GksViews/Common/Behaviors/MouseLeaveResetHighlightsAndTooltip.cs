@@ -66,6 +66,6 @@ public class MouseLeaveResetHighlightsAndTooltip : BehaviorBase<ScrollViewer>
             return null;
         }
 
-        return AssociatedObject.FindInVisualTreeDown<SingleShapeVisualHostBase>();
+        return VisualHelperClass.FindInVisualTreeDown<SingleShapeVisualHostBase>(AssociatedObject);
     }
 }

@@ -1,6 +1,7 @@
 using Phx.Components.Business;
 using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using System.Globalization;
 using System.Windows;
 using Phx.Extensions.UI;
 using System.Windows.Media;

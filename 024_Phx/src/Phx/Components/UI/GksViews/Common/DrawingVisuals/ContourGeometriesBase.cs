@@ -1,6 +1,7 @@
 using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
+using Phx.Extensions;
 using System.Windows.Media;
 
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;

@@ -1,6 +1,7 @@
 using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
+using Phx.Translation;
 using Phx.Extensions.UI;
 using Phx.Components.UI.GksViews.Common.Helpers;
 
@@ -51,7 +52,7 @@ internal sealed class ControlDimension : DimensionBase
         Geometry = DimensionGeometryHelper.CreateControlDimension(start, end, IsHorizontal, OffsetToStartPoint, ZoomValue);
 
         var isInputInCm = SingleShapePartViewModelBase.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.IsInputInCm;
-        var stringCm = isInputInCm ? Global.Translation["OptionsDlgGradingControl_RadioButton_Cm"].ToString() : Global.Translation["OptionsDlgGradingControl_RadioButton_Inch"].ToString();
+        var stringCm = isInputInCm ? TranslationManager.Translation["OptionsDlgGradingControl_RadioButton_Cm"].ToString() : TranslationManager.Translation["OptionsDlgGradingControl_RadioButton_Inch"].ToString();
         var stitchDensityTransition = string.Empty;
         // Only horizontal dimensions with a density change show the count after the change, e.g.
         // 40 stitches and +4 gives " / 44".

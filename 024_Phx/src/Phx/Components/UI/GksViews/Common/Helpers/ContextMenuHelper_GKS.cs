@@ -131,7 +131,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
         /// </summary>
         internal static void CreateMainShapeLinePointContextMenu_GKS(ContextMenu contextMenu, MainShapeLinePointBase mainShapeLinePointBase)
         {
-            contextMenu.CreateContextMenuOfActionRibbonCommands(mainShapeLinePointBase.SingleShapePartViewModelBase.ActionRibbonCommands_GKS);
+            ContextMenuHelper.CreateContextMenuOfActionRibbonCommands(contextMenu, mainShapeLinePointBase.SingleShapePartViewModelBase.ActionRibbonCommands_GKS);
 
             // CreateContextMenuOfActionRibbonCommands decides what the first item is; the
             // placement popup and its separator are only added when that item is a Menu, otherwise
@@ -342,7 +342,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // The startup outline menu holds this one command only, looked up by its label key.
             ActionRibbonCommand RemoveStartupMapping = gksSingleShapeViewModel.ActionRibbonCommands_GKS.FirstOrDefault(d => d.LabelTranslationKey.Equals("SingleShape_RemoveStartupMapping"));
 
-            (gksSingleShapeVisualHost.ContextMenu as ContextMenu).CreateContextMenuOfActionRibbonCommands(new System.Collections.ObjectModel.ReadOnlyCollection<ActionRibbonCommand>([RemoveStartupMapping]));
+            ContextMenuHelper.CreateContextMenuOfActionRibbonCommands(gksSingleShapeVisualHost.ContextMenu as ContextMenu, new System.Collections.ObjectModel.ReadOnlyCollection<ActionRibbonCommand>([RemoveStartupMapping]));
         }
     }
 }
