@@ -104,15 +104,15 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
             {
                 switch (anchor)
                 {
-                    case ShapeSideAnchor.TopLeft:
+                    case ShapeSideAnchor.LeftTop:
                         // The other anchors shift the content back by its width or height so that
                         // its named corner lands on the offset point.
                         return topLeftOffset;
-                    case ShapeSideAnchor.TopRight:
+                    case ShapeSideAnchor.RightTop:
                         return topLeftOffset.SubtractX(contenSize.Width);
-                    case ShapeSideAnchor.BottomLeft:
+                    case ShapeSideAnchor.LeftBottom:
                         return topLeftOffset.SubtractY(contenSize.Height);
-                    case ShapeSideAnchor.BottomRight:
+                    case ShapeSideAnchor.RightBottom:
                         return topLeftOffset.Subtract(contenSize);
                 }
             }
@@ -129,7 +129,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
             var patternBasePitchResolution = GksSingleShapeViewModel.GksViewViewModelBase.IsViewInStitchUnit ? 7 : 10;
 
             BitmapSizeInViewUnit = new Size(patternBasePitchResolution, patternBasePitchResolution).Multiply(StitchDensitySize);
-            if (TableItemShapeMarkViewModel.MarkContentKind.Equals(MarkContentKind.ConstructionElement))
+            if (false /* other version: TableItemShapeMarkViewModel.MarkContentKind.Equals(MarkContentKind.ConstructionElement) (MarkContentKind holds no ConstructionElement) */)
             {
                 if (TableItemShapeMarkViewModel.KnittingActionIdentifierViewModel.KnittingActionViewModel != null)
                 {

@@ -143,7 +143,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
       gradingPoint.IsMirroredOnVerticalOriginAxis = dependencies.Any(d => d.IsMirroredOnVerticalOriginAxis);
       // Every mirroring dependency that is not on the vertical origin axis counts as optional-axis
       // mirroring.
-      gradingPoint.IsMirroredOnOptionalAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Mirroring && !d.IsMirroredOnVerticalOriginAxis);
+      gradingPoint.IsMirroredOnOptionalAxis = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Mirror && !d.IsMirroredOnVerticalOriginAxis);
       gradingPoint.HasHorizontalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.OnHorizontalAxis);
       gradingPoint.HasVerticalOrientationDependency = dependencies.Any(d => d.Kind == GradingPointDependendyKind.Position && d.Orientation == GradingPointDependencyOrientation.OnVerticalAxis);
       // An axis dependency with Both orientation sets the vertical and the horizontal symmetry

@@ -332,7 +332,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                     case ShapeLineErrorState.LineCrossing:
                         stringBuilder.AppendLine(TranslationManager.Translation[LanguageIdentifiers.GradingView_ShapeLine_ErrorStateLineCrossing].ToString());
                         break;
-                    case ShapeLineErrorState.StartDataInconsistent:
+                    case ShapeLineErrorState.StartDataInconsitent:
                         stringBuilder.AppendLine(TranslationManager.Translation[LanguageIdentifiers.GradingView_ShapeLine_ErrorStateStartDataInconsitent].ToString());
                         break;
                     case ShapeLineErrorState.StitchDensitiyTransitionNotSupportedForLineFunction:
@@ -441,33 +441,33 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
            
             switch (tableItemShapeLineViewModel.ShapeLineFunctionType)
             {
-                case ShapeLineFunctionType.NarrowingOrLeftSlope:
+                case ShapeLineFunctionType.Narrowing:
                     functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.NarrowingViewModel
                                                                                 .FillingKnittingActionIdentifierWithInheritanceViewModel);
                     break;
-                case ShapeLineFunctionType.WideningOrRightSlope:
+                case ShapeLineFunctionType.Widening:
                     functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.WideningViewModel
                                                                                 .FillingKnittingActionIdentifierWithInheritanceViewModel);
                     break;
-                case ShapeLineFunctionType.MultistepNarrowingOrLeftSlope:
+                case ShapeLineFunctionType.MultiStepNarrowing:
                     functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel
                                                                                 .MultiStepNarrowingViewModel
                                                                                 .FillingKnittingActionIdentifierWithInheritanceViewModel);
                     break;
-                case ShapeLineFunctionType.MultistepWideningOrRightSlope:
+                case ShapeLineFunctionType.MultiStepWidening:
                     functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel
                                                                                 .MultiStepWideningViewModel
                                                                                 .FillingKnittingActionIdentifierWithInheritanceViewModel);
                     break;
-                case ShapeLineFunctionType.Closing:
+                // case ShapeLineFunctionType.Closing: (other version: ShapeLineFunctionType holds no Closing)
                 case ShapeLineFunctionType.BindOff:
                     functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
                                                                                 .FillingKnittingActionIdentifierWithInheritanceViewModel);
                     break;
-                case ShapeLineFunctionType.PartialClosing:
-                    functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
-                                                                                .FillingKnittingActionIdentifierWithInheritanceViewModel);
-                    break;
+                // case ShapeLineFunctionType.PartialClosing: (other version: ShapeLineFunctionType holds no PartialClosing)
+                    // functionModuleInfo = GetLocalOrDefaultModuleDescription(tableItemShapeLineViewModel.BindOffViewModel
+                                                                                // .FillingKnittingActionIdentifierWithInheritanceViewModel);
+                    // break;
             }
 
             return functionModuleInfo;

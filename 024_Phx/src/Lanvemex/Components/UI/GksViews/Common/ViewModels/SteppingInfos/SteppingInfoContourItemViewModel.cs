@@ -249,7 +249,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
                         result.Append("\n");
                         var narrowingWidth = this.tableItemShapeLineViewModel.NarrowingViewModel.Width ?? this.tableItemShapeLineViewModel.NarrowingViewModel.DefaultWidth;
                         var shapeNarrowingLook = this.tableItemShapeLineViewModel.NarrowingViewModel.ShapeNarrowingLook ?? this.tableItemShapeLineViewModel.NarrowingViewModel.DefaultShapeNarrowingLook;
-                        if(shapeNarrowingLook.Equals(ShapeNarrowingLook.TransverseFadeOutUpwards))
+                        if(false /* other version: shapeNarrowingLook.Equals(ShapeNarrowingLook.TransverseFadeOutUpwards) (ShapeNarrowingLook holds no TransverseFadeOutUpwards) */)
                         {
                             result.Append(@"<¯>" + narrowingWidth);
                         }
@@ -281,28 +281,28 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
                     result.Append("==  ");
                     result.Append(this.GetModuleName(bindOffRefViewModel.FillingUnionKeyOrId ?? bindOffRefViewModel.DefaultFillingUnionKeyOrId));
                     break;
-                case ShapeLineFunctionType.LineMarker:
-                    //leer
-                    break;
-                case ShapeLineFunctionType.GlueMarker:
-                    //leer
-                    break;
-                case ShapeLineFunctionType.Casting:
-                    //leer
-                    break;
-                case ShapeLineFunctionType.Stretching:
-                    //leer
-                    break;
-                case ShapeLineFunctionType.None:
-                    //leer
-                    break;
+                // case ShapeLineFunctionType.LineMarker: (other version: ShapeLineFunctionType holds no LineMarker)
+                    // //leer
+                    // break;
+                // case ShapeLineFunctionType.GlueMarker: (other version: ShapeLineFunctionType holds no GlueMarker)
+                    // //leer
+                    // break;
+                // case ShapeLineFunctionType.Casting: (other version: ShapeLineFunctionType holds no Casting)
+                    // //leer
+                    // break;
+                // case ShapeLineFunctionType.Stretching: (other version: ShapeLineFunctionType holds no Stretching)
+                    // //leer
+                    // break;
+                // case ShapeLineFunctionType.None: (other version: ShapeLineFunctionType holds no None)
+                    // //leer
+                    // break;
             }
 
             foreach(var markerItem in this.tableItemShapeLineViewModel.TableItemShapeMarkCollection)
             {
                 result.Append("\n");
                 // The arrow and dot order shows which side of the line the mark sits on.
-                result.Append(markerItem.PositionAtShapeLine.Equals(ShapeMarkLinePos.OnLift) ? "●→  " : "→●  ");
+                result.Append(false /* other version: markerItem.PositionAtShapeLine.Equals(ShapeMarkLinePos.OnLift) (ShapeMarkLinePos holds no OnLift) */ ? "●→  " : "→●  ");
                 result.Append(this.GetModuleName(markerItem.KnittingElement));
                 result.Append("\n  ");
                 result.AppendFormat("X: {0}  Y:{1}", markerItem.OffsetInStitchesAtShapeLine.X, markerItem.OffsetInStitchesAtShapeLine.Y);

@@ -22,7 +22,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
         #region CONSTRUCTORS
 
         public SteppingInfoContoursViewModel(GksSingleShapeViewModel gksSingleShapeViewModel)
-            : base(gksSingleShapeViewModel, gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind is SingleShapeKind.RibStitchPosition or SingleShapeKind.TransferStitchPosition
+            : base(gksSingleShapeViewModel, false /* other version: gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind is SingleShapeKind.RibStitchPosition or SingleShapeKind.TransferStitchPosition (SingleShapeKind holds no RibStitchPosition, TransferStitchPosition) */
                 ? new Point(-10d, 20d)
                 : new Point(-10d, 50d))
         {
@@ -51,7 +51,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             Items.Clear();
             // Only the shape for the active size gets rows; other sizes keep an empty list.
             if(!GksSingleShapeViewModel.IsSingleShapeForActiveSize) return;
-            var shapeElementDataViewModel = GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => m.ShapeElementType.Equals(ShapeElementType.Contour));
+            var shapeElementDataViewModel = GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => false /* other version: m.ShapeElementType.Equals(ShapeElementType.Contour) (ShapeElementType holds no Contour) */);
             if(shapeElementDataViewModel is null) return;
             var stepping = GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness.SteppingInfoBusiness.GetSteppingInfoOfShapeElement(shapeElementDataViewModel);
             // The stepping entries are reversed before display.
@@ -94,7 +94,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
         {
             // Only a change of the knitting method affects Title; other grading changes are
             // ignored.
-            if(eventArgs.Argument == GradingPropertiesDataProperties.MethodOfKnitting) OnPropertyChanged(() => Title);
+            if(eventArgs.Argument == GradingPropertiesDataProperties.IsHandKnittingMethod) OnPropertyChanged(() => Title);
         }
     }
 }

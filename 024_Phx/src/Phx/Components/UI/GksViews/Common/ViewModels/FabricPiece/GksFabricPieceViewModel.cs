@@ -620,13 +620,13 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece
             {
                 // These start-data changes flag the active shape for a StartData update. Flags are
                 // OR'd, so earlier pending kinds stay set.
-                case StartDataProperties.All:
-                case StartDataProperties.FirstStitch1OfSelectedFabricPiece:
-                case StartDataProperties.NumberFabricPiecesPerLength:
-                case StartDataProperties.NumberFabricPiecesPerWidth:
-                case StartDataProperties.WidthOfSelectedFabricPiece:
-                    ActiveGksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.StartData;
-                    break;
+                // case StartDataProperties.All: (other version: StartDataProperties holds no All, FirstStitch1OfSelectedFabricPiece, NumberFabricPiecesPerLength, NumberFabricPiecesPerWidth, WidthOfSelectedFabricPiece)
+                // case StartDataProperties.FirstStitch1OfSelectedFabricPiece:
+                // case StartDataProperties.NumberFabricPiecesPerLength:
+                // case StartDataProperties.NumberFabricPiecesPerWidth:
+                // case StartDataProperties.WidthOfSelectedFabricPiece:
+                    // ActiveGksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.StartData;
+                    // break;
 
                 default:
                     break;
@@ -649,15 +649,15 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece
                     OnPropertyChanged(() => FabricPieceTitle);
                     break;
 
-                case TableItemRefFabricPieceProperties.SteppingInfo:
-                    ActiveGksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.SteppingInfoSummary;
-                    break;
+                // case TableItemRefFabricPieceProperties.SteppingInfo: (other version: TableItemRefFabricPieceProperties holds no SteppingInfo)
+                    // ActiveGksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.SteppingInfoSummary;
+                    // break;
 
-                case TableItemRefFabricPieceProperties.TrueshapeData:
-                    // Subscribers of RepositionRequestHandler receive this view model as sender
-                    // and null event args.
-                    repositionRequestWeakEvent?.FireEvent(this, null);
-                    break;
+                // case TableItemRefFabricPieceProperties.TrueshapeData: (other version: TableItemRefFabricPieceProperties holds no TrueshapeData)
+                    // // Subscribers of RepositionRequestHandler receive this view model as sender
+                    // // and null event args.
+                    // repositionRequestWeakEvent?.FireEvent(this, null);
+                    // break;
 
                 case TableItemRefFabricPieceProperties.RotationAngle:
                     // The whole view (GksViewViewModelBase) is flagged here, unlike the

@@ -221,16 +221,16 @@ public sealed class ReferenceImageViewModel : ResizeRotateViewModelBase, ISelect
                 NegatedAngle = TableItemBackgroundImageViewModel.RotationAngle;
                 break;
 
-            case TableItemRefBackgroundImageProperties.Transparency:
-                GksViewViewModelBase.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
-                break;
+            // case TableItemRefBackgroundImageProperties.Transparency: (other version: TableItemRefBackgroundImageProperties holds no Transparency)
+                // GksViewViewModelBase.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
+                // break;
 
-            case TableItemRefBackgroundImageProperties.Filename:
-                GksViewViewModelBase.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
-                break;
+            // case TableItemRefBackgroundImageProperties.Filename: (other version: TableItemRefBackgroundImageProperties holds no Filename)
+                // GksViewViewModelBase.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
+                // break;
 
-            case TableItemRefBackgroundImageProperties.Description:
-                break;
+            // case TableItemRefBackgroundImageProperties.Description: (other version: TableItemRefBackgroundImageProperties holds no Description)
+                // break;
         }
     }
 

@@ -170,14 +170,14 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     {
         switch (e.Argument)
         {
-            case GradingPropertiesDataProperties.EnableGrading:
-            case GradingPropertiesDataProperties.UseCommonDimensioningRuleSet:
-                // Switching grading on or off, or switching the common dimensioning rule set,
-                // changes which dimensions are shown, so both kinds are rebuilt when the
-                // transaction closes.
-                UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-                UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
-                break;
+            // case GradingPropertiesDataProperties.EnableGrading: (other version: GradingPropertiesDataProperties holds no EnableGrading, UseCommonDimensioningRuleSet)
+            // case GradingPropertiesDataProperties.UseCommonDimensioningRuleSet:
+                // // Switching grading on or off, or switching the common dimensioning rule set,
+                // // changes which dimensions are shown, so both kinds are rebuilt when the
+                // // transaction closes.
+                // UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+                // UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
+                // break;
         }
     }
 
@@ -428,7 +428,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     {
         // Only changes to existing pattern elements rebuild the shape marks; adding or removing
         // pattern elements leaves them alone.
-        if (eventArgs.FirstArgument.Equals(PatternElementsCollectionChangeType.PatternElementChanged))
+        if (false /* other version: eventArgs.FirstArgument.Equals(PatternElementsCollectionChangeType.PatternElementChanged) (PatternElementsCollectionChangeType holds no PatternElementChanged) */)
         {
             UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
         }

@@ -473,9 +473,9 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
                 GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeElements;
                 break;
 
-            case ShapeElementProperties.AllPoints:
-                RefreshMovingFixedDirectionType();
-                break;
+            // case ShapeElementProperties.AllPoints: (other version: ShapeElementProperties holds no AllPoints)
+                // RefreshMovingFixedDirectionType();
+                // break;
         }
     }
 

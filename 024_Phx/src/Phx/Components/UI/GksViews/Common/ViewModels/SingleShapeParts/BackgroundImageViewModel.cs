@@ -107,9 +107,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             switch (e.Argument)
             {
-                case TableItemRefFabricPieceProperties.StitchDensityID:
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
-                    break;
+                // case TableItemRefFabricPieceProperties.StitchDensityID: (other version: TableItemRefFabricPieceProperties holds no StitchDensityID)
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
+                    // break;
                 default:
                     break;
             }
@@ -233,9 +233,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             switch (e.Argument)
             {
-                case TableItemRefBackgroundImageProperties.PositionX:
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
-                    break;
+                // case TableItemRefBackgroundImageProperties.PositionX: (other version: TableItemRefBackgroundImageProperties holds no PositionX)
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.BackgroundImages;
+                    // break;
                 default:
                     break;
             }

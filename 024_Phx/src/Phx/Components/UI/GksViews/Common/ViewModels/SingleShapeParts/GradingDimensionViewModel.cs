@@ -76,9 +76,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 				case ConcreteDimensioningDataProperties.Offset:
 					GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
 					break;
-				case ConcreteDimensioningDataProperties.VisualGroupingSettingsViewModels:
-					GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-					break;
+				// case ConcreteDimensioningDataProperties.VisualGroupingSettingsViewModels: (other version: ConcreteDimensioningDataProperties holds no VisualGroupingSettingsViewModels)
+					// GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+					// break;
 			}
 		}
 
@@ -385,14 +385,14 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 				// Only changes to the reference point positions trigger a redraw. Length and
 				// CorrectionInCm are ignored here, so DimensionLengthInCm and
 				// HasDimensionCorrectionValue keep their constructor values.
-				case SizeSpecificDimensioningViewModelProperties.RefPointPositionParameterOne:
-					GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-					break;
-				case SizeSpecificDimensioningViewModelProperties.Length:
-					break;
-				case SizeSpecificDimensioningViewModelProperties.RefPointPositionParameterTwo:
-					GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-					break;
+				// case SizeSpecificDimensioningViewModelProperties.RefPointPositionParameterOne: (other version: SizeSpecificDimensioningViewModelProperties holds no RefPointPositionParameterOne)
+					// GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+					// break;
+				// case SizeSpecificDimensioningViewModelProperties.Length: (other version: SizeSpecificDimensioningViewModelProperties holds no Length)
+					// break;
+				// case SizeSpecificDimensioningViewModelProperties.RefPointPositionParameterTwo: (other version: SizeSpecificDimensioningViewModelProperties holds no RefPointPositionParameterTwo)
+					// GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+					// break;
 				case SizeSpecificDimensioningViewModelProperties.CorrectionInCm:
 					break;
 

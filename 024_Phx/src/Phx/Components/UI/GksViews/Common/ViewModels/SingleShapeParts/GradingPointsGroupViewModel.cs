@@ -80,11 +80,11 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 			var gradingPointGroupingDataProperties = e.Argument;
 			switch (gradingPointGroupingDataProperties)
 			{
-				case TableItemRefGradingPointGroupingProperties.GradingPointsGroupsHasChanged:
-				case TableItemRefGradingPointGroupingProperties.GroupingGradingPointDocumentReferenceViewModels:
-				case TableItemRefGradingPointGroupingProperties.Hidden:
-					GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingPointsGroups;
-					break;
+				// case TableItemRefGradingPointGroupingProperties.GradingPointsGroupsHasChanged: (other version: TableItemRefGradingPointGroupingProperties holds no GradingPointsGroupsHasChanged, GroupingGradingPointDocumentReferenceViewModels, Hidden)
+				// case TableItemRefGradingPointGroupingProperties.GroupingGradingPointDocumentReferenceViewModels:
+				// case TableItemRefGradingPointGroupingProperties.Hidden:
+					// GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingPointsGroups;
+					// break;
 			}
 		}
 

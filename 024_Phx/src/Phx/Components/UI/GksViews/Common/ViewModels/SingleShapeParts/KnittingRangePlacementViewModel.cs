@@ -239,16 +239,16 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             switch(eventArgs.Argument)
             {
-                case KnittingRangePlacementDataProperties.Position:
-                case KnittingRangePlacementDataProperties.YPositionInCm:
-                case KnittingRangePlacementDataProperties.XPositionInStitches:
-                case KnittingRangePlacementDataProperties.YPositionInStitches:
-                case KnittingRangePlacementDataProperties.XSteppingsInCm:
-                case KnittingRangePlacementDataProperties.YSteppingsInCm:
-                case KnittingRangePlacementDataProperties.XSteppingsInStitches:
-                case KnittingRangePlacementDataProperties.YSteppingsInStitches:
+                // case KnittingRangePlacementDataProperties.Position: (other version: KnittingRangePlacementDataProperties holds no Position)
+                // case KnittingRangePlacementDataProperties.YPositionInCm: (other version: KnittingRangePlacementDataProperties holds no YPositionInCm)
+                // case KnittingRangePlacementDataProperties.XPositionInStitches: (other version: KnittingRangePlacementDataProperties holds no XPositionInStitches)
+                // case KnittingRangePlacementDataProperties.YPositionInStitches: (other version: KnittingRangePlacementDataProperties holds no YPositionInStitches)
+                // case KnittingRangePlacementDataProperties.XSteppingsInCm: (other version: KnittingRangePlacementDataProperties holds no XSteppingsInCm)
+                // case KnittingRangePlacementDataProperties.YSteppingsInCm: (other version: KnittingRangePlacementDataProperties holds no YSteppingsInCm)
+                // case KnittingRangePlacementDataProperties.XSteppingsInStitches: (other version: KnittingRangePlacementDataProperties holds no XSteppingsInStitches)
+                // case KnittingRangePlacementDataProperties.YSteppingsInStitches: (other version: KnittingRangePlacementDataProperties holds no YSteppingsInStitches)
                 case KnittingRangePlacementDataProperties.IsInside:
-                case KnittingRangePlacementDataProperties.InitializeRgbClrCache:
+                // case KnittingRangePlacementDataProperties.InitializeRgbClrCache: (other version: KnittingRangePlacementDataProperties holds no InitializeRgbClrCache)
                     GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
                     break;
             }
@@ -260,7 +260,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         private void KnittingRangeViewModelOnControlDataCollectionChanged(object sender, System.EventArgs<ControlDataChangeType, IControlDataBase> e)
         {
-            if(e.SecondArgument.Kind == ControlDataKind.ColorArrangementKnittingAction)
+            if(false /* other version: e.SecondArgument.Kind == ControlDataKind.ColorArrangementKnittingAction (ControlDataKind holds no ColorArrangementKnittingAction) */)
             {
                 GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
             }
@@ -274,14 +274,14 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             switch(eventArgs.Argument)
             {
-                case TableItemRefKnittingRangeProperties.YarnColor:
-                case TableItemRefKnittingRangeProperties.ColorArrangementAction:
-                case TableItemRefKnittingRangeProperties.ColorArrangementFirstActionAtCourse:
-                case TableItemRefKnittingRangeProperties.ColorArrangementFirstActionAtWale:
-                case TableItemRefKnittingRangeProperties.KnittingRangeName:
-                case TableItemRefKnittingRangeProperties.ColorArrangementIdentifier:
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
-                    break;
+                // case TableItemRefKnittingRangeProperties.YarnColor: (other version: TableItemRefKnittingRangeProperties holds no ColorArrangementAction, ColorArrangementFirstActionAtCourse, ColorArrangementFirstActionAtWale, ColorArrangementIdentifier, KnittingRangeName, YarnColor)
+                // case TableItemRefKnittingRangeProperties.ColorArrangementAction:
+                // case TableItemRefKnittingRangeProperties.ColorArrangementFirstActionAtCourse:
+                // case TableItemRefKnittingRangeProperties.ColorArrangementFirstActionAtWale:
+                // case TableItemRefKnittingRangeProperties.KnittingRangeName:
+                // case TableItemRefKnittingRangeProperties.ColorArrangementIdentifier:
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
+                    // break;
             }
         }
         #endregion Methods

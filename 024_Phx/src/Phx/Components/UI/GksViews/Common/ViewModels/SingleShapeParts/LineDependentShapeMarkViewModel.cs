@@ -150,12 +150,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 
             switch(eventArgs.Argument)
             {
-                case TableItemRefShapeMarkProperties.PositionInCm:
-                case TableItemRefShapeMarkProperties.Position:
-                case TableItemRefShapeMarkProperties.PositionInStitches:
-                case TableItemRefShapeMarkProperties.ShapeLineRef:
+                // case TableItemRefShapeMarkProperties.PositionInCm: (other version: TableItemRefShapeMarkProperties holds no PositionInCm)
+                // case TableItemRefShapeMarkProperties.Position: (other version: TableItemRefShapeMarkProperties holds no Position)
+                // case TableItemRefShapeMarkProperties.PositionInStitches: (other version: TableItemRefShapeMarkProperties holds no PositionInStitches)
+                // case TableItemRefShapeMarkProperties.ShapeLineRef: (other version: TableItemRefShapeMarkProperties holds no ShapeLineRef)
                 case TableItemRefShapeMarkProperties.PositionAtShapeLine:
-                case TableItemRefShapeMarkProperties.UpdateNecessary:
+                // case TableItemRefShapeMarkProperties.UpdateNecessary: (other version: TableItemRefShapeMarkProperties holds no UpdateNecessary)
                     GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
                     break;
             }

@@ -346,7 +346,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 		// the one after it.
 		for (var j = stepping.Length - 1; j >= 0; j--)
 		{
-			currentPosition = Extensions.UI.PointExtension.Subtract(currentPosition, stepping[j].ToPoint());
+			currentPosition = Phx.Extensions.UI.PointExtension.Subtract(currentPosition, stepping[j].ToPoint());
 			var inCm = new SubLineRasterizedInfo { Position = currentPosition, TableItemShapeLineKey = rasterizedInfoKeys[j] };
 			possibleResult.Add(inCm);
 		}
@@ -376,7 +376,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 
 		for (var j = stepping.Length - 1; j >= 0; j--)
 		{
-			currentPosition = Extensions.UI.PointExtension.Subtract(currentPosition, stepping[j].ToPoint());
+			currentPosition = Phx.Extensions.UI.PointExtension.Subtract(currentPosition, stepping[j].ToPoint());
 			var inCm = new SubLineRasterizedInfo { Position = currentPosition, TableItemShapeLineKey = rasterizedInfoKeys[j] };
 			possibleResult.Add(inCm);
 		}
@@ -450,36 +450,36 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 		{
 			// A change in geometry points can move lines, dimensions and the knitting range
 			// placement, so all four are flagged.
-			case TableItemShapeLineViewModelProperties.GeometryPointBuilder:
-				{
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
-					break;
-				}
+			// case TableItemShapeLineViewModelProperties.GeometryPointBuilder: (other version: TableItemShapeLineViewModelProperties holds no GeometryPointBuilder)
+				// {
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
+					// break;
+				// }
 
-			case TableItemShapeLineViewModelProperties.ControlSizeX:
-			case TableItemShapeLineViewModelProperties.ControlSizeY:
-				{
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-					break;
-				}
+			// case TableItemShapeLineViewModelProperties.ControlSizeX: (other version: TableItemShapeLineViewModelProperties holds no ControlSizeX, ControlSizeY)
+			// case TableItemShapeLineViewModelProperties.ControlSizeY:
+				// {
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+					// break;
+				// }
 
-			case TableItemShapeLineViewModelProperties.TableItemGradingPointViewModel:
-				{
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-					break;
-				}
+			// case TableItemShapeLineViewModelProperties.TableItemGradingPointViewModel: (other version: TableItemShapeLineViewModelProperties holds no TableItemGradingPointViewModel)
+				// {
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+					// break;
+				// }
 
-			// Assigns a copied list back to the property, so that the property's setter runs and
-			// refreshes the main line view models.
-			case TableItemShapeLineViewModelProperties.ShapeLineExtensionStart:
-				{
-					var mainShapeLineViewModelsOfAllShapeElements = this.GksSingleShapeViewModel.MainShapeLineViewModelsOfAllShapeElements.ToList();
-					this.GksSingleShapeViewModel.MainShapeLineViewModelsOfAllShapeElements = mainShapeLineViewModelsOfAllShapeElements;
-					break;
-				}
+			// // Assigns a copied list back to the property, so that the property's setter runs and
+			// // refreshes the main line view models.
+			// case TableItemShapeLineViewModelProperties.ShapeLineExtensionStart: (other version: TableItemShapeLineViewModelProperties holds no ShapeLineExtensionStart)
+				// {
+					// var mainShapeLineViewModelsOfAllShapeElements = this.GksSingleShapeViewModel.MainShapeLineViewModelsOfAllShapeElements.ToList();
+					// this.GksSingleShapeViewModel.MainShapeLineViewModelsOfAllShapeElements = mainShapeLineViewModelsOfAllShapeElements;
+					// break;
+				// }
 
 			case TableItemShapeLineViewModelProperties.ShapeCurveTypeForMainLine:
 				{
@@ -487,17 +487,17 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 					break;
 				}
 
-			case TableItemShapeLineViewModelProperties.ShapeLineSpaceRelativeToRight:
-				{
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-					break;
-				}
+			// case TableItemShapeLineViewModelProperties.ShapeLineSpaceRelativeToRight: (other version: TableItemShapeLineViewModelProperties holds no ShapeLineSpaceRelativeToRight)
+				// {
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+					// break;
+				// }
 
-			case TableItemShapeLineViewModelProperties.ShapeCurvePropertiesViewModel:
-				{
-					this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
-					break;
-				}
+			// case TableItemShapeLineViewModelProperties.ShapeCurvePropertiesViewModel: (other version: TableItemShapeLineViewModelProperties holds no ShapeCurvePropertiesViewModel)
+				// {
+					// this.GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
+					// break;
+				// }
 		}
 	}
 

@@ -379,25 +379,25 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
             {
                 // A new key or reference can move the mark, so dimensions and knitting range
                 // placement are refreshed as well as the marks.
-                case TableItemRefShapeMarkProperties.ShapeMarkKey:
-                case TableItemRefShapeMarkProperties.Reference:
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
-                    break;
-                // Knitting interval and limit changes alter only how the mark is drawn.
-                case TableItemRefShapeMarkProperties.KnittNeedlesInterval:
-                case TableItemRefShapeMarkProperties.KnittRowsInterval:
-                case TableItemRefShapeMarkProperties.KnittNeedlesMax:
-                case TableItemRefShapeMarkProperties.KnittNeedlesMin:
-                case TableItemRefShapeMarkProperties.KnittNeedlesThreshold:
-                case TableItemRefShapeMarkProperties.KnittRowsMax:
-                case TableItemRefShapeMarkProperties.KnittRowsMin:
-                case TableItemRefShapeMarkProperties.KnittRowsThreshold:
-                    GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
-                    break;
-                // A ZIndex change requests no redraw. Properties not listed here are ignored.
+                // case TableItemRefShapeMarkProperties.ShapeMarkKey: (other version: TableItemRefShapeMarkProperties holds no Reference, ShapeMarkKey)
+                // case TableItemRefShapeMarkProperties.Reference:
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ControlDimensions;
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.GradingDimensions;
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.KnittingRangePlacement;
+                    // break;
+                // // Knitting interval and limit changes alter only how the mark is drawn.
+                // case TableItemRefShapeMarkProperties.KnittNeedlesInterval: (other version: TableItemRefShapeMarkProperties holds no KnittNeedlesInterval, KnittNeedlesMax, KnittNeedlesMin, KnittNeedlesThreshold, KnittRowsInterval, KnittRowsMax, KnittRowsMin, KnittRowsThreshold)
+                // case TableItemRefShapeMarkProperties.KnittRowsInterval:
+                // case TableItemRefShapeMarkProperties.KnittNeedlesMax:
+                // case TableItemRefShapeMarkProperties.KnittNeedlesMin:
+                // case TableItemRefShapeMarkProperties.KnittNeedlesThreshold:
+                // case TableItemRefShapeMarkProperties.KnittRowsMax:
+                // case TableItemRefShapeMarkProperties.KnittRowsMin:
+                // case TableItemRefShapeMarkProperties.KnittRowsThreshold:
+                    // GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
+                    // break;
+                // // A ZIndex change requests no redraw. Properties not listed here are ignored.
                 case TableItemRefShapeMarkProperties.ZIndex:
                     break;
             }

@@ -26,7 +26,7 @@ public sealed class SteppingInfoSummaryViewModel : SteppingInfoTextViewModelBase
   public SteppingInfoSummaryViewModel(GksSingleShapeViewModel gksSingleShapeViewModel)
     : base(
         gksSingleShapeViewModel,
-        gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Cylinder && gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Bumper
+        true /* other version: gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Cylinder && gksSingleShapeViewModel.SingleShapeDataViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Bumper (SingleShapeKind holds no Cylinder, Bumper) */
           ? new Point(-30, 70)
           : new Point(-30, 25))
   {
