@@ -16,11 +16,11 @@ sealed class KnittingElementStateFilter : StateFilter<IModuleStateData>, IKnitti
 {
 	public void Init(IModuleStateData moduleState, bool isDesignRowsVisible, bool isTechnicRowsVisible)
 	{
-		// KW states use the four color part regions. All other states use the four KE coordinate
-		// regions.
+		// KW states use the four Kw layer regions. All other states use the four regions of the
+		// all-needle and 1x1 knitting elements.
 		ModuleRegionKind[] kinds = moduleState.IsStateKw
-			? new[] { ModuleRegionKind.ColorPart1, ModuleRegionKind.ColorPart2, ModuleRegionKind.ColorPart3, ModuleRegionKind.ColorPart4 }
-			: new[] { ModuleRegionKind.KeCoord1, ModuleRegionKind.KeCoord2, ModuleRegionKind.KeCoord3, ModuleRegionKind.KeCoord4 };
+			? new[] { ModuleRegionKind.RegionKwL0Left, ModuleRegionKind.RegionKwL0Right, ModuleRegionKind.RegionKwL1Left, ModuleRegionKind.RegionKwL1Right }
+			: new[] { ModuleRegionKind.RegionStandardLeft, ModuleRegionKind.RegionStandardRight, ModuleRegionKind.Region1x1L1Left, ModuleRegionKind.Region1x1L1Right };
 		Init(moduleState, isDesignRowsVisible, isTechnicRowsVisible, kinds);
 	}
 
@@ -65,8 +65,8 @@ sealed class KnittingElementStateFilter : StateFilter<IModuleStateData>, IKnitti
 		completeRowFilterInfo = new bool[SourceState.NrOfRows];
 		completeColumnFilterInfo = null;
 
-		bool isOpenWorking = ((IRegionizedModuleData)SourceState.Module).ModuleType == ModuleTypes.OpenWorking;
-		bool isIntarsiaFancy = ((IRegionizedModuleData)SourceState.Module).ModuleType == ModuleTypes.IntarsiaFancy;
+		bool isOpenWorking = false /* ((IRegionizedModuleData)SourceState.Module).ModuleType == ModuleTypes.OpenWorking: other version, no such module type here */;
+		bool isIntarsiaFancy = false /* ((IRegionizedModuleData)SourceState.Module).ModuleType == ModuleTypes.IntarsiaFancy: other version, no such module type here */;
 
 		foreach (ModuleRegionKind knittingElementRegionKind in KnittingElementRegionKinds) {
 			IModuleRegionData? region = SourceState.Regions.FirstOrDefault(a => a.RegionKind == knittingElementRegionKind);

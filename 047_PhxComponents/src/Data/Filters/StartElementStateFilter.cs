@@ -81,9 +81,9 @@ sealed class StartElementStateFilter : StateFilter<IModuleStateData>, IStartElem
 		}
 		foreach (ModuleRegionKind knittingElementRegionKind in KnittingElementRegionKinds) {
 			var region = SourceState.Regions.FirstOrDefault(a => a.RegionKind == knittingElementRegionKind);
-			// KeCoord3, KeCoord4 and every KW state use the 1x1 ranges. The other regions use the
+			// The 1x1 regions and every KW state use the 1x1 ranges. The other regions use the
 			// all-needle ranges.
-			var curRangemarks = (knittingElementRegionKind is ModuleRegionKind.KeCoord3 or ModuleRegionKind.KeCoord4 || SourceState.IsStateKw)
+			var curRangemarks = (knittingElementRegionKind is ModuleRegionKind.Region1x1L1Left or ModuleRegionKind.Region1x1L1Right || SourceState.IsStateKw)
 					? RowRangeRange1X1
 					: RowRangeRangeAllNeedle;
 			if (region != null) {

@@ -152,7 +152,7 @@ namespace Phx.Components.Data.Filters
                         currentRow.IsRowSelected = false;
                         // Writes only when a value is set, so untouched rows stay at their
                         // default.
-                        if (!currentRow.IsDefault(NeedleDataKind.PartialSelected))
+                        if (false /* !currentRow.IsDefault(NeedleDataKind.PartialSelected): other version, no such kind here */)
                         {
                             // other version: currentRow.Set(NeedleDataKind.PartialSelected, null); (no such kind here, so nothing to clear)
                         }
