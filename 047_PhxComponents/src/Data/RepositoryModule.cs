@@ -1162,18 +1162,18 @@ namespace Phx.Components.Data
                     case RepositoryModuleProperties.KnittingElementSubType:
                         if (Enum.TryParse(telegram[RepositoryModuleProperties.KnittingElementSubType], out moduleSubType))
                             continue;
-                        else
-                        {
-                            if (telegram[RepositoryModuleProperties.KnittingElementSubType] == nameof(KnittingElements.ModuleSubTypes.JacquardNetEndNetTransfer))
-                            {
-                                moduleType = KnittingElements.ModuleTypes.AdvancedJacquard;
-                                moduleSubType = KnittingElements.ModuleSubTypes.AdvancedJacquardNetEndNetTransfer;
-                            }
-                            else if (telegram[RepositoryModuleProperties.KnittingElementSubType] == nameof(KnittingElements.ModuleSubTypes.OrnamentalStitchJacquard))
-                            {
-                                moduleSubType = KnittingElements.ModuleSubTypes.AdvancedOrnamentalStitchJacquard;
-                            }
-                        }
+                        // else
+                        // {
+                            // if (telegram[RepositoryModuleProperties.KnittingElementSubType] == nameof(KnittingElements.ModuleSubTypes.JacquardNetEndNetTransfer))
+                            // {
+                                // moduleType = KnittingElements.ModuleTypes.AdvancedJacquard;
+                                // moduleSubType = KnittingElements.ModuleSubTypes.AdvancedJacquardNetEndNetTransfer;
+                            // }
+                            // else if (telegram[RepositoryModuleProperties.KnittingElementSubType] == nameof(KnittingElements.ModuleSubTypes.OrnamentalStitchJacquard))
+                            // {
+                                // moduleSubType = KnittingElements.ModuleSubTypes.AdvancedOrnamentalStitchJacquard;
+                            // }
+                        // } (other version: the Advanced module types and subtypes are not in this version)
                         break;
                     case RepositoryModuleProperties.Regions:
                         if (!string.IsNullOrEmpty(telegram[RepositoryModuleProperties.Regions]))
@@ -1942,7 +1942,7 @@ namespace Phx.Components.Data
 
             // The row-range cache is rebuilt only if some row differs from its default. Otherwise
             // the previously cached value is kept, not cleared.
-            if (moduleData.StateData.Rows.Any(row => !row.IsDefault(ControlDataKind.All)))
+            if (moduleData.StateData.Rows.Any(row => false /* !row.IsDefault(ControlDataKind.All): other version, no such kind here */))
             {
                 IModuleRegionHost regionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
                 regionHost.Module = moduleData;
@@ -1981,9 +1981,9 @@ namespace Phx.Components.Data
             color = moduleData.MetaData.Color;
 
             // These four subtypes count as multi-gauge.
-            isMultiGauge = moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.SepararateDoubleJacquard ||
-                                          moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardNetEndNetTransfer ||
-                                          moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardDoubleGauge ||
+            isMultiGauge = false /* moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.SepararateDoubleJacquard: other version, no such member here */ ||
+                                          false /* moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardNetEndNetTransfer: other version, no such member here */ ||
+                                          false /* moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardDoubleGauge: other version, no such member here */ ||
                                           false /* moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.OrnamentalStitchJacquard: other version, no such member here */;
 
             isRepetitionElement = moduleData.MetaData.IsRepetition;
