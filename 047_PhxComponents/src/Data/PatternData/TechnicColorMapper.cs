@@ -95,7 +95,7 @@ namespace Phx.Components.Data.PatternData
 
                         // Skip used free colors
                         if (usedFreeMagazinColors.Values.All(a => a != currentColor) &&
-                            !this.tableRefColor.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.ColorReference, new Key16(magazinColor)))
+                            !this.tableRefColor.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.Color, new Key16(magazinColor)))
                         {
                             usedFreeMagazinColors.Add(color, magazinColor);
                             return new Key16(magazinColor);

@@ -12,7 +12,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     result = ModuleSubTypes.Undefined;
                     break;
                 case JacquardTypes.Empty:
-                    result = ModuleSubTypes.Empty;
+                    result = ModuleSubTypes.JacquardEmpty;
                     break;
                 case JacquardTypes.NetFull:
                     result = ModuleSubTypes.JacquardNetFull;
