@@ -5,7 +5,9 @@ using Phx.Components.Business.Base;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
 namespace Phx.Components.Business
 {
@@ -80,6 +82,21 @@ namespace Phx.Components.Business
             var moduleRegionHost = moduleCollection?.ModuleRegionHosts
                 .FirstOrDefault(host => host.Module.Key.UnFlaggedKey.Key == knittingElement.Key.Key);
             return moduleRegionHost != null && VStartModuleIds.Contains(moduleRegionHost.Module.Id);
+        }
+
+        /// <summary>
+        /// Adds a grading point of the fabric piece to the grading point table, under the given key or,
+        /// when none is given, the next free main key, with the shape type control id; returns its
+        /// view model.
+        /// </summary>
+        internal ITableItemGradingPointViewModel CreateGpInTable(ITableItemFabricPieceViewModel fabricPieceViewModel, Key16 gradingPointKey = default, Guid shapeTypeControlId = default)
+        {
+            var gradingPointTable = fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel;
+            var gradingPoint = gradingPointTable.CreateItem();
+            gradingPoint.Key = gradingPointKey.Key == Key16.Empty.Key ? gradingPointTable.DataTable.GetNextFreeMainKey() : gradingPointKey;
+            gradingPoint.FabricPieceKey = fabricPieceViewModel.Key;
+            gradingPoint.ShapeTypeControlId = shapeTypeControlId;
+            return gradingPointTable.AddItem(gradingPoint);
         }
     }
 }

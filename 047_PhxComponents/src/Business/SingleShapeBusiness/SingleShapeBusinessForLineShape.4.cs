@@ -215,7 +215,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
 
     public void CreateBaseShapeLinesForLineShape(ISingleShapeDataViewModel singleShapeDataViewModel, bool withVerticalLines)
     {
-        base.CreateBaseShapeLinesForLineShapeInternal(singleShapeDataViewModel, withVerticalLines);
+        this.CreateBaseShapeLinesForLineShapeInternal(singleShapeDataViewModel, withVerticalLines);
     }
 
     public ITableItemGradingPointViewModel CreateGradingPointForShapeMarkForLineShape(
