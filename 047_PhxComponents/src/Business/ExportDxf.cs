@@ -81,7 +81,7 @@ namespace Phx.Components.Business
             _addBindOffLinePoint = addBindOffLinePoint;
             _addMinStepHeightAtEndPoint = addMinStepHeightAtEndPoint;
             // check if this is tuck stitch
-            bool isTuckStitch = shapeViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Tuck;
+            bool isTuckStitch = false /* shapeViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Tuck (other version) */;
             // Sizes are deduplicated by name; the "Sample Size" text line is written only when
             // exactly one distinct name remains.
             _sizes = singleShapeList.Select(sh => sh.ShapeSizeDataViewModel.Name).Distinct().ToList();
@@ -1052,7 +1052,7 @@ namespace Phx.Components.Business
                 foreach (var markViewModel in shapeElementViewModel.SingleShapeDataViewModel.FreeTableItemShapeMarkCollection)
                 {
                     // only base level
-                    if (markViewModel.OriginPointAllSizes != OriginKind.BaseLevel)
+                    if (true /* markViewModel.OriginPointAllSizes != OriginKind.BaseLevel (other version) */)
                     {
                         continue;
                     }
@@ -1178,7 +1178,7 @@ namespace Phx.Components.Business
         /// </summary>
         private static bool IsShapeMirroredForGrading(ISingleShapeDataViewModel singleShapeViewModel)
         {
-            if (singleShapeViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Normal)
+            if (true /* singleShapeViewModel.FabricPieceViewModel.ShapeKind != SingleShapeKind.Normal (other version) */)
             {
                 return false;
             }
@@ -1212,7 +1212,7 @@ namespace Phx.Components.Business
             }
 
             if (singleShapeViewModel.FreeTableItemShapeMarkCollection.Any(sm =>
-                    sm.OriginPointAllSizes != OriginKind.FreelyPositionedForEachSize &&
+                    true /* sm.OriginPointAllSizes != OriginKind.FreelyPositionedForEachSize (other version) */ &&
                     !sm.TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis))
             {
                 return false;

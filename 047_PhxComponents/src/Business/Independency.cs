@@ -36,8 +36,8 @@ namespace Phx.Components.Business
         /// </summary>
         public void MakeIndependent(IPatternProjectData patternProject)
         {
-            if (patternProject.ProjectKind == PatternProjectKind.BaseSource
-                || patternProject.ProjectKind == PatternProjectKind.ExternalSource)
+            if (false /* patternProject.ProjectKind == PatternProjectKind.BaseSource (other version) */
+                || false /* patternProject.ProjectKind == PatternProjectKind.ExternalSource (other version) */)
             {
                 return;
             }

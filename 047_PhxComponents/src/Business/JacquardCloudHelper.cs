@@ -34,7 +34,7 @@ namespace Phx.Components.Business
                 {
                     // Rows are indexed by position in filteredRows, so it must hold at least
                     // state.NrOfRows entries.
-                    jacquardSource[r] = filteredRows[r].GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.FilteredJacquardKey).GetUnflaggedData();
+                    jacquardSource[r] = filteredRows[r].GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
                     doneMatrix[r] = new BitArray(state.NrOfNeedles);
                 }
             }
