@@ -20,9 +20,9 @@ namespace Phx.Components.Business
             NeedleDataKind.NeedleActionRear,
             NeedleDataKind.ColorIndexFront,
             NeedleDataKind.ColorIndexRear,
-            NeedleDataKind.NeedleCyclicState,
-            NeedleDataKind.NeedleShiftCam,
-            NeedleDataKind.NeedleUserLabel
+            // NeedleDataKind.NeedleCyclicState, (other version)
+            // NeedleDataKind.NeedleShiftCam, (other version)
+            // NeedleDataKind.NeedleUserLabel (other version)
         };
 
         private (int[] shapeColumnIndexes, int[] referenceColumnIndexes, int[] repeatColumnIndexes,
@@ -573,7 +573,7 @@ namespace Phx.Components.Business
                 targetNeedlePosition = targetNeedlePosition - 1;
             }
 
-            caState.InsertNeedles(targetNeedlePosition, cntNeedlesToInsert, insertAfter);
+            caState.InsertNeedles(targetNeedlePosition, cntNeedlesToInsert, insertAfter, false);
             // The inserted block starts here. The row loop below fills targetPos through targetPos
             // + cntColorColumns.
             var targetPos = insertAfter ? targetNeedlePosition + 1 : targetNeedlePosition;
@@ -709,7 +709,7 @@ namespace Phx.Components.Business
                 }
             }
 
-            caState.InsertNeedles(targetNeedlePosition, segment.Count, insertAfter);
+            caState.InsertNeedles(targetNeedlePosition, segment.Count, insertAfter, false);
 
             // If the copy goes in before the source, the inserted needles shift the source right
             // by Count. For example, source 10 to 13 copied to the front is read from 14 to 17.
