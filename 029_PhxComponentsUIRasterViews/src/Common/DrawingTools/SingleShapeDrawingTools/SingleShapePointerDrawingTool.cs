@@ -370,7 +370,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                 List<MainShapeLinePointVisual> mainShapeLinePoints = singleShapeVisualHostBase.VisualCollection.OfType<MainShapeLinePointVisual>()
                     .Where(item => ((MainShapeLinePointModel)item.SingleShapePartModel).MainShapeLineModel.TableItemShapeLineViewModel.ShapeElementDataViewModel.Equals(shapeLinePointModelToMove.ShapeElementDataViewModel)).ToList();
 
-                if (shapeLinePointModelToMove.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefinedLine)
+                if (shapeLinePointModelToMove.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined)
                 {  // 如果这是一条用户定义的线：相较其他类型的车削，用户定义的线还得查找一个方向对应的轮廓点，以便在这些对应的轮廓点上进行操作 ==》因为是用户定义的线，那么镜像的轮廓点也要标红
                     // The point whose next line is the moved point's line, on the same half, is
                     // the one directly before it.
@@ -403,7 +403,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                     // type or when none matches.
                     do
                     {
-                        if (startShapeLinePointVisual is { SingleShapePartModel: MainShapeLinePointModel { ShapeCurveTypeForMainLine: ShapeCurveType.UserDefinedLine } handleSingleShapePartModel })
+                        if (startShapeLinePointVisual is { SingleShapePartModel: MainShapeLinePointModel { ShapeCurveTypeForMainLine: ShapeCurveType.UserDefined } handleSingleShapePartModel })
                         {
                             handleMainShapeLinePointVisual = null;
                             foreach (var mainShapeLinePoint in mainShapeLinePoints)
@@ -422,13 +422,13 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
 
                         //如果有，则重新定位指向当前检查的线段（就是捻曲轮廓前面的那一部分，如果有的话必然有）
                         startShapeLinePointVisual = handleMainShapeLinePointVisual;
-                    } while (startShapeLinePointVisual != null && startShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefinedLine);
+                    } while (startShapeLinePointVisual != null && startShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined);
                 }
 
                 //中间找到了直接的首位相接的辅助线，现在是找它后面的辅助线，并修改它的捻曲轮廓，
                 MainShapeLinePointVisual? endShapeLinePointVisual = mainShapeLinePoints.FirstOrDefault(d => d.MainShapeLinePointModel.MainShapeLineModel.Equals(shapeLinePointModelToMove.NextMainShapeLineModel) && d.MainShapeLinePointModel.IsCurrentPointLocationLeftHalf.Equals(shapeLinePointModelToMove.IsCurrentPointLocationLeftHalf));
                 // The following point is only added when it too lies on a user-defined line.
-                if (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefinedLine)
+                if (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined)
                 {
                     mainShapeLinePointsToAdd.Add(endShapeLinePointVisual);
                 }
@@ -436,7 +436,7 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                 // next point until the chain ends.
                 do
                 {
-                    if (endShapeLinePointVisual is { SingleShapePartModel: MainShapeLinePointModel { ShapeCurveTypeForMainLine: ShapeCurveType.UserDefinedLine } handleSingleShapePartModel })
+                    if (endShapeLinePointVisual is { SingleShapePartModel: MainShapeLinePointModel { ShapeCurveTypeForMainLine: ShapeCurveType.UserDefined } handleSingleShapePartModel })
                     {
                         endShapeLinePointVisual = null;
                         foreach (var mainShapeLinePoint in mainShapeLinePoints)
@@ -452,11 +452,11 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                     {
                         endShapeLinePointVisual = null;
                     }
-                    if (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefinedLine)
+                    if (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined)
                     {
                         mainShapeLinePointsToAdd.Add(endShapeLinePointVisual);
                     }
-                } while (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefinedLine);
+                } while (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined);
             }
         }
         // Points reached from several selected items can appear more than once in the result.

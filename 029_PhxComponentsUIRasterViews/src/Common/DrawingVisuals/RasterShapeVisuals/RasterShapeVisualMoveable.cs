@@ -29,9 +29,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals
         internal TranslateTransform TranslateTransform { get; set; }
 
         /// <summary>
-        /// Only FullyFixed counts as fixed. A fixed single direction still allows moving.
+        /// Only Both (fixed in both directions) counts as fixed. A fixed single direction still allows moving.
         /// </summary>
-        public bool IsMovingFixed => MovingFixedDirectionType == FixedDirectionType.FullyFixed;
+        public bool IsMovingFixed => MovingFixedDirectionType == FixedDirectionType.Both;
         public abstract FixedDirectionType MovingFixedDirectionType { get; set; }
 
         /// <summary>

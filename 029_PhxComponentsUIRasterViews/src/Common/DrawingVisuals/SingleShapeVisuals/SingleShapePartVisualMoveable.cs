@@ -53,7 +53,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals
         {
             // A part counts as fixed only when both axes are fixed. Fixing a single axis still
             // lets it move.
-            get { return MovingFixedDirectionType == FixedDirectionType.FixedXAndFixedY; }
+            get { return MovingFixedDirectionType == FixedDirectionType.Both; }
         }
 
         public virtual void MoveAbsoluteTo(System.Windows.Point newPosition)

@@ -121,7 +121,7 @@ public class RasterShapeContourModel : RasterShapePartModel
   /// </summary>
   private void IdentifyFixedDirectionType()
   {
-    this.FixedDirectionType = FixedDirectionType.Unknown;
+    // this.FixedDirectionType = FixedDirectionType.Unknown; (other version: FixedDirectionType holds no Unknown; the type keeps its value)
   }
 
   #endregion Methods

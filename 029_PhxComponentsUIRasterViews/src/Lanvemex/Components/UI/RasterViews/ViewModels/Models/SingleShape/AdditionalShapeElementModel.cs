@@ -185,7 +185,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
         {
             // Only a change of fill direction rebuilds the additional shape element models. The
             // rebuild also replaces this instance, so other fill option changes are ignored here.
-            if (e.Argument == ShapeElementFillOptionsRefProperties.FillDirection)
+            if (false /* e.Argument == ShapeElementFillOptionsRefProperties.FillDirection (other version) */)
                 SingleShapeViewModel.CreateAdditionalShapeElementModels();
         }
 
@@ -193,7 +193,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
         {
             if (ShapeElementDataViewModel.IsLocked)
                 FixedDirectionType = FixedDirectionType.Both;
-            else FixedDirectionType = FixedDirectionType.Normal;
+            else FixedDirectionType = FixedDirectionType.None;
         }
 
         private void MirrorShapeElementHorizontal_Executed()
@@ -230,17 +230,17 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
         {
             switch (e.Argument)
             {
-                case ShapeElementProperties.ShapeElementAffiliation:
-                    // The flag is ORed into the pending update kinds, so the shape elements
-                    // refresh after the current transaction ends and any flags already set are
-                    // kept.
-                    SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeElements;
-                    break;
-                case ShapeElementProperties.MainShapeElement:
-                    // The fixed direction is worked out again here, from IsLocked, when the
-                    // MainShapeElement property changes.
-                    IdentifyFixedDirectionType();
-                    break;
+                // other version: case ShapeElementProperties.ShapeElementAffiliation:
+                    // // The flag is ORed into the pending update kinds, so the shape elements
+                    // // refresh after the current transaction ends and any flags already set are
+                    // // kept.
+                    // SingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeElements;
+                    // break;
+                // other version: case ShapeElementProperties.MainShapeElement:
+                    // // The fixed direction is worked out again here, from IsLocked, when the
+                    // // MainShapeElement property changes.
+                    // IdentifyFixedDirectionType();
+                    // break;
             }
         }
 

@@ -95,7 +95,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTo
             {
                 // For cutting elements no fallback is taken, so the echo can be left with no start
                 // point.
-                if (!shapeLinePointToMoveVisual.MainShapeLinePointModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Cutting))
+                if (true /* !shapeLinePointToMoveVisual.MainShapeLinePointModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Cutting) (other version) */)
                 {
                     // In case the point to be moved is right after the last grading point of the cutting shape element
 
