@@ -26,13 +26,13 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
         var cycles = ToolWindowContentViewModel.CycleContainerViewModel
             .TableCycleOverviewControlViewModel.CycleViewModel.InternalItems
             .Where(itm => keys.Contains(itm.ItemViewModel.Key)
-            && (itm.ItemViewModel.ItemType == TableItemCycleType.Line
-            || itm.ItemViewModel.ItemType == TableItemCycleType.Arc)
+            && (itm.ItemViewModel.ItemType == TableItemCycleType.Direct
+            || itm.ItemViewModel.ItemType == TableItemCycleType.CycleSwitch) /* other version: Line || Arc, the cycle table's rows */
             && itm.IsMainItem).ToList();
         var counters = ToolWindowContentViewModel.CycleContainerViewModel
             .TableCycleOverviewControlViewModel.CounterViewModel.InternalItems
             .Where(itm => keys.Contains(itm.ItemViewModel.Key)
-            && itm.ItemViewModel.ItemType == TableItemCycleType.StitchCount
+            && itm.ItemViewModel.ItemType == TableItemCycleType.Counter /* StitchCount */
             && itm.IsMainItem).ToList();
         // Each table is scrolled only when it has a match, so a table with no hit keeps its
         // current selection and position.
@@ -80,14 +80,14 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
         var cycles = ToolWindowContentViewModel.ColumnCycleContainerViewModel
             .TableColumnCycleOverviewControlViewModel.CycleViewModel.InternalItems
             .Where(itm => keys.Contains(itm.ItemViewModel.Key)
-            && (itm.ItemViewModel.ItemType == TableItemColumnCycleType.Line
-            || itm.ItemViewModel.ItemType == TableItemColumnCycleType.Arc)).ToList();
+            && (itm.ItemViewModel.ItemType == TableItemColumnCycleType.Direct
+            || itm.ItemViewModel.ItemType == TableItemColumnCycleType.CycleSwitch) /* other version: Line || Arc */).ToList();
         // Stitch-count entries are read from the same CycleViewModel list as lines and arcs, and
         // selected there too.
         var counters = ToolWindowContentViewModel.ColumnCycleContainerViewModel
             .TableColumnCycleOverviewControlViewModel.CycleViewModel.InternalItems
             .Where(itm => keys.Contains(itm.ItemViewModel.Key)
-            && itm.ItemViewModel.ItemType == TableItemColumnCycleType.StitchCount).ToList();
+            && itm.ItemViewModel.ItemType == TableItemColumnCycleType.Counter /* StitchCount */).ToList();
         if (cycles.Any())
         {
             ToolWindowContentViewModel.ColumnCycleContainerViewModel.TableColumnCycleOverviewControlViewModel.CycleViewModel.ScrollAndSelectedItem(cycles);

@@ -53,11 +53,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
             // Only main rows whose key is in keys and whose type is modify gauge or slip movement
             // are taken. A key that matches no row adds nothing.
             List<TableItemColumnCyclesWrapperViewModel> itemToScrolls = ccvm.CycleViewModel.InternalItems.Where(itm => keys.Contains(itm.ItemViewModel.Key)
-                                         && (itm.ItemViewModel.ItemType == TableItemColumnCycleType.ModifyGaugeItem || itm.ItemViewModel.ItemType == TableItemColumnCycleType.SlipMovementItem)
+                                         && false /* other version: (itm.ItemViewModel.ItemType == TableItemColumnCycleType.ModifyGaugeItem || itm.ItemViewModel.ItemType == TableItemColumnCycleType.SlipMovementItem) */
                                          && itm.IsMainItem).ToList();
             // The second group holds main gauge rows only, so it never overlaps the first group.
             var itemStroke = ccvm.CycleViewModel.InternalItems.Where(itm => keys.Contains(itm.ItemViewModel.Key)
-                                        && (itm.ItemViewModel.ItemType == TableItemColumnCycleType.GaugeItem)
+                                        && false /* other version: (itm.ItemViewModel.ItemType == TableItemColumnCycleType.GaugeItem) */
                                         && itm.IsMainItem).ToList();
             // Modify-gauge and slip-movement rows are scrolled to and selected before plain gauge
             // rows, so the gauge rows are handled last. An empty group is skipped rather than

@@ -51,7 +51,7 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
     public void ShowPresserFootCorrection()
     {
         Show();
-        ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Zusatzfuesse;
+        ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.PresserFootCorrection;
     }
 
     public void ShowPresserFootCorrection(Data.Key16[] keys)

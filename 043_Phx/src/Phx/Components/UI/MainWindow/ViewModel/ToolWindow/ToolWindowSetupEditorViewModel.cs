@@ -135,17 +135,17 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
 	public void ShowReclaiming()
 	{
 		this.Show();
-		// Reclaiming, as well as the stitch length and group tabs, is a sub tab under the Knitting
-		// main tab, not under a stitch length main tab.
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Knitting;
-		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Reclaiming;
+		// Reclaiming, as well as the stitch length and group tabs, is a sub tab under the stitch
+		// length main tab.
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.StitchLength;
+		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Pnp;
 	}
 
 	public void ShowStitchLength()
 	{
 		this.Show();
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Knitting;
-		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Individual;
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.StitchLength;
+		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Np;
 	}
 
 	public void ShowStitchDensity()
@@ -187,8 +187,8 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
 	public void ShowStitchLengthGroup()
 	{
 		this.Show();
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Knitting;
-		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.NormalPatternGroup;
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.StitchLength;
+		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Npgk;
 	}
 
 	public void ShowStitchLengthGroup(Key16[] keys)
@@ -219,14 +219,14 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
 	public void ShowStitchLengthSecond()
 	{
 		this.Show();
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Knitting;
-		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Second;
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.StitchLength;
+		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Nps;
 	}
 
 	public void ShowStitchLengthCorrection()
 	{
 		this.Show();
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Knitting;
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.StitchLength;
 		this.ToolWindowContentViewModel.StitchLengthContainerViewModel.ActiveStitchLengthSubTab = StitchLengthSubTab.Correction;
 	}
 
@@ -248,16 +248,16 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
 
 		TableCycleOverviewControlViewModel table = this.ToolWindowContentViewModel.CycleContainerViewModel.TableCycleOverviewControlViewModel;
 
-		// The cycle table only gets DMA or MA rows and the counter table only TC rows, even when
+		// The cycle table only gets direct or cycle switch rows and the counter table only counter rows, even when
 		// the same key is present in both tables.
 		var cycleList = table.CycleViewModel.InternalItems.Where(
 			itm => keys.Contains(itm.ItemViewModel.Key) 
-				   && (itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.DMA 
-					   || itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.MA)).ToList();
+				   && (itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.Direct 
+					   || itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.CycleSwitch) /* other version: DMA || MA, the cycle table's rows */).ToList();
 
 		var counterList = table.CounterViewModel.InternalItems.Where(
 			itm => keys.Contains(itm.ItemViewModel.Key)
-				   && itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.TC).ToList();
+				   && itm.ItemViewModel.ItemType == Components.Data.PatternData.Tables.TableItemCycleType.Counter /* TC */).ToList();
 
 		// Each table is scrolled only when it has a match, so a table with no matching rows keeps
 		// its current selection. The other overloads pass an empty list through regardless.

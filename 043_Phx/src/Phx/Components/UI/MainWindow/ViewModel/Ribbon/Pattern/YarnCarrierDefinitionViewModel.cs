@@ -21,7 +21,6 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;
-using Phx.Components.ViewModelFactory.Base.Repository;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.Option.FileOption;
