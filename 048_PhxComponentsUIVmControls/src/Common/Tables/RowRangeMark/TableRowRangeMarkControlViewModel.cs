@@ -98,8 +98,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
                     case TableItemRowRangeMarkType.Doubling:
                         ListCollectionView.Filter = ItemsFilterDoubling;
                         break;
-                    case TableItemRowRangeMarkType.Separator:
-                    case TableItemRowRangeMarkType.Marker:
+                    // case TableItemRowRangeMarkType.Separator: (other version)
+                    // case TableItemRowRangeMarkType.Marker: (other version)
                     default:
                         break;
                 }
@@ -243,7 +243,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
         /// </summary>
         protected override bool OnRemoveItemCommandCanExecute(IList items)
         {
-            return items.OfType<TableItemRowRangeMarkWrapperViewModel>().All(itm => itm.ItemViewModel.ItemType == TableItemRowRangeMarkType.Empty);
+            return items.OfType<TableItemRowRangeMarkWrapperViewModel>().All(itm => false /* other version: itm.ItemViewModel.ItemType == TableItemRowRangeMarkType.Empty (no such type here) */);
         }
 
         protected override void SetParentToItem(TableItemRowRangeMarkWrapperViewModel newWrapper)
@@ -280,8 +280,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
                     moveTo = selectedIndexDoubling;
                     break;
 
-                case TableItemRowRangeMarkType.Separator:
-                case TableItemRowRangeMarkType.Marker:
+                // case TableItemRowRangeMarkType.Separator: (other version)
+                // case TableItemRowRangeMarkType.Marker: (other version)
                 default:
 
                     break;
@@ -319,8 +319,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
                     selectedIndexDoubling = index;
                     break;
 
-                case TableItemRowRangeMarkType.Separator:
-                case TableItemRowRangeMarkType.Marker:
+                // case TableItemRowRangeMarkType.Separator: (other version)
+                // case TableItemRowRangeMarkType.Marker: (other version)
                 default:
                     break;
             }
@@ -345,7 +345,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
                 checkItem = parent.ItemViewModel;
 
             return checkItem.ItemType == TableItemRowRangeMarkType.BeforeStartYarnCarrier ||
-                   checkItem.ItemType == TableItemRowRangeMarkType.Marker;
+                   false /* other version: checkItem.ItemType == TableItemRowRangeMarkType.Marker (no such type here) */;
         }
 
         private bool ItemsFilterDoubling(object o)
@@ -398,10 +398,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
             }
 
             return checkItem.ItemType == TableItemRowRangeMarkType.SystemNumber ||
-                   checkItem.ItemType == TableItemRowRangeMarkType.ImplicitDoubling ||
-                   checkItem.ItemType == TableItemRowRangeMarkType.ImplicitFastEdgeLoop ||
-                   checkItem.ItemType == TableItemRowRangeMarkType.Empty ||
-                   checkItem.ItemType == TableItemRowRangeMarkType.Reserved;
+                   false /* other version: checkItem.ItemType == TableItemRowRangeMarkType.ImplicitDoubling (no such type here) */ ||
+                   false /* other version: checkItem.ItemType == TableItemRowRangeMarkType.ImplicitFastEdgeLoop (no such type here) */ ||
+                   false /* other version: checkItem.ItemType == TableItemRowRangeMarkType.Empty (no such type here) */ ||
+                   false /* other version: checkItem.ItemType == TableItemRowRangeMarkType.Reserved (no such type here) */;
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.RowRangeMark
             // then returns without adding.
             return TableBaseControlViewModel.IsTemplateEditor
                 ? parameter.OfType<TableItemRowRangeMarkWrapperViewModel>().Any()
-                : parameter.OfType<TableItemRowRangeMarkWrapperViewModel>().ToList().All(itm => itm.ItemViewModel.ItemType == TableItemRowRangeMarkType.Empty);
+                : parameter.OfType<TableItemRowRangeMarkWrapperViewModel>().ToList().All(itm => false /* other version: itm.ItemViewModel.ItemType == TableItemRowRangeMarkType.Empty (no such type here) */);
         }
 
         private void OnAddSubItemCommandExecute(IList parameter)
