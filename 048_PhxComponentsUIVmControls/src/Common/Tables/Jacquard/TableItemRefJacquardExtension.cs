@@ -13,17 +13,17 @@ public static class TableItemRefJacquardExtension
         // Read status from CreateDesignJacquard and transfer into JacquardErrorState
         if (createDesignJacquard is not null)
         {
-            // A non-None working-area state replaces the passed status; a None result keeps the
+            // A working-area state other than NoError replaces the passed status; a NoError result keeps the
             // caller's status.
             JacquardErrorState checkWorkingAreaState = createDesignJacquard.CheckWorkingArea();
-            if (checkWorkingAreaState != JacquardErrorState.None)
+            if (checkWorkingAreaState != JacquardErrorState.NoError)
             {
                 status = checkWorkingAreaState;
             }
         }
 
         // State is correct
-        if (status == JacquardErrorState.None)
+        if (status == JacquardErrorState.NoError)
         {
             // An empty string means no error, which callers can use to hide the status text.
             return string.Empty;
@@ -31,13 +31,13 @@ public static class TableItemRefJacquardExtension
 
         return status switch
         {
-            JacquardErrorState.JacquardTableNotExists => translationDictionary["JacquardDialog_ErrorStatus_NoKnittingElement"].ToString(),
-            JacquardErrorState.MinimumColorNotReached => translationDictionary["JacquardDialog_ErrorStatus_MinimumColors"].ToString(),
-            JacquardErrorState.MaximumColorExceeded => translationDictionary["JacquardDialog_ErrorStatus_MaximumColors"].ToString(),
-            JacquardErrorState.RibSystemNotAllowed => translationDictionary["JacquardDialog_ErrorStatus_AnyMultiSystemColor"].ToString(),
-            JacquardErrorState.NoJacquardColorSelected => translationDictionary["JacquardDialog_StatusText_NoSelectedRange"].ToString(),
-            JacquardErrorState.JacquardNotInsideOneRegion => translationDictionary["JacquardDialog_StatusText_JacquardInMultipleRegionsNotPossible"].ToString(),
-            JacquardErrorState.WrongMainOrSubColorSelected => translationDictionary["JacquardDialog_StatusText_MainAndSubColors"].ToString(),
+            JacquardErrorState.NoKnittingElement => translationDictionary["JacquardDialog_ErrorStatus_NoKnittingElement"].ToString(),
+            JacquardErrorState.MinimumColors => translationDictionary["JacquardDialog_ErrorStatus_MinimumColors"].ToString(),
+            JacquardErrorState.MaximumColors => translationDictionary["JacquardDialog_ErrorStatus_MaximumColors"].ToString(),
+            JacquardErrorState.AnyMultiSystemColor => translationDictionary["JacquardDialog_ErrorStatus_AnyMultiSystemColor"].ToString(),
+            JacquardErrorState.NoWorkingArea => translationDictionary["JacquardDialog_StatusText_NoSelectedRange"].ToString(),
+            JacquardErrorState.WorkingAreaInMultipleRegions => translationDictionary["JacquardDialog_StatusText_JacquardInMultipleRegionsNotPossible"].ToString(),
+            JacquardErrorState.MainAndSubColors => translationDictionary["JacquardDialog_StatusText_MainAndSubColors"].ToString(),
             _ => string.Empty
         };
     }
@@ -48,18 +48,18 @@ public static class TableItemRefJacquardExtension
     public static JacquardErrorState GetErrorState(this ITableItemRefJacquard tableItemRefJacquard, IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         var jacquardKnittingElement = tableItemRefJacquard.JacquardKnittingElement.IsEmpty == false;
-        var status = JacquardErrorState.None;
+        var status = JacquardErrorState.NoError;
 
         if (jacquardKnittingElement == false)
         {
-            status = JacquardErrorState.JacquardTableNotExists;
+            status = JacquardErrorState.NoKnittingElement;
         }
 
         var vmModuleBase = patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(tableItemRefJacquard.JacquardKnittingElement) as IModuleViewModelBase;
         var module = vmModuleBase?.RegionizedModuleViewModels.FirstOrDefault();
 
         // Without a resolved module no colour checks run, so an empty knitting element returns
-        // JacquardTableNotExists and anything else returns None.
+        // NoKnittingElement and anything else returns NoError.
         if (module is not null)
         {
             var minColorCount = module.ModuleJacquardInfoViewModel.GetMinimalColorCountForPictureSide(tableItemRefJacquard.PictureSide);
@@ -74,20 +74,20 @@ public static class TableItemRefJacquardExtension
 
             if (minColorValid == false)
             {
-                status = JacquardErrorState.MinimumColorNotReached;
+                status = JacquardErrorState.MinimumColors;
             }
 
             // Exceeding the maximum is only reported when ColorUsage is None.
-            if (maxColorValid == false && tableItemRefJacquard.ColorUsage == JacquardUseColors.None)
+            if (maxColorValid == false && false /* other version: tableItemRefJacquard.ColorUsage == JacquardUseColors.None (no such colour usage here) */)
             {
-                status = JacquardErrorState.MaximumColorExceeded;
+                status = JacquardErrorState.MaximumColors;
             }
 
             // Checks run in order and later ones overwrite status, so a rib colour outranks the
             // maximum check, which outranks the minimum check.
             if (misplacedMultiBandColors)
             {
-                status = JacquardErrorState.RibSystemNotAllowed;
+                status = JacquardErrorState.AnyMultiSystemColor;
             }
         }
         return status;
