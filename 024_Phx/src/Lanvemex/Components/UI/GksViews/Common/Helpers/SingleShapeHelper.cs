@@ -40,7 +40,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             // The knitting range control bars are drawn left of the shape, so the left edge is
             // moved further left only while those bars are shown.
-            if (!gksSingleShapeViewModel.GksViewViewModelBase.ShapeViewOptionViewModel.KnittingRangeShowMode.Equals(ViewOption.Shape.KnittingRangeShowMode.Hide))
+            if (!gksSingleShapeViewModel.GksViewViewModelBase.ShapeViewOptionViewModel.KnittingRangeShowMode.Equals(ViewModelFactory.Option.ViewOption.Shape.KnittingRangeShowMode.Hide))
             {
                 resultPoint = resultPoint.Addition(CalculateRangesPointOfKnittingRanges(gksSingleShapeViewModel.KnittingRangePlacementViewModels));
             }

@@ -330,7 +330,7 @@ namespace Phx.Components.UI.GksViews.Views.LineShapeView
             if (IsMoveShapeLinePointsViaCursorKeys)
             {
                 // if setting changed to move shape line points via cursor keys
-                var selectedGradingPointViewModels = selectedSingleShapePartViewModels.OfType<GksGradingPointViewModel>().Where(m => m.FixedDirectionTypeOfPoint != FixedDirectionType.FixedPosition || m.TableItemGradingPointViewModel.OriginKind == OriginKind.FitsPattern).ToList();
+                var selectedGradingPointViewModels = selectedSingleShapePartViewModels.OfType<GksGradingPointViewModel>().Where(m => m.FixedDirectionTypeOfPoint != FixedDirectionType.FixedPosition || false /* other version: m.TableItemGradingPointViewModel.OriginKind == OriginKind.FitsPattern (OriginKind holds no FitsPattern) */).ToList();
 
                 // Main shape line points and shape marks each add their own
                 // TableItemGradingPointViewModel, so both kinds move together in one business

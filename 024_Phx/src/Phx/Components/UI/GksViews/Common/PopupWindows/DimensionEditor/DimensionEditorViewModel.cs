@@ -193,7 +193,7 @@ namespace Phx.Components.UI.GksViews.Common.PopupWindows.DimensionEditor
         {
             // Switching between stitch and linear display can change how every value is shown, so
             // all four bound values are refreshed.
-            if (eventArgs.Argument == GradingPropertiesDataProperties.ShowStitchValuesInInputAndDisplayedValues)
+            if (false /* other version: eventArgs.Argument == GradingPropertiesDataProperties.ShowStitchValuesInInputAndDisplayedValues (GradingPropertiesDataProperties holds no ShowStitchValuesInInputAndDisplayedValues) */)
             {
                 OnPropertyChanged(() => CorrectionInCm);
                 OnPropertyChanged(() => CorrectionInStitches);

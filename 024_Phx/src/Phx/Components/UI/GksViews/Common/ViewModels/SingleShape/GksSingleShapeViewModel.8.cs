@@ -133,11 +133,11 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 
             // Only changes to these geometry-related start properties rebuild the start view
             // model; other property changes are ignored.
-            if (startDataProperties == StartDataProperties.Diameter
+            if (false /* other version: startDataProperties == StartDataProperties.Diameter
                 || startDataProperties == StartDataProperties.InitialRow
                 || startDataProperties == StartDataProperties.InitialStitch
                 || startDataProperties == StartDataProperties.RoundSlitAngleDegree
-                || startDataProperties == StartDataProperties.RoundSlitWidthStitches)
+                || startDataProperties == StartDataProperties.RoundSlitWidthStitches (StartDataProperties holds none of them) */)
             {
                 this.CreateStartViewModel();
             }

@@ -280,7 +280,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
     /// <param name="e">The <see cref="EventArgs{ShapeElementFillOptionsRefProperties}"/> instance containing the event data.</param>
     private void FillOptionsViewModelOnItemChanged(object sender, EventArgs<ShapeElementFillOptionsRefProperties> e)
     {
-        if (e.Argument == ShapeElementFillOptionsRefProperties.MirrorMode)
+        if (false /* other version: e.Argument == ShapeElementFillOptionsRefProperties.MirrorMode (ShapeElementFillOptionsRefProperties holds no MirrorMode) */)
         {
             // A mirror mode change can add or remove mirrored counterparts, so all additional
             // element view models are rebuilt instead of updating this one.

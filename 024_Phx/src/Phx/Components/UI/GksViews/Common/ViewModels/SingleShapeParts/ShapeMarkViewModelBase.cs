@@ -359,7 +359,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         {
             // Only a change of the mouse-over image affects how marks are drawn; other thumbnail
             // changes are ignored.
-            if (eventArgs.Argument != ThumbnailProperties.tpMouseOverImage) return;
+            if (eventArgs.Argument != ThumbnailProperties.ThumbnailImage) return;
             // Flags are OR-ed so requests from several events in one transaction add up until the
             // transaction ends.
             GksSingleShapeViewModel.UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeMarks;
