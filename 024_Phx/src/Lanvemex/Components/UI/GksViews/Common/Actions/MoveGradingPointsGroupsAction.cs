@@ -35,7 +35,7 @@ namespace Phx.Components.UI.GksViews.Common.Actions
 #pragma warning disable VSTHRD111
                 using var transactionUnit =
                     new Data.TransactionUnit(
-                        Data.TransactionId.PDMovePointGroup,
+                        Data.TransactionId.EditGradingPointsGroup_Move,
                         true);
 
                 this.DrawingVisual.GradingPointsGroupViewModel.ShapingGrading.GradingPointGroupingBusiness

@@ -925,7 +925,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                 tableItemSingleShapeViewModel != null)
             {
                 // Open transaction.
-                using (new TransactionUnit((TransactionId) TransactionNumberId.MovedGradings, true))
+                using (new TransactionUnit(TransactionId.SingleShape_MoveGradingPoint, true))
                 {
                     var tableItemGradingPointViewModels = gksGradingPointViewModels
                        .Select(d => d.TableItemGradingPointViewModel).ToList();

@@ -29,7 +29,7 @@ internal static class ViewModelCommandHelper
 {
     internal static void DeleteSelectedSingleShapePartsCommandHandler(GksSingleShapeViewModel gksSingleShapeViewModel)
     {
-        DeleteSingleShapeParts(gksSingleShapeViewModel.GetCurrentSelectedAndVisibleSingleShapePartViewModels());
+        DeleteSingleShapeParts(SingleShapeHelper.GetCurrentSelectedAndVisibleSingleShapePartViewModels(gksSingleShapeViewModel));
     }
 
     /// <summary>

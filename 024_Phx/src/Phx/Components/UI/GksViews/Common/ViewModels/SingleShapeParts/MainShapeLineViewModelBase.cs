@@ -74,7 +74,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 	/// Gets a value indicating whether the associated shape line instance exists and has an error.
 	/// </summary>
 	/// <value><c>true</c> if the shape line has an error; otherwise, <c>false</c>.</value>
-	internal bool IsLineError => !(this.TableItemShapeLineViewModel?.ErrorState == ErrorState.NoError);
+	internal bool IsLineError => !(this.TableItemShapeLineViewModel?.ErrorState == ShapeLineErrorState.None);
 
 	/// <summary>
 	/// Gets a value indicating whether this shape line was mirrored at the shape.
