@@ -368,12 +368,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
                         // Push-pull shapes use a default height of 5 courses, others 10 stitches,
                         // each with geometry recalculated in the matching coordinate type.
                         newShapeLineViewModel.LineHandKnittingYInCourses = 5.0;
-                        ssv.ShapeLineBusiness.UpdateShapeLineGeometry(newShapeLineViewModel, CoordinateType.IsInCourse);
+                        ssv.ShapeLineBusiness.UpdateShapeLineGeometry(newShapeLineViewModel, Business.CoordinateType.HandKnitting);
                     }
                     else
                     {
                         newShapeLineViewModel.LineSizeYInStitches = 10;
-                        ssv.ShapeLineBusiness.UpdateShapeLineGeometry(newShapeLineViewModel, CoordinateType.IsInShapeStitch);
+                        ssv.ShapeLineBusiness.UpdateShapeLineGeometry(newShapeLineViewModel, Business.CoordinateType.Stitch);
                     }
              
                     // The new line becomes the only selected point and line, sub line selection is
