@@ -398,7 +398,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 // before they are localized.
                 if (false /* patternElement.MetaData.Source == PatternElementSource.PhxSymbolBrowser (other version) */)
                 {
-                    patternElement.MetaData.Source = PatternElementSource.FromSelection;
+                    // patternElement.MetaData.Source = PatternElementSource.FromSelection; (other version: no such source here)
                 }
 
                 // Without a pattern element collection nothing is localized or opened, and the

@@ -95,14 +95,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 if (rasterImage.Filter != null)
                 {
                     removeIsSuccessfully = stateSelection.RemoveSelectedContent(rasterImage.Filter, true, TransactionGroupId,
-                         rangeKind: RemoveSelectionRangeKind.SelectedFormsBlankedNeedles,
-                        shiftWiz: false, showRacking: showRacking, need16Up: need16Up);
+                         rangeKind: RemoveSelectionRangeKind.All,
+                        considerRacking: showRacking, doDetermineControlDataToDesignRow: need16Up);
                 }
                 else
                 {
                     removeIsSuccessfully = stateSelection.RemoveSelectedContent(rows, true, TransactionGroupId,
-                        false, true, showRacking: showRacking,
-                        rangeKind: RemoveSelectionRangeKind.SelectedFormsBlankedNeedles, need16Up: need16Up);
+                        false, true, considerRacking: showRacking,
+                        rangeKind: RemoveSelectionRangeKind.All, doDetermineControlDataToDesignRow: need16Up);
                 }
 
                 // A failed removal is reported with the racking-region error. The evidence list is
@@ -183,11 +183,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 // OnRemoveSelection.
                 if (rasterImage.Filter != null) {
                     stateSelection.RemoveSelectedContent(rasterImage.Filter, true, TransactionGroupId,
-                        rangeKind: RemoveSelectionRangeKind.SelectedFormsBlankedNeedles,
-                        shiftWiz: false, showRacking: false, need16Up: false);
+                        rangeKind: RemoveSelectionRangeKind.All,
+                        considerRacking: false, doDetermineControlDataToDesignRow: false);
                 } else {
                     stateSelection.RemoveSelectedContent(rows, true, TransactionGroupId,
-                        false, true, showRacking: false, rangeKind: RemoveSelectionRangeKind.SelectedFormsBlankedNeedles, need16Up: false);
+                        false, true, considerRacking: false, rangeKind: RemoveSelectionRangeKind.All, doDetermineControlDataToDesignRow: false);
                 }
 
                 evidence = stateSelection.ErrorMessages.ToList();

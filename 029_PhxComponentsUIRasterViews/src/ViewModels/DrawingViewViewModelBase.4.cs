@@ -438,7 +438,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
                 // All row writes share one transaction in the view's group, so they are undone
                 // together. Cancelling still opens and closes the transaction without changes.
-                using (new TransactionUnit(TransactionId.Ndm_DRW_51320_ControlDataApplicationOfCA, transactionGroupId: TransactionGroupId))
+                using (new TransactionUnit(TransactionId.Ndm_DRW_51320_ControlDataApplicationOfCA, true, TransactionGroupId))
                 {
                     // check whether any ca is already in use, if so, show message box to inform about and get confirmation to overwrite.
                     var cancelApplyingCa = false;

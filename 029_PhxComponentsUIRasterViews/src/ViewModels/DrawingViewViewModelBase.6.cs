@@ -11,6 +11,7 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows;
+using Phx.Extensions.UI;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 
@@ -328,7 +329,7 @@ public abstract partial class DrawingViewViewModelBase :
                         // Opened from a state row with no further selection, so the optional
                         // arguments are null. The direction value of -1 is passed exactly as
                         // shown.
-                        OpenLocalColorArrangementForEditing(ca, null, null, direction: -1);
+                        OpenLocalColorArrangementForEditing(ca, null, null);
                     }
 
                     break;

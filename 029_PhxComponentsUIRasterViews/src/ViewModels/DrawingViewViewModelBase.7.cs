@@ -161,7 +161,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
         {
             if (addCommentText == null)
             {
-                addCommentText = new ActionRibbonCommand(OnAddCommentTextCommandExecute, OnAddCommentCanExecute, suppressHotKey: true)
+                addCommentText = new ActionRibbonCommand(OnAddCommentTextCommandExecute, OnAddCommentCanExecute)
                 {
                     LabelTranslationKey = "SymbolView_ContextMenu_AddCommentText",
                     ImageSourceSmallKey = "ShowComments16"
@@ -194,7 +194,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
         {
             if (addCommentImage == null)
             {
-                addCommentImage = new ActionRibbonCommand(OnAddCommentImageCommandExecute, OnAddCommentCanExecute, suppressHotKey: true)
+                addCommentImage = new ActionRibbonCommand(OnAddCommentImageCommandExecute, OnAddCommentCanExecute)
                 {
                     LabelTranslationKey = "SymbolView_ContextMenu_AddCommentImage"
                 };
@@ -717,7 +717,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
         }
 
         ApplicationService.ColorArrangementService.OpenViewForColorArrangementElement(PatternProjectData, keKey,
-                                                                                      initialPosition: initialPosition, selectedColorKey: colorKey,
+                                                                                      offset: initialPosition, colorKey: colorKey,
                                                                                       insideShapeSpanIndex: insideShapeSpanIndex);
         return true;
     }

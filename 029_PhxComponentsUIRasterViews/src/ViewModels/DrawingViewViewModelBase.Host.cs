@@ -1,3 +1,7 @@
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.Dialogs.Pattern.ChangeNameBeforeCreation;
+using Phx.Components.ViewModelFactory.Base.State;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -218,5 +222,61 @@ public abstract partial class DrawingViewViewModelBase
     internal TransactionId GetTransactionIdForDrawing(DrawingToolBase drawingTool)
     {
         return transactionIdStateDataModified;
+    }
+
+    /// <summary>
+    /// Zoom and scale changes move what hangs on the active drawings: their graspers and hit point
+    /// bounding rectangles (the external drawing components' update of them).
+    /// </summary>
+    public void UpdateIDrawingDependentElements()
+    {
+        ExternalDrawingComponentsManagementViewModel?.UpdateIDrawingNdAreaDependentBoundingRectAndGraspers();
+    }
+
+    /// <summary>
+    /// A pattern element is made from a selection in a design state or a pattern element state
+    /// (the pattern element view offers the command too); false without a selection.
+    /// </summary>
+    private static bool CheckForDesignStateSelectionToAllowPatternElementCreation(IStateBaseViewModel stateBaseViewModel)
+    {
+        IStateDataBase state = stateBaseViewModel?.State;
+        return state != null && state.IsSelected && state.StateKind is StateKind.Design or StateKind.DesignFilter or StateKind.RecolorDesign or StateKind.PatternElement;
+    }
+
+    /// <summary>
+    /// Asks for the name of a pattern element made from the selection, as the colour and module
+    /// arrangement creations ask for theirs; the caller reads the name and the exit state.
+    /// </summary>
+    private IChangeNameBeforeCreationDialog ChangeNameBeforeCreationDialog(out string newName, out DialogExitState dialogExitState)
+    {
+        var dialog = DependencyInjectionFactory.GetInstance<IChangeNameBeforeCreationDialog>();
+        dialog.DialogHeader = Translation["CreatePatternElementFromSelectionCommand_Header"].ToString();
+        dialog.Topmost = true;
+        dialog.DoModal(null, true);
+        newName = dialog.NameForCreation;
+        dialogExitState = dialog.ExitState;
+        return dialog;
+    }
+
+    /// <summary>
+    /// Writes a module arrangement made from the selection into the MA control data of the rows
+    /// that hold the selection and shows the MA column, as a colour arrangement is applied
+    /// (ApplyCaToControlColumns); the caller's transaction holds the writes.
+    /// </summary>
+    private void ApplyKAtoControlColumns(IModuleArrangementData moduleArrangement)
+    {
+        var rows = RasterImage?.Filter?.GetFilteredRows() ?? StateData.Rows;
+        foreach (var row in rows.Where(row => row.IsRowSelected || row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection)).ToList())
+        {
+            var ma = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).GetWriteable();
+            ma.SetKey(moduleArrangement.Key);
+            row.Set(ControlDataKind.MA, ma);
+        }
+
+        var maItemViewModel = CdHeaderManagementViewModel.CdHeaderItemViewModels.FirstOrDefault(d => d.RasterImageControlDataKind == RasterImageControlDataKind.MA);
+        if (maItemViewModel != null)
+        {
+            maItemViewModel.IsVisible = true;
+        }
     }
 }

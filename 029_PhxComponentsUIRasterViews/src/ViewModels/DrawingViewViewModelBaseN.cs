@@ -301,7 +301,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          if (RasterImage == null)
             return;
 
-         RemoveSelectionRangeKind removeSelectionRangeKind = RemoveSelectionRangeKind.RemoveContent;
+         RemoveSelectionRangeKind removeSelectionRangeKind = RemoveSelectionRangeKind.Cells;
          // Whether racking is shown is passed through so the selection removal can refuse needles
          // inside a racking region.
          var isWithRackingShown = GetShowRacking();
@@ -309,13 +309,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // A false result is reported as a racking-region error, and the previous message is kept
          // until then.
          if (!DependencyInjectionFactory.GetInstance<IStateSelection>().RemoveSelectedContent(rows,
-            useTransactionGroup: true,
+            withTransactionHandling: true,
             transactionGroupId: TransactionGroupId,
-            adaptSelectionOfTheOppositeState: false,
-            removeRowAttributeSelection: false,
-            isWithRackingShown: isWithRackingShown,
-            removeSelectionMode: removeSelectionRangeKind,
-            removeSelectDynamically: false))
+            considerRacking: isWithRackingShown,
+            rangeKind: removeSelectionRangeKind))
          {
             ErrorMessage = TranslationManager.Translation["SymbolView_ErrorPopupMessage_TextRemovingNeedlesInRackingRegion"].ToString();
             return;
@@ -329,7 +326,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          if (RasterImage == null)
             return;
 
-         var removeSelectionRangeKind = RemoveSelectionRangeKind.RemoveContent;
+         var removeSelectionRangeKind = RemoveSelectionRangeKind.Cells;
          // Content is removed only when the selection already holds complete KW pairs; otherwise
          // the selection is first extended and the user must run the command again.
          if (StateDataBusinessHelper.CheckSelectionForCompleteKwNeedlePairs(this))
@@ -337,14 +334,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             var rows = StateData.Rows;
             // Racking is passed as not shown here, unlike the single-needle removal, so this call
             // does not check racking regions.
-            DependencyInjectionFactory.GetInstance<IStateSelection>().RemoveSelectedContent(rows, 
-               useTransactionGroup: true,
+            DependencyInjectionFactory.GetInstance<IStateSelection>().RemoveSelectedContent(rows,
+               withTransactionHandling: true,
                transactionGroupId: TransactionGroupId,
-               adaptSelectionOfTheOppositeState: false,
-               removeRowAttributeSelection: false,
-               isWithRackingShown: false,
-               removeSelectionMode: removeSelectionRangeKind,
-               removeSelectDynamically: false);
+               considerRacking: false,
+               rangeKind: removeSelectionRangeKind);
             // Only the "selection was extended" hint from the previous call is cleared after a
             // successful delete; any other message stays.
             if (ErrorMessage.Equals(Translation["RasterView_ContextMenu_NeedleBarDeleteSelectionKwNeedlePair_ErrorMessage_SelectionWasExtended"].ToString()))
@@ -397,7 +391,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                pdDrawing.AddGrasper(ref graspPoint);
                rasterImageEchoBusiness.Drawing = pdDrawing;
                using (
-                  var rasterImageEchoProxy = rasterImageEchoBusiness.CalculateEchoForRasterImage(insertExtensionMode: InsertExtensionMode.Auto, drawingAttributeInsertMode: GlobalStatus.DrawingAttributeInsertMode,
+                  var rasterImageEchoProxy = rasterImageEchoBusiness.CalculateEchoForRasterImage(insertExtensionMode: InsertExtensionMode.Auto, insertMode: GlobalStatus.DrawingAttributeInsertMode,
                      horizontalStateOffset: rasterImage.HorizontalStateOffset)
                   )
                {
@@ -444,11 +438,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             // The marker-display flags and Kw00NeedleCrash are masked out first, so their presence
             // does not keep the filter kinds below from matching. Kw00NeedleCrash alone falls
             // through and leaves the index unchanged.
-            switch (stateData.DesignFilterState.DesignFilterStateKind & ~(DesignFilterStateKind.CustomUpwardsStitchesMarkerStitchSizeShowContinuous |
-                                                                          DesignFilterStateKind.CustomDownwardsStitchesMarkerStitchSizeShowContinuous |
-                                                                          DesignFilterStateKind.CustomUpwardsStitchesMarkerStitchSizeShowOne |
-                                                                          DesignFilterStateKind.CustomDownwardsStitchesMarkerStitchSizeShowOne |
-                                                                          DesignFilterStateKind.Kw00NeedleCrash))
+            switch (stateData.DesignFilterState.DesignFilterStateKind /* & ~(the marker-display flags | Kw00NeedleCrash): other version, never set here */)
             {
                // case DesignFilterStateKind.Kw45NeedleCrash: (other version)
                   // // In this filter a shown column maps to the odd state column. For example,
@@ -522,7 +512,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          pdDrawing.AddGrasper(ref secondGrasperPoint);
          pdRasterImageEchoBusiness.Drawing = pdDrawing;
          using (
-            var rasterImageEchoProxy = pdRasterImageEchoBusiness.CalculateEchoForRasterImage(insertExtensionMode: InsertExtensionMode.Auto, drawingAttributeInsertMode: GlobalStatus.DrawingAttributeInsertMode,
+            var rasterImageEchoProxy = pdRasterImageEchoBusiness.CalculateEchoForRasterImage(insertExtensionMode: InsertExtensionMode.Auto, insertMode: GlobalStatus.DrawingAttributeInsertMode,
                horizontalStateOffset: rasterImage.HorizontalStateOffset)
             )
          {

@@ -55,7 +55,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                           );
                 // The null-forgiving operator assumes DataTable is set whenever the table view
                 // model exists.
-                AddParameterTableRefByItems(tableViewModel.DataTable!, tableItems, items);
+                AddParameterTableRefByItems<IControlDataTakeDownMainRw>(tableViewModel.DataTable!, tableItems, items);
 
 
                 //
@@ -77,7 +77,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                               );
                 // Same three-group ordering as above, but for plot-surface entries. The trailing
                 // true selects the plot-surface variant of the added menu items.
-                AddParameterTableRefByItems(tableViewModel.DataTable!, tableItems, items, true);
+                AddParameterTableRefByItems<IControlDataTakeDownMainRw>(tableViewModel.DataTable!, tableItems, items, true);
             }
 
 
@@ -91,15 +91,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // A fresh control-data instance, preset to the TakeDown instruction. The activate and
             // default commands below capture this same instance.
             IControlDataTakeDownMainRw cdW0 = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>();
-            cdW0.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.TakeDown);
+            cdW0.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0);
 
             var dataRepoViewModel = DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataTakeDownMainAdditionalViewModel;
 
             // The properties item is built from a new repository item that wraps cdW0. It is not
             // bound to an existing table entry.
-            ContextMenuTakeDownMainW0ViewModel contextMenu = new(ControlDataKind.W0, dataRepoViewModel.CreateNewItem(cdW0))
+            ContextMenuTakeDownMainW0ViewModel contextMenu = new(ControlDataKind.TakeDownMain, dataRepoViewModel.CreateNewItem(cdW0))
             {
-                ContextMenuCdAreaActiveItemCommand = new ActionCommand(() => { SetGlobalStatusAndStartDrawing(ControlDataKind.W0, cdW0); }),
+                ContextMenuCdAreaActiveItemCommand = new ActionCommand(() => { SetGlobalStatusAndStartDrawing(ControlDataKind.TakeDownMain, cdW0); }),
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() => { SetDefaultControlData(cdW0); }),
                 SetValue = SetValue,
                 GetValue = GetValue,
@@ -113,15 +113,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             {
                 // Even in those projects, the take-down data is shown only when the machine
                 // reports band take-down as available.
-                contextMenu.TakeDownDataVisibility =
-                    patternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown.IsAvailable ?
-                    UiTakeDownDataVisibility.Visible : UiTakeDownDataVisibility.Collapsed;
+                // contextMenu.TakeDownDataVisibility = patternProjectData.PatternCollection.MachineData.Attrib.BandTakeDown.IsAvailable ? UiTakeDownDataVisibility.Visible : UiTakeDownDataVisibility.Collapsed; (other version: tube band and fan projects only, no Visible/Collapsed here)
             }
 
             items.Add(contextMenu);
             // Passed by ref, so the helper may replace the list. The list is therefore read again
             // after this call.
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.W0, ref items);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.TakeDownMain, ref items);
 
 
             items.Add(new ContextMenuItemSeparatorViewModel()); // Separator
@@ -129,7 +127,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             items.Add(OpenTableInteractionViewModel);
 
             // The finished menu is cached per kind, and any earlier W0 menu is overwritten.
-            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.W0] = items;
+            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.TakeDownMain] = items;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     {
                         // Look up the other hold-down kind's data so that front and rear defaults
                         // are changed together rather than one at a time.
-                        var oppositeHoldDownControlData = GetOppositeHoldDown(controlData, -1, true);
+                        var oppositeHoldDownControlData = GetOppositeHoldDown((IControlDataBase)controlData, -1, true);
                         if (oppositeHoldDownControlData != null)
                         {
                             // The opposite hold-down is stored first, so the selected data is
@@ -198,7 +198,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // The indexer replaces any earlier list for this kind, so rebuilding a menu overwrites
             // it instead of adding to it.
-            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.ColorArrangement] = itemsOfZC;
+            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.CA] = itemsOfZC;
         }
 
         void CreateContextMenuCarriageDirection()
@@ -260,7 +260,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     }),
                     ContextMenuItemScope = false /* itemViewModel.Values.First().CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default (other version) */
                         ? ContextMenuItemScope.ForDefaultOnly
-                        : ContextMenuItemScope.All
+                        : ContextMenuItemScope.DontCare
                 });                
             }
 
@@ -280,7 +280,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 if (false /* checkAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default (other version) */)
                     continue;
 
-                defaultItemCheckAreaYcOffsetData.Add(new CheckAreaYcOffsetData(checkAreaYcOffsetKind, value: 0));
+                defaultItemCheckAreaYcOffsetData.Add(new CheckAreaYcOffsetData(checkAreaYcOffsetKind, offsetNeedles: 0));
             }
        
             // This item is created fresh from the zero data rather than taken from the existing
@@ -310,7 +310,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
         void CreateContextMenuCollectionChamberMonitoring()
         {
-            CreateContextMenuOfControlDataRepositoryItems(
+            CreateContextMenuOfControlDataRepositoryItems<IControlDataItemCollectionChamberMonitoringViewModel>(
                 ControlDataKind.CollectionChamberMonitoring,
                 DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataCollectionChamberMonitoringViewModel.CreateNewEditableItems());
         }
@@ -362,7 +362,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 return ((IControlDataItemCombViewModel)vmItem).TopPosition;
             }
 
-            CreateContextMenuOfControlDataRepositoryItems(
+            CreateContextMenuOfControlDataRepositoryItems<IControlDataItemCombViewModel>(
                 ControlDataKind.Comb, 
                 DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataCombViewModel.CreateNewEditableItems(), 
                 OnRepositoryItemButtonElementPreviewMouseUp, 
@@ -375,19 +375,19 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // unchanged.
             if (typeof(T) == typeof(IControlDataHoldDownFrontRw))
             {
-                CreateContextMenuOfControlDataRepositoryItems(ControlDataKind.HoldDownFront, DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataHoldDownFrontViewModel.CreateNewEditableItems());
+                CreateContextMenuOfControlDataRepositoryItems<IControlDataItemHoldDownFrontViewModel>(ControlDataKind.HoldDownFront, DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataHoldDownFrontViewModel.CreateNewEditableItems());
                 return;
             }
 
             if (typeof(T) == typeof(IControlDataHoldDownRearRw))
             {
-                CreateContextMenuOfControlDataRepositoryItems(ControlDataKind.HoldDownRear, DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataHoldDownRearViewModel.CreateNewEditableItems());
+                CreateContextMenuOfControlDataRepositoryItems<IControlDataItemHoldDownRearViewModel>(ControlDataKind.HoldDownRear, DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataHoldDownRearViewModel.CreateNewEditableItems());
             }
         }
 
         void CreateContextMenuIntarsiaBinding()
         {
-            CreateContextMenuOfControlDataRepositoryItems(
+            CreateContextMenuOfControlDataRepositoryItems<IControlDataItemIntarsiaBindingViewModel>(
                 ControlDataKind.IntarsiaBinding,
                 DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataIntarsiaBindingViewModel.CreateNewEditableItems());
         }

@@ -104,7 +104,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // Storing under the kind key replaces any earlier menu for module arrangements, so
             // rebuilding refreshes the cache instead of adding to it.
-            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.Ma] = contextMenuItems;
+            controlDataKindContextMenuItemsCache[RasterImageControlDataKind.MA] = contextMenuItems;
         }
 
         private void CreateContextMenuMachineSlow()

@@ -36,8 +36,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             var menuItems = new List<ContextMenuItemBaseViewModel>();
             var fromL36ToR36_contextMenuRackingItemViewModels = new List<ContextMenuRackingItemViewModel>();
 
-            foreach (var rackingRearValueItemViewModel in controlDataRepositoryRackingRearValue.Where(rackingRearValueItemViewModel => false /* rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.Striving (other version) */ &&
-                                                                                                                                        false /* rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.Striving (other version) */))
+            foreach (var rackingRearValueItemViewModel in controlDataRepositoryRackingRearValue.Where(rackingRearValueItemViewModel => rackingRearValueItemViewModel.RackingRelationInstruction == RackingRelation.Absolute &&
+                                                                                                                                        rackingRearValueItemViewModel.RackingMaxInstruction == RackingMax.NoInstruction))
             {
                 // Each striving value is paired with the relative entry of the same value, or with
                 // null when the repository has no such entry.
@@ -80,7 +80,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                     // toggled.
                                     if (drawingAttributeCdOptions.ControlData is IControlDataRackingRearValueRw controlDataRackingRearValueRw)
                                     {
-                                        controlDataRackingRearValueRw.SetRackingRelationInstruction(optionVmIsRelativ.IsSelected ? RackingRelation.Relative : RackingRelation.Striving);
+                                        controlDataRackingRearValueRw.SetRackingRelationInstruction(optionVmIsRelativ.IsSelected ? RackingRelation.Relative : RackingRelation.Absolute);
                                     }
                                 }
                             });
@@ -92,43 +92,43 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // so zero appears under both L and R; if no value-0 entry exists, its starting
             // selection is null.
             var rackingL0Item =
-                new ContextMenuRackingItemSelectionViewModel(kind, fromL36ToR36_contextMenuRackingItemViewModels.FirstOrDefault(d => d.Repository.Value == 0))
+                new ContextMenuRackingItemSelectionViewModel(kind, fromL36ToR36_contextMenuRackingItemViewModels.FirstOrDefault(d => ((IControlDataItemRackingRearValueViewModel)d.Repository).Value == 0))
                 {
                     Text = "L",
-                    GetRackingValues = () => fromL36ToR36_contextMenuRackingItemViewModels.Where(d => d.Repository.Value <= 0)
+                    GetRackingValues = () => fromL36ToR36_contextMenuRackingItemViewModels.Where(d => ((IControlDataItemRackingRearValueViewModel)d.Repository).Value <= 0)
                 };
             rackingL0Item.ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
             {
                 // The selection is read when the command runs, not when the menu is built, so the
                 // currently chosen value is the one used.
-                SetGlobalStatusAndStartDrawing(kind, rackingL0Item.SelectedRackingItem.Repository.ControlData);
+                SetGlobalStatusAndStartDrawing(kind, rackingL0Item.SelectedRackingItem.ControlDataRacking);
             });
             rackingL0Item.ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
             {
-                SetDefaultControlData(rackingL0Item.SelectedRackingItem.Repository.ControlData);
+                SetDefaultControlData(rackingL0Item.SelectedRackingItem.ControlDataRacking);
             });
             menuItems.Add(rackingL0Item);
 
             // Only values from -6 to 6 are listed directly; values beyond that range are reached
             // only through the L and R selection items.
-            fromL36ToR36_contextMenuRackingItemViewModels.Where(d => d.Repository.Value <= 6 && d.Repository.Value >= -6).ForEach(d =>
+            fromL36ToR36_contextMenuRackingItemViewModels.Where(d => ((IControlDataItemRackingRearValueViewModel)d.Repository).Value <= 6 && ((IControlDataItemRackingRearValueViewModel)d.Repository).Value >= -6).ForEach(d =>
                 {
                     menuItems.Add(d);
                 });
 
             var rackingR0Item =
-                new ContextMenuRackingItemSelectionViewModel(kind, fromL36ToR36_contextMenuRackingItemViewModels.FirstOrDefault(d => d.Repository.Value == 0))
+                new ContextMenuRackingItemSelectionViewModel(kind, fromL36ToR36_contextMenuRackingItemViewModels.FirstOrDefault(d => ((IControlDataItemRackingRearValueViewModel)d.Repository).Value == 0))
                 {
                     Text = "R",
-                    GetRackingValues = () => fromL36ToR36_contextMenuRackingItemViewModels.Where(d => d.Repository.Value >= 0)
+                    GetRackingValues = () => fromL36ToR36_contextMenuRackingItemViewModels.Where(d => ((IControlDataItemRackingRearValueViewModel)d.Repository).Value >= 0)
                 };
             rackingR0Item.ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
             {
-                SetGlobalStatusAndStartDrawing(kind, rackingR0Item.SelectedRackingItem.Repository.ControlData);
+                SetGlobalStatusAndStartDrawing(kind, rackingR0Item.SelectedRackingItem.ControlDataRacking);
             });
             rackingR0Item.ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() =>
             {
-                SetDefaultControlData(rackingR0Item.SelectedRackingItem.Repository.ControlData);
+                SetDefaultControlData(rackingR0Item.SelectedRackingItem.ControlDataRacking);
             });
             menuItems.Add(rackingR0Item);
 
@@ -138,7 +138,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // shift-right entry below differs only in setting it true.
             var leftAbsoluteItemShiftLeftData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
             var closerRackingItemShiftLeft = DependencyInjectionFactory.GetInstance<IDrawingAttributeCdOptions>();
-            leftAbsoluteItemShiftLeftData.SetRackingRelationInstruction(RackingRelation.Striving);
+            leftAbsoluteItemShiftLeftData.SetRackingRelationInstruction(RackingRelation.Absolute);
             leftAbsoluteItemShiftLeftData.SetValue(0);
             closerRackingItemShiftLeft.ControlData = leftAbsoluteItemShiftLeftData;
             closerRackingItemShiftLeft.ChangeValueByIncrementing = false;
@@ -159,7 +159,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             var rightAbsoluteItemShiftRightData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
             var closerRackingItemShiftRight = DependencyInjectionFactory.GetInstance<IDrawingAttributeCdOptions>();
-            rightAbsoluteItemShiftRightData.SetRackingRelationInstruction(RackingRelation.Striving);
+            rightAbsoluteItemShiftRightData.SetRackingRelationInstruction(RackingRelation.Absolute);
             rightAbsoluteItemShiftRightData.SetValue(0);
             closerRackingItemShiftRight.ControlData = rightAbsoluteItemShiftRightData;
             closerRackingItemShiftRight.ChangeValueByIncrementing = true;
@@ -185,11 +185,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 menuItems.Add(new ContextMenuItemSeparatorViewModel());
 
                 // Left and right maximum entries keep value 0 and differ only by RackingMax,
-                // Maximum for left and Minimum for right. They are offered only in module, color
+                // LMax for left and RMax for right. They are offered only in module, color
                 // arrangement and module arrangement states.
                 var controlDataRackingLeftMaxData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
                 controlDataRackingLeftMaxData.SetValue(0);
-                controlDataRackingLeftMaxData.SetRackingMaxInstruction(RackingMax.Maximum);
+                controlDataRackingLeftMaxData.SetRackingMaxInstruction(RackingMax.LMax);
                 var rephrase = new DrawingAttributeCdOptionsViewModel(controlDataRackingLeftMaxData)
                 {
                     DisplayText = TranslationManager.Translation["LeftMaxControlDataRackingContext"].ToString(),
@@ -208,7 +208,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
                 var controlDataRackingRightMaxData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
                 controlDataRackingRightMaxData.SetValue(0);
-                controlDataRackingRightMaxData.SetRackingMaxInstruction(RackingMax.Minimum);
+                controlDataRackingRightMaxData.SetRackingMaxInstruction(RackingMax.RMax);
                 var rephrase1 = new DrawingAttributeCdOptionsViewModel(controlDataRackingRightMaxData)
                 {
                     DisplayText = TranslationManager.Translation["RightMaxControlDataRackingContext"].ToString(),

@@ -128,7 +128,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // Added after all table entries so these fixed actions always follow the column, cycle
             // and row lists.
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.ColumnCyclesIndex, ref contextMenuItems);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.ColumnCycles, ref contextMenuItems);
 
             // Add a final separator
             contextMenuItems.Add(new ContextMenuItemSeparatorViewModel());
@@ -138,7 +138,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // Replaces any earlier menu for this kind, so calling this again rebuilds the menu
             // from the current table state.
-            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.ColumnCyclesIndex] = contextMenuItems;
+            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.ColumnCycles] = contextMenuItems;
         }
 
         /// <summary>

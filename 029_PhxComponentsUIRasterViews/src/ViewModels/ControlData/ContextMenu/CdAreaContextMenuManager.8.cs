@@ -62,12 +62,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // Unlike the needle-bed distance menu, these entries and the open-table command are
             // added even when the presser-foot correction table is null.
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.PresserFoot, ref items);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.PresserFootCorrection, ref items);
 
             items.Add(new ContextMenuItemSeparatorViewModel());
             items.Add(OpenTableInteractionViewModel);
 
-            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.PresserFoot] = items;
+            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.PresserFootCorrection] = items;
         }
     }
 }

@@ -58,13 +58,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                                .OrderBy( d => d.SortIndex ) );
             // Parameter entries go in with IsClosed false and input valves with IsClosed true.
             // Keep this order so the menu lists parameters before valves.
-            AddParameterTableRefByItems( table.DataTable, parameters, contextMenuItems, IsClosed: false );
+            AddParameterTableRefByItems<IControlDataRackingCorrectionRw>( table.DataTable, parameters, contextMenuItems, isNoIndexedValue: false );
             // Input valves follow the same three-group order and Union de-duplication as the
             // parameters, so they always come after every parameter entry.
             var inputValves = table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && d.IsFirmware && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ).
                                Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && d.IsUsedInSintralFunction ).OrderBy( d => d.SortIndex ) ).
                                Union( table.Items.Where( d => false /* d.ItemType == TableItemRackingCorrectionType.InputValve (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && ( d.IsUsed || d.IsFavorite ) ).OrderBy( d => d.SortIndex ) );
-            AddParameterTableRefByItems( table.DataTable, inputValves, contextMenuItems, IsClosed: true );
+            AddParameterTableRefByItems<IControlDataRackingCorrectionRw>( table.DataTable, inputValves, contextMenuItems, isNoIndexedValue: true );
          }
 
          // Passed by ref, so the helper may replace the list rather than only append to it.
@@ -73,7 +73,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
          contextMenuItems.Add( new ContextMenuItemSeparatorViewModel() );
          contextMenuItems.Add( OpenTableInteractionViewModel );
          // The finished list replaces any earlier cached menu for correction values.
-         this.controlDataKindContextMenuItemsCache[ RasterImageControlDataKind.CorrectionValues ] = contextMenuItems;
+         this.controlDataKindContextMenuItemsCache[ RasterImageControlDataKind.RackingCorrection ] = contextMenuItems;
       }
       #endregion
    }
