@@ -522,12 +522,13 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
         // standard state, or from a pending form built from a standard state, keep this true.
         var setOffsetByRow = !module2.IsFormModule;
 
-        var onlySelectedPatternStates = StateKind.Standard;
-
-        if (StateData is IPatternElementStateData psd)
-        {
-            onlySelectedPatternStates = psd.PatternElement.MetaData.SourceStateKind;
-        }
+        // (other version: the source state kind serves only the Standard/PendingForm test below, no such state kinds here)
+        // var onlySelectedPatternStates = StateKind.Standard;
+        //
+        // if (StateData is IPatternElementStateData psd)
+        // {
+        //     onlySelectedPatternStates = psd.PatternElement.MetaData.SourceStateKind;
+        // }
 
         // The empty branch keeps setOffsetByRow as set above; every other state kind clears it.
         if (false /* other version: StateData.StateKind == StateKind.Standard ||

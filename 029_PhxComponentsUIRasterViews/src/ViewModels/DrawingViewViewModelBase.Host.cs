@@ -279,4 +279,13 @@ public abstract partial class DrawingViewViewModelBase
             maItemViewModel.IsVisible = true;
         }
     }
+
+    /// <summary>
+    /// The external drawing components rebound to a new active needle area drawing: the drawing
+    /// tools controller (and its repetition mode) hears of it.
+    /// </summary>
+    public void GlobalStatusNdAreaDrawing_HasChanged()
+    {
+        DrawingToolsControllerViewModel?.GlobalStatusNdAreaDrawing_HasChanged();
+    }
 }

@@ -183,29 +183,30 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				}
 			}
 
-			// #1_231_885 wenn die Datenzeile nicht angezeigt wird, eine Fehlermeldung anzeigen und Filter anpassen.
-			if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.CdMetaDataOptions, out IDrawingAttributeCdOptions cdDrawingAttribute))
-			{
-				if (cdDrawingAttribute.RowDataAttributeIsDesignRow.HasValue)
-				{
-					if (cdDrawingAttribute.RowDataAttributeIsDesignRow.Value)
-					{
-						if (!this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowDesignRows)
-						{
-							ErrorMessage = TranslationManager.Translation["RasterView_ErrorMessage_ShowDesignRowsOn"].ToString();
-							this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowDesignRows = true;
-						}
-					}
-					else
-					{
-						if (!this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowTechnicRows)
-						{
-							ErrorMessage = TranslationManager.Translation["RasterView_ErrorMessage_ShowTechicRowsOn"].ToString();
-							this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowTechnicRows = true;
-						}
-					}
-				}
-			}
+			// (other version: no row cd options are picked here - the row identification number and DrawingAttributeKind.CdMetaDataOptions are another version's)
+			// // #1_231_885 wenn die Datenzeile nicht angezeigt wird, eine Fehlermeldung anzeigen und Filter anpassen.
+			// if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.CdMetaDataOptions, out IDrawingAttributeCdOptions cdDrawingAttribute))
+			// {
+			// 	if (cdDrawingAttribute.RowDataAttributeIsDesignRow.HasValue)
+			// 	{
+			// 		if (cdDrawingAttribute.RowDataAttributeIsDesignRow.Value)
+			// 		{
+			// 			if (!this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowDesignRows)
+			// 			{
+			// 				ErrorMessage = TranslationManager.Translation["RasterView_ErrorMessage_ShowDesignRowsOn"].ToString();
+			// 				this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowDesignRows = true;
+			// 			}
+			// 		}
+			// 		else
+			// 		{
+			// 			if (!this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowTechnicRows)
+			// 			{
+			// 				ErrorMessage = TranslationManager.Translation["RasterView_ErrorMessage_ShowTechicRowsOn"].ToString();
+			// 				this.KnittingElementOptionsViewModel.FilterOptionsForKnittingElementViewModel.VmfKnittingElementFilterOptionViewModel.ShowTechnicRows = true;
+			// 			}
+			// 		}
+			// 	}
+			// }
 		}
 
 		public override (IPatternElementData? PatternElement, Position<int> originalKeRelativePosition) CreatePatternElementFromSelection(bool usePatternElementForRotateSelection = false)
@@ -281,7 +282,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
 			// The start position is taken from the selection before the copy is trimmed or the
 			// selection is restored below.
-			Position<int> startPosition = DrawingToolsHelper.GetBottomLeftPositionOfBoundedRectOfStateSelection(this).BottomLeftPosition;
+			Position<int> startPosition = DrawingToolsHelper.GetBottomLeftPositionOfBoundedRectOfStateSelection(this).selectedCoordinates;
 			bool isNoRowOfCurrentFilterSelected = !filteredRows.Any(row => row.IsRowSelected);
 			bool isAnyDesignNeedleSelected = filteredRows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences
 				.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
@@ -684,7 +685,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			// enabled when a visible design row is selected or has a needle carrying the Needle
 			// selection flag.
 			var filteredRowsAndColumns = RasterImage.Filter?.GetFilteredRowsAndColumns() ?? (StateData.Rows.ToArray(), StateData.Columns.ToArray());
-			bool isColumnSelected = filteredRowsAndColumns.Columns.Any(d => d.IsColumnSelected);
+			bool isColumnSelected = filteredRowsAndColumns.columns.Any(d => d.IsColumnSelected);
 			if (!isColumnSelected)
 			{
 				var rowDatasToCheck = new List<IRowData>();
@@ -843,10 +844,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
 					int targetRowIndex = targetRow.RowIndex;
 
-					// The final false is passed unchanged to InsertRows. The first and last of the
+					// No needle or control data is copied into the new rows. The first and last of the
 					// returned rows give the RowId range for AddRegion, so InsertRows must return
 					// them in row order.
-					var newRows = this.ModuleStateData.InsertRows(targetRowIndex, numberOfRowsToAdd, addAfter, false);
+					var newRows = this.ModuleStateData.InsertRows(targetRowIndex, numberOfRowsToAdd, addAfter, false, false);
 
 					uint firstRowId = newRows.First().RowId;
 					uint lastRowId = newRows.Last().RowId;

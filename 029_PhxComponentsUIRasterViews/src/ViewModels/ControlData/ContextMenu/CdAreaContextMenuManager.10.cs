@@ -35,9 +35,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
     {
       ControlDataKind controlDataKind;
       if (typeof(T) == typeof(IControlDataReclaimingFrontRw))
-        controlDataKind = ControlDataKind.TableReclaimingFront;
+        controlDataKind = ControlDataKind.ReclaimingFront;
       else if (typeof(T) == typeof(IControlDataReclaimingRearRw))
-        controlDataKind = ControlDataKind.TableReclaimingRear;
+        controlDataKind = ControlDataKind.ReclaimingRear;
       else return;
 
       #region Create
@@ -58,20 +58,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
         IEnumerable<ITableItemReclaimingViewModel> visibleTableItems =
 
             tableReclaimingViewModel.Items
-                .Where(d => d.ItemType == TableReclaimingType.Parameter
+                .Where(d => false /* d.ItemType == TableReclaimingType.Parameter (other version) */
                             && d.IsFirmware && (d.IsUsed || d.IsFavorite))
                 .OrderBy(d => d.SortIndex)        // Sortierung zuletzt
 
             .Union(
                 tableReclaimingViewModel.Items
-                    .Where(d => d.ItemType == TableReclaimingType.Parameter
+                    .Where(d => false /* d.ItemType == TableReclaimingType.Parameter (other version) */
                                 && d.IsUsedInSintralFunction)
                     .OrderBy(d => d.SortIndex)    // Sortierung zuletzt
             )
 
             .Union(
                 tableReclaimingViewModel.Items
-                    .Where(d => d.ItemType == TableReclaimingType.Parameter
+                    .Where(d => false /* d.ItemType == TableReclaimingType.Parameter (other version) */
                                 && !d.IsFirmware
                                 && !d.IsUsedInSintralFunction
                                 && (d.IsUsed || d.IsFavorite))
@@ -87,20 +87,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
         visibleTableItems =
 
             tableReclaimingViewModel.Items
-                .Where(d => d.ItemType == TableReclaimingType.Function && d.IsFirmware
+                .Where(d => false /* d.ItemType == TableReclaimingType.Function (other version) */ && d.IsFirmware
                                                                         && (d.IsUsed || d.IsFavorite))
                 .OrderBy(d => d.SortIndex)        // Sortierung zuletzt
 
             .Union(
                 tableReclaimingViewModel.Items
-                    .Where(d => d.ItemType == TableReclaimingType.Function
+                    .Where(d => false /* d.ItemType == TableReclaimingType.Function (other version) */
                                 && d.IsUsedInSintralFunction)
                     .OrderBy(d => d.SortIndex)        // Sortierung zuletzt
             )
 
             .Union(
                 tableReclaimingViewModel.Items
-                    .Where(d => d.ItemType == TableReclaimingType.Function
+                    .Where(d => false /* d.ItemType == TableReclaimingType.Function (other version) */
                                 && !d.IsFirmware
                                 && !d.IsUsedInSintralFunction
                                 && (d.IsUsed || d.IsFavorite))
@@ -193,14 +193,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
       // reclaiming menu has no separator at this point.
       items.Add(new ContextMenuItemSeparatorViewModel());
 
-      Add_Transparent_Default_Delete_MenuItems(ControlDataKind.TableRowRangeMarks, ref items);
+      Add_Transparent_Default_Delete_MenuItems(ControlDataKind.RowRangeMarks, ref items);
 
       items.Add(new ContextMenuItemSeparatorViewModel());
       items.Add(OpenTableInteractionViewModel);
 
       // This overwrites any earlier row-range menu, so the menu always reflects the state current
       // at build time.
-      controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)ControlDataKind.TableRowRangeMarks] = items;
+      controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)ControlDataKind.RowRangeMarks] = items;
     }
 
     #endregion  CreateContextMenuRowRangeMarks

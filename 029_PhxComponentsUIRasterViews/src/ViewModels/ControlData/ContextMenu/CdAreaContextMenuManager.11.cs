@@ -49,7 +49,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 ctrlDataKind = ControlDataKind.StitchLengthFront;
             else if (typeof(T) ==
                      typeof(IControlDataStitchLengthRearRw))
-                ctrlDataKind = ControlDataKind.StitchLengthBack;
+                ctrlDataKind = ControlDataKind.StitchLengthRear;
             else
                 return;
 

@@ -18,7 +18,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 		/// </summary>
 		private void CreateContextMenuStitchLengthSecond<T>() where T : IControlDataBaseRw
 		{
-			var cdKind = ControlDataKind.ControlDataKindUnknown;
+			var cdKind = (ControlDataKind)0; // ControlDataKind.ControlDataKindUnknown (other version; 0 is "no control data kind" here)
 			if (typeof(T) == typeof(IControlDataStitchLengthSecondFrontRw))
 				cdKind = ControlDataKind.StitchLengthSecondFront;
 			else if (typeof(T) == typeof(IControlDataStitchLengthSecondRearRw))

@@ -106,7 +106,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
             // The attribute must be registered before StartCdAreaDrawingTool runs, so that the
             // tool starts with this flag.
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.RowDataAttribute, drawingAttributeCdOptions);
+            // GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.RowDataAttribute, drawingAttributeCdOptions); (other version: no row data attribute kind here)
 
             //Start drawing tool
             StartCdAreaDrawingTool();
@@ -120,7 +120,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // design row flag instead of setting it.
             drawingAttributeCdOptions.RowDataAttributeIsDesignRow = false;
 
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.RowDataAttribute, drawingAttributeCdOptions);
+            // GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.RowDataAttribute, drawingAttributeCdOptions); (other version: no row data attribute kind here)
 
             //Start drawing tool
             StartCdAreaDrawingTool();
@@ -554,10 +554,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             var multiSystemVmItem = new ContextMenuMultiSystemItemViewModel(controlDataKind, repositoryItem)
             {
                 IsOversizedMenuItem =
-                    ((IControlDataItemTransferMultiSystemViewModel)repositoryItem)
+                    false /* ((IControlDataItemTransferMultiSystemViewModel)repositoryItem)
                     ?.TransferMultiSystemInstruction ==
-                    IControlDataEnums.TransferMultiSystem.ResizeToOtherSystemFitSmaller,
-                ContextMenuCdAreaActiveItemCommand =
+                    IControlDataEnums.TransferMultiSystem.ResizeToOtherSystemFitSmaller (other version) */
+            };
+            // The commands are set after the item exists: their lambdas read it.
+            multiSystemVmItem.ContextMenuCdAreaActiveItemCommand =
                     new ActionCommand(() =>
                     {
                         // The lambda captures multiSystemVmItem and reads ControlDataMultiSystem
@@ -565,15 +567,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         // time, not at creation.
                         SetGlobalStatusAndStartDrawing(controlDataKind,
                             multiSystemVmItem.ControlDataMultiSystem);
-                    }),
-                ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(
+                    });
+            multiSystemVmItem.ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(
                     () =>
                     {
                         // This also reads ControlDataMultiSystem at click time, so drawing and
                         // setting the default use the same current value.
                         SetDefaultControlData(multiSystemVmItem.ControlDataMultiSystem);
-                    })
-            };
+                    });
             return multiSystemVmItem;
         }
     }

@@ -431,7 +431,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                 if (colorArrangementLocalViewModel != null)
                                 {
                                     contextMenuDrawingAttributeCa.DisplayText = $"{colorArrangementLocalViewModel.MetaDataViewModel.Name} - {TranslationManager.Translation["SymbolView_ContextMenuItem_NdOpenCaInKeEditor"]}    {HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.OpenSymbolInKnittingDrawingEditor, typeof(IHotkeyConfigurationDrawingView))!.TranslatedText}";
-                                    contextMenuDrawingAttributeCa.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor;
+                                    contextMenuDrawingAttributeCa.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor.Color;
 
                                     contextMenuDrawingAttributeCa.ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                                     {
@@ -506,7 +506,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                             if (singlePatternUsedInformation != null && singlePatternUsedInformation.Count == 1)
                                             {
                                                 contextMenuDrawingAttributeCaUpdateTs.DisplayText = $"{colorArrangementLocalViewModel.MetaDataViewModel.Name} - {TranslationManager.Translation["UpdateSubColorsInCaForThisPattern"]}";
-                                                contextMenuDrawingAttributeCaUpdateTs.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor;
+                                                contextMenuDrawingAttributeCaUpdateTs.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor.Color;
 
                                                 contextMenuDrawingAttributeCaUpdateTs.ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                                                 {
@@ -578,7 +578,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                             if (singlePatternUsedInformation != null && singlePatternUsedInformation.Count > 1)
                                             {
                                                 contextMenuDrawingAttributeCaReplaceInProject.DisplayText = $"{colorArrangementLocalViewModel.MetaDataViewModel.Name} - {TranslationManager.Translation["SymbolView_ContextMenu_UpdateSubColorsInCaAndReplaceInProject"]}";
-                                                contextMenuDrawingAttributeCaReplaceInProject.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor;
+                                                contextMenuDrawingAttributeCaReplaceInProject.IndicatorColor = colorArrangementLocalViewModel.MetaDataViewModel.DataColor.Color;
 
                                                 contextMenuDrawingAttributeCaReplaceInProject.ContextMenuCdAreaActiveItemCommand = new ActionCommand(() =>
                                                 {
@@ -706,7 +706,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                 if (maLocalViewModel != null)
                                 {
                                     contextMenuDrawingAttributeMa.DisplayText = $"{maLocalViewModel.MetaDataViewModel.Name} {TranslationManager.Translation["SymbolView_ContextMenuItem_NdOpenMaInKeEditor"]}    {HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.OpenSymbolInKnittingDrawingEditor, typeof(IHotkeyConfigurationDrawingView))!.TranslatedText}";
-                                    contextMenuDrawingAttributeMa.IndicatorColor = maLocalViewModel.MetaDataViewModel.DataColor;
+                                    contextMenuDrawingAttributeMa.IndicatorColor = maLocalViewModel.MetaDataViewModel.DataColor.Color;
 
                                     // The key and the arrangement data are captured at refresh
                                     // time, as in the CA open command.

@@ -160,11 +160,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             var controlData = Phx.DependencyInjectionFactory.GetInstance<Components.Data.PatternData.State.IControlDataFournisseurRw>();
 
             var controlDataFournisseurItemViewModel = DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataFournisseurAdditionalViewModel.CreateNewItem(controlData);
-            // Falls back to the Closed feed wheel type when no pattern collection is loaded.
-            var contextMenuItemFournisseurViewModel = new ContextMenuFournisseurAdditionalCALViewModel(ControlDataKind.FournisseurAdditionalCALIndex, controlDataFournisseurItemViewModel, this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ?? Components.Data.PatternData.Machine.FeedWheelType.Closed)
+            // Falls back to no feed wheel type (None) when no pattern collection is loaded.
+            var contextMenuItemFournisseurViewModel = new ContextMenuFournisseurAdditionalCALViewModel(ControlDataKind.Fournisseur, controlDataFournisseurItemViewModel, this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() ?? Components.Data.PatternData.Machine.FeedWheelType.None)
             {
 
-                ContextMenuCdAreaActiveItemCommand = new ActionCommand(() => SetGlobalStatusAndStartDrawing(ControlDataKind.FournisseurAdditionalCALIndex, controlDataFournisseurItemViewModel.ControlData)),
+                ContextMenuCdAreaActiveItemCommand = new ActionCommand(() => SetGlobalStatusAndStartDrawing(ControlDataKind.Fournisseur, controlDataFournisseurItemViewModel.ControlData)),
 
                 ContextMenuCdDefaultAreaActiveItemCommand = new ActionCommand(() => SetDefaultControlData(controlDataFournisseurItemViewModel.ControlData))
             };
@@ -172,12 +172,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             contextMenuItems.Add(contextMenuItemFournisseurViewModel);
 
             // Unlike the column cycle menu, no separator is added before the table link.
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.FournisseurAdditionalCALIndex, ref contextMenuItems);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Fournisseur, ref contextMenuItems);
 
             // Add the open table interaction
             contextMenuItems.Add(OpenTableInteractionViewModel);
 
-            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.FournisseurAdditionalCALIndex] = contextMenuItems;
+            controlDataKindContextMenuItemsCache[Native.RasterImageControlDataKind.Fournisseur] = contextMenuItems;
         }
     }
 }

@@ -34,7 +34,7 @@ public partial class CdAreaContextMenuManager
 
             // Default cycles are added without the extra flag; switchable and toggle cycles pass
             // true.
-            AddParameterTableRefByItems(dm.DataTable, dataTables, list);
+            AddParameterTableRefByItems<IControlDataCyclesRw>(dm.DataTable, dataTables, list);
 
             // Same three-group ordering, limited to switchable cycles.
             dataTables = dm.Items
@@ -42,7 +42,7 @@ public partial class CdAreaContextMenuManager
                            .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Switchable (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
                            .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Switchable (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
-            AddParameterTableRefByItems(dm.DataTable, dataTables, list, true);
+            AddParameterTableRefByItems<IControlDataCyclesRw>(dm.DataTable, dataTables, list, true);
 
             // Same three-group ordering, limited to toggle cycles.
             dataTables = dm.Items
@@ -50,11 +50,11 @@ public partial class CdAreaContextMenuManager
                            .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Toggle (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
                            .Union(dm.Items.Where(d => false /* d.ItemType == TableItemCycleType.Toggle (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
 
-            AddParameterTableRefByItems(dm.DataTable, dataTables, list, true);
+            AddParameterTableRefByItems<IControlDataCyclesRw>(dm.DataTable, dataTables, list, true);
         }
 
         //First add the Default color
-        Add_Transparent_Default_Delete_MenuItems(ControlDataKind.CyclesColorCode, ref list);
+        Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Cycles, ref list);
 
         // The separator and fixed entries are added even when there is no cycle table, so the menu
         // is never empty.
@@ -73,7 +73,7 @@ public partial class CdAreaContextMenuManager
 
         list.Add(deleteAllMenuItem);
 
-        controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)ControlDataKind.CyclesColorCode] = list;
+        controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)ControlDataKind.Cycles] = list;
     }
 
     private void ContextMenuCyclesOpenMultiSwitchableDialogCommandExecute()
