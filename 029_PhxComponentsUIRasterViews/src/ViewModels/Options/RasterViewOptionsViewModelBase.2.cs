@@ -434,7 +434,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options
                     if (!(activeView is IDocumentWindowDrawingViewViewModelBase)) return;
 
                     IDrawingAttribute.IDrawingAttributePatternElement drawingAttributePatternElement;
-                    if (false /* DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.SelectedPatternElements, out drawingAttributePatternElement) (other version) */)
+                    if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out drawingAttributePatternElement))
                     {
                         // The view mode is only passed on to elements that come from
                         // NdStitchTextileCloth.

@@ -342,7 +342,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                         {
                             // Other projects start expanded only for an ImportDb element that is
                             // neither from the database nor backed by a file.
-                            collapsed = ((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.PatternProject.ProjectKind != PatternProjectKind.ImportDb || ((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.MetaData.IsFromDb || !string.IsNullOrEmpty(((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.MetaData.FilePath);
+                            collapsed = true /* ((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.PatternProject.ProjectKind != PatternProjectKind.ImportDb (other version) */ || ((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.MetaData.IsFromDb || !string.IsNullOrEmpty(((IPatternElementStateData)stateDataBaseViewModel.State).PatternElement.MetaData.FilePath);
                         }
                     }
 
@@ -355,7 +355,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                     {
                         // Module layouts apply the same rule with ModuleImportDb and the module's
                         // metadata.
-                        collapsed = ((IModuleStateData)stateDataBaseViewModel.State).Module.PatternProject.ProjectKind != PatternProjectKind.ModuleImportDb || ((IModuleStateData)stateDataBaseViewModel.State).Module.MetaData.IsFromDb || !string.IsNullOrEmpty(((IModuleStateData)stateDataBaseViewModel.State).Module.MetaData.FilePath);
+                        collapsed = true /* ((IModuleStateData)stateDataBaseViewModel.State).Module.PatternProject.ProjectKind != PatternProjectKind.ModuleImportDb (other version) */ || ((IModuleStateData)stateDataBaseViewModel.State).Module.MetaData.IsFromDb || !string.IsNullOrEmpty(((IModuleStateData)stateDataBaseViewModel.State).Module.MetaData.FilePath);
                     }
 
                     break;
