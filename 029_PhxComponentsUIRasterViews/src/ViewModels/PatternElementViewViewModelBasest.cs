@@ -59,7 +59,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
     /// <returns>True when the key event has been handled, otherwise false.</returns>
     public override bool HandleHotKey(System.Windows.Input.KeyEventArgs e)
     {
-        HotkeyActions hotKeyAction = this.HotkeyConfiguration.GetHotKeyAction(this, e);
+        HotkeyActions hotKeyAction = HotkeyConfiguration.GetHotKeyAction(this, e);
         switch (hotKeyAction)
         {
             case HotkeyActions.OpenModuleForEditing:
@@ -82,7 +82,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
     protected override void InitStateDependentRasterImageNeedleAreaBar(IRasterImage rasterImage, IStateDataBase stateDataBase)
     {
         // Pattern element views show no column data in the needle area bar.
-        rasterImage.VisibleColumnData = [RasterImageColumnDataKind.None];
+        rasterImage.VisibleColumnData = []; // [RasterImageColumnDataKind.None] (other version): no column data
     }
 
     /// <summary>

@@ -83,7 +83,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             {
                 // Masking out IsFilterActive makes the switch compare only the filter kind,
                 // whether or not the filter is active. Any other kind leaves the index unchanged.
-                switch (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind)~DesignFilterStateKind.IsFilterActive)
+                switch (designStateData.DesignFilterState.DesignFilterStateKind /* & ~IsFilterActive: other version, never set here */)
                 {
                     // case DesignFilterStateKind.NrOfKwNeedlesReduced: (other version)
                         // // This maps the view column to a state column. Under NrOfKwNeedlesReduced,
@@ -103,7 +103,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             // A column without a knitting layer, or with KwLayer.Length, is not part of a pair, so
             // it is duplicated as a single needle.
-            if (kwLayer.KnittingLayer == null || kwLayer.KnittingLayer is KwLayer.Length)
+            if (kwLayer.KnittingLayer == null || false /* kwLayer.KnittingLayer is KwLayer.Length (other version) */)
             {
                 // DuplicateNeedle bzw. InsertNeedle soll auch auf Steh-Nadel gehen.
                 DuplicateNeedle(drawingViewViewModelBase);
@@ -237,7 +237,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             if (drawingViewViewModelBase.StateData is IDesignStateData designStateData
                 && designStateData.DesignFilterState != null)
             {
-                switch (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind)~DesignFilterStateKind.IsFilterActive)
+                switch (designStateData.DesignFilterState.DesignFilterStateKind /* & ~IsFilterActive: other version, never set here */)
                 {
                     // case DesignFilterStateKind.NrOfKwNeedlesReduced: (other version)
                         // // This uses the same view-to-state column mapping as
@@ -353,8 +353,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                 if (copyDrawingAttributes)
                 {
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourceKnittingElement, out var sourceObject);
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourcePatternElement, out var destObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out var sourceObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out var destObject);
 
                     if (destObject is IDrawingAttribute.IDrawingAttributePatternElement destPattern)
                     {
@@ -468,7 +468,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                     var clearedColumns = newCols.Except(columns).ToArray();
                     for (var i = 0; i < clearedColumns.Length; i++)
                     {
-                        clearedColumns[i].Set(ControlDataKind.WaleDistribution, null);
+                        // clearedColumns[i].Set(ControlDataKind.WaleDistribution, null); (other version: no wale distribution column data here)
                     }
                 }
                 // needleIndex is the index of the first inserted column. The finishing state
@@ -705,8 +705,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                 if (copyDrawingAttributes)
                 {
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourceKnittingElement, out var sourceObject);
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourcePatternElement, out var destObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out var sourceObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out var destObject);
 
                     if (destObject is IDrawingAttribute.IDrawingAttributePatternElement destPattern)
                     {
@@ -1226,8 +1226,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                 if (copyDrawingAttributes)
                 {
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourceKnittingElement, out var sourceObject);
-                    drawingAttributes.TryGetValue(DrawingAttributeKind.SourcePatternElement, out var destObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out var sourceObject);
+                    drawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out var destObject);
 
                     if (destObject is IDrawingAttribute.IDrawingAttributePatternElement destPattern)
                     {

@@ -48,13 +48,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				                                    .Union(tableYdiViewModel.Items.Where(d => d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
 				                                    .Union(tableYdiViewModel.Items.Where(d => !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite))
 				                                                            .OrderBy(d => d.SortIndex));
-				AddParameterTableRefByItems(tableYdiViewModel.DataTable, instructions, menuItems);
+				AddParameterTableRefByItems<IControlDataYdiRw>(tableYdiViewModel.DataTable, instructions, menuItems);
 			}
-			Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YdiInstruction, ref menuItems);
+			Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Ydi, ref menuItems);
 
 			menuItems.Add(OpenTableInteractionViewModel);
 			// The built list overwrites any earlier menu cached for this kind.
-			controlDataKindContextMenuItemsCache[RasterImageControlDataKind.YdiInstruction] = menuItems;
+			controlDataKindContextMenuItemsCache[RasterImageControlDataKind.Ydi] = menuItems;
 		}
 
 		private void CreateContextMenuYpi()
@@ -66,13 +66,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 			// command. Other views show them only when the machine is ADF.
 			if (DrawingViewViewModelBase is CaMaKeViewViewModel)
 			{
-				AddParameterTableRefByItems(DrawingViewViewModelBase.PatternProjectDataViewModel.TableYpiViewModel.DataTable, GetYpiTableItemRefParameterBaseViewModels(), menuItems);
+				AddParameterTableRefByItems<IControlDataYpiRw>(DrawingViewViewModelBase.PatternProjectDataViewModel.TableYpiViewModel.DataTable, GetYpiTableItemRefParameterBaseViewModels(), menuItems);
 				if (patCollectionViewModel != null)
 				{
 					// On ADF machines autonomous positioning is the only positioning type offered.
 					if (patCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.IsADF)
 					{
-						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningAutonomous));
+						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Q));
 					}
 					else
 					{
@@ -80,24 +80,24 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 						// the spring types and the shot entry are always added.
 						if (Features.IsFeatureEnabled(FeatureKind.QType))
 						{
-							menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningAutonomous));
+							menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Q));
 						}
 						menuItems.Add(CreateQwShotContextMenuRepositoryItemViewModel(items));
-						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningOneDimenseionSpring));
-						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningSquareSpring));
-						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningRND_Spring));
+						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt1));
+						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt2));
+						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt3));
 					}
 				}
 				else
 				{
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningAutonomous));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Q));
 					menuItems.Add(CreateQwShotContextMenuRepositoryItemViewModel(items));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningOneDimenseionSpring));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningSquareSpring));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningRND_Spring));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt1));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt2));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt3));
 				}
 				menuItems.Add(new ContextMenuItemSeparatorViewModel());
-				Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YpiPositioningInstruction, ref menuItems);
+				Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Ypi, ref menuItems);
 				menuItems.Add(new ContextMenuItemSeparatorViewModel());
 				menuItems.Add(OpenTableInteractionViewModel);
 			}
@@ -107,10 +107,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				// non-ADF menu.
 				if (patCollectionViewModel != null && patCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.IsADF)
 				{
-					AddParameterTableRefByItems(DrawingViewViewModelBase.PatternProjectDataViewModel.TableYpiViewModel.DataTable, GetYpiTableItemRefParameterBaseViewModels(), menuItems);
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningAutonomous));
+					AddParameterTableRefByItems<IControlDataYpiRw>(DrawingViewViewModelBase.PatternProjectDataViewModel.TableYpiViewModel.DataTable, GetYpiTableItemRefParameterBaseViewModels(), menuItems);
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Q));
 					menuItems.Add(new ContextMenuItemSeparatorViewModel());
-					Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YpiPositioningInstruction, ref menuItems);
+					Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Ypi, ref menuItems);
 					menuItems.Add(new ContextMenuItemSeparatorViewModel());
 					menuItems.Add(OpenTableInteractionViewModel);
 				}
@@ -118,51 +118,52 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				{
 					if (Features.IsFeatureEnabled(FeatureKind.QType))
 					{
-						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningAutonomous));
+						menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Q));
 					}
 					menuItems.Add(CreateQwShotContextMenuRepositoryItemViewModel(items));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningOneDimenseionSpring));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningSquareSpring));
-					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.PositioningRND_Spring));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt1));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt2));
+					menuItems.Add(CreateQTypeContextMenuRepositoryItemViewModel(items, YpiInstructionKind.Qt3));
 					menuItems.Add(new ContextMenuItemSeparatorViewModel());
 					// This path offers no table references and no open-table command.
-					Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YpiPositioningInstruction, ref menuItems);
+					Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Ypi, ref menuItems);
 				}
 			}
 			// Every YPI menu ends with a separator, which follows the open-table command or the
 			// delete entries.
 			menuItems.Add(new ContextMenuItemSeparatorViewModel());
-			controlDataKindContextMenuItemsCache[RasterImageControlDataKind.YpiPositioningInstruction] = menuItems;
+			controlDataKindContextMenuItemsCache[RasterImageControlDataKind.Ypi] = menuItems;
 		}
 
-		private void CreateContextRowSintralFunctionCall()
-		{
-			var menuItems = new List<ContextMenuItemBaseViewModel>();
-			var tableRowSintralFunctionCallVm = DrawingViewViewModelBase.PatternProjectDataViewModel.TableRowSintralFunctionCallViewModel;
-			// When the table view model is null nothing is cached for this kind, so any earlier
-			// cached menu for YclSintralFunctionCall is kept.
-			if (tableRowSintralFunctionCallVm != null)
-			{
-				menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.Ycl));
-				// Firmware calls are listed only when used or favourite, while every non-firmware
-				// call is listed; Union drops any item already taken by the first group.
-				var functionCalls = tableRowSintralFunctionCallVm.Items.Where(d => d.IsFirmware && (d.IsUsed || d.IsFavorite))
-				                                                 .OrderBy(d => d.SortIndex)
-				                                                 .Union(tableRowSintralFunctionCallVm.Items.Where(d => !d.IsFirmware).OrderBy(d => d.SortIndex));
-				var items = menuItems;
-				// Collects into the local copy of menuItems; menuItems itself is passed by ref to
-				// Add_Transparent_Default_Delete_MenuItems below, and a by-ref variable cannot be
-				// captured by a lambda.
-				functionCalls.ForEach(d => items.Add(CreateContextMenuRepositoryItemViewModel(d, tableRowSintralFunctionCallVm.DataTable, d.DataItem)));
-
-				menuItems.Add(new ContextMenuItemSeparatorViewModel());
-				Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YclSintralFunctionCall, ref menuItems);
-				menuItems.Add(new ContextMenuItemSeparatorViewModel());
-				menuItems.Add(OpenTableInteractionViewModel);
-
-				controlDataKindContextMenuItemsCache[RasterImageControlDataKind.YclSintralFunctionCall] = menuItems;
-			}
-		}
+		// (other version: the row Sintral function call menu of another version - TableKind.Ycl, YclSintralFunctionCall; its case in the menu dispatch is commented out too)
+		// private void CreateContextRowSintralFunctionCall()
+		// {
+		// 	var menuItems = new List<ContextMenuItemBaseViewModel>();
+		// 	var tableRowSintralFunctionCallVm = DrawingViewViewModelBase.PatternProjectDataViewModel.TableRowSintralFunctionCallViewModel;
+		// 	// When the table view model is null nothing is cached for this kind, so any earlier
+		// 	// cached menu for YclSintralFunctionCall is kept.
+		// 	if (tableRowSintralFunctionCallVm != null)
+		// 	{
+		// 		menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.Ycl));
+		// 		// Firmware calls are listed only when used or favourite, while every non-firmware
+		// 		// call is listed; Union drops any item already taken by the first group.
+		// 		var functionCalls = tableRowSintralFunctionCallVm.Items.Where(d => d.IsFirmware && (d.IsUsed || d.IsFavorite))
+		// 		                                                 .OrderBy(d => d.SortIndex)
+		// 		                                                 .Union(tableRowSintralFunctionCallVm.Items.Where(d => !d.IsFirmware).OrderBy(d => d.SortIndex));
+		// 		var items = menuItems;
+		// 		// Collects into the local copy of menuItems; menuItems itself is passed by ref to
+		// 		// Add_Transparent_Default_Delete_MenuItems below, and a by-ref variable cannot be
+		// 		// captured by a lambda.
+		// 		functionCalls.ForEach(d => items.Add(CreateContextMenuRepositoryItemViewModel(d, tableRowSintralFunctionCallVm.DataTable, d.DataItem)));
+		//
+		// 		menuItems.Add(new ContextMenuItemSeparatorViewModel());
+		// 		Add_Transparent_Default_Delete_MenuItems(ControlDataKind.YclSintralFunctionCall, ref menuItems);
+		// 		menuItems.Add(new ContextMenuItemSeparatorViewModel());
+		// 		menuItems.Add(OpenTableInteractionViewModel);
+		//
+		// 		controlDataKindContextMenuItemsCache[RasterImageControlDataKind.YclSintralFunctionCall] = menuItems;
+		// 	}
+		// }
 		#endregion
 	}
 
