@@ -822,7 +822,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
 
             return new EvidenceNeedlePinRecolorSlimStateModel(
                 rowColumnIndex,
-                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Warning,
+                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Info,
                 this.TranslatedMessage,
                 this.BackReferenceRectangles);
         }
@@ -838,7 +838,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
 
             return new EvidenceNeedlePinModel(
                 pinRowColumnId,
-                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Warning,
+                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Info,
                 this.TranslatedMessage,
                 this.BackReferenceRectangles);
         }
@@ -863,7 +863,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
             // row when indexes shift later.
             return new EvidenceNeedlePinModel(
                 new Position<uint>(column.ColumnId, row.RowId),
-                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Warning,
+                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Info,
                 this.TranslatedMessage,
                 this.BackReferenceRectangles);
         }
@@ -878,7 +878,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
 
             return new EvidenceControlDataPinModel(
                 rowId,
-                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Warning,
+                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Info,
                 this.TranslatedMessage,
                 toRasterImageControlDataKind,
                 this.BackReferenceRectangles);
@@ -897,7 +897,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
 
             return new EvidenceControlDataPinModel(
                 row.RowId,
-                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Warning,
+                this.IsError ? PinModelBase.PinClassificationKind.Error : PinModelBase.PinClassificationKind.Info,
                 this.TranslatedMessage,
                 toRasterImageControlDataKind,
                 this.BackReferenceRectangles);

@@ -90,13 +90,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
         /// </summary>
         private void ChangeColorArrangement(Key16 caKey)
         {
-            var designViewViewModelReplaceCa = PhxProjectLoaderAppFacade.Instance.DesignViewViewModel;
+            var designViewViewModelReplaceCa = DrawingViewViewModelBase as DesignViewViewModel;
 
-            // Both the provider and its current project are assumed to be set, because the
-            // null-forgiving operators suppress the check.
-            IPatternProjectDataViewModel projectVm = ProjectVmProvider!.CurrentProjectVm!;
+            // The project of the view whose menu this is (as the sibling replace-in-project entry
+            // takes it).
+            IPatternProjectDataViewModel projectVm = DrawingViewViewModelBase.PatternProjectDataViewModel;
             IPatternProjectData patternProjectData = projectVm.PatternProjectData;
-            IColorArrangementData colorArrangementKnittingElementData = projectVm.GetColorArrangementData(caKey);
+            IColorArrangementData colorArrangementKnittingElementData = patternProjectData.ColorArrangementCollection.GetColorArrangement(caKey);
             // The copy is edited instead of the source, so the arrangement the rows pointed to
             // before stays intact in the project.
             IColorArrangementData changedColorArrangementData = colorArrangementKnittingElementData.PhxClone();
@@ -112,9 +112,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // they are handled as a single unit.
             using (TransactionUnit tu = new(TransactionId.LocalizeColorArrangement))
             {
-                // The result value is discarded. Only the out parameter is used, and it can be
-                // null, as the check after the block shows.
-                _ = DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeColorArrangement(changedColorArrangementData, projectVm.ColorArrangementCollectionViewModel.ColorArrangementCollection, out localizedColorArrangementData);
+                // Only the out parameter is used, and it can be null, as the check after the
+                // block shows.
+                DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeColorArrangement(changedColorArrangementData, projectVm.ColorArrangementCollectionViewModel.ColorArrangementCollection, out localizedColorArrangementData);
 
                 //swap color arrangement in design row
                 foreach (var row in designViewViewModelReplaceCa.DesignStateData.Rows)
@@ -149,8 +149,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
         /// </summary>
         private void ModifyModuleArrangement(Key16 maKey)
         {
-            IPatternProjectDataViewModel projectVm = ProjectVmProvider!.CurrentProjectVm!;
-            var ma = projectVm.GetModuleArrangementData(maKey);
+            IPatternProjectDataViewModel projectVm = DrawingViewViewModelBase.PatternProjectDataViewModel;
+            var ma = projectVm.PatternProjectData.ModuleArrangementCollection.GetModuleArrangement(maKey);
             if (ma is null) return;
 
             DependencyInjectionFactory.GetInstance<IApplicationService>().DialogContainerService.ModuleArrangementPropertiesDialogService.CloseDialog(ma);

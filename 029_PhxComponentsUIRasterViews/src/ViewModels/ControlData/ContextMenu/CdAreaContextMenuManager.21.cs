@@ -410,7 +410,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 		{
 			// Only a ReportingState change resets the table-based menus; other properties are
 			// ignored.
-			if (e.PropertyName == nameof(Business.IGlobalStatus.ReportingState))
+			if (e.PropertyName == nameof(ViewModelFactory.PatternProject.Status.IStatusViewModel.ReportingState))
 				TableBasedControlData.ForEach(ResetContextMenu);
 		}
 

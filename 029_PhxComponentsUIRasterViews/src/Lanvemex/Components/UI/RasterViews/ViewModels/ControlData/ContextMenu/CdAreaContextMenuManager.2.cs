@@ -130,7 +130,7 @@ public partial class CdAreaContextMenuManager : ICleanup
     private void CreateContextMenuYcPreset()
     {
         var machineData = DrawingViewViewModelBase.PatternProjectData?.PatternCollection?.MachineData;
-        if(machineData is not null && machineData.IsControlDataAvailable(ControlDataKind.YcPresetForCollectionClamp))
+        if(machineData is not null && false /* machineData.IsControlDataAvailable(ControlDataKind.YcPresetForCollectionClamp) (other version, no such control data here) */)
         {
             CreateContextMenuYcPresetForMachineWithCollectionClamp();
         }
@@ -155,7 +155,7 @@ public partial class CdAreaContextMenuManager : ICleanup
         foreach (IControlDataItemYcPresetViewModel ycPresetVm in ((IControlDataRepository<IControlDataItemYcPresetViewModel, IControlDataYcPresetRw>)DrawingViewViewModelBase.PatternProjectDataViewModel.ControlDataYcPresetViewModel).CreateNewEditableItems())
         {
             // Machines with a collection clamp list only the clamp-related preset kinds.
-            if (ycPresetVm.VmFactoryYcPresetItemKind is VmFactoryYcPresetItemKind.Kl or VmFactoryYcPresetItemKind.Klmi or VmFactoryYcPresetItemKind.KlEp or VmFactoryYcPresetItemKind.KlUnterwerfen or VmFactoryYcPresetItemKind.KlMultiSystemWaerend)
+            if (false /* ycPresetVm.VmFactoryYcPresetItemKind is VmFactoryYcPresetItemKind.Kl or VmFactoryYcPresetItemKind.Klmi or VmFactoryYcPresetItemKind.KlEp or VmFactoryYcPresetItemKind.KlUnterwerfen or VmFactoryYcPresetItemKind.KlMultiSystemWaerend (other version) */)
             {
                 Action<IRepositoryBindingBase, object> valueChangedAction = null;
                 Func<IRepositoryBindingBase, object> getValueFunc = null;

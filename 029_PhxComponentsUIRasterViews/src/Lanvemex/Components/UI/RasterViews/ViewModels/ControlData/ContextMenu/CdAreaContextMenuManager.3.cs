@@ -25,7 +25,7 @@ public partial class CdAreaContextMenuManager : ICleanup
     #region Carriage Speed
 
     /// <summary>
-    /// Builds the carriage speed area menu and stores it in the cache under CarriageSpeedArea,
+    /// Builds the carriage speed area menu and stores it in the cache under CarriageSpeed,
     /// replacing any earlier list for that kind.
     /// </summary>
     private void CreateContextCarriageSpeed()
@@ -36,7 +36,7 @@ public partial class CdAreaContextMenuManager : ICleanup
         // and the open-table command are offered.
         if (ctableCarriageSpeed != null)
         {
-            AddParameterTableRefByItems(ctableCarriageSpeed.DataTable, ctableCarriageSpeed.Items.Where(d => d.ItemType is TableItemCarriageSpeedType.VehicleSeed or TableItemCarriageSpeedType.WiperSpeed).OrderBy(d => d.SortIndex), result);
+            AddParameterTableRefByItems<IControlDataCarriageSpeedRw>(ctableCarriageSpeed.DataTable, ctableCarriageSpeed.Items.Where(d => false /* d.ItemType is TableItemCarriageSpeedType.VehicleSeed or TableItemCarriageSpeedType.WiperSpeed (other version) */).OrderBy(d => d.SortIndex), result);
 
             // Union keeps the first occurrence and drops later duplicates, so a firmware speed
             // also used in a Sintral function appears once, in the firmware group. Group order is
@@ -44,13 +44,13 @@ public partial class CdAreaContextMenuManager : ICleanup
             var speed = ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
                 .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
                 .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.Speed (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
-            AddParameterTableRefByItems(ctableCarriageSpeed.DataTable, speed, result, true);
+            AddParameterTableRefByItems<IControlDataCarriageSpeedRw>(ctableCarriageSpeed.DataTable, speed, result, true);
 
             // Row speeds follow the same three-group rule as plain speeds, listed after them.
             var rows = ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && d.IsFirmware && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex)
                 .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && d.IsUsedInSintralFunction).OrderBy(d => d.SortIndex))
                 .Union(ctableCarriageSpeed.Items.Where(d => false /* d.ItemType == TableItemCarriageSpeedType.RowsSpeed (other version) */ && !d.IsFirmware && !d.IsUsedInSintralFunction && (d.IsUsed || d.IsFavorite)).OrderBy(d => d.SortIndex));
-            AddParameterTableRefByItems(ctableCarriageSpeed.DataTable, rows, result, true);
+            AddParameterTableRefByItems<IControlDataCarriageSpeedRw>(ctableCarriageSpeed.DataTable, rows, result, true);
         }
         // Passed by ref, so the method may replace the list; the separator and command are added
         // to whatever list it leaves.
@@ -58,7 +58,7 @@ public partial class CdAreaContextMenuManager : ICleanup
 
         result.Add(new ContextMenuItemSeparatorViewModel());
         result.Add(OpenTableInteractionViewModel);
-        this.controlDataKindContextMenuItemsCache[RasterImageControlDataKind.CarriageSpeedArea] = result;
+        this.controlDataKindContextMenuItemsCache[RasterImageControlDataKind.CarriageSpeed] = result;
     }
 
     #endregion Carriage Speed
