@@ -130,5 +130,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         }
         #endregion
         #endregion
+    
+        /// <summary>
+        /// The create pattern element from selection command (written from its command): makes the
+        /// element from the selection, localizes and opens it.
+        /// </summary>
+        private void OnCreateAndLocalizePatternElementFromSelectionExecute()
+        {
+            this.CreateAndLocalizePatternElementFromSelection();
+        }
     }
+
 }

@@ -875,7 +875,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 }
 
                 var stitchLengthSelection =
-                    row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.StitchLengthSelection);
+                    row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                 // The needle loop only runs when the row has at least one selected needle or some
                 // column is selected. Otherwise a row costs just this check.
                 var hasSelection = stitchLengthSelection.Occurrences.Any(occurrence => occurrence.HasFlag(SelectionKind.Selection));

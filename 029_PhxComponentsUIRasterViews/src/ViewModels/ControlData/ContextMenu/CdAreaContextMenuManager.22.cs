@@ -329,9 +329,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                         {
                             if (controlDataCheckAreaYcOffset?.Values != null && controlDataCheckAreaYcOffset.Values.Any())
                             {
-                                // PhxClone runs inside the lambda, so each entry receives its own
-                                // copy and entries do not share one data object.
-                                repositoryCheckAreaYcOffset.Values.ForEach(d => d.CheckAreaYcOffsetData.DataCheckAreaYcOffset = controlDataCheckAreaYcOffset!.PhxClone());
+                                // (other version: its value view models held a copy of the whole control data; here they hold a kind and an offset)
+                                // repositoryCheckAreaYcOffset.Values.ForEach(d => d.CheckAreaYcOffsetData.DataCheckAreaYcOffset = controlDataCheckAreaYcOffset!.PhxClone());
                             }
                         }
 

@@ -132,19 +132,19 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				// cleared and flags nothing.
 				if (drawingAttributes != null && drawingAttributes.TryGetValue(drawingAttributeKind, out object drawingAttribute))
 				{
-					ContextMenuItemBaseViewModel? vmItem = null;
+					ContextMenuActiveItemViewModel? vmItem = null;
 
 					if (drawingAttribute is IDrawingAttribute.IDrawingAttributeDefault)
 					{
-						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<ContextMenuActiveItemViewModel>().FirstOrDefault(it => it.Kind == ContextMenuKind.AreaClipLock);
+						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<ContextMenuActiveItemViewModel>().FirstOrDefault(it => it.ContextMenuItemType == ContextMenuItemType.Default);
 					}
 					else if (drawingAttribute is IDrawingAttribute.IDrawingAttributeDelete)
 					{
-						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<ContextMenuActiveItemViewModel>().FirstOrDefault(it => it.Kind == ContextMenuKind.AreaClipDelete);
+						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<ContextMenuActiveItemViewModel>().FirstOrDefault(it => it.ContextMenuItemType == ContextMenuItemType.Delete);
 					}
 					else if (drawingAttribute is IDrawingAttribute.IDrawingAttributeCdOptions)
 					{
-						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<DrawingAttributeCdOptionsViewModel>().FirstOrDefault(it => it.CdOptions == ((IDrawingAttribute.IDrawingAttributeCdOptions)drawingAttribute).CdOptions);
+						vmItem = controlDataKindContextMenuItemsCache[rasterImageControlDataKind].OfType<DrawingAttributeCdOptionsViewModel>().FirstOrDefault(it => it.DrawingAttribute == drawingAttribute);
 					}
 					else
 					{
@@ -162,9 +162,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 
 							if (vmItem is null)
 							{
-								// Falls back to the options entry with default CdOptions so that a
+								// Falls back to the options entry without options (built with null) so that a
 								// plain control-data attribute still highlights one options entry.
-								vmItem = controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)controlDataBaseRw.Kind].OfType<DrawingAttributeCdOptionsViewModel>().FirstOrDefault(it => it.CdOptions == default(CdOptions));
+								vmItem = controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)controlDataBaseRw.Kind].OfType<DrawingAttributeCdOptionsViewModel>().FirstOrDefault(it => it.DrawingAttribute == null);
 							}
 						}
 						else

@@ -31,13 +31,12 @@ public partial class CdAreaContextMenuManager : ICleanup
         var controlData = (IControlDataBaseRw)ConvertTable2ControlData.ConvertTableItem2ControlData<T>(table.Kind, tableItem);
         if (controlData is not null)
         {
-            // A take-down main entry always starts with NoTakeDown, whatever instruction the
-            // converted table item carried.
-            if (controlData is IControlDataTakeDownMainRw controlDataTakeDownMainRw)
-            {
-                controlDataTakeDownMainRw.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.NoTakeDown);
-                controlData = controlDataTakeDownMainRw;
-            }
+            // (other version: the take-down main entry's NoTakeDown instruction; the converted entry keeps its instruction)
+            // if (controlData is IControlDataTakeDownMainRw controlDataTakeDownMainRw)
+            // {
+            //     controlDataTakeDownMainRw.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.NoTakeDown);
+            //     controlData = controlDataTakeDownMainRw;
+            // }
         }
 
         var contextMenuItemViewModel =

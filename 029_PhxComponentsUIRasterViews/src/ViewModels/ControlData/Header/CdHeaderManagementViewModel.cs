@@ -302,14 +302,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             // layouts and the collapse state.
             if (stateDataBaseViewModel.State is IPatternElementStateData patternElementStateData && patternElementStateData.PatternElement.IsMcJacquard)
             {
-                RasterViewViewModel.SetVisibleControlData(RasterImageControlDataKind.Pattern, RasterImageControlDataKind.JacquardMachine);
+                RasterViewViewModel.SetVisibleControlData([/* RasterImageControlDataKind.Pattern, RasterImageControlDataKind.JacquardMachine (other version: no such columns here) */]);
 
                 return;
             }
 
             if (RasterViewViewModel is ArgyleViewViewModel)
             {
-                RasterViewViewModel.SetVisibleControlData(RasterImageControlDataKind.Pattern);
+                RasterViewViewModel.SetVisibleControlData([/* RasterImageControlDataKind.Pattern (other version: no such column here) */]);
 
                 return;
             }
@@ -678,8 +678,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             {
                 return new List<RasterImageControlDataKind>
                        {
-                               RasterImageControlDataKind.Pattern,
-                               RasterImageControlDataKind.JacquardMachine
+                               // RasterImageControlDataKind.Pattern, (other version: no such column here)
+                               // RasterImageControlDataKind.JacquardMachine (other version)
                        };
             }
 
