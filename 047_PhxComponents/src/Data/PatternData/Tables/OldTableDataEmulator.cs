@@ -413,6 +413,6 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         /// The file that LoadTemporary looks for.
         /// </summary>
-        static string TemporaryFileName => "TableData" /* nameof(PatternDataContainer.TableData): another version's container, declared nowhere */ + ".xml";
+        static string TemporaryFileName => nameof(PatternDataContainer.TableData) + ".xml";
     }
 }
