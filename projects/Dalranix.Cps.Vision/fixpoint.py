@@ -154,7 +154,11 @@ def declared(files):
     return names
 
 def quoted_names(reason):
-    return set(re.findall(r"'([A-Za-z_]\w*)", reason))
+    # The last part of each quoted name ('Phx.Components.X' gives X only): the leading namespace
+    # parts would match nearly every reason and make a grow try most left-out files.
+    # The namespace a name is missing from exists already: it is no lead.
+    reason = re.sub(r"namespace '[\w.]+'", '', reason)
+    return set(re.findall(r"'(?:\w+\.)*([A-Za-z_]\w*)(?=['<(])", reason))
 
 def grow(left, extra):
     tried = {}
