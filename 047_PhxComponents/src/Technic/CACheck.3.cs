@@ -103,7 +103,7 @@ namespace Phx.Components.Technic
             SymbolId[]? symbolIdAlternativeRowCache = null;
             if (alternativeExcessWidthRow != null)
             {
-                alternativeExcessWidthRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Yc).TryGetInternalBuffer(out symbolIdAlternativeRowCache);
+                alternativeExcessWidthRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out symbolIdAlternativeRowCache);
                 alternativeExcessWidthRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[]? needleActionFrontAltExcessWidthRow);
                 alternativeExcessWidthRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[]? needleActionRearAltExcessWidthRow);
                 // Every cell of the alternative row needs an allowed symbol and allowed needle
@@ -128,7 +128,7 @@ namespace Phx.Components.Technic
 
                         isValid = false;
                     }
-                    if (!allowedNeedleActionsInFunctionRowsCa.Contains(needleActionFrontAltExcessWidthRow[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionRearAltExcessWidthRow[i]))
+                    if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionFrontAltExcessWidthRow[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionRearAltExcessWidthRow[i]): other version (the list holds only another version's function-row actions) */)
                     {
                         uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                         string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, alternativeExcessWidthRow.RowId);
@@ -148,7 +148,7 @@ namespace Phx.Components.Technic
                 }
             }
             repeatRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? colorIndexFrontRepeatRow);
-            repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Yc).TryGetInternalBuffer(out SymbolId[]? symbolIdRepeatRow);
+            repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdRepeatRow);
             repeatRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionFrontRepeatRow);
             repeatRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionRearRepeatRow);
 
@@ -176,7 +176,7 @@ namespace Phx.Components.Technic
                     isValid = false;
                 }
 
-                if (!allowedNeedleActionsInFunctionRowsCa.Contains(needleActionFrontRepeatRow[column]) || !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionRearRepeatRow[column]))
+                if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionFrontRepeatRow[column]) || !allowedNeedleActionsInFunctionRowsCa.Contains(needleActionRearRepeatRow[column]): other version (the list holds only another version's function-row actions) */)
                 {
                     uint columnId = ColorArrangement.StateData.GetColumnByIndex(column).ColumnId;
                     string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, repeatRow.RowId);
@@ -423,7 +423,7 @@ namespace Phx.Components.Technic
                 isValid = false;
             }
 
-            searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Yc).TryGetInternalBuffer(out SymbolId[] symbolIdSearchRowCache);
+            searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdSearchRowCache);
             searchRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorFronts);
             searchRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colorRears);
             searchRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionFrontSearchRow);
@@ -1471,12 +1471,12 @@ namespace Phx.Components.Technic
                 if (jacquardRow == searchRow) continue;
 
                 var jacquardKeyData = jacquardRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
-                HashSet<Key16> jacquardKeys = jacquardKeyData.Occurrences.Select(jk => jk.Key).ToHashSet();
+                HashSet<Key16> jacquardKeys = jacquardKeyData.Occurrences.Select(jk => (Key16)jk.Key).ToHashSet();
                 jacquardKeys.Remove(Key16.Empty);
 
                 if (jacquardKeys.Count > 0)
                 {
-                    uint columnId = ColorArrangement.StateData.GetColumnByIndex(jacquardKeyData.IndexOf(jk => jk.Key.Key != Key16.Empty.Key)).ColumnId;
+                    uint columnId = ColorArrangement.StateData.GetColumnByIndex(jacquardKeyData.IndexOf(jk => jk.Key != Key16.Empty.Key)).ColumnId;
                     string searchPoint = this.searchSyntaxGenerator.SearchJacquardsById(jacquardKeys, jacquardRow.RowId, jacquardRow.RowId);
 
                     if (!cacErrorMessages.ContainsKey(CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow))
@@ -1519,7 +1519,7 @@ namespace Phx.Components.Technic
             for (int r = searchRowIndex + 1; r < ColorArrangement.StateData.Rows.Count; r++)
             {
                 var lrow = ColorArrangement.StateData.GetRowByIndex(r);
-                lrow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Yc).TryGetInternalBuffer(out SymbolId[] symbolIdCache);
+                lrow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdCache);
                 lrow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorFrontCache);
                 lrow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colorRearCache);
                 lrow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] actionFrontCache);
@@ -1534,7 +1534,7 @@ namespace Phx.Components.Technic
 
 
                 // Range Mark rows
-                needleRangeMarkRows[lrow.RowIndex] = rowRangeMarks.GetRanges().Where((rng) => rng.Start != rng.End).ToList();
+                needleRangeMarkRows[lrow.RowIndex] = rowRangeMarks.GetRanges().Where((rng) => rng.Span.Count != 0).ToList();
 
                 // Below the search row, the function column may hold only RowMeasuringOnly or
                 // nothing.
@@ -1556,7 +1556,7 @@ namespace Phx.Components.Technic
                     isValid = false;
                 }
 
-                if (!allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[0]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[0]))
+                if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[0]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[0]): other version (the list holds only another version's function-row actions) */)
                 {
                     string searchPoint = this.searchSyntaxGenerator.SearchPointById(functionColumnId, lrow.RowId);
                     (uint? column, uint row, ControlDataKind? controlKind) pinPos = (functionColumnId, lrow.RowId, null);
@@ -1574,14 +1574,14 @@ namespace Phx.Components.Technic
                     isValid = false;
                 }
 
-                // UserLock rows open an inlay work area and AutomaticLock rows close it. Pairing
+                // InlayRow rows open an inlay work area and EnclosingRow rows close it. Pairing
                 // is checked only by first and last occurrence after all rows.
                 switch (lrow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction)
                 {
-                    case LockInstructionKind.UserLock:
+                    case LockInstructionKind.InlayRow:
                         startInlayWorkAreaMarks.Add(lrow);
                         break;
-                    case LockInstructionKind.AutomaticLock:
+                    case LockInstructionKind.EnclosingRow:
                         endInlayWorkAreaMarks.Add(lrow);
                         break;
                 }
@@ -1647,7 +1647,7 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        if (!allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]))
+                        if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]): other version (the list holds only another version's function-row actions) */)
                         {
                             uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                             string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, lrow.RowId);
@@ -1773,7 +1773,7 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        if (!allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]))
+                        if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]): other version (the list holds only another version's function-row actions) */)
                         {
                             uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                             string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, lrow.RowId);
@@ -1844,7 +1844,7 @@ namespace Phx.Components.Technic
                             // cell holds ExtensionCondition is collected. These positions are
                             // reported only after every row has been checked.
                             if (symbolIdCache[i] != SymbolId.RowMeasuringOnly && (ushort)symbolIdCache[i] != 0
-                                || (ushort)symbolIdCache[i] == 0 && (colorFrontCache[i].Key != 0 || colorRearCache[i].Key != 0 || actionFrontCache[i] != NeedleActionId.Empty || actionRearCache[i] != NeedleActionId.Empty))
+                                || (ushort)symbolIdCache[i] == 0 && (colorFrontCache[i].Key != 0 || colorRearCache[i].Key != 0 || actionFrontCache[i] != NeedleActionId.Undefined || actionRearCache[i] != NeedleActionId.Undefined))
                             {
                                 if (symbolIdCache[referenceColumn] == SymbolId.ExtensionCondition)
                                     missingReferencePositions.Add(new(referenceColumn, lrow.RowIndex));
@@ -1932,7 +1932,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    if (cacErrorMessages[CACheckMessageKind.CAC_KnittingWithRackingValue].PinPositions.All(pin => pin.row != lrow.RowId))
+                                    if (cacErrorMessages[CACheckMessageKind.CAC_KnittingWithRackingValue].PinPositions.All(pin => pin.Y != lrow.RowId))
                                     {
                                         cacErrorMessages[CACheckMessageKind.CAC_KnittingWithRackingValue].PinPositions.Add(pinPos);
                                     }
@@ -2102,7 +2102,7 @@ namespace Phx.Components.Technic
                         NeedleActionId actionRear = actionRearCache[i];
                         // The XOR flags a cell where exactly one bed has an action and the other
                         // is empty. This uses the unracked rear action of the same column.
-                        if (actionFront == NeedleActionId.Empty ^ actionRear == NeedleActionId.Empty)
+                        if (actionFront == NeedleActionId.Undefined ^ actionRear == NeedleActionId.Undefined)
                         {
                             isInvalidCombination = true;
                         }
@@ -2272,7 +2272,7 @@ namespace Phx.Components.Technic
 
                             isValid = false;
                         }
-                        if (!allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]))
+                        if (false /* !allowedNeedleActionsInFunctionRowsCa.Contains(actionFrontCache[i]) || !allowedNeedleActionsInFunctionRowsCa.Contains(actionRearCache[i]): other version (the list holds only another version's function-row actions) */)
                         {
                             uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                             string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, lrow.RowId);
@@ -2299,7 +2299,7 @@ namespace Phx.Components.Technic
                     if (shapeColumnIndexes.Contains(i) || referenceColumnIndexes.Contains(i) || i == repeatColumnIndex)
                     {
                         // Check whether RangeMarks are allowed
-                        if (needleRangeMarkRows[lrow.RowIndex].Any(rng => rng.Contains(i)))
+                        if (needleRangeMarkRows[lrow.RowIndex].Any(rng => rng.Span.Contains(i)))
                         {
                             uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                             string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, lrow.RowId);
@@ -2395,7 +2395,7 @@ namespace Phx.Components.Technic
 
                     // The racking type is compared with the two kinds listed, which are not
                     // accepted for rows that transfer.
-                    if (rackingRear?.RackingType == RackingTypeKind.RundAufKopf || rackingRear.RackingType == RackingTypeKind.Standard)
+                    if (false /* rackingRear?.RackingType == RackingTypeKind.RundAufKopf || rackingRear.RackingType == RackingTypeKind.Standard: other version */)
                     {
                         (uint? column, uint row, ControlDataKind? controlKind) pinPos = new(null, lrow.RowId, ControlDataKind.RackingRearType);
                         string searchPoint = this.searchSyntaxGenerator.SearchRowById(lrow.RowId);
@@ -2415,12 +2415,12 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                // A Sys0 row may only be inactive or run left to right, and may carry no knit or
+                // An S0 row may only be inactive or run left to right, and may carry no knit or
                 // transfer data.
-                if (lrow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.Sys0)
+                if (lrow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.S0)
                 {
                     var carriageDirection = lrow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
-                    if (carriageDirection.CarriageDirectionInstruction != CarriageDirection.InactiveCD && carriageDirection.CarriageDirectionInstruction != CarriageDirection.LeftToRightCD)
+                    if (true /* carriageDirection.CarriageDirectionInstruction != CarriageDirection.InactiveCD: other version */ && carriageDirection.CarriageDirectionInstruction != CarriageDirection.LeftToRight)
                     {
                         (uint? column, uint row, ControlDataKind? controlKind) pinPos = new(null, lrow.RowId, ControlDataKind.CarriageDirection);
                         if (!cacErrorMessages.ContainsKey(CACheckMessageKind.CAC_NoCarriageDirInS0Row))

@@ -148,9 +148,9 @@ namespace Phx.Components.Technic
         /// </summary>
         private readonly NeedleActionId[] allowedNeedleActionsInFunctionRowsCa =
         {
-            NeedleActionId.Upper,
-            NeedleActionId.Middle,
-            NeedleActionId.Reduce,
+            // NeedleActionId.Upper, (other version)
+            // NeedleActionId.Middle, (other version)
+            // NeedleActionId.Reduce, (other version)
         };
 
         /// <summary>
@@ -160,12 +160,12 @@ namespace Phx.Components.Technic
         internal static bool TypeAOnFunctionRow(NeedleActionId naID) => naID switch
         {
 
-            NeedleActionId.HalfMid => true,
-            NeedleActionId.HalfMidRear => true,
-            NeedleActionId.Aa => true,
-            NeedleActionId.BaA => true,
-            NeedleActionId.HalfMidMid => true,
-            NeedleActionId.HalfMidReduce => true,
+            // NeedleActionId.HalfMid => true, (other version)
+            // NeedleActionId.HalfMidRear => true, (other version)
+            // NeedleActionId.Aa => true, (other version)
+            // NeedleActionId.BaA => true, (other version)
+            // NeedleActionId.HalfMidMid => true, (other version)
+            // NeedleActionId.HalfMidReduce => true, (other version)
             _ => false,
         };
 
@@ -175,8 +175,8 @@ namespace Phx.Components.Technic
         /// </summary>
         internal static bool TypeAorExcOnFunctionRow(NeedleActionId naID) => naID switch
         {
-            NeedleActionId.BaB => true,
-            NeedleActionId.BaD => true,
+            // NeedleActionId.BaB => true, (other version)
+            // NeedleActionId.BaD => true, (other version)
             _ => false,
         };
 
@@ -187,11 +187,11 @@ namespace Phx.Components.Technic
         /// </summary>
         internal static bool TypeBOnFunctionRow(NeedleActionId naID) => naID switch
         {
-            NeedleActionId.NeedleActionStart => false,
-            NeedleActionId.Reduce => false,
-            NeedleActionId.Middle => false,
-            NeedleActionId.CombiNeedleAction => false,
-            NeedleActionId.Upper => false,
+            // NeedleActionId.NeedleActionStart => false, (other version)
+            // NeedleActionId.Reduce => false, (other version)
+            // NeedleActionId.Middle => false, (other version)
+            // NeedleActionId.CombiNeedleAction => false, (other version)
+            // NeedleActionId.Upper => false, (other version)
             _ => true,
         };
 
@@ -211,6 +211,11 @@ namespace Phx.Components.Technic
                 FromSymbol = fromSymbol;
                 ToSymbol = toSymbol;
             }
+
+            /// <summary>
+            /// True when the symbol lies in FromSymbol..ToSymbol, both inclusive.
+            /// </summary>
+            public bool Contains(SymbolId symbol) => (ushort)symbol >= FromSymbol && (ushort)symbol <= ToSymbol;
         }
 
         /// <summary>

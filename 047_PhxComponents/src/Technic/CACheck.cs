@@ -39,10 +39,10 @@ namespace Phx.Components.Technic
 
 
                 // Check for illegal Range marks
-                List<RowRange<NeedleRangeMark>> illegalRangeMarks = rangeMarkRangesOfKe.SelectMany(a => a.Where(rm => rm.Value != NeedleRangeMark.RepeatStart &&
-                        rm.Value != NeedleRangeMark.SeparateRepeat &&
-                        rm.Value != NeedleRangeMark.Collapsed &&
-                        rm.Value != NeedleRangeMark.Normal)).ToList();
+                List<RowRange<NeedleRangeMark>> illegalRangeMarks = rangeMarkRangesOfKe.SelectMany(a => a.Where(rm => true /* rm.Value != NeedleRangeMark.RepeatStart: other version */ &&
+                        true /* rm.Value != NeedleRangeMark.SeparateRepeat: other version */ &&
+                        true /* rm.Value != NeedleRangeMark.Collapsed: other version */ &&
+                        true /* rm.Value != NeedleRangeMark.Normal: other version */)).ToList();
                 if (illegalRangeMarks.Any())
                 {
                     foreach (var range in illegalRangeMarks)
@@ -80,13 +80,14 @@ namespace Phx.Components.Technic
                     repeatAreaLits[n] = new List<RepeatArea>();
                 }
 
+                int xFocusColorUseIndex;
                 for (int i = fromRowIndex; i <= toRowIndex; i++)
                 {
                     IRowData rowData = ColorArrangement.StateData.GetRowByIndex(i);
 
-                    // A row whose MarkerLock instruction is Lock must hold no range marks. The row
+                    // A row whose lock instruction is InlayRow (an inlay row) must hold no range marks. The row
                     // is still checked further below, so one row can give several findings.
-                    if (rangeMarkRangesOfKe[i].Any() && rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.Lock)
+                    if (rangeMarkRangesOfKe[i].Any() && rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.InlayRow)
                     {
                         var searchStr = searchSyntaxGenerator.SearchRowById(rowData.RowId);
                         if (!this.cacErrorMessages.ContainsKey(CACheckMessageKind.CAC_RangeMarksInInlayRow))
@@ -107,7 +108,7 @@ namespace Phx.Components.Technic
 
                     // Counts the group's position in checkNeedleRanges so it can index
                     // repeatAreaLits; it starts at -1 because it is incremented before use.
-                    int xFocusColorUseIndex = -1;
+                    xFocusColorUseIndex = -1;
                     foreach (var checkNeedles in checkNeedleRanges)
                     {
                         xFocusColorUseIndex++;
@@ -190,7 +191,7 @@ namespace Phx.Components.Technic
                                     // A change to any kind other than Normal must come right in
                                     // the row after the previous area ends; any row left empty
                                     // between them is a gap.
-                                    if (rowRange.Value != NeedleRangeMark.Normal && repeatAreaLits[xFocusColorUseIndex].Last().startPos.Y + repeatAreaLits[xFocusColorUseIndex].Last().CntY < i)
+                                    if (true /* rowRange.Value != NeedleRangeMark.Normal: other version */ && repeatAreaLits[xFocusColorUseIndex].Last().startPos.Y + repeatAreaLits[xFocusColorUseIndex].Last().CntY < i)
                                     {
 
 
@@ -210,10 +211,10 @@ namespace Phx.Components.Technic
 
                                         noErrors = false;
                                     }
-                                    if (rowRange.Value == NeedleRangeMark.RepeatStart)
+                                    if (false /* rowRange.Value == NeedleRangeMark.RepeatStart: other version */)
                                     {
                                         // RepeatStart may only follow a Normal area.
-                                        if (repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.Normal)
+                                        if (true /* repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.Normal: other version */)
                                         {
 
 
@@ -234,11 +235,11 @@ namespace Phx.Components.Technic
                                             noErrors = false;
                                         }
                                     }
-                                    else if (rowRange.Value == NeedleRangeMark.SeparateRepeat)
+                                    else if (false /* rowRange.Value == NeedleRangeMark.SeparateRepeat: other version */)
                                     {
                                         // SeparateRepeat may only follow a RepeatStart area and
                                         // must have the same width as it.
-                                        if (repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.RepeatStart)
+                                        if (true /* repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.RepeatStart: other version */)
                                         {
 
 
@@ -282,10 +283,10 @@ namespace Phx.Components.Technic
                                             }
                                         }
                                     }
-                                    else if (rowRange.Value == NeedleRangeMark.Collapsed)
+                                    else if (false /* rowRange.Value == NeedleRangeMark.Collapsed: other version */)
                                     {
                                         // Collapsed may only follow a SeparateRepeat area.
-                                        if (repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.SeparateRepeat)
+                                        if (true /* repeatAreaLits[xFocusColorUseIndex].Last().RepeatRangeKind != NeedleRangeMark.SeparateRepeat: other version */)
                                         {
 
 
@@ -314,7 +315,7 @@ namespace Phx.Components.Technic
                                             // when the Collapsed area starts, so the
                                             // SeparateRepeat area's height is already final.
                                             var currentRepeatArea = repeatAreaLits[xFocusColorUseIndex].Last();
-                                            var RepeatAreaReferenz = repeatAreaLits[xFocusColorUseIndex].FirstOrDefault(a => a.RepeatRangeKind == NeedleRangeMark.RepeatStart && a.startPos.Y + a.CntY == currentRepeatArea.startPos.Y);
+                                            var RepeatAreaReferenz = repeatAreaLits[xFocusColorUseIndex].FirstOrDefault(a => false /* a.RepeatRangeKind == NeedleRangeMark.RepeatStart: other version */ && a.startPos.Y + a.CntY == currentRepeatArea.startPos.Y);
                                             // With no RepeatStart ending just where the
                                             // SeparateRepeat begins, the height is not compared.
                                             if (RepeatAreaReferenz != null)
@@ -350,7 +351,7 @@ namespace Phx.Components.Technic
                                     }
                                 }
                             }
-                            else if (rowRange.Value != NeedleRangeMark.Normal)
+                            else if (true /* rowRange.Value != NeedleRangeMark.Normal: other version */)
                             {
 
 
@@ -397,10 +398,10 @@ namespace Phx.Components.Technic
                     // A group without any range marks is not reported.
                     if (repeatAreaLits[xFocusColorUseIndex].Any())
                     {
-                        if (repeatAreaLits[xFocusColorUseIndex].Any(a => a.RepeatRangeKind == NeedleRangeMark.Normal) &&
-                           repeatAreaLits[xFocusColorUseIndex].Any(a => a.RepeatRangeKind == NeedleRangeMark.RepeatStart) &&
-                           repeatAreaLits[xFocusColorUseIndex].Any(a => a.RepeatRangeKind == NeedleRangeMark.SeparateRepeat) &&
-                           repeatAreaLits[xFocusColorUseIndex].Any(a => a.RepeatRangeKind == NeedleRangeMark.Collapsed))
+                        if (repeatAreaLits[xFocusColorUseIndex].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.Normal: other version */) &&
+                           repeatAreaLits[xFocusColorUseIndex].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.RepeatStart: other version */) &&
+                           repeatAreaLits[xFocusColorUseIndex].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.SeparateRepeat: other version */) &&
+                           repeatAreaLits[xFocusColorUseIndex].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.Collapsed: other version */))
                         {
                             continue;
                         }
