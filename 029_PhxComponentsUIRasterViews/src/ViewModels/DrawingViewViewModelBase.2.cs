@@ -526,9 +526,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                                 ca.MetaData.Name = changeNameInCreationDialog.NameForCreation + "-" + i.ToString();
                                 ++i;
                             }
-                            // The check runs with applyFix true, so the arrangement may be changed
-                            // before it is written to the control columns.
-                            caCheck.Check(applyFix: true);
+                            // The check stamps the arrangement's validity and messages before it
+                            // is written to the control columns.
+                            caCheck.Check(/* applyFix: true - other version: no fix mode here */);
                             ApplyCaToControlColumns(ca, caRowIndecies);
                         }
                     }
