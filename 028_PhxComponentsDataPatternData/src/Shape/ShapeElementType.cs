@@ -15,4 +15,26 @@ public enum ShapeElementType
     Dart,
     Inside,
     GoreInvers,
+    /// <summary>
+    /// An element laid over the shape (the line shape's DXF import makes one per extra contour);
+    /// its default lines run to the right (positive X) and it has no fade-out.
+    /// </summary>
+    Facet,
+    /// <summary>
+    /// An element along a border of the shape; its default lines run to the right (positive X).
+    /// </summary>
+    AnyBorder,
+    /// <summary>
+    /// An element inside the shape; its default lines form a closed triangle (X and Y sum to 0).
+    /// </summary>
+    Internal,
+    /// <summary>
+    /// A vectorized carriage move area of the grading DXF import (a sample of several colours or
+    /// of one yarn or plating colour, which becomes its fill colour).
+    /// </summary>
+    CarriageMove,
+    /// <summary>
+    /// A vectorized patch area of the grading DXF import (a sample of the single colour gray 192).
+    /// </summary>
+    Patch,
 }

@@ -115,7 +115,7 @@ namespace Phx.Components.Business
       this.Shaping.FabricPieceBusinessBaseInternal.SetAnchorPointsAndOffsetOfShapeElement(shapeElementDataViewModel, singleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel, gpShapeElementViewModel, Position<int>.Empty);
 
       // Facets keep their border behaviour; every other type gets BorderOutside.
-      if (true /* shapeElement.ShapeElementType != ShapeElementType.Facet (other version) */)
+      if (shapeElement.ShapeElementType != ShapeElementType.Facet)
       {
         shapeElement.FillOptionsRef.BorderBehaviour = BorderBehaviour.BorderOutside;
       }
@@ -1111,7 +1111,7 @@ namespace Phx.Components.Business
 
       // Facets have no fade-out. Main lines get width 0, and completion lines only where a width
       // is already set.
-      if (false /* shapeElementType == ShapeElementType.Facet (other version) */)
+      if (shapeElementType == ShapeElementType.Facet)
       {
         foreach (var shapeLine in shapeElementDataViewModel.TableItemShapeLineCollection.Where(sl => sl.IsMainLine))
         {
@@ -1227,18 +1227,18 @@ namespace Phx.Components.Business
             // Machine knitting reaches it as 2 by 2 steps times 10. Hand knitting reaches it as 2
             // stitches per course times 10, which is 20 stitches over 10 courses. Facets and
             // any-border elements get positive X, all others negative X.
-            shapeLine.LineSizeXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 20 : -20;
+            shapeLine.LineSizeXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 20 : -20;
             shapeLine.LineSizeYInStitches = 20;
           }
           else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            shapeLine.LineSteppingXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 2 : -2;
+            shapeLine.LineSteppingXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 2 : -2;
             shapeLine.LineSteppingYInStitches = 2;
             shapeLine.SteppingFactor = 10;
           }
           else
           {
-            shapeLine.LineHandKnittingXInStitches = false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet (other version) */ || false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder (other version) */ ? 2 : -2;
+            shapeLine.LineHandKnittingXInStitches = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Facet || shapeElementDataViewModel.ShapeElementType == ShapeElementType.AnyBorder ? 2 : -2;
             shapeLine.LineHandKnittingYInCourses = 1;
             shapeLine.SteppingFactorHandKnitting = 10;
           }
@@ -1269,14 +1269,14 @@ namespace Phx.Components.Business
         // Any-border elements left of the origin (X < 0) and internal elements right of it (X > 0)
         // are drawn in the right half. Everything else, including X = 0, goes in the left half.
         LineLocation firstLocation = LineLocation.LeftHalf;
-        if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
+        if (shapeElementType == ShapeElementType.AnyBorder)
         {
           if (elementPosition.X < 0)
           { 
             firstLocation = LineLocation.RightHalf;
           }
         }
-        else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
+        else if (shapeElementType == ShapeElementType.Internal)
         {
           if (elementPosition.X > 0)
           {
@@ -1297,16 +1297,16 @@ namespace Phx.Components.Business
             // other types the second and third Y values cancel, e.g. -20 and 20.
             switch (shapeElementType)
             {
-              // case ShapeElementType.Internal: (other version)
-              //   shapeLine.LineSizeXInStitches = -5;
-              //   shapeLine.LineSizeYInStitches = 20;
-              //   break;
-              // case ShapeElementType.Facet: (other version)
-              //   shapeLine.LineSizeXInStitches = 20;
-              //   break;
-              // case ShapeElementType.AnyBorder: (other version)
-              //   shapeLine.LineSizeXInStitches = 20;
-              //   break;
+              case ShapeElementType.Internal:
+                shapeLine.LineSizeXInStitches = -5;
+                shapeLine.LineSizeYInStitches = 20;
+                break;
+              case ShapeElementType.Facet:
+                shapeLine.LineSizeXInStitches = 20;
+                break;
+              case ShapeElementType.AnyBorder:
+                shapeLine.LineSizeXInStitches = 20;
+                break;
               default:
                 shapeLine.LineSizeXInStitches = -20;
                 break;
@@ -1314,7 +1314,7 @@ namespace Phx.Components.Business
           }
           else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            if (false /* shapeElementDataViewModel.ShapeElementType == ShapeElementType.Internal (other version) */)
+            if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Internal)
             {
               // Internal, machine knitting: -1 by 4 times 5 equals the stitch input's -5 by 20.
               shapeLine.LineSteppingXInStitches = -1;
@@ -1325,12 +1325,12 @@ namespace Phx.Components.Business
             {
               switch (shapeElementDataViewModel.ShapeElementType)
               {
-                // case ShapeElementType.Facet: (other version)
-                //   shapeLine.LineSteppingXInStitches = 20;
-                //   break;
-                // case ShapeElementType.AnyBorder: (other version)
-                //   shapeLine.LineSteppingXInStitches = 20;
-                //   break;
+                case ShapeElementType.Facet:
+                  shapeLine.LineSteppingXInStitches = 20;
+                  break;
+                case ShapeElementType.AnyBorder:
+                  shapeLine.LineSteppingXInStitches = 20;
+                  break;
                 default:
                   shapeLine.LineSteppingXInStitches = -20;
                   break;
@@ -1341,19 +1341,19 @@ namespace Phx.Components.Business
           {
             switch (shapeElementDataViewModel.ShapeElementType)
             {
-              // case ShapeElementType.Internal: (other version)
-              //   // Hand knitting counts courses. -1 stitch by 2 courses times 5 gives -5 stitches
-              //   // over 10 courses, and the closing line goes down 20 courses.
-              //   shapeLine.LineHandKnittingXInStitches = -1;
-              //   shapeLine.LineHandKnittingYInCourses = 2;
-              //   shapeLine.SteppingFactorHandKnitting = 5;
-              //   break;
-              // case ShapeElementType.Facet: (other version)
-              //   shapeLine.LineHandKnittingXInStitches = 20;
-              //   break;
-              // case ShapeElementType.AnyBorder: (other version)
-              //   shapeLine.LineHandKnittingXInStitches = 20;
-              //   break;
+              case ShapeElementType.Internal:
+                // Hand knitting counts courses. -1 stitch by 2 courses times 5 gives -5 stitches
+                // over 10 courses, and the closing line goes down 20 courses.
+                shapeLine.LineHandKnittingXInStitches = -1;
+                shapeLine.LineHandKnittingYInCourses = 2;
+                shapeLine.SteppingFactorHandKnitting = 5;
+                break;
+              case ShapeElementType.Facet:
+                shapeLine.LineHandKnittingXInStitches = 20;
+                break;
+              case ShapeElementType.AnyBorder:
+                shapeLine.LineHandKnittingXInStitches = 20;
+                break;
               default:
                 shapeLine.LineHandKnittingXInStitches = -20;
                 break;
@@ -1381,18 +1381,18 @@ namespace Phx.Components.Business
           {
             switch (shapeElementType)
             {
-              // case ShapeElementType.Internal: (other version)
-              //   shapeLine.LineSizeXInStitches = 5;
-              //   shapeLine.LineSizeYInStitches = 20;
-              //   break;
-              // case ShapeElementType.Facet: (other version)
-              //   shapeLine.LineSizeXInStitches = -20;
-              //   shapeLine.LineSizeYInStitches = -20;
-              //   break;
-              // case ShapeElementType.AnyBorder: (other version)
-              //   shapeLine.LineSizeXInStitches = -20;
-              //   shapeLine.LineSizeYInStitches = 20;
-              //   break;
+              case ShapeElementType.Internal:
+                shapeLine.LineSizeXInStitches = 5;
+                shapeLine.LineSizeYInStitches = 20;
+                break;
+              case ShapeElementType.Facet:
+                shapeLine.LineSizeXInStitches = -20;
+                shapeLine.LineSizeYInStitches = -20;
+                break;
+              case ShapeElementType.AnyBorder:
+                shapeLine.LineSizeXInStitches = -20;
+                shapeLine.LineSizeYInStitches = 20;
+                break;
               default:
                 shapeLine.LineSizeXInStitches = 20;
                 shapeLine.LineSizeYInStitches = -20;
@@ -1403,22 +1403,22 @@ namespace Phx.Components.Business
           {
             switch (shapeElementType)
             {
-              // case ShapeElementType.Internal: (other version)
-              //   shapeLine.LineSteppingXInStitches = 1;
-              //   shapeLine.LineSteppingYInStitches = 4;
-              //   shapeLine.SteppingFactor = 5;
-              //   break;
-              // case ShapeElementType.Facet: (other version)
-              //   // -2 by -2 times 10 equals the stitch input's -20 by -20.
-              //   shapeLine.LineSteppingXInStitches = -2;
-              //   shapeLine.LineSteppingYInStitches = -2;
-              //   shapeLine.SteppingFactor = 10;
-              //   break;
-              // case ShapeElementType.AnyBorder: (other version)
-              //   shapeLine.LineSteppingXInStitches = -2;
-              //   shapeLine.LineSteppingYInStitches = 2;
-              //   shapeLine.SteppingFactor = 10;
-              //   break;
+              case ShapeElementType.Internal:
+                shapeLine.LineSteppingXInStitches = 1;
+                shapeLine.LineSteppingYInStitches = 4;
+                shapeLine.SteppingFactor = 5;
+                break;
+              case ShapeElementType.Facet:
+                // -2 by -2 times 10 equals the stitch input's -20 by -20.
+                shapeLine.LineSteppingXInStitches = -2;
+                shapeLine.LineSteppingYInStitches = -2;
+                shapeLine.SteppingFactor = 10;
+                break;
+              case ShapeElementType.AnyBorder:
+                shapeLine.LineSteppingXInStitches = -2;
+                shapeLine.LineSteppingYInStitches = 2;
+                shapeLine.SteppingFactor = 10;
+                break;
               default:
                 shapeLine.LineSteppingXInStitches = 2;
                 shapeLine.LineSteppingYInStitches = -2;
@@ -1430,21 +1430,21 @@ namespace Phx.Components.Business
           {
             switch (shapeElementType)
             {
-              // case ShapeElementType.Internal: (other version)
-              //   shapeLine.LineHandKnittingXInStitches = 1;
-              //   shapeLine.LineHandKnittingYInCourses = 2;
-              //   shapeLine.SteppingFactorHandKnitting = 5;
-              //   break;
-              // case ShapeElementType.Facet: (other version)
-              //   shapeLine.LineHandKnittingXInStitches = -2;
-              //   shapeLine.LineHandKnittingYInCourses = -1;
-              //   shapeLine.SteppingFactorHandKnitting = 10;
-              //   break;
-              // case ShapeElementType.AnyBorder: (other version)
-              //   shapeLine.LineHandKnittingXInStitches = -2;
-              //   shapeLine.LineHandKnittingYInCourses = 1;
-              //   shapeLine.SteppingFactorHandKnitting = 10;
-              //   break;
+              case ShapeElementType.Internal:
+                shapeLine.LineHandKnittingXInStitches = 1;
+                shapeLine.LineHandKnittingYInCourses = 2;
+                shapeLine.SteppingFactorHandKnitting = 5;
+                break;
+              case ShapeElementType.Facet:
+                shapeLine.LineHandKnittingXInStitches = -2;
+                shapeLine.LineHandKnittingYInCourses = -1;
+                shapeLine.SteppingFactorHandKnitting = 10;
+                break;
+              case ShapeElementType.AnyBorder:
+                shapeLine.LineHandKnittingXInStitches = -2;
+                shapeLine.LineHandKnittingYInCourses = 1;
+                shapeLine.SteppingFactorHandKnitting = 10;
+                break;
               default:
                 shapeLine.LineHandKnittingXInStitches = 2;
                 shapeLine.LineHandKnittingYInCourses = -1;
@@ -1474,12 +1474,12 @@ namespace Phx.Components.Business
           {
             // The third line is vertical and closes the triangle: down 20 for any-border, down 40
             // for internal, up 20 for the rest.
-            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
+            if (shapeElementType == ShapeElementType.AnyBorder)
             {
               shapeLine.LineSizeXInStitches = 0;
               shapeLine.LineSizeYInStitches = -20;
             }
-            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
+            else if (shapeElementType == ShapeElementType.Internal)
             {
               shapeLine.LineSizeXInStitches = 0;
               shapeLine.LineSizeYInStitches = -40;
@@ -1492,12 +1492,12 @@ namespace Phx.Components.Business
           }
           else if (false /* singleShapeDataViewModel.ShapeInputType == ShapeInputType.MachineKnitting (other version) */)
           {
-            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
+            if (shapeElementType == ShapeElementType.AnyBorder)
             {
               shapeLine.LineSteppingXInStitches = 0;
               shapeLine.LineSteppingYInStitches = -20;
             }
-            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
+            else if (shapeElementType == ShapeElementType.Internal)
             {
               shapeLine.LineSteppingXInStitches = 0;
               shapeLine.LineSteppingYInStitches = -40;
@@ -1513,12 +1513,12 @@ namespace Phx.Components.Business
           }
           else
           {
-            if (false /* shapeElementType == ShapeElementType.AnyBorder (other version) */)
+            if (shapeElementType == ShapeElementType.AnyBorder)
             {
               shapeLine.LineHandKnittingXInStitches = 0;
               shapeLine.LineHandKnittingYInCourses = -10;
             }
-            else if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
+            else if (shapeElementType == ShapeElementType.Internal)
             {
               shapeLine.LineHandKnittingXInStitches = 0;
               shapeLine.LineHandKnittingYInCourses = -20;
@@ -1581,12 +1581,12 @@ namespace Phx.Components.Business
       }
 
       // As in CreateShapeElementWithoutLines, only facets keep their border behaviour.
-      if (true /* shapeElement.ShapeElementType != ShapeElementType.Facet (other version) */)
+      if (shapeElement.ShapeElementType != ShapeElementType.Facet)
       {
         shapeElement.FillOptionsRef.BorderBehaviour = BorderBehaviour.BorderOutside;
       }
 
-      if (false /* shapeElementType == ShapeElementType.Internal (other version) */)
+      if (shapeElementType == ShapeElementType.Internal)
       {
         // Set value for filling all loop holes.
         foreach (var shapeLineRef in shapeElement.ShapeLinesRef)
