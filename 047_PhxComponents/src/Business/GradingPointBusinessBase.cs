@@ -1040,6 +1040,11 @@ namespace Phx.Components.Business
         ///     Undoes the mirroring of the gradingpoint independed of gradingpoint or gradingpointmark
         /// </summary>
         /// <param name="gp">The gp.</param>
+        /// <summary>
+        /// Whether the point can be made symmetrical on its own (the make-symmetrical command).
+        /// </summary>
+        public abstract bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel);
+
         public bool Unmirror(ITableItemGradingPointViewModel gp, bool withUpdate = true)
         {
             // withUpdate is not passed on, so both branches always refresh.

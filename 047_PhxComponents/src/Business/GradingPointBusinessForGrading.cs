@@ -240,7 +240,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 	/// axis or be grouped, and an end point or a neighbouring line already mirrored over the origin
 	/// is required.
 	/// </summary>
-	public bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel)
+	public override bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel)
 	{
 		if (gradingPointViewModel == null)
 		{

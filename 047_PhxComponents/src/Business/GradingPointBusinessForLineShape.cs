@@ -182,6 +182,12 @@ namespace Phx.Components.Business
         /// Uses the first single shape's size. A negative X in stitches means the left half, so X
         /// equal to 0 counts as right. A piece without shapes returns false.
         /// </summary>
+        /// <summary>
+        /// A line shape point is never made symmetrical on its own: the mirror action (Mirror) is
+        /// the grading business's; a line shape mirrors whole shape lines.
+        /// </summary>
+        public override bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel) => false;
+
         public bool IsLocationLeftHalf(ITableItemGradingPointViewModel gp)
         {
             ISingleShapeDataViewModel singleShape = gp.FabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault();

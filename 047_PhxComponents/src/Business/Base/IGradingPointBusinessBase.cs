@@ -39,5 +39,6 @@ namespace Phx.Components.Business.Base
         bool IsOriginFromAdditionalShapeElementWithOnlyOneSide(ITableItemGradingPointViewModel gradingPointViewModel);
         IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForMovingAnchor(IShapeElementDataViewModel shapeElementDataViewModel, ITableItemGradingPointViewModel gpToMove);
         bool Unmirror(ITableItemGradingPointViewModel gp, bool withUpdate = true);
+        bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel);
     }
 }
