@@ -18,6 +18,8 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 /// </summary>
 public interface ISingleShapeBusinessForLineShape : IShapingBusinessForLineShapeBase
 {
+    string GetShapeElementName(Phx.Components.Data.PatternData.Shape.ISingleShapeData singleShape, Phx.Components.Data.PatternData.Shape.ShapeElementType shapeElementType);
+
     /// <summary>
     /// Sets whether updates are ignored; the flag is passed as a plain bool, so turning it back off
     /// is a separate call.

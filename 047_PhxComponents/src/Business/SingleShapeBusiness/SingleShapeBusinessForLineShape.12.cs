@@ -10,6 +10,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
@@ -463,7 +464,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 							if (singleShapeLine.MultiStepNarrowingViewModel.JagType != ShapeMultiStepJagType.Default)
 							{
 								var iShapeToForm = DependencyInjectionFactory.GetInstance<IShapeToForm>();
-								iShapeToForm.CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(SingleShapeDataViewModel.SingleShape, false, singleShapeLine);
+								iShapeToForm.CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(SingleShapeDataViewModel.SingleShape, false, singleShapeLine, true);
 							}
 						}
 					}
@@ -489,6 +490,78 @@ namespace Phx.Components.Business.SingleShapeBusiness
 				sw.Stop();
 
 				#endregion
+			}
+		}
+
+		/// <summary>
+		/// Sets the clockwise flags of a shape element from its main lines, as the grading business
+		/// does (GetClockwiseTurningDirectionOfShapeElementForGrading), on the stitch positions a
+		/// line shape is placed by: the polygon runs from the origin down the left lines and back up
+		/// the right ones; with one half only, that half is closed on itself.
+		/// </summary>
+		internal void GetClockwiseTurningDirectionOfShapeElementForLineShape(IShapeElementDataViewModel shapeElementDataViewModel)
+		{
+			var leftShapeLines = shapeElementDataViewModel.TableItemShapeLineCollection.Where(itm => itm.IsMainLine && itm.LineLocationForMainLine == LineLocation.LeftHalf).OrderBy(itm => itm.SortIndex).ToList();
+			var rightShapeLines = shapeElementDataViewModel.TableItemShapeLineCollection.Where(itm => itm.IsMainLine && itm.LineLocationForMainLine == LineLocation.RightHalf).OrderBy(itm => itm.SortIndex).ToList();
+			static Position<double> PositionOf(Position<int> position) => new Position<double>(position.X, position.Y);
+
+			if (leftShapeLines.Any() && rightShapeLines.Any())
+			{
+				var shapePointList = new List<Position<double>>();
+				if (shapeElementDataViewModel.OriginShapeMarkPointViewModel != null)
+				{
+					shapePointList.Add(PositionOf(shapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionInStitches));
+				}
+				else
+				{
+					shapePointList.Add(new Position<double>());
+				}
+
+				shapePointList.AddRange(leftShapeLines.Select(line => PositionOf(line.AbsolutePositionInStitches)));
+				shapePointList.AddRange(Enumerable.Reverse(rightShapeLines).Select(line => PositionOf(line.AbsolutePositionInStitches)));
+				shapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForLeftLines = HelpingMethods.IsClockwisePolygon(shapePointList);
+				shapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForRightLines = !shapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForLeftLines;
+			}
+			else if (leftShapeLines.Any() || rightShapeLines.Any())
+			{
+				var shapeLines = leftShapeLines.Any() ? leftShapeLines : rightShapeLines;
+				var shapePointList = new List<Position<double>> { PositionOf(shapeLines.Last().AbsolutePositionInStitches) };
+				shapePointList.AddRange(shapeLines.Select(line => PositionOf(line.AbsolutePositionInStitches)));
+				if (leftShapeLines.Any())
+				{
+					shapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForLeftLines = HelpingMethods.IsClockwisePolygon(shapePointList);
+				}
+				else
+				{
+					shapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForRightLines = HelpingMethods.IsClockwisePolygon(shapePointList);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The conversion of files older than 3.5: every shape element without an origin mark gets
+		/// its origin (its origin grading point, the fabric piece's origin for a base element, or a
+		/// new grading point shared by the element in all sizes).
+		/// </summary>
+		internal void CreateShapeElementOriginForAllExistingElements(IShapeCollectionViewModel shapeCollectionViewModel)
+		{
+			var createdOrigins = new Dictionary<(ushort FabricPiece, ushort ShapeElement), Key16>();
+			foreach (var singleShapeDataViewModel in shapeCollectionViewModel.GetAllSingleShapeViewModels())
+			{
+				foreach (var shapeElementDataViewModel in singleShapeDataViewModel.ShapeElementCollection.Where(element => element.OriginShapeMarkPointViewModel == null).ToList())
+				{
+					var originKey = shapeElementDataViewModel.ShapeElementData.OriginGradingPointKey;
+					var id = (singleShapeDataViewModel.FabricPieceViewModel.Key.Key, shapeElementDataViewModel.Key.Key);
+					if (originKey.Key == Key16.Empty.Key)
+					{
+						originKey = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base
+							? singleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel.Key
+							: createdOrigins.GetValueOrDefault(id, Key16.Empty);
+					}
+
+					CreateOriginForAdditionalShapeElement(shapeElementDataViewModel, ref originKey);
+					createdOrigins[id] = originKey;
+				}
 			}
 		}
 	}

@@ -191,6 +191,16 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
      /// Runs once with performInitBeforeUpdate true to reset lines, markers and the origin before
      /// calculation, and once with false afterwards for the post-reset.
      /// </summary>
+     /// <summary>
+     /// Resets the line positions of the given single shape before its update (the reset pass of
+     /// the form below).
+     /// </summary>
+     internal override void PrepareShapeLinesForUpdateForSingleShape(ISingleShapeDataViewModel singleShapeDataViewModel, bool setInitialPositionFromShapeLine)
+     {
+         base.PrepareShapeLinesForUpdateForSingleShape(singleShapeDataViewModel, setInitialPositionFromShapeLine);
+         PrepareShapeLinesForUpdateForSingleShape(setInitialPositionFromShapeLine, true);
+     }
+
      private void PrepareShapeLinesForUpdateForSingleShape(bool setInitialPositionFromShapeLine , bool performInitBeforeUpdate)
     {
         if (performInitBeforeUpdate)
