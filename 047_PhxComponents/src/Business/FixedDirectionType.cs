@@ -10,21 +10,6 @@ namespace Phx.Components.Business
         Vertical,
         Both,
 
-        /// <summary>Fixed in both axes (the GKS grading points' name of Both).</summary>
-        FullFixed = Both,
-        /// <summary>Fixed (the GKS moveable visuals' name of Both: IsMovingFixed tests it).</summary>
-        Fixed = Both,
-        /// <summary>Fixed hard (the active additional shape element's name of Both: IsMovingFixed tests it).</summary>
-        FixedHard = Both,
-        /// <summary>Fixed in the horizontal direction (the GKS grading points' name of Horizontal).</summary>
-        HorizontalFixed = Horizontal,
-        /// <summary>Fixed in the vertical direction (the GKS grading points' name of Vertical).</summary>
-        VerticalFixed = Vertical,
-        /// <summary>Not fixed (the GKS grading points' name of None).</summary>
-        Free = None,
-        /// <summary>Not fixed (the GKS tool tips' name of None: no fixed direction line is shown).</summary>
-        Non = None,
-
         /// <summary>May move freely: the GKS pointer tool shows the move cursor and moves by the whole delta.</summary>
         All,
         /// <summary>
@@ -61,6 +46,22 @@ namespace Phx.Components.Business
         FixedPosition,
         /// <summary>The fixed direction of a background image view model (set once when it is built).</summary>
         NlsFixedDirectionType,
+
+        // The aliases stand after the appended members, so these keep their own values.
+        /// <summary>Fixed in both axes (the GKS grading points' name of Both).</summary>
+        FullFixed = Both,
+        /// <summary>Fixed (the GKS moveable visuals' name of Both: IsMovingFixed tests it).</summary>
+        Fixed = Both,
+        /// <summary>Fixed hard (the active additional shape element's name of Both: IsMovingFixed tests it).</summary>
+        FixedHard = Both,
+        /// <summary>Fixed in the horizontal direction (the GKS grading points' name of Horizontal).</summary>
+        HorizontalFixed = Horizontal,
+        /// <summary>Fixed in the vertical direction (the GKS grading points' name of Vertical).</summary>
+        VerticalFixed = Vertical,
+        /// <summary>Not fixed (the GKS grading points' name of None).</summary>
+        Free = None,
+        /// <summary>Not fixed (the GKS tool tips' name of None: no fixed direction line is shown).</summary>
+        Non = None,
 
         /// <summary>Row movement only (the raster shape pointer tool's name of Row).</summary>
         Rows = Row,
