@@ -1,4 +1,4 @@
-// Stand-in for ActiproSoftware.Windows.Controls.Ribbon.Controls: the ribbon's buttons, popup button,
+// Stand-in for ActiproSoftware.Windows.Controls.Ribbon.Controls: the ribbon's buttons, popup and split button,
 // menus, separator, group, stack panel, mini tool bar and screen tip, built on the WPF controls. A button runs its command with
 // its parameter and raises Click.
 using System;
@@ -101,6 +101,11 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
             IsPopupOpen = !IsPopupOpen;
             base.OnClick();
         }
+    }
+
+    /// <summary>A button with a drop-down part: a popup button whose popup its owner may close (IsPopupOpen).</summary>
+    public class SplitButton : PopupButton
+    {
     }
 
     public class Menu : ItemsControl
