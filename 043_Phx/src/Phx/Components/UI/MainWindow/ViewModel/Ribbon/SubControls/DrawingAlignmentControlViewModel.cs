@@ -132,7 +132,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
         ///     Gets the last state alignment type.
         /// </summary>
         /// <value>The last state alignment type.</value>
-        public StateAlignmentType LastStateAlignmentType => currentAlignmentBusiness?.StateAlignmentType ?? StateAlignmentType.StateAlignmentShapeSymbolNone;
+        public StateAlignmentType LastStateAlignmentType => currentAlignmentBusiness?.StateAlignmentType ?? StateAlignmentType.None;
 
         /// <summary>
         ///     ViewModel of the parent RibbonGroup
@@ -211,7 +211,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 return;
 
             bool isNeedleDataChanged = e.Argument.ChangedNeedleData.Contains(NeedleDataKind.FormFlags)
-                                       || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.Shape)
+                                       || false /* other version: e.Argument.ChangedNeedleData.Contains(NeedleDataKind.Shape) (no such needle data here) */
                                        || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.ColorIndexFront)
                                        || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.ColorIndexRear)
                                        || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.Selection);
@@ -221,7 +221,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             // The enabled states are recomputed only for needle changes that affect the criteria
             // (shape flags, front or rear colour, selection), for size changes, or for row or
             // column selection changes. Other edits skip the full scan of all rows.
-            if ((e.Argument.Kind.HasFlag(StateDataChangedKind.NeedleData) && isNeedleDataChanged) || e.Argument.Kind.HasFlag(StateDataChangedKind.Size) || isSelectionChanged)
+            if ((e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.NeedleDataChanged) && isNeedleDataChanged) || e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged) || isSelectionChanged)
             {
                 UpdateEnabledStates();
             }
@@ -255,7 +255,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             // CanExecute also accepts the active alignment type, so its button stays enabled even
             // after the pattern no longer has matching content and the user can still toggle it
             // back off. The same rule applies to the other four commands.
-            StateAlignmentShapeSymbolCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.StateAlignmentShapeSymbolChange), _ => isEnabledStateAlignmentShapeSymbolCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.StateAlignmentShapeSymbolChange, true)
+            StateAlignmentShapeSymbolCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.ShapeSymbols), _ => isEnabledStateAlignmentShapeSymbolCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.ShapeSymbols, true)
             {
                 ImageSourceSmall = ImageLibrary.LoadDrawingBrush("StateAlignmentRightLeftFormSymbol16").CreateBitmap(16, 16),
                 ImageSourceLarge = ImageLibrary.LoadDrawingBrush("StateAlignmentRightLeftFormSymbol16").CreateBitmap(32, 32),
@@ -263,7 +263,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 ScreenTipHeaderTranslationKey = "StateAlignmentShapeSymbolCommandTooltipHeader",
                 ScreenTipDescriptionTranslationKey = "StateAlignmentShapeSymbolCommandTooltip"
             };
-            StateAlignmentColorLeftCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.StateAlignmentColorLeftChange), _ => isEnabledStateAlignmentColorLeftCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.StateAlignmentColorLeftChange, true)
+            StateAlignmentColorLeftCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.ColorsToLeft), _ => isEnabledStateAlignmentColorLeftCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.ColorsToLeft, true)
             {
                 ImageSourceSmall = ImageLibrary.LoadDrawingBrush("StateAlignmentLeftColor16").CreateBitmap(16, 16),
                 ImageSourceLarge = ImageLibrary.LoadDrawingBrush("StateAlignmentLeftColor16").CreateBitmap(32, 32),
@@ -271,7 +271,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 ScreenTipHeaderTranslationKey = "StateAlignmentColorLeftCommandTooltipHeader",
                 ScreenTipDescriptionTranslationKey = "StateAlignmentColorLeftCommandTooltip"
             };
-            StateAlignmentColorRightCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.StateAlignmentColorRightChange), _ => isEnabledStateAlignmentColorRightCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.StateAlignmentColorRightChange, true)
+            StateAlignmentColorRightCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.ColorsToRight), _ => isEnabledStateAlignmentColorRightCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.ColorsToRight, true)
             {
                 ImageSourceSmall = ImageLibrary.LoadDrawingBrush("StateAlignmentRightColor16").CreateBitmap(16, 16),
                 ImageSourceLarge = ImageLibrary.LoadDrawingBrush("StateAlignmentRightColor16").CreateBitmap(32, 32),
@@ -279,7 +279,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 ScreenTipHeaderTranslationKey = "StateAlignmentColorRightCommandTooltipHeader",
                 ScreenTipDescriptionTranslationKey = "StateAlignmentColorRightCommandTooltip"
             };
-            StateAlignmentSelectionLeftCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.StateAlignmentSelectionLeftChange), _ => isEnabledStateAlignmentSelectionLeftCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.StateAlignmentSelectionLeftChange, true)
+            StateAlignmentSelectionLeftCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.SelectionToLeft), _ => isEnabledStateAlignmentSelectionLeftCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.SelectionToLeft, true)
             {
                 ImageSourceSmall = ImageLibrary.LoadDrawingBrush("StateAlignmentLeftSelection16").CreateBitmap(16, 16),
                 ImageSourceLarge = ImageLibrary.LoadDrawingBrush("StateAlignmentLeftSelection16").CreateBitmap(32, 32),
@@ -287,7 +287,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 ScreenTipHeaderTranslationKey = "StateAlignmentSelectionLeftCommandTooltipHeader",
                 ScreenTipDescriptionTranslationKey = "StateAlignmentSelectionLeftCommandTooltip"
             };
-            StateAlignmentSelectionRightCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.StateAlignmentSelectionRightChange), _ => isEnabledStateAlignmentSelectionRightCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.StateAlignmentSelectionRightChange, true)
+            StateAlignmentSelectionRightCommand = new ActionRibbonCommand(() => OnStateAlignmentCommandExecute(StateAlignmentType.SelectionToRight), _ => isEnabledStateAlignmentSelectionRightCommand || currentAlignmentBusiness?.StateAlignmentType == StateAlignmentType.SelectionToRight, true)
             {
                 ImageSourceSmall = ImageLibrary.LoadDrawingBrush("StateAlignmentRightSelection16").CreateBitmap(16, 16),
                 ImageSourceLarge = ImageLibrary.LoadDrawingBrush("StateAlignmentRightSelection16").CreateBitmap(32, 32),
@@ -312,7 +312,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             // Any alignment already active is undone first, so the new type always starts from the
             // unaligned state. If the user clicks the active type again, isChanged is false and
             // only this undo runs, so that click toggles the alignment off.
-            if (LastStateAlignmentType != StateAlignmentType.StateAlignmentShapeSymbolNone)
+            if (LastStateAlignmentType != StateAlignmentType.None)
             {
                 currentAlignmentBusiness.RealignState(currentState);
             }
@@ -321,9 +321,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             {
                 switch (type)
                 {
-                    case StateAlignmentType.StateAlignmentShapeSymbolChange:
-                    case StateAlignmentType.StateAlignmentSelectionRightChange:
-                    case StateAlignmentType.StateAlignmentSelectionLeftChange:
+                    case StateAlignmentType.ShapeSymbols:
+                    case StateAlignmentType.SelectionToRight:
+                    case StateAlignmentType.SelectionToLeft:
                         if (updateStateInternal)
                         {
                             currentAlignmentBusiness.AlignState(currentState, type, null);
@@ -334,7 +334,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                         }
 
                         break;
-                    case StateAlignmentType.StateAlignmentColorRightChange:
+                    case StateAlignmentType.ColorsToRight:
                         // The placeholder entry is excluded, so only colours the user has actually
                         // chosen are passed as keys. The order is the list order.
                         IEnumerable<Key16> alignKeysRight = StateAlignmentColorsRight.Where(d => !d.IsPlaceHolder).Select(d => d.Key);
@@ -348,7 +348,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                         }
 
                         break;
-                    case StateAlignmentType.StateAlignmentColorLeftChange:
+                    case StateAlignmentType.ColorsToLeft:
 
                         IEnumerable<Key16> alignKeysLeft = StateAlignmentColorsLeft.Where(d => !d.IsPlaceHolder).Select(d => d.Key);
 
@@ -405,50 +405,51 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 
             // Acts only when a colour has been recorded under LastMovedControlIndex. Otherwise the
             // click does nothing and the enabled states are not recomputed.
-            if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LastMovedControlIndex))
-            {
-                ObservableCollection<AlignmentColorElementItem> collection = isLeft ? StateAlignmentColorsLeft : StateAlignmentColorsRight;
+            // other version: the colour picked in the table is recorded under DrawingAttributeKind.LastMovedControlIndex, which this version lacks
+            // if (GlobalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.LastMovedControlIndex))
+            // {
+                // ObservableCollection<AlignmentColorElementItem> collection = isLeft ? StateAlignmentColorsLeft : StateAlignmentColorsRight;
 
-                // Any attribute value that is not an ITableItemRefColor is ignored.
-                ITableItemRefColor daColor = GlobalStatus.DrawingAttributes[DrawingAttributeKind.LastMovedControlIndex] as ITableItemRefColor;
-                if (daColor != null)
-                {
-                    if (daColor.Key.Key != Key16.Empty.Key)
-                    {
-                        // A colour that is already in the list is not added a second time. The
-                        // click then leaves the list unchanged.
-                        if (collection.All(d => d.Key.Key != daColor.Key.Key))
-                        {
-                            ITableItemColorViewModel colorItemViewModelByKey = GetColorItemViewModelByKey(daColor.Key);
-                            AlignmentColorElementItem itemViewModel = CreateAlignmentColorElementItem(colorItemViewModelByKey, isLeft);
+                // // Any attribute value that is not an ITableItemRefColor is ignored.
+                // ITableItemRefColor daColor = GlobalStatus.DrawingAttributes[DrawingAttributeKind.LastMovedControlIndex] as ITableItemRefColor;
+                // if (daColor != null)
+                // {
+                    // if (daColor.Key.Key != Key16.Empty.Key)
+                    // {
+                        // // A colour that is already in the list is not added a second time. The
+                        // // click then leaves the list unchanged.
+                        // if (collection.All(d => d.Key.Key != daColor.Key.Key))
+                        // {
+                            // ITableItemColorViewModel colorItemViewModelByKey = GetColorItemViewModelByKey(daColor.Key);
+                            // AlignmentColorElementItem itemViewModel = CreateAlignmentColorElementItem(colorItemViewModelByKey, isLeft);
 
-                            if (colorItem.IsPlaceHolder)
-                            {
-                                // The placeholder is expected to sit last, so the new colour goes
-                                // in just before it. For example, with two colours plus the
-                                // placeholder, Count is 3 and the new item is inserted at index 2.
-                                collection.Insert(collection.Count - 1, itemViewModel);
-                            }
-                            else
-                            {
-                                // Clicking a real colour item replaces it at the same position
-                                // rather than appending.
-                                int insertIndex = collection.IndexOf(colorItem);
-                                collection.Remove(colorItem);
-                                collection.Insert(insertIndex, itemViewModel);
-                            }
-                        }
-                    }
-                    else if (!colorItem.IsPlaceHolder)
-                    {
-                        // A picked colour whose key equals Key16.Empty removes the clicked item,
-                        // unless that item is the placeholder.
-                        collection.Remove(colorItem);
-                    }
-                }
+                            // if (colorItem.IsPlaceHolder)
+                            // {
+                                // // The placeholder is expected to sit last, so the new colour goes
+                                // // in just before it. For example, with two colours plus the
+                                // // placeholder, Count is 3 and the new item is inserted at index 2.
+                                // collection.Insert(collection.Count - 1, itemViewModel);
+                            // }
+                            // else
+                            // {
+                                // // Clicking a real colour item replaces it at the same position
+                                // // rather than appending.
+                                // int insertIndex = collection.IndexOf(colorItem);
+                                // collection.Remove(colorItem);
+                                // collection.Insert(insertIndex, itemViewModel);
+                            // }
+                        // }
+                    // }
+                    // else if (!colorItem.IsPlaceHolder)
+                    // {
+                        // // A picked colour whose key equals Key16.Empty removes the clicked item,
+                        // // unless that item is the placeholder.
+                        // collection.Remove(colorItem);
+                    // }
+                // }
 
-                UpdateEnabledStates();
-            }
+                // UpdateEnabledStates();
+            // }
         }
 
         private void SetState(IDesignStateData stateDataBase)
@@ -513,7 +514,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 
             // Enabled only if at least one needle in any row carries a shape symbol bit within
             // MaskShapeSymbolType.
-            isEnabledStateAlignmentShapeSymbolCommand = allShapeSymbols.Any(d => (d & FormFlags.MaskShapeSymbolType) != FormFlags.AttrNone);
+            isEnabledStateAlignmentShapeSymbolCommand = false /* other version: allShapeSymbols.Any(d => (d & FormFlags.MaskShapeSymbolType) != FormFlags.AttrNone) (no shape symbol bits in FormFlags here) */;
 
             HashSet<Key16> allColors = [];
             // Front and rear colours are collected together, so a chosen colour counts as present
@@ -535,8 +536,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             foreach (IRowData rowData in currentState.Rows)
             {
                 INeedleDataSelection dataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
-                bool isSelectedLeft = dataSelection.Contains(SelectionKind.SelectedLeft);
-                bool isSelectedRight = dataSelection.Contains(SelectionKind.SelectedRight);
+                bool isSelectedLeft = false /* other version: dataSelection.Contains(SelectionKind.SelectedLeft) (no such selection kind here) */;
+                bool isSelectedRight = false /* other version: dataSelection.Contains(SelectionKind.SelectedRight) (no such selection kind here) */;
                 bool isRowSelected = rowData.IsRowSelected;
 
                 // Selection alignment needs a row that is not itself selected, that has a left

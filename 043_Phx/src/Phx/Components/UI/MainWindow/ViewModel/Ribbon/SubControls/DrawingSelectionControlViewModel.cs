@@ -77,7 +77,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
         /// <summary>
         /// The kind remembered by the rotate/scale split button. It starts at rotate with contents.
         /// </summary>
-        private DrawingToolKind rotateScaleDrawingToolKind = DrawingToolKind.RotateNDAreaWithContents;
+        private DrawingToolKind rotateScaleDrawingToolKind = DrawingToolKind.Rotate;
 
         public IGlobalStatus GlobalStatus { get; } = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
 
@@ -1003,10 +1003,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                     // OnRotateScaleCommandExecute.
                     switch (value)
                     {
-                        case DrawingToolKind.RotateNDAreaWithContents:
-                        case DrawingToolKind.RotateNDAreaOnly:
-                        case DrawingToolKind.ScaleNDAreaWithContents:
-                        case DrawingToolKind.ScaleNDAreaOnly:
+                        case DrawingToolKind.Rotate:
+                        case DrawingToolKind.RotateSelection:
+                        case DrawingToolKind.Scale:
+                        case DrawingToolKind.ScaleSelection:
 
                             this.rotateScaleDrawingToolKind = value;
                             // The rotate and scale sub-option bindings are refreshed along with
@@ -1669,9 +1669,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
                 // A tool that is already in stepping mode raises no LineType change when it is
                 // selected. The synthetic event opens the stepping preset popup the same way a
                 // user change would.
-                if (polygon.LineType == LineTypeKind.Stepping)
+                if (polygon.LineType == LineTypeKind.SteppingPreset)
                 {
-                    var args = new System.EventArgs<Drawing2PropertyKind>(Drawing2PropertyKind.LineType);
+                    var args = new System.EventArgs<Drawing2PropertyKind>(Drawing2PropertyKind.Polygon_LineType);
                     this.OnDrawingPolygonChanged(this, args);
                 }
             }
@@ -1733,10 +1733,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 
                 // This uses StartPoint rather than LineType because OnDrawingLineChanged only
                 // reacts to StartPoint.
-                if (line.LineType == LineTypeKind.Stepping)
+                if (line.LineType == LineTypeKind.SteppingPreset)
                 {
-                    var args = new System.EventArgs<Drawing2PropertyKind>(Drawing2PropertyKind.StartPoint);
-                    this.OnDrawingLineChanged(this, args);
+                    // other version: the line reports no StartPoint property here, so the synthetic event would open nothing
+                    // var args = new System.EventArgs<Drawing2PropertyKind>(Drawing2PropertyKind.StartPoint);
+                    // this.OnDrawingLineChanged(this, args);
                 }
             }
             else
@@ -1770,13 +1771,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             {
                 this.IsRotateActive = true;
                 this.IsRotateOnlySelection = false;
-                this.RotateScaleDrawingToolKind = DrawingToolKind.RotateNDAreaWithContents;
+                this.RotateScaleDrawingToolKind = DrawingToolKind.Rotate;
             }
             else if (drawing is IDrawingNdAreaRotateSelectionViewModel)
             {
                 this.IsRotateActive = true;
                 this.IsRotateOnlySelection = true;
-                this.RotateScaleDrawingToolKind = DrawingToolKind.RotateNDAreaOnly;
+                this.RotateScaleDrawingToolKind = DrawingToolKind.RotateSelection;
             }
             else
             {
@@ -1791,13 +1792,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             {
                 this.IsScaleActive = true;
                 this.IsScaleOnlySelection = false;
-                this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleNDAreaWithContents;
+                this.RotateScaleDrawingToolKind = DrawingToolKind.Scale;
             }
             else if (drawing is IDrawingNdAreaScaleSelectionViewModel)
             {
                 this.IsScaleActive = true;
                 this.IsScaleOnlySelection = true;
-                this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleNDAreaOnly;
+                this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleSelection;
             }
             else
             {
@@ -2008,16 +2009,16 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 
                 // The stepping popup reacts only to LineType changes. Other property changes just
                 // resync Close and Filled.
-                if (drawingProperty.Argument == Drawing2PropertyKind.LineType)
+                if (drawingProperty.Argument == Drawing2PropertyKind.Polygon_LineType)
                 {
-                    if (polygon.LineType == LineTypeKind.Stepping)
+                    if (polygon.LineType == LineTypeKind.SteppingPreset)
                     {
                         var drawingOptionsPopup = this.ParentViewModel.DrawingOptionsPopup;
                         // The popup is opened only when it does not exist or is hidden, so
                         // repeated events do not reopen it.
                         if (drawingOptionsPopup == null || drawingOptionsPopup.Visibility.Equals(System.Windows.Visibility.Visible) == false)
                         {
-                            this.ParentViewModel.ShowSteppingPresetOptionsPopupWindow();
+                            this.ParentViewModel.ShowSteppingPresetOptionsPopupWindow(false);
                         }
                     }
                     else
@@ -2040,14 +2041,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
         {
             if (this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel is IDrawingNdAreaLineViewModel line)
             {
-                if (drawingProperty.Argument == Drawing2PropertyKind.StartPoint)
+                if (false /* other version: drawingProperty.Argument == Drawing2PropertyKind.StartPoint (no such drawing property here) */)
                 {
-                    if (line.LineType == LineTypeKind.Stepping)
+                    if (line.LineType == LineTypeKind.SteppingPreset)
                     {
                         var drawingOptionsPopup = this.ParentViewModel.DrawingOptionsPopup;
                         if (drawingOptionsPopup == null || drawingOptionsPopup.Visibility.Equals(System.Windows.Visibility.Visible) == false)
                         {
-                            this.ParentViewModel.ShowSteppingPresetOptionsPopupWindow();
+                            this.ParentViewModel.ShowSteppingPresetOptionsPopupWindow(false);
                         }
                     }
                     else
@@ -2333,19 +2334,19 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
         {
             switch (this.RotateScaleDrawingToolKind)
             {
-                case DrawingToolKind.RotateNDAreaWithContents:
+                case DrawingToolKind.Rotate:
                     this.OnRotateSelectionWithContentExecute();
                     break;
 
-                case DrawingToolKind.RotateNDAreaOnly:
+                case DrawingToolKind.RotateSelection:
                     this.OnRotateOnlySelectionCommandExecute();
                     break;
 
-                case DrawingToolKind.ScaleNDAreaWithContents:
+                case DrawingToolKind.Scale:
                     this.OnScaleSelectionWithContentExecute();
                     break;
 
-                case DrawingToolKind.ScaleNDAreaOnly:
+                case DrawingToolKind.ScaleSelection:
                     this.OnScaleOnlySelectionCommandExecute();
                     break;
             }
@@ -2373,7 +2374,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             // The ribbon state is set after the selection, so it overrides anything
             // OnCurrentDrawingChanged set during the switch.
             this.IsRotateOnlySelection = true;
-            this.RotateScaleDrawingToolKind = DrawingToolKind.RotateNDAreaOnly;
+            this.RotateScaleDrawingToolKind = DrawingToolKind.RotateSelection;
         }
 
         private void OnRotateSelectionWithContentExecute()
@@ -2385,7 +2386,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             this.OnSelectDrawingToolCommandExecute(rotate);
 
             this.IsRotateSelectionWithContent = true;
-            this.RotateScaleDrawingToolKind = DrawingToolKind.RotateNDAreaWithContents;
+            this.RotateScaleDrawingToolKind = DrawingToolKind.Rotate;
         }
 
         private void OnScaleCommandExecute()
@@ -2415,7 +2416,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             }
 
             this.IsScaleOnlySelection = true;
-            this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleNDAreaOnly;
+            this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleSelection;
         }
 
         private void OnScaleSelectionWithContentExecute()
@@ -2424,7 +2425,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
             this.OnSelectDrawingToolCommandExecute(scale);
 
             this.IsScaleSelectionWithContent = true;
-            this.RotateScaleDrawingToolKind = DrawingToolKind.ScaleNDAreaWithContents;
+            this.RotateScaleDrawingToolKind = DrawingToolKind.Scale;
         }
 
         private void OnSelectDrawingToolCommandExecute(IDrawingNdAreaBaseViewModel drawingNdAreaViewModel)

@@ -68,7 +68,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
                 // In the perimeter wear-and-knit widening module, automatic direction is not
                 // offered. The button is disabled and shown unchecked even when the stored flag
                 // says Auto.
-                var canExecute = ModuleViewModelBase.ModuleType != ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft;
+                var canExecute = true /* other version: ModuleViewModelBase.ModuleType != ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft (no such module type here) */;
                 
                 if (!canExecute)
                 {
@@ -98,7 +98,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         // values. The attribute is then re-added under its kind so the shared settings hold the
         // updated instance. This same pattern is repeated by every shape command below.
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool WideningLeftCommand_CanExecute(object? obj)
@@ -123,7 +123,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool WideningRightCommand_CanExecute(object? obj)
@@ -148,7 +148,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool WideningCoverWidth1Command_CanExecute(object? obj)
@@ -157,12 +157,12 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthWidening.Wide;
+                                  ShapeOverlapWidthWidening.One;
             parameter.Handled = true;
         }
         // Enabled only when the current region lists Wide as a possible overlap width. Before any
         // form module has been resolved the list is null, and the button is disabled.
-        return shapeWideningOverlapWidthsInKe != null && shapeWideningOverlapWidthsInKe.Contains(ShapeOverlapWidthWidening.Wide);
+        return shapeWideningOverlapWidthsInKe != null && shapeWideningOverlapWidthsInKe.Contains(ShapeOverlapWidthWidening.One);
     }
 
     private void WideningCoverWidth1Command_Executed()
@@ -173,8 +173,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.Wide));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.One));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool WideningCoverWidth2Command_CanExecute(object? obj)
@@ -183,10 +183,10 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthWidening.Narrow;
+                                  ShapeOverlapWidthWidening.Two;
             parameter.Handled = true;
         }
-        return shapeWideningOverlapWidthsInKe != null && shapeWideningOverlapWidthsInKe.Contains(ShapeOverlapWidthWidening.Narrow);
+        return shapeWideningOverlapWidthsInKe != null && shapeWideningOverlapWidthsInKe.Contains(ShapeOverlapWidthWidening.Two);
     }
 
     private void WideningCoverWidth2Command_Executed()
@@ -197,8 +197,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.Narrow));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.Two));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool WideningCoverWidthAutoCommand_CanExecute(object? obj)
@@ -207,12 +207,12 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthWidening.Auto;
+                                  ShapeOverlapWidthWidening.Automatic;
             parameter.Handled = true;
         }
         // With no module, the comparison with null is true, so automatic overlap width stays
         // enabled. It is disabled only for the perimeter wear-and-knit widening module.
-        return ModuleViewModelBase?.ModuleType != ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft;
+        return true /* other version: ModuleViewModelBase?.ModuleType != ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft (no such module type here) */;
     }
 
     private void WideningCoverWidthAutoCommand_Executed()
@@ -223,8 +223,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.Auto));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthWidening.Automatic));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     #endregion // Commands for widening settings
@@ -290,7 +290,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         
         // Only the jacquard attribute's picture side changes here; the form flags are untouched.
         gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.FrontAndBack;
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard!);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard!);
     }
 
     private bool OnJacquardFrontCommandCanExecute(object? obj)
@@ -316,7 +316,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.Front;
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard!);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard!);
     }
 
     private bool OnJacquardRearCommandCanExecute(object? obj)
@@ -342,7 +342,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.Back;
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard!);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard!);
     }
 
     public ActionRibbonCommand NarrowingUnderneathAutoCommand { get; }
@@ -383,7 +383,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic),
                                           ShapeNarrowingLook.Overlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingAboveLeftCommand_CanExecute(object? obj)
@@ -412,7 +412,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft),  
                                           ShapeNarrowingLook.Overlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingAboveRightCommand_CanExecute(object? obj)
@@ -441,7 +441,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight),
                                           ShapeNarrowingLook.Overlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth1Command_CanExecute(object? obj)
@@ -450,13 +450,13 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width1;
+                                  ShapeOverlapWidthNarrowing.One;
             parameter.Handled = true;
         }
         
         // Each numbered overlap width is enabled only if the region's possible narrowing widths
         // contain it. A null list disables all six.
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width1);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.One);
     }
 
     private void NarrowingCoverWidth1Command_Executed()
@@ -467,8 +467,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width1));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.One));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth2Command_CanExecute(object? obj)
@@ -477,10 +477,10 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width2;
+                                  ShapeOverlapWidthNarrowing.Two;
             parameter.Handled = true;
         }
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width2);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Two);
     }
 
     private void NarrowingCoverWidth2Command_Executed()
@@ -491,8 +491,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width2));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Two));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth3Command_CanExecute(object? obj)
@@ -501,10 +501,10 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width3;
+                                  ShapeOverlapWidthNarrowing.Three;
             parameter.Handled = true;
         }
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width3);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Three);
     }
 
     private void NarrowingCoverWidth3Command_Executed()
@@ -515,8 +515,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width3));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Three));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth4Command_CanExecute(object? obj)
@@ -525,10 +525,10 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width4;
+                                  ShapeOverlapWidthNarrowing.Four;
             parameter.Handled = true;
         }
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width4);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Four);
     }
 
     private void NarrowingCoverWidth4Command_Executed()
@@ -539,8 +539,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width4));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Four));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth5Command_CanExecute(object? obj)
@@ -549,10 +549,10 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width5;
+                                  ShapeOverlapWidthNarrowing.Five;
             parameter.Handled = true;
         }
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width5);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Five);
     }
 
     private void NarrowingCoverWidth5Command_Executed()
@@ -563,8 +563,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width5));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Five));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidth6Command_CanExecute(object? obj)
@@ -573,11 +573,11 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Width6;
+                                  ShapeOverlapWidthNarrowing.Six;
             parameter.Handled = true;
         }
         
-        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Width6);
+        return shapeNarrowingOverlapWidthsInKe != null && shapeNarrowingOverlapWidthsInKe.Contains(ShapeOverlapWidthNarrowing.Six);
     }
 
     private void NarrowingCoverWidth6Command_Executed()
@@ -588,8 +588,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Width6));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Six));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingCoverWidthAutoCommand_CanExecute(object? obj)
@@ -598,12 +598,12 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeOverlapWidthNarrowing.Auto;
+                                  ShapeOverlapWidthNarrowing.Automatic;
             parameter.Handled = true;
         }
         // Automatic narrowing overlap width is disabled only for the carousel narrowing module;
         // with no module it stays enabled.
-        return ModuleViewModelBase?.ModuleType != ModuleTypes.FormModuleNarrowingWithKarusselRightAndLeft;
+        return true /* other version: ModuleViewModelBase?.ModuleType != ModuleTypes.FormModuleNarrowingWithKarusselRightAndLeft (no such module type here) */;
     }
 
     private void NarrowingCoverWidthAutoCommand_Executed()
@@ -614,8 +614,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Auto));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingOverlapWidth(drawingAttributeFormNeedleData.FormFlags, ShapeOverlapWidthNarrowing.Automatic));
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingUnderneathAutoCommand_CanExecute(object? obj)
@@ -646,7 +646,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic),
                                           ShapeNarrowingLook.Underlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingUnderneathLeftCommand_CanExecute(object? obj)
@@ -675,7 +675,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft),
                                           ShapeNarrowingLook.Underlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
     private bool NarrowingUnderneathRightCommand_CanExecute(object? obj)
@@ -704,7 +704,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
                                           FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight),
                                           ShapeNarrowingLook.Underlying));
-        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
+        globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
     #endregion // Commands for narrowing settings
 
@@ -721,7 +721,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     {
         get
         {
-            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.DeDrawingAttributeJacquard,
+            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.Jacquard,
                                                        out var value);
             return value as IDrawingAttribute.IDrawingAttributeJacquard;
         }
@@ -732,17 +732,17 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     {
         get
         {
-            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.DrawingAttributeKnittingElement,
+            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement,
                                                        out var value);
             // Looks for an attribute in a fixed order: knitting element, then form needle data,
             // then jacquard, and returns the first one found. Form needle data and jacquard
             // attributes are returned through this property, so both are treated as knitting
             // elements. Null only when none of the three kinds is present.
             return (value as IDrawingAttribute.IDrawingAttributeKnittingElement) ??
-                   (globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.DeDrawingAttributeFormNeedleData,
+                   (globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.ShapeAttribute,
                                                                        out value) ?
-                        value as IDrawingAttribute.IDrawingAttributeFormNeedleData : null) ??
-                   (globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.DeDrawingAttributeJacquard,
+                        (IDrawingAttribute.IDrawingAttributeKnittingElement?)(value as IDrawingAttribute.IDrawingAttributeFormNeedleData) : null) ??
+                   (globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.Jacquard,
                                                                        out value) ?
                         value as IDrawingAttribute.IDrawingAttributeJacquard : null);
         }
@@ -753,7 +753,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     {
         get
         {
-            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.DeDrawingAttributeFormNeedleData,
+            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute,
                                                        out var value);
             return value as IDrawingAttribute.IDrawingAttributeFormNeedleData;
         }
@@ -766,14 +766,14 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         // always comes from the same attribute that property would return.
         get
         {
-            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.DrawingAttributeKnittingElement,
+            globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement,
                                                        out var value);
             if (value is IDrawingAttribute.IDrawingAttributeKnittingElement knittingElement)
             {
                 return knittingElement.ModuleRegionHost;
             }
 
-            globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.DeDrawingAttributeFormNeedleData,
+            globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.ShapeAttribute,
                                                                out value);
             if (value is IDrawingAttribute.IDrawingAttributeFormNeedleData formNeedleData)
             {
@@ -782,7 +782,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
                 return ((IDrawingAttribute.IDrawingAttributeKnittingElement)formNeedleData).ModuleRegionHost;
             }
 
-            globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.DeDrawingAttributeJacquard,
+            globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.Jacquard,
                                                                out value);
             // The null-conditional access makes this return null when no jacquard attribute is
             // stored.
@@ -823,25 +823,25 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     public bool ShowFullyFashionRegions
     {
         get => ModuleViewModelBase != null &&
-               ModuleViewModelBase.ModuleData.MetaData.FabricType == FabricType.Fashion;
+               ModuleViewModelBase.ModuleData.MetaData.FabricType == FabricType.FullyFashion;
     }
 
     public bool ShowKnitAndWearRegions
     {
         get => ModuleViewModelBase != null &&
-               ModuleViewModelBase.ModuleData.MetaData.FabricType == FabricType.KnitAndWear;
+               ModuleViewModelBase.ModuleData.MetaData.FabricType == FabricType.Kw;
     }
 
     public bool IsModuleTypeWidening
     {
-        get => ModuleViewModelBase != null && (ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleWideningWithKarusselRightAndLeft ||
-                                               ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft);
+        get => ModuleViewModelBase != null && false /* other version: (ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleWideningWithKarusselRightAndLeft ||
+                                               ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleWideningPerimeterWearAndKnitRightAndLeft) (no such module types here) */;
     }
 
     public bool IsModuleTypeNarrowing
     {
-        get => ModuleViewModelBase != null && (ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleNarrowingRightAndLeft ||
-                                               ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleNarrowingWithKarusselRightAndLeft);
+        get => ModuleViewModelBase != null && false /* other version: (ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleNarrowingRightAndLeft ||
+                                               ModuleViewModelBase.ModuleType == ModuleTypes.FormModuleNarrowingWithKarusselRightAndLeft) (no such module types here) */;
     }
 
     /// <summary>
@@ -906,35 +906,35 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         // The region buttons are enabled only when the current region host offers that region. The
         // parameter is ignored.
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RightAnd1X1Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Right);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionKwL0LeftCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RightAndWearToKnitL0Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Right);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionKwL1LeftCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RightAndWearToKnitL1Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Right);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionKwL0RightCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.LeftAndWearToKnitL0Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Left);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionKwL1RightCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.LeftAndWearToKnitL1Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Left);
     }
 
     /// <summary>
@@ -945,71 +945,71 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     {
         // Skipped when the region is already active, so clicking the current region does not
         // re-publish the attribute.
-        if (ActiveRegion != ModuleRegionKind.RightAnd1X1Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RightAnd1X1Background);
+        if (ActiveRegion != ModuleRegionKind.Region1x1L1Right)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.Region1x1L1Right);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionIdOneByOneRightCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.LeftAnd1X1Background);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left);
     }
 
     private void OnRegionIdOneByOneRightCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.LeftAnd1X1Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.LeftAnd1X1Background);
+        if (ActiveRegion != ModuleRegionKind.Region1x1L1Left)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.Region1x1L1Left);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionIdStandardLeftCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.Right);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardRight);
     }
 
     private void OnRegionIdStandardLeftCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.Right)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.Right);
+        if (ActiveRegion != ModuleRegionKind.RegionStandardRight)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionStandardRight);
     }
 
     private void OnRegionKwL0LeftCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.RightAndWearToKnitL0Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RightAndWearToKnitL0Background);
+        if (ActiveRegion != ModuleRegionKind.RegionKwL0Right)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionKwL0Right);
     }
 
     private void OnRegionKwL1LeftCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.RightAndWearToKnitL1Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RightAndWearToKnitL1Background);
+        if (ActiveRegion != ModuleRegionKind.RegionKwL1Right)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionKwL1Right);
     }
 
     private void OnRegionKwL0RightCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.LeftAndWearToKnitL0Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.LeftAndWearToKnitL0Background);
+        if (ActiveRegion != ModuleRegionKind.RegionKwL0Left)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionKwL0Left);
     }
 
     private void OnRegionKwL1RightCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.LeftAndWearToKnitL1Background)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.LeftAndWearToKnitL1Background);
+        if (ActiveRegion != ModuleRegionKind.RegionKwL1Left)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionKwL1Left);
     }
 
     // ReSharper disable once UnusedParameter.Local
     private bool OnRegionIdStandardRightCommandCanExecute(object? obj)
     {
         return GsModuleRegionHost != null &&
-               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.Left);
+               GsModuleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft);
     }
 
     private void OnRegionIdStandardRightCommandExecute()
     {
-        if (ActiveRegion != ModuleRegionKind.Left)
-            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.Left);
+        if (ActiveRegion != ModuleRegionKind.RegionStandardLeft)
+            SetRegionizedKnittingElementInGlobalStatus(ModuleRegionKind.RegionStandardLeft);
     }
 
     /// <summary>
@@ -1026,9 +1026,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             {
                 // All three kinds are removed because the getters above fall back from one kind to
                 // the next, so clearing only one would let another still supply a region host.
-                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.DrawingAttributeKnittingElement);
-                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.DeDrawingAttributeFormNeedleData);
-                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.DeDrawingAttributeJacquard);
+                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
+                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
+                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.Jacquard);
                 return;
             }
 
@@ -1048,15 +1048,15 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
                     GsDrawingAttributeJacquard.PictureSide = possiblePictureSides.FirstOrDefault();
                 }
 
-                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard);
+                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard);
             }
             else if (GsDrawingAttributeFormNeedleData != null)
             {
-                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, GsDrawingAttributeFormNeedleData);
+                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, GsDrawingAttributeFormNeedleData);
             }
             else if (GsDrawingAttributeKnittingElement != null)
             {
-                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DrawingAttributeKnittingElement, GsDrawingAttributeKnittingElement);
+                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.KnittingElement, GsDrawingAttributeKnittingElement);
             }
         }
     }

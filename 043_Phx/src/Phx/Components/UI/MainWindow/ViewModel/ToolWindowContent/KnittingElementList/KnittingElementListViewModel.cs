@@ -218,7 +218,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             get
             {
                 PatternProjectKind kind = PatternProjectDataViewModel.ProjectKind;
-                if (kind == PatternProjectKind.Module || kind == PatternProjectKind.Design)
+                if (/* other version: kind == PatternProjectKind.Module || (no such project kind here) */ kind == PatternProjectKind.Design)
                 {
                     return false;
                 }
@@ -686,13 +686,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
         {
             // While the form parameter attribute holds a transformed element, the whole reset is
             // skipped. That includes leaving any renaming mode.
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormParameter, out IDrawingAttributePatternElement localFormUsedDrawingAttribute))
-            {
-                if (localFormUsedDrawingAttribute.HasTransformatedElement)
-                {
-                    return;
-                }
-            }
+            // other version: no FormParameter drawing attribute here
+            // if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormParameter, out IDrawingAttributePatternElement localFormUsedDrawingAttribute))
+            // {
+                // if (localFormUsedDrawingAttribute.HasTransformatedElement)
+                // {
+                    // return;
+                // }
+            // }
 
             if (SelectedKnittingElement != null)
             {
@@ -803,8 +804,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
 
         /// <summary>
         /// Groups are rebuilt from scratch. SortIndex is the count at insertion time, so the groups
-        /// keep this order: ModuleLocal01 = 0, ModuleLocal02 = 1 and so on up to Start = 10, then
-        /// the all-elements group = 11.
+        /// keep this order: DrawingModule = 0, JacquardElement = 1, TechnicModule = 2, Start = 3, then
+        /// the all-elements group = 4 (the shape and transfer module groups are another version's).
         /// </summary>
         private void InitializeGroups()
         {
@@ -814,7 +815,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 KnittingElementGroupItems.Clear();
             }
 
-            IKnittingActionLocalFolderModuleTypeViewModel modul02Folder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ModuleLocal01);
+            IKnittingActionLocalFolderModuleTypeViewModel modul02Folder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.DrawingModule);
             KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(modul02Folder, KnittingElementGroupItems.Count)
             {
                 IconResource = "DrawingModule16",
@@ -822,60 +823,67 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             });
 
 
-            IKnittingActionLocalFolderModuleTypeViewModel jacquardFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ModuleLocal02);
+            IKnittingActionLocalFolderModuleTypeViewModel jacquardFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.JacquardElement);
             KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(jacquardFolder, KnittingElementGroupItems.Count)
             {
                 IconResource = "JacquardModule16"
             });
 
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeRoundShape);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeRoundShape here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeRoundShape);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder2 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeFreeForm);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder2, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeFreeForm here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder2 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeFreeForm);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder2, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder3 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitHole);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder3, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeSplitHole here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder3 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitHole);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder3, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder4 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitMove);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder4, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeSplitMove here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder4 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitMove);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder4, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder5 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitSplit);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder5, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeSplitSplit here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder5 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitSplit);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder5, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel shapeFolder6 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitMerge);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder6, KnittingElementGroupItems.Count)
-            {
-                IconResource = "Shape16"
-            });
+            // other version: no module type ShapeSplitMerge here
+            // IKnittingActionLocalFolderModuleTypeViewModel shapeFolder6 = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.ShapeSplitMerge);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(shapeFolder6, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "Shape16"
+            // });
 
-            IKnittingActionLocalFolderModuleTypeViewModel techFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.TechnicModul);
+            IKnittingActionLocalFolderModuleTypeViewModel techFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.TechnicModule);
             KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(techFolder, KnittingElementGroupItems.Count)
             {
                 IconResource = "TechnicModule16"
             });
 
-            IKnittingActionLocalFolderModuleTypeViewModel teModuleFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.TransferModul);
-            KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(teModuleFolder, KnittingElementGroupItems.Count)
-            {
-                IconResource = "TechnicModule16"
-            });
+            // other version: no module type TransferModul here
+            // IKnittingActionLocalFolderModuleTypeViewModel teModuleFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.TransferModul);
+            // KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(teModuleFolder, KnittingElementGroupItems.Count)
+            // {
+                // IconResource = "TechnicModule16"
+            // });
 
             IKnittingActionLocalFolderModuleTypeViewModel teStartFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.StartElement);
             KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(teStartFolder, KnittingElementGroupItems.Count)
@@ -932,7 +940,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
         private static bool CollectionViewFilter(object o)
         {
             var item = o as KnittingElementItemWrapperViewModel;
-            return item != null && (item.IsVisible && !item.ModuleViewModelBase.IsHidden && item.ModuleViewModelBase.ModuleType != ModuleTypes.ModuleLocal05);
+            return item != null && (item.IsVisible && !item.ModuleViewModelBase.IsHidden && true /* other version: item.ModuleViewModelBase.ModuleType != ModuleTypes.ModuleLocal05 (no such module type here) */);
         }
 
         /// <summary>
@@ -1005,7 +1013,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             {
                 // Motif projects localize the copy through the localizer into the module
                 // collection. Other project kinds clone the data.
-                if (originalKeElement.PatternProject.ProjectKind == PatternProjectKind.Motif)
+                if (false /* other version: originalKeElement.PatternProject.ProjectKind == PatternProjectKind.Motif (no such project kind here) */)
                 {
                     DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(originalKeElement, PatternProjectDataViewModel.ModuleCollectionViewModel.ModuleCollection, out copiedKe);
                 }
@@ -1027,7 +1035,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                         copiedStart.MetaData.Name = $"{repModule.ModuleData.MetaData.Name} {TranslationManager.Translation["MinimizedKe_ChangedName"]}";
                     }
 
-                    copiedStart.SetMinimizedStartOriginalInformation(Guid.Empty, 0);
+                    copiedStart.SetMinimizedStartOriginalInformation(Guid.Empty, 0, Array.Empty<Key16>());
                     copiedStart.MetaData.IsOutOfDate = false;
                 }
                 else
@@ -1070,10 +1078,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             if (colorSelectionDialog.ExitState == DialogExitState.OK)
             {
                 var knittingElementData = item.ModuleViewModelBase.ModuleData;
-                // For ModuleLocal01 the colour belongs to the region of the active region kind. If
+                // For a drawing module the colour belongs to the region of the active region kind. If
                 // no region matches, nothing changes. All other types store the colour in the
                 // metadata.
-                if (knittingElementData.ModuleType == ModuleTypes.ModuleLocal01)
+                if (knittingElementData.ModuleType == ModuleTypes.DrawingModule)
                 {
                     IModuleRegionData data = knittingElementData.StateData.Regions.FirstOrDefault(d => d.RegionKind == knittingElementData.MetaData.ActiveRegionKind);
                     if (data != null)
@@ -1283,7 +1291,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 }
             }
 
-            GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormNeedleData, out object formNeedleDataDrawingAttribute);
+            GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out object formNeedleDataDrawingAttribute);
 
             if (formNeedleDataDrawingAttribute is IDrawingAttributeFormNeedleData formNeedleData)
             {
@@ -1369,16 +1377,16 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                     {
                         case ModuleTypes.Undefined:
                             break;
-                        case ModuleTypes.ModuleLocal01:
-                        case ModuleTypes.ModuleLocal02:
-                        case ModuleTypes.ShapeRoundShape:
-                        case ModuleTypes.ShapeFreeForm:
-                        case ModuleTypes.ShapeSplitHole:
-                        case ModuleTypes.ShapeSplitMove:
-                        case ModuleTypes.ShapeSplitSplit:
-                        case ModuleTypes.ShapeSplitMerge:
-                        case ModuleTypes.TechnicModul:
-                        case ModuleTypes.TransferModul:
+                        case ModuleTypes.DrawingModule:
+                        case ModuleTypes.JacquardElement:
+                        // case ModuleTypes.ShapeRoundShape: (other version)
+                        // case ModuleTypes.ShapeFreeForm: (other version)
+                        // case ModuleTypes.ShapeSplitHole: (other version)
+                        // case ModuleTypes.ShapeSplitMove: (other version)
+                        // case ModuleTypes.ShapeSplitSplit: (other version)
+                        // case ModuleTypes.ShapeSplitMerge: (other version)
+                        case ModuleTypes.TechnicModule:
+                        // case ModuleTypes.TransferModul: (other version)
                         case ModuleTypes.StartElement:
                             {
                                 IModuleData newElem = dialog.ModuleData;
@@ -1458,8 +1466,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
         private void OnNewLocalKnittingElementCommandExecute()
         {
             INewKnittingElementDialog newKeDialog = DependencyInjectionFactory.GetInstance<INewKnittingElementDialog>();
-            // The dialog is preset to ModuleLocal01.
-            newKeDialog.InitForLocalUsage(PatternProjectDataViewModel, ModuleTypes.ModuleLocal01);
+            // The dialog is preset to a drawing module.
+            newKeDialog.InitForLocalUsage(PatternProjectDataViewModel, ModuleTypes.DrawingModule);
             newKeDialog.Closed += OnNewKnittingElementDialogClosed;
             newKeDialog.DoModal(Application.Current.MainWindow);
         }
@@ -1944,21 +1952,21 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             }
 
             // A ControlDataMa attribute is removed whichever element is deleted.
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ControlDataMa, out object controlData))
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, out object controlData))
             {
                 if (controlData is IControlDataMa)
                 {
-                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ControlDataMa);
+                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.MA);
                 }
             }
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormNeedleData, out object form))
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out object form))
             {
                 if (form is IDrawingAttributeFormNeedleData ke)
                 {
                     if (ke.ModuleRegionHost?.Id == item.ModuleViewModelBase.ModuleData?.Id)
                     {
-                        GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormNeedleData);
+                        GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                     }
                 }
             }
@@ -1990,21 +1998,21 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 }
             }
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ControlDataMa, out object controlData))
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, out object controlData))
             {
                 if (controlData is IControlDataMa)
                 {
-                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ControlDataMa);
+                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.MA);
                 }
             }
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.FormNeedleData, out object form))
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out object form))
             {
                 if (form is IDrawingAttributeFormNeedleData ke)
                 {
                     if (ke.ModuleRegionHost?.Id == item.ModuleData?.Id)
                     {
-                        GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormNeedleData);
+                        GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                     }
                 }
             }

@@ -12,7 +12,6 @@ using Phx.Components.Data.PatternData.KnittingElements.Base;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
-using IKnittingElement = Phx.Components.Data.PatternData.KnittingElements.Base.IKnittingElement;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElements.Base;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks {
