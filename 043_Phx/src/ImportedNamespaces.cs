@@ -53,7 +53,6 @@ namespace Phx.Components.Business.PatternActions { }
 namespace Phx.Components.Business.PatternPieces { }
 namespace Phx.Components.Business.PatternProjectSvg.SingleShape { }
 namespace Phx.Components.Business.Patterns { }
-namespace Phx.Components.Business.Performance { }
 namespace Phx.Components.Business.Plot2d { }
 namespace Phx.Components.Business.ProcessData { }
 namespace Phx.Components.Business.RasterSearch { }
