@@ -93,7 +93,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     // calls are loaded only when their key is in use as a row attribute, so unused
                     // rows are skipped.
                     patternInClosure.PatternProject.TableGlobalSintralFunctionCall.Where(t => t.IsActive).ForEach(t => sintralFunctions.ReloadSintralUsedTableKeys(t));
-                    patternInClosure.PatternProject.TableRowSintralFunctionCall.Where(t => patternInClosure.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowAttribut, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
+                    patternInClosure.PatternProject.TableRowSintralFunctionCall.Where(t => patternInClosure.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowSintralFunctionCall, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
 
                     DependencyInjectionFactory.GetInstance<IRepositoryProvider>();
 
@@ -154,10 +154,11 @@ namespace Phx.Components.UI.MainWindow.Service
                     // unloaded first, before each single pattern updates its global functions and
                     // the keys are reloaded below. Changing this order would leave keys from the
                     // file's old state.
-                    foreach (ITableItemRefGlobalSintralFunctionCall globalFunctionCall in patternInClosure.PatternProject.TableGlobalSintralFunctionCall.GetItemsByGroup(GlobalSintralGroupMainIndex.Order).Where(item => item.IsActive))
-                    {
-                        sintralFunctions.UnloadSintralUsedTableKeys(globalFunctionCall);
-                    }
+                    // other version: GlobalSintralGroupMainIndex holds no Order group here
+                    // foreach (ITableItemRefGlobalSintralFunctionCall globalFunctionCall in patternInClosure.PatternProject.TableGlobalSintralFunctionCall.GetItemsByGroup(GlobalSintralGroupMainIndex.Order).Where(item => item.IsActive))
+                    // {
+                        // sintralFunctions.UnloadSintralUsedTableKeys(globalFunctionCall);
+                    // }
                     foreach (IOrderData order in patternCollection.Orders)
                     {
                         foreach (ISinglePatternData singlePattern in order.SinglePatterns)
@@ -166,7 +167,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         }
                     }
                     patternCollection.PatternProject.TableGlobalSintralFunctionCall.Where(t => t.IsActive).ForEach(t => sintralFunctions.ReloadSintralUsedTableKeys(t));
-                    patternCollection.PatternProject.TableRowSintralFunctionCall.Where(t => patternCollection.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowAttribut, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
+                    patternCollection.PatternProject.TableRowSintralFunctionCall.Where(t => patternCollection.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowSintralFunctionCall, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
                     // After reloading, table items that no function call uses any more have their
                     // used flag reset.
                     sintralFunctions.ResetSintralUsedFlagsForUnusedTableItems(patternCollection.PatternProject);
@@ -176,7 +177,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     // FileReport is read through a static member, so the warnings are those of the
                     // most recent file report. A gauge warning moves the project to the gauge id
                     // in the collection's machine data.
-                    if (FileReport.Warnings.Any(warningItem => warningItem.TypeOfWarning == FileReport.WarningType.WarningGauge))
+                    if (FileReport.Warnings.Any(warningItem => warningItem.TypeOfWarning == FileReport.WarningType.MachineGaugeChanged))
                     {
                         // ChangeGauge runs while data change events are still off and before the
                         // status flags are restored, so the change does not mark the project as
@@ -234,11 +235,11 @@ namespace Phx.Components.UI.MainWindow.Service
 
                     ISintralFunctions sintralFunctions = DependencyInjectionFactory.GetInstance<ISintralFunctions>();
                     patternInClosure.PatternProject.TableGlobalSintralFunctionCall.Where(t => t.IsActive).ForEach(t => sintralFunctions.ReloadSintralUsedTableKeys(t));
-                    patternInClosure.PatternProject.TableRowSintralFunctionCall.Where(t => patternInClosure.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowAttribut, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
+                    patternInClosure.PatternProject.TableRowSintralFunctionCall.Where(t => patternInClosure.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.RowSintralFunctionCall, t.Key)).ForEach(t => sintralFunctions.LoadAndUpdateRowFunction(t));
 
                     IRepositoryProvider globalRepositoryProvider = DependencyInjectionFactory.GetInstance<IRepositoryProvider>();
 
-                    if (FileReport.Warnings.Any(warningItem => warningItem.TypeOfWarning == FileReport.WarningType.WarningGauge))
+                    if (FileReport.Warnings.Any(warningItem => warningItem.TypeOfWarning == FileReport.WarningType.MachineGaugeChanged))
                     {
                         templateManager.ChangeGauge(patternInClosure.PatternProject, patternCollection.MachineData.Attrib.Gauges.GaugeId);
                     }

@@ -161,7 +161,7 @@ namespace Phx.Components.UI.MainWindow.Service
         // A file saved by a newer version gets its own message built from the error text and the
         // file path; every other failure shows the first reported error, or nothing when the list
         // is empty.
-        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.FileVersionNewer));
+        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.OnlyForNewerRelease));
         if (errorItem != null)
         {
           new TaskDialog()
@@ -244,7 +244,7 @@ namespace Phx.Components.UI.MainWindow.Service
       else
       {
         ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
-        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.FileVersionNewer));
+        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.OnlyForNewerRelease));
         if (errorItem != null)
         {
           new TaskDialog()
@@ -295,7 +295,7 @@ namespace Phx.Components.UI.MainWindow.Service
       else
       {
         ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
-        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.FileVersionNewer));
+        ErrorItem errorItem = FileReport.Errors.FirstOrDefault<ErrorItem>((Func<ErrorItem, bool>) (err => err.TypeOfError == FileReport.ErrorType.OnlyForNewerRelease));
         if (errorItem != null)
         {
           new TaskDialog()

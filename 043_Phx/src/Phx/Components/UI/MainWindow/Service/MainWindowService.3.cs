@@ -126,7 +126,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 // A version that is too high gets a dialog naming the item; any other failure
                 // falls back to a generic dialog that shows only the id, because itemName may be
                 // empty when the item was not found.
-                FileReport.ErrorItem patternVersionError = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == FileReport.ErrorType.PatternVersionTooHigh);
+                FileReport.ErrorItem patternVersionError = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == FileReport.ErrorType.OnlyForNewerRelease);
                 if (patternVersionError != null)
                 {
                     TaskDialog td = new TaskDialog
@@ -654,7 +654,7 @@ namespace Phx.Components.UI.MainWindow.Service
         /// </summary>
         private void ShowTemplateLoadedMessage()
         {
-            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.PatternParameterTemplateLoadSuccessful,
+            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful,
                                            string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()),
                                            TranslationManager.Translation["MsgBox_Title_Note"].ToString(),
                                            System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
@@ -666,7 +666,7 @@ namespace Phx.Components.UI.MainWindow.Service
         /// </summary>
         private static void ShowVersionErrorIfAny(string instructionKey, string itemName)
         {
-            FileReport.ErrorItem patternVersionError = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == FileReport.ErrorType.PatternVersionTooHigh);
+            FileReport.ErrorItem patternVersionError = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == FileReport.ErrorType.OnlyForNewerRelease);
             if (patternVersionError != null)
             {
                 TaskDialog td = new TaskDialog

@@ -460,7 +460,7 @@ namespace Phx.Components.UI.MainWindow.Service {
             // A dialog appears only when the error list holds a FileVersionError. Any other
             // failure returns false with no message from this method.
             if (t1.Result != true) {
-                var error = Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.FileVersionError);
+                var error = Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
 
                 if (error != null) {
                     TaskDialog dialog = new() {
@@ -490,7 +490,7 @@ namespace Phx.Components.UI.MainWindow.Service {
 
             // show a suppressable message if the template is successfully loaded
             if (showInformationMessageBoxForTemplate) {
-                PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.Note, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Information);
+                PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Information);
             }
 
             // Modify flags are reset a second time only when no errors were recorded, so a file

@@ -81,7 +81,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
                     #region Pattern archive
                     // With the I3PPA start option the file path is not stored, so the loaded
                     // pattern keeps whatever path it had.
-                    if (!StartupArguments.IsOption(StartOptions.I3PPA))
+                    if (true /* other version: !StartupArguments.IsOption(StartOptions.I3PPA) (no such start option here) */)
                     {
                         patternCollectionDesign.MetaData.FilePath = filename;
                     }
@@ -116,7 +116,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
         if (!loadSuccess)
         {
             //open error dialog 
-            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionMissMatch);
+            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
 
             if (err is not null)
             {
@@ -197,7 +197,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
 
         if (!success)
         {
-            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionMissMatch);
+            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
             if (err is not null)
             {
                 new TaskDialog
@@ -329,7 +329,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
         // dialog, unlike the other open methods.
         if (! ma.Result)
         {
-            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionMissMatch);
+            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
             if (err is not null)
             {
                 new TaskDialog
@@ -367,7 +367,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
         if (showInformationMessageBoxForTemplate)
         {
             PhxSuppressibleMessageBox.Show(
-                PhxSuppressibleMessageBox.MessageBoxName.PatternParameterTemplateLoadSuccesful,
+                PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful,
                 string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()),
                 TranslationManager.Translation["MsgBox_Title_Note"].ToString(),
                 MessageBoxButton.OK,
@@ -503,7 +503,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
         ke.Wait();
         if (! ke.Result)
         {
-            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionMissMatch);
+            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
             if (err is not null)
             {
                 new TaskDialog
@@ -520,7 +520,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             {
                 // A missing knitting element container gets its own message; every other failure
                 // uses the general text, both formatted with the file name.
-                var errorKeyTranslation = FileReport.Errors.Any(item => item.TypeOfError == ErrorType.KnittingElementContainerNotFound)
+                var errorKeyTranslation = false /* other version: FileReport.Errors.Any(item => item.TypeOfError == ErrorType.KnittingElementContainerNotFound) (no such error here) */
                     ? TranslationManager.Translation["CantLoadKEContainer"].ToString()
                     : TranslationManager.Translation["CantLoadKE"].ToString();
 
@@ -570,7 +570,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             if (showInformationMessageBoxForTemplate)
             {
                 PhxSuppressibleMessageBox.Show(
-                    PhxSuppressibleMessageBox.MessageBoxName.PatternParameterTemplateLoadSuccesful,
+                    PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful,
                     string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()),
                     TranslationManager.Translation["MsgBox_Title_Note"].ToString(),
                     MessageBoxButton.OK,
@@ -646,7 +646,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
 
         if (!success)
         {
-            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionMissMatch);
+            var err = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
             if (err is not null)
             {
                 new TaskDialog

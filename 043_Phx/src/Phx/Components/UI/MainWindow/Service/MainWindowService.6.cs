@@ -121,7 +121,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 // A dialog is shown only for a file-version error. Other load errors have already
                 // gone to the output messages, so the method just returns false.
-                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.InvalidFileVersion);
+                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
 
                 if (errItem != null)
                 {
@@ -155,7 +155,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             if (showInformationMessageBoxForTemplate)
             {
-                PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.PatternParameterTemplateSuccessfullyLoaded,
+                PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful,
                     string.Format(TranslationManager.Translation[Strings.ResourceManager.MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()),
                     TranslationManager.Translation[Strings.ResourceManager.MsgBox_Title_Note].ToString(),
                     MessageBoxButton.OK,
@@ -212,7 +212,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
                         // With the NoFileLoad start option, the opened file is not recorded as the
                         // project's file.
-                        if (!StartupArguments.IsOption(StartOptions.NoFileLoad))
+                        if (true /* other version: !StartupArguments.IsOption(StartOptions.NoFileLoad) (no such start option here) */)
                         {
                             patternCollection.MetaData.FilePath = filename;
 
@@ -246,7 +246,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             if (!success)
             {
-                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.InvalidFileVersion);
+                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
 
                 if (errItem != null)
                 {
@@ -319,7 +319,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
                         InitKwPattern(patternCollection.PatternProject);
 
-                        if (!StartupArguments.IsOption(StartOptions.NoFileLoad))
+                        if (true /* other version: !StartupArguments.IsOption(StartOptions.NoFileLoad) (no such start option here) */)
                         {
                             patternCollection.MetaData.FilePath = filename;
 
@@ -352,7 +352,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             if (!success)
             {
-                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.InvalidFileVersion);
+                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
 
                 if (errItem != null)
                 {
@@ -539,7 +539,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 // A GKS version error takes priority over a general file-version error. Any other
                 // error is shown as text from the first reported error.
-                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.InvalidGksFileVersion);
+                var errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.ConvertWithNewGKSRequired);
 
                 if (errItem != null)
                 {
@@ -552,7 +552,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 }
                 else
                 {
-                    errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.InvalidFileVersion);
+                    errItem = FileReport.Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease);
                     if (errItem != null)
                     {
                         var taskDialog = new TaskDialog();

@@ -289,56 +289,57 @@ namespace Phx.Components.UI.MainWindow.Service
                 bool templateLoaded = false;
                 switch (newKnittingElementDialog.SelectedKnittingElementType)
                 {
-                    case KnittingElementTypes.PatternElementModule:
+                    case KnittingElementTypes.Module:
                         // Only the module types listed below build anything. Any other module type
                         // falls out of the inner switch and the dialog closes with no element
                         // created.
                         switch (newKnittingElementDialog.SelectedModuleType)
                         {
-                            case ModuleTypes.Standard:
-                            case ModuleTypes.Shape_InsertModuleWithdrawerExtern:
-                            case ModuleTypes.Shape_InsertModuleWithdrawerIntern:
-                            case ModuleTypes.Shape_ModuleWithdrawerExtern:
-                            case ModuleTypes.Block_Module_all_rows:
-                            case ModuleTypes.Block_Module_mirrored_every_2_Row:
-                            case ModuleTypes.NBU_RowCreationPlusModuleBlockBack_Sides:
-                            case ModuleTypes.NBU_RowCreationPlusModuleBlockFront_Sides:
-                            case ModuleTypes.PatternRim_Round_L_outer:
-                            case ModuleTypes.PatternRim_Round_R_outer:
-                            case ModuleTypes.PatternRim_Round_L_inner:
-                            case ModuleTypes.PatternRim_Round_R_inner:
-                            case ModuleTypes.NBU_StandardBackSaveWidth:
-                                {
-                                    // An empty template path means no template was chosen, and
-                                    // loading is skipped.
-                                    if (InterProcessData.GetPatternParameterTemplatePathForModule() != string.Empty)
-                                    {
-                                        if (!instance.LoadSetupDataTemplateForKnittingElement(newKnittingElementDialog.ModuleData.PatternProject, InterProcessData.GetPatternParameterTemplatePathForModule()))
-                                        {
-                                            // A failed load is reported but does not stop the
-                                            // element being built; it is then created without the
-                                            // template values.
-                                            MessageBox.Show(string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadFailed"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Hand);
-                                        }
-                                        else
-                                        {
-                                            templateLoaded = true;
-                                        }
-                                    }
-                                    // Runs whether or not the load succeeded, and always before
-                                    // InitKnittingElement, so the project's from-template state is
-                                    // set before the element is shown.
-                                    instance.CheckAndSetIsFromTemplateAtStartup(newKnittingElementDialog.ModuleData.PatternProject);
-                                    InitKnittingElement(newKnittingElementDialog.ModuleData);
-                                    if (templateLoaded)
-                                    {
-                                        // The success note comes after initialisation so it shows
-                                        // over the newly built element. It is a suppressible box,
-                                        // so the user can turn it off.
-                                        PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.Ok, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                                    }
-                                    break;
-                                }
+                            // other version: the module types this arm builds (Standard, withdrawer, block, NBU, pattern rim modules) are no ModuleTypes here
+                            // case ModuleTypes.Standard:
+                            // case ModuleTypes.Shape_InsertModuleWithdrawerExtern:
+                            // case ModuleTypes.Shape_InsertModuleWithdrawerIntern:
+                            // case ModuleTypes.Shape_ModuleWithdrawerExtern:
+                            // case ModuleTypes.Block_Module_all_rows:
+                            // case ModuleTypes.Block_Module_mirrored_every_2_Row:
+                            // case ModuleTypes.NBU_RowCreationPlusModuleBlockBack_Sides:
+                            // case ModuleTypes.NBU_RowCreationPlusModuleBlockFront_Sides:
+                            // case ModuleTypes.PatternRim_Round_L_outer:
+                            // case ModuleTypes.PatternRim_Round_R_outer:
+                            // case ModuleTypes.PatternRim_Round_L_inner:
+                            // case ModuleTypes.PatternRim_Round_R_inner:
+                            // case ModuleTypes.NBU_StandardBackSaveWidth:
+                                // {
+                                    // // An empty template path means no template was chosen, and
+                                    // // loading is skipped.
+                                    // if (InterProcessData.GetPatternParameterTemplatePathForModule() != string.Empty)
+                                    // {
+                                        // if (!instance.LoadSetupDataTemplateForKnittingElement(newKnittingElementDialog.ModuleData.PatternProject, InterProcessData.GetPatternParameterTemplatePathForModule()))
+                                        // {
+                                            // // A failed load is reported but does not stop the
+                                            // // element being built; it is then created without the
+                                            // // template values.
+                                            // MessageBox.Show(string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadFailed"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Hand);
+                                        // }
+                                        // else
+                                        // {
+                                            // templateLoaded = true;
+                                        // }
+                                    // }
+                                    // // Runs whether or not the load succeeded, and always before
+                                    // // InitKnittingElement, so the project's from-template state is
+                                    // // set before the element is shown.
+                                    // instance.CheckAndSetIsFromTemplateAtStartup(newKnittingElementDialog.ModuleData.PatternProject);
+                                    // InitKnittingElement(newKnittingElementDialog.ModuleData);
+                                    // if (templateLoaded)
+                                    // {
+                                        // // The success note comes after initialisation so it shows
+                                        // // over the newly built element. It is a suppressible box,
+                                        // // so the user can turn it off.
+                                        // PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                                    // }
+                                    // break;
+                                // }
                         }
                         break;
                     case KnittingElementTypes.ColorArrangement:
@@ -360,7 +361,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         InitColorArrangement(newKnittingElementDialog.ColorArrangementData);
                         if (templateLoaded)
                         {
-                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.Ok, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         }
                         break;
                     case KnittingElementTypes.ModuleArrangement:
@@ -379,7 +380,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         InitModuleArrangement(newKnittingElementDialog.ModuleArrangementData);
                         if (templateLoaded)
                         {
-                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.Ok, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         }
                         break;
                     case KnittingElementTypes.PatternElement:
@@ -398,7 +399,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         InitPatternElement(newKnittingElementDialog.PatternElementData);
                         if (templateLoaded)
                         {
-                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.Ok, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                            PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.LoadModule_TemplateLoadedSuccessful, string.Format(TranslationManager.Translation["MainWindow_TaskDialog_PatternParameterTemplateLoadSuccessful"].ToString(), InterProcessData.GetPatternParameterTemplatePathForModule()), TranslationManager.Translation["MsgBox_Title_Note"].ToString(), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         }
                         break;
                 }
@@ -564,9 +565,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     // size or shape is created, so these are built using those settings.
                     instance.LoadDefaultOptions(shapeCollection);
                     templateManager.LoadTemplates(shapeCollection);
-                    // Passing throwExceptionOnError: false lets a missing or bad setup template
-                    // file not stop the shape being created.
-                    DependencyInjectionFactory.GetInstance<IUserTemplates>().LoadParameterTableData(shapeCollection.PatternProject, InterProcessData.GetSelectedSetupTemplateFileFullyFashion(), throwExceptionOnError: false);
+                    DependencyInjectionFactory.GetInstance<IUserTemplates>().LoadParameterTableData(shapeCollection.PatternProject, InterProcessData.GetSelectedSetupTemplateFileFullyFashion() /* throwExceptionOnError: false - other version: no such option here */);
                     NewShapeSizeParameter shapeSizeParameter = new NewShapeSizeParameter
                     {
                         Name = "M"
@@ -592,8 +591,8 @@ namespace Phx.Components.UI.MainWindow.Service
                 else
                 {
                     // IsFirstWiden selects the First stepping logic; otherwise Continuous is used.
-                    FirstWideningAfterStartSteppingLogic firstWideningLogic = ((INewLineShapeDialogBase)newLineShapeDialog).IsFirstWiden ? FirstWideningAfterStartSteppingLogic.First : FirstWideningAfterStartSteppingLogic.Continuous;
-                    shapeCollectionViewModel = instance.CreateNewLineShape(((INewLineShapeDialogBase)newLineShapeDialog).SelectedInputType, ((INewLineShapeDialogBase)newLineShapeDialog).SelectedUnit, firstWideningLogic, createDefaultSize: true);
+                    FirstWideningAfterStartSteppingLogic firstWideningLogic = ((INewLineShapeDialogBase)newLineShapeDialog).IsFirstWiden ? FirstWideningAfterStartSteppingLogic.Horizontal : FirstWideningAfterStartSteppingLogic.Vertical;
+                    shapeCollectionViewModel = instance.CreateNewLineShape(((INewLineShapeDialogBase)newLineShapeDialog).SelectedInputType, ((INewLineShapeDialogBase)newLineShapeDialog).SelectedUnit, firstWideningLogic, createLines: true);
                 }
                 shapeCollectionViewModel.ShapeCollection.MetaData.Description = ((INewLineShapeDialogBase)newLineShapeDialog).Comment;
                 shapeCollectionViewModel.ShapeCollection.MetaData.Name = ((INewLineShapeDialogBase)newLineShapeDialog).ProjectName;

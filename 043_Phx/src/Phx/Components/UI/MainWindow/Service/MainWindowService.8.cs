@@ -96,15 +96,15 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             }
             else
             {
-                // IsFirstWiden true maps to WidenOrKeep; false maps to WidenOnNextStitch.
+                // IsFirstWiden true maps to Horizontal; false maps to Vertical.
                 FirstWideningAfterStartSteppingLogic startSteppingLogic;
                 if (dialog.IsFirstWiden)
                 {
-                    startSteppingLogic = FirstWideningAfterStartSteppingLogic.WidenOrKeep;
+                    startSteppingLogic = FirstWideningAfterStartSteppingLogic.Horizontal;
                 }
                 else
                 {
-                    startSteppingLogic = FirstWideningAfterStartSteppingLogic.WidenOnNextStitch;
+                    startSteppingLogic = FirstWideningAfterStartSteppingLogic.Vertical;
                 }
 
                 kwShapeViewModel = lineShape.CreateNewLineShapeKw(
@@ -170,7 +170,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
 
             // Kw projects are first graded and converted to a line shape holding only the selected
             // sizes. Other kinds are used as they are.
-            if (dialog.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Kw)
+            if (dialog.ShapeData.PatternProject.ProjectKind == PatternProjectKind.PatternKw)
             {
                 var kwShapeViewModel = ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(dialog.ShapeData.PatternProject)
                     .ShapeCollectionViewModel;
@@ -364,7 +364,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
 
             // Kw projects are graded and converted to a line shape holding only the selected sizes
             // before the design pattern is built.
-            if (dialog.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Kw)
+            if (dialog.ShapeData.PatternProject.ProjectKind == PatternProjectKind.PatternKw)
             {
                 var kwShapeViewModel = ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(dialog.ShapeData.PatternProject)
                     .ShapeCollectionViewModel;

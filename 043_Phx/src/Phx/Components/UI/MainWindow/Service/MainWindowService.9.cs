@@ -197,7 +197,7 @@ namespace Phx.Components.UI.MainWindow.Service
                                                        InstructionText = TranslationManager.Translation["MainWindow_TaskDialog_TextM1plusImportFault"].ToString(),
                                                        Text = impres.ResultKind.ToString()
                                                    };
-                                          if (impres.ResultKind == ImportResultKind.ErrorMessage)
+                                          if (impres.ResultKind == ImportResultKind.ExceptionThrown)
                                           {
                                               td.DetailsExpandedLabel = @"Exception Info";
                                               // Only ErrorMessage results carry an exception, so
@@ -232,7 +232,7 @@ namespace Phx.Components.UI.MainWindow.Service
             // On this key, HwSchMode 1 is treated as hardware acceleration being off. A missing
             // key, a missing value or a value that is not a DWORD shows nothing.
             const string registrypathWindows10 = @"SYSTEM\CurrentControlSet\Control\GraphicsDrivers";
-            var regKeyWindows10 = Registry.LocalMachine.OpenSubKey(registrypathWindows10);
+            var regKeyWindows10 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registrypathWindows10);
             if (regKeyWindows10 != null)
             {
                 object hwSchMode = regKeyWindows10.GetValue(@"HwSchMode");
@@ -247,7 +247,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     {
                         // The user can switch this warning off, and the suppression is stored
                         // under the EnableHardAccelerationMessageBox name.
-                        PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.EnableHardAccelerationMessageBox, message, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        PhxSuppressibleMessageBox.Show(PhxSuppressibleMessageBox.MessageBoxName.SystemCheck_HwAccelerationNotEnabled, message, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                 }
             }
@@ -272,7 +272,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     InstructionText = TranslationManager.Translation["MainWindow_TaskDialog_TextM1plusImportFault"].ToString(),
                     Text = result.ResultKind.ToString()
                 };
-                if (result.ResultKind == ImportResultKind.ErrorMessage)
+                if (result.ResultKind == ImportResultKind.ExceptionThrown)
                 {
                     td.DetailsExpandedLabel = @"Exception Info";
                     td.DetailsExpandedText = result.Exception.ToString();
@@ -280,7 +280,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
                 // Unsupported or older versions show only the version message and return early;
                 // the TaskDialog built above is never shown for them.
-                if (result.ResultKind == ImportResultKind.NotImportableVersion || result.ResultKind == ImportResultKind.OlderFileVersion)
+                if (result.ResultKind == ImportResultKind.VersionUnsupported /* other version: || result.ResultKind == ImportResultKind.OlderFileVersion (no such result here) */)
                 {
                     PhxMessageBox.Show(TranslationManager.Translation["FileIO_ErrorMsgBox_VersionUnsupported"].ToString());
                     return false;
@@ -291,7 +291,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 return false;
             }
 
-            if (result.ResultKind == ImportResultKind.EmptyById)
+            if (false /* other version: result.ResultKind == ImportResultKind.EmptyById (no such result here) */)
                 return false;
 
             // A pattern that needs features not available here is cleaned up before returning,
@@ -305,7 +305,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             // Conversion40 results take the KW initialisation path; every other accepted result
             // uses the normal pattern initialisation.
-            if (result.ResultKind != ImportResultKind.Conversion40)
+            if (true /* other version: result.ResultKind != ImportResultKind.Conversion40 (no such result here) */)
             {
                 InitPattern(result.PatternCollection.PatternProject);
             }
@@ -347,7 +347,7 @@ namespace Phx.Components.UI.MainWindow.Service
             patColl.MetaData.FilePath = filename;
 
             //set defaults
-            patColl.MachineData.Init(255, 8, 8, SetupType.Compact, false, 0.0d, true);
+            patColl.MachineData.Init(255, 8, 8, SetupType.Setup2, false, 0.0d, true);
 
             var patProj = ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patColl.PatternProject);
 
@@ -356,7 +356,7 @@ namespace Phx.Components.UI.MainWindow.Service
             Application.Current.MainWindow = temporaryWindowToHoldLifeCycle;
 
             var initialMachineData = DependencyInjectionFactory.GetInstance<IMachineData>();
-            initialMachineData.Init(255, 8, 8, SetupType.Compact, false, 0.0d, true);
+            initialMachineData.Init(255, 8, 8, SetupType.Setup2, false, 0.0d, true);
             IMachineSelectionDialog machineSelectionDlg = DependencyInjectionFactory.GetInstance<IMachineSelectionDialog>();
             machineSelectionDlg.Init(patProj, initialMachineData, true);
             machineSelectionDlg.DoModal(null, false);
@@ -374,7 +374,7 @@ namespace Phx.Components.UI.MainWindow.Service
             // no pickup module.
             var singlePatternCreatingInfo = new SinglePatternCreatingInfo
                                             {
-                                                CombUsage = machineData.Attrib.Comb.IsAvailable ? CombUsage.ForEveryNewYarnElement : CombUsage.Without,
+                                                CombUsage = machineData.Attrib.Comb.IsAvailable ? CombUsage.Comb : CombUsage.None,
                                                 UseClamp = machineData.Attrib.Clamp.IsClampPossible,
                                                 UsePickupAfterPressOff = false,
                                                 PickupAfterPressOffKnittingElement = default(UnionKeKeyOrId),
@@ -383,12 +383,12 @@ namespace Phx.Components.UI.MainWindow.Service
                                                 UseStart = false,
                                                 RowRangeMarkKeys = null,
                                                 StartData = null,
-                                                SelectedFabricType = FabricType.Normal
+                                                SelectedFabricType = FabricType.FullyFashion
                                             };
 
             PatternDataInitInfo initInfo = new PatternDataInitInfo
             {
-                SelectedFabricType = FabricType.Normal
+                SelectedFabricType = FabricType.FullyFashion
             };
 
             // The pattern data has to be initialised before the first order is created. The row
@@ -408,7 +408,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             // Only the listed element kinds are imported into the new single pattern; a null
             // result aborts the import before the pattern is initialised.
-            if (sintralCheckImport.ImportSimX(filename, new List<ImportOptionEnum> { ImportOptionEnum.RowsMarker, ImportOptionEnum.Diamond, ImportOptionEnum.Pinti, ImportOptionEnum.Braid, ImportOptionEnum.HighDensity, ImportOptionEnum.Frame }, singlePatternData) == null)
+            if (sintralCheckImport.ImportSimX(filename, new List<ImportOptionEnum> { /* other version: ImportOptionEnum.RowsMarker, ImportOptionEnum.Diamond, ImportOptionEnum.Pinti, ImportOptionEnum.Braid, ImportOptionEnum.HighDensity, ImportOptionEnum.Frame (no such import options here) */ }, singlePatternData) == null)
                 return false;
 
             InitPattern(patColl.PatternProject);

@@ -339,7 +339,7 @@ namespace Phx.Components.UI.MainWindow.Service
             newPatternElement.CreatePatternElement(needles, rows);
 
             newPatternElement.MetaData.Name = TranslationManager.Translation["NewPatternElement"].ToString();
-            newPatternElement.MetaData.Source = PatternElementSource.PatternEditor;
+            newPatternElement.MetaData.Source = PatternElementSource.UserGenerated;
 
             //Load Templates and Settings
             DependencyInjectionFactory.GetInstance<ITemplateManager>().LoadTemplates(newPatternElement, null);
@@ -359,7 +359,7 @@ namespace Phx.Components.UI.MainWindow.Service
             IMcJacquardPatternElementData newMcJacquardPatternElement = DependencyInjectionFactory.GetInstance<IMcJacquardPatternElementData>();
             newMcJacquardPatternElement.CreatePatternElement(needles, rows);
             newMcJacquardPatternElement.MetaData.Name = TranslationManager.Translation["NewMcJacquardPatternElement"].ToString();
-            newMcJacquardPatternElement.MetaData.Source = PatternElementSource.PatternEditor;
+            newMcJacquardPatternElement.MetaData.Source = PatternElementSource.UserGenerated;
 
             //Load Templates and Settings
             DependencyInjectionFactory.GetInstance<ITemplateManager>().LoadTemplates(newMcJacquardPatternElement, null);
@@ -521,7 +521,7 @@ namespace Phx.Components.UI.MainWindow.Service
             Phx.Components.Infrastructure.ApplicationSettings.SetSplashscreen(false);
             // The grading shape dialog is shown non-modally, so the temporary window is not closed
             // here and stays open after this method returns.
-            dialog.DoNonModal();           
+            dialog.DoNonModal(Application.Current.MainWindow);           
         }
 
         /// <summary>
@@ -736,7 +736,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
                 // Only successful opens with a live main window outside test runs are added to the
                 // recent files list.
-                if (result && Application.Current.MainWindow != null && !StartupArguments.IsOption(StartOptions.testing))
+                if (result && Application.Current.MainWindow != null && true /* other version: !StartupArguments.IsOption(StartOptions.testing) (no such start option here) */)
                 {
                     RecentFileService.Add(new Uri(filename));
                 }
@@ -836,7 +836,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isEventsEnabled;
                 // A version error gets its own message with the found version and file path; any
                 // other failure shows the first error or an empty text.
-                if (Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.VersionError) is {} versionError)
+                if (Errors.FirstOrDefault(err => err.TypeOfError == ErrorType.OnlyForNewerRelease) is {} versionError)
                 {
                     new TaskDialog
                     {

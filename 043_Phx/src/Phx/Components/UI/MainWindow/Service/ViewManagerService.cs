@@ -547,7 +547,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 var stateDataViewModels = MainWindowViewModel.GetOpenDocumentWindowViewModels().OfType<IDocumentWindowStateDataViewModelBase>().ToList();
 
-                if (stateDataBase.StateKind == StateKind.Module)
+                if (stateDataBase.StateKind == StateKind.KnittingElement)
                 {
                     var stateData = stateDataBase as IModuleStateData;
                     if (stateData != null && GetAllViews(stateData).Any())
@@ -743,7 +743,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 var models = MainWindowViewModel.GetOpenDocumentWindowViewModels().OfType<IDocumentWindowModuleViewViewModel>().ToList();
                 var key = moduleState.Module.Key.Key;
-                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.Module))
+                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.KnittingElement))
                 {
                     models.ForEach(itm =>
                     {
@@ -890,7 +890,7 @@ namespace Phx.Components.UI.MainWindow.Service
                     }
                 }
 
-                if (stateDataBase.StateKind == StateKind.Module)
+                if (stateDataBase.StateKind == StateKind.KnittingElement)
                 {
                     var stateData = stateDataBase as IModuleStateData;
 
@@ -1487,8 +1487,8 @@ namespace Phx.Components.UI.MainWindow.Service
             switch (knittingElementType)
             {
                 case ModuleTypes.StartElement:
-                case ModuleTypes.End:
-                case ModuleTypes.KnittingElementSwitch:
+                // case ModuleTypes.End: (other version)
+                // case ModuleTypes.KnittingElementSwitch: (other version)
                 {
                     vmfRasterViewOptionsViewModel.VmfKnittingElementFilterOptionViewModel.IsFilterActive = true;
                     vmfRasterViewOptionsViewModel.VmfKnittingElementFilterOptionViewModel.ShowDesignRows = false;
@@ -1651,7 +1651,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 return false;
             }
 
-            if (MainWindowViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CapCollar && stateDataViewParameterBase is OpenRasterViewKnittingElementParameter)
+            if (false /* other version: MainWindowViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CapCollar (no such project kind here) */ && stateDataViewParameterBase is OpenRasterViewKnittingElementParameter)
             {
                 return false;
             }

@@ -414,7 +414,7 @@ public class ViewPositionSynchronizationService
             // Region states are expanded-state data that belong to a single pattern. They are
             // first mapped into the design state, and all other states are then reached from
             // there.
-            if (stateDataBase.StateKind == StateKind.Region)
+            if (false /* other version: stateDataBase.StateKind == StateKind.Region (no such state kind here) */)
             {
                 if (stateDataBase is IExpandedStateData expandedStateData)
                 {
@@ -635,7 +635,7 @@ public class ViewPositionSynchronizationService
                             }
                             else if (stateData.StateKind == StateKind.Expanded
                                      || stateData.StateKind == StateKind.Technic
-                                     || stateData.StateKind == StateKind.Region)
+                                     || false /* other version: stateData.StateKind == StateKind.Region (no such state kind here) */)
                             {
                                 // Get Data from module collection
                                 IModuleRegionHost? moduleRegionHost =
@@ -761,11 +761,9 @@ public class ViewPositionSynchronizationService
                         if (openCaView.KnittingActionViewModelBase.KeyOrId.Key.Equals(keKey))
                         {
                             ushort targetNeedlePosition =
-                                stateRowData.GetOrDefault<INeedleDataCaOffsetX>(NeedleDataKind
-                                    .NeedleDataCaOffsetX)[needlePosition];
+                                stateRowData.GetOrDefault<INeedleDataCaOffsetX>(NeedleDataKind.CaOffsetX)[needlePosition];
                             ushort targetOffsetY =
-                                stateRowData.GetOrDefault<INeedleDataCaOffsetY>(NeedleDataKind
-                                    .NeedleDataCaOffsetY)[needlePosition];
+                                stateRowData.GetOrDefault<INeedleDataCaOffsetY>(NeedleDataKind.CaOffsetY)[needlePosition];
 
                             IRowData? caRowData = null;
 
@@ -773,7 +771,7 @@ public class ViewPositionSynchronizationService
                             // design state no colour arrangement view is ever moved.
                             if (stateData.StateKind == StateKind.Expanded
                                 || stateData.StateKind == StateKind.Technic
-                                || stateData.StateKind == StateKind.Region)
+                                || false /* other version: stateData.StateKind == StateKind.Region (no such state kind here) */)
                             {
                                 caRowData = openCaView.StateData.GetRowByIndex((int)targetOffsetY);
                             }
