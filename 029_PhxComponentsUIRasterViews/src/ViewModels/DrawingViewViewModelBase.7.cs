@@ -678,9 +678,9 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
             initialPosition = new Position<ushort>(offsetX.Value, offsetY.Value);
         }
 
-        ApplicationService.ModuleService.OpenViewForModule(PatternProjectData, module2.Key.UnFlaggedKey, zoomValueInPercent: ZoomValue,
-                                                                  knittingElementFilterOptions: patternFilterOptions, useStateScriptLineType: true,
-                                                                  initialPosition: initialPosition);
+        ApplicationService.ModuleService.OpenViewForModule(PatternProjectData, module2.Key.UnFlaggedKey, zoomValue: ZoomValue,
+                                                                  filter: patternFilterOptions, /* useStateScriptLineType: true - other version: no state script line type here */
+                                                                  offset: initialPosition);
 
         return true;
     }

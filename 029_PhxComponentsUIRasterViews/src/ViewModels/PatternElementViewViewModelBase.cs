@@ -71,7 +71,7 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
         {
             // A new command object is returned on every read, so bindings that read the property
             // twice hold separate instances.
-            return new((object param) => { this.OnSetTransparentExecute(); }, (object param) => { return this.OnSetTransparentCanExecute(param); }, isAction: true)
+            return new(() => { this.OnSetTransparentExecute(); }, (object param) => { return this.OnSetTransparentCanExecute(param); } /* , isAction: true - other version: no such command kind here */)
             {
                 LabelTranslationKey = "SymbolView_ContextMenu_SetTransparent"
             };

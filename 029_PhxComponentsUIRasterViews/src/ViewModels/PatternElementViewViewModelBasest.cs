@@ -189,7 +189,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
             if (this.openFormMarksTableCommand == null)
             {
                 // Lazy creation
-                this.openFormMarksTableCommand = new(this.OpenFormMarksTableCommandExecute, this.OpenFormMarksTableCommandCanExecute, isAction: true)
+                this.openFormMarksTableCommand = new(this.OpenFormMarksTableCommandExecute, this.OpenFormMarksTableCommandCanExecute /* , isAction: true - other version: no such command kind here */)
                 {
                     ImageSourceSmallKey = "ShapeMarkings16",
                     LabelTranslationKey = "SymbolView_ContextMenu_OpenFormMarksTable",
@@ -209,7 +209,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
         get
         {
             // The can-execute lambda ignores its parameter and always passes false.
-            return new(this.OnCreateJacquardFromSelectionCommandExecute, (object o) => { return this.OnOpenJacquardConfigDialogCanExecute(false); }, isAction: true)
+            return new(this.OnCreateJacquardFromSelectionCommandExecute, (object o) => { return this.OnOpenJacquardConfigDialogCanExecute(false); } /* , isAction: true - other version: no such command kind here */)
             {
                 LabelTranslationKey = "SymbolView_ContextMenu_OpenJacquardDialogFromSelection",
                 HelpTopic = HelpTopicId.JacquardDialogFromSelection,
@@ -226,7 +226,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
         get
         {
             // A new command object is built on every read of the property.
-            return new(this.OnOpenLocalModuleExecute, this.OnOpenLocalModuleCanExecute, isAction: true)
+            return new(this.OnOpenLocalModuleExecute, this.OnOpenLocalModuleCanExecute /* , isAction: true - other version: no such command kind here */)
             {
                 LabelTranslationKey = "SymbolView_ContextMenu_ModuleEdit",
                 HotKey = HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.OpenModuleForEditing, typeof(IHotkeyConfigurationDrawingView)),
@@ -242,7 +242,7 @@ public partial class PatternElementViewViewModelBasest : DrawingViewViewModelBas
     {
         get
         {
-            return new(this.OnShowModuleInKnitExplorerExecute, this.OnShowModuleInKnitExplorerCanExecute, isAction: true)
+            return new(this.OnShowModuleInKnitExplorerExecute, this.OnShowModuleInKnitExplorerCanExecute /* , isAction: true - other version: no such command kind here */)
             {
                 LabelTranslationKey = "SymbolView_ContextMenu_ShowKeInKnitExplorer",
                 ImageSourceSmallKey = "KnittingElementExplorerIcon"

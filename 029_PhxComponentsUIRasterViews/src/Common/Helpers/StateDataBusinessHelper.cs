@@ -613,25 +613,27 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
                             var checkForReferenceSymbol = !(symbolId[leftRefColumnIndex] is SymbolId.ReferenceSymbol);
                             // Search, repeat and alternative excess-width rows always get
-                            // reference symbols with NoTransfer in the new columns.
+                            // reference symbols in the new columns (their NoTransfer knock-up is
+                            // another version's).
                             if (row.IsSearchRow() || row.IsRepeatRow() || row.IsAlternativeExcessWidthRow())
                             {
                                 for (var i = firstNewColumnIndex; i <= lastNewColumnIndex; i++)
                                 {
-                                    knockUpFront[i] = NeedleActionId.NoTransfer;
-                                    knockUpRear[i] = NeedleActionId.NoTransfer;
+                                    // other version: knockUpFront[i] = NeedleActionId.NoTransfer; (no such action here)
+                                    // other version: knockUpRear[i] = NeedleActionId.NoTransfer; (no such action here)
                                     symbolId[i] = SymbolId.ReferenceSymbol;
                                 }
                             }
                             else if (checkForReferenceSymbol)
                             {
-                                // Other rows get Transfer and NoInformation, unless the nearest
-                                // reference column holds a reference symbol. In that case the
-                                // cells are marked AddedExtra with NoTransfer.
+                                // Other rows get NoInformation, unless the nearest reference
+                                // column holds a reference symbol. In that case the cells are
+                                // marked AddedExtra (the Transfer/NoTransfer knock-ups are
+                                // another version's).
                                 for (var i = firstNewColumnIndex; i <= lastNewColumnIndex; i++)
                                 {
-                                    knockUpFront[i] = NeedleActionId.Transfer;
-                                    knockUpRear[i] = NeedleActionId.Transfer;
+                                    // other version: knockUpFront[i] = NeedleActionId.Transfer; (no such action here)
+                                    // other version: knockUpRear[i] = NeedleActionId.Transfer; (no such action here)
                                     symbolId[i] = SymbolId.NoInformation;
                                 }
                             }
@@ -639,8 +641,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                             {
                                 for (var i = firstNewColumnIndex; i <= lastNewColumnIndex; i++)
                                 {
-                                    knockUpFront[i] = NeedleActionId.NoTransfer;
-                                    knockUpRear[i] = NeedleActionId.NoTransfer;
+                                    // other version: knockUpFront[i] = NeedleActionId.NoTransfer; (no such action here)
+                                    // other version: knockUpRear[i] = NeedleActionId.NoTransfer; (no such action here)
                                     symbolId[i] = SymbolId.AddedExtra;
                                 }
                             }
@@ -994,7 +996,9 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             var insertRowParam = new InsertRowParameter
             {
                 InsertMode = InsertModeKind.Duplicate,
-                CopyMode = CopyModeKind.DrawingAttributes,
+                // DrawingAttributes (other version): the row with its needle and control data, as
+                // the selection's row duplicate below copies it.
+                CopyMode = CopyModeKind.NeedleData | CopyModeKind.ControlData,
                 InsertCount = 1,
                 InsertDirection = InsertDirectionVerticalKind.Above,
                 DeselectNewRows = duplicateRowIndex + 1 == lastIndex,
@@ -1335,17 +1339,17 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                             {
                                 // In color arrangement states, column 0 and the complete color
                                 // columns get AddedExtra, and all other columns get the reference
-                                // symbol. Every cell gets NoTransfer.
+                                // symbol (the NoTransfer knock-up is another version's).
                                 if (i == 0 || completeColorColumns[i])
                                 {
-                                    knockUpFront[i] = NeedleActionId.NoTransfer;
-                                    knockUpRear[i] = NeedleActionId.NoTransfer;
+                                    // other version: knockUpFront[i] = NeedleActionId.NoTransfer; (no such action here)
+                                    // other version: knockUpRear[i] = NeedleActionId.NoTransfer; (no such action here)
                                     symbolId[i] = SymbolId.AddedExtra;
                                 }
                                 else
                                 {
-                                    knockUpFront[i] = NeedleActionId.NoTransfer;
-                                    knockUpRear[i] = NeedleActionId.NoTransfer;
+                                    // other version: knockUpFront[i] = NeedleActionId.NoTransfer; (no such action here)
+                                    // other version: knockUpRear[i] = NeedleActionId.NoTransfer; (no such action here)
                                     symbolId[i] = SymbolId.ReferenceSymbol;
                                 }
                             }

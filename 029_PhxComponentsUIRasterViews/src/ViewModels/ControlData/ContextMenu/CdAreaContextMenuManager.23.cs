@@ -148,10 +148,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 					}
 					else
 					{
-						// An item is flagged only when its repository key equals the attribute
-						// cast to Key16; every other repository item of the scanned kind is
-						// cleared by the same call.
-						void setGlobalFlagOnContextMenuRepositoryItemViewModel(ContextMenuRepositoryItemViewModel vmItemDef) => vmItemDef.IsGlobalState = vmItemDef.Repository.Key == (Key16)drawingAttribute;
+						// An item is flagged only when its repository's table item has the key of
+						// the attribute's table item (the other version's keyed repository items:
+						// the key is read through the table item here); every other repository item
+						// of the scanned kind is cleared by the same call.
+						void setGlobalFlagOnContextMenuRepositoryItemViewModel(ContextMenuRepositoryItemViewModel vmItemDef) => vmItemDef.IsGlobalState = vmItemDef.Repository is Phx.Components.ViewModelFactory.Base.Table.TableItem.ITableItemRefBaseViewModel { DataItem: { } repositoryDataItem } && drawingAttribute is ITableItemRefBase drawingAttributeItem && repositoryDataItem.Key == drawingAttributeItem.Key;
 
 						if (drawingAttribute is IControlDataBaseRw controlDataBaseRw)
 						{
