@@ -23,7 +23,7 @@ namespace Phx.Components.Technic
         private IYarnCarrierCommonFunctions common;
         private IConfigurationData configData;
         private NeedlePositionConverter converter;
-        private PresserFootType presserFootType;
+        private Phx.Components.Data.PatternData.Machine.PresserFootType presserFootType;
         private int distanceClampToNeedleBedNic32;
         private int[] ycOnTrack;
         private int lastModifiedRowIndex;
@@ -281,7 +281,7 @@ namespace Phx.Components.Technic
                                     // The working direction in the last row inside the cycle
                                     // decides the side. Moving right-to-left means the left home
                                     // position is aligned.
-                                    if (dict[colorId].currentDirection == CarriageDirection.RL)
+                                    if (dict[colorId].currentDirection == CarriageDirection.RightToLeft)
                                     {
                                         byte modifiedHLHomePos = firstHLHome;
 
@@ -1158,7 +1158,7 @@ namespace Phx.Components.Technic
 
                                 bool ycNearShapeBorder = configData.DoOptimizeYd ? ycStateDict[colorId].ycMetaData.distanceToLeftFabricBorderNic32 == 0 : ycStateDict[colorId].ycMetaData.distanceToLeftFabricBorderNic32 < item.CabinetWidth;
 
-                                if ((elementCount > 0 || ycStateDict[colorId].notOptimizable || ycNearShapeBorder) && ycStateDict[colorId].ycMetaData.currentDirection == CarriageDirection.RL)
+                                if ((elementCount > 0 || ycStateDict[colorId].notOptimizable || ycNearShapeBorder) && ycStateDict[colorId].ycMetaData.currentDirection == CarriageDirection.RightToLeft)
                                 {
                                     // Get HL yc
                                     IRowData changeRow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
@@ -1265,9 +1265,9 @@ namespace Phx.Components.Technic
                 {
                     Key16 colorId = item.YcColorKey;
                     if (item.AbsoluteYcPosNic32 != 0
-                        && item.Clamp != ClampInstruction.Disabled
-                        && item.Clamp != ClampInstruction.CollectionClampWait
-                        && item.BorderPos != YCBorderPos.SENYarnCarrier)
+                        && true /* item.Clamp != ClampInstruction.Disabled: other version */
+                        && true /* item.Clamp != ClampInstruction.CollectionClampWait: other version */
+                        && item.BorderPos != YCBorderPos.SenPos)
                     {
                         var itemDic = (Dictionary<Key16, YarnCarrierMetaData>)currentRow.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
                         bool found2 = false;
@@ -1657,7 +1657,7 @@ namespace Phx.Components.Technic
                             ydOptState.outsideRight = false;
                             ydOptState.outsideLeft = false;
 
-                            if (dictEntry.currentDirection == CarriageDirection.LR)
+                            if (dictEntry.currentDirection == CarriageDirection.LeftToRight)
                             {
                                 // Racking widens the knitted color range only in its direction
                                 // when checking whether the carrier reached the border.
@@ -2858,25 +2858,27 @@ namespace Phx.Components.Technic
                 }
                 elem2nic32 += ydStaggeringNic32;
 
-                // Always true after adding a positive staggering. The offset is rounded up to
-                // whole needles.
-                if (elem2nic32 >= 0)
-                {
-                    int to = converter.Nic32RangeToNeedle(elem2nic32, RoundingType.RoundUp);
-                    IRowData row = State.GetRowByIndex(item.knitOutRowIndex);
-                    IControlDataYcsRw ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
-                    var control = ycs.First(x => x.YcColorKey.Key == item.thisYcColorKey.Key);
-                    control.BorderPos = YCBorderPos.UserDefined;
-                    control.BorderPosOffsetNeedle = (ushort)to;
-                    row.Set(ControlDataKind.Ycs, ycs);
-
-                    overrunCalculator.RestoreState(row.RowIndex > 0 ? row.RowIndex - 1 : 0);
-                    for (int rowIndex = row.RowIndex; rowIndex < State.NrOfRows; rowIndex++)
-                    {
-                        overrunCalculator.Start(rowIndex, rowIndex);
-                        overrunCalculator.SaveState(rowIndex);
-                    }
-                }
+                // (other version: YCBorderPos holds no UserDefined, and this whole branch writes the user-defined
+                // border offset of the knit-out row and replays the overrun from there)
+                // // Always true after adding a positive staggering. The offset is rounded up to
+                // // whole needles.
+                // if (elem2nic32 >= 0)
+                // {
+                //     int to = converter.Nic32RangeToNeedle(elem2nic32, RoundingType.RoundUp);
+                //     IRowData row = State.GetRowByIndex(item.knitOutRowIndex);
+                //     IControlDataYcsRw ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
+                //     var control = ycs.First(x => x.YcColorKey.Key == item.thisYcColorKey.Key);
+                //     control.BorderPos = YCBorderPos.UserDefined;
+                //     control.BorderPosOffsetNeedle = (ushort)to;
+                //     row.Set(ControlDataKind.Ycs, ycs);
+                // 
+                //     overrunCalculator.RestoreState(row.RowIndex > 0 ? row.RowIndex - 1 : 0);
+                //     for (int rowIndex = row.RowIndex; rowIndex < State.NrOfRows; rowIndex++)
+                //     {
+                //         overrunCalculator.Start(rowIndex, rowIndex);
+                //         overrunCalculator.SaveState(rowIndex);
+                //     }
+                // }
             }
         }
 
