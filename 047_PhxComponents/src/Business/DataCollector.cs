@@ -265,7 +265,7 @@ namespace Phx.Components.Business
                 takeDownMainItems[takeDownMain.Key.Value].RowRangeInfo.To = rowData.RowNumber;
                 
             }
-            if (takeDownMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain._No_take_down)
+            if (false /* takeDownMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain._No_take_down (other version) */)
             {
                 // Rows with the no-take-down instruction are counted under a fixed key of their
                 // own. That item is created on demand, unlike the registered take-down keys.
@@ -465,7 +465,7 @@ namespace Phx.Components.Business
 
 
             var stitchLengthsFront = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
-            var keKeyStitchLengthsFront = rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex).GetWriteable();
+            var keKeyStitchLengthsFront = rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
 
             //Wert im Needle-Buffer, Zeile aus aktuellem Slot (<ControlDataKind.SlotNumber>) nullen für fehlenden Wert im <ControlDataKind.StitchLengthFront>
             if (stitchLengthsFront.Key != null) keKeyStitchLengthsFront.Replace(Key16.Empty, stitchLengthsFront.Key.Value);
@@ -489,7 +489,7 @@ namespace Phx.Components.Business
                     if (addItem)
                     {
                         var needleRear = needleActions[i].Rear;
-                        addItem = needleRear == NeedleActionId.S || needleRear == NeedleActionId.Q;
+                        addItem = false; // other version: needleRear == NeedleActionId.S || needleRear == NeedleActionId.Q
                     }
                     if (addItem)
                     {
@@ -611,7 +611,7 @@ namespace Phx.Components.Business
                     if (addItem)
                     {
                         var needleFront = needleActions[i].Front;
-                        addItem = needleFront == NeedleActionId.S || needleFront == NeedleActionId.Q;
+                        addItem = false; // other version: needleFront == NeedleActionId.S || needleFront == NeedleActionId.Q
                     }
                     if (addItem)
                     {
@@ -706,7 +706,7 @@ namespace Phx.Components.Business
         public static void CollectStitchLengthAndNeedleActionsFront(IRowData rowData, Dictionary<string, IStatisticStitchLengthWithNeedleActionItem> storageStitchLengthWithNeedleActionItems, System.Collections.BitArray[]? selectionInformation)
         {
             var stitchLengthsFront = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
-            var keKeyStitchLengthsFront = rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndex).GetWriteable();
+            var keKeyStitchLengthsFront = rowData.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
 
             if (stitchLengthsFront.Key != null) keKeyStitchLengthsFront.Replace(Key16.Empty, stitchLengthsFront.Key.Value);
 
@@ -727,7 +727,7 @@ namespace Phx.Components.Business
                     if (addItem)
                     {
                         var needleRear = needleActions[i].Rear;
-                        addItem = needleRear == NeedleActionId.S || needleRear == NeedleActionId.Q;
+                        addItem = false; // other version: needleRear == NeedleActionId.S || needleRear == NeedleActionId.Q
                     }
                     if (addItem)
                     {
@@ -859,7 +859,7 @@ namespace Phx.Components.Business
                     if (addItem)
                     {
                         var needleFront = needleActions[i].Front;
-                        addItem = needleFront == NeedleActionId.S || needleFront == NeedleActionId.Q;
+                        addItem = false; // other version: needleFront == NeedleActionId.S || needleFront == NeedleActionId.Q
                     }
                     if (addItem)
                     {
@@ -968,7 +968,7 @@ namespace Phx.Components.Business
             // so every row yields a key.
             if (!presserFootWData.PresserFootType.HasValue) //only for test database
             {
-                presserFootWData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot);
+                // presserFootWData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot); (other version: PresserFootTypeKind holds no circular foot)
             }
             // Items are keyed by foot type alone. The system side comes from the first row that
             // creates the item, and later rows with another side do not change it.
@@ -999,7 +999,7 @@ namespace Phx.Components.Business
             var systemSide = presserFootEData.SystemSide;
             if (!presserFootEData.PresserFootType.HasValue) //only for test database
             {
-                presserFootEData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot);
+                // presserFootEData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot); (other version: PresserFootTypeKind holds no circular foot)
             }
             // The E data follows the same rules as W: it defaults to the circular foot, is keyed
             // by foot type, and keeps the system side from the first row.
@@ -1059,7 +1059,7 @@ namespace Phx.Components.Business
             // value yields a key.
             if (!rackingRearType.RackingType.HasValue)//only for test database
             {
-                rackingRearType.SetRackingType(RackingTypeKind.HalfNeedlePitch);
+                rackingRearType.SetRackingType(RackingTypeKind.Half);
             }
 
             if (rackingRearValue.Value.HasValue)
@@ -1114,7 +1114,7 @@ namespace Phx.Components.Business
                 {
                     // Staggering keys are created on demand and tagged with the staggering-data
                     // table kind.
-                    yarnCarrierStaggeringItems.Add(yarnCarrierStaggering.Key.Value, new StatisticTableBaseItem(yarnCarrierStaggering.Key.Value, TableKind.YarnCarrierStaggeringData));
+                    yarnCarrierStaggeringItems.Add(yarnCarrierStaggering.Key.Value, new StatisticTableBaseItem(yarnCarrierStaggering.Key.Value, TableKind.Ydi));
                 }
 
                 // From Row
@@ -1143,7 +1143,7 @@ namespace Phx.Components.Business
             {
                 if (!yarnCarrierStaggeringItems.ContainsKey(yarnCarrierSlot.Key.Value))
                 {
-                    yarnCarrierStaggeringItems.Add(yarnCarrierSlot.Key.Value, new StatisticTableBaseItem(yarnCarrierSlot.Key.Value, TableKind.YarnCarrierStaggeringCorrection));
+                    yarnCarrierStaggeringItems.Add(yarnCarrierSlot.Key.Value, new StatisticTableBaseItem(yarnCarrierSlot.Key.Value, TableKind.Yci));
                 }
 
                 // From Row
@@ -1168,7 +1168,7 @@ namespace Phx.Components.Business
             {
                 if (!platingOffsetItems.ContainsKey(yarnCarrierPlatingOffset.Key.Value))
                 {
-                    platingOffsetItems.Add(yarnCarrierPlatingOffset.Key.Value, new StatisticTableBaseItem(yarnCarrierPlatingOffset.Key.Value, TableKind.YarnCarrierPlatingOffsetData));
+                    platingOffsetItems.Add(yarnCarrierPlatingOffset.Key.Value, new StatisticTableBaseItem(yarnCarrierPlatingOffset.Key.Value, TableKind.Ypi));
                 }
 
                 // From Row
@@ -1192,7 +1192,7 @@ namespace Phx.Components.Business
                 key.Key = Convert.ToUInt16(yarnCarrierPlatingOffset.YpiInstruction.Value);
                 if (!platingOffsetItems.ContainsKey(key))
                 {
-                    platingOffsetItems.Add(key, new StatisticTableBaseItem(key, TableKind.YarnCarrierPlatingOffsetData));
+                    platingOffsetItems.Add(key, new StatisticTableBaseItem(key, TableKind.Ypi));
                 }
 
                 // From Row

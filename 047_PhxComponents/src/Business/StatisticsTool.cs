@@ -35,8 +35,8 @@ namespace Phx.Components.Business
 
             // Needle actions and knitting elements share one combined total only for knitting and
             // tubular states.
-            StatisticsToolDataContainer.SetCombineNeedleActionAndKnittingElements(stateDataBase.StateKind == StateKind.Knitting ||
-                                                                                  stateDataBase.StateKind == StateKind.Tubular);
+            StatisticsToolDataContainer.SetCombineNeedleActionAndKnittingElements(false /* stateDataBase.StateKind == StateKind.Knitting ||
+                                                                                  stateDataBase.StateKind == StateKind.Tubular (other version) */);
 
             // Refreshed before any row is read, so the row data the collectors read is updated
             // first.
@@ -68,7 +68,7 @@ namespace Phx.Components.Business
                 DataCollector.CollectNeedleActions(currentRowData, StatisticsToolDataContainer.Storage.NeedleActions, selectionInformation);
                 DataCollector.CollectKnittingElements(currentRowData, StatisticsToolDataContainer.Storage.KnittingElements, selectionInformation);
 
-                DataCollector.CollectYarnColors(currentRowData, StatisticsToolDataContainer.Storage.YarnColorsFront, NeedleDataKind.YarnColor1, selectionInformation);
+                DataCollector.CollectYarnColors(currentRowData, StatisticsToolDataContainer.Storage.YarnColorsFront, NeedleDataKind.ColorIndexFront, selectionInformation);
                 // Front and rear stitch lengths go into the same table, so their shares are taken
                 // over both beds together.
                 DataCollector.CollectStitchLengthFront(currentRowData, StatisticsToolDataContainer.Storage.StitchLengths, selectionInformation);
@@ -79,7 +79,7 @@ namespace Phx.Components.Business
 
                 // Yarn carriers are counted only for sinker states. For other states their table
                 // stays empty.
-                if (stateDataBase.StateKind == StateKind.Sinker)
+                if (false /* stateDataBase.StateKind == StateKind.Sinker (other version) */)
                 {
                     DataCollector.CollectYarnCarriers(currentRowData, StatisticsToolDataContainer.Storage.YarnCarriers);
                 }

@@ -47,11 +47,11 @@ public class StatisticsToolDataContainer
             }
         }
 
-        foreach (Key16 itK2 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.CarriageSpeedSetting))
+        foreach (Key16 itK2 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.CarriageSpeed))
         {
             if (!Storage.CarriageSpeeds.ContainsKey(itK2))
             {
-                Storage.CarriageSpeeds.Add(itK2, new StatisticTableBaseItem(itK2, Phx.Components.Data.PatternData.Tables.TableKind.CarriageSpeedSetting));
+                Storage.CarriageSpeeds.Add(itK2, new StatisticTableBaseItem(itK2, Phx.Components.Data.PatternData.Tables.TableKind.CarriageSpeed));
             }
         }
 
@@ -71,19 +71,19 @@ public class StatisticsToolDataContainer
             }
         }
 
-        foreach (Key16 itK5 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.PresserFootCorrectionM1Machine))
+        foreach (Key16 itK5 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.PresserFootCorrection))
         {
             if (!Storage.PresserFootCorrections.ContainsKey(itK5))
             {
-                Storage.PresserFootCorrections.Add(itK5, new StatisticTableBaseItem(itK5, Phx.Components.Data.PatternData.Tables.TableKind.PresserFootCorrectionM1Machine));
+                Storage.PresserFootCorrections.Add(itK5, new StatisticTableBaseItem(itK5, Phx.Components.Data.PatternData.Tables.TableKind.PresserFootCorrection));
             }
         }
 
-        foreach (Key16 itK6 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.CycleCounter))
+        foreach (Key16 itK6 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.Cycle))
         {
             if (!Storage.CycleCounters.ContainsKey(itK6))
             {
-                Storage.CycleCounters.Add(itK6, new StatisticTableBaseItem(itK6, Phx.Components.Data.PatternData.Tables.TableKind.CycleCounter));
+                Storage.CycleCounters.Add(itK6, new StatisticTableBaseItem(itK6, Phx.Components.Data.PatternData.Tables.TableKind.Cycle));
             }
         }
 

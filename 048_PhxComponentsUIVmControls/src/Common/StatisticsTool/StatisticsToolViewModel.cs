@@ -368,10 +368,10 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool
                         case StatisticsToolTab.Cycle:
                             ActiveViewModel = CycleContainerViewModel;
                             break;
-                        case StatisticsToolTab.Racking:
+                        case StatisticsToolTab.RackingCorrection:
                             ActiveViewModel = RackingContainerViewModel;
                             break;
-                        case StatisticsToolTab.PresserFoot:
+                        case StatisticsToolTab.PresserFootCorrection:
                             ActiveViewModel = PresserFootContainerViewModel;
                             break;
                         case StatisticsToolTab.NeedleData:
@@ -583,17 +583,17 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool
             // stays in place.
             if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
             {
-                if (PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType !=
+                if (true /* PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType !=
                     PresserFootType.PresserFootSFB_12N &&
                     PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.PresserFootType !=
-                    PresserFootType.PresserFootAFA)
+                    PresserFootType.PresserFootAFA (other version) */)
                 {
                     // The presser foot tab is kept only for the SFB_12N and AFA presser foot
                     // types.
                     list.Remove(PresserFootContainerViewModel);
                 }
 
-                if (PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.Infinity)
+                if (false /* PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.Infinity (other version) */)
                 {
                     // The fournisseur tab is hidden when the active feed wheel type is Infinity.
                     list.Remove(FournisseurContainerViewModel);

@@ -21,10 +21,10 @@ public class NeedleDataContainerViewModel : BaseContainerViewModel<StatisticsToo
 		StatisticsToolViewModel = statisticsToolViewModel;
 		// Read once, so a later change to the storage flag does not change the list built here.
 		bool combineNeedleActionAndKnittingElements = StatisticsToolViewModel.StatisticsToolDataStorage.CombineNeedleActionAndKnittingElements;
-		NeedleActionSubContainerViewModel = new NeedleActionsSubContainerViewModel(this, isNeedleAction: true, combineNeedleActionAndKnittingElements);
+		NeedleActionSubContainerViewModel = new NeedleActionsSubContainerViewModel(this, showNeedleActions: true, combineNeedleActionAndKnittingElements);
 		// This instance is always created and always passes isCombined true, even when it is left
 		// out of SubContainers.
-		KnittingElementSubContainerViewModel = new NeedleActionsSubContainerViewModel(this, isNeedleAction: false, isCombined: true);
+		KnittingElementSubContainerViewModel = new NeedleActionsSubContainerViewModel(this, showNeedleActions: false, showKnittingElements: true);
 		ColorSubContainerViewModel = new ColorSubContainerViewModel(this);
 		Name = TranslationManager.Translation["StatisticsTool_MainTab_NeedleData"].ToString();
 		IconResource = "NeedleActionStitch";

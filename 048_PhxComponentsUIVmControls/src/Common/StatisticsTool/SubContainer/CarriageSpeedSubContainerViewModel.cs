@@ -49,10 +49,10 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             // KeyNotFoundException inside the sort.
             var sortLookup = new Dictionary<TableItemCarriageSpeedType, int>
             {
-                [TableItemCarriageSpeedType.Unknown] = 0,
-                [TableItemCarriageSpeedType.Modified] = 1,
-                [TableItemCarriageSpeedType.SystemValue] = 2,
-                [TableItemCarriageSpeedType.RH] = 2,
+                // [TableItemCarriageSpeedType.Unknown] = 0, (other version)
+                // [TableItemCarriageSpeedType.Modified] = 1, (other version)
+                // [TableItemCarriageSpeedType.SystemValue] = 2, (other version)
+                // [TableItemCarriageSpeedType.RH] = 2, (other version)
             };
 
             // List.Sort is unstable, so rows that compare equal may come out in any order.
@@ -60,7 +60,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             {
                 // Group rank comes first, for example Modified (1) before SystemValue (2) gives 1
                 // - 2 = -1.
-                int comparisonBySortGroup = sortLookup[itemLeft.TableItemCarriageSpeedViewModel.ItemType] - sortLookup[itemRight.TableItemCarriageSpeedViewModel.ItemType];
+                int comparisonBySortGroup = 0; // other version: sortLookup[itemLeft.TableItemCarriageSpeedViewModel.ItemType] - sortLookup[itemRight.TableItemCarriageSpeedViewModel.ItemType] (the lookup ranks only other versions' types)
 
                 if (comparisonBySortGroup != 0)
                 {

@@ -20,7 +20,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         public override int ActiveSubTab => NeedleDataContainerViewModel.ActiveSubTab;
 
         public ColorSubContainerViewModel(MainContainer.NeedleDataContainerViewModel needleActionContainerViewModel)
-            : base(Dialogs.Common.StatisticsTool.StatisticsToolTab.YarnColor)
+            : base(Dialogs.Common.StatisticsTool.StatisticsToolTab.NeedleData)
         {
             NeedleDataContainerViewModel = needleActionContainerViewModel;
             YarnColors = NeedleDataContainerViewModel.StatisticsToolViewModel.StatisticsToolDataStorage.YarnColorsFront;
@@ -55,16 +55,16 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             // Create sort-lookup
             Dictionary<Data.PatternData.Tables.TableColorTypes, int> sortLookup = new()
             {
-                [Data.PatternData.Tables.TableColorTypes.Background] = 0,
-                [Data.PatternData.Tables.TableColorTypes.TeethConnectorFiller] = 1,
-                [Data.PatternData.Tables.TableColorTypes.YarnBackground] = 2,
-                [Data.PatternData.Tables.TableColorTypes.Proglatches] = 3,
-                [Data.PatternData.Tables.TableColorTypes.RollerActions] = 4,
-                [Data.PatternData.Tables.TableColorTypes.ClipDefinition] = 5,
-                [Data.PatternData.Tables.TableColorTypes.ClipActions] = 6,
-                [Data.PatternData.Tables.TableColorTypes.DiveActions] = 7,
-                [Data.PatternData.Tables.TableColorTypes.ThreadSaver] = 7,
-                [Data.PatternData.Tables.TableColorTypes.KnitValue] = 7
+                // [Data.PatternData.Tables.TableColorTypes.Background] = 0, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.TeethConnectorFiller] = 1, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.YarnBackground] = 2, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.Proglatches] = 3, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.RollerActions] = 4, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.ClipDefinition] = 5, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.ClipActions] = 6, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.DiveActions] = 7, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.ThreadSaver] = 7, (other version)
+                // [Data.PatternData.Tables.TableColorTypes.KnitValue] = 7, (other version)
             };
 
             // Order is type rank, then MainIndex, then SubIndex. DiveActions, ThreadSaver and
@@ -72,7 +72,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             // missing from sortLookup makes the indexer throw.
             FormattedYarnColors.Sort((leftItem, rightItem) =>
             {
-                var result = sortLookup[leftItem.TableItemColorViewModel.ColorType] - sortLookup[rightItem.TableItemColorViewModel.ColorType];
+                var result = 0; // other version: sortLookup[leftItem.TableItemColorViewModel.ColorType] - sortLookup[rightItem.TableItemColorViewModel.ColorType] (the lookup ranks only other versions' types)
                 if (result != 0)
                 {
                     return result;
@@ -90,7 +90,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 return leftItem.TableItemColorViewModel.SubIndex - rightItem.TableItemColorViewModel.SubIndex;
             });
 
-            Name = Translation.TranslationManager.Translation["StatisticsTool_SubTab_Colors"].ToString();
+            Name = Phx.Translation.TranslationManager.Translation["StatisticsTool_SubTab_Colors"].ToString();
             IconResource = "YarnColors16";
         }
     }

@@ -46,14 +46,14 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             // cycle type makes the indexer throw.
             Dictionary<Data.PatternData.Tables.TableItemCycleType, int> sortLookup = new()
             {
-                [Data.PatternData.Tables.TableItemCycleType.Action] = 1,
-                [Data.PatternData.Tables.TableItemCycleType.KnittingCounter] = 0,
-                [Data.PatternData.Tables.TableItemCycleType.Time] = 0
+                // [Data.PatternData.Tables.TableItemCycleType.Action] = 1, (other version)
+                // [Data.PatternData.Tables.TableItemCycleType.KnittingCounter] = 0, (other version)
+                // [Data.PatternData.Tables.TableItemCycleType.Time] = 0 (other version)
             };
 
             FormattedCycles.Sort((itemLeft, itemRight) =>
                 {
-                    var result = sortLookup[itemLeft.TableItemCycleViewModel.ItemType] - sortLookup[itemRight.TableItemCycleViewModel.ItemType];
+                    var result = 0; // other version: sortLookup[itemLeft.TableItemCycleViewModel.ItemType] - sortLookup[itemRight.TableItemCycleViewModel.ItemType] (the lookup ranks only other versions' types)
 
                     if (result != 0)
                     {

@@ -33,7 +33,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         public NeedleActionsSubContainerViewModel(NeedleDataContainerViewModel needleActionContainerViewModel,
             bool showNeedleActions,
             bool showKnittingElements)
-            : base(StatisticsToolTab.Needlefeed)
+            : base(StatisticsToolTab.NeedleData)
         {
             NeedleDataContainerViewModel = needleActionContainerViewModel;
             ShowNeedleActions = showNeedleActions;
@@ -41,7 +41,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             NeedleActions = NeedleDataContainerViewModel.StatisticsToolViewModel.StatisticsToolDataStorage.NeedleActions;
             // The module count column is only shown at knitting start and only when knitting
             // elements are listed.
-            ShowCountModules = NeedleDataContainerViewModel.StatisticsToolViewModel.StateData.StateKind == StateKind.KnittingStart &&
+            ShowCountModules = false /* NeedleDataContainerViewModel.StatisticsToolViewModel.StateData.StateKind == StateKind.KnittingStart (other version) */ &&
                                showKnittingElements;
 
             INeedleActionViewModel needleActionViewModel = Factory.GetNeedleActionViewModel();

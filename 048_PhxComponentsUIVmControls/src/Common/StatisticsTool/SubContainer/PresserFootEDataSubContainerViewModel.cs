@@ -32,13 +32,13 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 // also leaves the symbol empty.
                 switch (statisticPresserFootData.Value.PresserFootSide)
                 {
-                    case PresserFootSystemSide.Left:
+                    case PresserFootSystemSide.Front:
                         pressFootSystemSide = "v";
                         break;
-                    case PresserFootSystemSide.Right:
+                    case PresserFootSystemSide.Rear:
                         pressFootSystemSide = "^";
                         break;
-                    case PresserFootSystemSide.Both:
+                    case PresserFootSystemSide.Automatic:
                         pressFootSystemSide = "";
                         break;
                 }
@@ -50,20 +50,20 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 // handles, show an empty label.
                 switch (statisticPresserFootData.Value.PresserFootType)
                 {
-                    case PresserFootTypeKind.Two:
+                    case PresserFootTypeKind.Type1:
                         pressfootTypeKind = "1";
                         break;
-                    case PresserFootTypeKind.Four:
+                    case PresserFootTypeKind.Type2:
                         pressfootTypeKind = "2";
                         break;
-                    case PresserFootTypeKind.ThreeAB:
+                    case PresserFootTypeKind.Type3AB:
                         pressfootTypeKind = "3AB";
                         break;
 
-                    case PresserFootTypeKind.ThreeA:
+                    case PresserFootTypeKind.Type3A:
                         pressfootTypeKind = "3A";
                         break;
-                    case PresserFootTypeKind.ThreeB:
+                    case PresserFootTypeKind.Type3B:
                         pressfootTypeKind = "3B";
                         break;
                 }

@@ -31,13 +31,13 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 // empty.
                 switch (statisticPresserFootData.Value.PresserFootSide)
                 {
-                    case PresserFootSystemSide.Left:
+                    case PresserFootSystemSide.Front:
                         pressFootSystemSide = "v";
                         break;
-                    case PresserFootSystemSide.Right:
+                    case PresserFootSystemSide.Rear:
                         pressFootSystemSide = "^";
                         break;
-                    case PresserFootSystemSide.Both:
+                    case PresserFootSystemSide.Automatic:
                         pressFootSystemSide = "";
                         break;
                 }
@@ -46,25 +46,25 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 
                 switch (statisticPresserFootData.Value.PresserFootType)
                 {
-                    case PresserFootTypeKind.Two:
+                    case PresserFootTypeKind.Type1:
                         pressfootTypeKind = "1";
                         break;
-                    case PresserFootTypeKind.Four:
+                    case PresserFootTypeKind.Type2:
                         pressfootTypeKind = "2";
                         break;
-                    case PresserFootTypeKind.ThreeAB:
+                    case PresserFootTypeKind.Type3AB:
                         pressfootTypeKind = "3AB";
                         break;
 
-                    case PresserFootTypeKind.ThreeA:
+                    case PresserFootTypeKind.Type3A:
                         pressfootTypeKind = "3A";
                         break;
-                    case PresserFootTypeKind.ThreeB:
+                    case PresserFootTypeKind.Type3B:
                         pressfootTypeKind = "3B";
                         break;
                     // TenD is labelled "10". Keep this switch aligned with the E variant when
                     // adding types, since they are maintained separately.
-                    case PresserFootTypeKind.TenD:
+                    case PresserFootTypeKind.Type10:
                         pressfootTypeKind = "10";
                         break;
                 }

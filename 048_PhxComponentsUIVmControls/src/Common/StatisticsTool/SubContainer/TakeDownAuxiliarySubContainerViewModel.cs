@@ -14,7 +14,7 @@ public class TakeDownAuxiliarySubContainerViewModel : BaseContainerViewModel<UI.
 	/// Initializes a new instance of the <see cref="TakeDownAuxiliarySubContainerViewModel"/> class.
 	/// </summary>
 	/// <param name="takeDownContainerViewModel">The take down container view model.</param>
-	public TakeDownAuxiliarySubContainerViewModel(TakeDownContainerViewModel takeDownContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.KnittingElements)
+	public TakeDownAuxiliarySubContainerViewModel(TakeDownContainerViewModel takeDownContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.TakeDown)
 	{
 		TakeDownContainerViewModel = takeDownContainerViewModel;
 

@@ -16,7 +16,7 @@ public class TakeDownMainSubContainerViewModel : BaseContainerViewModel<UI.Dialo
 	/// <summary>
 	/// Initializes a new instance of the <see cref="TakeDownMainSubContainerViewModel" /> class.
 	/// </summary>
-	public TakeDownMainSubContainerViewModel(TakeDownContainerViewModel takeDownContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.KnittingElements)
+	public TakeDownMainSubContainerViewModel(TakeDownContainerViewModel takeDownContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.TakeDown)
 	{
 		TakeDownContainerViewModel = takeDownContainerViewModel;
 

@@ -14,9 +14,9 @@ public class YarnCarrierYcsSubContainerViewModel : BaseContainerViewModel<UI.Dia
 	/// <summary>
 	/// Initializes a new instance of the <see cref="YarnCarrierYcsSubContainerViewModel" /> class.
 	/// </summary>
-	public YarnCarrierYcsSubContainerViewModel(YarnCarrierContainerViewModel yarnCarrierContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.NeedlePlungingSinkersSpacers)
+	public YarnCarrierYcsSubContainerViewModel(YarnCarrierContainerViewModel yarnCarrierContainerViewModel) : base(UI.Dialogs.Common.StatisticsTool.StatisticsToolTab.YarnCarrier)
 	{
-		Name = Translation.TranslationManager.Translation["StatisticsTool_SubTab_YarnCarriers"].ToString();
+		Name = Phx.Translation.TranslationManager.Translation["StatisticsTool_SubTab_YarnCarriers"].ToString();
 		IconResource = "YarnCarrierThread16";
 		YarnCarrierContainerViewModel = yarnCarrierContainerViewModel;
 

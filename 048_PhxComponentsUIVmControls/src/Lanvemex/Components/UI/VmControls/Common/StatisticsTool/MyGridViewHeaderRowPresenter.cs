@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Phx.Components.UI.BasicControls.Helpers;
 namespace Phx.Components.UI.VmControls.Common.StatisticsTool
 {

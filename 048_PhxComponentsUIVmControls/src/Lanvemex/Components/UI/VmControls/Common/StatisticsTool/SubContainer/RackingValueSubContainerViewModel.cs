@@ -27,7 +27,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         /// Builds one row per counted racking value, with a type symbol and a direction-prefixed
         /// value, then sorts the rows.
         /// </summary>
-        public RackingValueSubContainerViewModel( RackingContainerViewModel rackingContainerViewModel ) : base( StatisticsToolTab.Main2RackingCorrection )
+        public RackingValueSubContainerViewModel( RackingContainerViewModel rackingContainerViewModel ) : base( StatisticsToolTab.RackingCorrection )
         {
             this.RackingContainerViewModel = rackingContainerViewModel;
 
@@ -44,13 +44,13 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 String rackType = String.Empty;
                 switch ( statisticTableBaseItem.Value.RackingType )
                 {
-                    case RackingTypeKind.RackingPusher:
+                    case RackingTypeKind.Normal:
                         rackType = "N";
                         break;
-                    case RackingTypeKind.RackingHook:
+                    case RackingTypeKind.Transfer:
                         rackType = "U";
                         break;
-                    case RackingTypeKind.RackingMod:
+                    case RackingTypeKind.Half:
                         rackType = "#";
                         break;
                 }
