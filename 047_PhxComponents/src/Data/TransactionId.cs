@@ -4000,6 +4000,9 @@ public enum TransactionId
     YcliSetCorrectionValueVerticalLayingEnd,
     YcliSetCorrectionValueVerticalLayingStart,
     _90001,
+    GradingPointBusiness_JoinGradingPoints_RelativePosition,
+    GradingPointBusiness_MirrorTo,
+    StartCalculationNeededTransactionId,
     #endregion
 
     #region Other names of the ids above

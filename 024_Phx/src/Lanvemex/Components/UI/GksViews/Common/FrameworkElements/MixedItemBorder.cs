@@ -416,7 +416,7 @@ public class MixedItemBorder : Border
                                                                                    })
                                                                             .ToList();
 
-                using TransactionUnit transaction = new(TransactionIds.StartCalculationNeededTransactionId,
+                using TransactionUnit transaction = new(TransactionId.StartCalculationNeededTransactionId,
                                                         true);
 
                 // All MoveCompleted calls run inside the single transaction declared above. It is
@@ -594,7 +594,7 @@ public class MixedItemBorder : Border
     {
         if (DataContext is ReferenceImageViewModel vm)
         {
-            using TransactionUnit _ = new(TransactionIds.StartCalculationNeededTransactionId,
+            using TransactionUnit _ = new(TransactionId.StartCalculationNeededTransactionId,
                                           true);
             // The scale is the displayed size over the source image size. ImageWidth 300 over a
             // Width of 150 gives ScaleX 2. Both scales are written in one transaction.

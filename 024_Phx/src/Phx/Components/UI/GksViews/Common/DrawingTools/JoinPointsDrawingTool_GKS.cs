@@ -24,7 +24,7 @@ internal class JoinPointsDrawingTool_GKS : JoinPointsDrawingToolBase
 
     internal override void EndAction(IGksGradingPoint clickedGradingPoint)
     {
-        using (new TransactionUnit(TransactionIds.GradingPointBusiness_JoinGradingPoints_RelativePosition))
+        using (new TransactionUnit(TransactionId.GradingPointBusiness_JoinGradingPoints_RelativePosition))
         {
             // The join runs as one transaction, so a single undo step reverts it.
             GksViewViewModelBase.ShapingBusiness.GradingPointBusiness.JoinGradingPoints(StartGradingPoint.TableItemGradingPointViewModel, clickedGradingPoint.TableItemGradingPointViewModel, IsHorizontal);

@@ -27,7 +27,7 @@ internal class JoinPointsDrawingTool_NLS : JoinPointsDrawingToolBase
 
     internal override void EndAction(IGksGradingPoint clickedGradingPoint)
     {
-        using (new TransactionUnit(TransactionIds.GradingPointBusiness_JoinGradingPoints_RelativePosition))
+        using (new TransactionUnit(TransactionId.GradingPointBusiness_JoinGradingPoints_RelativePosition))
         {
             GksViewViewModelBase.ShapingBusiness.GradingPointBusiness.JoinGradingPoints(StartGradingPoint.TableItemGradingPointViewModel, clickedGradingPoint.TableItemGradingPointViewModel, IsHorizontal);
         }

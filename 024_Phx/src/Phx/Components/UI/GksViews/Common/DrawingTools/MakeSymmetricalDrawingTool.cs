@@ -27,7 +27,7 @@ internal class MakeSymmetricalDrawingTool : PointsDrawingToolBase
 
     internal void MakeSymmetricalAction(ITableItemGradingPointViewModel gradingPoint)
     {
-        using (new TransactionUnit(TransactionIds.GradingPointBusiness_Mirror))
+        using (new TransactionUnit(TransactionId.TMG_SingleShape_MakeGradingPointSymmetrical))
         {
             (GksViewViewModelBase.ShapingBusiness as IShapingGrading)?.GradingPointBusiness.Mirror(gradingPoint);
         }

@@ -131,7 +131,7 @@ internal class MirrorPointsOnAnyPointAxisDrawingTool : PointsDrawingToolBase
 
     private void EndAction(IGksGradingPoint clickedGradingPoint)
     {
-        using(new TransactionUnit(TransactionIds.GradingPointBusiness_JoinGradingPoints_RelativePosition))
+        using(new TransactionUnit(TransactionId.GradingPointBusiness_JoinGradingPoints_RelativePosition))
         {
             (GksViewViewModelBase.ShapingBusiness as IShapingGrading)?.GradingPointBusiness.MirrorGradingPointOnGradingPointAxis(StartGradingPoint.TableItemGradingPointViewModel, clickedGradingPoint.TableItemGradingPointViewModel, MirrorAxisGradingPoint.TableItemGradingPointViewModel, !IsHorizontal);
         }

@@ -80,7 +80,7 @@ internal class MirrorPointsVerticalOnOriginAxisDrawingTool : PointsDrawingToolBa
 
     private void EndAction(IGksGradingPoint gradingPoint)
     {
-        using (new TransactionUnit(TransactionIds.GradingPointBusiness_MirrorTo))
+        using (new TransactionUnit(TransactionId.GradingPointBusiness_MirrorTo))
         {
             (GksViewViewModelBase.ShapingBusiness as IShapingGrading)?.GradingPointBusiness.MirrorTo(startGradingPoint.TableItemGradingPointViewModel, gradingPoint.TableItemGradingPointViewModel);
         }

@@ -46,13 +46,13 @@ internal class MoveAnchorOfAdditionalShapeElementPointDrawingTool : MoveAnchorOf
         {
             return;
         }
-        using(new TransactionUnit(TransactionIds.ShapeElementBusiness_SetAnchorPointsOfShapeElement))
+        using(new TransactionUnit(TransactionId.ShapeElement_ElementAnchorChanged))
         {
             // A combined anchor sets both the horizontal and the vertical anchor, inside one outer
             // transaction, so undo reverts both together.
             if (Anchor.AnchorViewModelBase is AnchorViewModelHorizontal || Anchor.AnchorViewModelBase is AnchorViewModelCombined)
             {
-                using (new TransactionUnit(TransactionIds.ShapeElementBusiness_SetAnchorPointsOfShapeElement))
+                using (new TransactionUnit(TransactionId.ShapeElement_ElementAnchorChanged))
                 {
                     shaping.FabricPieceBusiness.SetAnchorPointsOfShapeElement(Anchor.AnchorViewModelBase.AdditionalShapeElementViewModel.ShapeElementDataViewModel, Anchor.AnchorViewModelBase.GradingPointBaseShapeElement.TableItemGradingPointViewModel, clickedPointViewModel.TableItemGradingPointViewModel, true);
                 }

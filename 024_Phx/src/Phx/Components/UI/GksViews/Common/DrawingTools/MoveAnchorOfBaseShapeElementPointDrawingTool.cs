@@ -42,7 +42,7 @@ internal class MoveAnchorOfBaseShapeElementPointDrawingTool : MoveAnchorOfShapeE
         {
             return;
         }
-        using (new TransactionUnit(TransactionIds.ShapeElementBusiness_SetAnchorPointsOfShapeElement))
+        using (new TransactionUnit(TransactionId.ShapeElement_ElementAnchorChanged))
         {
             if (Anchor.AnchorViewModelBase is AnchorViewModelHorizontal || Anchor.AnchorViewModelBase is AnchorViewModelCombined)
             {
