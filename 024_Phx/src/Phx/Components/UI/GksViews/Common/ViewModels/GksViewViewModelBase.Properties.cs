@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using Phx.Components.Business;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.GksViews.Common.Selection;
@@ -29,6 +30,20 @@ public abstract partial class GksViewViewModelBase
     protected GksViewViewModelBase(IShapeViewOptionViewModel shapeViewOptionViewModel)
     {
         ShapeViewOptionViewModel = shapeViewOptionViewModel;
+        // Transaction start and close bracket the updates the items collect in
+        // UpdateKindAfterTransaction (as the single shape view models do).
+        ITransactionManager transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
+        transactionManager.TransactionStarted += OnTransactionStarted;
+        transactionManager.TransactionClosed += OnTransactionClosed;
+    }
+
+    /// <summary>Detaches the view from the transaction manager.</summary>
+    public override void Cleanup()
+    {
+        base.Cleanup();
+        ITransactionManager transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
+        transactionManager.TransactionStarted -= OnTransactionStarted;
+        transactionManager.TransactionClosed -= OnTransactionClosed;
     }
 
     /// <summary>The view options of the view.</summary>
@@ -63,6 +78,12 @@ public abstract partial class GksViewViewModelBase
     /// <summary>How often the debug multi refresh command refreshes the view's items.</summary>
     public int MultiRefreshCommandSteps { get; set; }
 
+    /// <summary>
+    /// The key of the knitting range selected in the ribbon (the grading ribbon sets it); the new
+    /// knitting range tool places this range, else the first one of the table.
+    /// </summary>
+    public Key16 SelectedKnittingRangeKey { get; set; }
+
     /// <summary>What the view renews after the running transaction (flags).</summary>
     internal UpdateKindAfterTransaction UpdateKindAfterTransaction { get; set; }
 
@@ -74,9 +95,9 @@ public abstract partial class GksViewViewModelBase
 
     /// <summary>
     /// The items laid over the shapes, in drawing order: the fabric pieces and the reference
-    /// images (both resizable and rotatable).
+    /// images (the mixed item borders hold them as view models).
     /// </summary>
-    public ObservableCollection<ResizeRotateViewModelBase> MixedItems { get; } = new();
+    public ObservableCollection<BasicControls.BaseClasses.ViewModelBase> MixedItems { get; } = new();
 
     /// <summary>The lowest zoom factor the view allows.</summary>
     public double MinZoomFactor { get; protected set; }
