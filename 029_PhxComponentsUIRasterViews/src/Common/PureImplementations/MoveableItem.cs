@@ -28,5 +28,11 @@ namespace Phx.Components.UI.RasterViews.Common.PureImplementations
 		public bool IsMovingFixed => MovingFixedDirectionType == FixedDirectionType.Both;
 
 		#endregion
+
+		/// <summary>
+		/// The rotation angle of the visual a move starts on; the GKS pointer tool turns the mouse
+		/// delta by it before it keeps the allowed direction.
+		/// </summary>
+		public int RotationAngle { get; set; }
 	}
 }

@@ -750,7 +750,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                         // Based on the starting point to move, other points may follow in the direction of the movement.
                         MainShapeLinePointMoveable? interestedMoveableItem;
 
-                        if (shapeLinePointViewModelToMove.ShapeCurveTypeForMainLine == ShapeCurveType.Vario)
+                        if (false /* other version: shapeLinePointViewModelToMove.ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */)
                         {
                             // Check if start point is the end point of another line
                             MainShapeLinePointMoveable? foundPoint = null;
@@ -790,7 +790,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                                 {
                                     if (foundPoint.SingleShapePartViewModelBase is MainShapeLinePointViewModel shapeLinePointViewModel)
                                     {
-                                        if (shapeLinePointViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Vario)
+                                        if (false /* other version: shapeLinePointViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */)
                                         {
                                             addedPoint = null;
                                             foreach (var usedShapeLinePoint in usedShapeLinePoints)
@@ -813,17 +813,17 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                                     foundPoint = addedPoint;
                                 }
                             }
-                            while (foundPoint != null && foundPoint.MainShapeLinePointViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Vario);
+                            while (false /* other version: foundPoint != null && foundPoint.MainShapeLinePointViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */);
                         }
 
                         interestedMoveableItem = usedShapeLinePoints
                            .FirstOrDefault(d => d.MainShapeLinePointViewModel.MainShapeLineViewModel.Equals(shapeLinePointViewModelToMove.NextMainShapeLineViewModel) &&
                                                 d.MainShapeLinePointViewModel.IsCurrentPointLocationLeftHalf.Equals(shapeLinePointViewModelToMove.IsCurrentPointLocationLeftHalf));
 
-                        if (interestedMoveableItem != null &&
+                        if (false /* other version: interestedMoveableItem != null &&
                             interestedMoveableItem.MainShapeLinePointViewModel.
                                                    TableItemShapeLineViewModel.
-                                                   ShapeCurveTypeForMainLine == ShapeCurveType.Vario)
+                                                   ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */)
                         {
                             shapeLinePoints.Add(interestedMoveableItem);
                         }
@@ -832,23 +832,23 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
                         {
                             interestedMoveableItem = interestedMoveableItem switch
                             {
-                                MainShapeLinePointMoveable { SingleShapePartViewModelBase   : MainShapeLinePointViewModel { MainShapeLineViewModel.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine : ShapeCurveType.Vario } shapeLinePointViewModel }point => usedShapeLinePoints
+                                MainShapeLinePointMoveable { SingleShapePartViewModelBase   : MainShapeLinePointViewModel { /* other version: MainShapeLineViewModel.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine : ShapeCurveType.Vario (ShapeCurveType holds no Vario) */ } shapeLinePointViewModel }point when false => usedShapeLinePoints
                                                                                                                                                                                                                              .FirstOrDefault(d => d.MainShapeLinePointViewModel.MainShapeLineViewModel.Equals(shapeLinePointViewModel.NextMainShapeLineViewModel) &&
                                                                                                                                                                                                                                                   d.MainShapeLinePointViewModel.IsCurrentPointLocationLeftHalf
                                                                                                                                                                                                                                                   .Equals(shapeLinePointViewModel.IsCurrentPointLocationLeftHalf)),
                                 _ => null
                             };
 
-                            if (interestedMoveableItem != null &&
+                            if (false /* other version: interestedMoveableItem != null &&
                                 interestedMoveableItem.MainShapeLinePointViewModel.
-                                                       ShapeCurveTypeForMainLine == ShapeCurveType.Vario)
+                                                       ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */)
                             {
                                 shapeLinePoints.Add(interestedMoveableItem);
                             }
                         }
-                        while (interestedMoveableItem != null &&
+                        while (false /* other version: interestedMoveableItem != null &&
                                interestedMoveableItem.MainShapeLinePointViewModel.
-                                                      ShapeCurveTypeForMainLine == ShapeCurveType.Vario);
+                                                      ShapeCurveTypeForMainLine == ShapeCurveType.Vario (ShapeCurveType holds no Vario) */);
                     }
                 }
             }

@@ -528,7 +528,7 @@ public class MainShapeLineViewModelBase : SingleShapePartViewModel, IZIndexed
 
 	private bool NewGradingPointForShapeLineLis_CanExecute(object obj)
 	{
-		if (false /* other version: this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes) (ShapeInputType holds no ShapeSizes) */ && this.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Spiral)
+		if (false /* other version: this.GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.ShapeSizes) (ShapeInputType holds no ShapeSizes) */ && true /* other version: this.TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Spiral (ShapeCurveType holds no Spiral) */)
 		{
 			return true;
 		}
