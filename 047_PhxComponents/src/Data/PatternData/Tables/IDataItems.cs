@@ -267,7 +267,13 @@ public enum LinkingKind
 public enum MarkContentKind
 {
     KnittingElement,
-    PatternElement
+    PatternElement,
+
+    /// <summary>
+    /// A mark just placed by the new shape mark point tool or command of the shape views; no
+    /// knitting or pattern element has been chosen for it yet.
+    /// </summary>
+    New
 }
 
 public enum MultiGaugeYarnKind

@@ -209,7 +209,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
 
         // The mouse position relative to the shape origin is truncated to whole numbers, because
         // line shaping takes integer coordinates.
-        DependencyInjectionFactory.GetInstance<IShapingLineShape>().SingleShapeBusiness.CreateGradingPointForShapeMarkForLineShape(SingleShapeDataViewModel, (int)GksViewViewModelBase.MousePositionRelatedToActiveSingleShapeOriginPoint.X, (int)GksViewViewModelBase.MousePositionRelatedToActiveSingleShapeOriginPoint.Y, isSymmetrical);
+        DependencyInjectionFactory.GetInstance<IShapingLineShape>().SingleShapeBusiness.CreateGradingPointForShapeMarkForLineShape(SingleShapeDataViewModel, (int)GksViewViewModelBase.MousePositionRelatedToActiveSingleShapeOriginPoint.X, (int)GksViewViewModelBase.MousePositionRelatedToActiveSingleShapeOriginPoint.Y, isSymmetrical, MarkContentKind.New /* as the grading view's new shape mark point tool */);
     }
 
     /// <summary>
@@ -522,7 +522,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     {
         // Line shaping never supports this command; CanSetGradingpointSymmetry decides the rest.
         return GksViewViewModelBase.ShapingBusiness is IShapingGrading grading
-               && grading.FabricPieceBusiness.CanSetGradingpointSymmetry(SingleShapeDataViewModel.FabricPieceViewModel, setSymmetry: true, leftRightSideSymmetry: false);
+               && grading.FabricPieceBusiness.CanSetGradingpointSymmetry(SingleShapeDataViewModel.FabricPieceViewModel, onLeftHalf: true, forShapeLines: false);
     }
 
     private void RestoreSymmetryOfAllMarkPointsFromLeftToRight_Executed()
@@ -542,7 +542,7 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
     private bool RestoreSymmetryOfAllMarkPointsFromRightToLeft_CanExecute(object obj)
     {
         return GksViewViewModelBase.ShapingBusiness is IShapingGrading grading
-               && grading.FabricPieceBusiness.CanSetGradingpointSymmetry(SingleShapeDataViewModel.FabricPieceViewModel, setSymmetry: false, leftRightSideSymmetry: false);
+               && grading.FabricPieceBusiness.CanSetGradingpointSymmetry(SingleShapeDataViewModel.FabricPieceViewModel, onLeftHalf: false, forShapeLines: false);
     }
     #endregion
 }

@@ -66,7 +66,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
             // The command stays disabled when the shaping business has no grading support.
             return shapingGradingBusiness.FabricPieceBusiness.CanSetGradingpointSymmetry(
                 SingleShapeDataViewModel.FabricPieceViewModel,
-                true);
+                true,
+                forShapeLines: true);
         }
 
         private void RestoreSymmetryOfAllShapeLinePointsFromLeftToRight_Executed()
@@ -97,7 +98,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 
             return shapingGradingBusiness.FabricPieceBusiness.CanSetGradingpointSymmetry(
                 SingleShapeDataViewModel.FabricPieceViewModel,
-                false);
+                false,
+                forShapeLines: true);
         }
 
         private void RestoreSymmetryOfAllShapeLinePointsFromRightToLeft_Executed()
