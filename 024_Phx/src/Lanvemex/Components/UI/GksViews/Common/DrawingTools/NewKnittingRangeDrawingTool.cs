@@ -105,7 +105,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             using (var unit = new TransactionUnit(TransactionId.NewKnittingRangePlacement))
             {
                 var presenter = targetViewModel.ShapingBase.KnittingRangePlacementBusiness
-                    .CreateKnittingRangePlacementPresenter(tableItemRefPositionInfoBaseViewModel, knittingRange);
+                    .CreateKnittingRangePlacementPresenter(tableItemRefPositionInfoBaseViewModel, knittingRange, isInside: false); // as the shape views' new placement menu command
 
                 if (presenter != null)
                 {

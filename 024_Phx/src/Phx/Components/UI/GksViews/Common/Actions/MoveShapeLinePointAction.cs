@@ -38,9 +38,9 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
         {
             // get all grading points with this table item
             var relatedMainShapeLinePoints = singleShapeVisualHostBase.VisualCollection.OfType<MainShapeLinePointMoveable>()
-                .Where(item => item.SingleShapePartViewModelBase.ShapeElementDataViewModel.Equals(mainLinePointViewModel.ShapeElementDataViewModel))
+                .Where(item => item.MainShapeLinePointViewModel.ShapeElementDataViewModel.Equals(mainLinePointViewModel.ShapeElementDataViewModel))
                 .ToList();
-            MirroredPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.SingleShapePartViewModelBase.TableItemGradingPointViewModel.Equals(mirroredGradingPoint));
+            MirroredPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.MainShapeLinePointViewModel.TableItemGradingPointViewModel.Equals(mirroredGradingPoint));
 
             if (MirroredPoint != null)
             {
@@ -92,7 +92,7 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
         // Find current point data
 
         var relatedMainShapeLinePoints = singleShapeVisualHostBase.VisualCollection.OfType<MainShapeLinePointMoveable>()
-            .Where(item => item.SingleShapePartViewModelBase.ShapeElementDataViewModel.Equals(shapeLinePointToMoveModel.ShapeElementDataViewModel))
+            .Where(item => item.MainShapeLinePointViewModel.ShapeElementDataViewModel.Equals(shapeLinePointToMoveModel.ShapeElementDataViewModel))
             .ToList();
 
         MainShapeLinePointMoveable? startPoint = null;
@@ -165,7 +165,7 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
             {
                 // With several last points, the candidate must also lie on the same half as the
                 // next line, so the echo goes to the right copy.
-                nextPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.SingleShapePartViewModelBase.NextMainShapeLineViewModel != null && item.SingleShapePartViewModelBase.NextMainShapeLineViewModel.Equals(nextMainShapeLineModel) && item.SingleShapePartViewModelBase.IsCurrentPointLocationLeftHalf == nextMainShapeLineModel.IsLineLocationLeftHalf);
+                nextPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.MainShapeLinePointViewModel.NextMainShapeLineViewModel != null && item.MainShapeLinePointViewModel.NextMainShapeLineViewModel.Equals(nextMainShapeLineModel) && item.MainShapeLinePointViewModel.IsCurrentPointLocationLeftHalf == nextMainShapeLineModel.IsLineLocationLeftHalf);
             }
         }
 
@@ -173,7 +173,7 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
         // MainShapeLineViewModel with null.
         if (nextPoint == null)
         {
-            nextPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.SingleShapePartViewModelBase != null && item.SingleShapePartViewModelBase.MainShapeLineViewModel.Equals(nextMainShapeLineModel));
+            nextPoint = relatedMainShapeLinePoints.FirstOrDefault(item => item.SingleShapePartViewModelBase != null && item.MainShapeLinePointViewModel.MainShapeLineViewModel.Equals(nextMainShapeLineModel));
         }
 
         if (nextPoint != null)
@@ -241,7 +241,7 @@ internal class MoveShapeLinePointAction : MoveGradingPointActionBase<MainShapeLi
         var gradingPointsToRemove = GradingPointsToRemove();
         // GradingPointsToRemove is enumerated again for every line checked, because the sequence
         // is lazy.
-        return actualShapeLines.Where(item => gradingPointsToRemove.Contains(item.SingleShapePartViewModelBase.TableItemGradingPointViewModel));
+        return actualShapeLines.Where(item => gradingPointsToRemove.Contains(item.MainShapeLineViewModel.TableItemGradingPointViewModel));
     }
 
     private void RemoveOriginMainShapeLines()

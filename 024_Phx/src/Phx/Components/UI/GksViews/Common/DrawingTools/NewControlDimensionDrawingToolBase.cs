@@ -109,7 +109,8 @@ internal class NewControlDimensionDrawingToolBase : NewDimensionDrawingToolBase
                 refTableControlDimensioningViewModel,
                 refTableControlDimensioningViewModel?.SizeSpecificControlDimensioningCollection.FirstOrDefault(),
                 startGradingPoint,
-                copy)
+                copy,
+                0) // the echo starts and ends at one point, so no stitch density transition lies on it
             {
                 DimensionLengthInCm = 0,
                 DimensionLengthInStitches = 0

@@ -74,8 +74,8 @@ internal abstract class AdditionalShapeElementBase : DrawingVisualViewModeled, I
 	{
 		IPatternElementData instance = DependencyInjectionFactory.GetInstance<IPatternElementData>();
 		DependencyInjectionFactory.GetInstance<ITemplateManager>().LoadSpezificTemplate(instance.PatternProject.TableColor);
-		DependencyInjectionFactory.GetInstance<IShapeToForm>().CreateFormOfElement(AdditionalShapeElementViewModel.ShapeElementDataViewModel.SingleShapeDataViewModel.SingleShape, AdditionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementData, instance, isConstructionElement: false);
-		base.Image = BrushCreationHelper.CreateImage(instance, AdditionalShapeElementViewModel.GksSingleShapeViewModel.GksViewViewModelBase);
+		DependencyInjectionFactory.GetInstance<IShapeToForm>().CreateFormOfElement(AdditionalShapeElementViewModel.ShapeElementDataViewModel.SingleShapeDataViewModel.SingleShape, AdditionalShapeElementViewModel.ShapeElementDataViewModel.ShapeElementData, instance, false /* other version: isConstructionElement: false; the written method's fourth argument is isx1Technic, false as in the grading ribbon's form of element command */);
+		Image = BrushCreationHelper.CreateImage(instance, AdditionalShapeElementViewModel.GksSingleShapeViewModel.GksViewViewModelBase);
 		Key16 stitchDensityPatternKey = AdditionalShapeElementViewModel.ShapeElementDataViewModel.SingleShapeDataViewModel.FabricPieceViewModel.StitchDensityPatternKey;
 		Size stitchDensitySizeInUnitSize = SingleShapeHelper.GetStitchDensitySizeInUnitSize(AdditionalShapeElementViewModel.GksSingleShapeViewModel, stitchDensityPatternKey);
 		// Converts the needle and row counts into canvas units using the stitch density of the

@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.GksViews.Common.ViewModels;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
@@ -21,5 +22,12 @@ namespace Phx.Components.UI.GksViews.Common.Resources.ShapeElementsControl
         public GksViewViewModelBase GksViewViewModelBase { get; }
 
         public IShapeElementDataViewModel ShapeElementDataViewModel { get; }
+
+        /// <summary>
+        /// A hot key pressed while this row's element is selected (the line shape view asks it
+        /// before it hands the key to the base view). No hot key action belongs to a shape element
+        /// row (HotkeyActions names none), so no key is handled here.
+        /// </summary>
+        public bool HandleHotKey(KeyEventArgs e) => false;
     }
 }

@@ -93,6 +93,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 
         private Thickness singleShapeThickness;
 
+        /// <summary>
+        /// The tolerance (cm) within which a new thickness counts as the same position; the GKS
+        /// views compare cm positions with 0.001 elsewhere (GradingDimension, the offset editors).
+        /// </summary>
+        private const double MinimalValue = 0.001;
+
         private StartModuleViewModel startModuleViewModel;
 
         private DrawingBrush startupContourBackgroundBrush;

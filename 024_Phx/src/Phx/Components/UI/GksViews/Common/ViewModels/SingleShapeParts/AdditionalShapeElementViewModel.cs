@@ -222,7 +222,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
             // Only the two keys go to the clipboard, not the element data, so pasting relies on
             // the fabric piece and element still being findable by key. Nothing is copied when
             // there is no fabric piece.
-            _ = new ClipboardDataShapeElement()
+            new ClipboardDataShapeElement()
                 {
                     FabricPieceKey  = fabricPieceViewModel.Key,
                     ShapeElementKey = ShapeElementDataViewModel.Key
@@ -253,7 +253,7 @@ public class AdditionalShapeElementViewModel : SingleShapePartViewModel
 
         if (GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness is IShapingLineShape shapingLineShapeBusiness)
         {
-            _ = shapingLineShapeBusiness.FabricPieceBusiness.DuplicateShapeElementMirrored(ShapeElementDataViewModel);
+            shapingLineShapeBusiness.FabricPieceBusiness.DuplicateShapeElementMirrored(ShapeElementDataViewModel);
         }
     }
 
