@@ -142,10 +142,10 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         }
         #region --- MakeSymmetricalCommand ------------------------------------------------------
         /// <summary>
-        /// Without a grading business (the line shape view) this returns false, so the command stays
-        /// disabled rather than throwing.
+        /// Without a shaping business this returns false, so the command stays disabled rather than
+        /// throwing.
         /// </summary>
-        bool MakeSymmetricalCommand_CanExecute(object obj) => (GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness as IShapingGrading)?.GradingPointBusiness.CanBeMirrored(TableItemGradingPointViewModel) ?? false;
+        bool MakeSymmetricalCommand_CanExecute(object obj) => GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness?.GradingPointBusiness.CanBeMirrored(TableItemGradingPointViewModel) ?? false;
 
         void MakeSymmetricalCommand_Executed() 
         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.UI.BasicControls.ActionCommands;
@@ -208,13 +207,12 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     }
 
     /// <summary>
-    /// With no grading business (the line shape view), CanBeMirrored is not called and the command
-    /// stays disabled.
+    /// With no shaping business, CanBeMirrored is not called and the command stays disabled.
     /// </summary>
     private bool MakeSymmetricalCommand_CanExecute(object obj)
     {
-        var canBeMirrored = (GksSingleShapeViewModel.GksViewViewModelBase
-            .ShapingBusiness as IShapingGrading)?.GradingPointBusiness
+        var canBeMirrored = GksSingleShapeViewModel.GksViewViewModelBase
+            .ShapingBusiness?.GradingPointBusiness
             .CanBeMirrored(TableItemGradingPointViewModel);
 
         return canBeMirrored ?? false;
