@@ -64,7 +64,7 @@ namespace Phx.Components.Data
             TableKind.RowSintralFunctionCall,
             TableKind.SintralPrint,
             TableKind.StitchLength,
-            TableKind.StitchLengthGauge,
+            // TableKind.StitchLengthGauge, (other version: TableKind holds no such table)
             TableKind.StitchLengthSecond,
             TableKind.TakeDownMain,
             TableKind.TakeDownAuxiliary,
@@ -116,7 +116,7 @@ namespace Phx.Components.Data
             this.mcKlassificationNo = (ushort)patternCollection.MachineData.Attrib.BaseData.DkNo;
             this.isClamp = patternCollection.MachineData.Attrib.Clamp.IsClampPossible;
             this.mcType = GetMcType(patternCollection.MachineData);
-            this.isKw = patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign;
+            this.isKw = false; // patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign (other version: another product line's project kind)
             if (patternCollection.MachineData.Attrib.BandTakeDown.IsAvailable == false)
                 this.beltTakeDownType = BeltTakeDownType.None;
             else
@@ -178,7 +178,7 @@ namespace Phx.Components.Data
             this.mcType = GetMcType(patternCollection.MachineData);
 
             bool lRet = true;
-            this.isKw = patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign;
+            this.isKw = false; // patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign (other version: another product line's project kind)
 
             // Here the belt variant follows the project's comb usage, not the machine's comb type.
             // Any usage other than Comb gives B.
@@ -191,7 +191,7 @@ namespace Phx.Components.Data
             }
 
             // Every project kind other than StandardDesign loads design templates.
-            var docType = patternCollection.PatternProject.ProjectKind == PatternProjectKind.StandardDesign
+            var docType = false /* patternCollection.PatternProject.ProjectKind == PatternProjectKind.StandardDesign (other version: another product line's project kind) */
                 ? DocumentType.typePattern
                 : DocumentType.typeDesign;
 
@@ -252,7 +252,7 @@ namespace Phx.Components.Data
                 bool tempLock = ApplicationConfiguration.IsDataChangeEventEnabled;
                 // Events are switched off and restored only for elements whose source is known.
                 // For an unknown source, events stay as they were during the load.
-                if (patternElement.MetaData.Source != PatternElementSource.Unkown)
+                if (true /* patternElement.MetaData.Source != PatternElementSource.Unkown (other version: PatternElementSource holds no unknown source) */)
                 {
                     ApplicationConfiguration.IsDataChangeEventEnabled = false;
                 }
@@ -276,7 +276,7 @@ namespace Phx.Components.Data
 
                 InitializePlatingTable(patternElement.PatternProject);
                 InitializeMultiSystemTable(patternElement.PatternProject);
-                if (patternElement.MetaData.Source != PatternElementSource.Unkown)
+                if (true /* patternElement.MetaData.Source != PatternElementSource.Unkown (other version: PatternElementSource holds no unknown source) */)
                 {
                     ApplicationConfiguration.IsDataChangeEventEnabled = tempLock;
                 }
@@ -364,7 +364,7 @@ namespace Phx.Components.Data
             }
 
             // Knitwear is chosen either by the fabric type or by the KwShape project kind.
-            this.isKw = shapeCollection.MetaData.FabricType == FabricType.Kw || shapeCollection.PatternProject.ProjectKind == PatternProjectKind.KwShape;
+            this.isKw = shapeCollection.MetaData.FabricType == FabricType.Kw || false; // shapeCollection.PatternProject.ProjectKind == PatternProjectKind.KwShape (other version: another product line's project kind)
             lRet &= this.LoadParameterTables(shapeCollection.PatternProject, DocumentType.typeShape);
             // Shapes fill only the multi-system table, not the plating table.
             InitializeMultiSystemTable(shapeCollection.PatternProject);
@@ -618,7 +618,7 @@ namespace Phx.Components.Data
                 this.mcKlassificationNo = (ushort)patternCollection.MachineData.Attrib.BaseData.DkNo;
                 this.isClamp = patternCollection.MachineData.Attrib.Clamp.IsClampPossible;
                 this.mcType = GetMcType(patternCollection.MachineData);
-                this.isKw = patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign;
+                this.isKw = false; // patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwDesign (other version: another product line's project kind)
                 if (patternCollection.MachineData.Attrib.BandTakeDown.IsAvailable == false)
                     this.beltTakeDownType = BeltTakeDownType.None;
                 else
@@ -653,7 +653,7 @@ namespace Phx.Components.Data
         {
             // Only standard designs are reloaded. A null project or any other kind returns without
             // changes.
-            if (patternProjectData == null || patternProjectData.ProjectKind != PatternProjectKind.StandardDesign)
+            if (patternProjectData == null || true /* patternProjectData.ProjectKind != PatternProjectKind.StandardDesign (other version: another product line's project kind) */)
             {
                 return;
             }
@@ -682,7 +682,7 @@ namespace Phx.Components.Data
                 if (tableKind == TableKind.Color 
                     || tableKind == TableKind.ColorParameter 
                     || tableKind == TableKind.PlatingColor 
-                    || tableKind == TableKind.StitchLengthGauge
+                    // || tableKind == TableKind.StitchLengthGauge (other version: TableKind holds no such table)
                     || tableKind == TableKind.StitchLength
                     || tableKind == TableKind.Yci
                     || tableKind == TableKind.RowRangeMark
@@ -876,7 +876,7 @@ namespace Phx.Components.Data
                     var newYcTableItem = CreateYcTableItem(key);
                     // The Track check runs on the freshly created item, so it depends on what
                     // CreateItem assigns for the key.
-                    if (tableYc.Order?.PatternProject.ProjectKind == PatternProjectKind.MagicDesignHeel
+                    if (false /* tableYc.Order?.PatternProject.ProjectKind == PatternProjectKind.MagicDesignHeel (other version: another product line's project kind) */
                         && key.Key <= 128
                         && newYcTableItem.Track > 8)
                     {
@@ -924,26 +924,26 @@ namespace Phx.Components.Data
             DocumentType docType = DocumentType.typePattern;
             switch (patternProjectData.ProjectKind)
             {
-                case PatternProjectKind.StandardDesign:
-                    docType = DocumentType.typePattern;
-                    // Standard and heel designs take the gauge from their machine, or 0 when there
-                    // is no collection. Other kinds keep the gauge from the previous call.
-                    this.gaugeId = patternProjectData.PatternCollection?.MachineData.Attrib.Gauges.GaugeId ?? 0;
-                    break;
-                case PatternProjectKind.FillData:
-                    docType = DocumentType.typePattern;
-                    break;
-                case PatternProjectKind.StandardShape:
-                case PatternProjectKind.EsDesign:
-                    docType = DocumentType.typeShape;
-                    break;
+                // case PatternProjectKind.StandardDesign: (other version: another product line's project kind)
+                    // docType = DocumentType.typePattern;
+                    // // Standard and heel designs take the gauge from their machine, or 0 when there
+                    // // is no collection. Other kinds keep the gauge from the previous call.
+                    // this.gaugeId = patternProjectData.PatternCollection?.MachineData.Attrib.Gauges.GaugeId ?? 0;
+                    // break;
+                // case PatternProjectKind.FillData: (other version: another product line's project kind)
+                    // docType = DocumentType.typePattern;
+                    // break;
+                // case PatternProjectKind.StandardShape: (other version: another product line's project kind)
+                // case PatternProjectKind.EsDesign: (other version: another product line's project kind)
+                    // docType = DocumentType.typeShape;
+                    // break;
                 case PatternProjectKind.KnittingElement:
                     docType = DocumentType.typeKnittingElement;
                     break;
-                case PatternProjectKind.MagicDesignHeel:
-                    docType = DocumentType.typeDesign;
-                    this.gaugeId = patternProjectData.PatternCollection?.MachineData.Attrib.Gauges.GaugeId ?? 0;
-                    break;
+                // case PatternProjectKind.MagicDesignHeel: (other version: another product line's project kind)
+                    // docType = DocumentType.typeDesign;
+                    // this.gaugeId = patternProjectData.PatternCollection?.MachineData.Attrib.Gauges.GaugeId ?? 0;
+                    // break;
 
             }
 
@@ -1364,10 +1364,10 @@ namespace Phx.Components.Data
                 if (DocumentType.typeShape == docType)
                 {
 
-                    // For shapes, a generic file whose 1x1 flag matches the KT_GG1_1 technology
+                    // For shapes, a generic file whose 1x1 flag matches the OneXOne technology
                     // and whose 1x1 gauge equals the gauge string is preferred. knittingTec is set
                     // only by LoadDefaultControlDataOfRegion, so it keeps its last value.
-                    tFileInfo = knownFiles.FirstOrDefault(info => !info.IsDefault && info.IsKw == this.isKw && info.Is1x1 == (this.knittingTec == KnittingTechnology.KT_GG1_1) && info.GaugeIdFor1x1.Equals(gaugeString) && info.McTemplateType == McTemplateType.unspecific && info.DkWithGaugeIds == null);
+                    tFileInfo = knownFiles.FirstOrDefault(info => !info.IsDefault && info.IsKw == this.isKw && info.Is1x1 == (this.knittingTec == KnittingTechnology.OneXOne) && info.GaugeIdFor1x1.Equals(gaugeString) && info.McTemplateType == McTemplateType.unspecific && info.DkWithGaugeIds == null);
                     if (tFileInfo != null)
                     {
                         result = path + tFileInfo.FileName;
@@ -1619,8 +1619,8 @@ namespace Phx.Components.Data
                     return ".nptpl";
                 case TableKind.StitchLengthSecond:
                     return ".nstpl";
-                case TableKind.StitchLengthGauge:
-                    return ".npgtpl";
+                // case TableKind.StitchLengthGauge: (other version: TableKind holds no such table)
+                    // return ".npgtpl";
                 case TableKind.TakeDownAuxiliary:
                     return ".tatpl";
                 case TableKind.TakeDownMain:
@@ -2017,7 +2017,7 @@ namespace Phx.Components.Data
                                                                               // Every single pattern drops its own value for this
                                                                               // property and follows the parent configuration
                                                                               // again, so the new split count takes effect.
-                                                                              x.Configuration.ResetToParent(ConfigurationProperties.MgmtAdjustYarnFeederRows);
+                                                                              x.Configuration.ResetToParent(ConfigurationProperties.IkatNeedleCountForSystemSplit);
                                                                           });
                                              });
         }
@@ -2175,7 +2175,7 @@ namespace Phx.Components.Data
                     var tmptssl = tmpSSIsh.TableShapeLine;
 
                     // remove bind off for bandquette tail
-                    foreach (var bandquettePartStart in tmptssl.Where(li => li.ShapeLineFunctionType == ShapeLineFunctionType.BlankLine
+                    foreach (var bandquettePartStart in tmptssl.Where(li => false /* li.ShapeLineFunctionType == ShapeLineFunctionType.BlankLine (other version: ShapeLineFunctionType holds no blank line) */
                              && shapeData.Grading.TableGradingPoint[li.GradingPointKey].ShapeTypeControlId == bindOffNeckId
                              && li.LineSizeYInStitches == 0 && li.IsSubItem == false))
                     {
@@ -2192,7 +2192,7 @@ namespace Phx.Components.Data
 
                         // Both sides get 2 additional rows. The left side gets 0 rows in the gore
                         // and the right side gets 1.
-                        if (bandquettePartEnd.LineLocationForMainLine == LineLocationForMainLine.OnLeft)
+                        if (bandquettePartEnd.LineLocationForMainLine == LineLocation.LeftHalf)
                         {
                             bandquettePartEnd.GoreDataForMainLine.NumberOfRowsAdditional = 2;
                             bandquettePartEnd.GoreDataForMainLine.NumberOfRowsInGore = 0;
