@@ -60,6 +60,16 @@ namespace Phx.Components.Business
         }
 
         /// <summary>
+        /// Works out the raster information of the given single shape (the editing-mode
+        /// interfaces' CalculateRasterInformation): it becomes the current single shape first.
+        /// </summary>
+        public void CalculateRasterInformation(ISingleShapeDataViewModel singleShapeDataViewModel)
+        {
+            SingleShapeDataViewModel = singleShapeDataViewModel;
+            CalculateRasterInformation();
+        }
+
+        /// <summary>
         /// The start modules of a V neck (even and uneven numbered width, knitting wear or not)
         /// that FabricPieceBusinessBase.GetVStartModule places at the origin mark of a flare.
         /// </summary>

@@ -13,6 +13,7 @@ using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Telegram = Phx.Components.Data.Repository.Telegram;
 using TelegramResponse = Phx.Components.Data.Repository.TelegramResponse;
 

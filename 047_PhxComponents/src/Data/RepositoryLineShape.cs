@@ -4,6 +4,7 @@ using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Repository;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory;
 using Phx;
 using System;
 using System.Diagnostics;

@@ -17,6 +17,11 @@ namespace Phx.Components.Business.Grading
     public interface ISingleShapeBusinessForGrading : IShapingBusinessForGradingBase, IShapingBusinessBase, ISingleShapeBusinessBase
     {
         /// <summary>
+        /// Works out the raster information (stitch raster) of the given single shape, which its
+        /// thumbnail and printouts draw.
+        /// </summary>
+        void CalculateRasterInformation(ISingleShapeDataViewModel singleShapeDataViewModel);
+        /// <summary>
         /// Offsets are linear and relative to the destination line; default keys and a default
         /// control id leave the choice of these values to the implementation.
         /// </summary>

@@ -26,6 +26,12 @@ public interface ISingleShapeBusinessForLineShape : IShapingBusinessForLineShape
     /// </summary>
     void SetIgnore(bool ignoreUpdates);
 
+    /// <summary>
+    /// Works out the raster information (stitch raster) of the given single shape, which its
+    /// thumbnail and the line shape view draw.
+    /// </summary>
+    void CalculateRasterInformation(ISingleShapeDataViewModel singleShapeDataViewModel);
+
     void CreateBaseShapeLinesForLineShape(ISingleShapeDataViewModel singleShapeDataViewModel, bool withVerticalLines);
     ITableItemGradingPointViewModel CreateGradingPointForShapeMarkForLineShape(ISingleShapeDataViewModel singleShapeDataViewModel, int offsetStitchesX, int offsetStitchesY, bool insertMirrored, MarkContentKind markContentKind);
     /// <summary>

@@ -36,7 +36,7 @@ public static class PredefinedCustomerItems
 
                     foreach (var favorite in favoriteList)
                     {
-                        customerFolder.AddLink(favorite.Item1, favorite.Item2, autoCopyDirectory: true);
+                        customerFolder.AddLink(favorite.Item1, favorite.Item2, isFolderLink: true); // named autoCopyDirectory in the call: each target is a folder
                         // FindItem on the link just added; the sort value is a plain index, so
                         // property and direction bytes stay zero.
                         customerFolder.FindItem(favorite.Item1).SetSortDescription(favorite.Item3);
