@@ -41,7 +41,7 @@ public static partial class GlobalStatusHelper
                {
                   IDrawingAttribute.IDrawingAttributeColorArrangeElement drawingAttributeColorArrangeElement = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeColorArrangeElement>();
                   drawingAttributeColorArrangeElement.ColorArrangeElement = colorArrangementDataFromPatternProject;
-                  globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ColorArrange, drawingAttributeColorArrangeElement);
+                  globalStatus.DrawingAttributes.Add(DrawingAttributeKind.CA, drawingAttributeColorArrangeElement);
                }
             }
          }
@@ -54,7 +54,7 @@ public static partial class GlobalStatusHelper
          {
             IControlDataCARw controlDataCARw = DependencyInjectionFactory.GetInstance<IControlDataCARw>();
             controlDataCARw.SetKey(colorArrangementViewModelBase.ColorArrangementData.Key);
-            globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ColorArrange, controlDataCARw);
+            globalStatus.DrawingAttributes.Add(DrawingAttributeKind.CA, controlDataCARw);
          }
          else
          {
@@ -83,7 +83,7 @@ public static partial class GlobalStatusHelper
                {
                   IDrawingAttribute.IDrawingAttributeModuleArrangementElement drawingAttributeModuleArrangementElement = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeModuleArrangementElement>();
                   drawingAttributeModuleArrangementElement.ModuleArrangeElement = moduleArrangementDataFromPatternProject;
-                  globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ModuleArrange, drawingAttributeModuleArrangementElement);
+                  globalStatus.DrawingAttributes.Add(DrawingAttributeKind.MA, drawingAttributeModuleArrangementElement);
                }
             }
          }
@@ -96,7 +96,7 @@ public static partial class GlobalStatusHelper
          {
             IControlDataMaRw controlDataMaRw = DependencyInjectionFactory.GetInstance<IControlDataMaRw>();
             controlDataMaRw.SetKey(moduleArrangementViewModelBase.KeyOrId.Key);
-            globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ModuleArrange, controlDataMaRw);
+            globalStatus.DrawingAttributes.Add(DrawingAttributeKind.MA, controlDataMaRw);
          }
       }
    }
@@ -166,7 +166,7 @@ public static partial class GlobalStatusHelper
       bool ctrlDown = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl);
       // Only a pick that is Transparent on both front and rear is treated as the delete trigger. A
       // mixed pick such as Transparent/other is not.
-      bool isTransparent = needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent;
+      bool isTransparent = false /* other version: needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent (no Transparent needle action here) */;
 
       // 2) Neue Aktion und evtl. Sysmod berechnen
       var (needleActionsAction, systemModificationNeedleDataAction)
@@ -180,19 +180,19 @@ public static partial class GlobalStatusHelper
 
       // System modifications go in through AddAdditive, while needle actions go in through Add.
       if (systemModificationNeedleDataAction is not null)
-         drawingAttributes.AddAdditive(DrawingAttributeKind.SystemModificationsNeedleData, systemModificationNeedleDataAction);
+         drawingAttributes.AddAdditive(DrawingAttributeKind.SystemModification, systemModificationNeedleDataAction);
       else
-         drawingAttributes.Remove(DrawingAttributeKind.SystemModificationsNeedleData);
+         drawingAttributes.Remove(DrawingAttributeKind.SystemModification);
 
       // 4) Wenn conditional aktiv, muss die aktuelle Farbe noch gesetzt werden
-      if (needleActionIds.Front == NeedleActionId.Conditional
-       || needleActionIds.Rear  == NeedleActionId.Conditional)
+      if (false /* other version: needleActionIds.Front == NeedleActionId.Conditional
+       || needleActionIds.Rear  == NeedleActionId.Conditional (no Conditional needle action here) */)
       {
-         if (!drawingAttributes.ContainsKey(DrawingAttributeKind.ColorsAct))
+         if (!drawingAttributes.ContainsKey(DrawingAttributeKind.Color))
          {
             // The colour added here is the data item of the table's delete colour entry.
             var currentColor = globalStatus.PatternProjectDataViewModel.TableColorViewModel.DeleteColorItemViewModel.DataItem;
-            drawingAttributes.AddAdditive(DrawingAttributeKind.ColorsAct, currentColor);
+            drawingAttributes.AddAdditive(DrawingAttributeKind.Color, currentColor);
          }
       }
    }
@@ -207,14 +207,14 @@ public static partial class GlobalStatusHelper
       {
          if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeNeedleActions>(DrawingAttributeKind.NeedleActions, out var drawingAttributeNeedleActions))
          {
-            bool deleteTrigger = needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent;
+            bool deleteTrigger = false /* other version: needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent (no Transparent needle action here) */;
             drawingAttributeNeedleActions.DoDelete = deleteTrigger;
             return drawingAttributeNeedleActions;
          }
       }
 
       var drawingAttributeNeedleActions1 = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeNeedleActions>(needleActionIds);
-      drawingAttributeNeedleActions1.DoDelete = needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent;
+      drawingAttributeNeedleActions1.DoDelete = false /* other version: needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent (no Transparent needle action here) */;
       return drawingAttributeNeedleActions1;
    }
 
@@ -226,7 +226,7 @@ public static partial class GlobalStatusHelper
    {
       if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
       {
-         if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.SystemModificationsNeedleData, out var drawingAttributeSystemModificationNeedleData))
+         if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.SystemModification, out var drawingAttributeSystemModificationNeedleData))
          {
             return drawingAttributeSystemModificationNeedleData;
          }
@@ -261,12 +261,12 @@ public static partial class GlobalStatusHelper
          switch (moduleViewModelBase.ModuleData.ModuleType)
          {
 
-            case ModuleTypes.WideningRepetition:
-            case ModuleTypes.NarrowingRepetition:
+            // case ModuleTypes.WideningRepetition: (other version)
+            // case ModuleTypes.NarrowingRepetition: (other version)
             case ModuleTypes.WideningFormModule:
             case ModuleTypes.NarrowingFormModule:
-            case ModuleTypes.NarrowingWideningSingle:
-            case ModuleTypes.WideningNarrowingSingle:
+            // case ModuleTypes.NarrowingWideningSingle: (other version)
+            // case ModuleTypes.WideningNarrowingSingle: (other version)
                bool isShiftPressed = false;
                IDrawingAttribute.IDrawingAttributeFormNeedleData drawingAttributeFormNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeFormNeedleData>();
                object drawingAttributeOldObject;
@@ -274,7 +274,7 @@ public static partial class GlobalStatusHelper
                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                {
                   isShiftPressed = true;
-                  if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElementFormData, out drawingAttributeOldObject))
+                  if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out drawingAttributeOldObject))
                   {
                      // If the stored object is not a form attribute, `as` yields null and the
                      // whole block below is skipped. In that case nothing is set.
@@ -305,7 +305,7 @@ public static partial class GlobalStatusHelper
                   switch (moduleViewModelBase.ModuleType)
                   {
                      case ModuleTypes.NarrowingFormModule:
-                     case ModuleTypes.NarrowingWideningSingle:
+                     // case ModuleTypes.NarrowingWideningSingle: (other version)
                         IList<ShapeNarrowingLook> shapeNarrowingLooks = moduleViewModelBase.ActiveRegionizedModuleViewModel.ModuleNarrowingInfoViewModel.PossibleShapeNarrowingLook;
                         if (!shapeNarrowingLooks.Contains(FormFlagsEncoder.GetNarrowingLook(formFlags)))
                         {
@@ -324,7 +324,7 @@ public static partial class GlobalStatusHelper
                         formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(formFlags, shapeOverlapWidthNarrowing);
                         break;
                      case ModuleTypes.WideningFormModule:
-                     case ModuleTypes.WideningNarrowingSingle:
+                     // case ModuleTypes.WideningNarrowingSingle: (other version)
                         IList<ShapeOverlapWidthWidening> shapeOverlapWidthWideings = moduleViewModelBase.ActiveRegionizedModuleViewModel.ModuleWideningInfoViewModel.PossibleShapeOverlapWidthWidening;
                         if (!shapeOverlapWidthWideings.Contains(FormFlagsEncoder.GetWideningOverlapWidth(formFlags)))
                         {
@@ -340,16 +340,16 @@ public static partial class GlobalStatusHelper
                      drawingAttributeFormNeedleData.CheckAndSetShapeFlags(formFlags);
                   }
 
-                  globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElementFormData, out drawingAttributeOldObject);
+                  globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeAttribute, out drawingAttributeOldObject);
                   // With Ctrl held, the form attribute is combined with the current selection
                   // through AddAdditive. Otherwise Add is used.
                   if (isShiftPressed)
                   {
-                     globalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.KnittingElementFormData, drawingAttributeFormNeedleData);
+                     globalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
                   }
                   else
                   {
-                     globalStatus.DrawingAttributes.Add(DrawingAttributeKind.KnittingElementFormData, drawingAttributeFormNeedleData);
+                     globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
                   }
                }
                break;
@@ -369,7 +369,7 @@ public static partial class GlobalStatusHelper
                // The first allowed picture side is used, or the enum default if the region allows
                // none.
                drawingAttributeJacquard.PictureSide = pictureSides.FirstOrDefault();
-               globalStatus.DrawingAttributes.Add(DrawingAttributeKind.KnittingElementJacquard, drawingAttributeJacquard);
+               globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, drawingAttributeJacquard);
                break;
             default:
                IDrawingAttribute.IDrawingAttributeKnittingElement drawingAttributeKnittingElement;
@@ -431,7 +431,7 @@ public static partial class GlobalStatusHelper
       var needleActions = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeNeedleActions>();
       var systemModificationNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData>();
       globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedleActions, out IDrawingAttribute.IDrawingAttributeNeedleActions drawingAttributeNeedleActionsExisting);
-      globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationsNeedleData, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData drawingAttributeSystemModificationNeedleDataExisting);
+      globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModification, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData drawingAttributeSystemModificationNeedleDataExisting);
 
       // Delete mode counts as already on when either existing attribute has DoDelete set. The
       // branches below use this flag to toggle delete mode instead of just setting it.
@@ -481,8 +481,8 @@ public static partial class GlobalStatusHelper
             }
          }
       }
-      else if (drawingAttributeNeedleActionsExisting is {NeedleActionFront: NeedleActionId.Transparent, NeedleActionRear: NeedleActionId.Transparent} 
-               && needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent 
+      else if (false /* other version: drawingAttributeNeedleActionsExisting is {NeedleActionFront: NeedleActionId.Transparent, NeedleActionRear: NeedleActionId.Transparent} 
+               && needleActionIds.Front == NeedleActionId.Transparent && needleActionIds.Rear == NeedleActionId.Transparent (no Transparent needle action here) */
                && drawingAttributeSystemModificationNeedleDataExisting is {Front: SystemModificationKind.None, Rear: SystemModificationKind.None})
       {
          needleActions = null;
@@ -524,7 +524,7 @@ public static partial class GlobalStatusHelper
                // Nothing is stored yet, so delete mode starts with Transparent on both sides and
                // modification kind None on both sides.
                needleActions.DoDelete = true;
-               needleActions.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.Transparent, NeedleActionId.Transparent));
+               // needleActions.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.Transparent, NeedleActionId.Transparent)); (other version: no Transparent needle action here)
 
                systemModificationNeedleData.DoDelete = true;
                systemModificationNeedleData.Front = SystemModificationKind.None;
@@ -571,14 +571,14 @@ public static partial class GlobalStatusHelper
                // for system modifications.
                if (doDeleteDefault && drawingAttributeNeedleActionsExisting.NeedleActionIds.Equals(needleActionIds))
                {
-                  needleActions.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.Transparent, NeedleActionId.Transparent));
+                  // needleActions.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.Transparent, NeedleActionId.Transparent)); (other version: no Transparent needle action here)
                }
                else
                {
                   needleActions.SetNeedleActionIds(needleActionIds);
                }
 
-               if (doDeleteDefault && needleActions.NeedleActionFront == NeedleActionId.Transparent && needleActions.NeedleActionRear == NeedleActionId.Transparent)
+               if (doDeleteDefault && false /* other version: needleActions.NeedleActionFront == NeedleActionId.Transparent && needleActions.NeedleActionRear == NeedleActionId.Transparent (no Transparent needle action here) */)
                {
                   systemModificationNeedleData.DoDelete = true;
                   systemModificationNeedleData.Front = SystemModificationKind.None;

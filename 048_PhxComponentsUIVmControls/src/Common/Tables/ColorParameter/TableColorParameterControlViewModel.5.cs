@@ -57,14 +57,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             // Only the color pick is gated by the pick up type. All other pick handlers in this
             // class ignore pickUpType.
-            if (TableGlobalStatusHelper.CanPickColor(pickUpType))
+            if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
                 if (obj is TableItemColorParameterWrapperViewModel wrapper)
                 {
                     // The row-pick flag is set before the color is stored, the same order every
                     // pick handler in this class uses.
                     GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
-                    TableGlobalStatusHelper.SetColorToGlobalStatus(wrapper.ItemViewModel.TableItemColorViewModel.DataItem);
+                    GlobalStatusHelper.SetColorToGlobalStatus(wrapper.ItemViewModel.TableItemColorViewModel.DataItem);
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 }
                 else
                 {
-                    TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                    GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
                 }
             }
         }
@@ -188,7 +188,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 }
                 else
                 {
-                    TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                    GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
                 }
 
             }
@@ -403,7 +403,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 }
                 else
                 {
-                    TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.LeftCorrectingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                    GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.LeftCorrectingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
                 }
 
             }
@@ -431,7 +431,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 }
                 else
                 {
-                    TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.RightCorrectingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                    GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.RightCorrectingKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
                 }
             }
         }
@@ -460,7 +460,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 }
                 else
                 {
-                    TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.MultiGaugeKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                    GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.BorderProcessingViewModel.MultiGaugeKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
                 }
             }
         }

@@ -56,7 +56,7 @@ public partial class
             }
             else
             {
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(
                     nodeViewModel.ItemViewModel.KnitInViewModel
                         .KnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel,
                     PatternProjectDataViewModel);
@@ -86,7 +86,7 @@ public partial class
             }
             else
             {
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(
                     nodeViewModel.ItemViewModel.KnitOutViewModel
                         .KnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel,
                     PatternProjectDataViewModel);
@@ -118,7 +118,7 @@ public partial class
             }
             else
             {
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(
                     nodeViewModel.ItemViewModel.KnitOutViewModel.
                         BindingOrKnotAtColorFieldEndKnittingActionIdentifierWithInheritanceViewModel
                         .KnittingActionViewModel,
@@ -151,7 +151,7 @@ public partial class
             }
             else
             {
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(
                     nodeViewModel.ItemViewModel.KnitInViewModel
                         .BindingOrKnotAtColorFieldBeginKnittingActionIdentifierWithInheritanceViewModel
                         .KnittingActionViewModel,

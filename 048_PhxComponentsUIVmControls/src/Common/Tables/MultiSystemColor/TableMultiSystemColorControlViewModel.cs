@@ -1016,10 +1016,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         // A slot is only picked if it has a color view model. The table-specific tag is set first
         // so DrawInTable in this table accepts the picked color.
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color1ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color1ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color1ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color1ViewModel.DataItem);
         }
     }
 
@@ -1030,10 +1030,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickColor2(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color2ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color2ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color2ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color2ViewModel.DataItem);
         }
     }
 
@@ -1044,10 +1044,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickColor3(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color3ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color3ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color3ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color3ViewModel.DataItem);
         }
     }
 
@@ -1058,10 +1058,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickColor4(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color4ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color4ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color4ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color4ViewModel.DataItem);
         }
     }
 
@@ -1072,10 +1072,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickColor5(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color5ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color5ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color5ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color5ViewModel.DataItem);
         }
     }
 
@@ -1086,10 +1086,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickColor6(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color6ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color6ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            TableGlobalStatusHelper.SetColorToGlobalStatus(item.Color6ViewModel.DataItem);
+            GlobalStatusHelper.SetColorToGlobalStatus(item.Color6ViewModel.DataItem);
         }
     }
 
@@ -1100,11 +1100,9 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <param name="obj">parameter from datagrid binding</param>
     private void PickMultiSystemColor(PickUpType pickUpType, object? obj)
     {
-        if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel item)
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel item)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
-            // The multi-system color itself goes through GlobalStatusHelper, not through
-            // TableGlobalStatusHelper as the slot colors do.
             GlobalStatusHelper.SetColorToGlobalStatus(item.ItemViewModel.TableItemColorViewModel.DataItem);
         }
     }

@@ -22,13 +22,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         {
             // Does nothing when picking is not allowed, the object is not a plating row, or the
             // column has no colour.
-            if (TableGlobalStatusHelper.CanPickColor(pickUpType) && 
+            if (GlobalStatusHelper.CanPickColor(pickUpType) && 
                 obj is TableItemPlatingColorWrapperViewModel model && model.ItemViewModel.Color1ViewModel != null)
             {
                 // The pick-up mode is set before any colour or Ypi is written to the global
                 // status.
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = Business.IDrawingAttribute.TableSpecificDrawingAttribute.PickUpColor;
-                TableGlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color1ViewModel.DataItem);
+                GlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color1ViewModel.DataItem);
 
                 // A Ypi key wins over any weft-yarn flag; the flags are only read when this column
                 // has no Ypi key.
@@ -36,7 +36,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                 {
                     // The row's own Ypi instruction is added to the Table_Ypi attribute rather
                     // than being derived from the flags.
-                    TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi1ViewModel.DataItem,
+                    GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi1ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
                 else if (model.ItemViewModel.WeftYarnFlags1 != WeftYarnFlags.Empty)
@@ -93,16 +93,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         /// </summary>
         private void PickColor2(PickUpType pickUpType, object obj)
         {
-            if (TableGlobalStatusHelper.CanPickColor(pickUpType) &&
+            if (GlobalStatusHelper.CanPickColor(pickUpType) &&
                 obj is TableItemPlatingColorWrapperViewModel model && model.ItemViewModel.Color2ViewModel != null)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = Business.IDrawingAttribute.TableSpecificDrawingAttribute.PickUpColor;
-                TableGlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color2ViewModel.DataItem);
+                GlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color2ViewModel.DataItem);
 
                 // The Ypi key takes precedence over the weft-yarn flags, as in PickColor1.
                 if (model.ItemViewModel.Ypi2Key.Key != Key16.Empty.Key)
                 {
-                    TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi2ViewModel.DataItem,
+                    GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi2ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
                 else if (model.ItemViewModel.WeftYarnFlags2 != WeftYarnFlags.Empty)
@@ -150,16 +150,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         /// </summary>
         private void PickColor3(PickUpType pickUpType, object obj)
         {
-            if (TableGlobalStatusHelper.CanPickColor(pickUpType) &&
+            if (GlobalStatusHelper.CanPickColor(pickUpType) &&
                 obj is TableItemPlatingColorWrapperViewModel model && model.ItemViewModel.Color3ViewModel != null)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = Business.IDrawingAttribute.TableSpecificDrawingAttribute.PickUpColor;
-                TableGlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color3ViewModel.DataItem);
+                GlobalStatusHelper.SetColorToGlobalStatus(model.ItemViewModel.Color3ViewModel.DataItem);
 
                 // The Ypi key takes precedence over the weft-yarn flags, as in PickColor1.
                 if (model.ItemViewModel.Ypi3Key.Key != Key16.Empty.Key)
                 {
-                    TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi3ViewModel.DataItem,
+                    GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi3ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
                 else if (model.ItemViewModel.WeftYarnFlags3 != WeftYarnFlags.Empty)

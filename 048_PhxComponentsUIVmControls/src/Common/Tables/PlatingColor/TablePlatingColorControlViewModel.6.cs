@@ -23,17 +23,17 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
   /// </summary>
   private void PickColor4(PickUpType pickUpType, object obj)
   {
-    if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color4ViewModel != null)
+    if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color4ViewModel != null)
     {
       // The table-specific attribute is reset before the new color is set, so a previous pick from
       // another table kind does not stay active beside this color.
       GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.Invalid;
-      TableGlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color4ViewModel.DataItem);
+      GlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color4ViewModel.DataItem);
       // A slot's own yarn instruction takes precedence: when its key is not empty, the weft yarn
       // flags of the slot are ignored entirely and only that instruction is added as the carriage
       // hook attribute.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi4Key.Key != Key16.Empty.Key)
-        TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi4ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
+        GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi4ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
       else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags4 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick; the lookups below select from it
@@ -107,13 +107,13 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
   /// </summary>
   private void PickColor5(PickUpType pickUpType, object obj)
   {
-    if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color5ViewModel != null)
+    if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color5ViewModel != null)
     {
       GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.Invalid;
-      TableGlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color5ViewModel.DataItem);
+      GlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color5ViewModel.DataItem);
       // A non-empty slot 5 instruction key wins over its weft yarn flags.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi5Key.Key != Key16.Empty.Key)
-        TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi5ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
+        GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi5ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
       else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags5 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick.
@@ -180,13 +180,13 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
   /// </summary>
   private void PickColor6(PickUpType pickUpType, object obj)
   {
-    if (TableGlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color6ViewModel != null)
+    if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingColorWrapperViewModel tableItemPlatingColorWrapperViewModel && (object)tableItemPlatingColorWrapperViewModel.ItemViewModel.Color6ViewModel != null)
     {
       GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.Invalid;
-      TableGlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color6ViewModel.DataItem);
+      GlobalStatusHelper.SetColorToGlobalStatus(tableItemPlatingColorWrapperViewModel.ItemViewModel.Color6ViewModel.DataItem);
       // A non-empty slot 6 instruction key wins over its weft yarn flags.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi6Key.Key != Key16.Empty.Key)
-        TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi6ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
+        GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi6ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
       else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags6 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick.

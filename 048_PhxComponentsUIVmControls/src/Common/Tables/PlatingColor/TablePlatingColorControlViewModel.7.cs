@@ -52,7 +52,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         /// </summary>
         private void PickColor7(PickUpType pickUpType, object obj)
         {
-            if (!TableGlobalStatusHelper.CanPickColor(pickUpType))
+            if (!GlobalStatusHelper.CanPickColor(pickUpType))
             {
                 return;
             }
@@ -66,12 +66,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     // written, so they are recorded under plating colour YPI.
                     GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                         TableSpecificDrawingAttribute.PlatingColorYpi;
-                    TableGlobalStatusHelper.SetColorToGlobalStatus(wrapperViewModel.ItemViewModel.Color7ViewModel.DataItem);
+                    GlobalStatusHelper.SetColorToGlobalStatus(wrapperViewModel.ItemViewModel.Color7ViewModel.DataItem);
                     // An explicit yarn instruction key takes priority over weft yarn flags. Flags
                     // are only looked at when the key equals Key16.Empty.
                     if (wrapperViewModel.ItemViewModel.Ypi7Key.Key != Key16.Empty.Key)
                     {
-                        TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi7ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
+                        GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi7ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
                     }
                     else if (wrapperViewModel.ItemViewModel.WeftYarnFlags7 != WeftYarnFlags.Empty)
                     {
@@ -125,7 +125,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         /// </summary>
         private void PickColor8(PickUpType pickUpType, object obj)
         {
-            if (!TableGlobalStatusHelper.CanPickColor(pickUpType))
+            if (!GlobalStatusHelper.CanPickColor(pickUpType))
             {
                 return;
             }
@@ -137,12 +137,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                 {
                     GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                         TableSpecificDrawingAttribute.PlatingColorYpi;
-                    TableGlobalStatusHelper.SetColorToGlobalStatus(wrapperViewModel.ItemViewModel.Color8ViewModel.DataItem);
+                    GlobalStatusHelper.SetColorToGlobalStatus(wrapperViewModel.ItemViewModel.Color8ViewModel.DataItem);
                     // The explicit key wins over the flags, and flags are only used when the key
                     // is empty.
                     if (wrapperViewModel.ItemViewModel.Ypi8Key.Key != Key16.Empty.Key)
                     {
-                        TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi8ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
+                        GlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi8ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
                     }
                     else if (wrapperViewModel.ItemViewModel.WeftYarnFlags8 != WeftYarnFlags.Empty)
                     {
@@ -184,12 +184,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
         }
 
         /// <summary>
-        /// Picks only the row's plating colour and sets no yarn instruction. It goes through
-        /// GlobalStatusHelper rather than TableGlobalStatusHelper, unlike the per-slot pickers.
+        /// Picks only the row's plating colour and sets no yarn instruction.
         /// </summary>
         private void PickPlatingColor(PickUpType pickUpType, object obj)
         {
-            if (!TableGlobalStatusHelper.CanPickColor(pickUpType))
+            if (!GlobalStatusHelper.CanPickColor(pickUpType))
             {
                 return;
             }
