@@ -83,19 +83,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
 
             var drawingAttributeKinds = new List<DrawingAttributeKind>
             {
-                DrawingAttributeKind.KnittingAction,
+                DrawingAttributeKind.NeedleActions,
                 DrawingAttributeKind.KnittingElement,
                 DrawingAttributeKind.PatternElement,
-                DrawingAttributeKind.ShapeSide,
-                DrawingAttributeKind.OffsetInPatternGridCells
+                // DrawingAttributeKind.ShapeSide, (other version)
+                // DrawingAttributeKind.OffsetInPatternGridCells (other version)
             };
             // Only these four sides are offered as valid shape side values in the global status.
             var availableShapeSides = new List<Enum>
             {
-                ShapeSideAnchor.Left,
-                ShapeSideAnchor.Bottom,
-                ShapeSideAnchor.Right,
-                ShapeSideAnchor.Top
+                // other version: ShapeSideAnchor.Left, ShapeSideAnchor.Bottom, ShapeSideAnchor.Right, ShapeSideAnchor.Top (the anchors here are corners)
             };
             OpenKnittingElementCommand =
                 new ActionRibbonCommand(OnOpenKnittingElementCommandExecute, OnOpenKnittingElementCommandCanExecute)
@@ -104,10 +101,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
                 };
             GlobalStatusTableControlViewModel = new GlobalStatusTableControlViewModel(
                 DependencyInjectionFactory.GetInstance<IGlobalStatus>(),
-                SupportedDrawingAttributes: drawingAttributeKinds,
-                ValidPairs: availableShapeSides,
-                PatternProjectDataViewModels: PatternProjectDataViewModel,
-                TableSpecificDrawingAttribute: IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable);
+                allowedDrawingAttributeKinds: drawingAttributeKinds,
+                allowedTableEnumKinds: availableShapeSides,
+                patternProjectDataViewModel: PatternProjectDataViewModel,
+                tableSpecificDrawingAttribute: IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks);
 
             CreateColumns();
         }
@@ -243,9 +240,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
             // all. Values picked in another table type are ignored, so they cannot leak into these
             // columns.
             if (GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute !=
-                IDrawingAttribute.TableSpecificDrawingAttribute.NoTableAttribute &&
+                IDrawingAttribute.TableSpecificDrawingAttribute.None &&
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute !=
-                IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable)
+                IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks)
                 return;
 
             // The element kinds are checked in a fixed order: knitting element, then pattern
@@ -310,7 +307,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
 
                 return;
             }
-            else if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingAction,
+            else if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.NeedleActions,
                          out var knittingActionObject))
             {
                 if (knittingActionObject is IDrawingAttribute.IDrawingAttributeNeedleActions
@@ -346,73 +343,75 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
             // Shape side and offsets are checked on their own, not as else-branches. One Alt-click
             // can therefore paint an anchor and an offset into different selected columns
             // together.
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeSide,
-                    out var shapeSideAnchorObject))
-            {
-                if (shapeSideAnchorObject is ShapeSideAnchor shapeSideAnchor)
-                {
-                    foreach (var cellInfo in SelectedDataGridCells)
-                    {
-                        var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
+            // other version: no ShapeSide drawing attribute here, so no picked anchor
+            // if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.ShapeSide,
+                    // out var shapeSideAnchorObject))
+            // {
+                // if (shapeSideAnchorObject is ShapeSideAnchor shapeSideAnchor)
+                // {
+                    // foreach (var cellInfo in SelectedDataGridCells)
+                    // {
+                        // var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
 
-                        // The column identification is cast to this table's own column enum. The
-                        // anchor cell is found by its identification, not by its wrapper type.
-                        if ((FormBorderColorColumns)wrapper.ColumnIdentification ==
-                            FormBorderColorColumns.Anchor)
-                        {
-                            if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
-                            {
-                                item.ItemViewModel.Anchor = shapeSideAnchor;
-                            }
-                        }
-                    }
-                }
-            }
+                        // // The column identification is cast to this table's own column enum. The
+                        // // anchor cell is found by its identification, not by its wrapper type.
+                        // if ((FormBorderColorColumns)wrapper.ColumnIdentification ==
+                            // FormBorderColorColumns.Anchor)
+                        // {
+                            // if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
+                            // {
+                                // item.ItemViewModel.Anchor = shapeSideAnchor;
+                            // }
+                        // }
+                    // }
+                // }
+            // }
 
             // Offsets and the Z layer share one drawing attribute kind. The boxed type tells them
             // apart: short comes from PickOffsetX/PickOffsetY, ushort from PickZIndex. A picked
             // offset is never painted into the Z column, and the reverse holds too.
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.OffsetInPatternGridCells, out var offsetObject))
-            {
-                if (offsetObject is short offset)
-                {
-                    foreach (var cellInfo in SelectedDataGridCells)
-                    {
-                        var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
-                        // One picked short goes into whichever offset column is selected. A value
-                        // picked from X can be painted into Y.
-                        if (wrapper.ColumnIdentification is FormBorderColorColumns.OffsetX)
-                        {
-                            if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
-                            {
-                                item.ItemViewModel.OffsetX = offset;
-                            }
-                        }
-                        else if (wrapper.ColumnIdentification is FormBorderColorColumns.OffsetY)
-                        {
-                            if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
-                            {
-                                item.ItemViewModel.OffsetY = offset;
-                            }
-                        }
-                    }
-                }
+            // other version: no OffsetInPatternGridCells drawing attribute here, so no picked offset or Z index
+            // if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.OffsetInPatternGridCells, out var offsetObject))
+            // {
+                // if (offsetObject is short offset)
+                // {
+                    // foreach (var cellInfo in SelectedDataGridCells)
+                    // {
+                        // var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
+                        // // One picked short goes into whichever offset column is selected. A value
+                        // // picked from X can be painted into Y.
+                        // if (wrapper.ColumnIdentification is FormBorderColorColumns.OffsetX)
+                        // {
+                            // if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
+                            // {
+                                // item.ItemViewModel.OffsetX = offset;
+                            // }
+                        // }
+                        // else if (wrapper.ColumnIdentification is FormBorderColorColumns.OffsetY)
+                        // {
+                            // if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
+                            // {
+                                // item.ItemViewModel.OffsetY = offset;
+                            // }
+                        // }
+                    // }
+                // }
 
-                if (offsetObject is ushort layerOffset)
-                {
-                    foreach (var cellInfo in SelectedDataGridCells)
-                    {
-                        var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
-                        if (wrapper.ColumnIdentification is FormBorderColorColumns.ZIndex)
-                        {
-                            if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
-                            {
-                                item.ItemViewModel.ZIndex = layerOffset;
-                            }
-                        }
-                    }
-                }
-            }
+                // if (offsetObject is ushort layerOffset)
+                // {
+                    // foreach (var cellInfo in SelectedDataGridCells)
+                    // {
+                        // var wrapper = cellInfo.Column.GetColumnPropertyWrapper();
+                        // if (wrapper.ColumnIdentification is FormBorderColorColumns.ZIndex)
+                        // {
+                            // if (cellInfo.Item is TableItemFormMarksWrapperViewModel item)
+                            // {
+                                // item.ItemViewModel.ZIndex = layerOffset;
+                            // }
+                        // }
+                    // }
+                // }
+            // }
         }
 
 
@@ -531,7 +530,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
                 {
                     TranslationKey = "Tables_FormMarks_Column_Element",
                     TranslationToolTipKey = "Tables_FormMarks_Column_Tooltip_Element",
-                    CopyPasteBindingPath = Property.NameOf<(UnionKeKeyOrId? Ke, UnionKeyOrId? PatternElement)>(() =>
+                    CopyPasteBindingPath = Property.NameOf<(UnionKeKeyOrId KnittingElement, UnionKeyOrId PatternElement)>(() =>
                         DummyItem.ItemViewModel.ContentTupleForCopyPaste),
                     ShowPencilIcon = true
                 }
@@ -667,11 +666,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
                 // picked.
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.PatternElement);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.KnittingAction);
+                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.NeedleActions);
                 // Tagging the picked values with this table makes DrawInTable accept them, and
                 // makes other tables able to reject them.
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable;
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.KnittingElementKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks;
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.KnittingElementKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
             }
         }
 
@@ -679,9 +678,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
         {
             if (obj is TableItemFormMarksWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.ShapeSide,
-                    wrapper.ItemViewModel.Anchor);
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks;
+                // other version: no ShapeSide drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.ShapeSide,
+                    // wrapper.ItemViewModel.Anchor);
             }
         }
 
@@ -689,11 +689,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
         {
             if (obj is TableItemFormMarksWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks;
                 // Stored as ushort, which DrawInTable uses to route the value to the Z layer
                 // column only.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
-                    wrapper.ItemViewModel.ZIndex);
+                // other version: no OffsetInPatternGridCells drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
+                    // wrapper.ItemViewModel.ZIndex);
             }
         }
 
@@ -701,10 +702,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
         {
             if (obj is TableItemFormMarksWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks;
                 // Stored as short, which DrawInTable routes to either offset column.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
-                    wrapper.ItemViewModel.OffsetY);
+                // other version: no OffsetInPatternGridCells drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
+                    // wrapper.ItemViewModel.OffsetY);
             }
         }
 
@@ -712,9 +714,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
         {
             if (obj is TableItemFormMarksWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.FormMarksTable;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
-                    wrapper.ItemViewModel.OffsetX);
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableFormMarks;
+                // other version: no OffsetInPatternGridCells drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.OffsetInPatternGridCells,
+                    // wrapper.ItemViewModel.OffsetX);
             }
         }
 
@@ -758,8 +761,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
                     if (contentControl.Content is IKnittingActionIdentifierViewModel knittingActionIdentifierViewModel)
                     {
                         if (knittingActionIdentifierViewModel.KnittingActionViewModel != null &&
-                            knittingActionIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
-                            KnittingActionKind.EmptyEntry)
+                            true /* other version: knittingActionIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
+                            KnittingActionKind.EmptyEntry (no empty entry kind here) */)
                         {
                             return true;
                         }
@@ -780,12 +783,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
             fadeOutKeSelectorHelper.ShowEmptyEntry = true;
             fadeOutKeSelectorHelper.ShowDefaultEntry = true;
             fadeOutKeSelectorHelper.ShowPatternElements = true;
-            fadeOutKeSelectorHelper.FolderId = PatternProjectDataViewModel.ProjectKind ==
-                                               PatternProjectKind.FreeKnit
+            fadeOutKeSelectorHelper.FolderId = false /* other version: PatternProjectDataViewModel.ProjectKind ==
+                                               PatternProjectKind.FreeKnit (no such project kind here) */
                 ? ConstantId.ShapeMarkKwFolderId
                 : ConstantId.ShapeMarkFolderId;
             fadeOutKeSelectorHelper.AllowedKnittingElementTypes =
-                new List<ModuleTypes> { ModuleTypes.Overlay, ModuleTypes.Regionized };
+                new List<ModuleTypes> { /* other version: ModuleTypes.Overlay, ModuleTypes.Regionized (no such module types here) */ };
         }
 
         /// <summary>
