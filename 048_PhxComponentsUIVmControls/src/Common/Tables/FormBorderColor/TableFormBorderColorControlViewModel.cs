@@ -162,8 +162,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 DrawingAttributeKind.PatternElement,
                 DrawingAttributeKind.StitchLengthFront,
                 DrawingAttributeKind.StitchLengthRear,
-                DrawingAttributeKind.FormBorderDirection,
-                DrawingAttributeKind.JacquardFadeOutWidth
+                // DrawingAttributeKind.FormBorderDirection, (other version)
+                // DrawingAttributeKind.JacquardFadeOutWidth (other version)
             };
             var globalStatusAdditionalDrawingAttributes = new List<Enum>
             {
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 {LabelTranslationKey = "ComponentControls_RibbonButton_KeNavigationBarContextMenuOpen"};
 
             // Pocket File und Operation App
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */)
             {
                 KwFormPieceManager = DependencyInjectionFactory.GetInstance<IKwFormPieceManager>();
                 AddFormPieceCommand = new ActionRibbonCommand(OnAddFormPieceCommandExecute)
@@ -479,12 +479,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                     // In a pocket project, a row entering the global status from outside switches
                     // to its form piece and scrolls to it. A row that was added to the global
                     // status from here only has its flag cleared, so it does not jump.
-                    if (comparisonResult && PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket && !table.ItemWasAddedInGlobalStatus)
+                    if (comparisonResult && false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */ && !table.ItemWasAddedInGlobalStatus)
                     {
                         UpdateSelectedFormPiece(table.ItemViewModel);
                         this.SelectAndScrollToItem(table);
                     }
-                    else if (comparisonResult && PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket && table.ItemWasAddedInGlobalStatus)
+                    else if (comparisonResult && false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */ && table.ItemWasAddedInGlobalStatus)
                     {
                         table.ItemWasAddedInGlobalStatus = false;
                     }
@@ -497,7 +497,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             // The ColumnsSource.Any() guard matters because the setter that calls this method can
             // run before CreateColumns has filled the columns. The column only exists in pocket
             // projects, so First would throw without the project-kind check.
-            if (ColumnsSource.Any() && PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket)
+            if (ColumnsSource.Any() && false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */)
             {
                 // The form piece column is visible only while the "All" entry is selected. When a
                 // single form piece is selected, every visible row belongs to it and the column
@@ -522,7 +522,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
 
             // Only generic attributes (All or None) are drawn. An attribute specific to another
             // table leaves these cells unchanged.
-            if (GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.All
+            if (true /* other version: GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.All (no such value here) */
                 && GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.None)
             {
                 return;
@@ -691,39 +691,41 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 }
             }
 
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.FormBorderDirection, out daObj) && daObj is DirectionType direction)
-            {
-                foreach (var selectedCell in SelectedDataGridCells)
-                {
-                    var columnPropertyWrapper = selectedCell.Column.GetColumnPropertyWrapper();
-                    // This casts the wrapper's identification without a type check, so every
-                    // column in ColumnsSource must be identified by a FormBorderColorColumns
-                    // value.
-                    if ((FormBorderColorColumns) columnPropertyWrapper.ColumnIdentification == FormBorderColorColumns.Direction)
-                    {
-                        if (selectedCell.Item is TableItemFormBorderColorWrapperViewModel item)
-                        {
-                            item.ItemViewModel.Direction = direction;
-                        }
-                    }
-                }
-            }
+            // other version: no FormBorderDirection drawing attribute here
+            // if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.FormBorderDirection, out daObj) && daObj is DirectionType direction)
+            // {
+                // foreach (var selectedCell in SelectedDataGridCells)
+                // {
+                    // var columnPropertyWrapper = selectedCell.Column.GetColumnPropertyWrapper();
+                    // // This casts the wrapper's identification without a type check, so every
+                    // // column in ColumnsSource must be identified by a FormBorderColorColumns
+                    // // value.
+                    // if ((FormBorderColorColumns) columnPropertyWrapper.ColumnIdentification == FormBorderColorColumns.Direction)
+                    // {
+                        // if (selectedCell.Item is TableItemFormBorderColorWrapperViewModel item)
+                        // {
+                            // item.ItemViewModel.Direction = direction;
+                        // }
+                    // }
+                // }
+            // }
 
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.JacquardFadeOutWidth, out daObj)
-                && daObj is ushort u16v)
-            {
-                foreach (var selectedCell in SelectedDataGridCells)
-                {
-                    var columnPropertyWrapper = selectedCell.Column.GetColumnPropertyWrapper();
-                    if ((FormBorderColorColumns) columnPropertyWrapper.ColumnIdentification == FormBorderColorColumns.FadeoutJacquardWidth)
-                    {
-                        if (selectedCell.Item is TableItemFormBorderColorWrapperViewModel item)
-                        {
-                            item.ItemViewModel.FadeoutJacquardWidth = u16v;
-                        }
-                    }
-                }
-            }
+            // other version: no JacquardFadeOutWidth drawing attribute here
+            // if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.JacquardFadeOutWidth, out daObj)
+                // && daObj is ushort u16v)
+            // {
+                // foreach (var selectedCell in SelectedDataGridCells)
+                // {
+                    // var columnPropertyWrapper = selectedCell.Column.GetColumnPropertyWrapper();
+                    // if ((FormBorderColorColumns) columnPropertyWrapper.ColumnIdentification == FormBorderColorColumns.FadeoutJacquardWidth)
+                    // {
+                        // if (selectedCell.Item is TableItemFormBorderColorWrapperViewModel item)
+                        // {
+                            // item.ItemViewModel.FadeoutJacquardWidth = u16v;
+                        // }
+                    // }
+                // }
+            // }
         }
 
         protected override void CopyDataItemToItem(ITableItemRefFormBorderColor clipboardItem, TableItemFormBorderColorWrapperViewModel wrapperItem)
@@ -1026,7 +1028,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
 
             #region KW
 
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */)
             {
                 ITableItemFormPieceViewModel dummyItem4 = null;
                 ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(FormBorderColorColumns.FormPieceKw)
@@ -1121,7 +1123,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.PatternElement);
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.NeedleActions);
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.FadeoutJacquardKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.FadeoutJacquardKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
             }
         }
 
@@ -1134,7 +1136,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.PatternElement);
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.NeedleActions);
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                TableGlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.FadeoutKeKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
+                GlobalStatusHelper.SetKnittingActionToGlobalStatus(wrapper.ItemViewModel.FadeoutKeKnittingActionIdentifierViewModel.KnittingActionViewModel, PatternProjectDataViewModel);
             }
         }
 
@@ -1143,7 +1145,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.FormBorderDirection, wrapper.ItemViewModel.Direction);
+                // other version: no FormBorderDirection drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.FormBorderDirection, wrapper.ItemViewModel.Direction);
             }
         }
 
@@ -1152,7 +1155,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.JacquardFadeOutWidth, wrapper.ItemViewModel.FadeoutJacquardWidth);
+                // other version: no JacquardFadeOutWidth drawing attribute here
+                // GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.JacquardFadeOutWidth, wrapper.ItemViewModel.FadeoutJacquardWidth);
             }
         }
 
@@ -1169,7 +1173,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 // every non-empty key in the row existing there.
                 var tableItemStitchLength = PatternProjectDataViewModel.TableStitchLengthViewModel.Items.First(x => x.Key.Key == tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyFront.Key);
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                TableGlobalStatusHelper.SetTableItemToGlobalStatus(tableItemStitchLength.DataItem, DrawingAttributeKind.StitchLengthFront);
+                GlobalStatusHelper.SetTableItemToGlobalStatus(tableItemStitchLength.DataItem, DrawingAttributeKind.StitchLengthFront);
             }
         }
 
@@ -1182,7 +1186,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
                 // TableDrawingAttributes, which DrawInTable reads.
                 GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthFront);
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
-                TableGlobalStatusHelper.SetTableItemToGlobalStatus(tableItemStitchLength.DataItem, DrawingAttributeKind.StitchLengthRear);
+                GlobalStatusHelper.SetTableItemToGlobalStatus(tableItemStitchLength.DataItem, DrawingAttributeKind.StitchLengthRear);
             }
         }
 
@@ -1194,15 +1198,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             fadeOutKeSelectorHelper.ShowPatternElements = true;
             // Pocket projects use their own fade-out folders. Only the ordinary fade-out selector
             // offers pattern elements, matching DrawInTable, where only that column accepts them.
-            fadeOutKeSelectorHelper.FolderId = PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket ? ConstantId.FadeOutKwFolderId : ConstantId.FadeOutFolderId;
-            fadeOutKeSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.ShapedFabric, ModuleTypes.WeftKnittedFabric, ModuleTypes.SolidFabric };
+            fadeOutKeSelectorHelper.FolderId = false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */ ? ConstantId.FadeOutKwFolderId : ConstantId.FadeOutFolderId;
+            fadeOutKeSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.ShapedFabric, ModuleTypes.WeftKnittedFabric, ModuleTypes.SolidFabric (no such module types here) */ };
 
             fadeOutJacquardKeSelectorHelper.ShowChangeDirectoryEntry = true;
             fadeOutJacquardKeSelectorHelper.ShowEmptyEntry = true;
             fadeOutJacquardKeSelectorHelper.ShowDefaultEntry = true;
             fadeOutJacquardKeSelectorHelper.ShowPatternElements = false;
-            fadeOutJacquardKeSelectorHelper.FolderId = PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket ? ConstantId.FadeOutJacquardKwFolderId : ConstantId.FadeOutJacquardFolderId;
-            fadeOutJacquardKeSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.ShapedFabric, ModuleTypes.WeftKnittedFabric, ModuleTypes.SolidFabric };
+            fadeOutJacquardKeSelectorHelper.FolderId = false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */ ? ConstantId.FadeOutJacquardKwFolderId : ConstantId.FadeOutJacquardFolderId;
+            fadeOutJacquardKeSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.ShapedFabric, ModuleTypes.WeftKnittedFabric, ModuleTypes.SolidFabric (no such module types here) */ };
         }
 
         /// <summary>
@@ -1433,7 +1437,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             if (item.Item != null && item.Column.GetCellContent(item.Item) is FrameworkElement fe && fe is ContentControl conCtl &&
                 conCtl.Content is IKnittingActionIdentifierViewModel knittingActionIdentifier &&
                 (knittingActionIdentifier.KnittingActionViewModel != null &&
-                 knittingActionIdentifier.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.None))
+                 true /* other version: knittingActionIdentifier.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.None (no such kind here) */))
             {
                 return true;
             }
@@ -1504,7 +1508,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
         /// </summary>
         private void UpdateListCollectionFilter()
         {
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket)
+            if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pocket (no such project kind here) */)
             {
                 // In a pocket project the empty-key entry ("All") shows every row, and any other
                 // form piece shows only rows whose FormPieceKey matches its key. Outside pocket
@@ -1559,7 +1563,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
 
             if (formats != null)
             {
-                var element = XElement.Parse((string)Clipboard.GetData(GetCopyPasteFormat())!);
+                var element = YElement.Parse((string)Clipboard.GetData(GetCopyPasteFormat())!);
                 if (formats.Load(element, TableBaseViewModel.DataTable))
                 {
                     // All pasted rows form one undoable transaction.
