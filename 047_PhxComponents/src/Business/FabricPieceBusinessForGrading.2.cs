@@ -211,18 +211,18 @@ namespace Phx.Components.Business
                                 if (gradingPointsToRemove.Contains(mirrored) == false)
                                 {
                                     if (isHorizontalAxis == true)
-                                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, mirrored, true, preferX: false);
+                                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, mirrored, true /* preferX: false - other version: no preferred axis here */);
                                     if (isVerticalAxis == true)
-                                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, mirrored, false, preferX: false);
+                                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, mirrored, false /* preferX: false - other version: no preferred axis here */);
                                 }
                             }
                             continue;
                         }
 
                         if (isHorizontalAxis == true)
-                            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, gradingPointWithDependency, true, preferX: false);
+                            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, gradingPointWithDependency, true /* preferX: false - other version: no preferred axis here */);
                         if (isVerticalAxis == true)
-                            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, gradingPointWithDependency, false, preferX: false);
+                            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, gradingPointWithDependency, false /* preferX: false - other version: no preferred axis here */);
                     }
 
                 }
@@ -239,7 +239,7 @@ namespace Phx.Components.Business
                     // joined to the piece's origin grading point.
                     if (Shaping.GradingPointBusinessInternal.IsLastGradingPoint(gradingPoint))
                     {
-                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, fabricPiece.OriginGradingPointViewModel, false, preferX: true);
+                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPointMirrored, fabricPiece.OriginGradingPointViewModel, false /* preferX: true - other version: no preferred axis here */);
                     }
                 }
 

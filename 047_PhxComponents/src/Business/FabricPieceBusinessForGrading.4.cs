@@ -40,12 +40,12 @@ namespace Phx.Components.Business
 
         public void CreateAsymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
         {
-            CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, isSymmetrical: false);
+            CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, symmetric: false);
         }
 
         public void CreateSymmetricalShapeElement(ITableItemFabricPieceViewModel fabricPieceViewModel, Position<double> elementPosition, ShapeElementType shapeElementType = ShapeElementType.Base)
         {
-            CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, isSymmetrical: true);
+            CreateShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, elementPosition: elementPosition, shapeElementType: shapeElementType, symmetric: true);
         }
 
         #endregion Create shape element
@@ -71,23 +71,23 @@ namespace Phx.Components.Business
             {
                 return null;
             }
-            CreateBaseShapeElementForGrading(fabricPieceViewModel: newFabricPieceViewModelfresh, isLeftForHalf: withStart, elementPosition: gradingViewPosition, rasterize: true);
+            CreateBaseShapeElementForGrading(fabricPieceViewModel: newFabricPieceViewModelfresh, withStart: withStart, gradingViewPosition: gradingViewPosition /* rasterize: true - other version */);
             var gps = newFabricPieceViewModelfresh.GetGradingPoints().ToList();
             // gps[0] and gps[2] are joined on the X axis, and with a start gps[1] and gps[3] are
             // joined too. This indexes the grading points by position, so the order returned by
             // GetGradingPoints matters, and there must be at least three points (four when
             // withStart is true), or the indexer throws.
-            Shaping.GradingPointBusiness.JoinGradingPoints(gradingPoint1: gps[0], gradingPoint2: gps[2], joinXAxes: true);
+            Shaping.GradingPointBusiness.JoinGradingPoints(sourceGradingPoint: gps[0], clientGradingPoint: gps[2], isHorizontal: true);
             if (withStart)
             {
                 Shaping.GradingPointBusiness.JoinGradingPoints(gps[1], gps[3]);
             }
             foreach (var singleShape in newFabricPieceViewModelfresh.GetSingleShapeViewModels())
             {
-                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape, rasterize: true, recreate: true, updateTranslation: true);
+                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape /* rasterize: true, recreate: true, updateTranslation: true - other version: no such update options here */);
             }
 
-            SetSingleShapesValues(newFabricPieceViewModelfresh);
+            SetSingleShapesValues(newFabricPieceViewModelfresh, SingleShapesChanges.Everything);
             // IgnoreUpdate is set to CalculationAndRasterize and then put straight back to its
             // earlier value, with nothing run in between.
             var lastIgnore = Shaping.IgnoreUpdate;
@@ -98,7 +98,7 @@ namespace Phx.Components.Business
             // SetSingleShapesValues has run.
             foreach (var singleShape in newFabricPieceViewModelfresh.GetSingleShapeViewModels())
             {
-                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape, rasterize: true, recreate: true, updateTranslation: true);
+                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape /* rasterize: true, recreate: true, updateTranslation: true - other version: no such update options here */);
             }
             return newFabricPieceViewModelfresh;
         }
@@ -180,17 +180,17 @@ namespace Phx.Components.Business
 
             // The base element is created without a position and without rasterizing. Rasterizing
             // happens once, in the update loop after both sides are added.
-            CreateBaseShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, isLeftForHalf: false, elementPosition: default, rasterize: false);
+            CreateBaseShapeElementForGrading(fabricPieceViewModel: fabricPieceViewModel, withStart: false, gradingViewPosition: default /* rasterize: false - other version */);
             // The left piece's points between startLeftGp and endLeftGp become the left half. The
             // right piece's points between startRightGp and endRightGp become the right half.
             AddPointsForOneSide(leftFabricPieceViewModel, fabricPieceViewModel, startLeftGp, endLeftGp, LineLocation.LeftHalf);
             AddPointsForOneSide(rightFabricPieceViewModel, fabricPieceViewModel, startRightGp, endRightGp, LineLocation.RightHalf);
 
-            SetSingleShapesValues(fabricPieceViewModel);
+            SetSingleShapesValues(fabricPieceViewModel, SingleShapesChanges.Everything);
             Shaping.IgnoreUpdate = Ignore.None;
             foreach (var singleShape in fabricPieceViewModel.GetSingleShapeViewModels())
             {
-                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape, rasterize: true, recreate: true, updateTranslation: false);
+                Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: singleShape /* rasterize: true, recreate: true, updateTranslation: false - other version: no such update options here */);
                 // Every single shape of the combined piece gets the same grading view position,
                 // taken from the UI point.
                 singleShape.MetaDataViewModel.GradingViewPosition = uiPosition.ToPosition();
@@ -226,8 +226,8 @@ namespace Phx.Components.Business
         {
             // The main lines are moved with recalculation for grading. The single shape is then
             // refreshed with rasterizing but without recreating it.
-            Shaping.SingleShapeBusinessBaseInternal.MoveMainLines(shapeElementDataViewModel, offset, recalculateShapeForGrading: true);
-            Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: shapeElementDataViewModel.SingleShapeDataViewModel, rasterize: true, recreate: false, updateTranslation: false);
+            Shaping.SingleShapeBusinessBaseInternal.MoveMainLines(shapeElementDataViewModel, offset, withUpdate: true);
+            Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel: shapeElementDataViewModel.SingleShapeDataViewModel /* rasterize: true, recreate: false, updateTranslation: false - other version: no such update options here */);
         }
 
         /// <summary>

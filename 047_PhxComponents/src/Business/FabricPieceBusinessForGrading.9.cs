@@ -189,8 +189,8 @@ namespace Phx.Components.Business
                 out Position<int> borderStartVertexPt,
                 out List<IFabricPieceBusinessBase.Direction> hBorderBottom,
                 null);
-            List<Point> initV = GetInitialEndPointList(vBorder);
-            List<Point> initH = GetInitialEndPointList(hBorderBottom);
+            List<Point> initV = GetInitialEndPointList(vBorder, default); // the traces start at (0, 0), the start vertex is added below
+            List<Point> initH = GetInitialEndPointList(hBorderBottom, default);
             List<Point>
                 listV =
                     DouglasPeuckerReduction(

@@ -420,7 +420,7 @@ namespace Phx.Components.Business
         /// <param name="sourceGradingPoint">The source grading point.</param>
         /// <param name="clientGradingPoint">The client grading point.</param>
         /// <param name="isHorizontal">if set to <c>true</c> [is horizontal].</param>
-        public void JoinGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel clientGradingPoint, bool isHorizontal, bool withUpdate = true)
+        public void JoinGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel clientGradingPoint, bool isHorizontal = false, bool withUpdate = true)
         {
             var orientation = isHorizontal ? GradingPointDependencyOrientation.OnHorizontalAxis : GradingPointDependencyOrientation.OnVerticalAxis;
 
@@ -1543,7 +1543,7 @@ namespace Phx.Components.Business
                     }
                     else
                     {
-                        solBl.RemoveShapeLine(uisvm, deleteGpKey);
+                        solBl.RemoveShapeLine(uisvm, deleteGpKey, true);
                     }
 
                     // The remaining last line is moved onto the last line of the opposite half,

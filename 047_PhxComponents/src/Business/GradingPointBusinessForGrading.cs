@@ -399,19 +399,19 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			// The move would otherwise be held back by the fixed flags.
 			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
 			refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, -num, 0.0, targetGradingPoint, withUpdate: true, considerRotation: false);
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num, 0.0, sourceGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, -num, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num, 0.0, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		else
 		{
 			double num2 = refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y;
 			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
 			refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 0.0 - num2, targetGradingPoint, withUpdate: true, considerRotation: false);
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, sourceGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 0.0 - num2, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// One update after both moves, so the shape is rebuilt from the final swapped positions.
-		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 	}
 
 	public void MirrorOnGradingPoint(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel targetGradingPoint, bool horizontal, IShapeSizeDataViewModel sizeToModify = null)
@@ -436,7 +436,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			// gets reflected but stays fixed afterwards.
 			bool isAbsolutePositionXFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes;
 			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 2.0 * num, 0.0, targetGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 2.0 * num, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = isAbsolutePositionXFixedAllSizes;
 		}
 		else
@@ -445,10 +445,10 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
 			bool isAbsolutePositionYFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes;
 			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 2.0 * num2, targetGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 2.0 * num2, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = isAbsolutePositionYFixedAllSizes;
 		}
-		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 	}
 
 	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForRemoveMirrroringOnVerticalOriginAxis(IShapeCollectionViewModel shapeCollectionViewModel)
@@ -780,7 +780,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 					// The new main line is inserted before the line mirrored over the origin, if
 					// there is one. An empty key means inserting at the default position.
 					Key16 nextShapeKey = mirroredOverOriginVm?.Key ?? Key16.Empty;
-					Key16 key2 = BasicShapeLineFcts.InsertMainLineCom(shapeElementData, tableShapeLineViewModel.DataTable, nextShapeKey, withUpdate: true, locationForMainLine, false);
+					Key16 key2 = BasicShapeLineFcts.InsertMainLineCom(shapeElementData, tableShapeLineViewModel.DataTable, nextShapeKey, false /* withUpdate: true - other version; inserted before nextShapeKey */, locationForMainLine, false);
 					// If the insert fails, this size is skipped and the rest are still processed.
 					if (key2.Key == Key16.Empty.Key)
 					{
@@ -800,7 +800,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 					Shaping.SingleShapeBusinessBaseInternal.CopyShapeLineDataToOtherShapeLine(singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine), tableItemShapeLineViewModel, SingleShapeBusinessBase.InternalCopyKind.CopyGeometrieAndAttributes);
 					if (overOriginShapeLine.DataItem.IsBehaviourDefined)
 					{
-						Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(overOriginShapeLine.DataItem), withUpdate: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
+						Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(overOriginShapeLine.DataItem), behaviorChanged: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
 					}
 				}
 				// The following line is copied to its origin-mirrored twin as well. The segment
@@ -815,13 +815,13 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 						Shaping.SingleShapeBusinessBaseInternal.CopyShapeLineDataToOtherShapeLine(singleShape.GetShapeLineItemViewModel(tableItemShapeLineViewModel3.DataItem), singleShape.GetShapeLineItemViewModel(overOriginShapeLine2.DataItem), SingleShapeBusinessBase.InternalCopyKind.CopyGeometrieAndAttributes);
 						if (tableItemShapeLineViewModel3.DataItem.IsBehaviourDefined)
 						{
-							Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(tableItemShapeLineViewModel3.DataItem), withUpdate: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
+							Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(tableItemShapeLineViewModel3.DataItem), behaviorChanged: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
 						}
 					}
 				}
 				if (withUpdate)
 				{
-					Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: false, fromGradingPointSetOrigin: false, null);
+					Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: false, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 				}
 			}
 		}
@@ -873,13 +873,13 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			double num = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y);
 			num = ((refPositionInfoBaseVm2.TargetPositionInCm.Y < refPositionInfoBaseVm.TargetPositionInCm.Y) ? num : (0.0 - num));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, num, sourceGp, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, num, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		else if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
 		{
 			double num2 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.Y - refPositionInfoBaseVm.TargetPositionInCm.Y);
 			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, partnerGp, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// The vertical-axis link does the same on X. Orientation holds a single value, so at most
 		// one of the two blocks acts.
@@ -887,13 +887,13 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			double num3 = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.X - refPositionInfoBaseVm2.TargetPositionInCm.X);
 			num3 = ((refPositionInfoBaseVm2.TargetPositionInCm.X < refPositionInfoBaseVm.TargetPositionInCm.X) ? num3 : (0.0 - num3));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, num3, 0.0, sourceGp, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, num3, 0.0, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		else if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
 		{
 			double num4 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.X - refPositionInfoBaseVm.TargetPositionInCm.X);
 			num4 = ((refPositionInfoBaseVm.TargetPositionInCm.X < refPositionInfoBaseVm2.TargetPositionInCm.X) ? num4 : (0.0 - num4));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num4, 0.0, partnerGp, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num4, 0.0, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// Alignment is done only in the selected size. All sizes are then refreshed so the other
 		// sizes pick up the new dependency.
@@ -903,7 +903,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		}
 		foreach (ISingleShapeDataViewModel singleShapeViewModel in sourceGp.FabricPieceViewModel.GetSingleShapeViewModels())
 		{
-			Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeViewModel, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+			Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeViewModel /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 		}
 	}
 
@@ -1080,7 +1080,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			ISingleShapeDataViewModel[] singleShapeViewModels = tableItemGradingPointViewModel.FabricPieceViewModel.GetSingleShapeViewModels();
 			foreach (ISingleShapeDataViewModel singleShape in singleShapeViewModels)
 			{
-				Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+				Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 			}
 		}
 		return true;

@@ -483,7 +483,7 @@ internal abstract class KnittingRangeBusinessBase : IKnittingRangeBusinessBase
 			// runs.
 			foreach (ISingleShapeDataViewModel singleShapeViewModel in knittingRangeUsages.Select(itm => itm.TableItemPositionInfoBaseViewModel.SingleShapeDataViewModel).Distinct())
 			{
-				singleShapeBusinessForGrading?.UpdateSingleShapeForGrading(singleShapeViewModel, isViewer: true);
+				singleShapeBusinessForGrading?.UpdateSingleShapeForGrading(singleShapeViewModel /* isViewer: true - other version: no viewer mode here */);
 				singleShapeBusinessForLineShape?.UpdateSingeShapeForLineShape(singleShapeViewModel);
 			}
 		}

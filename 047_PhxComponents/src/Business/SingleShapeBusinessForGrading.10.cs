@@ -136,7 +136,7 @@ namespace Phx.Components.Business
                         IList<ITableItemGradingPointViewModel> gpsForLocalMirroringEnd = new List<ITableItemGradingPointViewModel>();
                         gpsForLocalMirroringEnd.Add(gpEnd);
 
-                        GetDependentGpsForGrading(SingleShapeDataViewModel, gpsForLocalMirroringEnd, true);
+                        GetDependentGpsForGrading(SingleShapeDataViewModel, gpsForLocalMirroringEnd, true, null);
 
                         // If it is mirrored on vertical axis it can only exist a combination of one left and one right
                         if (gpsForLocalMirroringEnd.Contains(gpEnd_PositionMirroredOnVerticalOriginAxis_Mirrored))
@@ -155,7 +155,7 @@ namespace Phx.Components.Business
                             IList<ITableItemGradingPointViewModel> gpsForLocalMirroringStart = new List<ITableItemGradingPointViewModel>();
                             gpsForLocalMirroringStart.Add(gpStart);
 
-                            GetDependentGpsForGrading(SingleShapeDataViewModel, gpsForLocalMirroringStart, true);
+                            GetDependentGpsForGrading(SingleShapeDataViewModel, gpsForLocalMirroringStart, true, null);
 
                             if (gpsForLocalMirroringStart.Contains(gpStart_PositionMirroredOnVerticalOriginAxis_Mirrored))
                             {

@@ -89,7 +89,7 @@ namespace Phx.Components.Business
             LineLocation loc = actXPositionUnitCm < base.SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionXInCm ? LineLocation.LeftHalf : LineLocation.RightHalf;
             // The stitch difference is turned into cm using the old density before the position is
             // moved.
-            actXPositionUnitCm = HelpingMethods.AddRelativValueInKnitCoordinateSystemToAbsoluteCoordinateInMathematicalSystemX(actXPositionUnitCm, (((double)difference / previousStitchDensitiyNeedles) * stitchDensityTo), isInCmOrRows: true, loc);
+            actXPositionUnitCm = HelpingMethods.AddRelativValueInKnitCoordinateSystemToAbsoluteCoordinateInMathematicalSystemX(actXPositionUnitCm, (((double)difference / previousStitchDensitiyNeedles) * stitchDensityTo), isShapeElementIncreasing: true, loc);
 
             var postPositionX = (actXPositionUnitCm + base.SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.AbsolutePositionXInCm) / stitchDensityTo * previousStitchDensitiyNeedles;
 
@@ -571,7 +571,7 @@ namespace Phx.Components.Business
                 // Throws if the main line has no sublines; the compensation is always inserted
                 // after the last subline by SortIndex.
                 ITableItemShapeLineViewModel last = mainShapeLine.SubTableItemShapeLineCollection.OrderBy(itm => itm.SortIndex).Last();
-                _shapeElementData.InsertShapeLineKey(compKey, last.Key, sameLevel: true);
+                _shapeElementData.InsertShapeLineKey(compKey, last.Key /* sameLevel: true - other version */);
                 deltaXStitches += newTableItem.LineSizeXInStitches;
                 deltaYStitches += newTableItem.LineSizeYInStitches;
                 deltaXcm += newTableItem.LineSizeXInCm;

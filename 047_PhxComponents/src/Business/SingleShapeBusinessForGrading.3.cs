@@ -33,10 +33,10 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
         ILocalizer localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
         // The localized shape is the one returned and cloned below; the source shape is not used
         // after this.
-        ISingleShapeData localizedSingleShape = localizer.LocalizeShapeForGks(singleShape: sourceSingleShape, shapeData: targetShapeData);
+        ISingleShapeData localizedSingleShape = localizer.LocalizeShapeForGks(sourceSingleShape: sourceSingleShape, targetShapeCollection: targetShapeData);
 
         //apply the changes for all other shape sizes
-        IShapeSizeData? selectedSize = targetShapeData.GetShapeSize(sizeId: targetShapeData.Grading.SelectedShapeSizeId);
+        IShapeSizeData? selectedSize = targetShapeData.GetShapeSize(id: targetShapeData.Grading.SelectedShapeSizeId);
         //go through all other sizes
         foreach (IShapeSizeData otherShapeSize in targetShapeData.ShapeSizes.Where(sz => sz.Id != selectedSize?.Id))
         {

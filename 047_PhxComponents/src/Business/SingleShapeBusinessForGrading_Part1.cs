@@ -66,7 +66,7 @@ namespace Phx.Components.Business
             ITableItemRefShapeLine shapeLineToModify;
             if (mainShapeline.SubTableItemShapeLineCollection.Any())
             {
-                var nextLineKey = BasicShapeLineFcts.GetNextLineCom(TableShapeLineClone, shapeElementData, mainShapeline.Key, isAttachToMain: false);
+                var nextLineKey = BasicShapeLineFcts.GetNextLineCom(TableShapeLineClone, shapeElementData, mainShapeline.Key /* isAttachToMain: false - other version */);
                 shapeLineToModify = TableShapeLineClone[nextLineKey];
             }
             else
@@ -84,14 +84,14 @@ namespace Phx.Components.Business
                 // Without sub lines the main line's stepping is first moved onto a new widening
                 // sub line, so the hand knitting line is built on that sub line rather than on the
                 // main line.
-                var subKey = BasicShapeLineFcts.ConvertMainLineSteppingToSubLine(shapeElementData, TableShapeLineClone, mainShapeline.Key, toWidening: true, attachToMainLineKey: mainShapeline.Key);
+                var subKey = BasicShapeLineFcts.ConvertMainLineSteppingToSubLine(shapeElementData, TableShapeLineClone, mainShapeline.Key, insertAfter: true /* toWidening: true - other version */, insertPosKey: mainShapeline.Key);
                 shapeLineToModify = TableShapeLineClone[subKey];
             }
 
             // Last() throws if no sub item with this MainIndex exists; after the conversion or the
             // existing sub lines above, one is expected.
             var startKey = shapeElementData.ShapeLineKeys.Last(sl => TableShapeLineClone[sl].IsSubItem && TableShapeLineClone[sl].MainIndex == mainShapeline.MainIndex);
-            BasicShapeLineFcts.CreateHandKnittingShapeLineForOmittedHeightGks(shapeElementData, TableShapeLineClone, shapeLineToModify.Key, toWidening: true, handKnittingStartKey: startKey);
+            BasicShapeLineFcts.CreateHandKnittingShapeLineForOmittedHeightGks(shapeElementData, TableShapeLineClone, shapeLineToModify.Key, insertAfter: true /* toWidening: true - other version */, insertPosKey: startKey);
 
             // Set last so the first Y step of the line that received the hand knitting line is not
             // knitted twice.

@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Base
         bool IsRemovable(ITableItemGradingPointViewModel tableItemGradingPointViewModel);
         bool CanSetControlDimensioningTo(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel targetGradingPoint, bool isHorizontal);
         IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForControlDimensioning(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal);
-        void JoinGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel clientGradingPoint, bool isHorizontal, bool withUpdate = true);
+        void JoinGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel clientGradingPoint, bool isHorizontal = false, bool withUpdate = true);
         void RemoveGradingPointMirroringOnVerticalOriginAxis(ITableItemGradingPointViewModel gradingPointViewModel);
         void RemoveGradingPointMirroringLocal(ITableItemGradingPointViewModel gradingPointViewModel);
         void RemoveAllGradingPointMirrorings(ITableItemGradingPointViewModel gradingPointViewModel);

@@ -27,10 +27,10 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
     internal void UpdateSingleShapeForGrading 
         ( 
         ISingleShapeDataViewModel singleShapeDataViewModel, 
-        bool callcAllShapeLines,  //e.g. for directly after input of grading steps, don't call all shape lines, because of change in reference line positions
-        bool ignorePreviousGradients,
-        bool setInitialPositionFromShapeLine,
-        ITableItemGradingPointViewModel modifiedGpTableItem
+        bool callcAllShapeLines = true,  //e.g. for directly after input of grading steps, don't call all shape lines, because of change in reference line positions
+        bool ignorePreviousGradients = false,
+        bool setInitialPositionFromShapeLine = false,
+        ITableItemGradingPointViewModel modifiedGpTableItem = null
         )
     {
         // A shape with no shape lines has nothing to grade, and the view model field is left as it

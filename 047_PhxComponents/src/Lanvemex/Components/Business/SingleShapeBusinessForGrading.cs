@@ -115,7 +115,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 // The mirrored line always goes into the opposite half of the source line.
                 var lineLocationForMainLineInverseOrder = shapeLine.LineLocationForMainLine == LineLocation.LeftHalf ? LineLocation.RightHalf : LineLocation.LeftHalf;
                 lineLocationForMainLineinInverseOrderKey = BasicShapeLineFcts.InsertMainLineCom(element.ShapeElementData, dataTable, mainLineInverseOrderVm.Key, false,
-                    lineLocationForMainLineInverseOrder);
+                    lineLocationForMainLineInverseOrder, false);
                 var mainLineItemInverseOrderRef = dataTable[lineLocationForMainLineinInverseOrderKey];
                 var mainLineInverseOrderVm2 = sv.GetShapeLineItemViewModel(mainLineItemInverseOrderRef);
 
