@@ -84,8 +84,8 @@ namespace Phx.Components.Business
                             // and only the main-line grading points on that side are queued. The
                             // last line of each half is kept so the element still meets the
                             // middle.
-                            ITableItemShapeElement shapeElement = shapeElementVm.ShapeElementData;
-                            IDataTableShapeLine dataTableRefShapeLine = currentShapeVm.TableShapeLineViewModel.DataTable;
+                            IShapeElementData shapeElement = shapeElementVm.ShapeElementData;
+                            ITableRefShapeLine dataTableRefShapeLine = currentShapeVm.TableShapeLineViewModel.DataTable;
                             ITableItemRefShapeLine lastLeftLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.LeftHalf, includeCloseLine: true);
                             ITableItemRefShapeLine lastRightLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.RightHalf, includeCloseLine: true);
 

@@ -174,7 +174,7 @@ namespace Phx.Components.Business
             // MaxValue itself.
             gradingPointItem.Key = new Key16((ushort)(UInt16.MaxValue - fabricPieceViewModel.Key.Key));
             gradingPointItem.FabricPieceKey = fabricPieceViewModel.Key;
-            gradingPointItem.OriginKind = OriginKind.ShapeElementOriginGradingPoint;
+            // gradingPointItem.OriginKind = OriginKind.ShapeElementOriginGradingPoint; (other version: OriginKind holds no such value)
             gradingPointItem.ShapeTypeControlId = Guid.Empty;
             gpTable.Add(gradingPointItem);
 

@@ -7,6 +7,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
@@ -108,7 +109,7 @@ namespace Phx.Components.Business
       // and the cast wraps within UInt16.
       newGradingPointBase.Key = new Key16((UInt16)(UInt16.MaxValue - newFabricPieceViewModel.Key.Key));
       newGradingPointBase.FabricPieceKey = newFabricPieceViewModel.Key;
-      newGradingPointBase.OriginKind = OriginKind.Lower;
+      // newGradingPointBase.OriginKind = OriginKind.Lower; (other version: OriginKind holds no such value)
       newGradingPointBase.ShapeTypeControlId = Guid.Empty;
       temp_tableGradingPoint.Add(newGradingPointBase);
       //

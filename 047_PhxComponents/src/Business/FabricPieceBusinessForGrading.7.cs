@@ -26,15 +26,15 @@ internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, 
         // A split that does not start at the piece origin must move every copied point so the
         // start point becomes the new origin. On the main line the offsets stay zero.
         var isNotForMainLine = startPoint.Key.Key != sourceFabricPieceViewModel.OriginGradingPointViewModel.Key.Key;
-        foreach (var sourceSingleShapeViewModel in sourceFabricPieceViewModel.GetSingleShapeViewModels())
+        foreach (var singleShapeViewModel in sourceFabricPieceViewModel.GetSingleShapeViewModels())
         {
             // The offset is the negated start position per size. For example, a start point at
             // (12, 30) cm gives an offset of (-12, -30), which lands the start point on (0, 0) in
             // the new piece.
-            var originOffsetWidth = isNotForMainLine ? startPoint.GetRefPositionInfoBaseVm(sourceSingleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm.X * -1 : 0;
-            var originOffsetHeigth = isNotForMainLine ? startPoint.GetRefPositionInfoBaseVm(sourceSingleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm.Y * -1 : 0;
+            var originOffsetWidth = isNotForMainLine ? startPoint.GetRefPositionInfoBaseVm(singleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm.X * -1 : 0;
+            var originOffsetHeigth = isNotForMainLine ? startPoint.GetRefPositionInfoBaseVm(singleShapeViewModel.ShapeSizeDataViewModel).TargetPositionInCm.Y * -1 : 0;
 
-            originPointOffsets.Add(sourceSingleShapeViewModel.ShapeSizeDataViewModel.Id, new Point(originOffsetWidth, originOffsetHeigth));
+            originPointOffsets.Add(singleShapeViewModel.ShapeSizeDataViewModel.Id, new Point(originOffsetWidth, originOffsetHeigth));
         }
 
         var insertedGradingPointKey = Key16.Empty;
@@ -184,7 +184,7 @@ internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, 
         var csnterGradingPoint = fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.DataTable.CreateItem();
         csnterGradingPoint.Key = fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.DataTable.GetNextFreeMainKey();
         csnterGradingPoint.FabricPieceKey = fabricPieceViewModel.Key;
-        csnterGradingPoint.OriginKind = OriginKind.Virtual;
+        // csnterGradingPoint.OriginKind = OriginKind.Virtual; (other version: OriginKind holds no such value)
         fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.DataTable.Add(csnterGradingPoint);
         gradingPoints.Add(csnterGradingPoint);
         return gradingPoints;

@@ -461,7 +461,7 @@ namespace Phx.Components.Business
             // piece key 3 gives grading point key 65532.
             newGradingPoint.Key = new Key16((ushort)(65535 - fabricPiece.Key.Key));
             newGradingPoint.FabricPieceKey = fabricPiece.Key;
-            newGradingPoint.OriginKind = OriginKind.Origin;
+            // newGradingPoint.OriginKind = OriginKind.Origin; (other version: OriginKind holds no such value)
             newGradingPoint.ShapeTypeControlId = System.Guid.Empty;
             tableGradingPoint.Add(newGradingPoint);
             CreateVectorizedBaseShapeElement(fabricPiece, steppingHeights1, steppingHeights2, mirror);

@@ -165,7 +165,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			{
 				continue;
 			}
-			IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = targetGradingPoint.GradingPointDependenciesCollection;
+			IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = targetGradingPoint.GradingPointDependenciesCollection.ToArray();
 			foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
 			{
 				if (gradingPointDependencyViewModel.Kind != GradingPointDependendyKind.Mirror || gradingPointDependencies.KindMirrorGradingPointMirroredViewModel == null)
@@ -764,9 +764,9 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			IShapeElementData shapeElementData = singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine).ShapeElementDataViewModel.ShapeElementData;
 			// Only main lines on the not-applicable or right-half side are mirrored. The mirrored
 			// line goes to the other of these two locations.
-			if (false /* tableItemRefShapeLine.LineLocationForMainLine == LineLocation.NotApplicable (other version) */ || tableItemRefShapeLine.LineLocationForMainLine == LineLocation.RightHalf)
+			if (tableItemRefShapeLine.LineLocationForMainLine == LineLocation.LeftHalf || tableItemRefShapeLine.LineLocationForMainLine == LineLocation.RightHalf)
 			{
-				LineLocation locationForMainLine = ((true /* tableItemRefShapeLine.LineLocationForMainLine != LineLocation.NotApplicable (other version) */) ? LineLocation.NotApplicable : LineLocation.RightHalf);
+				LineLocation locationForMainLine = ((tableItemRefShapeLine.LineLocationForMainLine != LineLocation.LeftHalf) ? LineLocation.LeftHalf : LineLocation.RightHalf);
 				ITableItemRefShapeLine mirroredShapeLine = singleShape.TableShapeLineViewModel.DataTable.FirstOrDefault((ITableItemRefShapeLine sl) => sl.GradingPointKey.Key == mirroredGradingPoint.Key.Key);
 				ITableItemShapeLineViewModel tableItemShapeLineViewModel;
 				if (mirroredShapeLine != null)
@@ -1010,7 +1010,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 				}
 			}
 		}
-		IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = currentSourceGradingpoint.GradingPointDependenciesCollection;
+		IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = currentSourceGradingpoint.GradingPointDependenciesCollection.ToArray();
 		foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
 		{
 			// A position dependency not on the horizontal axis counts for horizontal movement.
@@ -1077,7 +1077,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		}
 		if (withUpdate)
 		{
-			ISingleShapeDataViewModel[] singleShapeViewModels = tableItemGradingPointViewModel.FabricPieceViewModel.GetSingleShapeViewModels();
+			ISingleShapeDataViewModel[] singleShapeViewModels = tableItemGradingPointViewModel.FabricPieceViewModel.GetSingleShapeViewModels().ToArray();
 			foreach (ISingleShapeDataViewModel singleShape in singleShapeViewModels)
 			{
 				Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);

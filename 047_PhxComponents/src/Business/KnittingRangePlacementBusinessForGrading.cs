@@ -1,3 +1,4 @@
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data.PatternData.Tables;
@@ -71,7 +72,7 @@ internal class KnittingRangePlacementBusinessForGrading : KnittingRangePlacement
                 var isHeightByMeasurmentOrFormula = Shaping.KnittingRangeBusinessInternal.IsHeightByMeasurmentOrFormula(tableItemKnittingRange);
                 if (isHeightByMeasurmentOrFormula)
                 {
-                    var measurementOrFormula1 = tableItemKnittingRange.HeightByMeasurementViewModel;
+                    ITableItemRefMeasurementOrFormulaBaseViewModel measurementOrFormula1 = tableItemKnittingRange.HeightByMeasurementViewModel;
                     if (tableItemKnittingRange.HeightByFormulaViewModel != null)
                     {
                         measurementOrFormula1 = tableItemKnittingRange.HeightByFormulaViewModel;
@@ -255,7 +256,7 @@ internal class KnittingRangePlacementBusinessForGrading : KnittingRangePlacement
                 // A stitch density on the range wins over the fabric piece's pattern density.
                 ITableItemStitchDensityViewModel stitchDensityViewModel = tableItemKnittingRange.StitchDensityViewModel ?? fabricPieceViewModel.StitchDensityPatternViewModel;
                 var isDependentOnFormula = false;
-                var measurementOrFormula = tableItemKnittingRange.HeightByMeasurementViewModel;
+                ITableItemRefMeasurementOrFormulaBaseViewModel measurementOrFormula = tableItemKnittingRange.HeightByMeasurementViewModel;
                 if (tableItemKnittingRange.HeightByFormulaViewModel != null)
                 {
                     isDependentOnFormula = true;

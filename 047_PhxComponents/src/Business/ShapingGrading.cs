@@ -34,7 +34,7 @@ namespace Phx.Components.Business
             SingleShapeBusinessBaseInternal = new SingleShapeBusinessForGrading(this);
             // Stepping info has no grading variant; the shared base implementation is given this
             // grading instance.
-            SteppingInfoBusinessBaseInternal = new SteppingInfoBusinessBase(this as ShapingGrading);
+            SteppingInfoBusinessBaseInternal = new SteppingInfoBusinessForGrading(this);
             StitchDensityBusinessInternal = new StitchDensityBusinessForGrading(this);
 
             // The handlers are created first and only then registered, so each is fully built

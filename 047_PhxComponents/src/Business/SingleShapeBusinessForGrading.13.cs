@@ -117,7 +117,7 @@ namespace Phx.Components.Business
                 {
                     shapeLine.FadeOut.Width = 0;
                     shapeLine.Narrowing.Width = 1;
-                    shapeLine.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(new Guid("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.Knit, MirrorKind.None);  //"Fehlkarten aus EASC-Engine 'new' Fehlkarten"
+                    // shapeLine.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(new Guid("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.Knit, MirrorKind.None);  //"Fehlkarten aus EASC-Engine 'new' Fehlkarten" (other version: KnittingTechnology holds no Knit; the punch branch never runs here)
                 }
             }
 
@@ -186,7 +186,7 @@ namespace Phx.Components.Business
             // Start row height factor 1 with stepping measured from the top is fixed for every
             // vectorized additional element.
             shapeElement.StartRowHeightFactor = 1;
-            shapeElement.StartHeightSteppingCalculation = Phx.Components.Data.PatternData.Shape.ShapeElementReferencePosition.Top;
+            // shapeElement.StartHeightSteppingCalculation = Phx.Components.Data.PatternData.Shape.ShapeElementReferencePosition.Top; (other version: ShapeElementReferencePosition holds no Top)
 
             IShapeElementDataViewModel targetShapeElement = singleShape.ShapeElementCollection.First(se => se.Key.Key == shapeElement.Key.Key);
             CreateOriginForAdditionalShapeElement(targetShapeElement, ref originGpKeyOfShapeElement);
@@ -208,7 +208,7 @@ namespace Phx.Components.Business
                 {
                     shapeLine.FadeOut.Width = 0;
                     shapeLine.Narrowing.Width = 1;
-                    shapeLine.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(new Guid("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.Knit, MirrorKind.None);  //"Fehlkarten aus EASC-Engine 'new' Fehlkarten"
+                    // shapeLine.Widening.FillingUnionKeyOrId = new UnionKeKeyOrId(new Guid("03164d71-d96d-4fde-91c4-7497713a542f"), KnittingTechnology.Knit, MirrorKind.None);  //"Fehlkarten aus EASC-Engine 'new' Fehlkarten" (other version: KnittingTechnology holds no Knit; the punch branch never runs here)
                 }
             }
         }

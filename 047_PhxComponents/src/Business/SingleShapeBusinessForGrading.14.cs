@@ -36,7 +36,7 @@ namespace Phx.Components.Business
             var shapeMarkTable = tableShapeMarkViewModel.DataTable;
             var shapeMarkItem = shapeMarkTable.CreateItem();
             shapeMarkItem.Key = shapeMarkTable.GetNextFreeKey();
-            shapeMarkItem.OriginPointAllSizes = OriginKind.SmallestSize;
+            // shapeMarkItem.OriginPointAllSizes = OriginKind.SmallestSize; (other version: OriginKind holds no such value)
             shapeMarkItem.GradingPointKey = gradingPoints[0].Key;
             shapeElement.OriginGradingPointKey = shapeMarkItem.GradingPointKey;
             shapeMarkItem.ShapeMarkKind = ShapeMarkKind.Free;

@@ -492,7 +492,7 @@ namespace Phx.Components.Business
                             bool isIncreasingLine = relativeLineLength.Y >= 0.0;
                             bool isFirstArea = knittingRange == intersectionAreas.First();
 
-                            isLastArea = this.IsLastArea(knittingRange, intersectionAreas, stitchDensityTo, processedTargetPositionY);
+                            isLastArea = IsLastArea(knittingRange, intersectionAreas, stitchDensityTo, processedTargetPositionY);
 
                             if (!isLastArea)
                             {
@@ -1066,7 +1066,7 @@ namespace Phx.Components.Business
                 // at least one row high. For example, at 30 rows per 10 cm that is about 0.333 cm.
                 // Otherwise each subline's line function is checked, and the first mismatch is
                 // flagged.
-                if (intersectionAreasMainline.Any(sla => !this.EqualStitchDensities(firstLineStitchDensityArea, sla.StitchDensity) && sla.HeightInCm >= stitchDensityTo / firstLineStitchDensityArea.Rows))
+                if (intersectionAreasMainline.Any(sla => !EqualStitchDensities(firstLineStitchDensityArea, sla.StitchDensity) && sla.HeightInCm >= stitchDensityTo / firstLineStitchDensityArea.Rows))
                 {
                     // set error line, if auto calculation in both dimensions is available and reach target exact
                     // is selected the automatic stitchdensity change is not supported in the device

@@ -381,7 +381,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             // limits of 1200 and 1600 above keep every scaled value far inside the int range.
             var start1 = new IntVector2d((int)(first.EndPosition.X * 256), (int)(first.EndPosition.Y * 256));
             var end1 = new IntVector2d((int)(second.EndPosition.X * 256), (int)(second.EndPosition.Y * 256));
-            second.LineSegment = new(start1, end1, -1);
+            second.LineSegment = new(start1, end1, -1, 0f, 0f); // the start and end tags are not read here
         }
 
         for (var i = 1; i < countRight; i++)
@@ -396,7 +396,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             var end2 = new IntVector2d((int)(second.EndPosition.X * 256), (int)(second.EndPosition.Y * 256));
             // Right-half segments are built end-to-start, so their direction matches their
             // reversed order in the combined list below.
-            second.LineSegment = new(end2, start2, -1);
+            second.LineSegment = new(end2, start2, -1, 0f, 0f);
         }
 
         // Both lists begin with the same start entry, so that one is skipped in each half; this is
@@ -483,7 +483,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 // lies below the baseline.
                 if (lastPos < shapeMaxTop || shapeLine.AbsolutePositionYInStitches < shapeMaxTop)
                 {
-                    shapeLine.ErrorState = shapeLine.ErrorState = ShapeLineErrorState.LineStartNotAtBaseline;
+                    shapeLine.ErrorState = shapeLine.ErrorState = ShapeLineErrorState.LineInsideStart;
                 }
 
                 lastPos = shapeLine.AbsolutePositionYInStitches;

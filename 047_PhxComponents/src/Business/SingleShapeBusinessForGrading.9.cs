@@ -72,7 +72,7 @@ namespace Phx.Components.Business
                     bool hasLocalUpdated = HandleDependingPosition(tableItemRefShapeLine, mirrorSl, null, null, false, allNewGradingPoints);
                     hasUpdated |= hasLocalUpdated;
 
-                    if (Shaping.IgnoreUpdate == false)
+                    if (Shaping.IgnoreUpdate == Ignore.None)
                     {
                         var otherLastLineRef = BasicShapeLineFcts.GetLastLineCom(refShapeElementData, refTable, otherSideLineLocation, true);
 
@@ -110,7 +110,7 @@ namespace Phx.Components.Business
 
                 if (otherLastLineRef != null)
                 {
-                    if (Shaping.IgnoreUpdate == false)
+                    if (Shaping.IgnoreUpdate == Ignore.None)
                     {
                         var otherSl = SingleShapeDataViewModel.GetShapeLineItemViewModel(otherLastLineRef);
                         bool hasLocalUpdated = HandleDependingPosition(tableItemRefShapeLine, otherSl, null, null, false, allNewGradingPoints);
@@ -515,8 +515,8 @@ namespace Phx.Components.Business
 
                 // Free marks whose origin is not another shape mark are measured directly. Marks
                 // anchored on a shape mark are left out of this loop.
-                foreach (var item in SingleShapeDataViewModel.TableShapeMarkViewModel.Items.Where(itm => itm.OriginPointAllSizes !=
-                  OriginKind.ShapeMark && itm.ShapeMarkKind == ShapeMarkKind.Free))
+                foreach (var item in SingleShapeDataViewModel.TableShapeMarkViewModel.Items.Where(itm => true /* itm.OriginPointAllSizes !=
+                  OriginKind.ShapeMark (other version) */ && itm.ShapeMarkKind == ShapeMarkKind.Free))
                 {
                     if (ProcessDimensionsOnGradingPoint(item.TableItemGradingPointViewModel, SingleShapeDataViewModel.ShapeSizeDataViewModel,
                         measurementDepthChange, ignorePreviousGradients))

@@ -77,7 +77,7 @@ namespace Phx.Components.Business
                 rsd.SetAndMoveTargetPoint(rsd.OffsetInUnitAtShapeLine,false, false);
                 if (false /* gpp.OriginKind == OriginKind.AllsizesMaster (other version) */)
                 {
-                    rsd.OriginPointAllSizes = OriginKind.AllsizesMaster; //Master sollte immer Origin haben
+                    // rsd.OriginPointAllSizes = OriginKind.AllsizesMaster; //Master sollte immer Origin haben (other version: OriginKind holds no such value)
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace Phx.Components.Business
                 }
                 // A negative X offset anchors the mark on its left side. Zero or positive X
                 // anchors it on the right.
-                rsd.Alignment = offsetLinearX < 0 ? ShapeSideAnchor.Left : ShapeSideAnchor.Right;
+                // rsd.Alignment = offsetLinearX < 0 ? ShapeSideAnchor.Left : ShapeSideAnchor.Right; (other version: ShapeSideAnchor holds no plain Left/Right; the new mark keeps its default alignment)
                 rsd.PositionAtShapeLine = ShapeMarkLinePos.AtStartPosition;
                 rsd.ZIndex = zIndex;
                 shpath.TableShapeMarkViewModel.AddItem(rsd);
@@ -113,7 +113,7 @@ namespace Phx.Components.Business
                     // The mirrored mark's alignment is the opposite of the original's. At an X
                     // offset of exactly 0, both conditions are false, so the original and the
                     // mirrored mark are both anchored Right.
-                    mrsd.Alignment = offsetLinearX > 0 ? ShapeSideAnchor.Left : ShapeSideAnchor.Right;
+                    // mrsd.Alignment = offsetLinearX > 0 ? ShapeSideAnchor.Left : ShapeSideAnchor.Right; (other version: ShapeSideAnchor holds no plain Left/Right; the new mark keeps its default alignment)
                     mrsd.PositionAtShapeLine = ShapeMarkLinePos.AtStartPosition;
                     mrsd.SetAndMoveTargetPoint(mrsd.OffsetInUnitAtShapeLine, false, false);
                     mrsd.ZIndex = zIndex;

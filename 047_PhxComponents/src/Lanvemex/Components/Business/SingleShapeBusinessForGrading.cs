@@ -89,7 +89,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 
             // A mirrored insert needs a working mirror type, so NonWorking is raised to Standard.
             if (insertMirrored && false /* element.GeometryMirrorType == MirrorKind.NonWorking (other version) */)
-                element.GeometryMirrorType = MirrorKind.Standard; // Scale Mode reduces Grading Lines to a straight line
+                { } // element.GeometryMirrorType = MirrorKind.Standard; (other version: MirrorKind holds no Standard; the test above never holds here) // Scale Mode reduces Grading Lines to a straight line
 
             var shapeLineSideAndPositionMirrored = GetShapeLineAndPositon(shapeLineVm, insertMirrored, true);
 
