@@ -346,7 +346,7 @@ namespace Phx.Components.Business
         }
 
         //returns null if theres no lineholder.
-        static internal ITableItemRefShapeLine GetLastLineCom(IShapeElementData shapeElement, ITableRefShapeLine shapeLineTable, LineLocation location, bool suppressSubLines = true)
+        static internal ITableItemRefShapeLine GetLastLineCom(this IShapeElementData shapeElement, ITableRefShapeLine shapeLineTable, LineLocation location, bool suppressSubLines = true)
         {
             if (shapeElement != null && shapeLineTable != null)
             {

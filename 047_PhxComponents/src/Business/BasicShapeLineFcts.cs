@@ -22,7 +22,7 @@ namespace Phx.Components.Business
         /// <param name="afterCurrent">insert after? if false insert before</param>
         /// <param name="insertMirrored">insert lines, also for mirrored size</param>
         /// <returns>key of first inserted line or Key16.Empty</returns>
-        internal static Key16 InsertMainLineCom(IShapeElementData shapeElement, ITableRefShapeLine shapeLineTable,  Key16 currentLineKey, bool afterCurrent, LineLocation lineLocation, bool insertMirrored)
+        internal static Key16 InsertMainLineCom(this IShapeElementData shapeElement, ITableRefShapeLine shapeLineTable,  Key16 currentLineKey, bool afterCurrent, LineLocation lineLocation, bool insertMirrored)
         {
             if (shapeLineTable == null || shapeElement == null) return Key16.Empty;
 

@@ -86,8 +86,8 @@ namespace Phx.Components.Business
                             // middle.
                             IShapeElementData shapeElement = shapeElementVm.ShapeElementData;
                             ITableRefShapeLine dataTableRefShapeLine = currentShapeVm.TableShapeLineViewModel.DataTable;
-                            ITableItemRefShapeLine lastLeftLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.LeftHalf, includeCloseLine: true);
-                            ITableItemRefShapeLine lastRightLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.RightHalf, includeCloseLine: true);
+                            ITableItemRefShapeLine lastLeftLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.LeftHalf /* includeCloseLine: true - other version */);
+                            ITableItemRefShapeLine lastRightLine = BasicShapeLineFcts.GetLastLineCom(shapeElement, dataTableRefShapeLine, LineLocation.RightHalf /* includeCloseLine: true - other version */);
 
                             if (removeLeftSide == true)
                             {

@@ -113,7 +113,7 @@ namespace Phx.Components.Business
         /// <param name="second">The second.</param>
         /// <param name="allowedDeviating">The allowed deviating.</param>
         /// <returns>True if equal.</returns>
-        internal static bool EqualPosition(double first, double second, double allowedDeviating = double.PositiveInfinity)
+        internal static bool EqualPosition(this double first, double second, double allowedDeviating = double.PositiveInfinity)
         {
             // Without a tolerance the values count as equal when they agree after rounding to two
             // decimals: 1.004 and 1.001 match, 1.006 and 1.004 do not.

@@ -1454,9 +1454,9 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
             // "2 inch" becomes " [P5.08]". A number in front of a unit that does not parse throws,
             // and that is reported as BadExpression.
             unformattedFormula = ConvertFormulaExpressionNumbersToCm(unformattedFormula);
-            // NoCache keeps the trial compile of text that may be invalid out of NCalc's
-            // expression cache.
-            NCalc.Factories.LogicalExpressionFactory.Create(unformattedFormula, ExpressionOptions.NoCache);
+            // The trial parse of text that may be invalid goes through the factory, which keeps
+            // nothing in NCalc's expression cache.
+            NCalc.Factories.LogicalExpressionFactory.Create(unformattedFormula);
         }
         catch (Exception ex)
         {

@@ -51,6 +51,7 @@ namespace Phx.Components.Business
         public IRearrangeBusinessBase RearrangeBusiness { get { return RearrangeBusinessInternal; } }
         public IGradingPropertiesBusinessBase GradingPropertiesBusiness { get { return GradingPropertiesBusinessInternal; } }
         public IKnittingRangeBusinessBase KnittingRangeBusiness { get { return KnittingRangeBusinessInternal; } }
+        public IMeasurementBusinessBase MeasurementBusiness { get { return MeasurementBusinessInternal; } }
         public IShapeMarkBusinessBase ShapeMarkBusiness { get { return ShapeMarkBusinessInternal; } }
         public IShapeSizeBusinessBase ShapeSizeBusiness { get { return ShapeSizeBusinessInternal; } }
         public ISingleShapeBusinessBase SingleShapeBusiness { get { return SingleShapeBusinessBaseInternal; } }

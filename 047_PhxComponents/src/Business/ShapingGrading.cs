@@ -69,6 +69,42 @@ namespace Phx.Components.Business
             get => base.SingleShapeBusinessBaseInternal as SingleShapeBusinessForGrading;
             set => base.SingleShapeBusinessBaseInternal = value;
         }
+
+        // The grading businesses call the grading members of their sibling businesses through
+        // these, as through SingleShapeBusinessBaseInternal.
+        internal new ControlDimensionBusinessForGrading ControlDimensioningBusinessInternal
+        {
+            get => base.ControlDimensioningBusinessInternal as ControlDimensionBusinessForGrading;
+            set => base.ControlDimensioningBusinessInternal = value;
+        }
+        internal new FabricPieceBusinessForGrading FabricPieceBusinessBaseInternal
+        {
+            get => base.FabricPieceBusinessBaseInternal as FabricPieceBusinessForGrading;
+            set => base.FabricPieceBusinessBaseInternal = value;
+        }
+        internal new GradingPointBusinessForGrading GradingPointBusinessInternal
+        {
+            get => base.GradingPointBusinessInternal as GradingPointBusinessForGrading;
+            set => base.GradingPointBusinessInternal = value;
+        }
+        internal new GradingPointGroupingBusinessForGrading GradingPointGroupingBusinessInternal
+        {
+            get => base.GradingPointGroupingBusinessInternal as GradingPointGroupingBusinessForGrading;
+            set => base.GradingPointGroupingBusinessInternal = value;
+        }
+        internal new MeasurementBusinessForGrading MeasurementBusinessInternal
+        {
+            get => base.MeasurementBusinessInternal as MeasurementBusinessForGrading;
+            set => base.MeasurementBusinessInternal = value;
+        }
+        public new IGradingPointGroupingBusinessForGrading GradingPointGroupingBusiness
+        {
+            get
+            {
+                IGradingPointGroupingBusinessForGrading result = base.GradingPointGroupingBusiness as IGradingPointGroupingBusinessForGrading;
+                return result;
+            }
+        }
         /// <summary>
         /// Narrows the base property to the grading interface; "as" yields null if the slot ever
         /// holds an object without that interface, so callers get null rather than an exception.

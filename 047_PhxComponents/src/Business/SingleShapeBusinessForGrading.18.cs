@@ -170,7 +170,7 @@ namespace Phx.Components.Business
             }
 
             //add transition line in case the original start-areas stitchdensity is different from the actual one 
-            Key16 nextLine = BasicShapeLineFcts.GetNextLineCom(mainShapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, mainShapeLine.ShapeElementDataViewModel.ShapeElementData, mainShapeLine.Key, isSubLine: true);
+            Key16 nextLine = BasicShapeLineFcts.GetNextLineCom(mainShapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, mainShapeLine.ShapeElementDataViewModel.ShapeElementData, mainShapeLine.Key /* isSubLine: true - other version */);
             // When the next line begins the start geometry again, the shape closes the loop, so
             // the density reached at the end must return to the fabric piece's start density.
             if (nextLine.Key != Key16.Empty.Key && mainShapeLine.IsStartGeometry == false && TableShapeLineClone[nextLine].IsStartGeometry)

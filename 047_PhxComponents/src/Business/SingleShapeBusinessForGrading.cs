@@ -396,7 +396,7 @@ namespace Phx.Components.Business
                 // there is none, it is inserted with an empty connect key.
                 Key16 connectId = table.DataTable.FirstOrDefault(sl => !sl.IsSubItem && sl.GradingPointKey.Key == targetGradingPointKey.Key)?.Key ?? Key16.Empty;
 
-                Key16 newKey = element.InsertMainLineCom(table.DataTable, connectId, true, targetLocation);
+                Key16 newKey = element.InsertMainLineCom(table.DataTable, connectId, true, targetLocation, false);
 
                 // An empty key from the insert means no line was added for this size, so the size
                 // is skipped.

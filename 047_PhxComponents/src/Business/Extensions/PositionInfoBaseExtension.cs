@@ -507,7 +507,7 @@ public static class PositionInfoBaseExtension
     /// <param name="pt1">pt1</param>
     /// <param name="alpha">alpha</param>
     /// <returns>returns rotated position</returns>
-    public static Position<double> RotateShapePointAroundOrigin(Position<double> pt1, int alpha)
+    public static Position<double> RotateShapePointAroundOrigin(this Position<double> pt1, int alpha)
     {
         if (alpha == 0)
         {

@@ -175,7 +175,7 @@ namespace Phx.Components.Business
                                 }
 
                                 // bei Grading müssen immer die deckungsgleiche/sich betreffende Mirror-Punkte abhängige Punkte mitbetrachtet werden
-                                FabricPieceBusinessForGrading fabricPieceBusinessBaseInternal = Shaping.FabricPieceBusinessBaseInternal as FabricPieceBusinessForGrading;
+                                FabricPieceBusinessForGrading fabricPieceBusinessBaseInternal = Shaping.FabricPieceBusinessBaseInternal;
                                 // A mirror or axis point joins only when a dimensioning in this
                                 // direction links it. Points already collected or ignored are
                                 // skipped.
