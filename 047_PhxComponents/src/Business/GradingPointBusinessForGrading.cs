@@ -1086,7 +1086,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		return true;
 	}
 
-	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
+	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal = false)
 	{
 		List<ITableItemGradingPointViewModel> list = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
 		List<ITableItemGradingPointViewModel> list2 = new List<ITableItemGradingPointViewModel>();

@@ -1228,7 +1228,7 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         else
         {
             ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)tableItemRefPositionInfoBaseViewModel;
-            if (tableItemShapeLineViewModel.LineLocationForMainLine == ShapeLineLocationKind.Start)
+            if (false /* tableItemShapeLineViewModel.LineLocationForMainLine == ShapeLineLocationKind.Start (other version) */)
             {
                 return true;
             }

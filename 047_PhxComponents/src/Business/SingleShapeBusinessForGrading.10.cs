@@ -358,7 +358,7 @@ namespace Phx.Components.Business
             }
 
             // Two grading points are both shape lines and both located at the hem line
-            else if (gpMainLine_StartShapeLineViewModel != null && gpMainLine_EndShapeLineViewModel != null && false /* gpMainLine_StartShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine (other version) */ && gpMainLine_EndShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine)
+            else if (gpMainLine_StartShapeLineViewModel != null && gpMainLine_EndShapeLineViewModel != null && false /* gpMainLine_StartShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine (other version) */ && false /* gpMainLine_EndShapeLineViewModel.LineLocationForMainLine == LineLocation.HemLine (other version) */)
             {
                 // Left grading point will be moved with the right grading point as reference point
                 if (!leftGpCalculatorInfo.IsAbsolutePositionXFixedAllSizes && rightGpCalculatorInfo.IsAbsolutePositionXFixedAllSizes)

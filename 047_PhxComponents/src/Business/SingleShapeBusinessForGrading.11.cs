@@ -4,6 +4,7 @@ using Phx.Components.Business.Extensions;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;

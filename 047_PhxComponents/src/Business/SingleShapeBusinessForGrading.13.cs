@@ -59,12 +59,12 @@ namespace Phx.Components.Business
 
                 // Concat([0]) makes Max return 0 instead of throwing when no line is flagged. Any
                 // start height of 0 or less therefore flags nothing.
-                var startHeight = SingleShapeDataViewModel.TableShapeLineViewModel.Items.Where(x => x.IsStartGeometry).Select(x => x.ShapeLineData.Height).Concat([0]).Max();
+                var startHeight = SingleShapeDataViewModel.TableShapeLineViewModel.Items.Where(x => x.IsStartGeometry).Select(x => x.AbsolutePositionYInStitches).Concat([0]).Max();
                 if (startHeight > 0)
                 {
                     // Only base element lines strictly below the start height become start
                     // geometry. A line exactly at that height is not included.
-                    foreach (var item in SingleShapeDataViewModel.BaseShapeElementDataViewModel.TableItemShapeLineCollection.Where(x => x.ShapeLineData.Height < startHeight).ToList())
+                    foreach (var item in SingleShapeDataViewModel.BaseShapeElementDataViewModel.TableItemShapeLineCollection.Where(x => x.AbsolutePositionYInStitches < startHeight).ToList())
                     {
                         item.IsStartGeometry = true;
                     }

@@ -232,15 +232,11 @@ namespace Phx.Components.Business
 
                 if (firstGradingPoint != null && !firstGradingPoint.HasMirroringDependency)
                 {
-                    this.Shaping.SingleShapeBusinessBaseInternal.SetGradingPointMirroring(
-                        this.SingleShapeDataViewModel.BaseShapeElementDataViewModel
-                            .OriginShapeMarkPointViewModel.TableItemGradingPointViewModel,
+                    this.Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(/* origin axis first: other version */
                         firstGradingPoint, thirdGradingPoint, false,
                         GradingPointDependencyOrientation.OnVerticalAxis, fifthGradingPoint);
 
-                    this.Shaping.SingleShapeBusinessBaseInternal.SetGradingPointMirroring(
-                        this.SingleShapeDataViewModel.BaseShapeElementDataViewModel
-                            .OriginShapeMarkPointViewModel.TableItemGradingPointViewModel,
+                    this.Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(/* origin axis first: other version */
                         secondGradingPoint, fourthGradingPoint, false,
                         GradingPointDependencyOrientation.OnVerticalAxis, fifthGradingPoint);
                 }

@@ -91,7 +91,7 @@ namespace Phx.Components.Business
 
                 // In sizing projects the mirror link is removed from both lines, so the two halves
                 // are calculated independently from here on.
-                if (this.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Sizing)
+                if (false /* this.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Sizing (other version) */)
                 {
                     mainShapeLine.ShapeLineMirroredKey = Key16.Empty;
 
@@ -500,7 +500,7 @@ namespace Phx.Components.Business
                                 // become the minimum end step height, which is at least 1 with
                                 // automatic stepping height and at least 2 otherwise.
                                 int stitchesArea = (int)Math.Round((newLine.Parameter.StitchDensityY * (knittingRange.EndYInCm - lastTargetPositionY)) / stitchDensityTo, MidpointRounding.AwayFromZero);
-                                int heightFactorMin = mainShapeLine.CurveParameterForMainLineViewModel.SteppingHeightOption == SteppingHeightOption.Automatic ? 1 : 2;
+                                int heightFactorMin = mainShapeLine.CurveParameterForMainLineViewModel.SteppingHeightOption == SteppingHeight.Arbitrary ? 1 : 2;
                                 newLine.CurveParameter.MinStepHeightAtEnd = Math.Max(stitchesArea, heightFactorMin);
 
                                 // The remainder is already taken into account in HelpingMethods.GetOffsetInKnittingCoordinateSystemX

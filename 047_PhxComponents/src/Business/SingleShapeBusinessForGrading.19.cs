@@ -470,7 +470,7 @@ namespace Phx.Components.Business
                 {
                     // Only Fair Isle main lines with a multi-step jag type have their stepped
                     // narrowing and widening recalculated.
-                    if (shapeLine.IsMainLine && shapeLine.ShapeCurveTypeForMainLine == ShapeCurveType.FairIsle && shapeLine.MultiStepNarrowingViewModel.JagType != JagTypes.NoMultiStep)
+                    if (shapeLine.IsMainLine && shapeLine.ShapeCurveTypeForMainLine == ShapeCurveType.FairIsle && shapeLine.MultiStepNarrowingViewModel.JagType != ShapeMultiStepJagType.Default)
                     {
                         var service = DependencyInjectionFactory.GetInstance<IShapeToForm>();
                         service.CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(this.SingleShapeDataViewModel.SingleShape, false, shapeLine, true);

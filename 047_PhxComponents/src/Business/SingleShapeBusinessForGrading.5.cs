@@ -221,7 +221,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                     if (currentStitchDensityKey.Key == Key16.Empty.Key && (element.StitchDensityKey.Key != Key16.Empty.Key))
                     {
                         currentStitchDensityKey = element.StitchDensityKey;
-                        knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.StitchDensityEntity.Key);
+                        knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.DataItem.Key);
                     }
 
                     if (currentStitchDensityKey.Key != element.StitchDensityKey.Key && (element.StitchDensityKey.Key != Key16.Empty.Key))
@@ -234,7 +234,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                         absoluteHeightInStitchesPosition = 0;
                         knittingRange = new GradingCalculationKnittingRanges() { StartYInCm = absoluteHeightInCmPosition };
                         currentStitchDensityKey = element.StitchDensityKey;
-                        knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.StitchDensityEntity.Key);
+                        knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.DataItem.Key);
                     }
 
                     // Sub-line heights are multiplied by GroupFactor, so a repeated group counts
@@ -258,7 +258,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                 if (currentStitchDensityKey.Key == Key16.Empty.Key)
                 {
                     currentStitchDensityKey = mainLine.StitchDensityKey;
-                    knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.StitchDensityEntity.Key);
+                    knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.DataItem.Key);
                 }
 
                 if (currentStitchDensityKey.Key != mainLine.StitchDensityKey.Key && (mainLine.StitchDensityKey.Key != Key16.Empty.Key))
@@ -269,7 +269,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                     absoluteHeightInStitchesPosition = 0;
                     knittingRange = new GradingCalculationKnittingRanges() { StartYInCm = absoluteHeightInCmPosition };
                     currentStitchDensityKey = mainLine.StitchDensityKey;
-                    knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.StitchDensityEntity.Key);
+                    knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.DataItem.Key);
                 }
 
                 // Cm is taken from the line's absolute Y rather than summed, while rows are

@@ -587,5 +587,17 @@ namespace Phx.Components.Business
 
             return true;
         }
+    
+        /// <summary>
+        /// The four "fixed" flags of a grading point's position in a size (X and Y for all sizes and
+        /// for group moves), kept while the rounding passes pin positions and restored afterwards.
+        /// </summary>
+        private struct FixationFlags
+        {
+            internal bool X;
+            internal bool Y;
+            internal bool XForGroupMove;
+            internal bool YForGroupMove;
+        }
     }
 }

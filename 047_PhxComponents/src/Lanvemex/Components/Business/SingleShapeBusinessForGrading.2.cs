@@ -33,7 +33,7 @@ namespace Phx.Components.Business
             // is returned, so callers must handle null.
             if (singleShapeDataViewModel.ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind != PatternProjectKind.GradingShapes )
             {
-                LanvemexMessageBox.Show("Method CreateGradingPointForShapeMarkForLineShape() not valid in this mode!");
+                PhxMessageBox.Show("Method CreateGradingPointForShapeMarkForLineShape() not valid in this mode!");
                 return null;
             }
 
@@ -50,7 +50,7 @@ namespace Phx.Components.Business
                 ITableItemGradingPointViewModel originGradingPointViewModel = SingleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel;
                 // The second grading point is tied to the first as a mirror across the vertical
                 // axis through the piece's origin grading point.
-                SetGradingPointMirroring(originGradingPointViewModel,gpp,mgpp,false,GradingPointDependencyOrientation.OnVerticalAxis);
+                Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(gpp,mgpp,false,GradingPointDependencyOrientation.OnVerticalAxis,originGradingPointViewModel);
             }
             foreach (var shpath in SingleShapeDataViewModel.FabricPieceViewModel.GetSingleShapeViewModels())
             {

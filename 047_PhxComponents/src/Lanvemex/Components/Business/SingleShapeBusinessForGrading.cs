@@ -133,15 +133,15 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                     // The new pair inherits the origin-axis mirroring of the line it belongs to or
                     // of its predecessor, with vertical-axis mirroring checked first.
                     if (gpVm.IsMirroredOnVerticalOriginAxis || precedingGpVm != null && precedingGpVm.IsMirroredOnVerticalOriginAxis)
-                        SetGradingPointMirroring(SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel, gpVmForMirrored, mirroredGpVm,
-                            false, GradingPointDependencyOrientation.OnVerticalAxis);
+                        Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(gpVmForMirrored, mirroredGpVm,
+                            false, GradingPointDependencyOrientation.OnVerticalAxis, SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel);
                     else if (gpVm.IsMirroredOnAdditionalShapeElementOriginAxis || precedingGpVm != null && precedingGpVm.IsMirroredOnAdditionalShapeElementOriginAxis)
-                        SetGradingPointMirroring(SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel, gpVmForMirrored, mirroredGpVm,
+                        Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(/* origin axis first: other version */ gpVmForMirrored, mirroredGpVm,
                             false, GradingPointDependencyOrientation.OnVerticalAxis, element.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel);
 
                     // Shapetype specific mirroring
                     foreach (var commonMirroredGp in GetAllCommonMirroringAxises(precedingGpVm, gpVm))
-                        SetGradingPointMirroring(SingleShapeDataViewModel.BaseShapeElementDataViewModel.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel, gpVmForMirrored, mirroredGpVm,
+                        Shaping.GradingPointBusinessInternal.SetGradingPointMirroring(/* origin axis first: other version */ gpVmForMirrored, mirroredGpVm,
                             false, commonMirroredGp.Item2, commonMirroredGp.Item1);
                 }
 
