@@ -341,8 +341,8 @@ namespace Phx.Components.Business
                             insertLine.IsStartForMainLine = true;
                         }
 
-                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPoint1: insertMiddlePoint, gradingPoint2: fabricPiece.OriginGradingPointViewModel);
-                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPoint1: startShapeLine.TableItemGradingPointViewModel, gradingPoint2: insertMiddlePoint, joinXAxes: true);
+                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(sourceGradingPoint: insertMiddlePoint, clientGradingPoint: fabricPiece.OriginGradingPointViewModel);
+                        Shaping.GradingPointBusinessInternal.JoinGradingPoints(sourceGradingPoint: startShapeLine.TableItemGradingPointViewModel, clientGradingPoint: insertMiddlePoint, isHorizontal: true);
                     }
                 }
                 return;
@@ -357,7 +357,7 @@ namespace Phx.Components.Business
                 return;
             }
             var insertStartPoint = Shaping.SingleShapeBusinessBaseInternal.CreateGradingPointForMiddleLine(fabricPiece: fabricPiece, connectedPoint: insertMiddlePointEnd, lineLocation: lineLocation);
-            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPoint1: insertMiddlePointEnd, gradingPoint2: fabricPiece.OriginGradingPointViewModel);
+            Shaping.GradingPointBusinessInternal.JoinGradingPoints(sourceGradingPoint: insertMiddlePointEnd, clientGradingPoint: fabricPiece.OriginGradingPointViewModel);
 
             foreach (var singleShape in fabricPiece.GetSingleShapeViewModels())
             {
@@ -371,7 +371,7 @@ namespace Phx.Components.Business
                 startLineMainline.IsStartForMainLine = true;
             }
 
-            Shaping.GradingPointBusinessInternal.JoinGradingPoints(gradingPoint1: startShapeLine.TableItemGradingPointViewModel, gradingPoint2: insertMiddlePointEnd, joinXAxes: true);
+            Shaping.GradingPointBusinessInternal.JoinGradingPoints(sourceGradingPoint: startShapeLine.TableItemGradingPointViewModel, clientGradingPoint: insertMiddlePointEnd, isHorizontal: true);
         }
 
         #endregion

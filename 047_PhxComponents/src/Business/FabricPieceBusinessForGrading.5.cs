@@ -233,16 +233,24 @@ namespace Phx.Components.Business
             }
         }
 
+        /// <summary>
+        /// Whether a grading point lies on the given half of the shape in the given size.
+        /// </summary>
+        private bool IsPointInHalf(ITableItemGradingPointViewModel gradingPoint, IShapeSizeDataViewModel shapeSizeViewModel, bool onLeftHalf)
+        {
+            return Shaping.GradingPointBusinessInternal.GetIsLocationLeftHalf(gradingPoint, shapeSizeViewModel) == onLeftHalf;
+        }
+
         public void SetShapePointsSymmetry(ITableItemFabricPieceViewModel fabricPieceViewModel, bool onLeftHalf)
         {
             var shapeSizeViewModel = fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
             Shaping.IgnoreUpdate = Ignore.CalculationAndRasterize;
-            foreach (var point in fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p.UiData.Point, shapeSizeViewModel, onLeftHalf)).ToList())
+            foreach (var point in fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p, shapeSizeViewModel, onLeftHalf)).ToList())
             {
                 Shaping.GradingPointBusinessInternal.RemoveGradingPointOfShapeLine(point, false, false);
             }
 
-            var baseSingleShape = fabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault(ssvm => ssvm.UiData.ShapeSizeKey.Key == shapeSizeViewModel.Key.Key);
+            var baseSingleShape = fabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault(ssvm => ssvm.ShapeSizeDataViewModel == shapeSizeViewModel);
             if (baseSingleShape == null)
             {
                 return;
@@ -253,11 +261,14 @@ namespace Phx.Components.Business
             // chosen half of the selected size. The list is built before mirroring starts, so
             // changes made by mirroring do not affect the loop.
             foreach (var lineViewModel in baseSingleShape.BaseShapeElementDataViewModel.TableItemShapeLineCollection
-            .Where(line => line.IsGrouped && ((line.LinkKey == null && line.LinePoints.Count > 1) || line.IsMainLine))
-            .OrderBy(line => line.ZIndex)
-            .Select(line => line.GradingPoint)
+            // (other version's line model: .Where(line => line.IsGrouped && ((line.LinkKey == null && line.LinePoints.Count > 1) || line.IsMainLine))
+            // .OrderBy(line => line.ZIndex).Select(line => line.GradingPoint); here a line has one end point, its grading point,
+            // only main lines carry one, and lines follow each other by SortIndex)
+            .Where(line => line.IsMainLine && line.TableItemGradingPointViewModel != null)
+            .OrderBy(line => line.SortIndex)
+            .Select(line => line.TableItemGradingPointViewModel)
             .ToList()
-            .Where(gp => IsPointInHalf(gp.UiData.Point, shapeSizeViewModel, onLeftHalf)).ToList())
+            .Where(gp => IsPointInHalf(gp, shapeSizeViewModel, onLeftHalf)).ToList())
             {
                 Shaping.GradingPointBusinessInternal.MirrorGradingPoint(false, lineViewModel);
             }
@@ -312,13 +323,13 @@ namespace Phx.Components.Business
         public void SetMarkPointsSymmetry(ITableItemFabricPieceViewModel fabricPieceViewModel, bool onLeftHalf)
         {
             var selectedSize = fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
-            foreach (var point in fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p.UiData.Point, selectedSize, onLeftHalf)).ToList())
+            foreach (var point in fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p, selectedSize, onLeftHalf)).ToList())
             {
                 Shaping.GradingPointBusinessInternal.Mirror(point, false);
             }
 
             // Remove gradingpoints with origin not ORG all sizes
-            var pointsToRemove = fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p.UiData.Point, selectedSize, onLeftHalf)).ToList();
+            var pointsToRemove = fabricPieceViewModel.GetGradingPoints().Where(p => IsPointInHalf(p, selectedSize, onLeftHalf)).ToList();
             var elementToDeleteKeys = new HashSet<Key16>();
             foreach (var point in pointsToRemove)
             {

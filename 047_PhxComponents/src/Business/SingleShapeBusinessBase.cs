@@ -491,5 +491,16 @@ namespace Phx.Components.Business
                 gradingPointTable.RemoveItem(gradingPoint);
             }
         }
+
+        /// <summary>
+        /// The bind-off width of a main line as a percentage of the line's width in stitches (as the
+        /// line calculation reads it back: stitches = width * percentage / 100); 0 for a line
+        /// without width.
+        /// </summary>
+        public double CalcPercentualBindOffWidth(ITableItemShapeLineViewModel shapeLine)
+        {
+            var width = Math.Abs(shapeLine.LineSizeXInStitches);
+            return width == 0 ? 0d : 100d * shapeLine.CurveParameterForMainLineViewModel.BindOffWidthInStitches / width;
+        }
     }
 }

@@ -6,5 +6,6 @@ namespace Phx.Components.Business.Base
     /// </summary>
     public interface ISingleShapeBusinessBase : IShapingBusinessBase
     {
+        double CalcPercentualBindOffWidth(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.ITableItemShapeLineViewModel shapeLine);
     }
 }

@@ -95,7 +95,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 
             lineLocationForMainLineKey = BasicShapeLineFcts.InsertMainLineCom(element.ShapeElementData, sv.SingleShape.TableShapeLine, shapeLineSideAndPositionMirrored.Item1.Key,
                 shapeLineSideAndPositionMirrored.Item2,
-                shapeLine.LineLocationForMainLine);
+                shapeLine.LineLocationForMainLine, false);
 
             var mainLineItemRef = dataTable[lineLocationForMainLineKey];
             var mainLineVm = sv.GetShapeLineItemViewModel(mainLineItemRef);
