@@ -42,9 +42,9 @@ namespace Phx.Components.Technic
             Dictionary<IControlDataEnums.NeedleBed, string> needleBeds = new Dictionary<IControlDataEnums.NeedleBed, string>
             {
                 { IControlDataEnums.NeedleBed.Front,    "Front" },
-                { IControlDataEnums.NeedleBed.Back,     "Rear" },
-                { IControlDataEnums.NeedleBed.Auxiliary1,    "AuxFront" },
-                { IControlDataEnums.NeedleBed.Auxiliary2,    "AuxRear" }
+                { IControlDataEnums.NeedleBed.Rear,     "Rear" },
+                { IControlDataEnums.NeedleBed.AuxFront,    "AuxFront" },
+                { IControlDataEnums.NeedleBed.AuxRear,    "AuxRear" }
             };
 
             Dictionary<CarriageDirection, string> carriageDirections = new Dictionary<CarriageDirection, string>
@@ -132,9 +132,9 @@ namespace Phx.Components.Technic
             Dictionary<IControlDataEnums.NeedleBed, string> needleBeds = new Dictionary<IControlDataEnums.NeedleBed, string>
             {
                 { IControlDataEnums.NeedleBed.Front,    "Front" },
-                { IControlDataEnums.NeedleBed.Back,     "Rear" },
-                { IControlDataEnums.NeedleBed.Auxiliary1,    "AuxFront" },
-                { IControlDataEnums.NeedleBed.Auxiliary2,    "AuxRear" }
+                { IControlDataEnums.NeedleBed.Rear,     "Rear" },
+                { IControlDataEnums.NeedleBed.AuxFront,    "AuxFront" },
+                { IControlDataEnums.NeedleBed.AuxRear,    "AuxRear" }
             };
 
             // This map is filled but not read in this method, because both directions are queried
@@ -222,7 +222,7 @@ namespace Phx.Components.Technic
                 IControlDataEnums.KnittingSystem system = (IControlDataEnums.KnittingSystem)systemNr;
 
                 PresserFootTypeId typeIdFront = machineData.Attrib.PresserFoot.GetTypeID(system, IControlDataEnums.NeedleBed.Front);
-                PresserFootTypeId typeIdRear = machineData.Attrib.PresserFoot.GetTypeID(system, IControlDataEnums.NeedleBed.Back);
+                PresserFootTypeId typeIdRear = machineData.Attrib.PresserFoot.GetTypeID(system, IControlDataEnums.NeedleBed.Rear);
                 // Types without a code in the map are skipped. NoPresserFoot is in the map, so it
                 // is written as type "0" and also counts as a presser foot for adding the list.
                 if (presserFootIdMapping.ContainsKey(typeIdFront))

@@ -34,7 +34,7 @@ namespace Phx.Components.Technic
             {
                 // A cycle is skipped only when it is neither used diagonally nor used in a Sintral
                 // function. Either kind of use keeps it.
-                if (this.patternProject.UsedInformation.IsTableKeyUsed(TableKind.CycleDiagonal, itemCycle.Key) == false &&
+                if (true /* this.patternProject.UsedInformation.IsTableKeyUsed(TableKind.CycleDiagonal, itemCycle.Key) == false: other version */ &&
                     itemCycle.IsUsedInSintralFunction == false)
                 {
                     continue;

@@ -38,8 +38,8 @@ internal partial class CreateSintral : ICreateSintral
 			if (takeDownAuxiliaryOpenInstruction.HasValue)
 			{
 				flag = true;
-				// SwitchOff is written as Open="true". Any other instruction is written as false.
-				xElement2.Add((takeDownAuxiliaryOpenInstruction.Value == TakeDownAuxiliaryOpenInstruction.SwitchOff) ? new XAttribute("Open", value: true) : new XAttribute("Open", value: false));
+				// Open is written as Open="true". Any other instruction is written as false.
+				xElement2.Add((takeDownAuxiliaryOpenInstruction.Value == TakeDownAuxiliaryOpenInstruction.Open) ? new XAttribute("Open", value: true) : new XAttribute("Open", value: false));
 			}
 			if (pressure.HasValue)
 			{

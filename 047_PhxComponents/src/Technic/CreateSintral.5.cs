@@ -153,7 +153,7 @@ namespace Phx.Components.Technic
             if (controlDataMain is not null)
             {
                 // Band takedown
-                if (controlDataMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.WMF0)
+                if (controlDataMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Index)
                 {
                     // An empty key or a key missing from the main takedown table adds no index.
                     if (controlDataMain.Key.HasValue && controlDataMain.Key.Value.Key != Key16.Empty.Key)
@@ -190,7 +190,7 @@ namespace Phx.Components.Technic
                 }
 
                 // Row takedown
-                if (controlDataMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.WMF0Compensate)
+                if (controlDataMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.W0)
                 {
                     // When a band takedown is active, compensation is sent as a band action
                     // instead of the main W0 flag.
@@ -223,10 +223,10 @@ namespace Phx.Components.Technic
                             case IControlDataEnums.TakeDownMainOpen.Open:
                                 xmlTakeDown.Add(new XAttribute("MainAction", "Open"));
                                 break;
-                            case IControlDataEnums.TakeDownMainOpen.AllWMF:
+                            case IControlDataEnums.TakeDownMainOpen.Close:
                                 xmlTakeDown.Add(new XAttribute("MainAction", "Close"));
                                 break;
-                            case IControlDataEnums.TakeDownMainOpen.OpenClosingTimeASFC:
+                            case IControlDataEnums.TakeDownMainOpen.OpenCloseDelayed:
                                 xmlTakeDown.Add(new XAttribute("MainAction", "OpenCloseTime"));
                                 // Only this mode carries a time; the closing delay is written
                                 // as-is.
@@ -276,7 +276,7 @@ namespace Phx.Components.Technic
 
                 if (!controlDataFournisseur.IsAuto)
                 {
-                    if (controlDataFournisseur.Instruction == FournisseurInstructionKind.Tabelle &&
+                    if (controlDataFournisseur.Instruction == FournisseurInstructionKind.Key &&
                         controlDataFournisseur.Key != null)
                     {
                         XElement xmlFW = new XElement("FeedWheel");
@@ -285,7 +285,7 @@ namespace Phx.Components.Technic
                         xmlStroke.Add(xmlFW);
                     }
                     
-                    else if (controlDataFournisseur.Instruction == FournisseurInstructionKind.Calculate &&
+                    else if (controlDataFournisseur.Instruction == FournisseurInstructionKind.CAL &&
                              controlDataFournisseur.CalFournisseurGroup.HasValue &&
                              controlDataFournisseur.CalFournisseurType.HasValue)
                     {
@@ -308,34 +308,34 @@ namespace Phx.Components.Technic
 
             switch(row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction)
             {
-                case IControlDataEnums.KnittingSystem.Empty:
+                case IControlDataEnums.KnittingSystem.S0:
                     xmlSystem.Add(new XAttribute("SysNum", "S0"));
                     break;
 
-                case IControlDataEnums.KnittingSystem.One:
+                case IControlDataEnums.KnittingSystem.S1:
                     xmlSystem.Add(new XAttribute("SysNum", "S1"));
                     break;
-                case IControlDataEnums.KnittingSystem.Two:
+                case IControlDataEnums.KnittingSystem.S2:
                     xmlSystem.Add(new XAttribute("SysNum", "S2"));
                     break;
-                case IControlDataEnums.KnittingSystem.Three:
+                case IControlDataEnums.KnittingSystem.S3:
                     xmlSystem.Add(new XAttribute("SysNum", "S3"));
                     break;
-                case IControlDataEnums.KnittingSystem.Four:
+                case IControlDataEnums.KnittingSystem.S4:
                     xmlSystem.Add(new XAttribute("SysNum", "S4"));
                     break;
-                case IControlDataEnums.KnittingSystem.Five:
+                case IControlDataEnums.KnittingSystem.S5:
                     xmlSystem.Add(new XAttribute("SysNum", "S5"));
                     break;
-                case IControlDataEnums.KnittingSystem.Six:
+                case IControlDataEnums.KnittingSystem.S6:
                     xmlSystem.Add(new XAttribute("SysNum", "S6"));
                     break;
-                case IControlDataEnums.KnittingSystem.Y:
-                    xmlSystem.Add(new XAttribute("SysNum", "Y"));
-                    break;
-                case IControlDataEnums.KnittingSystem.YReduced:
-                    xmlSystem.Add(new XAttribute("SysNum", "-Y-"));
-                    break;
+                // case IControlDataEnums.KnittingSystem.Y: (other version)
+                //     xmlSystem.Add(new XAttribute("SysNum", "Y"));
+                //     break;
+                // case IControlDataEnums.KnittingSystem.YReduced: (other version)
+                //     xmlSystem.Add(new XAttribute("SysNum", "-Y-"));
+                //     break;
                 // Any unmapped knitting system value is written as "Undefined" instead of being
                 // dropped.
                 default:

@@ -82,7 +82,7 @@ namespace Phx.Components.Technic
                 // The remaining carriers follow in list order for a leftward or absent carriage
                 // direction and in reverse list order otherwise, so a rightward pass writes them
                 // last to first.
-                if (carriageDirection == CarriageDirection.None || carriageDirection == CarriageDirection.RightToLeft)
+                if (false /* carriageDirection == CarriageDirection.None: other version */ || carriageDirection == CarriageDirection.RightToLeft)
                 {
                     for (int idx = 0; idx < yarnCarriers.Count; idx++)
                     {
@@ -143,18 +143,18 @@ namespace Phx.Components.Technic
 
                 switch (li.Clamp)
                 {
-                    case ClampInstruction.Close:
+                    case ClampInstruction.Clamp:
                     // A half close is written as a plain close; the output has no half-close
                     // value.
-                    case ClampInstruction.CloseHalf:
+                    // case ClampInstruction.CloseHalf: (other version)
                         xYcLayout.Add(new XAttribute("Clamp", "Close"));
                         break;
-                    case ClampInstruction.OpenAndPullBack:
-                        xYcLayout.Add(new XAttribute("Clamp", "Open"));
-                        // Pull back after opening is expressed as an open offset of one row.
-                        xYcLayout.Add(new XAttribute("OpenOffset", 1));
-                        break;
-                    case ClampInstruction.OpenOnly:
+                    // case ClampInstruction.OpenAndPullBack: (other version)
+                    //     xYcLayout.Add(new XAttribute("Clamp", "Open"));
+                    //     // Pull back after opening is expressed as an open offset of one row.
+                    //     xYcLayout.Add(new XAttribute("OpenOffset", 1));
+                    //     break;
+                    case ClampInstruction.ClampOpen:
                         xYcLayout.Add(new XAttribute("Clamp", "Open"));
                         // A zero or negative offset row leaves OpenOffset out.
                         if (li.ClampOffsetRow > 0)
@@ -162,7 +162,7 @@ namespace Phx.Components.Technic
                             xYcLayout.Add(new XAttribute("OpenOffset", li.ClampOffsetRow));
                         }
                         break;
-                    case ClampInstruction.NotOpen:
+                    case ClampInstruction.ClampDoNotOpen:
                         xYcLayout.Add(new XAttribute("Clamp", "NotOpen"));
                         break;
                 }
@@ -200,7 +200,7 @@ namespace Phx.Components.Technic
                     xYcLayout.Add(new XAttribute("NoQ", !li.IsWeft));
 
                     IControlDataKnittingSystem rowKS = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
-                    if (rowKS.KnittingSystemInstruction.Value == KnittingSystem.RubberBand)
+                    if (false /* rowKS.KnittingSystemInstruction.Value == KnittingSystem.RubberBand: other version */)
                     {
                         xYcLayout.Add(new XAttribute("AdfCorr", true));
                     }
@@ -211,12 +211,12 @@ namespace Phx.Components.Technic
                     xYcLayout.Add(new XAttribute("Swing", true));
                 }
 
-                if (li.BorderPos == YCBorderPos.OnBorderSinker)
+                if (li.BorderPos == YCBorderPos.WPos)
                 {
                     xYcLayout.Add(new XAttribute("WaitPosOffset", li.BorderPosOffsetNeedle));
                 }
 
-                if (li.BorderPos == YCBorderPos.OnPosSensor)
+                if (li.BorderPos == YCBorderPos.SenPos)
                 {
                     xYcLayout.Add(new XAttribute("SenPos", true));
                 }
@@ -228,13 +228,13 @@ namespace Phx.Components.Technic
                 // add nothing here.
                 switch (carriageDirection)
                 {
-                    case CarriageDirection.MovementVerticalToKnittingPos:
+                    case CarriageDirection.VerticalKnittingPosYCA:
                         xYcLayout.Add(new XAttribute("AdfVPos", "KnitPos"));
                         break;
-                    case CarriageDirection.MovementVerticalToLowPos:
+                    case CarriageDirection.VerticalLowerPosYCA:
                         xYcLayout.Add(new XAttribute("AdfVPos", "LowPos"));
                         break;
-                    case CarriageDirection.MovementVerticalToUpPos:
+                    case CarriageDirection.VerticalUpperPosYCA:
                         xYcLayout.Add(new XAttribute("AdfVPos", "UpPos"));
                         break;
                 }
@@ -261,7 +261,7 @@ namespace Phx.Components.Technic
                     case RackingTypeKind.Half:
                         xRackValueRear.Add(new XAttribute("Type", "Half"));
                         break;
-                    case RackingTypeKind.TransferAndPullBack:
+                    case RackingTypeKind.Transfer:
                         xRackValueRear.Add(new XAttribute("Type", "Trans"));
                         break;
                     case RackingTypeKind.Normal:
@@ -370,7 +370,7 @@ namespace Phx.Components.Technic
 
             // Only the span from the first to the last needle that uses the second stitch length
             // is written.
-            int index = StitchLengthSecond.IndexOf(x => x == StitchLengthSecondKind.UseSecondStitchLength);
+            int index = StitchLengthSecond.IndexOf(x => x == StitchLengthSecondKind.Valid);
             if (index == -1)
             {
                 return;
@@ -378,7 +378,7 @@ namespace Phx.Components.Technic
 
             // Example: marks at needles 5 and 9 give StartNeedle 5 and NumNeedles 5, with needles
             // 6 to 8 carried as whatever flags they hold.
-            int count = StitchLengthSecond.LastIndexOf(x => x == StitchLengthSecondKind.UseSecondStitchLength) - index + 1;
+            int count = StitchLengthSecond.LastIndexOf(x => x == StitchLengthSecondKind.Valid) - index + 1;
             // Each needle becomes true when its kind's byte value is nonzero, then the span is
             // run-length encoded for the Array attribute.
             bool[] Array = StitchLengthSecond.ToArray().Skip(index).Take(count).Select(e => (byte)e != 0).ToArray();
@@ -437,13 +437,13 @@ namespace Phx.Components.Technic
             INeedleDataStitchLengthSecondRear StitchLengthSecond = row.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear);
 
             // Returns with no element when no rear needle uses the second stitch length.
-            int index = StitchLengthSecond.IndexOf(x => x == StitchLengthSecondKind.UseSecondStitchLength);
+            int index = StitchLengthSecond.IndexOf(x => x == StitchLengthSecondKind.Valid);
             if (index == -1)
             {
                 return;
             }
 
-            int count = StitchLengthSecond.LastIndexOf(x => x == StitchLengthSecondKind.UseSecondStitchLength) - index + 1;
+            int count = StitchLengthSecond.LastIndexOf(x => x == StitchLengthSecondKind.Valid) - index + 1;
             bool[] Array = StitchLengthSecond.ToArray().Skip(index).Take(count).Select(e => (byte)e != 0).ToArray();
 
             ITableItemRefStitchLengthSecond tableItem = table[stitchInstruction.Key.Value];

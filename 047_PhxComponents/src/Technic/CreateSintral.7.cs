@@ -19,7 +19,7 @@ internal partial class CreateSintral : ICreateSintral
         // off start.
         bool IsStitch(NeedleActionId action)
         {
-            return action != NeedleActionId.Rack && action != NeedleActionId.Float && action != NeedleActionId.Tuck;
+            return true /* action != NeedleActionId.Rack: other version */ && action != NeedleActionId.Float && action != NeedleActionId.Tuck;
         }
 
         ITableRefStitchLength tsl = this.patternProject.TableStitchLength;
@@ -65,11 +65,11 @@ internal partial class CreateSintral : ICreateSintral
 
         bool notSunken = false;
 
-        if (sf.HasValue && sf.Value is SystemFunctionKind.MainStitchNotSunken or SystemFunctionKind.MainStitchNotSunkenWithMei0)
+        if (false /* sf.HasValue && sf.Value is SystemFunctionKind.MainStitchNotSunken or SystemFunctionKind.MainStitchNotSunkenWithMei0: other version */)
         {
             notSunken = true;
         }
-        else if (smn.Contains(SystemModificationKind.HomeStitchNotSunken))
+        else if (smn.Contains(SystemModificationKind.NotSunken))
         {
             notSunken = true;
         }
@@ -89,17 +89,19 @@ internal partial class CreateSintral : ICreateSintral
         Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, num);
 
         // modify the stitch action to OPR where the ridge cast off starts
-        if (sf is SystemFunctionKind.RidgeCastoffKnitCarriage or SystemFunctionKind.RidgeCastoffKnitCarriage1TuckBack or SystemFunctionKind.RidgeCastoffKnitCarriageMesh)
-        {
-            var smnFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
-            for (int i = 0; i < num; i++)
-            {
-                if (IsStitch((NeedleActionId)actionArr[i]) && smnFront[i + start] == SystemModificationKind.RidgeCastoffStart)
-                {
-                    actionArr[i] = (byte)NeedleActionId.MainStitchOPR;
-                }
-            }
-        }
+        // (other version: SystemFunctionKind holds no ridge cast off functions, SystemModificationKind no
+        // RidgeCastoffStart and NeedleActionId no MainStitchOPR; the whole branch rewrites those)
+        // if (sf is SystemFunctionKind.RidgeCastoffKnitCarriage or SystemFunctionKind.RidgeCastoffKnitCarriage1TuckBack or SystemFunctionKind.RidgeCastoffKnitCarriageMesh)
+        // {
+        //     var smnFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
+        //     for (int i = 0; i < num; i++)
+        //     {
+        //         if (IsStitch((NeedleActionId)actionArr[i]) && smnFront[i + start] == SystemModificationKind.RidgeCastoffStart)
+        //         {
+        //             actionArr[i] = (byte)NeedleActionId.MainStitchOPR;
+        //         }
+        //     }
+        // }
 
         xmlNeedleBed.Add(new XAttribute("Action", this.ConvertArrayToRLE(NeedleActionToSmdEnum(actionArr))));
 
@@ -194,7 +196,7 @@ internal partial class CreateSintral : ICreateSintral
 
                     // Only DoNotUse and Fixed are taken from the needle's entry; any other setting
                     // uses the row's power tension setting.
-                    if (curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.DoNotUse ||
+                    if (false /* curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.DoNotUse: other version */ ||
                         curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.Fixed)
                     {
                         ptsValueArr[index] = (byte)curTsl.GetPowerTensionSettings(this.singlePattern);
@@ -243,7 +245,7 @@ internal partial class CreateSintral : ICreateSintral
         // off start.
         bool IsStitch(NeedleActionId action)
         {
-            return action != NeedleActionId.Rack && action != NeedleActionId.Float && action != NeedleActionId.Tuck;
+            return true /* action != NeedleActionId.Rack: other version */ && action != NeedleActionId.Float && action != NeedleActionId.Tuck;
         }
 
         ITableRefStitchLength tsl = this.patternProject.TableStitchLength;
@@ -287,11 +289,11 @@ internal partial class CreateSintral : ICreateSintral
 
         // The rear bed checks the reverse-side not-sunken function instead of the front one; the
         // Mei0 variant applies to both beds.
-        if (sf is SystemFunctionKind.MainStitchReverseSideNotSunken or SystemFunctionKind.MainStitchNotSunkenWithMei0)
+        if (false /* sf is SystemFunctionKind.MainStitchReverseSideNotSunken or SystemFunctionKind.MainStitchNotSunkenWithMei0: other version */)
         {
             notSunken = true;
         }
-        else if (smn.Contains(SystemModificationKind.HomeStitchNotSunken))
+        else if (smn.Contains(SystemModificationKind.NotSunken))
         {
             notSunken = true;
         }
@@ -310,17 +312,19 @@ internal partial class CreateSintral : ICreateSintral
         Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, num);
 
         // modify the stitch action to OPR where the ridge cast off starts
-        if (sf is SystemFunctionKind.RidgeCastoffKnitCarriageReverseSide or SystemFunctionKind.RidgeCastoffKnitCarriage1TuckBack or SystemFunctionKind.RidgeCastoffKnitCarriageMesh)
-        {
-            var smnRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
-            for (int i = 0; i < num; i++)
-            {
-                if (IsStitch((NeedleActionId)actionArr[i]) && smnRear[i + start] == SystemModificationKind.RidgeCastoffStart)
-                {
-                    actionArr[i] = (byte)NeedleActionId.MainStitchOPR;
-                }
-            }
-        }
+        // (other version: SystemFunctionKind holds no ridge cast off functions, SystemModificationKind no
+        // RidgeCastoffStart and NeedleActionId no MainStitchOPR; the whole branch rewrites those)
+        // if (sf is SystemFunctionKind.RidgeCastoffKnitCarriageReverseSide or SystemFunctionKind.RidgeCastoffKnitCarriage1TuckBack or SystemFunctionKind.RidgeCastoffKnitCarriageMesh)
+        // {
+        //     var smnRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
+        //     for (int i = 0; i < num; i++)
+        //     {
+        //         if (IsStitch((NeedleActionId)actionArr[i]) && smnRear[i + start] == SystemModificationKind.RidgeCastoffStart)
+        //         {
+        //             actionArr[i] = (byte)NeedleActionId.MainStitchOPR;
+        //         }
+        //     }
+        // }
 
         xmlNeedleBed.Add(new XAttribute("Action", this.ConvertArrayToRLE(NeedleActionToSmdEnum(actionArr))));
 
@@ -409,7 +413,7 @@ internal partial class CreateSintral : ICreateSintral
 
                     // Only DoNotUse and Fixed are taken from the needle's entry; any other setting
                     // uses the row's power tension setting.
-                    if (curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.DoNotUse ||
+                    if (false /* curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.DoNotUse: other version */ ||
                         curTsl.GetPowerTensionSettings(this.singlePattern) == PowerTensionSettingsMode.Fixed)
                     {
                         ptsValueArr[index] = (byte)curTsl.GetPowerTensionSettings(this.singlePattern);
@@ -461,13 +465,13 @@ internal partial class CreateSintral : ICreateSintral
         // The auxiliary front bed is driven by the instructions in the rear needle actions.
         var na = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
-        if (!na.Any(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction))
+        if (!na.Any(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */))
         {
             return;
         }
 
-        var startKnit = na.IndexOf(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction);
-        var endKnit = na.LastIndexOf(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction);
+        var startKnit = na.IndexOf(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */);
+        var endKnit = na.LastIndexOf(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */);
         var numKnit = endKnit - startKnit + 1;
         byte[] actionArr = new byte[numKnit];
 
@@ -477,11 +481,12 @@ internal partial class CreateSintral : ICreateSintral
 
             // Both active and inactive instructions become an auxiliary instruction; every other
             // needle in the range gets no action.
-            if (noappl == NeedleActionId.ActiveInstruction || noappl == NeedleActionId.InactiveInstruction)
-            {
-                actionArr[i] = (byte)NeedleActionId.AuxInstruction;
-            }
-            else
+            // (other version: NeedleActionId holds no Active/Inactive/AuxInstruction)
+            // if (noappl == NeedleActionId.ActiveInstruction || noappl == NeedleActionId.InactiveInstruction)
+            // {
+            //     actionArr[i] = (byte)NeedleActionId.AuxInstruction;
+            // }
+            // else
             {
                 actionArr[i] = (byte)NeedleActionId.Not;
             }
@@ -511,13 +516,13 @@ internal partial class CreateSintral : ICreateSintral
         // The auxiliary rear bed is driven by the instructions in the front needle actions.
         var na = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 
-        if (!na.Any(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction))
+        if (!na.Any(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */))
         {
             return;
         }
 
-        var startKnit = na.IndexOf(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction);
-        var endKnit = na.LastIndexOf(x => x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction);
+        var startKnit = na.IndexOf(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */);
+        var endKnit = na.LastIndexOf(x => false /* x == NeedleActionId.ActiveInstruction || x == NeedleActionId.InactiveInstruction: other version */);
         var numKnit = endKnit - startKnit + 1;
         byte[] actionArr = new byte[numKnit];
 
@@ -525,11 +530,12 @@ internal partial class CreateSintral : ICreateSintral
         {
             NeedleActionId noappl = na[startKnit + i];
 
-            if (noappl == NeedleActionId.ActiveInstruction || noappl == NeedleActionId.InactiveInstruction)
-            {
-                actionArr[i] = (byte)NeedleActionId.AuxInstruction;
-            }
-            else
+            // (other version: NeedleActionId holds no Active/Inactive/AuxInstruction)
+            // if (noappl == NeedleActionId.ActiveInstruction || noappl == NeedleActionId.InactiveInstruction)
+            // {
+            //     actionArr[i] = (byte)NeedleActionId.AuxInstruction;
+            // }
+            // else
             {
                 actionArr[i] = (byte)NeedleActionId.Not;
             }

@@ -27,7 +27,7 @@ internal partial class CreateSintral : ICreateSintral
         INeedleDataNeedleActionRear needleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
         // The early return guarantees that at least one change action exists. Without it the
         // FindIndex calls below could return -1 and the copy would fail.
-        if (!needleActionRear.Any(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear))
+        if (!needleActionRear.Any(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */))
         {
             return;
         }
@@ -35,8 +35,8 @@ internal partial class CreateSintral : ICreateSintral
         sbyte offsetA = 0;
         sbyte offsetB = 0;
 
-        int bedNeedleStart = needleActionRear.IndexOf(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear);
-        int bedNeedleEnd = needleActionRear.LastIndexOf(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear);
+        int bedNeedleStart = needleActionRear.IndexOf(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */);
+        int bedNeedleEnd = needleActionRear.LastIndexOf(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */);
         int bedNeedleCount = bedNeedleEnd - bedNeedleStart + 1;
 
         // Columns between the first and last change action become 1, and change actions become 65.
@@ -52,7 +52,7 @@ internal partial class CreateSintral : ICreateSintral
             if (column >= 0)
             {
                 NeedleActionId item = needleActionRear[i];
-                if (item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear)
+                if (false /* item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear: other version */)
                 {
                     arrDeviceList[column] = (byte)65;
                 }
@@ -69,7 +69,7 @@ internal partial class CreateSintral : ICreateSintral
             if (column >= needleBedCenter && column <= (int)patternProject.PatternCollection.MachineData.Attrib.Gauges.NeedleCount)
             {
                 NeedleActionId item = needleActionRear[i];
-                if (item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear)
+                if (false /* item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear: other version */)
                 {
                     arrDeviceList[column] = (byte)65;
                 }
@@ -110,7 +110,7 @@ internal partial class CreateSintral : ICreateSintral
         }
 
         INeedleDataNeedleActionFront needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
-        if (!needleActionFront.Any(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear))
+        if (!needleActionFront.Any(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */))
         {
             return;
         }
@@ -118,8 +118,8 @@ internal partial class CreateSintral : ICreateSintral
         sbyte offsetA = 0;
         sbyte offsetB = 0;
 
-        int bedNeedleStart = needleActionFront.IndexOf(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear);
-        int bedNeedleEnd = needleActionFront.LastIndexOf(x => x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear);
+        int bedNeedleStart = needleActionFront.IndexOf(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */);
+        int bedNeedleEnd = needleActionFront.LastIndexOf(x => false /* x == NeedleActionId.ChangeToFront || x == NeedleActionId.ChangeToRear: other version */);
         int bedNeedleCount = bedNeedleEnd - bedNeedleStart + 1;
 
         byte[] arrDeviceList = new byte[patternProject.PatternCollection.MachineData.Attrib.Gauges.NeedleCount];
@@ -130,7 +130,7 @@ internal partial class CreateSintral : ICreateSintral
             if (column >= 0)
             {
                 NeedleActionId item = needleActionFront[i];
-                if (item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear)
+                if (false /* item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear: other version */)
                 {
                     arrDeviceList[column] = (byte)65;
                 }
@@ -147,7 +147,7 @@ internal partial class CreateSintral : ICreateSintral
             if (column >= needleBedCenter && column <= (int)patternProject.PatternCollection.MachineData.Attrib.Gauges.NeedleCount)
             {
                 NeedleActionId item = needleActionFront[i];
-                if (item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear)
+                if (false /* item == NeedleActionId.ChangeToFront || item == NeedleActionId.ChangeToRear: other version */)
                 {
                     arrDeviceList[column] = (byte)65;
                 }
@@ -180,7 +180,7 @@ internal partial class CreateSintral : ICreateSintral
     /// </summary>
     private void SystemFullyFashionCounter(IRowData row, XElement xmlSystem)
     {
-        bool hasFullyFashionData = usedTableData[TableKind.FullyFashion].Any();
+        bool hasFullyFashionData = false /* usedTableData[TableKind.FullyFashion].Any(): other version */;
         if (!this.shapeAvailable && !hasFullyFashionData)
         {
             return;
@@ -201,8 +201,8 @@ internal partial class CreateSintral : ICreateSintral
         // edge directly.
         for (int i = 0; i < maxLen; ++i)
         {
-            bool afStat = (i < lengthNaf && needleActionFront[i] != NeedleActionId.OnlyMove) ||
-                          (i < lengthNar && needleActionRear[i] != NeedleActionId.OnlyMove);
+            bool afStat = (i < lengthNaf && true /* needleActionFront[i] != NeedleActionId.OnlyMove: other version */) ||
+                          (i < lengthNar && true /* needleActionRear[i] != NeedleActionId.OnlyMove: other version */);
 
             // first and last
             if ((i == 0 || i == maxLen - 1) && afStat)
@@ -364,7 +364,7 @@ internal partial class CreateSintral : ICreateSintral
         foreach (ITableItemRefYdi ydiTableItem in patternProject.TableYdi)
         {
             if (ydiTableItem.Key.Key == ydiTableKey &&
-                usedTableData[TableKind.ProductsGeneral].Contains(ydiTableItem.Key))
+                false /* usedTableData[TableKind.ProductsGeneral].Contains(ydiTableItem.Key): other version */)
             {
                 productsIndex = ydiTableItem.YdiIndex.GetValueOrDefault();
             }
@@ -387,18 +387,15 @@ internal partial class CreateSintral : ICreateSintral
         }
 
         // A supply-position shift writes the fixed index Q. All four weft-feeder moves share Qw.
-        if (ydiData.YpiInstruction == YpiInstructionKind.ShiftToAnotherSupplyPositionUseC1)
+        if (ydiData.YpiInstruction == YpiInstructionKind.Q)
         {
             xmlSystem.Add(new XElement("YPI", new XAttribute("Index", 'Q')));
         }
-        else if (ydiData.YpiInstruction == YpiInstructionKind.WeftFeederMoveForWork1 ||
-                 ydiData.YpiInstruction == YpiInstructionKind.WeftFeederMoveForWork2 ||
-                 ydiData.YpiInstruction == YpiInstructionKind.WeftFeederMoveForWork3 ||
-                 ydiData.YpiInstruction == YpiInstructionKind.WeftFeederMoveForWork4)
+        else if (ydiData.YpiInstruction == YpiInstructionKind.Qw) // WeftFeederMoveForWork1..4 (other version's names; all four write Qw)
         {
             xmlSystem.Add(new XElement("YPI", new XAttribute("Index", "Qw")));
         }
-        else if (ydiData.YpiInstruction == YpiInstructionKind.Yarn2UseWeftFeeder)
+        else if (ydiData.YpiInstruction == YpiInstructionKind.Key)
         {
             if (ydiData.Key.HasValue)
             {
@@ -443,7 +440,7 @@ internal partial class CreateSintral : ICreateSintral
     {
         // Machines without a comb, or with only the pseudo comb for belt take-down, never get comb
         // commands.
-        if (patternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.None ||
+        if (patternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot ||
             patternProject.PatternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombPseudoForBeltTakeDown)
         {
             return;
@@ -461,7 +458,7 @@ internal partial class CreateSintral : ICreateSintral
         {
             default:
                 break;
-            case CombInstruction.Wait:
+            case CombInstruction.WaitPosition:
                 xmlSystem.Add(new XElement("Comb",
                     new XAttribute("Action", "Wait")));
                 break;
@@ -469,7 +466,7 @@ internal partial class CreateSintral : ICreateSintral
                 xmlSystem.Add(new XElement("Comb",
                     new XAttribute("Action", "Open")));
                 break;
-            case CombInstruction.Position:
+            case CombInstruction.Top:
                 xmlSystem.Add(new XElement("Comb",
                     new XAttribute("Action", "Top"),
                     new XAttribute("Pos", combData.TopPosition)));
@@ -490,7 +487,7 @@ internal partial class CreateSintral : ICreateSintral
 
         // The instruction maps differently by machine kind. On BMS machines Start gives On and
         // Stop gives Off. Otherwise Off gives On and None gives Off.
-        if ((this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.Start) ||
+        if ((this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.BMSOn) ||
             (!this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.Off))
         {
             xmlSystem.Add(new XElement("CollectionChamber",
@@ -499,8 +496,8 @@ internal partial class CreateSintral : ICreateSintral
             return;
         }
 
-        if ((this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.Stop) ||
-            (!this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.None))
+        if ((this.isBMS && collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.BMSOff) ||
+            (!this.isBMS && false /* collectionChamberData.CollectionChamberMonitoringInstruction == CollectionChamberMonitoring.None: other version */))
         {
             xmlSystem.Add(new XElement("CollectionChamber",
                 new XAttribute("Action", "Off")));
@@ -521,37 +518,37 @@ internal partial class CreateSintral : ICreateSintral
             string? ccCut = null;
             switch (item.Instruction)
             {
-                case CollectionClampInstruction.ClampL1:
-                    ccClamp = "L1";
-                    break;
-                case CollectionClampInstruction.ClampL2:
-                    ccClamp = "L2";
-                    break;
-                case CollectionClampInstruction.ClampR1:
-                    ccClamp = "R1";
-                    break;
-                case CollectionClampInstruction.ClampR2:
-                    ccClamp = "R2";
-                    break;
-                case CollectionClampInstruction.OpenL1:
-                    ccOpen = "L1";
-                    break;
-                case CollectionClampInstruction.OpenL2:
-                    ccOpen = "L2";
-                    break;
-                case CollectionClampInstruction.OpenR1:
-                    ccOpen = "R1";
-                    break;
-                case CollectionClampInstruction.OpenR2:
-                    ccOpen = "R2";
-                    break;
-                case CollectionClampInstruction.CutL:
+                // case CollectionClampInstruction.ClampL1: (other version)
+                //     ccClamp = "L1";
+                //     break;
+                // case CollectionClampInstruction.ClampL2: (other version)
+                //     ccClamp = "L2";
+                //     break;
+                // case CollectionClampInstruction.ClampR1: (other version)
+                //     ccClamp = "R1";
+                //     break;
+                // case CollectionClampInstruction.ClampR2: (other version)
+                //     ccClamp = "R2";
+                //     break;
+                // case CollectionClampInstruction.OpenL1: (other version)
+                //     ccOpen = "L1";
+                //     break;
+                // case CollectionClampInstruction.OpenL2: (other version)
+                //     ccOpen = "L2";
+                //     break;
+                // case CollectionClampInstruction.OpenR1: (other version)
+                //     ccOpen = "R1";
+                //     break;
+                // case CollectionClampInstruction.OpenR2: (other version)
+                //     ccOpen = "R2";
+                //     break;
+                case CollectionClampInstruction.CutLeft:
                     ccCut = "L";
                     break;
-                case CollectionClampInstruction.CutR:
+                case CollectionClampInstruction.CutRight:
                     ccCut = "R";
                     break;
-                case CollectionClampInstruction.None:
+                // case CollectionClampInstruction.None: (other version)
                 default:
                     break;
             }

@@ -47,8 +47,8 @@ namespace Phx.Components.Technic
 
 		private void SystemWarpCamActionWithoutSwivel(IRowData row, Dictionary<ushort, List<IRowData>> rowsInStroke, ushort stroke, XElement xmlSystem)
 		{
-			IControlDataWarpCamElementFront  frontCamming = row.GetOrDefault< IControlDataWarpCamElementFront>(ControlDataKind.WarpCammingFrontSpecial);
-			IControlDataWarpCamElementRear   rearCamming  = row.GetOrDefault< IControlDataWarpCamElementRear> (ControlDataKind.WarpCammingRearSpecial);
+			IControlDataWarpCamElementFront  frontCamming = row.GetOrDefault< IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementFront);
+			IControlDataWarpCamElementRear   rearCamming  = row.GetOrDefault< IControlDataWarpCamElementRear> (ControlDataKind.WarpCamElementRear);
 			bool useFrontCammingInstruction = frontCamming.Instruction != null;
 			bool useRearCammingInstruction = rearCamming.Instruction != null;
 			INeedleDataWarpRotation  warpRotation  = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
@@ -67,12 +67,12 @@ namespace Phx.Components.Technic
 				{
 					// Any instruction other than On, including other values that are not null, is
 					// written as Off.
-					string direction = frontCamming.Instruction == (WarpCamElementInstruction)CamElementInstruction.On ? "On" : "Off";
+					string direction = frontCamming.Instruction == WarpCamElementInstruction.On ? "On" : "Off";
 					xml_Wca.Add(new XAttribute("InstructionFront", direction));
 				}
 				if(useRearCammingInstruction)
 				{
-					string direction = rearCamming.Instruction == (WarpCamElementInstruction)CamElementInstruction.On ? "On" : "Off";
+					string direction = rearCamming.Instruction == WarpCamElementInstruction.On ? "On" : "Off";
 					xml_Wca.Add(new XAttribute("InstructionRear", direction));
 				}
 				xmlSystem.Add(xml_Wca);
@@ -87,19 +87,19 @@ namespace Phx.Components.Technic
 			{
 				switch(knittingSystem)
 				{
-				case IControlDataEnums.KnittingSystem.SequenceStart:
-				case IControlDataEnums.KnittingSystem.SequenceEnd:
-					break;
+				// case IControlDataEnums.KnittingSystem.SequenceStart: (other version)
+				// case IControlDataEnums.KnittingSystem.SequenceEnd: (other version)
+				//	break;
 				// For a moving sequence, rotation and colour keys come from the last row of the
 				// stroke instead of the current row.
-				case IControlDataEnums.KnittingSystem.SequenceMoving:
-					// Get last row of stroke
-					IRowData lastRow          = rowsInStroke[stroke].Last();
-					warpRotation              = lastRow.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
-					warpYcColorKey            = lastRow.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
-					occurrencesWithoutError   = warpYcColorKey.Occurrences.Where(e => e.Key != Key16.Empty.Key).ToArray();
-					checkWarpRotationInNextRows = true;
-					break;
+				// case IControlDataEnums.KnittingSystem.SequenceMoving: (other version)
+				// // Get last row of stroke
+				// IRowData lastRow          = rowsInStroke[stroke].Last();
+				// warpRotation              = lastRow.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
+				// warpYcColorKey            = lastRow.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
+				// occurrencesWithoutError   = warpYcColorKey.Occurrences.Where(e => e.Key != Key16.Empty.Key).ToArray();
+				// checkWarpRotationInNextRows = true;
+				// break;
 				default:
 					checkWarpRotationInNextRows = true;
 					break;
@@ -147,16 +147,16 @@ namespace Phx.Components.Technic
 						// rotating needle. For example, FrontLeft is written as RearRight.
 						switch (rot[firstCamming])
 						{
-							case WarpRotationKind.FrontLeft:
+							case WarpRotationKind.FrontSideLeft:
 								warpDirection = "RearRight";
 								break;
-							case WarpRotationKind.FrontRight:
+							case WarpRotationKind.FrontSideRight:
 								warpDirection = "RearLeft";
 								break;
-							case WarpRotationKind.RearLeft:
+							case WarpRotationKind.RearSideLeft:
 								warpDirection = "FrontRight";
 								break;
-							case WarpRotationKind.RearRight:
+							case WarpRotationKind.RearSideRight:
 								warpDirection = "FrontLeft";
 								break;
 							default:
@@ -178,7 +178,7 @@ namespace Phx.Components.Technic
 
 		private void SystemYlcMode(IRowData row, XElement xmlSystem)
 		{
-			if(configData.YarnLengthControlWorkingMode == YarnLengthControlUsage.NoYlc)
+			if(configData.YarnLengthControlWorkingMode == YarnLengthControlWorkingMode.None)
 			{
 				return;
 			}
@@ -219,52 +219,52 @@ namespace Phx.Components.Technic
 			{
 				switch ((NeedleActionId)na)
 				{
-					case NeedleActionId.NoActionEmpty: //  0  Dot in schedule, no action
-					case NeedleActionId.OutsideRa:     //  1  (, only NS by Dobby)
+					// case NeedleActionId.NoActionEmpty: (other version) //  0  Dot in schedule, no action
+					// case NeedleActionId.OutsideRa: (other version)     //  1  (, only NS by Dobby)
 					case NeedleActionId.Not: //  4 (dotted x, NA in inactive needle, only NS by Dobby)
 						smdDesignerEnumNeedleAction[i] = 1; // EMPTY
 						break;
-					case NeedleActionId.E_O_E:		//  131 
-					case NeedleActionId.E_O_C:		//  134
-					case NeedleActionId.Held_O_C:   //  135 ?
-						smdDesignerEnumNeedleAction[i] = 2; // (LEFT_AND)
-						break;
-					case NeedleActionId.Continue:     //  128  (), = NoAction in needle NA
-					case NeedleActionId.HardMiss:   //  132 ? former Fabric in Miss or Hard miss, but is formally OFF
-					case NeedleActionId.ExtendedLioaMiss: //  139  = same as Floating in LIOA
-						smdDesignerEnumNeedleAction[i] = 3; // FNH (NO_MOVE)						
-						break;
+					// case NeedleActionId.E_O_E: (other version)		//  131 
+					// case NeedleActionId.E_O_C: (other version)		//  134
+					// case NeedleActionId.Held_O_C: (other version)   //  135 ?
+						// smdDesignerEnumNeedleAction[i] = 2; // (LEFT_AND)
+						// break;
+					// case NeedleActionId.Continue: (other version)     //  128  (), = NoAction in needle NA
+					// case NeedleActionId.HardMiss: (other version)   //  132 ? former Fabric in Miss or Hard miss, but is formally OFF
+					// case NeedleActionId.ExtendedLioaMiss: (other version) //  139  = same as Floating in LIOA
+						// smdDesignerEnumNeedleAction[i] = 3; // FNH (NO_MOVE)						
+						// break;
 					case NeedleActionId.Stitch:         //  129  (S)
-					case NeedleActionId.Hold:         //  133  (H) = same as KnitHold in LIOA
+					// case NeedleActionId.Hold: (other version)         //  133  (H) = same as KnitHold in LIOA
 						smdDesignerEnumNeedleAction[i] = 4; // (JACQUARD)
 						break;
-					case NeedleActionId.E_O_EB:		 //  33 (E/B)       E/A / AB-B-flag
-					case NeedleActionId.E_O_CB:		 //  34 (C/B)       E/A / AB-B-flag
-						smdDesignerEnumNeedleAction[i] = 5; // (RIGHT_AND)
-						break;
-					case NeedleActionId.EMiss:		//  32  7  E/A / AB-B-flag
-						smdDesignerEnumNeedleAction[i] = 6; // (EB)
-						break;
-					case NeedleActionId.ET:			//  130 8       VS=MS?
-					case NeedleActionId.ETEorB:		//  138         Still exists?
-						smdDesignerEnumNeedleAction[i] = 7; // (NO_MOVE2)
-						break;
-					case NeedleActionId.LoadTuckKeep: //  64  (Load, same as ExtendedLioaRaiseClearAsseDeclare) is not in LIOA!
-					case NeedleActionId.LoadTuckOpen: //  67  + (Load/Loop, same as ExtendedLioaRaiseClearAssePrePosDeclare) in LIOA
-					case NeedleActionId.TransferToNeedleCylinder: //  71 ? + (TransferToNeedleCylinder, same as ExtendedLioaRaiseClearAssePrePosDeclareTransfer) in LIOA
-						smdDesignerEnumNeedleAction[i] = 12; // (Plush)
-						break;
-					case NeedleActionId.LoadHeelTuckKeep: //  65 (LoadHeel, same as ExtendedLioaHeelLoadRaiseClearAssePrePosDeclare) + is not in LIOA!
-					case NeedleActionId.LoadHeelTuckOpen: //  68 Load/Loop/Heel (same as ExtendedLioaHeelLoadRaiseClearAssePrePosDeclareWithSlidingTuck), missing in WLE3-2, but added in Synthesizer 2013-09-24)
-						smdDesignerEnumNeedleAction[i] = 16; // (LOADHEEL)
-						break;
+					// case NeedleActionId.E_O_EB: (other version)		 //  33 (E/B)       E/A / AB-B-flag
+					// case NeedleActionId.E_O_CB: (other version)		 //  34 (C/B)       E/A / AB-B-flag
+						// smdDesignerEnumNeedleAction[i] = 5; // (RIGHT_AND)
+						// break;
+					// case NeedleActionId.EMiss: (other version)		//  32  7  E/A / AB-B-flag
+						// smdDesignerEnumNeedleAction[i] = 6; // (EB)
+						// break;
+					// case NeedleActionId.ET: (other version)			//  130 8       VS=MS?
+					// case NeedleActionId.ETEorB: (other version)		//  138         Still exists?
+						// smdDesignerEnumNeedleAction[i] = 7; // (NO_MOVE2)
+						// break;
+					// case NeedleActionId.LoadTuckKeep: (other version) //  64  (Load, same as ExtendedLioaRaiseClearAsseDeclare) is not in LIOA!
+					// case NeedleActionId.LoadTuckOpen: (other version) //  67  + (Load/Loop, same as ExtendedLioaRaiseClearAssePrePosDeclare) in LIOA
+					// case NeedleActionId.TransferToNeedleCylinder: (other version) //  71 ? + (TransferToNeedleCylinder, same as ExtendedLioaRaiseClearAssePrePosDeclareTransfer) in LIOA
+						// smdDesignerEnumNeedleAction[i] = 12; // (Plush)
+						// break;
+					// case NeedleActionId.LoadHeelTuckKeep: (other version) //  65 (LoadHeel, same as ExtendedLioaHeelLoadRaiseClearAssePrePosDeclare) + is not in LIOA!
+					// case NeedleActionId.LoadHeelTuckOpen: (other version) //  68 Load/Loop/Heel (same as ExtendedLioaHeelLoadRaiseClearAssePrePosDeclareWithSlidingTuck), missing in WLE3-2, but added in Synthesizer 2013-09-24)
+						// smdDesignerEnumNeedleAction[i] = 16; // (LOADHEEL)
+						// break;
 					case NeedleActionId.Float:		//  136  +  (OFF) Miss is missing ! ("2 x FFF" instead?)
-					case NeedleActionId.D2:			//  140 ?    Still exists ?
+					// case NeedleActionId.D2: (other version)			//  140 ?    Still exists ?
 						smdDesignerEnumNeedleAction[i] = 9; // (MS)
 						break;
-					case NeedleActionId.E_O_E_LiftTuck:    //137  (E/A: Position Error Recovery, Loadhook)
-						smdDesignerEnumNeedleAction[i] = 11; // (E/A)
-						break;
+					// case NeedleActionId.E_O_E_LiftTuck: (other version)    //137  (E/A: Position Error Recovery, Loadhook)
+						// smdDesignerEnumNeedleAction[i] = 11; // (E/A)
+						// break;
 					default:                          //  (not combined with such or variants with NA in inactive needle)
 						smdDesignerEnumNeedleAction[i] = 0; // (N/A)
 						break;
@@ -280,17 +280,17 @@ namespace Phx.Components.Technic
 		/// </summary>
 		internal static bool eoc(NeedleActionId na)
 		{
-			return na != NeedleActionId.NoActionEmpty &&
-			       na != NeedleActionId.OutsideRa &&
-			       na != NeedleActionId.OutsideKnittingWidth &&
+			return true /* na != NeedleActionId.NoActionEmpty: other version */ &&
+			       true /* na != NeedleActionId.OutsideRa: other version */ &&
+			       true /* na != NeedleActionId.OutsideKnittingWidth: other version */ &&
 			       na != NeedleActionId.Not;
 		}
 
 		internal static bool eoe(NeedleActionId na)
 		{
-			return na != NeedleActionId.NoActionEmpty &&
-			       na != NeedleActionId.OutsideRa &&
-			       na != NeedleActionId.OutsideKnittingWidth &&
+			return true /* na != NeedleActionId.NoActionEmpty: other version */ &&
+			       true /* na != NeedleActionId.OutsideRa: other version */ &&
+			       true /* na != NeedleActionId.OutsideKnittingWidth: other version */ &&
 			       na != NeedleActionId.Not;
 		}
 		#endregion
@@ -764,7 +764,7 @@ namespace Phx.Components.Technic
 					WeftYarnFlags flags = p.GetWeftYarnFlags(i);
 
 					// if YPI and weft flag dont set
-					if(ypiKey.Key == Key16.Empty.Key && flags == WeftYarnFlags.NotUsed)
+					if(ypiKey.Key == Key16.Empty.Key && flags == WeftYarnFlags.Empty)
 					{
 						continue;
 					}

@@ -143,16 +143,16 @@ namespace Phx.Components.Technic
 
                 // QType is written only for weft carriers. Weft flags not listed here produce no
                 // QType attribute.
-                if (pInfo.weftYarnCarrierType != WeftYarnFlags.NoWeft)
+                if (pInfo.weftYarnCarrierType != WeftYarnFlags.Empty)
                 {
                     string qType = pInfo.weftYarnCarrierType switch
                     {
-                        WeftYarnFlags.SingleWeft => "Q",
-                        WeftYarnFlags.SystematicWeft => "Qw",
-                        WeftYarnFlags.SingleWeftFromCenter => "Qs",
-                        WeftYarnFlags.SystematicWeftDos1 => "Qt1",
-                        WeftYarnFlags.SystematicWeftDos2 => "Qt2",
-                        WeftYarnFlags.SystematicWeftDos3 => "Qt3",
+                        WeftYarnFlags.Q => "Q",
+                        WeftYarnFlags.Qw => "Qw",
+                        WeftYarnFlags.Qs => "Qs",
+                        WeftYarnFlags.Qt1 => "Qt1",
+                        WeftYarnFlags.Qt2 => "Qt2",
+                        WeftYarnFlags.Qt3 => "Qt3",
                         _ => null
                     };
                     if (qType != null)
@@ -315,7 +315,7 @@ namespace Phx.Components.Technic
 
             XElement dl_element = new XElement("YdiDefList");
             // A definition counts when the pattern uses its key or when it is part of the setup.
-            IEnumerable<ITableItemRefYdi> yarnThrowDefinitionsInUse = from a in table where this.singlePattern.UsedInformation.IsTableKeyUsed(TableKind.YarnThrowingDefinition, a.Key) || a.IsInSetup select a;
+            IEnumerable<ITableItemRefYdi> yarnThrowDefinitionsInUse = from a in table where this.singlePattern.UsedInformation.IsTableKeyUsed(TableKind.Ydi, a.Key) || a.IsInSetup select a;
 
             foreach (ITableItemRefYdi item in yarnThrowDefinitionsInUse)
             {
@@ -350,7 +350,7 @@ namespace Phx.Components.Technic
             // combTransfer is true only when comb usage is enabled in the collection and the
             // pattern's comb thread is a knitting element. In that case MainIndex 2 and 3
             // functions are left out of the list.
-            bool combTransfer = patternProject.PatternCollection.PatternConfiguration.CombUsage != CombUsageMode.NotUsed
+            bool combTransfer = patternProject.PatternCollection.PatternConfiguration.CombUsage != CombUsage.None
                 && this.singlePattern.Configuration.UsedCombThreadType == CombThreadType.KnittingElement;
             //sintral 中不会回传转换梳线,与梳线合一起.
             ushort[] unimportedFunctionIdsUsedInMcProj = new ushort[] {
@@ -503,7 +503,7 @@ namespace Phx.Components.Technic
             // Row functions are limited to those used in the pattern whose names are not yet
             // registered. The check inside the loop also stops duplicates within the row table
             // itself.
-            IEnumerable<ITableItemRefRowSintralFunctionCall> rowFuncsInUse = from a in rowTable where this.singlePattern.UsedInformation.IsTableKeyUsed(TableKind.SintralFunctionCallInRow, a.Key) && !sinFuncNameAndId.ContainsKey(a.Name) select a;
+            IEnumerable<ITableItemRefRowSintralFunctionCall> rowFuncsInUse = from a in rowTable where this.singlePattern.UsedInformation.IsTableKeyUsed(TableKind.RowSintralFunctionCall, a.Key) && !sinFuncNameAndId.ContainsKey(a.Name) select a;
 
             foreach (ITableItemRefRowSintralFunctionCall sinFunc in rowFuncsInUse)
             {
@@ -539,20 +539,20 @@ namespace Phx.Components.Technic
 
             IRowData next_row = row;
 
-            // Rows whose direction is neither NeedleBedToNeedleBed nor NeedleToNeedle take the
+            // Rows whose direction is neither LeftToRight nor RightToLeft take the
             // direction of the next row that has one. The loop has no end check, so a later row
             // with a set direction must exist. For example, if rows 5 and 6 are unset and row 7 is
-            // NeedleToNeedle, row 5 gets "Left".
-            while (direction != CarriageDirection.NeedleBedToNeedleBed && direction != CarriageDirection.NeedleToNeedle)
+            // RightToLeft, row 5 gets "Left".
+            while (direction != CarriageDirection.LeftToRight && direction != CarriageDirection.RightToLeft)
             {
                 next_row = this.sourceState.GetNextRow(next_row);// 在pas中无法会情况.
                 direction = next_row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction.Value;
             }
 
-            // After the loop this test always holds. NeedleBedToNeedleBed maps to "Right" and
-            // NeedleToNeedle maps to "Left".
-            if (direction == CarriageDirection.NeedleBedToNeedleBed || direction == CarriageDirection.NeedleToNeedle)
-                xmlStroke.Add(direction == CarriageDirection.NeedleBedToNeedleBed ? new XAttribute("Direction", "Right") : new XAttribute("Direction", "Left"));
+            // After the loop this test always holds. LeftToRight maps to "Right" and
+            // RightToLeft maps to "Left".
+            if (direction == CarriageDirection.LeftToRight || direction == CarriageDirection.RightToLeft)
+                xmlStroke.Add(direction == CarriageDirection.LeftToRight ? new XAttribute("Direction", "Right") : new XAttribute("Direction", "Left"));
         }
     }
 }

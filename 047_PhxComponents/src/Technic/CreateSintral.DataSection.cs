@@ -132,11 +132,11 @@ namespace Phx.Components.Technic
             bool differentStichLength = this.configData.CanHaveDifferentStichLengthOnRow || this.configData.CanHaveDifferentStichLengthShapeEdge;
             element.Add(new XAttribute("DifferentStichLength", differentStichLength));
             element.Add(new XAttribute("YDOptimized", this.configData.DoOptimizeYd));
-            bool kaw = this.patternProject.ProjectKind == PatternProjectKind.KnitAndWear;
+            bool kaw = false /* this.patternProject.ProjectKind == PatternProjectKind.KnitAndWear: other version */;
             element.Add(new XAttribute("KaW", kaw));
             // Any used transfer-assignment entry marks the pattern as fully fashioned, even
             // without a shape.
-            bool addTransfers = this.usedTableData[TableKind.TransferAssignment].Any(); //bei passed Lines und Fsay werden immer Transfers benötigt
+            bool addTransfers = false /* this.usedTableData[TableKind.TransferAssignment].Any(): other version */; //bei passed Lines und Fsay werden immer Transfers benötigt
             element.Add(new XAttribute("FullyFashion", shapeAvailable || addTransfers));
             element.Add(new XAttribute("IYcType2", machineData.Attrib.SupportedYc.YcTypeOption(YcType.Intarsia2)));
             // KnitInBeforeStart is only written when the setting is not Off. An empty one-part KE

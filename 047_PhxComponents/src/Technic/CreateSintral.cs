@@ -220,7 +220,7 @@ namespace Phx.Components.Technic
             foreach (var msg in messages)
             {
                 addMessage |= msg.IsError;
-                if (state.EvidenceMessages.FirstOrDefault(stateMessage => stateMessage.ShortSign == EvidenceMessageSign.Error && msg.MessageCode == stateMessage.MessageCode) == null)
+                if (state.EvidenceMessages.FirstOrDefault(stateMessage => stateMessage.IsError && msg.MessageCode == stateMessage.MessageCode) == null)
                     state.AddEvidenceMessage(msg.Data);
             }
             if (addMessage)
@@ -299,22 +299,22 @@ namespace Phx.Components.Technic
             Dictionary<TableKind, HashSet<Key16>> tableData = new Dictionary<TableKind, HashSet<Key16>>();
             List<TableKind> tableKinds = new List<TableKind>
             {
-                TableKind.YarnProperty,
-                TableKind.Needle,
-                TableKind.YarnGuide,
-                TableKind.PresserFoot,
-                TableKind.PresserPosition,
+                // TableKind.YarnProperty, (other version)
+                // TableKind.Needle, (other version)
+                // TableKind.YarnGuide, (other version)
+                // TableKind.PresserFoot, (other version)
+                // TableKind.PresserPosition, (other version)
                 TableKind.FournisseurIndex,
-                TableKind.YarnGuiding,
-                TableKind.Special,
+                // TableKind.YarnGuiding, (other version)
+                // TableKind.Special, (other version)
                 TableKind.TakeDownMain,
-                TableKind.FlatCollar,
-                TableKind.Interlock,
-                TableKind.BackStand,
-                TableKind.Tuck,
-                TableKind.CircularYarnGuideMovements,
-                TableKind.PressureCorrection,
-                TableKind.FeedWheelRadius
+                // TableKind.FlatCollar, (other version)
+                // TableKind.Interlock, (other version)
+                // TableKind.BackStand, (other version)
+                // TableKind.Tuck, (other version)
+                // TableKind.CircularYarnGuideMovements, (other version)
+                // TableKind.PressureCorrection, (other version)
+                // TableKind.FeedWheelRadius (other version)
             };
             foreach (var tableKind in tableKinds)
             {

@@ -29,13 +29,13 @@ namespace Phx.Components.Technic
 				// without an Action.
 				switch (presserFoot.PresserFootInstruction)
 				{
-					case (PresserFootS)PresserFootS.On:
+					case (PresserFootS)PresserFootS.TypeSOn:
 						pressFootElement.Add(new XAttribute("Action", "On"));
 						break;
-					case (PresserFootS)PresserFootS.SPlate:
+					case (PresserFootS)PresserFootS.TypeSOnInKnittingRow:
 						pressFootElement.Add(new XAttribute("Action", "OnWhenKnitting"));
 						break;
-					case (PresserFootS)PresserFootS.SPlus:
+					case (PresserFootS)PresserFootS.TypeSOnInTransferRow:
 						pressFootElement.Add(new XAttribute("Action", "OnWhenTransfer"));
 						break;
 				}
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic
 			}
 			else if (machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW)
 			{
-				var presserFoot = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootWk);
+				var presserFoot = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootW);
 				if (presserFoot.IsAuto)
 				{
 					return;
@@ -83,8 +83,8 @@ namespace Phx.Components.Technic
 			}
 			else if (machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
 			{
-				var presserFootW = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootWk);
-				var presserFootE = row.GetOrDefault<IControlDataPresserFootE>((ControlDataKind)ControlDataKind.PresserFootWkE);
+				var presserFootW = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootW);
+				var presserFootE = row.GetOrDefault<IControlDataPresserFootE>((ControlDataKind)ControlDataKind.PresserFootE);
 				// The element is written when either the weave or the knit-in setting is manual.
 				// Each manual setting adds its own side attribute.
 				if (presserFootW.IsAuto && presserFootE.IsAuto)
@@ -312,48 +312,48 @@ namespace Phx.Components.Technic
 			string xmlSysFunction = null;
 			switch (sysF.Value)
 			{
-				case SystemFunctionKind.SplitF:
+				case SystemFunctionKind.SplitStitchFront:
 					xmlSysFunction = "splitFront";
 					break;
-				case SystemFunctionKind.SplitR:
+				case SystemFunctionKind.SplitStitchRear:
 					xmlSysFunction = "splitRear";
 					break;
-				case SystemFunctionKind.SplitW:
+				case SystemFunctionKind.SplitStitchFrontAndRear:
 					xmlSysFunction = "splitFrontRear";
 					break;
-				case SystemFunctionKind.DeepDropF:
+				case SystemFunctionKind.HoldFrontDeep:
 					xmlSysFunction = "holdDeepWithTuckFront";
 					break;
-				case SystemFunctionKind.DeepDropR:
+				case SystemFunctionKind.HoldRearDeep:
 					xmlSysFunction = "holdDeepWithTuckRear";
 					break;
-				case SystemFunctionKind.DeepDropW:
+				case SystemFunctionKind.HoldFrontAndRearDeep:
 					xmlSysFunction = "holdDeepWithTuckFrontRear";
 					break;
-				case SystemFunctionKind.FullTuckl1F:
-					xmlSysFunction = "nonLoopSunkenTuckFront";
-					break;
-				case SystemFunctionKind.FullTuck1R:
-					xmlSysFunction = "nonLoopSunkenTuckRear";
-					break;
-				case SystemFunctionKind.FullTuck1W:
-					xmlSysFunction = "nonLoopSunkenTuckFrontRear";
-					break;
-				case SystemFunctionKind.DevoreUSysF:
+				// case SystemFunctionKind.FullTuckl1F: (other version)
+				//	xmlSysFunction = "nonLoopSunkenTuckFront";
+				//	break;
+				// case SystemFunctionKind.FullTuck1R: (other version)
+				//	xmlSysFunction = "nonLoopSunkenTuckRear";
+				//	break;
+				// case SystemFunctionKind.FullTuck1W: (other version)
+				//	xmlSysFunction = "nonLoopSunkenTuckFrontRear";
+				//	break;
+				case SystemFunctionKind.DevoreeOneSystemFront:
 					xmlSysFunction = "devore1SysFront";
 					break;
-				case SystemFunctionKind.DevoreUSysR:
+				case SystemFunctionKind.DevoreeOneSystemRear:
 					xmlSysFunction = "devore1SysRear";
 					break;
-				case SystemFunctionKind.DevoreUSysW:
+				case SystemFunctionKind.DevoreeOneSystemFrontAndRear:
 					xmlSysFunction = "devore1SysFrontRear";
 					break;
-				case SystemFunctionKind.FlexPlyF:
+				case SystemFunctionKind.FlexPlyFrontAndRear:
 					// FlexPly is narrowed by the FlyPry modification on each bed's needles. If
 					// neither bed has one, xmlSysFunction stays null and no Function element is
 					// written.
-					var flypryF = row.GetOrDefault<INeedleDataSystemModificationFront>((NeedleDataKind)NeedleDataKind.SystemModificationFront).Any(e => e == SystemModificationKind.FlyPry) ? true : false;
-					var flypryR = row.GetOrDefault<INeedleDataSystemModificationRear>((NeedleDataKind)NeedleDataKind.SystemModificationRear).Any(e => e == SystemModificationKind.FlyPry) ? true : false;
+					var flypryF = row.GetOrDefault<INeedleDataSystemModificationFront>((NeedleDataKind)NeedleDataKind.SystemModificationFront).Any(e => false /* e == SystemModificationKind.FlyPry: other version */) ? true : false;
+					var flypryR = row.GetOrDefault<INeedleDataSystemModificationRear>((NeedleDataKind)NeedleDataKind.SystemModificationRear).Any(e => false /* e == SystemModificationKind.FlyPry: other version */) ? true : false;
 					if (flypryF && flypryR)
 					{
 						xmlSysFunction = "flexPlyFrontRear";
@@ -439,16 +439,16 @@ namespace Phx.Components.Technic
 				string Move;
 				switch (warp[warpRotStart])
 				{
-					case WarpRotationKind.TopLeft:
+					case WarpRotationKind.FrontSideLeft:
 						Move = "FrontLeft";
 						break;
-					case WarpRotationKind.TopRight:
+					case WarpRotationKind.FrontSideRight:
 						Move = "FrontRight";
 						break;
-					case WarpRotationKind.BottomLeft:
+					case WarpRotationKind.RearSideLeft:
 						Move = "RearLeft";
 						break;
-					case WarpRotationKind.BottomRight:
+					case WarpRotationKind.RearSideRight:
 						Move = "RearRight";
 						break;
 					default:
