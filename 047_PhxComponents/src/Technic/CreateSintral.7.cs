@@ -554,4 +554,10 @@ internal partial class CreateSintral : ICreateSintral
             new XAttribute("NumKnit", numKnit),
             new XAttribute("Action", this.ConvertArrayToRLE(NeedleActionToSmdEnum(actionArr)))));
     }
+
+    // The needle tests the writer calls and no piece held (written: the knitting block from
+    // Stitch up, as the process units' IsKnitting test).
+    private bool IsKnitActionFront(NeedleActionId action) => action.IsKnitting();
+
+    private bool IsKnitActionRear(NeedleActionId action) => action.IsKnitting();
 }
