@@ -47,6 +47,24 @@ namespace System.Xml.Linq
             out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state);
 
         /// <summary>
+        /// Prepares the runtime's knit program builder (the SinJacWkt builder application) for a
+        /// run: the builder application file, the folder it works in and the output path of the
+        /// knit program. False when the runtime refuses (the knit program is then not created).
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "UpdateSinJacWkt", CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool UpdateSinJacWkt(string buildSintralAppFileName, string appPath, string outputPath,
+            [MarshalAs(UnmanagedType.Bool)] bool isAutoTest);
+
+        /// <summary>
+        /// Runs the builder prepared by UpdateSinJacWkt on the machine data file; false when it
+        /// fails.
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "RunCreateSinJacWkt")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool RunCreateSinJacWkt();
+
+        /// <summary>
         /// Reads one licence entry from the card. Returns false when the runtime has no data for
         /// it. The validity date comes back in UTC (as a Windows file time).
         /// </summary>

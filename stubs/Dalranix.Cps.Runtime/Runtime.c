@@ -108,3 +108,20 @@ int GetCpsEvpData(int32_t evpId, int32_t *evpType, int64_t *validityDate, int16_
     *state = 0;
     return 0;
 }
+
+/* The knit program builder (SinJacWkt) belongs to the licensed runtime; there is neither builder
+ * nor licence here, so preparing it is refused and a run fails. */
+int UpdateSinJacWkt(const uint16_t *buildSintralAppFileName, const uint16_t *appPath, const uint16_t *outputPath,
+                    int isAutoTest)
+{
+    (void)buildSintralAppFileName;
+    (void)appPath;
+    (void)outputPath;
+    (void)isAutoTest;
+    return 0;
+}
+
+int RunCreateSinJacWkt(void)
+{
+    return 0;
+}
