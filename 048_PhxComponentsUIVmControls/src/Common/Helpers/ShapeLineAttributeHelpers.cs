@@ -28,16 +28,16 @@ internal static class ShapeLineAttributeHelpers
         // listed here.
         var shapeLineFunctionTypeItemViewModels = Factory.GetShapeLineFunctionTypeViewModel().Items.Where(shapeLineFunctionTypeItemViewModel => shapeLineFunctionTypeItemViewModel.Value switch
         {
-            ShapeLineFunctionType.Internal => true,
-            ShapeLineFunctionType.External => true,
-            ShapeLineFunctionType.ExternalLimit => true,
-            ShapeLineFunctionType.IpiExternalLimit => true,
-            ShapeLineFunctionType.CenterLine => true,
-            ShapeLineFunctionType.MainLine => true,
-            ShapeLineFunctionType.JoinLine => false,
-            ShapeLineFunctionType.KnitSideLine => true,
-            ShapeLineFunctionType.BundlingSideLine => false,
-            ShapeLineFunctionType.KnittingLimit => false,
+            // ShapeLineFunctionType.Internal => true, (other version)
+            // ShapeLineFunctionType.External => true, (other version)
+            // ShapeLineFunctionType.ExternalLimit => true, (other version)
+            // ShapeLineFunctionType.IpiExternalLimit => true, (other version)
+            // ShapeLineFunctionType.CenterLine => true, (other version)
+            // ShapeLineFunctionType.MainLine => true, (other version)
+            // ShapeLineFunctionType.JoinLine => false, (other version)
+            // ShapeLineFunctionType.KnitSideLine => true, (other version)
+            // ShapeLineFunctionType.BundlingSideLine => false, (other version)
+            // ShapeLineFunctionType.KnittingLimit => false, (other version)
             _ => false,
         });
 

@@ -90,7 +90,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark {
 
     public ActionRibbonCommand InsertPictureCommand { get; }
 
-    public bool IsInputTypeLines => ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Lines;
+    public bool IsInputTypeLines => false /* ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Lines (other version) */;
 
     public ITableItemShapeMarkViewModel ItemViewModel { get; private set; }
 
@@ -300,16 +300,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark {
         ShowPatternElements = true ,
         ShowEmptyEntry = true ,
         AllowedKnittingElementTypes = new List<ModuleTypes> {
-          ModuleTypes.Kom ,
-          ModuleTypes.FtmTechT ,
-          ModuleTypes.U
+          // ModuleTypes.Kom , ModuleTypes.FtmTechT , ModuleTypes.U (other version)
         } ,
         ShowChangeDirectoryEntry = true
       };
 
       // Both hand-modelling project kinds share the KW folder; every other kind uses the general
       // shape-mark folder.
-      if(ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HmKw || ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HandModelling) {
+      if(false /* ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HmKw || ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HandModelling (other version) */) {
         KnittingActionHelperViewModel.FolderId = ConstantId.ShapeMarkKwFolderId;
       } else {
         KnittingActionHelperViewModel.FolderId = ConstantId.ShapeMarkFolderId;
@@ -329,7 +327,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark {
     /// </summary>
     private void ItemOnItemChanged(object sender , EventArgs<TableItemRefShapeMarkProperties> e) {
       switch(e.Argument) {
-        case TableItemRefShapeMarkProperties.FillingElement:
+        case TableItemRefShapeMarkProperties.KnittingElement:
+        case TableItemRefShapeMarkProperties.PatternElement:
           var fillingElement = ItemViewModel.KnittingElement;
           var isPatternElement = false;
           // Re-seeds the selector from the item instead of raising FillingElement.
@@ -339,26 +338,26 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark {
           }
           KnittingActionHelperViewModel.SetKeyOrId(fillingElement , isPatternElement);
           break;
-        case TableItemRefShapeMarkProperties.Offset:
+        case TableItemRefShapeMarkProperties.OffsetInStitchesAtShapeLine:
           OnPropertyChanged(() => OffsetYInStitchesAtShapeLine);
           OnPropertyChanged(() => OffsetXInStitchesAtShapeLine);
           break;
-        case TableItemRefShapeMarkProperties.OffsetUnit:
+        case TableItemRefShapeMarkProperties.OffsetInUnitAtShapeLine:
           OnPropertyChanged(() => OffsetYInUnitAtShapeLine);
           OnPropertyChanged(() => OffsetXInUnitAtShapeLine);
           break;
-        case TableItemRefShapeMarkProperties.Position:
+        case TableItemRefShapeMarkProperties.PositionAtShapeLine:
           OnPropertyChanged(() => PositionAtShapeLine);
           break;
         case TableItemRefShapeMarkProperties.MarkContentKind:
           OnPropertyChanged(() => MarkContentKind);
           break;
-        case TableItemRefShapeMarkProperties.CutOffLine:
+        case TableItemRefShapeMarkProperties.Alignment:
           OnPropertyChanged(() => Alignment);
           break;
         // Boarding area has no bound property in this row.
-        case TableItemRefShapeMarkProperties.BoardingArea:
-          break;
+        // case TableItemRefShapeMarkProperties.BoardingArea: (other version)
+        //   break;
       }
     }
 

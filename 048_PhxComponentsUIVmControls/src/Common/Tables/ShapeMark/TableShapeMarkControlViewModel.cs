@@ -153,7 +153,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
         {
             // Insert, position calculation and registration run in one transaction, so undo treats
             // adding a mark as one step. The transaction id depends on IsGks.
-            using (new TransactionUnit(this.IsGks ? (TransactionId)TransactionIdentificator.ShapeMarkInsertGks : (TransactionId)TransactionIdentificator.ShapeMarkInsertGt))
+            using (new TransactionUnit(this.IsGks ? (TransactionId)TransactionId.Table_ShapeMark_ItemAdd : (TransactionId)TransactionId.Table_ShapeMark_ItemAdd))
             {
                 var newItem = TableItemShapeLineViewModel.CreateTableItemShapeMark();
                 var addedBaseViewModel = TableItemShapeLineViewModel.AddLineDependentTableItemShapeMark(newItem);
@@ -254,7 +254,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
             dgItems.AddRange(selectedItems.OfType<TableItemShapeMarkWrapperViewModel>());
             int j = 0;
 
-            using (new TransactionUnit((TransactionId)TransactionIdentificator.ShapeMarkPasteTable))
+            using (new TransactionUnit((TransactionId)TransactionId.Table_ShapeMark_ItemChanged))
             {
                 foreach (var tableItemShapeMarkWrapperViewModel in dgItems)
                 {
@@ -293,7 +293,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
             {
                 // With withTransaction false the delete joins whatever transaction is already open
                 // instead of opening its own.
-                using (new TransactionUnit(IsGks ? (TransactionId)TransactionIdentificator.ShapeMarkInsertGks : (TransactionId)TransactionIdentificator.ShapeMarkRemoveGt, withTransaction))
+                using (new TransactionUnit(IsGks ? (TransactionId)TransactionId.Table_ShapeMark_ItemAdd : (TransactionId)TransactionId.Table_ShapeMark_ItemRemoved, withTransaction))
                 {
                     DependencyInjectionFactory.GetInstance<UI.ApplicationService.IApplicationService>()
                         .ShapeService.ShapingBase.ShapeMarkBusiness.DeleteLineDependentShapeMarks(
@@ -368,7 +368,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
         /// <summary>
         /// Determines whether the shape input type is lines.
         /// </summary>
-        public bool IsInputTypeLines => SingleShape?.ShapeInputType == ShapeInputType.Lines;
+        public bool IsInputTypeLines => false /* SingleShape?.ShapeInputType == ShapeInputType.Lines (other version) */;
 
         /// <summary>
         /// Determines whether the shape input unit of measurement is CM.
@@ -815,7 +815,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
                         // whole set.
                         if (e.OldItems != null && e.OldItems.Count > 1)
                         {
-                            TransactionManagerHelper.UseTransaction((TransactionId)TransactionIdentificator.ShapeMarkRemoveTable, () =>
+                            TransactionManagerHelper.UseTransaction((TransactionId)TransactionId.Table_ShapeMark_ItemRemoved, () =>
                             {
                                 foreach (var oldItem in e.OldItems.OfType<TableItemShapeMarkWrapperViewModel>())
                                 {
@@ -825,7 +825,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
                         }
                         else
                         {
-                            TransactionManagerHelper.UseTransaction((TransactionId)TransactionIdentificator.ShapeMarkRemoveTable, () =>
+                            TransactionManagerHelper.UseTransaction((TransactionId)TransactionId.Table_ShapeMark_ItemRemoved, () =>
                             {
                                 if (e.OldItems != null)
                                 {
@@ -915,7 +915,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
         {
             // Only an input-type change refreshes rows and columns; other shape property changes
             // are ignored here.
-            if (e.Argument == SingleShapeProperties.Inputtype)
+            if (e.Argument == SingleShapeProperties.ShapeInputType)
             {
                 ShapeMarkItems.ForEach(itm =>
                 {
