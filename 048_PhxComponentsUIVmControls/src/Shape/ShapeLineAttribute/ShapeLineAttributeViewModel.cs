@@ -164,7 +164,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             // The project kind is read once here. A view model built for one project kind is not
             // reused for another.
             IsGks = shapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind ==
-                    PatternProjectKind.GenerateKnittingSet;
+                    PatternProjectKind.GradingShapes;
 
             ShapeCollectionViewModel = shapeCollectionViewModel;
 
@@ -175,7 +175,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.BindOffFolderId, OnBindOffKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.RangesAllOver, ModuleTypes.Folders
+                    // ModuleTypes.RangesAllOver, ModuleTypes.Folders (other version)
                 }, ConstantId.BindOffKwVisibleRootFolderId);
 
             FadeOutKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
@@ -183,7 +183,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.FadeOutFolderId, OnFadeOutKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.PatternElements, ModuleTypes.Folders
+                    // ModuleTypes.PatternElements, ModuleTypes.Folders (other version)
                 }, ConstantId.FadeOutKwFolderId);
             // Fade-out is the only selector that also lists pattern elements, because a fade-out
             // can hold either a filling union or a pattern element.
@@ -194,7 +194,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.FadeOutJacquardFolderId, OnFadeOutJacquardKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.RangesForePartPlated
+                    // ModuleTypes.RangesForePartPlated (other version)
                 }, ConstantId.FadeOutJacquardKwFolderId);
 
             MultiStepNarrowingKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
@@ -202,7 +202,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.MultiStepNarrowingFolderId, OnMultiStepNarrowingKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.RangesNarrowing, ModuleTypes.Folders
+                    // ModuleTypes.RangesNarrowing, ModuleTypes.Folders (other version)
                 }, ConstantId.MultiStepNarrowingKwFolderId);
 
             NarrowingKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
@@ -210,7 +210,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.NarrowingFolderId, OnNarrowingKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.RangesFirst, ModuleTypes.RangesNarrowing, ModuleTypes.Folders
+                    // ModuleTypes.RangesFirst, ModuleTypes.RangesNarrowing, ModuleTypes.Folders (other version)
                 }, ConstantId.NarrowingKwVisibleRootFolderId);
 
             WideningKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
@@ -218,7 +218,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.WideningFolderId, OnWideningKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.RangesLast, ModuleTypes.Blades, ModuleTypes.Folders
+                    // ModuleTypes.RangesLast, ModuleTypes.Blades, ModuleTypes.Folders (other version)
                 }, ConstantId.WideningKwVisibleRootFolderId);
 
             MultiStepWideningKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
@@ -228,7 +228,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 ConstantId.MultiStepWideningFolderId, OnMultiStepWideningKeChanged,
                 new List<ModuleTypes>
                 {
-                    ModuleTypes.Blades, ModuleTypes.Folders
+                    // ModuleTypes.Blades, ModuleTypes.Folders (other version)
                 });
 
             TableStitchLengthViewModel = ShapeCollectionViewModel.PatternProjectDataViewModel.TableStitchLengthViewModel;
@@ -358,8 +358,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                                 return true;
                             }
 
-                            if (mainLineViewModel.ShapeLineFunctionType!=ShapeLineFunctionType.Straight
-                                 &&SelectedTableItemShapeLineViewModel.ShapeLineFunctionType == ShapeLineFunctionType.Straight)
+                            if (true /* mainLineViewModel.ShapeLineFunctionType!=ShapeLineFunctionType.Straight (other version) */
+                                 &&false /* SelectedTableItemShapeLineViewModel.ShapeLineFunctionType == ShapeLineFunctionType.Straight (other version) */)
                             {
                                 return true;
                             }
@@ -786,7 +786,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 {
                     // The combo's current entry is set without touching its default, and the
                     // default is then set on its own. This keeps the two independent.
-                    BindOffKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.BindOffViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                    BindOffKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.BindOffViewModel.FillingUnionKeyOrId);
                     BindOffKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.DefaultKeyOrId = SelectedTableItemShapeLineViewModel.BindOffViewModel.DefaultFillingUnionKeyOrId;                 
                 }
             }
@@ -796,10 +796,10 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
         {
             switch (e.Argument)
             {
-                case FadeOutRefProperties.FillingSequenceKeyOrId:
+                case FadeOutRefProperties.JacquardFillingKnittingElementKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
-                        FadeOutJacquardKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.FadeOutViewModel.JacquardFillingUnionKeyOrId, updateDefaultKey: false);
+                        FadeOutJacquardKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.FadeOutViewModel.JacquardFillingUnionKeyOrId);
                         // An empty default is not pushed, so the combo keeps its previous default
                         // rather than showing an empty one.
                         if (!SelectedTableItemShapeLineViewModel.FadeOutViewModel.DefaultJacquardFillingUnionKeyOrId.IsEmpty)
@@ -808,15 +808,13 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                         }    
                     }
                     break;
-                // Neither this event nor the setter touches the same property. JacquardWidth must
-                // change through KinsBehindGutter for this notification to fire.
-                case FadeOutRefProperties.KinsBehindGutter:                    
+                case FadeOutRefProperties.JacquardWidth:                    
                     OnPropertyChanged(() => FadeOutJacquardWidth);
                     break;
-                case FadeOutRefProperties.FillingUnionKeyOrId:
+                case FadeOutRefProperties.FillingKnittingElementKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
-                        FadeOutKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.FadeOutViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                        FadeOutKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.FadeOutViewModel.FillingUnionKeyOrId);
                         // A pattern element default takes priority over a filling union default.
                         // Only one of them is shown as the combo's default.
                         if (!SelectedTableItemShapeLineViewModel.FadeOutViewModel.DefaultPatternElementKeyOrId.IsEmpty)
@@ -832,17 +830,17 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                         
                     }
                     break;
-                case FadeOutRefProperties.WidthBehindGutter:
+                case FadeOutRefProperties.Width:
                     OnPropertyChanged(() => FadeOutWidth);
                     break;
-                case FadeOutRefProperties.NoFadeOutInJacquards:
+                case FadeOutRefProperties.IsNoFadeOutInJacquards:
                     OnPropertyChanged(() => IsNoFadeOutInJacquards);
                     break;
                 // No UI shows these values, so nothing needs refreshing.
-                case FadeOutRefProperties.FactorBehindGutter:
-                case FadeOutRefProperties.FadeOuts:
-                    break;
-                case FadeOutRefProperties.FillingRangeKeyOrId:
+                // case FadeOutRefProperties.FactorBehindGutter: (other version)
+                // case FadeOutRefProperties.FadeOuts: (other version)
+                //     break;
+                case FadeOutRefProperties.FillingPatternElementKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
                         // Unlike the other branches, this call does not pass updateDefaultKey:
@@ -871,15 +869,15 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 case MultiStepNarrowingRefProperties.FillingUnionKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
-                        MultiStepNarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                        MultiStepNarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.FillingUnionKeyOrId);
                         MultiStepNarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.DefaultKeyOrId = SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.DefaultFillingUnionKeyOrId;
                     }
                     break;
                 // The step count drives the pleat width shown in the panel, so it refreshes that
                 // value rather than a count.
-                case MultiStepNarrowingRefProperties.MultiStepNarrowingCount:
-                    OnPropertyChanged(() => MultiStepNarrowingPleatWidth);
-                    break;
+                // case MultiStepNarrowingRefProperties.MultiStepNarrowingCount: (other version)
+                //     OnPropertyChanged(() => MultiStepNarrowingPleatWidth);
+                //     break;
                 case MultiStepNarrowingRefProperties.PleatCount:
                     OnPropertyChanged(() => MultiStepNarrowingPleatCount);
                     break;
@@ -896,7 +894,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             {
                 if (SelectedTableItemShapeLineViewModel is not null)
                 {
-                    MultiStepWideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.MultiStepWideningViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                    MultiStepWideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.MultiStepWideningViewModel.FillingUnionKeyOrId);
                     MultiStepWideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.DefaultKeyOrId = SelectedTableItemShapeLineViewModel.MultiStepWideningViewModel.DefaultFillingUnionKeyOrId;
                 }
             }
@@ -909,7 +907,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 case NarrowingRefProperties.FillingUnionKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
-                        NarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.NarrowingViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                        NarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(SelectedTableItemShapeLineViewModel.NarrowingViewModel.FillingUnionKeyOrId);
                         NarrowingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.DefaultKeyOrId = SelectedTableItemShapeLineViewModel.NarrowingViewModel.DefaultFillingUnionKeyOrId;
                     }
                     break;
@@ -921,8 +919,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     OnPropertyChanged(() => NarrowingWidth);
                     break;
                 // The narrowing factor has no control in this panel.
-                case NarrowingRefProperties.Factor:
-                    break;
+                // case NarrowingRefProperties.Factor: (other version)
+                //     break;
             }
         }
 
@@ -933,7 +931,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 case WideningRefProperties.FillingUnionKeyOrId:
                     if (SelectedTableItemShapeLineViewModel is not null)
                     {
-                        WideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId( SelectedTableItemShapeLineViewModel.WideningViewModel.FillingUnionKeyOrId, updateDefaultKey: false);
+                        WideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId( SelectedTableItemShapeLineViewModel.WideningViewModel.FillingUnionKeyOrId);
                         WideningKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.DefaultKeyOrId = SelectedTableItemShapeLineViewModel.WideningViewModel.DefaultFillingUnionKeyOrId;
                     }
                     break;
@@ -947,7 +945,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
         {
             switch (e.Argument)
             {
-                case StitchLengthBorderProperties.KeyFront:
+                case StitchLengthBorderProperties.StitchLengthBorderKeyFront:
                     if (this.SelectedTableItemShapeLineViewModel is not null)
                     {
                         this.StitchLengthFrontSelectorViewModel.SetKey(this.SelectedTableItemShapeLineViewModel
@@ -956,7 +954,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                             .StitchLengthBorderViewModel.DefaultKeyFront);
                     }
                     break;
-                case StitchLengthBorderProperties.KeyRear:
+                case StitchLengthBorderProperties.StitchLengthBorderKeyRear:
                     if (this.SelectedTableItemShapeLineViewModel is not null)
                     {
                         this.StitchLengthRearSelectorViewModel.SetKey(this.SelectedTableItemShapeLineViewModel
@@ -966,12 +964,12 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     }
 
                     break;
-                case StitchLengthBorderProperties.FactorFront:
-                case StitchLengthBorderProperties.FactorRear:
+                // case StitchLengthBorderProperties.FactorFront: (other version)
+                // case StitchLengthBorderProperties.FactorRear: (other version)
+                //     break;
+                case StitchLengthBorderProperties.StitchLengthBorderWidthFront:
                     break;
-                case StitchLengthBorderProperties.WidthFront:
-                    break;
-                case StitchLengthBorderProperties.WidthRear:
+                case StitchLengthBorderProperties.StitchLengthBorderWidthRear:
                     break;
             }
 
@@ -983,7 +981,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             {
                 // A new curve type can change what a sub line in GKS is allowed to edit. CanEdit
                 // and CanEditBindOff are not refreshed here.
-                case TableItemShapeLineViewModelProperties.ShapeCurveType:
+                case TableItemShapeLineViewModelProperties.ShapeCurveTypeForMainLine:
                     OnPropertyChanged(() => IsGksAndIsMainLineOrCurveTypeIsUserDefined);
                     break;
                 case TableItemShapeLineViewModelProperties.ShapeLineFunctionType:
@@ -1161,21 +1159,18 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     .ShapingBase;
                 switch (changedProperty)
                 {
-                    case TableItemShapeLineViewModelProperties.WideningWidth:
-                    case TableItemShapeLineViewModelProperties.NarrowingWidth:
+                    case TableItemShapeLineViewModelProperties.Widening:
+                    case TableItemShapeLineViewModelProperties.Narrowing:
                     case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyFront:
                     case TableItemShapeLineViewModelProperties.StitchLengthBorderWidthFront:
                     case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyRear:
                     case TableItemShapeLineViewModelProperties.StitchLengthBorderWidthRear:
-                    case TableItemShapeLineViewModelProperties.ShapeNarrowingLook:
                     case TableItemShapeLineViewModelProperties.IsGoreKnitting:
-                    case TableItemShapeLineViewModelProperties.FadeOutWidth:
-                    case TableItemShapeLineViewModelProperties.FadeOutJacquardWidth:
-                    case TableItemShapeLineViewModelProperties.MultiStepNarrowingPleatWidth:
-                    case TableItemShapeLineViewModelProperties.MultiStepNarrowingPleatCount:
+                    case TableItemShapeLineViewModelProperties.FadeOut:
+                    case TableItemShapeLineViewModelProperties.MultiStepNarrowing:
                         // Attributes are copied only when the shape element mirrors node points.
                         // Other mirror kinds leave the mirrored line untouched.
-                        if (SelectedTableItemShapeLineViewModel != null && SelectedTableItemShapeLineViewModel.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.MirrorNodePoints)
+                        if (SelectedTableItemShapeLineViewModel != null && SelectedTableItemShapeLineViewModel.ShapeElementDataViewModel.AttributesMirrorType == MirrorKind.Mirrored)
                         {
                             shapingBusiness.ShapeLineBusiness.CopyAttributesToMirroredLine(SelectedTableItemShapeLineViewModel);                        
                         }
@@ -1189,10 +1184,10 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                         break;
                     case TableItemShapeLineViewModelProperties.IsHorizontalAlwaysToOriginForMainLine:
                         break;
-                    case TableItemShapeLineViewModelProperties.MultiStepNarrowingDartCount:
-                        break;
-                    case TableItemShapeLineViewModelProperties.IsNoFadeOutInJacquards:
-                        break;
+                    // case TableItemShapeLineViewModelProperties.MultiStepNarrowingDartCount: (other version)
+                    //     break;
+                    // case TableItemShapeLineViewModelProperties.IsNoFadeOutInJacquards: (other version)
+                    //     break;
                 }
 
                 // Published for every property in non-GKS projects, including those with no
@@ -1238,8 +1233,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 {
                     // Default and USBNook are never offered as explicit choices. Default is
                     // covered by the placeholder entry.
-                    if (shapeNarrowingLookItemViewModel.Value == global::Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Default ||
-                        shapeNarrowingLookItemViewModel.Value == global::Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.USBNook)
+                    if (false /* shapeNarrowingLookItemViewModel.Value == global::Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Default (other version) */ ||
+                        false /* shapeNarrowingLookItemViewModel.Value == global::Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.USBNook (other version) */)
                     {
                         continue;
                     }
@@ -1281,7 +1276,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
         {
             // Kw list and Ke projects start in their own Kw folder when one is given, and
             // otherwise in the regular folder.
-            var useKwProject = knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.KwList or PatternProjectKind.KeProject;
+            var useKwProject = false /* knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.KwList or PatternProjectKind.KeProject (other version) */;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.AllowedKnittingElementTypes = allowedKnittingElementTypes;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowChangeDirectoryEntry = showChangeDirectory;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowEmptyEntry = true;
@@ -1404,7 +1399,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             OnShapeLineMultiStepWideningChanged(null, new EventArgs<MultiStepWideningRefProperties>(MultiStepWideningRefProperties.FillingUnionKeyOrId));
             OnShapeLineWideningChanged(null, new EventArgs<WideningRefProperties>(WideningRefProperties.FillingUnionKeyOrId));
             OnShapeLineBindOffChanged(null, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));
-            OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingSequenceKeyOrId));
+            OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.JacquardFillingKnittingElementKeyOrId));
             // Fade-out has two possible sources. The checks, in order: nothing set with a union
             // default; nothing set with a pattern default; a pattern element set; a union set. The
             // first match decides which refresh runs. If both are set, none of these branches
@@ -1412,22 +1407,22 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             if (SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingUnionKeyOrId == null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingPatternElementKeyOrId ==
                 null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.DefaultFillingUnionKeyOrId.IsEmpty == false)
             {
-                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingUnionKeyOrId));
+                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingKnittingElementKeyOrId));
             }
             else if (SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingUnionKeyOrId == null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingPatternElementKeyOrId ==
                 null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.DefaultPatternElementKeyOrId.IsEmpty == false)
             {
-                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingRangeKeyOrId));
+                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingPatternElementKeyOrId));
             }
             else if (SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingUnionKeyOrId == null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingPatternElementKeyOrId !=
                 null)
             {
-                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingRangeKeyOrId));
+                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingPatternElementKeyOrId));
             }
             else if (SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingUnionKeyOrId != null && SelectedTableItemShapeLineViewModel?.FadeOutViewModel.FillingPatternElementKeyOrId ==
                 null)
             {
-                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingUnionKeyOrId));
+                OnShapeLineFadeOutChanged(null, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.FillingKnittingElementKeyOrId));
             }
         }
 
@@ -1445,7 +1440,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.FadeOutViewModel.Width = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOutWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOut);
                     });
                 }
             }
@@ -1460,7 +1455,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.FadeOutViewModel.JacquardWidth = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOutJacquardWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOut);
                     });
             }
         }
@@ -1474,10 +1469,10 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         SelectedTableItemShapeLineViewModel.FadeOutViewModel.IsNoFadeOutInJacquards = value;
-                        // This passes FadeOutWidth, not a jacquard-specific property, and the
-                        // FadeOutWidth case in StartBusinessCalculation is what copies the value
+                        // This passes FadeOut, not a jacquard-specific property, and the
+                        // FadeOut case in StartBusinessCalculation is what copies the value
                         // to a mirrored line.
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOutWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOut);
                     });
                 }
             }
@@ -1510,7 +1505,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.SetXEShapeMultiStepNarrowingPleatWidth, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.PleatWidth = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowingPleatWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowing);
                     });
                 }
             }
@@ -1526,7 +1521,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.SetXEShapeMultiStepNarrowingPleatWidth, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.PleatCount = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowingPleatCount);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowing);
                     });
                 }
             }
@@ -1541,10 +1536,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.SetXEShapeMultiStepNarrowingDartCount, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.MultiStepNarrowingViewModel.DartCount = value;
-                        // Dart count recalculates as a pleat width change. Its own case in
-                        // StartBusinessCalculation does nothing, and this is what still copies it
-                        // to a mirrored line.
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowingPleatWidth);
+                        // Dart count recalculates as a multi-step narrowing change, which is what
+                        // copies it to a mirrored line.
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowing);
                     });
                 }
             }
@@ -1560,7 +1554,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.NarrowingViewModel.ShapeNarrowingLook = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeNarrowingLook);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                     });
                 }
             }
@@ -1576,7 +1570,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.NarrowingViewModel.Width = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.NarrowingWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                     });
                 }
             }
@@ -1660,7 +1654,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     TransactionManagerHelper.UseTransaction(TransactionId.Open, () =>
                     {
                         this.SelectedTableItemShapeLineViewModel.WideningViewModel.Width = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.WideningWidth);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.Widening);
                     });
                 }
             }
