@@ -159,7 +159,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                     // The percentage is derived from the new stitch count, so the stitch width has
                     // to be written first.
                     PercentualBindOffWidth = shapingBase.SingleShapeBusiness.CalcPercentualBindOffWidth(TableItemShapeLineViewModel);
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -196,7 +196,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.CountStepMarksFairIsle = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -215,7 +215,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.CountStepsFairIsle = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -234,7 +234,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.CountTypeFairIsle = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -253,7 +253,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.HeightCalculationKind = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -274,7 +274,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.HeightFactor = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -293,7 +293,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.HeightOffset = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -312,7 +312,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.IsBindOffAndNarrowingInOneRow = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -324,9 +324,9 @@ public class CurveParameterControlViewModel : ViewModelBase
         {
             switch (TableItemShapeLineViewModel.LineLocationForMainLine)
             {
-                case LineLocation.Left:
+                case LineLocation.LeftHalf:
                     return TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForLeftLines;
-                case LineLocation.Right:
+                case LineLocation.RightHalf:
                     return TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementData.IsClockwiseTurningForRightLines;
                 default:
                     return false;
@@ -355,7 +355,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                         PercentualBindOffWidth = shapingBase.SingleShapeBusiness.CalcPercentualBindOffWidth(TableItemShapeLineViewModel);
                     }
 
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -385,7 +385,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                     // The flag is written after the percentage so that both changes fall into the
                     // same undo step.
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.IsFixedBindOffWidthInStitches = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -412,7 +412,7 @@ public class CurveParameterControlViewModel : ViewModelBase
             {
                 if (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Undefined)
                 {
-                    return TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DefinedCurve;
+                    return true /* TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.DefinedCurve (other version) */;
                 }
 
                 return false;
@@ -451,7 +451,7 @@ public class CurveParameterControlViewModel : ViewModelBase
             // For example, a left line (true) that widens (true) and turns clockwise (true) gives
             // true; a right line (false) that widens (true) and does not turn clockwise (false)
             // also gives true; a left line that widens but does not turn clockwise gives false.
-            return IsClockWiseTurning ^ IsLineSizeHigherThan0 ^ (TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.Left);
+            return IsClockWiseTurning ^ IsLineSizeHigherThan0 ^ (TableItemShapeLineViewModel.LineLocationForMainLine == LineLocation.LeftHalf);
         }
     }
 
@@ -459,12 +459,12 @@ public class CurveParameterControlViewModel : ViewModelBase
     {
         get
         {
-            return TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.RibType != RibType.None;
+            return TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.RibType != RibType.RibNone;
         }
         set
         {
             // This setter writes the model directly, without a transaction or a recalculation.
-            TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.RibType = (value ? RibType.RibWidth : RibType.None);
+            // TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.RibType = (value ? RibType.RibWidth : RibType.None); (other version: RibType holds no rib width kind)
         }
     }
 
@@ -817,7 +817,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.MinStepHeightAtEnd = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -836,7 +836,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.MinStepHeightNarrowing = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -864,7 +864,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.MinStepHeightWidening = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
             else
@@ -872,7 +872,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.MinStepHeightNarrowing = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -891,7 +891,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.MinStepHeightWidening = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -910,7 +910,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.DartCount = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -929,7 +929,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.IsAutomatic = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -948,7 +948,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.IsHitTargetPointExactly = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -967,7 +967,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.IsJagNarrowingsAtTheOutside = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -986,7 +986,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.JagDistanceToCenter = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1007,18 +1007,18 @@ public class CurveParameterControlViewModel : ViewModelBase
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.JagType = value;
                     // Choosing the pleat jag type forces the count type to rows or steps. That
                     // nested setter runs its own transaction and recalculation inside this one.
-                    if (value == ShapeMultiStepJagType.PleatForX)
+                    if (value == ShapeMultiStepJagType.Pleat)
                     {
-                        CountTypeFairIsle = ShapeMultiStepCountType.RowsOrSteps;
+                        CountTypeFairIsle = ShapeMultiStepCountType.CountSteps;
                     }
 
                     // Any jag type other than None clears the automatic step move mode.
-                    if (value != ShapeMultiStepJagType.None)
+                    if (value != ShapeMultiStepJagType.Default)
                     {
-                        StepAutoMoveMode = StepAutoMoveMode.Undefined;
+                        StepAutoMoveMode = StepAutoMoveMode.NotMove;
                     }
 
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1039,7 +1039,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.JagNeedlesWithoutSlope = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1058,7 +1058,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.PleatCount = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1077,7 +1077,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.PleatWidth = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1102,7 +1102,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine_MultiStepNarrowingLook, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.ShapeNarrowingLook = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1125,7 +1125,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine_MultiStepTooLittleNarrowingKind, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.ShapeOverlapWidthNarrowing = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1144,7 +1144,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepWideningViewModel.IsAutomatic = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1165,7 +1165,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.PercentualBindOffWidth = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1186,7 +1186,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.PredefinedStepsBasePoints = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1209,7 +1209,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.RibType = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1222,7 +1222,7 @@ public class CurveParameterControlViewModel : ViewModelBase
             // None is left out of the choices; the rib-off state is expressed through
             // IsUsingRibWidth instead.
             return from itm in Factory.GetRibTypeViewModel().Items
-                   where itm.Value != RibType.None
+                   where itm.Value != RibType.RibNone
                    select itm;
         }
     }
@@ -1279,7 +1279,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.NarrowingViewModel.ShapeNarrowingLook = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.NarrowingViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                 });
             }
         }
@@ -1356,7 +1356,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.MultiStepNarrowingViewModel.StepAutoMoveMode = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1375,7 +1375,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.SteppingHeightOption = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1504,7 +1504,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthNarrowing = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
                 // StepWidthNarrowOrWiden and the change handler also depend on this value; here
                 // only StepWidthNarrowing itself is raised again after the calculation.
@@ -1526,7 +1526,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthNarrowingMax = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1545,7 +1545,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthNarrowingUpperLimit = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1571,7 +1571,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthWidening = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
             else
@@ -1579,7 +1579,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthNarrowing = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1598,7 +1598,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthWidening = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1617,7 +1617,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthWideningMax = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1636,7 +1636,7 @@ public class CurveParameterControlViewModel : ViewModelBase
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
                     TableItemShapeLineViewModel.CurveParameterForMainLineViewModel.StepWidthWideningUpperLimit = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLineViewModel);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 });
             }
         }
@@ -1782,33 +1782,33 @@ public class CurveParameterControlViewModel : ViewModelBase
                         ShapeCurveTypeItems.Add(item);
                     }
                     break;
-                case ShapeCurveType.HalfParabola:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.FallingArc60:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.Parabola:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.S_Curve:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
+                // case ShapeCurveType.HalfParabola: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.FallingArc60: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.Parabola: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.S_Curve: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
                 case ShapeCurveType.FairIsle:
                     ShapeCurveTypeItems.Add(item);
                     break;
-                case ShapeCurveType.FallingArc30:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.RisingArc15:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.Elliptical:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
-                case ShapeCurveType.DefinedCurve:
-                    ShapeCurveTypeItems.Add(item);
-                    break;
+                // case ShapeCurveType.FallingArc30: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.RisingArc15: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.Elliptical: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
+                // case ShapeCurveType.DefinedCurve: (other version)
+                    // ShapeCurveTypeItems.Add(item);
+                    // break;
             }
         }
     }
@@ -1925,15 +1925,15 @@ public class CurveParameterControlViewModel : ViewModelBase
         {
             // These arguments can change which looks and overlap widths apply, so both lists are
             // refreshed before their selections are raised.
-            case MultiStepNarrowingRefProperties.Shape:
-            case MultiStepNarrowingRefProperties.NarrowingAndWideningAt:
-            case MultiStepNarrowingRefProperties.AvailableNarrowingLook:
-                UpdateMultiStepNarrowingLookItems();
-                UpdateMultiStepOverlapWidthNarrowing();
-                OnPropertyChanged(() => ShapeOverlapWidthNarrowingItems);
-                OnPropertyChanged(() => MultiStepNarrowingShapeOverlapWidthNarrowing);
-                OnPropertyChanged(() => MultiStepNarrowingShapeNarrowingLook);
-                break;
+            // case MultiStepNarrowingRefProperties.Shape:
+            // case MultiStepNarrowingRefProperties.NarrowingAndWideningAt:
+            // case MultiStepNarrowingRefProperties.AvailableNarrowingLook: (other version)
+                // UpdateMultiStepNarrowingLookItems();
+                // UpdateMultiStepOverlapWidthNarrowing();
+                // OnPropertyChanged(() => ShapeOverlapWidthNarrowingItems);
+                // OnPropertyChanged(() => MultiStepNarrowingShapeOverlapWidthNarrowing);
+                // OnPropertyChanged(() => MultiStepNarrowingShapeNarrowingLook);
+                // break;
             case MultiStepNarrowingRefProperties.JagType:
                 OnPropertyChanged(() => MultiStepNarrowingJagType);
                 // A jag type change can also change the count type, for example for pleats.
@@ -1992,7 +1992,7 @@ public class CurveParameterControlViewModel : ViewModelBase
     {
         int lineSizeXInStitches = TableItemShapeLineViewModel.LineSizeXInStitches;
         int lineSizeYInStitches = TableItemShapeLineViewModel.LineSizeYInStitches;
-        CurveParameterRefViewModel curveParameterForMainLineViewModel = TableItemShapeLineViewModel.CurveParameterForMainLineViewModel;
+        var curveParameterForMainLineViewModel = TableItemShapeLineViewModel.CurveParameterForMainLineViewModel;
         // When curve bind-off is not allowed, the proposals are calculated with a bind-off width
         // of 0, whatever the stored stitch count is.
         int bindOffWidthInStitches = ((!curveParameterForMainLineViewModel.IsCurveBindOffAllowed) ? 0 : curveParameterForMainLineViewModel.BindOffWidthInStitches);
@@ -2008,7 +2008,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         }
 
         instance.Init(proposals, TableItemShapeLineViewModel.LineLocationForMainLine, isHandKnittingMethod);
-        instance.DoModal(Application.Current.MainWindow, useMainWindowAsParent: true);
+        instance.DoModal(Application.Current.MainWindow);
         // Any exit other than Ok leaves the line untouched and opens no transaction.
         if (instance.ExitState != DialogExitState.Ok)
         {
@@ -2035,7 +2035,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         using (new TransactionUnit(TransactionId.Segment_ViewSingleShape_NarrowingAndWideningLineShape))
         {
             var singleShape = TableItemShapeLineViewModel.SingleShapeDataViewModel.SingleShape;
-            DependencyInjectionFactory.GetInstance<IShapeToForm>().CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(singleShape, forceNarrowingWidening: false, TableItemShapeLineViewModel, useTransaction: true);
+            DependencyInjectionFactory.GetInstance<IShapeToForm>().CalculateMultiStepsOfNarrowingAndWideningInFormForShapeLineData(singleShape, false, TableItemShapeLineViewModel, true); // as the single shape businesses call it (forceNarrowingWidening: false, useTransaction: true in another version)
         }
     }
 
@@ -2043,12 +2043,12 @@ public class CurveParameterControlViewModel : ViewModelBase
     {
         switch (e.Argument)
         {
-            case ShapeElementProperties.Type:
-            case ShapeElementProperties.MirrorType:
+            case Data.PatternData.Shape.ShapeElementProperties.ShapeElementType:
+            // case ShapeElementProperties.MirrorType: (other version)
                 OnPropertyChanged(() => IsStepWideningEnabled);
                 break;
             // The stepping height choices depend on the geometry mirror type, so they are rebuilt.
-            case ShapeElementProperties.GeometryMirrorType:
+            case Data.PatternData.Shape.ShapeElementProperties.GeometryMirrorType:
                 UpdateSteppingHeightViewModels();
                 break;
         }
@@ -2065,11 +2065,11 @@ public class CurveParameterControlViewModel : ViewModelBase
                 OnPropertyChanged(() => IsNotGksAndIsCurveUndefined);
                 OnPropertyChanged(() => IsGksOrIsNotCurveUndefinedOrIsNotCurveUserDefined);
                 break;
-            case TableItemShapeLineViewModelProperties.DividingBits:
-            case TableItemShapeLineViewModelProperties.LineSizeYinStitches:
+            // case TableItemShapeLineViewModelProperties.DividingBits: (other version)
+            case TableItemShapeLineViewModelProperties.LineSizeYInStitches:
                 OnPropertyChanged(() => IsStepWideningEnabled);
                 break;
-            case TableItemShapeLineViewModelProperties.MultiStepNarrowingViewModel:
+            case TableItemShapeLineViewModelProperties.MultiStepNarrowing:
                 SetStepHeightNarrowingOrWidening();
                 break;
         }
@@ -2097,10 +2097,10 @@ public class CurveParameterControlViewModel : ViewModelBase
         // The standard Fair Isle box is shown for widening or straight lines, and for narrowing
         // lines without a jag type. The three boxes below are each shown only for narrowing lines
         // with their matching jag type, so at most one Fair Isle box is visible.
-        IsVisiblePartGroupBoxModifySteppingFairIsleStandard = IsVisiblePartFairIsle && (TableItemShapeLineViewModel.LineSizeXInStitches >= 0 || MultiStepNarrowingJagType == ShapeMultiStepJagType.None);
+        IsVisiblePartGroupBoxModifySteppingFairIsleStandard = IsVisiblePartFairIsle && (TableItemShapeLineViewModel.LineSizeXInStitches >= 0 || MultiStepNarrowingJagType == ShapeMultiStepJagType.Default);
         IsVisiblePartGroupBoxModifySteppingFairIsleTrapeze = IsVisiblePartFairIsle && TableItemShapeLineViewModel.LineSizeXInStitches < 0 && MultiStepNarrowingJagType == ShapeMultiStepJagType.Trapeze;
         IsVisiblePartGroupBoxModifySteppingFairIsleSawTeeth = IsVisiblePartFairIsle && TableItemShapeLineViewModel.LineSizeXInStitches < 0 && MultiStepNarrowingJagType == ShapeMultiStepJagType.SawTeeth;
-        IsVisiblePartGroupBoxModifySteppingFairIslePleat = IsVisiblePartFairIsle && TableItemShapeLineViewModel.LineSizeXInStitches < 0 && MultiStepNarrowingJagType == ShapeMultiStepJagType.PleatForX;
+        IsVisiblePartGroupBoxModifySteppingFairIslePleat = IsVisiblePartFairIsle && TableItemShapeLineViewModel.LineSizeXInStitches < 0 && MultiStepNarrowingJagType == ShapeMultiStepJagType.Pleat;
     }
 
     private void SetStepHeightNarrowingOrWidening()
@@ -2125,7 +2125,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         {
             if (DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase is IShapingGrading shapingGrading)
             {
-                shapingGrading.SingleShapeBusiness.UpdateShapeLineGeometry(TableItemShapeLineViewModel, useTransaction: false, changedProperty);
+                shapingGrading.SingleShapeBusiness.UpdateShapeLineGeometry(TableItemShapeLineViewModel, false /* useTransaction: false - the geometry update opens no transaction */, changedProperty);
             }
         }
         else
@@ -2256,9 +2256,9 @@ public class CurveParameterControlViewModel : ViewModelBase
                             break;
                         }
                     // Bar tack and stitch spring are not offered as the single narrowing look.
-                    case ShapeNarrowingLook.BarTack:
-                    case ShapeNarrowingLook.StichSpring:
-                        break;
+                    // case ShapeNarrowingLook.BarTack:
+                    // case ShapeNarrowingLook.StichSpring: (other version)
+                        // break;
                 }
             }
         }
@@ -2276,8 +2276,8 @@ public class CurveParameterControlViewModel : ViewModelBase
         // option is missing.
         if (!IsGks && TableItemShapeLineViewModel.ShapeElementDataViewModel.GeometryMirrorType == MirrorKind.NotMirrored)
         {
-            ISteppingHeightItemViewModel item = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => itm.Value == SteppingHeight.StraightPathDifference);
-            ISteppingHeightItemViewModel item2 = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => itm.Value == SteppingHeight.Variable);
+            ISteppingHeightItemViewModel item = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.StraightPathDifference (other version) */);
+            ISteppingHeightItemViewModel item2 = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.Variable (other version) */);
             list.Remove(item);
             list.Remove(item2);
         }
@@ -2312,9 +2312,9 @@ public class CurveParameterControlViewModel : ViewModelBase
         IsVisibleBindOff = TableItemShapeLineViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.Undefined;
         switch (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine)
         {
-            case ShapeCurveType.DefinedCurve:
-                IsVisiblePartUserDefined = true;
-                break;
+            // case ShapeCurveType.DefinedCurve: (other version)
+            //     IsVisiblePartUserDefined = true;
+            //     break;
             case ShapeCurveType.FairIsle:
                 IsVisiblePartFairIsle = true;
                 IsVisibleMinStepHeight = true;
@@ -2324,9 +2324,9 @@ public class CurveParameterControlViewModel : ViewModelBase
                 // Depends on IsVisiblePartFairIsle, which is set just above.
                 SetIsVisiblePartFairIsleVariantSelection();
                 break;
-            case ShapeCurveType.Elliptical:
-                IsVisiblePartStandard = true;
-                break;
+            // case ShapeCurveType.Elliptical: (other version)
+            //     IsVisiblePartStandard = true;
+            //     break;
             default:
                 IsVisiblePartStandard = true;
                 IsVisibleHeightCalculation = IsGks;
@@ -2341,81 +2341,81 @@ public class CurveParameterControlViewModel : ViewModelBase
         // nothing extra.
         switch (TableItemShapeLineViewModel.ShapeLineFunctionType)
         {
-            case ShapeLineFunctionType.RibWidth:
-            case ShapeLineFunctionType.DivisionalEdge:
-            case ShapeLineFunctionType.RightSideCrenellation:
-                switch (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine)
-            {
-                    case ShapeCurveType.HalfParabola:
-                    case ShapeCurveType.FallingArc60:
-                    case ShapeCurveType.Parabola:
-                    case ShapeCurveType.S_Curve:
-                    IsVisibleSteppingHeight = true;
-                    IsVisibleStepWidth = true;
-                    IsVisibleMinStepHeight = true;
-                    IsVisibleMinStepHeightAtEnd = true;
-                    IsVisibleBindOff = true;
-                    IsVisibleSeparatorInPartStandard = true;
-                    break;
-                    case ShapeCurveType.FallingArc30:
-                    case ShapeCurveType.RisingArc15:
-                    IsVisibleSteppingHeight = true;
-                    IsVisibleStepWidth = true;
-                    IsVisibleMinStepHeightAtEnd = true;
-                    IsVisibleBindOff = true;
-                    IsVisibleSeparatorInPartStandard = true;
-                    break;
-                    case ShapeCurveType.Elliptical:
-                    IsVisibleBindOff = true;
-                    IsVisibleSeparatorInPartStandard = true;
-                    break;
-                }
-                break;
-            case ShapeLineFunctionType.SingleStitchEdge:
-            case ShapeLineFunctionType.Border1Sts:
-                LabelAllowBindOffAtBegin = base.Translation["CurveParameterControl_Label_BindOffStartWidth"].ToString();
-                ToolTipAllowBindOffAtBegin = base.Translation["CurveParameterControl_Tooltip_BindOffStartWidth"].ToString();
-                LabelBindOffWidthInStitches = base.Translation["CurveParameterControl_Label_Stitches"].ToString();
-                IsVisibleSeparatorInPartStandard = true;
-                BindOffWidthInStitchesMinimum = 1;
-                switch (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine)
-            {
-                    case ShapeCurveType.HalfParabola:
-                    case ShapeCurveType.FallingArc60:
-                    case ShapeCurveType.Parabola:
-                    case ShapeCurveType.S_Curve:
-                    IsVisibleSteppingHeight = true;
-                    IsVisibleStepWidth = true;
-                    IsVisibleMinStepHeight = true;
-                    IsVisibleMinStepHeightAtEnd = true;
-                    break;
-                    case ShapeCurveType.Undefined:
-                    // Writes the field directly, so no change notification is raised for this
-                    // value.
-                    isVisibleBindOff = false;
-                    IsVisibleSeparatorInPartStandard = false;
-                    break;
-                    case ShapeCurveType.FallingArc30:
-                    case ShapeCurveType.RisingArc15:
-                    IsVisibleSteppingHeight = true;
-                    IsVisibleStepWidth = true;
-                    IsVisibleMinStepHeightAtEnd = true;
-                    break;
-                }
-                break;
-            // Standard lines show every stepping section whatever the curve type, including
-            // Undefined.
-            case ShapeLineFunctionType.Standard:
-                LabelAllowBindOffAtBegin = base.Translation["CurveParameterControl_Label_BindOffStartWidth"].ToString();
-                ToolTipAllowBindOffAtBegin = base.Translation["CurveParameterControl_Tooltip_BindOffStartWidth"].ToString();
-                LabelBindOffWidthInStitches = base.Translation["CurveParameterControl_Label_Stitches"].ToString();
-                IsVisibleSeparatorInPartStandard = true;
-                BindOffWidthInStitchesMinimum = 1;
-                IsVisibleSteppingHeight = true;
-                IsVisibleStepWidth = true;
-                IsVisibleMinStepHeight = true;
-                IsVisibleMinStepHeightAtEnd = true;
-                break;
+            // case ShapeLineFunctionType.RibWidth: (other version)
+            // case ShapeLineFunctionType.DivisionalEdge: (other version)
+            // case ShapeLineFunctionType.RightSideCrenellation: (other version)
+                // switch (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine)
+            // {
+                    // case ShapeCurveType.HalfParabola:
+                    // case ShapeCurveType.FallingArc60:
+                    // case ShapeCurveType.Parabola:
+                    // case ShapeCurveType.S_Curve:
+                    // IsVisibleSteppingHeight = true;
+                    // IsVisibleStepWidth = true;
+                    // IsVisibleMinStepHeight = true;
+                    // IsVisibleMinStepHeightAtEnd = true;
+                    // IsVisibleBindOff = true;
+                    // IsVisibleSeparatorInPartStandard = true;
+                    // break;
+                    // case ShapeCurveType.FallingArc30:
+                    // case ShapeCurveType.RisingArc15:
+                    // IsVisibleSteppingHeight = true;
+                    // IsVisibleStepWidth = true;
+                    // IsVisibleMinStepHeightAtEnd = true;
+                    // IsVisibleBindOff = true;
+                    // IsVisibleSeparatorInPartStandard = true;
+                    // break;
+                    // case ShapeCurveType.Elliptical:
+                    // IsVisibleBindOff = true;
+                    // IsVisibleSeparatorInPartStandard = true;
+                    // break;
+                // }
+                // break;
+            // case ShapeLineFunctionType.SingleStitchEdge: (other version)
+            // case ShapeLineFunctionType.Border1Sts: (other version)
+                // LabelAllowBindOffAtBegin = base.Translation["CurveParameterControl_Label_BindOffStartWidth"].ToString();
+                // ToolTipAllowBindOffAtBegin = base.Translation["CurveParameterControl_Tooltip_BindOffStartWidth"].ToString();
+                // LabelBindOffWidthInStitches = base.Translation["CurveParameterControl_Label_Stitches"].ToString();
+                // IsVisibleSeparatorInPartStandard = true;
+                // BindOffWidthInStitchesMinimum = 1;
+                // switch (TableItemShapeLineViewModel.ShapeCurveTypeForMainLine)
+            // {
+                    // case ShapeCurveType.HalfParabola:
+                    // case ShapeCurveType.FallingArc60:
+                    // case ShapeCurveType.Parabola:
+                    // case ShapeCurveType.S_Curve:
+                    // IsVisibleSteppingHeight = true;
+                    // IsVisibleStepWidth = true;
+                    // IsVisibleMinStepHeight = true;
+                    // IsVisibleMinStepHeightAtEnd = true;
+                    // break;
+                    // case ShapeCurveType.Undefined:
+                    // // Writes the field directly, so no change notification is raised for this
+                    // // value.
+                    // isVisibleBindOff = false;
+                    // IsVisibleSeparatorInPartStandard = false;
+                    // break;
+                    // case ShapeCurveType.FallingArc30:
+                    // case ShapeCurveType.RisingArc15:
+                    // IsVisibleSteppingHeight = true;
+                    // IsVisibleStepWidth = true;
+                    // IsVisibleMinStepHeightAtEnd = true;
+                    // break;
+                // }
+                // break;
+            // // Standard lines show every stepping section whatever the curve type, including
+            // // Undefined.
+            // case ShapeLineFunctionType.Standard: (other version)
+                // LabelAllowBindOffAtBegin = base.Translation["CurveParameterControl_Label_BindOffStartWidth"].ToString();
+                // ToolTipAllowBindOffAtBegin = base.Translation["CurveParameterControl_Tooltip_BindOffStartWidth"].ToString();
+                // LabelBindOffWidthInStitches = base.Translation["CurveParameterControl_Label_Stitches"].ToString();
+                // IsVisibleSeparatorInPartStandard = true;
+                // BindOffWidthInStitchesMinimum = 1;
+                // IsVisibleSteppingHeight = true;
+                // IsVisibleStepWidth = true;
+                // IsVisibleMinStepHeight = true;
+                // IsVisibleMinStepHeightAtEnd = true;
+                // break;
         }
     }
 }
