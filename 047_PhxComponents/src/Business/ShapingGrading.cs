@@ -15,9 +15,11 @@ namespace Phx.Components.Business
     {
         /// <summary>
         /// Each business object receives this instance, so the slots must be assigned here before
-        /// any of them is used through the base getters.
+        /// any of them is used through the base getters. The factory creates it without arguments
+        /// (as ShapingLineShape); the shape collection the other version's handlers took is read
+        /// by nothing here.
         /// </summary>
-        public ShapingGrading(IShapeCollectionViewModel shapeCollection)
+        public ShapingGrading()
         {
             ControlDimensioningBusinessInternal = new ControlDimensionBusinessForGrading(this);
             FabricPieceBusinessBaseInternal = new FabricPieceBusinessForGrading(this);
@@ -195,6 +197,11 @@ namespace Phx.Components.Business
         /// Same narrowing pattern; null only if the slot is later replaced by an object of another
         /// type.
         /// </summary>
+        public new IKnittingRangePlacementBusinessForGrading KnittingRangePlacementBusiness => base.KnittingRangePlacementBusiness as IKnittingRangePlacementBusinessForGrading;
+        public new IRearrangeBusinessForGrading RearrangeBusiness => base.RearrangeBusiness as IRearrangeBusinessForGrading;
+        public new IShapeMarkBusinessForGrading ShapeMarkBusiness => base.ShapeMarkBusiness as IShapeMarkBusinessForGrading;
+        public new ISteppingInfoBusinessForGrading SteppingInfoBusiness => base.SteppingInfoBusiness as ISteppingInfoBusinessForGrading;
+
         public new IStitchDensityBusinessForGrading StitchDensityBusiness
         {
             get
