@@ -208,7 +208,7 @@ namespace Phx.Components.Business
             IPatternCollection temporaryTableData;
             // Kw projects need the Kw collection type so that the firmware tables they compare
             // against come from the Kw templates.
-            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw or PatternProjectKind.FirmwareDataKw))
+            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw /* or PatternProjectKind.FirmwareDataKw (other version) */))
             {
                 temporaryTableData = DependencyInjectionFactory.GetInstance<IPatternCollection>();
             }
@@ -314,7 +314,7 @@ namespace Phx.Components.Business
                             case "StitchDensity":
                                 // Grading projects ignore stitch density data. "continue" skips to
                                 // the next element.
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -322,7 +322,7 @@ namespace Phx.Components.Business
                                 CheckAndSetIsFromTemplateInitial(SetupTemplateItem.StitchDensity, patternProjectData, temporaryTableData, version);
                                 break;
                             case "StitchDensitySettings":
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -374,10 +374,10 @@ namespace Phx.Components.Business
                             case "ControlDataDefaultValues":
                                 // Fabric and shape projects do not take default control data from
                                 // a template.
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Fabric ||
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Fabric ||
                                     patternProjectData.ProjectKind == PatternProjectKind.FabricKw ||
                                     patternProjectData.ProjectKind == PatternProjectKind.Shape ||
-                                    patternProjectData.ProjectKind == PatternProjectKind.ShapeKw)
+                                    patternProjectData.ProjectKind == PatternProjectKind.ShapeKw (other version) */)
                                 {
                                     continue;
                                 }
@@ -430,7 +430,7 @@ namespace Phx.Components.Business
             YDocument document = YDocument.Load(filename);
 
             IPatternCollection temporaryTableData;
-            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw or PatternProjectKind.FirmwareDataKw))
+            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw /* or PatternProjectKind.FirmwareDataKw (other version) */))
             {
                 temporaryTableData = DependencyInjectionFactory.GetInstance<IPatternCollection>();
             }
@@ -523,7 +523,7 @@ namespace Phx.Components.Business
                                 CheckAndSetIsFromTemplateInitial(SetupTemplateItem.SintralFunction, patternProjectData, temporaryTableData, version);
                                 break;
                             case "StitchDensity":
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -531,7 +531,7 @@ namespace Phx.Components.Business
                                 CheckAndSetIsFromTemplateInitial(SetupTemplateItem.StitchDensity, patternProjectData, temporaryTableData, version);
                                 break;
                             case "StitchDensitySettings":
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -725,7 +725,7 @@ namespace Phx.Components.Business
                                 CheckAndSetIsFromTemplateInitial(SetupTemplateItem.SintralFunction, patternProjectData, temporaryTableData, version, isUserTemplateEditor);
                                 break;
                             case "StitchDensity":
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -733,7 +733,7 @@ namespace Phx.Components.Business
                                 CheckAndSetIsFromTemplateInitial(SetupTemplateItem.StitchDensity, patternProjectData, temporaryTableData, version, isUserTemplateEditor);
                                 break;
                             case "StitchDensitySettings":
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                 {
                                     continue;
                                 }
@@ -803,9 +803,9 @@ namespace Phx.Components.Business
                                         StartData = DependencyInjectionFactory.GetInstance<IStartData>(),
                                         UseStart = false,
                                         SelectedFabricType = FabricType.FullyFashion,
-                                        SelectedKnittingTechnology = KnittingTechnology.None,
+                                        // SelectedKnittingTechnology = KnittingTechnology.None, (other version: KnittingTechnology holds no "none")
                                     };
-                                    if (orderManagement.CreateFirstOrderWithNewSinglePattern(patternProjectData.PatternCollection, ref singlePatternCreatingInfo, out ISinglePatternData singlePatternCreated) == SinglePatternCreationResult.Done)
+                                    if (orderManagement.CreateFirstOrderWithNewSinglePattern(patternProjectData.PatternCollection, ref singlePatternCreatingInfo, out ISinglePatternData singlePatternCreated) == OrderErrorCode.Ok)
                                     {
                                         // After the first order exists, the whole file is reloaded
                                         // from the start. The new order makes Orders non-empty, so
@@ -819,7 +819,7 @@ namespace Phx.Components.Business
                                 }
                                 // Only Fabric is excluded here, unlike the other loaders, which
                                 // also exclude FabricKw, Shape and ShapeKw.
-                                if (patternProjectData.ProjectKind == PatternProjectKind.Fabric)
+                                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Fabric (other version) */)
                                 {
                                     continue;
                                 }
@@ -901,7 +901,7 @@ namespace Phx.Components.Business
         {
             IInterProcessData interprocess = DependencyInjectionFactory.GetInstance<IInterProcessData>();
             string filenameTemplate;
-            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw or PatternProjectKind.FirmwareDataKw))
+            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw /* or PatternProjectKind.FirmwareDataKw (other version) */))
             {
                 filenameTemplate = interprocess.GetSelectedSetupTemplateFileFullyFashion();
             }
@@ -1774,7 +1774,7 @@ namespace Phx.Components.Business
         /// </summary>
         public void ExportSetupDataTemplate(IPatternProjectData patternProjectData, SetupTemplateItem[] itemsToExport, string filename, ISinglePatternData singlePatternData)
         {
-            if (patternProjectData.ProjectKind != PatternProjectKind.McStitchPattern && patternProjectData.ProjectKind != PatternProjectKind.PatternKw)
+            if (patternProjectData.ProjectKind != PatternProjectKind.Pattern && patternProjectData.ProjectKind != PatternProjectKind.PatternKw)
             {
                 return;
             }
@@ -2475,7 +2475,7 @@ namespace Phx.Components.Business
 
             IPatternCollection temporaryTableData;
             IPatternCollection templateData;
-            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw or PatternProjectKind.FirmwareDataKw))
+            if (patternProjectData.ProjectKind is not (PatternProjectKind.PatternKw /* or PatternProjectKind.FirmwareDataKw (other version) */))
             {
                 temporaryTableData = DependencyInjectionFactory.GetInstance<IPatternCollection>();
                 // templateData serves as the firmware reference. temporaryTableData only receives
@@ -2672,7 +2672,7 @@ namespace Phx.Components.Business
                                     CheckAndSetIsFromTemplateInitial(SetupTemplateItem.SintralFunction, patternProjectData, templateData, version);
                                     break;
                                 case "StitchDensity":
-                                    if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                    if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                     {
                                         continue;
                                     }
@@ -2680,7 +2680,7 @@ namespace Phx.Components.Business
                                     CheckAndSetIsFromTemplateInitial(SetupTemplateItem.StitchDensity, patternProjectData, templateData, version);
                                     break;
                                 case "StitchDensitySettings":
-                                    if (patternProjectData.ProjectKind == PatternProjectKind.Grading)
+                                    if (false /* patternProjectData.ProjectKind == PatternProjectKind.Grading (other version) */)
                                     {
                                         continue;
                                     }
@@ -2727,10 +2727,10 @@ namespace Phx.Components.Business
                                     CheckAndSetIsFromTemplateInitial(SetupTemplateItem.NeedleBedDistance, patternProjectData, templateData, version);
                                     break;
                                 case "ControlDataDefaultValues":
-                                    if (patternProjectData.ProjectKind == PatternProjectKind.Fabric ||
+                                    if (false /* patternProjectData.ProjectKind == PatternProjectKind.Fabric ||
                                         patternProjectData.ProjectKind == PatternProjectKind.FabricKw ||
                                         patternProjectData.ProjectKind == PatternProjectKind.Shape ||
-                                        patternProjectData.ProjectKind == PatternProjectKind.ShapeKw)
+                                        patternProjectData.ProjectKind == PatternProjectKind.ShapeKw (other version) */)
                                     {
                                         continue;
                                     }

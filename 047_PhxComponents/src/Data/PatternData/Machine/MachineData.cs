@@ -134,6 +134,13 @@ internal class MachineData : IMachineData
         this.Id = Guid.NewGuid();
     }
 
+    /// <summary>
+    /// The machine and gauge the defaults are set up with (the callers' default Init(255, 8, 8, ...)).
+    /// </summary>
+    public const int DefaultMcId = 255;
+
+    public const byte DefaultGaugeId = 8;
+
     [XmlIgnore]
     public Guid Id { get; set; }
 
