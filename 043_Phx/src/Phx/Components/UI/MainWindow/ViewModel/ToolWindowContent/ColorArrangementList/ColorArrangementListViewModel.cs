@@ -269,7 +269,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
 
         public bool IsCpsDesign {
             get {
-                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CpsDesign) {
+                if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CpsDesign (no such project kind here) */) {
                     return true;
                 }
                 return false;
@@ -371,7 +371,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
             if (e.ChangedButton != MouseButton.Left) { return; }
 
             // Double-click opening is not offered in CPS design projects.
-            if (PatternProjectDataViewModel.ProjectKind != PatternProjectKind.CpsDesign) {
+            if (true /* other version: PatternProjectDataViewModel.ProjectKind != PatternProjectKind.CpsDesign (no such project kind here) */) {
                 var srcElement = e.OriginalSource as FrameworkElement;
                 // Only clicks on an item, or on content bound to the arrangement itself, open it;
                 // clicks on empty space do nothing.
@@ -465,7 +465,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
             if (ColorArrangementItemWrapperViewModels.Any(x => x.ColorArrangementViewModelBase.ColorArrangementData.Id == originalCa.Id)) {
                 // It's a duplicate! Copy it, change its identity and give it a new name.
 
-                if (originalCa.PatternProject.ProjectKind == PatternProjectKind.FabricDesign) {
+                if (false /* other version: originalCa.PatternProject.ProjectKind == PatternProjectKind.FabricDesign (no such project kind here) */) {
                     var localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
                     localizer.LocalizeColorArrangement(originalCa,
                         PatternProjectDataViewModel.ColorArrangementCollectionViewModel.ColorArrangementCollection, out newCa, false);
@@ -796,10 +796,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
         /// becomes the only one in global status.
         /// </summary>
         private void OnGlobalStatusDrawingAttributesChanged(object sender, EventArgs<DrawingAttributeKind> e) {
-            if (e.Argument != DrawingAttributeKind.Ca) { return; }
+            if (e.Argument != DrawingAttributeKind.CA) { return; }
             ClearGlobalStatus();
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.Ca, out object value)) {
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CA, out object value)) {
                 var cdCa = value as IControlDataCA;
                 if (cdCa != null && cdCa.Key.HasValue) {
                     ColorArrangementItemWrapperViewModels.FirstOrDefault(itm => itm.ColorArrangementViewModelBase.KeyOrId.Key.Equals(cdCa.Key.Value))?.SetGlobalStatus(true);
@@ -1131,9 +1131,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
             ApplicationService.ViewManagerService?.CloseAllActiveViews(item.ColorArrangementViewModelBase.ColorArrangementData.StateData);
 
             // Remove from global status if it is in it.
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.Ca, out object value)) {
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CA, out object value)) {
                 if (value is IControlDataCA) {
-                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.Ca);
+                    GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.CA);
                 }
             }
         }

@@ -167,7 +167,7 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 		case ModuleMetaDataProperties.Name:
 			OnPropertyChanged<string>(() => Name);
 			break;
-		case ModuleMetaDataProperties.OutOfDate:
+		case ModuleMetaDataProperties.IsOutOfDate:
 			OnPropertyChanged<bool>(() => IsOutOfDate);
 			break;
 		case ModuleMetaDataProperties.KnittingElementCheck:

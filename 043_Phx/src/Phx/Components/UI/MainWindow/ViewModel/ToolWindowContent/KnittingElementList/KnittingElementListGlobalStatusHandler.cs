@@ -70,7 +70,7 @@ internal class KnittingElementListGlobalStatusHandler : ICleanup
 				return;
 			}
 		}
-		else if (GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.JacquardDrawingBoard, out var jacquardAttribute) && (jacquardAttribute as IDrawingAttribute.IDrawingAttributeJacquard)?.ModuleRegionHost.Id == moduleViewModel.ModuleData.Id)
+		else if (GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.Jacquard, out var jacquardAttribute) && (jacquardAttribute as IDrawingAttribute.IDrawingAttributeJacquard)?.ModuleRegionHost.Id == moduleViewModel.ModuleData.Id)
 		{
 			return;
 		}
@@ -95,20 +95,20 @@ internal class KnittingElementListGlobalStatusHandler : ICleanup
 	private void OnGlobalStatusDrawingAttributesChanged(object sender, EventArgs<DrawingAttributeKind> e)
 	{
 		// Only these three attribute kinds affect the list; all others leave the marks untouched.
-		if (e.Argument != DrawingAttributeKind.FormNeedle && e.Argument != DrawingAttributeKind.JacquardDrawingBoard && e.Argument != DrawingAttributeKind.KnittingElement)
+		if (e.Argument != DrawingAttributeKind.ShapeAttribute && e.Argument != DrawingAttributeKind.Jacquard && e.Argument != DrawingAttributeKind.KnittingElement)
 		{
 			return;
 		}
 		GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeKnittingElement>(DrawingAttributeKind.KnittingElement, out var knittingElementAttribute);
-		GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeJacquard>(DrawingAttributeKind.JacquardDrawingBoard, out var jacquardAttribute);
-		GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.FormNeedle, out var formNeedleAttribute);
+		GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeJacquard>(DrawingAttributeKind.Jacquard, out var jacquardAttribute);
+		GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.ShapeAttribute, out var formNeedleAttribute);
 		IDrawingAttribute.IDrawingAttributeFormNeedleData formNeedleData = formNeedleAttribute as IDrawingAttribute.IDrawingAttributeFormNeedleData;
 		bool hasFormNeedleData = formNeedleData != null;
 		var items = host.GetKnittingElementWrapperViewModelItems();
 		// Every mark is cleared first, so at most one item ends up marked, and none if nothing
 		// matches.
 		ClearGlobalStatus();
-		if (e.Argument == DrawingAttributeKind.FormNeedle)
+		if (e.Argument == DrawingAttributeKind.ShapeAttribute)
 		{
 			if (hasFormNeedleData)
 			{

@@ -537,7 +537,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
                 return;
             }
 
-            var keyPatternProject = PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KeyPatternProject;
+            var keyPatternProject = false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KeyPatternProject (no such project kind here) */;
 
             if (!keyPatternProject)
             {
@@ -687,7 +687,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
 
             if (KnittingElementItemWrapperViewModelsInPattern.Any(x => x.ModuleArrangementViewModelBase.ModuleArrangementData.Id == originalMa.Id)) // original inside pattern, should duplicate
             {
-                if (originalMa.PatternProject.ProjectKind == PatternProjectKind.KnitExplorerProject)
+                if (false /* other version: originalMa.PatternProject.ProjectKind == PatternProjectKind.KnitExplorerProject (no such project kind here) */)
                 {
                     DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeModuleArrangement(originalMa, PatternProjectDataViewModel.ModuleArrangementCollectionViewModel.ModuleArrangementCollection, out newMa);
                 }
@@ -1012,14 +1012,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
         /// </summary>
         private void OnGlobalStatusDrawingAttributesChanged(object sender, EventArgs<DrawingAttributeKind> e)
         {
-            if (e.Argument != DrawingAttributeKind.CurrentDisplayKnittingElement)
+            if (e.Argument != DrawingAttributeKind.MA)
             {
                 return;
             }
 
             ClearGlobalStatus();
 
-            if (!GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CurrentDisplayKnittingElement, out object data))
+            if (!GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, out object data))
             {
                 // nothing to do in this case (e.g. switching to alpha view tabe, no element available) 
                 return;
@@ -1470,9 +1470,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             PatternProjectDataViewModel.PatternProjectData.ModuleArrangementCollection.RemoveModuleArrangement(item.ModuleArrangementViewModelBase.ModuleArrangementData);
             ApplicationService.ViewManagerService?.CloseAllActiveViews(item.ModuleArrangementViewModelBase.ModuleArrangementData.StateData);
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CurrentDisplayKnittingElement, out object data) && data is IControlDataMa)
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, out object data) && data is IControlDataMa)
             {
-                GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.CurrentDisplayKnittingElement); // reset
+                GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.MA); // reset
             }
         }
 

@@ -1044,10 +1044,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
                 
             switch (yarnElementViewModel.ElementKind)
             {
-                case YarnElementKind.Type:
+                case YarnElementKind.YarnType:
                     serializationFormat = "YarnType";
                     break;
-                case YarnElementKind.Texture:
+                case YarnElementKind.YarnTexture:
                     serializationFormat = "YarnTexture";
                     break;
             }
@@ -1233,11 +1233,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
             {
                 switch (itemWrapper.YarnElementViewModel.ElementKind)
                 {
-                    case YarnElementKind.Type:
+                    case YarnElementKind.YarnType:
                         ApplicationService.DialogContainerService.YarnTypePropertiesDialogService.OpenDialog(
                             (IYarnTypeViewModel)itemWrapper.YarnElementViewModel);
                         break;
-                    case YarnElementKind.Texture:
+                    case YarnElementKind.YarnTexture:
                         ApplicationService.DialogContainerService.YarnTexturePropertiesDialogService.OpenDialog(
                             (IYarnTextureViewModel)itemWrapper.YarnElementViewModel);
                         break;
@@ -1457,13 +1457,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
             string extension = "";
             switch (itemToSave.YarnElementViewModel.ElementKind)
             {
-                case YarnElementKind.Type:
+                case YarnElementKind.YarnType:
                     {
                         descriptionPrefix = TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_YarnType"].ToString();
                         extension = ".syf";
                     }
                     break;
-                case YarnElementKind.Texture:
+                case YarnElementKind.YarnTexture:
                     {
                         descriptionPrefix = TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_YarnTexture"].ToString();
                         extension = ".sytf";
@@ -1531,13 +1531,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
             string extension = "";
             switch (itemToSave.YarnElementViewModel.ElementKind)
             {
-                case YarnElementKind.Type:
+                case YarnElementKind.YarnType:
                     {
                         descriptionPrefix = TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_YarnType"].ToString();
                         extension = ".syf";
                     }
                     break;
-                case YarnElementKind.Texture:
+                case YarnElementKind.YarnTexture:
                     {
                         descriptionPrefix = TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_YarnTexture"].ToString();
                         extension = ".sytf";
