@@ -525,9 +525,9 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
 
         // The setup tables are refreshed only for jacquard-section, norm-size and F-form-size
         // projects. Every other project kind only gets the toggle above.
-        if (ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.JacquardSection &&
+        if (true /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.JacquardSection &&
             ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.NormSize &&
-            ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.FFormSize)
+            ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.FFormSize (no such project kinds here) */)
         {
             return;
         }

@@ -74,7 +74,7 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
     {
         get
         {
-            return this.ParentViewModel.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.StandaloneNeedleplate or PatternProjectKind.StandaloneDrawing or PatternProjectKind.TranslationMemoryNeedleplate or PatternProjectKind.TranslationMemoryReadWriteDrawings or PatternProjectKind.Pdf;
+            return false /* other version: this.ParentViewModel.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.StandaloneNeedleplate or PatternProjectKind.StandaloneDrawing or PatternProjectKind.TranslationMemoryNeedleplate or PatternProjectKind.TranslationMemoryReadWriteDrawings or PatternProjectKind.Pdf (no such project kinds here) */;
         }
     }
 

@@ -295,7 +295,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
                                 PhxMessageBox.Show(error, caption, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                             break;
-                        case RepositoryProviderResult.OutOfSync:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                             {
                                 var error = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"].ToString();
                                 var caption = TranslationManager.Translation["Error"].ToString();
@@ -336,7 +336,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
                             PhxMessageBox.Show(error, caption, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         break;
-                    case RepositoryProviderResult.OutOfSync:
+                    case RepositoryProviderResult.Offline_OutOfSync:
                         {
                             var error = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"].ToString();
                             var caption = TranslationManager.Translation["Error"].ToString();
@@ -582,7 +582,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
             var globalStatus = DependencyInjectionFactory.GetInstance<Phx.Components.Business.IGlobalStatus>();
             var drawingAttribute = DependencyInjectionFactory.GetInstance<Phx.Components.Business.IDrawingAttribute.IDrawingAttributeNdTransparency>();
 
-            globalStatus.DrawingAttributes.Add(Components.Business.DrawingAttributeKind.ColorArrangement_ND_Transparency, drawingAttribute);
+            globalStatus.DrawingAttributes.Add(Components.Business.DrawingAttributeKind.NdTransparency, drawingAttribute);
         }
 
 

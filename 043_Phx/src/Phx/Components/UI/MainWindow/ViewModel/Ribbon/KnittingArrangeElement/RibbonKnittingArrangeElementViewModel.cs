@@ -304,7 +304,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
 
                             break;
 
-                        case RepositoryProviderResult.DataBaseOutOfSync:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                             {
                                 string msg = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"].ToString();
                                 string title = TranslationManager.Translation["Error"].ToString();
@@ -356,7 +356,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
 
                             break;
 
-                        case RepositoryProviderResult.DataBaseOutOfSync:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                             {
                                 string msg = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"].ToString();
                                 string title = TranslationManager.Translation["Error"].ToString();
@@ -529,8 +529,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
                     DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeNdTransparency>();
 
             // A transparency drawing attribute is registered in the global status under
-            // NdTransparency77.
-            status.DrawingAttributes.Add(DrawingAttributeKind.NdTransparency77, attributeTransparency);
+            // NdTransparency.
+            status.DrawingAttributes.Add(DrawingAttributeKind.NdTransparency, attributeTransparency);
         }
 
         private void OnTestMethodKnittingArrangeElement4CommandExecute()

@@ -404,7 +404,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbAccessDenied_MsgBox"];
                             PhxMessageBox.Show(tResourceString.ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                             break;
-                        case RepositoryProviderResult.LocalMetaDataOutOfSyncWithRepository:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"];
                             PhxMessageBox.Show(tResourceString.ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                             break;
@@ -429,7 +429,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbAccessDenied_MsgBox"];
                             PhxMessageBox.Show(tResourceString.ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                             break;
-                        case RepositoryProviderResult.LocalMetaDataOutOfSyncWithRepository:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"];
                             PhxMessageBox.Show(tResourceString.ToString(), TranslationManager.Translation["Error"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                             break;

@@ -895,7 +895,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
             // KW projects keep their own last template directory, both for the initial folder here
             // and for the remembered folder below.
-            commonSaveFileDialog.InitialDirectory = ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KW
+            commonSaveFileDialog.InitialDirectory = ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw
                 ? interProcessData.GetLastDirectoryForKwTemplates()
                 : interProcessData.GetLastDirectoryForTemplates();
 
@@ -918,7 +918,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // left unchanged.
             string? directoryName = global::System.IO.Path.GetDirectoryName(fileName);
 
-            if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KW)
+            if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 if (directoryName != null)
                 {
@@ -973,7 +973,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
         private void OnShowShapeConfigurationCommandExecute()
         {
             // KW projects toggle their own shape configuration tool window.
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KW)
+            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 ParentViewModel.ToolWindowShapeKwConfigurationViewModel.Toggle();
             }
@@ -1622,7 +1622,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
                 // Unapplied yarn carrier changes have to be resolved first, except while the
                 // pattern is already being processed.
-                if (recolorSlimStateViewModel.RecolorSlimState.IsModified && recolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.PatternIsProcessing)
+                if (recolorSlimStateViewModel.RecolorSlimState.IsModified && true /* other version: recolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.PatternIsProcessing (no such state information here) */)
                 {
                     string messageBoxCaptionTranslationKey = "MainWindow_StartTechnicProcessingWithOpenYcView_MessageBox_Caption";
                     string messageBoxContentTranslationKey = "MainWindow_StartTechnicProcessingWithOpenYcView_MessageBox_Content";

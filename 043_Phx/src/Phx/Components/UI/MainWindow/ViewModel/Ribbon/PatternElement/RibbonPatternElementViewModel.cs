@@ -352,7 +352,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
 
                 // Diamond-editor data is removed before storing, both here and in the file path
                 // further down.
-                if (patternElementData.MetaData.Source == PatternElementSource.EditorDiamond)
+                if (patternElementData.MetaData.Source == PatternElementSource.Diamond)
                 {
                     patternElementData.RemoveDiamondData();
                 }
@@ -373,7 +373,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
 
                     switch (result)
                     {
-                        case RepositoryProviderResult.DbOutOfSync:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                         {
                             var text = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"];
                             var title = TranslationManager.Translation["Error"];
@@ -427,7 +427,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                             break;
                         }
 
-                        case RepositoryProviderResult.DbOutOfSync:
+                        case RepositoryProviderResult.Offline_OutOfSync:
                         {
                             var text = TranslationManager.Translation["MainWindow_SaveDbOutOfSync_MsgBox"];
                             var title = TranslationManager.Translation["Error"];
@@ -600,7 +600,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                 patternElementData.ChangeIdentity(true);
             }
 
-            if (patternElementData.MetaData.Source == PatternElementSource.EditorDiamond)
+            if (patternElementData.MetaData.Source == PatternElementSource.Diamond)
             {
                 patternElementData.RemoveDiamondData();
             }
@@ -674,8 +674,8 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
         var container = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
         var clrt0 = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeNdTransparency>();
         // This registers a transparency drawing attribute in the global status under
-        // Nd_Transparency.
-        container.DrawingAttributes.Add(DrawingAttributeKind.Nd_Transparency, clrt0);
+        // NdTransparency.
+        container.DrawingAttributes.Add(DrawingAttributeKind.NdTransparency, clrt0);
     }
 
     /// <summary>Called when the #4 command is executed.</summary>
