@@ -383,7 +383,7 @@ public class DocumentWindowCaViewViewModel
         // arrangement presenter. The previous contract is restored afterwards.
         transactionManager.ActiveDataContract = this.StateData.FindModulesDataPresenter();
 
-        DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(this.StateData.ColorArrangement, false, ApplyMode.ApplyButton);
+        DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(this.StateData.ColorArrangement, false, ApplyMode.EditAndContinue);
 
         transactionManager.ActiveDataContract = before;
         // Resets the startup watermark so the applied state counts as unmodified from now on.

@@ -361,7 +361,7 @@ public class DocumentWindowDesignViewViewModel : DocumentWindowPatternViewViewMo
     text = text.Substring(0, text.Length - 4);
     text += "0002";
     Guid uniqueId = new Guid(text);
-    ToolWindowFormMarksViewModel toolWindowFormMarksViewModel = new ToolWindowFormMarksViewModel(MainWindowViewModel, () => new VmControls.Common.Tables.FormMarks.TableFormMarksControlViewModel(SinglePatternDataViewModel.TableFormMarksViewModel, SinglePatternDataViewModel))
+    ToolWindowFormMarksViewModel toolWindowFormMarksViewModel = new ToolWindowFormMarksViewModel(MainWindowViewModel, () => new VmControls.Common.Tables.FormMarks.TableFormMarksControlViewModel(SinglePatternDataViewModel.TableFormMarksViewModel, SinglePatternDataViewModel, null))
     {
       Icon16 = "ShapeMarkings16",
       DataContract = SinglePatternDataViewModel.TableFormBorderColorViewModel.DataTable,
@@ -380,7 +380,7 @@ public class DocumentWindowDesignViewViewModel : DocumentWindowPatternViewViewMo
     text = text.Substring(0, text.Length - 4);
     text += "0001";
     Guid uniqueId = new Guid(text);
-    ToolWindowFormBorderColorViewModel toolWindowFormBorderColorViewModel = new ToolWindowFormBorderColorViewModel(MainWindowViewModel, () => new VmControls.Common.Tables.FormBorderColor.TableFormBorderColorControlViewModel(SinglePatternDataViewModel.TableFormBorderColorViewModel, SinglePatternDataViewModel))
+    ToolWindowFormBorderColorViewModel toolWindowFormBorderColorViewModel = new ToolWindowFormBorderColorViewModel(MainWindowViewModel, () => new VmControls.Common.Tables.FormBorderColor.TableFormBorderColorControlViewModel(SinglePatternDataViewModel.TableFormBorderColorViewModel, SinglePatternDataViewModel, null))
     {
       Icon16 = "FormBorderColors16",
       DataContract = SinglePatternDataViewModel.TableFormBorderColorViewModel.DataTable,
