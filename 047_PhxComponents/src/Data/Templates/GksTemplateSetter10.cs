@@ -26,13 +26,13 @@ public sealed class GksTemplateSetter10 : IGksTemplateSetter
         var measurement_6600_Hals_Gr = measurements.CreateItem();
         measurement_6600_Hals_Gr.IsPrintOut = true;
         measurement_6600_Hals_Gr.ShapeTypeControlId = Guid.Parse(input: "39f52eac-5cfe-4cdd-87ff-65f9ca0511bb");
-        measurement_6600_Hals_Gr.Key = Key16.Parse(key: "6600");
+        measurement_6600_Hals_Gr.Key = Key16.Parse(source: "6600");
         measurement_6600_Hals_Gr.Description = "gid:{8484f5e5-a544-45b8-bd87-27262d5b9a57}";
         var sizeSpecificValue = measurement_6600_Hals_Gr.CreateSizeSpecificMeasurementOrFormulaData();
         sizeSpecificValue.ShapeSizeId = new("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         // Default neck measurement for this preset, 56 cm.
         sizeSpecificValue.LengthInCm = 56;
-        measurement_6600_Hals_Gr.AddSizeSpecificMeasurementOrFormulaData(newSizeSpecificData: sizeSpecificValue);
+        measurement_6600_Hals_Gr.AddSizeSpecificMeasurementOrFormulaData(value: sizeSpecificValue);
         measurements.AddOrSet(item: measurement_6600_Hals_Gr);
 
         // Formulas
@@ -44,17 +44,17 @@ public sealed class GksTemplateSetter10 : IGksTemplateSetter
         formula_16700_Halsausschnitt_hinten_quer.FormulaExpression = "[M6600]*0.97";
         formula_16700_Halsausschnitt_hinten_quer.UsedMeasurementOrFormula =
         [
-            new(isMeasurement: true, key: new(key: 6600)),
+            new(isMeasurement: true, tableItemKey: new(value: 6600)),
         ];
         formula_16700_Halsausschnitt_hinten_quer.ShapeTypeControlId = Guid.Parse(input: "39f52eac-5cfe-4cdd-87ff-65f9ca0511bb");
-        formula_16700_Halsausschnitt_hinten_quer.Key = Key16.Parse(key: "16700");
+        formula_16700_Halsausschnitt_hinten_quer.Key = Key16.Parse(source: "16700");
         formula_16700_Halsausschnitt_hinten_quer.Description = "gid:{1e4b9d92-eee3-4494-b328-964a0d0db41c}";
         var formulaSpecificValue = formula_16700_Halsausschnitt_hinten_quer.CreateSizeSpecificMeasurementOrFormulaData();
         formulaSpecificValue.ShapeSizeId = new("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         // A formula's length is computed from its expression, so -1 stands here in place of a
         // stored value.
         formulaSpecificValue.LengthInCm = -1;
-        formula_16700_Halsausschnitt_hinten_quer.AddSizeSpecificMeasurementOrFormulaData(newSizeSpecificData: formulaSpecificValue);
+        formula_16700_Halsausschnitt_hinten_quer.AddSizeSpecificMeasurementOrFormulaData(value: formulaSpecificValue);
         formulas.AddOrSet(item: formula_16700_Halsausschnitt_hinten_quer);
 
         // Dimensions
@@ -62,34 +62,34 @@ public sealed class GksTemplateSetter10 : IGksTemplateSetter
         var dimensions = shapeData.Grading.TableDimensioning;
 
         var dim_16753_Strang_SH = dimensions.CreateItem();
-        dim_16753_Strang_SH.FabricPieceKey = Key16.Parse(key: "53");
+        dim_16753_Strang_SH.FabricPieceKey = Key16.Parse(source: "53");
         dim_16753_Strang_SH.ShapeTypeControlId = Guid.Parse(input: "39f52eac-5cfe-4cdd-87ff-65f9ca0511bb");
-        dim_16753_Strang_SH.Key = Key16.Parse(key: "16753");
+        dim_16753_Strang_SH.Key = Key16.Parse(source: "16753");
         // Links this rule to formula 16700 set above, so the formula must be added under that key.
-        dim_16753_Strang_SH.FormulaKey = Key16.Parse(key: "16700");
+        dim_16753_Strang_SH.FormulaKey = Key16.Parse(source: "16700");
 
         var sizeSpecific = dim_16753_Strang_SH.CreateSizeSpecificDimensioningData();
         sizeSpecific.ShapeSizeId = new("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
-        dim_16753_Strang_SH.AddSizeSpecificDimensioningData(newSizeSpecificData: sizeSpecific);
+        dim_16753_Strang_SH.AddSizeSpecificDimensioningData(value: sizeSpecific);
 
         // Both point pairs start at 3301 and get the same factor and offset, so each end point,
         // 3377 and 3379, is set to the same formula result.
         var concreteDimensioning1 = dim_16753_Strang_SH.CreateConcreteDimensioningData();
-        concreteDimensioning1.StartGradingPointKey = Key16.Parse(key: "3301");
-        concreteDimensioning1.EndGradingPointKey = Key16.Parse(key: "3377"); ;
+        concreteDimensioning1.StartGradingPointKey = Key16.Parse(source: "3301");
+        concreteDimensioning1.EndGradingPointKey = Key16.Parse(source: "3377"); ;
         concreteDimensioning1.Factor = 1;
         // The offset is added after the factor: 54.32 * 1 - 9 = 45.32 for the default size.
         concreteDimensioning1.Offset = -9;
 
-        dim_16753_Strang_SH.AddConcreteDimensioningData(newConcreteDimensioningData: concreteDimensioning1);
+        dim_16753_Strang_SH.AddConcreteDimensioningData(value: concreteDimensioning1);
 
         var concreteDimensioning2 = dim_16753_Strang_SH.CreateConcreteDimensioningData();
-        concreteDimensioning2.StartGradingPointKey = Key16.Parse(key: "3301");
-        concreteDimensioning2.EndGradingPointKey = Key16.Parse(key: "3379");
+        concreteDimensioning2.StartGradingPointKey = Key16.Parse(source: "3301");
+        concreteDimensioning2.EndGradingPointKey = Key16.Parse(source: "3379");
         concreteDimensioning2.Factor = 1;
         concreteDimensioning2.Offset = -9;
 
-        dim_16753_Strang_SH.AddConcreteDimensioningData(newConcreteDimensioningData: concreteDimensioning2);
+        dim_16753_Strang_SH.AddConcreteDimensioningData(value: concreteDimensioning2);
 
         dimensions.AddOrSet(item: dim_16753_Strang_SH);
     }

@@ -505,7 +505,7 @@ public sealed class GksTemplateSetter116 : IGksTemplateSetter
 			singleShape.CreateBaseShapeElement();
 			// Width and height are in mm, as the comment says; the shape lines below then define
 			// the outline through the grading points.
-			singleShape.SetDimension(150.00, 187.00);               // normal size in mm
+			singleShape.SetDimension(150, 187);               // normal size in mm
 			singleShape.ShapeInputType = ShapeInputType.Grading;   // design the base shape dynamically with shape lines
 			singleShape.FabricPieceKey = Key16.Parse("51");
 
@@ -844,7 +844,7 @@ public sealed class GksTemplateSetter116 : IGksTemplateSetter
 		{
 			var singleShape = shapeData.CreateNewSingleShape(shapeSize);    // create new single shape in shapesize
 			singleShape.CreateBaseShapeElement();
-			singleShape.SetDimension(150.00, 187.00);               // normal size in mm
+			singleShape.SetDimension(150, 187);               // normal size in mm
 			singleShape.ShapeInputType = ShapeInputType.Grading;   // design the base shape dynamically with shape lines
 			singleShape.FabricPieceKey = Key16.Parse("52");
 
