@@ -627,19 +627,19 @@ namespace Phx.Components.Data.Templates
             // of 200, and their entries set LineLocation.RightHalf. Keep that split when adding a
             // line to either half. The bind-off sub-lines 33901 and 34001 take their parent's key
             // plus 1 and sit right after it.
-            ele.InsertShapeLineKey(32300, tr0);
-            ele.InsertShapeLineKey(32100, tr0);
-            ele.InsertShapeLineKey(33900, tr0);
-            ele.InsertShapeLineKey(33901, tr0);
-            ele.InsertShapeLineKey(34100, tr0);
-            ele.InsertShapeLineKey(36100, tr0);
-            ele.AddShapeLineKey(32400);
-            ele.AddShapeLineKey(32200);
-            ele.AddShapeLineKey(34000);
-            ele.AddShapeLineKey(34001);
-            ele.AddShapeLineKey(34200);
-            ele.AddShapeLineKey(34400);
-            ele.AddShapeLineKey(36200);
+            ele.InsertShapeLineKey(new Key16(32300), tr0);
+            ele.InsertShapeLineKey(new Key16(32100), tr0);
+            ele.InsertShapeLineKey(new Key16(33900), tr0);
+            ele.InsertShapeLineKey(new Key16(33901), tr0);
+            ele.InsertShapeLineKey(new Key16(34100), tr0);
+            ele.InsertShapeLineKey(new Key16(36100), tr0);
+            ele.AddShapeLineKey(new Key16(32400));
+            ele.AddShapeLineKey(new Key16(32200));
+            ele.AddShapeLineKey(new Key16(34000));
+            ele.AddShapeLineKey(new Key16(34001));
+            ele.AddShapeLineKey(new Key16(34200));
+            ele.AddShapeLineKey(new Key16(34400));
+            ele.AddShapeLineKey(new Key16(36200));
             // Each entry's key is the last three digits of its grading point times 100. For
             // example, 3323 gives 323 × 100 = 32300, and 6323 gives 32300 as well. Both pieces can
             // therefore reuse the element keys inserted above. An entry whose key is not in the
@@ -902,19 +902,19 @@ namespace Phx.Components.Data.Templates
             // 34400 on the right. The element key lists of the two pieces therefore differ in
             // length.
             Key16 tr3 = ele.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
-            ele.InsertShapeLineKey(32300, tr3);
-            ele.InsertShapeLineKey(32100, tr3);
-            ele.InsertShapeLineKey(33900, tr3);
-            ele.InsertShapeLineKey(33901, tr3);
-            ele.InsertShapeLineKey(34100, tr3);
-            ele.InsertShapeLineKey(34300, tr3);
-            ele.InsertShapeLineKey(36100, tr3);
-            ele.AddShapeLineKey(32400);
-            ele.AddShapeLineKey(32200);
-            ele.AddShapeLineKey(34000);
-            ele.AddShapeLineKey(34001);
-            ele.AddShapeLineKey(34200);
-            ele.AddShapeLineKey(36200);
+            ele.InsertShapeLineKey(new Key16(32300), tr3);
+            ele.InsertShapeLineKey(new Key16(32100), tr3);
+            ele.InsertShapeLineKey(new Key16(33900), tr3);
+            ele.InsertShapeLineKey(new Key16(33901), tr3);
+            ele.InsertShapeLineKey(new Key16(34100), tr3);
+            ele.InsertShapeLineKey(new Key16(34300), tr3);
+            ele.InsertShapeLineKey(new Key16(36100), tr3);
+            ele.AddShapeLineKey(new Key16(32400));
+            ele.AddShapeLineKey(new Key16(32200));
+            ele.AddShapeLineKey(new Key16(34000));
+            ele.AddShapeLineKey(new Key16(34001));
+            ele.AddShapeLineKey(new Key16(34200));
+            ele.AddShapeLineKey(new Key16(36200));
             table = shape.TableShapeLine;
             tableItem = table.CreateItem();
             tableItem.ShapeCurveTypeForMainLine = ShapeCurveType.AngularOutsideForm;

@@ -463,7 +463,7 @@ namespace Phx.Components.Data.Templates
             gradPointDependency1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             // KindMirrorGradingPointMirrored takes a plain number, not a Key16. It must equal the
             // Key of the partner point on the same fabric piece.
-            gradPointDependency1.KindMirrorGradingPointMirrored = 1328;
+            gradPointDependency1.KindMirrorGradingPointMirrored = new Key16(1328);
 
             table4item1.AddDependency(gradPointDependency1);
 
@@ -480,7 +480,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency = table4item2.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency.KindMirrorGradingPointMirrored = 1326;
+            gradPointDependency.KindMirrorGradingPointMirrored = new Key16(1326);
 
             table4item2.AddDependency(gradPointDependency);
 
@@ -494,7 +494,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency2 = table4item3.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency2.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency2.KindMirrorGradingPointMirrored = 1324;
+            gradPointDependency2.KindMirrorGradingPointMirrored = new Key16(1324);
 
             table4item3.AddDependency(gradPointDependency2);
 
@@ -508,7 +508,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency3 = table4item4.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency3.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency3.KindMirrorGradingPointMirrored = 1322;
+            gradPointDependency3.KindMirrorGradingPointMirrored = new Key16(1322);
 
             table4item4.AddDependency(gradPointDependency3);
 
@@ -522,7 +522,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency5 = table4item5.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency5.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency5.KindMirrorGradingPointMirrored = 1327;
+            gradPointDependency5.KindMirrorGradingPointMirrored = new Key16(1327);
 
             table4item5.AddDependency(gradPointDependency5);
 
@@ -538,7 +538,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency6 = table4item6.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency6.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency6.KindMirrorGradingPointMirrored = 1325;
+            gradPointDependency6.KindMirrorGradingPointMirrored = new Key16(1325);
 
             table4item6.AddDependency(gradPointDependency6);
 
@@ -552,7 +552,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency7 = table4item7.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency7.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency7.KindMirrorGradingPointMirrored = 1323;
+            gradPointDependency7.KindMirrorGradingPointMirrored = new Key16(1323);
 
             table4item7.AddDependency(gradPointDependency7);
 
@@ -566,7 +566,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency8 = table4item8.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency8.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency8.KindMirrorGradingPointMirrored = 1321;
+            gradPointDependency8.KindMirrorGradingPointMirrored = new Key16(1321);
 
             table4item8.AddDependency(gradPointDependency8);
 
@@ -584,7 +584,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency9 = table4item9.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency9.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency9.KindMirrorGradingPointMirrored = 2328;
+            gradPointDependency9.KindMirrorGradingPointMirrored = new Key16(2328);
 
             table4item9.AddDependency(gradPointDependency9);
 
@@ -599,7 +599,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency10 = table4item10.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency10.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency10.KindMirrorGradingPointMirrored = 2326;
+            gradPointDependency10.KindMirrorGradingPointMirrored = new Key16(2326);
 
             table4item10.AddDependency(gradPointDependency10);
 
@@ -613,7 +613,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency11 = table4item11.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency11.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency11.KindMirrorGradingPointMirrored = 2324;
+            gradPointDependency11.KindMirrorGradingPointMirrored = new Key16(2324);
 
             table4item11.AddDependency(gradPointDependency11);
 
@@ -627,7 +627,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency12 = table4item12.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency12.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency12.KindMirrorGradingPointMirrored = 2322;
+            gradPointDependency12.KindMirrorGradingPointMirrored = new Key16(2322);
 
             table4item12.AddDependency(gradPointDependency12);
 
@@ -641,7 +641,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency13 = table4item13.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency13.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency13.KindMirrorGradingPointMirrored = 2327;
+            gradPointDependency13.KindMirrorGradingPointMirrored = new Key16(2327);
 
             table4item13.AddDependency(gradPointDependency13);
 
@@ -655,7 +655,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency14 = table4item14.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency14.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency14.KindMirrorGradingPointMirrored = 2325;
+            gradPointDependency14.KindMirrorGradingPointMirrored = new Key16(2325);
 
             table4item14.AddDependency(gradPointDependency14);
 
@@ -669,7 +669,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency15 = table4item15.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency15.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency15.KindMirrorGradingPointMirrored = 2323;
+            gradPointDependency15.KindMirrorGradingPointMirrored = new Key16(2323);
 
             table4item15.AddDependency(gradPointDependency15);
 
@@ -683,7 +683,7 @@ namespace Phx.Components.Data.Templates
 
             var gradPointDependency16 = table4item16.CreateDependency(GradingPointDependendyKind.Mirror);
             gradPointDependency16.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-            gradPointDependency16.KindMirrorGradingPointMirrored = 2321;
+            gradPointDependency16.KindMirrorGradingPointMirrored = new Key16(2321);
 
             table4item16.AddDependency(gradPointDependency16);
 
