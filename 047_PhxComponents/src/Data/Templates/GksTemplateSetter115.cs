@@ -347,7 +347,7 @@ namespace Phx.Components.Data.Templates
                         // The final step of the curve is kept at least 6 rows high.
                         item_9.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_9.Key = Key16.Parse("32300");
-                        item_9.ItemColor = new Phx.Data.DataColor("#ff4040e0");
+                        item_9.ItemColor = new DataColor("#ff4040e0");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_3, item_9);
                     }
                     {
@@ -366,7 +366,7 @@ namespace Phx.Components.Data.Templates
                         item_10.IsDynamicLineFunction = true;
                         item_10.GradingPointKey = Key16.Parse("1321");
                         item_10.Key = Key16.Parse("32100");
-                        item_10.ItemColor = new Phx.Data.DataColor("#ff40a080");
+                        item_10.ItemColor = new DataColor("#ff40a080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_3, item_10);
                     }
                     {
@@ -389,7 +389,7 @@ namespace Phx.Components.Data.Templates
                         item_11.GradingPointKey = Key16.Parse("1324");
                         item_11.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_11.Key = Key16.Parse("32400");
-                        item_11.ItemColor = new Phx.Data.DataColor("#ff408080");
+                        item_11.ItemColor = new DataColor("#ff408080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_3, item_11);
                     }
                     {
@@ -407,7 +407,7 @@ namespace Phx.Components.Data.Templates
                         item_12.IsDynamicLineFunction = true;
                         item_12.GradingPointKey = Key16.Parse("1322");
                         item_12.Key = Key16.Parse("32200");
-                        item_12.ItemColor = new Phx.Data.DataColor("#ffd09800");
+                        item_12.ItemColor = new DataColor("#ffd09800");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_3, item_12);
                     }
                     
@@ -455,7 +455,7 @@ namespace Phx.Components.Data.Templates
                         item_9.GradingPointKey = Key16.Parse("1323");
                         item_9.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_9.Key = Key16.Parse("32300");
-                        item_9.ItemColor = new Phx.Data.DataColor("#ff4040e0");
+                        item_9.ItemColor = new DataColor("#ff4040e0");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_2, item_9);
                     }
                     {
@@ -471,7 +471,7 @@ namespace Phx.Components.Data.Templates
                         item_10.IsDynamicLineFunction = true;
                         item_10.GradingPointKey = Key16.Parse("1321");
                         item_10.Key = Key16.Parse("32100");
-                        item_10.ItemColor = new Phx.Data.DataColor("#ff40a080");
+                        item_10.ItemColor = new DataColor("#ff40a080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_2, item_10);
                     }
                     {
@@ -491,7 +491,7 @@ namespace Phx.Components.Data.Templates
                         item_11.GradingPointKey = Key16.Parse("1324");
                         item_11.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_11.Key = Key16.Parse("32400");
-                        item_11.ItemColor = new Phx.Data.DataColor("#ff408080");
+                        item_11.ItemColor = new DataColor("#ff408080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_2, item_11);
                     }
                     {
@@ -508,7 +508,7 @@ namespace Phx.Components.Data.Templates
                         item_12.IsDynamicLineFunction = true;
                         item_12.GradingPointKey = Key16.Parse("1322");
                         item_12.Key = Key16.Parse("32200");
-                        item_12.ItemColor = new Phx.Data.DataColor("#ffd09800");
+                        item_12.ItemColor = new DataColor("#ffd09800");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_2, item_12);
                     }
                     
@@ -554,7 +554,7 @@ namespace Phx.Components.Data.Templates
                         item_9.GradingPointKey = Key16.Parse("2323");
                         item_9.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_9.Key = Key16.Parse("32300");
-                        item_9.ItemColor = new Phx.Data.DataColor("#ff4040e0");
+                        item_9.ItemColor = new DataColor("#ff4040e0");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_1, item_9);
                     }
                     {
@@ -570,7 +570,7 @@ namespace Phx.Components.Data.Templates
                         item_10.IsDynamicLineFunction = true;
                         item_10.GradingPointKey = Key16.Parse("2321");
                         item_10.Key = Key16.Parse("32100");
-                        item_10.ItemColor = new Phx.Data.DataColor("#ff40a080");
+                        item_10.ItemColor = new DataColor("#ff40a080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_1, item_10);
                     }
                     {
@@ -590,7 +590,7 @@ namespace Phx.Components.Data.Templates
                         item_11.GradingPointKey = Key16.Parse("2324");
                         item_11.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_11.Key = Key16.Parse("32400");
-                        item_11.ItemColor = new Phx.Data.DataColor("#ff408080");
+                        item_11.ItemColor = new DataColor("#ff408080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_1, item_11);
                     }
                     {
@@ -607,7 +607,7 @@ namespace Phx.Components.Data.Templates
                         item_12.IsDynamicLineFunction = true;
                         item_12.GradingPointKey = Key16.Parse("2322");
                         item_12.Key = Key16.Parse("32200");
-                        item_12.ItemColor = new Phx.Data.DataColor("#ffd09800");
+                        item_12.ItemColor = new DataColor("#ffd09800");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_1, item_12);
                     }
                     
@@ -646,7 +646,7 @@ namespace Phx.Components.Data.Templates
                         item_9.GradingPointKey = Key16.Parse("2323");
                         item_9.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_9.Key = Key16.Parse("32300");
-                        item_9.ItemColor = new Phx.Data.DataColor("#ff4040e0");
+                        item_9.ItemColor = new DataColor("#ff4040e0");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_0, item_9);
                     }
                     {
@@ -662,7 +662,7 @@ namespace Phx.Components.Data.Templates
                         item_10.IsDynamicLineFunction = true;
                         item_10.GradingPointKey = Key16.Parse("2321");
                         item_10.Key = Key16.Parse("32100");
-                        item_10.ItemColor = new Phx.Data.DataColor("#ff40a080");
+                        item_10.ItemColor = new DataColor("#ff40a080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_0, item_10);
                     }
                     {
@@ -682,7 +682,7 @@ namespace Phx.Components.Data.Templates
                         item_11.GradingPointKey = Key16.Parse("2324");
                         item_11.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
                         item_11.Key = Key16.Parse("32400");
-                        item_11.ItemColor = new Phx.Data.DataColor("#ff408080");
+                        item_11.ItemColor = new DataColor("#ff408080");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_0, item_11);
                     }
                     {
@@ -699,7 +699,7 @@ namespace Phx.Components.Data.Templates
                         item_12.IsDynamicLineFunction = true;
                         item_12.GradingPointKey = Key16.Parse("2322");
                         item_12.Key = Key16.Parse("32200");
-                        item_12.ItemColor = new Phx.Data.DataColor("#ffd09800");
+                        item_12.ItemColor = new DataColor("#ffd09800");
                         TableExtensionsForTemplates.AddOrSet(singleShapeItem_0, item_12);
                     }
                     #endregion

@@ -49,10 +49,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // Piece 51 uses grading points numbered 13xx and piece 52 uses 23xx. The front and back
         // rows are otherwise built the same way.
         item.IsHorizontal = true;
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 5051;
-        item.MeasurementKey = 5000;
+        item.Key = new Key16(5051);
+        item.MeasurementKey = new Key16(5000);
 
         // The size-specific entry ties this row to the base size GUID. The front rows carry no
         // correction.
@@ -64,15 +64,15 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // pairs here (1321–1322 and 1323–1324) are point pairs that mirror each other in the
         // grading table below.
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 1321;
-        concreteDimensioning.EndGradingPointKey = 1322;
+        concreteDimensioning.StartGradingPointKey = new Key16(1321);
+        concreteDimensioning.EndGradingPointKey = new Key16(1322);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 1323;
-        concreteDimensioning.EndGradingPointKey = 1324;
+        concreteDimensioning.StartGradingPointKey = new Key16(1323);
+        concreteDimensioning.EndGradingPointKey = new Key16(1324);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -85,10 +85,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // Rip width
         item = tableDimensioning.CreateItem();
         item.IsHorizontal = true;
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 5052;
-        item.MeasurementKey = 5000;
+        item.Key = new Key16(5052);
+        item.MeasurementKey = new Key16(5000);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -99,15 +99,15 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2321;
-        concreteDimensioning.EndGradingPointKey = 2322;
+        concreteDimensioning.StartGradingPointKey = new Key16(2321);
+        concreteDimensioning.EndGradingPointKey = new Key16(2322);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2323;
-        concreteDimensioning.EndGradingPointKey = 2324;
+        concreteDimensioning.StartGradingPointKey = new Key16(2323);
+        concreteDimensioning.EndGradingPointKey = new Key16(2324);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -118,27 +118,27 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // front part
         item = tableDimensioning.CreateItem();
         item.IsHorizontal = true;
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
         // 5900 + 51 = 5951. This row spans the pairs 1325–1326 and 1327–1328, which are the points
         // the two top narrowing lines and their mirror lines end on.
-        item.Key = 5951;
-        item.MeasurementKey = 5900;
+        item.Key = new Key16(5951);
+        item.MeasurementKey = new Key16(5900);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 1325;
-        concreteDimensioning.EndGradingPointKey = 1326;
+        concreteDimensioning.StartGradingPointKey = new Key16(1325);
+        concreteDimensioning.EndGradingPointKey = new Key16(1326);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 1327;
-        concreteDimensioning.EndGradingPointKey = 1328;
+        concreteDimensioning.StartGradingPointKey = new Key16(1327);
+        concreteDimensioning.EndGradingPointKey = new Key16(1328);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -149,10 +149,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // back part
         item = tableDimensioning.CreateItem();
         item.IsHorizontal = true;
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 5952;
-        item.MeasurementKey = 5900;
+        item.Key = new Key16(5952);
+        item.MeasurementKey = new Key16(5900);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -161,15 +161,15 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2325;
-        concreteDimensioning.EndGradingPointKey = 2326;
+        concreteDimensioning.StartGradingPointKey = new Key16(2325);
+        concreteDimensioning.EndGradingPointKey = new Key16(2326);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2327;
-        concreteDimensioning.EndGradingPointKey = 2328;
+        concreteDimensioning.StartGradingPointKey = new Key16(2327);
+        concreteDimensioning.EndGradingPointKey = new Key16(2328);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -180,10 +180,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // front part
         item = tableDimensioning.CreateItem();
         item.IsHorizontal = true;
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 6151;
-        item.MeasurementKey = 6100;
+        item.Key = new Key16(6151);
+        item.MeasurementKey = new Key16(6100);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -192,8 +192,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         concreteDimensioning = item.CreateConcreteDimensioningData();
         // The first pair of the armhole measurement is offset by -4. The second pair (1303–1304)
         // is taken unchanged.
-        concreteDimensioning.StartGradingPointKey = 1301;
-        concreteDimensioning.EndGradingPointKey = 1302;
+        concreteDimensioning.StartGradingPointKey = new Key16(1301);
+        concreteDimensioning.EndGradingPointKey = new Key16(1302);
         concreteDimensioning.Factor = 1;
         // The same -4 offset is used on the 15000 length rows, which also start at grading point
         // 1301.
@@ -201,8 +201,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 1303;
-        concreteDimensioning.EndGradingPointKey = 1304;
+        concreteDimensioning.StartGradingPointKey = new Key16(1303);
+        concreteDimensioning.EndGradingPointKey = new Key16(1304);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -213,10 +213,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // back part
         item = tableDimensioning.CreateItem();
         item.IsHorizontal = true;
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 6152;
-        item.MeasurementKey = 6100;
+        item.Key = new Key16(6152);
+        item.MeasurementKey = new Key16(6100);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -225,15 +225,15 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2301;
-        concreteDimensioning.EndGradingPointKey = 2302;
+        concreteDimensioning.StartGradingPointKey = new Key16(2301);
+        concreteDimensioning.EndGradingPointKey = new Key16(2302);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = -4;
         item.AddConcreteDimensioningData(concreteDimensioning);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2303;
-        concreteDimensioning.EndGradingPointKey = 2304;
+        concreteDimensioning.StartGradingPointKey = new Key16(2303);
+        concreteDimensioning.EndGradingPointKey = new Key16(2304);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 0;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -244,10 +244,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item = tableDimensioning.CreateItem();
         // IsHorizontal is not set for the 7000, 8900 and 15000 rows, so they keep the item's
         // default value.
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 7051;
-        item.MeasurementKey = 7000;
+        item.Key = new Key16(7051);
+        item.MeasurementKey = new Key16(7000);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -256,8 +256,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         concreteDimensioning = item.CreateConcreteDimensioningData();
         // This row measures within the right half, from 1326 to 1328, with an offset of 6. It has
         // a single concrete entry.
-        concreteDimensioning.StartGradingPointKey = 1326;
-        concreteDimensioning.EndGradingPointKey = 1328;
+        concreteDimensioning.StartGradingPointKey = new Key16(1326);
+        concreteDimensioning.EndGradingPointKey = new Key16(1328);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 6;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -267,18 +267,18 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
 
         // back part
         item = tableDimensioning.CreateItem();
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 7052;
-        item.MeasurementKey = 7000;
+        item.Key = new Key16(7052);
+        item.MeasurementKey = new Key16(7000);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2326;
-        concreteDimensioning.EndGradingPointKey = 2328;
+        concreteDimensioning.StartGradingPointKey = new Key16(2326);
+        concreteDimensioning.EndGradingPointKey = new Key16(2328);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 6;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -288,10 +288,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // Merk Salutation / Remarked slueve cap
         // front part
         item = tableDimensioning.CreateItem();
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 8951;
-        item.MeasurementKey = 8900;
+        item.Key = new Key16(8951);
+        item.MeasurementKey = new Key16(8900);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -300,8 +300,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         concreteDimensioning = item.CreateConcreteDimensioningData();
         // The start point is 1324 and the end point is 1322, so this row runs the reverse way
         // compared with the 5000 pair 1321–1322. It has an offset of 4.
-        concreteDimensioning.StartGradingPointKey = 1324;
-        concreteDimensioning.EndGradingPointKey = 1322;
+        concreteDimensioning.StartGradingPointKey = new Key16(1324);
+        concreteDimensioning.EndGradingPointKey = new Key16(1322);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 4;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -311,18 +311,18 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
 
         // back part
         item = tableDimensioning.CreateItem();
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 8952;
-        item.MeasurementKey = 8900;
+        item.Key = new Key16(8952);
+        item.MeasurementKey = new Key16(8900);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2324;
-        concreteDimensioning.EndGradingPointKey = 2322;
+        concreteDimensioning.StartGradingPointKey = new Key16(2324);
+        concreteDimensioning.EndGradingPointKey = new Key16(2322);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = 4;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -334,12 +334,12 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         // length of front
         // front part
         item = tableDimensioning.CreateItem();
-        item.FabricPieceKey = 51;
+        item.FabricPieceKey = new Key16(51);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 15051;
+        item.Key = new Key16(15051);
         // This row uses FormulaKey instead of MeasurementKey. The key rule still applies: 15000 +
         // 51 = 15051.
-        item.FormulaKey = 15000;
+        item.FormulaKey = new Key16(15000);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -351,8 +351,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         concreteDimensioning = item.CreateConcreteDimensioningData();
         // This row spans from the armhole start point 1301 to the top-left point 1327, with an
         // offset of -4.
-        concreteDimensioning.StartGradingPointKey = 1301;
-        concreteDimensioning.EndGradingPointKey = 1327;
+        concreteDimensioning.StartGradingPointKey = new Key16(1301);
+        concreteDimensioning.EndGradingPointKey = new Key16(1327);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = -4;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -362,10 +362,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
 
         // back part
         item = tableDimensioning.CreateItem();
-        item.FabricPieceKey = 52;
+        item.FabricPieceKey = new Key16(52);
         item.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item.Key = 15052;
-        item.FormulaKey = 15000;
+        item.Key = new Key16(15052);
+        item.FormulaKey = new Key16(15000);
 
         dimensioningSize = item.CreateSizeSpecificDimensioningData();
         dimensioningSize.ShapeSizeId = new System.Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -374,8 +374,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
         item.AddSizeSpecificDimensioningData(dimensioningSize);
 
         concreteDimensioning = item.CreateConcreteDimensioningData();
-        concreteDimensioning.StartGradingPointKey = 2301;
-        concreteDimensioning.EndGradingPointKey = 2327;
+        concreteDimensioning.StartGradingPointKey = new Key16(2301);
+        concreteDimensioning.EndGradingPointKey = new Key16(2327);
         concreteDimensioning.Factor = 1;
         concreteDimensioning.Offset = -4;
         item.AddConcreteDimensioningData(concreteDimensioning);
@@ -393,228 +393,228 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         // The dependency is created from this item but only takes effect once it is added.
         // Orientation and partner must be set before AddDependency.
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1328;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1328);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
         // The key is set after the dependency is attached. It must be set before AddOrSet, because
         // it names the point whose partner is 1328.
-        item_extra1.Key = 1327;
+        item_extra1.Key = new Key16(1327);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1326;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1326);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1325;
+        item_extra1.Key = new Key16(1325);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1324;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1324);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1323;
+        item_extra1.Key = new Key16(1323);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1322;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1322);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1321;
+        item_extra1.Key = new Key16(1321);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1327;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1327);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1328;
+        item_extra1.Key = new Key16(1328);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1325;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1325);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1326;
+        item_extra1.Key = new Key16(1326);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1323;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1323);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1324;
+        item_extra1.Key = new Key16(1324);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 51;
+        item_extra1.FabricPieceKey = new Key16(51);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 1321;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(1321);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 1322;
+        item_extra1.Key = new Key16(1322);
 
         tableGradingPoint.AddOrSet(item_extra1);
         // back
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2328;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2328);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2327;
+        item_extra1.Key = new Key16(2327);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2326;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2326);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2325;
+        item_extra1.Key = new Key16(2325);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2324;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2324);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2323;
+        item_extra1.Key = new Key16(2323);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2322;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2322);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2321;
+        item_extra1.Key = new Key16(2321);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2327;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2327);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2328;
+        item_extra1.Key = new Key16(2328);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2325;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2325);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2326;
+        item_extra1.Key = new Key16(2326);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2323;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2323);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2324;
+        item_extra1.Key = new Key16(2324);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
 
         item_extra1 = tableGradingPoint.CreateItem();
-        item_extra1.FabricPieceKey = 52;
+        item_extra1.FabricPieceKey = new Key16(52);
 
         dependency_extra1 = item_extra1.CreateDependency(GradingPointDependendyKind.Mirror);
 
         dependency_extra1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependency_extra1.KindMirrorGradingPointMirrored = 2321;
+        dependency_extra1.KindMirrorGradingPointMirrored = new Key16(2321);
         item_extra1.AddDependency(dependency_extra1);
         item_extra1.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        item_extra1.Key = 2322;
+        item_extra1.Key = new Key16(2322);
 
         tableGradingPoint.AddOrSet(item_extra1);
 
@@ -653,7 +653,7 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             // The front and back are both created with the same dimension, 150 by 187.
             singleShape.SetDimension(150, 187);
             singleShape.ShapeInputType = ShapeInputType.Grading;
-            singleShape.FabricPieceKey = 51;
+            singleShape.FabricPieceKey = new Key16(51);
 
             IShapeElementData shapeElement = singleShape.BaseShapeElement;
 
@@ -664,14 +664,14 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             // by the right-half lines 32800, 32600, 32400, 32200. Each right-half key is its left
             // partner plus 100, and each line ends on the mirror partner of its left line's
             // grading point.
-            shapeElement.AddShapeLineKey(32700);
-            shapeElement.AddShapeLineKey(32500);
-            shapeElement.AddShapeLineKey(32300);
-            shapeElement.AddShapeLineKey(32100);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.AddShapeLineKey(new Key16(32700));
+            shapeElement.AddShapeLineKey(new Key16(32500));
+            shapeElement.AddShapeLineKey(new Key16(32300));
+            shapeElement.AddShapeLineKey(new Key16(32100));
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
 
             ITableRefShapeLine tableShapeLine = singleShape.TableShapeLine;
@@ -696,8 +696,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1327;
-            shapeLine1.Key = 32700;
+            shapeLine1.GradingPointKey = new Key16(1327);
+            shapeLine1.Key = new Key16(32700);
             shapeLine1.ItemColor = new DataColor("#ff80ff00");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -721,8 +721,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.SteppingFactorHandKnitting = 0;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1325;
-            shapeLine1.Key = 32500;
+            shapeLine1.GradingPointKey = new Key16(1325);
+            shapeLine1.Key = new Key16(32500);
             shapeLine1.ItemColor = new DataColor("#ff00c0ff");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -747,11 +747,11 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1323;
+            shapeLine1.GradingPointKey = new Key16(1323);
 
             shapeLine1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeLine1.Key = 32300;
+            shapeLine1.Key = new Key16(32300);
             shapeLine1.ItemColor = new DataColor("#ff4040e0");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -775,9 +775,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.SteppingFactorHandKnitting = 0;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1321;
+            shapeLine1.GradingPointKey = new Key16(1321);
 
-            shapeLine1.Key = 32100;
+            shapeLine1.Key = new Key16(32100);
             shapeLine1.ItemColor = new DataColor("#ff40a080");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -803,9 +803,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1328;
+            shapeRightHalf1.GradingPointKey = new Key16(1328);
 
-            shapeRightHalf1.Key = 32800;
+            shapeRightHalf1.Key = new Key16(32800);
             shapeRightHalf1.ItemColor = new DataColor("#ff808080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -826,9 +826,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1326;
+            shapeRightHalf1.GradingPointKey = new Key16(1326);
 
-            shapeRightHalf1.Key = 32600;
+            shapeRightHalf1.Key = new Key16(32600);
             shapeRightHalf1.ItemColor = new DataColor("#ffa0a0e0");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -850,10 +850,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1324;
+            shapeRightHalf1.GradingPointKey = new Key16(1324);
             shapeRightHalf1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeRightHalf1.Key = 32400;
+            shapeRightHalf1.Key = new Key16(32400);
             shapeRightHalf1.ItemColor = new DataColor("#ff408080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -876,9 +876,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1322;
+            shapeRightHalf1.GradingPointKey = new Key16(1322);
 
-            shapeRightHalf1.Key = 32200;
+            shapeRightHalf1.Key = new Key16(32200);
             shapeRightHalf1.ItemColor = new DataColor("#ffd09800");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -899,14 +899,14 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             // The four left lines are each inserted relative to the same anchor, while the
             // right-half lines are appended at the end. This keeps the outline order of the new
             // piece, except for how the lines sit around the lines already present.
-            shapeElement.InsertShapeLineKey(32700, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32500, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32300, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32100, keyExistingLine);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.InsertShapeLineKey(new Key16(32700), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32500), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32300), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32100), keyExistingLine);
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
 
             ITableRefShapeLine tableShapeLine = singleShape.TableShapeLine;
@@ -929,8 +929,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1327;
-            shapeLine1.Key = 32700;
+            shapeLine1.GradingPointKey = new Key16(1327);
+            shapeLine1.Key = new Key16(32700);
             shapeLine1.ItemColor = new DataColor("#ff80ff00");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -952,8 +952,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.SteppingFactorHandKnitting = 0;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1325;
-            shapeLine1.Key = 32500;
+            shapeLine1.GradingPointKey = new Key16(1325);
+            shapeLine1.Key = new Key16(32500);
             shapeLine1.ItemColor = new DataColor("#ff00c0ff");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -976,10 +976,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1323;
+            shapeLine1.GradingPointKey = new Key16(1323);
             shapeLine1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeLine1.Key = 32300;
+            shapeLine1.Key = new Key16(32300);
             shapeLine1.ItemColor = new DataColor("#ff4040e0");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -1003,9 +1003,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine1.SteppingFactorHandKnitting = 0;
             shapeLine1.IsDynamicLineFunction = true;
 
-            shapeLine1.GradingPointKey = 1321;
+            shapeLine1.GradingPointKey = new Key16(1321);
 
-            shapeLine1.Key = 32100;
+            shapeLine1.Key = new Key16(32100);
             shapeLine1.ItemColor = new DataColor("#ff40a080");
 
             tableShapeLine.AddOrSet(shapeLine1);
@@ -1028,9 +1028,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1328;
+            shapeRightHalf1.GradingPointKey = new Key16(1328);
 
-            shapeRightHalf1.Key = 32800;
+            shapeRightHalf1.Key = new Key16(32800);
             shapeRightHalf1.ItemColor = new DataColor("#ff808080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1051,9 +1051,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1326;
+            shapeRightHalf1.GradingPointKey = new Key16(1326);
 
-            shapeRightHalf1.Key = 32600;
+            shapeRightHalf1.Key = new Key16(32600);
             shapeRightHalf1.ItemColor = new DataColor("#ffa0a0e0");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1075,10 +1075,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1324;
+            shapeRightHalf1.GradingPointKey = new Key16(1324);
             shapeRightHalf1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeRightHalf1.Key = 32400;
+            shapeRightHalf1.Key = new Key16(32400);
             shapeRightHalf1.ItemColor = new DataColor("#ff408080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1099,9 +1099,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 1322;
+            shapeRightHalf1.GradingPointKey = new Key16(1322);
 
-            shapeRightHalf1.Key = 32200;
+            shapeRightHalf1.Key = new Key16(32200);
             shapeRightHalf1.ItemColor = new DataColor("#ffd09800");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1123,20 +1123,20 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             singleShape.CreateBaseShapeElement();
             singleShape.SetDimension(150, 187);
             singleShape.ShapeInputType = ShapeInputType.Grading;
-            singleShape.FabricPieceKey = 52;
+            singleShape.FabricPieceKey = new Key16(52);
 
 
             IShapeElementData shapeElement = singleShape.BaseShapeElement;
 
             shapeElement.GeometryMirrorType = MirrorKind.None;
-            shapeElement.AddShapeLineKey(32700);
-            shapeElement.AddShapeLineKey(32500);
-            shapeElement.AddShapeLineKey(32300);
-            shapeElement.AddShapeLineKey(32100);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.AddShapeLineKey(new Key16(32700));
+            shapeElement.AddShapeLineKey(new Key16(32500));
+            shapeElement.AddShapeLineKey(new Key16(32300));
+            shapeElement.AddShapeLineKey(new Key16(32100));
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
 
             ITableRefShapeLine tableShapeLine = singleShape.TableShapeLine;
@@ -1161,8 +1161,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2327;
-            shapeLine2.Key = 32700;
+            shapeLine2.GradingPointKey = new Key16(2327);
+            shapeLine2.Key = new Key16(32700);
             shapeLine2.ItemColor = new DataColor("#ff80ff00");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1184,8 +1184,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.SteppingFactorHandKnitting = 0;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2325;
-            shapeLine2.Key = 32500;
+            shapeLine2.GradingPointKey = new Key16(2325);
+            shapeLine2.Key = new Key16(32500);
             shapeLine2.ItemColor = new DataColor("#ff00c0ff");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1210,11 +1210,11 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2323;
+            shapeLine2.GradingPointKey = new Key16(2323);
 
             shapeLine2.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeLine2.Key = 32300;
+            shapeLine2.Key = new Key16(32300);
             shapeLine2.ItemColor = new DataColor("#ff4040e0");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1238,9 +1238,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.SteppingFactorHandKnitting = 0;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2321;
+            shapeLine2.GradingPointKey = new Key16(2321);
 
-            shapeLine2.Key = 32100;
+            shapeLine2.Key = new Key16(32100);
             shapeLine2.ItemColor = new DataColor("#ff40a080");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1265,9 +1265,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2328;
+            shapeRightHalf1.GradingPointKey = new Key16(2328);
 
-            shapeRightHalf1.Key = 32800;
+            shapeRightHalf1.Key = new Key16(32800);
             shapeRightHalf1.ItemColor = new DataColor("#ff808080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1288,9 +1288,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2326;
+            shapeRightHalf1.GradingPointKey = new Key16(2326);
 
-            shapeRightHalf1.Key = 32600;
+            shapeRightHalf1.Key = new Key16(32600);
             shapeRightHalf1.ItemColor = new DataColor("#ffa0a0e0");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1312,10 +1312,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2324;
+            shapeRightHalf1.GradingPointKey = new Key16(2324);
             shapeRightHalf1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeRightHalf1.Key = 32400;
+            shapeRightHalf1.Key = new Key16(32400);
             shapeRightHalf1.ItemColor = new DataColor("#ff408080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1338,9 +1338,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2322;
+            shapeRightHalf1.GradingPointKey = new Key16(2322);
 
-            shapeRightHalf1.Key = 32200;
+            shapeRightHalf1.Key = new Key16(32200);
             shapeRightHalf1.ItemColor = new DataColor("#ffd09800");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1356,14 +1356,14 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             // the two pieces may be spliced at different anchors.
             keyExistingLine = shapeElement.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
 
-            shapeElement.InsertShapeLineKey(32700, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32500, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32300, keyExistingLine);
-            shapeElement.InsertShapeLineKey(32100, keyExistingLine);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.InsertShapeLineKey(new Key16(32700), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32500), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32300), keyExistingLine);
+            shapeElement.InsertShapeLineKey(new Key16(32100), keyExistingLine);
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
 
             ITableRefShapeLine tableShapeLine = singleShape.TableShapeLine;
@@ -1385,8 +1385,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2327;
-            shapeLine2.Key = 32700;
+            shapeLine2.GradingPointKey = new Key16(2327);
+            shapeLine2.Key = new Key16(32700);
             shapeLine2.ItemColor = new DataColor("#ff80ff00");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1408,8 +1408,8 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.SteppingFactorHandKnitting = 0;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2325;
-            shapeLine2.Key = 32500;
+            shapeLine2.GradingPointKey = new Key16(2325);
+            shapeLine2.Key = new Key16(32500);
             shapeLine2.ItemColor = new DataColor("#ff00c0ff");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1432,11 +1432,11 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2323;
+            shapeLine2.GradingPointKey = new Key16(2323);
 
             shapeLine2.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeLine2.Key = 32300;
+            shapeLine2.Key = new Key16(32300);
             shapeLine2.ItemColor = new DataColor("#ff4040e0");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1460,9 +1460,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeLine2.SteppingFactorHandKnitting = 0;
             shapeLine2.IsDynamicLineFunction = true;
 
-            shapeLine2.GradingPointKey = 2321;
+            shapeLine2.GradingPointKey = new Key16(2321);
 
-            shapeLine2.Key = 32100;
+            shapeLine2.Key = new Key16(32100);
             shapeLine2.ItemColor = new DataColor("#ff40a080");
 
             tableShapeLine.AddOrSet(shapeLine2);
@@ -1485,9 +1485,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2328;
+            shapeRightHalf1.GradingPointKey = new Key16(2328);
 
-            shapeRightHalf1.Key = 32800;
+            shapeRightHalf1.Key = new Key16(32800);
             shapeRightHalf1.ItemColor = new DataColor("#ff808080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1508,9 +1508,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2326;
+            shapeRightHalf1.GradingPointKey = new Key16(2326);
 
-            shapeRightHalf1.Key = 32600;
+            shapeRightHalf1.Key = new Key16(32600);
             shapeRightHalf1.ItemColor = new DataColor("#ffa0a0e0");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1532,10 +1532,10 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2324;
+            shapeRightHalf1.GradingPointKey = new Key16(2324);
             shapeRightHalf1.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
 
-            shapeRightHalf1.Key = 32400;
+            shapeRightHalf1.Key = new Key16(32400);
             shapeRightHalf1.ItemColor = new DataColor("#ff408080");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);
@@ -1558,9 +1558,9 @@ public sealed class GksTemplateSetter33 : IGksTemplateSetter
             shapeRightHalf1.SteppingFactorHandKnitting = 0;
             shapeRightHalf1.IsDynamicLineFunction = true;
 
-            shapeRightHalf1.GradingPointKey = 2322;
+            shapeRightHalf1.GradingPointKey = new Key16(2322);
 
-            shapeRightHalf1.Key = 32200;
+            shapeRightHalf1.Key = new Key16(32200);
             shapeRightHalf1.ItemColor = new DataColor("#ffd09800");
 
             tableShapeLine.AddOrSet(shapeRightHalf1);

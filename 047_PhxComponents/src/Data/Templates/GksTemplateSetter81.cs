@@ -30,13 +30,13 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         var tableGridDimensioning = shapeData.Grading.TableDimensioning;
         var dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         // All entries and grading points in this template use the same ShapeTypeControlId.
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
         // Each dimensioning key is the measurement key plus the piece key: 5000 + 51 = 5051, 5900
         // + 52 = 5952, and 8900 + 51 = 8951. Change both together.
-        dimensioning.Key = "5051";
-        dimensioning.MeasurementKey = "5000";
+        dimensioning.Key = Key16.Parse("5051");
+        dimensioning.MeasurementKey = Key16.Parse("5000");
         // The size-specific data ties this entry to the base size Guid. Piece 51 entries in these
         // groups carry no correction.
         var sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
@@ -46,8 +46,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         // Piece 51 uses grading points 13xx. Piece 52 uses the same numbers with a 23 prefix, so
         // 1321 corresponds to 2321. Each span in this group and the 5900 group joins a point to
         // its mirror partner in TableGradingPoint below, so the span crosses the vertical axis.
-        concreteData.StartGradingPointKey = "1321";
-        concreteData.EndGradingPointKey = "1322";
+        concreteData.StartGradingPointKey = Key16.Parse("1321");
+        concreteData.EndGradingPointKey = Key16.Parse("1322");
         // Factor is 1 on every span. Offset is 0 except for the 1301 spans and the 7000 and 8900
         // entries.
         concreteData.Factor = 1;
@@ -57,8 +57,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         // passed to AddConcreteDimensioningData, and reassigning the local does not change what
         // was added.
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "1323";
-        concreteData.EndGradingPointKey = "1324";
+        concreteData.StartGradingPointKey = Key16.Parse("1323");
+        concreteData.EndGradingPointKey = Key16.Parse("1324");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
@@ -67,10 +67,10 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "5052";
-        dimensioning.MeasurementKey = "5000";
+        dimensioning.Key = Key16.Parse("5052");
+        dimensioning.MeasurementKey = Key16.Parse("5000");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         // Only piece 52 gets this correction in the 5000, 5900 and 6100 groups. The 1.5 cm is
@@ -80,14 +80,14 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         sizeSpecificData.CorrectionInStitches = 9;
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2321";
-        concreteData.EndGradingPointKey = "2322";
+        concreteData.StartGradingPointKey = Key16.Parse("2321");
+        concreteData.EndGradingPointKey = Key16.Parse("2322");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2323";
-        concreteData.EndGradingPointKey = "2324";
+        concreteData.StartGradingPointKey = Key16.Parse("2323");
+        concreteData.EndGradingPointKey = Key16.Parse("2324");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
@@ -95,46 +95,46 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
 
         dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "5951";
-        dimensioning.MeasurementKey = "5900";
+        dimensioning.Key = Key16.Parse("5951");
+        dimensioning.MeasurementKey = Key16.Parse("5900");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "1325";
-        concreteData.EndGradingPointKey = "1326";
+        concreteData.StartGradingPointKey = Key16.Parse("1325");
+        concreteData.EndGradingPointKey = Key16.Parse("1326");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "1327";
-        concreteData.EndGradingPointKey = "1328";
+        concreteData.StartGradingPointKey = Key16.Parse("1327");
+        concreteData.EndGradingPointKey = Key16.Parse("1328");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "5952";
-        dimensioning.MeasurementKey = "5900";
+        dimensioning.Key = Key16.Parse("5952");
+        dimensioning.MeasurementKey = Key16.Parse("5900");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         sizeSpecificData.CorrectionInCm = 1.5;
         sizeSpecificData.CorrectionInStitches = 9;
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2325";
-        concreteData.EndGradingPointKey = "2326";
+        concreteData.StartGradingPointKey = Key16.Parse("2325");
+        concreteData.EndGradingPointKey = Key16.Parse("2326");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2327";
-        concreteData.EndGradingPointKey = "2328";
+        concreteData.StartGradingPointKey = Key16.Parse("2327");
+        concreteData.EndGradingPointKey = Key16.Parse("2328");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
@@ -142,48 +142,48 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
 
         dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "6151";
-        dimensioning.MeasurementKey = "6100";
+        dimensioning.Key = Key16.Parse("6151");
+        dimensioning.MeasurementKey = Key16.Parse("6100");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "1301";
-        concreteData.EndGradingPointKey = "1302";
+        concreteData.StartGradingPointKey = Key16.Parse("1301");
+        concreteData.EndGradingPointKey = Key16.Parse("1302");
         concreteData.Factor = 1;
         // Offset -4 applies only to the 1301 to 1302 span. The 1303 to 1304 span of the same entry
         // keeps 0. Piece 52 uses the same offset on 2301 to 2302.
         concreteData.Offset = -4;
         dimensioning.AddConcreteDimensioningData(concreteData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "1303";
-        concreteData.EndGradingPointKey = "1304";
+        concreteData.StartGradingPointKey = Key16.Parse("1303");
+        concreteData.EndGradingPointKey = Key16.Parse("1304");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
         dimensioning.IsHorizontal = true;
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "6152";
-        dimensioning.MeasurementKey = "6100";
+        dimensioning.Key = Key16.Parse("6152");
+        dimensioning.MeasurementKey = Key16.Parse("6100");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         sizeSpecificData.CorrectionInCm = 1.5;
         sizeSpecificData.CorrectionInStitches = 9;
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2301";
-        concreteData.EndGradingPointKey = "2302";
+        concreteData.StartGradingPointKey = Key16.Parse("2301");
+        concreteData.EndGradingPointKey = Key16.Parse("2302");
         concreteData.Factor = 1;
         concreteData.Offset = -4;
         dimensioning.AddConcreteDimensioningData(concreteData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2303";
-        concreteData.EndGradingPointKey = "2304";
+        concreteData.StartGradingPointKey = Key16.Parse("2303");
+        concreteData.EndGradingPointKey = Key16.Parse("2304");
         concreteData.Factor = 1;
         concreteData.Offset = 0;
         dimensioning.AddConcreteDimensioningData(concreteData);
@@ -192,80 +192,80 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         dimensioning = tableGridDimensioning.CreateItem();
         // IsHorizontal is not assigned here, unlike in the 5000, 5900 and 6100 groups. This entry
         // and the 8900 and 15000 entries keep whatever value CreateItem gives them.
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "7051";
-        dimensioning.MeasurementKey = "7000";
+        dimensioning.Key = Key16.Parse("7051");
+        dimensioning.MeasurementKey = Key16.Parse("7000");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
         // Both ends are right-hand points (1326 and 1328). Their left-hand partners, 1325 and
         // 1327, are linked to them only through the mirror dependencies below.
-        concreteData.StartGradingPointKey = "1326";
-        concreteData.EndGradingPointKey = "1328";
+        concreteData.StartGradingPointKey = Key16.Parse("1326");
+        concreteData.EndGradingPointKey = Key16.Parse("1328");
         concreteData.Factor = 1;
         // Offset 6 on the 1326 to 1328 span has the same value as piece 52 on 2326 to 2328.
         concreteData.Offset = 6;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "7052";
-        dimensioning.MeasurementKey = "7000";
+        dimensioning.Key = Key16.Parse("7052");
+        dimensioning.MeasurementKey = Key16.Parse("7000");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2326";
-        concreteData.EndGradingPointKey = "2328";
+        concreteData.StartGradingPointKey = Key16.Parse("2326");
+        concreteData.EndGradingPointKey = Key16.Parse("2328");
         concreteData.Factor = 1;
         concreteData.Offset = 6;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
 
         dimensioning = tableGridDimensioning.CreateItem();
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "8951";
-        dimensioning.MeasurementKey = "8900";
+        dimensioning.Key = Key16.Parse("8951");
+        dimensioning.MeasurementKey = Key16.Parse("8900");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
         // The span starts at the higher key, running from 1324 down to 1322. This is the reverse
         // of the 5000 spans. Both ends are right-hand points.
-        concreteData.StartGradingPointKey = "1324";
-        concreteData.EndGradingPointKey = "1322";
+        concreteData.StartGradingPointKey = Key16.Parse("1324");
+        concreteData.EndGradingPointKey = Key16.Parse("1322");
         concreteData.Factor = 1;
         // Offset 4 matches piece 52 on 2324 to 2322.
         concreteData.Offset = 4;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "8952";
-        dimensioning.MeasurementKey = "8900";
+        dimensioning.Key = Key16.Parse("8952");
+        dimensioning.MeasurementKey = Key16.Parse("8900");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2324";
-        concreteData.EndGradingPointKey = "2322";
+        concreteData.StartGradingPointKey = Key16.Parse("2324");
+        concreteData.EndGradingPointKey = Key16.Parse("2322");
         concreteData.Factor = 1;
         concreteData.Offset = 4;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
 
         dimensioning = tableGridDimensioning.CreateItem();
-        dimensioning.FabricPieceKey = "51";
+        dimensioning.FabricPieceKey = Key16.Parse("51");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "15051";
+        dimensioning.Key = Key16.Parse("15051");
         // This entry uses FormulaKey instead of MeasurementKey. Its key follows the same sum as
         // the others: 15000 + 51 = 15051.
-        dimensioning.FormulaKey = "15000";
+        dimensioning.FormulaKey = Key16.Parse("15000");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId =
             new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -277,17 +277,17 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         concreteData = dimensioning.CreateConcreteDimensioningData();
         // The span runs from 1301 to 1327 with Offset -4, the same offset as the 1301 to 1302 span
         // in the 6100 group.
-        concreteData.StartGradingPointKey = "1301";
-        concreteData.EndGradingPointKey = "1327";
+        concreteData.StartGradingPointKey = Key16.Parse("1301");
+        concreteData.EndGradingPointKey = Key16.Parse("1327");
         concreteData.Factor = 1;
         concreteData.Offset = -4;
         dimensioning.AddConcreteDimensioningData(concreteData);
         tableGridDimensioning.AddOrSet(dimensioning);
         dimensioning = tableGridDimensioning.CreateItem();
-        dimensioning.FabricPieceKey = "52";
+        dimensioning.FabricPieceKey = Key16.Parse("52");
         dimensioning.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        dimensioning.Key = "15052";
-        dimensioning.FormulaKey = "15000";
+        dimensioning.Key = Key16.Parse("15052");
+        dimensioning.FormulaKey = Key16.Parse("15000");
         sizeSpecificData = dimensioning.CreateSizeSpecificDimensioningData();
         sizeSpecificData.ShapeSizeId =
             new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -295,8 +295,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         sizeSpecificData.CorrectionInStitches = 2;
         dimensioning.AddSizeSpecificDimensioningData(sizeSpecificData);
         concreteData = dimensioning.CreateConcreteDimensioningData();
-        concreteData.StartGradingPointKey = "2301";
-        concreteData.EndGradingPointKey = "2327";
+        concreteData.StartGradingPointKey = Key16.Parse("2301");
+        concreteData.EndGradingPointKey = Key16.Parse("2327");
         concreteData.Factor = 1;
         concreteData.Offset = -4;
         dimensioning.AddConcreteDimensioningData(concreteData);
@@ -309,168 +309,168 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
         // Grading points are entered odd keys first (1327, 1325, 1323, 1321) and then even keys.
         // This matches the line key order: 32700 to 32100, then 32800 to 32200.
         var gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         // Every mirror pair is registered from both sides: 1327 points to 1328, and 1328 points
         // back to 1327. If one direction is dropped, that point has no mirror dependency of its
         // own.
         var dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1328";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1328");
         gradingPointItem.AddDependency(dependencyItem);
         // ShapeTypeControlId and Key are set after the dependency is attached but before AddOrSet,
         // so the item is complete when the table receives it.
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1327";
+        gradingPointItem.Key = Key16.Parse("1327");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1326";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1326");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1325";
+        gradingPointItem.Key = Key16.Parse("1325");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1324";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1324");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1323";
+        gradingPointItem.Key = Key16.Parse("1323");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1322";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1322");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1321";
+        gradingPointItem.Key = Key16.Parse("1321");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1327";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1327");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1328";
+        gradingPointItem.Key = Key16.Parse("1328");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1325";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1325");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1326";
+        gradingPointItem.Key = Key16.Parse("1326");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1323";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1323");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1324";
+        gradingPointItem.Key = Key16.Parse("1324");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "51";
+        gradingPointItem.FabricPieceKey = Key16.Parse("51");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "1321";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("1321");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "1322";
+        gradingPointItem.Key = Key16.Parse("1322");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2328";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2328");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2327";
+        gradingPointItem.Key = Key16.Parse("2327");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2326";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2326");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2325";
+        gradingPointItem.Key = Key16.Parse("2325");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2324";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2324");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2323";
+        gradingPointItem.Key = Key16.Parse("2323");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2322";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2322");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2321";
+        gradingPointItem.Key = Key16.Parse("2321");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2327";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2327");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2328";
+        gradingPointItem.Key = Key16.Parse("2328");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2325";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2325");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2326";
+        gradingPointItem.Key = Key16.Parse("2326");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2323";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2323");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2324";
+        gradingPointItem.Key = Key16.Parse("2324");
         tables.AddOrSet(gradingPointItem);
 
         gradingPointItem = tables.CreateItem();
-        gradingPointItem.FabricPieceKey = "52";
+        gradingPointItem.FabricPieceKey = Key16.Parse("52");
         dependencyItem = gradingPointItem.CreateDependency(GradingPointDependendyKind.Mirror);
         dependencyItem.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
-        dependencyItem.KindMirrorGradingPointMirrored = "2321";
+        dependencyItem.KindMirrorGradingPointMirrored = Key16.Parse("2321");
         gradingPointItem.AddDependency(dependencyItem);
         gradingPointItem.ShapeTypeControlId = Guid.Parse("0e56a142-affb-47d9-a11e-4ef98d9c9af7");
-        gradingPointItem.Key = "2322";
+        gradingPointItem.Key = Key16.Parse("2322");
         tables.AddOrSet(gradingPointItem);
 
         // The same Guid is written in three places: as SelectedShapeSizeId, as every ShapeSizeId
@@ -497,7 +497,7 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             singleShapeData.CreateBaseShapeElement();
             singleShapeData.SetDimension(150, 187);
             singleShapeData.ShapeInputType = ShapeInputType.Grading;
-            singleShapeData.FabricPieceKey = "51";
+            singleShapeData.FabricPieceKey = Key16.Parse("51");
 
             var shapeElement = singleShapeData.BaseShapeElement;
             // Geometry mirroring is turned off here. The right-hand side gets its own lines,
@@ -507,14 +507,14 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             // 327, and 327 × 100 = 32700. Grading point 2327 gives the same key, so both pieces
             // share line keys and differ only in their grading points. Every key added here needs
             // a line with the same Key in TableShapeLine below.
-            shapeElement.AddShapeLineKey(32700);
-            shapeElement.AddShapeLineKey(32500);
-            shapeElement.AddShapeLineKey(32300);
-            shapeElement.AddShapeLineKey(32100);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.AddShapeLineKey(new Key16(32700));
+            shapeElement.AddShapeLineKey(new Key16(32500));
+            shapeElement.AddShapeLineKey(new Key16(32300));
+            shapeElement.AddShapeLineKey(new Key16(32100));
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
             var tableShapeLine = singleShapeData.TableShapeLine;
             // In piece 51, stitch and cm sizes keep about 3 stitches per cm: 6 stitches over 2 cm,
@@ -535,8 +535,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1327";
-            shapeLine.Key = "32700";
+            shapeLine.GradingPointKey = Key16.Parse("1327");
+            shapeLine.Key = Key16.Parse("32700");
             // Each line key has the same color in both pieces and in both branches. For example,
             // 32700 is always #ff80ff00.
             shapeLine.ItemColor = new DataColor("#ff80ff00");
@@ -554,8 +554,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1325";
-            shapeLine.Key = "32500";
+            shapeLine.GradingPointKey = Key16.Parse("1325");
+            shapeLine.Key = Key16.Parse("32500");
             shapeLine.ItemColor = new DataColor("#ff00c0ff");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -570,11 +570,11 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1323";
+            shapeLine.GradingPointKey = Key16.Parse("1323");
             // MinStepHeightAtEnd is set to 6 only on the widening lines, 32300 and 32400, in every
             // piece and branch.
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32300";
+            shapeLine.Key = Key16.Parse("32300");
             shapeLine.ItemColor = new DataColor("#ff4040e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -587,8 +587,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1321";
-            shapeLine.Key = "32100";
+            shapeLine.GradingPointKey = Key16.Parse("1321");
+            shapeLine.Key = Key16.Parse("32100");
             shapeLine.ItemColor = new DataColor("#ff40a080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -606,8 +606,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1328";
-            shapeLine.Key = "32800";
+            shapeLine.GradingPointKey = Key16.Parse("1328");
+            shapeLine.Key = Key16.Parse("32800");
             shapeLine.ItemColor = new DataColor("#ff808080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -621,8 +621,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1326";
-            shapeLine.Key = "32600";
+            shapeLine.GradingPointKey = Key16.Parse("1326");
+            shapeLine.Key = Key16.Parse("32600");
             shapeLine.ItemColor = new DataColor("#ffa0a0e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -638,9 +638,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1324";
+            shapeLine.GradingPointKey = Key16.Parse("1324");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32400";
+            shapeLine.Key = Key16.Parse("32400");
             shapeLine.ItemColor = new DataColor("#ff408080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -654,8 +654,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1322";
-            shapeLine.Key = "32200";
+            shapeLine.GradingPointKey = Key16.Parse("1322");
+            shapeLine.Key = Key16.Parse("32200");
             shapeLine.ItemColor = new DataColor("#ffd09800");
             tableShapeLine.AddOrSet(shapeLine);
         }
@@ -675,16 +675,16 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             // All four left-half keys are inserted against the same anchor, so their final order
             // depends on how InsertShapeLineKey places each one. The new-piece branch lists them
             // as 32700, 32500, 32300, 32100, and this order should stay the same.
-            shapeElement.InsertShapeLineKey(32700, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32500, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32300, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32100, lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32700), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32500), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32300), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32100), lowestShapePointKey);
             // The right-half keys are appended rather than inserted at the anchor, so in an
             // existing piece they come after every key already there.
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
             // These lines repeat the new-piece branch value for value. A change to any line has to
             // be made in both branches.
@@ -701,8 +701,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1327";
-            shapeLine.Key = "32700";
+            shapeLine.GradingPointKey = Key16.Parse("1327");
+            shapeLine.Key = Key16.Parse("32700");
             shapeLine.ItemColor = new DataColor("#ff80ff00");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -715,8 +715,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1325";
-            shapeLine.Key = "32500";
+            shapeLine.GradingPointKey = Key16.Parse("1325");
+            shapeLine.Key = Key16.Parse("32500");
             shapeLine.ItemColor = new DataColor("#ff00c0ff");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -731,9 +731,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1323";
+            shapeLine.GradingPointKey = Key16.Parse("1323");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32300";
+            shapeLine.Key = Key16.Parse("32300");
             shapeLine.ItemColor = new DataColor("#ff4040e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -746,8 +746,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1321";
-            shapeLine.Key = "32100";
+            shapeLine.GradingPointKey = Key16.Parse("1321");
+            shapeLine.Key = Key16.Parse("32100");
             shapeLine.ItemColor = new DataColor("#ff40a080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -763,8 +763,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1328";
-            shapeLine.Key = "32800";
+            shapeLine.GradingPointKey = Key16.Parse("1328");
+            shapeLine.Key = Key16.Parse("32800");
             shapeLine.ItemColor = new DataColor("#ff808080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -778,8 +778,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1326";
-            shapeLine.Key = "32600";
+            shapeLine.GradingPointKey = Key16.Parse("1326");
+            shapeLine.Key = Key16.Parse("32600");
             shapeLine.ItemColor = new DataColor("#ffa0a0e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -795,9 +795,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1324";
+            shapeLine.GradingPointKey = Key16.Parse("1324");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32400";
+            shapeLine.Key = Key16.Parse("32400");
             shapeLine.ItemColor = new DataColor("#ff408080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -811,8 +811,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "1322";
-            shapeLine.Key = "32200";
+            shapeLine.GradingPointKey = Key16.Parse("1322");
+            shapeLine.Key = Key16.Parse("32200");
             shapeLine.ItemColor = new DataColor("#ffd09800");
             tableShapeLine.AddOrSet(shapeLine);
         }
@@ -826,18 +826,18 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             // Both pieces get the same dimension, 150 by 187.
             singleShapeData.SetDimension(150, 187);
             singleShapeData.ShapeInputType = ShapeInputType.Grading;
-            singleShapeData.FabricPieceKey = "52";
+            singleShapeData.FabricPieceKey = Key16.Parse("52");
 
             var shapeElement = singleShapeData.BaseShapeElement;
             shapeElement.GeometryMirrorType = MirrorKind.None;
-            shapeElement.AddShapeLineKey(32700);
-            shapeElement.AddShapeLineKey(32500);
-            shapeElement.AddShapeLineKey(32300);
-            shapeElement.AddShapeLineKey(32100);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.AddShapeLineKey(new Key16(32700));
+            shapeElement.AddShapeLineKey(new Key16(32500));
+            shapeElement.AddShapeLineKey(new Key16(32300));
+            shapeElement.AddShapeLineKey(new Key16(32100));
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
             var tableShapeLine = singleShapeData.TableShapeLine;
             var shapeLine = tableShapeLine.CreateItem();
@@ -855,8 +855,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2327";
-            shapeLine.Key = "32700";
+            shapeLine.GradingPointKey = Key16.Parse("2327");
+            shapeLine.Key = Key16.Parse("32700");
             shapeLine.ItemColor = new DataColor("#ff80ff00");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -869,8 +869,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.2;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2325";
-            shapeLine.Key = "32500";
+            shapeLine.GradingPointKey = Key16.Parse("2325");
+            shapeLine.Key = Key16.Parse("32500");
             shapeLine.ItemColor = new DataColor("#ff00c0ff");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -885,9 +885,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2323";
+            shapeLine.GradingPointKey = Key16.Parse("2323");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32300";
+            shapeLine.Key = Key16.Parse("32300");
             shapeLine.ItemColor = new DataColor("#ff4040e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -900,8 +900,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2321";
-            shapeLine.Key = "32100";
+            shapeLine.GradingPointKey = Key16.Parse("2321");
+            shapeLine.Key = Key16.Parse("32100");
             shapeLine.ItemColor = new DataColor("#ff40a080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -917,8 +917,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2328";
-            shapeLine.Key = "32800";
+            shapeLine.GradingPointKey = Key16.Parse("2328");
+            shapeLine.Key = Key16.Parse("32800");
             shapeLine.ItemColor = new DataColor("#ff808080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -932,8 +932,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.2;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2326";
-            shapeLine.Key = "32600";
+            shapeLine.GradingPointKey = Key16.Parse("2326");
+            shapeLine.Key = Key16.Parse("32600");
             shapeLine.ItemColor = new DataColor("#ffa0a0e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -949,9 +949,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2324";
+            shapeLine.GradingPointKey = Key16.Parse("2324");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32400";
+            shapeLine.Key = Key16.Parse("32400");
             shapeLine.ItemColor = new DataColor("#ff408080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -965,8 +965,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2322";
-            shapeLine.Key = "32200";
+            shapeLine.GradingPointKey = Key16.Parse("2322");
+            shapeLine.Key = Key16.Parse("32200");
             shapeLine.ItemColor = new DataColor("#ffd09800");
             tableShapeLine.AddOrSet(shapeLine);
         }
@@ -980,14 +980,14 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             // Piece 52 uses the same 32xxx line keys as piece 51, so the multiple-of-200 rule
             // finds the first right-half key here too (32200 % 200 = 0, 32100 % 200 = 100).
             var lowestShapePointKey = shapeElement.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
-            shapeElement.InsertShapeLineKey(32700, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32500, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32300, lowestShapePointKey);
-            shapeElement.InsertShapeLineKey(32100, lowestShapePointKey);
-            shapeElement.AddShapeLineKey(32800);
-            shapeElement.AddShapeLineKey(32600);
-            shapeElement.AddShapeLineKey(32400);
-            shapeElement.AddShapeLineKey(32200);
+            shapeElement.InsertShapeLineKey(new Key16(32700), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32500), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32300), lowestShapePointKey);
+            shapeElement.InsertShapeLineKey(new Key16(32100), lowestShapePointKey);
+            shapeElement.AddShapeLineKey(new Key16(32800));
+            shapeElement.AddShapeLineKey(new Key16(32600));
+            shapeElement.AddShapeLineKey(new Key16(32400));
+            shapeElement.AddShapeLineKey(new Key16(32200));
 
             // These lines repeat the new-piece branch for piece 52 value for value, including the
             // piece 52 cm values. Keep both branches the same.
@@ -1004,8 +1004,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2327";
-            shapeLine.Key = "32700";
+            shapeLine.GradingPointKey = Key16.Parse("2327");
+            shapeLine.Key = Key16.Parse("32700");
             shapeLine.ItemColor = new DataColor("#ff80ff00");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1018,8 +1018,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.2;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2325";
-            shapeLine.Key = "32500";
+            shapeLine.GradingPointKey = Key16.Parse("2325");
+            shapeLine.Key = Key16.Parse("32500");
             shapeLine.ItemColor = new DataColor("#ff00c0ff");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1034,9 +1034,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2323";
+            shapeLine.GradingPointKey = Key16.Parse("2323");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32300";
+            shapeLine.Key = Key16.Parse("32300");
             shapeLine.ItemColor = new DataColor("#ff4040e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1049,8 +1049,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2321";
-            shapeLine.Key = "32100";
+            shapeLine.GradingPointKey = Key16.Parse("2321");
+            shapeLine.Key = Key16.Parse("32100");
             shapeLine.ItemColor = new DataColor("#ff40a080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1067,8 +1067,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2328";
-            shapeLine.Key = "32800";
+            shapeLine.GradingPointKey = Key16.Parse("2328");
+            shapeLine.Key = Key16.Parse("32800");
             shapeLine.ItemColor = new DataColor("#ff808080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1083,8 +1083,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.2;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2326";
-            shapeLine.Key = "32600";
+            shapeLine.GradingPointKey = Key16.Parse("2326");
+            shapeLine.Key = Key16.Parse("32600");
             shapeLine.ItemColor = new DataColor("#ffa0a0e0");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1101,9 +1101,9 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2324";
+            shapeLine.GradingPointKey = Key16.Parse("2324");
             shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 6;
-            shapeLine.Key = "32400";
+            shapeLine.Key = Key16.Parse("32400");
             shapeLine.ItemColor = new DataColor("#ff408080");
             tableShapeLine.AddOrSet(shapeLine);
             shapeLine = tableShapeLine.CreateItem();
@@ -1118,8 +1118,8 @@ public sealed class GksTemplateSetter81 : IGksTemplateSetter
             shapeLine.LineSizeYInCm = 3.5;
             shapeLine.SteppingFactorHandKnitting = 0;
             shapeLine.IsDynamicLineFunction = true;
-            shapeLine.GradingPointKey = "2322";
-            shapeLine.Key = "32200";
+            shapeLine.GradingPointKey = Key16.Parse("2322");
+            shapeLine.Key = Key16.Parse("32200");
             shapeLine.ItemColor = new DataColor("#ffd09800");
             tableShapeLine.AddOrSet(shapeLine);
         }
