@@ -418,16 +418,16 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
 
         // Every insert uses the same anchor, so their relative order is set by call order. Keep
         // 34300, 34301, 34500, 34700 in this sequence.
-        element.InsertShapeLineKey(34300, startAt0);
-        element.InsertShapeLineKey(34301, startAt0);
-        element.InsertShapeLineKey(34500, startAt0);
-        element.InsertShapeLineKey(34700, startAt0);
+        element.InsertShapeLineKey(new Key16(34300), startAt0);
+        element.InsertShapeLineKey(new Key16(34301), startAt0);
+        element.InsertShapeLineKey(new Key16(34500), startAt0);
+        element.InsertShapeLineKey(new Key16(34700), startAt0);
 
         // The right-half keys are appended at the end, in the same order as their left partners.
-        element.AddShapeLineKey(34400);
-        element.AddShapeLineKey(34401);
-        element.AddShapeLineKey(34600);
-        element.AddShapeLineKey(34800);
+        element.AddShapeLineKey(new Key16(34400));
+        element.AddShapeLineKey(new Key16(34401));
+        element.AddShapeLineKey(new Key16(34600));
+        element.AddShapeLineKey(new Key16(34800));
 
         // Every key inserted or appended above needs a matching row in this table.
         var table = singleShape.TableShapeLine;
@@ -439,7 +439,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.JCurve;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -25;
         shapeLine.LineSizeYInStitches = 58;
         shapeLine.LineSizeXInCm = -7.75;
@@ -449,12 +449,12 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.IsDynamicLineFunction = true;
         // This line is graded on left point 1343. Its right twin 34400 uses the mirror partner
         // 1344.
-        shapeLine.GradingPointKey = 1343;
+        shapeLine.GradingPointKey = new Key16(1343);
         shapeLine.CurveParameterForMainLine.StepWidthNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsCurveBindOffAllowed = true;
         shapeLine.CurveParameterForMainLine.MinStepHeightNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsFixedBindOffWidthInStitches = true;
-        shapeLine.Key = 34300;
+        shapeLine.Key = new Key16(34300);
         shapeLine.ItemColor = new DataColor("#ff80c0c0");
         table.AddOrSet(shapeLine);
 
@@ -472,7 +472,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.StitchDensityKey = (Key16)1;
         shapeLine.IsInsertedByBindOffForSubLine = true;
         shapeLine.IsSteppingFactorFixedForSubLine = true;
-        shapeLine.Key = 34301;
+        shapeLine.Key = new Key16(34301);
         shapeLine.ItemColor = new DataColor("#ffa4ffa4");
         table.AddOrSet(shapeLine);
 
@@ -483,7 +483,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -25;
         shapeLine.LineSizeYInStitches = 58;
         shapeLine.LineSizeXInCm = -7.75;
@@ -491,12 +491,12 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 1344;
+        shapeLine.GradingPointKey = new Key16(1344);
         shapeLine.CurveParameterForMainLine.StepWidthNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsCurveBindOffAllowed = true;
         shapeLine.CurveParameterForMainLine.MinStepHeightNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsFixedBindOffWidthInStitches = true;
-        shapeLine.Key = 34400;
+        shapeLine.Key = new Key16(34400);
         shapeLine.ItemColor = new DataColor("#ffff40c0");
         table.AddOrSet(shapeLine);
 
@@ -515,7 +515,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.StitchDensityKey = (Key16)1;
         shapeLine.IsInsertedByBindOffForSubLine = true;
         shapeLine.IsSteppingFactorFixedForSubLine = true;
-        shapeLine.Key = 34401;
+        shapeLine.Key = new Key16(34401);
         shapeLine.ItemColor = new DataColor("#ffc0c0ff");
         table.AddOrSet(shapeLine);
 
@@ -526,7 +526,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.AngularOutsideForm;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         // 33 stitches over 10.4 cm is about 3.2 stitches per cm. 29 rows over 7.8 cm is about 3.7
         // rows per cm.
         shapeLine.LineSizeXInStitches = -33;
@@ -535,9 +535,9 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineSizeYInCm = 7.8;
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 1345;
+        shapeLine.GradingPointKey = new Key16(1345);
         shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 2;
-        shapeLine.Key = 34500;
+        shapeLine.Key = new Key16(34500);
         shapeLine.ItemColor = new DataColor("#ffc04000");
         table.AddOrSet(shapeLine);
 
@@ -547,16 +547,16 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -33;
         shapeLine.LineSizeYInStitches = 29;
         shapeLine.LineSizeXInCm = -10.4;
         shapeLine.LineSizeYInCm = 7.8;
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 1346;
+        shapeLine.GradingPointKey = new Key16(1346);
         shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 2;
-        shapeLine.Key = 34600;
+        shapeLine.Key = new Key16(34600);
         shapeLine.ItemColor = new DataColor("#ff8c632b");
         table.AddOrSet(shapeLine);
 
@@ -566,15 +566,15 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.AngularInsideForm;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -19;
         shapeLine.LineSizeYInStitches = 0;
         shapeLine.LineSizeXInCm = -6.0;
         shapeLine.LineSizeYInCm = 0.0;
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
-        shapeLine.GradingPointKey = 1347;
-        shapeLine.Key = 34700;
+        shapeLine.GradingPointKey = new Key16(1347);
+        shapeLine.Key = new Key16(34700);
         // It shares its colour with 34500, and 34800 shares its colour with 34600.
         shapeLine.ItemColor = new DataColor("#ffc04000");
         table.AddOrSet(shapeLine);
@@ -585,15 +585,15 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -19;
         shapeLine.LineSizeYInStitches = 0;
         shapeLine.LineSizeXInCm = -6.0;
         shapeLine.LineSizeYInCm = 0.0;
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
-        shapeLine.GradingPointKey = 1348;
-        shapeLine.Key = 34800;
+        shapeLine.GradingPointKey = new Key16(1348);
+        shapeLine.Key = new Key16(34800);
         shapeLine.ItemColor = new DataColor("#ff8c632b");
         table.AddOrSet(shapeLine);
 
@@ -604,13 +604,13 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         startAt0 = element.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
 
         // The same anchor rule applies: keep the insert order 34300, 34301, 34500.
-        element.InsertShapeLineKey(34300, startAt0);
-        element.InsertShapeLineKey(34301, startAt0);
-        element.InsertShapeLineKey(34500, startAt0);
+        element.InsertShapeLineKey(new Key16(34300), startAt0);
+        element.InsertShapeLineKey(new Key16(34301), startAt0);
+        element.InsertShapeLineKey(new Key16(34500), startAt0);
 
-        element.AddShapeLineKey(34400);
-        element.AddShapeLineKey(34401);
-        element.AddShapeLineKey(34600);
+        element.AddShapeLineKey(new Key16(34400));
+        element.AddShapeLineKey(new Key16(34401));
+        element.AddShapeLineKey(new Key16(34600));
 
         table = singleShape.TableShapeLine;
 
@@ -619,7 +619,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.JCurve;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -25;
         // This is one row taller than piece 51, 59 instead of 58, and 15.5 cm instead of 15.3 cm.
         shapeLine.LineSizeYInStitches = 59;
@@ -628,12 +628,12 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 2343;
+        shapeLine.GradingPointKey = new Key16(2343);
         shapeLine.CurveParameterForMainLine.StepWidthNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsCurveBindOffAllowed = true;
         shapeLine.CurveParameterForMainLine.MinStepHeightNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsFixedBindOffWidthInStitches = true;
-        shapeLine.Key = 34300;
+        shapeLine.Key = new Key16(34300);
         shapeLine.ItemColor = new DataColor("#ff80c0c0");
         table.AddOrSet(shapeLine);
 
@@ -650,7 +650,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.StitchDensityKey = (Key16)1;
         shapeLine.IsInsertedByBindOffForSubLine = true;
         shapeLine.IsSteppingFactorFixedForSubLine = true;
-        shapeLine.Key = 34301;
+        shapeLine.Key = new Key16(34301);
         shapeLine.ItemColor = new DataColor("#ffa4ffa4");
         table.AddOrSet(shapeLine);
 
@@ -660,7 +660,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -25;
         shapeLine.LineSizeYInStitches = 59;
         shapeLine.LineSizeXInCm = -7.75;
@@ -668,12 +668,12 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.SteppingFactorHandKnitting = 0;
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 2344;
+        shapeLine.GradingPointKey = new Key16(2344);
         shapeLine.CurveParameterForMainLine.StepWidthNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsCurveBindOffAllowed = true;
         shapeLine.CurveParameterForMainLine.MinStepHeightNarrowing = 2;
         shapeLine.CurveParameterForMainLine.IsFixedBindOffWidthInStitches = true;
-        shapeLine.Key = 34400;
+        shapeLine.Key = new Key16(34400);
         shapeLine.ItemColor = new DataColor("#ffff40c0");
         table.AddOrSet(shapeLine);
 
@@ -691,7 +691,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.StitchDensityKey = (Key16)1;
         shapeLine.IsInsertedByBindOffForSubLine = true;
         shapeLine.IsSteppingFactorFixedForSubLine = true;
-        shapeLine.Key = 34401;
+        shapeLine.Key = new Key16(34401);
         shapeLine.ItemColor = new DataColor("#ffc0c0ff");
         table.AddOrSet(shapeLine);
 
@@ -700,7 +700,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.AngularOutsideForm;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         // This line is shallower than on piece 51. It is 34 stitches by 11 rows, or 9.0 cm by 3.0
         // cm, which is about 3.8 stitches and 3.7 rows per cm.
         shapeLine.LineSizeXInStitches = -34;
@@ -712,10 +712,10 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         // twin 34600 uses the same element.
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.BindOff;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 2345;
+        shapeLine.GradingPointKey = new Key16(2345);
         shapeLine.BindOffKnittingElement = UnionKeKeyOrId.Parse("2e94c2d0-5216-4453-8b48-51b2b72e873b");
         shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 2;
-        shapeLine.Key = 34500;
+        shapeLine.Key = new Key16(34500);
         shapeLine.ItemColor = new DataColor("#ffc04000");
         table.AddOrSet(shapeLine);
 
@@ -725,7 +725,7 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLine.LineSteppingXInStitches = 0;
         shapeLine.LineSteppingYInStitches = 0;
-        shapeLine.SteppingFactor = (SteppingFactor)0;
+        shapeLine.SteppingFactor = 0;
         shapeLine.LineSizeXInStitches = -34;
         shapeLine.LineSizeYInStitches = 11;
         shapeLine.LineSizeXInCm = -9.0;
@@ -735,10 +735,10 @@ public sealed class GksTemplateSetter96 : IGksTemplateSetter
         // 2346.
         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.BindOff;
         shapeLine.IsDynamicLineFunction = true;
-        shapeLine.GradingPointKey = 2346;
+        shapeLine.GradingPointKey = new Key16(2346);
         shapeLine.BindOffKnittingElement = UnionKeKeyOrId.Parse("2e94c2d0-5216-4453-8b48-51b2b72e873b");
         shapeLine.CurveParameterForMainLine.MinStepHeightAtEnd = 2;
-        shapeLine.Key = 34600;
+        shapeLine.Key = new Key16(34600);
         shapeLine.ItemColor = new DataColor("#ff8c632b");
         table.AddOrSet(shapeLine);
     }
