@@ -609,14 +609,13 @@ namespace Phx.Components.UI.MainWindow.Service
 				}
 			}
 
-			// other version: no curve parameter popup here (no view of it, nothing opens one), so there is none to close
-			// {
-				// var curveParameterPopup = CurveParameterPopupController.GetPopupContent();
-				// if (curveParameterPopup != null && curveParameterPopup.SingleShapeDataViewModel == singleShapeDataViewModel)
-				// {
-					// CurveParameterPopupController.Close();
-				// }
-			// }
+			{
+				var curveParameterPopup = CurveParameterPopupController.GetPopupContent();
+				if (curveParameterPopup != null && curveParameterPopup.SingleShapeDataViewModel == singleShapeDataViewModel)
+				{
+					CurveParameterPopupController.Close();
+				}
+			}
 		}
 
 		#endregion Methods
