@@ -964,11 +964,11 @@ namespace Phx.Components.Business
             var presserFootWData = rowData.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
 
             var systemSide = presserFootWData.SystemSide;
-            // When the row has no foot type, the circular foot is written into the writable copy,
+            // When the row has no foot type, Undefined (0) is written into the writable copy,
             // so every row yields a key.
             if (!presserFootWData.PresserFootType.HasValue) //only for test database
             {
-                // presserFootWData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot); (other version: PresserFootTypeKind holds no circular foot)
+                presserFootWData.SetPresserFootType(PresserFootTypeKind.Undefined);
             }
             // Items are keyed by foot type alone. The system side comes from the first row that
             // creates the item, and later rows with another side do not change it.
@@ -999,9 +999,9 @@ namespace Phx.Components.Business
             var systemSide = presserFootEData.SystemSide;
             if (!presserFootEData.PresserFootType.HasValue) //only for test database
             {
-                // presserFootEData.SetPresserFootType(PresserFootTypeKind.CircularPresserFoot); (other version: PresserFootTypeKind holds no circular foot)
+                presserFootEData.SetPresserFootType(PresserFootTypeKind.Undefined);
             }
-            // The E data follows the same rules as W: it defaults to the circular foot, is keyed
+            // The E data follows the same rules as W: it defaults to Undefined, is keyed
             // by foot type, and keeps the system side from the first row.
             int key = (int)presserFootEData.PresserFootType!.Value;
 

@@ -8,7 +8,7 @@ namespace Phx.Tests.Business
 {
   // The statistics tool counts, row by row, how often each setting occurs (DataCollector): racking
   // values are counted per value and racking type, with the rows they span; a row whose racking type
-  // is not set counts as half-pitch racking.
+  // is not set counts as half-pitch racking; presser foot data is counted per foot type.
   public class StatisticsDataCollectorTests
   {
     // A row answering the control data it is asked for, and its row number.
@@ -50,6 +50,22 @@ namespace Phx.Tests.Business
       Assert.Equal(new[] { 32, -10 }, items.Keys);
       Assert.Equal((RackingTypeKind.Half, (sbyte)3, 2, 5, 6), (items[32].RackingType, items[32].RelativeValue, items[32].SumCount, items[32].RowRangeInfo.From, items[32].RowRangeInfo.To));
       Assert.Equal((RackingTypeKind.Normal, (sbyte)-1, 1, 7, 7), (items[-10].RackingType, items[-10].RelativeValue, items[-10].SumCount, items[-10].RowRangeInfo.From, items[-10].RowRangeInfo.To));
+    }
+
+    // A row whose presser foot is left on auto has no foot type: it is counted as Undefined (0),
+    // and the cleanup drops that entry, so only rows with a foot type are listed.
+    [Fact]
+    public void PresserFoot_RowWithoutType_CountedAsUndefinedAndCleanedUp()
+    {
+      var row = DispatchProxy.Create<IRowData, Row>();
+      ((Row)(object)row).ControlData[ControlDataKind.PresserFootW] = new ControlDataPresserFootW();
+      var items = new Dictionary<int, IStatisticPresserFootData>();
+
+      DataCollector.CollectPresserFootWData(row, items);
+      Assert.Equal(new[] { (int)PresserFootTypeKind.Undefined }, items.Keys);
+
+      DataCleaner.CleanupPresserFootData(items);
+      Assert.Empty(items);
     }
   }
 }
