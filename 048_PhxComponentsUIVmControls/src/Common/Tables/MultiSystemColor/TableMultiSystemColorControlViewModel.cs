@@ -38,6 +38,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.MultiSystemColorRef;
 using Phx.Extensions;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemColor;
 
@@ -146,11 +147,11 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
             LabelTranslationKey = "Open_ShowUsages_Dialog"
         };
 
-        List<DrawingAttributeKind> showDrawingAttributes = [DrawingAttributeKind.MultiSystemColorBase];
+        List<DrawingAttributeKind> showDrawingAttributes = [DrawingAttributeKind.Color];
 
-        // The empty list and the MultiColTableMultiSystemColor tag link this control to the
+        // The empty list and the TableMultiSystemColors tag link this control to the
         // table-specific drawing attribute that DrawInTable and the Pick methods check.
-        GlobalStatusTableControlViewModel = new GlobalStatusTableControlViewModel(DependencyInjectionFactory.GetInstance<IGlobalStatus>(), showDrawingAttributes, [], PatternProjectDataViewModel, IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor);
+        GlobalStatusTableControlViewModel = new GlobalStatusTableControlViewModel(DependencyInjectionFactory.GetInstance<IGlobalStatus>(), showDrawingAttributes, [], PatternProjectDataViewModel, IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors);
 
         // InternalItems must exist before the replay at the next subscription, because that replay
         // adds wrappers to it.
@@ -457,7 +458,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
         // Without an item view model, nothing is added, but the row flags are still re-synced.
         if (wrapperItem.ItemViewModel != null)
         {
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.MultiSystemColorBase, wrapperItem.ItemViewModel.TableItemColorViewModel.DataItem);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Color, wrapperItem.ItemViewModel.TableItemColorViewModel.DataItem);
         }
 
         SyncGlobalStatusToItems();
@@ -617,15 +618,15 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
         // Only a drawing attribute picked in no table or in this table is applied. An attribute
         // belonging to another table is ignored.
         if (GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.None &&
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor)
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors)
         {
             return;
         }
 
 
-        // Nothing is drawn unless the global status holds a color item under MultiSystemColorBase.
+        // Nothing is drawn unless the global status holds a color item under Color.
         // The selected-row update below still runs.
-        if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.MultiSystemColorBase, out object obj) && (obj is ITableItemRefColor globalStatusItem))
+        if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.Color, out object obj) && (obj is ITableItemRefColor globalStatusItem))
         {
             foreach (DataGridCellInfo cellInfo in SelectedDataGridCells)
             {
@@ -648,7 +649,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
                 bool applyGlobalStatusColor = false;
                 switch (globalStatusItem.ColorType)
                 {
-                    case TableColorTypes.Empty:
+                    case TableColorTypes.None:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowEmptyColor;
                         break;
                     case TableColorTypes.YarnColor:
@@ -663,16 +664,16 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
                     case TableColorTypes.PlatingColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowPlatingYarnCarrierColor;
                         break;
-                    case TableColorTypes.TechnicalColor:
+                    case TableColorTypes.TechnicColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowTechnicalColor;
                         break;
-                    case TableColorTypes.PlatingYarnCarrierColor:
+                    case TableColorTypes.PlatingYcColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowPlatingColor;
                         break;
                     case TableColorTypes.MultiSystemColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowMultiSystemColor;
                         break;
-                    case TableColorTypes.MultiSystemYarnCarrierColor:
+                    case TableColorTypes.MultiSystemYcColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowMultiSystemYarnCarrierColor;
                         break;
                 }
@@ -1018,7 +1019,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
         // so DrawInTable in this table accepts the picked color.
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color1ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color1ViewModel.DataItem);
         }
     }
@@ -1032,7 +1033,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color2ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color2ViewModel.DataItem);
         }
     }
@@ -1046,7 +1047,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color3ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color3ViewModel.DataItem);
         }
     }
@@ -1060,7 +1061,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color4ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color4ViewModel.DataItem);
         }
     }
@@ -1074,7 +1075,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color5ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color5ViewModel.DataItem);
         }
     }
@@ -1088,7 +1089,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color6ViewModel: not null } item })
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color6ViewModel.DataItem);
         }
     }
@@ -1102,7 +1103,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel item)
         {
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.MultiColTableMultiSystemColor;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.ItemViewModel.TableItemColorViewModel.DataItem);
         }
     }
@@ -1169,9 +1170,9 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     {
         IColorSelectionDialog colorSelectionDialog = DependencyInjectionFactory.GetInstance<IColorSelectionDialog>();
         colorSelectionDialog.SelectedColor = changeableColor.Color;
-        _ = colorSelectionDialog.DoModal(Application.Current.MainWindow);
+        colorSelectionDialog.DoModal(Application.Current.MainWindow);
         // set SelectedColor only if dialog was answered by apply
-        if (colorSelectionDialog.ExitState == DialogExitState.Apply)
+        if (colorSelectionDialog.ExitState == DialogExitState.OK)
         {
             changeableColor.Color = colorSelectionDialog.SelectedColor;
         }
@@ -1386,7 +1387,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
         using TransactionUnit transactionUnit = new(TransactionId.SetEvenItemsFromTableMultiSystemColor);
         foreach (TableItemMultiSystemColorWrapperViewModel item in items)
         {
-            item.ItemViewModel.MultiSystemKnitting = MultiSystem.EvenCycle;
+            item.ItemViewModel.MultiSystemKnitting = MultiSystem.Even;
         }
     }
 
@@ -1400,7 +1401,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
         using TransactionUnit transactionUnit = new(TransactionId.SetOptimzedItemsFromTableMultiSystemColor);
         foreach (TableItemMultiSystemColorWrapperViewModel item in items)
         {
-            item.ItemViewModel.MultiSystemKnitting = MultiSystem.OptimizedCycle;
+            item.ItemViewModel.MultiSystemKnitting = MultiSystem.Optimized;
         }
     }
 
@@ -1502,7 +1503,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
             var dialog = DependencyInjectionFactory.GetInstance<IUsedInformationDialog>();
 
             dialog.Init(references);
-            _ = dialog.DoModal(Application.Current.MainWindow);
+            dialog.DoModal(Application.Current.MainWindow);
         }
     }
 }
