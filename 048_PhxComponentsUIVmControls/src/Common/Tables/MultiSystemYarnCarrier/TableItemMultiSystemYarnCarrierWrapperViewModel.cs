@@ -492,27 +492,27 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
                             .FirstOrDefault(itm => itm.Key.Equals(TableItemMultiSystemYarnCarrierViewModel.MultiSystemColorKey));
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor1Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor1Key:
                         OnPropertyChanged(() => Slot1ToolTip);
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor2Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor2Key:
                         OnPropertyChanged(() => Slot2ToolTip);
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor3Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor3Key:
                         OnPropertyChanged(() => Slot3ToolTip);
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor4Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor4Key:
                         OnPropertyChanged(() => Slot4ToolTip);
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor5Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor5Key:
                         OnPropertyChanged(() => Slot5ToolTip);
                         break;
 
-                    case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrierColor6Key:
+                    case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor6Key:
                         OnPropertyChanged(() => Slot6ToolTip);
                         break;
                 }

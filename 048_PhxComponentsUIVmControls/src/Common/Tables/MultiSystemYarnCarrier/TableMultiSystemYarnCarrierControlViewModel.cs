@@ -13,6 +13,7 @@ using Phx.Components.UI.VmControls.Common.NewColorSelection;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Resources;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.MultiSystemYarnCarrierRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
@@ -131,8 +132,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
 
             RemoveItemCommand = new ActionRibbonCommand<IEnumerable>(
                 OnRemoveItemCommandExecute,
-                OnRemoveItemCommandCanExecute,
-                useTransaction: true)
+                OnRemoveItemCommandCanExecute
+                /* useTransaction: true - other version: no transaction mode here */)
             {
                 LabelTranslationKey = "RemoveTableControlContextMenu",
                 KeyTipAccessTextKey = "DeleteInputGesture",
@@ -142,8 +143,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
 
             RemoveAllUnusedItemsCommand = new ActionRibbonCommand(
                 OnRemoveAllUnusedItemsCommandExecute,
-                OnRemoveAllUnusedItemsCommandCanExecute,
-                useTransaction: true)
+                OnRemoveAllUnusedItemsCommandCanExecute
+                /* useTransaction: true - other version: no transaction mode here */)
             {
                 LabelTranslationKey = "MeasurementTable_RemoveAllUnusedItems",
             };
@@ -429,7 +430,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
 
             if (wrapperItem.TableItemMultiSystemYarnCarrierViewModel != null)
             {
-                GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.YarnCarrier, wrapperItem.TableItemMultiSystemYarnCarrierViewModel.TableItemColorViewModel.DataItem);
+                GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Color, wrapperItem.TableItemMultiSystemYarnCarrierViewModel.TableItemColorViewModel.DataItem);
             }
 
             SyncGlobalStatusToItems();
@@ -911,7 +912,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
                 // rows out of InternalItems during the loop.
                 foreach (var item in InternalItems.Where(itm => itm.IsMultiSystemYarnCarrierItem && !itm.TableItemMultiSystemYarnCarrierViewModel.IsReferenced).ToArray())
                 {
-                    OnRemoveItemCommandExecute([item]);
+                    OnRemoveItemCommandExecute(new[] { item });
                 }
             }
         }
