@@ -6,7 +6,7 @@ namespace Phx.Tests.Data
 {
   /// <summary>
   /// A customer print layout file (format 2) gives the paper and the header and footer heights;
-  /// a layout of a schema below 6.5 is refused.
+  /// a layout of a schema below 6.5 is refused; a saved layout loads back.
   /// </summary>
   public class CustomerLayoutTests
   {
@@ -39,6 +39,28 @@ namespace Phx.Tests.Data
 
       LoadLayout("<Layout v=\"2\" schema=\"6.4\" a0=\"A4\" />", out loaded);
       Assert.False(loaded);
+    }
+
+    [Fact]
+    public void SavedLayout_LoadsBack()
+    {
+      string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+      try
+      {
+        var layout = DependencyInjectionFactory.GetInstance<ICustomerLayout>();
+        layout.Create("A4");
+        Assert.True(layout.SaveFile(file));
+
+        var loaded = DependencyInjectionFactory.GetInstance<ICustomerLayout>();
+        loaded.Create("A3");
+        Assert.True(loaded.LoadFile(file));
+        Assert.Equal("A4", loaded.PaperId);
+        Assert.True(loaded.IsCustomized);
+      }
+      finally
+      {
+        File.Delete(file);
+      }
     }
   }
 }
