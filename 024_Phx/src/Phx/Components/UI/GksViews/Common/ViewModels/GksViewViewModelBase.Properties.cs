@@ -6,12 +6,14 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.GksViews.Common.Selection;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using Phx.Components.UI.GksViews.Views.ViewSettings;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Extensions;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels;
 
@@ -35,6 +37,11 @@ public abstract partial class GksViewViewModelBase
         ITransactionManager transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
         transactionManager.TransactionStarted += OnTransactionStarted;
         transactionManager.TransactionClosed += OnTransactionClosed;
+        // The shape element list follows the selected fabric piece and the selected element; the
+        // length summary follows the selected shape lines.
+        MixedItemSelectionService.SelectionChanged += MixedItemSelectionServiceOnSelectionChanged;
+        GlobalStatusSelectionService.SelectedShapeElementViewModels.SelectedItemsChanged += SelectedShapeElementViewModelsOnSelectedItemsChanged;
+        GlobalStatusSelectionService.SelectedShapeLineViewModels.SelectedItemsChanged += SelectedTableItemShapeLineViewModelsOnSelectedItemsChanged;
     }
 
     /// <summary>Detaches the view from the transaction manager.</summary>
@@ -44,6 +51,59 @@ public abstract partial class GksViewViewModelBase
         ITransactionManager transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
         transactionManager.TransactionStarted -= OnTransactionStarted;
         transactionManager.TransactionClosed -= OnTransactionClosed;
+        MixedItemSelectionService.SelectionChanged -= MixedItemSelectionServiceOnSelectionChanged;
+        GlobalStatusSelectionService.SelectedShapeElementViewModels.SelectedItemsChanged -= SelectedShapeElementViewModelsOnSelectedItemsChanged;
+        GlobalStatusSelectionService.SelectedShapeLineViewModels.SelectedItemsChanged -= SelectedTableItemShapeLineViewModelsOnSelectedItemsChanged;
+        DetachShapeCollectionViewModelEvents();
+    }
+
+    /// <summary>
+    /// Hooks the change handlers of the pieces to the shown collection: its sizes, fabric pieces,
+    /// grading data and properties, knitting ranges and stitch densities (and each of their items),
+    /// and the yarns and yarn assignments of its project.
+    /// </summary>
+    private void AttachShapeCollectionViewModelEvents()
+    {
+        if (shapeCollectionViewModel?.GradingDataViewModel is not { } gradingDataViewModel)
+        {
+            return;
+        }
+
+        shapeCollectionViewModel.ShapeSizeCollection.AddCollectionChanged(ShapeSizeCollectionChanged);
+        gradingDataViewModel.ItemChanged += GradingDataViewModelOnItemChanged;
+        gradingDataViewModel.GradingPropertiesDataViewModel.ItemChanged += GradingPropertiesDataViewModelOnItemChanged;
+        gradingDataViewModel.TableFabricPieceViewModel.Items.AddCollectionChanged(FabricPieceCollectionChanged);
+        gradingDataViewModel.TableKnittingRangeViewModel.Items.AddCollectionChanged(TableKnittingRangeViewModelCollectionChanged);
+        gradingDataViewModel.TableKnittingRangeViewModel.Items.ForEach(item => item.PropertyChanged += AnyKnittingRangeItemChanged);
+        gradingDataViewModel.TableStitchDensityViewModel.Items.AddCollectionChanged(TableStitchDensityViewModelCollectionChanged);
+        gradingDataViewModel.TableStitchDensityViewModel.Items.ForEach(item => item.PropertyChanged += AnyStitchDensityItemChanged);
+        var patternProjectDataViewModel = shapeCollectionViewModel.PatternProjectDataViewModel;
+        patternProjectDataViewModel.TableYarnViewModel.Items.AddCollectionChanged(TableYarnColorViewModelCollectionChanged);
+        patternProjectDataViewModel.TableYarnViewModel.Items.ForEach(item => item.ItemChanged += AnyYarnColorOrYarnAssignmentChanged);
+        patternProjectDataViewModel.TableYarnToColorAssignmentViewModel.Items.AddCollectionChanged(TableYarnToColorAssignmentViewModelCollectionChanged);
+        patternProjectDataViewModel.TableYarnToColorAssignmentViewModel.Items.ForEach(item => item.ItemChanged += AnyYarnColorOrYarnAssignmentChanged);
+    }
+
+    private void DetachShapeCollectionViewModelEvents()
+    {
+        if (shapeCollectionViewModel?.GradingDataViewModel is not { } gradingDataViewModel)
+        {
+            return;
+        }
+
+        shapeCollectionViewModel.ShapeSizeCollection.RemoveCollectionChanged(ShapeSizeCollectionChanged);
+        gradingDataViewModel.ItemChanged -= GradingDataViewModelOnItemChanged;
+        gradingDataViewModel.GradingPropertiesDataViewModel.ItemChanged -= GradingPropertiesDataViewModelOnItemChanged;
+        gradingDataViewModel.TableFabricPieceViewModel.Items.RemoveCollectionChanged(FabricPieceCollectionChanged);
+        gradingDataViewModel.TableKnittingRangeViewModel.Items.RemoveCollectionChanged(TableKnittingRangeViewModelCollectionChanged);
+        gradingDataViewModel.TableKnittingRangeViewModel.Items.ForEach(item => item.PropertyChanged -= AnyKnittingRangeItemChanged);
+        gradingDataViewModel.TableStitchDensityViewModel.Items.RemoveCollectionChanged(TableStitchDensityViewModelCollectionChanged);
+        gradingDataViewModel.TableStitchDensityViewModel.Items.ForEach(item => item.PropertyChanged -= AnyStitchDensityItemChanged);
+        var patternProjectDataViewModel = shapeCollectionViewModel.PatternProjectDataViewModel;
+        patternProjectDataViewModel.TableYarnViewModel.Items.RemoveCollectionChanged(TableYarnColorViewModelCollectionChanged);
+        patternProjectDataViewModel.TableYarnViewModel.Items.ForEach(item => item.ItemChanged -= AnyYarnColorOrYarnAssignmentChanged);
+        patternProjectDataViewModel.TableYarnToColorAssignmentViewModel.Items.RemoveCollectionChanged(TableYarnToColorAssignmentViewModelCollectionChanged);
+        patternProjectDataViewModel.TableYarnToColorAssignmentViewModel.Items.ForEach(item => item.ItemChanged -= AnyYarnColorOrYarnAssignmentChanged);
     }
 
     /// <summary>The view options of the view.</summary>
@@ -545,7 +605,12 @@ public abstract partial class GksViewViewModelBase
                 return;
             }
 
+            DetachShapeCollectionViewModelEvents();
             shapeCollectionViewModel = value;
+            // The view starts on the size the grading data has selected (as a change of the shape
+            // sizes brings it after a transaction).
+            CurrentSelectedShapeSizeDataViewModel = value?.GradingDataViewModel?.SelectedShapeSizeDataViewModel;
+            AttachShapeCollectionViewModelEvents();
             OnAutoPropertyChanged();
         }
     }
@@ -562,6 +627,9 @@ public abstract partial class GksViewViewModelBase
             }
 
             shapeCollection = value;
+            // Its view model is the one of its project's view model (as the knit explorer finds a
+            // grading shape's).
+            ShapeCollectionViewModel = value is null ? null : Phx.Components.ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(value.PatternProject).ShapeCollectionViewModel;
             OnAutoPropertyChanged();
         }
     }
