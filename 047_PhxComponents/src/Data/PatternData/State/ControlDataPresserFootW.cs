@@ -46,7 +46,7 @@ namespace Phx.Components.Data.PatternData.State {
       public override void Reset() {
          // Zero is the enum's default member, whatever name it has in PresserFootTypeKind.
          this.presserFootTypeKind = 0;
-         // this.systemSide = PresserFootSystemSide.Left; (other version: PresserFootSystemSide holds no Left)
+         this.systemSide = PresserFootSystemSide.Front;
       }
 
       #endregion
