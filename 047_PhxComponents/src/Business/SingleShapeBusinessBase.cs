@@ -136,6 +136,34 @@ namespace Phx.Components.Business
         }
 
         /// <summary>
+        /// The conversion of files older than 3.5 (line shape and grading shape files): every shape
+        /// element without an origin mark gets its origin (its origin grading point, the fabric
+        /// piece's origin for a base element, or a new grading point shared by the element in all
+        /// sizes).
+        /// </summary>
+        internal void CreateShapeElementOriginForAllExistingElements(IShapeCollectionViewModel shapeCollectionViewModel)
+        {
+            var createdOrigins = new Dictionary<(ushort FabricPiece, ushort ShapeElement), Key16>();
+            foreach (var singleShapeDataViewModel in shapeCollectionViewModel.GetAllSingleShapeViewModels())
+            {
+                foreach (var shapeElementDataViewModel in singleShapeDataViewModel.ShapeElementCollection.Where(element => element.OriginShapeMarkPointViewModel == null).ToList())
+                {
+                    var originKey = shapeElementDataViewModel.ShapeElementData.OriginGradingPointKey;
+                    var id = (singleShapeDataViewModel.FabricPieceViewModel.Key.Key, shapeElementDataViewModel.Key.Key);
+                    if (originKey.Key == Key16.Empty.Key)
+                    {
+                        originKey = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base
+                            ? singleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel.Key
+                            : createdOrigins.GetValueOrDefault(id, Key16.Empty);
+                    }
+
+                    CreateOriginForAdditionalShapeElement(shapeElementDataViewModel, ref originKey);
+                    createdOrigins[id] = originKey;
+                }
+            }
+        }
+
+        /// <summary>
         /// Gives an additional shape element its origin: the grading point of the given key, or a
         /// new grading point of the fabric piece (its key is handed back) when none is given, linked
         /// to the element and marked by a free shape mark of the single shape (as the base element's

@@ -537,32 +537,5 @@ namespace Phx.Components.Business.SingleShapeBusiness
 				}
 			}
 		}
-
-		/// <summary>
-		/// The conversion of files older than 3.5: every shape element without an origin mark gets
-		/// its origin (its origin grading point, the fabric piece's origin for a base element, or a
-		/// new grading point shared by the element in all sizes).
-		/// </summary>
-		internal void CreateShapeElementOriginForAllExistingElements(IShapeCollectionViewModel shapeCollectionViewModel)
-		{
-			var createdOrigins = new Dictionary<(ushort FabricPiece, ushort ShapeElement), Key16>();
-			foreach (var singleShapeDataViewModel in shapeCollectionViewModel.GetAllSingleShapeViewModels())
-			{
-				foreach (var shapeElementDataViewModel in singleShapeDataViewModel.ShapeElementCollection.Where(element => element.OriginShapeMarkPointViewModel == null).ToList())
-				{
-					var originKey = shapeElementDataViewModel.ShapeElementData.OriginGradingPointKey;
-					var id = (singleShapeDataViewModel.FabricPieceViewModel.Key.Key, shapeElementDataViewModel.Key.Key);
-					if (originKey.Key == Key16.Empty.Key)
-					{
-						originKey = shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base
-							? singleShapeDataViewModel.FabricPieceViewModel.OriginGradingPointViewModel.Key
-							: createdOrigins.GetValueOrDefault(id, Key16.Empty);
-					}
-
-					CreateOriginForAdditionalShapeElement(shapeElementDataViewModel, ref originKey);
-					createdOrigins[id] = originKey;
-				}
-			}
-		}
 	}
 }
