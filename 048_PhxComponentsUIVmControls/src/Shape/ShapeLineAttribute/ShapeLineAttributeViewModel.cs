@@ -1695,8 +1695,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
 
         public ShapeInputType ShapeInputType
         {
-            // Falls back to width-to-width when no shape is selected.
-            get => SingleShapeDataViewModel?.ShapeInputType ?? ShapeInputType.WidthToWidth;
+            // Falls back to the default input type when no shape is selected.
+            get => SingleShapeDataViewModel?.ShapeInputType ?? default /* ShapeInputType.WidthToWidth (other version) */;
         }
 
         public bool IsVerticalAlwaysToOriginForMainLine

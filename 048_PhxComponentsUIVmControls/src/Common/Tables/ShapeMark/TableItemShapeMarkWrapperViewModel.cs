@@ -234,8 +234,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark {
     }
 
     public ShapeMarkLinePos PositionAtShapeLine {
-      // Left is reported while no item is attached.
-      get => ItemViewModel?.PositionAtShapeLine ?? ShapeMarkLinePos.Left;
+      // The default position is reported while no item is attached.
+      get => ItemViewModel?.PositionAtShapeLine ?? default /* ShapeMarkLinePos.Left (other version) */;
       set {
         if(PositionAtShapeLine != value) {
           TransactionManagerHelper.UseTransaction((TransactionId)TransactionId.ShapeRestriction , ()
