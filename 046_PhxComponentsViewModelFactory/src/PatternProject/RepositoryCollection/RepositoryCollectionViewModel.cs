@@ -161,13 +161,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     if (subItem.Name != string.Empty && subItem.Id != ConstantId.RecycleBinId)
                     {
                         IRepositoryDirectory directory = subItem.RepositoryDirectory;
-                        if (directory.RepositoryItemType == RepositoryItemType.Folder)
+                        if (directory.RepositoryItemType == RepositoryItemType.Directory)
                         {
                             if (directory.IsKnitAndWear == false || Features.IsFeatureEnabled(FeatureKind.WearTour) == true)
                             {
-                                if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment || !directory.IsHiddenCps)
+                                if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ || !directory.IsHiddenCps)
                                 {
-                                    if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment || !directory.IsHiddenCpsDesign)
+                                    if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ || !directory.IsHiddenCpsDesign)
                                     {
                                         GenerateSubFolders(directory);
                                     }
@@ -193,13 +193,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     if (subItem.Name != string.Empty && subItem.Id != ConstantId.RecycleBinId)
                     {
                         IRepositoryDirectory directory = subItem.RepositoryDirectory;
-                        if (directory.RepositoryItemType == RepositoryItemType.Folder)
+                        if (directory.RepositoryItemType == RepositoryItemType.Directory)
                         {
                             if (directory.IsKnitAndWear == false || Features.IsFeatureEnabled(FeatureKind.WearTour) == true)
                             {
-                                if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment || !directory.IsHiddenCps)
+                                if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ || !directory.IsHiddenCps)
                                 {
-                                    if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment || !directory.IsHiddenCpsDesign)
+                                    if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ || !directory.IsHiddenCpsDesign)
                                     {
                                         GenerateSubFolders(directory);
                                     }
@@ -230,19 +230,19 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
             switch (message.Kind)
             {
-                case RepositoryItemBaseDataChangedMessage.ChangeKind.Add:
+                case RepositoryItemBaseDataChangedMessage.ChangeKind.Added:
                     HandleRepositoryAddMessage(repositoryIds);
                     break;
 
-                case RepositoryItemBaseDataChangedMessage.ChangeKind.Remove:
+                case RepositoryItemBaseDataChangedMessage.ChangeKind.Removed:
                     HandleRepositoryRemoveMessage(message);
                     break;
 
-                case RepositoryItemBaseDataChangedMessage.ChangeKind.Move:
+                case RepositoryItemBaseDataChangedMessage.ChangeKind.Moved:
                     HandleRepositoryMoveMessage(repositoryIds);
                     break;
 
-                case RepositoryItemBaseDataChangedMessage.ChangeKind.Change:
+                case RepositoryItemBaseDataChangedMessage.ChangeKind.Changed:
                     HandleRepositoryChangeMessage(repositoryIds);
                     break;
             }
@@ -446,7 +446,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
         {
             switch (messageRepositoryItemType)
             {
-                case RepositoryItemType.Module:
+                case RepositoryItemType.KnittingElement:
                 {
                     var localModule = ParentViewModel.ModuleCollectionViewModel.Collection.FirstOrDefault(itm => itm.Id == repositoryIdsItemId);
                     if (localModule != null) localModule.MetaDataViewModel.IsFromDb = isAddingAction;
@@ -478,7 +478,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     break;
                 }
                 
-                case RepositoryItemType.Yarn:
+                case RepositoryItemType.YarnType:
                 {
                     var localYarn = ParentViewModel.YarnElementCollectionViewModel.YarnTypeCollection.FirstOrDefault(itm => itm.Id == repositoryIdsItemId);
                     if (localYarn != null) localYarn.YarnElementMetaDataViewModel.IsFromDb = isAddingAction;
@@ -514,13 +514,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
             xmlCode += local;
             foreach (var localFolder in folder.Directories)
             {
-                if (localFolder.RepositoryItemType == RepositoryItemType.Folder)
+                if (localFolder.RepositoryItemType == RepositoryItemType.Directory)
                 {
                     if (localFolder.IsKnitAndWear == false || Features.IsFeatureEnabled(FeatureKind.WearTour) == true)
                     {
-                        if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment || !localFolder.IsHiddenCps)
+                        if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ || !localFolder.IsHiddenCps)
                         {
-                            if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment || !localFolder.IsHiddenCpsDesign)
+                            if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ || !localFolder.IsHiddenCpsDesign)
                             {
                                 GenerateSubFolders(localFolder);
                             }
@@ -580,7 +580,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
             AddFolder(knittingActionLocalFolderColorArrangementViewModel);
             knittingActionLocalFolderViewModel.AddSubFolder(knittingActionLocalFolderColorArrangementViewModel);
 
-            knittingActionLocalFolderModuleArrangementViewModel = new KnittingActionLocalFolderKnittingElementTypeViewModel(KnittingElementTypes.KnittingArrangement, Guid.NewGuid());
+            knittingActionLocalFolderModuleArrangementViewModel = new KnittingActionLocalFolderKnittingElementTypeViewModel(KnittingElementTypes.ModuleArrangement, Guid.NewGuid());
             AddFolder(knittingActionLocalFolderModuleArrangementViewModel);
             knittingActionLocalFolderViewModel.AddSubFolder(knittingActionLocalFolderModuleArrangementViewModel);
 
@@ -595,9 +595,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                 switch (moduleType)
                 {
                     case ModuleTypes.Undefined:
-                    case ModuleTypes.HoldingDevice:
-                    case ModuleTypes.NeedleArrangement:
-                    case ModuleTypes.NeedleSelection:
+                    // case ModuleTypes.HoldingDevice: (other version)
+                    // case ModuleTypes.NeedleArrangement: (other version)
+                    // case ModuleTypes.NeedleSelection: (other version)
                         break;
 
                     default:
@@ -616,16 +616,16 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
             foreach (IRepositoryDirectory localFolder in folder.Directories)
             {
-                if (localFolder.RepositoryItemType == RepositoryItemType.Folder)
+                if (localFolder.RepositoryItemType == RepositoryItemType.Directory)
                 {
                     // Knit-and-wear folders appear only with the WearTour feature. Hidden-CPS
                     // folders appear only in CpsDevelopment projects, and hidden-CPS-design
                     // folders appear only outside them. The breadcrumb applies the same rules.
                     if (localFolder.IsKnitAndWear == false || Features.IsFeatureEnabled(FeatureKind.WearTour) == true)
                     {
-                        if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment || !localFolder.IsHiddenCps)
+                        if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ || !localFolder.IsHiddenCps)
                         {
-                            if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment || !localFolder.IsHiddenCpsDesign)
+                            if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ || !localFolder.IsHiddenCpsDesign)
                             {
                                 // The share and customer machine folders and everything below them
                                 // are never loaded into the tree.
@@ -676,19 +676,19 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                 {
                     // Hidden-CPS items are visible only in CpsDevelopment projects, and
                     // hidden-CPS-design items only outside them.
-                    if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment && repositoryItem.IsHiddenCps)
+                    if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ && repositoryItem.IsHiddenCps)
                     {
                         continue;
                     }
 
-                    if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment && repositoryItem.IsHiddenCpsDesign)
+                    if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ && repositoryItem.IsHiddenCpsDesign)
                     {
                         continue;
                     }
 
                     switch (repositoryItem.RepositoryItemType)
                     {
-                        case RepositoryItemType.Module:
+                        case RepositoryItemType.KnittingElement:
                             if (repositoryItem is not IRepositoryModule module)
                             {
                                 continue;
@@ -751,19 +751,19 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
             {
                 foreach (var repositoryItem in folder.RepositoryDirectory.Items)
                 {
-                    if (ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment && repositoryItem.IsHiddenCps)
+                    if (true /* ParentViewModel.ProjectKind != PatternProjectKind.CpsDevelopment: other version */ && repositoryItem.IsHiddenCps)
                     {
                         continue;
                     }
 
-                    if (ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment && repositoryItem.IsHiddenCpsDesign)
+                    if (false /* ParentViewModel.ProjectKind == PatternProjectKind.CpsDevelopment: other version */ && repositoryItem.IsHiddenCpsDesign)
                     {
                         continue;
                     }
 
                     switch (repositoryItem.RepositoryItemType)
                     {
-                        case RepositoryItemType.Module:
+                        case RepositoryItemType.KnittingElement:
                             if (repositoryItem is not IRepositoryModule module)
                             {
                                 continue;
@@ -1015,7 +1015,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
         {
             // Socks projects keep their modules out of this tree, so both adding and removing are
             // skipped.
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Socks)
+            if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Socks: other version */)
             {
                 return;
             }
@@ -1086,12 +1086,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
             var repositoryItem = RepositoryProvider.GetItem(repositoryIds.ItemIdm);
             switch (repositoryItem?.RepositoryItemType)
             {
-                case RepositoryItemType.Folder:
+                case RepositoryItemType.Directory:
                     Folders.OfType<KnittingActionFolderViewModel>().FirstOrDefault(itm => itm.Id == repositoryIds.ItemIdm)?.ReloadRepositoryItem();
                     break;
 
                 case RepositoryItemType.Link:
-                case RepositoryItemType.Module:
+                case RepositoryItemType.KnittingElement:
                 case RepositoryItemType.ColorArrangement:
                 case RepositoryItemType.ModuleArrangement:
                 case RepositoryItemType.PatternElement:
@@ -1167,7 +1167,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
             switch (repositoryItem.RepositoryItemType)
             {
-                case RepositoryItemType.Folder:
+                case RepositoryItemType.Directory:
                     var movedFolder = Folders.OfType<KnittingActionRepositoryFolderViewModel>().FirstOrDefault(itm => itm.Id == repositoryIds.ItemIdm);
                     if (movedFolder != null)
                     {
@@ -1203,7 +1203,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     }
                     break;
 
-                case RepositoryItemType.Module:
+                case RepositoryItemType.KnittingElement:
                 case RepositoryItemType.ModuleArrangement:
                 case RepositoryItemType.NeedleAction:
                 case RepositoryItemType.PatternElement:
@@ -1214,41 +1214,41 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     {
                         switch (realRepositoryElement.KnittingActionKind)
                         {
-                            case KnittingActionKind.Needle:
+                            case KnittingActionKind.RepositoryNeedleAction:
                                 if (realRepositoryElement is NeedleActionRepositoryViewModel needleActionRepositoryViewModel)
                                 {
                                     needleActionRepositoryViewModel.ReloadRepositoryItem(this);
                                 }
                                 break;
 
-                            case KnittingActionKind.Link:
+                            case KnittingActionKind.RepositoryLink:
                                 if (realRepositoryElement is KnittingActionRepositoryLinkViewModel knittingActionRepositoryLinkViewModel)
                                 {
                                     knittingActionRepositoryLinkViewModel.ReloadRepositoryItem(this);
                                 }
                                 break;
 
-                            case KnittingActionKind.Module:
+                            case KnittingActionKind.RepositoryKnittingElement:
                                 if (realRepositoryElement is ModuleRepositoryViewModel moduleRepositoryViewModel)
                                 {
                                     moduleRepositoryViewModel.ReloadRepositoryItem(this);
                                 }
                                 break;
 
-                            case KnittingActionKind.PatternElement:
+                            case KnittingActionKind.RepositoryPatternElement:
                                 if (realRepositoryElement is PatternElementRepositoryViewModel patternElementRepositoryViewModel)
                                 {
                                     patternElementRepositoryViewModel.ReloadRepositoryItem(this);
                                 }
                                 break;
 
-                            case KnittingActionKind.ColorArrangement:
+                            case KnittingActionKind.RepositoryColorArrangement:
                                 if (realRepositoryElement is ColorArrangementRepositoryViewModel colorArrangementRepositoryViewModel)
                                 {
                                     colorArrangementRepositoryViewModel.ReloadRepositoryItem(this);
                                 }
                                 break;
-                            case KnittingActionKind.ModuleArrangement:
+                            case KnittingActionKind.RepositoryKnittingArrangeElement:
                                 if (realRepositoryElement is ModuleArrangementRepositoryViewModel moduleArrangementRepositoryViewModel)
                                 {
                                     moduleArrangementRepositoryViewModel.ReloadRepositoryItem(this);
@@ -1277,7 +1277,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
             switch (message.RepositoryItemType)
             {
-                case RepositoryItemType.Folder:
+                case RepositoryItemType.Directory:
                     var itemModel = Folders.OfType<KnittingActionFolderViewModel>().FirstOrDefault(itm => itm.Id == repositoryIds.ItemIdm);
                     if (itemModel != null)
                     {
@@ -1316,7 +1316,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     }
                     break;
 
-                case RepositoryItemType.Module:
+                case RepositoryItemType.KnittingElement:
                 case RepositoryItemType.ModuleArrangement:
                 case RepositoryItemType.NeedleAction:
                 case RepositoryItemType.PatternElement:
@@ -1351,7 +1351,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 
             switch (repositoryElement.RepositoryItemType)
             {
-                case RepositoryItemType.Folder:
+                case RepositoryItemType.Directory:
                     if (repositoryElement is IRepositoryDirectory repositoryDirectory)
                     {
                         var newFolder = new KnittingActionRepositoryFolderViewModel(this, repositoryDirectory);
@@ -1367,7 +1367,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                         }
                         foreach (IRepositoryDirectory localFolder in repositoryDirectory.Directories)
                         {
-                            if (localFolder.RepositoryItemType == RepositoryItemType.Folder)
+                            if (localFolder.RepositoryItemType == RepositoryItemType.Directory)
                             {
                                 newFolder.AddSubFolder(LoadRepositorySubFolders(localFolder));
                             }
@@ -1375,7 +1375,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     }
                     break;
 
-                case RepositoryItemType.Module:
+                case RepositoryItemType.KnittingElement:
                     if (repositoryElement is IRepositoryModule repositoryModule)
                     {
                         var viewModel = new ModuleRepositoryViewModel(repositoryDirectoryFolderViewModel, repositoryModule);

@@ -94,10 +94,10 @@ public class StatusViewModel : BindingBase, IStatusViewModel
 
     public StatusViewModel(PatternProjectDataViewModel parentViewModel)
     {
-        // Decoration projects start in ActiveElement scope and all other kinds start in Order
+        // Decoration projects (another version) start in CurrentView scope and all other kinds in Order
         // scope. The field is set directly, so the setter's refresh does not run while the parent
         // is still being wired up.
-        reportingState = parentViewModel.ProjectKind == PatternProjectKind.DecorationProject ? ReportingState.ActiveElement : ReportingState.Order;
+        reportingState = false /* parentViewModel.ProjectKind == PatternProjectKind.DecorationProject: other version */ ? ReportingState.CurrentView : ReportingState.Order;
         ParentViewModel = parentViewModel;
         // isActive is still false here, so the initial source is the project's used information
         // only.
@@ -346,9 +346,9 @@ public class StatusViewModel : BindingBase, IStatusViewModel
 
         switch (ParentViewModel.ProjectKind)
         {
-            case PatternProjectKind.PatternProject:
-            case PatternProjectKind.DecorationProject:
-            case PatternProjectKind.PatternProjectForBidirectionalControl:
+            case PatternProjectKind.Pattern:
+            // case PatternProjectKind.DecorationProject: (other version)
+            // case PatternProjectKind.PatternProjectForBidirectionalControl: (other version)
                 {
                     switch (ReportingState)
                     {
@@ -395,7 +395,7 @@ public class StatusViewModel : BindingBase, IStatusViewModel
                                 return resultList.Distinct().ToArray();
                             }
                     }
-                    // Reached only for ReportingState.ActiveElement, since Project and Order both
+                    // Reached only for ReportingState.CurrentView, since Project and Order both
                     // return inside the switch above. Each non-null active element overwrites the
                     // list rather than adding to it, so the last check that matches wins.
                     // ClearActiveElements keeps at most one of these fields set in normal use.

@@ -165,14 +165,14 @@ public class OrderDataViewModel : RepositoryBindingBase, IOrderDataViewModel, ID
         get => OrderData.IsRecolorSecureYarnInsertion;
         set
         {
-            // Turning secure yarn insertion on forces Intarsia mode off, and that write goes
-            // straight to the data without a transaction.
+            // The write goes straight to the data without a transaction.
             if (IsRecolorSecureYarnInsertion == value) return;
             OrderData.IsRecolorSecureYarnInsertion = value;
-            if (value && RecolorFancyMode == FancyStitchMode.Intarsia)
-            {
-                RecolorFancyMode = FancyStitchMode.Off;
-            }
+            // if (value && RecolorFancyMode == FancyStitchMode.Intarsia)
+            // {
+            //     RecolorFancyMode = FancyStitchMode.Off;
+            // }
+            // (other version: FancyStitchMode holds no Intarsia or Off mode to switch off)
         }
     }
 

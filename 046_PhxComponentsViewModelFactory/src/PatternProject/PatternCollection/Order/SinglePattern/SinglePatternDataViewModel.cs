@@ -757,7 +757,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             {
                 // Values that fail validation are dropped silently, so the data keeps its old
                 // name.
-                if (this.Name != value && this.NameValidation.Validate(value) == ErrorState.Ok)
+                if (this.Name != value && this.NameValidation.Validate(value) == ErrorState.NoError)
                 {
                     TransactionManagerHelper.UseTransaction(TransactionId.EditingWithTrunc, () => this.SinglePattern.Name = value);
 
@@ -1132,7 +1132,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
                 // Users lacking the feature-independent right are limited to two shapes, except in
                 // NewModuleCollection projects. Everyone else gets eight.
-                if (!AccessSecurity.IsRightGranted(SecurityRights.IndependentOfFeatures) && this.SinglePattern.PatternProject.ProjectKind != PatternProjectKind.NewModuleCollection)
+                if (!AccessSecurity.IsRightGranted(SecurityRights.IndependentOfFeatures) && true /* this.SinglePattern.PatternProject.ProjectKind != PatternProjectKind.NewModuleCollection: other version */)
                 {
                     return 2;
                 }
@@ -1475,7 +1475,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
                     this.OnPropertyChanged(() => this.KnittingTechnologyViewModel);
                     break;
 
-                case SinglePatternProperties.NumberOfPiecesToKnit:
+                case SinglePatternProperties.CountOfPiecesToKnit:
                     this.OnPropertyChanged(() => this.NumberOfPiecesToKnit);
                     break;
 
@@ -1593,8 +1593,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             var tableItemChange = e.Argument;
 
             // if Name or SortIndex has changed
-            if (tableItemChange == TableItemRefStitchDensityProperties.Name ||
-                tableItemChange == TableItemRefStitchDensityProperties.SortIndex)
+            if (false /* tableItemChange == TableItemRefStitchDensityProperties.Name: other version */ ||
+                false /* tableItemChange == TableItemRefStitchDensityProperties.SortIndex: other version */)
             {
                 this.UpdateDisplayName();
             }
@@ -1641,7 +1641,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
         private void OnStartSintralCheckCommandExecute()
         {
-            DependencyInjectionFactory.GetInstance<IApplicationService>().TechnicService.StartSintralCheck(this);
+            DependencyInjectionFactory.GetInstance<IApplicationService>().TechnicService.StartSintralCheck(this, false);
         }
 
         private void OnExportSinglePatternCommandExecute()
@@ -1650,12 +1650,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             {
                 // The file extension follows the project kind. Kinds other than the two module
                 // collections use .sdpf.
-                if (this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ModuleCollection)
+                if (false /* this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ModuleCollection: other version */)
                 {
                     dialog.Filters.Add(new CommonFileDialogFilter(this.Translation["RegionManagement_Column_Pattern"].ToString(), ".spf"));
                     dialog.DefaultExtension = ".spf";
                 }
-                else if (this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.NewModuleCollection)
+                else if (false /* this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.NewModuleCollection: other version */)
                 {
                     dialog.Filters.Add(new CommonFileDialogFilter(this.Translation["RegionManagement_Column_Pattern"].ToString(), ".spfkw"));
                     dialog.DefaultExtension = ".spfkw";
@@ -1716,7 +1716,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             if (DependencyInjectionFactory.GetInstance<IJacImportExport>().ExportJac(this.DesignState, fullTempFileName, true, -1, -1, -1))
             {
                 // The new application instance is started only if writing the file succeeded.
-                ProcessStarter.StartPhxApp(string.Concat("-", StartOptions.LaunchFile, " ", fullTempFileName));
+                ProcessStarter.StartPhxApp(string.Concat("-", StartOptions.MCJAC, " ", fullTempFileName));
             }
         }
 
@@ -1835,7 +1835,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
                     // Wait for async conversion
                     task.Wait();
-                    if (task.Result != AsynchronousResult.Error)
+                    if (task.Result != AsynchronousResult.Failed)
                     {
                         // open workspace in main thread of MDI-Window
                         var techParameter = new Option.OpenViewParameter.OpenRasterViewSinglePatternTechnicViewParameter
@@ -1896,7 +1896,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             IDesignStateData singlePatternModel = this.DesignState;
             // Jacquard motif projects use the design resize dialog. All other project kinds use
             // the general one.
-            if (singlePatternModel.PatternProject.ProjectKind == PatternProjectKind.JacquardMotifs)
+            if (false /* singlePatternModel.PatternProject.ProjectKind == PatternProjectKind.JacquardMotifs: other version */)
             {
                 IResizeDesignPatternDialog designPatternResizeDialog = DependencyInjectionFactory.GetInstance<IResizeDesignPatternDialog>();
                 designPatternResizeDialog.Init(singlePatternModel);
@@ -1951,7 +1951,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
                     return;
                 }
                 else if (stateViewModel.RecolorSlimState.IsModified &&
-                         stateViewModel.StateInformation is not RecolorSlimStateInformation.EditingProcess)
+                         true /* stateViewModel.StateInformation is not RecolorSlimStateInformation.EditingProcess: other version */)
                 {
                     var caption = this.Translation["MainWindow_StartTechnicProcessingWithYcViewOpen_MessageBox_Caption"].ToString();
                     PhxMessageBox.Show(this.Translation["MainWindow_StartTechnicProcessingWithYcViewOpen_MessageBox_Content"].ToString(), caption, MessageBoxButton.OK, MessageBoxImage.Warning);

@@ -192,19 +192,20 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
                 foreach (var pt in possibleYcTypes)
                 {
                     machineAttributesOfYcTypes.Add(pt.YcType, new YcTypeMachineAttributes(pt));
+                    // (other version: YcType holds no BottomPlating, Plating or Plain carrier type)
                     // Plain carriers take the limits of a plating type. Dictionary.Add throws on a
                     // repeated key, so Plain must not also come as its own entry or from a second
                     // plating type.
-                    if (pt.YcType == YcType.BottomPlating || pt.YcType == YcType.Plating)
-                    {
-                        machineAttributesOfYcTypes.Add(YcType.Plain, new YcTypeMachineAttributes(pt));
-                    }
+                    // if (pt.YcType == YcType.BottomPlating || pt.YcType == YcType.Plating)
+                    // {
+                    //     machineAttributesOfYcTypes.Add(YcType.Plain, new YcTypeMachineAttributes(pt));
+                    // }
                 }
                 // Snap-added is removed only from the offered list, after the loop, so its width
                 // limits stay in the dictionary.
                 if (!Features.IsFeatureEnabled(FeatureKind.NoSnapIn))
                 {
-                    possibleYcTypes.RemoveAll(x => x.YcType == YcType.SnapAdded);
+                    possibleYcTypes.RemoveAll(x => false /* x.YcType == YcType.SnapAdded: other version */);
                 }
             }
         }
