@@ -4003,6 +4003,12 @@ public enum TransactionId
     GradingPointBusiness_JoinGradingPoints_RelativePosition,
     GradingPointBusiness_MirrorTo,
     StartCalculationNeededTransactionId,
+    WideningEdited,
+    TransactionFillOption,
+    Table_ColorParameter_KnitIn_Edit,
+    ColorParameter_Changed,
+    SetShapeCollectionMetaData,
+    CallAction,
     #endregion
 
     #region Other names of the ids above

@@ -79,7 +79,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (PreviewColor != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.PreviewColor = value;
@@ -118,7 +118,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                 // the change.
                 if (PlieOrderModel != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.PlieOrderModel = value;
@@ -141,7 +141,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (YarnRotation != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.YarnRotation = value;
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (UsePreviewColorTable != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.UsePreviewColorTable = value;
@@ -181,7 +181,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (InvertRotationDirection != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.InvertRotationDirection = value;
@@ -196,7 +196,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
         /// </summary>
         public void AddNewPlie()
         {
-            TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                 UpdateYarn(() =>
                 {
                     var plieData = YarnTypeData.CreateNewYarnPlie();
@@ -212,7 +212,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
         /// </summary>
         public void RemovePlie(IYarnPlieViewModel yarnPlieViewModel)
         {
-            TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                 UpdateYarn(() =>
                 {
                     YarnTypeData.RemoveYarnPlie(yarnPlieViewModel.Plie);
@@ -231,7 +231,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (YarnRotationModel != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                         {
                             YarnTypeData.YarnRotationModel = value;
@@ -252,7 +252,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             {
                 if (WeightUnit != value)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                        {
                            YarnTypeData.WeightUnit = value;
@@ -274,7 +274,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                 // any difference at all opens a transaction.
                 if (Math.Abs(Weight - value) > double.Epsilon)
                 {
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                        {
                            YarnTypeData.Weight = value;
@@ -301,7 +301,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                 {
                     var val = value / 100.0f;
 
-                    TransactionManagerHelper.UseTransaction(OrderCreateEnvironment.ChangeWithNoImpact, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                         UpdateYarn(() =>
                        {
                            YarnTypeData.CoreRadius = val;

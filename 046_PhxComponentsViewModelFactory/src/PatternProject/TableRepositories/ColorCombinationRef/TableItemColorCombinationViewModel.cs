@@ -43,7 +43,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 // recorded.
                 if (Description != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TableChange, () => DataItem.Description = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.Description = value);
                 }
             }
         }
@@ -57,7 +57,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     // Rating uses the colour combination transaction id, while Description uses
                     // the general table change id.
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TableColorCombinationChange, () => DataItem.Rating = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.Rating = value);
                 }
             }
         }
@@ -68,17 +68,17 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
 
         public void Add(YarnColorCombinationItem newItem)
         {
-            TransactionManagerHelper.UseTransaction(TransactionIds.TableColorCombinationChange, () => DataItem.Add(newItem));
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.Add(newItem));
         }
 
         public void Remove(YarnColorCombinationItem item)
         {
-            TransactionManagerHelper.UseTransaction(TransactionIds.TableColorCombinationChange, () => { DataItem.Remove(item); });
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => { DataItem.Remove(item); });
         }
 
         public void Remove(Key16 yarnColorKey)
         {
-            TransactionManagerHelper.UseTransaction(TransactionIds.TableColorCombinationChange, () => { DataItem.Remove(yarnColorKey); });
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => { DataItem.Remove(yarnColorKey); });
         }
 
         public override int CompareTo(object obj)

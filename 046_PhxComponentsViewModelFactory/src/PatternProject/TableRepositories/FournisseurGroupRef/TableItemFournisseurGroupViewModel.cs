@@ -108,7 +108,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
             {
                 if (this.Model != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIdTypes.ProducerChanged,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => this.DataItem.Model = value);
 
 

@@ -96,7 +96,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 if (Math.Abs(DistanceComplete - value) > 0.01)
                 {
                    
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.DistanceComplete = (ushort)calcDist);
                     // Setting the total splits it evenly into front and rear; the cast truncates,
                     // so 123 gives 61 each and their sum is one less than the total.
@@ -123,7 +123,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 if (Math.Abs(DistanceFront - value) > 0.01)
                 {
                     
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.DistanceFront = (ushort)calcDist);
                     // The total is rebuilt from the new front plus the current rear in hundredths;
                     // front 1.00 with rear 0.50 gives 150.
@@ -147,7 +147,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 if (Math.Abs(DistanceRear - value) > 0.01)
                 {
                    
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.DistanceRear = (ushort)calcDist);
                     // The total is rebuilt from the new rear plus the current front; rear 0.30
                     // with front 1.20 gives 150.
@@ -168,7 +168,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 // Writes only on a real change, so no empty transaction is opened.
                 if (SortIndex != value)
                 {
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.SortIndex = value);
                 }
             }
@@ -188,7 +188,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
             {
                 if (ItemColor != value)
                 {
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.ItemColor = value);
                 }
             }
@@ -209,7 +209,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 // Compares against the translated text, not the stored id.
                 if (Description != value)
                 {
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.Description = value);
                 }
             }
@@ -228,7 +228,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
             {
                 if (IsReadOnly != value)
                 {
-                    TransactionManagerHelper.UseTransaction(ViewModelTransactionId.TableItemViewModelChange,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.IsReadOnly = value);
                 }
             }

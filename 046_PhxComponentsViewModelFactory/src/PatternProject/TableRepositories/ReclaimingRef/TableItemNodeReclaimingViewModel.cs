@@ -77,7 +77,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Recla
 
                     // The row's overwrite flag is cleared in the same transaction, so one undo
                     // restores both.
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMREFCHANGEVALUE, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                     {
                         ParentViewModel.IsOverwritable = false;
                         NodeItem.Value = newValue;

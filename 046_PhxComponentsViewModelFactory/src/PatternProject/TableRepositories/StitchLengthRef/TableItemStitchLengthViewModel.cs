@@ -75,7 +75,7 @@ public class TableItemStitchLengthViewModel :
             if (TableItemStitchLengthGroupKey.Equals(value))
                 return;
 
-            TransactionManagerHelper.UseTransaction<Key16>(TransactionIds.TableItemStitchLengthGroupKeyProperty,
+            TransactionManagerHelper.UseTransaction<Key16>(TransactionId.DefaultChangeValue,
                 () => DataItem.TableItemStitchLengthGroupKey = value);
         }
     }
@@ -130,7 +130,7 @@ public class TableItemStitchLengthViewModel :
         set
         {
             if (ItemType == value) return;
-            TransactionManagerHelper.UseTransaction<TableItemStitchLengthType>(TransactionIds.TableItemPatternItemTypeProperty,
+            TransactionManagerHelper.UseTransaction<TableItemStitchLengthType>(TransactionId.DefaultChangeValue,
                 () => DataItem.ItemType = value);
         }
     }
@@ -144,7 +144,7 @@ public class TableItemStitchLengthViewModel :
             if (NpIndex == value)
                 return;
             
-            TransactionManagerHelper.UseTransaction<ushort?>(TransactionIds.TableItemPatternNpIndexProperty,
+            TransactionManagerHelper.UseTransaction<ushort?>(TransactionId.DefaultChangeValue,
                 () => DataItem.NpIndex = value);
         }
     }

@@ -49,7 +49,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (!FibreThickness.Equals(value))
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact, () => UpdateYarn(() => PlieModel.FibreThickness = value));
+                        TransactionId.DefaultChangeValue, () => UpdateYarn(() => PlieModel.FibreThickness = value));
                 }
             }
         }
@@ -66,7 +66,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (!Radius.Equals(value))
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact, () => UpdateYarn(() => PlieModel.Radius = value));
+                        TransactionId.DefaultChangeValue, () => UpdateYarn(() => PlieModel.Radius = value));
                 }
             }
         }
@@ -105,7 +105,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (FibreRotationPerTotalTexture != value)
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact,
+                        TransactionId.DefaultChangeValue,
                         () => UpdateYarn(() => PlieModel.FibreRotationPerTotalTexture = value));
                 }
             }
@@ -123,7 +123,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (InvertRotationDirection != value)
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact,
+                        TransactionId.DefaultChangeValue,
                         () => UpdateYarn(() => PlieModel.InvertRotationDirection = value));
                 }
             }
@@ -141,7 +141,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (NumberOfLines != value)
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact, () => UpdateYarn(() => PlieModel.NumberOfLines = value));
+                        TransactionId.DefaultChangeValue, () => UpdateYarn(() => PlieModel.NumberOfLines = value));
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieMode
                 if (!CenterDistance.Equals(value))
                 {
                     TransactionManagerHelper.UseTransaction(
-                        OrderCreateEnvironment.ChangeWithNoImpact,
+                        TransactionId.DefaultChangeValue,
                         () => UpdateYarn(() => PlieModel.CenterDistance = value));
                 }
             }

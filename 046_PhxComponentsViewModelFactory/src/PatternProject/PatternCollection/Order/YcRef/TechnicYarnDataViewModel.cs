@@ -124,7 +124,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
 
             // Writes the same value to every technical color of this carrier. Each write may raise
             // TableItemChanged back into this view model.
-            TransactionManagerHelper.UseTransaction(TransactionIds.TechnicYarnDataViewModelValueChanged,
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                 () => list.ForEach(x => x.IsUsedByTechnicalColor = value));
         }
     }
@@ -196,7 +196,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
             var list = this.TableTechnicColor.Where(x =>
                 x.AssignedYarnCarrierKey.Key == this.ParentViewModel.YarnCarrierColorViewModel.Key.Key);
 
-            TransactionManagerHelper.UseTransaction(TransactionIds.TechnicYarnDataViewModelValueChanged,
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                 () => list.ForEach(x => x.IsFromSintralFunction = value));
         }
     }
@@ -232,7 +232,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
             var list = this.TableTechnicColor.Where(x =>
                 x.AssignedYarnCarrierKey.Key == this.ParentViewModel.YarnCarrierColorViewModel.Key.Key);
 
-            TransactionManagerHelper.UseTransaction(TransactionIds.TechnicYarnDataViewModelValueChanged,
+            TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                 () => list.ForEach(x => x.TechnicColorStateFixed = value));
         }
     }

@@ -72,7 +72,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         {
           // The write runs inside a transaction under the shared yc-data id, so it can be undone.
           // The screen is notified later through YcData.Changed, not here.
-          TransactionManagerHelper.UseTransaction(TransactionIds.TransactionIdYcDatasViewModel, () => YcData.IsFromSintralFunction = value);
+          TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => YcData.IsFromSintralFunction = value);
         }
       }
     }
@@ -84,7 +84,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
       {
         if (YcColorStateFixed != value)
         {
-          TransactionManagerHelper.UseTransaction(TransactionIds.TransactionIdYcDatasViewModel, () => YcData.YcColorStateFixed = value);
+          TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => YcData.YcColorStateFixed = value);
         }
       }
     }
@@ -96,7 +96,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
       {
         if (IsUsedByDesignColor != value)
         {
-          TransactionManagerHelper.UseTransaction(TransactionIds.TransactionIdYcDatasViewModel, () => YcData.IsUsedByDesignColor = value);
+          TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => YcData.IsUsedByDesignColor = value);
         }
       }
     }

@@ -53,8 +53,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                     // undo group.
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.Kind = value;
                 }
@@ -71,8 +71,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.Open = value;
                 }
@@ -91,8 +91,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.OpenRowOffset = value;
                 }
@@ -112,8 +112,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.RowKind = value;
                 }
@@ -130,8 +130,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.RowOffset = value;
                 }

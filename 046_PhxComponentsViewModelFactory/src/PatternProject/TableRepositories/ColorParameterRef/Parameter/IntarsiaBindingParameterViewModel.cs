@@ -53,8 +53,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                     // group.
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.LeftBindingDirection = value;
                 }
@@ -71,8 +71,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.LeftBindingKnittingElement = value;
                 }
@@ -106,8 +106,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.LeftBindingType = value;
                 }
@@ -127,8 +127,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.RightBindingDirection = value;
                 }
@@ -145,8 +145,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.RightBindingKnittingElement = value;
                 }
@@ -178,8 +178,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
                 {
                     using var transactionUnit = new Data.TransactionUnit(
                         Data.TransactionId.ColorParameter_Changed,
-                        transactionIsAffectingResources: true,
-                        undoGroupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+                        /* transactionIsAffectingResources: true - other version: no resource flag here */
+                        groupId: this.InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 
                     this.ParameterData.RightBindingType = value;
                 }

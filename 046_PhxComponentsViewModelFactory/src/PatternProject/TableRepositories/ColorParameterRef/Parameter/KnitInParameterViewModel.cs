@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
@@ -47,7 +48,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
                 // can be undone together with related edits. The property notice is not raised
                 // here: it comes back through ParameterData.Changed, so edits made elsewhere, such
                 // as an undo, update the view the same way.
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.CountMinColumns = value;
                 }
@@ -65,7 +66,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (FirstKnittingDirection != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.FirstKnittingDirection = value;
                 }
@@ -85,7 +86,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
             // it. Reference equality would open a transaction even for an identical key.
             if (KnittingElement != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.KnittingElement = value;
                 }
@@ -103,7 +104,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (BindingOrKnotAtColorFieldBeginKnittingElement != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.BindingOrKnotAtColorFieldBeginKnittingElement = value;
                 }
@@ -121,7 +122,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (MoveRowOffset != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.MoveRowOffset = value;
                 }
@@ -149,7 +150,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (RepetitionWidth != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.RepetitionWidth = value;
                 }
@@ -167,7 +168,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (KnotColumnOffset != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.KnotColumnOffset = value;
                 }
@@ -191,7 +192,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (RowOffset != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.VisualRowOffset = value;
                 }
@@ -209,7 +210,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (TechnicRowOffset != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.TechnicRowOffset = value;
                 }
@@ -257,7 +258,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (RowPlacement != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.RowPlacement = value;
                 }
@@ -275,7 +276,7 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
         {
             if (BindingOrKnotAtColorFieldBeginType != value)
             {
-                using (new TransactionUnit(TransactionIds.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new TransactionUnit(TransactionId.Table_ColorParameter_KnitIn_Edit, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.BindingOrKnotAtColorFieldBeginType = value;
                 }

@@ -52,7 +52,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			// The setter opens a transaction only when the value differs, so re-assigning the same
 			// value leaves no empty undo step. The row's UndoGroupId groups this edit with the
 			// other edits of the same table row.
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				// The write happens inside the using block so the change is recorded before the
 				// transaction unit is disposed. The UI is not notified here; notification comes
@@ -81,7 +81,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.Direction = value;
 			}
@@ -107,7 +107,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			// GetValueOrDefault/HasValue pattern used for the other nullable properties.
 			if (!(knittingElement == knittingElement2))
 			{
-				using TransactionUnit transactionUnit = new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
+				using TransactionUnit transactionUnit = new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId);
 				// The transaction stays open until the end of the enclosing if block, which covers
 				// this assignment.
 				ParameterData.KnittingElement = value;
@@ -152,7 +152,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			UnionKeKeyOrId? knittingElement = value;
 			if (!(bindingOrKnotAtColorFieldEndKnittingElement == knittingElement))
 			{
-				using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+				using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 				{
 					ParameterData.BindingOrKnotAtColorFieldEndKnittingElement = value;
 				}
@@ -198,7 +198,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.MoveRowOffset = value;
 			}
@@ -252,7 +252,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.RepetitionWidth = value;
 			}
@@ -279,7 +279,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.KnotColumnOffset = value;
 			}
@@ -309,7 +309,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.Position = value;
 			}
@@ -335,7 +335,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.VisualRowOffset = value;
 			}
@@ -361,7 +361,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.TechnicRowOffset = value;
 			}
@@ -385,7 +385,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.RowPlacement = value;
 			}
@@ -409,7 +409,7 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			{
 				return;
 			}
-			using (new TransactionUnit(TransactionId.ActionDefault, isAdditionalCommentNecessary: true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+			using (new TransactionUnit(TransactionId.ActionDefault, /* isAdditionalCommentNecessary: true - other version: no comment prompt here */ groupId: InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
 			{
 				ParameterData.BindingOrKnotAtColorFieldEndType = value;
 			}

@@ -52,7 +52,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 					// The assignment runs inside a transaction so it can be undone; the model's
 					// Changed event then raises PropertyChanged through OnDataChanged, not this
 					// setter.
-					TransactionManagerHelper.UseTransaction(TransactionIds.AssignPropertyValue, () => KnitProgram.IsKnitProgramOutOfDate = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => KnitProgram.IsKnitProgramOutOfDate = value);
 				}
 			}
 		}
@@ -71,7 +71,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 			{
 				if (this.IsKnitProgramSintralCheckOutOfDate != value)
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIds.AssignPropertyValue, () => KnitProgram.IsKnitProgramSintralCheckOutOfDate = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => KnitProgram.IsKnitProgramSintralCheckOutOfDate = value);
 				}
 			}
 		}
@@ -90,7 +90,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 			{
 				if (this.IsKnitProgramModified != value)
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIds.AssignPropertyValue, () => KnitProgram.IsKnitProgramModified = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => KnitProgram.IsKnitProgramModified = value);
 				}
 			}
 		}
@@ -109,7 +109,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 			{
 				if (this.IsKnitProgramSintralChecked != value)
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIds.AssignPropertyValue, () => KnitProgram.IsKnitProgramSintralChecked = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => KnitProgram.IsKnitProgramSintralChecked = value);
 				}
 			}
 		}
@@ -128,7 +128,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 			{
 				if (this.IsKnitProgramSintralCheckErrorFree != value)
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIds.AssignPropertyValue, () => KnitProgram.IsKnitProgramSintralCheckErrorFree = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => KnitProgram.IsKnitProgramSintralCheckErrorFree = value);
 				}
 			}
 		}

@@ -218,7 +218,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
 			// One transaction groups the finishing-state removal and all shape removals, so a
 			// single undo restores all of them.
-			using (var transactionUnit = new TransactionUnit(TransactionIds.CallAction))
+			using (var transactionUnit = new TransactionUnit(TransactionId.CallAction))
 			{
 				designState.RemoveFinishingState();
 				// ToList takes a snapshot because removing shapes can change PendingFormCollection

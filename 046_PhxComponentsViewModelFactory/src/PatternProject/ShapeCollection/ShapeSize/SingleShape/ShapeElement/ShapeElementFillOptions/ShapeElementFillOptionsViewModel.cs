@@ -55,7 +55,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // the write.
                 if (this.BorderBehaviour != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderBehaviour = value;
                     });
@@ -76,7 +76,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // members but has the same Key opens no transaction.
                 if (this.BorderColorKey.Key != value.Key)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderColorKey = value;
                     });
@@ -106,7 +106,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.BorderElement != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderElement = value;
                     });
@@ -125,7 +125,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.BorderHeightBottom != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderHeightBottom = value;
                     });
@@ -144,7 +144,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.BorderHeightTop != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderHeightTop = value;
                     });
@@ -178,7 +178,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.BorderWidthLeft != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderWidthLeft = value;
                     });
@@ -197,7 +197,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.BorderWidthRight != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.BorderWidthRight = value;
                     });
@@ -218,7 +218,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // members but has the same Key opens no transaction.
                 if (this.FillColorKey.Key != value.Key)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillColorKey = value;
                     });
@@ -247,7 +247,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillDistanceStitchesX != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillDistanceStitchesX = value;
                     });
@@ -266,7 +266,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillDistanceStitchesY != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillDistanceStitchesY = value;
                     });
@@ -285,7 +285,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillEdgingType != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillEdgingType = value;
                     });
@@ -304,7 +304,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillKnittingElement != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillElement = value;
                     });
@@ -323,7 +323,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillKind != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillKind = value;
                     });
@@ -363,7 +363,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillPatternElement != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillPatternElement = value;
                     });
@@ -382,7 +382,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.FillReferenceStartPosition != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.FillReferenceStartPosition = value;
                     });
@@ -401,7 +401,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (this.IsJacquard != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIds.TransactionFillOption, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.TransactionFillOption, () =>
                     {
                         return this.ShapeElementFillOptions.IsJacquardForYarnCalculation =
 

@@ -177,7 +177,7 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
             }
             // The model write runs inside an undoable transaction. UI notifications come back
             // through WideningRef.Changed and OnWideningChanged, not from this setter.
-            TransactionManagerHelper.UseTransaction(KnittingEditorTransactionIds.WideningEdited, () => WideningRef.FillingUnionKeyOrId = value);
+            TransactionManagerHelper.UseTransaction(TransactionId.WideningEdited, () => WideningRef.FillingUnionKeyOrId = value);
         }
     }
 
@@ -194,7 +194,7 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
             {
                 return;
             }
-            TransactionManagerHelper.UseTransaction(KnittingEditorTransactionIds.WideningEdited, () => ParentViewModel.FadeOutViewModel.FillingPatternElementKeyOrId = value);
+            TransactionManagerHelper.UseTransaction(TransactionId.WideningEdited, () => ParentViewModel.FadeOutViewModel.FillingPatternElementKeyOrId = value);
         }
     }
 
@@ -224,7 +224,7 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 return;
             }
 
-            TransactionManagerHelper.UseTransaction(KnittingEditorTransactionIds.WideningEdited, () => WideningRef.Increase = value);
+            TransactionManagerHelper.UseTransaction(TransactionId.WideningEdited, () => WideningRef.Increase = value);
         }
     }
 
@@ -239,7 +239,7 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 return;
             }
 
-            TransactionManagerHelper.UseTransaction(KnittingEditorTransactionIds.WideningEdited, () => WideningRef.ShapeOverlapWidthWidening = value);
+            TransactionManagerHelper.UseTransaction(TransactionId.WideningEdited, () => WideningRef.ShapeOverlapWidthWidening = value);
         }
     }
 
@@ -259,7 +259,7 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 return;
             }
 
-            TransactionManagerHelper.UseTransaction(KnittingEditorTransactionIds.WideningEdited, () => WideningRef.Width = value);
+            TransactionManagerHelper.UseTransaction(TransactionId.WideningEdited, () => WideningRef.Width = value);
         }
     }
 
