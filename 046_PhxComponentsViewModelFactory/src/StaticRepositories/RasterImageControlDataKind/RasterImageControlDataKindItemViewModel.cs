@@ -109,41 +109,40 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
 
       if (Value != null)
       {
-        // Cast to long so each case compares the underlying number; WarpStitch and WarpMainStitch
-        // share one case.
+        // Cast to long so each case compares the underlying number.
         switch ((long)Value)
         {
-          case (long)Native.RasterImageControlDataKind.JacNumber:
+          case (long)Native.RasterImageControlDataKind.JacquardNumber:
             this.IsAllowedForViewConfiguration = false;
             resourceName = "ShowJacNumberCdSubContextRowBar";
             this.IndicatorIconResource = "JacNumberCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Muster:
+          case (long)Native.RasterImageControlDataKind.Stroke:
             resourceName = "ShowStrokeCdSubContextRowBar";
             this.IndicatorIconResource = "StrokeCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Direction:
+          case (long)Native.RasterImageControlDataKind.CarriageDirection:
             resourceName = "ShowDirectionCdSubContextRowBar";
             this.IndicatorIconResource = "CarriageDirection16";
             // No white icon is set for Direction, so IndicatorWhiteIconResource stays unset for
             // it.
             break;
 
-          case (long)Native.RasterImageControlDataKind.System:
+          case (long)Native.RasterImageControlDataKind.KnittingSystem:
             resourceName = "ShowSystemCdSubContextRowBar";
             this.IndicatorIconResource = "SystemCarriage16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.WazType:
-            resourceName = "SymbolView_Tooltip_TitleWazTypeUndefined";
-            this.IndicatorIconResource = "TakeDownModuleCd16";
-            this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
-            break;
+          // case (long)Native.RasterImageControlDataKind.WazType: (other version)
+          //   resourceName = "SymbolView_Tooltip_TitleWazTypeUndefined";
+          //   this.IndicatorIconResource = "TakeDownModuleCd16";
+          //   this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
+          //   break;
 
           case (long)Native.RasterImageControlDataKind.TakeDownMain:
             resourceName = "ShowOpenTakeDownMainCdSubContextRowBar";
@@ -151,25 +150,25 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.TakeDownAdditional:
+          case (long)Native.RasterImageControlDataKind.TakeDownAuxiliary:
             resourceName = "ShowTakeDownAuxiliaryCdSubContextRowBar";
             this.IndicatorIconResource = "AuxTakeDown16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.FabricSensor:
+          case (long)Native.RasterImageControlDataKind.TakeDownFabricSensor:
             resourceName = "ShowFabricSensorCdSubContextRowBar";
             this.IndicatorIconResource = "FabricSensor16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.TakeDownComb:
+          case (long)Native.RasterImageControlDataKind.Comb:
             resourceName = "ShowCombCdSubContextRowBar";
             this.IndicatorIconResource = "TakeDownComb16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.CollectingArea:
+          case (long)Native.RasterImageControlDataKind.CollectionChamberMonitoring:
             resourceName = "ShowCollectingAreaCdSubContextRowBar";
             this.IndicatorIconResource = "CollectingAreaMonitoring16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -200,45 +199,45 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.SintralFunctions:
+          case (long)Native.RasterImageControlDataKind.SintralFunction:
             resourceName = "ShowSintralFunctionsCdSubContextRowBar";
             this.IsAllowedForViewConfiguration = false;
             this.IndicatorIconResource = "SintralFunction16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.TransferSurround:
+          case (long)Native.RasterImageControlDataKind.TransferSurrounding:
             resourceName = "ShowTransferSurroundCdSubContextRowBar";
             this.IndicatorIconResource = "TransferSurroundCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.TransferMulti:
+          case (long)Native.RasterImageControlDataKind.TransferMultiSystem:
             resourceName = "ShowTransferMultiSystemCdSubContextRowBar";
             this.IndicatorIconResource = "TransferMultiSystemCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.CombineCastOffTransfer:
+          case (long)Native.RasterImageControlDataKind.TransferCastingOffCombine:
             resourceName = "ShowCombineCastOffTransferCdSubContextRowBar";
             this.IndicatorIconResource = "CombineCastOffTransferCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.KwTransfer:
+          case (long)Native.RasterImageControlDataKind.TransferSeparateKw:
             resourceName = "ShowKwTransferCdSubContextRowBar";
             this.IsAllowedForViewConfiguration = false;
             this.IndicatorIconResource = "KwTransferCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.StitchSeparateTransfer:
+          case (long)Native.RasterImageControlDataKind.SeparateKnitAndTransfer:
             resourceName = "ShowSeparateKnitAndTransfer";
             this.IndicatorIconResource = "StitchSeparateTransfer16";
             this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.ReArrangeTransfer:
+          case (long)Native.RasterImageControlDataKind.LockRearrangeRow:
             resourceName = "ShowReArrangeTransferCdSubContextRowBar";
             this.IndicatorIconResource = "ReArrangeTransferCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -268,13 +267,13 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.HoldingDownFront:
+          case (long)Native.RasterImageControlDataKind.HoldDownFront:
             resourceName = "ShowHoldingDownFrontCdSubContextRowBar";
             this.IndicatorIconResource = "HoldingDownFrontCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.HoldingDownRear:
+          case (long)Native.RasterImageControlDataKind.HoldDownRear:
             resourceName = "ShowHoldingDownRearCdSubContextRowBar";
             this.IndicatorIconResource = "HoldingDownRearCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -292,13 +291,13 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.NpsFront:
+          case (long)Native.RasterImageControlDataKind.StitchLengthSecondFront:
             resourceName = "ShowNpsFrontCdSubContextRowBar";
             this.IndicatorIconResource = "StitchLengthSecondFront16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.NpsRear:
+          case (long)Native.RasterImageControlDataKind.StitchLengthSecondRear:
             resourceName = "ShowNpsRearCdSubContextRowBar";
             this.IndicatorIconResource = "StitchLengthSecondRear16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -322,25 +321,25 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Zyklen:
+          case (long)Native.RasterImageControlDataKind.Cycles:
             resourceName = "ShowCyclesCdSubContextRowBar";
             this.IndicatorIconResource = "Cycle16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.RowMark:
+          case (long)Native.RasterImageControlDataKind.RowRangeMarks:
             resourceName = "ShowRowMarkSubContextRowBar";
             this.IndicatorIconResource = "RowRangeMark16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Ma:
+          case (long)Native.RasterImageControlDataKind.MA:
             resourceName = "ShowMaCdSubContextRowBar";
             this.IndicatorIconResource = "KaCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Ca:
+          case (long)Native.RasterImageControlDataKind.CA:
             resourceName = "ShowCaCdSubContextRowBar";
             this.IndicatorIconResource = "CaCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -378,33 +377,33 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IsAllowedForViewConfiguration = false;
             break;
 
-          case (long)Native.RasterImageControlDataKind.YarnCarrier:
+          case (long)Native.RasterImageControlDataKind.Ycs:
             this.IsAllowedForViewConfiguration = false;
             resourceName = "ShowYarnCarrierCdSubContextRowBar";
             this.IndicatorIconResource = "YarnCarrier16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Layer:
+          case (long)Native.RasterImageControlDataKind.KwLayer:
             resourceName = "ShowLayerCdSubContextRowBar";
             this.IsAllowedForViewConfiguration = false;
             this.IndicatorIconResource = "LayerCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.IntarsiaBind:
+          case (long)Native.RasterImageControlDataKind.IntarsiaBinding:
             resourceName = "ShowIntarsiaBindCdSubContextRowBar";
             this.IndicatorIconResource = "IntarsiaBindCdSubContextRowBar16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.Vja:
+          case (long)Native.RasterImageControlDataKind.KnittingInRacking:
             resourceName = "ShowVjaCdSubContextRowBar";
             this.IndicatorIconResource = "KnittingInRackingVJA16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.KnitOut:
+          case (long)Native.RasterImageControlDataKind.KnittingOut:
             this.IsAllowedForViewConfiguration = false;
             resourceName = "ShowKnitOutCdSubContextRowBar";
             this.IndicatorIconResource = "KnitOutCdSubContextRowBar16";
@@ -413,13 +412,13 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
 
           // These kinds keep the generated default key and the fallback icon; only the view
           // configuration flag changes.
-          case (long)Native.RasterImageControlDataKind.YarnCarrierCorrectSt:
-            this.IsAllowedForViewConfiguration = false;
-            break;
+          // case (long)Native.RasterImageControlDataKind.YarnCarrierCorrectSt: (other version)
+          //   this.IsAllowedForViewConfiguration = false;
+          //   break;
 
-          case (long)Native.RasterImageControlDataKind.YarnCarrierCorrectOp:
-            this.IsAllowedForViewConfiguration = false;
-            break;
+          // case (long)Native.RasterImageControlDataKind.YarnCarrierCorrectOp: (other version)
+          //   this.IsAllowedForViewConfiguration = false;
+          //   break;
 
           case (long)Native.RasterImageControlDataKind.Ypi:
             resourceName = "ShowYpiCdSubContextRowBar";
@@ -427,7 +426,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.YarnCarrierCorrect:
+          case (long)Native.RasterImageControlDataKind.Yci:
             resourceName = "ShowYarnCarrierCorrectCdSubContextRowBar";
             this.IndicatorIconResource = "YarnCarrierCorrectionYCI16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -445,7 +444,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.YarnCarrierPresetting:
+          case (long)Native.RasterImageControlDataKind.YcPreset:
             resourceName = "ShowYarnCarrierPresettingCdSubContextRowBar";
             this.IndicatorIconResource = "YarnCarrierPresetting16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
@@ -478,7 +477,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.BorderFixation:
+          case (long)Native.RasterImageControlDataKind.LockBorderFixation:
             this.IndicatorIconResource = "CdBorderFixation16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
@@ -490,19 +489,19 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.MaColumn:
-            resourceName = "ShowPatternRowCdSubContextRowBar";
-            this.IsAllowedForViewConfiguration = false;
-            this.IndicatorIconResource = "RowNumberSubContextRowBar16";
-            this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
-            break;
+          // case (long)Native.RasterImageControlDataKind.MaColumn: (other version)
+          //   resourceName = "ShowPatternRowCdSubContextRowBar";
+          //   this.IsAllowedForViewConfiguration = false;
+          //   this.IndicatorIconResource = "RowNumberSubContextRowBar16";
+          //   this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
+          //   break;
 
-          case (long)Native.RasterImageControlDataKind.Reihennummer:
-            resourceName = "ShowRowNumberSubContextRowBar";
-            this.IsAllowedForViewConfiguration = false;
-            this.IndicatorIconResource = "RowNumberSubContextRowBar16";
-            this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
-            break;
+          // case (long)Native.RasterImageControlDataKind.Reihennummer: (other version)
+          //   resourceName = "ShowRowNumberSubContextRowBar";
+          //   this.IsAllowedForViewConfiguration = false;
+          //   this.IndicatorIconResource = "RowNumberSubContextRowBar16";
+          //   this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
+          //   break;
 
           // RowNumber keeps the default key and fallback icon and is also excluded from selection
           // below.
@@ -528,24 +527,23 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlD
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.WarpYarnCarrierCorrection:
+          case (long)Native.RasterImageControlDataKind.Ycli:
             resourceName = nameof(Resource.RasterImageControlDataKind_WarpYarnCarrierCorrection);
             this.IndicatorIconResource = "Ycli16";
             this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
             break;
 
-          case (long)Native.RasterImageControlDataKind.WarpStitch:
-          case (long)Native.RasterImageControlDataKind.WarpMainStitch:
-            this.IsAllowedForViewConfiguration = false;
-            break;
+          // case (long)Native.RasterImageControlDataKind.WarpStitch: (other version)
+          // case (long)Native.RasterImageControlDataKind.WarpMainStitch:
+          //   this.IsAllowedForViewConfiguration = false;
+          //   break;
         }
       }
 
       // Kinds that are not selectable: the row and number columns. This list is separate from
-      // IsAllowedForViewConfiguration; for example WarpStitch is hidden from view configuration
-      // yet stays selectable.
-      this.IsSelectable = !(Value == Native.RasterImageControlDataKind.RowNumber || Value == Native.RasterImageControlDataKind.JacNumber
-        || Value == Native.RasterImageControlDataKind.MaColumn || Value == Native.RasterImageControlDataKind.Reihennummer
+      // IsAllowedForViewConfiguration.
+      this.IsSelectable = !(Value == Native.RasterImageControlDataKind.RowNumber || Value == Native.RasterImageControlDataKind.JacquardNumber
+        || false /* Value == Native.RasterImageControlDataKind.MaColumn: other version */ || false /* Value == Native.RasterImageControlDataKind.Reihennummer: other version */
         || Value == Native.RasterImageControlDataKind.StrokeNumber || Value == Native.RasterImageControlDataKind.SintralRowNo);
     }
 

@@ -27,8 +27,8 @@ internal static class RepositorySortHelper
 			switch (leftItem.ParentFolder.SortProperty)
 			{
 			// Index and SortPriority keep the SortIndex difference unchanged.
-			case SortPropertyType.Index:
-			case SortPropertyType.SortPriority:
+			case SortPropertyType.SortIndex:
+			// case SortPropertyType.SortPriority: (other version)
 			{
 				break;
 			}
@@ -45,12 +45,12 @@ internal static class RepositorySortHelper
 				num = repositoryType.CompareTo(rightItem.RepositoryType);
 				break;
 			}
-			case SortPropertyType.DateLastModify:
+			case SortPropertyType.LastModify:
 			{
 				// Items of any other kind, or a pair where one date is missing, fall back to
 				// SortIndex order.
-				if ((leftItem.KnittingActionKind == KnittingActionKind.Module || leftItem.KnittingActionKind == KnittingActionKind.PatternElementMeta)
-					&& (rightItem.KnittingActionKind == KnittingActionKind.Module || rightItem.KnittingActionKind == KnittingActionKind.PatternElementMeta))
+				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
+					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
 					DateTime? dateTime = null;
 					DateTime? dateTime2 = null;
@@ -99,8 +99,8 @@ internal static class RepositorySortHelper
 			}
 			case SortPropertyType.DateCreated:
 			{
-				if ((leftItem.KnittingActionKind == KnittingActionKind.Module || leftItem.KnittingActionKind == KnittingActionKind.PatternElementMeta)
-					&& (rightItem.KnittingActionKind == KnittingActionKind.Module || rightItem.KnittingActionKind == KnittingActionKind.PatternElementMeta))
+				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
+					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
 					DateTime? dateTime3 = null;
 					DateTime? dateTime4 = null;
@@ -143,11 +143,11 @@ internal static class RepositorySortHelper
 				}
 				break;
 			}
-			case SortPropertyType.Type:
+			case SortPropertyType.ModuleType:
 			{
 				// Only module pairs compare by module type. Any pair involving a pattern element
 				// keeps SortIndex order.
-				if (leftItem.KnittingActionKind == KnittingActionKind.Module && rightItem.KnittingActionKind == KnittingActionKind.Module)
+				if (leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement && rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
 				{
 					ModuleTypes? moduleTypes = null;
 					ModuleTypes? moduleTypes2 = null;
@@ -174,9 +174,9 @@ internal static class RepositorySortHelper
 				}
 				break;
 			}
-			case SortPropertyType.SubType:
+			case SortPropertyType.ModuleSubType:
 			{
-				if (leftItem.KnittingActionKind == KnittingActionKind.Module && rightItem.KnittingActionKind == KnittingActionKind.Module)
+				if (leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement && rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
 				{
 					ModuleSubTypes? moduleSubTypes = null;
 					ModuleSubTypes? moduleSubTypes2 = null;
@@ -211,12 +211,12 @@ internal static class RepositorySortHelper
 				}
 				break;
 			}
-			case SortPropertyType.ElementSize:
+			case SortPropertyType.ObjectSize:
 			{
 				// The right item must be a pattern element. Pairs whose right item is a module
 				// keep SortIndex order.
-				if ((leftItem.KnittingActionKind == KnittingActionKind.Module || leftItem.KnittingActionKind == KnittingActionKind.PatternElementMeta)
-					&& rightItem.KnittingActionKind == KnittingActionKind.PatternElementMeta)
+				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
+					&& rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 				{
 					int? num2 = null;
 					int? num3 = null;
@@ -286,8 +286,8 @@ internal static class RepositorySortHelper
 			}
 			case SortPropertyType.Author:
 			{
-				if ((leftItem.KnittingActionKind == KnittingActionKind.Module || leftItem.KnittingActionKind == KnittingActionKind.PatternElementMeta)
-					&& (rightItem.KnittingActionKind == KnittingActionKind.Module || rightItem.KnittingActionKind == KnittingActionKind.PatternElementMeta))
+				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
+					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
 					string x = null;
 					string y = null;

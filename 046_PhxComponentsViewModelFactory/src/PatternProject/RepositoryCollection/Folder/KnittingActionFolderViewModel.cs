@@ -197,7 +197,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
         }
 
         public override string FullPath => Name;
-        public override SortPropertyType SortProperty => SortPropertyType.Type;
+        public override SortPropertyType SortProperty => SortPropertyType.ModuleType;
         public override SortDirectionType SortDirection => SortDirectionType.Ascending;
         public override Guid Id => guid;
         public override bool IsFirmware => true;
@@ -213,16 +213,16 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
                 string text = string.Empty;
                 switch (KnittingElementType)
                 {
-                    case KnittingElementTypes.AllExpander:
-                        text = "AllExpander_ToolwinKe";
-                        break;
-                    case KnittingElementTypes.CaExpander:
+                    // case KnittingElementTypes.AllExpander: (other version)
+                    //     text = "AllExpander_ToolwinKe";
+                    //     break;
+                    case KnittingElementTypes.ColorArrangement:
                         text = "CaExpander_ToolwinKe";
                         break;
-                    case KnittingElementTypes.MaExpander:
+                    case KnittingElementTypes.ModuleArrangement:
                         text = "MaExpander_ToolwinKe";
                         break;
-                    case KnittingElementTypes.Pattern:
+                    case KnittingElementTypes.PatternElement:
                         text = "PatternElements_ToolWindowTitle";
                         break;
                 }
@@ -255,7 +255,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
         }
 
         public override string FullPath => Name;
-        public override SortPropertyType SortProperty => SortPropertyType.Type;
+        public override SortPropertyType SortProperty => SortPropertyType.ModuleType;
         public override SortDirectionType SortDirection => SortDirectionType.Ascending;
         public override Guid Id => guid;
         public override bool IsFirmware => true;
@@ -271,39 +271,39 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
                 string text = string.Empty;
                 switch (ModuleType)
                 {
-                    case ModuleTypes.DrawModule:
+                    case ModuleTypes.DrawingModule:
                         text = "DrawModuleExpander_ToolwinKe";
                         break;
-                    case ModuleTypes.TransferModule:
-                        text = "TmExpander_ToolwinKe";
-                        break;
-                    case ModuleTypes.SeparationModule:
-                        text = "SeExpander_ToolwinKe";
-                        break;
-                    case ModuleTypes.NarrowingForm:
+                    // case ModuleTypes.TransferModule: (other version)
+                    //     text = "TmExpander_ToolwinKe";
+                    //     break;
+                    // case ModuleTypes.SeparationModule: (other version)
+                    //     text = "SeExpander_ToolwinKe";
+                    //     break;
+                    case ModuleTypes.NarrowingFormModule:
                         text = "NarrowingFormModules";
                         break;
-                    case ModuleTypes.MultiNarrowingForm:
+                    case ModuleTypes.MultiNarrowingFormModule:
                         text = "MultiNarrowingFormModules";
                         break;
-                    case ModuleTypes.WideningForm:
+                    case ModuleTypes.WideningFormModule:
                         text = "WideningFormModules";
                         break;
-                    case ModuleTypes.MultiWideningForm:
+                    case ModuleTypes.MultiWideningFormModule:
                         text = "MultiWideningFormModules";
                         break;
-                    case ModuleTypes.BindOffForm:
+                    case ModuleTypes.BindOffFormModule:
                         text = "BindOffFormModules";
                         break;
                     case ModuleTypes.JacquardElement:
                         text = "JacquardElements";
                         break;
-                    case ModuleTypes.DoubleThreadModule:
-                        text = "DtmExpander_ToolwinKe";
-                        break;
-                    case ModuleTypes.MarkingModule:
-                        text = "MarkingFormModules";
-                        break;
+                    // case ModuleTypes.DoubleThreadModule: (other version)
+                    //     text = "DtmExpander_ToolwinKe";
+                    //     break;
+                    // case ModuleTypes.MarkingModule: (other version)
+                    //     text = "MarkingFormModules";
+                    //     break;
                 }
 
                 // Module types not listed above are named from the guid's text.
@@ -331,7 +331,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
         }
 
         public override string FullPath => Name;
-        public override SortPropertyType SortProperty => SortPropertyType.Type;
+        public override SortPropertyType SortProperty => SortPropertyType.ModuleType;
         public override SortDirectionType SortDirection => SortDirectionType.Ascending;
         public override Guid Id { get; }
         public override bool IsFirmware => true;
@@ -410,7 +410,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
 #pragma warning disable CA1308 // Normalize-Strings
         public override bool IsLocalFolder => false;
 #pragma warning restore CA1308 // Normalize-Strings
-        public override bool IsTeamDepotFolder => RepositoryDirectory.RepositoryKind == RepositoryKind.TeamDepotRoot;
+        public override bool IsTeamDepotFolder => RepositoryDirectory.RepositoryKind == RepositoryKind.Team;
         /// <summary>
         /// Firmware directories show a translated name by id; user directories show their stored
         /// name.

@@ -136,14 +136,14 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
         {
             switch (ColorType)
             {
-                case TableColorTypes.Plating:
+                case TableColorTypes.PlatingColor:
                     // A plating colour uses the plating table's name when a matching entry exists,
                     // and otherwise falls back to the name derived from the key.
                     return TableItemPlatingColorViewModel != null
                         ? TableItemPlatingColorViewModel.PlatingColorName
                         : Key.GetPlatingColorName();
-                case TableColorTypes.EmptyColor:
-                    return TranslationManager.Translation["TableColor_EmptyColorText"].ToString();
+                // case TableColorTypes.EmptyColor: (other version)
+                //     return TranslationManager.Translation["TableColor_EmptyColorText"].ToString();
                 default:
                     // Other types store a translation identifier, so the text follows the current
                     // language. ChangeLanguage raises Description for this reason.
@@ -189,16 +189,16 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
             // add view info in case of empty colorRef or not used colorRef
             switch (ColorType)
             {
-                case TableColorTypes.EmptyColor:
-                    return Translation["TableColor_EmptyColorText"].ToString();
-                case TableColorTypes.OriginalState:
-                    return Description;
-                case TableColorTypes.Yarn:
-                case TableColorTypes.YarnSingle:
+                // case TableColorTypes.EmptyColor: (other version)
+                //     return Translation["TableColor_EmptyColorText"].ToString();
+                // case TableColorTypes.OriginalState: (other version)
+                //     return Description;
+                case TableColorTypes.YarnColor:
+                // case TableColorTypes.YarnSingle: (other version)
                     if (IsSubItem)
                         return $"{MainIndex}/{SubIndex}";
                     return MainIndex.ToString();
-                case TableColorTypes.Yc:
+                case TableColorTypes.YarnCarrierColor:
                     if (IsSubItem)
                     {
                         // A sub item shows its main entry's description after "main/sub". If no
@@ -207,7 +207,7 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
                         return mainIndexColorRef != null ? $"{MainIndex}/{SubIndex} {mainIndexColorRef.Description}" : $"{MainIndex}/{SubIndex} {Description}";
                     }
                     return $"{MainIndex} {Description}";
-                case TableColorTypes.Tyc:
+                case TableColorTypes.TechnicColor:
                     if (IsSubItem)
                     {
                         var mainIndexColorRef = ParentViewModel.Items.FirstOrDefault(itm => itm.MainIndex == MainIndex);
@@ -217,13 +217,13 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
                             return $"{MainIndex}/{SubIndex} {mainIndexColorRef.Description}";
                     }
                     return $"{MainIndex} {Description}";
-                case TableColorTypes.Plating:
+                case TableColorTypes.PlatingColor:
                     return TableItemPlatingColorViewModel != null ? TableItemPlatingColorViewModel.PlatingColorName : Key.GetPlatingColorName();
-                case TableColorTypes.MultiSystem:
+                case TableColorTypes.MultiSystemColor:
                     return TableItemMultiSystemColorViewModel != null ? TableItemMultiSystemColorViewModel.MultiSystemColorName : Key.GetMultiSystemColorName();
-                case TableColorTypes.YarnChange:
-                case TableColorTypes.PreLoopChange:
-                    return Description;
+                // case TableColorTypes.YarnChange: (other version)
+                // case TableColorTypes.PreLoopChange:
+                //     return Description;
 
                 // Types not listed here, and any added later, show no indicator text.
                 default:
@@ -262,13 +262,13 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
             var items = new List<ITableItemYcViewModel>();
             switch (ColorType)
             {
-                case TableColorTypes.YarnSingle:
+                // case TableColorTypes.YarnSingle: (other version)
+                //     items = [.. yc.Items.Where(x => x.AssignedYarnColor.Key == Key.Key && x.IsValidForCurrentMachine && x.IsUsed)];
+                //     break;
+                case TableColorTypes.YarnColor:
                     items = [.. yc.Items.Where(x => x.AssignedYarnColor.Key == Key.Key && x.IsValidForCurrentMachine && x.IsUsed)];
                     break;
-                case TableColorTypes.Yarn:
-                    items = [.. yc.Items.Where(x => x.AssignedYarnColor.Key == Key.Key && x.IsValidForCurrentMachine && x.IsUsed)];
-                    break;
-                case TableColorTypes.Tyc:
+                case TableColorTypes.TechnicColor:
                     // Technical yarn colours are matched by the whole key against the assigned
                     // technic colours, not by Key.Key.
                     items = [.. yc.Items.Where(x => x.TechnicYarnDataViewModel.AssignedTechnicColors.Contains(Key) && x.IsValidForCurrentMachine)];
@@ -598,7 +598,7 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
             case TableItemRefColorProperties.Key:
                 OnPropertyChanged(() => Key);
                 break;
-            case TableItemRefColorProperties.Color:
+            case TableItemRefColorProperties.ItemColor:
                 OnPropertyChanged(() => IndicatorColor);
                 OnPropertyChanged(() => ItemColor);
                 OnPropertyChanged(() => ColorInHex);
@@ -640,7 +640,7 @@ public class TableItemColorViewModel : TableItemRefBaseViewModel<TableColorViewM
 
     private void TableYcViewModelOnItemSubNodeTechnicYarnChanged(object? sender, EventArgs<ITechnicYarnDataViewModel, TableItemRefTechnicColorProperties> e)
     {
-        if (ColorType == TableColorTypes.Tyc)
+        if (ColorType == TableColorTypes.TechnicColor)
             OnPropertyChanged(() => UsedYarnCarrier);
     }
 

@@ -695,8 +695,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
         {
             get
             {
-                if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.LargeEblckType ||
-                    ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.IkatType)
+                if (false /* ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.LargeEblckType: other version */ ||
+                    false /* ParentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.IkatType: other version */)
                 {
                     // OrderBy on the nullable value puts the null-valued entry first.
                     return this.availablePresserFoots.OrderBy(m => m.Value);
@@ -829,7 +829,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
         {
             // A color change on any entry of the color table triggers a remix, not only a change
             // on the entries this row references. Entries of type PlatingColorViewer are excluded.
-            if (e.SecondArgument == TableItemRefColorProperties.Color && e.FirstArgument.ColorType != TableColorTypes.PlatingColorViewer)
+            if (e.SecondArgument == TableItemRefColorProperties.ItemColor && true /* e.FirstArgument.ColorType != TableColorTypes.PlatingColorViewer: other version */)
             {
                 MixColors();
             }
@@ -947,7 +947,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
                     this.tableItemColorViewModel = null;
                     OnPropertyChanged(() => TableItemColorViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Color1:
+                case TableItemRefPlatingColorProperties.Color1Key:
                     OnPropertyChanged(() => Color1Key);
                     this.color1ViewModel = null;
                     OnPropertyChanged(() => Color1ViewModel);
@@ -955,77 +955,77 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
                     // GetColor sees the new entry.
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color2:
+                case TableItemRefPlatingColorProperties.Color2Key:
                     OnPropertyChanged(() => Color2Key);
                     this.color2ViewModel = null;
                     OnPropertyChanged(() => Color2ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color3:
+                case TableItemRefPlatingColorProperties.Color3Key:
                     OnPropertyChanged(() => Color3Key);
                     this.color3ViewModel = null;
                     OnPropertyChanged(() => Color3ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color4:
+                case TableItemRefPlatingColorProperties.Color4Key:
                     OnPropertyChanged(() => Color4Key);
                     this.color4ViewModel = null;
                     OnPropertyChanged(() => Color4ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color5:
+                case TableItemRefPlatingColorProperties.Color5Key:
                     OnPropertyChanged(() => Color5Key);
                     this.color5ViewModel = null;
                     OnPropertyChanged(() => Color5ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color6:
+                case TableItemRefPlatingColorProperties.Color6Key:
                     OnPropertyChanged(() => Color6Key);
                     this.color6ViewModel = null;
                     OnPropertyChanged(() => Color6ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color7:
+                case TableItemRefPlatingColorProperties.Color7Key:
                     OnPropertyChanged(() => Color7Key);
                     this.color7ViewModel = null;
                     OnPropertyChanged(() => Color7ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Color8:
+                case TableItemRefPlatingColorProperties.Color8Key:
                     OnPropertyChanged(() => Color8Key);
                     this.color8ViewModel = null;
                     OnPropertyChanged(() => Color8ViewModel);
                     this.MixColors();
                     break;
-                case TableItemRefPlatingColorProperties.Ypi1:
+                case TableItemRefPlatingColorProperties.Ypi1Key:
                     OnPropertyChanged(() => Ypi1Key);
                     OnPropertyChanged(() => Ypi1ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi2:
+                case TableItemRefPlatingColorProperties.Ypi2Key:
                     OnPropertyChanged(() => Ypi2Key);
                     OnPropertyChanged(() => Ypi2ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi3:
+                case TableItemRefPlatingColorProperties.Ypi3Key:
                     OnPropertyChanged(() => Ypi3Key);
                     OnPropertyChanged(() => Ypi3ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi4:
+                case TableItemRefPlatingColorProperties.Ypi4Key:
                     OnPropertyChanged(() => Ypi4Key);
                     OnPropertyChanged(() => Ypi4ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi5:
+                case TableItemRefPlatingColorProperties.Ypi5Key:
                     OnPropertyChanged(() => Ypi5Key);
                     OnPropertyChanged(() => Ypi5ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi6:
+                case TableItemRefPlatingColorProperties.Ypi6Key:
                     OnPropertyChanged(() => Ypi6Key);
                     OnPropertyChanged(() => Ypi6ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi7:
+                case TableItemRefPlatingColorProperties.Ypi7Key:
                     OnPropertyChanged(() => Ypi7Key);
                     OnPropertyChanged(() => Ypi7ViewModel);
                     break;
-                case TableItemRefPlatingColorProperties.Ypi8:
+                case TableItemRefPlatingColorProperties.Ypi8Key:
                     OnPropertyChanged(() => Ypi8Key);
                     OnPropertyChanged(() => Ypi8ViewModel);
                     break;
@@ -1084,11 +1084,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
                     OnPropertyChanged(() => WeftYarnFlagsViewModel8);
                     UpdatePresserFoot(WeftYarnFlags8);
                     break;
-                // Both Description and Decription are handled. Only this case raises Description
-                // itself.
-                case TableItemRefPlatingColorProperties.Decription:
-                    OnPropertyChanged(() => Description);
-                    break;
+                // case TableItemRefPlatingColorProperties.Decription: (other version)
+                //     OnPropertyChanged(() => Description);
+                //     break;
             }
 
             // Listeners are told after this instance has refreshed its own properties. The event
@@ -1100,33 +1098,34 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
         }
 
         /// <summary>
-        /// Only a change to Slit or Cutter can touch the presser foot. Any other weft yarn flag
-        /// value leaves PresserFootType as it is.
+        /// Only a change to Slit or Cutter (another version's weft yarn flags) could touch the presser
+        /// foot; every weft yarn flag of this version leaves PresserFootType as it is.
         /// </summary>
         private void UpdatePresserFoot([NotNull] WeftYarnFlags updatedWeftYarnFlags)
         {
-            if (updatedWeftYarnFlags is WeftYarnFlags.Slit or WeftYarnFlags.Cutter)
-            {
-                // This takes the first mounted presser foot type id other than NotDefined. If
-                // PatternCollectionViewModel is null, the whole chain yields null, and null also
-                // counts as "not NotDefined" in the check below.
-                var mode =
-                    ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel?
-                    .MachineDataViewModel
-                    .MachineData
-                    .Attrib
-                    .PresserFoot
-                    .PossibleMountedTypeIDs()
-                    .FirstOrDefault(x => x != PresserFootTypeId.NotDefined);
+            // (other version: WeftYarnFlags holds no Slit or Cutter, so no weft flag touches the presser foot here)
+            // if (updatedWeftYarnFlags is WeftYarnFlags.Slit or WeftYarnFlags.Cutter)
+            // {
+            //     // This takes the first mounted presser foot type id other than NotDefined. If
+            //     // PatternCollectionViewModel is null, the whole chain yields null, and null also
+            //     // counts as "not NotDefined" in the check below.
+            //     var mode =
+            //         ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel?
+            //         .MachineDataViewModel
+            //         .MachineData
+            //         .Attrib
+            //         .PresserFoot
+            //         .PossibleMountedTypeIDs()
+            //         .FirstOrDefault(x => x != PresserFootTypeId.NotDefined);
 
-                if (mode != PresserFootTypeId.NotDefined)
-                {
-                    // Assigning through the property means the equality guard and a separate undo
-                    // transaction both apply, and the data item then raises PresserFootType, which
-                    // refreshes SelectedPresserFoot.
-                    PresserFootType = PresserFootTypeKind.NoPresserFoot;
-                }
-            }
+            //     if (mode != PresserFootTypeId.NotDefined)
+            //     {
+            //         // Assigning through the property means the equality guard and a separate undo
+            //         // transaction both apply, and the data item then raises PresserFootType, which
+            //         // refreshes SelectedPresserFoot.
+            //         PresserFootType = PresserFootTypeKind.NoPresserFoot;
+            //     }
+            // }
         }
     }
 }
