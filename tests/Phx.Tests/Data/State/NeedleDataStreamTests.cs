@@ -4,14 +4,15 @@ using Xunit;
 namespace Phx.Tests.Data.State
 {
   /// <summary>
-  /// A row stores its needle data as bytes (ToStream) and reads them back (Create): plain or
-  /// zipped, in the element size of the data.
+  /// A row stores its needle data as bytes (ToStream) and reads them back (Create): plain, zipped
+  /// or LZ4 (the needle data booster), in the element size of the data.
   /// </summary>
   public class NeedleDataStreamTests
   {
     [Theory]
     [InlineData(CompressionKind.None)]
     [InlineData(CompressionKind.Gzip)]
+    [InlineData(CompressionKind.Lz4)]
     public void NeedleData_ReadBackWhatTheyWrite(CompressionKind compression)
     {
       var rows = new NeedleDataSourceRow(new uint[] { 0, 7, 70000, uint.MaxValue }, 0);
