@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Windows.Media.Imaging;
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Native;
@@ -44,6 +46,37 @@ namespace Phx.Components.Data.PatternData.Yarn
         ~YarnCacheCli()
         {
             Dispose(false);
+        }
+
+        /// <summary>
+        /// The native yarn cache that the fabric view renders from is not here (see the native
+        /// renderer stand-in), so there is no cached yarn to add or update.
+        /// </summary>
+        public void AddOrUpdateElement(IYarnBaseElementData element)
+        {
+        }
+
+        /// <summary>
+        /// Reads the picked image's pixel size (the caller checks it against the largest yarn
+        /// texture and stores the file's bytes); a file that does not decode as an image gives an
+        /// unsuccessful result.
+        /// </summary>
+        public IFileImportResult LoadImageFromFile(string filePath)
+        {
+            var result = new FileImportResult { FilePath = filePath };
+            try
+            {
+                var frame = BitmapDecoder.Create(new Uri(Path.GetFullPath(filePath)), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None).Frames[0];
+                result.Width = (uint)frame.PixelWidth;
+                result.Height = (uint)frame.PixelHeight;
+                result.Success = true;
+            }
+            catch (Exception exception) when (exception is NotSupportedException || exception is IOException || exception is FileFormatException)
+            {
+                Trace.TraceError("YarnCacheCli::LoadImageFromFile({0}): {1}", filePath, exception.Message);
+            }
+
+            return result;
         }
 
         /// <summary>
