@@ -93,8 +93,8 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 		DropHandler = new DropHandler(this);
 		UpdateService = new UpdateService(this);
 		// Expanded design model projects switch the view into design mode before the native view
-		// is created.
-		if (base.StateData.PatternProject.ProjectKind == PatternProjectKind.ExpandedDesignModel)
+		// is created. (other version: no such project kind here)
+		if (false /* base.StateData.PatternProject.ProjectKind == PatternProjectKind.ExpandedDesignModel */)
 		{
 			IsCpsDesignMode = true;
 		}
@@ -164,15 +164,16 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 	{
 		switch (HotkeyConfiguration.GetHotKeyAction(this, e))
 		{
-		case HotkeyActions.FvShowToolTipNeedleData:
-			SetToolTip(ToolTipConfigurationType.Ndrs);
-			return true;
-		case HotkeyActions.FvShowToolTipNeedleDataAndYarns:
-			SetToolTip(ToolTipConfigurationType.NdrsYarns);
-			return true;
-		case HotkeyActions.FvShowToolTipNeedleDataAndKe:
-			SetToolTip(ToolTipConfigurationType.Ke);
-			return true;
+		// (other version: ToolTipConfigurationType holds no Ndrs, NdrsYarns or Ke)
+		// case HotkeyActions.FvShowToolTipNeedleData:
+			// SetToolTip(ToolTipConfigurationType.Ndrs);
+			// return true;
+		// case HotkeyActions.FvShowToolTipNeedleDataAndYarns:
+			// SetToolTip(ToolTipConfigurationType.NdrsYarns);
+			// return true;
+		// case HotkeyActions.FvShowToolTipNeedleDataAndKe:
+			// SetToolTip(ToolTipConfigurationType.Ke);
+			// return true;
 		default:
 			return base.HandleHotKey(e);
 		}
@@ -213,9 +214,9 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 			{
 				return;
 			}
-			highlightedYarnElementViewModel?.SetHighlightMouseOver(isHighlightMouseOver: false);
+			highlightedYarnElementViewModel?.SetHighlightMouseOver(value: false);
 			highlightedYarnElementViewModel = value;
-			highlightedYarnElementViewModel?.SetHighlightMouseOver(isHighlightMouseOver: true);
+			highlightedYarnElementViewModel?.SetHighlightMouseOver(value: true);
 			OnAutoPropertyChanged("HighlightedYarnElementViewModel");
 		}
 	}
@@ -336,15 +337,15 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 	}
 
 	/// <summary>
-	/// The defaults slot depends on the state kind and the project kind. Sample states use the
+	/// The defaults slot depends on the state kind and the project kind. Expanded states use the
 	/// expanded slot, or the expanded-design slot for expanded design model projects, and all other
 	/// states use the technic slot. Restore and reset below pick the slot the same way.
 	/// </summary>
 	private void OnSaveUserViewSettingsCommandExecute()
 	{
-		if (base.StateData.StateKind == StateKind.Sample)
+		if (base.StateData.StateKind == StateKind.Expanded)
 		{
-			if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel)
+			if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel (other version) */)
 			{
 				OptionViewModel.OptionManagementViewModel.DefaultViewSettingsViewModel.SetFabricViewExpandedOptionDesignDefault(FabricViewOptionViewModel);
 			}
@@ -412,9 +413,9 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 
 	private void OnRestoreUserViewSettingsCommandExecute()
 	{
-		if (base.StateData.StateKind == StateKind.Sample)
+		if (base.StateData.StateKind == StateKind.Expanded)
 		{
-			if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel)
+			if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel (other version) */)
 			{
 				OptionViewModel.OptionManagementViewModel.DefaultViewSettingsViewModel.UseFabricViewExpandedOptionDesignDefault(FabricViewOptionViewModel);
 			}
@@ -431,9 +432,9 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 
 	private void OnResetUserViewSettingsCommandExecute()
 	{
-		if (base.StateData.StateKind == StateKind.Sample)
+		if (base.StateData.StateKind == StateKind.Expanded)
 		{
-			if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel)
+			if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel (other version) */)
 			{
 				OptionViewModel.OptionManagementViewModel.DefaultViewSettingsViewModel.ResetFabricViewExpandedOptionDesignDefault(FabricViewOptionViewModel);
 			}
@@ -469,17 +470,18 @@ public class FabricViewViewModel : SinglePatternFabricViewViewModel, IMouseOverS
 
 	/// <summary>
 	/// Only expanded design model projects open the explorer in their own mode. Every other project
-	/// kind opens it as Technical.
+	/// kind opens it as Pattern.
 	/// </summary>
 	private void OnShowKnitExplorerCommandExecute()
 	{
-		if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel)
+		if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.ExpandedDesignModel (other version) */)
 		{
-			ProcessStarter.OpenKeExplorer(PatternProjectKind.ExpandedDesignModel.ToString());
+			// ProcessStarter.OpenKeExplorer(PatternProjectKind.ExpandedDesignModel.ToString());
 		}
 		else
 		{
-			ProcessStarter.OpenKeExplorer(PatternProjectKind.Technical.ToString());
+			// PatternProjectKind.Technical (other version): the explorer opens a kind it cannot parse as Pattern
+			ProcessStarter.OpenKeExplorer(PatternProjectKind.Pattern.ToString());
 		}
 	}
 

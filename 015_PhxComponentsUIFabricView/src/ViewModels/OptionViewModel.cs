@@ -28,7 +28,7 @@ public class OptionViewModel : OptionViewModelBase
         GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.PropertyChangedEvent += OnOptionViewModelChanged;
         // Applies the current tooltip configuration at once instead of waiting for the first
         // change event.
-        OnOptionViewModelChanged(null, SymbolViewToolTipOptionProperties.ToolTipType);
+        OnOptionViewModelChanged(null, SymbolViewToolTipOptionProperties.CurrentToolTipConfiguration);
         // Captured once here; later changes to HasPendingForms are not picked up automatically and
         // must be set through CanActivateShapeAdjust.
         canActivateShapeAdjust = fabricViewViewModel.SinglePatternDataViewModel.HasPendingForms;
@@ -144,7 +144,7 @@ public class OptionViewModel : OptionViewModelBase
     {
         get
         {
-            return FabricViewOptionViewModel.StitchDisplayMode == StitchDisplayMode.Shape;
+            return FabricViewOptionViewModel.StitchDisplayMode == StitchDisplayMode.ShapeAdjusted;
         }
         set
         {
@@ -152,7 +152,7 @@ public class OptionViewModel : OptionViewModelBase
             {
                 if (value)
                 {
-                    FabricViewOptionViewModel.StitchDisplayMode = StitchDisplayMode.Shape;
+                    FabricViewOptionViewModel.StitchDisplayMode = StitchDisplayMode.ShapeAdjusted;
                 }
 
                 OnAutoPropertyChanged();
@@ -219,7 +219,7 @@ public class OptionViewModel : OptionViewModelBase
                 }
                 break;
 
-            case SymbolViewToolTipOptionProperties.ToolTipType:
+            case SymbolViewToolTipOptionProperties.CurrentToolTipConfiguration:
                 SetToolTipConfiguration(needleDataToolTipViewModel);
                 break;
         }
@@ -235,7 +235,7 @@ public class OptionViewModel : OptionViewModelBase
             case FabricViewOptionProperties.ShowProtectionRows:
             case FabricViewOptionProperties.PullDrawThread:
             case FabricViewOptionProperties.ShowYarnCarrierColors:
-            case FabricViewOptionProperties.ShowWorkflowYarnCarrierColors:
+            // case FabricViewOptionProperties.ShowWorkflowYarnCarrierColors: (other version)
                 UpdateDisplayMode();
                 break;
 

@@ -100,15 +100,14 @@ public abstract class OptionViewModelBase : BindingBase, ICleanup
 
     internal void SetToolTipConfiguration(NeedleDataToolTipViewModel needleDataToolTipViewModel)
     {
-        // Types not listed leave the tooltip configuration unchanged. Full maps to the Dot
-        // configuration.
+        // Types not listed leave the tooltip configuration unchanged.
         switch (GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CurrentConfigurationType)
         {
             case ToolTipConfigurationType.Comma:
                 var toolTipConfigurationCommaViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.CommaConfigurationViewModel;
                 needleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(toolTipConfigurationCommaViewModel);
                 break;
-            case ToolTipConfigurationType.Full:
+            case ToolTipConfigurationType.Dot:
                 var toolTipConfigurationDotViewModel = GeneralOptionViewModel.SymbolViewToolTipOptionViewModel.DotConfigurationViewModel;
                 needleDataToolTipViewModel.UpdateToolTipConfigurationViewModel(toolTipConfigurationDotViewModel);
                 break;

@@ -32,7 +32,7 @@ namespace Phx.Components.UI.FabricView.ViewModels
             this.OptionViewModel = new PredefinedDistortionOptionViewModel(this);
             DisplayParameterCpp displayParameterCpp = new DisplayParameterCpp
             {
-                DisplayMode = StitchDisplayMode.Flat,
+                // DisplayMode = StitchDisplayMode.Flat, (other version: StitchDisplayMode holds no Flat)
                 ShowLines = false,
                 ShowCrosses = false,
                 ShowForces = false,
@@ -137,25 +137,24 @@ namespace Phx.Components.UI.FabricView.ViewModels
         private void OnLoadDistortionCommandExecute()
         {
             this.FabricViewCpp.LoadPredefinedDistortion();
-            // Switching to Flat and then to Overview forces a display-mode change even when
-            // Overview was already active, so the view redraws with the new distortions.
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat;
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview;
+            // (other version: StitchDisplayMode holds no Flat or Overview, whose switch forced a redraw)
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat;
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview;
         }
 
 
         private void OnCalculateAutoDistortionsCommandExecute()
         {
             this.FabricViewCpp.CalculateGlobalRelaxation();
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat;
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview;
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat; (other version)
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview; (other version)
         }
 
         private void OnResetDistortionsCommandExecute()
         {
             this.FabricViewCpp.ResetDistortionCalculation();
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat;
-            this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview;
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Flat; (other version)
+            // this.OptionViewModel.DisplayMode = StitchDisplayMode.Overview; (other version)
         }
 
         /// <summary>
@@ -187,12 +186,12 @@ namespace Phx.Components.UI.FabricView.ViewModels
             // The thumbnail goes to the temp folder, named by the distortion Id, e.g.
             // "<temp>\<Id>.png"; an earlier file with that name is overwritten.
             string temp = System.IO.Path.GetTempPath();
-            ExportSettings exportSettings = this.GetExportSettings();
+            ExportSettings exportSettings = this.FabricViewCpp.GetExportSettings();
             exportSettings.FileFormat = ExportFileFormatCpp.Png;
             // The extension is taken from the enum name, so Png gives ".png".
             string extension = "." + exportSettings.FileFormat.ToString().ToLower();
             exportSettings.FrontsideImageFileName = temp + this.PredefinedDistortionData.Id + extension;
-            exportSettings.SizeOption = ExportSizeOptionCpp.ImageSize;
+            exportSettings.SizeOption = ExportSizeOptionCpp.Pixel;
             // A 512 x 512 request; AdjustSizesAfterChange below may change these sizes to fit the
             // fabric's proportions.
             exportSettings.WidthInPixel = 512;
@@ -211,9 +210,9 @@ namespace Phx.Components.UI.FabricView.ViewModels
             exportSettings.FileFormat = ExportFileFormatCpp.Png;
             exportSettings.PngOptionWithAlpha = false;
             exportSettings.JpegOptionQuality = 80;
-            exportSettings.Source = ExportSourceCpp.EntireFabric;
-            this.AdjustSizesAfterChange(exportSettings, SizeAdjustmentCpp.ByBothSides);
-            this.ExportImage(exportSettings);
+            exportSettings.Source = ExportSourceCpp.CompletePattern;
+            this.FabricViewCpp.AdjustSizesAfterChange(exportSettings, SizeAdjustmentCpp.ByBothSides);
+            this.FabricViewCpp.ExportImage(exportSettings);
             this.CompressFile(exportSettings.FrontsideImageFileName);
             // The file is read back after compression, so the thumbnail holds the quantised image
             // when pngquant succeeded and the raw export otherwise.

@@ -30,7 +30,7 @@ namespace Phx.Components.UI.FabricView.ViewModels
             MouseHandler = new DevelopmentMouseHandler(this);
             DisplayParameterCpp displayParameterCpp = new DisplayParameterCpp
             {
-                DisplayMode = StitchDisplayMode.Flat,
+                // DisplayMode = StitchDisplayMode.Flat, (other version: StitchDisplayMode holds no Flat)
                 ShowLines = false,
                 ShowCrosses = false, 
                 ShowForces = false, 

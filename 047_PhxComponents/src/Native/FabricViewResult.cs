@@ -36,5 +36,8 @@ namespace Phx.Components.Native
     CrashOnTestInit,
     Success,
     Failed = Fail,
+    OK = Success,
+    NotSupportedByGraphicBoard = NoDirectXGraphicCard,
+    CrashOnTextureInit = CrashOnTestInit,
   }
 }

@@ -30,7 +30,7 @@ namespace Phx.Components.UI.FabricView.Common.Behaviors
         /// effect at None.
         /// </summary>
         private List<RepositoryItemType>    allowedDropTypes = new List<RepositoryItemType>()
-                                                               { RepositoryItemType.Knitting, RepositoryItemType.Yarn };
+                                                               { RepositoryItemType.KnittingElement, RepositoryItemType.YarnType };
 
         #endregion
 

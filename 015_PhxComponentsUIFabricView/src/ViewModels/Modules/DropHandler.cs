@@ -41,11 +41,11 @@ public class DropHandler(FabricViewViewModel fabricViewViewModel)
         // dropped group is used.
         if (yarnTypeElements.Any())
         {
-            yarnElement2 = yarnTypeElements.First().YarnTypeData;
+            yarnElement2 = yarnTypeElements.First().YarnType;
         }
         else if (yarnTextureElements.Any())
         {
-            yarnElement2 = yarnTextureElements.First().YarnTextureData;
+            yarnElement2 = yarnTextureElements.First().YarnTexture;
         }
 
         if (yarnElement2 == null)
@@ -62,11 +62,11 @@ public class DropHandler(FabricViewViewModel fabricViewViewModel)
         // leaves the assignment unchanged but still turns on texture display.
         if (newElement2 is IYarnTypeData yarnTypeData)
         {
-            colorItem.YarnReferenceKey = new YarnKey<IYarnTypeData>(newElement2.Key, newElement2.ElementKind, yarnTypeData.YarnColorCollectionData.SelectedColorVariant);
+            colorItem.YarnReferenceKey = new YarnKey(newElement2.Key, newElement2.ElementKind, yarnTypeData.YarnColorCollectionData.SelectedColorVariant);
         }
         else if (newElement2 is IYarnTextureData yarnType2Data)
         {
-            colorItem.YarnReferenceKey = new YarnKey<IYarnTextureData>(newElement2.Key, newElement2.ElementKind, yarnType2Data.YarnColorCollectionData.SelectedColorVariant);
+            colorItem.YarnReferenceKey = new YarnKey(newElement2.Key, newElement2.ElementKind, yarnType2Data.YarnColorCollectionData.SelectedColorVariant);
         }
         FabricViewViewModel.OptionViewModel.FabricViewOptionViewModel.ShowYarnTexture = true;
     }

@@ -57,7 +57,7 @@ public class UpdateService
         IApplicationService service = DependencyInjectionFactory.GetInstance<IApplicationService>();
         service.ProcessProgressBarService.StartProgress(
             ProcessName.OpenFabricView,
-            SubProcesses_OpenFabricView.InitFabricView,
+            SubProcesses_OpenFabricView.InitAndReadData,
             () =>
             {
                 // The pattern-dropped and too-many-needles flags are read only after native Init,
@@ -183,7 +183,7 @@ public class UpdateService
         {
             // Only a change of the colour reference needs the native assignment refreshed, a
             // redraw and a new scan for missing combinations. Other property changes are ignored.
-            case TableItemRefYarnToColorAssignmentProperties.ColorReference:
+            case TableItemRefYarnToColorAssignmentProperties.YarnReferenceKey:
                 {
                     FabricViewViewModel.FabricViewCpp.UpdateYarnToColorAssignment();
                     FabricViewViewModel.DirectXWrapper.InvalidateAll();
@@ -353,7 +353,7 @@ public class UpdateService
     {
         switch (e.Argument)
         {
-            case SinglePatternProperties.StitchDensityIndex:
+            case SinglePatternProperties.StitchDensityKey:
                 UpdateStitchDensity();
                 break;
         }
@@ -384,11 +384,11 @@ public class UpdateService
     {
         switch (e.Argument)
         {
-            // Both the step count and the user input unit change how density is interpreted, so
-            // each triggers a full density refresh.
-            case GradingPropertiesDataProperties.StepCount:
-                UpdateStitchDensity();
-                break;
+            // The user input unit changes how density is interpreted, so it triggers a full
+            // density refresh.
+            // case GradingPropertiesDataProperties.StepCount: (other version: the grading properties hold no step count)
+                // UpdateStitchDensity();
+                // break;
             case GradingPropertiesDataProperties.UserInputUnit:
                 UpdateStitchDensity();
                 break;
@@ -407,7 +407,7 @@ public class UpdateService
     {
         switch (e.SecondArgument)
         {
-            case TableItemRefColorProperties.Color:
+            case TableItemRefColorProperties.ItemColor:
                 {
                     UpdateColor(e.FirstArgument.DataItem);
                     break;
@@ -441,8 +441,8 @@ public class UpdateService
     {
         IShapeCollection ShapeCollectionData = FabricViewViewModel.StateData.PatternProject.ShapeCollection;
         // Falls back to false when there is no shape collection; the flag is true only when the
-        // unit is Centimeter.
-        FabricViewViewModel.TransformationHandler.IsStitchDensityInCm = ShapeCollectionData != null && ShapeCollectionData.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.Centimeter;
+        // unit is cm.
+        FabricViewViewModel.TransformationHandler.IsStitchDensityInCm = ShapeCollectionData != null && ShapeCollectionData.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.cm;
     }
     
     private void UpdateStatData()

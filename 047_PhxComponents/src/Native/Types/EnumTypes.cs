@@ -77,5 +77,10 @@ namespace Phx.Components.Native.Types
         HeightFromWidth = 2,
         HeightAndWidthFromDpi = 3,
         SourceChange = 4,
+        /// <summary>
+        /// The requested width and height both bound the image (the predefined distortion
+        /// thumbnail asks for 512 x 512 and takes what the fabric's proportions leave).
+        /// </summary>
+        ByBothSides = 5,
     }
 }

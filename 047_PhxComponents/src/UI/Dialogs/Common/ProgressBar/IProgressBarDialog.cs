@@ -34,7 +34,16 @@ public interface IProcessProgressBarDialog : IDialogBase, ICleanup, IHotKeyClien
 public enum ProcessName
 {
     OpenFabricViewExpandedProcess,
-    OpenPatternReport
+    OpenPatternReport,
+    /// <summary>
+    /// Opening a fabric view of any state (technic or expanded); the fabric view's own
+    /// initialisation step reports under it.
+    /// </summary>
+    OpenFabricView,
+    /// <summary>
+    /// A step outside any named process: the fabric view's first display start reports under it.
+    /// </summary>
+    Unknown
 }
 
 /// <summary>
@@ -44,7 +53,11 @@ public enum SubProcesses_OpenFabricView
 {
     Expand,
     InitAndReadData,
-    StartDisplay
+    StartDisplay,
+    /// <summary>
+    /// A step no process lists: the fabric view's first display start reports under it.
+    /// </summary>
+    Unknown
 }
 
 public enum SubProcesses_OpenPatternReport

@@ -20,7 +20,7 @@ public class OverviewFabricViewViewModel : SinglePatternFabricViewViewModel
         base(stateData, singlePatternDataViewModel)
     {
         // The flag is only ever set to true here, never cleared.
-        if (StateData.PatternProject.ProjectKind == PatternProjectKind.CpsDesignProject)
+        if (false /* StateData.PatternProject.ProjectKind == PatternProjectKind.CpsDesignProject (other version) */)
             IsCpsDesignMode = true;
 
         FabricViewCpp = DependencyInjectionFactory.GetInstance<IOverviewSinglePatternFabricViewCpp>();
