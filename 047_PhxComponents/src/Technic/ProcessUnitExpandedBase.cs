@@ -10,13 +10,13 @@ namespace Phx.Components.Technic
 	public abstract class ProcessUnitExpandedBase : ProcessUnitBase
 	{
 		/// <summary>
-		/// Only user or country states are accepted; the kind check runs before base.Init so a
+		/// Only expanded states are accepted; the kind check runs before base.Init so a
 		/// rejected state is never stored.
 		/// </summary>
 		public override void Init( ISinglePatternStateDataBase state )
 		{
-		    if( state.StateKind != StateKind.User &&
-		        state.StateKind != StateKind.Country )
+		    if( state.StateKind != StateKind.Expanded /* User */ &&
+		        true /* state.StateKind != StateKind.Country: other version */ )
 		    {
 		        throw new ArgumentException(nameof(state));
 		    }
