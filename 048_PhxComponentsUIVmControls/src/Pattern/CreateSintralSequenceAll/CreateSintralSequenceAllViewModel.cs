@@ -85,7 +85,7 @@ public class CreateSintralSequenceAllViewModel : ViewModelBase,
   public void Handle(TechnicalProcessingStatusMessage message)
   {
     // Only the workflow end is handled, and it is ignored once cancellation is pending.
-    if (this.worker.CancellationPending || message.StatusInfo != TechnicalProcessingStatusMessage.Status.WorkflowEnded)
+    if (this.worker.CancellationPending || message.StatusInfo != TechnicalProcessingStatusMessage.Status.Completed)
       return;
     // A missing failure flag counts as failed.
     if (!message.IsFailed.HasValue || message.IsFailed.Value)
@@ -131,10 +131,10 @@ public class CreateSintralSequenceAllViewModel : ViewModelBase,
       this.currentRunningItem = item;
       item.Status = RegionStatusItem.ProgressStatus.InProgress;
       this.processing = DependencyInjectionFactory.GetInstance<ITechnicalProcessing>();
-      this.processing.InstanceId = InstanceIdentification.StandardWorkflow;
+      this.processing.InstanceId = InstanceIdentification.Standard;
       this.processing.PatternData = this.PatternCollectionViewModel.PatternCollection.PatternProject;
       this.processing.SinglePattern = item.SinglePatternDataViewModel.SinglePattern;
-      this.processing.WorkingMode = ProcessingWorkingMode.AllSingle;
+      this.processing.WorkingMode = ProcessingWorkingMode.SequenceAll;
       if (this.processing.PatternData.ProjectKind == PatternProjectKind.PatternKw)
         this.processing.LoadWorkflow(ApplicationSettings.Directories.ApplicationDirectory + "Workflow\\Default-kw.xml");
       else
