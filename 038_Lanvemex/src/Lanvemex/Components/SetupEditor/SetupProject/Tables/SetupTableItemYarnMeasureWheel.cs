@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Phx.Components.Data.PatternData.Tables;
+
 namespace Phx.Components.SetupEditor.SetupProject.Tables;
 
 /// <summary>
@@ -69,6 +74,20 @@ public class SetupTableItemYarnMeasureWheel : SetupTableItemBase
             }
         }
     }
+
+    /// <summary>
+    /// The carriers to choose from: the file's carrier number (1 = Y1A, four per track, as the
+    /// setup import numbers them) and its name.
+    /// </summary>
+    public IList<KeyValuePair<string, string>> PossibleYarnCarrier { get; } =
+        Enum.GetValues<YarnCarrierNames>().Select(name => new KeyValuePair<string, string>(((int)name + 1).ToString(), name.ToString())).ToList();
+
+    /// <summary>
+    /// The control units to choose from: 1..16 are 1L..16L, 17..32 are 16R..1R (as the yarn
+    /// measure wheel table numbers them).
+    /// </summary>
+    public IList<KeyValuePair<byte, string>> PossibleYarnCarrierUnit { get; } =
+        Enumerable.Range(1, 32).Select(ycu => new KeyValuePair<byte, string>((byte)ycu, ycu <= 16 ? $"{ycu}L" : $"{33 - ycu}R")).ToList();
 
     /// <summary>
     /// Nothing listens to the changes of this row beyond its bindings.

@@ -153,6 +153,16 @@ namespace Phx.Components.UI.VmControls.Resources
         public static ComboBoxDataTemplateSelector WorkingModeYarnLengthComboBoxDataTemplateSelector => GetFromDictionary<ComboBoxDataTemplateSelector>();
 
         /// <summary>
+        /// The setup editor's key/text entries (measuring wheel carrier and YCU, fournisseur model).
+        /// </summary>
+        public static ComboBoxDataTemplateSelector YarnMeasurementWheelYCUComboBoxDataTemplateSelector => GetFromDictionary<ComboBoxDataTemplateSelector>();
+
+        /// <summary>
+        /// The setup editor's yarn carrier names (yarn carrier engaging widths).
+        /// </summary>
+        public static ComboBoxDataTemplateSelector YarnCarrierYCUComboBoxDataTemplateSelector => GetFromDictionary<ComboBoxDataTemplateSelector>();
+
+        /// <summary>
         /// 供应商组与供应商类型的组关系中供应商组类型的选择器
         /// </summary>
         public static ComboBoxDataTemplateSelector FournisseurGroupGroupRelationComboBoxDataTemplateSelector => GetFromDictionary<ComboBoxDataTemplateSelector>();

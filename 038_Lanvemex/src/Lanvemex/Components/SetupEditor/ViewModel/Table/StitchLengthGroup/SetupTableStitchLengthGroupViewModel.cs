@@ -74,9 +74,9 @@ public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewMod
             Minimum = 1M,
             Maximum = 40
         };
-        _ = IndexDirectValidation.AddRule(indexDirectValidationRule);
+        IndexDirectValidation.AddRule(indexDirectValidationRule);
 
-        _ = ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Index)
+        ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Index)
         {
             Binding = Property.NameOf(() => DummyItem.Index),
             CanBeNull = false,
@@ -96,7 +96,7 @@ public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewMod
         // The NP and mm correction columns both exist, but only the one that matches
         // ShowStitchLengthInMm is visible. The other column stays hidden, and this is set once
         // when the view model is built.
-        _ = ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.Value)
+        ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.Value)
         {
             Binding = Property.NameOf(() => DummyItem.NpValue),
             MinValue = SetupRanges.Table_StitchLengthGroup_NPCorrectionValue_MinValue,
@@ -115,7 +115,7 @@ public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewMod
                 IsVisible = !SetupTable.SetupProjectData.Visibility.ShowStitchLengthInMm
             }
         });
-        _ = ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.MmValue)
+        ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.MmValue)
         {
             Binding = Property.NameOf(() => DummyItem.MmValue),
             MinValue = SetupRanges.Table_StitchLengthGroup_MmCorrectionValue_MinValue,
@@ -134,7 +134,7 @@ public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewMod
                 IsVisible = SetupTable.SetupProjectData.Visibility.ShowStitchLengthInMm
             }
         });
-        _ = ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description)
+        ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description)
         {
             Binding = Property.NameOf(() => DummyItem.Description),
             ColumnProperties =
@@ -145,7 +145,7 @@ public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewMod
         });
         // Lists the stitch lengths assigned to the group through a custom template. The cell
         // cannot be edited here, and membership changes elsewhere.
-        _ = ColumnsSource.Add(new CustomTemplateColumnPropertyWrapper(Columns.Membership)
+        ColumnsSource.Add(new CustomTemplateColumnPropertyWrapper(Columns.Membership)
         {
             Binding = Property.NameOf(() => DummyItem.AssociatedStitchLengths),
             CustomDataTemplate = DataGridCellDataTemplateResource.StitchLengthGroupAssigneeColumnDataTemplate,

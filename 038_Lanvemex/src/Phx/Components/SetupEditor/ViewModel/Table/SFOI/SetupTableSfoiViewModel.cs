@@ -169,7 +169,7 @@ public sealed class SetupTableSfoiViewModel : SetupTableBaseViewModel<SetupTable
 		    Binding = Property.NameOf(() => DummyItem.OperationMode),
 		    ItemsSourceBindingPath = Property.NameOf(() => DummyItem.OperatingModes),
 		    ComboBoxItemTemplateSelector =
-			    ComboBoxSelectorResource.FeedWheelsSFOIOperatingModeComboBoxDataTemplateSelector,
+			    ComboBoxSelectorResource.OperationModeSfoComboBoxDataTemplateSelector,
 		    SelectedValuePath = "Value",
 		    CellProperties =
 		    {

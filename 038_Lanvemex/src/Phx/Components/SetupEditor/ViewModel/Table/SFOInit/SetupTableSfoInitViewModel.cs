@@ -121,7 +121,7 @@ public sealed class SetupTableSfoInitViewModel : SetupTableBaseViewModel<SetupTa
 		{
 			Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.OperationMode),
 			ItemsSourceBindingPath = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.OperatingModes),
-			ComboBoxItemTemplateSelector = ComboBoxSelectorResource.FeedWheelsSFOIOperatingModeComboBoxDataTemplateSelector,
+			ComboBoxItemTemplateSelector = ComboBoxSelectorResource.OperationModeSfoComboBoxDataTemplateSelector,
 			SelectedValuePath = "Value",
 			CellProperties = 
 			{
