@@ -398,6 +398,7 @@ namespace Phx.Components.Data
     void SetTableFormBorderColorInitialSize(Position<double> value);
     void SetTableFormMarksInitialFloatingPoint(Position<double> value);
     void SetTableFormMarksInitialSize(Position<double> value);
+    void SetTableMasurementGridSplitterRelationPosition(int value);
     void SetToolWindowYarnCarrierInitialFloatingPoint(Position<double> value);
     void SetToolWindowYarnCarrierInitialSize(Position<double> value);
     void SetUiSettingsConfigurationViewCombClampPageV2(XElement value);

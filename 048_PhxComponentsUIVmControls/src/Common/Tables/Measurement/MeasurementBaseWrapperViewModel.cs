@@ -194,7 +194,7 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
       // to the measurement business layer.
       IShapingGrading? shape = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase as IShapingGrading;
 
-      using TransactionUnit unit = new(TransactionGuiItemTextB.TextModified, true);
+      using TransactionUnit unit = new(TransactionId.Table_Measurement_ItemChanged, true);
       switch (MeasurementBaseType)
       {
         case MeasurementBaseType.Measurement:
@@ -863,9 +863,9 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
   /// </summary>
   private void OnDimensioningItemChanged(object? sender, EventArgs<TableItemRefDimensioningProperties> e)
   {
-    // Only description changes are forwarded. Dimensioning rows expose no other mirrored
-    // properties.
-    if (e.Argument == TableItemRefDimensioningProperties.Description)
+    // Dimensioning rows mirror only the description, which no item change names here (the
+    // fabric piece's description change below refreshes it).
+    if (false /* e.Argument == TableItemRefDimensioningProperties.Description - other version: a dimensioning's description is no property of its own here */)
     {
       OnPropertyChanged(() => Description);
     }
@@ -893,7 +893,7 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
         OnPropertyChanged(() => Description);
         break;
 
-      case TableItemRefFormulaProperties.Color:
+      case TableItemRefFormulaProperties.ItemColor:
         OnPropertyChanged(() => ItemColor);
         OnPropertyChanged(() => Color);
         break;
@@ -906,11 +906,11 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
         UpdateDimensioningIndex();
         break;
 
-      case TableItemRefFormulaProperties.Expression:
+      case TableItemRefFormulaProperties.FormulaExpression:
         OnPropertyChanged(() => FormulaExpression);
         break;
 
-      case TableItemRefFormulaProperties.UserFormulaExpression:
+      case TableItemRefFormulaProperties.UserFormatFormulaExpression:
         OnPropertyChanged(() => FormulaExpression);
         break;
     }
@@ -927,7 +927,7 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
         OnPropertyChanged(() => Description);
         break;
 
-      case TableItemRefMeasurementProperties.Color:
+      case TableItemRefMeasurementProperties.ItemColor:
         OnPropertyChanged(() => ItemColor);
         OnPropertyChanged(() => Color);
         break;
@@ -941,7 +941,7 @@ public abstract class MeasurementBaseWrapperViewModel : BindingBase, ICleanup, I
         break;
 
       // Both units are notified, because the inch value is derived from the cm value.
-      case TableItemRefMeasurementProperties.DifferenceToNextSize:
+      case TableItemRefMeasurementProperties.DifferenceToNextSizeInCm:
         OnPropertyChanged(() => DifferenceToNextSizeInCm);
         OnPropertyChanged(() => DifferenceToNextSizeInInch);
         break;

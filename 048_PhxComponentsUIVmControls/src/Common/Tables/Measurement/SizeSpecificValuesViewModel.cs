@@ -200,8 +200,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Measurement
           OnPropertyChanged(() => CorrectionInCm);
           OnPropertyChanged(() => CorrectionInInch);
           break;
-        // A change in stitch length only affects the displayed lengths.
-        case SizeSpecificDimensioningViewModelProperties.LengthInStitches:
+        // A change of the length only affects the displayed lengths.
+        case SizeSpecificDimensioningViewModelProperties.LengthInCm:
           OnPropertyChanged(() => LengthInCm);
           OnPropertyChanged(() => LengthInInch);
           break;
