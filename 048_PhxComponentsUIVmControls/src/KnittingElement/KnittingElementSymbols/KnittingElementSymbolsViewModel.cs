@@ -34,7 +34,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
             GlobalDeleteDefaultControlViewModel = globalDeleteDefaultControlViewModel;
             StateData = stateDataBase;
 
-            GlobalStatus = DependencyInjection.GetInstance<IGlobalStatus>();
+            GlobalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
             // Subscribes to a global object that outlives this view model, so Cleanup must
             // unsubscribe or the handler keeps this instance alive and keeps firing.
             GlobalStatus.DrawingAttributes.Changed += GlobalStatus_DrawingAttributesChanged;
@@ -67,7 +67,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
 
             // Both colour controls share this kind, so choosing a colour in either tab sets the
             // PatternColor attribute.
-            const DrawingAttributeKind drawingAttributeKindDefinitionColor = DrawingAttributeKind.PatternColor;
+            const DrawingAttributeKind drawingAttributeKindDefinitionColor = DrawingAttributeKind.Color;
 
             var patternColorControlViewModel = new DefinitionColorControlViewModel(patternProjectDataViewModel, true, drawingAttributeKindDefinitionColor);
             var placeholderColorControlViewModel = new PlaceholderColorControlViewModel(patternProjectDataViewModel, true, drawingAttributeKindDefinitionColor);
@@ -75,8 +75,8 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
             // Indexes the first pattern element without a bounds check, so a jacquard or
             // Mariacherl project with no pattern elements throws here. The value is computed once,
             // so the tab does not react to later project changes.
-            IsMcJacTabVisible = (patternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard || patternProjectDataViewModel.ProjectKind == PatternProjectKind.Mariacherl)
-                                && patternProjectDataViewModel.PatternProjectData.PatternElementCollection.PatternElements[0].IsMcJacquard;
+            IsMcJacTabVisible = false /* (patternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard || patternProjectDataViewModel.ProjectKind == PatternProjectKind.Mariacherl)
+                                && patternProjectDataViewModel.PatternProjectData.PatternElementCollection.PatternElements[0].IsMcJacquard - other version: no Jacquard/Mariacherl project kinds here */;
 
             // The tab view models receive this instance and share one pair of colour controls, so
             // colour state is common to the colour arrangement, Kw and control tabs.
@@ -186,7 +186,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
             SymbolId symbolIdNeedleRangeMark = SymbolId.None;
             SymbolId symbolIdNeedleArea = SymbolId.None;
 
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedleRangeMark, out var needleRangeMark))
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedleRangeMarks, out var needleRangeMark))
             {
                 // The needle range mark is mapped to a symbol so a range mark and a plain symbol
                 // can be compared against the same SymbolId lists.
@@ -195,7 +195,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
 
             // Despite its name, this variable holds the plain Symbol attribute, not the range
             // mark.
-            if (GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.Symbol, out var symbol))
+            if (GlobalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.SymbolId, out var symbol))
             {
                 symbolIdNeedleRangeMark = (SymbolId)symbol;
             }
@@ -224,9 +224,9 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
             {
                 // Active either when both front and rear actions are Empty, which is what the
                 // remove command sets, or when the delete flag is set.
-                IsRemoveNeedleActionActive = (needleActions != null && needleActions.NeedleActionFront == NeedleActionId.Empty && needleActions.NeedleActionRear == NeedleActionId.Empty) || (needleActions != null && needleActions.DoDelete);
+                IsRemoveNeedleActionActive = (needleActions != null && needleActions.NeedleActionFront == NeedleActionId.Undefined && needleActions.NeedleActionRear == NeedleActionId.Undefined) || (needleActions != null && needleActions.DoDelete);
             }
-            else if (GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.SystemModificationNeedleDataTrend, out var systemModificationDrawingAttribute))
+            else if (GlobalStatus.DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.SystemModification, out var systemModificationDrawingAttribute))
             {
                 IsRemoveNeedleActionActive = systemModificationDrawingAttribute != null && systemModificationDrawingAttribute.DoDelete;
             }
@@ -248,12 +248,12 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
         private void OnDeleteRangesCommandExecute()
         {
             // Toggle means a second click on an active delete range mark switches it off again.
-            GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.NeedleRangeMark, NeedleAreaDeleteSymbolItemViewModel.NeedleRangeMark);
+            GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.NeedleRangeMarks, NeedleAreaDeleteSymbolItemViewModel.NeedleRangeMark);
         }
 
         private void OnRemoveNeedleActionCommandExecute()
         {
-            GlobalStatusHelper.SetNeedleActionToGlobalStatus(new NeedleActionIds(NeedleActionId.Empty, NeedleActionId.Empty));
+            GlobalStatusHelper.SetNeedleActionToGlobalStatus(new NeedleActionIds(NeedleActionId.Undefined, NeedleActionId.Undefined));
         }
 
         /// <summary>
@@ -265,34 +265,34 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
         {
             if (symbolWrapperViewModel.SymbolViewModel.IsNeedleRangeMarkSymbol)
             {
-                GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.NeedleRangeMark, symbolWrapperViewModel.SymbolViewModel.NeedleRangeMark);
+                GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.NeedleRangeMarks, symbolWrapperViewModel.SymbolViewModel.NeedleRangeMark);
             }
             else
             {
-                GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.Symbol, symbolWrapperViewModel.SymbolViewModel.Value);
+                GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.SymbolId, symbolWrapperViewModel.SymbolViewModel.Value);
             }
         }
 
         private void OnSelectWarpRotationCommandExecute(SymbolWrapperViewModel symbolWrapperViewModel)
         {
-            // Only the four rotations and NeedleAreaDelete are mapped, and NeedleAreaDelete stands
-            // for the empty rotation. Any other SymbolId does nothing.
+            // Only NeedleAreaDelete is mapped here: it stands for no rotation. The four rotation
+            // angles are another version's kinds. Any other SymbolId does nothing.
             switch (symbolWrapperViewModel.SymbolViewModel.Value)
             {
-                case SymbolId.WarpRotation0GreaterEqual0Less6:
-                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation0GreaterEqual0Less6);
-                    break;
-                case SymbolId.WarpRotation90GreaterEqual90Less96:
-                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation90GreaterEqual90Less96);
-                    break;
-                case SymbolId.WarpRotation180GreaterEqual180Less186:
-                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation180GreaterEqual180Less186);
-                    break;
-                case SymbolId.WarpRotation270GreaterEqual270Less276:
-                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation270GreaterEqual270Less276);
-                    break;
+                // case SymbolId.WarpRotation0GreaterEqual0Less6: (other version: WarpRotationKind holds NoRotation, RearSide*, FrontSide* here, no rotation angles)
+                    // GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation0GreaterEqual0Less6);
+                    // break;
+                // case SymbolId.WarpRotation90GreaterEqual90Less96: (other version)
+                    // GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation90GreaterEqual90Less96);
+                    // break;
+                // case SymbolId.WarpRotation180GreaterEqual180Less186: (other version)
+                    // GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation180GreaterEqual180Less186);
+                    // break;
+                // case SymbolId.WarpRotation270GreaterEqual270Less276: (other version)
+                    // GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotation270GreaterEqual270Less276);
+                    // break;
                 case SymbolId.NeedleAreaDelete:
-                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotationKind, WarpRotationKind.WarpRotationEmpty);
+                    GlobalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.WarpRotation, WarpRotationKind.NoRotation);
                     break;
             }
         }

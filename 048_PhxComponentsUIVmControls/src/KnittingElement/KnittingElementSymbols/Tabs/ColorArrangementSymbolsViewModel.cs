@@ -474,7 +474,7 @@ public class ColorArrangementSymbolsViewModel : SymbolsViewModel
             ShowYarnCarrierShowAllCheckBox = true,
             ShowColorPaletteCommands = true,
             CanCreateSubColors = false,
-            DrawingAttributeKindInGlobalStatus = DrawingAttributeKind.CarrierStatus,
+            DrawingAttributeKindInGlobalStatus = DrawingAttributeKind.WarpYcColor,
         };
 
         // Init runs after the initializer has set every display option, so it sees the final
