@@ -354,5 +354,11 @@ namespace Phx.Components.UI
         // installation it runs before its window opens (install and exit).
         CreatePatternFromShape = sizestopattern,
         Setup = InitialInstall,
+
+        // The main window's element lists open a selected element by id in a program instance of
+        // its own under these names (colour arrangement, pattern element, knitting arrangement).
+        DrawingArrangement = colorarrangement,
+        EmbroideryElement = patternelement,
+        KnittingActionKey = knittingarrangement,
     }
 }

@@ -667,6 +667,11 @@ public enum PatternCollectionProperties
 {
    IsWorkingWithGroups = 0,
    IsWorkingWithOrders = 1,
+   /// <summary>
+   /// Whether the project has a local pattern collection: the knitting element lists show their
+   /// single pattern filter command by it (nothing raises it here).
+   /// </summary>
+   HasLocalPatternCollection = 2,
 }
 
 public enum PendingFormDataProperties

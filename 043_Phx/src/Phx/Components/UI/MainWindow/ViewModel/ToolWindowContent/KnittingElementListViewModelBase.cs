@@ -5,11 +5,17 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Pattern.GroupSelection;
 using Phx.Components.UI.VmControls.Pattern.SinglePatternFilterSelection;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent;
 
@@ -68,7 +74,7 @@ public abstract class KnittingElementListViewModelBase : ToolWindowContentViewMo
 
     #region Properties
 
-    public IGeneralOptionViewModel GeneralOptionViewModel { get; } = ViewModelFactory.GetOptionManagementViewModel().GeneralOptionViewModel;
+    public IGeneralOptionViewModel GeneralOptionViewModel { get; } = ViewModelFactory.ViewModel.Factory.GetOptionManagementViewModel().GeneralOptionViewModel;
 
     [CanBeNull]
     public SinglePatternFilterSelectionViewModel SinglePatternFilterSelectionViewModel { get; }

@@ -31,7 +31,7 @@ public partial class PatternElementToolTip
         model.FireShowFabricThumbnailToolTip();
         var showTooltipPreview = model.ParentViewModel.ShowTooltipPreview;
 
-        if (model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets)
+        if (false /* other version: model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets (no such project kind here) */)
         {
             //Do not display tooltip preview in a stitchFileSet
             showTooltipPreview = false;

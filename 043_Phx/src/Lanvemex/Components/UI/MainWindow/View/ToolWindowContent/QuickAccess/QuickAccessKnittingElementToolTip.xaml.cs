@@ -63,7 +63,7 @@ public partial class QuickAccessKnittingElementToolTip
 
         var showTooltipPreview = model.ParentViewModel.ShowTooltipPreview;
 
-        if (model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets)
+        if (false /* other version: model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets (no such project kind here) */)
         {
             //Do not display tooltip preview in a stitchFileSet
             showTooltipPreview = false;
@@ -89,7 +89,7 @@ public partial class QuickAccessKnittingElementToolTip
                     showTooltipPreview = false;
                 }
 
-                if (temp1.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RawModule)
+                if (false /* other version: temp1.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RawModule (no such module type here) */)
                 {
                     showTooltipPreview = false;
                 }

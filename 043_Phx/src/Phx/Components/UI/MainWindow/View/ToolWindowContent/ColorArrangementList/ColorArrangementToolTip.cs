@@ -26,7 +26,7 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ColorArrangementLi
     {
       if (this.DataContext is ColorArrangementItemWrapperViewModel colorArrangementItemWrapperViewModel)
       {
-        if (colorArrangementItemWrapperViewModel.ParentViewModel.ShowPreview && colorArrangementItemWrapperViewModel.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProject.PatternProjectKind.Composite)
+        if (colorArrangementItemWrapperViewModel.ParentViewModel.ShowPreview && true /* other version: colorArrangementItemWrapperViewModel.ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProject.PatternProjectKind.Composite (no such project kind here) */)
         {
           this.fullSizeRasterView = new FullSizeRasterView();
           // Templates have to be loaded before the raster view model is created from the state

@@ -24,7 +24,7 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ColorArrangementLi
       // directly and throws if it is not a colour arrangement list view model.
       get => this.DataContext switch
       {
-        MainWindow.ViewModel.ToolWindow.ToolWindowCaViewModel toolWindowViewModel when toolWindowViewModel.ContentViewModel is ColorArrangementListViewModel colorArrangementListViewModel => colorArrangementListViewModel,
+        Phx.Components.UI.MainWindow.ViewModel.ToolWindow.ToolWindowCaViewModel toolWindowViewModel when toolWindowViewModel.ContentViewModel is ColorArrangementListViewModel colorArrangementListViewModel => colorArrangementListViewModel,
         _ => (ColorArrangementListViewModel)this.DataContext,
       };
     }

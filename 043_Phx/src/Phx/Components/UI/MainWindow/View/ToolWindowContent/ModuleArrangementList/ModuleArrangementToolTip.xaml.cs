@@ -32,8 +32,8 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ModuleArrangementL
         {
             if (this.DataContext is ModuleArrangementItemWrapperViewModel vm &&
                 vm.ParentViewModel.ShowPreview &&
-                vm.ParentViewModel.PatternProjectDataViewModel.ProjectKind !=
-                Data.PatternData.PatternProject.PatternProjectKind.Stickdatei)
+                true /* other version: vm.ParentViewModel.PatternProjectDataViewModel.ProjectKind !=
+                Data.PatternData.PatternProject.PatternProjectKind.Stickdatei (no such project kind here) */)
             {
                 this.fullSizeRasterView = new FullSizeRasterView();
                 

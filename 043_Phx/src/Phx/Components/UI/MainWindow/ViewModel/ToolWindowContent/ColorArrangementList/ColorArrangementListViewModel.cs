@@ -853,9 +853,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
                 IColorArrangementData ca;
                 using (new TransactionUnit(TransactionId.DuplicateKe)) {
 #pragma warning disable CS0618 // Type or member is obsolete
-                    // CPS configuration projects get the CPS editor fabric type; all other project
-                    // kinds get the fabric design editor type.
-                    ca = DependencyInjectionFactory.GetInstance<IApplicationService>().ColorArrangementService.CreateNewLocalColorArrangement(PatternProjectDataViewModel.PatternProjectData, PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CpsConfDesign ? FabricType.CpsConfDesignEditor : FabricType.FabricDesignEditor);
+                    // The new arrangement is made from the plain default element (the editor fabric
+                    // types of another version are not here).
+                    ca = DependencyInjectionFactory.GetInstance<IApplicationService>().ColorArrangementService.CreateNewLocalColorArrangement(PatternProjectDataViewModel.PatternProjectData, default(FabricType) /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CpsConfDesign ? FabricType.CpsConfDesignEditor : FabricType.FabricDesignEditor (no such project kind, no such fabric types here) */);
 #pragma warning restore CS0618 // Type or member is obsolete
 
                     if (ca != null) {

@@ -1,4 +1,5 @@
 using System;
+using Phx;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
@@ -38,6 +39,55 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     private readonly List<ModuleTypes> formModuleTypes = [];
 
     #endregion // Private Fields
+
+    #region Constructor
+
+    /// <summary>
+    /// Creates the ribbon commands over their handlers below and follows the global status: each
+    /// change of its drawing attributes updates the shown knitting element (unhooked in Cleanup).
+    /// </summary>
+    public KnittingElementGlobalStateViewModel(IPatternProjectDataViewModel patternProjectDataViewModel)
+    {
+        PatternProjectDataViewModel = patternProjectDataViewModel;
+        globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
+
+        WideningAutoCommand = new ActionRibbonCommand(WideningAutoCommand_Executed, WideningAutoCommand_CanExecute);
+        WideningLeftCommand = new ActionRibbonCommand(WideningLeftCommand_Executed, WideningLeftCommand_CanExecute);
+        WideningRightCommand = new ActionRibbonCommand(WideningRightCommand_Executed, WideningRightCommand_CanExecute);
+        WideningCoverWidth1Command = new ActionRibbonCommand(WideningCoverWidth1Command_Executed, WideningCoverWidth1Command_CanExecute);
+        WideningCoverWidth2Command = new ActionRibbonCommand(WideningCoverWidth2Command_Executed, WideningCoverWidth2Command_CanExecute);
+        WideningCoverWidthAutoCommand = new ActionRibbonCommand(WideningCoverWidthAutoCommand_Executed, WideningCoverWidthAutoCommand_CanExecute);
+        NarrowingAboveAutoCommand = new ActionRibbonCommand(OnNarrowingAboveAutoCommandExecute, OnNarrowingAboveAutoCommandCanExecute);
+        NarrowingAboveLeftCommand = new ActionRibbonCommand(NarrowingAboveLeftCommand_Executed, NarrowingAboveLeftCommand_CanExecute);
+        NarrowingAboveRightCommand = new ActionRibbonCommand(NarrowingAboveRightCommand_Executed, NarrowingAboveRightCommand_CanExecute);
+        NarrowingCoverWidth1Command = new ActionRibbonCommand(NarrowingCoverWidth1Command_Executed, NarrowingCoverWidth1Command_CanExecute);
+        NarrowingCoverWidth2Command = new ActionRibbonCommand(NarrowingCoverWidth2Command_Executed, NarrowingCoverWidth2Command_CanExecute);
+        NarrowingCoverWidth3Command = new ActionRibbonCommand(NarrowingCoverWidth3Command_Executed, NarrowingCoverWidth3Command_CanExecute);
+        NarrowingCoverWidth4Command = new ActionRibbonCommand(NarrowingCoverWidth4Command_Executed, NarrowingCoverWidth4Command_CanExecute);
+        NarrowingCoverWidth5Command = new ActionRibbonCommand(NarrowingCoverWidth5Command_Executed, NarrowingCoverWidth5Command_CanExecute);
+        NarrowingCoverWidth6Command = new ActionRibbonCommand(NarrowingCoverWidth6Command_Executed, NarrowingCoverWidth6Command_CanExecute);
+        NarrowingCoverWidthAutoCommand = new ActionRibbonCommand(NarrowingCoverWidthAutoCommand_Executed, NarrowingCoverWidthAutoCommand_CanExecute);
+        JacquardFrontAndRearCommand = new ActionRibbonCommand(OnJacquardFrontAndRearCommandExecute, OnJacquardFrontAndRearCommandCanExecute);
+        JacquardFrontCommand = new ActionRibbonCommand(OnJacquardFrontCommandExecute, OnJacquardFrontCommandCanExecute);
+        JacquardRearCommand = new ActionRibbonCommand(OnJacquardRearCommandExecute, OnJacquardRearCommandCanExecute);
+        NarrowingUnderneathAutoCommand = new ActionRibbonCommand(NarrowingUnderneathAutoCommand_Executed, NarrowingUnderneathAutoCommand_CanExecute);
+        NarrowingUnderneathLeftCommand = new ActionRibbonCommand(NarrowingUnderneathLeftCommand_Executed, NarrowingUnderneathLeftCommand_CanExecute);
+        NarrowingUnderneathRightCommand = new ActionRibbonCommand(NarrowingUnderneathRightCommand_Executed, NarrowingUnderneathRightCommand_CanExecute);
+        RegionIdOneByOneLeftCommand = new ActionCommand(OnRegionIdOneByOneLeftCommandExecute, OnRegionIdOneByOneLeftCommandCanExecute);
+        RegionIdOneByOneRightCommand = new ActionCommand(OnRegionIdOneByOneRightCommandExecute, OnRegionIdOneByOneRightCommandCanExecute);
+        RegionIdStandardLeftCommand = new ActionCommand(OnRegionIdStandardLeftCommandExecute, OnRegionIdStandardLeftCommandCanExecute);
+        RegionIdStandardRightCommand = new ActionCommand(OnRegionIdStandardRightCommandExecute, OnRegionIdStandardRightCommandCanExecute);
+        RegionKwL0LeftCommand = new ActionCommand(OnRegionKwL0LeftCommandExecute, OnRegionKwL0LeftCommandCanExecute);
+        RegionKwL1LeftCommand = new ActionCommand(OnRegionKwL1LeftCommandExecute, OnRegionKwL1LeftCommandCanExecute);
+        RegionKwL0RightCommand = new ActionCommand(OnRegionKwL0RightCommandExecute, OnRegionKwL0RightCommandCanExecute);
+        RegionKwL1RightCommand = new ActionCommand(OnRegionKwL1RightCommandExecute, OnRegionKwL1RightCommandCanExecute);
+
+        globalStatus.DrawingAttributes.Changed += OnGlobalStatusDrawingAttributesChanged;
+        // A knitting element already picked when the window is made is shown at once.
+        UpdateKnittingElement();
+    }
+
+    #endregion // Constructor
 
     #region Commands for widening settings
 
@@ -883,7 +933,6 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
 
     #endregion // region id actions
 
-    // ReSharper disable once UnusedMember.Local
     private void OnGlobalStatusDrawingAttributesChanged(object? sender, EventArgs<DrawingAttributeKind> e)
     {
         UpdateKnittingElement();

@@ -50,7 +50,7 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 	/// IsChecked is true for any result other than Nothing, while IsValid needs a value ordered
 	/// above Nothing, so a value below Nothing counts as checked but not valid.
 	/// </summary>
-	public bool IsChecked => ModuleViewModelBase.ModuleData.MetaData.ValidOfVersion != KnittingElementCheck.Nothing;
+	public bool IsChecked => ModuleViewModelBase.ModuleData.MetaData.ValidOfVersion != 0 /* other version: KnittingElementCheck.Nothing; here the check result is a number, 0 unchecked (as the knit explorer reads it) */;
 
 	public bool IsFirmware => ModuleViewModelBase.IsFirmware;
 
@@ -72,7 +72,7 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 		}
 	}
 
-	public bool IsValid => ModuleViewModelBase.ModuleData.MetaData.ValidOfVersion > KnittingElementCheck.Nothing;
+	public bool IsValid => ModuleViewModelBase.ModuleData.MetaData.ValidOfVersion > 0 /* other version: KnittingElementCheck.Nothing */;
 
 	public bool ShowFabricThumbnailToolTip
 	{
@@ -170,7 +170,7 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 		case ModuleMetaDataProperties.IsOutOfDate:
 			OnPropertyChanged<bool>(() => IsOutOfDate);
 			break;
-		case ModuleMetaDataProperties.KnittingElementCheck:
+		case ModuleMetaDataProperties.ValidOfVersion:
 			OnPropertyChanged<bool>(() => IsChecked);
 			OnPropertyChanged<bool>(() => IsValid);
 			break;

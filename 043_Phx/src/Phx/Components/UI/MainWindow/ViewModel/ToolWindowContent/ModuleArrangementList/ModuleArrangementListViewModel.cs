@@ -592,7 +592,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
         /// </summary>
         public void ResetGlobalStatus()
         {
-            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CurrentTransformation, out IDrawingAttributePatternElement currentAttribute)
+            if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out IDrawingAttributePatternElement currentAttribute)
                 && currentAttribute.HasTransformatedElement)
             {
                 return;
@@ -1111,9 +1111,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
                 IModuleArrangementData newMa;
                 using (new TransactionUnit(TransactionId.KnitExplorer_KeInKeItemsDuplicate))
                 {
-                    // Construction pattern projects get a design fabric; every other project kind
-                    // gets a control fabric.
-                    newMa = DependencyInjectionFactory.GetInstance<IApplicationService>().ModuleArrangementService.CreateNewLocalModuleArrangement(PatternProjectDataViewModel.PatternProjectData, PatternProjectDataViewModel.ProjectKind==PatternProjectKind.ConstructionPatternProject?FabricType.Design:FabricType.Control);
+                    // The new arrangement is made from the plain default element (the design and
+                    // control fabric types of another version are not here).
+                    newMa = DependencyInjectionFactory.GetInstance<IApplicationService>().ModuleArrangementService.CreateNewLocalModuleArrangement(PatternProjectDataViewModel.PatternProjectData, default(FabricType) /* other version: PatternProjectDataViewModel.ProjectKind==PatternProjectKind.ConstructionPatternProject?FabricType.Design:FabricType.Control (no such project kind, no such fabric types here) */);
                     if (newMa != null)
                     {
                         newMa.MetaData.Name = nameChangeDlg.NameForCreation;

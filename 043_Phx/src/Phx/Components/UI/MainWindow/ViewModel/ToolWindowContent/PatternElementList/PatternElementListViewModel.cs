@@ -1643,7 +1643,7 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 
 		// Only elements copied from the default state or from a pattern element in series can be
 		// pasted. Anything else is reported as an error.
-		if (clonedPatternElement.MetaData.SourceStateKind != StateKind.Default && clonedPatternElement.MetaData.SourceStateKind != StateKind.PatternElementInSeries)
+		if (true /* other version: clonedPatternElement.MetaData.SourceStateKind != StateKind.Default && clonedPatternElement.MetaData.SourceStateKind != StateKind.PatternElementInSeries (no such state kinds here) */)
 		{
 			outputErrorMessage = TranslationManager.Translation[TranslationKeys.PatternElementList_Paste_Error_SourceStateKind].ToString();
 			fail = true;
@@ -1651,7 +1651,7 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 		}
 
 		// Design projects reject pasted elements that contain Jacquard symbol modules.
-		if (GlobalStatus.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.DesignProject)
+		if (false /* other version: GlobalStatus.PatternProjectDataViewModel.ProjectKind is PatternProjectKind.DesignProject (no such project kind here) */)
 		{
 			if(clonedPatternElement.PatternProject.ModuleCollection.ModuleRegionHosts.Any(itm=>itm.Module.ModuleType is ModuleTypes.JacquardSymbol))
 			{

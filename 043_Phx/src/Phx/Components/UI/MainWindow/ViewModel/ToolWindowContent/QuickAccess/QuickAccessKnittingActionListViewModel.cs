@@ -220,7 +220,7 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
         {
             case SortPropertyType.Name:
                 return Property.NameOf(() => dummyItem!.KnittingElementBaseItemViewModelBase.Name);
-            case SortPropertyType.ElementType:
+            case SortPropertyType.RepositoryType:
                 return Property.NameOf(() => dummyItem!.RepositoryItemType);
             case SortPropertyType.LastModify:
                 return Property.NameOf(() => dummyItem!.LastModifyDateTime);
@@ -235,8 +235,8 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
             case SortPropertyType.Author:
                 return Property.NameOf(() => dummyItem!.Author);
             // Both custom orderings sort by the same SortIndex property.
-            case SortPropertyType.CustomIndex:
-            case SortPropertyType.CustomFolderIndex:
+            case SortPropertyType.SortIndex: // other version: CustomIndex
+            // case SortPropertyType.CustomFolderIndex: (other version)
                 return Property.NameOf(() => dummyItem!.SortIndex);
             default:
                 return Property.NameOf(() => dummyItem!.KnittingElementBaseItemViewModelBase.Name);
@@ -253,8 +253,8 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
         {
             case SortPropertyType.Name:
                 return Property.NameOf(() => defaultItem!.KnittingActionFolderViewModel.Name);
-            case SortPropertyType.CustomIndex:
-            case SortPropertyType.CustomFolderIndex:
+            case SortPropertyType.SortIndex: // other version: CustomIndex
+            // case SortPropertyType.CustomFolderIndex: (other version)
                 return Property.NameOf(() => defaultItem!.SortIndex);
             default:
                 return Property.NameOf(() => defaultItem!.SortIndex);
@@ -318,7 +318,7 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
     {
         if (e.ChangedButton != MouseButton.Left) return;
         // Double-click opening is disabled for KnittingElementList projects.
-        if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingElementList) return;
+        if (false /* other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingElementList (no such project kind here) */) return;
         // Only a click on an element opens anything. Clicks on other parts of the list are
         // ignored.
         if (e.OriginalSource is not FrameworkElement {DataContext: IKnittingActionRepositoryViewModelBase}) return;
@@ -504,7 +504,7 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
         var selectedElement = KnittingElementItemWrapperViewModelsInPattern.FirstOrDefault(itm => itm.IsSelected);
         // Arrange elements cannot be revealed in the explorer. When several items are selected,
         // only the first one counts.
-        return selectedElement != null && selectedElement.KnittingElementBaseItemViewModelBase.KnittingElementType != KnittingElementTypes.ArrangeElement;
+        return selectedElement != null && true /* other version: selectedElement.KnittingElementBaseItemViewModelBase.KnittingElementType != KnittingElementTypes.ArrangeElement (no such element type here) */;
     }
 
     private void OnShowInKnitExplorerCommandExecute()
@@ -546,7 +546,7 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
         }
         // The global status is kept while the parent element has a transformed element. In every
         // other case it is reset.
-        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ParentElement, out Phx.Components.Business.IDrawingAttribute.IDrawingAttributePatternElement parentElement) == true && parentElement.HasTransformatedElement) return;
+        if (GlobalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement, out Phx.Components.Business.IDrawingAttribute.IDrawingAttributePatternElement parentElement) == true && parentElement.HasTransformatedElement) return;
         GlobalStatus.Reset();
     }
 

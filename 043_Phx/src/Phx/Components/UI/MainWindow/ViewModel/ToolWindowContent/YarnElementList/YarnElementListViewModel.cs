@@ -867,7 +867,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
                 UsedInformationDialogHelper helper = new UsedInformationDialogHelper
                 {
                     Description = parameter.YarnElementViewModel.YarnElementMetaDataViewModel.Name,
-                    IndicatorColor = parameter.YarnElementViewModel.YarnElementMetaDataViewModel.Color,
+                    IndicatorColor = parameter.YarnElementViewModel.YarnElementMetaDataViewModel.Color.Color,
                     IconResource = nameof(DpiAwareResources.Yarn16)
                 };
 

@@ -158,9 +158,9 @@ internal class DragPatternElementBehavior : Behavior<PatternElementListView>
     {
         var content = ThumbnailSupport.GetThumbnailAsByteArray(patternElementVm.PatternElementLocalViewModel.State);
         var projectDescriptor = groupDescriptor.Create(true);
-        projectDescriptor.ProjectKind = PatternProjectKind.StandaloneModule;
+        projectDescriptor.ProjectKind = PatternProjectKind.PatternElement;
         projectDescriptor.NameOrIdentifier = patternElementVm.PatternElementLocalViewModel.MetaDataViewModel.Name;
-        projectDescriptor.RepositoryItemType = RepositoryItemType.RepositoryElement;
+        projectDescriptor.RepositoryItemType = RepositoryItemType.PatternElement;
         projectDescriptor.ProjectContentAsByteArray = () =>
         {
             var delocalizer = DependencyInjectionFactory.GetInstance<IDelocalizer>();

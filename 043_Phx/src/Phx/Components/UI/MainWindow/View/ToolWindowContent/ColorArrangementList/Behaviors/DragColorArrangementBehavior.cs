@@ -140,7 +140,7 @@ internal class DragColorArrangementBehavior : Behavior<ColorArrangementsListView
         var ikeItem = groupDescriptor.Create(true);
         ikeItem.ProjectKind = PatternProjectKind.KnittingElement;
         ikeItem.NameOrIdentifier = colorArrangementItemWrapperViewModel.Name;
-        ikeItem.RepositoryItemType = RepositoryItemType.File;
+        ikeItem.RepositoryItemType = RepositoryItemType.ColorArrangement;
         ikeItem.ProjectContentAsByteArray = () =>
         {
             IColorArrangementData backupData;

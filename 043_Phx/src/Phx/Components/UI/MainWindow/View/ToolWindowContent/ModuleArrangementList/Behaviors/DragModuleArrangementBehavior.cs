@@ -103,8 +103,8 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ModuleArrangementL
           this.Add(moduleArrangementItemWrapperViewModel, groupDescriptor1);
           this.Add(moduleArrangementItemWrapperViewModel, groupDescriptor);
         }
-        instance.SetData((object) groupDescriptor);
-        instance.SetData((object) groupDescriptor1);
+        instance.SetData(groupDescriptor);
+        instance.SetData(groupDescriptor1);
         this.AssociatedObject.DragAndDrop.HandlePreviewMouseMove((object) parentObject, e, DragDropEffects.Move | DragDropEffects.Copy | DragDropEffects.Link);
       }
     }
@@ -138,7 +138,7 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ModuleArrangementL
       // target calls the delegate.
       byte[] thumbnailAsByteArray = ThumbnailSupport.GetThumbnailAsByteArray(moduleArrangementItemWrapperViewModel.ModuleArrangementViewModelBase.ModuleArrangementData.StateData);
       IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-      projectDescriptor.ProjectKind = PatternProjectKind.ModuleArrangementData;
+      projectDescriptor.ProjectKind = PatternProjectKind.ModuleArrangement;
       projectDescriptor.NameOrIdentifier = moduleArrangementItemWrapperViewModel.Name;
       projectDescriptor.RepositoryItemType = RepositoryItemType.ModuleArrangement;
       projectDescriptor.ProjectContentAsByteArray = (Func<byte[]>) (() =>
