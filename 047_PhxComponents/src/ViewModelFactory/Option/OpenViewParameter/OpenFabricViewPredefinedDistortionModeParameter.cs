@@ -5,7 +5,7 @@ namespace Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 /// <summary>
 /// Opens the fabric view to edit a predefined distortion.
 /// </summary>
-public class OpenFabricViewPredefinedDistortionModeParameter : OpenFabricViewParameterBase
+public class OpenFabricViewPredefinedDistortionModeParameter : OpenFabricView2ParameterBase
 {
     /// <summary>
     /// The predefined distortion the view edits.

@@ -24,11 +24,6 @@ public class OpenRasterViewCaParameter : OpenStateDataViewParameterBase
     public IColorArrangementLocalViewModel ColorArrangementLocalViewModel { get; set; }
 
     /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
-    /// </summary>
-    public Position<ushort>? Offset { get; set; }
-
-    /// <summary>
     /// The colour whose segment is selected when the view opens; null selects none.
     /// </summary>
     public Key16? ColorKey { get; set; }

@@ -1,5 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
+using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.ViewModelFactory.Option.OpenViewParameter;
@@ -24,7 +25,9 @@ public class OpenRasterViewJacquardParameter : OpenStateDataViewParameterBase
     public IMcJacquardPatternElementData McJacquardPatternElement { get; set; }
 
     /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
+    /// The single pattern whose knit program uses the jacquard file the view edits: saving the file
+    /// marks that knit program as modified. Null when the file is opened on its own (as the main
+    /// window of a jacquard file opens it).
     /// </summary>
-    public Position<ushort>? Offset { get; set; }
+    public ISinglePatternData? SourceSinglePatternData { get; set; }
 }

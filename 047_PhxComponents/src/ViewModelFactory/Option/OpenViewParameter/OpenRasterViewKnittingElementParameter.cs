@@ -25,11 +25,6 @@ public class OpenRasterViewKnittingElementParameter : OpenStateDataViewParameter
     public IModuleViewModelBase ModuleViewModelBase { get; set; }
 
     /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
-    /// </summary>
-    public Position<ushort>? Offset { get; set; }
-
-    /// <summary>
     /// The zoom the view opens with; null keeps the zoom of its options.
     /// </summary>
     public double? ZoomValue { get; set; }

@@ -22,9 +22,4 @@ public class OpenRasterViewMaParameter : OpenStateDataViewParameterBase
     /// The module arrangement the view shows.
     /// </summary>
     public IModuleArrangementLocalViewModel ModuleArrangementLocalViewModel { get; set; }
-
-    /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
-    /// </summary>
-    public Position<ushort>? Offset { get; set; }
 }

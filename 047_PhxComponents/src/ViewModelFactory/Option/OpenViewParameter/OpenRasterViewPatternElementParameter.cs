@@ -22,9 +22,4 @@ public class OpenRasterViewPatternElementParameter : OpenStateDataViewParameterB
     /// The pattern element whose state the view shows.
     /// </summary>
     public IPatternElementLocalViewModel PatternElementLocalViewModel { get; set; }
-
-    /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
-    /// </summary>
-    public Position<ushort>? Offset { get; set; }
 }

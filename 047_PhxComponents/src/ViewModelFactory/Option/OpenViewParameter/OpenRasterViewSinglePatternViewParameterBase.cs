@@ -22,9 +22,4 @@ public abstract class OpenRasterViewSinglePatternViewParameterBase : OpenStateDa
     /// The single pattern whose state the view shows.
     /// </summary>
     public ISinglePatternDataViewModel SinglePatternDataViewModel { get; set; }
-
-    /// <summary>
-    /// The stitch position the view is centred on when it opens; null leaves the view where it is.
-    /// </summary>
-    public Position<ushort>? Offset { get; set; }
 }

@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using System;
 
@@ -17,4 +18,10 @@ public abstract class OpenStateDataViewParameterBase : OpenViewParameterBase
     /// The Id of the state the view shows, as stored with the view options.
     /// </summary>
     public Guid SerializationStateId { get; set; }
+
+    /// <summary>
+    /// The stitch position the view is centred on when it opens; null leaves the view where it is
+    /// (the raster views' parameters set it; the document window reads it here).
+    /// </summary>
+    public Position<ushort>? Offset { get; set; }
 }
