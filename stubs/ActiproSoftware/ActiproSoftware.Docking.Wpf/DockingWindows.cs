@@ -273,10 +273,23 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public string FileName { get; set; }
 
-        public static RoutedCommand MoveToNewHorizontalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewHorizontalContainerCommand), typeof(DocumentWindow));
+        /// <summary>Moves the window into a new container beside the others (one container here: no move).</summary>
+        public ICommand MoveToNewHorizontalContainerCommand => new WindowCommand(MoveToNewHorizontalContainer);
 
-        public static RoutedCommand MoveToNewVerticalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewVerticalContainerCommand), typeof(DocumentWindow));
+        /// <summary>Moves the window into a new container below the others (one container here: no move).</summary>
+        public ICommand MoveToNewVerticalContainerCommand => new WindowCommand(MoveToNewVerticalContainer);
 
-        public static RoutedCommand MoveToPrimaryMdiHostCommand { get; } = new RoutedCommand(nameof(MoveToPrimaryMdiHostCommand), typeof(DocumentWindow));
+        /// <summary>Brings a floating document back among the dock site's documents.</summary>
+        public ICommand MoveToPrimaryMdiHostCommand => new WindowCommand(() => State = DockingWindowState.Document);
+
+        /// <summary>A window command its callers run with Execute(null).</summary>
+        private sealed class WindowCommand(Action action) : ICommand
+        {
+            public event EventHandler CanExecuteChanged { add { } remove { } }
+
+            public bool CanExecute(object parameter) => true;
+
+            public void Execute(object parameter) => action();
+        }
     }
 }
