@@ -10,5 +10,10 @@ public enum RasterImageForegroundMode
    YarnColor                                    = 1,
    YarnColorMain                                = 2,
    YarnCarrierColor                             = 3,
-   KnittingElementColors                        = 4
+   KnittingElementColors                        = 4,
+   /// <summary>
+   /// Every cell's foreground in white: the overview window's raster, which shows only the layout
+   /// of the pattern under its view frame.
+   /// </summary>
+   White                                        = 5
 }

@@ -104,7 +104,15 @@ public enum ModuleDataProperties
     ModuleSubType,
     ModuleType,
     IsCastOffDelayedForBindOffModules,
-    CastOffDelayedPatternRows
+    CastOffDelayedPatternRows,
+    /// <summary>The module's knitting direction changed: its view refreshes the apply state and check (nothing raises it here).</summary>
+    KnittingDirection,
+    /// <summary>The module's number of layers changed: its view refreshes the apply state and check (nothing raises it here).</summary>
+    NumberOfLayers,
+    /// <summary>The module's start column changed: its view refreshes the apply state and check (nothing raises it here).</summary>
+    StartColumn,
+    /// <summary>The module's start layer changed: its view refreshes the apply state and check (nothing raises it here).</summary>
+    StartLayer,
 }
 
 /// <summary>

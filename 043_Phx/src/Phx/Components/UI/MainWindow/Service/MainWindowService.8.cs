@@ -205,10 +205,11 @@ public partial class MainWindowService : IMainWindowService, ICleanup
                                      .Concat(singleShape.TableShapeMarkViewModel!.Items.SelectMany(sm => sm.KnittingRangePlacementCollection))
                                      .ToList())
                         {
-                            // Only Count and Step are recalculated for each placement.
-                            lineShape.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(
-                                knittingRangePlacement,
-                                KnittingRangePlacementDataProperties.Count | KnittingRangePlacementDataProperties.Step);
+                            // other version: Count and Step were recalculated for each placement; the
+                            // placement business here recalculates no such properties (no such names):
+                            // lineShape.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(
+                            //     knittingRangePlacement,
+                            //     KnittingRangePlacementDataProperties.Count | KnittingRangePlacementDataProperties.Step);
                         }
 
                         // The single shape is updated after all its placements, so it sees their
@@ -396,9 +397,10 @@ public partial class MainWindowService : IMainWindowService, ICleanup
                                      .Concat(singleShape.TableShapeMarkViewModel!.Items.SelectMany(sm => sm.KnittingRangePlacementCollection))
                                      .ToList())
                         {
-                            lineShape.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(
-                                knittingRangePlacement,
-                                KnittingRangePlacementDataProperties.Count | KnittingRangePlacementDataProperties.Step);
+                            // other version (no Count/Step placement properties here):
+                            // lineShape.KnittingRangePlacementBusiness.UpdateKnittingRangePlacement(
+                            //     knittingRangePlacement,
+                            //     KnittingRangePlacementDataProperties.Count | KnittingRangePlacementDataProperties.Step);
                         }
 
                         lineShape.SingleShapeBusiness.UpdateSingeShapeForLineShape(singleShape);

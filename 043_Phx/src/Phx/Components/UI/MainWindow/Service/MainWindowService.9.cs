@@ -75,7 +75,8 @@ namespace Phx.Components.UI.MainWindow.Service
                 IPatternCollection patternCollection = DependencyInjectionFactory.GetInstance<IPatternCollection>();
                 patternCollection.MachineData.Init(dialog.MachineData);
 
-                if (patternCollection.CreateEmptyImportPattern())
+                patternCollection.CreateEmptyImportPattern();
+                if (true /* other version: CreateEmptyImportPattern() reported success; here it returns nothing */)
                 {
                     DependencyInjectionFactory.GetInstance<ITemplateManager>().LoadTemplates(patternCollection);
 

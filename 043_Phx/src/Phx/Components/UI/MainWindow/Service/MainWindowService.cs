@@ -277,7 +277,7 @@ namespace Phx.Components.UI.MainWindow.Service
         public void NewColorArrangement()
         {
             //new work element of ColorArrangement
-            IColorArrangementData newColorArrangement = ApplicationService.ColorArrangementService.CreateNewColorArrangement(FabricType.Fullrange);
+            IColorArrangementData newColorArrangement = ApplicationService.ColorArrangementService.CreateNewColorArrangement(default(FabricType) /* other version: FabricType.Fullrange (no such fabric type here) */);
 
             InitColorArrangement(newColorArrangement);
 
@@ -316,7 +316,7 @@ namespace Phx.Components.UI.MainWindow.Service
         public void NewModuleArrangement()
         {
             //new work element of ModuleArrangement
-            IModuleArrangementData newModuleArrangement = ApplicationService.ModuleArrangementService.CreateNewModuleArrangement(FabricType.Fullrange);
+            IModuleArrangementData newModuleArrangement = ApplicationService.ModuleArrangementService.CreateNewModuleArrangement(default(FabricType) /* other version: FabricType.Fullrange (no such fabric type here) */);
 
             InitModuleArrangement(newModuleArrangement);
 

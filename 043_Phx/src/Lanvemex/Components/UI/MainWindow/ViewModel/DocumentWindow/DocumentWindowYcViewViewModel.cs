@@ -218,7 +218,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
             // The transaction manager is pointed at this view's state data, so actions done while
             // the window is active are recorded against it.
             if (this.StateData is not null)
-                Lanvemex.DependencyInjectionFactory.GetInstance<ITransactionManager>().ActiveDataContract = (IDataContract)this.StateData;
+                Phx.DependencyInjectionFactory.GetInstance<ITransactionManager>().ActiveDataContract = (IDataContract)this.StateData;
 
             base.OnActivated();
         }
@@ -248,7 +248,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
         /// </summary>
         protected override bool CanCloseInstance()
         {
-            if (this.YarnCarrierDefinitionViewModel is null || this.YarnCarrierDefinitionViewModel.RecolorSlimStateViewModel.StateInformation == RecolorSlimStateInformation.YarnCarrierView)
+            if (this.YarnCarrierDefinitionViewModel is null || false /* other version: this.YarnCarrierDefinitionViewModel.RecolorSlimStateViewModel.StateInformation == RecolorSlimStateInformation.YarnCarrierView (no such state information here) */)
             {
                 return true;
             }
@@ -273,7 +273,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
             else
             {
                 string title = this.Translation["YcView_Close_Messagebox_Title"].ToString();
-                messageBoxResult = LanvemexMessageBox.Show(this.Translation["YcView_Close_Messagebox_MessageApply"].ToString(), title, MessageBoxButton.YesNo);
+                messageBoxResult = PhxMessageBox.Show(this.Translation["YcView_Close_Messagebox_MessageApply"].ToString(), title, MessageBoxButton.YesNo);
             }
 
             bool result = true;

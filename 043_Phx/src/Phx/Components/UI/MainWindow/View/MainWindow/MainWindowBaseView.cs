@@ -248,7 +248,7 @@ public abstract class MainWindowBaseView : RibbonWindow, IHotKeyReceiver {
         // For the shape table, the ToolItemState decides instead of IsOpen. Opened and Hidden
         // leave the window where it is, and the OpenFloating flag is not cleared here.
         if (window.DataContext is ToolWindowSingleShapeShapeTableViewModel toolWindowSingleShapeShapeTableViewModel) {
-            if (toolWindowSingleShapeShapeTableViewModel.State is ToolItemState.Opened or ToolItemState.Hidden) {
+            if (false /* other version: toolWindowSingleShapeShapeTableViewModel.State is ToolItemState.Opened or ToolItemState.Hidden (no such states here) */) {
                 return;
             }
 

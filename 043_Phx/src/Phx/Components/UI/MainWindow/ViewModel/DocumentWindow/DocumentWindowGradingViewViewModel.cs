@@ -4,6 +4,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.GksViews.Views;
 using Phx.Components.UI.IconAndImages.Resources;
 using Phx.Components.UI.IconAndImages.Resources.ApplicationIcons;
+using Phx.Components.UI.MainWindow.Resources;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;

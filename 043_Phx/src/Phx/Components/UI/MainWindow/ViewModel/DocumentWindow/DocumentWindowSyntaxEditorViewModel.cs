@@ -32,7 +32,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
             }
             newTitle += "." + SinglePatternDataViewModel.Name;
             newTitle += ".sin";
-            newTitle = newTitle.MakeMachineCompatibleFilename(allowToSaveDoubleChars: false);
+            newTitle = newTitle.MakeMachineCompatibleFilename(/* allowToSaveDoubleChars: false - other version: no such option here */);
             Title = newTitle;
 
             // The stored size is "height;width", so index 1 is the width and index 0 the height.

@@ -760,7 +760,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
       Phx.Components.UI.ApplicationService.Services.IToolWindowFormBorderColorViewModel toolWindow = ToolWindowItems.OfType<Phx.Components.UI.MainWindow.ViewModel.ToolWindow.ToolWindowFormBorderColorViewModel>().FirstOrDefault(itm =>
          itm.ToolWindowContentViewModel is
               VmControls.Common.Tables.FormBorderColor.TableFormBorderColorControlViewModel vm &&
-              vm.PatternElementData == patternElementData);
+              vm.SelectedPatternElementLocalViewModel?.PatternElementData == patternElementData);
 
       if (toolWindow != null)
       {
@@ -791,7 +791,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
       Phx.Components.UI.ApplicationService.Services.IToolWindowFormMarksViewModel toolWindow = ToolWindowItems.OfType<Phx.Components.UI.MainWindow.ViewModel.ToolWindow.ToolWindowFormMarksViewModel>().FirstOrDefault(itm =>
          itm.ToolWindowContentViewModel is
               VmControls.Common.Tables.FormMarks.TableFormMarksControlViewModel vm &&
-              vm.PatternElementData == patternElementData);
+              vm.SelectedPatternElementLocalViewModel?.PatternElementData == patternElementData);
 
       if (toolWindow != null)
       {

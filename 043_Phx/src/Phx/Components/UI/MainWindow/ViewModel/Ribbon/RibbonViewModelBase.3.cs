@@ -345,7 +345,7 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
                 if (activeDrawingNdAreaViewModel?.CurrentActiveStateData != null &&
                     activeDrawingNdAreaViewModel.CurrentActiveStateData == stateData)
                 {
-                    isInWorkingMode = activeDrawingNdAreaViewModel.WorkingMode != WorkingMode.Standard;
+                    isInWorkingMode = activeDrawingNdAreaViewModel.WorkingMode != Phx.Components.Native.Drawing.WorkingModeKind.Idle;
                 }
 
                 if (hasStateSelection || isInWorkingMode)
@@ -395,12 +395,11 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
 
     private void OnDatabaseExplorerCommandExecute()
     {
-        // Design mode always opens the explorer with the protection-manager project kind.
-        // Otherwise it uses the current project's kind.
+        // Design mode opened the explorer with another version's protection-manager project kind
+        // (no such kind here, so it opens nothing); otherwise the current project's kind is used.
         if (IsDesign)
         {
-            ProcessStarter.OpenKeExplorer(
-                PatternProjectKind.ProjectTypeProtectionManager.ToString());
+            // other version: ProcessStarter.OpenKeExplorer(PatternProjectKind.ProjectTypeProtectionManager.ToString());
         }
         else
         {

@@ -583,7 +583,7 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
             return;
         }
 
-        if (toolWindowFormBorderColorViewModel.State is not ToolItemState.Shown)
+        if (!toolWindowFormBorderColorViewModel.IsOpen /* other version: State is not ToolItemState.Shown; a shown tool window is open here */)
         {
             toolWindowFormBorderColorViewModel.Hide();
         }
@@ -691,7 +691,7 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
             return;
         }
 
-        if (toolWindowFormMarksViewModel.State is not ToolItemState.Shown)
+        if (!toolWindowFormMarksViewModel.IsOpen /* other version: State is not ToolItemState.Shown */)
         {
             toolWindowFormMarksViewModel.Hide();
         }
@@ -720,7 +720,7 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
 
         // This compares the number of tables that are not shown with the total number of tables.
         // They are equal only when none of the tables is shown.
-        if (toolWindowSingleShapeShapeTableViewModels.Count(x => x.State != ToolItemState.Shown) ==
+        if (toolWindowSingleShapeShapeTableViewModels.Count(x => !x.IsOpen /* other version: x.State != ToolItemState.Shown */) ==
             toolWindowSingleShapeShapeTableViewModels.Count)
         {
             toolWindowSingleShapeShapeTableViewModels.ForEach(x => x.Hide());

@@ -254,7 +254,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
                                         TransactionManagerInstance.ResumeTransaction();
                                         // Each module is applied separately. A failure is reported
                                         // and the loop goes on with the next host.
-                                        if (DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(data, true, ApplyMode.Ok))
+                                        if (DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(data, true, ApplyMode.CloseAndApply))
                                         {
                                             Trace.WriteLine($"updated {data.MetaData.Name}");
                                         }
@@ -500,7 +500,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
                                 {
                                     if (hits[r].Get(n))
                                     {
-                                        nodes[n] = nodes[n] | SelectionKind.Selected;
+                                        nodes[n] = nodes[n] | SelectionKind.Selection;
                                         if (firstHit)
                                         {
                                             if (stateData != null)

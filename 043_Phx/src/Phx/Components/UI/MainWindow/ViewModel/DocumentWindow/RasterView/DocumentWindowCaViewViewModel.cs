@@ -15,6 +15,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.UserControls;
 using Phx.Components.UI.Dialogs.Common;
+using Phx.Components.UI.MainWindow.Resources;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView.Interfaces;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingViewModels.KnittingSymbol;
@@ -187,7 +188,7 @@ public class DocumentWindowCaViewViewModel
         if (firstNeedlePosOfColorSegment == Position<int>.Empty)
         {
             // Color segment was not found. Search for a jacquard symbol.
-            if (ColorTableKeyExtension.GetTableColorType(colorKey) == TableColorTypes.Jacquard)
+            if (ColorTableKeyExtension.GetTableColorType(colorKey) == TableColorTypes.JacquardColor)
             {
                 // The jacquard message is used only when the key is a jacquard colour and still
                 // has a table entry. Otherwise the plain colour message is shown.
@@ -317,7 +318,7 @@ public class DocumentWindowCaViewViewModel
             transactionManager.ActiveDataContract = this.StateData.FindColorArrangementDataPresenter();
 
             // Apply changes from state to ColorArrange
-            if (!DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(colorArrangementData, false, ApplyMode.ApplyButtonOrCloseWithoutAsking))
+            if (!DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(colorArrangementData, false, ApplyMode.CloseAndApply))
             {
                 // A failed apply keeps the document open.
                 answer = false;
@@ -482,7 +483,7 @@ public class DocumentWindowCaViewViewModel
         // Control symbols are read from the repeat row and front colours from the search row. Both
         // rows must exist, which the check above guarantees.
         repeatRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out var symbolIds);
-        searchRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Color).TryGetInternalBuffer(out var colorFrontIndexes);
+        searchRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorFrontIndexes);
 
         for (int i = 0; i < shapeColumnIndexes.Length - 1; i += 2)
         {

@@ -53,7 +53,7 @@ public class DocumentWindowDesignViewViewModel : DocumentWindowPatternViewViewMo
     // Translation memory projects keep only the shape tables. The method returns here before it
     // subscribes to pending form changes, hooks window closing, resets open state or builds a
     // default layout.
-    if (MainWindowViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.TranslationMemory)
+    if (false /* other version: MainWindowViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.TranslationMemory (no such project kind here) */)
     {
       InnerToolWindowViewModelsInternal.Remove(ToolWindowFormMarksViewModel);
       InnerToolWindowViewModelsInternal.Remove(ToolWindowFormBorderColorViewModel);

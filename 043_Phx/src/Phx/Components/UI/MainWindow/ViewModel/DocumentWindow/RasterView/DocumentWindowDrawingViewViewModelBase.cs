@@ -397,8 +397,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
         /// </summary>
         public void ApplyDrawing()
         {
-            // force: true applies the drawing; the other two calls pass no such flag.
-            DrawingViewViewModelBase?.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.ApplyDrawing(force: true);
+            DrawingViewViewModelBase?.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.ApplyDrawing(/* force: true - other version: no force option here */);
         }
 
         /// <summary>

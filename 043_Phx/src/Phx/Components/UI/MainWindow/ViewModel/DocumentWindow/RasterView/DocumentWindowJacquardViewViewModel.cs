@@ -236,9 +236,9 @@ public class DocumentWindowJacquardViewViewModel : DocumentWindowKnittingActionI
             {
                 // Overwrites the source file at the pattern element's file path.
                 mcJacImportExport.ExportMcJac(StateData, StateData.PatternElement.MetaData.FilePath, false);
-                // Flags the knit program as modified so it is known to need regeneration; this
-                // assumes the source pattern data is always set for jacquard views.
-                OpenViewParameter.SourceSinglePatternData!.KnitProgram.IsKnitProgramModified = true;
+                // Flags the knit program of the pattern that uses the file as modified so it is known
+                // to need regeneration (a file opened on its own has no such pattern).
+                OpenViewParameter.SourceSinglePatternData?.KnitProgram.IsKnitProgramModified = true;
             }
         }
     }

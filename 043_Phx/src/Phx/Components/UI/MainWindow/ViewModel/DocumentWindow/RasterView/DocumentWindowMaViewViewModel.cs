@@ -224,7 +224,7 @@ public class DocumentWindowMaViewViewModel : DocumentWindowCaMaKeViewViewModelBa
                 var keEditorCloseApply = DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>();
                 // Apply with Cancel mode may ask the user; a false result means the close is
                 // aborted, and the edit copy is kept.
-                if (keEditorCloseApply.Apply(moduleArrangementDataSource, false, ApplyMode.Cancel) == false)
+                if (keEditorCloseApply.Apply(moduleArrangementDataSource, false, ApplyMode.CloseAndApply) == false)
                 {
                     result = false;
                 }
@@ -285,7 +285,7 @@ public class DocumentWindowMaViewViewModel : DocumentWindowCaMaKeViewViewModelBa
         transactionManager.ActiveDataContract = StateData.FindModulesDataPresenter();
 
         var keEditorCloseApply = DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>();
-        keEditorCloseApply.Apply(StateData.ModuleArrangement, false, ApplyMode.ApplyChange);
+        keEditorCloseApply.Apply(StateData.ModuleArrangement, false, ApplyMode.EditAndContinue);
 
         transactionManager.ActiveDataContract = modulesDataActiveData;
 

@@ -57,7 +57,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
 
             // The Kw view is chosen only when both the state and the module type are Kw; any other
             // combination gets the plain module view.
-            if (this.ModuleLocalInEditModeViewModel.StateViewModel.IsStateKw && this.ModuleLocalInEditModeViewModel.ModuleType == ModuleTypes.Kw)
+            if (this.ModuleLocalInEditModeViewModel.StateViewModel.IsStateKw && false /* other version: this.ModuleLocalInEditModeViewModel.ModuleType == ModuleTypes.Kw (no such module type here) */)
             {
                 // Assigning through the ModuleViewViewModel setter also rebuilds the symbols view
                 // model, so the view must exist before symbols are used.
@@ -153,8 +153,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             // True only when the module type and the fabric type are both Kw; this selects the
             // layer-consistency check.
             get =>
-                this.KnittingActionViewModelBase.ModuleData.ModuleType == ModuleTypes.Kw &&
-                this.KnittingActionViewModelBase.ModuleData.MetaData.FabricType == FabricType.KW;
+                false /* other version: this.KnittingActionViewModelBase.ModuleData.ModuleType == ModuleTypes.Kw (no such module type here) */ &&
+                this.KnittingActionViewModelBase.ModuleData.MetaData.FabricType == FabricType.Kw;
         }
 
         #region -> IsModuleSymbolsControlExpanded
@@ -171,7 +171,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 }
 
                 this.isModuleSymbolsControlExpanded = value;
-                this.OnPropertyChanged();
+                this.OnAutoPropertyChanged();
             }
         }
 
@@ -311,7 +311,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 var closeApply = DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>();
 
                 // Note: It is not necessary to wait for Generate and Check because the ke doesn't contain any symbols or controls at this time.
-                if (!closeApply.Apply(moduleData, false, ApplyMode.Close))
+                if (!closeApply.Apply(moduleData, false, ApplyMode.CloseAndApply))
                 {
                     // Apply returned false, so the window stays open and the edit copy is kept.
                     result = false;
@@ -380,7 +380,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             transactionManager.ActiveDataContract = this.StateData.FindModulesDataPresenter();
 
             // Note: It is not necessary to wait for Generate and Check because the ke doesn't contain any symbols or controls at this time.
-            DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(this.ModuleStateData.Module, false, ApplyMode.Apply);
+            DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(this.ModuleStateData.Module, false, ApplyMode.EditAndContinue);
 
             transactionManager.ActiveDataContract = prevActiveDataContract;
 

@@ -45,7 +45,7 @@ public class DocumentWindowPartlyExpandedViewViewModel : DocumentWindowPatternVi
 
         var expandedStateViewModelX = openRasterViewSinglePatternPartlyExpandedViewParameter.SinglePatternDataViewModel.CreatePartlyExpandedStateDataViewModel(openRasterViewSinglePatternPartlyExpandedViewParameter.StateData);
 
-        PartlyExpandedViewViewModel = new PartlyExpandedViewViewModel(expandedStateViewModelX, rasterViewOptionsBaseViewModelX, RasterViewViewModel.SplitViewSides.NoSide);
+        PartlyExpandedViewViewModel = new PartlyExpandedViewViewModel(expandedStateViewModelX, rasterViewOptionsBaseViewModelX, RasterViewViewModel.SplitViewSides.LeftMaster);
         // Kept so SetActiveAndCreateContent can rebuild the view later with the same option
         // object.
         viewOptionBackup = rasterViewOptionsBaseViewModelX;
@@ -191,7 +191,7 @@ public class DocumentWindowPartlyExpandedViewViewModel : DocumentWindowPatternVi
             // The saved viewOptionBackup is reused so zoom and other view options survive a
             // deactivate/activate cycle, since the previous view model was cleaned up on
             // deactivation.
-            PartlyExpandedViewViewModel = new PartlyExpandedViewViewModel(SinglePatternDataViewModel.ExpandedStateViewModel, viewOptionBackup, RasterViewViewModel.SplitViewSides.NoSide);
+            PartlyExpandedViewViewModel = new PartlyExpandedViewViewModel(SinglePatternDataViewModel.ExpandedStateViewModel, viewOptionBackup, RasterViewViewModel.SplitViewSides.LeftMaster);
 
             // The null check above makes the null-forgiving operator hold here.
             UpdateStateData(SinglePatternDataViewModel.ExpandedState!);

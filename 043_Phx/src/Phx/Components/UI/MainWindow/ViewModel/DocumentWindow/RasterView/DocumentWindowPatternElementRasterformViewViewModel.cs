@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using JetBrains.Annotations;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -194,7 +195,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 return true;
 
             IPatternElementData peToClose = StateData.PatternElement;
-            if (peToClose.MetaData.Source == PatternElementSource.Depot)
+            if (false /* other version: peToClose.MetaData.Source == PatternElementSource.Depot (no such source here) */)
                 return true;
 
             bool closeIt = true;
@@ -216,7 +217,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                             var patternElementCollectionToSave = peToClose.Collection;
 
                             DependencyInjectionFactory.GetInstance<ITransactionManager>().ActiveDataContract = patternElementCollectionToSave;
-                            using (new TransactionUnit())
+                            using (new TransactionUnit(TransactionId.UnNamed))
                             {
                                 // ChangeIdentity runs before ReplacePatternElement so the
                                 // collection receives the element under its new key.
@@ -227,7 +228,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                                     peToClose.ChangeIdentity(true);
                                 }
 
-                                patternElementCollectionToSave.ReplacePatternElement(peToClose);
+                                patternElementCollectionToSave.ReplacePatternElement(peToClose, false);
 
                                 // very important to refresh because of PK checks
                                 var pe = patternElementCollectionToSave.GetPatternElement(peToClose.Key);
@@ -245,7 +246,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                                     foreach (var vmKnittingRange in MainWindowViewModel.PatternProjectDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel.Items)
                                     {
                                         if (vmKnittingRange.FillPatternElementKeyOrId.Equals(new UnionKeyOrId(peToClose.Key)))
-                                            shApplService.KnittingRangeBusiness.UpdateKnittingRange(vmKnittingRange, TableItemRefKnittingRangeProperties.ZeroRowConfigSelectedStartRow | TableItemRefKnittingRangeProperties.ZeroRowConfigSizingRows | TableItemRefKnittingRangeProperties.FillPatternElement | TableItemRefKnittingRangeProperties.FillStartRow | TableItemRefKnittingRangeProperties.FillEndlessRows | TableItemRefKnittingRangeProperties.FillBottomSizingRows | TableItemRefKnittingRangeProperties.FillSizingRows | TableItemRefKnittingRangeProperties.FillTopSizingRows);
+                                            shApplService.KnittingRangeBusiness.UpdateKnittingRange(vmKnittingRange, TableItemRefKnittingRangeProperties.FillPatternElementKeyOrId /* other version: ZeroRowConfigSelectedStartRow | ZeroRowConfigSizingRows | FillPatternElement | FillStartRow | FillEndlessRows | FillBottomSizingRows | FillSizingRows | FillTopSizingRows */);
                                     }
                                 }
                             }
@@ -271,7 +272,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                             ICreateDesignJacquard applFabDesignService = DependencyInjectionFactory.GetInstance<ICreateDesignJacquard>();
                             // Jacquard cleanup only runs for knit-jacquard and woven projects;
                             // other project kinds discard changes with no further work.
-                            if (peToClose.PatternProject.ProjectKind == PatternProjectKind.KnitJacquard || peToClose.PatternProject.ProjectKind == PatternProjectKind.WovenData)
+                            if (false /* other version: peToClose.PatternProject.ProjectKind == PatternProjectKind.KnitJacquard || peToClose.PatternProject.ProjectKind == PatternProjectKind.WovenData (no such project kinds here) */)
                             {
                                 // Remove unused jacquards
                                 var statesToCheck = new HashSet<IStateDataBase>();

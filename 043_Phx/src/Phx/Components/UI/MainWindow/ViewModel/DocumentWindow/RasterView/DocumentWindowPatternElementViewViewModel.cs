@@ -1,5 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using JetBrains.Annotations;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Business;
 using Phx.Components.Business.Importers;
 using Phx.Components.Business.Localizing;
@@ -318,7 +319,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
 
          // Repository elements close without a prompt. Their edit-mode copy is not removed here,
          // because this return skips the removal further down.
-         if (patternElementData.MetaData.Source == PatternElementSource.Repository)
+         if (false /* other version: patternElementData.MetaData.Source == PatternElementSource.Repository (no such source here) */)
          {// no question in modified repos
             return true;
          }
@@ -342,7 +343,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                var copyElement = false;
                var discard = false;
                var cancel = false;
-               if (patternElementData.MetaData.Source == PatternElementSource.DiaOfAc)
+               if (patternElementData.MetaData.Source == PatternElementSource.Diamond)
                {
                   var msgBoxDiag = DependencyInjectionFactory.GetInstance<IMultipleChoiceMessageDialog>();
                   var saveReplace = msgBoxDiag.Show(TranslationManager.Translation[@"MainWindow_PhxMessageBox_WindowPatternElementArgyleSaveCaption"].ToString(), TranslationManager.Translation[@"MainWindow_PhxMessageBox_WindowPatternElementArgyleSaveText"].ToString(), MessageBoxImage.Question,
@@ -417,7 +418,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                         patternElementData.ChangeIdentity(true); // ggf. wird das nur noch bei "replace" gemacht
                      }
 
-                     paternCollection.ReplacePatternElement(patternElementData);
+                     paternCollection.ReplacePatternElement(patternElementData, false);
 
                      // The replaced element is read back by key so the check and the knitting
                      // range updates work on the instance the collection now holds, not on the
@@ -439,14 +440,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                            {
                               if (tableItemViewModel.FillPatternElementKeyOrId.Equals(new UnionKeyOrId(patternElementData.Key)))
                               {
-                                 measuring.KnittingRangeBusiness.UpdateKnittingRange(tableItemViewModel, TableItemRefKnittingRangeProperties.FillPatternElementKey | TableItemRefKnittingRangeProperties.FillPatternElementIdentifier);
+                                 measuring.KnittingRangeBusiness.UpdateKnittingRange(tableItemViewModel, TableItemRefKnittingRangeProperties.FillPatternElementKeyOrId /* other version: FillPatternElementKey | FillPatternElementIdentifier */);
                               }
                            }
                         }
 
                         // Diamond data is stripped from the stored element only after the check
                         // has run on it.
-                        if (patternElementDataToCheck.MetaData.Source == PatternElementSource.DiaOfAc)
+                        if (patternElementDataToCheck.MetaData.Source == PatternElementSource.Diamond)
                         {
                            patternElementDataToCheck.RemoveDiamondData();
                         }
@@ -477,7 +478,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                   copy.MetaData.Name += TranslationManager.Translation[@"MainWindow_KeCopy"].ToString();
                   copy.ChangeIdentity(true);
 
-                  if (copy.MetaData.Source == PatternElementSource.DiaOfAc)
+                  if (copy.MetaData.Source == PatternElementSource.Diamond)
                   {
                      copy.RemoveDiamondData();
                   }
@@ -508,13 +509,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                   // user added. Each colour is judged against every other state that could still
                   // use it: order designs, pattern elements and open fabric views.
                   if (patternProject.ProjectKind == PatternProjectKind.Design
-                      || patternProject.ProjectKind == PatternProjectKind.DesignSelectionSet)
+                      || false /* other version: patternProject.ProjectKind == PatternProjectKind.DesignSelectionSet (no such project kind here) */)
                   {
                      var statesToCheck = new HashSet<IStateDataBase>();
 
                      patternProject.PatternCollection.Orders.SelectMany(d => d.SinglePatterns.Select(_2 => _2.DesignState)).ForEach(d => statesToCheck.Add(d));
                      patternProject.PatternElementCollection.PatternElements.Select(d => d.StateData).ForEach(d => statesToCheck.Add(d));
-                     DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetAllViews().OfType<IDocumentWindowStateDataViewModelBase>().Where(d => d.StateData?.StateKind == StateKind.FabricStateData).ForEach(d => statesToCheck.Add(d.StateData));
+                     DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetAllViews().OfType<IDocumentWindowStateDataViewModelBase>().Where(d => false /* other version: d.StateData?.StateKind == StateKind.FabricStateData (no such state kind here) */).ForEach(d => statesToCheck.Add(d.StateData));
 
                      // den aktiven Zustand aus den zu prüfenden Zuständen herausnehmen
                      if (statesToCheck.Contains(stateData))

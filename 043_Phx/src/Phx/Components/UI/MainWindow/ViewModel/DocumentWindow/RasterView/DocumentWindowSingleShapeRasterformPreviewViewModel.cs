@@ -110,7 +110,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 IPatternElementData element = StateData.PatternElement;
                 if (element != null)
                 {
-                    element.KnittingElementBaseData.PatternProject.PatternElementCollectionInEditMode.RemovePatternElement(element.Key);
+                    element.PatternProject.PatternElementCollectionInEditMode.RemovePatternElement(element.Key);
                     // Cleanup follows removal so the collection never holds an element that was
                     // already cleaned up.
                     element.Cleanup();

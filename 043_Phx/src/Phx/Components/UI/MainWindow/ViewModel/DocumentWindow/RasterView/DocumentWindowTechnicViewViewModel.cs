@@ -55,7 +55,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             OpenViewParameter = openRasterViewSinglePatternViewParameter;
 
             IVmfTechnicViewOptionsViewModel rasterViewOptionBackup = MainWindowViewModel.FileOptionViewModel.GetRasterViewSinglePatternTechnicOptionViewModel(openRasterViewSinglePatternViewParameter);
-            TechnicViewViewModel = new TechnicViewViewModel(OpenViewParameter.SinglePatternDataViewModel.TechnicStateViewModel, rasterViewOptionBackup, RasterViewViewModel.SplitViewSides.None);
+            TechnicViewViewModel = new TechnicViewViewModel(OpenViewParameter.SinglePatternDataViewModel.TechnicStateViewModel, rasterViewOptionBackup, RasterViewViewModel.SplitViewSides.LeftMaster);
 
             // A stored scroll offset wins over the source position; default means none was saved.
             if (rasterViewOptionBackup.ScrollViewerOrNeedlePositionOffset != default)
@@ -74,9 +74,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 {
                     foreach (IRowData newRow in TechnicViewViewModel.StateData.Rows)
                     {
-                        if (newRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.Occurrence).Occurrences.Contains(row.RowId))
+                        if (newRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(row.RowId))
                         {
-                            INeedleDataSourceNeedle column = newRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.Needle);
+                            INeedleDataSourceNeedle column = newRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
                             if (column.Occurrences.Contains(sourceInfos.Needle))
                             {
                                 int index = column.IndexOf(sourceInfos.Needle);
@@ -170,7 +170,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             if (!IsViewInitialized)
             {
                 if (SinglePatternDataViewModel.TechnicState == null) return;
-                DrawingViewViewModelBase = new TechnicViewViewModel(SinglePatternDataViewModel.TechnicStateViewModel, viewOptionBackup, RasterViewViewModel.SplitViewSides.None);
+                DrawingViewViewModelBase = new TechnicViewViewModel(SinglePatternDataViewModel.TechnicStateViewModel, viewOptionBackup, RasterViewViewModel.SplitViewSides.LeftMaster);
                 // Updates the state data to the technic state after the view model has been built
                 // from it.
                 UpdateStateData(SinglePatternDataViewModel.TechnicState);

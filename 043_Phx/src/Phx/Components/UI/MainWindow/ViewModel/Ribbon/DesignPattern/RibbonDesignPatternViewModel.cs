@@ -810,7 +810,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       IRowData lastSelectedRow = stateData.Rows.Where(rowData => !rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IsDefault).LastOrDefault();
       if (lastSelectedRow != null)
       {
-        selectedNeedle = lastSelectedRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IndexOf(SelectionKind.Selected);
+        selectedNeedle = lastSelectedRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IndexOf(SelectionKind.Selection);
         selectedRow = lastSelectedRow.RowNumber;
       }
 

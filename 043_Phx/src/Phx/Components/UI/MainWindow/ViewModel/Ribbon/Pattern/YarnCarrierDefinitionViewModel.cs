@@ -1135,7 +1135,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
         return;
       }
 
-      if (toolWindowModelBase.State != ToolItemState.Hidden)
+      if (toolWindowModelBase.IsOpen /* other version: State != ToolItemState.Hidden; a hidden tool window is closed here */)
       {
         toolWindowModelBase.Hide();
       }

@@ -1,0 +1,19 @@
+namespace Phx.Components.UI.MainWindow.Resources;
+
+// The translation keys that the main window's view models take by nameof from key holders no file
+// declares (Resources.Resource, Resources.PhxTexts); each constant is its own key, as the other key
+// holders.
+
+/// <summary>Translation keys of the colour arrangement view's messages.</summary>
+internal static class Resource
+{
+    public const string MainWindow_OpenCa_NoMatchingColorSegmentForJacquard = nameof(MainWindow_OpenCa_NoMatchingColorSegmentForJacquard);
+    public const string MainWindow_OpenCa_NoMatchingColorSegmentForColor = nameof(MainWindow_OpenCa_NoMatchingColorSegmentForColor);
+}
+
+/// <summary>Translation keys of the main window's tool and document window titles.</summary>
+internal static class PhxTexts
+{
+    public const string ShapeMeasureView = nameof(ShapeMeasureView);
+    public const string Pattern_Tables_ShapeStitchDensityTable_ToolwindowName = nameof(Pattern_Tables_ShapeStitchDensityTable_ToolwindowName);
+}
