@@ -37,12 +37,12 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportPreview
 
             // The progress dialog is shown before work starts so the user sees the single "create
             // pattern report" step while data is gathered.
-            var process = new Process(ProcessName.PatternReport)
+            var process = new Process(ProcessName.OpenPatternReport)
             {
                 DisplayName = TranslationManager.Translation["PatternReport_ProgressBar_MainProcess_Label"].ToString(),
                 SubProcesses = new List<SubProcess>
                 {
-                    new SubProcess(SubProcesses.OpenPatternReport)
+                    new SubProcess(SubProcesses_OpenPatternReport.Create)
                     {
                         DisplayName = TranslationManager.Translation["PatternReport_ProgressBar_CreatePatternReport_Label"]
                             .ToString()
@@ -88,7 +88,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportPreview
             }
 
             applicationService.ProcessProgressBarService.StartProgress(process.MainProcessName,
-                SubProcesses.OpenPatternReport, CreateReport, Progress);
+                SubProcesses_OpenPatternReport.Create, CreateReport, Progress);
         }
 
         /// <summary>

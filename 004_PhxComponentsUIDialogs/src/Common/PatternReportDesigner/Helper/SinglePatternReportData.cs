@@ -94,7 +94,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper
                                 }
                             };
                             break;
-                        case StatisticItemType.CarriageSpeed:
+                        case StatisticItemType.Speed:
                             CarriageSpeedData = new CarriageSpeedData(this)
                             {
                                 ReportOptions =
@@ -121,7 +121,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper
                                 }
                             };
                             break;
-                        case StatisticItemType.FeedWheel:
+                        case StatisticItemType.Fournisseur:
                             FeedWheelData = new FeedWheelData(this)
                             {
                                 ReportOptions =
@@ -139,7 +139,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper
                                 }
                             };
                             break;
-                        case StatisticItemType.Needles:
+                        case StatisticItemType.NeedleData:
                             NeedleData = new NeedleData(this)
                             {
                                 ReportOptions =
@@ -148,7 +148,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper
                                 }
                             };
                             break;
-                        case StatisticItemType.ControlledAccessories:
+                        case StatisticItemType.CA:
                             CaData = new CaData(this)
                             {
                                 ReportOptions =
@@ -157,7 +157,7 @@ namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper
                                 }
                             };
                             break;
-                        case StatisticItemType.SpecialMa:
+                        case StatisticItemType.MA:
                             MaData = new MaData(this)
                             {
                                 ReportOptions =
