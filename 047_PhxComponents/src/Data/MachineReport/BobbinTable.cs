@@ -67,7 +67,7 @@ namespace Phx.Components.Data.MachineReport
         public void Fill(ITechnicStateData state)
         {
             var useFeed = state.SinglePattern.Order.PatternCollection.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType()
-                != Phx.Components.Data.PatternData.Machine.FeedWheelType.NotExisting;
+                != Phx.Components.Data.PatternData.Machine.FeedWheelType.None;
             var patFourn = state.SinglePattern.Order.TableFournisseurGroup.ToList();
             var patternYc = state.SinglePattern.Order.TableYc;
             var patternYarn = state.PatternProject.TableYarn;

@@ -35,11 +35,11 @@ namespace Phx.Components.Data.MachineReport
             if (state.SinglePattern.PendingForms.Any())
                 Add(KnittingTechniquePatternEnum.FullyFashion);
 
-            if (state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Follower).Any())
+            if (state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Jacquard).Any())
                 Add(KnittingTechniquePatternEnum.Jacquard);
-            if (state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Newneedle).Any())
+            if (false /* state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Newneedle).Any(): other version, no such table kind here */)
                 Add(KnittingTechniquePatternEnum.Plating);
-            if (state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Stitch).Any())
+            if (state.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.StitchLengthSecond).Any())
                 Add(KnittingTechniquePatternEnum.SecondStitchTension);
             foreach(Key16 moduleKey in state.SinglePattern.DesignState.UsedInformation.GetUsedKnittingElementKeys())
             {

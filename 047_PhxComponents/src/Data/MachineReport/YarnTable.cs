@@ -84,7 +84,7 @@ public class YarnTable : IYarnTable
       ITableRefYc tableYarnCarrier = state.SinglePattern.Order.TableYc;
       ITableRefYarn tableYarn = patternCollection.PatternProject.TableYarn;
       ITableRefYarnToColorAssignment tableYarnToColorAssignment = patternCollection.PatternProject.TableYarnToColorAssignment;
-      ITableRefColor tableColor = state.SinglePattern.Order.TableYc.TableTechnicColor;
+      ITableRefTechnicColor tableColor = state.SinglePattern.Order.TableYc.TableTechnicColor;
       IUsedFlagChecker usedFlagChecker = DependencyInjectionFactory.GetInstance<IUsedFlagChecker>();
       // Collects used carriers from every single pattern of the order, not only the one in state,
       // so duplicates are possible; Contains below treats them as one.
