@@ -84,6 +84,9 @@ namespace Phx.Components.Data.MachineReport
                             {"transferToAddRear",  SysFunction.GiveToAdditionalBackNeedleBed},
                         };
             List<SysFunction> camFunctionList = new List<SysFunction>();
+            // Set before the loop (the collection wraps the list), since the loop returns at the end
+            // of the left or right element.
+            CamFunctions = new ReadOnlyCollection<SysFunction>(camFunctionList);
             while (reader.Read())
             {
                 switch (reader.NodeType)
@@ -108,8 +111,6 @@ namespace Phx.Components.Data.MachineReport
                         break;
                 }
             }
-
-            CamFunctions = new ReadOnlyCollection<SysFunction>(camFunctionList);
         }
 
         #endregion

@@ -25,11 +25,11 @@ namespace Phx.Components.Data.MachineReport
             parentNode.Add(node);
             // A null nullable value is written as an empty element. On read, empty elements are
             // skipped, so the property stays null and round-trips.
-            node.Add(new XElement("wm", WM.ToString()));
-            node.Add(new XElement("wmMin", WMmin.ToString()));
-            node.Add(new XElement("wmMax", WMmax.ToString()));
-            node.Add(new XElement("nMin", WMNmin.ToString()));
-            node.Add(new XElement("nMax", WMNmax.ToString()));
+            node.Add(new XElement("wm", WM));
+            node.Add(new XElement("wmMin", WMmin));
+            node.Add(new XElement("wmMax", WMmax));
+            node.Add(new XElement("nMin", WMNmin));
+            node.Add(new XElement("nMax", WMNmax));
             if (!string.IsNullOrEmpty(Description))
                 node.Add(new XElement("description", Description));
         }

@@ -178,7 +178,7 @@ public class Pattern : IPattern
         element.Add(new XElement("pathname", Pathname));
         // patternHeight, technicHeight and width are always written, even when null. A null value
         // produces an empty element, which ReadXml skips as empty.
-        element.Add(new XElement("patternHeight", PatternHeight.ToString()));
+        element.Add(new XElement("patternHeight", PatternHeight));
         element.Add(new XElement("technicHeight", TechnicHeight));
         element.Add(new XElement("width", Width));
 

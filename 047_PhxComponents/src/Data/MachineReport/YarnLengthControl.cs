@@ -64,14 +64,14 @@ namespace Phx.Components.Data.MachineReport
                                 break;
                             }
                             else
-                            if (string.Compare("countLeft", reader.Name, StringComparison.InvariantCultureIgnoreCase) == 0)
+                            if (string.Compare("left", reader.Name, StringComparison.InvariantCultureIgnoreCase) == 0)
                             {
                                 reader.Read();
                                 this.CountLeft = reader.ReadContentAsInt();
                                 break;
                             }
                             else
-                            if (string.Compare("countRight", reader.Name, StringComparison.InvariantCultureIgnoreCase) == 0)
+                            if (string.Compare("right", reader.Name, StringComparison.InvariantCultureIgnoreCase) == 0)
                             {
                                 reader.Read();
                                 this.CountRight = reader.ReadContentAsInt();
