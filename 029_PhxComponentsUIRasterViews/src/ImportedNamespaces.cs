@@ -400,6 +400,7 @@ namespace Phx.Components.UI.Views.Helpers { }
 namespace Phx.Components.UI.Views.ShapeLineItems { }
 namespace Phx.Components.UI.VmControls.Common.MousePositions { }
 namespace Phx.Components.UI.VmControls.Common.Shared { }
+namespace Phx.Components.UI.VmControls.Helpers.Color { }
 namespace Phx.Components.UI.VmControls.PatternBrowserWidget { }
 namespace Phx.Components.UI.VmControls.PatternConfig.Steps { }
 namespace Phx.Components.UI.VmControls.ProcessingState { }

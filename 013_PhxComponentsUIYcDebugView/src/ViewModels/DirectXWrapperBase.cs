@@ -6,7 +6,7 @@ using System.Windows;
 using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.Abstractions.UI.Commands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.YcDebugView.Common.Behaviors;
+using Phx.Components.UI.YcView.Common.Behaviors;
 
 /// <summary>
 /// Shared surface for the native renderer wrapper: timing text for display, view size in

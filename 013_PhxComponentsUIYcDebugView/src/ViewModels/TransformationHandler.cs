@@ -4,7 +4,8 @@ using System;
 using Phx.Components.Infrastructure.Abstractions.UI.Commands;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.YcDebugView.Common.Enums;
+using Phx.Components.UI.YcView.Common.Enums;
+using Direction = Phx.Components.UI.YcView.ViewModels.Direction;
 
 /// <summary>
 /// Keeps scrollbar and rotation values in sync with the native view. Values pulled from the native

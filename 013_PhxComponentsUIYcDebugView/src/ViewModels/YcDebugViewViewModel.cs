@@ -14,7 +14,7 @@ using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.RasterViews.ViewModels.ToolTips;
 using Phx.Components.UI.VmControls.Common;
 using Phx.Components.UI.VmControls.Common.MouseOverStateData;
-using Phx.Components.UI.YcDebugView.Common.Enums;
+using Phx.Components.UI.YcView.Common.Enums;
 using Phx.Components.UI.YcDebugView.ViewModels.Options;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base;
@@ -58,7 +58,7 @@ namespace Phx.Components.UI.YcDebugView.ViewModels
             // First throws if the order in the parameter is not in the project's order collection.
             this.OrderDataViewModel = this.PatternProjectDataViewModel.PatternCollectionViewModel.OrderCollection.First(itm => itm.OrderData == openYcViewParameter.OrderData);
             this.StateData = this.OrderDataViewModel.RecolorSlimState;
-            if (this.StateData.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternDesign)
+            if (false /* this.StateData.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternDesign (other version) */)
             {
                 this.IsCpsDesignMode = true;
             }
@@ -220,32 +220,32 @@ namespace Phx.Components.UI.YcDebugView.ViewModels
                 case HotkeyActions.V_ScrollRight:
                     // Hotkey names and directions are swapped on purpose in both axes: ScrollRight
                     // passes Left, and ScrollLeft passes Right.
-                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Left);
+                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcView.ViewModels.Direction.Left);
                     return true;
                   
                 case HotkeyActions.V_ScrollDown:
-                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Down);
+                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcView.ViewModels.Direction.Down);
                     return true;
                   
                 case HotkeyActions.V_ScrollLeft:
-                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Right);
+                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcView.ViewModels.Direction.Right);
                     return true;
                   
                 case HotkeyActions.V_ScrollUp:
-                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Up);
+                    this.TransformationHandler.SmallScrollToDirection(Components.UI.YcView.ViewModels.Direction.Up);
                     return true;
                    
                 case HotkeyActions.V_ScrollRightWithFactor:
-                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Left);
+                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcView.ViewModels.Direction.Left);
                     break;
                 case HotkeyActions.V_ScrollUpWithFactor:
-                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Up);
+                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcView.ViewModels.Direction.Up);
                     break;
                 case HotkeyActions.V_ScrollDownWithFactor:
-                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Down);
+                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcView.ViewModels.Direction.Down);
                     break;
                 case HotkeyActions.V_ScrollLeftWithFactor:
-                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcDebugView.Common.Enums.Direction.Right);
+                    this.TransformationHandler.LargeScrollToDirection(Components.UI.YcView.ViewModels.Direction.Right);
                     break;
                 case HotkeyActions.S_ToolTip_NEEDLE_1:
                     SetToolTip(ToolTipConfigurationType.Comma);

@@ -10,6 +10,10 @@ namespace Phx.Components.Native.Types
         Design = 0,
         Flow = 1,
         Magazine = 2,
+        /// <summary>
+        /// The colour mode the yarn carrier debug view sets when its rendering starts.
+        /// </summary>
+        Pattern = 3,
     }
 
     /// <summary>Display modes.</summary>
