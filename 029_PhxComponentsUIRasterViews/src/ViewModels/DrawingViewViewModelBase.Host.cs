@@ -13,6 +13,7 @@ using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.Common.DrawingTools;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
+using Phx.Extensions.UI;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 
@@ -21,7 +22,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels;
 /// mouse buttons and moves the hosts pass on (handed to the drawing tools controller), the hot key
 /// removal of the selection, cut, the view synchronisation cross-hair, the state dependent needle
 /// area bar, the hot key that opens the module under the mouse, the cell under a mouse that stays
-/// still while the view scrolls, the warp needle bar's height and going to the selection.
+/// still while the view scrolls, the warp needle bar's height, going to the selection, the reference
+/// mark on a found cell and the control data layout the document window saves.
 /// </summary>
 public abstract partial class DrawingViewViewModelBase
 {
@@ -105,6 +107,38 @@ public abstract partial class DrawingViewViewModelBase
         MousePosRelativeToViewportSyncCrossHairNdAreaY = 0;
         MouseSyncCrossHairNdAreaCellRect = default(Rect);
         IsMouseSyncCrossHairNdAreaCursorVisible = false;
+    }
+
+    /// <summary>
+    /// Puts the reference mark on the cell of the given state column and row index (a search hit,
+    /// the position a view opens at), in place of the last one. The mark keeps the cell's column
+    /// and row uids, so UpdateNeedlePinReferenceMarkModel moves it with the stitch; a cell this view
+    /// does not show leaves no mark.
+    /// </summary>
+    public virtual void ShowNeedlePositionReferenceMark(Position<int> needlePosition)
+    {
+        var column = needlePosition.X >= 0 && needlePosition.X < (StateData?.Columns.Count ?? 0) ? StateData.Columns[needlePosition.X] : null;
+        var row = needlePosition.Y >= 0 && needlePosition.Y < (StateData?.Rows.Count ?? 0) ? StateData.Rows[needlePosition.Y] : null;
+        Position<int>? virtualPosition = column == null || row == null ? null : RasterImage?.GetVirtualPositionByStateIndexes(column.ColumnIndex, row.RowIndex);
+        if (!virtualPosition.HasValue)
+        {
+            NeedlePinReferenceMarkModel = null;
+            return;
+        }
+
+        CreateNeedlePinReferenceMarkModel(virtualPosition.ToPoint(), new Position<uint>(column.ColumnId, row.RowId));
+    }
+
+    /// <summary>
+    /// Writes the control data header layout the view shows into its options, where the view
+    /// reads it back when it is created (CdHeaderManagementViewModel.InitLayout).
+    /// </summary>
+    public void SetOptionViewModelLayout()
+    {
+        if (VmfRasterViewOptionsBaseViewModel != null && CdHeaderManagementViewModel != null)
+        {
+            VmfRasterViewOptionsBaseViewModel.ControlDataLayout = CdHeaderManagementViewModel.GetCurrentLayoutString();
+        }
     }
 
     /// <summary>
