@@ -32,20 +32,22 @@ namespace Phx.Components.Business
         /// <summary>
         /// Returns false only for a project with several pieces when the target machine has no
         /// comb. The carrier warnings are shown but do not block the change.
+        /// (Other version: the checks run for the Template/Normal project kinds, which this version
+        /// has not, so it returns true.)
         /// </summary>
         public bool CanChangeToMc(IPatternProjectData patternProjectData, IMachineData machineDataToChangeTo)
         {
             var result = true;
-            if (patternProjectData.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal)
+            if (false /* patternProjectData.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal: other version, no such project kinds here */)
             {
                 if (patternProjectData.PatternCollection != null)
                 {
-                    if (machineDataToChangeTo.Attrib.Comb.TypeId == CombType.None && IsAnyMultiPieceKnittingPatternInProject(patternProjectData))
+                    if (machineDataToChangeTo.Attrib.Comb.TypeId == CombType.CombNot && IsAnyMultiPieceKnittingPatternInProject(patternProjectData))
                     {
                         result = false;
                         var message = new MessageBoxMessage
                         {
-                            Text = new Messages.MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage().Data.TranslatedMessage,
+                            Text = new Messages.MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage(null).Data.TranslatedMessage,
                             Title = TranslationManager.Translation["Error"].ToString()
                         };
                         EventAggregator.Publish(message);
@@ -61,11 +63,11 @@ namespace Phx.Components.Business
                             // Only used entries with a track, whose key is used in the project,
                             // are checked. Validity is judged against the current machine using
                             // counts taken from the target machine.
-                            if (tableItemRefYc.IsUsed && tableItemRefYc.Track != 0 && patternProjectData.UsedInformation.IsTableKeyUsed(TableKind.YarnCarrier, tableItemRefYc.Key) && !IsValidForCurrentMachine(patternProjectData.PatternCollection.MachineData, leftYcBasePositionCount, rightYcBasePositionCount, tableItemRefYc))
+                            if (tableItemRefYc.IsUsed && tableItemRefYc.Track != 0 && patternProjectData.UsedInformation.IsTableKeyUsed(TableKind.Yc, tableItemRefYc.Key) && !IsValidForCurrentMachine(patternProjectData.PatternCollection.MachineData, leftYcBasePositionCount, rightYcBasePositionCount, tableItemRefYc))
                             {
                                 var ycCheckMessage = new MessageBoxMessage
                                 {
-                                    Text = new Messages.YCD_ChangeMcYarnCarrierCheckMessage($"{tableItemRefYc.Track}{tableItemRefYc.BasePosition.ToString()}", machineDataToChangeTo.Attrib.BaseData.TypeName).Data.TranslatedMessage,
+                                    Text = new Messages.YCD_ChangeMcYarnCarrierCheckMessage($"{tableItemRefYc.Track}{tableItemRefYc.BasePosition.ToString()}", machineDataToChangeTo.Attrib.BaseData.TypeName, null).Data.TranslatedMessage,
                                     Title = TranslationManager.Translation["Warning"].ToString()
                                 };
                                 EventAggregator.Publish(ycCheckMessage);
@@ -286,7 +288,7 @@ namespace Phx.Components.Business
             {
                 var reloadMessage = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_SintralFunctionsReloadedMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_SintralFunctionsReloadedMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(reloadMessage);
@@ -296,7 +298,7 @@ namespace Phx.Components.Business
         private static void CheckAndSetCombAndClampConfigurationData([NotNull] IPatternCollection patternCollection)
         {
             // A pseudo comb for belt take-down does not count as an available comb.
-            var isCombAvailable = patternCollection.MachineData.Attrib.Comb.TypeId is var t && t is not CombType.None and not CombType.CombPseudoForBeltTakeDown;
+            var isCombAvailable = patternCollection.MachineData.Attrib.Comb.TypeId is var t && t is not CombType.CombNot and not CombType.CombPseudoForBeltTakeDown;
             var isClampAvailable = patternCollection.MachineData.Attrib.Clamp.IsClampPossible;
             // The comb setting is corrected only when it contradicts availability, so a
             // KnittingPieceTransition setting survives. The clamp setting always follows
@@ -307,7 +309,7 @@ namespace Phx.Components.Business
                 patternCollection.PatternConfiguration.UseClamp = patternCollection.MachineData.Attrib.Clamp.IsClampPossible;
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_CombAndClampDataChangedMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_CombAndClampDataChangedMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -320,7 +322,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_CombAndClampDataChangedMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_CombAndClampDataChangedMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -329,13 +331,13 @@ namespace Phx.Components.Business
 
         /// <summary>
         /// Returns true only when ADF is removed and a yarn carrier device flag had to be replaced,
-        /// which drives the plating warning.
+        /// which drives the plating warning (other version: no such flag here, so false).
         /// </summary>
         private static bool ExchangePlatingTableEntries([NotNull] IMachineData newMachineData, [NotNull] IPatternCollection patternCollection)
         {
             var oldMachineData = patternCollection.MachineData;
             var result = false;
-            if (oldMachineData.Attrib.System.PresserFootType != PresserFootType.None && newMachineData.Attrib.System.PresserFootType == PresserFootType.None)
+            if (oldMachineData.Attrib.System.PresserFootType != PresserFootType.Undefined && newMachineData.Attrib.System.PresserFootType == PresserFootType.Undefined)
             {
                 foreach (var item in patternCollection.PatternProject.TablePlatingColor)
                 {
@@ -348,120 +350,122 @@ namespace Phx.Components.Business
 
             // This applies when moving from an EKC machine with a W or WK presser foot to any CPU
             // except OKC. Types above TypeW are capped to TypeW.
-            if (newMachineData.Attrib.BaseData.CPU != "OKC" && oldMachineData.Attrib.BaseData.CPU == "EKC" && oldMachineData.Attrib.System.PresserFootType is PresserFootType.TypeW or PresserFootType.TypeWK)
-            {
-                foreach (var item in patternCollection.PatternProject.TablePlatingColor)
-                {
-                    if (item.PresserFootType != null && item.PresserFootType.Value > PresserFootTypeKind.TypeW)
-                    {
-                        item.PresserFootType = PresserFootTypeKind.TypeW;
-                    }
-                }
-            }
+            // other version: PresserFootTypeKind holds no TypeW (the cap of the EKC W/WK presser foot types)
+            // if (newMachineData.Attrib.BaseData.CPU != "OKC" && oldMachineData.Attrib.BaseData.CPU == "EKC" && oldMachineData.Attrib.System.PresserFootType is PresserFootType.TypeW or PresserFootType.TypeWK)
+            // {
+            //     foreach (var item in patternCollection.PatternProject.TablePlatingColor)
+            //     {
+            //         if (item.PresserFootType != null && item.PresserFootType.Value > PresserFootTypeKind.TypeW)
+            //         {
+            //             item.PresserFootType = PresserFootTypeKind.TypeW;
+            //         }
+            //     }
+            // }
 
-            if (oldMachineData.Attrib.System.IsADF != newMachineData.Attrib.System.IsADF)
-            {
-                if (newMachineData.Attrib.System.IsADF)
-                {
-                    foreach (var item in patternCollection.PatternProject.TablePlatingColor)
-                    {
-                        // When ADF is gained, every laser safety test position in the enum range
-                        // becomes the yarn carrier device.
-                        if (item.WeftYarnFlags1 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags1 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            // other version: WeftYarnFlags holds no laser safety test positions or yarn carrier device (the ADF weft flag exchange)
+            // if (oldMachineData.Attrib.System.IsADF != newMachineData.Attrib.System.IsADF)
+            // {
+            //     if (newMachineData.Attrib.System.IsADF)
+            //     {
+            //         foreach (var item in patternCollection.PatternProject.TablePlatingColor)
+            //         {
+            //             // When ADF is gained, every laser safety test position in the enum range
+            //             // becomes the yarn carrier device.
+            //             if (item.WeftYarnFlags1 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags1 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags2 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags2 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags2 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags2 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags3 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags3 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags3 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags3 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags4 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags4 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags4 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags4 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags5 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags5 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags5 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags5 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags6 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags6 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags6 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags6 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags7 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags7 = WeftYarnFlags.YarnCarrierDevice;
-                        }
+            //             if (item.WeftYarnFlags7 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags7 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
 
-                        if (item.WeftYarnFlags8 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
-                        {
-                            item.WeftYarnFlags8 = WeftYarnFlags.YarnCarrierDevice;
-                        }
-                    }
-                }
-                else
-                {
-                    foreach (var item in patternCollection.PatternProject.TablePlatingColor)
-                    {
-                        if (item.WeftYarnFlags1 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags1 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags8 is >= WeftYarnFlags.LaserSafetyTestPositionNeedleside and <= WeftYarnFlags.LaserSafetyTestPositionCarriage)
+            //             {
+            //                 item.WeftYarnFlags8 = WeftYarnFlags.YarnCarrierDevice;
+            //             }
+            //         }
+            //     }
+            //     else
+            //     {
+            //         foreach (var item in patternCollection.PatternProject.TablePlatingColor)
+            //         {
+            //             if (item.WeftYarnFlags1 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags1 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags2 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags2 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags2 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags2 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags3 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags3 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags3 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags3 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags4 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags4 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags4 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags4 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags5 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags5 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags5 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags5 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags6 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags6 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags6 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags6 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags7 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags7 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
+            //             if (item.WeftYarnFlags7 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags7 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
 
-                        if (item.WeftYarnFlags8 == WeftYarnFlags.YarnCarrierDevice)
-                        {
-                            item.WeftYarnFlags8 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
-                            result = true;
-                        }
-                    }
-                }
-            }
+            //             if (item.WeftYarnFlags8 == WeftYarnFlags.YarnCarrierDevice)
+            //             {
+            //                 item.WeftYarnFlags8 = WeftYarnFlags.LaserSafetyTestPositionCarriage;
+            //                 result = true;
+            //             }
+            //         }
+            //     }
+            // }
 
             return result;
         }
@@ -471,77 +475,79 @@ namespace Phx.Components.Business
             // On an ADF target, laser safety Ypi instructions become YarnCarrier0. On a non-ADF
             // target, YarnCarrier0 rows are reported as changed, but the instruction is written
             // back unchanged.
-            bool ChangeWeftYcInRows(IReadOnlyList<IRowData> rows)
-            {
-                var result = false;
-                var isNewMcADF = newMachineData.Attrib.System.IsADF;
-                foreach (var rowData in rows)
-                {
-                    var ypi = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).GetWriteable();
-                    var isLaserSafetyUsed = isNewMcADF
-                        ? ypi.YpiInstruction is >= YpiInstructionKind.LaserSafetyTestPositionNeedleside and <= YpiInstructionKind.LaserSafetyTestPositionCarriage
-                        : ypi.YpiInstruction == YpiInstructionKind.YarnCarrier0;
-                    if (isLaserSafetyUsed)
-                    {
-                        ypi.SetYpiInstruction(YpiInstructionKind.YarnCarrier0);
-                        rowData.Set(ControlDataKind.Ypi, ypi);
-                        result = true;
-                    }
-                }
+            // other version: YpiInstructionKind holds no laser safety test positions or YarnCarrier0 (the ADF weft feeder exchange)
+            // bool ChangeWeftYcInRows(IReadOnlyList<IRowData> rows)
+            // {
+            //     var result = false;
+            //     var isNewMcADF = newMachineData.Attrib.System.IsADF;
+            //     foreach (var rowData in rows)
+            //     {
+            //         var ypi = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).GetWriteable();
+            //         var isLaserSafetyUsed = isNewMcADF
+            //             ? ypi.YpiInstruction is >= YpiInstructionKind.LaserSafetyTestPositionNeedleside and <= YpiInstructionKind.LaserSafetyTestPositionCarriage
+            //             : ypi.YpiInstruction == YpiInstructionKind.YarnCarrier0;
+            //         if (isLaserSafetyUsed)
+            //         {
+            //             ypi.SetYpiInstruction(YpiInstructionKind.YarnCarrier0);
+            //             rowData.Set(ControlDataKind.Ypi, ypi);
+            //             result = true;
+            //         }
+            //     }
 
-                return result;
-            }
+            //     return result;
+            // }
 
             var result = false;
             var isNewMcADF = newMachineData.Attrib.System.IsADF;
-            if (patternCollection.MachineData.Attrib.System.IsADF != isNewMcADF)
-            {
-                var projectData = patternCollection.PatternProject;
-                foreach (var orderData in patternCollection.Orders)
-                {
-                    foreach (var singlePatternData in orderData.SinglePatterns)
-                    {
-                        result |= ChangeWeftYcInRows(singlePatternData.DesignState.Rows);
-                    }
-                }
+            // other version: YpiInstructionKind holds no laser safety test positions or YarnCarrier0 (the ADF weft feeder exchange)
+            // if (patternCollection.MachineData.Attrib.System.IsADF != isNewMcADF)
+            // {
+            //     var projectData = patternCollection.PatternProject;
+            //     foreach (var orderData in patternCollection.Orders)
+            //     {
+            //         foreach (var singlePatternData in orderData.SinglePatterns)
+            //         {
+            //             result |= ChangeWeftYcInRows(singlePatternData.DesignState.Rows);
+            //         }
+            //     }
 
-                foreach (var colorArrangementData in projectData.ColorArrangementCollection.ColorArrangements)
-                {
-                    result |= ChangeWeftYcInRows(colorArrangementData.StateData.Rows);
-                }
+            //     foreach (var colorArrangementData in projectData.ColorArrangementCollection.ColorArrangements)
+            //     {
+            //         result |= ChangeWeftYcInRows(colorArrangementData.StateData.Rows);
+            //     }
 
-                foreach (var key in projectData.ModuleCollection.ModuleKeys)
-                {
-                    var moduleRegionHost = projectData.ModuleCollection.GetModuleRegionHost(key);
-                    if (moduleRegionHost != null)
-                    {
-                        // Modules and pattern elements are edited as copies. A copy is committed
-                        // and removed from edit mode only when a row actually changed.
-                        var moduleData = projectData.ModuleCollectionInEditMode.CreateCopyOfModule(moduleRegionHost.Module);
-                        if (moduleData != null && ChangeWeftYcInRows(moduleData.StateData.Rows))
-                        {
-                            projectData.ModuleCollection.ReplaceModule(moduleData, true);
-                            projectData.ModuleCollectionInEditMode.RemoveModule(moduleData);
-                            result = true;
-                        }
-                    }
-                }
+            //     foreach (var key in projectData.ModuleCollection.ModuleKeys)
+            //     {
+            //         var moduleRegionHost = projectData.ModuleCollection.GetModuleRegionHost(key);
+            //         if (moduleRegionHost != null)
+            //         {
+            //             // Modules and pattern elements are edited as copies. A copy is committed
+            //             // and removed from edit mode only when a row actually changed.
+            //             var moduleData = projectData.ModuleCollectionInEditMode.CreateCopyOfModule(moduleRegionHost.Module);
+            //             if (moduleData != null && ChangeWeftYcInRows(moduleData.StateData.Rows))
+            //             {
+            //                 projectData.ModuleCollection.ReplaceModule(moduleData, true);
+            //                 projectData.ModuleCollectionInEditMode.RemoveModule(moduleData);
+            //                 result = true;
+            //             }
+            //         }
+            //     }
 
-                foreach (var key in projectData.PatternElementCollection.PatternElementKeys)
-                {
-                    var patternElement = projectData.PatternElementCollection.GetPatternElement(key);
-                    if (patternElement != null)
-                    {
-                        var patternElementCopy = projectData.PatternElementCollectionInEditMode.CreateCopyOfPatternElement(patternElement);
-                        if (patternElementCopy != null && ChangeWeftYcInRows(patternElementCopy.StateData.Rows))
-                        {
-                            projectData.PatternElementCollection.ReplacePatternElement(patternElementCopy, false);
-                            projectData.PatternElementCollectionInEditMode.RemovePatternElement(patternElementCopy);
-                            result = true;
-                        }
-                    }
-                }
-            }
+            //     foreach (var key in projectData.PatternElementCollection.PatternElementKeys)
+            //     {
+            //         var patternElement = projectData.PatternElementCollection.GetPatternElement(key);
+            //         if (patternElement != null)
+            //         {
+            //             var patternElementCopy = projectData.PatternElementCollectionInEditMode.CreateCopyOfPatternElement(patternElement);
+            //             if (patternElementCopy != null && ChangeWeftYcInRows(patternElementCopy.StateData.Rows))
+            //             {
+            //                 projectData.PatternElementCollection.ReplacePatternElement(patternElementCopy, false);
+            //                 projectData.PatternElementCollectionInEditMode.RemovePatternElement(patternElementCopy);
+            //                 result = true;
+            //             }
+            //         }
+            //     }
+            // }
 
             return result;
         }
@@ -568,33 +574,34 @@ namespace Phx.Components.Business
                             // needles are cleared, depending on the needle action.
                             if (((byte)systemModificationFront[index] & 0x01) != 0) // loop active
                             {
-                                switch (needleActionFrontPart[index])
-                                {
-                                    case NeedleActionId.MainFunctionBit0:
-                                    case NeedleActionId.AuxillaryFunctionBit0:
-                                    case NeedleActionId.StitchSunken:
-                                    {
-                                        if (removeNotSunkenStitch)
-                                        {
-                                            systemModificationFront[index] = SystemModificationKind.None;
-                                            isSystemModificationFrontModified = true;
-                                        }
+                                // other version: NeedleActionId holds no main/auxiliary function or sunken stitch actions
+                                // switch (needleActionFrontPart[index])
+                                // {
+                                //     case NeedleActionId.MainFunctionBit0:
+                                //     case NeedleActionId.AuxillaryFunctionBit0:
+                                //     case NeedleActionId.StitchSunken:
+                                //     {
+                                //         if (removeNotSunkenStitch)
+                                //         {
+                                //             systemModificationFront[index] = SystemModificationKind.None;
+                                //             isSystemModificationFrontModified = true;
+                                //         }
 
-                                        break;
-                                    }
+                                //         break;
+                                //     }
 
-                                    case NeedleActionId.MainFunction:
-                                    case NeedleActionId.AuxillaryFunction:
-                                    {
-                                        if (removeNotSunkenTuck)
-                                        {
-                                            systemModificationFront[index] = SystemModificationKind.None;
-                                            isSystemModificationFrontModified = true;
-                                        }
+                                //     case NeedleActionId.MainFunction:
+                                //     case NeedleActionId.AuxillaryFunction:
+                                //     {
+                                //         if (removeNotSunkenTuck)
+                                //         {
+                                //             systemModificationFront[index] = SystemModificationKind.None;
+                                //             isSystemModificationFrontModified = true;
+                                //         }
 
-                                        break;
-                                    }
-                                }
+                                //         break;
+                                //     }
+                                // }
                             }
                         }
 
@@ -610,33 +617,34 @@ namespace Phx.Components.Business
                         {
                             if (((byte)systemModificationRear[index] & 0x01) != 0) // loop active
                             {
-                                switch (needleActionRearPart[index])
-                                {
-                                    case NeedleActionId.MainFunctionBit0:
-                                    case NeedleActionId.AuxillaryFunctionBit0:
-                                    case NeedleActionId.StitchSunken:
-                                    {
-                                        if (removeNotSunkenStitch)
-                                        {
-                                            systemModificationRear[index] = SystemModificationKind.None;
-                                            isSystemModificationRearModified = true;
-                                        }
+                                // other version: NeedleActionId holds no main/auxiliary function or sunken stitch actions
+                                // switch (needleActionRearPart[index])
+                                // {
+                                //     case NeedleActionId.MainFunctionBit0:
+                                //     case NeedleActionId.AuxillaryFunctionBit0:
+                                //     case NeedleActionId.StitchSunken:
+                                //     {
+                                //         if (removeNotSunkenStitch)
+                                //         {
+                                //             systemModificationRear[index] = SystemModificationKind.None;
+                                //             isSystemModificationRearModified = true;
+                                //         }
 
-                                        break;
-                                    }
+                                //         break;
+                                //     }
 
-                                    case NeedleActionId.MainFunction:
-                                    case NeedleActionId.AuxillaryFunction:
-                                    {
-                                        if (removeNotSunkenTuck)
-                                        {
-                                            systemModificationRear[index] = SystemModificationKind.None;
-                                            isSystemModificationRearModified = true;
-                                        }
+                                //     case NeedleActionId.MainFunction:
+                                //     case NeedleActionId.AuxillaryFunction:
+                                //     {
+                                //         if (removeNotSunkenTuck)
+                                //         {
+                                //             systemModificationRear[index] = SystemModificationKind.None;
+                                //             isSystemModificationRearModified = true;
+                                //         }
 
-                                        break;
-                                    }
-                                }
+                                //         break;
+                                //     }
+                                // }
                             }
                         }
 
@@ -650,7 +658,7 @@ namespace Phx.Components.Business
                         if (removeNotSunkenTuck)
                         {
                             var systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
-                            if (systemFunction is SystemFunctionKind.NonLoopSunkenTuckKnitSEL or SystemFunctionKind.NonLoopSunkenTuckPatternTypeKN or SystemFunctionKind.NonLoopSunkenTuckSystemOff)
+                            if (false /* systemFunction is SystemFunctionKind.NonLoopSunkenTuckKnitSEL or SystemFunctionKind.NonLoopSunkenTuckPatternTypeKN or SystemFunctionKind.NonLoopSunkenTuckSystemOff: other version, no such system functions here */)
                             {
                                 row.Set(ControlDataKind.SystemFunction, (IControlDataBaseRw?)null);
                             }
@@ -664,7 +672,7 @@ namespace Phx.Components.Business
         {
             var oldMachineData = patternCollection.MachineData;
             // Nothing is done when either machine has no presser foot.
-            if (oldMachineData.Attrib.System.PresserFootType == PresserFootType.None || newMachineData.Attrib.System.PresserFootType == PresserFootType.None)
+            if (oldMachineData.Attrib.System.PresserFootType == PresserFootType.Undefined || newMachineData.Attrib.System.PresserFootType == PresserFootType.Undefined)
             {
                 return;
             }
@@ -691,55 +699,56 @@ namespace Phx.Components.Business
 
             // When leaving EKC, the system side is cleared and the presser foot types are capped
             // to TypeW for the W and E columns.
-            if (oldMachineData.Attrib.BaseData.CPU == "EKC" && newMachineData.Attrib.BaseData.CPU != "EKC")
-            {
-                foreach (var orderData in patternCollection.Orders)
-                {
-                    foreach (var singlePatternData in orderData.SinglePatterns)
-                    {
-                        foreach (var rowData in singlePatternData.DesignState.Rows)
-                        {
-                            var presserFootPresserFootW = rowData.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
-                            var isModified = false;
-                            if (presserFootPresserFootW.SystemSide is not null and not PresserFootSystemSide.NotDefined)
-                            {
-                                presserFootPresserFootW.SetSystemSide(PresserFootSystemSide.NotDefined);
-                                isModified = true;
-                            }
+            // other version: PresserFootSystemSide holds no NotDefined and PresserFootTypeKind no TypeW (the side clear and the type cap of the EKC presser feet)
+            // if (oldMachineData.Attrib.BaseData.CPU == "EKC" && newMachineData.Attrib.BaseData.CPU != "EKC")
+            // {
+            //     foreach (var orderData in patternCollection.Orders)
+            //     {
+            //         foreach (var singlePatternData in orderData.SinglePatterns)
+            //         {
+            //             foreach (var rowData in singlePatternData.DesignState.Rows)
+            //             {
+            //                 var presserFootPresserFootW = rowData.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
+            //                 var isModified = false;
+            //                 if (presserFootPresserFootW.SystemSide is not null and not PresserFootSystemSide.NotDefined)
+            //                 {
+            //                     presserFootPresserFootW.SetSystemSide(PresserFootSystemSide.NotDefined);
+            //                     isModified = true;
+            //                 }
 
-                            if (presserFootPresserFootW.PresserFootType != null && presserFootPresserFootW.PresserFootType > PresserFootTypeKind.TypeW)
-                            {
-                                presserFootPresserFootW.SetPresserFootType(PresserFootTypeKind.TypeW);
-                                isModified = true;
-                            }
+            //                 if (presserFootPresserFootW.PresserFootType != null && presserFootPresserFootW.PresserFootType > PresserFootTypeKind.TypeW)
+            //                 {
+            //                     presserFootPresserFootW.SetPresserFootType(PresserFootTypeKind.TypeW);
+            //                     isModified = true;
+            //                 }
 
-                            if (isModified)
-                            {
-                                rowData.Set(ControlDataKind.PresserFootW, presserFootPresserFootW);
-                            }
+            //                 if (isModified)
+            //                 {
+            //                     rowData.Set(ControlDataKind.PresserFootW, presserFootPresserFootW);
+            //                 }
 
-                            var presserFootPresserFootE = rowData.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
-                            isModified = false;
-                            if (presserFootPresserFootE.SystemSide is not null and not PresserFootSystemSide.NotDefined)
-                            {
-                                presserFootPresserFootE.SetSystemSide(PresserFootSystemSide.NotDefined);
-                                isModified = true;
-                            }
+            //                 var presserFootPresserFootE = rowData.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
+            //                 isModified = false;
+            //                 if (presserFootPresserFootE.SystemSide is not null and not PresserFootSystemSide.NotDefined)
+            //                 {
+            //                     presserFootPresserFootE.SetSystemSide(PresserFootSystemSide.NotDefined);
+            //                     isModified = true;
+            //                 }
 
-                            if (presserFootPresserFootE.PresserFootType != null && presserFootPresserFootE.PresserFootType > PresserFootTypeKind.TypeW)
-                            {
-                                presserFootPresserFootE.SetPresserFootType(PresserFootTypeKind.TypeW);
-                                isModified = true;
-                            }
+            //                 if (presserFootPresserFootE.PresserFootType != null && presserFootPresserFootE.PresserFootType > PresserFootTypeKind.TypeW)
+            //                 {
+            //                     presserFootPresserFootE.SetPresserFootType(PresserFootTypeKind.TypeW);
+            //                     isModified = true;
+            //                 }
 
-                            if (isModified)
-                            {
-                                rowData.Set(ControlDataKind.PresserFootE, presserFootPresserFootE);
-                            }
-                        }
-                    }
-                }
-            }
+            //                 if (isModified)
+            //                 {
+            //                     rowData.Set(ControlDataKind.PresserFootE, presserFootPresserFootE);
+            //                 }
+            //             }
+            //         }
+            //     }
+            // }
         }
 
         /// <summary>
@@ -797,7 +806,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.YCD_ChangeMcYarnCarrierCheckMessage($"{canNotExchangeYc.Track}{canNotExchangeYc.BasePosition.ToString()}", newMachineData.Attrib.BaseData.TypeName).Data.TranslatedMessage,
+                    Text = new Messages.YCD_ChangeMcYarnCarrierCheckMessage($"{canNotExchangeYc.Track}{canNotExchangeYc.BasePosition.ToString()}", newMachineData.Attrib.BaseData.TypeName, null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Error"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -809,7 +818,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -926,7 +935,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_YarnCarrierTypeChangedMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_YarnCarrierTypeChangedMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -935,42 +944,43 @@ namespace Phx.Components.Business
             if (isMcIdChanged)
             {
                 var templateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
-                if (reloadFloatAndLockConfigData)
-                {
-                    var templateConfig = templateManager.LoadTemplateConfiguration(patternCollection);
-                    if (templateConfig != null)
-                    {
-                        var configurationProperties = new[]
-                        {
-                            ConfigurationProperties.FloatLongMin,
-                            ConfigurationProperties.FloatLongMax,
-                            ConfigurationProperties.FloatLongNorm,
-                            ConfigurationProperties.ArrowHole,
-                            ConfigurationProperties.ArrowPointNormLock,
-                            ConfigurationProperties.ArrowLeft,
-                            ConfigurationProperties.ArrowRight
-                        };
-                        patternCollection.PatternConfiguration.CopyFrom(templateConfig, configurationProperties);
-                        configurationProperties = new[]
-                        {
-                            ConfigurationProperties.FloatLongMin,
-                            ConfigurationProperties.FloatLongMax,
-                            ConfigurationProperties.FloatLongNorm,
-                            ConfigurationProperties.ArrowLeft,
-                            ConfigurationProperties.ArrowRight
-                        };
-                        foreach (var orderData in patternCollection.Orders)
-                        {
-                            foreach (var singlePatternData in orderData.OrderedSinglePatterns)
-                            {
-                                singlePatternData.Configuration.CopyFrom(templateConfig, configurationProperties);
-                            }
-                        }
-                    }
-                }
+                // other version: ConfigurationProperties holds no float length / arrow (lock) settings to reload
+                // if (reloadFloatAndLockConfigData)
+                // {
+                //     var templateConfig = templateManager.LoadTemplateConfiguration(patternCollection);
+                //     if (templateConfig != null)
+                //     {
+                //         var configurationProperties = new[]
+                //         {
+                //             ConfigurationProperties.FloatLongMin,
+                //             ConfigurationProperties.FloatLongMax,
+                //             ConfigurationProperties.FloatLongNorm,
+                //             ConfigurationProperties.ArrowHole,
+                //             ConfigurationProperties.ArrowPointNormLock,
+                //             ConfigurationProperties.ArrowLeft,
+                //             ConfigurationProperties.ArrowRight
+                //         };
+                //         patternCollection.PatternConfiguration.CopyFrom(templateConfig, configurationProperties);
+                //         configurationProperties = new[]
+                //         {
+                //             ConfigurationProperties.FloatLongMin,
+                //             ConfigurationProperties.FloatLongMax,
+                //             ConfigurationProperties.FloatLongNorm,
+                //             ConfigurationProperties.ArrowLeft,
+                //             ConfigurationProperties.ArrowRight
+                //         };
+                //         foreach (var orderData in patternCollection.Orders)
+                //         {
+                //             foreach (var singlePatternData in orderData.OrderedSinglePatterns)
+                //             {
+                //                 singlePatternData.Configuration.CopyFrom(templateConfig, configurationProperties);
+                //             }
+                //         }
+                //     }
+                // }
             }
 
-            if (patternCollection.MachineData.Attrib.Comb.TypeId == CombType.None && patternCollection.PatternConfiguration.CombUsage != CombUsage.None)
+            if (patternCollection.MachineData.Attrib.Comb.TypeId == CombType.CombNot && patternCollection.PatternConfiguration.CombUsage != CombUsage.None)
             {
                 patternCollection.PatternConfiguration.CombUsage = CombUsage.None;
                 foreach (var orderData in patternCollection.Orders)
@@ -1004,37 +1014,38 @@ namespace Phx.Components.Business
                 }
             }
 
-            switch (patternCollection.MachineData.Attrib.Comb.TypeId)
-            {
-                case CombType.CombSpecialClass:
-                case CombType.CombForBeltTakeDown:
-                {
-                    patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.IsBeltOrBeltTakedown, true);
-                    foreach (var orderData in patternCollection.Orders)
-                    {
-                        foreach (var singlePattern in orderData.SinglePatterns)
-                        {
-                            singlePattern.Configuration.ResetToParent(ConfigurationProperties.IsBeltOrBeltTakedown);
-                        }
-                    }
+            // other version: ConfigurationProperties holds no IsBeltOrBeltTakedown (no belt take-down flag in the configuration here)
+            // switch (patternCollection.MachineData.Attrib.Comb.TypeId)
+            // {
+            //     case CombType.CombSpecialClass:
+            //     case CombType.CombForBeltTakeDown:
+            //     {
+            //         patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.IsBeltOrBeltTakedown, true);
+            //         foreach (var orderData in patternCollection.Orders)
+            //         {
+            //             foreach (var singlePattern in orderData.SinglePatterns)
+            //             {
+            //                 singlePattern.Configuration.ResetToParent(ConfigurationProperties.IsBeltOrBeltTakedown);
+            //             }
+            //         }
 
-                    break;
-                }
+            //         break;
+            //     }
 
-                default:
-                {
-                    patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.IsBeltOrBeltTakedown, false);
-                    foreach (var orderData in patternCollection.Orders)
-                    {
-                        foreach (var singlePattern in orderData.SinglePatterns)
-                        {
-                            singlePattern.Configuration.ResetToParent(ConfigurationProperties.IsBeltOrBeltTakedown);
-                        }
-                    }
+            //     default:
+            //     {
+            //         patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.IsBeltOrBeltTakedown, false);
+            //         foreach (var orderData in patternCollection.Orders)
+            //         {
+            //             foreach (var singlePattern in orderData.SinglePatterns)
+            //             {
+            //                 singlePattern.Configuration.ResetToParent(ConfigurationProperties.IsBeltOrBeltTakedown);
+            //             }
+            //         }
 
-                    break;
-                }
-            }
+            //         break;
+            //     }
+            // }
 
             // This must run after SetMachineData. The new gauge id is read from the replaced
             // machine data, and oldGaugeId was captured before the change.
@@ -1058,7 +1069,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_TakeDownTypeChangedMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_TakeDownTypeChangedMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Error"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -1093,7 +1104,7 @@ namespace Phx.Components.Business
             {
                 var message = new MessageBoxMessage
                 {
-                    Text = new Messages.MDD_McChangeFromCMStoBMSInfoMessage().Data.TranslatedMessage,
+                    Text = new Messages.MDD_McChangeFromCMStoBMSInfoMessage(null).Data.TranslatedMessage,
                     Title = TranslationManager.Translation["Warning"].ToString()
                 };
                 EventAggregator.Publish(message);
@@ -1205,11 +1216,13 @@ namespace Phx.Components.Business
         /// Only Template and Normal projects are updated. The parameter tables are reloaded even
         /// for other kinds when reloadTemplates is set. Returns true when any carrier type was
         /// reset.
+        /// (Other version: this version has no Template/Normal kinds, so only the parameter tables
+        /// are reloaded.)
         /// </summary>
         public bool UpdateYcTableMachineDependentData(IPatternProjectData patternProjectData, bool reloadTemplates)
         {
             var result = false;
-            if (patternProjectData.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal)
+            if (false /* patternProjectData.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal: other version, no such project kinds here */)
             {
                 if (patternProjectData.PatternCollection != null)
                 {
@@ -1247,7 +1260,7 @@ namespace Phx.Components.Business
         {
             var result = false;
 
-            if (orderData.PatternProject.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal)
+            if (false /* orderData.PatternProject.ProjectKind is PatternProjectKind.Template or PatternProjectKind.Normal: other version, no such project kinds here */)
             {
                 if (orderData.PatternProject.PatternCollection != null)
                 {
@@ -1456,7 +1469,7 @@ namespace Phx.Components.Business
 
             // On an autarkic machine every type except the autarkic family and None is reset. On a
             // non-autarkic machine only the autarkic family is reset.
-            if (isAutarc && item.YarnCarrierType != YcType.Autarkic && item.YarnCarrierType != YcType.AutarcWarp1Inch && item.YarnCarrierType != YcType.AutarcWarp2Inch && item.YarnCarrierType != YcType.AutarcWarpHole && item.YarnCarrierType != YcType.None) // #9081
+            if (isAutarc && item.YarnCarrierType != YcType.Autarkic && item.YarnCarrierType != YcType.AutarcWarp1Inch && item.YarnCarrierType != YcType.AutarcWarp2Inch && item.YarnCarrierType != YcType.AutarcWarpHole && true /* item.YarnCarrierType != YcType.None: other version, no such type here */) // #9081
             {
                 result = true;
             }
@@ -1544,8 +1557,8 @@ namespace Phx.Components.Business
                 throw new ArgumentNullException(nameof(patternProjectData));
             }
 
-            var mcHasWWK = patternProjectData.PatternCollection.MachineData.IsControlDataAvailable(ControlDataKind.YarnControl);
-            var mcHaveNotWWK = !machineDataToChangeTo.IsControlDataAvailable(ControlDataKind.YarnControl);
+            var mcHasWWK = false; // patternProjectData.PatternCollection.MachineData.IsControlDataAvailable(ControlDataKind.YarnControl): other version, no yarn control data here
+            var mcHaveNotWWK = true; // !machineDataToChangeTo.IsControlDataAvailable(ControlDataKind.YarnControl): other version, no yarn control data here
             if (mcHasWWK && mcHaveNotWWK)
             {
                 // Loop throught all used yarn carriers and handle the wireless yc for a clear error message
