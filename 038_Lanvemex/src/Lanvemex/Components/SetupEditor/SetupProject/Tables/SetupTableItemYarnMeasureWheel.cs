@@ -43,9 +43,16 @@ public class SetupTableItemYarnMeasureWheel : SetupTableItemBase
                 yYarnCarrierKey = value;
                 SetModified();
                 OnAutoPropertyChanged(nameof(YYarnCarrierKey));
+                OnAutoPropertyChanged(nameof(YarnCarrierName));
             }
         }
     }
+
+    /// <summary>
+    /// The carrier's name (Y1A ...) as the yarn table shows it; a key that names no carrier shows
+    /// as it is.
+    /// </summary>
+    public string YarnCarrierName => PossibleYarnCarrier.FirstOrDefault(carrier => carrier.Key == YYarnCarrierKey).Value ?? YYarnCarrierKey;
 
     public byte YCUNumber
     {

@@ -8,8 +8,6 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
-using Phx.Components.UI.Helper;
-using Phx.Components.UI.InfoTip;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
 using Phx.Framework;
 

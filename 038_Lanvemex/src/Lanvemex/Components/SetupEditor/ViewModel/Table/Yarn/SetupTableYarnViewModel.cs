@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Phx.Components.UI.BasicControls.Controls.DataGrid.TemplateSelector;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Resources;
 
