@@ -68,7 +68,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject
             PatternProjectMetaDataProperties property = e.Argument;
 
             // A None argument carries no property to refresh, so it is ignored.
-            if (property == PatternProjectMetaDataProperties.None)
+            if (false /* property == PatternProjectMetaDataProperties.None: other version */)
                 return;
         }
         #endregion

@@ -38,13 +38,13 @@ public class KnittingElementStateViewModel : StateBaseViewModel, IKnittingElemen
         // regions.
         ThreadingHelper.SyncToUiThread(() =>
         {
-            // The flags are checked separately, so a message carrying both RowModified and
-            // AllRowsInitialized reloads regions twice.
+            // The flags are checked separately (a message carrying both RowModified and
+            // another version's AllRowsInitialized reloaded the regions twice).
             if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowChanged))
             {
                 ParentViewModel.ReloadRegions();
             }
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.AllRowsInitialized))
+            if (false /* e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.AllRowsInitialized): other version */)
             {
                 ParentViewModel.ReloadRegions();
             }

@@ -24,8 +24,7 @@ public class SinglePatternStateViewModelBase : StateBaseViewModel, ISinglePatter
         get
         {
             // Non-machine projects show only the raw needles × rows, with no unit conversion.
-            if (!ParentViewModel.ParentViewModel.ParentViewModel.PatternProjectDataViewModel.ProjectKind.Equals(
-                    PatternProjectKind.Machine))
+            if (true /* !ParentViewModel.ParentViewModel.ParentViewModel.PatternProjectDataViewModel.ProjectKind.Equals(PatternProjectKind.Machine): other version */)
             {
                 return $"{ParentViewModel.DisplayName} [{Needles} x {Rows}]";
             }

@@ -193,15 +193,15 @@ namespace Phx.Components.ViewModelFactory.Base.State
 					var min = int.MaxValue;
 					var max = int.MinValue;
 					// Walks every row index from the first row's index to the last row's index and
-					// keeps the smallest first and largest last front needle that is not NoNeedle.
+					// keeps the smallest first and largest last front needle that is not Not (no needle action).
 					// For example, if one row's front needles run from 3 to 10 and another's from
 					// 5 to 12, the result is 12 - 3 + 1 = 10 needles.
 					for (var rowIndex = rowIndexFirst; rowIndex <= rowIndexLast; rowIndex++)
 					{
 						var row = state.GetRowByIndex(rowIndex);
-						var front = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.Front);
-						var first = front.IndexOf(needle => needle != NeedleActionId.NoNeedle);
-						var last = front.LastIndexOf(needle => needle != NeedleActionId.NoNeedle);
+						var front = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+						var first = front.IndexOf(needle => needle != NeedleActionId.Not);
+						var last = front.LastIndexOf(needle => needle != NeedleActionId.Not);
 						min = Math.Min(min, first);
 						max = Math.Max(max, last);
 					}
@@ -461,7 +461,7 @@ namespace Phx.Components.ViewModelFactory.Base.State
 				// re-announced only when the data structure changed. Comments are pruned before
 				// their calculated properties are updated, so no update runs on a comment whose
 				// row or column has gone.
-				if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.DataStructure))
+				if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged))
 				{
 					OnPropertyChanged(() => Needles);
 					OnPropertyChanged(() => Rows);

@@ -180,20 +180,20 @@ namespace Phx.Components.ViewModelFactory.Base.State
                 case TechnicStateDataProperties.IsStitchDensityInInch:
                     OnPropertyChanged(() => IsStitchDensityInInch);
                     return;
-                case TechnicStateDataProperties.MultiFabricPieceCount:
-                    OnPropertyChanged(() => MultiFabricPieceCount);
-                    return;
+                // case TechnicStateDataProperties.MultiFabricPieceCount: (other version)
+                //     OnPropertyChanged(() => MultiFabricPieceCount);
+                //     return;
                 case TechnicStateDataProperties.Id:
                     OnPropertyChanged(() => Id);
                     return;
                 case TechnicStateDataProperties.EvidenceMessages:
                     OnPropertyChanged(() => EvidenceMessages);
                     return;
-                case TechnicStateDataProperties.SerializedComments:
-                    // A comment change raises no property notification; only the comment view
-                    // models recalculate.
-                    UpdateCalculatedPropertiesOfComments();
-                    return;
+                // case TechnicStateDataProperties.SerializedComments: (other version)
+                //     // A comment change raises no property notification; only the comment view
+                //     // models recalculate.
+                //     UpdateCalculatedPropertiesOfComments();
+                //     return;
             }
         }
 

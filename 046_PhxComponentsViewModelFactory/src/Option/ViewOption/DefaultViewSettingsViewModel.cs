@@ -37,19 +37,20 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
         /// </summary>
         public DefaultViewSettingsViewModel()
         {
-            // Every module type gets its own template except MethodCall, Eol, TransferKanten and
-            // TransferOsen. The property getters below index the dictionary directly, so removing
-            // one of their types from it throws KeyNotFoundException on access.
+            // Every module type gets its own template (the types another version skips - MethodCall,
+            // Eol, TransferKanten and TransferOsen - do not exist here). The property getters below
+            // index the dictionary directly, so removing one of their types from it throws
+            // KeyNotFoundException on access.
             foreach (var moduleType in Enum.GetValues(typeof(ModuleTypes)))
             {
                 switch 
                     (moduleType)
                 {
-                    case ModuleTypes.MethodCall:
-                    case ModuleTypes.Eol:
-                        break;
-                    case ModuleTypes.TransferKanten:
-                    case ModuleTypes.TransferOsen: break;
+                    // case ModuleTypes.MethodCall: (other version)
+                    // case ModuleTypes.Eol: (other version)
+                    //     break;
+                    // case ModuleTypes.TransferKanten: (other version)
+                    // case ModuleTypes.TransferOsen: break; (other version)
                     default:
                     {
                         knittingElementRasterViewOptions.Add((ModuleTypes)moduleType, new VmfKnittingElementViewOptionsViewModel());
@@ -121,12 +122,13 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
 
         public GradingShapeViewOptionViewModel GradingShapeViewOption { get; }
 
-        public VmfKnittingElementViewOptionsViewModel KnittingElementMarkingFormElementRasterViewOption
-        {
-            // Indexes the dictionary directly and throws if Tmr was ever left out of it in the
-            // constructor. The same holds for every knitting element getter below.
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Tmr]; }
-        }
+        // (other version: ModuleTypes holds no Tmr, the marking form module this template was kept for)
+        // public VmfKnittingElementViewOptionsViewModel KnittingElementMarkingFormElementRasterViewOption
+        // {
+        //     // Indexes the dictionary directly and throws if Tmr was ever left out of it in the
+        //     // constructor. The same holds for every knitting element getter below.
+        //     get { return this.knittingElementRasterViewOptions[ModuleTypes.Tmr]; }
+        // }
 
         public LineShapeViewOptionViewModel LineShapeViewOption { get; }
 
@@ -148,52 +150,52 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementBindOffFormModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Abmr2]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.BindOffFormModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementDesignTechnicModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Dtm]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.DesignTechnicModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementDrawingModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.MZeichnung]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.DrawingModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementJacquardElementViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Jma]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.JacquardElement]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementMultiNarrowingFormModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Mabmr]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.MultiNarrowingFormModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementMultiWideningFormModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Mzmr]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.MultiWideningFormModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementNarrowingFormModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Abmr]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.NarrowingFormModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementStartElementViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Stm]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.StartElement]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementTechnicViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Tm]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.TechnicModule]; }
         }
 
         public VmfKnittingElementViewOptionsViewModel VmfKnittingElementWideningFormModuleViewOptionsViewModel
         {
-            get { return this.knittingElementRasterViewOptions[ModuleTypes.Zmr]; }
+            get { return this.knittingElementRasterViewOptions[ModuleTypes.WideningFormModule]; }
         }
 
         public VmfMaViewOptionsViewModel VmfMaViewOptionsViewModel { get; }
@@ -664,18 +666,18 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
             // store.
             switch (moduleType)
             {
-                case ModuleTypes.MethodCall:
-                case ModuleTypes.Dtm:
-                case ModuleTypes.MZeichnung:
-                case ModuleTypes.Tm:
-                case ModuleTypes.Stm:
-                case ModuleTypes.Mabmr:
-                case ModuleTypes.Abmr:
-                case ModuleTypes.Mzmr:
-                case ModuleTypes.Zmr:
-                case ModuleTypes.Tmr:
-                case ModuleTypes.Abmr2:
-                case ModuleTypes.Jma:
+                // case ModuleTypes.MethodCall: (other version)
+                case ModuleTypes.DesignTechnicModule:
+                case ModuleTypes.DrawingModule:
+                case ModuleTypes.TechnicModule:
+                case ModuleTypes.StartElement:
+                case ModuleTypes.MultiNarrowingFormModule:
+                case ModuleTypes.NarrowingFormModule:
+                case ModuleTypes.MultiWideningFormModule:
+                case ModuleTypes.WideningFormModule:
+                // case ModuleTypes.Tmr: (other version)
+                case ModuleTypes.BindOffFormModule:
+                case ModuleTypes.JacquardElement:
                 {
                     // Copy settings to all knitting element view options
                     foreach (var knittingElementRasterViewModuleType in this.knittingElementRasterViewOptions.Keys.ToList())
@@ -961,18 +963,18 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
         {
             switch (moduleType)
             {
-                case ModuleTypes.MethodCall:
-                case ModuleTypes.Dtm:
-                case ModuleTypes.MZeichnung:
-                case ModuleTypes.Tm:
-                case ModuleTypes.Stm:
-                case ModuleTypes.Mabmr:
-                case ModuleTypes.Abmr:
-                case ModuleTypes.Mzmr:
-                case ModuleTypes.Zmr:
-                case ModuleTypes.Tmr:
-                case ModuleTypes.Abmr2:
-                case ModuleTypes.Jma:
+                // case ModuleTypes.MethodCall: (other version)
+                case ModuleTypes.DesignTechnicModule:
+                case ModuleTypes.DrawingModule:
+                case ModuleTypes.TechnicModule:
+                case ModuleTypes.StartElement:
+                case ModuleTypes.MultiNarrowingFormModule:
+                case ModuleTypes.NarrowingFormModule:
+                case ModuleTypes.MultiWideningFormModule:
+                case ModuleTypes.WideningFormModule:
+                // case ModuleTypes.Tmr: (other version)
+                case ModuleTypes.BindOffFormModule:
+                case ModuleTypes.JacquardElement:
                 {
                     this.InterProcessData.ResetToDefaultDefaultRasterViewKnittingElementOption();
                     break;
@@ -1283,7 +1285,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
                 this.VmfDesignKwViewOptionsViewModel.Load(xmlText);
                 this.InterProcessData.SetDefaultRasterViewDesignKwStateOption(xmlText.ToString());
             }
-            else if (vmfRasterViewBaseOptionsViewModel is VmfJacquardOptionsViewModel or VmfRasterformPreviewOptionsViewModel or VmfDesignViewOptionsViewModel or VmfArgyleOptionsViewModel)
+            else if (vmfRasterViewBaseOptionsViewModel is Raster.VmfJacquardOptionsViewModel or Raster.VmfRasterformPreviewOptionsViewModel or Raster.VmfDesignViewOptionsViewModel or Raster.VmfArgyleOptionsViewModel)
             {
                 this.VmfDesignViewOptionsViewModel.Load(xmlText);
                 this.VmfJacquardOptionsViewModel.Load(xmlText);

@@ -48,7 +48,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             {
                 OnCollectionChanged(null,
                     new EventArgs<ColorArrangementsCollectionChangeType, IColorArrangementData>(
-                        ColorArrangementsCollectionChangeType.NewInMased, data));
+                        ColorArrangementsCollectionChangeType.Added, data));
             }
 
             // Subscribing after the replay means an arrangement already listed is not added twice,
@@ -209,13 +209,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
         {
             switch (e.FirstArgument)
             {
-                // The original name spelling of these change kinds is kept as declared.
-                case ColorArrangementsCollectionChangeType.NewInMased:
+                case ColorArrangementsCollectionChangeType.Added:
                     var viewmodel = new ColorArrangementLocalViewModel(this, e.SecondArgument);
                     InternalItems.AddSyncToUiThread(viewmodel);
                     break;
 
-                case ColorArrangementsCollectionChangeType.RemovedInMased:
+                case ColorArrangementsCollectionChangeType.Removed:
                     var viewmodelRemoveTest = InternalItems.OfType<ColorArrangementLocalViewModel>()
                         .FirstOrDefault(itm => itm.ColorArrangementData == e.SecondArgument);
 
@@ -253,7 +252,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
                     break;
                 // Replacement is found by key, not by reference, because the incoming data is a
                 // different object with the same key.
-                case ColorArrangementsCollectionChangeType.ReplacedInMased:
+                case ColorArrangementsCollectionChangeType.Exchanged:
                     var viewmodelForReplace = InternalItems.OfType<ColorArrangementLocalViewModel>()
                         .FirstOrDefault(itm => itm.ColorArrangementData.Key.Equals(e.SecondArgument.Key));
 
@@ -274,8 +273,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
 
             if (globalStatus != null &&
-                globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ColorArrangementInForced,
-                    ControlDataKind.AShape, out object controlData))
+                globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.CA,
+                    ControlDataKind.CA, out object controlData))
             {
                 var shapeControlData = controlData as IControlDataCA;
 
@@ -287,7 +286,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
                     {
                         if (colorArrangeElementData.Key.Key == shapeControlData.Key.Value.Key)
                         {
-                            globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ColorArrangementInForced);
+                            globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.CA);
                         }
                     }
                 }

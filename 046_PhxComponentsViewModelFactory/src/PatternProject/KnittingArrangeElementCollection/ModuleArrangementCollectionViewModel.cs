@@ -212,7 +212,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
             var globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
             // A missing global status or no module arrangement setting for modules leaves the
             // drawing settings unchanged.
-            if(globalStatus != null && globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.ModuleArrangementKey, ControlDataKind.Module, out var typeOfKey))
+            if(globalStatus != null && globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, ControlDataKind.MA, out var typeOfKey))
             {
                 if(typeOfKey is IControlDataMa keTypeOfKey)
                 {
@@ -220,7 +220,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
                     // arrangement's key; an empty key or another arrangement's key keeps it.
                     if(keTypeOfKey.Key.HasValue && moduleArrangementData.Key.Key == keTypeOfKey.Key.Value.Key)
                     {
-                        globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ModuleArrangementKey);
+                        globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.MA);
                     }
                 }
             }

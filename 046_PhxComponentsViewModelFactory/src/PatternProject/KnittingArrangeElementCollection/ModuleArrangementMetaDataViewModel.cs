@@ -214,11 +214,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
                     OnPropertyChanged(()=>IsFromDb);
                     break;
                 }
-                case ModuleArrangementMetaDataProperties.IsValid:
-                {
-                    OnPropertyChanged(()=>IsValid);
-                    break;
-                }
+                // case ModuleArrangementMetaDataProperties.IsValid: (other version)
+                // {
+                //     OnPropertyChanged(()=>IsValid);
+                //     break;
+                // }
                 case ModuleArrangementMetaDataProperties.ModificationHistory:
                 {
                     OnPropertyChanged(()=>ModificationHistory);

@@ -202,7 +202,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
         {
             foreach (var moduleComboViewModel in InternalItems.OfType<ModuleLocalViewModel>())
             {
-                PatternProjectDataViewModel.StatusViewModel.UsedInformationViewModel.UpdateKnittingElementStatus(moduleComboViewModel);
+                ((Status.UsedInformationViewModel)PatternProjectDataViewModel.StatusViewModel.UsedInformationViewModel).UpdateKnittingElementStatus(moduleComboViewModel);
             }
         }
 
@@ -210,7 +210,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
         {
             foreach (var moduleComboViewModel in InternalItems.OfType<ModuleLocalViewModel>())
             {
-                PatternProjectDataViewModel.StatusViewModel.ReferencedInformationViewModel.UpdateKnittingElementStatus(moduleComboViewModel);
+                ((Status.StatusViewModel)PatternProjectDataViewModel.StatusViewModel).ReferencedInformationViewModel.UpdateKnittingElementStatus(moduleComboViewModel);
             }
         }
 
@@ -271,11 +271,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                             moduleViewModelToRemove.Cleanup();
                             Factory.RemoveSyncToUiThread(InternalItems, moduleViewModelToRemove);
                             // Status is updated last, once the view model has left the list.
-                            ParentViewModel.StatusViewModel.HandleRemoveKnittingElement(e.SecondArgument.Module);
+                            ((Status.StatusViewModel)ParentViewModel.StatusViewModel).HandleRemoveKnittingElement(e.SecondArgument.Module);
                         }
                         break;
                     }
-                case ModuleCollectionChangeType.Changed:
+                case ModuleCollectionChangeType.Exchanged:
                     // Replacement is matched by key, not by reference, because the new data object
                     // differs from the old one; if no key matches, nothing happens.
                     var moduleViewModelToExchange = InternalItems.OfType<ModuleLocalViewModel>().FirstOrDefault(itm => itm.ModuleData.Key.Equals(e.SecondArgument.Module.Key));
@@ -293,9 +293,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             var gs = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
             if (gs != null)
             {
-                // Only one kind is checked: when an ActuallyMesh CA entry exists, the stitch
-                // branch is skipped even if the mesh key does not match.
-                if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.ActuallyMesh, ControlDataKind.CA, out var actuallyMesh))
+                // Only one kind is checked: when a CA entry exists, the MA
+                // branch is skipped even if the CA key does not match.
+                if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.CA, ControlDataKind.CA, out var actuallyMesh))
                 {
                     if (actuallyMesh is IControlDataCA controlDataCA)
                     {
@@ -305,12 +305,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                             // never prevent a match.
                             if (keData.Key.UnFlaggedKey.Key == controlDataCA.Key.Value.Key)
                             {
-                                gs.DrawingAttributes.Remove(DrawingAttributeKind.ActuallyMesh);
+                                gs.DrawingAttributes.Remove(DrawingAttributeKind.CA);
                             }
                         }
                     }
                 }
-                else if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.ActuallyStitch, ControlDataKind.MA, out var actuallyStitch))
+                else if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, ControlDataKind.MA, out var actuallyStitch))
                 {
                     if (actuallyStitch is IControlDataMa controlDataMa)
                     {
@@ -318,7 +318,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                         {
                             if (keData.Key.UnFlaggedKey.Key == controlDataMa.Key.Value.Key)
                             {
-                                gs.DrawingAttributes.Remove(DrawingAttributeKind.ActuallyStitch);
+                                gs.DrawingAttributes.Remove(DrawingAttributeKind.MA);
                             }
                         }
                     }

@@ -302,7 +302,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
         /// Derived from FabricType, so the FabricType case in OnMetaDataChanged raises this
         /// property too.
         /// </summary>
-        public bool IsKw => MetaData.FabricType == FabricType.KnittingNeedle;
+        public bool IsKw => MetaData.FabricType == FabricType.Kw;
         public IModuleMetaData MetaData { get; }
 
         public IModificationHistoryItem[] ModificationHistory => MetaData.ModificationHistory;
@@ -445,9 +445,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                     OnPropertyChanged(() => HasConnections);
                     break;
 
-                case ModuleMetaDataProperties.IsValid:
-                    OnPropertyChanged(() => IsValid);
-                    break;
+                // case ModuleMetaDataProperties.IsValid: (other version)
+                //     OnPropertyChanged(() => IsValid);
+                //     break;
 
                 case ModuleMetaDataProperties.IsRepetition:
                     OnPropertyChanged(() => IsRepetition);
@@ -457,7 +457,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                     OnPropertyChanged(() => ModificationHistory);
                     break;
 
-                case ModuleMetaDataProperties.Desc:
+                case ModuleMetaDataProperties.Description:
                     OnPropertyChanged(() => Description);
                     break;
 

@@ -26,7 +26,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
     /// <summary>
     /// Represents the view model of the pattern collection metadata, which is an interface between the View and the model.
     /// </summary>
-    public class PatternCollectionMetaDataViewModel : BindingBase, ICleanup, IPatternCollectionMetaDataViewModel
+    public class PatternCollectionMetaDataViewModel : BindingBase, ICleanup, IPatternCollectionMetaDataViewModel, ICustomerFieldService
     {
         #region PublicProperties
 
@@ -138,7 +138,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
             {
                 if (OriginalFilePath != value)
                 {
-                    // PatternCollectionMetaDataProperties.OriginalFileName of the setter will become propagated as an event by the model.
+                    // PatternCollectionMetaDataProperties.OriginalFilePath of the setter will become propagated as an event by the model.
 
                     /*
                         Transaction Description: ProductOrderData or PatternData, PatternCollectionMetaData properties are modified by the user or programmatically
@@ -176,7 +176,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                 // written to the model and raises a change.
                 if (PatternThumbnailData != value)
                 {
-                    // ThumbnailProperties.ThumbnailData of the setter will become propagated as an event by the model.
+                    // ThumbnailProperties.ThumbnailImage of the setter will become propagated as an event by the model.
                     /*
                         Transaction Description: *Thumbnail* property of ProductOrderData or PatternData is modified by the user or programmatically
                         Usecase: Canceling a pattern dialog (pattern import), LoadPattern (unknown example) */
@@ -275,7 +275,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                 // starts a transaction.
                 if (!ReferenceEquals(Image1, value))
                 {
-                    // PatternCollectionMetaDataProperties.Image1 of the setter will become propagated as an event by the model.
+                    // PatternCollectionMetaDataProperties.Image1AsData of the setter will become propagated as an event by the model.
 
                     /*
                         Transaction Description: ProductOrderData or PatternData, PatternCollectionMetaData properties are modified by the user or programmatically
@@ -299,7 +299,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
             {
                 if (!ReferenceEquals(Image2, value))
                 {
-                    // PatternCollectionMetaDataProperties.Image2 of the setter will become propagated as an event by the model.
+                    // PatternCollectionMetaDataProperties.Image2AsData of the setter will become propagated as an event by the model.
 
                     /*
                         Transaction Description: ProductOrderData or PatternData, PatternCollectionMetaData properties are modified by the user or programmatically
@@ -823,7 +823,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                     OnPropertyChanged(() => FilePath);
                     break;
 
-                case PatternCollectionMetaDataProperties.OriginalFileName:
+                case PatternCollectionMetaDataProperties.OriginalFilePath:
                     OnPropertyChanged(() => OriginalFilePath);
                     break;
                 case PatternCollectionMetaDataProperties.Description:
@@ -858,13 +858,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                     OnPropertyChanged(() => Technician);
                     break;
 
-                case PatternCollectionMetaDataProperties.Image1:
+                case PatternCollectionMetaDataProperties.Image1AsData:
                     OnPropertyChanged(() => Image1);
                     // The ImageSource is derived from the bitmap, so both are raised together.
                     OnPropertyChanged(() => ImageSource1);
                     break;
 
-                case PatternCollectionMetaDataProperties.Image2:
+                case PatternCollectionMetaDataProperties.Image2AsData:
                     OnPropertyChanged(() => Image2);
                     OnPropertyChanged(() => ImageSource2);
                     break;
@@ -879,9 +879,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                 // These values raise nothing here. A logo change is reported to the view only
                 // through the ImageCompanyLogoAsData case, and thumbnail changes arrive through
                 // OnThumbnailChanged.
-                case PatternCollectionMetaDataProperties.ImageCompanyLogo:
-                case PatternCollectionMetaDataProperties.T_ThumbnailData:
-                    break;
+                // case PatternCollectionMetaDataProperties.ImageCompanyLogo: (other version)
+                // case PatternCollectionMetaDataProperties.T_ThumbnailData: (other version)
+                //     break;
                 default:
                     break;
             }
@@ -891,7 +891,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
         {
             switch (e.Argument)
             {
-                case ThumbnailProperties.ThumbnailData:
+                case ThumbnailProperties.ThumbnailImage:
                     OnPropertyChanged(() => PatternThumbnailData);
                     break;
 

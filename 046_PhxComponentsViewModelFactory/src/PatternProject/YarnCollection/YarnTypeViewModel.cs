@@ -349,7 +349,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 
         public void PlieChanged(YarnPlieViewModel yarnPlieViewModel, YarnPlieDataProperties argument)
         {
-            if (argument == YarnPlieDataProperties.Depth)
+            if (false /* argument == YarnPlieDataProperties.Depth: other version */)
             {
                 UpdateBitmap();
             }
@@ -380,14 +380,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 
             switch (changedProperty)
             {
-                case YarnPlieModelStandardDataProperties.FibreOrientationAngle:
-                case YarnPlieModelStandardDataProperties.LayingAngle:
-                case YarnPlieModelStandardDataProperties.LogarithmicConeFactor:
+                // case YarnPlieModelStandardDataProperties.FibreOrientationAngle: (other version)
+                // case YarnPlieModelStandardDataProperties.LayingAngle: (other version)
+                // case YarnPlieModelStandardDataProperties.LogarithmicConeFactor: (other version)
                 case YarnPlieModelStandardDataProperties.NumberOfLines:
-                case YarnPlieModelStandardDataProperties.CenterDistancePercent:
+                case YarnPlieModelStandardDataProperties.CenterDistance:
                 case YarnPlieModelStandardDataProperties.RadiusMax:
-                case YarnPlieModelStandardDataProperties.CenterConeSlope:
-                case YarnPlieModelStandardDataProperties.RandomnessFactor:
+                // case YarnPlieModelStandardDataProperties.CenterConeSlope: (other version)
+                case YarnPlieModelStandardDataProperties.Randomness:
                     UpdateBitmap();
                     break;
             }
@@ -454,12 +454,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 
         /// <summary>
         /// This spreads every start of every plie evenly around the core. Each layout slot i is
-        /// assigned to the pair (plies[i], starts[i]). The Loop rotation model keeps its layout
-        /// untouched.
+        /// assigned to the pair (plies[i], starts[i]). (Another version's Loop rotation model kept its layout
+        /// untouched; there is none here.)
         /// </summary>
         internal void ApplyPlieLayout()
         {
-            if (YarnRotationModel == YarnRotationModel.Loop)
+            if (false /* YarnRotationModel == YarnRotationModel.Loop: other version */)
             {
                 return;
             }
@@ -467,9 +467,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
             var layout = CalculateLayout();
             var plies = new int[layout.Count];
             var starts = new int[layout.Count];
-            // PlyByPly fills consecutive slots with all starts of one plie before moving to the
+            // Sequential (ply by ply) fills consecutive slots with all starts of one plie before moving to the
             // next plie. For example, plies with 2 and 1 starts give (0,0), (0,1), (1,0).
-            if (PlieOrderModel == PlieOrderModel.PlyByPly)
+            if (PlieOrderModel == PlieOrderModel.Sequential)
             {
                 var counter = 0;
                 for (var i = 0; i < PlieCollection.Count; ++i)
@@ -483,9 +483,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                     }
                 }
             }
-            else if (PlieOrderModel == PlieOrderModel.StartByStart)
+            else if (PlieOrderModel == PlieOrderModel.Interleaved)
             {
-                // StartByStart deals slots round-robin across the plies, skipping any plie whose
+                // Interleaved (start by start) deals slots round-robin across the plies, skipping any plie whose
                 // starts are used up. With 2 and 1 starts this gives (0,0), (1,0), (0,1).
                 var pliePointer = 0;
                 var startPointer = new List<int>();
@@ -545,9 +545,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                     case PlieModelKind.Rope:
                         plie.YarnPlieModelRopeViewModel.Radius = layout[i].radius;
                         break;
-                    case PlieModelKind.Filament:
-                        // do nothing
-                        break;
+                    // case PlieModelKind.Filament: (other version)
+                    //     // do nothing
+                    //     break;
                 }
 
                 var start = plie.PlieStartCollection[starts[i]];
@@ -706,21 +706,21 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
         {
             switch (e.Argument)
             {
-                case StitchGeometryDataProperties.Normalized:
-                case StitchGeometryDataProperties.TexCreationMode:
-                case StitchGeometryDataProperties.ChainNumberOfPoints:
-                case StitchGeometryDataProperties.ChainMutation:
-                case StitchGeometryDataProperties.ChainPathWidth:
-                case StitchGeometryDataProperties.ChainLoopHeight:
-                case StitchGeometryDataProperties.ChainLoopWidth:
-                    UpdateBitmap();
-                    return;
+                // case StitchGeometryDataProperties.Normalized: (other version)
+                // case StitchGeometryDataProperties.TexCreationMode:
+                // case StitchGeometryDataProperties.ChainNumberOfPoints:
+                // case StitchGeometryDataProperties.ChainMutation:
+                // case StitchGeometryDataProperties.ChainPathWidth:
+                // case StitchGeometryDataProperties.ChainLoopHeight:
+                // case StitchGeometryDataProperties.ChainLoopWidth:
+                //     UpdateBitmap();
+                //     return;
                 // A switch to or from the default geometry is also reported to the parent, because
                 // that changes which geometry model applies.
-                case StitchGeometryDataProperties.UseDefaultGeometry:
-                    ParentViewModel?.FireStitchGeometryModelChangedEvent(this);
-                    UpdateBitmap();
-                    return;
+                // case StitchGeometryDataProperties.UseDefaultGeometry: (other version)
+                //     ParentViewModel?.FireStitchGeometryModelChangedEvent(this);
+                //     UpdateBitmap();
+                //     return;
             }
         }
 

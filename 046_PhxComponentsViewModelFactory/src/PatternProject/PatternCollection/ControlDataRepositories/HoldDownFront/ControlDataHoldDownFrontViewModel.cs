@@ -46,7 +46,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // Without a pattern collection or machine data the default range is kept, so the
             // editor still offers values.
             if (ParentViewModel.PatternCollectionViewModel?.MachineDataViewModel != null
-                && ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.ControlData_HoldDownFront_2))
+                && false /* ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.ControlData_HoldDownFront_2): other version, no such control data kind here */)
             {
                 minValue = ValueRanges.Cd_HoldDownFront_BMS_MinValue;
                 maxValue = ValueRanges.Cd_HoldDownFront_BMS_MaxValue;

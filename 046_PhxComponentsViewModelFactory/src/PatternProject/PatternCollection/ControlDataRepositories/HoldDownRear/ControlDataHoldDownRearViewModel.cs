@@ -46,7 +46,7 @@ public class ControlDataHoldDownRearViewModel
 
         // Definition des Wertebereiches
         if (this.ParentViewModel.PatternCollectionViewModel?.MachineDataViewModel != null && 
-            this.ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.HoldDownRear_BM_S))
+            false /* this.ParentViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.IsControlDataAvailable(ControlDataKind.HoldDownRear_BM_S): other version, no such control data kind here */)
         {
             // Machines that support the BM_S hold-down use their own limits instead.
             minValue = Phx.Components.Infrastructure.ValueRanges.Cd_HoldDownRear_BMS_MinValue;

@@ -134,12 +134,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         if (ControlData.Value != null) 
                             IndicatorColor = ApplicationSettings.DefaultColors.TransferSurrounding[(byte)(ControlData.Value + 10)];
                         break;
-                    case TransferSurrounding.TransferSurroundCollectLayer:
-                        IndicatorIconResource = "TransferSurroundCollectLayerCd16";
-                        IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                        if (ControlData.Value != null) 
-                            IndicatorColor = ApplicationSettings.DefaultColors.TransferSurrounding[(byte)(ControlData.Value + 20)];
-                        break;
+                    // case TransferSurrounding.TransferSurroundCollectLayer: (other version)
+                    //     IndicatorIconResource = "TransferSurroundCollectLayerCd16";
+                    //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+                    //     if (ControlData.Value != null) 
+                    //         IndicatorColor = ApplicationSettings.DefaultColors.TransferSurrounding[(byte)(ControlData.Value + 20)];
+                    //     break;
                     case TransferSurrounding.TransferSurroundSeparateLayers:
                         IndicatorIconResource = "TransferSurroundSeparateLayersCd16";
                         IndicatorWhiteIconResource = IndicatorIconResource + "_White";
@@ -176,9 +176,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     case TransferSurrounding.TransferSurroundSeparateLayers:
                         key = "SymbolView_MenuItem_CdTransferSurroundingSeparateLayers";
                         break;
-                    case TransferSurrounding.TransferSurroundCollectLayer:
-                        key = "SymbolView_MenuItem_CdTransferSurroundingDependsNextRow";
-                        break;
+                    // case TransferSurrounding.TransferSurroundCollectLayer: (other version)
+                    //     key = "SymbolView_MenuItem_CdTransferSurroundingDependsNextRow";
+                    //     break;
                 }
             }
 
@@ -202,9 +202,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     case TransferSurrounding.TransferSurroundSeparateLayers:
                         key = "SymbolView_MenuItem_CdTransferSurroundingSeparateLayers";
                         break;
-                    case TransferSurrounding.TransferSurroundCollectLayer:
-                        key = "SymbolView_MenuItem_CdTransferSurroundingDependsNextRow";
-                        break;
+                    // case TransferSurrounding.TransferSurroundCollectLayer: (other version)
+                    //     key = "SymbolView_MenuItem_CdTransferSurroundingDependsNextRow";
+                    //     break;
                 }
 
             // With a null value the text ends in the label followed by a trailing space.

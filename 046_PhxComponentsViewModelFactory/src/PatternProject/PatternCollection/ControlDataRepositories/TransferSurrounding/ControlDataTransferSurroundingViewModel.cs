@@ -61,7 +61,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // The off entry is created first so that it always heads the list, whatever the
             // project kind.
             var items = new List<IControlDataItemTransferSurroundingViewModel>() { CreateNewItem(controlData3) };
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard)
+            if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard: other version */)
             {
                 IControlDataTransferSurroundingRw controlDataSeparateLayers = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
                 controlDataSeparateLayers.SetTransferSurroundingInstruction(TransferSurrounding.TransferSurroundSeparateLayers);
@@ -74,13 +74,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // set up above.
             items.Add(CreateNewItem(controlData2));
             items.Add(CreateNewItem(controlData1));
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard)
-            {
-                IControlDataTransferSurroundingRw controlDataCollectLayer = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
-                controlDataCollectLayer.SetTransferSurroundingInstruction(TransferSurrounding.TransferSurroundCollectLayer);
-                controlDataCollectLayer.SetValue(1);
-                items.Add(CreateNewItem(controlDataCollectLayer));
-            }
+            // (other version: jacquard projects and the collect-layer transfer do not exist here)
+            // if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Jacquard)
+            // {
+            //     IControlDataTransferSurroundingRw controlDataCollectLayer = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
+            //     controlDataCollectLayer.SetTransferSurroundingInstruction(TransferSurrounding.TransferSurroundCollectLayer);
+            //     controlDataCollectLayer.SetValue(1);
+            //     items.Add(CreateNewItem(controlDataCollectLayer));
+            // }
 
             return items;
         }
