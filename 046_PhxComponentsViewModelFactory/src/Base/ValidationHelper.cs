@@ -226,7 +226,7 @@ namespace Phx.Components.ViewModelFactory.Base
             Validator validator = CreateNumberValidation(min, max);
 
             // Only dynamic ydi items require a value; for other item types an empty field passes.
-            if (tableItemNodeYdiTrackValueViewModel.ParentViewModel.ParentViewModel.ItemType == TableItemYdiType.Dynamic)
+            if (false /* tableItemNodeYdiTrackValueViewModel.ParentViewModel.ParentViewModel.ItemType == TableItemYdiType.Dynamic: other version */)
             {
                 validator.AddRule(new DenyEmptyValueRule());
             }

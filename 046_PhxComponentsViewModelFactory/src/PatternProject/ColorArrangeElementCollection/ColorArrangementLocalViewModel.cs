@@ -179,14 +179,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
                 case ColorArrangementDataProperties.Id:
                     OnPropertyChanged(() => KeyOrId);
                     break;
-                case ColorArrangementDataProperties.StateData:
-                    OnPropertyChanged(() => KeyOrId);
-                    break;
+                // case ColorArrangementDataProperties.StateData: (other version)
+                //     OnPropertyChanged(() => KeyOrId);
+                //     break;
                 // A change in opening direction refreshes IsWarpSupported because that value is
                 // derived from it.
-                case ColorArrangementDataProperties.OpeningDirection:
-                    OnPropertyChanged(() => IsWarpSupported);
-                    break;
+                // case ColorArrangementDataProperties.OpeningDirection: (other version)
+                //     OnPropertyChanged(() => IsWarpSupported);
+                //     break;
             }
         }
     }

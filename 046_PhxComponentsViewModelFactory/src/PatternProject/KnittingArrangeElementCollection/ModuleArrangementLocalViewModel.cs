@@ -160,11 +160,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
             // metadata changes arrive through the metadata view model instead.
             switch (e.Argument)
             {
-                case ModuleArrangementDataProperties.StateId:
-                    {
-                        OnPropertyChanged(() => KeyOrId);
-                        break;
-                    } 
+                // case ModuleArrangementDataProperties.StateId: (other version)
+                //     {
+                //         OnPropertyChanged(() => KeyOrId);
+                //         break;
+                //     } 
                 case ModuleArrangementDataProperties.Key:
                     {
                         OnPropertyChanged(() => Key);

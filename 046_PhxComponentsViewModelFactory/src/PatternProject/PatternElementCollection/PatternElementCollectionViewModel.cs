@@ -434,7 +434,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
             }
             // A data change is matched by key, not reference, because the incoming object can be a
             // new instance for the same element.
-            case PatternElementsCollectionChangeType.DataChanged:
+            case PatternElementsCollectionChangeType.Exchanged:
             {
                 IPatternElementData itm5 = e.SecondArgument;
                 if (itm5 is IMcJacquardPatternElementData mcJacquardPatternKnittingElement)

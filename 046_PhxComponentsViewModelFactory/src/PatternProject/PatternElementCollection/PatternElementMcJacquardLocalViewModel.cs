@@ -158,9 +158,9 @@ public class PatternElementMcJacquardLocalViewModel : PatternElementLocalViewMod
         {
             // The start line is refreshed on McJacquardDataPropertyChange, not on a member named
             // after the start line.
-            case PatternElementDataProperties.McJacquardDataPropertyChange:
-                this.OnPropertyChanged(() => this.JacquardStartLine);
-                break;
+            // case PatternElementDataProperties.McJacquardDataPropertyChange: (other version)
+            //     this.OnPropertyChanged(() => this.JacquardStartLine);
+            //     break;
             case PatternElementDataProperties.JacquardEndingLine:
                 this.OnPropertyChanged(() => this.JacquardEndingLine);
                 break;

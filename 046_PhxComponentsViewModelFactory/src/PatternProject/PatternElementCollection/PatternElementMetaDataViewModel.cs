@@ -250,7 +250,7 @@ public class PatternElementMetaDataViewModel : RepositoryBindingBase, IPatternEl
     /// <summary>
     /// Returns KW flag
     /// </summary>
-    public bool IsKw => PatternElementMetaData.FabricType == FabricType.Warp;
+    public bool IsKw => PatternElementMetaData.FabricType == FabricType.Kw;
 
     /// <summary>
     /// Gets or sets the knitting technology (text string from table MostUsed).

@@ -147,15 +147,15 @@ public class YarnElementCollectionViewModel : RepositoryBindingBase, IYarnElemen
     {
         switch (yarnKey.Kind)
         {
-            case YarnElementKind.Yarn:
+            case YarnElementKind.YarnType:
                 return internalYarnTypeItems.FirstOrDefault(itm => itm.YarnKey.Key.Equals(yarnKey.Key));
 
-            case YarnElementKind.Carrier:
+            case YarnElementKind.YarnCarrier:
                 return internalYarnCarrierItems.FirstOrDefault(itm => itm.YarnKey.Key.Equals(yarnKey.Key));
             case YarnElementKind.Plating:
                 return internalYarnPlatingItems.FirstOrDefault(itm => itm.YarnKey.Key.Equals(yarnKey.Key));
 
-            case YarnElementKind.Texture:
+            case YarnElementKind.YarnTexture:
                 return internalYarnTextureItems.FirstOrDefault(itm => itm.YarnKey.Key.Equals(yarnKey.Key));
             default:
                 return null;
@@ -335,7 +335,7 @@ public class YarnElementCollectionViewModel : RepositoryBindingBase, IYarnElemen
 
                 break;
             }
-            case YarnCarrierCollectionChangeType.Changed:
+            case YarnCarrierCollectionChangeType.Exchanged:
                 if (internalYarnCarrierItems.OfType<YarnCarrierViewModel>()
                         .FirstOrDefault(itm => itm.YarnCarrier.Key.Equals(e.SecondArgument.Key)) != null)
                 {
@@ -372,7 +372,7 @@ public class YarnElementCollectionViewModel : RepositoryBindingBase, IYarnElemen
 
                 break;
             }
-            case YarnTextureCollectionChangeType.Changed:
+            case YarnTextureCollectionChangeType.Exchanged:
                 // Unlike removal, a change is matched by Key. That lets a replaced data object
                 // with the same key still find its view model.
                 var textureViewModel = internalYarnTextureItems.OfType<YarnTextureViewModel>()
@@ -412,7 +412,7 @@ public class YarnElementCollectionViewModel : RepositoryBindingBase, IYarnElemen
 
                 break;
             }
-            case YarnPlatingCollectionChangeType.Changed:
+            case YarnPlatingCollectionChangeType.Exchanged:
                 if (internalYarnPlatingItems.OfType<YarnPlatingViewModel>()
                         .FirstOrDefault(itm => itm.YarnPlating.Key.Equals(e.SecondArgument.Key)) != null)
                 {
@@ -447,7 +447,7 @@ public class YarnElementCollectionViewModel : RepositoryBindingBase, IYarnElemen
 
                 break;
             }
-            case YarnTypeCollectionChangeType.Changed:
+            case YarnTypeCollectionChangeType.Exchanged:
                 // The lambda parameter hides the local name only inside the predicate. The outer
                 // itm is the value found.
                 var itm = internalYarnTypeItems.OfType<YarnTypeViewModel>()

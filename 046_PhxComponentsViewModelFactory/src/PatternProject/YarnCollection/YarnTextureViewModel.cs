@@ -670,11 +670,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
       // rendered texture, rebuilds the bitmap. Values not in this list only raise Changed below.
       switch (e.Argument)
       {
-        case YarnTextureDataProperties.TextureWidth:
+        case YarnTextureDataProperties.OriginalBitmapWidth:
           OnPropertyChanged(() => OriginalBitmapWidth);
           UpdateBitmap();
           break;
-        case YarnTextureDataProperties.TextureHeight:
+        case YarnTextureDataProperties.OriginalBitmapHeight:
           OnPropertyChanged(() => OriginalBitmapHeight);
           UpdateBitmap();
           break;

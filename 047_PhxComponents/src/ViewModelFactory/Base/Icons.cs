@@ -38,4 +38,6 @@ public static class Icons
     public const string VNeck16 = "VNeck16";
 
     public const string VNeckImitated16 = "VNeckImitated16";
+
+    public const string ColumnCycles16 = "ColumnCycles16";
 }

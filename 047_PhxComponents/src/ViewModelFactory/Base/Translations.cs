@@ -16,4 +16,6 @@ public static class Translations
     public const string PlieModelKind_Rope = "PlieModelKind_Rope";
 
     public const string PlieModelKind_Standard = "PlieModelKind_Standard";
+
+    public const string ColumnCyleTableTitle = "ColumnCyleTableTitle";
 }

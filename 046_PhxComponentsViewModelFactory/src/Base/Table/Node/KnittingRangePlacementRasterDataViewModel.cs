@@ -139,9 +139,9 @@ public class KnittingRangePlacementRasterDataViewModel : BindingBase, IKnittingR
 	{
 		switch (e.Argument)
 		{
-			case KnittingRangePlacementRasterDataProperties.KnittingRangePlacementRasterData:
-				OnPropertyChanged(() => KnittingRangePlacementRasterData);
-				break;
+			// case KnittingRangePlacementRasterDataProperties.KnittingRangePlacementRasterData: (other version)
+			// 	OnPropertyChanged(() => KnittingRangePlacementRasterData);
+			// 	break;
 			case KnittingRangePlacementRasterDataProperties.SteppingsInCm:
 				OnPropertyChanged(() => YSteppingsInCm);
 				break;

@@ -18,7 +18,7 @@ public class FabricViewOptionViewModel : ViewOptionBaseViewModel, IFabricViewOpt
     private Position<double> scrollViewerOffset;
     private Size initialFloatingSize = Size.Empty;
     private bool showBackside;
-    private StitchDisplayMode stitchDisplayMode = StitchDisplayMode.Symbol;
+    private StitchDisplayMode stitchDisplayMode /* = StitchDisplayMode.Symbol (other version: no symbol display mode here) */;
     private bool showYarnTexture = true;
     private double zoom;
     private bool showDroppedStitches;
@@ -366,7 +366,7 @@ public class FabricViewOptionViewModel : ViewOptionBaseViewModel, IFabricViewOpt
                             case FabricViewOptionProperties.BackgroundColor:
                                 // The stored hex text is read back into a Color; an unparsable
                                 // value depends on how FromHex handles it.
-                                backgroundColor = attribute.Value.FromHex();
+                                backgroundColor = ColorExtensions.FromHex(attribute.Value);
                                 break;
                             case FabricViewOptionProperties.Id:
                                 if (!Guid.TryParse(attribute.Value, out Guid guid))

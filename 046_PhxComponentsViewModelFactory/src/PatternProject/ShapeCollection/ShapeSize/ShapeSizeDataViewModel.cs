@@ -272,7 +272,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         /// </summary>
         private void OnGradingDataChanged(object sender, EventArgs<GradingDataProperties> e)
         {
-            if (e.Argument == GradingDataProperties.SelectedShapeSizeDataViewModel)
+            if (e.Argument == GradingDataProperties.SelectedShapeSizeId)
             {
                 OnPropertyChanged(() => IsCurrent);
             }
@@ -342,11 +342,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // it may differ from this one. The shape is removed from that owner's list before
                 // UpdateParentSize and added back after it, so the list never holds it during the
                 // parent switch.
-                case ShapeSizeSingleShapesChangeType.UpdatedInformation when ParentViewModel.GetSingleShapeViewModel(e.SecondArgument) is SingleShapeDataViewModel singleShapeDataViewModel:
-                    singleShapeDataViewModel.ParentViewModel.SingleShapeItems.RemoveSyncToUiThread(singleShapeDataViewModel);
-                    singleShapeDataViewModel.UpdateParentSize();
-                    singleShapeDataViewModel.ParentViewModel.SingleShapeItems.AddSyncToUiThread(singleShapeDataViewModel);
-                    break;
+                // case ShapeSizeSingleShapesChangeType.UpdatedInformation when ParentViewModel.GetSingleShapeViewModel(e.SecondArgument) is SingleShapeDataViewModel singleShapeDataViewModel: (other version: ShapeSizeSingleShapesChangeType holds no UpdatedInformation)
+                //     singleShapeDataViewModel.ParentViewModel.SingleShapeItems.RemoveSyncToUiThread(singleShapeDataViewModel);
+                //     singleShapeDataViewModel.UpdateParentSize();
+                //     singleShapeDataViewModel.ParentViewModel.SingleShapeItems.AddSyncToUiThread(singleShapeDataViewModel);
+                //     break;
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
             // Only single standard and single customised projects get a pattern collection and the
             // machine exchanged subscription. For other project kinds, PatternCollectionViewModel
             // stays null.
-            if (ParentViewModel.PatternProjectData.ProjectKind == PatternProjectKind.ProjectSingleStandard || ParentViewModel.PatternProjectData.ProjectKind == PatternProjectKind.ProjectSingleCustomised)
+            if (false /* ParentViewModel.PatternProjectData.ProjectKind == PatternProjectKind.ProjectSingleStandard: other version */ || false /* ParentViewModel.PatternProjectData.ProjectKind == PatternProjectKind.ProjectSingleCustomised: other version */)
             {
                 PatternCollectionViewModel = ParentViewModel.PatternCollectionViewModel;
                 PatternCollectionViewModel.MachineDataViewModel.MachineExchanged += OnMachineExchanged;

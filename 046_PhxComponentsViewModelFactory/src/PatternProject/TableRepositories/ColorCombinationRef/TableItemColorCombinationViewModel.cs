@@ -137,9 +137,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             {
                 // On a reload only a property change is raised, and yarnCollection is not rebuilt
                 // here.
-                case TableItemRefColorCombinationsChangeKind.Reloaded:
-                    OnPropertyChanged(() => YarnCollection) ;
-                    break;
+                // case TableItemRefColorCombinationsChangeKind.Reloaded: (other version)
+                //     OnPropertyChanged(() => YarnCollection) ;
+                //     break;
                 case TableItemRefColorCombinationsChangeKind.Added:
                     {
                         // A key with no matching colour scheme view model is left out of the

@@ -272,11 +272,11 @@ public class TableItemColorParameterViewModel
         {
             // A full change can alter the Key, so the cached color link is dropped and looked up
             // again by the new key.
-            case TableItemRefColorParameterProperties.AllPropertiesChanged:
-                OnPropertyChanged(() => Key);
-                tableItemColorViewModel = null;
-                OnPropertyChanged(() => TableItemColorViewModel);
-                break;
+            // case TableItemRefColorParameterProperties.AllPropertiesChanged: (other version)
+            //     OnPropertyChanged(() => Key);
+            //     tableItemColorViewModel = null;
+            //     OnPropertyChanged(() => TableItemColorViewModel);
+            //     break;
             case TableItemRefColorParameterProperties.Description:
                 OnPropertyChanged(() => Description);
                 break;

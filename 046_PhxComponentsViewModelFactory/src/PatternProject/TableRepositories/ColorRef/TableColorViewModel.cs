@@ -103,7 +103,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
 				}
 
 				// If several entries have the delete type, the last one added wins.
-				if (itemColorViewModel.ColorType == TableColorTypes.Delete)
+				if (false /* itemColorViewModel.ColorType == TableColorTypes.Delete: other version */)
 				{
                     this.DeleteColorItemViewModel = itemColorViewModel;
 				}

@@ -126,9 +126,9 @@ public class TableColumnCycleViewModel : TableRefParameterBaseViewModel<ITableRe
     /// <inheritdoc />
     protected override void SetBaseInformation()
     {
-        DisplayName = Translation[nameof(DataToken.Tables.ColumnCyleTableTitle)].ToString();
+        DisplayName = Translation[nameof(Translations.ColumnCyleTableTitle)].ToString();
         BackgroundColor = Infrastructure.ApplicationSettings.DefaultColors.ColorGroupCycles;
-        IconResource = nameof(UI.Resources.Icons.ColumnCycles16);
+        IconResource = nameof(Icons.ColumnCycles16);
         IconWhiteResource = IconResource + "_White";
     }
 }

@@ -38,7 +38,7 @@ public class TableItemNodeColumnCycleViewModel : TableItemNodeBaseViewModel<Tabl
     {
         get
         {
-            if (ParentViewModel.ItemType == TableItemColumnCycleType.MaterialGroundStripe)
+            if (false /* ParentViewModel.ItemType == TableItemColumnCycleType.MaterialGroundStripe: other version */)
             {
                 return uint.MaxValue;
             }
@@ -114,9 +114,9 @@ public class TableItemNodeColumnCycleViewModel : TableItemNodeBaseViewModel<Tabl
             case TableItemRefNodeColumnCycleProperties.Description:
                 this.OnPropertyChanged(() => Description);
                 break;
-            case TableItemRefNodeColumnCycleProperties.SizeModification:
-                this.OnPropertyChanged(() => SizeModificationText);
-                break;
+            // case TableItemRefNodeColumnCycleProperties.SizeModification: (other version)
+            //     this.OnPropertyChanged(() => SizeModificationText);
+            //     break;
         }
 
         itemChangedUiWeakEvent.FireEvent(this, new EventArgs<TableItemRefNodeColumnCycleProperties>(e.Argument));

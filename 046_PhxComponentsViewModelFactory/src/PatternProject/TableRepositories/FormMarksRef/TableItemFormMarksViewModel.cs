@@ -159,7 +159,7 @@ public class TableItemFormMarksViewModel : TableItemRefBaseViewModel<TableFormMa
         }
     }
 
-    public IEnumerable<IShapeMarkAlignmentItemViewModel> ShapeSideAnchorItems => GetShapeMarkAlignmentViewModel().Items;
+    public IEnumerable<IShapeMarkAlignmentItemViewModel> ShapeSideAnchorItems => ViewModel.Factory.GetShapeMarkAlignmentViewModel().Items;
 
     public IKnittingActionIdentifierViewModel KnittingElementKnittingActionIdentifierViewModel
     {

@@ -203,7 +203,7 @@ public class TableItemGlobalSintralFunctionCallViewModel : TableItemRefBaseViewM
         {
             // In the base application only main index 100 can report active; every other item
             // reads as inactive, whatever the data says.
-            if (!(ApplicationSettings.ApplicationKind == ApplicationKind.BaseApp && this.MainIndex != 100))
+            if (!(false /* ApplicationSettings.ApplicationKind == ApplicationKind.BaseApp: other version */ && this.MainIndex != 100))
             {
                 return this.DataItem.IsActive;
             }
@@ -291,9 +291,9 @@ public class TableItemGlobalSintralFunctionCallViewModel : TableItemRefBaseViewM
                 this.OnPropertyChanged(() => this.Position);
                 break;
 
-            case TableItemRefGlobalSintralFunctionCallProperties.IsEditable:
-                this.OnPropertyChanged(() => this.IsEditable);
-                break;
+            // case TableItemRefGlobalSintralFunctionCallProperties.IsEditable: (other version)
+            //     this.OnPropertyChanged(() => this.IsEditable);
+            //     break;
         }
 
         // Listeners on the item are notified first, then the parent table, which re-raises the

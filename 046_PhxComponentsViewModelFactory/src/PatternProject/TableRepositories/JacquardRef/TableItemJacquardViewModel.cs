@@ -132,7 +132,7 @@ public class TableItemJacquardViewModel : TableItemRefBaseViewModel<TableJacquar
         }
     }
 
-    public Color  IndicatorColor => ColorTableDataColor;
+    public Color  IndicatorColor => ColorTableDataColor.Color;
 
     public string IndicatorText => SortIndex.ToString();
     
@@ -745,9 +745,9 @@ public class TableItemJacquardViewModel : TableItemRefBaseViewModel<TableJacquar
 
             // A NetHookWidth change is reported as a NetBackNarrowerKnittingElement change.
             // Listeners for NetHookWidth itself get only the forwarded events below.
-            case TableItemRefJacquardProperties.NetHookWidth:
-                OnPropertyChanged(() => NetBackNarrowerKnittingElement);
-                break;
+            // case TableItemRefJacquardProperties.NetHookWidth: (other version)
+            //     OnPropertyChanged(() => NetBackNarrowerKnittingElement);
+            //     break;
 
             case TableItemRefJacquardProperties.IndexOfReliefColor:
                 OnPropertyChanged(() => IndexOfReliefColor);

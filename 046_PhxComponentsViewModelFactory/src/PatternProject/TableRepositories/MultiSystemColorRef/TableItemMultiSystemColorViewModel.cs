@@ -464,18 +464,18 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Multi
                     this.OnPropertyChanged(() => this.TableItemColorViewModel);
                     break;
 
-                case TableItemRefMultiSystemColorProperties.Detail:
-                    this.OnPropertyChanged(() => this.MultiSystemKnitting);
-                    this.OnPropertyChanged(() => this.IsOptimizedSequence);
-                    // A change in the knitting cycle changes how the entry's own color is drawn,
-                    // so its brush is rebuilt. This happens only when the color is the concrete
-                    // TableItemColorViewModel type.
-                    if (this.TableItemColorViewModel is TableItemColorViewModel colorViewModel)
-                    {
-                        colorViewModel.UpdateBrush();
-                    }
+                // case TableItemRefMultiSystemColorProperties.Detail: (other version)
+                //     this.OnPropertyChanged(() => this.MultiSystemKnitting);
+                //     this.OnPropertyChanged(() => this.IsOptimizedSequence);
+                //     // A change in the knitting cycle changes how the entry's own color is drawn,
+                //     // so its brush is rebuilt. This happens only when the color is the concrete
+                //     // TableItemColorViewModel type.
+                //     if (this.TableItemColorViewModel is TableItemColorViewModel colorViewModel)
+                //     {
+                //         colorViewModel.UpdateBrush();
+                //     }
 
-                    break;
+                //     break;
 
                 case TableItemRefMultiSystemColorProperties.Color1Key:
                     this.OnPropertyChanged(() => this.Color1Key);

@@ -73,7 +73,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
         {
             get
             {
-                return (Color)this.ItemColor; 
+                return this.ItemColor.Color; 
             }
         }
 

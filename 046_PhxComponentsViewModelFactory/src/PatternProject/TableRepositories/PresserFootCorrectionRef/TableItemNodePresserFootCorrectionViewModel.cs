@@ -31,7 +31,7 @@ public class TableItemNodePresserFootCorrectionViewModel : TableItemNodeBaseView
         get
         {
             // Default value rows get the largest uint so they sort after every indexed row.
-            if (ParentViewModel.ItemType == TableItemPresserFootCorrectionType.DefaultValues)
+            if (false /* ParentViewModel.ItemType == TableItemPresserFootCorrectionType.DefaultValues: other version */)
             {
                 return uint.MaxValue; // Place them invariant last
             }

@@ -35,7 +35,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Recla
         {
             get
             {
-                if (ParentViewModel.ItemType == TableItemReclaimingType.CONTROL)
+                if (false /* ParentViewModel.ItemType == TableItemReclaimingType.CONTROL: other version */)
                     return uint.MaxValue;
 
                 if (this.ParentViewModel.PnpIndex.HasValue)

@@ -258,9 +258,9 @@ public class TableItemReclaimingViewModel : TableItemRefParameterBaseViewModel<T
 				OnPropertyChanged(() => SortIndex);
 				break;
 
-			case TableItemRefReclaimingProperties.AreFullMarkBytesUsed:
-				OnPropertyChanged(() => IsUsedInSintralFunction);
-				break;
+			// case TableItemRefReclaimingProperties.AreFullMarkBytesUsed: (other version)
+			// 	OnPropertyChanged(() => IsUsedInSintralFunction);
+			// 	break;
 
 			case TableItemRefReclaimingProperties.IsInSetup:
 				OnPropertyChanged(() => IsInSetup);
@@ -321,9 +321,9 @@ public class TableItemSinglePatternReclaimingValueViewModel : TableItemSinglePat
 				OnPropertyChanged(() => Description);
 				break;
 
-			case TableItemRefNodeReclaimingProperties.AddedPos:
-				OnPropertyChanged(() => Value);
-				break;
+			// case TableItemRefNodeReclaimingProperties.AddedPos: (other version)
+			// 	OnPropertyChanged(() => Value);
+			// 	break;
 		}
 	}
 }

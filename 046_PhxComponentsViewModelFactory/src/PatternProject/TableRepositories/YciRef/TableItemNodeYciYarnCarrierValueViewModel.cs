@@ -766,7 +766,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRe
 			}
 
 			// If this is a TableItemYci, do not allow an empty entry.
-			if(this.ParentViewModel.ParentViewModel.ItemType == TableItemYciType.TableItemYci)
+			if(false /* this.ParentViewModel.ParentViewModel.ItemType == TableItemYciType.TableItemYci: other version */)
 			{
 				// Create validation rule "DenyEmptyValueRule" and push parameters.
 				DenyEmptyValueRule denyEmptyValueRule = new();

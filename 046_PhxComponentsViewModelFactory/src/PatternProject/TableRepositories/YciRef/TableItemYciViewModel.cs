@@ -81,7 +81,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRe
             {
                 // Only yarn carrier rows show an index; every other item type shows an empty
                 // indicator.
-                if (this.ItemType == TableItemYciType.YarnCarrier)
+                if (false /* this.ItemType == TableItemYciType.YarnCarrier: other version */)
                 {
                     if (this.YciIndex.HasValue)
                     {

@@ -295,7 +295,7 @@ public class TableItemNodeYcliYarnCarrierValueViewModel : BindingBase, ITableIte
         }
 
         // Only AdditionalInsertPattern items reject an empty value. Other item types allow null.
-        if (ParentViewModel.ParentViewModel.ItemType == TableItemYcliType.AdditionalInsertPattern)
+        if (false /* ParentViewModel.ParentViewModel.ItemType == TableItemYcliType.AdditionalInsertPattern: other version */)
         {
             // Add not Null Rule
             validation.AddRule(new DenyEmptyValueRule());

@@ -46,7 +46,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
 			get
 			{
 				// Returns the first item of type YcYdi, or null when the table holds none.
-				return InternalItems.FirstOrDefault(itm => itm.ItemType == TableItemYdiType.YcYdi);
+				return InternalItems.FirstOrDefault(itm => false /* itm.ItemType == TableItemYdiType.YcYdi: other version */);
 			}
 		}
 

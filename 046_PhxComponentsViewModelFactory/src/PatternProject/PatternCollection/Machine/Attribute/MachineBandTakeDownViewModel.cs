@@ -119,7 +119,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
 
             string symbolViewToolTipWbfTitleKey = (IsEnabled) ? "SymbolView_Tooltip_TitleWazTypeWBF" : "SymbolView_Tooltip_TitleWazTypeWMF";
 
-            ToolTipConfigurationControlKindItemViewModel toolTipItem = toolTipConfigurationControlKindViewModel.Items.FirstOrDefault(itm => itm.Value == ToolTipConfigurationControlKind.TakeDown_Miete170xWBFWMF) as ToolTipConfigurationControlKindItemViewModel;
+            ToolTipConfigurationControlKindItemViewModel toolTipItem = toolTipConfigurationControlKindViewModel.Items.FirstOrDefault(itm => false /* itm.Value == ToolTipConfigurationControlKind.TakeDown_Miete170xWBFWMF: other version */) as ToolTipConfigurationControlKindItemViewModel;
 
             if (toolTipItem != null)
             {
@@ -131,7 +131,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
             }
 
             RasterImageControlDataKindItemViewModel rasterImageControlDataKindItem =
-                rasterImageControlDataKindViewModel.Items.FirstOrDefault(itm => itm.Value == RasterImageControlDataKind.Miete163x60) as RasterImageControlDataKindItemViewModel;
+                rasterImageControlDataKindViewModel.Items.FirstOrDefault(itm => false /* itm.Value == RasterImageControlDataKind.Miete163x60: other version */) as RasterImageControlDataKindItemViewModel;
 
             if (rasterImageControlDataKindItem != null)
             {

@@ -331,42 +331,42 @@ public class TableItemMultiSystemYarnCarrierViewModel
 				OnPropertyChanged(() => MultiSystemColorViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier1Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor1Key:
 				OnPropertyChanged(() => YarnCarrierColor1Key);
 
 				yarnCarrierColor1ViewModel = null;
 				OnPropertyChanged(() => YarnCarrierColor1ViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier2Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor2Key:
 				OnPropertyChanged(() => YarnCarrierColor2Key);
 
 				yarnCarrierColor2ViewModel = null;
 				OnPropertyChanged(() => YarnCarrierColor2ViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier3Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor3Key:
 				OnPropertyChanged(() => YarnCarrierColor3Key);
 
 				yarnCarrierColor3ViewModel = null;
 				OnPropertyChanged(() => YarnCarrierColor3ViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier4Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor4Key:
 				OnPropertyChanged(() => YarnCarrierColor4Key);
 
 				yarnCarrierColor4ViewModel = null;
 				OnPropertyChanged(() => YarnCarrierColor4ViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier5Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor5Key:
 				OnPropertyChanged(() => YarnCarrierColor5Key);
 
 				yarnCarrierColor5ViewModel = null;
 				OnPropertyChanged(() => YarnCarrierColor5ViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.YarnCarrier6Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.YcOrPlatingYcColor6Key:
 				OnPropertyChanged(() => YarnCarrierColor6Key);
 
 				yarnCarrierColor6ViewModel = null;

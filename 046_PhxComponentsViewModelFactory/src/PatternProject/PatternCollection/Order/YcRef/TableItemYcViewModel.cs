@@ -729,9 +729,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         {
             get
             {
-                // YcType.None, a type with no attributes entry, and a type that forbids editing
+                // (Another version's YcType.None,) a type with no attributes entry, and a type that forbids editing
                 // all disable the cabinet width.
-                if ((YarnCarrierType != YcType.None)
+                if ((true /* YarnCarrierType != YcType.None: other version */)
                     && ParentViewModel.machineAttributesOfYcTypes.ContainsKey(YarnCarrierType)
                     && ParentViewModel.machineAttributesOfYcTypes[YarnCarrierType].CanEditCabinetWidth)
                 {
@@ -945,14 +945,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         {
             switch (eventArgs.Argument)
             {
-                case TableItemRefYcProperties.Color:
+                case TableItemRefYcProperties.Key:
                     OnPropertyChanged(() => Key);
                     // Clears the cache between the two notifications, so bindings re-read the
                     // colour through a new lookup.
                     yarnCarrierColorViewModel = null;
                     OnPropertyChanged(() => YarnCarrierColorViewModel);
                     break;
-                case TableItemRefYcProperties.DataStatus:
+                case TableItemRefYcProperties.IsValidForCurrentMachine:
                     OnPropertyChanged(() => IsValidForCurrentMachine);
                     break;
                 case TableItemRefYcProperties.BasePosition:

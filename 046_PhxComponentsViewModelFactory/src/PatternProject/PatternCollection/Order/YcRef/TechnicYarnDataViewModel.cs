@@ -212,7 +212,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
             // With no technical color on this carrier the state reads as not fixed.
             if (!technicColor.Any())
             {
-                return FixedType.NotFixedType;
+                return FixedType.NotFixed;
             }
 
             // The first matching entry stands for all of them. The setter keeps them equal by

@@ -114,12 +114,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
       // PropertyChanged.
       switch (e.Argument)
       {
-        case YcProperties.IsUsed:
-          // A change to IsUsed also refreshes IsFromSintralFunction, so both bindings are re-read
-          // together.
-          OnPropertyChanged(() => IsFromSintralFunction);
-          OnPropertyChanged(() => IsUsed);
-          break;
+        // case YcProperties.IsUsed: (other version)
+        //   // A change to IsUsed also refreshes IsFromSintralFunction, so both bindings are re-read
+        //   // together.
+        //   OnPropertyChanged(() => IsFromSintralFunction);
+        //   OnPropertyChanged(() => IsUsed);
+        //   break;
         case YcProperties.YcColorStateFixed:
           OnPropertyChanged(() => YcColorStateFixed);
           break;

@@ -197,12 +197,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
 		{
 			// Only a change in the calculated length matters here. Other changes of the dependent
 			// item are ignored.
-			if (e.Argument == SizeSpecificMeasurementOrFormulaDataProperties.CalculatedLengthInCm)
+			if (e.Argument == SizeSpecificMeasurementOrFormulaDataProperties.LengthInCm)
 			{
 				OnPropertyChanged(() => LengthInCm);
 				itemChangedUiWeakEvent.FireEvent(this,
 					new EventArgs<SizeSpecificDimensioningViewModelProperties>(
-						SizeSpecificDimensioningViewModelProperties.CalculatedLengthInCm));
+						SizeSpecificDimensioningViewModelProperties.LengthInCm));
 			}
 		}
 

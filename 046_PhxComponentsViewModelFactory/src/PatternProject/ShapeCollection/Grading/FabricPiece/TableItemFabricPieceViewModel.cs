@@ -416,7 +416,7 @@ public class TableItemFabricPieceViewModel : TableItemRefBaseViewModel<TableFabr
     {
         // A found result is cached until the Key changes or Cleanup runs. While no match exists,
         // ??= leaves the field null, so each access searches again.
-        get => _originGradingPointViewModel ??= ParentViewModel.ParentViewModel.TableGradingPointViewModel.Items.FirstOrDefault(itm => itm.FabricPieceKey.Equals(Key) && itm.OriginKind == OriginKind.StitchDensity);
+        get => _originGradingPointViewModel ??= ParentViewModel.ParentViewModel.TableGradingPointViewModel.Items.FirstOrDefault(itm => itm.FabricPieceKey.Equals(Key) && false /* itm.OriginKind == OriginKind.StitchDensity: other version */);
     }
 
     /// <summary>
@@ -859,8 +859,8 @@ public class TableItemFabricPieceViewModel : TableItemRefBaseViewModel<TableFabr
                 OnPropertyChanged(() => IsUnevenFor1x1);
                 break;
             // None raises no property notification but still reaches the forwarding below.
-            case TableItemRefFabricPieceProperties.None:
-                break;
+            // case TableItemRefFabricPieceProperties.None: (other version)
+            //     break;
         }
 
         // The parent table is notified before this item's own ItemChanged subscribers. Both fire

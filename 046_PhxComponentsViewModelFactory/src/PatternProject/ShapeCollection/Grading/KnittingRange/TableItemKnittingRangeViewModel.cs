@@ -737,10 +737,10 @@ public class TableItemKnittingRangeViewModel :
     {
         get
         {
-            // The stored control data key is wrapped into a KeKey16; no colour arrangement entry
-            // yields KeKey16.Empty.
+            // The stored control data key is wrapped into a KeKey16 without flag bits (region 0);
+            // no colour arrangement entry yields KeKey16.Empty.
             var colorArrangementKey = ControlDataValues.OfType<IControlDataCA>().FirstOrDefault()?.Key;
-            return colorArrangementKey is null ? KeKey16.Empty : new KeKey16(colorArrangementKey.Value);
+            return colorArrangementKey is null ? KeKey16.Empty : new KeKey16(colorArrangementKey.Value, Data.PatternData.KnittingElements.ModuleRegionKind.RegionStandardLeft);
         }
         set
         {

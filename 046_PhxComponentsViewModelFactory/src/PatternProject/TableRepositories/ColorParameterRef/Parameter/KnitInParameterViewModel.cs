@@ -398,9 +398,9 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
 
             // The data reports this as VisualPatternRowOffset, but the view exposes it as
             // RowOffset, so the notice names RowOffset.
-            case KnitInParameterRefProperties.VisualPatternRowOffset:
-                OnPropertyChanged(() => RowOffset);
-                break;
+            // case KnitInParameterRefProperties.VisualPatternRowOffset: (other version)
+            //     OnPropertyChanged(() => RowOffset);
+            //     break;
 
             case KnitInParameterRefProperties.RowPlacement:
                 OnPropertyChanged(() => RowPlacement);
@@ -424,9 +424,9 @@ public class KnitInParameterViewModel : BaseParameterViewModel, IKnitInParameter
                 break;
 
             // The data names this CountColumnsMin, while the view property is CountMinColumns.
-            case KnitInParameterRefProperties.CountColumnsMin:
-                OnPropertyChanged(() => CountMinColumns);
-                break;
+            // case KnitInParameterRefProperties.CountColumnsMin: (other version)
+            //     OnPropertyChanged(() => CountMinColumns);
+            //     break;
 
             case KnitInParameterRefProperties.TechnicRowOffset:
                 OnPropertyChanged(() => TechnicRowOffset);

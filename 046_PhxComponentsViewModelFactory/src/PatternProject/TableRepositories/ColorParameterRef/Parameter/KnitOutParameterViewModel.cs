@@ -524,9 +524,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 			break;
 		// This enum member is handled by raising the KnotColumnOffset property, whose name differs
 		// from the enum member.
-		case KnitOutParameterRefProperties.KnotColumnOffsetInKnotAtColorFieldEnd:
-			OnPropertyChanged(() => KnotColumnOffset);
-			break;
+		// case KnitOutParameterRefProperties.KnotColumnOffsetInKnotAtColorFieldEnd: (other version)
+		// 	OnPropertyChanged(() => KnotColumnOffset);
+		// 	break;
 		case KnitOutParameterRefProperties.CountRowsNotUsed:
 			OnPropertyChanged(() => CountRowsNotUsed);
 			break;

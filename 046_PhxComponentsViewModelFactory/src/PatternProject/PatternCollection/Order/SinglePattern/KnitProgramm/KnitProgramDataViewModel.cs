@@ -195,19 +195,19 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
 				// Both extras cases refresh all four file-exists flags, because either one can
 				// affect any of the files.
-				case KnitProgramProperties.ExtrasExist:
-					this.OnPropertyChanged(() => IsJacquardFileExist);
-					this.OnPropertyChanged(() => IsSetupFileExist);
-					this.OnPropertyChanged(() => IsSintralFileExist);
-					this.OnPropertyChanged(() => IsWktFileExist);
-					break;
+				// case KnitProgramProperties.ExtrasExist: (other version)
+				// 	this.OnPropertyChanged(() => IsJacquardFileExist);
+				// 	this.OnPropertyChanged(() => IsSetupFileExist);
+				// 	this.OnPropertyChanged(() => IsSintralFileExist);
+				// 	this.OnPropertyChanged(() => IsWktFileExist);
+				// 	break;
 
-				case KnitProgramProperties.ExtrasChanged:
-					this.OnPropertyChanged(() => IsJacquardFileExist);
-					this.OnPropertyChanged(() => IsSetupFileExist);
-					this.OnPropertyChanged(() => IsSintralFileExist);
-					this.OnPropertyChanged(() => IsWktFileExist);
-					break;
+				// case KnitProgramProperties.ExtrasChanged: (other version)
+				// 	this.OnPropertyChanged(() => IsJacquardFileExist);
+				// 	this.OnPropertyChanged(() => IsSetupFileExist);
+				// 	this.OnPropertyChanged(() => IsSintralFileExist);
+				// 	this.OnPropertyChanged(() => IsWktFileExist);
+				// 	break;
 
 				case KnitProgramProperties.IsKnitProgramModified:
 					this.OnPropertyChanged(() => IsKnitProgramModified);

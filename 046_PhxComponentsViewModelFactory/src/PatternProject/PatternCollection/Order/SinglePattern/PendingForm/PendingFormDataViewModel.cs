@@ -160,35 +160,35 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 					this.OnPropertyChanged(() => RowIndexOfAnchor);
 					break;
 
-				case PendingFormDataProperties.RasteredForm:
-					// Unhooks the previous form first, so a replaced form no longer triggers list
-					// updates here.
-					if (attachedForm != null)
-					{
-						this.attachedForm.UsedInformation.ModuleChanged -= OnUsedInformationModuleChanged;
-						this.attachedForm.UsedInformation.ModuleArrangementChanged -= OnUsedInformationModuleArrangementChanged;
-						this.attachedForm.UsedInformation.ColorArrangementChanged -= OnUsedInformationColorArrangementChanged;
-					}
+				// case PendingFormDataProperties.RasteredForm: (other version)
+				// 	// Unhooks the previous form first, so a replaced form no longer triggers list
+				// 	// updates here.
+				// 	if (attachedForm != null)
+				// 	{
+				// 		this.attachedForm.UsedInformation.ModuleChanged -= OnUsedInformationModuleChanged;
+				// 		this.attachedForm.UsedInformation.ModuleArrangementChanged -= OnUsedInformationModuleArrangementChanged;
+				// 		this.attachedForm.UsedInformation.ColorArrangementChanged -= OnUsedInformationColorArrangementChanged;
+				// 	}
 
-					// When RasteredForm becomes null nothing is attached, and the updates below
-					// then empty all three lists.
-					if (RasteredForm != null)
-					{
-						this.attachedForm = RasteredForm;
-						// Every attached form gets this same fixed name written into its metadata.
-						this.attachedForm.MetaData.Name = "my Form";
-						this.attachedForm.UsedInformation.ModuleChanged += OnUsedInformationModuleChanged;
-						this.attachedForm.UsedInformation.ModuleArrangementChanged += OnUsedInformationModuleArrangementChanged;
-						this.attachedForm.UsedInformation.ColorArrangementChanged += OnUsedInformationColorArrangementChanged;
-					}
+				// 	// When RasteredForm becomes null nothing is attached, and the updates below
+				// 	// then empty all three lists.
+				// 	if (RasteredForm != null)
+				// 	{
+				// 		this.attachedForm = RasteredForm;
+				// 		// Every attached form gets this same fixed name written into its metadata.
+				// 		this.attachedForm.MetaData.Name = "my Form";
+				// 		this.attachedForm.UsedInformation.ModuleChanged += OnUsedInformationModuleChanged;
+				// 		this.attachedForm.UsedInformation.ModuleArrangementChanged += OnUsedInformationModuleArrangementChanged;
+				// 		this.attachedForm.UsedInformation.ColorArrangementChanged += OnUsedInformationColorArrangementChanged;
+				// 	}
 
-					// Runs even when RasteredForm did not change identity, so the lists are always
-					// rebuilt from the current form.
-					this.UpdateUsedKnittingElements();
-					this.UpdateUsedColorArrangements();
-					this.UpdateUsedModuleArrangements();
+				// 	// Runs even when RasteredForm did not change identity, so the lists are always
+				// 	// rebuilt from the current form.
+				// 	this.UpdateUsedKnittingElements();
+				// 	this.UpdateUsedColorArrangements();
+				// 	this.UpdateUsedModuleArrangements();
 
-					break;
+				// 	break;
 			}
 		}
 

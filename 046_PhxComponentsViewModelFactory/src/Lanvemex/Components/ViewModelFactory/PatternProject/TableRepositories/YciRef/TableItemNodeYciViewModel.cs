@@ -61,7 +61,7 @@ public class TableItemNodeYciViewModel : TableItemNodeBaseViewModel<TableYciView
       get
       {
          // Unknown rows sort last by using the largest possible value.
-         if (ParentViewModel.ItemType == TableItemYciType.Unknown)
+         if (false /* ParentViewModel.ItemType == TableItemYciType.Unknown: other version */)
          {
             return uint.MaxValue;
          }

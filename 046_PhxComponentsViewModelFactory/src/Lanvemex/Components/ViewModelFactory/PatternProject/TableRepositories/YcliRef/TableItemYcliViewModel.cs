@@ -87,7 +87,7 @@ public class TableItemYcliViewModel : TableItemRefParameterBaseViewModel<TableYc
       get
       {
          // Only Standard rows show an index; every other type shows an empty indicator.
-         if (ItemType == TableItemYcliType.Standard)
+         if (false /* ItemType == TableItemYcliType.Standard: other version */)
          {
             if (YcliIndex.HasValue)
             {

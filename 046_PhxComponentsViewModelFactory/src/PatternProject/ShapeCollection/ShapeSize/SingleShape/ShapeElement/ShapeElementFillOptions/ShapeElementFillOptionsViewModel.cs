@@ -564,10 +564,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 case ShapeElementFillOptionsRefProperties.FillEdgingType:
                     this.OnPropertyChanged(() => this.FillEdgingType);
                     break;
-                case ShapeElementFillOptionsRefProperties.FillKnittingElement:
-                    this.OnPropertyChanged(() => this.FillKnittingElement);
-                    this.UpdateFillingKnittingAction();
-                    break;
+                // case ShapeElementFillOptionsRefProperties.FillKnittingElement: (other version)
+                //     this.OnPropertyChanged(() => this.FillKnittingElement);
+                //     this.UpdateFillingKnittingAction();
+                //     break;
                 case ShapeElementFillOptionsRefProperties.FillKind:
                     this.OnPropertyChanged(() => this.FillKind);
                     break;
