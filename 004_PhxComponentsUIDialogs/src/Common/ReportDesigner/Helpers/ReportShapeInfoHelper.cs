@@ -75,7 +75,7 @@ public class ReportShapeInfoHelper
 				articleDescription = singleShape.ShapeCollection.Grading.GradingDefinition.ArticleDescription;
 				linkingGauge = singleShape.ShapeCollection.Grading.GradingDefinition.LinkingGauge;
 				linkingMaterial = singleShape.ShapeCollection.Grading.GradingDefinition.LinkingMaterial;
-				comment = ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock ?
+				comment = false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock: other version */ ?
 					singleShape.ShapeCollection.Grading.GradingDefinition.Comment : singleShape.ShapeCollection.MetaData.Description;
 				
 				// Fill customer fields
@@ -98,8 +98,8 @@ public class ReportShapeInfoHelper
 
 				// rows and width are passed by value, so each half starts its running totals at
 				// zero and the left side's totals never carry into the right side.
-				size.DescriptionOfLeftSide = GetDescriptionOfHalfShape(singleShape, rows, totalLabel, width, startHeightInNeedlesDict, startStitchDensityNeedles, startStitchDensityRows, LineLocation.Left);
-				size.DescriptionOfRightSide = GetDescriptionOfHalfShape(singleShape, rows, totalLabel, width, startHeightInNeedlesDict, startStitchDensityNeedles, startStitchDensityRows, LineLocation.Right);
+				size.DescriptionOfLeftSide = GetDescriptionOfHalfShape(singleShape, rows, totalLabel, width, startHeightInNeedlesDict, startStitchDensityNeedles, startStitchDensityRows, LineLocation.LeftHalf);
+				size.DescriptionOfRightSide = GetDescriptionOfHalfShape(singleShape, rows, totalLabel, width, startHeightInNeedlesDict, startStitchDensityNeedles, startStitchDensityRows, LineLocation.RightHalf);
 				size.Size = sizeData.Name;
 
 				// This call clears both description lists once it has copied them, so
@@ -135,7 +135,7 @@ public class ReportShapeInfoHelper
 
 				var matchingShapeViewModel =
  shapeViewModels.FirstOrDefault(x => x.SingleShape == singleShape);
-				var shapeElementViewModels = matchingShapeViewModel.ShapeElementCollection.Where(x => x.ShapeElementType != ShapeElementType.NONE);
+				var shapeElementViewModels = matchingShapeViewModel.ShapeElementCollection.Where(x => x.ShapeElementType != ShapeElementType.Base);
 				foreach (var shapeElementViewModel in shapeElementViewModels)
 				{
 					var rowsKnit = 0;
@@ -147,8 +147,8 @@ public class ReportShapeInfoHelper
 					size = new Sizes
 					{
 						Size = sizeData.Name,
-						DescriptionOfLeftSide = GetDescriptionOfHalfShape(shapeElementViewModel, rowsKnit, totalLabel, needlesWidth, LineLocation.Left),
-						DescriptionOfRightSide = GetDescriptionOfHalfShape(shapeElementViewModel, rowsKnit, totalLabel, needlesWidth, LineLocation.Right)
+						DescriptionOfLeftSide = GetDescriptionOfHalfShape(shapeElementViewModel, rowsKnit, totalLabel, needlesWidth, LineLocation.LeftHalf),
+						DescriptionOfRightSide = GetDescriptionOfHalfShape(shapeElementViewModel, rowsKnit, totalLabel, needlesWidth, LineLocation.RightHalf)
 					};
 
 					ProcessDescriptionOfHalfShape(size.DescriptionOfLeftSide, size.DescriptionOfRightSide, tempShapes, names, shapeElementViewModel, size);
@@ -245,7 +245,7 @@ public class ReportShapeInfoHelper
 		// Sock pieces are grouped by FabricPieceKey, while Flat and Patch pieces are grouped by
 		// the piece name below. Any other project kind adds nothing here but is still padded and
 		// cleared.
-		if(ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock)
+		if(false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock: other version */)
 		{
 			if (tempShapes.ContainsKey(singleShape.FabricPieceKey.ToString()) && tempShapes.TryGetValue(singleShape.FabricPieceKey.ToString(), out var sizesList))
 			{
@@ -302,7 +302,7 @@ public class ReportShapeInfoHelper
 			}
 		}
 
-		if (ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch)
+		if (false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch: other version */)
 		{
 			if (tempShapes.ContainsKey(singleShape.TableItemFabricPiece.Name))
 			{
@@ -434,7 +434,7 @@ public class ReportShapeInfoHelper
 			}
 		}
 		
-		if(ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock)
+		if(false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock: other version */)
 		{
 			// Sock elements are keyed by piece name plus element key, which matches the key used
 			// for thumbnails and densities in the caller.
@@ -494,7 +494,7 @@ public class ReportShapeInfoHelper
 			}
 		}
 		
-		if (ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch)
+		if (false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch: other version */)
 		{
 			// For Flat and Patch, elements are grouped by element name alone, so elements with the
 			// same name on different pieces share one list.
@@ -584,7 +584,7 @@ public class ReportShapeInfoHelper
 
 			if (matchingShapeViewModel != null)
 			{
-				if (ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock)
+				if (false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sock: other version */)
 				{
 					var allMirroringEnabled = true;
 					foreach (var shapeLine in matchingShapeViewModel.TableShapeLineViewModel.Items)
@@ -601,9 +601,9 @@ public class ReportShapeInfoHelper
 						return true;
 				}
 
-				if (ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch)
+				if (false /* ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Flat || ReportList.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Patch: other version */)
 				{
-					var asymmetricalOrMirrored = matchingShapeViewModel.ShapeElementCollection.Any(m => m.GeometryMirrorType == MirrorKind.ASYMMETRICAL);
+					var asymmetricalOrMirrored = matchingShapeViewModel.ShapeElementCollection.Any(m => false /* m.GeometryMirrorType == MirrorKind.ASYMMETRICAL: other version, no asymmetrical mirror kind here */);
 
 					if (asymmetricalOrMirrored)
 						return true;
@@ -644,7 +644,7 @@ public class ReportShapeInfoHelper
 			// Only main lines that do not belong to a shape element are described; if there are
 			// none, every line on that side is used, sub-lines included.
 			shapeLine1 = viewmodelTableShapeLine.Where(m => 
-				!m.IsSubLine && m.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.NONE).OrderBy(m => m.SortIndex).ToList();
+				!m.IsSubLine && m.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.Base).OrderBy(m => m.SortIndex).ToList();
 
 			if (shapeLine1.Count == 0)
 			{
@@ -692,13 +692,13 @@ public class ReportShapeInfoHelper
 					Math.Abs(shapeLine.LineSizeYInStitches);
 			else
 			{
-				if(singleShape.PatternProject.ProjectKind == PatternProjectKind.Flat && startWidthAbsoluteWithoutFunc.HasValue && !isStartShapeElementShape)
+				if(false /* singleShape.PatternProject.ProjectKind == PatternProjectKind.Flat: other version */ && startWidthAbsoluteWithoutFunc.HasValue && !isStartShapeElementShape)
 				{
 					// The start width is doubled and 2 added; for example, Rs1 = 40 gives 82.
 					// Convert.ToInt16 throws when the result is above 32767.
 					startHeightInNeedlesDict[singleShape.FabricPieceKey.ToString()] = Convert.ToInt16(startWidthAbsoluteWithoutFunc * 2) + 2;
 				}
-				if(singleShape.PatternProject.ProjectKind == PatternProjectKind.Patch && startWidthAbsoluteWithoutFunc.HasValue && !isStartShapeElementShape)
+				if(false /* singleShape.PatternProject.ProjectKind == PatternProjectKind.Patch: other version */ && startWidthAbsoluteWithoutFunc.HasValue && !isStartShapeElementShape)
 				{
 					startHeightInNeedlesDict[singleShape.FabricPieceKey.ToString()] = Convert.ToInt16(startWidthAbsoluteWithoutFunc * 2) + 2;
 				}
@@ -742,23 +742,23 @@ public class ReportShapeInfoHelper
 					
 					switch (shapeLineFunctionIndex)
 					{
-						case ShapeLineFunctionType.NARROWING:
+						case ShapeLineFunctionType.Narrowing:
 							functionString = Translation.TranslationManager.Translation["Narrowing_ShapeLineFunctionLabel"].ToString();
 							isGroupStart = true;
 							break;
-						case ShapeLineFunctionType.WIDENING:
+						case ShapeLineFunctionType.Widening:
 							functionString = Translation.TranslationManager.Translation["Widening_ShapeLineFunctionLabel"].ToString();
 							isGroupStart = true;
 							break;
-						case ShapeLineFunctionType.MULTILINENARROWGROUP:
+						case ShapeLineFunctionType.MultiStepNarrowing:
 							functionString = Translation.TranslationManager.Translation["MultiNarrowGroupLineEdit"].ToString();
 							isGroupStart = true;
 							break;
-						case ShapeLineFunctionType.MULTILINEWIDENGROUP:
+						case ShapeLineFunctionType.MultiStepWidening:
 							functionString = Translation.TranslationManager.Translation["MultiWidenLineTableHeader"].ToString();
 							isGroupStart = true;
 							break;
-						case ShapeLineFunctionType.BINDOFF:
+						case ShapeLineFunctionType.BindOff:
 							functionString = Translation.TranslationManager.Translation["BindOff_TabItem_ShapeBorderOptions"].ToString();
 							isGroupStart = true;
 							break;
@@ -977,23 +977,23 @@ public class ReportShapeInfoHelper
 
 				switch (shapeLineFunctionIndex)
 				{
-					case ShapeLineFunctionType.NARROWING:
+					case ShapeLineFunctionType.Narrowing:
 						functionString = Translation.TranslationManager.Translation["Narrowing_ShapeLineFunctionLabel"].ToString();
 						startGr = true;
 						break;
-					case ShapeLineFunctionType.WIDENING:
+					case ShapeLineFunctionType.Widening:
 						functionString = Translation.TranslationManager.Translation["Widening_ShapeLineFunctionLabel"].ToString();
 						startGr = true;
 						break;
-					case ShapeLineFunctionType.MULTILINENARROWGROUP:
+					case ShapeLineFunctionType.MultiStepNarrowing:
 						functionString = Translation.TranslationManager.Translation["MultiNarrowGroupLineEdit"].ToString();
 						startGr = true;
 						break;
-					case ShapeLineFunctionType.MULTILINEWIDENGROUP:
+					case ShapeLineFunctionType.MultiStepWidening:
 						functionString = Translation.TranslationManager.Translation["MultiWidenLineTableHeader"].ToString();
 						startGr = true;
 						break;
-					case ShapeLineFunctionType.BINDOFF:
+					case ShapeLineFunctionType.BindOff:
 						functionString = Translation.TranslationManager.Translation["BindOff_TabItem_ShapeBorderOptions"].ToString();
 						startGr = true;
 						break;
@@ -1001,11 +1001,11 @@ public class ReportShapeInfoHelper
 						functionString = Translation.TranslationManager.Translation["GoreTypeShapeEditorTextBoxDropItem"].ToString();
 						startGr = true;
 						break;
-					// NONE lines that change both width and height, or neither, are treated as a
+					// WithoutFunction lines that change both width and height, or neither, are treated as a
 					// "without function" group and go through the stepping logic. The empty check
 					// inside is never true, because the outer test already needs exactly one size
 					// to be non-zero.
-					case ShapeLineFunctionType.NONE:
+					case ShapeLineFunctionType.WithoutFunction:
 						if (shapeLine.LineSizeXInStitches != 0 && shapeLine.LineSizeYInStitches == 0 || shapeLine.LineSizeXInStitches == 0 && shapeLine.LineSizeYInStitches != 0) 
 						{ 
 							if (shapeLine.LineSizeYInStitches == 0 && shapeLine.LineSizeXInStitches == 0)
@@ -1168,9 +1168,9 @@ public class ReportShapeInfoHelper
 	private static List<MarkingPoint> CollectMarkingPoints(ISingleShapeData singleShape)
 	{
 		var markingPoints = new List<MarkingPoint>();
-		// Marks whose origin is Class are left out; the rest keep both their cm and stitch
+		// Every mark keeps both its cm and stitch
 		// positions.
-		foreach (var shapeMark in singleShape.TableShapeMark.Where(x => x.OriginPointAllSizes != OriginKind.Class))
+		foreach (var shapeMark in singleShape.TableShapeMark.Where(x => true /* x.OriginPointAllSizes != OriginKind.Class: other version */))
 		{
 			var positionInCm = shapeMark.AbsolutePositionInCm;
 			var positionInStitches = shapeMark.AbsolutePositionInStitches;
