@@ -1,6 +1,7 @@
 // Stand-in for the WriteableBitmapEx library, which no registry here serves: reading and writing
-// single pixels of a WPF writeable bitmap and converting an image to a premultiplied BGRA32
-// writeable bitmap, which is what the shape and pattern element image imports call.
+// single pixels of a WPF writeable bitmap, converting an image to a premultiplied BGRA32
+// writeable bitmap (the shape and pattern element image imports), and a blank bitmap with another
+// bitmap drawn over it (the layout management dialog's screenshot).
 namespace System.Windows.Media.Imaging
 {
     /// <summary>
@@ -41,6 +42,50 @@ namespace System.Windows.Media.Imaging
 
             bmp.WritePixels(new Int32Rect(x, y, 1, 1), new[] { b, g, r, color.A }, 4, 0);
         }
+
+        /// <summary>
+        /// Draws the source rectangle of the source bitmap over the destination rectangle of this
+        /// bitmap (both premultiplied BGRA32), scaled to it by nearest pixels and blended by the
+        /// source's alpha; what falls outside this bitmap is cut off.
+        /// </summary>
+        public static void Blit(this WriteableBitmap bmp, Rect destRect, WriteableBitmap source, Rect sourceRect)
+        {
+            WriteableBitmap src = BitmapFactory.ConvertToPbgra32Format(source);
+            int width = bmp.PixelWidth, height = bmp.PixelHeight;
+            int srcWidth = src.PixelWidth, srcHeight = src.PixelHeight;
+            var dest = new int[width * height];
+            var pixels = new int[srcWidth * srcHeight];
+            bmp.CopyPixels(dest, width * 4, 0);
+            src.CopyPixels(pixels, srcWidth * 4, 0);
+            int x0 = Math.Max(0, (int)destRect.X), y0 = Math.Max(0, (int)destRect.Y);
+            int x1 = Math.Min(width, (int)(destRect.X + destRect.Width)), y1 = Math.Min(height, (int)(destRect.Y + destRect.Height));
+            for (int y = y0; y < y1; y++)
+            {
+                int sy = (int)(sourceRect.Y + (y - destRect.Y) * sourceRect.Height / destRect.Height);
+                for (int x = x0; x < x1; x++)
+                {
+                    int sx = (int)(sourceRect.X + (x - destRect.X) * sourceRect.Width / destRect.Width);
+                    if (sx < 0 || sy < 0 || sx >= srcWidth || sy >= srcHeight)
+                    {
+                        continue;
+                    }
+
+                    uint s = (uint)pixels[sy * srcWidth + sx];
+                    uint d = (uint)dest[y * width + x];
+                    uint inverse = 255 - (s >> 24);
+                    uint result = 0;
+                    for (int shift = 0; shift < 32; shift += 8)
+                    {
+                        uint channel = ((s >> shift) & 0xFF) + ((d >> shift) & 0xFF) * inverse / 255;
+                        result |= Math.Min(channel, 255u) << shift;
+                    }
+
+                    dest[y * width + x] = (int)result;
+                }
+            }
+
+            bmp.WritePixels(new Int32Rect(0, 0, width, height), dest, width * 4, 0);
+        }
     }
 
     /// <summary>
@@ -48,6 +93,14 @@ namespace System.Windows.Media.Imaging
     /// </summary>
     public static class BitmapFactory
     {
+        /// <summary>
+        /// A new transparent premultiplied BGRA32 bitmap of the given size (96 dpi).
+        /// </summary>
+        public static WriteableBitmap New(int pixelWidth, int pixelHeight)
+        {
+            return new WriteableBitmap(pixelWidth, pixelHeight, 96, 96, PixelFormats.Pbgra32, null);
+        }
+
         /// <summary>
         /// A writeable copy of the image in premultiplied BGRA32 (the image itself when it already
         /// is one).
