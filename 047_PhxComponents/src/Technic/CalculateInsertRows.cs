@@ -39,10 +39,9 @@ namespace Phx.Components.Technic {
         private byte statePattern;
         private byte stateModul;
         /// <summary>
-        /// Layer defaults to KnittingRow; the other backing fields start at their type defaults
-        /// (zero, false or null).
+        /// The backing fields start at their type defaults (zero, false or null).
         /// </summary>
-        private KwLayer layer = KwLayer.KnittingRow;
+        private KwLayer layer /* = KwLayer.KnittingRow; (other version: KwLayer holds no knitting row layer) */;
         private uint postTransferNr;
         private bool isFormTransfer;
         private bool hasIgnoreCheckNaInRange;

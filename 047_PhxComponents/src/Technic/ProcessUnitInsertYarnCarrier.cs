@@ -363,8 +363,8 @@ namespace Phx.Components.Technic
                                   Key16 color,
                                   IModuleCollection keCollection)
         {
-            INeedleDataColorIndexFront databackcolor = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Occurrences);
-            INeedleDataColorIndexRear databackRearcolor = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.OccurrencesRear);
+            INeedleDataColorIndexFront databackcolor = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+            INeedleDataColorIndexRear databackRearcolor = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
 
             INeedleDataYcDefinitionColorKeyFront YCdesignColor = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
             INeedleDataYcDefinitionColorKeyRear YCdesignColorRear = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
@@ -393,8 +393,8 @@ namespace Phx.Components.Technic
                     {
                         foreach (IRowData rowData in moduleData.StateData.Rows.Where(keRow => keRow.IsKnitRow))
                         {
-                            INeedleDataColorIndexFront keDesignColor = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Occurrences);
-                            INeedleDataColorIndexRear keDesignColorRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.OccurrencesRear);
+                            INeedleDataColorIndexFront keDesignColor = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+                            INeedleDataColorIndexRear keDesignColorRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
                             if (keDesignColor.Occurrences.Any(tmpColor => tmpColor.Key == color.Key) ||
                                 keDesignColorRear.Occurrences.Any(tmpColor => tmpColor.Key == color.Key))
                             {

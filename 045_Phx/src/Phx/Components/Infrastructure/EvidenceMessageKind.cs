@@ -220,5 +220,10 @@ namespace Phx.Components.Infrastructure
         /// removes the earlier ones.
         /// </summary>
         Event = 0x8C000,
+        /// <summary>
+        /// The Kw form symbol move unit (ProcessUnitMoveSymbols) names itself by this kind; it
+        /// raises no messages of its own.
+        /// </summary>
+        KW_MoveFormSymbols = 0x8D000,
     }
 }
