@@ -43,17 +43,17 @@ namespace Phx.Components.Technic
                 // the copy.
                 switch (source.BasePosition)
                 {
-                    case BasePosition.Off:
-                    case BasePosition.CloseToMiddle:
-                    case BasePosition.Intermediate:
-                    case BasePosition.Outside:
-                        destination.BasePosition = BasePosition.Left;
-                        break;
+                    // case BasePosition.Off: (other version)
+                    // case BasePosition.CloseToMiddle: (other version)
+                    // case BasePosition.Intermediate: (other version)
+                    // case BasePosition.Outside: (other version)
+                    //     destination.BasePosition = BasePosition.Left;
+                    //     break;
 
                     case BasePosition.Left:
-                    case BasePosition.FarToMiddle:
-                    case BasePosition.OpenedLeft:
-                    case BasePosition.OpenedOutside:
+                    // case BasePosition.FarToMiddle: (other version)
+                    // case BasePosition.OpenedLeft: (other version)
+                    // case BasePosition.OpenedOutside: (other version)
                         destination.BasePosition = BasePosition.Right;
                         break;
                 }
