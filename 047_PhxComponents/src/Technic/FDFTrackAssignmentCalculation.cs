@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
         {
             this.order = order;
             this.secureYarnInsertion = false;
-            this.fancyMode = FancyStitchMode.Float;
+            // this.fancyMode = FancyStitchMode.Float; (other version: FancyStitchMode holds no Float)
             this.secureYarnInsertion = order.IsRecolorSecureYarnInsertion;
             this.fancyMode = order.RecolorFancyMode;
 
@@ -2364,9 +2364,9 @@ namespace Phx.Components.Technic
             bool[] isSmalerThanSomething;
             bool[] isLargerThanSomething;
 
-            // Preferred side is used only outside Float mode, and only when z-order is neither
-            // skipped by the caller nor by the rule table.
-            bool useUsersPreferedYCSide = fancyMode != FancyStitchMode.Float;
+            // Preferred side is used (Float mode is another version's) only when z-order is
+            // neither skipped by the caller nor by the rule table.
+            bool useUsersPreferedYCSide = true /* fancyMode != FancyStitchMode.Float: other version */;
             bool useLongFloat = fancyMode == FancyStitchMode.Long;
             zOrderIgnored = false;
 

@@ -375,7 +375,7 @@ namespace Phx.Components.Technic
                 if (fixedColumnes[set[i]] != -1)
                     numberOfFixedColumnes++;
             }
-            combinedProblemMask = ProblemKind.NoProblem;
+            combinedProblemMask = (ProblemKind)0 /* NoProblem */;
             uint[][] permutationsToUse;
 
 
@@ -488,7 +488,7 @@ namespace Phx.Components.Technic
         }
         private ProblemKind SetIsValid1(int[] set,int numFixedColumnes)
         {
-            ProblemKind problem = ProblemKind.NoProblem;
+            ProblemKind problem = (ProblemKind)0 /* NoProblem */;
 
             return problem;
         }
@@ -499,7 +499,7 @@ namespace Phx.Components.Technic
         /// </summary>
         private ProblemKind SetIsValid2(int[] set, int numFixedColumnes)
         {
-            ProblemKind problem = ProblemKind.NoProblem;
+            ProblemKind problem = (ProblemKind)0 /* NoProblem */;
             int yarnCarriersOnSet = 0;
 
             for (int i = 0; i < numPositionsPerTrack; i++)
@@ -852,7 +852,7 @@ namespace Phx.Components.Technic
         /// </summary>
         ProblemKind SetIsValid4(int[] set,int numFixedColumnes)
         {
-            ProblemKind problem = ProblemKind.NoProblem;
+            ProblemKind problem = (ProblemKind)0 /* NoProblem */;
 
             int yarnCarriersOnSet = 0;
 
@@ -1652,7 +1652,7 @@ namespace Phx.Components.Technic
             int[] set = new int[numPositionsPerTrack];
             bool[] isYarnCarrier = new bool[numPositionsPerTrack];
             
-            this.overallProblemMask = ProblemKind.NoProblem;
+            this.overallProblemMask = (ProblemKind)0 /* NoProblem */;
             for (set[0] = 0; set[0] < numPositions; set[0]++)
             {
                 //new combination found
@@ -1718,7 +1718,7 @@ namespace Phx.Components.Technic
 
             int[] set = new int[numPositionsPerTrack];
             bool[] isYarnCarrier = new bool[numPositionsPerTrack];
-            this.overallProblemMask = ProblemKind.NoProblem;
+            this.overallProblemMask = (ProblemKind)0 /* NoProblem */;
             for (set[0] = 0; set[0] < numPositions - 1; set[0]++)
             {
                 isYarnCarrier[0] = set[0] < numValidYarnCarriers;
@@ -1791,7 +1791,7 @@ namespace Phx.Components.Technic
                             lockedTracks = true;
                     }
                     ValidPermutationDescription[] permutations = null;
-                    ProblemKind restrictionsProblem = ProblemKind.NoProblem;
+                    ProblemKind restrictionsProblem = (ProblemKind)0 /* NoProblem */;
                     if (ok)
                     {
                         FindAllValidPermuations(set, out permutations, out restrictionsProblem);
@@ -1807,7 +1807,7 @@ namespace Phx.Components.Technic
                         }
                         if (needToSetInappropriateBitsAccordingToProblemMask)
                         {
-                            restrictionsProblem &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd);
+                            // restrictionsProblem &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd); (other version: ProblemKind holds no such flag)
                         }
                         if (qAndTLocked)
                         {
@@ -1843,7 +1843,7 @@ namespace Phx.Components.Technic
                             }
                             if (needToSetInappropriateBitsAccordingToProblemMask)
                             {
-                                permutations[i].problems &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd);
+                                // permutations[i].problems &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd); (other version: ProblemKind holds no such flag)
                             }
                             if (qAndTLocked)
                             {
@@ -1899,7 +1899,7 @@ namespace Phx.Components.Technic
             int[] set = new int[4];
 
             bool[] isYarnCarrier = new bool[4];
-            this.overallProblemMask = ProblemKind.NoProblem;
+            this.overallProblemMask = (ProblemKind)0 /* NoProblem */;
             for (set[0] = 0; set[0] < numPositions - 3; set[0]++)
             {
                 // Here pseudo carriers also count as occupying a slot, unlike in the one- and
@@ -1976,7 +1976,7 @@ namespace Phx.Components.Technic
                                     lockedTracks = true;
                             }
                             ValidPermutationDescription[] permutations = null;
-                            ProblemKind restrictionsProblem = ProblemKind.NoProblem;
+                            ProblemKind restrictionsProblem = (ProblemKind)0 /* NoProblem */;
                             if (ok)
                             {
                                 FindAllValidPermuations(set, out permutations, out restrictionsProblem);
@@ -1990,7 +1990,7 @@ namespace Phx.Components.Technic
                                 }
                                 if (needToSetInappropriateBitsAccordingToProblemMask)
                                 {
-                                    restrictionsProblem &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd);
+                                    // restrictionsProblem &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd); (other version: ProblemKind holds no such flag)
                                 }
                                 if (qAndTLocked)
                                 {
@@ -2019,7 +2019,7 @@ namespace Phx.Components.Technic
                                     }
                                     if (needToSetInappropriateBitsAccordingToProblemMask)
                                     {
-                                        permutations[i].problems &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd);
+                                        // permutations[i].problems &= ~(ProblemKind.YarnCarrierAreasHaveEqualStartOrEnd); (other version: ProblemKind holds no such flag)
                                     }
                                     if (qAndTLocked)
                                     {

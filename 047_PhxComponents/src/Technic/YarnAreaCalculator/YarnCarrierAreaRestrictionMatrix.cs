@@ -280,7 +280,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
 
             // Empty carries no information. Skipping it also keeps the mirrored call from merging
             // Empty into the reverse cell.
-            if (restriction == YarnAreaRestrictions.BinaryRes.Empty)
+            if (restriction == (YarnAreaRestrictions.BinaryRes)0 /* Empty */)
                 return; /* There is nothing to add */
 
             // Bit n of ignoreMask excludes area n. C# takes a ulong shift count modulo 64, so only
