@@ -52,7 +52,7 @@ internal class BurnInShapeEmulator : IBurnInShapeEmulator
         var isModified = pattern.PatternProject.IsModified;
 
         var burnInStateRaw = pattern.PatternProject.PatternElementCollection.CreatePatternElement();
-        _ = burnInStateRaw.CreatePatternElement(designState.NrOfNeedles, designState.NrOfRows);
+        burnInStateRaw.CreatePatternElement(designState.NrOfNeedles, designState.NrOfRows);
         designState.CopyContent(burnInStateRaw.StateData, true);
 
         // This check comes after the element is created, so an unrastered shape still leaves an
@@ -76,13 +76,13 @@ internal class BurnInShapeEmulator : IBurnInShapeEmulator
             burnInShape.EmulateCutOut(pattern, burnInStateRaw.StateData);
         }
 
-        burnInStateRaw.MetaData.Source = PatternElementSource.BurnInShapeEmulator;
+        burnInStateRaw.MetaData.Source = PatternElementSource.EmulatedBurnInShape;
 
         // Clears the modified flag only if the project was unmodified before, so a pure preview
         // does not prompt the user to save.
         if (!isModified)
         {
-            _ = pattern.PatternProject.ResetModify();
+            pattern.PatternProject.ResetModify();
         }
 
         return burnInStateRaw.StateData;
