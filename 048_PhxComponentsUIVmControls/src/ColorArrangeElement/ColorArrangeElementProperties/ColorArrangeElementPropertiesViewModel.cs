@@ -411,7 +411,7 @@ public class ColorArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
         {   // read in and resize
             // The image is scaled to 128 by 128 to match the generated thumbnails. An unreadable
             // format throws NotSupportedException, which is caught below.
-            var img = dialog.FileName.LoadSizedImage(128, 128);
+            var img = BitmapSourceExtension.LoadSizedImage(dialog.FileName, 128, 128);
             colorArrangementData.MetaData.Thumbnail.ThumbnailData = img.ToByteArray();
             colorArrangementData.MetaData.Thumbnail.IsUserDefined = true;
 
@@ -437,14 +437,14 @@ public class ColorArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
         // Metadata changes not listed here raise no notification.
         switch (e.Argument)
         {
-            case ColorArrangementMetaDataProperties.ColorArrangementMetaDataName:
+            case ColorArrangementMetaDataProperties.Name:
                 OnPropertyChanged(() => Name);
                 break;
-            case ColorArrangementMetaDataProperties.ColorArrangementMetaDataDescription:
+            case ColorArrangementMetaDataProperties.Description:
                 OnPropertyChanged(() => Description);
                 break;
 
-            case ColorArrangementMetaDataProperties.ColorArrangementMetaDataColor:
+            case ColorArrangementMetaDataProperties.Color:
                 OnPropertyChanged(() => ColorArrangementColor);
                 break;
         }
@@ -492,7 +492,7 @@ public class ColorArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
                 {
                     OnStateDataChanged(sender, e);
                 }));
-        else if (e.Argument.Kind is StateDataProperties.Rows)
+        else if (e.Argument.Kind is StateDataChangedMessage.ChangeKind.SizeChanged)
         {
             // A change in rows also refreshes the needle count, because both read from the same
             // state data.

@@ -43,8 +43,8 @@ GeneralOptionViewModel = generalOptionViewModel;
 StandardNeedleActionGroups = new ObservableCollection<IList<NeedleActionSymbolItemViewModel>>();
 AdditionalNeedleActionGroups = new ObservableCollection<IList<NeedleActionSymbolItemViewModel>>();
 
-SelectNeedleActionCommand = new ActionRibbonCommand<NeedleActionSymbolItemViewModel>(SelectNeedleActionCommand_Executed,
-isEnabled: true);
+SelectNeedleActionCommand = new ActionRibbonCommand<NeedleActionSymbolItemViewModel>(SelectNeedleActionCommand_Executed
+/* isEnabled: true - enabled anyway (no can-execute check) */);
 
 ShapeAttributeSymbolsViewModel = new ShapeAttributeSymbolsViewModel(patternProjectDataViewModel);
 NotSunkenSymbolsViewModel = new NotSunkenSymbolsViewModel(patternProjectDataViewModel);
@@ -121,7 +121,7 @@ DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.Change
 /// </summary>
 private void InitNeedleActions()
 {
-INeedleActionViewModel needleActionviewModel = ViewModelFactory.Factory.GetNeedleActionViewModel();
+INeedleActionViewModel needleActionviewModel = ViewModelFactory.ViewModel.Factory.GetNeedleActionViewModel();
 
 #region StandardNeedleActionGroups
 this.StandardNeedleActionGroups.Add([
@@ -242,11 +242,11 @@ new(needleActionviewModel.Items.First(a => a.NeedleActionIds.SymbolId == SymbolI
 ]);
 }
 
-// Delete is expressed by setting KnittingRound on both front and rear through the global status,
+// Delete is expressed by setting Undefined (no needle action) on both front and rear through the global status,
 // not by a separate flag.
 this.DeleteNeedleActionCommand = new ActionRibbonCommand(() =>
 {
-GlobalStatusHelper.SetNeedleActionToGlobalStatus(new NeedleActionIds(NeedleActionId.KnittingRound, NeedleActionId.KnittingRound));
+GlobalStatusHelper.SetNeedleActionToGlobalStatus(new NeedleActionIds(NeedleActionId.Undefined, NeedleActionId.Undefined));
 })
 {
 ImageSourceSmallKey = "DeleteNeedleAction16",
@@ -274,7 +274,7 @@ private void OnGlobalStatusDrawingAttributesChanged(object? sender, EventArgs<Dr
 {
 // Only the two needle-related attribute kinds affect this view. Other kinds return early, so their
 // changes do not clear the selection.
-if ((eventArgs.Argument != DrawingAttributeKind.DaNeedleActions) && (eventArgs.Argument != DrawingAttributeKind.DaSystemModificationNeedleData))
+if ((eventArgs.Argument != DrawingAttributeKind.NeedleActions) && (eventArgs.Argument != DrawingAttributeKind.SystemModification))
 {
 return;
 }
@@ -284,7 +284,7 @@ bool isDeleteSystemModificationNeedlePatternEditorChecked = false;
 
 // If the needle-action attribute exists but is not an IDrawingAttributeNeedleActions, no selection
 // changes here. Earlier selections stay as they were, and the delete flag stays false.
-if (DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.DaNeedleActions, out var daNeedleAction))
+if (DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.NeedleActions, out var daNeedleAction))
 {
 if (daNeedleAction is IDrawingAttributeNeedleActions daNeedleActions)
 {
@@ -304,16 +304,16 @@ AdditionalNeedleActionGroups.SelectMany(a => a.ToList()).ForEach(a => a.IsSelect
 
 // The system-modification delete flag is read only when no needle-action attribute is present.
 // When both attributes exist, only the needle-action attribute decides the delete state.
-if (DrawingAttributes.TryGetValue<IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.DaSystemModificationNeedleData, out var drawingAttributeShape))
+if (DrawingAttributes.TryGetValue<IDrawingAttributeSystemModificationNeedleData>(DrawingAttributeKind.SystemModification, out var drawingAttributeShape))
 {
 isDeleteSystemModificationNeedlePatternEditorChecked = drawingAttributeShape.DoDelete;
 }
 }
 
-// Looks for an item whose front and rear are both KnittingRound, the same pair the delete command
+// Looks for an item whose front and rear are both Undefined, the same pair the delete command
 // writes. None of the standard groups built here uses that pair, so this lookup finds nothing
 // unless the groups gain such an entry.
-var foo = StandardNeedleActionGroups.SelectMany(a => a.ToList()).FirstOrDefault(a => a.NeedleActionItemViewModel.NeedleActionIds.Front == NeedleActionId.KnittingRound && a.NeedleActionItemViewModel.NeedleActionIds.Rear == NeedleActionId.KnittingRound);
+var foo = StandardNeedleActionGroups.SelectMany(a => a.ToList()).FirstOrDefault(a => a.NeedleActionItemViewModel.NeedleActionIds.Front == NeedleActionId.Undefined && a.NeedleActionItemViewModel.NeedleActionIds.Rear == NeedleActionId.Undefined);
 if (foo != null)
 {
 // The delete entry counts as selected when either the needle-action attribute or the

@@ -56,8 +56,8 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
         /// machine data it is false.
         /// </summary>
         public bool IsNotSunkenEnabled => MachineData != null &&
-                                          (MachineData.Attrib.System.HasNoneLoopStitch != OptionalAttrib.NotAvailable ||
-                                           MachineData.Attrib.System.HasNoneLoopTuck != OptionalAttrib.NotAvailable);
+                                          (MachineData.Attrib.System.HasNoneLoopStitch != OptionalAttrib.No ||
+                                           MachineData.Attrib.System.HasNoneLoopTuck != OptionalAttrib.No);
 
         public IMachineData MachineData { get; }
         public IPatternProjectData PatternProjectData { get;  }
@@ -216,9 +216,10 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 {
                     return;
                 }
-                IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
-                daSystemModification.Front = value ? SystemModificationKind.Devoree : SystemModificationKind.NotSet;
-                UpdateGsAttribute(daSystemModification);
+                // other version: SystemModificationKind holds no Devoree here
+                // IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
+                // daSystemModification.Front = value ? SystemModificationKind.Devoree : SystemModificationKind.NotSet;
+                // UpdateGsAttribute(daSystemModification);
             }
         }
 
@@ -231,9 +232,10 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 {
                     return;
                 }
-                IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
-                daSystemModification.Rear = value ? SystemModificationKind.Devoree : SystemModificationKind.NotSet;
-                UpdateGsAttribute(daSystemModification);
+                // other version: SystemModificationKind holds no Devoree here
+                // IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
+                // daSystemModification.Rear = value ? SystemModificationKind.Devoree : SystemModificationKind.NotSet;
+                // UpdateGsAttribute(daSystemModification);
             }
         }
 
@@ -251,7 +253,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
         /// </summary>
         public void GsChanged()
         {
-            if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationNeedleDraw, out IDrawingAttributeSystemModificationNeedleData daSystemModification))
+            if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModification, out IDrawingAttributeSystemModificationNeedleData daSystemModification))
             {
                 isNotSunkenFrontChecked = daSystemModification.Front == SystemModificationKind.NotSunken;
                 isNotSunkenRearChecked = daSystemModification.Rear == SystemModificationKind.NotSunken;
@@ -259,8 +261,8 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 isNotSunkenDeleteChecked = daSystemModification.DoDelete;
                 // Front holds a single kind, so not-sunken front and devoré front can never both
                 // be true.
-                isDevoreeFrontChecked = daSystemModification.Front == SystemModificationKind.Devoree;
-                isDevoreeRearChecked = daSystemModification.Rear == SystemModificationKind.Devoree;
+                isDevoreeFrontChecked = false /* daSystemModification.Front == SystemModificationKind.Devoree - other version */;
+                isDevoreeRearChecked = false /* daSystemModification.Rear == SystemModificationKind.Devoree - other version */;
             }
             else
             {
@@ -282,7 +284,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
         {
             if (Keyboard.IsKeyDown(System.Windows.Input.Key.LeftAlt) || Keyboard.IsKeyDown(System.Windows.Input.Key.RightAlt))
             {
-                if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationNeedleDraw,out IDrawingAttributeSystemModificationNeedleData daSystemModification))
+                if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModification,out IDrawingAttributeSystemModificationNeedleData daSystemModification))
                 {
                     return daSystemModification;
                 }
@@ -296,7 +298,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
             {
                 // check for delete-action
                 globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.NeedleActions, out IDrawingAttributeNeedleActions daNeedleAction);   // Zielnadelaktion
-                globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationNeedleDraw, out IDrawingAttributeSystemModificationNeedleData gsDaSystemModification);   // Ziel-Nadeleinstich
+                globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModification, out IDrawingAttributeSystemModificationNeedleData gsDaSystemModification);   // Ziel-Nadeleinstich
                 // Delete counts as requested if either the needle-action attribute or the current
                 // system-modification attribute carries it.
                 bool isDoDeleteRequested = (daNeedleAction != null && daNeedleAction.DoDelete) || (gsDaSystemModification?.DoDelete ?? false);
@@ -318,7 +320,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                         {
                             // The needle actions already carry the delete, so the
                             // system-modification attribute is dropped and does not hold it twice.
-                            globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.SystemModificationNeedleDraw);
+                            globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.SystemModification);
                             daSystemModification.DoDelete = false;
                         }
                         else
@@ -362,13 +364,13 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 daSystemModification.Rear  == SystemModificationKind.NotSet &&
                 !daSystemModification.DoDelete)
             {
-                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.SystemModificationNeedleDraw);
+                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.SystemModification);
             }
             else
             {
                 // Add is assumed to overwrite an existing entry of the same kind. With Alt it is
                 // the same instance taken from the global state.
-                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.SystemModificationNeedleDraw, daSystemModification);
+                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.SystemModification, daSystemModification);
             }
         }
         #endregion

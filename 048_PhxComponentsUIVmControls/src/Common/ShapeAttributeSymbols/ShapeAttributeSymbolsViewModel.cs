@@ -7,6 +7,7 @@ using Phx.Components.Business;
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
@@ -82,7 +83,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
         }
 
         // The KW project kind controls the IsKw visibility.
-        this.isKw = patternProjectDataViewModel.ProjectKind == PatternProjectKind.Kw;
+        this.isKw = patternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw;
 
         this.InitOthers();
     }
@@ -184,11 +185,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 // instead of storing an empty one, unless delete is active, which keeps the
                 // attribute alive with no flags.
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.DockingLeft)
+                    shapeFlags == FormFlags.BasicDockingLeft)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -233,11 +234,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.DockingRight)
+                    shapeFlags == FormFlags.BasicDockingRight)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -282,7 +283,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 if (shapeFlags == FormFlags.None ||
                     shapeFlags == FormFlags.BorderStitchLengthFront)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                     return;
                 }
 
@@ -295,11 +296,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 // Turning this flag on drops an outside-form attribute, so the two are never
                 // active together; an inside-form attribute is kept.
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -332,7 +333,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 if (shapeFlags == FormFlags.None ||
                     shapeFlags == FormFlags.BorderStitchLengthRear)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                     return;
                 }
 
@@ -343,11 +344,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 FormFlagsEncoder.AddBorderStitchLengthRear(ref shapeFlags);
 
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -381,7 +382,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 if (insideDrawingAttribute.FormFlags == FormFlags.None &&
                     insideDrawingAttribute.ModuleRegionHost == null)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                     return;
                 }
             }
@@ -420,7 +421,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -432,11 +433,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 FormFlagsEncoder.AddFadeout(ref shapeFlags);
 
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -507,11 +508,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.Gore)
+                    shapeFlags == FormFlags.BasicGore)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -523,7 +524,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 // Masking with Separation clears every form flag except Separation before Gore is
                 // added, so Gore can only be combined with Separation. Example: DockingLeft |
                 // Separation becomes Separation, then Separation | Gore.
-                shapeFlags &= FormFlags.Separation; // Für Gore darf keine Form Flag gesetzt sein
+                shapeFlags &= FormFlags.BasicSeparation; // Für Gore darf keine Form Flag gesetzt sein
                 FormFlagsEncoder.AddGore(ref shapeFlags);
             }
 
@@ -556,11 +557,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             {
                 var inside = DependencyInjectionFactory
                     .GetInstance<IDrawingAttributeInsideOutsideForm>(true);
-                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormInsideOutside, inside);
+                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.InsideOutsideForm, inside);
             }
             else
             {
-                this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
             }
         }
     }
@@ -587,11 +588,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.KnitThroughNeckLeft)
+                    shapeFlags == FormFlags.BasicKnitThroughNeckLeft)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -603,11 +604,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 FormFlagsEncoder.AddKnitThroughNeckLeft(ref shapeFlags);
 
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -640,11 +641,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.KnitThroughNeckRight)
+                    shapeFlags == FormFlags.BasicKnitThroughNeckRight)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -656,11 +657,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 FormFlagsEncoder.AddKnitThroughNeckRight(ref shapeFlags);
 
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -695,11 +696,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             {
                 var outside = DependencyInjectionFactory
                     .GetInstance<IDrawingAttributeInsideOutsideForm>(false);
-                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormInsideOutside, outside);
+                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.InsideOutsideForm, outside);
             }
             else
             {
-                this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
             }
 
             this.OnAutoPropertyChanged();
@@ -728,11 +729,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.Separation)
+                    shapeFlags == FormFlags.BasicSeparation)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -744,11 +745,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 FormFlagsEncoder.AddSeparation(ref shapeFlags);
 
                 if (this.globalStatus.DrawingAttributes
-                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.FormInsideOutside,
+                        .TryGetValue<IDrawingAttributeInsideOutsideForm>(DrawingAttributeKind.InsideOutsideForm,
                             out var insideOutside) &&
                     insideOutside.IsOutsideForm)
                 {
-                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormInsideOutside);
+                    this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InsideOutsideForm);
                 }
             }
 
@@ -781,18 +782,18 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (value == false)
             {
                 if (shapeFlags == FormFlags.None ||
-                    shapeFlags == FormFlags.SuspendDown)
+                    shapeFlags == FormFlags.BasicSuspendDown)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
 
                 // This clears the bit directly rather than going through the encoder as the other
                 // toggles do.
-                shapeFlags &= ~FormFlags.SuspendDown;
+                shapeFlags &= ~FormFlags.BasicSuspendDown;
             }
             else
             {
@@ -827,11 +828,11 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
 
             if (value == false)
             {
-                if (shapeFlags == FormFlags.None || shapeFlags == FormFlags.SuspendUp)
+                if (shapeFlags == FormFlags.None || shapeFlags == FormFlags.BasicSuspendUp)
                 {
                     if (!drawingAttribute.DoDelete)
                     {
-                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormShape);
+                        this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ShapeAttribute);
                         return;
                     }
                 }
@@ -938,7 +939,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
     /// </summary>
     public void GsChanged(EventArgs<DrawingAttributeKind> eventArgs)
     {
-        if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.FormShape,
+        if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.ShapeAttribute,
                 out var drawingAttribute))
         {
             // If the stored value has another type, the toggles keep their previous values instead
@@ -946,16 +947,16 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             if (drawingAttribute is IDrawingAttributeFormNeedleData dawingAttributeFormNeedleData)
             {
                 this.FormFlags = dawingAttributeFormNeedleData.FormFlags;
-                this.isAlignLeftChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.DockingLeft) != 0;
-                this.isAlignRightChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.DockingRight) != 0;
-                this.isSuspendTopChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.SuspendUp) != 0;
-                this.isSuspendBottomChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.SuspendDown) != 0;
-                this.isSeparateChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.Separation) != 0;
-                this.isGoreChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.Gore) != 0;
+                this.isAlignLeftChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicDockingLeft) != 0;
+                this.isAlignRightChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicDockingRight) != 0;
+                this.isSuspendTopChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicSuspendUp) != 0;
+                this.isSuspendBottomChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicSuspendDown) != 0;
+                this.isSeparateChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicSeparation) != 0;
+                this.isGoreChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicGore) != 0;
                 this.isKnitThroughNeckLeftChecked =
-                    (dawingAttributeFormNeedleData.FormFlags & FormFlags.KnitThroughNeckLeft) != 0;
+                    (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicKnitThroughNeckLeft) != 0;
                 this.isKnitThroughNeckRightChecked =
-                    (dawingAttributeFormNeedleData.FormFlags & FormFlags.KnitThroughNeckRight) != 0;
+                    (dawingAttributeFormNeedleData.FormFlags & FormFlags.BasicKnitThroughNeckRight) != 0;
                 this.isDeleteChecked = dawingAttributeFormNeedleData.DoDelete;
                 // DoDelete maps to the delete toggle directly and not to a flag bit.
                 this.isFadeoutChecked = (dawingAttributeFormNeedleData.FormFlags & FormFlags.Fadeout) != 0;
@@ -985,7 +986,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
         // A missing inside/outside attribute clears both toggles, and a value of a different type
         // leaves them unchanged.
         if (this.globalStatus.DrawingAttributes
-            .TryGetValue<object>(DrawingAttributeKind.FormInsideOutside, out var insideOutsideDrawingAttribute))
+            .TryGetValue<object>(DrawingAttributeKind.InsideOutsideForm, out var insideOutsideDrawingAttribute))
         {
             if (insideOutsideDrawingAttribute is IDrawingAttributeInsideOutsideForm insideOutsideForm)
             {
@@ -1018,7 +1019,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
             this.isFormBorderColor = false;
         }
 
-        if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.FormMarks,
+        if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.FormMark,
                 out var formMarksDrawingAttribute))
         {
             this.isFormMarks = true;
@@ -1174,7 +1175,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
         // instance and the new flag replaces the previous combination.
         if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
         {
-            if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.FormShape,
+            if (this.globalStatus.DrawingAttributes.TryGetValue<object>(DrawingAttributeKind.ShapeAttribute,
                     out var drawingAttribute))
             {
                 // If the stored FormShape value is not an IDrawingAttributeFormNeedleData, a fresh
@@ -1221,7 +1222,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
     {
         if (tableItemFormMarksViewModel != null)
         {
-            this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMarks,
+            this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMark,
                 tableItemFormMarksViewModel.DataItem);
             this.CurrentSelectedFormMarksDataItem = tableItemFormMarksViewModel.DataItem;
         }
@@ -1275,7 +1276,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
         {
             if (this.CurrentSelectedFormMarksDataItem != null)
             {
-                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMarks,
+                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMark,
                     this.CurrentSelectedFormMarksDataItem);
             }
             else
@@ -1290,7 +1291,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
                 if (firstFormMarks != null)
                 {
                     this.CurrentSelectedFormMarksDataItem = firstFormMarks.DataItem;
-                    this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMarks,
+                    this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormMark,
                         this.CurrentSelectedFormMarksDataItem);
                 }
                 else
@@ -1302,7 +1303,7 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
         }
         else
         {
-            this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormMarks);
+            this.globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.FormMark);
         }
     }
 
@@ -1315,6 +1316,6 @@ public class ShapeAttributeSymbolsViewModel : ToolWindowContentViewModelBase
 
         // Adding raises the Changed event, which ends in GsChanged and rewrites every backing
         // field from the stored state.
-        this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.FormShape, drawingAttributeForm);
+        this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeForm);
     }
 }

@@ -112,8 +112,8 @@ namespace Phx.Components.UI.VmControls.Common.Web
 
         public void Navigate2Message(IEvidenceMessageData message)
         {
-            if (message.ShortSign != EvidenceIndex.EvidenceKEXMarkerMessage &&
-                message.ShortSign != EvidenceIndex.EvidenceOptEditInf)
+            if (true /* message.ShortSign != EvidenceIndex.EvidenceKEXMarkerMessage &&
+                message.ShortSign != EvidenceIndex.EvidenceOptEditInf - other version: EvidenceMessageKind holds no marker or optional-edit kinds */)
             {
                 // The help code is the short-sign value plus the message code. Marker and
                 // optional-edit messages have no help page.

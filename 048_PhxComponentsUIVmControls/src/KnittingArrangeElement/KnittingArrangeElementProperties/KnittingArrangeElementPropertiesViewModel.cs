@@ -575,7 +575,7 @@ namespace Phx.Components.UI.VmControls.KnittingArrangeElement.KnittingArrangeEle
                     this.OnPropertyChanged(() => this.Description);
                     break;
                 }
-                case ModuleArrangementMetaDataProperties.ColorChanged:
+                case ModuleArrangementMetaDataProperties.Color:
                 {
                     this.OnPropertyChanged(() => this.ModuleArrangementColor);
                     break;
@@ -636,8 +636,8 @@ namespace Phx.Components.UI.VmControls.KnittingArrangeElement.KnittingArrangeEle
                 return;
             }
 
-            // Only custom messages refresh the row and needle counts.
-            if (e.Argument.Kind == StateDataChangedKind.CustomMessage)
+            // Only size changes refresh the row and needle counts.
+            if (e.Argument.Kind == StateDataChangedMessage.ChangeKind.SizeChanged)
             {
                 this.OnPropertyChanged(() => this.Rows);
                 this.OnPropertyChanged(() => this.Needles);

@@ -15,6 +15,9 @@ namespace Phx.Components.UI.VmControls.Pattern.PatternManagement
     [HelpTopic( HelpTopicId.PatternManagement )]
     public class PatternManagementViewModel : ToolWindowContentViewModelBase, IHotkeyConfigurationOrderManagementViewModel
     {
+        private bool isGroupManagementShown;
+        private bool isOrderManagementShown;
+
         public PatternManagementViewModel( IPatternCollectionViewModel patternCollectionViewModel )
         {
             PatternCollectionViewModel = patternCollectionViewModel;

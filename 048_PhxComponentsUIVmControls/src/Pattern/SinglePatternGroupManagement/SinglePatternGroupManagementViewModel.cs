@@ -195,9 +195,9 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
     /// Order selection requires orders, that a new pattern is not possible (two or more orders),
     /// and a project kind other than Kw. The Kw case has its own property below.
     /// </summary>
-    public bool OrderSelectionPossible => this.IsWorkingWithOrders && !this.IsNewPatternPossible && this.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Kw;
+    public bool OrderSelectionPossible => this.IsWorkingWithOrders && !this.IsNewPatternPossible && this.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.PatternKw;
 
-    public bool OrderSelectionKwPossible => this.IsWorkingWithOrders && !this.IsNewPatternPossible && this.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Kw;
+    public bool OrderSelectionKwPossible => this.IsWorkingWithOrders && !this.IsNewPatternPossible && this.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw;
 
     /// <summary>
     /// These raised names cover the derived flags that depend on the group and order modes.
@@ -224,10 +224,10 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
     public IShapeCollectionViewModel ShapeCollectionViewModel { get; }
 
     /// <summary>
-    /// MC jacquard mode comes from the shared inter-process setting and is always off for Md
-    /// projects.
+    /// MC jacquard mode comes from the shared inter-process setting (the Md exception is another
+    /// product line's project kind).
     /// </summary>
-    public bool UseMcJacquardMode => this.InterProcessData.GetUseMcJacquardMode() && this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Md;
+    public bool UseMcJacquardMode => this.InterProcessData.GetUseMcJacquardMode() && true /* this.ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Md - other product line: no Md projects here */;
 
     public bool MultipleSinglePatternsSelected
     {
@@ -614,7 +614,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       instance.AlreadyUsedNames = (IEnumerable<string>) list;
       (instance as IDialogBase).Topmost = true;
       (instance as IDialogBase).DoModal((Window) null, true);
-      if ((instance as IDialogBase).ExitState != DialogExitState.Confirmed)
+      if ((instance as IDialogBase).ExitState != DialogExitState.OK)
         return;
       ITableItemRefSinglePatternGroup duplicateGroup = DependencyInjectionFactory.GetInstance<IOrderManagement>().DuplicateGroup(this.PatternCollectionViewModel.PatternCollection, groupWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
       duplicateGroup.Name = instance.NameForCreation;

@@ -159,7 +159,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement {
 
 		private void OnSinglePatternDataCollectionChanged(object sender, System.EventArgs<SinglePatternsChangeType, ISinglePatternData> e) {
 			switch (e.FirstArgument) {
-				case SinglePatternsChangeType.SortIndexChanged:
+				case SinglePatternsChangeType.Moved:
 					// The moved pattern may now sit in any order, so every order is searched for
 					// its wrapper.
 					var movedItem = this.ParentViewModel.PatternCollectionViewModel.GetSinglePatternViewModel(e.SecondArgument);

@@ -192,11 +192,11 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement
         }
 
         /// <summary>
-        /// Mc-Jacquard mode applies only when the interprocess flag is set and the project kind is
-        /// not Arline3Sectional.
+        /// Mc-Jacquard mode applies when the interprocess flag is set (the Arline3Sectional
+        /// exception is another product line's project kind).
         /// </summary>
         public bool UseMcJacquardMode =>
-            InterProcessData.GetUseMcJacquardMode() && ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Arline3Sectional;
+            InterProcessData.GetUseMcJacquardMode() && true /* ParentViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Arline3Sectional - other product line: no such project kind here */;
 
         #endregion
 
@@ -418,7 +418,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement
             // Only drops that modify the collection renumber the orders; plain adds and removes
             // from the order collection keep their stored sort indices. Renumbering starts at 1
             // and follows the current order of OrderItems, so three orders become 1, 2, 3.
-            if (DragDrop.IsModifyCollectionWhileDrop)
+            if (GongSolutions.Wpf.DragDrop.DragDrop.IsModifyCollectionWhileDrop)
             {
                 // All sort index writes for one drop are grouped in a single transaction under
                 // TransactionId.SortOrders.
@@ -602,7 +602,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement
         private void InitializeOrderCommands()
         {
             CreateOrderCommand = new ActionRibbonCommand(OnCreateOrderCommandExecute) { LabelTranslationKey = "RegionManagementDialog_CreateOrder", ImageSourceSmallKey = "NewOrder16" };
-            DuplicateOrderCommand = new ActionRibbonCommand<OrderWrapperViewModel>(OnDuplicateOrderCommandExecute, executeWithNullParameter: true) { LabelTranslationKey = "RegionManagementDialog_DuplicateOrder" };
+            DuplicateOrderCommand = new ActionRibbonCommand<OrderWrapperViewModel>(OnDuplicateOrderCommandExecute /* executeWithNullParameter: true - runs with a null parameter anyway (no can-execute check) */) { LabelTranslationKey = "RegionManagementDialog_DuplicateOrder" };
             // The true argument lets the command run with a null parameter.
             RemoveOrderCommand = new ActionRibbonCommand<OrderWrapperViewModel>(OnRemoveOrderCommandExecute, OnRemoveOrderCommandCanExecute, true)
             {

@@ -293,7 +293,7 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
             }
 
             // Only geometry changes affect the needle and row counts; other kinds are ignored.
-            if (e.Argument.Kind == StateDataChangedMessage.GeometryChanged)
+            if (e.Argument.Kind == StateDataChangedMessage.ChangeKind.SizeChanged)
             {
                 OnPropertyChanged(() => Rows);
                 OnPropertyChanged(() => Needles);
@@ -327,7 +327,7 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
             }
         }
 
-        public System.Windows.Media.Color PatternElementColor => (System.Windows.Media.Color)patternElementMetaData.Color;
+        public System.Windows.Media.Color PatternElementColor => patternElementMetaData.Color.Color;
 
         public void UpdateThumbnail()
         {
@@ -416,10 +416,10 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
         {
             switch (e.Argument)
             {
-                case PatternElementMetaDataProperties.Id:
-                    // An Id change is answered by refreshing Name.
-                    OnPropertyChanged(() => Name);
-                    break;
+                // case PatternElementMetaDataProperties.Id: (other version: the meta data reports no Id change here)
+                    // // An Id change is answered by refreshing Name.
+                    // OnPropertyChanged(() => Name);
+                    // break;
                 case PatternElementMetaDataProperties.Color:
                     OnPropertyChanged(() => PatternElementColor);
                     break;
@@ -460,7 +460,7 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
                         Title = Translation[nameof(Translation.NotSupportedImageFormatImageImportMessage)].ToString(),
                         Text = Translation[nameof(Translation.ImageImport_MessageBoxText_NotSupportedImageFormat)].ToString(),
                         Image = MessageBoxMessageImage.Error
-                    }, order: nameof(BrowseThumbnail));
+                    }, propertyName: nameof(BrowseThumbnail));
                 }
             }
         }
