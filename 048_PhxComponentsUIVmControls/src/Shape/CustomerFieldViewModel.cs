@@ -64,7 +64,7 @@ public class CustomerFieldViewModel : ViewModelBase
             {
                 // Rename runs before the backing field changes, so the current name is still the
                 // old key; reversing these lines would pass the new name twice.
-                this.ShapeCollectionViewModel.GradingDataViewModel.GradingDefinitionViewModel.GradingDefinition.RenameCustomerField(this.FieldName, value);
+                this.ShapeCollectionViewModel.GradingDataViewModel.GradingDefinitionViewModel.GradingDefinitionData.RenameCustomerField(this.FieldName, value);
                 this.fieldName = value;
 
                 this.OnAutoPropertyChanged(nameof(this.FieldName));
@@ -83,7 +83,7 @@ public class CustomerFieldViewModel : ViewModelBase
                 this.value = value;
                 // Runs after the backing field is updated, so the getter returns the new value
                 // under the current name.
-                this.ShapeCollectionViewModel.GradingDataViewModel.GradingDefinitionViewModel.GradingDefinition.SetCustomerField(this.FieldName, this.Value);
+                this.ShapeCollectionViewModel.GradingDataViewModel.GradingDefinitionViewModel.GradingDefinitionData.SetCustomerField(this.FieldName, this.Value);
                 this.OnAutoPropertyChanged(nameof(this.Value));
             }
         }

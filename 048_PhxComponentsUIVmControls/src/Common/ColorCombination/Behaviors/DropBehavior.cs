@@ -16,8 +16,8 @@ namespace Phx.Components.UI.VmControls.Common.ColorCombination.Behaviors
         /// </summary>
         readonly List<RepositoryItemType> allowedDropTypes = new List<RepositoryItemType>
         {
-            RepositoryItemType.Jacquard,
-            RepositoryItemType.Pattern
+            // RepositoryItemType.Jacquard, (other version: the repository holds no jacquards or patterns here)
+            // RepositoryItemType.Pattern (other version)
         };
 
         /// <summary>

@@ -87,8 +87,8 @@ public class DropHandler
         // uncoloured and is rejected. Other kinds always pass this check.
         var notValid = yarnKey.Kind switch
         {
-            YarnElementKind.Actom => yarnKey.ColorVariant == -1,
-            YarnElementKind.OpticFilamentCombination => yarnKey.ColorVariant == -2,
+            // YarnElementKind.Actom => yarnKey.ColorVariant == -1, (other version: YarnElementKind holds no Actom or optic filament kinds)
+            // YarnElementKind.OpticFilamentCombination => yarnKey.ColorVariant == -2, (other version)
             _ => false,
         };
 
