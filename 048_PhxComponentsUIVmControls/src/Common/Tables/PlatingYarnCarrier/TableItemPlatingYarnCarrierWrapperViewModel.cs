@@ -702,42 +702,42 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingYarnCarrier
 							.FirstOrDefault(itm => itm.Key.Equals(this.TableItemPlatingYarnCarrierViewModel.PlatingColorKey));
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor1VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor1Key:
 					{
 						this.OnPropertyChanged(() => this.Slot1ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor2VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor2Key:
 					{
 						this.OnPropertyChanged(() => this.Slot2ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor3VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor3Key:
 					{
 						this.OnPropertyChanged(() => this.Slot3ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor4VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor4Key:
 					{
 						this.OnPropertyChanged(() => this.Slot4ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor5VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor5Key:
 					{
 						this.OnPropertyChanged(() => this.Slot5ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor6VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor6Key:
 					{
 						this.OnPropertyChanged(() => this.Slot6ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor7VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor7Key:
 					{
 						this.OnPropertyChanged(() => this.Slot7ToolTip);
 						break;
 					}
-					case TableItemRefPlatingYarnCarrierProperties.YarnCarrierColor8VM:
+					case TableItemRefPlatingYarnCarrierProperties.YcColor8Key:
 					{
 						this.OnPropertyChanged(() => this.Slot8ToolTip);
 						break;

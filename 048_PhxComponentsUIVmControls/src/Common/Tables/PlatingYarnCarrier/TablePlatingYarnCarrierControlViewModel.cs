@@ -146,7 +146,7 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
                 // Re-picking the colour a slot already has would otherwise open a transaction with
                 // no real change.
                 if (!oldKey.Equals(newKey)) {
-                    TransactionManagerHelper.UseTransaction((TransactionId) OperationCode.TablePlatingYarnCarrier_UpdateColorValue,
+                    TransactionManagerHelper.UseTransaction(TransactionId.YarnCarrierColorTablesEditModelChange,
                         () => {
                             // ChangeYcForPlatingColor receives the old key, so it runs before the
                             // slot property is overwritten with newKey.
@@ -302,7 +302,7 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
         IgnoreGlobalStatusChange = true;
 
         if (wrapperItem.TableItemPlatingYarnCarrierViewModel != null) {
-            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.PlatingYarnCarrierColor, wrapperItem.TableItemPlatingYarnCarrierViewModel.TableItemColorViewModel.DataItem);
+            GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Color, wrapperItem.TableItemPlatingYarnCarrierViewModel.TableItemColorViewModel.DataItem);
         }
 
         SyncGlobalStatusToItems();
@@ -749,7 +749,7 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
     /// array is used because each removal changes InternalItems.
     /// </summary>
     private void OnRemoveAllUnusedItemsCommandExecute() {
-        using TransactionUnit _ = new TransactionUnit((TransactionId)OperationCode.TablePlatingYarnCarrier_RemoveItem, true);
+        using TransactionUnit _ = new TransactionUnit(TransactionId.Table_PlatingColor_DeleteUnusedItem, true);
         while (OnRemoveAllUnusedItemsCommandCanExecute(null)) {
             foreach (TableItemPlatingYarnCarrierWrapperViewModel item in InternalItems.Where(itm => itm.IsPlatingYarnCarrierItem && !itm.TableItemPlatingYarnCarrierViewModel.IsReferenced).ToArray()) {
                 OnRemoveItemCommandExecute(new[] {item});
@@ -780,7 +780,7 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
     private void OnRemoveItemCommandExecute(IEnumerable parameter) {
         List<TableItemPlatingYarnCarrierWrapperViewModel> list = parameter.OfType<TableItemPlatingYarnCarrierWrapperViewModel>().ToList();
 
-        using TransactionUnit _ = new TransactionUnit((TransactionId)OperationCode.TablePlatingYarnCarrier_RemoveItem, true);
+        using TransactionUnit _ = new TransactionUnit(TransactionId.Table_PlatingColor_DeleteUnusedItem, true);
 
         // Iterates over a copy because RemoveItem raises collection events that change
         // InternalItems during the loop.

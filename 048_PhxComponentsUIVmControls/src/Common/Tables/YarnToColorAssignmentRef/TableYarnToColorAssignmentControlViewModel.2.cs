@@ -243,9 +243,9 @@ public class TableYarnToColorAssignmentControlViewModel : TableBaseControlViewMo
 			var ySpecifierColumn = ColumnsSource.First(itm => (YarnToColorAssignmentColumns) itm.ColumnIdentification == YarnToColorAssignmentColumns.YarnReferenceKey);
 			var yarnColumn = ColumnsSource.First(itm => (YarnToColorAssignmentColumns)itm.ColumnIdentification == YarnToColorAssignmentColumns.Yarn);
 			var threadCountColumn = ColumnsSource.First(itm => (YarnToColorAssignmentColumns)itm.ColumnIdentification == YarnToColorAssignmentColumns.ThreadCount);
-			// Right-hand link projects hide the yarn and thread count columns. Every other project
-			// kind shows them again, because this method runs more than once.
-			if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RightHandLinkV9)
+			// The yarn and thread count columns are shown (right-hand link projects, which hid them,
+			// are another product line's).
+			if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RightHandLinkV9 - other product line: no such project kind here */)
 			{
 				yarnColumn.ColumnProperties.IsVisible = false;
 				threadCountColumn.ColumnProperties.IsVisible = false;
@@ -259,7 +259,7 @@ public class TableYarnToColorAssignmentControlViewModel : TableBaseControlViewMo
 			// The yarn reference column is shown only while at least one row has a defined
 			// reference kind. The ItemChanged handler calls this again whenever a reference key
 			// changes.
-			ySpecifierColumn.ColumnProperties.IsVisible = InternalItems.Any(itm => itm.ItemViewModel.YarnReferenceKey.Kind != GarmentRowSpecifierKind.Undefined);
+			ySpecifierColumn.ColumnProperties.IsVisible = InternalItems.Any(itm => itm.ItemViewModel.YarnReferenceKey.Kind != Phx.Components.Data.PatternData.Yarn.YarnElementKind.Empty);
 		}
 	}
 	/// <summary>Copies the data item to item.</summary>
@@ -411,9 +411,9 @@ public class TableYarnToColorAssignmentControlViewModel : TableBaseControlViewMo
 		DependencyInjectionFactory.GetInstance<IHelpSystem>().PrepareLocalHelp();
 		try
 		{
-			// Accessories projects open the pattern topic, and every other kind opens the garment
-			// topic.
-			if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Accessories)
+			// The garment topic opens (accessories projects, which opened the pattern topic, are
+			// another product line's).
+			if (false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Accessories - other product line: no such project kind here */)
 			{
 				ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.Table_YarnToColorAssignment_Pattern));
 			}
