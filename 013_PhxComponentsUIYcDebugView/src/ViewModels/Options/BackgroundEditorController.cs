@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.FabricView.Common.Resources;
+using Phx.Components.UI.YcView.Common.Resources;
 
 namespace Phx.Components.UI.YcDebugView.ViewModels.Options
 {

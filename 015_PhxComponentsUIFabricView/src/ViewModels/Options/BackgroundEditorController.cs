@@ -10,6 +10,7 @@ using Phx.Components.Native.Types;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Interfaces;
 using Phx.Components.UI.FabricView.Common.Resources;
+using BackgroundEditorWindow = Phx.Components.UI.YcView.Common.Resources.BackgroundEditorWindow;
 using Phx.Components.UI.RasterViews.Interactivity;
 using Phx.Components.UI.WindowSystem.Service;
 using Phx.Components.UI.WindowSystem.ValueTypes;
