@@ -164,14 +164,15 @@ namespace Phx.Components.UI.YcView.ViewModels {
         }
 
         private void OnYcOptionViewModelChanged(object sender, EventArgs<RasterViewYarnCarrierOptionProperties> e) {
-            // Background changes need a full redraw and return at once; the ruler only refreshes
-            // the collapsed rows; any other property is ignored here.
+            // The collapsed rows option refreshes the collapsed rows; any other property is ignored
+            // here.
             switch (e.Argument) {
-                case RasterViewYarnCarrierOptionProperties.ShowBackground:
-                case RasterViewYarnCarrierOptionProperties.Background:
-                    UpdateDisplayMode();
-                    return;
-                case RasterViewYarnCarrierOptionProperties.ShowRuler:
+                // (other version: the yarn carrier view options hold no background)
+                // case RasterViewYarnCarrierOptionProperties.ShowBackground:
+                // case RasterViewYarnCarrierOptionProperties.Background:
+                    // UpdateDisplayMode();
+                    // return;
+                case RasterViewYarnCarrierOptionProperties.ShowCollapsedPatternRows:
                     YcViewViewModel.UpdateService.UpdateShowCollapsedPatternRows();
                     break;
             }

@@ -78,8 +78,8 @@ namespace Phx.Components.UI.YcView.ViewModels
             YcViewViewModel.YcViewCpp.UpdateAll(YcViewViewModel.StateData, currentViewData, knitOutInputData,
                 singlePatternAreas);
             IsOutOfDate = false;
-            YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache();
-            YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache();
+            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (other version: no class here holds the tool tip model)
+            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (other version)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
             YcViewViewModel.DirectXWrapperOverviewBitmap.InvalidateAll();
             YcViewViewModel.TransformationHandler.InvalidateAll();
@@ -411,7 +411,7 @@ namespace Phx.Components.UI.YcView.ViewModels
             CreateInputData();
             YcViewViewModel.YcViewCpp.UpdateAll(YcViewViewModel.StateData, currentViewData, knitOutInputData, singlePatternAreas);
             YcViewViewModel.SelectionService.UpdateHighlightYarnAreas();
-            YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache();
+            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (other version: no class here holds the tool tip model)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
             YcViewViewModel.DirectXWrapperOverviewBitmap.InvalidateAll();
             YcViewViewModel.TransformationHandler.InvalidateAll();
@@ -473,7 +473,7 @@ namespace Phx.Components.UI.YcView.ViewModels
         {
             GenerateKnitOutData();
             YcViewViewModel.YcViewCpp.UpdateKnitOut(knitOutInputData);
-            YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache();
+            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (other version)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
         }
 
@@ -521,10 +521,10 @@ namespace Phx.Components.UI.YcView.ViewModels
         private void OnTableYcItemSubTechnicChanged(object sender, EventArgs<ITechnicYarnDataViewModel, TableItemRefTechnicColorProperties> e)
         {
             var property = e.SecondArgument;
-            if (property == TableItemRefTechnicColorProperties.ColorIsActive ||
+            if (false /* property == TableItemRefTechnicColorProperties.ColorIsActive ||
                 property == TableItemRefTechnicColorProperties.DesignColorKey ||
                 property == TableItemRefTechnicColorProperties.EvidenceMessages ||
-                property == TableItemRefTechnicColorProperties.Priority)
+                property == TableItemRefTechnicColorProperties.Priority (other version: the technic colour raises none of these) */)
             {
                 isUpdateNeeded = true;
             }
@@ -548,11 +548,12 @@ namespace Phx.Components.UI.YcView.ViewModels
 
             switch (property)
             {
-                case TableItemRefYcProperties.ColorKey:
-                case TableItemRefYcProperties.EvidenceMessages:
-                case TableItemRefYcProperties.Orders:
-                case TableItemRefYcProperties.YcColorIsActive:
-                    break;
+                // (other version: the yarn carrier item raises none of these)
+                // case TableItemRefYcProperties.ColorKey:
+                // case TableItemRefYcProperties.EvidenceMessages:
+                // case TableItemRefYcProperties.Orders:
+                // case TableItemRefYcProperties.YcColorIsActive:
+                    // break;
             }
         }
 
@@ -569,9 +570,9 @@ namespace Phx.Components.UI.YcView.ViewModels
             // Only these needle data kinds mark an update as needed; other changes do not rebuild
             // the view.
             if (e.Argument.ChangedNeedleData.Any(needleDataKind =>
-                    needleDataKind == NeedleDataKind.ReverseKnitting
+                    false /* needleDataKind == NeedleDataKind.ReverseKnitting
                     || needleDataKind == NeedleDataKind.EnterRef
-                    || needleDataKind == NeedleDataKind.TransferRef))
+                    || needleDataKind == NeedleDataKind.TransferRef (other version: NeedleDataKind holds none of them) */))
             {
                 isUpdateNeeded = true;
             }
@@ -619,7 +620,7 @@ namespace Phx.Components.UI.YcView.ViewModels
             object sender,
             EventArgs<ITableItemColorViewModel, TableItemRefColorProperties> e)
         {
-            if (e.SecondArgument == TableItemRefColorProperties.DesignColorKey)
+            if (e.SecondArgument == TableItemRefColorProperties.ItemColor)
             {
                 UpdateColor(e.FirstArgument.DataItem);
             }
@@ -632,8 +633,8 @@ namespace Phx.Components.UI.YcView.ViewModels
         private void SetShowCollapsedPatternRows()
         {
             var viewModeFlag = YcViewViewModel.OptionViewModel.YcOptionViewModel.ShowCollapsedPatternRows
-                ? IAllRegionsRecolor.ViewMode.ShowCollapsedRows
-                : IAllRegionsRecolor.ViewMode.CollapsedRowsAreInvisible;
+                ? IAllRegionsRecolor.ViewMode.Expanded
+                : IAllRegionsRecolor.ViewMode.Collapsed;
 
             YcViewViewModel.UpdateRecolorSlimStateService.AllRegionsRecolor.SetViewMode(viewModeFlag);
         }

@@ -88,7 +88,7 @@ namespace Phx.Components.UI.YcView.ViewModels
             }
             UpdateService.Init();
             MouseOverStateDataViewModel = new MouseOverStateDataViewModel(this);
-            ToolTipViewModel = new ToolTipViewModel(this);
+            // ToolTipViewModel = new ToolTipViewModel(this); (other version: no class here holds the tool tip model)
 
             ForceRenderCommand = new ActionCommand(OnForceRenderCommandExecute);
             ShowTooltipNeedleDataCommand =new ActionRibbonCommand(OnShowTooltipNeedleDataExecute) {LabelTranslationKey = "SymbolView_ContextMenu_NeedleAreaShowNdTooltip", HotKey = HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.ViewLeftClickNdInformationSelectOne, typeof(IHotkeyConfigurationDrawingView))};
@@ -203,7 +203,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 		public DropHandler DropHandler { get; }
 
 		public MouseOverStateDataViewModel MouseOverStateDataViewModel { get; }
-		public ToolTipViewModel ToolTipViewModel { get; }
+		// public ToolTipViewModel ToolTipViewModel { get; } (other version)
 
 		/// <summary>
 		/// Index -1 marks "nothing under the mouse"; GetMouseOverStatePosition accepts only Index
@@ -531,7 +531,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 			var stateDataPosition = new Data.Position<int>(MouseOverInformation.Position_Column, MouseOverInformation.Position_Row);
 			var updateMouseOverSettings = MouseOverStateDataViewModel.UpdateAfterMouseMoveYPosition(stateDataPosition, Key16.Empty);
 			return updateMouseOverSettings |
-				ToolTipViewModel.UpdateAfterMouseMove(stateDataPosition);
+				false /* ToolTipViewModel.UpdateAfterMouseMove(stateDataPosition) (other version) */;
 		}
 
 		public void OnActivated()
