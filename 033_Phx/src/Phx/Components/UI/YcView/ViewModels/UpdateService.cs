@@ -68,8 +68,8 @@ namespace Phx.Components.UI.YcView.ViewModels
         }
 
         /// <summary>
-        /// Rebuilds all input data and passes it to the native view, then rebuilds tooltip caches
-        /// and invalidates both views and transformations. It also clears pending update and
+        /// Rebuilds all input data and passes it to the native view, then invalidates both views
+        /// and transformations. It also clears pending update and
         /// out-of-date flags.
         /// </summary>
         public void UpdateAll()
@@ -78,8 +78,8 @@ namespace Phx.Components.UI.YcView.ViewModels
             YcViewViewModel.YcViewCpp.UpdateAll(YcViewViewModel.StateData, currentViewData, knitOutInputData,
                 singlePatternAreas);
             IsOutOfDate = false;
-            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (other version: no class here holds the tool tip model)
-            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (other version)
+            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (ToolTipViewModel is declared nowhere; no code shows what it caches or shows)
+            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (ToolTipViewModel is declared nowhere)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
             YcViewViewModel.DirectXWrapperOverviewBitmap.InvalidateAll();
             YcViewViewModel.TransformationHandler.InvalidateAll();
@@ -411,7 +411,7 @@ namespace Phx.Components.UI.YcView.ViewModels
             CreateInputData();
             YcViewViewModel.YcViewCpp.UpdateAll(YcViewViewModel.StateData, currentViewData, knitOutInputData, singlePatternAreas);
             YcViewViewModel.SelectionService.UpdateHighlightYarnAreas();
-            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (other version: no class here holds the tool tip model)
+            // YcViewViewModel.ToolTipViewModel.GenerateYarnAreaToolTipCache(); (ToolTipViewModel is declared nowhere; no code shows what it caches or shows)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
             YcViewViewModel.DirectXWrapperOverviewBitmap.InvalidateAll();
             YcViewViewModel.TransformationHandler.InvalidateAll();
@@ -473,7 +473,7 @@ namespace Phx.Components.UI.YcView.ViewModels
         {
             GenerateKnitOutData();
             YcViewViewModel.YcViewCpp.UpdateKnitOut(knitOutInputData);
-            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (other version)
+            // YcViewViewModel.ToolTipViewModel.GenerateKnitOutToolTipCache(); (ToolTipViewModel is declared nowhere)
             YcViewViewModel.DirectXWrapper.InvalidateAll();
         }
 

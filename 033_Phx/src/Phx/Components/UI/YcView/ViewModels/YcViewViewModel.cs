@@ -88,7 +88,7 @@ namespace Phx.Components.UI.YcView.ViewModels
             }
             UpdateService.Init();
             MouseOverStateDataViewModel = new MouseOverStateDataViewModel(this);
-            // ToolTipViewModel = new ToolTipViewModel(this); (other version: no class here holds the tool tip model)
+            // ToolTipViewModel = new ToolTipViewModel(this); (ToolTipViewModel is declared nowhere; no code shows what it caches or shows)
 
             ForceRenderCommand = new ActionCommand(OnForceRenderCommandExecute);
             ShowTooltipNeedleDataCommand =new ActionRibbonCommand(OnShowTooltipNeedleDataExecute) {LabelTranslationKey = "SymbolView_ContextMenu_NeedleAreaShowNdTooltip", HotKey = HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.ViewLeftClickNdInformationSelectOne, typeof(IHotkeyConfigurationDrawingView))};
@@ -203,7 +203,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 		public DropHandler DropHandler { get; }
 
 		public MouseOverStateDataViewModel MouseOverStateDataViewModel { get; }
-		// public ToolTipViewModel ToolTipViewModel { get; } (other version)
+		// public ToolTipViewModel ToolTipViewModel { get; } (declared nowhere; no code shows what it caches or shows)
 
 		/// <summary>
 		/// Index -1 marks "nothing under the mouse"; GetMouseOverStatePosition accepts only Index
@@ -523,15 +523,14 @@ namespace Phx.Components.UI.YcView.ViewModels
 		}
 
 		/// <summary>
-		/// Single | instead of || so the tooltip model is updated even when the mouse-over update
-		/// already reported a change.
+		/// The tool tip model's term reads false: its class is declared nowhere.
 		/// </summary>
 		internal bool UpdateMouseOverState()
 		{
 			var stateDataPosition = new Data.Position<int>(MouseOverInformation.Position_Column, MouseOverInformation.Position_Row);
 			var updateMouseOverSettings = MouseOverStateDataViewModel.UpdateAfterMouseMoveYPosition(stateDataPosition, Key16.Empty);
 			return updateMouseOverSettings |
-				false /* ToolTipViewModel.UpdateAfterMouseMove(stateDataPosition) (other version) */;
+				false /* ToolTipViewModel.UpdateAfterMouseMove(stateDataPosition) (ToolTipViewModel is declared nowhere) */;
 		}
 
 		public void OnActivated()
