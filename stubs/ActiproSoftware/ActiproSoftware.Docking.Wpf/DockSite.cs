@@ -65,7 +65,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public ObservableCollection<DocumentWindow> DocumentWindows { get; } = new ObservableCollection<DocumentWindow>();
 
         /// <summary>The open document windows.</summary>
-        public IEnumerable<DocumentWindow> Documents => DocumentWindows.Where(w => w.IsOpen);
+        public IReadOnlyList<DocumentWindow> Documents => DocumentWindows.Where(w => w.IsOpen).ToList();
 
         /// <summary>The document window that was active last.</summary>
         public DocumentWindow PrimaryDocument => Documents.OrderByDescending(w => w.LastActiveDateTime).FirstOrDefault();
@@ -79,8 +79,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
             set => SetValue(ToolItemsSourceProperty, value);
         }
 
-        /// <summary>Floating windows; the stand-in shows every window inside the dock site, so there are none.</summary>
-        public IEnumerable<Window> FloatingDockHosts => Enumerable.Empty<Window>();
+        /// <summary>The hosts of floating windows; the stand-in shows every window inside the dock site, so there are none.</summary>
+        public IReadOnlyList<FloatingDockHost> FloatingDockHosts => Array.Empty<FloatingDockHost>();
 
         public event EventHandler<DockingMenuEventArgs> MenuOpening
         {
@@ -309,6 +309,29 @@ namespace ActiproSoftware.Windows.Controls.Docking
     /// <summary>The host in a workspace that shows the active document window.</summary>
     public class TabbedMdiHost : ContentControl
     {
+        /// <summary>The document windows the host shows (the one in its content here).</summary>
+        public IEnumerable<DocumentWindow> GetDocuments()
+        {
+            if (Content is DocumentWindow document)
+            {
+                yield return document;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The host of a floating window (its child: a tool window container, or the MDI host of
+    /// floating documents), placed in a window of its own.
+    /// </summary>
+    public class FloatingDockHost : Decorator
+    {
+        /// <summary>The MDI host when the floating window holds documents, else null.</summary>
+        public TabbedMdiHost MdiHost => Child as TabbedMdiHost;
+    }
+
+    /// <summary>The tab of a docking window in its container.</summary>
+    public class AdvancedTabItem : TabItem
+    {
     }
 
     public class DockingMenuEventArgs : RoutedEventArgs
@@ -328,6 +351,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
     public class ToolWindowContainer : TabControl
     {
         public IList<DockingWindow> Windows => Items.OfType<DockingWindow>().ToList();
+
+        public ToolWindow SelectedToolWindow => SelectedItem as ToolWindow;
 
         public DockingWindow SelectedWindow => SelectedItem as DockingWindow;
     }

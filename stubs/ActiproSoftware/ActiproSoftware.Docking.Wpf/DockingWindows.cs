@@ -120,8 +120,10 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public bool CanMoveToNewVerticalContainer => false;
 
-        public void MoveToNextContainer()
+        /// <summary>Moves the window into the next container; false when there is none (always here).</summary>
+        public bool MoveToNextContainer()
         {
+            return false;
         }
 
         public void MoveToPreviousContainer()
@@ -233,6 +235,12 @@ namespace ActiproSoftware.Windows.Controls.Docking
         {
             DockSite = dockSite;
             dockSite?.ToolWindows.Add(this);
+        }
+
+        /// <summary>Docks the window back at its last docked side.</summary>
+        public void Dock()
+        {
+            Dock(DockSite, DockedSide);
         }
 
         /// <summary>Docks the window to a side of the target (the dock site or another window).</summary>
