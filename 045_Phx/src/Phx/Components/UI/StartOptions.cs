@@ -273,6 +273,30 @@ namespace Phx.Components.UI
         /// </summary>
         OpenGradingShape,
 
+        /// <summary>
+        /// open the given line shape file to make a grading pattern of it, the instance ends when
+        /// that is set (the line shape ribbon's grading conversion) / syntax: "file" -OpenShapeAsGradingRuleAndExitWhenSet
+        /// </summary>
+        OpenShapeAsGradingRuleAndExitWhenSet,
+
+        /// <summary>
+        /// as OpenShapeAsGradingRuleAndExitWhenSet, for a design pattern (the line shape ribbon's
+        /// design conversion) / syntax: "file" -OpenShapeAsDesignRuleAndExitWhenSet
+        /// </summary>
+        OpenShapeAsDesignRuleAndExitWhenSet,
+
+        /// <summary>
+        /// open the given Kw line shape file in the knitting designer with its first pattern element
+        /// (the Kw line shape ribbon) / syntax: "file" -KnittingDesignerOpenFirstPatternElement
+        /// </summary>
+        KnittingDesignerOpenFirstPatternElement,
+
+        /// <summary>
+        /// open the given pattern file with an empty shape collection (the design pattern ribbon
+        /// saves the pattern to a temporary file first) / syntax: file -OpenPatternWithEmptyShapeCollection
+        /// </summary>
+        OpenPatternWithEmptyShapeCollection,
+
         // Names the callers and the starting programs use for the members above (same meaning;
         // StartupArguments reads any of them back to the same member).
         NewPattern = newpattern,
@@ -360,5 +384,10 @@ namespace Phx.Components.UI
         DrawingArrangement = colorarrangement,
         EmbroideryElement = patternelement,
         KnittingActionKey = knittingarrangement,
+
+        // The grading shape ribbon converts the open grading shape (saved to a temporary file) to
+        // a pattern or a design pattern, as the sizes conversion options do.
+        ShapeGradingShapeToPattern = sizestopattern,
+        ShapeGradingShapeToDesignPattern = sizestodesign,
     }
 }

@@ -8,6 +8,10 @@ namespace Phx.Components.Data.PatternData.Tables
     IsFromSintralFunction,
     IsUsedByDesignColor,
     YcColorStateFixed,
-    YarnType
+    YarnType,
+    /// <summary>The carrier's number changed: the yarn carrier definition recounts magazine use (nothing raises it here).</summary>
+    YarnCarrierNumber,
+    /// <summary>The carrier's colour changed: the yarn carrier definition recounts magazine use (nothing raises it here).</summary>
+    YcColor
   }
 }

@@ -57,7 +57,12 @@ public enum SubProcesses_OpenFabricView
     /// <summary>
     /// A step no process lists: the fabric view's first display start reports under it.
     /// </summary>
-    Unknown
+    Unknown,
+    /// <summary>
+    /// The last step of opening the expanded fabric view from the pattern ribbon (its process
+    /// lists it third, after the data read and the display start).
+    /// </summary>
+    CheckNds
 }
 
 public enum SubProcesses_OpenPatternReport

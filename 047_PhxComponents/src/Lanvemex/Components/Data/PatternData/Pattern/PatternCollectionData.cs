@@ -722,6 +722,11 @@ public enum SinglePatternProperties
    GroupKey = 15,
    SortIndexInGroup = 16,
    StitchDensityKey = 17,
+   /// <summary>
+   /// The pattern's form border colours or form marks changed: the pattern ribbon updates the
+   /// labels of its form border and form mark commands (nothing raises it here).
+   /// </summary>
+   FormBorderColorAndFormMarksChanged = 18,
 }
 
 public enum SinglePatternsChangeType

@@ -32,6 +32,17 @@ public abstract partial class GksViewViewModelBase
         gksSingleShapeViewModel.GksFabricPieceViewModel?.CalculateOffsetsAndSizes();
     }
 
+    /// <summary>
+    /// Saves the view's layout when its document window saves its own: the view's current state
+    /// goes into its options and the display settings of its file are recorded (the counterparts of
+    /// the two loads the views' constructors run).
+    /// </summary>
+    public void SaveLayout()
+    {
+        SaveLastOptions();
+        SaveLastShapeDataSettings();
+    }
+
     /// <summary>Clears the selection of shape parts, which the global status holds.</summary>
     public virtual void ClearSingleShapePartSelection()
     {

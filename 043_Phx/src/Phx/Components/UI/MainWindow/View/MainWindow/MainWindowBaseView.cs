@@ -1,3 +1,4 @@
+using Phx.Extensions.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -405,7 +406,8 @@ public abstract class MainWindowBaseView : RibbonWindow, IHotKeyReceiver {
     /// is saved. Without a main view model, the handling below runs even during loading.
     /// </summary>
     protected void OnWindowsClosing(object sender, DockingWindowsEventArgs e) {
-        if (DataContext is MainWindowViewModelBase vm) {
+        var vm = DataContext as MainWindowViewModelBase;
+        if (vm != null) {
             if (IsLoadingLayout) {
                 return;
             }
@@ -670,7 +672,7 @@ public abstract class MainWindowBaseView : RibbonWindow, IHotKeyReceiver {
         else {
             // An empty orientation field means nothing was recorded, so the window stays in its
             // current container.
-            if (values[2].IsNullOrEmpty()) {
+            if (string.IsNullOrEmpty(values[2])) {
                 return;
             }
 

@@ -340,11 +340,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 }
             }
 
-            // Notifies the drawing view before the base activation logic runs.
-            if (DrawingViewViewModelBase != null)
-            {
-                this.DrawingViewViewModelBase.View_HasBeenActivated();
-            }
+            // other version: the drawing view was notified before the base activation logic ran (no
+            // such notification of the view here):
+            // if (DrawingViewViewModelBase != null)
+            // {
+            //     this.DrawingViewViewModelBase.View_HasBeenActivated();
+            // }
 
             base.OnActivated();
         }

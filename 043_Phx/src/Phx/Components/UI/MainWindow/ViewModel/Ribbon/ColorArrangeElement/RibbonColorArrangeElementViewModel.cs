@@ -624,8 +624,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
                 var messageData = new Components.Business.Messages.PER_Demo09_PinPositionInControlDataAreaMessage(
                     new (uint?, uint, Components.Data.PatternData.State.ControlDataKind?)[] {
                         new (5, stateData.GetRowByIndex(0).RowId, null),
-                        new (null, stateData.GetRowByIndex(0).RowId, Components.Data.PatternData.State.ControlDataKind.ManualApprovalConfirmed),
-                        new (null, stateData.GetRowByIndex(7).RowId, Components.Data.PatternData.State.ControlDataKind.SegmentCount)
+                        // other version (no such control data kinds here):
+                        // new (null, stateData.GetRowByIndex(0).RowId, Components.Data.PatternData.State.ControlDataKind.ManualApprovalConfirmed),
+                        // new (null, stateData.GetRowByIndex(7).RowId, Components.Data.PatternData.State.ControlDataKind.SegmentCount)
                     }
                     );
                 messages.Add(messageData.Data);

@@ -657,7 +657,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       };
       //Wait until IUpdateExpandedStateRegisterToken is finished
       ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenFabricViewExpandedProcess,
-                                                                 SubProcesses_OpenFabricView.RegisterExpandedState,
+                                                                 SubProcesses_OpenFabricView.Expand,
                                                                  action,
                                                                  null);
 
@@ -682,7 +682,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       {
         DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_OpenFabricViewProcess"].ToString(), SubProcesses = new List<SubProcess>(3)
         {
-          new SubProcess(SubProcesses_OpenFabricView.RegisterExpandedState)
+          new SubProcess(SubProcesses_OpenFabricView.Expand)
           { DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_ExpandProcess"].ToString() },
           new SubProcess(SubProcesses_OpenFabricView.InitAndReadData)
           { DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_InitAndReadDataProcess"].ToString() },
@@ -720,7 +720,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
 
       IDrawingAttributeNdTransparency valueHandler = DependencyInjectionFactory.GetInstance<IDrawingAttributeNdTransparency>();
 
-      globalStatus.DrawingAttributes.Add(DrawingAttributeKind.CancelPattern, valueHandler);
+      globalStatus.DrawingAttributes.Add(DrawingAttributeKind.NdTransparency, valueHandler);
     }
 
     private void OnTestMethodPattern4CommandExecute()
@@ -747,7 +747,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
     private void OnTestMethodPattern7CommandExecute()
     {
       IDesignStateData designState = PatternProjectDataViewModel?.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel?.DesignState;
-      if (designState != null && PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignPattern)
+      if (designState != null && PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Design)
       {
         IResizeDesignPatternDialog dialog = DependencyInjectionFactory.GetInstance<IResizeDesignPatternDialog>();
         dialog.Init(designState);
@@ -788,13 +788,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
     private void OnTestMethodPattern10CommandExecute()
     {
       Guid moduleGuid = new Guid("3D77B1BE-153C-11D4-801D-00A0C9ED0767");
-      NeedleDataKind needleDataKinds = NeedleDataKind.None;
-      needleDataKinds |= NeedleDataKind.AllTechnic;
-      needleDataKinds |= NeedleDataKind.Transfers;
-      // Knitting is cleared after AllTechnic is added, so the insert carries technic data without
-      // the knitting data itself.
-      needleDataKinds &= ~NeedleDataKind.Knitting;
-      needleDataKinds |= NeedleDataKind.YarnCarrier;
+      NeedleDataKind needleDataKinds = default(NeedleDataKind); // other version: NeedleDataKind.None
+      // other version (no such needle data kinds here; the insert carries the knitting element keys):
+      // needleDataKinds |= NeedleDataKind.AllTechnic;
+      // needleDataKinds |= NeedleDataKind.Transfers;
+      // needleDataKinds &= ~NeedleDataKind.Knitting;
+      // needleDataKinds |= NeedleDataKind.YarnCarrier;
       needleDataKinds |= NeedleDataKind.KeKey;
       int selectedNeedle = 3;
       int selectedRow = 3;
@@ -855,7 +854,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       // The insert runs in one transaction unit so it is undone as a single step.
       using (TransactionUnit transactionUnit = new TransactionUnit(TransactionId.Undefined))
       {
-        keInsert.InsertTo(keiStruct, 1, needleDataKinds, false, EdgingType.Standard);
+        keInsert.InsertTo(keiStruct, 1, needleDataKinds, false /*, EdgingType.Standard - other version: no such edging here */);
       }
     }
 

@@ -679,16 +679,17 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
 
                 // Rows are looked up by index, so the shown element needs at least 26 rows, or the
                 // lookup for index 25 has nothing to return.
-                tMessages.Add(new PER_Demo09_PinPositionInControlDataAreaMessage(new[]
+                tMessages.Add(new PER_Demo09_PinPositionInControlDataAreaMessage(new (uint?, uint, ControlDataKind?)[]
                 {
-                    (default(uint?), repeatThumbnailView.GetRowByIndex(12).RowId,
-                        (ControlDataKind?)ControlDataKind.C_F_Purl),
-                    (default(uint?), repeatThumbnailView.GetRowByIndex(17).RowId,
-                        (ControlDataKind?)ControlDataKind.C_F_Purl),
-                    (default(uint?), repeatThumbnailView.GetRowByIndex(22).RowId,
-                        (ControlDataKind?)ControlDataKind.C_F_Purl),
-                    (default(uint?), repeatThumbnailView.GetRowByIndex(25).RowId,
-                        (ControlDataKind?)ControlDataKind.C_F_Echetiert)
+                    // other version (no such control data kinds here):
+                    // (default(uint?), repeatThumbnailView.GetRowByIndex(12).RowId,
+                    //     (ControlDataKind?)ControlDataKind.C_F_Purl),
+                    // (default(uint?), repeatThumbnailView.GetRowByIndex(17).RowId,
+                    //     (ControlDataKind?)ControlDataKind.C_F_Purl),
+                    // (default(uint?), repeatThumbnailView.GetRowByIndex(22).RowId,
+                    //     (ControlDataKind?)ControlDataKind.C_F_Purl),
+                    // (default(uint?), repeatThumbnailView.GetRowByIndex(25).RowId,
+                    //     (ControlDataKind?)ControlDataKind.C_F_Echetiert)
                 }).Data);
 
                 var tTransactionUnit = new TransactionUnit(TransactionId.DeleteDrawingEvidences);

@@ -20,6 +20,7 @@ using Phx.Components.Technic;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.Dialogs.Common.Container;
 using Phx.Components.UI.MainWindow.BusinessLogic.Base;
+using Phx.Components.UI.MainWindow.Resources;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow.KwPattern;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.Base;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern;
@@ -211,14 +212,13 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
     private void OnTestMethodPattern10CommandExecute()
     {
         var setModuleGuid = new Guid("3D77B1BE-153C-11D4-801D-00A0C9ED0767");
-        var isolatedSelection = NeedleDataKind.None;
-        isolatedSelection |= NeedleDataKind.IsolatedPatternElements | NeedleDataKind.KeKey;
-        isolatedSelection |= NeedleDataKind.ColorKey;
-        // Clearing StitchData here still matters even though it was never set: it keeps the rule
-        // that stitch data is excluded if the lines above are changed to include it.
-        isolatedSelection &= ~NeedleDataKind.StitchData;
-        isolatedSelection |= NeedleDataKind.IfDotKey;
-        isolatedSelection |= NeedleDataKind.TransferData;
+        var isolatedSelection = default(NeedleDataKind); // other version: NeedleDataKind.None
+        isolatedSelection |= NeedleDataKind.KeKey; // other version: | NeedleDataKind.IsolatedPatternElements
+        // other version (no such needle data kinds here):
+        // isolatedSelection |= NeedleDataKind.ColorKey;
+        // isolatedSelection &= ~NeedleDataKind.StitchData;
+        // isolatedSelection |= NeedleDataKind.IfDotKey;
+        // isolatedSelection |= NeedleDataKind.TransferData;
         var insertRow = 3;
         var insertNeedle = 3;
 
@@ -230,14 +230,14 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         }
 
         IRowData? lastSelectedRow = state.Rows
-            .Where(rowData => !((INeedleDataBase)rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedPatternChain)).IsDefault)
+            .Where(rowData => !((INeedleDataBase)rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).IsDefault)
             .LastOrDefault();
 
         if (lastSelectedRow != null)
         {
             // Insert an edging to an existing developed pattern
-            insertRow = (lastSelectedRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedPatternChain))
-                .IndexOf(SelectionKind.LastClickedChain);
+            insertRow = (lastSelectedRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))
+                .IndexOf(SelectionKind.Selection);
             // The row number of the selected row is stored in insertNeedle, while the chain index
             // is stored in insertRow.
             insertNeedle = lastSelectedRow.RowNumber;
@@ -250,7 +250,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         // When a knitting-element drawing attribute is active, its module is inserted. Otherwise
         // the fixed repository module is looked up by GUID, and the method leaves silently if it
         // is not found.
-        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElementsDrawingAttribute, out IDrawingAttributeKnittingElement? keDrawingAttribute))
+        if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out IDrawingAttributeKnittingElement? keDrawingAttribute))
         {
             targetModuleData = keDrawingAttribute.ModuleRegionHost.Module;
         }
@@ -271,7 +271,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         // The module is localized against the modules of the target state before insertion. The
         // localized state then supplies the span length.
         DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(targetModuleData, collection, out IModuleRegionHost localizedKeRegionHost);
-        IRegionizedModuleData localizedKe = localizedKeRegionHost.GetRegionizedModule(ModuleRegionKind.None);
+        IRegionizedModuleData localizedKe = localizedKeRegionHost.GetRegionizedModule(ModuleRegionKind.RegionStandardLeft);
 
         IKEIPositions kei = DependencyInjectionFactory.GetInstance<IKEIPositions>();
         kei.XYFrom = new Position<int>(0, 0);
@@ -293,7 +293,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         // The unit is opened just before the insert and is disposed when the method returns, so
         // the insert falls in one transaction.
         using var unit = new TransactionUnit(TransactionId.Undefined);
-        insert.InsertTo(ikei, 1, isolatedSelection, false, EdgingType.Default);
+        insert.InsertTo(ikei, 1, isolatedSelection, false /*, EdgingType.Default - other version: no such edging here */);
     }
 
     /// <summary>
@@ -331,14 +331,15 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
             {
                 if (singlePendingForm.RasteredForm != null)
                 {
-                    unfoldSvc.UnFoldJag(
-                       this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData,
-                       singlePendingForm.RasteredForm.StateData,
-                       isFittingRun: false,
-                       isUnFoldJag: true,
-                       designState.SinglePattern.KnittingTechnology == KnittingTechnology.Kwp,
-                       isPendingForm: true,
-                       singleShape: singlePendingForm.SingleShape);
+                    // other version (another version's unfold API: fitting run, unfold-jag and Kwp technology flags; the unfold here takes selection/raster form/1x1 flags):
+                    // unfoldSvc.UnFoldJag(
+                    // this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData,
+                    // singlePendingForm.RasteredForm.StateData,
+                    // isFittingRun: false,
+                    // isUnFoldJag: true,
+                    // designState.SinglePattern.KnittingTechnology == KnittingTechnology.Kwp,
+                    // isPendingForm: true,
+                    // singleShape: singlePendingForm.SingleShape);
                 }
             }
         }
@@ -348,14 +349,15 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
             // the logic in the UI thread containing `ISinglePatternViewModel.OnKnittingElementCollectionChanged()` won't
             // work as it assume the length has changed.
             using var unit = new TransactionUnit(TransactionId.Undefined);
-            unfoldSvc.UnFoldJag(
-                this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData,
-                designState,
-                isFittingRun: false,
-                isUnFoldJag: true,
-                designState.SinglePattern.KnittingTechnology == KnittingTechnology.Kwp,
-                isPendingForm: false,
-                singleShape: null);
+            // other version (another version's unfold API: fitting run, unfold-jag and Kwp technology flags; the unfold here takes selection/raster form/1x1 flags):
+            // unfoldSvc.UnFoldJag(
+            //     this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData,
+            //     designState,
+            //     isFittingRun: false,
+            //     isUnFoldJag: true,
+            //     designState.SinglePattern.KnittingTechnology == KnittingTechnology.Kwp,
+            //     isPendingForm: false,
+            //     singleShape: null);
         }
     }
 
@@ -467,7 +469,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         ISinglePatternDataViewModel patternToReplace = this.SelectedSinglePatternDataViewModel;
         IModuleRegionHost patternToReplaceWith = this.SelectedSinglePatternDataViewModel
             .SinglePattern.PatternProject.ModuleCollection.ModuleRegionHosts
-            .FirstOrDefault(moduleRegionHost => moduleRegionHost.Module.ModuleType == ModuleTypes.FaireCorner);
+            .FirstOrDefault(moduleRegionHost => false /* other version: moduleRegionHost.Module.ModuleType == ModuleTypes.FaireCorner (no such module type here) */);
         if (patternToReplaceWith == null)
         {
             return;

@@ -518,12 +518,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.McJacquard
         }
 
         /// <summary>
-        /// Called for every InterProcessData key change, so all keys but IsSavingUncompressed are
+        /// Called for every InterProcessData key change, so all keys but SaveMcJacquardUncompressed are
         /// ignored.
         /// </summary>
         private void SavingUncompressedChanged(InterProcessDataKey obj)
         {
-            if (obj == InterProcessDataKey.IsSavingUncompressed)
+            if (obj == InterProcessDataKey.SaveMcJacquardUncompressed)
                 OnPropertyChanged(() => IsSavingUncompressed);
         }
         #endregion       

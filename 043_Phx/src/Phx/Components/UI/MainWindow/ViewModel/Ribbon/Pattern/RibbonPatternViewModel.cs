@@ -57,14 +57,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // This is hidden for McJacquard library projects. Otherwise it follows the shared
             // McJacquard mode flag, and UseMcJacquardModeChanged raises the property change for
             // it.
-            get { return this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.McJacquardLibraryProject && this.InterProcessData.GetUseMcJacquardMode(); }
+            get { return true /* other version: this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.McJacquardLibraryProject (no such project kind here) */ && this.InterProcessData.GetUseMcJacquardMode(); }
         }
 
         #endregion
         private void UseMcJacquardModeChanged(InterProcessDataKey obj)
         {
             // The handler gets every notification key and only reacts to the McJacquard one.
-            if (obj == InterProcessDataKey.NotifyUseMcJacquard)
+            if (obj == InterProcessDataKey.UseMcJacquardMode)
             {
                 this.OnPropertyChanged(() => this.ShowImportMcJacquard);
             }
@@ -382,7 +382,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
         /// <summary>
         /// Inserts a knitting element module into the active state data at the last row that has
-        /// edging, or at column 3, row 3 when no row has any.
+        /// a selection, or at column 3, row 3 when no row has any.
         /// </summary>
         private void OnTestMethodPattern10CommandExecute()
         {
@@ -391,11 +391,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // additions, so it ends up unset whatever was set before it.
             NeedleDataKind areaCorr = 0;
             {
-                areaCorr |= NeedleDataKind.Final;
-                areaCorr |= NeedleDataKind.ColorSequence | NeedleDataKind.InsertMask;
-                areaCorr &= ~NeedleDataKind.Knit;
-                areaCorr |= NeedleDataKind.FeederInsert;
-                areaCorr |= NeedleDataKind.PositionInsert;
+                // other version (no such needle data kinds here):
+                // areaCorr |= NeedleDataKind.Final;
+                // areaCorr |= NeedleDataKind.ColorSequence | NeedleDataKind.InsertMask;
+                // areaCorr &= ~NeedleDataKind.Knit;
+                // areaCorr |= NeedleDataKind.FeederInsert;
+                // areaCorr |= NeedleDataKind.PositionInsert;
             }
             int colDest = 3;
             int rowDest = 3;
@@ -408,12 +409,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
                 return;
             }
 
-            // This finds the last row whose edging selection is not the default. Its valid module
-            // area index and row number become the insert target.
-            IRowData lastRow = destStateData.Rows.Where(d => d.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Edging).IsDefault == false).LastOrDefault();
+            // This finds the last row whose selection is not the default (the other version read its
+            // edging selection here). Its first selected needle and row number become the insert
+            // target.
+            IRowData lastRow = destStateData.Rows.Where(d => d.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IsDefault == false).LastOrDefault();
             if (lastRow != null)
             {
-                colDest = lastRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Edging).IndexOf(SelectionKind.ModuleAreaValid);
+                colDest = lastRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).IndexOf(SelectionKind.Selection);
                 rowDest = lastRow.RowNumber;
             }
 
@@ -422,7 +424,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // The module of an active knitting element insert drawing attribute is preferred.
             // Otherwise the module is looked up in the repository by the fixed id, and the command
             // stops if that item is not a module.
-            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeKnittingElement>(DrawingAttributeKind.KEInsert, out var drawAttribKE))
+            if (DependencyInjectionFactory.GetInstance<IGlobalStatus>().DrawingAttributes.TryGetValue<IDrawingAttribute.IDrawingAttributeKnittingElement>(DrawingAttributeKind.KnittingElement, out var drawAttribKE))
             {
                 module = drawAttribKE.ModuleRegionHost.Module;
             }
@@ -441,7 +443,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             keInsert.IsTechnicMode = true;
 
             DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(module, moduleCollection, out IModuleRegionHost keModule);
-            var regionizedModule = keModule.GetRegionizedModule(ModuleRegionKind.StitchV2Region);
+            var regionizedModule = keModule.GetRegionizedModule(ModuleRegionKind.RegionStandardLeft);
             var kePosDataInsert = DependencyInjectionFactory.GetInstance<IKEIPositions>();
             kePosDataInsert.XYFrom = new Position<int>(0, 0);
             kePosDataInsert.XYTo = new Position<int>(-1, -1); // All
@@ -459,7 +461,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // The transaction groups the insert into one state change.
             using (new TransactionUnit(TransactionId.KeStateChanged))
             {
-                keInsert.InsertTo(kes, 1, areaCorr, false, EdgingType.Common);
+                keInsert.InsertTo(kes, 1, areaCorr, false /*, EdgingType.Common - other version: no such edging here */);
             }
         }
 
@@ -510,14 +512,15 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             {
                 // Holding Ctrl adds the delete attribute additively. Without Ctrl it is added
                 // normally.
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
-                {
-                    this.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.ShapeVectorSelectedDelete, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-                }
-                else
-                {
-                    this.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeVectorSelectedDelete, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-                }
+                // other version (no such drawing attribute kind here):
+                // if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                // {
+                // this.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.ShapeVectorSelectedDelete, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+                // }
+                // else
+                // {
+                // this.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeVectorSelectedDelete, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+                // }
             }
         }
 
@@ -527,14 +530,15 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             {
                 // This uses the same Ctrl rule as the vector delete command, here for resetting
                 // the state selection.
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
-                {
-                    this.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.StateSelectionReset, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-                }
-                else
-                {
-                    this.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.StateSelectionReset, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
-                }
+                // other version (no such drawing attribute kind here):
+                // if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                // {
+                // this.GlobalStatus.DrawingAttributes.AddAdditive(DrawingAttributeKind.StateSelectionReset, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+                // }
+                // else
+                // {
+                // this.GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.StateSelectionReset, DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeDelete>());
+                // }
             }
         }
 
@@ -544,10 +548,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             {
                 // If the needle bed distance table is empty, the first item is null and null is
                 // what gets toggled.
-                ITableItemRefNeedleBedDistance tableItemNeedleBedDistance = this.GlobalStatus.PatternProjectData.TableNeedleBedDistance.FirstOrDefault();
-                this.GlobalStatus.DrawingAttributes.Toggle(
-                    DrawingAttributeKind.ShapeTrapezoidStartEnd,
-                    tableItemNeedleBedDistance);
+                // other version (no such drawing attribute kind here):
+                // ITableItemRefNeedleBedDistance tableItemNeedleBedDistance = this.GlobalStatus.PatternProjectData.TableNeedleBedDistance.FirstOrDefault();
+                // this.GlobalStatus.DrawingAttributes.Toggle(
+                //     DrawingAttributeKind.ShapeTrapezoidStartEnd,
+                //     tableItemNeedleBedDistance);
             }
         }
 

@@ -223,9 +223,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             StartTechnicalProcessCommand = new ActionRibbonCommand(
-                execute: OnStartTechnicalProcessCommandExecute,
-                canExecute: OnStartTechnicalProcessCommandCanExecute,
-                incorporateWaitCursor: true)
+                actionHandler: OnStartTechnicalProcessCommandExecute,
+                canExecuteHandler: OnStartTechnicalProcessCommandCanExecute
+                /*, incorporateWaitCursor: true - other version: no wait cursor option here */)
             {
                 LabelTranslationKey = "StartProcess1RibbonCommand",
                 ScreenTipDescriptionTranslationKey = "StartProcess1RibbonCommandTooltip",
@@ -858,8 +858,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             {
                 // The reporting label depends on whether orders or groups are in use, so only
                 // these changes refresh it.
-                case PatternCollectionProperties.Groups:
-                case PatternCollectionProperties.Orders:
+                case PatternCollectionProperties.IsWorkingWithGroups:
+                case PatternCollectionProperties.IsWorkingWithOrders:
                     UpdateReportingCommandLabel();
                     break;
             }
@@ -1097,7 +1097,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
             // StartProgress runs the action under the InitAndRead sub-process id of the process
             // built by GetOpenFabricViewExpandedProcess.
-            ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenZstFile, SubProcesses_OpenFabricView.InitAndReadData, toDo);
+            ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenFabricViewExpandedProcess, SubProcesses_OpenFabricView.InitAndReadData, toDo);
             // The view opens only when the action produced a token, and the flag is cleared only
             // after the view has been opened.
             if (token is not null)
@@ -1426,7 +1426,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // starts without a selection.
             GlobalStatus.DrawingAttributes.Clear();
             GlobalStatus.TableDrawingAttributes.Clear();
-            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableNoSpecificDrawingAttribute;
+            GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = Phx.Components.Business.IDrawingAttribute.TableSpecificDrawingAttribute.None;
             YarnCarrierDefinitionViewModel.ClearYarnCarrierSelectedElements();
             IRecolorSlimStateViewModel? recolorSlimStateViewModel = singlePattern.OrderDataViewModel.RecolorSlimStateViewModel;
 
@@ -1485,7 +1485,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
         /// </summary>
         private Process GetOpenFabricViewExpandedProcess()
         {
-            Process processOpenView = new(ProcessName.OpenZstFile)
+            Process processOpenView = new(ProcessName.OpenFabricViewExpandedProcess)
             {
                 DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_OpenFabricViewProcess"].ToString(),
 
@@ -1531,7 +1531,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
         {
             if (ParentViewModel.CurrentActiveDocumentWindow is DocumentWindowDrawingViewViewModelBase { DrawingViewViewModelBase: var drawingViewViewModelBase })
             {
-                drawingViewViewModelBase?.CreateColorArrangementFromSelection(true);
+                drawingViewViewModelBase?.CreateColorArrangementFromSelection(true, true);
             }
         }
 
@@ -1966,7 +1966,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
                     DrawingViewViewModelBase: DesignViewViewModel drawingViewViewModelBase
                 })
             {
-                drawingViewViewModelBase.CreateModuleArrangementFromSelection(true);
+                drawingViewViewModelBase.CreateModuleArrangementFromSelection(true, true, true);
             }
         }
 

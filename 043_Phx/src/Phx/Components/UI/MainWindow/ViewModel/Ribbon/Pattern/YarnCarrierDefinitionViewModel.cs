@@ -342,7 +342,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
         var islist = new List<IFancyStitchModeItemViewModel>();
         foreach (var item in FancyStitchModeViewModel.Items)
         {
-          if ((item.Value != FancyStitchMode.FancyStitchOrSecureYarnInsertion) && OrderDataViewModel.IsRecolorSecureYarnInsertion)
+          if (true /* other version: (item.Value != FancyStitchMode.FancyStitchOrSecureYarnInsertion) (no such mode here) */ && OrderDataViewModel.IsRecolorSecureYarnInsertion)
           {
             islist.Add(item);
           }
@@ -551,10 +551,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
       switch (argument)
       {
-        case TableItemRefTechnicColorProperties.BobbinCount:
-        case TableItemRefTechnicColorProperties.SharedByLastRotation:
-          UpdateMagazineUsage();
-          break;
+        // other version (no such technic colour properties here):
+        // case TableItemRefTechnicColorProperties.BobbinCount:
+        // case TableItemRefTechnicColorProperties.SharedByLastRotation:
+        //   UpdateMagazineUsage();
+        //   break;
       }
     }
 
@@ -565,7 +566,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
     /// </summary>
     private void UpdateMagazineUsage()
     {
-      var colors = MainWindowPatternViewModel.PatternProjectDataViewModel.TableColorViewModel.Items.Where(itm => itm.ColorType == TableColorTypes.YarnCarrier);
+      var colors = MainWindowPatternViewModel.PatternProjectDataViewModel.TableColorViewModel.Items.Where(itm => itm.ColorType == TableColorTypes.YarnCarrierColor);
 
       var magUsed = false;
       foreach (var tableItemColor in colors)
@@ -694,7 +695,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
     /// </summary>
     private void OrderDataViewModelOnChanged(object sender, EventArgs<OrderDataProperties> e)
     {
-      if (e.Argument == OrderDataProperties.FancyStitchMode)
+      if (e.Argument == OrderDataProperties.RecolorFancyMode)
       {
         OnPropertyChanged(() => PossibleFancyStitchModeItemViewModels);
       }
@@ -909,7 +910,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
     {
       return RecolorSlimStateViewModel.IsOutOfDate == false
              && RecolorSlimStateViewModel.RecolorSlimState.IsModified
-             && (RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.NotAllYarnCarriersHaveTracks);
+             && (true /* other version: RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.NotAllYarnCarriersHaveTracks (no such state information here) */);
     }
 
     private bool CheckTrackAssignmentForErrors()
@@ -1048,8 +1049,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
       {
         var applyTechnicPreset = DependencyInjectionFactory.GetInstance<IApplyTechnicPreset>();
         applyTechnicPreset.SetStateData(orderDataViewModel.RecolorSlimState);
-        // cleanUp is passed as false to the preset run.
-        applyTechnicPreset.Run(cleanUp:false);
+        applyTechnicPreset.Run(/* cleanUp: false - other version: no clean-up option here */);
         evidenceMessages = applyTechnicPreset.GetMessages();
       }
 
@@ -1076,7 +1076,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
     private bool CanExecuteYarnCarrierCommands(object obj)
     {
       return RecolorSlimStateViewModel.IsOutOfDate == false
-             && (RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.NotAllYarnCarriersHaveTracks);
+             && (true /* other version: RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.NotAllYarnCarriersHaveTracks (no such state information here) */);
     }
 
     /// <summary>

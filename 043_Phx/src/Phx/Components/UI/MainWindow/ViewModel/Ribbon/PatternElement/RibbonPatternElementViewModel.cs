@@ -167,7 +167,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
         };
         // Jacquard elements are saved as raster form (.sprf); every other source is saved as
         // .spef.
-        if (patternElementData.MetaData.Source != PatternElementSource.Jacquard)
+        if (true /* other version: patternElementData.MetaData.Source != PatternElementSource.Jacquard (no such source here) */)
         {
             var filterText = this.Translation["MainWindow_CommonSaveFileDialog_WindowPatternElementTextPatternElement"].ToString();
             saveFileDialog.Filters.Add(new CommonFileDialogFilter(filterText, "*.spef"));
@@ -239,7 +239,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
         // "Cable" becomes "Cable.spef" or "Cable.sprf", while "C:\P\Cable" stays as it is.
         if (newFilePath == Path.GetFileNameWithoutExtension(newFilePath))
         {
-            newFilePath += patternElementData.MetaData.Source != PatternElementSource.Jacquard ? ".spef" : ".sprf";
+            newFilePath += true /* other version: patternElementData.MetaData.Source != PatternElementSource.Jacquard (no such source here) */ ? ".spef" : ".sprf";
         }
 
         // Saving to the current path, compared case-insensitively, skips the lock probe. Otherwise
@@ -459,7 +459,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                 {
                     DefaultFileName = patternElementData.MetaData.Name,
                 };
-                if (patternElementData.MetaData.Source != PatternElementSource.Jacquard)
+                if (true /* other version: patternElementData.MetaData.Source != PatternElementSource.Jacquard (no such source here) */)
                 {
                     var filterText = this.Translation["MainWindow_CommonSaveFileDialog_WindowPatternElementTextPatternElement"].ToString();
                     saveFileDialog.Filters.Add(new CommonFileDialogFilter(filterText, "*.spef"));
@@ -511,7 +511,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                 outFilePath = saveFileDialog.FileName.Replace("*.", string.Empty);
                 if (outFilePath == Path.GetFileNameWithoutExtension(outFilePath))
                 {
-                    outFilePath += patternElementData.MetaData.Source != PatternElementSource.Jacquard ? ".spef" : ".sprf";
+                    outFilePath += true /* other version: patternElementData.MetaData.Source != PatternElementSource.Jacquard (no such source here) */ ? ".spef" : ".sprf";
                 }
 
                 if (string.CompareOrdinal(patternElementData.MetaData.FilePath.ToLower(), outFilePath.ToLower()) != 0)

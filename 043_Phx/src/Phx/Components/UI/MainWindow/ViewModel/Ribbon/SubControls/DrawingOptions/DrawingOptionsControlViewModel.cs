@@ -207,7 +207,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptio
 
       public void SaveLastDrawingOption()
       {
-         this.Factory().GetDrawingBusinessRepositoryViewModel().SaveAllOptions();
+         ViewModelFactory.ViewModel.Factory.GetDrawingBusinessRepositoryViewModel().SaveAllOptions();
       }
       #region BehaviorIcon
       /// <summary>
