@@ -340,12 +340,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                 }
             }
 
-            // other version: the drawing view was notified before the base activation logic ran (no
-            // such notification of the view here):
-            // if (DrawingViewViewModelBase != null)
-            // {
-            //     this.DrawingViewViewModelBase.View_HasBeenActivated();
-            // }
+            if (DrawingViewViewModelBase != null)
+            {
+                // other version: the drawing view was notified before the base activation logic
+                // ran (no such notification of the view here):
+                // this.DrawingViewViewModelBase.View_HasBeenActivated();
+            }
 
             base.OnActivated();
         }
