@@ -37,4 +37,18 @@ public enum ShapeElementType
     /// A vectorized patch area of the grading DXF import (a sample of the single colour gray 192).
     /// </summary>
     Patch,
+    /// <summary>
+    /// A rib element: a single shape whose element is a rib offers only the rib type, the other
+    /// elements do not offer it (the shape element view model's type list).
+    /// </summary>
+    Rib,
+    /// <summary>
+    /// An area element; the fill options apply only to area elements.
+    /// </summary>
+    Area,
+    /// <summary>
+    /// A contour element; the type list leaves it out, with the rib, for another version's dummy
+    /// projects.
+    /// </summary>
+    Contour,
 }

@@ -390,7 +390,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 								}
 							}
 							// The layer-based match applies only when no technology was resolved.
-							// It considers only the four listed region kinds. Any other kind is
+							// It considers only the four Kw layer region kinds (as the sibling without pattern elements;
+							// the other version named four other region kinds). Any other kind is
 							// skipped.
 							if ( KnittingElementKwLayerViewModel != null && KnittingElementMirrorKindViewModel != null && KnittingElementKnittingTechnologyViewModel == null )
 							{
@@ -398,10 +399,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 								{
 									switch ( itm.RegionKind )
 									{
-										case ModuleRegionKind.Left_Right_Horizontal_AbsoluteKnitLeft_AbsoluteKnitRight:
-										case ModuleRegionKind.Top_Bottom_Vertikal_AbsoluteKnitTop_AbsoluteKnitBottom:
-										case ModuleRegionKind.Left_Right_Horizontal_AbsoluteKnitLeft_CopyLeftAndMirror:
-										case ModuleRegionKind.Top_Bottom_Vertikal_AbsoluteKnitBottom_CopyTopAndMirror:
+										case ModuleRegionKind.RegionKwL0Left:
+										case ModuleRegionKind.RegionKwL0Right:
+										case ModuleRegionKind.RegionKwL1Left:
+										case ModuleRegionKind.RegionKwL1Right:
 											{
 												KwLayer kwLayer = ModuleRegions.GetKwLayerInfo( itm.RegionKind );
 												MirrorKind mirrorKind = ModuleRegions.GetMirrorKindInfo( itm.RegionKind );
@@ -634,10 +635,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 							{
 								switch ( itm.RegionKind )
 								{
-									case ModuleRegionKind.Left_Right_Horizontal_AbsoluteKnitLeft_AbsoluteKnitRight:
-									case ModuleRegionKind.Top_Bottom_Vertikal_AbsoluteKnitTop_AbsoluteKnitBottom:
-									case ModuleRegionKind.Left_Right_Horizontal_AbsoluteKnitLeft_CopyLeftAndMirror:
-									case ModuleRegionKind.Top_Bottom_Vertikal_AbsoluteKnitBottom_CopyTopAndMirror:
+									case ModuleRegionKind.RegionKwL0Left:
+									case ModuleRegionKind.RegionKwL0Right:
+									case ModuleRegionKind.RegionKwL1Left:
+									case ModuleRegionKind.RegionKwL1Right:
 										{
 											KwLayer kwLayer = ModuleRegions.GetKwLayerInfo( itm.RegionKind );
 											MirrorKind mirrorKind = ModuleRegions.GetMirrorKindInfo( itm.RegionKind );

@@ -524,7 +524,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
     /// <summary>
     /// Builds a new bitmap each time it is read; it is not cached here.
     /// </summary>
-    public override BitmapSource LargePreview => LargeThumbnailGenerator.CreateBitmapSource(YarnTextureData);
+    public override BitmapSource LargePreview => LargeThumbnailGenerator.CreateBitmapSource(YarnTextureData, -1);
 
     /// <summary>
     /// Detaches this view model from the data and from its child view models. The subscription to
@@ -788,21 +788,21 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
       // Only these geometry properties change the rendered texture; any other property is ignored.
       switch (e.Argument)
       {
-        case StitchGeometryDataProperties.ModelSize:
-        case StitchGeometryDataProperties.ModelShape:
-        case StitchGeometryDataProperties.CustomShapeModel:
-        case StitchGeometryDataProperties.ModelPose:
-        case StitchGeometryDataProperties.GenerateSmoothBottom:
-        case StitchGeometryDataProperties.GenerateSmoothTop:
-        case StitchGeometryDataProperties.CustomShape:
-          UpdateBitmap();
-          break;
+        // case StitchGeometryDataProperties.ModelSize: (other version)
+        // case StitchGeometryDataProperties.ModelShape:
+        // case StitchGeometryDataProperties.CustomShapeModel:
+        // case StitchGeometryDataProperties.ModelPose:
+        // case StitchGeometryDataProperties.GenerateSmoothBottom:
+        // case StitchGeometryDataProperties.GenerateSmoothTop:
+        // case StitchGeometryDataProperties.CustomShape:
+        //   UpdateBitmap();
+        //   break;
         // The parent is told about this change first so it can react before this texture's bitmap
         // is rebuilt.
-        case StitchGeometryDataProperties.ModelIsHalfHidden:
-          ParentViewModel?.FireStitchGeometryModelChangedEvent(this);
-          UpdateBitmap();
-          break;
+        // case StitchGeometryDataProperties.ModelIsHalfHidden: (other version)
+        //   ParentViewModel?.FireStitchGeometryModelChangedEvent(this);
+        //   UpdateBitmap();
+        //   break;
       }
     }
   }

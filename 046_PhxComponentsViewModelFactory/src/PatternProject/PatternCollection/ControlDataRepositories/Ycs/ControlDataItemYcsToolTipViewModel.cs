@@ -84,9 +84,9 @@ public class ControlDataItemYcsToolTipViewModel(ControlDataYcsToolTipViewModel p
     public string                         BorderPos                      =>
         ControlDataYc.BorderPos switch
         {
-            IControlDataEnums.YCBorderPos.TillWorkingPos    => string.Empty,
-            IControlDataEnums.YCBorderPos.OpenedInSenPos    => Translation["SymbolView_Tooltip_YcBorderPosSenPos"].ToString(),
-            IControlDataEnums.YCBorderPos.OpenedInSenAndWPos => $"{Translation["SymbolView_Tooltip_YcBorderPosWPos"]} => {ControlDataYc.BorderPosOffsetNeedle}",
+            // IControlDataEnums.YCBorderPos.TillWorkingPos    => string.Empty, (other version)
+            IControlDataEnums.YCBorderPos.SenPos            => Translation["SymbolView_Tooltip_YcBorderPosSenPos"].ToString(),
+            IControlDataEnums.YCBorderPos.WPos             => $"{Translation["SymbolView_Tooltip_YcBorderPosWPos"]} => {ControlDataYc.BorderPosOffsetNeedle}",
             IControlDataEnums.YCBorderPos.ClampPos          => Translation["ControlData_ItemYcBorderClampPos"].ToString(),
             _                                          => string.Empty
         };
@@ -94,17 +94,17 @@ public class ControlDataItemYcsToolTipViewModel(ControlDataYcsToolTipViewModel p
     public string                         Clamp                          =>
         ControlDataYc.Clamp switch
         {
-            ClampInstruction.NoCarriageClampExpander                  => string.Empty,
-            ClampInstruction.CarriageClampExpander                    => Translation["ClampingDiaConfigClampExpander"].ToString(),
-            ClampInstruction.NoClampOnPatternStart                    => Translation["ClampNotHeaderTables"].ToString(),
+            // ClampInstruction.NoCarriageClampExpander                  => string.Empty, (other version)
+            // ClampInstruction.CarriageClampExpander                    => Translation["ClampingDiaConfigClampExpander"].ToString(), (other version)
+            ClampInstruction.DontClamp                                => Translation["ClampNotHeaderTables"].ToString(),
             ClampInstruction.ClampOnPatternEnd                        => Translation["ClampInstruction_ClampOnPatternEnd"].ToString(),
-            ClampInstruction.ClampOnPatternStartAndEnd                => Translation["ClampInstruction_ClampOnStartEnd"].ToString(),
-            ClampInstruction.ClampAfterCurrentDesignRowNo             => Translation["ClampInstruction_ClampAfterDesignRows"].ToString(),
-            ClampInstruction.ClampAfterCurrentTechnicRow              => Translation["ClampInstruction_ClampAfterTechnicRows"].ToString(),
-            ClampInstruction.ClampAfterCurrentPatternRow              => $"{Translation["SymbolView_Tooltip_TextPartOpenClampAfter"]} => {ControlDataYc.ClampOffsetRow}",
-            ClampInstruction.ClampAfterDesignRowNo                    => ControlDataYc.ClampOffsetRow == 0 ? Translation["YcPreset_ClampOpen"].ToString() : $"{Translation["SymbolView_Tooltip_TextPartOpenClampAfter"]} => {ControlDataYc.ClampOffsetRow}",
-            ClampInstruction.ClampAfterTechnicRowNo                   => Translation["SymbolView_Tooltip_TextPartClampNotOpen"].ToString(),
-            ClampInstruction.ClampAfterPatternRowNo                   => Translation["ClampInstruction_ClampOutsideCollectionClamp"].ToString(),
+            ClampInstruction.ClampOnStartEnd                          => Translation["ClampInstruction_ClampOnStartEnd"].ToString(),
+            ClampInstruction.ClampAfterDesignRows                     => Translation["ClampInstruction_ClampAfterDesignRows"].ToString(),
+            ClampInstruction.ClampAfterTechnicRows                    => Translation["ClampInstruction_ClampAfterTechnicRows"].ToString(),
+            ClampInstruction.ClampOpenAfterRows                       => $"{Translation["SymbolView_Tooltip_TextPartOpenClampAfter"]} => {ControlDataYc.ClampOffsetRow}",
+            ClampInstruction.ClampOpen                                => ControlDataYc.ClampOffsetRow == 0 ? Translation["YcPreset_ClampOpen"].ToString() : $"{Translation["SymbolView_Tooltip_TextPartOpenClampAfter"]} => {ControlDataYc.ClampOffsetRow}",
+            ClampInstruction.ClampDoNotOpen                           => Translation["SymbolView_Tooltip_TextPartClampNotOpen"].ToString(),
+            ClampInstruction.ClampOutsideCollectionClamp              => Translation["ClampInstruction_ClampOutsideCollectionClamp"].ToString(),
           
             _                                                         => string.Empty, // Avoids unexpected exceptions
         };

@@ -104,7 +104,7 @@ public class ControlDataYcsToolTipViewModel : BindingBase, IControlDataYcsToolTi
                 // Intarsia carrier types take their correction values from the intarsia getters,
                 // and all other types use the normal ones. The carrier name byte selects the entry
                 // in both cases.
-                if (item.YcTableItemViewModel.YarnCarrierType is YcType.StandardIntarsiaYc or YcType.Bus2000IntarsiaYc)
+                if (item.YcTableItemViewModel.YarnCarrierType is YcType.Intarsia1 or YcType.Intarsia2 /* StandardIntarsiaYc or Bus2000IntarsiaYc: the other version's intarsia carrier types */)
                 {
                     if (itemYci is not null)
                     {
@@ -139,7 +139,7 @@ public class ControlDataYcsToolTipViewModel : BindingBase, IControlDataYcsToolTi
                 // The search starts at the row before this one, so the current row is never
                 // reported as the last used row. Row 0 has no earlier row and is skipped.
                 if (sourceRow.RowIndex > 0 &&
-                    fc.FindYarnCarrier(sourceRow.RowIndex - 1, controlDataYc.YcColorKey, ref lastUsedRow)
+                    fc.FindYarnCarrier(sourceRow.RowIndex - 1, controlDataYc.YcColorKey, out lastUsedRow)
                       is not null)
                 {
                     item.LastUsedRow = lastUsedRow;
@@ -149,9 +149,9 @@ public class ControlDataYcsToolTipViewModel : BindingBase, IControlDataYcsToolTi
 
                 if (cdCd.CarriageDirectionInstruction.HasValue)
                 {
-                    // Both right-moving variants, with and without stop, count as moving right.
+                    // Both right-moving variants count as moving right.
                     // Every other direction value counts as moving left.
-                    if (cdCd.CarriageDirectionInstruction.Value is CarriageDirection.RightWithStop or CarriageDirection.RightWithoutStop)
+                    if (cdCd.CarriageDirectionInstruction.Value is Data.PatternData.State.CarriageDirection.LeftToRight or Data.PatternData.State.CarriageDirection.LeftToRightYCA /* RightWithStop or RightWithoutStop: the other version's right-moving directions */)
                     {
                         item.MoveToRight = true;
                         item.MoveToLeft = false;

@@ -50,7 +50,7 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
         {
             var baseClassDescription = $"{nameof(TableItemGradingPointViewModel)}";
             var pointDescription = $"{nameof(Key)}";
-            var guideValueViewModelDetails = $"{nameof(TableItemFabricPieceViewModel)} {FabricPieceViewModel?.Name}";
+            var guideValueViewModelDetails = $"{nameof(FabricPiece.TableItemFabricPieceViewModel)} {FabricPieceViewModel?.Name}";
             return FabricPieceViewModel != null ? $"{baseClassDescription} {pointDescription} : {Key.Key} \t {guideValueViewModelDetails}" : $"{baseClassDescription} {pointDescription} : {Key.Key}";
         }
     }
@@ -78,14 +78,14 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
     public ReadOnlyObservableCollection<IGradingPointDependencyViewModel> GradingPointDependenciesCollection { get; }
 
     /// <summary>
-    /// Axis dependency means the ArmedRotMirIncr kind. Mirroring means ArmedMirror. Position means
-    /// ArmedTransIncr.
+    /// Axis dependency means the Axis kind, mirroring Mirror, position Position (another version's
+    /// ArmedRotMirIncr, ArmedMirror and ArmedTransIncr).
     /// </summary>
-    public bool HasAxisDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.ArmedRotMirIncr);
+    public bool HasAxisDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.Axis);
 
-    public bool HasMirroringDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.ArmedMirror);
+    public bool HasMirroringDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.Mirror);
 
-    public bool HasPositionDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.ArmedTransIncr);
+    public bool HasPositionDependency => GradingPointDependencies.Any(dep => dep.Kind == GradingPointDependendyKind.Position);
 
     public bool IsMirroredOnVerticalOriginAxis
     {
@@ -106,7 +106,7 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
     {
         get
         {
-            if (GradingPointDependenciesCollection.Any(itm => itm.Kind == GradingPointDependendyKind.ArmedMirror && itm.KindMirrorGradingPointAxisViewModel?.OriginKind == OriginKind.Adh))
+            if (GradingPointDependenciesCollection.Any(itm => itm.Kind == GradingPointDependendyKind.Mirror && itm.KindMirrorGradingPointAxisViewModel?.OriginKind == OriginKind.AdditionlShapeElement))
             {
                 return true;
             }
@@ -186,7 +186,7 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
     /// </summary>
     public ITableItemRefPositionInfoBaseViewModel GetRefPositionInfoBaseVm(IShapeSizeDataViewModel shapeSizeDataViewModel)
     {
-        if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DigiPattern)
+        if (true /* ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DigiPattern: other version */)
         {
             shapeSizeDataViewModel = FabricPieceViewModel.GetSingleShapeViewModels().First().ShapeSizeDataViewModel;
         }
@@ -286,7 +286,7 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
     {
         switch (eventArgs.Argument)
         {
-            case TableItemRefGradingPointProperties.Number:
+            case TableItemRefGradingPointProperties.Key:
                 OnPropertyChanged(() => Key);
                 break;
 

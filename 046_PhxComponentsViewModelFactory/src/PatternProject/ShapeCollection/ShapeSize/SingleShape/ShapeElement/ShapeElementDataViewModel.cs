@@ -250,9 +250,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
     {
       switch (e.Argument)
       {
-        case ShapeElementProperties.SetShapeLines:
-          UpdateShapeLineItems();
-          break;
+        // case ShapeElementProperties.SetShapeLines: (other version)
+        //   UpdateShapeLineItems();
+        //   break;
         case ShapeElementProperties.Key:
           OnPropertyChanged(() => Key);
           break;
@@ -323,9 +323,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
           break;
         // A stepping preset change can change which shape lines belong to the element, so it is
         // reported as a ShapeLineKeys change.
-        case ShapeElementProperties.SteppingPreset:
-          OnPropertyChanged(() => ShapeLineKeys);
-          break;
+        // case ShapeElementProperties.SteppingPreset: (other version)
+        //   OnPropertyChanged(() => ShapeLineKeys);
+        //   break;
         case ShapeElementProperties.IsClockwiseTurningForLeftLines:
           OnPropertyChanged(() => IsClockwiseTurningForLeftLines);
           break;
@@ -726,7 +726,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
       {
         // Reaches up through the parent chain to the project, so this needs the whole parent chain
         // to be set.
-        if (ParentViewModel.ParentViewModel.ParentViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.DummyCpd)
+        if (false /* ParentViewModel.ParentViewModel.ParentViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.DummyCpd: other version */)
         {
           return ShapeElementTypeViewModel.Items.Where(itm => itm.Value != ShapeElementType.Rib && itm.Value != ShapeElementType.Contour);
         }

@@ -146,7 +146,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // Fired directly here because the sort index lives only in this view model and has
                 // no data item change notice to come through OnTableItemChanged.
                 itemChangedUiWeakEvent.FireEvent(this,
-                    new(TableItemShapeLineViewModelProperties.SortIndex));
+                    new EventArgs<TableItemShapeLineViewModelProperties>(TableItemShapeLineViewModelProperties.SortIndex));
                 OnAutoPropertyChanged();
             }
         }
@@ -182,7 +182,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         /// </summary>
         public ITableItemShapeMarkViewModel AddLineDependentTableItemShapeMark(ITableItemRefShapeMark newTableItemShapeMark)
         {
-            newTableItemShapeMark.ShapeMarkKind = ShapeMarkKind.LineDependent;
+            newTableItemShapeMark.ShapeMarkKind = ShapeMarkKind.LineDependend;
             var item = ParentViewModel.TableShapeMarkViewModel.AddItem(newTableItemShapeMark);
             var lstKeys = ShapeMarkKeys.ToList();
             lstKeys.Add(newTableItemShapeMark.Key);
@@ -237,20 +237,20 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                         wideningViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.DefaultKnittingActionViewModel?.SetHighlightMouseOver(value);
                         break;
                     }
-                case ShapeLineFunctionType.UniformNarrowingMulti:
+                case ShapeLineFunctionType.MultiStepNarrowing:
                     {
                         multiStepNarrowingViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.KnittingActionViewModel?.SetHighlightMouseOver(value);
                         multiStepNarrowingViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.DefaultKnittingActionViewModel?.SetHighlightMouseOver(value);
                         break;
                     }
-                case ShapeLineFunctionType.UniformWideningMulti:
+                case ShapeLineFunctionType.MultiStepWidening:
                     {
                         multiStepWideningViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.KnittingActionViewModel?.SetHighlightMouseOver(value);
                         multiStepWideningViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.DefaultKnittingActionViewModel?.SetHighlightMouseOver(value);
                         break;
                     }
                 case ShapeLineFunctionType.BindOff:
-                case ShapeLineFunctionType.DoubleTurn:
+                // case ShapeLineFunctionType.DoubleTurn: (other version)
                     {
                         bindOffViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.KnittingActionViewModel?.SetHighlightMouseOver(value);
                         bindOffViewModel?.FillingKnittingActionIdentifierWithInheritanceViewModel?.DefaultKnittingActionViewModel?.SetHighlightMouseOver(value);
@@ -419,7 +419,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                         OnPropertyChanged(() => Key);
                         break;
                     }
-                case TableItemShapeLineViewModelProperties.GradingPointIndex:
+                case TableItemShapeLineViewModelProperties.GradingPointKey:
                     {
                         OnPropertyChanged(() => GradingPointKey);
                         UpdateGradingPointLookupDictionary();

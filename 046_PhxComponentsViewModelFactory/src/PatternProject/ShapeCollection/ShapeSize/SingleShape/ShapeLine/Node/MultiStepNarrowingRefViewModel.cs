@@ -357,16 +357,16 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
                     // will read the new default on creation.
                     if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                         fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
-                    itemChangedUiWeakEvent.FireEvent(this, new(MultiStepNarrowingRefProperties.FillingUnionKeyOrId));
+                    itemChangedUiWeakEvent.FireEvent(this, new EventArgs<MultiStepNarrowingRefProperties>(MultiStepNarrowingRefProperties.FillingUnionKeyOrId));
                 }
                 break;
             case DefaultShapeLineValueProperties.MultiStepNarrowingShapeNarrowingLook:
                 if (ShouldPropertyChangedByDefaultChanged(m => m.ShapeNarrowingLook, () => OnPropertyChanged(() => ShapeNarrowingLook), () => OnPropertyChanged(() => DefaultShapeNarrowingLook)))
-                    itemChangedUiWeakEvent.FireEvent(this, new(MultiStepNarrowingRefProperties.ShapeNarrowingLook));
+                    itemChangedUiWeakEvent.FireEvent(this, new EventArgs<MultiStepNarrowingRefProperties>(MultiStepNarrowingRefProperties.ShapeNarrowingLook));
                 break;
             case DefaultShapeLineValueProperties.MultiStepNarrowingShapeOverlapWidthNarrowing:
                 if (ShouldPropertyChangedByDefaultChanged(m => m.ShapeOverlapWidthNarrowing, () => OnPropertyChanged(() => ShapeOverlapWidthNarrowing), () => OnPropertyChanged(() => DefaultShapeOverlapWidthNarrowing)))
-                    itemChangedUiWeakEvent.FireEvent(this, new(MultiStepNarrowingRefProperties.ShapeOverlapWidthNarrowing));
+                    itemChangedUiWeakEvent.FireEvent(this, new EventArgs<MultiStepNarrowingRefProperties>(MultiStepNarrowingRefProperties.ShapeOverlapWidthNarrowing));
                 break;
         }
     }
@@ -400,9 +400,9 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
                     }
                 }
                 break;
-            // Reset rebuilds the view models from scratch: all current ones are removed and
+            // A take-over of the calculation rebuilds the view models from scratch: all current ones are removed and
             // cleaned up, then one is created for each item now in DataItem, in the data order.
-            case MultiStepNarrowingItemsChangeType.Reset:
+            case MultiStepNarrowingItemsChangeType.TakeOverCalculation:
                 // The loop below removes items from MultiStepNarrowingItems through the Remove
                 // branch, so it iterates over a copy.
                 foreach (IMultiStepNarrowingItemRefViewModel itm in MultiStepNarrowingItems.ToList())    //ToList is needed because MultiStepNarrowingItems is changing

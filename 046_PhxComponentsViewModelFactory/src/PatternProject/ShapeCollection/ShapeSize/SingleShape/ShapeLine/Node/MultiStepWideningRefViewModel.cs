@@ -41,7 +41,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
         DataItem.MultiStepWideningItems.ForEach(itm =>
             OnCollectionChanged(null,
                 new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(
-                    MultiStepWideningItemsChangeType.Create, itm)));
+                    MultiStepWideningItemsChangeType.Added, itm)));
 
         // A line without a main line has nothing to inherit from and never subscribes.
         if (MainLine is not null)
@@ -216,7 +216,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
         DataItem.MultiStepWideningItems.ForEach(itm =>
             OnCollectionChanged(null,
                 new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(
-                    MultiStepWideningItemsChangeType.Delete, itm)));
+                    MultiStepWideningItemsChangeType.Removed, itm)));
         DataItem.Changed -= OnMultiStepWideningChanged;
         DataItem.ItemsCollectionChanged -= OnCollectionChanged;
         // The null check also covers a main line whose widening view model is already gone.
@@ -252,7 +252,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
 
                     _itemChangedUiWeakEvent.FireEvent(this,
                         new EventArgs<MultiStepWideningRefProperties>(MultiStepWideningRefProperties
-                            .FillingKnittingActionUnionKeyOrId));
+                            .FillingUnionKeyOrId));
                 }
 
                 break;
@@ -264,13 +264,13 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     {
         switch (e.FirstArgument)
         {
-            case MultiStepWideningItemsChangeType.Create:
+            case MultiStepWideningItemsChangeType.Added:
                 IMultiStepWideningItemRef m = e.SecondArgument;
                 // Both list changes go through the UI thread because data events may come from
                 // other threads.
                 Factory.AddSyncToUiThread(MultiStepWideningItems, new MultiStepWideningItemRefViewModel(m));
                 break;
-            case MultiStepWideningItemsChangeType.Delete:
+            case MultiStepWideningItemsChangeType.Removed:
                 IMultiStepWideningItemRef oldItem = e.SecondArgument;
                 MultiStepWideningItemRefViewModel viewModelItemToDelete = MyItems.FirstOrDefault(itm => itm.DataItem == oldItem);
                 
@@ -283,18 +283,18 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
                 }
 
                 break;
-            // Loaded rebuilds the whole list: every view model is deleted, then all current data
+            // A take-over of the calculation rebuilds the whole list: every view model is removed, then all current data
             // items are created again.
-            case MultiStepWideningItemsChangeType.Loaded:
+            case MultiStepWideningItemsChangeType.TakeOverCalculation:
 
-                // Copied first because the Delete calls remove from the list being walked.
+                // Copied first because the Removed calls remove from the list being walked.
                 IReadOnlyList<IMultiStepWideningItemRefViewModel> mwViewModels = MultiStepWideningItems.ToList();
                         
                 foreach (var t in mwViewModels)
                 {
                     EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef> args =
                         new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(
-                            MultiStepWideningItemsChangeType.Delete, t.DataItem);
+                            MultiStepWideningItemsChangeType.Removed, t.DataItem);
                     OnCollectionChanged(null, args);
                 }
 
@@ -302,7 +302,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
                 {
                     EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef> args =
                         new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(
-                            MultiStepWideningItemsChangeType.Create, item);
+                            MultiStepWideningItemsChangeType.Added, item);
                     OnCollectionChanged(null, args);
                 }
 
@@ -314,7 +314,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     {
         switch (e.Argument)
         {
-            case MultiStepWideningRefProperties.FillingKnittingActionUnionKeyOrId:
+            case MultiStepWideningRefProperties.FillingUnionKeyOrId:
                 if (_fillingKnittingActionIdentifierWithInheritanceViewModel is not null)
                     _fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
 
@@ -343,7 +343,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     /// </summary>
     private void OnMultiStepWideningMainLineChanged(object sender, EventArgs<MultiStepWideningRefProperties> e)
     {
-        if (e.Argument == MultiStepWideningRefProperties.FillingKnittingActionUnionKeyOrId &&
+        if (e.Argument == MultiStepWideningRefProperties.FillingUnionKeyOrId &&
             this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, 
                 () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
                 () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))

@@ -323,7 +323,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                   {
                      // The identifier view model keeps its own copy of the default key, so it is
                      // updated here by hand.
-                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeyOrId = DefaultFillingUnionKeyOrId;
+                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                   }
                   itemChangedUiWeakEvent.FireEvent(this, new EventArgs<NarrowingRefProperties>(NarrowingRefProperties.FillingUnionKeyOrId));
                }
@@ -362,7 +362,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                // key.
                if(fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                {
-                  fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeyOrId = FillingUnionKeyOrId;
+                  fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
                }
                knittingActionViewModelBase                                           = null;
                defaultFillingKnittingActionViewModel                                 = null;
@@ -418,7 +418,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                {
                   if(fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                   {
-                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeyOrId = DefaultFillingUnionKeyOrId;
+                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                   }
                   itemChangedUiWeakEvent.FireEvent(this, e);
                }
