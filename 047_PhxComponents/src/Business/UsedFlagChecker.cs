@@ -22,13 +22,13 @@ namespace Phx.Components.Business
 
         private const ushort HighestKeyYarnCarrier = 128;
 
-        private const ushort FloatColor = 201;
+        private static readonly Key16 FloatColor = new Key16(201);
 
-        private const ushort CombThreadTeethScreeningTypeYc = 208;
+        private static readonly Key16 CombThreadTeethScreeningTypeYc = new Key16(208);
 
         private const byte FixedKniTransStitchesWithUPlusMinusYc = 209;
 
-        private const ushort FixedTeethSynchroYc = 211;
+        private static readonly Key16 FixedTeethSynchroYc = new Key16(211);
 
         private const short UPlusMinusDesignLengthRangeOfficialMaximum = 215;
 
@@ -137,7 +137,7 @@ namespace Phx.Components.Business
             // Carrier keys run from 65 to 128 inclusive, so 64 table slots are checked.
             for (ushort currentKey = LowestKeyYarnCarrier; currentKey <= HighestKeyYarnCarrier; currentKey++)
             {
-                var ycItem = ycTable[currentKey];
+                var ycItem = ycTable[new Key16(currentKey)];
 
                 if (!ycItem.IsValidForCurrentMachine)
                     continue;
@@ -148,14 +148,14 @@ namespace Phx.Components.Business
                 {
                     if (ycItem.IsUsed)
                     {
-                        usedYcList.Add(currentKey);
+                        usedYcList.Add(new Key16(currentKey));
                     }
                     continue;
                 }
 
                 if (ycItem.YcData.IsUsedByDesignColor)
                 {
-                    usedYcList.Add(currentKey);
+                    usedYcList.Add(new Key16(currentKey));
                 }
                 else
                 {
@@ -163,9 +163,9 @@ namespace Phx.Components.Business
 
                     // A carrier can be listed once already via the design-colour branch; the
                     // Contains check keeps the list free of duplicates.
-                    if (technicColor != null && technicColor.IsUsedByTechnicalColor && !usedYcList.Contains(currentKey))
+                    if (technicColor != null && technicColor.IsUsedByTechnicalColor && !usedYcList.Contains(new Key16(currentKey)))
                     {
-                        usedYcList.Add(currentKey);
+                        usedYcList.Add(new Key16(currentKey));
                     }
                 }
             }
@@ -252,7 +252,7 @@ namespace Phx.Components.Business
         {
             List<Key16> result = new List<Key16>();
             // Merge projects report no configuration colours at all.
-            if (patternProjectData.ProjectKind == PatternProjectKind.PatternMerge)
+            if (false /* patternProjectData.ProjectKind == PatternProjectKind.PatternMerge: other version, no such project kind here */)
             {
                 return result;
             }
@@ -284,7 +284,7 @@ namespace Phx.Components.Business
                 // The fixed teeth synchro colour is needed only with tandem available and enabled,
                 // an active comb, comb thread 1 in use, and more than one fabric piece in either
                 // the expanded or the technic state.
-                if (machineData.Attrib.Tandem.IsAvailable && machineData.Attrib.Tandem.IsEnabled && configurationData.CombUsage != CombUsage.Off && IsCombThread1UsedInConfiguration(patternProjectData.PatternCollection.PatternConfiguration, singlePattern))
+                if (machineData.Attrib.Tandem.IsAvailable && machineData.Attrib.Tandem.IsEnabled && configurationData.CombUsage != CombUsage.None && IsCombThread1UsedInConfiguration(patternProjectData.PatternCollection.PatternConfiguration, singlePattern))
                 {
                     bool isMultiFabricKnitting = false;
                     if (singlePattern.ExpandedState != null && singlePattern.ExpandedState.MultiFabricPieceCount > 1)
@@ -331,7 +331,7 @@ namespace Phx.Components.Business
                 {
                     if (result[j].GetColorKeyMainNumber() != result[j].Key)
                     {
-                        result[j] = result[j].GetColorKeyMainNumber();
+                        result[j] = new Key16(result[j].GetColorKeyMainNumber());
                     }
                 }
             }
@@ -430,7 +430,7 @@ namespace Phx.Components.Business
                         }
 
                     if (checkNeedleDataYcOrPlatingYcKey)
-                        foreach (Key16 key in row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcWithFlagsRear).Occurrences.Union(row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcWithFlagsFront).Occurrences).Where((entry) => entry.Key != 0))
+                        foreach (Key16 key in row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcDefinitionColorKeyRear).Occurrences.Union(row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcDefinitionColorKeyFront).Occurrences).Where((entry) => entry.Key != 0))
                         {
                             lock (ycDefinitionColorsUsedInOrder)
                             {
@@ -460,7 +460,7 @@ namespace Phx.Components.Business
                 ycDefinitionColorsUsedInOrder.ToArray().ForEach((_color) =>
                 {
                     // removes sub functions for specified colors
-                    Key16 colorIndex = _color.GetColorKeyMainNumber();
+                    Key16 colorIndex = new Key16(_color.GetColorKeyMainNumber());
                     if (colorIndex.GetTableColorType() == TableColorTypes.MultiSystemYcColor)
                     {
                         ITableItemRefMultiSystemYarnCarrier itemMultiSystemYc = tableMscYc.FirstOrDefault((itm) => itm.Key.Equals(colorIndex));
@@ -470,7 +470,7 @@ namespace Phx.Components.Business
 
                         itemMultiSystemYc.NonZeroYcOrPlatingYcColorKeys.ForEach((_ycColor) =>
                         {
-                            Key16 ycColorIndex = _ycColor.GetColorKeyMainNumber();
+                            Key16 ycColorIndex = new Key16(_ycColor.GetColorKeyMainNumber());
                             if (ycColorIndex.GetTableColorType() == TableColorTypes.PlatingYcColor)
                             {
                                 if (!ycDefinitionColorsUsedInOrder.Contains(ycColorIndex))
@@ -490,7 +490,7 @@ namespace Phx.Components.Business
                 ycDefinitionColorsUsedInOrder.ToArray().ForEach((_color) =>
                 {
                     // removes sub functions for specified colors
-                    Key16 colorIndex = _color.GetColorKeyMainNumber();
+                    Key16 colorIndex = new Key16(_color.GetColorKeyMainNumber());
                     TableColorTypes type = colorIndex.GetTableColorType();
                     if (type == TableColorTypes.PlatingYcColor)
                     {
@@ -552,9 +552,9 @@ namespace Phx.Components.Business
                 {
                     lock (ycDefinitionColorsUsedInOrder)
                     {
-                        if (!ycDefinitionColorsUsedInOrder.Contains(ycKey.Key))
+                        if (!ycDefinitionColorsUsedInOrder.Contains(ycKey))
                         {
-                            ycDefinitionColorsUsedInOrder.Add(ycKey.Key);
+                            ycDefinitionColorsUsedInOrder.Add(ycKey);
                         }
                     }
                 }
@@ -584,7 +584,7 @@ namespace Phx.Components.Business
                     {
                         var machineData = rd.PatternProject.PatternCollection.MachineData;
                         IProjectConfigurationData configurationData = rd.PatternProject.PatternCollection.PatternConfiguration;
-                        if (machineData.Attrib.Tandem.IsAvailable && machineData.Attrib.Tandem.IsEnabled && configurationData.CombUsage != CombUsage.Off)
+                        if (machineData.Attrib.Tandem.IsAvailable && machineData.Attrib.Tandem.IsEnabled && configurationData.CombUsage != CombUsage.None)
                         {
                             bool isMultiFabricKnitting = false;
                             if (rd.ExpandedState != null && rd.ExpandedState.MultiFabricPieceCount > 1)
@@ -612,7 +612,7 @@ namespace Phx.Components.Business
         /// </summary>
         private static bool IsCombThread1UsedInConfiguration(IConfigurationData configuration, ISinglePatternData rd)
         {
-            if (rd.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.Off &&
+            if (rd.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.CombNot &&
                 rd.PatternProject.PatternCollection.MachineData.Attrib.Comb.TypeId != CombType.CombPseudoForBeltTakeDown &&
                 configuration.CombUsage == CombUsage.Comb &&
                 rd.Configuration.UsedCombThreadType != CombThreadType.SintralFunction)
