@@ -997,14 +997,14 @@ namespace Phx.Components.Technic
         {
             foreach (YcArea ycArea in spansOfOrder.YcAreas)
             {
-                ycArea.weftYarnFalgs = ExpandedColorFlags.Nothing;
+                ycArea.weftYarnFalgs = (ExpandedColorFlags)0 /* Nothing */;
             } 
             
             if (spansOfOrder.SortedYcAreas is not null)
             {
                 foreach (YcArea ycArea in spansOfOrder.SortedYcAreas)
                 {
-                    ycArea.weftYarnFalgs = ExpandedColorFlags.Nothing;
+                    ycArea.weftYarnFalgs = (ExpandedColorFlags)0 /* Nothing */;
                 }
             }
 
@@ -1020,7 +1020,7 @@ namespace Phx.Components.Technic
                         }
                         foreach (LinkedYarnSegmentSpan.PerColorData item in coloredSpan.dataPerColor)
                         {
-                            if ((item.PerColorFlags & ExpandedColorFlags.MaskIsSchussfaden) != ExpandedColorFlags.Nothing)
+                            if ((item.PerColorFlags & ExpandedColorFlags.MaskIsSchussfaden) != (ExpandedColorFlags)0 /* Nothing */)
                             {
                                 int ycAreaIdx = spansOfOrder.YarnAreas[item.YAIndex].YcAreaIndex;
 

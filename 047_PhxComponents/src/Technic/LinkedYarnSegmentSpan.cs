@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
                 EdgeKnittingToTheRight = null;
                 leftLinks = new List<SpanLink>();
                 rightLinks = new List<SpanLink>();
-                PerColorFlags = ExpandedColorFlags.NoFlags;
+                PerColorFlags = (ExpandedColorFlags)0 /* NoFlags */;
                 YAIndex = -1;
                 YaIndexForReidentification = -1;
                 nextOfSameColorInSameRow = null;
@@ -581,7 +581,7 @@ namespace Phx.Components.Technic
         {
             LeftColTimes2 = leftColTimes2;
             RightColTimes2 = rightColTimes2;
-            linkedSpanFlags = LinkedSpanFlags.NoFlags;
+            linkedSpanFlags = (LinkedSpanFlags)0 /* NoFlags */;
             originalSpan = other;
             RowNumber = other.RowNumber;
             RecolorRowIndex = other.RecolorRowIndex;

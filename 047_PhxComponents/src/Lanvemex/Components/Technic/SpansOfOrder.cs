@@ -236,7 +236,7 @@ class SpansOfOrder
         {
             // Checker results start out flagged as not from Sintral. The technic loop below may
             // set the flag to true.
-            var result = usedFlagChecker.GetUsedConfigurationYcColorsAndTechnicYarns(patternProject, ColorFactory.order, strict: true);
+            var result = usedFlagChecker.GetUsedConfigurationYcColorsAndTechnicYarns(patternProject, ColorFactory.order /* strict: true - other version: no strict mode here */);
             foreach (var itm in result)
             {
                 binsOrJacquardColorAreExpended.Add((itm, false));
