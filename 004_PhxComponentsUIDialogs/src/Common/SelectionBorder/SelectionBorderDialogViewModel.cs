@@ -371,12 +371,12 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
 
             // This local shadows the field of the same name. The insert mode below is read from
             // the field.
-            IDrawingAttribute.IDictionaryDrawingAttributes? globalStatus = this.globalStatus.DrawingAttributes;
+            Phx.Components.Business.IDrawingAttribute.IDictionaryDrawingAttributes? globalStatus = this.globalStatus.DrawingAttributes;
             if (globalStatus != null)
             {
                 isSimpleDrawingAttribute = !globalStatus.HasComplexNeedleData;
 
-                if (CurrentActiveState != null && CurrentActiveState.StateKind != StateKind.Pattern)
+                if (CurrentActiveState != null && true /* CurrentActiveState.StateKind != StateKind.Pattern: other version */)
                 {
                     IDrawingAttributesValidator drawingAttributesValidator = DependencyInjectionFactory.GetInstance<IDrawingAttributesValidator>();
                     InvalidDrawingAttributeErrorMessages = drawingAttributesValidator.FindInvalidDrawingAttributes(CurrentActiveState, null, globalStatus, this.globalStatus.DrawingAttributeInsertMode);
@@ -624,10 +624,10 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
         {
             if (CurrentActiveState != null && CurrentActiveFilter == null)
             {
-                // The mask test is true when the IsSelected bit is set, whatever other flags are
+                // The mask test is true when the Selection bit is set, whatever other flags are
                 // combined with it.
                 isSelectionInNeedleArea = CurrentActiveState.Rows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
-                                                                                 .Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
+                                                                                 .Occurrences.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
 
                 isSelectionInNeedles = CurrentActiveState.Columns.Any(d => d.IsColumnSelected);
 
@@ -636,7 +636,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
             else if (CurrentActiveFilter != null)
             {
                 isSelectionInNeedleArea = CurrentActiveFilter.GetFilteredRows().Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
-                                                                                               .Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
+                                                                                               .Occurrences.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
 
                 isSelectionInNeedles = CurrentActiveFilter.GetFilteredColumns().Any(d => d.IsColumnSelected);
 
