@@ -292,8 +292,8 @@ public class YarnColorCollectionControlViewModel : BindingBase, GongSolutions.Wp
         yarnColorCombinationData.Name = "New";
         var yarnColorData = yarnColorCombinationData.CreateNewYarnColorData();
         yarnColorData.InitDefaults();
-        // Visual effect elements get Ka set to 1 instead of the default from InitDefaults.
-        if (YarnColorCollectionViewModel.YarnElementViewModel.ElementKind == YarnElementKind.VisualEffectElement)
+        // Visual effect elements (another version's yarn element kind) got Ka set to 1 instead of the default from InitDefaults.
+        if (false /* YarnColorCollectionViewModel.YarnElementViewModel.ElementKind == YarnElementKind.VisualEffectElement: other version, YarnElementKind holds no visual effect element */)
         {
             yarnColorData.Ka = 1;
         }

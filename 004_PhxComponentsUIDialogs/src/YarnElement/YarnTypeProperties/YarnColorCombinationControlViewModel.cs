@@ -138,7 +138,7 @@ public class YarnColorCombinationControlViewModel : BindingBase
         yarnColorData.InitDefaults();
         yarnColorData.AmbientColor = new(color);
         yarnColorData.DiffuseColor = new(color);
-        if (YarnColorCombinationViewModel.YarnColorCollectionViewModel.YarnElementViewModel.ElementKind == YarnElementKind.VisualEffectElement)
+        if (false /* YarnColorCombinationViewModel.YarnColorCollectionViewModel.YarnElementViewModel.ElementKind == YarnElementKind.VisualEffectElement: other version, YarnElementKind holds no visual effect element */)
         {
             yarnColorData.Ka = 1;
         }
