@@ -51,7 +51,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             Items.Clear();
             // Only the shape for the active size gets rows; other sizes keep an empty list.
             if(!GksSingleShapeViewModel.IsSingleShapeForActiveSize) return;
-            var shapeElementDataViewModel = GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => false /* other version: m.ShapeElementType.Equals(ShapeElementType.Contour) (ShapeElementType holds no Contour) */);
+            var shapeElementDataViewModel = GksSingleShapeViewModel.SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => m.ShapeElementType.Equals(ShapeElementType.Contour));
             if(shapeElementDataViewModel is null) return;
             var stepping = GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness.SteppingInfoBusiness.GetSteppingInfoOfShapeElement(shapeElementDataViewModel);
             // The stepping entries are reversed before display.
