@@ -188,47 +188,48 @@ namespace Phx.Components.Business
             {
                 return 1.0;
             }
-            // In units that grow with fineness (Tex, Sizo, Iso, Dn) the plied count is divided by
-            // the thread count; in Denier and Nm it is multiplied. The quality value therefore
-            // expresses the whole yarn.
+            // In the count units, which grow with fineness (Nm, Nec), the plied count is divided
+            // by the thread count; in the weight units (tex, dtex, den) it is multiplied. The
+            // quality value therefore expresses the whole yarn.
             switch (currentYarn.QualityUnit)
             {
-                case YarnQualityUnit.Tex:
-                case YarnQualityUnit.Sizo:
-                case YarnQualityUnit.Iso:
-                case YarnQualityUnit.Dn:
+                case YarnQualityUnit.NM: // Tex (other version's name; its formula 1/q is Nm's)
+                case YarnQualityUnit.NEC: // Sizo (other version's name; factor 1.6934 is Nec's)
+                // case YarnQualityUnit.Iso: (other version: no unit of this enum)
                     qualityValue = currentYarn.Quality / currentYarn.ThreadsInYarn;
                     break;
-                case YarnQualityUnit.Denier:
-                case YarnQualityUnit.Nm:
+                case YarnQualityUnit.TEX: // Denier (other version's name; its formula q/1000 is tex)
+                case YarnQualityUnit.DTEX: // Nm (other version's name; its formula q/10000 is dtex)
+                case YarnQualityUnit.DEN: // Dn (other version's name; q/9000 is den, a weight)
                     qualityValue = currentYarn.Quality * currentYarn.ThreadsInYarn;
                     break;
-                // Any other unit throws, so every yarn that gets weighed must carry one of these
-                // six units.
+                // Any other unit (NEW) throws, so every yarn that gets weighed must carry one of
+                // these five units.
                 default:
                     throw new ArgumentOutOfRangeException(nameof(currentYarn));
             }
             double grammPerMeter;
             switch (currentYarn.QualityUnit)
             {
-                case YarnQualityUnit.Tex:
-                    // Example for Tex: quality 20 with 2 threads -> qualityValue 10 -> 0.1 g/m.
+                case YarnQualityUnit.NM: // Tex
+                    // Example for Nm: quality 20 with 2 threads -> qualityValue 10 -> 0.1 g/m.
                     grammPerMeter = 1.0 / qualityValue;
                     break;
-                case YarnQualityUnit.Denier:
+                case YarnQualityUnit.TEX: // Denier
                     grammPerMeter = qualityValue / 1000.0;
                     break;
-                case YarnQualityUnit.Nm:
+                case YarnQualityUnit.DTEX: // Nm
                     grammPerMeter = qualityValue / 10000.0;
                     break;
-                case YarnQualityUnit.Sizo:
-                    grammPerMeter = (1.0 / qualityValue) * 1.6934;
+                case YarnQualityUnit.NEC: // Sizo
+                    // One Nec is 1.6934 m per gram.
+                    grammPerMeter = 1.0 / (qualityValue * 1.6934);
                     break;
-                case YarnQualityUnit.Iso:
-                    grammPerMeter = (1.0 / qualityValue) * 0.516073;
-                    break;
-                case YarnQualityUnit.Dn:
-                    // Example for Dn: quality 150 with 1 thread -> 150 / 9000 ≈ 0.0167 g/m.
+                // case YarnQualityUnit.Iso: (other version: no unit of this enum)
+                //     grammPerMeter = (1.0 / qualityValue) * 0.516073;
+                //     break;
+                case YarnQualityUnit.DEN: // Dn
+                    // Example for den: quality 150 with 1 thread -> 150 / 9000 ≈ 0.0167 g/m.
                     grammPerMeter = qualityValue / 9000.0;
                     break;
                 default:
@@ -416,7 +417,7 @@ namespace Phx.Components.Business
                 return false;
             }
             GaugeElement gaugeElement = GaugeDefinition.Find(machineData.Attrib.Gauges.GaugeId);
-            bool isInterlock = technicState.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Interlock;
+            bool isInterlock = false; // technicState.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Interlock (other version)
             // MG is detected only on non-interlock projects, from a gauge string that contains
             // both a '.' and a '2'.
             bool isMg = !isInterlock && (gaugeElement.Gauge.Contains('.') && gaugeElement.Gauge.Contains('2'));
@@ -509,7 +510,7 @@ namespace Phx.Components.Business
                     double actStLenMicromReduceByHead2 = actStLenMicromForRear - (2 * needleDataForLengthCalc.d_NeedleDistanceHalf);
 
                     bool isHalbVersatzForTCS = false;
-                    if (currentRow.GetOrDefault(ControlDataKind.RackingRear2) is IControlDataRackingRearType rackingRearType)
+                    if (currentRow.GetOrDefault(ControlDataKind.RackingRearType) is IControlDataRackingRearType rackingRearType)
                     {
                         if (rackingRearType.RackingType.HasValue)
                         {
@@ -911,8 +912,8 @@ namespace Phx.Components.Business
                 if (isTcsPositionCtrl.Value.HasValue)
                     actDirection = isTcsPositionCtrl.Value.Value;
             }
-            INeedleDataNeedleAction needleSelectionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleSelectionFront);
-            INeedleDataNeedleAction needleSelectionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleSelectionRear);
+            INeedleDataNeedleAction needleSelectionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            INeedleDataNeedleAction needleSelectionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
             // The front selection sets the length; the rear selection is assumed to be at least as
             // long after the shift has been applied.
@@ -925,14 +926,14 @@ namespace Phx.Components.Business
                 switch (needleSelectionFront[selPos])
                 {
                     case NeedleActionId.Stitch:
-                    case NeedleActionId.BoardDown:
-                    case NeedleActionId.BoardEmptyDown:
-                    case NeedleActionId.StitchBufferIncrement:
-                    case NeedleActionId.StitchBufferDecrement:
+                    // case NeedleActionId.BoardDown: (other version)
+                    // case NeedleActionId.BoardEmptyDown: (other version)
+                    // case NeedleActionId.StitchBufferIncrement: (other version)
+                    // case NeedleActionId.StitchBufferDecrement: (other version)
                         needleSelectionArray[buildIndex] = NeedleActionId.Stitch;
                         break;
                     case NeedleActionId.Tuck:
-                    case NeedleActionId.KnitWoolLate:
+                    // case NeedleActionId.KnitWoolLate: (other version)
                         needleSelectionArray[buildIndex] = NeedleActionId.Tuck;
                         break;
                     default:
@@ -947,14 +948,14 @@ namespace Phx.Components.Business
                     switch (needleSelectionRear[acutalSelPosRear])
                     {
                         case NeedleActionId.Stitch:
-                        case NeedleActionId.BoardDown:
-                        case NeedleActionId.BoardEmptyDown:
-                        case NeedleActionId.StitchBufferIncrement:
-                        case NeedleActionId.StitchBufferDecrement:
+                        // case NeedleActionId.BoardDown: (other version)
+                        // case NeedleActionId.BoardEmptyDown: (other version)
+                        // case NeedleActionId.StitchBufferIncrement: (other version)
+                        // case NeedleActionId.StitchBufferDecrement: (other version)
                             needleSelectionArray[buildIndex + 1] = NeedleActionId.Stitch;
                             break;
                         case NeedleActionId.Tuck:
-                        case NeedleActionId.KnitWoolLate:
+                        // case NeedleActionId.KnitWoolLate: (other version)
                             needleSelectionArray[buildIndex + 1] = NeedleActionId.Tuck;
                             break;
                         default:
