@@ -18,7 +18,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
             ParentViewModel = parentViewModel;
             PickupAfterPressOffKnittingActionSelectorViewModel = new KnittingActionSelectorViewModel(ParentViewModel.PatternProjectDataViewModel)
             {
-                AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.PresserModule }
+                AllowedKnittingElementTypes = new List<ModuleTypes>() { /* ModuleTypes.PresserModule (other version: ModuleTypes holds no presser module) */ }
             };
             // The selector is restricted to presser modules and opened on the
             // pickup-after-press-off folder.
@@ -84,7 +84,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
                 {
                     return Translation["CombPseudoForBeltTakeDown_KnittingPieceTransition"].ToString() + " / " + Translation["UseClamp_DiaNew"].ToString();
                 }
-                else if (CombType == CombType.CombAndDoubleClampForBeltTakeDown)
+                else if (CombType == CombType.CombForBeltTakeDown)
                     {
                     return Translation["UseComb_DiaNew"].ToString() + " / " + Translation["NewPatternDialog_Label_BeltTakeDown"].ToString();                    
                 }
@@ -93,11 +93,12 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
         }
 
         /// <summary>
-        /// The comb needs a comb type, at least one clamp position on either side and dry fabric.
+        /// The comb needs a comb type, at least one clamp position on either side and dry fabric
+        /// (another version's fabric kind, never the case here, so the comb stays disabled).
         /// With no clamp configuration the sum is null, and a null compared with 0 is false, so the
         /// comb is disabled.
         /// </summary>
-        public bool IsCombEnabled => CombType != CombType.None && (clampConfig?.CountClampPosLeft + clampConfig?.CountClampPosRight) > 0 && selectedFabricType == FabricType.Dry;
+        public bool IsCombEnabled => CombType != CombType.CombNot && (clampConfig?.CountClampPosLeft + clampConfig?.CountClampPosRight) > 0 && false /* selectedFabricType == FabricType.Dry (other version: FabricType holds no dry fabric) */;
 
         /// <summary>
         /// Clamps can be chosen by hand only while the comb is off, because comb usage drives
@@ -132,11 +133,12 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
         }
 
         /// <summary>
-        /// Pickup after press-off is offered only with the comb off and dry fabric.
+        /// Pickup after press-off is offered only with the comb off and dry fabric (another
+        /// version's fabric kind, never the case here).
         /// </summary>
-        public bool CanPickupAfterPressOff => CombUsage == CombUsage.Off && SelectedFabricType == FabricType.Dry;
+        public bool CanPickupAfterPressOff => CombUsage == CombUsage.None && false /* SelectedFabricType == FabricType.Dry (other version: FabricType holds no dry fabric) */;
 
-        public bool IsPickupAfterPressOffEnable => clampConfig != null && CombUsage is CombUsage.Off;
+        public bool IsPickupAfterPressOffEnable => clampConfig != null && CombUsage is CombUsage.None;
 
         /// <summary>
         /// In replace-start mode the pickup step is shown only while it is enabled, meaning comb
@@ -180,7 +182,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
 
         public bool UseComb
         {
-            get => CombUsage != CombUsage.Off;
+            get => CombUsage != CombUsage.None;
             set
             {
                 if (UseComb != value)
@@ -189,12 +191,12 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
                     {
                         // The pseudo comb type maps to its own usage so that ProcessText and the
                         // checkbox caption show the knitting-piece-transition wording.
-                        CombUsage = CombType == CombType.CombPseudoForBeltTakeDown ? CombUsage.PseudoOnKnittingPieceTransition
-                                                                                   : CombUsage.On;
+                        CombUsage = CombType == CombType.CombPseudoForBeltTakeDown ? CombUsage.KnittingPieceTransition
+                                                                                   : CombUsage.Comb;
                     }
                     else
                     {
-                        CombUsage = CombUsage.Off;
+                        CombUsage = CombUsage.None;
                     }
 
                     OnAutoPropertyChanged();
@@ -206,7 +208,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
         {
             get
             {
-                if (CombUsage == CombUsage.PseudoOnKnittingPieceTransition)
+                if (CombUsage == CombUsage.KnittingPieceTransition)
                 {
                     return Translation["StartConfigControl_CombProcess_KnittingPieceTransition"].ToString();
                 }
@@ -226,16 +228,16 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
                 // On switching to On outside replace mode the pickup flag is cleared; in replace
                 // mode the chosen pickup element is stashed and blanked instead, and restored once
                 // usage leaves On, so toggling the comb does not lose the user's selection.
-                if (value == CombUsage.On && !ParentViewModel.IsReplaceStartMode)
+                if (value == CombUsage.Comb && !ParentViewModel.IsReplaceStartMode)
                 {
                     UsePickupAfterPressOff = false;
                 }
-                else if (value == CombUsage.On && ParentViewModel.IsReplaceStartMode)
+                else if (value == CombUsage.Comb && ParentViewModel.IsReplaceStartMode)
                 {
                     lastSelectedPickupAfterPressOffKnittingElement = PickupAfterPressOffKnittingElement;
                     PickupAfterPressOffKnittingElement = new UnionKeKeyOrId();
                 }
-                else if (value != CombUsage.On && ParentViewModel.IsReplaceStartMode)
+                else if (value != CombUsage.Comb && ParentViewModel.IsReplaceStartMode)
                 {
                     PickupAfterPressOffKnittingElement = lastSelectedPickupAfterPressOffKnittingElement;
                 }
@@ -243,7 +245,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
                 // Clamps follow the comb: any usage other than Off, including the pseudo usage for
                 // belt take-down, turns clamps on, and Off turns them off, overwriting any clamp
                 // value set earlier.
-                UseClamp = value != CombUsage.Off;
+                UseClamp = value != CombUsage.None;
 
                 // These properties are computed from CombUsage and have no setters of their own,
                 // so they must be raised here or bound controls keep stale values.
@@ -329,11 +331,11 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
             if (UseClamp &&
                 combType == CombType.CombPseudoForBeltTakeDown && UseClamp)
             {
-                CombUsage = CombUsage.PseudoOnKnittingPieceTransition;
+                CombUsage = CombUsage.KnittingPieceTransition;
             }
             else
             {
-                CombUsage = UseClamp && combType != CombType.None && combType != CombType.CombPseudoForBeltTakeDown ? CombUsage.On : CombUsage.Off;
+                CombUsage = UseClamp && combType != CombType.CombNot && combType != CombType.CombPseudoForBeltTakeDown ? CombUsage.Comb : CombUsage.None;
             }
 
             // Raised for every property because the clamp configuration feeds several computed

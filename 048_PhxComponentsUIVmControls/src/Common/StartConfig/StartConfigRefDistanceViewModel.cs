@@ -68,7 +68,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
         // the same way as added ones.
         foreach (IMultiStepNarrowingItemRef multiStepNarrowingItem in ParentViewModel.StartData.MultiStepNarrowingItems)
         {
-          OnMultiStepNarrowingCollectionChanged(this, new EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef>(MultiStepNarrowingItemsChangeType.CollectionChanged, multiStepNarrowingItem));
+          OnMultiStepNarrowingCollectionChanged(this, new EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef>(MultiStepNarrowingItemsChangeType.Added, multiStepNarrowingItem));
         }
 
         break;
@@ -80,7 +80,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
         ParentViewModel.StartData.MultiStepWideningItemsCollectionChanged += OnMultiStepWideningCollectionChanged;
         foreach (IMultiStepWideningItemRef multiStepWideningItem in ParentViewModel.StartData.MultiStepWideningItems)
         {
-          OnMultiStepWideningCollectionChanged(this, new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(MultiStepWideningItemsChangeType.CollectionChanged, multiStepWideningItem));
+          OnMultiStepWideningCollectionChanged(this, new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(MultiStepWideningItemsChangeType.Added, multiStepWideningItem));
         }
 
         break;
@@ -253,7 +253,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
         MultiWidenItems.Clear();
         foreach (IMultiStepWideningItemRef multiStepWideningItem in ParentViewModel.StartData.MultiStepWideningItems)
         {
-          OnMultiStepWideningCollectionChanged(this, new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(MultiStepWideningItemsChangeType.CollectionChanged, multiStepWideningItem));
+          OnMultiStepWideningCollectionChanged(this, new EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>(MultiStepWideningItemsChangeType.Added, multiStepWideningItem));
         }
 
         break;
@@ -265,7 +265,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
         MultiNarrowItems.Clear();
         foreach (IMultiStepNarrowingItemRef multiStepNarrowingItem in ParentViewModel.StartData.MultiStepNarrowingItems)
         {
-          OnMultiStepNarrowingCollectionChanged(this, new EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef>(MultiStepNarrowingItemsChangeType.CollectionChanged, multiStepNarrowingItem));
+          OnMultiStepNarrowingCollectionChanged(this, new EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef>(MultiStepNarrowingItemsChangeType.Added, multiStepNarrowingItem));
         }
 
         break;
@@ -374,7 +374,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
   {
     MultiNarrowItemRefViewModel dummyItem = null!;
     // Distances are whole numbers from -9999 to 9999, with a step of 1.
-    ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumericTextBox)
+    ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumberCellTemplate)
     {
       Binding = Property.NameOf(() => dummyItem.Distance),
       DecimalPlaces = 0,
@@ -385,7 +385,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
       ColumnProperties = { TranslationKey = "StartConfig_NarrowingDistance_Column", TranslationToolTipKey = "StartConfig_NarrowingDistance_Column_ToolTip" },
     });
 
-    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBox)
+    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBoxCellTemplate)
     {
       Binding = Property.NameOf(() => dummyItem.SelectedNarrowingLookItem),
       ComboBoxItemTemplateSelector = ComboBoxSelectorResource.ShapeNarrowingLookTemplateSelector,
@@ -393,7 +393,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
       ColumnProperties = { TranslationKey = "StartConfig_NarrowingLook_Column", TranslationToolTipKey = "StartConfig_NarrowingLook_Column_ToolTip" },
     });
 
-    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBox)
+    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBoxCellTemplate)
     {
       Binding = Property.NameOf(() => dummyItem.SelectedNarrowingOverlapWidthItem),
       ComboBoxItemTemplateSelector = ComboBoxSelectorResource.DataGridShapeOverlapWidthNarrowingTemplateSelector,
@@ -405,7 +405,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
   private void CreateMultiWidenColumns()
   {
     MultiWidenItemRefViewModel dummyItem = null!;
-    ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumericTextBox)
+    ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumberCellTemplate)
     {
       Binding = Property.NameOf(() => dummyItem.Distance),
       DecimalPlaces = 0,
@@ -416,7 +416,7 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
       ColumnProperties = { TranslationKey = "StartConfig_WideningDistance_Column", TranslationToolTipKey = "StartConfig_WideningDistance_Column_ToolTip" },
     });
 
-    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBox)
+    ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBoxCellTemplate)
     {
       Binding = Property.NameOf(() => dummyItem.SelectedWideningOverlapWidthItem),
       ComboBoxItemTemplateSelector = ComboBoxSelectorResource.ShapeWideningOverlapWidthTemplateSelector,
@@ -590,13 +590,12 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
     {
       switch (e.FirstArgument)
       {
-        // The CollectionChanged kind is handled as an addition. The constructor and Update reuse
-        // it to replay existing model items into rows.
-        case MultiStepNarrowingItemsChangeType.CollectionChanged:
+        // The constructor and Update reuse the Added kind to replay existing model items into rows.
+        case MultiStepNarrowingItemsChangeType.Added:
           MultiNarrowItems.Add(new MultiNarrowItemRefViewModel(this, e.SecondArgument));
           break;
 
-        case MultiStepNarrowingItemsChangeType.CollectionRemove:
+        case MultiStepNarrowingItemsChangeType.Removed:
           MultiNarrowItemRefViewModel? multiNarrowItem = MultiNarrowItems
             .FirstOrDefault(itm => itm.MultiNarrowItem == e.SecondArgument);
           if (multiNarrowItem is not null)
@@ -625,11 +624,11 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
     {
       switch (e.FirstArgument)
       {
-        case MultiStepWideningItemsChangeType.CollectionChanged:
+        case MultiStepWideningItemsChangeType.Added:
           MultiWidenItems.Add(new MultiWidenItemRefViewModel(this, e.SecondArgument));
           break;
 
-        case MultiStepWideningItemsChangeType.CollectionRemove:
+        case MultiStepWideningItemsChangeType.Removed:
           MultiWidenItemRefViewModel? multiWidenItem = MultiWidenItems
             .FirstOrDefault(itm => itm.MultiWidenItem == e.SecondArgument);
           if (multiWidenItem is not null)
@@ -718,11 +717,11 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
     {
       // Only a change of the doubling action affects narrowing options, and only a change of the
       // inverse doubling action affects widening options.
-      case StartDataProperties.DoublingKnittingAction:
+      case StartDataProperties.DoublingElementKeyOrId:
         UpdateNarrowKnittingElementDependencies();
         break;
 
-      case StartDataProperties.InverseDoublingKnittingAction:
+      case StartDataProperties.InverseDoublingElementKeyOrId:
         UpdateWidenKnittingElementDependencies();
         break;
     }

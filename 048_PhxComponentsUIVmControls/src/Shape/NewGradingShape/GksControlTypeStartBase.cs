@@ -72,7 +72,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                 // One "Key{i}" attribute is looked up per row range mark group, so the count of
                 // groups present at load time limits how many keys are read. A missing attribute
                 // is skipped, which shifts the later keys down one place in the array.
-                foreach (var rowRangeMarkGroup in StartConfigControlViewModel.RowRangeMarks)
+                foreach (var rowRangeMarkGroup in StartConfigControlViewModel.StartRowRangeMarks)
                 {
                     var key = "Key" + i.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     var attributeKey = fromElement.Attribute(key);
@@ -117,7 +117,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
 
             // SetAttributeValue removes the attribute when the value is null.
             toElement.SetAttributeValue("StartKeId", StartConfigControlViewModel.StartData.StartElementKeyOrId);
-            var rowRangeMarkGroups = StartConfigControlViewModel.RowRangeMarks.ToList();
+            var rowRangeMarkGroups = StartConfigControlViewModel.StartRowRangeMarks.ToList();
             // At most four groups are written, as Key0 to Key3; any further groups are not saved.
             if (rowRangeMarkGroups.Count > 0)
                 toElement.SetAttributeValue("Key" + 0.ToString(System.Globalization.CultureInfo.InvariantCulture), rowRangeMarkGroups[0].SelectedRowRangeMark);
