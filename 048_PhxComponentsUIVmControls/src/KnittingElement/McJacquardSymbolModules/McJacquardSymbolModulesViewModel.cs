@@ -18,7 +18,6 @@ using Phx.Components.Utilities;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Extensions;
-using CommandCode = Phx.HelpRepository<Phx.Properties.Resources>.StoHelpTopicCode_148_KnittingSymbol;
 
 // ReSharper disable once CheckNamespace
 namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
@@ -26,7 +25,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
     /// <summary>
     /// Viewmodel for the mc jacquard symbol modules tool window
     /// </summary>
-    [HelpTopic(CommandCode.McJacquardSymbolModules)]
+    [HelpTopic(HelpTopicId.Control_McJacquardSymbolModules)]
     public class McJacquardSymbolModulesViewModel : ToolWindowContentViewModelBase
     {
         private readonly IGlobalStatus globalStatus;
@@ -75,7 +74,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
             get
             {
                 return this.SinglePattern != null &&
-                       this.SinglePattern.KnittingTechnology is KnittingTechnology.SingleJersey;
+                       this.SinglePattern.KnittingTechnology is KnittingTechnology.AllNeedles;
             }
         }
 
@@ -244,7 +243,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
         {
             IModuleData selectedModuleData = null;
             if (this.globalStatus.DrawingAttributes.TryGetValue<IDrawingAttributeKnittingElement>(
-                                                                                                           DrawingAttributeKind.SelectedFabricKnittingElement,
+                                                                                                           DrawingAttributeKind.KnittingElement,
                                                                                                            out var type))
             {
                 // type.ModuleRegionHost is read without a null check; a null Module clears every
@@ -273,10 +272,10 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
                 {
                     // A rename changes neither the id nor the local view model, so nothing needs
                     // updating.
-                    case ModuleCollectionChangeType.ModuleRegionHostRenamed:
-                        break;
+                    // case ModuleCollectionChangeType.ModuleRegionHostRenamed: (other version: no rename change here)
+                    //     break;
 
-                    case ModuleCollectionChangeType.ModuleRegionHostAdded:
+                    case ModuleCollectionChangeType.Added:
                         var moduleLocalViewModel = PatternProjectDataViewModel.ModuleCollectionViewModel.Collection
                                                                               .FirstOrDefault(a => a.Id ==
                                                                                                    e.SecondArgument
@@ -284,7 +283,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
                         mcJacquardViewModel.ModuleLocalViewModel = moduleLocalViewModel;
                         break;
 
-                    case ModuleCollectionChangeType.ModuleRegionHostRemoved:
+                    case ModuleCollectionChangeType.Removed:
                         mcJacquardViewModel.ModuleLocalViewModel = null;
                         break;
 
@@ -324,12 +323,12 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
             }
 
             this.globalStatus.DrawingAttributes
-                .TryGetValue(DrawingAttributeKind.SelectedFabricKnittingElement, out object obj);
+                .TryGetValue(DrawingAttributeKind.KnittingElement, out object obj);
             // The attribute is written only when it differs from the current one, so selecting the
             // same module again raises no extra change event.
             if (!element.Equals(obj))
             {
-                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.SelectedFabricKnittingElement, element);
+                this.globalStatus.DrawingAttributes.Add(DrawingAttributeKind.KnittingElement, element);
             }
         }
 
@@ -375,7 +374,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.McJacquardSymbolModules
             // The mode is on only when the shared flag is set, the project is not an
             // UrgentOrderProject, and the pattern is not single jersey.
             this.UseMcJacquard = this.InterProcessData.GetUseMcJacquardMode() &&
-                                 this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.UrgentOrderProject &&
+                                 true /* other version: this.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.UrgentOrderProject (no such project kind here) */ &&
                                  !this.Is1X1;
         }
 
