@@ -51,7 +51,7 @@ namespace Phx.Components.UI.VmControls.Pattern.StitchLengthConfiguration {
         // ReSharper disable once UnusedAutoPropertyAccessor.Global
         public IPatternProjectDataViewModel PatternProjectDataViewModel { get; set; }
 
-        public override FrameworkElement View {
+        public FrameworkElement View {
             get { return this.view; }
         }
 
@@ -248,10 +248,10 @@ namespace Phx.Components.UI.VmControls.Pattern.StitchLengthConfiguration {
             // Only properties this configuration sets itself, not inherited ones, count toward
             // showing the extra fields.
             var usedProperties = this.CurrentConfigurationDataViewModel.ConfigurationData.GetNoneInheritProperties().ToList();
-            var npskProperties = Data.PatternData.Config.ConfigurationProperties.WmNpSk;
-            var nprProperties = new[] {
-                                          Data.PatternData.Config.ConfigurationProperties.ConvNpOffset, Data.PatternData.Config.ConfigurationProperties.ConvNp, Data.PatternData.Config.ConfigurationProperties.TandemNpOffset,
-                                          Data.PatternData.Config.ConfigurationProperties.TandemNp
+            // var npskProperties = Data.PatternData.Config.ConfigurationProperties.WmNpSk; (other version: no such property here)
+            var nprProperties = new Data.PatternData.Config.ConfigurationProperties[] {
+                                          // other version (no such properties here): Data.PatternData.Config.ConfigurationProperties.ConvNpOffset, Data.PatternData.Config.ConfigurationProperties.ConvNp, Data.PatternData.Config.ConfigurationProperties.TandemNpOffset,
+                                          // Data.PatternData.Config.ConfigurationProperties.TandemNp
                                       };
 
             bool showNpsk = false;
@@ -274,7 +274,7 @@ namespace Phx.Components.UI.VmControls.Pattern.StitchLengthConfiguration {
                 }
             }
 
-            if (usedProperties.Contains(npskProperties)) {
+            if (false /* other version: usedProperties.Contains(npskProperties) (no such property here) */) {
                 showNpsk = true;
             }
 

@@ -41,7 +41,7 @@ namespace Phx.Components.UI.VmControls.Pattern.TakeDownConfiguration {
         public TakeDownCorrectionViewModel TakeDownCorrectionViewModel { get; set; }
         // ReSharper disable once UnusedAutoPropertyAccessor.Global
         public IPatternProjectDataViewModel PatternProjectDataViewModel { get; set; }
-        public override FrameworkElement View {
+        public FrameworkElement View {
             get { return this.view; }
         }
 
@@ -125,10 +125,10 @@ namespace Phx.Components.UI.VmControls.Pattern.TakeDownConfiguration {
             var helpSystem = DependencyInjectionFactory.GetInstance<IHelpSystem>();
             helpSystem.PrepareLocalHelp();
             try {
-                if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.FlatProject) {
+                if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.FlatProject (no such project kind here) */) {
                     ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.FlatTableTakeDown));
                 }
-                else if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CircularProject || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RouteProject) {
+                else if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.CircularProject || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RouteProject (no such project kinds here) */) {
                     ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.CircularTableTakeDown));
                 }
             }
