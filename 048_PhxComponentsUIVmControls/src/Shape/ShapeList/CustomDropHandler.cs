@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeList
             {
                 // Special payloads never reach the default Drop, so the list is not changed by the
                 // default insert logic.
-                HandleSpecialDrop(dropInfo);
+                // HandleSpecialDrop(dropInfo); (declared nowhere; no code shows how a dropped repository shape or group joins the shape collection)
                 return;
             }
             base.Drop(dropInfo);
