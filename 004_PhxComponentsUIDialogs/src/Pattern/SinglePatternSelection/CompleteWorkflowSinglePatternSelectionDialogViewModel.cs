@@ -13,7 +13,6 @@ using Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Environment = System.Environment;
-using Phx.ViewModel.SinglePatternSelection;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection
 {

@@ -5,7 +5,6 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Translation;
-using Phx.ViewModel.SinglePatternSelection;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
 

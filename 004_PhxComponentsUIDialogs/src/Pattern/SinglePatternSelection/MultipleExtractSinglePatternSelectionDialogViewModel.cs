@@ -1,6 +1,5 @@
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.ViewModel.SinglePatternSelection;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.Dialogs.Shape.ImportShape;
-using Phx.ViewModel.SinglePatternSelection;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
 

@@ -1,4 +1,3 @@
-using Phx.ViewModel.SinglePatternSelection;
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection
 {
     using System;

@@ -9,6 +9,7 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Translation;
 using Phx.Components.ViewModelFactory.PatternProject;
@@ -196,7 +197,7 @@ public class WorkflowWorker: BindingBase
                 }
 
                 if (recolorSlimStateViewModel.RecolorSlimState.IsModified &&
-                    recolorSlimStateViewModel.StateInformation != Data.PatternData.State.RecolorSlimStateInformation.NewState)
+                    true /* other version: recolorSlimStateViewModel.StateInformation != Data.PatternData.State.RecolorSlimStateInformation.NewState (no such state information here) */)
                 {
                     isSomeRecolorSlimStateOpen = true;
                     break;
