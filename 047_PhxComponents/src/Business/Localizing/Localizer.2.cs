@@ -94,7 +94,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     // The module is sized from the source state before CopyTo, so the copied data
                     // fits the needle and row counts.
-                    newModuleInTargetCollection.Create(moduleToLocalize.StateData.NrOfNeedles, moduleToLocalize.StateData.NrOfRows, KnittingTechnology.Tuck);
+                    newModuleInTargetCollection.Create(moduleToLocalize.StateData.NrOfNeedles, moduleToLocalize.StateData.NrOfRows, KnittingTechnology.AllNeedles /* Tuck: other version; Create gives no technology a region of its own */);
                     moduleToLocalize.CopyTo(newModuleInTargetCollection);
 
                     // A clash is checked on the unflagged source key. The copy keeps the source
@@ -287,7 +287,7 @@ namespace Phx.Components.Business.Localizing
 
             IPatternElementData newPatternElement;
 
-            // McJacquard elements and elements from an IhocDesignPattern source each need their
+            // McJacquard elements and diamond (argyle) elements each need their
             // own creation call; all others use the plain CreatePatternElement.
             if (patternElementToLocalize.IsMcJacquard)
             {
@@ -299,7 +299,7 @@ namespace Phx.Components.Business.Localizing
                 newPatternElement = targetCollection.CreatePatternElement();
 
                 {
-                    if (patternElementToLocalize.MetaData.Source == PatternElementSource.IhocDesignPattern)
+                    if (patternElementToLocalize.MetaData.Source == PatternElementSource.Diamond)
                     {
                         newPatternElement.CreateDiamondPatternElement(patternElementToLocalize.StateData.NrOfNeedles, patternElementToLocalize.StateData.NrOfRows);
                     }
@@ -325,20 +325,21 @@ namespace Phx.Components.Business.Localizing
                 newPatternElement.Key = targetCollection.GetNextFreeKey();
             }
 
-            // A Xis pattern-building project needs design rows. If the copied element has only
-            // info rows, every row is turned into a repeat row; an element with no rows at all is
-            // left unchanged.
-            if (targetCollection.PatternProject.ProjectKind == PatternProjectKind.XisPatternBuildingProject)
-            {
-                //Check pattern element for design rows (no info rows)
-                if (!newPatternElement.StateData.Rows.Any(rowData => rowData.IsDesignRow))
-                {
-                    foreach (var rowData in newPatternElement.StateData.Rows)
-                    {
-                        rowData.RowKind = RowKind.Repeat;
-                    }
-                }
-            }              
+            // (other version: PatternProjectKind holds no XisPatternBuildingProject, RowKind no Repeat)
+            // // A Xis pattern-building project needs design rows. If the copied element has only
+            // // info rows, every row is turned into a repeat row; an element with no rows at all is
+            // // left unchanged.
+            // if (targetCollection.PatternProject.ProjectKind == PatternProjectKind.XisPatternBuildingProject)
+            // {
+            //     //Check pattern element for design rows (no info rows)
+            //     if (!newPatternElement.StateData.Rows.Any(rowData => rowData.IsDesignRow))
+            //     {
+            //         foreach (var rowData in newPatternElement.StateData.Rows)
+            //         {
+            //             rowData.RowKind = RowKind.Repeat;
+            //         }
+            //     }
+            // }              
 
             if (addToCollection)
             {

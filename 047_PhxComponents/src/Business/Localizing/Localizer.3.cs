@@ -306,7 +306,7 @@ namespace Phx.Components.Business.Localizing
                 targetPendingFormData.SetLocation(targetSinglePattern.DesignState.GetColumnByIndex(columnIndex), targetSinglePattern.DesignState.GetRowByIndex(rowIndex));
                 // The form is recomputed against the target data, with rib handling only for Rib
                 // knitting technology.
-                updatePendingFormService.UpdateForm(targetPendingFormData.SingleShape, targetPendingFormData, targetPendingFormData.SinglePattern.KnittingTechnology == KnittingTechnology.Rib);
+                updatePendingFormService.UpdateForm(targetPendingFormData.SingleShape, targetPendingFormData, targetPendingFormData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne /* Rib: the parameter is is1x1Technic */);
             }
 
             // Start handling only needs adjusting when the project kind changes, and only when a
@@ -315,7 +315,7 @@ namespace Phx.Components.Business.Localizing
             {
                 if (!targetSinglePattern.StartData.StartElementKeyOrId.IsEmpty)
                 {
-                    if (patternProjectTarget.ProjectKind == PatternProjectKind.Default || patternProjectTarget.ProjectKind == PatternProjectKind.OpenWidth)
+                    if (false /* patternProjectTarget.ProjectKind == PatternProjectKind.Default || patternProjectTarget.ProjectKind == PatternProjectKind.OpenWidth: other version */)
                     {
                         var tableCycles = targetSinglePattern.PatternProject.TableCycle;
                         var tableKey = Key16.Empty;

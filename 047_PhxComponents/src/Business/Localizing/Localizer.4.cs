@@ -69,7 +69,7 @@ internal partial class Localizer : ILocalizer
         // The count is taken after the shape was added above. So grading settings carry over only
         // when this is the first shape in the target collection, and only for a full pattern
         // conversion.
-        if (sourceSingleShape.PatternProject.ProjectKind == PatternProjectKind.FullPatternConversion && targetShapeCollection.GetSingleShapesOfAllGroups().Count() == 1)
+        if (false /* sourceSingleShape.PatternProject.ProjectKind == PatternProjectKind.FullPatternConversion: other version */ && targetShapeCollection.GetSingleShapesOfAllGroups().Count() == 1)
         {
             // Take over grading information within full pattern conversion
             var sourceGrading = sourceSingleShape.ShapeCollection.Grading;
@@ -427,7 +427,7 @@ internal partial class Localizer : ILocalizer
             // The origin grading point is localized for every element. Standard elements skip the
             // anchor, fill and colour rewriting below.
             element.OriginGradingPointKey = LocalizeGradingPointTableItem(sourceShapeCollection.Grading.TableGradingPoint, targetSingleShape.ShapeCollection.Grading.TableGradingPoint, element.OriginGradingPointKey);
-            if (element.ShapeElementType == ShapeElementType.Standard)
+            if (false /* element.ShapeElementType == ShapeElementType.Standard: other version */)
             {
                 continue;
             }

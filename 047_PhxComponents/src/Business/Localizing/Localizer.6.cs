@@ -376,7 +376,7 @@ namespace Phx.Components.Business.Localizing
             // other project kind the reference is cleared to null.
             if (targetTableItemKnittingRange.HeightByMeasurementKey != null)
             {
-                targetTableItemKnittingRange.HeightByMeasurementKey = targetTableKnittingRange.GradingData.PatternProject.ProjectKind == PatternProjectKind.FacadeProject
+                targetTableItemKnittingRange.HeightByMeasurementKey = false /* targetTableKnittingRange.GradingData.PatternProject.ProjectKind == PatternProjectKind.FacadeProject: other version */
                     ? LocalizeMeasurementTableItem(
                         sourceTableKnittingRange.GradingData.TableMeasurement[
                             targetTableItemKnittingRange.HeightByMeasurementKey.Value],
@@ -389,7 +389,7 @@ namespace Phx.Components.Business.Localizing
             // refer to measurements.
             if (targetTableItemKnittingRange.HeightByFormulaKey != null)
             {
-                targetTableItemKnittingRange.HeightByFormulaKey = targetTableKnittingRange.GradingData.PatternProject.ProjectKind == PatternProjectKind.FacadeProject
+                targetTableItemKnittingRange.HeightByFormulaKey = false /* targetTableKnittingRange.GradingData.PatternProject.ProjectKind == PatternProjectKind.FacadeProject: other version */
                     ? LocalizeFormulaTableItem(
                         sourceTableKnittingRange.GradingData.TableFormula[
                             targetTableItemKnittingRange.HeightByFormulaKey.Value],

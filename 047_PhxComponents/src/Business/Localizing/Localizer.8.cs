@@ -515,7 +515,7 @@ namespace Phx.Components.Business.Localizing
 
                 #region ---- control data ycli
                 var ycliWithoutCheckedKey = rowData.GetOrDefault<IControlDataYcli>(
-                                                ControlDataKind.YarnCarrierLiftingInput);
+                                                ControlDataKind.Ycli);
 
                 if ((ycliWithoutCheckedKey.Key ?? Key16.Empty) is var ycliKey && ycliKey.Key != 0)
 
@@ -534,7 +534,7 @@ namespace Phx.Components.Business.Localizing
                         buf.SetKey(mappedKey);
 
                         rowData.Set(
-                            ControlDataKind.YarnCarrierLiftingInput,
+                            ControlDataKind.Ycli,
                             buf);
                     }
                 }
@@ -542,7 +542,7 @@ namespace Phx.Components.Business.Localizing
 
                 #region ---- control data ydi
                 var ydiWithoutCheckedKey = rowData.GetOrDefault<IControlDataYdi>(
-                                               ControlDataKind.YarnCarrierDeliveryInput);
+                                               ControlDataKind.Ydi);
 
                 if ((ydiWithoutCheckedKey.Key ?? Key16.Empty) is var ydiKey && ydiKey.Key != 0)
 
@@ -561,7 +561,7 @@ namespace Phx.Components.Business.Localizing
                         buf.SetKey(mappedKey);
 
                         rowData.Set(
-                            ControlDataKind.YarnCarrierDeliveryInput,
+                            ControlDataKind.Ydi,
                             buf);
                     }
                 }
@@ -569,7 +569,7 @@ namespace Phx.Components.Business.Localizing
 
                 #region ---- control data ypi
                 var ypiWithoutCheckedKey = rowData.GetOrDefault<IControlDataYpi>(
-                                               ControlDataKind.YarnCarrierProvidingInput);
+                                               ControlDataKind.Ypi);
 
                 if ((ypiWithoutCheckedKey.Key ?? Key16.Empty) is var ypiKey && ypiKey.Key != 0)
 
@@ -588,7 +588,7 @@ namespace Phx.Components.Business.Localizing
                         buf.SetKey(mappedKey);
 
                         rowData.Set(
-                            ControlDataKind.YarnCarrierProvidingInput,
+                            ControlDataKind.Ypi,
                             buf);
                     }
                 }
@@ -767,7 +767,7 @@ namespace Phx.Components.Business.Localizing
 
                 // Jacquard needle data is localized only for these state kinds. The jacquard table
                 // pass at the end uses the same set.
-                if (state.StateKind is StateKind.Garment or StateKind.Jacquard or StateKind.FreePreview)
+                if (false /* state.StateKind is StateKind.Garment or StateKind.Jacquard or StateKind.FreePreview: other version */)
                 {
                     #region ---- needle data jacquard front
                     if (!rowData.IsDefault(NeedleDataKind.JacquardKey))
@@ -818,7 +818,7 @@ namespace Phx.Components.Business.Localizing
 
                 // Arrangements and module needle data are handled only for garment and jacquard
                 // states. FreePreview is left out here.
-                if (state.StateKind is StateKind.Garment or StateKind.Jacquard)
+                if (false /* state.StateKind is StateKind.Garment or StateKind.Jacquard: other version */)
                 {
                     #region ---- control data color arrangement
                     var colorArrangementKey = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
@@ -882,10 +882,10 @@ namespace Phx.Components.Business.Localizing
                     #endregion
 
                     #region ---- needle data module ke
-                    if (!rowData.IsDefault(NeedleDataKind.MconfigFront))
+                    if (!rowData.IsDefault(NeedleDataKind.KeKey))
                     {
                         foreach (var key in rowData
-                                            .GetOrDefault<INeedleDataKeKey>(NeedleDataKind.MconfigFront)
+                                            .GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                                             .Occurrences
                                             .ToArray())
                         {
@@ -907,7 +907,7 @@ namespace Phx.Components.Business.Localizing
                         }
 
                         var designHandleBuf = rowData
-                                             .GetOrDefault<INeedleDataKeKey>(NeedleDataKind.MconfigFront)
+                                             .GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                                              .GetWriteable();
 
                         var keysArray3 = designHandleBuf.OpenDirectData();
@@ -924,7 +924,7 @@ namespace Phx.Components.Business.Localizing
 
                         designHandleBuf.CloseDirectData(true);
 
-                        rowData.Set(NeedleDataKind.MconfigFront, designHandleBuf);
+                        rowData.Set(NeedleDataKind.KeKey, designHandleBuf);
                     }
                     #endregion
 
@@ -1067,194 +1067,195 @@ namespace Phx.Components.Business.Localizing
 
             switch (state.StateKind)
             {
-                case StateKind.Garment or StateKind.Jacquard or StateKind.FreePreview:
-                {
-                    // This runs after all rows are processed, so _mappingJacquardKey holds every
-                    // jacquard entry referenced anywhere in the state. Each mapped target table
-                    // item then has its knitting-element references rewritten to target module
-                    // keys.
-                    foreach (var targetTableItemKey in this._mappingJacquardKey.Keys)
-                    {
-                        var mappedTargetTableItemKey = this._mappingJacquardKey[targetTableItemKey];
-                        // The item is read from the target table under its mapped key. The fields
-                        // below are therefore the target item's own references, which still point
-                        // at source modules and are looked up in sourceProject.ModuleCollection.
-                        var targetTableItem = targetProject.TableJacquard[mappedTargetTableItemKey];
-                        var sourceJacKe = targetTableItem.JacquardKnittingElement;
-                        var sourceNetBackNarrowerKe = targetTableItem.NetBackNarrowerKnittingElement;
-                        var sourceNetEndBlockJacKe = targetTableItem.NetEndBlockKnittingElement;
-                        var sourceNetPickUpBlockKe = targetTableItem.NetPickupBlockKnittingElement;
-                        var sourceNetPickUpIntarisaKe = targetTableItem.NetPickupIntarsiaKnittingElement;
+                // (other version: StateKind holds no Garment, Jacquard or FreePreview; the whole arm is out)
+                // case StateKind.Garment or StateKind.Jacquard or StateKind.FreePreview:
+                // {
+                //     // This runs after all rows are processed, so _mappingJacquardKey holds every
+                //     // jacquard entry referenced anywhere in the state. Each mapped target table
+                //     // item then has its knitting-element references rewritten to target module
+                //     // keys.
+                //     foreach (var targetTableItemKey in this._mappingJacquardKey.Keys)
+                //     {
+                //         var mappedTargetTableItemKey = this._mappingJacquardKey[targetTableItemKey];
+                //         // The item is read from the target table under its mapped key. The fields
+                //         // below are therefore the target item's own references, which still point
+                //         // at source modules and are looked up in sourceProject.ModuleCollection.
+                //         var targetTableItem = targetProject.TableJacquard[mappedTargetTableItemKey];
+                //         var sourceJacKe = targetTableItem.JacquardKnittingElement;
+                //         var sourceNetBackNarrowerKe = targetTableItem.NetBackNarrowerKnittingElement;
+                //         var sourceNetEndBlockJacKe = targetTableItem.NetEndBlockKnittingElement;
+                //         var sourceNetPickUpBlockKe = targetTableItem.NetPickupBlockKnittingElement;
+                //         var sourceNetPickUpIntarisaKe = targetTableItem.NetPickupIntarsiaKnittingElement;
 
-                        // When the source module is found, it is localized first, so that
-                        // _mappingKnittingElementKey contains its entry before the lookup below
-                        // reads it.
-                        var moduleDataJac = sourceProject.ModuleCollection.GetModuleRegionHost(
-                                                sourceJacKe.Key)?.Module;
+                //         // When the source module is found, it is localized first, so that
+                //         // _mappingKnittingElementKey contains its entry before the lookup below
+                //         // reads it.
+                //         var moduleDataJac = sourceProject.ModuleCollection.GetModuleRegionHost(
+                //                                 sourceJacKe.Key)?.Module;
 
-                        if (moduleDataJac != null)
-                        {
-                            this.LocalizeLocalizedKnittingElement(moduleDataJac, targetProject.ModuleCollection);
-                        }
+                //         if (moduleDataJac != null)
+                //         {
+                //             this.LocalizeLocalizedKnittingElement(moduleDataJac, targetProject.ModuleCollection);
+                //         }
 
-                        // Jacquard are added to targetProject TC ahead of time
-                        var sourceTargetJacKeKey = this._mappingKnittingElementKey.Keys.FirstOrDefault(
-                                                       k => k.Key == sourceJacKe.Key.Key);
+                //         // Jacquard are added to targetProject TC ahead of time
+                //         var sourceTargetJacKeKey = this._mappingKnittingElementKey.Keys.FirstOrDefault(
+                //                                        k => k.Key == sourceJacKe.Key.Key);
 
-                        // The lookup key is found by comparing only the numeric Key, so a key
-                        // stored with a different flag or mirror state still matches.
-                        // FirstOrDefault returns the default key when nothing matches, and
-                        // TryGetValue then fails, so the field is left unchanged.
-                        if (this._mappingKnittingElementKey.TryGetValue(sourceTargetJacKeKey, out var localizedTargetJacKeKey))
-                        {
-                            // Use UnFlaggedKey to avoid the new UnionKeKeyOrId
-                            // copying the mirrorKind from the sourceTargetJacKeKey
-                            // which coming from _mappingKnittingElementKey might
-                            // have a different mirror state than sourceJacKe
-                            targetTableItem.JacquardKnittingElement = new UnionKeKeyOrId(
-                                localizedTargetJacKeKey.UnFlaggedKey,
-                                sourceJacKe.KnittingTechnology,
-                                sourceJacKe.MirrorKind);
-                        }
+                //         // The lookup key is found by comparing only the numeric Key, so a key
+                //         // stored with a different flag or mirror state still matches.
+                //         // FirstOrDefault returns the default key when nothing matches, and
+                //         // TryGetValue then fails, so the field is left unchanged.
+                //         if (this._mappingKnittingElementKey.TryGetValue(sourceTargetJacKeKey, out var localizedTargetJacKeKey))
+                //         {
+                //             // Use UnFlaggedKey to avoid the new UnionKeKeyOrId
+                //             // copying the mirrorKind from the sourceTargetJacKeKey
+                //             // which coming from _mappingKnittingElementKey might
+                //             // have a different mirror state than sourceJacKe
+                //             targetTableItem.JacquardKnittingElement = new UnionKeKeyOrId(
+                //                 localizedTargetJacKeKey.UnFlaggedKey,
+                //                 sourceJacKe.KnittingTechnology,
+                //                 sourceJacKe.MirrorKind);
+                //         }
 
-                        // An empty net back narrower reference is skipped. A lookup for it would
-                        // otherwise match whatever entry carries the empty key value.
-                        if (!sourceNetBackNarrowerKe.IsEmpty)
-                        {
-                            var moduleDataNBN = sourceProject.ModuleCollection.GetModuleRegionHost(
-                                                    sourceNetBackNarrowerKe.Key)?.Module;
+                //         // An empty net back narrower reference is skipped. A lookup for it would
+                //         // otherwise match whatever entry carries the empty key value.
+                //         if (!sourceNetBackNarrowerKe.IsEmpty)
+                //         {
+                //             var moduleDataNBN = sourceProject.ModuleCollection.GetModuleRegionHost(
+                //                                     sourceNetBackNarrowerKe.Key)?.Module;
 
-                            if (moduleDataNBN != null)
-                            {
-                                this.LocalizeLocalizedKnittingElement(
-                                    moduleDataNBN,
-                                    targetProject.ModuleCollection);
-                            }
+                //             if (moduleDataNBN != null)
+                //             {
+                //                 this.LocalizeLocalizedKnittingElement(
+                //                     moduleDataNBN,
+                //                     targetProject.ModuleCollection);
+                //             }
 
-                            // Jacquard are added to targetProject TC ahead of time
-                            var sourceTargetArrowEndNoptBlockKnKeyKey = this._mappingKnittingElementKey.Keys
-                                                                        .FirstOrDefault(
-                                                                            k => k.Key
-                                                                                 == sourceNetBackNarrowerKe.Key.Key);
+                //             // Jacquard are added to targetProject TC ahead of time
+                //             var sourceTargetArrowEndNoptBlockKnKeyKey = this._mappingKnittingElementKey.Keys
+                //                                                         .FirstOrDefault(
+                //                                                             k => k.Key
+                //                                                                  == sourceNetBackNarrowerKe.Key.Key);
 
-                            if (this._mappingKnittingElementKey.TryGetValue(
-                                    sourceTargetArrowEndNoptBlockKnKeyKey,
-                                    out var localizedTargetNetBackNarrowerKey))
-                            {
-                                // The technology and mirror kind come from the main jacquard
-                                // element, not from the net element, so all net elements of an
-                                // item share the jacquard element's settings.
-                                targetTableItem.NetBackNarrowerKnittingElement = new UnionKeKeyOrId(
-                                    localizedTargetNetBackNarrowerKey.UnFlaggedKey,
-                                    sourceJacKe.KnittingTechnology,
-                                    sourceJacKe.MirrorKind);
-                            }
-                        }
+                //             if (this._mappingKnittingElementKey.TryGetValue(
+                //                     sourceTargetArrowEndNoptBlockKnKeyKey,
+                //                     out var localizedTargetNetBackNarrowerKey))
+                //             {
+                //                 // The technology and mirror kind come from the main jacquard
+                //                 // element, not from the net element, so all net elements of an
+                //                 // item share the jacquard element's settings.
+                //                 targetTableItem.NetBackNarrowerKnittingElement = new UnionKeKeyOrId(
+                //                     localizedTargetNetBackNarrowerKey.UnFlaggedKey,
+                //                     sourceJacKe.KnittingTechnology,
+                //                     sourceJacKe.MirrorKind);
+                //             }
+                //         }
 
-                        // Only a value that is a key is remapped. An entry that holds an id
-                        // instead of a key is left as it is.
-                        if (sourceNetEndBlockJacKe.HasValue)
-                        {
-                            if (sourceNetEndBlockJacKe.Value.IsKey)
-                            {
-                                var moduleDataNetEndBlockJacKe = sourceProject.ModuleCollection.GetModuleRegionHost(
-                                                                     sourceNetEndBlockJacKe.Value.Key)?.Module;
+                //         // Only a value that is a key is remapped. An entry that holds an id
+                //         // instead of a key is left as it is.
+                //         if (sourceNetEndBlockJacKe.HasValue)
+                //         {
+                //             if (sourceNetEndBlockJacKe.Value.IsKey)
+                //             {
+                //                 var moduleDataNetEndBlockJacKe = sourceProject.ModuleCollection.GetModuleRegionHost(
+                //                                                      sourceNetEndBlockJacKe.Value.Key)?.Module;
 
-                                if (moduleDataNetEndBlockJacKe != null)
-                                {
-                                    this.LocalizeLocalizedKnittingElement(
-                                        moduleDataNetEndBlockJacKe,
-                                        targetProject.ModuleCollection);
-                                }
+                //                 if (moduleDataNetEndBlockJacKe != null)
+                //                 {
+                //                     this.LocalizeLocalizedKnittingElement(
+                //                         moduleDataNetEndBlockJacKe,
+                //                         targetProject.ModuleCollection);
+                //                 }
 
-                                // Jacquard are added to targetProject TC ahead of time
-                                var sourceTargetNetEndBlockJacKeKey = this._mappingKnittingElementKey.Keys
-                                                                      .FirstOrDefault(
-                                                                          k => k.Key
-                                                                               == sourceNetEndBlockJacKe.Value.Key.Key);
+                //                 // Jacquard are added to targetProject TC ahead of time
+                //                 var sourceTargetNetEndBlockJacKeKey = this._mappingKnittingElementKey.Keys
+                //                                                       .FirstOrDefault(
+                //                                                           k => k.Key
+                //                                                                == sourceNetEndBlockJacKe.Value.Key.Key);
 
-                                if (this._mappingKnittingElementKey.TryGetValue(
-                                        sourceTargetNetEndBlockJacKeKey,
-                                        out var localizedTargetNetEndBlockJacKeKey))
-                                {
-                                    targetTableItem.NetEndBlockKnittingElement = new UnionKeKeyOrId(
-                                        localizedTargetNetEndBlockJacKeKey.UnFlaggedKey,
-                                        sourceJacKe.KnittingTechnology,
-                                        sourceJacKe.MirrorKind);
-                                }
-                            }
-                        }
+                //                 if (this._mappingKnittingElementKey.TryGetValue(
+                //                         sourceTargetNetEndBlockJacKeKey,
+                //                         out var localizedTargetNetEndBlockJacKeKey))
+                //                 {
+                //                     targetTableItem.NetEndBlockKnittingElement = new UnionKeKeyOrId(
+                //                         localizedTargetNetEndBlockJacKeKey.UnFlaggedKey,
+                //                         sourceJacKe.KnittingTechnology,
+                //                         sourceJacKe.MirrorKind);
+                //                 }
+                //             }
+                //         }
 
-                        if (sourceNetPickUpBlockKe.HasValue)
-                        {
-                            if (sourceNetPickUpBlockKe.Value.IsKey)
-                            {
-                                var moduleDataNetPickUpBlockKe = sourceProject.ModuleCollection.GetModuleRegionHost(
-                                                                     sourceNetPickUpBlockKe.Value.Key)?.Module;
+                //         if (sourceNetPickUpBlockKe.HasValue)
+                //         {
+                //             if (sourceNetPickUpBlockKe.Value.IsKey)
+                //             {
+                //                 var moduleDataNetPickUpBlockKe = sourceProject.ModuleCollection.GetModuleRegionHost(
+                //                                                      sourceNetPickUpBlockKe.Value.Key)?.Module;
 
-                                if (moduleDataNetPickUpBlockKe != null)
-                                {
-                                    this.LocalizeLocalizedKnittingElement(
-                                        moduleDataNetPickUpBlockKe,
-                                        targetProject.ModuleCollection);
-                                }
+                //                 if (moduleDataNetPickUpBlockKe != null)
+                //                 {
+                //                     this.LocalizeLocalizedKnittingElement(
+                //                         moduleDataNetPickUpBlockKe,
+                //                         targetProject.ModuleCollection);
+                //                 }
 
-                                // Jacquard are added to targetProject TC ahead of time
-                                var sourceTargetNetPickUpBlockKeKey = this._mappingKnittingElementKey.Keys
-                                                                      .FirstOrDefault(
-                                                                          k => k.Key
-                                                                               == sourceNetPickUpBlockKe.Value.Key.Key);
+                //                 // Jacquard are added to targetProject TC ahead of time
+                //                 var sourceTargetNetPickUpBlockKeKey = this._mappingKnittingElementKey.Keys
+                //                                                       .FirstOrDefault(
+                //                                                           k => k.Key
+                //                                                                == sourceNetPickUpBlockKe.Value.Key.Key);
 
-                                if (this._mappingKnittingElementKey.TryGetValue(
-                                        sourceTargetNetPickUpBlockKeKey,
-                                        out var localizedTargetNetPickUpBlocKeKey))
-                                {
-                                    targetTableItem.NetPickupBlockKnittingElement = new UnionKeKeyOrId(
-                                        localizedTargetNetPickUpBlocKeKey.UnFlaggedKey,
-                                        sourceJacKe.KnittingTechnology,
-                                        sourceJacKe.MirrorKind);
-                                }
-                            }
-                        }
+                //                 if (this._mappingKnittingElementKey.TryGetValue(
+                //                         sourceTargetNetPickUpBlockKeKey,
+                //                         out var localizedTargetNetPickUpBlocKeKey))
+                //                 {
+                //                     targetTableItem.NetPickupBlockKnittingElement = new UnionKeKeyOrId(
+                //                         localizedTargetNetPickUpBlocKeKey.UnFlaggedKey,
+                //                         sourceJacKe.KnittingTechnology,
+                //                         sourceJacKe.MirrorKind);
+                //                 }
+                //             }
+                //         }
 
-                        if (sourceNetPickUpIntarisaKe.HasValue)
-                        {
-                            if (sourceNetPickUpIntarisaKe.Value.IsKey)
-                            {
-                                var moduleDataNetPickUpIntarisaKe =
-                                    sourceProject.ModuleCollection.GetModuleRegionHost(
-                                        sourceNetPickUpIntarisaKe.Value.Key)?.Module;
+                //         if (sourceNetPickUpIntarisaKe.HasValue)
+                //         {
+                //             if (sourceNetPickUpIntarisaKe.Value.IsKey)
+                //             {
+                //                 var moduleDataNetPickUpIntarisaKe =
+                //                     sourceProject.ModuleCollection.GetModuleRegionHost(
+                //                         sourceNetPickUpIntarisaKe.Value.Key)?.Module;
 
-                                if (moduleDataNetPickUpIntarisaKe != null)
-                                {
-                                    this.LocalizeLocalizedKnittingElement(
-                                        moduleDataNetPickUpIntarisaKe,
-                                        targetProject.ModuleCollection);
-                                }
+                //                 if (moduleDataNetPickUpIntarisaKe != null)
+                //                 {
+                //                     this.LocalizeLocalizedKnittingElement(
+                //                         moduleDataNetPickUpIntarisaKe,
+                //                         targetProject.ModuleCollection);
+                //                 }
 
-                                // Jacquard are added to targetProject TC ahead of time
-                                var sourceTargetNetPickUpIntarisaKeKey = this._mappingKnittingElementKey.Keys
-                                                                         .FirstOrDefault(
-                                                                             k => k.Key
-                                                                                  == sourceNetPickUpIntarisaKe.Value
-                                                                                              .Key
-                                                                                              .Key);
+                //                 // Jacquard are added to targetProject TC ahead of time
+                //                 var sourceTargetNetPickUpIntarisaKeKey = this._mappingKnittingElementKey.Keys
+                //                                                          .FirstOrDefault(
+                //                                                              k => k.Key
+                //                                                                   == sourceNetPickUpIntarisaKe.Value
+                //                                                                               .Key
+                //                                                                               .Key);
 
-                                if (this._mappingKnittingElementKey.TryGetValue(
-                                        sourceTargetNetPickUpIntarisaKeKey,
-                                        out var localizedTargetNetPickUpIntarisaKe))
-                                {
-                                    targetTableItem.NetPickupIntarsiaKnittingElement = new UnionKeKeyOrId(
-                                        localizedTargetNetPickUpIntarisaKe.UnFlaggedKey,
-                                        sourceJacKe.KnittingTechnology,
-                                        sourceJacKe.MirrorKind);
-                                }
-                            }
-                        }
-                    }
+                //                 if (this._mappingKnittingElementKey.TryGetValue(
+                //                         sourceTargetNetPickUpIntarisaKeKey,
+                //                         out var localizedTargetNetPickUpIntarisaKe))
+                //                 {
+                //                     targetTableItem.NetPickupIntarsiaKnittingElement = new UnionKeKeyOrId(
+                //                         localizedTargetNetPickUpIntarisaKe.UnFlaggedKey,
+                //                         sourceJacKe.KnittingTechnology,
+                //                         sourceJacKe.MirrorKind);
+                //                 }
+                //             }
+                //         }
+                //     }
 
-                    break;
-                }
+                //     break;
+                // }
             }
         }
     }

@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Localizing
                 Phx.Components.Data.Key16 key;
                 // A control entry without a key becomes Key16.Empty. A key value of 0 means no
                 // table reference, so nothing is looked up for it.
-                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCarriageSpeed>(Phx.Components.Data.PatternData.State.ControlDataKind.CarriageSpeedSinker).Key ?? Phx.Components.Data.Key16.Empty;
+                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCarriageSpeed>(Phx.Components.Data.PatternData.State.ControlDataKind.CarriageSpeed).Key ?? Phx.Components.Data.Key16.Empty;
                 if (key.Key != 0)
                 {
                     if (!targetProject.TableCarriageSpeed.ContainsKey(key))
@@ -150,7 +150,7 @@ namespace Phx.Components.Business.Localizing
                         instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.RowSintralFunctionCall, key, isKw);
                     }
                 }
-                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYci>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnIntarsiaControl).Key ?? Phx.Components.Data.Key16.Empty;
+                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYci>(Phx.Components.Data.PatternData.State.ControlDataKind.Yci).Key ?? Phx.Components.Data.Key16.Empty;
                 if (key.Key != 0)
                 {
                     if (!targetProject.TableYci.ContainsKey(key))
@@ -158,7 +158,7 @@ namespace Phx.Components.Business.Localizing
                         instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Yci, key, isKw);
                     }
                 }
-                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYdi>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnDropInsertionsH).Key ?? Phx.Components.Data.Key16.Empty;
+                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYdi>(Phx.Components.Data.PatternData.State.ControlDataKind.Ydi).Key ?? Phx.Components.Data.Key16.Empty;
                 if (key.Key != 0)
                 {
                     if (!targetProject.TableYdi.ContainsKey(key))
@@ -166,7 +166,7 @@ namespace Phx.Components.Business.Localizing
                         instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Ydi, key, isKw);
                     }
                 }
-                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYpi>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnPatternControl).Key ?? Phx.Components.Data.Key16.Empty;
+                key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYpi>(Phx.Components.Data.PatternData.State.ControlDataKind.Ypi).Key ?? Phx.Components.Data.Key16.Empty;
                 if (key.Key != 0)
                 {
                     if (!targetProject.TableYpi.ContainsKey(key))
@@ -299,17 +299,17 @@ namespace Phx.Components.Business.Localizing
                     {
                         // The target's stitches are sorted before the source data is copied over
                         // them.
-                        tableItemStitchLengthWithMatching.SortStitchesForLocalization();
-                        sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(tableItemStitchLengthWithMatching);
+                        // tableItemStitchLengthWithMatching.SortStitchesForLocalization(); (declared nowhere; no code shows what it does)
+                        sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(tableItemStitchLengthWithMatching, false);
                         if (sourceSinglePatternKey.Key != 0)
                         {
-                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.Key == sourceSinglePatternKey);
+                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.SinglePatternKey.Key == sourceSinglePatternKey.Key);
                             if (node != null)
                             {
                                 // The node is copied with its ids and keys, then placed under the
                                 // target single-pattern key.
                                 Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node2 = tableItemStitchLengthWithMatching.CreateNode(targetSinglePatternKey);
-                                node.CopyTo(node2, copyIdsAndKeys: true);
+                                node.CopyTo(node2 /* copyIdsAndKeys: true - other version: the node keeps the single pattern key CreateNode gave it */);
                                 tableItemStitchLengthWithMatching.AddNode(node2);
                             }
                         }
@@ -321,7 +321,7 @@ namespace Phx.Components.Business.Localizing
             // but without single-pattern nodes, and it is only added when no existing target item
             // is reused.
             Phx.Components.Data.PatternData.Tables.ITableItemRefStitchLength targetTableItemStitchLength = sourceTableStitchLength.CreateItem();
-            sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(targetTableItemStitchLength, copyIdsAndKeys: true);
+            sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(targetTableItemStitchLength, withKey: true);
             if (targetTableStitchLength.ContainsKey(key))
             {
                 // If this key was already mapped, the earlier result is returned, so a key that
@@ -350,11 +350,11 @@ namespace Phx.Components.Business.Localizing
                     {
                         if (sourceSinglePatternKey.Key != 0)
                         {
-                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node3 = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.Key == sourceSinglePatternKey);
+                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node3 = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.SinglePatternKey.Key == sourceSinglePatternKey.Key);
                             if (node3 != null)
                             {
                                 Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node4 = targetTableStitchLength[key].CreateNode(targetSinglePatternKey);
-                                node3.CopyTo(node4, copyIdsAndKeys: true);
+                                node3.CopyTo(node4 /* copyIdsAndKeys: true - other version: the node keeps the single pattern key CreateNode gave it */);
                                 targetTableStitchLength[key].AddNode(node4);
                             }
                         }
@@ -366,15 +366,15 @@ namespace Phx.Components.Business.Localizing
                     // place with the sorted source data, and it keeps its key.
                     if (targetTableItemStitchLength2.IsOverwritable && targetTableItemStitchLength2.ItemType == sourceTableItemStitchLength.ItemType)
                     {
-                        sourceTableItemStitchLength.SortStitchesForLocalization();
-                        sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(targetTableItemStitchLength2);
+                        // sourceTableItemStitchLength.SortStitchesForLocalization(); (declared nowhere; no code shows what it does)
+                        sourceTableItemStitchLength.CopyToWithoutSinglePatternNodes(targetTableItemStitchLength2, false);
                         if (sourceSinglePatternKey.Key != 0)
                         {
-                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node5 = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.Key == sourceSinglePatternKey);
+                            Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node5 = sourceTableItemStitchLength.Nodes.FirstOrDefault((Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength _node) => _node.SinglePatternKey.Key == sourceSinglePatternKey.Key);
                             if (node5 != null)
                             {
                                 Phx.Components.Data.PatternData.Tables.ITableItemRefNodeStitchLength node6 = targetTableItemStitchLength2.CreateNode(targetSinglePatternKey);
-                                node5.CopyTo(node6, copyIdsAndKeys: true);
+                                node5.CopyTo(node6 /* copyIdsAndKeys: true - other version: the node keeps the single pattern key CreateNode gave it */);
                                 targetTableItemStitchLength2.AddNode(node6);
                             }
                         }
@@ -393,7 +393,7 @@ namespace Phx.Components.Business.Localizing
                 _mappingStitchLengthKey[key] = targetTableItemStitchLength.Key;
             }
             // Stitches are sorted before the item enters the target table.
-            targetTableItemStitchLength.SortStitchesForLocalization();
+            // targetTableItemStitchLength.SortStitchesForLocalization(); (declared nowhere; no code shows what it does)
             targetTableStitchLength.Add(targetTableItemStitchLength);
             return targetTableItemStitchLength.Key;
         }

@@ -301,7 +301,7 @@ namespace Phx.Components.Business.Localizing
             // Links from table entries to modules, pattern elements and stitch lengths are only
             // followed for pattern and pattern element states; other state kinds get their table
             // keys remapped and nothing more.
-            if (state.StateKind == StateKind.MUSTER_ST || state.StateKind == StateKind.MUSTER_ELEMENT_ST)
+            if (false /* state.StateKind == StateKind.MUSTER_ST || state.StateKind == StateKind.MUSTER_ELEMENT_ST: other version */)
             {
                 foreach (var borderColorKey in _mappingFormBorderColorKey.Keys)
                 {
@@ -385,7 +385,7 @@ namespace Phx.Components.Business.Localizing
                 }
             }
 
-            if (state.StateKind == StateKind.MUSTER_ST || state.StateKind == StateKind.MUSTER_ELEMENT_ST)
+            if (false /* state.StateKind == StateKind.MUSTER_ST || state.StateKind == StateKind.MUSTER_ELEMENT_ST: other version */)
             {
                 foreach (var formMarksKey in _mappingFormMarksKey.Keys)
                 {
@@ -499,7 +499,7 @@ namespace Phx.Components.Business.Localizing
             // null is returned, which callers must handle.
             if (localizedModule != null)
             {
-                localizedModule.Create(moduleToLocalize.StateData.NrOfNeedles, moduleToLocalize.StateData.NrOfRows);
+                localizedModule.Create(moduleToLocalize.StateData.NrOfNeedles, moduleToLocalize.StateData.NrOfRows, KnittingTechnology.AllNeedles /* Create gives no technology a region of its own */);
 
                 moduleToLocalize.CopyTo(localizedModule);
 

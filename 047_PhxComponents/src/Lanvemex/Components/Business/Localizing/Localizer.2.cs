@@ -184,7 +184,7 @@ namespace Phx.Components.Business.Localizing
 			// Works on a clone so that changing its Key below never alters the source table.
 			var tableItemColor = (sourceTableColor.ContainsKey(key)
 														? sourceTableColor[key]
-														: sourceTableColor.CreateItem(key)).LanvemexClone();
+														: sourceTableColor.CreateItem(key)).PhxClone();
 
 			var sourceTablePlatingColor = sourceTableColor.PatternProject.TablePlatingColor;
 			var targetTablePlatingColor = targetTableColor.PatternProject.TablePlatingColor;

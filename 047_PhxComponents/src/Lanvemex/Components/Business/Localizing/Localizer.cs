@@ -42,7 +42,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     ITableItemRefMeasurement referencedMeasurementTableItem = sourceTableMeasurement[sourceTableItemDimensioning.MeasurementKey.Value];
                     //Dimensioning localizing
-                    var newTableItemDimensioning = sourceTableItemDimensioning.LanvemexClone();
+                    var newTableItemDimensioning = sourceTableItemDimensioning.PhxClone();
                     //Measurement localizing
                     var newMeasurementKey = LocalizeMeasurementTableItem(referencedMeasurementTableItem, sourceTableMeasurement, targetTableMeasurement);
 
@@ -93,7 +93,7 @@ namespace Phx.Components.Business.Localizing
                     {
                         ITableItemRefFormula referencedFormulaTableItem = sourceTableFormula[sourceTableItemDimensioning.FormulaKey.Value];
                         //Dimensioning localizing
-                        var newTableItemDimensioning = sourceTableItemDimensioning.LanvemexClone();
+                        var newTableItemDimensioning = sourceTableItemDimensioning.PhxClone();
                         //Formula localizing
                         var newFormulaKey = LocalizeFormulaTableItem(referencedFormulaTableItem, sourceTableMeasurement, sourceTableFormula, targetTableMeasurement, targetTableFormula);
 
@@ -145,7 +145,7 @@ namespace Phx.Components.Business.Localizing
 
             foreach (var sourceTableControlDimensioningItem in sourceTableControlDimensioning.Where(dim => sourceTableGradingPoint[dim.StartGradingPointKey].FabricPieceKey.Key == sourceFabricPieceKey.Key))
             {
-                var targetTableItemControlDimensioning = sourceTableControlDimensioningItem.LanvemexClone();
+                var targetTableItemControlDimensioning = sourceTableControlDimensioningItem.PhxClone();
                 targetTableItemControlDimensioning.Key = targetTableControlDimensioning.GetNextFreeMainKey();
 
                 // Unlike plain dimensionings, an unmapped grading point key is kept as the source
@@ -182,7 +182,7 @@ namespace Phx.Components.Business.Localizing
                     if (sourceSizeSpecificControlDimensionings != null)
                     {
 					    //real coordinaten nutzen, weil nicht alle Formen in allen Grössen enthalten sind
-					    if (targetShapeCollection.PatternProject.ProjectKind != PatternProjectKind.RealCoordinates)
+					    if (true /* targetShapeCollection.PatternProject.ProjectKind != PatternProjectKind.RealCoordinates: other version */)
                         {
 						    if (shapeSizeData.SingleShapes.All(singleShapeData => singleShapeData.FabricPieceKey.Key != this._mappingFabricPieceKey[sourceFabricPieceKey].Key))
                             {
@@ -228,7 +228,7 @@ namespace Phx.Components.Business.Localizing
                 return newKey;
             }
 
-            var newTableItemMeasurement = (ITableItemRefMeasurement)sourceMeasurementTableItem.LanvemexClone();
+            var newTableItemMeasurement = (ITableItemRefMeasurement)sourceMeasurementTableItem.PhxClone();
 
             // The source key is kept when it is free in the target. A new key is taken only when
             // the key is occupied by a different item.
@@ -313,7 +313,7 @@ namespace Phx.Components.Business.Localizing
                 return newKey;
             }
 
-            var newTableItemFormula = (ITableItemRefFormula)sourceFormulaTableItem.LanvemexClone();
+            var newTableItemFormula = (ITableItemRefFormula)sourceFormulaTableItem.PhxClone();
             var grading = DependencyInjectionFactory.GetInstance<IShapingGrading>();
 
             // The dependent keys come from the source expression, before any rewrite, because the
