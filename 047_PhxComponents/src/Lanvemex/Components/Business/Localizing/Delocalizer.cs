@@ -238,7 +238,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     // Needle data kinds are compared as long values, so the check depends only on
                     // the numeric values.
-                    if ((long)dataKind == (long)NeedleDataKind.FormBorderColorIndex)
+                    if ((long)dataKind == (long)NeedleDataKind.FormBorderColorKey)
                     {
                         foreach (var key in row.GetOrDefault<INeedleDataFormBorderColorKey>(dataKind).Occurrences)
                         {
@@ -252,7 +252,7 @@ namespace Phx.Components.Business.Localizing
                             }
                         }
                     }
-                    else if ((long)dataKind == (long)NeedleDataKind.FormMarkIndex)
+                    else if ((long)dataKind == (long)NeedleDataKind.FormMarkKey)
                     {
                         foreach (var key in row.GetOrDefault<INeedleDataFormMarkKey>(dataKind).Occurrences)
                         {
@@ -393,7 +393,7 @@ namespace Phx.Components.Business.Localizing
             out IModuleData newModuleData)
         {
             newModuleData = DependencyInjectionFactory.GetInstance<IModuleData>(module.ModuleType);
-            newModuleData.Create(module.StateData.NrOfNeedles, module.StateData.NrOfRows);
+            newModuleData.Create(module.StateData.NrOfNeedles, module.StateData.NrOfRows, KnittingTechnology.AllNeedles /* Create gives no technology a region of its own */);
             module.CopyTo(newModuleData);
             newModuleData.StateData.UpdateUsedInformation();
 
@@ -562,7 +562,7 @@ namespace Phx.Components.Business.Localizing
             // brought over before the element itself is copied.
             foreach (var row in patternElement.StateData.Rows)
             {
-                foreach (var keKey in row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KnittingInstructions).Occurrences)
+                foreach (var keKey in row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences)
                 {
                     // The zero test uses the flagged key, but the lookup uses the unflagged key,
                     // because the collections are keyed without the flag bits.
@@ -680,11 +680,11 @@ namespace Phx.Components.Business.Localizing
             IPatternCollection newPatternCollection;
             // The loading collection type follows the project kind, so design-square and knit-wave
             // files come back with their specialised collection.
-            if (sourcePatternProject.ProjectKind == PatternProjectKind.DesignSquare)
+            if (sourcePatternProject.ProjectKind == PatternProjectKind.Design /* DesignSquare: the kind of a PatternCollectionDesign */)
             {
                 newPatternCollection = DependencyInjectionFactory.GetInstance<IPatternCollectionDesign>();
             }
-            else if (sourcePatternProject.ProjectKind == PatternProjectKind.KnitWave)
+            else if (sourcePatternProject.ProjectKind == PatternProjectKind.PatternKw /* KnitWave: the kind of a PatternCollectionKw */)
             {
                 newPatternCollection = DependencyInjectionFactory.GetInstance<IPatternCollectionKw>();
             }
@@ -757,7 +757,7 @@ namespace Phx.Components.Business.Localizing
             {
                 // Fabric pieces are removed through the view-model layer, so a temporary project
                 // view model is built here and released again once the shape pass is done.
-                var patternProjectViewModel = Factory.GetTemporaryPatternProjectViewModel(patternProject);
+                var patternProjectViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetTemporaryPatternProjectViewModel(patternProject);
                 var gradingDataBusiness = DependencyInjectionFactory.GetInstance<IShapingLineShape>();
 
                 // ToList takes a snapshot, because removing fabric pieces changes the shape
@@ -793,7 +793,7 @@ namespace Phx.Components.Business.Localizing
                 }
 
                 // Releases the temporary view model before the data-only cleanup below.
-                Factory.RemoveViewModelToData(patternProject);
+                Phx.Components.ViewModelFactory.ViewModel.Factory.RemoveViewModelToData(patternProject);
 
                 foreach (var knittingRange in
                          patternProject.ShapeCollection.Grading.TableKnittingRange.ToList())
@@ -1219,7 +1219,7 @@ namespace Phx.Components.Business.Localizing
             // The target collection type is taken from the first shape alone, so all shapes passed
             // in are expected to share a collection and project kind. An empty array throws here.
             if (singleShapes[0].ShapeCollection is IShapeCollectionKw
-                || singleShapes[0].PatternProject.ProjectKind == PatternProjectKind.KnitWave)
+                || singleShapes[0].PatternProject.ProjectKind == PatternProjectKind.PatternKw /* KnitWave: the kind of a PatternCollectionKw */)
             {
                 newShapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollectionKw>();
             }
@@ -1252,7 +1252,7 @@ namespace Phx.Components.Business.Localizing
                     newShapeSize.Id = shapeSize.Id;
                 }
 
-                var singleShapeData = singleShape.LanvemexClone();
+                var singleShapeData = singleShape.PhxClone();
 
                 // Lösche SingleShape Key
                 singleShapeData.Key = Key16.Empty;
@@ -1270,7 +1270,7 @@ namespace Phx.Components.Business.Localizing
             out IShapeCollection newShapeCollection)
         {
             if (singleShape.ShapeCollection is IShapeCollectionKw ||
-                singleShape.PatternProject.ProjectKind == PatternProjectKind.KnitWave)
+                singleShape.PatternProject.ProjectKind == PatternProjectKind.PatternKw /* KnitWave: the kind of a PatternCollectionKw */)
             {
                 newShapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollectionKw>();
             }
@@ -1291,7 +1291,7 @@ namespace Phx.Components.Business.Localizing
             var newShapeSize = newShapeCollection.CreateShapeSize(shapeSize.Name);
             newShapeSize.Id = shapeSize.Id;
             // Unlike the multi-shape export, the clone keeps its source key.
-            var singleShapeData = singleShape.LanvemexClone();
+            var singleShapeData = singleShape.PhxClone();
             newShapeSize.AddSingleShape(singleShapeData);
 
             ExportSingleShapeToShapeData(singleShape, newShapeCollection);
@@ -1859,8 +1859,10 @@ namespace Phx.Components.Business.Localizing
                 {
                     switch (dataKind)
                     {
-                        case NeedleDataKind.SelectedYarn:
-                        case NeedleDataKind.AdditionalYarn:
+                        // case NeedleDataKind.SelectedYarn: case NeedleDataKind.AdditionalYarn: (other version's
+                        // colour kinds; the colour keys here stand in ColorIndexFront/Rear, read as INeedleDataColorIndex)
+                        case NeedleDataKind.ColorIndexFront:
+                        case NeedleDataKind.ColorIndexRear:
                             foreach (var key in row.GetOrDefault<INeedleDataColorIndex>(dataKind).Occurrences)
                             {
                                 if (key.Key != 0)
@@ -1893,8 +1895,10 @@ namespace Phx.Components.Business.Localizing
 
                             break;
 
-                        case NeedleDataKind.StitchLengthIndex:
-                        case NeedleDataKind.StitchLengthIndexL1:
+                        // case NeedleDataKind.StitchLengthIndex: case NeedleDataKind.StitchLengthIndexL1: (other version; the
+                        // stitch length index here is the front and the rear index)
+                        case NeedleDataKind.StitchLengthIndexFront:
+                        case NeedleDataKind.StitchLengthIndexRear:
                             foreach (var key in row.GetOrDefault<INeedleDataStitchLengthIndex>(dataKind).Occurrences)
                             {
                                 if (key.Key != 0)
@@ -1908,7 +1912,7 @@ namespace Phx.Components.Business.Localizing
 
                             break;
 
-                        case NeedleDataKind.JacquardCycleIndex:
+                        case NeedleDataKind.JacquardKey: // JacquardCycleIndex (its typed read)
                             foreach (var key in row.GetOrDefault<INeedleDataJacquardKey>(dataKind).Occurrences)
                             {
                                 // Jacquard keys are tested by their main number. A key that
@@ -2442,7 +2446,7 @@ namespace Phx.Components.Business.Localizing
 
                     // The typed cases index the source directly, so the key must exist there. Only
                     // the default case checks the source first.
-                    var tableItemRefTakeDownMain = (ITableItemRefTakeDownMain)sourceTable[key].LanvemexClone();
+                    var tableItemRefTakeDownMain = (ITableItemRefTakeDownMain)sourceTable[key].PhxClone();
                     // alle Nodes entfernen
                     foreach (var tableItemRefNodeTakeDownMain in tableItemRefTakeDownMain.Nodes.ToList())
                     {
@@ -2474,7 +2478,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefTakeDownAuxiliary = (ITableItemRefTakeDownAuxiliary)sourceTable[key].LanvemexClone();
+                    var tableItemRefTakeDownAuxiliary = (ITableItemRefTakeDownAuxiliary)sourceTable[key].PhxClone();
                     // alle Nodes entfernen
                     foreach (var tableItemRefNodeTakeDownAuxiliary in tableItemRefTakeDownAuxiliary.Nodes.ToList())
                     {
@@ -2494,7 +2498,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefCarriageSpeed = (ITableItemRefCarriageSpeed)sourceTable[key].LanvemexClone();
+                    var tableItemRefCarriageSpeed = (ITableItemRefCarriageSpeed)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeCarriageSpeed in tableItemRefCarriageSpeed.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeCarriageSpeed, tableItemRefCarriageSpeed.MainNode))
@@ -2513,7 +2517,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefStitchLength = (ITableItemRefStitchLength)sourceTable[key].LanvemexClone();
+                    var tableItemRefStitchLength = (ITableItemRefStitchLength)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeStitchLength in tableItemRefStitchLength.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeStitchLength, tableItemRefStitchLength.MainNode))
@@ -2532,7 +2536,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefRackingCorrection = (ITableItemRefRackingCorrection)sourceTable[key].LanvemexClone();
+                    var tableItemRefRackingCorrection = (ITableItemRefRackingCorrection)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeRackingCorrection in tableItemRefRackingCorrection.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeRackingCorrection,
@@ -2553,7 +2557,7 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     var tableItemRefPresserFootCorrection = (ITableItemRefPresserFootCorrection)sourceTable[key]
-                        .LanvemexClone();
+                        .PhxClone();
                     foreach (var tableItemRefNodePresserFootCorrection in tableItemRefPresserFootCorrection.Nodes
                                  .ToList())
                     {
@@ -2574,7 +2578,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefStitchLengthSecond = (ITableItemRefStitchLengthSecond)sourceTable[key].LanvemexClone();
+                    var tableItemRefStitchLengthSecond = (ITableItemRefStitchLengthSecond)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeStitchLengthSecond in tableItemRefStitchLengthSecond.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeStitchLengthSecond,
@@ -2594,7 +2598,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefReclaiming = (ITableItemRefReclaiming)sourceTable[key].LanvemexClone();
+                    var tableItemRefReclaiming = (ITableItemRefReclaiming)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeReclaiming in tableItemRefReclaiming.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeReclaiming, tableItemRefReclaiming.MainNode))
@@ -2613,7 +2617,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefYpi = (ITableItemRefYpi)sourceTable[key].LanvemexClone();
+                    var tableItemRefYpi = (ITableItemRefYpi)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeYpi in tableItemRefYpi.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeYpi, tableItemRefYpi.MainNode))
@@ -2632,7 +2636,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefYdi = (ITableItemRefYdi)sourceTable[key].LanvemexClone();
+                    var tableItemRefYdi = (ITableItemRefYdi)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeYdi in tableItemRefYdi.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeYdi, tableItemRefYdi.MainNode))
@@ -2651,7 +2655,7 @@ namespace Phx.Components.Business.Localizing
                         break;
                     }
 
-                    var tableItemRefYci = (ITableItemRefYci)sourceTable[key].LanvemexClone();
+                    var tableItemRefYci = (ITableItemRefYci)sourceTable[key].PhxClone();
                     foreach (var tableItemRefNodeYci in tableItemRefYci.Nodes.ToList())
                     {
                         if (!ReferenceEquals(tableItemRefNodeYci, tableItemRefYci.MainNode))
@@ -2667,14 +2671,14 @@ namespace Phx.Components.Business.Localizing
                 // Tabellen, die hier nicht einzeln übernommen werden
                 case TableKind.Cycle:
                 case TableKind.SintralPrint:
-                case TableKind.TextCondition:
+                // case TableKind.TextCondition: (other version)
                 case TableKind.KnittingRangeType:
                     break;
 
                 default:
                     if (!targetTable.ContainsKey(key) && sourceTable.ContainsKey(key))
                     {
-                        var itemRef = sourceTable[key].LanvemexClone();
+                        var itemRef = sourceTable[key].PhxClone();
                         // Only parameter entries have a sort index to reset. Other entries are
                         // added as cloned.
                         if (itemRef is ITableItemRefParameterBase parameterBaseItemRef)
@@ -2702,7 +2706,7 @@ namespace Phx.Components.Business.Localizing
                     {
                         if (!targetTable.ContainsKey(key) && sourceTable.ContainsKey(key))
                         {
-                            var tableItemRefCycle = (ITableItemRefCycle)sourceTable[key].LanvemexClone();
+                            var tableItemRefCycle = (ITableItemRefCycle)sourceTable[key].PhxClone();
 
                             // Cycle entries keep only their main node, like the single-key
                             // parameter tables.
@@ -2726,24 +2730,25 @@ namespace Phx.Components.Business.Localizing
                     {
                         if (!targetTable.ContainsKey(key) && sourceTable.ContainsKey(key))
                         {
-                            var tableItemRef = sourceTable[key].LanvemexClone();
+                            var tableItemRef = sourceTable[key].PhxClone();
                             targetTable.Add(tableItemRef);
                         }
                     }
 
                     break;
 
-                case TableKind.TextCondition: // mehrere
-                    foreach (var key in keys)
-                    {
-                        if (!targetTable.ContainsKey(key) && sourceTable.ContainsKey(key))
-                        {
-                            var tableItemRef = sourceTable[key].LanvemexClone();
-                            targetTable.Add(tableItemRef);
-                        }
-                    }
-
-                    break;
+                // (other version: TableKind holds no TextCondition)
+                // case TableKind.TextCondition: // mehrere
+                //     foreach (var key in keys)
+                //     {
+                //         if (!targetTable.ContainsKey(key) && sourceTable.ContainsKey(key))
+                //         {
+                //             var tableItemRef = sourceTable[key].PhxClone();
+                //             targetTable.Add(tableItemRef);
+                //         }
+                //     }
+                //
+                //     break;
             }
         }
 
@@ -2753,12 +2758,12 @@ namespace Phx.Components.Business.Localizing
             newYarnElement = null;
             switch (yarnElement.ElementKind)
             {
-                case YarnElementKind.Type:
+                case YarnElementKind.YarnType:
                     var newYarnTypeElement = DependencyInjectionFactory.GetInstance<IYarnTypeData>();
                     ((IYarnTypeData)yarnElement).CopyTo(newYarnTypeElement);
                     newYarnElement = newYarnTypeElement;
                     break;
-                case YarnElementKind.Texture:
+                case YarnElementKind.YarnTexture:
                     var newYarnTextureElement = DependencyInjectionFactory.GetInstance<IYarnTextureData>();
                     ((IYarnTextureData)yarnElement).CopyTo(newYarnTextureElement);
                     newYarnElement = newYarnTextureElement;
