@@ -33,7 +33,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
     /// item, so previews follow whichever project is currently primary.
     /// </summary>
     public PatternProjectDataViewModel PatternProjectDataViewModel
-        => ViewModel.Factory.GetPrimaryPatternProjectDataViewModel();
+        => ((Factory)ViewModel.Factory).GetPrimaryPatternProjectDataViewModel();
 
     public ToolTipConfigurationCategory Category
     {
@@ -83,40 +83,40 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                         {
                             // These needle kinds have no sample, and their preview is the empty
                             // string.
-                            case ToolTipConfigurationNeedleKind.ContrastElementStitchLength:
-                                break;
-                            case ToolTipConfigurationNeedleKind.StitchLengthOfFrontAuxiliaryBed:
-                                break;
-                            case ToolTipConfigurationNeedleKind.StitchLengthOfRearAuxiliaryBed:
-                                break;
-                            case ToolTipConfigurationNeedleKind.TransferPitchKnitting:
-                                break;
-                            case ToolTipConfigurationNeedleKind.RemainingTransferNeedlesKnitting:
-                            {
-                                // This is a fixed sample value shown in place of real pattern
-                                // data.
-                                return "36";
-                            }
-                            case ToolTipConfigurationNeedleKind.RemainingTransferNeedles:
-                            {
-                                // The translated resource text is returned as the sample. The
-                                // null-forgiving operator assumes the lookup always yields an
-                                // object.
-                                return Translation["FrontStitchTransferToolwinButton"]
-                                                .ToString()!;
-                            }
-                            case ToolTipConfigurationNeedleKind.RemainingOverwriteNeedles:
-                            {
-                                return Translation["SymbolId_ExecuteRowOverwriteRef"]
-                                                .ToString()!;
-                            }
-                            case ToolTipConfigurationNeedleKind.AuxiliaryRowIn:
-                            {
-                                return Translation["SymbolId_NeedleAreaStart"]
-                                                .ToString()!;
-                            }
-                            case ToolTipConfigurationNeedleKind.StitchLengthOfFrontMainBed:
-                            case ToolTipConfigurationNeedleKind.StitchLengthOfRearMainBed:
+                            // case ToolTipConfigurationNeedleKind.ContrastElementStitchLength: (other version)
+                            //     break;
+                            // case ToolTipConfigurationNeedleKind.StitchLengthOfFrontAuxiliaryBed: (other version)
+                            //     break;
+                            // case ToolTipConfigurationNeedleKind.StitchLengthOfRearAuxiliaryBed: (other version)
+                            //     break;
+                            // case ToolTipConfigurationNeedleKind.TransferPitchKnitting: (other version)
+                            //     break;
+                            // case ToolTipConfigurationNeedleKind.RemainingTransferNeedlesKnitting: (other version)
+                            // {
+                            //     // This is a fixed sample value shown in place of real pattern
+                            //     // data.
+                            //     return "36";
+                            // }
+                            // case ToolTipConfigurationNeedleKind.RemainingTransferNeedles: (other version)
+                            // {
+                            //     // The translated resource text is returned as the sample. The
+                            //     // null-forgiving operator assumes the lookup always yields an
+                            //     // object.
+                            //     return Translation["FrontStitchTransferToolwinButton"]
+                            //                     .ToString()!;
+                            // }
+                            // case ToolTipConfigurationNeedleKind.RemainingOverwriteNeedles: (other version)
+                            // {
+                            //     return Translation["SymbolId_ExecuteRowOverwriteRef"]
+                            //                     .ToString()!;
+                            // }
+                            // case ToolTipConfigurationNeedleKind.AuxiliaryRowIn: (other version)
+                            // {
+                            //     return Translation["SymbolId_NeedleAreaStart"]
+                            //                     .ToString()!;
+                            // }
+                            case ToolTipConfigurationNeedleKind.StitchLengthFront:
+                            case ToolTipConfigurationNeedleKind.StitchLengthRear:
                             {
                                 if (!isReference)
                                 {
@@ -158,8 +158,8 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                                 break;
                             }
-                            case ToolTipConfigurationNeedleKind.StitchLengthSecondOfFrontMainBed:
-                            case ToolTipConfigurationNeedleKind.StitchLengthSecondOfRearMainBed:
+                            case ToolTipConfigurationNeedleKind.StitchLengthSecondFront:
+                            case ToolTipConfigurationNeedleKind.StitchLengthSecondRear:
                             {
                                 if (!isReference)
                                 {
@@ -181,7 +181,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                                 break;
                             }
-                            case ToolTipConfigurationNeedleKind.KnittingList:
+                            case ToolTipConfigurationNeedleKind.KnittingElementName:
                             {
                                 // The first element of the default drawing folder is used as the
                                 // sample. A missing folder, an empty folder or an element with a
@@ -206,17 +206,17 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                 case ToolTipConfigurationCategory.ControlData:
                     switch ((ToolTipConfigurationControlKind)Type)
                     {
-                        case ToolTipConfigurationControlKind.SpeedValue:
-                            break;
+                        // case ToolTipConfigurationControlKind.SpeedValue: (other version)
+                        //     break;
                         // This is a fixed sample number, since no table provides this value.
-                        case ToolTipConfigurationControlKind.Fs4Value:
-                        {
-                            return "168";
-                        }
-                        case ToolTipConfigurationControlKind.Fs5Value:
-                        {
-                            return "47";
-                        }
+                        // case ToolTipConfigurationControlKind.Fs4Value: (other version)
+                        // {
+                        //     return "168";
+                        // }
+                        // case ToolTipConfigurationControlKind.Fs5Value: (other version)
+                        // {
+                        //     return "47";
+                        // }
                         case ToolTipConfigurationControlKind.CarriageDirection:
                         {
                             // Control-data previews are built from a freshly created list of
@@ -233,12 +233,12 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                                                               .CreateNewEditableItems()
                                                               .First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.HoldDownOfRearBed:
+                        case ToolTipConfigurationControlKind.HoldDownRear:
                         {
                             return PatternProjectDataViewModel.ControlDataHoldDownRearViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.HoldDownFrontBed:
+                        case ToolTipConfigurationControlKind.HoldDownFront:
                         {
                             // This entry takes the last editable item, unlike its rear-bed
                             // neighbour, which takes the first, so the two previews show different
@@ -246,22 +246,22 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                             return PatternProjectDataViewModel.ControlDataHoldDownFrontViewModel
                                                               .CreateNewEditableItems().Last().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.PresserFootElastic:
+                        case ToolTipConfigurationControlKind.PresserFootE:
                         {
                             return PatternProjectDataViewModel.ControlDataPresserFootEViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.PresserFootWeight:
+                        case ToolTipConfigurationControlKind.PresserFootW:
                         {
                             return PatternProjectDataViewModel.ControlDataPresserFootWViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.PresserFootStrength:
+                        case ToolTipConfigurationControlKind.PresserFootS:
                         {
                             return PatternProjectDataViewModel.ControlDataPresserFootSViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.BandTakeDown:
+                        case ToolTipConfigurationControlKind.TakeDownMain:
                         {
                             if (!isReference)
                             {
@@ -302,7 +302,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                             return PatternProjectDataViewModel.ControlDataTakeDownMainOpenViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.TakeDownAuxiliaryTier:
+                        case ToolTipConfigurationControlKind.TakeDownAuxiliary:
                         {
                             if (!isReference)
                             {
@@ -322,12 +322,12 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.YarnTension:
+                        case ToolTipConfigurationControlKind.Comb:
                         {
                             return PatternProjectDataViewModel.ControlDataCombViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.Acceleration:
+                        case ToolTipConfigurationControlKind.CarriageSpeed:
                         {
                             if (!isReference)
                             {
@@ -345,122 +345,122 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.YarnTensionIdle:
-                        {
-                            if (!isReference)
-                            {
-                                // This reads the main stitch-length table, the same source as the
-                                // wrap-time knit case below, so both show the same first-row
-                                // preview.
-                                var vm = PatternProjectDataViewModel.TableStitchLengthViewModel;
+                        // case ToolTipConfigurationControlKind.YarnTensionIdle: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         // This reads the main stitch-length table, the same source as the
+                        //         // wrap-time knit case below, so both show the same first-row
+                        //         // preview.
+                        //         var vm = PatternProjectDataViewModel.TableStitchLengthViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.CurrentNpMmValueViewModel?.NpValue}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.CurrentNpMmValueViewModel?.NpValue}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.WrapTimeKnit:
-                        {
-                            if (!isReference)
-                            {
-                                var vm = PatternProjectDataViewModel.TableStitchLengthViewModel;
+                        //     break;
+                        // }
+                        // case ToolTipConfigurationControlKind.WrapTimeKnit: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         var vm = PatternProjectDataViewModel.TableStitchLengthViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.CurrentNpMmValueViewModel?.NpValue}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.CurrentNpMmValueViewModel?.NpValue}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.WrapTimeKnitSecond:
-                        {
-                            if (!isReference)
-                            {
-                                // This case and the idle case below both use the first row of the
-                                // second stitch-length table.
-                                var vm = PatternProjectDataViewModel.TableStitchLengthSecondViewModel;
+                        //     break;
+                        // }
+                        // case ToolTipConfigurationControlKind.WrapTimeKnitSecond: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         // This case and the idle case below both use the first row of the
+                        //         // second stitch-length table.
+                        //         var vm = PatternProjectDataViewModel.TableStitchLengthSecondViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.Value}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.Value}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.WrapTimeIdleSecond:
-                        {
-                            if (!isReference)
-                            {
-                                var vm = PatternProjectDataViewModel.TableStitchLengthSecondViewModel;
+                        //     break;
+                        // }
+                        // case ToolTipConfigurationControlKind.WrapTimeIdleSecond: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         var vm = PatternProjectDataViewModel.TableStitchLengthSecondViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.Value}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.Value}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.SecondYarnBeforeBreak:
-                        {
-                            if (!isReference)
-                            {
-                                // This case and the reclaiming case below share the first
-                                // reclaiming row, so their previews are identical.
-                                var vm = PatternProjectDataViewModel.TableReclaimingViewModel;
+                        //     break;
+                        // }
+                        // case ToolTipConfigurationControlKind.SecondYarnBeforeBreak: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         // This case and the reclaiming case below share the first
+                        //         // reclaiming row, so their previews are identical.
+                        //         var vm = PatternProjectDataViewModel.TableReclaimingViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.Value}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.Value}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.SecondReclaiming:
-                        {
-                            if (!isReference)
-                            {
-                                var vm = PatternProjectDataViewModel.TableReclaimingViewModel;
+                        //     break;
+                        // }
+                        // case ToolTipConfigurationControlKind.SecondReclaiming: (other version)
+                        // {
+                        //     if (!isReference)
+                        //     {
+                        //         var vm = PatternProjectDataViewModel.TableReclaimingViewModel;
 
-                                if (vm.Items.Any())
-                                {
-                                    var first = vm.Items.First();
+                        //         if (vm.Items.Any())
+                        //         {
+                        //             var first = vm.Items.First();
 
-                                    return first.IndicatorText +
-                                           $" \t{first.MainNodeViewModel.Value}" +
-                                           $" \t{first.MainNodeViewModel.Description}";
-                                }
-                            }
+                        //             return first.IndicatorText +
+                        //                    $" \t{first.MainNodeViewModel.Value}" +
+                        //                    $" \t{first.MainNodeViewModel.Description}";
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case ToolTipConfigurationControlKind.SecondCycle:
+                        //     break;
+                        // }
+                        case ToolTipConfigurationControlKind.Cycles:
                         {
                             if (!isReference)
                             {
@@ -478,7 +478,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.RackingCorrectionRearBeds:
+                        case ToolTipConfigurationControlKind.RackingCorrection:
                         {
                             if (!isReference)
                             {
@@ -500,7 +500,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.RackingCorrectionForwardBeds:
+                        case ToolTipConfigurationControlKind.RackingCorrectionAdditionalFront:
                         {
                             if (!isReference)
                             {
@@ -519,7 +519,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.RackingCorrectionBackBeds:
+                        case ToolTipConfigurationControlKind.RackingCorrectionAdditionalRear:
                         {
                             if (!isReference)
                             {
@@ -538,24 +538,24 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                             break;
                         }
-                        case ToolTipConfigurationControlKind.AuxiliaryRackRearBed:
+                        case ToolTipConfigurationControlKind.RackingAdditionalRearValue:
                         {
                             return PatternProjectDataViewModel.ControlDataRackingAdditionalRearValueViewModel
                                                               .CreateNewEditableItems().First().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.AuxiliaryRackFrontBed:
+                        case ToolTipConfigurationControlKind.RackingAdditionalFrontValue:
                         {
                             // The last item is used here too, while the rear-bed counterpart uses
                             // the first.
                             return PatternProjectDataViewModel.ControlDataRackingAdditionalFrontValueViewModel
                                                               .CreateNewEditableItems().Last().IndicatorText;
                         }
-                        case ToolTipConfigurationControlKind.RearBedContrastThread:
-                        {
-                            return PatternProjectDataViewModel.ControlDataYcPresetViewModel
-                                                              .CreateNewEditableItems().First().IndicatorText;
-                        }
-                        case ToolTipConfigurationControlKind.YPlusState:
+                        // case ToolTipConfigurationControlKind.RearBedContrastThread: (other version)
+                        // {
+                        //     return PatternProjectDataViewModel.ControlDataYcPresetViewModel
+                        //                                       .CreateNewEditableItems().First().IndicatorText;
+                        // }
+                        case ToolTipConfigurationControlKind.Ypi:
                         {
                             if (!isReference)
                             {
@@ -581,51 +581,51 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                     switch ((ToolTipConfigurationDrawingType)Type)
                     {
                         // An undefined drawing type has no sample and gives an empty preview.
-                        case ToolTipConfigurationDrawingType.Undefined:
-                            break;
-                        case ToolTipConfigurationDrawingType.WideStrip:
-                            // Drawing-type previews are always fixed literals with tab-separated
-                            // columns. None of them reads the pattern, so reference and
-                            // non-reference entries look the same.
-                            return "> 24 \t ^ 24 D";
-                        case ToolTipConfigurationDrawingType.SmallStrip:
-                            return "> 26 \t ^ 28 T";
+                        // case ToolTipConfigurationDrawingType.Undefined: (other version)
+                        //     break;
+                        // case ToolTipConfigurationDrawingType.WideStrip: (other version)
+                        //     // Drawing-type previews are always fixed literals with tab-separated
+                        //     // columns. None of them reads the pattern, so reference and
+                        //     // non-reference entries look the same.
+                        //     return "> 24 \t ^ 24 D";
+                        // case ToolTipConfigurationDrawingType.SmallStrip: (other version)
+                        //     return "> 26 \t ^ 28 T";
 
-                        case ToolTipConfigurationDrawingType.StrictlyInTheBeginning:
-                            return "X 1.40 \t Y 0.65";
-                        case ToolTipConfigurationDrawingType.SmallSymmetricTransfer:
-                            return "X 24 \t Y 24";
-                        case ToolTipConfigurationDrawingType.SmallStripTransfer:
-                            return "X 26 \t Y 28";
-                        case ToolTipConfigurationDrawingType.ContrastElementReferenceVyymm:
-                            return "25 <|";
-                        case ToolTipConfigurationDrawingType.SymmetricTransfer:
-                            // The embedded newline makes this a two-line preview.
-                            return "X 24 \t Y 24\n X 32 \t Y 45";
-                        case ToolTipConfigurationDrawingType.StrictlyInTheBeginningDark:
-                            return "X 1.40 \t Y 0.65\n X 10.80 \t Y 10.48";
-                        case ToolTipConfigurationDrawingType.AuxiliaryBedStitchOpen:
-                            return "25";
-                        case ToolTipConfigurationDrawingType.AuxiliaryBedStitchClosed:
-                            return "X 24 Y 24";
-                        case ToolTipConfigurationDrawingType.StitchClosedWithRow:
-                            return "X 1.40 Y 0.75";
-                        case ToolTipConfigurationDrawingType.IdleStitch:
-                            return "2";
+                        // case ToolTipConfigurationDrawingType.StrictlyInTheBeginning: (other version)
+                        //     return "X 1.40 \t Y 0.65";
+                        // case ToolTipConfigurationDrawingType.SmallSymmetricTransfer: (other version)
+                        //     return "X 24 \t Y 24";
+                        // case ToolTipConfigurationDrawingType.SmallStripTransfer: (other version)
+                        //     return "X 26 \t Y 28";
+                        // case ToolTipConfigurationDrawingType.ContrastElementReferenceVyymm: (other version)
+                        //     return "25 <|";
+                        // case ToolTipConfigurationDrawingType.SymmetricTransfer: (other version)
+                        //     // The embedded newline makes this a two-line preview.
+                        //     return "X 24 \t Y 24\n X 32 \t Y 45";
+                        // case ToolTipConfigurationDrawingType.StrictlyInTheBeginningDark: (other version)
+                        //     return "X 1.40 \t Y 0.65\n X 10.80 \t Y 10.48";
+                        // case ToolTipConfigurationDrawingType.AuxiliaryBedStitchOpen: (other version)
+                        //     return "25";
+                        // case ToolTipConfigurationDrawingType.AuxiliaryBedStitchClosed: (other version)
+                        //     return "X 24 Y 24";
+                        // case ToolTipConfigurationDrawingType.StitchClosedWithRow: (other version)
+                        //     return "X 1.40 Y 0.75";
+                        // case ToolTipConfigurationDrawingType.IdleStitch: (other version)
+                        //     return "2";
 
-                        case ToolTipConfigurationDrawingType.KnittingList:
-                            return "X 24 Y 24";
-                        case ToolTipConfigurationDrawingType.ExtraLargeKnittingList:
-                            return "X 44 Y 65";
-                        case ToolTipConfigurationDrawingType.ReferenceList:
-                            return "X 24 Y 24";
+                        // case ToolTipConfigurationDrawingType.KnittingList: (other version)
+                        //     return "X 24 Y 24";
+                        // case ToolTipConfigurationDrawingType.ExtraLargeKnittingList: (other version)
+                        //     return "X 44 Y 65";
+                        // case ToolTipConfigurationDrawingType.ReferenceList: (other version)
+                        //     return "X 24 Y 24";
 
-                        case ToolTipConfigurationDrawingType.SubStriploeschung:
-                            return "X 1.40 Y 0.65";
-                        case ToolTipConfigurationDrawingType.VZUSchleifengroesse:
-                            return "< 20";
-                        case ToolTipConfigurationDrawingType.FSchleifengroesse:
-                            return "< 20.00";
+                        // case ToolTipConfigurationDrawingType.SubStriploeschung: (other version)
+                        //     return "X 1.40 Y 0.65";
+                        // case ToolTipConfigurationDrawingType.VZUSchleifengroesse: (other version)
+                        //     return "< 20";
+                        // case ToolTipConfigurationDrawingType.FSchleifengroesse: (other version)
+                        //     return "< 20.00";
                     }
 
                     break;

@@ -33,31 +33,31 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         {
             if (controlDataYcPreset.IsSwing is not null)
                 return (bool)controlDataYcPreset.IsSwing
-                    ? VmFactoryYcPresetItemKind.IsSwing_True
-                    : VmFactoryYcPresetItemKind.IsSwing_False;
+                    ? VmFactoryYcPresetItemKind.ItemSwingTrue
+                    : VmFactoryYcPresetItemKind.ItemSwingFalse;
 
             // Any non-null value, true or false, maps to the single IsExcludeFromCombining kind,
             // unlike IsSwing which has one kind per value.
             if (controlDataYcPreset.IsExcludeFromCombining is not null)
-                return VmFactoryYcPresetItemKind.IsExcludeFromCombining;
+                return VmFactoryYcPresetItemKind.ItemIsExcludeFromCombiningTrue;
 
             // A clamp value not listed here does not return; the search falls through to the
             // clamp-opening and border checks.
             if (controlDataYcPreset.ClampInstruction is not null)
                 switch (controlDataYcPreset.ClampInstruction)
                 {
-                    case ClampInstruction.CloseOnly:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_CloseOnly;
-                    case ClampInstruction.LaySpecifiedWidth:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth;
-                    case ClampInstruction.LayCentered:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_LayCentered;
-                    case ClampInstruction.LaySpecifiedWidth_LeftEdgeHoldsAt3:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_LeftEdgeHoldsAt3;
-                    case ClampInstruction.LaySpecifiedWidth_MiddleBetween3And4:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_MiddleBetween3And4;
-                    case ClampInstruction.LaySpecifiedWidth_RightEdgeHoldsAt4:
-                        return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_RightEdgeHoldsAt4;
+                    // case ClampInstruction.CloseOnly: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_CloseOnly;
+                    // case ClampInstruction.LaySpecifiedWidth: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth;
+                    // case ClampInstruction.LayCentered: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_LayCentered;
+                    // case ClampInstruction.LaySpecifiedWidth_LeftEdgeHoldsAt3: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_LeftEdgeHoldsAt3;
+                    // case ClampInstruction.LaySpecifiedWidth_MiddleBetween3And4: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_MiddleBetween3And4;
+                    // case ClampInstruction.LaySpecifiedWidth_RightEdgeHoldsAt4: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_RightEdgeHoldsAt4;
                 }
 
             // The opening field uses the same ClampInstruction enum as the closing field, but only
@@ -65,23 +65,23 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             if (controlDataYcPreset.ClampOpenInstruction is not null)
                 switch (controlDataYcPreset.ClampOpenInstruction)
                 {
-                    case ClampInstruction.OpenBetweenEdge1And2:
-                        return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge1And2;
-                    case ClampInstruction.OpenBetweenEdge3And4:
-                        return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge3And4;
-                    case ClampInstruction.OpenAndRiseForKnitting:
-                        return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenAndRiseForKnitting;
+                    // case ClampInstruction.OpenBetweenEdge1And2: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge1And2;
+                    // case ClampInstruction.OpenBetweenEdge3And4: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge3And4;
+                    // case ClampInstruction.OpenAndRiseForKnitting: (other version)
+                    //     return VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenAndRiseForKnitting;
                 }
 
             if (controlDataYcPreset.YcBorderPos is not null)
                 switch (controlDataYcPreset.YcBorderPos)
                 {
-                    case IControlDataEnums.YCBorderPos.FlatworkLeftEdge:
-                        return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkLeftEdge;
-                    case IControlDataEnums.YCBorderPos.FlatworkMiddle:
-                        return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkMiddle;
-                    case IControlDataEnums.YCBorderPos.FlatworkRightEdge:
-                        return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkRightEdge;
+                    // case IControlDataEnums.YCBorderPos.FlatworkLeftEdge: (other version)
+                    //     return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkLeftEdge;
+                    // case IControlDataEnums.YCBorderPos.FlatworkMiddle: (other version)
+                    //     return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkMiddle;
+                    // case IControlDataEnums.YCBorderPos.FlatworkRightEdge: (other version)
+                    //     return VmFactoryYcPresetItemKind.YCBorderRow_FlatworkRightEdge;
                 }
 
             return VmFactoryYcPresetItemKind.Undefined;
@@ -119,38 +119,38 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // handed to CreateNewItem.
             controlData3.IsExcludeFromCombining = true;
             controlData4.IsExcludeFromCombining = false;
-            controlData5.SetClampInstruction(ClampInstruction.CloseOnly);
-            controlData6.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_MiddleBetween3And4);
-            controlData7.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_RightEdgeHoldsAt4);
-            controlData8.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_LeftEdgeHoldsAt3);
-            controlData9.SetClampInstruction(ClampInstruction.LayCentered);
-            controlData16.SetClampInstruction(ClampInstruction.LaySpecifiedWidth);
-            controlData10.SetClampOpenInstruction(ClampInstruction.OpenBetweenEdge3And4);
-            controlData11.SetClampOpenInstruction(ClampInstruction.OpenBetweenEdge1And2);
-            controlData12.SetClampOpenInstruction(ClampInstruction.OpenAndRiseForKnitting);
-            controlData13.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkLeftEdge);
-            controlData14.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkMiddle);
-            controlData15.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkRightEdge);
+            // controlData5.SetClampInstruction(ClampInstruction.CloseOnly); (other version)
+            // controlData6.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_MiddleBetween3And4); (other version)
+            // controlData7.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_RightEdgeHoldsAt4); (other version)
+            // controlData8.SetClampInstruction(ClampInstruction.LaySpecifiedWidth_LeftEdgeHoldsAt3); (other version)
+            // controlData9.SetClampInstruction(ClampInstruction.LayCentered); (other version)
+            // controlData16.SetClampInstruction(ClampInstruction.LaySpecifiedWidth); (other version)
+            // controlData10.SetClampOpenInstruction(ClampInstruction.OpenBetweenEdge3And4); (other version)
+            // controlData11.SetClampOpenInstruction(ClampInstruction.OpenBetweenEdge1And2); (other version)
+            // controlData12.SetClampOpenInstruction(ClampInstruction.OpenAndRiseForKnitting); (other version)
+            // controlData13.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkLeftEdge); (other version)
+            // controlData14.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkMiddle); (other version)
+            // controlData15.SetYcBorderPos(IControlDataEnums.YCBorderPos.FlatworkRightEdge); (other version)
 
             // List order is display order: swing, closing, opening, border position, then
             // exclusion from combining last.
             return new List<IControlDataItemYcPresetViewModel>()
             {
-                CreateNewItem(controlData1, VmFactoryYcPresetItemKind.IsSwing_True),
-                CreateNewItem(controlData2, VmFactoryYcPresetItemKind.IsSwing_False),
-                CreateNewItem(controlData5, VmFactoryYcPresetItemKind.ClampInstruction_CloseOnly),
-                CreateNewItem(controlData6, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_MiddleBetween3And4),
-                CreateNewItem(controlData7, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_RightEdgeHoldsAt4),
-                CreateNewItem(controlData8, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_LeftEdgeHoldsAt3),
-                CreateNewItem(controlData9, VmFactoryYcPresetItemKind.ClampInstruction_LayCentered),
-                CreateNewItem(controlData16, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth),
-                CreateNewItem(controlData10, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge3And4),
-                CreateNewItem(controlData11, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge1And2),
-                CreateNewItem(controlData12, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenAndRiseForKnitting),
-                CreateNewItem(controlData13, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkLeftEdge),
-                CreateNewItem(controlData14, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkMiddle),
-                CreateNewItem(controlData15, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkRightEdge),
-                CreateNewItem(controlData3, VmFactoryYcPresetItemKind.IsExcludeFromCombining)
+                CreateNewItem(controlData1, VmFactoryYcPresetItemKind.ItemSwingTrue),
+                CreateNewItem(controlData2, VmFactoryYcPresetItemKind.ItemSwingFalse),
+                // CreateNewItem(controlData5, VmFactoryYcPresetItemKind.ClampInstruction_CloseOnly), (other version)
+                // CreateNewItem(controlData6, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_MiddleBetween3And4), (other version)
+                // CreateNewItem(controlData7, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_RightEdgeHoldsAt4), (other version)
+                // CreateNewItem(controlData8, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth_LeftEdgeHoldsAt3), (other version)
+                // CreateNewItem(controlData9, VmFactoryYcPresetItemKind.ClampInstruction_LayCentered), (other version)
+                // CreateNewItem(controlData16, VmFactoryYcPresetItemKind.ClampInstruction_LaySpecifiedWidth), (other version)
+                // CreateNewItem(controlData10, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge3And4), (other version)
+                // CreateNewItem(controlData11, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenBetweenEdge1And2), (other version)
+                // CreateNewItem(controlData12, VmFactoryYcPresetItemKind.ClampOpenInstruction_OpenAndRiseForKnitting), (other version)
+                // CreateNewItem(controlData13, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkLeftEdge), (other version)
+                // CreateNewItem(controlData14, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkMiddle), (other version)
+                // CreateNewItem(controlData15, VmFactoryYcPresetItemKind.YCBorderRow_FlatworkRightEdge), (other version)
+                CreateNewItem(controlData3, VmFactoryYcPresetItemKind.ItemIsExcludeFromCombiningTrue)
             };
         }
     }

@@ -109,8 +109,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         {
             // This is true when at least one setting needs a number: a clamp or clamp-open
             // instruction that counts rows or points to the pattern start, or a waiting position
-            // that clamps at the border by a number of needles. ClampImmediate,
-            // ClampAfterPatternEnd and DoNotClamp need no number.
+            // that clamps at the border by a number of needles. Clamp,
+            // ClampOnPatternEnd and DontClamp need no number.
             get
             {
                 var hasEditableValue = false;
@@ -122,11 +122,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 {
                     switch (this.ControlData.ClampInstruction.Value)
                     {
-                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.Clamp:
                             break;
-                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterDesignRows:
                         case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
-                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOnStartEnd:
                             hasEditableValue = true;
                             break;
                         case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOnPatternEnd:
@@ -147,11 +147,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     {
                         switch (this.ControlData.ClampOpenInstruction.Value)
                         {
-                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOpen:
                                 break;
-                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOpenAfterRows:
                             case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
-                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
+                            // case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart: (other version: an opening instruction here is ClampOpen, ClampOpenAfterRows or ClampDoNotOpen)
                                 hasEditableValue = true;
                                 break;
                             case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOnPatternEnd:
@@ -174,9 +174,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         // Waiting position values not listed here leave the result false.
                         switch (this.ControlData.YcBorderPos.Value)
                         {
-                            case IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp:
-                                break;
-                            case IControlDataEnums.YCBorderPos.YCBorderPos_ClampAtBorderNumNeedles:
+                            // case IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp: (other version: YCBorderPos holds no "do not clamp" position)
+                            //     break;
+                            case IControlDataEnums.YCBorderPos.WPos:
                                 hasEditableValue = true;
                                 break;
                         }
@@ -280,7 +280,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (true /* other version: this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */)
                     {
                         return (this.YcBorderPosOffsetNeedle);
                     }
@@ -312,7 +312,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (true /* other version: this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */)
                     {
                         YcBorderPosOffsetNeedle = value;
                     }
@@ -347,7 +347,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (true /* other version: this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */)
                     {
                         return (this.ValueRangeMinimumYcBorderPosOffsetNeedle);
                     }
@@ -379,7 +379,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (true /* other version: this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */)
                     {
                         return (this.ValueRangeMaximumYcBorderPosOffsetNeedle);
                     }
@@ -538,7 +538,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 
             switch(this.VmFactoryYcPresetItemKind)
             {
-                case VmFactoryYcPresetItemKind.SwivelEnabled:
+                case VmFactoryYcPresetItemKind.ItemSwingTrue:
                     {
                         displayTextTranslationId = "SwivelHeaderTables";
                         this.IndicatorIconResource = "YarnCarrierSwivelEnabled16";
@@ -548,7 +548,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.SwivelDisabled:
+                case VmFactoryYcPresetItemKind.ItemSwingFalse:
                     {
                         displayTextTranslationId = "SwivelNotHeaderTables";
                         this.IndicatorIconResource = "YarnCarrierNormal16";
@@ -556,7 +556,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.CombiningDisabled:
+                case VmFactoryYcPresetItemKind.ItemIsExcludeFromCombiningTrue:
                     {
                         displayTextTranslationId = "ControlData_YC_ItemIsExcludeFromCombiningTrue";
                         this.IndicatorIconResource = "NoCombineYarnCarrier16";
@@ -564,7 +564,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.ClampImmediate:
+                case VmFactoryYcPresetItemKind.ItemClamp:
                     {
                         displayTextTranslationId = "ClampAtOnceHeaderTables";
                         this.IndicatorIconResource = "ClampImmediate16";
@@ -572,7 +572,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.ClampAroundPatternStart:
+                case VmFactoryYcPresetItemKind.ItemClampOnStartEnd:
                     {
                         displayTextTranslationId = "SymbolView_ContextMenu_ClampOnStartEnd";
                         this.IndicatorIconResource = "CdClampAfterPatternStart16";
@@ -580,7 +580,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.ClampAfterRows:
+                case VmFactoryYcPresetItemKind.ItemClampAfterDesignRows:
                     {
                         displayTextTranslationId = "ClampAfterHeaderTables";
                         displayTextTranslationIdValue = "ClampAfterHeaderTables";
@@ -595,7 +595,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.ClampAfterTechnicRows:
+                case VmFactoryYcPresetItemKind.ItemClampAfterTechnicRows:
                     {
                         displayTextTranslationId = "SymbolView_ContextMenu_ClampAfterTechnicRows";
                         displayTextTranslationIdValue = "SymbolView_ContextMenu_ClampAfterTechnicRows";
@@ -607,21 +607,21 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         }
                         break;
                     }
-                case VmFactoryYcPresetItemKind.ClampAfterPatternEnd:
+                case VmFactoryYcPresetItemKind.ItemClampOnPatternEnd:
                     {
                         displayTextTranslationId = "ClampAtEndHeaderTables";
                         this.IndicatorIconResource = "ClampAtPatternEnd16";
                         this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                         break;
                     }
-                case VmFactoryYcPresetItemKind.DoNotClamp:
+                case VmFactoryYcPresetItemKind.ItemDontClamp:
                     {
                         displayTextTranslationId = "ClampNotHeaderTables";
                         this.IndicatorIconResource = "CdDoNotClamp16";
                         this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                         break;
                     } 
-                case VmFactoryYcPresetItemKind.OpenClampImmediate:
+                case VmFactoryYcPresetItemKind.ItemClampOpen:
                     {
                         displayTextTranslationId = "OpenClampAtOnceHeaderTables";
                         this.IndicatorIconResource = "CdClampOpenImmediate16";
@@ -629,7 +629,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.OpenClampAfterRows:
+                case VmFactoryYcPresetItemKind.ItemClampOpenAfterRows:
                     {
                         displayTextTranslationId = "OpenClampAfterHeaderTables";
                         displayTextTranslationIdValue = "OpenClampAfterHeaderTables";
@@ -642,7 +642,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
                 
-                case VmFactoryYcPresetItemKind.OpenDoNotClamp:
+                case VmFactoryYcPresetItemKind.ItemClampDoNotOpen:
                     {
                         displayTextTranslationId = "OpenClampNotHeaderTables";
                         this.IndicatorIconResource = "CdDoNotClampOpen16";
@@ -650,7 +650,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.SenEdgeEnabled:
+                case VmFactoryYcPresetItemKind.ItemYcBorderSenPos:
                     {
                         displayTextTranslationId = "SenEdgeHeaderTables";
                         this.IndicatorIconResource = "ToSenBorder16";
@@ -658,7 +658,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.WaitPosEnabled:
+                case VmFactoryYcPresetItemKind.ItemYcBorderWPos:
                     {
                         displayTextTranslationId = "WaitPositionHeaderTables";
                         displayTextTranslationIdValue = "WaitPositionHeaderTables";
@@ -671,7 +671,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         break;
                     }
 
-                case VmFactoryYcPresetItemKind.BorderMovementEnabled:
+                case VmFactoryYcPresetItemKind.ItemYcBorderClampPos:
                     {
                         displayTextTranslationId = "ControlData_ItemYcBorderClampPos";
                         // This is the only kind that changes the indicator color from white.
@@ -724,7 +724,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 && (!this.IsExcludeFromCombining.HasValue)
                 && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
-                && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
+                && (false /* other version: this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */))
             {
                 return true;
             }
@@ -739,7 +739,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 && (!this.IsExcludeFromCombining.HasValue)
                 && (this.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
-                && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
+                && (false /* other version: this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */))
             {
                 return true;
             }
@@ -753,7 +753,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 && (!this.IsSwing.HasValue)
                 && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
-                && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
+                && (false /* other version: this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */))
             {
                 return true;
             }
@@ -768,7 +768,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 && (!this.IsExcludeFromCombining.HasValue)
                 && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
-                && (this.YcBorderPos != IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
+                && (true /* other version: this.YcBorderPos != IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp (YCBorderPos holds no "do not clamp" position) */))
             {
                 return true;
             }
