@@ -1117,7 +1117,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               break;
             }
 
-            ISymbolItemViewModel value = Factory.GetSymbolViewModel().GetSymbol(currentWarpRotation);
+            ISymbolItemViewModel value = ViewModel.Factory.GetSymbolViewModel().GetSymbol(currentWarpRotation);
             DisplayData = value;
             DisplayString = value.DisplayText;
           }
@@ -1309,8 +1309,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               DisplayString = string.Empty;
 
             List<NeedleDataToolTipContainer> tempCollection = new List<NeedleDataToolTipContainer>();
-            var knittingTechnologyViewModel = Factory.GetKnittingTechnologyViewModel();
-            var mirrorKindViewModel = Factory.GetMirrorKindViewModel();
+            var knittingTechnologyViewModel = ViewModel.Factory.GetKnittingTechnologyViewModel();
+            var mirrorKindViewModel = ViewModel.Factory.GetMirrorKindViewModel();
             // innerColor is not reset between the two blocks. If the second module has no matching
             // region, its container gets the brush chosen for the first one.
             SolidColorBrush innerColor = Brushes.Transparent;

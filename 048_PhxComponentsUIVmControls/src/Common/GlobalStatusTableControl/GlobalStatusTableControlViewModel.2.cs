@@ -1027,7 +1027,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         // The result of this call is discarded. It only resolves the vector cache
                         // from the container before the symbol view model is fetched.
                         DependencyInjectionFactory.GetInstance<IKnitVectorCache2>();
-                        var svm = Factory.GetSymbolViewModel();
+                        var svm = ViewModel.Factory.GetSymbolViewModel();
                         var gsSymbolItem = svm.Items.FirstOrDefault(itm => itm.Value == symbolId);
                         // When the symbol is not found, the details keep their previous value.
                         // They are not cleared, while the header is still replaced.
@@ -1143,7 +1143,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             break;
                         }
 
-                        var symbolViewModel = Factory.GetSymbolViewModel();
+                        var symbolViewModel = ViewModel.Factory.GetSymbolViewModel();
                         var result = symbolViewModel.GetSymbol(skm);
                         // When no symbol exists for the mark, the details keep their previous
                         // value.

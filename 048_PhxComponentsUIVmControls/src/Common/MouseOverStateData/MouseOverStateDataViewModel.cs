@@ -148,7 +148,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
         private List<ITableItemSintralPrintViewModel> tableItemSintralPrintViewModels = new List<ITableItemSintralPrintViewModel>();
 
-        private readonly ISymbolViewModel symbolViewModel = Factory.GetSymbolViewModel();
+        private readonly ISymbolViewModel symbolViewModel = ViewModel.Factory.GetSymbolViewModel();
 
         /// <summary>
         /// Shape flags that are shown as separate items in ShapeFlagItemViewModels. Module region
@@ -191,7 +191,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
             // The project view model is resolved once, from the state's project at construction
             // time.
-            PatternProjectDataViewModel = Factory.GetPatternProjectDataViewModel(stateData.PatternProject);
+            PatternProjectDataViewModel = ViewModel.Factory.GetPatternProjectDataViewModel(stateData.PatternProject);
         }
 
         public IColorArrangementLocalViewModel CaKnittingElementDataViewModel
@@ -2089,8 +2089,8 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 KnittingElementOffsetDescription = $"({KnittingElementOffsetX + 1},{KnittingElementOffsetY + 1})";
 
                 var moduleRegionKind = KnittingElementKey.ModuleRegionKind;
-                var ktData = Factory.GetKnittingTechnologyViewModel();
-                var looktMirrorKind = Factory.GetMirrorKindViewModel();
+                var ktData = ViewModel.Factory.GetKnittingTechnologyViewModel();
+                var looktMirrorKind = ViewModel.Factory.GetMirrorKindViewModel();
                 ModuleRegionKindDisplayName = string.Empty;
                 ModuleRegionBrush = Brushes.Transparent;
 
@@ -2220,7 +2220,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             else
             {
                 var actionIds = NeedleActions;
-                var needleActionViewModel = Factory.GetNeedleActionViewModel();
+                var needleActionViewModel = ViewModel.Factory.GetNeedleActionViewModel();
                 NeedleActionItemViewModel =
                     needleActionViewModel.Items.FirstOrDefault(key =>
                         key.NeedleActionIds.Equals(actionIds));
@@ -2262,7 +2262,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             else
             {
                 ShapeFlagItemViewModels.Clear();
-                var viewModel = Factory.GetShapeFlagViewModel();
+                var viewModel = ViewModel.Factory.GetShapeFlagViewModel();
 
                 // Module region bits are stripped first, so only the plain shape flags listed in
                 // formFlagsWoModules can produce items.

@@ -62,7 +62,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration
         /// </summary>
         public void Init(IPatternProjectData patternProjectData)
         {
-            var patternCollectionVm = Factory.GetPatternProjectDataViewModel(patternProjectData);
+            var patternCollectionVm = Phx.Components.ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData);
             viewModel = new ConfigurationViewModel(patternCollectionVm.PatternCollectionViewModel);
             this.view.DataContext = this.viewModel;
         }

@@ -107,10 +107,10 @@ public class CurveParameterControlViewModel : ViewModelBase
         this.isGks = isGks;
         SingleShapeDataViewModel = singleShapeDataViewModel;
         TableItemShapeLineViewModel = tableItemShapeLineViewModel;
-        ShapeNarrowingLookViewModel = Factory.GetShapeNarrowingLookViewModel();
-        HeightCalculationKindViewModel = Factory.GetHeightCalculationKindViewModel();
-        ShapeCurveTypeViewModel = Factory.GetShapeCurveTypeViewModel();
-        ShapeMultiStepJagTypeViewModel = Factory.GetShapeMultiStepJagTypeViewModel();
+        ShapeNarrowingLookViewModel = ViewModel.Factory.GetShapeNarrowingLookViewModel();
+        HeightCalculationKindViewModel = ViewModel.Factory.GetHeightCalculationKindViewModel();
+        ShapeCurveTypeViewModel = ViewModel.Factory.GetShapeCurveTypeViewModel();
+        ShapeMultiStepJagTypeViewModel = ViewModel.Factory.GetShapeMultiStepJagTypeViewModel();
         ProposalsPresetSteppingCommand = new ActionCommand(OnProposalsPresetSteppingCommandExecute);
         CalculatePresetSteppingsManuallyCommand = new ActionCommand(OnCalculatePresetSteppingsManuallyCommandExecute);
         RecalculateMultiStepNarrowingCommand = new ActionCommand(OnRecalculateMultiStepNarrowingCommandExecute);
@@ -1221,7 +1221,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         {
             // None is left out of the choices; the rib-off state is expressed through
             // IsUsingRibWidth instead.
-            return from itm in Factory.GetRibTypeViewModel().Items
+            return from itm in ViewModel.Factory.GetRibTypeViewModel().Items
                    where itm.Value != RibType.RibNone
                    select itm;
         }
@@ -1297,7 +1297,7 @@ public class CurveParameterControlViewModel : ViewModelBase
             if (shapeOverlapWidthNarrowingItemWrapperViewModels == null)
             {
                 shapeOverlapWidthNarrowingItemWrapperViewModels = new ObservableCollection<ShapeOverlapWidthNarrowingItemWrapperViewModel>();
-                IShapeOverlapWidthNarrowingViewModel shapeOverlapWidthNarrowingViewModel = Factory.GetShapeOverlapWidthNarrowingViewModel();
+                IShapeOverlapWidthNarrowingViewModel shapeOverlapWidthNarrowingViewModel = ViewModel.Factory.GetShapeOverlapWidthNarrowingViewModel();
                 // The first entry stands for "use the default": Value is null and it shows the
                 // item that matches the line's default overlap width. First throws if the
                 // repository is empty or holds no item for that default.
@@ -2153,7 +2153,7 @@ public class CurveParameterControlViewModel : ViewModelBase
 
     private void UpdateMultiStepNarrowingLookItems()
     {
-        IShapeNarrowingLookViewModel shapeNarrowingLookViewModel = Factory.GetShapeNarrowingLookViewModel();
+        IShapeNarrowingLookViewModel shapeNarrowingLookViewModel = ViewModel.Factory.GetShapeNarrowingLookViewModel();
         // The list is built once. Later calls refresh only the default entry, so that the items
         // the view is bound to are kept.
         if (!MultiStepNarrowingLookItems.Any())
@@ -2198,7 +2198,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         ShapeOverlapWidthNarrowingItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel = ShapeOverlapWidthNarrowingItems.FirstOrDefault((ShapeOverlapWidthNarrowingItemWrapperViewModel itm) => itm.IsDefaultValue);
         if (shapeOverlapWidthNarrowingItemWrapperViewModel != null)
         {
-            IShapeOverlapWidthNarrowingViewModel shapeOverlapWidthNarrowingViewModel = Factory.GetShapeOverlapWidthNarrowingViewModel();
+            IShapeOverlapWidthNarrowingViewModel shapeOverlapWidthNarrowingViewModel = ViewModel.Factory.GetShapeOverlapWidthNarrowingViewModel();
             shapeOverlapWidthNarrowingItemWrapperViewModel.ShapeOverlapWidthNarrowingItemViewModel = shapeOverlapWidthNarrowingViewModel.Items.First((IShapeOverlapWidthNarrowingItemViewModel itm) => itm.Value == TableItemShapeLineViewModel.MultiStepNarrowingViewModel.DefaultShapeOverlapWidthNarrowing);
         }
 
@@ -2232,7 +2232,7 @@ public class CurveParameterControlViewModel : ViewModelBase
 
     private void UpdateShapeNarrowingLookItems()
     {
-        IShapeNarrowingLookViewModel shapeNarrowingLookViewModel = Factory.GetShapeNarrowingLookViewModel();
+        IShapeNarrowingLookViewModel shapeNarrowingLookViewModel = ViewModel.Factory.GetShapeNarrowingLookViewModel();
         if (!ShapeNarrowingLookItems.Any())
         {
             ShapeNarrowingLookItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel = new ShapeNarrowingLookItemWrapperViewModel(shapeNarrowingLookViewModel.Items.First())
@@ -2270,7 +2270,7 @@ public class CurveParameterControlViewModel : ViewModelBase
 
     private void UpdateSteppingHeightViewModels()
     {
-        List<ISteppingHeightItemViewModel> list = Factory.GetSteppingHeightViewModel().Items.ToList();
+        List<ISteppingHeightItemViewModel> list = ViewModel.Factory.GetSteppingHeightViewModel().Items.ToList();
         // Outside grading, on lines whose geometry is not mirrored, the straight path difference
         // and variable stepping heights are removed. Remove ignores a null entry when either
         // option is missing.

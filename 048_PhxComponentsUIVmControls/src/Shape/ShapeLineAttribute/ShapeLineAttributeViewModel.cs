@@ -1218,7 +1218,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
         }
         private void UpdateShapeNarrowingLookItems()
         {
-            var shapeNarrowingLookViewModel = Factory.GetShapeNarrowingLookViewModel();
+            var shapeNarrowingLookViewModel = ViewModel.Factory.GetShapeNarrowingLookViewModel();
             // If not existing add item with default value.
             if (!ShapeNarrowingLookItems.Any())
             {

@@ -35,7 +35,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			RightBottom
 		}
 
-		public DrawingToolMultiCopy(DrawingViewViewModelBase drawingViewViewModelBase) : base(drawingViewViewModelBase, Factory.GetDrawingBusinessRepositoryViewModel().DrawingNdAreaMultiCopyViewModel, CursorResources.MultiCopy)
+		public DrawingToolMultiCopy(DrawingViewViewModelBase drawingViewViewModelBase) : base(drawingViewViewModelBase, ViewModel.Factory.GetDrawingBusinessRepositoryViewModel().DrawingNdAreaMultiCopyViewModel, CursorResources.MultiCopy)
 		{
 		}
 

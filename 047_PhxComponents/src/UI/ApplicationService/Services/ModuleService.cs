@@ -542,7 +542,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         {
             // The view model is looked up through the project data, so the view uses the same
             // repository view models as the project.
-            var patternProjectDataViewModel = Factory.GetPatternProjectDataViewModel(patternProjectData);
+            var patternProjectDataViewModel = ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData);
             var moduleRegionHost = patternProjectData.ModuleCollection.GetModuleRegionHost(unFlaggedKey);
 
             // No region host for the key means the element is not in the project, so there is

@@ -214,7 +214,7 @@ namespace Phx.Components.UI.ApplicationService.Services
     public OpenRasterViewPatternElementParameter GetOpenViewForPatternElement(IPatternProjectData patternProjectData, Key16 key, Position<ushort>? offset = null)
     {
       // A null local view model means the key is not part of this project.
-      IPatternElementLocalViewModel patternElementLocalViewModel = Factory.GetPatternProjectDataViewModel(patternProjectData).PatternElementCollectionViewModel.GetPatternElementLocalViewModel(key);
+      IPatternElementLocalViewModel patternElementLocalViewModel = ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData).PatternElementCollectionViewModel.GetPatternElementLocalViewModel(key);
       if (patternElementLocalViewModel == null)
         return null;
 

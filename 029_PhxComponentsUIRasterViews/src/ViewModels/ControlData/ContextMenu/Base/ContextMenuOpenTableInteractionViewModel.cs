@@ -306,7 +306,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
                 // selection.
                 if (rowRangeMarks.Keys.Length == 1 && !rowRangeMarks.IsAuto && !rowRangeMarks.IsTransparent)
                 {
-                    var tableRowRangeMark = Factory.GetTableRowRangeMarkViewModel(moduleTable.TableRowRangeMark);
+                    var tableRowRangeMark = ViewModel.Factory.GetTableRowRangeMarkViewModel(moduleTable.TableRowRangeMark);
                     // The first item whose key matches wins. If none matches, the item view model
                     // stays null and only the window is opened.
                     var itemVm = tableRowRangeMark?.Items.FirstOrDefault(itm => itm.Key.Key == rowRangeMarks.Keys[0].Key);
