@@ -51,4 +51,9 @@ public enum ShapeElementType
     /// projects.
     /// </summary>
     Contour,
+    /// <summary>
+    /// A pattern element: the fade-out of its lines is never editable (the fade-out view model's
+    /// edit check).
+    /// </summary>
+    Pattern,
 }

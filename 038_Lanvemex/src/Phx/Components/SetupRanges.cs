@@ -122,6 +122,16 @@ public static class SetupRanges
     public static double Table_CarriageSpeed_Speed_MinValue => ValueRanges.Table_Yci_Msec_MinValue;
     public static double Table_CarriageSpeed_Speed_MaxValue => ValueRanges.Table_Yci_Msec_MaxValue;
     public static double Table_CarriageSpeed_Speed_Increment => 0.05;
+    /// <summary>
+    /// The MSEC0 and MSEC1 items hold MSEC speeds too (the pattern's carriage speed nodes ask for
+    /// their limits by item type): the same limits and step.
+    /// </summary>
+    public static double Table_CarriageSpeed_Speed0_MinValue => Table_CarriageSpeed_Speed_MinValue;
+    public static double Table_CarriageSpeed_Speed0_MaxValue => Table_CarriageSpeed_Speed_MaxValue;
+    public static double Table_CarriageSpeed_Speed0_Increment => Table_CarriageSpeed_Speed_Increment;
+    public static double Table_CarriageSpeed_Speed1_MinValue => Table_CarriageSpeed_Speed_MinValue;
+    public static double Table_CarriageSpeed_Speed1_MaxValue => Table_CarriageSpeed_Speed_MaxValue;
+    public static double Table_CarriageSpeed_Speed1_Increment => Table_CarriageSpeed_Speed_Increment;
 
     /// <summary>
     /// The setup shows stitch lengths with two decimals, the pattern tables' step for them.

@@ -107,9 +107,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                         return MsecIndex.HasValue ? MsecIndex.ToString() : StaticTableItem.UndefinedIndex;
                     case TableItemCarriageSpeedType.DirectValue:
                         return string.Empty;
-                    case TableItemCarriageSpeedType.Speed0:
+                    case TableItemCarriageSpeedType.MSEC0:
                         return StaticTableItem.CarriageSpeedTypeMSEC0;
-                    case TableItemCarriageSpeedType.Speed1:
+                    case TableItemCarriageSpeedType.MSEC1:
                         return StaticTableItem.CarriageSpeedTypeMSEC1;
                 }
 
@@ -174,9 +174,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                         return MsecIndex.HasValue ? MsecIndex.ToString() : string.Empty;
                     case TableItemCarriageSpeedType.DirectValue:
                         return StaticTableItem.DirectValueString;
-                    case TableItemCarriageSpeedType.Speed0:
+                    case TableItemCarriageSpeedType.MSEC0:
                         return StaticTableItem.CarriageSpeedTypeMSEC0;
-                    case TableItemCarriageSpeedType.Speed1:
+                    case TableItemCarriageSpeedType.MSEC1:
                         return StaticTableItem.CarriageSpeedTypeMSEC1;
                 }
 
@@ -290,7 +290,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
         {
             switch (e.Argument)
             {
-                case TableItemRefCarriageSpeedProperties.Name:
+                case TableItemRefCarriageSpeedProperties.Key:
                     OnPropertyChanged(() => Key);
                     break;
                 case TableItemRefCarriageSpeedProperties.IsFirmware:
@@ -300,10 +300,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;
-                case TableItemRefCarriageSpeedProperties.Description:
-                    // Descriptions are raised on the node view models, so nothing is refreshed
-                    // here.
-                    break;
+                // case TableItemRefCarriageSpeedProperties.Description: (other version: this version's carriage speed item raises no Description)
+                //     // Descriptions are raised on the node view models, so nothing is refreshed
+                //     // here.
+                //     break;
                 case TableItemRefCarriageSpeedProperties.IsFavorite:
                     OnPropertyChanged(() => IsFavorite);
                     break;

@@ -102,9 +102,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
             {
                 switch (ParentViewModel.ItemType)
                 {
-                    case TableItemCarriageSpeedType.Speed0:
+                    case TableItemCarriageSpeedType.MSEC0:
                         return SetupRanges.Table_CarriageSpeed_Speed0_MinValue;
-                    case TableItemCarriageSpeedType.Speed1:
+                    case TableItemCarriageSpeedType.MSEC1:
                         return SetupRanges.Table_CarriageSpeed_Speed1_MinValue;
                 }
 
@@ -122,9 +122,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
             {
                 switch (ParentViewModel.ItemType)
                 {
-                    case TableItemCarriageSpeedType.Speed0:
+                    case TableItemCarriageSpeedType.MSEC0:
                         return SetupRanges.Table_CarriageSpeed_Speed0_Increment;
-                    case TableItemCarriageSpeedType.Speed1:
+                    case TableItemCarriageSpeedType.MSEC1:
                         return SetupRanges.Table_CarriageSpeed_Speed1_Increment;
                 }
 
@@ -144,20 +144,20 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                 // the application is not the simulator. Otherwise it falls back to the setup
                 // defaults.
                 if (ParentViewModel.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null &&
-                    ApplicationSettings.ApplicationKind != ApplicationKind.Simulator)
+                    true /* other version: ApplicationSettings.ApplicationKind != ApplicationKind.Simulator (no simulator application here) */)
                 {
                     var pcVm = ParentViewModel.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel;
 
 
                     switch (ParentViewModel.ItemType)
                     {
-                        case TableItemCarriageSpeedType.Speed0:
+                        case TableItemCarriageSpeedType.MSEC0:
                             return pcVm.MachineDataViewModel.MachineData.Attrib.System.VMaxS0;
-                        case TableItemCarriageSpeedType.Speed1:
+                        case TableItemCarriageSpeedType.MSEC1:
                             return pcVm.MachineDataViewModel.MachineData.Attrib.System.VMax;
                     }
 
-                    // Types other than Speed0 share the general machine maximum.
+                    // Types other than MSEC0 share the general machine maximum.
                     return pcVm.MachineDataViewModel.MachineData.Attrib.System.VMax;
 
                 }
@@ -165,9 +165,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                 {
                     switch (ParentViewModel.ItemType)
                     {
-                        case TableItemCarriageSpeedType.Speed0:
+                        case TableItemCarriageSpeedType.MSEC0:
                             return SetupRanges.Table_CarriageSpeed_Speed0_MaxValue;
-                        case TableItemCarriageSpeedType.Speed1:
+                        case TableItemCarriageSpeedType.MSEC1:
                             return SetupRanges.Table_CarriageSpeed_Speed1_MaxValue;
                     }
 

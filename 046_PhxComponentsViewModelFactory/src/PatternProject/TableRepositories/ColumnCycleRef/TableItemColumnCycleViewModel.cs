@@ -95,7 +95,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
 
                 // Both always-repeat behaviours reset every node value to 1. This runs after, and
                 // outside, the behaviour transaction, through each node's own setter.
-                if (value == ColumnCycleBehaviorType.RepeatAlways || value == ColumnCycleBehaviorType.RepeatAlwaysSameValue)
+                if (false /* other version: value == ColumnCycleBehaviorType.RepeatAlways || value == ColumnCycleBehaviorType.RepeatAlwaysSameValue (ColumnCycleBehaviorType holds no always-repeat behaviour) */)
                 {
                     NodeViewModels.ForEach(x => x.Value = 1);
                 }
@@ -103,7 +103,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
         }
     }
 
-    public bool IsRepeatablePiece => CycleBehavior == ColumnCycleBehaviorType.RepeatUntilLength;
+    public bool IsRepeatablePiece => CycleBehavior == ColumnCycleBehaviorType.RepeatablePiece;
     /// <summary>
     /// A new validator is built on every read, so the denied list reflects the current indexes of
     /// the other items. The item's own value is removed once so it does not clash with itself.
@@ -149,11 +149,11 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
         {
             switch (ItemType)
             {
-                case TableItemColumnCycleType.RSIndex:
+                case TableItemColumnCycleType.CycleSwitch:
                     // An RS index type with no index set shows the shared undefined marker instead
                     // of an empty text.
                     return RSIndex.HasValue ? RSIndex.ToString() : StaticTableItem.UndefinedIndex;
-                case TableItemColumnCycleType.CycleCountIndex:
+                case TableItemColumnCycleType.Counter:
                     return CounterName;
                 case TableItemColumnCycleType.Direct:
                     return string.Empty;
@@ -241,11 +241,11 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
             // direct marker string for Direct, and the counter name for cycle count.
             switch (ItemType)
             {
-                case TableItemColumnCycleType.RSIndex:
+                case TableItemColumnCycleType.CycleSwitch:
                     return RSIndex.HasValue ? RSIndex.ToString() : string.Empty;
                 case TableItemColumnCycleType.Direct:
                     return StaticTableItem.DirectValueString;
-                case TableItemColumnCycleType.CycleCountIndex:
+                case TableItemColumnCycleType.Counter:
                     return IndicatorText;
                 default:
                     return null;
@@ -263,14 +263,14 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
 
                     if (ItemType == TableItemColumnCycleType.Direct)
                     {
-                        ItemType = TableItemColumnCycleType.RSIndex;
+                        ItemType = TableItemColumnCycleType.CycleSwitch;
                     }
                 }
                 else
                 {
                     // Typing the direct marker only switches an RS index item to Direct. A cycle
                     // count item keeps its type.
-                    if (value == StaticTableItem.DirectValueString && ItemType == TableItemColumnCycleType.RSIndex)
+                    if (value == StaticTableItem.DirectValueString && ItemType == TableItemColumnCycleType.CycleSwitch)
                     {
                         ItemType = TableItemColumnCycleType.Direct;
                     }
@@ -282,7 +282,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
                         RSIndex = null;
                         if (ItemType == TableItemColumnCycleType.Direct)
                         {
-                            ItemType = TableItemColumnCycleType.RSIndex;
+                            ItemType = TableItemColumnCycleType.CycleSwitch;
                         }
                     }
                 }
@@ -355,7 +355,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
             case TableItemRefColumnCycleProperties.Key:
                 OnPropertyChanged(() => Key);
                 break;
-            case TableItemRefColumnCycleProperties.ColorIndex:
+            case TableItemRefColumnCycleProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
                 OnPropertyChanged(() => IndicatorColor);
                 break;

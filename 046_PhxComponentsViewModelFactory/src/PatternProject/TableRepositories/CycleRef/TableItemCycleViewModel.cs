@@ -118,7 +118,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
             ushort? index;
             switch (ItemType)
             {
-                case TableItemCycleType.Index:
+                case TableItemCycleType.CycleSwitch:
                     index = RSIndex;
                     break;
                 case TableItemCycleType.Counter:
@@ -211,7 +211,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
             ushort? index;
             switch (ItemType)
             {
-                case TableItemCycleType.Index:
+                case TableItemCycleType.CycleSwitch:
                     index = RSIndex;
                     break;
                 case TableItemCycleType.Direct:
@@ -236,7 +236,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
                     RSIndex = newIndex;
                     if (ItemType == TableItemCycleType.Direct)
                     {
-                        ItemType = TableItemCycleType.Index;
+                        ItemType = TableItemCycleType.CycleSwitch;
                     }
                     return;
                 }
@@ -245,7 +245,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
                 if (value?.Equals(StaticTableItem.DirectValueString) == true)
                 {
                     // Direct value
-                    if (ItemType == TableItemCycleType.Index)
+                    if (ItemType == TableItemCycleType.CycleSwitch)
                     {
                         ItemType = TableItemCycleType.Direct;
                     }
@@ -258,7 +258,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
                     RSIndex = null;
                     if (ItemType == TableItemCycleType.Direct)
                     {
-                        ItemType = TableItemCycleType.Index;
+                        ItemType = TableItemCycleType.CycleSwitch;
                     }
                 }
             }

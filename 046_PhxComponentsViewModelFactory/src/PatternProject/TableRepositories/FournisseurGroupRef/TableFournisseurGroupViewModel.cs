@@ -107,7 +107,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
             ITableItemFournisseurGroupViewModel oldGroup = Items.FirstOrDefault(x => x.Key.Key == oldKey);
 
             //den Fournisseur der alten Gruppe beachten
-            FournisseurModel oldFournisseur = FournisseurModel.Undefined;
+            FournisseurModel oldFournisseur = default; // FournisseurModel.Undefined (other version: FournisseurModel holds no Undefined)
             if (oldGroup != null)
             {
                 oldFournisseur = oldGroup.Model;

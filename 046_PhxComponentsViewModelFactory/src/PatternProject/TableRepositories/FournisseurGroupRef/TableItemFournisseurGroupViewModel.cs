@@ -128,7 +128,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
         {
             get
             {
-                if (this.DataItem.Model == FournisseurModel.AtcKarma)
+                if (false /* other version: this.DataItem.Model == FournisseurModel.AtcKarma (FournisseurModel holds no AtcKarma) */)
                 {
                     return "MSF 3 ATC";
                 }
@@ -210,7 +210,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
                 IsIntegerRule ncalcRule = new IsIntegerRule();
                 result.AddRule(ncalcRule);
 
-                if (activeFeedWheel == FeedWheelType.FingerFeedWheel)
+                if (false /* other version: activeFeedWheel == FeedWheelType.FingerFeedWheel (FeedWheelType holds no finger feed wheel) */)
                 {
                     //Range 1 bis 6 für Unsere DV RKs
                     RangeRule range4rule = new RangeRule() { Minimum = 1, Maximum = 6 };
@@ -278,7 +278,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
         {
             switch (eventArgs.Argument)
             {
-                case TableItemRefFournisseurGroupProperties.Only:
+                case TableItemRefFournisseurGroupProperties.Key:
                     this.OnPropertyChanged(() => this.Key);
                     this.OnPropertyChanged(() => this.FournisseurKey);
                     break;

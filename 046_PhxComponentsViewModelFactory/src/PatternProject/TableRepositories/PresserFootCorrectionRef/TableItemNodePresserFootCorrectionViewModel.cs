@@ -42,8 +42,8 @@ public class TableItemNodePresserFootCorrectionViewModel : TableItemNodeBaseView
                 // it, e.g. index 7 with key 3 gives 7003. This holds only while keys stay below
                 // 1000, otherwise rows spill into the next index's group.
                 return IsMainNode
-                    ? ParentViewModel.EsciIndex * 1000 // add "0xxx" for sorting
-                    : ParentViewModel.EsciIndex * 1000 + NodeItem.SinglePatternKey.Key; // same group, consecutive IDs
+                    ? (uint?)(ParentViewModel.EsciIndex * 1000) // add "0xxx" for sorting
+                    : (uint?)(ParentViewModel.EsciIndex * 1000 + NodeItem.SinglePatternKey.Key); // same group, consecutive IDs
             }
 
             // Rows without an index get null here.

@@ -79,7 +79,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
             get
             {
                 // Only expert entries show an index; direct entries show an empty indicator.
-                if (ItemType == TableItemPresserFootCorrectionType.Expert)
+                if (ItemType == TableItemPresserFootCorrectionType.Index)
                     return EsciIndex.HasValue
                         ? EsciIndex.ToString()
                         : StaticTableItem.UndefinedIndex;
@@ -122,7 +122,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 return ItemType switch
                 {
                     TableItemPresserFootCorrectionType.Direct => StaticTableItem.DirectValueString,
-                    TableItemPresserFootCorrectionType.Expert => EsciIndex.HasValue ? EsciIndex.ToString() : string.Empty,
+                    TableItemPresserFootCorrectionType.Index => EsciIndex.HasValue ? EsciIndex.ToString() : string.Empty,
                     _ => null
                 };
             }
@@ -137,7 +137,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 if (ushort.TryParse(value, out var index))
                 {
                     EsciIndex = index;
-                    ItemType = TableItemPresserFootCorrectionType.Expert;
+                    ItemType = TableItemPresserFootCorrectionType.Index;
                 }
                 else if (value == StaticTableItem.DirectValueString)
                     ItemType = TableItemPresserFootCorrectionType.Direct;
@@ -147,7 +147,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 if (string.IsNullOrEmpty(value))
                 {
                     EsciIndex = null;
-                    ItemType = TableItemPresserFootCorrectionType.Expert;
+                    ItemType = TableItemPresserFootCorrectionType.Index;
                 }
             }
         }
@@ -245,13 +245,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                     break;
                 // A change to the index affects the editable text, the indicator and every node's
                 // shown index.
-                case TableItemRefPresserFootCorrectionProperties.SinglePatternValueIndex:
+                case TableItemRefPresserFootCorrectionProperties.EsciIndex:
                     OnPropertyChanged(() => EsciIndex);
                     OnPropertyChanged(() => EsciIndexEditable);
                     OnPropertyChanged(() => IndicatorText);
                     NodeViewModels.OfType<TableItemNodePresserFootCorrectionViewModel>().ForEach(itm => itm.UpdateIndex());
                     break;
-                case TableItemRefPresserFootCorrectionProperties.CustomerName:
+                case TableItemRefPresserFootCorrectionProperties.MatchingName:
                     OnPropertyChanged(() => MatchingName);
                     break;
                 case TableItemRefPresserFootCorrectionProperties.IsFromTemplate:

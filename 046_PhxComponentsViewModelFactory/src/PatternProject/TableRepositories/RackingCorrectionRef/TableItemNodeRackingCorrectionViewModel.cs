@@ -41,7 +41,7 @@ public class TableItemNodeRackingCorrectionViewModel : TableItemNodeBaseViewMode
         {
             // A mixed entry has no single index, so it gets the largest possible key and sorts
             // after every indexed entry when the order is ascending.
-            if (ParentViewModel.ItemType == TableItemRackingCorrectionType.Mixed)
+            if (false /* other version: ParentViewModel.ItemType == TableItemRackingCorrectionType.Mixed (no mixed racking correction items here) */)
             {
                 // Increase the variation to unlimited
                 return uint.MaxValue;
@@ -54,8 +54,8 @@ public class TableItemNodeRackingCorrectionViewModel : TableItemNodeBaseViewMode
                 // for the main node and 3007 for a sub node with key 7. The grouping holds only
                 // while the pattern key stays below 1000.
                 return IsMainNode
-                    ? ParentViewModel.VciIndex.Value * 1000
-                    : ParentViewModel.VciIndex.Value * 1000 + NodeItem.SinglePatternKey.Key;
+                    ? (uint)(ParentViewModel.VciIndex.Value * 1000)
+                    : (uint)(ParentViewModel.VciIndex.Value * 1000 + NodeItem.SinglePatternKey.Key);
             }
 
             // With no index there is no key, and the entry carries null into the sort.
@@ -586,7 +586,7 @@ public class TableItemNodeRackingCorrectionViewModel : TableItemNodeBaseViewMode
         switch (e.Argument)
         {
             // A key description change refreshes the inherited Description.
-            case TableItemRefNodeRackingCorrectionProperties.KeyDescription:
+            case TableItemRefNodeRackingCorrectionProperties.Description:
                 OnPropertyChanged(() => Description);
                 break;
 

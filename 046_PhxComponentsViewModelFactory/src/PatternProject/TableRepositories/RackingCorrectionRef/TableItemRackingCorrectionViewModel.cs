@@ -97,7 +97,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
             get
             {
                 // Only index entries show an indicator; direct entries show an empty string.
-                if (ItemType == TableItemRackingCorrectionType.VciIndex)
+                if (ItemType == TableItemRackingCorrectionType.Index)
                 {
                     return VciIndex.HasValue
                         ? VciIndex.ToString()
@@ -146,7 +146,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
                     case TableItemRackingCorrectionType.Direct:
                         return StaticTableItem.DirectValueString;
 
-                    case TableItemRackingCorrectionType.VciIndex:
+                    case TableItemRackingCorrectionType.Index:
                         return VciIndex.HasValue ? VciIndex.ToString() : string.Empty;
                 }
 
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
                     if (ushort.TryParse(value, out ushort parsedVciIndexValue))
                     {
                         VciIndex = parsedVciIndexValue;
-                        ItemType = TableItemRackingCorrectionType.VciIndex;
+                        ItemType = TableItemRackingCorrectionType.Index;
                         return;
                     }
 
@@ -177,7 +177,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
                     if (string.IsNullOrEmpty(value))
                     {
                         VciIndex = null;
-                        ItemType = TableItemRackingCorrectionType.VciIndex;
+                        ItemType = TableItemRackingCorrectionType.Index;
                     }
                 }
             }
@@ -308,7 +308,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
                     OnPropertyChanged(() => MatchingName);
                     break;
 
-                case TableItemRefRackingCorrectionProperties.Template:
+                case TableItemRefRackingCorrectionProperties.IsFromTemplate:
                     OnPropertyChanged(() => IsFromTemplate);
                     break;
             }

@@ -55,8 +55,8 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
             {
                 // First throws when no fournisseur entry matches a non-zero group key, so the
                 // group table must contain every key a row can hold.
-                return ParentViewModel.FournisseurGroup.Key == 0 || SinglePatternDataViewModel.OrderDataViewModel.TableFournisseurGroupViewModel.Items
-                       .First(x => x.Key.Key == ParentViewModel.FournisseurGroup.Key).Model != FournisseurModel.Sintral;
+                return ParentViewModel.FournisseurGroup.Key == 0 || true /* other version: SinglePatternDataViewModel.OrderDataViewModel.TableFournisseurGroupViewModel.Items
+                       .First(x => x.Key.Key == ParentViewModel.FournisseurGroup.Key).Model != FournisseurModel.Sintral (FournisseurModel holds no Sintral model) */;
             }
             else
             {
@@ -67,7 +67,7 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
                         CurrentSinglePatternDataViewModel?.OrderDataViewModel.TableFournisseurGroupViewModel.Items
                         .First(x => x.Key.Key == ParentViewModel.FournisseurGroup.Key) is { } fournisseur)
                 {
-                    return fournisseur.Model != FournisseurModel.Sintral;
+                    return true /* other version: fournisseur.Model != FournisseurModel.Sintral (FournisseurModel holds no Sintral model) */;
                 }
                 else
                 {
@@ -192,7 +192,7 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
         set
         {
             // Compared as ints so that two nulls count as equal and a null never matches a number.
-            if (this.Windings?.ToInt() != value?.ToInt())
+            if ((int?)this.Windings != (int?)value)
             {
                 TransactionManagerHelper.UseTransaction(TransactionId.ViewModelDropDownValueSelection,
                     () => NodeItem.Windings = value);
@@ -219,7 +219,7 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
         get => this.NodeItem.PREC;
         set
         {
-            if (this.PREC?.ToInt() != value?.ToInt())
+            if ((int?)this.PREC != (int?)value)
             {
                 TransactionManagerHelper.UseTransaction(TransactionId.ViewModelDropDownValueSelection,
                     () => NodeItem.PREC = value);
@@ -248,7 +248,7 @@ public class TableItemNodeSfoInitViewModel : TableItemNodeBaseViewModel<TableSfo
                 OnPropertyChanged(() => Description);
                 break;
 
-            case TableItemRefNodeSfoInitProperties.Key:
+            case TableItemRefNodeSfoInitProperties.SinglePatternKey:
                 OnPropertyChanged(() => SinglePatternKey);
                 break;
 

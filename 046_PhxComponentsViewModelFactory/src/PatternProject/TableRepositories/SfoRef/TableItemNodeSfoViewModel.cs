@@ -80,7 +80,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SfoRe
                     // First throws if the order has no group with this key, so every assigned key
                     // must exist in the order's group table.
                     var atcGroup = SinglePatternDataViewModel.OrderDataViewModel.TableFournisseurGroupViewModel.Items.First(x => x.Key.Key == TableItemSfoViewModel.FournisseurGroup.Key);
-                    return atcGroup.Model != FournisseurModel.Atc;
+                    return atcGroup.Model != FournisseurModel.MSF_ATC;
                 }
                 else if (ParentViewModel.FournisseurGroup.Key != 0)
                 {
@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SfoRe
                     // existing table.
                     var atcGroup = ParentViewModel.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel?.OrderDataViewModel.TableFournisseurGroupViewModel.Items.First(x => x.Key.Key == TableItemSfoViewModel.FournisseurGroup.Key);
                     if (atcGroup == null) return true;
-                    return atcGroup.Model != FournisseurModel.Atc;
+                    return atcGroup.Model != FournisseurModel.MSF_ATC;
                 }
                 // No single pattern and no group assigned: reported as not Atc.
                 return true;

@@ -56,7 +56,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
         {
             get
             {
-                if (TableItemStitchLengthViewModel.ItemType == TableItemStitchLengthType.LastRow)
+                if (false /* other version: TableItemStitchLengthViewModel.ItemType == TableItemStitchLengthType.LastRow (no last-row stitch length items here) */)
                 {
                     return uint.MaxValue;
                 }
@@ -65,10 +65,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
                 {
                     if (IsMainNode)
                     {
-                        return TableItemStitchLengthViewModel.NpIndex.Value * 1000;
+                        return (uint)(TableItemStitchLengthViewModel.NpIndex.Value * 1000);
                     }
 
-                    return TableItemStitchLengthViewModel.NpIndex.Value * 1000 + NodeItem.SinglePatternKey!.Key;
+                    return (uint)(TableItemStitchLengthViewModel.NpIndex.Value * 1000 + NodeItem.SinglePatternKey!.Key);
                 }
 
                 return null;
@@ -178,7 +178,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
             {
                 if (ParentViewModel.ParentViewModel.ParentViewModel.PatternCollectionViewModel != null)
                 {
-                    if (ApplicationSettings.ApplicationKind == ApplicationKind.PhxToolboxEditor)
+                    if (false /* other version: ApplicationSettings.ApplicationKind == ApplicationKind.PhxToolboxEditor (no toolbox editor application here) */)
                     {
                         return  GaugeNpMmValueItems.FirstOrDefault();
                     }

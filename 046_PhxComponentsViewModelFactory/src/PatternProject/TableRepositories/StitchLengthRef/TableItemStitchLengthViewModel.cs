@@ -116,7 +116,7 @@ public class TableItemStitchLengthViewModel :
         {
             return ItemType switch
             {
-                TableItemStitchLengthType.Stitch => string.Empty,
+                TableItemStitchLengthType.Direct => string.Empty,
                 TableItemStitchLengthType.Index => NpIndex.HasValue ? NpIndex.ToString() : StaticTableItem.UndefinedIndex,
                 _ => null
             };
@@ -152,7 +152,7 @@ public class TableItemStitchLengthViewModel :
     /// <summary>
     /// Stitch entries sort after all indexed entries because they take the largest ushort value.
     /// </summary>
-    public ushort? NpIndexSortable => ItemType == TableItemStitchLengthType.Stitch ? ushort.MaxValue : NpIndex;
+    public ushort? NpIndexSortable => ItemType == TableItemStitchLengthType.Direct ? ushort.MaxValue : NpIndex;
 
     public string NpIndexEditable
     {
@@ -160,7 +160,7 @@ public class TableItemStitchLengthViewModel :
         {
             return ItemType switch
             {
-                TableItemStitchLengthType.Stitch => StaticTableItem.DirectValueString,
+                TableItemStitchLengthType.Direct => StaticTableItem.DirectValueString,
                 TableItemStitchLengthType.Index => NpIndex == null ? string.Empty : NpIndex.ToString(),
                 _ => null
             };
@@ -184,7 +184,7 @@ public class TableItemStitchLengthViewModel :
             // the data does not change.
             if (value == StaticTableItem.DirectValueString)
             {
-                ItemType = TableItemStitchLengthType.Stitch;
+                ItemType = TableItemStitchLengthType.Direct;
             }
             
             if (String.IsNullOrEmpty(value))
@@ -268,7 +268,7 @@ public class TableItemStitchLengthViewModel :
             case TableItemRefStitchLengthProperties.Key:
                 OnPropertyChanged(()=>Key);
                 break;
-            case TableItemRefStitchLengthProperties.TableItemFirmwareKey:
+            case TableItemRefStitchLengthProperties.IsFirmware:
                 OnPropertyChanged(() => IsFirmware);
                 break;
             case TableItemRefStitchLengthProperties.ItemColor:

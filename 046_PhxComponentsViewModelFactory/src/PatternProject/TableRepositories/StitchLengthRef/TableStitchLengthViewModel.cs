@@ -33,7 +33,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
             // Only these project kinds subscribe to the collection's events. Otherwise
             // PatternCollectionViewModel stays null, and Cleanup and IsStitchLengthInMM check for
             // that.
-            if (ParentViewModel.PatternProjectData.ProjectKind is PatternProjectKind.SinglePattern or PatternProjectKind.RaportPattern)
+            if (false /* other version: ParentViewModel.PatternProjectData.ProjectKind is PatternProjectKind.SinglePattern or PatternProjectKind.RaportPattern (PatternProjectKind holds neither) */)
             {
                 PatternCollectionViewModel = ParentViewModel.PatternCollectionViewModel;
                 PatternCollectionViewModel.MachineDataViewModel.MachineExchanged +=
@@ -189,7 +189,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
         {
             // Only the mm-display setting affects this view model. Other configuration changes are
             // ignored.
-            if (e.Argument == ConfigurationProperties.SpecialGroupStitchLength_IsStitchLengthInMM)
+            if (e.Argument == ConfigurationProperties.StitchLengthInMM)
             {
                 OnPropertyChanged(() => IsStitchLengthInMM);
             }

@@ -37,7 +37,7 @@ public class TableItemNodeTakeDownAuxiliaryViewModel : TableItemNodeBaseViewMode
     /// their item. Example: WPFIndex 3 gives 3000 for the main node and 3007 for key 7. It is null
     /// when the parent has no WPFIndex.
     /// </summary>
-    public uint? WPFIndexSortable => ParentViewModel.ItemType == TableItemTakeDownAuxiliaryType.Comment
+    public uint? WPFIndexSortable => false /* other version: ParentViewModel.ItemType == TableItemTakeDownAuxiliaryType.Comment (no comment items here) */
         ? uint.MaxValue
         : ParentViewModel?.WPFIndex == null
             ? null
@@ -159,7 +159,7 @@ public class TableItemNodeTakeDownAuxiliaryViewModel : TableItemNodeBaseViewMode
     {
         switch (e.Argument)
         {
-            case TableItemRefNodeTakeDownAuxiliaryProperties.Comment:
+            case TableItemRefNodeTakeDownAuxiliaryProperties.Description:
                 OnPropertyChanged(() => Description);
                 break;
 

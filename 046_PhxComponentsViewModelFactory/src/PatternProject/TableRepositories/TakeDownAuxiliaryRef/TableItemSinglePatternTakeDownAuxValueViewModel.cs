@@ -69,9 +69,9 @@ public class TableItemSinglePatternTakeDownAuxValueViewModel :
     {
         switch (e.Argument)
         {
-            // case TableItemRefNodeTakeDownAuxiliaryProperties.Comment: (other version)
-            //     OnPropertyChanged(() => Description);
-            //     break;
+            case TableItemRefNodeTakeDownAuxiliaryProperties.Description:
+                OnPropertyChanged(() => Description);
+                break;
 
             // The item view model is looked up from the value, so it must be refreshed together
             // with the value.

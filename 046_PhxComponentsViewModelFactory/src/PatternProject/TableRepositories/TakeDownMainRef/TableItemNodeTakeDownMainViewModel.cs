@@ -559,10 +559,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         {
             get
             {
-                if (ParentViewModel.ItemType == TableItemTakeDownMainType.Comment) return uint.MaxValue;
+                if (false /* other version: ParentViewModel.ItemType == TableItemTakeDownMainType.Comment (no comment items here) */) return uint.MaxValue;
                 if (ParentViewModel.WMFIndex.HasValue)
-                    if (IsMainNode) { return ParentViewModel.WMFIndex.Value*1000; }
-                    else { return ParentViewModel.WMFIndex.Value*1000 + NodeItem.SinglePatternKey.Key; }
+                    if (IsMainNode) { return (uint)(ParentViewModel.WMFIndex.Value*1000); }
+                    else { return (uint)(ParentViewModel.WMFIndex.Value*1000 + NodeItem.SinglePatternKey.Key); }
                 return null;
             }
         }

@@ -179,51 +179,51 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         {
             switch (e.Argument)
             {
-                case TableItemRefNodeTakeDownMainProperties.DescWorkmemory:
+                case TableItemRefNodeTakeDownMainProperties.Description:
                     OnPropertyChanged(() => Description);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.TypeWorkMemory:
+                case TableItemRefNodeTakeDownMainProperties.Type:
                     OnPropertyChanged(() => Type);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueWorkmemory:
+                case TableItemRefNodeTakeDownMainProperties.Value:
                     OnPropertyChanged(() => Value);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.MinValueMatching:
+                case TableItemRefNodeTakeDownMainProperties.MinValue:
                     OnPropertyChanged(() => MinValue);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.MaxValueMatching:
+                case TableItemRefNodeTakeDownMainProperties.MaxValue:
                     OnPropertyChanged(() => MaxValue);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.MinValueNeedle:
+                case TableItemRefNodeTakeDownMainProperties.MinNeedles:
                     OnPropertyChanged(() => MinNeedles);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.MaxValueNeedle:
+                case TableItemRefNodeTakeDownMainProperties.MaxNeedles:
                     OnPropertyChanged(() => MaxNeedles);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueImpuls:
+                case TableItemRefNodeTakeDownMainProperties.Impulse:
                     OnPropertyChanged(() => Impulse);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueTurnBack:
+                case TableItemRefNodeTakeDownMainProperties.TurnBack:
                     OnPropertyChanged(() => TurnBack);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueStopMotionControl:
+                case TableItemRefNodeTakeDownMainProperties.StopMotionControl:
                     OnPropertyChanged(() => StopMotionControl);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueBlockingControl:
+                case TableItemRefNodeTakeDownMainProperties.BlockingControl:
                     OnPropertyChanged(() => BlockingControl);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueCombControl:
+                case TableItemRefNodeTakeDownMainProperties.CombControl:
                     OnPropertyChanged(() => CombControl);
                     break;
                 // The belt item view model depends on BeltAction, so both must be raised together.
-                case TableItemRefNodeTakeDownMainProperties.ValueBand:
+                case TableItemRefNodeTakeDownMainProperties.BeltAction:
                     OnPropertyChanged(() => BeltAction);
                     OnPropertyChanged(() => BeltActionTypeItemViewModel);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueBandWbValue:
+                case TableItemRefNodeTakeDownMainProperties.BeltWbValue:
                     OnPropertyChanged(() => BeltWbValue);
                     break;
-                case TableItemRefNodeTakeDownMainProperties.ValueFreeBandReliefeKnitting:
+                case TableItemRefNodeTakeDownMainProperties.BeltRelieveValue:
                     OnPropertyChanged(() => BeltRelieveValue);
                     break;
                 default:

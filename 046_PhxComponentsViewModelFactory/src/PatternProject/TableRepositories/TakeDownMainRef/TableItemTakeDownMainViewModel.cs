@@ -260,7 +260,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownMainProperties.Key:
                     OnPropertyChanged(() => Key);
                     break;
-                case TableItemRefTakeDownMainProperties.IsDefault:
+                case TableItemRefTakeDownMainProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
                 case TableItemRefTakeDownMainProperties.ItemColor:
@@ -296,7 +296,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownMainProperties.IsInSetup:
                     OnPropertyChanged(() => IsInSetup);
                     break;
-                case TableItemRefTakeDownMainProperties.ItemName:
+                case TableItemRefTakeDownMainProperties.MatchingName:
                     OnPropertyChanged(() => MatchingName);
                     break;
                 case TableItemRefTakeDownMainProperties.IsFromTemplate:

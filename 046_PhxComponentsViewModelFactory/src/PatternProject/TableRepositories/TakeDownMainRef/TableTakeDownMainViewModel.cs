@@ -214,10 +214,10 @@ public class TableTakeDownMainViewModel :
     {
         switch (e.Argument)
         {
-            case TableRefTakeDownMainProperties.IsShowWLFData:
+            case TableRefTakeDownMainProperties.IsShowWMFData:
                 OnPropertyChanged(() => IsShowWMFData);
                 break;
-            case TableRefTakeDownMainProperties.IsShowWLBData:
+            case TableRefTakeDownMainProperties.IsShowWBFData:
                 OnPropertyChanged(() => IsShowWBFData);
                 break;
         }

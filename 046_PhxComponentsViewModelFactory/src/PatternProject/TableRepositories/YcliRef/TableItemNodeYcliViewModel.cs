@@ -46,14 +46,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliR
 			get
 			{
 				// YcNodi rows sort last.
-				if(ParentViewModel.ItemType == TableItemYcliType.YcNodi) return uint.MaxValue;
+				if(false /* other version: ParentViewModel.ItemType == TableItemYcliType.YcNodi (no YcNodi items here) */) return uint.MaxValue;
 
 				if(ParentViewModel.YcliIndex == null)
 				{
 					return null;
 				}
 				//Add pattern index if not main node
-				return IsMainNode ? ParentViewModel.YcliIndex*1000 : ParentViewModel.YcliIndex*1000 + NodeItem.SinglePatternKey.Key;
+				return IsMainNode ? (uint?)(ParentViewModel.YcliIndex*1000) : (uint?)(ParentViewModel.YcliIndex*1000 + NodeItem.SinglePatternKey.Key);
 			}
 		}
 
@@ -125,7 +125,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliR
 						((TableItemNodeYcliYarnCarrierValueViewModel)removedYarnCarrierValue).Cleanup();
 					}
 					break;
-				case YarnCarrierCollectionChangeType.Change:
+				case YarnCarrierCollectionChangeType.Exchanged:
 					//First remove
 					var removedUpdateValue = YarnCarrierValues.FirstOrDefault(itm => itm.YarnCarrierNumber == e.SecondArgument.YarnCarrierNumber);
 					if(removedUpdateValue != null)

@@ -170,8 +170,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
             {
                 // Only these properties are expected here; they need no further handling in this
                 // view model.
-                case YdiTrackValueProperties.DyeColor:
-                case YdiTrackValueProperties.LoopLength:
+                case YdiTrackValueProperties.PositionLeft: // DyeColor (other version; the case lists every member of this version's enum, as the default's comment asks)
+                case YdiTrackValueProperties.PositionRight: // LoopLength (other version)
                     break;
 
                 default:

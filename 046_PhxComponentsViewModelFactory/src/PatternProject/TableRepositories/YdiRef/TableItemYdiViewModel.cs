@@ -93,8 +93,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
             {
                 switch (ItemType)
                 {
-                    case TableItemYdiType.WitchesHat:
-                        // Only the WitchesHat type shows an indicator; a missing index shows the
+                    case TableItemYdiType.Index:
+                        // Only the Index type shows an indicator; a missing index shows the
                         // undefined marker instead of an empty text.
                         return this.YdiIndex.HasValue
                             ? this.YdiIndex.ToString()
@@ -231,7 +231,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
                     this.OnPropertyChanged(() => IsFirmware);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsYarnColor:
+                case TableItemRefYdiProperties.ItemColor:
                     this.OnPropertyChanged(() => ItemColor);
                     break;
 

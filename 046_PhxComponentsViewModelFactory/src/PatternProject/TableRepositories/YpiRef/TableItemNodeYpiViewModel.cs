@@ -212,12 +212,12 @@ public class TableItemNodeYpiViewModel : TableItemNodeBaseViewModel<TableYpiView
             {
                 // Sorting key: main node gets index times 1000, e.g. index 4 gives 4000, placing
                 // it before its pattern nodes.
-                return this.ParentViewModel.YpiIndex * 1000;
+                return (uint?)(this.ParentViewModel.YpiIndex * 1000);
             }
 
             // Pattern nodes follow their main node, e.g. index 4 with key 7 gives 4007; keys of
             // 1000 or more would overlap the next index.
-            return this.ParentViewModel.YpiIndex * 1000 + this.NodeItem.SinglePatternKey.Key;
+            return (uint?)(this.ParentViewModel.YpiIndex * 1000 + this.NodeItem.SinglePatternKey.Key);
         }
     }
 

@@ -24,7 +24,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             SetDisplayTextWithValue();
             // Every new item starts with the CAN group range, whatever its data holds, until Init
             // is called again with the real feed wheel type.
-            Init(FeedWheelType.CAN_RG_2_BMS);
+            Init(FeedWheelType.Memminger_EFS_CAN); // CAN_RG_2_BMS (other version: a CAN feed wheel type here)
         }
 
         public void Init(FeedWheelType feedWheelType)
@@ -34,12 +34,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 case FeedWheelType.None:
                     CurrentPossibleFournisseurGroupValues = Array.Empty<byte>();
                     break;
-                case FeedWheelType.Serial_RG:
+                case FeedWheelType.Memminger_EFS_Serial: // Serial_RG (other version)
                     CurrentPossibleFournisseurGroupValues = PossibleFournisseurGroupSerialValues;
                     break;
-                case FeedWheelType.CAN_RG_320_501_BMS:
-                case FeedWheelType.CAN_RG_2_BMS:
-                case FeedWheelType.CAN_RG_720_BMS:
+                // CAN_RG_320_501_BMS, CAN_RG_2_BMS, CAN_RG_720_BMS (other version): this version's CAN feed wheel types
+                case FeedWheelType.Memminger_EFS_CAN:
+                case FeedWheelType.Memminger_ATC_CAN:
+                case FeedWheelType.BTSR_CAN:
+                case FeedWheelType.LGL_CAN:
                     CurrentPossibleFournisseurGroupValues = PossibleFournisseurGroupCANValues;
                     break;
                 default:
@@ -108,7 +110,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 // holds more kinds.
                 return Enum.GetValues(typeof(FournisseurTypeKind))
                 .Cast<FournisseurTypeKind>()
-                .Where((x => x == FournisseurTypeKind.CAN_PCP_50KN_320_500kN_720_RG || x == FournisseurTypeKind.Serial_RG));
+                .Where((x => false /* other version: x == FournisseurTypeKind.CAN_PCP_50KN_320_500kN_720_RG || x == FournisseurTypeKind.Serial_RG (FournisseurTypeKind holds T1-T4) */));
             }
         }
 
@@ -211,7 +213,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     }
                     // A key entry without a key returns early and keeps its previous display text.
                     return;
-                case FournisseurInstructionKind.Cal:
+                case FournisseurInstructionKind.CAL:
                     // This assumes a calibration entry always has a type; casting a null type to
                     // int throws.
                     DisplayTextWithValue = $"{Translation[nameof(Translation.ControlData_Fournisseur_CAL_Type)]} \t{(int)CalFournisseurType!} \n{Translation[nameof(Translation.ControlData_Fournisseur_CAL_Group)]} \t{CalFournisseurGroup}";

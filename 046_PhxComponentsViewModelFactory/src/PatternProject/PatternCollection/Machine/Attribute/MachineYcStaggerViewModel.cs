@@ -87,11 +87,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
                 case YcStaggerProperties.YDF:
                     OnPropertyChanged(() => YDF);
                     break;
-                case YcStaggerProperties.StaggerYDF:
+                case YcStaggerProperties.YcStagger:
                     break;
-                case YcStaggerProperties.StaggerClampYDF:
+                case YcStaggerProperties.YcStaggerClamp:
                     break;
-                case YcStaggerProperties.StaggerKawYDF:
+                case YcStaggerProperties.YcStaggerKaw:
                     break;
             }
             attributeChangedUiWeakEvent.FireEvent(this, new EventArgs<YcStaggerProperties>(e.Argument));

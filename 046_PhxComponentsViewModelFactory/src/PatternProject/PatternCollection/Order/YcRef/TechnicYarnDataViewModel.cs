@@ -85,7 +85,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
     public List<ITableItemColorViewModel> TechnicColorsPresetViewModels =>
         this.technicColorsPresetViewModels ??= this.CreateTechnicColorsPresetViewModelsForStandardTechnicColors();
 
-    public TableColorTypes TechnicColorPresetViewModelsColorType => TableColorTypes.YcAndTechnic;
+    public TableColorTypes TechnicColorPresetViewModelsColorType => default; // TableColorTypes.YcAndTechnic (other version: TableColorTypes holds no YcAndTechnic; nothing here reads the type)
 
     /// <summary>
     /// Reports true when any technical color tied to this carrier is flagged, even if the others
@@ -238,7 +238,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
     }
 
     /// <summary>
-    /// Built on first read and kept until a ColorProperties change or Cleanup clears it.
+    /// Built on first read and kept until an AssignedYarnCarrierKey change or Cleanup clears it.
     /// </summary>
     public List<ITableItemColorViewModel> AssignedTechnicColorsViewModels =>
         this.assignedTechnicColorsViewModels ??= this.CreateAssignedTechnicColorViewModels();
@@ -256,7 +256,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
         foreach (var tableItem in this.TableTechnicColor)
         {
             tableItem.TableItemChanged += this.ItemOnTableItemChanged;
-            this.ItemOnTableItemChanged(this, new EventArgs<TableItemRefTechnicColorProperties>(TableItemRefTechnicColorProperties.ColorProperties));
+            this.ItemOnTableItemChanged(this, new EventArgs<TableItemRefTechnicColorProperties>(TableItemRefTechnicColorProperties.AssignedYarnCarrierKey));
         }
     }
 
@@ -265,7 +265,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
     {
         switch (e.Argument)
         {
-            case TableItemRefTechnicColorProperties.ColorProperties:
+            case TableItemRefTechnicColorProperties.AssignedYarnCarrierKey:
                 this.OnPropertyChanged(() => this.AssignedTechnicColors);
                 // The cache is cleared before the notification, so bindings that read the property
                 // rebuild the list from the current table.

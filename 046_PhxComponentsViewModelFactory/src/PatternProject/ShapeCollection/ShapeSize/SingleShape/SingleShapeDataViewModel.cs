@@ -468,6 +468,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         public ITableItemShapeLineViewModel GetShapeLineItemViewModel(ITableItemRefShapeLine tableRefShapeLineItem) =>
             TableShapeLineViewModel.Items.FirstOrDefault(itm => itm.DataItem == tableRefShapeLineItem);
 
+        /// <summary>
+        /// The view model of the line of the line table that carries the given mark (its mark keys hold
+        /// the mark's key, as the form's shape marks find their line); null if no line carries it.
+        /// </summary>
+        public ITableItemShapeLineViewModel GetShapeLineItemViewModel(ITableItemShapeMarkViewModel tableItemShapeMark) =>
+            TableShapeLineViewModel.Items.FirstOrDefault(itm => itm.DataItem.ShapeMarkKeys.Contains(tableItemShapeMark.Key));
+
         public bool IsUsing(IPatternElementData patternElement) => SingleShape.IsUsing(patternElement);
 
         public void RemoveAdditionalShapeElement(IShapeElementData shapeElement)

@@ -172,7 +172,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         {
             // Reacts only when neither this line nor, for a sub line, its main line sets a value.
             // Otherwise the change in the defaults is hidden.
-            if (e.Argument == DefaultShapeLineValueProperties.FillingPatternElementKeyOrId &&
+            if (e.Argument == DefaultShapeLineValueProperties.BindOffKnittingElement &&
                 ShouldPropertyChangedByDefaultChanged(m => m.BindOffViewModel.FillingUnionKeyOrId, () => OnPropertyChanged(() => FillingUnionKeyOrId)))
             {
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
@@ -185,7 +185,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 defaultFillingKnittingActionViewModel = null;
                 OnPropertyChanged(() => FillingKnittingActionViewModel);
                 OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
-                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingKnittingActionViewModel));
+                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));
             }
         }
 
@@ -193,7 +193,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         {
             // Reacts only when this line has no value of its own, since only then does it inherit
             // from the main line.
-            if (e.Argument == TableItemShapeLineViewModelProperties.BindOffViewModel && ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId)))
+            if (e.Argument == TableItemShapeLineViewModelProperties.BindOffKnittingElement && ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId)))
             {
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
@@ -203,7 +203,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 defaultFillingKnittingActionViewModel = null;
                 OnPropertyChanged(() => FillingKnittingActionViewModel);
                 OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
-                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingKnittingActionViewModel));
+                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));
             }
         }
 
@@ -213,7 +213,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         /// </summary>
         private void OnParentViewModelChanged(object sender, EventArgs<TableItemShapeLineViewModelProperties> e)
         {
-            if (e.Argument == TableItemShapeLineViewModelProperties.BindOffViewModel)
+            if (e.Argument == TableItemShapeLineViewModelProperties.BindOffKnittingElement)
             {
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
@@ -222,7 +222,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 OnPropertyChanged(() => FillingUnionKeyOrId);
                 knittingActionViewModelBase = null;
                 OnPropertyChanged(() => FillingKnittingActionViewModel);
-                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingKnittingActionViewModel));
+                itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));
             }
         }
 

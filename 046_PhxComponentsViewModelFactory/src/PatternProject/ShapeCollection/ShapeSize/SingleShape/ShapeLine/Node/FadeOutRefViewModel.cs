@@ -93,8 +93,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     if (MainLine != null)
                     {
                         canEdit =
-                            MainLine.ShapeCurveTypeForMainLine == ShapeCurveType.WaveTypeEastWest ||
-                            MainLine.ShapeCurveTypeForMainLine == ShapeCurveType.WaveTypeNorthSouth;
+                            false /* other version: MainLine.ShapeCurveTypeForMainLine == ShapeCurveType.WaveTypeEastWest ||
+                            MainLine.ShapeCurveTypeForMainLine == ShapeCurveType.WaveTypeNorthSouth (ShapeCurveType holds no wave curves) */;
                     }
                 }
 
@@ -377,7 +377,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
                     break;
 
-                case DefaultShapeLineValueProperties.FadeOutJacquardFillingUnionKeyOrId:
+                case DefaultShapeLineValueProperties.FadeOutJacquardFillingKnittingElementKeyOrId:
                     if (this.ShouldPropertyChangedByDefaultChanged(m => m.JacquardFillingUnionKeyOrId,
                             () => OnPropertyChanged(() => DefaultJacquardFillingUnionKeyOrId),
                             () => OnPropertyChanged(() => DefaultJacquardFillingKnittingActionViewModel)))
@@ -400,7 +400,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                         itemChangedUiWeakEvent.FireEvent(this, new EventArgs<FadeOutRefProperties>(FadeOutRefProperties.Width));
                     break;
 
-                case DefaultShapeLineValueProperties.FadeOutFillingUnionKeyOrId:
+                case DefaultShapeLineValueProperties.FadeOutFillingKnittingElementKeyOrId:
                     if (this.ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId,
                             () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
                             () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))

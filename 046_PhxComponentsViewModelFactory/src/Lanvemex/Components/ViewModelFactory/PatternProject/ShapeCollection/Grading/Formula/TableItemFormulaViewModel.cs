@@ -142,10 +142,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             string errorMessage = string.Empty;
             // Error types not listed here leave the message empty.
             switch (FormulaError) {
-                case FormulaError.DimensioningDoesNotExists:
-                    errorMessage = Translation["FormulaEditor_MsgBox_DimensioningDoesNotExists"].ToString();
-                    break;
-                case FormulaError.MeasurementNameAlreadyExists:
+                // case FormulaError.DimensioningDoesNotExists: (other version)
+                //     errorMessage = Translation["FormulaEditor_MsgBox_DimensioningDoesNotExists"].ToString();
+                //     break;
+                case FormulaError.NameAlreadyExists:
                     errorMessage = Translation["FormulaEditor_MsgBox_NameAlreadyExists"].ToString();
                     break;
                 case FormulaError.InvalidMeasurements:
@@ -164,7 +164,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                     errorMessage += Translation["FormulaEditor_MsgBox_UsedInOtherFormula"].ToString();
                     errorMessage += ErrorParameters.First();
                     break;
-                case FormulaError.MeasurementKeyNotExists:
+                case FormulaError.NoMeasurementFoundForKey:
                     errorMessage = Translation["FormulaEditor_MsgBox_NoMeasurementFoundForKey"].ToString();
                     errorMessage = ErrorParameters.Aggregate(errorMessage, (current, errorParameter) => current + errorParameter + ", ");
                     break;
