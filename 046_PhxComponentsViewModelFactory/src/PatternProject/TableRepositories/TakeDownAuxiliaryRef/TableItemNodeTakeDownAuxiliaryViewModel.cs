@@ -42,8 +42,8 @@ public class TableItemNodeTakeDownAuxiliaryViewModel : TableItemNodeBaseViewMode
         : ParentViewModel?.WPFIndex == null
             ? null
             : IsMainNode
-                ? ParentViewModel.WPFIndex.Value * 1000
-                : ParentViewModel.WPFIndex.Value * 1000 + NodeItem.SinglePatternKey.Key;
+                ? (uint)(ParentViewModel.WPFIndex.Value * 1000)
+                : (uint)(ParentViewModel.WPFIndex.Value * 1000 + NodeItem.SinglePatternKey.Key);
 
     public byte? Pressure
     {
