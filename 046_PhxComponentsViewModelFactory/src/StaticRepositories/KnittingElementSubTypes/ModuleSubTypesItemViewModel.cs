@@ -20,7 +20,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
         {
             get
             {
-                return this.Value == ModuleSubTypes.DrawingAttributePartOfLayout;
+                return false /* other version: this.Value == ModuleSubTypes.DrawingAttributePartOfLayout (ModuleSubTypes holds no DrawingAttributePartOfLayout) */;
             }
         }
 
@@ -34,15 +34,15 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             {
                 switch (this.Value)
                 {
-                    case ModuleSubTypes.Intarsia:
-                    case ModuleSubTypes.JacquardIntarsia:
-                    case ModuleSubTypes.JacquardTuck:
-                    case ModuleSubTypes.JacquardSlipstitch:
-                    case ModuleSubTypes.JacquardFloats:
-                    case ModuleSubTypes.JacquardPlanking:
-                    case ModuleSubTypes.JacquardAppliqué:
-                    case ModuleSubTypes.JacquardEyelets:
-                        return true;
+                    // case ModuleSubTypes.Intarsia: (other version)
+                    // case ModuleSubTypes.JacquardIntarsia: (other version)
+                    // case ModuleSubTypes.JacquardTuck: (other version)
+                    // case ModuleSubTypes.JacquardSlipstitch: (other version)
+                    // case ModuleSubTypes.JacquardFloats: (other version)
+                    // case ModuleSubTypes.JacquardPlanking: (other version)
+                    // case ModuleSubTypes.JacquardAppliqué: (other version)
+                    // case ModuleSubTypes.JacquardEyelets: (other version)
+                    //     return true;
                     default:
                         return false;
                 }
@@ -55,9 +55,9 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             {
                 switch (this.Value)
                 {
-                    case ModuleSubTypes.Creaties:
-                    case ModuleSubTypes.Stretch:
-                        return true;
+                    // case ModuleSubTypes.Creaties: (other version)
+                    // case ModuleSubTypes.Stretch: (other version)
+                    //     return true;
                     default:
                         return false;
                 }
@@ -70,12 +70,12 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             {
                 switch (this.Value)
                 {
-                    case ModuleSubTypes.KwWidening:
-                    case ModuleSubTypes.KwWideningAllGauge:
-                    case ModuleSubTypes.KwWideningFontureTransfer:
-                    case ModuleSubTypes.KwWideningSlippedTransfer:
-                    case ModuleSubTypes.KwWideningSlippedFontureTransfer:
-                        return true;
+                    // case ModuleSubTypes.KwWidening: (other version)
+                    // case ModuleSubTypes.KwWideningAllGauge: (other version)
+                    // case ModuleSubTypes.KwWideningFontureTransfer: (other version)
+                    // case ModuleSubTypes.KwWideningSlippedTransfer: (other version)
+                    // case ModuleSubTypes.KwWideningSlippedFontureTransfer: (other version)
+                    //     return true;
                     default:
                         return false;
                 }
@@ -88,12 +88,12 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             {
                 switch (this.Value)
                 {
-                    case ModuleSubTypes.KwStart:
-                    case ModuleSubTypes.KwStartAllGauge:
-                    case ModuleSubTypes.KwStartFontureTransfer:
-                    case ModuleSubTypes.KwStartSlippedTransfer:
-                    case ModuleSubTypes.KwStartSlippedFontureTransfer:
-                        return true;
+                    // case ModuleSubTypes.KwStart: (other version)
+                    // case ModuleSubTypes.KwStartAllGauge: (other version)
+                    // case ModuleSubTypes.KwStartFontureTransfer: (other version)
+                    // case ModuleSubTypes.KwStartSlippedTransfer: (other version)
+                    // case ModuleSubTypes.KwStartSlippedFontureTransfer: (other version)
+                    //     return true;
                     default:
                         return false;
                 }
@@ -110,35 +110,35 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             {
                 switch (this.Value)
                 {
-                    case ModuleSubTypes.Ajour:
-                    case ModuleSubTypes.AjourNL:
-                    case ModuleSubTypes.Crimp:
-                    case ModuleSubTypes.CrimpNL:
-                    case ModuleSubTypes.Stepwidening:
-                    case ModuleSubTypes.StepwidneingNL:
-                    case ModuleSubTypes.Codes:
-                    case ModuleSubTypes.CodesNL:
-                    case ModuleSubTypes.StitchTransfer:
-                    case ModuleSubTypes.StitchTransferNL:
-                    case ModuleSubTypes.RawProgram:
-                    case ModuleSubTypes.Letters:
-                    case ModuleSubTypes.Numbers:
-                    case ModuleSubTypes.Points:
-                    case ModuleSubTypes.Lines:
-                    case ModuleSubTypes.ContinuousLaceDivided:
-                    case ModuleSubTypes.ContinuousLaceWideningDivided:
-                    case ModuleSubTypes.ContinuousLaceParallelogram:
-                    case ModuleSubTypes.ContinuousLaceParalleGram2:
-                    case ModuleSubTypes.ContinuousLaceParallelWide:
-                    case ModuleSubTypes.ContinuousLaceWideningSlant:
-                    case ModuleSubTypes.ContinuousLacePicotBand:
-                    case ModuleSubTypes.KmFrontBackCarriage:
-                    case ModuleSubTypes.KmSynchro:
-                    case ModuleSubTypes.KmCorrect:
-                    case ModuleSubTypes.Bindoff:
-                    case ModuleSubTypes.TuckStitch:
-                    case ModuleSubTypes.TuckStitchRows:
-                        return true;
+                    // case ModuleSubTypes.Ajour: (other version)
+                    // case ModuleSubTypes.AjourNL: (other version)
+                    // case ModuleSubTypes.Crimp: (other version)
+                    // case ModuleSubTypes.CrimpNL: (other version)
+                    // case ModuleSubTypes.Stepwidening: (other version)
+                    // case ModuleSubTypes.StepwidneingNL: (other version)
+                    // case ModuleSubTypes.Codes: (other version)
+                    // case ModuleSubTypes.CodesNL: (other version)
+                    // case ModuleSubTypes.StitchTransfer: (other version)
+                    // case ModuleSubTypes.StitchTransferNL: (other version)
+                    // case ModuleSubTypes.RawProgram: (other version)
+                    // case ModuleSubTypes.Letters: (other version)
+                    // case ModuleSubTypes.Numbers: (other version)
+                    // case ModuleSubTypes.Points: (other version)
+                    // case ModuleSubTypes.Lines: (other version)
+                    // case ModuleSubTypes.ContinuousLaceDivided: (other version)
+                    // case ModuleSubTypes.ContinuousLaceWideningDivided: (other version)
+                    // case ModuleSubTypes.ContinuousLaceParallelogram: (other version)
+                    // case ModuleSubTypes.ContinuousLaceParalleGram2: (other version)
+                    // case ModuleSubTypes.ContinuousLaceParallelWide: (other version)
+                    // case ModuleSubTypes.ContinuousLaceWideningSlant: (other version)
+                    // case ModuleSubTypes.ContinuousLacePicotBand: (other version)
+                    // case ModuleSubTypes.KmFrontBackCarriage: (other version)
+                    // case ModuleSubTypes.KmSynchro: (other version)
+                    // case ModuleSubTypes.KmCorrect: (other version)
+                    // case ModuleSubTypes.Bindoff: (other version)
+                    // case ModuleSubTypes.TuckStitch: (other version)
+                    // case ModuleSubTypes.TuckStitchRows: (other version)
+                    //     return true;
                     default:
                         return false;
                 }
@@ -158,62 +158,62 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
                     // lookup.
                     this.DisplayText = string.Empty;
                     return;
-                case ModuleSubTypes.Intarsia:
-                case ModuleSubTypes.Ajour:
-                case ModuleSubTypes.AjourNL:
-                case ModuleSubTypes.Crimp:
-                case ModuleSubTypes.CrimpNL:
-                case ModuleSubTypes.Stepwidening:
-                case ModuleSubTypes.StepwidneingNL:
-                case ModuleSubTypes.Codes:
-                case ModuleSubTypes.CodesNL:
-                case ModuleSubTypes.StitchTransfer:
-                case ModuleSubTypes.StitchTransferNL:
-                case ModuleSubTypes.RawProgram:
-                case ModuleSubTypes.Letters:
-                case ModuleSubTypes.Numbers:
-                case ModuleSubTypes.Points:
-                case ModuleSubTypes.Lines:
-                case ModuleSubTypes.ContinuousLaceDivided:
-                case ModuleSubTypes.ContinuousLaceWideningDivided:
-                case ModuleSubTypes.ContinuousLaceParallelogram:
-                case ModuleSubTypes.ContinuousLaceParalleGram2:
-                case ModuleSubTypes.ContinuousLaceParallelWide:
-                case ModuleSubTypes.ContinuousLaceWideningSlant:
-                case ModuleSubTypes.ContinuousLacePicotBand:
-                case ModuleSubTypes.KmFrontBackCarriage:
-                case ModuleSubTypes.KmSynchro:
-                case ModuleSubTypes.KmCorrect:
-                case ModuleSubTypes.Bindoff:
-                case ModuleSubTypes.TuckStitch:
-                case ModuleSubTypes.TuckStitchRows:
-                case ModuleSubTypes.KwWidening:
-                case ModuleSubTypes.KwWideningAllGauge:
-                case ModuleSubTypes.KwWideningFontureTransfer:
-                case ModuleSubTypes.KwWideningSlippedTransfer:
-                case ModuleSubTypes.KwWideningSlippedFontureTransfer:
-                case ModuleSubTypes.KwStart:
-                case ModuleSubTypes.KwStartAllGauge:
-                case ModuleSubTypes.KwStartFontureTransfer:
-                case ModuleSubTypes.KwStartSlippedTransfer:
-                case ModuleSubTypes.KwStartSlippedFontureTransfer:
-                    // For example, Ajour gives the key "KnittingElementSubTypes_Ajour".
-                    strIndex = "KnittingElementSubTypes_" + this.Value.ToString();
-                    break;
-                case ModuleSubTypes.JacquardIntarsia:
-                case ModuleSubTypes.JacquardTuck:
-                case ModuleSubTypes.JacquardSlipstitch:
-                case ModuleSubTypes.JacquardFloats:
-                case ModuleSubTypes.JacquardPlanking:
-                case ModuleSubTypes.JacquardAppliqué:
-                case ModuleSubTypes.JacquardEyelets:
-                case ModuleSubTypes.Creaties:
-                case ModuleSubTypes.Stretch:
-                    // The "Jacquard" part is removed from the name, so JacquardTuck looks up
-                    // "JacquardType_Tuck". Creaties and Stretch contain no "Jacquard" and keep
-                    // their full names, giving "JacquardType_Creaties" and "JacquardType_Stretch".
-                    strIndex = "JacquardType_" + this.Value.ToString().Replace("Jacquard", string.Empty);
-                    break;
+                // case ModuleSubTypes.Intarsia: (other version)
+                // case ModuleSubTypes.Ajour: (other version)
+                // case ModuleSubTypes.AjourNL: (other version)
+                // case ModuleSubTypes.Crimp: (other version)
+                // case ModuleSubTypes.CrimpNL: (other version)
+                // case ModuleSubTypes.Stepwidening: (other version)
+                // case ModuleSubTypes.StepwidneingNL: (other version)
+                // case ModuleSubTypes.Codes: (other version)
+                // case ModuleSubTypes.CodesNL: (other version)
+                // case ModuleSubTypes.StitchTransfer: (other version)
+                // case ModuleSubTypes.StitchTransferNL: (other version)
+                // case ModuleSubTypes.RawProgram: (other version)
+                // case ModuleSubTypes.Letters: (other version)
+                // case ModuleSubTypes.Numbers: (other version)
+                // case ModuleSubTypes.Points: (other version)
+                // case ModuleSubTypes.Lines: (other version)
+                // case ModuleSubTypes.ContinuousLaceDivided: (other version)
+                // case ModuleSubTypes.ContinuousLaceWideningDivided: (other version)
+                // case ModuleSubTypes.ContinuousLaceParallelogram: (other version)
+                // case ModuleSubTypes.ContinuousLaceParalleGram2: (other version)
+                // case ModuleSubTypes.ContinuousLaceParallelWide: (other version)
+                // case ModuleSubTypes.ContinuousLaceWideningSlant: (other version)
+                // case ModuleSubTypes.ContinuousLacePicotBand: (other version)
+                // case ModuleSubTypes.KmFrontBackCarriage: (other version)
+                // case ModuleSubTypes.KmSynchro: (other version)
+                // case ModuleSubTypes.KmCorrect: (other version)
+                // case ModuleSubTypes.Bindoff: (other version)
+                // case ModuleSubTypes.TuckStitch: (other version)
+                // case ModuleSubTypes.TuckStitchRows: (other version)
+                // case ModuleSubTypes.KwWidening: (other version)
+                // case ModuleSubTypes.KwWideningAllGauge: (other version)
+                // case ModuleSubTypes.KwWideningFontureTransfer: (other version)
+                // case ModuleSubTypes.KwWideningSlippedTransfer: (other version)
+                // case ModuleSubTypes.KwWideningSlippedFontureTransfer: (other version)
+                // case ModuleSubTypes.KwStart: (other version)
+                // case ModuleSubTypes.KwStartAllGauge: (other version)
+                // case ModuleSubTypes.KwStartFontureTransfer: (other version)
+                // case ModuleSubTypes.KwStartSlippedTransfer: (other version)
+                // case ModuleSubTypes.KwStartSlippedFontureTransfer: (other version)
+                //     // For example, Ajour gives the key "KnittingElementSubTypes_Ajour".
+                //     strIndex = "KnittingElementSubTypes_" + this.Value.ToString();
+                //     break;
+                // case ModuleSubTypes.JacquardIntarsia: (other version)
+                // case ModuleSubTypes.JacquardTuck: (other version)
+                // case ModuleSubTypes.JacquardSlipstitch: (other version)
+                // case ModuleSubTypes.JacquardFloats: (other version)
+                // case ModuleSubTypes.JacquardPlanking: (other version)
+                // case ModuleSubTypes.JacquardAppliqué: (other version)
+                // case ModuleSubTypes.JacquardEyelets: (other version)
+                // case ModuleSubTypes.Creaties: (other version)
+                // case ModuleSubTypes.Stretch: (other version)
+                //     // The "Jacquard" part is removed from the name, so JacquardTuck looks up
+                //     // "JacquardType_Tuck". Creaties and Stretch contain no "Jacquard" and keep
+                //     // their full names, giving "JacquardType_Creaties" and "JacquardType_Stretch".
+                //     strIndex = "JacquardType_" + this.Value.ToString().Replace("Jacquard", string.Empty);
+                //     break;
             }
 
             this.DisplayText = Translation[strIndex].ToString();

@@ -20,55 +20,55 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             this.InternalItems = new AsyncObservableCollection<IModuleSubTypesItemViewModel>
                                      {
                                          this.CreateNewItem(ModuleSubTypes.Undefined),
-                                         this.CreateNewItem(ModuleSubTypes.Ajour),
-                                         this.CreateNewItem(ModuleSubTypes.AjourNL),
-                                         this.CreateNewItem(ModuleSubTypes.Crimp),
-                                         this.CreateNewItem(ModuleSubTypes.CrimpNL),
-                                         this.CreateNewItem(ModuleSubTypes.Stepwidening),
-                                         this.CreateNewItem(ModuleSubTypes.StepwidneingNL),
-                                         this.CreateNewItem(ModuleSubTypes.Codes),
-                                         this.CreateNewItem(ModuleSubTypes.CodesNL),
-                                         this.CreateNewItem(ModuleSubTypes.StitchTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.StitchTransferNL),
-                                         this.CreateNewItem(ModuleSubTypes.RawProgram),
-                                         this.CreateNewItem(ModuleSubTypes.Letters),
-                                         this.CreateNewItem(ModuleSubTypes.Numbers),
-                                         this.CreateNewItem(ModuleSubTypes.Points),
-                                         this.CreateNewItem(ModuleSubTypes.Lines),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceDivided),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceWideningDivided),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceParallelogram),
-                                         this.CreateNewItem(ModuleSubTypes.Intarsia),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceParalleGram2),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceParallelWide),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLaceWideningSlant),
-                                         this.CreateNewItem(ModuleSubTypes.ContinuousLacePicotBand),
-                                         this.CreateNewItem(ModuleSubTypes.KmFrontBackCarriage),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardIntarsia),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardTuck),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardSlipstitch),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardFloats),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardPlanking),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardAppliqué),
-                                         this.CreateNewItem(ModuleSubTypes.JacquardEyelets),
-                                         this.CreateNewItem(ModuleSubTypes.DrawingAttributePartOfLayout),
-                                         this.CreateNewItem(ModuleSubTypes.KmSynchro),
-                                         this.CreateNewItem(ModuleSubTypes.KmCorrect),
-                                         this.CreateNewItem(ModuleSubTypes.Bindoff),
-                                         this.CreateNewItem(ModuleSubTypes.TuckStitch),
-                                         this.CreateNewItem(ModuleSubTypes.TuckStitchRows),
-                                         this.CreateNewItem(ModuleSubTypes.Creaties),
-                                         this.CreateNewItem(ModuleSubTypes.Stretch),
-                                         this.CreateNewItem(ModuleSubTypes.KwWidening),
-                                         this.CreateNewItem(ModuleSubTypes.KwWideningAllGauge),
-                                         this.CreateNewItem(ModuleSubTypes.KwWideningFontureTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.KwWideningSlippedTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.KwWideningSlippedFontureTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.KwStart),
-                                         this.CreateNewItem(ModuleSubTypes.KwStartAllGauge),
-                                         this.CreateNewItem(ModuleSubTypes.KwStartFontureTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.KwStartSlippedTransfer),
-                                         this.CreateNewItem(ModuleSubTypes.KwStartSlippedFontureTransfer)
+                                         // this.CreateNewItem(ModuleSubTypes.Ajour), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.AjourNL), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Crimp), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.CrimpNL), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Stepwidening), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.StepwidneingNL), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Codes), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.CodesNL), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.StitchTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.StitchTransferNL), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.RawProgram), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Letters), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Numbers), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Points), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Lines), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceDivided), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceWideningDivided), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceParallelogram), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Intarsia), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceParalleGram2), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceParallelWide), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLaceWideningSlant), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.ContinuousLacePicotBand), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KmFrontBackCarriage), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardIntarsia), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardTuck), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardSlipstitch), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardFloats), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardPlanking), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardAppliqué), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.JacquardEyelets), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.DrawingAttributePartOfLayout), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KmSynchro), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KmCorrect), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Bindoff), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.TuckStitch), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.TuckStitchRows), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Creaties), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.Stretch), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwWidening), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwWideningAllGauge), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwWideningFontureTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwWideningSlippedTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwWideningSlippedFontureTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwStart), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwStartAllGauge), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwStartFontureTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwStartSlippedTransfer), (other version)
+                                         // this.CreateNewItem(ModuleSubTypes.KwStartSlippedFontureTransfer) (other version)
                                      };
         }
 

@@ -28,18 +28,18 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingRangeEnd
             // it looks up.
             switch (Value)
             {
-                case Data.PatternData.Tables.KnittingRangeEnd.NotSet:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments:
-                    {
-                        var toolwinDisplayTextRto = string.Format("KnittingRangeEnd_{0}_DisplayText", Value.ToString());
-                        DisplayText = Translation[toolwinDisplayTextRto].ToString();
-                        break;
-                    }
+                // case Data.PatternData.Tables.KnittingRangeEnd.NotSet: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments: (other version)
+                //     {
+                //         var toolwinDisplayTextRto = string.Format("KnittingRangeEnd_{0}_DisplayText", Value.ToString());
+                //         DisplayText = Translation[toolwinDisplayTextRto].ToString();
+                //         break;
+                //     }
                 // CutRow uses a literal key; it matches the same pattern but does not depend on
                 // the member name.
-                case Data.PatternData.Tables.KnittingRangeEnd.CutRow:
+                case Data.PatternData.Tables.KnittingRangeEnd.Cut:
                     {
                         DisplayText = Translation["KnittingRangeEnd_CutRow_DisplayText"].ToString();
                         break;
@@ -50,18 +50,18 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingRangeEnd
             // unlisted kind leaves both properties unchanged.
             switch (Value)
             {
-                case Data.PatternData.Tables.KnittingRangeEnd.NotSet:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows:
-                case Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments:
-                    {
-                        // Same naming rule with the "_IndicatorText" suffix, e.g.
-                        // "KnittingRangeEnd_NotSet_IndicatorText".
-                        var viewDisplayTextRto = string.Format("KnittingRangeEnd_{0}_IndicatorText", Value.ToString());
-                        IndicatorText = Translation[viewDisplayTextRto].ToString();
-                        break;
-                    }
-                case Data.PatternData.Tables.KnittingRangeEnd.CutRow:
+                // case Data.PatternData.Tables.KnittingRangeEnd.NotSet: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows: (other version)
+                // case Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments: (other version)
+                //     {
+                //         // Same naming rule with the "_IndicatorText" suffix, e.g.
+                //         // "KnittingRangeEnd_NotSet_IndicatorText".
+                //         var viewDisplayTextRto = string.Format("KnittingRangeEnd_{0}_IndicatorText", Value.ToString());
+                //         IndicatorText = Translation[viewDisplayTextRto].ToString();
+                //         break;
+                //     }
+                case Data.PatternData.Tables.KnittingRangeEnd.Cut:
                     {
                         IndicatorText = Translation["KnittingRangeEnd_CutRow_IndicatorText"].ToString();
                         break;

@@ -18,11 +18,11 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingRangeEnd
             // here.
             var kinitingRangeEnds = new AsyncObservableCollection<IKnittingRangeEndItemViewModel>
             {
-                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows),
-                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments),
-                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.CutRow),
-                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows),
-                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.NotSet)
+                // CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingInRows), (other version)
+                // CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingInSegments), (other version)
+                CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.Cut),
+                // CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.KnittingBetweenRows), (other version)
+                // CreateNewItem(Data.PatternData.Tables.KnittingRangeEnd.NotSet) (other version)
             };
 
             InternalItems = kinitingRangeEnds;

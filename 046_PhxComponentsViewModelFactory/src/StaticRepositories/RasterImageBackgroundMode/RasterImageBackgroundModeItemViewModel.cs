@@ -51,157 +51,157 @@ public class RasterImageBackgroundModeItemViewModel : StaticRepositoryItem<Nativ
         {
             // UnknownField gets no icon but stays allowed, so it appears in the view configuration
             // lists.
-            case Native.RasterImageBackgroundMode.UnknownField:
-                break;
-            case Native.RasterImageBackgroundMode.Background:
+            // case Native.RasterImageBackgroundMode.UnknownField: (other version)
+            //     break;
+            case Native.RasterImageBackgroundMode.KnittingElementColors:
                 IndicatorIconResource = "KnittingElement16";
                 // The white variant is always the normal icon name plus "_White"; both resources
                 // must exist under those names.
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.ClampRequired:
-                IsAllowedForViewConfiguration = false;
-                break;
+            // case Native.RasterImageBackgroundMode.ClampRequired: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
             // Excluded here because GetItemsForDesignViewConfiguration adds this mode itself at
             // the head of the list; allowing it would list it twice.
-            case Native.RasterImageBackgroundMode.TransparentKnittingElement:
-                // No white icon is set for this mode, unlike the other modes with an icon.
-                IndicatorIconResource = "PUInactive16";
-                IsAllowedForViewConfiguration = false;
-                break;
+            // case Native.RasterImageBackgroundMode.TransparentKnittingElement: (other version)
+            //     // No white icon is set for this mode, unlike the other modes with an icon.
+            //     IndicatorIconResource = "PUInactive16";
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
             // Excluded from the shared filter so that only the technic configuration appends it.
-            case Native.RasterImageBackgroundMode.YarnCarrierColorBase:
-                IsAllowedForViewConfiguration = false;
-                IndicatorIconResource = "YarnCarrierColorBase16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.YarnSystemColorFront:
-                IndicatorIconResource = "YarnColor16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.YarnSystemColorRear:
-                IndicatorIconResource = "YarnColor16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.StitchLength:
-                IndicatorIconResource = "StitchLength16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.StrokeRowBarGroup:
+            // case Native.RasterImageBackgroundMode.YarnCarrierColorBase: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     IndicatorIconResource = "YarnCarrierColorBase16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            // case Native.RasterImageBackgroundMode.YarnSystemColorFront: (other version)
+            //     IndicatorIconResource = "YarnColor16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            // case Native.RasterImageBackgroundMode.YarnSystemColorRear: (other version)
+            //     IndicatorIconResource = "YarnColor16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            // case Native.RasterImageBackgroundMode.StitchLength: (other version)
+            //     IndicatorIconResource = "StitchLength16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            case Native.RasterImageBackgroundMode.ControlDataStroke:
                 IndicatorIconResource = "StrokeCdSubContextRowBar16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.CarriageDirection:
+            case Native.RasterImageBackgroundMode.ControlDataCarriageDirection:
                 IndicatorIconResource = "CarriageDirection16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.SystemCarriage:
+            case Native.RasterImageBackgroundMode.ControlDataKnittingSystem:
                 IndicatorIconResource = "SystemCarriage16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.MainTakeDown:
+            case Native.RasterImageBackgroundMode.ControlDataTakeDownMain:
                 IndicatorIconResource = "MainTakeDown16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.OpenMainTakeDown:
+            case Native.RasterImageBackgroundMode.ControlDataTakeDownMainOpen:
                 IndicatorIconResource = "OpenMainTakeDown16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.AuxTakeDown:
+            case Native.RasterImageBackgroundMode.ControlDataTakeDownAuxiliary:
                 IndicatorIconResource = "AuxTakeDown16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.TakeDownCombEngaged:
+            case Native.RasterImageBackgroundMode.ControlDataComb:
                 IndicatorIconResource = "TakeDownComb16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.CarriageSpeed:
+            case Native.RasterImageBackgroundMode.ControlDataCarriageSpeed:
                 IndicatorIconResource = "CarriageSpeed16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.ShrinkFactorField:
-                IndicatorIconResource = "ShowRackingCorrection16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
+            // case Native.RasterImageBackgroundMode.ShrinkFactorField: (other version)
+            //     IndicatorIconResource = "ShowRackingCorrection16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
             // Shrink factor, racking in motion and racking speed share one icon, so only the label
             // tells them apart.
-            case Native.RasterImageBackgroundMode.RackingInMotionField:
-                IndicatorIconResource = "ShowRackingCorrection16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.RackingSpeedField:
-                IndicatorIconResource = "ShowRackingCorrection16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.YarnCarrierCorrectionYCI:
+            // case Native.RasterImageBackgroundMode.RackingInMotionField: (other version)
+            //     IndicatorIconResource = "ShowRackingCorrection16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            // case Native.RasterImageBackgroundMode.RackingSpeedField: (other version)
+            //     IndicatorIconResource = "ShowRackingCorrection16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            case Native.RasterImageBackgroundMode.ControlDataYci:
                 IndicatorIconResource = "YarnCarrierCorrectionYCI16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.YarnCarrierLiftingYCLI:
+            case Native.RasterImageBackgroundMode.ControlDataYcli:
                 IndicatorIconResource = "Ycli16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.YarnCarrierStaggeringYDI:
+            case Native.RasterImageBackgroundMode.ControlDataYdi:
                 IndicatorIconResource = "YarnCarrierStaggeringYDI16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.KnittingInRacking:
+            case Native.RasterImageBackgroundMode.ControlDataKnittingInRacking:
                 IndicatorIconResource = "KnittingInRackingVJA16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.OversizeNeedle:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.ChangeLines:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.StrokeRowBarGroupSecond:
-                IndicatorIconResource = "ReArrangeNoTransferCdSubContextRowBar16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.MachineSpeedSlowRowBarGroup:
+            // case Native.RasterImageBackgroundMode.OversizeNeedle: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.ChangeLines: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.StrokeRowBarGroupSecond: (other version)
+            //     IndicatorIconResource = "ReArrangeNoTransferCdSubContextRowBar16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            case Native.RasterImageBackgroundMode.ControlDataMachineSlow:
                 IndicatorIconResource = "MachineSlowSubCdContextRowBar16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.MachineStopsWithWarningRowBarGroup:
+            case Native.RasterImageBackgroundMode.ControlDataMachineStop:
                 IndicatorIconResource = "MachineStopCdSubContextRowBar16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.SequenceCountField:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.NoSystemField:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.NoSystemRow:
-                IndicatorIconResource = "SystemFunction16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.SafeAreaWarrantyField:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.SafeAreaOptimizedField:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.XServoAxisSensorRow:
-                IndicatorIconResource = "CorrectionStitchLengthGroup16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
-            case Native.RasterImageBackgroundMode.YarnCarrierPlatingYPI:
+            // case Native.RasterImageBackgroundMode.SequenceCountField: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.NoSystemField: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.NoSystemRow: (other version)
+            //     IndicatorIconResource = "SystemFunction16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            // case Native.RasterImageBackgroundMode.SafeAreaWarrantyField: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.SafeAreaOptimizedField: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.XServoAxisSensorRow: (other version)
+            //     IndicatorIconResource = "CorrectionStitchLengthGroup16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
+            case Native.RasterImageBackgroundMode.ControlDataYpi:
                 IndicatorIconResource = "YarnCarrierPlatingYPI16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.StitchLengthSecond:
+            case Native.RasterImageBackgroundMode.SecondStitchLength:
                 IndicatorIconResource = "StitchLengthSecond16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 break;
-            case Native.RasterImageBackgroundMode.SettingSpeed:
-                IsAllowedForViewConfiguration = false;
-                break;
-            case Native.RasterImageBackgroundMode.TransferPrepStaggering:
-                IndicatorIconResource = "NeedleBedDistance16";
-                IndicatorWhiteIconResource = IndicatorIconResource + "_White";
-                break;
+            // case Native.RasterImageBackgroundMode.SettingSpeed: (other version)
+            //     IsAllowedForViewConfiguration = false;
+            //     break;
+            // case Native.RasterImageBackgroundMode.TransferPrepStaggering: (other version)
+            //     IndicatorIconResource = "NeedleBedDistance16";
+            //     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
+            //     break;
         }
     }
 

@@ -32,14 +32,14 @@ public class RasterImageBackgroundModeViewModel : StaticRepository<IRasterImageB
     #region Public Methods
 
     /// <summary>
-    /// Returns a new list each call: TransparentKnittingElement first, then every allowed mode in
-    /// repository order. Callers may change the returned list without touching the repository.
+    /// Returns a new list each call: every allowed mode in repository order (another version put its
+    /// TransparentKnittingElement first). Callers may change the returned list without touching the repository.
     /// </summary>
     public IList<IRasterImageBackgroundModeItemViewModel> GetItemsForDesignViewConfiguration()
     {
         List<IRasterImageBackgroundModeItemViewModel> modesForDesignConfiguration = new List<IRasterImageBackgroundModeItemViewModel>()
         {
-            InternalItems.FirstOrDefault(itm=>itm.Value == Native.RasterImageBackgroundMode.TransparentKnittingElement)
+            // InternalItems.FirstOrDefault(itm=>itm.Value == Native.RasterImageBackgroundMode.TransparentKnittingElement) (other version: RasterImageBackgroundMode holds no TransparentKnittingElement)
 
         };
 
@@ -53,13 +53,13 @@ public class RasterImageBackgroundModeViewModel : StaticRepository<IRasterImageB
     }
 
     /// <summary>
-    /// Design list plus YarnCarrierColorBase appended last, so it is offered only in the technic
-    /// configuration.
+    /// The design list (another version appended its YarnCarrierColorBase last, offered only in the
+    /// technic configuration).
     /// </summary>
     public IList<IRasterImageBackgroundModeItemViewModel> GetItemsForTechnicViewConfiguration()
     {
         var items = GetItemsForDesignViewConfiguration();
-        items.Add(InternalItems.FirstOrDefault(itm => itm.Value == Native.RasterImageBackgroundMode.YarnCarrierColorBase));
+        // items.Add(InternalItems.FirstOrDefault(itm => itm.Value == Native.RasterImageBackgroundMode.YarnCarrierColorBase)); (other version: RasterImageBackgroundMode holds no YarnCarrierColorBase)
         return items;
     }
 

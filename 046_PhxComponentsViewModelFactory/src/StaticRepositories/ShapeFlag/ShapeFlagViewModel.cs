@@ -25,17 +25,17 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag
             AsyncObservableCollection<IShapeFlagItemViewModel> items = new AsyncObservableCollection<IShapeFlagItemViewModel>
                                                               {
                                                                   CreateNewItem(Data.PatternData.FormFlags.None),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Left_Narrow),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Right_Narrow),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Left_Bound),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Right_Bound),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Left_Through),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Broken),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Nick_Left_Start),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.Nick_Right_Start),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.FadeToCC),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.RipsStitchFront),
-                                                                  CreateNewItem(Data.PatternData.FormFlags.RipsStitchBack)
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicDockingLeft),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicDockingRight),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicSuspendUp),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicSuspendDown),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicGore),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicSeparation),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicKnitThroughNeckLeft),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BasicKnitThroughNeckRight),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.Fadeout),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BorderStitchLengthFront),
+                                                                  CreateNewItem(Data.PatternData.FormFlags.BorderStitchLengthRear)
                                                               };
             // The collection is fully built before being assigned, so the repository never holds a
             // partial list.

@@ -20,12 +20,12 @@ public class WmnTypeItemViewModel : StaticRepositoryItem<Data.PatternData.Tables
         // A null value matches no case, so its texts are left unset.
         switch (Value)
         {
-            case Data.PatternData.Tables.WMNType.Horizontal:
-                DisplayText = Value.ToString();
-                break;
-            case Data.PatternData.Tables.WMNType.Vertical:
-                DisplayText = Value.ToString();
-                break;
+            // case Data.PatternData.Tables.WMNType.Horizontal: (other version)
+            //     DisplayText = Value.ToString();
+            //     break;
+            // case Data.PatternData.Tables.WMNType.Vertical: (other version)
+            //     DisplayText = Value.ToString();
+            //     break;
         }
     }
 
@@ -33,12 +33,12 @@ public class WmnTypeItemViewModel : StaticRepositoryItem<Data.PatternData.Tables
     {
         switch (Value)
         {
-            case Data.PatternData.Tables.WMNType.Horizontal:
-                IndicatorText = Value.ToString();
-                break;
-            case Data.PatternData.Tables.WMNType.Vertical:
-                IndicatorText = Value.ToString();
-                break;
+            // case Data.PatternData.Tables.WMNType.Horizontal: (other version)
+            //     IndicatorText = Value.ToString();
+            //     break;
+            // case Data.PatternData.Tables.WMNType.Vertical: (other version)
+            //     IndicatorText = Value.ToString();
+            //     break;
         }
     }
 }

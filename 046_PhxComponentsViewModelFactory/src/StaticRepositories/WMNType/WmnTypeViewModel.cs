@@ -13,8 +13,8 @@ public class WmnTypeViewModel : StaticRepository<IWmnTypeItemViewModel, Data.Pat
     {
         var wmnTypes = new AsyncObservableCollection<IWmnTypeItemViewModel>();
 
-        wmnTypes.Add(CreateNewItem(Data.PatternData.Tables.WMNType.Horizontal));
-        wmnTypes.Add(CreateNewItem(Data.PatternData.Tables.WMNType.Vertical));
+        // wmnTypes.Add(CreateNewItem(Data.PatternData.Tables.WMNType.Horizontal)); (other version: WMNType holds WM and WMN)
+        // wmnTypes.Add(CreateNewItem(Data.PatternData.Tables.WMNType.Vertical)); (other version)
 
         InternalItems = wmnTypes;
     }
