@@ -163,9 +163,9 @@ namespace Phx.Components.Technic
                 {
                     foreach (var item in oldSpans[i])
                     {
-                        // Clears flag16 on every span in levels below numOverlaps before the new
+                        // Clears LinkWasAdded (bit 16) on every span in levels below numOverlaps before the new
                         // row is added.
-                        item.PerColorFlags &= ~ExpandedColorFlags.flag16;
+                        item.PerColorFlags &= ~ExpandedColorFlags.LinkWasAdded;
                     }
                 }
             }

@@ -229,7 +229,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                     // earlier row. If the span cannot reach the left border
                                     // either, the knit-in fixed cost is added on top, so the
                                     // solver treats the link like a knit-in.
-                                    if ((nextSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0
+                                    if ((nextSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0
                                         || (link.typ == SpanLinkType.connectNextLeftNormal && (nextSpan.RowNumber < span.RowNumber)))
                                     {
                                         cost += CostToDiscurageConnecttionFromInsideToNextRegion;
@@ -281,7 +281,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                    
                                     if (
                                         (
-                                        (nextSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0
+                                        (nextSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0
                                         ||
                                         (link.typ == SpanLinkType.connectNextRightNormal && (nextSpan.RowNumber < span.RowNumber) )
                                         )
@@ -475,8 +475,8 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                         cost += CostConnectUpSameKnittingDirection;
                                     }
 
-                                    bool currentSpanPrefersLeft = (span.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
-                                    bool nextSpanPrefersLeft = (nextSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 || (link.typ == SpanLinkType.connectNextLeftNormal && nextSpan.RowNumber < span.RowNumber);
+                                    bool currentSpanPrefersLeft = (span.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
+                                    bool nextSpanPrefersLeft = (nextSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 || (link.typ == SpanLinkType.connectNextLeftNormal && nextSpan.RowNumber < span.RowNumber);
                                     if (currentSpanPrefersLeft)
                                     {
                                         cost += CostToDiscurageConnecttionFromInsideToNextRegion;
@@ -520,8 +520,8 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                         cost += CostPerStichConnectUp * Math.Abs(nextSpan.RecolorRowIndex - span.RecolorRowIndex);
                                     }
 
-                                    bool currentSpanPrefersLeft = (span.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
-                                    bool nextSpanPrefersLeft = (nextSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 || (link.typ == SpanLinkType.connectNextRightNormal && nextSpan.RowNumber < span.RowNumber);
+                                    bool currentSpanPrefersLeft = (span.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
+                                    bool nextSpanPrefersLeft = (nextSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 || (link.typ == SpanLinkType.connectNextRightNormal && nextSpan.RowNumber < span.RowNumber);
                                     cost += CostPerUncoolnesFactorConnectUp * Math.Abs(costFactorV0);
                                     if (currentSpanPrefersLeft)
                                     {
@@ -831,7 +831,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
 
 		private void CreateNodesAndEdgesForSpan(KnittingSpan span, out GenericDirectedGraph<NodeInfo, EdgeInfo>.Edge edgeKnittingToTheLeft, out GenericDirectedGraph<NodeInfo, EdgeInfo>.Edge edgeKnittingToTheRight)
 		{
-			bool spanPrefersKnittingLeft = (span.Span.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
+			bool spanPrefersKnittingLeft = (span.Span.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0;
             // When the direction is toTheRight, only the right-knitting edge is built. When it is
             // toTheLeft, only the left-knitting edge is built. Any other value builds both. So at
             // least one edge always exists, and the final else branch below never sees two null
@@ -1023,7 +1023,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
 			this.incrementGraphCSharp.AdjustNodePotentials();
 			this.incrementGraphCSharp.CheckReducedCosts();
 			dist = this.incrementGraphCSharp.FindAugmentingPathDijkstra();
-			SimpleGenericGraph<int, EdgeInfo>.Edge[] path = this.incrementGraphCSharp.GetShortestPath();
+			int[] path = this.incrementGraphCSharp.GetShortestPath();
 			while (true)
 			{
 				// A path with non-negative cost would only add cost, so the flow at this point is
@@ -1560,12 +1560,12 @@ namespace Phx.Components.Technic.YarnAreaCalculator
 
 				// This undoes the halving of the knitting cost for spans that prefer knitting to
 				// the left, so that cost comparisons are not skewed toward those areas.
-				if ((y.ForwardFirstSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 && y.ForwardFirstSpan.yarnAreaCalculationParameters.forwardKnittingDirectionIsLeft)
+				if ((y.ForwardFirstSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 && y.ForwardFirstSpan.yarnAreaCalculationParameters.forwardKnittingDirectionIsLeft)
 				{
 					y.CostForward /= 2;
 				}
 
-				if ((y.ReverseFirstSpan.originalSpan.Flags & Phx.Components.Data.PatternData.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 && y.ReverseFirstSpan.yarnAreaCalculationParameters.reverseKnittingDirectionIsLeft)
+				if ((y.ReverseFirstSpan.originalSpan.Flags & Phx.Components.Technic.YarnSegmentSpan.SpanFlags.PreferKnittingToTheLeft) != 0 && y.ReverseFirstSpan.yarnAreaCalculationParameters.reverseKnittingDirectionIsLeft)
 				{
 					y.CostReverse /= 2;
 				}
