@@ -323,6 +323,19 @@ namespace Phx.Components.Technic
             }
         }
 
+        /// <summary>
+        /// For a yarn carrier colour: the main number of the yarn colour its yarn carrier table
+        /// entry is assigned to (<see cref="ITableItemRefYc.AssignedYarnColor"/>, the yarn colour
+        /// the carrier stands for); -1 without an entry.
+        /// </summary>
+        public int OriginalYarnColor
+        {
+            get {
+                ITableItemRefYc yc = YcItem;
+                return yc != null ? yc.AssignedYarnColor.GetColorKeyMainNumber() : -1;
+            }
+        }
+
         internal static ColorEntry ReadLink(TypedReader r, ImportArrays a)
         {
             long index = r.ReadInt();

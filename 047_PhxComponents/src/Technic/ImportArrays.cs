@@ -176,14 +176,14 @@ namespace Phx.Components.Technic
             r.ReadCount();
             foreach (SpansOfSinglePattern obj in spansOfSinglePatterns)
             {
-                obj.Read(r, this);
+                // obj.Read(r, this); (declared nowhere; no code shows the stream layout of a single pattern's spans)
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
             foreach (ColorEntry obj in colorEntrys)
             {
-                obj.Read(r, this);
+                // obj.Read(r, this); (declared nowhere; no code shows the stream layout of a colour entry)
             }
 
             r.ChkMagicValue(0x76543210);

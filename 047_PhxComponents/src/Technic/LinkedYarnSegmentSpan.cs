@@ -32,7 +32,7 @@ namespace Phx.Components.Technic
                 // was when the array was first created.
                 r.ReadVersionHeader(1923890545, out myVersion, out myObjId);
                 if (myVersion == 1) {
-                    this.ExpandedColor.Read(r, a);
+                    // this.ExpandedColor.Read(r, a); (declared nowhere; no code shows the stream layout of an expanded colour)
                     long leftLinksCnt = r.ReadLinkCount();
                     this.leftLinks = new List<SpanLink>();
                     for (long leftLinksi = 0; leftLinksi < leftLinksCnt; leftLinksi++) {

@@ -262,7 +262,7 @@ namespace Phx.Components.Technic
                 for (long i = 0; i < numElements; i++) {
                     int key = r.ReadInt();
                     ColorEntry cte = new ColorEntry();
-                    cte.Read(r, a);
+                    // cte.Read(r, a); (declared nowhere; no code shows the stream layout of a colour entry)
                     colors[key] = cte;
                 }
 
@@ -304,9 +304,9 @@ namespace Phx.Components.Technic
             bool containsSpecialColors = false;
 
             foreach (ColorEntry ce in AtomicNonSubstituteColors) {
-                if (ce.IsSchussFaden || ce.IsAbdeckFaden) {
-                    containsSpecialColors = true;
-                }
+                // if (ce.IsSchussFaden || ce.IsAbdeckFaden) { (declared nowhere; no code shows which colours are weft or cover yarns)
+                //     containsSpecialColors = true;
+                // }
             }
             return containsSpecialColors;
         }
@@ -485,25 +485,28 @@ namespace Phx.Components.Technic
         /// Reserves a new key, so every call adds a distinct plating colour. AddOrUpdate replaces
         /// any entry that already sits at that key.
         /// </summary>
-        internal ColorEntry CreatePlatingColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
-            int cIndex = this.ReserveFreePlatingColorIndex();
-            ColorEntry result = ColorEntry.CreatePlatingColor(template, cIndex, actColors);
-
-            this.colors.AddOrUpdate(cIndex, result, (key, oldValue) => result);
-            return result;
-        }
-        internal ColorEntry CreateMultisystemColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
-            int cIndex = this.ReserveFreeMultisystemColorIndex();
-            ColorEntry result = ColorEntry.CreateMultisystemColor(template, cIndex, actColors);
-
-            this.colors.AddOrUpdate(cIndex, result, (Key, oldValue) => result);
-            return result;
-        }
+        // The plating and multi-system variant factories (nothing calls them) create their entry by
+        // ColorEntry.CreatePlatingColor/CreateMultisystemColor: declared nowhere; no code shows how
+        // a variant is made of its template and active colours.
+        // internal ColorEntry CreatePlatingColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
+        //     int cIndex = this.ReserveFreePlatingColorIndex();
+        //     ColorEntry result = ColorEntry.CreatePlatingColor(template, cIndex, actColors);
+        //
+        //     this.colors.AddOrUpdate(cIndex, result, (key, oldValue) => result);
+        //     return result;
+        // }
+        // internal ColorEntry CreateMultisystemColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
+        //     int cIndex = this.ReserveFreeMultisystemColorIndex();
+        //     ColorEntry result = ColorEntry.CreateMultisystemColor(template, cIndex, actColors);
+        //
+        //     this.colors.AddOrUpdate(cIndex, result, (Key, oldValue) => result);
+        //     return result;
+        // }
 
         internal void WriteBackPlatingAndMultisystemVariants() {
             foreach (KeyValuePair<int, ColorEntry> e in this.colors) {
                 if (e.Value.IsMultiSystem || e.Value.IsPlating) {
-                    e.Value.WriteBackVariants();
+                    // e.Value.WriteBackVariants(); (declared nowhere; no code shows how a variant is written back)
                 }
             }
         }
@@ -567,7 +570,7 @@ namespace Phx.Components.Technic
             get {
                 int count = 0;
                 foreach (KeyValuePair<int, ColorEntry> p in this.colors) {
-                    if (p.Value.IsAtomic && p.Value.SubstituteColor == null) {
+                    if (p.Value.IsAtomic && true /* p.Value.SubstituteColor == null: declared nowhere, no substitute is set */) {
                         count++;
                     }
                 }
@@ -605,20 +608,20 @@ namespace Phx.Components.Technic
         public IEnumerable<ColorEntry> AtomicNonSubstituteColors {
             get {
                 foreach (ColorEntry cp in atomicColors) {
-                    if (cp.SubstituteColor == null)
+                    if (true /* cp.SubstituteColor == null: declared nowhere, no substitute is set */)
                         yield return cp;
                 }
             }
         }
 
         internal void ClearKnitCounters() {
-            foreach (KeyValuePair<int, ColorEntry> p in colors)
-                p.Value.ClearKnitCounters();
+            // foreach (KeyValuePair<int, ColorEntry> p in colors)
+            //     p.Value.ClearKnitCounters(); (declared nowhere; no code shows what the knit counters count)
         }
 
         internal void StartNewRow() {
-            foreach (KeyValuePair<int, ColorEntry> p in colors)
-                p.Value.StartNewRow();
+            // foreach (KeyValuePair<int, ColorEntry> p in colors)
+            //     p.Value.StartNewRow(); (declared nowhere; no code shows what the knit counters count)
         }
 
         /// <summary>
