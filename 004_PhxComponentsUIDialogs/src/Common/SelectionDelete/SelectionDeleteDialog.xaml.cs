@@ -79,13 +79,13 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
 
         private void LoadDialogSize() {
             IInterProcessData data = DependencyInjectionFactory.GetInstance<IInterProcessData>();
-            InterProcessData.SelectionDeleteDialogBase dialogData = data.GetSelectionDeleteDialog();
+            string dialogData = data.GetSelectionDeleteDialog();
             this.SetPositionSizeAndWindowsState(dialogData);   
         }      
         
         private void SaveDialogSize() {
             IInterProcessData data = DependencyInjectionFactory.GetInstance<IInterProcessData>();
-            InterProcessData.SelectionDeleteDialogBase dialogData = this.GetPositionSizeAndWindowsState();
+            string dialogData = this.GetPositionSizeAndWindowsState();
             data.SetSelectionDeleteDialog(dialogData);
         }
 

@@ -9,6 +9,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
@@ -186,11 +187,11 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
             if (newDocumentWindowBaseViewModel is IDocumentWindowDrawingViewViewModelBase docDraw && docDraw.StateData != null) {
                 // Only these state kinds are accepted; any other document, or one with no
                 // StateData, detaches from the previous document through Update(null).
-                if (docDraw.StateData.StateKind == StateKind.Designdata
-                    || docDraw.StateData.StateKind == StateKind.Module
-                    || docDraw.StateData.StateKind == StateKind.Ca
-                    || docDraw.StateData.StateKind == StateKind.Ma
-                    || docDraw.StateData.StateKind == StateKind.ModuleContext
+                if (docDraw.StateData.StateKind == StateKind.Design
+                    || docDraw.StateData.StateKind == StateKind.KnittingElement
+                    || docDraw.StateData.StateKind == StateKind.ColorArrangement
+                    || docDraw.StateData.StateKind == StateKind.ModuleArrangement
+                    || false /* other version: docDraw.StateData.StateKind == StateKind.ModuleContext (no such state kind here) */
                 ) {
                     Update(docDraw);
                     return;
@@ -214,10 +215,10 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
         private void CurrentActiveStateOnChanged(object sender, EventArgs<StateDataChangedMessage> e) {
             // Only react on selection change of all rows or columns who has shown in the select dialog or if a selection in
             // the dialog is changed. StateDataChangedMessage.ChangeKind.Selection is reset by the adapter VM
-            if (e.Argument.ChangedRowDataProperty.Contains(RowDataProperty.ControlData)
-                || e.Argument.ChangedColumnDataProperty.Contains(ColumnDataProperty.Selection)
+            if (false /* other version: e.Argument.ChangedRowDataProperty.Contains(RowDataProperty.ControlData) (no such row property here) */
+                || e.Argument.ChangedColumnDataProperty.Contains(ColumnDataProperty.IsColumnSelected)
                 || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.Selection)
-                || e.Argument.Kind == StateDataChangedMessage.ChangeKind.Selection) {
+                || false /* other version: e.Argument.Kind == StateDataChangedMessage.ChangeKind.Selection (no such change kind here) */) {
                 UpdateOnSelectionOrStateChanged();
             }
         }
@@ -348,7 +349,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
                 && CurrentActiveState != null) {
                 if (CurrentActiveState is IDesignStateData designStateData
                     && designStateData.DesignFilterState != null
-                    && (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind.Folded | DesignFilterStateKind.Collapsed)) != DesignFilterStateKind.None) {
+                    && (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind.IsFolded | DesignFilterStateKind.IsCollapsed)) != 0) {
                         string errorText = Translation["RasterView_Error_Message_NoSizeChangeWhenFoldedInOrCollapsed"].ToString();
                         currentActiveDocumentWindowDrawingViewViewModelBase.SetErrorMessage(errorText);
                         return;
@@ -418,7 +419,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
             }
             // Module states do not allow shifting up or down; only left and right are possible,
             // and only with a needle selection.
-            if (CurrentActiveState?.StateKind == StateKind.Module) {
+            if (CurrentActiveState?.StateKind == StateKind.KnittingElement) {
                 if (direction == Direction.Down || direction == Direction.Up) {
                     return false;
                 }
@@ -462,16 +463,16 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
                 (IReadOnlyList<IRowData> filteredRows, IReadOnlyList<IColumnData> filteredColumns) = CurrentActiveFilter.GetFilteredRowsAndColumns();
                 // A row counts as selected in the needle area when any needle selection occurrence
                 // has the IsSelected bit set.
-                isSelectionInNeedleArea = filteredRows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
-                isSelectionInControlDataArea = filteredRows.Any(row => row.GetSelectedControlData(SelectionKind.IsSelected).Any());
+                isSelectionInNeedleArea = filteredRows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
+                isSelectionInControlDataArea = filteredRows.Any(row => row.GetSelectedControlData(SelectionKind.Selection).Any());
                 isColumnSelected = filteredColumns.Any(d => d.IsColumnSelected);
                 isRowSelected = filteredRows.Any(d => d.IsRowSelected);
             }
             else if (CurrentActiveState != null) {
                 // Materialized once because the rows are enumerated by three separate queries.
                 IRowData[] rows = CurrentActiveState.Rows.ToArray();
-                isSelectionInNeedleArea = rows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
-                isSelectionInControlDataArea = rows.Any(row => row.GetSelectedControlData(SelectionKind.IsSelected).Any());
+                isSelectionInNeedleArea = rows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection => (selection & SelectionKind.Selection) == SelectionKind.Selection));
+                isSelectionInControlDataArea = rows.Any(row => row.GetSelectedControlData(SelectionKind.Selection).Any());
                 isColumnSelected = CurrentActiveState.IsNeedleColumnSelected;
                 isRowSelected = rows.Any(d => d.IsRowSelected);
             }
@@ -491,7 +492,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
                     // For a KW module state, alternating KW columns apply only when the module
                     // type is KW as well.
                     if (CurrentActiveState.IsStateKw && CurrentActiveState is IModuleStateData iModStateData) {
-                        isStateWithAlternatingKwLayersInColumns = iModStateData.Module.ModuleType == ModuleTypes.KW;
+                        isStateWithAlternatingKwLayersInColumns = false /* other version: iModStateData.Module.ModuleType == ModuleTypes.KW (no such module type here) */;
                     }
                 }
             }
