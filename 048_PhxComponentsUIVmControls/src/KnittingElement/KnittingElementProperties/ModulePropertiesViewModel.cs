@@ -38,13 +38,14 @@ public class ModulePropertiesViewModel : ViewModelBase
     {
       // Only RaschelBatt modules are switched; for any other type the setter changes nothing but
       // still raises the change notification.
-      if (ModuleViewModel.ModuleType == ModuleTypes.RaschelBatt)
-      {
-        // The subtype write runs inside a transaction unit, which is disposed as the using block
-        // ends.
-        using (new TransactionUnit())
-          ModuleViewModel.ModuleData.ModuleSubType = value ? ModuleSubTypes.MultiGauge : ModuleSubTypes.Standard;
-      }
+      // other version (no RaschelBatt module type and no Standard subtype here):
+      // if (ModuleViewModel.ModuleType == ModuleTypes.RaschelBatt)
+      // {
+      //   // The subtype write runs inside a transaction unit, which is disposed as the using block
+      //   // ends.
+      //   using (new TransactionUnit())
+      //     ModuleViewModel.ModuleData.ModuleSubType = value ? ModuleSubTypes.MultiGauge : ModuleSubTypes.Standard;
+      // }
 
       OnAutoPropertyChanged();
     }
@@ -60,9 +61,9 @@ public class ModulePropertiesViewModel : ViewModelBase
       if (ModuleSubType == value)
         return;
 
-      // Unlike IsMultiGaugeModule, this write is recorded under the PropertyChanged metadata
+      // Unlike IsMultiGaugeModule, this write is recorded under the knitting element subtype
       // transaction id.
-      TransactionManagerHelper.UseTransaction(TransactionId.WindowActions.MetaData.PropertyChanged, () => ModuleViewModel.ModuleData.ModuleSubType = value);
+      TransactionManagerHelper.UseTransaction(TransactionId.KnittingElement_KnittingElementSubType_Changed, () => ModuleViewModel.ModuleData.ModuleSubType = value);
 
       OnAutoPropertyChanged();
     }
@@ -84,19 +85,19 @@ public class ModulePropertiesViewModel : ViewModelBase
         case ModuleTypes.JacquardElement:
           return true;
 
-        case ModuleTypes.AuxiliaryYarnCarriers:
-          return true;
+        // case ModuleTypes.AuxiliaryYarnCarriers: (other version: no such module type here)
+        //   return true;
 
         default:
           // WidElement and StartDuplex modules are editable only in knitwear fabrics; everything
           // else falls through to false.
-          if (ModuleViewModel.MetaDataViewModel.FabricType == FabricType.Knitwear)
+          if (ModuleViewModel.MetaDataViewModel.FabricType == FabricType.Kw)
           {
-            if (ModuleViewModel.ModuleType == ModuleTypes.WidElement)
+            if (ModuleViewModel.ModuleType == ModuleTypes.WideningFormModule)
             {
               return true;
             }
-            if (ModuleViewModel.ModuleType == ModuleTypes.StartDuplex)
+            if (ModuleViewModel.ModuleType == ModuleTypes.StartElement)
             {
               return true;
             }
@@ -122,13 +123,13 @@ public class ModulePropertiesViewModel : ViewModelBase
           return enumViewModels.DesignTechnicTypes;
         default:
 
-          if (ModuleViewModel.MetaDataViewModel.FabricType == FabricType.Knitwear)
+          if (ModuleViewModel.MetaDataViewModel.FabricType == FabricType.Kw)
           {
-            if (ModuleViewModel.ModuleType == ModuleTypes.WidElement)
+            if (ModuleViewModel.ModuleType == ModuleTypes.WideningFormModule)
             {
               return enumViewModels.KwWideningTypes;
             }
-            if (ModuleViewModel.ModuleType == ModuleTypes.StartDuplex)
+            if (ModuleViewModel.ModuleType == ModuleTypes.StartElement)
             {
               return enumViewModels.KwWStartTypes;
             }
@@ -142,7 +143,7 @@ public class ModulePropertiesViewModel : ViewModelBase
           // ToolProgram is offered only to users who hold the FunctionToolProgram right.
           if (AccessSecurity.IsRightGranted(SecurityRights.FunctionToolProgram) == false)
           {
-            var itemToRemove = result.FirstOrDefault(itm => itm.Value == ModuleSubTypes.ToolProgram);
+            var itemToRemove = result.FirstOrDefault(itm => false /* other version: itm.Value == ModuleSubTypes.ToolProgram (no such subtype here) */);
             if (itemToRemove is not null)
               result.Remove(itemToRemove);
           }
