@@ -8,14 +8,14 @@ namespace Phx.Components.Data.PatternData;
 /// </summary>
 public static class UnionKeyOrIdConverter
 {
-    public static UnionKeKeyOrId ConvertPatternElementKeyOrId(UnionKeyOrId patternElementKeyOrId)
+    public static UnionKeKeyOrId ConvertPatternElementKeyOrId(this UnionKeyOrId patternElementKeyOrId)
     {
         return patternElementKeyOrId.IsKey
                    ? new UnionKeKeyOrId(patternElementKeyOrId.Key)
                    : new UnionKeKeyOrId(patternElementKeyOrId.Id);
     }
 
-    public static UnionKeyOrId ConvertKeKeyOrIdToPatternElementKeyOrId(UnionKeKeyOrId keKeyOrId)
+    public static UnionKeyOrId ConvertKeKeyOrIdToPatternElementKeyOrId(this UnionKeKeyOrId keKeyOrId)
     {
         return keKeyOrId.IsKey
                    ? new UnionKeyOrId(keKeyOrId.Key)

@@ -64,15 +64,15 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
             KnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(shapeCollectionViewModel.PatternProjectDataViewModel);
             KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowPatternElements = true;
             KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowEmptyEntry = true;
-            // Only plating, tolerance plating and tolerance elements can be chosen, along with
-            // pattern elements and an empty entry.
-            KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Plating, ModuleTypes.TolerancePlating, ModuleTypes.Tolerance };
+            // Only pattern elements and an empty entry can be chosen (the plating and tolerance
+            // element types it allowed are another version's).
+            KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Plating, ModuleTypes.TolerancePlating, ModuleTypes.Tolerance (no such module types here) */ };
             KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowChangeDirectoryEntry = true;
             KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowDataBaseFolder = true;
             // The folder depends on the project kind: both knitwear kinds use the knitwear mark
             // folder.
-            if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitwearWithOptions ||
-                ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithoutOptions)
+            if (false /* other version: ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitwearWithOptions ||
+                ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithoutOptions (no such project kinds here) */)
             {
                 KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.ShapeMarkKwFolderId;
             }
@@ -320,7 +320,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
         {
             // With no mark selected the position reads as EndMark, so the view shows the end
             // option rather than an empty choice.
-            get => TableItemShapeMarkViewModel?.PositionAtShapeLine ?? ShapeMarkLinePos.EndMark;
+            get => TableItemShapeMarkViewModel?.PositionAtShapeLine ?? ShapeMarkLinePos.AtEndPosition;
 
             set
             {
@@ -359,12 +359,12 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
         /// <summary>
         /// Gets the shape mark start position view model.
         /// </summary>
-        public IShapeMarkLinePosItemViewModel ShapeMarkStartPositionViewModel => ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.StartMark);
+        public IShapeMarkLinePosItemViewModel ShapeMarkStartPositionViewModel => ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.AtStartPosition);
 
         /// <summary>
         /// Gets the shape mark end position view model.
         /// </summary>
-        public IShapeMarkLinePosItemViewModel ShapeMarkEndPositionViewModel => ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.EndMark);
+        public IShapeMarkLinePosItemViewModel ShapeMarkEndPositionViewModel => ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.AtEndPosition);
 
         /// <summary>
         /// Gets the associated TableItemShapeMarkViewModel.
@@ -407,8 +407,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
                         // The folder is set again here, not only in the constructor, because the
                         // project kind is read each time a mark is selected and the combo box must
                         // browse the matching folder before the key is applied.
-                        if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitwearWithOptions ||
-                           ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithoutOptions)
+                        if (false /* other version: ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitwearWithOptions ||
+                           ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithoutOptions (no such project kinds here) */)
                         {
                             KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.ShapeMarkKwFolderId;
                         }
@@ -448,7 +448,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
                 string result;
                 // The title starts with the kind of mark, then appends size name, fabric piece and
                 // side, e.g. "<line title> <size> - <piece> - <left/right>".
-                result = (TableItemShapeMarkViewModel?.ShapeMarkKind == ShapeMarkKind.ShapeLineSingleShape
+                result = (TableItemShapeMarkViewModel?.ShapeMarkKind == ShapeMarkKind.LineDependend
                     ? Translation["Toolwindow_Title_LineMarkingProperties"]
                     : Translation["Toolwindow_Title_ShapeMarkPointProperties"]) + " ";
                 if (ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel != null)
@@ -604,7 +604,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
         /// </summary>
         private void OnFabricPieceViewModelChanged(object sender, System.EventArgs<TableItemRefFabricPieceProperties> e)
         {
-            if (e.Argument == TableItemRefFabricPieceProperties.Title)
+            if (e.Argument == TableItemRefFabricPieceProperties.Name)
             {
                 OnTitleChanged();
             }
@@ -635,12 +635,12 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
                     break;
                 // The X and Y stitch offsets are raised together for a Y change, since the
                 // business update may move both.
-                case TableItemRefShapeMarkProperties.OffsetYInStitchesAtShapeLine:
+                case TableItemRefShapeMarkProperties.OffsetInStitchesAtShapeLine:
                     OnPropertyChanged(() => OffsetYInStitchesAtShapeLine);
                     OnPropertyChanged(() => OffsetXInStitchesAtShapeLine);
                     break;
                 // Likewise the unit offsets are raised as a pair.
-                case TableItemRefShapeMarkProperties.OffsetYInUnitAtShapeLine:
+                case TableItemRefShapeMarkProperties.OffsetInUnitAtShapeLine:
                     OnPropertyChanged(() => OffsetYInUnitAtShapeLine);
                     OnPropertyChanged(() => OffsetXInUnitAtShapeLine);
                     break;
@@ -793,7 +793,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
             {
                 // Only KnitWearWithOptions gets the knitwear help topic; every other kind opens
                 // the general topic.
-                if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithOptions)
+                if (false /* other version: ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWearWithOptions (no such project kind here) */)
                 {
                     ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.Calculating_ShapeKW__ShapeEditor__ShapeMarkPointProperties));
                 }
@@ -929,7 +929,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
                 // Only string data is accepted; other formats under this name are ignored.
                 if (Clipboard.GetData("PatternElement") is string data)
                 {
-                    var xmlData = XElement.Parse(data);
+                    var xmlData = YElement.Parse(data);
                     IPatternElementData newPatternElement = DependencyInjectionFactory.GetInstance<IPatternElementData>();
                     // A failed load shows an error and leaves the mark unchanged.
                     if (!newPatternElement.PatternProject.Load(xmlData))
@@ -951,7 +951,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
                         DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizePatternElement(
                                                 newCopiedPatternElement,
                                                 ShapeCollectionViewModel.PatternProjectDataViewModel.PatternElementCollectionViewModel.PatternElementCollection,
-                                                out var tmpCopy, canAdd: true);
+                                                out var tmpCopy, addToCollection: true);
 
                         this.TableItemShapeMarkViewModel.PatternElement = (UnionKeyOrId)tmpCopy.Key;
                     }
