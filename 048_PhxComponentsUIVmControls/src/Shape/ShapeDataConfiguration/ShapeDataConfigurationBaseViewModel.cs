@@ -1,6 +1,7 @@
 using Phx.Components.Business;
 using Phx.Components.Common.Helpers;
 using Phx.Components.Data;
+using Phx.Components.Data.Language;
 using Phx.Components.Data.PatternData.Grading;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
@@ -314,10 +315,10 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeDataConfiguration
             {
                 if (!this.IsInputInCm)
                 {
-                    return this.Translation[TextId.OptionsDlgGradingControl_RadioButton_Inch].ToString();
+                    return this.Translation[LanguageIdentifiers.OptionsDlgGradingControl_RadioButton_Inch].ToString();
                 }
 
-                return this.Translation[TextId.OptionsDlgGradingControl_RadioButton_Cm].ToString();
+                return this.Translation[LanguageIdentifiers.OptionsDlgGradingControl_RadioButton_Cm].ToString();
             }
         }
 
@@ -361,8 +362,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeDataConfiguration
             {
                 // KwAutomats and KnitWeave both count as knit-weave here; GksControlTypePattern
                 // uses the same pair.
-                return ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwAutomats ||
-                       ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWeave;
+                return false /* other version: ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwAutomats ||
+                       ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnitWeave (no such project kinds here) */;
             }
         }
 
@@ -392,7 +393,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeDataConfiguration
             {
                 // A unit change affects every unit-dependent property, so all of them are
                 // re-raised; other members of the enumeration are ignored.
-                case GradingPropertiesDataProperties.InputUnit:
+                case GradingPropertiesDataProperties.UserInputUnit:
                     this.OnPropertyChanged(() => this.DecimalPlacesInputUnit);
                     this.OnPropertyChanged(() => this.IsInputInCm);
                     this.OnPropertyChanged(() => this.StitchDensity);
@@ -405,7 +406,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeDataConfiguration
                 case GradingPropertiesDataProperties.IsHandKnittingMethod:
                     this.OnPropertyChanged(() => this.IsHandKnittingMethod);
                     break;
-                case GradingPropertiesDataProperties.FirstWideningAfterStartStepping:
+                case GradingPropertiesDataProperties.FirstWideningAfterStartSteppingLogic:
                     this.OnPropertyChanged(() => this.FirstWideningAfterStartSteppingLogic);
                     break;
             }

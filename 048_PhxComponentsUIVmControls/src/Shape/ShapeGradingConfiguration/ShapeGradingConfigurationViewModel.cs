@@ -60,7 +60,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 					case DeviationMeasuringUnitMonitoring.Percent:
 						return 0;
 
-					case DeviationMeasuringUnitMonitoring.Length:
+					case DeviationMeasuringUnitMonitoring.Linear:
 						return this.IsInputInCm ? 1 : 2;
 
 					default:
@@ -123,7 +123,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 
 								// Percent limits have no unit, so only length monitoring needs
 								// converting.
-								if (this.GradingPropertiesDataViewModel.DeviationMeasuringUnitMonitoring == DeviationMeasuringUnitMonitoring.Length)
+								if (this.GradingPropertiesDataViewModel.DeviationMeasuringUnitMonitoring == DeviationMeasuringUnitMonitoring.Linear)
 								{
 									if (value)
 									{
@@ -239,7 +239,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 					case DeviationMeasuringUnitMonitoring.Percent:
 						return 50;
 
-					case DeviationMeasuringUnitMonitoring.Length:
+					case DeviationMeasuringUnitMonitoring.Linear:
 						return this.IsInputInCm ? 10 : 3.94;
 
 					default:
@@ -260,7 +260,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 					case DeviationMeasuringUnitMonitoring.Percent:
 						return 1;
 
-					case DeviationMeasuringUnitMonitoring.Length:
+					case DeviationMeasuringUnitMonitoring.Linear:
 						return this.IsInputInCm ? 0.5 : 0.12;
 
 					default:
@@ -278,7 +278,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 					case DeviationMeasuringUnitMonitoring.Percent:
 						return 1;
 
-					case DeviationMeasuringUnitMonitoring.Length:
+					case DeviationMeasuringUnitMonitoring.Linear:
 						return this.IsInputInCm ? 0.1m : 0.01m;
 
 					default:
@@ -369,7 +369,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 
 					break;
 
-				case GradingPropertiesDataProperties.StitchDensity:
+				case GradingPropertiesDataProperties.StitchDensityTo:
 					this.OnPropertyChanged(() => this.StitchDensity);
 					break;
 

@@ -45,19 +45,19 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDefaults
             // the same flag goes to every selector.
             var isUsedInProjectEdit = !gradingPropertiesDataViewModel.GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.IsTemporary;
             KnittingActionComboBoxNarrowingViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxNarrowingViewModel, true, ConstantId.NarrowingKwVisibleRootFolderId, OnNarrowingSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.KnittingElementKwNarrowing, ModuleTypes.KnittingElementRootFolder }, isUsedInProjectEdit);
+            InitKnittingElementSelector(KnittingActionComboBoxNarrowingViewModel, true, ConstantId.NarrowingKwVisibleRootFolderId, OnNarrowingSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.NarrowingFormModule /* , ModuleTypes.KnittingElementRootFolder (other version) */ }, isUsedInProjectEdit);
             KnittingActionComboBoxMultiStepNarrowingViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxMultiStepNarrowingViewModel, true, ConstantId.MultiStepNarrowingKwFolderId, OnMultiStepNarrowingSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.KnittingElementKwNarrowingMultiStep, ModuleTypes.KnittingElementRootFolder }, isUsedInProjectEdit);
+            InitKnittingElementSelector(KnittingActionComboBoxMultiStepNarrowingViewModel, true, ConstantId.MultiStepNarrowingKwFolderId, OnMultiStepNarrowingSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.MultiNarrowingFormModule /* , ModuleTypes.KnittingElementRootFolder (other version) */ }, isUsedInProjectEdit);
             KnittingActionComboBoxWideningViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxWideningViewModel, true, ConstantId.WideningKwVisibleRootFolderId, OnWideningSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.KnittingElementKwWidening, ModuleTypes.KnittingElementRootFolder }, isUsedInProjectEdit);
+            InitKnittingElementSelector(KnittingActionComboBoxWideningViewModel, true, ConstantId.WideningKwVisibleRootFolderId, OnWideningSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.WideningFormModule /* , ModuleTypes.KnittingElementRootFolder (other version) */ }, isUsedInProjectEdit);
             KnittingActionComboBoxMultiStepWideningViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
             // Multi-step widening opens in the same start folder as multi-step narrowing; it has
             // no folder of its own here.
-            InitKnittingElementSelector(KnittingActionComboBoxMultiStepWideningViewModel, true, ConstantId.MultiStepNarrowingKwFolderId, OnMultiStepWideningSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.KnittingElementKwWideningMultiStep, ModuleTypes.KnittingElementRootFolder }, isUsedInProjectEdit);
+            InitKnittingElementSelector(KnittingActionComboBoxMultiStepWideningViewModel, true, ConstantId.MultiStepNarrowingKwFolderId, OnMultiStepWideningSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.MultiWideningFormModule /* , ModuleTypes.KnittingElementRootFolder (other version) */ }, isUsedInProjectEdit);
             KnittingActionComboBoxFadeOutViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel) { KnittingActionSelectorHelper = { ShowPatternElements = true } };
             // Fade-out is the only selector that allows both knitting elements and pattern
             // elements, so its handler must tell the two kinds apart.
-            InitKnittingElementSelector(KnittingActionComboBoxFadeOutViewModel, true, ConstantId.FadeOutKwFolderId, OnFadeOutSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.KnittingElementInvalid, ModuleTypes.KnittingElementRootFolder, ModuleTypes.PatternElement }, isUsedInProjectEdit);
+            InitKnittingElementSelector(KnittingActionComboBoxFadeOutViewModel, true, ConstantId.FadeOutKwFolderId, OnFadeOutSelectedKeChanged, new List<ModuleTypes>() { /* other version: ModuleTypes.KnittingElementInvalid, ModuleTypes.KnittingElementRootFolder (no such module types here), */ ModuleTypes.PatternElement }, isUsedInProjectEdit);
             // Set again after InitKnittingElementSelector so the helper still shows pattern
             // elements once the selector is configured.
             KnittingActionComboBoxFadeOutViewModel.KnittingActionSelectorHelper.ShowPatternElements = true;

@@ -409,8 +409,8 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// A new filtered collection is built on every read, leaving out the two knee looks; the multi
-    /// step list below keeps all looks.
+    /// A new filtered collection is built on every read (the two knee looks it left out are another
+    /// version's; none is left out here); the multi step list below keeps all looks.
     /// </summary>
     public ReadOnlyObservableCollection<IShapeNarrowingLookItemViewModel> ShapeNarrowingLookItems =>
     new ReadOnlyObservableCollection<IShapeNarrowingLookItemViewModel>(
@@ -418,8 +418,8 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
         ViewModelFactory.ViewModel.Factory
             .GetShapeNarrowingLookViewModel()
             .Items
-            .Where(x => x.Value != ShapeNarrowingLook.Knee3Stripes
-                     && x.Value != ShapeNarrowingLook.Knee2Stripes)));
+            .Where(x => true /* other version: x.Value != ShapeNarrowingLook.Knee3Stripes
+                     && x.Value != ShapeNarrowingLook.Knee2Stripes (no knee looks here) */)));
 
     public ReadOnlyObservableCollection<IShapeNarrowingLookItemViewModel> ShapeMultiStepNarrowingLookItems => ViewModelFactory.ViewModel.Factory.GetShapeNarrowingLookViewModel().Items;
 
@@ -470,7 +470,7 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
         {
             // The bind off case is skipped while its combo box is still null; the other combo box
             // cases assume theirs are already set.
-            case DefaultShapeLineValueProperties.BindOffKnitElementKeyOrId when KnittingActionComboBoxBindOffViewModel is not null:
+            case DefaultShapeLineValueProperties.BindOffKnittingElement when KnittingActionComboBoxBindOffViewModel is not null:
                 UpdateKeHelper(KnittingActionComboBoxBindOffViewModel, DefaultShapeLineValuesViewModel.BindOffKnittingElement);
                 break;
 
@@ -482,15 +482,15 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
                 OnPropertyChanged(() => FadeOutJacquardWidth);
                 break;
 
-            case DefaultShapeLineValueProperties.FadeOutFillingKeyOrId:
+            case DefaultShapeLineValueProperties.FadeOutFillingKnittingElementKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxFadeOutViewModel, DefaultShapeLineValuesViewModel.FadeOutFillingUnionKeyOrId);
                 break;
 
-            case DefaultShapeLineValueProperties.FadeOutJacquardFillingKeyOrId:
+            case DefaultShapeLineValueProperties.FadeOutJacquardFillingKnittingElementKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxFadeOutJacquardViewModel, DefaultShapeLineValuesViewModel.JacquardFillingUnionKeyOrId);
                 break;
 
-            case DefaultShapeLineValueProperties.NarrowingLook:
+            case DefaultShapeLineValueProperties.NarrowingShapeNarrowingLook:
                 OnPropertyChanged(() => NarrowingShapeNarrowingLook);
                 break;
 
@@ -498,7 +498,7 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
                 OnPropertyChanged(() => NarrowingWidth);
                 break;
 
-            case DefaultShapeLineValueProperties.NarrowingFillingKeyOrId:
+            case DefaultShapeLineValueProperties.NarrowingFillingUnionKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxNarrowingViewModel, DefaultShapeLineValuesViewModel.NarrowingFillingUnionKeyOrId);
                 break;
 
@@ -506,18 +506,18 @@ public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
                 OnPropertyChanged(() => WideningWidth);
                 break;
 
-            case DefaultShapeLineValueProperties.WideningFillingKeyOrId:
+            case DefaultShapeLineValueProperties.WideningFillingUnionKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxWideningViewModel, DefaultShapeLineValuesViewModel.WideningFillingUnionKeyOrId);
                 break;
 
-            case DefaultShapeLineValueProperties.MultiStepNarrowingFillingKeyOrId:
+            case DefaultShapeLineValueProperties.MultiStepNarrowingFillingUnionKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxMultiStepNarrowingViewModel, DefaultShapeLineValuesViewModel.MultiStepNarrowingFillingUnionKeyOrId);
                 // The overlap width choices depend on the multi step narrowing action, so the list
                 // is re-read whenever that action changes.
                 OnPropertyChanged(() => ShapeOverlapWidthNarrowingItems);
                 break;
 
-            case DefaultShapeLineValueProperties.MultiStepWideningFillingKeyOrId:
+            case DefaultShapeLineValueProperties.MultiStepWideningFillingUnionKeyOrId:
                 UpdateKeHelper(KnittingActionComboBoxMultiStepWideningViewModel, DefaultShapeLineValuesViewModel.MultiStepWideningFillingUnionKeyOrId);
                 break;
 

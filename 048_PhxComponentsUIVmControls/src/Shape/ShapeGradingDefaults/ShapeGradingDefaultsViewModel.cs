@@ -1,5 +1,6 @@
 using Phx.Components.Core.Data;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.ComboBox;
@@ -23,28 +24,28 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDefaults {
             var isProjectTemporary = gradingPropertiesDataViewModel.GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.IsTemporary;
 
             KnittingActionComboBoxNarrowingViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxNarrowingViewModel, true, ConstantId.NarrowingFolderId, OnNarrowingSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.NarrowingKnittingElement, ModuleTypes.Undefined}, !isProjectTemporary, ConstantId.NarrowingKwVisibleRootFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxNarrowingViewModel, true, ConstantId.NarrowingFolderId, OnNarrowingSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.NarrowingFormModule, ModuleTypes.Undefined}, !isProjectTemporary, ConstantId.NarrowingKwVisibleRootFolderId);
             KnittingActionComboBoxMultiStepNarrowingViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxMultiStepNarrowingViewModel, true, ConstantId.MultiStepNarrowingFolderId, OnMultiStepNarrowingSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.MultiStepNarrowingKnittingElement, ModuleTypes.Undefined }, !isProjectTemporary,ConstantId.MultiStepNarrowingKwFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxMultiStepNarrowingViewModel, true, ConstantId.MultiStepNarrowingFolderId, OnMultiStepNarrowingSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.MultiNarrowingFormModule, ModuleTypes.Undefined }, !isProjectTemporary,ConstantId.MultiStepNarrowingKwFolderId);
             KnittingActionComboBoxWideningViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            InitKnittingElementSelector(KnittingActionComboBoxWideningViewModel, true, ConstantId.WideningFolderId, OnWideningSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.WideningKnittingElement, ModuleTypes.Undefined }, !isProjectTemporary, ConstantId.WideningKwVisibleRootFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxWideningViewModel, true, ConstantId.WideningFolderId, OnWideningSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.WideningFormModule, ModuleTypes.Undefined }, !isProjectTemporary, ConstantId.WideningKwVisibleRootFolderId);
             KnittingActionComboBoxMultiStepWideningViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
             // Multi-step widening passes no KW folder, so it opens in MultiStepWideningFolderId
             // even for Prep or LinkToNextPatternProject projects.
-            InitKnittingElementSelector(KnittingActionComboBoxMultiStepWideningViewModel, true, ConstantId.MultiStepWideningFolderId, OnMultiStepWideningSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.MultiStepWideningKnittingElement, ModuleTypes.Undefined }, !isProjectTemporary);
+            InitKnittingElementSelector(KnittingActionComboBoxMultiStepWideningViewModel, true, ConstantId.MultiStepWideningFolderId, OnMultiStepWideningSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.MultiWideningFormModule, ModuleTypes.Undefined }, !isProjectTemporary);
             KnittingActionComboBoxFadeOutViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel) {
                 KnittingActionSelectorHelper = {ShowPatternElements = true}
             };
             // Fade-out also accepts graphic pattern modules or clad items, so its selector shows
             // pattern elements and its handler must tell the two selection kinds apart.
-            InitKnittingElementSelector(KnittingActionComboBoxFadeOutViewModel, true, ConstantId.FadeOutFolderId, OnFadeOutSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.FadeOutKnittingElement, ModuleTypes.Undefined,ModuleTypes.GraphicPatternModuleOrCladItem }, !isProjectTemporary,ConstantId.FadeOutKwFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxFadeOutViewModel, true, ConstantId.FadeOutFolderId, OnFadeOutSelectedKeChanged, new List<ModuleTypes> { /* other version: ModuleTypes.FadeOutKnittingElement (no such module type here), */ ModuleTypes.Undefined /* ,ModuleTypes.GraphicPatternModuleOrCladItem (other version) */ }, !isProjectTemporary,ConstantId.FadeOutKwFolderId);
             KnittingActionComboBoxFadeOutViewModel.KnittingActionSelectorHelper.ShowPatternElements = true;
             KnittingActionComboBoxFadeOutJacquardViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
             // Fade-out jacquard leaves out ModuleTypes.Undefined, unlike the other selectors, so
             // only graphic pattern modules or clad items can be picked.
-            InitKnittingElementSelector(KnittingActionComboBoxFadeOutJacquardViewModel, true, ConstantId.FadeOutJacquardFolderId, OnFadeOutJacquardSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.GraphicPatternModuleOrCladItem }, !isProjectTemporary,ConstantId.FadeOutJacquardKwFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxFadeOutJacquardViewModel, true, ConstantId.FadeOutJacquardFolderId, OnFadeOutJacquardSelectedKeChanged, new List<ModuleTypes> { /* other version: ModuleTypes.GraphicPatternModuleOrCladItem (no such module type here) */ }, !isProjectTemporary,ConstantId.FadeOutJacquardKwFolderId);
             KnittingActionComboBoxBindOffViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);  
-            InitKnittingElementSelector(KnittingActionComboBoxBindOffViewModel, true, ConstantId.BindOffFolderId, OnBindOffSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.BindOffKnittingElement,ModuleTypes.Undefined }, !isProjectTemporary,ConstantId.BindOffKwVisibleRootFolderId);
+            InitKnittingElementSelector(KnittingActionComboBoxBindOffViewModel, true, ConstantId.BindOffFolderId, OnBindOffSelectedKeChanged, new List<ModuleTypes> { ModuleTypes.BindOffFormModule,ModuleTypes.Undefined }, !isProjectTemporary,ConstantId.BindOffKwVisibleRootFolderId);
             // Runs after every selector is wired, so the stored defaults load into the combo
             // boxes; SetKeyOrId is called with its last argument false there.
             UpdateKnittingElementHelper();
@@ -98,7 +99,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDefaults {
                                                         Guid? defaultKwFolder = null) {
             // Prep and LinkToNextPatternProject projects are treated alike here; both open in the
             // KW folder when a KW folder is given.
-            var isPrep = knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Prep || knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.LinkToNextPatternProject;
+            var isPrep = false /* other version: knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Prep || knittingActionComboBoxViewModel.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.LinkToNextPatternProject (no such project kinds here) */;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.AllowedKnittingElementTypes = allowedKnittingElementTypes;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowChangeDirectoryEntry = showChangeDirectory;
             knittingActionComboBoxViewModel.KnittingActionSelectorHelper.ShowEmptyEntry = false;

@@ -6,6 +6,12 @@ namespace Phx.Components.Data.PatternData.Grading
     public enum DeviationMeasuringUnitMonitoring
     {
         Stitches,
-        Linear
+        Linear,
+
+        /// <summary>
+        /// The deviation limit as a percentage of the measure (the grading configuration panel
+        /// offers 1 to 50 percent, whole numbers, and converts nothing on a unit change).
+        /// </summary>
+        Percent
     }
 }

@@ -17,7 +17,7 @@ public class ShapeConfigurationPageViewModel : SectionViewModelBase
         // For the ViKiss and Normally project kinds, only the Kw shape view model is created. For
         // all other kinds, only the plain one is created. The one not created stays null, so
         // bindings must follow IsKw.
-        this.IsKw = PatternProject.ProjectKind == PatternProjectKind.ViKiss || PatternProject.ProjectKind == PatternProjectKind.Normally;
+        this.IsKw = false /* other version: PatternProject.ProjectKind == PatternProjectKind.ViKiss || PatternProject.ProjectKind == PatternProjectKind.Normally (no such project kinds here) */;
         if (!this.IsKw)
         {
             this.ShapeDataConfigurationViewModel = new ShapeDataConfigurationViewModel(this.PatternCollectionViewModel.PatternProjectDataViewModel.ShapeCollectionViewModel);
