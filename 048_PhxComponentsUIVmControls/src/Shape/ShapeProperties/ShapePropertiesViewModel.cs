@@ -101,7 +101,7 @@ public class ShapePropertiesViewModel : ViewModelBase, IHotkeyInformationPaneVie
     /// <summary>
     /// Gets a value indicating whether the shape collection is of a Kw-project.
     /// </summary>
-    public bool IsKw => this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Kw || this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwStud;
+    public bool IsKw => this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw || false /* other version: this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwStud (no such project kind here) */;
 
     /// <summary>
     ///  Gets the name of the Fabric type.
@@ -192,7 +192,7 @@ public class ShapePropertiesViewModel : ViewModelBase, IHotkeyInformationPaneVie
             }
             catch (NotSupportedException)
             {
-                EventAggregator.Publish(new MessageBoxMessage { Title = this.Translation["NotSupportedImageFormatImageImportMessage"].ToString(), Text = this.Translation["ImageImport_MessageBoxText_NotSupportedImageFormat"].ToString(), Image = MessageBoxMessageImage.Warning }, memberName: nameof(this.OnThumbnailBrowse));
+                EventAggregator.Publish(new MessageBoxMessage { Title = this.Translation["NotSupportedImageFormatImageImportMessage"].ToString(), Text = this.Translation["ImageImport_MessageBoxText_NotSupportedImageFormat"].ToString(), Image = MessageBoxMessageImage.Warning }, propertyName: nameof(this.OnThumbnailBrowse));
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Grading;
 using Phx.Components.Data.PatternData.Knitting;
 using Phx.Components.Data.PatternData.KnittingElements;
