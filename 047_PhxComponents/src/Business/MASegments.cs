@@ -147,7 +147,7 @@ namespace Phx.Components.Business
       if ( segmentUnderCursor == null ) // in case of empty area left from ma
         return false;
 
-      moduleArrangement.StateData.RemoveNeedles( segmentUnderCursor.StartPosition, segmentUnderCursor.Count, suppressEvent: false );
+      moduleArrangement.StateData.RemoveNeedles( segmentUnderCursor.StartPosition, segmentUnderCursor.Count /* suppressEvent: false - other version: no event option here */ );
       // Removing needles shifts the columns, so the segments are rebuilt from the changed
       // arrangement.
       Init( moduleArrangement );
@@ -175,7 +175,7 @@ namespace Phx.Components.Business
       int offset = 0;
       foreach ( var segment in list )
       {
-        moduleArrangement.StateData.RemoveNeedles( segment.StartPosition, segment.Count, suppressEvent: false );
+        moduleArrangement.StateData.RemoveNeedles( segment.StartPosition, segment.Count /* suppressEvent: false - other version: no event option here */ );
 
         // Only segments ending before the original column shift it; with segments of width 3 and 2
         // before it, it moves left by 5.
@@ -267,7 +267,7 @@ namespace Phx.Components.Business
 
       for ( int designRowIndex = 0; designRowIndex < ke.StateData.NrOfDesignRows; designRowIndex++ )
       {
-        iKaCU.InsertStructureModulToArr( ke.Key.Key, ke, designRowIndex, startColumn );
+        iKaCU.InsertStructureModulToArr( ke.Key.Key, ke, designRowIndex, startColumn, true, true ); // colour alignment, as segment: as KACreate inserts into a module arrangement
 
         // A start of -1 stays unchanged for every design row; otherwise each row is placed one
         // module width further right.
@@ -292,7 +292,7 @@ namespace Phx.Components.Business
       }
 
 
-      var keTiles = iKaCU.GetKeTiles( keElementData, iKaSearchData );
+      var keTiles = iKaCU.GetKeTiles( keElementData, iKaSearchData, null );
 
       if ( !keTiles.Any() )
       {
@@ -416,8 +416,8 @@ namespace Phx.Components.Business
                        .Key is { } key
                       && new KeKey16(
                               key,
-                              knittingTechnology: default,
-                              mirrorKind: default ) is var keKey
+                              technology: default,
+                              mirror: default ) is var keKey
                       && !a.IsDefault( ControlDataKind.MA )
                       && ma.Key.Key == keKey.Key ) )
           .ToList();
