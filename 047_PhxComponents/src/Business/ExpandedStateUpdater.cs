@@ -102,7 +102,7 @@ namespace Phx.Components.Business
 
             foreach (var pendingForm in singlePattern.PendingForms)
             {
-                service.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.Weft);
+                service.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne /* Weft: the parameter is is1x1Technic */);
 
                 pendingForm.Changed += OnPendingFormChanged;
                 pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged += OnTableItemFabricPieceChanged;
@@ -181,7 +181,7 @@ namespace Phx.Components.Business
                         pendingForm.Changed -= OnPendingFormChanged;
                         pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged -= OnTableItemFabricPieceChanged;
 
-                        service.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.Weft);
+                        service.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne /* Weft: the parameter is is1x1Technic */);
                     }
 
                     singlePattern.PatternProject.ModuleCollection.CollectionChanged -= OnModuleCollectionChanged;
@@ -257,7 +257,7 @@ namespace Phx.Components.Business
 
         /// <summary>
         /// Builds a fresh processing instance for each update, loaded with the update workflow that
-        /// matches the project kind: the "-kw" file for weft projects and the plain file otherwise.
+        /// matches the project kind: the "-kw" file for Kw projects and the plain file otherwise.
         /// </summary>
         private static ITechnicalProcessing CreateTechnicalProcessing(ISinglePatternData singlePattern)
         {
@@ -274,7 +274,7 @@ namespace Phx.Components.Business
             {
                 scripting.SinglePattern = singlePattern;
 
-                if (scripting.PatternData.ProjectKind == PatternProject.PatternProjectKind.Weft)
+                if (scripting.PatternData.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw /* Weft: the Kw project, whose workflows are the "-kw" files (as TechnicService) */)
                 {
                     scripting.LoadWorkflow($"{ApplicationSettings.Directories.TechnicalWorkflowDirectory}Update-kw.xml");
                 }
@@ -426,10 +426,10 @@ namespace Phx.Components.Business
             var singlePatternData = (Data.PatternData.Config.ISinglePatternConfigurationData)sender;
             var property = e.Argument;
             {
-                // Only a contiguous range of quality settings, plus setting values 149 to 158,
-                // triggers a recalculation. This handler has no isHandleEvents check.
-                if ((property >= Data.PatternData.Config.ConfigurationProperties.QualityMaxNumberOfLongStitches &&
-                     property <= Data.PatternData.Config.ConfigurationProperties.QualityAutoNotification) ||
+                // Setting values 149 to 158 trigger a recalculation (the other version's quality
+                // settings range is none here). This handler has no isHandleEvents check.
+                if (false /* property from Data.PatternData.Config.ConfigurationProperties.QualityMaxNumberOfLongStitches
+                     to QualityAutoNotification: other version, no such settings here */ ||
                     ((int)property >= 149 && (int)property <= 158))
                 {
                     EnqueInitialUpdate(singlePatternData.SinglePattern);
@@ -457,7 +457,7 @@ namespace Phx.Components.Business
                     // those forms get one more subscription on each collection change.
                     foreach (var pendingForm in singlePattern.PendingForms)
                     {
-                        service.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.Weft);
+                        service.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne /* Weft: the parameter is is1x1Technic */);
 
                         pendingForm.Changed += OnPendingFormChanged;
                         pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged += OnTableItemFabricPieceChanged;
@@ -574,11 +574,11 @@ namespace Phx.Components.Business
                         return;
                     }
 
-                    // Needle-data changes count only if at least one changed kind is neither
-                    // SV_PartOfARow nor YarnSelection.
+                    // Any needle-data change counts (the kinds the other version left out,
+                    // SV_PartOfARow and YarnSelection, are none here).
                     if ((message & StateDataChangedMessage.ChangeKind.NeedleDataChanged) == StateDataChangedMessage.ChangeKind.NeedleDataChanged &&
                         e.Argument.ChangedNeedleData.Any(needleDataKind =>
-                            (ulong)needleDataKind != (ulong)NeedleDataKind.SV_PartOfARow && (ulong)needleDataKind != (ulong)NeedleDataKind.YarnSelection))
+                            true /* (ulong)needleDataKind != (ulong)NeedleDataKind.SV_PartOfARow && (ulong)needleDataKind != (ulong)NeedleDataKind.YarnSelection: other version, no such kinds here */))
                     {
                         EnqueInitialUpdate(singlePattern);
                         return;

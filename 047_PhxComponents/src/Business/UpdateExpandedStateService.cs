@@ -57,7 +57,7 @@ namespace Phx.Components.Business
                 technicalProcessing.SinglePattern = singlePattern;
                 // KW config projects load a different update workflow file from the same
                 // directory.
-                if (technicalProcessing.PatternData.ProjectKind == PatternData.PatternProject.PatternProjectKind.PatternProjectConfigKW)
+                if (technicalProcessing.PatternData.ProjectKind == PatternData.PatternProject.PatternProjectKind.PatternKw /* PatternProjectConfigKW: the Kw project, whose workflows are the "-kw" files (as TechnicService) */)
                 {
                     technicalProcessing.LoadWorkflow(Infrastructure.ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Update-kw.xml");
                 }

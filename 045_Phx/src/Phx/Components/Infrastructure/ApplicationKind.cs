@@ -39,5 +39,11 @@ namespace Phx.Components.Infrastructure
         /// not part of this version, so no run has this kind.
         /// </summary>
         BoardPattern,
+
+        /// <summary>
+        /// The assembly automation run, which uses no event aggregator (ExpandedStateUpdater does
+        /// not subscribe in it). It is not part of this version, so no run has this kind.
+        /// </summary>
+        AssemblyAutomation,
     }
 }
