@@ -429,11 +429,11 @@ namespace Phx.Components.Business
                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
-                                    if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
+                                    if (fournisseur.Instruction == FournisseurInstructionKind.CAL /* ChangeFournisseurModel: the branch reads the CAL group and type, set only for CAL */)
                                     {
                                         IControlDataFournisseurRw fournisseurData =
                                             rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind
-                                                .FournisseurKinds)
+                                                .Fournisseur) /* FournisseurKinds: its typed read */
                                                 .GetWriteable();
                                         fournisseurData.IsTransparent = true;
                                         // The read value is treated as immutable. Changes take
@@ -459,11 +459,11 @@ namespace Phx.Components.Business
                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
-                                    if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
+                                    if (fournisseur.Instruction == FournisseurInstructionKind.CAL /* ChangeFournisseurModel: the branch reads the CAL group and type, set only for CAL */)
                                     {
                                         IControlDataFournisseurRw fournisseurData =
                                             rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind
-                                                .FournisseurKinds)
+                                                .Fournisseur) /* FournisseurKinds: its typed read */
                                                 .GetWriteable();
                                         fournisseurData.IsTransparent = true;
                                         rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
@@ -486,7 +486,7 @@ namespace Phx.Components.Business
                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
-                                    if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
+                                    if (fournisseur.Instruction == FournisseurInstructionKind.CAL /* ChangeFournisseurModel: the branch reads the CAL group and type, set only for CAL */)
                                     {
                                         // Only instructions that name a group above the serial
                                         // group count are rewritten. Their group becomes 0, and
@@ -498,7 +498,7 @@ namespace Phx.Components.Business
                                             {
                                                 IControlDataFournisseurRw fournisseurData =
                                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind
-                                                        .FournisseurKinds)
+                                                        .Fournisseur) /* FournisseurKinds: its typed read */
                                                         .GetWriteable();
                                                 // The type is taken from the original value without
                                                 // a check, so such a row is expected to carry a type
@@ -527,7 +527,7 @@ namespace Phx.Components.Business
                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
-                                    if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
+                                    if (fournisseur.Instruction == FournisseurInstructionKind.CAL /* ChangeFournisseurModel: the branch reads the CAL group and type, set only for CAL */)
                                     {
                                         if (fournisseur.CalFournisseurGroup.HasValue)
                                         {
@@ -536,7 +536,7 @@ namespace Phx.Components.Business
                                             {
                                                 IControlDataFournisseurRw fournisseurData =
                                                     rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind
-                                                        .FournisseurKinds)
+                                                        .Fournisseur) /* FournisseurKinds: its typed read */
                                                         .GetWriteable();
                                                 fournisseurData.SetCal(fournisseur.CalFournisseurType.Value, 0);
                                                 rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
@@ -832,7 +832,7 @@ namespace Phx.Components.Business
                                 rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                             if (fournisseur.Instruction.HasValue)
                             {
-                                if (fournisseur.Instruction == FournisseurInstructionKind.SfoisSwitch)
+                                if (fournisseur.Instruction == FournisseurInstructionKind.Key /* SfoisSwitch: the branch reads the key, set only for Key */)
                                 {
                                     if (fournisseur.Key.HasValue)
                                     {
@@ -1913,7 +1913,7 @@ namespace Phx.Components.Business
                     {
                         // Only switch instructions that carry a key count. A switch without a key
                         // is skipped.
-                        if (fournisseur.Instruction == FournisseurInstructionKind.SfoisSwitch)
+                        if (fournisseur.Instruction == FournisseurInstructionKind.Key /* SfoisSwitch: the branch reads the key, set only for Key */)
                         {
                             if (fournisseur.Key.HasValue)
                             {
