@@ -587,12 +587,12 @@ namespace Phx.Components.Technic {
             ITableItemRefPlatingColor tbtPtColor2 = TablePlatingColor[ptColorKey2];
             for (int i = 0; i < tbtPtColor1.NumberOfColors; ++i) {
                 var currentColorRef1 = tbtPtColor1.GetColorAndWeftYarnFlags(i);
-                Key16 matchColorKey = currentColorRef1.color;
-                WeftYarnFlags ycType1 = currentColorRef1.flags;
+                Key16 matchColorKey = currentColorRef1.colorKey;
+                WeftYarnFlags ycType1 = currentColorRef1.plattingDepth;
                 for (int j = 0; j < tbtPtColor2.NumberOfColors; ++j) {
                     var currentColorRef2 = tbtPtColor2.GetColorAndWeftYarnFlags(j);
-                    Key16 refColorKey = currentColorRef2.color;
-                    WeftYarnFlags ycType2 = currentColorRef2.flags;
+                    Key16 refColorKey = currentColorRef2.colorKey;
+                    WeftYarnFlags ycType2 = currentColorRef2.plattingDepth;
                     // Two members clash only when they have the same non-empty key and both carry
                     // non-zero flags. A member with zero flags is never compared.
                     if ((matchColorKey.Key != Key16.Empty.Key) && (matchColorKey.Key == refColorKey.Key) && ycType1 != 0 && ycType2 != 0) {

@@ -1645,7 +1645,7 @@ namespace Phx.Components.Technic
 
             PascalsTriangle pascalsTriangle = new PascalsTriangle(this.numPositions);
 
-            int numCombinations = pascalsTriangle.Choose_K_OutOf_N(numPositions, 1);
+            int numCombinations = (int)pascalsTriangle.Choose_K_OutOf_N(numPositions, 1);
 
             ValidSetDescription[] tmp = new ValidSetDescription[numCombinations];
 
@@ -1712,7 +1712,7 @@ namespace Phx.Components.Technic
 
             PascalsTriangle pascalsTriangle = new PascalsTriangle(this.numPositions);
 
-            int numCombinations = pascalsTriangle.Choose_K_OutOf_N(numPositions, 2);
+            int numCombinations = (int)pascalsTriangle.Choose_K_OutOf_N(numPositions, 2);
 
             ValidSetDescription[] tmp = new ValidSetDescription[numCombinations];
 
@@ -1892,7 +1892,7 @@ namespace Phx.Components.Technic
 
             PascalsTriangle pascalsTriangle = new PascalsTriangle(this.numPositions);
 
-            int numCombinations = pascalsTriangle.Choose_K_OutOf_N(numPositions, 4);
+            int numCombinations = (int)pascalsTriangle.Choose_K_OutOf_N(numPositions, 4);
 
             ValidSetDescription[] tmp = new ValidSetDescription[numCombinations];
 

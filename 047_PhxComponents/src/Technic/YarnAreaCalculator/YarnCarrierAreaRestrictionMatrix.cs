@@ -334,7 +334,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                 this.color = color;
                 numStiches = 0;
 
-                this.unaryRestriction = YarnAreaRestrictions.UnaryRes.Empty;
+                this.unaryRestriction = (YarnAreaRestrictions.UnaryRes)0 /* Empty */;
                 this.binaryRestrictions = new RestrictionNode[size];
                 for (int i = 0; i < size; ++i)
                     binaryRestrictions[i] = new RestrictionNode();
@@ -390,7 +390,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
             restrictionsPerStateAndAction = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierState.NumYarnCarrierStates][];
 
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideSame] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideSame][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideSame][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideSame][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.R3_AInnerOrOtherSideThanB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideSame][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -401,7 +401,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                 = YarnAreaRestrictions.BinaryRes.R3_AInnerOrOtherSideThanB;
 
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideOther] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideOther][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideOther][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideOther][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.R4_ASameSideAndOuterB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideOther][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -414,7 +414,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
             // If B is parked outside on the left, every knit-out of A requires A to be to the
             // right of B. OutsideRight below is the mirror case.
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideLeft] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideLeft][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideLeft][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideLeft][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.ArightB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideLeft][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -425,7 +425,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                 = YarnAreaRestrictions.BinaryRes.ArightB;
 
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideRight] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideRight][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideRight][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideRight][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.AleftB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.OutsideRight][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -439,7 +439,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
             // or right exit gives a plain order, and an exit to the same or the other side gives
             // an inner/outer rule.
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideSame] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.InsideSame][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.InsideSame][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideSame][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.R2_ASameSideAndInnerB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideSame][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -450,7 +450,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                 = YarnAreaRestrictions.BinaryRes.R1_AOuterOrOtherSideThanB;
 
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideOther] = new YarnAreaRestrictions.BinaryRes[(int)YarnCarrierKnitOutAction.NumYarnCarrierKnitOutActions];
-            restrictionsPerStateAndAction[(int)YarnCarrierState.InsideOther][(int)YarnCarrierKnitOutAction.None] = YarnAreaRestrictions.BinaryRes.Empty;
+            restrictionsPerStateAndAction[(int)YarnCarrierState.InsideOther][(int)YarnCarrierKnitOutAction.None] = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideOther][(int)YarnCarrierKnitOutAction.ToOutsideOther]
                 = YarnAreaRestrictions.BinaryRes.R2_ASameSideAndInnerB;
             restrictionsPerStateAndAction[(int)YarnCarrierState.InsideOther][(int)YarnCarrierKnitOutAction.ToOutsideLeft]
@@ -1132,10 +1132,10 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                         // order here.
                                         if (partnumber[thisYarnAreaCounter] > 0 && partnumber[outerLoopYarnAreaCounter] > 0 && partnumber[thisYarnAreaCounter] != partnumber[outerLoopYarnAreaCounter])
                                         {
-                                            restriction = YarnAreaRestrictions.BinaryRes.Empty;
+                                            restriction = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
                                         }
 
-                                        if (restriction != YarnAreaRestrictions.BinaryRes.Empty)
+                                        if (restriction != (YarnAreaRestrictions.BinaryRes)0 /* Empty */)
                                         {
                                             restrictionMatrix.AddRestriction(thisYarnAreaCounter, outerLoopYarnAreaCounter, restriction, ycAreaIgnoreMask);
 
@@ -1163,7 +1163,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                 (uint)(collisionSpan.RightColTimes2 / 2),
                                                                 (uint)yarnRow);
 
-                                                        var msg = new YCA_YarnCarrierCollisionFullPartRowMessage(colorName2, colorName1);
+                                                        var msg = new YCA_YarnCarrierCollisionFullPartRowMessage(colorName2, colorName1, null);
                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                         messagesSignatures.Add((thisYarnAreaCounter, outerLoopYarnAreaCounter, typeof(YCA_YarnCarrierCollisionFullPartRowMessage)));
@@ -1183,7 +1183,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                 (uint)(collisionSpan.RightColTimes2 / 2),
                                                                 (uint)yarnRow);
 
-                                                        var msg = new YCA_YarnCarrierCollisionDuringKnitOutMessage(colorName1, colorName2);
+                                                        var msg = new YCA_YarnCarrierCollisionDuringKnitOutMessage(colorName1, colorName2, null);
                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                         messagesSignatures.Add((thisYarnAreaCounter, outerLoopYarnAreaCounter, typeof(YCA_YarnCarrierCollisionDuringKnitOutMessage)));
@@ -1198,7 +1198,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                         // rules apply only within the same part.
                                         if (knitsLine[thisYarnAreaCounter])
                                         {
-                                            YarnAreaRestrictions.BinaryRes knitInRestriction = YarnAreaRestrictions.BinaryRes.Empty;
+                                            YarnAreaRestrictions.BinaryRes knitInRestriction = (YarnAreaRestrictions.BinaryRes)0 /* Empty */;
 
                                             if (states[outerLoopYarnAreaCounter] == YarnCarrierState.InsideSame ||
                                                 states[outerLoopYarnAreaCounter] == YarnCarrierState.InsideOther)
@@ -1233,7 +1233,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                 knitInRestriction = YarnAreaRestrictions.BinaryRes.R3_AInnerOrOtherSideThanB;
                                             }
 
-                                            if (knitInRestriction != YarnAreaRestrictions.BinaryRes.Empty)
+                                            if (knitInRestriction != (YarnAreaRestrictions.BinaryRes)0 /* Empty */)
                                             {
                                                 restrictionMatrix.AddRestriction(thisYarnAreaCounter, outerLoopYarnAreaCounter, knitInRestriction, ycAreaIgnoreMask);
 
@@ -1249,7 +1249,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                             Position<int> pinPosition = new Position<int>(
                                                                 collisionSpan.LeftColTimes2 / 2,
                                                                 yarnRow);
-                                                            EvidenceMessage msg = new YCA_YarnCarrierCollisionFullPartRowMessage(colorName2, colorName1);
+                                                            EvidenceMessage msg = new YCA_YarnCarrierCollisionFullPartRowMessage(colorName2, colorName1, null);
                                                             msg.Data.BackReferencePins.PinOffsets.Add((pinPosition.X, pinPosition.Y, null));
                                                             msg.Data.BackReferenceRectangles.Rectangles.Add(
                                                                  BackReferenceRectangle.ConstructWithStartAndEndPoint(
@@ -1271,7 +1271,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                 collisionSpan.LeftColTimes2 / 2,
                                                                 yarnRow);
                                                             EvidenceMessage msg =
-                                                                new YCA_YarnCarrierCollisionDuringKnitInMessage(colorName1, colorName2);
+                                                                new YCA_YarnCarrierCollisionDuringKnitInMessage(colorName1, colorName2, null);
                                                             msg.Data.BackReferencePins.PinOffsets.Add((pinPosition.X, pinPosition.Y, null));
                                                             msg.Data.BackReferenceRectangles.Rectangles.Add(
                                                                  BackReferenceRectangle.ConstructWithStartAndEndPoint(
@@ -1835,7 +1835,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                                (uint)yarnRow,
                                                                                (uint)(span.RightColTimes2 / 2),
                                                                                (uint)yarnRow);
-                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2);
+                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2, null);
                                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                                         messagesSignatures.Add((yarnAreaOfThisRow, yarnAreaOfLastSpan, typeof(YCA_YarnCarrierCollisionMessage)));
@@ -1859,7 +1859,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                                 (uint)yarnRow,
                                                                                 (uint)(span.RightColTimes2 / 2),
                                                                                 (uint)yarnRow);
-                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2);
+                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2, null);
                                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                                         messagesSignatures.Add((yarnAreaOfThisRow, yarnAreaOfLastSpan, typeof(YCA_YarnCarrierCollisionMessage)));
@@ -1889,7 +1889,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                                 (uint)(span.RightColTimes2 / 2),
                                                                                 (uint)yarnRow);
 
-                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2);
+                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2, null);
                                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                                         messagesSignatures.Add((yarnAreaOfThisRow, yarnAreaOfLastSpan, typeof(YCA_YarnCarrierCollisionMessage)));
@@ -1914,7 +1914,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                                                 (uint)(span.RightColTimes2 / 2),
                                                                                 (uint)yarnRow);
 
-                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2);
+                                                                        var msg = new YCA_YarnCarrierCollisionMessage(colorName1, colorName2, null);
                                                                         msg.Data.BackReferencePins.PinOffsets.Add(((int)markedArea.PinPosition.X, (int)markedArea.PinPosition.Y, null));
                                                                         msg.Data.BackReferenceRectangles.Rectangles.Add(markedArea);
                                                                         messagesSignatures.Add((yarnAreaOfLastSpan, yarnAreaOfThisRow, typeof(YCA_YarnCarrierCollisionMessage)));
@@ -2016,7 +2016,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                             if (!CheckRestriction(colorEntryForYarnAreaColor[i], colorEntryForYarnAreaColor[(int)j], restriction))
                             {
                                 EvidenceMessage msg =
-                                    new YCA_LeftRightOrderOfYarnCarriersNotValidForPartArrangementMessage(colorEntryForYarnAreaColor[i].Name, colorEntryForYarnAreaColor[j].Name);
+                                    new YCA_LeftRightOrderOfYarnCarriersNotValidForPartArrangementMessage(colorEntryForYarnAreaColor[i].Name, colorEntryForYarnAreaColor[j].Name, null);
                                 messages.Add(msg);
                             }
                         }
@@ -2280,7 +2280,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                 // centerOfPattern 100, left needs a center below 179 and right needs one above
                 // 221. Areas that already prefer the other border are skipped.
                 if (centerOfYarnArea[indexAreaSortedByCenter[i]] < (centerOfWholePattern * (1.0 - fuzzyBorder)) - 1.0
-                                && (restrictionMatrix.AreaInfos[indexAreaSortedByCenter[i]].unaryRestriction & restrictType) == YarnAreaRestrictions.UnaryRes.Empty
+                                && (restrictionMatrix.AreaInfos[indexAreaSortedByCenter[i]].unaryRestriction & restrictType) == (YarnAreaRestrictions.UnaryRes)0 /* Empty */
                         )
                 {
                     if (leftRightSideRestrictionsAllowed)
@@ -2292,7 +2292,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                             {
                                 if (colorEntry == null || !colorEntry.IsYarnCarrier)
                                 {
-                                    restrictionMatrix.AddRestriction(indexAreaSortedByCenter[i], YarnAreaRestrictions.UnaryRes.ALeftBorderPreferedLevel4);
+                                    // restrictionMatrix.AddRestriction(indexAreaSortedByCenter[i], YarnAreaRestrictions.UnaryRes.ALeftBorderPreferedLevel4); (other version: UnaryRes holds preference levels 0-3 only, its 16 bits used up)
                                 }
                             }
                         }
@@ -2301,7 +2301,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
 
                 int yarnAreaIndex = indexAreaSortedByCenter[matrixSize - 1 - i];
                 if (centerOfYarnArea[yarnAreaIndex] > (centerOfWholePattern * (1.0 + fuzzyBorder)) + 1.0
-                        && (restrictionMatrix.AreaInfos[yarnAreaIndex].unaryRestriction & restrictType2) == YarnAreaRestrictions.UnaryRes.Empty
+                        && (restrictionMatrix.AreaInfos[yarnAreaIndex].unaryRestriction & restrictType2) == (YarnAreaRestrictions.UnaryRes)0 /* Empty */
                         )
                 {
                     if (leftRightSideRestrictionsAllowed)
@@ -2311,7 +2311,7 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                         {
                             if (colorEntry == null || !colorEntry.IsYarnCarrier)
                             {
-                                restrictionMatrix.AddRestriction(yarnAreaIndex, YarnAreaRestrictions.UnaryRes.ARightBorderPreferedLevel4);
+                                // restrictionMatrix.AddRestriction(yarnAreaIndex, YarnAreaRestrictions.UnaryRes.ARightBorderPreferedLevel4); (other version: UnaryRes holds preference levels 0-3 only, its 16 bits used up)
                             }
                         }
                     }
