@@ -208,7 +208,7 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                                     currVisualRowSpans.Add(ls);
 
                                     // how many colors are provided
-                                    for (int nMaByIt = 0; nMaByIt < ls.dataPerColor.Count; nMaByIt++)
+                                    for (int nMaByIt = 0; nMaByIt < ls.dataPerColor.Length; nMaByIt++)
                                     {
                                         PerColorData pcd = ls.dataPerColor[nMaByIt];
                                         int YarnAreaIndex = pcd.YAIndex;
