@@ -33,6 +33,11 @@ public class TransformationHandler : BindingBase
     public double ViewportSize { get; } = 2;
 
     /// <summary>
+    /// The view's zoom factor: the raw factor the options store and give back to SetZoomFactor when the view is ready.
+    /// </summary>
+    public double ZoomValue => YcViewViewModel.YcViewCpp.GetZoomFactor();
+
+    /// <summary>
     /// False while the native scroll range on the axis is empty.
     /// </summary>
     public bool CanScrollX { get; private set; }

@@ -46,7 +46,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
             ColorArrangementLocalViewModel = colorArrangementLocalViewModel;
             ColorArrangeElementPropertiesViewModel =
                 new ColorArrangeElementPropertiesViewModel(
-                    colorArrangementLocalViewModel.ColorArrangementData, false);
+                    colorArrangementLocalViewModel.ColorArrangementData, false, null);
         }
 
         /// <summary>

@@ -144,7 +144,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.McJacquard
         public RibbonMcJacquardViewModel(MainWindowMcJacquardViewModel parentViewModel, IPatternElementMcJacquardLocalViewModel patternElementMcJacquardLocalTemporaryViewModel) : this(parentViewModel)
         {
             PatternElementMcJacquardLocalViewModel = patternElementMcJacquardLocalTemporaryViewModel;
-            PatternElementPropertiesViewModel      = new PatternElementPropertiesViewModel(PatternElementMcJacquardLocalViewModel, false);
+            PatternElementPropertiesViewModel      = new PatternElementPropertiesViewModel(PatternElementMcJacquardLocalViewModel, false, null);
             // Changes made through InterProcessData elsewhere then raise PropertyChanged on
             // IsSavingUncompressed here too.
             InterProcessData.RegisterNotifySaveMcJacquardUncompressed(SavingUncompressedChanged);
