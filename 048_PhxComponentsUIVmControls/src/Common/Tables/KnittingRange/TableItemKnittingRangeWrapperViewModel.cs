@@ -126,7 +126,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         // Operator precedence: this reads as CanEdit || (CanEditKnittingRangeEnd && end is
         // DoNotCast).
         get => CanEdit || CanEditKnittingRangeEnd && ItemViewModel.KnittingRangeEnd.HasValue
-            && ItemViewModel.KnittingRangeEnd.Value is Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.DoNotCast;
+            && false /* ItemViewModel.KnittingRangeEnd.Value is Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.DoNotCast (other version: KnittingRangeEnd holds no such end) */;
     }
 
     public Key16 CarriageSpeedKey
@@ -136,7 +136,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!CarriageSpeedKey.Equals(value))
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.CarriageSpeedKey = value;
                     // The carriage speed change triggers the calculation under the
@@ -157,7 +157,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!MachineSlow.Equals(value))
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.MachineSlow = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -233,7 +233,7 @@ public class TableItemKnittingRangeWrapperViewModel :
             {
                 // The transaction unit is disposed at the end of the setter, so clearing both keys
                 // and restarting the calculation are recorded as one undoable step.
-                using var unit = new TransactionUnit(TransactionIds.KnittingRangeChange);
+                using var unit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 // A key of 0 is the "no height source" choice, matching the getter, which returns
                 // key 0 when neither a formula nor a measurement is set; both keys are cleared.
                 if (heightByMeasurementOrFormulaKey.Key == 0)
@@ -242,7 +242,7 @@ public class TableItemKnittingRangeWrapperViewModel :
                     ItemViewModel.HeightByFormulaKey = null;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
                         ItemViewModel,
-                        TableItemRefKnittingRangeProperties.HeightByMeasurementOrFormulaKey);
+                        TableItemRefKnittingRangeProperties.HeightByMeasurementKey);
                 }
                 else if (isFormula)
                 {
@@ -252,7 +252,7 @@ public class TableItemKnittingRangeWrapperViewModel :
                     ItemViewModel.HeightByFormulaKey = heightByMeasurementOrFormulaKey;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
                         ItemViewModel,
-                        TableItemRefKnittingRangeProperties.HeightByMeasurementOrFormulaKey);
+                        TableItemRefKnittingRangeProperties.HeightByMeasurementKey);
                 }
                 else
                 {
@@ -274,7 +274,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (Factor != value)
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.Factor = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -437,12 +437,12 @@ public class TableItemKnittingRangeWrapperViewModel :
     public ITableItemRefMeasurementOrFormulaBaseViewModel? HeightByMeasurementOrFormulaViewModel
     {
         // A formula takes priority over a measurement when both are set.
-        get => ItemViewModel.HeightByFormulaViewModel ?? ItemViewModel.HeightByMeasurementViewModel;
+        get => (ITableItemRefMeasurementOrFormulaBaseViewModel?)ItemViewModel.HeightByFormulaViewModel ?? ItemViewModel.HeightByMeasurementViewModel;
         set
         {
             if (HeightByMeasurementOrFormulaViewModel != value)
             {
-                using var unit = new TransactionUnit(TransactionIds.KnittingRangeChange);
+                using var unit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 // Null is not handled: assigning null when a value exists throws. The empty item
                 // from MeasurementItems is a non-null object with Key16.Empty and IsFormula as
                 // defined there.
@@ -452,7 +452,7 @@ public class TableItemKnittingRangeWrapperViewModel :
                     ItemViewModel.HeightByMeasurementKey = null;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
                         ItemViewModel,
-                        TableItemRefKnittingRangeProperties.HeightByMeasurementOrFormulaKey);
+                        TableItemRefKnittingRangeProperties.HeightByMeasurementKey);
                 }
                 else
                 {
@@ -473,7 +473,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (HeightInStitches != value)
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.HeightInStitches = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -491,7 +491,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (IsRoundedOnTours != value)
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.IsRoundedOnTours = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -557,7 +557,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!KnittingRangeEnd.Equals(value))
             {
-                using var transactionUnit = new TransactionUnit(TransactionIds.KnittingRangeEndAdjustment);
+                using var transactionUnit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 ItemViewModel.KnittingRangeEnd = value;
                 TableKnittingRangeControlViewModel.StartBusinessCalculation(
                     ItemViewModel,
@@ -669,7 +669,7 @@ public class TableItemKnittingRangeWrapperViewModel :
             {
                 // The stitch density change is logged under the KnittingRangeEndAdjustment
                 // transaction id, not KnittingRangeChange.
-                using var transactionUnit = new TransactionUnit(TransactionIds.KnittingRangeEndAdjustment);
+                using var transactionUnit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 ItemViewModel.StitchDensityKey = value;
                 TableKnittingRangeControlViewModel.StartBusinessCalculation(
                     ItemViewModel,
@@ -685,7 +685,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!StitchLengthFrontKey.Equals(value))
             {
-                using var transactionUnit = new TransactionUnit(TransactionIds.KnittingRangeStitchLengthChange);
+                using var transactionUnit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 ItemViewModel.StitchLengthFrontKey = value;
                 TableKnittingRangeControlViewModel.StartBusinessCalculation(
                     ItemViewModel,
@@ -701,7 +701,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!StitchLengthRearKey.Equals(value))
             {
-                using var transactionUnit = new TransactionUnit(TransactionIds.KnittingRangeStitchLengthChange);
+                using var transactionUnit = new TransactionUnit(TransactionId.Table_KnittingRangeType_ItemChanged);
                 ItemViewModel.StitchLengthRearKey = value;
                 TableKnittingRangeControlViewModel.StartBusinessCalculation(
                     ItemViewModel,
@@ -717,7 +717,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!TakeDownAuxiliaryKey.Equals(value))
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.TakeDownAuxiliaryKey = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -735,7 +735,7 @@ public class TableItemKnittingRangeWrapperViewModel :
         {
             if (!TakeDownMainKey.Equals(value))
             {
-                TransactionManagerHelper.UseTransaction(TransactionIds.KnittingRangeChange, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.Table_KnittingRangeType_ItemChanged, () =>
                 {
                     ItemViewModel.TakeDownMainKey = value;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
@@ -840,11 +840,11 @@ public class TableItemKnittingRangeWrapperViewModel :
             case ControlDataKind.TakeDownAuxiliary:
                 OnPropertyChanged(() => TakeDownAuxiliaryKey);
                 break;
-            case ControlDataKind.Speed:
+            case ControlDataKind.CarriageSpeed:
                 OnPropertyChanged(() => CarriageSpeedKey);
                 break;
-            // A knitting posture control data change is what MachineSlow reflects.
-            case ControlDataKind.KnittingPosture:
+            // A machine slow control data change is what MachineSlow reflects.
+            case ControlDataKind.MachineSlow:
                 OnPropertyChanged(() => MachineSlow);
                 break;
         }
@@ -886,7 +886,7 @@ public class TableItemKnittingRangeWrapperViewModel :
                 break;
             // A height source change also changes whether the factor and the range end are
             // editable.
-            case TableItemRefKnittingRangeProperties.HeightByMeasurementOrFormulaKey or TableItemRefKnittingRangeProperties.HeightByMeasurementKey:
+            case TableItemRefKnittingRangeProperties.HeightByFormulaKey or TableItemRefKnittingRangeProperties.HeightByMeasurementKey:
                 OnPropertyChanged(() => HeightByMeasurementOrFormulaViewModel);
                 OnPropertyChanged(() => CanEditFactor);
                 OnPropertyChanged(() => CanEditKnittingRangeEnd);
@@ -900,9 +900,9 @@ public class TableItemKnittingRangeWrapperViewModel :
             case TableItemRefKnittingRangeProperties.IsRoundedOnTours:
                 OnPropertyChanged(() => IsRoundedOnTours);
                 break;
-            case TableItemRefKnittingRangeProperties.KnittingTechnology:
-                break;
-            case TableItemRefKnittingRangeProperties.LinearHeight:
+            // case TableItemRefKnittingRangeProperties.KnittingTechnology: (other version)
+            //     break;
+            case TableItemRefKnittingRangeProperties.LinearHeightInCm:
                 OnPropertyChanged(() => LinearHeightInCm);
                 OnPropertyChanged(() => LinearHeightInInch);
                 break;
@@ -933,8 +933,8 @@ public class TableItemKnittingRangeWrapperViewModel :
                 OnPropertyChanged(() => ItemColor);
                 OnPropertyChanged(() => Color);
                 break;
-            case TableItemRefKnittingRangeProperties.MainIndex:
-                break;
+            // case TableItemRefKnittingRangeProperties.MainIndex: (other version)
+            //     break;
             case TableItemRefKnittingRangeProperties.Index:
                 OnPropertyChanged(() => Number);
                 break;

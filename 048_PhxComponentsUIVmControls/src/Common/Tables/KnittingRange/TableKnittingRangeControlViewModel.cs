@@ -134,7 +134,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ShapeCollectionViewModel = shapeCollectionViewModel;
             // The GKS flag is fixed at construction. The columns built from it are not rebuilt
             // later.
-            IsGks = ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Gks;
+            IsGks = ShapeCollectionViewModel.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes;
 
             // Create collections
             KnittingRangeEndViewModel = Factory.GetKnittingRangeEndViewModel();
@@ -183,7 +183,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             if (KnittingRangeCollectionView.CanChangeLiveFiltering)
             {
                 KnittingRangeCollectionView.LiveFilteringProperties.Add(
-                    Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.IsVisible));
+                    Property.NameOf(() => dummyItem.IsVisible));
                 KnittingRangeCollectionView.IsLiveFiltering = true;
             }
 
@@ -352,7 +352,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
         ///     Gets a value indicating whether the project is a knitting range definition.
         /// </summary>
         public bool IsDesign =>
-            PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingRangeDefinition;
+            false /* PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KnittingRangeDefinition (other version) */;
 
         /// <summary>
         ///     Gets the delete function when the knitting range table is beeing deleted
@@ -528,8 +528,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             HotkeyActions action = HotkeyConfiguration.GetHotKeyAction(this, e);
             switch (action)
             {
-                case HotkeyActions
-                    .InsertFromClipboardIntoTableList: // pasting an KnittingRange or a bunch of KnittingRanges from clipboard
+                case HotkeyActions.Paste: // pasting an KnittingRange or a bunch of KnittingRanges from clipboard
                     if (CurrentDataGrid != null &&
                         CurrentDataGrid.IsKeyboardFocusWithin &&
                         CurrentDataGrid.SelectedItems.Count > 0)
@@ -550,8 +549,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                     OnShowToolWindowHelpCommandExecute();
                     return true;
 
-                case HotkeyActions
-                    .CopyListItemsToClipboard: // copy an KnittingRange or a bunch of KnittingRange to clipboard
+                case HotkeyActions.Copy: // copy an KnittingRange or a bunch of KnittingRange to clipboard
                     if (CurrentDataGrid != null &&
                         CurrentDataGrid.IsKeyboardFocusWithin &&
                         CurrentDataGrid.SelectedItems.Count > 0)
@@ -1011,7 +1009,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 }
 
                 IControlDataTakeDownMain takeDownMain = sourceItem.ControlDataValues.FirstOrDefault(itm =>
-                        itm.Kind == ControlDataKind.TakeDownMainModule) as
+                        itm.Kind == ControlDataKind.TakeDownMain) as
                     IControlDataTakeDownMain;
                 if (takeDownMain != null && takeDownMain.Key != null)
                 {
@@ -1025,7 +1023,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 IControlDataTakeDownAuxiliary takeDownAux = sourceItem.ControlDataValues
                                                                       .FirstOrDefault(itm =>
                                                                            itm.Kind ==
-                                                                           ControlDataKind.TakeDownAuxModule) as
+                                                                           ControlDataKind.TakeDownAuxiliary) as
                                                              IControlDataTakeDownAuxiliary;
                 if (takeDownAux != null && takeDownAux.Key != null)
                 {
@@ -1041,10 +1039,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                                                                 itm.Kind == ControlDataKind.CA) as IControlDataCA;
                 if (colorArrangement != null && colorArrangement.Key != null)
                 {
-                    // A colour arrangement key is rebuilt as a hand-knitting, unmirrored key
-                    // around the stored key value.
+                    // A colour arrangement key is rebuilt around the stored key value in the first
+                    // region, as the knitting range item builds it from its control data.
                     targetItem.ColorArrangementKey = new KeKey16(colorArrangement.Key.Value,
-                        KnittingTechnology.HandKnitting, MirrorKind.NotMirrored);
+                        Data.PatternData.KnittingElements.ModuleRegionKind.RegionStandardLeft /* KnittingTechnology.HandKnitting, MirrorKind.NotMirrored (other version) */);
                 }
                 else
                 {
@@ -1066,7 +1064,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             TableItemKnittingRangeWrapperViewModel dummyItem = null;
             ColumnsSource.Add(new ShowSubItemsColumnPropertyWrapper((Enum)KnittingRangeColumns.IsShownSubItems)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.IsShownSubItems),
+                Binding = Property.NameOf(() => dummyItem.IsShownSubItems),
                 IsMainItemBindingPath = Property.NameOf(() => dummyItem.ItemViewModel.IsMainItem),
                 ColumnProperties =
                 {
@@ -1096,7 +1094,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             {
                 Binding = string.Empty,
                 CommandParameterPath = string.Empty,
-                CommandPath = Property.NameOf<ActionCommand<IChangeableColor>>(() => dummyItem.ChangeColorCommand),
+                CommandPath = Property.NameOf(() => dummyItem.ChangeColorCommand),
                 ButtonTemplate = DataGridCellDataTemplateResource.ColorPickerButtonDataTemplate,
                 CanBeNull = false,
                 ColumnProperties =
@@ -1106,8 +1104,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                     TranslationToolTipKey = "ColorTooltipTables",
                     Width = new DataGridLength(34),
                     SortMemberPath =
-                        Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel.IsUsed),
-                    CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ColorInHex)
+                        Property.NameOf(() => dummyItem.ItemViewModel.IsUsed),
+                    CopyPasteBindingPath = Property.NameOf(() => dummyItem.ColorInHex)
                 }
             });
 
@@ -1132,7 +1130,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                         CellProperties =
                             {
                                 IsEnabledBindingPath =
-                                    Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                    Property.NameOf(() => dummyItem.CanEdit),
                                 ToolTipBindingPath = Property.NameOf(() => dummyItem.ItemViewModel
                                                                                     .YarnColorViewModel
                                                                                     .IndicatorText),
@@ -1144,7 +1142,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                                 HeaderIconResource = "YarnTypeTable16",
                                 TranslationKey = "Tables_PatternRangeTable_YarnColumn_Color",
                                 TranslationToolTipKey = "Tables_PatternRangeTable_Column_YarnColor_ToolTip",
-                                CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                                CopyPasteBindingPath = Property.NameOf(()
                                     => dummyItem.ItemViewModel.YarnColorKey)
                             }
                     });
@@ -1155,29 +1153,29 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 new(
                     (Enum)KnittingRangeColumns.FillingElement)
                 {
-                    Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                    Binding = Property.NameOf(()
                         => dummyItem.ItemViewModel.FillingKnittingActionIdentifierViewModel),
-                    PopupContentBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                    PopupContentBindingPath = Property.NameOf(()
                         => dummyItem.FillingKnittingActionSelectorHelper),
                     DataTemplate = DataGridColorParameterResource.KnittingElementDataGridDataTemplate,
                     PopupTemplate = DataGridKnittingElementResource.KnittingElementListBoxPopupDataTemplate,
-                    IsDropDownOpenBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                    IsDropDownOpenBindingPath = Property.NameOf(()
                         => dummyItem.IsFillingKnittingElementSelectorOpen),
                     IsCloseButtonVisible = false,
                     CanBeNull = false,
                     CellProperties =
                         {
                             IsEnabledBindingPath =
-                                Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                Property.NameOf(() => dummyItem.CanEdit),
                             IsVisibleBindingPath =
-                                Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                Property.NameOf(() => dummyItem.CanEdit),
                             HandlePickAction = (Action<PickUpType, object>)PickFillingElement
                         },
                     ColumnProperties =
                         {
                             TranslationKey = "Tables_PatternRangeTable_Column_FillingElement",
                             TranslationToolTipKey = "Tables_PatternRangeTable_Column_FillingElement_ToolTip",
-                            CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                            CopyPasteBindingPath = Property.NameOf(()
                                 => dummyItem.FillElementCopyPaste)
                         }
                 };
@@ -1189,14 +1187,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 // CanEditRoundedOnTours allows it.
                 ColumnsSource.Add(new CheckBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.IsRoundedOnTours)
                 {
-                    Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.IsRoundedOnTours),
+                    Binding = Property.NameOf(() => dummyItem.IsRoundedOnTours),
                     CanBeNull = false,
                     CellProperties =
                     {
                         IsEnabledBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditRoundedOnTours),
+                            Property.NameOf(() => dummyItem.CanEditRoundedOnTours),
                         IsVisibleBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditRoundedOnTours)
+                            Property.NameOf(() => dummyItem.CanEditRoundedOnTours)
                     },
                     ColumnProperties =
                     {
@@ -1210,15 +1208,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             // CanEditFactor is false.
             ColumnsSource.Add(new NumberColumnPropertyWrapper((Enum)KnittingRangeColumns.Factor)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.Factor),
+                Binding = Property.NameOf(() => dummyItem.Factor),
                 CanBeNull = false,
                 MaxValue = ValueRanges.Table_PatternRange_Factor_MaxValue,
                 MinValue = ValueRanges.Table_PatternRange_Factor_MinValue,
                 CellProperties =
                 {
                     HorizontalAlignment = HorizontalAlignment.Right,
-                    IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditFactor),
-                    IsVisibleBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditFactor)
+                    IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEditFactor),
+                    IsVisibleBindingPath = Property.NameOf(() => dummyItem.CanEditFactor)
                 },
                 ColumnProperties =
                 {
@@ -1233,7 +1231,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             {
                 ColumnsSource.Add(new NumberColumnPropertyWrapper((Enum)KnittingRangeColumns.HeightInStitches)
                 {
-                    Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel.HeightInStitches),
+                    Binding = Property.NameOf(() => dummyItem.ItemViewModel.HeightInStitches),
                     CellProperties =
                             {
                                 CanUserEdit = false,
@@ -1251,13 +1249,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             {
                 ColumnsSource.Add(new NumberColumnPropertyWrapper((Enum)KnittingRangeColumns.HeightInStitches)
                 {
-                    Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.HeightInStitches),
+                    Binding = Property.NameOf(() => dummyItem.HeightInStitches),
                     MinValue = 1,
                     MaxValue = 10000,
                     CellProperties =
                     {
                         HorizontalAlignment = HorizontalAlignment.Right,
-                        IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditHeightInStitchesLineShape)
+                        IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEditHeightInStitchesLineShape)
                     },
                     ColumnProperties =
                     {
@@ -1272,7 +1270,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             // one for the current unit.
             ColumnsSource.Add(new NumberColumnPropertyWrapper((Enum)KnittingRangeColumns.LinearHeightInCm)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.LinearHeightInCm),
+                Binding = Property.NameOf(() => dummyItem.LinearHeightInCm),
                 StringFormat = CmStringFormat,
                 CellProperties =
                 {
@@ -1288,7 +1286,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             });
             ColumnsSource.Add(new NumberColumnPropertyWrapper((Enum)KnittingRangeColumns.LinearHeightInInch)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.LinearHeightInInch),
+                Binding = Property.NameOf(() => dummyItem.LinearHeightInInch),
                 StringFormat = InchStringFormat,
                 CellProperties =
                     {
@@ -1310,16 +1308,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 ColumnsSource.Add(
                     new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.HeightByMeasurementOrFormula)
                         {
-                            Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.HeightByMeasurementOrFormulaViewModel),
+                            Binding = Property.NameOf(() => dummyItem.HeightByMeasurementOrFormulaViewModel),
                             ComboBoxItemTemplateSelector = ComboBoxSelectorResource.MeasurementTemplateSelector,
-                            ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.MeasurementItems),
+                            ItemsSourceBindingPath = Property.NameOf(() => dummyItem.MeasurementItems),
                             HeadLineComboBoxTemplate = ComboBoxHeaderResource.MeasurementHeadLineDataTemplate,
                             CanBeNull = false,
                             ColumnProperties =
                             {
                                 HeaderIconResource = "Measurement16",
                                 TranslationToolTipKey = "Tables_PatternRangeTable_Column_DimensionOrFormula_ToolTip",
-                                CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CopyPasteHeightByMeasurementOrFormula),
+                                CopyPasteBindingPath = Property.NameOf(() => dummyItem.CopyPasteHeightByMeasurementOrFormula),
                                 Width = new DataGridLength(48)
                             }
                         });
@@ -1330,22 +1328,22 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 IKnittingRangeEndItemViewModel dummyItem4 = null;
                 ColumnsSource.Add(new ComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.KnittingRangeEnd)
                 {
-                    Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.KnittingRangeEnd),
+                    Binding = Property.NameOf(() => dummyItem.KnittingRangeEnd),
                     SelectedValuePath = Property.NameOf(() => dummyItem4.Value),
                     ComboBoxItemTemplateSelector = ComboBoxSelectorResource.KnittingRangeEndTemplateSelector,
-                    ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.KnittingRangeEndItems),
+                    ItemsSourceBindingPath = Property.NameOf(() => dummyItem.KnittingRangeEndItems),
                     CellProperties =
                         {
                             IsEnabledBindingPath =
-                                Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditKnittingRangeEnd),
+                                Property.NameOf(() => dummyItem.CanEditKnittingRangeEnd),
                             IsVisibleBindingPath =
-                                Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEditKnittingRangeEnd)
+                                Property.NameOf(() => dummyItem.CanEditKnittingRangeEnd)
                         },
                     ColumnProperties =
                         {
                             TranslationKey = "Tables_KnittingRangeTable_Column_KnittingRangeEnd",
                             TranslationToolTipKey = "Tables_KnittingRangeTable_Column_KnittingRangeEnd_ToolTip",
-                            CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel.KnittingRangeEnd)
+                            CopyPasteBindingPath = Property.NameOf(() => dummyItem.ItemViewModel.KnittingRangeEnd)
                         }
                 });
             }
@@ -1353,15 +1351,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ITableItemStitchDensityViewModel dummyItem2 = null;
             ColumnsSource.Add(new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.StitchDensity)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.StitchDensityKey),
+                Binding = Property.NameOf(() => dummyItem.StitchDensityKey),
                 ComboBoxItemTemplateSelector = ComboBoxSelectorResource.StitchDensitySmallTemplateSelector,
-                ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.StitchDensityItems),
+                ItemsSourceBindingPath = Property.NameOf(() => dummyItem.StitchDensityItems),
                 SelectedValuePath = Property.NameOf(() => dummyItem2.Key),
                 HeadLineComboBoxTemplate = ComboBoxHeaderResource.StitchDensityHeadLineDataTemplate,
                 CanBeNull = false,
                 CellProperties =
                 {
-                    IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit)
+                    IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit)
                 },
                 ColumnProperties =
                 {
@@ -1375,29 +1373,29 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             KnittingElementColumnPropertyWrapper colorArrangementColumn = new
                      KnittingElementColumnPropertyWrapper((Enum)KnittingRangeColumns.ColorArrangement)
                      {
-                         Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                         Binding = Property.NameOf(() => dummyItem
                                               .ItemViewModel
                                               .ColorArrangementKnittingActionIdentifierViewModel),
-                         PopupContentBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ColorArrangementKnittingActionSelectorHelper),
+                         PopupContentBindingPath = Property.NameOf(() => dummyItem.ColorArrangementKnittingActionSelectorHelper),
                          DataTemplate = DataGridColorParameterResource.KnittingElementDataGridDataTemplate,
                          PopupTemplate = DataGridKnittingElementResource.KnittingElementListBoxPopupDataTemplate,
                          IsDropDownOpenBindingPath =
-                             Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.IsColorArrangementKnittingElementSelectorOpen),
+                             Property.NameOf(() => dummyItem.IsColorArrangementKnittingElementSelectorOpen),
                          IsCloseButtonVisible = false,
                          CanBeNull = false,
                          CellProperties =
                          {
                             IsEnabledBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                            Property.NameOf(() => dummyItem.CanEdit),
                             IsVisibleBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                            Property.NameOf(() => dummyItem.CanEdit),
                             HandlePickAction = (Action<PickUpType, object>)PickColorArrangement
                          },
                          ColumnProperties =
                          {
                              TranslationKey = "CAKETypeKEXPropsDiaTextBoxDropdown",
                              TranslationToolTipKey = "Tables_KnittingRangeTable_Column_ColorArrangement_ToolTip",
-                             CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CopyPasteColorArrangementKey)
+                             CopyPasteBindingPath = Property.NameOf(() => dummyItem.CopyPasteColorArrangementKey)
                          }
                      };
             ColumnsSource.Add(colorArrangementColumn);
@@ -1406,21 +1404,21 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ColumnsSource.Add(
                 new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.StitchLengthFront)
                     {
-                        Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.StitchLengthFrontKey),
+                        Binding = Property.NameOf(() => dummyItem.StitchLengthFrontKey),
                         ComboBoxItemTemplateSelector = ComboBoxSelectorResource.StitchLengthMiniTemplateSelector,
                         ItemsSourceBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                            Property.NameOf(() => dummyItem
                                                                                              .ParentViewModel.PatternProjectDataViewModel.TableStitchLengthViewModel.DynamicListCollectionViewWithEmptyItem),
                         IsSynchronizedWithCurrentItem = false,
                         SelectedValuePath = Property.NameOf(() => dummyItem3.Key),
                         HeadLineComboBoxTemplate = ComboBoxHeaderResource.StitchLengthHeadLineDataTemplate,
                         HeadLineBinding =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                            Property.NameOf(() => dummyItem
                                                                                           .ParentViewModel.PatternProjectDataViewModel.TableStitchLengthViewModel),
                         CanBeNull = false,
                         CellProperties =
                             {
-                                IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit),
                                 HandlePickAction =
                                     (Action<PickUpType, object>)PickStitchLengthFront
                             },
@@ -1435,21 +1433,21 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ColumnsSource.Add(
                 new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.StitchLengthRear)
                     {
-                        Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.StitchLengthRearKey),
+                        Binding = Property.NameOf(() => dummyItem.StitchLengthRearKey),
                         ComboBoxItemTemplateSelector = ComboBoxSelectorResource.StitchLengthMiniTemplateSelector,
                         ItemsSourceBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                            Property.NameOf(() => dummyItem
                                                                                         .ParentViewModel.PatternProjectDataViewModel.TableStitchLengthViewModel.DynamicListCollectionViewWithEmptyItem),
                         IsSynchronizedWithCurrentItem = false,
                         SelectedValuePath = Property.NameOf(() => dummyItem3.Key),
                         HeadLineComboBoxTemplate = ComboBoxHeaderResource.StitchLengthHeadLineDataTemplate,
                         HeadLineBinding =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                            Property.NameOf(() => dummyItem
                                                                                     .ParentViewModel.PatternProjectDataViewModel.TableStitchLengthViewModel),
                         CanBeNull = false,
                         CellProperties =
                             {
-                                IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit),
                                 HandlePickAction =
                                     (Action<PickUpType, object>)PickStitchLengthRear
                             },
@@ -1473,7 +1471,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                         CellProperties =
                             {
                                 IsEnabledBindingPath =
-                                    Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                    Property.NameOf(() => dummyItem.CanEdit),
                                 ToolTipBindingPath = Property.NameOf(() => dummyItem.ItemViewModel
                                                                                     .AdditionalYarnColor1ViewModel
                                                                                     .IndicatorText),
@@ -1484,7 +1482,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                             {
                                 HeaderIconResource = "YarnTypeTable16",
                                 TranslationKey = "Tables_PatternRangeTable_AdditionalYarn1",
-                                CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                                CopyPasteBindingPath = Property.NameOf(()
                                     => dummyItem.ItemViewModel.AdditionalYarnColor1Key),
                                 TranslationToolTipKey =
                                     "Tables_PatternRangeTable_AdditionalYarn1_ToolTip"
@@ -1503,7 +1501,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 CellProperties =
                     {
                         IsEnabledBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                            Property.NameOf(() => dummyItem.CanEdit),
                         ToolTipBindingPath = Property.NameOf(() => dummyItem.ItemViewModel
                                                                             .AdditionalYarnColor2ViewModel
                                                                             .IndicatorText),
@@ -1514,7 +1512,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                     {
                         HeaderIconResource = "YarnTypeTable16",
                         TranslationKey = "Tables_PatternRangeTable_AdditionalYarn2",
-                        CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                        CopyPasteBindingPath = Property.NameOf(()
                             => dummyItem.ItemViewModel.AdditionalYarnColor2Key),
                         TranslationToolTipKey =
                             "Tables_PatternRangeTable_AdditionalYarn2_ToolTip"
@@ -1534,7 +1532,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 CellProperties =
                     {
                         IsEnabledBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                            Property.NameOf(() => dummyItem.CanEdit),
                         ToolTipBindingPath = Property.NameOf(() => dummyItem.ItemViewModel
                                                                             .AdditionalYarnColor3ViewModel
                                                                             .IndicatorText),
@@ -1545,7 +1543,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                     {
                         HeaderIconResource = "YarnTypeTable16",
                         TranslationKey = "Tables_PatternRangeTable_AdditionalYarn3",
-                        CopyPasteBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(()
+                        CopyPasteBindingPath = Property.NameOf(()
                             => dummyItem.ItemViewModel.AdditionalYarnColor3Key),
                         TranslationToolTipKey =
                             "Tables_PatternRangeTable_AdditionalYarn3_ToolTip"
@@ -1557,20 +1555,20 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ColumnsSource.Add(
                 new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.TakeDownMain)
                     {
-                        Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.TakeDownMainKey),
+                        Binding = Property.NameOf(() => dummyItem.TakeDownMainKey),
                         ComboBoxItemTemplateSelector = ComboBoxSelectorResource.TakeDownMainComboBoxDataTemplateSelector,
                         ItemsSourceBindingPath =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem
+                            Property.NameOf(() => dummyItem
                                                                                         .ParentViewModel.PatternProjectDataViewModel.TableTakeDownMainViewModel.DynamicListCollectionViewWithEmptyItem),
                         IsSynchronizedWithCurrentItem = false,
                         SelectedValuePath = Property.NameOf(() => dummyItem5.Key),
                         HeadLineComboBoxTemplate = ComboBoxHeaderResource.TakeDownMainHeaderDataTemplate,
                         HeadLineBinding =
-                            Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel),
+                            Property.NameOf(() => dummyItem.ItemViewModel),
                         CanBeNull = false,
                         CellProperties =
                             {
-                                IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                                IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit),
                                 HandlePickAction = (Action<PickUpType, object>)PickTakeDownMain
                             },
                         ColumnProperties =
@@ -1584,18 +1582,18 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ITableItemTakeDownAuxiliaryViewModel dummyItem6 = null;
             ColumnsSource.Add(new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.TakeDownAuxiliary)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.TakeDownAuxiliaryKey),
+                Binding = Property.NameOf(() => dummyItem.TakeDownAuxiliaryKey),
                 ComboBoxItemTemplateSelector = ComboBoxSelectorResource.TakeDownAuxiliaryComboBoxDataTemplateSelector,
-                ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ParentViewModel
+                ItemsSourceBindingPath = Property.NameOf(() => dummyItem.ParentViewModel
                     .PatternProjectDataViewModel.TableTakeDownAuxiliaryViewModel.DynamicListCollectionViewWithEmptyItem),
                 SelectedValuePath = Property.NameOf(() => dummyItem6.Key),
                 IsSynchronizedWithCurrentItem = false,
                 HeadLineComboBoxTemplate = ComboBoxHeaderResource.TakeDownAuxiliaryHeaderDataTemplate,
-                HeadLineBinding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel),
+                HeadLineBinding = Property.NameOf(() => dummyItem.ItemViewModel),
                 CanBeNull = false,
                 CellProperties =
                 {
-                    IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                    IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit),
                     HandlePickAction = (Action<PickUpType, object>)PickTakeDownAuxiliary
                 },
                 ColumnProperties =
@@ -1609,18 +1607,18 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             ITableItemCarriageSpeedViewModel dummyItem7 = null;
             ColumnsSource.Add(new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.CarriageSpeed)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CarriageSpeedKey),
+                Binding = Property.NameOf(() => dummyItem.CarriageSpeedKey),
                 ComboBoxItemTemplateSelector = DataGridCellDataTemplateResource.CarriageSpeedComboBoxDataTemplateSelector,
-                ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ParentViewModel
+                ItemsSourceBindingPath = Property.NameOf(() => dummyItem.ParentViewModel
                     .PatternProjectDataViewModel.TableCarriageSpeedViewModel.DynamicListCollectionViewWithEmptyItem),
                 SelectedValuePath = Property.NameOf(() => dummyItem7.Key),
                 IsSynchronizedWithCurrentItem = false,
                 HeadLineComboBoxTemplate = ComboBoxHeaderResource.CarriageSpeedHeaderDataTemplate,
-                HeadLineBinding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel),
+                HeadLineBinding = Property.NameOf(() => dummyItem.ItemViewModel),
                 CanBeNull = false,
                 CellProperties =
                 {
-                    IsEnabledBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.CanEdit),
+                    IsEnabledBindingPath = Property.NameOf(() => dummyItem.CanEdit),
                     HandlePickAction = (Action<PickUpType, object>)PickCarriageSpeed
                 },
                 ColumnProperties =
@@ -1635,12 +1633,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             MachineSlowControlDataItemWrapperViewModel defaultControlDataMachineSlowViewModel = null;
             ColumnsSource.Add(new HeadLineComboBoxColumnPropertyWrapper((Enum)KnittingRangeColumns.MachineSlow)
             {
-                Binding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.MachineSlow),
-                ItemsSourceBindingPath = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.MachineSlowViewModels),
+                Binding = Property.NameOf(() => dummyItem.MachineSlow),
+                ItemsSourceBindingPath = Property.NameOf(() => dummyItem.MachineSlowViewModels),
                 SelectedValuePath = Property.NameOf(() => defaultControlDataMachineSlowViewModel.IsSlow),
                 ComboBoxItemTemplateSelector = DataGridCellDataTemplateResource.MachineSlowComboBoxDataTemplateSelector,
                 HeadLineComboBoxTemplate = ComboBoxHeaderResource.MachineSlowHeaderDataTemplate,
-                HeadLineBinding = Property.NameOf<TableItemKnittingRangeWrapperViewModel>(() => dummyItem.ItemViewModel),
+                HeadLineBinding = Property.NameOf(() => dummyItem.ItemViewModel),
                 CanBeNull = false,
                 ColumnProperties =
                 {
@@ -1744,15 +1742,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             fillingKnittingActionSelector = new KnittingActionSelectorHelper(ShapeCollectionViewModel.PatternProjectDataViewModel)
             {
                 ShowPatternElements = true,
-                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Undefined, ModuleTypes.Duo },
+                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Undefined /* , ModuleTypes.Duo (other version) */ },
                 ShowChangeDirectoryEntry = true
             };
 
 
             // E and Hk projects keep their machine elements in a different folder, so the selector
             // starts in the KW folder for those kinds.
-            if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.E &&
-                ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Hk)
+            if (true /* ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.E (other version) */ &&
+                true /* ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Hk (other version) */)
             {
                 fillingKnittingActionSelector.FolderId =
                     ConstantId
@@ -1773,8 +1771,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             };
 
 
-            if (ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.E &&
-                ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Hk)
+            if (true /* ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.E (other version) */ &&
+                true /* ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Hk (other version) */)
             {
                 colorArrangementKnittingActionSelector.FolderId =
                     ConstantId.ColorArrangementDefaultFolderId; // Machine elements are in the Shape
@@ -2062,8 +2060,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                         if (content.Content is IKnittingActionIdentifierViewModel elementIdentifierViewModel)
                         {
                             if (elementIdentifierViewModel.KnittingActionViewModel != null &&
-                                elementIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
-                                KnittingActionKind.Standard)
+                                true /* elementIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
+                                KnittingActionKind.Standard (other version) */)
                             {
                                 return true;
                             }
@@ -2147,7 +2145,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             // If building the topic link fails, the help start page opens instead.
             try
             {
-                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Gks)
+                if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.GradingShapes)
                 {
                     ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.GksKnittingRangeType));
                 }
