@@ -23,6 +23,7 @@ using Phx.Components.UI.VmControls.Common.StartConfig;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Extensions;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern;
 
@@ -63,13 +64,13 @@ public class DesignToPatternDialogViewModel: DialogViewModelBase
         IMachineData machineData = DependencyInjectionFactory.GetInstance<IMachineData>();
         // Defaults are set before loading, so the machine data has a defined state even before the
         // remembered machine is tried.
-        machineData.Init(255, 8, 8, SetupType.KnitCarrier, wherePossible: true);
+        machineData.Init(255, 8, 8, SetupType.Setup2 /* SetupType.KnitCarrier (other version) */, false, 0.0, true /* wherePossible: true - other version's parameter */);
         var lastMachineData = InterProcessData.GetDesignToPatternV2LastMachine();
         // If no machine was remembered, or it fails to load, the data is reset to the same
         // defaults, since a failed load may have left it partly filled.
         if (lastMachineData == null || !machineData.Load(YElement.Parse(lastMachineData.ToString())))
         {
-            machineData.Init(255, 8, 8, SetupType.KnitCarrier, wherePossible: true);
+            machineData.Init(255, 8, 8, SetupType.Setup2 /* SetupType.KnitCarrier (other version) */, false, 0.0, true /* wherePossible: true - other version's parameter */);
         }
 
         // The setter also writes this machine back as the remembered last machine.

@@ -89,7 +89,7 @@ namespace Phx.Components.UI.Dialogs.Shape.KwShapeToKwPattern
 
             // Defaults are set before any stored machine is read, so Load starts from a known
             // state.
-            machineData.Init(255, (byte)8, 8, SetupType.Kw, false, 0d, true);
+            machineData.Init(255, (byte)8, 8, SetupType.Setup2 /* SetupType.Kw (other version) */, false, 0d, true);
 
             var machineXml = InterProcessData.GetKwShapeToKwPatternLastMachine();
 
@@ -106,7 +106,7 @@ namespace Phx.Components.UI.Dialogs.Shape.KwShapeToKwPattern
             // kept.
             if (machineXml == null || !machineData.Load(YElement.Parse(machineXml.ToString())))
             {
-                machineData.Init(255, (byte)8, 8, SetupType.Kw, false, 0d, true);
+                machineData.Init(255, (byte)8, 8, SetupType.Setup2 /* SetupType.Kw (other version) */, false, 0d, true);
             }
 
             // Going through the property setter refreshes the shown machine name and writes the

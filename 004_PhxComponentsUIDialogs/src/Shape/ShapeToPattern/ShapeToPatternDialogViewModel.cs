@@ -69,7 +69,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
             var machineData = DependencyInjectionFactory.GetInstance<IMachineData>();
             // A default machine is initialised first so that machineData is usable even before any
             // stored setup is tried.
-            machineData.Init(0xff, 8, 8, SetupType.Cylinder, false, 0.0, true);
+            machineData.Init(0xff, 8, 8, SetupType.Setup2 /* SetupType.Cylinder (other version) */, false, 0.0, true);
             System.Xml.Linq.XElement machineSetup = InterProcessData.GetShapeToPatternV2LastMachine();
             bool lastUseGroupsForShapeKinds = InterProcessData.GetShapeToPatternLastValueForUseGroupsForShapeKinds();
             bool lastUseOrdersForSizes = InterProcessData.GetShapeToPatternLastValueForUseOrdersForSizes();
@@ -81,7 +81,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
             // failure, the defaults are applied again so a partial load cannot leave mixed state.
             if (machineSetup == null || !machineData.Load(System.Xml.Linq.YElement.Parse(machineSetup.ToString())))
             {
-                machineData.Init(0xff, 8, 8, SetupType.Cylinder, false, 0.0, true);
+                machineData.Init(0xff, 8, 8, SetupType.Setup2 /* SetupType.Cylinder (other version) */, false, 0.0, true);
             }
 
             // Assigning through the property also refreshes the displayed machine name and writes
@@ -128,7 +128,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
             IsClientMachine = machineData.Attrib.BaseData.IsClientMachine;
         }
 
-        public bool IsGradingShape => ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Grading;
+        public bool IsGradingShape => ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes;
         public bool UseOrdersForSizes { get; set; }
         public bool UseGroupsForShapeKinds { get; set; }
 
@@ -290,7 +290,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
         {
             get
             {
-                if (ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Grading)
+                if (ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
                 {
                     return Translation["GradingShapeToPatternDialog_Title"].ToString();
                 }
@@ -416,7 +416,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
             Shapes = new ObservableCollection<SizeToPatternItem>();
             // Grading projects list the grading fabric pieces once each. Other projects list one
             // entry per shape per size, in SortIndex order, with the size name in brackets.
-            if (ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Grading)
+            if (ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
             {
                 var shapes = ShapeCollection.Grading.TableFabricPiece;
                 if (shapes.Any())
@@ -490,7 +490,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ShapeToPattern
                 // There seem to be no machine dependent run file settings, we do an initialize of the yarn carrier table
                 if (machineData.Attrib.BaseData.TableYc.Count == 0)
                 {
-                    var descr = YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(machineData, PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Line);
+                    var descr = YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(machineData, PatternProjectDataViewModel.ProjectKind == PatternProjectKind.LineShapes);
 
                     var templateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
                     templateManager.CreateItemsOfYcTable(machineData.Attrib.BaseData.TableYc, true);
