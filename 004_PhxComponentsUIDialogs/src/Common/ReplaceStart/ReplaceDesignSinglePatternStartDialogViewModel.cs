@@ -118,6 +118,41 @@ namespace Phx.Components.UI.Dialogs.Common.ReplaceStart
             return true;
         }
 
+        /// <summary>
+        /// Replaces the current pattern's start by the edited one as one undo step, in the order the
+        /// design state listener replaces a start: the picking-up element (it lies before the start)
+        /// and the old start element are taken out of the design, the edited start goes in (the
+        /// replace business also takes its data over into the pattern's start) and the picking-up
+        /// element goes back in. A removal that fails leaves the design as it is.
+        /// </summary>
+        private void ReplaceStart()
+        {
+            var singlePattern = this.CurrentSinglePatternDataViewModel;
+            var replaceStart = DependencyInjectionFactory.GetInstance<IReplaceStart>();
+            var pickingUpKeyOrId = singlePattern.PickingUpElementKeyOrId;
+            var oldStartKeyOrId = singlePattern.StartDataViewModel.StartData.StartElementKeyOrId;
+            using (new TransactionUnit(TransactionId.StateData_ReplaceStart))
+            {
+                if (pickingUpKeyOrId.IsKey && pickingUpKeyOrId.Key.Key != 0
+                    && !replaceStart.RemovePickingUp(singlePattern.DesignState, pickingUpKeyOrId))
+                {
+                    return;
+                }
+
+                if (oldStartKeyOrId.IsKey && oldStartKeyOrId.Key.Key != 0
+                    && !replaceStart.RemoveStart(singlePattern.DesignState, oldStartKeyOrId))
+                {
+                    return;
+                }
+
+                this.InsertStart(singlePattern, replaceStart);
+                if (!pickingUpKeyOrId.IsEmpty)
+                {
+                    replaceStart.InsertPickingUp(singlePattern.DesignState, pickingUpKeyOrId);
+                }
+            }
+        }
+
         private void InsertStart(ISinglePatternDataViewModel singlePatternDataViewModel, IReplaceStart replaceStart)
         {
             // With no start element chosen there is nothing to insert, so the marks and the design
