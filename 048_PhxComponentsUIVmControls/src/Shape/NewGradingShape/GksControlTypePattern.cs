@@ -29,7 +29,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                                                      };
             // Non-knit-weave projects use the standard filling folder and default needle action;
             // KwAutomats and KnitWeave use the KW ones.
-            if (patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwAutomats && patternProjectDataViewModel.ProjectKind != PatternProjectKind.KnitWeave)
+            if (true /* patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwAutomats (other version) */ && true /* patternProjectDataViewModel.ProjectKind != PatternProjectKind.KnitWeave (other version) */)
             {
                 KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.FolderId = ConstantId.FillingElementFolderId;
                 KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.SetKeyOrId(new UnionKeKeyOrId(ConstantId.DefaultNeedleActionId), false, false);
@@ -90,8 +90,8 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
             // The project-kind default is applied when no saved id exists, so loading an older
             // element resets the filling to the default.
             UnionKeKeyOrId desiredKeyOrId;
-            if (this.KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.KwAutomats &&
-                this.KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.KnitWeave)
+            if (true /* this.KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.KwAutomats (other version) */ &&
+                true /* this.KnittingActionComboBoxViewModelFilling.KnittingActionSelectorHelper.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.KnitWeave (other version) */)
             {
                 desiredKeyOrId = new UnionKeKeyOrId(ConstantId.DefaultNeedleActionId);
             }

@@ -226,7 +226,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                 // In adjust mode the template is loaded into a separate grading collection, not
                 // into ShapeData. The existing shape is then updated from that copy, and the
                 // copy's view model is removed afterwards.
-                if (!templateManager.LoadGksTemplate(tmpCollection, FabricType.UniformFabric, this.SelectedShapeType.Guid, controlValues, this.SelectedShapeType.SortOrder.ToArray()))
+                if (!templateManager.LoadGksTemplate(tmpCollection, default(FabricType) /* FabricType.UniformFabric (other version) */, this.SelectedShapeType.Guid, controlValues, this.SelectedShapeType.SortOrder.ToArray()))
                 {
                     var title = base.Translation["Error"];
                     var caption = title.ToString();
@@ -247,7 +247,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
 
                 if (isWidelyChange)
                 {
-                    var actionDescription = TransactionForCustomTransactions.ModifyByCustomTransaction;
+                    var actionDescription = TransactionId.UnNamed; // TransactionForCustomTransactions.ModifyByCustomTransaction (declared nowhere)
 
                     // The whole update runs inside one transaction unit, so it is recorded as a
                     // single custom modification.
@@ -264,7 +264,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                 }
                 else
                 {
-                    var actionDescription = TransactionForCustomTransactions.ModifyByCustomTransaction;
+                    var actionDescription = TransactionId.UnNamed; // TransactionForCustomTransactions.ModifyByCustomTransaction (declared nowhere)
 
                     using (var transaction = new TransactionUnit((TransactionId)actionDescription, true))
                     {
@@ -295,7 +295,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
             // In creation mode the template loads straight into ShapeData. On failure the user
             // gets an error and false is returned, but the settings element was already stored
             // above.
-            if (!templateManager.LoadGksTemplate(this.ShapeData, FabricType.UniformFabric, this.SelectedShapeType.Guid, controlValues, this.SelectedShapeType.SortOrder.ToArray()))
+            if (!templateManager.LoadGksTemplate(this.ShapeData, default(FabricType) /* FabricType.UniformFabric (other version) */, this.SelectedShapeType.Guid, controlValues, this.SelectedShapeType.SortOrder.ToArray()))
             {
                 var title = base.Translation["Error"];
                 var caption = title.ToString();
@@ -565,14 +565,14 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
             gradingPropertiesData.IsHandKnittingMethod = isHandKnittingMode;
             gradingPropertiesData.FirstWideningAfterStartSteppingLogic =
                 widening
-                    ? FirstWideningAfterStartSteppingLogic.ShapeMachineKnittingMode
-                    : FirstWideningAfterStartSteppingLogic.ShapeHandKnittingMode;
+                    ? FirstWideningAfterStartSteppingLogic.Vertical
+                    : FirstWideningAfterStartSteppingLogic.Horizontal;
             gradingPropertiesData.SizeType = sizeType
                                                  ? ShapeSizeType.International
-                                                 : ShapeSizeType.European;
+                                                 : ShapeSizeType.ForLadiesAndGentelmens;
             gradingPropertiesData.DeviationMeasuringUnitMonitoring = deviationMeasuringUnitStitches
                                                                          ? DeviationMeasuringUnitMonitoring.Stitches
-                                                                         : DeviationMeasuringUnitMonitoring.Cm;
+                                                                         : DeviationMeasuringUnitMonitoring.Linear;
             gradingPropertiesData.MaximumDeviationLength = maximumDeviationLength;
             gradingPropertiesData.MaximumDeviationWidth = maximumDeviationWidth;
 
@@ -659,14 +659,14 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                 this.gradingPropertiesData.IsHandKnittingMethod = isHandKnittingMode;
                 this.gradingPropertiesData.FirstWideningAfterStartSteppingLogic =
                     widening
-                        ? FirstWideningAfterStartSteppingLogic.ShapeMachineKnittingMode
-                        : FirstWideningAfterStartSteppingLogic.ShapeHandKnittingMode;
+                        ? FirstWideningAfterStartSteppingLogic.Vertical
+                        : FirstWideningAfterStartSteppingLogic.Horizontal;
                 this.gradingPropertiesData.SizeType = sizeType
                                                           ? ShapeSizeType.International
-                                                          : ShapeSizeType.European;
+                                                          : ShapeSizeType.ForLadiesAndGentelmens;
                 this.gradingPropertiesData.DeviationMeasuringUnitMonitoring = deviationMeasuringUnitStitches
                                                                                   ? DeviationMeasuringUnitMonitoring.Stitches
-                                                                                  : DeviationMeasuringUnitMonitoring.Cm;
+                                                                                  : DeviationMeasuringUnitMonitoring.Linear;
                 this.gradingPropertiesData.MaximumDeviationLength = maximumDeviationLength;
                 this.gradingPropertiesData.MaximumDeviationWidth = maximumDeviationWidth;
 
