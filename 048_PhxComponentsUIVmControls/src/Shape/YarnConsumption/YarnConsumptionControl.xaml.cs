@@ -121,7 +121,7 @@ namespace Phx.Components.UI.VmControls.Shape.YarnConsumption
 
     private void CreateColumns()
     {
-      ColumnsSource.Add(new CustomTemplateColumnPropertyWrapper(DataGridCellTemplate.CustomData)
+      ColumnsSource.Add(new CustomTemplateColumnPropertyWrapper(DataGridCellTemplate.CustomTemplate)
                         {
                           CustomDataTemplate        = DataGridCellDataTemplateResource.YarnConsumptionDescriptionDataTemplate,
                           CellProperties            = { CanUserEdit = false },
@@ -155,7 +155,7 @@ namespace Phx.Components.UI.VmControls.Shape.YarnConsumption
 
       size.ItemChanged += OnSizeItemChanged;
 
-      ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.TextBox)
+      ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.TextCellTemplate)
       {
         Binding    = $"[{size.Id.ToString()}].{Property.NameOf(() => subItem.Weight)}",
         DecimalPlaces = 2,
@@ -177,7 +177,7 @@ namespace Phx.Components.UI.VmControls.Shape.YarnConsumption
         BindingObject = size
       });
 
-      ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.TextBox)
+      ColumnsSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.TextCellTemplate)
       {
         Binding        = $"[{size.Id.ToString()}].{Property.NameOf(() => subItem.Percent)}",
         CellProperties =
@@ -260,8 +260,8 @@ namespace Phx.Components.UI.VmControls.Shape.YarnConsumption
     private bool OnStartYarnConsumptionCalculationCommandCanExecute(object obj) => !calculationIsRunning;
 
     /// <summary>
-    /// Items are rebuilt from scratch after the background calculation runs. The rows are the
-    /// distinct yarns used by any size, followed by a single total row last.
+    /// Items are rebuilt from scratch. The rows are the distinct yarns used by any size, followed
+    /// by a single total row last.
     /// </summary>
     private async void OnStartYarnConsumptionCalculationCommandExecute()
     {
@@ -276,9 +276,10 @@ namespace Phx.Components.UI.VmControls.Shape.YarnConsumption
       Items.Clear();
 
       IShapingBase shapingBase = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-      // The calculation runs off the UI thread. The flag blocks a second start until the results
-      // are back.
-      await Task.Factory.StartNew(() => shapingBase.ShapeSizeBusiness.UpdateYarnConsumptionForAllSizes(ShapeCollectionViewModel));
+      // The flag blocks a second start until the rows are rebuilt. The sizes' consumption is not
+      // recalculated here (the business call below is another version's): the rows show what
+      // the sizes hold.
+      // await Task.Factory.StartNew(() => shapingBase.ShapeSizeBusiness.UpdateYarnConsumptionForAllSizes(ShapeCollectionViewModel)); (declared nowhere; no code shows how a size's yarn consumption is calculated)
 
       List<Key16> items = new List<Key16>();
       foreach (IShapeSizeDataViewModel size in ShapeCollectionViewModel.ShapeSizeCollection)
