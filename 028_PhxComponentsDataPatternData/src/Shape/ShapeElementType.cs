@@ -56,4 +56,9 @@ public enum ShapeElementType
     /// edit check).
     /// </summary>
     Pattern,
+    /// <summary>
+    /// A tooth element: a shape holding one is a gore template with teeth (the gore knitting
+    /// options' template selection).
+    /// </summary>
+    Tooth,
 }

@@ -65,8 +65,7 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
                     ShowEmptyEntry = true,
                     AllowedKnittingElementTypes = new List<ModuleTypes>
                         {
-                            ModuleTypes.Stitch,
-                            ModuleTypes.KGAnfangenAbketten
+                            // ModuleTypes.Stitch, ModuleTypes.KGAnfangenAbketten (other version)
                         },
                     ShowChangeDirectoryEntry = true
                 }
@@ -74,8 +73,8 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
 
             // MAGIC_X and MAGIC_XL projects pick bind-off actions from one folder; every other
             // project kind uses the other root folder.
-            if (SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MAGIC_X ||
-                SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MAGIC_XL)
+            if (false /* SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MAGIC_X (other version) */ ||
+                false /* SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MAGIC_XL (other version) */)
             {
                 BindOffKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.BindOffFolderId;
             }
@@ -498,7 +497,7 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
             {
                 // Which stored line is left depends on the main line's location. Any location
                 // other than Left makes the mirror the left side.
-                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.Left ? GoreDataMirror : GoreData;
+                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.LeftHalf ? GoreDataMirror : GoreData;
             }
         }
 
@@ -509,7 +508,7 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
         {
             get
             {
-                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.Left ? GoreData : GoreDataMirror;
+                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.LeftHalf ? GoreData : GoreDataMirror;
             }
         }
 
@@ -520,7 +519,7 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
         {
             get
             {
-                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.Left
+                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.LeftHalf
                     ? MirroredTableItemShapeLineViewModel
                     : TableItemShapeLineViewModel;
             }
@@ -533,7 +532,7 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
         {
             get
             {
-                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.Left
+                return TableItemShapeLineViewModel.LineLocationForMainLine != LineLocation.LeftHalf
                     ? TableItemShapeLineViewModel
                     : MirroredTableItemShapeLineViewModel;
             }
