@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
     {
         #region Properties
         public IShapeOverlapWidthNarrowingViewModel ShapeOverlapWidthNarrowingViewModel { get; } = Factory.GetShapeOverlapWidthNarrowingViewModel();
-        public IShapeNarrowingLookViewModel ShapeNarrowingLookViewModel { get; } = ViewModelFactory.GetShapeNarrowingLookViewModel();
+        public IShapeNarrowingLookViewModel ShapeNarrowingLookViewModel { get; } = Factory.GetShapeNarrowingLookViewModel();
         [NotNull]
         public IList<DataGridCellInfo> SelectedDataGridCells { get; private set; } = Enumerable.Empty<DataGridCellInfo>().ToList();
         /// <summary>
@@ -607,14 +607,14 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
             List<IMultiStepNarrowingItemRef> calculatedItemsToDelete = multiStepToCalculatedList.MultiStepNarrowingItems.ToList();
             foreach (IMultiStepNarrowingItemRef item in calculatedItemsToDelete)
             {
-                multiStepToCalculatedList.DeleteMultiStepNarrowingItem(item);
+                multiStepToCalculatedList.DeleteMultiStepNarrowingItem(item, true);
             }
 
             foreach (MultiStepNarrowingDistanceItemWrapperViewModel item in MultiStepNarrowingItems)
             {
                 IMultiStepNarrowingItemRef copyItem = multiStepToCalculatedList.CreateMultiStepNarrowingItem();
                 item.DataItem.CopyTo(copyItem);
-                multiStepToCalculatedList.AddMultiStepNarrowingItem(copyItem);
+                multiStepToCalculatedList.AddMultiStepNarrowingItem(copyItem, true);
             }
 
             using (new TransactionUnit(TransactionId.ApplyMultiStepNarrowingFromCalculation))
@@ -634,7 +634,7 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
 
             ColumnsSource = new()
             {
-                new NumberColumnPropertyWrapper(DataGridCellTemplate.Default)
+                new NumberColumnPropertyWrapper(DataGridCellTemplate.NumberCellTemplate)
                 {
                     Binding = Property.NameOf(() => dummyItem.Distance),
                     DecimalPlaces = 0,
@@ -655,7 +655,7 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
                     }
                 },
 
-                new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBox)
+                new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBoxCellTemplate)
                 {
                     Binding = Property.NameOf(() => dummyItem.ShapeNarrowingLookSelectedItem),
                     ComboBoxItemTemplateSelector = ComboBoxSelectorResource.DataGridShapeOverlapWidthNarrowingTemplateSelector,
@@ -673,7 +673,7 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
                     }
                 },
 
-                new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBox)
+                new ComboBoxColumnPropertyWrapper(DataGridCellTemplate.ComboBoxCellTemplate)
                 {
                     Binding = Property.NameOf(() => dummyItem.ShapeOverlapWidthNarrowingSelectedItem),
                     ComboBoxItemTemplateSelector = ComboBoxSelectorResource.ShapeNarrowingLookTemplateSelector,
