@@ -245,7 +245,7 @@ namespace Phx.Components.Business.Localizing
             // the copy gets a new sub key.
             if (targetTableRowRangeMark.ContainsKey(key))
             {
-                if (_mappingCarriageSpeedKey.TryGetValue(key, out var value))
+                if (_mappingRowRangeMarkKey.TryGetValue(key, out var value))
                 {
                     targetTableItemRowRangeMark.Key = value;
                     return targetTableItemRowRangeMark.Key;
@@ -254,20 +254,20 @@ namespace Phx.Components.Business.Localizing
                 // the key that is already taken.
                 if (targetTableRowRangeMark[key].IsEqual(sourceTableItemRowRangeMark))
                 {
-                    _mappingCarriageSpeedKey[key] = targetTableItemRowRangeMark.Key;
+                    _mappingRowRangeMarkKey[key] = targetTableItemRowRangeMark.Key;
                     return sourceTableItemRowRangeMark.Key;
                 }
                 // The new key is the next free sub key under the same group head as key2, so the
                 // copy stays in the same main index group.
                 targetTableItemRowRangeMark.Key = targetTableRowRangeMark.GetNextFreeSubKey(key2);
-                _mappingCarriageSpeedKey[key] = targetTableItemRowRangeMark.Key;
+                _mappingRowRangeMarkKey[key] = targetTableItemRowRangeMark.Key;
             }
             else
             {
                 // There is no clash, so the key is kept. The mapping still records key to itself,
                 // so later lookups find an entry.
                 targetTableItemRowRangeMark.Key = key;
-                _mappingCarriageSpeedKey[key] = targetTableItemRowRangeMark.Key;
+                _mappingRowRangeMarkKey[key] = targetTableItemRowRangeMark.Key;
             }
             targetTableRowRangeMark.Add(targetTableItemRowRangeMark);
             return targetTableItemRowRangeMark.Key;

@@ -30,6 +30,7 @@ namespace Phx.Components.Business.Localizing
         private readonly Dictionary<Key16, Key16> _mappingPresserFootCorrectionKey = new();
         private readonly Dictionary<Key16, Key16> _mappingRackingCorrectionKey = new();
         private readonly Dictionary<Key16, Key16> _mappingReclaimingKey = new();
+        private readonly Dictionary<Key16, Key16> _mappingRowRangeMarkKey = new();
         private readonly Dictionary<Key16, Key16> _mappingRowSintralFunctionKey = new();
         private readonly Dictionary<Key16, Key16> _mappingSinglePatternGroupKey = new();
         private readonly Dictionary<Key16, Key16> _mappingSingleShapeKey = new();
