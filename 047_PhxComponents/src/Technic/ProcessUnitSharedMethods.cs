@@ -85,14 +85,14 @@ namespace Phx.Components.Technic
             {
                 case TableColorTypes.PlatingColor:
                     {
-                        ITableItemRefPlatingColor platingColor = tablePlating[actColor];
+                        ITableItemRefPlatingColor platingColor = tablePlating[(Key16)actColor];
                         colorKeys.AddRange(platingColor.ColorKeys.ToList());
                         break;
                     }
 
                 case TableColorTypes.PlatingYcColor:
                     {
-                        ITableItemRefPlatingYarnCarrier platingYc = tablePlatingYc[actColor];
+                        ITableItemRefPlatingYarnCarrier platingYc = tablePlatingYc[(Key16)actColor];
                         colorKeys.AddRange(platingYc.NonZeroYcColorKeys.ToList());
                         break;
                     }
@@ -101,7 +101,7 @@ namespace Phx.Components.Technic
                     {
                         // A multi-system colour can hold plating colours, which are resolved one
                         // level further; deeper nesting is not resolved.
-                        foreach (Key16 singleColorKey in tableMultiSystem[actColor].ColorKeys.ToArray())
+                        foreach (Key16 singleColorKey in tableMultiSystem[(Key16)actColor].ColorKeys.ToArray())
                         {
                             switch (singleColorKey.GetTableColorType())
                             {
@@ -132,7 +132,7 @@ namespace Phx.Components.Technic
                     {
                         // Only plating yarn carrier entries are resolved further here; every other
                         // key is added unchanged.
-                        foreach (Key16 singleColorKey in tableMultiSystemYc[actColor].NonZeroYcOrPlatingYcColorKeys.ToArray())
+                        foreach (Key16 singleColorKey in tableMultiSystemYc[(Key16)actColor].NonZeroYcOrPlatingYcColorKeys.ToArray())
                         {
                             if (singleColorKey.GetTableColorType() == TableColorTypes.PlatingYcColor)
                             {
@@ -165,9 +165,9 @@ namespace Phx.Components.Technic
             if (singleColor.GetTableColorType() == TableColorTypes.TechnicColor)
             {
                 var colorKey = singleColor.GetColorKeyMainNumber();
-                if (tableYc.TableTechnicColor[colorKey].AssignedYarnCarrierKey.Key != 0)
+                if (tableYc.TableTechnicColor[(Key16)colorKey].AssignedYarnCarrierKey.Key != 0)
                 {
-                    return tableYc.TableTechnicColor[colorKey].AssignedYarnCarrierKey.Key;
+                    return tableYc.TableTechnicColor[(Key16)colorKey].AssignedYarnCarrierKey.Key;
                 }
                 return singleColor.Key;
             }
@@ -195,7 +195,7 @@ namespace Phx.Components.Technic
 
             IRowData rowData = State.GetRowByIndex(currentRowIndex);
             IControlDataCA caControlData = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
-            KeKey16 caKey = caControlData.Key == null ? KeKey16.Empty : new KeKey16(caControlData.Key.Value);
+            Key16 caKey = caControlData.Key ?? Key16.Empty;
 
             // Rows with automatic CA control or without a valid key get no span, and the empty
             // result is not cached, so it is worked out again on the next call.
@@ -292,18 +292,18 @@ namespace Phx.Components.Technic
                 TableKind.ColumnCycle,
                 TableKind.RackingCorrection,
                 TableKind.PresserFootCorrection,
-                TableKind.TableReversingFeeder,
-                TableKind.TableSintralFunction,
+                TableKind.Reclaiming,
+                TableKind.RowSintralFunctionCall,
                 TableKind.SintralPrint,
                 TableKind.StitchLength,
                 TableKind.StitchLengthGroup,
-                TableKind.TableStitchLengthAdjustment,
+                // TableKind.TableStitchLengthAdjustment, (other version: no stitch length adjustment table here)
                 TableKind.TakeDownAuxiliary,
                 TableKind.TakeDownMain,
-                TableKind.TableYarnCarrierIn,
-                TableKind.TableYarnFinnishingIn,
-                TableKind.TableYarnCarier,
-                TableKind.TableYarnDistributorMesh,
+                TableKind.Yci,
+                TableKind.Ydi,
+                TableKind.Ypi,
+                TableKind.Ycli,
                 TableKind.FournisseurIndex,
             };
 
@@ -320,20 +320,20 @@ namespace Phx.Components.Technic
                     case TableKind.CarriageSpeed:
                     case TableKind.Cycle:
                     case TableKind.RackingCorrection:
-                    case TableKind.TableReversingFeeder:
+                    case TableKind.Reclaiming:
                     case TableKind.StitchLengthGroup:
                     case TableKind.StitchLength:
-                    case TableKind.TableStitchLengthAdjustment:
+                    // case TableKind.TableStitchLengthAdjustment: (other version)
                     case TableKind.TakeDownAuxiliary:
                     case TableKind.TakeDownMain:
-                    case TableKind.TableYarnFinnishingIn:
-                    case TableKind.TableYarnCarier:
+                    case TableKind.Ydi:
+                    case TableKind.Ypi:
                         ITableRefParameterBase table = (ITableRefParameterBase)ptjClone.GetTable(tableKind);
 
                         // A table kind missing from the project adds no entries here.
                         if (table is not null)
                         {
-                            foreach (var item in table)
+                            foreach (ITableItemRefParameterBase item in table)
                             {
                                 if (item.IsUsedInSintralFunction)
                                 {
@@ -347,7 +347,7 @@ namespace Phx.Components.Technic
 
             // Plating colours are looked up here so their yarn carrier keys can be exported with
             // them.
-            var taLast = stateData.PatternProject.TablePlatingColor;
+            var taLast = State.PatternProject.TablePlatingColor;
 
             for (int rowIndex = fromRowIndex; rowIndex <= toRowIndex; rowIndex++)
             {
@@ -355,10 +355,10 @@ namespace Phx.Components.Technic
                 // Sets are fetched once per row; HashSet ignores keys already added by earlier
                 // rows.
                 var hsTableColor = dict[TableKind.Color];
-                var hsTableYarnCarrier = dict[TableKind.TableYarnCarier];
+                var hsTableYarnCarrier = dict[TableKind.Ypi];
 
-                var needleFeedStateColors = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorFeedingState).Occurrences;
-                var needleStitchTransferColors = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorStitchTransfer).Occurrences;
+                var needleFeedStateColors = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorIndexFront).Occurrences;
+                var needleStitchTransferColors = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorIndexRear).Occurrences;
 
                 foreach (Key16 colorKey in needleFeedStateColors)
                 {
@@ -428,8 +428,8 @@ namespace Phx.Components.Technic
 
                 // Both needle stitch length layers are collected into the same stitch length set.
                 HashSet<Key16> hsTableStitchLength0 = dict[TableKind.StitchLength];
-                IReadOnlyCollection<Key16> needleStitchLength0 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLength0).Occurrences;
-                IReadOnlyCollection<Key16> needleStitchLength1 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLength1).Occurrences;
+                IReadOnlyCollection<Key16> needleStitchLength0 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthIndexFront).Occurrences;
+                IReadOnlyCollection<Key16> needleStitchLength1 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthIndexRear).Occurrences;
 
                 foreach (Key16 occurrence in needleStitchLength0)
                 {
@@ -460,16 +460,17 @@ namespace Phx.Components.Technic
                     dict[TableKind.StitchLength].Add(tableElementKey.Value);
                 }
 
-                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key;
-                if (tableElementKey != null)
-                {
-                    dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);
-                }
-                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key;
-                if (tableElementKey != null)
-                {
-                    dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);
-                }
+                // (other version: no stitch length adjustment table here)
+                // tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key;
+                // if (tableElementKey != null)
+                // {
+                // dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);
+                // }
+                // tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key;
+                // if (tableElementKey != null)
+                // {
+                // dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);
+                // }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed).Key;
 
@@ -493,43 +494,43 @@ namespace Phx.Components.Technic
                 tableElementKey = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableYarnCarrierIn].Add(tableElementKey.Value);
+                    dict[TableKind.Yci].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataYcli>(ControlDataKind.Ycli).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableYarnDistributorMesh].Add(tableElementKey.Value);
+                    dict[TableKind.Ycli].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableYarnFinnishingIn].Add(tableElementKey.Value);
+                    dict[TableKind.Ydi].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableYarnCarier].Add(tableElementKey.Value);
+                    dict[TableKind.Ypi].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableReversingFeeder].Add(tableElementKey.Value);
+                    dict[TableKind.Reclaiming].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableReversingFeeder].Add(tableElementKey.Value);
+                    dict[TableKind.Reclaiming].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.SintralFunction).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableSintralFunction].Add(tableElementKey.Value);
+                    dict[TableKind.RowSintralFunctionCall].Add(tableElementKey.Value);
                 }
 
                 foreach (Key16 printKey in rowData.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint).Keys)
@@ -561,8 +562,8 @@ namespace Phx.Components.Technic
                 }
 
                 IControlDataFournisseur controlData = rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
-                // A Fournisseur key is only exported when the instruction is Spinning.
-                if (controlData.Instruction != null && controlData.Instruction == FournisseurInstructionKind.Spinning)
+                // A Fournisseur key is only exported when the instruction is Key (table mode).
+                if (controlData.Instruction != null && controlData.Instruction == FournisseurInstructionKind.Key)
                 {
                     if (controlData.Key != null)
                     {
@@ -573,7 +574,7 @@ namespace Phx.Components.Technic
 
             // Column cycles are taken from every column up to the last one, not just the given row
             // range.
-            for (int activeColumnIndex = 0; activeColumnIndex <= stateData.LastColumn.ColumnNumber - 1; ++activeColumnIndex)
+            for (int activeColumnIndex = 0; activeColumnIndex <= State.LastColumn.ColumnNumber - 1; ++activeColumnIndex)
             {
                 IColumnData columnByIndex = State.GetColumnByIndex(activeColumnIndex);
                 foreach (Key16 tableElementKey in columnByIndex.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles).Keys)
