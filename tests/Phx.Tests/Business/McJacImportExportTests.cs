@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.CompilerServices;
 using Phx.Components.Business.Importers;
 using Xunit;
 
@@ -16,7 +17,9 @@ namespace Phx.Tests.Business
       File.WriteAllText(file, text);
       var created = false;
 
-      var state = new McJacImportExport().ReadJacquardToState(file, (width, height) => { created = true; return null; });
+      // Not constructed: its constructor asks DI for the shared methods, whose repository provider
+      // reads the Windows registry; the reader uses none of its fields.
+      var state = ((McJacImportExport)RuntimeHelpers.GetUninitializedObject(typeof(McJacImportExport))).ReadJacquardToState(file, (width, height) => { created = true; return null; });
 
       File.Delete(file);
       Assert.Null(state);
