@@ -90,8 +90,8 @@ namespace Phx.Components.UI.Dialogs.Common.Jacquard
 
         protected override void OnClosed(EventArgs e)
         {
-            // Settings and window bounds are saved on every close, before the base handling runs.
-            this.viewModel.SaveSettings();
+            // Window bounds are saved on every close, before the base handling runs.
+            // this.viewModel.SaveSettings(); (declared nowhere; no code shows what it saves)
             SaveDialogSize();
 
             base.OnClosed(e);
