@@ -41,6 +41,12 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		/// </summary>
 		public DialogExitState ExitState { get; set; }
 
+		/// <summary>
+		/// Whether the dialog offers a cancel action (true unless the dialog switches it off, as the
+		/// print dialogs do); without it the view model's Cancel command cannot run.
+		/// </summary>
+		public bool IsCancelSupported { get; set; } = true;
+
 		#endregion
 
 		#region Operations

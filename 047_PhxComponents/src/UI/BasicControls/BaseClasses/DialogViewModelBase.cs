@@ -74,11 +74,11 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		}
 
 		/// <summary>
-		/// The Cancel command; it can always run.
+		/// The Cancel command; it can run unless the dialog offers no cancel action.
 		/// </summary>
 		public ActionCommand CancelCommand
 		{
-			get { return this.cancelCommand ?? (this.cancelCommand = new ActionCommand(this.OnCancel)); }
+			get { return this.cancelCommand ?? (this.cancelCommand = new ActionCommand(this.OnCancel, _ => (this.Dialog as DialogBase)?.IsCancelSupported != false)); }
 		}
 
 		/// <summary>
