@@ -82,8 +82,11 @@ public sealed partial class TranslationDictionary : Dictionary<string, ResourceS
         }
         set
         {
-            // Writes bypass the lock, so a set can race with a lazy fill from the getter.
-            base[key] = value;
+            // Writes take the getter's lock, so a set cannot race with a lazy fill from the getter.
+            lock (this)
+            {
+                base[key] = value;
+            }
         }
     }
 
@@ -104,13 +107,16 @@ public sealed partial class TranslationDictionary : Dictionary<string, ResourceS
     /// an element with the specified key; otherwise, <see cref="false"/></returns>
     public new bool TryGetValue(string key, out ResourceString value)
     {
-        // Fills a missing key like the indexer, so this always returns true, but it takes no lock.
-        if (!ContainsKey(key))
+        // Fills a missing key like the indexer, under its lock, so this always returns true.
+        lock (this)
         {
-            base.Add(key, new ResourceString(TranslationManager.GetCommonText(key), key));
-        }
+            if (!ContainsKey(key))
+            {
+                base.Add(key, new ResourceString(TranslationManager.GetCommonText(key), key));
+            }
 
-        return base.TryGetValue(key, out value);
+            return base.TryGetValue(key, out value);
+        }
     }
 
     /// <summary>
