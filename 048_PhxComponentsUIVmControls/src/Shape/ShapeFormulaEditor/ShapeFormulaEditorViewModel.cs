@@ -489,10 +489,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeFormulaEditor
 
                 if (!ret)
                 {
-                    // For an invalid operator error, the first error parameter is parsed as a
-                    // character position, and the caret is moved there to point at the offending
-                    // place. A non-numeric parameter leaves the caret unchanged.
-                    if (this.FormulaItem.FormulaError == FormulaError.RefInvalidOperator && int.TryParse(this.FormulaItem.ErrorParameters.First(), out var caretPos))
+                    // Another version moved the caret to the position its invalid operator error
+                    // names; no error here gives a position.
+                    if (false /* other version: this.FormulaItem.FormulaError == FormulaError.RefInvalidOperator (no such error here) */ && int.TryParse(this.FormulaItem.ErrorParameters.First(), out var caretPos))
                     {
                         this.CaretPosition = caretPos;
                     }
@@ -514,10 +513,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeFormulaEditor
         private void OnDimensioningCorrectionChanged(object sender, EventArgs<SizeSpecificDimensioningViewModelProperties> e)
         {
             var arg = e.Argument;
-            // Both a direct stitch change and a change made in the current unit refresh the shown
-            // value from CorrectionInStitches. That keeps the dialog in step with edits made in
-            // the table.
-            if (arg == SizeSpecificDimensioningViewModelProperties.CorrectionInStitches || arg == SizeSpecificDimensioningViewModelProperties.DigitallySetCorrectionInCurrentUnit)
+            // A stitch change refreshes the shown value from CorrectionInStitches. That keeps the
+            // dialog in step with edits made in the table.
+            if (arg == SizeSpecificDimensioningViewModelProperties.CorrectionInStitches || false /* other version: arg == SizeSpecificDimensioningViewModelProperties.DigitallySetCorrectionInCurrentUnit (no such property here) */)
             {
                 this.CorrectionValue = this.DimensionItem.CurrentSizeSpecificDimensioningViewModel.CorrectionInStitches;
             }
@@ -538,10 +536,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeFormulaEditor
             {
                 this.FormulaName = this.formulaItem.Description;
             }
-            else if (arg == TableItemRefFormulaProperties.FormulaExpression || arg == TableItemRefFormulaProperties.AbsoluteExpressionRef)
+            else if (arg == TableItemRefFormulaProperties.FormulaExpression || false /* other version: arg == TableItemRefFormulaProperties.AbsoluteExpressionRef (no such property here) */)
             {
-                // An absolute reference change can alter the user-format text, so it refreshes the
-                // expression like a direct expression change.
                 this.FormulaExpression = this.formulaItem.UserFormatFormulaExpression;
             }
         }
