@@ -5,6 +5,7 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion;
+using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
@@ -81,6 +82,29 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
         }
 
         /// <summary>
+        /// Opens the expanded state of the temporary pattern in a floating fabric view (the view
+        /// Cleanup closes with the expanded state's views and drops as FabricView). The expanded
+        /// state is registered for updates first, as the pattern ribbon's fabric view command does.
+        /// </summary>
+        private void OpenViewCommandExecute()
+        {
+            var singlePatternDataViewModel = TemporaryPatternProjectViewModel.PatternCollectionViewModel.GetSinglePatternViewModel(SinglePatternData);
+
+            var registerTask = DependencyInjectionFactory.GetInstance<IUpdateExpandedStateService>().RegisterExpandedState(SinglePatternData);
+            registerTask.Wait();
+
+            var viewManager = DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService;
+
+            FabricView = viewManager.OpenView(new OpenFabricView2ExpandedStateParameter
+            {
+                StateData = SinglePatternData.ExpandedState,
+                SinglePatternDataViewModel = singlePatternDataViewModel,
+                UpdateExpandedStateRegisterToken = registerTask.Result,
+                OpenFloating = true
+            }) as IDocumentWindowFabricView2ExpandedViewModel;
+        }
+
+        /// <summary>
         /// Opens the design state of the temporary pattern as a floating raster view.
         /// </summary>
         private void OpenDesignViewCommandExecute()
@@ -122,7 +146,7 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
                 354,
                 8,
                 8,
-                SetupType.SingleBed,
+                SetupType.Setup2 /* other version: SetupType.SingleBed */,
                 false, 0, true);
 
             var templateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
@@ -142,7 +166,7 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
             var orderManagement = DependencyInjectionFactory.GetInstance<IOrderManagement>();
 
             var patternDataInitInfo = new PatternDataInitInfo();
-            patternDataInitInfo.SelectedFabricType = FabricType.Knit;
+            patternDataInitInfo.SelectedFabricType = default(FabricType) /* other version: FabricType.Knit */;
             patternDataInitInfo.IncreasedNextPatternNumber = InterProcessData.GetIncreasedNextPatternNumber();
 
             // Must come before the single pattern is created, because that creation works on the
@@ -152,10 +176,10 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
             var singlePatternInfo = new SinglePatternCreatingInfo();
             singlePatternInfo.NrOfNeedles = DistortionRegionData.MatrixSize.Width;
             singlePatternInfo.NrOfRows = DistortionRegionData.MatrixSize.Height;
-            singlePatternInfo.CombUsage = CombUsage.NotUsed;
+            singlePatternInfo.CombUsage = CombUsage.None;
             singlePatternInfo.IsClampingAtCastOff = false;
             singlePatternInfo.IsCombThreadModule = false;
-            singlePatternInfo.SelectedFabricType = FabricType.Knit;
+            singlePatternInfo.SelectedFabricType = default(FabricType) /* other version: FabricType.Knit */;
             singlePatternInfo.UnevenNeedleCount = false;
             singlePatternInfo.UseStart = false;
             singlePatternInfo.UsePickupAfterPressOff = false;
@@ -238,9 +262,8 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
             insertTech.InsertTo(
                 keIStruct,
                 1,
-                NeedleDataKind.KnittingElementInsertKinds,
-                false,
-                EdgingType.Standard);
+                (NeedleDataKind)0x200FFF /* NeedleDataKind.KnittingElementInsertKinds (other version): the kinds McJacImportExport's knitting element inserts take */,
+                false /*, EdgingType.Standard - other version: no such edging here */);
         }
 
         public PredefinedDistortionListViewModel ParentViewModel { get; }

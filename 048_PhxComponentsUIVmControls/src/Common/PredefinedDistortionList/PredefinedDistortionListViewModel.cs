@@ -320,18 +320,17 @@ namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList
 				// by 106 matrix.
 				predefinedDistortionData.OriginalPoint = new Position<int>(3,3);
 				predefinedDistortionData.MatrixSize = new Dimension<int>(regionizedModule.StateData.NrOfNeedles + 6, regionizedModule.StateData.NrOfDesignRows + 6);
-				// Must run after MatrixSize is set, since the loops below index NeedleActions by
-				// the new height and width.
+				// Must run after MatrixSize is set.
 				predefinedDistortionData.ResizeArrays();
-				// Outer index is the row (height), inner is the needle (width), matching the
-				// NeedleActions[row][needle] layout.
-				for (var row = 0; row < predefinedDistortionData.MatrixSize.Height; row++)
-				{
-					for (var needle = 0; needle < predefinedDistortionData.MatrixSize.Width; needle++)
-					{
-						predefinedDistortionData.NeedleActions[row][needle] = new NeedleActionIds(NeedleActionId.PushBackNeedle, NeedleActionId.RestPositionNeedle);
-					}
-				}
+				// (other version: NeedleActionId holds no push back / rest position needle; the new
+				// matrix keeps the values ResizeArrays gives it)
+				// for (var row = 0; row < predefinedDistortionData.MatrixSize.Height; row++)
+				// {
+				// 	for (var needle = 0; needle < predefinedDistortionData.MatrixSize.Width; needle++)
+				// 	{
+				// 		predefinedDistortionData.NeedleActions[row][needle] = new NeedleActionIds(NeedleActionId.PushBackNeedle, NeedleActionId.RestPositionNeedle);
+				// 	}
+				// }
 
 				// Adding to the data collection is expected to raise the collection change that
 				// puts the new wrapper into the list.
