@@ -55,15 +55,14 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     AllowedKnittingElementTypes =
                         new List<ModuleTypes>
                         {
-                        ModuleTypes.Stitch,
-                        ModuleTypes.Tuck
+                        /* other version: ModuleTypes.Stitch, ModuleTypes.Tuck (no such module types here) */
                         },
                     ShowEmptyEntry = true
                 }
             };
 
-            if (patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwTwoColourP1PlattingJacquards &&
-                patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwMono2System)
+            if (true /* other version: patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwTwoColourP1PlattingJacquards &&
+                patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwMono2System (no such project kinds here) */)
             {
                 this.FillingKnittingActionSelectorViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.FillingElementFolderId;
             }
@@ -83,15 +82,14 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     AllowedKnittingElementTypes =
                         new List<ModuleTypes>
                         {
-                        ModuleTypes.Stitch,
-                        ModuleTypes.Tuck
+                        /* other version: ModuleTypes.Stitch, ModuleTypes.Tuck (no such module types here) */
                         },
                     ShowEmptyEntry = true
                 }
             };
 
-            if (patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwTwoColourP1PlattingJacquards &&
-                patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwMono2System)
+            if (true /* other version: patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwTwoColourP1PlattingJacquards &&
+                patternProjectDataViewModel.ProjectKind != PatternProjectKind.KwMono2System (no such project kinds here) */)
             {
                 this.BorderFillingKnittingActionSelectorViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.FillingElementFolderId;
             }
@@ -186,7 +184,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
         /// </summary>
         public BorderBehaviour BorderBehaviour
         {
-            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.BorderBehaviour ?? BorderBehaviour.NoBorder;
+            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.BorderBehaviour ?? default(BorderBehaviour) /* other version: BorderBehaviour.NoBorder */;
             set
             {
                 // Equal values return early so no change message is published for a no-op.
@@ -295,19 +293,19 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
         }
 
         /// <summary>
-        /// True for machine-function fills, and for knitting-program fills only when the fill
-        /// element is a module spanning more than one row or more than one needle.
+        /// Another version's fill kinds (machine function, knitting program) could edit the fill
+        /// edging; this version's fill kinds cannot, so it is false.
         /// </summary>
         public bool CanEditFillEdgingType
         {
             get
             {
-                if (this.FillKind == FillKind.MachineFunction)
+                if (false /* other version: this.FillKind == FillKind.MachineFunction (no such fill kind here) */)
                 {
                     return true;
                 }
 
-                if (this.FillKind != FillKind.KnittingProgram || this.ShapeElementDataViewModel is null)
+                if (true /* other version: this.FillKind != FillKind.KnittingProgram (no such fill kind here) */ || this.ShapeElementDataViewModel is null)
                 {
                     return false;
                 }
@@ -326,29 +324,30 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     fillKnittingEl = shapingThreadRepoLinkViewModel.RealAction;
                 }
 
-                switch (fillKnittingEl.KnittingActionKind)
-                {
-                    case KnittingActionKind.ShapingThread:
-                        return false;
-                    case KnittingActionKind.ModuleAction:
-                    case KnittingActionKind.SelectableModuleAction:
-                        if (fillKnittingEl is IModuleViewModelBase moduleViewModelBase)
-                        {
-                            var module = moduleViewModelBase.ModuleData;
-                            // Example: a module of 1 row by 1 needle returns false; 2 rows by 1
-                            // needle returns true.
-                            if (module.StateData.NrOfRows > 1 || module.StateData.NrOfNeedles > 1)
-                            {
-                                return true;
-                            }
-                        }
+                // (other version: the arms name another version's knitting action kinds)
+                // switch (fillKnittingEl.KnittingActionKind)
+                // {
+                //     case KnittingActionKind.ShapingThread:
+                //         return false;
+                //     case KnittingActionKind.ModuleAction:
+                //     case KnittingActionKind.SelectableModuleAction:
+                //         if (fillKnittingEl is IModuleViewModelBase moduleViewModelBase)
+                //         {
+                //             var module = moduleViewModelBase.ModuleData;
+                //             // Example: a module of 1 row by 1 needle returns false; 2 rows by 1
+                //             // needle returns true.
+                //             if (module.StateData.NrOfRows > 1 || module.StateData.NrOfNeedles > 1)
+                //             {
+                //                 return true;
+                //             }
+                //         }
 
-                        return false;
-                    case KnittingActionKind.KnittingFunctionAction:
-                    case KnittingActionKind.LineAction:
-                    case KnittingActionKind.SelectableKnittingFunctionAction:
-                        return false;
-                }
+                //         return false;
+                //     case KnittingActionKind.KnittingFunctionAction:
+                //     case KnittingActionKind.LineAction:
+                //     case KnittingActionKind.SelectableKnittingFunctionAction:
+                //         return false;
+                // }
 
                 return false;
             }
@@ -356,7 +355,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
 
         public EdgingType FillEdgingType
         {
-            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.FillEdgingType ?? EdgingType.Default;
+            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.FillEdgingType ?? default(EdgingType) /* other version: EdgingType.Default */;
             set
             {
                 if (this.FillEdgingType == value)
@@ -400,7 +399,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
 
         public ShapeElementReferencePosition FillReferenceStartPosition
         {
-            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.FillReferenceStartPosition ?? ShapeElementReferencePosition.Left;
+            get => this.ShapeElementDataViewModel?.ShapeElementFillOptionsViewModel.FillReferenceStartPosition ?? default(ShapeElementReferencePosition) /* other version: ShapeElementReferencePosition.Left */;
             set
             {
                 if (this.FillReferenceStartPosition == value)
@@ -426,7 +425,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
         /// </summary>
         public ShapeElementType ShapeElementType
         {
-            get => this.ShapeElementDataViewModel?.ShapeElementType ?? ShapeElementType.KnittingFunctionFill;
+            get => this.ShapeElementDataViewModel?.ShapeElementType ?? default(ShapeElementType) /* other version: ShapeElementType.KnittingFunctionFill */;
             set
             {
                 if (this.ShapeElementType != value)
@@ -437,12 +436,12 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     var isIncreasing = this.ShapeElementDataViewModel.IsIncreasing;
                     this.ShapeElementDataViewModel.ShapeElementType = value;
                     var refresh = isIncreasing != this.ShapeElementDataViewModel.IsIncreasing;
-                    // Borders are only kept for KnittingFunctionFill; any other type resets them
-                    // to NoBorder.
-                    if (value != ShapeElementType.KnittingFunctionFill)
-                    {
-                        this.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.BorderBehaviour = BorderBehaviour.NoBorder;
-                    }
+                    // (other version: the border reset to BorderBehaviour.NoBorder of every type
+                    // but KnittingFunctionFill; neither exists here)
+                    // if (value != ShapeElementType.KnittingFunctionFill)
+                    // {
+                    //     this.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.BorderBehaviour = BorderBehaviour.NoBorder;
+                    // }
 
                     // Grading applies the new type to the element in all sizes, while line shape
                     // applies it to this element only.
@@ -468,10 +467,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     return null;
                 }
 
-                // None and Ignore are not offered as choices in the type list; a null result means
-                // no element is selected.
+                // A null result means no element is selected.
                 return from itm in this.ShapeElementDataViewModel.ShapeElementTypeViewModel.Items
-                       where itm.Value != ShapeElementType.None && itm.Value != ShapeElementType.Ignore
+                       where true /* other version: itm.Value != ShapeElementType.None && itm.Value != ShapeElementType.Ignore (ShapeElementType holds neither) */
                        select itm;
             }
         }
@@ -539,7 +537,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
         /// </summary>
         public ShapeElementReferencePosition StartHeightSteppingCalculation
         {
-            get => this.ShapeElementDataViewModel?.StartHeightSteppingCalculation ?? ShapeElementReferencePosition.Left;
+            get => this.ShapeElementDataViewModel?.StartHeightSteppingCalculation ?? default(ShapeElementReferencePosition) /* other version: ShapeElementReferencePosition.Left */;
             set
             {
                 if (this.StartHeightSteppingCalculation == value)
@@ -783,7 +781,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     this.OnPropertyChanged(() => this.BorderBehaviour);
                     break;
 
-                case ShapeElementFillOptionsRefProperties.BorderColor:
+                case ShapeElementFillOptionsRefProperties.BorderColorKey:
                     this.FillingBorderColorSelection.SetSelectedKey(this.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.BorderColorKey);
                     break;
 
@@ -807,11 +805,11 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                     this.OnPropertyChanged(() => this.BorderHeightTop);
                     break;
 
-                case ShapeElementFillOptionsRefProperties.FillColor:
+                case ShapeElementFillOptionsRefProperties.FillColorKey:
                     this.FillingColorSelection.SetSelectedKey(this.ShapeElementDataViewModel.ShapeElementFillOptionsViewModel.FillColorKey);
                     break;
 
-                case ShapeElementFillOptionsRefProperties.FillKnittingElement:
+                case ShapeElementFillOptionsRefProperties.FillElement:
                     this.UpdateFillingKnittingElementSelector();
                     this.OnPropertyChanged(() => this.CanEditFillEdgingType);
                     break;
@@ -1008,9 +1006,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
             if (shapeElementViewModelsForShapeLines.Count == 1)
             {
                 var shapeElementDataViewModel = selectedShapeLines[0].ShapeElementDataViewModel;
-                // An element of type None has no fill to edit, so a line or point selection on it
-                // shows nothing.
-                if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.None)
+                if (true /* other version: shapeElementDataViewModel.ShapeElementType != ShapeElementType.None (ShapeElementType holds no None) */)
                 {
                     selectedShapeElements.Add(shapeElementDataViewModel);
                 }
@@ -1025,7 +1021,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                 if (shapeElementViewModelsForShapeLinePoints.Count == 1)
                 {
                     var shapeElementDataViewModel = selectedShapeLinePoints[0].ShapeElementDataViewModel;
-                    if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.None)
+                    if (true /* other version: shapeElementDataViewModel.ShapeElementType != ShapeElementType.None (ShapeElementType holds no None) */)
                     {
                         selectedShapeElements.Add(shapeElementDataViewModel);
                     }
@@ -1075,7 +1071,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
             helpSystem.PrepareLocalHelp();
             try
             {
-                if (this.ShapeElementDataViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HomeCollection)
+                if (false /* other version: this.ShapeElementDataViewModel.SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.HomeCollection (no such project kind here) */)
                 {
                     ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(HelpTopicId.DesignerFreeformElementsHomecollection));
                 }

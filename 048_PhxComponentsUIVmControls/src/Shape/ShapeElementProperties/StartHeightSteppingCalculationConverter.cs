@@ -9,9 +9,9 @@ using Phx.Components.Data.PatternData.Shape;
 namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
 {
     /// <summary>
-    /// Shows a start-height field when the sub item start height is a single input, or otherwise
-    /// only when the input type is ElementRowConfiguration. Expects the bool-like value first and
-    /// the ShapeInputType second.
+    /// Shows a start-height field when the sub item start height is a single input (another
+    /// version also showed it for its ElementRowConfiguration input type). Expects the bool-like
+    /// value first and the ShapeInputType second.
     /// </summary>
     public class StartHeightSteppingCalculationConverter : MarkupExtension, IMultiValueConverter
     {
@@ -30,11 +30,10 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
                 (values[1] != DependencyProperty.UnsetValue) &&
                 (values[0] != DependencyProperty.UnsetValue))
             {
-                // A value that does not parse as a boolean is read as false, so visibility then
-                // depends only on the input type.
+                // A value that does not parse as a boolean is read as false.
                 Boolean.TryParse(values[0].ToString(), out var subItemStartHeightIsSingleInput);
                 if ((subItemStartHeightIsSingleInput) ||
-                    (!subItemStartHeightIsSingleInput && ((ShapeInputType)values[1] == ShapeInputType.ElementRowConfiguration)))
+                    (!subItemStartHeightIsSingleInput && false /* other version: (ShapeInputType)values[1] == ShapeInputType.ElementRowConfiguration (no such input type here) */))
                 {
                     return Visibility.Visible;
                 }
