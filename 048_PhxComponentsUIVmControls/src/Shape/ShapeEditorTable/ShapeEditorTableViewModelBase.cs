@@ -46,7 +46,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
         public ShapeEditorTableViewModelBase()
         {
             GlobalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-            ShapeElementTypeViewModel = Factory.GetShapeElementTypeViewModel();
+            ShapeElementTypeViewModel = ViewModel.Factory.GetShapeElementTypeViewModel();
 
             CreateSymmetricalShapeElementCommand = new ActionRibbonCommand<ShapeElementType>(CreateSymmetricalActionRibbonCommand_Executed, null, true)
                                                    {

@@ -239,7 +239,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineProperties
                     }
 
                     // Any location other than Right is shown as Left.
-                    if (SelectedTableItemMainShapeLineViewModel.LineLocationForMainLine == LineLocation.Right)
+                    if (SelectedTableItemMainShapeLineViewModel.LineLocationForMainLine == LineLocation.RightHalf)
                     {
                         title += Translation["ShapeLineProperties_Title_Part_Right"];
                     }
@@ -340,13 +340,12 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineProperties
         }
 
         /// <summary>
-        /// Builds the curve parameter and table view models from the first selected line. Silks
-        /// projects get a separate curve parameter mode.
+        /// Builds the curve parameter and table view models from the first selected line.
         /// </summary>
         private void Init()
         {
             ISingleShapeDataViewModel singleShapeDataViewModel = SelectedTableItemMainShapeLineViewModel.SingleShapeDataViewModel;
-            bool isSilksModeActive = SelectedTableItemMainShapeLineViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Silks;
+            bool isSilksModeActive = false /* other version: SelectedTableItemMainShapeLineViewModel.SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind == PatternProjectKind.Silks (no such project kind here) */;
 
             // Curve parameter
             CurveParameterControlViewModel = new CurveParameterControlViewModel(isSilksModeActive, SelectedTableItemMainShapeLineViewModel, singleShapeDataViewModel);
@@ -363,7 +362,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineProperties
             EventArgs<GradingPropertiesDataProperties> e)
         {
             // Only the unit switch affects the label; other grading property changes are ignored.
-            if (e.Argument == GradingPropertiesDataProperties.IsInputInCm)
+            if (e.Argument == GradingPropertiesDataProperties.UserInputUnit)
             {
                 OnPropertyChanged(() => EffectiveCurveLength);
             }
