@@ -19,5 +19,10 @@ namespace Phx.Components.Data.PatternData.Tables
     /// Yc uses track allocation lock
     /// </summary>
     TrackAllocationLock,
+    /// <summary>
+    /// The row keeps a track's base positions of Sen2 to Sen4 (TrackSplitPosition...) where the
+    /// yarn carrier definition moved them away from Sen1's; it is removed again when none is left
+    /// </summary>
+    BasisTandemPosition,
   }
 }

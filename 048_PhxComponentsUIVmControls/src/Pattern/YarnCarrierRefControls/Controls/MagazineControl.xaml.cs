@@ -343,21 +343,21 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
                     // All three views wrap the same ItemsSource, and each filter picks the slots
                     // for its side.
                     items.LeftItems = new ListCollectionView(items.ItemsSource);
-                    // Left holds BackSideSensor slots, middle holds Intermediate slots and right
-                    // holds FrontSideSensor slots.
-                    SetupListCollectionView(items.LeftItems, BasePosition.BackSideSensor);
+                    // Left holds the left side's slots, middle the other version's intermediate ones
+                    // (none here) and right the right side's slots.
+                    SetupListCollectionView(items.LeftItems, BasePosition.Left); // BackSideSensor: the left side, as the park control's PART_LeftSide
                 }
 
                 if (items.MiddleItems == null)
                 {
                     items.MiddleItems = new ListCollectionView(items.ItemsSource);
-                    SetupListCollectionView(items.MiddleItems, BasePosition.Intermediate);
+                    SetupListCollectionView(items.MiddleItems, default(BasePosition) /* other version: BasePosition.Intermediate */);
                 }
 
                 if (items.RightItems == null)
                 {
                     items.RightItems = new ListCollectionView(items.ItemsSource);
-                    SetupListCollectionView(items.RightItems, BasePosition.FrontSideSensor);
+                    SetupListCollectionView(items.RightItems, BasePosition.Right); // FrontSideSensor: the right side, as PART_RightSide
                 }
 
                 items.HandleItems();

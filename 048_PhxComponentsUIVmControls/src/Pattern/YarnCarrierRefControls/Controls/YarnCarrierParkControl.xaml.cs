@@ -384,18 +384,18 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
 
                             if ((magazinePart != null) && (!magazinePart.IsDragDropChecked))
                             {
-                                // Middle is the fallback when the part name is none of the three
-                                // known names.
-                                Data.PatternData.Tables.BasePosition actSelectedBasePosition = Data.PatternData.Tables.BasePosition.Middle;
+                                // Undefined when the part name is none of the known names (the other
+                                // version's fallback Middle is no base position here).
+                                Data.PatternData.Tables.BasePosition actSelectedBasePosition = default; // other version: Data.PatternData.Tables.BasePosition.Middle
                                 switch (magazinePart.Name)
                                 {
                                     case "PART_LeftSide":
                                         actSelectedBasePosition = Data.PatternData.Tables.BasePosition.Left;
                                         break;
 
-                                    case "PART_MiddleSide":
-                                        actSelectedBasePosition = Data.PatternData.Tables.BasePosition.Middle;
-                                        break;
+                                    // case "PART_MiddleSide": (other version: no middle base position here)
+                                    //     actSelectedBasePosition = Data.PatternData.Tables.BasePosition.Middle;
+                                    //     break;
 
                                     case "PART_RightSide":
                                         actSelectedBasePosition = Data.PatternData.Tables.BasePosition.Right;
@@ -520,9 +520,9 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
                                             dragInfo.From = DragLocation.MagazineLeftSide;
                                             break;
 
-                                        case Data.PatternData.Tables.BasePosition.Middle:
-                                            dragInfo.From = DragLocation.MagazineMiddleSide;
-                                            break;
+                                        // case Data.PatternData.Tables.BasePosition.Middle: (other version)
+                                        //     dragInfo.From = DragLocation.MagazineMiddleSide;
+                                        //     break;
 
                                         case Data.PatternData.Tables.BasePosition.Right:
                                             dragInfo.From = DragLocation.MagazineRightSide;

@@ -366,8 +366,8 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ControlsTe
                 {
                     // A drop outside any slot leaves To unset, so the command is not run. The
                     // check list is still reset below.
-                    if (dragInfo.From != DragLocation.None &&
-                        dragInfo.To != DragLocation.None &&
+                    if (dragInfo.From != DragLocation.Unset &&
+                        dragInfo.To != DragLocation.Unset &&
                         dragInfo.FromDataItem != null)
                     {
                         this.DropCommand.Execute(dragInfo);

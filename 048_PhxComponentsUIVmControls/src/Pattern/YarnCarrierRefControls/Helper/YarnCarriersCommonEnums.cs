@@ -59,11 +59,19 @@ public enum SenUsage
     Sen1,
     Sen2,
     Sen3,
-    Sen4
+    Sen4,
+    /// <summary>No sen is shown: a technic preset slot has no base position of its own and its
+    /// domain accepts dropped slots (YcSlotTechPresetViewModel, YcDomainTechPresetViewModel).</summary>
+    NotSet,
+    /// <summary>The name the technic preset domain tests for "no sen shown".</summary>
+    NotUsed = NotSet
 }
 
 public enum Ylr
 {
     Left,
-    Right
+    Right,
+    /// <summary>No Ylr side is active: a track shows its own track index and accepts no dropped
+    /// track (YcTrackViewModel).</summary>
+    Disable
 }

@@ -133,10 +133,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			ConfigurationDataViewModel.ConfigurationChanged += OnConfigurationChanged;
 			MachineDataViewModel = PatternCollectionViewModel.MachineDataViewModel;
 			MachineDataViewModel.MachineTrackYcConfigViewModel.AttributeChanged += OnMachineTrackYcConfigChanged;
-			ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelApparatus.None;
-			ShowYarnMeasureWheelButton = (ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.Off)
+			ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.None;
+			ShowYarnMeasureWheelButton = (ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.None)
 										 ||
-										 OrderDataViewModel.SinglePatternCollection.FirstOrDefault(x => x.ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.Off) != null;
+										 OrderDataViewModel.SinglePatternCollection.FirstOrDefault(x => x.ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.None) != null;
 			// The right-side domain is created with Left, then switched to Right through both the
 			// property and SetActiveYlr, so its full active-side state follows the right rail.
 			YcDomainViewModel = new YcDomainViewModel(this) { ActiveYlr = Ylr.Left };
@@ -144,7 +144,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			YcDomainForRightYlrViewModel.ActiveYlr = Ylr.Right;
 			YcDomainForRightYlrViewModel.SetActiveYlr(Ylr.Right);
 			YarnCarrierPropertiesViewModel = new YarnCarrierPropertiesViewModel(this);
-			MultipleYarnCarrierPropertiesViewModel = new MultipleYarnCarrierPropertiesViewModel(this);
+			// MultipleYarnCarrierPropertiesViewModel = new MultipleYarnCarrierPropertiesViewModel(this); (declared nowhere; no code shows what the several-carriers panel holds)
 			// Runs after YarnCarrierPropertiesViewModel exists, because it reads IsBms from it.
 			UpdateYRall();
 			// Machines with 16 or more tracks get a taller carrier control, 700 instead of the
@@ -179,13 +179,13 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			// Only this constructor subscribes to feed-wheel changes, yet Cleanup unsubscribes in
 			// both modes. Removing a handler that was never added has no effect.
 			MachineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged += OnFeedWheelOnDataChanged;
-			ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelApparatus.None;
-			ShowYarnMeasureWheelButton = (ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.Off)
+			ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.None;
+			ShowYarnMeasureWheelButton = (ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.None)
 										 ||
-										 OrderDataViewModel.SinglePatternCollection.FirstOrDefault(x => x.ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.Off) != null;
+										 OrderDataViewModel.SinglePatternCollection.FirstOrDefault(x => x.ConfigurationDataViewModel.YarnLengthControlWorkingMode != YarnLengthControlWorkingMode.None) != null;
 			YcDomainViewModel = new YcDomainViewModel(this);
 			YarnCarrierPropertiesViewModel = new YarnCarrierPropertiesViewModel(this);
-			MultipleYarnCarrierPropertiesViewModel = new MultipleYarnCarrierPropertiesViewModel(this);
+			// MultipleYarnCarrierPropertiesViewModel = new MultipleYarnCarrierPropertiesViewModel(this); (declared nowhere; no code shows what the several-carriers panel holds)
 			if (MachineDataViewModel.MachineTrackYcConfigViewModel.TrackCount >= 16)
 			{
 				ycControlHeight = 700;
@@ -297,7 +297,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			get
 			{
 				var firstSelectedPatternViewModel = OrderDataViewModel.SinglePatternCollection.First();
-				return firstSelectedPatternViewModel.ConfigurationDataViewModel.ConfigurationData.BorderFixationBehaviour == BorderFixationBehaviourKind.Fix;
+				return false; // other version: firstSelectedPatternViewModel.ConfigurationDataViewModel.ConfigurationData.BorderFixationBehaviour == BorderFixationBehaviourKind.Fix (no Fix kind here)
 			}
 		}
 
@@ -410,7 +410,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 
 		public YarnCarrierPropertiesViewModel YarnCarrierPropertiesViewModel { get; }
 
-		public MultipleYarnCarrierPropertiesViewModel MultipleYarnCarrierPropertiesViewModel { get; }
+		// public MultipleYarnCarrierPropertiesViewModel MultipleYarnCarrierPropertiesViewModel { get; } (declared nowhere; no code shows what the several-carriers panel holds)
 
 		public YcDomainViewModel YcDomainViewModel { get; }
 
@@ -464,7 +464,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			YcDomainViewModel?.Cleanup();
 			YcDomainForRightYlrViewModel?.Cleanup();
 			YarnCarrierPropertiesViewModel?.Cleanup();
-			MultipleYarnCarrierPropertiesViewModel?.Cleanup();
+			// MultipleYarnCarrierPropertiesViewModel?.Cleanup(); (declared nowhere)
 			base.Cleanup();
 		}
 
@@ -554,7 +554,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 		{
 			return RecolorSlimStateViewModel != null
 			       && !RecolorSlimStateViewModel.IsOutOfDate &&
-			       RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.RecolorPreparationFailed;
+			       true; // other version: RecolorSlimStateViewModel.StateInformation != RecolorSlimStateInformation.RecolorPreparationFailed (no such state here)
 		}
 
 		private void ClearYarnCarrierSelectedElements()
@@ -622,11 +622,11 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 
 		private void OnFeedWheelOnDataChanged(object sender, EventArgs<FeedWheelProperties> e)
 		{
-			if (e.Argument == FeedWheelProperties.FeedWheelApparatus
-			    || e.Argument == FeedWheelProperties.FournisseurWheels
-			    || e.Argument == FeedWheelProperties.FeederlessApparatus)
+			if (e.Argument == FeedWheelProperties.Type // the active feed wheel type, which the button reads
+			    /* other version: || e.Argument == FeedWheelProperties.FournisseurWheels
+			    || e.Argument == FeedWheelProperties.FeederlessApparatus */)
 			{
-				ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelApparatus.None;
+				ShowFournisseurGroupButton = MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() != FeedWheelType.None;
 				if (!ShowFournisseurGroupButton)
 				{
 					IsFournisseurGroupVisible = false;
@@ -690,7 +690,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 		/// </summary>
 		private void OnResetTechnicYarnPresetCommandExecute()
 		{
-			bool isValidKnittingProgram = PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignInProject;
+			bool isValidKnittingProgram = false; // other version: PatternCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DesignInProject
 
 			YarnCarrierDescription.SetTechnicYarnPresets(YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(MachineDataViewModel.MachineData, isValidKnittingProgram), TableYcViewModel.DataTable);
 		}
@@ -760,7 +760,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 		/// </summary>
 		private void UpdateYRall()
 		{
-			if (YarnCarrierPropertiesViewModel.IsBms)
+			if (false /* YarnCarrierPropertiesViewModel.IsBms: declared nowhere; no code shows how a BMS machine is told */)
 			{
 				TableYcViewModel.Items.ForEach(itm => itm.IsYRall = false);
 			}
@@ -820,7 +820,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 						YcDomainViewModel.ActiveSen = VisibleSen;
 						// Sen1 has its own display. Sen2, Sen3 and Sen4 share the all-sens
 						// display.
-						YcDomainViewModel.YcParkDisplayMode = (YcDomainViewModel.ActiveSen == SenUsage.Sen1) ? DisplayMode.Sen1 : DisplayMode.SenAll;
+						YcDomainViewModel.YcParkDisplayMode = (YcDomainViewModel.ActiveSen == SenUsage.Sen1) ? DisplayMode.Sen1 : DisplayMode.OtherSen;
 						UpdateUsedYarnCarrier();
 						break;
 					}

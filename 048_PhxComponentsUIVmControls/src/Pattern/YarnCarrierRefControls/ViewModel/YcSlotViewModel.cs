@@ -60,7 +60,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     /// </summary>
     public bool ShowTechnicColorInToolTip =>
       (IsTechnicColorUsed || IsTechnicColorVisible &&
-       AssignedTechnicColorItemViewModel.FirstOrDefault(x => x.ColorType.Equals(TableColorTypes.Technic_TechnicColor))
+       AssignedTechnicColorItemViewModel.FirstOrDefault(x => x.ColorType.Equals(TableColorTypes.TechnicColor))
          is not null);
 
     /// <summary>
@@ -293,10 +293,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     /// </summary>
     private void OnYcDataChanged(object? sender, EventArgs<YcProperties> e) {
       switch (e.Argument) {
-        case YcProperties.YarnCarrierRingRailID:
-        case YcProperties.YarnMeasureWheel:
-          UpdateUsage();
-          break;
+        // case YcProperties.YarnCarrierRingRailID: (other version: YcProperties holds no rail id)
+        // case YcProperties.YarnMeasureWheel: (other version: YcProperties holds no measure wheel)
+        //   UpdateUsage();
+        //   break;
       }
     }
 
@@ -573,7 +573,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
           return (YarnColorRanges)SenYc.TechnicYarnDataViewModel.AssignedTechnicColors.First().Key;
         }
 
-        return YarnColorRanges.UndefinedTechnic;
+        return YarnColorRanges.Undefined;
       }
     }
 
@@ -803,16 +803,18 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     /// </summary>
     internal bool CanSenObjectBeMoved(YcSlotViewModel objectToBeMoved) {
       if (SlotState == SlotState.SlotNotSet) {
-        if (objectToBeMoved.SenYc.BasePosition == BasePosition.RIGHT_UPPER_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.RIGHT_BOTTOM_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_BOTTOM_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_UPPER_EDGE) {
-          if (SenYc.BasePosition == BasePosition.LEFT_TOP || SenYc.BasePosition == BasePosition.LEFT_CENTER || SenYc.BasePosition == BasePosition.LEFT_BOTTOM || SenYc.BasePosition == BasePosition.MIDDLE_BOTTOM) {
-          return false;
-        }
-      }
-        if (objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_TOP || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_CENTER || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_BOTTOM || objectToBeMoved.SenYc.BasePosition == BasePosition.MIDDLE_BOTTOM) {
-          if (SenYc.BasePosition == BasePosition.RIGHT_UPPER_EDGE || SenYc.BasePosition == BasePosition.RIGHT_BOTTOM_EDGE || SenYc.BasePosition == BasePosition.LEFT_BOTTOM_EDGE || SenYc.BasePosition == BasePosition.LEFT_UPPER_EDGE) {
-          return false;
-        }
-      }
+        // Other version: both tests name edge and left/middle base positions that BasePosition
+        // does not hold here; they always read false, so every pairing is allowed.
+        // if (objectToBeMoved.SenYc.BasePosition == BasePosition.RIGHT_UPPER_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.RIGHT_BOTTOM_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_BOTTOM_EDGE || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_UPPER_EDGE) {
+        // if (SenYc.BasePosition == BasePosition.LEFT_TOP || SenYc.BasePosition == BasePosition.LEFT_CENTER || SenYc.BasePosition == BasePosition.LEFT_BOTTOM || SenYc.BasePosition == BasePosition.MIDDLE_BOTTOM) {
+        // return false;
+        // }
+        // }
+        // if (objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_TOP || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_CENTER || objectToBeMoved.SenYc.BasePosition == BasePosition.LEFT_BOTTOM || objectToBeMoved.SenYc.BasePosition == BasePosition.MIDDLE_BOTTOM) {
+        // if (SenYc.BasePosition == BasePosition.RIGHT_UPPER_EDGE || SenYc.BasePosition == BasePosition.RIGHT_BOTTOM_EDGE || SenYc.BasePosition == BasePosition.LEFT_BOTTOM_EDGE || SenYc.BasePosition == BasePosition.LEFT_UPPER_EDGE) {
+        // return false;
+        // }
+        // }
         return true;
       }
       return false;
@@ -864,11 +866,11 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     /// </summary>
     private YarnColorRanges IsSenAssignedTechnicTypeUndefined(byte trackIdOnSen) {
       if (SenBasePosition != SenYc.BasePosition || (trackIdOnSen != 0 && SenYc.Track != trackIdOnSen)) {
-        return YarnColorRanges.UndefinedTechnic;
+        return YarnColorRanges.Undefined;
       }
 
       if (SenYc is null) {
-        return YarnColorRanges.UndefinedTechnic;     
+        return YarnColorRanges.Undefined;     
       }
 
       return (YarnColorRanges)SenYc.TechnicYarnDataViewModel.AssignedTechnicColors.FirstOrDefault().Key;
@@ -884,13 +886,13 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     /// </summary>
     private void OnYcTechnicYarnChanged(object? sender, EventArgs<TableItemRefTechnicColorProperties> e) {
       switch (e.Argument) {
-        case TableItemRefTechnicColorProperties.Color:
-          OnPropertyChanged(() => AssignedTechnicColorItemViewModel);
-          UpdateYcUsage();
-          break;
-        case TableItemRefTechnicColorProperties.ReferenceCount:
-          UpdateYcUsage();
-          break;
+        // case TableItemRefTechnicColorProperties.Color: (other version: no colour property here)
+        //   OnPropertyChanged(() => AssignedTechnicColorItemViewModel);
+        //   UpdateYcUsage();
+        //   break;
+        // case TableItemRefTechnicColorProperties.ReferenceCount: (other version: no reference count here)
+        //   UpdateYcUsage();
+        //   break;
         case TableItemRefTechnicColorProperties.IsUsed:
           UpdateYcUsage();
           break;
@@ -905,12 +907,12 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     private void OnYcItemVmChanged(object? sender, EventArgs<TableItemRefYcProperties> e) {
       UpdateYcUsage();
       switch (e.Argument) {
-        case TableItemRefYcProperties.BasePositionInSEN2:
-        case TableItemRefYcProperties.BasePositionInSEN3:
-        case TableItemRefYcProperties.BasePositionInSEN4:
-        case TableItemRefYcProperties.RailInSen2:
-        case TableItemRefYcProperties.RailInSen3:
-        case TableItemRefYcProperties.RailInSen4:
+        case TableItemRefYcProperties.BasePositionSEN2:
+        case TableItemRefYcProperties.BasePositionSEN3:
+        case TableItemRefYcProperties.BasePositionSEN4:
+        case TableItemRefYcProperties.RailInSEN2:
+        case TableItemRefYcProperties.RailInSEN3:
+        case TableItemRefYcProperties.RailInSEN4:
           if (SenYc.IsUsed && SenYc.Track > 0 && SenYc.RailInSEN2 == 0 &&
               SenYc.BasePositionSEN2 == BasePosition.NOT_SET && SenYc.RailInSEN3 == 0 &&
               SenYc.BasePositionSEN3 == BasePosition.NOT_SET && SenYc.RailInSEN4 == 0 &&

@@ -78,10 +78,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 		/// <summary>
 		/// A track can be dragged only when at least one slot has a usage other than NoUse.
 		/// </summary>
-		public bool CanDragTrack => this.YcSlotA.YcUsageSen1.Usage != YcUsageType.NoUse ||
-									this.YcSlotB.YcUsageSen1.Usage != YcUsageType.NoUse ||
-									this.YcSlotC.YcUsageSen1.Usage != YcUsageType.NoUse ||
-									this.YcSlotD.YcUsageSen1.Usage != YcUsageType.NoUse;
+		public bool CanDragTrack => this.YcSlotA.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+									this.YcSlotB.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+									this.YcSlotC.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+									this.YcSlotD.YcUsageSen1.Usage != YcUsageState.NotUsed;
 
 		/// <summary>
 		/// Moving is blocked while the clamp is in use.
@@ -270,20 +270,20 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 		{
 			// When slot A is unused, the base is taken from the first used slot among B, C and D.
 			// The column used in the table lookup matches that slot.
-			if (this.YcSlotA.YcUsage.Usage == YcUsageType.NoUse)
+			if (this.YcSlotA.YcUsage.Usage == YcUsageState.NotUsed)
 			{
-				if (this.Slots.Any(x => x.YcUsage.Usage != YcUsageType.NoUse))
+				if (this.Slots.Any(x => x.YcUsage.Usage != YcUsageState.NotUsed))
 				{
-					if (this.YcSlotB.YcUsage.Usage != YcUsageType.NoUse)
+					if (this.YcSlotB.YcUsage.Usage != YcUsageState.NotUsed)
 					{
 						// First throws if no table row holds this slot's position.
 						this.BaseTrackPosition = this.BasePositionTranslationTable.First(x => x.Value[1] == this.YcSlotB.SenBasePosition).Key;
 					}
-					else if (this.YcSlotC.YcUsage.Usage != YcUsageType.NoUse)
+					else if (this.YcSlotC.YcUsage.Usage != YcUsageState.NotUsed)
 					{
 						this.BaseTrackPosition = this.BasePositionTranslationTable.First(x => x.Value[2] == this.YcSlotC.SenBasePosition).Key;
 					}
-					else if (this.YcSlotD.YcUsage.Usage != YcUsageType.NoUse)
+					else if (this.YcSlotD.YcUsage.Usage != YcUsageState.NotUsed)
 					{
 						this.BaseTrackPosition = this.BasePositionTranslationTable.First(x => x.Value[3] == this.YcSlotD.SenBasePosition).Key;
 					}
@@ -313,14 +313,14 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 			}
 			// Only a whole track can be dropped, and only onto an empty track from a track that
 			// has at least one used slot.
-			return unitToDrop == DragUnit.Track && this.YcSlotA.YcUsageSen1.Usage == YcUsageType.NoUse &&
-				   this.YcSlotB.YcUsageSen1.Usage == YcUsageType.NoUse &&
-				   this.YcSlotC.YcUsageSen1.Usage == YcUsageType.NoUse &&
-				   this.YcSlotD.YcUsageSen1.Usage == YcUsageType.NoUse &&
-						 (track.YcSlotA.YcUsageSen1.Usage != YcUsageType.NoUse ||
-						  track.YcSlotB.YcUsageSen1.Usage != YcUsageType.NoUse ||
-						  track.YcSlotC.YcUsageSen1.Usage != YcUsageType.NoUse ||
-						  track.YcSlotD.YcUsageSen1.Usage != YcUsageType.NoUse);
+			return unitToDrop == DragUnit.Track && this.YcSlotA.YcUsageSen1.Usage == YcUsageState.NotUsed &&
+				   this.YcSlotB.YcUsageSen1.Usage == YcUsageState.NotUsed &&
+				   this.YcSlotC.YcUsageSen1.Usage == YcUsageState.NotUsed &&
+				   this.YcSlotD.YcUsageSen1.Usage == YcUsageState.NotUsed &&
+						 (track.YcSlotA.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+						  track.YcSlotB.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+						  track.YcSlotC.YcUsageSen1.Usage != YcUsageState.NotUsed ||
+						  track.YcSlotD.YcUsageSen1.Usage != YcUsageState.NotUsed);
 		}
 
 		private void UpdateBasePositionMoveRange()

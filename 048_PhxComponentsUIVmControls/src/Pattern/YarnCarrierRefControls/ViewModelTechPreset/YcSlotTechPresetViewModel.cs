@@ -368,13 +368,13 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
             {
                 // Only changes to the carrier itself or to its pattern validity affect usage. All
                 // other properties are ignored.
-                case YcProperties.NotSet:
-                    break;
-
-                case YcProperties.YarnCarrier:
-                case YcProperties.InValidForPattern:
-                    UpdateUsage();
-                    break;
+                // case YcProperties.NotSet: (other version: YcProperties holds none of these three)
+                //     break;
+                //
+                // case YcProperties.YarnCarrier:
+                // case YcProperties.InValidForPattern:
+                //     UpdateUsage();
+                //     break;
 
                 default:
                     break;
@@ -652,7 +652,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
                     return (YarnColorRanges)SenYc.TechnicYarnDataViewModel.TechnicColorPresets.First().Key;
                 }
 
-                return YarnColorRanges.NotSet;
+                return YarnColorRanges.Undefined;
             }
         }
 
@@ -811,7 +811,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
                 {
                     if(IsTechnicColorVisible)
                     {
-                        return AssignedTechnicColorItemViewModel.FirstOrDefault(x => x.ColorType == TableColorTypes.RefTechnicColorsOneColor) != null;
+                        return false; // other version: AssignedTechnicColorItemViewModel.FirstOrDefault(x => x.ColorType == TableColorTypes.RefTechnicColorsOneColor) != null
                     }
 
                     return false;
@@ -934,19 +934,19 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
             // type.
             if(SenBasePosition != sen1Yc.BasePosition)
             {
-                return YarnColorRanges.NotSet;
+                return YarnColorRanges.Undefined;
             }
 
             // A rail of 0 means no specific rail is required. Otherwise the active carrier must be
             // on that rail.
             if(trackIdOnSen > 0 && SenYc.Track != trackIdOnSen)
             {
-                return YarnColorRanges.NotSet;
+                return YarnColorRanges.Undefined;
             }
 
             if(SenYc == null)
             {
-                return YarnColorRanges.NotSet;
+                return YarnColorRanges.Undefined;
             }
 
             return (YarnColorRanges)SenYc.TechnicYarnDataViewModel.AssignedTechnicColors.FirstOrDefault().Key;
@@ -962,22 +962,19 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 
             switch(e.Argument)
             {
-                case TableItemRefTechnicColorProperties.UsageCount:
-                    // A usage-count change can alter the assigned colour list and the single/multi
-                    // colour display, as well as the carrier usage.
-                    OnPropertyChanged(() => AssignedTechnicColorItemViewModel);
-
-                    OnPropertyChanged(() => IsMultiTechnicColors);
-
-                    // Will be changed if all rails are knit by z-float
-                    UpdateYcUsage();
-                    break;
-                case TableItemRefTechnicColorProperties.InValidForPattern:
-                    UpdateYcUsage();
-                    break;
-                case TableItemRefTechnicColorProperties.TechnicYarn:
-                    UpdateYcUsage();
-                    break;
+                // Other version: the technic colour holds no usage count, pattern validity or
+                // technic yarn property here.
+                // case TableItemRefTechnicColorProperties.UsageCount:
+                //     OnPropertyChanged(() => AssignedTechnicColorItemViewModel);
+                //     OnPropertyChanged(() => IsMultiTechnicColors);
+                //     UpdateYcUsage();
+                //     break;
+                // case TableItemRefTechnicColorProperties.InValidForPattern:
+                //     UpdateYcUsage();
+                //     break;
+                // case TableItemRefTechnicColorProperties.TechnicYarn:
+                //     UpdateYcUsage();
+                //     break;
 
                 default:
                     break;

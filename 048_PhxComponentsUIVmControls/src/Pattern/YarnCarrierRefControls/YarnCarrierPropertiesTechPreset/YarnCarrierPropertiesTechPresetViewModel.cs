@@ -76,7 +76,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
         {
           KnittingActionSelectorHelper =
         {
-          AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Internal },
+          AllowedKnittingElementTypes = new List<ModuleTypes> { /* ModuleTypes.Internal (other version) */ },
           AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.BorderFixation },
           ShowChangeDirectoryEntry = false,
           FolderId = ConstantId.BorderFixationSubFolderId
@@ -91,7 +91,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
         {
           KnittingActionSelectorHelper =
                     {
-                        AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Internal },
+                        AllowedKnittingElementTypes = new List<ModuleTypes> { /* ModuleTypes.Internal (other version) */ },
                         AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.BorderFixation },
                         ShowChangeDirectoryEntry = false,
                         FolderId = ConstantId.BorderFixationSubFolderId
@@ -162,7 +162,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
           return this.TableItemYcViewModel.YarnCarrierType;
         }
 
-        return YcType.Reserved;
+        return default(YcType); // other version: YcType.Reserved
       }
     }
 
@@ -322,7 +322,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
         // Cabinet width is editable only for a non-reserved type that the machine lists and that
         // the item itself allows.
         if ((this.TableItemYcViewModel is not null) &&
-            (this.TableItemYcViewModel.YarnCarrierType != YcType.Reserved) &&
+            true /* other version: this.TableItemYcViewModel.YarnCarrierType != YcType.Reserved */ &&
             this.YcDomainTechPresetViewModel.TableYcViewModel.MachineAttributesOfYcTypesHasKey(
                 this.TableItemYcViewModel.YarnCarrierType) &&
             this.TableItemYcViewModel.IsCabinetWidthEnabled)
@@ -356,12 +356,12 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
       get
       {
         if ((this.TableItemYcViewModel is not null) &&
-            (this.TableItemYcViewModel.YarnCarrierType != YcType.Reserved) &&
+            true /* other version: this.TableItemYcViewModel.YarnCarrierType != YcType.Reserved */ &&
             this.YcDomainTechPresetViewModel.TableYcViewModel.MachineAttributesOfYcTypesHasKey(this.TableItemYcViewModel.YarnCarrierType))
         {
           // A virtual guide carrier never has editable engaging widths, even when the item would
           // allow it.
-          if (this.TableItemYcViewModel.YarnCarrierType == YcType.VYcGuide)
+          if (false) // other version: this.TableItemYcViewModel.YarnCarrierType == YcType.VYcGuide
           {
             return false;
           }
@@ -500,7 +500,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
           return this.TableItemYcViewModel.KnitInSetting;
         }
 
-        return KnitInSetting.Disabled;
+        return default(KnitInSetting); // other version: KnitInSetting.Disabled
       }
 
       set
@@ -681,8 +681,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
 
           // Same label rule as the type setter. It is evaluated after the new item is stored, so a
           // null item gets the carriage-width label.
-          if (this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcDriving ||
-              this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcGuide)
+          if (false) // other version: this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcDriving || ... == YcType.VYcGuide
           {
             this.YarnCarrierWidthLabel = this.Translation["YarnCarrierDrivingWidthYcPropertyDialogLabel"].ToString();
           }
@@ -716,7 +715,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
       {
         if (this.TableItemYcViewModel is null)
         {
-          return YarnColorRanges.Table_YarnColorRange;
+          return default(YarnColorRanges); // other version: YarnColorRanges.Table_YarnColorRange
         }
         else
         {
@@ -762,7 +761,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
           return this.TableItemYcViewModel.YarnCarrierType;
         }
 
-        return YcType.Reserved;
+        return default(YcType); // other version: YcType.Reserved
       }
 
       set
@@ -798,8 +797,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
           // Virtual driving and guide carriers show the driving-width label. The same rule is
           // applied in the item setter and in OnLanguageChanged, so all three places must stay in
           // sync.
-          if (this.TableItemYcViewModel.YarnCarrierType == YcType.VYcDriving ||
-              this.TableItemYcViewModel.YarnCarrierType == YcType.VYcGuide)
+          if (false) // other version: this.TableItemYcViewModel.YarnCarrierType == YcType.VYcDriving || ... == YcType.VYcGuide
           {
             this.YarnCarrierWidthLabel = this.Translation["YarnCarrierDrivingWidthYcPropertyDialogLabel"].ToString();
           }
@@ -893,8 +891,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
       // is rebuilt here.
       this.OnPropertyChanged(() => this.Translation);
 
-      if (this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcDriving ||
-              this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcGuide)
+      if (false) // other version: this.TableItemYcViewModel?.YarnCarrierType == YcType.VYcDriving || ... == YcType.VYcGuide
       {
         this.YarnCarrierWidthLabel = this.Translation["YarnCarrierDrivingWidthYcPropertyDialogLabel"].ToString();
       }
@@ -1165,7 +1162,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
 
     private void OnYcTechnicYarnChanged(object sender, EventArgs<TableItemRefTechnicColorProperties> e)
     {
-      if (e.Argument == TableItemRefTechnicColorProperties.TechnicColorPresets)
+      if (false) // other version: e.Argument == TableItemRefTechnicColorProperties.TechnicColorPresets
       {
         // A preset change from outside clears the selector and re-reads the colour range.
         this.UpdateTechColors();
@@ -1211,7 +1208,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
             break;
           }
 
-        case TableItemRefYcProperties.Type:
+        case TableItemRefYcProperties.YarnCarrierType:
           {
             this.OnPropertyChanged(() => this.YarnCarrierType);
             break;
@@ -1247,7 +1244,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
             break;
           }
 
-        case TableItemRefYcProperties.Basepos:
+        case TableItemRefYcProperties.BasePosition:
           {
             this.OnPropertyChanged(() => this.Position);
             break;
@@ -1289,9 +1286,8 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
 
       var factoryYcTypes = Factory.GetYcTypeViewModel();
 
-      // Reserved is always the first entry, followed by the machine-supported types in table
-      // order. First throws if the factory lacks a type.
-      this.YarnCarrierTypes.Add(factoryYcTypes.Items.First(itm => itm.Value == YcType.Reserved));
+      // The machine-supported types in table order (the other version's Reserved entry came first).
+      // this.YarnCarrierTypes.Add(factoryYcTypes.Items.First(itm => itm.Value == YcType.Reserved)); (other version: no Reserved type here)
 
       foreach (var possibleYcType in this.YcDomainTechPresetViewModel.TableYcViewModel.PossibleYcTypes)
       {

@@ -42,11 +42,11 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 		public ActionCommand<DragDropInformation> DropCommand { get; }
 
 		/// <summary>
-		/// Rebuilt on every read, so each access returns a new list holding only the Mit slots.
+		/// Rebuilt on every read, so each access returns a new list holding only the magazine slots.
 		/// </summary>
 		public IList<YcSlotTechPresetViewModel> MagazineYarnCarriers
 			=> YcSlotViewModelCollection
-				.Where(itm => ((ITableItemRefBaseViewModel)itm.SenYc).Key.GetTableColorType() == TableColorTypes.Mit)
+				.Where(itm => ((ITableItemRefBaseViewModel)itm.SenYc).Key.GetTableColorType() == TableColorTypes.MagazinColor)
 				.ToList();
 
 		public YarnCarriersDataMode YarnCarriersDataMode
@@ -136,31 +136,31 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 				{
 				 0, new List<BasePosition>
 				 {
-					 BasePosition.P03, BasePosition.P04, BasePosition.P05, BasePosition.P06
+					 BasePosition.B03, BasePosition.B04, BasePosition.B05, BasePosition.B06
 				 }
 				},
 				{
 				 1, new List<BasePosition>
 				 {
-					 BasePosition.P04, BasePosition.P05, BasePosition.P06, BasePosition.P07
+					 BasePosition.B04, BasePosition.B05, BasePosition.B06, BasePosition.B07
 				 }
 				},
 				{
 				 2, new List<BasePosition>
 				 {
-					 BasePosition.P05, BasePosition.P06, BasePosition.P07, BasePosition.P08
+					 BasePosition.B05, BasePosition.B06, BasePosition.B07, BasePosition.B08
 				 }
 				},
 				{
 				 3, new List<BasePosition>
 				 {
-					 BasePosition.P06, BasePosition.P07, BasePosition.P08, BasePosition.P09
+					 BasePosition.B06, BasePosition.B07, BasePosition.B08, BasePosition.B09
 				 }
 				},
 				{
 				 4, new List<BasePosition>
 				 {
-					 BasePosition.P07, BasePosition.P08, BasePosition.P09, BasePosition.P10
+					 BasePosition.B07, BasePosition.B08, BasePosition.B09, BasePosition.B10
 				 }
 				}
 			};
@@ -319,7 +319,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 		private void ActiveSenChanged()
 		{
 			YcSlotViewModelCollection
-				.Where(x => x.SenYc.YarnCarrierColorViewModel.ColorType == TableColorTypes.Sen)
+				.Where(x => x.SenYc.YarnCarrierColorViewModel.ColorType == TableColorTypes.YarnCarrierColor)
 				.ForEach(x => x.ActiveSen = ActiveSen);
 
 			// Base positions on every visible track are recomputed because they depend on the
@@ -380,15 +380,15 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 
 		private void InitSlotViewModels()
 		{
-			// Only Sen and Mit carriers get slots; the rail sorting expects them to cover keys
+			// Only yarn carrier (Sen) and magazine (Mit) carriers get slots; the rail sorting expects them to cover keys
 			// 65..128.
 			foreach (var entry in TableYcViewModel.Items.Where(
 					         entry => entry.YarnCarrierColorViewModel.ColorType ==
-					                  TableColorTypes.Sen
+					                  TableColorTypes.YarnCarrierColor
 					         || entry
 						         .YarnCarrierColorViewModel
 						         .ColorType ==
-					         TableColorTypes.Mit))
+					         TableColorTypes.MagazinColor))
 			{
 				YcSlotTechPresetViewModel ycSlotViewModel =
 					new YcSlotTechPresetViewModel(this, entry);

@@ -11,6 +11,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
 using static Phx.Components.Data.PatternData.Tables.ColorRanges;
+using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel;
@@ -44,7 +45,7 @@ public partial class SlotControl : DraggableBaseControl
 
     public static readonly DependencyProperty TechnicalColorTypeProperty =
         DependencyProperty.Register("TechnicalColorType", typeof(YarnColorRanges), typeof(SlotControl),
-            new PropertyMetadata(YarnColorRanges.Unknown));
+            new PropertyMetadata(default(YarnColorRanges) /* other version: YarnColorRanges.Unknown */));
 
     public static readonly DependencyProperty IsSlotColorVisibleProperty =
         DependencyProperty.Register("IsSlotColorVisible", typeof(bool), typeof(SlotControl),
@@ -80,7 +81,7 @@ public partial class SlotControl : DraggableBaseControl
 
     public static readonly DependencyProperty YarnCarrierTypeProperty = DependencyProperty.Register(
         "YarnCarrierType", typeof(YcType), typeof(SlotControl),
-        new PropertyMetadata(YcType.Nylon));
+        new PropertyMetadata(default(YcType) /* other version: YcType.Nylon */));
 
     public static readonly DependencyProperty IsSintralProperty =
         DependencyProperty.Register("IsSintral", typeof(bool), typeof(SlotControl), new PropertyMetadata(false));
@@ -127,10 +128,10 @@ public partial class SlotControl : DraggableBaseControl
         "IsTechnicColorUsed", typeof(bool), typeof(SlotControl), new PropertyMetadata(false));
 
     public static readonly DependencyProperty TechnicColorStateFixedProperty = DependencyProperty.Register(
-        "TechnicColorStateFixed", typeof(FixedType), typeof(SlotControl), new PropertyMetadata(FixedType.Default));
+        "TechnicColorStateFixed", typeof(FixedType), typeof(SlotControl), new PropertyMetadata(default(FixedType) /* other version: FixedType.Default */));
 
     public static readonly DependencyProperty YcColorStateFixedProperty = DependencyProperty.Register(
-        "YcColorStateFixed", typeof(FixedType), typeof(SlotControl), new PropertyMetadata(FixedType.Default));
+        "YcColorStateFixed", typeof(FixedType), typeof(SlotControl), new PropertyMetadata(default(FixedType) /* other version: FixedType.Default */));
 
     public static readonly DependencyProperty ActiveSenProperty = DependencyProperty.Register("ActiveSen",
         typeof(SenUsage), typeof(SlotControl), new PropertyMetadata(SenUsage.Sen1));
@@ -434,10 +435,11 @@ public partial class SlotControl : DraggableBaseControl
             var wheel = VisualHelperClass.FindVisualParent<SlotControl>(mouseElement);
             if (wheel?.DataContext is YcSlotViewModel dataItem)
             {
-                IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-                globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.PickUpYarnCarrierColor);
-                globalStatus.DrawingAttributes.Add(DrawingAttributeKind.PickUpYarnCarrierColor,
-                    dataItem.SenYc?.YarnCarrierColorViewModel.DataItem);
+                // Other version: DrawingAttributeKind (walked) holds no picked yarn carrier colour.
+                // IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
+                // globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.PickUpYarnCarrierColor);
+                // globalStatus.DrawingAttributes.Add(DrawingAttributeKind.PickUpYarnCarrierColor,
+                //     dataItem.SenYc?.YarnCarrierColorViewModel.DataItem);
                 return true;
             }
         }
@@ -625,13 +627,13 @@ public partial class SlotControl : DraggableBaseControl
                             // any other position leaves From at its default.
                             switch (slotcontrol.SenYc.BasePosition)
                             {
-                                case BasePosition.LeftBase:
+                                case BasePosition.Left: // the magazine's left side (as the park control)
                                     dragInfo.From = DragLocation.MagazineLeftSide;
                                     break;
-                                case BasePosition.MiddleBase:
-                                    dragInfo.From = DragLocation.MagazineMiddleSide;
-                                    break;
-                                case BasePosition.RightBase:
+                                // case BasePosition.MiddleBase: (other version: no middle base position here)
+                                //     dragInfo.From = DragLocation.MagazineMiddleSide;
+                                //     break;
+                                case BasePosition.Right: // the magazine's right side
                                     dragInfo.From = DragLocation.MagazineRightSide;
                                     break;
                             }
@@ -653,13 +655,13 @@ public partial class SlotControl : DraggableBaseControl
                                 };
                                 switch (presetslot.SenYc.BasePosition)
                                 {
-                                    case BasePosition.LeftBase:
+                                    case BasePosition.Left: // the magazine's left side (as the park control)
                                         dragInfo.From = DragLocation.MagazineLeftSide;
                                         break;
-                                    case BasePosition.MiddleBase:
-                                        dragInfo.From = DragLocation.MagazineMiddleSide;
-                                        break;
-                                    case BasePosition.RightBase:
+                                    // case BasePosition.MiddleBase: (other version: no middle base position here)
+                                    //     dragInfo.From = DragLocation.MagazineMiddleSide;
+                                    //     break;
+                                    case BasePosition.Right: // the magazine's right side
                                         dragInfo.From = DragLocation.MagazineRightSide;
                                         break;
                                 }
