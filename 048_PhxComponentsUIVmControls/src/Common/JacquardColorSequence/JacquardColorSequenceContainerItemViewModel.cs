@@ -156,10 +156,10 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
     }
 
     /// <summary>
-    /// Before the first manual edit switches the usage to UserSetting, this writes the values that
+    /// Before the first manual edit switches the usage to UserDefined, this writes the values that
     /// were in effect into every entry of the first sequence. Without it the other entries would
     /// show their stale stored keys once the getter stops returning the empty or module values.
-    /// UserSetting and a missing item are left untouched.
+    /// UserDefined and a missing item are left untouched.
     /// </summary>
     private void InitUserDefinedStitchLength(JacquardUseOfStitchLength stitchLengthUsage)
     {
@@ -167,18 +167,18 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         // this item's CurrentItem. The module keys copied below are the ones computed for this
         // entry's row, and they are applied to every entry.
         IEnumerable<IJacquardColorItemRef> seqItems = MainViewModel.CurrentItem2?.ColorSequence1Items;
-        if (seqItems == null || stitchLengthUsage == JacquardUseOfStitchLength.UserSetting)
+        if (seqItems == null || stitchLengthUsage == JacquardUseOfStitchLength.UserDefined)
             return;
         switch (stitchLengthUsage)
         {
-            case JacquardUseOfStitchLength.NoStitchLength:
+            case JacquardUseOfStitchLength.FromPattern:
                 foreach (IJacquardColorItemRef jacquardItem in seqItems)
                 {
                     jacquardItem.StitchLengthFrontKey = Key16.Empty;
                     jacquardItem.StitchLengthRearKey = Key16.Empty;
                 }
                 break;
-            case JacquardUseOfStitchLength.ModuleSetting:
+            case JacquardUseOfStitchLength.FromKe:
                 foreach (IJacquardColorItemRef jacquardItem in seqItems)
                 {
                     jacquardItem.StitchLengthFrontKey = stitchLengthFrontKeyFromModule;
@@ -198,7 +198,7 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
             return;
         Key16 oldColorKey = JacquardColorItemRef.ColorKey;
         // Everything inside one EditColorSequence transaction is undone together.
-        TransactionManagerHelper.UseTransaction(TransactionIdDesignTables.EditColorSequence, (Action)(() =>
+        TransactionManagerHelper.UseTransaction(TransactionId.Table_Jacquard_ColorSequence_ColorKey_Changed, (Action)(() =>
         {
             JacquardColorItemRef.ColorKey = eventArgs.Argument;
             if (((ITableItemRefBase)CurrentItem)?.Table == null)
@@ -211,18 +211,18 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
             {
                 if (!(((ITableItemRefBase)CurrentItem).Table is ITableRefJacquard table2))
                     return;
-                ITableItemRefJacquard entry = table2[((ITableItemRefBase)CurrentItem).Key.CreateJacquardKey(CurrentItem.MainIndex, 0U)];
+                ITableItemRefJacquard entry = table2[((ITableItemRefBase)CurrentItem).Key.CreateJacquardKey(CurrentItem.MainIndex, 0)];
                 IJacquardColorItemRef jacquardColorItem = ((IEnumerable<IJacquardColorItemRef>)entry.ColorSequence1Items).FirstOrDefault(a => a.ColorKey.Key == oldColorKey.Key);
                 if (jacquardColorItem == null)
                     return;
                 jacquardColorItem.ColorKey = eventArgs.Argument;
                 JacquardBusiness.UpdateJacquardColorItemsInPattern(entry, jacquardColorItem, oldColorKey);
-                JacquardBusiness.UpdateJacquard(entry, TableItemRefJacquardProperties.ColorSequence);
+                JacquardBusiness.UpdateJacquard(entry, default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.ColorSequence (other version) */);
             }
             else
             {
                 JacquardBusiness.UpdateJacquardColorItemsInPattern(CurrentItem, JacquardColorItemRef, oldColorKey);
-                JacquardBusiness.UpdateJacquard(CurrentItem, TableItemRefJacquardProperties.ColorSequence);
+                JacquardBusiness.UpdateJacquard(CurrentItem, default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.ColorSequence (other version) */);
             }
         }));
         // Closed even when the change is cut short inside the transaction.
@@ -231,13 +231,13 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
 
     /// <summary>
     /// Entries added or removed can change the colour count and so the matching tile. The module
-    /// keys are only recomputed while ModuleSetting is active.
+    /// keys are only recomputed while FromKe is active.
     /// </summary>
     private void OnCurrentItemItemsCollectionChanged(
         object sender,
         EventArgs<JacquardColorItemsCollectionChangeType, IJacquardColorItemRef> eventArgs)
     {
-        if (CurrentItem?.StitchLengthUsage != JacquardUseOfStitchLength.ModuleSetting)
+        if (CurrentItem?.StitchLengthUsage != JacquardUseOfStitchLength.FromKe)
             return;
         // Reset first, because UpdateStitchLengthKeysFromModule can return before assigning and
         // would otherwise leave keys from an older module state.
@@ -254,11 +254,11 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
             return;
         switch (e.Argument)
         {
-            case TableItemRefJacquardProperties.DataOrigin:
+            // case TableItemRefJacquardProperties.DataOrigin: (other version)
             case TableItemRefJacquardProperties.StitchLengthUsage:
-            case TableItemRefJacquardProperties.ModuleStateGuid:
+            // case TableItemRefJacquardProperties.ModuleStateGuid: (other version)
             case TableItemRefJacquardProperties.JacquardKnittingElement:
-            case TableItemRefJacquardProperties.RegionizedModuleStateGuid:
+            // case TableItemRefJacquardProperties.RegionizedModuleStateGuid: (other version)
                 // Any change to the data origin, usage, module state or knitting element can point
                 // at other module data, so the keys are reset and read again.
                 stitchLengthFrontKeyFromModule = Key16.Empty;
@@ -293,7 +293,7 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
             // rebuilt.
             case JacquardColorItemRefProperties.SortIndexSequence1:
                 OnPropertyChanged(() => SortIndexSequence1);
-                if (MainViewModel.WorkMode == JacquardColorSequenceControlMode.PalloniCodeMap)
+                if (false /* MainViewModel.WorkMode == JacquardColorSequenceControlMode.PalloniCodeMap (other version) */)
                     MainViewModel.UpdateColorSequence();
                 if (MainViewModel.CurrentItem2?.IndexOfReliefColor >= 0 && MainViewModel.WorkMode == JacquardColorSequenceControlMode.SecondColorSequence)
                     MainViewModel.UpdateColorSequence();
@@ -332,7 +332,7 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
                 PhxMessageBox.Show(errState.GetErrorStateText(Translation, MainViewModel.JacquardBusiness), Translation["JacquardTable_MessageBoxCaption_ChangeNotPossible"].ToString());
                 return;
             }
-            TransactionManagerHelper.UseTransaction(TransactionIdDesignTables.DeleteColorSequence, (Action)(() =>
+            TransactionManagerHelper.UseTransaction(TransactionId.Table_Jacquard_ColorSequence_Color_Removed, (Action)(() =>
             {
                 // A sub item is removed from the main entry at the same MainIndex with sub index
                 // 0, matched by colour key.
@@ -340,17 +340,17 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
                 {
                     if (!(((ITableItemRefBase)CurrentItem).Table is ITableRefJacquard table2))
                         return;
-                    ITableItemRefJacquard entry = table2[((ITableItemRefBase)CurrentItem).Key.CreateJacquardKey(CurrentItem.MainIndex, 0U)];
+                    ITableItemRefJacquard entry = table2[((ITableItemRefBase)CurrentItem).Key.CreateJacquardKey(CurrentItem.MainIndex, 0)];
                     IJacquardColorItemRef jacquardColorItem = ((IEnumerable<IJacquardColorItemRef>)entry.ColorSequence1Items).FirstOrDefault(a => a.ColorKey.Key == this.JacquardColorItemRef.ColorKey.Key);
                     if (jacquardColorItem == null)
                         return;
                     entry.RemoveJacquardColorItem(jacquardColorItem);
-                    JacquardBusiness.UpdateJacquard(entry, TableItemRefJacquardProperties.ColorSequence);
+                    JacquardBusiness.UpdateJacquard(entry, default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.ColorSequence (other version) */);
                 }
                 else
                 {
                     MainViewModel.RemoveColorSequence(this);
-                    JacquardBusiness.UpdateJacquard(CurrentItem, TableItemRefJacquardProperties.ColorSequence);
+                    JacquardBusiness.UpdateJacquard(CurrentItem, default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.ColorSequence (other version) */);
                 }
             }));
         }
@@ -411,14 +411,14 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
 
     public Key16 StitchLengthFrontKey
     {
-        // The usage mode decides the source. NoStitchLength always shows empty, ModuleSetting
-        // shows the key read from the module, and only UserSetting shows the entry's own stored
+        // The usage mode decides the source. FromPattern always shows empty, FromKe
+        // shows the key read from the module, and only UserDefined shows the entry's own stored
         // key.
         get
         {
-            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.NoStitchLength)
+            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.FromPattern)
                 return Key16.Empty;
-            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.ModuleSetting)
+            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.FromKe)
                 return stitchLengthFrontKeyFromModule;
             return JacquardColorItemRef.StitchLengthFrontKey;
         }
@@ -426,19 +426,19 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         {
             if (StitchLengthFrontKey.Key == value.Key)
                 return;
-            TransactionManagerHelper.UseTransaction(TransactionIdDesignTables.EditStitchLengthFront, (Action)(() =>
+            TransactionManagerHelper.UseTransaction(TransactionId.Table_Jacquard_ColorSequence_StitchLengthFrontKey_Changed, (Action)(() =>
             {
                 // Order matters: the current values are spread to all entries before the usage
                 // flag changes, and both happen in one transaction, so a single undo restores
                 // both.
-                if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage != JacquardUseOfStitchLength.UserSetting)
+                if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage != JacquardUseOfStitchLength.UserDefined)
                 {
                     InitUserDefinedStitchLength(MainViewModel.CurrentItem2.StitchLengthUsage);
-                    MainViewModel.CurrentItem2.StitchLengthUsage = JacquardUseOfStitchLength.UserSetting;
+                    MainViewModel.CurrentItem2.StitchLengthUsage = JacquardUseOfStitchLength.UserDefined;
                 }
                 JacquardColorItemRef.StitchLengthFrontKey = value;
             }));
-            // Raised outside the transaction, after the getter already reflects UserSetting and
+            // Raised outside the transaction, after the getter already reflects UserDefined and
             // the new key.
             OnAutoPropertyChanged();
         }
@@ -449,9 +449,9 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         // Same precedence as StitchLengthFrontKey, using the rear values.
         get
         {
-            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.NoStitchLength)
+            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.FromPattern)
                 return Key16.Empty;
-            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.ModuleSetting)
+            if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage == JacquardUseOfStitchLength.FromKe)
                 return stitchLengthRearKeyFromModule;
             return JacquardColorItemRef.StitchLengthRearKey;
         }
@@ -459,14 +459,14 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         {
             if (StitchLengthRearKey.Key == value.Key)
                 return;
-            TransactionManagerHelper.UseTransaction(TransactionIdDesignTables.EditStitchLengthRear, (Action)(() =>
+            TransactionManagerHelper.UseTransaction(TransactionId.Table_Jacquard_ColorSequence_StitchLengthRearKey_Changed, (Action)(() =>
             {
                 // Same order as the front setter: spread the current values first, then switch to
-                // UserSetting, all in one undoable step.
-                if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage != JacquardUseOfStitchLength.UserSetting)
+                // UserDefined, all in one undoable step.
+                if (MainViewModel.CurrentItem2 != null && MainViewModel.CurrentItem2.StitchLengthUsage != JacquardUseOfStitchLength.UserDefined)
                 {
                     InitUserDefinedStitchLength(MainViewModel.CurrentItem2.StitchLengthUsage);
-                    MainViewModel.CurrentItem2.StitchLengthUsage = JacquardUseOfStitchLength.UserSetting;
+                    MainViewModel.CurrentItem2.StitchLengthUsage = JacquardUseOfStitchLength.UserDefined;
                 }
                 JacquardColorItemRef.StitchLengthRearKey = value;
             }));
@@ -504,7 +504,7 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
 
     private void UpdateStitchLengthKeysFromModule()
     {
-        if (CurrentItem.StitchLengthUsage != JacquardUseOfStitchLength.ModuleSetting)
+        if (CurrentItem.StitchLengthUsage != JacquardUseOfStitchLength.FromKe)
             return;
         IPatternProjectData patternProjectData = this.MainViewModel.PatternProjectViewModel.PatternProjectData;
         IRegionizedModuleData regionizedModule = null;

@@ -107,7 +107,7 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
                 ShowColorPaletteCommands = false
             };
             // In jacquard table projects, only yarn colours are offered.
-            if (PatternProjectViewModel.ProjectKind == PatternProjectKind.JacquardTable)
+            if (false /* PatternProjectViewModel.ProjectKind == PatternProjectKind.JacquardTable (other version) */)
             {
                 colorSelection.ShowMagazineColor = false;
                 colorSelection.ShowTechnicalColor = false;
@@ -122,10 +122,10 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
         public IEnumerable<Key16> ColorsOutOfSelection => colorsOutOfSelection;
 
         /// <summary>
-        /// Only OnlyOneColorWithBackground blocks further colours.
+        /// Colours can always be added (the usage that blocked further colours is another version's).
         /// </summary>
         public bool CanAddAdditionalColors =>
-            ColorUsage != JacquardUseColors.OnlyOneColorWithBackground;
+            true /* ColorUsage != JacquardUseColors.OnlyOneColorWithBackground (other version) */;
 
         public void OnLanguageChanged()
         {
@@ -135,8 +135,8 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
 
         public JacquardUseColors ColorUsage
         {
-            // Without a current item, usage reads as OnlyOneColor and writes are ignored.
-            get => CurrentItem2?.ColorUsage ?? JacquardUseColors.OnlyOneColor;
+            // Without a current item, usage reads as the first usage and writes are ignored.
+            get => CurrentItem2?.ColorUsage ?? default(JacquardUseColors) /* JacquardUseColors.OnlyOneColor (other version) */;
             set
             {
                 if (ColorUsage == value || CurrentItem2 == null)
@@ -439,14 +439,14 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
                                     newJacquardColorItem.CopyTo(mainNewJacquardColorItem);
                                     mainTableItemRef.AddJacquardColorItem(mainNewJacquardColorItem);
                                     JacquardBusiness.UpdateJacquard(mainTableItemRef,
-                                        TableItemRefJacquardProperties.AllColorItemsChanged);
+                                        default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.AllColorItemsChanged (other version) */);
                                 }
                             }
                             else
                             {
                                 CurrentItem2.AddJacquardColorItem(newJacquardColorItem);
                                 JacquardBusiness.UpdateJacquard(CurrentItem2,
-                                    TableItemRefJacquardProperties.AllColorItemsChanged);
+                                    default(TableItemRefJacquardProperties) /* TableItemRefJacquardProperties.AllColorItemsChanged (other version) */);
                             }
                         });
                     }
@@ -467,33 +467,33 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
             switch (e.Argument)
             {
                 // A change of colour usage also changes whether more colours may be added.
-                case TableItemRefJacquardProperties.UseColors:
+                case TableItemRefJacquardProperties.ColorUsage:
                     OnPropertyChanged(() => ColorUsage);
                     OnPropertyChanged(() => CanAddAdditionalColors);
                     break;
-                case TableItemRefJacquardProperties.ColorItemSortIndex1Changed:
+                // case TableItemRefJacquardProperties.ColorItemSortIndex1Changed: (other version)
+                //     UpdateRelief();
+                //     break;
+                case TableItemRefJacquardProperties.IndexOfReliefColor:
                     UpdateRelief();
                     break;
-                case TableItemRefJacquardProperties.IndexOfReliefColors:
-                    UpdateRelief();
-                    break;
-                case TableItemRefJacquardProperties.AllColorItemsChanged:
-                    if (WorkMode == JacquardColorSequenceControlMode.SecondColorSequence &&
-                        CurrentItem2 != null &&
-                        CurrentItem2.UseSecondColorSequence)
-                    {
-                        // In second-sequence mode, a full colour change resets sequence 2 to the
-                        // order of sequence 1 and then rebuilds the list.
-                        foreach (var itemRef in CurrentItem2.ColorSequence1Items)
-                        {
-                            itemRef.SortIndexSequence2 = itemRef.SortIndexSequence1;
-                        }
+                // case TableItemRefJacquardProperties.AllColorItemsChanged: (other version)
+                //     if (WorkMode == JacquardColorSequenceControlMode.SecondColorSequence &&
+                //         CurrentItem2 != null &&
+                //         CurrentItem2.UseSecondColorSequence)
+                //     {
+                //         // In second-sequence mode, a full colour change resets sequence 2 to the
+                //         // order of sequence 1 and then rebuilds the list.
+                //         foreach (var itemRef in CurrentItem2.ColorSequence1Items)
+                //         {
+                //             itemRef.SortIndexSequence2 = itemRef.SortIndexSequence1;
+                //         }
 
-                        UpdateColorSequence();
-                        UpdateRelief();
-                    }
+                //         UpdateColorSequence();
+                //         UpdateRelief();
+                //     }
 
-                    break;
+                //     break;
             }
         }
 

@@ -206,7 +206,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 statesToCheck.Add(colorArrangementState);
             }
             IDocumentWindowStateDataViewModelBase[] allOpenStateDataViews = TableJacquardControlViewModel.GetAllOpenStateDataViews();
-            foreach (var stateDataView in allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Pattern))
+            foreach (var stateDataView in allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Design))
             {
                 statesToCheck.Add(stateDataView.StateData);
             }
@@ -269,7 +269,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
             var allOpenStateDataViews = TableJacquardControlViewModel.GetAllOpenStateDataViews();
 
-            allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Pattern).ForEach(x => { statesToCheck.Add(x.StateData); });
+            allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Design).ForEach(x => { statesToCheck.Add(x.StateData); });
             allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.ColorArrangement).ForEach(d => { statesToCheck.Add(d.StateData); });
 
             ITableItemRefJacquard[] items = this.SelectedItems.Select(m => m.ItemViewModel.DataItem).ToArray();
@@ -406,7 +406,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 if (singlePatternDataWrapperViewModel.IsJacquardInDesignState)
                 {
                     this.JacquardBusiness.SetJacquardToIntarsia(this.SelectedItem.ItemViewModel.DataItem, true,
-                        singlePatternDataWrapperViewModel.SinglePatternDataViewModel.DesignState);
+                        new IStateDataBase[] { singlePatternDataWrapperViewModel.SinglePatternDataViewModel.DesignState });
                 }
                 else if (singlePatternDataWrapperViewModel.IsJacquardInTechnicState)
                 {
@@ -414,7 +414,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                         {
                             singlePatternDataWrapperViewModel.JacquardItemWrapperViewModel.ItemViewModel.Key
                         }, 
-                        singlePatternDataWrapperViewModel.SinglePatternDataViewModel.DesignState
+                        new[] { singlePatternDataWrapperViewModel.SinglePatternDataViewModel.DesignState }
                     );
                 }
             }
@@ -431,7 +431,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
             using (new TransactionUnit(TransactionId.PD_RemoveJacquardInSinglePattern))
             {
                 this.JacquardBusiness.SetJacquardToIntarsia(this.SelectedItem.ItemViewModel.DataItem, true,
-                    patternElementLocalViewModel.State);
+                    new IStateDataBase[] { patternElementLocalViewModel.State });
             }
             ResetCacheOfPatternElementDataViewModels();
             OnPropertyChanged(() => this.PatternElementDataViewModels);
@@ -462,7 +462,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
                 var allOpenStateDataViews = TableJacquardControlViewModel.GetAllOpenStateDataViews();
 
-                allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Pattern).ForEach(x => { statesToCheck.Add(x.StateData); });
+                allOpenStateDataViews.Where(x => x.StateData?.StateKind == StateKind.Design).ForEach(x => { statesToCheck.Add(x.StateData); });
 
                 ITableItemRefJacquard[] items = this.SelectedItems.Select(m => m.ItemViewModel.DataItem).ToArray();
                 // Removing jacquards changes the grid selection, which would otherwise call
@@ -517,7 +517,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
         private void SelectSelectedJacquardsInPattern()
         {
             HashSet<IStateDataBase> statesToSelect = TableJacquardControlViewModel.GetAllOpenStateDataViews()
-                .Where(x => x.StateData != null && (x.StateData.StateKind == StateKind.Pattern || x.StateData.StateKind == StateKind.PatternElement))
+                .Where(x => x.StateData != null && (x.StateData.StateKind == StateKind.Design || x.StateData.StateKind == StateKind.PatternElement))
                 .Select(x => x.StateData).ToHashSet();
             if (statesToSelect.Any())
             {
@@ -545,21 +545,21 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 if (jacquardsSelected)
                 {
                     IDocumentWindowDrawingViewViewModelBase viewModelBase = ApplicationService.ViewManagerService.GetActiveView() as IDocumentWindowDrawingViewViewModelBase;
-                    // The view scrolls to the first row that has a selection start in the
-                    // pattern-position data. The column is the first needle flagged Start.
-                    if (viewModelBase?.StateData?.Rows.FirstOrDefault(d => d.GetOrDefault<INeedleDataSelection>(NeedleDataKind.PatternPosition).Occurrences.Contains(SelectionKind.Start)) is IRowData rd)
+                    // The view scrolls to the first row that holds a selected needle in the
+                    // selection data the business wrote. The column is the first selected needle.
+                    if (viewModelBase?.StateData?.Rows.FirstOrDefault(d => d.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection)) is IRowData rd)
                     {
-                        var npos = rd.GetOrDefault<INeedleDataSelection>(NeedleDataKind.PatternPosition);
+                        var npos = rd.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                         int n = -1;
                         for (int i = 0; i < npos.Length; i++)
                         {
-                            if ((npos[i]  & SelectionKind.Start) == SelectionKind.Start)
+                            if ((npos[i]  & SelectionKind.Selection) == SelectionKind.Selection)
                             {
                                 n = i;
                                 break;
                             }
                         }
-                        // n stays -1 when no needle carries the Start flag, and a value past
+                        // n stays -1 when no needle is selected, and a value past
                         // NrOfNeedles is also rejected, so CenterView only gets a needle that is
                         // in range.
                         if (n >= 0 && n < viewModelBase.StateData.NrOfNeedles)
@@ -639,7 +639,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
         #region OnShowPatternElementViewCommand
         private bool OnShowPatternElementViewCommandCanExecute(IPatternElementLocalViewModel patternElementLocalViewModel)
         {
-            return this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine ||
+            return false /* this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine (other version) */ ||
                    this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern;
         }
 
@@ -716,8 +716,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 if (cellContent.Content is IKnittingActionIdentifierViewModel iKnittingActionIdentifierViewModel)
                 {
                     if (iKnittingActionIdentifierViewModel.KnittingActionViewModel != null &&
-                        iKnittingActionIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
-                        KnittingActionKind.Empty)
+                        true /* iKnittingActionIdentifierViewModel.KnittingActionViewModel.KnittingActionKind !=
+                        KnittingActionKind.Empty (other version: no empty kind) */)
                     {
                         return true;
                     }
@@ -727,12 +727,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                          iKnittingActionIdentifierWithInheritanceViewModel)
                 {
                     if (iKnittingActionIdentifierWithInheritanceViewModel.DefaultKnittingActionViewModel != null &&
-                        iKnittingActionIdentifierWithInheritanceViewModel.DefaultKnittingActionViewModel.KnittingActionKind !=
-                        KnittingActionKind.Empty ||
+                        true /* iKnittingActionIdentifierWithInheritanceViewModel.DefaultKnittingActionViewModel.KnittingActionKind !=
+                        KnittingActionKind.Empty (other version: no empty kind) */ ||
                         iKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel != null &&
-                        iKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel
+                        true /* iKnittingActionIdentifierWithInheritanceViewModel.KnittingActionViewModel
                             .KnittingActionKind !=
-                        KnittingActionKind.Empty)
+                        KnittingActionKind.Empty (other version: no empty kind) */)
                     {
                         return true;
                     }
@@ -892,7 +892,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 {
                     // Single-pattern usages are only gathered for Machine and Pattern projects.
                     // For other kinds the result stays null.
-                    if ((this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine) || (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern))
+                    if (false /* (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine) (other version) */ || (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern))
                     {
                         if (this.selectedItem?.ItemViewModel != null)
                         {
@@ -963,8 +963,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                             }
                             this.SelectedItem.ItemViewModel.UseSecondColorSequence = value;
                             this.JacquardBusiness.UpdateJacquard(this.SelectedItem.ItemViewModel.DataItem,
-                                TableItemRefJacquardProperties.UseSecondColorSequence |
-                                TableItemRefJacquardProperties.ColorSequence1Items);
+                                TableItemRefJacquardProperties.UseSecondColorSequence /* |
+                                TableItemRefJacquardProperties.ColorSequence1Items (other version: the properties are no flags here; UseSecondColorSequence redraws the jacquard) */);
                         
                     }
                     );
@@ -1132,7 +1132,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
             transactionData.TransactionStarted -= this.OnTransactionStarted;
             transactionData.TransactionClosed -= this.OnTransactionClosed;
 
-            if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine ||
+            if (false /* this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Machine (other version) */ ||
                 this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern)
             {
                 // Handlers are detached only for Machine and Pattern projects. For other kinds,
@@ -1852,7 +1852,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                         this.states.Remove(spState);
                     }
                     break;
-                case SinglePatternsChangeType.Changed:
+                case SinglePatternsChangeType.Moved: // Changed (other version): a move adds or removes no state
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -1880,7 +1880,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                         this.states.Remove(spState);
                     }
                     break;
-                case PatternElementsCollectionChangeType.Changed:
+                case PatternElementsCollectionChangeType.Exchanged: // Changed (other version): the element changed in place
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -1908,7 +1908,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
         {
             if (this.TableBaseViewModel.DataTable.Presenter is IPatternProjectData patternProjectData)
             {
-                if (patternProjectData.ProjectKind == PatternProjectKind.Machine ||
+                if (false /* patternProjectData.ProjectKind == PatternProjectKind.Machine (other version) */ ||
                     patternProjectData.ProjectKind == PatternProjectKind.Pattern ||
                     patternProjectData.ProjectKind == PatternProjectKind.Design)
                 {
@@ -1919,7 +1919,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                         .SelectMany(order => order.SinglePatterns).Select(singlePattern => singlePattern.DesignState)
                         .FirstOrDefault());
                 }
-                else if (patternProjectData.ProjectKind == PatternProjectKind.Knitting)
+                else if (false /* patternProjectData.ProjectKind == PatternProjectKind.Knitting (other version) */)
                 {
                     IEnumerable<IPatternElementStateData> policies = patternProjectData.PatternElementCollection.PatternElements
                                                                   .Select(pe => pe.StateData);
@@ -1932,15 +1932,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
         {
             this.jacquardKeHelper = new KnittingActionSelectorHelper(this.PatternProjectDataViewModel)
             {
-                AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Ke, ModuleTypes.Zebra },
+                AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Ke, ModuleTypes.Zebra (no such module types here) */ },
                 ShowChangeDirectoryEntry = true,
                 FolderId = ConstantId.JacquardFolderId
             };
 
             this.blockJacquardStartKeHelper = new KnittingActionSelectorHelper(this.PatternProjectDataViewModel)
             {
-                AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Transitions },
-                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { ModuleSubTypes.BlockTba },
+                AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Transitions (no such module type here) */ },
+                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { /* other version: ModuleSubTypes.BlockTba (no such sub type here) */ },
                 ShowChangeDirectoryEntry = true,
                 ShowDefaultEntry = true,
                 FolderId = ConstantId.JacquardBlockTransitionStartFolderId
@@ -1952,8 +1952,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
             this.blockJacquardEndKeHelper = new KnittingActionSelectorHelper(this.PatternProjectDataViewModel)
             {
-                AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Transitions },
-                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { ModuleSubTypes.HideTba },
+                AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Transitions (no such module type here) */ },
+                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { /* other version: ModuleSubTypes.HideTba (no such sub type here) */ },
                 ShowChangeDirectoryEntry = true,
                 ShowDefaultEntry = true,
                 FolderId = ConstantId.JacquardBlockTransitionEndFolderId
@@ -1965,8 +1965,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
             this.intarsiaJacquardStartKeHelper = new KnittingActionSelectorHelper(this.PatternProjectDataViewModel)
             {
-                AllowedKnittingElementTypes = new List<ModuleTypes>() { ModuleTypes.Transitions },
-                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { ModuleSubTypes.IntarsiaTransistion },
+                AllowedKnittingElementTypes = new List<ModuleTypes>() { /* other version: ModuleTypes.Transitions (no such module type here) */ },
+                AllowedKnittingElementSubTypes = new List<ModuleSubTypes>() { /* other version: ModuleSubTypes.IntarsiaTransistion (no such sub type here) */ },
                 ShowChangeDirectoryEntry = true,
                 ShowDefaultEntry = true,
                 FolderId = ConstantId.JacquardIntarsiaTransitionStartFolderId
