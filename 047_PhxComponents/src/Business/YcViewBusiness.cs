@@ -40,12 +40,12 @@ namespace Phx.Components.Business
 
             foreach (var stateRow in state.Rows)
             {
-                var lAllColorOccurences = stateRow.GetOrDefault(NeedleDataKind.ColorIndexFront).Occurrences.ToList();
-                lAllColorOccurences.AddRange(stateRow.GetOrDefault(NeedleDataKind.ColorIndexRear).Occurrences.ToList());
+                var lAllColorOccurences = stateRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.ToList();
+                lAllColorOccurences.AddRange(stateRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).Occurrences.ToList());
                 if (lAllColorOccurences.Any())
                 {
-                    stateRow.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var frontColors);
-                    stateRow.GetOrDefault(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out var rearColors);
+                    stateRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var frontColors);
+                    stateRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out var rearColors);
 
                     for (int lNeedlePos = 0; lNeedlePos < state.NrOfNeedles; lNeedlePos++)
                     {
@@ -67,13 +67,13 @@ namespace Phx.Components.Business
                                 case TableColorTypes.MagazinColor:
                                     if (isLeftPiece)
                                     {
-                                        if (!lmaColorsInLeftPiece.Contains(lCurrentNeedleKey.GetColorKeyMainNumber()))
-                                            lmaColorsInLeftPiece.Add(lCurrentNeedleKey.GetColorKeyMainNumber());
+                                        if (!lmaColorsInLeftPiece.Contains((Key16)lCurrentNeedleKey.GetColorKeyMainNumber()))
+                                            lmaColorsInLeftPiece.Add((Key16)lCurrentNeedleKey.GetColorKeyMainNumber());
                                     }
                                     else
                                     {
-                                        if (!lmaColorsInRightPiece.Contains(lCurrentNeedleKey.GetColorKeyMainNumber()))
-                                            lmaColorsInRightPiece.Add(lCurrentNeedleKey.GetColorKeyMainNumber());
+                                        if (!lmaColorsInRightPiece.Contains((Key16)lCurrentNeedleKey.GetColorKeyMainNumber()))
+                                            lmaColorsInRightPiece.Add((Key16)lCurrentNeedleKey.GetColorKeyMainNumber());
                                     }
                                     break;
 
@@ -81,13 +81,13 @@ namespace Phx.Components.Business
 
                                     if (isLeftPiece)
                                     {
-                                        if (!lYcColorsInLeftPiece.Contains(lCurrentNeedleKey.GetColorKeyMainNumber()))
-                                            lYcColorsInLeftPiece.Add(lCurrentNeedleKey.GetColorKeyMainNumber());
+                                        if (!lYcColorsInLeftPiece.Contains((Key16)lCurrentNeedleKey.GetColorKeyMainNumber()))
+                                            lYcColorsInLeftPiece.Add((Key16)lCurrentNeedleKey.GetColorKeyMainNumber());
                                     }
                                     else
                                     {
-                                        if (!lYcColorsInRightPiece.Contains(lCurrentNeedleKey.GetColorKeyMainNumber()))
-                                            lYcColorsInRightPiece.Add(lCurrentNeedleKey.GetColorKeyMainNumber());
+                                        if (!lYcColorsInRightPiece.Contains((Key16)lCurrentNeedleKey.GetColorKeyMainNumber()))
+                                            lYcColorsInRightPiece.Add((Key16)lCurrentNeedleKey.GetColorKeyMainNumber());
                                     }
                                     break;
                             }
@@ -272,13 +272,13 @@ namespace Phx.Components.Business
 
                     if (colorType)
                     {
-                        if (lmaColorsUnused.Contains(mainNumber))
-                            lmaColorsUnused.Remove(mainNumber);
+                        if (lmaColorsUnused.Contains((Key16)mainNumber))
+                            lmaColorsUnused.Remove((Key16)mainNumber);
                     }
                     else
                     {
-                        if (!lmaColorsUnused.Contains(mainNumber))
-                            lmaColorsUnused.Add(mainNumber);
+                        if (!lmaColorsUnused.Contains((Key16)mainNumber))
+                            lmaColorsUnused.Add((Key16)mainNumber);
                     }
                 }
             }
@@ -493,13 +493,13 @@ namespace Phx.Components.Business
                 foreach (var singlePattern in order.SinglePatterns)
                 {
                     var currentProperties = singlePattern.Configuration.GetNoneInheritProperties();
-                    if (currentProperties.Contains(ConfigurationProperties.ProtectionRowColor))
+                    if (currentProperties.Contains(ConfigurationProperties.ProtectionRowColorKey))
                     {
                         var newProtectionRowKeySi = GetChangedOrOriginalColorKey(singlePattern.Configuration.ProtectionRowColorKey, sourceYcColor, targetYcColor, exchangeColors, colorTable);
                         if (singlePattern.Configuration.ProtectionRowColorKey.Key != newProtectionRowKeySi.Key)
                             singlePattern.Configuration.ProtectionRowColorKey = newProtectionRowKeySi;
                     }
-                    if (currentProperties.Contains(ConfigurationProperties.ProtectionRowColor2))
+                    if (currentProperties.Contains(ConfigurationProperties.ProtectionRowColor2Key))
                     {
                         var newProtectionRowKeySi2 = GetChangedOrOriginalColorKey(singlePattern.Configuration.ProtectionRowColor2Key, sourceYcColor, targetYcColor, exchangeColors, colorTable);
                         if (singlePattern.Configuration.ProtectionRowColor2Key.Key != newProtectionRowKeySi2.Key)
@@ -730,13 +730,13 @@ namespace Phx.Components.Business
                 {
                     // Rows that carry a color-change control value are skipped when ignoreCaRows
                     // is set.
-                    var lCARowKey = stateRow.GetOrDefault(ControlDataKind.ColorChange).Key;
+                    var lCARowKey = stateRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key;
                     if (lCARowKey != null)
                         continue;
                 }
 
-                var currentFrontColorKeys = stateRow.GetOrDefault(NeedleDataKind.ColorIndexFront).GetWriteable();
-                var currentRearColorKeys = stateRow.GetOrDefault(NeedleDataKind.ColorIndexRear).GetWriteable();
+                var currentFrontColorKeys = stateRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                var currentRearColorKeys = stateRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 
                 var wasChangedInFront =
                     ChangeColorInArray(currentFrontColorKeys, firstNeedlePos, lastNeedlePos, colorTable, sourceYcColorByte, targetYcColorByte, sourceYcColor, targetYcColor, exchangeColors);
@@ -753,8 +753,8 @@ namespace Phx.Components.Business
                 //used when Recolor-State is YC-File, Yci-File etc: Changes YC-color in YCDEF-NDLs:
                 if (changeYcColor)
                 {
-                    var currentYcDefinitionFrontColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
-                    var currentYcDefinitionRearColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
+                    var currentYcDefinitionFrontColors = stateRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                    var currentYcDefinitionRearColors = stateRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                     var wasChangedInFrontYcDef = ChangeColorInArray(currentYcDefinitionFrontColors, firstNeedlePos,
                         lastNeedlePos,
                         colorTable, sourceYcColorByte, targetYcColorByte, sourceYcColor, targetYcColor, exchangeColors);
@@ -844,7 +844,7 @@ namespace Phx.Components.Business
             newColorKey.GetColorKeyMainAndSubNumber(out var colorNumberNew, out var subColNumberNew);
             // The new sub-color's RGB value is derived from its main color. The main color must
             // already be present in the table.
-            var currentMainColor = colorTable[colorNumberNew];
+            var currentMainColor = colorTable[(Key16)colorNumberNew];
             var newItem = colorTable.CreateItem();
             newItem.Key = newColorKey;
             newItem.ItemColor = DataColor.GetRgbColorForSubColor(currentMainColor.ItemColor, subColNumberNew);
@@ -984,19 +984,19 @@ namespace Phx.Components.Business
             foreach (var singleShape in patternProject.ShapeCollection.GetSingleShapesOfAllGroups())
             {
                 if (IsYcOrMagazinColor(singleShape.FillColorKey))
-                    usedYcColorsDict[singleShape.FillColorKey.GetColorKeyMainNumber()] = true;
+                    usedYcColorsDict[(Key16)singleShape.FillColorKey.GetColorKeyMainNumber()] = true;
                 foreach (var shapeElement in singleShape.AllShapeElements)
                 {
                     if (IsYcOrMagazinColor(shapeElement.FillOptionsRef.FillColorKey))
-                        usedYcColorsDict[shapeElement.FillOptionsRef.FillColorKey.GetColorKeyMainNumber()] = true;
+                        usedYcColorsDict[(Key16)shapeElement.FillOptionsRef.FillColorKey.GetColorKeyMainNumber()] = true;
                     if (IsYcOrMagazinColor(shapeElement.FillOptionsRef.BorderColorKey))
-                        usedYcColorsDict[shapeElement.FillOptionsRef.BorderColorKey.GetColorKeyMainNumber()] = true;
+                        usedYcColorsDict[(Key16)shapeElement.FillOptionsRef.BorderColorKey.GetColorKeyMainNumber()] = true;
                 }
 
                 foreach (var rangeAttributeItem in singleShape.RangeAttributeItems)
                 {
                     if (IsYcOrMagazinColor(rangeAttributeItem.ColorKey))
-                        usedYcColorsDict[rangeAttributeItem.ColorKey.GetColorKeyMainNumber()] = true;
+                        usedYcColorsDict[(Key16)rangeAttributeItem.ColorKey.GetColorKeyMainNumber()] = true;
                 }
             }
 
@@ -1236,8 +1236,8 @@ namespace Phx.Components.Business
             }
             else
             {
-                if (sourceYcItem.TableTechnicColor[technikColorKey].AssignedYarnCarrierKey.Key == sourceYcItem.Key.Key
-                    && sourceYcItem.TableTechnicColor[technikColorKey].IsFromSintralFunction)
+                if (sourceYcItem.TableTechnicColor[(Key16)technikColorKey].AssignedYarnCarrierKey.Key == sourceYcItem.Key.Key
+                    && sourceYcItem.TableTechnicColor[(Key16)technikColorKey].IsFromSintralFunction)
                 {
                     technikSyncItemExistingInTargetItem = true;
                 }
@@ -1306,7 +1306,7 @@ namespace Phx.Components.Business
             // 168 is free.
             for (int i = 168; i >= 129; i--)
             {
-                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (ushort)i) == false)
+                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (Key16)i) == false)
                 {
                     magazinColors = (Key16)i;
                     break;
@@ -1327,7 +1327,7 @@ namespace Phx.Components.Business
             var magazinColors = new Key16();
             for (int i = 168; i >= 129; i--)
             {
-                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (ushort)i) == false)
+                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (Key16)i) == false)
                 {
                     magazinColors = (Key16)i;
                     break;
@@ -1516,8 +1516,8 @@ namespace Phx.Components.Business
                     {
                         // The recolor YC table is indexed with the low byte of the key, which is
                         // the main number.
-                        recolorSlimState.TableYcRecolor[(ushort)(byte)ycAndMagazinColor.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
-                        recolorSlimState.TableYcRecolor[(ushort)(byte)ycAndMagazinColor.Key].YcData.IsUsedByDesignColor = true;
+                        recolorSlimState.TableYcRecolor[(Key16)(byte)ycAndMagazinColor.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
+                        recolorSlimState.TableYcRecolor[(Key16)(byte)ycAndMagazinColor.Key].YcData.IsUsedByDesignColor = true;
                     }
                     foreach (var platingItem in recolorSlimState.TablePlatingYarnCarrierRecolor)
                     {
@@ -1528,8 +1528,8 @@ namespace Phx.Components.Business
                             if (colorKey.Key != Key16.Empty.Key
                                 && colorKey.GetTableColorType() == TableColorTypes.YarnCarrierColor) //only ycs are allowed to be fixed)
                             {
-                                recolorSlimState.TableYcRecolor[(ushort)(byte)colorKey.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
-                                recolorSlimState.TableYcRecolor[(ushort)(byte)colorKey.Key].YcData.IsUsedByDesignColor = true;
+                                recolorSlimState.TableYcRecolor[(Key16)(byte)colorKey.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
+                                recolorSlimState.TableYcRecolor[(Key16)(byte)colorKey.Key].YcData.IsUsedByDesignColor = true;
                             }
                         }
                     }
@@ -1543,8 +1543,8 @@ namespace Phx.Components.Business
                             if (colorKey.Key != Key16.Empty.Key
                                 && colorKey.GetTableColorType() == TableColorTypes.YarnCarrierColor) //only ycs are allowed to be fixed)
                             {
-                                recolorSlimState.TableYcRecolor[(ushort)(byte)colorKey.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
-                                recolorSlimState.TableYcRecolor[(ushort)(byte)colorKey.Key].YcData.IsUsedByDesignColor = true;
+                                recolorSlimState.TableYcRecolor[(Key16)(byte)colorKey.Key].YcData.YcColorStateFixed = FixedType.FixedTrackAndSide;
+                                recolorSlimState.TableYcRecolor[(Key16)(byte)colorKey.Key].YcData.IsUsedByDesignColor = true;
                             }
                         }
                     }
@@ -1598,8 +1598,8 @@ namespace Phx.Components.Business
                 for (uint currentRow = yarnArea.FirstRowIndex; currentRow <= yarnArea.LastRowIndex; currentRow++)
                 {
                     var rowData = recolorSlimState.GetRowByIndex((int)currentRow);
-                    var currentFrontDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront);
-                    var currentRearDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear);
+                    var currentFrontDefinitionColors = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
+                    var currentRearDefinitionColors = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
                     bool? isOldKey = null;
                     // The scan moves rightwards from the area's start needle. The first non-empty
                     // definition decides: if it is the container color the keys are replaced, and
@@ -2563,7 +2563,7 @@ namespace Phx.Components.Business
             }
             else
             {
-                technicTable[technikColorKey].AssignedYarnCarrierKey = destinationYcTableItem.Key; //yarn carrier might be used by other colors (i.e. plating or MS). if yarn carrier is used by technic, change the technic color to destinationYcItem Key.
+                technicTable[(Key16)technikColorKey].AssignedYarnCarrierKey = destinationYcTableItem.Key; //yarn carrier might be used by other colors (i.e. plating or MS). if yarn carrier is used by technic, change the technic color to destinationYcItem Key.
             }
             UpdateYarnAreasForMovedTechnikColor(movedYcTableItem, destinationYcTableItem, order, technikColorKey);
             var firstSiPaOrder = order.OrderedSinglePatterns.First();
@@ -2999,7 +2999,7 @@ namespace Phx.Components.Business
                     //switching YCDEF-NDL:
                     if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionColorKeyFront))
                     {
-                        var ycDefiF = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                        var ycDefiF = stateRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                         for (int i = 0; i < recolorNeedleCount; i++)
                         {
                             if (lColActive[ycDefiF[i].Key])
@@ -3019,7 +3019,7 @@ namespace Phx.Components.Business
                     //switching YCDEFREAR-NDL:
                     if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionColorKeyRear))
                     {
-                        var ycDefiR = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
+                        var ycDefiR = stateRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                         for (int i = 0; i < recolorNeedleCount; i++)
                         {
                             if (lColActive[ycDefiR[i].Key])
@@ -3038,9 +3038,9 @@ namespace Phx.Components.Business
 
                     #region YC-Table-ControlData
 
-                    if (recolorSlimStateMode == false && stateRow.UsedControlData.Contains(ControlDataKind.YcTable)) //YC-table
+                    if (recolorSlimStateMode == false && stateRow.UsedControlData.Contains(ControlDataKind.Ycs)) //YC-table
                     {
-                        var yc = stateRow.GetOrDefault(ControlDataKind.YcTable).GetWriteable();
+                        var yc = stateRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         var copiedYcs1 = new List<IControlDataYcRw>();
                         var copiedYcs2 = new List<IControlDataYcRw>();
                         // Changed entries are collected first and only removed and re-added after
@@ -3069,7 +3069,7 @@ namespace Phx.Components.Business
                             yc.Add(item);
                         }
 
-                        stateRow.Set(ControlDataKind.YcTable, yc);
+                        stateRow.Set(ControlDataKind.Ycs, yc);
                     }
 
                     #endregion
@@ -3191,16 +3191,16 @@ namespace Phx.Components.Business
             for (uint i = startRowIndex; i <= endRowIndex; i++)
             {
                 var currentRow = recolorSlimState.GetRowByIndex((int)i);
-                foreach (var areaId in currentRow.GetOrDefault(NeedleDataKind.YarnAreaId).Occurrences)
+                foreach (var areaId in currentRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.YarnArea).Occurrences)
                 {
                     if (yarnAreasToSet.Contains(areaId))
                     {
-                        var yarnAreaIds = currentRow.GetOrDefault(NeedleDataKind.YarnAreaId);
+                        var yarnAreaIds = currentRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.YarnArea);
                         var currentFrontColor = Key16.Empty;
-                        var currentFrontDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
-                        var currentRearDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
+                        var currentFrontDefinitionColors = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                        var currentRearDefinitionColors = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
-                        var lControlData = currentRow.GetOrDefault(ControlDataKind.RackingRearValue);
+                        var lControlData = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
                         //find color
                         for (int j = 0; j < needleCount; j++)
