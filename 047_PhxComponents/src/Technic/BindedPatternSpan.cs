@@ -31,6 +31,12 @@ namespace Phx.Components.Technic
         public bool IsMoved { get; set; }
 
         /// <summary>
+        /// The side of a V-neck that the units' knit area lies on where a row knits two areas
+        /// side by side (Left, then Right); Undefined for a single area.
+        /// </summary>
+        public KnittingPart SideOfVNeckStandardKnitting { get; set; }
+
+        /// <summary>
         /// Needles the first unit is shifted by when it is copied to its destination row.
         /// </summary>
         public int CorrectionPosStart { get; set; }

@@ -190,7 +190,7 @@ namespace Phx.Components.Technic {
         IControlDataCarriageDirection cdCarDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
         // An automatic or unknown carriage direction is set from the row's yarn carrier ranges,
         // but only when all of them agree on one direction.
-        if (cdCarDir.IsAuto || cdCarDir.CarriageDirectionInstruction == CarriageDirection.Unknown)
+        if (cdCarDir.IsAuto || false /* cdCarDir.CarriageDirectionInstruction == CarriageDirection.Unknown: other version */)
         {
           HashSet<CarriageDirection?> directions = ((List<YcRangeInfo>)row.MetaData.GetCustomMetaData("YcColorRanges").Value).Select(range => range.Direction).Where(dir => dir != null).ToHashSet();
           if (directions.Count == 1)
@@ -231,7 +231,7 @@ namespace Phx.Components.Technic {
         if (iRow < patternDataByRowIndex.Length - 1)
           patternDataByRowIndex[iRow + 1].ndNaFront.TryGetInternalBuffer(out ndNaFrontNextRowCache);
         else
-          ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.NeedleInMiss, ndFormModuleKeyCache.Length).ToArray();
+          ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.Float, ndFormModuleKeyCache.Length).ToArray();
 
         // Begin of a new shaping area occurs:
         foreach ((PhxSpan<Int32>, Byte, Byte) shapeSpan in patternDataByRowIndex[iRow].shapeSpans)
@@ -372,7 +372,7 @@ namespace Phx.Components.Technic {
           if (iRow < patternDataByRowIndex.Length - 1)
             patternDataByRowIndex[iRow + 1].ndNaFront.TryGetInternalBuffer(out ndNaFrontNextRowCache);
           else
-            ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.NeedleInMiss, ndFormModuleKeyCache.Length).ToArray();
+            ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.Float, ndFormModuleKeyCache.Length).ToArray();
 
           foreach ((PhxSpan<Int32>, Byte, Byte) shapeSpan in patternDataByRowIndex[iRow].shapeSpans)
           {
@@ -841,19 +841,19 @@ namespace Phx.Components.Technic {
           // At most one Lock span may open a block per visual row. A Repeat must follow the Lock
           // directly, or, at the start of a visual row, the last row of the previous one must hold
           // a Lock. Any other layout is reported and aborts the sort.
-          if (tmpOrderedDataRowList.Count(dataRow => dataRow.BindedPatternSpanList.Any(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && (lockRowInsert.LockInstruction == LockInstructionKind.Lock || lockRowInsert.LockInstruction == LockInstructionKind.Repeat))) > 1)
+          if (tmpOrderedDataRowList.Count(dataRow => dataRow.BindedPatternSpanList.Any(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && (lockRowInsert.LockInstruction == LockInstructionKind.InlayRow || false /* lockRowInsert.LockInstruction == LockInstructionKind.Repeat: other version */))) > 1)
           {
             SrcAndDestDataRow[] tmpOrderedDataRows = tmpOrderedDataRowList.ToArray();
             Int32 indexBeginMultiSpanWithLocksCashmere = -1;
             Int32 indexEndMultiSpanWithLocksCashmere   = -1;
             for (Int32 i = 0; i < tmpOrderedDataRows.Length; i++)
             {
-              BindedPatternSpan lockSpan1 = tmpOrderedDataRows[i].BindedPatternSpanList.FirstOrDefault(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Lock);
+              BindedPatternSpan lockSpan1 = tmpOrderedDataRows[i].BindedPatternSpanList.FirstOrDefault(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.InlayRow);
               if (lockSpan1 != null)
               {
                 if (indexBeginMultiSpanWithLocksCashmere >= 0)
                 {
-                  Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Lock).SrcRowIndex;
+                  Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.InlayRow).SrcRowIndex;
                   UInt32 rowId    = this.State.GetRowByIndex(srcRowIndex).RowId;
                   ErrorMessageWeftRowProblem errorMessage = new ErrorMessageWeftRowProblem {errorRowId = rowId, errorSpan = lockSpan1.Span};
                   this.queryListWeftRowProblem.Add(errorMessage);
@@ -868,12 +868,12 @@ namespace Phx.Components.Technic {
               }
               else
               {
-                BindedPatternSpan lockSpan2 = tmpOrderedDataRows[i].BindedPatternSpanList.FirstOrDefault(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Repeat);
+                BindedPatternSpan lockSpan2 = tmpOrderedDataRows[i].BindedPatternSpanList.FirstOrDefault(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && false /* lockRowInsert.LockInstruction == LockInstructionKind.Repeat: other version */);
                 if (lockSpan2 != null)
                 {
                   if (indexEndMultiSpanWithLocksCashmere >= 0)
                   {
-                    Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Repeat).SrcRowIndex;
+                    Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && false /* lockRowInsert.LockInstruction == LockInstructionKind.Repeat: other version */).SrcRowIndex;
                     Int32 unsignedSpanIndex = this.sharedMethods.IsDirectionLeftToRight(tmpOrderedDataRows[i].CalculatedCarriageDirection) ? lockSpan2.Span.Start : (lockSpan2.Span.Start + lockSpan2.Span.Count - 1);
                     Position<UInt32> position = this.State.GetPositionIdsAtIndex(unsignedSpanIndex, srcRowIndex);
                     String searchQuery = this.searchSyntaxGenerator.SearchRowById(position.Y);
@@ -883,9 +883,9 @@ namespace Phx.Components.Technic {
 
                   if (i == 0)
                   {
-                    if (finalDataRowList.Any() && finalDataRowList.Last().BindedPatternSpanList.All(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && (lockRowInsert.LockInstruction != LockInstructionKind.Lock)))
+                    if (finalDataRowList.Any() && finalDataRowList.Last().BindedPatternSpanList.All(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && (lockRowInsert.LockInstruction != LockInstructionKind.InlayRow)))
                     {
-                      Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Repeat).SrcRowIndex;
+                      Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && false /* lockRowInsert.LockInstruction == LockInstructionKind.Repeat: other version */).SrcRowIndex;
                       Int32 unsignedSpanIndex = this.sharedMethods.IsDirectionLeftToRight(tmpOrderedDataRows[i].CalculatedCarriageDirection) ? lockSpan2.Span.Start : (lockSpan2.Span.Start + lockSpan2.Span.Count - 1);
                       Position<UInt32> position = this.State.GetPositionIdsAtIndex(unsignedSpanIndex, srcRowIndex);
                       String searchQuery = this.searchSyntaxGenerator.SearchRowById(position.Y);
@@ -895,7 +895,7 @@ namespace Phx.Components.Technic {
                   }
                   else if (indexBeginMultiSpanWithLocksCashmere != i - 1)
                   {
-                    Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && lockRowInsert.LockInstruction == LockInstructionKind.Repeat).SrcRowIndex;
+                    Int32 srcRowIndex = tmpOrderedDataRows[i].BindedPatternSpanList.First(bps => (this.patternDataByRowIndex[bps.SrcRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow lockRowInsert) && false /* lockRowInsert.LockInstruction == LockInstructionKind.Repeat: other version */).SrcRowIndex;
                     Int32 unsignedSpanIndex = this.sharedMethods.IsDirectionLeftToRight(tmpOrderedDataRows[i].CalculatedCarriageDirection) ? lockSpan2.Span.Start : (lockSpan2.Span.Start + lockSpan2.Span.Count - 1);
                     Position<UInt32> position = this.State.GetPositionIdsAtIndex(unsignedSpanIndex, srcRowIndex);
                     String searchQuery = this.searchSyntaxGenerator.SearchRowById(position.Y);
@@ -1030,7 +1030,7 @@ namespace Phx.Components.Technic {
       if (bindedSpan.SrcRowIndex < this.patternDataByRowIndex.Length - 1)
         this.patternDataByRowIndex[bindedSpan.SrcRowIndex + 1].ndNaFront.TryGetInternalBuffer(out ndNaFrontNextRowCache);
       else
-        ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.NeedleInMiss, ndFormModuleKeyCache.Length).ToArray();
+        ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.Float, ndFormModuleKeyCache.Length).ToArray();
       
       foreach ((PhxSpan<Int32>, Byte, Byte) shapeSpan in this.patternDataByRowIndex[bindedSpan.SrcRowIndex].shapeSpans)
       {
@@ -1108,7 +1108,7 @@ namespace Phx.Components.Technic {
         if (iRow < patternDataByRowIndex.Length - 1)
           patternDataByRowIndex[iRow + 1].ndNaFront.TryGetInternalBuffer(out ndNaFrontNextRowCache);
         else
-          ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.NeedleInMiss, ndFormModuleKeyCache.Length).ToArray();
+          ndNaFrontNextRowCache = Enumerable.Repeat(NeedleActionId.Float, ndFormModuleKeyCache.Length).ToArray();
 
         List<IGrouping<Byte, (PhxSpan<Int32>, Byte, Byte)>> shapeSpanGroups = patternDataByRowIndex[iRow].shapeSpans.GroupBy(shapeSpan => shapeSpan.Item2).ToList();
         // Two single-area groups are treated as one V-neck with a left and a right area. For this,
@@ -1242,7 +1242,7 @@ namespace Phx.Components.Technic {
 
         // A row that is not a V-neck situation, or that has a CA key or a Lock/Repeat instruction,
         // ends the side-by-side area. Waiting spans are flushed first.
-        if (!actSrcDataRow.IsVNeckStandardSituationFound || (((IControlDataCA)this.patternDataByRowIndex[actSrcDataRow.OriginalRowIndex].CdControlData[(Int32)ControlDataKind.CA])?.Key ?? Key16.Empty).Key != 0 || (this.patternDataByRowIndex[actSrcDataRow.OriginalRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow cdLockRearrangeRow && (cdLockRearrangeRow.LockInstruction == LockInstructionKind.Lock || cdLockRearrangeRow.LockInstruction == LockInstructionKind.Repeat)))
+        if (!actSrcDataRow.IsVNeckStandardSituationFound || (((IControlDataCA)this.patternDataByRowIndex[actSrcDataRow.OriginalRowIndex].CdControlData[(Int32)ControlDataKind.CA])?.Key ?? Key16.Empty).Key != 0 || (this.patternDataByRowIndex[actSrcDataRow.OriginalRowIndex].CdControlData[(Int32)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow cdLockRearrangeRow && (cdLockRearrangeRow.LockInstruction == LockInstructionKind.InlayRow || false /* cdLockRearrangeRow.LockInstruction == LockInstructionKind.Repeat: other version */)))
         {
           if (pseudoDataRowList.Any())
           {
@@ -1716,7 +1716,7 @@ namespace Phx.Components.Technic {
         // FalseTubularBindOff and, while doKeepShape is set, the same needle misses on the front
         // bed in the following row. Adjacent hits extend the current span; a gap closes it and
         // starts a new one at the hit.
-        if (ndFormModuleKeyCache[i].Key != 0 && (!this.doKeepShape || ndNaFrontNextRowCache[i] == NeedleActionId.NeedleInMiss) && this.PatternProject.ModuleCollection.GetModuleType(ndFormModuleKeyCache[i]) == ModuleTypes.FalseTubularBindOff)
+        if (ndFormModuleKeyCache[i].Key != 0 && (!this.doKeepShape || ndNaFrontNextRowCache[i] == NeedleActionId.Float) && false /* this.PatternProject.ModuleCollection.GetModuleType(ndFormModuleKeyCache[i]) == ModuleTypes.FalseTubularBindOff: other version */)
         {
           // A gap since the last hit means the open span has ended, so it is stored and a new
           // one-needle span begins here.

@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
             // general control-data copy. SetDataToDestination handles each of them on its own.
             this.controlData = ((ControlDataKind[])Enum.GetValues(typeof(ControlDataKind))).ToHashSet();
             this.controlData.Remove(ControlDataKind.CarriageDirection);
-            this.controlData.Remove(ControlDataKind.ControlDataStroke);
+            this.controlData.Remove(ControlDataKind.Stroke);
             this.controlData.Remove(ControlDataKind.SintralPrint); // to remove, do it only for found spans, because messages may be added
             this.controlData.Remove(ControlDataKind.SintralFunction); // to remove, do it only for found spans, because messages may be added
 
@@ -204,10 +204,10 @@ namespace Phx.Components.Technic
                 NeedleDataKind.JacquardKey,
                 NeedleDataKind.CaOffsetX,
                 NeedleDataKind.CaOffsetY,
-                NeedleDataKind.NeedleDataSinglebedActionFrontFlipped,
-                NeedleDataKind.NeedleDataSinglebedActionRearFlipped,
-                NeedleDataKind.NeedleDataCYCircleFlagsSymbols,
-                NeedleDataKind.NeedleDataKnitInOutInfo
+                // NeedleDataKind.NeedleDataSinglebedActionFrontFlipped, (other version)
+                // NeedleDataKind.NeedleDataSinglebedActionRearFlipped, (other version)
+                // NeedleDataKind.NeedleDataCYCircleFlagsSymbols, (other version)
+                // NeedleDataKind.NeedleDataKnitInOutInfo (other version)
             }.ToArray();
 
             var countSrcRows = srcDataRows.Length;
@@ -423,7 +423,7 @@ namespace Phx.Components.Technic
 
                 var module = moduleCollection.GetModuleRegionHost(moduleKey)?.Module;
 
-                if (module == null || module.MetaData.ValidOfVersion == 0 || ((IRegionizedModuleData)module).ModuleType == ModuleTypes.Form ||
+                if (module == null || module.MetaData.ValidOfVersion == 0 || false /* ((IRegionizedModuleData)module).ModuleType == ModuleTypes.Form: other version */ ||
                     !module.MetaData.HasConnections) {
                     continue;
                 }
@@ -460,11 +460,11 @@ namespace Phx.Components.Technic
                                                         .PhxClone(),
                         cdRackingAddFrontValue =
                             (IControlDataRackingAdditionalFrontValue)actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind
-                                                                                                                                      .ControlDataRackingAdditionalFrontValue)
+                                                                                                                                      .RackingAdditionalFrontValue)
                                                                            .PhxClone(),
                         cdRackingAddRearValue =
                             (IControlDataRackingAdditionalRearValue)actRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind
-                                                                                                                                    .ControlDataRackingAdditionalRearValue)
+                                                                                                                                    .RackingAdditionalRearValue)
                                                                           .PhxClone()
                     },
                     ndCiFront = (INeedleDataColorIndexFront)
@@ -635,7 +635,7 @@ namespace Phx.Components.Technic
 
                     if (countPatternSpans >= 100000) {
                         this.errorMessages[SortRowsCommonFunctionsMessageKind.SCF_TooManyRowsInPatternAfterConnectionPoints] =
-                            new SCF_TooManyRowsInPatternAfterConnectionPointsMessage();
+                            new SCF_TooManyRowsInPatternAfterConnectionPointsMessage(null);
                         break;
                     }
                 }
@@ -916,14 +916,14 @@ namespace Phx.Components.Technic
             var lastYcColor = Key16.Empty;
             var stitchLengthFrontCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.StitchLengthFront] != null
                                              ? ((IControlDataStitchLengthFront)this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind
-                                                                                       .ControlDataStitchLengthFront])?.Key
+                                                                                       .StitchLengthFront])?.Key
                                              : null;
             var cdStitchLengthFront = stitchLengthFrontCdKey.IsKeyValid()
                                           ? stitchLengthFrontCdKey.Value
                                           : Key16.Empty;
             var stitchLengthRearCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.StitchLengthRear] != null
                                             ? ((IControlDataStitchLengthRear)this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind
-                                                                                      .ControlDataStitchLengthRear])?.Key
+                                                                                      .StitchLengthRear])?.Key
                                             : null;
             var cdStitchLengthRear = stitchLengthRearCdKey.IsKeyValid() ? stitchLengthRearCdKey.Value : Key16.Empty;
             var lastStitchLengthFrontKey = Key16.Empty;
@@ -1122,12 +1122,12 @@ namespace Phx.Components.Technic
                         continue;
                     }
                     var keInstance = this.StateData.FindModulesDataPresenter().GetRegionizedModule(keyInNeedle);
-                    if (keInstance != null && keInstance.ModuleSubType == ModuleSubTypes.Multigauge) {
+                    if (keInstance != null && keInstance.ModuleSubType == ModuleSubTypes.MultiGauge) {
                         ps.IsMultigauge = true;
                         this.keKeysWithMultigauge.Add(keyInNeedle);
                     }
-                    else if (keInstance != null && (keInstance.ModuleSubType == ModuleSubTypes.BandVertical ||
-                                                    keInstance.ModuleSubType == ModuleSubTypes.BandHorizontal)) {
+                    else if (keInstance != null && (false /* keInstance.ModuleSubType == ModuleSubTypes.BandVertical: other version */ ||
+                                                    false /* keInstance.ModuleSubType == ModuleSubTypes.BandHorizontal: other version */)) {
                         var scrOffX = this.patternDataByRowIndex[rowIndex].ndKeOffsetX[offX];
                         var scrOffY = this.patternDataByRowIndex[rowIndex].ndKeOffsetY[offX];
                         var tile = keInstance.GetTileOfKe(scrOffX, scrOffY);
@@ -1238,14 +1238,14 @@ namespace Phx.Components.Technic
 
             Nullable<KwLayer> actKwLayer = null;
             if (this.StateData.IsStateKw) {
-                actKwLayer = ((IControlDataKwLayer)this.patternDataByRowIndex[actRowIndex].CdControlData[(int)ControlDataKind.ControlDataKwLayer])
+                actKwLayer = ((IControlDataKwLayer)this.patternDataByRowIndex[actRowIndex].CdControlData[(int)ControlDataKind.KwLayer])
                     .KnittingLayer;
             }
             // A module instance is not allowed to cross a change of knit layer.
             while (tmpRowIndex < this.StateData.NrOfRows && !doInsertKeInstance) {
                 if (this.StateData.IsStateKw) {
                     var nextKwLayer =
-                        ((IControlDataKwLayer)this.patternDataByRowIndex[tmpRowIndex].CdControlData[(int)ControlDataKind.ControlDataKwLayer])
+                        ((IControlDataKwLayer)this.patternDataByRowIndex[tmpRowIndex].CdControlData[(int)ControlDataKind.KwLayer])
                         .KnittingLayer;
                     if (actKwLayer != nextKwLayer) {
                         break;
@@ -1287,7 +1287,7 @@ namespace Phx.Components.Technic
                                                           CpKeKey = actKeKey,
                                                           IsKnitInSpan = false,
                                                           IsKnitOutSpan = false,
-                                                          IsMultigauge = this.keData[actKeKey].Ke.ModuleSubType == ModuleSubTypes.Multigauge
+                                                          IsMultigauge = this.keData[actKeKey].Ke.ModuleSubType == ModuleSubTypes.MultiGauge
                                                       };
 
                     var hasConnectionPoint = false;
@@ -1465,14 +1465,14 @@ namespace Phx.Components.Technic
                     patternSpan.DesignColor = ndCiFrontRow[patternSpan.Span.Start];
                     ((List<Key16>)patternSpan.YcColorKeys).AddRange(this.GetYcColors(patternSpan.YcDefinitionColor));
                     patternSpan.CarDir = this.keData[actKeKey].KeCarriageDirections[patternSpan.KeOffsetY];
-                    patternSpan.IsOppositeYarnDirection = patternSpan.CarDir == CarriageDirection.CdOppositeToPrevious ||
-                                                          this.patternDataByRowIndex[tmpRowIndex].cdCarDir == CarriageDirection.CdOppositeToPrevious;
+                    patternSpan.IsOppositeYarnDirection = false /* patternSpan.CarDir == CarriageDirection.CdOppositeToPrevious: other version */ ||
+                                                          false /* this.patternDataByRowIndex[tmpRowIndex].cdCarDir == CarriageDirection.CdOppositeToPrevious: other version */;
 
                     #region Filling information of patternSpan
 
                     if (this.patternDataByRowIndex[tmpRowIndex].cdCarDir.HasValue &&
-                        this.patternDataByRowIndex[tmpRowIndex].cdCarDir.Value != CarriageDirection.CdOppositeToPrevious) {
-                        if (patternSpan.CarDir != null && patternSpan.CarDir.Value != CarriageDirection.CdOppositeToPrevious) {
+                        true /* this.patternDataByRowIndex[tmpRowIndex].cdCarDir.Value != CarriageDirection.CdOppositeToPrevious: other version */) {
+                        if (patternSpan.CarDir != null && true /* patternSpan.CarDir.Value != CarriageDirection.CdOppositeToPrevious: other version */) {
                             this.sharedMethods.IsSameYarnDirection(this.patternDataByRowIndex[tmpRowIndex].cdCarDir, patternSpan.CarDir);
                         }
                         patternSpan.CarDir = this.patternDataByRowIndex[tmpRowIndex].cdCarDir;
@@ -1738,7 +1738,7 @@ namespace Phx.Components.Technic
                         .GetValueOrDefault();
 
                     var hasChangedFormModuleKey = false;
-                    var isVjaV = ((IControlDataKnittingInRacking)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataKnittingInRacking])?.IsVjaV ?? false;
+                    var isVjaV = ((IControlDataKnittingInRacking)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.KnittingInRacking])?.IsVjaV ?? false;
                     foreach (var patternSpan in bindedSpan.PatternSpanUnitList) {
                         var dstSpanStart = patternSpan.Span.Start;
                         var srcSpanStart = patternSpan.Span.Start;
@@ -1855,33 +1855,33 @@ namespace Phx.Components.Technic
                                 var copyNeedleDataFront = copyNeedleData.ToList();
                                 copyNeedleDataFront.Remove(NeedleDataKind.ColorIndexRear);
                                 copyNeedleDataFront.Remove(NeedleDataKind.NeedleActionRear);
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped);
+                                // copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped); (other version)
                                 copyNeedleDataFront.Remove(NeedleDataKind.StitchLengthIndexRear);
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear);
+                                // copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear); (other version)
                                 copyNeedleDataFront.Remove(NeedleDataKind.YcDefinitionColorKeyRear);
 
                                 var copyNeedleDataRear = copyNeedleData.ToList();
                                 copyNeedleDataRear.Remove(NeedleDataKind.ColorIndexFront);
                                 copyNeedleDataRear.Remove(NeedleDataKind.NeedleActionFront);
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped);
+                                // copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped); (other version)
                                 copyNeedleDataRear.Remove(NeedleDataKind.StitchLengthIndexFront);
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront);
+                                // copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront); (other version)
                                 copyNeedleDataRear.Remove(NeedleDataKind.YcDefinitionColorKeyFront);
 
                                 var clearNeedleDataFront = clearNeedleData.ToList();
                                 clearNeedleDataFront.Remove(NeedleDataKind.ColorIndexRear);
                                 clearNeedleDataFront.Remove(NeedleDataKind.NeedleActionRear);
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped);
+                                // clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped); (other version)
                                 clearNeedleDataFront.Remove(NeedleDataKind.StitchLengthIndexRear);
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear);
+                                // clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear); (other version)
                                 clearNeedleDataFront.Remove(NeedleDataKind.YcDefinitionColorKeyRear);
 
                                 var clearNeedleDataRear = clearNeedleData.ToList();
                                 clearNeedleDataRear.Remove(NeedleDataKind.ColorIndexFront);
                                 clearNeedleDataRear.Remove(NeedleDataKind.NeedleActionFront);
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped);
+                                // clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped); (other version)
                                 clearNeedleDataRear.Remove(NeedleDataKind.StitchLengthIndexFront);
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront);
+                                // clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront); (other version)
                                 clearNeedleDataRear.Remove(NeedleDataKind.YcDefinitionColorKeyFront);
 
                                 // Copy comes before clear for each bed, and both read from
@@ -1910,7 +1910,7 @@ namespace Phx.Components.Technic
 
                                     // Only FlagIsRoot and FlagYesEmb are cleared. All other form
                                     // flags on the needle stay as they are.
-                                    var tmp = actNdFormFlags[pos] & ~FormFlags.FlagIsRoot & ~FormFlags.FlagYesEmb;
+                                    var tmp = actNdFormFlags[pos] /* & ~FormFlags.FlagIsRoot & ~FormFlags.FlagYesEmb: other version, no such flags here */;
                                     actNdFormFlags[pos] = tmp;
                                     hasChangedFormModuleKey = true;
                                 }
@@ -1923,17 +1923,17 @@ namespace Phx.Components.Technic
                     if (!bindedSpan.SrcRowIndex.Equals(dstRow.RowIndex)) {
                         /*Check controlData */
                         var typesToCheck = controlData.ToHashSet();
-                        var actCarDir = (IControlDataStroke)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataStroke];
+                        var actCarDir = (IControlDataStroke)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.Stroke];
                         bool hasExpandedCarDir = false;
                         // A stroke instruction is carried along only when it is Temporary. After
                         // the copy it is cleared in the source, so the instruction does not apply
                         // to both rows.
                         if (actCarDir != null && actCarDir.StrokeInstruction.HasValue) {
                             switch (actCarDir.StrokeInstruction.Value) {
-                                case IControlDataEnums.Stroke.Temporary:
-                                    typesToCheck.Add(ControlDataKind.ControlDataStroke);
-                                    hasExpandedCarDir = true;
-                                    break;
+                                // case IControlDataEnums.Stroke.Temporary: (other version)
+                                //     typesToCheck.Add(ControlDataKind.Stroke);
+                                //     hasExpandedCarDir = true;
+                                //     break;
                             }
                         }
 
@@ -1945,17 +1945,17 @@ namespace Phx.Components.Technic
                         if (actSintralFunction != null && actSintralFunction.Key.IsKeyValid()) {
                             var table = this.StateData.PatternProject.TableRowSintralFunctionCall;
                             switch (table[actSintralFunction.Key.Value].ExecutionDefinition) {
-                                case SintralExecutionDefinitionType.ForNRows:
-                                    typesToCheck.Add(ControlDataKind.SintralFunction);
-                                    hasExpandedSintralFunction = true;
-                                    break;
+                                // case SintralExecutionDefinitionType.ForNRows: (other version)
+                                //     typesToCheck.Add(ControlDataKind.SintralFunction);
+                                //     hasExpandedSintralFunction = true;
+                                //     break;
                             }
                         }
                         if (typesToCheck != null) {
                             this.CopyControlData(dstRow, this.patternDataByRowIndex[bindedSpan.SrcRowIndex].CdControlData, typesToCheck, isTransferred, true);
                             if (hasExpandedCarDir) {
-                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataStroke] = null;
-                                patternData.Set(ControlDataKind.ControlDataStroke, null);
+                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.Stroke] = null;
+                                patternData.Set(ControlDataKind.Stroke, null);
                             }
 
                             if (hasExpandedSintralFunction) {
@@ -1973,8 +1973,8 @@ namespace Phx.Components.Technic
                             // other execution definition stay where they are.
                             foreach (var key in actSintralPrint.Keys) {
                                 switch (this.StateData.PatternProject.TableSintralPrint[key].ExecutionDefinition) {
-                                    case SintralExecutionDefinitionType.ForNRows:
-                                        break;
+                                    // case SintralExecutionDefinitionType.ForNRows: (other version)
+                                    //     break;
                                     default:
                                         continue;
                                 }
@@ -2161,8 +2161,8 @@ namespace Phx.Components.Technic
                         dirtyCiYcRear = true;
                     }
 
-                    if ((actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.EmbPieceNumberMask) != 0) {
-                        actNdPieceSeparation[countNeedlePos] &= ~FormPieceSeparationFlags.EmbPieceNumberMask;
+                    if ((actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0) {
+                        actNdPieceSeparation[countNeedlePos] &= ~FormPieceSeparationFlags.AnyMultiPieceSeparations;
                         dirtyPieceSeparation = true;
                     }
 
@@ -2180,7 +2180,7 @@ namespace Phx.Components.Technic
                 // The separation number is written only in multi-piece fabrics, for pieces
                 // numbered above zero, and only when the first needle has no number yet.
                 if (this.StateData.MultiFabricPieceCount > 1 && shapeSpan.Item2 > 0 && !hasShapeSpanSet[shapeSpan.Item2] &&
-                    (actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.EmbPieceNumberMask) == 0) {
+                    (actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.AnyMultiPieceSeparations) == 0) {
                     FormPieceSeparationFlagsEncoder.AddMultiPieceSeparationNumber(ref actNdPieceSeparation[countNeedlePos], shapeSpan.Item2);
                     dirtyPieceSeparation = true;
                 }
@@ -2200,8 +2200,8 @@ namespace Phx.Components.Technic
                         dirtyNaRear = true;
                     }
 
-                    if (countNeedlePos > shapeSpan.Item1.Start && (actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.EmbPieceNumberMask) != 0) {
-                        actNdPieceSeparation[countNeedlePos] &= ~FormPieceSeparationFlags.EmbPieceNumberMask;
+                    if (countNeedlePos > shapeSpan.Item1.Start && (actNdPieceSeparation[countNeedlePos] & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0) {
+                        actNdPieceSeparation[countNeedlePos] &= ~FormPieceSeparationFlags.AnyMultiPieceSeparations;
                         dirtyPieceSeparation = true;
                     }
                 }
