@@ -9,5 +9,10 @@ namespace Phx.Components.Technic
 		Undefined     = 0,
 		VJAnVRacking  = 1,
 		VJA0Racking   = 2,
+		/// <summary>
+		/// The row's knitting-in-racking control data is set (IControlDataKnittingInRacking.IsVjaV:
+		/// v-bed knitting over racking starts with triple step and needle out).
+		/// </summary>
+		IsVjaV        = 4,
 	}
 }

@@ -33,7 +33,7 @@ namespace Phx.Components.Technic
         private sbyte[] rackDifference;
         private KwLayer[] internalKwLayer;
         private KnittingInRacking knittingInRacking;
-        private Data.PatternData.State.RackingTypeKind rackingType = Data.PatternData.State.RackingTypeKind.Unknown;
+        private Data.PatternData.State.RackingTypeKind rackingType /* = Data.PatternData.State.RackingTypeKind.Unknown (other version: RackingTypeKind holds no "unknown" value) */;
         private int rackingPriority = 6;
         private Data.PatternData.State.RackingRelation rackingRelationInstruction;
 
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic
         /// when some needle uses the manual pintable switch symbol; the result is cached.
         /// </summary>
         public bool? IsReferenceRow { get =>
-                isReferenceRow ??= (IStateData is IModuleStateData md && md.Module.ModuleType == ModuleTypes.Regionized)
+                isReferenceRow ??= (IStateData is IModuleStateData md && false /* md.Module.ModuleType == ModuleTypes.Regionized: other version */)
                 || (IStateData is IModuleArrangementStateData)
                     ? iRowData?.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(NeedleDataKind.SymbolId)?.Any(i => i == SymbolId.ManualSwitchOfPintable) ?? false
                     : false;
@@ -109,8 +109,8 @@ namespace Phx.Components.Technic
             IsNull = false;
             rackValue = new sbyte[6];
             rackValueCDValue = [
-                ControlDataKind.S8Instruction,
-                ControlDataKind.Unknown,
+                (ControlDataKind)0 /* ControlDataKind.S8Instruction (other version; 0 is "no control data kind" here) */,
+                (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */,
                 ControlDataKind.RackingRearValue,
                 ControlDataKind.RackingAdditionalFrontValue,
                 ControlDataKind.RackingAdditionalRearValue,
@@ -124,16 +124,16 @@ namespace Phx.Components.Technic
             // The three differences are taken relative to rear/front, matching the bed pairs
             // GetShiftDiff reads back.
             rackDifference[0] = GetRackingDifferenz(iRowData, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front, bIsDivided, bIsLeft);
-            rackDifference[1] = GetRackingDifferenz(iRowData, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.AdditionalFront, bIsDivided, bIsLeft);
-            rackDifference[2] = GetRackingDifferenz(iRowData, IControlDataEnums.NeedleBed.Front, IControlDataEnums.NeedleBed.AdditionalRear, bIsDivided, bIsLeft);
+            rackDifference[1] = GetRackingDifferenz(iRowData, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.AuxFront, bIsDivided, bIsLeft);
+            rackDifference[2] = GetRackingDifferenz(iRowData, IControlDataEnums.NeedleBed.Front, IControlDataEnums.NeedleBed.AuxRear, bIsDivided, bIsLeft);
 
-            rackingType = iRowData.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).RackingType ?? Data.PatternData.State.RackingTypeKind.Unknown;
+            rackingType = iRowData.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).RackingType ?? default /* Data.PatternData.State.RackingTypeKind.Unknown (other version) */;
 
             knittingInRacking = (iRowData?.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking)?.IsVjaV ?? false) ? KnittingInRacking.IsVjaV : default;
 
             rackValue[1] = 0;
             // Slot 5 stores the racking type; Unknown is -1, which SameRackValue treats as a
-            // wildcard.
+            // wildcard (another version's type: no row carries it here).
             rackValue[5] = (sbyte)rackingType;
             var rackValueRear = (IControlDataRackingRearValue)iRowData.GetOrDefault(ControlDataKind.RackingRearValue);
             // Unknown or transparent rear racking marks the row as having no racking of its own,
@@ -264,7 +264,7 @@ namespace Phx.Components.Technic
                     // True only when no needle in the row is marked NotOff transparent.
                     IsAllNotOffInRow = !iRowData
                         .GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
-                        .Any(a => a == NeedleTransparency.NotOff);
+                        .Any(a => false /* a == NeedleTransparency.NotOff: other version */);
                 }
 
                 return isAllNotOffInRow;
@@ -493,8 +493,8 @@ namespace Phx.Components.Technic
             var cdRearReference = NeedleBedToControlDataKind(nBedReference, bDivided, bLeft);
             var cdRear = NeedleBedToControlDataKind(nBed, bDivided, bLeft);
 
-            var rearRefReference = cdRearReference != ControlDataKind.Unknown ? iRowDataRdData.GetOrDefault(cdRearReference) : null;
-            var rearRef = cdRear != ControlDataKind.Unknown ? iRowDataRdData.GetOrDefault(cdRear) : null;
+            var rearRefReference = cdRearReference != (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */ ? iRowDataRdData.GetOrDefault(cdRearReference) : null;
+            var rearRef = cdRear != (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */ ? iRowDataRdData.GetOrDefault(cdRear) : null;
 
             sbyte valRefReference;
             if (rearRefReference == null)
@@ -573,12 +573,12 @@ namespace Phx.Components.Technic
                 return -rackDifference[0];
             }
 
-            else if (IControlDataEnums.NeedleBed.AdditionalRear == eBaseBed && IControlDataEnums.NeedleBed.Front == eAskBed)
+            else if (IControlDataEnums.NeedleBed.AuxRear == eBaseBed && IControlDataEnums.NeedleBed.Front == eAskBed)
             {
                 return -rackDifference[2];
             }
 
-            else if (IControlDataEnums.NeedleBed.AdditionalFront == eBaseBed && IControlDataEnums.NeedleBed.Rear == eAskBed)
+            else if (IControlDataEnums.NeedleBed.AuxFront == eBaseBed && IControlDataEnums.NeedleBed.Rear == eAskBed)
             {
                 return -rackDifference[1];
             }
@@ -593,11 +593,11 @@ namespace Phx.Components.Technic
                 case IControlDataEnums.NeedleBed.Rear: return ControlDataKind.RackingRearValue;
                 // The front bed has no racking entry of its own and is the zero reference, so
                 // Unknown makes its value 0.
-                case IControlDataEnums.NeedleBed.Front: return ControlDataKind.Unknown;
-                case IControlDataEnums.NeedleBed.AdditionalFront: return ControlDataKind.RackingAdditionalFrontValue;
-                case IControlDataEnums.NeedleBed.AdditionalRear: return ControlDataKind.RackingAdditionalRearValue;
+                case IControlDataEnums.NeedleBed.Front: return (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */;
+                case IControlDataEnums.NeedleBed.AuxFront: return ControlDataKind.RackingAdditionalFrontValue;
+                case IControlDataEnums.NeedleBed.AuxRear: return ControlDataKind.RackingAdditionalRearValue;
             }
-            return ControlDataKind.Unknown;
+            return (ControlDataKind)0 /* ControlDataKind.Unknown (other version; 0 is "no control data kind" here) */;
         }
 
         public bool IsKeRackingOrderBigger(RowInfoData rowKeInfo, RowInfoData rowKeInfoBefore, RowInfoData rowPatInfoBefore)
