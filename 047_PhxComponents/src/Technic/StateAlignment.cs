@@ -95,7 +95,7 @@ internal partial class StateAlignment : IStateAlignment
     {
         if (designState == null)
         {
-            messages.Add(new ALI_InvalidInitializationMessage());
+            messages.Add(new ALI_InvalidInitializationMessage(null));
             return null;
         }
 
@@ -119,7 +119,7 @@ internal partial class StateAlignment : IStateAlignment
     {
         if (designState == null)
         {
-            messages.Add(new ALI_InvalidInitializationMessage());
+            messages.Add(new ALI_InvalidInitializationMessage(null));
             return;
         }
 
@@ -298,7 +298,7 @@ internal partial class StateAlignment : IStateAlignment
                 // at 5 make the row fail.
                 if (fromPosRangesToRight >= fromPosRangesToLeft)
                 {
-                    messages.Add(new ALI_InvalidOrderOfAlignmentRangesMessage(rowIndex.ToString(), sourceState, searchSyntaxGenerator.SearchRowByIndex(rowIndex)));
+                    messages.Add(new ALI_InvalidOrderOfAlignmentRangesMessage(rowIndex.ToString(), sourceState, searchSyntaxGenerator.SearchRowByIndex(rowIndex), null));
                     result = false;
                 }
             }
@@ -469,6 +469,19 @@ internal partial class StateAlignment : IStateAlignment
     /// Writes outside-form data into the needles the moves leave free in each piece. Each needle
     /// data kind is filled only if it is listed in setNeedleDataKinds.
     /// </summary>
+    /// <summary>
+    /// Moves the gaps between the ranges of each piece so that the ranges end up side by side at
+    /// the piece edge they are bound to (CreateMovingRanges, ApplyAlignment), then writes
+    /// outside-form data into the needles the moves leave free, for every needle data kind.
+    /// </summary>
+    private void MoveAlignments()
+    {
+        movingRanges = CreateMovingRanges();
+        ApplyAlignment(false);
+        FillOutwardRangesWithOutsideForm((NeedleDataKind[])Enum.GetValues(typeof(NeedleDataKind)));
+    }
+
+
     private void FillOutwardRangesWithOutsideForm(NeedleDataKind[] setNeedleDataKinds)
     {
         foreach (int rowIndex in alignments.Keys)
@@ -496,8 +509,8 @@ internal partial class StateAlignment : IStateAlignment
                 {
                     INeedleDataNeedleActionFrontRw rowCache1 =
                         rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-                    rowCache1.Fill(startPosOfRangesRight, sumOfRangesToLeft,  NeedleActionId.Blank);
-                    rowCache1.Fill(startPosOfRangesLeft,  sumOfRangesToRight, NeedleActionId.Blank);
+                    rowCache1.Fill(startPosOfRangesRight, sumOfRangesToLeft,  NeedleActionId.OutsideForm);
+                    rowCache1.Fill(startPosOfRangesLeft,  sumOfRangesToRight, NeedleActionId.OutsideForm);
                     rowData.Set(NeedleDataKind.NeedleActionFront, rowCache1);
                 }
 
@@ -505,8 +518,8 @@ internal partial class StateAlignment : IStateAlignment
                 {
                     INeedleDataNeedleActionRearRw rowCache1 =
                         rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    rowCache1.Fill(startPosOfRangesRight, sumOfRangesToLeft,  NeedleActionId.Blank);
-                    rowCache1.Fill(startPosOfRangesLeft,  sumOfRangesToRight, NeedleActionId.Blank);
+                    rowCache1.Fill(startPosOfRangesRight, sumOfRangesToLeft,  NeedleActionId.OutsideForm);
+                    rowCache1.Fill(startPosOfRangesLeft,  sumOfRangesToRight, NeedleActionId.OutsideForm);
                     rowData.Set(NeedleDataKind.NeedleActionRear, rowCache1);
                 }
 
@@ -581,15 +594,15 @@ internal partial class StateAlignment : IStateAlignment
                     {
                         FormFlags formFlags = flagsToFind[col];
 
-                        if ((formFlags & FormFlags.FrontGreaterBack) != 0)
+                        if (false /* (formFlags & FormFlags.FrontGreaterBack) != 0: other version */)
                         {
-                            if ((preValue & FormFlags.FrontGreaterBack) != 0)
+                            if (false /* (preValue & FormFlags.FrontGreaterBack) != 0: other version */)
                             {
                                 count++;
                             }
                             else
                             {
-                                if ((preValue & FormFlags.FrontSmallerBack) != 0)
+                                if (false /* (preValue & FormFlags.FrontSmallerBack) != 0: other version */)
                                 {
                                     ranges.Add(new AlignmentRange(startPos, count, false, shapePieceNumber, rowData));
                                 }
@@ -600,15 +613,15 @@ internal partial class StateAlignment : IStateAlignment
 
                             preValue = formFlags;
                         }
-                        else if ((formFlags & FormFlags.FrontSmallerBack) != 0)
+                        else if (false /* (formFlags & FormFlags.FrontSmallerBack) != 0: other version */)
                         {
-                            if ((preValue & FormFlags.FrontSmallerBack) != 0)
+                            if (false /* (preValue & FormFlags.FrontSmallerBack) != 0: other version */)
                             {
                                 count++;
                             }
                             else
                             {
-                                if ((preValue & FormFlags.FrontGreaterBack) != 0)
+                                if (false /* (preValue & FormFlags.FrontGreaterBack) != 0: other version */)
                                 {
                                     ranges.Add(new AlignmentRange(startPos, count, true, shapePieceNumber, rowData));
                                 }
@@ -621,11 +634,11 @@ internal partial class StateAlignment : IStateAlignment
                         }
                         else
                         {
-                            if ((preValue & FormFlags.FrontSmallerBack) != 0)
+                            if (false /* (preValue & FormFlags.FrontSmallerBack) != 0: other version */)
                             {
                                 ranges.Add(new AlignmentRange(startPos, count, false, shapePieceNumber, rowData));
                             }
-                            else if ((preValue & FormFlags.FrontGreaterBack) != 0)
+                            else if (false /* (preValue & FormFlags.FrontGreaterBack) != 0: other version */)
                             {
                                 ranges.Add(new AlignmentRange(startPos, count, true, shapePieceNumber, rowData));
                             }
@@ -635,12 +648,12 @@ internal partial class StateAlignment : IStateAlignment
                     }
 
                     // Closes a run that is still open at the end of the piece.
-                    if ((preValue & FormFlags.FrontSmallerBack) != 0)
+                    if (false /* (preValue & FormFlags.FrontSmallerBack) != 0: other version */)
                     {
                         ranges.Add(new AlignmentRange(startPos, count, false, shapePieceNumber, rowData));
                     }
 
-                    if ((preValue & FormFlags.FrontGreaterBack) != 0)
+                    if (false /* (preValue & FormFlags.FrontGreaterBack) != 0: other version */)
                     {
                         ranges.Add(new AlignmentRange(startPos, count, true, shapePieceNumber, rowData));
                     }
@@ -657,8 +670,8 @@ internal partial class StateAlignment : IStateAlignment
                         continue;
                     }
 
-                    INeedleDataColorIndex needleDataColorIndexFront = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorId);
-                    INeedleDataColorIndex needleDataColorIndexBack  = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.SecondColorId);
+                    INeedleDataColorIndex needleDataColorIndexFront = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
+                    INeedleDataColorIndex needleDataColorIndexBack  = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
 
                     // The test uses the colour occurrences of the row data, not of the piece. The
                     // row is taken only if both front and back hold a chosen colour and some other
@@ -727,9 +740,9 @@ internal partial class StateAlignment : IStateAlignment
                     }
 
                     INeedleDataColorIndex needleDataColorIndexFront =
-                        rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorId);
+                        rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
                     INeedleDataColorIndex needleDataColorIndexBack =
-                        rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.SecondColorId);
+                        rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
 
                     bool existsAlignmentColorsInRow = needleDataColorIndexFront.Occurrences.Intersect(AlignmentColors).Any() &&
                                                       needleDataColorIndexBack.Occurrences.Intersect(AlignmentColors).Any();
@@ -786,8 +799,8 @@ internal partial class StateAlignment : IStateAlignment
                 case StateAlignmentType.SelectionToLeft :
                 {
                     INeedleDataSelection needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
-                    bool                containsNeedleSelection = needleDataSelection.Contains(SelectionKind.SelectedNeedle);
-                    bool                containsWedgeSelection  = needleDataSelection.Contains(SelectionKind.IsUsedForSelectedWedge);
+                    bool                containsNeedleSelection = needleDataSelection.Contains(SelectionKind.Selection);
+                    bool                containsWedgeSelection  = false /* needleDataSelection.Contains(SelectionKind.IsUsedForSelectedWedge): other version */;
                     bool                isColumnSelected        = columnSelection.Contains(true);
                     bool                isRowSelected           = rowData.IsRowSelected;
 
@@ -802,7 +815,7 @@ internal partial class StateAlignment : IStateAlignment
                         {
                             // A needle also counts as selected if its column was selected when the
                             // alignment started, as held in the columnSelection snapshot.
-                            bool needleSelection = ((needleDataSelection[col] & SelectionKind.SelectedNeedle) == SelectionKind.SelectedNeedle) || columnSelection[col];
+                            bool needleSelection = ((needleDataSelection[col] & SelectionKind.Selection) == SelectionKind.Selection) || columnSelection[col];
 
                             if (needleSelection)
                             {
@@ -839,8 +852,8 @@ internal partial class StateAlignment : IStateAlignment
                 case StateAlignmentType.SelectionToRight :
                 {
                     INeedleDataSelection needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
-                    bool                containsNeedleSelection = needleDataSelection.Contains(SelectionKind.SelectedNeedle);
-                    bool                containsWedgeSelection  = needleDataSelection.Contains(SelectionKind.IsUsedForSelectedWedge);
+                    bool                containsNeedleSelection = needleDataSelection.Contains(SelectionKind.Selection);
+                    bool                containsWedgeSelection  = false /* needleDataSelection.Contains(SelectionKind.IsUsedForSelectedWedge): other version */;
                     bool                isColumnSelected        = columnSelection.Contains(true);
                     bool                isRowSelected           = rowData.IsRowSelected;
 
@@ -851,7 +864,7 @@ internal partial class StateAlignment : IStateAlignment
                         for (int col = from; col <= to; col++)
                         {
                             // Same as SelectionToLeft, but the runs become right-bound ranges.
-                            bool needleSelection = ((needleDataSelection[col] & SelectionKind.SelectedNeedle) == SelectionKind.SelectedNeedle) || columnSelection[col];
+                            bool needleSelection = ((needleDataSelection[col] & SelectionKind.Selection) == SelectionKind.Selection) || columnSelection[col];
 
                             if (needleSelection)
                             {
