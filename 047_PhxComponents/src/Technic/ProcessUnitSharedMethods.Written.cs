@@ -906,11 +906,86 @@ public partial class ProcessUnitSharedMethods
     }
 
     /// <inheritdoc />
+    /// <remarks>
+    /// Written from the doc comment and the sort rows' message SOR_BeautifyRowsError ("fill spaces
+    /// with the correct color was not in all cases successful"): in each knit row of the range
+    /// (with doOnlyRowsWithRacking only the rows racked against the front bed), a needle that knits
+    /// on a bed but has no design or carrier colour there takes the missing colours of the nearest
+    /// knitting needle of the same bed that has them, left before right. Returns whether every
+    /// such needle got its colours. isRowSeparated changes nothing here.
+    /// </remarks>
     public bool BeautifyKnitRows(int fromRowIndex, int toRowIndex, bool isRowSeparated, bool doOnlyRowsWithRacking)
     {
-        // No rule of this version says which needle actions make a knit row "more beautiful";
-        // nothing is changed, which the callers read as false.
-        return false;
+        bool allFilled = true;
+        for (int rowIndex = Math.Max(0, fromRowIndex); rowIndex <= toRowIndex && rowIndex < State.NrOfRows; rowIndex++)
+        {
+            IRowData row = State.GetRowByIndex(rowIndex);
+            if (!row.IsKnitRow)
+                continue;
+            if (doOnlyRowsWithRacking && (row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0) == 0)
+                continue;
+
+            allFilled &= FillColorGapsOfKnitNeedles(row, true);
+            allFilled &= FillColorGapsOfKnitNeedles(row, false);
+        }
+        return allFilled;
+    }
+
+    private static bool FillColorGapsOfKnitNeedles(IRowData row, bool front)
+    {
+        NeedleActionId[] actions = NeedleActions(row, front);
+        Key16[] design = DesignColors(row, front);
+        Key16[] yc = YcColors(row, front);
+        int count = Math.Min(actions.Length, Math.Min(design.Length, yc.Length));
+        bool HasColors(int needle) => IsKnittingAction(actions[needle]) && design[needle].Key != 0 && yc[needle].Key != 0;
+
+        bool allFilled = true, changed = false;
+        for (int needle = 0; needle < count; needle++)
+        {
+            if (!IsKnittingAction(actions[needle]) || (design[needle].Key != 0 && yc[needle].Key != 0))
+                continue;
+
+            int source = -1;
+            for (int distance = 1; source < 0 && (needle - distance >= 0 || needle + distance < count); distance++)
+            {
+                if (needle - distance >= 0 && HasColors(needle - distance))
+                    source = needle - distance;
+                else if (needle + distance < count && HasColors(needle + distance))
+                    source = needle + distance;
+            }
+            if (source < 0)
+            {
+                allFilled = false;
+                continue;
+            }
+            if (design[needle].Key == 0)
+                design[needle] = design[source];
+            if (yc[needle].Key == 0)
+                yc[needle] = yc[source];
+            changed = true;
+        }
+
+        if (changed)
+        {
+            if (front)
+            {
+                WriteKeys(row, NeedleDataKind.ColorIndexFront, row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable(), design);
+                WriteKeys(row, NeedleDataKind.YcDefinitionColorKeyFront, row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable(), yc);
+            }
+            else
+            {
+                WriteKeys(row, NeedleDataKind.ColorIndexRear, row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable(), design);
+                WriteKeys(row, NeedleDataKind.YcDefinitionColorKeyRear, row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable(), yc);
+            }
+        }
+        return allFilled;
+    }
+
+    private static void WriteKeys(IRowData row, NeedleDataKind kind, INeedleDataBaseRw<Key16> data, Key16[] keys)
+    {
+        for (int needle = 0; needle < keys.Length && needle < data.Length; needle++)
+            data[needle] = keys[needle];
+        row.Set(kind, data);
     }
 
     /// <inheritdoc />
