@@ -304,9 +304,9 @@ namespace Phx.Components.Technic
             bool containsSpecialColors = false;
 
             foreach (ColorEntry ce in AtomicNonSubstituteColors) {
-                // if (ce.IsSchussFaden || ce.IsAbdeckFaden) { (declared nowhere; no code shows which colours are weft or cover yarns)
-                //     containsSpecialColors = true;
-                // }
+                if (ce.IsSchussFaden /* || ce.IsAbdeckFaden: no table of this version marks a cover yarn */) {
+                    containsSpecialColors = true;
+                }
             }
             return containsSpecialColors;
         }
@@ -485,28 +485,25 @@ namespace Phx.Components.Technic
         /// Reserves a new key, so every call adds a distinct plating colour. AddOrUpdate replaces
         /// any entry that already sits at that key.
         /// </summary>
-        // The plating and multi-system variant factories (nothing calls them) create their entry by
-        // ColorEntry.CreatePlatingColor/CreateMultisystemColor: declared nowhere; no code shows how
-        // a variant is made of its template and active colours.
-        // internal ColorEntry CreatePlatingColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
-        //     int cIndex = this.ReserveFreePlatingColorIndex();
-        //     ColorEntry result = ColorEntry.CreatePlatingColor(template, cIndex, actColors);
-        //
-        //     this.colors.AddOrUpdate(cIndex, result, (key, oldValue) => result);
-        //     return result;
-        // }
-        // internal ColorEntry CreateMultisystemColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
-        //     int cIndex = this.ReserveFreeMultisystemColorIndex();
-        //     ColorEntry result = ColorEntry.CreateMultisystemColor(template, cIndex, actColors);
-        //
-        //     this.colors.AddOrUpdate(cIndex, result, (Key, oldValue) => result);
-        //     return result;
-        // }
+        internal ColorEntry CreatePlatingColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
+            int cIndex = this.ReserveFreePlatingColorIndex();
+            ColorEntry result = ColorEntry.CreatePlatingColor(template, cIndex, actColors);
+
+            this.colors.AddOrUpdate(cIndex, result, (key, oldValue) => result);
+            return result;
+        }
+        internal ColorEntry CreateMultisystemColor(ColorEntry template, IList<ColorEntry.ActiveColorInfo> actColors) {
+            int cIndex = this.ReserveFreeMultisystemColorIndex();
+            ColorEntry result = ColorEntry.CreateMultisystemColor(template, cIndex, actColors);
+
+            this.colors.AddOrUpdate(cIndex, result, (Key, oldValue) => result);
+            return result;
+        }
 
         internal void WriteBackPlatingAndMultisystemVariants() {
             foreach (KeyValuePair<int, ColorEntry> e in this.colors) {
                 if (e.Value.IsMultiSystem || e.Value.IsPlating) {
-                    // e.Value.WriteBackVariants(); (declared nowhere; no code shows how a variant is written back)
+                    e.Value.WriteBackVariants();
                 }
             }
         }
@@ -615,13 +612,13 @@ namespace Phx.Components.Technic
         }
 
         internal void ClearKnitCounters() {
-            // foreach (KeyValuePair<int, ColorEntry> p in colors)
-            //     p.Value.ClearKnitCounters(); (declared nowhere; no code shows what the knit counters count)
+            foreach (KeyValuePair<int, ColorEntry> p in colors)
+                p.Value.ClearKnitCounters();
         }
 
         internal void StartNewRow() {
-            // foreach (KeyValuePair<int, ColorEntry> p in colors)
-            //     p.Value.StartNewRow(); (declared nowhere; no code shows what the knit counters count)
+            foreach (KeyValuePair<int, ColorEntry> p in colors)
+                p.Value.StartNewRow();
         }
 
         /// <summary>
