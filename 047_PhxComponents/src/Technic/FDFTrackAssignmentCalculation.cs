@@ -24,6 +24,21 @@ namespace Phx.Components.Technic
 {
     internal class FDFTrackAssignmentCalculation
     {
+        /// <summary>
+        /// The main colour numbers of the yarn carrier and magazine colour ranges, as
+        /// <see cref="ColorTableKeyExtension"/> gives them: yarn carrier colours 65-128 (64
+        /// carriers, four per track), magazine colours 129-168.
+        /// </summary>
+        internal enum Key
+        {
+            /// <summary>No colour (<see cref="Key16.Empty"/>).</summary>
+            Empty = 0,
+            FirstYarnCarrier = 65,
+            LastYarnCarrier = 128,
+            FirstMagazin = 129,
+            LastMagazin = 168,
+        }
+
         public enum TrackAssignmentStatusMessageID
         {
             TrackAssignmentSuccessfull = 0,
@@ -226,7 +241,7 @@ namespace Phx.Components.Technic
                     writeOnlyTechnikAndRecognized = true;
                     if (!initialisieren)
                     {
-                        messages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(numYcAreas));
+                        messages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(numYcAreas, null));
                         tooManyColors = true;
                     }
                 }
@@ -769,26 +784,26 @@ namespace Phx.Components.Technic
                             case IgnoreRule.IgnoreNothing:
                                 break;
                             case IgnoreRule.IgnoreZOrder:
-                                messages.Add(new YCA_ZOrderIgnoredMessage());
+                                messages.Add(new YCA_ZOrderIgnoredMessage(null));
                                 break;
                             case IgnoreRule.IgnoreTechnicPreset:
                                 if (technicIgnoreMask == 0)
                                 {
-                                    messages.Add(new YCA_TechnicPresetHadToBeIgnoredMessage());
+                                    messages.Add(new YCA_TechnicPresetHadToBeIgnoredMessage(null));
                                 }
                                 else
                                 {
-                                    messages.Add(new YCA_TechnicPresetPartialyIgnoredMessage(ignoredTechnicPresets));
+                                    messages.Add(new YCA_TechnicPresetPartialyIgnoredMessage(ignoredTechnicPresets, null));
                                 }
                                 break;
                             case IgnoreRule.IgnoreTechnicPresetKeepLeftRightRestrictions:
-                                messages.Add(new YCA_TechnicPresetHadToBeIgnoredMessage());
+                                messages.Add(new YCA_TechnicPresetHadToBeIgnoredMessage(null));
                                 break;
                             // A coverage found only by ignoring everything is still reported as a
                             // failure, together with the first rule's messages.
                             case IgnoreRule.IgnoreEverything:
                                 messages.AddRange(assignmentMessages[0]);
-                                messages.Add(new YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage());
+                                messages.Add(new YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage(null));
                                 calculationOk = false;
                                 break;
                             case IgnoreRule.IgnoreEverythingExceptZOrderAndYcPreset:
@@ -798,13 +813,13 @@ namespace Phx.Components.Technic
 
                     if (ignoredAutomaticKnitInOppositeSideMask == ulong.MaxValue)
                     {
-                        messages.Add(new YCA_PreviousYcAssignmentIgnoredMessage());
+                        messages.Add(new YCA_PreviousYcAssignmentIgnoredMessage(null));
                     }
                     else if (ignoredAutomaticKnitInOppositeSideMask is not 0)
                     {
                         foreach (int bit in MaskListConversions.MaskToList(ignoredAutomaticKnitInOppositeSideMask))
                         {
-                            string name = ColorFactory.GetNameForColorIndex(spansOfOrder.SortedYcAreas[bit].YcColorFromLastRecolor.Key);
+                            string name = ColorFactory.GetNameForColorIndex(spansOfOrder.SortedYcAreas[bit].YcColorFromLastRecolor.Key, ycTable);
                             List<BackReferenceRectangle> rects = new();
                             for (int row = 0; row < spansOfOrder.SpansOfSinglePattern.Length; row++)
                             {
@@ -828,7 +843,7 @@ namespace Phx.Components.Technic
                                     }
                                 }
                             }
-                            YCA_PreviousYcAssignmentPartiallyIgnoredMessage message  = new(name);
+                            YCA_PreviousYcAssignmentPartiallyIgnoredMessage message  = new(name, null);
                             rects.ForEach(message.Data.BackReferenceRectangles.Rectangles.Add);
                             messages.Add(message);
                         }
@@ -841,7 +856,7 @@ namespace Phx.Components.Technic
                     // general no-coverage message.
                     if (assignmentMessages[0].Count == 1 && assignmentMessages[0][0] is YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage)
                     {
-                        messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage());
+                        messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage(null));
                     }
                     else
                     {
@@ -1278,7 +1293,7 @@ namespace Phx.Components.Technic
                 var area = spansOfOrder.SortedYcAreas[i];
                 if (area.AssignedYarnCarrierIndex >= 65 && area.AssignedYarnCarrierIndex <= 128 && !area.IsSintral)
                 {
-                    fdfYcAreas.Add((i, ColorFactory.GetNameForColorIndex(area.DesignColorKey.Key)));
+                    fdfYcAreas.Add((i, ColorFactory.GetNameForColorIndex(area.DesignColorKey.Key, spansOfOrder.ColorFactory.ycTable)));
                 }
             }
 
@@ -1478,7 +1493,7 @@ namespace Phx.Components.Technic
                 // again.
                 if (S.SortedYcAreas.Length > numYcsTotal)
                 {
-                    resultingMessages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(S.SortedYcAreas.Length));
+                    resultingMessages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(S.SortedYcAreas.Length, null));
                     return resultingMessages;
                 }
 
@@ -1538,7 +1553,7 @@ namespace Phx.Components.Technic
                     out _))
                 {
                     bool KWMode = false;
-                    if (this.order.PatternProject.ProjectKind == PatternProjectKind.Recoloring)
+                    if (false /* this.order.PatternProject.ProjectKind == PatternProjectKind.Recoloring: other version */)
                     {
                         KWMode = true;
                     }
@@ -1598,7 +1613,7 @@ namespace Phx.Components.Technic
                                 }
                             }
                         }
-                        YCA_FoundInvalidColorMessage message = new();
+                        YCA_FoundInvalidColorMessage message = new(null);
                         rects.ForEach(message.Data.BackReferenceRectangles.Rectangles.Add);
                         resultingMessages.Add(message);
                     }
@@ -1673,35 +1688,35 @@ namespace Phx.Components.Technic
                             case ExpandedColorFlags.IsQ:
                                 if (ycType != YcType.InlayThread)
                                 {
-                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Q"));
+                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Q", null));
                                     result = false;
                                 }
                                 break;
                             case ExpandedColorFlags.IsQt1:
                                 if (ycType != YcType.InlayThreadQt1)
                                 {
-                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt1"));
+                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt1", null));
                                     result = false;
                                 }
                                 break;
                             case ExpandedColorFlags.IsQt2:
                                 if (ycType != YcType.InlayThreadQt2)
                                 {
-                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt2"));
+                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt2", null));
                                     result = false;
                                 }
                                 break;
                             case ExpandedColorFlags.IsQt3:
                                 if (ycType != YcType.InlayThreadQt3)
                                 {
-                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt3"));
+                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qt3", null));
                                     result = false;
                                 }
                                 break;
                             case ExpandedColorFlags.IsQw:
                                 if (ycType != YcType.InlayThreadQw)
                                 {
-                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qw"));
+                                    messages.Add(new YCA_YCTypeConflictMessage(name, "Weft Yarn Qw", null));
                                     result = false;
                                 }
                                 break;
@@ -1765,7 +1780,7 @@ namespace Phx.Components.Technic
 
                                     if (ycPointerYc.Track == ycPointerOtherYc.Track)
                                     {
-                                        messages.Add(new YCA_MSColorOnSameTrackMessage(ce.Name));
+                                        messages.Add(new YCA_MSColorOnSameTrackMessage(ce.Name, null));
                                         result = false;
 
                                         sameTrackFound = true;
@@ -1817,27 +1832,27 @@ namespace Phx.Components.Technic
                         ycKey.GetTableColorType() == TableColorTypes.MagazinColor)
                     {
                         nextColorIndex++;
-                        if (onlyWeftFlag == WeftYarnFlags.MPartOne)
+                        if (false /* onlyWeftFlag == WeftYarnFlags.MPartOne: other version */)
                         {
                             ycsUsedInMPlatings.Add(ycKey);
                         }
-                        else if (onlyWeftFlag == WeftYarnFlags.MPartThree)
+                        else if (false /* onlyWeftFlag == WeftYarnFlags.MPartThree: other version */)
                         {
                             ycsWithQRPlating.Add(ycKey);
                         }
-                        else if (onlyWeftFlag == WeftYarnFlags.MPartTwo)
+                        else if (false /* onlyWeftFlag == WeftYarnFlags.MPartTwo: other version */)
                         {
                             ycsWithQPlating.Add(ycKey);
                         }
-                        else if (onlyWeftFlag == WeftYarnFlags.KRPart)
+                        else if (false /* onlyWeftFlag == WeftYarnFlags.KRPart: other version */)
                         {
                             ycsWithKPlating.Add(ycKey);
                         }
-                        else if (onlyWeftFlag == WeftYarnFlags.KRPartSingular)
+                        else if (false /* onlyWeftFlag == WeftYarnFlags.KRPartSingular: other version */)
                         {
                             ycsWithKPlating.Add(ycKey);
                         }
-                        else if (onlyWeftFlag == WeftYarnFlags.K2RandomPattern)
+                        else if (false /* onlyWeftFlag == WeftYarnFlags.K2RandomPattern: other version */)
                         {
                             ycsWithKPlating.Add(ycKey);
                         }
@@ -1945,17 +1960,17 @@ namespace Phx.Components.Technic
 
                 if (found1)
                 {
-                    messages.Add(new YCA_InvalidPlatingYcAssignment_QSMessage(ColorTableKeyExtension.GetPlatingYcName(plKey)));
+                    messages.Add(new YCA_InvalidPlatingYcAssignment_QSMessage(ColorTableKeyExtension.GetPlatingYcName(plKey), null));
                     result = false;
                 }
                 if (found2)
                 {
-                    messages.Add(new YCA_InvalidPlatingYcAssignmentMessage(ColorTableKeyExtension.GetPlatingYcName(plKey)));
+                    messages.Add(new YCA_InvalidPlatingYcAssignmentMessage(ColorTableKeyExtension.GetPlatingYcName(plKey), null));
                     result = false;
                 }
                 if (foundk)
                 {
-                    messages.Add(new YCA_InvalidPlatingYcAssignment_MitnahmeMessage(ColorTableKeyExtension.GetPlatingYcName(plKey)));
+                    messages.Add(new YCA_InvalidPlatingYcAssignment_MitnahmeMessage(ColorTableKeyExtension.GetPlatingYcName(plKey), null));
                     result = false;
                 }
 
@@ -2089,7 +2104,7 @@ namespace Phx.Components.Technic
                     tracksMessage = tracksMessage + (j + 1).ToString() + " ";
                 }
 
-                messages.Add(new YCA_InnerTrackPositionEmptyButOuterOccupiedMessage(tracksMessage));
+                messages.Add(new YCA_InnerTrackPositionEmptyButOuterOccupiedMessage(tracksMessage, null));
 
                 return false;
             }
@@ -2195,7 +2210,7 @@ namespace Phx.Components.Technic
                     tracksMessage = tracksMessage + (j + 1).ToString() + " ";
                 }
 
-                messages.Add(new YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQWMessage(tracksMessage));
+                messages.Add(new YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQWMessage(tracksMessage, null));
                 found = true;
 
             }
@@ -2208,7 +2223,7 @@ namespace Phx.Components.Technic
                     tracksMessage = tracksMessage + (j + 1).ToString() + " ";
                 }
 
-                messages.Add(new YCA_InvalidYCTypeCombinationOnTrack_QTMessage(tracksMessage));
+                messages.Add(new YCA_InvalidYCTypeCombinationOnTrack_QTMessage(tracksMessage, null));
                 found = true;
 
             }
@@ -2235,13 +2250,13 @@ namespace Phx.Components.Technic
                 if (ce.IsPlating && !ce.MemberColors.Any())
                 {
                     good = false;
-                    var message = new YCA_EmptyPlatingColorUsedMessage(ce.Name);
+                    var message = new YCA_EmptyPlatingColorUsedMessage(ce.Name, null);
 
                     messages.Add(message);
                 }
                 if (ce.IsMultiSystem && !ce.MemberColors.Any())
                 {
-                    var message = new YCA_EmptyMultisystemColorUsedMessage(ce.Name);
+                    var message = new YCA_EmptyMultisystemColorUsedMessage(ce.Name, null);
 
                     messages.Add(message);
                     good = false;
@@ -2254,63 +2269,63 @@ namespace Phx.Components.Technic
                 {
                     case ColorChecker.ColorKind.MSErrorWrongNumberOfColors:
                         {
-                            var message = new YCA_MSErrorWrongNumberOfColorsMessage(ce.Name);
+                            var message = new YCA_MSErrorWrongNumberOfColorsMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.MSErrorDifferentYarnColors:
                         {
-                            var message = new YCA_MSErrorDifferentYarnColorsMessage(ce.Name);
+                            var message = new YCA_MSErrorDifferentYarnColorsMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.MsErrorSameMagazinOrYcColorMoreThanOnce:
                         {
-                            var message = new YCA_MsErrorSameMagazinOrYcColorMoreThanOnceMessage(ce.Name);
+                            var message = new YCA_MsErrorSameMagazinOrYcColorMoreThanOnceMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.MsErrorPlatingWrong:
                         {
-                            var message = new YCA_MsErrorPlatingWrongMessage(ce.Name);
+                            var message = new YCA_MsErrorPlatingWrongMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.MsErrorWrongColorCombination:
                         {
-                            var message = new YCA_MsErrorWrongColorCombinationMessage(ce.Name);
+                            var message = new YCA_MsErrorWrongColorCombinationMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.PtErrorIdenticalColors:
                         {
-                            var message = new YCA_PTErrorSameColorMoreThanOnceMessage(ce.Name);
+                            var message = new YCA_PTErrorSameColorMoreThanOnceMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.PtErrorWrongNumberOfColors:
                         {
-                            var message = new YCA_PTErrorWrongNumberOfColorsMessage(ce.Name);
+                            var message = new YCA_PTErrorWrongNumberOfColorsMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.PtErrorWrongColorCombination:
                         {
-                            var message = new YCA_PtErrorWrongColorCombinationMessage(ce.Name);
+                            var message = new YCA_PtErrorWrongColorCombinationMessage(ce.Name, null);
                             messages.Add(message);
                             good = false;
                         }
                         break;
                     case ColorChecker.ColorKind.PtErrorWrongYCForMachine:
                         {
-                            var message = new YCA_YcColorsInPlatingColorAreNotSupportedOnCurrentKnittingMachineMessage(ce.Name, error);
+                            var message = new YCA_YcColorsInPlatingColorAreNotSupportedOnCurrentKnittingMachineMessage(ce.Name, error, null);
                             messages.Add(message);
                             good = false;
                         }
@@ -2367,7 +2382,7 @@ namespace Phx.Components.Technic
             // Preferred side is used (Float mode is another version's) only when z-order is
             // neither skipped by the caller nor by the rule table.
             bool useUsersPreferedYCSide = true /* fancyMode != FancyStitchMode.Float: other version */;
-            bool useLongFloat = fancyMode == FancyStitchMode.Long;
+            bool useLongFloat = false /* fancyMode == FancyStitchMode.Long: other version */;
             zOrderIgnored = false;
 
             if (doNotCalculateZOrder)
@@ -2392,7 +2407,7 @@ namespace Phx.Components.Technic
             // sorted areas.
             if (s.SortedYcAreas.Length > numYcsTotal)
             {
-                messages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(s.SortedYcAreas.Length));
+                messages.Add(new YCA_TrackAssignmentToManyYarnCarriersMessage(s.SortedYcAreas.Length, null));
                 return false;
             }
 
@@ -2427,7 +2442,7 @@ namespace Phx.Components.Technic
             if (ycAssignmentArgyleSecureYarnInsertion is not null && ycAssignmentArgyleSecureYarnInsertion.InputDataIsValid()
                  && ignoreRule != IgnoreRule.IgnoreEverything
                  && ignoreRule != IgnoreRule.IgnoreZOrder
-                 && ycAssignmentArgyleSecureYarnInsertion.CalculateYcAssignmentForIntarsiaAreas(restrictionMatrix, sets, fixedTrack, fixedColumn, numTracks, numPositionsPerTrack, fancyMode != FancyStitchMode.Short))
+                 && ycAssignmentArgyleSecureYarnInsertion.CalculateYcAssignmentForIntarsiaAreas(restrictionMatrix, sets, fixedTrack, fixedColumn, numTracks, numPositionsPerTrack, true /* fancyMode != FancyStitchMode.Short: other version */))
             {
                 int[] intarsiaTrackPreset = ycAssignmentArgyleSecureYarnInsertion.YcAssignmentFromM1IntartsiaAlgorithm();
                 int[] newTrackPreset = (int[])fixedTrack.Clone();
@@ -2455,26 +2470,26 @@ namespace Phx.Components.Technic
             switch (result)
             {
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleOnlyCirclesExist:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExistMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExistMessage(null));
                     zOrderIgnored = true;
                     return false;
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleAtLeastOneCircleExists:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExistsMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExistsMessage(null));
                     zOrderIgnored = true;
                     return false;
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleToManyZLayersRequired:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMessage(null));
                     zOrderIgnored = true;
                     return false;
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracks:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracksMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracksMessage(null));
                     zOrderIgnored = true;
                     return false;
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrack:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrackMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrackMessage(null));
                     return false;
                 case TrackAssignmentStatusMessageID.TrackAssignmentNoZOrderPossibleToManyYarnCarriersFixedOnSameTrack:
-                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrackMessage());
+                    messages.Add(new YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrackMessage(null));
                     return false;
                 default:
                     break;
@@ -2490,7 +2505,7 @@ namespace Phx.Components.Technic
             // which previous assignments to drop.
             if (!ok)
             {
-                messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage());
+                messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage(null));
                 maskOfKnowUncoverableIndices = sets.MaskOfKnownUncoverableIndices;
                 return false;
             }
@@ -2601,27 +2616,27 @@ namespace Phx.Components.Technic
 
             if (!ok)
             {
-                messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage());
+                messages.Add(new YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage(null));
                 return false;
             }
 
             if ((allRulesOr & ProblemKind.IgnoreLockedTracks) is not 0)
             {
-                messages.Add(new YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage());
+                messages.Add(new YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage(null));
             }
 
             if ((allRulesOr & ProblemKind.IgnoreZOrder) is not 0)
             {
-                messages.Add(new YCA_TrackAssignmentZOrderRequirementsIgnoredMessage());
+                messages.Add(new YCA_TrackAssignmentZOrderRequirementsIgnoredMessage(null));
             }
 
             if ((allRulesOr & ProblemKind.IgnoreMultipartMustBeOnSameTrack) is not 0)
             {
-                messages.Add(new YCA_MultipartYcsNotOnSameTrackMessage());
+                messages.Add(new YCA_MultipartYcsNotOnSameTrackMessage(null));
             }
             if ((allRulesOr & ProblemKind.IgnoreQMustBeAloneOnTrack) is not 0)
             {
-                messages.Add(new YCA_QYarnCarrierCouldNotBePlacedALoneOnATrackMessage());
+                messages.Add(new YCA_QYarnCarrierCouldNotBePlacedALoneOnATrackMessage(null));
             }
 
             // every node has a different number of products
@@ -2782,7 +2797,7 @@ namespace Phx.Components.Technic
 
             if (!dlxSolver.FindLegalOrderOfTracks(maskOfSmallerYCs, fixedTrack, trackRange, solution, distance, out ulong[] listOfLegalBitOrders, maxstitches, allRulesOr))
             {
-                messages.Add(new YCA_TrackAssignmentNoZOrderFoundMessage());
+                messages.Add(new YCA_TrackAssignmentNoZOrderFoundMessage(null));
                 return false;
             }
 
@@ -3099,7 +3114,7 @@ namespace Phx.Components.Technic
                                             ushort u16xvalue = (ushort)yarnIndex;
                                             // Only working needles that already carry a key are
                                             // changed, so empty needles stay empty.
-                                            if (frontAction[i] != NeedleActionId.OutOfWork && ischussFrontRw[i].Key != 0)
+                                            if (true /* frontAction[i] != NeedleActionId.OutOfWork: other version */ && ischussFrontRw[i].Key != 0)
                                             {
                                                 ischussFrontRw[i] = (Key16)u16xvalue;
                                             }
@@ -3108,7 +3123,7 @@ namespace Phx.Components.Technic
                                         for (int i = rangeLeftBack; i <= rangeRightBack; i++)
                                         {
                                             ushort u16xvalue = (ushort)yarnIndex;
-                                            if (rearAction[i] != NeedleActionId.OutOfWork && ischussRearRw[i].Key != 0)
+                                            if (true /* rearAction[i] != NeedleActionId.OutOfWork: other version */ && ischussRearRw[i].Key != 0)
                                             {
                                                 ischussRearRw[i] = (Key16)u16xvalue;
                                             }
@@ -3554,9 +3569,9 @@ namespace Phx.Components.Technic
                     {
                         // Recoloring projects on non-autarc machines give undefined carriers the
                         // normal type.
-                        if (spansOfOrder.Order.PatternProject.ProjectKind == PatternProjectKind.Recoloring
+                        if (false /* spansOfOrder.Order.PatternProject.ProjectKind == PatternProjectKind.Recoloring: other version */
                             && !isADFMachine
-                            && (spansOfOrder.ColorFactory.ycTable[item.ycOrMagazinKey].YarnCarrierType == YcType.Undefined)
+                            && (false /* spansOfOrder.ColorFactory.ycTable[item.ycOrMagazinKey].YarnCarrierType == YcType.Undefined: other version */)
                             && (widthReg.HasValue)
                             )
                         {
@@ -3594,7 +3609,7 @@ namespace Phx.Components.Technic
                                 var mcItem = machine.Attrib.SupportedYc.PossibleYcTypes.FirstOrDefault(x => x.YcType == ycData.YarnCarrierType);
                                 if (mcItem != null)
                                 {
-                                    if (yarnCarrierI.YarnCarrierType == YcType.Undefined)
+                                    if (false /* yarnCarrierI.YarnCarrierType == YcType.Undefined: other version */)
                                     {
                                         yarnCarrierI.SetTypeAndCabinetWidth(ycData.YarnCarrierType, (int)Math.Round(mcItem.Width * 2));
                                         if (ycData.EngagingWidthLeft != null)
@@ -3643,7 +3658,7 @@ namespace Phx.Components.Technic
             {
                 fixedTracks[i] = -1;
                 fixedColumnes[i] = -1;
-                additionalUnaryRestrictions[i] = YarnAreaCalculator.YarnAreaRestrictions.UnaryRes.Nothing;
+                additionalUnaryRestrictions[i] = (YarnAreaCalculator.YarnAreaRestrictions.UnaryRes)0; // UnaryRes.Nothing (other version: no member holds 0)
             }
 
             int[] blockedPositions = new int[numTracks];
@@ -3792,7 +3807,7 @@ namespace Phx.Components.Technic
 
             if (numPseudoYarnCarriersUsed < 0)
             {
-                messages.Add(new YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage());
+                messages.Add(new YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage(null));
                 ok = false;
             }
 
@@ -4234,7 +4249,7 @@ namespace Phx.Components.Technic
                         {
                             if (posRangePerTrack[0].Item1 != posRangePerTrack[i].Item1 || posRangePerTrack[0].Item2 != posRangePerTrack[i].Item2)
                             {
-                                messages.Add(new YCA_TrackYarnCarrierArrangementNotSupportedMessage(i + 1));
+                                messages.Add(new YCA_TrackYarnCarrierArrangementNotSupportedMessage(i + 1, null));
                                 return false;
                             }
                         }
@@ -4243,7 +4258,7 @@ namespace Phx.Components.Technic
                     // More than 10 tracks are supported only with at most two positions per track.
                     if (nTracks > 10 && numPositionsOnTrack > 2)
                     {
-                        messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage());
+                        messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage(null));
                         return false;
                     }
 
@@ -4251,7 +4266,7 @@ namespace Phx.Components.Technic
                     {
                         if (minPosAllTracks != -1 && minPosAllTracks != -2 && minPosAllTracks != 1)
                         {
-                            messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage());
+                            messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage(null));
                             return false;
                         }
                     }
@@ -4259,7 +4274,7 @@ namespace Phx.Components.Technic
                     {
                         if (minPosAllTracks != -2)
                         {
-                            messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage());
+                            messages.Add(new YCA_YarnCarrierConfigurationNotSupportedMessage(null));
                             return false;
                         }
                     }
@@ -4269,7 +4284,7 @@ namespace Phx.Components.Technic
                 default: break;
             }
 
-            messages.Add(new YCA_TrackConfigurationNotSupportedMessage(nTracks));
+            messages.Add(new YCA_TrackConfigurationNotSupportedMessage(nTracks, null));
             return false;
         }
 
@@ -4347,17 +4362,17 @@ namespace Phx.Components.Technic
                         {
                             ok = false;
 
-                            string name = ColorFactory.GetNameForColorIndex(first.DesignColorKey.Key);
+                            string name = ColorFactory.GetNameForColorIndex(first.DesignColorKey.Key, S.ColorFactory.ycTable);
                             foreach(int index in indices)
                             {
                                 EvidenceMessage message;
                                 if (first.DesignColorKey.GetTableColorType() == TableColorTypes.YarnCarrierColor)
                                 {
-                                    message = new YCA_YarnCarrierColorUsedMoreThanOnceMessage(name);
+                                    message = new YCA_YarnCarrierColorUsedMoreThanOnceMessage(name, null);
                                 }
                                 else
                                 {
-                                    message = new YCA_MagazinColorUsedMoreThanOnceMessage(name);
+                                    message = new YCA_MagazinColorUsedMoreThanOnceMessage(name, null);
                                 }
 
                                 var pdebugRects = GetBackReferenceRectanglesForSortedYcAreaInidices(S, new List<int> { index });

@@ -34,7 +34,7 @@ namespace Phx.Components.Technic
         {
             this.pattern = pattern;
             this.searchSyntaxGenerator = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>();
-            this.colorFactory = new ColorFactory(this.pattern.Order, allowInOut: false);
+            this.colorFactory = new ColorFactory(this.pattern.Order /* , allowInOut: false - other version: the factory here has no knit-in/out option */);
             this.positionProcessor = new YarnCarrierPositionProcessor(this.pattern, this.searchSyntaxGenerator);
         }
 
@@ -72,7 +72,7 @@ namespace Phx.Components.Technic
             // messages, even after an earlier check has failed.
             if (overallSuccess & CheckWrongColors() & CheckUnassignedTechnicColors() & CheckUnassignedPlatingColors() & CheckUnassignedMultisystemColors() & CheckColidingYarnCarriers())
             {
-                var messageOK = new CTA_OKMessage();
+                var messageOK = new CTA_OKMessage(null);
                 this.messages.Add(messageOK);
             }
 
@@ -172,7 +172,7 @@ namespace Phx.Components.Technic
 
                     if (assignedColors.Count == 0)
                     {
-                        var m = new CTA_TechnicalColorHasNoYarnCarrierMessage(ce.ColorIndex);
+                        var m = new CTA_TechnicalColorHasNoYarnCarrierMessage(ce.ColorIndex, null);
                         this.messages.Add(m);
                         overallResult = false;
                     }
@@ -189,7 +189,7 @@ namespace Phx.Components.Technic
                             tmp += assignedColors[i].ColorIndex.ToString();
                         }
 
-                        var m = new CTA_TechnicalColorIsAssgnedToTooManyColorsMessage(ce.ColorIndex, tmp);
+                        var m = new CTA_TechnicalColorIsAssgnedToTooManyColorsMessage(ce.ColorIndex, tmp, null);
                         this.messages.Add(m);
                         overallResult = false;
                     }
@@ -200,13 +200,13 @@ namespace Phx.Components.Technic
                     {
                         if (ace.IsMagazin)
                         {
-                            var m = new CTA_TechnicalColorIsAssgnedToMagazinColorMessage(ce.ColorIndex, ace.ColorIndex);
+                            var m = new CTA_TechnicalColorIsAssgnedToMagazinColorMessage(ce.ColorIndex, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
                         else if (ace.IsYarn)
                         {
-                            var m = new CTA_TechnicalColorIsAssgnedToYarnColorMessage(ce.ColorIndex, ace.ColorIndex);
+                            var m = new CTA_TechnicalColorIsAssgnedToYarnColorMessage(ce.ColorIndex, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
@@ -242,14 +242,14 @@ namespace Phx.Components.Technic
 
                         if (ace.IsMagazin)
                         {
-                            var m = new CTA_MultisystemColorContainsMagazinColorMessage(ce.Name, ace.ColorIndex);
+                            var m = new CTA_MultisystemColorContainsMagazinColorMessage(ce.Name, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
 
                         if (ace.IsYarn)
                         {
-                            var m = new CTA_MultisystemColorContainsYarnColorMessage(ce.Name, ace.ColorIndex);
+                            var m = new CTA_MultisystemColorContainsYarnColorMessage(ce.Name, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
@@ -257,7 +257,7 @@ namespace Phx.Components.Technic
 
                     if (!hasMembers)
                     {
-                        var m = new CTA_MultisystemColorIsEmptyMessage(ce.Name);
+                        var m = new CTA_MultisystemColorIsEmptyMessage(ce.Name, null);
                         this.messages.Add(m);
                         overallResult = false;
                     }
@@ -288,14 +288,14 @@ namespace Phx.Components.Technic
 
                         if (ace.IsMagazin)
                         {
-                            var m = new CTA_PlatingColorContainsMagazinColorMessage(ce.Name, ace.ColorIndex);
+                            var m = new CTA_PlatingColorContainsMagazinColorMessage(ce.Name, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
 
                         if (ace.IsYarn)
                         {
-                            var m = new CTA_PlatingColorContainsYarnColorMessage(ce.Name, ace.ColorIndex);
+                            var m = new CTA_PlatingColorContainsYarnColorMessage(ce.Name, ace.ColorIndex, null);
                             this.messages.Add(m);
                             overallResult = false;
                         }
@@ -303,7 +303,7 @@ namespace Phx.Components.Technic
 
                     if (!hasMembers)
                     {
-                        var m = new CTA_PlatingColorIsEmptyMessage(ce.Name);
+                        var m = new CTA_PlatingColorIsEmptyMessage(ce.Name, null);
                         this.messages.Add(m);
                         overallResult = false;
                     }
@@ -338,9 +338,9 @@ namespace Phx.Components.Technic
                             if (!seenBefore.Contains(span.Color.ColorIndex))
                             {
                                 // RowNumber is zero based, and the message shows it one based.
-                                var m = new CTA_MagazinColorFoundMessage(span.Color.ColorIndex, (uint)span.RowNumber + 1, this.pattern.Order.RecolorSlimState,
+                                var m = new CTA_MagazinColorFoundMessage(span.Color.ColorIndex, (int)span.RowNumber + 1, this.pattern.Order.RecolorSlimState,
                                     searchSyntaxGenerator.SearchRectangleByIndex(span.LeftColTimes2 / 2, span.RowNumber, span.RightColTimes2 / 2, span.RowNumber)
-                                    );
+                                    , null);
                                 this.messages.Add(m);
                                 seenBefore.Add(span.Color.ColorIndex);
                                 result = false;
@@ -351,9 +351,9 @@ namespace Phx.Components.Technic
                         {
                             if (!seenBefore.Contains(span.Color.ColorIndex))
                             {
-                                var m = new CTA_YarnColorFoundMessage(span.Color.ColorIndex, (uint)span.RowNumber + 1, this.pattern.Order.RecolorSlimState,
+                                var m = new CTA_YarnColorFoundMessage(span.Color.ColorIndex, (int)span.RowNumber + 1, this.pattern.Order.RecolorSlimState,
                                     searchSyntaxGenerator.SearchRectangleByIndex(span.LeftColTimes2 / 2, span.RowNumber, span.RightColTimes2 / 2, span.RowNumber)
-                                    );
+                                    , null);
                                 this.messages.Add(m);
                                 seenBefore.Add(span.Color.ColorIndex);
                                 result = false;

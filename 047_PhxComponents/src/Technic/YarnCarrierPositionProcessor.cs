@@ -148,9 +148,9 @@ namespace Phx.Components.Technic
                                 var m = new CTA_CollisionBetweenYarnCarriersDuringKnitInMessage(
                                     ce.Name,
                                     ycDescr.Color.Name,
-                                    (uint)span1.RowNumber + 1,
+                                    (int)span1.RowNumber + 1,
                                     this.pattern.Order.RecolorSlimState,
-                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber));
+                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber), null);
                                 messages.Add(m);
 
                                 result = false;
@@ -176,9 +176,9 @@ namespace Phx.Components.Technic
                                 var m = new CTA_CollisionBetweenYarnCarriersDuringKnitOutMessage(
                                     ce.Name,
                                     ycDescr.Color.Name,
-                                    (uint)span1.RowNumber + 1,
+                                    (int)span1.RowNumber + 1,
                                     this.pattern.Order.RecolorSlimState,
-                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber));
+                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber), null);
                                 messages.Add(m);
 
                                 result = false;
@@ -221,9 +221,9 @@ namespace Phx.Components.Technic
                                 var m = new CTA_CollisionBetweenYarnCarriersMessage(
                                     ce.Name,
                                     ycDescr.Color.Name,
-                                    (uint)span1.RowNumber + 1,
+                                    (int)span1.RowNumber + 1,
                                     this.pattern.Order.RecolorSlimState,
-                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber));
+                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber), null);
                                 messages.Add(m);
 
                                 result = false;
@@ -242,9 +242,9 @@ namespace Phx.Components.Technic
                                 var m = new CTA_CollisionBetweenYarnCarriersMessage(
                                     ce.Name,
                                     ycDescr.Color.Name,
-                                    (uint)span1.RowNumber + 1,
+                                    (int)span1.RowNumber + 1,
                                     this.pattern.Order.RecolorSlimState,
-                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber));
+                                    searchSyntaxGenerator.SearchRowByIndex(span1.RowNumber), null);
                                 messages.Add(m);
 
                                 result = false;

@@ -16,6 +16,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Technic.Messages;
 using Phx.Translation;
 using System.IO;
@@ -245,7 +246,7 @@ namespace Phx.Components.Technic
         if (recolorRowState != null)
         {
           YarnSegmentSpan.SpanFlags jacYcFlag = 0;
-          if (recolorRowState.JacWorkFlowYc != JacWorkFlowYcKind.NoYc)
+          if (recolorRowState.JacWorkFlowYc != JacWorkFlowYcKind.Default)
           {
             if (recolorRowState.JacWorkFlowYc == JacWorkFlowYcKind.Yc1)
               jacYcFlag = YarnSegmentSpan.SpanFlags.JacWorkFlowYc1;
@@ -645,12 +646,12 @@ namespace Phx.Components.Technic
                       FormFlags vvv = 0;
                       if (posToCheck[0] - 1 < shapeFlags.Length)
                         vvv = shapeFlags[posToCheck[0] - 1];
-                      shapeIsSeperated = ((vvv & FormFlags.piSHAPE_SEPARATION) != 0);
+                      shapeIsSeperated = ((vvv & FormFlags.BasicSeparation) != 0);
 
                       // A run of extends-to flags defines a range that is handed to neighbouring
                       // spans as "Spickel" borders. When the run ends, a span that ended just
                       // before its start gets RightColSpickel.
-                      if ((vvv & FormFlags.piEXTENDS_TO) != 0)
+                      if ((vvv & FormFlags.BasicGore) != 0)
                       {
                         if (setUpForwarding == -1)
                           setUpForwarding = (posToCheck[0] * 2);
@@ -1102,7 +1103,7 @@ namespace Phx.Components.Technic
               yarnList += ", " + i.ToString();
           }
         }
-        messages.Add(new YCA_InvalidWarpYcColorMessage(yarnList));
+        messages.Add(new YCA_InvalidWarpYcColorMessage(yarnList, null));
       }
 
       return list.ToArray();
@@ -1261,7 +1262,7 @@ namespace Phx.Components.Technic
       }
       for (int i = 0; i < shapeFlags.Length; i++)
       {
-        if ((shapeFlags[i] & FormFlags.piSHAPE_SEPARATION) != 0)
+        if ((shapeFlags[i] & FormFlags.BasicSeparation) != 0)
         {
           // A separation flag between two front cells of the same YC or magazine colour means the
           // carrier would cross the separation.
@@ -1371,7 +1372,7 @@ namespace Phx.Components.Technic
         {
           int frontPos = (i) / 2;
           if (frontPos >= 0 && frontPos < needleActionsFront.Length)
-            cellIsKnitted = needleActionsFront[frontPos] != NeedleActionId.N;
+            cellIsKnitted = needleActionsFront[frontPos] != NeedleActionId.Not;
         }
         else
         {
@@ -1379,11 +1380,11 @@ namespace Phx.Components.Technic
           // column as the front needle.
           int rearPos = ((i - 1) / 2) + rearRacking;
           if (rearPos >= 0 && rearPos < needleActionsRear.Length)
-            cellIsKnitted = needleActionsRear[rearPos] != NeedleActionId.N;
+            cellIsKnitted = needleActionsRear[rearPos] != NeedleActionId.Not;
 
           int shapePos = (i) / 2;
           if (shapePos >= 0 && shapePos < shapeFlags.Length)
-            shapeIsSeperated = (shapeFlags[shapePos] & FormFlags.piSHAPE_SEPARATION) != 0;
+            shapeIsSeperated = (shapeFlags[shapePos] & FormFlags.BasicSeparation) != 0;
         }
 
         if (cellIsKnitted)
@@ -2783,7 +2784,7 @@ namespace Phx.Components.Technic
 
       foreach (var pair in partSplitsPositions)
       {
-        var msg = new YCA_SameYarnCarrierUsedInDifferentPartsMessage(TranslationManager.GetTextByGID(pair.Value.color.Description));
+        var msg = new YCA_SameYarnCarrierUsedInDifferentPartsMessage(TranslationManager.GetTextByGID(pair.Value.color.Description), null);
         pair.Value.rects.ForEach(msg.Data.BackReferenceRectangles.Rectangles.Add);
         messages.Add(msg);
       }
@@ -2866,7 +2867,7 @@ namespace Phx.Components.Technic
                       var color = span.Color.ColorIndexWithoutSubcolor;
                       if (!errorReportedForColor[color])
                       {
-                        var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(TranslationManager.GetTextByGID(span.Color.Description));
+                        var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(TranslationManager.GetTextByGID(span.Color.Description), null);
 
                         rectangles.ForEach(message.Data.BackReferenceRectangles.Rectangles.Add);
                         messages.Add(message);
@@ -2916,7 +2917,7 @@ namespace Phx.Components.Technic
                               if (color_name == "")
                                 color_name = span.Color.Name;
 
-                              var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(color_name);
+                              var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(color_name, null);
                               message.Data.BackReferenceRectangles.Rectangles.Add(rectangle);
                               messages.Add(message);
 
@@ -2955,7 +2956,7 @@ namespace Phx.Components.Technic
                           if (span_color_name == "")
                             span_color_name = span.Color.Name;
 
-                          var message = new YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(span_color_name);
+                          var message = new YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(span_color_name, null);
 
                           rectangles.ForEach(message.Data.BackReferenceRectangles.Rectangles.Add);
 
@@ -2999,7 +3000,7 @@ namespace Phx.Components.Technic
                               var color = cd.ExpandedColor.Color.ColorIndexWithoutSubcolor;
                               if (!errorReportedForColor[color])
                               {
-                                var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(TranslationManager.GetTextByGID(cd.ExpandedColor.Color.Description));
+                                var message = new YCA_ConflictingCarriageDirectionInsideRowMessage(TranslationManager.GetTextByGID(cd.ExpandedColor.Color.Description), null);
                                 message.Data.BackReferenceRectangles.Rectangles.Add(rectangle);
                                 messages.Add(message);
 
@@ -3885,7 +3886,7 @@ namespace Phx.Components.Technic
                   string lastIsQ = GetWeftYcName(QForLastColor);
                   string thisIsQ = GetWeftYcName(expFlags);
 
-                  var msg = new YCA_YCTypeConflictPlatingAndYpiMessage(perColor.ExpandedColor.Color.Name, lastIsQ, thisIsQ);
+                  var msg = new YCA_YCTypeConflictPlatingAndYpiMessage(perColor.ExpandedColor.Color.Name, lastIsQ, thisIsQ, null);
                   messages.Add(msg);
                   shownYpiError.Add(perColor.ExpandedColor.Color.ColorIndexWithoutSubcolor);
                   labelsFound = false;
@@ -4781,35 +4782,35 @@ namespace Phx.Components.Technic
 
                   if (knitInRowPlacement)
                   {
-                    var msg = new YCA_NonCompatibleSubcolorsKnitInRowPlacementMessage();
+                    var msg = new YCA_NonCompatibleSubcolorsKnitInRowPlacementMessage(null);
                     msg.Data.BackReferenceRectangles.Rectangles.Add(rect);
                     messages.Add(msg);
                   }
 
                   if (knitInOffset)
                   {
-                    var msg = new YCA_NonCompatibleSubcolorsKnitInRowOffsetMessage();
+                    var msg = new YCA_NonCompatibleSubcolorsKnitInRowOffsetMessage(null);
                     msg.Data.BackReferenceRectangles.Rectangles.Add(rect);
                     messages.Add(msg);
                   }
 
                   if (knitOutRowPlacement)
                   {
-                    var msg = new YCA_NonCompatibleSubcolorsKnitOutRowPlacementMessage();
+                    var msg = new YCA_NonCompatibleSubcolorsKnitOutRowPlacementMessage(null);
                     msg.Data.BackReferenceRectangles.Rectangles.Add(rect);
                     messages.Add(msg);
                   }
 
                   if (knitOutDirection)
                   {
-                    var msg = new YCA_NonCompatibleSubcolorsKnitOutDirectionMessage();
+                    var msg = new YCA_NonCompatibleSubcolorsKnitOutDirectionMessage(null);
                     msg.Data.BackReferenceRectangles.Rectangles.Add(rect);
                     messages.Add(msg);
                   }
 
                   if (knitOutCountRowsNotUsed)
                   {
-                    var msg = new YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsedMessage();
+                    var msg = new YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsedMessage(null);
                     msg.Data.BackReferenceRectangles.Rectangles.Add(rect);
                     messages.Add(msg);
                   }
@@ -4829,7 +4830,7 @@ namespace Phx.Components.Technic
         {
           if (directionKO == KnitOutDirection.ToLeft || directionKO == KnitOutDirection.ToRight || directionKO == KnitOutDirection.ToPosition)
           {
-            var msg = new YCA_KnittingOutDirectionWithoutModuleIsIgnoredMessage(colorKey.MainIndex.ToString());
+            var msg = new YCA_KnittingOutDirectionWithoutModuleIsIgnoredMessage(colorKey.MainIndex.ToString(), null);
             messages.Add(msg);
           }
         }
