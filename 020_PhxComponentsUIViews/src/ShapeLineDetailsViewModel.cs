@@ -145,7 +145,7 @@ namespace Phx.Components.UI.Views
             get
             {
                 return MainTableItemShapeLineViewModel.ShapeCurveTypeForMainLine
-                    .Equals(ShapeCurveType.Predefined);
+                    .Equals(ShapeCurveType.PresetStepping);
             }
         }
 
@@ -493,7 +493,7 @@ namespace Phx.Components.UI.Views
 
                     // A mark is placed at its stitch offset from the start or the end point. The
                     // offset is Y-inverted and scaled by Zoom the same way as the line points.
-                    shapeLineMarks.Add(tableItemShapeMarkViewModel.PositionAtShapeLine.Equals(ShapeMarkLinePos.Start)
+                    shapeLineMarks.Add(tableItemShapeMarkViewModel.PositionAtShapeLine.Equals(ShapeMarkLinePos.AtStartPosition)
                         ? new ShapeLineMark(
                             startAndEndPoint.First()
                                 .UiCenterPoint.Addition(
@@ -742,19 +742,13 @@ namespace Phx.Components.UI.Views
         {
             switch (eventArgs.Argument)
             {
-                case TableItemShapeLineViewModelProperties.BindOffWidth:
-                case TableItemShapeLineViewModelProperties.BoardHeight:
-                case TableItemShapeLineViewModelProperties.AlignmentParameter2:
-                case TableItemShapeLineViewModelProperties.AlignmentParameter3:
-                case TableItemShapeLineViewModelProperties.MaximumLengthOfSegment:
-                case TableItemShapeLineViewModelProperties.FactorOfSegment:
-                case TableItemShapeLineViewModelProperties.Precision:
-                case TableItemShapeLineViewModelProperties.Weighting:
-                case TableItemShapeLineViewModelProperties.RandomSeed:
-                case TableItemShapeLineViewModelProperties.RandomPattern:
-                case TableItemShapeLineViewModelProperties.Color:
-                case TableItemShapeLineViewModelProperties.ShapeCurveType:
-                case TableItemShapeLineViewModelProperties.PredefinedStepsBasePoints:
+                // case BoardHeight, AlignmentParameter2, AlignmentParameter3, MaximumLengthOfSegment,
+                // FactorOfSegment, Precision, Weighting, RandomSeed, RandomPattern: (other version)
+                // BindOffWidth, PredefinedStepsBasePoints: a changed curve parameter is reported as
+                // the curve parameter sub view model here.
+                case TableItemShapeLineViewModelProperties.CurveParameterForMainLine:
+                case TableItemShapeLineViewModelProperties.ItemColor: // was Color
+                case TableItemShapeLineViewModelProperties.ShapeCurveTypeForMainLine: // was ShapeCurveType
                     UpdateKindAfterTransaction |= UpdateKindAfterTransaction.ShapeLines;
                     break;
             }
@@ -839,7 +833,7 @@ namespace Phx.Components.UI.Views
             var cacheOfpredefinedStepPoints = absPredefinedStepPoints.ToArray();
             foreach (var predefinedStepPointViewModel in cacheOfpredefinedStepPoints)
             {
-                if (MainTableItemShapeLineViewModel.LineLocationForMainLine.Equals(LineLocation.Left))
+                if (MainTableItemShapeLineViewModel.LineLocationForMainLine.Equals(LineLocation.LeftHalf))
                 {
                     predefinedStepPointViewModel.UiCenterPoint = new Point(BindOffDimension.X +
                                                                            (predefinedStepPointViewModel.RatioPoint.X *
@@ -867,7 +861,7 @@ namespace Phx.Components.UI.Views
             PredefinedConnectionLine = new Polyline();
             // Step points and their connection line are shown only in predefined mode; in every
             // other mode both are emptied.
-            if (MainTableItemShapeLineViewModel.ShapeCurveTypeForMainLine.Equals(ShapeCurveType.Predefined))
+            if (MainTableItemShapeLineViewModel.ShapeCurveTypeForMainLine.Equals(ShapeCurveType.PresetStepping))
             {
                 PredefinedStepPoints = cacheOfpredefinedStepPoints.ToList();
                 CreatePredefinedConnectionLine(PredefinedStepPoints);
@@ -913,11 +907,12 @@ namespace Phx.Components.UI.Views
 
                 // Lines entered graphically recalculate the whole shape geometry; all other lines
                 // recalculate only this curve.
-                if (MainTableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Graphically))
+                if (false /* MainTableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Graphically) (other version) */)
                 {
                     DependencyInjectionFactory.GetInstance<IShapingGrading>()
                                               .SingleShapeBusiness.UpdateShapeLineGeometry(
-                                                  MainTableItemShapeLineViewModel, continueCalculation: true);
+                                                  MainTableItemShapeLineViewModel, false /* continueCalculation: true - other version's option */,
+                                                  TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 }
                 else
                 {

@@ -59,10 +59,11 @@ public class MovePredefinedPointAction
 
             // Shape lines of a shape instance get their geometry recalculated by the single-shape
             // business, which is why the plain curve recalculation below is skipped for them.
-            if (shapeLineDetailsViewModel.MainTableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType ==
-                Data.PatternData.Shape.ShapeInputType.ShapeLineForShapeInstance)
+            if (false /* shapeLineDetailsViewModel.MainTableItemShapeLineViewModel.SingleShapeDataViewModel.ShapeInputType ==
+                Data.PatternData.Shape.ShapeInputType.ShapeLineForShapeInstance (other version) */)
             {
-                DependencyInjectionFactory.GetInstance<IShapingGrading>().SingleShapeBusiness.UpdateShapeLineGeometry(shapeLineDetailsViewModel.MainTableItemShapeLineViewModel, false);
+                DependencyInjectionFactory.GetInstance<IShapingGrading>().SingleShapeBusiness.UpdateShapeLineGeometry(shapeLineDetailsViewModel.MainTableItemShapeLineViewModel, false,
+                    ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.TableItemShapeLineViewModelProperties.CurveParameterForMainLine);
                 return;
             }
 
