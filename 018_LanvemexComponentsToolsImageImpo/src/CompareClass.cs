@@ -1,5 +1,6 @@
 using Phx.Components.Tools.ImageImport.ImageImportInterfaces;
 using Phx.Components.Tools.ImageImport.OpenWithList;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo; // IUndoRedoCommand (the tool's own interface namespace holds none)
 using System.Collections.Generic;
 
 namespace Phx.Components.Tools.ImageImport {
