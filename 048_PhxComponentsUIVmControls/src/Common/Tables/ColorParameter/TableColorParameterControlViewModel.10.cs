@@ -27,6 +27,7 @@ using Phx.Library.Foundation.Extensions;
 
 using Action = System.Action;
 using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
 {
@@ -65,7 +66,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
 
             // Drawing attributes set up for another table are ignored; None is accepted because it
             // means no table claimed the attributes.
-            if (GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.ColorParameter && GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.None)
+            if (GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.TableColorParameter && GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute != IDrawingAttribute.TableSpecificDrawingAttribute.None)
             {
                 return;
             }

@@ -6,36 +6,23 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using BasicControls.Controls.DataGrid.Cells;
 using BasicControls.Controls.DataGrid.ColumnDefinition;
 using BasicControls.Helpers;
 
-using Base.Structure;
 
-using Components.Application.TranslationMemory.Helper;
-using Components.Application.TranslationMemory.UserInterface.Manager;
 using Components.Data;
 using Components.Data.PatternData.Tables;
-using Components.Data.PatternData.Tables.ColorParameter;
-using Components.Data.PatternData.Tables.ColorParameter.SubTables;
 using Components.Data.Tables;
 using Components.ViewModelFactory;
 using Components.ViewModelFactory.Base.Table.TableItem;
-using Components.ViewModelFactory.PatternProject.PatternCollection.Knots;
 using Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
-using Components.ViewModelFactory.PatternProject.PatternMetadata;
 using Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
-using Components.ViewModelFactory.PatternProject.TableRepositories.CommonDataRepository;
 using Components.ViewModelFactory.PatternProject.TableRepositories.MultiSystemColorRef;
 using Components.ViewModelFactory.PatternProject.TableRepositories.PlatingColorRef;
 using Components.ViewModelFactory.PatternProject.TableRepositories.YarnRef;
 
-using BusinessLogic.Manager;
 
-using Helper;
-using Helper.Extensions;
 
-using Table;
 using Tables.Base;
 
 public partial class TableColorParameterControlViewModel : TableBaseControlViewModel<ITableRefColorParameter, ITableItemRefColorParameter, ITableItemColorParameterViewModel,

@@ -20,7 +20,6 @@ using Phx.Components.UI.VmControls.Common.Tables.Resourcen.Helper;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using static Phx.Components.UI.BasicControls.Helpers.Property;
-using static Phx.Components.UI.VmControls.Common.Tables.ColorParameter.TableColorParameterControlViewModel.ColorParameterColumns;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter;
 

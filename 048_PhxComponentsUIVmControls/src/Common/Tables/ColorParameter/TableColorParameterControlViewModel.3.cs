@@ -37,6 +37,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.ColorP
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
 using Validation = Phx.Components.UI.BasicControls.Validation;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 
 #endregion
 

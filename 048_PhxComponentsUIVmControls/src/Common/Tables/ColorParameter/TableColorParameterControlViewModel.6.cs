@@ -38,7 +38,7 @@ public partial class
             // Setting the table kind first marks the picked value as coming from the colour
             // parameter table, so the drop side reads the entries below in that context.
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             // These three row offset mode entries are cleared so that an offset picked up earlier
             // from another cell does not stay in the shared state alongside the knitting action
             // picked here. The same three removals appear in every knitting action pick below.
@@ -73,7 +73,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
@@ -104,7 +104,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
@@ -137,7 +137,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
             GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
@@ -171,7 +171,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
                 nodeViewModel.ItemViewModel.KnitInViewModel.FirstKnittingDirection);
         }
@@ -189,7 +189,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitInViewModel.CountMinColumns.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 // Minimum column count, repetition width, move row offset, knot column offset and
                 // count of unused rows are all stored under the same CountMinColumnsInIn key. The
                 // drop side therefore sees only the number, not which column it came from.
@@ -211,7 +211,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitInViewModel.RepetitionWidth.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitInViewModel.RepetitionWidth);
             }
@@ -230,7 +230,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitInViewModel.MoveRowOffset.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitInViewModel.MoveRowOffset);
             }
@@ -250,7 +250,7 @@ public partial class
             // Unlike the numeric picks, the table kind is set before the null check. A cell with
             // no placement therefore still switches the table kind, but adds no entry.
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement.HasValue)
             {
                 // The Technic placement pairs with TechnicRowOffset.
@@ -302,7 +302,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitInViewModel.KnotColumnOffset.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitInViewModel.KnotColumnOffset);
             }
@@ -320,7 +320,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
                 nodeViewModel.ItemViewModel.KnitOutViewModel.Direction);
         }
@@ -338,7 +338,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.CountRowsNotUsed.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.CountRowsNotUsed);
             }
@@ -356,7 +356,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.RepetitionWidth.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.RepetitionWidth);
             }
@@ -374,7 +374,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.MoveRowOffset.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.MoveRowOffset);
             }
@@ -391,7 +391,7 @@ public partial class
         if (nodeViewModel != null)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                TableSpecificDrawingAttribute.ColorParameter;
+                TableSpecificDrawingAttribute.TableColorParameter;
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement.HasValue)
             {
                 // The Technic placement pairs with TechnicRowOffset.
@@ -444,7 +444,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.KnotColumnOffset.HasValue)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
-                    TableSpecificDrawingAttribute.ColorParameter;
+                    TableSpecificDrawingAttribute.TableColorParameter;
                 GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.KnotColumnOffset);
             }

@@ -391,19 +391,19 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             SwingYcItems = new List<ComboBoxHelperItemViewModel>
                        {
-                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.SwingToLeft){
+                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.Left){
                                IconResource = "YarnCarrierSwivelToLeft16",
                                TranslationKey = "YarnCarrierDialog_FPM_SwingYcLeft"
                            },
-                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.SwingToRight){
+                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.Right){
                                IconResource = "YarnCarrierSwivelToRight16",
                                TranslationKey = "YarnCarrierDialog_FPM_SwingYcRight"
                            },
-                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.SwingEnabled){
+                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.LeftAndRight){
                                IconResource = "YarnCarrierSwivelEnabled16",
                                TranslationKey = "YarnCarrierDialog_FPM_SwingYcLeftAndRight"
                            },
-                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.SwingNot){
+                           new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.SwingYc.Not){
                                IconResource = "YarnCarrierNormal16",
                                TranslationKey = "YarnCarrierDialog_FPM_SwingYcNot"
                            },

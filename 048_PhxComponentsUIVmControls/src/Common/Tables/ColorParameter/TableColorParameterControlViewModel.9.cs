@@ -45,41 +45,41 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
             // empty entry, all without a Value.
             YcInSystemItems = new List<ComboBoxHelperItemViewModel>
             {
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS1)
+                new ComboBoxHelperItemViewModel(YcInSystem.S1)
                 {
                     // The default colors must contain an entry for each of KnittingSystemS1 to S6.
                     // The indexer is used directly, with no fallback.
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS1],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S1],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS1",
                     Value = 1
                 },
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS2)
+                new ComboBoxHelperItemViewModel(YcInSystem.S2)
                 {
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS2],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S2],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS2",
                     Value = 2
                 },
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS3)
+                new ComboBoxHelperItemViewModel(YcInSystem.S3)
                 {
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS3],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S3],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS3",
                     Value = 3
                 },
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS4)
+                new ComboBoxHelperItemViewModel(YcInSystem.S4)
                 {
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS4],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S4],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS4",
                     Value = 4
                 },
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS5)
+                new ComboBoxHelperItemViewModel(YcInSystem.S5)
                 {
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS5],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S5],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS5",
                     Value = 5
                 },
-                new ComboBoxHelperItemViewModel(YcInSystem.YcInSystemS6)
+                new ComboBoxHelperItemViewModel(YcInSystem.S6)
                 {
-                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.KnittingSystemS6],
+                    Color = ApplicationSettings.DefaultColors.KnittingSystem[IControlDataEnums.KnittingSystem.S6],
                     TranslationKey = "YarnCarrierDialog_FPM_YcInSystemS6",
                     Value = 6
                 },

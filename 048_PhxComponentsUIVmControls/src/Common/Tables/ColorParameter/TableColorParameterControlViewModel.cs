@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -238,60 +239,58 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
             // Init Drawing Column Visibility by Type
             var drawingKinds = new List<DrawingAttributeKind>
                                    {
-                                       DrawingAttributeKind.YcBorder,
-                                       DrawingAttributeKind.SelvedgeProcessing,
-                                       DrawingAttributeKind.KnitOut,
-                                       DrawingAttributeKind.KnitIn
+                                       // other version: DrawingAttributeKind.YcBorder, DrawingAttributeKind.SelvedgeProcessing,
+                                       // DrawingAttributeKind.KnitOut, DrawingAttributeKind.KnitIn (no such drawing attribute kinds here)
                                    };
             // Enum values from several unrelated types sit in one list of Enum, and this list is
             // handed to GlobalStatusTableControlViewModel together with the drawing kinds. An enum
             // value missing here is simply not passed on.
             var techModuleKinds = new List<Enum>
                                       {
-                                          BindingType.One,
-                                          BindingType.Two,
-                                          BindingType.Berry,
-                                          BindingDirection.One,
-                                          BindingDirection.Two,
-                                          ClampKind.Open,
-                                          ClampKind.Closed,
-                                          ClampKind.Transfer,
-                                          ClampKind.Stitch,
-                                          ClampRowKind.First,
-                                          ClampRowKind.Last,
-                                          ClampRowKind.NoBordering,
-                                          ClampOpen.One,
-                                          ClampOpen.Two,
-                                          YcBorderPosInstruction.YcBorderPosInstruction0,
-                                          YcBorderPosInstruction.YcBorderPosInstruction4,
-                                          YcBorderPosInstruction.YcBorderPosInstruction1,
-                                          YcBorderPosInstruction.YcBorderPosInstruction2,
-                                          YcBorderPosInstruction.YcBorderPosInstruction3,
-                                          YcInSystem.Inhibited,
-                                          YcInSystem.Malfunction,
-                                          YcInSystem.Gr1,
-                                          YcInSystem.Gr2,
-                                          YcInSystem.GrY11,
-                                          YcInSystem.GrTr,
-                                          YcInSystem.GrW,
-                                          SwingYc.NoSwingYc,
-                                          SwingYc.Tuck,
-                                          SwingYc.Float,
-                                          SwingYc.SlinkerFloat,
-                                          SwingYc.NonSlinkerFloat,
+                                          // BindingType.One, (other version)
+                                          // BindingType.Two, (other version)
+                                          // BindingType.Berry, (other version)
+                                          // BindingDirection.One, (other version)
+                                          // BindingDirection.Two, (other version)
+                                          // ClampKind.Open, (other version)
+                                          // ClampKind.Closed, (other version)
+                                          // ClampKind.Transfer, (other version)
+                                          // ClampKind.Stitch, (other version)
+                                          // ClampRowKind.First, (other version)
+                                          // ClampRowKind.Last, (other version)
+                                          // ClampRowKind.NoBordering, (other version)
+                                          // ClampOpen.One, (other version)
+                                          // ClampOpen.Two, (other version)
+                                          // YcBorderPosInstruction.YcBorderPosInstruction0, (other version)
+                                          // YcBorderPosInstruction.YcBorderPosInstruction4, (other version)
+                                          // YcBorderPosInstruction.YcBorderPosInstruction1, (other version)
+                                          // YcBorderPosInstruction.YcBorderPosInstruction2, (other version)
+                                          // YcBorderPosInstruction.YcBorderPosInstruction3, (other version)
+                                          // YcInSystem.Inhibited, (other version)
+                                          // YcInSystem.Malfunction, (other version)
+                                          // YcInSystem.Gr1, (other version)
+                                          // YcInSystem.Gr2, (other version)
+                                          // YcInSystem.GrY11, (other version)
+                                          // YcInSystem.GrTr, (other version)
+                                          // YcInSystem.GrW, (other version)
+                                          // SwingYc.NoSwingYc, (other version)
+                                          // SwingYc.Tuck, (other version)
+                                          // SwingYc.Float, (other version)
+                                          // SwingYc.SlinkerFloat, (other version)
+                                          // SwingYc.NonSlinkerFloat, (other version)
                                           FirstKnittingDirection.Automatic,
-                                          FirstKnittingDirection.KnittingOrder,
-                                          FirstKnittingDirection.ReverseKnittingOrder,
-                                          KnittingRowPlacement.FrontKnitterOnly,
-                                          KnittingRowPlacement.BackKnitterOnly,
-                                          KnittingRowPlacement.Individually,
-                                          KnittingRowPlacement.TopKnitter,
-                                          KnittingRowPlacement.BottomKnitter,
-                                          KnitOutDirection.Back,
-                                          KnitOutDirection.Front,
-                                          KnitOutDirection.Alternate,
-                                          KnitOutDirection.Left,
-                                          KnitOutDirection.Right,
+                                          // FirstKnittingDirection.KnittingOrder, (other version)
+                                          // FirstKnittingDirection.ReverseKnittingOrder, (other version)
+                                          // KnittingRowPlacement.FrontKnitterOnly, (other version)
+                                          // KnittingRowPlacement.BackKnitterOnly, (other version)
+                                          // KnittingRowPlacement.Individually, (other version)
+                                          // KnittingRowPlacement.TopKnitter, (other version)
+                                          // KnittingRowPlacement.BottomKnitter, (other version)
+                                          // KnitOutDirection.Back, (other version)
+                                          // KnitOutDirection.Front, (other version)
+                                          // KnitOutDirection.Alternate, (other version)
+                                          // KnitOutDirection.Left, (other version)
+                                          // KnitOutDirection.Right, (other version)
                                           KnittingElementHelperEnum.NoTechnicModule
                                       };
 
@@ -540,8 +539,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         /// <summary>
         /// Gets or sets the UpdateRecolorSlimStateService.
         /// </summary>
-        [Injected]
-        public IUpdateRecolorSlimStateService UpdateRecolorSlimStateService { get; set; }
+        // [Injected] (other version's property injection): the service is taken from the factory.
+        public IUpdateRecolorSlimStateService UpdateRecolorSlimStateService { get; set; } = DependencyInjectionFactory.GetInstance<IUpdateRecolorSlimStateService>();
 
         /// <summary>
         /// Gets or sets the DrawingCursor.
