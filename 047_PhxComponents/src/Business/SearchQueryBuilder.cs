@@ -243,7 +243,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
             // Only the key's numeric value is written, not the struct itself.
-            query.AppendFormat($"{NeedleDataKind.Color}={keyOfColor.Key} ");
+            query.AppendFormat($"{NeedleDataKind.ColorIndexFront}={keyOfColor.Key} ");
 
             return query.ToString();
         }
@@ -265,7 +265,7 @@ namespace Phx.Components.Business {
             // NeedleData.
             bool needsComma = false;
             if (keyOfColor != null) {
-                query.AppendFormat($"{NeedleDataKind.Color}={keyOfColor.Value.Key}");
+                query.AppendFormat($"{NeedleDataKind.ColorIndexFront}={keyOfColor.Value.Key}");
                 needsComma = true;
             }
             if (naFront != null) {
@@ -308,7 +308,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
             bool needsComma = false;
             if (keyOfColor != null) {
-                query.AppendFormat($"{NeedleDataKind.Color}={keyOfColor.Value.Key}");
+                query.AppendFormat($"{NeedleDataKind.ColorIndexFront}={keyOfColor.Value.Key}");
                 needsComma = true;
             }
             if (naFront != null) {
@@ -339,7 +339,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchArgumentType.Search} ");
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
-            query.AppendFormat($"{NeedleDataKind.KeKin}={keKey.Key} ");
+            query.AppendFormat($"{NeedleDataKind.KeKey}={keKey.Key} ");
 
             return query.ToString();
         }
@@ -406,7 +406,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
             // This condition is always the Selection kind equal to the selected state. Only the
             // start position and the two flags vary.
-            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.selected} ");
+            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.Selection} ");
             if (useOrLogic) {
                 query.AppendFormat($"{SearchArgumentType.UseOrLogic} ");
             }
@@ -444,7 +444,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchArgumentType.StartPos} {columnId},{rowId} ");
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
-            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.selected} ");
+            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.Selection} ");
             if (useOrLogic) {
                 query.AppendFormat($"{SearchArgumentType.UseOrLogic} ");
             }
@@ -473,7 +473,7 @@ namespace Phx.Components.Business {
             // No start position is given here, so the search covers the whole pattern.
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
-            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.selected} ");
+            query.AppendFormat($"{NeedleDataKind.Selection}={SelectionKind.Selection} ");
             if (useOrLogic) {
                 query.AppendFormat($"{SearchArgumentType.UseOrLogic} ");
             }
@@ -500,9 +500,9 @@ namespace Phx.Components.Business {
             int jacKeyIndex = 0;
             foreach (var jacKey in jacKeys) {
                 if (jacKeyIndex == 0) {
-                    query.AppendFormat($"{NeedleDataKind.CustomVariableJac}={jacKey.Key}");
+                    query.AppendFormat($"{NeedleDataKind.JacquardKey}={jacKey.Key}");
                 } else {
-                    query.AppendFormat($",{NeedleDataKind.CustomVariableJac}={jacKey.Key}");
+                    query.AppendFormat($",{NeedleDataKind.JacquardKey}={jacKey.Key}");
                 }
                 jacKeyIndex++;
             }
@@ -529,9 +529,9 @@ namespace Phx.Components.Business {
             int jacKeyIndex = 0;
             foreach (var jacKey in jacKeys) {
                 if (jacKeyIndex == 0) {
-                    query.AppendFormat($"{NeedleDataKind.CustomVariableJac}={jacKey.Key}");
+                    query.AppendFormat($"{NeedleDataKind.JacquardKey}={jacKey.Key}");
                 } else {
-                    query.AppendFormat($",{NeedleDataKind.CustomVariableJac}={jacKey.Key}");
+                    query.AppendFormat($",{NeedleDataKind.JacquardKey}={jacKey.Key}");
                 }
                 jacKeyIndex++;
             }
@@ -554,7 +554,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchArgumentType.Search} ");
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
-            query.AppendFormat($"{NeedleDataKind.CustomVariableJac}={jacKey.Key} ");
+            query.AppendFormat($"{NeedleDataKind.JacquardKey}={jacKey.Key} ");
             query.AppendFormat($"{SearchArgumentType.From} {startRowIndex} ");
             // There is no trailing space, so the query ends with the end index.
             query.AppendFormat($"{SearchArgumentType.To} {endRowIndex}");
@@ -573,7 +573,7 @@ namespace Phx.Components.Business {
             query.AppendFormat($"{SearchArgumentType.Search} ");
             query.AppendFormat($"{SearchArgumentType.Where} ");
             query.AppendFormat($"{SearchWhereArgumentType.NeedleData} ");
-            query.AppendFormat($"{NeedleDataKind.CustomVariableJac}={jacKey.Key} ");
+            query.AppendFormat($"{NeedleDataKind.JacquardKey}={jacKey.Key} ");
             query.AppendFormat($"{SearchArgumentType.From} {startRowId} ");
             // There is no trailing space, so the query ends with the end id.
             query.AppendFormat($"{SearchArgumentType.To} {endRowId}");
@@ -781,7 +781,7 @@ namespace Phx.Components.Business {
             // The form flag goes in as its integer value, not its enum name. The comma joins it to
             // the form module pair in the same NeedleData list.
             query.AppendFormat($"{NeedleDataKind.FormFlags}={(int)formFlag},");
-            query.AppendFormat($"{NeedleDataKind.FormModule}={formModuleKey} ");
+            query.AppendFormat($"{NeedleDataKind.FormModuleKey}={formModuleKey.Key} ");
             query.AppendFormat($"{SearchArgumentType.UseFlaggedFormFlagsModeForFormModules} ");
             // 0xFE00 keeps bits 9 to 15 of the flag value. Any bit set outside that mask adds the
             // flagged-kinds clause. For example, 0x0200 adds nothing, while 0x0201 or 0x10000 adds
