@@ -1,0 +1,74 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Phx.Components.Business;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
+using Xunit;
+
+namespace Phx.Tests.Business
+{
+    // A query the search query builder writes is read back by the search query parser over the rows
+    // (proxies that answer only the needle data the query names).
+    public class SearchQueryTests
+    {
+        private static readonly ISearchQueryBuilder Builder = Create<ISearchQueryBuilder>("SearchQueryBuilder");
+
+        [Fact]
+        public void RectangleAndColour_FindTheirNeedles()
+        {
+            var parser = Parser(
+                Row((NeedleDataKind.ColorIndexFront, new[] { new Key16(0), new Key16(7), new Key16(0), new Key16(7) })),
+                Row((NeedleDataKind.ColorIndexFront, new[] { new Key16(7), new Key16(0), new Key16(0), new Key16(0) })),
+                Row((NeedleDataKind.ColorIndexFront, new[] { new Key16(0), new Key16(0), new Key16(7), new Key16(0) })));
+
+            Assert.Equal(new[] { "0110", "0110", "0000" }, Bits(parser.SearchNd(Builder.SearchRectangleByIndex(1, 0, 2, 1))));
+            Assert.Equal(new[] { "0101", "1000", "0010" }, Bits(parser.SearchNd(Builder.SearchColor(new Key16(7)))));
+        }
+
+        [Fact]
+        public void FormFlagsWithFormModule_WritesTheModuleKeyNumber()
+        {
+            // The module key was written as the struct (its type name), which no parser reads.
+            var parser = Parser(Row(
+                (NeedleDataKind.FormModuleKey, new[] { new KeKey16 { Key = 300 }, new KeKey16 { Key = 300 }, new KeKey16 { Key = 5 }, new KeKey16 { Key = 300 } }),
+                (NeedleDataKind.FormFlags, new[] { FormFlags.BasicSeparation, FormFlags.Empty, FormFlags.BasicSeparation, FormFlags.BasicSeparation | (FormFlags)2 })));
+
+            string query = Builder.SearchFormFlagsWithFormModules(new KeKey16 { Key = 300 }, FormFlags.BasicSeparation);
+
+            Assert.Equal(new[] { "1001" }, Bits(parser.SearchNd(query)));
+        }
+
+        private static ISearchQueryParser Parser(params IRowData[] rows)
+        {
+            var parser = Create<ISearchQueryParser>("SearchQueryParser");
+            parser.SourceRows = rows;
+            return parser;
+        }
+
+        private static IRowData Row(params (NeedleDataKind Kind, Array Values)[] data)
+        {
+            // A state that only knows its needle count (the interface names WPF types a proxy cannot load).
+            var state = RuntimeHelpers.GetUninitializedObject(typeof(ISearchQueryParser).Assembly.GetType("Phx.Components.Data.PatternData.State.DesignFilterStateData")!);
+            state.GetType().BaseType!.GetField("nrOfNeedles", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(state, data[0].Values.Length);
+            return Fake<IRowData>(("State", state), ("GetOrDefault", (Func<object[], object>)(a =>
+                Fake<INeedleData>(("GetEnumerator", (Func<object[], object>)(_ => data.Single(d => d.Kind.Equals(a[0])).Values.GetEnumerator()))))));
+        }
+
+        public interface INeedleData : INeedleDataBase, IEnumerable { }
+
+        private static string[] Bits(BitArray[] result) => result.Select(r => string.Concat(r.Cast<bool>().Select(b => b ? '1' : '0'))).ToArray();
+
+        private static T Create<T>(string name) => (T)Activator.CreateInstance(typeof(T).Assembly.GetType("Phx.Components.Business." + name)!, nonPublic: true)!;
+
+        private static T Fake<T>(params (string Name, object Value)[] members)
+        {
+            object proxy = DispatchProxy.Create<T, Technic.CreateSetup2Tests.FakeProxy>()!;
+            ((Technic.CreateSetup2Tests.FakeProxy)proxy).Members = members.ToDictionary(m => m.Name, m => m.Value);
+            return (T)proxy;
+        }
+    }
+}
