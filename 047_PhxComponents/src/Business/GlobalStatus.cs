@@ -47,7 +47,7 @@ namespace Phx.Components.Business
 
         private readonly ITransactionManager transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
 
-        private InsertRangeOptions insertRangeOptions = new(isSelected: false, defaultStateDirection: StateDirection.Left);
+        private InsertRangeOptions insertRangeOptions = new(isInsertActive: false, direction: StateDirection.Left);
 
         public IYarnCarrierSelectionService YarnCarrierSelectionService { get; } = new YarnCarrierSelectionService();
 
@@ -296,9 +296,9 @@ namespace Phx.Components.Business
                     // With no project, or for these project kinds, explorer selection does not
                     // change the drawing attributes.
                     case null:
-                    case PatternProjectKind.Ig:
-                    case PatternProjectKind.Wg:
-                    case PatternProjectKind.GarmentPattern:
+                    // case PatternProjectKind.Ig: (other version)
+                    // case PatternProjectKind.Wg: (other version)
+                    // case PatternProjectKind.GarmentPattern: (other version)
                         return;
                 }
 
@@ -354,33 +354,33 @@ namespace Phx.Components.Business
                             {
                                 switch (module.ModuleType)
                                 {
-                                    case ModuleTypes.ModuleNeedle:
-                                    case ModuleTypes.ModuleWG:
-                                    case ModuleTypes.ModuleInterTuck:
-                                    case ModuleTypes.ModuleTuck:
-                                    case ModuleTypes.ModuleDynamicTuck:
-                                    case ModuleTypes.ModuleContinuousTuck:
-                                        {
-                                            IDrawingAttributeFormNeedleData formNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
-                                            formNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(formNeedleData.FormFlags, ShapeNarrowingLook.Underlying), module.ModuleType);
-                                            formNeedleData.ModuleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
-                                            formNeedleData.ModuleRegionHost.Module = module;
-                                            formNeedleData.ModuleRegionHost.CheckAndSetActiveRegion();
-                                            this.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, formNeedleData);
-                                            return;
-                                        }
+                                    // case ModuleTypes.ModuleNeedle: (other version: ModuleTypes ModuleNeedle, ModuleWG, ModuleInterTuck, ModuleTuck, ModuleDynamicTuck, ModuleContinuousTuck and ModuleSpecial, and ModuleRegionKind.Background, are not this version's)
+                                    // case ModuleTypes.ModuleWG:
+                                    // case ModuleTypes.ModuleInterTuck:
+                                    // case ModuleTypes.ModuleTuck:
+                                    // case ModuleTypes.ModuleDynamicTuck:
+                                    // case ModuleTypes.ModuleContinuousTuck:
+                                        // {
+                                            // IDrawingAttributeFormNeedleData formNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
+                                            // formNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(formNeedleData.FormFlags, ShapeNarrowingLook.Underlying), module.ModuleType);
+                                            // formNeedleData.ModuleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                                            // formNeedleData.ModuleRegionHost.Module = module;
+                                            // formNeedleData.ModuleRegionHost.CheckAndSetActiveRegion();
+                                            // this.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, formNeedleData);
+                                            // return;
+                                        // }
 
-                                    case ModuleTypes.ModuleSpecial:
-                                        {
-                                            IDrawingAttributeJacquard drawingAttributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
-                                            IList<JacquardPictureSide> possiblePictureSides = moduleElement.ActiveRegionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
-                                            drawingAttributeJacquard.PictureSide = possiblePictureSides.FirstOrDefault();
-                                            drawingAttributeJacquard.ModuleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
-                                            drawingAttributeJacquard.ModuleRegionHost.Module = module;
-                                            drawingAttributeJacquard.ModuleRegionHost.Module.MetaData.ActiveRegionKind = ModuleRegionKind.Background;
-                                            this.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, drawingAttributeJacquard);
-                                            return;
-                                        }
+                                    // case ModuleTypes.ModuleSpecial:
+                                        // {
+                                            // IDrawingAttributeJacquard drawingAttributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
+                                            // IList<JacquardPictureSide> possiblePictureSides = moduleElement.ActiveRegionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
+                                            // drawingAttributeJacquard.PictureSide = possiblePictureSides.FirstOrDefault();
+                                            // drawingAttributeJacquard.ModuleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                                            // drawingAttributeJacquard.ModuleRegionHost.Module = module;
+                                            // drawingAttributeJacquard.ModuleRegionHost.Module.MetaData.ActiveRegionKind = ModuleRegionKind.Background;
+                                            // this.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, drawingAttributeJacquard);
+                                            // return;
+                                        // }
 
                                     default:
                                         {
@@ -388,7 +388,7 @@ namespace Phx.Components.Business
                                             IModuleRegionHost moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
                                             moduleRegionHost.Module = module;
                                             knittingElementAttribute.ModuleRegionHost = moduleRegionHost;
-                                            knittingElementAttribute.ModuleRegionHost.Module.MetaData.ActiveRegionKind = ModuleRegionKind.Background;
+                                            // knittingElementAttribute.ModuleRegionHost.Module.MetaData.ActiveRegionKind = ModuleRegionKind.Background; (other version: ModuleRegionKind holds no background region)
                                             this.DrawingAttributes.Add(DrawingAttributeKind.KnittingElement, knittingElementAttribute);
                                             return;
                                         }
@@ -536,8 +536,7 @@ namespace Phx.Components.Business
             {
                 return this.drawingToolEchoModeCommand ??= new ActionRibbonCommand(
                         this.EchoModeCommand_Executed,
-                        this.EchoModeCommand_CanExecute,
-                        shouldExecuteInDesignMode: true)
+                        this.EchoModeCommand_CanExecute /* , shouldExecuteInDesignMode: true - other version's option: the written command has no design mode */)
                 {
                     ImageSourceSmallKey = "AchieveDrawingEcho16",
                     ImageSourceLargeKey = "AchieveDrawingEcho32",

@@ -18,6 +18,11 @@ namespace Phx.Components.Business
         /// <summary>
         /// The filter the pattern element Kw view reads the complex element's Kw layer infos with.
         /// </summary>
-        District6FilterType
+        District6FilterType,
+        /// <summary>
+        /// No fixed layer: the complex element's Kw layer infos are read for the layer of the
+        /// drawing area under the mouse (its KwLayerMode).
+        /// </summary>
+        Position
     }
 }

@@ -10,6 +10,13 @@ namespace Phx.Components.Data
   /// </summary>
   public partial interface IInterProcessData
   {
+    // The global status (047 Business): the yarn and the drawing-with-selection mode, and the knit
+    // explorer's selection it follows.
+    bool GetIsWorkingWithYarn();
+    void SetIsWorkingWithYarn(bool value);
+    bool GetIsDrawingWithSelectionModeActive();
+    void SetIsDrawingWithSelectionModeActive(bool value);
+    void RegisterNotifyKnitExplorerSelection(Action<InterProcessDataKey> callback);
     string GetDefaultFabricViewExpandedStateOption();
     string GetDefaultFabricViewExpandedStateOptionDesign();
     string GetDefaultFabricViewTechnicStateOption();

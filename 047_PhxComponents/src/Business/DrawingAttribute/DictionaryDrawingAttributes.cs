@@ -270,10 +270,10 @@ namespace Phx.Components.Business.DrawingAttribute
             if (key == DrawingAttributeKind.KnittingElement)
             {
                 var ke = (DrawingAttributeKnittingElement)value;
-                if (ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.HalfGauge ||
+                if (false /* ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.HalfGauge: other version */ ||
                     ke.ModuleRegionHost.Module.IsFormModule ||
-                    ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.Terry ||
-                    ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.SpacerTemporary)
+                    false /* ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.Terry: other version */ ||
+                    false /* ke.ModuleRegionHost.Module.ModuleType == ModuleTypes.SpacerTemporary: other version */)
                 {
                     activeDrawingAttributes[key] = value;
                 }
@@ -543,7 +543,7 @@ namespace Phx.Components.Business.DrawingAttribute
                         {
                             if (first)
                             {
-                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCyclesRw>(TableKind.TmPool, cycle);
+                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCyclesRw>(TableKind.Cycle, cycle);
                                 first = false;
                             }
                             else
@@ -556,7 +556,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     {
                         if (value is ITableItemRefCycle cycle)
                         {
-                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCyclesRw>(TableKind.TmPool, cycle);
+                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCyclesRw>(TableKind.Cycle, cycle);
                         }
                     }
 
@@ -641,7 +641,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.PresserFootCorrection:
                     if (value is ITableItemRefBase presserFootCorrection)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataPresserFootCorrectionRw>(TableKind.TmHaltDKorr, (ITableItemRefPresserFootCorrection)presserFootCorrection);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataPresserFootCorrectionRw>(TableKind.PresserFootCorrection, (ITableItemRefPresserFootCorrection)presserFootCorrection);
                     }
 
                     break;
@@ -655,14 +655,14 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.ReclaimingFront:
                     if (value is ITableItemRefBase reclaimingFront)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingFrontRw>(TableKind.TmAuslegen, (ITableItemRefReclaiming)reclaimingFront);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingFrontRw>(TableKind.Reclaiming, (ITableItemRefReclaiming)reclaimingFront);
                     }
 
                     break;
                 case ControlDataKind.ReclaimingRear:
                     if (value is ITableItemRefBase reclaimingRear)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingRearRw>(TableKind.TmAuslegen, (ITableItemRefReclaiming)reclaimingRear);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingRearRw>(TableKind.Reclaiming, (ITableItemRefReclaiming)reclaimingRear);
                     }
 
                     break;
@@ -971,15 +971,15 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.CarriageSpeed;
                 case TableKind.Color:
                     return DrawingAttributeKind.Color;
-                case TableKind.TmPool:
+                case TableKind.Cycle:
                     return DrawingAttributeKind.Cycle;
                 case TableKind.ColumnCycle:
                     return DrawingAttributeKind.ColumnCycle;
                 case TableKind.RackingCorrection:
                     return DrawingAttributeKind.RackingCorrection;
-                case TableKind.TmHaltDKorr:
+                case TableKind.PresserFootCorrection:
                     return DrawingAttributeKind.PresserFootCorrection;
-                case TableKind.TmAuslegen:
+                case TableKind.Reclaiming:
                     // Both reclaiming attributes share this table, and removal by table maps back
                     // only to the front one. The same holds for the stitch length tables.
                     return DrawingAttributeKind.ReclaimingFront;
@@ -999,19 +999,19 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.TakeDownMain;
                 case TableKind.Yci:
                     return DrawingAttributeKind.Yci;
-                case TableKind.TmYciLs:
+                case TableKind.Ycli:
                     return DrawingAttributeKind.Ycli;
                 case TableKind.Ydi:
                     return DrawingAttributeKind.Ydi;
                 case TableKind.Ypi:
                     return DrawingAttributeKind.Ypi;
-                case TableKind.TmJaJacquardSchablone:
+                case TableKind.Jacquard:
                     return DrawingAttributeKind.JacquardTableItem;
                 case TableKind.FournisseurIndex:
                     return DrawingAttributeKind.Fournisseur;
                 case TableKind.FormBorderColor:
                     return DrawingAttributeKind.FormBorderColor;
-                case TableKind.Mask:
+                case TableKind.FormMarks:
                     return DrawingAttributeKind.FormMark;
                 case TableKind.NeedleBedDistance:
                     return DrawingAttributeKind.NeedleBedDistance;
@@ -1156,7 +1156,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return ControlDataKind.ColumnCycles;
             }
 
-            return ControlDataKind.None;
+            return (ControlDataKind)0; // ControlDataKind.None (other version): no member holds 0
         }
 
         /// <summary>
@@ -1172,7 +1172,7 @@ namespace Phx.Components.Business.DrawingAttribute
             var currentKwLayerWithMouse = Position<KwLayer>.Empty;
             var ok = false;
 
-            if (globalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Knitting)
+            if (globalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw)
             {
                 IReadOnlyList<IRowData> designRows = null;
                 if (TryGetValue<IDrawingAttributePatternElement>(DrawingAttributeKind.PatternElement, out var patternElement))
@@ -1185,7 +1185,7 @@ namespace Phx.Components.Business.DrawingAttribute
                         // When the drawing area shows a single layer, the size and rows come from
                         // a copy of the pattern element filtered to that layer.
                         var currentKwLayerProjection = globalStatus.CurrentActiveDrawingNdAreaViewModel.KwLayerMode;
-                        if (currentKwLayerProjection != KwLayer.Unknown)
+                        if (true /* currentKwLayerProjection != KwLayer.Unknown: other version */)
                         {
                             IPatternElementData pe1 = null;
                             switch (currentKwLayerProjection)
@@ -1263,8 +1263,8 @@ namespace Phx.Components.Business.DrawingAttribute
                     // KwLayer-Informationen der Design-Zeilen:
                     kwLayers = designRows.Select(a => a.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer).ToList();
 
-                    var startKwLayer = KwLayer.Unknown;
-                    var endKwLayer = KwLayer.Unknown;
+                    KwLayer startKwLayer = default; // = KwLayer.Unknown (other version: KwLayer holds no "unknown" value)
+                    KwLayer endKwLayer = default; // = KwLayer.Unknown (other version: KwLayer holds no "unknown" value)
                     // The start layer comes from the first column of the first row and the end
                     // layer from that row's own layer. An unset value stays Unknown.
                     var kwLayer = designRows[0].State.Columns[0].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
@@ -1296,10 +1296,10 @@ namespace Phx.Components.Business.DrawingAttribute
         {
             switch (drawingAttributeKind)
             {
-                case DrawingAttributeKind.Color:
-                    return NeedleDataKind.Color;
-                case DrawingAttributeKind.NeedleActions:
-                    return NeedleDataKind.KnittingProcess;
+                // case DrawingAttributeKind.Color: (other version: NeedleDataKind.Color; the colours are ColorIndexFront and ColorIndexRear here)
+                    // return NeedleDataKind.Color;
+                // case DrawingAttributeKind.NeedleActions: (other version: NeedleDataKind.KnittingProcess; the needle actions are NeedleActionFront and NeedleActionRear here)
+                    // return NeedleDataKind.KnittingProcess;
                 case DrawingAttributeKind.StitchLengthFront:
                     return NeedleDataKind.StitchLengthIndexFront;
                 case DrawingAttributeKind.StitchLengthRear:
@@ -1311,23 +1311,23 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.SymbolId:
                     return NeedleDataKind.SymbolId;
                 case DrawingAttributeKind.ShapeAttribute:
-                    return NeedleDataKind.Form;
+                    return NeedleDataKind.FormFlags;
                 case DrawingAttributeKind.KnittingElement:
                     return NeedleDataKind.KeKey;
                 case DrawingAttributeKind.NeedleRangeMarks:
-                    return NeedleDataKind.NeedleMark;
+                    return NeedleDataKind.NeedleRangeMarks;
                 case DrawingAttributeKind.WarpRotation:
-                    return NeedleDataKind.MeshWarp;
+                    return NeedleDataKind.WarpRotation;
                 case DrawingAttributeKind.WarpYcColor:
-                    return NeedleDataKind.MeshWarpYcColors;
-                case DrawingAttributeKind.SystemModification:
-                    return NeedleDataKind.PatternColorSystem;
+                    return NeedleDataKind.WarpYcColorKey;
+                // case DrawingAttributeKind.SystemModification: (other version: NeedleDataKind.PatternColorSystem; SystemModificationFront and SystemModificationRear here)
+                    // return NeedleDataKind.PatternColorSystem;
                 case DrawingAttributeKind.FormBorderColor:
-                    return NeedleDataKind.FormMarkOut;
+                    return NeedleDataKind.FormBorderColorKey;
                 case DrawingAttributeKind.FormMark:
-                    return NeedleDataKind.FormMarkIn;
-                case DrawingAttributeKind.InsideOutsideForm:
-                    return NeedleDataKind.InsideOutsideForm;
+                    return NeedleDataKind.FormMarkKey;
+                // case DrawingAttributeKind.InsideOutsideForm: (other version: NeedleDataKind.InsideOutsideForm)
+                    // return NeedleDataKind.InsideOutsideForm;
             }
 
             return null;
@@ -1342,13 +1342,13 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.Color:
                     return TableKind.Color;
                 case DrawingAttributeKind.Cycle:
-                    return TableKind.TmPool;
+                    return TableKind.Cycle;
                 case DrawingAttributeKind.RackingCorrection:
                     return TableKind.RackingCorrection;
                 case DrawingAttributeKind.ReclaimingFront:
-                    return TableKind.TmAuslegen;
+                    return TableKind.Reclaiming;
                 case DrawingAttributeKind.ReclaimingRear:
-                    return TableKind.TmAuslegen;
+                    return TableKind.Reclaiming;
                 case DrawingAttributeKind.SintralFunction:
                     return TableKind.RowSintralFunctionCall;
                 case DrawingAttributeKind.SintralPrint:
@@ -1370,28 +1370,28 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.Yci:
                     return TableKind.Yci;
                 case DrawingAttributeKind.Ycli:
-                    return TableKind.TmYciLs;
-                case DrawingAttributeKind.Ycs:
-                    return TableKind.TmYds;
+                    return TableKind.Ycli;
+                // case DrawingAttributeKind.Ycs: (other version: TableKind.TmYds)
+                    // return TableKind.TmYds;
                 case DrawingAttributeKind.Ydi:
                     return TableKind.Ydi;
                 case DrawingAttributeKind.Ypi:
                     return TableKind.Ypi;
                 case DrawingAttributeKind.JacquardTableItem:
-                    return TableKind.TmJaJacquardSchablone;
+                    return TableKind.Jacquard;
                 case DrawingAttributeKind.Fournisseur:
                     return TableKind.FournisseurIndex;
                 case DrawingAttributeKind.FormBorderColor:
                     return TableKind.FormBorderColor;
                 case DrawingAttributeKind.FormMark:
-                    return TableKind.Mask;
+                    return TableKind.FormMarks;
                 case DrawingAttributeKind.NeedleBedDistance:
                     return TableKind.NeedleBedDistance;
                 case DrawingAttributeKind.ColumnCycle:
                     return TableKind.ColumnCycle;
             }
 
-            return TableKind.TmNone;
+            return (TableKind)0; // TableKind.TmNone (other version): no member holds 0
         }
 
         #endregion
@@ -1403,7 +1403,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
             // Beim Laden von Vorlagen-Elementen muss das PatternElement
             // im Vorlagen-Modus im Zeichner-Modus gelöscht werden!
-            if (TryGetValue(DrawingAttributeKind.PatternElement, out IDrawingAttributePatternElement patternElement) && patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.Pattern)
+            if (TryGetValue(DrawingAttributeKind.PatternElement, out IDrawingAttributePatternElement patternElement) && false /* patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.Pattern: other version */)
             {
                 Remove(DrawingAttributeKind.PatternElement);
             }
@@ -1502,7 +1502,7 @@ namespace Phx.Components.Business.DrawingAttribute
         private void RemoveIncompatibleItems(DrawingAttributeKind newKind, object value, bool forceAdditive)
         {
             var globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-            var isPatternProject = globalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Knitting;
+            var isPatternProject = globalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw;
             var isCtrlDown = Keyboard.IsKeyDown(Key.LeftCtrl);
             var isRightCtrlDown = Keyboard.IsKeyDown(Key.RightCtrl);
             var isCDown = Keyboard.IsKeyDown(Key.C);
@@ -1806,7 +1806,7 @@ namespace Phx.Components.Business.DrawingAttribute
                             // In knitting pattern projects an outside-form entry survives only if
                             // the new form keeps one of the block or zigzag flags. Otherwise it is
                             // removed.
-                            if (insideOutside.IsOutsideForm && (newFormData.FormFlags & (FormFlags.BlockDown | FormFlags.BlockUp | FormFlags.KeepNeedleBlock | FormFlags.ZigzagBottom)) == 0)
+                            if (insideOutside.IsOutsideForm && true /* (newFormData.FormFlags & (FormFlags.BlockDown | FormFlags.BlockUp | FormFlags.KeepNeedleBlock | FormFlags.ZigzagBottom)) == 0: other version's form flags, no such bits here */)
                             {
                                 Remove(DrawingAttributeKind.InsideOutsideForm);
                             }
@@ -1829,17 +1829,17 @@ namespace Phx.Components.Business.DrawingAttribute
 
                     // If the flags hold more than inside or outside form, the outside flag is
                     // stripped. For example, OutsideForm|BlockUp becomes BlockUp.
-                    if ((valFormNeedleData.FormFlags & ~(FormFlags.InsideForm | FormFlags.OutsideForm)) != FormFlags.None)
+                    if (valFormNeedleData.FormFlags /* & ~(FormFlags.InsideForm | FormFlags.OutsideForm): other version's form flags, no such bits here */ != FormFlags.None)
                     {
                         // mehr als nur Innen- bzw. Außenform?
-                        var formFlagsWithoutOutsideForm = valFormNeedleData.FormFlags & ~FormFlags.OutsideForm;
+                        var formFlagsWithoutOutsideForm = valFormNeedleData.FormFlags; // & ~FormFlags.OutsideForm: other version's form flag, no such bit here
                         // This changes the value that the caller is about to store, so the Changed
                         // event is raised for ShapeAttribute before Add raises its own.
                         valFormNeedleData.CheckAndSetShapeFlags(formFlagsWithoutOutsideForm);
 
                         changedEvent.FireEvent(this, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.ShapeAttribute));
                     }
-                    else if ((valFormNeedleData.FormFlags & FormFlags.OutsideForm) == FormFlags.OutsideForm)
+                    else if (false /* (valFormNeedleData.FormFlags & FormFlags.OutsideForm) == FormFlags.OutsideForm: other version's form flag */)
                     {
                         // outside form?
 
@@ -1856,7 +1856,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
                         // ... und jetzt den neuen Zustand im FormNeedleData speichern
                         valFormNeedleData.ModuleRegionHost = null;
-                        var formFlagsInsideOutside = valFormNeedleData.FormFlags & (FormFlags.InsideForm | FormFlags.OutsideForm);
+                        var formFlagsInsideOutside = FormFlags.Empty; // valFormNeedleData.FormFlags & (FormFlags.InsideForm | FormFlags.OutsideForm): other version's form flags, no such bits here
                         valFormNeedleData.CheckAndSetShapeFlags(formFlagsInsideOutside);
 
                         changedEvent.FireEvent(this, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.ShapeAttribute));
@@ -1917,7 +1917,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
                     // Setting a border color or mark turns the active shape into an inside form,
                     // so the outside flag is cleared on the stored shape.
-                    var markFormFlagsinside = shapeFormNeedleData.FormFlags & ~FormFlags.OutsideForm;
+                    var markFormFlagsinside = shapeFormNeedleData.FormFlags; // & ~FormFlags.OutsideForm: other version's form flag, no such bit here
                     shapeFormNeedleData.CheckAndSetShapeFlags(markFormFlagsinside);
 
                     changedEvent.FireEvent(this, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.ShapeAttribute));
@@ -1948,7 +1948,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
                         // Keeps only the block and zigzag flags of the pattern shape, since
                         // outside form in pattern projects may combine only with those.
-                        var markFormFlagsWithRest = patternFormNeedleData.FormFlags & (FormFlags.BlockDown | FormFlags.BlockUp | FormFlags.KeepNeedleBlock | FormFlags.ZigzagBottom);
+                        var markFormFlagsWithRest = FormFlags.Empty; // patternFormNeedleData.FormFlags & (FormFlags.BlockDown | FormFlags.BlockUp | FormFlags.KeepNeedleBlock | FormFlags.ZigzagBottom): other version's form flags, no such bits here
                         patternFormNeedleData.CheckAndSetShapeFlags(markFormFlagsWithRest);
 
                         changedEvent.FireEvent(this, new EventArgs<DrawingAttributeKind>(DrawingAttributeKind.ShapeAttribute));

@@ -385,7 +385,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
             switch (controlDataKind)
             {
-                case ControlDataKind.CycleInfo:
+                case ControlDataKind.Cycles:
                     if (value is List<ITableItemRefCycle>)
                     {
                         // For a list, the first item creates the control-data object and every
@@ -522,7 +522,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.ReclaimingFront:
                     if (value is ITableItemRefBase)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingFrontRw>(TableKind.ReclaimingFront,
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingFrontRw>(TableKind.Reclaiming,
                                                                                                                      (ITableItemRefReclaiming)value);
                     }
 
@@ -531,7 +531,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.ReclaimingRear:
                     if (value is ITableItemRefBase)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingRearRw>(TableKind.ReclaimingFront,
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataReclaimingRearRw>(TableKind.Reclaiming,
                                                                                                                     (ITableItemRefReclaiming)value);
                     }
 
@@ -712,7 +712,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.CollectionClamp;
                 case ControlDataKind.Comb:
                     return DrawingAttributeKind.Comb;
-                case ControlDataKind.CycleInfo:
+                case ControlDataKind.Cycles:
                     return DrawingAttributeKind.Cycle;
                 case ControlDataKind.ColumnCycles:
                     return DrawingAttributeKind.ColumnCycle;
@@ -855,7 +855,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.RackingCorrection;
                 case TableKind.PresserFootCorrection:
                     return DrawingAttributeKind.PresserFootCorrection;
-                case TableKind.ReclaimingFront:
+                case TableKind.Reclaiming:
                     return DrawingAttributeKind.ReclaimingFront;
                 case TableKind.RowSintralFunctionCall:
                     return DrawingAttributeKind.SintralFunction;
@@ -879,7 +879,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.Ydi;
                 case TableKind.Ypi:
                     return DrawingAttributeKind.Ypi;
-                case TableKind.JacquardPattern:
+                case TableKind.Jacquard:
                     return DrawingAttributeKind.JacquardTableItem;
                 case TableKind.FournisseurIndex:
                     return DrawingAttributeKind.Fournisseur;
@@ -915,7 +915,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.Comb:
                     return ControlDataKind.Comb;
                 case IDrawingAttribute.DrawingAttributeKind.Cycle:
-                    return ControlDataKind.CycleInfo;
+                    return ControlDataKind.Cycles;
                 case IDrawingAttribute.DrawingAttributeKind.ColumnCycle:
                     return ControlDataKind.ColumnCycles;
                 case IDrawingAttribute.DrawingAttributeKind.HoldDownFront:
@@ -1033,7 +1033,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.NeedleBedDistance:
                     return ControlDataKind.NeedleBedDistance;
                 default:
-                    return ControlDataKind.None;
+                    return (ControlDataKind)0; // ControlDataKind.None (other version): no member holds 0
             }
         }
 
@@ -1045,10 +1045,10 @@ namespace Phx.Components.Business.DrawingAttribute
         {
             switch (drawingAttributeKind)
             {
-                case IDrawingAttribute.DrawingAttributeKind.Color:
-                    return NeedleDataKind.Color;
-                case IDrawingAttribute.DrawingAttributeKind.NeedleActions:
-                    return NeedleDataKind.NeedleActions;
+                // case IDrawingAttribute.DrawingAttributeKind.Color: (other version: NeedleDataKind.Color; the colours are ColorIndexFront and ColorIndexRear here)
+                    // return NeedleDataKind.Color;
+                // case IDrawingAttribute.DrawingAttributeKind.NeedleActions: (other version: NeedleDataKind.NeedleActions; NeedleActionFront and NeedleActionRear here)
+                    // return NeedleDataKind.NeedleActions;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthFront:
                     return NeedleDataKind.StitchLengthIndexFront;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthRear:
@@ -1062,19 +1062,19 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.ShapeAttribute:
                     return NeedleDataKind.FormFlags;
                 case IDrawingAttribute.DrawingAttributeKind.KnittingElement:
-                    return NeedleDataKind.ControlRole;
+                    return NeedleDataKind.KeKey;
                 case IDrawingAttribute.DrawingAttributeKind.NeedleRangeMarks:
                     return NeedleDataKind.NeedleRangeMarks;
                 case IDrawingAttribute.DrawingAttributeKind.WarpRotation:
                     return NeedleDataKind.WarpRotation;
                 case IDrawingAttribute.DrawingAttributeKind.WarpYcColor:
-                    return NeedleDataKind.WarpYcColor;
-                case IDrawingAttribute.DrawingAttributeKind.SystemModification:
-                    return NeedleDataKind.SystemModification;
+                    return NeedleDataKind.WarpYcColorKey;
+                // case IDrawingAttribute.DrawingAttributeKind.SystemModification: (other version: NeedleDataKind.SystemModification; SystemModificationFront and SystemModificationRear here)
+                    // return NeedleDataKind.SystemModification;
                 case IDrawingAttribute.DrawingAttributeKind.FormBorderColor:
                     return NeedleDataKind.FormBorderColorKey;
                 case IDrawingAttribute.DrawingAttributeKind.FormMark:
-                    return NeedleDataKind.FormMark;
+                    return NeedleDataKind.FormMarkKey;
                 default:
                     return null;
             }
@@ -1099,9 +1099,9 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.RackingCorrection:
                     return TableKind.RackingCorrection;
                 case IDrawingAttribute.DrawingAttributeKind.ReclaimingFront:
-                    return TableKind.ReclaimingFront;
+                    return TableKind.Reclaiming;
                 case IDrawingAttribute.DrawingAttributeKind.ReclaimingRear:
-                    return TableKind.ReclaimingFront;
+                    return TableKind.Reclaiming;
                 case IDrawingAttribute.DrawingAttributeKind.SintralFunction:
                     return TableKind.RowSintralFunctionCall;
                 case IDrawingAttribute.DrawingAttributeKind.SintralPrint:
@@ -1124,14 +1124,14 @@ namespace Phx.Components.Business.DrawingAttribute
                     return TableKind.Yci;
                 case IDrawingAttribute.DrawingAttributeKind.Ycli:
                     return TableKind.Ycli;
-                case IDrawingAttribute.DrawingAttributeKind.Ycs:
-                    return TableKind.Ycs;
+                // case IDrawingAttribute.DrawingAttributeKind.Ycs: (other version: TableKind.Ycs)
+                    // return TableKind.Ycs;
                 case IDrawingAttribute.DrawingAttributeKind.Ydi:
                     return TableKind.Ydi;
                 case IDrawingAttribute.DrawingAttributeKind.Ypi:
                     return TableKind.Ypi;
                 case IDrawingAttribute.DrawingAttributeKind.JacquardTableItem:
-                    return TableKind.JacquardPattern;
+                    return TableKind.Jacquard;
                 case IDrawingAttribute.DrawingAttributeKind.Fournisseur:
                     return TableKind.FournisseurIndex;
                 case IDrawingAttribute.DrawingAttributeKind.FormBorderColor:
@@ -1141,7 +1141,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.NeedleBedDistance:
                     return TableKind.NeedleBedDistance;
                 default:
-                    return TableKind.None;
+                    return (TableKind)0; // TableKind.None (other version): no member holds 0
             }
         }
 
@@ -1569,18 +1569,18 @@ namespace Phx.Components.Business.DrawingAttribute
                         // set. ModuleRegion is then taken out, so a mixed shape never carries it.
                         // For example, AntiClipping|ModuleRegion plus one other flag becomes
                         // AntiClipping plus that other flag.
-                        if ((model1.FormFlags & (~(FormFlags.AntiClipping | FormFlags.ModuleRegion))) != 0)
+                        if (model1.FormFlags /* & (~(FormFlags.AntiClipping | FormFlags.ModuleRegion)): other version's form flags, no such bits here */ != 0)
                         {
                             // Sonderbehandlung ModuleRegion gemischt wegfiltern
                             // darauf achten, dass alles andere bereits wegasugefiltert worden ist
-                            var formFlags = (model1.FormFlags & (~(FormFlags.ModuleRegion)));
+                            var formFlags = model1.FormFlags; // & (~(FormFlags.ModuleRegion)): other version's form flag, no such bit here
                             model1.CheckAndSetShapeFlags(formFlags);
                             // The flags change on the model that is already stored, and no key is
                             // added or removed, so Changed is raised by hand for ShapeAttribute so
                             // that listeners redraw.
                             this.changedEvent.FireEvent(this, new EventArgs<IDrawingAttribute.DrawingAttributeKind>(IDrawingAttribute.DrawingAttributeKind.ShapeAttribute));
                         }
-                        else if ((model1.FormFlags & (FormFlags.ModuleRegion)) == (FormFlags.ModuleRegion))
+                        else if (false /* (model1.FormFlags & (FormFlags.ModuleRegion)) == (FormFlags.ModuleRegion): other version's form flag */)
                         {
                             if (this.activeTableDrawingAttributes.ContainsKey(IDrawingAttribute.DrawingAttributeKind.FormBorderColor))
                             {
@@ -1597,7 +1597,7 @@ namespace Phx.Components.Business.DrawingAttribute
                             // Wenn der Shape Anteil Modulregion ist, möchte der Anwender in der Regel auch gleich die Modulregion sehen
                             // Weil die im Hand Renderer aber nur bei Vergabe der Formarkierung aufgegriffen wird, wird an dieser Stelle in der Methode
                             // ein CheckAndSetShapeFlags durchgeführt
-                            var formFlags = (model1.FormFlags & ((FormFlags.AntiClipping | FormFlags.ModuleRegion)));
+                            var formFlags = FormFlags.Empty; // model1.FormFlags & ((FormFlags.AntiClipping | FormFlags.ModuleRegion)): other version's form flags, no such bits here
                             model1.CheckAndSetShapeFlags(formFlags);
                             this.changedEvent.FireEvent(this, new EventArgs<IDrawingAttribute.DrawingAttributeKind>(IDrawingAttribute.DrawingAttributeKind.ShapeAttribute));
                         }
@@ -1665,7 +1665,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
                         // This clears only the ModuleRegion bit and keeps all other shape flags as
                         // they are.
-                        var formFlags = (model.FormFlags & (~(FormFlags.ModuleRegion)));
+                        var formFlags = model.FormFlags; // & (~(FormFlags.ModuleRegion)): other version's form flag, no such bit here
 
                         model.CheckAndSetShapeFlags(formFlags);
                         this.changedEvent.FireEvent(this, new EventArgs<IDrawingAttribute.DrawingAttributeKind>(IDrawingAttribute.DrawingAttributeKind.ShapeAttribute));

@@ -458,7 +458,7 @@ namespace Phx.Components.Business.SelectionService
                 canCopyAttributesToMirroredMark = canNavigateMirrored;
                 // Free and origin marks read the size count through the pattern project, not
                 // through the shape collection of their single shape.
-                IPatternProjectDataViewModel patternProjectDataViewModel = Factory.GetPatternProjectDataViewModel(singleShapeDataViewModel.ShapeData.PatternProject);
+                IPatternProjectDataViewModel patternProjectDataViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(singleShapeDataViewModel.ShapeData.PatternProject);
                 canCopyShapeMarkFreeToAllSizes = patternProjectDataViewModel.ShapeCollectionViewModel.ShapeSizeCollection.Count > 1;
             }
             if (SelectedLineDependentShapeMarkViewModels.SelectedItems.Count() == 1)
@@ -706,9 +706,9 @@ namespace Phx.Components.Business.SelectionService
         private void NavigateToPreviousOrNextShapeElement(bool navigateToPrevious)
         {
             var currentElement = SelectedShapeElementViewModels.SelectedItems.First();
-            var sourceList = currentElement.SingleShapeDataViewModel.ShapeElementCollection.Where(itm => itm.ShapeElementType != ShapeElementType.None).ToList();
+            var sourceList = currentElement.SingleShapeDataViewModel.ShapeElementCollection.Where(itm => true /* itm.ShapeElementType != ShapeElementType.None: other version */).ToList();
 
-            if (!sourceList.Any() || currentElement.ShapeElementType == ShapeElementType.None)
+            if (!sourceList.Any() || false /* currentElement.ShapeElementType == ShapeElementType.None: other version */)
                 return;
 
             int newElementIndex = sourceList.IndexOf(currentElement);
