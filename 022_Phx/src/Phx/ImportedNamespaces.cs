@@ -9,3 +9,4 @@ namespace Phx.Components.UI.Dialogs.Common.StartPage { }
 namespace Phx.Components.UI.UserControls.ErrorMessageControl { }
 namespace Phx.Components.UI.UserControls.Tree { }
 namespace Phx.VmControls.Common { }
+namespace Phx.Components.Infrastructure.ScImportManager { }
