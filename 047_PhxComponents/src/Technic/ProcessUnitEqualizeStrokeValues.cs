@@ -13,16 +13,16 @@ namespace Phx.Components.Technic
     {
         internal List<ControlDataRange> StrokeRanges;
 
-        readonly Key16 keySpeedTransfer = 100;
+        readonly Key16 keySpeedTransfer = (Key16)100;
 
         readonly ControlDataKind[] allControlDataToAdjust = 
         {
             ControlDataKind.CarriageSpeed,
             ControlDataKind.TakeDownAuxiliary,
             ControlDataKind.TakeDownMain,
-            ControlDataKind.DriveParameter,
-            ControlDataKind.DriveParameterKnitting,
-            ControlDataKind.DriveParameterTransfer
+            // ControlDataKind.DriveParameter, (other version)
+            // ControlDataKind.DriveParameterKnitting, (other version)
+            // ControlDataKind.DriveParameterTransfer (other version)
         };
 
         readonly ControlDataKind[] allControlDataToFillStrokesWithPreviousStrokeValues = 
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic
             ControlDataKind.CarriageSpeed,
             ControlDataKind.TakeDownAuxiliary,
             ControlDataKind.TakeDownMain,
-            ControlDataKind.PositionMainYarnGuide
+            // ControlDataKind.PositionMainYarnGuide (other version)
         };
 
         readonly ControlDataKind[] allControlDataToResetInAutarcRow = 
@@ -38,9 +38,9 @@ namespace Phx.Components.Technic
             ControlDataKind.CarriageSpeed,
             ControlDataKind.TakeDownAuxiliary,
             ControlDataKind.TakeDownMain,
-            ControlDataKind.DriveParameterKnitting,
-            ControlDataKind.DriveParameterTransfer,
-            ControlDataKind.PositionMainYarnGuide
+            // ControlDataKind.DriveParameterKnitting, (other version)
+            // ControlDataKind.DriveParameterTransfer, (other version)
+            // ControlDataKind.PositionMainYarnGuide (other version)
         };
 
         public override string UnitAbbreviation { get { return EvidenceMessageKind.UnitArtificialDenseOutputAreaSpeed.ToString(); } }
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic
                 {
                     var row = State.GetRowByIndex(i);
                     var td = (IControlDataTakeDownAuxiliaryRw)row.GetOrDefault(ControlDataKind.TakeDownAuxiliary).GetWriteable();
-                    td.SetKey(500);
+                    td.SetKey((Key16)500);
                     row.Set(ControlDataKind.TakeDownAuxiliary, td);
                 }
             }
@@ -214,7 +214,7 @@ namespace Phx.Components.Technic
             for (int i = fromRowIndex; i <= toRowIndex; i++)
             {
                 var row = State.GetRowByIndex(i);
-                if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem._Off)
+                if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem.S0)
                 {
                     // Pre-selection machines skip this, and their empty strokes take the take-down
                     // of the following knitting stroke instead.
@@ -227,7 +227,7 @@ namespace Phx.Components.Technic
                             // is kept.
                             if(td.IsAuto)
                             {
-                                td.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Absolut);
+                                td.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0);
                                 // The empty-stroke rule sets an absolute main take-down with key
                                 // or value 1.
                                 td.SetKeyOrValue(1);
@@ -242,7 +242,7 @@ namespace Phx.Components.Technic
         {
             if (row != null)
             {
-                if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem._Off)
+                if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem.S0)
                 {
                     return true;
                 }
@@ -306,7 +306,7 @@ namespace Phx.Components.Technic
                                     bool setNewValueUnconditionally = false;
                                     if (!takeDown.IsAuto)
                                     {
-                                        if (takeDown.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Absolut)
+                                        if (takeDown.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.W0)
                                         {
                                             setNewValueUnconditionally = true;
                                         }
@@ -324,7 +324,7 @@ namespace Phx.Components.Technic
                                     }
 
                                     var tdrw = (IControlDataTakeDownMainRw)nextRow.GetOrDefault(ControlDataKind.TakeDownMain).GetWriteable();
-                                    tdrw.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Absolut);
+                                    tdrw.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0);
                                     tdrw.SetKeyOrValue(1);
                                     nextRow.Set(ControlDataKind.TakeDownMain, tdrw);
                                 }
@@ -684,7 +684,7 @@ namespace Phx.Components.Technic
                         // skip automatic values
                         if (td.IsAuto) continue;
 
-                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem._Off)
+                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem.S0)
                         {
                             row.Set(ControlDataKind.TakeDownMain, td);
                             break;
@@ -710,7 +710,7 @@ namespace Phx.Components.Technic
 
                         // Only this branch allows a null instruction. The other branches read
                         // Value directly.
-                        if (ks.KnittingSystemInstruction != null && ks.KnittingSystemInstruction != IControlDataEnums.KnittingSystem._Off)
+                        if (ks.KnittingSystemInstruction != null && ks.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.S0)
                         {
                             row.Set(ControlDataKind.TakeDownMain, td);
                             break;
@@ -737,7 +737,7 @@ namespace Phx.Components.Technic
                         // skip automatic values
                         if (td.IsAuto) continue;
 
-                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem._Off)
+                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem.S0)
                         {
                             row.Set(ControlDataKind.TakeDownAuxiliary, td);
                             break;
@@ -761,7 +761,7 @@ namespace Phx.Components.Technic
                         // skip automatic values
                         if (td.IsAuto) continue;
 
-                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem._Off)
+                        if (ks.KnittingSystemInstruction.Value != IControlDataEnums.KnittingSystem.S0)
                         {
                             row.Set(ControlDataKind.TakeDownAuxiliary, td);
                             break;
@@ -836,7 +836,7 @@ namespace Phx.Components.Technic
         private bool IsAutarcRow(IRowData row)
         {
             var knittingSystemCurrentRow = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
-            if (knittingSystemCurrentRow.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Selvedge1Autarc || knittingSystemCurrentRow.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Selvedge2Autarc)
+            if (false /* knittingSystemCurrentRow.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Selvedge1Autarc: other version */ || false /* knittingSystemCurrentRow.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Selvedge2Autarc: other version */)
             {
                 return true;
             }

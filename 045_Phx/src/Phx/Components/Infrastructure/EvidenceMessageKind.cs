@@ -225,5 +225,10 @@ namespace Phx.Components.Infrastructure
         /// raises no messages of its own.
         /// </summary>
         KW_MoveFormSymbols = 0x8D000,
+        /// <summary>
+        /// The stroke value equalization unit (ProcessUnitEqualizeStrokeValues) names itself by this
+        /// kind; it raises no messages of its own.
+        /// </summary>
+        UnitArtificialDenseOutputAreaSpeed = 0x8E000,
     }
 }
