@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Technic.YarnAreaCalculator;
 using Phx.Components.Infrastructure;
 using Phx.Components.Tools;
@@ -288,7 +289,7 @@ namespace Phx.Components.Technic
                         if (tableYarnCarrierList.IsLeftSideLocked(yc4))
                         {
                             string colorName = ColorFactory.GetNameForColorIndex(ycMainNumber, spansOfOrder.ColorFactory.ycTable);
-                            messages.Add(new YCA_YarnCarrierOnLockedPositionUsedMessage(colorName));
+                            messages.Add(new YCA_YarnCarrierOnLockedPositionUsedMessage(colorName, null));
                             yarnCarrierOnLockedPositionUsed = true;
                         }
                     }
@@ -297,7 +298,7 @@ namespace Phx.Components.Technic
                         if (tableYarnCarrierList.IsRightSideLocked(yc4))
                         {
                             string colorName = ColorFactory.GetNameForColorIndex(ycMainNumber, spansOfOrder.ColorFactory.ycTable);
-                            messages.Add(new YCA_YarnCarrierOnLockedPositionUsedMessage(colorName));
+                            messages.Add(new YCA_YarnCarrierOnLockedPositionUsedMessage(colorName, null));
                             yarnCarrierOnLockedPositionUsed = true;
                         }
                     }
@@ -410,7 +411,7 @@ namespace Phx.Components.Technic
                 {
                     // Tells the user that the earlier carrier assignment was dropped to reach this
                     // result.
-                    messages.Add(new YCA_PreviousYcAssignmentIgnoredMessage());
+                    messages.Add(new YCA_PreviousYcAssignmentIgnoredMessage(null));
                 }
             }
 
@@ -680,20 +681,20 @@ namespace Phx.Components.Technic
                             {
                                 switch (iten.BasePosition)
                                 {
-                                    case BasePosition.Inside:
-                                    case BasePosition.InsideSeedStripeAssigned:
-                                    case BasePosition.MiddleAssigned:
-                                    case BasePosition.OutsideSeedAssigned:
-                                        yarnCarrierSeedCanBeAssignedReversed = true;
-                                        break;
-                                    case BasePosition.InsideSeed:
-                                    case BasePosition.Middle:
-                                    case BasePosition.Outside:
-                                    case BasePosition.OutsideSeed:
-                                        {
-                                            yarnCarrierIsSeedAssigned = true;
-                                        }
-                                        break;
+                                    // case BasePosition.Inside: (other version: no such base position here)
+                                    // case BasePosition.InsideSeedStripeAssigned: (other version: no such base position here)
+                                    // case BasePosition.MiddleAssigned: (other version: no such base position here)
+                                    // case BasePosition.OutsideSeedAssigned: (other version: no such base position here)
+                                    //     yarnCarrierSeedCanBeAssignedReversed = true;
+                                    //     break;
+                                    // case BasePosition.InsideSeed: (other version: no such base position here)
+                                    // case BasePosition.Middle: (other version: no such base position here)
+                                    // case BasePosition.Outside: (other version: no such base position here)
+                                    // case BasePosition.OutsideSeed: (other version: no such base position here)
+                                    //     {
+                                    //         yarnCarrierIsSeedAssigned = true;
+                                    //     }
+                                    //     break;
                                 }
                             }
                         }

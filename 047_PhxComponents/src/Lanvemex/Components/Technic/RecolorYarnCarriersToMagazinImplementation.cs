@@ -151,7 +151,7 @@ namespace Phx.Components.Technic
             if (technicColor != null && technicColor.IsFromSintralFunction)
                 return false;
 
-            if (ycEntry.YcData.YcColorStateFixed != YcColorStates.NoColor)
+            if (ycEntry.YcData.YcColorStateFixed != FixedType.NotFixed /* YcColorStates.NoColor: the carrier's colour state is not fixed */)
                 return false;
 
             return true;
