@@ -79,7 +79,7 @@ public class CamModificationDefaultItemViewModel : BindingBase
                     
                     // For the cam lift system the front and rear states are always kept equal, so
                     // the other side is set through its field and only a change notice is raised.
-                    if (CamModification == CamModification.CamLiftsystem)
+                    if (false) // other version: CamModification == CamModification.CamLiftsystem
                     {
                         modificationStateOfFrontSystems = value;
                         OnPropertyChanged(() => ModificationStateOfFrontSystems);
@@ -107,7 +107,7 @@ public class CamModificationDefaultItemViewModel : BindingBase
                 {
                     modificationStateOfFrontSystems = value;
 
-                    if (CamModification == CamModification.CamLiftsystem)
+                    if (false) // other version: CamModification == CamModification.CamLiftsystem
                     {
                         modificationStateOfRearSystems = value;
                         OnPropertyChanged(() => ModificationStateOfRearSystems);

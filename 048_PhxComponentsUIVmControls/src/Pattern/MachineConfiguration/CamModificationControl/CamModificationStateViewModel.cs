@@ -109,13 +109,13 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
       {
         // Only Short, Wide and Special depend on the machine; every other modification is always
         // valid.
-        if (this.CamModification != CamModification.Short && this.CamModification != CamModification.Wide && this.CamModification != CamModification.Special)
+        if (true) // other version: this.CamModification != CamModification.Short && != CamModification.Wide && != CamModification.Special (no such modifications here)
         {
           return true;
         }
 
         ///By feature we can transform a double axis machine to a Single axis machine -> so delete cam modification in that case!
-        if (this.CamModification == CamModification.Short)
+        if (false) // other version: this.CamModification == CamModification.Short
         {
           // Short on the front bed is valid only when the feature is enabled and the machine can
           // be converted; the per-direction checks are not consulted here.

@@ -27,7 +27,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 		/// Keys are the types offered to the user, and values are translation keys. None has an
 		/// empty key and stays in the list so that "no modification" can be selected.
 		/// </summary>
-		public System.Collections.Generic.Dictionary<Phx.Components.Data.PatternData.Machine.CamModification, string> SupportedModifications { get; } = new System.Collections.Generic.Dictionary<Phx.Components.Data.PatternData.Machine.CamModification, string> { { Phx.Components.Data.PatternData.Machine.CamModification.None, "" }, { Phx.Components.Data.PatternData.Machine.CamModification.HoldDeep, "SystemModifications_ConfigMCSystem_HoldDeep" }, { Phx.Components.Data.PatternData.Machine.CamModification.Devore1Data, "SystemModifications_ConfigMCSystem_DevoreOneSystem" }, { Phx.Components.Data.PatternData.Machine.CamModification.FlexPly, "SystemModifications_ConfigMCSystem_FlexPly" } };
+		public System.Collections.Generic.Dictionary<Phx.Components.Data.PatternData.Machine.CamModification, string> SupportedModifications { get; } = new System.Collections.Generic.Dictionary<Phx.Components.Data.PatternData.Machine.CamModification, string> { { Phx.Components.Data.PatternData.Machine.CamModification.Standard, "" }, { Phx.Components.Data.PatternData.Machine.CamModification.HoldDeepWithTuck, "SystemModifications_ConfigMCSystem_HoldDeep" }, { Phx.Components.Data.PatternData.Machine.CamModification.DevoreOneSystem, "SystemModifications_ConfigMCSystem_DevoreOneSystem" }, { Phx.Components.Data.PatternData.Machine.CamModification.FlexPly, "SystemModifications_ConfigMCSystem_FlexPly" } };
 		public MachineCamModificationsViewModel()
 		{
 			defaultCamModificationItems = new System.Collections.Generic.List<Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationDefaultItemViewModel>();
@@ -36,20 +36,20 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 				Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationDefaultItemViewModel item = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationDefaultItemViewModel(this, camModificationItem.Key, camModificationItem.Value);
 				defaultCamModificationItems.Add(item);
 			}
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A);
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.B] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.B);
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.C] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.C);
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.D] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.D);
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.E] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.E);
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.F] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.F);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S2] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S2);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S3] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S3);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S4] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S4);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S5] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S5);
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S6] = new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S6);
 			systemHeaderItems = new System.Collections.Generic.List<Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel>
 			{
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A), 
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.B), 
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.C), 
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.D), 
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.E), 
-				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.F)
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1), 
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S2), 
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S3), 
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S4), 
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S5), 
+				new Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel(this, Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S6)
 			};
 			System.Windows.Data.ListCollectionView listCollectionView = new System.Windows.Data.ListCollectionView(defaultCamModificationItems);
 			listCollectionView.Filter = DefaultCamModificationFilter;
@@ -138,7 +138,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 				}
 			}
 		}
-		public bool IsDevoreCheckboxVisible => SelectedCamModificationDefaultItemViewModel.CamModification == Phx.Components.Data.PatternData.Machine.CamModification.Devore1Data;
+		public bool IsDevoreCheckboxVisible => SelectedCamModificationDefaultItemViewModel.CamModification == Phx.Components.Data.PatternData.Machine.CamModification.DevoreOneSystem;
 		public bool IsFlexPlyCheckboxVisible => SelectedCamModificationDefaultItemViewModel.CamModification == Phx.Components.Data.PatternData.Machine.CamModification.FlexPly;
 		public System.Collections.Generic.IEnumerable<Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel> SystemItems => knittingSystems.Values;
 		public System.Collections.Generic.IList<Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationDefaultItemViewModel> DefaultCamModificationItems => defaultCamModificationItems;
@@ -209,7 +209,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 			{
 				if (!MachineData.Attrib.CamModification.HasCamModification(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, camModificationInfo.CamModification))
 				{
-					using Phx.Components.Data.TransactionUnit transactionUnit = new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.TransMachSetFabStateSetup);
+					using Phx.Components.Data.TransactionUnit transactionUnit = new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.UnNamed /* other version: TransactionId.TransMachSetFabStateSetup, declared nowhere */);
 					MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
 					// FlexPly is always set on both beds of a pair: Front with Rear, and Dublure
 					// with DublureRear. Activating it on one bed also activates it on the partner
@@ -224,24 +224,25 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 						{
 							MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Front, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
 						}
-						else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure)
-						{
-							MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
-						}
-						else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear)
-						{
-							MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
-						}
+						// Other version: the Dublure/DublureRear bed pair (no such needle beds here).
+						// else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure)
+						// {
+						// 	MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
+						// }
+						// else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear)
+						// {
+						// 	MachineData.Attrib.CamModification.SetCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
+						// }
 					}
 					// Once a cam modification is set on a system, bed and direction, any
 					// CamModification cam function at the same spot is removed. This happens only
 					// on activation; deactivation leaves cam functions unchanged.
-					MachineData.Attrib.CamFunction.RemoveCamFunction(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, Phx.Components.Data.PatternData.Machine.SysFunction.CamModification);
+					// MachineData.Attrib.CamFunction.RemoveCamFunction(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, Phx.Components.Data.PatternData.Machine.SysFunction.CamModification); (other version: no cam modification system function here)
 				}
 			}
 			else if (MachineData.Attrib.CamModification.HasCamModification(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, camModificationInfo.CamModification))
 			{
-				using Phx.Components.Data.TransactionUnit transactionUnit2 = new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.TransMachSetFabStateSetup);
+				using Phx.Components.Data.TransactionUnit transactionUnit2 = new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.UnNamed /* other version: TransactionId.TransMachSetFabStateSetup, declared nowhere */);
 				MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, camModificationInfo.NeedleBed, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
 				// Removal mirrors activation: clearing FlexPly on one bed also clears it on the
 				// paired bed, so the two beds of a pair never disagree.
@@ -255,14 +256,15 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 					{
 						MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Front, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
 					}
-					else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure)
-					{
-						MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
-					}
-					else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear)
-					{
-						MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
-					}
+					// Other version: the Dublure/DublureRear bed pair (no such needle beds here).
+					// else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure)
+					// {
+					// 	MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
+					// }
+					// else if (camModificationInfo.NeedleBed == Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.DublureRear)
+					// {
+					// 	MachineData.Attrib.CamModification.RemoveCamModification(camModificationInfo.KnittingSystem, Phx.Components.Data.PatternData.State.IControlDataEnums.NeedleBed.Dublure, camModificationInfo.CarriageDirection, camModificationInfo.CamModification);
+					// }
 				}
 			}
 			// The whole-machine default rows are recomputed after every single change, so their
@@ -306,7 +308,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 			OnPropertyChanged(() => IsDevoreCheckboxVisible);
 			// UseDevoreForKnitting only makes sense while Devore1Data is the selected type, so it
 			// is cleared in the machine data whenever another type is selected.
-			if (SelectedCamModificationDefaultItemViewModel.CamModification != Phx.Components.Data.PatternData.Machine.CamModification.Devore1Data && UseDevoreForKnitting)
+			if (SelectedCamModificationDefaultItemViewModel.CamModification != Phx.Components.Data.PatternData.Machine.CamModification.DevoreOneSystem && UseDevoreForKnitting)
 			{
 				UseDevoreForKnitting = false;
 			}
@@ -333,12 +335,12 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 				return;
 			}
 			int systemCount = MachineData.Attrib.System.SysCount;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A].IsValidForMachine = systemCount >= 1;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.B].IsValidForMachine = systemCount >= 2;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.C].IsValidForMachine = systemCount >= 3;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.D].IsValidForMachine = systemCount >= 4;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.E].IsValidForMachine = systemCount >= 5;
-			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.F].IsValidForMachine = systemCount >= 6;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1].IsValidForMachine = systemCount >= 1;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S2].IsValidForMachine = systemCount >= 2;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S3].IsValidForMachine = systemCount >= 3;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S4].IsValidForMachine = systemCount >= 4;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S5].IsValidForMachine = systemCount >= 5;
+			knittingSystems[Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S6].IsValidForMachine = systemCount >= 6;
 			// From here until the reset below, IsActive writes must not be echoed back into the
 			// machine data. The flag is not reset if an exception is thrown before the end of the
 			// method.
@@ -347,13 +349,13 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 			{
 				itm.IsValidForMachine = knittingSystems[itm.KnittingSystem].IsValidForMachine;
 			});
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel itm) => itm.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A).IsFirstHeaderItem = true;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.A).IsLastHeaderItem = systemCount == 1;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.B).IsLastHeaderItem = systemCount == 2;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.C).IsLastHeaderItem = systemCount == 3;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.D).IsLastHeaderItem = systemCount == 4;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.E).IsLastHeaderItem = systemCount == 5;
-			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.F).IsLastHeaderItem = systemCount == 6;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel itm) => itm.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1).IsFirstHeaderItem = true;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S1).IsLastHeaderItem = systemCount == 1;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S2).IsLastHeaderItem = systemCount == 2;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S3).IsLastHeaderItem = systemCount == 3;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S4).IsLastHeaderItem = systemCount == 4;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S5).IsLastHeaderItem = systemCount == 5;
+			systemHeaderItems.First((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemHeaderModificationItemViewModel x) => x.KnittingSystem == Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.S6).IsLastHeaderItem = systemCount == 6;
 			foreach (Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel knittingSystem in knittingSystems.Values.Where((Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.SystemModificationItemViewModel itm) => itm.IsValidForMachine))
 			{
 				foreach (Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationItemViewModel camModification in knittingSystem.CamModifications)
@@ -405,7 +407,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 					{
 						continue;
 					}
-					if (camModification2.CamModification != Phx.Components.Data.PatternData.Machine.CamModification.None)
+					if (camModification2.CamModification != Phx.Components.Data.PatternData.Machine.CamModification.Standard)
 					{
 						foundAtLeastOneValidModification = true;
 						// The break only ends the inner loop. The outer loop keeps running, but
@@ -421,10 +423,10 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 			// Only bulk changes trigger a full refresh. Single-cell changes made through this view
 			// model are already reflected in the cells. A Version change can also alter which type
 			// is in use, so the selection is derived again.
-			if (e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.All || e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.AllFunctions || e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.Version)
+			if (e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.ReloadCamModification /* All: the bulk change here */ /* other version: || e.Argument == ...AllFunctions || e.Argument == ...Version */)
 			{
 				UpdateCamModifications();
-				if (e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.Version)
+				if (false) // other version: e.Argument == Phx.Components.Data.PatternData.Machine.CamModificationProperties.Version
 				{
 					InitSelectedCamModification();
 					UpdateShowDevoreCheckBox();
@@ -439,14 +441,14 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 		/// </summary>
 		private void HandelCamModificationChange(Phx.Components.Data.PatternData.Machine.CamModification oldModification, Phx.Components.Data.PatternData.Machine.CamModification newModification)
 		{
-			if (oldModification == Phx.Components.Data.PatternData.Machine.CamModification.HoldDeep)
+			if (oldModification == Phx.Components.Data.PatternData.Machine.CamModification.HoldDeepWithTuck)
 			{
 				// The message box is shown before the data is deleted, so the user sees the notice
 				// first. The deletion itself does not use a transaction unit in this method.
 				Phx.Components.UI.Dialogs.Common.PhxMessageBox.Show(base.Translation["MachineConfiguration_Message_HoldDeepIsDeactivated"].ToString());
 				DeleteCamModificationValues(oldModification);
 			}
-			if (oldModification == Phx.Components.Data.PatternData.Machine.CamModification.Devore1Data)
+			if (oldModification == Phx.Components.Data.PatternData.Machine.CamModification.DevoreOneSystem)
 			{
 				Phx.Components.UI.Dialogs.Common.PhxMessageBox.Show(base.Translation["MachineConfiguration_Message_Devore1SystemIsDeactivated"].ToString());
 				DeleteCamModificationValues(oldModification);
@@ -456,11 +458,11 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 				Phx.Components.UI.Dialogs.Common.PhxMessageBox.Show(base.Translation["MachineConfiguration_Message_FlexPlyIsDeactivated"].ToString());
 				DeleteCamModificationValues(oldModification);
 			}
-			if (newModification == Phx.Components.Data.PatternData.Machine.CamModification.HoldDeep)
+			if (newModification == Phx.Components.Data.PatternData.Machine.CamModification.HoldDeepWithTuck)
 			{
 				Phx.Components.UI.Dialogs.Common.PhxMessageBox.Show(base.Translation["MachineConfiguration_Message_HoldDeepIsActivated"].ToString());
 			}
-			if (newModification == Phx.Components.Data.PatternData.Machine.CamModification.Devore1Data)
+			if (newModification == Phx.Components.Data.PatternData.Machine.CamModification.DevoreOneSystem)
 			{
 				Phx.Components.UI.Dialogs.Common.PhxMessageBox.Show(base.Translation["MachineConfiguration_Message_Devore1SystemIsActivated"].ToString());
 			}
@@ -492,7 +494,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 			{
 				foreach (Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl.CamModificationItemViewModel camModification in item.CamModifications)
 				{
-					if (camModification.CamModification == Phx.Components.Data.PatternData.Machine.CamModification.None)
+					if (camModification.CamModification == Phx.Components.Data.PatternData.Machine.CamModification.Standard)
 					{
 						continue;
 					}
@@ -518,7 +520,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
 					}
 				}
 			}
-			return Phx.Components.Data.PatternData.Machine.CamModification.None;
+			return Phx.Components.Data.PatternData.Machine.CamModification.Standard;
 		}
 		private void DeleteCamModificationValues(Phx.Components.Data.PatternData.Machine.CamModification oldModification)
 		{

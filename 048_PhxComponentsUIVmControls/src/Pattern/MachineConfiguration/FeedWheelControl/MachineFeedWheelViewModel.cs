@@ -53,10 +53,10 @@ public class MachineFeedWheelViewModel : BindingBase
         List<FeedWheelTypeInfo> tmpList2 = new()
         {
             new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.None, Text = Translation["Fournisseur_Type_None_Label"].ToString()},
-            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.SerialMemminger, Text = Translation["MachineConfiguration_FeedWheel_Type_SerialMemminger"].ToString()},
-            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.CanMemminger, Text = Translation["MachineConfiguration_FeedWheel_Type_CanMemminger"].ToString()},
-            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.CanBtsr, Text = Translation["MachineConfiguration_FeedWheel_Type_CanBTSR"].ToString()},
-            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.CanLGL, Text = Translation["MachineConfiguration_FeedWheel_Type_CanLGL"].ToString()}
+            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.Memminger_EFS_Serial, Text = Translation["MachineConfiguration_FeedWheel_Type_SerialMemminger"].ToString()},
+            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.Memminger_EFS_CAN, Text = Translation["MachineConfiguration_FeedWheel_Type_CanMemminger"].ToString()},
+            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.BTSR_CAN, Text = Translation["MachineConfiguration_FeedWheel_Type_CanBTSR"].ToString()},
+            new FeedWheelTypeInfo {FeedWheelType = FeedWheelType.LGL_CAN, Text = Translation["MachineConfiguration_FeedWheel_Type_CanLGL"].ToString()}
         };
         PossibleFeedWheelType = new ObservableCollection<FeedWheelTypeInfo>();
         PossibleFeedWheelType.AddRange(tmpList2);
@@ -223,25 +223,25 @@ public class MachineFeedWheelViewModel : BindingBase
 
         PossibleFeedWheelType.First(x => x.FeedWheelType == FeedWheelType.None).Text = Translation["Fournisseur_Type_None_Label"].ToString();
 
-        FeedWheelTypeInfo? serialMemmingerTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.SerialMemminger);
+        FeedWheelTypeInfo? serialMemmingerTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.Memminger_EFS_Serial);
         if (serialMemmingerTypeInfo != null)
         {
             serialMemmingerTypeInfo.Text = Translation["MachineConfiguration_FeedWheel_Type_SerialMemminger"].ToString();
         }
 
-        FeedWheelTypeInfo? canMemmingerTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.CanMemminger);
+        FeedWheelTypeInfo? canMemmingerTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.Memminger_EFS_CAN);
         if (canMemmingerTypeInfo != null)
         {
             canMemmingerTypeInfo.Text = Translation["MachineConfiguration_FeedWheel_Type_CanMemminger"].ToString();
         }
 
-        FeedWheelTypeInfo? btsrTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.CanBtsr);
+        FeedWheelTypeInfo? btsrTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.BTSR_CAN);
         if (btsrTypeInfo != null)
         {
             btsrTypeInfo.Text = Translation["MachineConfiguration_FeedWheel_Type_CanBTSR"].ToString();
         }
 
-        FeedWheelTypeInfo? lglTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.CanLGL);
+        FeedWheelTypeInfo? lglTypeInfo = PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.LGL_CAN);
         if (lglTypeInfo != null)
         {
             lglTypeInfo.Text = Translation["MachineConfiguration_FeedWheel_Type_CanLGL"].ToString();
@@ -270,47 +270,47 @@ public class MachineFeedWheelViewModel : BindingBase
 
             // FirstOrDefault returns the enum default when the type is missing, so the match is
             // confirmed by comparing with the type sought, not by a null check.
-            FeedWheelType btsr = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.CanBtsr);
-            IsBtsrVisible = btsr == FeedWheelType.CanBtsr;
+            FeedWheelType btsr = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.BTSR_CAN);
+            IsBtsrVisible = btsr == FeedWheelType.BTSR_CAN;
             if (!IsBtsrVisible)
             {
-                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.CanBtsr);
+                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.BTSR_CAN);
             }
             else
             {
                 // Entries come back at the end of the list when a later machine supports the type
                 // again, so the order can differ from the initial one.
-                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.CanBtsr) == null)
+                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.BTSR_CAN) == null)
                 {
-                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.CanBtsr, Text = Translation["MachineConfiguration_FeedWheel_Type_CanBTSR"].ToString() });
+                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.BTSR_CAN, Text = Translation["MachineConfiguration_FeedWheel_Type_CanBTSR"].ToString() });
                 }
             }
 
-            FeedWheelType lgl = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.CanLGL);
-            IsLglVisible = lgl == FeedWheelType.CanLGL;
+            FeedWheelType lgl = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.LGL_CAN);
+            IsLglVisible = lgl == FeedWheelType.LGL_CAN;
             if (!IsLglVisible)
             {
-                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.CanLGL);
+                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.LGL_CAN);
             }
             else
             {
-                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.CanLGL) == null)
+                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.LGL_CAN) == null)
                 {
-                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.CanLGL, Text = Translation["MachineConfiguration_FeedWheel_Type_CanLGL"].ToString() });
+                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.LGL_CAN, Text = Translation["MachineConfiguration_FeedWheel_Type_CanLGL"].ToString() });
                 }
             }
 
-            FeedWheelType serialMemminger = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.SerialMemminger);
-            IsSerialMemmingerVisible = serialMemminger == FeedWheelType.SerialMemminger;
+            FeedWheelType serialMemminger = possibleFeedWheelTypes.FirstOrDefault(x => x == FeedWheelType.Memminger_EFS_Serial);
+            IsSerialMemmingerVisible = serialMemminger == FeedWheelType.Memminger_EFS_Serial;
             if (!IsSerialMemmingerVisible)
             {
-                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.SerialMemminger);
+                PossibleFeedWheelType.RemoveAll(x => x.FeedWheelType == FeedWheelType.Memminger_EFS_Serial);
             }
             else
             {
-                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.SerialMemminger) == null)
+                if (PossibleFeedWheelType.FirstOrDefault(x => x.FeedWheelType == FeedWheelType.Memminger_EFS_Serial) == null)
                 {
-                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.SerialMemminger, Text = Translation["MachineConfiguration_FeedWheel_Type_SerialMemminger"].ToString() });
+                    PossibleFeedWheelType.Add(new FeedWheelTypeInfo { FeedWheelType = FeedWheelType.Memminger_EFS_Serial, Text = Translation["MachineConfiguration_FeedWheel_Type_SerialMemminger"].ToString() });
                 }
             }
 

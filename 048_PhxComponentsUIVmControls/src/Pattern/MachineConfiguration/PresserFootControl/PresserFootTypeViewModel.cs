@@ -65,8 +65,9 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
             IsIconAvailable = true;
             switch (PresserFootTypeId)
             {
-                case PresserFootTypeId.NotAssigned:
-                    break;
+                // Other version's presser foot types (none of Type1/Type2/Type3A/Type3B/Type10A/NotAssigned here):
+                // case PresserFootTypeId.NotAssigned:
+                // break;
                 case PresserFootTypeId.None:
                     // None has no icon, so the icon resource is blank and IsIconAvailable is
                     // false.
@@ -74,30 +75,30 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                     IndicatorIconResource = "";
                     IsIconAvailable = false;
                     break;
-                case PresserFootTypeId.Type1:
-                    PresserFootName = Translation["MachineConfiguration_PresserFootName_Type1"].ToString();
-                    // The icon depends on the needle bed. Any bed other than front gets the rear
-                    // variant.
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
-                    break;
-                case PresserFootTypeId.Type2:   
-                    PresserFootName = Translation["MachineConfiguration_PresserFootName_Type2"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
-                    break;
-                case PresserFootTypeId.Type3A:
-                    PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3A"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";
-                    break;
-                case PresserFootTypeId.Type3B:   
-                    PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3B"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3BFront16" : "PresserFootType3BRear16";
-                    break;
-                case PresserFootTypeId.Type10A:
-                    PresserFootName = Translation["MachineConfiguration_PresserFootName_Type10A"].ToString();
-                    // Type10A uses the same icons as Type3A.
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";  
-                    break;
-                case PresserFootTypeId.TypeS: 
+                // case PresserFootTypeId.Type1:
+                // PresserFootName = Translation["MachineConfiguration_PresserFootName_Type1"].ToString();
+                // // The icon depends on the needle bed. Any bed other than front gets the rear
+                // // variant.
+                // IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
+                // break;
+                // case PresserFootTypeId.Type2:
+                // PresserFootName = Translation["MachineConfiguration_PresserFootName_Type2"].ToString();
+                // IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
+                // break;
+                // case PresserFootTypeId.Type3A:
+                // PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3A"].ToString();
+                // IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";
+                // break;
+                // case PresserFootTypeId.Type3B:
+                // PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3B"].ToString();
+                // IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3BFront16" : "PresserFootType3BRear16";
+                // break;
+                // case PresserFootTypeId.Type10A:
+                // PresserFootName = Translation["MachineConfiguration_PresserFootName_Type10A"].ToString();
+                // // Type10A uses the same icons as Type3A.
+                // IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";
+                // break;
+                case PresserFootTypeId.Type_S: 
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_TypeS"].ToString();
                     // TypeS uses the same icons as Type1 and Type2.
                     IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
