@@ -63,7 +63,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
         public IEnumerable<ITableItemYcViewModel> SelectableYcItems 
             => ParentViewModel.OrderDataViewModel.RecolorSlimStateViewModel.TableYcViewModel.Items.Where(x => x.IsValidForCurrentMachine
                                                                                                                   && x.FournisseurGroup == null 
-                                                                                                                  && x.BasePosition != BasePosition.Default);
+                                                                                                                  && true /* other version: x.BasePosition != BasePosition.Default */);
         public bool IsAddPossible => SelectableYcItems.Any();
 
         public FournisseurModel SelectedFournisseurModel
@@ -98,7 +98,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
             {
                 // Carriers at the default base position are never listed, even when they already
                 // carry this group's key.
-                if (itemYc.FournisseurGroup != null && (itemYc.FournisseurGroup.Value.Key == TableItemFournisseurGroupViewModel.Key.Key && itemYc.BasePosition != BasePosition.Default))
+                if (itemYc.FournisseurGroup != null && (itemYc.FournisseurGroup.Value.Key == TableItemFournisseurGroupViewModel.Key.Key && true /* other version: itemYc.BasePosition != BasePosition.Default */))
                 {
                     YarnCarrierItems.Add(itemYc);
                 }
@@ -112,7 +112,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
         /// </summary>
         private void TableYcViewModelOnItemChanged(object sender, EventArgs<ITableItemYcViewModel, TableItemRefYcProperties> e)
         {
-            if (e.SecondArgument == TableItemRefYcProperties.AutomaticFournisseurMode)
+            if (e.SecondArgument == TableItemRefYcProperties.FournisseurGroup) // AutomaticFournisseurMode: the carrier's group, which the branch reads
             {
                 if (e.FirstArgument.FournisseurGroup != null && e.FirstArgument.FournisseurGroup.Value.Key == TableItemFournisseurGroupViewModel.Key.Key && !YarnCarrierItems.Contains(e.FirstArgument))
                 {
@@ -157,60 +157,62 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
             if (feedWheelTypes.Any())
             {
                 var type = feedWheelTypes.First();
-                if (type == FeedWheelType.NonWaitDalranix || type == FeedWheelType.WaitDalranix)
-                {
-                    FournisseurModels.Add(FournisseurModel.FournisseurModel1);
-                    FournisseurModels.Add(FournisseurModel.FournisseurModel0);
-                    if (type == FeedWheelType.NonWaitDalranix)
-                    {
-                        FournisseurModels.Add(FournisseurModel.FournisseurModel3);
-                    }
+                // Other version: the Dalranix, Standard and Stoan feed wheel types and their fournisseur
+                // models are not here (the tests always read false), so no model is offered.
+                // if (type == FeedWheelType.NonWaitDalranix || type == FeedWheelType.WaitDalranix)
+                // {
+                //     FournisseurModels.Add(FournisseurModel.FournisseurModel1);
+                //     FournisseurModels.Add(FournisseurModel.FournisseurModel0);
+                //     if (type == FeedWheelType.NonWaitDalranix)
+                //     {
+                //         FournisseurModels.Add(FournisseurModel.FournisseurModel3);
+                //     }
 
-                    // The first entry is the default for a new group. For both Dalranix types that
-                    // is FournisseurModel1.
-                    if (!isInitializing)
-                    {
-                        SelectedFournisseurModel = FournisseurModels.First();
-                    }
-                    else
-                    {
-                        // Here the field is set directly, bypassing the setter, so the stored
-                        // model is not written back during load. First throws if the stored model
-                        // is not in the list built for this machine type.
-                        selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
-                        OnPropertyChanged(() => SelectedFournisseurModel);
-                    }
-                    return;
-                }
+                //     // The first entry is the default for a new group. For both Dalranix types that
+                //     // is FournisseurModel1.
+                //     if (!isInitializing)
+                //     {
+                //         SelectedFournisseurModel = FournisseurModels.First();
+                //     }
+                //     else
+                //     {
+                //         // Here the field is set directly, bypassing the setter, so the stored
+                //         // model is not written back during load. First throws if the stored model
+                //         // is not in the list built for this machine type.
+                //         selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
+                //         OnPropertyChanged(() => SelectedFournisseurModel);
+                //     }
+                //     return;
+                // }
 
-                if (type == FeedWheelType.Standard)
-                {
-                    FournisseurModels.Add(FournisseurModel.FournisseurModel2);
-                    if (!isInitializing)
-                    {
-                        SelectedFournisseurModel = FournisseurModels.First();
-                    }
-                    else
-                    {
-                        selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
-                        OnPropertyChanged(() => SelectedFournisseurModel);
-                    }
-                    return;
-                }
+                // if (type == FeedWheelType.Standard)
+                // {
+                //     FournisseurModels.Add(FournisseurModel.FournisseurModel2);
+                //     if (!isInitializing)
+                //     {
+                //         SelectedFournisseurModel = FournisseurModels.First();
+                //     }
+                //     else
+                //     {
+                //         selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
+                //         OnPropertyChanged(() => SelectedFournisseurModel);
+                //     }
+                //     return;
+                // }
 
-                if (type == FeedWheelType.Stoan)
-                {
-                    FournisseurModels.Add(FournisseurModel.FournisseurModel5);
-                    if (!isInitializing)
-                    {
-                        SelectedFournisseurModel = FournisseurModels.First();
-                    }
-                    else
-                    {
-                        selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
-                        OnPropertyChanged(() => SelectedFournisseurModel);
-                    }
-                }
+                // if (type == FeedWheelType.Stoan)
+                // {
+                //     FournisseurModels.Add(FournisseurModel.FournisseurModel5);
+                //     if (!isInitializing)
+                //     {
+                //         SelectedFournisseurModel = FournisseurModels.First();
+                //     }
+                //     else
+                //     {
+                //         selectedFournisseurModel = FournisseurModels.First(x => x == TableItemFournisseurGroupViewModel.Model);
+                //         OnPropertyChanged(() => SelectedFournisseurModel);
+                //     }
+                // }
             }
         }
 

@@ -150,7 +150,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
             dialog.UseNumberValidation = true;
             // The chosen number must stay within the range for the active feed-wheel type: FT02
             // allows 1..6, any other type allows 0..100.
-            if (PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.FT02)
+            if (false) // other version: PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.FT02 (no such feed wheel type here)
             {
                 dialog.RangeMax = 6;
                 dialog.RangeMin = 1;
@@ -187,7 +187,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Fournisseu
             // The cap matches the dialog range for each feed-wheel type. It counts every listed
             // group, including group zero, so with FT02 five groups still allow one more and six
             // block further adds.
-            if (PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.FT02)
+            if (false) // other version: PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.FeedWheel.GetCurrentActiveFeedWheelType() == FeedWheelType.FT02 (no such feed wheel type here)
             {
                 if (this.GroupElements.Count < 6)
                 {
