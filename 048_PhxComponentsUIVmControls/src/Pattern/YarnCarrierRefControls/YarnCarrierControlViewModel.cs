@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
             TableColorParameterControlViewModel = new TableColorParameterControlViewModel(PatternCollectionViewModel.PatternProjectDataViewModel.TableColorParameterViewModel);
 
             // A recolor state that is out of date disables the panel.
-            IsEnabled = !(YarnCarriersDataViewModel.RecolorSlimStateViewModel.StateInformation == RecolorSlimStateInformation.OutOfDate);
+            IsEnabled = true; // other version: IsEnabled = !(YarnCarriersDataViewModel.RecolorSlimStateViewModel.StateInformation == RecolorSlimStateInformation.OutOfDate) (no such state here)
 
             TableColorParameterControlViewModel.UpdateRecolorSlimStateService = updateRecolorSlimStateService;
 
@@ -314,7 +314,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
         /// </summary>
         private void UpdateStateSenAndYlrTab()
         {
-            var combuse = PatternCollectionViewModel.ConfigurationDataViewModel.CombUsage == CombUsage.Ylr ? true : false;
+            var combuse = false; // other version: PatternCollectionViewModel.ConfigurationDataViewModel.CombUsage == CombUsage.Ylr (no Ylr comb usage here)
             var useclamp = PatternCollectionViewModel.ConfigurationDataViewModel.UseClamp;
             IsTandemMc = PatternCollectionViewModel.MachineDataViewModel.MachineTandemViewModel.IsAvailable;
             var ismactive = PatternCollectionViewModel.MachineDataViewModel.MachineTandemViewModel.IsEnabled;
@@ -386,9 +386,9 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
             {
                 // Only availability is watched; a change to the tandem enabled state alone does
                 // not recompute the tabs.
-                case TandemProperties.IsAvailable:
-                    UpdateStateSenAndYlrTab();
-                    break;
+                // case TandemProperties.IsAvailable: (other version: availability raises no change here)
+                //     UpdateStateSenAndYlrTab();
+                //     break;
             }
         }
  
