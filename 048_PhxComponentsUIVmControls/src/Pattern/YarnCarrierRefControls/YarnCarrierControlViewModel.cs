@@ -38,7 +38,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
 
             TableColorParameterControlViewModel = new TableColorParameterControlViewModel(PatternCollectionViewModel.PatternProjectDataViewModel.TableColorParameterViewModel);
 
-            // A recolor state that is out of date disables the panel.
+            // The other version disabled the panel for an out-of-date recolor state (none here).
             IsEnabled = true; // other version: IsEnabled = !(YarnCarriersDataViewModel.RecolorSlimStateViewModel.StateInformation == RecolorSlimStateInformation.OutOfDate) (no such state here)
 
             TableColorParameterControlViewModel.UpdateRecolorSlimStateService = updateRecolorSlimStateService;
