@@ -397,8 +397,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
                     track.SetYcSlot(ycKey - key1 + 1, slot);
                 }
 
-                // Track numbers start at 1.
+                // Track numbers start at 1; a Ylr side numbers its tracks the same way until a track is
+                // moved to the other side.
                 track.TrackIndex = (byte)(trackIndex + 1);
+                track.YlrTrackIndex = track.TrackIndex;
                 ITableItemRefYcTrack lockRow = trackTable.FirstOrDefault(x => x.YcTrackEntryType == YcTrackEntryType.TrackAllocationLock && x.Track == track.TrackIndex);
                 track.SetLeftLocked(lockRow?.LeftSideForAllocationLocked ?? false);
                 track.SetRightLocked(lockRow?.RightSideForAllocationLocked ?? false);
