@@ -36,6 +36,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
 {
@@ -50,10 +51,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         /// </summary>
         private void OnShowAllColumnsCommandExecute()
         {
-            // The selection indicator and both usage columns are left out here. Their visibility
+            // Both usage columns are left out here. Their visibility
             // is decided elsewhere, so "show all" must not switch them on.
             ColumnsSource
-                .Where(o => (ColorParameterColumns)o.ColumnIdentification != ColorParameterColumns.IsSelectedIndicator
+                .Where(o => true /* (ColorParameterColumns)o.ColumnIdentification != ColorParameterColumns.IsSelectedIndicator (other version: no such column here) */
                             && (ColorParameterColumns)o.ColumnIdentification != ColorParameterColumns.PlatingColorUsage
                             && (ColorParameterColumns)o.ColumnIdentification != ColorParameterColumns.MultiSystemColorUsage)
                 .ForEach(itm => itm.ColumnProperties.IsVisible = true);
@@ -183,14 +184,20 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             var updateProperty = e.SecondArgument;
 
-            // Only changes to quality code, colour or machine group affect the multi-system usage
-            // figures. Other property changes are ignored so they do not trigger a recount.
+            // Only changes to the row's colours affect the multi-system usage figures. Other
+            // property changes are ignored so they do not trigger a recount.
             switch (updateProperty)
             {
-                case TableItemRefMultiSystemColorProperties.ColorQualityCode:
-                case TableItemRefMultiSystemColorProperties.ColorQualityCodeViewModel:
-                case TableItemRefMultiSystemColorProperties.ColorViewModel:
-                case TableItemRefMultiSystemColorProperties.MachineGroup:
+                // case TableItemRefMultiSystemColorProperties.ColorQualityCode: (other version)
+                // case TableItemRefMultiSystemColorProperties.ColorQualityCodeViewModel: (other version)
+                // case TableItemRefMultiSystemColorProperties.ColorViewModel: (other version: here the row's colours are its colour keys)
+                case TableItemRefMultiSystemColorProperties.Color1Key:
+                case TableItemRefMultiSystemColorProperties.Color2Key:
+                case TableItemRefMultiSystemColorProperties.Color3Key:
+                case TableItemRefMultiSystemColorProperties.Color4Key:
+                case TableItemRefMultiSystemColorProperties.Color5Key:
+                case TableItemRefMultiSystemColorProperties.Color6Key:
+                // case TableItemRefMultiSystemColorProperties.MachineGroup: (other version)
                     UpdateMultiSystemColorUsages();
                     break;
             }
@@ -201,14 +208,22 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             var updateProperty = e.SecondArgument;
 
-            // Same filter as for multi-system colours: only these four plating colour properties
-            // trigger a recount of plating usage.
+            // Same filter as for multi-system colours: only the plating colour keys trigger a
+            // recount of plating usage.
             switch (updateProperty)
             {
-                case TableItemRefPlatingColorProperties.ColorQualityCode:
-                case TableItemRefPlatingColorProperties.ColorQualityCodeViewModel:
-                case TableItemRefPlatingColorProperties.ColorViewModel:
-                case TableItemRefPlatingColorProperties.MachineGroup:
+                // case TableItemRefPlatingColorProperties.ColorQualityCode: (other version)
+                // case TableItemRefPlatingColorProperties.ColorQualityCodeViewModel: (other version)
+                // case TableItemRefPlatingColorProperties.ColorViewModel: (other version: here the row's colours are its colour keys)
+                case TableItemRefPlatingColorProperties.Color1Key:
+                case TableItemRefPlatingColorProperties.Color2Key:
+                case TableItemRefPlatingColorProperties.Color3Key:
+                case TableItemRefPlatingColorProperties.Color4Key:
+                case TableItemRefPlatingColorProperties.Color5Key:
+                case TableItemRefPlatingColorProperties.Color6Key:
+                case TableItemRefPlatingColorProperties.Color7Key:
+                case TableItemRefPlatingColorProperties.Color8Key:
+                // case TableItemRefPlatingColorProperties.MachineGroup: (other version)
                     UpdatePlatingColorUsages();
                     break;
             }

@@ -37,56 +37,56 @@ public partial class
 	{
 		knitInKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.KnitIn],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.KnitIn (no such sub types here) */ ],
 		};
 
 		knitOutKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.KnitOut],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.KnitOut (no such sub types here) */ ],
 		};
 
 		bindingBeginKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.IntarsiaBindingBegin, ModuleSubTypes.KnotAtColorField],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.IntarsiaBindingBegin, ModuleSubTypes.KnotAtColorField (no such sub types here) */ ],
 		};
 
 		bindingEndKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.IntarsiaBindingEnd, ModuleSubTypes.KnotAtColorField],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.IntarsiaBindingEnd, ModuleSubTypes.KnotAtColorField (no such sub types here) */ ],
 		};
 
 		bindingLeftKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.BorderProcessing],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.BorderProcessing (no such sub types here) */ ],
 		};
 
 		bindingRightKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.BorderProcessing],
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.BorderProcessing (no such sub types here) */ ],
 		};
 
 		borderProcessingLeftKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.BorderTubeKnitting]
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.BorderTubeKnitting (no such sub types here) */ ]
 		};
 
 		borderProcessingRightKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.BorderTubeKnitting]
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.BorderTubeKnitting (no such sub types here) */ ]
 		};
 
 		borderProcessingMultiGaugeKnittingActionSelector = new KnittingActionSelectorHelper(PatternProjectDataViewModel)
 		{
-			AllowedKnittingElementTypes = [ModuleTypes.Functional],
-			AllowedKnittingElementSubTypes = [ModuleSubTypes.BorderProcessingMultiGaugeLeft, ModuleSubTypes.BorderProcessingMultiGaugeRight]
+			AllowedKnittingElementTypes = [ /* other version: ModuleTypes.Functional (no such module type here) */ ],
+			AllowedKnittingElementSubTypes = [ /* other version: ModuleSubTypes.BorderProcessingMultiGaugeLeft, ModuleSubTypes.BorderProcessingMultiGaugeRight (no such sub types here) */ ]
 		};
 
 		// Applies the common setup to all nine helpers. Their order here has no effect, but a new
@@ -246,9 +246,9 @@ public partial class
 		CreateKnitOutColumns();
 		CreateBindingColumns();
 		CreateBorderColumns();
-		// Single-bed projects get no multi-gauge columns, so every other column in this table must
-		// work without them.
-		if (PatternProjectDataViewModel.ProjectKind != PatternProjectKind.SingleBed)
+		// The multi-gauge columns are always made (the single-bed project kind that had none is
+		// another version's).
+		if (true /* PatternProjectDataViewModel.ProjectKind != PatternProjectKind.SingleBed (other version) */)
 		{
 			CreateMultiGaugeColumns();
 		}

@@ -256,9 +256,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                     ContentControl contentControl = cellContent as ContentControl;
                     IKnittingActionIdentifierWithInheritanceViewModel knittingActionIdentifierWithInheritanceViewModelItem = contentControl?.Content as IKnittingActionIdentifierWithInheritanceViewModel;
                     // The cell can be opened when either its own knitting action or its default
-                    // knitting action is set to something other than NotSet. The two checks are
+                    // knitting action is set (any kind: the "not set" kind is another version's). The two checks are
                     // combined with OR through canExecute.
-                    if (knittingActionIdentifierWithInheritanceViewModelItem != null && knittingActionIdentifierWithInheritanceViewModelItem.KnittingActionViewModel != null && knittingActionIdentifierWithInheritanceViewModelItem.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.NotSet)
+                    if (knittingActionIdentifierWithInheritanceViewModelItem != null && knittingActionIdentifierWithInheritanceViewModelItem.KnittingActionViewModel != null && true /* knittingActionIdentifierWithInheritanceViewModelItem.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.NotSet (other version: no "not set" kind) */)
                     {
                         canExecute = true;
                     }
@@ -269,7 +269,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 {
                     ContentControl contentControl = cellContent as ContentControl;
                     IKnittingActionIdentifierWithInheritanceViewModel knittingActionIdentifierWithInheritanceViewModelItem = contentControl?.Content as IKnittingActionIdentifierWithInheritanceViewModel;
-                    if (knittingActionIdentifierWithInheritanceViewModelItem != null && knittingActionIdentifierWithInheritanceViewModelItem.DefaultKnittingActionViewModel != null && knittingActionIdentifierWithInheritanceViewModelItem.DefaultKnittingActionViewModel.KnittingActionKind != KnittingActionKind.NotSet)
+                    if (knittingActionIdentifierWithInheritanceViewModelItem != null && knittingActionIdentifierWithInheritanceViewModelItem.DefaultKnittingActionViewModel != null && true /* knittingActionIdentifierWithInheritanceViewModelItem.DefaultKnittingActionViewModel.KnittingActionKind != KnittingActionKind.NotSet (other version: no "not set" kind) */)
                     {
                         canExecute = true;
                     }
