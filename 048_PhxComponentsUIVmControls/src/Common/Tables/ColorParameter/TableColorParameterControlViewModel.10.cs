@@ -85,7 +85,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                 // Only PartElement modules may be drawn into the knit-in element
                                 // column; for any other subtype this cell is left unchanged and
                                 // the loop moves on to the next selected cell.
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.PartElement)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.PartElement (other version) */)
                                 {
                                     continue;
                                 }
@@ -122,7 +122,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                 // Knit-out only accepts Section modules, while knit-in accepts
                                 // only PartElement modules; a cell whose column does not match the
                                 // drawn element's kind is skipped, not cleared.
-                                if (!(knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType == ModuleSubTypes.Section))
+                                if (!(false /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType == ModuleSubTypes.Section (other version) */))
                                 {
                                     continue;
                                 }
@@ -140,7 +140,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                             {
                                 // Intarsia binding columns accept only Intarsia modules, and a
                                 // mismatching cell is skipped.
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Intarsia)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Intarsia (other version) */)
                                 {
                                     continue;
                                 }
@@ -159,7 +159,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Intarsia)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Intarsia (other version) */)
                                 {
                                     continue;
                                 }
@@ -177,7 +177,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                             {
                                 // Left and right correction columns accept only FunctionalRows
                                 // modules.
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.FunctionalRows)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.FunctionalRows (other version) */)
                                 {
                                     continue;
                                 }
@@ -193,7 +193,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.FunctionalRows)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.FunctionalRows (other version) */)
                                 {
                                     continue;
                                 }
@@ -228,8 +228,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                             {
                                 // The begin column accepts a Binding or a KnotBegin module;
                                 // KnotEnd belongs only to the end column below.
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Binding
-                                    && knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.KnotBegin)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Binding (other version) */
+                                    && true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.KnotBegin (other version) */)
                                 {
                                     continue;
                                 }
@@ -248,8 +248,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
                                 // The end column accepts a Binding or a KnotEnd module.
-                                if (knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Binding
-                                    && knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.KnotEnd)
+                                if (true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.Binding (other version) */
+                                    && true /* knittingElementDrawingAttribute.ModuleRegionHost.Module.ModuleSubType != ModuleSubTypes.KnotEnd (other version) */)
                                 {
                                     continue;
                                 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -306,7 +307,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                                                                           .
                                                                                           TableSpecificDrawingAttribute
                                                                                           .
-                                                                                          NeedleBedLayoutPage);
+                                                                                          TableColorParameter /* NeedleBedLayoutPage (other version): the tag this table's picks carry */);
             // Columns are created after the status control exists. ColumnHeaderItemList is built
             // from ColumnsSource, so it has to be read only after this call.
             CreateColumns();
