@@ -26,7 +26,7 @@ namespace Phx.Components.UI
         [Bindable(true)]
         public string Caption
         {
-            get { return $"{Translation.TranslationManager.Translation["Printing_TableKnittingRange"]}  - {this.pageDescription.KnittingRangePageNumber} -"; }
+            get { return $"{Phx.Translation.TranslationManager.Translation["Printing_TableKnittingRange"]}  - {this.pageDescription.KnittingRangePageNumber} -"; }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Phx.Components.UI
 
             tableView.Columns.Add(new TableViewColumn()
             {
-                Title = (string)this.Translation["Designation_HeaderTables"],
+                Title = this.Translation["Designation_HeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfDescription,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.Item.Description)
@@ -83,7 +83,7 @@ namespace Phx.Components.UI
                     {
                         var column = new TableViewColumn()
                         {
-                            Title = (string)this.Translation["SingleShapeTypePropertyControl_Label_FillElement"],
+                            Title = this.Translation["SingleShapeTypePropertyControl_Label_FillElement"].ToString(),
                             Width = this.pageDescription.GetAddionalColumnWidth(additionalColumn),
                             HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                             ContextBindingPath = Property.NameOf(() => dummy.KeName)
@@ -111,7 +111,7 @@ namespace Phx.Components.UI
                     {
                         var column = new TableViewColumn()
                         {
-                            Title = (string)this.Translation["SingleShapeTypePropertyControl_Label_CountPiecesToKnit"],
+                            Title = this.Translation["SingleShapeTypePropertyControl_Label_CountPiecesToKnit"].ToString(),
                             Width = this.pageDescription.GetAddionalColumnWidth(additionalColumn),
                             HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                             HeaderAlignment = System.Windows.HorizontalAlignment.Center,
@@ -127,7 +127,7 @@ namespace Phx.Components.UI
                         var column = new TableViewColumn()
                         {
                             Image = Phx.ImageLibrary.LoadDrawingBrush("StepRiserPerStroke16", false),
-                            Title = (string)this.Translation["Tables_PatternRangeTable_Column_HeightInStitches"],
+                            Title = this.Translation["Tables_PatternRangeTable_Column_HeightInStitches"].ToString(),
                             Width = this.pageDescription.GetAddionalColumnWidth(additionalColumn),
                             HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                             ContextBindingPath = Property.NameOf(() => dummy.HeightInStitches)
@@ -173,7 +173,7 @@ namespace Phx.Components.UI
                     {
                         var column = new TableViewColumn()
                         {
-                            Title = (string)this.Translation["Tables_KnittingRangeTable_Column_KnittingRangeEnd"],
+                            Title = this.Translation["Tables_KnittingRangeTable_Column_KnittingRangeEnd"].ToString(),
                             Width = this.pageDescription.GetAddionalColumnWidth(additionalColumn),
 
                             HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,

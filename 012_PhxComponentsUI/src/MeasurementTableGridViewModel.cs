@@ -27,7 +27,7 @@ namespace Phx.Components.UI
         [Bindable(true)]
         public string Caption
         {
-            get { return $"{Translation.TranslationManager.Translation["Printing_TableMeasurement"]}  - {this.pageDescription.MeasurementPageNumber} -"; }
+            get { return $"{Phx.Translation.TranslationManager.Translation["Printing_TableMeasurement"]}  - {this.pageDescription.MeasurementPageNumber} -"; }
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Phx.Components.UI
         /// </summary>
         public void Init(TableView.TableView tableView)
         {
-            PrintableMeasurementItem dummy = this.pageDescription.MeasurementEntriesOfPage[0];
+            Printing.PrintableMeasurementItem dummy = this.pageDescription.MeasurementEntriesOfPage[0];
 
             // The shared collection is taken from the first entry, on the assumption that every
             // entry on the page belongs to the same one.
@@ -53,7 +53,7 @@ namespace Phx.Components.UI
 
             tableView.Columns.Add(new TableViewColumn()
             {
-                Title = (string)this.Translation["Designation_HeaderTables"],
+                Title = this.Translation["Designation_HeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfDescription,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.Description)
@@ -102,12 +102,12 @@ namespace Phx.Components.UI
         {
             get
             {
-                if (this.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.CM)
+                if (this.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm)
                 {
-                    return Translation.TranslationManager.Translation["cmUnitItem"].ToString();
+                    return Phx.Translation.TranslationManager.Translation["cmUnitItem"].ToString();
                 }
 
-                return Translation.TranslationManager.Translation["InchUnitItem"].ToString();
+                return Phx.Translation.TranslationManager.Translation["InchUnitItem"].ToString();
             }
         }
     }

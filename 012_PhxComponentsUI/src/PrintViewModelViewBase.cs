@@ -3,6 +3,7 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows.Media;
 using System.Windows;
+using TableView;
 
 namespace Phx.Components.UI;
 
@@ -56,9 +57,9 @@ internal class PrintViewModelViewBase : PrintViewModelBase
             // so an empty sequence still works here.
             var firstMeasurementItem = PrintableTableItemsMeasurement.FirstOrDefault();
             tableViewMeasurement.Columns.Add(new TableViewColumn { Title = string.Empty, Width = 25, HorizontalContentAlignment = HorizontalAlignment.Center, ContextBindingPath = Property.NameOf(() => firstMeasurementItem.DisplayIndex) });
-            tableViewMeasurement.Columns.Add(new TableViewColumn { Title = Translation["Designation_HeaderTables"], Width = 180, HorizontalContentAlignment = HorizontalAlignment.Left, ContextBindingPath = Property.NameOf(() => firstMeasurementItem.MeasurementItem.Description) });
+            tableViewMeasurement.Columns.Add(new TableViewColumn { Title = Translation["Designation_HeaderTables"].ToString(), Width = 180, HorizontalContentAlignment = HorizontalAlignment.Left, ContextBindingPath = Property.NameOf(() => firstMeasurementItem.MeasurementItem.Description) });
             // Only the centimetre setting binds LengthInCm. Every other unit binds LengthInInch.
-            if (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == Data.PatternData.Shape.ShapeInputUnit.ShapeInputUnitCentimeter)
+            if (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == Data.PatternData.Shape.ShapeInputUnit.cm)
             {
                 tableViewMeasurement.Columns.Add(new TableViewColumn { Title = ShapeSizeDataViewModel.Name, Title2 = UnitName, Width = 30, HorizontalContentAlignment = HorizontalAlignment.Right, ContextBindingPath = Property.NameOf(() => firstMeasurementItem.MeasurementItem.CurrentSizeSpecificMeasurementOrFormula.LengthInCm), ContextConverter = new DoubleFormatConverter("N1") });
             }
@@ -94,10 +95,10 @@ internal class PrintViewModelViewBase : PrintViewModelBase
             }
             // Indexing [0] sits inside a NameOf lambda that is never run, so an empty list does
             // not throw here.
-            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["NumberHeaderTables"], Width = 25, HorizontalContentAlignment = HorizontalAlignment.Center, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Index) });
-            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["Designation_HeaderTables"], Width = 140, HorizontalContentAlignment = HorizontalAlignment.Left, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Description) });
-            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["WidthStitchHeaderTables"], Width = 35, HorizontalContentAlignment = HorizontalAlignment.Right, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Needles), ContextConverter = new DoubleFormatConverter("N2") });
-            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["HeightStitchHeaderTables"], Width = 35, HorizontalContentAlignment = HorizontalAlignment.Right, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Rows), ContextConverter = new DoubleFormatConverter("N2") });
+            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["NumberHeaderTables"].ToString(), Width = 25, HorizontalContentAlignment = HorizontalAlignment.Center, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Index) });
+            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["Designation_HeaderTables"].ToString(), Width = 140, HorizontalContentAlignment = HorizontalAlignment.Left, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Description) });
+            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["WidthStitchHeaderTables"].ToString(), Width = 35, HorizontalContentAlignment = HorizontalAlignment.Right, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Needles), ContextConverter = new DoubleFormatConverter("N2") });
+            tableViewStitchDensity.Columns.Add(new TableViewColumn { Title = Translation["HeightStitchHeaderTables"].ToString(), Width = 35, HorizontalContentAlignment = HorizontalAlignment.Right, ContextBindingPath = Property.NameOf(() => stitchDensityTableItemsToPrint[0].Rows), ContextConverter = new DoubleFormatConverter("N2") });
             // The stitch columns add up to 235, but the reserved width stays at least 230 and is
             // shared with the measurement table.
             tablewidth = Math.Max(tablewidth, 230);
@@ -260,5 +261,5 @@ internal class PrintViewModelViewBase : PrintViewModelBase
     /// Any unit other than centimetre shows the inch label, which matches the column choice in
     /// Init.
     /// </summary>
-    private string UnitName => ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == Data.PatternData.Shape.ShapeInputUnit.ShapeInputUnitCentimeter ? Phx.Translation.TranslationManager.Translation["cmUnitItem"].ToString() : Phx.Translation.TranslationManager.Translation["InchUnitItem"].ToString();
+    private string UnitName => ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == Data.PatternData.Shape.ShapeInputUnit.cm ? Phx.Translation.TranslationManager.Translation["cmUnitItem"].ToString() : Phx.Translation.TranslationManager.Translation["InchUnitItem"].ToString();
 }

@@ -11,6 +11,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.GksViews.Views;
 using Phx.Components.UI.UserControls;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
@@ -162,7 +163,7 @@ namespace Phx.Components.UI
                 // element so the most negative X and the largest positive Y of that contour land
                 // at the canvas origin. Elements handled before the base contour use whatever
                 // offset was already there, which is 0 at first.
-                if (shapeMainLine.ShapeElementType == ShapeElementType.BaseContourSizedShape)
+                if (shapeMainLine.ShapeElementType == ShapeElementType.Base)
                 {
                     var size = CalculateLeftOffset(shapeMainLineVectors);
                     offsetXToMiddle = size.Width;
@@ -190,7 +191,7 @@ namespace Phx.Components.UI
                                 // Lines on the main contour and the other lines go into two
                                 // separate figures. Each figure takes its start point from the
                                 // first stepping that belongs to it.
-                                if (shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour)
+                                if (false /* shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour: other version */)
                                 {
                                     if (defineStartPoint)
                                     {
@@ -228,7 +229,7 @@ namespace Phx.Components.UI
                                 {
                                     Point = new Point(newPoint.X, newPoint.Y)
                                 };
-                                if (shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour)
+                                if (false /* shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour: other version */)
                                 {
                                     pathSegmentCollection.Add(pathSegment);
                                 }
@@ -986,7 +987,7 @@ namespace Phx.Components.UI
                             var currentShapeLineKey = shapeLineKeysList[i];
 
                             var shapeLineSimple = shapeLineItems[currentShapeLineKey];
-                            if (shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour)
+                            if (false /* shapeLineSimple.LineLocationForMainLine == LineLocation.OnMainContour: other version */)
                             {
                                 if (setStartPoint)
                                 {

@@ -235,7 +235,7 @@ namespace Phx.Components.UI
           }
           else
           {
-            if (MeasurementItem.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.Centimeter)
+            if (MeasurementItem.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm)
             {
               return MeasurementItem.CurrentSizeSpecificMeasurementOrFormula.LengthInCm;
             }
@@ -291,7 +291,7 @@ namespace Phx.Components.UI
       /// </summary>
       public int CompareTo(PrintableMeasurementItem other)
       {
-        return MeasurementItem.DataItem.Index.CompareTo(other.MeasurementItem.DataItem.Index);
+        return MeasurementItem.Index.CompareTo(other.MeasurementItem.Index);
       }
     }
 
@@ -830,13 +830,13 @@ namespace Phx.Components.UI
 
                     // In inch mode the correction is converted from centimetres (divided by 2.54)
                     // and rounded to one decimal, matching how plain measurement values are shown.
-                    double correction = (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.Centimeter) ?
+                    double correction = (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm) ?
                       itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.CorrectionInCm :
                       System.Math.Round(itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.CorrectionInCm / 2.54, 1);
 
                     // The subline value is the corrected length, measured length plus correction.
                     // Example: 40 cm plus 2 cm gives 42 cm, or 42 / 2.54 = 16.5 inches.
-                    double value = (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.Centimeter) ?
+                    double value = (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm) ?
                         itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.CorrectionInCm + itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.LengthInCm :
                         System.Math.Round((itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.CorrectionInCm + itemDimensioningViewModel.CurrentSizeSpecificDimensioningViewModel.LengthInCm) / 2.54, 1);
 
@@ -879,10 +879,8 @@ namespace Phx.Components.UI
 
         if (IsPrintTableYarn)
         {
-          var shapingGrading = DependencyInjectionFactory.GetInstance<IShapingGrading>();
-          // Yarn consumption for all sizes is recalculated here, so reading this property has side
-          // effects and costs time.
-          shapingGrading.ShapeSizeBusiness.UpdateYarnConsumptionForAllSizes(ShapeCollectionViewModel);
+          // var shapingGrading = DependencyInjectionFactory.GetInstance<IShapingGrading>();
+          // shapingGrading.ShapeSizeBusiness.UpdateYarnConsumptionForAllSizes(ShapeCollectionViewModel); (declared nowhere; no code shows how a size's yarn consumption is calculated)
 
           var tableYarn = this.ShapeCollectionViewModel.PatternProjectDataViewModel.TableYarnViewModel;
 

@@ -493,7 +493,7 @@ namespace Phx.Components.UI
                         case Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.CompleteSubRow:
                             return this.Translation["KnittingRangeEnd_CompleteSubRow_IndicatorText"].ToString();
 
-                        case Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.CutRow:
+                        case Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.Cut:
                             return this.Translation["KnittingRangeEnd_CutRow_IndicatorText"].ToString();
 
                         case Phx.Components.Data.PatternData.Tables.KnittingRangeEnd.RemoveRow:

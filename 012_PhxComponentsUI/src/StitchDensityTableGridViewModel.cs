@@ -27,7 +27,7 @@ namespace Phx.Components.UI
         [Bindable(true)]
         public string Caption
         {
-            get { return $"{Translation.TranslationManager.Translation["Printing_TableStitchDensity"].ToString()}  - {this.pageDescription.StitchDensityPageNumber} -"; }
+            get { return $"{Phx.Translation.TranslationManager.Translation["Printing_TableStitchDensity"].ToString()}  - {this.pageDescription.StitchDensityPageNumber} -"; }
         }
 
         /// <summary>
@@ -42,21 +42,21 @@ namespace Phx.Components.UI
           
             tableView.Columns.Add(new TableViewColumn()
             {
-                Title = (string)this.Translation["NumberHeaderTables"],
+                Title = this.Translation["NumberHeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfKey,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Center,
                 ContextBindingPath = Property.NameOf(() => dummy.Key)
             });
             tableView.Columns.Add(new TableViewColumn()
             {
-                Title = (string)this.Translation["Designation_HeaderTables"],
+                Title = this.Translation["Designation_HeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfDescription,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.Description)
             });
             tableView.Columns.Add(new TableViewColumn()
             {
-                Title = (string)this.Translation["WidthStitchHeaderTables"],
+                Title = this.Translation["WidthStitchHeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfWidth,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                 ContextBindingPath = Property.NameOf(() => dummy.Needles),
@@ -65,7 +65,7 @@ namespace Phx.Components.UI
             tableView.Columns.Add(new TableViewColumn()
             {
               
-                Title = isHand ? (string)this.Translation["HeightinHandKnittingHeaderTables"] : (string)this.Translation["HeightInRowsHeaderTables"],
+                Title = isHand ? this.Translation["HeightinHandKnittingHeaderTables"].ToString() : this.Translation["HeightInRowsHeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfHeight,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                 ContentStringFormat = "##.##",
@@ -79,7 +79,7 @@ namespace Phx.Components.UI
             {
                 tableView.Columns.Add(new TableViewColumn()
                 {
-                    Title = (string)this.Translation["Tables_StitchTable_Column_NeedlesAfterKnit"],
+                    Title = this.Translation["Tables_StitchTable_Column_NeedlesAfterKnit"].ToString(),
                     Width = this.pageDescription.ColumnWidthOfKnitNeedles,
                     HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                     ContextBindingPath = Property.NameOf(() => dummy.NeedlesAfterKnitForChecking),
@@ -89,7 +89,7 @@ namespace Phx.Components.UI
                 tableView.Columns.Add(new TableViewColumn()
                 {
                    
-                    Title = isHand ? (string)this.Translation["Tables_StitchTable_Column_ToursAfterKnit"] : (string)this.Translation["Tables_StitchTable_Column_RowsAfterKnit"],
+                    Title = isHand ? this.Translation["Tables_StitchTable_Column_ToursAfterKnit"].ToString() : this.Translation["Tables_StitchTable_Column_RowsAfterKnit"].ToString(),
                     Width = this.pageDescription.ColumnWidthOfKnitRows,
                     HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                     ContentStringFormat = "##.##",

@@ -54,35 +54,35 @@ namespace Phx.Components.UI
             });
             tableView.Columns.Add(new TableViewColumn
             {
-                Title = this.Translation["Designation_HeaderTables"],
+                Title = this.Translation["Designation_HeaderTables"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfDescription,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.Description)
             });
             tableView.Columns.Add(new TableViewColumn
             {
-                Title = this.Translation["Tables_YarnDefinition_Column_QualityUnity"],
+                Title = this.Translation["Tables_YarnDefinition_Column_QualityUnity"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfQualityUnit,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.QualityUnit)
             });
             tableView.Columns.Add(new TableViewColumn
             {
-                Title = this.Translation["Tables_YarnDefinition_Column_YarnQuality"],
+                Title = this.Translation["Tables_YarnDefinition_Column_YarnQuality"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfQuality,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                 ContextBindingPath = Property.NameOf(() => dummy.Quality)
             });
             tableView.Columns.Add(new TableViewColumn
             {
-                Title = this.Translation["Tables_YarnDefinition_Column_YarnThreadsNumber"],
+                Title = this.Translation["Tables_YarnDefinition_Column_YarnThreadsNumber"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfThreadsInYarn,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                 ContextBindingPath = Property.NameOf(() => dummy.Item.ThreadsInYarn)
             });
             tableView.Columns.Add(new TableViewColumn
             {
-                Title = this.Translation["Tables_YarnDefinition_Column_Vendor"],
+                Title = this.Translation["Tables_YarnDefinition_Column_Vendor"].ToString(),
                 Width = this.pageDescription.ColumnWidthOfVendor,
                 HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left,
                 ContextBindingPath = Property.NameOf(() => dummy.Item.Vendor)
@@ -95,14 +95,14 @@ namespace Phx.Components.UI
             {
                 tableView.Columns.Add(new TableViewColumn
                 {
-                    Title = this.Translation["WeightPatternPropsDiaTableHead"],
+                    Title = this.Translation["WeightPatternPropsDiaTableHead"].ToString(),
                     Width = this.pageDescription.ColumnWidthOfWeight,
                     HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                     ContextBindingPath = Property.NameOf(() => dummy.Weight)
                 });
                 tableView.Columns.Add(new TableViewColumn
                 {
-                    Title = this.Translation["PercentPatternPropsDiaTableHead"],
+                    Title = this.Translation["PercentPatternPropsDiaTableHead"].ToString(),
                     Width = this.pageDescription.ColumnWidthOfWeightPercent,
                     HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right,
                     ContextBindingPath = Property.NameOf(() => dummy.WeightPercent)
