@@ -40,14 +40,16 @@ public class PrintPropertiesController : IPrintProperties, ICleanup, IDisposable
 
     public void InitViewModel(PrintMode mode, Window parent)
     {
-        // Other modes leave view as null, and the DataContext assignment below would then throw.
+        // Other modes (the print page panels' modes) leave view as null, and the DataContext
+        // assignment below would then throw.
         switch (mode)
         {
-            case PrintMode.Print:
+            case PrintMode.CustomerLayout: /* was Print */
                 view = new CustomerLayoutControl();
                 break;
 
-            case PrintMode.PrintMeasurement:
+            case PrintMode.DefaultLayout:
+            case PrintMode.PrintPreview: /* was PrintMeasurement */
                 view = new PrintPropertiesControl();
                 break;
         }

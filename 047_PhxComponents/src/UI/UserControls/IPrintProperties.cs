@@ -32,35 +32,23 @@ public enum PrintMode
     PrintPreview = 2,
 
     /// <summary>
-    /// The customer layout (the print properties controller builds the customer layout control for
-    /// it).
-    /// </summary>
-    Print = CustomerLayout,
-
-    /// <summary>
-    /// The print properties page of the measurement print (the print properties controller builds
-    /// the print properties control for it).
-    /// </summary>
-    PrintMeasurement = 3,
-
-    /// <summary>
     /// The header, content and footer panels of a measurement print page.
     /// </summary>
-    Page = 4,
+    Page = 3,
 
     /// <summary>
     /// The header and footer panels of a table print page.
     /// </summary>
-    PatternProperty = 5,
+    PatternProperty = 4,
 
     /// <summary>
     /// A layout in which a single shape's context menu offers its deletion.
     /// </summary>
-    Order = 6,
+    Order = 5,
 
     /// <summary>
     /// The measurement knit specification: items inserted into its panels can be scaled and hidden
     /// single shapes can be restored from its context menu.
     /// </summary>
-    MeasurementKnitSpecifications = 7
+    MeasurementKnitSpecifications = 6
 }
