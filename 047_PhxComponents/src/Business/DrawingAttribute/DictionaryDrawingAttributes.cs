@@ -24,6 +24,8 @@ namespace Phx.Components.Business.DrawingAttribute
         private readonly Dictionary<DrawingAttributeKind, object> activeDrawingAttributes
             = new Dictionary<DrawingAttributeKind, object>();
 
+        private const KwLayer NoLayer = (KwLayer)0xFE; // KwLayer.Unknown (other version: no "no layer" member)
+
         private readonly WeakEvent changedEvent = new WeakEvent();
 
         private readonly WeakEvent changedEventForTableGlobalStatus = new WeakEvent();
@@ -1185,7 +1187,7 @@ namespace Phx.Components.Business.DrawingAttribute
                         // When the drawing area shows a single layer, the size and rows come from
                         // a copy of the pattern element filtered to that layer.
                         var currentKwLayerProjection = globalStatus.CurrentActiveDrawingNdAreaViewModel.KwLayerMode;
-                        if (true /* currentKwLayerProjection != KwLayer.Unknown: other version */)
+                        if (currentKwLayerProjection != NoLayer)
                         {
                             IPatternElementData pe1 = null;
                             switch (currentKwLayerProjection)
@@ -1263,8 +1265,8 @@ namespace Phx.Components.Business.DrawingAttribute
                     // KwLayer-Informationen der Design-Zeilen:
                     kwLayers = designRows.Select(a => a.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer).ToList();
 
-                    KwLayer startKwLayer = default; // = KwLayer.Unknown (other version: KwLayer holds no "unknown" value)
-                    KwLayer endKwLayer = default; // = KwLayer.Unknown (other version: KwLayer holds no "unknown" value)
+                    var startKwLayer = NoLayer;
+                    var endKwLayer = NoLayer;
                     // The start layer comes from the first column of the first row and the end
                     // layer from that row's own layer. An unset value stays Unknown.
                     var kwLayer = designRows[0].State.Columns[0].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
