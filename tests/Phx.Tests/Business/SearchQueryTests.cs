@@ -42,6 +42,19 @@ namespace Phx.Tests.Business
             Assert.Equal(new[] { "1001" }, Bits(parser.SearchNd(query)));
         }
 
+        [Fact]
+        public void PreconditionQuery_NamesTheControlDataOfTheRowsById()
+        {
+            // The precondition messages name the rows to repair by id and the control data to set.
+            var rows = new uint[] { 10, 11, 12 }.Select(id => Row(id, (NeedleDataKind.Selection, new SelectionKind[2]))).ToArray();
+            var parser = Parser(rows);
+
+            var result = parser.SearchCd(Builder.SearchControlDataToSetByRowId(new uint[] { 12, 10 }, ControlDataKind.KnittingSystem));
+
+            Assert.Equal(new[] { 1, 0, 1 }, result.Select(r => r.Count(k => k == ControlDataKind.KnittingSystem)));
+            Assert.Equal(new[] { "00", "00", "00" }, Bits(parser.ResultNeedleArea));
+        }
+
         private static ISearchQueryParser Parser(params IRowData[] rows)
         {
             var parser = Create<ISearchQueryParser>("SearchQueryParser");
@@ -49,12 +62,14 @@ namespace Phx.Tests.Business
             return parser;
         }
 
-        private static IRowData Row(params (NeedleDataKind Kind, Array Values)[] data)
+        private static IRowData Row(params (NeedleDataKind Kind, Array Values)[] data) => Row(0, data);
+
+        private static IRowData Row(uint id, params (NeedleDataKind Kind, Array Values)[] data)
         {
             // A state that only knows its needle count (the interface names WPF types a proxy cannot load).
             var state = RuntimeHelpers.GetUninitializedObject(typeof(ISearchQueryParser).Assembly.GetType("Phx.Components.Data.PatternData.State.DesignFilterStateData")!);
             state.GetType().BaseType!.GetField("nrOfNeedles", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(state, data[0].Values.Length);
-            return Fake<IRowData>(("State", state), ("GetOrDefault", (Func<object[], object>)(a =>
+            return Fake<IRowData>(("RowId", id), ("State", state), ("GetOrDefault", (Func<object[], object>)(a =>
                 Fake<INeedleData>(("GetEnumerator", (Func<object[], object>)(_ => data.Single(d => d.Kind.Equals(a[0])).Values.GetEnumerator()))))));
         }
 
