@@ -181,7 +181,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             {
                 // A module without this region reads as transparent; the setter then changes
                 // nothing but still raises the notification.
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelectionMirrored)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionStandardRight)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                 // these edits are not undoable, unlike the browse command.
                 if (AllNeedleMirroredRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelectionMirrored) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionStandardRight) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -204,14 +204,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelection)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionStandardLeft)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (AllNeedleRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelection) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionStandardLeft) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -325,7 +325,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return Factory.GetFabricTypeViewModel().Items.ToList();
+                return ViewModel.Factory.GetFabricTypeViewModel().Items.ToList();
             }
         }
 
@@ -342,7 +342,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.T1x1RegionMirrored);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Right);
             }
         }
 
@@ -382,7 +382,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.T1x1Region);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Left);
             }
         }
 
@@ -390,7 +390,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelectionMirrored);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionStandardRight);
             }
         }
 
@@ -398,7 +398,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.AllNeedleOrSelection);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionStandardLeft);
             }
         }
 
@@ -481,7 +481,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return keMetaData?.FabricType == FabricType.KnitWeave;
+                return keMetaData?.FabricType == FabricType.Kw;
             }
         }
 
@@ -521,7 +521,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return keMetaData?.FabricType == FabricType.KnitWeave;
+                return keMetaData?.FabricType == FabricType.Kw;
             }
         }
 
@@ -642,7 +642,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return Module.ModuleSubType == ModuleSubTypes.TechnicMultiGauge;
+                return false /* other version: Module.ModuleSubType == ModuleSubTypes.TechnicMultiGauge (no such subtype here) */;
             }
             set
             {
@@ -660,9 +660,8 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                             module.ChangeIdentity(true);
                         }
                         UpdateDirtyFlags();
-                        // Turning multi gauge off sets NoTechnic, not the subtype held before, so
-                        // a previous technic subtype is lost.
-                        Module.ModuleSubType = value ? ModuleSubTypes.TechnicMultiGauge : ModuleSubTypes.NoTechnic;
+                        // (other version: ModuleSubTypes holds no TechnicMultiGauge/NoTechnic)
+                        // Module.ModuleSubType = value ? ModuleSubTypes.TechnicMultiGauge : ModuleSubTypes.NoTechnic;
 
                         IModuleRegionHost host = Module.PatternProject.ModuleCollection.GetModuleRegionHost(Module.Key.UnFlaggedKey);
                         if (host != null)
@@ -735,7 +734,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return ModuleType == ModuleTypes.DrawingModule && module.MetaData.FabricType == FabricType.Jacquard;
+                return ModuleType == ModuleTypes.DrawingModule && false /* other version: module.MetaData.FabricType == FabricType.Jacquard (no such fabric type here) */;
             }
         }
 
@@ -811,10 +810,8 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             get
             {
                 return ModuleType == ModuleTypes.DrawingModule ||
-                       ModuleType == ModuleTypes.JacquardKnittingPanel ||
-                       ModuleType == ModuleTypes.DesignPanel ||
-                       ModuleType == ModuleTypes.Motif ||
-                       ModuleType == ModuleTypes.TechnicPanel ||
+                       /* other version: ModuleType == ModuleTypes.JacquardKnittingPanel || ModuleType == ModuleTypes.DesignPanel ||
+                       ModuleType == ModuleTypes.Motif || ModuleType == ModuleTypes.TechnicPanel || (no such module types here) */
                        ModuleType == ModuleTypes.WideningFormModule;
             }
         }
@@ -823,7 +820,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                IModuleSubTypesViewModel items = Factory.GetModuleSubTypesViewModel();
+                IModuleSubTypesViewModel items = ViewModel.Factory.GetModuleSubTypesViewModel();
 
                 // Jacquard and design technic modules have fixed subtype lists; the others depend
                 // on knit weave widening or start, else the technic list.
@@ -873,7 +870,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.MetaData.FabricType == FabricType.KnitWeave;
+                return module.MetaData.FabricType == FabricType.Kw;
             }
         }
 
@@ -889,7 +886,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.ModuleType == ModuleTypes.WideningFormModule && module.MetaData.FabricType == FabricType.KnitWeave;
+                return module.ModuleType == ModuleTypes.WideningFormModule && module.MetaData.FabricType == FabricType.Kw;
             }
         }
 
@@ -897,7 +894,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.ModuleType == ModuleTypes.StartElement && module.MetaData.FabricType == FabricType.KnitWeave;
+                return module.ModuleType == ModuleTypes.StartElement && module.MetaData.FabricType == FabricType.Kw;
             }
         }
 
@@ -905,7 +902,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return Factory.GetModuleTypesViewModel().Items.Where(itm => itm.Value != ModuleTypes.NoType).ToList();
+                return ViewModel.Factory.GetModuleTypesViewModel().Items.Where(itm => true /* other version: itm.Value != ModuleTypes.NoType (no such module type here) */).ToList();
             }
         }
 
@@ -913,7 +910,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return Factory.GetModuleTypesViewModel().Items.FirstOrDefault(itm => itm.Value == this.ModuleType);
+                return ViewModel.Factory.GetModuleTypesViewModel().Items.FirstOrDefault(itm => itm.Value == this.ModuleType);
             }
         }
 
@@ -959,14 +956,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.T1x1Region)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Left)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (Region1x1TechnicColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.T1x1Region) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Left) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -980,14 +977,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.T1x1RegionMirrored)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Right)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (Region1x1TechnicMirroredColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.T1x1RegionMirrored) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.Region1x1L1Right) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -1110,7 +1107,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             }
             // Only a resize alters row and needle counts; other state changes leave these three
             // values as they were.
-            if (e.Argument.Kind == StateDataChangedMsgType.Resized)
+            if (e.Argument.Kind == StateDataChangedMessage.ChangeKind.SizeChanged)
             {
                 OnPropertyChanged(() => DesignRows);
                 OnPropertyChanged(() => TechnicRows);
@@ -1123,7 +1120,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             if (keMetaData == null) return;
 
             IColorSelectionDialog dialog = DependencyInjectionFactory.GetInstance<IColorSelectionDialog>();
-            dialog.SelectedColor = keMetaData.Color;
+            dialog.SelectedColor = keMetaData.Color.Color;
 
             dialog.DoModal(System.Windows.Application.Current.MainWindow);
             if (dialog.ExitState == DialogExitState.OK)
@@ -1373,41 +1370,40 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                 case ModuleMetaDataProperties.Description:
                     OnPropertyChanged(() => Description);
                     break;
-                case ModuleMetaDataProperties.RegionColors:
-                    OnPropertyChanged(() => AllNeedleRegionColor);
-                    OnPropertyChanged(() => AllNeedleMirroredRegionColor);
-                    OnPropertyChanged(() => Region1x1TechnicColor);
-                    OnPropertyChanged(() => Region1x1TechnicMirroredColor);
-                    OnPropertyChanged(() => KnittingElementColor);
-                    OnPropertyChanged(() => KwL0LeftRegionColor);
-                    OnPropertyChanged(() => KwL1LeftRegionColor);
-                    OnPropertyChanged(() => KwL0RightRegionColor);
-                    OnPropertyChanged(() => KwL1RightRegionColor);
-                    break;
-                case ModuleMetaDataProperties.IsAttribTransfer1X1:
+                // case ModuleMetaDataProperties.RegionColors: (other version: region colours are no metadata property here)
+                //     OnPropertyChanged(() => AllNeedleRegionColor);
+                //     OnPropertyChanged(() => AllNeedleMirroredRegionColor);
+                //     OnPropertyChanged(() => Region1x1TechnicColor);
+                //     OnPropertyChanged(() => Region1x1TechnicMirroredColor);
+                //     OnPropertyChanged(() => KnittingElementColor);
+                //     OnPropertyChanged(() => KwL0LeftRegionColor);
+                //     OnPropertyChanged(() => KwL1LeftRegionColor);
+                //     OnPropertyChanged(() => KwL0RightRegionColor);
+                //     OnPropertyChanged(() => KwL1RightRegionColor);
+                //     break;
+                case ModuleMetaDataProperties.IsAttribTransfer1x1:
                     OnPropertyChanged(() => IsAttributeTransfer1X1);
                     break;
                 case ModuleMetaDataProperties.IsAttribTransferSurrounding:
                     OnPropertyChanged(() => IsAttribTransferSurrounding);
                     break;
-                case ModuleMetaDataProperties.KwNoMoveOverLayers:
+                case ModuleMetaDataProperties.IsAttribKwNoMoveOverLayers:
                     OnPropertyChanged(() => IsAttribKwNoMoveOverLayers);
                     break;
-                case ModuleMetaDataProperties.KwTransferLayerSeparation:
+                case ModuleMetaDataProperties.IsAttribKwTransferLayerSeparation:
                     OnPropertyChanged(() => IsAttribKwTransferLayerSeparation);
                     break;
-                case ModuleMetaDataProperties.CombineCastOffAndTransfer:
+                case ModuleMetaDataProperties.IsAttribCombineCastOffAndTransfer:
                     OnPropertyChanged(() => IsAttribCombineCastOffAndTransfer);
                     break;
-                case ModuleMetaDataProperties.ConnectionPointsHandledTogether:
+                case ModuleMetaDataProperties.IsConnectionPointsHandledTogether:
                     OnPropertyChanged(() => IsConnectionPointsHandledTogether);
                     break;
-                // These metadata changes have no property in this dialog, so they are deliberately
-                // ignored.
-                case ModuleMetaDataProperties.DesignTechnicSelection:
-                case ModuleMetaDataProperties.DesignTechnicRenumberingType:
-                case ModuleMetaDataProperties.DesignTechnicRenumberingOffset:
-                    break;
+                // (other version: the design technic selection/renumbering metadata, ignored here)
+                // case ModuleMetaDataProperties.DesignTechnicSelection:
+                // case ModuleMetaDataProperties.DesignTechnicRenumberingType:
+                // case ModuleMetaDataProperties.DesignTechnicRenumberingOffset:
+                //     break;
             }
         }
 
@@ -1429,10 +1425,10 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                     OnPropertyChanged(() => ModuleSubType);
                     OnPropertyChanged(() => ShowRegionColors);
                     break;
-                case ModuleDataProperties.MetaData:
-                    OnPropertyChanged(() => IsMultiGaugeModule);
-                    OnPropertyChanged(() => ModuleSubType);
-                    break;
+                // case ModuleDataProperties.MetaData: (other version: the metadata is no module data property here)
+                //     OnPropertyChanged(() => IsMultiGaugeModule);
+                //     OnPropertyChanged(() => ModuleSubType);
+                //     break;
                 case ModuleDataProperties.IsCastOffDelayedForBindOffModules:
                     OnPropertyChanged(() => IsCastOffDelayedForBindOffModules);
                     break;
@@ -1486,7 +1482,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             {
                 // Images are scaled to 64 by 64 before storing; NotSupportedException from an
                 // unreadable format is reported to the user, and other exceptions propagate.
-                byte[] data = thumbnailDialog.FileName.LoadSizedImage(64, 64).ToByteArray();
+                byte[] data = BitmapSourceExtension.LoadSizedImage(thumbnailDialog.FileName, 64, 64).ToByteArray();
                 if (isFabricThumbnail)
                 {
                     // The user-defined flag is set before the data, so the reset command's
