@@ -225,7 +225,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 if (ParentViewModel.IsGks && ItemViewModel.IsSubLine)
                 {
                     var mainLine = ItemViewModel.GetMainLine();
-                    return mainLine != null && mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints;
+                    return mainLine != null && false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */;
                 }
 
                 return IsGrouped && IsFirstGroupItem;
@@ -252,14 +252,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                         var parentLine = ItemViewModel.GetMainLine();
                         if (parentLine != null)
                         {
-                            return parentLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints;
+                            return false /* other version: parentLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */;
                         }
 
                         return false;
                     }
 
-                    return ItemViewModel.ShapeCurveTypeForMainLine !=
-                           ShapeCurveType.ThreeGravityPoints;
+                    return true /* other version: ItemViewModel.ShapeCurveTypeForMainLine != ShapeCurveType.ThreeGravityPoints (no such curve type here) */;
                 }
                 return true;
             }
@@ -281,11 +280,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 if (ItemViewModel.IsCompletionLine)
                     return false;
                 var result = ItemViewModel.IsSubLine
-                             && ParentViewModel.SingleShapeDataViewModel.ShapeInputType ==
-                             ShapeInputType.HandKnittingSegmentation ||
+                             && false /* other version: ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.HandKnittingSegmentation (no such input type here) */ ||
                              !HasShowAbleSubItems &&
-                             ParentViewModel.SingleShapeDataViewModel.ShapeInputType ==
-                             ShapeInputType.HandKnittingSegmentation;
+                             false /* other version: ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.HandKnittingSegmentation (no such input type here) */;
                 return result;
             }
         }
@@ -317,7 +314,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             get
             {
                 return !HasShowAbleSubItems && !ItemViewModel.IsCompletionLine &&
-                       ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Line;
+                       false /* other version: ParentViewModel.SingleShapeDataViewModel.ShapeInputType == ShapeInputType.Line (no such input type here) */;
             }
         }
         #endregion
@@ -342,24 +339,22 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 if (ItemViewModel.IsSubLine)
                 {
                     var mainLine = ItemViewModel.GetMainLine();
-                    if (mainLine?.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual)
+                    if (false /* other version: mainLine?.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */)
                     {
                         return !ItemViewModel.IsInsertedByBindOffForSubLine && IsEnabled;
                     }
 
-                    result = !ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.HandKnittingSegmentation);
+                    result = true /* other version: !ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.HandKnittingSegmentation) (no such input type here) */;
                 }
                 else
                 {
                     if (!HasShowAbleSubItems)
                         result = ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Steps);
-                    else if (ItemViewModel.ShapeCurveTypeForMainLine ==
-                             ShapeCurveType.ThreeGravityPoints)
+                    else if (false /* other version: ItemViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */)
                         result = false;
 
                     if (ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Stitches)
-                        && ItemViewModel.ShapeCurveTypeForMainLine ==
-                        ShapeCurveType.MiadEqual)
+                        && false /* other version: ItemViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */)
                         result = true;
                 }
 
@@ -412,12 +407,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     return false;
 
                 var result = ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Stitches) ||
-                             ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Line);
+                             false /* other version: ParentViewModel.SingleShapeDataViewModel.ShapeInputType.Equals(ShapeInputType.Line) (no such input type here) */;
 
-                if (ItemViewModel.ShapeCurveTypeForMainLine ==
-                    ShapeCurveType.ThreeGravityPoints)
+                if (false /* other version: ItemViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */)
                     result = false;
-                if (ItemViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual)
+                if (false /* other version: ItemViewModel.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */)
                     result = false;
 
                 result = result && IsMainItem;
@@ -440,12 +434,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     var mainLine = ItemViewModel.GetMainLine();
                     if (mainLine != null)
                     {
-                        if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints)
+                        if (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */)
                         {
                             mirrored = true;
                         }
-                        if (mainLine.ShapeLineFunctionType != ShapeLineFunctionType.BindOffLeft &&
-                            ItemViewModel.ShapeLineFunctionType == ShapeLineFunctionType.BindOffLeft)
+                        if (true /* other version: mainLine.ShapeLineFunctionType != ShapeLineFunctionType.BindOffLeft */ &&
+                            false /* other version: ItemViewModel.ShapeLineFunctionType == ShapeLineFunctionType.BindOffLeft */)
                         {
                             mirrored = true;
                         }
@@ -496,9 +490,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 if (ItemViewModel.IsSubLine)
                 {
                     var mainLine = ItemViewModel.GetMainLine();
-                    return mainLine != null && (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual ||
-                                                mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints ||
-                                                mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.DfAdaptiveCurve);
+                    return mainLine != null && (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */ ||
+                                                false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */ ||
+                                                false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.DfAdaptiveCurve (no such curve type here) */);
                 }
                 return true;
             }
@@ -893,7 +887,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
                 {
                     ItemViewModel.NarrowingViewModel.Increase = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineNarrowing);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                 });
 
                 EventAggregator.Publish(
@@ -913,7 +907,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
                 {
                     ItemViewModel.FadeOutViewModel.Width = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOutWidth);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOut);
                 });
 
                 EventAggregator.Publish(
@@ -1027,7 +1021,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
                 {
                     ItemViewModel.FadeOutViewModel.JacquardWidth = value;
-                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOutWidth);
+                    StartBusinessCalculation(TableItemShapeLineViewModelProperties.FadeOut);
                 });
 
                 EventAggregator.Publish(
@@ -1088,9 +1082,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     case ShapeLineFunctionType.MultiStepWidening:
                         return ItemViewModel.MultiStepWideningViewModel.FillingKnittingActionIdentifierWithInheritanceViewModel;
 
-                    case ShapeLineFunctionType.BindOffLeft:
-                    case ShapeLineFunctionType.BindOffRight:
-                        return ItemViewModel.BindOffViewModel.FillingKnittingActionIdentifierWithInheritanceViewModel;
+                    // (other version: ShapeLineFunctionType holds no BindOffLeft/BindOffRight)
+                    // case ShapeLineFunctionType.BindOffLeft:
+                    // case ShapeLineFunctionType.BindOffRight:
+                    //     return ItemViewModel.BindOffViewModel.FillingKnittingActionIdentifierWithInheritanceViewModel;
 
                     default:
                         return null;
@@ -1115,9 +1110,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     case ShapeLineFunctionType.MultiStepWidening:
                         return ItemViewModel.MultiStepWideningViewModel.FillingUnionKeyOrId;
 
-                    case ShapeLineFunctionType.BindOffLeft:
-                    case ShapeLineFunctionType.BindOffRight:
-                        return ItemViewModel.BindOffViewModel.FillingUnionKeyOrId;
+                    // (other version: ShapeLineFunctionType holds no BindOffLeft/BindOffRight)
+                    // case ShapeLineFunctionType.BindOffLeft:
+                    // case ShapeLineFunctionType.BindOffRight:
+                    //     return ItemViewModel.BindOffViewModel.FillingUnionKeyOrId;
 
                     default:
                         return null;
@@ -1147,10 +1143,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                             ShapeKnittingElementChangeHelper.HandleShapeLineMultiStepWideningKnittingElementChange(ItemViewModel, value, ParentViewModel.IsGks);
                             break;
 
-                        case ShapeLineFunctionType.BindOffLeft:
-                        case ShapeLineFunctionType.BindOffRight:
-                            ShapeKnittingElementChangeHelper.HandleShapeLineBindOffKnittingElementChange(ItemViewModel, value, ParentViewModel.IsGks);
-                            break;
+                        // (other version: ShapeLineFunctionType holds no BindOffLeft/BindOffRight)
+                        // case ShapeLineFunctionType.BindOffLeft:
+                        // case ShapeLineFunctionType.BindOffRight:
+                        //     ShapeKnittingElementChangeHelper.HandleShapeLineBindOffKnittingElementChange(ItemViewModel, value, ParentViewModel.IsGks);
+                        //     break;
 
                         default:
                             return;
@@ -1256,15 +1253,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                         multiStepWideningHelper.SelectedKnittingElementChanged += OnFunctionKnittingElementChanged;
                         return multiStepWideningHelper;
 
-                    case ShapeLineFunctionType.BindOffLeft:
-                    case ShapeLineFunctionType.BindOffRight:
-                        var bindOffHelper = ParentViewModel.GetBindOffKnittingElementSelectorHelper();
+                    // (other version: ShapeLineFunctionType holds no BindOffLeft/BindOffRight)
+                    // case ShapeLineFunctionType.BindOffLeft:
+                    // case ShapeLineFunctionType.BindOffRight:
+                    //     var bindOffHelper = ParentViewModel.GetBindOffKnittingElementSelectorHelper();
 
-                        bindOffHelper.SetKeyOrId(ItemViewModel.BindOffViewModel.FillingUnionKeyOrId);
-                        bindOffHelper.DefaultKeyOrId = ItemViewModel.BindOffViewModel.DefaultFillingUnionKeyOrId;
+                    //     bindOffHelper.SetKeyOrId(ItemViewModel.BindOffViewModel.FillingUnionKeyOrId);
+                    //     bindOffHelper.DefaultKeyOrId = ItemViewModel.BindOffViewModel.DefaultFillingUnionKeyOrId;
 
-                        bindOffHelper.SelectedKnittingElementChanged += OnFunctionKnittingElementChanged;
-                        return bindOffHelper;
+                    //     bindOffHelper.SelectedKnittingElementChanged += OnFunctionKnittingElementChanged;
+                    //     return bindOffHelper;
 
                     default:
                         return null;
@@ -1297,7 +1295,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                             TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
                             {
                                 ItemViewModel.NarrowingViewModel.Width = value;
-                                StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineNarrowing);
+                                StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                             });
                             break;
 
@@ -1305,7 +1303,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                             TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
                             {
                                 ItemViewModel.WideningViewModel.Width = value;
-                                StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineWidening);
+                                StartBusinessCalculation(TableItemShapeLineViewModelProperties.Widening);
                             });
                             break;
                     }
@@ -1605,12 +1603,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     if (ShapeLineType == ShapeLineFunctionType.MultiStepNarrowing)
                     {
                         ItemViewModel.MultiStepNarrowingViewModel.ShapeNarrowingLook = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineMultiStepNarrowing);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.MultiStepNarrowing);
                     }
                     else
                     {
                         ItemViewModel.NarrowingViewModel.ShapeNarrowingLook = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineNarrowing);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.Narrowing);
                     }
                 });
 
@@ -1712,7 +1710,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     () =>
                     {
                         ItemViewModel.WideningViewModel.Increase = value;
-                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.ShapeLineWidening);
+                        StartBusinessCalculation(TableItemShapeLineViewModelProperties.Widening);
                     });
 
                 EventAggregator.Publish(
@@ -1788,8 +1786,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case BindOffRefProperties.FillingElement:
-                    if (ShapeLineType != ShapeLineFunctionType.BindOffLeft)
+                case BindOffRefProperties.FillingUnionKeyOrId:
+                    if (true /* other version: ShapeLineType != ShapeLineFunctionType.BindOffLeft (no such line function type here) */)
                         return;
 
                     OnPropertyChanged(() => FunctionKeAssignment);
@@ -1845,15 +1843,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     OnPropertyChanged(() => IsEnabledSteppingFactorForInputTypeSteps);
                     break;
 
-                case TableItemShapeLineViewModelProperties.IsEnabled:
-                    OnPropertyChanged(() => IsEnabled);
-                    OnPropertyChanged(() => IsEnabledStepping);
-                    OnPropertyChanged(() => IsEnabledHandKnittingFactor);
-                    OnPropertyChanged(() => IsEnabledHandKnitting);
-                    OnPropertyChanged(() => IsEnabledHandKnittingFactor);
-                    OnPropertyChanged(() => IsEnabledSteppingFactor);
-                    OnPropertyChanged(() => IsEnabledSteppingFactorForInputTypeSteps);
-                    break;
+                // case TableItemShapeLineViewModelProperties.IsEnabled: (other version: the line raises no IsEnabled here)
+                //     OnPropertyChanged(() => IsEnabled);
+                //     OnPropertyChanged(() => IsEnabledStepping);
+                //     OnPropertyChanged(() => IsEnabledHandKnittingFactor);
+                //     OnPropertyChanged(() => IsEnabledHandKnitting);
+                //     OnPropertyChanged(() => IsEnabledHandKnittingFactor);
+                //     OnPropertyChanged(() => IsEnabledSteppingFactor);
+                //     OnPropertyChanged(() => IsEnabledSteppingFactorForInputTypeSteps);
+                //     break;
 
                 case TableItemShapeLineViewModelProperties.IsDynamicLineFunction:
                 case TableItemShapeLineViewModelProperties.ShapeLineFunctionType:
@@ -1870,18 +1868,18 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     OnPropertyChanged(() => NarrowingLook);
                     break;
 
-                case TableItemShapeLineViewModelProperties.ShapeLineFunctionTypeFilling:
-                case TableItemShapeLineViewModelProperties.ShapeLineNarrowing:
-                case TableItemShapeLineViewModelProperties.ShapeLineWidening:
-                case TableItemShapeLineViewModelProperties.ShapeLineMultiStepNarrowing:
-                case TableItemShapeLineViewModelProperties.ShapeLineMultiStepWidening:
+                // case TableItemShapeLineViewModelProperties.ShapeLineFunctionTypeFilling: (other version)
+                case TableItemShapeLineViewModelProperties.Narrowing:
+                case TableItemShapeLineViewModelProperties.Widening:
+                case TableItemShapeLineViewModelProperties.MultiStepNarrowing:
+                case TableItemShapeLineViewModelProperties.MultiStepWidening:
                     OnPropertyChanged(() => FunctionKeAssignment);
                     break;
 
-                case TableItemShapeLineViewModelProperties.FunctionColor:
-                    OnPropertyChanged(() => Color);
-                    OnPropertyChanged(() => ItemColor);
-                    break;
+                // case TableItemShapeLineViewModelProperties.FunctionColor: (other version: the line raises no FunctionColor here)
+                //     OnPropertyChanged(() => Color);
+                //     OnPropertyChanged(() => ItemColor);
+                //     break;
 
                 case TableItemShapeLineViewModelProperties.GroupFactor:
                     OnPropertyChanged(() => GroupFactor);
@@ -1979,7 +1977,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case MultiStepNarrowingRefProperties.FillingElement:
+                case MultiStepNarrowingRefProperties.FillingUnionKeyOrId:
                     if (ShapeLineType != ShapeLineFunctionType.MultiStepNarrowing)
                         return;
                     OnPropertyChanged(() => FunctionKeAssignment);
@@ -1997,7 +1995,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case MultiStepWideningRefProperties.FillingElement:
+                case MultiStepWideningRefProperties.FillingUnionKeyOrId:
                     if (ShapeLineType != ShapeLineFunctionType.MultiStepWidening)
                         return;
                     OnPropertyChanged(() => FunctionKeAssignment);
@@ -2009,7 +2007,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case NarrowingRefProperties.FillingElement:
+                case NarrowingRefProperties.FillingUnionKeyOrId:
                     if (ShapeLineType != ShapeLineFunctionType.Narrowing)
                         return;
                     OnPropertyChanged(() => FunctionKeAssignment);
@@ -2044,7 +2042,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case WideningRefProperties.FillingElement:
+                case WideningRefProperties.FillingUnionKeyOrId:
                     if (ShapeLineType != ShapeLineFunctionType.Widening)
                         return;
                     OnPropertyChanged(() => FunctionKeAssignment);
@@ -2065,19 +2063,19 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case StitchLengthBorderProperties.KeyFront:
+                case StitchLengthBorderProperties.StitchLengthBorderKeyFront:
                     OnPropertyChanged(() => StitchLengthBorderKeyFront);
                     break;
 
-                case StitchLengthBorderProperties.KeyRear:
+                case StitchLengthBorderProperties.StitchLengthBorderKeyRear:
                     OnPropertyChanged(() => StitchLengthBorderKeyRear);
                     break;
 
-                case StitchLengthBorderProperties.WidthFront:
+                case StitchLengthBorderProperties.StitchLengthBorderWidthFront:
                     OnPropertyChanged(() => StitchLengthBorderWidthFront);
                     break;
 
-                case StitchLengthBorderProperties.WidthRear:
+                case StitchLengthBorderProperties.StitchLengthBorderWidthRear:
                     OnPropertyChanged(() => StitchLengthBorderWidthRear);
                     break;
             }
@@ -2176,10 +2174,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             switch (e.Argument)
             {
-                case CurveParameterRefProperties.CurveTypesHandknittingSuppressFirstY:
-                    OnPropertyChanged(() => IsEnabledStepping);
-                    OnPropertyChanged(() => IsEnabledHandKnittingFactor);
-                    break;
+                // case CurveParameterRefProperties.CurveTypesHandknittingSuppressFirstY: (other version: no such curve parameter here)
+                //     OnPropertyChanged(() => IsEnabledStepping);
+                //     OnPropertyChanged(() => IsEnabledHandKnittingFactor);
+                //     break;
             }
         }
 
@@ -2211,12 +2209,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     var mainLine = ItemViewModel.GetMainLine();
                     if (mainLine != null)
                     {
-                        if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual)
+                        if (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */)
                         {
                             return !ItemViewModel.IsInsertedByBindOffForSubLine && IsEnabled;
                         }
 
-                        if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints)
+                        if (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */)
                         {
                             return IsEnabled;
                         }
@@ -2236,11 +2234,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 if (mainLine != null)
                 {
 
-                    if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints)
+                    if (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.ThreeGravityPoints (no such curve type here) */)
                     {
                         return ItemViewModel.IsSubLine  && IsEnabled ;
                     }
-                    if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual)
+                    if (false /* other version: mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.MiadEqual (no such curve type here) */)
                     {
                         return ItemViewModel.IsSteppingFactorFixedForSubLine && IsEnabled;
                     }
@@ -2370,21 +2368,21 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     hasAttributesForMirroringChanged = true;
                     break;
 
-                case TableItemShapeLineViewModelProperties.ShapeLineFunctionTypeFilling:
+                // case TableItemShapeLineViewModelProperties.ShapeLineFunctionTypeFilling: (other version)
                 case TableItemShapeLineViewModelProperties.GroupFactorId:
-                case TableItemShapeLineViewModelProperties.IsHandKnittingForSubLine:
+                // case TableItemShapeLineViewModelProperties.IsHandKnittingForSubLine: (other version)
                 case TableItemShapeLineViewModelProperties.IsHandKnittingSuppressFirstYForSubLine:
                 case TableItemShapeLineViewModelProperties.ShapeLineFunctionType:
                 case TableItemShapeLineViewModelProperties.StitchLengthBorderWidthFront:
                 case TableItemShapeLineViewModelProperties.StitchLengthBorderWidthRear:
                 case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyFront:
                 case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyRear:
-                case TableItemShapeLineViewModelProperties.FadeOutWidth:
-                case TableItemShapeLineViewModelProperties.ShapeLineNarrowing:
-                case TableItemShapeLineViewModelProperties.ShapeLineWidening:
-                case TableItemShapeLineViewModelProperties.ShapeLineMultiStepNarrowing:
-                case TableItemShapeLineViewModelProperties.ShapeLineMultiStepWidening:
-                case TableItemShapeLineViewModelProperties.ShapeNarrowingLookForZeroStageColumnStitchRepeats:
+                case TableItemShapeLineViewModelProperties.FadeOut:
+                case TableItemShapeLineViewModelProperties.Narrowing:
+                case TableItemShapeLineViewModelProperties.Widening:
+                case TableItemShapeLineViewModelProperties.MultiStepNarrowing:
+                case TableItemShapeLineViewModelProperties.MultiStepWidening:
+                // case TableItemShapeLineViewModelProperties.ShapeNarrowingLookForZeroStageColumnStitchRepeats: (other version)
 
                     hasAttributesForMirroringChanged = true;
                     break;

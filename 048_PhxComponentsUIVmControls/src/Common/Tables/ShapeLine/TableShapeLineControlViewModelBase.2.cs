@@ -122,7 +122,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         // HeaderIconResource replaces the text header for this column.
         return new(ShapeLineColumns.LineHandKnittingXInStitches)
         {
-            ShapeInputType = ShapeInputType.HandKnittingInStitches,
+            // ShapeInputType = ShapeInputType.HandKnittingInStitches, (other version: ShapeInputType holds no HandKnittingInStitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineHandKnittingXInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateX_MaxValue,
@@ -157,7 +157,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         // decimal place to display.
         return new(ShapeLineColumns.LineHandKnittingYInCourses)
         {
-            ShapeInputType = ShapeInputType.HandKnittingInStitches,
+            // ShapeInputType = ShapeInputType.HandKnittingInStitches, (other version: ShapeInputType holds no HandKnittingInStitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineHandKnittingYInCourses),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateY_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateY_MaxValue,
@@ -213,7 +213,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         // keys.
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInCm)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
+            // ShapeInputType = ShapeInputType.LineSizeXyInMeasurement, (other version: ShapeInputType holds no LineSizeXyInMeasurement; the column keeps no input type)
             ShapeInputUnit = ShapeInputUnit.cm,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInCm),
             DecimalPlaces = 1,
@@ -247,7 +247,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInInch)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
+            // ShapeInputType = ShapeInputType.LineSizeXyInMeasurement, (other version: ShapeInputType holds no LineSizeXyInMeasurement; the column keeps no input type)
             ShapeInputUnit = ShapeInputUnit.inch,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInInch),
             DecimalPlaces = 2,
@@ -280,7 +280,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInStitchesForInputTypeStitches)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInInstitches,
+            // ShapeInputType = ShapeInputType.LineSizeXyInInstitches, (other version: ShapeInputType holds no LineSizeXyInInstitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateX_MaxValue,
@@ -316,7 +316,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         // This column reuses the stitch-input ShapeInputType even though its id differs.
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInStitches)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInInstitches,
+            // ShapeInputType = ShapeInputType.LineSizeXyInInstitches, (other version: ShapeInputType holds no LineSizeXyInInstitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateX_MaxValue,
@@ -349,7 +349,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeYInCm)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
+            // ShapeInputType = ShapeInputType.LineSizeXyInMeasurement, (other version: ShapeInputType holds no LineSizeXyInMeasurement; the column keeps no input type)
             ShapeInputUnit = ShapeInputUnit.cm,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeYInCm),
             DecimalPlaces = 1,
@@ -382,7 +382,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeYInInch)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
+            // ShapeInputType = ShapeInputType.LineSizeXyInMeasurement, (other version: ShapeInputType holds no LineSizeXyInMeasurement; the column keeps no input type)
             ShapeInputUnit = ShapeInputUnit.inch,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeYInInch),
             DecimalPlaces = 2,
@@ -415,7 +415,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeYInStitchesForInputTypeStitches)
         {
-            ShapeInputType = ShapeInputType.LineSizeXyInInstitches,
+            // ShapeInputType = ShapeInputType.LineSizeXyInInstitches, (other version: ShapeInputType holds no LineSizeXyInInstitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeYInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateY_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateY_MaxValue,
@@ -535,7 +535,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         // This column uses LineSteppingSizeInInstitches, which ties it to the stepping input mode.
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSteppingXInStitchesForInputTypeSteps)
         {
-            ShapeInputType = ShapeInputType.LineSteppingSizeInInstitches,
+            // ShapeInputType = ShapeInputType.LineSteppingSizeInInstitches, (other version: ShapeInputType holds no LineSteppingSizeInInstitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSteppingXInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateX_MaxValue,
@@ -600,7 +600,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
     {
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSteppingYInStitchesForInputTypeSteps)
         {
-            ShapeInputType = ShapeInputType.LineSteppingSizeInInstitches,
+            // ShapeInputType = ShapeInputType.LineSteppingSizeInInstitches, (other version: ShapeInputType holds no LineSteppingSizeInInstitches; the column keeps no input type)
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSteppingYInStitches),
             MinValue = ValueRanges.Table_ShapeLine_CoordinateY_MinValue,
             MaxValue = ValueRanges.Table_ShapeLine_CoordinateY_MaxValue,

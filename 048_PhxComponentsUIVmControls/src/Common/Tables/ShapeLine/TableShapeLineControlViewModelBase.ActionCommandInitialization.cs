@@ -352,7 +352,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 // In Gks mode, grouping needs the main line's curve type to be GksCurve. A missing
                 // data source also disables the command, because the null comparison is not equal
                 // to GksCurve.
-                if (GksModeMainShapeLineDataSource?.ShapeCurveTypeForMainLine != ShapeCurveType.GksCurve)
+                if (true /* other version: GksModeMainShapeLineDataSource?.ShapeCurveTypeForMainLine != ShapeCurveType.GksCurve (no such curve type here) */)
                     return false;
 
                 // In Gks mode, at least two selected lines are needed, and none of them may be the
@@ -394,7 +394,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
             // Combining is never offered for shapes entered with the drawing pattern-making
             // method.
-            if (SingleShapeDataViewModel.ShapeInputType == ShapeInputType.DrawingPatternMakingMethod)
+            if (false /* other version: SingleShapeDataViewModel.ShapeInputType == ShapeInputType.DrawingPatternMakingMethod (no such input type here) */)
                 return false;
             if (IsGks)
             {

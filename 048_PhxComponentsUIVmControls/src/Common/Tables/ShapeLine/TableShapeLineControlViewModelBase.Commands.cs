@@ -37,7 +37,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				{
 				// In this mode, inserting is only possible for main lines whose curve type is an
 				// ovoid or polygon with sub lines, and always inserts a sub line.
-				return this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine == ShapeCurveType.OvoidSub || this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine == ShapeCurveType.PolygonSub ? this.IsOnlyOneLineSelected : false;
+				return false /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine == ShapeCurveType.OvoidSub (no such curve type here) */ || false /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine == ShapeCurveType.PolygonSub (no such curve type here) */ ? this.IsOnlyOneLineSelected : false;
 				}
 
 			return this.IsOnlyOneLineSelected;
@@ -78,7 +78,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				return this.OnlyOneLineSelected != null;
 				}
 
-			if (this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.OvoidSub && this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub)
+			if (true /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.OvoidSub (no such curve type here) */ && true /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub (no such curve type here) */)
 				{
 				return false;
 				}
@@ -208,7 +208,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				return listOfSelectedItems.OfType<TableItemShapeLineWrapperViewModel>().Any();
 				}
 
-			if (this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.OvoidSub && this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub)
+			if (true /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.OvoidSub (no such curve type here) */ && true /* other version: this.GksModeMainShapeLineDataSource.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub (no such curve type here) */)
 				{
 				return false;
 				}
@@ -266,7 +266,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
 					if (anchorLineItem != null)
 						{
-						bool isAnchorOnLeftSide = (anchorLineItem.ItemViewModel.LineLocationForMainLine == LineLocation.Left);
+						bool isAnchorOnLeftSide = (anchorLineItem.ItemViewModel.LineLocationForMainLine == LineLocation.LeftHalf);
 						warningMessage.AppendLine(this.Translation["ShapeLineTable_MsgBox_ShapelineWithAnchor"].ToString());
 						warningMessage.AppendFormat("{0} {1}, {2}\n", this.Translation["ShapeLineTable_MsgBox_ShapelineWithAnchorRow"], anchorLineItem.RunningRowHeader, isAnchorOnLeftSide ? this.Translation["ShapeLineTable_MsgBox_TextPartLeft"] : this.Translation["ShapeLineTable_MsgBox_TextPartRight"]);
 						warningMessage.AppendLine(this.Translation["ShapeLineTable_MsgBox_ShapelineWithAnchorRemove"].ToString());
@@ -277,7 +277,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 					warningMessage.AppendLine(this.Translation["ShapeLineTable_MsgBox_ShapelinesWithAnchor"].ToString());
 					foreach (var tableItemShapeLineWrapperViewModel in linesWithAnchor.Select(item => this.ShapeLineItems.FirstOrDefault(itm => itm.ItemViewModel.Key.Equals(item.Key))).Where(vmItem => vmItem != null))
 						{
-						bool isAnchorOnLeftSide = (tableItemShapeLineWrapperViewModel.ItemViewModel.LineLocationForMainLine == LineLocation.Left);
+						bool isAnchorOnLeftSide = (tableItemShapeLineWrapperViewModel.ItemViewModel.LineLocationForMainLine == LineLocation.LeftHalf);
 						warningMessage.AppendFormat("{0} {1}, {2}\n", this.Translation["ShapeLineTable_MsgBox_ShapelineWithAnchorRow"], tableItemShapeLineWrapperViewModel.RunningRowHeader, isAnchorOnLeftSide ? this.Translation["ShapeLineTable_MsgBox_TextPartLeft"] : this.Translation["ShapeLineTable_MsgBox_TextPartRight"]);
 						}
 					warningMessage.AppendLine(this.Translation["ShapeLineTable_MsgBox_ShapelinesWithAnchorRemove"].ToString());
@@ -380,7 +380,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 			{
 			// An empty selection can still pass this check when the main-line curve type is a
 			// polygon with sub lines. Later checks then decide.
-			if (!list.OfType<TableItemShapeLineWrapperViewModel>().Any() && this.GksModeMainShapeLineDataSource?.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub)
+			if (!list.OfType<TableItemShapeLineWrapperViewModel>().Any() && true /* other version: this.GksModeMainShapeLineDataSource?.ShapeCurveTypeForMainLine != ShapeCurveType.PolygonSub (no such curve type here) */)
 				{
 				return false;
 				}
@@ -482,7 +482,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				// The global knitting algorithm is not opened as an element. Only specific
 				// knitting actions are.
 				return knittingActionIdentifier.KnittingActionViewModel != null &&
-					knittingActionIdentifier.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm;
+					true /* other version: knittingActionIdentifier.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm (no such knitting action kind here) */;
 				}
 
 			if (contentControl.Content is IKnittingActionIdentifierWithInheritanceViewModel knittingActionIdentifierWithInheritance)
@@ -490,13 +490,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				// With inheritance, either the default action or the explicitly set action
 				// qualifies as long as it is not the global algorithm.
 				if (knittingActionIdentifierWithInheritance.DefaultKnittingActionViewModel != null &&
-					knittingActionIdentifierWithInheritance.DefaultKnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm)
+					true /* other version: knittingActionIdentifierWithInheritance.DefaultKnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm (no such knitting action kind here) */)
 					{
 					return true;
 					}
 
 				if (knittingActionIdentifierWithInheritance.KnittingActionViewModel != null &&
-					knittingActionIdentifierWithInheritance.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm)
+					true /* other version: knittingActionIdentifierWithInheritance.KnittingActionViewModel.KnittingActionKind != KnittingActionKind.GlobalKnittingAlgorithm (no such knitting action kind here) */)
 					{
 					return true;
 					}

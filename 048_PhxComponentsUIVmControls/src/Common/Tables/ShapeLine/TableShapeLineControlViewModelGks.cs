@@ -10,7 +10,6 @@ using System.Windows.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Extensions;
-using ShapeLine = Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.ShapeLine;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine;
 
@@ -89,14 +88,14 @@ public sealed class TableShapeLineControlViewModelGks : TableShapeLineControlVie
         // DoNotSetSpecificValue.
         if (gradingProperties.IsHandKnittingMethod)
         {
-            lineNumberVisibleColumns.Where(itm => itm.ShapeInputType == ShapeInputType.DoNotSetSpecificValue).ForEach(itm => itm.ColumnProperties.IsVisible = true);
-            lineNumberVisibleColumns.Where(itm => itm.ShapeInputType == ShapeInputType.TimesRepeat).ForEach(itm => itm.ColumnProperties.IsVisible = true);
+            lineNumberVisibleColumns.Where(itm => false /* other version: itm.ShapeInputType == ShapeInputType.DoNotSetSpecificValue (no such input type here) */).ForEach(itm => itm.ColumnProperties.IsVisible = true);
+            lineNumberVisibleColumns.Where(itm => false /* other version: itm.ShapeInputType == ShapeInputType.TimesRepeat (no such input type here) */).ForEach(itm => itm.ColumnProperties.IsVisible = true);
             factorVisibleColumns.Where(itm => itm.IsHandKnittingFactor).ForEach(itm => itm.ColumnProperties.IsVisible = true);
         }
         else
         {
-            lineNumberVisibleColumns.Where(itm => itm.ShapeInputType == ShapeInputType.DoNotSetSpecificValue).ForEach(itm => itm.ColumnProperties.IsVisible = true);
-            lineNumberVisibleColumns.Where(itm => itm.ShapeInputType == ShapeInputType.Automatic).ForEach(itm => itm.ColumnProperties.IsVisible = true);
+            lineNumberVisibleColumns.Where(itm => false /* other version: itm.ShapeInputType == ShapeInputType.DoNotSetSpecificValue (no such input type here) */).ForEach(itm => itm.ColumnProperties.IsVisible = true);
+            lineNumberVisibleColumns.Where(itm => false /* other version: itm.ShapeInputType == ShapeInputType.Automatic (no such input type here) */).ForEach(itm => itm.ColumnProperties.IsVisible = true);
             factorVisibleColumns.Where(itm => !itm.IsHandKnittingFactor).ForEach(itm => itm.ColumnProperties.IsVisible = true);
         }
 

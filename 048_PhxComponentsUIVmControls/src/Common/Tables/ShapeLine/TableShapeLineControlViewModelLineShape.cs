@@ -433,12 +433,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                         // the grid that has focus decides through its Tag.
                         if (IsLeftExpanderExpanded && !IsRightExpanderExpanded)
                         {
-                            lineLocation = LineLocation.LeftSide;
+                            lineLocation = LineLocation.LeftHalf;
                         }
 
                         if (!IsLeftExpanderExpanded && IsRightExpanderExpanded)
                         {
-                            lineLocation = LineLocation.RightSide;
+                            lineLocation = LineLocation.RightHalf;
                         }
 
                         if (!lineLocation.HasValue)
@@ -477,7 +477,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                         // handler.
                         if (!lineLocation.HasValue && IsGeometryMirrored)
                         {
-                            lineLocation = LineLocation.LeftSide;
+                            lineLocation = LineLocation.LeftHalf;
                         }
 
                         if (lineLocation.HasValue)
@@ -628,9 +628,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
             switch (SingleShapeDataViewModel.ShapeInputType)
             {
-                case ShapeInputType.Factor:
-                    inputTypeIsFactor = true;
-                    break;
+                // case ShapeInputType.Factor: (other version: no such input type here)
+                //     inputTypeIsFactor = true;
+                //     break;
 
                 case ShapeInputType.Steps:
                     inputTypeIsSteps = true;
@@ -815,7 +815,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 // and in both completion views.
                 return itm.IsVisible
                        && !itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftHalf;
             }
 
             return itm.IsVisible;
@@ -833,7 +833,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 // Unlike the display filter this one ignores IsVisible, so collapsed or hidden
                 // lines still take a row number.
                 return !itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftHalf;
             }
 
             return itm.IsVisible;
@@ -850,7 +850,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             {
                 return itm.IsVisible
                        && itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.LeftHalf;
             }
 
             return itm.IsVisible;
@@ -862,7 +862,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             // InsertMainShapeLine leaves it set.
             IsAutoAddMode = true;
             IsAutoModeLeftSide = true;
-            InsertMainShapeLine(true, LineLocation.LeftSide);
+            InsertMainShapeLine(true, LineLocation.LeftHalf);
             IsAutoAddMode = false;
         }
 
@@ -870,7 +870,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
         {
             IsAutoAddMode = true;
             IsAutoModeLeftSide = false;
-            InsertMainShapeLine(true, LineLocation.RightSide);
+            InsertMainShapeLine(true, LineLocation.RightHalf);
             IsAutoAddMode = false;
         }
 
@@ -901,7 +901,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             {
                 return itm.IsVisible
                        && !itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightHalf;
             }
 
             return itm.IsVisible;
@@ -917,7 +917,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             if (itm.ItemViewModel != null)
             {
                 return !itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightHalf;
             }
 
             return itm.IsVisible;
@@ -934,7 +934,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             {
                 return itm.IsVisible
                        && itm.ItemViewModel.IsCompletionLine
-                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightSide;
+                       && itm.ItemViewModel.LineLocationForMainLine == LineLocation.RightHalf;
             }
 
             return itm.IsVisible;
