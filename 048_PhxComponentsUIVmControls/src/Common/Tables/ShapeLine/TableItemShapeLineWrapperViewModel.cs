@@ -2196,7 +2196,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
         #region Preview
 
-        public Brush ShapeCurvePreview => ((ViewModel.Factory.GetShapeCurveTypeViewModel()).Items.First(a=>a.Value == ItemViewModel.ShapeCurveTypeForMainLine)).IndicatorIconResource.LoadDrawingBrush();
+        public Brush ShapeCurvePreview => Phx.ImageLibrary.LoadDrawingBrush(((ViewModel.Factory.GetShapeCurveTypeViewModel()).Items.First(a=>a.Value == ItemViewModel.ShapeCurveTypeForMainLine)).IndicatorIconResource);
 
         #endregion Preview
 

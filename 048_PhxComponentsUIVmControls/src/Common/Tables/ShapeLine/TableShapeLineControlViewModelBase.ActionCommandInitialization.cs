@@ -270,7 +270,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 service.ShapeLineBusiness.DecomposeGroups(viewModels);
                 // The recalculation starts from the first table line, so ShapeLineItems must not
                 // be empty here.
-                ShapeLineItems.First().StartBusinessCalculation(TableItemShapeLineViewModelProperties.None);
+                ShapeLineItems.First().StartBusinessCalculation(default(TableItemShapeLineViewModelProperties) /* other version: TableItemShapeLineViewModelProperties.None */);
             }
 
             // Columns are refreshed only after the transaction has ended, so they reflect the
@@ -382,7 +382,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 ApplicationService.ShapeService.ShapingBase.ShapeLineBusiness.Group(viewModels);
                 // The recalculation again starts from the first table line, so at least one line
                 // must exist.
-                ShapeLineItems.First().StartBusinessCalculation(TableItemShapeLineViewModelProperties.None);
+                ShapeLineItems.First().StartBusinessCalculation(default(TableItemShapeLineViewModelProperties) /* other version: TableItemShapeLineViewModelProperties.None */);
             }
 
             UpdateColumnsVisibility();
@@ -429,7 +429,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 var service = DependencyInjectionFactory.GetInstance<IShapingLineShape>();
                 service.SingleShapeBusiness.CombineShapeLines(viewModels);
 
-                ShapeLineItems.First().StartBusinessCalculation(TableItemShapeLineViewModelProperties.None);
+                ShapeLineItems.First().StartBusinessCalculation(default(TableItemShapeLineViewModelProperties) /* other version: TableItemShapeLineViewModelProperties.None */);
             }
 
             UpdateColumnsVisibility();

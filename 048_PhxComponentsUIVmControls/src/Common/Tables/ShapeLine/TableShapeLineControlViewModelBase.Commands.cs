@@ -189,7 +189,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     // clipboard rows than selected rows never runs past the end of the list.
                     copyCounter = copyCounter + 1 < clipboardTableViewModels.Count ? copyCounter + 1 : 0;
 
-                    itemViewModel.StartBusinessCalculation(TableItemShapeLineViewModelProperties.None);
+                    itemViewModel.StartBusinessCalculation(default(TableItemShapeLineViewModelProperties) /* other version: TableItemShapeLineViewModelProperties.None */);
                     }
 				}
  			}
@@ -426,7 +426,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				shapingBase.ShapeLineBusiness.Ungroup(tableItemShapeLineViewModelList);
 				// A single calculation started from the first row recalculates the table after
 				// ungrouping. This throws if the table has no rows.
-				this.ShapeLineItems.First().StartBusinessCalculation(TableItemShapeLineViewModelProperties.None);
+				this.ShapeLineItems.First().StartBusinessCalculation(default(TableItemShapeLineViewModelProperties) /* other version: TableItemShapeLineViewModelProperties.None */);
 				}
 			// Runs after the transaction closes so that column visibility reflects the ungrouped
 			// state.

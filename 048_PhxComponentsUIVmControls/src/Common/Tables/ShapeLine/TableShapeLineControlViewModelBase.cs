@@ -65,12 +65,11 @@ public abstract partial class TableShapeLineControlViewModelBase : TableBaseCont
     private StitchLengthSelectorViewModel stitchLengthSelectorViewModel;
     /// <summary>
     /// Never shown as a row; exists only so Property.NameOf lambdas can name wrapper and item
-    /// members in a refactor-safe way. The null! arguments are acceptable because the lambdas are
-    /// only read for their member path, never evaluated against this instance.
+    /// members in a refactor-safe way. It is made by the parameterless constructor, because the
+    /// lambdas are only read for their member path, never evaluated against this instance.
     /// </summary>
     private static readonly TableItemShapeLineWrapperViewModel DefaultTableItemShapeLineWrapperViewModel =
-        new(null!,
-            new TableShapeLineItemViewModel(null!));
+        new();
     private ITableItemShapeLineViewModel? cachedItemForAutoAddRow;
     protected bool fromGlobalStatusTransactionActive;
     private bool isAutoAddMode;

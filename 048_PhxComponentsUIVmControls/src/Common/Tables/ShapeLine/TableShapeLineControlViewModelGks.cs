@@ -16,7 +16,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine;
 /// <summary>
 /// Provides a view model for managing shape line control data.
 /// </summary>
-public sealed class TableShapeLineControlViewModelGks : TableShapeLineControlViewModelBase
+public sealed class TableShapeLineControlViewModelGks : TableShapeLineControlViewModelBase, ITableMasterItemLineViewModel
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="TableShapeLineControlViewModelGks"/> class.
