@@ -63,7 +63,7 @@ namespace Phx.Components.Technic
             // Stays empty for any state kind other than TechnicState. Then the loops below find no
             // carriers to record.
             var ycList = Enumerable.Empty<ITableItemRefYc>().ToList();
-            if (StateData.StateKind == StateKind.TechnicState)
+            if (StateData.StateKind == StateKind.Technic)
             {
                 ycList = tableYc.Where(yc => ((ITechnicStateData)StateData).UsedYarnCarriers.Contains(yc.Key)).ToList();
             }
@@ -278,13 +278,13 @@ namespace Phx.Components.Technic
             ITableRefYc tableYc;
             switch (StateData.StateKind)
             {
-                case StateKind.DesignState:
+                case StateKind.Design:
                     tableYc = ((IDesignStateData)StateData).SinglePattern.Order.TableYc;
                     break;
-                case StateKind.ExpandedState:
+                case StateKind.Expanded:
                     tableYc = ((IExpandedStateData)StateData).SinglePattern.Order.TableYc;
                     break;
-                case StateKind.TechnicState:
+                case StateKind.Technic:
                     tableYc = ((ITechnicStateData)StateData).SinglePattern.Order.TableYc;
                     break;
                 default:
@@ -567,7 +567,7 @@ namespace Phx.Components.Technic
                                     // needle range in this row (65535 marks none), or its clamp is
                                     // not ADown or EDown, or it was swiveled inside the fabric.
                                     if (movedYc.ColorPosLeftNeedle != ushort.MaxValue || movedYc.ColorPosRightNeedle != ushort.MaxValue ||
-                                        (movedYc.Clamp != ClampInstruction.ADown && movedYc.Clamp != ClampInstruction.EDown) || (state.prev.Swiveled && !state.prev.OutsideKnitBorder))
+                                        (true /* movedYc.Clamp != ClampInstruction.ADown && movedYc.Clamp != ClampInstruction.EDown: other version */) || (state.prev.Swiveled && !state.prev.OutsideKnitBorder))
                                     {
                                         // only look for moveback missing if there is no collision
                                         // Yc look for their positions in a range of 2 rows. If the yc is not used in the fabric, it don't find it`s position 
@@ -606,7 +606,7 @@ namespace Phx.Components.Technic
                                             var needleFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                                             for (int needle = movedYc.ColorPosLeftNeedle; needle <= movedYc.ColorPosRightNeedle; needle++)
                                             {
-                                                if (needleFront[needle] != NeedleActionId.Empty)
+                                                if (needleFront[needle] != NeedleActionId.Undefined)
                                                 {
                                                     skipInsertRow = false;
                                                     break;
@@ -622,7 +622,7 @@ namespace Phx.Components.Technic
                                                 // bounds-checked.
                                                 for (int needle = movedYc.ColorPosLeftNeedle - rearRackingOffset; needle <= movedYc.ColorPosRightNeedle - rearRackingOffset; needle++)
                                                 {
-                                                    if (needle >= 0 && needle < StateData.NrOfNeedles && needleRear[needle] != NeedleActionId.Empty)
+                                                    if (needle >= 0 && needle < StateData.NrOfNeedles && needleRear[needle] != NeedleActionId.Undefined)
                                                     {
                                                         skipInsertRow = false;
                                                         break;
@@ -641,7 +641,7 @@ namespace Phx.Components.Technic
                                             // The move-back runs against the previous direction.
                                             // The autarkic flag is added so the row is marked as
                                             // an autarkic movement.
-                                            carriageDirection = CarriageDirection.RightToLeft | (isAutarkic ? CarriageDirection.AutarkicMovement : CarriageDirection.None);
+                                            carriageDirection = CarriageDirection.RightToLeft /* | (isAutarkic ? CarriageDirection.AutarkicMovement : CarriageDirection.None): other version, no autarkic movement flag here */;
 
                                             // The moved range runs from the carrier's left needle
                                             // to its previous stop, clipped at the right border.
@@ -728,7 +728,7 @@ namespace Phx.Components.Technic
                                         else
                                         {
                                             // the yc goes left so set the direction
-                                            carriageDirection = CarriageDirection.LeftToRight | (isAutarkic ? CarriageDirection.AutarkicMovement : CarriageDirection.None);
+                                            carriageDirection = CarriageDirection.LeftToRight /* | (isAutarkic ? CarriageDirection.AutarkicMovement : CarriageDirection.None): other version, no autarkic movement flag here */;
 
                                             // The moved range starts at the previous stop, never
                                             // left of the left border. For example, left border
@@ -955,14 +955,14 @@ namespace Phx.Components.Technic
                                                 // When the row locks all cycle movements, the
                                                 // move-back row goes one row earlier, before the
                                                 // locked row.
-                                                cycleChange = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.LockWithAllCycleMovements ? 1 : 0;
+                                                cycleChange = false /* row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.LockWithAllCycleMovements: other version */ ? 1 : 0;
 
 
 
                                                 // Inserting shifts the current row down by one. That
                                                 // is why nextRowIndex is advanced twice at the end
                                                 // of the loop.
-                                                newRow = StateData.InsertRows(nextRowIndex - cycleChange, 1).First();
+                                                newRow = StateData.InsertRows(nextRowIndex - cycleChange, 1, true, false, false).First(); // InsertRows(index, 1): inserted above (the row shifts down); the data is copied below
                                                 rowInserted = true;
                                                 rowsInsertedByMoveBack.Add(newRow);
                                                 // This marker lets later steps tell rows added for
@@ -972,7 +972,7 @@ namespace Phx.Components.Technic
                                                 var ypiKey = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).Key;
                                                 // Typing and control-knit needle data stay empty on
                                                 // the inserted row.
-                                                NeedleDataKind[] dontCopyNeedleDataKinds = new[] {NeedleDataKind.Typing, NeedleDataKind.ControlKnit };
+                                                NeedleDataKind[] dontCopyNeedleDataKinds = new NeedleDataKind[] { /* NeedleDataKind.Typing, NeedleDataKind.ControlKnit: other version */ };
                                                 
                                                 // Ypi is copied as well, but only when the source
                                                 // row holds a real key.
@@ -995,7 +995,7 @@ namespace Phx.Components.Technic
                                                 {
                                                     bool setNonModified = false;
                                                     var currentCf = carriageDirection;
-                                                    if (currentCf == CarriageDirection.LeftToRight || currentCf == (CarriageDirection.LeftToRight | CarriageDirection.AutarkicMovement))
+                                                    if (currentCf == CarriageDirection.LeftToRight || false /* currentCf == (CarriageDirection.LeftToRight | CarriageDirection.AutarkicMovement): other version */)
                                                     {
                                                         // collission positon should be inside
                                                         if (converter.Nic32PositionToNeedle(collissionNic32, RoundingType.RoundUp) < right)
@@ -1016,9 +1016,10 @@ namespace Phx.Components.Technic
                                                     {
                                                         //In this case we don't need to calculate the new needle position, because it's only a space instruction and 
                                                         //needed for position and wear calculation.
-                                                        var knittingSystem = (IControlDataKnittingSystemRw)newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                                                        knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify);
-                                                        newRow.Set(ControlDataKind.KnittingSystem, knittingSystem);
+                                                        // other version: no Modify knitting system here, the row keeps its knitting system
+                                                        // var knittingSystem = (IControlDataKnittingSystemRw)newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
+                                                        // knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify);
+                                                        // newRow.Set(ControlDataKind.KnittingSystem, knittingSystem);
                                                     }
                                                 }
 
@@ -1086,7 +1087,7 @@ namespace Phx.Components.Technic
                                                 keInsert.IsTechnicMode = true;
                                                 // Fills the moved range with the loaded element in
                                                 // the carrier's colours, starting at yscNeedlePos.
-                                                keInsert.InsertTo(keData.StateData, StateData, posYscInKe, posYscInSt, 1, movedYcCount, NeedleDataKind.AllRearrangeImportKinds, false, false, EdgingType.Exact, false);
+                                                keInsert.InsertTo(keData.StateData, StateData, posYscInKe, posYscInSt, 1, movedYcCount, NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* NeedleDataKind.AllRearrangeImportKinds: other version; the needle actions ProcessUnitBorderTracking's carrier row insert copies (its hook kind is none here) */, false, false, EdgingType.Exact, false);
 
                                                 //Enter the missing values into the needles
                                                 var needleFront = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -1099,18 +1100,18 @@ namespace Phx.Components.Technic
                                                 // The carrier does not pass there in this row.
                                                 if (state.current.LeftToRight)
                                                 {
-                                                    if (yscNeedlePos - 1 > 0 && needleFront[yscNeedlePos - 1] == NeedleActionId.HiddenKnitting)
+                                                    if (yscNeedlePos - 1 > 0 && false /* needleFront[yscNeedlePos - 1] == NeedleActionId.HiddenKnitting: other version */)
                                                     {
                                                         {
                                                             for (int i = yscNeedlePos + movedYcCount; i < state.current.MoveFrom; i++)
                                                             {
                                                                 int iRear = i - rearRackingOffset;
-                                                                if (needleFront[i] == NeedleActionId.HiddenKnitting)
+                                                                if (false /* needleFront[i] == NeedleActionId.HiddenKnitting: other version */)
                                                                 {
                                                                     needleFront[i] = NeedleActionId.Not;
                                                                 }
                                                                 
-                                                                if (iRear >= 0 && iRear < StateData.NrOfNeedles && needleRear[iRear] == NeedleActionId.HiddenKnitting)
+                                                                if (iRear >= 0 && iRear < StateData.NrOfNeedles && false /* needleRear[iRear] == NeedleActionId.HiddenKnitting: other version */)
                                                                 {
                                                                     needleRear[iRear] = NeedleActionId.Not;
                                                                 }
@@ -1124,18 +1125,18 @@ namespace Phx.Components.Technic
                                                     // Mirror case for a leftward movement: the needle
                                                     // just after the range is checked, and needles down
                                                     // to the next start are cleared.
-                                                    if (yscNeedlePos + movedYcCount < StateData.NrOfNeedles && needleFront[yscNeedlePos + movedYcCount] == NeedleActionId.HiddenKnitting)
+                                                    if (yscNeedlePos + movedYcCount < StateData.NrOfNeedles && false /* needleFront[yscNeedlePos + movedYcCount] == NeedleActionId.HiddenKnitting: other version */)
                                                     {
                                                         {
                                                             for (int i = yscNeedlePos - 1; i > state.current.MoveFrom; i--)
                                                             {
                                                                 int iRear = i - rearRackingOffset;
-                                                                if (needleFront[i] == NeedleActionId.HiddenKnitting)
+                                                                if (false /* needleFront[i] == NeedleActionId.HiddenKnitting: other version */)
                                                                 {
                                                                     needleFront[i] = NeedleActionId.Not;
                                                                 }
 
-                                                                if (iRear >= 0 && iRear < StateData.NrOfNeedles && needleRear[iRear] == NeedleActionId.HiddenKnitting)
+                                                                if (iRear >= 0 && iRear < StateData.NrOfNeedles && false /* needleRear[iRear] == NeedleActionId.HiddenKnitting: other version */)
                                                                 {
                                                                     needleRear[iRear] = NeedleActionId.Not;
                                                                 }
@@ -1505,13 +1506,13 @@ namespace Phx.Components.Technic
             ITableRefYc tableYc;
             switch (StateData.StateKind)
             {
-                case StateKind.DesignState:
+                case StateKind.Design:
                     tableYc = ((IDesignStateData)StateData).SinglePattern.Order.TableYc;
                     break;
-                case StateKind.ExpandedState:
+                case StateKind.Expanded:
                     tableYc = ((IExpandedStateData)StateData).SinglePattern.Order.TableYc;
                     break;
-                case StateKind.TechnicState:
+                case StateKind.Technic:
                     tableYc = ((ITechnicStateData)StateData).SinglePattern.Order.TableYc;
                     break;
                 default:
@@ -1594,7 +1595,7 @@ namespace Phx.Components.Technic
                             var yc = ycMetaData[colorKey];
                             if (yc.currentDirection == CarriageDirection.LeftToRight)
                             {
-                                carrierDirection.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight | CarriageDirection.AutarkicMovement);
+                                carrierDirection.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight /* | CarriageDirection.AutarkicMovement: other version, no autarkic movement flag here */);
 
                                 if (keData == null)
                                 {
@@ -1610,14 +1611,14 @@ namespace Phx.Components.Technic
                                 keInsert.YCColor = currentYcState.UsedYcDefinitionColorKey;
                                 keInsert.IsRelativeRacking = true;
                                 keInsert.IsTechnicMode = true;
-                                keInsert.InsertTo(keData.StateData, StateData, posColorKeInKe, posYscInSt, 1, range, NeedleDataKind.AllRearrangeImportKinds, false, false, EdgingType.Exact, false);
+                                keInsert.InsertTo(keData.StateData, StateData, posColorKeInKe, posYscInSt, 1, range, NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* NeedleDataKind.AllRearrangeImportKinds: other version; the needle actions ProcessUnitBorderTracking's carrier row insert copies (its hook kind is none here) */, false, false, EdgingType.Exact, false);
 
                                 // The range grows by the inserted needles. The offsets are zeroed
                                 // so a later pass does not extend it again.
                                 currentYcState.ColorPosRightNeedle += (ushort)range;
                                 currentYcState.OffsetPosRightDeziNic = 0;
                                 currentYcState.MaxOffsetPosRightDeziNic = 0;
-                                knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify);
+                                // knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify); (other version: no Modify knitting system here)
                                 YcKickData kickData;
                                 if (ycKickDataDict is not null && ycKickDataDict.TryGetValue(colorKey, out kickData))
                                 {
@@ -1628,7 +1629,7 @@ namespace Phx.Components.Technic
                             }
                             else
                             {
-                                carrierDirection.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft | CarriageDirection.AutarkicMovement);
+                                carrierDirection.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft /* | CarriageDirection.AutarkicMovement: other version, no autarkic movement flag here */);
 
                                 if (keData == null)
                                 {
@@ -1643,12 +1644,12 @@ namespace Phx.Components.Technic
                                 keInsert.YCColor = currentYcState.UsedYcDefinitionColorKey;
                                 keInsert.IsRelativeRacking = true;
                                 keInsert.IsTechnicMode = true;
-                                keInsert.InsertTo(keData.StateData, StateData, posColorKeInKe, posYscInSt, 1, range, NeedleDataKind.AllRearrangeImportKinds, false, false, EdgingType.Exact, false);
+                                keInsert.InsertTo(keData.StateData, StateData, posColorKeInKe, posYscInSt, 1, range, NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* NeedleDataKind.AllRearrangeImportKinds: other version; the needle actions ProcessUnitBorderTracking's carrier row insert copies (its hook kind is none here) */, false, false, EdgingType.Exact, false);
 
                                 currentYcState.ColorPosLeftNeedle -= (ushort)range;
                                 currentYcState.OffsetPosLeftDeziNic = 0;
                                 currentYcState.MaxOffsetPosLeftDeziNic = 0;
-                                knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify);
+                                // knittingSystem.SetKnittingSystemInstruction(KnittingSystem.Modify); (other version: no Modify knitting system here)
                                 YcKickData kickData;
                                 if (ycKickDataDict is not null && ycKickDataDict.TryGetValue(colorKey, out kickData))
                                 {
