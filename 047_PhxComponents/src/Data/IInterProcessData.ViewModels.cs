@@ -251,6 +251,7 @@ namespace Phx.Components.Data
     XElement GetViewModelDataNewKwPatternV2SerializeMcData();
     XElement GetViewModelDataNewPatternV3SerializeMcData();
     string GetViewModelDataNewShapeSerialize();
+    string GetViewModelDataNewShapeKwSerialize();
     System.Xml.Linq.XElement? GetViewModelDataSelectionBorderSerializeV2();
     string GetVisibleGaugesInStitchLengthTable();
     bool GetYarnElementListToolTipShowName();
@@ -420,6 +421,7 @@ namespace Phx.Components.Data
     void SetViewModelDataNewKwPatternSerializeV2(XElement value);
     void SetViewModelDataNewKwPatternV2SerializeMcData(XElement value);
     void SetViewModelDataNewShapeSerialize(string value);
+    void SetViewModelDataNewShapeKwSerialize(string value);
     void SetViewModelDataSelectionBorderSerializeV2(System.Xml.Linq.XElement? value);
     void SetVisibleGaugesInStitchLengthTable(string value);
     void SetWasDocumentFabricViewExpandedOpenBefore(bool value);

@@ -42,7 +42,7 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 
         protected NewLineShapeDialogBaseViewModel()
         {
-            SelectedInputType = ShapeInputType.Manual;
+            // SelectedInputType = ShapeInputType.Manual; (other version: ShapeInputType holds no "manual" value)
             Comment = string.Empty;
 
 
@@ -70,7 +70,7 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
             // a null ShapeData, no sizes, or sizes without shapes it is still allowed.
             get
             {
-                if (SelectedInputType == ShapeInputType.Stepping)
+                if (SelectedInputType == ShapeInputType.HandKnitting)
                 {
                     if (ShapeData == null) 
                     {
@@ -264,16 +264,16 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
         {
             get
             {
-                // Reads true only in Stepping mode with Eyelet logic; outside Stepping it is
+                // Reads true only in hand knitting mode with the vertical (eyelet) logic; outside it is
                 // always false, whatever logic is stored.
-                return SelectedInputType == ShapeInputType.Stepping && firstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.Eyelet;
+                return SelectedInputType == ShapeInputType.HandKnitting && firstWideningAfterStartSteppingLogic == FirstWideningAfterStartSteppingLogic.Vertical;
             }
 
             set
             {
-                // Setting false selects Smashing, so there are only two outcomes even if the enum
+                // Setting false selects the horizontal logic, so there are only two outcomes even if the enum
                 // has more members.
-                FirstWideningAfterStartSteppingLogic = value ? FirstWideningAfterStartSteppingLogic.Eyelet : FirstWideningAfterStartSteppingLogic.Smashing;
+                FirstWideningAfterStartSteppingLogic = value ? FirstWideningAfterStartSteppingLogic.Vertical : FirstWideningAfterStartSteppingLogic.Horizontal;
             }
         }
 
@@ -312,7 +312,7 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
         public bool IsNoSingleShapeInHandknittingMode { get; set; }
 
         public bool IsShapeFromImageEnabled =>
-            this.SelectedInputType == ShapeInputType.Manual || this.SelectedInputType == ShapeInputType.Image;
+            false /* this.SelectedInputType == ShapeInputType.Manual || this.SelectedInputType == ShapeInputType.Image: other version */;
 
         public bool IsTopMost
         {
@@ -365,7 +365,7 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 
         public bool IsUnitEnabled
         {
-            get { return this.SelectedInputType == ShapeInputType.Graphic; }
+            get { return false /* this.SelectedInputType == ShapeInputType.Graphic: other version */; }
         }
 
         public ActionRibbonCommand LoadImageCommand { get; set; }
@@ -479,9 +479,9 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
                         this.SelectedInputType = (ShapeInputType)Enum.Parse(typeof(ShapeInputType), pair[1]);
                         break;
                     case "SelectedUnit":
-                        // Any value other than "cm" gives millimetres. SaveDialogOptions writes
-                        // the enum name, so "Centimeter" read back becomes Millimeter.
-                        this.SelectedUnit = pair[1] == "cm" ? ShapeInputUnit.Centimeter : ShapeInputUnit.Millimeter;
+                        // Any value other than "cm" gives the other unit. SaveDialogOptions writes
+                        // the enum name, so a saved "cm" reads back as cm.
+                        this.SelectedUnit = pair[1] == "cm" ? ShapeInputUnit.cm /* Centimeter */ : ShapeInputUnit.inch /* Millimeter: other version */;
                         break;
                     case "IsFirstWiden":
                         // The IsFirstWiden setter ignores the input type. The later
@@ -628,7 +628,7 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 
 
 
-            columns.Add(new IconColumnPropertyWrapper(DataGridCellTemplate.PathIcon)
+            columns.Add(new IconColumnPropertyWrapper(DataGridCellTemplate.IconTemplate /* PathIcon: other version */)
             {
                 Binding = Property.NameOf(() => dummyItem.Brush),
                 CellProperties =

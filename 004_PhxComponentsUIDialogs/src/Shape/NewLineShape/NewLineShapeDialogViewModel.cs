@@ -46,24 +46,24 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 
             if (firstShape != null)
             {
-                this.IsAnySingleShapeInHandknittingMode = firstShape.ShapeInputType == ShapeInputType.Stepping;
-                this.IsNoSingleShapeInHandknittingMode = firstShape.ShapeInputType != ShapeInputType.Stepping;
+                this.IsAnySingleShapeInHandknittingMode = firstShape.ShapeInputType == ShapeInputType.HandKnitting;
+                this.IsNoSingleShapeInHandknittingMode = firstShape.ShapeInputType != ShapeInputType.HandKnitting;
             }
 
             // Remembered options load after the mode flags are set, and the checks below override
             // them when they clash with the existing shapes.
             LoadDialogOptions(this.InterProcessData.GetViewModelDataNewShapeSerialize());
 
-            if (!this.IsAnySingleShapeInHandknittingMode && this.SelectedInputType == ShapeInputType.Stepping)
+            if (!this.IsAnySingleShapeInHandknittingMode && this.SelectedInputType == ShapeInputType.HandKnitting)
             {
                 // A remembered Stepping choice is not allowed next to non-Stepping shapes, so it
                 // falls back to the first shape's type.
-                this.SelectedInputType = firstShape?.ShapeInputType ?? ShapeInputType.Manual;
+                this.SelectedInputType = firstShape?.ShapeInputType ?? default(ShapeInputType) /* ShapeInputType.Manual: other version */;
             }
 
-            if (!this.IsNoSingleShapeInHandknittingMode && this.SelectedInputType != ShapeInputType.Stepping)
+            if (!this.IsNoSingleShapeInHandknittingMode && this.SelectedInputType != ShapeInputType.HandKnitting)
             {
-                this.SelectedInputType = ShapeInputType.Stepping;
+                this.SelectedInputType = ShapeInputType.HandKnitting;
             }
         }
 

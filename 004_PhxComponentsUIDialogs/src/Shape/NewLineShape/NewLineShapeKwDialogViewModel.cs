@@ -50,20 +50,20 @@ namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 
             if (firstShape != null)
             {
-                this.IsAnySingleShapeInHandknittingMode = firstShape.ShapeInputType == ShapeInputType.Stepping;
-                this.IsNoSingleShapeInHandknittingMode = firstShape.ShapeInputType != ShapeInputType.Stepping;
+                this.IsAnySingleShapeInHandknittingMode = firstShape.ShapeInputType == ShapeInputType.HandKnitting;
+                this.IsNoSingleShapeInHandknittingMode = firstShape.ShapeInputType != ShapeInputType.HandKnitting;
             }
 
             LoadDialogOptions(this.InterProcessData.GetViewModelDataNewShapeKwSerialize());
 
-            if (!this.IsAnySingleShapeInHandknittingMode && this.SelectedInputType == ShapeInputType.Stepping)
+            if (!this.IsAnySingleShapeInHandknittingMode && this.SelectedInputType == ShapeInputType.HandKnitting)
             {
-                this.SelectedInputType = firstShape?.ShapeInputType ?? ShapeInputType.Manual;
+                this.SelectedInputType = firstShape?.ShapeInputType ?? default(ShapeInputType) /* ShapeInputType.Manual: other version */;
             }
 
-            if (!this.IsNoSingleShapeInHandknittingMode && this.SelectedInputType != ShapeInputType.Stepping)
+            if (!this.IsNoSingleShapeInHandknittingMode && this.SelectedInputType != ShapeInputType.HandKnitting)
             {
-                this.SelectedInputType = ShapeInputType.Stepping;
+                this.SelectedInputType = ShapeInputType.HandKnitting;
             }
         }
 

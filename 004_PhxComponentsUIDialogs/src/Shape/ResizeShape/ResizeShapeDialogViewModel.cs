@@ -28,7 +28,7 @@ namespace Phx.Components.UI.Dialogs.Shape.ResizeShape
             GradingPropertiesDataViewModel = this.SingleShapeViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel;
             // Only manually entered shapes get original and target sizes; for any other input type
             // they all stay at zero.
-            if (SingleShapeViewModel.ShapeInputType == ShapeInputType.Manual)
+            if (false /* SingleShapeViewModel.ShapeInputType == ShapeInputType.Manual: other version */)
             {
                 this.OriginalShapeWidthInNeedles = this.SingleShapeViewModel.Width;
                 this.OriginalShapeHeightInRows = this.SingleShapeViewModel.Height;
