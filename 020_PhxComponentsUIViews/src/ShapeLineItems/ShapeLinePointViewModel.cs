@@ -5,8 +5,8 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 namespace Phx.Components.UI.Views.ShapeLineItems;
 
 /// <summary>
-/// The start or the end point of the shown shape line, drawn as a dot one stitch wide at the
-/// current zoom.
+/// A point drawn on the shape line details panel - the shown line's start or end point, and the
+/// base of its marks and predefined step points - as a dot one stitch wide at the current zoom.
 /// </summary>
 public class ShapeLinePointViewModel : BindingBase
 {
