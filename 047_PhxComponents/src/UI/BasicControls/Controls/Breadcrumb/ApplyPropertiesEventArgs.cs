@@ -8,3 +8,11 @@ using SIO = System.IO;
 /// Handler for a breadcrumb's apply-properties event.
 /// </summary>
 public delegate void ApplyPropertiesEventHandler(object sender, ApplyPropertiesEventArgs e);
+
+/// <summary>
+/// The routed event data of the handler above; the breadcrumb bar that raises it is not in the code,
+/// so it carries no data of its own.
+/// </summary>
+public class ApplyPropertiesEventArgs : RoutedEventArgs
+{
+}

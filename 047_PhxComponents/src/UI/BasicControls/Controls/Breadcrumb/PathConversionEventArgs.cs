@@ -7,3 +7,11 @@ using SIO = System.IO;
 /// Handler for converting between a displayed path and its stored form.
 /// </summary>
 public delegate void PathConversionEventHandler(object sender, PathConversionEventArgs e);
+
+/// <summary>
+/// The routed event data of the handler above; the breadcrumb bar that raises it is not in the code,
+/// so it carries no data of its own.
+/// </summary>
+public class PathConversionEventArgs : RoutedEventArgs
+{
+}
