@@ -33,7 +33,7 @@ namespace Phx.Components.Business
     {
         public Key16 FormPieceKey;
 
-        public PatternData.IThumbnail Thumbnail;
+        public Phx.Components.Data.PatternData.IThumbnail Thumbnail;
     }
 
     public class FormPieceAutoArrangePlacement : FormPiecePlacementBase

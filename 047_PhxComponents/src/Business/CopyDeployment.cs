@@ -16,7 +16,7 @@ using Phx.Components.Infrastructure;
 using IWshRuntimeLibrary;
 using Phx.Translation;
 using File = System.IO.File;
-using Version = Phx.Components.Business.Version;
+using Version = Phx.Version;
 
 namespace Phx.Components.Business
 {
@@ -123,10 +123,10 @@ namespace Phx.Components.Business
                 foreach (string versionString in
                          key.GetSubKeyNames().Where((name) => { return !name.StartsWith("0"); }).ToArray())
                 {
-                    if (Business.Version.MajorVersionNumber == 0 ||
-                        Business.Version.Compare(versionString, Version.ReleaseLine) <= 0)
+                    if (Version.MajorVersionNumber == 0 ||
+                        Version.Compare(versionString, Version.ReleaseLine) <= 0)
                     {
-                        if (Business.Version.Compare(previousVersion, versionString) < 0)
+                        if (Version.Compare(previousVersion, versionString) < 0)
                         {
                             previousVersion = versionString;
                         }
@@ -162,7 +162,7 @@ namespace Phx.Components.Business
                 form.Show();
 
                 IsForceInstall = true;
-                form.SetLabelForVersion($"Copy Deployment CREATE {Version.Release}");
+                form.SetLabelForVersion($"Copy Deployment CREATE {Version.VersionString}");
                 form.SetCheckBoxAdminRights(IsAdministrator);
 
                 if (!InitDirectories(form))
@@ -212,7 +212,7 @@ namespace Phx.Components.Business
                 form.SetCheckBoxImportRepositories(true);
 
                 if (IsAdministrator && File.Exists(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Help.dat") &&
-                    ApplicationSettings.ApplicationKind == ApplicationKind.Client)
+                    ApplicationSettings.ApplicationKind == ApplicationKind.Cps)
                 {
                     if (!Environment.MachineName.ToLower().StartsWith("cpsbuild"))
                     {
@@ -312,7 +312,7 @@ namespace Phx.Components.Business
                     }
 
                     pathname = ApplicationSettings.Directories.ApplicationDirectory + "import\\setup2\\M1plus.ini";
-                    string[] version = Business.Version.Release.Split(".".ToCharArray());
+                    string[] version = Version.VersionString.Split(".".ToCharArray());
                     sb = new StringBuilder();
                     sb.AppendLine("[M1plus]");
                     sb.AppendLine($"Version=CREATEPLUS_{version[0]}.{version[1]}");
@@ -714,7 +714,7 @@ namespace Phx.Components.Business
 
             if (!File.Exists(pathname))
             {
-                string[] version = Business.Version.Release.Split(".".ToCharArray());
+                string[] version = Version.VersionString.Split(".".ToCharArray());
                 sb = new StringBuilder();
                 sb.AppendLine("[M1plus]");
                 sb.AppendLine($"Version=CREATEPLUS_{version[0]}.{version[1]}");
@@ -2201,7 +2201,7 @@ namespace Phx.Components.Business
                             }
                             else
                             {
-                                if (Business.Version.Compare(candidate, version) < 0)
+                                if (Version.Compare(candidate, version) < 0)
                                 {
                                     candidate = version;
                                 }
@@ -2658,7 +2658,7 @@ namespace Phx.Components.Business
             RemoveDirectory(ApplicationSettings.Directories.LocalUserStorage + "temp");
             RemoveDirectory(ApplicationSettings.Directories.TempStorage);
 
-            string version = Version.Release.Substring(0, Version.Release.LastIndexOf('.'));
+            string version = Version.VersionString.Substring(0, Version.VersionString.LastIndexOf('.'));
             version = version.Substring(0, version.LastIndexOf('.'));
             string appVersion = Version.ReleaseLine;
 
@@ -2704,7 +2704,7 @@ namespace Phx.Components.Business
                 return;
             }
 
-            string version = Version.Release.Substring(0, Version.Release.LastIndexOf('.'));
+            string version = Version.VersionString.Substring(0, Version.VersionString.LastIndexOf('.'));
             string appVersion = Version.ReleaseLine;
             
             string directoryName = ApplicationSettings.Directories.DataDirectory;
@@ -2766,8 +2766,8 @@ namespace Phx.Components.Business
         public bool IsImportYarnDbRequired()
         {
             string previousVersion = GetPreviousVersionForYarnDb();
-            string ydb = ApplicationSettings.Directories.YarnDatabaseFilename.Replace(Version.Release, previousVersion);
-            string ydbFlagFile = (ApplicationSettings.Directories.LocalUserStorage + ydbImportedFileName).Replace(Version.Release, previousVersion);
+            string ydb = ApplicationSettings.Directories.YarnDatabaseFilename.Replace(Version.VersionString, previousVersion);
+            string ydbFlagFile = (ApplicationSettings.Directories.LocalUserStorage + ydbImportedFileName).Replace(Version.VersionString, previousVersion);
 
             bool ydbExists = File.Exists(ydb);
             bool ydbActionCompletedExists = File.Exists(ydbFlagFile);
@@ -2796,7 +2796,7 @@ namespace Phx.Components.Business
 
             // parse only valid values
             List<VersionNumber> additionalVersionNumbers = new List<VersionNumber>();
-            var cpsVersion = Version.Release.Split(".".ToCharArray());
+            var cpsVersion = Version.VersionString.Split(".".ToCharArray());
             if (cpsVersion.Length != 4)
             {
                 return string.Empty;
@@ -2835,8 +2835,8 @@ namespace Phx.Components.Business
         public bool ImportYarnDb()
         {
             string previousVersion = GetPreviousVersionForYarnDb();
-            string ydb = ApplicationSettings.Directories.YarnDatabaseFilename.Replace(Version.Release, previousVersion);
-            string ydbActionCompleted = (ApplicationSettings.Directories.LocalUserStorage + ydbImportedFileName).Replace(Version.Release, previousVersion);
+            string ydb = ApplicationSettings.Directories.YarnDatabaseFilename.Replace(Version.VersionString, previousVersion);
+            string ydbActionCompleted = (ApplicationSettings.Directories.LocalUserStorage + ydbImportedFileName).Replace(Version.VersionString, previousVersion);
 
             bool ydbExists = File.Exists(ydb);
             bool ydbActionCompletedExists = File.Exists(ydbActionCompleted);

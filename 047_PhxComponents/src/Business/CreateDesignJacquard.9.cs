@@ -13,7 +13,6 @@ using Phx.Extensions;
 using Phx.Translation;
 
 using static System.Math;
-using static Phx.Extensions.ExtensionsAll;
 
 namespace Phx.Components.Business;
 

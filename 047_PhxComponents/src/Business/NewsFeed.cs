@@ -23,7 +23,7 @@ internal class NewsFeed : INewsFeed
                 text3 = "en";
             }
 
-            string[] obj = StartupArguments.Msi.Version.Split(".");
+            string[] obj = Phx.Version.VersionString.Split(".");
             if (!(obj.Length == 0) && (obj[0] == "0"))
             {
                 // A version starting with 0 is split from its second part: "0.25.3" becomes major

@@ -8,8 +8,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Point = Phx.Components.Data.Point;
-using Rectangle = Phx.Components.Data.Rectangle;
 
 
 namespace Phx.Components.Business

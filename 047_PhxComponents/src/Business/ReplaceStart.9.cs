@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using System.Collections.Generic;
 using System.Linq;
-using static Phx.Components.Data.PatternData.SortingSt.ExtensionClassStitch;
 
 #pragma warning disable IDE0060 // Nicht verwendete Parameter entfernen
 

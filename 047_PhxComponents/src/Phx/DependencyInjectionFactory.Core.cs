@@ -34,7 +34,7 @@ namespace Phx {
             visionCache.Add(Guid.Parse("C87F69DA-84AD-4757-8413-678BDA322E7D"), new DependencyReference(typeof(Phx.Components.Business.CreateDesignJacquard)));
             visionCache.Add(Guid.Parse("9E9E80BE-28BC-4EAB-867D-C9DFFD1A7F5D"), new DependencyReference(typeof(Phx.Components.Business.Update)));
             visionCache.Add(Guid.Parse("CC0589E3-0118-46F0-A12B-A42C51149351"), new DependencyReference(typeof(Phx.Components.Business.NewsFeed)));
-            visionCache.Add(Guid.Parse("20234B7B-18E1-4E0D-9B8D-7076A16E635A"), new DependencyReference(typeof(Phx.Components.Business.JacquardBorderDesign)));
+            // waiting (its class stays out for good, LeftOut.Fixed.props): visionCache.Add(Guid.Parse("20234B7B-18E1-4E0D-9B8D-7076A16E635A"), new DependencyReference(typeof(Phx.Components.Business.JacquardBorderDesign)));
             visionCache.Add(Guid.Parse("1195F253-B265-451E-8A7E-1E4A9351586E"), new DependencyReference(typeof(Phx.Components.Business.JacquardTransitionDesign)));
             visionCache.Add(Guid.Parse("1EF8F58F-401B-4E14-9850-92FAB41BD224"), new DependencyReference(typeof(Phx.Components.Business.ImageToPatternElement)));
             visionCache.Add(Guid.Parse("3F1CCCF7-B3F0-488A-9DDD-8DBE001BE2CF"), new DependencyReference(typeof(Phx.Components.Business.UsedFlagChecker)));
@@ -46,7 +46,7 @@ namespace Phx {
             visionCache.Add(Guid.Parse("7C583267-07B8-4E28-878A-99A4092EC624"), new DependencyReference(typeof(Phx.Components.Business.PatternElementTransformation)));
             visionCache.Add(Guid.Parse("855D09A3-89C2-4A19-8DA1-3872705E9B79"), new DependencyReference(typeof(Phx.Components.Business.KeOutOfDateVerify)));
             visionCache.Add(Guid.Parse("159EADF3-1F06-4DCC-95C0-3C821E264943"), new DependencyReference(typeof(Phx.Components.Business.MachineDataDependencies)));
-            visionCache.Add(Guid.Parse("5AB7188D-9007-45E1-84F5-23D9DF751A80"), new DependencyReference(typeof(Phx.Components.Business.PlatingBorderDesign)));
+            // waiting (its class stays out for good, LeftOut.Fixed.props): visionCache.Add(Guid.Parse("5AB7188D-9007-45E1-84F5-23D9DF751A80"), new DependencyReference(typeof(Phx.Components.Business.PlatingBorderDesign)));
             visionCache.Add(Guid.Parse("A1AF5497-BA2B-460A-8FE8-72CADBBD2459"), new DependencyReference(typeof(Phx.Components.Business.DetermineDesignSymbols)));
             visionCache.Add(Guid.Parse("3085B6B5-1CE8-426E-8285-0857E787FB7D"), new DependencyReference(typeof(Phx.Components.Business.ConvertGradingToLineShape)));
             visionCache.Add(Guid.Parse("6B50B75D-6C12-4E31-86AD-83C6181BDE4E"), new DependencyReference(typeof(Phx.Components.Business.UpdatePendingFormService)));
@@ -64,7 +64,7 @@ namespace Phx {
             visionCache.Add(Guid.Parse("730D6F8B-895A-407C-B42C-37094A90AF3D"), new DependencyReference(typeof(Phx.Components.Business.Drawing.DrawingAttributesValidator)));
             visionCache.Add(Guid.Parse("2D731E6F-7B78-48B5-9617-C0CB8EF47CF6"), new DependencyReference(typeof(Phx.Components.Business.MinimizeKnittingElement)));
             visionCache.Add(Guid.Parse("85BD3E35-CE3B-46AE-B972-815C577E0DD2"), new DependencyReference(typeof(Phx.Components.Business.KeTiles)));
-            visionCache.Add(Guid.Parse("B8F9FD6C-170B-4DA7-8A2E-2762DAD77600"), new DependencyReference(typeof(Phx.Components.Business.DrawingJacquardApply)));
+            // waiting (its class stays out for good, LeftOut.Fixed.props): visionCache.Add(Guid.Parse("B8F9FD6C-170B-4DA7-8A2E-2762DAD77600"), new DependencyReference(typeof(Phx.Components.Business.DrawingJacquardApply)));
             visionCache.Add(Guid.Parse("F6DE90CA-4875-4AE0-8042-B6E1149F3761"), new DependencyReference(typeof(Phx.Components.Business.ExportDxf)));
             visionCache.Add(Guid.Parse("F5148A91-FCDF-45EF-A1EB-51AD0BF38D7B"), new DependencyReference(typeof(Phx.Components.Business.McJacquard)));
             visionCache.Add(Guid.Parse("37A57758-D453-43CE-ADC8-917B4EA35F71"), new DependencyReference(typeof(Phx.Components.Business.ImageToPattern)));

@@ -22,6 +22,12 @@ namespace Phx
         public static string VersionString => VERSION;
 
         /// <summary>
+        /// The first part of VERSION; 0 for the "0." development versions, for which the installer
+        /// counts every installed release as a previous one.
+        /// </summary>
+        public static int MajorVersionNumber => int.Parse(VERSION.Split('.')[0]);
+
+        /// <summary>
         /// The third part of VERSION, the minor number of the "0." versions ("0.7.1005" gives 1005).
         /// </summary>
         public static int MinorVersionNumber => int.Parse(VERSION.Split('.')[2]);

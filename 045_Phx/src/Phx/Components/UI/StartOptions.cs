@@ -297,6 +297,11 @@ namespace Phx.Components.UI
         /// </summary>
         OpenPatternWithEmptyShapeCollection,
 
+        /// <summary>
+        /// The program runs under an anonymous account: it loads no news feed.
+        /// </summary>
+        AnonymAccount,
+
         // Names the callers and the starting programs use for the members above (same meaning;
         // StartupArguments reads any of them back to the same member).
         NewPattern = newpattern,

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Text;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Start;
@@ -6,10 +7,6 @@ using Phx.Extensions;
 
 namespace Phx.Components.Business;
 
-using Content    = Phx.Components.Data.PatternData.Content.IContent;
-using Fill       = Phx.Components.Data.PatternData.Fill.IFillData;
-using Module     = Phx.Components.Data.PatternData.IModule;
-using ModuleData = Phx.Components.Data.PatternData.ModuleDataImpl;
 
 
 #region Public IReplaceStart
