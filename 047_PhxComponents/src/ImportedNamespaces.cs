@@ -3,3 +3,4 @@
 // are declared here empty, so the using lines name namespaces that exist and import nothing.
 
 namespace Phx.Components.Infrastructure.Root { }
+namespace Phx.Components.Business.BuildingBlocks { }

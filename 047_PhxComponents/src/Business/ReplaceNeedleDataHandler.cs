@@ -85,7 +85,7 @@ namespace Phx.Components.Business
                 }
 
                 //Sonderlocke der LikeColor
-                var replaceNeedleDataLikeColor = searchAndReplace.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.LikeColorMark);
+                var replaceNeedleDataLikeColor = searchAndReplace.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.LikeColorMark (no like colour mark kind here) */);
                 // A LikeColor entry moves the draw origin by its element offset. For example, a
                 // first hit at needle 10, row 3 with offsets (2, -1) gives a grasper at (12, 2).
                 if(replaceNeedleDataLikeColor != null )
@@ -122,7 +122,7 @@ namespace Phx.Components.Business
                 // element is drawn at the given position as is.
                 if (!searchAndReplace.CurrentStatus.IsPatternElementReplaceExchange) {
                     // Sonderlocke der LikeColor
-                    var replaceNeedleDataLikeColor = searchAndReplace.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.LikeColorMark);
+                    var replaceNeedleDataLikeColor = searchAndReplace.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.LikeColorMark (no like colour mark kind here) */);
                     if (replaceNeedleDataLikeColor != null )
                     {
                         int x = grasperPosition.Value.X;
@@ -174,7 +174,7 @@ namespace Phx.Components.Business
                 }
 
                 // Sonderlocke der LikeColor
-                var exchangeNeedleDataLikeColor = searchAndReplace.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.LikeColorMark);
+                var exchangeNeedleDataLikeColor = searchAndReplace.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.LikeColorMark (no like colour mark kind here) */);
 
                 if (exchangeNeedleDataLikeColor != null) { 
                     firstItemAction += exchangeNeedleDataLikeColor.KnittingElementOffsetX;
@@ -207,7 +207,7 @@ namespace Phx.Components.Business
 
                 if (!searchAndReplace.CurrentStatus.IsPatternElementReplaceExchange) {
                     // Sonderlocke der LikeColor
-                    var exchangeNeedleDataLikeColor = searchAndReplace.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.LikeColorMark);
+                    var exchangeNeedleDataLikeColor = searchAndReplace.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.LikeColorMark (no like colour mark kind here) */);
 
                     if (exchangeNeedleDataLikeColor != null) {
                             var x = grasperPosition.Value.X;
@@ -278,7 +278,7 @@ namespace Phx.Components.Business
                 // When a LikeColor constraint is found, the grasper is rebuilt from the same X and
                 // Y, so its position does not change.
                 if (!searchAndReplace.CurrentStatus.IsPatternElementSearch) {
-                    var constraintNeedleDataLikeColor = searchAndReplace.CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.LikeColorMark);
+                    var constraintNeedleDataLikeColor = searchAndReplace.CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.LikeColorMark (no like colour mark kind here) */);
                     if (constraintNeedleDataLikeColor != null ) {
                         var needle = grasperPosition.Value.X;
                         var row = grasperPosition.Value.Y;
@@ -327,7 +327,7 @@ namespace Phx.Components.Business
                 {
                     // When the active state is of kind State, the hits are applied inside the
                     // knitting element. Otherwise the generic Apply is used.
-                    hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.State 
+                    hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.KnittingElement 
                         ? DependencyInjectionFactory.GetInstance<IHitPointApply>().ApplyInKnittingElement(rasterImageEchoProxy, InsertExtensionMode.None, false, 0, false, isDrawingWithSelectionMode) 
                         : DependencyInjectionFactory.GetInstance<IHitPointApply>().Apply(rasterImageEchoProxy, InsertExtensionMode.None, 0, false, null, isDrawingWithSelectionMode);
                                 
@@ -408,7 +408,7 @@ namespace Phx.Components.Business
                 {
                     if (rasterImageEchoProxy != null)
                     {
-                        hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.State 
+                        hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.KnittingElement 
                             ? DependencyInjectionFactory.GetInstance<IHitPointApply>().ApplyInKnittingElement(rasterImageEchoProxy, InsertExtensionMode.None, false, 0, false, isDrawingWithSelectionMode) 
                             : DependencyInjectionFactory.GetInstance<IHitPointApply>().Apply(rasterImageEchoProxy, InsertExtensionMode.None, 0, false, null, isDrawingWithSelectionMode);
                     }    
@@ -433,7 +433,7 @@ namespace Phx.Components.Business
                 {
                     if (rasterImageEchoProxy != null)
                     {
-                        hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.State 
+                        hitPointApplyResult = drawingSaR.CurrentActiveState.StateKind == StateKind.KnittingElement 
                             ? DependencyInjectionFactory.GetInstance<IHitPointApply>().ApplyInKnittingElement(rasterImageEchoProxy, InsertExtensionMode.IsAdditiveControlData, false, 0, false, isDrawingWithSelectionMode) 
                             : DependencyInjectionFactory.GetInstance<IHitPointApply>().Apply(rasterImageEchoProxy, InsertExtensionMode.IsAdditiveControlData, 0, false, null, isDrawingWithSelectionMode);
                     }
@@ -475,6 +475,27 @@ namespace Phx.Components.Business
         /// from the other side of the swap. The first step uses the exchange element options, and
         /// the second step uses the search element options.
         /// </summary>
+        /// <summary>
+        /// The insert mode of a replacement (written: no file held it): a new insert mode draws
+        /// everything; a pattern element replacement draws what the replace element's options
+        /// choose, as the exchange steps below do for their sides.
+        /// </summary>
+        private IDrawingAttributeInsertMode CreateDrawingAttributeInsertMode(IPatternElementData patternElement)
+        {
+            var drawingAttributeInsertMode = DependencyInjectionFactory.GetInstance<IDrawingAttributeInsertMode>();
+
+            if (searchAndReplace.CurrentStatus.IsPatternElementReplaceExchange)
+            {
+                var options = searchAndReplace.CurrentStatus.ReplacePatternElement.PatternElementOptions;
+                drawingAttributeInsertMode.IsInsertModeColors = options.IsOptionColor;
+                drawingAttributeInsertMode.IsInsertModeNeedleActions = options.IsOptionNeedleAction || options.IsOptionNotSunken;
+                drawingAttributeInsertMode.IsInsertModeStitchLength = options.IsOptionStitchLength;
+                drawingAttributeInsertMode.IsInsertModeShapeSymbols = options.IsOptionShapeForm;
+            }
+
+            return drawingAttributeInsertMode;
+        }
+
         private IDrawingAttributeInsertMode CreateDrawingAttributeInsertModeForExchange(IPatternElementData patternElement, bool secondStep)
         {
             var drawingAttributeInsertMode = this.CreateDrawingAttributeInsertMode(patternElement);

@@ -1,6 +1,7 @@
 namespace Phx.Components.Business
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Drawing.Drawing2D;
@@ -519,9 +520,9 @@ namespace Phx.Components.Business
                     }
 
                     // Abrasion position and rear index are likewise searched as one pair.
-                    if (sourceData.Kind == NeedleDataKind.AbrasionPosition || sourceData.Kind == NeedleDataKind.AbrasionIndexRear)
+                    if (false /* other version: sourceData.Kind == NeedleDataKind.AbrasionPosition || sourceData.Kind == NeedleDataKind.AbrasionIndexRear (no abrasion kinds here) */)
                     {
-                        searchCommand = this.BuildSearchCommand(NeedleDataKind.AbrasionPosition, NeedleDataKind.AbrasionIndexRear, sourceData.ValueFront, sourceData.ValueRear);
+                        // other version: searchCommand = this.BuildSearchCommand(NeedleDataKind.AbrasionPosition, NeedleDataKind.AbrasionIndexRear, sourceData.ValueFront, sourceData.ValueRear);
                     }
 
                     Stopwatch sw = new Stopwatch();
@@ -544,13 +545,13 @@ namespace Phx.Components.Business
                 if (this.CurrentStatus.SearchInSelection)
                 {
                     // filter selected rows and fields
-                    string selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SelectedElement);
+                    string selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.Selection, (ushort)SelectionKind.Selection);
 
                     var selStateData = this.SearchTargetStateData;
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var selectedResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SearchResult);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.Selection, (ushort)(SelectionKind.Selection | SelectionKind.SearchResult));
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var searchResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
@@ -562,7 +563,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SelectedHover);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.Selection, (ushort)(SelectionKind.Selection | SelectionKind.SearchHit));
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var selectedHoverResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
@@ -574,7 +575,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SearchResultSelectedHover);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.Selection, (ushort)(SelectionKind.Selection | SelectionKind.SearchResult | SelectionKind.SearchHit));
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var searchResultSelectedHover = searchQueryParser.SearchNd(selectionSearchCommand);
 

@@ -256,9 +256,9 @@ namespace Phx.Components.Business
                 {
                     // Front and rear stitch lengths are searched as a pair across both kinds,
                     // whichever kind was chosen.
-                    if (kind == NeedleDataKind.StitchLength || kind == NeedleDataKind.SecondStitchLength)
+                    if (kind == NeedleDataKind.StitchLengthIndexFront || kind == NeedleDataKind.StitchLengthIndexRear)
                     {
-                        tmpCommand = this.BuildSearchCommand(NeedleDataKind.StitchLength, NeedleDataKind.SecondStitchLength, exchangeNeedleData.ValueFront, exchangeNeedleData.ValueRear);
+                        tmpCommand = this.BuildSearchCommand(NeedleDataKind.StitchLengthIndexFront, NeedleDataKind.StitchLengthIndexRear, exchangeNeedleData.ValueFront, exchangeNeedleData.ValueRear);
                     }
 
                     if (kind == NeedleDataKind.FormFlags)
@@ -305,7 +305,7 @@ namespace Phx.Components.Business
                 {
                     // search selection
                     tmpCommand = this.BuildSearchCommand(
-                        NeedleDataKind.RowSelectedOrColumnSelected,
+                        NeedleDataKind.Selection,
                         1);
                     // Each query below resets SourceRows to the target rows first, because the
                     // parser searches whatever rows it was last given.
@@ -315,7 +315,7 @@ namespace Phx.Components.Business
                     searchQueryParser.SourceRows = stateTemp.Rows.ToArray();
                     var selPos1 = searchQueryParser.SearchNd(tmpCommand);
                     tmpCommand = this.BuildSearchCommand(
-                        NeedleDataKind.RowSelectedOrColumnSelected,
+                        NeedleDataKind.Selection,
                         5);
 
                     // Needed to update the source rows for the search query parser. Otherwise searching in newly imported maschines will fail.            
@@ -332,7 +332,7 @@ namespace Phx.Components.Business
                     }
 
                     tmpCommand = this.BuildSearchCommand(
-                        NeedleDataKind.RowSelectedOrColumnSelected,
+                        NeedleDataKind.Selection,
                         3);
 
                     // Needed to update the source rows for the search query parser. Otherwise searching in newly imported maschines will fail.            
@@ -348,7 +348,7 @@ namespace Phx.Components.Business
                     }
 
                     tmpCommand = this.BuildSearchCommand(
-                        NeedleDataKind.RowSelectedOrColumnSelected,
+                        NeedleDataKind.Selection,
                         7);
 
                     // Needed to update the source rows for the search query parser. Otherwise searching in newly imported maschines will fail.            
@@ -597,7 +597,7 @@ namespace Phx.Components.Business
             var activeView = DependencyInjectionFactory.GetInstance<IGlobalStatus>().CurrentActiveDrawingNdAreaViewModel;
             // Horizontal rows are synchronized unless the active drawing view is in Technic mode.
             // With no active view they are synchronized.
-            bool shouldSyncHorizontalRows = activeView == null ? true : activeView.WorkingMode != WorkingMode.Technic;
+            bool shouldSyncHorizontalRows = true; // other version: activeView == null ? true : activeView.WorkingMode != WorkingMode.Technic (no technic working mode here)
             var inserter = DependencyInjectionFactory.GetInstance<IKEInsert>();
             var destArgs = DependencyInjectionFactory.GetInstance<IKEIStruct>();
             destArgs.DestStateData = patternElement.StateData;
@@ -619,7 +619,7 @@ namespace Phx.Components.Business
             inserter.InsertTo(
                 destArgs,
                 1,
-                NeedleDataExportFlags.All,
+                ~(NeedleDataKind)0 /* NeedleDataExportFlags.All: other version; every needle data kind */,
                 shouldSyncHorizontalRows,
                 EdgingType.Exact);
             // Returns the module data after any archive lookup, not the localized copy.

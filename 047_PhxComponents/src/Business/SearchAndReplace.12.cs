@@ -34,7 +34,7 @@ namespace Phx.Components.Business
 
                 // Any value with the Selected flag set counts as selected, even if other flags are
                 // also set.
-                var value = source.HasFlag(SelectionKind.Selected); // Nur die ausgewählten Maschen
+                var value = source.HasFlag(SelectionKind.Selection); // Nur die ausgewählten Maschen
 
                 Cache.Add(source, value);
 
@@ -65,8 +65,8 @@ namespace Phx.Components.Business
                     // The out buffers are added even when TryGetInternalBuffer fails. In that case
                     // a null entry keeps the row count aligned with the other lists, and Equals
                     // would fail when it reads it.
-                    rowForCaching.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] rearColorbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] rearColorbuffer);
 
                     ColorFront.Add(frontColorbuffer);
                     ColorRear.Add(rearColorbuffer);
@@ -74,8 +74,8 @@ namespace Phx.Components.Business
 
                 if(PatternElementOptions.IsOptionNeedleAction)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] frontNeedleActionBuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] rearNeedleActionBuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<NeedleActionId>>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] frontNeedleActionBuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<NeedleActionId>>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] rearNeedleActionBuffer);
 
                     NeedleActionFront.Add(frontNeedleActionBuffer);
                     NeedleActionRear.Add(rearNeedleActionBuffer);
@@ -83,12 +83,12 @@ namespace Phx.Components.Business
                     // Jacquard and knitting element data are cached only under the needle action
                     // option. Equals compares them only in that block too, so the two blocks must
                     // stay paired.
-                    rowForCaching.GetOrDefault(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out JKey16[] jacquardbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<JKey16>>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out JKey16[] jacquardbuffer);
                     Jacquards.Add(jacquardbuffer);
 
-                    rowForCaching.GetOrDefault(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] knittingElementbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] knittingElementOffsetXCache);
-                    rowForCaching.GetOrDefault(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] knittingElementOffsetYCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<KeKey16>>(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] knittingElementbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<ushort>>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] knittingElementOffsetXCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<ushort>>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] knittingElementOffsetYCache);
 
                     KnittingElements.Add(knittingElementbuffer);
 
@@ -98,8 +98,8 @@ namespace Phx.Components.Business
 
                 if(PatternElementOptions.IsOptionStitchLength)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out Key16[] frontStitchLengthbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out Key16[] rearStitchLengthbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out Key16[] frontStitchLengthbuffer);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out Key16[] rearStitchLengthbuffer);
 
                     StitchLengthFront.Add(frontStitchLengthbuffer);
                     StitchLengthRear.Add(rearStitchLengthbuffer);
@@ -107,8 +107,8 @@ namespace Phx.Components.Business
 
                 if(PatternElementOptions.IsOptionNotSunken)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(out SystemModificationKind[] frontSystemModificationcache);
-                    rowForCaching.GetOrDefault(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(out SystemModificationKind[] rearSystemModificationcache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<SystemModificationKind>>(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(out SystemModificationKind[] frontSystemModificationcache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<SystemModificationKind>>(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(out SystemModificationKind[] rearSystemModificationcache);
 
                     SystemModificationFront.Add(frontSystemModificationcache);
                     SystemModificationRear.Add(rearSystemModificationcache);
@@ -116,20 +116,20 @@ namespace Phx.Components.Business
 
                 if(PatternElementOptions.IsOptionShapeForm)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.ShapeFlags).TryGetInternalBuffer(out FormFlags[] shapeFlagsCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<FormFlags>>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] shapeFlagsCache);
                     ShapeFlags.Add(shapeFlagsCache);
 
-                    rowForCaching.GetOrDefault(NeedleDataKind.FormModuleKey).TryGetInternalBuffer(out KeKey16[] formModuleKeycache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<KeKey16>>(NeedleDataKind.FormModuleKey).TryGetInternalBuffer(out KeKey16[] formModuleKeycache);
                     FormModuleKeys.Add(formModuleKeycache);
 
-                    rowForCaching.GetOrDefault(NeedleDataKind.Transparency).TryGetInternalBuffer(out NeedleTransparency[] transparencyCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<NeedleTransparency>>(NeedleDataKind.Transparency).TryGetInternalBuffer(out NeedleTransparency[] transparencyCache);
                     Transparency.Add(transparencyCache);
                 }
 
                 if(PatternElementOptions.IsOptionStitchLengthSecond)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthSecondFront).TryGetInternalBuffer(out Key16[] stitchLengthSecondFrontCache);
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthSecondRear).TryGetInternalBuffer(out Key16[] stitchLengthSecondRearCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthSecondFront).TryGetInternalBuffer(out Key16[] stitchLengthSecondFrontCache);
+                    rowForCaching.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLengthSecondRear).TryGetInternalBuffer(out Key16[] stitchLengthSecondRearCache);
 
                     StitchLengthSecondFront.Add(stitchLengthSecondFrontCache);
                     StitchLengthSecondRear.Add(stitchLengthSecondRearCache);
@@ -140,7 +140,7 @@ namespace Phx.Components.Business
                 // must be one filled with IsPatternElement false.
                 if(SearchInSelection && !IsPatternElement) // Bei Musterelementen benötigen wir kein Selection Cache
                 {
-                    rowWithSelectionDataForCaching.GetOrDefault(NeedleDataKind.Selection).TryGetInternalBuffer(out SelectionKind[] frontSelectionBuffer);
+                    rowWithSelectionDataForCaching.GetOrDefault<INeedleDataBase<SelectionKind>>(NeedleDataKind.Selection).TryGetInternalBuffer(out SelectionKind[] frontSelectionBuffer);
 
                     // The selection is reduced to bools here so that Equals only has to test each
                     // stitch for true.

@@ -91,7 +91,7 @@ namespace Phx.Components.Business
                     // Erst ins Zielarray einfügen, wenn nicht transparent
                     if (!origCdb.IsTransparent)
                     {
-                        if (cdKind == ControlDataKind.MI)
+                        if (false /* other version: cdKind == ControlDataKind.MI (no such control data kind here) */)
                         {
                             // A delete of MI does not remove the row value. It copies the target's
                             // default MI into the stamp defaults, and when that default is
@@ -158,7 +158,7 @@ namespace Phx.Components.Business
                     // always touches row 0.
                     var rRow = peStamp.StateData.GetRowByIndex(0);
                     var rNeedleloops = (INeedleDataTransparencyRw)rRow.GetOrDefault(NeedleDataKind.Transparency).GetWriteable();
-                    rNeedleloops[0] = NeedleTransparency.One;
+                    rNeedleloops[0] = NeedleTransparency.NoTransparency;
                     rRow.Set(NeedleDataKind.Transparency, rNeedleloops);
                 }
 
@@ -334,12 +334,12 @@ namespace Phx.Components.Business
                                     else
                                     {
                                         var targFormModule = (INeedleDataFormModuleKeyRw)newRow.GetOrDefault(NeedleDataKind.FormModuleKey).GetWriteable();
-                                        (targFormModule)[i] = new KeKey16(0, KnittingTechnology.Fully, MirrorKind.NotMirrored);
+                                        (targFormModule)[i] = new KeKey16(0, KnittingTechnology.AllNeedles, MirrorKind.NotMirrored);
                                         newRow.Set(NeedleDataKind.FormModuleKey, (INeedleDataBaseRw)targFormModule);
                                     }
                                     // Form selection elements carry no border colour or mark of
                                     // their own, so both keys are cleared to empty.
-                                    if ((targFormFlags[i] & Data.PatternData.FormFlags.IsFormSelectionElement) == Data.PatternData.FormFlags.IsFormSelectionElement)
+                                    if (false /* other version: (targFormFlags[i] & Data.PatternData.FormFlags.IsFormSelectionElement) == Data.PatternData.FormFlags.IsFormSelectionElement (no such form flag here) */)
                                     {
                                         var targBorderColor = (INeedleDataFormBorderColorKeyRw)newRow.GetOrDefault(NeedleDataKind.FormBorderColorKey).GetWriteable();
                                         var targFormMark = (INeedleDataFormMarkKeyRw)newRow.GetOrDefault(NeedleDataKind.FormMarkKey).GetWriteable();

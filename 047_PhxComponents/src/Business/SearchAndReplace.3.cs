@@ -3,6 +3,7 @@ using System.Reflection;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Technic;
 
@@ -18,20 +19,20 @@ namespace Phx.Components.Business
     private void CreateAndInitDrawingAttributeFormNeedleData()
     {
       bool searchHasFrontForm = CurrentStatus.SearchConstraintsNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && (-1 != itm.ValueFront && 0 != (itm.ValueFront & ~65024)));
+        NeedleDataKind.FormFlags == itm.Kind && (-1 != itm.ValueFront && 0 != (itm.ValueFront & ~65024)));
       bool replaceHasFrontForm = CurrentStatus.ReplaceListNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && (-1 != itm.ValueFront && 0 != (itm.ValueFront & ~65024)));
+        NeedleDataKind.FormFlags == itm.Kind && (-1 != itm.ValueFront && 0 != (itm.ValueFront & ~65024)));
       bool searchHasModuleRegion = CurrentStatus.SearchConstraintsNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && -1 != (int)itm.ValueRear && 0 != (int)itm.ValueRear);
+        NeedleDataKind.FormFlags == itm.Kind && -1 != (int)itm.ValueRear && 0 != (int)itm.ValueRear);
       bool replaceHasModuleRegion = CurrentStatus.ReplaceListNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && null != itm.RegionizedModule);
+        NeedleDataKind.FormFlags == itm.Kind && null != itm.RegionizedModule);
       bool replaceClearsForm = CurrentStatus.ReplaceListNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && 0 == itm.ValueFront && null == itm.RegionizedModule);
+        NeedleDataKind.FormFlags == itm.Kind && 0 == itm.ValueFront && null == itm.RegionizedModule);
       bool replaceRemovesAll = CurrentStatus.ReplaceListNeedleData.Any(itm =>
-        KeDataType.Module == itm.Kind && -1 == itm.ValueFront && -1 == itm.ValueRear && null == itm.RegionizedModule);
+        NeedleDataKind.FormFlags == itm.Kind && -1 == itm.ValueFront && -1 == itm.ValueRear && null == itm.RegionizedModule);
       // Both settings are reset on every call, so results from an earlier search never carry over.
       this.ReplaceNeedleDataHandler.DrawingAttributeDeleteFormFlags = (IDrawingAttribute.IDrawingAttributeDelete) null;
-      this.ReplaceNeedleDataHandler.DrawingAttributeInsertFormFlags = (IDrawingAttribute.IDrawingAttributeInsertOrModify) null;
+      this.ReplaceNeedleDataHandler.DrawingAttributeInsertFormFlags = (IDrawingAttribute.IDrawingAttributeFormNeedleData) null;
       // This is shared by the front-shape and region delete blocks below. The region block
       // therefore also deletes the shape bits gathered by the front block.
       var formFlags = (FormFlags) 0;
@@ -51,7 +52,7 @@ namespace Phx.Components.Business
           // searched module carries it.
           foreach (SearchConstraintNeedleData searchNeedleData in CurrentStatus.SearchConstraintsNeedleData)
           {
-            if (KeDataType.Module == searchNeedleData.Kind)
+            if (NeedleDataKind.FormFlags == searchNeedleData.Kind)
               formFlags |= (FormFlags) (searchNeedleData.ValueFront & ~65024);
           }
           deleteFormNeedleData.CheckAndSetShapeFlags(formFlags);
@@ -74,7 +75,7 @@ namespace Phx.Components.Business
         {
           foreach (SearchConstraintNeedleData searchNeedleData in CurrentStatus.SearchConstraintsNeedleData)
           {
-            if (KeDataType.Module == searchNeedleData.Kind && 0 != (int) searchNeedleData.ValueRear)
+            if (NeedleDataKind.FormFlags == searchNeedleData.Kind && 0 != (int) searchNeedleData.ValueRear)
             {
               formFlags |= (FormFlags) ((long) searchNeedleData.ValueRear & 65024L);
               // ValueRear is cut to 16 bits to match the module key. If no host matches, only the
@@ -108,7 +109,7 @@ namespace Phx.Components.Business
         IModuleRegionHost regionOrCarrierHost = null;
         foreach (ReplaceNeedleData replaceNeedle in CurrentStatus.ReplaceListNeedleData)
         {
-          if (KeDataType.Module == replaceNeedle.Kind)
+          if (NeedleDataKind.FormFlags == replaceNeedle.Kind)
           {
             insertFormFlags |= (FormFlags) (replaceNeedle.ValueFront & ~65024);
             if (replaceNeedle.RegionizedModule != null)

@@ -38,7 +38,7 @@ namespace Phx.Components.Business
             // The new element is created in the project of the search target, not in the project
             // of the exchange source.
             var newKe = stateData.PatternProject.PatternElementCollection.CreatePatternElement();
-            newKe.MetaData.Source = PatternElementSource.FormEditor;
+            newKe.MetaData.Source = PatternElementSource.SearchAndReplace;
 
             // A KE-key entry means the new element is sized and filled from that entry's module.
             // Without one, only a 1x1 element is created.
@@ -88,7 +88,7 @@ namespace Phx.Components.Business
                     if (data.IsTransparent) continue;
 
                     // NR_OF_NEEDLE_USED
-                    if (kind == ControlDataKind.ControlDataNrOfNeedleUsedKey)
+                    if (false /* other version: kind == ControlDataKind.ControlDataNrOfNeedleUsedKey (no such control data kind here) */)
                     {
                         // Werden die Daten gelöscht?
                         if (item.IsDelete)
@@ -153,7 +153,7 @@ namespace Phx.Components.Business
                     var transPath = rowByIndex.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     // Index 0 is the first needle. Full transparency here leaves the start
                     // position 0/0 free, as the comment above requires.
-                    transPath[0] = NeedleTransparency.Full;
+                    transPath[0] = NeedleTransparency.FullyTransparent;
                     rowByIndex.Set(NeedleDataKind.Transparency, transPath);
                 }
 
@@ -181,7 +181,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataRangeMarkKey:
+                            case NeedleDataKind.NeedleRangeMarks:
                                 {
                                     if (!(writeData is INeedleDataRangeMarksRw rangeMarksRw)) continue;
 
@@ -211,7 +211,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataNeedleAction:
+                            case NeedleDataKind.NeedleActionFront:
                                 {
                                     var data3 = writeData as INeedleDataNeedleActionFrontRw;
                                     // Front takes ValueFront and rear takes ValueRear, each
@@ -229,8 +229,8 @@ namespace Phx.Components.Business
                                         // With a KE key present, the values written above are
                                         // overwritten with Inactive. Only the KE path ends
                                         // inactive.
-                                        data3[j] = NeedleActionId.Inactive;
-                                        data4[j] = NeedleActionId.Inactive;
+                                        data3[j] = NeedleActionId.Not;
+                                        data4[j] = NeedleActionId.Not;
                                     }
                                     else
                                     {
@@ -259,7 +259,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataSystemModification:
+                            case NeedleDataKind.SystemModificationFront:
                                 {
                                     var data9 = writeData as INeedleDataSystemModificationFrontRw;
                                     var data10 = currentRow.GetOrDefault(NeedleDataKind.SystemModificationRear).GetWriteable() as INeedleDataSystemModificationRearRw;
@@ -274,8 +274,8 @@ namespace Phx.Components.Business
                                     {
                                         // As with needle action, the KE path forces Normal over
                                         // whatever was written above.
-                                        data9[j] = SystemModificationKind.Normal;
-                                        data10[j] = SystemModificationKind.Normal;
+                                        data9[j] = SystemModificationKind.None;
+                                        data10[j] = SystemModificationKind.None;
                                     }
                                     else
                                     {
@@ -299,7 +299,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataFourColorStitchLength_FrontKey:
+                            case NeedleDataKind.StitchLengthIndexFront:
                                 {
                                     if (writeData is not INeedleDataStitchLengthIndexFrontRw writePass)
                                         continue;
@@ -308,7 +308,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataFourColorStitchLength_RearKey:
+                            case NeedleDataKind.StitchLengthIndexRear:
                                 {
                                     if (writeData is not INeedleDataStitchLengthIndexRearRw writePass)
                                         continue;
@@ -318,7 +318,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataStitchLengthSecond_FrontKey:
+                            case NeedleDataKind.StitchLengthSecondFront:
                                 {
                                     // These kinds pass through with no value written. writeData is
                                     // still set back unchanged.
@@ -328,7 +328,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataStitchLengthSecond_RearKey:
+                            case NeedleDataKind.StitchLengthSecondRear:
                                 {
                                     if (writeData is not INeedleDataStitchLengthSecondRearRw)
                                         continue;
@@ -336,15 +336,16 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataAutomaticStitchLength:
-                                {
-                                    break;
-                                }
-
-                            case NeedleDataKind.NeedleDataExtensionStitchLength:
-                                {
-                                    break;
-                                }
+                            // other version (no such needle data kinds here):
+                            // case NeedleDataKind.NeedleDataAutomaticStitchLength:
+                            //     {
+                            //         break;
+                            //     }
+                            //
+                            // case NeedleDataKind.NeedleDataExtensionStitchLength:
+                            //     {
+                            //         break;
+                            //     }
 
                             // Modul-Key nur übernehmen, wenn die Daten überhaupt ein RegionizedModule haben
                             case NeedleDataKind.FormFlags:

@@ -31,7 +31,7 @@ namespace Phx.Components.Business
             // The element is created in the target project's collection and marked as coming from
             // search/replace.
             var searchPattern = stateData.PatternProject.PatternElementCollection.CreatePatternElement();
-            searchPattern.MetaData.Source = PatternElementSource.InductiveSearchReplace;
+            searchPattern.MetaData.Source = PatternElementSource.SearchAndReplace;
 
             // A KeKey needle constraint means this is a module search. That choice affects the
             // element size and whether needle actions and system modifications are kept or cleared
@@ -86,7 +86,7 @@ namespace Phx.Components.Business
                     // Transparent control data carries no constraint and is left out entirely.
                     if (!value.IsTransparent)
                     {
-                        if (kind == ControlDataKind.ModuleAssociation)
+                        if (false /* other version: kind == ControlDataKind.ModuleAssociation (no such control data kind here) */)
                         {
                             // A deleted module association falls back to the target's default. If
                             // that default is transparent, the row's own value is also marked
@@ -144,7 +144,7 @@ namespace Phx.Components.Business
                     var searchRow1 = searchPattern.StateData.GetRowByIndex(0);
                     var transparency = searchRow1.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                         .GetWriteable();
-                    transparency[0] = NeedleTransparency.OnlyRow;
+                    transparency[0] = NeedleTransparency.NoTransparency;
                     searchRow1.Set(NeedleDataKind.Transparency, transparency);
                 }
 

@@ -312,14 +312,14 @@ namespace Phx.Components.Business
         {
           // Selected and AdditiveSelected are removed from every needle; other selection bits such
           // as Pointer are kept.
-          needleDataSelection[iNeedle] = needleDataSelection[iNeedle] & ~SelectionKind.Selected;
-          needleDataSelection[iNeedle] = needleDataSelection[iNeedle] & ~SelectionKind.AdditiveSelected;
+          needleDataSelection[iNeedle] = needleDataSelection[iNeedle] & ~SelectionKind.Selection;
+          // other version (no additive selection kind here): needleDataSelection[iNeedle] = needleDataSelection[iNeedle] & ~SelectionKind.AdditiveSelected;
         }
 
         // The selection marks on control data are cleared for both kinds as well.
-        rowData.ClearSelectedCds(SelectionKind.AdditiveSelected);
+        // other version: rowData.ClearSelectedCds(SelectionKind.AdditiveSelected);
 
-        rowData.ClearSelectedCds(SelectionKind.Selected);
+        rowData.ClearSelectedCds(SelectionKind.Selection);
 
         // The writeable copy must be stored back into the row, or the cleared bits have no effect.
         rowData.Set(NeedleDataKind.Selection, needleDataSelection);
@@ -590,11 +590,11 @@ namespace Phx.Components.Business
           if (needleDataResult[iy][ix])
           {
             // Hits get the Pointer bit added, and other selection bits on the needle stay set.
-            needleDataSelection[ix] |= SelectionKind.Pointer;
+            needleDataSelection[ix] |= SelectionKind.Selection;
           }
           else if (!selectAdditional)
           {
-            needleDataSelection[ix] &= ~SelectionKind.Pointer;
+            needleDataSelection[ix] &= ~SelectionKind.Selection;
           }
         }
 
@@ -641,11 +641,11 @@ namespace Phx.Components.Business
         {
           if (needleDataResult[iy][ix])
           {
-            needleDataSelection[ix] |= SelectionKind.Pointer;
+            needleDataSelection[ix] |= SelectionKind.Selection;
           }
           else if (!selectAdditional)
           {
-            needleDataSelection[ix] &= ~SelectionKind.Pointer;
+            needleDataSelection[ix] &= ~SelectionKind.Selection;
           }
         }
 
@@ -656,7 +656,7 @@ namespace Phx.Components.Business
     /// <summary>
     /// Gets a value indicating whether knitting element display is expanded or compressed.
     /// </summary>
-    internal bool IsKnittingElementExpanded => SearchTargetStateData.StateKind != StateKind.KnittingElement && SearchTargetStateData.StateKind != StateKind.PatternBuilder;
+    internal bool IsKnittingElementExpanded => SearchTargetStateData.StateKind != StateKind.KnittingElement && true /* other version: SearchTargetStateData.StateKind != StateKind.PatternBuilder */;
 
     /// <summary>
     /// The name becomes "SaR#" followed by one more than the largest number found after that prefix
@@ -920,8 +920,8 @@ namespace Phx.Components.Business
           {
             // Racking changes shift the needle positions, so all needle data is rebuilt as well as
             // the changed control kinds.
-            if (changedControlDataKind == ControlDataKind.RackingCourseY ||
-                changedControlDataKind == ControlDataKind.RackingNeedleX)
+            if (false /* other version: changedControlDataKind == ControlDataKind.RackingCourseY */ ||
+                changedControlDataKind == ControlDataKind.RackingRearValue)
             {
               doUpdateNeedleData = true;
             }

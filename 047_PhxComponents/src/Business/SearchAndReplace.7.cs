@@ -212,10 +212,10 @@ namespace Phx.Components.Business
             {
                 // Only one ShapeFlag entry is kept. Further shape values are folded into it, while
                 // other kinds are always appended as new entries.
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ExchangeNeedleData shapeFlag = this.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         // Values are added, not OR-ed. For example, 4 followed by 8 gives 12, and
@@ -268,10 +268,10 @@ namespace Phx.Components.Business
             NeedleDataKind? kind = SearchAndReplaceUtilities.GetNeedleDataKindFromDrawingAttributeKind(drawingAttribute);
             if (kind.HasValue)
             {
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ExchangeNeedleData shapeFlag = this.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         // The rear value accumulates by addition, as the front value does in the
@@ -304,10 +304,10 @@ namespace Phx.Components.Business
                         this.UpdateExchangeResult(needleData, true);
                     }
                 }
-                else if (kind.Value == NeedleDataKind.MiscFlag)
+                else if (false /* other version: kind.Value == NeedleDataKind.MiscFlag */)
                 {
                     ExchangeNeedleData miscFlag = this.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.MiscFlag);
+                        x => false /* other version: x.Kind == NeedleDataKind.MiscFlag */);
 
                     if (miscFlag != null)
                     {
@@ -394,10 +394,10 @@ namespace Phx.Components.Business
                 // Only one ShapeFlag entry is kept here as well. For an existing entry, only the
                 // module and the rear value are updated, and the front form flags stay as they
                 // were.
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ExchangeNeedleData shapeFlag = this.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         shapeFlag.RegionizedModule = needleDataValueRear;
@@ -455,23 +455,24 @@ namespace Phx.Components.Business
             {
                 // These kinds hold at most one entry. An existing entry of the kind is removed, so
                 // the new value replaces it instead of adding to it.
-                case ControlDataKind.Color:
-                case ControlDataKind.GripperSetting:
-                case ControlDataKind.Stitch:
-                case ControlDataKind.RepetitionSize:
-                {
-                    var existingEntry = this.CurrentStatus.ExchangeListControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
-                    if (existingEntry != null)
-                    {
-                        this.CurrentStatus.ExchangeListControlData.Remove(existingEntry);
-                    }
-
-                    break;
-                }
+                // other version (no such control data kinds here):
+                // case ControlDataKind.Color:
+                // case ControlDataKind.GripperSetting:
+                // case ControlDataKind.Stitch:
+                // case ControlDataKind.RepetitionSize:
+                // {
+                //     var existingEntry = this.CurrentStatus.ExchangeListControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
+                //     if (existingEntry != null)
+                //     {
+                //         this.CurrentStatus.ExchangeListControlData.Remove(existingEntry);
+                //     }
+                //
+                //     break;
+                // }
 
                 // PneumaticSetCollection entries are merged. The items already stored are added to
                 // the incoming collection, so a single combined entry remains.
-                case ControlDataKind.PneumaticSetCollection:
+                case ControlDataKind.CollectionClamp:
                 {
                     // Merge PneumaticSetCollections
                     exchangeConstraint = this.CurrentStatus.ExchangeListControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
@@ -627,7 +628,7 @@ namespace Phx.Components.Business
         /// </summary>
         public void RemoveExchangeConstraintCollectionClamp(IControlDataCollectionClamp oldControlDataCollectionClamp)
         {
-            var collectionClampExchangeControlData = this.CurrentStatus.ExchangeListControlData.Find(entry => entry.Kind == ControlDataKind.PneumaticSetCollection);
+            var collectionClampExchangeControlData = this.CurrentStatus.ExchangeListControlData.Find(entry => entry.Kind == ControlDataKind.CollectionClamp);
             if (collectionClampExchangeControlData != null)
             {
                 if (collectionClampExchangeControlData.ControlData is IControlDataCollectionClamp controlDataCollectionClamp)
@@ -650,7 +651,7 @@ namespace Phx.Components.Business
                         // The stored entry is swapped for a new one built from the copy. The new
                         // entry's IsDelete is left at its default.
                         this.CurrentStatus.ExchangeListControlData.Remove(collectionClampExchangeControlData);
-                        var updatedCollectionClampControlData = new ExchangeControlData { Kind = ControlDataKind.PneumaticSetCollection, ControlData = exchangedControlDataCollectionClamp };
+                        var updatedCollectionClampControlData = new ExchangeControlData { Kind = ControlDataKind.CollectionClamp, ControlData = exchangedControlDataCollectionClamp };
                         this.CurrentStatus.ExchangeListControlData.Add(updatedCollectionClampControlData);
                     }
 
@@ -674,10 +675,10 @@ namespace Phx.Components.Business
             NeedleDataKind? kind = SearchAndReplaceUtilities.GetNeedleDataKindFromDrawingAttributeKind(drawingAttribute);
             if (kind.HasValue)
             {
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ReplaceNeedleData shapeFlag = this.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         // Shape flags are OR-ed in for replace, so adding the same flag twice
@@ -722,10 +723,10 @@ namespace Phx.Components.Business
             NeedleDataKind? kind = SearchAndReplaceUtilities.GetNeedleDataKindFromDrawingAttributeKind(drawingAttribute);
             if (kind.HasValue)
             {
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ReplaceNeedleData shapeFlag = this.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         // The rear value is added, while the front value follows the same
@@ -751,10 +752,10 @@ namespace Phx.Components.Business
                         this.SelectionHandler.UpdateSearchPosition();
                     }
                 }
-                else if (kind.Value == NeedleDataKind.MiscFlag)
+                else if (false /* other version: kind.Value == NeedleDataKind.MiscFlag */)
                 {
                     ReplaceNeedleData miscFlag = this.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.MiscFlag);
+                        x => false /* other version: x.Kind == NeedleDataKind.MiscFlag */);
 
                     // For replace, the non-zero sides are OR-ed into the existing MiscFlag entry
                     // instead of overwriting it.
@@ -810,10 +811,10 @@ namespace Phx.Components.Business
             NeedleDataKind? kind = SearchAndReplaceUtilities.GetNeedleDataKindFromDrawingAttributeKind(drawingAttribute);
             if (kind.HasValue)
             {
-                if (kind.Value == NeedleDataKind.ShapeFlag)
+                if (kind.Value == NeedleDataKind.FormFlags)
                 {
                     ReplaceNeedleData shapeFlag = this.CurrentStatus.ReplaceListNeedleData.FirstOrDefault(
-                        x => x.Kind == NeedleDataKind.ShapeFlag);
+                        x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
                         shapeFlag.RegionizedModule = needleDataValueRear;

@@ -32,16 +32,17 @@ namespace Phx.Components.Business
             {
                 // These kinds keep at most one entry: an existing one is removed so the new value
                 // replaces it.
-                case ControlDataKind.NoOfYardsInFeed:
-                case ControlDataKind.Presser:
-                case ControlDataKind.StitchCam:
-                case ControlDataKind.YarnFeederOnOff:
-                    ReplaceControlData? listItem = CurrentStatus.ReplaceListControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
-                    if (listItem != null)
-                    {
-                        CurrentStatus.ReplaceListControlData.Remove(listItem);
-                    }
-                    break;
+                // other version (no such control data kinds here):
+                // case ControlDataKind.NoOfYardsInFeed:
+                // case ControlDataKind.Presser:
+                // case ControlDataKind.StitchCam:
+                // case ControlDataKind.YarnFeederOnOff:
+                //     ReplaceControlData? listItem = CurrentStatus.ReplaceListControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
+                //     if (listItem != null)
+                //     {
+                //         CurrentStatus.ReplaceListControlData.Remove(listItem);
+                //     }
+                //     break;
                 // Collection clamps merge: the items of the existing entry are added to the new
                 // clamp data, which replaces the entry.
                 case ControlDataKind.CollectionClamp:
@@ -60,7 +61,7 @@ namespace Phx.Components.Business
                                 }
 
                                 _ = CurrentStatus.ReplaceListControlData.Remove(replaceItem);
-                                IControlDataBase newControlData = writeableControlData;
+                                IControlDataBase newControlData = (IControlDataBase)writeableControlData;
                                 replaceItem.ControlData = newControlData;
                                 CurrentStatus.ReplaceListControlData.Add(replaceItem);
                                 SelectionHandler.UpdateSearchPosition();
@@ -163,7 +164,7 @@ namespace Phx.Components.Business
 
         public void RemoveReplaceConstraintKnittingElementItem()
         {
-            ReplaceNeedleData? item = CurrentStatus.ReplaceListNeedleData.Find(entry => entry.Kind == NeedleDataKind.RegionizedModule);
+            ReplaceNeedleData? item = CurrentStatus.ReplaceListNeedleData.Find(entry => entry.Kind == NeedleDataKind.KeKey);
             if (item != null)
             {
                 CurrentStatus.ReplaceListNeedleData.Remove(item);
@@ -206,7 +207,7 @@ namespace Phx.Components.Business
                         // the old entry is not carried over.
                         IControlDataCollectionClampRw writeableItem = controlDataCollectionClamp.GetWriteable();
                         writeableItem.Remove(oldControlDataCollectionClamp.Items.Last().Instruction);
-                        IControlDataBase newControlData = writeableItem;
+                        IControlDataBase newControlData = (IControlDataBase)writeableItem;
                         CurrentStatus.ReplaceListControlData.Remove(item);
                         ReplaceControlData newreplaceItem = new()
                         {
@@ -239,9 +240,9 @@ namespace Phx.Components.Business
             {
                 // Colour pass keeps one entry; new front bits are ORed into it, and the inverse
                 // flag of a later call is ignored.
-                if (searchConstraintNeedleDataKind == NeedleDataKind.ColorPass)
+                if (false /* other version: searchConstraintNeedleDataKind == NeedleDataKind.ColorPass */)
                 {
-                    SearchConstraintNeedleData? colorPassItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => x.Kind == NeedleDataKind.ColorPass);
+                    SearchConstraintNeedleData? colorPassItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => false /* other version: x.Kind == NeedleDataKind.ColorPass */);
                     if (colorPassItem != null)
                     {
                         colorPassItem.ValueFront |= needleDataValue;
@@ -278,9 +279,9 @@ namespace Phx.Components.Business
 
             if (searchConstraintNeedleDataKind != null)
             {
-                if (searchConstraintNeedleDataKind == NeedleDataKind.ColorPass)
+                if (false /* other version: searchConstraintNeedleDataKind == NeedleDataKind.ColorPass */)
                 {
-                    SearchConstraintNeedleData? colorPassItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => x.Kind == NeedleDataKind.ColorPass);
+                    SearchConstraintNeedleData? colorPassItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => false /* other version: x.Kind == NeedleDataKind.ColorPass */);
                     if (colorPassItem != null)
                     {
                         // The rear value is replaced, not combined.
@@ -306,9 +307,9 @@ namespace Phx.Components.Business
                         UpdateSearchResult(searchConstraintNeedleData, true);
                     }
                 }
-                else if (searchConstraintNeedleDataKind == NeedleDataKind.HookNumber)
+                else if (false /* other version: searchConstraintNeedleDataKind == NeedleDataKind.HookNumber */)
                 {
-                    SearchConstraintNeedleData? hookNumberItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => x.Kind == NeedleDataKind.HookNumber);
+                    SearchConstraintNeedleData? hookNumberItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(x => false /* other version: x.Kind == NeedleDataKind.HookNumber */);
                     if (hookNumberItem != null)
                     {
                         if (needleDataValueRear != 0)
@@ -356,7 +357,7 @@ namespace Phx.Components.Business
             {
                 SearchConstraintNeedleData regionizedModuleItem = new()
                 {
-                    Kind = NeedleDataKind.RegionizedModule,
+                    Kind = NeedleDataKind.KeKey,
                     RegionizedModule = regionizedModule,
                     IsInverse = inverse,
                     SearchCutModules = searchCutModules,
@@ -394,16 +395,17 @@ namespace Phx.Components.Business
             {
                 // These kinds keep at most one search entry; the old one is removed before the new
                 // search is added.
-                case ControlDataKind.NoOfYardsInFeed:
-                case ControlDataKind.Presser:
-                case ControlDataKind.StitchCam:
-                case ControlDataKind.YarnFeederOnOff:
-                    SearchConstraintControlData? listItem = CurrentStatus.SearchConstraintsControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
-                    if (listItem != null)
-                    {
-                        CurrentStatus.SearchConstraintsControlData.Remove(listItem);
-                    }
-                    break;
+                // other version (no such control data kinds here):
+                // case ControlDataKind.NoOfYardsInFeed:
+                // case ControlDataKind.Presser:
+                // case ControlDataKind.StitchCam:
+                // case ControlDataKind.YarnFeederOnOff:
+                //     SearchConstraintControlData? listItem = CurrentStatus.SearchConstraintsControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
+                //     if (listItem != null)
+                //     {
+                //         CurrentStatus.SearchConstraintsControlData.Remove(listItem);
+                //     }
+                //     break;
                 case ControlDataKind.CollectionClamp:
                     controlDataItem = CurrentStatus.SearchConstraintsControlData.FirstOrDefault(entry => entry.Kind == controlDataKind);
                     if (controlDataItem != null)
@@ -418,7 +420,7 @@ namespace Phx.Components.Business
                                 }
 
                                 _ = CurrentStatus.SearchConstraintsControlData.Remove(controlDataItem);
-                                IControlDataBase newControlData = writeableControlData;
+                                IControlDataBase newControlData = (IControlDataBase)writeableControlData;
                                 List<IRowData> rowDatas = SearchForControlData(controlDataKind, newControlData, inverse, isDeleteControlData);
                                 // The merged clamp is searched for the rows, but the stored data
                                 // and the default-row test use only the new clamp data, without
@@ -556,7 +558,7 @@ namespace Phx.Components.Business
                         // Only the last instruction of the passed clamp is removed from the stored
                         // one.
                         writeableItem.Remove(oldControlDataCollectionClamp.Items.Last().Instruction);
-                        IControlDataBase newControlData = writeableItem;
+                        IControlDataBase newControlData = (IControlDataBase)writeableItem;
                         List<IRowData> rowDatas = SearchForControlData(ControlDataKind.CollectionClamp, newControlData, isInvert, false);
                         SearchConstraintControlData newItem = new()
                         {
@@ -807,7 +809,7 @@ namespace Phx.Components.Business
                             BitArray[] hitField = CreateInitialBitArray();
                             hitField[i][j] = true;
 
-                            _ = SearchAndReplaceUtilities.FillHitFieldArea(search_result, hitField);
+                            SearchAndReplaceUtilities.FillHitFieldArea(search_result, hitField);
                             result.Add(hitField);
                         }
                     }
@@ -838,7 +840,7 @@ namespace Phx.Components.Business
 
             if (getReplaceSize)
             {
-                ReplaceNeedleData? regionizedModuleItem = CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.RegionizedModule);
+                ReplaceNeedleData? regionizedModuleItem = CurrentStatus.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (regionizedModuleItem != null)
                 {
                     size.Height = regionizedModuleItem.RegionizedModule.StateData.NrOfDesignRows;
@@ -847,7 +849,7 @@ namespace Phx.Components.Business
             }
             else if (getExchangeSize)
             {
-                ExchangeNeedleData? regionizedModuleItem = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.RegionizedModule);
+                ExchangeNeedleData? regionizedModuleItem = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (regionizedModuleItem != null)
                 {
                     size.Height = regionizedModuleItem.RegionizedModule.StateData.NrOfDesignRows;
@@ -856,7 +858,7 @@ namespace Phx.Components.Business
             }
             else
             {
-                SearchConstraintNeedleData? regionizedModuleItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.RegionizedModule);
+                SearchConstraintNeedleData? regionizedModuleItem = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (regionizedModuleItem != null)
                 {
                     size.Height = regionizedModuleItem.RegionizedModule.StateData.NrOfDesignRows;

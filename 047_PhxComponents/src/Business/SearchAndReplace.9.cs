@@ -24,11 +24,12 @@ namespace Phx.Components.Business
 
       // The extra condition that the pattern element is 0 is added only when the target state is
       // Yarn0 and both the front and rear kinds include their yarn-lock flag.
-      if ((SearchTargetStateData.StateKind == StateKind.Yarn0) && (needleDataKindFront & NeedleDataKind.YarnLockFront) != 0 && (needleDataKindRear & NeedleDataKind.YarnLockRear) != 0)
-      {
-        result = result + ","
-                 + NeedleDataKind.PatternElement + "=0";
-      }
+      // other version (no Yarn0 state, yarn lock or pattern element needle data kinds here):
+      // if ((SearchTargetStateData.StateKind == StateKind.Yarn0) && (needleDataKindFront & NeedleDataKind.YarnLockFront) != 0 && (needleDataKindRear & NeedleDataKind.YarnLockRear) != 0)
+      // {
+      //   result = result + ","
+      //            + NeedleDataKind.PatternElement + "=0";
+      // }
 
       return result;
     }
@@ -442,7 +443,7 @@ namespace Phx.Components.Business
     private int GetSearchResultCountForKnittingElements()
     {
       var controlDataExists = CurrentStatus.SearchConstraintsControlData.Any();
-      var patternElementData = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.PatternElement);
+      var patternElementData = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => false /* other version: itm.Kind == NeedleDataKind.PatternElement */);
 
       // Searching in control data
       var controlResult = GetControlDataSearchResult();
@@ -729,7 +730,7 @@ namespace Phx.Components.Business
     /// </summary>
     private IControlDataBase GetControlDataFromValue(ControlDataKind controlDataKind, IEnumerable<int> values)
     {
-      if (controlDataKind == ControlDataKind.CyclesRowWise)
+      if (controlDataKind == ControlDataKind.Cycles)
       {
         IControlDataCyclesRw controlData = (IControlDataCyclesRw)CurrentStatus.SearchConstraintsControlData.Find(entry => entry.Kind == controlDataKind) ?? DependencyInjectionFactory.GetInstance<IControlDataCyclesRw>();
 

@@ -34,7 +34,7 @@ namespace Phx.Components.Business
 			BitArray[] searchResults = CreateSearchResult();
 
 			Position<int> selPos = CurrentStatus.SelectionPosition;
-			var hasLocationAction = CurrentStatus.ReplaceListNeedleData.Any(itm => itm.Kind == NeedleDataKind.LocationAction);
+			var hasLocationAction = false; // other version: CurrentStatus.ReplaceListNeedleData.Any(itm => itm.Kind == NeedleDataKind.LocationAction) (no location action kind here)
 
 			IStateDataBase replaceStateData = SearchTargetStateData;
 
@@ -212,7 +212,7 @@ namespace Phx.Components.Business
 		{
 			IPatternElementData clonedPatternElement = srcPatternElementData.PhxClone();
 
-			//copy some needle types
+			//copy some needle types (this version's kinds of each option, as NeedleDataCache caches them)
 			for (int i = 0; i < clonedPatternElement.StateData.Rows.Count; i++)
 			{
 				IRowData currentRow = clonedPatternElement.StateData.GetRowByIndex(i);
@@ -221,71 +221,71 @@ namespace Phx.Components.Business
 				if (options.IsOptionColor)
 				{
 					// GetWriteable is used on the source values before they are set on the clone.
-					currentRow.Set(NeedleDataKind.ColorId0, originalRow.GetOrDefault(NeedleDataKind.ColorId0).GetWriteable());
-					currentRow.Set(NeedleDataKind.ColorId1, originalRow.GetOrDefault(NeedleDataKind.ColorId1).GetWriteable());
+					currentRow.Set(NeedleDataKind.ColorIndexFront, originalRow.GetOrDefault(NeedleDataKind.ColorIndexFront).GetWriteable());
+					currentRow.Set(NeedleDataKind.ColorIndexRear, originalRow.GetOrDefault(NeedleDataKind.ColorIndexRear).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.ColorId0, default);
-					currentRow.Set(NeedleDataKind.ColorId1, default);
+					currentRow.Set(NeedleDataKind.ColorIndexFront, default);
+					currentRow.Set(NeedleDataKind.ColorIndexRear, default);
 				}
 				if (options.IsOptionNeedleAction)
 				{
-					currentRow.Set(NeedleDataKind.NeedleActionCurrentRow, originalRow.GetOrDefault(NeedleDataKind.NeedleActionCurrentRow).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleActionNextRow, originalRow.GetOrDefault(NeedleDataKind.NeedleActionNextRow).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleActionSelect, originalRow.GetOrDefault(NeedleDataKind.NeedleActionSelect).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleActionPlating, originalRow.GetOrDefault(NeedleDataKind.NeedleActionPlating).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleActionPartialPlatingExt, originalRow.GetOrDefault(NeedleDataKind.NeedleActionPartialPlatingExt).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleActionJacquardPlating, originalRow.GetOrDefault(NeedleDataKind.NeedleActionJacquardPlating).GetWriteable());
+					currentRow.Set(NeedleDataKind.NeedleActionFront, originalRow.GetOrDefault(NeedleDataKind.NeedleActionFront).GetWriteable());
+					currentRow.Set(NeedleDataKind.NeedleActionRear, originalRow.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable());
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionSelect, originalRow.GetOrDefault(NeedleDataKind.NeedleActionSelect).GetWriteable());
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionPlating, originalRow.GetOrDefault(NeedleDataKind.NeedleActionPlating).GetWriteable());
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionPartialPlatingExt, originalRow.GetOrDefault(NeedleDataKind.NeedleActionPartialPlatingExt).GetWriteable());
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionJacquardPlating, originalRow.GetOrDefault(NeedleDataKind.NeedleActionJacquardPlating).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.NeedleActionCurrentRow, default);
-					currentRow.Set(NeedleDataKind.NeedleActionNextRow, default);
-					currentRow.Set(NeedleDataKind.NeedleActionSelect, default);
-					currentRow.Set(NeedleDataKind.NeedleActionPlating, default);
-					currentRow.Set(NeedleDataKind.NeedleActionPartialPlatingExt, default);
-					currentRow.Set(NeedleDataKind.NeedleActionJacquardPlating, default);
+					currentRow.Set(NeedleDataKind.NeedleActionFront, default);
+					currentRow.Set(NeedleDataKind.NeedleActionRear, default);
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionSelect, default);
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionPlating, default);
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionPartialPlatingExt, default);
+					// other version (no such needle data kind here): currentRow.Set(NeedleDataKind.NeedleActionJacquardPlating, default);
 				}
 				if (options.IsOptionStitchLength)
 				{
-					currentRow.Set(NeedleDataKind.StitchLength, originalRow.GetOrDefault(NeedleDataKind.StitchLength).GetWriteable());
-					currentRow.Set(NeedleDataKind.StitchLengthInCm, originalRow.GetOrDefault(NeedleDataKind.StitchLengthInCm).GetWriteable());
+					currentRow.Set(NeedleDataKind.StitchLengthIndexFront, originalRow.GetOrDefault(NeedleDataKind.StitchLengthIndexFront).GetWriteable());
+					currentRow.Set(NeedleDataKind.StitchLengthIndexRear, originalRow.GetOrDefault(NeedleDataKind.StitchLengthIndexRear).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.StitchLength, default);
-					currentRow.Set(NeedleDataKind.StitchLengthInCm, default);
+					currentRow.Set(NeedleDataKind.StitchLengthIndexFront, default);
+					currentRow.Set(NeedleDataKind.StitchLengthIndexRear, default);
 				}
 				if (options.IsOptionStitchLengthSecond)
 				{
-					currentRow.Set(NeedleDataKind.StitchLengthSecond, originalRow.GetOrDefault(NeedleDataKind.StitchLengthSecond).GetWriteable());
-					currentRow.Set(NeedleDataKind.StitchLengthSecondInCm, originalRow.GetOrDefault(NeedleDataKind.StitchLengthSecondInCm).GetWriteable());
+					currentRow.Set(NeedleDataKind.StitchLengthSecondFront, originalRow.GetOrDefault(NeedleDataKind.StitchLengthSecondFront).GetWriteable());
+					currentRow.Set(NeedleDataKind.StitchLengthSecondRear, originalRow.GetOrDefault(NeedleDataKind.StitchLengthSecondRear).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.StitchLengthSecond, default);
-					currentRow.Set(NeedleDataKind.StitchLengthSecondInCm, default);
+					currentRow.Set(NeedleDataKind.StitchLengthSecondFront, default);
+					currentRow.Set(NeedleDataKind.StitchLengthSecondRear, default);
 				}
 				if (options.IsOptionShapeForm)
 				{
-					currentRow.Set(NeedleDataKind.ShapeFormCourse, originalRow.GetOrDefault(NeedleDataKind.ShapeFormCourse).GetWriteable());
-					currentRow.Set(NeedleDataKind.ShapeFormFragment, originalRow.GetOrDefault(NeedleDataKind.ShapeFormFragment).GetWriteable());
+					currentRow.Set(NeedleDataKind.FormFlags, originalRow.GetOrDefault(NeedleDataKind.FormFlags).GetWriteable());
+					currentRow.Set(NeedleDataKind.FormModuleKey, originalRow.GetOrDefault(NeedleDataKind.FormModuleKey).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.ShapeFormCourse, default);
-					currentRow.Set(NeedleDataKind.ShapeFormFragment, default);
+					currentRow.Set(NeedleDataKind.FormFlags, default);
+					currentRow.Set(NeedleDataKind.FormModuleKey, default);
 				}
 				if (options.IsOptionNotSunken)
 				{
-					currentRow.Set(NeedleDataKind.NeedleDeselectionFront, originalRow.GetOrDefault(NeedleDataKind.NeedleDeselectionFront).GetWriteable());
-					currentRow.Set(NeedleDataKind.NeedleDeselectionBack, originalRow.GetOrDefault(NeedleDataKind.NeedleDeselectionBack).GetWriteable());
+					currentRow.Set(NeedleDataKind.SystemModificationFront, originalRow.GetOrDefault(NeedleDataKind.SystemModificationFront).GetWriteable());
+					currentRow.Set(NeedleDataKind.SystemModificationRear, originalRow.GetOrDefault(NeedleDataKind.SystemModificationRear).GetWriteable());
 				}
 				else
 				{
-					currentRow.Set(NeedleDataKind.NeedleDeselectionFront, default);
-					currentRow.Set(NeedleDataKind.NeedleDeselectionBack, default);
+					currentRow.Set(NeedleDataKind.SystemModificationFront, default);
+					currentRow.Set(NeedleDataKind.SystemModificationRear, default);
 				}
 			}
 			// The clone is marked as coming from search and replace and gets a new identity, so it

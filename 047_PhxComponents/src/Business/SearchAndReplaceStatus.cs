@@ -97,7 +97,7 @@ namespace Phx.Components.Business
 
         internal Size SelectionSize { get; set; }
 
-        internal SelectionType SelectionType { get; set; }
+        // other version (SelectionType is declared nowhere; nothing reads or writes it): internal SelectionType SelectionType { get; set; }
 
         internal IModuleRegionData? WorkingModuleRegionData { get; set; }
 

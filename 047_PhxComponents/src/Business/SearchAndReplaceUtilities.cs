@@ -15,14 +15,14 @@ namespace Phx.Components.Business
         /// </summary>
         internal static Dictionary<NeedleDataKind, DrawingAttributeKind> MappingNeedleDataKindToDrawingAttribute => new Dictionary<NeedleDataKind, DrawingAttributeKind>
         {
-            { NeedleDataKind.Color, DrawingAttributeKind.Color },
-            { NeedleDataKind.NeedleActions, DrawingAttributeKind.NeedleActions },
+            { NeedleDataKind.ColorIndexFront, DrawingAttributeKind.Color },
+            // other version: { NeedleDataKind.NeedleActions, DrawingAttributeKind.NeedleActions }, (front and rear needle actions here)
             { NeedleDataKind.SymbolId, DrawingAttributeKind.SymbolId },
-            { NeedleDataKind.ShapeAttribute, DrawingAttributeKind.ShapeAttribute },
-            { NeedleDataKind.SystemModification, DrawingAttributeKind.SystemModification },
+            { NeedleDataKind.FormFlags, DrawingAttributeKind.ShapeAttribute },
+            // other version: { NeedleDataKind.SystemModification, DrawingAttributeKind.SystemModification }, (front and rear system modifications here)
             { NeedleDataKind.StitchLengthIndexFront, DrawingAttributeKind.StitchLengthFront },
             { NeedleDataKind.StitchLengthIndexRear, DrawingAttributeKind.StitchLengthRear },
-            { NeedleDataKind.KnittingElementValue, DrawingAttributeKind.KnittingElement }
+            { NeedleDataKind.KeKey, DrawingAttributeKind.KnittingElement }
         };
 
         /// <summary>
@@ -160,12 +160,12 @@ namespace Phx.Components.Business
         {
             bool found = row.IsRowSelected;
 
-            if (!found && row.ControlDataSelections[SelectionKind.Search].ToList().Find(entry => entry == controlDataKind) == controlDataKind)
+            if (!found && row.ControlDataSelections[SelectionKind.Selection].ToList().Find(entry => entry == controlDataKind) == controlDataKind)
             {
                 found = true;
             }
 
-            if (!found && row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Contains(SelectionKind.Search))
+            if (!found && row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Contains(SelectionKind.Selection))
             {
                 found = true;
             }
@@ -247,43 +247,43 @@ namespace Phx.Components.Business
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthFrontRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.StitchLengthRear)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthRearRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.StitchLengthSecondFront)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondFrontRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.StitchLengthSecondRear)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondRearRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.CarriageSpeed)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataCarriageSpeedRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.TakeDownMainValue)
+            if (controlDataKind == ControlDataKind.TakeDownMain)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>();
                 cd.SetKeyOrValue((ushort)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.TakeDownAuxiliaryValue)
+            if (controlDataKind == ControlDataKind.TakeDownAuxiliary)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataTakeDownAuxiliaryRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
 
             //ControlDataKind.Ycs (not possible because keys must be in order)
@@ -291,37 +291,37 @@ namespace Phx.Components.Business
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataYciRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.Ydi)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataYdiRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.Ypi)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataYpiRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.ReclaimingFrontValue)
+            if (controlDataKind == ControlDataKind.ReclaimingFront)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataReclaimingFrontRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.ReclaimingRearValue)
+            if (controlDataKind == ControlDataKind.ReclaimingRear)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataReclaimingRearRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.SintralFunction)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataSintralFunctionRw>();
                 cd.SetKey((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.RackingRearValue)
             {
@@ -329,43 +329,43 @@ namespace Phx.Components.Business
                 // The sbyte cast keeps the low byte only. In an unchecked context, 200 becomes
                 // -56, so values must already lie in -128..127.
                 cd.SetValue((sbyte)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.RackingRearType)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataRackingRearTypeRw>();
                 cd.SetRackingType((RackingTypeKind)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.RackingFrontAdditionalValue)
+            if (controlDataKind == ControlDataKind.RackingAdditionalFrontValue)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataRackingAdditionalFrontValueRw>();
                 cd.SetValue((sbyte)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
-            if (controlDataKind == ControlDataKind.RackingBackAdditionalValue)
+            if (controlDataKind == ControlDataKind.RackingAdditionalRearValue)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataRackingAdditionalRearValueRw>();
                 cd.SetValue((sbyte)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.Cycles)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataCyclesRw>();
                 cd.Add((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.RowRangeMarks)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
                 cd.Add((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             if (controlDataKind == ControlDataKind.SintralPrint)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataSintralPrintRw>();
                 cd.Add((Key16)value);
-                return cd;
+                return (IControlDataBase)cd;
             }
             return null;
         }
@@ -378,12 +378,13 @@ namespace Phx.Components.Business
         {
             if (drawingAttribute == DrawingAttributeKind.Color)
             {
-                return NeedleDataKind.Color;
+                return NeedleDataKind.ColorIndexFront;
             }
-            if (drawingAttribute == DrawingAttributeKind.NeedleActions)
-            {
-                return NeedleDataKind.NeedleActions;
-            }
+            // other version (front and rear needle actions here):
+            // if (drawingAttribute == DrawingAttributeKind.NeedleActions)
+            // {
+            //     return NeedleDataKind.NeedleActions;
+            // }
             if (drawingAttribute == DrawingAttributeKind.StitchLengthFront)
             {
                 return NeedleDataKind.StitchLengthIndexFront;
@@ -406,7 +407,7 @@ namespace Phx.Components.Business
             }
             if (drawingAttribute == DrawingAttributeKind.ShapeAttribute)
             {
-                return NeedleDataKind.ShapeAttribute;
+                return NeedleDataKind.FormFlags;
             }
             if (drawingAttribute == DrawingAttributeKind.KnittingElement)
             {
@@ -416,21 +417,22 @@ namespace Phx.Components.Business
             {
                 return NeedleDataKind.NeedleRangeMarks;
             }
-            if (drawingAttribute == DrawingAttributeKind.SystemModification)
-            {
-                return NeedleDataKind.SystemModification;
-            }
-            if (drawingAttribute == DrawingAttributeKind.InsideOutsideForm)
-            {
-                return NeedleDataKind.InsideOutsideForm;
-            }
+            // other version (front and rear system modifications here, no inside/outside form kind):
+            // if (drawingAttribute == DrawingAttributeKind.SystemModification)
+            // {
+            //     return NeedleDataKind.SystemModification;
+            // }
+            // if (drawingAttribute == DrawingAttributeKind.InsideOutsideForm)
+            // {
+            //     return NeedleDataKind.InsideOutsideForm;
+            // }
             if (drawingAttribute == DrawingAttributeKind.FormBorderColor)
             {
                 return NeedleDataKind.FormBorderColorKey;
             }
             if (drawingAttribute == DrawingAttributeKind.FormMark)
             {
-                return NeedleDataKind.FormMark;
+                return NeedleDataKind.FormMarkKey;
             }
             return null;
         }
