@@ -125,7 +125,7 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                     toolWindowManagerService.ShowCycleMainItems(keys);
                     break;
                 case Data.PatternData.Tables.TableKind.PlatingColor:
-                    toolWindowManagerService.ToolWindowPlatingColorViewModel.Show(keys);
+                    // other version (no plating colour tool window here; its table is another version's): toolWindowManagerService.ToolWindowPlatingColorViewModel.Show(keys);
                     break;
                 case Data.PatternData.Tables.TableKind.RackingCorrection:
                     toolWindowManagerService.ShowRackingCorrectionMainItems(keys);
@@ -235,7 +235,7 @@ internal class EvidenceMessageService(ApplicationService applicationService) : I
                     toolWindowManagerService.ToolWindowMultiSystemColorViewModel.Show();
                     break;
                 case Data.PatternData.Tables.TableKind.PlatingColor:
-                    toolWindowManagerService.ToolWindowPlatingColorViewModel.Show();
+                    // other version (no plating colour tool window here; its table is another version's): toolWindowManagerService.ToolWindowPlatingColorViewModel.Show();
                     break;
                 // case Data.PatternData.Tables.TableKind.UnNamed: (other version)
                 // case Data.PatternData.Tables.TableKind.BarSetting: (other version)

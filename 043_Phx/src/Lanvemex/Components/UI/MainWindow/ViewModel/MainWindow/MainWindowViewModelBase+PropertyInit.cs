@@ -227,16 +227,18 @@ public abstract partial class MainWindowViewModelBase
     /// </summary>
     protected void InitToolWindowPlatingColorViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel, bool supportGlobalStatus)
     {
-        ToolWindowPlatingColorViewModel toolWindowViewModel = new(this, () => new TablePlatingColorControlViewModel(patternProjectDataViewModel, supportGlobalStatus))
-        {
-            Icon16 = "PlatingColorBase16",
-            TitleTranslationKey = "PlatingColorTextColorTool",
-            SerializationId = new("F6D56D6AEC2D49588E76E786F61DB179"),
-            DataContract = patternProjectDataViewModel.TablePlatingColorViewModel.DataTable
-        };
-
-        ToolWindowPlatingColorViewModel = toolWindowViewModel;
-        ToolWindowItems.Add(toolWindowViewModel);
+        // other version: the plating colour tool window holds another version's plating colour table
+        // (TablePlatingColorControlViewModel, left out for good), so no such tool window is made here:
+        // ToolWindowPlatingColorViewModel toolWindowViewModel = new(this, () => new TablePlatingColorControlViewModel(patternProjectDataViewModel, supportGlobalStatus))
+        // {
+        //     Icon16 = "PlatingColorBase16",
+        //     TitleTranslationKey = "PlatingColorTextColorTool",
+        //     SerializationId = new("F6D56D6AEC2D49588E76E786F61DB179"),
+        //     DataContract = patternProjectDataViewModel.TablePlatingColorViewModel.DataTable
+        // };
+        //
+        // ToolWindowPlatingColorViewModel = toolWindowViewModel;
+        // ToolWindowItems.Add(toolWindowViewModel);
     }
 
     #endregion Toolwindow - Plating Color

@@ -51,7 +51,7 @@ namespace Phx.Components.UI.MainWindow.View.Common
                 ToolWindowJacquardViewModel => ToolWindowDarkStyle,
                 ToolWindowColorViewModel => ToolWindowDarkStyle,
                 ToolWindowYarnConsumptionViewModel => ToolWindowDarkStyle,
-                ToolWindowPlatingColorViewModel => ToolWindowDarkStyle,
+                // other version (plating colour tool window): ToolWindowPlatingColorViewModel => ToolWindowDarkStyle,
                 ToolWindowSingleShapeShapeTableViewModel => ToolWindowSingleShapeShapeTableStyle,
                 ToolWindowFormBorderColorViewModel => ToolWindowFormBorderColorStyle,
                 ToolWindowFormMarksViewModel => ToolWindowFormMarksStyle,

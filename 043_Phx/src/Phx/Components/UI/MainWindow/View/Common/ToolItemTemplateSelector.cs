@@ -96,7 +96,7 @@ namespace Phx.Components.UI.MainWindow.View.Common {
             return item switch {
                 ToolWindowConfigurationViewModel => ToolWindowConfigurationTemplate,
                 ToolWindowShapeMarkPropertyViewModel => ToolWindowShapeMarkPropertyTemplate,
-                ToolWindowPlatingColorViewModel => ToolWindowPlatingColorTemplate,
+                // other version (plating colour tool window): ToolWindowPlatingColorViewModel => ToolWindowPlatingColorTemplate,
                 ToolWindowMultiSystemColorViewModel => ToolWindowMultiSystemColorTemplate,
                 ToolWindowGlobalStatusMonitorViewModel => ToolWindowGlobalStatusMonitorTemplate,
                 ToolWindowFileReportViewModel => ToolWindowFileReportTemplate,
