@@ -885,15 +885,15 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                         // holds at most one such constraint per side.
                         if (isSearchOption)
                         {
-                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColorRef);
+                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
                         }
                         else if (isExchange)
                         {
-                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColorRef);
+                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
                         }
                         else
                         {
-                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColorRef);
+                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
                         }
 
                         if (itemViewModelObject is ITableItemFormBorderColorViewModel formBorderColorRef)
@@ -924,15 +924,15 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                     {
                         if (isSearchOption)
                         {
-                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormMarksRef);
+                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
                         }
                         else if (isExchange)
                         {
-                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormMarksRef);
+                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
                         }
                         else
                         {
-                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormMarksRef);
+                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
                         }
 
                         if (itemViewModelObject is ITableItemFormMarksViewModel formMarksRef)
@@ -969,7 +969,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                         break;
                     }
 
-                case DrawingAttributeKind.NeedleRangeMark:
+                case DrawingAttributeKind.NeedleRangeMarks:
                     {
                         if (itemViewModelObject is NeedleRangeMarkItemViewModel needleRangeMark)
                         {

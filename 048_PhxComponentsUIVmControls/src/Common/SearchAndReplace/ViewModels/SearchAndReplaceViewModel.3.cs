@@ -108,7 +108,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
             DrawingAttributeKind.RowRange => "RowRangeMark16",
             DrawingAttributeKind.YarnQuality => "FournisseurLinks16",
             DrawingAttributeKind.Scaling => "Dummy16",
-            DrawingAttributeKind.FormBorderColors => "FormBorderColors16",
+            DrawingAttributeKind.FormBorderColor => "FormBorderColors16",
             DrawingAttributeKind.ShapeMarkings => "ShapeMarkings16",
             _ => "Dummy16",
         };
@@ -175,7 +175,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
 
                         for (var j = 0; j < this.SearchTargetStateData.NrOfNeedles; j++)
                         {
-                            if (!sel[j].HasFlag(SelectionKind.Selected))
+                            if (!sel[j].HasFlag(SelectionKind.Selection))
                                 continue;
 
                             // One selected needle anywhere is enough to enable creating a pattern

@@ -337,7 +337,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     // returned unchanged, the same as for every other kind.
                     break;
 
-                case DrawingAttributeKind.FormMarks:
+                case DrawingAttributeKind.FormMark:
                     if (valueToCheck.Value is ITableItemFormMarksViewModel formMarksItem)
                     {
                         return new KeyValuePair<DrawingAttributeKind, object>(valueToCheck.Key, formMarksItem.DataItem);

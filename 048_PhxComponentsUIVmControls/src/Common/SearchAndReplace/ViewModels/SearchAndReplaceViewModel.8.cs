@@ -126,7 +126,7 @@ public partial class
         {
             {
                 ColorSelectionViewModel? colorSelectionViewModel =
-                    SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleColor)?.Repository as
+                    SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.ColorIndexFront)?.Repository as
                         ColorSelectionViewModel;
                 if (colorSelectionViewModel is not null)
                     colorSelectionViewModel.HiddenColors = new(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));
@@ -134,7 +134,7 @@ public partial class
 
             {
                 ColorSelectionViewModel? colorSelectionViewModel =
-                    ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleColor)?.Repository as
+                    ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.ColorIndexFront)?.Repository as
                         ColorSelectionViewModel;
                 if (colorSelectionViewModel is not null)
                     colorSelectionViewModel.HiddenColors = new(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));

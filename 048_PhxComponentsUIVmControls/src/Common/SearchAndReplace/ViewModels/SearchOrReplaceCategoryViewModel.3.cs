@@ -118,7 +118,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
 
       switch (DrawingAttribute)
       {
-         case DrawingAttributeKind.ColorArrangement:
+         case DrawingAttributeKind.CA:
             InitColorArrangement(list);
             break;
 
@@ -179,7 +179,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
             InitKnittingSystem(list);
             break;
 
-         case DrawingAttributeKind.KwLayers:
+         case DrawingAttributeKind.KwLayer:
             InitKwLayers(list);
             break;
 
@@ -235,7 +235,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
             InitSeparateKnitAndTransfer(list);
             break;
 
-         case DrawingAttributeKind.Sintralprint:
+         case DrawingAttributeKind.SintralPrint:
             InitSintralPrint(list);
             break;
 
@@ -255,7 +255,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
             InitFormBorderColor(list);
             break;
 
-         case DrawingAttributeKind.FormMarks:
+         case DrawingAttributeKind.FormMark:
             InitFormMarks(list);
             break;
 

@@ -121,7 +121,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     IsAutomaticAllowed = false,
                     AllowedKnittingElementTypes = new List<ModuleTypes>
                     {
-                        ModuleTypes.PATTERN,
+                        ModuleTypes.DrawingModule,
                         ModuleTypes.KNITTING_ELEMENT,
                     },
                 }

@@ -61,7 +61,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
       // A remove item keeps key 0 and no second key, except for the kinds adjusted below.
       if (item is RemoveSearchAndReplaceItemViewModel)
       {
-        if (drawingAttribute == DrawingAttributeKind.NeedleAction)
+        if (drawingAttribute == DrawingAttributeKind.NeedleActions)
         {
           // Needle actions always go out as a pair, so removal sends front 0 and rear 0.
           secondKey = 0;
@@ -194,13 +194,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
               key = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
             }
             break;
-          case DrawingAttributeKind.NeedleRangeMark:
+          case DrawingAttributeKind.NeedleRangeMarks:
             if (item is NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel)
             {
               key = (int)needleRangeMarkItemViewModel.InnerSymbolItemViewModel.NeedleRangeMark;
             }
             break;
-          case DrawingAttributeKind.FormInsideOutside:
+          case DrawingAttributeKind.InsideOutsideForm:
             if (IsSearchOption)
             {
               ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
@@ -349,7 +349,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
               }
             }
             break;
-          case DrawingAttributeKind.NeedleAction:
+          case DrawingAttributeKind.NeedleActions:
             if (item is NeedleActionItemViewModel needleActionItemViewModel)
             {
               key = (int)needleActionItemViewModel.InnerNeedleActionItemViewModel.NeedleActionIds.Front;

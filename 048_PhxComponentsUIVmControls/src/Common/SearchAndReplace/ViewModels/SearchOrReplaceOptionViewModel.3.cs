@@ -80,7 +80,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 // Colour arrangement entries are matched by the key of their local arrangement
                 // view model. If no entry carries that key, the selection is left untouched
                 // instead of being cleared.
-                case DrawingAttributeKind.ColorArrangement:
+                case DrawingAttributeKind.CA:
                 {
                     var colorArrangeItems = targetConstraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceColorArrangeElementItemViewModel>();
                     if (sourceItem is SearchAndReplaceColorArrangeElementItemViewModel sourceColorArrangeItem)
@@ -96,7 +96,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 }
                 // Same key lookup as the colour arrangement case, using the module arrangement's
                 // key; no match leaves the selection unchanged.
-                case DrawingAttributeKind.ModuleArrangement:
+                case DrawingAttributeKind.MA:
                 {
                     var knittingArrangeItems = targetConstraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceKnittingArrangeElementItemViewModel>();
                     if (sourceItem is SearchAndReplaceKnittingArrangeElementItemViewModel sourceKnittingArrangeItem)
@@ -532,7 +532,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
                     break;
                 }
-                case DrawingAttributeKind.FormMarks:
+                case DrawingAttributeKind.FormMark:
                 {
                     var tableItemFormMarksViewModel = sourceItem as ITableItemFormMarksViewModel;
                     if (tableItemFormMarksViewModel != null)
@@ -636,7 +636,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
                     break;
                 }
-                case DrawingAttributeKind.NeedleAction:
+                case DrawingAttributeKind.NeedleActions:
                 {
                     var sourceRealItem = sourceItem as NeedleActionItemViewModel;
                     if (sourceRealItem != null)
@@ -658,7 +658,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
                     break;
                 }
-                case DrawingAttributeKind.NeedleRangeMark:
+                case DrawingAttributeKind.NeedleRangeMarks:
                 {
                     var sourceRealItem = sourceItem as NeedleRangeMarkItemViewModel;
                     if (sourceRealItem != null)

@@ -273,7 +273,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     return (IControlDataBase)item;
                 }
 
-            case ControlDataKind.MarkRowRanges:
+            case ControlDataKind.RowRangeMarks:
                 {
                     var item = (IControlDataRowRangeMarksRw)DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
                     foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Y))

@@ -494,7 +494,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             constraint.SelectedItem = category.Items.OfType<IControlDataItemSystemFunctionViewModel>().FirstOrDefault(x => x.Value == realValue);
                             break;
                         }
-                        case DrawingAttributeKind.SintralFunctionCall:
+                        case DrawingAttributeKind.SintralFunction:
                         {
                             // A value that is not a single function call reference is ignored.
                             if (value is ITableItemRefRowSintralFunctionCall tableItemRefRowSintralFunctionCall)
@@ -797,7 +797,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             }
 
                             break;
-                        case DrawingAttributeKind.FormMarks:
+                        case DrawingAttributeKind.FormMark:
                             if (category.Repository is ITableFormMarksViewModel tableFormMarksViewModel)
                             {
                                 ITableItemFormMarksViewModel? itemToSelect = tableFormMarksViewModel.Items.FirstOrDefault(x => x.Key == value);
@@ -1202,7 +1202,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.KnittingElements:
+                        case DrawingAttributeKind.KnittingElement:
                         {
                             SearchAndReplaceKnittingElementSelectorController? cm = constraint.SelectedCategoryViewModel.Repository as SearchAndReplaceKnittingElementSelectorController;
                             IDrawingAttributeKnittingElement? ele = (IDrawingAttributeKnittingElement?)value;

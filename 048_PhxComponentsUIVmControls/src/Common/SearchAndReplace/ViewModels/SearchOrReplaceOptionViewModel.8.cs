@@ -177,13 +177,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // Front and rear hold-down are separate kinds with separate interfaces. Each gets its
             // own automatic default.
-            case ControlDataKind.HoldDownF:
+            case ControlDataKind.HoldDownFront:
                {
                   IControlDataHoldDownFrontRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataHoldDownFrontRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.HoldDownR:
+            case ControlDataKind.HoldDownRear:
                {
                   IControlDataHoldDownRearRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataHoldDownRearRw>();
                   controlDataAuto.IsAuto = true;
@@ -224,7 +224,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.Surrounding:
+            case ControlDataKind.TransferSurrounding:
                {
                   IControlDataTransferSurroundingRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
                   controlDataAuto.IsAuto = true;
@@ -307,13 +307,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.MainTakeDown:
+            case ControlDataKind.TakeDownMain:
                {
                   IControlDataTakeDownMainRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.AuxiliaryTakeDown:
+            case ControlDataKind.TakeDownAuxiliary:
                {
                   IControlDataTakeDownAuxiliaryRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownAuxiliaryRw>();
                   controlDataAuto.IsAuto = true;
@@ -339,13 +339,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // Front and rear reclaiming are likewise separate kinds, each resolved and set to
             // automatic on its own.
-            case ControlDataKind.ReclaimingF:
+            case ControlDataKind.ReclaimingFront:
                {
                   IControlDataReclaimingFrontRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataReclaimingFrontRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.ReclaimingR:
+            case ControlDataKind.ReclaimingRear:
                {
                   IControlDataReclaimingRearRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataReclaimingRearRw>();
                   controlDataAuto.IsAuto = true;

@@ -120,7 +120,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 			// item, tells it apart on reload.
 			if (value is RemoveSearchAndReplaceItemViewModel)
 			{
-				if (drawingAttribute == DrawingAttributeKind.NeedleAction)
+				if (drawingAttribute == DrawingAttributeKind.NeedleActions)
 				{
 					// A removed needle action stores 0 in the rear slot. Other removed attributes
 					// keep the null rear value set above.
@@ -169,7 +169,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							valueFront = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
 						}
 						break;
-					case DrawingAttributeKind.NeedleRangeMark:
+					case DrawingAttributeKind.NeedleRangeMarks:
 						if (value is NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel)
 						{
 							valueFront = (int)needleRangeMarkItemViewModel.InnerSymbolItemViewModel.NeedleRangeMark;
@@ -222,7 +222,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							}
 						}
 						break;
-					case DrawingAttributeKind.NeedleAction:
+					case DrawingAttributeKind.NeedleActions:
 					{
 						if (value is NeedleActionItemViewModel needleActionItemViewModel)
 						{
@@ -336,7 +336,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						item.Value = symbolRepositoryViewModel.Items.FirstOrDefault((SymbolItemViewModel x) => (int)x.InnerSymbolItemViewModel.Value == valueFront);
 					}
 					break;
-				case DrawingAttributeKind.NeedleRangeMark:
+				case DrawingAttributeKind.NeedleRangeMarks:
 					if (searchOrReplaceCategoryViewModel.Repository is NeedleRangeMarkRepositoryViewModel needleRangeMarkRepositoryViewModel)
 					{
 						item.Value = needleRangeMarkRepositoryViewModel.InternalItems.FirstOrDefault((NeedleRangeMarkItemViewModel x) => (int)x.InnerSymbolItemViewModel.NeedleRangeMark == valueFront);
@@ -449,7 +449,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						}
 					}
 					break;
-				case DrawingAttributeKind.NeedleAction:
+				case DrawingAttributeKind.NeedleActions:
 					if (searchOrReplaceCategoryViewModel.Repository is NeedleActionRepository needleActionRepository)
 					{
 						// Needle actions are matched on both the front and rear ids. A null

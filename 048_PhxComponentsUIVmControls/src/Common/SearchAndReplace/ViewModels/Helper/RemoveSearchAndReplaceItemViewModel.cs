@@ -175,13 +175,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.KwLayer:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKwStructureTransferSequenceRw>();
                     break;
-                case ControlDataKind.KnitOut:
+                case ControlDataKind.KnittingOut:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
                     break;
                 case ControlDataKind.Kwnb:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKwNarrowingSequenceRw>();
                     break;
-                case ControlDataKind.KnitInRacking:
+                case ControlDataKind.KnittingInRacking:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKnittingInRackingRw>();
                     break;
                 case ControlDataKind.YarnIntarsiaBinding:

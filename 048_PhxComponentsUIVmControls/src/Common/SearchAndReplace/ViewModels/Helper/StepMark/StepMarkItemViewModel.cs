@@ -68,7 +68,7 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
         KnittingActionSelectorHelper.ShowChangeDirectoryEntry = !ParentViewModel.IsSearchOption;
         // Kw projects open widening, narrowing and bind-off in their own root folders; multi-step
         // widening uses one folder for both project kinds.
-        var isKwProject = parentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Kw;
+        var isKwProject = parentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw;
         var moduleType = ModuleTypes.Undefined;
         switch (value)
         {
