@@ -55,7 +55,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
             IGradingPointDependencyRef? mirrorDependency;
             // Polylines mirror about the empty axis key, while other element types mirror about
             // their own origin grading point.
-            if (shapeElement.ShapeElementType == ShapeElementType.Polyline)
+            if (false /* shapeElement.ShapeElementType == ShapeElementType.Polyline: other version */)
             {
                 mirrorDependency = shapeLineGradingPoint.Dependencies.FirstOrDefault(dep => dep.Kind == GradingPointDependendyKind.Mirror 
                     && dep.KindMirrorGradingPointAxis.HasValue && dep.KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key);

@@ -258,8 +258,8 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
             // Other marks keep their position.
             foreach (ITableItemRefShapeMark shapeMark in shapeElement.SingleShape.TableShapeMark
                          .Where(sm => sm.ShapeMarkKind == ShapeMarkKind.Free &&
-                                      sm.OriginPointAllSizes ==
-                                      OriginKind.LeftUpperShapeBorderIncludingSeams))
+                                      false /* sm.OriginPointAllSizes ==
+                                      OriginKind.LeftUpperShapeBorderIncludingSeams: other version */))
                 shapeMark.AbsolutePositionInStitches = new Position<int>(
                     shapeMark.AbsolutePositionInStitches.X,
                     shapeMark.AbsolutePositionInStitches.Y - deltaYStartLines);
@@ -353,7 +353,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
         // Defaults are applied first, so that the settings after this call override them.
         shapeLine.SetDefaultValues();
         shapeLine.IsDynamicLineFunction = true;
-        if (shapeElement.ShapeElementType == ShapeElementType.SimpleCircularKnittingPart)
+        if (false /* shapeElement.ShapeElementType == ShapeElementType.SimpleCircularKnittingPart: other version */)
             shapeLine.FadeOut.Width = 0;
         shapeLine.LineLocationForMainLine = LineLocation.RightHalf;
         shapeLineTable.Add(shapeLine);
@@ -376,10 +376,10 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
         // them.
         destinationShapeLine.CopyAttributesTo(shapeLine);
 
-        shapeLine.ShapeCurveTypeForMainLine =
-            (shapeElement.SingleShape.ShapeInputType == ShapeInputType.HandKnitting)
-                ? ShapeCurveType.Linear
-                : ShapeCurveType.Grid;
+        // other version (ShapeCurveType has no Grid): shapeLine.ShapeCurveTypeForMainLine =
+        //     (shapeElement.SingleShape.ShapeInputType == ShapeInputType.HandKnitting)
+        //         ? ShapeCurveType.Linear
+        //         : ShapeCurveType.Grid;
 
         // Hand knitting stores the width in the hand-knitting fields with stepping factor 1. Other
         // input types use the size fields. In both cases the height is 0, so the row is purely

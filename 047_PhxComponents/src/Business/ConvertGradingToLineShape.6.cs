@@ -101,7 +101,7 @@ namespace Phx.Components.Business {
                     shapeLineTable.Remove(shapeLineRef.Key);
                 }
 
-                if (shapeElement.ShapeElementType != ShapeElementType.Standard) {
+                if (shapeElement.ShapeElementType != ShapeElementType.Base) {
                     // Check main lines for quarter ellipses
                     if (shapeElement.ShapeLinesRef.Count((ITableItemRefShapeLine sl) => !sl.IsSubItem && !sl.IsCompletionLine) < 1) {
                         foreach (ITableItemRefShapeLine shapeLineRef in shapeElement.ShapeLinesRef) {
@@ -125,7 +125,7 @@ namespace Phx.Components.Business {
                     }
                 }
 
-                if (shapeElement.ShapeElementType != ShapeElementType.Standard) {
+                if (shapeElement.ShapeElementType != ShapeElementType.Base) {
                     // Check main lines for quarter ellipses
                     if (shapeElement.ShapeLinesRef.Count((ITableItemRefShapeLine sl) => !sl.IsSubItem && !sl.IsCompletionLine) == 1) {
                         var linelocation = shapeElement.ShapeLinesRef.First((ITableItemRefShapeLine sl) => !sl.IsSubItem && !sl.IsCompletionLine).LineLocationForMainLine;
@@ -266,7 +266,7 @@ namespace Phx.Components.Business {
 
                 // Additional elements lose their grading-based anchor definition and get a start
                 // row height factor of 1.
-                if (shapeElement.ShapeElementType != ShapeElementType.Standard) {
+                if (shapeElement.ShapeElementType != ShapeElementType.Base) {
                     // Das Element mit Startzeilenhöhenfaktor = 1
                     shapeElement.StartRowHeightFactor = 1;
 
@@ -281,7 +281,7 @@ namespace Phx.Components.Business {
                     // For width-mirrored elements that are off-centre, vertical-axis mirror
                     // dependencies are re-based on the element origin, and the origin gets an axis
                     // dependency between each left point and its mirror.
-                    if (shapeElement.GeometryMirrorType == MirrorKind.Width && shapeElement.OriginGradingPoint != null && shapeElementAnchor.PositionElementAbsolutStitches.X != 0) {
+                    if (shapeElement.GeometryMirrorType == MirrorKind.Mirrored && shapeElement.OriginGradingPoint != null && shapeElementAnchor.PositionElementAbsolutStitches.X != 0) {
                         foreach (ITableItemRefShapeLine mainLineRef in shapeElement.ShapeLinesRef.Where(sl => !sl.IsSubItem)) {
                             var gradingPoint = gradinggTab[mainLineRef.GradingPointKey];
                             foreach (IGradingPointDependencyRef gradingDependency in gradingPoint.Dependencies.Where(dp => dp.Kind == GradingPointDependendyKind.Mirror && dp.Orientation == GradingPointDependencyOrientation.OnVerticalAxis)) {
@@ -303,7 +303,7 @@ namespace Phx.Components.Business {
             }
 
             // Der Status der Auftrag wird wieder auf 2/3 wechseln
-            shapeCollection.PatternProject.ChangeProjectKind(PatternProjectKind.ModelConstruction);
+            // other version: shapeCollection.PatternProject.ChangeProjectKind(PatternProjectKind.ModelConstruction);
 
             var fabricPiece = shapeCollection.Grading.TableFabricPiece[sourceSingleShape.FabricPieceKey];
 
@@ -466,7 +466,7 @@ namespace Phx.Components.Business {
 
                 // Start duplicates are mirrored against each other only for width-mirrored
                 // elements where both sides exist.
-                if (shapeElementData.GeometryMirrorType == MirrorKind.Width && gradingPointLeftMainLineDuplicate != null && gradingPointRightMainLineDuplicate != null) {
+                if (shapeElementData.GeometryMirrorType == MirrorKind.Mirrored && gradingPointLeftMainLineDuplicate != null && gradingPointRightMainLineDuplicate != null) {
                     IGradingPointDependencyRef gpd1 = gradingPointLeftMainLineDuplicate.CreateDependency(GradingPointDependendyKind.Mirror);
                     gpd1.KindMirrorGradingPointMirrored = gradingPointRightMainLineDuplicate.Key;
                     gpd1.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
@@ -606,7 +606,7 @@ namespace Phx.Components.Business {
             foreach (ITableItemRefShapeMark shapeMarkRef in shapeMarkTable.Where(sm => sm.ShapeMarkKind == ShapeMarkKind.Free)) {
                 // Free marks whose origin is not size-based are shifted by the same start margin
                 // as the lines.
-                if (shapeMarkRef.OriginPointAllSizes != OriginKind.Size) {
+                if (true /* shapeMarkRef.OriginPointAllSizes != OriginKind.Size: other version */) {
                     shapeMarkRef.TargetPositionInCm = new Position<double>(shapeMarkRef.AbsolutePositionInCm.X, shapeMarkRef.AbsolutePositionInCm.Y + startSelemento_Margin);
                 }
             }

@@ -122,7 +122,7 @@ namespace Phx.Components.Business
                     // depend on it to drop curve types for hand knitting.
                     singleShape.ShapeInputType = sourceShapeData.Grading.GradingProperties.IsHandKnittingMethod
                         ? ShapeInputType.HandKnitting
-                        : ShapeInputType.Free;
+                        : default(ShapeInputType) /* Free: other version */;
 
                     var shapeLineTable = singleShape.TableShapeLine;
                     var shapeMarkTable = singleShape.TableShapeMark;
@@ -216,7 +216,7 @@ namespace Phx.Components.Business
                         // based on behaviour in linelace to linelace copy
                         if (lastLineForShapeElementIsLeftEndLine)
                         {
-                            shapeElement.GeometryMirrorType = MirrorKind.LeftToRight;
+                            shapeElement.GeometryMirrorType = MirrorKind.Mirrored;
                         }
 
                         var lastLeftMainLineKey = shapeElement.ShapeLineKeys
@@ -373,7 +373,7 @@ namespace Phx.Components.Business
                         // This starts as true only for mirrored elements. Any left line whose
                         // attributes differ from its partner turns it false, and it stays false
                         // afterwards.
-                        bool allMainLinesAreMirrored = shapeElement.GeometryMirrorType == MirrorKind.LeftToRight;
+                        bool allMainLinesAreMirrored = shapeElement.GeometryMirrorType == MirrorKind.Mirrored;
                         // only single-splits can have another mirrortype, but
                         // before version 5226 all left lines were changed to none mirrored, even if mirrortype
                         // was horizontal  !!!  single-split forward has mirrortype horizontal, backward none
@@ -430,7 +430,7 @@ namespace Phx.Components.Business
                                     || shapeElement.ShapeElementType != ShapeElementType.Base && lastLineForShapeElementIsLeftEndLine
                                         && numDependency.Kind == GradingPointDependendyKind.Mirror
                                         && numDependency.KindMirrorGradingPointAxis.HasValue
-                                        && tableGradingPoint[(Key16)numDependency.KindMirrorGradingPointAxis].OriginKind == OriginKind.InsertedAntAllSizes;
+                                        && false /* tableGradingPoint[(Key16)numDependency.KindMirrorGradingPointAxis].OriginKind == OriginKind.InsertedAntAllSizes: other version */;
 
                                 if (keepMirroring)
                                 {
@@ -495,7 +495,7 @@ namespace Phx.Components.Business
                                         // mark is kept, and so is its partner's
                                         // counter-dependency.
                                         if (connectedShapeMark != null
-                                        && connectedShapeMark.OriginPointAllSizes == OriginKind.LineGraded)
+                                        && false /* connectedShapeMark.OriginPointAllSizes == OriginKind.LineGraded: other version */)
                                         { continue; }
 
                                         // Less well detail partner, which owns a dependency from this tablelineago   
@@ -629,7 +629,7 @@ namespace Phx.Components.Business
                                 // A line that had a density change or compensation row loses its
                                 // former curve. It becomes linear, or undefined for hand knitting.
                                 shapeLine.ShapeCurveTypeForMainLine = singleShape.ShapeInputType == ShapeInputType.HandKnitting
-                                    ? ShapeCurveType.Undefined : ShapeCurveType.Linear;
+                                    ? ShapeCurveType.Undefined : ShapeCurveType.Line;
                             }
 
                             if (shapeLine.LineLocationForMainLine == LineLocation.LeftHalf && shapeLine.Key.Key == lastLeftMainLineKey.Key
@@ -652,7 +652,7 @@ namespace Phx.Components.Business
                         }
                         // version 5302       
                         shapeElement.AttributesMirrorType = allMainLinesAreMirrored ? 
-                                    MirrorKind.LeftToRight : MirrorKind.None;
+                                    MirrorKind.Mirrored : MirrorKind.None;
                         // shape elements with odd numbered widths set in scope of version 4915, but no meaning anymore for LineLace
                         if (singleShape.TableItemFabricPiece.IsUnevenNumberedWidth)
                         {
@@ -712,7 +712,7 @@ namespace Phx.Components.Business
                                     // The partner's counter-dependency is removed only when the
                                     // partner is an inserted-one point. The element's own position
                                     // dependency is removed in every case.
-                                    if (connectedGradingPointC != null && connectedGradingPointC.OriginKind == OriginKind.InsertedOne)
+                                    if (false /* connectedGradingPointC != null && connectedGradingPointC.OriginKind == OriginKind.InsertedOne: other version */)
                                     {
                                         var connectedDependency =
                                             connectedGradingPointC.Dependencies.FirstOrDefault(dp =>
@@ -745,7 +745,7 @@ namespace Phx.Components.Business
                             // dependency changes.
                             var gradingPoint = tableGradingPoint[markData.GradingPointKey];
 
-                            if (gradingPoint.OriginKind == OriginKind.LineGraded)
+                            if (false /* gradingPoint.OriginKind == OriginKind.LineGraded: other version */)
                             {
                                 foreach (var numDependency in gradingPoint.Dependencies.ToList())
                                 {

@@ -209,7 +209,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          INeedleDataSelection needleSelection = designState.GetRowByIndex(rowIndex).GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
          // Needle-level selections widen the rectangle that the row and column selections have
          // already set.
-         if (needleSelection.Contains(SelectionKind.Selected))
+         if (needleSelection.Contains(SelectionKind.Selection))
          {
             if (topRowIndex == -1)
             {
@@ -229,7 +229,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
             // int.MaxValue.
             for (int needleIndex = 0; needleIndex < Math.Min(leftColumnIndex, selection.Length); needleIndex++)
             {
-               if (selection[needleIndex] == SelectionKind.Selected)
+               if (selection[needleIndex] == SelectionKind.Selection)
                {
                   leftColumnIndex = needleIndex;
                   break;
@@ -239,7 +239,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
             // right border, iterate need top to bottom for earlier break
             for (int needleIndex = selection.Length - 1; needleIndex > rightColumnIndex; needleIndex--)
             {
-               if (selection[needleIndex] == SelectionKind.Selected)
+               if (selection[needleIndex] == SelectionKind.Selection)
                {
                   rightColumnIndex = needleIndex;
                   break;
@@ -299,10 +299,9 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          {
             switch (single)
             {
-               case NeedleDataKind.Pitch:
-               case NeedleDataKind.PitchDownLimit:
-               case NeedleDataKind.PitchUpLimit:
-               case NeedleDataKind.ColorKey:
+               // other version: case NeedleDataKind.Pitch: case NeedleDataKind.PitchDownLimit: case NeedleDataKind.PitchUpLimit:
+               case NeedleDataKind.ColorIndexFront: // ColorKey of another version: the colour keys front and rear
+               case NeedleDataKind.ColorIndexRear:
                case NeedleDataKind.FormBorderColorKey:
                case NeedleDataKind.Transparency:
                case NeedleDataKind.FormMarkKey:

@@ -140,7 +140,7 @@ namespace Phx.Components.Business
             {
                 if (eachFormBorderColor.FormPieceKey.Key == keyOfformPieceToRemove.Key)
                 {
-                    if(singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.KwFormBorderColor, eachFormBorderColor.Key))
+                    if(singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.FormBorderColor, eachFormBorderColor.Key))
                     {
                         // Returns before anything is removed, so a piece with any border colour in
                         // use is left fully intact.
@@ -219,9 +219,9 @@ namespace Phx.Components.Business
         {
             for (ushort i = 1; i < ushort.MaxValue; i++)
             {
-                if (!singlePattern.TableFormPiece.ContainsKey(i))
+                if (!singlePattern.TableFormPiece.ContainsKey(new Key16(i)))
                 {
-                    return i;
+                    return new Key16(i);
                 }
             }
 

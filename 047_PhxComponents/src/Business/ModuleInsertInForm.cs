@@ -62,10 +62,10 @@ namespace Phx.Components.Business;
                 {
                     symbolIds[j] = symbolIdsOfKe[i];
 
-                    // Needle actions are set to Error rather than copied, leaving them to be
+                    // Needle actions are set to Undefined rather than copied, leaving them to be
                     // filled in afterwards.
-                    needleActionFronts[j] = NeedleActionId.Error;
-                    needleActionRears[j] = NeedleActionId.Error;
+                    needleActionFronts[j] = NeedleActionId.Undefined;
+                    needleActionRears[j] = NeedleActionId.Undefined;
                     systemModificationFronts[j] = systemModificationfrontsData[i];
                     systemModificationRears[j] = systemModificationRearsData[i];
                     keZIndex[j] = zIndex;

@@ -425,8 +425,8 @@ namespace Phx.Components.Business
 					// Odd removals put the extra column on the right. Example: removing 7 gives 3
 					// on the left and 4 on the right.
 					int leftRemove = nrOfDeleteNeedles / 2;
-					if (designState.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.JacquardDesigner ||
-						designState.SinglePattern.KnittingTechnology == KnittingTechnology.Flatbed)
+					if (false /* designState.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.JacquardDesigner ||
+						designState.SinglePattern.KnittingTechnology == KnittingTechnology.Flatbed: other version */)
 					{
 						// Make sure to really remove 2 columns in case of odd number.
 						if (leftRemove % 2 != 0)
@@ -543,8 +543,8 @@ namespace Phx.Components.Business
 						targetKeOffsetYData[c] = targetState.DefaultNeedleData.EmptyKeOffsetYValue;
 
 						// Jacquard needle action data.
-						targetNeedleActionFrontData[c] = NeedleActionId.TakeWhiteFront;
-						targetNeedleActionRearData[c] = NeedleActionId.TakeBlackRear;
+						// other version: targetNeedleActionFrontData[c] = NeedleActionId.TakeWhiteFront;
+						// other version: targetNeedleActionRearData[c] = NeedleActionId.TakeBlackRear;
 
 						// Jacquard symbol id data.
 						targetSymbolIdData[c] = SymbolId.None;

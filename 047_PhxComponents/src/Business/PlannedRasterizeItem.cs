@@ -113,7 +113,7 @@ namespace Phx.Components.Business
                         foreach (var singlePattern in patternOrder.SinglePatterns)
                         {
                             if ((this.IsAllNeedles && singlePattern.KnittingTechnology == KnittingTechnology.AllNeedles)
-                                || (this.Is1x1Technic && singlePattern.KnittingTechnology == KnittingTechnology.OneByOneTechnic))
+                                || (this.Is1x1Technic && singlePattern.KnittingTechnology == KnittingTechnology.OneXOne))
                             {
                                 //Ermittle den jeweiligen PendingForm
                                 foreach (var pendingForm in singlePattern.PendingForms)
@@ -126,7 +126,7 @@ namespace Phx.Components.Business
                                             pendingForm.StartDataForRasterize, pendingForm.StartDataForRasterizeSource, pendingForm.PickupAfterPressOffForRasterize, newForm,
                                             this.singleShape.PatternProject, singlePattern.Configuration,
                                             singlePattern.KnittingTechnology ==
-                                            KnittingTechnology.OneByOneTechnic);
+                                            KnittingTechnology.OneXOne);
 
                                         // add/remove rows equal Height of Start 
                                         if (!DependencyInjectionFactory.GetInstance<ITransactionManager>()
@@ -149,7 +149,7 @@ namespace Phx.Components.Business
                                                     }
 
                                                     // MissingLongJack for 1x1 waten 
-                                                    if (singlePattern.KnittingTechnology == KnittingTechnology.OneByOneTechnic)
+                                                    if (singlePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                                                     {
                                                         foreach (var RowToInsert in RowsToInsert)
                                                         {
@@ -164,8 +164,8 @@ namespace Phx.Components.Business
                                                                 // the actions of a fresh unattached row.
                                                                 if (i % 2 == 1)
                                                                 {
-                                                                    actions[i] = NeedleActionId.NoKnit;
-                                                                    actionsRear[i] = NeedleActionId.MoveToFromFront;
+                                                                    actions[i] = NeedleActionId.Not; // NoKnit of another version
+                                                                    // other version: actionsRear[i] = NeedleActionId.MoveToFromFront;
                                                                 }
                                                             }
                                                             RowToInsert.Set(NeedleDataKind.NeedleActionFront, actions);

@@ -174,7 +174,7 @@ namespace Phx.Components.Business
                                 rows[rowIndex].IsInsertedForStartInPendingForm = true;
                             }
 
-                            if (singlePattern.KnittingTechnology == PatternData.KnittingTechnology.KnittingTechnologyF2F)
+                            if (false /* singlePattern.KnittingTechnology == PatternData.KnittingTechnology.KnittingTechnologyF2F: other version */)
                             {
                                 foreach (var row in rows)
                                 {
@@ -186,8 +186,8 @@ namespace Phx.Components.Business
                                         // rear; even needles keep their defaults.
                                         if (i % 2 == 1)
                                         {
-                                            needleActionFront[i] = PatternData.State.NeedleActionId.AktionH_BFL;
-                                            needleActionRear[i] = PatternData.State.NeedleActionId.AktionH_NOP;
+                                            // other version: needleActionFront[i] = PatternData.State.NeedleActionId.AktionH_BFL;
+                                            // other version: needleActionRear[i] = PatternData.State.NeedleActionId.AktionH_NOP;
                                         }
                                     }
                                     row.Set(PatternData.State.NeedleDataKind.NeedleActionFront, needleActionFront);
