@@ -1,3 +1,4 @@
+using System.IO;
 using Phx.Components.Business.Importers;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
@@ -47,9 +48,9 @@ internal class ImportSetup : IImportSetup
         var asconData = new ImportSetupFile(patternCollection);
         result = asconData.LoadFile(filename, setupType);
 
-        // On any result other than Successful the loaded object is dropped and null is returned;
+        // On any result other than Success the loaded object is dropped and null is returned;
         // the out result still carries the reason.
-        if (result != ImportSetupResult.Successful)
+        if (result != ImportSetupResult.Success)
         {
             return null;
         }

@@ -34,8 +34,8 @@ namespace Phx.Components.Business.Importers
 
 			// The Meta node is created before any section is read, because the loaders for
 			// comment, NPK, NPSK, NPR, WM, MSEC and the yarn length control settings index
-			// setupNodes[TableKind.Meta] directly and cast it to MetaNode.
-			setupNodes[TableKind.Meta] = new MetaNode();
+			// setupNodes[Meta] directly and cast it to MetaNode.
+			setupNodes[Meta] = new MetaNode();
 			// These flags are static on NodeBase, so they are reset on every load; otherwise a
 			// millimetre setting or an already shown unit message from an earlier file would carry
 			// over into this one.
@@ -560,7 +560,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadOther(XElement xNode)
 		{
-			var tableMeta = (MetaNode)setupNodes[TableKind.Meta];
+			var tableMeta = (MetaNode)setupNodes[Meta];
 			foreach (var oneSetupNode in xNode.Elements())
 			{
 				XName settingKeyString = oneSetupNode.Name;
@@ -656,7 +656,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadComment(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 			// FirstElement is applied to the section without a check, so an empty section depends
 			// on what that helper returns for no children.
@@ -675,7 +675,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadNpk(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -709,7 +709,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadNpsk(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -742,7 +742,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadNpr(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -816,7 +816,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadWM(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			foreach (var oneSetupXmlNode in xNode.Elements())
@@ -892,7 +892,7 @@ namespace Phx.Components.Business.Importers
 		{
 			YarnCarrierNode? nodeYw = null;
 
-			if (setupNodes.TryGetValue(TableKind.YarnCarrier, out var setupNode))
+			if (setupNodes.TryGetValue(TableKind.Yc, out var setupNode))
 			{
 				nodeYw = (YarnCarrierNode)setupNode;
 			}
@@ -962,7 +962,7 @@ namespace Phx.Components.Business.Importers
 				}
 			}
 
-			setupNodes[TableKind.YarnCarrier] = nodeYw;
+			setupNodes[TableKind.Yc] = nodeYw;
 
 			return ImportSetupResult.Success;
 		}
@@ -994,7 +994,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadAsconMode(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -1027,7 +1027,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadAsconCorrectionConfig(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			foreach (var oneSetupXmlNode in xNode.Elements())
@@ -1095,7 +1095,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadAsconCorrectionOriginal(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -1127,7 +1127,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadAsconMinWidthOriginal(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			var oneSetupXmlNode = xNode.FirstElement();
@@ -1497,7 +1497,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadMSEC(XElement xNode)
 		{
-			var setupNode = setupNodes[TableKind.Meta];
+			var setupNode = setupNodes[Meta];
 			var metaNode = (MetaNode)setupNode;
 
 			foreach (var oneSetupXmlNode in xNode.Elements())
@@ -2667,7 +2667,7 @@ namespace Phx.Components.Business.Importers
 								if (double.TryParse(values[1], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out value2))
 								{
 									value = (ushort)(value2 * 10);
-									minValue = item.MainNode.MinValue?.Let(x => (int?)x);
+									minValue = item.MainNode.MinValue;
 
 									// The type follows from the minimum value. With a minimum of 0
 									// and a positive value, the value is a plain WM value; for
@@ -2762,7 +2762,7 @@ namespace Phx.Components.Business.Importers
 								item.MainNode.IsBeltWbValueEmpty = false;
 
 								// The second argument is passed to TakeDownMainNode.Add. WBF
-								// entries use the single-argument overload instead.
+								// entries pass false.
 								wmfNode.Add(item, true);
 							}
 						}
@@ -2856,7 +2856,7 @@ namespace Phx.Components.Business.Importers
 							// added again.
 							if (newItem.Item == null)
 							{
-								wmfNode.Add(item);
+								wmfNode.Add(item, false);
 							}
 						}
 					}
@@ -2876,7 +2876,7 @@ namespace Phx.Components.Business.Importers
 		private ImportSetupResult LoadYarnCarrierEngagingWidth(XElement xNode)
 		{
 			YarnCarrierNode nodeYw;
-			if (setupNodes.TryGetValue(TableKind.YarnCarrier, out NodeBase? setupNode))
+			if (setupNodes.TryGetValue(TableKind.Yc, out NodeBase? setupNode))
 			{
 				nodeYw = (YarnCarrierNode)setupNode;
 			}
@@ -2965,7 +2965,7 @@ namespace Phx.Components.Business.Importers
 				}
 			}
 
-			setupNodes[TableKind.YarnCarrier] = nodeYw;
+			setupNodes[TableKind.Yc] = nodeYw;
 
 			return ImportSetupResult.Success;
 		}

@@ -13,6 +13,12 @@ namespace Phx.Components.Business.Importers;
 internal abstract class ImportSetupBase
 {
     protected readonly IPatternProjectData temporaryProjectData;
+    /// <summary>
+    /// The setup file's meta section, kept in the node dictionary under a kind that is no table
+    /// (another version names it TableKind.Meta; it is never stored in a pattern).
+    /// </summary>
+    protected const TableKind Meta = (TableKind)0xFE;
+
     protected readonly Dictionary<TableKind, NodeBase> setupNodes = new();
     protected readonly SFYGANode sfygaNode = new();
     protected readonly Dictionary<Setup2Element, XElement> setupElements = new();
@@ -54,7 +60,7 @@ internal abstract class ImportSetupBase
 
         // Meta is appended last so it is written after all requested tables and receives the full
         // requested list. If Meta is also requested, it runs twice.
-        foreach (var tableKind in tableKindd.Concat(new[] { TableKind.Meta }))
+        foreach (var tableKind in tableKindd.Concat(new[] { Meta }))
         {
             // Requested kinds absent from the loaded setup are skipped silently, not reported as
             // failures.
@@ -65,22 +71,22 @@ internal abstract class ImportSetupBase
 
             switch (tableKind)
             {
-                case TableKind.Meta:
+                case Meta:
                     if (!((MetaNode)setupNodes[tableKind]).WriteData(patternCollection, singlePatterns, tableKindd))
                         return false;
                     break;
 
-                case TableKind.YarnGuideClearanceHeight:
-                    if (!setupNodes[tableKind].WriteData(patternCollection, singlePatterns))
-                        return false;
-                    // Bottom clearance height is written together with the yarn guide clearance
-                    // height. It is looked up without a check, so a setup holding the yarn guide
-                    // table without the bottom one throws here.
-                    if (!setupNodes[TableKind.BottomClearanceHeight].WriteData(patternCollection, singlePatterns))
-                        return false;
-                    if (!sfygaNode.WriteData(patternCollection, singlePatterns))
-                        return false;
-                    break;
+                // other version: case TableKind.YarnGuideClearanceHeight:
+                // other version:     if (!setupNodes[tableKind].WriteData(patternCollection, singlePatterns))
+                // other version:         return false;
+                // other version:     // Bottom clearance height is written together with the yarn guide clearance
+                // other version:     // height. It is looked up without a check, so a setup holding the yarn guide
+                // other version:     // table without the bottom one throws here.
+                // other version:     if (!setupNodes[TableKind.BottomClearanceHeight].WriteData(patternCollection, singlePatterns))
+                // other version:         return false;
+                // other version:     if (!sfygaNode.WriteData(patternCollection, singlePatterns))
+                // other version:         return false;
+                // other version:     break;
 
                 case TableKind.YarnMeasureWheel:
                     if (!setupNodes[tableKind].WriteData(patternCollection, singlePatterns))
@@ -90,8 +96,8 @@ internal abstract class ImportSetupBase
 
                     // Carrier positions ride along with measuring wheels and are indexed directly,
                     // so they must exist whenever the wheel table does.
-                    if (!setupNodes[TableKind.CarrierPositions].WriteData(patternCollection, singlePatterns))
-                        return false;
+                    // other version: if (!setupNodes[TableKind.CarrierPositions].WriteData(patternCollection, singlePatterns))
+                    // other version:     return false;
                     break;
 
                 default:
@@ -120,30 +126,30 @@ internal abstract class ImportSetupBase
         {
             switch (node.Key)
             {
-                case TableKind.Meta:
+                case Meta:
                     // On single bed the meta node gets null patterns. Otherwise it gets the first
                     // order's patterns, or null when there are no orders.
                     if (node.Value is MetaNode metaNode
                         && !metaNode.WriteData(patternProjectData.PatternCollection, 
-                                               ApplicationSettings.ApplicationKind != ApplicationKind.Singlebed ? patternProjectData.PatternCollection.Orders.FirstOrDefault()?.SinglePatterns.ToArray() : null, 
+                                               true /* other version: ApplicationSettings.ApplicationKind != ApplicationKind.Singlebed */ ? patternProjectData.PatternCollection.Orders.FirstOrDefault()?.SinglePatterns.ToArray() : null, 
                                                ExistingTableKinds))
                     {
                         return false;
                     }
                     break;
                 
-                case TableKind.YarnGuideClearanceHeight:
-                    // Here, unlike Import, the bottom clearance height is not written as part of
-                    // this case; it is written only through its own entry in setupNodes.
-                    if (!node.Value.WriteData(patternProjectData))
-                    {
-                        return false;
-                    }
-                    if (!sfygaNode.WriteData(patternProjectData))
-                    {
-                        return false;
-                    }
-                    break;
+                // other version: case TableKind.YarnGuideClearanceHeight:
+                // other version:     // Here, unlike Import, the bottom clearance height is not written as part of
+                // other version:     // this case; it is written only through its own entry in setupNodes.
+                // other version:     if (!node.Value.WriteData(patternProjectData))
+                // other version:     {
+                // other version:         return false;
+                // other version:     }
+                // other version:     if (!sfygaNode.WriteData(patternProjectData))
+                // other version:     {
+                // other version:         return false;
+                // other version:     }
+                // other version:     break;
                 
                 case TableKind.YarnMeasureWheel:
                     if (!node.Value.WriteData(patternProjectData))

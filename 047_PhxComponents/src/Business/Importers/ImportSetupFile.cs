@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.IO.Compression;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;
@@ -98,11 +99,11 @@ namespace Phx.Components.Business.Importers
 			// An empty table list or pattern list imports nothing and reports false.
 			if (tableKinds.Length == 0 || singlePatterns.Length == 0) return false;
 			var tableKindsHash = new HashSet<TableKind>(tableKinds);
-			// Some selected table kinds pull in a dependent table, so those two always travel
-			// together.
-			if (tableKindsHash.Contains(TableKind.TableRefTechnicColor)) tableKindsHash.Add(TableKind.TableRefTechnicColorBlending);
-			if (tableKindsHash.Contains(TableKind.TableRefPaletteValPicNr)) tableKindsHash.Add(TableKind.TableRefPalettePicNr);
-			if (tableKindsHash.Contains(TableKind.TableRefPicNr)) tableKindsHash.Add(TableKind.TableRefFdrHeightSupplier);
+			// Some selected table kinds pull in a dependent table in another version; none of these
+			// kinds is a table here.
+			// other version: if (tableKindsHash.Contains(TableKind.TableRefTechnicColor)) tableKindsHash.Add(TableKind.TableRefTechnicColorBlending);
+			// other version: if (tableKindsHash.Contains(TableKind.TableRefPaletteValPicNr)) tableKindsHash.Add(TableKind.TableRefPalettePicNr);
+			// other version: if (tableKindsHash.Contains(TableKind.TableRefPicNr)) tableKindsHash.Add(TableKind.TableRefFdrHeightSupplier);
 			return setup != null && setup.Import(tableKindsHash.ToArray(), singlePatterns);
 		}
 

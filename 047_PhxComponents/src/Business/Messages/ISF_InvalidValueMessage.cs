@@ -34,7 +34,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Same parameters as the single-pin form; a null pin list gives a notice without pins.
         /// </summary>
-        public ISF_InvalidValueMessage(string Kind, string Value, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
+        public ISF_InvalidValueMessage(string Kind, string Value, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions = null)
             : base(
                 EvidenceMessageKind.ISF,
                 ImportSetupMessageKind.ISF_InvalidValue, false)

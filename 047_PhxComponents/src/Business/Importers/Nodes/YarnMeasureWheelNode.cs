@@ -100,11 +100,11 @@ namespace Phx.Components.Business.Importers.Nodes
                             targetNode.Correction = sourceItem.MainNode.Correction;
                             targetNode.Description = sourceItem.MainNode.Description;
                             // The byte cast keeps only the low eight bits of the key in the
-                            // default unchecked context. NA means no carrier, and the node's
+                            // default unchecked context. Undefined (the other version's NA) means no carrier, and the node's
                             // carrier key is then left unchanged.
                             YarnCarrierNameProvider.AsconYarnCarrier ycNumber =
                                 (YarnCarrierNameProvider.AsconYarnCarrier)(byte)sourceItem.MainNode.YYarnCarrierKey.Key;
-                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.NA)
+                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.Undefined)
                             {
                                 // The enum name is compared without its first character and with
                                 // every L and R removed, so a name like "X12R" matches a carrier
@@ -140,7 +140,7 @@ namespace Phx.Components.Business.Importers.Nodes
                             targetNode.Description = sourceItem.MainNode.Description;
                             YarnCarrierNameProvider.AsconYarnCarrier ycNumber =
                                 (YarnCarrierNameProvider.AsconYarnCarrier)(byte)sourceItem.MainNode.YYarnCarrierKey.Key;
-                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.NA)
+                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.Undefined)
                             {
                                 ITableItemRefYc targetYc = tableYciOfOrder.FirstOrDefault(tableItemRefYc =>
                                     tableItemRefYc.YarnCarrierSintralName == ycNumber.ToString()[1..]
@@ -187,7 +187,7 @@ namespace Phx.Components.Business.Importers.Nodes
                             targetNode.Description = sourceItem.MainNode.Description;
                             YarnCarrierNameProvider.AsconYarnCarrier ycNumber =
                                 (YarnCarrierNameProvider.AsconYarnCarrier)(byte)sourceItem.MainNode.YYarnCarrierKey.Key;
-                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.NA)
+                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.Undefined)
                             {
                                 ITableItemRefYc targetYc = tableYciOfOrder.FirstOrDefault(tableItemRefYc =>
                                     tableItemRefYc.YarnCarrierSintralName ==
@@ -218,7 +218,7 @@ namespace Phx.Components.Business.Importers.Nodes
 
                             YarnCarrierNameProvider.AsconYarnCarrier ycNumber =
                                 (YarnCarrierNameProvider.AsconYarnCarrier)(byte)sourceItem.MainNode.YYarnCarrierKey.Key;
-                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.NA)
+                            if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.Undefined)
                             {
                                 ITableItemRefYc targetYc = tableYciOfOrder.FirstOrDefault(tableItemRefYc =>
                                     tableItemRefYc.YarnCarrierSintralName ==
@@ -271,7 +271,7 @@ namespace Phx.Components.Business.Importers.Nodes
 
                     YarnCarrierNameProvider.AsconYarnCarrier ycNumber =
                         (YarnCarrierNameProvider.AsconYarnCarrier)(byte)yarnMeasureWheelItem.MainNode.YYarnCarrierKey.Key;
-                    if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.NA)
+                    if (ycNumber != YarnCarrierNameProvider.AsconYarnCarrier.Undefined)
                     {
                         ITableItemRefYc targetYc;
                         string hannoverYcNumber = ycNumber.ToString();

@@ -79,7 +79,7 @@ internal sealed class MetaNode : NodeBase
         }
 
         // Ändere die Nadelzahl:
-        if (tableKinds.Contains(TableKind.AdditionalSettings))
+        if (false /* other version: tableKinds.Contains(TableKind.AdditionalSettings) */)
         {
             if (singlePatterns != null)
             {
@@ -122,7 +122,7 @@ internal sealed class MetaNode : NodeBase
         }
 
         // Ändere die Nadelraster:
-        if (tableKinds.Contains(TableKind.AdditionalSettings))
+        if (false /* other version: tableKinds.Contains(TableKind.AdditionalSettings) */)
         {
             if (singlePatterns != null)
             {
@@ -164,7 +164,7 @@ internal sealed class MetaNode : NodeBase
         }
 
         // Ändere wm-kp:
-        if (tableKinds.Contains(TableKind.YarnLengthControl) || tableKinds.Contains(TableKind.YarnLengthControl_old))
+        if (false /* other version: tableKinds.Contains(TableKind.YarnLengthControl) || tableKinds.Contains(TableKind.YarnLengthControl_old) */)
         {
             if (singlePatterns != null)
             {
@@ -199,7 +199,7 @@ internal sealed class MetaNode : NodeBase
         }
 
         // Ändere msec:
-        if (tableKinds.Contains(TableKind.PressingOff))
+        if (false /* other version: tableKinds.Contains(TableKind.PressingOff) */)
         {
             if (singlePatterns != null)
             {
@@ -252,7 +252,7 @@ internal sealed class MetaNode : NodeBase
         }
 
         // YLC:
-        if (tableKinds.Contains(TableKind.YarnLengthControlConfiguration))
+        if (false /* other version: tableKinds.Contains(TableKind.YarnLengthControlConfiguration) */)
         {
             if (singlePatterns != null)
             {
