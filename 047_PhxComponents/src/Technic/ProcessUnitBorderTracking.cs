@@ -81,8 +81,8 @@ namespace Phx.Components.Technic
 
 		private const NeedleDataKind Mask
 				= NeedleDataKind.NeedleActionFront
-				| NeedleDataKind.NeedleActionRear
-				| NeedleDataKind.NeedleActionHook;
+				| NeedleDataKind.NeedleActionRear;
+				// other version: | NeedleDataKind.NeedleActionHook
 
 		/// <summary>
 		/// Runs the whole pattern; the row range in the overload is not used by the steps it calls.

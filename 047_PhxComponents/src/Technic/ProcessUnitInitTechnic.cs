@@ -140,9 +140,9 @@ namespace Phx.Components.Technic
       }
 
       // validate pattern project kind
-      if (State.SinglePattern.PatternProject.ProjectKind != PatternProject.PatternProjectKind.Design && MachineData.Attrib.BaseData.IsDesignMachine)
+      if (State.SinglePattern.PatternProject.ProjectKind != Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Design && MachineData.Attrib.BaseData.IsDesignMachine)
       {
-        AddMessage(new ITC_InvalidMachineTypeDesignMachineMessage());
+        AddMessage(new ITC_InvalidMachineTypeDesignMachineMessage(null));
         return;
       }
 
@@ -160,7 +160,7 @@ namespace Phx.Components.Technic
           // added one.
           if (!startRecolorViewIfErrorDetected)
           {
-            AddMessage(new ITC_RecolorRequiredMessage());
+            AddMessage(new ITC_RecolorRequiredMessage(null));
           }
           return;
         }
@@ -188,7 +188,7 @@ namespace Phx.Components.Technic
       // A pattern wider than the machine bed cannot be placed, so the technic state is unloaded.
       if (patternCollection.MachineData.Attrib.Gauges.NeedleCount < max1.Count)
       {
-        AddMessage(new ITC_PatternWidthMessage());
+        AddMessage(new ITC_PatternWidthMessage(null));
         SinglePattern.UnloadTechnicState();
         return;
       }
@@ -248,7 +248,7 @@ namespace Phx.Components.Technic
       if (isExpandError)
       {
         // add error
-        AddMessage(new ITC_TechicProcessingCanNotStartMessage());
+        AddMessage(new ITC_TechicProcessingCanNotStartMessage(null));
         return;
       }
 
@@ -269,23 +269,24 @@ namespace Phx.Components.Technic
       }
 
       // Single bed projects alternate column layers starting with Knit on even needles: 0 Knit, 1
-      // Plain, 2 Knit.
-      if (PatternProject.ProjectKind == PatternProject.PatternProjectKind.SingleBed)
-      {
-        for (int needleIndex = 0; needleIndex < State.NrOfNeedles; ++needleIndex)
-        {
-          IColumnData column = State.GetColumnByIndex(needleIndex);
-          if (column != null)
-          {
-            IControlDataColumnKwLayerRw controlDataColumnKwLayerRw = column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
-
-            KwLayer kwLayer = needleIndex % 2 == 0 ? KwLayer.Knit : KwLayer.Plain;
-            controlDataColumnKwLayerRw.SetKnittingLayer(kwLayer);
-
-            column.Set(ControlDataKind.ColumnKwLayer, controlDataColumnKwLayerRw);
-          }
-        }
-      }
+      // Plain, 2 Knit. (other version: this version has no single bed project kind and no Knit/Plain
+      // layers, so the block is commented out)
+      // if (PatternProject.ProjectKind == PatternProject.PatternProjectKind.SingleBed)
+      // {
+      //   for (int needleIndex = 0; needleIndex < State.NrOfNeedles; ++needleIndex)
+      //   {
+      //     IColumnData column = State.GetColumnByIndex(needleIndex);
+      //     if (column != null)
+      //     {
+      //       IControlDataColumnKwLayerRw controlDataColumnKwLayerRw = column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
+      //
+      //       KwLayer kwLayer = needleIndex % 2 == 0 ? KwLayer.Knit : KwLayer.Plain;
+      //       controlDataColumnKwLayerRw.SetKnittingLayer(kwLayer);
+      //
+      //       column.Set(ControlDataKind.ColumnKwLayer, controlDataColumnKwLayerRw);
+      //     }
+      //   }
+      // }
       #endregion
 
       #endregion
@@ -826,7 +827,7 @@ namespace Phx.Components.Technic
 
       if (containsAnyActivateManualClampCommands)
       {
-        AddMessage(new ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcessMessage());
+        AddMessage(new ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcessMessage(null));
       }
     }
 
@@ -859,7 +860,7 @@ namespace Phx.Components.Technic
       _nrOfNeedles = _expandedState.NrOfNeedles;
 
       IMachineData machineData = MachineData;
-      bool isMelcomat = _expandedState.PatternProject.ProjectKind == PatternProject.PatternProjectKind.SingleBed;
+      bool isMelcomat = false /* _expandedState.PatternProject.ProjectKind == PatternProject.PatternProjectKind.SingleBed: other version */;
 
       // With a fixed width only the max inside-shape span is copied, starting at its first column.
       // Example: columns 10..109 give 100 needles and source start 10.
@@ -1005,7 +1006,7 @@ namespace Phx.Components.Technic
       }
       else if (this._startPosDest < 0 || this._startPosDest + _nrOfNeedles > machineData.Attrib.Gauges.NeedleCount)
       {
-        AddMessage(new ITC_PatternCenterMessage());
+        AddMessage(new ITC_PatternCenterMessage(null));
         return false;
       }
 
@@ -1127,7 +1128,7 @@ namespace Phx.Components.Technic
         {
           if (startRecolorViewIfErrorDetected)
           {
-            AddMessage(new ITC_RecolorRequiredMessage());
+            AddMessage(new ITC_RecolorRequiredMessage(null));
           }
 
           return false;
@@ -1300,31 +1301,31 @@ namespace Phx.Components.Technic
           if (!rowYpiYc.IsAuto)
           {
             if ((rowYpiYc.YpiInstruction != null)
-            && (rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFront))
+            && false /* rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFront: other version */)
             {
               ycFront = true;
             }
             else
             {
               if ((rowYpiYc.YpiInstruction != null)
-                  && (rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFrontMinusOne))
+                  && false /* rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFrontMinusOne: other version */)
               {
                 frontMinus1 = true;
               }
               else
               {
                 if ((rowYpiYc.YpiInstruction != null)
-                    && (rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFrontPlusOne))
+                    && false /* rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcFrontPlusOne: other version */)
                 {
                   frontPlus1 = true;
                 }
                 else if ((rowYpiYc.YpiInstruction != null)
-                  && (rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcRear))
+                  && false /* rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcRear: other version */)
                 {
                   rear = true;
                 }
                 else if ((rowYpiYc.YpiInstruction != null)
-                    && (rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcRearMinusOne))
+                    && false /* rowYpiYc.YpiInstruction.Value == YpiInstructionKind.YcRearMinusOne: other version */)
                 {
                   rearMinus1 = true;
                 }
@@ -1339,31 +1340,31 @@ namespace Phx.Components.Technic
           if (!rowYpiYcExpand.IsAuto)
           {
             if ((rowYpiYcExpand.YpiInstruction != null)
-             && (rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFront))
+             && false /* rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFront: other version */)
             {
               ycFrontExpand = true;
             }
             else
             {
               if ((rowYpiYcExpand.YpiInstruction != null)
-                  && (rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFrontMinusOne))
+                  && false /* rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFrontMinusOne: other version */)
               {
                 frontMinus1Expand = true;
               }
               else
               {
                 if ((rowYpiYcExpand.YpiInstruction != null)
-                    && (rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFrontPlusOne))
+                    && false /* rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcFrontPlusOne: other version */)
                 {
                   frontPlus1Expand = true;
                 }
                 else if ((rowYpiYcExpand.YpiInstruction != null)
-                  && (rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcRear))
+                  && false /* rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcRear: other version */)
                 {
                   rearExpand = true;
                 }
                 else if ((rowYpiYcExpand.YpiInstruction != null)
-                  && (rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcRearMinusOne))
+                  && false /* rowYpiYcExpand.YpiInstruction.Value == YpiInstructionKind.YcRearMinusOne: other version */)
                 {
                   rearMinus1Expand = true;
                 }
@@ -1416,7 +1417,7 @@ namespace Phx.Components.Technic
           else if (tableColorType == TableColorTypes.TechnicColor)
           {
             ITableItemRefYc yc = null;
-            ITableItemRefTechnicColor color2 = ycState.SinglePattern.Order.TableTechnicColor[color.GetColorKeyMainNumber()];
+            ITableItemRefTechnicColor color2 = ycState.SinglePattern.Order.TableTechnicColor[(Key16)color.GetColorKeyMainNumber()];
             if (color2.AssignedYarnCarrierKey.Key != Key16.Empty.Key)
             {
               yc = ycState.SinglePattern.Order.TableYc[color2.AssignedYarnCarrierKey];
@@ -1563,28 +1564,28 @@ namespace Phx.Components.Technic
 
               switch (yarnFlags)
               {
-                case WeftYarnFlags.InlayQt1:
+                case WeftYarnFlags.Qt1:
                   if (order.TableYc[realYarnCarrierColor].YarnCarrierType != YcType.InlayThreadQt1)
                   {
                     return false;
                   }
                   break;
 
-                case WeftYarnFlags.InlayQt2:
+                case WeftYarnFlags.Qt2:
                   if (order.TableYc[realYarnCarrierColor].YarnCarrierType != YcType.InlayThreadQt2)
                   {
                     return false;
                   }
                   break;
 
-                case WeftYarnFlags.InlayQt3:
+                case WeftYarnFlags.Qt3:
                   if (order.TableYc[realYarnCarrierColor].YarnCarrierType != YcType.InlayThreadQt3)
                   {
                     return false;
                   }
                   break;
 
-                case WeftYarnFlags.InlayQw:
+                case WeftYarnFlags.Qw:
                   if (order.TableYc[realYarnCarrierColor].YarnCarrierType != YcType.InlayThreadQw)
                   {
                     return false;
@@ -1592,7 +1593,7 @@ namespace Phx.Components.Technic
                   break;
 
                 // A plain inlay weft accepts either an inlay carrier or an autarkic carrier.
-                case WeftYarnFlags.Inlay:
+                case WeftYarnFlags.Q:
                   if (order.TableYc[realYarnCarrierColor].YarnCarrierType !=
                     YcType.InlayThread && order.TableYc[realYarnCarrierColor].YarnCarrierType != YcType.Autarkic)
                   {
@@ -1603,7 +1604,7 @@ namespace Phx.Components.Technic
             }
             else if (realYarnCarrierColorType == TableColorTypes.TechnicColor)
             {
-              ITableItemRefTechnicColor technicColor = order.TableYc.TableTechnicColor[realYarnCarrierColor.GetColorKeyMainNumber()];
+              ITableItemRefTechnicColor technicColor = order.TableYc.TableTechnicColor[(Key16)realYarnCarrierColor.GetColorKeyMainNumber()];
 
               if (technicColor.AssignedYarnCarrierKey.Key == Key16.Empty.Key)
               {
@@ -1681,7 +1682,7 @@ namespace Phx.Components.Technic
               }
               else if (realYarnCarrierColorType == TableColorTypes.TechnicColor)
               {
-                ITableItemRefTechnicColor technicColor = order.TableYc.TableTechnicColor[ycColor.GetColorKeyMainNumber()];
+                ITableItemRefTechnicColor technicColor = order.TableYc.TableTechnicColor[(Key16)ycColor.GetColorKeyMainNumber()];
 
                 if (technicColor.AssignedYarnCarrierKey.Key == Key16.Empty.Key)
                 {
@@ -1753,7 +1754,7 @@ namespace Phx.Components.Technic
       }
       else
       {
-        AddMessage(new ITC_NeedleBedMiddlePositionInvalidMessage());
+        AddMessage(new ITC_NeedleBedMiddlePositionInvalidMessage(null));
         return false;
       }
 

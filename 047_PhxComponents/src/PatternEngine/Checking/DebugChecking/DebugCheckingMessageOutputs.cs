@@ -15,7 +15,7 @@ namespace Phx.Components.PatternEngine.Checking.DebugChecking
 		/// spot in the pattern.
 		/// </summary>
 		public DBG_FormFlagsCheckMessage(string processUnit, string description, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.EditRowData, DebugMessageKind.DBG_FormFlagsCheck)
+			: base(EvidenceMessageKind.DBG, DebugMessageKind.DBG_FormFlagsCheck)
 		{
 			AddParameter("ProcessUnit", processUnit);
 			AddParameter("Description", description);
@@ -34,7 +34,7 @@ namespace Phx.Components.PatternEngine.Checking.DebugChecking
 		/// </summary>
 		public DBG_SrcRowSrcNeedleCheckMessage(string processUnit, string description, IEnumerable<Position<uint>> pinPositions,
 					IEnumerable<string> queries)
-			: base(EvidenceMessageKind.EditRowData, DebugMessageKind.DBG_SrcRowSrcNeedleCheck)
+			: base(EvidenceMessageKind.DBG, DebugMessageKind.DBG_SrcRowSrcNeedleCheck)
 		{
 			AddParameter("ProcessUnit", processUnit);
 			AddParameter("Description", description);
