@@ -128,11 +128,11 @@ namespace Phx.Components.Technic
         switch (controlDataKind)
         {
           // These kinds are never copied between caches.
-          case ControlDataKind.WaleCardNr:
-          case ControlDataKind.Annotation:
-            continue;
+          // other version: case ControlDataKind.WaleCardNr:
+          // other version: case ControlDataKind.Annotation:
+          //   continue;
 
-          case ControlDataKind.MachineStopPosition:
+          case ControlDataKind.MachineStop:
             continue;
         }
 

@@ -48,11 +48,11 @@ public class KASearchData :
 			kaSearchDataOut.IsBelow = FormFlagsEncoder.GetNarrowingLook(formFlags) == ShapeNarrowingLook.Underlying;
 			var stepDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags);
 			kaSearchDataOut.ShapeStepDirection = stepDirection;
-			if (ShapeSteppingDirection.BothWays == stepDirection) {
+			if (false /* ShapeSteppingDirection.BothWays == stepDirection: other version */) {
 				kaSearchDataOut.Side = (AttribSide)((Int32)AttribSide.BothSides);
 			} else {
 				// A narrowing stepping to the right is searched on the right side.
-				kaSearchDataOut.Side = (AttribSide)(ShapeSteppingDirection.ToRight == stepDirection ? (Int32)AttribSide.Right : (Int32)AttribSide.Left);
+				kaSearchDataOut.Side = (AttribSide)(ShapeSteppingDirection.ToRight == stepDirection ? (Int32)AttribSide.RightSide : (Int32)AttribSide.LeftSide);
 			}
 		} else if (ModuleTypes.WideningFormModule == kaSearchDataOut.ModuleType) {
 
@@ -63,14 +63,14 @@ public class KASearchData :
 			kaSearchDataOut.IsBelow = true;
 			var stepDirection = FormFlagsEncoder.GetWideningSteppingDirection(formFlags);
 			kaSearchDataOut.ShapeStepDirection = stepDirection;
-			if (ShapeSteppingDirection.BothWays == stepDirection) {
+			if (false /* ShapeSteppingDirection.BothWays == stepDirection: other version */) {
 				kaSearchDataOut.Side = (AttribSide)((Int32)AttribSide.BothSides);
 			} else {
 				// The mapping is the mirror of the narrowing one: a widening stepping left is
 				// searched on the right side.
-				kaSearchDataOut.Side = (AttribSide)(ShapeSteppingDirection.ToLeft == stepDirection ? (Int32)AttribSide.Right : (Int32)AttribSide.Left);
+				kaSearchDataOut.Side = (AttribSide)(ShapeSteppingDirection.ToLeft == stepDirection ? (Int32)AttribSide.RightSide : (Int32)AttribSide.LeftSide);
 			}
-		} else if (ModuleTypes.CompleteSelvedge == kaSearchDataOut.ModuleType) {
+		} else if (false /* ModuleTypes.CompleteSelvedge == kaSearchDataOut.ModuleType: other version */) {
 			kaSearchDataOut.IsBelow = true;
 			// Complete selvedges carry no side and no cover width.
 			kaSearchDataOut.Side = AttribSide.Undefined;

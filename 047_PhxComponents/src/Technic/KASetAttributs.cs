@@ -131,7 +131,7 @@ public class KASetAttributs {
 		}
 
 		//if we have a color edge symbol, all is well
-		if (repeatRowRanges!.Any(i => i.Symbol.IsRepeatColorEdgeSymbol())) {
+		if (repeatRowRanges!.Any(i => ((SymbolId?)i.Symbol).IsRepeatColorEdgeSymbol())) {
 			if (null != kaFMS) {
 				kaFMS.FKeTile.HasFilteredRepeatRowRanges = true;
 			}
@@ -159,7 +159,7 @@ public class KASetAttributs {
 
 		// On the right side, walk forwards and fold a colour-edge range into the next range, which
 		// then starts at the edge range's start. Example: edge (4,2) and next (6,3) become (4,5).
-		if (AttribSide.Right == side) {
+		if (AttribSide.RightSide == side) {
 			Int32 nRepCount = nRepeatRowRangesCount;
 			for (Int32 i = 0; i < nRepCount;) {
 				RepeatRowRange rr = repeatRowRanges!.ElementAt(i);

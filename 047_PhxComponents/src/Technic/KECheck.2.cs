@@ -542,8 +542,8 @@ namespace Phx.Components.Technic
                                                     // the range start. The start is inclusive.
                                                     for (int xPos = actCpInfo.NeedleRangeSpan.Start, posX = actCpInfo.FirstPoint.X - 1; posX >= xPos; posX--)
                                                     {
-                                                        if (!keNeedleActionFront[posX].IsADontCare()
-                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsADontCare())
+                                                        if (!keNeedleActionFront[posX].IsDontCare()
+                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
                                                         {
                                                             // a search attribute in range
                                                             ok = false;
@@ -589,8 +589,8 @@ namespace Phx.Components.Technic
                                                     // the last needle of the range.
                                                     for (int xPos = actCpInfo.NeedleRangeSpan.Start + actCpInfo.NeedleRangeSpan.Count - 1, posX = actCpInfo.FirstPoint.X + 1; posX <= xPos; posX++)
                                                     {
-                                                        if (!keNeedleActionFront[posX].IsADontCare()
-                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsADontCare())
+                                                        if (!keNeedleActionFront[posX].IsDontCare()
+                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
                                                         {
                                                             actCpInfo.IsValid = false;
 
@@ -682,8 +682,8 @@ namespace Phx.Components.Technic
                                                     // to the tile's left edge.
                                                     for (int posX = actCpInfo.SecondPoint.X - 1; posX >= actKeTile.FromNeedle; posX--)
                                                     {
-                                                        if (!keNeedleActionFront[posX].IsADontCare()
-                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsADontCare())
+                                                        if (!keNeedleActionFront[posX].IsDontCare()
+                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
                                                         {
                                                             // Set before the break check, unlike the opening row
                                                             // scans, so the point is marked invalid even without
@@ -726,8 +726,8 @@ namespace Phx.Components.Technic
                                                     // the tile's right edge.
                                                     for (int posX = actCpInfo.SecondPoint.X + 1; posX <= actKeTile.ToNeedle; posX++)
                                                     {
-                                                        if (!keNeedleActionFront[posX].IsADontCare()
-                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsADontCare())
+                                                        if (!keNeedleActionFront[posX].IsDontCare()
+                                                            || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
                                                         {
                                                             actCpInfo.IsValid = false;
 

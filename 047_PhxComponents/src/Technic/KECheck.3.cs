@@ -210,7 +210,7 @@ namespace Phx.Components.Technic
                             continue;
                         }
 
-                        if (!this.CheckForJacquardAttribute(tile))
+                        if (!CheckForJacquardAttribute(tile))
                         {
                             // The pin goes on the first attribute row, and the query spans from
                             // the first to the last attribute row in tile row order.

@@ -139,9 +139,9 @@ namespace Phx.Components.Technic
                         // the needle and a false one hides it completely.
                         for (int x = 0; x < needles && x < aActivate.GetLength(1); x++)
                         {
-                            // Same mapping as for design rows: true becomes NotTrans and false
-                            // becomes HideCompletely.
-                            NeedleTransparency needleTransparency = aActivate[i, x] ? NeedleTransparency.NotTrans : NeedleTransparency.HideCompletely;
+                            // Same mapping as for design rows: true becomes InsideForm and false
+                            // becomes FullyTransparent.
+                            NeedleTransparency needleTransparency = aActivate[i, x] ? NeedleTransparency.InsideForm : NeedleTransparency.FullyTransparent;
                             if (iTranspRw[x] != needleTransparency)
                                 isModified = true;
 
@@ -164,7 +164,7 @@ namespace Phx.Components.Technic
                         bool isModified = false;
                         for (int x = 0; x < needles && x < aActivate.GetLength(1); x++)
                         {
-                            NeedleTransparency needleTransparency = aActivate[i, x] ? NeedleTransparency.NotTrans : NeedleTransparency.HideCompletely;
+                            NeedleTransparency needleTransparency = aActivate[i, x] ? NeedleTransparency.InsideForm : NeedleTransparency.FullyTransparent;
                             if (iTranspRw[x] != needleTransparency)
                                 isModified = true;
 
@@ -209,10 +209,10 @@ namespace Phx.Components.Technic
                         
                         bool bAct = false;
                         // A source row counts as inserted if at least one needle in its span is
-                        // NotTrans; the destination row XYTo.Y then widens the start..end range.
+                        // InsideForm; the destination row XYTo.Y then widens the start..end range.
                         for (int x = ikei.XYFrom.X; x < ikei.XYFrom.X + ikei.SpanLength; x++)
                         {
-                            if (transparencys[x] == NeedleTransparency.NotTrans)
+                            if (transparencys[x] == NeedleTransparency.InsideForm)
                             {
                                 bAct = true;
                                 break;

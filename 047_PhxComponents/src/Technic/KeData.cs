@@ -181,7 +181,7 @@ namespace Phx.Components.Technic
             if (this.KeElemData == null)
                 return false;
 
-            return ModuleTypes.StructureDrawing == this.KeElemData.ModuleType;
+            return ModuleTypes.DrawingModule == this.KeElemData.ModuleType;
         }
 
         public bool IsKnittingArrangement()
@@ -201,7 +201,7 @@ namespace Phx.Components.Technic
                 return false;
             // More than one tile makes any module a technic module; with one tile only the
             // multi-tile and technical types do.
-            return NumberTiles > 1 || ModuleTypes.KeMultiTileAndDbr == KeElemData.ModuleType || ModuleTypes.StructureTechnical == KeElemData.ModuleType;
+            return NumberTiles > 1 || false /* ModuleTypes.KeMultiTileAndDbr == KeElemData.ModuleType: other version */ || ModuleTypes.TechnicModule == KeElemData.ModuleType;
         }
 
         public bool IsDesignTechnicModule()
@@ -210,7 +210,7 @@ namespace Phx.Components.Technic
                 return false;
             // Technical drawing modules count only when some row is an attribute, repeat or search
             // row.
-            if (ModuleTypes.KeMultiTileAndDbr == this.KeElemData.ModuleType || (ModuleTypes.StructureTechnicalDrawing == this.KeElemData.ModuleType && this.KeElemData.StateData.Rows.Any(i => i.IsAttributeRow() || i.IsRepeatRow() || i.IsSearchRow())))
+            if (false /* ModuleTypes.KeMultiTileAndDbr == this.KeElemData.ModuleType: other version */ || (ModuleTypes.DesignTechnicModule == this.KeElemData.ModuleType && this.KeElemData.StateData.Rows.Any(i => i.IsAttributeRow() || i.IsRepeatRow() || i.IsSearchRow())))
                 return true;
             return false;
         }
@@ -716,7 +716,7 @@ namespace Phx.Components.Technic
         {
             // Falls back to the arrangement data when no module data is set; one of the two is
             // expected to be present.
-            var stateData = KeElemData == null ? KaElemData.StateData : KeElemData.StateData;
+            var stateData = KeElemData == null ? (IStateDataBase)KaElemData.StateData : KeElemData.StateData;
             var technicElementRows = stateData.Rows.ToArray();
             int firstNeedle = 0;
             int lastNeedle = stateData.NrOfNeedles - 1;
@@ -829,7 +829,7 @@ namespace Phx.Components.Technic
                                }
                                if(null != this._visualRowsIsRangeMark && null != rowList && !this._visualRowsIsRangeMark[firstDesignTileTileNumber][visRow])
                                {
-                                    this._visualRowsIsRangeMark[firstDesignTileTileNumber][visRow] = null != rowList[eIndex + j].RangeMarkRanges && rowList[eIndex + j].RangeMarkRanges.Any(br => br.RangeMark == NeedleRangeMark.Outcomment);
+                                    this._visualRowsIsRangeMark[firstDesignTileTileNumber][visRow] = null != rowList[eIndex + j].RangeMarkRanges && rowList[eIndex + j].RangeMarkRanges.Any(br => false /* br.RangeMark == NeedleRangeMark.Outcomment: other version */);
                                }
                         }
                         // Attribute, repeat and search rows end the scan, so their state stays 0.
@@ -969,7 +969,7 @@ namespace Phx.Components.Technic
                             for (int ii = firstNeedle; ii <= lastNeedle; ii++)
                             {
                                 if (
-                                    !naFrontSrc[ii].IsADontCare()
+                                    !naFrontSrc[ii].IsDontCare()
                                     || (null != symbolIdx && !this.ConsiderAsDontCareSymbol(symbolIdx[ii]))
                                 )
                                 {
@@ -980,7 +980,7 @@ namespace Phx.Components.Technic
                             for (int ii = firstNeedle; ii <= lastNeedle; ii++)
                             {
                                 if (
-                                    !naRearSrc[ii].IsADontCare()
+                                    !naRearSrc[ii].IsDontCare()
                                     || (null != symbolIdx && !this.ConsiderAsDontCareSymbol(symbolIdx[ii]))
                                 )
                                 {
@@ -996,7 +996,7 @@ namespace Phx.Components.Technic
                             for (int ii = lastNeedle; firstNeedle <= ii; ii--)
                             {
                                 if (
-                                    !naFrontSrc[ii].IsADontCare()
+                                    !naFrontSrc[ii].IsDontCare()
                                     || (null != symbolIdx && !this.ConsiderAsDontCareSymbol(symbolIdx[ii]))
                                 )
                                 {
@@ -1007,7 +1007,7 @@ namespace Phx.Components.Technic
                             for (int ii = lastNeedle; firstNeedle <= ii; ii--)
                             {
                                 if (
-                                    !naRearSrc[ii].IsADontCare()
+                                    !naRearSrc[ii].IsDontCare()
                                     || (null != symbolIdx && !this.ConsiderAsDontCareSymbol(symbolIdx[ii]))
                                 )
                                 {
@@ -1181,7 +1181,7 @@ namespace Phx.Components.Technic
             int tileRowIndex = 0;
             int visRowIndex = 0;
             bool isdesignTechnicModule = this.IsDesignTechnicModule();
-            RowDataType rowDataType = isdesignTechnicModule ? (RowDataType.Technical | RowDataType.Drawing) : RowDataType.Technical;
+            RowDataType rowDataType = isdesignTechnicModule ? (RowDataType.TechnicRowType | RowDataType.DesignRowType) : RowDataType.TechnicRowType;
             while (tileRowIndex < keTileData.Length)
             {
                 // The first three visual rows of a tile are reserved for the attribute, repeat and

@@ -21,6 +21,7 @@ namespace Phx.Components.Technic
 
 	public class KeTileVRow
 	{
+		private const KwLayer NoLayer = (KwLayer)0xFE;
 		public int VisualRow;
 		public int VisualRowIndex;
 		public Rectangle rectStartRange = Rectangle.Empty;
@@ -33,7 +34,7 @@ namespace Phx.Components.Technic
 		public bool LastVisualRowOfMatchGroup;
 		public int VisualRowFromNeedle;
 		public int VisualRowTileWidth;
-		public KwLayer VisualRowLayer = KwLayer.KekaTileVRow;
+		public KwLayer VisualRowLayer = NoLayer;
 		public int FirstVisualRowIndexMatchGroup = -1;
 		public int ShapeExcessWidthLeft;
 		public int ShapeExcessWidthRight;

@@ -63,20 +63,18 @@ namespace Phx.Components.Technic
             NeedleDataKind dataKindMask = 0;
             if (args.IsInsertModeNeedleActions)
             {
-                dataKindMask |= NeedleDataKind.NeedleActionVisual |
-                                NeedleDataKind.ModuleEncoder |
+                dataKindMask |= NeedleDataKind.VisualSymbol |
+                                NeedleDataKind.KeKey |
                                 NeedleDataKind.NeedleActionFront |
                                 NeedleDataKind.NeedleActionRear;
                 if (insert.IsTechnicMode)
                 {
-                    dataKindMask |= NeedleDataKind.SelectorTechnic |
-                        NeedleDataKind.ConstantTechnic;
-                    dataKindMask |= NeedleDataKind.TechnicFront |
-                        NeedleDataKind.TechnicRear;
+                    // other version: dataKindMask |= NeedleDataKind.SelectorTechnic | NeedleDataKind.ConstantTechnic;
+                    // other version: dataKindMask |= NeedleDataKind.TechnicFront | NeedleDataKind.TechnicRear;
 
                     //!!do not insert visual bits in technic mode - this bits are calculated (if active)
                     //! and not stored!
-                    dataKindMask &= ~NeedleDataKind.NeedleActionVisual;
+                    dataKindMask &= ~NeedleDataKind.VisualSymbol;
                 }
             }
 
@@ -85,22 +83,20 @@ namespace Phx.Components.Technic
 
             if (args.IsInsertModeColors)
                 dataKindMask |=
-                    NeedleDataKind.Color |
-                    NeedleDataKind.YCColor;
+                    NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear |
+                    NeedleDataKind.YcDefinitionColorKeyFront | NeedleDataKind.YcDefinitionColorKeyRear;
 
             if (args.IsInsertModeStitchLength)
                 dataKindMask |=
-                    NeedleDataKind.SelectorStitchLengthFront |
-                    NeedleDataKind.SelectorStitchLengthRear;
+                    NeedleDataKind.StitchLengthIndexFront |
+                    NeedleDataKind.StitchLengthIndexRear;
 
             if (args.IsInsertModeShapeBorderOption)
             {
                 dataKindMask |=
-                    NeedleDataKind.FormFlags |
-                    NeedleDataKind.ShapeBorderOption;
+                    NeedleDataKind.FormFlags /* | NeedleDataKind.ShapeBorderOption: other version */;
                 dataKindMask |=
-                    NeedleDataKind.FormFlagL1 |
-                    NeedleDataKind.ShapeBorderOptionL1;
+                    NeedleDataKind.FormFlagsL1 /* | NeedleDataKind.ShapeBorderOptionL1: other version */;
             }
 
             #region *** set color ***
@@ -150,7 +146,7 @@ namespace Phx.Components.Technic
                 dataKindMask |= NeedleDataKind.FormFlags;
 
             if (insert.ShapeFlagL1.HasValue)
-                dataKindMask |= NeedleDataKind.FormFlagL1;
+                dataKindMask |= NeedleDataKind.FormFlagsL1;
             #endregion
 
             IModuleStateData ikesd = keModule.StateData;
@@ -330,7 +326,7 @@ namespace Phx.Components.Technic
                     // Mask inserts first hide the whole element and then show only the masked
                     // design needles; with KEIPosInsert null, InsertTo works from transparency
                     // instead of explicit positions.
-                    kEIStruct.SetAllActivePos(NeedleTransparency.HideCompletely);
+                    kEIStruct.SetAllActivePos(NeedleTransparency.FullyTransparent);
                     kEIStruct.KEIPosInsert = null;
                     kEIStruct.UseTransparency = true;
                     kEIStruct.MaskPositions(hpDict.Value, true);

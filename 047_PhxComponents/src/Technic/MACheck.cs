@@ -99,7 +99,7 @@ internal class MACheck: IMACheck
         if (ModuleArrangement!.StateData.NrOfRows <= NotEditableRowCount)
         {
             string strRows = searchSyntaxGenerator.SearchRowsById(ModuleArrangement.StateData.FirstRow.RowId, ModuleArrangement.StateData.LastRow.RowId);
-            macErrorMessages[MACheckMessageKind.MAC_NoTechnicRow] = new MAC_NoTechnicRowMessage(ModuleArrangement.StateData, strRows);
+            macErrorMessages[MACheckMessageKind.MAC_NoTechnicRow] = new MAC_NoTechnicRowMessage(ModuleArrangement.StateData, strRows, null);
             return false;
         }
 
@@ -199,15 +199,15 @@ internal class MACheck: IMACheck
             }
 
             // These buffers are indexed by needle below, with one entry per needle.
-            rowData.GetOrDefault(NeedleDataKind.ActionId).TryGetInternalBuffer(out NeedleActionId[]? actionId);
+            rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[]? actionId);
 
-            rowData.GetOrDefault(NeedleDataKind.ActionId2).TryGetInternalBuffer(out NeedleActionId[]? action2Ids);
+            rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[]? action2Ids);
 
-            rowData.GetOrDefault(NeedleDataKind.YarnColor0).TryGetInternalBuffer(out Key16[]? yarn1Colors);
+            rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? yarn1Colors);
 
-            rowData.GetOrDefault(NeedleDataKind.YarnColor1).TryGetInternalBuffer(out Key16[]? yarn2Colors);
+            rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[]? yarn2Colors);
 
-            rowData.GetOrDefault(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdsCache);
+            rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdsCache);
 
             for (int i = 0; i < ModuleArrangement!.StateData.NrOfNeedles; i++)
             {
@@ -227,7 +227,7 @@ internal class MACheck: IMACheck
                         }
                         else
                         {
-                            if (macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.All(i => i.rowId != pinPosition.Item2 && i.columnId != pinPosition.Item1))
+                            if (macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.All(i => i.Y != pinPosition.Item2 && i.X != pinPosition.Item1))
                             {
                                 macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.Add(pinPosition);
                                 macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.SelectionQueries.Add(selectionQuery);
@@ -490,19 +490,19 @@ internal class MACheck: IMACheck
                 t7e8OperatingSymbolFound = true;
             }
 
-            rowData.GetOrDefault(NeedleDataKind.ActionId).TryGetInternalBuffer(out NeedleActionId[]? actionId);
+            rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[]? actionId);
 
-            rowData.GetOrDefault(NeedleDataKind.ActionId2).TryGetInternalBuffer(out NeedleActionId[]? action2Ids);
+            rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[]? action2Ids);
 
-            rowData.GetOrDefault(NeedleDataKind.YarnColor0).TryGetInternalBuffer(out Key16[]? yarn1Colors);
+            rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? yarn1Colors);
 
-            rowData.GetOrDefault(NeedleDataKind.YarnColor1).TryGetInternalBuffer(out Key16[]? yarn2Colors);
+            rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[]? yarn2Colors);
 
-            rowData.GetOrDefault(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdsCache);
+            rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdsCache);
 
-            rowData.GetOrDefault(NeedleDataKind.AllocationId).TryGetInternalBuffer(out NeedleAllocationId[]? allocationIdsCache);
+            rowData.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront).TryGetInternalBuffer(out NeedleAllocationId[]? allocationIdsCache);
 
-            rowData.GetOrDefault(NeedleDataKind.Allocation2Id).TryGetInternalBuffer(out NeedleAllocationId[]? allocation2IdsCache);
+            rowData.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear).TryGetInternalBuffer(out NeedleAllocationId[]? allocation2IdsCache);
 
             for (int i = 0; i < ModuleArrangement.StateData.NrOfNeedles; i++)
             {
@@ -521,7 +521,7 @@ internal class MACheck: IMACheck
                         }
                         else
                         {
-                            if (macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.All(i => i.rowId != pinPosition.Item2 && i.columnId != pinPosition.Item1))
+                            if (macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.All(i => i.Y != pinPosition.Item2 && i.X != pinPosition.Item1))
                             {
                                 macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.PinPositions.Add(pinPosition);
                                 macErrorMessages[MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn]!.SelectionQueries.Add(selectionQuery);
@@ -677,7 +677,7 @@ internal class MACheck: IMACheck
             {
                 // ToList copies the pins before Clear, because GroupBy is lazy and would otherwise
                 // read from the list after it has been emptied and yield no groups.
-                var pinPositionsGroupedPerRow = macErrorMessages[messageKind]!.PinPositions.ToList().GroupBy(i => i.rowId);
+                var pinPositionsGroupedPerRow = macErrorMessages[messageKind]!.PinPositions.ToList().GroupBy(i => i.Y);
                 // The old point queries are dropped together with the pins, because each merged
                 // run gets a new rectangle query.
                 macErrorMessages[messageKind]!.PinPositions.Clear();
@@ -690,9 +690,9 @@ internal class MACheck: IMACheck
                     {
                         var currentPinPosition = rowPinPosition;
                         // Pins without a column id are dropped from the rebuilt list.
-                        if (currentPinPosition.columnId != null)
+                        if (currentPinPosition.X != null)
                         {
-                            var currentColumnIndex = ModuleArrangement!.StateData.GetColumnByUid(currentPinPosition.columnId!.Value).ColumnIndex;
+                            var currentColumnIndex = ModuleArrangement!.StateData.GetColumnByUid(currentPinPosition.X!.Value).ColumnIndex;
                             // Empty marks that no run is open yet in this row.
                             if (PhxSpan<int>.Empty == range)
                             {
@@ -835,8 +835,8 @@ internal class MACheck: IMACheck
     /// </summary>
     private readonly NeedleActionId[] allowedNeedleActionsInFunctionRowsMa = new[]
     {
-        NeedleActionId.NotSelected,
-        NeedleActionId.Clear,
-        NeedleActionId.CastOffLoop
+        NeedleActionId.Not,
+        // other version: NeedleActionId.Clear,
+        NeedleActionId.CastOff
     };
 }

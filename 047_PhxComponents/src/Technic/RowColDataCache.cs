@@ -23,6 +23,7 @@ namespace Phx.Components.Technic
     public class RowColDataCache : IRowColDataCache
     {
         #region fields, enum, ctor, nested classes
+        private const KwLayer NoLayer = (KwLayer)0xFE;
         private const int ShapeMask = 384;
         private const int DockMask = 6;
         private const int GoreInside = 32;
@@ -184,7 +185,7 @@ namespace Phx.Components.Technic
                 ySizeOrg <= rowData.RowIndex)
             {
                 return rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer 
-                    ?? KwLayer.Undefined;
+                    ?? NoLayer;
             }
 
             return aRowLayers[rowData.RowIndex];
@@ -672,7 +673,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            var uiRowFound = GetNextRowUidSameLayerInternal(rowUid, nx1, nWidth, KwLayer.Undefined, bUp, true,
+            var uiRowFound = GetNextRowUidSameLayerInternal(rowUid, nx1, nWidth, NoLayer, bUp, true,
                 bStartFromRowUid);
             if (uint.MaxValue == uiRowFound)
             {
@@ -764,7 +765,7 @@ namespace Phx.Components.Technic
 
             // layer is fixed at Undefined, so the layer condition in the count below is always
             // true and listLayer is never consulted.
-            var layer = KwLayer.Undefined;
+            var layer = NoLayer;
 
             var uiRowFound = GetNextRowUidSameLayerInternal(rowUid, nx, nWidth, layer, bUp, true, bStartFromRowUid);
             if (uint.MaxValue == uiRowFound)
@@ -801,7 +802,7 @@ namespace Phx.Components.Technic
                         {
                             if (NeedleActionId.NA != aNaFront[uiRow][nex]
                                 && 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) &&
-                                KwLayer.Undefined == layer)
+                                NoLayer == layer)
                             {
                                 cnt++;
                             }
@@ -839,7 +840,7 @@ namespace Phx.Components.Technic
                         {
                             if (NeedleActionId.NA != aNaFront[uiRow][nex]
                                 && 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) &&
-                                KwLayer.Undefined == layer)
+                                NoLayer == layer)
                             {
                                 cnt++;
                             }
@@ -944,7 +945,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public IRowData GetLastRowUidFromPos(uint rowUid, int nx, bool bUp, bool isInside, bool isLeftToRight,
             int length, FormFlags sFlags = FormFlags.None, 
-            ExpandFlags presettingFlags = ExpandFlags.None, KwLayer layer = KwLayer.Undefined)
+            ExpandFlags presettingFlags = ExpandFlags.None, KwLayer layer = NoLayer)
         {
             bool hasOutsideFormFound = !isInside;
             IRowData rowData = GetNextRowUidFromPos(rowUid, nx, bUp, hasOutsideFormFound, isLeftToRight, length,
@@ -1005,7 +1006,7 @@ namespace Phx.Components.Technic
                                             (hasGore && IsShapeBorderFlagKnitThrough(
                                                 aShapeFlag[uiUidLast][nex]))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1030,7 +1031,7 @@ namespace Phx.Components.Technic
                                                 || (hasOutside && IsShapeBorderFlagOut(
                                                     aShapeFlag[uiUidLast][nex])))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1055,7 +1056,7 @@ namespace Phx.Components.Technic
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1078,7 +1079,7 @@ namespace Phx.Components.Technic
                                                 || (hasOutside && IsShapeBorderFlagOut(
                                                     aShapeFlag[uiUidLast][nex])))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1111,7 +1112,7 @@ namespace Phx.Components.Technic
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1133,7 +1134,7 @@ namespace Phx.Components.Technic
                                                 || (hasOutside && IsShapeBorderFlagOut(
                                                     aShapeFlag[uiUidLast][nex])))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1157,7 +1158,7 @@ namespace Phx.Components.Technic
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1179,7 +1180,7 @@ namespace Phx.Components.Technic
                                                 || (hasOutside && IsShapeBorderFlagOut(
                                                     aShapeFlag[uiUidLast][nex])))))
                                     {
-                                        if (KwLayer.Undefined == layer)
+                                        if (NoLayer == layer)
                                         {
                                             return it;
                                         }
@@ -1208,7 +1209,7 @@ namespace Phx.Components.Technic
         public IRowData GetNextRowUidFromPos(uint rowUid, int nx, bool bUp, bool isInside, bool isLeftToRight,
             int length, out bool hasOutsideFormFound, 
             FormFlags sFlags = FormFlags.None, 
-            ExpandFlags presettingFlags = ExpandFlags.None, KwLayer layer = KwLayer.Undefined)
+            ExpandFlags presettingFlags = ExpandFlags.None, KwLayer layer = NoLayer)
         {
             ExpandFlags flags;
             var rowData = GetNextValidRowUidInLut(rowUid, bUp);
@@ -1275,7 +1276,7 @@ namespace Phx.Components.Technic
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1301,7 +1302,7 @@ namespace Phx.Components.Technic
                                     // whose layer did not match even when the search finally
                                     // returns null.
                                     hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1326,7 +1327,7 @@ namespace Phx.Components.Technic
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1350,7 +1351,7 @@ namespace Phx.Components.Technic
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
                                     hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1390,7 +1391,7 @@ namespace Phx.Components.Technic
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1414,7 +1415,7 @@ namespace Phx.Components.Technic
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
                                     hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1438,7 +1439,7 @@ namespace Phx.Components.Technic
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1461,7 +1462,7 @@ namespace Phx.Components.Technic
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
                                     hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return it;
                                     }
@@ -1517,7 +1518,7 @@ namespace Phx.Components.Technic
             {
                 // Rows whose layer at nx differs from the requested layer are skipped; they
                 // neither set nor change the reference gap widths.
-                if (KwLayer.Undefined != layer && layer != aLayers[activeRowIndex][nx])
+                if (NoLayer != layer && layer != aLayers[activeRowIndex][nx])
                 {
                     activeRowIndex++;
                     continue;
@@ -1646,10 +1647,10 @@ namespace Phx.Components.Technic
 
             var layerFront = (searchSetting.Presetting & ExpandFlags.PresetLayerFront) != 0
                 ? KwLayer.L0
-                : KwLayer.Undefined;
+                : NoLayer;
             var layerRear = (searchSetting.Presetting & ExpandFlags.PresetLayerRear) != 0
                 ? KwLayer.L1
-                : KwLayer.Undefined;
+                : NoLayer;
 
             // ExpandDown is tested against the Odd bit of the row flags and ExpandUp against the
             // Even bit. A set bit means the search has to continue to the next CA block.
@@ -1705,7 +1706,7 @@ namespace Phx.Components.Technic
 
                 counter = (int)aUidKnitRowIndexLut[nextRow.RowId];
                 KwLayer layer;
-                if (KwLayer.Undefined != searchSetting.Layer)
+                if (NoLayer != searchSetting.Layer)
                 {
                     layer = searchSetting.Layer;
                 }
@@ -1760,9 +1761,9 @@ namespace Phx.Components.Technic
                             // search layer, as long as no expand flag asked to go on.
                             if ((allPresettingFlagsFalse &&
                                  (layerFront == aLayers[counter][x1] || layerRear == aLayers[counter][x1] ||
-                                  (KwLayer.Undefined == layerFront && KwLayer.Undefined == layerRear)))
+                                  (NoLayer == layerFront && NoLayer == layerRear)))
                                 || (!allPresettingFlagsFalse && !downMoveToNextCaRow &&
-                                    (layer == aLayers[counter][x1] || KwLayer.Undefined == layer)))
+                                    (layer == aLayers[counter][x1] || NoLayer == layer)))
                             {
                                 rowData = aKnitRowIndexIUidLut[counter];
                                 // step out of loop as there is a color change found which is not empty
@@ -1774,7 +1775,7 @@ namespace Phx.Components.Technic
                             // unless an expand flag asked to continue. In that case the limit is
                             // moved to the border of the next CA block and the row scan stops.
                             if (!downMoveToNextCaRow || allPresettingFlagsFalse ||
-                                (layer != aLayers[counter][x1] && KwLayer.Undefined == layer))
+                                (layer != aLayers[counter][x1] && NoLayer == layer))
                             {
                                 break;
                             }
@@ -1969,9 +1970,9 @@ namespace Phx.Components.Technic
                     {
                         if ((allPresettingFlagsFalse &&
                              (layerFront == aLayers[counter][x1] || layerRear == aLayers[counter][x1] ||
-                              (KwLayer.Undefined == layerFront && KwLayer.Undefined == layerRear)))
+                              (NoLayer == layerFront && NoLayer == layerRear)))
                             || (!allPresettingFlagsFalse && !downMoveToNextCaRow &&
-                                (layer1 == aLayers[counter][x1] || KwLayer.Undefined == layer1)))
+                                (layer1 == aLayers[counter][x1] || NoLayer == layer1)))
                         {
                             iRowDataToFill = aKnitRowIndexIUidLut[counter];
                             // step out of loop as there is a color change found which is not empty
@@ -1980,7 +1981,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (!downMoveToNextCaRow || allPresettingFlagsFalse ||
-                            (layer1 != aLayers[counter][x1] && KwLayer.Undefined == layer1))
+                            (layer1 != aLayers[counter][x1] && NoLayer == layer1))
                         {
                             break;
                         }
@@ -2219,7 +2220,7 @@ namespace Phx.Components.Technic
                                      || (ke16Empty != aKeKeys[uiCounter][kXMin].Key &&
                                          !(uiCounter > uiCounterFound) && isPresettingPromotedWork)))
                                 {
-                                    if (KwLayer.Undefined == searchSetting.Layer
+                                    if (NoLayer == searchSetting.Layer
                                         || searchSetting.Layer == aLayers[uiCounter][kXMin])
                                     {
                                         // matching row found now the density needs to be calculated for the presetting
@@ -2238,7 +2239,7 @@ namespace Phx.Components.Technic
                                                             || uint.MaxValue == uiContinueSearch
                                                             || uiCounter > uiCounterFound))
                         {
-                            if (KwLayer.Undefined == searchSetting.Layer
+                            if (NoLayer == searchSetting.Layer
                                 || searchSetting.Layer == aLayers[uiCounter][kXMin])
                             {
                                 return searchSetting.PresetUidRows.Any();
@@ -2264,7 +2265,7 @@ namespace Phx.Components.Technic
                                        && 0 != (aEpFlags[uiCounter][kXMax] & ExpandFlags.Wait))) ||
                                      (ke16Empty != aKeKeys[uiCounter][kXMax].Key && isChangeNeeded)))
                                 {
-                                    if (KwLayer.Undefined == searchSetting.Layer
+                                    if (NoLayer == searchSetting.Layer
                                         || searchSetting.Layer == aLayers[uiCounter][kXMax])
                                     {
                                         // matching row found now the density needs to be calculated for the presetting
@@ -2276,7 +2277,7 @@ namespace Phx.Components.Technic
 
                                 if ((ke16Empty != aKeKeys[uiCounter][kXMax].Key))
                                 {
-                                    if (KwLayer.Undefined == searchSetting.Layer
+                                    if (NoLayer == searchSetting.Layer
                                         || searchSetting.Layer == aLayers[uiCounter][kXMax])
                                     {
                                         return searchSetting.PresetUidRows.Any();
@@ -2389,7 +2390,7 @@ namespace Phx.Components.Technic
                                     || (ke16Empty != aKeKeys[uiRowCounter][kxMin].Key &&
                                         !(counterFound > uiRowCounter) && isPresettingPromotedWork)))
                             {
-                                if (KwLayer.Undefined == searchSetting.Layer
+                                if (NoLayer == searchSetting.Layer
                                     || searchSetting.Layer == aLayers[uiRowCounter][kxMin])
                                 {
                                     // matching row found now the density needs to be calculated for the presetting
@@ -2406,7 +2407,7 @@ namespace Phx.Components.Technic
                                                       || uint.MaxValue == continueSearch
                                                       || uiRowCounter < counterFound)))
                     {
-                        if (KwLayer.Undefined == searchSetting.Layer
+                        if (NoLayer == searchSetting.Layer
                             || searchSetting.Layer == aLayers[uiRowCounter][kxMin])
                         {
                             return searchSetting.PresetUidRows.Any();
@@ -2430,7 +2431,7 @@ namespace Phx.Components.Technic
                                      && 0 != (aEpFlags[uiRowCounter][kxMax] & ExpandFlags.Wait)))
                                 || (ke16Empty != aKeKeys[uiRowCounter][kxMax].Key && isChangeNeeded))
                             {
-                                if (KwLayer.Undefined == searchSetting.Layer
+                                if (NoLayer == searchSetting.Layer
                                     || searchSetting.Layer == aLayers[uiRowCounter][kxMax])
                                 {
                                     // matching row found now the density needs to be calculated for the presetting
@@ -2442,7 +2443,7 @@ namespace Phx.Components.Technic
 
                             if (ke16Empty != aKeKeys[uiRowCounter][kxMax].Key)
                             {
-                                if (KwLayer.Undefined == searchSetting.Layer
+                                if (NoLayer == searchSetting.Layer
                                     || searchSetting.Layer == aLayers[uiRowCounter][kxMax])
                                 {
                                     return searchSetting.PresetUidRows.Any();
@@ -2856,7 +2857,7 @@ namespace Phx.Components.Technic
                 src = GetNextValidRowUidInLut(src.RowId, true);
                 if (src == null)
                 {
-                    return KwLayer.Undefined;
+                    return NoLayer;
                 }
             }
 
@@ -2915,7 +2916,7 @@ namespace Phx.Components.Technic
                 ReadNeedleDatas(rowEnd, row);
 
                 aRowLayers[rowEnd] = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer 
-                                     ?? KwLayer.Undefined;
+                                     ?? NoLayer;
             }
         }
 
@@ -2984,7 +2985,7 @@ namespace Phx.Components.Technic
         /// length. Going down, it is a lower index that callers treat as exclusive, or 0.
         /// </summary>
         private uint GetSearchRowBorder(uint uidRow, ExpandFlags presettingFlags, bool isUp, uint maxVisualRow,
-            KwLayer layer = KwLayer.Undefined)
+            KwLayer layer = NoLayer)
         {
             var k16Empty = Key16.Empty.Key;
             uint searchRow;
@@ -3081,11 +3082,11 @@ namespace Phx.Components.Technic
 
                         // In KW mode with a layer, the search starts at the first row with that
                         // layer or with Undefined, which may lie in a later visual row.
-                        if (isKwMode && KwLayer.Undefined != layer)
+                        if (isKwMode && NoLayer != layer)
                         {
                             for (var i = indexToSearchInKnittingRows; i < aKnitRowIndexUidLut.Length; i++)
                             {
-                                if (aRowLayers[i] == layer || KwLayer.Undefined == aRowLayers[i])
+                                if (aRowLayers[i] == layer || NoLayer == aRowLayers[i])
                                 {
                                     searchVisualRow = aKnitRowIndexVRowLut[i];
                                     indexToSearchInKnittingRows = i;
@@ -3134,11 +3135,11 @@ namespace Phx.Components.Technic
                         else
                         {
                             var rowId = rowData.RowId;
-                            if (isKwMode && KwLayer.Undefined != layer)
+                            if (isKwMode && NoLayer != layer)
                             {
                                 for (var i = (int)aUidKnitRowIndexLut[rowId]; i < aKnitRowIndexUidLut.Length; i++)
                                 {
-                                    if (aRowLayers[i] == layer || KwLayer.Undefined == aRowLayers[i])
+                                    if (aRowLayers[i] == layer || NoLayer == aRowLayers[i])
                                     {
                                         rowId = aKnitRowIndexUidLut[i];
                                         break;
@@ -3441,7 +3442,7 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
 
-                                if (KwLayer.Undefined == layer)
+                                if (NoLayer == layer)
                                 {
                                     return uiCurRow1;
                                 }
@@ -3462,7 +3463,7 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
 
-                                if (KwLayer.Undefined == layer)
+                                if (NoLayer == layer)
                                 {
                                     return uiCurRow1;
                                 }
@@ -3521,7 +3522,7 @@ namespace Phx.Components.Technic
                             {
                                 if (NeedleActionId.NA != aNaFront[curRow][nex])
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return uiCurRow1;
                                     }
@@ -3537,7 +3538,7 @@ namespace Phx.Components.Technic
                             {
                                 if (NeedleActionId.NA != aNaFront[curRow][nex1])
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return uiCurRow1;
                                     }
@@ -3600,7 +3601,7 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
 
-                                if (KwLayer.Undefined == layer)
+                                if (NoLayer == layer)
                                 {
                                     return uiCurRow1;
                                 }
@@ -3621,7 +3622,7 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
 
-                                if (KwLayer.Undefined == layer)
+                                if (NoLayer == layer)
                                 {
                                     return uiCurRow1;
                                 }
@@ -3677,7 +3678,7 @@ namespace Phx.Components.Technic
                             {
                                 if (NeedleActionId.NA != aNaFront[curRow][nex])
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return uiCurRow1;
                                     }
@@ -3693,7 +3694,7 @@ namespace Phx.Components.Technic
                             {
                                 if (NeedleActionId.NA != aNaFront[curRow][nex1])
                                 {
-                                    if (KwLayer.Undefined == layer)
+                                    if (NoLayer == layer)
                                     {
                                         return uiCurRow1;
                                     }
@@ -3840,7 +3841,7 @@ namespace Phx.Components.Technic
                 // ySizeVisualRows then treat it as out of range.
                 aKnitRowIndexVRowLut[ny] = (uint)visualRowNumber;
                 aRowLayers[ny] = iRowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer
-                                 ?? KwLayer.Undefined;
+                                 ?? NoLayer;
             }
 
             // The uid table is indexed directly by uid, so it needs max uid + 1 entries. Example:

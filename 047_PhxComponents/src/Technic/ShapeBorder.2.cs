@@ -45,9 +45,9 @@ namespace Phx.Components.Technic
 			// Get narrowing and widening formsymbolle.
 			GetNarrowingWideningAttribs(aListWorkUidRow.ToArray(), ref allKaFormEntries, ref allKAFormModuleRows, ref customMetaKaFmInsertDatas, false);
 			IsRecognitionNoStep = false;
-			KwLayer kwLayer = KwLayer.Undefined;
+			KwLayer kwLayer = NoLayer;
 			// Upper bound for the per-layer loops below.
-			int n = _srcState.IsStateKw ? (int) KwLayer.Dual + 1 : (int) KwLayer.Plain + 1;
+			int n = _srcState.IsStateKw ? (int) KwLayer.L1 + 1 : (int) KwLayer.L0 + 1;
 			// Search new positions for narrowing and widening form symbols
 
 			int k = 0;
@@ -67,8 +67,8 @@ namespace Phx.Components.Technic
 					{
 						if (_srcState.IsStateKw)
 						{
-							kwLayer = isKwLayer == false ? KwLayer.Plain : KwLayer.Dual;
-							search.Layer = isKwLayer == false ? KwLayer.Plain : KwLayer.Dual;
+							kwLayer = isKwLayer == false ? KwLayer.L0 : KwLayer.L1;
+							search.Layer = isKwLayer == false ? KwLayer.L0 : KwLayer.L1;
 						}
 
 						if (els != null)

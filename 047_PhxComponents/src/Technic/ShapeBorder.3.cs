@@ -331,7 +331,7 @@ namespace Phx.Components.Technic
                             if ((rightTurnDown | leftTurnDown) && (rightTurnUp | leftTurnUp))
                             {
                                 IRowData scanRwPrevKnitp = aWorkRowbase;
-                                KwLayer layerPrev = KwLayer.Undefined;
+                                KwLayer layerPrev = NoLayer;
                                 // This walks back to the nearest earlier row whose layer byte is
                                 // 0. If no such row exists, scanRwPrevKnitp ends as null.
                                 while (scanRwPrevKnitp != null)
@@ -352,7 +352,7 @@ namespace Phx.Components.Technic
                                 }
 
                                 IRowData scanRwPrevLrtr = aWorkRowbase;
-                                KwLayer layerPrev1 = KwLayer.Undefined;
+                                KwLayer layerPrev1 = NoLayer;
                                 // This is a second, separate walk back, to the nearest earlier row
                                 // in KwLayer.L1.
                                 while (scanRwPrevLrtr != null)
@@ -391,7 +391,7 @@ namespace Phx.Components.Technic
                                             else
                                             {
                                                 rw = scanRwPrevKnitp;
-                                                layer = KwLayer.Base;
+                                                layer = KwLayer.L0;
                                             }
 
                                             NeedleActionId[] refractNeddleActionFront;

@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
                         {
                             // Layer 0 takes both the Default layer and any layer whose byte value
                             // is 0.
-                            if (KwLayer.Default == formModAttrib.ListModSubAttribs[j].Layer || (byte)formModAttrib.ListModSubAttribs[j].Layer == 0)
+                            if (KwLayer.L0 == formModAttrib.ListModSubAttribs[j].Layer || (byte)formModAttrib.ListModSubAttribs[j].Layer == 0)
                             {
                                 // Reset
                                 if (hasDelete && KeKey16.Empty.Key != myKe[formModAttrib.ListModSubAttribs[j].ColumnMark].Key)
@@ -144,7 +144,7 @@ namespace Phx.Components.Technic
                     {
                         for (int j = 0; j < formModAttrib.ListModSubAttribs.Count; j++)
                         {
-                            if (KwLayer.Bottom == formModAttrib.ListModSubAttribs[j].Layer)
+                            if (KwLayer.L1 == formModAttrib.ListModSubAttribs[j].Layer)
                             {
                                 // Reset
                                 if (hasDelete && KeKey16.Empty.Key != myKeL1[formModAttrib.ListModSubAttribs[j].ColumnMark].Key)
@@ -268,7 +268,7 @@ namespace Phx.Components.Technic
 
                     // Layer 0 takes the Default layer or a layer whose byte value is 0, the same
                     // as in DataMovingDeleting.
-                    if (myKe != null && (KwLayer.Default == rangeInfo.Layer || (byte)rangeInfo.Layer == 0))
+                    if (myKe != null && (KwLayer.L0 == rangeInfo.Layer || (byte)rangeInfo.Layer == 0))
                     {
                         // The range is inclusive at both ends. For example, FromNeedle 3 and
                         // ToNeedle 5 on a 5-needle row touch needles 3 and 4.
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic
                         }
                     }
                     // The Bottom layer maps to layer 1 and is treated the same way.
-                    if (myKeL1 != null && KwLayer.Bottom == rangeInfo.Layer)
+                    if (myKeL1 != null && KwLayer.L1 == rangeInfo.Layer)
                     {
                         for (int j = rangeInfo.FromNeedle; j <= rangeInfo.ToNeedle && j < nrOfNeedles; j++)
                         {

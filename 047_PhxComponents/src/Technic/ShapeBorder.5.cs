@@ -40,7 +40,7 @@ namespace Phx.Components.Technic
             var needleDataKindForPanel1 = hasDoL1 ? NeedleDataKind.UsL1 : NeedleDataKind.Us;
             var needleDataKindForPanel2 = hasDoL1 ? NeedleDataKind.FlL1 : NeedleDataKind.Fl;
 
-            var doublePanelLayer = iRd.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.LayerB;
+            var doublePanelLayer = iRd.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.L0;
             // The row's layer must agree with the group: an L1 group needs Layer1, and any other
             // group needs a layer other than Layer1. A row without layer control data counts as
             // LayerB, so it only passes for a group that is not L1.
@@ -75,10 +75,10 @@ namespace Phx.Components.Technic
             iRd.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             var iJacquardKey = iRd.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
-            var pieceLayer = KwLayer.LayerB;
+            var pieceLayer = KwLayer.L0;
             if (_srcState.IsStateKw)
             {
-                pieceLayer = hasDoL1 ? KwLayer.L1 : KwLayer.Layer2;
+                pieceLayer = hasDoL1 ? KwLayer.L1 : KwLayer.L0;
             }
 
             var ma = iRd.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty;

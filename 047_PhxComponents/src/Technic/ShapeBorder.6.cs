@@ -143,7 +143,7 @@ namespace Phx.Components.Technic
 		/// returns false when inputs are null or no span matches. spNext defaults to Start -1 and
 		/// Count 0.
 		/// </summary>
-		private bool GetNextConvenientSpan(int needle, (PhxSpan<int>, byte, byte) actualSpan, ref INeedleDataBase<FormFlags> actualFormFlags, ModuleTypes formModuleKeyKind, ref IRowData iRdNext, ref List<(PhxSpan<int>, byte, byte)> spNextList, out PhxSpan<int> spNext, out FormFlags aboveFlagLeft, out FormFlags aboveFlagRight, KwLayer layer = KwLayer.None)
+		private bool GetNextConvenientSpan(int needle, (PhxSpan<int>, byte, byte) actualSpan, ref INeedleDataBase<FormFlags> actualFormFlags, ModuleTypes formModuleKeyKind, ref IRowData iRdNext, ref List<(PhxSpan<int>, byte, byte)> spNextList, out PhxSpan<int> spNext, out FormFlags aboveFlagLeft, out FormFlags aboveFlagRight, KwLayer layer = NoLayer)
 		{
 			spNext = new PhxSpan<int>
 			{

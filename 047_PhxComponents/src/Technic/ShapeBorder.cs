@@ -30,6 +30,7 @@ namespace Phx.Components.Technic
 {
   internal partial class ShapeBorder : IShapeBorder
   {
+    private const KwLayer NoLayer = (KwLayer)0xFE;
     private Phx.Components.Data.PatternData.State.IStateDataBase _srcState;
     private readonly IKEInsert _kEInsert = DependencyInjectionFactory.GetInstance<IKEInsert>();
     private readonly IProcessUnitSharedMethods _sharedMethods = DependencyInjectionFactory.GetInstance<IProcessUnitSharedMethods>();

@@ -698,7 +698,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		/// </summary>
 		/// <param name="symId">The symbol id.</param>
 		/// <returns>True if the symbol id is repeat color edge symbol otherwise false.</returns>
-		public static bool IsRepeatColorEdgeSymbol(SymbolId? symId)
+		public static bool IsRepeatColorEdgeSymbol(this SymbolId? symId)
 		{
 			if (symId == null)
 			{
