@@ -1,30 +1,33 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
 using Xunit;
 
 namespace Phx.Tests.Technic
 {
-    // The knitting element insert data resolves its target row: a row of the destination state gives
-    // that row's id, a row above the pattern keeps the negative index in the id (cast), and an index
-    // past the last row gives 0. (The destination state and its row are proxies.)
+    // The knitting element insert data marks the needles an insertion takes: the span is cut at the
+    // row's end, and the row is written back only when a needle changed. (The row is a proxy that
+    // answers only its transparency data.)
     public class KEIStructTests
     {
-        [Theory]
-        [InlineData(1, 77u)]
-        [InlineData(-1, uint.MaxValue)]
-        [InlineData(2, 0u)]
-        public void XYTo_ResolvesTheTargetRowId(int y, uint rowId)
+        [Fact]
+        public void ActivePositions_ClipTheSpanAndWriteBackOnlyChanges()
         {
-            var row = Fake<IRowData>(("RowId", 77u));
-            var dest = Fake<IStateDataBase>(("NrOfRows", 2), ("GetRowByIndex", (Func<object[], object>)(a => (int)a[0] == 1 ? row : null)));
+            INeedleDataBase current = new NeedleDataTransparency(10, NeedleTransparency.InsideForm, NeedleTransparency.InsideForm);
+            var written = new List<NeedleTransparency[]>();
+            var row = Fake<IRowData>(
+                ("GetOrDefault", (Func<object[], object>)(a => current)),
+                ("Set", (Func<object[], object>)(a => { current = (INeedleDataBase)a[1]; written.Add(((INeedleDataTransparency)a[1]).ToArray()); return null; })));
 
-            var insert = new KEIStruct { DestStateData = dest, XYTo = new Position<int>(3, y) };
+            var insert = new KEIStruct();
+            insert.ActivePositions(row, 8, 5, NeedleTransparency.FullyTransparent);
+            insert.ActivePositions(row, 8, 5, NeedleTransparency.FullyTransparent);
 
-            Assert.Equal(rowId, insert.RowUidTo);
+            var needles = Assert.Single(written);
+            Assert.Equal(Enumerable.Repeat(NeedleTransparency.InsideForm, 8).Concat(Enumerable.Repeat(NeedleTransparency.FullyTransparent, 2)), needles);
         }
 
         private static T Fake<T>(params (string Name, object Value)[] members)
