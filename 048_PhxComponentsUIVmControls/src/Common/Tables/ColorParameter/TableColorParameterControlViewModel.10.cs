@@ -71,7 +71,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 return;
             }
 
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.DrawKnittingElement, out var knittingElementDrawingValue))
+            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement, out var knittingElementDrawingValue))
             {
                 if (knittingElementDrawingValue is IDrawingAttribute.IDrawingAttributeKnittingElement knittingElementDrawingAttribute)
                 {
@@ -270,7 +270,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
             // This block runs independently of the knitting-element block above, so when both
             // attributes are present in the global status, both are applied to the same selection
             // in turn.
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.DrawEnumOrValue, out var valueEnumOrShort))
+            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.TableEnumValues, out var valueEnumOrShort))
             {
                 // A KnittingElementHelperEnum value means "no element": every element column in
                 // the selection is reset to the default UnionKeKeyOrId, whatever the enum value
@@ -551,7 +551,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                     // offset field; every other placement stores it as the
                                     // technical offset. The field that is not chosen keeps its
                                     // previous value.
-                                    if (rowPlacement == KnittingRowPlacement.RowVisualOffset)
+                                    if (rowPlacement == KnittingRowPlacement.PatternRow)
                                     {
                                         viewModel.ItemViewModel.KnitInViewModel.RowOffset = knittingRowPlacement.Values.First();
                                     }
@@ -568,7 +568,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                 if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                                 {
                                     viewModel.ItemViewModel.KnitOutViewModel.RowPlacement = rowPlacement;
-                                    if (rowPlacement == KnittingRowPlacement.RowVisualOffset)
+                                    if (rowPlacement == KnittingRowPlacement.PatternRow)
                                     {
                                         viewModel.ItemViewModel.KnitOutViewModel.VisualRowOffset = knittingRowPlacement.Values.First();
                                     }
@@ -605,7 +605,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
             // step, repetition and move-offset columns, a ushort fills count columns, and a short
             // fills knot offsets. A value of any other type, such as an int, matches none of the
             // branches and changes nothing.
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.IntValue, out var valueByte))
+            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.TableNumberValues, out var valueByte))
             {
                 // A pattern match on a boxed value needs the exact type, so a byte boxed as some
                 // other integer type will not match here.

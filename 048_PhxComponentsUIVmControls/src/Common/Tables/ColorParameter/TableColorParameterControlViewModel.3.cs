@@ -88,7 +88,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                         Background = this.columnGroupBindingBrush,
                         HeaderIconResource = "IntarsiaBindingLeftSide16",
                         IgnoreThemeForHeaderIcons = true,
-                        TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(LeftBindingType))
+                        TranslationToolTipKey = GetColumnNameTranslationKey(typeof(LeftBindingType))
                     }
                 });
 
@@ -119,7 +119,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     Background = this.columnGroupBindingBrush,
                     HeaderIconResource = "IntarsiaBindingRightSide16",
                     IgnoreThemeForHeaderIcons = true,
-                    TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(RightBindingType))
+                    TranslationToolTipKey = GetColumnNameTranslationKey(typeof(RightBindingType))
                 }
             });
 
@@ -150,7 +150,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     Background = this.columnGroupBindingBrush,
                     HeaderIconResource = "IntarsiaBindingLeftSideDirection16",
                     IgnoreThemeForHeaderIcons = true,
-                    TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(LeftBindingDirection))
+                    TranslationToolTipKey = GetColumnNameTranslationKey(typeof(LeftBindingDirection))
                 }
             });
 
@@ -180,7 +180,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     Background = this.columnGroupBindingBrush,
                     HeaderIconResource = "IntarsiaBindingRightSideDirection16",
                     IgnoreThemeForHeaderIcons = true,
-                    TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(RightBindingDirection))
+                    TranslationToolTipKey = GetColumnNameTranslationKey(typeof(RightBindingDirection))
                 }
             });
 
@@ -224,7 +224,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     Background = this.columnGroupBindingBrush,
                     HeaderIconResource = "IntarsiaBindingLeftSideTechnicElement16",
                     IgnoreThemeForHeaderIcons = true,
-                    TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(LeftBindingKe)),
+                    TranslationToolTipKey = GetColumnNameTranslationKey(typeof(LeftBindingKe)),
                     CopyPasteBindingPath =
                         Property.NameOf<UnionKeKeyOrId?>(() =>
                             this.DummyItem.ItemViewModel.IntarsiaBindingViewModel.LeftBindingKnittingElement),
@@ -270,7 +270,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     Background = this.columnGroupBindingBrush,
                     HeaderIconResource = "IntarsiaBindingRightSideTechnicElement16",
                     IgnoreThemeForHeaderIcons = true,
-                    TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(RightBindingKe)),
+                    TranslationToolTipKey = GetColumnNameTranslationKey(typeof(RightBindingKe)),
                     CopyPasteBindingPath =
                         Property.NameOf<UnionKeKeyOrId?>(() =>
                             this.DummyItem.ItemViewModel.IntarsiaBindingViewModel.RightBindingKnittingElement),
@@ -315,7 +315,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                         Background = this.columnGroupBorderBrush,
                         HeaderIconResource = "BorderCorrectionLeft16",
                         IgnoreThemeForHeaderIcons = true,
-                        TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(LeftBorderStep))
+                        TranslationToolTipKey = GetColumnNameTranslationKey(typeof(LeftBorderStep))
                     }
                 });
 
@@ -346,7 +346,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                         Background = this.columnGroupBorderBrush,
                         HeaderIconResource = "BorderCorrectionRight16",
                         IgnoreThemeForHeaderIcons = true,
-                        TranslationToolTipKey = this.GetColumnNameTranslationKey(typeof(RightBorderStep))
+                        TranslationToolTipKey = GetColumnNameTranslationKey(typeof(RightBorderStep))
                     }
                 });
 
@@ -393,7 +393,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     HeaderIconResource = "BorderCorrectionLeftKnittingElement16",
                     IgnoreThemeForHeaderIcons = true,
                     TranslationToolTipKey =
-                        this.GetColumnNameTranslationKey(typeof(LeftBorderCorrectingKe)),
+                        GetColumnNameTranslationKey(typeof(LeftBorderCorrectingKe)),
 
                     CopyPasteBindingPath =
                         Property.NameOf<UnionKeKeyOrId?>(() => this.DummyItem.ItemViewModel
@@ -443,7 +443,7 @@ public partial class TableColorParameterControlViewModel : TableBaseControlViewM
                     HeaderIconResource = "BorderCorrectionRightKnittingElement16",
                     IgnoreThemeForHeaderIcons = true,
                     TranslationToolTipKey =
-                        this.GetColumnNameTranslationKey(typeof(RightBorderCorrectingKe)),
+                        GetColumnNameTranslationKey(typeof(RightBorderCorrectingKe)),
                     CopyPasteBindingPath =
                         Property.NameOf<UnionKeKeyOrId?>(() =>
                             this.DummyItem.ItemViewModel.BorderProcessingViewModel

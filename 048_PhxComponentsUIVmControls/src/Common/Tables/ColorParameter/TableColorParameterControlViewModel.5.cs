@@ -63,7 +63,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 {
                     // The row-pick flag is set before the color is stored, the same order every
                     // pick handler in this class uses.
-                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                     GlobalStatusHelper.SetColorToGlobalStatus(wrapper.ItemViewModel.TableItemColorViewModel.DataItem);
                 }
             }
@@ -78,19 +78,19 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
 
                 // Reset old global knitting actions.
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble);
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble); (no such kind here)
 
                 // An empty inherited identifier has no knitting action view model to copy, so the
                 // NoTechnicModule marker is stored instead, and painting this pick writes "no
                 // technique" rather than leaving the old action in place.
                 if (wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingKnittingActionIdentifierWithInheritanceViewModel.IsEmpty)
                 {
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, KnittingElementHelperEnum.NoTechnicModule);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, KnittingElementHelperEnum.NoTechnicModule);
                 }
                 else
                 {
@@ -108,10 +108,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The binding type is stored as a knitting action attribute without the
                 // machine-kind reset that the intarsia pickers perform.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingType);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingType);
             }
         }
 
@@ -125,10 +125,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The right binding type is stored the same way as the left, with no reset and no
                 // null check.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingType);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingType);
             }
         }
 
@@ -142,10 +142,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The binding direction is also stored under KnittingAction, so it goes through
                 // the same Add as binding types and clamp values.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingDirection);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.IntarsiaBindingViewModel.LeftBindingDirection);
             }
         }
 
@@ -159,9 +159,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The right binding direction is stored the same way as the left.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingDirection);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingDirection);
             }
         }
 
@@ -174,17 +174,17 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
 
                 // Reset old global knitting actions.
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble);
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble); (no such kind here)
 
                 // An empty right binding identifier becomes NoTechnicModule, as on the left side.
                 if (wrapper.ItemViewModel.IntarsiaBindingViewModel.RightBindingKnittingActionIdentifierWithInheritanceViewModel.IsEmpty)
                 {
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, KnittingElementHelperEnum.NoTechnicModule);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, KnittingElementHelperEnum.NoTechnicModule);
                 }
                 else
                 {
@@ -209,8 +209,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 {
                     // The flag is set only inside the HasValue check, so a row with no left step
                     // leaves the table-specific attribute unchanged.
-                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.Steps, wrapper.ItemViewModel.BorderProcessingViewModel.StepLeft);
+                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues, wrapper.ItemViewModel.BorderProcessingViewModel.StepLeft);
                 }
             }
         }
@@ -228,8 +228,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 // state untouched.
                 if (wrapper.ItemViewModel.BorderProcessingViewModel.StepRight.HasValue)
                 {
-                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.Steps, wrapper.ItemViewModel.BorderProcessingViewModel.StepRight);
+                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues, wrapper.ItemViewModel.BorderProcessingViewModel.StepRight);
                 }
             }
         }
@@ -246,8 +246,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 // The same HasValue rule: a null multi gauge step changes nothing.
                 if (wrapper.ItemViewModel.BorderProcessingViewModel.StepMultiGauge.HasValue)
                 {
-                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.Steps, wrapper.ItemViewModel.BorderProcessingViewModel.StepMultiGauge);
+                    GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues, wrapper.ItemViewModel.BorderProcessingViewModel.StepMultiGauge);
                 }
             }
         }
@@ -261,10 +261,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The clamp kind is stored directly with no HasValue guard, unlike RowKind and
                 // Open below.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.ClampViewModel.Kind);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.ClampViewModel.Kind);
             }
         }
 
@@ -277,7 +277,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // Unlike the step pickers, the row-pick flag above is set even when RowKind has no
                 // value. In that case nothing else is added.
                 if (wrapper.ItemViewModel.ClampViewModel.RowKind.HasValue)
@@ -289,7 +289,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                     {
                         { wrapper.ItemViewModel.ClampViewModel.RowKind, wrapper.ItemViewModel.ClampViewModel.RowOffset },
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, clampChangeRowOffsets);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, clampChangeRowOffsets);
                 }
             }
         }
@@ -303,7 +303,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // As with the clamp row kind, the flag is set first and the open kind is added
                 // only when it has a value.
                 if (wrapper.ItemViewModel.ClampViewModel.Open.HasValue)
@@ -314,7 +314,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                     {
                         { wrapper.ItemViewModel.ClampViewModel.Open, wrapper.ItemViewModel.ClampViewModel.OpenRowOffset },
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, clampOpenRowOffsets);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, clampOpenRowOffsets);
                 }
             }
         }
@@ -328,7 +328,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The flag is set even when no instruction is chosen. The instruction is added
                 // only when it has a value.
                 if (wrapper.ItemViewModel.AdditionalViewModel.YcBorderPosInstruction.HasValue)
@@ -339,7 +339,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                     {
                         { wrapper.ItemViewModel.AdditionalViewModel.YcBorderPosInstruction, wrapper.ItemViewModel.AdditionalViewModel.YcBorderPosNeedleOffset },
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, instructionNeedleOffsets);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, instructionNeedleOffsets);
                 }
             }
         }
@@ -357,10 +357,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // YcInSystem is added as it stands, without a HasValue check. Whatever it holds is
                 // stored, including an unset value.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.AdditionalViewModel.YcInSystem);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.AdditionalViewModel.YcInSystem);
             }
         }
 
@@ -373,9 +373,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
                 // The swing is added without a check, so an unset swing is stored as well.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, wrapper.ItemViewModel.YarnCarrierViewModel.Swing);
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, wrapper.ItemViewModel.YarnCarrierViewModel.Swing);
             }
         }
 
@@ -388,18 +388,18 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
 
                 // Reset old global knitting actions.
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble);
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble); (no such kind here)
 
                 // When the left correcting action is empty, NoTechnicModule is stored so that the
                 // pick still replaces what was there before.
                 if (wrapper.ItemViewModel.BorderProcessingViewModel.LeftCorrectingKnittingActionIdentifierWithInheritanceViewModel.IsEmpty)
                 {
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, KnittingElementHelperEnum.NoTechnicModule);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, KnittingElementHelperEnum.NoTechnicModule);
                 }
                 else
                 {
@@ -418,16 +418,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
 
                 // Reset old global knitting actions.
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble);
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble); (no such kind here)
 
                 if (wrapper.ItemViewModel.BorderProcessingViewModel.RightCorrectingKnittingActionIdentifierWithInheritanceViewModel.IsEmpty)
                 {
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, KnittingElementHelperEnum.NoTechnicModule);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, KnittingElementHelperEnum.NoTechnicModule);
                 }
                 else
                 {
@@ -445,18 +445,18 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
         {
             if (obj is TableItemColorParameterWrapperViewModel wrapper)
             {
-                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.IsColorPickRow;
+                GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = TableSpecificDrawingAttribute.TableColorParameter;
 
                 // Reset old global knitting actions.
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine);
-                GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble);
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.FlatMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachine); (no such kind here)
+                // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.CylinderMachineDouble); (no such kind here)
 
                 // An empty multi gauge action is stored as NoTechnicModule, as on the left and
                 // right sides.
                 if (wrapper.ItemViewModel.BorderProcessingViewModel.MultiGaugeKnittingActionIdentifierWithInheritanceViewModel.IsEmpty)
                 {
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingAction, KnittingElementHelperEnum.NoTechnicModule);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, KnittingElementHelperEnum.NoTechnicModule);
                 }
                 else
                 {

@@ -42,16 +42,16 @@ public partial class
             // These three row offset mode entries are cleared so that an offset picked up earlier
             // from another cell does not stay in the shared state alongside the knitting action
             // picked here. The same three removals appear in every knitting action pick below.
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode); (no such kind here)
             // An empty knit-in action still produces something to drop: the NoTechnicModule marker
             // takes the place of a knitting action, so the user can drop the "no module" state
             // onto the pattern.
             if (nodeViewModel.ItemViewModel.KnitInViewModel.KnittingActionIdentifierWithInheritanceViewModel
                 .IsEmpty)
             {
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                     KnittingElementHelperEnum.NoTechnicModule);
             }
             else
@@ -74,14 +74,14 @@ public partial class
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                 TableSpecificDrawingAttribute.TableColorParameter;
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode); (no such kind here)
             // An empty action leads to the NoTechnicModule marker instead of a knitting action.
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.KnittingActionIdentifierWithInheritanceViewModel
                 .IsEmpty)
             {
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                     KnittingElementHelperEnum.NoTechnicModule);
             }
             else
@@ -105,15 +105,15 @@ public partial class
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                 TableSpecificDrawingAttribute.TableColorParameter;
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode); (no such kind here)
             // An empty action again leads to the NoTechnicModule marker.
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.
                 BindingOrKnotAtColorFieldEndKnittingActionIdentifierWithInheritanceViewModel
                 .IsEmpty)
             {
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                     KnittingElementHelperEnum.NoTechnicModule);
             }
             else
@@ -138,15 +138,15 @@ public partial class
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                 TableSpecificDrawingAttribute.TableColorParameter;
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode);
-            GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode);
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.MoveRowOffsetInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetTechnicModeInMode); (no such kind here)
+            // other version: GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.RowOffsetVisualModeInMode); (no such kind here)
             // An empty action again leads to the NoTechnicModule marker.
             if (nodeViewModel.ItemViewModel.KnitInViewModel.
                 BindingOrKnotAtColorFieldBeginKnittingActionIdentifierWithInheritanceViewModel
                 .IsEmpty)
             {
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                     KnittingElementHelperEnum.NoTechnicModule);
             }
             else
@@ -172,7 +172,7 @@ public partial class
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                 TableSpecificDrawingAttribute.TableColorParameter;
-            GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+            GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                 nodeViewModel.ItemViewModel.KnitInViewModel.FirstKnittingDirection);
         }
     }
@@ -193,7 +193,7 @@ public partial class
                 // Minimum column count, repetition width, move row offset, knot column offset and
                 // count of unused rows are all stored under the same CountMinColumnsInIn key. The
                 // drop side therefore sees only the number, not which column it came from.
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitInViewModel.CountMinColumns);
             }
         }
@@ -212,7 +212,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitInViewModel.RepetitionWidth);
             }
         }
@@ -231,7 +231,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitInViewModel.MoveRowOffset);
             }
         }
@@ -254,7 +254,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement.HasValue)
             {
                 // The Technic placement pairs with TechnicRowOffset.
-                if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement == KnittingRowPlacement.Technic)
+                if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement == KnittingRowPlacement.TechnicalRow)
                 {
                     Dictionary<Enum, short?> modes = new Dictionary<Enum, short?>()
                     {
@@ -263,9 +263,9 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitInViewModel.TechnicRowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
-                else if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement == KnittingRowPlacement.Visual)
+                else if (nodeViewModel.ItemViewModel.KnitInViewModel.RowPlacement == KnittingRowPlacement.PatternRow)
                 {
                     Dictionary<Enum, short?> modes = new Dictionary<Enum, short?>()
                     {
@@ -274,7 +274,7 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitInViewModel.RowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
                 else
                 {
@@ -285,7 +285,7 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitInViewModel.RowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
             }
         }
@@ -303,7 +303,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitInViewModel.KnotColumnOffset);
             }
         }
@@ -321,7 +321,7 @@ public partial class
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                 TableSpecificDrawingAttribute.TableColorParameter;
-            GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped,
+            GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues,
                 nodeViewModel.ItemViewModel.KnitOutViewModel.Direction);
         }
     }
@@ -339,7 +339,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.CountRowsNotUsed);
             }
         }
@@ -357,7 +357,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.RepetitionWidth);
             }
         }
@@ -375,7 +375,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.MoveRowOffset);
             }
         }
@@ -395,7 +395,7 @@ public partial class
             if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement.HasValue)
             {
                 // The Technic placement pairs with TechnicRowOffset.
-                if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement == KnittingRowPlacement.Technic)
+                if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement == KnittingRowPlacement.TechnicalRow)
                 {
                     Dictionary<Enum, short?> modes = new()
                     {
@@ -404,9 +404,9 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitOutViewModel.TechnicRowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
-                else if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement == KnittingRowPlacement.Visual)
+                else if (nodeViewModel.ItemViewModel.KnitOutViewModel.RowPlacement == KnittingRowPlacement.PatternRow)
                 {
                     Dictionary<Enum, short?> modes = new()
                     {
@@ -415,7 +415,7 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitOutViewModel.VisualRowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ public partial class
                             nodeViewModel.ItemViewModel.KnitOutViewModel.VisualRowOffset
                         }
                     };
-                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.KnittingActionCanBeDropped, modes);
+                    GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableEnumValues, modes);
                 }
             }
         }
@@ -445,7 +445,7 @@ public partial class
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute =
                     TableSpecificDrawingAttribute.TableColorParameter;
-                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.CountMinColumnsInIn,
+                GlobalStatus.TableDrawingAttributes.Add(DrawingAttributeKind.TableNumberValues,
                     nodeViewModel.ItemViewModel.KnitOutViewModel.KnotColumnOffset);
             }
         }
