@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace System.Xml.Linq
 {
@@ -25,6 +26,11 @@ namespace System.Xml.Linq
         [Flags]
         public enum EvpType
         {
+            EvpTypeUnlimited = 1,
+            EvpTypeExpirationDateLimited = 2,
+            EvpTypeWorkingTimeLimited = 4,
+            EvpTypeCounterLimited = 8,
+            EvpTypeAppVersionLimited = 16,
         }
 
         /// <summary>
@@ -34,6 +40,13 @@ namespace System.Xml.Linq
         public enum EvpState
         {
             EvpStateValidLicence = 1,
+            EvpStateExpDate = 2,
+            EvpStateExpAppCount = 4,
+            EvpStateExpWorkingTime = 8,
+            EvpStateSmallerExMajorVersion = 16,
+            EvpStateLicenceConfigurationInvalid = 32,
+            EvpStateHttpServerTimeRequired = 64,
+            EvpStateHttpCertSyncRequired = 128,
         }
 
         /// <summary>
@@ -45,6 +58,56 @@ namespace System.Xml.Linq
         [DllImport(DllName, EntryPoint = "GetCpsEvpData")]
         private static extern bool GetCpsEvpDataNative(EvpId evpId, out EvpType evpType, out long validityDate, out short connectionLimit,
             out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state);
+
+        /// <summary>
+        /// The licence entry (EvpId) of this product on the card; the bit of that number is the
+        /// product's bit in the active licence bits that Startup reports.
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "GetDefinedCpsEvpId")]
+        public static extern int GetDefinedCpsEvpId();
+
+        /// <summary>
+        /// The working time left on a working-time licence, in seconds; false when the card has
+        /// none.
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "GetAvailableWorkingTime")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetAvailableWorkingTime(out int seconds);
+
+        [DllImport(DllName, EntryPoint = "GetHttpCertTimestampRequestCode", CharSet = CharSet.Unicode)]
+        private static extern int GetHttpCertTimestampRequestCodeNative(StringBuilder code, int capacity);
+
+        [DllImport(DllName, EntryPoint = "GetCertTimeRequestCode", CharSet = CharSet.Unicode)]
+        private static extern int GetCertTimeRequestCodeNative(StringBuilder code, int capacity);
+
+        /// <summary>
+        /// Hands the licence server's time stamp answer (or one saved earlier) to the card; true
+        /// when the card takes it, with the licence bits then active and the days passed since the
+        /// last time stamp. With <paramref name="isCheckOnly"/> the answer is only checked, not
+        /// applied.
+        /// </summary>
+        [DllImport(DllName, EntryPoint = "ChkTimeStampResponseFromCertHttpServer", CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool ChkTimeStampResponseFromCertHttpServer(string response, out int activeLicenceBits, out int passedDays,
+            [MarshalAs(UnmanagedType.Bool)] bool isSavedResponse, [MarshalAs(UnmanagedType.Bool)] bool isCheckOnly = false);
+
+        /// <summary>
+        /// The request code for the licence server's time stamp (41 characters when the card has
+        /// one, else empty).
+        /// </summary>
+        public static string GetHttpCertTimestampRequestCode() => ReadCode(GetHttpCertTimestampRequestCodeNative);
+
+        /// <summary>
+        /// The request code the licence dialog shows for a certificate time sync (empty when the
+        /// card has none).
+        /// </summary>
+        public static string GetCertTimeRequestCode() => ReadCode(GetCertTimeRequestCodeNative);
+
+        private static string ReadCode(Func<StringBuilder, int, int> read)
+        {
+            var code = new StringBuilder(64);
+            return read(code, code.Capacity) > 0 ? code.ToString() : string.Empty;
+        }
 
         /// <summary>
         /// Prepares the runtime's knit program builder (the SinJacWkt builder application) for a
@@ -63,6 +126,15 @@ namespace System.Xml.Linq
         [DllImport(DllName, EntryPoint = "RunCreateSinJacWkt")]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool RunCreateSinJacWkt();
+
+        /// <summary>
+        /// Reads one licence entry from the card. Returns false when the runtime has no data for
+        /// it. The validity date comes back in UTC (as a Windows file time).
+        /// </summary>
+        public static bool GetCpsEvpData(out EvpType evpType, out DateTime validityDate, out short connectionLimit,
+            out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state)
+            => GetCpsEvpData((EvpId)GetDefinedCpsEvpId(), out evpType, out validityDate, out connectionLimit, out availableCount, out usedCount,
+                out enabledLicenses, out state);
 
         /// <summary>
         /// Reads one licence entry from the card. Returns false when the runtime has no data for

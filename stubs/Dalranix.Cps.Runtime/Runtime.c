@@ -125,3 +125,52 @@ int RunCreateSinJacWkt(void)
 {
     return 0;
 }
+
+/* The product's licence entry on the card (the autocreate entry is 2; the product's own is 1). */
+int32_t GetDefinedCpsEvpId(void)
+{
+    return 1;
+}
+
+/* No card, so no working time. */
+int GetAvailableWorkingTime(int32_t *seconds)
+{
+    *seconds = 0;
+    return 0;
+}
+
+/* No card, so no request code for the licence server's time stamp: an empty text. */
+int32_t GetHttpCertTimestampRequestCode(uint16_t *code, int32_t capacity)
+{
+    if (capacity > 0)
+        code[0] = 0;
+    return 0;
+}
+
+int32_t GetCertTimeRequestCode(uint16_t *code, int32_t capacity)
+{
+    if (capacity > 0)
+        code[0] = 0;
+    return 0;
+}
+
+/* No card takes a time stamp answer: refused, no licence bits. */
+int ChkTimeStampResponseFromCertHttpServer(const uint16_t *response, int32_t *activeLicenceBits, int32_t *passedDays,
+                                           int isSavedResponse, int isCheckOnly)
+{
+    (void)response;
+    (void)isSavedResponse;
+    (void)isCheckOnly;
+    *activeLicenceBits = 0;
+    *passedDays = 0;
+    return 0;
+}
+
+/* The smartcard message loop: there is no card to send messages, so nothing to start or stop. */
+void SN0(void)
+{
+}
+
+void SN1(void)
+{
+}

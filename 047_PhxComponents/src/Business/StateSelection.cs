@@ -41,7 +41,7 @@ namespace Phx.Components.Business
                     // technical row; First throws if there is none.
                     if (stateData.Rows.All(a => a.IsRowSelected))
                     {
-                        if (stateData.StateKind == StateKind.Technical)
+                        if (stateData.StateKind == StateKind.Technic)
                         {
                             var row = rowsToDelete.First(a => a.IsTechnicalRow);
                             rowsToDelete.RemoveAt(rowsToDelete.IndexOf(row));
@@ -53,17 +53,18 @@ namespace Phx.Components.Business
                     }
                     else
                     {
-                        if (stateData is IModuleStateData { Module: { ModuleType: ModuleTypes.Knit or ModuleTypes.Tubular } })
-                        {
-                            // A knit or tubular module must keep at least one technical row. If
-                            // the selection covers every technical row, the first selected
-                            // technical row is spared.
-                            if (!stateData.Rows.Except(rowsToDelete).Any(a => a.IsTechnicalRow))
-                            {
-                                var row = rowsToDelete.First(a => a.IsTechnicalRow);
-                                rowsToDelete.RemoveAt(rowsToDelete.IndexOf(row));
-                            }
-                        }
+                        // other version (its knit and tubular module types are not this version's):
+                        // if (stateData is IModuleStateData { Module: { ModuleType: ModuleTypes.Knit or ModuleTypes.Tubular } })
+                        // {
+                        //     // A knit or tubular module must keep at least one technical row. If
+                        //     // the selection covers every technical row, the first selected
+                        //     // technical row is spared.
+                        //     if (!stateData.Rows.Except(rowsToDelete).Any(a => a.IsTechnicalRow))
+                        //     {
+                        //         var row = rowsToDelete.First(a => a.IsTechnicalRow);
+                        //         rowsToDelete.RemoveAt(rowsToDelete.IndexOf(row));
+                        //     }
+                        // }
 
                         // A colour arrangement keeps at least one row. When every row other than
                         // repeat, search and alternative excess width rows is selected, the first
@@ -365,13 +366,13 @@ namespace Phx.Components.Business
 
             if (removeKind.HasFlag(RemoveSelectionRangeKind.Cells))
             {
-                // The jacquard keys of selected rows and of cells flagged as Area are recorded
+                // The jacquard keys of selected rows and of selected cells are recorded
                 // before the reset clears those flags.
                 if (doResetSelectionData)
                 {
                     stateData
                         .Rows
-                        .Where(a => a.IsRowSelected || a.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Area))
+                        .Where(a => a.IsRowSelected || a.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection))
                         .Select(a => a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey))
                         .ToArray()
                         .ForEach(a => a.Occurrences.ForEach(jacKey => jacKeysToCheck.Add(jacKey.UnFlaggedKey)));
@@ -381,11 +382,11 @@ namespace Phx.Components.Business
                         foreach (var row in CAState.Rows)
                         {
                             var selection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
-                            // Only the Area flag is cleared on the first and last needle; every
+                            // Only the selection flag is cleared on the first and last needle; every
                             // other selection flag there is kept. This matches the outer columns
                             // that were excluded from removal above.
-                            selection[0] = (SelectionKind)((int)selection[0] & ~((int)SelectionKind.Area));
-                            selection[selection.Length - 1] = (SelectionKind)((int)selection[selection.Length - 1] & ~((int)SelectionKind.Area));
+                            selection[0] = (SelectionKind)((int)selection[0] & ~((int)SelectionKind.Selection));
+                            selection[selection.Length - 1] = (SelectionKind)((int)selection[selection.Length - 1] & ~((int)SelectionKind.Selection));
                             row.Set(NeedleDataKind.Selection, selection);
                         }
                     }
@@ -454,7 +455,7 @@ namespace Phx.Components.Business
 
                             // A position counts as free only when both beds are empty and no
                             // colour symbol is set.
-                            bool freePosition = needleActionFront[c] == NeedleActionId.Empty && needleActionRear[c] == NeedleActionId.Empty && symbolId[c] == SymbolId.NoColor;
+                            bool freePosition = needleActionFront[c] == NeedleActionId.Undefined && needleActionRear[c] == NeedleActionId.Undefined && symbolId[c] == SymbolId.NoColor;
                             bool lastReferenceColumnIsTransfer = lastReferenceColumnOnIndex >= 0 && symbolId[lastReferenceColumnOnIndex] == SymbolId.Transfer;
 
                             // A free colour column whose nearest reference column to the left is a

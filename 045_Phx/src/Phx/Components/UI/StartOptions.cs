@@ -302,6 +302,11 @@ namespace Phx.Components.UI
         /// </summary>
         AnonymAccount,
 
+        /// <summary>
+        /// The licence dialog is shown once at the start even with a valid licence.
+        /// </summary>
+        SilentShowMainWindow,
+
         // Names the callers and the starting programs use for the members above (same meaning;
         // StartupArguments reads any of them back to the same member).
         NewPattern = newpattern,

@@ -31,11 +31,11 @@ namespace Phx.Components.Business
         /// </summary>
         private static readonly ControlDataKind[] CONTROLDATA_TO_COPY = Enum.GetValues(typeof(ControlDataKind))
             .OfType<ControlDataKind>()
-            .Where(a => a != ControlDataKind.KnittingType1And2)
-            .Where(a => a != ControlDataKind.KnittingTypes)
-            .Where(a => a != ControlDataKind.TransferType)
+            // other version: .Where(a => a != ControlDataKind.KnittingType1And2)
+            // other version: .Where(a => a != ControlDataKind.KnittingTypes)
+            // other version: .Where(a => a != ControlDataKind.TransferType)
             .Where(a => a != ControlDataKind.KwLayer)
-            .Where(a => a != ControlDataKind.NeedleGap)
+            // other version: .Where(a => a != ControlDataKind.NeedleGap)
             .ToArray();
 
         /// <summary>
@@ -194,22 +194,22 @@ namespace Phx.Components.Business
             stateData = Module.StateData;
 
             // Alignment mode applies to a grouping module where some row has a non-zero
-            // CustomMark8 entry. In this mode each needle takes its symbol and data from the first
+            // range mark. In this mode each needle takes its symbol and data from the first
             // technical row that decides it, instead of from one determining row.
-            var isModuleWithAlignmentPoints = stateData.Rows.Any(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).Occurrences.Any(b => (byte)b != 0))
-                                              && Module.ModuleType == ModuleTypes.Grouping;
+            var isModuleWithAlignmentPoints = stateData.Rows.Any(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).Occurrences.Any(b => (byte)b != 0))
+                                              && false /* other version: Module.ModuleType == ModuleTypes.Grouping */;
 
             // Visual row numbers of keep-edge modules are refreshed first, because the design row
             // insertion and GetRowsOfVisualRow below rely on them.
-            if (Module is IRegionizedModuleData rm && rm.ModuleType == ModuleTypes.KeepEdge)
-            {
-                DependencyInjectionFactory.GetInstance<IKEInsert>()?.UpdateVisualRowNumbers(stateData);
-            }
+            // other version: if (Module is IRegionizedModuleData rm && rm.ModuleType == ModuleTypes.KeepEdge)
+            // {
+            //     DependencyInjectionFactory.GetInstance<IKEInsert>()?.UpdateVisualRowNumbers(stateData);
+            // }
 
-            var isRowTypeWithCopyControlData = stateData.Module.ModuleType == ModuleTypes.Feeds
+            var isRowTypeWithCopyControlData = false /* other version: stateData.Module.ModuleType == ModuleTypes.Feeds
                                                || stateData.Module.ModuleType == ModuleTypes.Grouping
                                                || stateData.Module.ModuleType == ModuleTypes.Latch
-                                               || stateData.Module.ModuleType == ModuleTypes.KeepEdge;
+                                               || stateData.Module.ModuleType == ModuleTypes.KeepEdge */;
 
             // Control data is copied only when requested and the module type is Feeds, Grouping,
             // Latch or KeepEdge. Without automatic calculation and without such a copy, nothing is
@@ -333,7 +333,7 @@ namespace Phx.Components.Business
                     // L1Optic.
                     designRow.Set(ControlDataKind.KwLayer, determineRowData.GetOrDefault(ControlDataKind.KwLayer).GetWriteable());
 
-                    if (Module.ModuleType == ModuleTypes.Feeds && transferTypeRows.Count != 0)
+                    if (false /* other version: Module.ModuleType == ModuleTypes.Feeds */ && transferTypeRows.Count != 0)
                     {
                         // Crossing symbols are derived only for Feeds modules that have at least
                         // one transfer row with racking after the knit row.
@@ -358,15 +358,15 @@ namespace Phx.Components.Business
         /// </summary>
         private void SetDesignSymbols(bool overwriteManual, IRowData determineRowData, IRowData designRow)
         {
-            bool isGroupingModule = designRow.State is IModuleStateData moduleStateData && moduleStateData.Module.ModuleType == ModuleTypes.Grouping;
+            bool isGroupingModule = designRow.State is IModuleStateData moduleStateData && false /* other version: moduleStateData.Module.ModuleType == ModuleTypes.Grouping */;
 
             var knittingNeedleActionFrontReadOnly = determineRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
             var knittingNeedleActionRearReadOnly = determineRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
             var designRowSymbolIdWriteable = designRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
             var designRowNeedleActionFrontWriteable = designRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
             var designRowNeedleActionRearWriteable = designRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-            var designRowRangeMarksReadOnly = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8);
-            var designRowRangeMarksWriteable = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
+            var designRowRangeMarksReadOnly = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
+            var designRowRangeMarksWriteable = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
             var designRowSelectionReadOnly = designRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
             var rowDetermineSymbolIdReadOnly = determineRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
             var rowDetermineClosened = stateData.GetNextRow(determineRowData);
@@ -456,7 +456,7 @@ namespace Phx.Components.Business
                         // plainly cast off. Because the front test runs first, CastOff on both
                         // beds always takes the front table.
                         if (rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.CastOff
-                            || (rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.KnitCastOff && rowDetermineClosenedNARWriteable[needleIndex] != NeedleActionId.CastOff))
+                            || (false /* other version: rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.KnitCastOff */ && rowDetermineClosenedNARWriteable[needleIndex] != NeedleActionId.CastOff))
                         {
                             if (DictionaryFrontCastOffActionSymbol.ContainsKey(combinationOfActions))
                             {
@@ -469,7 +469,7 @@ namespace Phx.Components.Business
                         }
 
                         if (rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.CastOff
-                            || (rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.KnitCastOff && rowDetermineClosenedNAFWriteable[needleIndex] != NeedleActionId.CastOff))
+                            || (false /* other version: rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.KnitCastOff */ && rowDetermineClosenedNAFWriteable[needleIndex] != NeedleActionId.CastOff))
                         {
                             if (DictionaryRearCastOffActionSymbol.ContainsKey(combinationOfActions))
                             {
@@ -498,7 +498,7 @@ namespace Phx.Components.Business
             designRow.Set(NeedleDataKind.SymbolId, designRowSymbolIdWriteable);
             designRow.Set(NeedleDataKind.NeedleActionFront, designRowNeedleActionFrontWriteable);
             designRow.Set(NeedleDataKind.NeedleActionRear, designRowNeedleActionRearWriteable);
-            designRow.Set(NeedleDataKind.CustomMark8, designRowRangeMarksWriteable);
+            designRow.Set(NeedleDataKind.NeedleRangeMarks, designRowRangeMarksWriteable);
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace Phx.Components.Business
             var knittingStitchLengthIndexRearReadOnly = determineRowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
             var knittingFormFlagsReadOnly = determineRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
             var knittingFormFlagsL1ReadOnly = determineRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
-            var knittingRangeMarksReadOnly = determineRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8);
+            var knittingRangeMarksReadOnly = determineRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
             var knittingSystemModificationFrontReadOnly = determineRowData.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
             var knittingSystemModificationRearReadOnly = determineRowData.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
 
@@ -530,7 +530,7 @@ namespace Phx.Components.Business
             var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
             var designRowFormFlagsWriteable = designRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var designRowFormFlagsL1Writeable = designRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
-            var designRowRangeMarksWriteable = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
+            var designRowRangeMarksWriteable = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
             var designRowSystemModificationFrontWriteable = designRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
             var designRowSystemModificationRearWriteable = designRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
@@ -597,7 +597,7 @@ namespace Phx.Components.Business
 
             if (designRowRangeMarksWriteable.IsModified)
             {
-                designRow.Set(NeedleDataKind.CustomMark8, designRowRangeMarksWriteable);
+                designRow.Set(NeedleDataKind.NeedleRangeMarks, designRowRangeMarksWriteable);
             }
 
             if (designRowSystemModificationFrontWriteable.IsModified)
@@ -621,13 +621,13 @@ namespace Phx.Components.Business
             // row that fixes it wins.
             var rowDataOfDesign = designRow.State.GetRowsOfVisualRow(designRow.VisualRowNumber).Where(a => a.IsTechnicalRow).ToArray();
             var needleWriteStatus = new bool[designRow.State.NrOfNeedles];
-            bool isGroupingModule = designRow.State is IModuleStateData moduleStateData && moduleStateData.Module.ModuleType == ModuleTypes.Grouping;
+            bool isGroupingModule = designRow.State is IModuleStateData moduleStateData && false /* other version: moduleStateData.Module.ModuleType == ModuleTypes.Grouping */;
 
             var designRowSymbolIdWriteableNext = designRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
             var designRowNeedleActionFrontWriteable = designRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
             var designRowNeedleActionRearWriteable = designRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-            var designRowRangeMarksReadOnly = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8);
-            var designRowRangeMarksWriteableNext = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
+            var designRowRangeMarksReadOnly = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
+            var designRowRangeMarksWriteableNext = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
             var designRowSelectionReadOnly = designRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
 
             for (ushort ri = 0; ri < rowDataOfDesign.Length; ri++)
@@ -724,7 +724,7 @@ namespace Phx.Components.Business
                         if (isRowDetermineClosedAndVisualRowNumberIsEqual)
                         {
                             if (rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.CastOff
-                                || (rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.KnitCastOff && rowDetermineClosenedNARWriteable[needleIndex] != NeedleActionId.CastOff))
+                                || (false /* other version: rowDetermineClosenedNAFWriteable[needleIndex] == NeedleActionId.KnitCastOff */ && rowDetermineClosenedNARWriteable[needleIndex] != NeedleActionId.CastOff))
                             {
                                 if (DictionaryFrontCastOffActionSymbol.ContainsKey(combinationOfActions))
                                 {
@@ -743,7 +743,7 @@ namespace Phx.Components.Business
                             }
 
                             if (rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.CastOff
-                                || (rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.KnitCastOff && rowDetermineClosenedNAFWriteable[needleIndex] != NeedleActionId.CastOff))
+                                || (false /* other version: rowDetermineClosenedNARWriteable[needleIndex] == NeedleActionId.KnitCastOff */ && rowDetermineClosenedNAFWriteable[needleIndex] != NeedleActionId.CastOff))
                             {
                                 if (DictionaryRearCastOffActionSymbol.ContainsKey(combinationOfActions))
                                 {
@@ -785,7 +785,7 @@ namespace Phx.Components.Business
             designRow.Set(NeedleDataKind.SymbolId, designRowSymbolIdWriteableNext);
             designRow.Set(NeedleDataKind.NeedleActionFront, designRowNeedleActionFrontWriteable);
             designRow.Set(NeedleDataKind.NeedleActionRear, designRowNeedleActionRearWriteable);
-            designRow.Set(NeedleDataKind.CustomMark8, designRowRangeMarksWriteableNext);
+            designRow.Set(NeedleDataKind.NeedleRangeMarks, designRowRangeMarksWriteableNext);
         }
 
         /// <summary>
@@ -802,7 +802,7 @@ namespace Phx.Components.Business
             var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
             var designRowFormFlagsWriteable = designRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var designRowFormFlagsL1Writeable = designRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
-            var designRowRangeMarksWriteableNext = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
+            var designRowRangeMarksWriteableNext = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
             var designRowSystemModificationFrontWriteable = designRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
             var designRowSystemModificationRearWriteable = designRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
@@ -866,7 +866,7 @@ namespace Phx.Components.Business
             // This needs at least one technical row; with none, index 0 throws. Range marks are
             // always taken from the first technical row for every needle, whether or not the
             // needle knits there.
-            var knittingRangeMarksReadOnly = rowDataOfDesign[0].GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8);
+            var knittingRangeMarksReadOnly = rowDataOfDesign[0].GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
 
             for (var needleIndex = 0; needleIndex < stateData.NrOfNeedles; needleIndex++)
             {
@@ -905,7 +905,7 @@ namespace Phx.Components.Business
 
             if (designRowRangeMarksWriteableNext.IsModified)
             {
-                designRow.Set(NeedleDataKind.CustomMark8, designRowRangeMarksWriteableNext);
+                designRow.Set(NeedleDataKind.NeedleRangeMarks, designRowRangeMarksWriteableNext);
             }
 
             if (designRowSystemModificationFrontWriteable.IsModified)
@@ -1196,7 +1196,7 @@ namespace Phx.Components.Business
 
             // In layer L1Optic, 2104/2105 and 2106/2107 are swapped across the whole row,
             // including cells not written above.
-            if (kwLayer == KwLayer.L1Optic)
+            if (false /* other version: kwLayer == KwLayer.L1Optic */)
             {
                 for (var nri = 0; nri < designRowSymbolIdWriteable.Length; nri++)
                 {
