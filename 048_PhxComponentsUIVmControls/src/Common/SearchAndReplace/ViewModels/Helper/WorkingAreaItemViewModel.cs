@@ -57,7 +57,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
     {
         // A whole single pattern is offered as a Pattern area, but ModuleRegion stays at its
         // default, so DisplayText and IconResource come out empty for this item.
-        this.WorkingArea = WorkingArea.Pattern;
+        this.WorkingArea = WorkingArea.Region;
         this.SinglePatternDataViewModel = singlePatternDataViewModel;
     }
 
@@ -72,7 +72,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
         // A needle region is always searched within the pattern, so the working area is fixed to
         // Pattern.
         this.ModuleRegion = moduleRegion;
-        this.WorkingArea = WorkingArea.Pattern;
+        this.WorkingArea = WorkingArea.Region;
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
 
             switch (this.WorkingArea)
             {
-                case WorkingArea.Global:
+                case WorkingArea.Complete:
                     // The checks are not exclusive: each later match overwrites the text, so if
                     // the state data implements several of these interfaces, the last one checked
                     // wins.
@@ -126,7 +126,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
                 case WorkingArea.Selection:
                     displayText = this.Translation[nameof(ResKeys.SearchAndReplace_SearchInSelection)].ToString();
                     break;
-                case WorkingArea.Pattern:
+                case WorkingArea.Region:
                     // Only these four region kinds give text; any other region, including the
                     // default, leaves it empty.
                     if (this.ModuleRegion == ModuleRegionKind.Entire)
@@ -171,7 +171,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
 
             switch (this.WorkingArea)
             {
-                case WorkingArea.Global:
+                case WorkingArea.Complete:
                     // As in DisplayText, later interface matches overwrite earlier ones, so check
                     // order decides the icon.
                     if (this.stateData is IModuleStateData)
@@ -203,7 +203,7 @@ public class WorkingAreaItemViewModel : ViewModelBase
                 case WorkingArea.Selection:
                     iconResource = "DrawingSelection16_Yellow";
                     break;
-                case WorkingArea.Pattern:
+                case WorkingArea.Region:
                     if (this.ModuleRegion == ModuleRegionKind.Entire)
                     {
                         iconResource = "AllNeedleKe24x16";

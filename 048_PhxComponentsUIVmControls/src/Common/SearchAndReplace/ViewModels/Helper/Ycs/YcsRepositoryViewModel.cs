@@ -30,7 +30,7 @@ public class YcsRepositoryViewModel : BindingBase, IRepository<YcsItemViewModel>
         // Name, icons and colour of the group come from the shared YCs control-data kind, so they
         // match how yarn carriers are shown elsewhere.
         IRasterImageControlDataKindItemViewModel rasterImageControlDataKindItemViewModel = Factory.GetRasterImageControlDataKindViewModel()
-            .GetItem(RasterImageControlDataKind.YCs);
+            .GetItem(RasterImageControlDataKind.Ycs);
 
         this.DisplayName = rasterImageControlDataKindItemViewModel.DisplayText;
         this.IconResource = rasterImageControlDataKindItemViewModel.IndicatorIconResource;
