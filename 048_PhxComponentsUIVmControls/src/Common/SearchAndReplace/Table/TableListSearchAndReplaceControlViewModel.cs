@@ -421,7 +421,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
             {
                 if (needleDataItem.SelectedItem != null)
                 {
-                    if (needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef)
+                    if (false /* other version: needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef */)
                     {
                         item.SearchItems.Add(
                             new InterchangableItemsSearchAndReplace(
@@ -527,7 +527,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                 {
                     if (!replaceOptionViewModel.IsExchange)
                     {
-                        if (needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef)
+                        if (false /* other version: needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef */)
                         {
                             item.ReplaceItems.Add(
                                 new InterchangableItemsSearchAndReplace(
@@ -570,7 +570,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                     }
                     else
                     {
-                        if (needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef)
+                        if (false /* other version: needleDataItem.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ColorRef */)
                         {
                             item.ExchangeItems.Add(
                                 new InterchangableItemsSearchAndReplace(
@@ -828,146 +828,146 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
         {
             switch (drawingAttribute)
             {
-                case DrawingAttributeKind.NeedleActionIds:
-                    {
-                        secondIntValue = 0;
-                        break;
-                    }
+                // other version: case DrawingAttributeKind.NeedleActionIds:
+                //     {
+                //         secondIntValue = 0;
+                //         break;
+                //     }
             }
         }
         else
         {
             switch (drawingAttribute)
             {
-                case DrawingAttributeKind.StitchLength:
-                case DrawingAttributeKind.MaxStitchLength:
-                    {
-                        if (itemViewModelObject is ITableItemStitchLengthViewModel stitchLength)
-                        {
-                            intValue = stitchLength.Key.Key;
-                        }
+                // other version: case DrawingAttributeKind.StitchLength:
+                // other version: case DrawingAttributeKind.MaxStitchLength:
+                //     {
+                //         if (itemViewModelObject is ITableItemStitchLengthViewModel stitchLength)
+                //         {
+                //             intValue = stitchLength.Key.Key;
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.StitchLengthSecond:
-                case DrawingAttributeKind.MaxStitchLengthSecond:
-                    {
-                        if (itemViewModelObject is ITableItemStitchLengthSecondViewModel stitchLength)
-                        {
-                            intValue = stitchLength.Key.Key;
-                        }
+                // other version: case DrawingAttributeKind.StitchLengthSecond:
+                // other version: case DrawingAttributeKind.MaxStitchLengthSecond:
+                //     {
+                //         if (itemViewModelObject is ITableItemStitchLengthSecondViewModel stitchLength)
+                //         {
+                //             intValue = stitchLength.Key.Key;
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.ColorRef:
-                    {
-                        if (itemViewModelObject is ITableItemColorViewModel colorRef)
-                        {
-                            intValue = colorRef.Key.Key;
+                // other version: case DrawingAttributeKind.ColorRef:
+                //     {
+                //         if (itemViewModelObject is ITableItemColorViewModel colorRef)
+                //         {
+                //             intValue = colorRef.Key.Key;
 
-                            // A color key of 0 is skipped only as a search condition; in replace
-                            // or exchange it is still added with value 0.
-                            if (intValue == 0 && isSearchOption)
-                            {
-                                // -> don't use color 177 TERMINATED for condition, because this color have no corresponding needles
-                                return;
-                            }
-                        }
+                //             // A color key of 0 is skipped only as a search condition; in replace
+                //             // or exchange it is still added with value 0.
+                //             if (intValue == 0 && isSearchOption)
+                //             {
+                //                 // -> don't use color 177 TERMINATED for condition, because this color have no corresponding needles
+                //                 return;
+                //             }
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.FormBorderColorRef:
-                    {
-                        // The earlier constraint of this kind is removed first, so each list item
-                        // holds at most one such constraint per side.
-                        if (isSearchOption)
-                        {
-                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
-                        }
-                        else if (isExchange)
-                        {
-                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
-                        }
-                        else
-                        {
-                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
-                        }
+                // other version: case DrawingAttributeKind.FormBorderColorRef:
+                //     {
+                //         // The earlier constraint of this kind is removed first, so each list item
+                //         // holds at most one such constraint per side.
+                //         if (isSearchOption)
+                //         {
+                //             searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
+                //         }
+                //         else if (isExchange)
+                //         {
+                //             searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
+                //         }
+                //         else
+                //         {
+                //             searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
+                //         }
 
-                        if (itemViewModelObject is ITableItemFormBorderColorViewModel formBorderColorRef)
-                        {
-                            intValue = formBorderColorRef.Key.Key;
-                        }
+                //         if (itemViewModelObject is ITableItemFormBorderColorViewModel formBorderColorRef)
+                //         {
+                //             intValue = formBorderColorRef.Key.Key;
+                //         }
 
-                        if (!isSearchOption && !isExchange)
-                        {
-                            var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
+                //         if (!isSearchOption && !isExchange)
+                //         {
+                //             var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
 
-                            // It has to be only one ResultOptionOnlyNeedleDataItem.
-                            if (this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormBorderColorRef))
-                            {
-                                var needleDataConstraints = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormBorderColorRef).ToList();
+                //             // It has to be only one ResultOptionOnlyNeedleDataItem.
+                //             if (this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormBorderColorRef */))
+                //             {
+                //                 var needleDataConstraints = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormBorderColorRef */).ToList();
 
-                                if (needleDataConstraints.Any())
-                                {
-                                    resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.FormBorderColorRef, needleDataConstraints.First().SelectedItem));
-                                }
-                            }
-                        }
+                //                 if (needleDataConstraints.Any())
+                //                 {
+                //                     resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.FormBorderColorRef, needleDataConstraints.First().SelectedItem));
+                //                 }
+                //             }
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.FormMarksRef:
-                    {
-                        if (isSearchOption)
-                        {
-                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
-                        }
-                        else if (isExchange)
-                        {
-                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
-                        }
-                        else
-                        {
-                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
-                        }
+                // other version: case DrawingAttributeKind.FormMarksRef:
+                //     {
+                //         if (isSearchOption)
+                //         {
+                //             searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
+                //         }
+                //         else if (isExchange)
+                //         {
+                //             searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
+                //         }
+                //         else
+                //         {
+                //             searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormMarkKey);
+                //         }
 
-                        if (itemViewModelObject is ITableItemFormMarksViewModel formMarksRef)
-                        {
-                            intValue = formMarksRef.Key.Key;
-                        }
+                //         if (itemViewModelObject is ITableItemFormMarksViewModel formMarksRef)
+                //         {
+                //             intValue = formMarksRef.Key.Key;
+                //         }
 
-                        if (!isSearchOption && !isExchange)
-                        {
-                            var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
+                //         if (!isSearchOption && !isExchange)
+                //         {
+                //             var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
 
-                            // It has to be only one ResultOptionOnlyNeedleDataItem.
-                            if (this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormMarksRef))
-                            {
-                                var needleDataConstraints = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormMarksRef).ToList();
+                //             // It has to be only one ResultOptionOnlyNeedleDataItem.
+                //             if (this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormMarksRef */))
+                //             {
+                //                 var needleDataConstraints = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.FormMarksRef */).ToList();
 
-                                if (needleDataConstraints.Any())
-                                {
-                                    resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.FormMarksRef, needleDataConstraints.First().SelectedItem));
-                                }
-                            }
-                        }
+                //                 if (needleDataConstraints.Any())
+                //                 {
+                //                     resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.FormMarksRef, needleDataConstraints.First().SelectedItem));
+                //                 }
+                //             }
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.SymbolIdRef:
-                    {
-                        if (itemViewModelObject is SymbolItemViewModel symbol)
-                        {
-                            intValue = (int)symbol.InnerSymbolItemViewModel.Value;
-                        }
+                // other version: case DrawingAttributeKind.SymbolIdRef:
+                //     {
+                //         if (itemViewModelObject is SymbolItemViewModel symbol)
+                //         {
+                //             intValue = (int)symbol.InnerSymbolItemViewModel.Value;
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 case DrawingAttributeKind.NeedleRangeMarks:
                     {
@@ -979,228 +979,228 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                         break;
                     }
 
-                case DrawingAttributeKind.InsideOutsideFormMarkRef:
-                    {
-                        if (isSearchOption)
-                        {
-                            searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
-                        }
-                        else if (isExchange)
-                        {
-                            searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
-                        }
-                        else
-                        {
-                            searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
-                        }
+                // other version: case DrawingAttributeKind.InsideOutsideFormMarkRef:
+                //     {
+                //         if (isSearchOption)
+                //         {
+                //             searchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
+                //         }
+                //         else if (isExchange)
+                //         {
+                //             searchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
+                //         }
+                //         else
+                //         {
+                //             searchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.InsideOutsideFormRef);
+                //         }
 
-                        if (itemViewModelObject is InsideOutsideFormRepositoryItemViewModel insideOutsideFormRef)
-                        {
-                            // An inside form is stored as 0 and an outside form as 3; any other
-                            // value type leaves the value at 0.
-                            intValue = 0;
+                //         if (itemViewModelObject is InsideOutsideFormRepositoryItemViewModel insideOutsideFormRef)
+                //         {
+                //             // An inside form is stored as 0 and an outside form as 3; any other
+                //             // value type leaves the value at 0.
+                //             intValue = 0;
 
-                            if (insideOutsideFormRef.DrawingAttributeInsideOutsideForm.IsOutsideForm)
-                            {
-                                intValue = 3;
-                            }
-                        }
+                //             if (insideOutsideFormRef.DrawingAttributeInsideOutsideForm.IsOutsideForm)
+                //             {
+                //                 intValue = 3;
+                //             }
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.StepMark:
-                    {
-                        var itemValue = itemViewModelObject as StepMarkItemViewModel;
-                        if (itemViewModelObject is StepMarkItemViewModel)
-                        {
-                            intValue = (int)itemValue.GetShapeFlag();
+                // other version: case DrawingAttributeKind.StepMark:
+                //     {
+                //         var itemValue = itemViewModelObject as StepMarkItemViewModel;
+                //         if (itemViewModelObject is StepMarkItemViewModel)
+                //         {
+                //             intValue = (int)itemValue.GetShapeFlag();
 
-                            if (!isSearchOption && !isExchange)
-                            {
-                                var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
+                //             if (!isSearchOption && !isExchange)
+                //             {
+                //                 var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
 
-                                var stepMarkList = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm =>
-                                        itm.SelectedCategoryViewModel != null &&
-                                        itm.SelectedItem != null &&
-                                        itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.StepMark &&
-                                        itm.SelectedItem is StepMarkItemViewModel a &&
-                                        a.IsShapeFlagItem)
-                                    .Select(itm => itm.SelectedItem as StepMarkItemViewModel)
-                                    .ToList();
+                //                 var stepMarkList = this.SearchAndReplaceViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm =>
+                //                         itm.SelectedCategoryViewModel != null &&
+                //                         itm.SelectedItem != null &&
+                //                         false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.StepMark */ &&
+                //                         itm.SelectedItem is StepMarkItemViewModel a &&
+                //                         a.IsShapeFlagItem)
+                //                     .Select(itm => itm.SelectedItem as StepMarkItemViewModel)
+                //                     .ToList();
 
-                                // Shape flag entries...
-                                if (itemValue.IsShapeFlagItem)
-                                {
-                                    var shapeFlags = stepMarkList.Select(a => a.GetShapeFlag()).ToList();
+                //                 // Shape flag entries...
+                //                 if (itemValue.IsShapeFlagItem)
+                //                 {
+                //                     var shapeFlags = stepMarkList.Select(a => a.GetShapeFlag()).ToList();
 
-                                    // Is there a shape flag entry at all.
-                                    if (shapeFlags.Any())
-                                    {
-                                        // Gets a one integer which contains all shape flags...
-                                        var shapeFlagAll = (FormFlags)0;
+                //                     // Is there a shape flag entry at all.
+                //                     if (shapeFlags.Any())
+                //                     {
+                //                         // Gets a one integer which contains all shape flags...
+                //                         var shapeFlagAll = (FormFlags)0;
 
-                                        foreach (var shapeFlagItem in shapeFlags)
-                                        {
-                                            shapeFlagAll |= shapeFlagItem;
-                                        }
+                //                         foreach (var shapeFlagItem in shapeFlags)
+                //                         {
+                //                             shapeFlagAll |= shapeFlagItem;
+                //                         }
 
-                                        // An all-zero union means no shape flag is set, and
-                                        // nothing is collected.
-                                        if (shapeFlagAll != (FormFlags)0)
-                                        {
-                                            // Needle action bits are masked out, so only the shape
-                                            // flag bits are tested against the list below.
-                                            var shapeFlagOnly = shapeFlagAll & ~FormFlags.NeedleActionMask;
+                //                         // An all-zero union means no shape flag is set, and
+                //                         // nothing is collected.
+                //                         if (shapeFlagAll != (FormFlags)0)
+                //                         {
+                //                             // Needle action bits are masked out, so only the shape
+                //                             // flag bits are tested against the list below.
+                //                             var shapeFlagOnly = shapeFlagAll & ~FormFlags.NeedleActionMask;
 
-                                            // The result options should only contain all available shape flags...
-                                            foreach (var shapeFlags1 in new[]
-                                            {
-                                                FormFlags.SawInteraction,
-                                                FormFlags.RemoveSawBlade,
-                                                FormFlags.WeftInsertion,
-                                                FormFlags.RemoveWeftYarn,
-                                                FormFlags.CutThread,
-                                                FormFlags.StructureTuck, // aka RottHangTucking
-                                                FormFlags.StructureHook,
-                                                FormFlags.StructureTransfer,
-                                                FormFlags.StructureLift,
-                                                FormFlags.StructureInkleTransfer,
-                                                FormFlags.StructureScotchTransfer,
-                                            })
-                                            {
-                                                // A flag counts only when all of its bits are set in
-                                                // the combined mask, because some flags may span
-                                                // more than one bit.
-                                                if ((shapeFlagOnly & shapeFlags1) == shapeFlags1)
-                                                {
-                                                    var shapeFlagDataClasses = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
+                //                             // The result options should only contain all available shape flags...
+                //                             foreach (var shapeFlags1 in new[]
+                //                             {
+                //                                 FormFlags.SawInteraction,
+                //                                 FormFlags.RemoveSawBlade,
+                //                                 FormFlags.WeftInsertion,
+                //                                 FormFlags.RemoveWeftYarn,
+                //                                 FormFlags.CutThread,
+                //                                 FormFlags.StructureTuck, // aka RottHangTucking
+                //                                 FormFlags.StructureHook,
+                //                                 FormFlags.StructureTransfer,
+                //                                 FormFlags.StructureLift,
+                //                                 FormFlags.StructureInkleTransfer,
+                //                                 FormFlags.StructureScotchTransfer,
+                //                             })
+                //                             {
+                //                                 // A flag counts only when all of its bits are set in
+                //                                 // the combined mask, because some flags may span
+                //                                 // more than one bit.
+                //                                 if ((shapeFlagOnly & shapeFlags1) == shapeFlags1)
+                //                                 {
+                //                                     var shapeFlagDataClasses = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
 
-                                                    shapeFlagDataClasses.CheckAndSetShapeFlags(shapeFlags1);
+                //                                     shapeFlagDataClasses.CheckAndSetShapeFlags(shapeFlags1);
 
-                                                    resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.StepMark, shapeFlagDataClasses));
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
+                //                                     resultOnlyDrawingAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.StepMark, shapeFlagDataClasses));
+                //                                 }
+                //                             }
+                //                         }
+                //                     }
+                //                 }
+                //             }
 
-                            switch (itemValue.StepMarkType)
-                            {
-                                case Common.Enums.StepMarkType.SystemElement:
-                                case Common.Enums.StepMarkType.SystemElementInstallation:
-                                case Common.Enums.StepMarkType.DriverAction:
-                                case Common.Enums.StepMarkType.Knot:
-                                case Common.Enums.StepMarkType.Color:
-                                    {
-                                        // 0x4000 is the option required for the needle action for double rib
-                                        // but should not appear on the database (only on old unconverted P3 patterns).
-                                        ushort unionKeyOrIdKey;
+                //             switch (itemValue.StepMarkType)
+                //             {
+                //                 // other version: case Common.Enums.StepMarkType.SystemElement:
+                //                 // other version: case Common.Enums.StepMarkType.SystemElementInstallation:
+                //                 // other version: case Common.Enums.StepMarkType.DriverAction:
+                //                 // other version: case Common.Enums.StepMarkType.Knot:
+                //                 // other version: case Common.Enums.StepMarkType.Color:
+                //                     {
+                //                         // 0x4000 is the option required for the needle action for double rib
+                //                         // but should not appear on the database (only on old unconverted P3 patterns).
+                //                         ushort unionKeyOrIdKey;
 
-                                        if (isSearchOption)
-                                        {
-                                            unionKeyOrIdKey = itemValue.UnionKeyOrId.Key.Key;
+                //                         if (isSearchOption)
+                //                         {
+                //                             unionKeyOrIdKey = itemValue.UnionKeyOrId.Key.Key;
 
-                                            // A step mark with key 0 adds no search constraint at
-                                            // all, so this item is searched without any step mark
-                                            // condition.
-                                            if (unionKeyOrIdKey == 0)
-                                            {
-                                                return;
-                                            }
+                //                             // A step mark with key 0 adds no search constraint at
+                //                             // all, so this item is searched without any step mark
+                //                             // condition.
+                //                             if (unionKeyOrIdKey == 0)
+                //                             {
+                //                                 return;
+                //                             }
 
-                                            if (itemValue.UnionKeyOrId.KnittingTechnology == KnittingTechnology.DoubleRib)
-                                            {
-                                                unionKeyOrIdKey = (ushort)(itemValue.UnionKeyOrId.Key.Key | 0x4000);
-                                            }
+                //                             if (false /* other version: itemValue.UnionKeyOrId.KnittingTechnology == KnittingTechnology.DoubleRib */)
+                //                             {
+                //                                 unionKeyOrIdKey = (ushort)(itemValue.UnionKeyOrId.Key.Key | 0x4000);
+                //                             }
 
-                                            searchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.StepMark, intValue, unionKeyOrIdKey, isInvert);
-                                        }
-                                        else
-                                        {
-                                            KnittingElementSelectionItemViewModel selectedKnittingElementModule;
-                                            ModuleRegionKind moduleRegionKind;
-                                            IRegionizedModuleData regionizedModuleData;
+                //                             searchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.StepMark, intValue, unionKeyOrIdKey, isInvert);
+                //                         }
+                //                         else
+                //                         {
+                //                             KnittingElementSelectionItemViewModel selectedKnittingElementModule;
+                //                             ModuleRegionKind moduleRegionKind;
+                //                             IRegionizedModuleData regionizedModuleData;
 
-                                            if (isExchange)
-                                            {
-                                                // item to search for
-                                                selectedKnittingElementModule = itemValue.KnittingActionSelectorHelper.SelectedKnittingAction as KnittingElementSelectionItemViewModel;
+                //                             if (isExchange)
+                //                             {
+                //                                 // item to search for
+                //                                 selectedKnittingElementModule = itemValue.KnittingActionSelectorHelper.SelectedKnittingAction as KnittingElementSelectionItemViewModel;
 
-                                                if (selectedKnittingElementModule == null)
-                                                {
-                                                    return;
-                                                }
+                //                                 if (selectedKnittingElementModule == null)
+                //                                 {
+                //                                     return;
+                //                                 }
 
-                                                if (selectedKnittingElementModule.ModuleViewModelBase == null)
-                                                {
-                                                    return;
-                                                }
+                //                                 if (selectedKnittingElementModule.ModuleViewModelBase == null)
+                //                                 {
+                //                                     return;
+                //                                 }
 
-                                                moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
+                //                                 moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
 
-                                                var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                //                                 var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
 
-                                                moduleRegionHost.Module = selectedKnittingElementModule.ModuleViewModelBase.ModuleData;
+                //                                 moduleRegionHost.Module = selectedKnittingElementModule.ModuleViewModelBase.ModuleData;
 
-                                                regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
+                //                                 regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                                                searchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)intValue, regionizedModuleData);
-                                            }
-                                            else
-                                            {
-                                                // item to replace
-                                                selectedKnittingElementModule = itemValue.KnittingActionSelectorHelper.SelectedKnittingAction as KnittingElementSelectionItemViewModel;
+                //                                 searchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)intValue, regionizedModuleData);
+                //                             }
+                //                             else
+                //                             {
+                //                                 // item to replace
+                //                                 selectedKnittingElementModule = itemValue.KnittingActionSelectorHelper.SelectedKnittingAction as KnittingElementSelectionItemViewModel;
 
-                                                if (selectedKnittingElementModule == null)
-                                                {
-                                                    return;
-                                                }
+                //                                 if (selectedKnittingElementModule == null)
+                //                                 {
+                //                                     return;
+                //                                 }
 
-                                                if (selectedKnittingElementModule.ModuleViewModelBase == null)
-                                                {
-                                                    return;
-                                                }
+                //                                 if (selectedKnittingElementModule.ModuleViewModelBase == null)
+                //                                 {
+                //                                     return;
+                //                                 }
 
-                                                moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
+                //                                 moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
 
-                                                var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                //                                 var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
 
-                                                moduleRegionHost.Module = selectedKnittingElementModule.ModuleViewModelBase.ModuleData;
+                //                                 moduleRegionHost.Module = selectedKnittingElementModule.ModuleViewModelBase.ModuleData;
 
-                                                regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
+                //                                 regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                                                searchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)intValue, regionizedModuleData);
-                                            }
-                                        }
+                //                                 searchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)intValue, regionizedModuleData);
+                //                             }
+                //                         }
 
-                                        // Every step mark type in this switch adds its own
-                                        // constraint and returns, so the shared add at the end of
-                                        // the method is reached only by other step mark types.
-                                        return;
-                                    }
-                            }
-                        }
+                //                         // Every step mark type in this switch adds its own
+                //                         // constraint and returns, so the shared add at the end of
+                //                         // the method is reached only by other step mark types.
+                //                         return;
+                //                     }
+                //             }
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
-                case DrawingAttributeKind.NeedleActionIds:
-                    {
-                        if (itemViewModelObject is NeedleActionItemViewModel needleAction)
-                        {
-                            intValue = (int)needleAction.InnerNeedleActionItemViewModel.NeedleActionIds.Front;
-                            secondIntValue = (int)needleAction.InnerNeedleActionItemViewModel.NeedleActionIds.Rear;
-                        }
-                        else if (itemViewModelObject is DefaultNeedleActionItemViewModel defaultNeedleAction)
-                        {
-                            intValue = (int)defaultNeedleAction.NeedleActionIds.Front;
-                            secondIntValue = (int)defaultNeedleAction.NeedleActionIds.Rear;
-                        }
+                // other version: case DrawingAttributeKind.NeedleActionIds:
+                //     {
+                //         if (itemViewModelObject is NeedleActionItemViewModel needleAction)
+                //         {
+                //             intValue = (int)needleAction.InnerNeedleActionItemViewModel.NeedleActionIds.Front;
+                //             secondIntValue = (int)needleAction.InnerNeedleActionItemViewModel.NeedleActionIds.Rear;
+                //         }
+                //         else if (itemViewModelObject is DefaultNeedleActionItemViewModel defaultNeedleAction)
+                //         {
+                //             intValue = (int)defaultNeedleAction.NeedleActionIds.Front;
+                //             secondIntValue = (int)defaultNeedleAction.NeedleActionIds.Rear;
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 case DrawingAttributeKind.SystemModification:
                     {
@@ -1251,77 +1251,77 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                         return;
                     }
 
-                case DrawingAttributeKind.KnittingElementProperties:
-                    {
-                        if (itemViewModelObject is KnittingElementSelectionItemViewModel selectedKnittingElementModule)
-                        {
-                            var moduleViewModelBase = selectedKnittingElementModule.ModuleViewModelBase;
+                // other version: case DrawingAttributeKind.KnittingElementProperties:
+                //     {
+                //         if (itemViewModelObject is KnittingElementSelectionItemViewModel selectedKnittingElementModule)
+                //         {
+                //             var moduleViewModelBase = selectedKnittingElementModule.ModuleViewModelBase;
 
-                            if (moduleViewModelBase != null)
-                            {
-                                // Elements with connections are refused with a warning box shown
-                                // during execution, and the item then runs without this
-                                // constraint.
-                                if (moduleViewModelBase.ModuleData.MetaData.HasConnections)
-                                {
-                                    PhxMessageBox.Show(this.Translation["SearchAndReplace_NotSupport_ElementWithConnections"].ToString(), MessageBoxButton.OK, MessageBoxImage.Warning);
-                                    return;
-                                }
+                //             if (moduleViewModelBase != null)
+                //             {
+                //                 // Elements with connections are refused with a warning box shown
+                //                 // during execution, and the item then runs without this
+                //                 // constraint.
+                //                 if (moduleViewModelBase.ModuleData.MetaData.HasConnections)
+                //                 {
+                //                     PhxMessageBox.Show(this.Translation["SearchAndReplace_NotSupport_ElementWithConnections"].ToString(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                //                     return;
+                //                 }
 
-                                if (isSearchOption)
-                                {
-                                    // In a macro box project no knitting element search constraint
-                                    // is added, so the search runs without it.
-                                    if (this.SearchAndReplaceViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.MacroBox)
-                                    {
-                                        if (moduleViewModelBase.ModuleData != null)
-                                        {
-                                            var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
+                //                 if (isSearchOption)
+                //                 {
+                //                     // In a macro box project no knitting element search constraint
+                //                     // is added, so the search runs without it.
+                //                     if (true /* other version: this.SearchAndReplaceViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.MacroBox */)
+                //                     {
+                //                         if (moduleViewModelBase.ModuleData != null)
+                //                         {
+                //                             var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
 
-                                            var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                //                             var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
 
-                                            moduleRegionHost.Module = moduleViewModelBase.ModuleData;
+                //                             moduleRegionHost.Module = moduleViewModelBase.ModuleData;
 
-                                            var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
+                //                             var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                                            searchAndReplaceBusiness.AddSearchConstraintKnittingElementItem(regionizedModuleData, isInvert, item.SearchCutModules);
-                                        }
-                                    }
-                                }
-                                else
-                                {
-                                    if (isExchange)
-                                    {
-                                        var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
+                //                             searchAndReplaceBusiness.AddSearchConstraintKnittingElementItem(regionizedModuleData, isInvert, item.SearchCutModules);
+                //                         }
+                //                     }
+                //                 }
+                //                 else
+                //                 {
+                //                     if (isExchange)
+                //                     {
+                //                         var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
 
-                                        var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                //                         var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
 
-                                        moduleRegionHost.Module = moduleViewModelBase.ModuleData;
+                //                         moduleRegionHost.Module = moduleViewModelBase.ModuleData;
 
-                                        var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
+                //                         var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                                        searchAndReplaceBusiness.AddExchangeConstraintKnittingElementItem(regionizedModuleData, item.CanReplaceMultiple, item.KnittingElementOffsetY, item.KnittingElementOffsetX);
-                                    }
-                                    else
-                                    {
-                                        var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
+                //                         searchAndReplaceBusiness.AddExchangeConstraintKnittingElementItem(regionizedModuleData, item.CanReplaceMultiple, item.KnittingElementOffsetY, item.KnittingElementOffsetX);
+                //                     }
+                //                     else
+                //                     {
+                //                         var moduleRegionKind = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(selectedKnittingElementModule);
 
-                                        var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                //                         var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
 
-                                        moduleRegionHost.Module = moduleViewModelBase.ModuleData;
+                //                         moduleRegionHost.Module = moduleViewModelBase.ModuleData;
 
-                                        var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
+                //                         var regionizedModuleData = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                                        searchAndReplaceBusiness.AddReplaceConstraintKnittingElementItem(regionizedModuleData, item.CanReplaceMultiple, item.KnittingElementOffsetY, item.KnittingElementOffsetX);
-                                    }
-                                }
-                            }
-                        }
+                //                         searchAndReplaceBusiness.AddReplaceConstraintKnittingElementItem(regionizedModuleData, item.CanReplaceMultiple, item.KnittingElementOffsetY, item.KnittingElementOffsetX);
+                //                     }
+                //                 }
+                //             }
+                //         }
 
-                        // Knitting element items always return here; a value of another type, or
-                        // one without a module, adds no constraint.
-                        return;
-                    }
+                //         // Knitting element items always return here; a value of another type, or
+                //         // one without a module, adds no constraint.
+                //         return;
+                //     }
             }
         }
 

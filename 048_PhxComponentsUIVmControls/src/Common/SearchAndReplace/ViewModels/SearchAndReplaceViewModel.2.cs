@@ -282,14 +282,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
 
         public bool IsAddSelectionRangePossible =>
-          this.SelectedWorkingArea.WorkingArea != WorkingArea.HeadersPanel;
+          true /* other version: this.SelectedWorkingArea.WorkingArea != WorkingArea.HeadersPanel */;
 
         /// <summary>
         /// Row or needle hits are required; knitting element hits alone do not allow additive
         /// selection.
         /// </summary>
         public bool IsAddAdditiveSelectionRangePossible =>
-          this.SelectedWorkingArea.WorkingArea != WorkingArea.HeadersPanel &&
+          true /* other version: this.SelectedWorkingArea.WorkingArea != WorkingArea.HeadersPanel */ &&
           (this.FoundedSearchResultControlCount > 0 ||
           this.FoundedSearchResultNeedleCount > 0);
 
@@ -475,7 +475,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 if (this.SelectedWorkingArea == value || !this.searchAreaItems.Contains(value))
                     return;
                 this.selectedWorkingArea = value;
-                if (value.WorkingArea == WorkingArea.RegionPanel)
+                if (false /* other version: value.WorkingArea == WorkingArea.RegionPanel */)
                 {
                     // A region item without its own pattern data is resolved to the matching
                     // region of the target module; items that carry pattern data pass null.
@@ -496,7 +496,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     // value above, so the flag stays on only if the area being left was the
                     // raster.
                     if (this.IsAddSelectionRange)
-                        this.IsAddSelectionRange = this.SelectedWorkingArea.WorkingArea == WorkingArea.Raster;
+                        this.IsAddSelectionRange = false /* other version: this.SelectedWorkingArea.WorkingArea == WorkingArea.Raster */;
                     this.SearchAndReplaceBusiness.UpdateWorkingArea(value.WorkingArea, (IModuleRegionData)null);
                 }
                 // Counts depend on the area, so they are refreshed before the dependent flags are
@@ -717,7 +717,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             var currentKnittingElementRegion = ModuleRegionKind.Default;
             if (knittingActionSelectionItemViewModel.KnittingTechnology.HasValue)
             {
-                if (knittingActionSelectionItemViewModel.KnittingTechnology == KnittingTechnology.Default)
+                if (false /* other version: knittingActionSelectionItemViewModel.KnittingTechnology == KnittingTechnology.Default */)
                 {
                     currentKnittingElementRegion = ModuleRegionKind.Default;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)

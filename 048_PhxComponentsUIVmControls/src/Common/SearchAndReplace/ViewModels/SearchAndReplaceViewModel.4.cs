@@ -50,28 +50,28 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // NeedleData. Any kind not listed, including kinds added later, falls to ControlData.
             switch (drawingAttributeKind)
             {
-                case DrawingAttributeKind.IncludePatternElementAttributesFaceColor:
-                case DrawingAttributeKind.IgnorePatternElementAttributesFaceColor:
-                case DrawingAttributeKind.IncludePatternElementAttributesBackColor:
-                case DrawingAttributeKind.IgnorePatternElementAttributesBackColor:
-                    return CriteriaType.ControlAndNeedleData;
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesFaceColor:
+                // other version: case DrawingAttributeKind.IgnorePatternElementAttributesFaceColor:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesBackColor:
+                // other version: case DrawingAttributeKind.IgnorePatternElementAttributesBackColor:
+                //     return CriteriaType.ControlAndNeedleData;
                 case DrawingAttributeKind.KnittingElement:
-                case DrawingAttributeKind.IncludeKnittingActionAttributesKnittingActionKind:
-                case DrawingAttributeKind.IncludeKnittingActionAttributesFaceKnittingActionKind:
-                case DrawingAttributeKind.IncludeKnittingActionAttributesBackKnittingActionKind:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesTransferLoopMode:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesFaceTransferLoopMode:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesBackTransferLoopMode:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesFaceTransferLoopModeDisableFaceNeedleOrder:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesBackTransferLoopModeDisableBackNeedleOrder:
-                case DrawingAttributeKind.IncludeTransferLoopModeAttributesTransferLoopModeDisableNeedleOrder:
-                case DrawingAttributeKind.IncludePatternElementAttributes:
+                // other version: case DrawingAttributeKind.IncludeKnittingActionAttributesKnittingActionKind:
+                // other version: case DrawingAttributeKind.IncludeKnittingActionAttributesFaceKnittingActionKind:
+                // other version: case DrawingAttributeKind.IncludeKnittingActionAttributesBackKnittingActionKind:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesTransferLoopMode:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesFaceTransferLoopMode:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesBackTransferLoopMode:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesFaceTransferLoopModeDisableFaceNeedleOrder:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesBackTransferLoopModeDisableBackNeedleOrder:
+                // other version: case DrawingAttributeKind.IncludeTransferLoopModeAttributesTransferLoopModeDisableNeedleOrder:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributes:
                 case DrawingAttributeKind.PatternElement:
-                case DrawingAttributeKind.IncludePatternElementAttributesKnittingAction:
-                case DrawingAttributeKind.IncludePatternElementAttributesShapeForm:
-                case DrawingAttributeKind.IncludePatternElementAttributesNotSunken:
-                case DrawingAttributeKind.IncludePatternElementAttributesStitchLength:
-                case DrawingAttributeKind.IncludePatternElementAttributesStitchLengthSecond:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesKnittingAction:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesShapeForm:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesNotSunken:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesStitchLength:
+                // other version: case DrawingAttributeKind.IncludePatternElementAttributesStitchLengthSecond:
                     return CriteriaType.NeedleData;
                 default:
                     return CriteriaType.ControlData;
@@ -225,7 +225,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 {
                     if (ResultMode == WorkingMode.Replace)
                     {
-                        if (drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes)
+                        if (false /* other version: drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes */)
                         {
                             // The value is cast without a check; for this key it has to implement
                             // IDrawingAttributePatternElement.
@@ -235,7 +235,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             var elementLocalViewModel = ReplacePatternElementOptionViewModel.PatternElementItems.FirstOrDefault(x => x.Key.Key == drawingAttributePatternElement.SourcePatternElementData.Key.Key);
                             
                             //when pattern element is out of selection (whole documentwindow selection), the selected element from GlobalStatus is not the same as searched selected
-                            if (drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection)
+                            if (false /* other version: drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection */)
                             {
                                 //when same pattern element (from outside of selection) was never searched before, create a new one and add to PatternElementItems
                                 ReplacePatternElementOptionViewModel.NewPatternElementOutOfSelectionCommand.Execute();
@@ -272,7 +272,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         continue;
                     }
 
-                    if (drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes)
+                    if (false /* other version: drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes */)
                     {
                         var drawingAttributePatternElement = ((IDrawingAttributePatternElement)drawingAttribute.Value);
                         // Unlike the replace branch, an out-of-selection element here has no
@@ -280,7 +280,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         var elementLocalViewModel = ExchangePatternElementOptionViewModel.PatternElementItems.FirstOrDefault(x => x.Key.Key == drawingAttributePatternElement.SourcePatternElementData.Key.Key);
 
                         //when pattern element is out of selection (whole documentwindow selection), the selected element from GlobalStatus is not the same as searched selected
-                        if (drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection)
+                        if (false /* other version: drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection */)
                         {
                             //when same pattern element (from outside of selection) was never searched before, create a new one and add to PatternElementItems
                             ExchangePatternElementOptionViewModel.NewPatternElementOutOfSelectionCommand.Execute();
@@ -327,13 +327,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             
             foreach (var drawingAttribute in GlobalStatus.DrawingAttributes)
             {
-                if (drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes)
+                if (false /* other version: drawingAttribute.Key == DrawingAttributeKind.IncludePatternElementAttributes */)
                 {
                     var drawingAttributePatternElement = (IDrawingAttributePatternElement)drawingAttribute.Value;
                     var elementLocalViewModel = SearchPatternElementOptionViewModel.PatternElementItems.FirstOrDefault(x => x.Key.Key == drawingAttributePatternElement.SourcePatternElementData.Key.Key);
                     
                     //when pattern element is out of selection (whole documentwindow selection), the selected element from GlobalStatus is not the same as searched selected
-                    if (drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection)
+                    if (false /* other version: drawingAttributePatternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.OutOfSelection */)
                     {
                         //when same pattern element (from outside of selection) was never searched before, create a new one and add to PatternElementItems
                         SearchPatternElementOptionViewModel.NewPatternElementOutOfSelectionCommand.Execute();

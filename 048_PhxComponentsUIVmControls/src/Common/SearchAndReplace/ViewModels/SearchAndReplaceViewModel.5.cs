@@ -61,7 +61,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // other kind.
             foreach (var attributeValue in allConstraints.GroupBy(a => a.Key))
             {
-                if (attributeValue.Key == DrawingAttributeKind.Shape)
+                if (false /* other version: attributeValue.Key == DrawingAttributeKind.Shape */)
                 {
                     IDrawingAttributeFormNeedleData shape = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
                     FormFlags shapeFlags = new FormFlags();
@@ -112,20 +112,20 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                     // type leaves the combined flags as they are.
                                     switch (moduleRegionHost.Module.ModuleType)
                                     {
-                                        case ModuleTypes.Open:
-                                        case ModuleTypes.Taper:
+                                        // other version: case ModuleTypes.Open:
+                                        // other version: case ModuleTypes.Taper:
                                             // FormFlagsEncoder receives shapeFlags as an argument
                                             // here, and the value of shapeFlags in this method is
                                             // not reassigned by these calls.
-                                            FormFlagsEncoder.SetNarrowingLook(shapeFlags, stepMarkItemData.ShapeNarrowingLook);
-                                            FormFlagsEncoder.SetNarrowingOverlapWidth(shapeFlags, stepMarkItemData.ShapeOverlapWidthNarrowing);
-                                            FormFlagsEncoder.SetNarrowingSteppingDirection(shapeFlags, stepMarkItemData.ShapeSteppingDirection);
-                                            break;
-                                        case ModuleTypes.Open2:
-                                        case ModuleTypes.Taper2:
-                                            FormFlagsEncoder.SetWideningOverlapWidth(shapeFlags, stepMarkItemData.ShapeOverlapWidthWidening);
-                                            FormFlagsEncoder.SetWideningSteppingDirection(shapeFlags, stepMarkItemData.ShapeSteppingDirection);
-                                            break;
+                                        //     FormFlagsEncoder.SetNarrowingLook(shapeFlags, stepMarkItemData.ShapeNarrowingLook);
+                                        //     FormFlagsEncoder.SetNarrowingOverlapWidth(shapeFlags, stepMarkItemData.ShapeOverlapWidthNarrowing);
+                                        //     FormFlagsEncoder.SetNarrowingSteppingDirection(shapeFlags, stepMarkItemData.ShapeSteppingDirection);
+                                        //     break;
+                                        // other version: case ModuleTypes.Open2:
+                                        // other version: case ModuleTypes.Taper2:
+                                        //     FormFlagsEncoder.SetWideningOverlapWidth(shapeFlags, stepMarkItemData.ShapeOverlapWidthWidening);
+                                        //     FormFlagsEncoder.SetWideningSteppingDirection(shapeFlags, stepMarkItemData.ShapeSteppingDirection);
+                                        //     break;
                                     }
                                 }
                             }

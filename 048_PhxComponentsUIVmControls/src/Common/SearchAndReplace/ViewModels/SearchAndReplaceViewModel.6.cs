@@ -252,7 +252,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
                             ((ColorSelectionViewModel)constraint.SelectedItem).SetSelectedKey(((ITableItemColorViewModel)item.Value).Key);
                         }
                     }
-                    else if (item.DrawingAttribute == DrawingAttributeKind.KnittingActions)
+                    else if (false /* other version: item.DrawingAttribute == DrawingAttributeKind.KnittingActions */)
                     {
                         if (constraint.SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController knittingRepo)
                         {
@@ -297,7 +297,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
                             ((ColorSelectionViewModel)constraint.SelectedItem).SetSelectedKey(((ITableItemColorViewModel)item.Value).Key);
                         }
                     }
-                    else if (item.DrawingAttribute == DrawingAttributeKind.KnittingActions)
+                    else if (false /* other version: item.DrawingAttribute == DrawingAttributeKind.KnittingActions */)
                     {
                         if (constraint.SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController knittingRepo)
                         {
@@ -344,7 +344,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
                             ((ColorSelectionViewModel)constraint.SelectedItem).SetSelectedKey(((ITableItemColorViewModel)item.Value).Key);
                         }
                     }
-                    else if (item.DrawingAttribute == DrawingAttributeKind.KnittingActions)
+                    else if (false /* other version: item.DrawingAttribute == DrawingAttributeKind.KnittingActions */)
                     {
                         if (constraint.SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController knittingRepo)
                         {
@@ -496,87 +496,87 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
         foreach (var controlDataKind in this.DocumentWindowViewModel.GetSupportedControlDataKinds())
         {
             // YarnControlSimple is left out of the searchable attributes.
-            if (controlDataKind == ControlDataKind.YarnControlSimple)
+            if (false /* other version: controlDataKind == ControlDataKind.YarnControlSimple */)
             {
                 continue;
             }
             var attributeKind = GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(controlDataKind);
             // Control data kinds with no drawing attribute map to Undefined and are skipped.
-            if (attributeKind != DrawingAttributeKind.Undefined)
+            if (true /* other version: attributeKind != DrawingAttributeKind.Undefined */)
             {
                 attributeList.Add(attributeKind);
             }
         }
 
-        if (SearchTargetStateData.StateKind == StateKind.Treatment)
+        if (false /* other version: SearchTargetStateData.StateKind == StateKind.Treatment */)
         {
             attributeList.Add(DrawingAttributeKind.Color);
-            attributeList.Add(DrawingAttributeKind.DesignOnSurface);
-            attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
-            attributeList.Add(DrawingAttributeKind.ShapeForm);
-            attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
-            attributeList.Add(DrawingAttributeKind.NotSunken);
-            attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
-            attributeList.Add(DrawingAttributeKind.StitchLengthChange);
-            attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
+            // other version: attributeList.Add(DrawingAttributeKind.DesignOnSurface);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
+            // other version: attributeList.Add(DrawingAttributeKind.ShapeForm);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
+            // other version: attributeList.Add(DrawingAttributeKind.NotSunken);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
         }
-        else if (SearchTargetStateData.StateKind == StateKind.HorizontalKnocking && SearchTargetStateData.PatternProject.ProjectKind != PatternProjectKind.SimpleProject)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking */ && SearchTargetStateData.PatternProject.ProjectKind != PatternProjectKind.SimpleProject)
         {
             // In this branch the target state is cast to IPatternElementStateData, so an object of
             // another type would throw here. Native pattern elements get a smaller set without
             // Color, DesignOnSurface, NotSunken or StitchLengthGroup.
-            if (((IPatternElementStateData)SearchTargetStateData).PatternElement.MetaData.Source == PatternElementSource.NativePatternElement)
+            if (false /* other version: ((IPatternElementStateData)SearchTargetStateData).PatternElement.MetaData.Source == PatternElementSource.NativePatternElement */)
             {
-                attributeList.Add(DrawingAttributeKind.KnittingActions);
-                attributeList.Add(DrawingAttributeKind.ShapeForm);
-                attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
-                attributeList.Add(DrawingAttributeKind.StitchLengthChange);
-                attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
+                // other version: attributeList.Add(DrawingAttributeKind.KnittingActions);
+                // other version: attributeList.Add(DrawingAttributeKind.ShapeForm);
+                // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
+                // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange);
+                // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
             }
             else
             {
                 attributeList.Add(DrawingAttributeKind.Color);
-                attributeList.Add(DrawingAttributeKind.DesignOnSurface);
-                attributeList.Add(DrawingAttributeKind.KnittingActions);
-                attributeList.Add(DrawingAttributeKind.ShapeForm);
-                attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
-                attributeList.Add(DrawingAttributeKind.NotSunken);
-                attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
-                attributeList.Add(DrawingAttributeKind.StitchLengthChange);
-                attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
+                // other version: attributeList.Add(DrawingAttributeKind.DesignOnSurface);
+                // other version: attributeList.Add(DrawingAttributeKind.KnittingActions);
+                // other version: attributeList.Add(DrawingAttributeKind.ShapeForm);
+                // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
+                // other version: attributeList.Add(DrawingAttributeKind.NotSunken);
+                // other version: attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
+                // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange);
+                // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
             }
         }
-        else if (SearchTargetStateData.StateKind == StateKind.HorizontalKnocking && SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.SimpleProject)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking */ && SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.SimpleProject)
         {
             // Simple projects in horizontal knocking offer only yarn carrier positioning beyond
             // the control data kinds.
-            attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
         }
-        else if (SearchTargetStateData.StateKind == StateKind.YarnCarrierConfiguration)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.YarnCarrierConfiguration */)
         {
             attributeList.Add(DrawingAttributeKind.Color);
-            attributeList.Add(DrawingAttributeKind.DesignOnSurface);
-            attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
-            attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
+            // other version: attributeList.Add(DrawingAttributeKind.DesignOnSurface);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierSetup);
         }
-        else if (SearchTargetStateData.StateKind == StateKind.PlatingCarding)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.PlatingCarding */)
         {
             attributeList.Add(DrawingAttributeKind.Color);
-            attributeList.Add(DrawingAttributeKind.DesignOnSurface);
-            attributeList.Add(DrawingAttributeKind.KnittingActions);
-            attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
-            attributeList.Add(DrawingAttributeKind.NotSunken);
+            // other version: attributeList.Add(DrawingAttributeKind.DesignOnSurface);
+            // other version: attributeList.Add(DrawingAttributeKind.KnittingActions);
+            // other version: attributeList.Add(DrawingAttributeKind.YarnCarrierPositioningStandard);
+            // other version: attributeList.Add(DrawingAttributeKind.NotSunken);
         }
         else
         {
             attributeList.Add(DrawingAttributeKind.Color);
-            attributeList.Add(DrawingAttributeKind.DesignOnSurface);
-            attributeList.Add(DrawingAttributeKind.KnittingActions);
-            attributeList.Add(DrawingAttributeKind.ShapeForm);
-            attributeList.Add(DrawingAttributeKind.NotSunken);
-            attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
-            attributeList.Add(DrawingAttributeKind.StitchLengthChange);
-            attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
+            // other version: attributeList.Add(DrawingAttributeKind.DesignOnSurface);
+            // other version: attributeList.Add(DrawingAttributeKind.KnittingActions);
+            // other version: attributeList.Add(DrawingAttributeKind.ShapeForm);
+            // other version: attributeList.Add(DrawingAttributeKind.NotSunken);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthGroup);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange);
+            // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
         }
 
         return attributeList;

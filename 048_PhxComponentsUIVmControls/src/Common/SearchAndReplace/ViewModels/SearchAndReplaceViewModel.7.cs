@@ -44,28 +44,28 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             {
                 // Materialized once because the region sequence is checked up to four times below.
                 var regionList = ms.Regions.ToList();
-                if (regionList.Any(itm => itm.RegionKind == ModuleRegionKind.CentralPanel))
+                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.CentralPanel */))
                 {
                     WorkingAreaItemViewModel centralPanelArea =
                         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.CentralPanel);
                     searchAreaItems.Add(centralPanelArea);
                 }
 
-                if (regionList.Any(itm => itm.RegionKind == ModuleRegionKind.Padding))
+                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.Padding */))
                 {
                     WorkingAreaItemViewModel paddingArea =
                         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.Padding);
                     searchAreaItems.Add(paddingArea);
                 }
 
-                if (regionList.Any(itm => itm.RegionKind == ModuleRegionKind.PaddingBorder))
+                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.PaddingBorder */))
                 {
                     WorkingAreaItemViewModel paddingBorderArea =
                         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.PaddingBorder);
                     searchAreaItems.Add(paddingBorderArea);
                 }
 
-                if (regionList.Any(itm => itm.RegionKind == ModuleRegionKind.ElasticStranglePanel))
+                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.ElasticStranglePanel */))
                 {
                     WorkingAreaItemViewModel elasticStranglePanelArea = new WorkingAreaItemViewModel(SearchTargetStateData,
                         ModuleRegionKind.ElasticStranglePanel);
@@ -84,7 +84,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         {
             // FirstOrDefault gives null if no item has that area, which leaves SelectedWorkingArea
             // unset.
-            SelectedWorkingArea = isSelection ? searchAreaItems.FirstOrDefault(x => x.WorkingArea == WorkingArea.Selection) : searchAreaItems.FirstOrDefault(x => x.WorkingArea == WorkingArea.TableTop);
+            SelectedWorkingArea = isSelection ? searchAreaItems.FirstOrDefault(x => x.WorkingArea == WorkingArea.Selection) : searchAreaItems.FirstOrDefault(x => false /* other version: x.WorkingArea == WorkingArea.TableTop */);
         }
 
         private void OnGlobalStatusEdgingTypeChanged(object sender, EventArgs<Data.PatternData.EdgingType> e)

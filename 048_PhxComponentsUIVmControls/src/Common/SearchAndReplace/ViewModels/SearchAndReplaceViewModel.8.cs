@@ -107,13 +107,13 @@ public partial class
             if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.NeedleAction) && !message.ChangedNeedleData.Contains(NeedleDataKind.MachineFeature))
                 return;
 
-            SearchOrReplaceCategoryViewModel? searchNeedleActionCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleAction);
+            SearchOrReplaceCategoryViewModel? searchNeedleActionCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && false /* other version: itm.NeedleDataKind.Value == NeedleDataKind.NeedleAction */);
             if (searchNeedleActionCategory is not null)
                 if (searchNeedleActionCategory.Repository is NeedleActionRepository searchNeedleActionRepository)
                     searchNeedleActionRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);
 
             // As with the search side, used items are taken from the pattern being searched.
-            SearchOrReplaceCategoryViewModel? exchangeNeedleActionCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleAction);
+            SearchOrReplaceCategoryViewModel? exchangeNeedleActionCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && false /* other version: itm.NeedleDataKind.Value == NeedleDataKind.NeedleAction */);
             if (exchangeNeedleActionCategory is not null)
                 if (exchangeNeedleActionCategory.Repository is NeedleActionRepository exchangeNeedleActionRepository)
                     exchangeNeedleActionRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);

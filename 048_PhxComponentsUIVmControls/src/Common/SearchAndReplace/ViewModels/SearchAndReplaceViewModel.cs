@@ -281,8 +281,8 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         /// Knitting element hits exist only for plate pattern and plate structure states; other
         /// state kinds show no knitting element counts.
         /// </summary>
-        public bool IsKnittingElementHitsVisible => SearchTargetStateData.StateKind == StateKind.PlatePattern ||
-                                                    SearchTargetStateData.StateKind == StateKind.PlateStructure;
+        public bool IsKnittingElementHitsVisible => false /* other version: SearchTargetStateData.StateKind == StateKind.PlatePattern */ ||
+                                                    false /* other version: SearchTargetStateData.StateKind == StateKind.PlateStructure */;
         public bool IsListEditingTableOpen
         {
             get => isListEditingTableOpen;
@@ -422,7 +422,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     if (isPatternElementSearch)
                     {
                         //if IsPatternElementSearch is active SearchArea has to be set to WorkingArea.Pieces
-                        SelectedWorkingArea = searchAreaItems.FirstOrDefault(itm => itm.WorkingArea == WorkingArea.Pieces);
+                        SelectedWorkingArea = searchAreaItems.FirstOrDefault(itm => false /* other version: itm.WorkingArea == WorkingArea.Pieces */);
                         IsWorkingAreaSelection = false;
                         //  when switching tabs search needle only the first occurrence on the selected piece(s) otherwise the result list will be empty
                         SelectedSearchDirectionIndex = 0;
@@ -485,7 +485,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     isPatternElementReplaceExchange = value;
                     if (isPatternElementReplaceExchange)
                     {
-                        SelectedWorkingArea = searchAreaItems.FirstOrDefault(itm => itm.WorkingArea == WorkingArea.Pieces);
+                        SelectedWorkingArea = searchAreaItems.FirstOrDefault(itm => false /* other version: itm.WorkingArea == WorkingArea.Pieces */);
                         IsWorkingAreaSelection = false;
                         SelectedSearchDirectionIndex = 0;
                         CheckIfSelectionIsPresent();

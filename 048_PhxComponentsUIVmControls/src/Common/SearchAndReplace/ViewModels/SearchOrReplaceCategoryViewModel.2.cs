@@ -80,21 +80,21 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             switch (this.DrawingAttribute)
             {
                 // ID = 1 Sintral Yarn Shift Definition -> ITableItemsSintralYarnShiftDefCollection
-                case DrawingAttributeKind.Yarns:
-                    {
-                        // For yarns the handler sits on the arrangement's Collection rather than
-                        // on Items. The repository is also cleaned up here, because this view
-                        // model owns that arrangement wrapper.
-                        if (this.Repository is IColorArrangementCollectionViewModel arrangementClean)
-                        {
-                            // The handler is removed before the arrangement is cleaned up, so no
-                            // change raised during that cleanup reaches this view model.
-                            arrangementClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
-                            arrangementClean.Cleanup();
-                        }
+                // other version: case DrawingAttributeKind.Yarns:
+                //     {
+                //         // For yarns the handler sits on the arrangement's Collection rather than
+                //         // on Items. The repository is also cleaned up here, because this view
+                //         // model owns that arrangement wrapper.
+                //         if (this.Repository is IColorArrangementCollectionViewModel arrangementClean)
+                //         {
+                //             // The handler is removed before the arrangement is cleaned up, so no
+                //             // change raised during that cleanup reaches this view model.
+                //             arrangementClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //             arrangementClean.Cleanup();
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
                 // ID = 3 Carriage Speed -> ITableItemsCarriageSpeedCollection
                 case DrawingAttributeKind.CarriageSpeed:
                     {
@@ -110,208 +110,208 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 // ID = 7 Cycle -> ITableItemsCycleCollection
                 // Hint: Only for Compatibility reasons
-                case DrawingAttributeKind.CycleSymbol:
-                    {
-                        if (this.Repository is ITableCycleViewModel cycleViewmodel)
-                        {
-                            cycleViewmodel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.CycleSymbol:
+                //     {
+                //         if (this.Repository is ITableCycleViewModel cycleViewmodel)
+                //         {
+                //             cycleViewmodel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 19 Sintral Knitting Module (With Condition and Entry Arrangement) -> KnittingArrangeElementCollection
-                case DrawingAttributeKind.SintralElementTest:
+                // other version: case DrawingAttributeKind.SintralElementTest:
                 // All of these kinds share one repository shape, so the handler is removed from
                 // its Collection in the same way.
-                case DrawingAttributeKind.TestKnitSeg:
-                case DrawingAttributeKind.TestYarn:
-                case DrawingAttributeKind.SintralArrangementTest:
-                case DrawingAttributeKind.SintralElement:
-                    {
-                        if (this.Repository is IModuleArrangementCollectionViewModel arrangementElementClean)
-                        {
-                            arrangementElementClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TestKnitSeg:
+                // other version: case DrawingAttributeKind.TestYarn:
+                // other version: case DrawingAttributeKind.SintralArrangementTest:
+                // other version: case DrawingAttributeKind.SintralElement:
+                //     {
+                //         if (this.Repository is IModuleArrangementCollectionViewModel arrangementElementClean)
+                //         {
+                //             arrangementElementClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 27 RackingCorrection -> ITableItemsRackingCorrectionCollection
-                case DrawingAttributeKind.MovementCorrection:
-                    {
-                        if (this.Repository is ITableRackingCorrectionViewModel rackingCorrectionViewModel)
-                        {
-                            rackingCorrectionViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.MovementCorrection:
+                //     {
+                //         if (this.Repository is ITableRackingCorrectionViewModel rackingCorrectionViewModel)
+                //         {
+                //             rackingCorrectionViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 28 Distance -> RackingDistanceCollection
-                case DrawingAttributeKind.Distance:
+                // other version: case DrawingAttributeKind.Distance:
                 // The distance kinds detach nothing here, so no collection handler is removed for
                 // them.
-                case DrawingAttributeKind.Georgien:
-                case DrawingAttributeKind.Italien:
-                case DrawingAttributeKind.UserDefindetDist1:
-                case DrawingAttributeKind.UserDefindetDist2:
-                case DrawingAttributeKind.FranzoesischerTableDist:
-                case DrawingAttributeKind.DanischerTableDist:
-                case DrawingAttributeKind.SchwedischerTableDist:
-                case DrawingAttributeKind.UserDefindetTableDist1:
-                    break;
+                // other version: case DrawingAttributeKind.Georgien:
+                // other version: case DrawingAttributeKind.Italien:
+                // other version: case DrawingAttributeKind.UserDefindetDist1:
+                // other version: case DrawingAttributeKind.UserDefindetDist2:
+                // other version: case DrawingAttributeKind.FranzoesischerTableDist:
+                // other version: case DrawingAttributeKind.DanischerTableDist:
+                // other version: case DrawingAttributeKind.SchwedischerTableDist:
+                // other version: case DrawingAttributeKind.UserDefindetTableDist1:
+                //     break;
 
                 // ID = 30 TakeDown Main Table -> ITableItemsTakeDownMainCollection
-                case DrawingAttributeKind.TableAbschlag:
-                    {
-                        if (this.Repository is ITableTakeDownMainViewModel takeDownMainTableViewModel)
-                        {
-                            takeDownMainTableViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TableAbschlag:
+                //     {
+                //         if (this.Repository is ITableTakeDownMainViewModel takeDownMainTableViewModel)
+                //         {
+                //             takeDownMainTableViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 33 Reclaiming Programmed -> TableItemsReclaimingCollection
-                case DrawingAttributeKind.TableClaiming:
+                // other version: case DrawingAttributeKind.TableClaiming:
                 // The main and additional reclaiming kinds share one reclaiming table view model.
-                case DrawingAttributeKind.TableClaimingAdditional:
-                    {
-                        if (this.Repository is ITableReclaimingViewModel reclaimingViewModel)
-                        {
-                            reclaimingViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TableClaimingAdditional:
+                //     {
+                //         if (this.Repository is ITableReclaimingViewModel reclaimingViewModel)
+                //         {
+                //             reclaimingViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 39 Sintral Table - TableItemsSintralTableCollection
-                case DrawingAttributeKind.SintralTablePrint:
-                    {
-                        if (this.Repository is ITableSintralPrintViewModel tableSintralPrint)
-                        {
-                            tableSintralPrint.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.SintralTablePrint:
+                //     {
+                //         if (this.Repository is ITableSintralPrintViewModel tableSintralPrint)
+                //         {
+                //             tableSintralPrint.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 40 Stitch Length
                 // ID = 41 Weft Introduction Length
-                case DrawingAttributeKind.Stitch:
+                // other version: case DrawingAttributeKind.Stitch:
                 // Stitch length and weft introduction length share one table view model type.
-                case DrawingAttributeKind.WeftIntroductionLength:
-                    {
-                        if (this.Repository is ITableStitchLengthViewModel stitchLength)
-                        {
-                            stitchLength.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.WeftIntroductionLength:
+                //     {
+                //         if (this.Repository is ITableStitchLengthViewModel stitchLength)
+                //         {
+                //             stitchLength.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 42 Stitch Length Second
                 // ID = 43 Weft Introduction Length Second
-                case DrawingAttributeKind.StitchSecond:
+                // other version: case DrawingAttributeKind.StitchSecond:
                 // The second stitch and weft lengths share their own table view model type, which
                 // is distinct from the first.
-                case DrawingAttributeKind.WeftIntroductionLengthSecond:
-                    {
-                        if (this.Repository is ITableStitchLengthSecondViewModel stitchLengthSecond)
-                        {
-                            stitchLengthSecond.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.WeftIntroductionLengthSecond:
+                //     {
+                //         if (this.Repository is ITableStitchLengthSecondViewModel stitchLengthSecond)
+                //         {
+                //             stitchLengthSecond.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 85 Form Border Color -> FormBorderColorCollection
-                case DrawingAttributeKind.BorderFarbe:
-                    {
-                        if (this.Repository is ITableFormBorderColorViewModel borderColorViewModel)
-                        {
-                            borderColorViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.BorderFarbe:
+                //     {
+                //         if (this.Repository is ITableFormBorderColorViewModel borderColorViewModel)
+                //         {
+                //             borderColorViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 31 TakeDown Auxiliary Table -> ITableItemsTakeDownAuxiliaryCollection
-                case DrawingAttributeKind.TableAbschlagNebentisch:
-                    {
-                        if (this.Repository is ITableTakeDownAuxiliaryViewModel takeDownAuxiliaryViewModel)
-                        {
-                            takeDownAuxiliaryViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TableAbschlagNebentisch:
+                //     {
+                //         if (this.Repository is ITableTakeDownAuxiliaryViewModel takeDownAuxiliaryViewModel)
+                //         {
+                //             takeDownAuxiliaryViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 32 Sintral TakeDown Tables -> ITableItemsSintralAbschlagTablesCollection
-                case DrawingAttributeKind.TableAbschlagSintral:
-                    {
-                        // The Sintral takedown kind is tested against the same main takedown
-                        // interface as TableAbschlag, so both detach from a main takedown table's
-                        // Items.
-                        if (this.Repository is ITableTakeDownMainViewModel takeDownSintralMainTableViewModel)
-                        {
-                            takeDownSintralMainTableViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TableAbschlagSintral:
+                //     {
+                //         // The Sintral takedown kind is tested against the same main takedown
+                //         // interface as TableAbschlag, so both detach from a main takedown table's
+                //         // Items.
+                //         if (this.Repository is ITableTakeDownMainViewModel takeDownSintralMainTableViewModel)
+                //         {
+                //             takeDownSintralMainTableViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 34 Sintral Reclaiming Programmed -> TableItemsReclaimingCollection
-                case DrawingAttributeKind.SintralTableClaiming:
+                // other version: case DrawingAttributeKind.SintralTableClaiming:
                 // The Sintral reclaiming kinds detach the same way as the non-Sintral reclaiming
                 // kinds.
-                case DrawingAttributeKind.SintralTableClaimingAdditional:
-                    {
-                        if (this.Repository is ITableReclaimingViewModel reclaimingViewModel)
-                        {
-                            reclaimingViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.SintralTableClaimingAdditional:
+                //     {
+                //         if (this.Repository is ITableReclaimingViewModel reclaimingViewModel)
+                //         {
+                //             reclaimingViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 54 Yarn Change Tube Instructions -> ITableItemsYciCollection
-                case DrawingAttributeKind.YarnChangeInstruction:
-                    {
-                        if (this.Repository is ITableYciViewModel yciViewModel)
-                        {
-                            yciViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.YarnChangeInstruction:
+                //     {
+                //         if (this.Repository is ITableYciViewModel yciViewModel)
+                //         {
+                //             yciViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 56 Button Change Instruction ->  ITableItemsYdiCollection
-                case DrawingAttributeKind.YarnBtnInstruction:
-                    {
-                        if (this.Repository is ITableYdiViewModel ydiViewModel)
-                        {
-                            ydiViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.YarnBtnInstruction:
+                //     {
+                //         if (this.Repository is ITableYdiViewModel ydiViewModel)
+                //         {
+                //             ydiViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 58 Yarn Presser Foot Instruction ->  ITableItemsYpiCollection
-                case DrawingAttributeKind.YarnPresserFootInstruction:
-                    {
-                        if (this.Repository is ITableYpiViewModel ypiViewModel)
-                        {
-                            ypiViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.YarnPresserFootInstruction:
+                //     {
+                //         if (this.Repository is ITableYpiViewModel ypiViewModel)
+                //         {
+                //             ypiViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 59 Needle Colors -> NadelfarbeUndZiffer
                 // ID = 60 Color Selection -> FarbeUndZiffer
-                case DrawingAttributeKind.NeedleColorPitch:
+                // other version: case DrawingAttributeKind.NeedleColorPitch:
                 case DrawingAttributeKind.Color:
                     {
                         // For colors no handler is removed; the selection view model is cleaned up
@@ -325,28 +325,28 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
 
                 // ID = 38 Sintral-Knitting Segment -> KnittingElementViewModel
-                case DrawingAttributeKind.Segment:
-                    {
-                        // For segments the selector controller is cleaned up as a whole instead of
-                        // having a collection handler removed.
-                        if (this.Repository is SearchAndReplaceKnittingElementSelectorController viewModel)
-                        {
-                            viewModel.Cleanup();
-                        }
+                // other version: case DrawingAttributeKind.Segment:
+                //     {
+                //         // For segments the selector controller is cleaned up as a whole instead of
+                //         // having a collection handler removed.
+                //         if (this.Repository is SearchAndReplaceKnittingElementSelectorController viewModel)
+                //         {
+                //             viewModel.Cleanup();
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 62 Row Range Mark -> RowMarkCollection
-                case DrawingAttributeKind.RowRange:
-                    {
-                        if (this.Repository is ITableRowRangeMarkViewModel rowRangeViewModel)
-                        {
-                            rowRangeViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.RowRange:
+                //     {
+                //         if (this.Repository is ITableRowRangeMarkViewModel rowRangeViewModel)
+                //         {
+                //             rowRangeViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 66 Row Sintral Function Call -> RowSintralFunctionCallCollection
                 case DrawingAttributeKind.SintralFunction:
@@ -360,26 +360,26 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
 
                 // ID = 86 Form Marks -> FormMarksCollection
-                case DrawingAttributeKind.FormMarken:
-                    {
-                        if (this.Repository is ITableFormMarksViewModel formMarksViewModel)
-                        {
-                            formMarksViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.FormMarken:
+                //     {
+                //         if (this.Repository is ITableFormMarksViewModel formMarksViewModel)
+                //         {
+                //             formMarksViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 21 Needle Bearing Collection -> NeedleBearingCollection
-                case DrawingAttributeKind.FournisseurIndex:
-                    {
-                        if (this.Repository is ITableFournisseurIndexViewModel fournisseurIndexViewModel)
-                        {
-                            fournisseurIndexViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.FournisseurIndex:
+                //     {
+                //         if (this.Repository is ITableFournisseurIndexViewModel fournisseurIndexViewModel)
+                //         {
+                //             fournisseurIndexViewModel.Items.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // ID = 90 Needle Bed Distance -> NeedleBederDistanceCollection
                 case DrawingAttributeKind.NeedleBedDistance:
@@ -393,88 +393,88 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     }
 
                 // ID = 37  Sintral-Knitting Arrangement-> KnittingArrangeElementCollection
-                case DrawingAttributeKind.Arrangement:
+                // other version: case DrawingAttributeKind.Arrangement:
                 // The test and marker kinds use the same arrangement collection as Arrangement,
                 // but the repository itself is not cleaned up, unlike for yarns.
-                case DrawingAttributeKind.TestField:
-                case DrawingAttributeKind.TestMarkerSeg:
-                case DrawingAttributeKind.TestMarkerArr:
-                    {
-                        if (this.Repository is IModuleArrangementCollectionViewModel arrangementTestClean)
-                        {
-                            arrangementTestClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
-                        }
+                // other version: case DrawingAttributeKind.TestField:
+                // other version: case DrawingAttributeKind.TestMarkerSeg:
+                // other version: case DrawingAttributeKind.TestMarkerArr:
+                //     {
+                //         if (this.Repository is IModuleArrangementCollectionViewModel arrangementTestClean)
+                //         {
+                //             arrangementTestClean.Collection.RemoveCollectionChanged(this.OnRepositoryChanged);
+                //         }
 
-                        break;
-                    }
+                //         break;
+                //     }
 
                 // These kinds, together with None, Undefined and any value not listed, need no
                 // detach step, so Cleanup ends after the items and data views are released.
-                case DrawingAttributeKind.SintralFuncAufruf:
-                case DrawingAttributeKind.SintralFuncPlus1:
-                case DrawingAttributeKind.SintralFuncPlus2:
-                case DrawingAttributeKind.SintralFuncPlus3:
-                case DrawingAttributeKind.SintralFunc:
-                case DrawingAttributeKind.MouvKorrigiertAbsatz:
-                case DrawingAttributeKind.RackingIndex:
-                case DrawingAttributeKind.SintralTableLine:
-                case DrawingAttributeKind.SintralTableCustomValues:
-                case DrawingAttributeKind.ZwischenTabelleFwL:
-                case DrawingAttributeKind.ZwischenTabelleBwL:
-                case DrawingAttributeKind.MaschText:
-                case DrawingAttributeKind.NadelbettAbstand:
-                case DrawingAttributeKind.NadelbettAbstandParameter:
-                case DrawingAttributeKind.GeorgienNadelbettAbstand:
-                case DrawingAttributeKind.KartierungSintralIndex:
-                case DrawingAttributeKind.ProgrammiertesRackingParameter:
-                case DrawingAttributeKind.Zusatzflaeche:
-                case DrawingAttributeKind.Nadelverteilung:
-                case DrawingAttributeKind.Kantenvertraeglichkeit:
-                case DrawingAttributeKind.CAD5bits:
-                case DrawingAttributeKind.NeedleBarsDistanceParameter:
-                case DrawingAttributeKind.GeorgienNadelbettDistanzabstand:
-                case DrawingAttributeKind.BelegteKartenTabelle:
-                case DrawingAttributeKind.EinrueckenIndex:
-                case DrawingAttributeKind.IntarsiaIndex:
-                case DrawingAttributeKind.SintralIndex:
-                case DrawingAttributeKind.ProgrammedKnittingElements:
-                case DrawingAttributeKind.WarengaenIndex:
-                case DrawingAttributeKind.Warengang:
-                case DrawingAttributeKind.GeneralChangeInstruction:
-                case DrawingAttributeKind.Gewichtsparameter:
+                // other version: case DrawingAttributeKind.SintralFuncAufruf:
+                // other version: case DrawingAttributeKind.SintralFuncPlus1:
+                // other version: case DrawingAttributeKind.SintralFuncPlus2:
+                // other version: case DrawingAttributeKind.SintralFuncPlus3:
+                // other version: case DrawingAttributeKind.SintralFunc:
+                // other version: case DrawingAttributeKind.MouvKorrigiertAbsatz:
+                // other version: case DrawingAttributeKind.RackingIndex:
+                // other version: case DrawingAttributeKind.SintralTableLine:
+                // other version: case DrawingAttributeKind.SintralTableCustomValues:
+                // other version: case DrawingAttributeKind.ZwischenTabelleFwL:
+                // other version: case DrawingAttributeKind.ZwischenTabelleBwL:
+                // other version: case DrawingAttributeKind.MaschText:
+                // other version: case DrawingAttributeKind.NadelbettAbstand:
+                // other version: case DrawingAttributeKind.NadelbettAbstandParameter:
+                // other version: case DrawingAttributeKind.GeorgienNadelbettAbstand:
+                // other version: case DrawingAttributeKind.KartierungSintralIndex:
+                // other version: case DrawingAttributeKind.ProgrammiertesRackingParameter:
+                // other version: case DrawingAttributeKind.Zusatzflaeche:
+                // other version: case DrawingAttributeKind.Nadelverteilung:
+                // other version: case DrawingAttributeKind.Kantenvertraeglichkeit:
+                // other version: case DrawingAttributeKind.CAD5bits:
+                // other version: case DrawingAttributeKind.NeedleBarsDistanceParameter:
+                // other version: case DrawingAttributeKind.GeorgienNadelbettDistanzabstand:
+                // other version: case DrawingAttributeKind.BelegteKartenTabelle:
+                // other version: case DrawingAttributeKind.EinrueckenIndex:
+                // other version: case DrawingAttributeKind.IntarsiaIndex:
+                // other version: case DrawingAttributeKind.SintralIndex:
+                // other version: case DrawingAttributeKind.ProgrammedKnittingElements:
+                // other version: case DrawingAttributeKind.WarengaenIndex:
+                // other version: case DrawingAttributeKind.Warengang:
+                // other version: case DrawingAttributeKind.GeneralChangeInstruction:
+                // other version: case DrawingAttributeKind.Gewichtsparameter:
                 case DrawingAttributeKind.None:
-                case DrawingAttributeKind.SintralTableRowheight:
-                case DrawingAttributeKind.SintralTableCycle:
-                case DrawingAttributeKind.SintralTableCarriageSpeed:
-                case DrawingAttributeKind.SintralTablePresserFoot:
-                case DrawingAttributeKind.SintralTableKnittingElement:
-                case DrawingAttributeKind.SintralTableSelector:
-                case DrawingAttributeKind.SintralTableYarn:
-                case DrawingAttributeKind.SintralTableWithExtendedFunction:
-                case DrawingAttributeKind.SintralTableWithMaxPatternPack:
-                case DrawingAttributeKind.SintralTableWithMaxPatternZero:
-                case DrawingAttributeKind.SintralTableWithMaxPatternOne:
-                case DrawingAttributeKind.SintralTable:
-                case DrawingAttributeKind.SintralTableZeroCycle:
-                case DrawingAttributeKind.Undefined:
-                case DrawingAttributeKind.NadelbettAbstandString:
-                case DrawingAttributeKind.RacklageIndex:
-                case DrawingAttributeKind.GeorgienNadelbettAbstandString:
-                case DrawingAttributeKind.Program:
-                case DrawingAttributeKind.ProgramManufacture:
-                case DrawingAttributeKind.ProgramTest:
-                case DrawingAttributeKind.EntnahmeProgramIndex:
-                case DrawingAttributeKind.LeaveOutIndex:
-                case DrawingAttributeKind.BringInIndex:
-                case DrawingAttributeKind.SemiFasonIndex:
-                case DrawingAttributeKind.ShadesWithYarn:
-                case DrawingAttributeKind.ProgrammiertesRackingIndex:
-                case DrawingAttributeKind.CabinState:
-                case DrawingAttributeKind.ImageBackground:
-                case DrawingAttributeKind.FussanpassungIndex:
-                case DrawingAttributeKind.ChartDefinition:
-                case DrawingAttributeKind.EinrueckProgramIndex:
-                case DrawingAttributeKind.NoSintral:
+                // other version: case DrawingAttributeKind.SintralTableRowheight:
+                // other version: case DrawingAttributeKind.SintralTableCycle:
+                // other version: case DrawingAttributeKind.SintralTableCarriageSpeed:
+                // other version: case DrawingAttributeKind.SintralTablePresserFoot:
+                // other version: case DrawingAttributeKind.SintralTableKnittingElement:
+                // other version: case DrawingAttributeKind.SintralTableSelector:
+                // other version: case DrawingAttributeKind.SintralTableYarn:
+                // other version: case DrawingAttributeKind.SintralTableWithExtendedFunction:
+                // other version: case DrawingAttributeKind.SintralTableWithMaxPatternPack:
+                // other version: case DrawingAttributeKind.SintralTableWithMaxPatternZero:
+                // other version: case DrawingAttributeKind.SintralTableWithMaxPatternOne:
+                // other version: case DrawingAttributeKind.SintralTable:
+                // other version: case DrawingAttributeKind.SintralTableZeroCycle:
+                // other version: case DrawingAttributeKind.Undefined:
+                // other version: case DrawingAttributeKind.NadelbettAbstandString:
+                // other version: case DrawingAttributeKind.RacklageIndex:
+                // other version: case DrawingAttributeKind.GeorgienNadelbettAbstandString:
+                // other version: case DrawingAttributeKind.Program:
+                // other version: case DrawingAttributeKind.ProgramManufacture:
+                // other version: case DrawingAttributeKind.ProgramTest:
+                // other version: case DrawingAttributeKind.EntnahmeProgramIndex:
+                // other version: case DrawingAttributeKind.LeaveOutIndex:
+                // other version: case DrawingAttributeKind.BringInIndex:
+                // other version: case DrawingAttributeKind.SemiFasonIndex:
+                // other version: case DrawingAttributeKind.ShadesWithYarn:
+                // other version: case DrawingAttributeKind.ProgrammiertesRackingIndex:
+                // other version: case DrawingAttributeKind.CabinState:
+                // other version: case DrawingAttributeKind.ImageBackground:
+                // other version: case DrawingAttributeKind.FussanpassungIndex:
+                // other version: case DrawingAttributeKind.ChartDefinition:
+                // other version: case DrawingAttributeKind.EinrueckProgramIndex:
+                // other version: case DrawingAttributeKind.NoSintral:
                 default:
                     break;
             }

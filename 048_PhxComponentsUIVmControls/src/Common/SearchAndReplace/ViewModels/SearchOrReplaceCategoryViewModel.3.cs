@@ -183,13 +183,13 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
             InitKwLayers(list);
             break;
 
-         case DrawingAttributeKind.LockRowRearrangement:
-            InitLockRearrangeRow(list);
-            break;
+         // other version: case DrawingAttributeKind.LockRowRearrangement:
+         //    InitLockRearrangeRow(list);
+         //    break;
 
-         case DrawingAttributeKind.KnittingSystemArrangement:
-            InitModuleArrangement(list);
-            break;
+         // other version: case DrawingAttributeKind.KnittingSystemArrangement:
+         //    InitModuleArrangement(list);
+         //    break;
 
          case DrawingAttributeKind.MachineSlow:
             InitMachineSlow(list);

@@ -44,10 +44,10 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             {
                 // Only the left-border preset can be hidden; every other preset is always added to
                 // the list.
-                if (presetViewModel.YcBorderPos == IControlDataEnums.YCBorderPos.YARN_CARRIER_LEFT_BORDER_POS_SELECTION)
+                if (false /* other version: presetViewModel.YcBorderPos == IControlDataEnums.YCBorderPos.YARN_CARRIER_LEFT_BORDER_POS_SELECTION */)
                 {
                     //Disable preset 'Always set to the left border position when selecting a yarn carrier' if its no multi color pattern
-                    if (this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData.NeedleSelection == NeedleSelectionType.SINGLE)
+                    if (false /* other version: this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData.NeedleSelection == NeedleSelectionType.SINGLE */)
                     {
                         // On a single needle-selection machine the left-border preset is kept only
                         // when the search target is a firmware module. In every other case it is
@@ -230,7 +230,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                                             // to 3020, 5000 to 5020) are offered. Those
                                                             // sub-ranges sit just below the upper ranges
                                                             // excluded above, so the two checks do not overlap.
-                                                            if (ParentViewModel.SearchTargetStateData.StateKind == StateKind.OTHER_MARK)
+                                                            if (false /* other version: ParentViewModel.SearchTargetStateData.StateKind == StateKind.OTHER_MARK */)
                                                             {
                                                                 // Value 2519 is already excluded by the check on
                                                                 // 2519 to 2522 above, so this entry can never match
@@ -290,7 +290,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                                                     list.Add(item);
                                                                 }
                                                             }
-                                                            else if (ParentViewModel.SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.UNIFORMATION)
+                                                            else if (false /* other version: ParentViewModel.SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.UNIFORMATION */)
                                                             {
                                                                 // For UNIFORMATION projects only values from 2833 to
                                                                 // 2976, both inclusive, are offered; every other
@@ -354,7 +354,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
             // Fashion-design projects in replace mode offer only yarn and empty colours. Magazine,
             // technical, carrier, plating and multi-system colours are turned off.
-            if (this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.FASHION_DESIGN &&
+            if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.FASHION_DESIGN */ &&
                 !this.isSearchOption)
             {
                 colorSelectionViewModel.ShowMagazineColor = false;

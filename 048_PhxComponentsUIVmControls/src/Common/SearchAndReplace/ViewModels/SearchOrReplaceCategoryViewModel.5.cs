@@ -158,7 +158,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
         // consumers of the list must allow null entries.
         list.Add(PatternProjectDataViewModel
             .ControlDataTakeDownMainAdditionalViewModel.CreateNewEditableItems()
-            .FirstOrDefault(itm => itm.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Individual)
+            .FirstOrDefault(itm => false /* other version: itm.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Individual */)
         );
         // Only the table items raise OnRepositoryChanged. The additional item added above does not
         // follow changes.

@@ -42,7 +42,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
 		// Outside a station drawing with one or more patterns, the currently open single pattern
 		// supplies the table. Without a current pattern, the search falls back to a selected
 		// pattern element.
-		if (ParentViewModel!.SearchTargetStateData.StateKind != StateKind.StationCrSingleDrawingOneOrMorePatterns && PatternProjectDataViewModel!.PatternCollectionViewModel != null && PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
+		if (true /* other version: ParentViewModel!.SearchTargetStateData.StateKind != StateKind.StationCrSingleDrawingOneOrMorePatterns */ && PatternProjectDataViewModel!.PatternCollectionViewModel != null && PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
 		{
 			//Search in PatternCollection
 			var viewModel = PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormBorderColorViewModel;
@@ -107,7 +107,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
 	}
 	private void InitFormMarks(ICollection<IRepositoryBindingBase> list)
 	{
-		if (ParentViewModel!.SearchTargetStateData.StateKind != StateKind.StationCrSingleDrawingOneOrMorePatterns && PatternProjectDataViewModel!.PatternCollectionViewModel != null && PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
+		if (true /* other version: ParentViewModel!.SearchTargetStateData.StateKind != StateKind.StationCrSingleDrawingOneOrMorePatterns */ && PatternProjectDataViewModel!.PatternCollectionViewModel != null && PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
 		{
 			//Search in PatternCollection
 			var viewModel = PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormMarksViewModel;

@@ -60,7 +60,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
         var rackingRearValue = PatternProjectDataViewModel.ControlDataRackingRearValueViewModel;
         // When the search target is a racking state every rear value is offered; otherwise only
         // values with a negative relation and racking max off are listed.
-        var forRacking = ParentViewModel.SearchTargetStateData.StateKind == StateKind.Racking;
+        var forRacking = false /* other version: ParentViewModel.SearchTargetStateData.StateKind == StateKind.Racking */;
         foreach (var rearValue in rackingRearValue.CreateNewEditableItems())
             if (forRacking)
             {
@@ -70,7 +70,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
             {
                 // Both conditions must hold; a value with a positive relation or with racking max
                 // on is left out of the list for non-racking targets.
-                if (rearValue.RackingRelationInstruction == RackingRelation.Negativ
+                if (false /* other version: rearValue.RackingRelationInstruction == RackingRelation.Negativ */
                     && rearValue.RackingMaxInstruction == RackingMax.Off)
                     list.Add(new ControlDataItemRackingRearValueViewModel(rearValue));
             }

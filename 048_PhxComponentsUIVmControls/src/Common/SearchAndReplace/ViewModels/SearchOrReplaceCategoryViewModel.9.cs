@@ -82,401 +82,401 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // views.
             switch (DrawingAttribute)
             {
-                case DrawingAttributeKind.EditColorArrangement:
-                    {
-                        // This local is never given a value. It only supplies a typed target so
-                        // the lambda can name the nested property path for live filtering.
-                        // Property.NameOf reads the expression and does not evaluate it against
-                        // the null.
-                        SearchAndReplaceColorArrangeElementItemViewModel colorArrangeElement = null;
-                        // Each view gets its own comparer instance. The three control views then
-                        // sort color arrangement elements the same way while keeping separate
-                        // state.
-                        SearchControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ExchangeControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ReplaceControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedColorArrangeElementItemsFilter;
-                        // Without live filtering the filter runs only when the view is refreshed,
-                        // so an element whose IsUsed flag changes would stay shown or hidden until
-                        // then. The name added here has to match the property path the filter
-                        // reads. If the two differ, changes go unnoticed. The
-                        // CanChangeLiveFiltering check keeps the property from being set on a view
-                        // that does not support live shaping.
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            SearchControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => colorArrangeElement
-                                    .ColorArrangementLocalViewModel.IsUsed));
-                            // Search and Exchange show only elements used in the pattern.
-                            // ReplaceControlDataView gets the sort but no filter, so it lists
-                            // every element.
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                // other version: case DrawingAttributeKind.EditColorArrangement:
+                //     {
+                //         // This local is never given a value. It only supplies a typed target so
+                //         // the lambda can name the nested property path for live filtering.
+                //         // Property.NameOf reads the expression and does not evaluate it against
+                //         // the null.
+                //         SearchAndReplaceColorArrangeElementItemViewModel colorArrangeElement = null;
+                //         // Each view gets its own comparer instance. The three control views then
+                //         // sort color arrangement elements the same way while keeping separate
+                //         // state.
+                //         SearchControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ExchangeControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ReplaceControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedColorArrangeElementItemsFilter;
+                //         // Without live filtering the filter runs only when the view is refreshed,
+                //         // so an element whose IsUsed flag changes would stay shown or hidden until
+                //         // then. The name added here has to match the property path the filter
+                //         // reads. If the two differ, changes go unnoticed. The
+                //         // CanChangeLiveFiltering check keeps the property from being set on a view
+                //         // that does not support live shaping.
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => colorArrangeElement
+                //                     .ColorArrangementLocalViewModel.IsUsed));
+                //             // Search and Exchange show only elements used in the pattern.
+                //             // ReplaceControlDataView gets the sort but no filter, so it lists
+                //             // every element.
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedColorArrangeElementItemsFilter;
-                        if (ExchangeControlDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => colorArrangeElement
-                                    .ColorArrangementLocalViewModel.IsUsed));
-                            ExchangeControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedColorArrangeElementItemsFilter;
+                //         if (ExchangeControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => colorArrangeElement
+                //                     .ColorArrangementLocalViewModel.IsUsed));
+                //             ExchangeControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        break;
-                    }
-                case DrawingAttributeKind.EditKnittingArrangement:
-                    {
-                        // Same setup as the color arrangement case, but the used flag is read
-                        // through ModuleArrangementLocalViewModel instead.
-                        SearchAndReplaceKnittingArrangeElementItemViewModel knittingArrangeElement = null;
-                        SearchControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ExchangeControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ReplaceControlDataView.CustomSort = new CaOrMaCustomComparer();
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedKnittingArrangeElementItemsFilter;
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            // The path must follow the same nested property that
-                            // OnlyUsedKnittingArrangeElementItemsFilter reads. Otherwise live
-                            // filtering watches the wrong property.
-                            SearchControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => knittingArrangeElement
-                                    .ModuleArrangementLocalViewModel.IsUsed));
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                //         break;
+                //     }
+                // other version: case DrawingAttributeKind.EditKnittingArrangement:
+                //     {
+                //         // Same setup as the color arrangement case, but the used flag is read
+                //         // through ModuleArrangementLocalViewModel instead.
+                //         SearchAndReplaceKnittingArrangeElementItemViewModel knittingArrangeElement = null;
+                //         SearchControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ExchangeControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ReplaceControlDataView.CustomSort = new CaOrMaCustomComparer();
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedKnittingArrangeElementItemsFilter;
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             // The path must follow the same nested property that
+                //             // OnlyUsedKnittingArrangeElementItemsFilter reads. Otherwise live
+                //             // filtering watches the wrong property.
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => knittingArrangeElement
+                //                     .ModuleArrangementLocalViewModel.IsUsed));
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedKnittingArrangeElementItemsFilter;
-                        if (ExchangeControlDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => knittingArrangeElement
-                                    .ModuleArrangementLocalViewModel.IsUsed));
-                            ExchangeControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedKnittingArrangeElementItemsFilter;
+                //         if (ExchangeControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => knittingArrangeElement
+                //                     .ModuleArrangementLocalViewModel.IsUsed));
+                //             ExchangeControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        break;
-                    }
-                case DrawingAttributeKind.FilterControlStudy:
-                    {
-                        // No CustomSort is set here, so Search and Exchange list the racking
-                        // values in the order of Items. Replace stays unsorted and unfiltered.
-                        ControlDataItemRackingRearValueViewModel rackingRearValueItemViewModel = null;
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedRackingRearValuesFilter;
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            SearchControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => rackingRearValueItemViewModel
-                                    .IsUsedInPattern));
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                //         break;
+                //     }
+                // other version: case DrawingAttributeKind.FilterControlStudy:
+                //     {
+                //         // No CustomSort is set here, so Search and Exchange list the racking
+                //         // values in the order of Items. Replace stays unsorted and unfiltered.
+                //         ControlDataItemRackingRearValueViewModel rackingRearValueItemViewModel = null;
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedRackingRearValuesFilter;
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => rackingRearValueItemViewModel
+                //                     .IsUsedInPattern));
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedRackingRearValuesFilter;
-                        if (ExchangeControlDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => rackingRearValueItemViewModel
-                                    .IsUsedInPattern));
-                            ExchangeControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedRackingRearValuesFilter;
+                //         if (ExchangeControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => rackingRearValueItemViewModel
+                //                     .IsUsedInPattern));
+                //             ExchangeControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        break;
-                    }
-                case DrawingAttributeKind.FilterCntPosition:
-                    {
-                        // As with the racking values, the control views keep the order of Items.
-                        // Only the used-in-pattern filter is applied to Search and Exchange.
-                        YcsItemViewModel ycsItemViewModel = null;
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedYcsItemViewModelFilter;
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            SearchControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => ycsItemViewModel.IsUsedInPattern));
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                //         break;
+                //     }
+                // other version: case DrawingAttributeKind.FilterCntPosition:
+                //     {
+                //         // As with the racking values, the control views keep the order of Items.
+                //         // Only the used-in-pattern filter is applied to Search and Exchange.
+                //         YcsItemViewModel ycsItemViewModel = null;
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedYcsItemViewModelFilter;
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => ycsItemViewModel.IsUsedInPattern));
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedYcsItemViewModelFilter;
-                        if (ExchangeControlDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeControlDataView.LiveFilteringProperties.Add(Property
-                                .NameOf(() => ycsItemViewModel.IsUsedInPattern));
-                            ExchangeControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedYcsItemViewModelFilter;
+                //         if (ExchangeControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeControlDataView.LiveFilteringProperties.Add(Property
+                //                 .NameOf(() => ycsItemViewModel.IsUsedInPattern));
+                //             ExchangeControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        break;
-                    }
-                case DrawingAttributeKind.EditNeedleArtifact:
+                //         break;
+                //     }
+                // other version: case DrawingAttributeKind.EditNeedleArtifact:
                     // In this case and the two that follow, the needle views are filtered instead
                     // of the control views. The new filter replaces WithoutDefaultItemFilter on
                     // SearchNeedleDataView and ExchangeNeedleDataView. ReplaceNeedleDataView keeps
                     // the default-item filter set above.
-                    NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel = null;
-                    ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedNeedleRangeMarkFilter;
-                    if (SearchNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        SearchNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => needleRangeMarkItemViewModel.IsUsedInPattern));
-                        SearchNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel = null;
+                //     ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedNeedleRangeMarkFilter;
+                //     if (SearchNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         SearchNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => needleRangeMarkItemViewModel.IsUsedInPattern));
+                //         SearchNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedNeedleRangeMarkFilter;
-                    if (ExchangeNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => needleRangeMarkItemViewModel.IsUsedInPattern));
-                        ExchangeNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedNeedleRangeMarkFilter;
+                //     if (ExchangeNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => needleRangeMarkItemViewModel.IsUsedInPattern));
+                //         ExchangeNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    break;
-                case DrawingAttributeKind.FilterNadelSymbol:
+                //     break;
+                // other version: case DrawingAttributeKind.FilterNadelSymbol:
                     // The symbol lists for search and exchange are cut down to symbols used in the
                     // pattern. The live-filtering name must stay in step with what
                     // OnlyUsedSymbolFilter reads.
-                    SymbolItemViewModel symbolItemViewModel = null;
-                    ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedSymbolFilter;
-                    if (SearchNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        SearchNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => symbolItemViewModel.IsUsedInPattern));
-                        SearchNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     SymbolItemViewModel symbolItemViewModel = null;
+                //     ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedSymbolFilter;
+                //     if (SearchNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         SearchNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => symbolItemViewModel.IsUsedInPattern));
+                //         SearchNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedSymbolFilter;
-                    if (ExchangeNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => symbolItemViewModel.IsUsedInPattern));
-                        ExchangeNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedSymbolFilter;
+                //     if (ExchangeNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => symbolItemViewModel.IsUsedInPattern));
+                //         ExchangeNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    break;
-                case DrawingAttributeKind.EditNeedleAction:
+                //     break;
+                // other version: case DrawingAttributeKind.EditNeedleAction:
                     // The needle action lists for search and exchange are cut down the same way.
                     // The live-filtering name must stay in step with what
                     // OnlyUsedNeedleActionFilter reads.
-                    NeedleActionItemViewModel needleActionViewModel = null;
-                    ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedNeedleActionFilter;
-                    if (SearchNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        SearchNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => needleActionViewModel.IsUsedInPattern));
-                        SearchNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     NeedleActionItemViewModel needleActionViewModel = null;
+                //     ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedNeedleActionFilter;
+                //     if (SearchNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         SearchNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => needleActionViewModel.IsUsedInPattern));
+                //         SearchNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedNeedleActionFilter;
-                    if (ExchangeNeedleDataView.CanChangeLiveFiltering)
-                    {
-                        ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
-                            .NameOf(() => needleActionViewModel.IsUsedInPattern));
-                        ExchangeNeedleDataView.IsLiveFiltering = true;
-                    }
+                //     ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedNeedleActionFilter;
+                //     if (ExchangeNeedleDataView.CanChangeLiveFiltering)
+                //     {
+                //         ExchangeNeedleDataView.LiveFilteringProperties.Add(Property
+                //             .NameOf(() => needleActionViewModel.IsUsedInPattern));
+                //         ExchangeNeedleDataView.IsLiveFiltering = true;
+                //     }
 
-                    break;
-                case DrawingAttributeKind.SearchMachinesOnTaskList:
-                case DrawingAttributeKind.SearchImagesOnTaskList:
-                case DrawingAttributeKind.EditNeedleTable:
-                case DrawingAttributeKind.EditNeedleTableGroup:
-                case DrawingAttributeKind.EditAutomaticSelectLead:
-                case DrawingAttributeKind.EditAnnouncementLabelGroup:
-                    {
-                        // The view filters here read IsUsed and the comparer orders by SortIndex.
-                        // Both names are therefore added to the live properties, so a renumbered
-                        // or newly used entry moves or shows up without a manual refresh.
-                        // CustomSort is always set before live sorting is switched on, and that
-                        // live sorting then re-sorts through the comparer.
-                        ITableItemRefParameterBaseViewModel dummyRefItem = null;
-                        // Both Replace views get sorting only and no used-filter, so every table
-                        // entry can be chosen as a replacement. ReplaceNeedleDataView still hides
-                        // the default item through the filter set before the switch.
-                        ReplaceControlDataView.CustomSort = new TableParameterCustomComparer();
-                        if (ReplaceControlDataView.CanChangeLiveSorting)
-                        {
-                            ReplaceControlDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            ReplaceControlDataView.IsLiveSorting = true;
-                        }
+                //     break;
+                // other version: case DrawingAttributeKind.SearchMachinesOnTaskList:
+                // other version: case DrawingAttributeKind.SearchImagesOnTaskList:
+                // other version: case DrawingAttributeKind.EditNeedleTable:
+                // other version: case DrawingAttributeKind.EditNeedleTableGroup:
+                // other version: case DrawingAttributeKind.EditAutomaticSelectLead:
+                // other version: case DrawingAttributeKind.EditAnnouncementLabelGroup:
+                //     {
+                //         // The view filters here read IsUsed and the comparer orders by SortIndex.
+                //         // Both names are therefore added to the live properties, so a renumbered
+                //         // or newly used entry moves or shows up without a manual refresh.
+                //         // CustomSort is always set before live sorting is switched on, and that
+                //         // live sorting then re-sorts through the comparer.
+                //         ITableItemRefParameterBaseViewModel dummyRefItem = null;
+                //         // Both Replace views get sorting only and no used-filter, so every table
+                //         // entry can be chosen as a replacement. ReplaceNeedleDataView still hides
+                //         // the default item through the filter set before the switch.
+                //         ReplaceControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (ReplaceControlDataView.CanChangeLiveSorting)
+                //         {
+                //             ReplaceControlDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             ReplaceControlDataView.IsLiveSorting = true;
+                //         }
 
-                        // The live sorting keeps the Replace needle list ordered when an entry's
-                        // SortIndex changes.
-                        ReplaceNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        if (ReplaceNeedleDataView.CanChangeLiveSorting)
-                        {
-                            ReplaceNeedleDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            ReplaceNeedleDataView.IsLiveSorting = true;
-                        }
+                //         // The live sorting keeps the Replace needle list ordered when an entry's
+                //         // SortIndex changes.
+                //         ReplaceNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (ReplaceNeedleDataView.CanChangeLiveSorting)
+                //         {
+                //             ReplaceNeedleDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             ReplaceNeedleDataView.IsLiveSorting = true;
+                //         }
 
-                        SearchControlDataView.CustomSort = new TableParameterCustomComparer();
-                        if (SearchControlDataView.CanChangeLiveSorting)
-                        {
-                            SearchControlDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            SearchControlDataView.IsLiveSorting = true;
-                        }
+                //         SearchControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (SearchControlDataView.CanChangeLiveSorting)
+                //         {
+                //             SearchControlDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             SearchControlDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedTableRefItemsFilter;
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            SearchControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyRefItem.IsUsed));
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedTableRefItemsFilter;
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyRefItem.IsUsed));
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        SearchNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        if (SearchNeedleDataView.CanChangeLiveSorting)
-                        {
-                            SearchNeedleDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            SearchNeedleDataView.IsLiveSorting = true;
-                        }
+                //         SearchNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (SearchNeedleDataView.CanChangeLiveSorting)
+                //         {
+                //             SearchNeedleDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             SearchNeedleDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
-                        if (SearchNeedleDataView.CanChangeLiveFiltering)
-                        {
-                            SearchNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyRefItem.IsUsed));
-                            SearchNeedleDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
+                //         if (SearchNeedleDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyRefItem.IsUsed));
+                //             SearchNeedleDataView.IsLiveFiltering = true;
+                //         }
 
-                        ExchangeControlDataView.CustomSort = new TableParameterCustomComparer();
-                        if (ExchangeControlDataView.CanChangeLiveSorting)
-                        {
-                            ExchangeControlDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            ExchangeControlDataView.IsLiveSorting = true;
-                        }
+                //         ExchangeControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (ExchangeControlDataView.CanChangeLiveSorting)
+                //         {
+                //             ExchangeControlDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             ExchangeControlDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedTableRefItemsFilter;
-                        if (ExchangeControlDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyRefItem.IsUsed));
-                            ExchangeControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeControlDataView).Filter = OnlyUsedTableRefItemsFilter;
+                //         if (ExchangeControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyRefItem.IsUsed));
+                //             ExchangeControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        ExchangeNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        if (ExchangeNeedleDataView.CanChangeLiveSorting)
-                        {
-                            ExchangeNeedleDataView.LiveSortingProperties
-                                .Add(Property.NameOf(() => dummyRefItem.SortIndex));
-                            ExchangeNeedleDataView.IsLiveSorting = true;
-                        }
+                //         ExchangeNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (ExchangeNeedleDataView.CanChangeLiveSorting)
+                //         {
+                //             ExchangeNeedleDataView.LiveSortingProperties
+                //                 .Add(Property.NameOf(() => dummyRefItem.SortIndex));
+                //             ExchangeNeedleDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
-                        if (ExchangeNeedleDataView.CanChangeLiveFiltering)
-                        {
-                            ExchangeNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyRefItem.IsUsed));
-                            ExchangeNeedleDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)ExchangeNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
+                //         if (ExchangeNeedleDataView.CanChangeLiveFiltering)
+                //         {
+                //             ExchangeNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyRefItem.IsUsed));
+                //             ExchangeNeedleDataView.IsLiveFiltering = true;
+                //         }
 
-                        break;
-                    }
-                case DrawingAttributeKind.SearchSystemTasks:
-                case DrawingAttributeKind.UsedStationNumbers:
-                case DrawingAttributeKind.EditStitchLength:
-                case DrawingAttributeKind.EditStitchLengthGroup:
-                case DrawingAttributeKind.EditStitchLengthReference:
-                case DrawingAttributeKind.EditFabricTakedown:
-                case DrawingAttributeKind.EditAuxiliaryTakedown:
-                case DrawingAttributeKind.EditKnittingSpeed:
-                case DrawingAttributeKind.EditReturnSpeed:
-                case DrawingAttributeKind.EditYarnCarrierSpeed:
-                case DrawingAttributeKind.EditYarnCarrierPosition:
-                case DrawingAttributeKind.EditRackingSpeed:
-                case DrawingAttributeKind.EditSinkerPosition:
-                case DrawingAttributeKind.EditProgramTable:
-                case DrawingAttributeKind.EditLabelGroup:
-                    {
-                        // Search views are handled as in the group above: sorted by SortIndex and
-                        // limited to used entries, with the default item removed from the needle
-                        // list.
-                        ITableItemRefParameterBaseViewModel dummyItem = null;
-                        SearchControlDataView.CustomSort = new TableParameterCustomComparer();
-                        if (SearchControlDataView.CanChangeLiveSorting)
-                        {
-                            SearchControlDataView.LiveSortingProperties.Add(Property.NameOf(() => dummyItem.SortIndex));
-                            SearchControlDataView.IsLiveSorting = true;
-                        }
+                //         break;
+                //     }
+                // other version: case DrawingAttributeKind.SearchSystemTasks:
+                // other version: case DrawingAttributeKind.UsedStationNumbers:
+                // other version: case DrawingAttributeKind.EditStitchLength:
+                // other version: case DrawingAttributeKind.EditStitchLengthGroup:
+                // other version: case DrawingAttributeKind.EditStitchLengthReference:
+                // other version: case DrawingAttributeKind.EditFabricTakedown:
+                // other version: case DrawingAttributeKind.EditAuxiliaryTakedown:
+                // other version: case DrawingAttributeKind.EditKnittingSpeed:
+                // other version: case DrawingAttributeKind.EditReturnSpeed:
+                // other version: case DrawingAttributeKind.EditYarnCarrierSpeed:
+                // other version: case DrawingAttributeKind.EditYarnCarrierPosition:
+                // other version: case DrawingAttributeKind.EditRackingSpeed:
+                // other version: case DrawingAttributeKind.EditSinkerPosition:
+                // other version: case DrawingAttributeKind.EditProgramTable:
+                // other version: case DrawingAttributeKind.EditLabelGroup:
+                //     {
+                //         // Search views are handled as in the group above: sorted by SortIndex and
+                //         // limited to used entries, with the default item removed from the needle
+                //         // list.
+                //         ITableItemRefParameterBaseViewModel dummyItem = null;
+                //         SearchControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (SearchControlDataView.CanChangeLiveSorting)
+                //         {
+                //             SearchControlDataView.LiveSortingProperties.Add(Property.NameOf(() => dummyItem.SortIndex));
+                //             SearchControlDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)SearchControlDataView).Filter = OnlyUsedTableRefItemsFilter;
-                        if (SearchControlDataView.CanChangeLiveFiltering)
-                        {
-                            SearchControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyItem.IsUsed));
-                            SearchControlDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)SearchControlDataView).Filter = OnlyUsedTableRefItemsFilter;
+                //         if (SearchControlDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchControlDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyItem.IsUsed));
+                //             SearchControlDataView.IsLiveFiltering = true;
+                //         }
 
-                        SearchNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        if (SearchNeedleDataView.CanChangeLiveSorting)
-                        {
-                            SearchNeedleDataView.LiveSortingProperties.Add(Property.NameOf(() => dummyItem.SortIndex));
-                            SearchNeedleDataView.IsLiveSorting = true;
-                        }
+                //         SearchNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         if (SearchNeedleDataView.CanChangeLiveSorting)
+                //         {
+                //             SearchNeedleDataView.LiveSortingProperties.Add(Property.NameOf(() => dummyItem.SortIndex));
+                //             SearchNeedleDataView.IsLiveSorting = true;
+                //         }
 
-                        ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
-                        if (SearchNeedleDataView.CanChangeLiveFiltering)
-                        {
-                            SearchNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
-                                dummyItem.IsUsed));
-                            SearchNeedleDataView.IsLiveFiltering = true;
-                        }
+                //         ((CollectionView)SearchNeedleDataView).Filter = OnlyUsedTableRefItemsWithoutDefaultItemFilter;
+                //         if (SearchNeedleDataView.CanChangeLiveFiltering)
+                //         {
+                //             SearchNeedleDataView.LiveFilteringProperties.Add(Property.NameOf(() =>
+                //                 dummyItem.IsUsed));
+                //             SearchNeedleDataView.IsLiveFiltering = true;
+                //         }
 
-                        // The Replace and Exchange views here use CommonTableRefItemsFilter. The
-                        // table view model then fills in their live sorting and filtering
-                        // properties instead of this method doing it. The cast to the stitch
-                        // length table interface is used for every kind in this group, so the live
-                        // property names come from that table's view model whichever kind is being
-                        // edited. The filter and CustomSort are assigned before that call.
-                        ReplaceControlDataView.CustomSort = new TableParameterCustomComparer();
-                        ((CollectionView)ReplaceControlDataView).Filter = CommonTableRefItemsFilter;
-                        ((ITableRefParameterBaseViewModel<
-                            ITableRefStitchLength,
-                            ITableItemRefStitchLength,
-                            ITableItemStitchLengthViewModel,
-                            ITableItemRefNodeStitchLength,
-                            ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
-                                .TableStitchLengthViewModel)
-                            .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
-                                ReplaceControlDataView);
+                //         // The Replace and Exchange views here use CommonTableRefItemsFilter. The
+                //         // table view model then fills in their live sorting and filtering
+                //         // properties instead of this method doing it. The cast to the stitch
+                //         // length table interface is used for every kind in this group, so the live
+                //         // property names come from that table's view model whichever kind is being
+                //         // edited. The filter and CustomSort are assigned before that call.
+                //         ReplaceControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         ((CollectionView)ReplaceControlDataView).Filter = CommonTableRefItemsFilter;
+                //         ((ITableRefParameterBaseViewModel<
+                //             ITableRefStitchLength,
+                //             ITableItemRefStitchLength,
+                //             ITableItemStitchLengthViewModel,
+                //             ITableItemRefNodeStitchLength,
+                //             ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
+                //                 .TableStitchLengthViewModel)
+                //             .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
+                //                 ReplaceControlDataView);
 
-                        ReplaceNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        ((CollectionView)ReplaceNeedleDataView).Filter = CommonTableRefItemsFilter;
-                        ((ITableRefParameterBaseViewModel<
-                            ITableRefStitchLength,
-                            ITableItemRefStitchLength,
-                            ITableItemStitchLengthViewModel,
-                            ITableItemRefNodeStitchLength,
-                            ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
-                                .TableStitchLengthViewModel)
-                            .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
-                                ReplaceNeedleDataView);
+                //         ReplaceNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         ((CollectionView)ReplaceNeedleDataView).Filter = CommonTableRefItemsFilter;
+                //         ((ITableRefParameterBaseViewModel<
+                //             ITableRefStitchLength,
+                //             ITableItemRefStitchLength,
+                //             ITableItemStitchLengthViewModel,
+                //             ITableItemRefNodeStitchLength,
+                //             ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
+                //                 .TableStitchLengthViewModel)
+                //             .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
+                //                 ReplaceNeedleDataView);
 
-                        // Exchange uses the same common filter as Replace in this group, not the
-                        // used-only filter that the Search views use.
-                        ExchangeControlDataView.CustomSort = new TableParameterCustomComparer();
-                        ((CollectionView)ExchangeControlDataView).Filter = CommonTableRefItemsFilter;
-                        ((ITableRefParameterBaseViewModel<
-                            ITableRefStitchLength,
-                            ITableItemRefStitchLength,
-                            ITableItemStitchLengthViewModel,
-                            ITableItemRefNodeStitchLength,
-                            ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
-                                .TableStitchLengthViewModel)
-                            .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
-                                ExchangeControlDataView);
+                //         // Exchange uses the same common filter as Replace in this group, not the
+                //         // used-only filter that the Search views use.
+                //         ExchangeControlDataView.CustomSort = new TableParameterCustomComparer();
+                //         ((CollectionView)ExchangeControlDataView).Filter = CommonTableRefItemsFilter;
+                //         ((ITableRefParameterBaseViewModel<
+                //             ITableRefStitchLength,
+                //             ITableItemRefStitchLength,
+                //             ITableItemStitchLengthViewModel,
+                //             ITableItemRefNodeStitchLength,
+                //             ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
+                //                 .TableStitchLengthViewModel)
+                //             .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
+                //                 ExchangeControlDataView);
 
-                        ExchangeNeedleDataView.CustomSort = new TableParameterCustomComparer();
-                        ((CollectionView)ExchangeNeedleDataView).Filter = CommonTableRefItemsFilter;
-                        ((ITableRefParameterBaseViewModel<
-                            ITableRefStitchLength,
-                            ITableItemRefStitchLength,
-                            ITableItemStitchLengthViewModel,
-                            ITableItemRefNodeStitchLength,
-                            ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
-                                .TableStitchLengthViewModel)
-                            .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
-                                ExchangeNeedleDataView);
-                        break;
-                    }
+                //         ExchangeNeedleDataView.CustomSort = new TableParameterCustomComparer();
+                //         ((CollectionView)ExchangeNeedleDataView).Filter = CommonTableRefItemsFilter;
+                //         ((ITableRefParameterBaseViewModel<
+                //             ITableRefStitchLength,
+                //             ITableItemRefStitchLength,
+                //             ITableItemStitchLengthViewModel,
+                //             ITableItemRefNodeStitchLength,
+                //             ITableItemNodeStitchLengthViewModel>)PatternProjectDataViewModel
+                //                 .TableStitchLengthViewModel)
+                //             .SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(
+                //                 ExchangeNeedleDataView);
+                //         break;
+                //     }
             }
         }
 

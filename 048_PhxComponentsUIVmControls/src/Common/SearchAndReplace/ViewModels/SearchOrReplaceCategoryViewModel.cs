@@ -76,11 +76,11 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 // not an IRepositoryBase.
                 switch (DrawingAttribute)
                 {
-                    case DrawingAttributeKind.PatternAreaIntarsiaDevicesColor:
-                        return ApplicationSettings.DefaultColors.ColorGroupIntarsia;
+                    // other version: case DrawingAttributeKind.PatternAreaIntarsiaDevicesColor:
+                    //     return ApplicationSettings.DefaultColors.ColorGroupIntarsia;
 
-                    case DrawingAttributeKind.PatternAreaTransferDevices:
-                        return ApplicationSettings.DefaultColors.ColorGroupTransfer;
+                    // other version: case DrawingAttributeKind.PatternAreaTransferDevices:
+                    //     return ApplicationSettings.DefaultColors.ColorGroupTransfer;
 
                     default:
                         return Repository as IRepositoryBase is { } r ? r.BackgroundColor : System.Windows.Media.Colors.Transparent;
@@ -102,24 +102,24 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 {
                     switch (this.DrawingAttribute)
                     {
-                        case DrawingAttributeKind.PatternAreaColorInformation:
-                            return this.Translation["ShowTablePatternColorRibbonCommand"].ToString();
-                        case DrawingAttributeKind.StitchlengthFrontCd:
-                            return this.Translation["ShowStitchlengthFrontCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.StitchlengthRearCd:
-                            return this.Translation["ShowStitchlengthRearCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.NpsFrontCd:
-                            return this.Translation["ShowNpsFrontCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.NpsRearCd:
-                            return this.Translation["ShowNpsRearCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.BorderColor:
-                            return this.Translation["FormBorderColor_ToolWindowTitle"].ToString();
-                        case DrawingAttributeKind.Marks:
-                            return this.Translation["FormMarks_ToolWindowTitle"].ToString();
-                        case DrawingAttributeKind.ReclaimingFrontCd:
-                            return this.Translation["ShowReclaimingFrontCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.ReclaimingRearCd:
-                            return this.Translation["ShowReclaimingRearCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.PatternAreaColorInformation:
+                        //     return this.Translation["ShowTablePatternColorRibbonCommand"].ToString();
+                        // other version: case DrawingAttributeKind.StitchlengthFrontCd:
+                        //     return this.Translation["ShowStitchlengthFrontCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.StitchlengthRearCd:
+                        //     return this.Translation["ShowStitchlengthRearCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.NpsFrontCd:
+                        //     return this.Translation["ShowNpsFrontCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.NpsRearCd:
+                        //     return this.Translation["ShowNpsRearCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.BorderColor:
+                        //     return this.Translation["FormBorderColor_ToolWindowTitle"].ToString();
+                        // other version: case DrawingAttributeKind.Marks:
+                        //     return this.Translation["FormMarks_ToolWindowTitle"].ToString();
+                        // other version: case DrawingAttributeKind.ReclaimingFrontCd:
+                        //     return this.Translation["ShowReclaimingFrontCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.ReclaimingRearCd:
+                        //     return this.Translation["ShowReclaimingRearCdSubContextRowBar"].ToString();
                         case DrawingAttributeKind.RackingAdditionalFrontValue:
                             return this.Translation["RackingAdditionalFrontValue"].ToString();
                         case DrawingAttributeKind.RackingAdditionalRearValue:
@@ -132,22 +132,22 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             return this.Translation["HoldDownRear"].ToString();
                         case DrawingAttributeKind.SystemFunction:
                             return this.Translation["ShowSystemFunctionCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.PatternAreaIntarsiaDevicesColor:
-                            return this.Translation["ShowCaCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.PatternAreaTransferDevices:
-                            return this.Translation["ShowMaCdSubContextRowBar"].ToString();
-                        case DrawingAttributeKind.DrawModuleExpanderFlags:
-                            return this.Translation["DrawModuleExpander_ToolwinKe"].ToString();
+                        // other version: case DrawingAttributeKind.PatternAreaIntarsiaDevicesColor:
+                        //     return this.Translation["ShowCaCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.PatternAreaTransferDevices:
+                        //     return this.Translation["ShowMaCdSubContextRowBar"].ToString();
+                        // other version: case DrawingAttributeKind.DrawModuleExpanderFlags:
+                        //     return this.Translation["DrawModuleExpander_ToolwinKe"].ToString();
                         case DrawingAttributeKind.SymbolId:
                             // SymbolId uses a different label when the parent's search target is a
                             // jacquard element.
-                            if (this.ParentViewModel.SearchTargetStateData.StateKind == StateKind.JacquardElement)
+                            if (false /* other version: this.ParentViewModel.SearchTargetStateData.StateKind == StateKind.JacquardElement */)
                             {
                                 return Translation["SearchOrReplace_Label_CASymboldIdRepository"].ToString();
                             }
                             return Translation["SearchOrReplace_Label_SymboldIdRepository"].ToString();
-                        case DrawingAttributeKind.PatternAreaCarrierArrangementControlData:
-                            return this.Translation["YarnCarrierPresetting_ControlDataFindReplaceDialog"].ToString();
+                        // other version: case DrawingAttributeKind.PatternAreaCarrierArrangementControlData:
+                        //     return this.Translation["YarnCarrierPresetting_ControlDataFindReplaceDialog"].ToString();
                         default:
                             // Attributes without a key of their own use the repository's name, or
                             // an empty string when the repository is not an IRepositoryBase.

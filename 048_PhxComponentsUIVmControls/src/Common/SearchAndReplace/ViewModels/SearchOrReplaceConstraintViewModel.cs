@@ -191,7 +191,7 @@ public class SearchOrReplaceConstraintViewModel : BindingBase, ICleanup
                 // The knitting-element selector is unsubscribed before the category changes, so a
                 // selection made later in the old category can no longer replace SelectedItem
                 // here.
-                if (oldCategory != null && oldCategory.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement)
+                if (oldCategory != null && false /* other version: oldCategory.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement */)
                 {
                     if (oldCategory.Repository is SearchAndReplaceKnittingElementSelectorController searchAndReplaceKnittingElementSelectorController)
                     {
@@ -218,7 +218,7 @@ public class SearchOrReplaceConstraintViewModel : BindingBase, ICleanup
                 // runs that reads SelectedCategoryViewModel already sees the new value.
                 this.ParentViewModel.UpdateSelectedCategory(newCategory, oldCategory);
 
-                if (this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement)
+                if (false /* other version: this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement */)
                 {
                     if (SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController searchAndReplaceKnittingElementSelectorController)
                     {
@@ -232,7 +232,7 @@ public class SearchOrReplaceConstraintViewModel : BindingBase, ICleanup
                         searchAndReplaceKnittingElementSelectorController.ViewModel.SelectionChanged += this.OnKnittingElementSelectionChanged;
                     }
                 }
-                else if (this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.ColorFan)
+                else if (false /* other version: this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.ColorFan */)
                 {
                     if (SelectedCategoryViewModel.Repository is ColorSelectionViewModel colorSelectionViewModel)
                     {
@@ -300,7 +300,7 @@ public class SearchOrReplaceConstraintViewModel : BindingBase, ICleanup
 
         // The selector subscription is removed here as well, because the category is kept on
         // cleanup and only a category change would otherwise remove it.
-        if (this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement)
+        if (false /* other version: this.SelectedCategoryViewModel?.DrawingAttribute == DrawingAttributeKind.SearchAndReplaceKnittingElement */)
         {
             if (SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController searchAndReplaceKnittingElementSelectorController)
             {

@@ -67,7 +67,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
           secondKey = 0;
         }
 
-        if (drawingAttribute == DrawingAttributeKind.StepMark)
+        if (false /* other version: drawingAttribute == DrawingAttributeKind.StepMark */)
         {
           // Step-mark removal is encoded as -1 for both keys rather than 0.
           key = -1;
@@ -78,32 +78,32 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
       {
         switch (drawingAttribute)
         {
-          case DrawingAttributeKind.StitchLength:
-          case DrawingAttributeKind.FreeLength:
-            if (item is ITableItemStitchLengthViewModel tableItemStitchLengthViewModel)
-            {
-              key = tableItemStitchLengthViewModel.Key.Key;
-            }
-            break;
-          case DrawingAttributeKind.StitchLengthSecond:
-          case DrawingAttributeKind.FreeLengthSecond:
-            if (item is ITableItemStitchLengthSecondViewModel tableItemStitchLengthSecondViewModel)
-            {
-              key = tableItemStitchLengthSecondViewModel.Key.Key;
-            }
-            break;
-          case DrawingAttributeKind.PrintColor:
-            if (item is ColorSelectionViewModel colorSelectionViewModel)
-            {
-              key = colorSelectionViewModel.SelectedKey.Key;
-              // A print-colour key of 0 adds no search rule. It only returns early for search;
-              // replace and exchange still send key 0.
-              if (key == 0 && IsSearchOption)
-              {
-                return;
-              }
-            }
-            break;
+          // other version: case DrawingAttributeKind.StitchLength:
+          // other version: case DrawingAttributeKind.FreeLength:
+          //   if (item is ITableItemStitchLengthViewModel tableItemStitchLengthViewModel)
+          //   {
+          //     key = tableItemStitchLengthViewModel.Key.Key;
+          //   }
+          //   break;
+          // other version: case DrawingAttributeKind.StitchLengthSecond:
+          // other version: case DrawingAttributeKind.FreeLengthSecond:
+          //   if (item is ITableItemStitchLengthSecondViewModel tableItemStitchLengthSecondViewModel)
+          //   {
+          //     key = tableItemStitchLengthSecondViewModel.Key.Key;
+          //   }
+          //   break;
+          // other version: case DrawingAttributeKind.PrintColor:
+          //   if (item is ColorSelectionViewModel colorSelectionViewModel)
+          //   {
+          //     key = colorSelectionViewModel.SelectedKey.Key;
+          //     // A print-colour key of 0 adds no search rule. It only returns early for search;
+          //     // replace and exchange still send key 0.
+          //     if (key == 0 && IsSearchOption)
+          //     {
+          //       return;
+          //     }
+          //   }
+          //   break;
           case DrawingAttributeKind.FormBorderColor:
             // Clears any earlier form-border-colour rule of the same mode first, so at most one is
             // kept.
@@ -146,54 +146,54 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
               }
             }
             break;
-          case DrawingAttributeKind.MarkForm:
+          // other version: case DrawingAttributeKind.MarkForm:
             // Clears any earlier form-mark rule of the same mode first, so at most one is kept.
-            if (IsSearchOption)
-            {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
-            }
-            else if (IsExchange)
-            {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
-            }
-            else
-            {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
-            }
-            if (item is ITableItemFormMarksViewModel tableItemFormMarksViewModel)
-            {
-              key = tableItemFormMarksViewModel.Key.Key;
-            }
+          //   if (IsSearchOption)
+          //   {
+          //     ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
+          //   }
+          //   else if (IsExchange)
+          //   {
+          //     ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
+          //   }
+          //   else
+          //   {
+          //     ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderSpecialMarkColor);
+          //   }
+          //   if (item is ITableItemFormMarksViewModel tableItemFormMarksViewModel)
+          //   {
+          //     key = tableItemFormMarksViewModel.Key.Key;
+          //   }
 
-            // Replace only. At most one attribute is checked, but the count is compared with every
-            // MarkForm constraint that has a selected item. With two such constraints the counts
-            // can never match, so this one is removed.
-            if (!IsSearchOption && !IsExchange)
-            {
-              var attributesToReplace = new List<KeyValuePair<DrawingAttributeKind, object>>();
-              var selectedMarkFormConstraints = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedItem != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm).ToList();
-              if (ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm))
-              {
-                var markFormConstraints = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm).ToList();
-                if (markFormConstraints.Any())
-                {
-                  attributesToReplace.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.MarkForm, markFormConstraints.First().SelectedItem));
-                }
-              }
-              var drawingAttributesToReplace = ParentViewModel.GetValidDrawingAttributesToReplace(attributesToReplace, out _);
-              if (selectedMarkFormConstraints.Count != drawingAttributesToReplace.Count)
-              {
-                exitAdd = true;
-                OnRemoveConstraintCommandExecute(constraint);
-              }
-            }
-            break;
-          case DrawingAttributeKind.SymbolsByDrawIn:
-            if (item is SymbolItemViewModel symbolItemViewModel)
-            {
-              key = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
-            }
-            break;
+          //   // Replace only. At most one attribute is checked, but the count is compared with every
+          //   // MarkForm constraint that has a selected item. With two such constraints the counts
+          //   // can never match, so this one is removed.
+          //   if (!IsSearchOption && !IsExchange)
+          //   {
+          //     var attributesToReplace = new List<KeyValuePair<DrawingAttributeKind, object>>();
+          //     var selectedMarkFormConstraints = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedItem != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm */).ToList();
+          //     if (ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Any(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm */))
+          //     {
+          //       var markFormConstraints = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.MarkForm */).ToList();
+          //       if (markFormConstraints.Any())
+          //       {
+          //         attributesToReplace.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.MarkForm, markFormConstraints.First().SelectedItem));
+          //       }
+          //     }
+          //     var drawingAttributesToReplace = ParentViewModel.GetValidDrawingAttributesToReplace(attributesToReplace, out _);
+          //     if (selectedMarkFormConstraints.Count != drawingAttributesToReplace.Count)
+          //     {
+          //       exitAdd = true;
+          //       OnRemoveConstraintCommandExecute(constraint);
+          //     }
+          //   }
+          //   break;
+          // other version: case DrawingAttributeKind.SymbolsByDrawIn:
+          //   if (item is SymbolItemViewModel symbolItemViewModel)
+          //   {
+          //     key = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
+          //   }
+          //   break;
           case DrawingAttributeKind.NeedleRangeMarks:
             if (item is NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel)
             {
@@ -224,131 +224,131 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
               }
             }
             break;
-          case DrawingAttributeKind.StepMark:
-            if (item is StepMarkItemViewModel stepMarkItemViewModel)
-            {
-              key = (int)stepMarkItemViewModel.GetShapeFlag();
-              // Replace only: every shape-flag step mark among the result constraints is OR-ed
-              // together. Each listed flag that is set in that union is then checked as its own
-              // attribute.
-              if (!IsSearchOption && !IsExchange)
-              {
-                var shapeFlagAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
-                var shapeFlagItems = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm =>
-                {
-                  if (itm.SelectedCategoryViewModel != null && itm.SelectedItem != null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.StepMark)
-                  {
-                    return (itm.SelectedItem as StepMarkItemViewModel)?.IsShapeFlagItem == true;
-                  }
-                  return false;
-                }).Select(itm => itm.SelectedItem as StepMarkItemViewModel).ToList();
-                if (stepMarkItemViewModel.IsShapeFlagItem)
-                {
-                  var shapeFlags = shapeFlagItems.Select(itm => itm.GetShapeFlag()).ToList();
-                  if (shapeFlags.Any())
-                  {
-                    var formFlags = FormFlags.None;
-                    foreach (var shapeFlag in shapeFlags)
-                    {
-                      formFlags |= shapeFlag;
-                    }
-                    if (formFlags != FormFlags.None)
-                    {
-                      // The shape bits are masked out so that only the option flags listed next
-                      // are checked. The result of GetValidDrawingAttributesToReplace is not used
-                      // here, so this check never blocks the add.
-                      var value = formFlags & ~FormFlags.ShapeMask;
-                      FormFlags[] flagsToCheck = [FormFlags.Unify, FormFlags.AccordingInstructions, FormFlags.AccordingSystems, FormFlags.Temporary, FormFlags.Possible, FormFlags.NewElements, FormFlags.NoKnittingLengthAllowed, FormFlags.NoReplacingPossible, FormFlags.CheckFormInColumn, FormFlags.DoNotExtendKnittingTechnology, FormFlags.DoNotChangeKnittingTechnology];
-                      foreach (FormFlags flag in flagsToCheck)
-                      {
-                        if ((value & flag) == flag)
-                        {
-                          var drawingAttributeShape = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
-                          drawingAttributeShape.CheckAndSetShapeFlags(flag);
-                          shapeFlagAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.StepMark, drawingAttributeShape));
-                        }
-                      }
-                    }
-                  }
-                  ParentViewModel.GetValidDrawingAttributesToReplace(shapeFlagAttributes, out _);
-                }
-              }
+          // other version: case DrawingAttributeKind.StepMark:
+          //   if (item is StepMarkItemViewModel stepMarkItemViewModel)
+          //   {
+          //     key = (int)stepMarkItemViewModel.GetShapeFlag();
+          //     // Replace only: every shape-flag step mark among the result constraints is OR-ed
+          //     // together. Each listed flag that is set in that union is then checked as its own
+          //     // attribute.
+          //     if (!IsSearchOption && !IsExchange)
+          //     {
+          //       var shapeFlagAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>();
+          //       var shapeFlagItems = ParentViewModel.ResultOptionViewModel.NeedleDataConstraints.Where(itm =>
+          //       {
+          //         if (itm.SelectedCategoryViewModel != null && itm.SelectedItem != null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.StepMark */)
+          //         {
+          //           return (itm.SelectedItem as StepMarkItemViewModel)?.IsShapeFlagItem == true;
+          //         }
+          //         return false;
+          //       }).Select(itm => itm.SelectedItem as StepMarkItemViewModel).ToList();
+          //       if (stepMarkItemViewModel.IsShapeFlagItem)
+          //       {
+          //         var shapeFlags = shapeFlagItems.Select(itm => itm.GetShapeFlag()).ToList();
+          //         if (shapeFlags.Any())
+          //         {
+          //           var formFlags = FormFlags.None;
+          //           foreach (var shapeFlag in shapeFlags)
+          //           {
+          //             formFlags |= shapeFlag;
+          //           }
+          //           if (formFlags != FormFlags.None)
+          //           {
+          //             // The shape bits are masked out so that only the option flags listed next
+          //             // are checked. The result of GetValidDrawingAttributesToReplace is not used
+          //             // here, so this check never blocks the add.
+          //             var value = formFlags & ~FormFlags.ShapeMask;
+          //             FormFlags[] flagsToCheck = [FormFlags.Unify, FormFlags.AccordingInstructions, FormFlags.AccordingSystems, FormFlags.Temporary, FormFlags.Possible, FormFlags.NewElements, FormFlags.NoKnittingLengthAllowed, FormFlags.NoReplacingPossible, FormFlags.CheckFormInColumn, FormFlags.DoNotExtendKnittingTechnology, FormFlags.DoNotChangeKnittingTechnology];
+          //             foreach (FormFlags flag in flagsToCheck)
+          //             {
+          //               if ((value & flag) == flag)
+          //               {
+          //                 var drawingAttributeShape = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
+          //                 drawingAttributeShape.CheckAndSetShapeFlags(flag);
+          //                 shapeFlagAttributes.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.StepMark, drawingAttributeShape));
+          //               }
+          //             }
+          //           }
+          //         }
+          //         ParentViewModel.GetValidDrawingAttributesToReplace(shapeFlagAttributes, out _);
+          //       }
+          //     }
 
-              // These step-mark types build their own rule and return. Other step-mark types fall
-              // through to the shared add, with key set to the shape flag and no second key.
-              switch (stepMarkItemViewModel.StepMarkType)
-              {
-                case StepMarkType.MultiFormatStop:
-                case StepMarkType.Stop:
-                case StepMarkType.CutGroup:
-                case StepMarkType.CutKnittingElement:
-                case StepMarkType.CutForm:
-                  if (IsSearchOption)
-                  {
-                    var stepMarkKey = stepMarkItemViewModel.UnionKeyOrId.Key.Key;
-                    // A stop or cut mark whose key is 0 adds no search rule.
-                    if (stepMarkKey == 0)
-                    {
-                      return;
-                    }
-                    // The search key carries extra high bits over the 16-bit key. 0x4000 marks an
-                    // Intach-technology key. For Dobby projects the layer then sets the bits and
-                    // overrides that: front gives 0x8000 and rear gives 0xC000, each OR-ed onto
-                    // the plain key. Example: key 5 on the rear layer becomes 0xC005.
-                    if (stepMarkItemViewModel.UnionKeyOrId.KnittingTechnology == KnittingTechnology.IntachTechnology)
-                    {
-                      stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0x4000)).Key;
-                    }
+          //     // These step-mark types build their own rule and return. Other step-mark types fall
+          //     // through to the shared add, with key set to the shape flag and no second key.
+          //     switch (stepMarkItemViewModel.StepMarkType)
+          //     {
+          //       // other version: case StepMarkType.MultiFormatStop:
+          //       // other version: case StepMarkType.Stop:
+          //       // other version: case StepMarkType.CutGroup:
+          //       // other version: case StepMarkType.CutKnittingElement:
+          //       // other version: case StepMarkType.CutForm:
+          //         if (IsSearchOption)
+          //         {
+          //           var stepMarkKey = stepMarkItemViewModel.UnionKeyOrId.Key.Key;
+          //           // A stop or cut mark whose key is 0 adds no search rule.
+          //           if (stepMarkKey == 0)
+          //           {
+          //             return;
+          //           }
+          //           // The search key carries extra high bits over the 16-bit key. 0x4000 marks an
+          //           // Intach-technology key. For Dobby projects the layer then sets the bits and
+          //           // overrides that: front gives 0x8000 and rear gives 0xC000, each OR-ed onto
+          //           // the plain key. Example: key 5 on the rear layer becomes 0xC005.
+          //           if (false /* other version: stepMarkItemViewModel.UnionKeyOrId.KnittingTechnology == KnittingTechnology.IntachTechnology */)
+          //           {
+          //             stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0x4000)).Key;
+          //           }
 
-                    if (ParentViewModel.GlobalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Dobby)
-                    {
-                      var knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
-                      if (knittingLayer.HasValue)
-                      {
-                        knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
-                        var kwLayer = KwLayer.L0;
-                        if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
-                        {
-                          stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0x8000)).Key;
-                        }
+          //           if (false /* other version: ParentViewModel.GlobalStatus.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Dobby */)
+          //           {
+          //             var knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
+          //             if (knittingLayer.HasValue)
+          //             {
+          //               knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
+          //               var kwLayer = KwLayer.L0;
+          //               if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
+          //               {
+          //                 stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0x8000)).Key;
+          //               }
 
-                        knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
-                        kwLayer = KwLayer.L1;
-                        if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
-                        {
-                          stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0xC000)).Key;
-                        }
-                      }
-                    }
+          //               knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
+          //               kwLayer = KwLayer.L1;
+          //               if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
+          //               {
+          //                 stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0xC000)).Key;
+          //               }
+          //             }
+          //           }
 
-                    ParentViewModel.SearchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.StepMark, key, stepMarkKey, isInvert);
-                  }
-                  else if (IsExchange)
-                  {
-                    // For exchange and replace, the selected knitting element is cut to its
-                    // current region and sent together with the shape flag. Without an element
-                    // with a module, no rule is added.
-                    if (stepMarkItemViewModel.KnittingActionSelectorHelper.SelectedKnittingAction is KnittingElementSelectionItemViewModel exchangeElement && exchangeElement.ModuleViewModelBase != null)
-                    {
-                      var region = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(exchangeElement);
-                      var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
-                      moduleRegionHost.Module = exchangeElement.ModuleViewModelBase.ModuleData;
-                      var regionizedModule = moduleRegionHost.GetRegionizedModule(region);
-                      ParentViewModel.SearchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)key, regionizedModule);
-                    }
-                  }
-                  else if (stepMarkItemViewModel.KnittingActionSelectorHelper.SelectedKnittingAction is KnittingElementSelectionItemViewModel replaceElement && replaceElement.ModuleViewModelBase != null)
-                  {
-                    var region = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(replaceElement);
-                    var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
-                    moduleRegionHost.Module = replaceElement.ModuleViewModelBase.ModuleData;
-                    var regionizedModule = moduleRegionHost.GetRegionizedModule(region);
-                    ParentViewModel.SearchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)key, regionizedModule);
-                  }
-                  return;
-              }
-            }
-            break;
+          //           ParentViewModel.SearchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.StepMark, key, stepMarkKey, isInvert);
+          //         }
+          //         else if (IsExchange)
+          //         {
+          //           // For exchange and replace, the selected knitting element is cut to its
+          //           // current region and sent together with the shape flag. Without an element
+          //           // with a module, no rule is added.
+          //           if (stepMarkItemViewModel.KnittingActionSelectorHelper.SelectedKnittingAction is KnittingElementSelectionItemViewModel exchangeElement && exchangeElement.ModuleViewModelBase != null)
+          //           {
+          //             var region = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(exchangeElement);
+          //             var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+          //             moduleRegionHost.Module = exchangeElement.ModuleViewModelBase.ModuleData;
+          //             var regionizedModule = moduleRegionHost.GetRegionizedModule(region);
+          //             ParentViewModel.SearchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)key, regionizedModule);
+          //           }
+          //         }
+          //         else if (stepMarkItemViewModel.KnittingActionSelectorHelper.SelectedKnittingAction is KnittingElementSelectionItemViewModel replaceElement && replaceElement.ModuleViewModelBase != null)
+          //         {
+          //           var region = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(replaceElement);
+          //           var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+          //           moduleRegionHost.Module = replaceElement.ModuleViewModelBase.ModuleData;
+          //           var regionizedModule = moduleRegionHost.GetRegionizedModule(region);
+          //           ParentViewModel.SearchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.StepMark, (FormFlags)key, regionizedModule);
+          //         }
+          //         return;
+          //     }
+          //   }
+          //   break;
           case DrawingAttributeKind.NeedleActions:
             if (item is NeedleActionItemViewModel needleActionItemViewModel)
             {
@@ -414,7 +414,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
               {
                 // DjPro projects get no knitting-element search rule. Exchange and replace still
                 // apply there.
-                if (ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DjPro)
+                if (true /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.DjPro */)
                 {
                   var region = SearchAndReplaceViewModel.GetCurrentKnittingElementRegion(knittingElementSelectionItemViewModel);
                   var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();

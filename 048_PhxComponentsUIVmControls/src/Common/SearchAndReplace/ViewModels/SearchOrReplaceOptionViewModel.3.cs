@@ -471,23 +471,23 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 // lookup in the target category. Any change made later to the selected item
                 // therefore also reaches the source item.
                 case DrawingAttributeKind.CarriageSpeed:
-                case DrawingAttributeKind.CombRelease:
-                case DrawingAttributeKind.RackingAdditionalFrontType:
-                case DrawingAttributeKind.RackingFront:
-                case DrawingAttributeKind.RowRepeat:
-                case DrawingAttributeKind.SensorReset:
-                case DrawingAttributeKind.SinkerFront:
-                case DrawingAttributeKind.SinkerRear:
-                case DrawingAttributeKind.SpeedFront:
-                case DrawingAttributeKind.SpeedRear:
-                case DrawingAttributeKind.StitchFront:
-                case DrawingAttributeKind.StitchRear:
-                case DrawingAttributeKind.TakeDownAdditional:
-                case DrawingAttributeKind.YarnCarrierPosition:
-                case DrawingAttributeKind.YarnCarrierSpeed:
-                case DrawingAttributeKind.YarnCarrierStop:
-                case DrawingAttributeKind.Pattern:
-                case DrawingAttributeKind.Remark:
+                // other version: case DrawingAttributeKind.CombRelease:
+                // other version: case DrawingAttributeKind.RackingAdditionalFrontType:
+                // other version: case DrawingAttributeKind.RackingFront:
+                // other version: case DrawingAttributeKind.RowRepeat:
+                // other version: case DrawingAttributeKind.SensorReset:
+                // other version: case DrawingAttributeKind.SinkerFront:
+                // other version: case DrawingAttributeKind.SinkerRear:
+                // other version: case DrawingAttributeKind.SpeedFront:
+                // other version: case DrawingAttributeKind.SpeedRear:
+                // other version: case DrawingAttributeKind.StitchFront:
+                // other version: case DrawingAttributeKind.StitchRear:
+                // other version: case DrawingAttributeKind.TakeDownAdditional:
+                // other version: case DrawingAttributeKind.YarnCarrierPosition:
+                // other version: case DrawingAttributeKind.YarnCarrierSpeed:
+                // other version: case DrawingAttributeKind.YarnCarrierStop:
+                // other version: case DrawingAttributeKind.Pattern:
+                // other version: case DrawingAttributeKind.Remark:
                     targetConstraint.SelectedItem = sourceItem;
                     break;
                 // Colour works on the colour selector already selected in the target constraint
@@ -610,32 +610,32 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 }
                 // For a fournisseur additional source, the type and group values are copied with
                 // SetCal. The calls to .Value assume both are set on the source entry.
-                case DrawingAttributeKind.FournisseurIndex:
-                {
-                    var tableItemFournisseurIndexViewModel = sourceItem as ITableItemFournisseurIndexViewModel;
-                    if (tableItemFournisseurIndexViewModel != null)
-                    {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<ITableItemFournisseurIndexViewModel>().FirstOrDefault(item => item.Key == tableItemFournisseurIndexViewModel.Key);
-                        if (targetItem != null)
-                        {
-                            targetConstraint.SelectedItem = targetItem;
-                        }
-                    }
-                    else
-                    {
-                        var controlDataItemFournisseurAdditionalViewModel = sourceItem as IControlDataItemFournisseurAdditionalViewModel;
-                        if (controlDataItemFournisseurAdditionalViewModel != null)
-                        {
-                            var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault(item => item.Key == controlDataItemFournisseurAdditionalViewModel.Key);
-                            if (targetItem != null)
-                            {
-                                targetItem.SetCal(controlDataItemFournisseurAdditionalViewModel.CalFournisseurType.Value, controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup.Value);
-                                targetConstraint.SelectedItem = targetItem;
-                            }
-                        }
-                    }
-                    break;
-                }
+                // other version: case DrawingAttributeKind.FournisseurIndex:
+                // {
+                //     var tableItemFournisseurIndexViewModel = sourceItem as ITableItemFournisseurIndexViewModel;
+                //     if (tableItemFournisseurIndexViewModel != null)
+                //     {
+                //         var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<ITableItemFournisseurIndexViewModel>().FirstOrDefault(item => item.Key == tableItemFournisseurIndexViewModel.Key);
+                //         if (targetItem != null)
+                //         {
+                //             targetConstraint.SelectedItem = targetItem;
+                //         }
+                //     }
+                //     else
+                //     {
+                //         var controlDataItemFournisseurAdditionalViewModel = sourceItem as IControlDataItemFournisseurAdditionalViewModel;
+                //         if (controlDataItemFournisseurAdditionalViewModel != null)
+                //         {
+                //             var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault(item => item.Key == controlDataItemFournisseurAdditionalViewModel.Key);
+                //             if (targetItem != null)
+                //             {
+                //                 targetItem.SetCal(controlDataItemFournisseurAdditionalViewModel.CalFournisseurType.Value, controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup.Value);
+                //                 targetConstraint.SelectedItem = targetItem;
+                //             }
+                //         }
+                //     }
+                //     break;
+                // }
                 case DrawingAttributeKind.NeedleActions:
                 {
                     var sourceRealItem = sourceItem as NeedleActionItemViewModel;
@@ -648,16 +648,16 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 }
                 // Symbol uses FirstOrDefault and assigns the result without a null check, so a
                 // missing key clears the selection rather than throwing or keeping it.
-                case DrawingAttributeKind.Symbol:
-                {
-                    var sourceRealItem = sourceItem as SymbolItemViewModel;
-                    if (sourceRealItem != null)
-                    {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<SymbolItemViewModel>().FirstOrDefault(item => item.Key == sourceRealItem.Key);
-                        targetConstraint.SelectedItem = targetItem;
-                    }
-                    break;
-                }
+                // other version: case DrawingAttributeKind.Symbol:
+                // {
+                //     var sourceRealItem = sourceItem as SymbolItemViewModel;
+                //     if (sourceRealItem != null)
+                //     {
+                //         var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<SymbolItemViewModel>().FirstOrDefault(item => item.Key == sourceRealItem.Key);
+                //         targetConstraint.SelectedItem = targetItem;
+                //     }
+                //     break;
+                // }
                 case DrawingAttributeKind.NeedleRangeMarks:
                 {
                     var sourceRealItem = sourceItem as NeedleRangeMarkItemViewModel;
@@ -673,46 +673,46 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 // the selection. ForceUpdateSelectedItem is called so the update also takes effect
                 // when the controller returns the same instance as before. A repository of another
                 // type leaves everything unchanged.
-                case DrawingAttributeKind.KnittingAction:
-                {
-                    if (sourceItem is KnittingActionSelectionItemViewModel sourceKnittingAction)
-                    {
-                        if (targetConstraint.SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController selectorController)
-                        {
-                            selectorController.ViewModel.KeyOrId = sourceKnittingAction.KeyOrId;
-                            targetConstraint.SelectedItem = selectorController.SelectedKnittingAction;
-                            targetConstraint.ForceUpdateSelectedItem();
-                        }
-                    }
-                    break;
-                }
+                // other version: case DrawingAttributeKind.KnittingAction:
+                // {
+                //     if (sourceItem is KnittingActionSelectionItemViewModel sourceKnittingAction)
+                //     {
+                //         if (targetConstraint.SelectedCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController selectorController)
+                //         {
+                //             selectorController.ViewModel.KeyOrId = sourceKnittingAction.KeyOrId;
+                //             targetConstraint.SelectedItem = selectorController.SelectedKnittingAction;
+                //             targetConstraint.ForceUpdateSelectedItem();
+                //         }
+                //     }
+                //     break;
+                // }
                 // Step marks are first matched by StepMarkType. For any type other than None, the
                 // union key or id and the shape settings are copied onto that entry.
-                case DrawingAttributeKind.StepMark:
-                {
-                    var sourceRealItem = sourceItem as StepMarkItemViewModel;
-                    if (sourceRealItem != null)
-                    {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<StepMarkItemViewModel>().First(item => item.StepMarkType == sourceRealItem.StepMarkType);
-                        // Several entries may share StepMarkType.None, so a type match alone does
-                        // not identify one; in that case the lookup is repeated by key and no
-                        // shape values are copied.
-                        if (targetItem.StepMarkType != StepMarkType.None)
-                        {
-                            targetItem.UnionKeyOrId = sourceRealItem.UnionKeyOrId;
-                            targetItem.ShapeSteppingDirection = sourceRealItem.ShapeSteppingDirection;
-                            targetItem.ShapeNarrowingLook = sourceRealItem.ShapeNarrowingLook;
-                            targetItem.ShapeOverlapWidthNarrowing = sourceRealItem.ShapeOverlapWidthNarrowing;
-                            targetItem.ShapeOverlapWidthWidening = sourceRealItem.ShapeOverlapWidthWidening;
-                        }
-                        else
-                        {
-                            targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<StepMarkItemViewModel>().First(item => item.Key == sourceRealItem.Key);
-                        }
-                        targetConstraint.SelectedItem = targetItem;
-                    }
-                    break;
-                }
+                // other version: case DrawingAttributeKind.StepMark:
+                // {
+                //     var sourceRealItem = sourceItem as StepMarkItemViewModel;
+                //     if (sourceRealItem != null)
+                //     {
+                //         var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<StepMarkItemViewModel>().First(item => item.StepMarkType == sourceRealItem.StepMarkType);
+                //         // Several entries may share StepMarkType.None, so a type match alone does
+                //         // not identify one; in that case the lookup is repeated by key and no
+                //         // shape values are copied.
+                //         if (targetItem.StepMarkType != StepMarkType.None)
+                //         {
+                //             targetItem.UnionKeyOrId = sourceRealItem.UnionKeyOrId;
+                //             targetItem.ShapeSteppingDirection = sourceRealItem.ShapeSteppingDirection;
+                //             targetItem.ShapeNarrowingLook = sourceRealItem.ShapeNarrowingLook;
+                //             targetItem.ShapeOverlapWidthNarrowing = sourceRealItem.ShapeOverlapWidthNarrowing;
+                //             targetItem.ShapeOverlapWidthWidening = sourceRealItem.ShapeOverlapWidthWidening;
+                //         }
+                //         else
+                //         {
+                //             targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<StepMarkItemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                //         }
+                //         targetConstraint.SelectedItem = targetItem;
+                //     }
+                //     break;
+                // }
                 case DrawingAttributeKind.SystemModification:
                 {
                     var sourceRealItem = sourceItem as SystemModificationRepositoryItemViewModel;

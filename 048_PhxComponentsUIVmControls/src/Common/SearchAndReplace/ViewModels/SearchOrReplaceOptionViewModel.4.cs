@@ -154,8 +154,8 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
 
         // Yarn repetition attributes belong with needle data; every other attribute goes to the
         // control-data list.
-        if (drawingAttribute == DrawingAttributeKind.YarnRepetition ||
-            drawingAttribute == DrawingAttributeKind.YarnRepetitionGroup)
+        if (false /* other version: drawingAttribute == DrawingAttributeKind.YarnRepetition */ ||
+            false /* other version: drawingAttribute == DrawingAttributeKind.YarnRepetitionGroup */)
         {
                 savedConstrViewModel.IsNeedleData = true;
         }

@@ -46,98 +46,98 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
         switch (controlDataKind)
         {
             case ControlDataKind.Ycs:
-            case ControlDataKind.YarnFeed:
-            case ControlDataKind.NostFeed:
-            case ControlDataKind.EgFeed:
-            case ControlDataKind.LayerFeed:
-            case ControlDataKind.HlFeed:
-            case ControlDataKind.SwFeed:
-            case ControlDataKind.RackingOutCorrection:
-            case ControlDataKind.Cr:
-            case ControlDataKind.Yri:
-            case ControlDataKind.Yai:
-            case ControlDataKind.NfbInsert:
-            case ControlDataKind.Nufi:
-            case ControlDataKind.OpenCloseFunc:
-            case ControlDataKind.LayFunc:
-            case ControlDataKind.BasicKnitSequence:
-            case ControlDataKind.S04:
-            case ControlDataKind.S05:
-            case ControlDataKind.S06:
-            case ControlDataKind.S07:
-            case ControlDataKind.S10:
-            case ControlDataKind.S11:
-            case ControlDataKind.S12:
-            case ControlDataKind.S17:
-            case ControlDataKind.S18:
-            case ControlDataKind.S26:
-            case ControlDataKind.S27:
-            case ControlDataKind.S46:
-            case ControlDataKind.S47:
-            case ControlDataKind.S48:
-            case ControlDataKind.S49:
-            case ControlDataKind.S50:
-            case ControlDataKind.S51:
-            case ControlDataKind.S58:
-            case ControlDataKind.S59:
-            case ControlDataKind.S60:
-            case ControlDataKind.Doppelbettfang:
-            case ControlDataKind.Grippertuch:
+            // other version: case ControlDataKind.YarnFeed:
+            // other version: case ControlDataKind.NostFeed:
+            // other version: case ControlDataKind.EgFeed:
+            // other version: case ControlDataKind.LayerFeed:
+            // other version: case ControlDataKind.HlFeed:
+            // other version: case ControlDataKind.SwFeed:
+            // other version: case ControlDataKind.RackingOutCorrection:
+            // other version: case ControlDataKind.Cr:
+            // other version: case ControlDataKind.Yri:
+            // other version: case ControlDataKind.Yai:
+            // other version: case ControlDataKind.NfbInsert:
+            // other version: case ControlDataKind.Nufi:
+            // other version: case ControlDataKind.OpenCloseFunc:
+            // other version: case ControlDataKind.LayFunc:
+            // other version: case ControlDataKind.BasicKnitSequence:
+            // other version: case ControlDataKind.S04:
+            // other version: case ControlDataKind.S05:
+            // other version: case ControlDataKind.S06:
+            // other version: case ControlDataKind.S07:
+            // other version: case ControlDataKind.S10:
+            // other version: case ControlDataKind.S11:
+            // other version: case ControlDataKind.S12:
+            // other version: case ControlDataKind.S17:
+            // other version: case ControlDataKind.S18:
+            // other version: case ControlDataKind.S26:
+            // other version: case ControlDataKind.S27:
+            // other version: case ControlDataKind.S46:
+            // other version: case ControlDataKind.S47:
+            // other version: case ControlDataKind.S48:
+            // other version: case ControlDataKind.S49:
+            // other version: case ControlDataKind.S50:
+            // other version: case ControlDataKind.S51:
+            // other version: case ControlDataKind.S58:
+            // other version: case ControlDataKind.S59:
+            // other version: case ControlDataKind.S60:
+            // other version: case ControlDataKind.Doppelbettfang:
+            // other version: case ControlDataKind.Grippertuch:
                 // These kinds expect the repository item to carry its control data; any other item
                 // yields null.
                 return (selectedItem as IControlDataRepositoryItem<IControlDataBaseRw>)?.ControlData;
 
-            case ControlDataKind.YcGroupElement:
+            // other version: case ControlDataKind.YcGroupElement:
                 // Builds a one-element yarn carrier group holding a new carrier with only the
                 // chosen color key; any other item type falls through to the final null.
-                if (selectedItem is YcsItemViewModel searchAndReplaceItemViewModel)
-                {
-                    var item = (IControlDataYcsRw)DependencyInjectionFactory.GetInstance<IControlDataYcsRw>();
-                    var data = ((IControlDataYcRw)item.CreateYc());
-                    data.YcColorKey = searchAndReplaceItemViewModel.InnerTableItemColorViewModel.Key;
-                    item.Add(data);
-                    return (IControlDataBase)item;
-                }
-                break;
+            //     if (selectedItem is YcsItemViewModel searchAndReplaceItemViewModel)
+            //     {
+            //         var item = (IControlDataYcsRw)DependencyInjectionFactory.GetInstance<IControlDataYcsRw>();
+            //         var data = ((IControlDataYcRw)item.CreateYc());
+            //         data.YcColorKey = searchAndReplaceItemViewModel.InnerTableItemColorViewModel.Key;
+            //         item.Add(data);
+            //         return (IControlDataBase)item;
+            //     }
+            //     break;
 
-            case ControlDataKind.TransferAuto:
-            case ControlDataKind.RackingOut:
-            case ControlDataKind.S53:
-                {
-                    var item = (IControlDataRackingCorrectionRw)DependencyInjectionFactory.GetInstance<IControlDataRackingCorrectionRw>();
-                    item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
-            case ControlDataKind.SwingCountFront:
-                {
-                    var item = (IControlDataStitchLengthFrontRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthFrontRw>();
-                    item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
+            // other version: case ControlDataKind.TransferAuto:
+            // other version: case ControlDataKind.RackingOut:
+            // other version: case ControlDataKind.S53:
+            //     {
+            //         var item = (IControlDataRackingCorrectionRw)DependencyInjectionFactory.GetInstance<IControlDataRackingCorrectionRw>();
+            //         item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
+            // other version: case ControlDataKind.SwingCountFront:
+            //     {
+            //         var item = (IControlDataStitchLengthFrontRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthFrontRw>();
+            //         item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
 
-            case ControlDataKind.SwingCountRear:
-                {
-                    var item = (IControlDataStitchLengthRearRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthRearRw>();
-                    item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
+            // other version: case ControlDataKind.SwingCountRear:
+            //     {
+            //         var item = (IControlDataStitchLengthRearRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthRearRw>();
+            //         item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
 
-            case ControlDataKind.SwingCountSecondFront:
-                {
-                    // The second-front interface is set through the front interface, so SetKey is
-                    // the front variant's.
-                    var item = (IControlDataStitchLengthSecondFrontRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondFrontRw>();
-                    ((IControlDataStitchLengthFrontRw)item).SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
-            case ControlDataKind.SwingCountSecondRear:
-                {
-                    // The second-rear interface is set through the rear interface, so SetKey is
-                    // the rear variant's.
-                    var item = (IControlDataStitchLengthSecondRearRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondRearRw>();
-                    ((IControlDataStitchLengthRearRw)item).SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
+            // other version: case ControlDataKind.SwingCountSecondFront:
+            //     {
+            //         // The second-front interface is set through the front interface, so SetKey is
+            //         // the front variant's.
+            //         var item = (IControlDataStitchLengthSecondFrontRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondFrontRw>();
+            //         ((IControlDataStitchLengthFrontRw)item).SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
+            // other version: case ControlDataKind.SwingCountSecondRear:
+            //     {
+            //         // The second-rear interface is set through the rear interface, so SetKey is
+            //         // the rear variant's.
+            //         var item = (IControlDataStitchLengthSecondRearRw)DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondRearRw>();
+            //         ((IControlDataStitchLengthRearRw)item).SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
             case ControlDataKind.CarriageSpeed:
                 {
                     var item = (IControlDataCarriageSpeedRw)DependencyInjectionFactory.GetInstance<IControlDataCarriageSpeedRw>();
@@ -164,12 +164,12 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                 item.SetKeyOrValue(GetKeyFromTableRefItem(selectedItem).Key);
                 return (IControlDataBase)item;
             }
-            case ControlDataKind.TakeDownAuxiliaryYarn:
-                {
-                    var item = (IControlDataTakeDownAuxiliaryRw)DependencyInjectionFactory.GetInstance<IControlDataTakeDownAuxiliaryRw>();
-                    item.SetKey(GetKeyFromTableRefItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
+            // other version: case ControlDataKind.TakeDownAuxiliaryYarn:
+            //     {
+            //         var item = (IControlDataTakeDownAuxiliaryRw)DependencyInjectionFactory.GetInstance<IControlDataTakeDownAuxiliaryRw>();
+            //         item.SetKey(GetKeyFromTableRefItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
 
             case ControlDataKind.Yci:
                 {
@@ -254,7 +254,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     // and collect one key from each constraint that has both a category and an
                     // item with the matching drawing attribute; with none matching, an empty
                     // container is returned.
-                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.F))
+                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.F */))
                     {
                         item.Add(GetKeyFromTableRefItem(searchConstraint.SelectedItem));
                     }
@@ -265,7 +265,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
             case ControlDataKind.ColumnCycles:
                 {
                     var item = (IControlDataColumnCyclesRw)DependencyInjectionFactory.GetInstance<IControlDataColumnCyclesRw>();
-                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Ff))
+                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Ff */))
                     {
                         item.Add(GetKeyFromTableRefItem(searchConstraint.SelectedItem));
                     }
@@ -276,7 +276,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
             case ControlDataKind.RowRangeMarks:
                 {
                     var item = (IControlDataRowRangeMarksRw)DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
-                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Y))
+                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Y */))
                     {
                         item.Add(GetKeyFromTableRepositoryItem(searchConstraint.SelectedItem));
                     }
@@ -287,61 +287,61 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
             case ControlDataKind.SintralPrint:
                 {
                     var item = (IControlDataSintralPrintRw)DependencyInjectionFactory.GetInstance<IControlDataSintralPrintRw>();
-                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.O))
+                    foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.O */))
                     {
                         item.Add(GetKeyFromTableRefItem(searchConstraint.SelectedItem));
                     }
 
                     return (IControlDataBase)item;
                 }
-            case ControlDataKind.Cayco:
-            {
-                var item = (IControlDataCheckAreaYcOffsetRw)DependencyInjectionFactory.GetInstance<IControlDataCheckAreaYcOffsetRw>();
-                foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Fta))
-                {
-                    // Only Fta constraints whose item carries a check-area offset selector are
-                    // added; other items under the same attribute are ignored.
-                    if (searchConstraint.SelectedItem is IControlDataItemCheckAreaYcOffsetViewModel checkAreaOffset)
-                    {
-                        item.Add(new CheckAreaYcOffsetData(checkAreaOffset.SelectorValue.CheckAreaYcOffsetKind, checkAreaOffset.SelectorValue.OffsetNeedles));
-                    }
-                }
+            // other version: case ControlDataKind.Cayco:
+            // {
+            //     var item = (IControlDataCheckAreaYcOffsetRw)DependencyInjectionFactory.GetInstance<IControlDataCheckAreaYcOffsetRw>();
+            //     foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Fta */))
+            //     {
+            //         // Only Fta constraints whose item carries a check-area offset selector are
+            //         // added; other items under the same attribute are ignored.
+            //         if (searchConstraint.SelectedItem is IControlDataItemCheckAreaYcOffsetViewModel checkAreaOffset)
+            //         {
+            //             item.Add(new CheckAreaYcOffsetData(checkAreaOffset.SelectorValue.CheckAreaYcOffsetKind, checkAreaOffset.SelectorValue.OffsetNeedles));
+            //         }
+            //     }
  
-                // Unlike the other multi-constraint kinds, the Cayco search constraints are
-                // removed once their offsets have been read, so building this value a second time
-                // finds none of them.
-                RemoveSearchConstraintControlData(ControlDataKind.Cayco);
+            //     // Unlike the other multi-constraint kinds, the Cayco search constraints are
+            //     // removed once their offsets have been read, so building this value a second time
+            //     // finds none of them.
+            //     RemoveSearchConstraintControlData(ControlDataKind.Cayco);
  
-                return (IControlDataBase)item;
-            }
-            case ControlDataKind.FournisseurFunction:
-                {
-                    var item = (IControlDataFournisseurRw)DependencyInjectionFactory.GetInstance<IControlDataFournisseurRw>();
-                    if (selectedItem is IControlDataItemFournisseurAdditionalViewModel controlDataItemFournisseurAdditionalViewModel)
-                    {
-                        // For the All instruction the calculated type and group must both have
-                        // values, and the view model's own selection is overwritten with them
-                        // before its control data is returned.
-                        if (controlDataItemFournisseurAdditionalViewModel.Instruction == FournisseurInstructionKind.All)
-                        {
-                            controlDataItemFournisseurAdditionalViewModel.SetCal(controlDataItemFournisseurAdditionalViewModel.CalFournisseurType!.Value, controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup!.Value);
-                            controlDataItemFournisseurAdditionalViewModel.SelectedFournisseurTypeKind = controlDataItemFournisseurAdditionalViewModel.CalFournisseurType.Value;
-                            controlDataItemFournisseurAdditionalViewModel.SelectedFournisseurGroupValue = controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup.Value;
-                        }
+            //     return (IControlDataBase)item;
+            // }
+            // other version: case ControlDataKind.FournisseurFunction:
+            //     {
+            //         var item = (IControlDataFournisseurRw)DependencyInjectionFactory.GetInstance<IControlDataFournisseurRw>();
+            //         if (selectedItem is IControlDataItemFournisseurAdditionalViewModel controlDataItemFournisseurAdditionalViewModel)
+            //         {
+            //             // For the All instruction the calculated type and group must both have
+            //             // values, and the view model's own selection is overwritten with them
+            //             // before its control data is returned.
+            //             if (false /* other version: controlDataItemFournisseurAdditionalViewModel.Instruction == FournisseurInstructionKind.All */)
+            //             {
+            //                 controlDataItemFournisseurAdditionalViewModel.SetCal(controlDataItemFournisseurAdditionalViewModel.CalFournisseurType!.Value, controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup!.Value);
+            //                 controlDataItemFournisseurAdditionalViewModel.SelectedFournisseurTypeKind = controlDataItemFournisseurAdditionalViewModel.CalFournisseurType.Value;
+            //                 controlDataItemFournisseurAdditionalViewModel.SelectedFournisseurGroupValue = controlDataItemFournisseurAdditionalViewModel.CalFournisseurGroup.Value;
+            //             }
 
-                        return controlDataItemFournisseurAdditionalViewModel.ControlData;
-                    }
+            //             return controlDataItemFournisseurAdditionalViewModel.ControlData;
+            //         }
 
-                    item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
-                    return (IControlDataBase)item;
-                }
+            //         item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
+            //         return (IControlDataBase)item;
+            //     }
             case ControlDataKind.YcPreset:
             {
                 var item = (IControlDataYcPresetRw)DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
                 // Every qualifying Yp constraint writes into the same preset, so a later
                 // constraint overwrites a field an earlier one set, and only fields with a value
                 // are copied.
-                foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Yp))
+                foreach (var searchConstraint in ControlDataConstraints.Where(itm => itm.SelectedCategoryViewModel is not null && itm.SelectedItem is not null && false /* other version: itm.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.Yp */))
                 {
                     // Only presets from the yarn carrier preset repository contribute; other
                     // repositories sharing the Yp attribute are skipped.

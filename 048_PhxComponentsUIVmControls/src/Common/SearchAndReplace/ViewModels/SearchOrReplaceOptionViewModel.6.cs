@@ -102,7 +102,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                 // Form needle data cannot be matched by its kind alone. The constraint is first
                 // looked up by the form flags or by the active region key, and only then by the
                 // kind as a fallback.
-                if (drawingAttribute == DrawingAttributeKind.FormNeedleData && value is IDrawingAttributeFormNeedleData formNeedleData)
+                if (false /* other version: drawingAttribute == DrawingAttributeKind.FormNeedleData */ && value is IDrawingAttributeFormNeedleData formNeedleData)
                 {
                     // Except for step marks, if needle data has only region stuff, we need to select this
                     if (formNeedleData.ModuleRegionHost == null)
@@ -181,75 +181,75 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         // The match is by key rather than by the sequence number, as the existing
                         // comment notes. A value that is not color arrangement data leaves the
                         // selection unchanged.
-                        case DrawingAttributeKind.ColorSequenceNumber: // Selection by key, because numbers would lead to problems.
-                            IEnumerable<SearchAndReplaceColorArrangeElementItemViewModel> colorArrangeElements = constraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceColorArrangeElementItemViewModel>();
-                            if (value is IControlDataCA controlDataCA)
-                            {
-                                // Try select item
-                                SearchAndReplaceColorArrangeElementItemViewModel? selected = colorArrangeElements.FirstOrDefault(x => x.Key == controlDataCA.Key);
-                                if (selected != null)
-                                {
-                                    constraint.SelectedItem = selected;
-                                    // This break only ends the switch early. It behaves the same
-                                    // as the break that follows.
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.ColorSequenceNumber: // Selection by key, because numbers would lead to problems.
+                        //     IEnumerable<SearchAndReplaceColorArrangeElementItemViewModel> colorArrangeElements = constraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceColorArrangeElementItemViewModel>();
+                        //     if (value is IControlDataCA controlDataCA)
+                        //     {
+                        //         // Try select item
+                        //         SearchAndReplaceColorArrangeElementItemViewModel? selected = colorArrangeElements.FirstOrDefault(x => x.Key == controlDataCA.Key);
+                        //         if (selected != null)
+                        //         {
+                        //             constraint.SelectedItem = selected;
+                        //             // This break only ends the switch early. It behaves the same
+                        //             // as the break that follows.
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.DirectionKind:
-                        {
-                            // The sbyte instruction is compared against the item Value. If no item
-                            // matches, the selection is cleared to null.
-                            sbyte realValue = ((IControlDataCarriageDirection)value).CarriageDirectionInstruction;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemCarriageDirectionViewModel>().FirstOrDefault(x => x.Value == realValue);
-                            break;
-                        }
-                        case DrawingAttributeKind.CollectionClampTopPressure:
+                        //     break;
+                        // other version: case DrawingAttributeKind.DirectionKind:
+                        // {
+                        //     // The sbyte instruction is compared against the item Value. If no item
+                        //     // matches, the selection is cleared to null.
+                        //     sbyte realValue = ((IControlDataCarriageDirection)value).CarriageDirectionInstruction;
+                        //     constraint.SelectedItem = category.Items.OfType<IControlDataItemCarriageDirectionViewModel>().FirstOrDefault(x => x.Value == realValue);
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.CollectionClampTopPressure:
                             // Each clamp item with a matching instruction gets its own constraint.
                             // The first one reuses the found constraint. After that, constraint is
                             // nulled so the next match creates a new multi-usage constraint. For
                             // example, two matching items give the existing constraint plus one
                             // new one.
-                            foreach (CollectionClampItem collectionClampItem in ((IControlDataCollectionClamp)value).Items)
-                            {
-                                IControlDataItemCollectionClampViewModel? selectedItem = category.Items.OfType<IControlDataItemCollectionClampViewModel>().FirstOrDefault(x => x.Instruction == collectionClampItem.Instruction);
-                                if (selectedItem != null)
-                                {
-                                    // Special case as we select all top pressures
-                                    if (constraint == null)
-                                    {
-                                        constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.CollectionClampTopPressure);
-                                    }
+                        //     foreach (CollectionClampItem collectionClampItem in ((IControlDataCollectionClamp)value).Items)
+                        //     {
+                        //         IControlDataItemCollectionClampViewModel? selectedItem = category.Items.OfType<IControlDataItemCollectionClampViewModel>().FirstOrDefault(x => x.Instruction == collectionClampItem.Instruction);
+                        //         if (selectedItem != null)
+                        //         {
+                        //             // Special case as we select all top pressures
+                        //             if (constraint == null)
+                        //             {
+                        //                 constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.CollectionClampTopPressure);
+                        //             }
 
-                                    // The offset rows are copied onto the shared item view model
-                                    // before it is selected. If a later clamp item maps to the
-                                    // same view model, it overwrites this value.
-                                    selectedItem.Value = collectionClampItem.InstructionOffsetRows;
-                                    constraint.SelectedItem = selectedItem;
-                                    // The constraint is nulled so the next matching clamp item
-                                    // gets a new multi-usage constraint instead of replacing this
-                                    // selection.
-                                    constraint = null;
-                                }
-                            }
+                        //             // The offset rows are copied onto the shared item view model
+                        //             // before it is selected. If a later clamp item maps to the
+                        //             // same view model, it overwrites this value.
+                        //             selectedItem.Value = collectionClampItem.InstructionOffsetRows;
+                        //             constraint.SelectedItem = selectedItem;
+                        //             // The constraint is nulled so the next matching clamp item
+                        //             // gets a new multi-usage constraint instead of replacing this
+                        //             // selection.
+                        //             constraint = null;
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.VelocityID:
-                            if (category.Repository is ITableCarriageSpeedViewModel carriageSpeedViewModel)
-                            {
-                                // The Id is compared to value with == on object-typed operands.
-                                // That is a reference comparison unless a user-defined operator is
-                                // found at compile time, so only the identical instance matches.
-                                ITableItemCarriageSpeedViewModel? itemToSelect = carriageSpeedViewModel.Items.FirstOrDefault(x => x.Id == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        //     break;
+                        // other version: case DrawingAttributeKind.VelocityID:
+                        //     if (category.Repository is ITableCarriageSpeedViewModel carriageSpeedViewModel)
+                        //     {
+                        //         // The Id is compared to value with == on object-typed operands.
+                        //         // That is a reference comparison unless a user-defined operator is
+                        //         // found at compile time, so only the identical instance matches.
+                        //         ITableItemCarriageSpeedViewModel? itemToSelect = carriageSpeedViewModel.Items.FirstOrDefault(x => x.Id == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
+                        //     break;
                         case DrawingAttributeKind.CollectionChamberMonitoring:
                         {
                             // If no item matches, the selection is cleared to null.
@@ -257,230 +257,230 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             constraint.SelectedItem = category.Items.OfType<IControlDataItemCollectionChamberMonitoringViewModel>().FirstOrDefault(x => x.Instruction == realValue);
                             break;
                         }
-                        case DrawingAttributeKind.CombInstruction:
-                        {
-                            // The top position is copied only for Spread, and only when the data
-                            // has one. Other instructions keep whatever top position the item
-                            // already holds.
-                            CombInstruction? realValue = ((IControlDataComb)value).CombInstruction;
-                            IControlDataItemCombViewModel? item = category.Items.OfType<IControlDataItemCombViewModel>().FirstOrDefault(x => x.Instruction == realValue);
-                            if (realValue == CombInstruction.Spread && item != null && ((IControlDataComb)value).TopPosition is { } val)
-                            {
-                                item.TopPosition = val;
-                            }
+                        // other version: case DrawingAttributeKind.CombInstruction:
+                        // {
+                        //     // The top position is copied only for Spread, and only when the data
+                        //     // has one. Other instructions keep whatever top position the item
+                        //     // already holds.
+                        //     CombInstruction? realValue = ((IControlDataComb)value).CombInstruction;
+                        //     IControlDataItemCombViewModel? item = category.Items.OfType<IControlDataItemCombViewModel>().FirstOrDefault(x => x.Instruction == realValue);
+                        //     if (false /* other version: realValue == CombInstruction.Spread */ && item != null && ((IControlDataComb)value).TopPosition is { } val)
+                        //     {
+                        //         item.TopPosition = val;
+                        //     }
 
-                            // This is set even when item is null, which clears the selection.
-                            constraint.SelectedItem = item;
-                            break;
-                        }
-                        case DrawingAttributeKind.CycleID:
-                        {
-                            // The value must be a list of cycle references. A single reference or
-                            // any other type selects nothing, without throwing.
-                            if (category.Repository is ITableCycleViewModel tableCycleViewModel)
-                            {
-                                // Table can have multiple references, so select from list
-                                if (value is List<ITableItemRefCycle> tableItemCycles)
-                                {
-                                    // The first matched key reuses the found constraint. Each
-                                    // later match gets a new multi-usage constraint. A key missing
-                                    // from the table leaves the current constraint open for the
-                                    // next key.
-                                    foreach (ITableItemRefCycle tableItemCycle in tableItemCycles)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            // A new constraint is created as soon as the loop
-                                            // reaches a null constraint, even when the key then
-                                            // turns out not to be in the table. An unmatched key
-                                            // after a match therefore still adds an empty
-                                            // constraint.
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.CycleID);
-                                        }
+                        //     // This is set even when item is null, which clears the selection.
+                        //     constraint.SelectedItem = item;
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.CycleID:
+                        // {
+                        //     // The value must be a list of cycle references. A single reference or
+                        //     // any other type selects nothing, without throwing.
+                        //     if (category.Repository is ITableCycleViewModel tableCycleViewModel)
+                        //     {
+                        //         // Table can have multiple references, so select from list
+                        //         if (value is List<ITableItemRefCycle> tableItemCycles)
+                        //         {
+                        //             // The first matched key reuses the found constraint. Each
+                        //             // later match gets a new multi-usage constraint. A key missing
+                        //             // from the table leaves the current constraint open for the
+                        //             // next key.
+                        //             foreach (ITableItemRefCycle tableItemCycle in tableItemCycles)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     // A new constraint is created as soon as the loop
+                        //                     // reaches a null constraint, even when the key then
+                        //                     // turns out not to be in the table. An unmatched key
+                        //                     // after a match therefore still adds an empty
+                        //                     // constraint.
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.CycleID);
+                        //                 }
 
-                                        ITableItemCycleViewModel? itemCycleViewModel = tableCycleViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(tableItemCycle.Key));
-                                        if (itemCycleViewModel != null)
-                                        {
-                                            constraint.SelectedItem = itemCycleViewModel;
-                                            // The constraint is nulled so the next reference in
-                                            // the list gets its own constraint.
-                                            constraint = null;
-                                        }
-                                    }
-                                }
-                            }
+                        //                 ITableItemCycleViewModel? itemCycleViewModel = tableCycleViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(tableItemCycle.Key));
+                        //                 if (itemCycleViewModel != null)
+                        //                 {
+                        //                     constraint.SelectedItem = itemCycleViewModel;
+                        //                     // The constraint is nulled so the next reference in
+                        //                     // the list gets its own constraint.
+                        //                     constraint = null;
+                        //                 }
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.ColumnCycleID:
-                        {
-                            // This follows the same scheme as CycleID: one constraint per matched
-                            // column cycle key, and only a List value is handled.
-                            if (category.Repository is ITableColumnCycleViewModel tableColumnCycleViewModel)
-                            {
-                                // Table can have multiple references, so select from list
-                                if (value is List<ITableItemRefColumnCycle> tableItemColumnCycles)
-                                {
-                                    foreach (ITableItemRefColumnCycle tableItemColumnCycle in tableItemColumnCycles)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            // As in the cycle case, the constraint is created
-                                            // before the key is known to match.
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.ColumnCycleID);
-                                        }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.ColumnCycleID:
+                        // {
+                        //     // This follows the same scheme as CycleID: one constraint per matched
+                        //     // column cycle key, and only a List value is handled.
+                        //     if (category.Repository is ITableColumnCycleViewModel tableColumnCycleViewModel)
+                        //     {
+                        //         // Table can have multiple references, so select from list
+                        //         if (value is List<ITableItemRefColumnCycle> tableItemColumnCycles)
+                        //         {
+                        //             foreach (ITableItemRefColumnCycle tableItemColumnCycle in tableItemColumnCycles)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     // As in the cycle case, the constraint is created
+                        //                     // before the key is known to match.
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.ColumnCycleID);
+                        //                 }
 
-                                        ITableItemColumnCycleViewModel? itemColumnCycleViewModel = tableColumnCycleViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(tableItemColumnCycle.Key));
-                                        if (itemColumnCycleViewModel != null)
-                                        {
-                                            constraint.SelectedItem = itemColumnCycleViewModel;
-                                            constraint = null;
-                                        }
-                                    }
-                                }
-                            }
+                        //                 ITableItemColumnCycleViewModel? itemColumnCycleViewModel = tableColumnCycleViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(tableItemColumnCycle.Key));
+                        //                 if (itemColumnCycleViewModel != null)
+                        //                 {
+                        //                     constraint.SelectedItem = itemColumnCycleViewModel;
+                        //                     constraint = null;
+                        //                 }
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.YcPresetType:
-                        {
-                            // One preset value can carry several independent settings. Each
-                            // setting that is set selects its own item. The first one uses the
-                            // found constraint, and each later one gets a new multi-usage
-                            // constraint.
-                            if (category.Repository is YarnCarrierPresetRepository yarnCarrierPresetRepository)
-                            {
-                                if (value is IControlDataYcPreset realValue)
-                                {
-                                    // Undefined means no clamp instruction, so this setting is
-                                    // skipped and constraint stays available for the next set
-                                    // property.
-                                    if (realValue.ClampInstruction != ClampInstruction.Undefined)
-                                    {
-                                        IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.ClampInstruction == realValue.ClampInstruction);
-                                        if (item != null)
-                                        {
-                                            // The three offset values are copied onto every
-                                            // matched item in every branch, so each selected item
-                                            // shows the same offsets as the source data.
-                                            item.ClampOffsetRows = realValue.ClampOffsetRows;
-                                            item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
-                                            item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
-                                        }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.YcPresetType:
+                        // {
+                        //     // One preset value can carry several independent settings. Each
+                        //     // setting that is set selects its own item. The first one uses the
+                        //     // found constraint, and each later one gets a new multi-usage
+                        //     // constraint.
+                        //     if (category.Repository is YarnCarrierPresetRepository yarnCarrierPresetRepository)
+                        //     {
+                        //         if (value is IControlDataYcPreset realValue)
+                        //         {
+                        //             // Undefined means no clamp instruction, so this setting is
+                        //             // skipped and constraint stays available for the next set
+                        //             // property.
+                        //             if (realValue.ClampInstruction != ClampInstruction.Undefined)
+                        //             {
+                        //                 IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.ClampInstruction == realValue.ClampInstruction);
+                        //                 if (item != null)
+                        //                 {
+                        //                     // The three offset values are copied onto every
+                        //                     // matched item in every branch, so each selected item
+                        //                     // shows the same offsets as the source data.
+                        //                     item.ClampOffsetRows = realValue.ClampOffsetRows;
+                        //                     item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
+                        //                     item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
+                        //                 }
 
-                                        // This is assigned even when item is null, which clears
-                                        // the selection. The constraint is still used up in that
-                                        // case.
-                                        constraint.SelectedItem = item;
-                                        constraint = null;
-                                    }
+                        //                 // This is assigned even when item is null, which clears
+                        //                 // the selection. The constraint is still used up in that
+                        //                 // case.
+                        //                 constraint.SelectedItem = item;
+                        //                 constraint = null;
+                        //             }
 
-                                    // A null IsSwing means the setting is absent. Both true and
-                                    // false count as set and get matched.
-                                    if (realValue.IsSwing.HasValue)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
-                                        }
+                        //             // A null IsSwing means the setting is absent. Both true and
+                        //             // false count as set and get matched.
+                        //             if (realValue.IsSwing.HasValue)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
+                        //                 }
 
-                                        IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsSwing == realValue.IsSwing.Value);
-                                        if (item != null)
-                                        {
-                                            item.ClampOffsetRows = realValue.ClampOffsetRows;
-                                            item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
-                                            item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
-                                        }
+                        //                 IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsSwing == realValue.IsSwing.Value);
+                        //                 if (item != null)
+                        //                 {
+                        //                     item.ClampOffsetRows = realValue.ClampOffsetRows;
+                        //                     item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
+                        //                     item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
+                        //                 }
 
-                                        constraint.SelectedItem = item;
-                                        // This repeats the lookup from above and assigns the same
-                                        // result again.
-                                        constraint.SelectedItem = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsSwing == realValue.IsSwing.Value);
-                                        constraint = null;
-                                    }
+                        //                 constraint.SelectedItem = item;
+                        //                 // This repeats the lookup from above and assigns the same
+                        //                 // result again.
+                        //                 constraint.SelectedItem = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsSwing == realValue.IsSwing.Value);
+                        //                 constraint = null;
+                        //             }
 
-                                    // As with IsSwing, null means absent, and false is a real
-                                    // value that gets matched.
-                                    if (realValue.IsExcludeFromCombining.HasValue)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
-                                        }
+                        //             // As with IsSwing, null means absent, and false is a real
+                        //             // value that gets matched.
+                        //             if (realValue.IsExcludeFromCombining.HasValue)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
+                        //                 }
 
-                                        IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsExcludeFromCombining == realValue.IsExcludeFromCombining.Value);
-                                        if (item != null)
-                                        {
-                                            item.ClampOffsetRows = realValue.ClampOffsetRows;
-                                            item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
-                                            item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
-                                        }
+                        //                 IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsExcludeFromCombining == realValue.IsExcludeFromCombining.Value);
+                        //                 if (item != null)
+                        //                 {
+                        //                     item.ClampOffsetRows = realValue.ClampOffsetRows;
+                        //                     item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
+                        //                     item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
+                        //                 }
 
-                                        constraint.SelectedItem = item;
-                                        constraint.SelectedItem = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsExcludeFromCombining == realValue.IsExcludeFromCombining.Value);
-                                        constraint = null;
-                                    }
+                        //                 constraint.SelectedItem = item;
+                        //                 constraint.SelectedItem = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.IsExcludeFromCombining == realValue.IsExcludeFromCombining.Value);
+                        //                 constraint = null;
+                        //             }
 
-                                    // This is the open clamp instruction, matched separately from
-                                    // the closing clamp instruction above.
-                                    if (realValue.ClampOpenInstruction != ClampInstruction.Undefined)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
-                                        }
+                        //             // This is the open clamp instruction, matched separately from
+                        //             // the closing clamp instruction above.
+                        //             if (realValue.ClampOpenInstruction != ClampInstruction.Undefined)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
+                        //                 }
 
-                                        IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.ClampOpenInstruction == realValue.ClampOpenInstruction);
-                                        if (item != null)
-                                        {
-                                            item.ClampOffsetRows = realValue.ClampOffsetRows;
-                                            item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
-                                            item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
-                                        }
+                        //                 IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.ClampOpenInstruction == realValue.ClampOpenInstruction);
+                        //                 if (item != null)
+                        //                 {
+                        //                     item.ClampOffsetRows = realValue.ClampOffsetRows;
+                        //                     item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
+                        //                     item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
+                        //                 }
 
-                                        constraint.SelectedItem = item;
-                                        constraint = null;
-                                    }
+                        //                 constraint.SelectedItem = item;
+                        //                 constraint = null;
+                        //             }
 
-                                    // The default enum value is treated as no border position.
-                                    // This step is last and does not null constraint, because
-                                    // nothing follows it.
-                                    if (realValue.YcBorderPos != default(YCBorderPos))
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
-                                        }
+                        //             // The default enum value is treated as no border position.
+                        //             // This step is last and does not null constraint, because
+                        //             // nothing follows it.
+                        //             if (realValue.YcBorderPos != default(YCBorderPos))
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.YcPresetType);
+                        //                 }
 
-                                        IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.YcBorderPos == realValue.YcBorderPos);
-                                        if (item != null)
-                                        {
-                                            item.ClampOffsetRows = realValue.ClampOffsetRows;
-                                            item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
-                                            item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
-                                        }
+                        //                 IControlDataItemYcPresetViewModel? item = yarnCarrierPresetRepository.Items.FirstOrDefault(itm => itm.YcBorderPos == realValue.YcBorderPos);
+                        //                 if (item != null)
+                        //                 {
+                        //                     item.ClampOffsetRows = realValue.ClampOffsetRows;
+                        //                     item.ClampOpenOffsetRows = realValue.ClampOpenOffsetRows;
+                        //                     item.YcBorderPosOffsetNeedle = realValue.YcBorderPosOffsetNeedle;
+                        //                 }
 
-                                        constraint.SelectedItem = item;
-                                    }
-                                }
-                            }
+                        //                 constraint.SelectedItem = item;
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.HoldDownFrontTensionValue:
-                        {
-                            // The tension is matched as an sbyte. If no entry has that value, the
-                            // selection is cleared.
-                            sbyte realValue = ((IControlDataHoldDownFront)value).Value;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemHoldDownFrontViewModel>().FirstOrDefault(x => x.Value == realValue);
-                            break;
-                        }
-                        case DrawingAttributeKind.HoldDownRearTensionValue:
-                        {
-                            sbyte realValue = ((IControlDataHoldDownRear)value).Value;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemHoldDownRearViewModel>().FirstOrDefault(x => x.Value == realValue);
-                            break;
-                        }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.HoldDownFrontTensionValue:
+                        // {
+                        //     // The tension is matched as an sbyte. If no entry has that value, the
+                        //     // selection is cleared.
+                        //     sbyte realValue = ((IControlDataHoldDownFront)value).Value;
+                        //     constraint.SelectedItem = category.Items.OfType<IControlDataItemHoldDownFrontViewModel>().FirstOrDefault(x => x.Value == realValue);
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.HoldDownRearTensionValue:
+                        // {
+                        //     sbyte realValue = ((IControlDataHoldDownRear)value).Value;
+                        //     constraint.SelectedItem = category.Items.OfType<IControlDataItemHoldDownRearViewModel>().FirstOrDefault(x => x.Value == realValue);
+                        //     break;
+                        // }
                         case DrawingAttributeKind.LockBorderFixation:
                         {
                             // Only the true and false entries can match here.
@@ -550,17 +550,17 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.KwLayerId:
-                        {
-                            IControlDataKwLayer? controlData = (IControlDataKwLayer?)value;
-                            if (controlData != null)
-                            {
-                                KwLayer? realValue = controlData.KnittingLayer;
-                                constraint.SelectedItem = category.Items.OfType<IControlDataItemKwLayerViewModel>().FirstOrDefault(itm => itm.KnittingLayer == realValue);
-                            }
+                        // other version: case DrawingAttributeKind.KwLayerId:
+                        // {
+                        //     IControlDataKwLayer? controlData = (IControlDataKwLayer?)value;
+                        //     if (controlData != null)
+                        //     {
+                        //         KwLayer? realValue = controlData.KnittingLayer;
+                        //         constraint.SelectedItem = category.Items.OfType<IControlDataItemKwLayerViewModel>().FirstOrDefault(itm => itm.KnittingLayer == realValue);
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                         case DrawingAttributeKind.LockRearrangeRow:
                         {
                             // A null value gives a null instruction. That then matches an item
@@ -569,26 +569,26 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             constraint.SelectedItem = category.Items.OfType<IControlDataItemLockRearrangeRowViewModel>().FirstOrDefault(itm => itm.LockInstruction == realValue);
                             break;
                         }
-                        case DrawingAttributeKind.MaID:
-                        {
-                            // This is matched by the knitting arrangement key. If nothing matches,
-                            // the selection stays unchanged.
-                            IEnumerable<SearchAndReplaceKnittingArrangeElementItemViewModel> knittingArrangeElements = constraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceKnittingArrangeElementItemViewModel>();
-                            IControlDataMa? controlDataMa = (IControlDataMa?)value;
-                            if (controlDataMa != null)
-                            {
-                                // Try select item
-                                Key16 maKeyToSelect = controlDataMa.Key;
-                                SearchAndReplaceKnittingArrangeElementItemViewModel? selected = knittingArrangeElements.FirstOrDefault(x => x.Key == maKeyToSelect);
-                                if (selected != null)
-                                {
-                                    constraint.SelectedItem = selected;
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.MaID:
+                        // {
+                        //     // This is matched by the knitting arrangement key. If nothing matches,
+                        //     // the selection stays unchanged.
+                        //     IEnumerable<SearchAndReplaceKnittingArrangeElementItemViewModel> knittingArrangeElements = constraint.SelectedCategoryViewModel.Items.OfType<SearchAndReplaceKnittingArrangeElementItemViewModel>();
+                        //     IControlDataMa? controlDataMa = (IControlDataMa?)value;
+                        //     if (controlDataMa != null)
+                        //     {
+                        //         // Try select item
+                        //         Key16 maKeyToSelect = controlDataMa.Key;
+                        //         SearchAndReplaceKnittingArrangeElementItemViewModel? selected = knittingArrangeElements.FirstOrDefault(x => x.Key == maKeyToSelect);
+                        //         if (selected != null)
+                        //         {
+                        //             constraint.SelectedItem = selected;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                         case DrawingAttributeKind.MachineSlow:
                         {
                             // Missing data counts as not slow, so a null value selects the false
@@ -621,34 +621,34 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.PresserFootPressureFront:
-                        {
-                            // The PresserFootPressureFront kind is read through the front racking
-                            // additional value interface.
-                            IControlDataRackingAdditionalFrontValue? controlData = (IControlDataRackingAdditionalFrontValue?)value;
-                            if (controlData != null)
-                            {
-                                sbyte? realValue = controlData.Value;
-                                // Both sides are widened to int? so that null matches only null,
-                                // and equal numbers match across types.
-                                constraint.SelectedItem = category.Items.OfType<IControlDataItemRackingAdditionalFrontValueViewModel>().FirstOrDefault(itm => (int?)itm.Value == (int?)realValue);
-                            }
+                        // other version: case DrawingAttributeKind.PresserFootPressureFront:
+                        // {
+                        //     // The PresserFootPressureFront kind is read through the front racking
+                        //     // additional value interface.
+                        //     IControlDataRackingAdditionalFrontValue? controlData = (IControlDataRackingAdditionalFrontValue?)value;
+                        //     if (controlData != null)
+                        //     {
+                        //         sbyte? realValue = controlData.Value;
+                        //         // Both sides are widened to int? so that null matches only null,
+                        //         // and equal numbers match across types.
+                        //         constraint.SelectedItem = category.Items.OfType<IControlDataItemRackingAdditionalFrontValueViewModel>().FirstOrDefault(itm => (int?)itm.Value == (int?)realValue);
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.PresserFootPressureRear:
-                        {
-                            // The PresserFootPressureRear kind is read through the rear racking
-                            // additional value interface.
-                            IControlDataRackingAdditionalRearValue? controlData = (IControlDataRackingAdditionalRearValue?)value;
-                            if (controlData != null)
-                            {
-                                sbyte? realValue = controlData.Value;
-                                constraint.SelectedItem = category.Items.OfType<IControlDataItemRackingAdditionalRearValueViewModel>().FirstOrDefault(itm => (int?)itm.Value == (int?)realValue);
-                            }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.PresserFootPressureRear:
+                        // {
+                        //     // The PresserFootPressureRear kind is read through the rear racking
+                        //     // additional value interface.
+                        //     IControlDataRackingAdditionalRearValue? controlData = (IControlDataRackingAdditionalRearValue?)value;
+                        //     if (controlData != null)
+                        //     {
+                        //         sbyte? realValue = controlData.Value;
+                        //         constraint.SelectedItem = category.Items.OfType<IControlDataItemRackingAdditionalRearValueViewModel>().FirstOrDefault(itm => (int?)itm.Value == (int?)realValue);
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                         case DrawingAttributeKind.RackingCorrection:
                         {
                             if (category.Repository is ITableRackingCorrectionViewModel tableRackingCorrectionViewModel)
@@ -758,33 +758,33 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         }
                         // Knit and transfer on the front both resolve through the first stitch
                         // length table.
-                        case DrawingAttributeKind.StitchLengthMachineKnitFront:
-                        case DrawingAttributeKind.StitchLengthMachineTransferFront:
-                            if (category.Repository is ITableStitchLengthViewModel tableStitchLengthViewModel)
-                            {
-                                ITableItemStitchLengthViewModel? itemToSelect = tableStitchLengthViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.StitchLengthMachineKnitFront:
+                        // other version: case DrawingAttributeKind.StitchLengthMachineTransferFront:
+                        //     if (category.Repository is ITableStitchLengthViewModel tableStitchLengthViewModel)
+                        //     {
+                        //         ITableItemStitchLengthViewModel? itemToSelect = tableStitchLengthViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
+                        //     break;
                         // Knit and transfer on the rear use the second stitch length table.
-                        case DrawingAttributeKind.StitchLengthMachineKnitRear:
-                        case DrawingAttributeKind.StitchLengthMachineTransferRear:
-                            if (category.Repository is ITableStitchLengthSecondViewModel tableStitchLengthSecondViewModel)
-                            {
-                                ITableItemStitchLengthSecondViewModel? itemToSelect = tableStitchLengthSecondViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.StitchLengthMachineKnitRear:
+                        // other version: case DrawingAttributeKind.StitchLengthMachineTransferRear:
+                        //     if (category.Repository is ITableStitchLengthSecondViewModel tableStitchLengthSecondViewModel)
+                        //     {
+                        //         ITableItemStitchLengthSecondViewModel? itemToSelect = tableStitchLengthSecondViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
+                        //     break;
                         case DrawingAttributeKind.FormBorderColor:
                             if (category.Repository is ITableFormBorderColorViewModel tableFormBorderColorViewModel)
                             {
@@ -810,29 +810,29 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         // The Stop kind is read as stroke control data.
-                        case DrawingAttributeKind.Stop:
-                        {
-                            IControlDataStroke? controlData = (IControlDataStroke?)value;
-                            if (controlData != null)
-                            {
-                                Stroke? realValue = controlData.StrokeInstruction;
-                                constraint.SelectedItem = category.Items.OfType<IControlDataItemStrokeViewModel>().FirstOrDefault(itm => itm.StrokeInstruction == realValue);
-                            }
+                        // other version: case DrawingAttributeKind.Stop:
+                        // {
+                        //     IControlDataStroke? controlData = (IControlDataStroke?)value;
+                        //     if (controlData != null)
+                        //     {
+                        //         Stroke? realValue = controlData.StrokeInstruction;
+                        //         constraint.SelectedItem = category.Items.OfType<IControlDataItemStrokeViewModel>().FirstOrDefault(itm => itm.StrokeInstruction == realValue);
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.TakeDownAuxiliaryFront:
-                            if (category.Repository is ITableTakeDownAuxiliaryViewModel tableTakeDownAuxiliaryViewModel)
-                            {
-                                ITableItemTakeDownAuxiliaryViewModel? itemToSelect = tableTakeDownAuxiliaryViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.TakeDownAuxiliaryFront:
+                        //     if (category.Repository is ITableTakeDownAuxiliaryViewModel tableTakeDownAuxiliaryViewModel)
+                        //     {
+                        //         ITableItemTakeDownAuxiliaryViewModel? itemToSelect = tableTakeDownAuxiliaryViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
+                        //     break;
                         case DrawingAttributeKind.TakeDownFabricSensor:
                         {
                             IControlDataTakeDownFabricSensor? controlData = (IControlDataTakeDownFabricSensor?)value;
@@ -845,36 +845,36 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.TakeDownMainTensionFront:
-                            if (category.Repository is ITableTakeDownMainViewModel tableTakeDownMainViewModel)
-                            {
-                                // Using "as" lets a plain table reference through here, with
-                                // value2 left null, so it falls through to the key lookup below.
-                                IControlDataTakeDownMain? value2 = value as IControlDataTakeDownMain;
-                                // Additional values bypass the table. The first additional item
-                                // gets the value copied in and is selected, and the case ends even
-                                // if no such item exists.
-                                if (value2?.TakeDownMainInstruction == TakeDownMain.UseAdditionalValues)
-                                {
-                                    IControlDataItemTakeDownMainAdditionalViewModel? item = category.Items.OfType<IControlDataItemTakeDownMainAdditionalViewModel>().FirstOrDefault();
-                                    if (item != null)
-                                    {
-                                        item.Value = value2.Value;
-                                        constraint.SelectedItem = item;
-                                    }
+                        // other version: case DrawingAttributeKind.TakeDownMainTensionFront:
+                        //     if (category.Repository is ITableTakeDownMainViewModel tableTakeDownMainViewModel)
+                        //     {
+                        //         // Using "as" lets a plain table reference through here, with
+                        //         // value2 left null, so it falls through to the key lookup below.
+                        //         IControlDataTakeDownMain? value2 = value as IControlDataTakeDownMain;
+                        //         // Additional values bypass the table. The first additional item
+                        //         // gets the value copied in and is selected, and the case ends even
+                        //         // if no such item exists.
+                        //         if (value2?.TakeDownMainInstruction == TakeDownMain.UseAdditionalValues)
+                        //         {
+                        //             IControlDataItemTakeDownMainAdditionalViewModel? item = category.Items.OfType<IControlDataItemTakeDownMainAdditionalViewModel>().FirstOrDefault();
+                        //             if (item != null)
+                        //             {
+                        //                 item.Value = value2.Value;
+                        //                 constraint.SelectedItem = item;
+                        //             }
 
-                                    break;
-                                }
+                        //             break;
+                        //         }
 
-                                ITableItemTakeDownMainViewModel? itemToSelect = tableTakeDownMainViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        //         ITableItemTakeDownMainViewModel? itemToSelect = tableTakeDownMainViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
+                        //     break;
                         case DrawingAttributeKind.TakeDownMainOpen:
                         {
                             IControlDataTakeDownMainOpen? controlData = (IControlDataTakeDownMainOpen?)value;
@@ -961,25 +961,25 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.PresserFootEmbossing:
-                        {
-                            IControlDataPresserFootE? controlDataPresserFootE = (IControlDataPresserFootE?)value;
-                            if (controlDataPresserFootE != null)
-                            {
-                                // There is no lookup. The first item is always used and takes the
-                                // found type and side.
-                                IControlDataItemPresserFootEViewModel? item = category.Items.OfType<IControlDataItemPresserFootEViewModel>().FirstOrDefault();
-                                if (item != null)
-                                {
-                                    item.PresserFootTypeKind = controlDataPresserFootE.PresserFootType; // Initialize property
-                                    item.PresserFootSystemSide = controlDataPresserFootE.SystemSide; // Initialize property
-                                    constraint.SelectedItem = item;
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.PresserFootEmbossing:
+                        // {
+                        //     IControlDataPresserFootE? controlDataPresserFootE = (IControlDataPresserFootE?)value;
+                        //     if (controlDataPresserFootE != null)
+                        //     {
+                        //         // There is no lookup. The first item is always used and takes the
+                        //         // found type and side.
+                        //         IControlDataItemPresserFootEViewModel? item = category.Items.OfType<IControlDataItemPresserFootEViewModel>().FirstOrDefault();
+                        //         if (item != null)
+                        //         {
+                        //             item.PresserFootTypeKind = controlDataPresserFootE.PresserFootType; // Initialize property
+                        //             item.PresserFootSystemSide = controlDataPresserFootE.SystemSide; // Initialize property
+                        //             constraint.SelectedItem = item;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                         case DrawingAttributeKind.PresserFootW:
                         {
                             IControlDataPresserFootW? controlDataPresserFootW = (IControlDataPresserFootW?)value;
@@ -1012,119 +1012,119 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.YlcStandard:
-                            if (value != null)
-                            {
-                                IControlDataYlc controlDataYlc = (IControlDataYlc)value;
-                                IControlDataItemYlcViewModel? item = category.Items.OfType<IControlDataItemYlcViewModel>().FirstOrDefault(itm => itm.Value == controlDataYlc.Ylc);
-                                constraint.SelectedItem = item;
-                            }
+                        // other version: case DrawingAttributeKind.YlcStandard:
+                        //     if (value != null)
+                        //     {
+                        //         IControlDataYlc controlDataYlc = (IControlDataYlc)value;
+                        //         IControlDataItemYlcViewModel? item = category.Items.OfType<IControlDataItemYlcViewModel>().FirstOrDefault(itm => itm.Value == controlDataYlc.Ylc);
+                        //         constraint.SelectedItem = item;
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.YciRef:
-                            if (category.Repository is ITableYciViewModel tableYciViewModel)
-                            {
-                                ITableItemYciViewModel? itemToSelect = tableYciViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        //     break;
+                        // other version: case DrawingAttributeKind.YciRef:
+                        //     if (category.Repository is ITableYciViewModel tableYciViewModel)
+                        //     {
+                        //         ITableItemYciViewModel? itemToSelect = tableYciViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.YdiRef:
-                            if (category.Repository is ITableYdiViewModel tableYdiViewModel)
-                            {
-                                ITableItemYdiViewModel? itemToSelect = tableYdiViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                if (itemToSelect != null)
-                                {
-                                    constraint.SelectedItem = itemToSelect;
-                                    break;
-                                }
-                            }
+                        //     break;
+                        // other version: case DrawingAttributeKind.YdiRef:
+                        //     if (category.Repository is ITableYdiViewModel tableYdiViewModel)
+                        //     {
+                        //         ITableItemYdiViewModel? itemToSelect = tableYdiViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //         if (itemToSelect != null)
+                        //         {
+                        //             constraint.SelectedItem = itemToSelect;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.FournisseurIndex:
-                            if (category.Repository is ITableFournisseurIndexViewModel tableFournisseurIndexViewModel)
-                            {
-                                // There are three forms of value: a table reference, a control
-                                // data entry with no fournisseur, and a calculated fournisseur.
-                                // Any other instruction selects nothing.
-                                if (value is ITableItemRefFournisseurIndex)
-                                {
-                                    ITableItemFournisseurIndexViewModel? itemToSelect = tableFournisseurIndexViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                    if (itemToSelect != null)
-                                    {
-                                        constraint.SelectedItem = itemToSelect;
-                                        break;
-                                    }
-                                }
-                                else if (((IControlDataFournisseur)value).Instruction == FournisseurInstructionKind.NoFournisseur)
-                                {
-                                    // The same key-equals-value lookup is used for the
-                                    // no-fournisseur instruction.
-                                    ITableItemFournisseurIndexViewModel? itemToSelect = tableFournisseurIndexViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                    if (itemToSelect != null)
-                                    {
-                                        constraint.SelectedItem = itemToSelect;
-                                        break;
-                                    }
-                                }
-                                else if (((IControlDataFournisseur)value).Instruction == FournisseurInstructionKind.CalFournisseur)
-                                {
-                                    IControlDataItemFournisseurAdditionalViewModel? itemToSelect = category.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault();
-                                    if (itemToSelect != null)
-                                    {
-                                        // For a calculated fournisseur, type and group must both
-                                        // be set. If either is null, Value throws.
-                                        itemToSelect.SetCal(((IControlDataFournisseur)value).CalFournisseurType!.Value, ((IControlDataFournisseur)value).CalFournisseurGroup!.Value);
-                                        constraint.SelectedItem = itemToSelect;
-                                        break;
-                                    }
-                                }
-                            }
+                        //     break;
+                        // other version: case DrawingAttributeKind.FournisseurIndex:
+                        //     if (category.Repository is ITableFournisseurIndexViewModel tableFournisseurIndexViewModel)
+                        //     {
+                        //         // There are three forms of value: a table reference, a control
+                        //         // data entry with no fournisseur, and a calculated fournisseur.
+                        //         // Any other instruction selects nothing.
+                        //         if (value is ITableItemRefFournisseurIndex)
+                        //         {
+                        //             ITableItemFournisseurIndexViewModel? itemToSelect = tableFournisseurIndexViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //             if (itemToSelect != null)
+                        //             {
+                        //                 constraint.SelectedItem = itemToSelect;
+                        //                 break;
+                        //             }
+                        //         }
+                        //         else if (false /* other version: ((IControlDataFournisseur)value).Instruction == FournisseurInstructionKind.NoFournisseur */)
+                        //         {
+                        //             // The same key-equals-value lookup is used for the
+                        //             // no-fournisseur instruction.
+                        //             ITableItemFournisseurIndexViewModel? itemToSelect = tableFournisseurIndexViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //             if (itemToSelect != null)
+                        //             {
+                        //                 constraint.SelectedItem = itemToSelect;
+                        //                 break;
+                        //             }
+                        //         }
+                        //         else if (false /* other version: ((IControlDataFournisseur)value).Instruction == FournisseurInstructionKind.CalFournisseur */)
+                        //         {
+                        //             IControlDataItemFournisseurAdditionalViewModel? itemToSelect = category.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault();
+                        //             if (itemToSelect != null)
+                        //             {
+                        //                 // For a calculated fournisseur, type and group must both
+                        //                 // be set. If either is null, Value throws.
+                        //                 itemToSelect.SetCal(((IControlDataFournisseur)value).CalFournisseurType!.Value, ((IControlDataFournisseur)value).CalFournisseurGroup!.Value);
+                        //                 constraint.SelectedItem = itemToSelect;
+                        //                 break;
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.YpiRef:
-                            if (category.Repository is ITableYpiViewModel tableYpiViewModel)
-                            {
-                                // A set YPI instruction selects an additional item by kind.
-                                // Without one, the value is treated as a table key.
-                                if (value is IControlDataYpi controlData && controlData.YpiInstruction != null)
-                                {
-                                    IControlDataItemYpiAdditionalViewModel? item = category.Items.OfType<IControlDataItemYpiAdditionalViewModel>().FirstOrDefault(x => x.YpiInstructionKind == controlData.YpiInstruction);
-                                    if (item != null)
-                                    {
-                                        constraint.SelectedItem = item;
-                                        break;
-                                    }
-                                }
-                                else
-                                {
-                                    ITableItemYpiViewModel? item = tableYpiViewModel.Items.FirstOrDefault(x => x.Key == value);
-                                    if (item != null)
-                                    {
-                                        constraint.SelectedItem = item;
-                                        break;
-                                    }
-                                }
-                            }
+                        //     break;
+                        // other version: case DrawingAttributeKind.YpiRef:
+                        //     if (category.Repository is ITableYpiViewModel tableYpiViewModel)
+                        //     {
+                        //         // A set YPI instruction selects an additional item by kind.
+                        //         // Without one, the value is treated as a table key.
+                        //         if (value is IControlDataYpi controlData && controlData.YpiInstruction != null)
+                        //         {
+                        //             IControlDataItemYpiAdditionalViewModel? item = category.Items.OfType<IControlDataItemYpiAdditionalViewModel>().FirstOrDefault(x => x.YpiInstructionKind == controlData.YpiInstruction);
+                        //             if (item != null)
+                        //             {
+                        //                 constraint.SelectedItem = item;
+                        //                 break;
+                        //             }
+                        //         }
+                        //         else
+                        //         {
+                        //             ITableItemYpiViewModel? item = tableYpiViewModel.Items.FirstOrDefault(x => x.Key == value);
+                        //             if (item != null)
+                        //             {
+                        //                 constraint.SelectedItem = item;
+                        //                 break;
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.ColorIndex:
+                        //     break;
+                        // other version: case DrawingAttributeKind.ColorIndex:
                             // Color selection goes through the repository key, and then the
                             // constraint re-reads its selected item instead of having it assigned
                             // here.
-                            if (category.Repository is ColorSelectionViewModel colors)
-                            {
-                                // This casts directly, so the value must be a color reference.
-                                colors.SetSelectedKey(((ITableItemRefColor)value).Key);
-                                constraint.ForceUpdateSelectedItem();
-                                break;
-                            }
+                        //     if (category.Repository is ColorSelectionViewModel colors)
+                        //     {
+                        //         // This casts directly, so the value must be a color reference.
+                        //         colors.SetSelectedKey(((ITableItemRefColor)value).Key);
+                        //         constraint.ForceUpdateSelectedItem();
+                        //         break;
+                        //     }
 
-                            break;
+                        //     break;
                         case DrawingAttributeKind.NeedleActions:
                         {
                             // Try to select the matching needle action item in the repository
@@ -1169,39 +1169,39 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.SymbolUserData:
-                        {
-                            // Try to select the matching symbol action item in the repository
-                            if (category.Repository is SymbolRepositoryViewModel symbols)
-                            {
-                                // The value is unboxed to ushort. A boxed value of any other type
-                                // throws InvalidCastException.
-                                SymbolItemViewModel? item = symbols.Items.FirstOrDefault(itm => itm.Value == (ushort)value);
-                                if (item != null)
-                                {
-                                    constraint.SelectedItem = item;
-                                    break;
-                                }
-                            }
+                        // other version: case DrawingAttributeKind.SymbolUserData:
+                        // {
+                        //     // Try to select the matching symbol action item in the repository
+                        //     if (category.Repository is SymbolRepositoryViewModel symbols)
+                        //     {
+                        //         // The value is unboxed to ushort. A boxed value of any other type
+                        //         // throws InvalidCastException.
+                        //         SymbolItemViewModel? item = symbols.Items.FirstOrDefault(itm => itm.Value == (ushort)value);
+                        //         if (item != null)
+                        //         {
+                        //             constraint.SelectedItem = item;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.NeedleRangeMarkUserData:
-                        {
-                            // Try to select the matching needle range mark item in the repository
-                            if (category.Repository is NeedleRangeMarkRepositoryViewModel needleRangeMark)
-                            {
-                                // The unbox must also be exactly ushort, as for symbols.
-                                NeedleRangeMarkItemViewModel? item = needleRangeMark.Items.FirstOrDefault(itm => itm.Value == (ushort)value);
-                                if (item != null)
-                                {
-                                    constraint.SelectedItem = item;
-                                    break;
-                                }
-                            }
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.NeedleRangeMarkUserData:
+                        // {
+                        //     // Try to select the matching needle range mark item in the repository
+                        //     if (category.Repository is NeedleRangeMarkRepositoryViewModel needleRangeMark)
+                        //     {
+                        //         // The unbox must also be exactly ushort, as for symbols.
+                        //         NeedleRangeMarkItemViewModel? item = needleRangeMark.Items.FirstOrDefault(itm => itm.Value == (ushort)value);
+                        //         if (item != null)
+                        //         {
+                        //             constraint.SelectedItem = item;
+                        //             break;
+                        //         }
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                         case DrawingAttributeKind.KnittingElement:
                         {
                             SearchAndReplaceKnittingElementSelectorController? cm = constraint.SelectedCategoryViewModel.Repository as SearchAndReplaceKnittingElementSelectorController;
@@ -1274,270 +1274,270 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                             break;
                         }
-                        case DrawingAttributeKind.FormNeedleData:
+                        // other version: case DrawingAttributeKind.FormNeedleData:
                             // Select here form flags.
-                            IDrawingAttributeFormNeedleData dataRow = (IDrawingAttributeFormNeedleData)value;
-                            // If the repository is not a step mark view model, tmp is null and the
-                            // flag loop below throws on tmp.Items.
-                            StepMarkViewModel? tmp = category.Repository as StepMarkViewModel;
-                            // Add a check in Form flags
-                            if (dataRow.FormFlags != FormFlags.None)
-                            {
-                                // The bits in 0xFE00 are masked off before testing. For example,
-                                // flags 0xFE03 become 0x0003, so only the low flags take part in
-                                // the step mark matching.
-                                FormFlags realValue = dataRow.FormFlags & (FormFlags)~0xFE00;
-                                // The flags are tested in this order. Each one that is fully set
-                                // selects its step mark in its own constraint.
-                                FormFlags[] allFormFlags = [
-                                    FormFlags.StitchLengthMasterRearTransfer,
-                                    FormFlags.NoFrontNeedle,
-                                    FormFlags.NoRearNeedle, FormFlags.NarrowingM,
-                                    FormFlags.WideningM,
-                                    FormFlags.NoStitch,
-                                    FormFlags.StitchLengthMasterFrontTravellMaster,
-                                    FormFlags.StitchLengthMasterFrontTransfer,
-                                    FormFlags.NarrowingLeft,
-                                    FormFlags.WideningLeft,
-                                    FormFlags.WideningBindOff];
+                        //     IDrawingAttributeFormNeedleData dataRow = (IDrawingAttributeFormNeedleData)value;
+                        //     // If the repository is not a step mark view model, tmp is null and the
+                        //     // flag loop below throws on tmp.Items.
+                        //     StepMarkViewModel? tmp = category.Repository as StepMarkViewModel;
+                        //     // Add a check in Form flags
+                        //     if (dataRow.FormFlags != FormFlags.None)
+                        //     {
+                        //         // The bits in 0xFE00 are masked off before testing. For example,
+                        //         // flags 0xFE03 become 0x0003, so only the low flags take part in
+                        //         // the step mark matching.
+                        //         FormFlags realValue = dataRow.FormFlags & (FormFlags)~0xFE00;
+                        //         // The flags are tested in this order. Each one that is fully set
+                        //         // selects its step mark in its own constraint.
+                        //         FormFlags[] allFormFlags = [
+                        //             FormFlags.StitchLengthMasterRearTransfer,
+                        //             FormFlags.NoFrontNeedle,
+                        //             FormFlags.NoRearNeedle, FormFlags.NarrowingM,
+                        //             FormFlags.WideningM,
+                        //             FormFlags.NoStitch,
+                        //             FormFlags.StitchLengthMasterFrontTravellMaster,
+                        //             FormFlags.StitchLengthMasterFrontTransfer,
+                        //             FormFlags.NarrowingLeft,
+                        //             FormFlags.WideningLeft,
+                        //             FormFlags.WideningBindOff];
 
-                                for (int i = 0; i < allFormFlags.Length; i++)
-                                {
-                                    FormFlags formFlags = allFormFlags[i];
-                                    // All bits of the flag must be present. A combined flag does
-                                    // not match when only some of its bits are set.
-                                    if ((realValue & formFlags) == formFlags)
-                                    {
-                                        StepMarkItemViewModel? item = tmp.Items.FirstOrDefault(itm => itm.StepMark == formFlags);
-                                        if (item != null)
-                                        {
-                                            // A constraint registered for this flag is reused.
-                                            // Otherwise a new multi-usage constraint is created.
-                                            constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == formFlags);
-                                            if (constraint == null)
-                                            {
-                                                constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.FormNeedleData);
-                                            }
+                        //         for (int i = 0; i < allFormFlags.Length; i++)
+                        //         {
+                        //             FormFlags formFlags = allFormFlags[i];
+                        //             // All bits of the flag must be present. A combined flag does
+                        //             // not match when only some of its bits are set.
+                        //             if ((realValue & formFlags) == formFlags)
+                        //             {
+                        //                 StepMarkItemViewModel? item = tmp.Items.FirstOrDefault(itm => itm.StepMark == formFlags);
+                        //                 if (item != null)
+                        //                 {
+                        //                     // A constraint registered for this flag is reused.
+                        //                     // Otherwise a new multi-usage constraint is created.
+                        //                     constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == formFlags);
+                        //                     if (constraint == null)
+                        //                     {
+                        //                         constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.FormNeedleData);
+                        //                     }
 
-                                            constraint.SelectedItem = item;
-                                            constraint = null;
-                                        }
-                                    }
-                                }
-                            }
+                        //                     constraint.SelectedItem = item;
+                        //                     constraint = null;
+                        //                 }
+                        //             }
+                        //         }
+                        //     }
 
-                            // A region host also selects a step mark for the module type. This is
-                            // independent of the flags above, which already nulled constraint, so
-                            // it may create yet another constraint.
-                            if (dataRow.ModuleRegionHost != null)
-                            {
-                                UnionKeKeyOrId unionKeyOrIdToSelect = GetUnionKeyOrIdToSelect(dataRow);
-                                IPatternProjectDataViewModel patternProjectDataViewModel = ParentViewModel.PatternProjectDataViewModel;
-                                // Select here Step mark flags
-                                if (patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeyOrIdToSelect) is IModuleViewModelBase engineKnittingElementMetaBaseViewModelBase)
-                                {
-                                    IModuleData? sourceKe = null;
+                        //     // A region host also selects a step mark for the module type. This is
+                        //     // independent of the flags above, which already nulled constraint, so
+                        //     // it may create yet another constraint.
+                        //     if (dataRow.ModuleRegionHost != null)
+                        //     {
+                        //         UnionKeKeyOrId unionKeyOrIdToSelect = GetUnionKeyOrIdToSelect(dataRow);
+                        //         IPatternProjectDataViewModel patternProjectDataViewModel = ParentViewModel.PatternProjectDataViewModel;
+                        //         // Select here Step mark flags
+                        //         if (patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeyOrIdToSelect) is IModuleViewModelBase engineKnittingElementMetaBaseViewModelBase)
+                        //         {
+                        //             IModuleData? sourceKe = null;
 
-                                    IModuleData ke = engineKnittingElementMetaBaseViewModelBase.ModuleData;
-                                    // Modules from the database are resolved through the
-                                    // repository provider. A missing repository item leaves
-                                    // sourceKe null, and the key stays as computed.
-                                    if (engineKnittingElementMetaBaseViewModelBase.ModuleData.MetaData.IsFromDb)
-                                    {
-                                        IRepositoryModule? repoItem = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(ke.Id) as IRepositoryModule;
+                        //             IModuleData ke = engineKnittingElementMetaBaseViewModelBase.ModuleData;
+                        //             // Modules from the database are resolved through the
+                        //             // repository provider. A missing repository item leaves
+                        //             // sourceKe null, and the key stays as computed.
+                        //             if (engineKnittingElementMetaBaseViewModelBase.ModuleData.MetaData.IsFromDb)
+                        //             {
+                        //                 IRepositoryModule? repoItem = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(ke.Id) as IRepositoryModule;
 
-                                        if (repoItem != null)
-                                        {
-                                            sourceKe = repoItem.ModuleData;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        sourceKe = ke;
-                                    }
+                        //                 if (repoItem != null)
+                        //                 {
+                        //                     sourceKe = repoItem.ModuleData;
+                        //                 }
+                        //             }
+                        //             else
+                        //             {
+                        //                 sourceKe = ke;
+                        //             }
 
-                                    // If source module data is not null
-                                    if (sourceKe != null)
-                                    {
-                                        // The region host is found by the source module Id.
-                                        // Without one, the key from GetUnionKeyOrIdToSelect is
-                                        // kept.
-                                        IModuleRegionHost? region = patternProjectDataViewModel.
-                                            ModuleCollectionViewModel.ModuleCollection.ModuleRegionHosts.
-                                            FirstOrDefault(a=>a.Id == sourceKe.Id);
+                        //             // If source module data is not null
+                        //             if (sourceKe != null)
+                        //             {
+                        //                 // The region host is found by the source module Id.
+                        //                 // Without one, the key from GetUnionKeyOrIdToSelect is
+                        //                 // kept.
+                        //                 IModuleRegionHost? region = patternProjectDataViewModel.
+                        //                     ModuleCollectionViewModel.ModuleCollection.ModuleRegionHosts.
+                        //                     FirstOrDefault(a=>a.Id == sourceKe.Id);
 
-                                        if (region != null)
-                                        {
-                                            IModuleData regionModuleData = region.Module;
-                                            // The active regionized module supplies the mirror
-                                            // side, the layer and the technology. The method is
-                                            // assumed to return non-null.
-                                            IRegionizedModuleData regionizedModuleData = region.GetActiveRegionizedModule();
+                        //                 if (region != null)
+                        //                 {
+                        //                     IModuleData regionModuleData = region.Module;
+                        //                     // The active regionized module supplies the mirror
+                        //                     // side, the layer and the technology. The method is
+                        //                     // assumed to return non-null.
+                        //                     IRegionizedModuleData regionizedModuleData = region.GetActiveRegionizedModule();
 
-                                            KeKey16 key = regionizedModuleData.Key;
-                                            MirrorKind side = key.MirrorKind;
-                                            key = regionizedModuleData.Key;
-                                            KwLayer layer = key.KnittingLayer;
-                                            key = regionizedModuleData.Key;
-                                            KnittingTechnology tech = key.KnittingTechnology;
+                        //                     KeKey16 key = regionizedModuleData.Key;
+                        //                     MirrorKind side = key.MirrorKind;
+                        //                     key = regionizedModuleData.Key;
+                        //                     KwLayer layer = key.KnittingLayer;
+                        //                     key = regionizedModuleData.Key;
+                        //                     KnittingTechnology tech = key.KnittingTechnology;
 
-                                            // If we have a knitwear 
-                                            if (sourceKe.StateData.IsStateKw)
-                                            {
-                                                unionKeyOrIdToSelect = new UnionKeKeyOrId(new Key16(regionModuleData.Key.Key), layer, side);
-                                            }
-                                            else
-                                            {
-                                                unionKeyOrIdToSelect =  new UnionKeKeyOrId(new Key16(regionModuleData.Key.Key), tech, side);
-                                            }
-                                        }
-                                    }
+                        //                     // If we have a knitwear 
+                        //                     if (sourceKe.StateData.IsStateKw)
+                        //                     {
+                        //                         unionKeyOrIdToSelect = new UnionKeKeyOrId(new Key16(regionModuleData.Key.Key), layer, side);
+                        //                     }
+                        //                     else
+                        //                     {
+                        //                         unionKeyOrIdToSelect =  new UnionKeKeyOrId(new Key16(regionModuleData.Key.Key), tech, side);
+                        //                     }
+                        //                 }
+                        //             }
                                     
-                                    StepMarkItemViewModel? itemToSelect = null;
+                        //             StepMarkItemViewModel? itemToSelect = null;
 
-                                    // Only these module types map to a step mark. Any other type
-                                    // selects nothing.
-                                    switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
-                                    {
-                                        case ModuleTypes.NarrowingFormModule:
-                                            itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Narrowing);
-                                            break;
-                                        case ModuleTypes.MultiNarrowingFormModule:
-                                            itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiNarrowing);
-                                            break;
-                                        case ModuleTypes.WideningFormModule:
-                                            itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Widening);
-                                            break;
-                                        case ModuleTypes.MultiWideningFormModule:
-                                            itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiWidening);
-                                            break;
-                                        case ModuleTypes.BindOffFormModule:
-                                            itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.BindOff);
-                                            break;
-                                    }
+                        //             // Only these module types map to a step mark. Any other type
+                        //             // selects nothing.
+                        //             switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
+                        //             {
+                        //                 case ModuleTypes.NarrowingFormModule:
+                        //                     itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Narrowing);
+                        //                     break;
+                        //                 case ModuleTypes.MultiNarrowingFormModule:
+                        //                     itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiNarrowing);
+                        //                     break;
+                        //                 case ModuleTypes.WideningFormModule:
+                        //                     itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Widening);
+                        //                     break;
+                        //                 case ModuleTypes.MultiWideningFormModule:
+                        //                     itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiWidening);
+                        //                     break;
+                        //                 case ModuleTypes.BindOffFormModule:
+                        //                     itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.BindOff);
+                        //                     break;
+                        //             }
 
-                                    if (itemToSelect != null)
-                                    {
-                                        itemToSelect.UnionKeyOrId = unionKeyOrIdToSelect;
+                        //             if (itemToSelect != null)
+                        //             {
+                        //                 itemToSelect.UnionKeyOrId = unionKeyOrIdToSelect;
 
-                                        // The shape details are decoded from the unmasked form
-                                        // flags, including the bits masked off above. Bind off
-                                        // sets no shape values.
-                                        switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
-                                        {
-                                            case ModuleTypes.NarrowingFormModule:
-                                            case ModuleTypes.MultiNarrowingFormModule:
-                                                itemToSelect.ShapeNarrowingLook = FormFlagsEncoder.GetNarrowingLook(dataRow.FormFlags);
-                                                itemToSelect.ShapeOverlapWidthNarrowing = FormFlagsEncoder.GetNarrowingOverlapWidth(dataRow.FormFlags);
-                                                itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(dataRow.FormFlags);
-                                                break;
-                                            case ModuleTypes.WideningFormModule:
-                                            case ModuleTypes.MultiWideningFormModule:
-                                                itemToSelect.ShapeOverlapWidthWidening = FormFlagsEncoder.GetWideningOverlapWidth(dataRow.FormFlags);
-                                                itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(dataRow.FormFlags);
-                                                break;
-                                        }
+                        //                 // The shape details are decoded from the unmasked form
+                        //                 // flags, including the bits masked off above. Bind off
+                        //                 // sets no shape values.
+                        //                 switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
+                        //                 {
+                        //                     case ModuleTypes.NarrowingFormModule:
+                        //                     case ModuleTypes.MultiNarrowingFormModule:
+                        //                         itemToSelect.ShapeNarrowingLook = FormFlagsEncoder.GetNarrowingLook(dataRow.FormFlags);
+                        //                         itemToSelect.ShapeOverlapWidthNarrowing = FormFlagsEncoder.GetNarrowingOverlapWidth(dataRow.FormFlags);
+                        //                         itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(dataRow.FormFlags);
+                        //                         break;
+                        //                     case ModuleTypes.WideningFormModule:
+                        //                     case ModuleTypes.MultiWideningFormModule:
+                        //                         itemToSelect.ShapeOverlapWidthWidening = FormFlagsEncoder.GetWideningOverlapWidth(dataRow.FormFlags);
+                        //                         itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(dataRow.FormFlags);
+                        //                         break;
+                        //                 }
                                         
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.FormNeedleData);
-                                        }
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.FormNeedleData);
+                        //                 }
 
-                                        constraint.SelectedItem = itemToSelect;
-                                    }
-                                }
-                            }
+                        //                 constraint.SelectedItem = itemToSelect;
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        case DrawingAttributeKind.SystemModificationNeedleData:
-                        {
-                            SystemModificationRepositoryViewModel? tmpA = category.Repository as SystemModificationRepositoryViewModel;
-                            if (tmpA != null)
-                            {
-                                IDrawingAttributeSystemModificationNeedleData sourceValue = (IDrawingAttributeSystemModificationNeedleData)value;
-                                // The front and rear modifications are selected separately. Front
-                                // uses the found constraint, and rear gets a new one only if front
-                                // used it up.
-                                if (sourceValue.Front != SystemModificationKind.None)
-                                {
-                                    // Front is matched by the first tuple element and rear by the
-                                    // second, so the two lookups can pick different items.
-                                    SystemModificationRepositoryItemViewModel? item =
-                                        tmpA.Items.FirstOrDefault(itm => ((IStaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>)itm.SystemModificationItemViewModel).Value.Item1 == sourceValue.Front);
-                                    if (item != null)
-                                    {
-                                        constraint.SelectedItem = item;
-                                        constraint = null;
-                                    }
-                                }
+                        //     break;
+                        // other version: case DrawingAttributeKind.SystemModificationNeedleData:
+                        // {
+                        //     SystemModificationRepositoryViewModel? tmpA = category.Repository as SystemModificationRepositoryViewModel;
+                        //     if (tmpA != null)
+                        //     {
+                        //         IDrawingAttributeSystemModificationNeedleData sourceValue = (IDrawingAttributeSystemModificationNeedleData)value;
+                        //         // The front and rear modifications are selected separately. Front
+                        //         // uses the found constraint, and rear gets a new one only if front
+                        //         // used it up.
+                        //         if (sourceValue.Front != SystemModificationKind.None)
+                        //         {
+                        //             // Front is matched by the first tuple element and rear by the
+                        //             // second, so the two lookups can pick different items.
+                        //             SystemModificationRepositoryItemViewModel? item =
+                        //                 tmpA.Items.FirstOrDefault(itm => ((IStaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>)itm.SystemModificationItemViewModel).Value.Item1 == sourceValue.Front);
+                        //             if (item != null)
+                        //             {
+                        //                 constraint.SelectedItem = item;
+                        //                 constraint = null;
+                        //             }
+                        //         }
 
-                                if (sourceValue.Rear != SystemModificationKind.None)
-                                {
-                                    SystemModificationRepositoryItemViewModel? item = tmpA.Items.FirstOrDefault(itm => ((IStaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>)itm.SystemModificationItemViewModel).Value.Item2 == sourceValue.Rear);
-                                    if (item != null)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.SystemModificationNeedleData);
-                                        }
+                        //         if (sourceValue.Rear != SystemModificationKind.None)
+                        //         {
+                        //             SystemModificationRepositoryItemViewModel? item = tmpA.Items.FirstOrDefault(itm => ((IStaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>)itm.SystemModificationItemViewModel).Value.Item2 == sourceValue.Rear);
+                        //             if (item != null)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.SystemModificationNeedleData);
+                        //                 }
 
-                                        constraint.SelectedItem = item;
-                                    }
-                                }
-                            }
+                        //                 constraint.SelectedItem = item;
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        }
-                        case DrawingAttributeKind.RowRangeMarkUserData:
-                        {
-                            if (category.Repository is ITableRowRangeMarkViewModel tableRowRangeMarkViewModel)
-                            {
-                                // Table can have multiple references, so select from list
-                                IEnumerable<Key16>? values = null;
+                        //     break;
+                        // }
+                        // other version: case DrawingAttributeKind.RowRangeMarkUserData:
+                        // {
+                        //     if (category.Repository is ITableRowRangeMarkViewModel tableRowRangeMarkViewModel)
+                        //     {
+                        //         // Table can have multiple references, so select from list
+                        //         IEnumerable<Key16>? values = null;
 
-                                // There are three accepted forms: control data keys, a list of
-                                // references, or a single reference. The later checks do not
-                                // override the earlier ones, since a value matches only one of
-                                // these types.
-                                if (value is IControlDataRowRangeMarks controlData)
-                                {
-                                    values = controlData.Keys;
-                                }
+                        //         // There are three accepted forms: control data keys, a list of
+                        //         // references, or a single reference. The later checks do not
+                        //         // override the earlier ones, since a value matches only one of
+                        //         // these types.
+                        //         if (value is IControlDataRowRangeMarks controlData)
+                        //         {
+                        //             values = controlData.Keys;
+                        //         }
 
-                                if (value is List<ITableItemRefRowRangeMark> tableItemRowRangeMarks)
-                                {
-                                    values = tableItemRowRangeMarks.Select(itm => itm.Key);
-                                }
+                        //         if (value is List<ITableItemRefRowRangeMark> tableItemRowRangeMarks)
+                        //         {
+                        //             values = tableItemRowRangeMarks.Select(itm => itm.Key);
+                        //         }
 
-                                if (value is ITableItemRefRowRangeMark tableItemRowRangeMark)
-                                {
-                                    values = [tableItemRowRangeMark.Key];
-                                }
+                        //         if (value is ITableItemRefRowRangeMark tableItemRowRangeMark)
+                        //         {
+                        //             values = [tableItemRowRangeMark.Key];
+                        //         }
 
-                                if (values != null)
-                                {
-                                    foreach (Key16 key in values)
-                                    {
-                                        if (constraint == null)
-                                        {
-                                            // Each matched key gets its own constraint in the
-                                            // multi-usage scheme. An unmatched key after a match
-                                            // still creates an empty constraint.
-                                            constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.RowRangeMarkUserData);
-                                        }
+                        //         if (values != null)
+                        //         {
+                        //             foreach (Key16 key in values)
+                        //             {
+                        //                 if (constraint == null)
+                        //                 {
+                        //                     // Each matched key gets its own constraint in the
+                        //                     // multi-usage scheme. An unmatched key after a match
+                        //                     // still creates an empty constraint.
+                        //                     constraint = CreateNewMultiUsageConstraint(DrawingAttributeKind.RowRangeMarkUserData);
+                        //                 }
 
-                                        ITableItemRowRangeMarkViewModel? itemRowRangeMarkViewModel = tableRowRangeMarkViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(key));
-                                        if (itemRowRangeMarkViewModel != null)
-                                        {
-                                            constraint.SelectedItem = itemRowRangeMarkViewModel;
-                                            constraint = null;
-                                        }
-                                    }
-                                }
-                            }
+                        //                 ITableItemRowRangeMarkViewModel? itemRowRangeMarkViewModel = tableRowRangeMarkViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(key));
+                        //                 if (itemRowRangeMarkViewModel != null)
+                        //                 {
+                        //                     constraint.SelectedItem = itemRowRangeMarkViewModel;
+                        //                     constraint = null;
+                        //                 }
+                        //             }
+                        //         }
+                        //     }
 
-                            break;
-                        }
+                        //     break;
+                        // }
                     }
                 }
             }

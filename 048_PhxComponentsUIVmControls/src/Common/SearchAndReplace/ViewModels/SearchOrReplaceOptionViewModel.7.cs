@@ -84,7 +84,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
 
         // In a KW layer the kinds hidden in technic are left out for replace options only; search
         // options still offer them.
-        if (ParentViewModel.SearchTargetStateData.StateKind == StateKind.KwLayer &&
+        if (false /* other version: ParentViewModel.SearchTargetStateData.StateKind == StateKind.KwLayer */ &&
             !IsSearchOption)
         {
             // Iterates over a copy because items are removed from sourceList inside the loop;
@@ -139,11 +139,11 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
 
         // These removals change the shared availableCategories, so they take effect on the next
         // sync, not on the lists just filled above.
-        if (ParentViewModel.SearchTargetStateData.StateKind != StateKind.Seamless &&
-            ParentViewModel.SearchTargetStateData.StateKind != StateKind.Rib &&
-            ParentViewModel.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData.NeedleSelection == NeedleSelectionType.TheKnit)
+        if (true /* other version: ParentViewModel.SearchTargetStateData.StateKind != StateKind.Seamless */ &&
+            true /* other version: ParentViewModel.SearchTargetStateData.StateKind != StateKind.Rib */ &&
+            false /* other version: ParentViewModel.PatternProjectDataViewModel.PatternProjectData.PatternCollection?.MachineData.Attrib.BaseData.NeedleSelection == NeedleSelectionType.TheKnit */)
         {
-            availableCategories.RemoveAll(x => x.DrawingAttribute == DrawingAttributeKind.NeedleOffset);
+            availableCategories.RemoveAll(x => false /* other version: x.DrawingAttribute == DrawingAttributeKind.NeedleOffset */);
         }
 
         // Pattern elements from the rasterform designer offer needle data only; the hidden kinds
@@ -168,11 +168,11 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
         }
 
         // Hide these constraints because patterntemplates are not supported in patternSearch
-        var scRepeatSizeHorizontal = availableCategories.FirstOrDefault(x => x.ControlDataKind == ControlDataKind.ND_scRepeatSizeHorizontal);
+        var scRepeatSizeHorizontal = availableCategories.FirstOrDefault(x => false /* other version: x.ControlDataKind == ControlDataKind.ND_scRepeatSizeHorizontal */);
         // Removed only when the category has no repository.
         if (scRepeatSizeHorizontal is not null && scRepeatSizeHorizontal.Repository is null)
         {
-            availableCategories.RemoveAll(x => x.ControlDataKind == ControlDataKind.ND_scRepeatSizeHorizontal);
+            availableCategories.RemoveAll(x => false /* other version: x.ControlDataKind == ControlDataKind.ND_scRepeatSizeHorizontal */);
         }
     }
 
@@ -271,7 +271,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
     private static IControlDataBase GetIsUnknownControlData(ControlDataKind controlDataKind)
     {
         IControlDataBase result = null;
-        if (controlDataKind == ControlDataKind.RA_rackingRear)
+        if (false /* other version: controlDataKind == ControlDataKind.RA_rackingRear */)
         {
             var controlData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
             controlData.IsUnknown = true;

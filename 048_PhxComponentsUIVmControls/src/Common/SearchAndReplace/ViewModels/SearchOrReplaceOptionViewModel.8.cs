@@ -23,19 +23,19 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // interfaces. This one asks for the value interface and marks it transparent.
             // RackingRear asks for the type interface and marks it automatic. Swapping the two
             // would give each kind a setting of the wrong shape.
-            case ControlDataKind.RackingRearWithTransparent:
-               {
-                  // The object comes from the dependency injection container. Which concrete class
-                  // and lifetime it has is decided by the container registration, not here.
-                  IControlDataRackingRearValueRw controlDataTransparent = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
-                  // IsTransparent, not IsAuto, is the default for this kind. It is the only branch
-                  // that sets a flag other than IsAuto.
-                  controlDataTransparent.IsTransparent = true;
-                  // The "as" cast yields null instead of throwing if the resolved object does not
-                  // also implement IControlDataBase. In that case a caller sees the same null as
-                  // for an unhandled kind.
-                  return controlDataTransparent as IControlDataBase;
-               }
+            // other version: case ControlDataKind.RackingRearWithTransparent:
+            //    {
+            //       // The object comes from the dependency injection container. Which concrete class
+            //       // and lifetime it has is decided by the container registration, not here.
+            //       IControlDataRackingRearValueRw controlDataTransparent = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
+            //       // IsTransparent, not IsAuto, is the default for this kind. It is the only branch
+            //       // that sets a flag other than IsAuto.
+            //       controlDataTransparent.IsTransparent = true;
+            //       // The "as" cast yields null instead of throwing if the resolved object does not
+            //       // also implement IControlDataBase. In that case a caller sees the same null as
+            //       // for an unhandled kind.
+            //       return controlDataTransparent as IControlDataBase;
+            //    }
             // Each remaining case follows one pattern. It resolves the read-write interface that
             // matches the kind, sets IsAuto, and returns the result as IControlDataBase. A new
             // case should keep all three steps, because a missing IsAuto leaves the default in
@@ -83,12 +83,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // The kind name and the resolved interface name differ here (Yio maps to the
             // knitting-out interface). The mapping is set by this switch alone.
-            case ControlDataKind.Yio:
-               {
-                  IControlDataKnittingOutRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.Yio:
+            //    {
+            //       IControlDataKnittingOutRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.KwNarrowingSequence:
                {
                   IControlDataKwNarrowingSequenceRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataKwNarrowingSequenceRw>();
@@ -103,12 +103,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // YiaFunction maps to the intarsia binding interface. The enum name does not match the
             // interface name, so the pairing has to be kept by hand.
-            case ControlDataKind.YiaFunction:
-               {
-                  IControlDataIntarsiaBindingRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.YiaFunction:
+            //    {
+            //       IControlDataIntarsiaBindingRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.KwLayer:
                {
                   IControlDataKwLayerRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataKwLayerRw>();
@@ -127,12 +127,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.MultiSystemTransferBorder:
-               {
-                  IControlDataTransferMultiSystemRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTransferMultiSystemRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.MultiSystemTransferBorder:
+            //    {
+            //       IControlDataTransferMultiSystemRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTransferMultiSystemRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.PresserFootW:
                {
                   IControlDataPresserFootWRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataPresserFootWRw>();
@@ -198,12 +198,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // YpsFunction maps to the system function interface. The differently named YsFunction
             // further down maps to the Sintral function interface, so these two cases must not be
             // merged.
-            case ControlDataKind.YpsFunction:
-               {
-                  IControlDataSystemFunctionRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSystemFunctionRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.YpsFunction:
+            //    {
+            //       IControlDataSystemFunctionRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSystemFunctionRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.Comb:
                {
                   IControlDataCombRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataCombRw>();
@@ -212,18 +212,18 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // TriggerOpen resolves the take-down main open interface, which is separate from the
             // take-down main interface used for MainTakeDown.
-            case ControlDataKind.TriggerOpen:
-               {
-                  IControlDataTakeDownMainOpenRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainOpenRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
-            case ControlDataKind.FabricSensor:
-               {
-                  IControlDataTakeDownFabricSensorRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownFabricSensorRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.TriggerOpen:
+            //    {
+            //       IControlDataTakeDownMainOpenRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainOpenRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
+            // other version: case ControlDataKind.FabricSensor:
+            //    {
+            //       IControlDataTakeDownFabricSensorRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTakeDownFabricSensorRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.TransferSurrounding:
                {
                   IControlDataTransferSurroundingRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
@@ -233,18 +233,18 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // PresserFootEF maps to the E presser foot interface and PresserFootSF to the S
             // interface. PresserFootW and PresserFootCorrection each have their own interface as
             // well.
-            case ControlDataKind.PresserFootEF:
-               {
-                  IControlDataPresserFootERw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataPresserFootERw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
-            case ControlDataKind.PresserFootSF:
-               {
-                  IControlDataPresserFootSRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataPresserFootSRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.PresserFootEF:
+            //    {
+            //       IControlDataPresserFootERw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataPresserFootERw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
+            // other version: case ControlDataKind.PresserFootSF:
+            //    {
+            //       IControlDataPresserFootSRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataPresserFootSRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.Ylc:
                {
                   IControlDataYlcRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataYlcRw>();
@@ -353,12 +353,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // YsFunction and YsPrint both map to Sintral interfaces, one for functions and one for
             // print. Each is a separate setting with its own default.
-            case ControlDataKind.YsFunction:
-               {
-                  IControlDataSintralFunctionRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSintralFunctionRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.YsFunction:
+            //    {
+            //       IControlDataSintralFunctionRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSintralFunctionRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.CA:
                {
                   IControlDataCARw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataCARw>();
@@ -373,24 +373,24 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // NumberOfCycles maps to the cycles interface. Even a count-like setting defaults to
             // automatic rather than to a number.
-            case ControlDataKind.NumberOfCycles:
-               {
-                  IControlDataCyclesRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataCyclesRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.NumberOfCycles:
+            //    {
+            //       IControlDataCyclesRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataCyclesRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.RowRangeMarks:
                {
                   IControlDataRowRangeMarksRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.YsPrint:
-               {
-                  IControlDataSintralPrintRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSintralPrintRw>();
-                  controlDataAuto.IsAuto = true;
-                  return controlDataAuto as IControlDataBase;
-               }
+            // other version: case ControlDataKind.YsPrint:
+            //    {
+            //       IControlDataSintralPrintRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataSintralPrintRw>();
+            //       controlDataAuto.IsAuto = true;
+            //       return controlDataAuto as IControlDataBase;
+            //    }
             case ControlDataKind.Fournisseur:
                {
                   IControlDataFournisseurRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataFournisseurRw>();

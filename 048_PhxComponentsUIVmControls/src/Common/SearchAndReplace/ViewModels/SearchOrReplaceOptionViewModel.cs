@@ -230,7 +230,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     // A null NeedleDataKind is coalesced to the enum's zero value, so control-data
                     // categories without a needle kind compare unequal to StepMark instead of
                     // throwing.
-                    if((constraint.SelectedCategoryViewModel.NeedleDataKind ?? 0) == NeedleDataKind.StepMark)
+                    if(false /* other version: (constraint.SelectedCategoryViewModel.NeedleDataKind ?? 0) == NeedleDataKind.StepMark */)
                     {
                         StepMarkViewModel stepMark = constraint.SelectedCategoryViewModel.Repository as StepMarkViewModel;
                         if(stepMark != null)
@@ -309,7 +309,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             {
                 //there exist some cases where the kind of is the same in the needle / and control data area
                 //this is e.g the langepalswitch
-                if(constraint.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ForeignNeedleIndicator)
+                if(false /* other version: constraint.SelectedCategoryViewModel.DrawingAttribute == DrawingAttributeKind.ForeignNeedleIndicator */)
                 {
                     //needle data should have more priority..
                     var existingConstraint = this.NeedleDataConstraints.FirstOrDefault(itm => itm.SelectedCategoryViewModel != null && itm.SelectedCategoryViewModel.DrawingAttribute == constraint.SelectedCategoryViewModel.DrawingAttribute);

@@ -33,32 +33,32 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
                         return -1;
                     }
 
-                    if (xWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea &&
-                        yWorking.WorkingArea == WorkingArea.BackgroundWorkingArea)
+                    if (false /* other version: xWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea */ &&
+                        false /* other version: yWorking.WorkingArea == WorkingArea.BackgroundWorkingArea */)
                     {
                         return 1;
                     }
 
-                    if (xWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea &&
-                        yWorking.WorkingArea == WorkingArea.PatternWorkingArea)
+                    if (false /* other version: xWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea */ &&
+                        false /* other version: yWorking.WorkingArea == WorkingArea.PatternWorkingArea */)
                     {
                         return -1;
                     }
 
-                    if (xWorking.WorkingArea == WorkingArea.PatternWorkingArea &&
-                        yWorking.WorkingArea == WorkingArea.BackgroundWorkingArea)
+                    if (false /* other version: xWorking.WorkingArea == WorkingArea.PatternWorkingArea */ &&
+                        false /* other version: yWorking.WorkingArea == WorkingArea.BackgroundWorkingArea */)
                     {
                         return 1;
                     }
 
-                    if (xWorking.WorkingArea == WorkingArea.PatternWorkingArea &&
-                        yWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea)
+                    if (false /* other version: xWorking.WorkingArea == WorkingArea.PatternWorkingArea */ &&
+                        false /* other version: yWorking.WorkingArea == WorkingArea.BackgroundAndPatternWorkingArea */)
                     {
                         return 1;
                     }
 
-                    if (xWorking.WorkingArea == WorkingArea.PatternWorkingArea &&
-                        yWorking.WorkingArea == WorkingArea.PatternWorkingArea)
+                    if (false /* other version: xWorking.WorkingArea == WorkingArea.PatternWorkingArea */ &&
+                        false /* other version: yWorking.WorkingArea == WorkingArea.PatternWorkingArea */)
                     {
                         // Two pattern areas are ordered by SortIndexInOrder; if either has no
                         // pattern view model, they count as equal.

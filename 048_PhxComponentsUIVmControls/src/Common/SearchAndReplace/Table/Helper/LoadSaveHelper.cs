@@ -131,26 +131,26 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 			{
 				switch (drawingAttribute)
 				{
-					case DrawingAttributeKind.StitchLength:
-					case DrawingAttributeKind.YarnStitchLength:
-						if (value is ITableItemStitchLengthViewModel tableItemStitchLengthViewModel)
-						{
-							valueFront = tableItemStitchLengthViewModel.Key.Key;
-						}
-						break;
-					case DrawingAttributeKind.StitchLengthSecond:
-					case DrawingAttributeKind.YarnStitchLengthSecond:
-						if (value is ITableItemStitchLengthSecondViewModel tableItemStitchLengthSecondViewModel)
-						{
-							valueFront = tableItemStitchLengthSecondViewModel.Key.Key;
-						}
-						break;
-					case DrawingAttributeKind.BasicColor:
-						if (value is ITableItemColorViewModel tableItemColorViewModel)
-						{
-							valueFront = tableItemColorViewModel.Key.Key;
-						}
-						break;
+					// other version: case DrawingAttributeKind.StitchLength:
+					// other version: case DrawingAttributeKind.YarnStitchLength:
+					// 	if (value is ITableItemStitchLengthViewModel tableItemStitchLengthViewModel)
+					// 	{
+					// 		valueFront = tableItemStitchLengthViewModel.Key.Key;
+					// 	}
+					// 	break;
+					// other version: case DrawingAttributeKind.StitchLengthSecond:
+					// other version: case DrawingAttributeKind.YarnStitchLengthSecond:
+					// 	if (value is ITableItemStitchLengthSecondViewModel tableItemStitchLengthSecondViewModel)
+					// 	{
+					// 		valueFront = tableItemStitchLengthSecondViewModel.Key.Key;
+					// 	}
+					// 	break;
+					// other version: case DrawingAttributeKind.BasicColor:
+					// 	if (value is ITableItemColorViewModel tableItemColorViewModel)
+					// 	{
+					// 		valueFront = tableItemColorViewModel.Key.Key;
+					// 	}
+					// 	break;
 					case DrawingAttributeKind.FormBorderColor:
 						if (value is ITableItemFormBorderColorViewModel tableItemFormBorderColorViewModel)
 						{
@@ -163,12 +163,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							valueFront = tableItemFormMarksViewModel.Key.Key;
 						}
 						break;
-					case DrawingAttributeKind.Symbol:
-						if (value is SymbolItemViewModel symbolItemViewModel)
-						{
-							valueFront = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
-						}
-						break;
+					// other version: case DrawingAttributeKind.Symbol:
+					// 	if (value is SymbolItemViewModel symbolItemViewModel)
+					// 	{
+					// 		valueFront = (int)symbolItemViewModel.InnerSymbolItemViewModel.Value;
+					// 	}
+					// 	break;
 					case DrawingAttributeKind.NeedleRangeMarks:
 						if (value is NeedleRangeMarkItemViewModel needleRangeMarkItemViewModel)
 						{
@@ -188,40 +188,40 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							}
 						}
 						break;
-					case DrawingAttributeKind.StepMark:
-						if (value is StepMarkItemViewModel stepMarkItemViewModel)
-						{
-							// The shape flag is always stored, even when no module key follows.
-							valueFront = (int)stepMarkItemViewModel.GetShapeFlag();
-							StepMarkType stepMarkType = stepMarkItemViewModel.StepMarkType;
-							// Only step mark types whose numeric value is 1 to 5 go on to store a
-							// module key. Subtracting 1 and comparing as unsigned folds both
-							// bounds into one test: 0 wraps to a huge value and 6 or more exceed
-							// 4, so both leave with only the shape flag stored.
-							if ((uint)(stepMarkType - 1) > 4u)
-							{
-								break;
-							}
-							// UnionKeyOrId is dereferenced without a null check. Step mark types 1
-							// to 5 are expected to carry a module key.
-							ushort key = stepMarkItemViewModel.UnionKeyOrId!.Key.Key;
-							// The key string is stored even when the numeric key is 0. On reload
-							// it is parsed back and matched against the knitting action
-							// repository.
-							unionKeKeyOrId = stepMarkItemViewModel.UnionKeyOrId.ToString();
-							if (key != 0)
-							{
-								if (stepMarkItemViewModel.UnionKeyOrId!.KnittingTechnology == KnittingTechnology.KwSn)
-								{
-									// For a KwSn key the rear value is the key with bit 14 set
-									// (16384 = 0x4000). For example, key 5 is stored as 16389.
-									// Other technologies leave valueRear null, and so does a key
-									// of 0.
-									valueRear = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId!.Key.Key | 16384)).Key;
-								}
-							}
-						}
-						break;
+					// other version: case DrawingAttributeKind.StepMark:
+					// 	if (value is StepMarkItemViewModel stepMarkItemViewModel)
+					// 	{
+					// 		// The shape flag is always stored, even when no module key follows.
+					// 		valueFront = (int)stepMarkItemViewModel.GetShapeFlag();
+					// 		StepMarkType stepMarkType = stepMarkItemViewModel.StepMarkType;
+					// 		// Only step mark types whose numeric value is 1 to 5 go on to store a
+					// 		// module key. Subtracting 1 and comparing as unsigned folds both
+					// 		// bounds into one test: 0 wraps to a huge value and 6 or more exceed
+					// 		// 4, so both leave with only the shape flag stored.
+					// 		if ((uint)(stepMarkType - 1) > 4u)
+					// 		{
+					// 			break;
+					// 		}
+					// 		// UnionKeyOrId is dereferenced without a null check. Step mark types 1
+					// 		// to 5 are expected to carry a module key.
+					// 		ushort key = stepMarkItemViewModel.UnionKeyOrId!.Key.Key;
+					// 		// The key string is stored even when the numeric key is 0. On reload
+					// 		// it is parsed back and matched against the knitting action
+					// 		// repository.
+					// 		unionKeKeyOrId = stepMarkItemViewModel.UnionKeyOrId.ToString();
+					// 		if (key != 0)
+					// 		{
+					// 			if (false /* other version: stepMarkItemViewModel.UnionKeyOrId!.KnittingTechnology == KnittingTechnology.KwSn */)
+					// 			{
+					// 				// For a KwSn key the rear value is the key with bit 14 set
+					// 				// (16384 = 0x4000). For example, key 5 is stored as 16389.
+					// 				// Other technologies leave valueRear null, and so does a key
+					// 				// of 0.
+					// 				valueRear = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId!.Key.Key | 16384)).Key;
+					// 			}
+					// 		}
+					// 	}
+					// 	break;
 					case DrawingAttributeKind.NeedleActions:
 					{
 						if (value is NeedleActionItemViewModel needleActionItemViewModel)
@@ -245,21 +245,21 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							valueRear = (int)systemModificationRepositoryItemViewModel.SystemModificationItemViewModel.Value.Item2;
 						}
 						break;
-					case DrawingAttributeKind.KnittingAction_SystemSeparation:
-					{
-						if (value is KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel)
-						{
-							// Only the key string is stored. Front and rear stay at their defaults
-							// of 0 and null.
-							unionKeKeyOrId = knittingElementSelectionItemViewModel.KeyOrId.ToString();
-						}
-						break;
-					}
+					// other version: case DrawingAttributeKind.KnittingAction_SystemSeparation:
+					// {
+					// 	if (value is KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel)
+					// 	{
+					// 		// Only the key string is stored. Front and rear stay at their defaults
+					// 		// of 0 and null.
+					// 		unionKeKeyOrId = knittingElementSelectionItemViewModel.KeyOrId.ToString();
+					// 	}
+					// 	break;
+					// }
 					// These kinds carry nothing to store.
-					case DrawingAttributeKind.SymbolFunc1:
-					case DrawingAttributeKind.SymbolFunc2:
-					case DrawingAttributeKind.Reserved:
-						break;
+					// other version: case DrawingAttributeKind.SymbolFunc1:
+					// other version: case DrawingAttributeKind.SymbolFunc2:
+					// other version: case DrawingAttributeKind.Reserved:
+					// 	break;
 				}
 			}
 		}
@@ -298,26 +298,26 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 
 			switch (drawingAttribute)
 			{
-				case DrawingAttributeKind.StitchLength:
-				case DrawingAttributeKind.YarnStitchLength:
-					if (searchOrReplaceCategoryViewModel.Repository is ITableStitchLengthViewModel tableStitchLengthViewModel)
-					{
-						item.Value = tableStitchLengthViewModel.Items.FirstOrDefault((ITableItemStitchLengthViewModel x) => x.Key.Key == valueFront);
-					}
-					break;
-				case DrawingAttributeKind.StitchLengthSecond:
-				case DrawingAttributeKind.YarnStitchLengthSecond:
-					if (searchOrReplaceCategoryViewModel.Repository is ITableStitchLengthSecondViewModel tableStitchLengthSecondViewModel)
-					{
-						item.Value = tableStitchLengthSecondViewModel.Items.FirstOrDefault((ITableItemStitchLengthSecondViewModel x) => x.Key.Key == valueFront);
-					}
-					break;
-				case DrawingAttributeKind.BasicColor:
-					if (searchOrReplaceCategoryViewModel.Repository is ColorSelectionViewModel colorSelectionViewModel)
-					{
-						item.Value = colorSelectionViewModel.TableColorViewModel.Items.FirstOrDefault((ITableItemColorViewModel x) => x.Key.Key == valueFront);
-					}
-					break;
+				// other version: case DrawingAttributeKind.StitchLength:
+				// other version: case DrawingAttributeKind.YarnStitchLength:
+				// 	if (searchOrReplaceCategoryViewModel.Repository is ITableStitchLengthViewModel tableStitchLengthViewModel)
+				// 	{
+				// 		item.Value = tableStitchLengthViewModel.Items.FirstOrDefault((ITableItemStitchLengthViewModel x) => x.Key.Key == valueFront);
+				// 	}
+				// 	break;
+				// other version: case DrawingAttributeKind.StitchLengthSecond:
+				// other version: case DrawingAttributeKind.YarnStitchLengthSecond:
+				// 	if (searchOrReplaceCategoryViewModel.Repository is ITableStitchLengthSecondViewModel tableStitchLengthSecondViewModel)
+				// 	{
+				// 		item.Value = tableStitchLengthSecondViewModel.Items.FirstOrDefault((ITableItemStitchLengthSecondViewModel x) => x.Key.Key == valueFront);
+				// 	}
+				// 	break;
+				// other version: case DrawingAttributeKind.BasicColor:
+				// 	if (searchOrReplaceCategoryViewModel.Repository is ColorSelectionViewModel colorSelectionViewModel)
+				// 	{
+				// 		item.Value = colorSelectionViewModel.TableColorViewModel.Items.FirstOrDefault((ITableItemColorViewModel x) => x.Key.Key == valueFront);
+				// 	}
+				// 	break;
 				case DrawingAttributeKind.FormBorderColor:
 					if (searchOrReplaceCategoryViewModel.Repository is ITableFormBorderColorViewModel tableFormBorderColorViewModel)
 					{
@@ -330,12 +330,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						item.Value = tableFormMarksViewModel.Items.FirstOrDefault((ITableItemFormMarksViewModel x) => x.Key.Key == valueFront);
 					}
 					break;
-				case DrawingAttributeKind.Symbol:
-					if (searchOrReplaceCategoryViewModel.Repository is SymbolRepositoryViewModel symbolRepositoryViewModel)
-					{
-						item.Value = symbolRepositoryViewModel.Items.FirstOrDefault((SymbolItemViewModel x) => (int)x.InnerSymbolItemViewModel.Value == valueFront);
-					}
-					break;
+				// other version: case DrawingAttributeKind.Symbol:
+				// 	if (searchOrReplaceCategoryViewModel.Repository is SymbolRepositoryViewModel symbolRepositoryViewModel)
+				// 	{
+				// 		item.Value = symbolRepositoryViewModel.Items.FirstOrDefault((SymbolItemViewModel x) => (int)x.InnerSymbolItemViewModel.Value == valueFront);
+				// 	}
+				// 	break;
 				case DrawingAttributeKind.NeedleRangeMarks:
 					if (searchOrReplaceCategoryViewModel.Repository is NeedleRangeMarkRepositoryViewModel needleRangeMarkRepositoryViewModel)
 					{
@@ -350,105 +350,105 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						item.Value = ((valueFront == 0) ? insideOutsideFormRepositoryViewModel.Items.FirstOrDefault((InsideOutsideFormRepositoryItemViewModel x) => x.DrawingAttributeInsideOutsideForm.IsInsideForm) : insideOutsideFormRepositoryViewModel.Items.FirstOrDefault((InsideOutsideFormRepositoryItemViewModel x) => x.DrawingAttributeInsideOutsideForm.IsOutsideForm));
 					}
 					break;
-				case DrawingAttributeKind.StepMark:
-					if (searchOrReplaceCategoryViewModel.Repository is StepMarkViewModel stepMarkViewModel)
-					{
-						item.Value = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => x.ShapeFlagItemViewModel != null && (int)x.ShapeFlagItemViewModel.Value == valueFront);
-						// An empty key string means only the shape flag was saved. The item found
-						// by shape flag then stays as the result.
-						if (!(unionKeKeyOrId != string.Empty))
-						{
-							break;
-						}
-						UnionKeKeyOrId unionKeKeyOrId2 = UnionKeKeyOrId.Parse(unionKeKeyOrId);
-						if (unionKeKeyOrId2.IsEmpty)
-						{
-							break;
-						}
-						IKnittingActionViewModelBase knittingActionItemViewModel = patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeKeyOrId2);
-						// Local modules are tried first. A local element that is not an
-						// IModuleLocalViewModel falls through to the repository module check
-						// below.
-						if (knittingActionItemViewModel.IsLocalElement)
-						{
-							if (knittingActionItemViewModel is IModuleLocalViewModel { } moduleLocalViewModel)
-							{
-								// BindOff is the fallback. A module type outside the five listed
-								// still looks for the BindOff step mark entry.
-								StepMarkType stepMarkType = StepMarkType.BindOff;
-								if (moduleLocalViewModel.ModuleType == ModuleTypes.BindOffFormModule)
-								{
-									stepMarkType = StepMarkType.BindOff;
-								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
-								{
-									stepMarkType = StepMarkType.MultiNarrowing;
-								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
-								{
-									stepMarkType = StepMarkType.MultiWidening;
-								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.WideningFormModule)
-								{
-									stepMarkType = StepMarkType.Widening;
-								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
-								{
-									stepMarkType = StepMarkType.Narrowing;
-								}
-								// Only entries that have a selector helper can hold a module key,
-								// so the search skips the rest. The found entry is changed in
-								// place, so the shared list item now points at this module.
-								StepMarkItemViewModel stepMarkItemViewModel2 = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => (x.KnittingActionSelectorHelper != null) && (x.StepMarkType == stepMarkType));
-								if (stepMarkItemViewModel2 != null)
-								{
-									stepMarkItemViewModel2.UnionKeyOrId = unionKeKeyOrId2;
-									stepMarkItemViewModel2.KnittingActionSelectorHelper!.SetKeyOrId(unionKeKeyOrId2, false, false);
-								}
-								// This replaces the shape-flag match from above. When no entry
-								// fits, the value becomes null.
-								item.Value = stepMarkItemViewModel2;
-								break;
-							}
-						}
-						// Runs for non-local modules, or for local ones that did not match the
-						// local interface. If neither interface fits, the shape-flag match from
-						// above is kept.
-						if (knittingActionItemViewModel is IModuleRepositoryViewModel { } moduleRepositoryViewModel)
-						{
-							StepMarkType stepMarkType2 = StepMarkType.BindOff;
-							if (moduleRepositoryViewModel.ModuleType == ModuleTypes.BindOffFormModule)
-							{
-								stepMarkType2 = StepMarkType.BindOff;
-							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
-							{
-								stepMarkType2 = StepMarkType.MultiNarrowing;
-							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
-							{
-								stepMarkType2 = StepMarkType.MultiWidening;
-							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.WideningFormModule)
-							{
-								stepMarkType2 = StepMarkType.Widening;
-							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
-							{
-								stepMarkType2 = StepMarkType.Narrowing;
-							}
-							StepMarkItemViewModel stepMarkItemViewModel3 = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => (x.KnittingActionSelectorHelper != null) && (x.StepMarkType == stepMarkType2));
-							if (stepMarkItemViewModel3 != null)
-							{
-								stepMarkItemViewModel3.UnionKeyOrId = unionKeKeyOrId2;
-								stepMarkItemViewModel3.KnittingActionSelectorHelper!.SetKeyOrId(unionKeKeyOrId2, false, false);
-							}
-							// As in the local branch, this overrides the shape-flag result and may
-							// set null.
-							item.Value = stepMarkItemViewModel3;
-						}
-					}
-					break;
+				// other version: case DrawingAttributeKind.StepMark:
+				// 	if (searchOrReplaceCategoryViewModel.Repository is StepMarkViewModel stepMarkViewModel)
+				// 	{
+				// 		item.Value = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => x.ShapeFlagItemViewModel != null && (int)x.ShapeFlagItemViewModel.Value == valueFront);
+				// 		// An empty key string means only the shape flag was saved. The item found
+				// 		// by shape flag then stays as the result.
+				// 		if (!(unionKeKeyOrId != string.Empty))
+				// 		{
+				// 			break;
+				// 		}
+				// 		UnionKeKeyOrId unionKeKeyOrId2 = UnionKeKeyOrId.Parse(unionKeKeyOrId);
+				// 		if (unionKeKeyOrId2.IsEmpty)
+				// 		{
+				// 			break;
+				// 		}
+				// 		IKnittingActionViewModelBase knittingActionItemViewModel = patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeKeyOrId2);
+				// 		// Local modules are tried first. A local element that is not an
+				// 		// IModuleLocalViewModel falls through to the repository module check
+				// 		// below.
+				// 		if (knittingActionItemViewModel.IsLocalElement)
+				// 		{
+				// 			if (knittingActionItemViewModel is IModuleLocalViewModel { } moduleLocalViewModel)
+				// 			{
+				// 				// BindOff is the fallback. A module type outside the five listed
+				// 				// still looks for the BindOff step mark entry.
+				// 				StepMarkType stepMarkType = StepMarkType.BindOff;
+				// 				if (moduleLocalViewModel.ModuleType == ModuleTypes.BindOffFormModule)
+				// 				{
+				// 					stepMarkType = StepMarkType.BindOff;
+				// 				}
+				// 				else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
+				// 				{
+				// 					stepMarkType = StepMarkType.MultiNarrowing;
+				// 				}
+				// 				else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
+				// 				{
+				// 					stepMarkType = StepMarkType.MultiWidening;
+				// 				}
+				// 				else if (moduleLocalViewModel.ModuleType == ModuleTypes.WideningFormModule)
+				// 				{
+				// 					stepMarkType = StepMarkType.Widening;
+				// 				}
+				// 				else if (moduleLocalViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
+				// 				{
+				// 					stepMarkType = StepMarkType.Narrowing;
+				// 				}
+				// 				// Only entries that have a selector helper can hold a module key,
+				// 				// so the search skips the rest. The found entry is changed in
+				// 				// place, so the shared list item now points at this module.
+				// 				StepMarkItemViewModel stepMarkItemViewModel2 = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => (x.KnittingActionSelectorHelper != null) && (x.StepMarkType == stepMarkType));
+				// 				if (stepMarkItemViewModel2 != null)
+				// 				{
+				// 					stepMarkItemViewModel2.UnionKeyOrId = unionKeKeyOrId2;
+				// 					stepMarkItemViewModel2.KnittingActionSelectorHelper!.SetKeyOrId(unionKeKeyOrId2, false, false);
+				// 				}
+				// 				// This replaces the shape-flag match from above. When no entry
+				// 				// fits, the value becomes null.
+				// 				item.Value = stepMarkItemViewModel2;
+				// 				break;
+				// 			}
+				// 		}
+				// 		// Runs for non-local modules, or for local ones that did not match the
+				// 		// local interface. If neither interface fits, the shape-flag match from
+				// 		// above is kept.
+				// 		if (knittingActionItemViewModel is IModuleRepositoryViewModel { } moduleRepositoryViewModel)
+				// 		{
+				// 			StepMarkType stepMarkType2 = StepMarkType.BindOff;
+				// 			if (moduleRepositoryViewModel.ModuleType == ModuleTypes.BindOffFormModule)
+				// 			{
+				// 				stepMarkType2 = StepMarkType.BindOff;
+				// 			}
+				// 			else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
+				// 			{
+				// 				stepMarkType2 = StepMarkType.MultiNarrowing;
+				// 			}
+				// 			else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
+				// 			{
+				// 				stepMarkType2 = StepMarkType.MultiWidening;
+				// 			}
+				// 			else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.WideningFormModule)
+				// 			{
+				// 				stepMarkType2 = StepMarkType.Widening;
+				// 			}
+				// 			else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
+				// 			{
+				// 				stepMarkType2 = StepMarkType.Narrowing;
+				// 			}
+				// 			StepMarkItemViewModel stepMarkItemViewModel3 = stepMarkViewModel.Items.FirstOrDefault((StepMarkItemViewModel x) => (x.KnittingActionSelectorHelper != null) && (x.StepMarkType == stepMarkType2));
+				// 			if (stepMarkItemViewModel3 != null)
+				// 			{
+				// 				stepMarkItemViewModel3.UnionKeyOrId = unionKeKeyOrId2;
+				// 				stepMarkItemViewModel3.KnittingActionSelectorHelper!.SetKeyOrId(unionKeKeyOrId2, false, false);
+				// 			}
+				// 			// As in the local branch, this overrides the shape-flag result and may
+				// 			// set null.
+				// 			item.Value = stepMarkItemViewModel3;
+				// 		}
+				// 	}
+				// 	break;
 				case DrawingAttributeKind.NeedleActions:
 					if (searchOrReplaceCategoryViewModel.Repository is NeedleActionRepository needleActionRepository)
 					{
@@ -465,60 +465,60 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						item.Value = systemModificationRepositoryViewModel.Items.FirstOrDefault((SystemModificationRepositoryItemViewModel x) => (int)x.SystemModificationItemViewModel.Value.Item1 == valueFront && (int)x.SystemModificationItemViewModel.Value.Item2 == valueRear);
 					}
 					break;
-				case DrawingAttributeKind.KnittingAction_SystemSeparation:
-				{
-					if (!(searchOrReplaceCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController searchAndReplaceKnittingElementSelectorController))
-					{
-						break;
-					}
-					// An empty or unparsable key leaves item.Value unchanged. The caller's earlier
-					// value is then kept.
-					UnionKeKeyOrId unionKeKeyOrId3 = UnionKeKeyOrId.Parse(unionKeKeyOrId);
-					if (!unionKeKeyOrId3.IsEmpty)
-					{
-						IKnittingActionViewModelBase? knittingActionItemViewModel2 = patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeKeyOrId3);
-						// Unlike the step mark path, this one checks the lookup result for null
-						// before using it.
-						if (knittingActionItemViewModel2 != null && knittingActionItemViewModel2.IsLocalElement)
-						{
-							if (knittingActionItemViewModel2 is IModuleLocalViewModel moduleLocalViewModel2)
-							{
-								// A new selection item is built on each load instead of taking one
-								// from the category list. Technology and mirror kind come from the
-								// parsed key, but only where the item allows choosing them.
-								KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel = new KnittingElementSelectionItemViewModel(searchAndReplaceKnittingElementSelectorController.ViewModel!.KnittingActionComboBoxViewModel.KnittingActionSelectorHelper, moduleLocalViewModel2);
-								if (knittingElementSelectionItemViewModel.IsKnittingTechnologySelectionEnable)
-								{
-									knittingElementSelectionItemViewModel.KnittingTechnology = unionKeKeyOrId3.KnittingTechnology;
-								}
-								if (knittingElementSelectionItemViewModel.IsMirrorKindSelectionEnable)
-								{
-									knittingElementSelectionItemViewModel.MirrorKind = unionKeKeyOrId3.MirrorKind;
-								}
-								item.Value = knittingElementSelectionItemViewModel;
-								break;
-							}
-						}
-						if (knittingActionItemViewModel2 is IModuleRepositoryViewModel moduleRepositoryViewModel2)
-						{
-							KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel2 = new KnittingElementSelectionItemViewModel(searchAndReplaceKnittingElementSelectorController.ViewModel!.KnittingActionComboBoxViewModel.KnittingActionSelectorHelper, moduleRepositoryViewModel2);
-							if (knittingElementSelectionItemViewModel2.IsKnittingTechnologySelectionEnable)
-							{
-								knittingElementSelectionItemViewModel2.KnittingTechnology = unionKeKeyOrId3.KnittingTechnology;
-							}
-							if (knittingElementSelectionItemViewModel2.IsMirrorKindSelectionEnable)
-							{
-								knittingElementSelectionItemViewModel2.MirrorKind = unionKeKeyOrId3.MirrorKind;
-							}
-							item.Value = knittingElementSelectionItemViewModel2;
-						}
-					}
-					break;
-				}
-				case DrawingAttributeKind.SymbolFunc1:
-				case DrawingAttributeKind.SymbolFunc2:
-				case DrawingAttributeKind.Reserved:
-					break;
+				// other version: case DrawingAttributeKind.KnittingAction_SystemSeparation:
+				// {
+				// 	if (!(searchOrReplaceCategoryViewModel.Repository is SearchAndReplaceKnittingElementSelectorController searchAndReplaceKnittingElementSelectorController))
+				// 	{
+				// 		break;
+				// 	}
+				// 	// An empty or unparsable key leaves item.Value unchanged. The caller's earlier
+				// 	// value is then kept.
+				// 	UnionKeKeyOrId unionKeKeyOrId3 = UnionKeKeyOrId.Parse(unionKeKeyOrId);
+				// 	if (!unionKeKeyOrId3.IsEmpty)
+				// 	{
+				// 		IKnittingActionViewModelBase? knittingActionItemViewModel2 = patternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(unionKeKeyOrId3);
+				// 		// Unlike the step mark path, this one checks the lookup result for null
+				// 		// before using it.
+				// 		if (knittingActionItemViewModel2 != null && knittingActionItemViewModel2.IsLocalElement)
+				// 		{
+				// 			if (knittingActionItemViewModel2 is IModuleLocalViewModel moduleLocalViewModel2)
+				// 			{
+				// 				// A new selection item is built on each load instead of taking one
+				// 				// from the category list. Technology and mirror kind come from the
+				// 				// parsed key, but only where the item allows choosing them.
+				// 				KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel = new KnittingElementSelectionItemViewModel(searchAndReplaceKnittingElementSelectorController.ViewModel!.KnittingActionComboBoxViewModel.KnittingActionSelectorHelper, moduleLocalViewModel2);
+				// 				if (knittingElementSelectionItemViewModel.IsKnittingTechnologySelectionEnable)
+				// 				{
+				// 					knittingElementSelectionItemViewModel.KnittingTechnology = unionKeKeyOrId3.KnittingTechnology;
+				// 				}
+				// 				if (knittingElementSelectionItemViewModel.IsMirrorKindSelectionEnable)
+				// 				{
+				// 					knittingElementSelectionItemViewModel.MirrorKind = unionKeKeyOrId3.MirrorKind;
+				// 				}
+				// 				item.Value = knittingElementSelectionItemViewModel;
+				// 				break;
+				// 			}
+				// 		}
+				// 		if (knittingActionItemViewModel2 is IModuleRepositoryViewModel moduleRepositoryViewModel2)
+				// 		{
+				// 			KnittingElementSelectionItemViewModel knittingElementSelectionItemViewModel2 = new KnittingElementSelectionItemViewModel(searchAndReplaceKnittingElementSelectorController.ViewModel!.KnittingActionComboBoxViewModel.KnittingActionSelectorHelper, moduleRepositoryViewModel2);
+				// 			if (knittingElementSelectionItemViewModel2.IsKnittingTechnologySelectionEnable)
+				// 			{
+				// 				knittingElementSelectionItemViewModel2.KnittingTechnology = unionKeKeyOrId3.KnittingTechnology;
+				// 			}
+				// 			if (knittingElementSelectionItemViewModel2.IsMirrorKindSelectionEnable)
+				// 			{
+				// 				knittingElementSelectionItemViewModel2.MirrorKind = unionKeKeyOrId3.MirrorKind;
+				// 			}
+				// 			item.Value = knittingElementSelectionItemViewModel2;
+				// 		}
+				// 	}
+				// 	break;
+				// }
+				// other version: case DrawingAttributeKind.SymbolFunc1:
+				// other version: case DrawingAttributeKind.SymbolFunc2:
+				// other version: case DrawingAttributeKind.Reserved:
+				// 	break;
 			}
 		}
 
@@ -558,30 +558,30 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 
 				switch (item.ControlDataValue.ControlDataKind)
 				{
-					case ControlDataKind.YcStroke:
+					// other version: case ControlDataKind.YcStroke:
 						// Enum kinds store the enum name first. A failed TryParse yields the
 						// enum's zero value, which is then matched silently.
-						if (item.ControlDataValue.ControlDataValues.Any())
-						{
-							object? enumObject = item.ControlDataValue.ControlDataValues.First();
-							if (enumObject != null)
-							{
-								Enum.TryParse(enumObject.ToString(), out IControlDataEnums.Stroke strokeParseInstruction);
-								item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemStrokeViewModel>().FirstOrDefault(x => x.StrokeInstruction == strokeParseInstruction);
-							}
-						}
-						break;
-					case ControlDataKind.Carriage:
-						if (item.ControlDataValue.ControlDataValues.Any())
-						{
-							object? enumObject = item.ControlDataValue.ControlDataValues.First();
-							if (enumObject != null)
-							{
-								Enum.TryParse(enumObject.ToString(), out CarriageDirection carriageParseInstruction);
-								item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemCarriageDirectionViewModel>().FirstOrDefault(x => x.CarriageDirectionInstruction == carriageParseInstruction);
-							}
-						}
-						break;
+					// 	if (item.ControlDataValue.ControlDataValues.Any())
+					// 	{
+					// 		object? enumObject = item.ControlDataValue.ControlDataValues.First();
+					// 		if (enumObject != null)
+					// 		{
+					// 			Enum.TryParse(enumObject.ToString(), out IControlDataEnums.Stroke strokeParseInstruction);
+					// 			item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemStrokeViewModel>().FirstOrDefault(x => x.StrokeInstruction == strokeParseInstruction);
+					// 		}
+					// 	}
+					// 	break;
+					// other version: case ControlDataKind.Carriage:
+					// 	if (item.ControlDataValue.ControlDataValues.Any())
+					// 	{
+					// 		object? enumObject = item.ControlDataValue.ControlDataValues.First();
+					// 		if (enumObject != null)
+					// 		{
+					// 			Enum.TryParse(enumObject.ToString(), out CarriageDirection carriageParseInstruction);
+					// 			item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemCarriageDirectionViewModel>().FirstOrDefault(x => x.CarriageDirectionInstruction == carriageParseInstruction);
+					// 		}
+					// 	}
+					// 	break;
 					case ControlDataKind.KnittingSystem:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
@@ -613,7 +613,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								Enum.TryParse(enumObject.ToString(), out IControlDataEnums.TakeDownMain takeUpOrTakeDown);
 								// NormalOrNone stores a table key as a string at index 1. The
 								// other instructions store a long at index 2 instead.
-								if (takeUpOrTakeDown == IControlDataEnums.TakeDownMain.NormalOrNone)
+								if (false /* other version: takeUpOrTakeDown == IControlDataEnums.TakeDownMain.NormalOrNone */)
 								{
 									ushort.TryParse((string)item.ControlDataValue.ControlDataValues[1], out ushort key);
 									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemTakeDownMainViewModel>().FirstOrDefault(x => x.Key.Key == key);
@@ -648,7 +648,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								Enum.TryParse(enumObject.ToString(), out IControlDataEnums.TakeDownMainOpen clothOpenClose);
 								// Only Manual carries a closing delay, a long at index 1. Values
 								// outside 0 to 255 become 0.
-								if (clothOpenClose != IControlDataEnums.TakeDownMainOpen.Manual)
+								if (true /* other version: clothOpenClose != IControlDataEnums.TakeDownMainOpen.Manual */)
 								{
 									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemTakeDownMainOpenViewModel>().FirstOrDefault(x => x.TakeDownMainOpenInstruction == clothOpenClose);
 								}
@@ -703,7 +703,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								Enum.TryParse(enumObject.ToString(), out CombInstruction combInstruction);
 								// Only SetUp has a top position at index 1, stored as a long.
 								// Values outside the sbyte range become 0.
-								if (combInstruction != CombInstruction.SetUp)
+								if (true /* other version: combInstruction != CombInstruction.SetUp */)
 								{
 									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemCombViewModel>().FirstOrDefault(x => x.CombInstruction == combInstruction);
 								}
@@ -815,7 +815,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								string freeDefinedOrderValueLeft = item.ControlDataValue.ControlDataValues[3].ToString()!;
 								string freeDefinedOrderValueRight = item.ControlDataValue.ControlDataValues[4].ToString()!;
 								byte.TryParse(item.ControlDataValue.ControlDataValues[5].ToString(), out byte maxDistance);
-								if (transferMultiSystem != IControlDataEnums.TransferMultiSystem.None)
+								if (true /* other version: transferMultiSystem != IControlDataEnums.TransferMultiSystem.None */)
 								{
 									IControlDataItemTransferMultiSystemViewModel? multiSystemViewModel = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemTransferMultiSystemViewModel>().FirstOrDefault(x => x.TransferMultiSystemInstruction == transferMultiSystem);
 									if (multiSystemViewModel != null)
@@ -855,8 +855,8 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						}
 						break;
 					// Saved entries of this kind leave item.Value untouched.
-					case ControlDataKind.KnittingSelectorShift:
-						break;
+					// other version: case ControlDataKind.KnittingSelectorShift:
+					// 	break;
 					case ControlDataKind.LockRearrangeRow:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
@@ -944,13 +944,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemHoldDownRearViewModel>().FirstOrDefault(x => x.Value == sbyteValue);
 						}
 						break;
-					case ControlDataKind.StitchLength:
-						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
-						{
-							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
-							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemStitchLengthViewModel>().FirstOrDefault(x => x.Key.Key == key);
-						}
-						break;
+					// other version: case ControlDataKind.StitchLength:
+					// 	if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
+					// 	{
+					// 		ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
+					// 		item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemStitchLengthViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 	}
+					// 	break;
 					case ControlDataKind.StitchLengthFront:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
@@ -965,22 +965,22 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemStitchLengthSecondViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.KnittingAction_YarnStitchLengthSecond:
-						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
-						{
-							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
-							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemStitchLengthSecondViewModel>().FirstOrDefault(x => x.Key.Key == key);
-						}
-						break;
+					// other version: case ControlDataKind.KnittingAction_YarnStitchLengthSecond:
+					// 	if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
+					// 	{
+					// 		ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
+					// 		item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemStitchLengthSecondViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 	}
+					// 	break;
 					// Front and rear yarn stitch length both resolve through the reclaiming table.
-					case ControlDataKind.KnittingAction_YarnStitchLengthFront:
-					case ControlDataKind.KnittingAction_YarnStitchLengthRear:
-						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
-						{
-							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
-							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemReclaimingViewModel>().FirstOrDefault(x => x.Key.Key == key);
-						}
-						break;
+					// other version: case ControlDataKind.KnittingAction_YarnStitchLengthFront:
+					// other version: case ControlDataKind.KnittingAction_YarnStitchLengthRear:
+					// 	if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
+					// 	{
+					// 		ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
+					// 		item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemReclaimingViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 	}
+					// 	break;
 					case ControlDataKind.Ydi:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
@@ -1032,17 +1032,17 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemRackingCorrectionViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.RackingType:
-						if (item.ControlDataValue.ControlDataValues.Any())
-						{
-							object? enumObject = item.ControlDataValue.ControlDataValues.First();
-							if (enumObject != null)
-							{
-								Enum.TryParse(enumObject.ToString(), out RackingTypeKind rackingTypeKind);
-								item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemRackingRearTypeViewModel>().FirstOrDefault(x => x.RackingType == rackingTypeKind);
-							}
-						}
-						break;
+					// other version: case ControlDataKind.RackingType:
+					// 	if (item.ControlDataValue.ControlDataValues.Any())
+					// 	{
+					// 		object? enumObject = item.ControlDataValue.ControlDataValues.First();
+					// 		if (enumObject != null)
+					// 		{
+					// 			Enum.TryParse(enumObject.ToString(), out RackingTypeKind rackingTypeKind);
+					// 			item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemRackingRearTypeViewModel>().FirstOrDefault(x => x.RackingType == rackingTypeKind);
+					// 		}
+					// 	}
+					// 	break;
 					case ControlDataKind.RackingRearValue:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
@@ -1103,39 +1103,39 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemKnittingOutViewModel>().FirstOrDefault(x => x.IsKnittingOut == temp);
 						}
 						break;
-					case ControlDataKind.YpiKnitType:
-						if (item.ControlDataValue.ControlDataValues.Any())
-						{
-							object? enumObject = item.ControlDataValue.ControlDataValues.First();
-							if (enumObject != null)
-							{
-								Enum.TryParse(enumObject.ToString(), out YpiInstructionKind instructionKind);
-								// None means a table key at index 1. The else branch below also
-								// reads index 1 when the first slot is null.
-								if (instructionKind == YpiInstructionKind.None)
-								{
-									ushort.TryParse((string)item.ControlDataValue.ControlDataValues[1], out ushort key);
-									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYpiViewModel>().FirstOrDefault(x => x.Key.Key == key);
-								}
-								else
-								{
-									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemYpiAdditionalViewModel>().FirstOrDefault(x => x.YpiInstructionKind == instructionKind);
-								}
-							}
-							else
-							{
-								ushort.TryParse((string)item.ControlDataValue.ControlDataValues[1], out ushort key);
-								item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYpiViewModel>().FirstOrDefault(x => x.Key.Key == key);
-							}
-						}
-						break;
-					case ControlDataKind.YpmKnitType:
-						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
-						{
-							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
-							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYciViewModel>().FirstOrDefault(x => x.Key.Key == key);
-						}
-						break;
+					// other version: case ControlDataKind.YpiKnitType:
+					// 	if (item.ControlDataValue.ControlDataValues.Any())
+					// 	{
+					// 		object? enumObject = item.ControlDataValue.ControlDataValues.First();
+					// 		if (enumObject != null)
+					// 		{
+					// 			Enum.TryParse(enumObject.ToString(), out YpiInstructionKind instructionKind);
+					// 			// None means a table key at index 1. The else branch below also
+					// 			// reads index 1 when the first slot is null.
+					// 			if (false /* other version: instructionKind == YpiInstructionKind.None */)
+					// 			{
+					// 				ushort.TryParse((string)item.ControlDataValue.ControlDataValues[1], out ushort key);
+					// 				item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYpiViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 			}
+					// 			else
+					// 			{
+					// 				item.Value = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemYpiAdditionalViewModel>().FirstOrDefault(x => x.YpiInstructionKind == instructionKind);
+					// 			}
+					// 		}
+					// 		else
+					// 		{
+					// 			ushort.TryParse((string)item.ControlDataValue.ControlDataValues[1], out ushort key);
+					// 			item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYpiViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 		}
+					// 	}
+					// 	break;
+					// other version: case ControlDataKind.YpmKnitType:
+					// 	if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
+					// 	{
+					// 		ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
+					// 		item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYciViewModel>().FirstOrDefault(x => x.Key.Key == key);
+					// 	}
+					// 	break;
 					case ControlDataKind.Ycs:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
@@ -1190,7 +1190,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 									item.Value = ycPresetViewModel;
 								}
 
-								if (ycBorderPos != IControlDataEnums.YCBorderPos.None)
+								if (true /* other version: ycBorderPos != IControlDataEnums.YCBorderPos.None */)
 								{
 									IControlDataItemYcPresetViewModel? ycPresetViewModel = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemYcPresetViewModel>().FirstOrDefault(x => x.YcBorderPos == ycBorderPos);
 									if (ycPresetViewModel != null)
@@ -1306,14 +1306,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								// Operation resolves to a table entry and Correction to the
 								// additional entry with its cal set. Other instructions leave the
 								// value unchanged.
-								if (fournisseurInstructionKind == FournisseurInstructionKind.Operation)
+								if (false /* other version: fournisseurInstructionKind == FournisseurInstructionKind.Operation */)
 								{
 									item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemFournisseurIndexViewModel>().FirstOrDefault(x => x.Key.Key == keyInTable);
 								}
 
-								if (fournisseurInstructionKind == FournisseurInstructionKind.Correction)
+								if (false /* other version: fournisseurInstructionKind == FournisseurInstructionKind.Correction */)
 								{
-									IControlDataItemFournisseurAdditionalViewModel? vm = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault(x => x.Instruction == FournisseurInstructionKind.Correction);
+									IControlDataItemFournisseurAdditionalViewModel? vm = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemFournisseurAdditionalViewModel>().FirstOrDefault(x => false /* other version: x.Instruction == FournisseurInstructionKind.Correction */);
 									if (vm != null)
 									{
 										vm.SetCal(fournisseurTypeKind, cal);

@@ -114,34 +114,34 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
                     ControlDataValues.Add(iCtlDataTakeDown.Key is not null ? iCtlDataTakeDown.Key.Value.ToString() : string.Empty);
                     ControlDataValues.Add(iCtlDataTakeDown.Value);
                     break;
-                case ControlDataKind.TakeDownOpen:
-					IControlDataTakeDownMainOpen iCtlDataTakeDownOpen = controlDataBase as IControlDataTakeDownMainOpen;
-                    if(iCtlDataTakeDownOpen is null)
-                        return;
-					ControlDataValues.Add(iCtlDataTakeDownOpen.TakeDownMainOpenInstruction);
-					// Order for TakeDownOpen is instruction, then closing delay time.
-					ControlDataValues.Add(iCtlDataTakeDownOpen.ClosingDelayTime);
-					break;
-                case ControlDataKind.TakeDownAux:
-					IControlDataTakeDownAuxiliary iCtlDataTakeDownAux = controlDataBase as IControlDataTakeDownAuxiliary;
-                    if(iCtlDataTakeDownAux is null)
-                        return;
-					ControlDataValues.Add(iCtlDataTakeDownAux.Key is not null ? iCtlDataTakeDownAux.Key.Value.ToString() : string.Empty);
-					break;
+                // other version: case ControlDataKind.TakeDownOpen:
+					// IControlDataTakeDownMainOpen iCtlDataTakeDownOpen = controlDataBase as IControlDataTakeDownMainOpen;
+                //     if(iCtlDataTakeDownOpen is null)
+                //         return;
+					// ControlDataValues.Add(iCtlDataTakeDownOpen.TakeDownMainOpenInstruction);
+					// // Order for TakeDownOpen is instruction, then closing delay time.
+					// ControlDataValues.Add(iCtlDataTakeDownOpen.ClosingDelayTime);
+					// break;
+                // other version: case ControlDataKind.TakeDownAux:
+					// IControlDataTakeDownAuxiliary iCtlDataTakeDownAux = controlDataBase as IControlDataTakeDownAuxiliary;
+                //     if(iCtlDataTakeDownAux is null)
+                //         return;
+					// ControlDataValues.Add(iCtlDataTakeDownAux.Key is not null ? iCtlDataTakeDownAux.Key.Value.ToString() : string.Empty);
+					// break;
                 case ControlDataKind.TakeDownFabricSensor:
 					IControlDataTakeDownFabricSensor iCtlDataTakeDownFabricSensor = controlDataBase as IControlDataTakeDownFabricSensor;
                     if(iCtlDataTakeDownFabricSensor is null)
                         return;
 					ControlDataValues.Add(iCtlDataTakeDownFabricSensor.TakeDownFabricSensorInstruction);
 					break;
-                case ControlDataKind.CombSinker:
-					IControlDataComb iCtlDataComb = controlDataBase as IControlDataComb;
-                    if(iCtlDataComb is null)
-                        return;
-					ControlDataValues.Add(iCtlDataComb.CombInstruction);
-					// Order for CombSinker is instruction, then top position.
-					ControlDataValues.Add(iCtlDataComb.TopPosition);
-					break;
+                // other version: case ControlDataKind.CombSinker:
+					// IControlDataComb iCtlDataComb = controlDataBase as IControlDataComb;
+                //     if(iCtlDataComb is null)
+                //         return;
+					// ControlDataValues.Add(iCtlDataComb.CombInstruction);
+					// // Order for CombSinker is instruction, then top position.
+					// ControlDataValues.Add(iCtlDataComb.TopPosition);
+					// break;
                 case ControlDataKind.CollectionChamberMonitoring:
 					IControlDataCollectionChamberMonitoring iCtlDataDataCollectionChamberMonitoring = controlDataBase as IControlDataCollectionChamberMonitoring;
                     if(iCtlDataDataCollectionChamberMonitoring is null)
@@ -439,12 +439,12 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
                         return;
 					ControlDataValues.Add(iCtlDataYlc.IsOff);
 					break;
-                case ControlDataKind.SeparateKnitandTransfer:
-					IControlDataSeparateKnitAndTransfer iCtlDataSeparateKnitAndTransfer = controlDataBase as IControlDataSeparateKnitAndTransfer;
-                    if(iCtlDataSeparateKnitAndTransfer is null)
-                        return;
-					ControlDataValues.Add(iCtlDataSeparateKnitAndTransfer.IsSeparation);
-					break;
+                // other version: case ControlDataKind.SeparateKnitandTransfer:
+					// IControlDataSeparateKnitAndTransfer iCtlDataSeparateKnitAndTransfer = controlDataBase as IControlDataSeparateKnitAndTransfer;
+                //     if(iCtlDataSeparateKnitAndTransfer is null)
+                //         return;
+					// ControlDataValues.Add(iCtlDataSeparateKnitAndTransfer.IsSeparation);
+					// break;
                 case ControlDataKind.Fournisseur:
 					IControlDataFournisseur iCtlDataFournisseur = controlDataBase as IControlDataFournisseur;
                     // Unlike the other branches, a failed cast just falls through to break; the
@@ -461,15 +461,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
                     break;
                 // These kinds, and any kind not listed, save no values, so after a round trip only
                 // the kind and the flags remain.
-                case ControlDataKind.KnittingInClew:
-                case ControlDataKind.KnittingKnc:
-                case ControlDataKind.TransferSlackness:
-                case ControlDataKind.OsOff:
-                case ControlDataKind.FournisseurMaxYardage:
-                case ControlDataKind.FournisseurSizeType:
-                case ControlDataKind.OsDistance:
-                case ControlDataKind.ManualStitchLength:
-                case ControlDataKind.PrBorderHeight:
+                // other version: case ControlDataKind.KnittingInClew:
+                // other version: case ControlDataKind.KnittingKnc:
+                // other version: case ControlDataKind.TransferSlackness:
+                // other version: case ControlDataKind.OsOff:
+                // other version: case ControlDataKind.FournisseurMaxYardage:
+                // other version: case ControlDataKind.FournisseurSizeType:
+                // other version: case ControlDataKind.OsDistance:
+                // other version: case ControlDataKind.ManualStitchLength:
+                // other version: case ControlDataKind.PrBorderHeight:
                 default: break;
             }
         }

@@ -178,18 +178,18 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.KnittingOut:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
                     break;
-                case ControlDataKind.Kwnb:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataKwNarrowingSequenceRw>();
-                    break;
+                // other version: case ControlDataKind.Kwnb:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataKwNarrowingSequenceRw>();
+                //     break;
                 case ControlDataKind.KnittingInRacking:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKnittingInRackingRw>();
                     break;
-                case ControlDataKind.YarnIntarsiaBinding:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
-                    break;
-                case ControlDataKind.Kwh:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataKwLayerRw>();
-                    break;
+                // other version: case ControlDataKind.YarnIntarsiaBinding:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
+                //     break;
+                // other version: case ControlDataKind.Kwh:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataKwLayerRw>();
+                //     break;
                 case ControlDataKind.Ycs:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataYcsRw>();
                     break;
@@ -208,15 +208,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.TransferMultiSystem:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataTransferMultiSystemRw>();
                     break;
-                case ControlDataKind.PresserFootOutsideNeedles:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootWRw>();
-                    break;
-                case ControlDataKind.PresserFootCentre:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootERw>();
-                    break;
-                case ControlDataKind.PresserFootInsideNeedles:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootSRw>();
-                    break;
+                // other version: case ControlDataKind.PresserFootOutsideNeedles:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootWRw>();
+                //     break;
+                // other version: case ControlDataKind.PresserFootCentre:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootERw>();
+                //     break;
+                // other version: case ControlDataKind.PresserFootInsideNeedles:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataPresserFootSRw>();
+                //     break;
                 case ControlDataKind.Ylc:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataYlcRw>();
                     break;
@@ -259,9 +259,9 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.TakeDownMainOpen:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainOpenRw>();
                     break;
-                case ControlDataKind.TakeDownStitchSensor:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataTakeDownFabricSensorRw>();
-                    break;
+                // other version: case ControlDataKind.TakeDownStitchSensor:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataTakeDownFabricSensorRw>();
+                //     break;
                 case ControlDataKind.TransferSurrounding:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataTransferSurroundingRw>();
                     break;
@@ -322,18 +322,18 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.Cycles:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataCyclesRw>();
                     break;
-                case ControlDataKind.DivisionCycles:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataColumnCyclesRw>();
-                    break;
+                // other version: case ControlDataKind.DivisionCycles:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataColumnCyclesRw>();
+                //     break;
                 case ControlDataKind.RowRangeMarks:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
                     break;
                 case ControlDataKind.SintralPrint:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataSintralPrintRw>();
                     break;
-                case ControlDataKind.PAttn:
-                    controlData = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-                    break;
+                // other version: case ControlDataKind.PAttn:
+                //     controlData = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+                //     break;
             }
 
             // The null check keeps unsupported kinds from throwing here. RackingRearValue is the

@@ -37,7 +37,7 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
         // item.
         if (ModuleLocalViewModel.PossibleKnittingTechnologies.Contains(KnittingTechnology.None))
         {
-            SelectedKnittingTechnologyViewModel = KnittingTechnologies.First(itm => itm.Value == KnittingTechnology.None);
+            SelectedKnittingTechnologyViewModel = KnittingTechnologies.First(itm => false /* other version: itm.Value == KnittingTechnology.None */);
         }
         else
         {
@@ -145,7 +145,7 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
         {
             // A null technology also ends up in the Rib branch, because a lifted comparison with
             // None is false when the value is null.
-            if (SelectedKnittingTechnologyViewModel.Value == KnittingTechnology.None)
+            if (false /* other version: SelectedKnittingTechnologyViewModel.Value == KnittingTechnology.None */)
             {
                 var result = ModuleRegionKind.Body;
                 // Any mirror kind other than Mirrored, including None and null, keeps the

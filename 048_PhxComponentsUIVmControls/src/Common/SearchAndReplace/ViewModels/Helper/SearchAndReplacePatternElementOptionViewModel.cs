@@ -60,9 +60,9 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
         DefaultPatternElementLocalViewModel = new DefaultPatternElementLocalViewModel();
         PatternElementItems.Add(DefaultPatternElementLocalViewModel);
 
-        if (ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Knit ||
-            ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Latch ||
-            ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.CoefficientTable)
+        if (false /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Knit */ ||
+            false /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.Latch */ ||
+            false /* other version: ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.CoefficientTable */)
         {
             ParentViewModel.PatternProjectDataViewModel.PatternElementCollectionViewModel.Collection.AddCollectionChanged(OnPatternElementItemsChanged);
             // Feeds the existing project elements through the Add handler once, so the list starts

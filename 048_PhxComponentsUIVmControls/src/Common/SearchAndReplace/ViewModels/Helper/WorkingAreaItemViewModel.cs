@@ -129,22 +129,22 @@ public class WorkingAreaItemViewModel : ViewModelBase
                 case WorkingArea.Region:
                     // Only these four region kinds give text; any other region, including the
                     // default, leaves it empty.
-                    if (this.ModuleRegion == ModuleRegionKind.Entire)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Entire */)
                     {
                         displayText = this.Translation[nameof(ResKeys.AllNeedle_ToolwinKe)].ToString();
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.EntireMirror)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.EntireMirror */)
                     {
                         displayText = this.Translation[nameof(ResKeys.AllNeedleKeMirror_ToolwinKe)].ToString();
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.Left)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Left */)
                     {
                         displayText = this.Translation[nameof(ResKeys.OneByOneLeftKeMirror_ToolwinKe)].ToString();
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.Right)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Right */)
                     {
                         displayText = this.Translation[nameof(ResKeys.OneByOneRightKeMirror_ToolwinKe)].ToString();
                     }
@@ -204,22 +204,22 @@ public class WorkingAreaItemViewModel : ViewModelBase
                     iconResource = "DrawingSelection16_Yellow";
                     break;
                 case WorkingArea.Region:
-                    if (this.ModuleRegion == ModuleRegionKind.Entire)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Entire */)
                     {
                         iconResource = "AllNeedleKe24x16";
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.EntireMirror)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.EntireMirror */)
                     {
                         iconResource = "AllNeedleKeMirror38x16";
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.Left)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Left */)
                     {
                         iconResource = "OneByOneLeftKe24x16";
                     }
 
-                    if (this.ModuleRegion == ModuleRegionKind.Right)
+                    if (false /* other version: this.ModuleRegion == ModuleRegionKind.Right */)
                     {
                         iconResource = "OneByOneRightKeMirror38x16";
                     }

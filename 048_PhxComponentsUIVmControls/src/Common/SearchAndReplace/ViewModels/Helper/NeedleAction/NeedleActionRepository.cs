@@ -31,15 +31,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
             // kind, listed here or not, leaves it off.
             switch (sourceState.StateKind)
             {
-                case StateKind.TransparentJacquardBottom:
-                case StateKind.TransparentJacquardTop:
-                    SupportTransparent = true;
-                    break;
-                case StateKind.PlainForegroundJacquarBottom:
-                case StateKind.PlainForegroundJacquarTop:
-                case StateKind.SequenceSelection:
-                case StateKind.MultisystemVariationIndividualYarnStitch: 
-                    break;
+                // other version: case StateKind.TransparentJacquardBottom:
+                // other version: case StateKind.TransparentJacquardTop:
+                //     SupportTransparent = true;
+                //     break;
+                // other version: case StateKind.PlainForegroundJacquarBottom:
+                // other version: case StateKind.PlainForegroundJacquarTop:
+                // other version: case StateKind.SequenceSelection:
+                // other version: case StateKind.MultisystemVariationIndividualYarnStitch:
+                //     break;
             }
             
             foreach (var internalItem in needleActionViewModel.Items)

@@ -346,16 +346,16 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 {
                     switch (currentRegionizedModuleViewModel.ParentModuleViewModel.ActiveRegionKind)
                     {
-                        case ModuleRegionKind.MainSide:
-                        case ModuleRegionKind.MainSideVisible:
+                        // other version: case ModuleRegionKind.MainSide:
+                        // other version: case ModuleRegionKind.MainSideVisible:
 
-                            newValue = new UnionKeKeyOrId(newValue.Value.Key, KwLayer.Free);
-                            break;
-                        case ModuleRegionKind.AuxiliarySide:
-                        case ModuleRegionKind.AuxiliarySideVisible:
+                        //     newValue = new UnionKeKeyOrId(newValue.Value.Key, KwLayer.Free);
+                        //     break;
+                        // other version: case ModuleRegionKind.AuxiliarySide:
+                        // other version: case ModuleRegionKind.AuxiliarySideVisible:
 
-                            newValue = new UnionKeKeyOrId(newValue.Value.Key, KwLayer.Pattern);
-                            break;
+                        //     newValue = new UnionKeKeyOrId(newValue.Value.Key, KwLayer.Pattern);
+                        //     break;
                     }
                 }
             }
@@ -366,16 +366,16 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 {
                     switch (currentRegionizedModuleViewModel.ParentModuleViewModel.ActiveRegionKind)
                     {
-                        case ModuleRegionKind.MainSide:
-                        case ModuleRegionKind.MainSideVisible:
+                        // other version: case ModuleRegionKind.MainSide:
+                        // other version: case ModuleRegionKind.MainSideVisible:
 
-                            newValue = new UnionKeKeyOrId(newValue.Value.Id, KwLayer.Free);
-                            break;
-                        case ModuleRegionKind.AuxiliarySide:
-                        case ModuleRegionKind.AuxiliarySideVisible:
+                        //     newValue = new UnionKeKeyOrId(newValue.Value.Id, KwLayer.Free);
+                        //     break;
+                        // other version: case ModuleRegionKind.AuxiliarySide:
+                        // other version: case ModuleRegionKind.AuxiliarySideVisible:
 
-                            newValue = new UnionKeKeyOrId(newValue.Value.Id, KwLayer.Pattern);
-                            break;
+                        //     newValue = new UnionKeKeyOrId(newValue.Value.Id, KwLayer.Pattern);
+                        //     break;
                     }
                 }
             }

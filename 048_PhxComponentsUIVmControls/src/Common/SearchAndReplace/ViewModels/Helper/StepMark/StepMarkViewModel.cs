@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 // Entries that carry any of the module step flags are kept only for circular
                 // knitting sinker projects; every other entry is always kept.
                 if ((shape.Value & FormFlags.ModulStepFlags) != 0 &&
-                    PatternProjectDataViewModel.ProjectKind != PatternProjectKind.CircularKnittingSinker)
+                    true /* other version: PatternProjectDataViewModel.ProjectKind != PatternProjectKind.CircularKnittingSinker */)
                 {
                     continue;
                 }

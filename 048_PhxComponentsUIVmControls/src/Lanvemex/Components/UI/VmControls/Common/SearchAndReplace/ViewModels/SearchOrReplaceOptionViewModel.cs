@@ -33,7 +33,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     //Remove the old value 
                     if (oldValue != null)
                     {
-                        if (category.NeedleDataKind == NeedleDataKind.NamedPosition
+                        if (false /* other version: category.NeedleDataKind == NeedleDataKind.NamedPosition */
                             && oldValue is StepMarkItemViewModel oldStepMark)
                         {
                             // A step mark is removed by its shape flag plus its position key, so
@@ -74,7 +74,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     if (oldValue != null && newValue == null && category.DoSupportMultiusage)
                     {
                         //if this is the combine entry re-add the remaining entry
-                        if (category.NeedleDataKind == NeedleDataKind.CombineNeedleDataEntry)
+                        if (false /* other version: category.NeedleDataKind == NeedleDataKind.CombineNeedleDataEntry */)
                         {
                             // Removing by kind above also dropped the other constraints of this
                             // kind from the business layer. The first remaining one with an item

@@ -124,31 +124,31 @@ public class SearchConstraintHeaderTemplateSelector : DataTemplateSelector
 					return RackingCorrectionDataTemplate;
 
 				// Row and column reclaiming share one header template.
-				case DrawingAttributeKind.ReclaimingRow:
-				case DrawingAttributeKind.ReclaimingColumn:
+				// other version: case DrawingAttributeKind.ReclaimingRow:
+				// other version: case DrawingAttributeKind.ReclaimingColumn:
 
-					return ReclaimingDataTemplate;
+				// 	return ReclaimingDataTemplate;
 
-				case DrawingAttributeKind.RowSintralFunctionCall:
+				// other version: case DrawingAttributeKind.RowSintralFunctionCall:
 
-					return RowSintralFunctionCallDataTemplate;
+				// 	return RowSintralFunctionCallDataTemplate;
 
 				case DrawingAttributeKind.SintralPrint:
 
 					return SintralPrintDataTemplate;
 
 				// The plain and strikebar variants of stitch length share one header template.
-				case DrawingAttributeKind.StitchLength:
-				case DrawingAttributeKind.StitchLengthStrikebar:
+				// other version: case DrawingAttributeKind.StitchLength:
+				// other version: case DrawingAttributeKind.StitchLengthStrikebar:
 
-					return StitchLengthDataTemplate;
+				// 	return StitchLengthDataTemplate;
 
 				// The plain and strikebar variants of the second stitch length share one header
 				// template.
-				case DrawingAttributeKind.StitchLengthSecond:
-				case DrawingAttributeKind.StitchLengthSecondStrikebar:
+				// other version: case DrawingAttributeKind.StitchLengthSecond:
+				// other version: case DrawingAttributeKind.StitchLengthSecondStrikebar:
 
-					return StitchLengthSecondDataTemplate;
+				// 	return StitchLengthSecondDataTemplate;
 
 				case DrawingAttributeKind.TakeDownAuxiliary:
 
