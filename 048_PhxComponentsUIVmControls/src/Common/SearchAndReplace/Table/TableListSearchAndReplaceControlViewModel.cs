@@ -179,7 +179,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
     /// <inheritdoc />
     public override bool HandleHotKey(KeyEventArgs e)
     {
-        var action = this.HotkeyConfiguration.GetHotKeyAction(this, e);
+        var action = HotkeyConfiguration.GetHotKeyAction(this, e);
 
         // Delete is handled only while the list has entries; otherwise the key goes to the base
         // handler.
@@ -251,7 +251,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
         #region Number column
 
-        this.ColumnSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumberColumn)
+        this.ColumnSource.Add(new NumberColumnPropertyWrapper(DataGridCellTemplate.NumberCellTemplate)
         {
             Binding = Property.NameOf(() => dummyItem.Index),
             MaxValueBindingPath = Property.NameOf(() => dummyItem.MaxSortIndex),
@@ -319,7 +319,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
         // Both check box columns are disabled for items that are not executable, for example ones
         // that failed to load.
-        this.ColumnSource.Add(new CheckBoxColumnPropertyWrapper(DataGridCellTemplate.CheckBoxNoStretch)
+        this.ColumnSource.Add(new CheckBoxColumnPropertyWrapper(DataGridCellTemplate.CheckBoxCellTemplate)
         {
             Binding = Property.NameOf(() => dummyItem.UseSelection),
             CellProperties =
@@ -337,7 +337,7 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
         #region Disable/Enabled column
 
-        this.ColumnSource.Add(new CheckBoxColumnPropertyWrapper(DataGridCellTemplate.CheckBoxNoStretch)
+        this.ColumnSource.Add(new CheckBoxColumnPropertyWrapper(DataGridCellTemplate.CheckBoxCellTemplate)
         {
             Binding = Property.NameOf(() => dummyItem.IsDisabled),
             IconResource = "PUInactive16",
@@ -653,9 +653,9 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
             this.SearchAndReplaceViewModel.PatternProjectDataViewModel.PatternProjectData,
             this.SearchAndReplaceViewModel.SearchSourceStateData,
             this.SearchAndReplaceViewModel.SearchTargetStateData,
-            WorkingArea.Pattern,
-            WorkingMode.Execute,
-            SearchDirection.Forward,
+            WorkingArea.Complete /* other version: WorkingArea.Pattern */,
+            WorkingMode.Search /* other version: WorkingMode.Execute */,
+            SearchDirection.Up /* other version: SearchDirection.Forward */,
             this.SearchAndReplaceViewModel.GlobalStatus.CurrentEdgingType);
 
         // Disabled items are skipped, and the rest run in Index order whatever their order in the
@@ -707,12 +707,12 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
             if (item.UseSelection)
             {
-                searchAndReplace.UpdateWorkingArea(WorkingArea.TemporarySelection, null);
+                searchAndReplace.UpdateWorkingArea(WorkingArea.Selection /* other version: WorkingArea.TemporarySelection */, null);
             }
 
             if (!item.UseSelection)
             {
-                searchAndReplace.UpdateWorkingArea(WorkingArea.Pattern, null);
+                searchAndReplace.UpdateWorkingArea(WorkingArea.Complete /* other version: WorkingArea.Pattern */, null);
             }
 
             searchAndReplace.DoAddSelectionRange = item.DoAddSelectionRange;
@@ -1222,8 +1222,8 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
                                 foreach (var systemModificationKind in modificationKindList)
                                 {
-                                    systemModificationNeedleData.Front |= systemModificationKind.SystemModificationItemViewModel.Value.frontValue;
-                                    systemModificationNeedleData.Rear |= systemModificationKind.SystemModificationItemViewModel.Value.rearValue;
+                                    systemModificationNeedleData.Front |= systemModificationKind.SystemModificationItemViewModel.Value.Front;
+                                    systemModificationNeedleData.Rear |= systemModificationKind.SystemModificationItemViewModel.Value.Rear;
                                 }
                                 
                                 var resultOnlyDrawingAttributes = new List<KeyValuePair<DrawingAttributeKind, object>>
@@ -1234,15 +1234,15 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
 
                             if (isSearchOption)
                             {
-                                searchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.frontValue, (int)modificationKind.SystemModificationItemViewModel.Value.rearValue, isInvert);
+                                searchAndReplaceBusiness.AddSearchConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.Front, (int)modificationKind.SystemModificationItemViewModel.Value.Rear, isInvert);
                             }
                             else if (isExchange)
                             {
-                                searchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.frontValue, (int)modificationKind.SystemModificationItemViewModel.Value.rearValue);
+                                searchAndReplaceBusiness.AddExchangeConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.Front, (int)modificationKind.SystemModificationItemViewModel.Value.Rear);
                             }
                             else
                             {
-                                searchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.frontValue, (int)modificationKind.SystemModificationItemViewModel.Value.rearValue);
+                                searchAndReplaceBusiness.AddReplaceConstraintNeedleDataItem(DrawingAttributeKind.SystemModification, (int)modificationKind.SystemModificationItemViewModel.Value.Front, (int)modificationKind.SystemModificationItemViewModel.Value.Rear);
                             }
                         }
 

@@ -701,7 +701,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             this.SearchAndReplaceBusiness.Proceed();
             this.isRunning = true;
             // Passing null refreshes the used flags without limiting them to a single state data.
-            this.UpdateUsedFlags((IStateDataBase)null);
+            this.UpdateUsedFlags((StateDataChangedMessage?)null);
             this.UpdateTabSelection();
         }
 
@@ -714,20 +714,20 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         {
             // Starts at Default so an item with neither technology nor layer set still maps to a
             // region before the fallback check.
-            var currentKnittingElementRegion = ModuleRegionKind.Default;
+            var currentKnittingElementRegion = ModuleRegionKind.RegionStandardLeft;
             if (knittingActionSelectionItemViewModel.KnittingTechnology.HasValue)
             {
                 if (false /* other version: knittingActionSelectionItemViewModel.KnittingTechnology == KnittingTechnology.Default */)
                 {
-                    currentKnittingElementRegion = ModuleRegionKind.Default;
+                    currentKnittingElementRegion = ModuleRegionKind.RegionStandardLeft;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)
-                        currentKnittingElementRegion = ModuleRegionKind.DefaultMirrored;
+                        currentKnittingElementRegion = ModuleRegionKind.RegionStandardRight;
                 }
                 else
                 {
-                    currentKnittingElementRegion = ModuleRegionKind.Technology;
+                    currentKnittingElementRegion = ModuleRegionKind.Region1x1L1Left;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)
-                        currentKnittingElementRegion = ModuleRegionKind.TechnologyMirrored;
+                        currentKnittingElementRegion = ModuleRegionKind.Region1x1L1Right;
                 }
             }
             // A set KwLayer overrides whatever the technology branch chose, so the KW region wins
@@ -737,15 +737,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             {
                 if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.L0)
                 {
-                    currentKnittingElementRegion = ModuleRegionKind.KwFront;
+                    currentKnittingElementRegion = ModuleRegionKind.RegionKwL0Left;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)
-                        currentKnittingElementRegion = ModuleRegionKind.KwFrontMirrored;
+                        currentKnittingElementRegion = ModuleRegionKind.RegionKwL0Right;
                 }
                 else if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.L1)
                 {
-                    currentKnittingElementRegion = ModuleRegionKind.KwBack;
+                    currentKnittingElementRegion = ModuleRegionKind.RegionKwL1Left;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)
-                        currentKnittingElementRegion = ModuleRegionKind.KwBackMirrored;
+                        currentKnittingElementRegion = ModuleRegionKind.RegionKwL1Right;
                 }
             }
             // Falls back to the module's first region when the computed kind is not one of its

@@ -159,8 +159,8 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
 
                 // Only selection or row content changes can change which needles are selected.
                 // Other kinds of change leave the flags false after the reset above.
-                if (stateDataChange.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SelectionChanged) ||
-                    stateDataChange.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowContentChanged))
+                if (false /* other version: stateDataChange.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SelectionChanged) */ ||
+                    false /* other version: stateDataChange.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowContentChanged) */)
                 {
                     // The rows are turned into an array once, so indexing inside the loop does not
                     // walk the sequence again.
@@ -171,7 +171,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
                         // The selection is read from the Sharp needle data of each row. The inner
                         // loop reads this array up to NrOfNeedles, so the array must have at least
                         // that many entries.
-                        var sel = rows[i].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Sharp).ToArray();
+                        var sel = rows[i].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).ToArray();
 
                         for (var j = 0; j < this.SearchTargetStateData.NrOfNeedles; j++)
                         {
@@ -431,7 +431,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
         {
             // The criteria type is looked up before the Yarn check, so it is computed even for a
             // Yarn category that is then skipped.
-            var criteriaType = this.GetCriteriaType(drawingAttributeKind);
+            var criteriaType = GetCriteriaType(drawingAttributeKind);
 
             if (false /* other version: drawingAttributeKind == DrawingAttributeKind.Yarn */)
             {

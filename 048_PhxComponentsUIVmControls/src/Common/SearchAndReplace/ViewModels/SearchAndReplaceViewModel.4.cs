@@ -194,7 +194,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     {
                         ControlDataKind controlDataKind = constraint.SelectedCategoryViewModel.ControlDataKind.Value;
 
-                        DocumentWindowViewModel.SetVisibilityOfControlDataKind(controlDataKind, visibility: true);
+                        DocumentWindowViewModel.SetVisibilityOfControlDataKind(controlDataKind, isVisible: true);
                     }
                 }
             }

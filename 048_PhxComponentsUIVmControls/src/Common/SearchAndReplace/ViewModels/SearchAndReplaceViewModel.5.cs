@@ -134,7 +134,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                     if (shapeDelete != null)
                     {
-                        convertedAttributeValuePair.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.Shape, shapeDelete));
+                        convertedAttributeValuePair.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.ShapeAttribute, shapeDelete));
                     }
                     else
                     {
@@ -143,7 +143,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         shape.ModuleRegionHost = moduleRegionHost;
                         shape.CheckAndSetShapeFlags(shapeFlags);
 
-                        convertedAttributeValuePair.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.Shape, shape));
+                        convertedAttributeValuePair.Add(new KeyValuePair<DrawingAttributeKind, object>(DrawingAttributeKind.ShapeAttribute, shape));
                     }
                 }
                 else if (attributeValue.Key == DrawingAttributeKind.SystemModification)
@@ -227,7 +227,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 var notificationDialog = DependencyInjectionFactory.GetInstance<INotificationDialog>();
                 notificationDialog.Message = invalidText;
-                notificationDialog.NotificationDialogSize = NotificationDialogSize.StandardTwoButtons;
+                // other version: notificationDialog.NotificationDialogSize = NotificationDialogSize.StandardTwoButtons;
 
                 // The dialog is non-modal, so the method returns while the message is still open.
                 notificationDialog.DoNonModal(System.Windows.Application.Current.MainWindow, true);

@@ -147,7 +147,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
     /// <returns></returns>
     bool OnReplaceAndFindNextCommandCanExecute(object obj)
     {
-        return HasAnyReplaceResults() && CanReplaceStepByStep;
+        return HasAnyReplaceResults(null) && CanReplaceStepByStep;
     }
 
     /// <summary>
@@ -520,7 +520,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
             // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange);
             // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
         }
-        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking */ && SearchTargetStateData.PatternProject.ProjectKind != PatternProjectKind.SimpleProject)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking && SearchTargetStateData.PatternProject.ProjectKind != PatternProjectKind.SimpleProject */)
         {
             // In this branch the target state is cast to IPatternElementStateData, so an object of
             // another type would throw here. Native pattern elements get a smaller set without
@@ -546,7 +546,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
                 // other version: attributeList.Add(DrawingAttributeKind.StitchLengthChange2);
             }
         }
-        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking */ && SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.SimpleProject)
+        else if (false /* other version: SearchTargetStateData.StateKind == StateKind.HorizontalKnocking && SearchTargetStateData.PatternProject.ProjectKind == PatternProjectKind.SimpleProject */)
         {
             // Simple projects in horizontal knocking offer only yarn carrier positioning beyond
             // the control data kinds.

@@ -35,7 +35,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
             // Clearing makes this safe to run again, with no duplicate areas.
             searchAreaItems.Clear();
-            searchAreaItems.Add(new WorkingAreaItemViewModel(SearchTargetStateData, WorkingArea.TableTop));
+            // other version: searchAreaItems.Add(new WorkingAreaItemViewModel(SearchTargetStateData, WorkingArea.TableTop));
             searchAreaItems.Add(new WorkingAreaItemViewModel(SearchTargetStateData, WorkingArea.Selection));
 
             // Region areas are offered only for module state data, and each kind is added at most
@@ -44,33 +44,33 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             {
                 // Materialized once because the region sequence is checked up to four times below.
                 var regionList = ms.Regions.ToList();
-                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.CentralPanel */))
-                {
-                    WorkingAreaItemViewModel centralPanelArea =
-                        new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.CentralPanel);
-                    searchAreaItems.Add(centralPanelArea);
-                }
+                // if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.CentralPanel */))
+                // {
+                //     WorkingAreaItemViewModel centralPanelArea =
+                //         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.CentralPanel);
+                //     searchAreaItems.Add(centralPanelArea);
+                // }
 
-                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.Padding */))
-                {
-                    WorkingAreaItemViewModel paddingArea =
-                        new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.Padding);
-                    searchAreaItems.Add(paddingArea);
-                }
+                // if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.Padding */))
+                // {
+                //     WorkingAreaItemViewModel paddingArea =
+                //         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.Padding);
+                //     searchAreaItems.Add(paddingArea);
+                // }
 
-                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.PaddingBorder */))
-                {
-                    WorkingAreaItemViewModel paddingBorderArea =
-                        new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.PaddingBorder);
-                    searchAreaItems.Add(paddingBorderArea);
-                }
+                // if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.PaddingBorder */))
+                // {
+                //     WorkingAreaItemViewModel paddingBorderArea =
+                //         new WorkingAreaItemViewModel(SearchTargetStateData, ModuleRegionKind.PaddingBorder);
+                //     searchAreaItems.Add(paddingBorderArea);
+                // }
 
-                if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.ElasticStranglePanel */))
-                {
-                    WorkingAreaItemViewModel elasticStranglePanelArea = new WorkingAreaItemViewModel(SearchTargetStateData,
-                        ModuleRegionKind.ElasticStranglePanel);
-                    searchAreaItems.Add(elasticStranglePanelArea);
-                }
+                // if (regionList.Any(itm => false /* other version: itm.RegionKind == ModuleRegionKind.ElasticStranglePanel */))
+                // {
+                //     WorkingAreaItemViewModel elasticStranglePanelArea = new WorkingAreaItemViewModel(SearchTargetStateData,
+                //         ModuleRegionKind.ElasticStranglePanel);
+                //     searchAreaItems.Add(elasticStranglePanelArea);
+                // }
             }
 
             // First() relies on the two fixed areas added above, so the list is never empty here;

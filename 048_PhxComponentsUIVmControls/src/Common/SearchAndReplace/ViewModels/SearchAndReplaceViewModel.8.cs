@@ -104,7 +104,7 @@ public partial class
         // actions, because either can alter which needle actions count as used.
         void UpdateNeedleActionUsedFlag()
         {
-            if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.NeedleAction) && !message.ChangedNeedleData.Contains(NeedleDataKind.MachineFeature))
+            if (message is not null && true /* other version: !message.ChangedNeedleData.Contains(NeedleDataKind.NeedleAction) */ && true /* other version: !message.ChangedNeedleData.Contains(NeedleDataKind.MachineFeature) */)
                 return;
 
             SearchOrReplaceCategoryViewModel? searchNeedleActionCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && false /* other version: itm.NeedleDataKind.Value == NeedleDataKind.NeedleAction */);
@@ -129,7 +129,7 @@ public partial class
                     SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.ColorIndexFront)?.Repository as
                         ColorSelectionViewModel;
                 if (colorSelectionViewModel is not null)
-                    colorSelectionViewModel.HiddenColors = new(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));
+                    colorSelectionViewModel.HiddenColors = new List<Phx.Components.Data.Key16>(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));
             }
 
             {
@@ -137,7 +137,7 @@ public partial class
                     ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.ColorIndexFront)?.Repository as
                         ColorSelectionViewModel;
                 if (colorSelectionViewModel is not null)
-                    colorSelectionViewModel.HiddenColors = new(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));
+                    colorSelectionViewModel.HiddenColors = new List<Phx.Components.Data.Key16>(colorSelectionViewModel.TableColorViewModel.Items.Where(itm => itm.IsUsed == false).Select(itm => itm.Key));
             }
         }
 

@@ -149,7 +149,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         
             // The project view model must exist before Init, because Init receives its
             // PatternProjectData together with the source and target states.
-            PatternProjectDataViewModel = Factory.GetPatternProjectDataViewModel(SearchTargetStateData.PatternProject);
+            PatternProjectDataViewModel = ViewModel.Factory.GetPatternProjectDataViewModel(SearchTargetStateData.PatternProject);
 
             GlobalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
             GlobalStatus.CurrentEdgingTypeChanged += OnGlobalStatusEdgingTypeChanged;
@@ -157,7 +157,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // The business layer always starts with the piece area, color mode, global direction
             // and the current edging type; the working-area and direction properties below adjust
             // it afterwards.
-            SearchAndReplaceBusiness.Init(PatternProjectDataViewModel.PatternProjectData, SearchSourceStateData, SearchTargetStateData, WorkingArea.Pieces, WorkingMode.Color, SearchDirection.Global, GlobalStatus.CurrentEdgingType);
+            SearchAndReplaceBusiness.Init(PatternProjectDataViewModel.PatternProjectData, SearchSourceStateData, SearchTargetStateData, WorkingArea.Complete /* other version: WorkingArea.Pieces */, WorkingMode.Color, SearchDirection.Up /* other version: SearchDirection.Global */, GlobalStatus.CurrentEdgingType);
             // Set before InitSearchArea so the area list is built for the non-selection case; a
             // selected target state switches to the selection area after init.
             IsWorkingAreaSelection = false;
@@ -165,10 +165,10 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // Search, result and exchange options share the same searchable attribute list, but
             // only the search option is built with the search flag set, and only the exchange
             // option with the last flag set.
-            SearchOptionViewModel = new SearchOrReplaceOptionViewModel(this, GenerateCategories(true, searchableAttributes), true);
+            SearchOptionViewModel = new SearchOrReplaceOptionViewModel(this, GenerateCategories(true, searchableAttributes), true, false);
             SearchOptionViewModel.ControlDataConstraints.CollectionChanged += OnSearchControlDataCollectionChanged;
             SearchOptionViewModel.NeedleDataConstraints.CollectionChanged += OnSearchNeedleDataCollectionChanged;
-            ResultOptionViewModel = new SearchOrReplaceOptionViewModel(this, GenerateCategories(false, searchableAttributes), false);
+            ResultOptionViewModel = new SearchOrReplaceOptionViewModel(this, GenerateCategories(false, searchableAttributes), false, false);
             ResultOptionViewModel.ControlDataConstraints.CollectionChanged += OnResultControlDataCollectionChanged;
             ResultOptionViewModel.NeedleDataConstraints.CollectionChanged += OnResultNeedleDataCollectionChanged;
             ExchangeOptionViewModel = new SearchOrReplaceOptionViewModel(this, GenerateCategories(false, searchableAttributes), false, true);
@@ -177,9 +177,9 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
             // Search, replace and exchange each get their own pattern element option; the named
             // argument sets position change only for the exchange variant.
-            SearchPatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this, true);
-            ReplacePatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this);
-            ExchangePatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this, positionChange: true);
+            SearchPatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this, true, false);
+            ReplacePatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this, false, false);
+            ExchangePatternElementOptionViewModel = new SearchAndReplacePatternElementOptionViewModel(this, false, isExchange: true);
 
             // Runs after all option view models exist, because the used flags are derived from
             // their constraint collections.
@@ -256,7 +256,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         private void VmfRasterViewOptionsBaseViewModel_Changed(object sender, EventArgs<DesignViewOptionProperties> e)
         {
             // Compared by reference, so only a different state object triggers ChangeSourceState.
-            if (e.Argument != DesignViewOptionProperties.MarkMatch || SearchSourceStateData == SearchAndReplaceBusiness.SearchSourceStateData)
+            if (true /* other version: e.Argument != DesignViewOptionProperties.MarkMatch */ || SearchSourceStateData == SearchAndReplaceBusiness.SearchSourceStateData)
             {
                 return;
             }
@@ -299,9 +299,9 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         DialogViewModel.Dialog.Width = 1410;
                         DialogViewModel.Dialog.MinWidth = 1185;
                     }
-                    var searchGroup = DialogViewModel.Dialog.SearchAndReplaceView.GroupBoxSearch;
-                    var replaceGroup = DialogViewModel.Dialog.SearchAndReplaceView.GroupBoxReplace;
-                    var optionsGroup = DialogViewModel.Dialog.SearchAndReplaceView.StackPanelOptions;
+                    var searchGroup = ((Views.SearchAndReplaceDialog)DialogViewModel.Dialog).SearchAndReplaceView.GroupBoxSearch;
+                    var replaceGroup = ((Views.SearchAndReplaceDialog)DialogViewModel.Dialog).SearchAndReplaceView.GroupBoxReplace;
+                    var optionsGroup = ((Views.SearchAndReplaceDialog)DialogViewModel.Dialog).SearchAndReplaceView.StackPanelOptions;
                     // The width without the table is the sum of the actual widths of the search,
                     // replace and options sections plus a margin of 60. For example, 400 + 400 +
                     // 250 gives 1110. It is measured from the live layout, so it is only

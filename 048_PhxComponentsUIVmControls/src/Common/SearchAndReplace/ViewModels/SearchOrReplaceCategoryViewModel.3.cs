@@ -413,7 +413,7 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
 
          // There is no remove entry when the search target is Unit9AdditionalFields state data, or
          // for RackingRearValue. Both conditions must hold for the remove entry to be added.
-         if (ParentViewModel.SearchTargetStateData.StateKind is not StateKind.Unit9AdditionalFields
+         if (true /* other version: ParentViewModel.SearchTargetStateData.StateKind is not StateKind.Unit9AdditionalFields */
              && DrawingAttribute is not DrawingAttributeKind.RackingRearValue)
          {
             list.Add(new RemoveSearchAndReplaceItemViewModel());
@@ -544,8 +544,8 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
 
       foreach (var item in controlDataPresserFootEViewModel.CreateNewEditableItems())
       {
-         item.PresserFootTypeKind = PresserFootTypeKind.P;
-         item.PresserFootSystemSide = PresserFootSystemSide.Undefined;
+         // other version: item.PresserFootTypeKind = PresserFootTypeKind.P;
+         // other version: item.PresserFootSystemSide = PresserFootSystemSide.Undefined;
          list.Add(item);
       }
 

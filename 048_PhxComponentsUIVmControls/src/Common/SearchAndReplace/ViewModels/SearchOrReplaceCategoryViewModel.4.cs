@@ -122,7 +122,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     AllowedKnittingElementTypes = new List<ModuleTypes>
                     {
                         ModuleTypes.DrawingModule,
-                        ModuleTypes.KNITTING_ELEMENT,
+                        // other version: ModuleTypes.KNITTING_ELEMENT,
                     },
                 }
             };
@@ -137,7 +137,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 // Falls back to SINGLE when no pattern collection is loaded, so the default
                 // variant always has a technology.
-                KnittingTechnology defaultKnittingTechnology = KnittingTechnology.SINGLE;
+                KnittingTechnology defaultKnittingTechnology = KnittingTechnology.AllNeedles;
 
                 if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
                 {
@@ -158,7 +158,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 // Same fallback as in the search branch; both branches set the same default
                 // variant and differ only in folder and navigation options.
-                KnittingTechnology defaultKnittingTechnology = KnittingTechnology.SINGLE;
+                KnittingTechnology defaultKnittingTechnology = KnittingTechnology.AllNeedles;
 
                 if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
                 {

@@ -89,8 +89,8 @@ public partial class SearchOrReplaceCategoryViewModel : BindingBase, ICleanup
         // stored value held.
         foreach (var item in repository.CreateNewEditableItems())
         {
-            item.PresserFootTypeKind = PresserFootTypeKind.LiftRelativeTo;
-            item.PresserFootSystemSide = PresserFootSystemSide.Normal;
+            // other version: item.PresserFootTypeKind = PresserFootTypeKind.LiftRelativeTo;
+            // other version: item.PresserFootSystemSide = PresserFootSystemSide.Normal;
             list.Add(item);
         }
 

@@ -167,7 +167,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         /// </summary>
         public bool DoSupportMultiusage => this.DrawingAttribute switch
         {
-            DrawingAttributeKind.PatternAreaDensityAndTightness or DrawingAttributeKind.PatternAreaTrickDensity or DrawingAttributeKind.PatternAreaKnittingArrangement or DrawingAttributeKind.DrawModuleModifiers or DrawingAttributeKind.PatternAreaCarrierArrangementControlData or DrawingAttributeKind.DrawModuleExpanderNoChange or DrawingAttributeKind.CutPatternDrawModuleExpander or DrawingAttributeKind.PatternAreaColorArrangement or DrawingAttributeKind.PatternAreaYarnCarrierArrangement => true,
+            // other version: DrawingAttributeKind.PatternAreaDensityAndTightness or DrawingAttributeKind.PatternAreaTrickDensity or DrawingAttributeKind.PatternAreaKnittingArrangement or DrawingAttributeKind.DrawModuleModifiers or DrawingAttributeKind.PatternAreaCarrierArrangementControlData or DrawingAttributeKind.DrawModuleExpanderNoChange or DrawingAttributeKind.CutPatternDrawModuleExpander or DrawingAttributeKind.PatternAreaColorArrangement or DrawingAttributeKind.PatternAreaYarnCarrierArrangement => true,
             _ => false,
         };
 
@@ -178,7 +178,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         /// use the repository's icon, fall back to the same lookup when there is no repository, and
         /// give an empty string when the repository is not an IRepositoryBase.
         /// </summary>
-        public string IconResource => this.DrawingAttribute is DrawingAttributeKind.StitchlengthFrontCd or DrawingAttributeKind.StitchlengthRearCd or DrawingAttributeKind.NpsFrontCd or DrawingAttributeKind.NpsRearCd or DrawingAttributeKind.ReclaimingFrontCd or DrawingAttributeKind.ReclaimingRearCd or DrawingAttributeKind.DrawModuleExpanderFlags or DrawingAttributeKind.SymbolId or DrawingAttributeKind.BorderColor or DrawingAttributeKind.Marks or DrawingAttributeKind.PatternAreaIntarsiaDevicesColor or DrawingAttributeKind.PatternAreaTransferDevices
+        public string IconResource => this.DrawingAttribute is /* other version: DrawingAttributeKind.StitchlengthFrontCd or DrawingAttributeKind.StitchlengthRearCd or DrawingAttributeKind.NpsFrontCd or DrawingAttributeKind.NpsRearCd or DrawingAttributeKind.ReclaimingFrontCd or DrawingAttributeKind.ReclaimingRearCd or DrawingAttributeKind.DrawModuleExpanderFlags or */ DrawingAttributeKind.SymbolId /* other version: or DrawingAttributeKind.BorderColor or DrawingAttributeKind.Marks or DrawingAttributeKind.PatternAreaIntarsiaDevicesColor or DrawingAttributeKind.PatternAreaTransferDevices */
             ? SearchAndReplaceViewModel.GetIconResourceString(this.DrawingAttribute)
             : Repository is null ? SearchAndReplaceViewModel.GetIconResourceString(this.DrawingAttribute) : Repository is IRepositoryBase r ? r.IconResource : string.Empty;
 

@@ -203,15 +203,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
           case DrawingAttributeKind.InsideOutsideForm:
             if (IsSearchOption)
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
+              // other version: ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
             }
             else if (IsExchange)
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
+              // other version: ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
             }
             else
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
+              // other version: ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderInsideOutside);
             }
             // An item of any other type keeps key 0. An inside item gives 0 and an outside item
             // gives 3.

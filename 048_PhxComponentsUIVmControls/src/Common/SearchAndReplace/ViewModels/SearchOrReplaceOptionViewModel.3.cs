@@ -118,7 +118,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemCarriageDirectionViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCarriageDirectionViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCarriageDirectionViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -128,7 +128,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemCollectionChamberMonitoringViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCollectionChamberMonitoringViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCollectionChamberMonitoringViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -141,7 +141,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemCombViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCombViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCombViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.TopPosition = sourceRealItem.TopPosition;
                         targetConstraint.SelectedItem = targetItem;
                     }
@@ -152,7 +152,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemHoldDownFrontViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemHoldDownFrontViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemHoldDownFrontViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -162,7 +162,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemHoldDownRearViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemHoldDownRearViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemHoldDownRearViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -172,7 +172,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var selectedRealItem = sourceItem as IControlDataItemLockBorderFixationViewModel;
                     if (selectedRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemLockBorderFixationViewModel>().First(item => item.Key == selectedRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemLockBorderFixationViewModel>().First(item => item.ControlData.Equals(selectedRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -182,7 +182,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemSystemFunctionViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemSystemFunctionViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemSystemFunctionViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -192,7 +192,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemIntarsiaBindingViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemIntarsiaBindingViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemIntarsiaBindingViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -202,7 +202,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemKnittingInRackingViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingInRackingViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingInRackingViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -212,7 +212,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemKnittingOutViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingOutViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingOutViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -222,7 +222,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemKnittingSystemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingSystemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKnittingSystemViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -232,7 +232,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemKwLayerViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKwLayerViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemKwLayerViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -242,7 +242,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemLockRearrangeRowViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemLockRearrangeRowViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemLockRearrangeRowViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -252,7 +252,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemMachineSlowViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemMachineSlowViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemMachineSlowViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -279,7 +279,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemRackingAdditionalFrontValueViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingAdditionalFrontValueViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingAdditionalFrontValueViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -289,7 +289,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemRackingAdditionalRearValueViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingAdditionalRearValueViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingAdditionalRearValueViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -299,7 +299,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemRackingRearTypeViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingRearTypeViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingRearTypeViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -311,7 +311,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemRackingRearValueViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingRearValueViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemRackingRearValueViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.Value = sourceRealItem.Value;
                         targetConstraint.SelectedItem = targetItem;
                     }
@@ -322,7 +322,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemSeparateKnitAndTransferViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemSeparateKnitAndTransferViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemSeparateKnitAndTransferViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -332,7 +332,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemStrokeViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemStrokeViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemStrokeViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -342,7 +342,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemTakeDownFabricSensorViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTakeDownFabricSensorViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTakeDownFabricSensorViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -354,7 +354,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemTakeDownMainOpenViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTakeDownMainOpenViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTakeDownMainOpenViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.ClosingDelayTime = sourceRealItem.ClosingDelayTime;
                         targetConstraint.SelectedItem = targetItem;
                     }
@@ -365,7 +365,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemTransferCastingOffCombineViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferCastingOffCombineViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferCastingOffCombineViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -379,7 +379,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemTransferMultiSystemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferMultiSystemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferMultiSystemViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.DistanceFromRacking = sourceRealItem.DistanceFromRacking;
                         targetItem.FreeDefinedOrderValueLeft = sourceRealItem.FreeDefinedOrderValueLeft;
                         targetItem.FreeDefinedOrderValueRight = sourceRealItem.FreeDefinedOrderValueRight;
@@ -396,7 +396,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemTransferSurroundingViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferSurroundingViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemTransferSurroundingViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.Value = sourceRealItem.Value;
                         targetConstraint.SelectedItem = targetItem;
                     }
@@ -434,7 +434,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemPresserFootSViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemPresserFootSViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemPresserFootSViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -446,7 +446,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemCollectionClampViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCollectionClampViewModel>().FirstOrDefault(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCollectionClampViewModel>().FirstOrDefault(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         if (targetItem != null)
                         {
                             targetItem.Value = sourceRealItem.Value;
@@ -576,7 +576,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as InsideOutsideFormRepositoryItemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<InsideOutsideFormRepositoryItemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<InsideOutsideFormRepositoryItemViewModel>().First(item => item.DrawingAttributeInsideOutsideForm == sourceRealItem.DrawingAttributeInsideOutsideForm);
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -641,7 +641,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as NeedleActionItemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<NeedleActionItemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<NeedleActionItemViewModel>().First(item => item.InnerNeedleActionItemViewModel == sourceRealItem.InnerNeedleActionItemViewModel);
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -663,7 +663,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as NeedleRangeMarkItemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<NeedleRangeMarkItemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<NeedleRangeMarkItemViewModel>().First(item => item.InnerSymbolItemViewModel == sourceRealItem.InnerSymbolItemViewModel);
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -718,7 +718,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as SystemModificationRepositoryItemViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<SystemModificationRepositoryItemViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<SystemModificationRepositoryItemViewModel>().First(item => item.SystemModificationItemViewModel == sourceRealItem.SystemModificationItemViewModel);
                         targetConstraint.SelectedItem = targetItem;
                     }
                     break;
@@ -730,7 +730,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemYcPresetViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemYcPresetViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemYcPresetViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.ClampOffsetRows = sourceRealItem.ClampOffsetRows;
                         targetItem.ClampOpenOffsetRows = sourceRealItem.ClampOpenOffsetRows;
                         targetItem.YcBorderPosOffsetNeedle = sourceRealItem.YcBorderPosOffsetNeedle;
@@ -745,7 +745,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     var sourceRealItem = sourceItem as IControlDataItemCheckAreaYcOffsetViewModel;
                     if (sourceRealItem != null)
                     {
-                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCheckAreaYcOffsetViewModel>().First(item => item.Key == sourceRealItem.Key);
+                        var targetItem = targetConstraint.SelectedCategoryViewModel.Items.OfType<IControlDataItemCheckAreaYcOffsetViewModel>().First(item => item.ControlData.Equals(sourceRealItem.ControlData));
                         targetItem.SelectorValue.OffsetNeedles = sourceRealItem.SelectorValue.OffsetNeedles;
                         targetConstraint.SelectedItem = targetItem;
                     }

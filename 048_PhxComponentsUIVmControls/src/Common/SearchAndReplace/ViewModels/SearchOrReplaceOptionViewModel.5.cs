@@ -85,7 +85,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
             // other version: case ControlDataKind.Grippertuch:
                 // These kinds expect the repository item to carry its control data; any other item
                 // yields null.
-                return (selectedItem as IControlDataRepositoryItem<IControlDataBaseRw>)?.ControlData;
+                return (IControlDataBase?)(selectedItem as IControlDataRepositoryItem<IControlDataBaseRw>)?.ControlData;
 
             // other version: case ControlDataKind.YcGroupElement:
                 // Builds a one-element yarn carrier group holding a new carrier with only the
@@ -158,7 +158,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                 // resolved instance is then discarded.
                 if (selectedItem is IControlDataItemTakeDownMainAdditionalViewModel takeDownMainAdditionalViewModel)
                 {
-                    return takeDownMainAdditionalViewModel.ControlData;
+                    return (IControlDataBase)takeDownMainAdditionalViewModel.ControlData;
                 }
 
                 item.SetKeyOrValue(GetKeyFromTableRefItem(selectedItem).Key);
@@ -197,11 +197,11 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     {
                         item.SetYpiInstruction(ypiAdditionalViewModel.YpiInstructionKind.Value);
                     }
-                    return ypiAdditionalViewModel.ControlData;
+                    return (IControlDataBase)ypiAdditionalViewModel.ControlData;
                 }
 
                 // A plain table item is always searched with the Set instruction.
-                item.SetYpiInstruction(YpiInstructionKind.Set);
+                // other version: item.SetYpiInstruction(YpiInstructionKind.Set);
                 item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
                 return (IControlDataBase)item;
             }

@@ -93,7 +93,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         private void SelectItem(DrawingAttributeKind drawingAttribute, object value)
         {
             // Get the right category
-            SearchOrReplaceConstraintViewModel? constraint = ControlDataConstraints.FirstOrDefault(x => x.DrawingAttribute == drawingAttribute);
+            SearchOrReplaceConstraintViewModel? constraint = ControlDataConstraints.FirstOrDefault(x => x.SelectedCategoryViewModel?.DrawingAttribute == drawingAttribute);
             // The lookup runs in two passes. Control data categories are searched first, and only
             // if none matches is the needle data list tried. So a kind present in both lists
             // always resolves to the control data constraint.
@@ -112,7 +112,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         // this lookup only hits an entry whose DrawingAttribute compares equal to
                         // this flags value.
                         FormFlags formFlags = formNeedleData.FormFlags;
-                        constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == formFlags);
+                        constraint = NeedleDataConstraints.FirstOrDefault(x => false /* other version: x.DrawingAttribute == formFlags */);
                     }
                     else if (formNeedleData.ModuleRegionHost != null)
                     {
@@ -120,21 +120,21 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         // In that case the match depends only on whether some constraint compares
                         // equal to that key.
                         KeKey16 key = formNeedleData.ActiveRegionizedDesignModuleData?.Key ?? KeKey16.Empty;
-                        constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == key);
+                        constraint = NeedleDataConstraints.FirstOrDefault(x => false /* other version: x.DrawingAttribute == key */);
                     }
 
                     // This is the last fallback for form needle data. If neither the flags nor the
                     // region key matched, the plain FormNeedleData kind is used.
                     if (constraint == null)
                     {
-                        constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == drawingAttribute);
+                        constraint = NeedleDataConstraints.FirstOrDefault(x => x.SelectedCategoryViewModel?.DrawingAttribute == drawingAttribute);
                     }
                 }
                 else
                 {
                     // Every other kind that is missing from the control data list is looked up
                     // among the needle data constraints.
-                    constraint = NeedleDataConstraints.FirstOrDefault(x => x.DrawingAttribute == drawingAttribute);
+                    constraint = NeedleDataConstraints.FirstOrDefault(x => x.SelectedCategoryViewModel?.DrawingAttribute == drawingAttribute);
                 }
             }
 
@@ -254,7 +254,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         {
                             // If no item matches, the selection is cleared to null.
                             var realValue = ((IControlDataCollectionChamberMonitoring)value).CollectionChamberMonitoringInstruction;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemCollectionChamberMonitoringViewModel>().FirstOrDefault(x => x.Instruction == realValue);
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemCollectionChamberMonitoringViewModel>().FirstOrDefault(x => x.CollectionChamberMonitoringInstruction == realValue);
                             break;
                         }
                         // other version: case DrawingAttributeKind.CombInstruction:
@@ -484,14 +484,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         case DrawingAttributeKind.LockBorderFixation:
                         {
                             // Only the true and false entries can match here.
-                            bool realValue = ((IControlDataLockBorderFixation)value).Lock;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemLockBorderFixationViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            var realValue = ((IControlDataLockBorderFixation)value).Lock;
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemLockBorderFixationViewModel>().FirstOrDefault(x => x.Lock == realValue);
                             break;
                         }
                         case DrawingAttributeKind.SystemFunction:
                         {
-                            sbyte realValue = ((IControlDataSystemFunction)value).SystemFunction;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemSystemFunctionViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            var realValue = ((IControlDataSystemFunction)value).SystemFunction;
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemSystemFunctionViewModel>().FirstOrDefault(x => x.SystemFunction == realValue);
                             break;
                         }
                         case DrawingAttributeKind.SintralFunction:
@@ -512,28 +512,28 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             // This is matched by Id, not by Key like most table references.
                             if (value is ITableItemRefNeedleBedDistance tableItemRefNeedleBedDistance)
                             {
-                                constraint.SelectedItem = category.Items.OfType<ITableItemNeedleBedDistanceViewModel>().FirstOrDefault(x => x.Id == tableItemRefNeedleBedDistance.Id);
+                                constraint.SelectedItem = category.Items.OfType<ITableItemNeedleBedDistanceViewModel>().FirstOrDefault(x => x.Key == tableItemRefNeedleBedDistance.Key);
                             }
 
                             break;
                         }
                         case DrawingAttributeKind.IntarsiaBinding:
                         {
-                            bool realValue = ((IControlDataIntarsiaBinding)value).IsIntarsiaBinding;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemIntarsiaBindingViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            bool? realValue = ((IControlDataIntarsiaBinding)value).IsIntarsiaBinding;
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemIntarsiaBindingViewModel>().FirstOrDefault(x => x.IsIntarsiaBinding == realValue);
                             break;
                         }
                         case DrawingAttributeKind.KnittingInRacking:
                         {
                             // The IsVjaV flag is matched against the boolean item value.
-                            bool realValue = ((IControlDataKnittingInRacking)value).IsVjaV;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemKnittingInRackingViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            bool? realValue = ((IControlDataKnittingInRacking)value).IsVjaV;
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemKnittingInRackingViewModel>().FirstOrDefault(x => x.IsVjaV == realValue);
                             break;
                         }
                         case DrawingAttributeKind.KnittingOut:
                         {
-                            bool realValue = ((IControlDataKnittingOut)value).IsKnittingOut;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemKnittingOutViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            bool? realValue = ((IControlDataKnittingOut)value).IsKnittingOut;
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemKnittingOutViewModel>().FirstOrDefault(x => x.IsKnittingOut == realValue);
                             break;
                         }
                         case DrawingAttributeKind.KnittingSystem:
@@ -594,7 +594,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             // Missing data counts as not slow, so a null value selects the false
                             // entry.
                             bool realValue = ((IControlDataMachineSlow?)value)?.IsSlow ?? false;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemMachineSlowViewModel>().FirstOrDefault(itm => itm.Value == realValue); // Special case: no value = false
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemMachineSlowViewModel>().FirstOrDefault(itm => itm.IsSlow == realValue); // Special case: no value = false
                             break;
                         }
                         case DrawingAttributeKind.MachineStop:
@@ -656,7 +656,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                 // The value itself is compared as the key, with reference equality
                                 // on object. The same applies to the other table cases below that
                                 // use x.Key == value.
-                                ITableItemRackingCorrectionViewModel? itemToSelect = tableRackingCorrectionViewModel.Items.FirstOrDefault(x => x.Key == value);
+                                ITableItemRackingCorrectionViewModel? itemToSelect = tableRackingCorrectionViewModel.Items.FirstOrDefault(x => x.Key.Equals(value));
                                 if (itemToSelect != null)
                                 {
                                     constraint.SelectedItem = itemToSelect;
@@ -670,7 +670,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         {
                             if (category.Repository is ITablePresserFootCorrectionViewModel tablePresserFootCorrectionViewModel)
                             {
-                                ITableItemPresserFootCorrectionViewModel? itemToSelect = tablePresserFootCorrectionViewModel.Items.FirstOrDefault(x => x.Key == value);
+                                ITableItemPresserFootCorrectionViewModel? itemToSelect = tablePresserFootCorrectionViewModel.Items.FirstOrDefault(x => x.Key.Equals(value));
                                 if (itemToSelect != null)
                                 {
                                     constraint.SelectedItem = itemToSelect;
@@ -710,7 +710,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         {
                             if (category.Repository is ITableReclaimingViewModel tableReclaimingViewModel)
                             {
-                                ITableItemReclaimingViewModel? itemToSelect = tableReclaimingViewModel.Items.FirstOrDefault(x => x.Key == value);
+                                ITableItemReclaimingViewModel? itemToSelect = tableReclaimingViewModel.Items.FirstOrDefault(x => x.Key.Equals(value));
                                 if (itemToSelect != null)
                                 {
                                     constraint.SelectedItem = itemToSelect;
@@ -724,7 +724,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         {
                             // Missing data counts as no separation, as it does for MachineSlow.
                             bool realValue = ((IControlDataSeparateKnitAndTransfer?)value)?.IsSeparation ?? false;
-                            constraint.SelectedItem = category.Items.OfType<IControlDataItemSeparateKnitAndTransferViewModel>().FirstOrDefault(x => x.Value == realValue);
+                            constraint.SelectedItem = category.Items.OfType<IControlDataItemSeparateKnitAndTransferViewModel>().FirstOrDefault(x => x.IsSeparation == realValue);
                             break;
                         }
                         case DrawingAttributeKind.SintralPrint:
@@ -788,7 +788,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         case DrawingAttributeKind.FormBorderColor:
                             if (category.Repository is ITableFormBorderColorViewModel tableFormBorderColorViewModel)
                             {
-                                ITableItemFormBorderColorViewModel? itemToSelect = tableFormBorderColorViewModel.Items.FirstOrDefault(x => x.Key == value);
+                                ITableItemFormBorderColorViewModel? itemToSelect = tableFormBorderColorViewModel.Items.FirstOrDefault(x => x.Key.Equals(value));
                                 if (itemToSelect != null)
                                 {
                                     constraint.SelectedItem = itemToSelect;
@@ -800,7 +800,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         case DrawingAttributeKind.FormMark:
                             if (category.Repository is ITableFormMarksViewModel tableFormMarksViewModel)
                             {
-                                ITableItemFormMarksViewModel? itemToSelect = tableFormMarksViewModel.Items.FirstOrDefault(x => x.Key == value);
+                                ITableItemFormMarksViewModel? itemToSelect = tableFormMarksViewModel.Items.FirstOrDefault(x => x.Key.Equals(value));
                                 if (itemToSelect != null)
                                 {
                                     constraint.SelectedItem = itemToSelect;
@@ -1006,7 +1006,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             {
                                 IControlDataPresserFootS controlDataPresserFootS = (IControlDataPresserFootS)value;
                                 // If no item matches, the selection is cleared to null.
-                                IControlDataItemPresserFootSViewModel? item = category.Items.OfType<IControlDataItemPresserFootSViewModel>().FirstOrDefault(itm => itm.Value == controlDataPresserFootS.PresserFootS);
+                                IControlDataItemPresserFootSViewModel? item = category.Items.OfType<IControlDataItemPresserFootSViewModel>().FirstOrDefault(itm => itm.PresserFootSInstruction == controlDataPresserFootS.PresserFootInstruction);
                                 constraint.SelectedItem = item;
                             }
 
@@ -1152,7 +1152,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                     {
                                         DisplayText = Translation["SearchAndReplace_Label_UndefinedNeedleAction"].ToString(),
                                         IndicatorIconResource = "NeedleActionToolwindow16",
-                                        NeedleActionIds = new NeedleActionIds(NeedleActionId.Needle, NeedleActionId.Needle),
+                                        NeedleActionIds = new NeedleActionIds(NeedleActionId.Undefined, NeedleActionId.Undefined),
                                     };
                                     // This adds to the category items, so each search that reaches
                                     // this point appends another undefined entry.

@@ -149,7 +149,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
         // Pattern elements from the rasterform designer offer needle data only; the hidden kinds
         // are also stripped from each constraint directly, because the sync above never removes a
         // constraint's selected category.
-        if (ParentViewModel.SearchTargetStateData is IPatternElementStateData { PatternElement.MetaData.Source: PatternElementSource.RasterformDesigner })
+        if (ParentViewModel.SearchTargetStateData is IPatternElementStateData { PatternElement.MetaData.Source: PatternElementSource.RasterForm })
         {
             availableCategories.RemoveAll(x => x.CriteriaType == CriteriaType.ControlData);
             availableCategories.RemoveAll(x => x.CriteriaType == CriteriaType.ControlAndNeedleData);
@@ -275,7 +275,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
         {
             var controlData = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
             controlData.IsUnknown = true;
-            result = controlData;
+            result = (IControlDataBase)controlData;
         }
         return result;
     }

@@ -29,9 +29,9 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
         /// HideCategory for technic and raster-form pattern element contexts. The lists are never
         /// changed after construction.
         /// </summary>
-        private readonly List<DrawingAttributeKind> hiddenDrawingAttributeKindsInTechnic = [DrawingAttributeKind.BreakKeyStitches, DrawingAttributeKind.ForeignNeedleIndicator, DrawingAttributeKind.SubSystemIndicator, DrawingAttributeKind.Gauge];
+        private readonly List<DrawingAttributeKind> hiddenDrawingAttributeKindsInTechnic = [/* other version: DrawingAttributeKind.BreakKeyStitches, DrawingAttributeKind.ForeignNeedleIndicator, DrawingAttributeKind.SubSystemIndicator, DrawingAttributeKind.Gauge */];
 
-        private readonly List<DrawingAttributeKind> hiddenDrawingAttributeKindsInRasterformPatternElement = [DrawingAttributeKind.SubSystemIndicator, DrawingAttributeKind.FillStitchAmount, DrawingAttributeKind.NeedlingLineIndication, DrawingAttributeKind.FillStitchLineIndication, DrawingAttributeKind.FillStitchLineSpecifiedIndication, DrawingAttributeKind.RepeatPositionSelectionAmount];
+        private readonly List<DrawingAttributeKind> hiddenDrawingAttributeKindsInRasterformPatternElement = [/* other version: DrawingAttributeKind.SubSystemIndicator, DrawingAttributeKind.FillStitchAmount, DrawingAttributeKind.NeedlingLineIndication, DrawingAttributeKind.FillStitchLineIndication, DrawingAttributeKind.FillStitchLineSpecifiedIndication, DrawingAttributeKind.RepeatPositionSelectionAmount */];
 
         private bool hasConstraintsCached;
 
@@ -43,7 +43,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             this.AddNeedleConstraintCommand = new ActionCommand(this.OnAddNeedleConstraintCommandExecute);
             this.AddControlConstraintCommand = new ActionCommand(this.OnAddControlConstraintCommandExecute);
             this.DeleteConstraintCommand = new ActionCommand<SearchOrReplaceConstraintViewModel>(this.OnRemoveConstraintCommandExecute, this.OnDeleteConstraintCommandCanExecute);
-            this.MoveConstraintCommand = new ActionCommand<SearchOrReplaceConstraintViewModel>(this.OnMoveConstraintCommandExecute, this.OnMoveConstraintCanExecuteCommand);
+            this.MoveConstraintCommand = new ActionCommand<SearchOrReplaceConstraintViewModel>(this.OnMoveConstraintCommandExecute, OnMoveConstraintCanExecuteCommand);
             // AllCategories keeps every category for ShowCategory, while availableCategories is a
             // separate mutable copy that shrinks as categories are hidden or used.
             this.AllCategories = new ReadOnlyCollection<SearchOrReplaceCategoryViewModel>(searchAndReplaceCategories);
@@ -300,7 +300,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                         this.ControlDataConstraints.Add(availableConstraint);
                     }
                 }
-                this.ApplyConstraintValues(availableConstraint, category, constraint.SelectedItem, constraint.IsInvert);
+                ApplyConstraintValues(availableConstraint, category, constraint.SelectedItem, constraint.IsInvert);
                 // SyncItemToList runs after the values are applied, so the row's own category list
                 // reflects the category it now holds.
                 this.SyncItemToList(availableConstraint);
@@ -318,7 +318,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                     // row uses it, the request is dropped and no control-data row is checked.
                     if(existingConstraint != null)
                     {
-                        this.ApplyConstraintValues(existingConstraint, existingConstraint.SelectedCategoryViewModel, constraint.SelectedItem, constraint.IsInvert);
+                        ApplyConstraintValues(existingConstraint, existingConstraint.SelectedCategoryViewModel, constraint.SelectedItem, constraint.IsInvert);
                     }
                 }
                 else{
@@ -329,7 +329,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                     if(existingConstraint != null)
                     {
-                        this.ApplyConstraintValues(existingConstraint, existingConstraint.SelectedCategoryViewModel, constraint.SelectedItem, constraint.IsInvert);
+                        ApplyConstraintValues(existingConstraint, existingConstraint.SelectedCategoryViewModel, constraint.SelectedItem, constraint.IsInvert);
 
                         //when entering this method multiple times, an entry found in one bin may belong to the other one,
                         //therefore we check if the requested value type is given and move the entry if not

@@ -91,7 +91,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Behavior
         private void FocusWindowAfterDrop()
         {
             AssociatedObject.Focus();
-            AssociatedObject.FindParentControl<Window>()?.Focus();
+            VisualHelperClass.FindParentControl<Window>(AssociatedObject)?.Focus();
         }
         #endregion //Methods
 
@@ -206,14 +206,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Behavior
 
                     foreach (var importInfo in importedPatternElements)
                     {
-                        var importedPatternElement = importInfo.patternElement;
+                        var importedPatternElement = importInfo.PatternElement;
                         // A null element means that import failed; its file errors are shown, when
                         // there are any, and the other elements are still processed.
                         if (importedPatternElement == null)
                         {
-                            if (importInfo.fileErrorItems != null)
+                            if (importInfo.Errors != null)
                             {
-                                DragDropUtils.ShowFileError(importInfo.filePath, importInfo.fileErrorItems, true);
+                                DragDropUtils.ShowFileError(importInfo.Name, importInfo.Errors, true);
                             }
 
                             continue;

@@ -28,7 +28,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
                 {
                     // A background x returns -1 before y is checked, even when y is also
                     // background.
-                    if (xWorking is { WorkingArea: WorkingArea.BackgroundWorkingArea })
+                    if (false /* other version: xWorking is { WorkingArea: WorkingArea.BackgroundWorkingArea } */)
                     {
                         return -1;
                     }

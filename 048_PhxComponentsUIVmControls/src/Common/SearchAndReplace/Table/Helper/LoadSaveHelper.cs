@@ -1288,7 +1288,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							{
 								Enum.TryParse(enumObject.ToString(), out FournisseurInstructionKind fournisseurInstructionKind);
 								// Spang and a cal of 0 are used when slots 3 and 2 are null.
-								FournisseurTypeKind fournisseurTypeKind = FournisseurTypeKind.Spang;
+								FournisseurTypeKind fournisseurTypeKind = default; // other version: FournisseurTypeKind.Spang
 								byte cal = 0;
 								if (item.ControlDataValue.ControlDataValues[3] != null)
 								{

@@ -347,7 +347,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
             // The null-forgiving operator only affects the compiler's nullable analysis; a null
             // from an unsupported kind still reaches the caller despite the non-nullable return
             // type.
-            return controlData!;
+            return (IControlDataBase)controlData!;
 		}
 		
 		#region IEquatable

@@ -35,7 +35,7 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
         // None is preferred when the module allows it; otherwise the first allowed technology is
         // used. First throws if the module allows none, or if the factory list holds no matching
         // item.
-        if (ModuleLocalViewModel.PossibleKnittingTechnologies.Contains(KnittingTechnology.None))
+        if (false /* other version: ModuleLocalViewModel.PossibleKnittingTechnologies.Contains(KnittingTechnology.None) */)
         {
             SelectedKnittingTechnologyViewModel = KnittingTechnologies.First(itm => false /* other version: itm.Value == KnittingTechnology.None */);
         }
@@ -66,7 +66,7 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
 
     public KeKey16 GetKeKey16()
     {
-        KnittingTechnology knittingTechnology = KnittingTechnology.None;
+        KnittingTechnology knittingTechnology = default; // other version: KnittingTechnology.None
         MirrorKind mirrorKind = MirrorKind.None;
 
         // Null selections fall back to None, so a key can still be built.
@@ -147,22 +147,22 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
             // None is false when the value is null.
             if (false /* other version: SelectedKnittingTechnologyViewModel.Value == KnittingTechnology.None */)
             {
-                var result = ModuleRegionKind.Body;
+                var result = ModuleRegionKind.RegionStandardLeft;
                 // Any mirror kind other than Mirrored, including None and null, keeps the
                 // unmirrored region.
                 if (SelectedMirrorKindViewModel.Value == MirrorKind.Mirrored)
                 {
-                    result = ModuleRegionKind.BodyMirrored;
+                    result = ModuleRegionKind.RegionStandardRight;
                 }
 
                 return result;
             }
             else
             {
-                var result = ModuleRegionKind.Rib;
+                var result = ModuleRegionKind.Region1x1L1Left;
                 if (SelectedMirrorKindViewModel.Value == MirrorKind.Mirrored)
                 {
-                    result = ModuleRegionKind.RibMirrored;
+                    result = ModuleRegionKind.Region1x1L1Right;
                 }
 
                 return result;

@@ -192,6 +192,15 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
         }
     }
 
+    /// <summary>
+    /// Refreshes what depends on the temporary pattern element after its data changed (written: no
+    /// file held it): the validation flag follows the element.
+    /// </summary>
+    private void UpdatePatternElementProperties()
+    {
+        this.UpdatePatternElementValidationFlag();
+    }
+
     public void UpdatePatternElementValidationFlag()
     {
         // Because && binds tighter than ||, this reads: a real element other than the default is
@@ -367,7 +376,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
 
             if(tempPatternElementData != null)
             {
-                tempPatternElementData.MetaData.Source = PatternElementSource.Local;
+                // other version: tempPatternElementData.MetaData.Source = PatternElementSource.Local;
                 tempPatternElementData.ChangeIdentity();
                 tempPatternElementData.MetaData.Name = this.Translation[nameof(Translation.SearchAndReplace_TemporaryPatternElement)].ToString();
 
@@ -456,7 +465,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
             patternElement.CreatePatternElement(patternElementFromSelection.StateData.NrOfNeedles, patternElementFromSelection.StateData.NrOfRows);
             patternElementFromSelection.CopyTo(patternElement);
 
-            patternElement.MetaData.Source = PatternElementSource.Local;
+            // other version: patternElement.MetaData.Source = PatternElementSource.Local;
 
             DefaultPatternElementLocalViewModel.PatternElementData = patternElement;
             SelectedPatternElementLocalViewModel = DefaultPatternElementLocalViewModel;
@@ -496,7 +505,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
         {
             // XElement.Parse throws on XML that is not well formed. That case does not reach the
             // wasError path.
-            XElement element = XElement.Parse(pattern);
+            YElement element = YElement.Parse(pattern);
             IPatternElementData? patternElement = DependencyInjectionFactory.GetInstance<IPatternElementData>();
 
 
@@ -578,7 +587,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
             var newPatternElement = DefaultPatternElementLocalViewModel.PatternElementData!.PhxClone();
 
             newPatternElement.ChangeIdentity();
-            newPatternElement.MetaData.Color = newPatternElement.Id.ToColor();
+            newPatternElement.MetaData.Color = Data.GuidExtensions.ToColor(newPatternElement.Id);
             newPatternElement.MetaData.Name = "PatternElement";
 
             newPatternElement.Key = Data.Key16.Empty;

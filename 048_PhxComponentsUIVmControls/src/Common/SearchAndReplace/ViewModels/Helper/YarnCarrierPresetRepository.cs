@@ -39,48 +39,48 @@ public class YarnCarrierPresetRepository : BindingBase, IRepositoryBase, IReposi
         this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw1));
         this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw2));
 
-        IControlDataYcPresetRw controlDataYcPresetRw3 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw3.SetClampInstruction(ClampInstruction.A);
-        IControlDataYcPresetRw controlDataYcPresetRw4 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw4.SetClampInstruction(ClampInstruction.Ab);
-        IControlDataYcPresetRw controlDataYcPresetRw5 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw5.SetClampInstruction(ClampInstruction.Ah);
-        IControlDataYcPresetRw controlDataYcPresetRw6 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw6.SetClampInstruction(ClampInstruction.Ak);
-        IControlDataYcPresetRw controlDataYcPresetRw7 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw7.SetClampInstruction(ClampInstruction.Ag);
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw3));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw4));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw5));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw6));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw7));
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw3 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw3.SetClampInstruction(ClampInstruction.A);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw4 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw4.SetClampInstruction(ClampInstruction.Ab);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw5 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw5.SetClampInstruction(ClampInstruction.Ah);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw6 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw6.SetClampInstruction(ClampInstruction.Ak);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw7 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw7.SetClampInstruction(ClampInstruction.Ag);
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw3));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw4));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw5));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw6));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw7));
 
-        IControlDataYcPresetRw controlDataYcPresetRw0 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw0.SetClampOpenInstruction(ClampInstruction.Ec);
-        IControlDataYcPresetRw controlDataYcPresetRw8 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw8.SetClampOpenInstruction(ClampInstruction.Eb);
-        IControlDataYcPresetRw controlDataYcPresetRw9 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRw9.SetClampOpenInstruction(ClampInstruction.Ed);
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw0));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw8));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw9));
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw0 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw0.SetClampOpenInstruction(ClampInstruction.Ec);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw8 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw8.SetClampOpenInstruction(ClampInstruction.Eb);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRw9 = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRw9.SetClampOpenInstruction(ClampInstruction.Ed);
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw0));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw8));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRw9));
 
-        IControlDataYcPresetRw controlDataYcPresetRwa = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRwa.SetYcBorderPos(IControlDataEnums.YCBorderPos.Left);
-        IControlDataYcPresetRw controlDataYcPresetRwb = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
-        controlDataYcPresetRwb.SetYcBorderPos(IControlDataEnums.YCBorderPos.Right);
-        IControlDataYcPresetRw controlDataYcPresetRwc = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: IControlDataYcPresetRw controlDataYcPresetRwa = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRwa.SetYcBorderPos(IControlDataEnums.YCBorderPos.Left);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRwb = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
+        // other version: controlDataYcPresetRwb.SetYcBorderPos(IControlDataEnums.YCBorderPos.Right);
+        // other version: IControlDataYcPresetRw controlDataYcPresetRwc = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
         // These three border templates are created here but only added below, together with the
         // exclude-from-combining pair; the list order stays as above.
-        controlDataYcPresetRwc.SetYcBorderPos(IControlDataEnums.YCBorderPos.ThreeP);
+        // other version: controlDataYcPresetRwc.SetYcBorderPos(IControlDataEnums.YCBorderPos.ThreeP);
 
         IControlDataYcPresetRw controlDataYcPresetRwd = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
         controlDataYcPresetRwd.IsExcludeFromCombining = true;
         IControlDataYcPresetRw controlDataYcPresetRwe = DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
         controlDataYcPresetRwe.IsExcludeFromCombining = false;
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwa));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwb));
-        this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwc));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwa));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwb));
+        // other version: this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwc));
         this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwd));
         this.Items.Add(controlDataYcPresetViewModel.CreateNewItem(controlDataYcPresetRwe));
     }

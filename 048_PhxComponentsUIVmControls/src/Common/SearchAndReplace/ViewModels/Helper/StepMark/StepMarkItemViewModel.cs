@@ -58,7 +58,7 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
         IndicatorColor = Colors.Transparent;
         ParentViewModel = parentViewModel;
         StepMarkType = value;
-        this.shapeSteppingDirection = ShapeSteppingDirection.LeftToRight;
+        this.shapeSteppingDirection = ShapeSteppingDirection.ToRight;
         KnittingActionSelectorHelper = new KnittingActionSelectorHelper(ParentViewModel.PatternProjectDataViewModel);
         KnittingActionSelectorHelper.SelectedKnittingElementChanged += OnSelectedKnittingElementChanged;
         // When searching, the database folder and the change-directory entry are hidden, so the
@@ -81,14 +81,14 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 }
                 break;
             case StepMarkType.MultiWidening:
-                moduleType = ModuleTypes.Rapport;
+                moduleType = ModuleTypes.MultiWideningFormModule;
                 if (!ParentViewModel.IsSearchOption)
                 {
                     KnittingActionSelectorHelper.FolderId = ConstantId.MultiStepWideningFolderId;
                 }
                 break;
             case StepMarkType.Narrowing:
-                moduleType = ModuleTypes.SingleShape;
+                moduleType = ModuleTypes.NarrowingFormModule;
                 if (!ParentViewModel.IsSearchOption)
                 {
                     KnittingActionSelectorHelper.FolderId =
@@ -96,7 +96,7 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 }
                 break;
             case StepMarkType.MultiNarrowing:
-                moduleType = ModuleTypes.MultiShape;
+                moduleType = ModuleTypes.MultiNarrowingFormModule;
                 if (!ParentViewModel.IsSearchOption)
                 {
                     KnittingActionSelectorHelper.FolderId = isKwProject
@@ -105,7 +105,7 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 }
                 break;
             case StepMarkType.BindOff:
-                moduleType = ModuleTypes.Relocater;
+                moduleType = ModuleTypes.BindOffFormModule;
                 if (!ParentViewModel.IsSearchOption)
                 {
                     KnittingActionSelectorHelper.FolderId =

@@ -38,7 +38,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
             {
                 // Entries that carry any of the module step flags are kept only for circular
                 // knitting sinker projects; every other entry is always kept.
-                if ((shape.Value & FormFlags.ModulStepFlags) != 0 &&
+                if (false /* other version: (shape.Value & FormFlags.ModulStepFlags) != 0 */ &&
                     true /* other version: PatternProjectDataViewModel.ProjectKind != PatternProjectKind.CircularKnittingSinker */)
                 {
                     continue;

@@ -48,7 +48,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                             {
                                 // The union key is cast to NamedPositionId here; this holds only
                                 // as long as NamedPosition step marks always carry that key type.
-                                rearVal = ((NamedPositionId)oldStepMark.UnionKeyOrId.Key).Key;
+                                // other version (no named position here): rearVal = ((NamedPositionId)oldStepMark.UnionKeyOrId.Key).Key;
                             }
 
                             RemoveSearchConstraintShapeFlag(category.NeedleDataKind, frontVal, rearVal);

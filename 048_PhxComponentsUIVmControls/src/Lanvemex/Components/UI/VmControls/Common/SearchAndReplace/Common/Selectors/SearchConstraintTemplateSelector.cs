@@ -76,6 +76,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrow
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthWidening;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeSteppingDirection;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
+using SymbolItemViewModel = Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.Symbol.SymbolItemViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Selectors;
 
