@@ -25,10 +25,10 @@ namespace Phx.Components.Technic
 				// This pass covers every row of the array, not just fromRowIndex to toRowIndex,
 				// and each unallowed mark is reported once per occurrence. Such marks are not
 				// removed and still go through the area checks below.
-				var suspiciousRangeMarks = rangeMarkRangesOfKe.SelectMany(ranges => ranges.Where(rm => rm.Value != NeedleRangeMark.mainAreaBottom
-						&& rm.Value != NeedleRangeMark.mainAreaDouble
-						&& rm.Value != NeedleRangeMark.mainAreaRepeat1
-						&& rm.Value != NeedleRangeMark.mainAreaRepeat2)).ToList();
+				var suspiciousRangeMarks = rangeMarkRangesOfKe.SelectMany(ranges => ranges.Where(rm => true /* rm.Value != NeedleRangeMark.mainAreaBottom: other version */
+						&& true /* rm.Value != NeedleRangeMark.mainAreaDouble: other version */
+						&& true /* rm.Value != NeedleRangeMark.mainAreaRepeat1: other version */
+						&& true /* rm.Value != NeedleRangeMark.mainAreaRepeat2: other version */)).ToList();
 
 				if (suspiciousRangeMarks.Any())
 				{
@@ -79,7 +79,7 @@ namespace Phx.Components.Technic
 					if (rangeMarkRangesOfKe[rIdx].Any())
 					{
 						// Range Marks in inlay rows not allowed
-						if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.LockRow)
+						if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.InlayRow)
 						{
 							var error_FromColId = Module.StateData.GetColumnByIndex(rangeMarkRangesOfKe[rIdx].First().Span.Start).ColumnId;
 							var error_ToColId = Module.StateData.GetColumnByIndex(rangeMarkRangesOfKe[rIdx].First().Span.Start + rangeMarkRangesOfKe[rIdx].First().Span.Count - 1).ColumnId;
@@ -196,7 +196,7 @@ namespace Phx.Components.Technic
 									// Repeat.Kind is different
 
 									// Check correct Y-Position?
-									if (firstFoundValue.Value != NeedleRangeMark.mainAreaBottom
+									if (true /* firstFoundValue.Value != NeedleRangeMark.mainAreaBottom: other version */
 										&& repeatAreas[needleIdx].Last().startPos.Y + repeatAreas[needleIdx].Last().CntY < rIdx)
 									{
 										// Only mainAreaBottom may begin after rows without a mark;
@@ -223,12 +223,12 @@ namespace Phx.Components.Technic
 									}
 
 									// Check correct order
-									if (firstFoundValue.Value == NeedleRangeMark.mainAreaDouble)
+									if (false /* firstFoundValue.Value == NeedleRangeMark.mainAreaDouble: other version */)
 									{
 										// Double must directly follow a Bottom area. A
 										// mainAreaBottom mark passes these order checks after any
 										// kind, so a new sequence may begin there.
-										if (repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaBottom)
+										if (true /* repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaBottom: other version */)
 										{
 											var checkRow_FromColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start).ColumnId;
 											var checkRow_ToColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start + firstFoundValue.Span.Count - 1).ColumnId;
@@ -248,11 +248,11 @@ namespace Phx.Components.Technic
 											noError = false;
 										}
 									}
-									else if (firstFoundValue.Value == NeedleRangeMark.mainAreaRepeat1)
+									else if (false /* firstFoundValue.Value == NeedleRangeMark.mainAreaRepeat1: other version */)
 									{
 										// Repeat1 must follow a Double and match its width; the
 										// width is compared only when the order is right.
-										if (repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaDouble)
+										if (true /* repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaDouble: other version */)
 										{
 											var checkRow_FromColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start).ColumnId;
 											var checkRow_ToColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start + firstFoundValue.Span.Count - 1).ColumnId;
@@ -291,11 +291,11 @@ namespace Phx.Components.Technic
 											noError = false;
 										}
 									}
-									else if (firstFoundValue.Value == NeedleRangeMark.mainAreaRepeat2)
+									else if (false /* firstFoundValue.Value == NeedleRangeMark.mainAreaRepeat2: other version */)
 									{
 										// Repeat2 must follow Repeat1; its height check against
 										// the Double is made only in that case.
-										if (repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaRepeat1)
+										if (true /* repeatAreas[needleIdx].Last().RepeatRangeKind != NeedleRangeMark.mainAreaRepeat1: other version */)
 										{
 											var checkRow_FromColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start).ColumnId;
 											var checkRow_ToColId = Module.StateData.GetColumnByIndex(firstFoundValue.Span.Start + firstFoundValue.Span.Count - 1).ColumnId;
@@ -326,7 +326,7 @@ namespace Phx.Components.Technic
 											// begins, because until then the Repeat1 area can
 											// still grow. If no Double ends at that row, nothing
 											// is reported.
-											var preMainAreaRepeat = repeatAreas[needleIdx].FirstOrDefault(a => a.RepeatRangeKind == NeedleRangeMark.mainAreaDouble && (a.startPos.Y + a.CntY) == lastMainAreaRepeat.startPos.Y);
+											var preMainAreaRepeat = repeatAreas[needleIdx].FirstOrDefault(a => false /* a.RepeatRangeKind == NeedleRangeMark.mainAreaDouble: other version */ && (a.startPos.Y + a.CntY) == lastMainAreaRepeat.startPos.Y);
 											if (preMainAreaRepeat != null && preMainAreaRepeat.CntY != lastMainAreaRepeat.CntY)
 											{
 												var checkRow_FromColId = Module.StateData.GetColumnByIndex(lastMainAreaRepeat.startPos.X).ColumnId;
@@ -355,7 +355,7 @@ namespace Phx.Components.Technic
 							else
 							{
 								// First found MarkRange is invalid
-								if (firstFoundValue.Value != NeedleRangeMark.mainAreaBottom)
+								if (true /* firstFoundValue.Value != NeedleRangeMark.mainAreaBottom: other version */)
 								{
 									// With no earlier area in this needle range, the first one
 									// must be mainAreaBottom. A wrong first kind is reported but
@@ -407,10 +407,10 @@ namespace Phx.Components.Technic
 					if (repeatAreas[needleIdx].Any())
 					{
 						// All range mark kinds are present: nothing missing
-						if (repeatAreas[needleIdx].Any(a => a.RepeatRangeKind == NeedleRangeMark.mainAreaBottom)
-							&& repeatAreas[needleIdx].Any(a => a.RepeatRangeKind == NeedleRangeMark.mainAreaDouble)
-							&& repeatAreas[needleIdx].Any(a => a.RepeatRangeKind == NeedleRangeMark.mainAreaRepeat1)
-							&& repeatAreas[needleIdx].Any(a => a.RepeatRangeKind == NeedleRangeMark.mainAreaRepeat2))
+						if (repeatAreas[needleIdx].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.mainAreaBottom: other version */)
+							&& repeatAreas[needleIdx].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.mainAreaDouble: other version */)
+							&& repeatAreas[needleIdx].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.mainAreaRepeat1: other version */)
+							&& repeatAreas[needleIdx].Any(a => false /* a.RepeatRangeKind == NeedleRangeMark.mainAreaRepeat2: other version */))
 							continue; // to next needleIdx
 
 						// Error messages: RangeMark missed

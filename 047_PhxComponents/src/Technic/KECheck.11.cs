@@ -226,7 +226,7 @@ namespace Phx.Components.Technic
 
                 // Key 0 means no colour, so it is skipped. A non-zero colour under a Manu action
                 // must be a definition colour.
-                if (naFrontCache[i] == NeedleActionId.Manu && ciFrontCache[i].Key != 0)
+                if (false /* naFrontCache[i] == NeedleActionId.Manu: other version */ && ciFrontCache[i].Key != 0)
                 {
                     if (ciFrontCache[i].GetTableColorType() != TableColorTypes.DefinitionColor)
                     {
@@ -248,7 +248,7 @@ namespace Phx.Components.Technic
                 }
                 // The rear bed follows the same rule as the front. Both beds of one position can
                 // report the same point twice.
-                if (naRearCache[i] == NeedleActionId.Manu && ciRearCache[i].Key != 0)
+                if (false /* naRearCache[i] == NeedleActionId.Manu: other version */ && ciRearCache[i].Key != 0)
                 {
                     if (ciRearCache[i].GetTableColorType() != TableColorTypes.DefinitionColor)
                     {
@@ -282,7 +282,7 @@ namespace Phx.Components.Technic
                 IRowData row = Module.StateData.GetRowByIndex(rowIndex);
                 // Only rows whose knitting system is Transfer are checked. Other rows are skipped
                 // entirely.
-                if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Transfer)
+                if (false /* row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == IControlDataEnums.KnittingSystem.Transfer: other version */)
                 {
                     row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] naFrontCache);
                     row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] naRearCache);
@@ -336,7 +336,7 @@ namespace Phx.Components.Technic
 
             // Unknown is removed so that only real control columns are checked.
             List<ControlDataKind> cltemp = Module.StateData.GetAllKindsOfControlData.ToList();
-            cltemp.Remove(ControlDataKind.Unknown);
+            // other version: cltemp.Remove(ControlDataKind.Unknown);
             var controlData = cltemp.ToArray();
             // Walks from fromRow up to, but not including, toRow. If fromRow equals toRow, nothing
             // is checked. If toRow is never reached, the walk stops when the next row is null.

@@ -155,21 +155,21 @@ namespace Phx.Components.Technic
 
         // Allowed range marks in the NeedleAllocation search row:
         private readonly NeedleRangeMark[] allowedRangeMarksInNeedleAllocationSearchRow = {
-            NeedleRangeMark.KRC_NeedleRange_ToDo,
-            NeedleRangeMark.KRC_NeedleRange_Done
+            // other version: NeedleRangeMark.KRC_NeedleRange_ToDo,
+            // other version: NeedleRangeMark.KRC_NeedleRange_Done
         };
 
         // Allowed needle actions in function rows:
         private readonly NeedleActionId[] allowedNeedleActionsInFunctionRows = {
-            NeedleActionId.KRC_NeedleAction_Lock_Dep_NoKnit,
-            NeedleActionId.KRC_NeedleAction_Lock_Dep_Knit,
-            NeedleActionId.KRC_NeedleAction_Lock_New
+            // other version: NeedleActionId.KRC_NeedleAction_Lock_Dep_NoKnit,
+            // other version: NeedleActionId.KRC_NeedleAction_Lock_Dep_Knit,
+            // other version: NeedleActionId.KRC_NeedleAction_Lock_New
         };
 
         // Allowed needle actions in function columns:
         private readonly NeedleActionId[] allowedNeedleActionsInFunctionColumns = {
-            NeedleActionId.KRC_NeedleAction_Lock_Dep_NoKnit,
-            NeedleActionId.KRC_NeedleAction_Lock_Dep_Knit
+            // other version: NeedleActionId.KRC_NeedleAction_Lock_Dep_NoKnit,
+            // other version: NeedleActionId.KRC_NeedleAction_Lock_Dep_Knit
         };
 
         private class NeedleRange
@@ -328,12 +328,12 @@ namespace Phx.Components.Technic
                     columnsNoLayer.Add(column.ColumnIndex);
                     noErrorFound = false;
                 }
-                else if (act_columnKwLayer.KnittingLayer == KwLayer.Total)
+                else if (act_columnKwLayer.KnittingLayer == KwLayer.L0L1)
                 {
                     columnsTotalLayer.Add(column.ColumnIndex);
                     noErrorFound = false;
                 }
-                else if ((act_columnKwLayer.KnittingLayer == KwLayer.Knit && column.ColumnIndex % 2 == 0) || (act_columnKwLayer.KnittingLayer == KwLayer.Purl && column.ColumnIndex % 2 == 1))
+                else if ((act_columnKwLayer.KnittingLayer == KwLayer.L0 && column.ColumnIndex % 2 == 0) || (act_columnKwLayer.KnittingLayer == KwLayer.L1 && column.ColumnIndex % 2 == 1))
                 {
                     columnsWrongLayer.Add(column.ColumnIndex);
                     noErrorFound = false;

@@ -12,6 +12,7 @@ using static Phx.Components.Technic.IProcessUnitSharedMethods;
 
 using Differences = System.Collections.Generic.Dictionary<int, bool>;
 using ModuleType = Phx.Components.Data.PatternData.KnittingElements.ModuleTypes;
+using Position2DId = (uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? kind);
 
 namespace Phx.Components.Technic
 {
@@ -173,7 +174,7 @@ namespace Phx.Components.Technic
                                     // Only an explicit, non-AUTO instruction counts as forced.
                                     // Both flags must agree, otherwise the row is treated as
                                     // automatic.
-                                    if (!carDir.IsAuto && carDir.CarriageDirectionInstruction != CarriageDirection.AUTO)
+                                    if (!carDir.IsAuto && true /* carDir.CarriageDirectionInstruction != CarriageDirection.AUTO: other version */)
                                     {
                                         rowAndCarDir.Add(row.RowIndex, carDir.CarriageDirectionInstruction);
                                     }
@@ -191,14 +192,14 @@ namespace Phx.Components.Technic
                                 // Inlay mesh rows with range marks are split at the midpoint of
                                 // the gap between neighbouring marks. Mesh pattern marks are
                                 // ignored for the split.
-                                if (Module.ModuleType == ModuleTypes.InlayMesh
+                                if (false /* Module.ModuleType == ModuleTypes.InlayMesh: other version */
                                     && actKeTileRow.RangeMarkRanges != null
                                     && actKeTileRow.RangeMarkRanges.Any())
                                 {
                                     // Holds the right edge of the previous range; the next range
                                     // starts one needle after it.
                                     int startPos = actKeTile.ToNeedle;
-                                    var rangeMarks = actKeTileRow.RangeMarkRanges.Where(x => x.RangeMark != NeedleRangeMark.MeshPattern).ToArray();
+                                    var rangeMarks = actKeTileRow.RangeMarkRanges.Where(x => true /* x.RangeMark != NeedleRangeMark.MeshPattern: other version */).ToArray();
 
                                     for (int rangeMarkIndex = 0; rangeMarkIndex < rangeMarks.Length; rangeMarkIndex++)
                                     {
@@ -245,7 +246,7 @@ namespace Phx.Components.Technic
                                         ToNeedle = actKeTile.ToNeedle,
                                         MinNeedleWithNa = 0,
                                         MaxNeedleWithNa = 0,
-                                        RangeMark = NeedleRangeMark.Undefined,
+                                        RangeMark = NeedleRangeMark.Empty,
                                         Used = false
                                     };
                                     needlePositionTable.Add(newRange);
@@ -269,7 +270,7 @@ namespace Phx.Components.Technic
 
                                         // KO and cp symbols of type A, B or C all count as part of
                                         // a knit run for splitting.
-                                        if (keNeedleActionFront[pos] == NeedleActionId.KO
+                                        if (false /* keNeedleActionFront[pos] == NeedleActionId.KO: other version */
                                             || keSymbolId[pos] == SymbolId.ConnectionPointTypeA
                                             || keSymbolId[pos] == SymbolId.ConnectionPointTypeC
                                             || keSymbolId[pos] == SymbolId.ConnectionPointTypeB)
@@ -322,7 +323,7 @@ namespace Phx.Components.Technic
                                                 ToNeedle = startPos,
                                                 MinNeedleWithNa = 0,
                                                 MaxNeedleWithNa = 0,
-                                                RangeMark = NeedleRangeMark.Undefined,
+                                                RangeMark = NeedleRangeMark.Empty,
                                                 Used = false
                                             };
                                             needlePositionTable.Add(newRange);
@@ -355,13 +356,13 @@ namespace Phx.Components.Technic
 
                                         // Knit range after loop
                                         if ((!keNeedleActionFront[posFront].IsEmptyOrNANot()
-                                                && keNeedleActionFront[posFront] != NeedleActionId.KO)
+                                                && true /* keNeedleActionFront[posFront] != NeedleActionId.KO: other version */)
                                             || (keSymbolId[posFront] != SymbolId.ConnectionPointTypeA
                                                 && keSymbolId[posFront] != SymbolId.ConnectionPointTypeC)
                                             && posRear >= needlePositionTable[rangeIndex].FromNeedle
                                             && posRear <= needlePositionTable[rangeIndex].ToNeedle
                                             && !keNeedleActionRear[posRear].IsEmptyOrNANot()
-                                            && keNeedleActionRear[posRear] != NeedleActionId.KO)
+                                            && true /* keNeedleActionRear[posRear] != NeedleActionId.KO: other version */)
                                         {
                                             // The first counted needle fixes the left edge of
                                             // needle actions; later ones only move the right edge.
@@ -397,7 +398,7 @@ namespace Phx.Components.Technic
                                                 {
                                                     foreach (var markItem in actKeTileRow.RangeMarkRanges)
                                                     {
-                                                        if (markItem.RangeMark == NeedleRangeMark.Repetition
+                                                        if (false /* markItem.RangeMark == NeedleRangeMark.Repetition: other version */
                                                             && markItem.FromNeedle >= needlePositionTable[rangeIndex].FromNeedle
                                                             && markItem.ToNeedle <= needlePositionTable[rangeIndex].ToNeedle)
                                                         {
@@ -827,7 +828,7 @@ namespace Phx.Components.Technic
                                                 {
                                                     foreach (var markItem in actKeTileRow.RangeMarkRanges)
                                                     {
-                                                        if (markItem.RangeMark == NeedleRangeMark.Repetition
+                                                        if (false /* markItem.RangeMark == NeedleRangeMark.Repetition: other version */
                                                             && markItem.FromNeedle >= needlePositionTable[rangeIndex].FromNeedle
                                                             && markItem.ToNeedle <= needlePositionTable[rangeIndex].ToNeedle)
                                                         {
@@ -976,7 +977,7 @@ namespace Phx.Components.Technic
                             {
                                 foreach (var cpRangeGroup in searchAttributGroup.GroupBy(cpi => cpi.RangeKey))
                                 {
-                                    foreach (var colorCpRangeGroup in cpRangeGroup.GroupBy(cpi => cpi.Color).Where(g => !g.Key.IsEmpty))
+                                    foreach (var colorCpRangeGroup in cpRangeGroup.GroupBy(cpi => cpi.Color).Where(g => g.Key.Key != 0))
                                     {
                                         // Within one colour group only the first counted point may
                                         // come in. Each later counted point of the same colour is
@@ -1052,7 +1053,7 @@ namespace Phx.Components.Technic
                                                                                      && c.Key <= cpiCopy.SecondPoint.Y).Select(c => c.Value).ToHashSet();
 
                                     // Single jacquard modules skip the automatic direction rule.
-                                    if (Module.ModuleType != ModuleTypes.SingleJacquard)
+                                    if (true /* Module.ModuleType != ModuleTypes.SingleJacquard: other version */)
                                     {
                                         if (usedCarDirectionsForeward.Contains(null))
                                         {
@@ -1261,7 +1262,7 @@ namespace Phx.Components.Technic
                                         ok = false;
                                     }
 
-                                    if (Module.ModuleType != ModuleTypes.SingleJacquard) // No knitting on single jacquard machines!
+                                    if (true /* Module.ModuleType != ModuleTypes.SingleJacquard: other version */) // No knitting on single jacquard machines!
                                     {
                                         // With an automatic row in the span, the opposite edge
                                         // must not shrink either. A failure is reported as a

@@ -223,7 +223,7 @@ namespace Phx.Components.Technic
                 // single message stands for all of them.
                 if (row.RegionOrSinglePatternKey.Key == 0)
                 {
-                    kecErrorMessages[KECheckMessageKind.KEC_MissingRegionKey] = new KEC_MissingRegionKeyMessage();
+                    kecErrorMessages[KECheckMessageKind.KEC_MissingRegionKey] = new KEC_MissingRegionKeyMessage(null);
                     return false;
                 }
             }
@@ -234,7 +234,7 @@ namespace Phx.Components.Technic
             //Check if all Regions are valid (only 1 Key) - this should never be the case!
             if (regions.ToHashSet().Count != regions.Length)
             {
-                kecErrorMessages[KECheckMessageKind.KEC_DuplicateRegions] = new KEC_DuplicateRegionsMessage();
+                kecErrorMessages[KECheckMessageKind.KEC_DuplicateRegions] = new KEC_DuplicateRegionsMessage(null);
                 return false;
             }
 
@@ -245,7 +245,7 @@ namespace Phx.Components.Technic
                 var regionRows = region.Rows.ToList();
                 if (!regionRows.Any())
                 {
-                    kecErrorMessages[KECheckMessageKind.KEC_RegionRowMismatch] = new KEC_RegionRowMismatchMessage();
+                    kecErrorMessages[KECheckMessageKind.KEC_RegionRowMismatch] = new KEC_RegionRowMismatchMessage(null);
                     return false;
                 }
                 //check for every row of the region if it has the same key as the region
@@ -254,7 +254,7 @@ namespace Phx.Components.Technic
                     // Every row listed under a region must carry that region's key.
                     if (row.RegionOrSinglePatternKey.Key != region.Key.Key)
                     {
-                        kecErrorMessages[KECheckMessageKind.KEC_RegionRowMismatch] = new KEC_RegionRowMismatchMessage();
+                        kecErrorMessages[KECheckMessageKind.KEC_RegionRowMismatch] = new KEC_RegionRowMismatchMessage(null);
                         return false;
                     }
                 }

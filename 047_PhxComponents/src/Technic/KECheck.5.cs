@@ -49,11 +49,9 @@ namespace Phx.Components.Technic
                     // no rows is never chosen. Later regions of the same kinds are compared
                     // against its footprint like any other region.
                     if (mainRegionIndex == -1 && (regions[regionIndex].RegionKind == 0 ||
-                                                  regions[regionIndex].RegionKind == ModuleRegionKind.KE_Main               ||
-                                                  regions[regionIndex].RegionKind == ModuleRegionKind.KW_Main               ||
-                                                  regions[regionIndex].RegionKind == ModuleRegionKind.KW_InfoOptional       ||
-                                                  regions[regionIndex].RegionKind == ModuleRegionKind.KW_InfoRowColorItem   ||
-                                                  regions[regionIndex].RegionKind == ModuleRegionKind.KW_InfoRowColorItemDrk))
+                                                  regions[regionIndex].RegionKind == ModuleRegionKind.RegionStandardLeft || regions[regionIndex].RegionKind == ModuleRegionKind.RegionStandardRight ||
+                                                  regions[regionIndex].RegionKind == ModuleRegionKind.RegionKwL0Left     || regions[regionIndex].RegionKind == ModuleRegionKind.RegionKwL0Right     ||
+                                                  regions[regionIndex].RegionKind == ModuleRegionKind.RegionKwL1Left     || regions[regionIndex].RegionKind == ModuleRegionKind.RegionKwL1Right))
                     {
                         regionSizeInfos[regionIndex].IsKEMain = true;
                         mainRegionIndex = regionIndex;
@@ -72,15 +70,15 @@ namespace Phx.Components.Technic
                         bool warn = true;
                         switch(regions[regionIndex].RegionKind)
                         {
-                            case ModuleRegionKind.KW_Main:
-                            case ModuleRegionKind.KW_InfoOptional:
+                            case ModuleRegionKind.RegionKwL0Left:
+                            case ModuleRegionKind.RegionKwL0Right:
                                 // A warning is only raised when this returns false, so front-layer
                                 // rows are required in KW_Main and KW_InfoOptional regions.
                                 if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L0) //required for KEC_FrontPatternRowFound
                                     warn = false;
                                 break;
-                            case ModuleRegionKind.KW_InfoRowColorItem:
-                            case ModuleRegionKind.KW_InfoRowColorItemDrk:
+                            case ModuleRegionKind.RegionKwL1Left:
+                            case ModuleRegionKind.RegionKwL1Right:
                                 // Likewise, rows in row-color-item regions must be on the rear
                                 // layer. Other region kinds skip the layer check.
                                 if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L1) //required for KEC_RearRepeatRowFound
@@ -179,20 +177,21 @@ namespace Phx.Components.Technic
             {
                 switch(regions[regionIndex].RegionKind)
                 {
-                    case ModuleRegionKind.Undefined:
-                    case ModuleRegionKind.KE_Main:
-                    case ModuleRegionKind.KW_Main:
-                    case ModuleRegionKind.KW_InfoOptional:
-                    case ModuleRegionKind.KW_InfoRowColorItem:
-                    case ModuleRegionKind.KW_InfoRowColorItemDrk: 
+                    // other version: case ModuleRegionKind.Undefined:
+                    case ModuleRegionKind.RegionStandardLeft:
+                    case ModuleRegionKind.RegionStandardRight:
+                    case ModuleRegionKind.RegionKwL0Left:
+                    case ModuleRegionKind.RegionKwL0Right:
+                    case ModuleRegionKind.RegionKwL1Left:
+                    case ModuleRegionKind.RegionKwL1Right: 
                         // Only the region chosen as main is exempt. Others of these kinds are
                         // size-checked with factor 1.
                         if (regionSizeInfos[regionIndex].IsKEMain)
                             continue;
                         break;
-                    case ModuleRegionKind.InfoPatternRepeat:
-                    case ModuleRegionKind.TX_Info_PatternRepeat:
-                            break;
+                    // other version: case ModuleRegionKind.InfoPatternRepeat:
+                    // other version: case ModuleRegionKind.TX_Info_PatternRepeat:
+                    //         break;
                     default:
                         uint col0 = Module.StateData.GetColumnByIndex(0).ColumnId; //arrayIndex 0 is always the most left column
                         (uint? ColumnId, uint RowId, ControlDataKind? dataKind) kecErrorPinPos = (col0, regionSizeInfos[regionIndex].RowIdBegin, null);
@@ -218,8 +217,8 @@ namespace Phx.Components.Technic
                     // other regions exactly the same. Example: a main region with 24 used needles
                     // requires 48 in an InfoPatternRepeat region and 24 in a KW_InfoRowColorItem
                     // region. Only counts are compared, not positions.
-                    if (regionSizeInfos[regionIndex].UsedNeedles.Count(a => a) != footprintMain * (regions[regionIndex].RegionKind == ModuleRegionKind.InfoPatternRepeat || 
-                                                                                                   regions[regionIndex].RegionKind == ModuleRegionKind.TX_Info_PatternRepeat ? 2 : 1))
+                    if (regionSizeInfos[regionIndex].UsedNeedles.Count(a => a) != footprintMain * (false /* regions[regionIndex].RegionKind == ModuleRegionKind.InfoPatternRepeat || 
+                                                                                                   regions[regionIndex].RegionKind == ModuleRegionKind.TX_Info_PatternRepeat: other version */ ? 2 : 1))
                     {
                         // Index of the leftmost used needle. Skipping the leading unused entries
                         // leaves the tail from that needle on. Example: 10 needles, first used at
@@ -235,8 +234,8 @@ namespace Phx.Components.Technic
                         string searchQuery = this.searchSyntaxGenerator.SearchRectangleById(leftColId, regionSizeInfos[regionIndex].RowIdBegin, rightColId, regionSizeInfos[regionIndex].RowIdEnd);
                         if (!kecErrorMessages.ContainsKey(KECheckMessageKind.KEC_InvalidUsedNeedleCnt))
                         { 
-                            kecErrorMessages[KECheckMessageKind.KEC_InvalidUsedNeedleCnt] = new KEC_InvalidUsedNeedleCntMessage(regions[regionIndex].RegionKind == ModuleRegionKind.InfoPatternRepeat || 
-                                                                                                                                regions[regionIndex].RegionKind == ModuleRegionKind.TX_Info_PatternRepeat ? 2 : 1, 
+                            kecErrorMessages[KECheckMessageKind.KEC_InvalidUsedNeedleCnt] = new KEC_InvalidUsedNeedleCntMessage(false /* regions[regionIndex].RegionKind == ModuleRegionKind.InfoPatternRepeat || 
+                                                                                                                                regions[regionIndex].RegionKind == ModuleRegionKind.TX_Info_PatternRepeat: other version */ ? 2 : 1, 
                                                                                                                                                                                       this.Module.StateData, new List<string> { searchQuery }, new List<(uint? ColumnId, uint RowId, ControlDataKind? dataKind)> { kecErrorPinPos });
                         
                         }

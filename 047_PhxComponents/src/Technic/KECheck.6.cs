@@ -31,8 +31,8 @@ namespace Phx.Components.Technic
 			if(repeatSegments != null)
 			{
 				// The region kind passed to Init depends on whether the state is a Kw state. Any
-				// other state uses Unknown.
-				ModuleRegionKind eKindOfRegion = Module.StateData.IsStateKw ? ModuleRegionKind.KwState : ModuleRegionKind.Unknown;
+				// other state uses the standard one.
+				ModuleRegionKind eKindOfRegion = Module.StateData.IsStateKw ? ModuleRegionKind.RegionKwL0Left : ModuleRegionKind.RegionStandardLeft;
 				repeatSegments.Init(Module, eKindOfRegion);
 				// The segment checks run only when repeat segments were found. If IRepeatSegments
 				// cannot be resolved, the design-row branch runs instead.
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic
 					return false;
 				// The result of TryGetInternalBuffer is not checked. symbolIds can stay null, and
 				// then the symbol checks below are skipped.
-				repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdRaw).TryGetInternalBuffer(out SymbolId[] symbolIds);
+				repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIds);
 				IRowData searchRow = Module.StateData.Rows.FirstOrDefault(tmpRow => tmpRow.IsSearchRow());
 				if(searchRow == null)
 					return false;
@@ -395,7 +395,7 @@ namespace Phx.Components.Technic
 							// faulty ones. The segment's last index bounds the span.
 							if(isErrorColumn || uErrorRepeatSpan != PhxSpan<int>.Empty)
 								AdjustSelectionSpanOfMessage(ref uErrorRepeatSpan, segment.StartPosition + segment.Count - 1, i
-									, repeatRow.RowId, isErrorColumn, new KEC_InvalidSymbolInRepeatRowOfSegmentMessage(Module.StateData));
+									, repeatRow.RowId, isErrorColumn, new KEC_InvalidSymbolInRepeatRowOfSegmentMessage(Module.StateData, Array.Empty<string>(), null));
 						}
 						// Shape-excess columns must sit at the edge the segment starts from in its
 						// repeat direction. For a left-to-right start segment or a right-to-left
@@ -426,7 +426,7 @@ namespace Phx.Components.Technic
 											seenStartOrFillSymbol = true;
 										if(isErrorColumn || uErrorShapeExcessSpan != PhxSpan<int>.Empty)
 											AdjustSelectionSpanOfMessage(ref uErrorShapeExcessSpan, segment.StartPosition + segment.Count - 1, i
-												, repeatRow.RowId, isErrorColumn, new KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(Module.StateData));
+												, repeatRow.RowId, isErrorColumn, new KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(Module.StateData, Array.Empty<string>(), null));
 									}
 									gbIsValidStart = false;
 								}
@@ -455,7 +455,7 @@ namespace Phx.Components.Technic
 											seenStartOrFillSymbol = true;
 										if(isErrorColumn || uErrorShapeExcessSpan != PhxSpan<int>.Empty)
 											AdjustSelectionSpanOfMessage(ref uErrorShapeExcessSpan, segment.StartPosition + segment.Count - 1, i
-												, repeatRow.RowId, isErrorColumn, new KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(Module.StateData));
+												, repeatRow.RowId, isErrorColumn, new KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(Module.StateData, Array.Empty<string>(), null));
 									}
 									gbIsValidStart = false;
 								}

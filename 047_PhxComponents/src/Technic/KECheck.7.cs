@@ -215,10 +215,10 @@ namespace Phx.Components.Technic
                                         INeedleDataRangeMarks needleDataRangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                                         rowRangeList[rowIndex] = needleDataRangeMarks.GetRanges()
                                             .Where(
-                                                a => a.Value == NeedleRangeMark.InlayMarkerFullyOverlapped4 ||
+                                                a => false /* a.Value == NeedleRangeMark.InlayMarkerFullyOverlapped4 ||
                                                      a.Value == NeedleRangeMark.InlayMarkerFullyOverlapped3 ||
                                                      a.Value == NeedleRangeMark.InlayMarkerPartlyOverlapped3 ||
-                                                     a.Value == NeedleRangeMark.InlayMarkerWithoutOverlapped3)
+                                                     a.Value == NeedleRangeMark.InlayMarkerWithoutOverlapped3: other version */)
                                             .ToList();
                                         break;
                                 }
@@ -278,10 +278,10 @@ namespace Phx.Components.Technic
                                     }
                                 }
 
-                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)rowData.GetOrDefault(NeedleDataKind.LeftAction)).TryGetInternalBuffer(out NeedleActionId[] leftNeedleActionIdCache);
-                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)rowData.GetOrDefault(NeedleDataKind.RightAction)).TryGetInternalBuffer(out NeedleActionId[] rightNeedleActionIdCache);
-                                ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.LeftColor)).TryGetInternalBuffer(out Key16[] leftColorKeyCache);
-                                ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.RightColor)).TryGetInternalBuffer(out Key16[] rightColorKeyCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)rowData.GetOrDefault(NeedleDataKind.NeedleActionFront)).TryGetInternalBuffer(out NeedleActionId[] leftNeedleActionIdCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)rowData.GetOrDefault(NeedleDataKind.NeedleActionRear)).TryGetInternalBuffer(out NeedleActionId[] rightNeedleActionIdCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.ColorIndexFront)).TryGetInternalBuffer(out Key16[] leftColorKeyCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.ColorIndexRear)).TryGetInternalBuffer(out Key16[] rightColorKeyCache);
                                 ((IDangerousTryGetInternalNeedleDataBuffer<NeedleRangeMark>)rowData.GetOrDefault(NeedleDataKind.NeedleRangeMarks)).TryGetInternalBuffer(out NeedleRangeMark[] needleRangeMarkCache);
 
                                 if (tileCopy.IsFunctionColumnAvailable)
@@ -319,12 +319,13 @@ namespace Phx.Components.Technic
                                     }
 
                                     // Check if needle actions ids are valid in function column.
-                                    if (!allowedNeedleActionsInFunctionRows.Contains(leftNeedleActionIdCache[tileCopy.FromNeedle - 1]) ||
-                                        !allowedNeedleActionsInFunctionRows.Contains(rightNeedleActionIdCache[tileCopy.FromNeedle - 1]))
-                                    {
-                                        invalidNeedleActionInFunctionColumn = true;
-                                        returnValue = false;
-                                    }
+                                    // other version: the allowed needle actions are all another version's (KRC_NeedleAction_*); with an empty list every element would fail:
+                                    // if (!allowedNeedleActionsInFunctionRows.Contains(leftNeedleActionIdCache[tileCopy.FromNeedle - 1]) ||
+                                    //     !allowedNeedleActionsInFunctionRows.Contains(rightNeedleActionIdCache[tileCopy.FromNeedle - 1]))
+                                    // {
+                                    //     invalidNeedleActionInFunctionColumn = true;
+                                    //     returnValue = false;
+                                    // }
 
                                     delayedCastOffSymbolFound |= row.SymbolId == SymbolId.HorizontalBarSmall;
                                 }
@@ -372,17 +373,18 @@ namespace Phx.Components.Technic
                                         row.SymbolId == SymbolId.SearchOccurrence ||
                                         row.SymbolId == SymbolId.NeedleAllocationSearch)
                                     {
-                                        if (!allowedNeedleActionsInFunctionRows.Contains(leftNeedleActionIdCache[pos]) ||
-                                            !allowedNeedleActionsInFunctionRows.Contains(rightNeedleActionIdCache[pos]))
-                                        {
-                                            invalidNeedleActionInRow = true;
-                                            returnValue = false;
-                                        }
+                                        // other version: the allowed needle actions are all another version's (KRC_NeedleAction_*); with an empty list every element would fail:
+                                        // if (!allowedNeedleActionsInFunctionRows.Contains(leftNeedleActionIdCache[pos]) ||
+                                        //     !allowedNeedleActionsInFunctionRows.Contains(rightNeedleActionIdCache[pos]))
+                                        // {
+                                        //     invalidNeedleActionInRow = true;
+                                        //     returnValue = false;
+                                        // }
                                     }
                                     else
                                     {
-                                        if (((IRegionizedModuleData)Module).ModuleSubType != ModuleSubTypes.Links &&
-                                            ((IRegionizedModuleData)Module).ModuleSubType != ModuleSubTypes.LinksMulti)
+                                        if (true /* ((IRegionizedModuleData)Module).ModuleSubType != ModuleSubTypes.Links &&
+                                            ((IRegionizedModuleData)Module).ModuleSubType != ModuleSubTypes.LinksMulti: other version */)
                                         {
                                             if (NeedleActionIdExtensionInData.IsKnitting(leftNeedleActionIdCache[pos]) ||
                                                 NeedleActionIdExtensionInData.IsKnitting(rightNeedleActionIdCache[pos]))
@@ -568,7 +570,7 @@ namespace Phx.Components.Technic
 
                                         if (allowedSymbolsInNeedleAllocationSearchRow.Contains(symbolIdCache[pos]))
                                         {
-                                            if (needleRangeMarkCache[pos] != NeedleRangeMark.NoMark &&
+                                            if (needleRangeMarkCache[pos] != NeedleRangeMark.Empty &&
                                                 !allowedRangeMarksInNeedleAllocationSearchRow.Contains(needleRangeMarkCache[pos]))
                                             {
                                                 colorInAllocationSymbol = true;
@@ -837,12 +839,13 @@ namespace Phx.Components.Technic
                                     }
 
                                     // Check if needle actions ids are valid.
-                                    if (!allowedNeedleActionsInFunctionColumns.Contains(leftNeedleActionIdCache[tileCopy.RepeatColumnIndex]) ||
-                                        !allowedNeedleActionsInFunctionColumns.Contains(rightNeedleActionIdCache[tileCopy.RepeatColumnIndex]))
-                                    {
-                                        invalidNeedleActionInRepeatColumn = true;
-                                        returnValue = false;
-                                    }
+                                    // other version: the allowed needle actions are all another version's (KRC_NeedleAction_*); with an empty list every element would fail:
+                                    // if (!allowedNeedleActionsInFunctionColumns.Contains(leftNeedleActionIdCache[tileCopy.RepeatColumnIndex]) ||
+                                    //     !allowedNeedleActionsInFunctionColumns.Contains(rightNeedleActionIdCache[tileCopy.RepeatColumnIndex]))
+                                    // {
+                                    //     invalidNeedleActionInRepeatColumn = true;
+                                    //     returnValue = false;
+                                    // }
                                 }
 
                                 if (row.SymbolId != SymbolId.SearchOccurrence && row.SymbolId != SymbolId.AttribOccurrence &&

@@ -95,14 +95,14 @@ public partial class KECheck : IKECheck
             switch (Module.ModuleType)
             {
                 // empty module
-                case ModuleTypes.Empty:
+                case ModuleTypes.Undefined:
                 {
                     // An empty module is always treated as having errors. No message is added for
                     // it.
                     errorsDetected = true;
                     break;
                 }
-                case ModuleTypes.KE_Technic:
+                case ModuleTypes.DrawingModule:
                 {
                     // Each check runs even after an earlier one fails, so that every message kind
                     // is collected in a single run.
@@ -118,12 +118,13 @@ public partial class KECheck : IKECheck
                 }
                     break;
                 // only used for drawings
-                case ModuleTypes.KE_TechnicDrawing:
+                case ModuleTypes.TechnicModule:
+                case ModuleTypes.DesignTechnicModule:
                 {
                     this.doCheckNeedleRangeMarks = true;
                     this.doCheckDefinitionColorWithUseOfConnectionSymbol = false;
 
-                    if (Module.ModuleSubType == ModuleSubTypes.JacFadeOut)
+                    if (false /* Module.ModuleSubType == ModuleSubTypes.JacFadeOut: other version */)
                     {
                         this.doCheckJacFadeOutProperties = true;
 
@@ -149,6 +150,7 @@ public partial class KECheck : IKECheck
                     }
                 }
                     break;
+                /* other version (module types this version does not have):
                 case ModuleTypes.KE_Function:
                 {
                     // CheckSubType must run before CheckTechnicElement, because it narrows
@@ -203,7 +205,8 @@ public partial class KECheck : IKECheck
                     errorsDetected = !CheckTechnicElement();
                 }
                     break;
-                case ModuleTypes.KE_MaskingCounterTransfer:
+                */
+                case ModuleTypes.MultiWideningFormModule:
                 {
                     if (!CheckTechnicElement())
                     {
@@ -216,12 +219,12 @@ public partial class KECheck : IKECheck
                     }
                 }
                     break;
-                case ModuleTypes.KE_StitchMotif:
+                case ModuleTypes.StartElement:
                 {
                     errorsDetected = !CheckStartElement();
                 }
                     break;
-                case ModuleTypes.KE_Jacquard:
+                case ModuleTypes.JacquardElement:
                 {
                     this.doCheckRepeatAndSearchRanges = true;
 
@@ -236,7 +239,7 @@ public partial class KECheck : IKECheck
                     }
                 }
                     break;
-                case ModuleTypes.KE_McJac:
+                case ModuleTypes.JacquardSymbol:
                 {
                     if (!CheckMcJacElement())
                     {
@@ -251,7 +254,7 @@ public partial class KECheck : IKECheck
                     if (!kecErrorMessages.ContainsKey(KECheckMessageKind.KEC_UnknownModuleType))
                     {
                         kecErrorMessages[KECheckMessageKind.KEC_UnknownModuleType] =
-                            new KEC_UnknownModuleTypeMessage();
+                            new KEC_UnknownModuleTypeMessage(null);
                     }
 
                     errorsDetected = true;
@@ -284,8 +287,8 @@ public partial class KECheck : IKECheck
                     row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdsOnFront);
                     row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionOnFront);
                     row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionOnRear);
-                    row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.IColor).TryGetInternalBuffer(out Key16[] needleColorOnFront);
-                    row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.RColor).TryGetInternalBuffer(out Key16[] needleColorOnRear);
+                    row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] needleColorOnFront);
+                    row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] needleColorOnRear);
 
                     if (!CheckValidDataEntries(row.RowId, symbolIdsOnFront, needleActionOnFront, needleActionOnRear, needleColorOnFront, needleColorOnRear))
                     {
@@ -449,8 +452,8 @@ public partial class KECheck : IKECheck
 
             if (row.IsKnitRow && row.IsTechnicalRow)
             {
-                row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.IColor).TryGetInternalBuffer(out Key16[] needleColorInternalBufferFront);
-                row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.RColor).TryGetInternalBuffer(out Key16[] needleColorInternalBufferRear);
+                row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] needleColorInternalBufferFront);
+                row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] needleColorInternalBufferRear);
 
                 // Each needle constellation can set up to 2 different color indexes no more (front and rear).
                 // No matter over which of this indexes the comb threading point color and the yarn id can be transported.
@@ -487,7 +490,7 @@ public partial class KECheck : IKECheck
                                                      needle,
                                                      row.RowId,
                                                      isInvalid,
-                                                     new KEC_InvalidColorUsedMessage(this.Module.StateData),
+                                                     new KEC_InvalidColorUsedMessage(this.Module.StateData, Array.Empty<string>(), null),
                                                      false);
                     }
                 }
@@ -508,14 +511,15 @@ public partial class KECheck : IKECheck
 
         switch (Module.ModuleSubType)
         {
-            case ModuleSubTypes.NotSet:
+            case ModuleSubTypes.Undefined:
             {
                 // Assigning by key replaces any earlier message of the same kind instead of adding
                 // a second one.
-                kecErrorMessages[KECheckMessageKind.KEC_SubTypeMissing] = new KEC_SubTypeMissingMessage();
+                kecErrorMessages[KECheckMessageKind.KEC_SubTypeMissing] = new KEC_SubTypeMissingMessage(null);
                 result = false;
                 break;
             }
+            /* other version (subtypes this version does not have):
             case ModuleSubTypes.StandardFunc:
             case ModuleSubTypes.NargStandard_HMSKey_FS:
             case ModuleSubTypes.FourWithKnitLayer:
@@ -602,20 +606,23 @@ public partial class KECheck : IKECheck
             case ModuleSubTypes.WithSubKnitLayer:
             {
                 kecErrorMessages[KECheckMessageKind.KEC_KeSubTypeNotSupported] =
-                    new KEC_KeSubTypeNotSupportedMessage(Module.ModuleSubType.ToString());
+                    new KEC_KeSubTypeNotSupportedMessage(Module.ModuleSubType.ToString(), null);
                 result = false;
                 break;
             }
+            */
+            /* other version (subtypes this version does not have):
             // This subtype is accepted with an empty list, so allowedSymbolsInRepeatRow becomes an
             // empty array.
             case ModuleSubTypes.StandardThreeLayersWithSearchOriginRow:
             {
                 break;
             }
+            */
             default:
             {
                 kecErrorMessages[KECheckMessageKind.KEC_KeSubTypeNotSupported] =
-                    new KEC_KeSubTypeNotSupportedMessage(Module.ModuleSubType.ToString());
+                    new KEC_KeSubTypeNotSupportedMessage(Module.ModuleSubType.ToString(), null);
 
                 result = false;
                 break;
@@ -669,7 +676,7 @@ public partial class KECheck : IKECheck
                                                  needle,
                                                  row.RowId,
                                                  isInvalid,
-                                                 new KEC_NeedleActionInDesignRowMessage(this.Module.StateData),
+                                                 new KEC_NeedleActionInDesignRowMessage(this.Module.StateData, Array.Empty<string>(), null),
                                                  false);
                 }
             }

@@ -104,9 +104,9 @@ namespace Phx.Components.Technic
                                 {
                                     if ((ushort)technicalRowValues[i] == 0 || technicalRowValues[i] == SymbolId.TransparentConnection || technicalRowValues[i] == SymbolId.TransparentConnectionDummy)
                                     {
-                                        if (actionFrontValues[i] == NeedleActionId.Out || (byte)actionFrontValues[i] == 0)
+                                        if (actionFrontValues[i] == NeedleActionId.OutsideForm || (byte)actionFrontValues[i] == 0)
                                         {
-                                            if (actionRearValues[i] == NeedleActionId.Out || (byte)actionRearValues[i] == 0)
+                                            if (actionRearValues[i] == NeedleActionId.OutsideForm || (byte)actionRearValues[i] == 0)
                                             {
                                                 separateError = true;
                                                 retVal = false;
@@ -120,7 +120,7 @@ namespace Phx.Components.Technic
                                 // reaches the row end can still be closed.
                                 if (separateError || designSelectionSpan != PhxSpan<int>.Empty)
                                 {
-                                    AdjustSelectionSpanOfMessage(ref designSelectionSpan, designRowValues.Length - 1, i, rowData.RowId, separateError, new KEC_DesignRowOnlyTransparentValidMessage(Module.StateData));
+                                    AdjustSelectionSpanOfMessage(ref designSelectionSpan, designRowValues.Length - 1, i, rowData.RowId, separateError, new KEC_DesignRowOnlyTransparentValidMessage(Module.StateData, Array.Empty<string>(), null));
                                 }
                             }
                         }
@@ -179,7 +179,7 @@ namespace Phx.Components.Technic
                             }
                             if (separateError || selecetionSpan != PhxSpan<int>.Empty)
                             {
-                                AdjustSelectionSpanOfMessage(ref selecetionSpan, technicalRowValues.Length - 1, i, rowData.RowId, separateError, new KEC_DesignSymbolInTechnicRowMessage(Module.StateData));
+                                AdjustSelectionSpanOfMessage(ref selecetionSpan, technicalRowValues.Length - 1, i, rowData.RowId, separateError, new KEC_DesignSymbolInTechnicRowMessage(Module.StateData, Array.Empty<string>(), null));
                             }
                         }
                     }
@@ -279,7 +279,7 @@ namespace Phx.Components.Technic
                                 }
                                 if (separateError || selecetionSpan != PhxSpan<int>.Empty)
                                 {
-                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, symbolValues.Length - 1, i, rowData.RowId, separateError, new KEC_DefinitionColorWithoutConnectionSymbolFoundMessage(Module.StateData));
+                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, symbolValues.Length - 1, i, rowData.RowId, separateError, new KEC_DefinitionColorWithoutConnectionSymbolFoundMessage(Module.StateData, Array.Empty<string>(), null));
                                 }
 
                                 var separateError2 = false;
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
                                 }
                                 if (separateError2 || selecetionSpan2 != PhxSpan<int>.Empty)
                                 {
-                                    AdjustSelectionSpanOfMessage(ref selecetionSpan2, symbolValues.Length - 1, i, rowData.RowId, separateError2, new KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage(Module.StateData));
+                                    AdjustSelectionSpanOfMessage(ref selecetionSpan2, symbolValues.Length - 1, i, rowData.RowId, separateError2, new KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage(Module.StateData, Array.Empty<string>(), null));
                                 }
                             }
                         }
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
                             var separateError = false;
                             // Only RepeatElement is a valid mark here. Any other non-zero mark is
                             // reported.
-                            if (needleRangeMarks[i] == NeedleRangeMark.RepeatElement)
+                            if (false /* needleRangeMarks[i] == NeedleRangeMark.RepeatElement: other version */)
                             {
                                 //   determine repetition element
                                 minRepetitionElementXcoordinate = Math.Min(minRepetitionElementXcoordinate, i);
@@ -390,7 +390,7 @@ namespace Phx.Components.Technic
                             }
                             if (separateError || selecetionSpan != PhxSpan<int>.Empty)
                             {
-                                AdjustSelectionSpanOfMessage(ref selecetionSpan, Module.StateData.NrOfNeedles - 1, i, rowData.RowId, separateError, new KEC_InvalidNeedleRangeMarksFoundMessage(Module.StateData));
+                                AdjustSelectionSpanOfMessage(ref selecetionSpan, Module.StateData.NrOfNeedles - 1, i, rowData.RowId, separateError, new KEC_InvalidNeedleRangeMarksFoundMessage(Module.StateData, Array.Empty<string>(), null));
                             }
                         }
                     }
@@ -416,7 +416,7 @@ namespace Phx.Components.Technic
                                 {
                                     // The loop ends at the maximum column, so that column is
                                     // passed as the last index for closing an open span.
-                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, maxRepetitionElementXcoordinate, i, rowData.RowId, separateError, new KEC_InvalidNeedleRangeMarkOrientationMessage(Module.StateData));
+                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, maxRepetitionElementXcoordinate, i, rowData.RowId, separateError, new KEC_InvalidNeedleRangeMarkOrientationMessage(Module.StateData, Array.Empty<string>(), null));
                                 }
                             }
                         }
@@ -438,7 +438,7 @@ namespace Phx.Components.Technic
                                 }
                                 if (separateError || selecetionSpan != PhxSpan<int>.Empty)
                                 {
-                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, maxRepetitionElementXcoordinate, i, repeatDesignRow.RowId, separateError, new KEC_MissingSymbolInDesignRowWithRangeMarkMessage(Module.StateData));
+                                    AdjustSelectionSpanOfMessage(ref selecetionSpan, maxRepetitionElementXcoordinate, i, repeatDesignRow.RowId, separateError, new KEC_MissingSymbolInDesignRowWithRangeMarkMessage(Module.StateData, Array.Empty<string>(), null));
                                 }
                             }
                         }
@@ -451,7 +451,7 @@ namespace Phx.Components.Technic
                     var patternElementRepetition = DependencyInjectionFactory.GetInstance<IPatternElementRepetition>();
                     // Library and Sample projects initialise the repetition helper in
                     // visualisation mode.
-                    var isVisualisationModus = Module.PatternProject.ProjectKind == PatternProjectKind.Library || Module.PatternProject.ProjectKind == PatternProjectKind.Sample;
+                    var isVisualisationModus = false /* Module.PatternProject.ProjectKind == PatternProjectKind.Library || Module.PatternProject.ProjectKind == PatternProjectKind.Sample: other version */;
                     patternElementRepetition.Init(Module, isVisualisationModus);
 
                     // Invalid repetitions turn IsRepetition off again, and the helper's own

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Phx.Components.Business;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
@@ -38,15 +40,15 @@ namespace Phx.Components.Technic
 		private readonly ControlDataKind[] alwaysCopiedControlData = new ControlDataKind[]
 		{
 				ControlDataKind.RackingRearValue,
-				ControlDataKind.ConversionOut,
-				ControlDataKind.ConversionIn,
-				ControlDataKind.SpeedColor,
-				ControlDataKind.SpeedFeeder,
-				ControlDataKind.PartialKnit,
-				ControlDataKind.DeviationFeederBalance,
-				ControlDataKind.TensionIn,
-				ControlDataKind.TensionOut,
-				ControlDataKind.RepeatRow,
+				// other version: ControlDataKind.ConversionOut,
+				// other version: ControlDataKind.ConversionIn,
+				// other version: ControlDataKind.SpeedColor,
+				// other version: ControlDataKind.SpeedFeeder,
+				// other version: ControlDataKind.PartialKnit,
+				// other version: ControlDataKind.DeviationFeederBalance,
+				// other version: ControlDataKind.TensionIn,
+				// other version: ControlDataKind.TensionOut,
+				// other version: ControlDataKind.RepeatRow,
 		};
 
 		/// <summary>
@@ -56,9 +58,9 @@ namespace Phx.Components.Technic
 		{
 				ControlDataKind.RackingRearValue,
 				ControlDataKind.KwLayer,
-				ControlDataKind.SensingKwLayerKw,
-				ControlDataKind.Message,
-				ControlDataKind.MessageKw
+				// other version: ControlDataKind.SensingKwLayerKw,
+				// other version: ControlDataKind.Message,
+				// other version: ControlDataKind.MessageKw
 		};
 
 		/// <summary>
@@ -73,8 +75,8 @@ namespace Phx.Components.Technic
 				return null;
 			}
 
-			// States that are not single-pattern states keep Single technology.
-			KnittingTechnology sourceTechnic = KnittingTechnology.Single;
+			// States that are not single-pattern states keep AllNeedles technology.
+			KnittingTechnology sourceTechnic = KnittingTechnology.AllNeedles;
 			if (sourceState is ISinglePatternStateDataBase)
 			{
 				var pattern = GetSinglePattern(sourceState);
@@ -109,7 +111,7 @@ namespace Phx.Components.Technic
 			if (nrOfRows > 0 && nrOfNeedles > 0)
 			{
 				// Create a new undefined module
-				var moduleData = moduleCollection.CreateModule(ModuleTypes.BasicModule);
+				var moduleData = moduleCollection.CreateModule(ModuleTypes.Undefined);
 				// If no module can be created, null is returned and stateOfCreation stays Succeed.
 				if (moduleData != null)
 				{
@@ -274,7 +276,7 @@ namespace Phx.Components.Technic
 					// needles 3..7.
 					for (var needle = sourceState.NrOfNeedles - 1; needle >= 0; needle--)
 					{
-						if ((selections[needle] & SelectionKind.OneNeedleSelected) == SelectionKind.OneNeedleSelected)
+						if ((selections[needle] & SelectionKind.Selection) == SelectionKind.Selection)
 						{
 							haveSelectedNeedle = true;
 							if (firstColumn > needle || firstColumn == -1) { firstColumn = needle; }
@@ -289,7 +291,7 @@ namespace Phx.Components.Technic
 					}
 
 				}
-				else if (sourceState.Rows[row].GetSelectedControlData(SelectionKind.Selected).Count > 0)
+				else if (sourceState.Rows[row].GetSelectedControlData(SelectionKind.Selection).Count > 0)
 				{
 					if (firstRow > row || firstRow == -1) { firstRow = row; }
 					if (lastRow < row) { lastRow = row; }
@@ -406,7 +408,7 @@ namespace Phx.Components.Technic
 				// selected. Otherwise only the front and rear actions are set to Nothing, and the
 				// other data keep the target's defaults.
 				if (
-						(srcSelArr[fromSourceNeedleIndex + trgNeedle] & SelectionKind.OneNeedleSelected) != SelectionKind.OneNeedleSelected
+						(srcSelArr[fromSourceNeedleIndex + trgNeedle] & SelectionKind.Selection) != SelectionKind.Selection
 					&&
 						sourceRow.State.Columns[fromSourceNeedleIndex + trgNeedle].IsColumnSelected == false
 					)
@@ -524,7 +526,7 @@ namespace Phx.Components.Technic
 			// null, because Union throws on a null source.
 			if (sourceRow.IsRowSelected == false)
 			{
-				cdKinds2Checked = sourceRow.GetSelectedControlData(SelectionKind.Selected).Union(currentAlwaysCopiedControlData).ToArray();
+				cdKinds2Checked = sourceRow.GetSelectedControlData(SelectionKind.Selection).Union(currentAlwaysCopiedControlData).ToArray();
 			}
 			else
 			{
@@ -556,7 +558,7 @@ namespace Phx.Components.Technic
 					// widened to Both instead of copying the source value.
 					if (data is IControlDataKwLayerRw kwLayer)
 					{
-						var rowLayer = targetRow.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowObject).GetWriteable();
+						var rowLayer = targetRow.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowLayer).GetWriteable();
 						if (rowLayer.Occurrences.Contains(KwLayer.L0)
 						 && rowLayer.Occurrences.Contains(KwLayer.L1))
 						{
