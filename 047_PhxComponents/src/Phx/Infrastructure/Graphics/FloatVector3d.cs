@@ -58,6 +58,22 @@ namespace Phx.Infrastructure.Graphics
             return !(v1 == v2);
         }
 
+        /// <summary>
+        /// The smaller coordinate of the two vectors on each axis (the low corner of their box).
+        /// </summary>
+        public static FloatVector3d Min(FloatVector3d v1, FloatVector3d v2)
+        {
+            return new FloatVector3d(Math.Min(v1.X, v2.X), Math.Min(v1.Y, v2.Y), Math.Min(v1.Z, v2.Z));
+        }
+
+        /// <summary>
+        /// The larger coordinate of the two vectors on each axis (the high corner of their box).
+        /// </summary>
+        public static FloatVector3d Max(FloatVector3d v1, FloatVector3d v2)
+        {
+            return new FloatVector3d(Math.Max(v1.X, v2.X), Math.Max(v1.Y, v2.Y), Math.Max(v1.Z, v2.Z));
+        }
+
         public override bool Equals(object other)
         {
             return other is FloatVector3d v && v == this;

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Infrastructure.Graphics;
 using System.Linq;
+using System.Numerics;
+using Matrix = System.Numerics.Matrix4x4;
 
 
 namespace Phx.Components.UI.Views
@@ -17,18 +19,18 @@ namespace Phx.Components.UI.Views
     /// </summary>
     public class DXInterface
     {
-        public LanvemexDX11Device dev;
-        public LanvemexDX11RenderingStatistics sq;
+        public PhxDX11Device dev;
+        public PhxDX11RenderingStatistics sq;
 
-        private LanvemexDX11RenderTarget rt;
-        private LanvemexDX11RenderTarget rtHighlighting;
-        private LanvemexDX11RenderTarget rtKEIndexes;
-        private LanvemexDX11Transformation trafo;
-        private LanvemexDX11ConstantBuffer<ConstantBuffer> cb;
-        private LanvemexDX11SamplerState ss;
-        private LanvemexDX11Texture[] t;
+        private PhxDX11RenderTarget rt;
+        private PhxDX11RenderTarget rtHighlighting;
+        private PhxDX11RenderTarget rtKEIndexes;
+        private PhxDX11Transformation trafo;
+        private PhxDX11ConstantBuffer<ConstantBuffer> cb;
+        private PhxDX11SamplerState ss;
+        private PhxDX11Texture[] t;
         private int textureIndex;
-        private LanvemexDX11RenderingBuffer<FloatVector3d> rectBuffer;
+        private PhxDX11RenderingBuffer<FloatVector3d> rectBuffer;
 
         public int bigRenderSize = 8192;
 
@@ -100,50 +102,50 @@ namespace Phx.Components.UI.Views
             get { return (int)20; }
         }
 
-        private LanvemexDX11HullShader hsBezier;
-        private LanvemexDX11DomainShader dsBezier;
-        private LanvemexDX11GeometryShader gsBezier;
-        private LanvemexDX11PixelShader psTextureAndLightnessWithHighlighting;
-        private LanvemexDX11PixelShader psTextureAndLightness;
-        private LanvemexDX11PixelShader psSolidColor;
-        private LanvemexDX11PixelShader psKEIndex;
-        private LanvemexDX11PixelShader psKEIndexClear;
-        private LanvemexDX11PixelShader psFillSolidColor;
-        private LanvemexDX11VertexShader vsBezier;
-        private LanvemexDX11InputLayout ilBezier;
-        private LanvemexDX11VertexShader vsKEIndexClear;
-        private LanvemexDX11InputLayout ilKEClear;
-        private LanvemexDX11VertexShader vsTransforming;
-        private LanvemexDX11HullShader hsSpline;
-        private LanvemexDX11DomainShader dsSpline;
-        private LanvemexDX11HullShader hsOverhauser;
-        private LanvemexDX11DomainShader dsOverhauser;
-        private LanvemexDX11GeometryShader gsBezierHighlightingOnly;
-        private LanvemexDX11PixelShader psHighlightingOnly;
-        private LanvemexDX11GeometryShader gsCrossHair;
-        private LanvemexDX11VertexShader vsCrossHair;
+        private PhxDX11HullShader hsBezier;
+        private PhxDX11DomainShader dsBezier;
+        private PhxDX11GeometryShader gsBezier;
+        private PhxDX11PixelShader psTextureAndLightnessWithHighlighting;
+        private PhxDX11PixelShader psTextureAndLightness;
+        private PhxDX11PixelShader psSolidColor;
+        private PhxDX11PixelShader psKEIndex;
+        private PhxDX11PixelShader psKEIndexClear;
+        private PhxDX11PixelShader psFillSolidColor;
+        private PhxDX11VertexShader vsBezier;
+        private PhxDX11InputLayout ilBezier;
+        private PhxDX11VertexShader vsKEIndexClear;
+        private PhxDX11InputLayout ilKEClear;
+        private PhxDX11VertexShader vsTransforming;
+        private PhxDX11HullShader hsSpline;
+        private PhxDX11DomainShader dsSpline;
+        private PhxDX11HullShader hsOverhauser;
+        private PhxDX11DomainShader dsOverhauser;
+        private PhxDX11GeometryShader gsBezierHighlightingOnly;
+        private PhxDX11PixelShader psHighlightingOnly;
+        private PhxDX11GeometryShader gsCrossHair;
+        private PhxDX11VertexShader vsCrossHair;
 
 
-        private LanvemexDX11ShaderSet hullShaderSetForDrawingSurface;
-        private LanvemexDX11ShaderSet hullShaderSetForDrawingSurfaceTest;
-        private LanvemexDX11ShaderSet hullShaderSetForDrawingSurfaceWithHighlighting;
-        private LanvemexDX11ShaderSet hullShaderSetForKEIndices;
-        private LanvemexDX11ShaderSet hullShaderSetForClearKEIndices;
-        private LanvemexDX11ShaderSet hullShaderSetSpline;
-        private LanvemexDX11ShaderSet hullShaderSetSplineHighlighting;
-        private LanvemexDX11ShaderSet hullShaderSetSplineForKEIndices;
-        private LanvemexDX11ShaderSet hullShaderSetSplineHighlightingOnly;
-        private LanvemexDX11ShaderSet hullShaderSetOverhauser;
-        private LanvemexDX11ShaderSet hullShaderSetOverhauserHighlighting;
-        private LanvemexDX11ShaderSet hullShaderSetOverhauserForKEIndices;
-        private LanvemexDX11ShaderSet hullShaderDrawRectangle;
-        private LanvemexDX11VertexShader vsShapeEcho;
-        private LanvemexDX11PixelShader psShapeEcho;
-        private LanvemexDX11InputLayout ilShapeEcho;
-        private LanvemexDX11ShaderSet hullShaderSetShapeEcho;
-        private LanvemexDX11ShaderSet hullShaderSetLines;
-        private LanvemexDX11InputLayout ilCrosshair;
-        private LanvemexDX11ShaderSet hullShaderSetCrosshair;
+        private PhxDX11ShaderSet hullShaderSetForDrawingSurface;
+        private PhxDX11ShaderSet hullShaderSetForDrawingSurfaceTest;
+        private PhxDX11ShaderSet hullShaderSetForDrawingSurfaceWithHighlighting;
+        private PhxDX11ShaderSet hullShaderSetForKEIndices;
+        private PhxDX11ShaderSet hullShaderSetForClearKEIndices;
+        private PhxDX11ShaderSet hullShaderSetSpline;
+        private PhxDX11ShaderSet hullShaderSetSplineHighlighting;
+        private PhxDX11ShaderSet hullShaderSetSplineForKEIndices;
+        private PhxDX11ShaderSet hullShaderSetSplineHighlightingOnly;
+        private PhxDX11ShaderSet hullShaderSetOverhauser;
+        private PhxDX11ShaderSet hullShaderSetOverhauserHighlighting;
+        private PhxDX11ShaderSet hullShaderSetOverhauserForKEIndices;
+        private PhxDX11ShaderSet hullShaderDrawRectangle;
+        private PhxDX11VertexShader vsShapeEcho;
+        private PhxDX11PixelShader psShapeEcho;
+        private PhxDX11InputLayout ilShapeEcho;
+        private PhxDX11ShaderSet hullShaderSetShapeEcho;
+        private PhxDX11ShaderSet hullShaderSetLines;
+        private PhxDX11InputLayout ilCrosshair;
+        private PhxDX11ShaderSet hullShaderSetCrosshair;
 
         private float activeLineWidth = 0.06f;
 
@@ -161,10 +163,10 @@ namespace Phx.Components.UI.Views
         /// </summary>
         public void CreateDevice()
         {
-            dev = LanvemexDX11Device.CreateDevice();
+            dev = PhxDX11Device.CreateDevice();
             CreateAllShaders();
             ss = dev.CreateSamplerState();
-            t = new LanvemexDX11Texture[3];
+            t = new PhxDX11Texture[3];
             sq = dev.CreateStatistics();
             // The buffer holds 512*512 entries. Every texture below uses at most 257*257, so it is
             // reused for all three.
@@ -240,10 +242,10 @@ namespace Phx.Components.UI.Views
             // it.
             cbValues.tangentlengthFactor = 1.0f; // disable overhauser side effect
 
-            trafo = new LanvemexDX11Transformation();
+            trafo = new PhxDX11Transformation();
 
-            rectBuffer = new LanvemexDX11RenderingBuffer<FloatVector3d>(
-                dev, LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleStrip,
+            rectBuffer = new PhxDX11RenderingBuffer<FloatVector3d>(
+                dev, PhxDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleStrip,
                 v => v);
 
             FloatVector3d[] vertiges = new FloatVector3d[] {
@@ -260,7 +262,7 @@ namespace Phx.Components.UI.Views
 
         public int GetDirectXVersion()
         {
-            return LanvemexDX11Device.GetDirectXVersion();
+            return PhxDX11Device.GetDirectXVersion();
         }
 
         /// <summary>
@@ -369,7 +371,7 @@ namespace Phx.Components.UI.Views
             }
             for (int i = 0; i < t.Length; ++i)
             {
-                LanvemexDX11Texture textureItem = t[i];
+                PhxDX11Texture textureItem = t[i];
                 if (textureItem != null)
                 {
                     textureItem.Dispose();
@@ -598,17 +600,17 @@ namespace Phx.Components.UI.Views
         /// Empty or null lists are passed on as a null array with a count of zero, so the array
         /// overload sees one uniform case for both.
         /// </summary>
-        public void RenderScene(List<ILanvemexDX11RenderingBuffer> allBuffers,
-            List<ILanvemexDX11RenderingBuffer> gridBuffers,
-            List<ILanvemexDX11RenderingBuffer> highlightingBuffers,
+        public void RenderScene(List<IPhxDX11RenderingBuffer> allBuffers,
+            List<IPhxDX11RenderingBuffer> gridBuffers,
+            List<IPhxDX11RenderingBuffer> highlightingBuffers,
             bool renderKeIndices,
-            ILanvemexDX11VertexBuffer vb,
-            ILanvemexDX11IndexBuffer[] ibs,
-            LanvemexDX11RenderTarget.ProcessImageCallback callback)
+            IPhxDX11VertexBuffer vb,
+            IPhxDX11IndexBuffer[] ibs,
+            PhxDX11RenderTarget.ProcessImageCallback callback)
         {
-            ILanvemexDX11RenderingBuffer[] allBuffersArray = null;
-            ILanvemexDX11RenderingBuffer[] gridBuffersArray = null;
-            ILanvemexDX11RenderingBuffer[] highlightingBuffersArray = null;
+            IPhxDX11RenderingBuffer[] allBuffersArray = null;
+            IPhxDX11RenderingBuffer[] gridBuffersArray = null;
+            IPhxDX11RenderingBuffer[] highlightingBuffersArray = null;
             var numAllBuffers = 0;
             var numGridBuffers = 0;
             var numHighlightingBuffers = 0;
@@ -641,13 +643,13 @@ namespace Phx.Components.UI.Views
             /// Counts give how many leading entries of each array to draw. When allBuffers is null,
             /// renderKeIndices needs numAllBuffers to be 0, or the KE loop throws.
             /// </summary>
-            public void RenderScene(ILanvemexDX11RenderingBuffer[] allBuffers, int numAllBuffers,
-            ILanvemexDX11RenderingBuffer[] gridBuffers, int numGridBuffers,
-            ILanvemexDX11RenderingBuffer[] highlightingBuffers, int numHighlightingBuffers,
+            public void RenderScene(IPhxDX11RenderingBuffer[] allBuffers, int numAllBuffers,
+            IPhxDX11RenderingBuffer[] gridBuffers, int numGridBuffers,
+            IPhxDX11RenderingBuffer[] highlightingBuffers, int numHighlightingBuffers,
             bool renderKeIndices,
-            ILanvemexDX11VertexBuffer vb,
-            ILanvemexDX11IndexBuffer[] ibs,
-            LanvemexDX11RenderTarget.ProcessImageCallback callback)
+            IPhxDX11VertexBuffer vb,
+            IPhxDX11IndexBuffer[] ibs,
+            PhxDX11RenderTarget.ProcessImageCallback callback)
         {
             // Drawing proceeds when either of the first two lists has entries, or when
             // highlightingBuffers is non-null even with a count of zero. If nothing applies, no
@@ -676,19 +678,19 @@ namespace Phx.Components.UI.Views
                         var buffer = allBuffers[j];
                         // A topology matching none of the branches keeps whatever shader set the
                         // previous buffer used, or the one left from an earlier frame.
-                        if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
+                        if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
                         {
                             dev.SetActiveShaderSet(hullShaderSetSpline);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
                         {
                             dev.SetActiveShaderSet(hullShaderSetForDrawingSurface);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
                         {
                             dev.SetActiveShaderSet(hullShaderSetShapeEcho);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
                         {
                             dev.SetActiveShaderSet(hullShaderSetLines);
                         }
@@ -700,19 +702,19 @@ namespace Phx.Components.UI.Views
                     for (var j = 0; j < numGridBuffers; j++)
                     {
                         var buffer = gridBuffers[j];
-                        if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
+                        if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
                         {
                             dev.SetActiveShaderSet(hullShaderSetSplineHighlighting);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
                         {
                             dev.SetActiveShaderSet(hullShaderSetForDrawingSurfaceWithHighlighting);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
                         {
                             dev.SetActiveShaderSet(hullShaderSetShapeEcho);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
                         {
                             dev.SetActiveShaderSet(hullShaderSetLines);
                         }
@@ -748,23 +750,23 @@ namespace Phx.Components.UI.Views
                     for (var j = 0; j < numHighlightingBuffers; j++)
                     {
                         var buffer = highlightingBuffers[j];
-                        if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
+                        if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
                         {
                             dev.SetActiveShaderSet(hullShaderSetSplineHighlightingOnly);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyTriangleList)
                         {
                             dev.SetActiveShaderSet(hullShaderSetForDrawingSurfaceWithHighlighting);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist)
                         {
                             dev.SetActiveShaderSet(hullShaderSetShapeEcho);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologySplineClipper)
                         {
                             dev.SetActiveShaderSet(hullShaderSetLines);
                         }
-                        else if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyPointlist)
+                        else if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyPointlist)
                         {
                             dev.SetActiveShaderSet(hullShaderSetCrosshair);	// crosshair
                         }
@@ -787,7 +789,7 @@ namespace Phx.Components.UI.Views
                     for (var j = 0; j < numAllBuffers; j++)
                     {
                         var buffer = allBuffers[j];
-                        if (buffer.PrimitiveTopology == LanvemexDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
+                        if (buffer.PrimitiveTopology == PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3)
                         {
                             dev.SetActiveShaderSet(hullShaderSetSplineForKEIndices);
                         }
@@ -865,30 +867,30 @@ namespace Phx.Components.UI.Views
         {
             // Offsets must match the vertex struct: 16 bytes of TEXCOORD, 8 of position, then 4
             // each for colour, KE index and four floats, 48 bytes in all.
-            LanvemexDX11InputElementDescription[] inputDesc = {
-				new LanvemexDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "TEXCOORD"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.RG32_FLOAT, 0, 16,   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 24,InputClassification.InputPerVertexData, 0, "COLOR"  ),
-				new LanvemexDX11InputElementDescription(0, InputFormat.R32_UINT    , 0, 28, InputClassification.InputPerVertexData, 0, "KEINDEX"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 32,   InputClassification.InputPerVertexData, 0, "OUTBOUND_Z"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 36,   InputClassification.InputPerVertexData, 0, "INBOUND_Z"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 40,   InputClassification.InputPerVertexData, 0, "OUTBOUND_LIGHTNESS"),
-				new LanvemexDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 44,   InputClassification.InputPerVertexData, 0, "INBOUND_LIGHTNESS")
+            PhxDX11InputElementDescription[] inputDesc = {
+				new PhxDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "TEXCOORD"),
+				new PhxDX11InputElementDescription(0, InputFormat.RG32_FLOAT, 0, 16,   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
+				new PhxDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 24,InputClassification.InputPerVertexData, 0, "COLOR"  ),
+				new PhxDX11InputElementDescription(0, InputFormat.R32_UINT    , 0, 28, InputClassification.InputPerVertexData, 0, "KEINDEX"),
+				new PhxDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 32,   InputClassification.InputPerVertexData, 0, "OUTBOUND_Z"),
+				new PhxDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 36,   InputClassification.InputPerVertexData, 0, "INBOUND_Z"),
+				new PhxDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 40,   InputClassification.InputPerVertexData, 0, "OUTBOUND_LIGHTNESS"),
+				new PhxDX11InputElementDescription(0, InputFormat.R32_FLOAT   , 0, 44,   InputClassification.InputPerVertexData, 0, "INBOUND_LIGHTNESS")
             };
 
-            LanvemexDX11InputElementDescription[] inputDesc2 =
+            PhxDX11InputElementDescription[] inputDesc2 =
             {
-                new LanvemexDX11InputElementDescription(0, InputFormat.RGB32_FLOAT, 0, 0, InputClassification.InputPerVertexData, 0, "SV_POSITION"),
+                new PhxDX11InputElementDescription(0, InputFormat.RGB32_FLOAT, 0, 0, InputClassification.InputPerVertexData, 0, "SV_POSITION"),
             };
-            LanvemexDX11InputElementDescription[] inputDescShapeEcho =
+            PhxDX11InputElementDescription[] inputDescShapeEcho =
             {
-                new LanvemexDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
-                new LanvemexDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 16,InputClassification.InputPerVertexData, 0, "COLOR"  ),
+                new PhxDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
+                new PhxDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 16,InputClassification.InputPerVertexData, 0, "COLOR"  ),
             };
-            LanvemexDX11InputElementDescription[] inputDescCrossair =
+            PhxDX11InputElementDescription[] inputDescCrossair =
             {
-                new LanvemexDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
-                new LanvemexDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 16,InputClassification.InputPerVertexData, 0, "COLOR"  ),
+                new PhxDX11InputElementDescription(0, InputFormat.RGBA32_FLOAT, 0, 0,	   InputClassification.InputPerVertexData, 0, "SV_POSITION"),
+                new PhxDX11InputElementDescription(0, InputFormat.RGBA8_UNORM , 0, 16,InputClassification.InputPerVertexData, 0, "COLOR"  ),
             };
 
             // create all cusrom shader
@@ -926,32 +928,32 @@ namespace Phx.Components.UI.Views
 
             // compose shader sets from custem shader and embedded shader
 
-            hullShaderSetForDrawingSurface = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psTextureAndLightness);
+            hullShaderSetForDrawingSurface = new PhxDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psTextureAndLightness);
 
-            hullShaderSetForDrawingSurfaceWithHighlighting = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psTextureAndLightnessWithHighlighting);
-            hullShaderSetForKEIndices = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psKEIndex);
+            hullShaderSetForDrawingSurfaceWithHighlighting = new PhxDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psTextureAndLightnessWithHighlighting);
+            hullShaderSetForKEIndices = new PhxDX11ShaderSet(ilBezier, vsBezier, hsBezier, dsBezier, gsBezier, psKEIndex);
 
-            hullShaderSetForClearKEIndices = new LanvemexDX11ShaderSet(ilKEClear, vsKEIndexClear, null, null, null, psKEIndexClear);
-            hullShaderSetForDrawingSurfaceTest = new LanvemexDX11ShaderSet(ilKEClear, vsKEIndexClear, null, null, null, psFillSolidColor);
+            hullShaderSetForClearKEIndices = new PhxDX11ShaderSet(ilKEClear, vsKEIndexClear, null, null, null, psKEIndexClear);
+            hullShaderSetForDrawingSurfaceTest = new PhxDX11ShaderSet(ilKEClear, vsKEIndexClear, null, null, null, psFillSolidColor);
 
-            hullShaderSetSpline = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psTextureAndLightness);
+            hullShaderSetSpline = new PhxDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psTextureAndLightness);
 
-            hullShaderSetSplineHighlighting = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psTextureAndLightnessWithHighlighting);
-            hullShaderSetSplineForKEIndices = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psKEIndex);
-            hullShaderSetSplineHighlightingOnly = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezierHighlightingOnly, psHighlightingOnly);
+            hullShaderSetSplineHighlighting = new PhxDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psTextureAndLightnessWithHighlighting);
+            hullShaderSetSplineForKEIndices = new PhxDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezier, psKEIndex);
+            hullShaderSetSplineHighlightingOnly = new PhxDX11ShaderSet(ilBezier, vsBezier, hsSpline, dsSpline, gsBezierHighlightingOnly, psHighlightingOnly);
 
-            hullShaderSetOverhauser = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psTextureAndLightness);
-            hullShaderSetOverhauserHighlighting = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psTextureAndLightnessWithHighlighting);
-            hullShaderSetOverhauserForKEIndices = new LanvemexDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psKEIndex);
+            hullShaderSetOverhauser = new PhxDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psTextureAndLightness);
+            hullShaderSetOverhauserHighlighting = new PhxDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psTextureAndLightnessWithHighlighting);
+            hullShaderSetOverhauserForKEIndices = new PhxDX11ShaderSet(ilBezier, vsBezier, hsOverhauser, dsOverhauser, gsBezier, psKEIndex);
 
-            hullShaderDrawRectangle = new LanvemexDX11ShaderSet(ilKEClear, vsTransforming, null, null, null, psFillSolidColor);
+            hullShaderDrawRectangle = new PhxDX11ShaderSet(ilKEClear, vsTransforming, null, null, null, psFillSolidColor);
 
-            hullShaderSetShapeEcho = new LanvemexDX11ShaderSet(ilShapeEcho, vsShapeEcho, null, null, null, psShapeEcho);
+            hullShaderSetShapeEcho = new PhxDX11ShaderSet(ilShapeEcho, vsShapeEcho, null, null, null, psShapeEcho);
             // This uses the same shaders as hullShaderSetShapeEcho, but is kept as a separate set
             // for SplineClipper buffers.
-            hullShaderSetLines = new LanvemexDX11ShaderSet(ilShapeEcho, vsShapeEcho, null, null, null, psShapeEcho);
+            hullShaderSetLines = new PhxDX11ShaderSet(ilShapeEcho, vsShapeEcho, null, null, null, psShapeEcho);
 
-            hullShaderSetCrosshair = new LanvemexDX11ShaderSet(ilCrosshair, vsCrossHair, null, null, gsCrossHair, psSolidColor);
+            hullShaderSetCrosshair = new PhxDX11ShaderSet(ilCrosshair, vsCrossHair, null, null, gsCrossHair, psSolidColor);
         }
         /// <summary>
         /// Both the shaders and the sets built from them are disposed, then every field that was
@@ -1049,7 +1051,7 @@ namespace Phx.Components.UI.Views
         /// Rebuilds the whole constant buffer from the current transformation and settings on every
         /// frame, then uploads it. Fields changed elsewhere reach the GPU only through this.
         /// </summary>
-        private void UpdateConstants(LanvemexDX11Transformation t)
+        private void UpdateConstants(PhxDX11Transformation t)
         {
             cbValues.mWorldViewProj = t.GetTransposedWorldMatrix();
             // Both matrices receive the same transposed world matrix.

@@ -57,13 +57,13 @@ namespace Phx.Components.UI.Views
 		/// The stitch buffer now being filled. It is null between CloseCurrentBuffer and the next
 		/// StartNewBuffer, and the append methods need it to be non-null.
 		/// </summary>
-		private LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.BezeirsControlPointInfo>	currentBuffer = null;
-		private List<ILanvemexDX11RenderingBuffer>	allBuffers	= null;
-		private List<ILanvemexDX11RenderingBuffer>	activeBuffers	= null;
-		private List<ILanvemexDX11RenderingBuffer>   gridBuffers = null;
-		private List<ILanvemexDX11RenderingBuffer>   activeGridBuffers = null;
-		private ILanvemexDX11RenderingBuffer   crossHairBuffer = null;
-		private ILanvemexDX11RenderingBuffer   activeCrossHairBuffer = null;
+		private PhxDX11RenderingBuffer<Direct3dInterfaceTypes.BezeirsControlPointInfo>	currentBuffer = null;
+		private List<IPhxDX11RenderingBuffer>	allBuffers	= null;
+		private List<IPhxDX11RenderingBuffer>	activeBuffers	= null;
+		private List<IPhxDX11RenderingBuffer>   gridBuffers = null;
+		private List<IPhxDX11RenderingBuffer>   activeGridBuffers = null;
+		private IPhxDX11RenderingBuffer   crossHairBuffer = null;
+		private IPhxDX11RenderingBuffer   activeCrossHairBuffer = null;
 		/// <summary>
 		/// The slot in allBuffers that currentBuffer occupies. It is -1 before the first
 		/// StartNewBuffer, and GetCountOfCurrentBuffer reports -1 in that state.
@@ -73,9 +73,9 @@ namespace Phx.Components.UI.Views
         /// Fixed scratch arrays filled on every RenderAll, so no per-frame allocation is needed. At
         /// most 1024 buffers of each kind may overlap the view.
         /// </summary>
-        private ILanvemexDX11RenderingBuffer[] overlappingBuffers = new ILanvemexDX11RenderingBuffer[1024];
-        private ILanvemexDX11RenderingBuffer[] overlappingGridBuffers = new ILanvemexDX11RenderingBuffer[1024];
-        private ILanvemexDX11RenderingBuffer[] overlappingHighlightingBuffers = new ILanvemexDX11RenderingBuffer[1024];
+        private IPhxDX11RenderingBuffer[] overlappingBuffers = new IPhxDX11RenderingBuffer[1024];
+        private IPhxDX11RenderingBuffer[] overlappingGridBuffers = new IPhxDX11RenderingBuffer[1024];
+        private IPhxDX11RenderingBuffer[] overlappingHighlightingBuffers = new IPhxDX11RenderingBuffer[1024];
         internal string lastStatisticsString = null;
 
 		/// <summary>
@@ -98,8 +98,8 @@ namespace Phx.Components.UI.Views
 		public PatternRenderer(DXInterface directX)
 		{		
 			this.directX = directX;
-			allBuffers = new List<ILanvemexDX11RenderingBuffer>();
-            gridBuffers = new List<ILanvemexDX11RenderingBuffer>();
+			allBuffers = new List<IPhxDX11RenderingBuffer>();
+            gridBuffers = new List<IPhxDX11RenderingBuffer>();
             minScene = new FloatVector3d(float.MaxValue, float.MaxValue, float.MaxValue);
             maxScene = new FloatVector3d(float.MinValue, float.MinValue, float.MinValue);
 		}
@@ -122,7 +122,7 @@ namespace Phx.Components.UI.Views
 
 			lock(activeBuffers)
 			{
-				foreach (ILanvemexDX11RenderingBuffer buffer in activeBuffers)
+				foreach (IPhxDX11RenderingBuffer buffer in activeBuffers)
 				{
 					buffer.Dispose();
 				}
@@ -153,12 +153,12 @@ namespace Phx.Components.UI.Views
 
             lock (activeBuffers)
             {
-                List<ILanvemexDX11RenderingBuffer> tmp = new List<ILanvemexDX11RenderingBuffer>();
+                List<IPhxDX11RenderingBuffer> tmp = new List<IPhxDX11RenderingBuffer>();
                 foreach (int i in buffersToRender)
                 {
                     tmp.Add(activeBuffers[i]);
                 }
-                directX.RenderScene(tmp, null, null, true);
+                directX.RenderScene(tmp, null, null, true, null, null, null);
             }
 		}
 
@@ -175,8 +175,8 @@ namespace Phx.Components.UI.Views
             bool drawOnlyhighlighting,
             bool displayDxCrosshair,
 			float cursorWorldX, float cursorWorldY,
-            ILanvemexDX11VertexBuffer vb, ILanvemexDX11IndexBuffer[] ibs,
-            LanvemexDX11RenderTarget.ProcessImageCallback callback
+            IPhxDX11VertexBuffer vb, IPhxDX11IndexBuffer[] ibs,
+            PhxDX11RenderTarget.ProcessImageCallback callback
             )
 		{
 			if (activeBuffers == null)
@@ -202,7 +202,7 @@ namespace Phx.Components.UI.Views
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
                 // Determine which buffers contain data which overlaps with the selected zoom area...
-                foreach (ILanvemexDX11RenderingBuffer buffer in activeBuffers)
+                foreach (IPhxDX11RenderingBuffer buffer in activeBuffers)
                 {
                     // SurroundingCube may return min and max in either order, so each axis is
                     // normalised before the interval overlap test.
@@ -229,7 +229,7 @@ namespace Phx.Components.UI.Views
                 if (activeGridBuffers != null && showGrid)
                 {
                     FloatVector3d bufferMin = new FloatVector3d(), bufferMax = new FloatVector3d();
-                    foreach (ILanvemexDX11RenderingBuffer buffer in activeGridBuffers)
+                    foreach (IPhxDX11RenderingBuffer buffer in activeGridBuffers)
                     {
                         buffer.SurroundingCube(ref bufferMin, ref bufferMax);
                         float bufferXmin = Math.Min(bufferMin.X, bufferMax.X);
@@ -276,7 +276,7 @@ namespace Phx.Components.UI.Views
                         // when the Direct3D cross-hair is off.
                         if (displayDxCrosshair)
                         {
-                            var circleBuffer = activeCrossHairBuffer as LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>;
+                            var circleBuffer = activeCrossHairBuffer as PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>;
 
                             FloatVector2d headCoords = highlightKe.HeadCoordinates();
                             cursorPositionBuffer[0].X = headCoords.X;
@@ -299,7 +299,7 @@ namespace Phx.Components.UI.Views
 
                         if (!displayDxCrosshair && (cursorWorldX != float.MinValue && cursorWorldY != float.MinValue))
                         {
-                            var circleBuffer = activeCrossHairBuffer as LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>;
+                            var circleBuffer = activeCrossHairBuffer as PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>;
 
                             cursorPositionBuffer[0].X = cursorWorldX;
                             cursorPositionBuffer[0].Y = cursorWorldY;
@@ -369,18 +369,18 @@ namespace Phx.Components.UI.Views
 				lock(activeBuffers)
 				{
 					activeBuffers		    = allBuffers;
-					allBuffers			    = new List<ILanvemexDX11RenderingBuffer>();
+					allBuffers			    = new List<IPhxDX11RenderingBuffer>();
                     activeGridBuffers       = gridBuffers;
-                    gridBuffers             = new List<ILanvemexDX11RenderingBuffer>();
+                    gridBuffers             = new List<IPhxDX11RenderingBuffer>();
 					activeCrossHairBuffer   = crossHairBuffer;
 				}
 			}
 			else
 			{
 				activeBuffers			= allBuffers;
-				allBuffers				= new List<ILanvemexDX11RenderingBuffer>();
+				allBuffers				= new List<IPhxDX11RenderingBuffer>();
                 activeGridBuffers       = gridBuffers;
-                gridBuffers             = new List<ILanvemexDX11RenderingBuffer>();
+                gridBuffers             = new List<IPhxDX11RenderingBuffer>();
 				activeCrossHairBuffer	= crossHairBuffer;
 			}
 		}
@@ -414,10 +414,10 @@ namespace Phx.Components.UI.Views
             {
                 allBuffers.Add(null);
             }
-            List<ILanvemexDX11RenderingBuffer> deleteBuffers = new List<ILanvemexDX11RenderingBuffer>();
+            List<IPhxDX11RenderingBuffer> deleteBuffers = new List<IPhxDX11RenderingBuffer>();
             for (int i = 0; i < activeBuffers.Count; i++)
             {
-                ILanvemexDX11RenderingBuffer buffer = activeBuffers[i];
+                IPhxDX11RenderingBuffer buffer = activeBuffers[i];
                 IEnumerable<int> tags = buffer.Tags;
                 bool deleteBuffer = false;
                 foreach (int tag in tags)
@@ -524,8 +524,8 @@ namespace Phx.Components.UI.Views
 				currentBuffer.SealBuffer();
 				currentBuffer = null;
 			}
-			currentBuffer = new LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.BezeirsControlPointInfo>
-				(directX.dev, LanvemexDX11PrimitiveTopologyKind.LinestripAdj, p => {return new FloatVector3d(p.Pos.X, p.Pos.Y, 0); });
+			currentBuffer = new PhxDX11RenderingBuffer<Direct3dInterfaceTypes.BezeirsControlPointInfo>
+				(directX.dev, PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3, p => {return new FloatVector3d(p.Pos.X, p.Pos.Y, 0); });
 
 			int numberOfBuffers = allBuffers.Count;
 			currentBufferIndex = -1;
@@ -959,7 +959,7 @@ namespace Phx.Components.UI.Views
 		protected void SendGridDataToRender(GA_PatternData pattern, GA_DisplayParameters dispParams, int fromRow, int toRow, GA_ProgressMonitor mon)
 		{
 			GA_Overlaps myOverlaps = pattern.Converter.Overlaps;
-			List<GA_Overlaps.GA_LineSegments> lines = myOverlaps.intLineSegments;
+			List<TaggedIntLineSegment2d<int>> lines = myOverlaps.intLineSegments;
 			List<FloatVector2d> intersections = pattern.Converter.IntersectionCoordinates;
 			GA_WaleOverlapps.WaleOverlapDescriptor[] wales = myOverlaps.waleOverlaps.Wales;
 			FloatVector2d maxCoords = pattern.Converter.Overlaps.waleOverlaps.MaxCoordinateValues();
@@ -970,8 +970,8 @@ namespace Phx.Components.UI.Views
 
 
 
-			LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo> currentGridBuffer = new LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>
-				(directX.dev, LanvemexDX11PrimitiveTopologyKind.LineList, v => { return new FloatVector3d(v.X, v.Y, 0); });
+			PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo> currentGridBuffer = new PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>
+				(directX.dev, PhxDX11PrimitiveTopologyKind.PrimitiveTopologyLinelist, v => { return new FloatVector3d(v.X, v.Y, 0); });
 
 			// Each intersection appears in the overlap lists of both wales. This flag array makes
 			// sure it is marked only once.
@@ -1002,8 +1002,8 @@ namespace Phx.Components.UI.Views
 				}
 				foreach (GA_WaleOverlapps.OverlapRelationDescriptor od in wale.Overlaps)
 				{
-					int min1 = od.Range1.UMin;
-					int max1 = od.Range1.UMax;
+					int min1 = (int)od.Range1.UMin;
+					int max1 = (int)od.Range1.UMax;
 					if ((od.intersectionIndex >= 0) && (!setting[od.intersectionIndex]))
 					{
 						setting[od.intersectionIndex] = true;
@@ -1039,8 +1039,8 @@ namespace Phx.Components.UI.Views
 							index = u2;
 						}
 						GA_GridLine line2 = wale2.Lines[index];
-						bool dummy1 = line.Loop;
-						bool dummy2 = line2.Loop;
+						bool dummy1 = line.Loop != null;
+						bool dummy2 = line2.Loop != null;
 
 						GA_GridPoint p1 = line.P1;
 						GA_GridPoint p2 = line.P2;
@@ -1101,8 +1101,8 @@ namespace Phx.Components.UI.Views
 		protected void SendCrosshairDataToRender(GA_DisplayParameters dispParams, FloatVector2d[] coordinates)
 		{
 
-			LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo> currentCrossHairBuffer = new LanvemexDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>
-				(directX.dev, LanvemexDX11PrimitiveTopologyKind.PointList, v => { return new FloatVector3d(v.X, v.Y, 0); });
+			PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo> currentCrossHairBuffer = new PhxDX11RenderingBuffer<Direct3dInterfaceTypes.PointWithColorInfo>
+				(directX.dev, PhxDX11PrimitiveTopologyKind.PrimitiveTopologyPointlist, v => { return new FloatVector3d(v.X, v.Y, 0); });
 			Direct3dInterfaceTypes.PointWithColorInfo[] points = new Direct3dInterfaceTypes.PointWithColorInfo[1];
 
 			foreach (FloatVector2d cor in coordinates)
@@ -2067,13 +2067,13 @@ namespace Phx.Components.UI.Views
 		/// Starts from an inverted box, so an empty list leaves min greater than max. GetSceneSize
 		/// treats that as size 0.
 		/// </summary>
-		protected void UpdateSceneSize(List<ILanvemexDX11RenderingBuffer> allBuffers) 
+		protected void UpdateSceneSize(List<IPhxDX11RenderingBuffer> allBuffers) 
         {
             minScene = new FloatVector3d(float.MaxValue, float.MaxValue, float.MaxValue);
             maxScene = new FloatVector3d(float.MinValue, float.MinValue, float.MinValue);
             FloatVector3d tmpMin = new FloatVector3d();
             FloatVector3d tmpMax = new FloatVector3d();
-			foreach (ILanvemexDX11RenderingBuffer buffer in allBuffers)
+			foreach (IPhxDX11RenderingBuffer buffer in allBuffers)
 			{
 				buffer.SurroundingCube(ref tmpMin, ref tmpMax);
                 minScene = FloatVector3d.Min(minScene, tmpMin);
