@@ -51,7 +51,7 @@ public class DistortionProcessor
     public void Process(GA_ProgressMonitor mon)
     {
         mon.ProcessingRow = 0;
-        if (distParams.RelaxationAlgorithm == Algorithm.AlgorithmIterationTime)
+        if (distParams.RelaxationAlgorithm == Algorithm.AlgorithmIterateTime)
         {
             ProcessIterationTime(mon);
         }

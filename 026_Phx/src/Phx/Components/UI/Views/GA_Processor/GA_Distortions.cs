@@ -406,7 +406,7 @@ namespace Phx.Components.UI.Views.GA_Processor
 		{
 			// NEW only visits rows MinRow to MaxRow, while the other setting visits every point in
 			// the grid.
-			if (distParams.RelaxationAlgorithm == Phx.Components.UI.Views.GA_Processor.GA_DistortionParameters.RelaxationAlgorithmType.NEW)
+			if (false /* distParams.RelaxationAlgorithm == Phx.Components.UI.Views.GA_Processor.GA_DistortionParameters.RelaxationAlgorithmType.NEW (other version: Algorithm holds no NEW) */)
 			{
 				foreach (Phx.Components.UI.Views.GA_Processor.GA_GridPoint p in Grid.PointsInTagRange(distParams.MinRow, distParams.MaxRow))
 				{

@@ -1057,7 +1057,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             sw.Reset();
             sw.Start();
             CreateUnscaledOverlaps(overlaps);
-            CalculateConnectedComponents<long>.Run(this.OverlapSegments, ref this.OverlapComponents);
+            CalculateConnectedComponents<long>.Run(this.OverlapSegments, out this.OverlapComponents);
 
             sw.Stop();
 
@@ -1122,7 +1122,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             sw.Reset();
             sw.Start();
             CreateUnscaledOverlaps(overlaps);
-            CalculateConnectedComponents<long>.Run(this.OverlapSegments, ref this.OverlapComponents);
+            CalculateConnectedComponents<long>.Run(this.OverlapSegments, out this.OverlapComponents);
 
             sw.Stop();
 
@@ -1480,8 +1480,8 @@ namespace Phx.Components.UI.Views.GA_Processor
                         {
                             Phx.Infrastructure.Algorithms.FloatLines.Basic.FindNearestPointOnPolyline(this.CenterOfWale[index1],
                                                                                                       v,
-                                                                                                      ref nearestPoint,
-                                                                                                      ref xMinOwn);
+                                                                                                      out nearestPoint,
+                                                                                                      out xMinOwn);
                         }
                         else
                         {
@@ -1490,15 +1490,15 @@ namespace Phx.Components.UI.Views.GA_Processor
                             TaggedSegment seg = this.LineSegments[ind - 1];
                             Phx.Infrastructure.Algorithms.FloatLines.Basic.FindNearestPointOnPolyline(new List<FloatVector2d>(2) { seg.Start, seg.End },
                                                                                                       v,
-                                                                                                      ref nearestPoint,
-                                                                                                      ref xMinOwn);
+                                                                                                      out nearestPoint,
+                                                                                                      out xMinOwn);
                         }
                         if (index2 > 0)
                         {
                             Phx.Infrastructure.Algorithms.FloatLines.Basic.FindNearestPointOnPolyline(this.CenterOfWale[index2],
                                                                                                       v,
-                                                                                                      ref nearestPoint,
-                                                                                                      ref xMinOther);
+                                                                                                      out nearestPoint,
+                                                                                                      out xMinOther);
                         }
                         else
                         {
@@ -1506,8 +1506,8 @@ namespace Phx.Components.UI.Views.GA_Processor
                             TaggedSegment seg = this.LineSegments[ind - 1];
                             Phx.Infrastructure.Algorithms.FloatLines.Basic.FindNearestPointOnPolyline(new List<FloatVector2d>(2) { seg.Start, seg.End },
                                                                                                       v,
-                                                                                                      ref nearestPoint,
-                                                                                                      ref xMinOther);
+                                                                                                      out nearestPoint,
+                                                                                                      out xMinOther);
                         }
                         xMin = Math.Min(xMin, xMinOwn);
                         xMax = Math.Max(xMax, xMinOwn);
