@@ -20,6 +20,7 @@ using Phx.Components.UI.Views;
 using Phx.Infrastructure.Graphics;
 using Phx.Translation;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using ViewBase = Phx.Components.UI.BasicControls.BaseClasses.ViewBase;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.VmControls.Common.MouseOverStateData;
 using Phx.Components.Infrastructure.Win32Helper;
