@@ -250,6 +250,8 @@ namespace Phx.Components.Data
     XElement GetViewModelDataNewKwPatternSerializeV2();
     XElement GetViewModelDataNewKwPatternV2SerializeMcData();
     XElement GetViewModelDataNewPatternV3SerializeMcData();
+    XElement GetViewModelDataNewPatternSerializeV2();
+    string GetFileNameConfigurationTemplate();
     string GetViewModelDataNewShapeSerialize();
     string GetViewModelDataNewShapeKwSerialize();
     System.Xml.Linq.XElement? GetViewModelDataSelectionBorderSerializeV2();
@@ -420,6 +422,10 @@ namespace Phx.Components.Data
     void SetUiSettingsMachineConfigurationPageV2(XElement value);
     void SetViewModelDataNewKwPatternSerializeV2(XElement value);
     void SetViewModelDataNewKwPatternV2SerializeMcData(XElement value);
+    void SetViewModelDataNewPatternSerializeV2(XElement value);
+    void SetViewModelDataNewPatternV3SerializeMcData(XElement value);
+    void SetFileNameConfigurationTemplate(string value);
+    void SetSelectedSetupTemplateFileFullyFashion(string value);
     void SetViewModelDataNewShapeSerialize(string value);
     void SetViewModelDataNewShapeKwSerialize(string value);
     void SetViewModelDataSelectionBorderSerializeV2(System.Xml.Linq.XElement? value);

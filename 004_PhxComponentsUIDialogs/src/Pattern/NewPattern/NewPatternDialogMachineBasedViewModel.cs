@@ -14,6 +14,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Pattern.MachineSelection;
 
@@ -209,7 +210,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
             if (!settingsLoadedValid)
             {
                 // Reached on null input, short input and failed deserialization alike.
-                machineData.Init(354, 8, 8, SetupType.Comb, false, 0.0, true);
+                machineData.Init(354, 8, 8, SetupType.Setup2 /* other version: SetupType.Comb */, false, 0.0, true);
             }
         }
         #endregion Public Methods
@@ -383,7 +384,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
             var userTemplates = DependencyInjectionFactory.GetInstance<IUserTemplates>();
             // The check uses the machine data of the project view model rather than the temporary
             // pattern collection; the sample flag is passed for sample projects.
-            return userTemplates.IsConfigurationTemplateCompatibleWithMachine(templateFilePath, TempPatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData, TempPatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample);
+            return userTemplates.IsConfigurationTemplateCompatibleWithMachine(templateFilePath, TempPatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData, false /* other version: TempPatternProjectDataViewModel.ProjectKind == PatternProjectKind.Sample */);
         }
         #endregion
 

@@ -39,7 +39,7 @@ public class NewKwPatternDialogViewModel : NewPatternDialogMachineBasedViewModel
 
         // updateIpc is false so that choosing the default fill action during construction does not
         // overwrite the stored selection. LoadIpcSettings then replaces it with the saved value.
-        FillKnittingActionSelectorViewModel.SetFolderId(ConstantId.FillingElementKwFolderId, selectDefaultValue: true, updateIpc: false);
+        FillKnittingActionSelectorViewModel.SetFolderId(ConstantId.FillingElementKwFolderId /* other version: selectDefaultValue: true, updateIpc: false */);
 
         // TempPatternCollection was assigned from an IPatternCollectionKw two statements earlier.
         // The test therefore only fails if the base class swaps the collection during Init, and in
@@ -56,7 +56,7 @@ public class NewKwPatternDialogViewModel : NewPatternDialogMachineBasedViewModel
 
         LoadIpcSettings();
 
-        KnittingTechnology = KnittingTechnology.KW;
+        KnittingTechnology = KnittingTechnology.Kw;
         // The start element and start action are always cleared, whatever was restored. The
         // doubling settings are kept because they are loaded into StartData and are not touched
         // here.
