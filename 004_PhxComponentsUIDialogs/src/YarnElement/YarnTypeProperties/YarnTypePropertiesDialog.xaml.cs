@@ -20,6 +20,7 @@ using Phx.Components.Data.PatternData.Yarn.Common;
 using Phx.Components.ViewModelFactory.StaticRepositories.PlieOrderModel;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnRotationModel;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
@@ -122,7 +123,7 @@ public class YarnTypePropertiesDialogViewModel : DialogViewModelBase
 
         // The bitmap callback passed here always returns null, so any detail view built from it
         // gets no bitmap.
-        DetailBitmapYarnTextureUiHandlerViewModel = new DetailBitmapHandlerViewModel(YarnTypeViewModel, YarnThumbnailBitmapType.Large, FunctionToGetTheBitmap);
+        DetailBitmapYarnTextureUiHandlerViewModel = new DetailBitmapHandlerViewModel(YarnTypeViewModel, YarnThumbnailBitmapType.Preview, FunctionToGetTheBitmap);
 
         YarnTypeViewModel.YarnColorCollectionViewModel.PreviewColorVariantChanged += this.OnPreviewColorVariantChanged;
 
@@ -288,8 +289,8 @@ public class YarnTypePropertiesDialogViewModel : DialogViewModelBase
     {
         get => YarnTypeViewModel.StitchGeometryViewModel.StitchGeometryModel switch
         {
-            StitchGeometryType.Version_1 => 0,
-            StitchGeometryType.Version_2 => 1,
+            StitchGeometryType.Standard => 0,
+            StitchGeometryType.M1Like => 1,
             _ => -1,
         };
         set
@@ -302,12 +303,12 @@ public class YarnTypePropertiesDialogViewModel : DialogViewModelBase
             switch (value)
             {
                 case 0:
-                    YarnTypeViewModel.StitchGeometryViewModel.StitchGeometryModel = StitchGeometryType.Version_1;
+                    YarnTypeViewModel.StitchGeometryViewModel.StitchGeometryModel = StitchGeometryType.Standard;
                     break;
                 case 1:
                     // Version 2 also forces uniform stitch geometry; switching back to Version 1
                     // leaves Uniform as it is.
-                    YarnTypeViewModel.StitchGeometryViewModel.StitchGeometryModel = StitchGeometryType.Version_2;
+                    YarnTypeViewModel.StitchGeometryViewModel.StitchGeometryModel = StitchGeometryType.M1Like;
                     YarnTypeViewModel.StitchGeometryViewModel.Uniform = true;
                     break;
                 default:
