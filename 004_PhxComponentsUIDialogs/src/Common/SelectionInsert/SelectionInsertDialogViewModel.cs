@@ -54,7 +54,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
     private bool isValidLeft = true;
     private bool isValidRight = true;
     private string errorText = string.Empty;
-    private InsertModeKind mode = InsertModeKind.Swap;
+    private InsertModeKind mode /* other version: = InsertModeKind.Swap */;
     private string title;
     private bool isProcessingPerRowColumn;
     private string textProcessingPerRowColumn;
@@ -387,20 +387,20 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
       var dataContract = (IDataContract)CurrentActiveState;
       DependencyInjectionFactory.GetInstance<ITransactionManager>().ActiveDataContract = dataContract;
       var direction = Direction;
-      var insertMode = InsertMode.Swap;
+      var insertMode = default(InsertMode) /* other version: InsertMode.Swap */;
 
       switch (Mode)
       {
-        case InsertModeKind.Insert:
-          insertMode = InsertMode.Insert;
+        case InsertModeKind.InsertDrawingAttributes:
+          insertMode = InsertMode.InsertDrawingAttributes;
           break;
 
         case InsertModeKind.Duplicate:
           insertMode = InsertMode.Duplicate;
           break;
 
-        case InsertModeKind.Swap:
-          break;
+        // other version: case InsertModeKind.Swap:
+        //   break;
 
         default:
           throw new ArgumentOutOfRangeException();
@@ -484,7 +484,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
         if (isStateWithAlternatingKwLayersInColumns)
         {
           if (CurrentActiveState is IDesignStateData designStateData && designStateData.DesignFilterState != null &&
-              (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind.FoldedIn | DesignFilterStateKind.LcCollapsed)) != 0)
+              (designStateData.DesignFilterState.DesignFilterStateKind & (DesignFilterStateKind.IsFolded | DesignFilterStateKind.IsCollapsed)) != 0)
           {
             var message = Translation["RasterView_Error_Message_NoSizeChangeWhenFoldedInOrCollapsed"].ToString();
             currentActiveDocumentWindowDrawingViewViewModelBase.SetErrorMessage(message);
@@ -628,7 +628,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
     {
       bool IsRowSelectedWholeInNeedleArea(IRowData row)
       {
-        return ((INeedleDataBase<SelectionKind>)row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).Occurrences.All(selKind => (selKind & SelectionKind.Selected) != 0);
+        return ((INeedleDataBase<SelectionKind>)row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).Occurrences.All(selKind => (selKind & SelectionKind.Selection) != 0);
       }
 
       bool[] GetInNeedleAreaSelectedRowInfo(IStateDataBase state)
@@ -651,13 +651,13 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
         ((IDangerousTryGetInternalNeedleDataBuffer<SelectionKind>)state.Rows[0].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).TryGetInternalBuffer(out var selKinds);
         // This array is used only for its length, which is the column count of row 0. The AND over
         // all rows below keeps a column true only if it is selected in every row.
-        var firstRowInfo = selKinds.Select(selKind => (selKind & SelectionKind.Selected) == SelectionKind.Selected).ToArray();
-        var isSelectedInRowInfo = new BitArray(selKinds.Select(selKind => (selKind & SelectionKind.Selected) == SelectionKind.Selected).ToArray());
+        var firstRowInfo = selKinds.Select(selKind => (selKind & SelectionKind.Selection) == SelectionKind.Selection).ToArray();
+        var isSelectedInRowInfo = new BitArray(selKinds.Select(selKind => (selKind & SelectionKind.Selection) == SelectionKind.Selection).ToArray());
 
         foreach (var row in state.Rows)
         {
           // Get rows with selected columns only
-          var rowInfo = ((INeedleDataBase<SelectionKind>)row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).Select(selKind => (selKind & SelectionKind.Selected) == SelectionKind.Selected).ToArray();
+          var rowInfo = ((INeedleDataBase<SelectionKind>)row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)).Select(selKind => (selKind & SelectionKind.Selection) == SelectionKind.Selection).ToArray();
           // BitArray.And throws when the lengths differ, so every row must have as many selection
           // entries as row 0. Row 0 is also combined with itself here, which leaves the result
           // unchanged.
@@ -686,7 +686,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
 
             for (int j = 0; j < state.Columns.Count; j++)
             {
-              if (!selectedColumnInfo[j] && (selectionKinds[j] & SelectionKind.Selected) == SelectionKind.Selected)
+              if (!selectedColumnInfo[j] && (selectionKinds[j] & SelectionKind.Selection) == SelectionKind.Selection)
               {
                 return true;
               }
@@ -729,7 +729,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
           {
             if (CurrentActiveState is IModuleStateData moduleData)
             {
-              isStateWithAlternatingKwLayersInColumns = ((IRegionizedModuleData)moduleData.Module).ModuleType == ModuleTypes.KwModule;
+              isStateWithAlternatingKwLayersInColumns = false /* other version: ((IRegionizedModuleData)moduleData.Module).ModuleType == ModuleTypes.KwModule */;
             }
           }
         }
@@ -784,31 +784,31 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
           {
             default:
               break;
-            case InsertModeKind.Swap:
-              if (IsProcessingPerRowColumn)
-              {
-                // Special handling for Kw layers
-                if (isStateWithAlternatingKwLayersInColumns)
-                {
-                  var selectedColumnPairsCount = GetSelectedColumnPairsCount();
-                  // Each selected KW pair is two columns. For example, 3 selected pairs with Count
-                  // 2 give 3 * 2 * 2 = 12 columns.
-                  RealInsertColumnsCount = selectedColumnPairsCount * 2 * Count;
-                }
-                else
-                {
-                  // Every single column pair is processed.
-                  RealInsertColumnsCount = CurrentActiveState.Columns.Count(c => c.IsColumnSelected) * Count;
-                }
-              }
-              else
-              {
-                // Without per-column processing, the selection is inserted as one block Count
-                // times. On a KW state each insert is a pair, so Count 4 gives 8 columns.
-                RealInsertColumnsCount = isStateWithAlternatingKwLayersInColumns ? Count * 2 : Count;
-              }
-              break;
-            case InsertModeKind.Insert:
+            // other version: case InsertModeKind.Swap:
+            // other version:   if (IsProcessingPerRowColumn)
+            // other version:   {
+            // other version:     // Special handling for Kw layers
+            // other version:     if (isStateWithAlternatingKwLayersInColumns)
+            // other version:     {
+            // other version:       var selectedColumnPairsCount = GetSelectedColumnPairsCount();
+            // other version:       // Each selected KW pair is two columns. For example, 3 selected pairs with Count
+            // other version:       // 2 give 3 * 2 * 2 = 12 columns.
+            // other version:       RealInsertColumnsCount = selectedColumnPairsCount * 2 * Count;
+            // other version:     }
+            // other version:     else
+            // other version:     {
+            // other version:       // Every single column pair is processed.
+            // other version:       RealInsertColumnsCount = CurrentActiveState.Columns.Count(c => c.IsColumnSelected) * Count;
+            // other version:     }
+            // other version:   }
+            // other version:   else
+            // other version:   {
+            // other version:     // Without per-column processing, the selection is inserted as one block Count
+            // other version:     // times. On a KW state each insert is a pair, so Count 4 gives 8 columns.
+            // other version:     RealInsertColumnsCount = isStateWithAlternatingKwLayersInColumns ? Count * 2 : Count;
+            // other version:   }
+            // other version:   break;
+            case InsertModeKind.InsertDrawingAttributes:
               {
                 // Special handling for KW layers
                 var insertColumnCount = isStateWithAlternatingKwLayersInColumns ? 2 : 1;
@@ -817,15 +817,15 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
                 var columnsToInsert = 0;
                 var observedKwLayerIsRegionizedKnitLayer = true;
                 if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement,
-                  out IDrawingAttribute.IDrawingAttributePatternElement activePatternElement))
+                  out Business.IDrawingAttribute.IDrawingAttributePatternElement activePatternElement))
                 {
                   columnsToInsert = activePatternElement.ActivePatternElementData.StateData.NrOfNeedles;
                   var observedKwLayer = activePatternElement.ActivePatternElementData.StateData.Columns[0]
                     .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
-                  observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.RegionizedL1;
+                  observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.L1;
                 }
                 else if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement,
-                    out IDrawingAttribute.IDrawingAttributeKnittingElement activeKnittingElement))
+                    out Business.IDrawingAttribute.IDrawingAttributeKnittingElement activeKnittingElement))
                 {
                   columnsToInsert = activeKnittingElement.ActiveRegionizedDesignModuleData.StateData.NrOfNeedles;
                 }
@@ -904,8 +904,8 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
 
       // First() and Last() throw on a state with no columns, so this method assumes at least one
       // column.
-      var beginWithTellerLayers = layers.First() == KwLayer.TellerL2;
-      var endWithKnitLayers = layers.Last() == KwLayer.RegionizedL1;
+      var beginWithTellerLayers = false /* other version: layers.First() == KwLayer.TellerL2 */;
+      var endWithKnitLayers = layers.Last() == KwLayer.L1;
 
       // Consider single start and ending column (old pattern elements), distinguish them by if the beginning/end consists tellers-layers
       var isSinglePair = Convert.ToInt32(beginWithTellerLayers);
@@ -981,17 +981,17 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
           return;
         }
 
-        if (Mode == InsertModeKind.Insert)
+        if (Mode == InsertModeKind.InsertDrawingAttributes)
         {
           if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.PatternElement,
-            out IDrawingAttribute.IDrawingAttributePatternElement activePatternElement))
+            out Business.IDrawingAttribute.IDrawingAttributePatternElement activePatternElement))
           {
             if (isStateWithAlternatingKwLayersInColumns)
             {
               var columnsToInsert = activePatternElement.ActivePatternElementData.StateData.NrOfNeedles;
               var observedKwLayer = activePatternElement.ActivePatternElementData.StateData.Columns[0]
                 .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
-              var observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.RegionizedL1;
+              var observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.L1;
 
               // Doesn't make sense to insert pattern elements with an odd width.
               if (columnsToInsert % 2 != 0)
@@ -1010,14 +1010,14 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
             }
           }
           else if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.KnittingElement,
-              out IDrawingAttribute.IDrawingAttributeKnittingElement activeKnittingElement) &&
+              out Business.IDrawingAttribute.IDrawingAttributeKnittingElement activeKnittingElement) &&
             isStateWithAlternatingKwLayersInColumns)
           {
             {
               var columnsToInsert = activeKnittingElement.ActiveRegionizedDesignModuleData.StateData.NrOfNeedles;
               var observedKwLayer = activeKnittingElement.ActiveRegionizedDesignModuleData.StateData.Columns[0]
                 .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
-              var observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.RegionizedL1;
+              var observedKwLayerIsRegionizedKnitLayer = observedKwLayer == KwLayer.L1;
 
               // Doesn't make sense to insert modules with an odd width.
               if (columnsToInsert % 2 != 0)
@@ -1038,9 +1038,9 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
         }
       }
 
-      if (currentActiveState.StateKind == StateKind.HGraph)
+      if (false /* other version: currentActiveState.StateKind == StateKind.HGraph */)
       {
-        if (Mode == InsertModeKind.Insert)
+        if (Mode == InsertModeKind.InsertDrawingAttributes)
         {
           if (globalStatus.DrawingAttributes.ContainsKey(DrawingAttributeKind.KnittingElement))
           {
@@ -1064,7 +1064,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
 
         // Double-bed single patterns and KW states may hold twice the standard needle limit.
         if ((currentActiveState is ISinglePatternStateDataBase spd
-            && spd.SinglePattern.KnittingTechnology == KnittingTechnology.Double)
+            && false /* other version: spd.SinglePattern.KnittingTechnology == KnittingTechnology.Double */)
           || currentActiveState.IsStateKw)
           maxNeedles = (ushort)(maxNeedles * 2);
 
@@ -1080,7 +1080,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
         }
 
         // Make use of special offset state handling here (on offset boundaries no inserting/duplicating is possible).
-        if (currentActiveState.StateKind == StateKind.OffsetState)
+        if (false /* other version: currentActiveState.StateKind == StateKind.OffsetState */)
         {
           // On an offset state, nothing may be inserted past a boundary column. If either the
           // column selected in every row or the whole selected needle column touches column 0,
@@ -1102,11 +1102,11 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
       {
         var stateSelection = DependencyInjectionFactory.GetInstance<IStateSelection>();
 
-        var insertMode = InsertMode.Swap;
+        var insertMode = default(InsertMode) /* other version: InsertMode.Swap */;
         switch (Mode)
         {
-          case InsertModeKind.Insert:
-            insertMode = InsertMode.Insert;
+          case InsertModeKind.InsertDrawingAttributes:
+            insertMode = InsertMode.InsertDrawingAttributes;
             break;
 
           case InsertModeKind.Duplicate:
@@ -1116,8 +1116,8 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
           default:
             throw new ArgumentOutOfRangeException();
 
-          case InsertModeKind.Swap:
-            break;
+          // other version: case InsertModeKind.Swap:
+          //   break;
         }
 
         (isValidLeft, isValidRight) = stateSelection.CheckInsertSelectionForMaxNeedles(CurrentActiveState.Rows, insertMode, Count);
