@@ -139,6 +139,11 @@ namespace Phx.Components.SetupEditor.SetupProject
         internal void SetModified() => IsModified = true;
 
         /// <summary>
+        /// The setup file view model's save: the written setup counts as unchanged.
+        /// </summary>
+        internal void SetSaved() => IsModified = false;
+
+        /// <summary>
         /// Reads the machine attributes and every section of a setup element. A section that does
         /// not hold valid data stops the load; ErrorMessage then names it.
         /// </summary>

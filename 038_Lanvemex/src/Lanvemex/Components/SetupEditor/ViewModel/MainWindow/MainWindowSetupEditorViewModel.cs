@@ -17,6 +17,7 @@ using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Contracts;
 using Phx.Components.UI.Dialogs.Common;
+using LanvemexMessageBox = Phx.Components.UI.Dialogs.Common.PhxMessageBox;
 using SRName = ActiproSoftware.Products.Shared.SRName;
 using RibbonSRName = ActiproSoftware.Products.Ribbon.SRName;
 

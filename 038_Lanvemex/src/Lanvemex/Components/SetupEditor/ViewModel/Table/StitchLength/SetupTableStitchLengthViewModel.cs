@@ -5,9 +5,8 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
-using Phx.Components.UI.HelpSystem;
 using Phx.Framework;
-using SelectionUnit = Phx.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
+// other version (unused here): using SelectionUnit = Phx.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.StitchLength;
 

@@ -4,9 +4,8 @@ using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.HelpSystem;
 using Phx.Framework;
-using SelectionUnit = Phx.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
+// other version (unused here): using SelectionUnit = Phx.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.StitchLengthSecond;
 
