@@ -64,14 +64,14 @@ namespace Phx.Components.Business.Importers
                 var index2 = index1 + num - RackDataRear.sbAmount;
                 if (0 > index2)
                     num = RackDataRear.sbAmount;
-                var needleActionId1 = NeedleActionId.DoNotKnit;
-                var needleActionId2 = NeedleActionId.DoNotKnit;
+                var needleActionId1 = NeedleActionId.Not;
+                var needleActionId2 = NeedleActionId.Not;
                 // Needles under a carrier that are not otherwise written stay active rather than
                 // plain DoNotKnit.
                 if (bFdfWeg[index1])
                 {
-                    needleActionId1 = NeedleActionId.DoNotKnitActive;
-                    needleActionId2 = NeedleActionId.DoNotKnitActive;
+                    // other version: needleActionId1 = NeedleActionId.DoNotKnitActive;
+                    // other version: needleActionId2 = NeedleActionId.DoNotKnitActive;
                 }
 
                 char ch = (char)wktBuf[index1];
@@ -83,7 +83,7 @@ namespace Phx.Components.Business.Importers
                             if (bFdfWeg[index1])
                                 data1[index1] = NeedleActionId.Stitch;
                             else
-                                data1[index1] = NeedleActionId.KnitWithoutYarn;
+                                { } // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
                             data2[index1 - RackDataRear.sbAmount + num] = needleActionId2;
                             break;
                         case 'Y':
@@ -91,7 +91,7 @@ namespace Phx.Components.Business.Importers
                             if (bFdfWeg[index1])
                                 data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             else
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                { } // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'H':
                             if (bFdfWeg[index1])
@@ -101,13 +101,13 @@ namespace Phx.Components.Business.Importers
                             }
                             else
                             {
-                                data1[index1] = NeedleActionId.KnitWithoutYarn;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             }
                             break;
                         case 'O':
                             if (!bFdfWeg[index1])
-                                data1[index1] = NeedleActionId.TuckWithoutYarn;
+                                { } // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
                             else
                                 data1[index1] = NeedleActionId.Tuck;
                             data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
@@ -115,15 +115,15 @@ namespace Phx.Components.Business.Importers
                         case 'Z':
                             data1[index1] = needleActionId1;
                             if (!bFdfWeg[index1])
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                { } // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             else
                                 data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Tuck;
                             break;
                         case 'B':
                             if (!bFdfWeg[index1])
                             {
-                                data1[index1] = NeedleActionId.TuckWithoutYarn;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             }
                             else
                             {
@@ -139,8 +139,8 @@ namespace Phx.Components.Business.Importers
                             }
                             else
                             {
-                                data1[index1] = NeedleActionId.KnitWithoutYarn;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             }
                             break;
                         case '*':
@@ -151,8 +151,8 @@ namespace Phx.Components.Business.Importers
                             }
                             else
                             {
-                                data1[index1] = NeedleActionId.TuckWithoutYarn;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             }
                             break;
                         case '.':
@@ -165,22 +165,22 @@ namespace Phx.Components.Business.Importers
                                 data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
                                 break;
                             }
-                            data1[index1] = NeedleActionId.DoNotKnitActive;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.DoNotKnitActive;
+                            // other version: data1[index1] = NeedleActionId.DoNotKnitActive;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.DoNotKnitActive;
                             break;
                         // Rack and split codes set only the bed they name. The other bed keeps
                         // whatever it held before.
                         case '/':
-                            data1[index1] = NeedleActionId.RackLeft;
+                            // other version: data1[index1] = NeedleActionId.RackLeft;
                             break;
                         case '\\':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                             break;
                         case 'V':
-                            data1[index1] = NeedleActionId.RackRight;
+                            // other version: data1[index1] = NeedleActionId.RackRight;
                             break;
                         case 'v':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                             break;
                         case 'e':
                             data1[index1] = NeedleActionId.SplitStitch;
@@ -208,31 +208,31 @@ namespace Phx.Components.Business.Importers
                     switch (ch)
                     {
                         case 'A':
-                            data1[index1] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
                             data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         case 'Y':
                             data1[index1] = needleActionId1;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'H':
-                            data1[index1] = NeedleActionId.KnitWithoutYarn;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case '+':
-                            data1[index1] = NeedleActionId.DoNotKnit;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Transfer;
+                            data1[index1] = NeedleActionId.Not;
+                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Deliver;
                             break;
                         case 'Z':
                             data1[index1] = needleActionId1;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'T':
-                            data1[index1] = NeedleActionId.Transfer;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.DoNotKnit;
+                            data1[index1] = NeedleActionId.Deliver;
+                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Not;
                             break;
                         case 'O':
-                            data1[index1] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
                             data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         case '.':
@@ -244,8 +244,8 @@ namespace Phx.Components.Business.Importers
                         case 'I':
                             continue;
                         case '*':
-                            data1[index1] = NeedleActionId.TuckWithoutYarn;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'e':
                             data1[index1] = NeedleActionId.SplitStitch;
@@ -260,72 +260,72 @@ namespace Phx.Components.Business.Importers
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    data1[index1] = NeedleActionId.RackLeft;
+                                    // other version: data1[index1] = NeedleActionId.RackLeft;
                                     break;
                                 }
-                                data1[index1] = NeedleActionId.RackLeft;
+                                // other version: data1[index1] = NeedleActionId.RackLeft;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                data1[index1] = NeedleActionId.RackLeft;
+                                // other version: data1[index1] = NeedleActionId.RackLeft;
                                 break;
                             }
-                            data1[index1] = NeedleActionId.RackLeft;
+                            // other version: data1[index1] = NeedleActionId.RackLeft;
                             break;
                         case '\\':
                             if (!RackDataAuxLeft.bUndefined && !RackDataAuxRight.bUndefined)
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                    // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                     break;
                                 }
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                 break;
                             }
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                             break;
                         case 'V':
                             if (!RackDataAuxLeft.bUndefined && !RackDataAuxRight.bUndefined)
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    data1[index1] = NeedleActionId.RackRight;
+                                    // other version: data1[index1] = NeedleActionId.RackRight;
                                     break;
                                 }
-                                data1[index1] = NeedleActionId.RackRight;
+                                // other version: data1[index1] = NeedleActionId.RackRight;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                data1[index1] = NeedleActionId.RackRight;
+                                // other version: data1[index1] = NeedleActionId.RackRight;
                                 break;
                             }
-                            data1[index1] = NeedleActionId.RackRight;
+                            // other version: data1[index1] = NeedleActionId.RackRight;
                             break;
                         case 'v':
                             if (!RackDataAuxLeft.bUndefined && !RackDataAuxRight.bUndefined)
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                    // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                     break;
                                 }
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                 break;
                             }
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                             break;
                         case 'o':
                             data1[index1] = NeedleActionId.Tuck;
@@ -436,7 +436,7 @@ namespace Phx.Components.Business.Importers
                                     strVersatz = 0;
                                 }
                                 startIndex = num2 + 2 >= Text.Length || ' ' != Text[num2 + 2] ? num2 + 2 : num2 + 3;
-                                RackDataRear.rType = RackingTypeKind.None;
+                                RackDataRear.rType = RackingTypeKind.Normal;
                                 nErrorVorne = iTRUE;
                             }
                             else if (num2 + 1 < Text.Length && 'L' == Text[num2 + 1])
@@ -462,7 +462,7 @@ namespace Phx.Components.Business.Importers
                                     // When the value token was the last one, the rear type falls
                                     // back to None.
                                     if (startIndex == Text.Length)
-                                        RackDataRear.rType = RackingTypeKind.None;
+                                        RackDataRear.rType = RackingTypeKind.Normal;
                                 }
                             }
                             else if ('R' == Text[num2 + 1])
@@ -484,18 +484,18 @@ namespace Phx.Components.Business.Importers
                                     if (startIndex < Text.Length && 'V' != Text[startIndex])
                                         ++startIndex;
                                     if (startIndex == Text.Length)
-                                        RackDataRear.rType = RackingTypeKind.None;
+                                        RackDataRear.rType = RackingTypeKind.Normal;
                                 }
                             }
                             else if ('U' == Text[num2 + 1])
                             {
                                 startIndex = num2 + 2 < Text.Length && 'V' != Text[num2 + 2] ? num2 + 3 : num2 + 2;
-                                RackDataRear.rType = RackingTypeKind.Manual;
+                                // other version: RackDataRear.rType = RackingTypeKind.Manual;
                             }
                             else if (num2 + 1 < Text.Length && '#' == Text[num2 + 1])
                             {
                                 startIndex = num2 + 2 < Text.Length && 'V' != Text[num2 + 2] ? num2 + 3 : num2 + 2;
-                                RackDataRear.rType = RackingTypeKind.Pitch;
+                                // other version: RackDataRear.rType = RackingTypeKind.Pitch;
                             }
                             else if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
                             {
@@ -518,7 +518,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxLeft.bUndefined = false;
-                                                    RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
                                                     num1 = num2 + 4;
@@ -533,7 +533,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxLeft.bUndefined = false;
                                                     RackDataAuxLeft.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
-                                                    RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
                                                     num1 = num2 + 4;
@@ -548,7 +548,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxLeft.bUndefined = false;
                                                     RackDataAuxLeft.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
-                                                    RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -558,7 +558,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxLeft.bUndefined = false;
-                                                    RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -568,7 +568,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxLeft.bUndefined = false;
-                                                    RackDataAuxLeft.rType = RackingTypeKind.Pitch;
+                                                    // other version: RackDataAuxLeft.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
                                                     startIndex = num2 + 3;
@@ -585,7 +585,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRight.bUndefined = false;
-                                                    RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
                                                     num1 = num2 + 4;
@@ -600,7 +600,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxRight.bUndefined = false;
                                                     RackDataAuxRight.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
-                                                    RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
                                                     num1 = num2 + 4;
@@ -615,7 +615,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxRight.bUndefined = false;
                                                     RackDataAuxRight.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
-                                                    RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -625,7 +625,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRight.bUndefined = false;
-                                                    RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -635,7 +635,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRight.bUndefined = false;
-                                                    RackDataAuxRight.rType = RackingTypeKind.Pitch;
+                                                    // other version: RackDataAuxRight.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
                                                     startIndex = num2 + 3;
@@ -652,7 +652,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxFront.bUndefined = false;
-                                                    RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
                                                     num1 = num2 + 4;
@@ -667,7 +667,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxFront.bUndefined = false;
                                                     RackDataAuxFront.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
-                                                    RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
                                                     num1 = num2 + 4;
@@ -682,7 +682,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxFront.bUndefined = false;
                                                     RackDataAuxFront.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
-                                                    RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -692,7 +692,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxFront.bUndefined = false;
-                                                    RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -702,7 +702,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxFront.bUndefined = false;
-                                                    RackDataAuxFront.rType = RackingTypeKind.Pitch;
+                                                    // other version: RackDataAuxFront.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
                                                     startIndex = num2 + 3;
@@ -719,7 +719,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRear.bUndefined = false;
-                                                    RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
                                                     num1 = num2 + 4;
@@ -734,7 +734,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxRear.bUndefined = false;
                                                     RackDataAuxRear.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
-                                                    RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
                                                     num1 = num2 + 4;
@@ -749,7 +749,7 @@ namespace Phx.Components.Business.Importers
                                                     RackDataAuxRear.bUndefined = false;
                                                     RackDataAuxRear.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
-                                                    RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -759,7 +759,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRear.bUndefined = false;
-                                                    RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                                    // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
                                                     startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
@@ -769,7 +769,7 @@ namespace Phx.Components.Business.Importers
                                                         strVersatz = 0;
                                                     }
                                                     RackDataAuxRear.bUndefined = false;
-                                                    RackDataAuxRear.rType = RackingTypeKind.Pitch;
+                                                    // other version: RackDataAuxRear.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
                                                     startIndex = num2 + 3;
@@ -824,7 +824,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxLeft.sbAmount = 0;
                                             strVersatz = 0;
                                         }
-                                        RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'L':
                                         num1 = num2 + 4;
@@ -839,7 +839,7 @@ namespace Phx.Components.Business.Importers
                                         RackDataAuxLeft.bUndefined = false;
                                         RackDataAuxLeft.sbAmount = (sbyte)-index;
                                         strVersatz = -1;
-                                        RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'R':
                                         num1 = num2 + 4;
@@ -854,7 +854,7 @@ namespace Phx.Components.Business.Importers
                                         RackDataAuxLeft.bUndefined = false;
                                         RackDataAuxLeft.sbAmount = (sbyte)index;
                                         strVersatz = -1;
-                                        RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'U':
                                         startIndex = num2 + 4;
@@ -864,7 +864,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxLeft.sbAmount = 0;
                                             strVersatz = 0;
                                         }
-                                        RackDataAuxLeft.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case '#':
                                         startIndex = num2 + 4;
@@ -874,7 +874,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxLeft.sbAmount = 0;
                                             strVersatz = 0;
                                         }
-                                        RackDataAuxLeft.rType = RackingTypeKind.Pitch;
+                                        // other version: RackDataAuxLeft.rType = RackingTypeKind.Pitch;
                                         break;
                                     default:
                                         startIndex = num2 + 3;
@@ -917,7 +917,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRight.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'L':
                                             num1 = num2 + 4;
@@ -932,7 +932,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.sbAmount = (sbyte)-index;
                                             strVersatz = -1;
-                                            RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'R':
                                             num1 = num2 + 4;
@@ -947,7 +947,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.sbAmount = (sbyte)index;
                                             strVersatz = -1;
-                                            RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'U':
                                             startIndex = num2 + 4;
@@ -958,7 +958,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRight.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRight.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case '#':
                                             startIndex = num2 + 4;
@@ -969,7 +969,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRight.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRight.rType = RackingTypeKind.Pitch;
+                                            // other version: RackDataAuxRight.rType = RackingTypeKind.Pitch;
                                             break;
                                         default:
                                             startIndex = num2 + 3;
@@ -1013,7 +1013,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRear.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'L':
                                             num1 = num2 + 4;
@@ -1028,7 +1028,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxRear.bUndefined = false;
                                             RackDataAuxRear.sbAmount = (sbyte)-index;
                                             strVersatz = -1;
-                                            RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'R':
                                             num1 = num2 + 4;
@@ -1043,7 +1043,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxRear.bUndefined = false;
                                             RackDataAuxRear.sbAmount = (sbyte)index;
                                             strVersatz = -1;
-                                            RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'U':
                                             startIndex = num2 + 4;
@@ -1053,7 +1053,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRear.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRear.rType = RackingTypeKind.Manual;
+                                            // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case '#':
                                             startIndex = num2 + 4;
@@ -1063,7 +1063,7 @@ namespace Phx.Components.Business.Importers
                                                 RackDataAuxRear.sbAmount = 0;
                                                 strVersatz = 0;
                                             }
-                                            RackDataAuxRear.rType = RackingTypeKind.Pitch;
+                                            // other version: RackDataAuxRear.rType = RackingTypeKind.Pitch;
                                             break;
                                         default:
                                             startIndex = num2 + 3;
@@ -1103,7 +1103,7 @@ namespace Phx.Components.Business.Importers
                                             RackDataAuxFront.sbAmount = 0;
                                             strVersatz = 0;
                                         }
-                                        RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'L':
                                         num1 = num2 + 4;
@@ -1118,7 +1118,7 @@ namespace Phx.Components.Business.Importers
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = (sbyte)-index;
                                         strVersatz = -1;
-                                        RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'R':
                                         num1 = num2 + 4;
@@ -1133,7 +1133,7 @@ namespace Phx.Components.Business.Importers
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = (sbyte)index;
                                         strVersatz = -1;
-                                        RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'U':
                                         startIndex = num2 + 4;
@@ -1142,14 +1142,14 @@ namespace Phx.Components.Business.Importers
                                         // always reset the amount to 0, even after an L/R value.
                                         RackDataAuxFront.sbAmount = 0;
                                         strVersatz = 0;
-                                        RackDataAuxFront.rType = RackingTypeKind.Manual;
+                                        // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case '#':
                                         startIndex = num2 + 4;
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = 0;
                                         strVersatz = 0;
-                                        RackDataAuxFront.rType = RackingTypeKind.Pitch;
+                                        // other version: RackDataAuxFront.rType = RackingTypeKind.Pitch;
                                         break;
                                     default:
                                         startIndex = num2 + 3;
@@ -1448,7 +1448,7 @@ namespace Phx.Components.Business.Importers
                             var groupedNeedleActionsFront = frontNeedleActions.GetRanges(); // Get list of indexes of continuous same needleActions
                             // The index test is always true, so the neighbour condition is never
                             // evaluated. Every qualifying run counts.
-                            var indexesWithMoreThan5 = groupedNeedleActionsFront.Where((x, index) => x.Value == NeedleActionId.DoNotKnitActive && x.Span.Count > 5 && (index <= (groupedNeedleActionsFront.Count - 1) || groupedNeedleActionsFront[index + 1].Value == NeedleActionId.DoNotKnit)).ToList();
+                            var indexesWithMoreThan5 = groupedNeedleActionsFront.Where((x, index) => false /* other version: x.Value == NeedleActionId.DoNotKnitActive */ && x.Span.Count > 5 && (index <= (groupedNeedleActionsFront.Count - 1) || groupedNeedleActionsFront[index + 1].Value == NeedleActionId.Not)).ToList();
                             var doNotKnitYarnValuesToDelete = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                             var doNotKnitYarnValuesToDeleteRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable(); // For carriage ends where needles can be deleted, if there is no knitting with e.g. Y3
                             foreach (var withMoreThan5 in indexesWithMoreThan5)
@@ -1458,7 +1458,7 @@ namespace Phx.Components.Business.Importers
                                     for (int k = withMoreThan5.Span.Start; k < (withMoreThan5.Span.Start + withMoreThan5.Span.Count); k++)
                                     {
                                         var hello = rearNeedleActions[k];
-                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
+                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.Not || hello == NeedleActionId.Deliver || false /* other version: hello == NeedleActionId.DoNotKnitActive */)
                                         {
                                             frontNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDelete[k] = Key16.Empty;
@@ -1469,7 +1469,7 @@ namespace Phx.Components.Business.Importers
                                 }
                             }
                             var groupedNeedleActionsRear = rearNeedleActions.GetRanges(); // Get list of indexes of continuous same needleActions
-                            var indexesWithMoreThan5Rear = groupedNeedleActionsRear.Where((x, index) => x.Value == NeedleActionId.DoNotKnitActive && x.Span.Count > 5 && (index <= (groupedNeedleActionsRear.Count - 1) || groupedNeedleActionsRear[index + 1].Value == NeedleActionId.DoNotKnit)).ToList();
+                            var indexesWithMoreThan5Rear = groupedNeedleActionsRear.Where((x, index) => false /* other version: x.Value == NeedleActionId.DoNotKnitActive */ && x.Span.Count > 5 && (index <= (groupedNeedleActionsRear.Count - 1) || groupedNeedleActionsRear[index + 1].Value == NeedleActionId.Not)).ToList();
                             foreach (var withMoreThan5 in indexesWithMoreThan5Rear) // For carriage starts where needles can be deleted, if there is no knitting with e.g. Y3
                             {
                                 if (!needlePositions.GetRange(withMoreThan5.Span.Start, withMoreThan5.Span.Count).Any(x => x.SymbolId.ToString().Contains("Stitch")))
@@ -1477,7 +1477,7 @@ namespace Phx.Components.Business.Importers
                                     for (int k = withMoreThan5.Span.Start; k < (withMoreThan5.Span.Start + withMoreThan5.Span.Count); k++)
                                     {
                                         var hello = frontNeedleActions[k];
-                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
+                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.Not || hello == NeedleActionId.Deliver || false /* other version: hello == NeedleActionId.DoNotKnitActive */)
                                         {
                                             frontNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDelete[k] = Key16.Empty;
@@ -1526,7 +1526,7 @@ namespace Phx.Components.Business.Importers
                             var unknownRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                             var currentNumberOfNeedles = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                             var currentNumberOfNeedlesRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
-                            if (!currentNumberOfNeedles.All(x => x == NeedleActionId.Not || x == NeedleActionId.DoNotKnit) || !currentNumberOfNeedlesRear.All(x => x == NeedleActionId.Not || x == NeedleActionId.DoNotKnit))
+                            if (!currentNumberOfNeedles.All(x => x == NeedleActionId.Not || x == NeedleActionId.Not) || !currentNumberOfNeedlesRear.All(x => x == NeedleActionId.Not || x == NeedleActionId.Not))
                             {
                                 if (unknownRacking.Value != 0)
                                     break;
@@ -1553,16 +1553,16 @@ namespace Phx.Components.Business.Importers
                             {
                                 // Fills 0 up to #L - 2. For example, with #L 10, needles 0..8 are
                                 // filled.
-                                needlActionFront.Fill(0, intervals.Item1.Start.Value - 1, NeedleActionId.DoNotKnitBack);
-                                needlActionRear.Fill(0, intervals.Item1.Start.Value - 1, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionFront.Fill(0, intervals.Item1.Start.Value - 1, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionRear.Fill(0, intervals.Item1.Start.Value - 1, NeedleActionId.DoNotKnitBack);
                                 colorIndexFront.Fill(0, intervals.Item1.Start.Value - 1, Key16.Empty);
                                 colorIndexRear.Fill(0, intervals.Item1.Start.Value - 1, Key16.Empty);
-                                needlActionFront.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, NeedleActionId.DoNotKnitBack);
-                                needlActionRear.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionFront.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionRear.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, NeedleActionId.DoNotKnitBack);
                                 colorIndexFront.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, Key16.Empty);
                                 colorIndexRear.Fill(intervals.Item1.End.Value, intervals.Item2.Start.Value - intervals.Item1.End.Value - 1, Key16.Empty);
-                                needlActionFront.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, NeedleActionId.DoNotKnitBack);
-                                needlActionRear.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionFront.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, NeedleActionId.DoNotKnitBack);
+                                // other version: needlActionRear.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, NeedleActionId.DoNotKnitBack);
                                 colorIndexFront.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, Key16.Empty);
                                 colorIndexRear.Fill(intervals.Item2.End.Value, needlActionFront.Length - intervals.Item2.End.Value, Key16.Empty);
                             }
@@ -1580,14 +1580,14 @@ namespace Phx.Components.Business.Importers
         {
             // Carriage direction stays Forward unless the stroke direction contains "<<". It
             // applies to every line that follows it in the stroke.
-            var carrDir = CarriageDirection.Forward;
+            var carrDir = CarriageDirection.LeftToRight;
             foreach (XElement node in stroke.Nodes())
             {
                 var elementName = node.Name.ToString();
                 if (elementName.Contains("strokeDirection"))
                 {
                     if (node.Value.Contains("<<"))
-                        carrDir = CarriageDirection.Backward;
+                        carrDir = CarriageDirection.RightToLeft;
                 }
                 else
                 {
@@ -1635,25 +1635,25 @@ namespace Phx.Components.Business.Importers
                     switch (node.Value)
                     {
                         case "S0":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System0);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S0);
                             break;
                         case "S1":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System1);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S1);
                             break;
                         case "S2":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System2);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S2);
                             break;
                         case "S3":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System3);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S3);
                             break;
                         case "S4":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System4);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S4);
                             break;
                         case "S5":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System5);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S5);
                             break;
                         case "S6":
-                            data2.SetKnittingSystemInstruction(KnittingSystem.System6);
+                            data2.SetKnittingSystemInstruction(KnittingSystem.S6);
                             break;
                     }
 
@@ -1891,7 +1891,7 @@ namespace Phx.Components.Business.Importers
                             // (n-1)*4. Forward or stopped strokes take slot 2, or slot 1 if slot 2
                             // is already used. Backward strokes take slot 3, or slot 4. For
                             // example, carrier 3 forward gives 74, or 73 if 74 is taken.
-                            if (carrDir == CarriageDirection.Forward || carrDir == CarriageDirection.Stop)
+                            if (carrDir == CarriageDirection.LeftToRight || false /* other version: carrDir == CarriageDirection.Stop */)
                             {
                                 num = 2;
                                 var key16_1 = (Key16)(65 + (result - 1) * 4 + num - 1);
@@ -1977,7 +1977,7 @@ namespace Phx.Components.Business.Importers
             {
                 this.sbAmount = 0;
                 this.bUndefined = true;
-                this.rType = RackingTypeKind.None;
+                this.rType = RackingTypeKind.Normal;
             }
         }
 

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Phx.Components.Business.Importers;
+using Xunit;
+
+namespace Phx.Tests.Business
+{
+  // Opening a Sintral check file (.simx) first reads its size through the bound importer: the row
+  // count and the working area "first-last" (inclusive) up to the first stroke; a file whose root
+  // is no simulation is no check file.
+  public class SintralCheckImportTests
+  {
+    [Fact]
+    public void GetSimXMetaData_ReadsRowsAndNeedlesUpToTheFirstStroke()
+    {
+      var importer = DependencyInjectionFactory.GetInstance<ISintralCheckImport>();
+      string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".simx");
+      try
+      {
+        File.WriteAllText(file, "<simulation><head><simRows>12</simRows><workingArea>5-104</workingArea><simStroke /><simRows>99</simRows></head></simulation>");
+        int rows = 0, needles = 0;
+        Assert.True(importer.GetSimXMetaData(file, ref rows, ref needles));
+        Assert.Equal((12, 100), (rows, needles));
+
+        File.WriteAllText(file, "<pattern><head><simRows>12</simRows></head></pattern>");
+        Assert.False(importer.GetSimXMetaData(file, ref rows, ref needles));
+        Assert.Equal((0, 0), (rows, needles));
+        Assert.Null(importer.ImportSimX(file, new List<ImportOptionEnum>(), null!));
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+  }
+}
