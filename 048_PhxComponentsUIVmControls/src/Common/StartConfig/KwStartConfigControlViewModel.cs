@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Windows;
 
 using Phx.Components.Business;
+using KwStartTubeData = Phx.Components.Business.KwStartTubeData;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;

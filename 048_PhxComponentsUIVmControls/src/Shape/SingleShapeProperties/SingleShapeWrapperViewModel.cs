@@ -70,7 +70,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             {
                 ShowPatternElements = true,
                 ShowEmptyEntry = false,
-                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Double, ModuleTypes.Special },
+                AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.Double, ModuleTypes.Special (no such module types here) */ },
                 ShowChangeDirectoryEntry = true,
                 FolderId = IsKw ? ConstantId.FillingElementKwFolderId : ConstantId.FillingElementFolderId
             }
@@ -85,7 +85,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         {
             KnittingActionSelectorHelper =
             {
-                ShowChangeDirectoryEntry = false, AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.MarkerTracker, ModuleTypes.Special },
+                ShowChangeDirectoryEntry = false, AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.MarkerTracker, ModuleTypes.Special (no such module types here) */ },
                 AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.ProtectionRowsWithoutComb },
                 FolderId = ConstantId.ProtectionRowsWithoutCombFolderId
             }
@@ -103,7 +103,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         {
             KnittingActionSelectorHelper =
             {
-                ShowChangeDirectoryEntry = false, AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.MarkerTracker, ModuleTypes.Special },
+                ShowChangeDirectoryEntry = false, AllowedKnittingElementTypes = new List<ModuleTypes> { /* other version: ModuleTypes.MarkerTracker, ModuleTypes.Special (no such module types here) */ },
                 AllowedKnittingElementSubTypes = new List<ModuleSubTypes> { ModuleSubTypes.ProtectionRowsWithComb },
                 FolderId = ConstantId.ProtectionRowsWithCombFolderId
             }
@@ -119,7 +119,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
 
         // The design-start dialog is used for design pattern projects. Every other project kind
         // uses the line-shape start replace dialog. Both commands share the same can-execute rule.
-        if (SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind != PatternProjectKind.DesignPatternProject && !IsDesign)
+        if (true /* other version: SingleShapeDataViewModel.ShapeData.PatternProject.ProjectKind != PatternProjectKind.DesignPatternProject (no such project kind here) */ && !IsDesign)
         {
             ChangeStartCommand = new ActionCommand(OnChangeStartCommandExecute, OnChangeStartCommandCanExecute);
         }
@@ -146,7 +146,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         switch (propertyChanged)
         {
             case GradingPropertiesDataProperties.UserInputUnit:
-            case GradingPropertiesDataProperties.UserInputGaugeUnit:
+            // other version: case GradingPropertiesDataProperties.UserInputGaugeUnit: (no such property here)
                 // Both sizes are formatted by the input unit, so a unit change must refresh them.
                 OnPropertyChanged(() => HeightInShapeInputUnits);
                 OnPropertyChanged(() => WidthInShapeInputUnits);
@@ -162,14 +162,15 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         {
             // Start, stepping and size curve changes can move shape lines, which changes the
             // computed width and height.
-            case SingleShapeProperties.StartElementKeyOrId:
-            case SingleShapeProperties.StartElementOffset:
-            case SingleShapeProperties.StepSteppingWidthAtBase:
-            case SingleShapeProperties.StepSteppingHeightAtBase:
-            case SingleShapeProperties.SizeCurves:
-                OnPropertyChanged(() => HeightInShapeInputUnits);
-                OnPropertyChanged(() => WidthInShapeInputUnits);
-                break;
+            // other version (no such single shape properties here):
+            // case SingleShapeProperties.StartElementKeyOrId:
+            // case SingleShapeProperties.StartElementOffset:
+            // case SingleShapeProperties.StepSteppingWidthAtBase:
+            // case SingleShapeProperties.StepSteppingHeightAtBase:
+            // case SingleShapeProperties.SizeCurves:
+            //     OnPropertyChanged(() => HeightInShapeInputUnits);
+            //     OnPropertyChanged(() => WidthInShapeInputUnits);
+            //     break;
         }
     }
 
@@ -191,8 +192,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
     /// <summary>
     /// Machine and pattern projects count as KW. This picks the KW folder for filling elements.
     /// </summary>
-    public bool IsKw => SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MachineProject ||
-                        SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternProject;
+    public bool IsKw => false /* other version: SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.MachineProject || SingleShapeDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternProject (no such project kinds here) */;
 
     public ActionCommand ChangeStartCommand { get; }
 
@@ -364,10 +364,10 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             var maxX = SingleShapeDataViewModel.BaseShapeElementDataViewModel.TableItemShapeLineCollection.Max(itm => itm.AbsolutePositionInCm.X);
             var width = maxX - minX;
 
-            if(GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.Element)
+            if(GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm)
                 return Math.Round(width, 1);
             // Converts centimetres to inches at 2.54 cm per inch and rounds to two decimals, e.g.
-            // 25.4 cm becomes 10.00 and 30 cm becomes 11.81. For the Element input unit the
+            // 25.4 cm becomes 10.00 and 30 cm becomes 11.81. For the cm input unit the
             // centimetre span is returned as is, rounded to one decimal.
             return Math.Round(width / 2.54, 2);
         }
@@ -384,7 +384,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             var maxY = SingleShapeDataViewModel.BaseShapeElementDataViewModel.TableItemShapeLineCollection.Max(itm => itm.AbsolutePositionInCm.Y);
             var height = maxY - minY;
 
-            if(GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.Element)
+            if(GradingPropertiesDataViewModel.UserInputUnit == ShapeInputUnit.cm)
                 return Math.Round(height, 1);
             return Math.Round(height / 2.54, 2);
         }
@@ -583,9 +583,8 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             using (var transActionUnit = new TransactionUnit(TransactionId.FabricPieceStartDataColorKeyPropertyChanged))
             {
                 TableItemFabricPieceViewModel.StartDataRefViewModel.ColorKey = e.Argument;
-                // Both colour changes are reported as StartRelevantData, not as a colour-specific
-                // property.
-                StartBusiness(TableItemRefFabricPieceProperties.StartRelevantData);
+                // other version: StartBusiness(TableItemRefFabricPieceProperties.StartRelevantData); (no such
+                // property here; the business has no start colour rule)
             }
         }
     }
@@ -599,7 +598,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             using (var transActionUnit = new TransactionUnit(TransactionId.FabricPieceColorKeyPropertyChanged))
             {
                 TableItemFabricPieceViewModel.PatternColorKey = e.Argument;
-                StartBusiness(TableItemRefFabricPieceProperties.StartRelevantData);
+                StartBusiness(TableItemRefFabricPieceProperties.PatternColorKey);
             }
         }
     }
@@ -661,7 +660,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
     {
         switch (e.Argument)
         {
-            case TableItemRefFabricPieceProperties.FirstCourseOfShape:
+            case TableItemRefFabricPieceProperties.DistanceOfShapePartsInNeedles:
             case TableItemRefFabricPieceProperties.IsUnevenNumberedWidth:
                 // Distance and its inch value depend on the uneven width flag, so all three are
                 // refreshed together.
@@ -679,7 +678,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
                 var fillingValue = TableItemFabricPieceViewModel.FillKnittingElementOrNeedleAction;
                 UpdateFillingKnittingAction(fillingValue);
                 break;
-            case TableItemRefFabricPieceProperties.ColorKey:
+            case TableItemRefFabricPieceProperties.PatternColorKey:
                 // The selector is resynced when the pattern colour changes in the model, for
                 // example through another view.
                 ColorSelectionViewModel.SelectedKey = TableItemFabricPieceViewModel.PatternColorKey;
@@ -735,10 +734,10 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
                 using (var transActionUnit = new TransactionUnit(TransactionId.FabricPieceDistanceLeftRightPropertyChanged))
                 {
                     SingleShapeDataViewModel.FabricPieceViewModel.DistanceLeftRight = (ushort)value;
-                    // The distance is reported to the business logic as a FirstCourseOfShape
+                    // The distance is reported to the business logic as a DistanceOfShapePartsInNeedles
                     // change. That is the same notification that refreshes Distance and its inch
                     // value in OnFabricPieceViewModelChanged.
-                    StartBusiness(TableItemRefFabricPieceProperties.FirstCourseOfShape);
+                    StartBusiness(TableItemRefFabricPieceProperties.DistanceOfShapePartsInNeedles);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
+using KwStartTubeData = Phx.Components.Business.KwStartTubeData;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Start;
