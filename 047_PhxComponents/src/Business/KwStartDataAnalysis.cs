@@ -18,7 +18,7 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 		startTubeDataList = new List<KwStartTubeData>();
 		// A null result yields two empty lists, while an empty result yields one body-wide tube
 		// with a default start element.
-		IList<FormPiecePositionInfo> allFormPiecePositionInfos = DependencyInjectionFactory.GetInstance<IKwFormPiecePatternHanding>().GetAllFormPiecePositionInfos(stateData.SinglePattern, stateData, forWaistsOnly: true, justHostedElements: false);
+		IList<FormPiecePositionInfo> allFormPiecePositionInfos = DependencyInjectionFactory.GetInstance<IKwFormPiecePatternHanding>().GetAllFormPiecePositionInfos(stateData.SinglePattern, stateData, false, false /* other version: forWaistsOnly: true, justHostedElements: false */);
 		if (allFormPiecePositionInfos == null)
 		{
 			return;
@@ -102,15 +102,15 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 				// non-empty key there whose module is a PowerNet in Kw state wins. Row 0 has no
 				// row below, so it keeps the default.
 				IRowData rowByIndex = stateData.GetRowByIndex(item5 - 1);
-				if (!rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeyWaist).IsDefault)
+				if (!rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).IsDefault)
 				{
-					rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeyWaist).TryGetInternalBuffer(out var span);
+					rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var span);
 					for (int k = 0; k < span.Length; k++)
 					{
 						if (!(span[k].Key == KeKey16.Empty.Key))
 						{
 							IModuleData module = stateData.SinglePattern.PatternProject.ModuleCollection.GetModuleRegionHost(span[k].UnFlaggedKey).Module;
-							if (module.ModuleType == ModuleTypes.PowerNet && module.StateData.IsStateKw)
+							if (false /* module.ModuleType == ModuleTypes.PowerNet: other version */ && module.StateData.IsStateKw)
 							{
 								value = new UnionKeKeyOrId(span[k]);
 							}
@@ -122,7 +122,7 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 			{
 				if (item5 == 0)
 				{
-					IModuleRegionHost moduleRegionHost = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => h.Module.ModuleSubType == ModuleSubTypes.KwEl).FirstOrDefault();
+					IModuleRegionHost moduleRegionHost = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => false /* h.Module.ModuleSubType == ModuleSubTypes.KwEl: other version */).FirstOrDefault();
 					if (moduleRegionHost != null)
 					{
 						if (moduleRegionHost.Module.IsLocalAndAttached)
@@ -137,7 +137,7 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 				}
 				else
 				{
-					IModuleRegionHost moduleRegionHost2 = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => h.Module.ModuleSubType == ModuleSubTypes.KwElAuto).FirstOrDefault();
+					IModuleRegionHost moduleRegionHost2 = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => false /* h.Module.ModuleSubType == ModuleSubTypes.KwElAuto: other version */).FirstOrDefault();
 					if (moduleRegionHost2 != null)
 					{
 						if (moduleRegionHost2.Module.IsLocalAndAttached)

@@ -301,7 +301,7 @@ internal class FormAllocationTable
     {
      // A clone of the project element is cached under the original Id and then added to the
      // project collection again.
-     patternElements[patternElement.Id] = new FormPatternElement(patternElement.LanvemexClone());
+     patternElements[patternElement.Id] = new FormPatternElement(patternElement.PhxClone());
      if (patternElements[patternElement.Id].PatternElement != null)
      {
       lock (patternElements) // Prevent dirty writes when importing tabs in multiple threads
@@ -409,7 +409,7 @@ internal class FormAllocationTable
 
   // 1x1 technology needs the One1Half region; otherwise region 0 is used. A region that is missing
   // is created by mirroring before the module is cached.
-  ModuleRegionKind moduleRegionKind = is1x1Technic ? ModuleRegionKind.One1Half : 0;
+  ModuleRegionKind moduleRegionKind = is1x1Technic ? ModuleRegionKind.Region1x1L1Left : 0;
 
   if (host.GetRegionizedModule(moduleRegionKind) == null)
   {

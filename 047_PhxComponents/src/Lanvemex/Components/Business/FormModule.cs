@@ -93,17 +93,17 @@ internal class FormModule
    // the general regionized storage.
    switch (moduleRegionHost.Module.ModuleType)
    {
-    case ModuleTypes.Design:
-    case ModuleTypes.SectionDesign:
+    case ModuleTypes.DesignTechnicModule:
+    // other version: case ModuleTypes.SectionDesign:
      return moduleRegionHost.GetRegionizedDesignModule(region);
 
-    case ModuleTypes.Rib:
-    case ModuleTypes.Links:
-    case ModuleTypes.LinksGroups:
-    case ModuleTypes.DoubleJersey:
-    case ModuleTypes.DoubleRib:
-    case ModuleTypes.ReissHalf:
-    case ModuleTypes.ReissPerfecta:
+    // other version: case ModuleTypes.Rib:
+    // other version: case ModuleTypes.Links:
+    // other version: case ModuleTypes.LinksGroups:
+    // other version: case ModuleTypes.DoubleJersey:
+    // other version: case ModuleTypes.DoubleRib:
+    // other version: case ModuleTypes.ReissHalf:
+    // other version: case ModuleTypes.ReissPerfecta:
      return moduleRegionHost.GetRegionizedModule(region);
     default:
      return moduleRegionHost.GetRegionizedModule(region);
@@ -112,12 +112,12 @@ internal class FormModule
 
   // Without an override, a 1x1 shape looks for flat regions (One1Half or Three) and any other
   // shape looks for circular regions (Zero or One).
-  KnittingTechnology technology = isShape1x1 ? KnittingTechnology.Flat : KnittingTechnology.Circular;
+  KnittingTechnology technology = isShape1x1 ? KnittingTechnology.OneXOne : KnittingTechnology.AllNeedles;
   MirrorKind mirror = isMirroring ? MirrorKind.Mirrored : MirrorKind.Original;
 
   if (moduleRegionHost == null)
   {
-   usedRegionKind = ModuleRegionKind.Zero;
+   usedRegionKind = ModuleRegionKind.RegionStandardLeft;
    return null;
   }
 
@@ -128,20 +128,20 @@ internal class FormModule
    switch (uik.KnittingTechnology.Value)
    {
     // An explicit technology is not swapped; if neither of its regions exists, null is returned.
-    case KnittingTechnology.Circular: // Circular and original not available?
-     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Zero) &&
-         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One))
+    case KnittingTechnology.AllNeedles: // Circular and original not available?
+     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft) &&
+         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardRight))
      {
-      usedRegionKind = ModuleRegionKind.Zero;
+      usedRegionKind = ModuleRegionKind.RegionStandardLeft;
       return null; // No possibility, so nothing is available !!!
      }
 
      break;
-    case KnittingTechnology.Flat:
-     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One1Half) &&
-         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Three))
+    case KnittingTechnology.OneXOne:
+     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left) &&
+         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Right))
      {
-      usedRegionKind = ModuleRegionKind.One1Half;
+      usedRegionKind = ModuleRegionKind.Region1x1L1Left;
       return null; // No possibility, so nothing is available !!!
      }
 
@@ -156,22 +156,22 @@ internal class FormModule
    {
     // Without an override, the method falls back to the other technology when the preferred
     // technology has no region. It does not check that the fallback technology has one.
-    case KnittingTechnology.Circular: // Circular and original not available?
-     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Zero) ||
-         moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One))
+    case KnittingTechnology.AllNeedles: // Circular and original not available?
+     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft) ||
+         moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardRight))
      {
       break;
      }
 
-     usedRegionKind = ModuleRegionKind.One1Half;
-     technology = KnittingTechnology.Flat;
+     usedRegionKind = ModuleRegionKind.Region1x1L1Left;
+     technology = KnittingTechnology.OneXOne;
      break;
-    case KnittingTechnology.Flat:
-     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One1Half) &&
-         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Three))
+    case KnittingTechnology.OneXOne:
+     if (!moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left) &&
+         !moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Right))
      {
-      usedRegionKind = ModuleRegionKind.Zero;
-      technology = KnittingTechnology.Circular;
+      usedRegionKind = ModuleRegionKind.RegionStandardLeft;
+      technology = KnittingTechnology.AllNeedles;
      }
 
      break;
@@ -188,49 +188,49 @@ internal class FormModule
   // Anhand der bestimmten Technologie und der Mirrorkind in der Rückgabe suchen.
   switch (technology)
   {
-   case KnittingTechnology.Circular:
+   case KnittingTechnology.AllNeedles:
     // Each technology has an original and a mirrored region, and the preferred one is tried first.
     // Example: Circular and Original returns Zero if present, otherwise One, even when One is
     // absent as well.
     if (mirror == MirrorKind.Original)
     {
-     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Zero))
+     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft))
      {
-      usedRegionKind = ModuleRegionKind.Zero;
+      usedRegionKind = ModuleRegionKind.RegionStandardLeft;
       return GetRegionizedRegionByType(usedRegionKind);
      }
 
-     usedRegionKind = ModuleRegionKind.One;
+     usedRegionKind = ModuleRegionKind.RegionStandardRight;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionStandardRight))
     {
-     usedRegionKind = ModuleRegionKind.One;
+     usedRegionKind = ModuleRegionKind.RegionStandardRight;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    usedRegionKind = ModuleRegionKind.Zero;
+    usedRegionKind = ModuleRegionKind.RegionStandardLeft;
     return GetRegionizedRegionByType(usedRegionKind);
-   case KnittingTechnology.Flat:
+   case KnittingTechnology.OneXOne:
     if (mirror == MirrorKind.Original)
     {
-     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.One1Half))
+     if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left))
      {
-      usedRegionKind = ModuleRegionKind.One1Half;
+      usedRegionKind = ModuleRegionKind.Region1x1L1Left;
       return GetRegionizedRegionByType(usedRegionKind);
      }
 
-     usedRegionKind = ModuleRegionKind.Three;
+     usedRegionKind = ModuleRegionKind.Region1x1L1Right;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Three))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Right))
     {
-     usedRegionKind = ModuleRegionKind.Three;
+     usedRegionKind = ModuleRegionKind.Region1x1L1Right;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    usedRegionKind = ModuleRegionKind.One1Half;
+    usedRegionKind = ModuleRegionKind.Region1x1L1Left;
     return GetRegionizedRegionByType(usedRegionKind);
    default:
-    usedRegionKind = ModuleRegionKind.Zero;
+    usedRegionKind = ModuleRegionKind.RegionStandardLeft;
     return null;
   }
  }
@@ -250,17 +250,17 @@ internal class FormModule
   {
    switch (moduleRegionHost.Module.ModuleType)
    {
-    case ModuleTypes.Design:
-    case ModuleTypes.SectionDesign:
+    case ModuleTypes.DesignTechnicModule:
+    // other version: case ModuleTypes.SectionDesign:
      return moduleRegionHost.GetRegionizedDesignModule(region2);
 
-    case ModuleTypes.Rib:
-    case ModuleTypes.Links:
-    case ModuleTypes.LinksGroups:
-    case ModuleTypes.DoubleJersey:
-    case ModuleTypes.DoubleRib:
-    case ModuleTypes.ReissHalf:
-    case ModuleTypes.ReissPerfecta:
+    // other version: case ModuleTypes.Rib:
+    // other version: case ModuleTypes.Links:
+    // other version: case ModuleTypes.LinksGroups:
+    // other version: case ModuleTypes.DoubleJersey:
+    // other version: case ModuleTypes.DoubleRib:
+    // other version: case ModuleTypes.ReissHalf:
+    // other version: case ModuleTypes.ReissPerfecta:
      return moduleRegionHost.GetRegionizedModule(region2);
     default:
      return moduleRegionHost.GetRegionizedModule(region2);
@@ -271,7 +271,7 @@ internal class FormModule
 
   if (moduleRegionHost == null)
   {
-   usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+   usedRegionKind = ModuleRegionKind.RegionKwL0Left;
    return null;
   }
 
@@ -281,34 +281,34 @@ internal class FormModule
   {
    if (mirror == MirrorKind.Original)
    {
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L1RaschelNeSoRight))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Left))
     {
-     usedRegionKind = ModuleRegionKind.L1RaschelNeSoRight;
+     usedRegionKind = ModuleRegionKind.RegionKwL1Left;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L1RaschelNeSoRightMirrored))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Right))
     {
-     usedRegionKind = ModuleRegionKind.L1RaschelNeSoRightMirrored;
+     usedRegionKind = ModuleRegionKind.RegionKwL1Right;
      return GetRegionizedRegionByType(usedRegionKind);
     }
 
 
     // When neither region exists, null is returned, but usedRegionKind still names the unmirrored
     // region.
-    usedRegionKind = ModuleRegionKind.L1RaschelNeSoRight;
+    usedRegionKind = ModuleRegionKind.RegionKwL1Left;
     return null;
    }
-   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L1RaschelNeSoRightMirrored))
+   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Right))
    {
-    usedRegionKind = ModuleRegionKind.L1RaschelNeSoRightMirrored;
+    usedRegionKind = ModuleRegionKind.RegionKwL1Right;
     return GetRegionizedRegionByType(usedRegionKind);
    }
-   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L1RaschelNeSoRight))
+   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL1Left))
    {
-    usedRegionKind = ModuleRegionKind.L1RaschelNeSoRight;
+    usedRegionKind = ModuleRegionKind.RegionKwL1Left;
     return GetRegionizedRegionByType(usedRegionKind);
    }
-   usedRegionKind = ModuleRegionKind.L1RaschelNeSoRight;
+   usedRegionKind = ModuleRegionKind.RegionKwL1Left;
    return null;
   }
    
@@ -316,37 +316,37 @@ internal class FormModule
   {
    if (mirror == MirrorKind.Original)
    {
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L0RaschelNeSo))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Left))
     {
-     usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+     usedRegionKind = ModuleRegionKind.RegionKwL0Left;
      return GetRegionizedRegionByType(usedRegionKind);
     }
-    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L0RaschelNeSoMirrored))
+    if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Right))
     {
-     usedRegionKind = ModuleRegionKind.L0RaschelNeSoMirrored;
+     usedRegionKind = ModuleRegionKind.RegionKwL0Right;
      return GetRegionizedRegionByType(usedRegionKind);
     }
 
 
-    usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+    usedRegionKind = ModuleRegionKind.RegionKwL0Left;
     return null;
    }
-   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L0RaschelNeSoMirrored))
+   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Right))
    {
-    usedRegionKind = ModuleRegionKind.L0RaschelNeSoMirrored;
+    usedRegionKind = ModuleRegionKind.RegionKwL0Right;
     return GetRegionizedRegionByType(usedRegionKind);
    }
-   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.L0RaschelNeSo))
+   if (moduleRegionHost.IsRegionAvailable(ModuleRegionKind.RegionKwL0Left))
    {
-    usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+    usedRegionKind = ModuleRegionKind.RegionKwL0Left;
     return GetRegionizedRegionByType(usedRegionKind);
    }
-   usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+   usedRegionKind = ModuleRegionKind.RegionKwL0Left;
    return null;
   }
    
   // Any raster mode other than L0 or L1 always returns null.
-  usedRegionKind = ModuleRegionKind.L0RaschelNeSo;
+  usedRegionKind = ModuleRegionKind.RegionKwL0Left;
   return null;
  }
 
