@@ -84,21 +84,21 @@ internal class ShapeToRasterform : IShapeToRasterform
                         ? new Position<int>(locationX, locationY + rasteredFormData.FormInfoCenter?.HeightOfStart ?? 0)
                         : new Position<int>(item.LeftBottomFormLocation.X, item.LeftBottomFormLocation.Y)
                         ;
-                    ConvertPendingFormWithCreateRasterform(singlePattern.DesignState, item.SingleShape, formBorderColor, locationBottom, formMarks, singlePattern.KnittingTechnology == KnittingTechnology.Technology1x1, Key16.Empty, singlePattern.PatternProject, foldOutJags);
+                    ConvertPendingFormWithCreateRasterform(singlePattern.DesignState, item.SingleShape, formBorderColor, locationBottom, formMarks, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne, Key16.Empty, singlePattern.PatternProject, foldOutJags);
                 }
             }
 
             RemovePendingForms(singlePattern);
             if (isFinishingStateAvailable)
             {
-                var evidence = new SRF_FinishingStateWithDataFoundMessage();
+                var evidence = new SRF_FinishingStateWithDataFoundMessage(null);
                 singlePattern.DesignState.AddEvidenceMessage(evidence.Data);
             }
         }
         else
         {
             // Forms are left pending when they differ in start element or anchor row.
-            var evidence = new SRF_ShapeCanNotBeConvertedToRasterformMessage();
+            var evidence = new SRF_ShapeCanNotBeConvertedToRasterformMessage(null);
             singlePattern.DesignState.AddEvidenceMessage(evidence.Data);
             return false;
         }
@@ -186,7 +186,7 @@ internal class ShapeToRasterform : IShapeToRasterform
             {
                 if (!shape.IsSubItem)
                 {
-                    if (shape.ShapeCurveTypeForMainLine == ShapeCurveType.FairIsle && (shape.MultiStepNarrowing.JagType == ShapeMultiStepJagType.LCenterR || shape.MultiStepNarrowing.JagType == ShapeMultiStepJagType.LRightCenter))
+                    if (shape.ShapeCurveTypeForMainLine == ShapeCurveType.FairIsle && false /* (shape.MultiStepNarrowing.JagType == ShapeMultiStepJagType.LCenterR || shape.MultiStepNarrowing.JagType == ShapeMultiStepJagType.LRightCenter): other version */)
                     {
                         shouldFoldOutJags = true;
                         break;
@@ -215,14 +215,14 @@ internal class ShapeToRasterform : IShapeToRasterform
         {
             if (removeShapeData)
             {
-                // All three lists are reset for every needle. Cells with NeedleTransparency.Both
-                // mark an empty form area.
+                // All three lists are reset for every needle. Cells with NeedleTransparency.OutsideForm
+                // (Both of another version) mark an empty form area.
                 var transparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                 var formBorderColor = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                 var formMarks = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
                 for (int index = 0; index < numNeedles; index++)
                 {
-                    transparency[index] = NeedleTransparency.Both;
+                    transparency[index] = NeedleTransparency.OutsideForm;
                     formBorderColor[index] = Key16.Empty;
                     formMarks[index] = Key16.Empty;
                 }
@@ -249,8 +249,8 @@ internal class ShapeToRasterform : IShapeToRasterform
                 {
                     frontColor[index] = Key16.Empty;
                     rearColor[index] = Key16.Empty;
-                    rear[index] = NeedleActionId.EmptyNeedle;
-                    front[index] = NeedleActionId.EmptyNeedle;
+                    rear[index] = NeedleActionId.Undefined;
+                    front[index] = NeedleActionId.Undefined;
                     symbol[index] = SymbolId.None;
                     module[index] = KeKey16.Empty;
                     moduleOffsetX[index] = 0;
@@ -455,12 +455,12 @@ internal class ShapeToRasterform : IShapeToRasterform
                             // In init mode the target's opaque cells choose which columns are
                             // copied. Otherwise the source's opaque cells choose. Transparent
                             // cells leave the target untouched.
-                            if (doInitSourceStateInsideformPiece ? targetTransparency[indexTarget] == NeedleTransparency.Opaque : sourceTransparency[indexSource] == NeedleTransparency.Opaque)
+                            if (doInitSourceStateInsideformPiece ? targetTransparency[indexTarget] == NeedleTransparency.InsideForm : sourceTransparency[indexSource] == NeedleTransparency.InsideForm)
                             {
                                 // An existing stripe module in the target is only replaced by a
                                 // non-empty source module. An empty source cell keeps the stripe
                                 // module, so its striding id is not lost.
-                                if (targetModules[indexTarget].Key != 0 && targetState.PatternProject.ModuleCollection.GetModuleType(targetModules[indexTarget]) == ModuleTypes.StripeMayrlander)
+                                if (targetModules[indexTarget].Key != 0 && false /* targetState.PatternProject.ModuleCollection.GetModuleType(targetModules[indexTarget]) == ModuleTypes.StripeMayrlander: other version */)
                                 {
                                     // standard module on filled pendingform area overwrites striding module on source state and striding id is lost
                                     // or striding module on empty filled pendingform area overwrites striding module on source state and striding id is lost
@@ -490,7 +490,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                                     // In init mode the copied source cell is reset to transparent
                                     // and empty. This stops the same form data from being copied a
                                     // second time.
-                                    sourceTransparency[indexSource] = NeedleTransparency.Both;
+                                    sourceTransparency[indexSource] = NeedleTransparency.OutsideForm;
                                     sourceModules[indexSource] = KeKey16.Empty;
                                     sourceFlags[indexSource] = FormFlags.None;
                                     sourceFormBorderColor[indexSource] = Key16.Empty;
@@ -518,7 +518,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                                     }
 
                                     // transfer front non std needle action
-                                    if ((sourceNeedleActionFront[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionFront[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionFront[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
+                                    if ((sourceNeedleActionFront[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionFront[indexSource] != NeedleActionId.Undefined) && true /* (sourceNeedleActionFront[indexSource] != NeedleActionId.Jacquard): other version */ && true /* ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0): other version */)
                                     {
                                         targetNeedleActionFront[indexTarget] = sourceNeedleActionFront[indexSource];
 
@@ -533,7 +533,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                                     }
 
                                     // transfer rear non std needle action
-                                    if ((sourceNeedleActionRear[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionRear[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionRear[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
+                                    if ((sourceNeedleActionRear[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionRear[indexSource] != NeedleActionId.Undefined) && true /* (sourceNeedleActionRear[indexSource] != NeedleActionId.Jacquard): other version */ && true /* ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0): other version */)
                                     {
                                         targetNeedleActionRear[indexTarget] = sourceNeedleActionRear[indexSource];
 
@@ -554,8 +554,8 @@ internal class ShapeToRasterform : IShapeToRasterform
                                         targetModuleOffsetX[indexTarget] = sourceModuleOffsetX[indexSource];
                                         targetModuleOffsetY[indexTarget] = sourceModuleOffsetY[indexSource];
 
-                                        targetNeedleActionFront[indexTarget] = NeedleActionId.EmptyNeedle;
-                                        targetNeedleActionRear[indexTarget] = NeedleActionId.EmptyNeedle;
+                                        targetNeedleActionFront[indexTarget] = NeedleActionId.Undefined;
+                                        targetNeedleActionRear[indexTarget] = NeedleActionId.Undefined;
 
                                         needleActionsChanged = true;
 
@@ -563,7 +563,7 @@ internal class ShapeToRasterform : IShapeToRasterform
 
                                     // The jacquard key is copied whenever some real, non-jacquard
                                     // action or a module exists on either side.
-                                    if (sourceNeedleActionFront[indexSource] != NeedleActionId.Jacquard && sourceNeedleActionFront[indexSource] != NeedleActionId.EmptyNeedle || sourceNeedleActionRear[indexSource] != NeedleActionId.Jacquard && sourceNeedleActionRear[indexSource] != NeedleActionId.EmptyNeedle || sourceModule[indexSource].Key != 0)
+                                    if (sourceNeedleActionFront[indexSource] != NeedleActionId.Undefined || sourceNeedleActionRear[indexSource] != NeedleActionId.Undefined || sourceModule[indexSource].Key != 0 /* each side's "!= NeedleActionId.Jacquard &&" test: other version, reads true */)
                                     {
                                         targetJacModule[indexTarget] = sourceJacModule[indexSource];
 
