@@ -21,7 +21,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         KwLayer layerToProcess, bool onlyInsideSelection, bool doIdentifyIfErrorsAreDetected)
     {
         if (!state.IsStateKw || formPieceKey.Key == Key16.Empty.Key) return null;
-        return KwShapePositioningToPattern.GetKwformPieceInfoInternal(singlePattern, state, formPieceKey, layerToProcess, onlyInsideSelection, doIdentifyIfErrorsAreDetected, doSetPositions: true);
+        return KwShapePositioningToPattern.GetKwformPieceInfoInternal(singlePattern, state, formPieceKey, layerToProcess, onlyInsideSelection, doIdentifyIfErrorsAreDetected, checkShapeDataOutSideCurrentFormpiece: true);
     }
 
     public IList<FormPiecePositionInfo>? GetAllFormPiecePositionInfos(ISinglePatternData singlePattern, IStateDataBase state,
@@ -29,7 +29,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
     {
         // Own error messages are cleared before new ones may be added, except in the
         // Silkischablone state.
-        if (state.StateKind != StateKind.StateSilkischablone)
+        if (true /* state.StateKind != StateKind.StateSilkischablone: other version */)
         {
             KwShapePositioningToPattern.RemoveOwnExistingErrorMessages(singlePattern);
         }
@@ -57,7 +57,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                     }
                     continue;
                 }
-                var formPiecePositionInfo = KwShapePositioningToPattern.GetKwformPieceInfoInternal(singlePattern, state, tableFormPiece.Key, KwLayer.Empty, onlyInsideSelection: false, doIdentifyIfErrorsAreDetected, doSetPositions);
+                var formPiecePositionInfo = KwShapePositioningToPattern.GetKwformPieceInfoInternal(singlePattern, state, tableFormPiece.Key, KwLayer.L0L1, onlyInsideSelection: false, doIdentifyIfErrorsAreDetected, doSetPositions);
                 if (formPiecePositionInfo != null)
                 {
                     formPiecesPositionInfos.Add(formPiecePositionInfo);
@@ -129,7 +129,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         // The user can accept the overlap and continue the move.
         if (IsKwformPieceOverlappingWithMovement(state, toMoveFormPiecePositionInfo, relativeMovement, currentLayer, onlyInsideSelection, allOtherFormpieces))
         {
-            string message = new KWB_FormPiecesAreOverlappingThroughMovementMessage().TranslatedMessage;
+            string message = new KWB_FormPiecesAreOverlappingThroughMovementMessage(null).TranslatedMessage;
             string caption = TranslationManager.Translation["Warning"]!.ToString()!;
             var result = PhxMessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Question);
 
@@ -149,7 +149,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         CopyDataInsideFormPieceToPatternpartKw(sourceFormpiece.StateData, state,
                                             insertOriginAtTarget: new Position<int>(0, 0),
                                             sourceLeftBottomPosition,
-                                            sourceRightTopPosition, KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: true); 
+                                            sourceRightTopPosition, KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: true); 
 
 
         // e.g. bottom-left 10,4 moved by 3,-2 lands at 13,2.
@@ -159,7 +159,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                                             insertOriginAtTarget: targetLeftBottomPosition,
                                             leftBottomSource: new Position<int>(0, 0),
                                             rightTopSource: new Position<int>(sourceFormpiece.StateData.NrOfNeedles - 1, sourceFormpiece.StateData.NrOfRows - 1), 
-                                            KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: true);
+                                            KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: true);
 
         return true;
     }
@@ -221,7 +221,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             {
                 if (IsFormPieceAfterMovementOutsidePatternBorders(state, formPiecePositionInfo, relativeMovement))
                 {
-                    string message = new KWB_FormPieceOutsidePatternThroughMovementMessage().TranslatedMessage;
+                    string message = new KWB_FormPieceOutsidePatternThroughMovementMessage(null).TranslatedMessage;
                     string caption = TranslationManager.Translation["Warning"]!.ToString()!;
                     var result = PhxMessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Question);
 
@@ -241,7 +241,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                     CopyDataInsideFormPieceToPatternpartKw(sourceFormpiece.StateData, state,
                                                         insertOriginAtTarget: new Position<int>(0, 0),
                                                         new Position<int>(sourceCornerPosition.X, sourceCornerPosition.Y),
-                                                        new Position<int>(sourceCornerPosition.X + sourceFormpiece.StateData.NrOfNeedles - 1, sourceCornerPosition.Y + sourceFormpiece.StateData.NrOfRows - 1), KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: false);
+                                                        new Position<int>(sourceCornerPosition.X + sourceFormpiece.StateData.NrOfNeedles - 1, sourceCornerPosition.Y + sourceFormpiece.StateData.NrOfRows - 1), KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: false);
 
 
                     var targetCornerPosition = new Position<int>(sourceCornerPosition.X + relativeMovement.X, sourceCornerPosition.Y + relativeMovement.Y);
@@ -249,7 +249,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                     CopyDataInsideFormPieceToPatternpartKw(state, sourceFormpiece.StateData,
                                                         insertOriginAtTarget: targetCornerPosition,
                                                         new Position<int>(0, 0),
-                                                        new Position<int>(sourceFormpiece.StateData.NrOfNeedles - 1, sourceFormpiece.StateData.NrOfRows - 1), KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: false);
+                                                        new Position<int>(sourceFormpiece.StateData.NrOfNeedles - 1, sourceFormpiece.StateData.NrOfRows - 1), KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: false);
 
                 }
                 else
@@ -289,7 +289,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             {
                 // When a layer is given, rows of another layer are skipped; rows without layer
                 // data are still cleared.
-                if (layer != KwLayer.Empty)
+                if (layer != KwLayer.L0L1)
                 {
                     var rowLayerData = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                     if (rowLayerData.KnittingLayer != null)
@@ -312,7 +312,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                     // the name rowIndex.
                     if (rowIndex >= 0 && rowIndex < state.NrOfNeedles)
                     {
-                        transparency[rowIndex] = NeedleTransparency.OutsideWhite;
+                        transparency[rowIndex] = NeedleTransparency.OutsideForm;
                         formmodulekey[rowIndex] = KeKey16.Empty;
 
                         formflags[rowIndex] = FormFlags.Empty;
@@ -350,7 +350,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         singlePattern.DesignState.UpdateUsedInformation();
         foreach(var usedFormBorderColorKey in usedFormBorderColorkeys)
         {
-            if (!singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.TableFormborderColor, usedFormBorderColorKey))
+            if (!singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.FormBorderColor, usedFormBorderColorKey))
             {
                 singlePattern.TableFormBorderColor.Remove(usedFormBorderColorKey);
             }
@@ -389,7 +389,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             var sourceRow = sourceState.GetRowByIndex(sourceIndex);
             if (sourceRow != null)
             {
-                if (layerFromSourceToInsert != KwLayer.Empty)
+                if (layerFromSourceToInsert != KwLayer.L0L1)
                 {
                     var rowLayerData = sourceRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                     if (rowLayerData.KnittingLayer != null)
@@ -478,7 +478,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                 
                 // Columns stop at the target width; negative target columns are skipped while the
                 // source column still advances, so a piece moved past the left edge is clipped.
-                for (var sourceCol = leftBottomSource.X, targetCol = insertOriginAtTarget.X;
+                for (int sourceCol = leftBottomSource.X, targetCol = insertOriginAtTarget.X;
                      sourceCol <= rightTopSource.X && targetCol < targetWidth;
                      sourceCol++, targetCol++)
                 {
@@ -496,7 +496,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                         if (doInitSourceStateInsideformPiece)
                         {
                          
-                            sourceTransparency[sourceCol] = NeedleTransparency.OutsideWhite;
+                            sourceTransparency[sourceCol] = NeedleTransparency.OutsideForm;
                             sourceModulekey[sourceCol] = KeKey16.Empty;
                             sourceFormflags[sourceCol] = FormFlags.Empty;
                             sourceBorderColorKey[sourceCol] = Key16.Empty;
@@ -524,13 +524,13 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                             }
 
                             // Adapt machine global data in row including targetKehKey
-                            if ((sourceActionKeyF[sourceCol] != NeedleActionId.Normal) && (byte)sourceActionKeyF[sourceCol] != 0 && (sourceActionKeyF[sourceCol] != NeedleActionId.Float))
+                            if ((sourceActionKeyF[sourceCol] != NeedleActionId.Stitch) && (byte)sourceActionKeyF[sourceCol] != 0 && (sourceActionKeyF[sourceCol] != NeedleActionId.Float))
                             {
                                 targetActionKeyF[targetCol] = sourceActionKeyF[sourceCol];
                                 isSomeMachineDataChanged = true;
                             }
 
-                            if ((sourceActionKeyR[sourceCol] != NeedleActionId.Normal) && (byte)sourceActionKeyR[sourceCol] != 0 && (sourceActionKeyR[sourceCol] != NeedleActionId.Float))
+                            if ((sourceActionKeyR[sourceCol] != NeedleActionId.Stitch) && (byte)sourceActionKeyR[sourceCol] != 0 && (sourceActionKeyR[sourceCol] != NeedleActionId.Float))
                             {
                                 targetActionKeyR[targetCol] = sourceActionKeyR[sourceCol];
                                 isSomeMachineDataChanged = true;
@@ -638,7 +638,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
 
                             // Rows of the target position whose knitting layer differs from the
                             // current layer cannot collide; rows with no layer are still checked.
-                            if (currentLayer != KwLayer.Empty)
+                            if (currentLayer != KwLayer.L0L1)
                             {
                                 // Work only in the current layer
                                 var rowLayerData = rowMoving.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
@@ -679,7 +679,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                                     (col <= movedRange.To) && (col < maxNeedles) && (colBasic < maxNeedles) && (col >= 0) && (colBasic >= 0); 
                                     col++, colBasic++)
                                 {
-                                    if ((selection[colBasic] == SelectionKind.Selected) || columnSelection[colBasic].IsColumnSelected)
+                                    if ((selection[colBasic] == SelectionKind.Selection) || columnSelection[colBasic].IsColumnSelected)
                                     {
                                         if (col >= rangeFromBasicRow.From && col <= rangeFromBasicRow.To)
                                         {
@@ -782,7 +782,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             CopyDataInsideFormPieceToPatternpartKw(   sourceFormpiece.StateData, state, 
                                                     insertOriginAtTarget: new Position<int>(0, 0),
                                                     new Position<int>(sourceCornerPosition.X, sourceCornerPosition.Y),
-                                                    new Position<int>(sourceCornerPosition.X + sourceFormpiece.StateData.NrOfNeedles - 1, sourceCornerPosition.Y + sourceFormpiece.StateData.NrOfRows - 1), KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: false); 
+                                                    new Position<int>(sourceCornerPosition.X + sourceFormpiece.StateData.NrOfNeedles - 1, sourceCornerPosition.Y + sourceFormpiece.StateData.NrOfRows - 1), KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: true, recognizeRowLayerData: false); 
             
             
             var targetCornerPosition = new Position<int>(sourceCornerPosition.X + relativeMovement.X, sourceCornerPosition.Y + relativeMovement.Y);
@@ -790,7 +790,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             CopyDataInsideFormPieceToPatternpartKw(state, sourceFormpiece.StateData, 
                                                     insertOriginAtTarget: targetCornerPosition,
                                                     new Position<int>(0, 0),
-                                                    new Position<int>(sourceFormpiece.StateData.NrOfNeedles - 1, sourceFormpiece.StateData.NrOfRows - 1), KwLayer.Empty, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: false);
+                                                    new Position<int>(sourceFormpiece.StateData.NrOfNeedles - 1, sourceFormpiece.StateData.NrOfRows - 1), KwLayer.L0L1, moveBasePattern, doInitSourceStateInsideformPiece: false, recognizeRowLayerData: false);
 
             
         }
@@ -799,7 +799,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             var fpInfo = GetFormPiecePositionInfoAtNeedlePosition(singlePattern, state, needlePositionInsideFormPiece, onlyLayerAtPosition, onlyInsideSelection);
             if (fpInfo != null)
             {
-                var currentLayer = KwLayer.Empty;
+                var currentLayer = KwLayer.L0L1;
                 if (onlyLayerAtPosition)
                 {
                     var row = state.GetRowByIndex(needlePositionInsideFormPiece.Y);
@@ -920,14 +920,14 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                         // A run of start border colour begins at column 0 or after an OutsideWhite
                         // needle; a second begin before the previous run closed means another area
                         // sits inside it.
-                        if (colIndex == 0 || transparenciesArr[colIndex - 1] == NeedleTransparency.OutsideWhite)
+                        if (colIndex == 0 || transparenciesArr[colIndex - 1] == NeedleTransparency.OutsideForm)
                         {
                             if (firstPlace != int.MaxValue)
                             {
                                 // Overlapping because another color is between
                                 var errorPos = state.GetPositionIdsAtIndex(colIndex, rowIndex);
                                 var searchQuery = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>().SearchPointByIndex(colIndex, rowIndex);
-                                var message = new KWB_AreasOfStartInconsistentMessage(SenderState: state, SearchQuery: searchQuery, ErrorPos: errorPos).Data;
+                                var message = new KWB_AreasOfStartInconsistentMessage(state, searchQuery, errorPos).Data;
 
                                 state.AddEvidenceMessage(message);
                                 // Returning null here makes GetAllFormPiecePositionInfos return
@@ -939,7 +939,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                         
                         // A run ends at the last column or before an OutsideWhite needle; an end
                         // with no open begin means the border is inconsistent.
-                        if (colIndex == cols - 1 || transparenciesArr[colIndex + 1] == NeedleTransparency.OutsideWhite)
+                        if (colIndex == cols - 1 || transparenciesArr[colIndex + 1] == NeedleTransparency.OutsideForm)
                         {
                             
                             if (firstPlace != int.MaxValue)
@@ -960,7 +960,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                                 //Ein Start; else  kann nicht sein wegen zB 0X0XXXXX0
                                 var errorPos = state.GetPositionIdsAtIndex(colIndex, rowIndex);
                                 var searchQuery = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>().SearchPointByIndex(colIndex, rowIndex);
-                                var message = new KWB_AreasOfStartInconsistentMessage(SenderState: state, SearchQuery: searchQuery, ErrorPos: errorPos).Data;
+                                var message = new KWB_AreasOfStartInconsistentMessage(state, searchQuery, errorPos).Data;
 
                                 state.AddEvidenceMessage(message);
                                 return null;
@@ -975,7 +975,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
                         // Overlapping because another color is between
                         var errorPos = state.GetPositionIdsAtIndex(colIndex, rowIndex);
                         var searchQuery = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>().SearchPointByIndex(colIndex, rowIndex);
-                        var message = new KWB_AreasOfStartInconsistentMessage(SenderState: state, SearchQuery: searchQuery, ErrorPos: errorPos).Data;
+                        var message = new KWB_AreasOfStartInconsistentMessage(state, searchQuery, errorPos).Data;
 
                         state.AddEvidenceMessage(message);
                         return null;
@@ -1104,9 +1104,9 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).TryGetInternalBuffer(out var formBorderColors);
         
         // Clicking a needle outside any form piece warns the user and yields no info.
-        if (transparency[position.X] == NeedleTransparency.OutsideWhite)
+        if (transparency[position.X] == NeedleTransparency.OutsideForm)
         {
-            var errorMesssage = new KWB_OutOfFormpieceDataIsNotConsistentMessage().TranslatedMessage;
+            var errorMesssage = new KWB_OutOfFormpieceDataIsNotConsistentMessage(null).TranslatedMessage;
             string errorCaption = TranslationManager.Translation["Error"]!.ToString()!;
             PhxMessageBox.Show(errorMesssage, errorCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
             return null;
@@ -1148,7 +1148,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
 
         if(foundClickedTable.Key == Key16.Empty.Key)
         {
-            var errorMesssage = new KWB_OutOfFormpieceDataIsNotConsistentMessage().TranslatedMessage;
+            var errorMesssage = new KWB_OutOfFormpieceDataIsNotConsistentMessage(null).TranslatedMessage;
             string errorCaption = TranslationManager.Translation["Error"]!.ToString()!;
             PhxMessageBox.Show(errorMesssage, errorCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
             return null;
@@ -1163,7 +1163,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
             return null;
         }
 
-        var currentRowLayer = KwLayer.Empty;
+        var currentRowLayer = KwLayer.L0L1;
         if (onlyRowLayerAtPosition)
         {
             var rowLayerData = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);

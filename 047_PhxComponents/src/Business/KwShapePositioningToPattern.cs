@@ -60,16 +60,16 @@ namespace Phx.Components.Business
                                 {
                                     if (itemL0Used || itemL1Used)
                                     {
-                                        string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1).TranslatedMessage;
+                                        string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1, null).TranslatedMessage;
                                         string Caption = TranslationManager.Translation["Error"].ToString();
                                         PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                         return false;
                                     }
 
                                     // fold should only be possible if there is no other shape
-                                    if (info.LayerToPlaceSingleShape != KwLayer.LayerNotSet)
+                                    if (info.LayerToPlaceSingleShape != KwLayer.L0L1)
                                     {
-                                        string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1).TranslatedMessage;
+                                        string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1, null).TranslatedMessage;
                                         string Caption = TranslationManager.Translation["Error"].ToString();
                                         PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                         return false;
@@ -81,11 +81,11 @@ namespace Phx.Components.Business
                                 else
                                 {
                                     // Check if on layer undefined only is used
-                                    if (info.LayerToPlaceSingleShape == KwLayer.LayerNotSet)
+                                    if (info.LayerToPlaceSingleShape == KwLayer.L0L1)
                                     {
                                         if (itemL0Used || itemL1Used)
                                         {
-                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1).TranslatedMessage;
+                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1, null).TranslatedMessage;
                                             string Caption = TranslationManager.Translation["Error"].ToString();
                                             PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                             return false;
@@ -99,7 +99,7 @@ namespace Phx.Components.Business
                                     {
                                         if (itemL0Used)
                                         {
-                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1).TranslatedMessage;
+                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1, null).TranslatedMessage;
                                             string Caption = TranslationManager.Translation["Error"].ToString();
                                             PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                             return false;
@@ -115,7 +115,7 @@ namespace Phx.Components.Business
                                     {
                                         if (itemL1Used)
                                         {
-                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1).TranslatedMessage;
+                                            string message = new KWB_LayerDefinitionForShapeWrongMessage(rowInput + 1, columnInput + 1, null).TranslatedMessage;
                                             string Caption = TranslationManager.Translation["Error"].ToString();
                                             PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                             return false;
@@ -363,12 +363,12 @@ namespace Phx.Components.Business
 
         /// <summary>
         /// Get the overall FormPiece positions and add errors if not consistent.
-        /// If rowLayerToProcess equals KwLayer.LayerNotSet all rows are processed.
+        /// If rowLayerToProcess equals KwLayer.L0L1 all rows are processed.
         /// </summary>
         /// <param name="singlePattern">singlePattern.</param>
         /// <param name="state">Pattern State Data, target Pattern State, relevant row can be outside of the pattern state.</param>
         /// <param name="currentformPiece">Key of formpiece to check.</param>
-        /// <param name="rowLayerToProcess">Use Layer to filter rows of formpieces, (KwLayer.LayerNotSet processes all rows).</param>
+        /// <param name="rowLayerToProcess">Use Layer to filter rows of formpieces, (KwLayer.L0L1 processes all rows).</param>
         /// <param name="onlyInsideSelection">Makes function working only for selected items of the pattern.</param>
         /// <param name="doIdentifyIfErrorsAreDetected">If set, processing goes on after errors have been detected and the formpiece data is returned marked with the error.</param>
         /// <param name="checkShapeDataOutSideCurrentFormpiece">Check proper formpiece also at the left and right side.</param>
@@ -425,18 +425,18 @@ namespace Phx.Components.Business
                 IRowData rowState = state.GetRowByIndex(iRow);
                 var rowLayer = rowState.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                 // Exclude elements without proper layer information
-                if (rowLayer.KnittingLayer == null || rowLayer.KnittingLayer.Value == KwLayer.LayerNotSet)
+                if (rowLayer.KnittingLayer == null || false /* rowLayer.KnittingLayer.Value == KwLayer.L0L1: other version */)
                 {
                     string message = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>().SearchRowById(rowState.RowId);
                     evidenceMessageFormpieceData.Add(message);
 
-                    EvidenceMessage msg = new Phx.Components.Business.Messages.KWB_RowLayerMissingMessage(state, evidenceMessageFormpieceData);
+                    EvidenceMessage msg = new Phx.Components.Business.Messages.KWB_RowLayerMissingMessage(state, evidenceMessageFormpieceData, null);
                     state.AddEvidenceMessage(msg.Data);
                     return null;
                 }
 
                 // Exclude rows not in the wanted layer if a layer was defined for filtering.
-                if (rowLayerToProcess != KwLayer.LayerNotSet)
+                if (rowLayerToProcess != KwLayer.L0L1)
                 {
                     if (rowLayer.KnittingLayer != null)
                     {
@@ -485,7 +485,7 @@ namespace Phx.Components.Business
                     // a break.
                     for (int iNeedle = 0; iNeedle < needles; iNeedle++)
                     {
-                        if (!onlyInsideSelection || rowState.IsRowSelected || rowSelectionData[iNeedle] == SelectionKind.NeedleSelected || rowState.State.Columns[iNeedle].IsColumnSelected)
+                        if (!onlyInsideSelection || rowState.IsRowSelected || rowSelectionData[iNeedle] == SelectionKind.Selection || rowState.State.Columns[iNeedle].IsColumnSelected)
                         {
                             if (rowFormBorderColorBuffer[iNeedle].Key != Key16.Empty.Key && innerBorderColorKeys.Contains(rowFormBorderColorBuffer[iNeedle]))
                             {
@@ -509,10 +509,10 @@ namespace Phx.Components.Business
 
                                         for (int iFindLeft = iNeedle - 1; iFindLeft >= 0; iFindLeft--)
                                         {
-                                            if (rowTransparencyBuffer[iFindLeft] == NeedleTransparency.Opacity)
+                                            if (rowTransparencyBuffer[iFindLeft] == NeedleTransparency.InsideForm)
                                             {
                                                 if (rowFormBorderColorBuffer[iFindLeft].Key != Key16.Empty.Key && !innerBorderColorKeys.Contains(rowFormBorderColorBuffer[iFindLeft]) ||
-                                                    (onlyInsideSelection && !rowState.IsRowSelected && rowSelectionData[iNeedle] != SelectionKind.NeedleSelected && !rowState.State.Columns[iNeedle].IsColumnSelected))
+                                                    (onlyInsideSelection && !rowState.IsRowSelected && rowSelectionData[iNeedle] != SelectionKind.Selection && !rowState.State.Columns[iNeedle].IsColumnSelected))
                                                 {
                                                     break;
                                                 }
@@ -534,7 +534,7 @@ namespace Phx.Components.Business
                                         {
                                             bool foundOuterBorder = false;
 
-                                            for (int iFindRight = iNeedle + 1; iFindRight < needles && rowTransparencyBuffer[iFindRight] == NeedleTransparency.Opacity; iFindRight++)
+                                            for (int iFindRight = iNeedle + 1; iFindRight < needles && rowTransparencyBuffer[iFindRight] == NeedleTransparency.InsideForm; iFindRight++)
                                             {
                                                 if (rowFormBorderColorBuffer[iFindRight].Key != Key16.Empty.Key && !innerBorderColorKeys.Contains(rowFormBorderColorBuffer[iFindRight]))
                                                 {
@@ -542,7 +542,7 @@ namespace Phx.Components.Business
                                                     break;
                                                 }
 
-                                                if (onlyInsideSelection && !rowState.IsRowSelected && rowSelectionData[iNeedle] != SelectionKind.NeedleSelected && !rowState.State.Columns[iNeedle].IsColumnSelected)
+                                                if (onlyInsideSelection && !rowState.IsRowSelected && rowSelectionData[iNeedle] != SelectionKind.Selection && !rowState.State.Columns[iNeedle].IsColumnSelected)
                                                 {
                                                     foundOuterBorder = true;
                                                     break;
@@ -650,7 +650,7 @@ namespace Phx.Components.Business
                     int shapeStartedAt = int.MinValue;
                     for (int iNeedle = 0; iNeedle < needles; iNeedle++)
                     {
-                        if (rowTransparencyBuffer[iNeedle] == NeedleTransparency.Opacity && rowFormBorderColorBuffer[iNeedle].Key != Key16.Empty.Key)
+                        if (rowTransparencyBuffer[iNeedle] == NeedleTransparency.InsideForm && rowFormBorderColorBuffer[iNeedle].Key != Key16.Empty.Key)
                         {
                             //check new shape
                             if (outerBorderColorKeys.Contains(rowFormBorderColorBuffer[iNeedle]))
@@ -670,7 +670,7 @@ namespace Phx.Components.Business
                             lastBordercolorKey = rowFormBorderColorBuffer[iNeedle];
                         }
 
-                        if (!shapeStarted && rowTransparencyBuffer[iNeedle] == NeedleTransparency.Opacity)
+                        if (!shapeStarted && rowTransparencyBuffer[iNeedle] == NeedleTransparency.InsideForm)
                         {
                             shapeStarted = true;
                             shapeStartedAt = iNeedle;
@@ -798,7 +798,7 @@ namespace Phx.Components.Business
                 {
                     for (int iNeedle = rowRanges[oldRow].From; iNeedle <= rowRanges[oldRow].To; iNeedle++)
                     {
-                        if (onlyInsideSelection && (!oldPatternRow.IsRowSelected && oldSelectionData[iNeedle] != SelectionKind.NeedleSelected && !state.Columns[iNeedle].IsColumnSelected))
+                        if (onlyInsideSelection && (!oldPatternRow.IsRowSelected && oldSelectionData[iNeedle] != SelectionKind.Selection && !state.Columns[iNeedle].IsColumnSelected))
                         {
                             // Take none just remove Needle not found in new selection
                             newTransparencyBuffer[iNeedle - needleOffset] = NeedleTransparency.Transparent;
@@ -809,7 +809,7 @@ namespace Phx.Components.Business
                             newTransparencyBuffer[iNeedle - needleOffset] = oldTransparencyBuffer[iNeedle];
 
                             // Set the color index only if the needle transparency is opaque
-                            if (oldTransparencyBuffer[iNeedle] == NeedleTransparency.Opacity)
+                            if (oldTransparencyBuffer[iNeedle] == NeedleTransparency.InsideForm)
                             {
                                 // Opaque needles get color index 3 on both sides, so the copy
                                 // shows only the outline and not the original colors.
@@ -818,9 +818,9 @@ namespace Phx.Components.Business
                             }
 
                             // Copy the flag for checking the need for alignning colors for the whole row
-                            if ((oldFormFlagsBuffer[iNeedle] & FormFlags.Formpiece) != 0)
+                            if (false /* (oldFormFlagsBuffer[iNeedle] & FormFlags.Formpiece) != 0: other version */)
                             {
-                                newFormFlagsBuffer[iNeedle - needleOffset] |= FormFlags.Formpiece;
+                                // other version: newFormFlagsBuffer[iNeedle - needleOffset] |= FormFlags.Formpiece;
                                 copyFormpieceFlag = true;
                             }
                         }
@@ -969,7 +969,7 @@ namespace Phx.Components.Business
 
                         case FormPiecePlacementBase.LayerInfos.L0L1LeftFold:
                             {
-                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.L0L1;
                                 shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].FoldForLeftSideSingleShape = true;
 
                                 break;
@@ -977,7 +977,7 @@ namespace Phx.Components.Business
 
                         case FormPiecePlacementBase.LayerInfos.L0L1RightFold:
                             {
-                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.L0L1;
                                 shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].FoldForLeftSideSingleShape = false;
                                 break;
                             }
@@ -1095,7 +1095,7 @@ namespace Phx.Components.Business
             // pattern and one that already has pieces get the same message.
             if (formPieces == null || formPieces.Any())
             {
-                string message = new KWB_FormPiecesPositioningProposalNotPossibleMessage().TranslatedMessage;
+                string message = new KWB_FormPiecesPositioningProposalNotPossibleMessage(null).TranslatedMessage;
                 string Caption = TranslationManager.Translation["Error"].ToString();
                 PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                 return null;
@@ -1103,7 +1103,7 @@ namespace Phx.Components.Business
 
             if (size.SingleShapes.Count == 0)
             {
-                string message = new KWB_NoShapeInSizeFoundMessage().TranslatedMessage;
+                string message = new KWB_NoShapeInSizeFoundMessage(null).TranslatedMessage;
                 string Caption = TranslationManager.Translation["Error"].ToString();
                 PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                 return null;
@@ -1133,11 +1133,11 @@ namespace Phx.Components.Business
 
                 if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Torso)
                 {
-                    if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Right)
+                    if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Rear)
                     {
                         bodyKey2 = shape.Key;
                     }
-                    else if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Left)
+                    else if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Front)
                     {
                         bodyKey1 = shape.Key;
                     }
@@ -1146,13 +1146,13 @@ namespace Phx.Components.Business
                         bodyKey3 = shape.Key;
                     }
                 }
-                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Patches)
+                else if (false /* shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Patches: other version */)
                 {
-                    if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Right)
+                    if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Rear)
                     {
                         patchesKey2 = shape.Key;
                     }
-                    else if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Left)
+                    else if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Front)
                     {
                         patchesKey1 = shape.Key;
                     }
@@ -1161,15 +1161,15 @@ namespace Phx.Components.Business
                         patchesKey3 = shape.Key;
                     }
                 }
-                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Sleeves)
+                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Sleeve)
                 {
                     sleeveKey3 = shape.Key;
                 }
-                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.SleevesLeft)
+                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.SleeveLeft)
                 {
                     sleeveKey1 = shape.Key;
                 }
-                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.SleevesRight)
+                else if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.SleeveRight)
                 {
                     sleeveKey2 = shape.Key;
                 }
@@ -1181,7 +1181,7 @@ namespace Phx.Components.Business
 
             if (hasUnknownKey)
             {
-                string message = new KWB_NotSupportedShapeTypeMessage().TranslatedMessage;
+                string message = new KWB_NotSupportedShapeTypeMessage(null).TranslatedMessage;
                 string Caption = TranslationManager.Translation["Error"].ToString();
                 PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Warning);
                 return null;
@@ -1235,7 +1235,7 @@ namespace Phx.Components.Business
                 // shape is used for both sides when no left or right one exists.
                 shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = sleeveKey1.Key != Key16.Empty.Key ? shapes[sleeveKey1] : shapes[sleeveKey3];
                 shapePositioning.AllShapeInfoElementaryCell[0].FoldForLeftSideSingleShape = true;
-                shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0L1;
 
                 shapesToPosition[0, 0] = shapePositioning;
             }
@@ -1261,7 +1261,7 @@ namespace Phx.Components.Business
                 if (bodyKey3.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = shapes[bodyKey3];
-                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0L1;
                     shapePositioning.AllShapeInfoElementaryCell[1].SingleShape = null; //remove if only one pice is used
                 }
 
@@ -1283,7 +1283,7 @@ namespace Phx.Components.Business
 
                 shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = sleeveKey2.Key != Key16.Empty.Key ? shapes[sleeveKey2] : shapes[sleeveKey3];
                 shapePositioning.AllShapeInfoElementaryCell[0].FoldForLeftSideSingleShape = false;
-                shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0L1;
 
                 // The right sleeve always takes the last column. With sleeves only, it shares
                 // column 0 or 1 with the left one depending on the count.
@@ -1309,7 +1309,7 @@ namespace Phx.Components.Business
                 if (patchesKey3.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = shapes[patchesKey3];
-                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.LayerNotSet;
+                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0L1;
                     shapePositioning.AllShapeInfoElementaryCell[1].SingleShape = null; //remove if only one pice is used
                 }
 
@@ -1395,7 +1395,7 @@ namespace Phx.Components.Business
             // One call either adds new pieces or updates existing ones, never both.
             if (hasNew && hasUpdates)
             {
-                string message = new KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage().TranslatedMessage;
+                string message = new KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage(null).TranslatedMessage;
                 string Caption = TranslationManager.Translation["Error"].ToString();
                 PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                 return false;
@@ -1433,7 +1433,7 @@ namespace Phx.Components.Business
                                     // ...and prevent overlapping of different shapes...
                                     if (IsNewFormPieceAfterUpdateOverlappingWithOtherFormpiece(singlePattern, state, newPatternPartList, formPieces, shapesToPosition[rowInput, columnInput]))
                                     {
-                                        string message = new KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage().TranslatedMessage;
+                                        string message = new KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage(null).TranslatedMessage;
                                         string Caption = TranslationManager.Translation["Error"].ToString();
                                         PhxMessageBox.Show(message, Caption, MessageBoxButton.OK, (MessageBoxImage)MessageBoxIcon.Hand);
                                         return false;
@@ -1511,7 +1511,7 @@ namespace Phx.Components.Business
                 {
                     // Each grid row starts at the first row below the shapes placed so far, so
                     // grid rows are stacked.
-                    int firstRowOutSideShapeAtColumn = KwShapeToRasterform.GetFirstRowOutSideShape(state, KwLayer.LayerNotSet, 0);
+                    int firstRowOutSideShapeAtColumn = KwShapeToRasterform.GetFirstRowOutSideShape(state, KwLayer.L0L1, 0);
                     int shapesInRow = 0;
                     for (int columnInput = 0; columnInput < columns; columnInput++)
                     {
@@ -1553,7 +1553,7 @@ namespace Phx.Components.Business
 
                                 // Further shapes in the row go to the first free column from the
                                 // right of the shapes placed so far.
-                                int startAtFinal = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.LayerNotSet, firstRowOutSideShapeAtColumn);
+                                int startAtFinal = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.L0L1, firstRowOutSideShapeAtColumn);
 
                                 // Special treatment for axes position means two sleeves are next to each other so at a fixed distance defined in the configuration
                                 if (!first)
@@ -1593,7 +1593,7 @@ namespace Phx.Components.Business
                         {
                             if (!hasFreeElement)
                             {
-                                int firstColumnInSideShape = KwShapeToRasterform.GetFirstColumnInSideShapeFromLeft(state, KwLayer.LayerNotSet, 0);
+                                int firstColumnInSideShape = KwShapeToRasterform.GetFirstColumnInSideShapeFromLeft(state, KwLayer.L0L1, 0);
                                 // The width needed is the new shape plus spacing, minus the free
                                 // columns before the first existing piece. A negative value means
                                 // there is already room.
@@ -1637,7 +1637,7 @@ namespace Phx.Components.Business
                             else
                             {
                                 // Add from right bottom position
-                                int lastColumnWhereNoInnerShapeInAddingAtBottom = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.LayerNotSet, 0);
+                                int lastColumnWhereNoInnerShapeInAddingAtBottom = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.L0L1, 0);
                                 int widthNeeded = shapesToPosition[rowInput, columnInput].GetWidthInStitches() + singlePattern.Configuration.KwDistanceSleeveBody - (state.NrOfNeedles - lastColumnWhereNoInnerShapeInAddingAtBottom - 1);
 
                                 if (widthNeeded > 0)
@@ -1657,7 +1657,7 @@ namespace Phx.Components.Business
                                 }
 
                                 // check if equal layer is not another start reference
-                                lastColumnWhereNoInnerShapeInAddingAtBottom = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.LayerNotSet, 0);
+                                lastColumnWhereNoInnerShapeInAddingAtBottom = KwShapeToRasterform.GetFirstColumnOutSideShapeFromRight(state, KwLayer.L0L1, 0);
                                 lastColumnWhereNoInnerShapeInAddingAtBottom += singlePattern.Configuration.KwDistanceSleeveBody;
                                 byte caFormpiecesNo = GetCaFormPiecesNo(shapesToPosition, columnInput , rowInput);
                                 KwShapeToRasterform.PositionShapeOnPattern(singlePattern, state, shapesToPosition[rowInput, columnInput], new Position<int>(lastColumnWhereNoInnerShapeInAddingAtBottom, 0), false, caFormpiecesNo);
@@ -1708,7 +1708,7 @@ namespace Phx.Components.Business
                 if (rowState != null)
                 {
                     // Exclude rows not in the wanted layer if a layer was defined for filtering.
-                    if (layer != KwLayer.LayerNotSet)
+                    if (layer != KwLayer.L0L1)
                     {
                         var rowLayer = rowState.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                         if (rowLayer.KnittingLayer != null)
@@ -1779,7 +1779,7 @@ namespace Phx.Components.Business
             {
                 // Each rastered part is read back as a form piece. A part that cannot be read
                 // stops the check with no overlap reported.
-                FormPiecePositionInfo? resultFormPieceInPattern = GetKwformPieceInfoInternal(singlePattern, patternElement.StateData, shapePosData.KeyOfAnExistingformPiece, KwLayer.LayerNotSet, false, false, false);
+                FormPiecePositionInfo? resultFormPieceInPattern = GetKwformPieceInfoInternal(singlePattern, patternElement.StateData, shapePosData.KeyOfAnExistingformPiece, KwLayer.L0L1, false, false, false);
 
                 if (resultFormPieceInPattern == null)
                 {

@@ -36,7 +36,7 @@ namespace Phx.Components.Business
 
             IPatternProjectData patternProject = singlePattern.PatternProject;
 
-            bool CheckShapeIsUnFold(IShapeData? singleShape) 
+            bool CheckShapeIsUnFold(ISingleShapeData? singleShape) 
             {
                 if (singleShape?.BaseShapeElement == null)
                 {
@@ -159,7 +159,7 @@ namespace Phx.Components.Business
                     }
 
                     var newPatternElement = patternProject.PatternElementCollection.CreatePatternElement();
-                    newPatternElement.MetaData.Source = PatternElementSource.Algorithm;
+                    newPatternElement.MetaData.Source = PatternElementSource.RasterForm;
                     newPatternElement.StateData.IsUndoAbility = false;
                     IShapeToForm shapeToForm = DependencyInjectionFactory.GetInstance<IShapeToForm>();
 
@@ -271,9 +271,9 @@ namespace Phx.Components.Business
                             new Position<int>(0, 0),
                             new Position<int>(newPatternElement.StateData.NrOfNeedles - 1, newPatternElement.StateData.NrOfRows - 1),                           
                             layerToPlaceSingleShape,
-                            kwformPieceCopyOption: true,
-                            doNotChangeUndoStack: false,
-                            pasteIntoRasterElement: true);
+                            moveBasePattern: false,
+                            doInitSourceStateInsideformPiece: false,
+                            recognizeRowLayerData: true /* other version: kwformPieceCopyOption: true, doNotChangeUndoStack: false, pasteIntoRasterElement: true */);
                         }
                     }
                 }
@@ -377,7 +377,7 @@ namespace Phx.Components.Business
                 // A folded mark is mirrored, so its anchor swaps left and right and its horizontal
                 // offset changes sign. Anchors not listed keep their side but still have the
                 // offset negated.
-                tableShapemarks[mark].OffsetX = tableShapemarks[mark].OffsetX * -1;
+                tableShapemarks[mark].OffsetX = (short)(tableShapemarks[mark].OffsetX * -1);
             }
 
             sourceState.EnableUpdateRowNumbers();
@@ -409,35 +409,35 @@ namespace Phx.Components.Business
         /// <param name="createLeftKwShapepart"> Indicates whether left is used or right row part.</param>
         private static void FoldRowData(IRowData originalRow, IRowData newRow, int lastColumnLeftSide, bool createLeftKwShapepart, int originalWidth, IList<Key16> marksOfL0)
         {
-            var originalTransparency = originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalModuleKey = originalRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalFormFlags = originalRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalFormBorderColorKey = originalRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalFormMark = originalRow.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalCIFront = originalRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalCIRear = originalRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalNeedleActionFront = originalRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalNeedleActionRear = originalRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalSymbol = originalRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalKey = originalRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalKeOffsetX = originalRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalKeOffsetY = originalRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY, DataAccessAccuracy.UpToDate).GetWriteable();
-            var originalJacquardKey = originalRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey, DataAccessAccuracy.UpToDate).GetWriteable();
+            var originalTransparency = originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+            var originalModuleKey = originalRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+            var originalFormFlags = originalRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+            var originalFormBorderColorKey = originalRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+            var originalFormMark = originalRow.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
+            var originalCIFront = originalRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            var originalCIRear = originalRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+            var originalNeedleActionFront = originalRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var originalNeedleActionRear = originalRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            var originalSymbol = originalRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+            var originalKey = originalRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+            var originalKeOffsetX = originalRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+            var originalKeOffsetY = originalRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+            var originalJacquardKey = originalRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
-            var newTransparency = newRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newModuleKey = newRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newFormFlags = newRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newFormBorderColorKey = newRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newFormMark = newRow.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newCIFront = newRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newCIRear = newRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newNeedleActionFront = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newNeedleActionRear = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newSymbol = newRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newKey = newRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newKeOffsetX = newRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newKeOffsetY = newRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY, DataAccessAccuracy.UpToDate).GetWriteable();
-            var newJacquardKey = newRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey, DataAccessAccuracy.UpToDate).GetWriteable();
+            var newTransparency = newRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+            var newModuleKey = newRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+            var newFormFlags = newRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+            var newFormBorderColorKey = newRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+            var newFormMark = newRow.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
+            var newCIFront = newRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            var newCIRear = newRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+            var newNeedleActionFront = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var newNeedleActionRear = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            var newSymbol = newRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+            var newKey = newRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+            var newKeOffsetX = newRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+            var newKeOffsetY = newRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+            var newJacquardKey = newRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
             int lastColumn = originalWidth - 1;
 
@@ -546,7 +546,7 @@ namespace Phx.Components.Business
                 if (originalRow != null)
                 {
                     NeedleTransparency[] rowTransparency;
-                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
+                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
                     if (layersToSearch != KwLayer.L0L1)
@@ -601,7 +601,7 @@ namespace Phx.Components.Business
                 if (originalRow != null)
                 {
                     NeedleTransparency[] rowTransparency;
-                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
+                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
                     if (layersToSearch != KwLayer.L0L1)
@@ -620,7 +620,7 @@ namespace Phx.Components.Business
                     {
                         // Only fully opaque needles count here, while the right-side and row
                         // searches treat any non-transparent needle as filled.
-                        if (rowTransparency[targetIndex] == NeedleTransparency.Opaque)
+                        if (rowTransparency[targetIndex] == NeedleTransparency.InsideForm)
                         {
                             firstNonEmptyColumn = Math.Min(firstNonEmptyColumn, targetIndex);
                             break;
@@ -657,7 +657,7 @@ namespace Phx.Components.Business
                 if (originalRow != null)
                 {
                     NeedleTransparency[] rowTransparency;
-                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
+                    originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
                     if (layersToSearch != KwLayer.L0L1)
@@ -700,7 +700,7 @@ namespace Phx.Components.Business
             foreach (IRowData row in sourceState.Rows)
             {
                 // Get the anchor module for every row
-                var moduleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey, DataAccessAccuracy.UpToDate).GetWriteable();
+                var moduleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
 
                 bool rowHasBinderKeys = false;
                 for (int needle = 0; needle < nrOfNeedles; needle++)
@@ -712,7 +712,7 @@ namespace Phx.Components.Business
                         // across many needles.
                         if (!bindOffKeysForBinderKeys.ContainsKey(moduleKey[needle]))
                         {
-                            isBindOffKey = sourceState.PatternProject.ModuleCollection.GetModuleType(moduleKey[needle]) == ModuleTypes.BindOffCcTransfer;
+                            isBindOffKey = sourceState.PatternProject.ModuleCollection.GetModuleType(moduleKey[needle]) == ModuleTypes.BindOffFormModule;
                             bindOffKeysForBinderKeys.Add(moduleKey[needle], isBindOffKey);
                         }
                         else
@@ -863,7 +863,7 @@ namespace Phx.Components.Business
                 }
 
                 IRowData row = state.GetRowByIndex(rowIndex);
-                IControlDataKwLayerRw controlLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer, DataAccessAccuracy.UpToDate).GetWriteable();
+                IControlDataKwLayerRw controlLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).GetWriteable();
                 controlLayer.SetKnittingLayer(layerInfo);
 
                 row.Set(ControlDataKind.KwLayer, controlLayer);
@@ -889,11 +889,11 @@ namespace Phx.Components.Business
                     var row = targetState.GetRowByIndex(rowIndex);
                     if (row != null)
                     {
-                        var formtransparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formBorder = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formMark = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formModuleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags, DataAccessAccuracy.UpToDate).GetWriteable();
+                        var formtransparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+                        var formBorder = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+                        var formMark = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
+                        var formModuleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                        var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                         for (int col = 0; col < nrOfColmns; col++)
                         {
@@ -901,7 +901,7 @@ namespace Phx.Components.Business
                             formBorder[col] = Key16.Empty;
                             formMark[col] = Key16.Empty;
                             formModuleKey[col] = KeKey16.Empty;
-                            formFlags[col] = FormFlags.BlockStart_No | FormFlags.BlockStop_No;
+                            formFlags[col] = FormFlags.None /* BlockStart_No | BlockStop_No: other version, no bits */;
                         }
 
                         row.Set(NeedleDataKind.Transparency, formtransparency);
@@ -921,11 +921,11 @@ namespace Phx.Components.Business
                     var row = targetState.GetRowByIndex(rowIndex);
                     if (row != null)
                     {
-                        var formtransparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formBorder = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formMark = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formModuleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey, DataAccessAccuracy.UpToDate).GetWriteable();
-                        var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags, DataAccessAccuracy.UpToDate).GetWriteable();
+                        var formtransparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+                        var formBorder = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+                        var formMark = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
+                        var formModuleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                        var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                         for (int col = startIndex; col <= endIndex; col++)
                         {
@@ -933,7 +933,7 @@ namespace Phx.Components.Business
                             formBorder[col] = Key16.Empty;
                             formMark[col] = Key16.Empty;
                             formModuleKey[col] = KeKey16.Empty;
-                            formFlags[col] = FormFlags.BlockStart_No | FormFlags.BlockStop_No;
+                            formFlags[col] = FormFlags.None /* BlockStart_No | BlockStop_No: other version, no bits */;
                         }
 
                         row.Set(NeedleDataKind.Transparency, formtransparency);
@@ -993,22 +993,22 @@ namespace Phx.Components.Business
 
                     //change columnId - only for Backreferences
                     int? currentColumIndex = null;
-                    if (messageBackPin.columnID != null)
+                    if (messageBackPin.x != null)
                     {
-                        var currentColumn = rasterElement.StateData.GetColumnByUid(messageBackPin.columnID.Value);
+                        var currentColumn = rasterElement.StateData.GetColumnByUid(messageBackPin.x.Value);
                         currentColumIndex = currentColumn.ColumnIndex;
                         int newXValue = GetNewXValueForMessage(currentColumIndex.Value, foldForLeftSide, lastPositionLeftHalf, positionleftBottom);
                         IColumnData newColumn = targetState.GetColumnByIndex(newXValue);
-                        messageBackPin.columnID = newColumn.ColumnId;
+                        messageBackPin.x = newColumn.ColumnId;
                     }
 
                     //change rowId
-                    int newRowIndex = GetNewYValueForMessage(rasterElement.StateData.GetRowByUid(messageBackPin.rowID).RowIndex, positionleftBottom, currentColumIndex, foldForLeftSide, lastPositionLeftHalf, layerToPlaceShape);
+                    int newRowIndex = GetNewYValueForMessage(rasterElement.StateData.GetRowByUid(messageBackPin.y).RowIndex, positionleftBottom, currentColumIndex, foldForLeftSide, lastPositionLeftHalf, layerToPlaceShape);
                     var newRow = targetState.GetRowByIndex(newRowIndex);
                     // A pin whose new row lies outside the target keeps its old row id.
                     if (newRow != null)
                     {
-                        messageBackPin.rowID = newRow.RowId;
+                        messageBackPin.y = newRow.RowId;
                     }
 
                     tempMessageBackPinPosition.Add(messageBackPin);
