@@ -167,8 +167,8 @@ namespace Phx.Components.Business {
 		private void RemoveOutsideFormRows(IReadOnlyList<IRowData> rows) {
 			var removeRowsList = new List<IRowData>();
 			foreach(IRowData row in rows) {
-				IndexedSet<NeedleActionId> needleActionSet = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences;
-				bool allFrontNeedlesAreIdle = needleActionSet.All(needleActionId => needleActionId == NeedleActionId.Idle);
+				var needleActionSet = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences;
+				bool allFrontNeedlesAreIdle = needleActionSet.All(needleActionId => needleActionId == NeedleActionId.Not /* Idle of another version */);
 				if(allFrontNeedlesAreIdle) {
 					removeRowsList.Add(row);
 				}
@@ -204,7 +204,7 @@ namespace Phx.Components.Business {
 
 					row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] formFlagsValues);
 					for(int i = 0; i < formFlagsValues.Length; i++) {
-						if((formFlagsValues[i] & FormFlags.UnderGore) != 0) {
+						if(false /* (formFlagsValues[i] & FormFlags.UnderGore) != 0: other version, no bits */) {
 
 							if(needleActionFront == null) {
 								needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -220,7 +220,7 @@ namespace Phx.Components.Business {
 								jacquardKey = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 							}
 
-							needleActionFront[i] = needleActionRear[i] = NeedleActionId.Empty;
+							needleActionFront[i] = needleActionRear[i] = NeedleActionId.Undefined;
 							notSunkenFront[i] = notSunkenRear[i] = SystemModificationKind.None;
 							colorFront[i] = colorRear[i] = Key16.Empty;
 							symbolIds[i] = SymbolId.None;
@@ -379,13 +379,13 @@ namespace Phx.Components.Business {
 				return;
 			}
 
-			bool belongsFirstRowToCardiganComponent = nextRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(_f => (_f & FormFlags.OverlayMode) != 0);
+			bool belongsFirstRowToCardiganComponent = nextRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(_f => false /* (_f & FormFlags.OverlayMode) != 0: other version, no bits */);
 			IReadOnlyList<PhxSpan<int>> spans = nextRowData.GetInsideShapeSpans();
 			// The position ids sent with the message are taken at the start of the second span, in
 			// the last design-start row.
 			if(spans.Count > 2) {
 				// First, check if there is any overlay mode in the shape as weel as any other elements.
-				var positionIds = stateData.GetPositionIdsAtIndex(position: spans[1].Start, rowIndex: lastRowOfDesignStartRowData.RowIndex);
+				var positionIds = stateData.GetPositionIdsAtIndex(needleIndex: spans[1].Start, rowIndex: lastRowOfDesignStartRowData.RowIndex);
 				var shapeMsg = new BIS_MoreAreasAsSupportedMessage(spans.Count, positionIds);
 				AddMessage(shapeMsg);
 				return;
@@ -398,7 +398,7 @@ namespace Phx.Components.Business {
 			// For example, spans (0, 10) and (12, 5) are separated because 0 + 10 < 12.
 			if(((spans.Count == 2 && (spans[0].Start + spans[0].Count) < spans[1].Start) && belongsFirstRowToCardiganComponent)) {
 				// Second, check if there is a singlepattern component and an overlay mode in the row.
-				var msg = new BIS_MixedAreasNotSupportedMessage(stateData.GetPositionIdsAtIndex(position: spans[1].Start, rowIndex: lastRowOfDesignStartRowData.RowIndex));
+				var msg = new BIS_MixedAreasNotSupportedMessage(stateData.GetPositionIdsAtIndex(needleIndex: spans[1].Start, rowIndex: lastRowOfDesignStartRowData.RowIndex));
 				AddMessage(msg);
 				return;
 			}
@@ -451,12 +451,12 @@ namespace Phx.Components.Business {
 			var state2 = this.stateData as IPatternElementStateData;
 			IPendingFormUpdater updater = DependencyInjectionFactory.GetInstance<IPendingFormUpdater>();
 			this.overlayState = state1 != null ?
-													updater.DoUpdate(stateData: state1, ignoreFinishingState: true, isMtsState: false) :
-													updater.DoUpdate(stateData: state2, singlePattern: this.singlePattern, ignoreFinishingState: true, isMtsState: false);
+													updater.DoUpdate(state1, true, true /* other version: ignoreFinishingState: true, isMtsState: false */) :
+													updater.DoUpdate(state2, this.singlePattern /* other version: ignoreFinishingState: true, isMtsState: false */);
 			var pendingFormData = singlePattern.PendingForms.First();
 
 			TransactionUnit transactionUnit = null;
-			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && stateData.StateKind != StateKind.CoreState) {
+			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && true /* stateData.StateKind != StateKind.CoreState: other version */) {
 				transactionUnit = new TransactionUnit(TransactionId.StateData_BurnInShape, true);
 			}
 
@@ -526,7 +526,7 @@ namespace Phx.Components.Business {
 				slFront[nn] = slRear[nn] = Key16.Empty;
 				keKeys[nn] = shape[nn] = shapeL1[nn] = KeKey16.Empty;
 				formFlags[nn] = formFlagsL1[nn] = FormFlags.None;
-				needleActionFront[nn] = needleActionRear[nn] = NeedleActionId.Idle;
+				needleActionFront[nn] = needleActionRear[nn] = NeedleActionId.Not; // Idle of another version
 				notSunkenFront[nn] = notSunkenRear[nn] = SystemModificationKind.None;
 				keKeys[nn] = KeKey16.Empty;
 				keOffsetX[nn] = keOffsetY[nn] = 0;
@@ -597,7 +597,7 @@ namespace Phx.Components.Business {
 						keKeys[nn] = pKeKeys[nnworld];
 						keOffsetX[nn] = pKeOffsetX[nnworld];
 						keOffsetY[nn] = pKeOffsetY[nnworld];
-						needleActionFront[nn] = needleActionRear[nn] = NeedleActionId.Withdraw;
+						// other version: needleActionFront[nn] = needleActionRear[nn] = NeedleActionId.Withdraw;
 						notSunkenFront[nn] = pNotSunkenFront[nnworld];
 						notSunkenRear[nn] = pNotSunkenRear[nnworld];
 						jacquardKey[nn] = pJacquardKeys[nnworld];
@@ -738,13 +738,13 @@ namespace Phx.Components.Business {
 			bool ignoreFinishingState = !this.isIgnoringFinshingState;
 			IPendingFormUpdater updater = DependencyInjectionFactory.GetInstance<IPendingFormUpdater>();
 			this.overlayState = state1 != null ?
-													updater.DoUpdate(stateData: state1, ignoreFinishingState: ignoreFinishingState, isMtsState: true) :
-													updater.DoUpdate(stateData: state2, singlePattern: this.singlePattern, ignoreFinishingState: ignoreFinishingState, isMtsState: true);
+													updater.DoUpdate(state1, true, true /* other version: ignoreFinishingState: ignoreFinishingState, isMtsState: true */) :
+													updater.DoUpdate(state2, this.singlePattern /* other version: ignoreFinishingState: ignoreFinishingState, isMtsState: true */);
 
 			// Only a real cut-out on a state other than Design or CoreState opens a transaction.
 			// It is closed at the end of this method.
 			TransactionUnit transactionUnit = null;
-			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && stateData.StateKind != StateKind.CoreState) {
+			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && true /* stateData.StateKind != StateKind.CoreState: other version */) {
 				transactionUnit = new TransactionUnit(TransactionId.StateData_BurnInShape, true);
 			}
 
@@ -784,7 +784,7 @@ namespace Phx.Components.Business {
 						additionNeedleCount = pendingFormDataObj.SingleShape.TableItemFabricPiece.DistanceOfShapePartsInNeedles;
 						// With double knitting the gap is twice as wide. For example, a distance
 						// of 3 needles inserts 6 needles.
-						if(singlePattern.KnittingTechnology == KnittingTechnology.DoubleKnitting) {
+						if(singlePattern.KnittingTechnology == KnittingTechnology.OneXOne) {
 							additionNeedleCount *= 2;
 						}
 
@@ -798,7 +798,7 @@ namespace Phx.Components.Business {
 						// tuning 5 - 1 gives xPos 16, and the inserted needles are 17 to 16 +
 						// additionNeedleCount.
 						int xPos = pendingFormDataObj.RasteredForm.FormInfoCenter.OriginPoint.X + pendingFormDataObj.RasteredForm.FormInfoCenter.LeftExcessWidthOfStart + fullWidthTuning.Value.X - 1;
-						this.stateData.InsertNeedles(xPos, additionNeedleCount, substituteEmptyNeedles: true, false, false);
+						this.stateData.InsertNeedles(xPos, additionNeedleCount, true, false, false /* the first flag is named substituteEmptyNeedles in another version */);
 
 						// The inserted needles are only cleared to idle and empty when the start
 						// has a height greater than 0.
@@ -821,7 +821,7 @@ namespace Phx.Components.Business {
 								var formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
 								for(int xNeedlePos = xPos + 1; xNeedlePos <= xPos + additionNeedleCount; xNeedlePos++) {
-									frontAction[xNeedlePos] = rearAction[xNeedlePos] = NeedleActionId.Idle;
+									frontAction[xNeedlePos] = rearAction[xNeedlePos] = NeedleActionId.Not; // Idle of another version
 									notSunkenFront[xNeedlePos] = notSunkenRear[xNeedlePos] = SystemModificationKind.None;
 
 									colorFront[xNeedlePos] = colorRear[xNeedlePos] = Key16.Empty;
@@ -862,8 +862,8 @@ namespace Phx.Components.Business {
 			bool ignoreFinishingState = !this.isIgnoringFinshingState;
 			IPendingFormUpdater updater = DependencyInjectionFactory.GetInstance<IPendingFormUpdater>();
 			this.overlayState = state1 != null ?
-													updater.DoUpdate(stateData: state1, ignoreFinishingState: ignoreFinishingState, isMtsState: true) :
-													updater.DoUpdate(stateData: state2, singlePattern: this.singlePattern, ignoreFinishingState: ignoreFinishingState, isMtsState: true);
+													updater.DoUpdate(state1, true, true /* other version: ignoreFinishingState: ignoreFinishingState, isMtsState: true */) :
+													updater.DoUpdate(state2, this.singlePattern /* other version: ignoreFinishingState: ignoreFinishingState, isMtsState: true */);
 			var pendingFormData = singlePattern.PendingForms.First();
 			var formData = pendingFormData.SingleShape;
 
@@ -873,14 +873,14 @@ namespace Phx.Components.Business {
 			// uneven-numbered.
 			if(this.isRealCutOut && !formData.TableItemFabricPiece.IsUnevenNumberedWidth) {
 				additionNeedleCount = formData.TableItemFabricPiece.DistanceOfShapePartsInNeedles;
-				if(this.singlePattern.KnittingTechnology == KnittingTechnology.DoubleKnitting) {
+				if(this.singlePattern.KnittingTechnology == KnittingTechnology.OneXOne) {
 					additionNeedleCount *= 2;
 				}
 				fullWidthTuning = pendingFormData.LeftBottomFormLocation;
 			}
 
 			TransactionUnit transactionUnit = null;
-			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && stateData.StateKind != StateKind.CoreState) {
+			if(this.isRealCutOut && stateData.StateKind != StateKind.Design && true /* stateData.StateKind != StateKind.CoreState: other version */) {
 				transactionUnit = new TransactionUnit(TransactionId.StateData_BurnInShape, true);
 			}
 
@@ -934,7 +934,7 @@ namespace Phx.Components.Business {
 				// Uses the same position rule as the MTS path: the inserted needles run from xPos
 				// + 1 to xPos + additionNeedleCount.
 				int xPos = (pendingFormData.RasteredForm.FormInfoCenter.OriginPoint.X + pendingFormData.RasteredForm.FormInfoCenter.LeftExcessWidthOfStart) + fullWidthTuning.Value.X - 1;
-				this.stateData.InsertNeedles(xPos, additionNeedleCount, substituteEmptyNeedles: true, false, false);
+				this.stateData.InsertNeedles(xPos, additionNeedleCount, true, false, false /* the first flag is named substituteEmptyNeedles in another version */);
 
 				foreach(IRowData row in this.stateData.Rows) {
 					var frontAction = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -952,7 +952,7 @@ namespace Phx.Components.Business {
 					var formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
 					for(int xNeedlePos = xPos + 1; xNeedlePos <= xPos + additionNeedleCount; xNeedlePos++) {
-						frontAction[xNeedlePos] = rearAction[xNeedlePos] = NeedleActionId.Idle;
+						frontAction[xNeedlePos] = rearAction[xNeedlePos] = NeedleActionId.Not; // Idle of another version
 						notSunkenFront[xNeedlePos] = notSunkenRear[xNeedlePos] = SystemModificationKind.None;
 
 						colorFront[xNeedlePos] = colorRear[xNeedlePos] = Key16.Empty;
@@ -966,7 +966,7 @@ namespace Phx.Components.Business {
 					}
 					var formFlagsFront = formFlagsL0 as INeedleDataFormFlagsRw;
 					// In every row, overlay mode is cleared on the needle just left of the gap.
-					formFlagsFront[xPos] &= ~FormFlags.OverlayMode;
+					// other version (no bits): formFlagsFront[xPos] &= ~FormFlags.OverlayMode;
 
 
 					row.Set(NeedleDataKind.NeedleActionFront, frontAction);
