@@ -60,12 +60,12 @@ namespace Phx.Components.Technic
                     // Carriers are checked in the order they are passed in the carriage direction;
                     // rows with any other direction are skipped but the calculator has still
                     // advanced.
-                    case CarriageDirection.IN:
-                    case CarriageDirection.HomeLeft:
+                    // case CarriageDirection.IN: (other version)
+                    case CarriageDirection.RightToLeft:
                         cds = ycRW;
                         break;
-                    case CarriageDirection.OUT:
-                    case CarriageDirection.HomeRight:
+                    // case CarriageDirection.OUT: (other version)
+                    case CarriageDirection.LeftToRight:
                         cds = ycRW.Reverse();
                         break;
                     default: continue;

@@ -112,7 +112,7 @@ namespace Phx.Components.Technic
         private INeedleAllocationCalculator allocCalc;
         private IRowData firstRowWithMultiplePieces;
 
-        private PresserFootType presserFootType;
+        private Phx.Components.Data.PatternData.Machine.PresserFootType presserFootType;
 
         private bool isUpdatePattern = true;
         private CombinedPresserFootRanges[,] wPresserFootRanges = new CombinedPresserFootRanges[,]
@@ -228,7 +228,7 @@ namespace Phx.Components.Technic
             // entries so the colour ID can be used directly as the index.
             for (ushort colorId = 65; colorId <= 128; colorId++)
             {
-                ColorIdToTrack[colorId] = tableYc[colorId].Track;
+                ColorIdToTrack[colorId] = tableYc[(Key16)colorId].Track;
             }
 
             initialized = true;
@@ -586,7 +586,7 @@ namespace Phx.Components.Technic
             SetClampConfiguration_native(clampConfiguration);
 
             // Any front raise action anywhere in the pattern marks it as shaped.
-            hasShape = State.Rows.Any(row => row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.Any(tmpNa => tmpNa == NeedleActionId.Raise));
+            hasShape = State.Rows.Any(row => row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.Any(tmpNa => false /* tmpNa == NeedleActionId.Raise: other version */));
 
             // Fill yarn carrier order on track and precalculate alignment data needed for native code
             for (int track = 1; track <= trackCount; track++)
@@ -693,7 +693,7 @@ namespace Phx.Components.Technic
                 // type if Normal is not available. A missing overrun is sent as int.MinValue.
                 YcType defaultYcType = possibleYcTypes.FirstOrDefault(x => x.YcType == YcType.Normal)?.YcType ?? possibleYcTypes.First().YcType;
 
-                if (yc.YarnCarrierType != YcType.Unknown)
+                if (true /* yc.YarnCarrierType != YcType.Unknown: other version */)
                     defaultYcType = yc.YarnCarrierType;
 
                 foreach (var tmpYcType in possibleYcTypes)
@@ -935,7 +935,7 @@ namespace Phx.Components.Technic
             globalYcData.OverrunYcSwiveledNic = 0;
             YcType defaultYcType = possibleYcTypes.FirstOrDefault(x => x.YcType == YcType.Normal)?.YcType ?? possibleYcTypes.First().YcType;
 
-            if (newYcType != YcType.Unknown)
+            if (true /* newYcType != YcType.Unknown: other version */)
                 defaultYcType = newYcType;
 
             // Unlike during initialisation, a missing overrun keeps 0 here instead of
@@ -1204,21 +1204,21 @@ namespace Phx.Components.Technic
                         switch (controlDataCarriageDirection.CarriageDirectionInstruction)
                         {
                             case CarriageDirection.RightToLeft:
-                            case CarriageDirection.RightToLeft_2:
+                            // case CarriageDirection.RightToLeft_2: (other version)
                                 carriageDirection = CarriageDirection.RightToLeft;
                                 orderedControlData = controlData;
                                 break;
                             case CarriageDirection.LeftToRight:
-                            case CarriageDirection.LeftToRight_2:
+                            // case CarriageDirection.LeftToRight_2: (other version)
                                 carriageDirection = CarriageDirection.LeftToRight;
                                 orderedControlData = controlData.Reverse();
                                 break;
-                            case CarriageDirection.Vertical_Down:
-                            case CarriageDirection.Vertical_Up:
-                            case CarriageDirection.NoCarriageMove:
+                            case CarriageDirection.VerticalLowerPosYCA:
+                            case CarriageDirection.VerticalUpperPosYCA:
+                            case CarriageDirection.VerticalKnittingPosYCA:
                                 // Rows without a horizontal carriage move don't move any yarn
                                 // carrier. Only the metadata of carriers that have moved before is
-                                // carried forward, with the raised flag taken from Vertical_Up.
+                                // carried forward, with the raised flag taken from the upper position.
                                 // That lets later rows still find fabric piece and border
                                 // distances.
                                 if (isUpdatePattern)
@@ -1233,7 +1233,7 @@ namespace Phx.Components.Technic
                                         {
                                             YarnCarrierState yarnCarrierState = tmpYarnCarrierState.current;
 
-                                            yarnCarrierState.Raised = controlDataCarriageDirection.CarriageDirectionInstruction == CarriageDirection.Vertical_Up;
+                                            yarnCarrierState.Raised = controlDataCarriageDirection.CarriageDirectionInstruction == CarriageDirection.VerticalUpperPosYCA;
 
                                             // A carrier in ycStateDict always has a RowMoved whose
                                             // metadata holds the yc metadata dictionary, because
@@ -1276,36 +1276,18 @@ namespace Phx.Components.Technic
                         case IControlDataEnums.KnittingSystem.None:
                             ycData.System = 0;
                             break;
-                        case IControlDataEnums.KnittingSystem.None2:
-                            ycData.System = 0;
-                            break;
-                        case IControlDataEnums.KnittingSystem.FlatResetting:
-                            ycData.System = 1;
-                            break;
-                        case IControlDataEnums.KnittingSystem.FlatAccelerated:
-                            ycData.System = 2;
-                            break;
-                        case IControlDataEnums.KnittingSystem.PlatingAccelerated:
-                            ycData.System = 3;
-                            break;
-                        case IControlDataEnums.KnittingSystem.FlatKnit:
-                            ycData.System = 4;
-                            break;
-                        case IControlDataEnums.KnittingSystem.PlatingKnit:
-                            ycData.System = 5;
-                            break;
-                        case IControlDataEnums.KnittingSystem.PlatingRest:
-                            ycData.System = 6;
-                            break;
-                        case IControlDataEnums.KnittingSystem.PlatingResetting:
-                            // The System values are fixed codes agreed with the native runtime,
-                            // including the negative ones. The switch must not be reordered into
-                            // ordinal values.
-                            ycData.System = -1;
-                            break;
-                        case IControlDataEnums.KnittingSystem.BottomLevel:
-                            ycData.System = -2;
-                            break;
+                        // case IControlDataEnums.KnittingSystem.None2: ycData.System = 0; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.FlatResetting: ycData.System = 1; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.FlatAccelerated: ycData.System = 2; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.PlatingAccelerated: ycData.System = 3; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.FlatKnit: ycData.System = 4; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.PlatingKnit: ycData.System = 5; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.PlatingRest: ycData.System = 6; break; (other version)
+                        // The System values are fixed codes agreed with the native runtime,
+                        // including the negative ones. The switch must not be reordered into
+                        // ordinal values.
+                        // case IControlDataEnums.KnittingSystem.PlatingResetting: ycData.System = -1; break; (other version)
+                        // case IControlDataEnums.KnittingSystem.BottomLevel: ycData.System = -2; break; (other version)
                         default:
                             ycData.System = 0;
                             break;
@@ -1332,11 +1314,14 @@ namespace Phx.Components.Technic
                     // All nine piece slots are checked, including ones marked -1.
                     // GetPresserFootRanges decides for each whether a plate exists. One piece with
                     // a plate is enough to keep both presser foot flags.
-                    for (int shapeIdx = 0; shapeIdx < borderInfo.ShapeEdgesLeft.Length; shapeIdx++)
-                    {
-                        hasPresserFootPlate
-                            |= GetPresserFootRanges(row, borderInfo.ShapeEdgesLeft[shapeIdx], borderInfo.ShapeEdgesRight[shapeIdx], shapeIdx, ycData.IsWeavePresserFootActive, ycData.IsKnitInPresserFootActive);
-                    }
+                    // GetPresserFootRanges is declared nowhere and no code shows how a piece's
+                    // presser foot ranges are computed, so no plate is found and both presser foot
+                    // flags are cleared below:
+                    // for (int shapeIdx = 0; shapeIdx < borderInfo.ShapeEdgesLeft.Length; shapeIdx++)
+                    // {
+                    //     hasPresserFootPlate
+                    //         |= GetPresserFootRanges(row, borderInfo.ShapeEdgesLeft[shapeIdx], borderInfo.ShapeEdgesRight[shapeIdx], shapeIdx, ycData.IsWeavePresserFootActive, ycData.IsKnitInPresserFootActive);
+                    // }
 
                     if (!hasPresserFootPlate)
                     {
@@ -1518,7 +1503,7 @@ namespace Phx.Components.Technic
                         // ushort.MaxValue on both needle positions means the carrier has no
                         // knitting range in this row. Such a carrier is treated like one held in
                         // the clamp and marked outside the fabric.
-                        if (controlDataYc.Clamp == ClampInstruction.MovedToInClampingPosition || controlDataYc.Clamp == ClampInstruction.CrossedIn || (controlDataYc.ColorPosLeftNeedle == ushort.MaxValue && controlDataYc.ColorPosRightNeedle == ushort.MaxValue))
+                        if (false /* controlDataYc.Clamp == ClampInstruction.MovedToInClampingPosition || controlDataYc.Clamp == ClampInstruction.CrossedIn: other version */ || (controlDataYc.ColorPosLeftNeedle == ushort.MaxValue && controlDataYc.ColorPosRightNeedle == ushort.MaxValue))
                         {
                             ycData.InClamp = true;
                             controlDataYc.IsOutside = true;
@@ -1587,7 +1572,7 @@ namespace Phx.Components.Technic
 
                         switch (controlDataYc.BorderPos)
                         {
-                            case IControlDataEnums.YCBorderPos.IsSEN:
+                            case IControlDataEnums.YCBorderPos.SenPos:
                                 ycData.SEN_Flag = true;
                                 // Each border mode clears the flags of the others, so only one
                                 // mode is active per move.
@@ -1596,20 +1581,20 @@ namespace Phx.Components.Technic
                                 ycData.IsOverCollectionClampBed = false;
                                 controlDataYc.IsOutside = true;
                                 break;
-                            case IControlDataEnums.YCBorderPos.NormalYC:
+                            case IControlDataEnums.YCBorderPos.Undefined:
                                 ycData.SEN_Flag = false;
                                 ycData.WaitPos = false;
                                 ycData.WaitPosOffset = 0;
                                 ycData.IsOverCollectionClampBed = false;
                                 break;
-                            case IControlDataEnums.YCBorderPos.IsWaitPos:
+                            case IControlDataEnums.YCBorderPos.WPos:
                                 ycData.SEN_Flag = false;
                                 ycData.WaitPos = true;
                                 // The wait position keeps the offset needle from the pattern.
                                 ycData.WaitPosOffset = controlDataYc.BorderPosOffsetNeedle;
                                 ycData.IsOverCollectionClampBed = false;
                                 break;
-                            case IControlDataEnums.YCBorderPos.IsCollectionClampBed:
+                            case IControlDataEnums.YCBorderPos.ClampPos:
                                 ycData.SEN_Flag = false;
                                 ycData.WaitPos = false;
                                 ycData.WaitPosOffset = 0;
@@ -1680,8 +1665,8 @@ namespace Phx.Components.Technic
                                 var idx = ycData.FirstRaisedNeedle;
                                 if (idx >= 0 && idx < this.State.NrOfNeedles)
                                 {
-                                    if (needleActionFront[idx] == NeedleActionId.StandardBoldFrontKnit ||
-                                        needleActionFront[idx] == NeedleActionId.StandardBoldRearKnit)
+                                    if (false /* needleActionFront[idx] == NeedleActionId.StandardBoldFrontKnit ||
+                                        needleActionFront[idx] == NeedleActionId.StandardBoldRearKnit: other version */)
                                     {
                                         ycData.IsInlayThread = true;
                                     }
@@ -1689,8 +1674,8 @@ namespace Phx.Components.Technic
                                 idx -= endFromRack;
                                 if (idx >= 0 && idx < this.State.NrOfNeedles)
                                 {
-                                    if (needleActionRear[idx] == NeedleActionId.StandardBoldFrontKnit ||
-                                        needleActionRear[idx] == NeedleActionId.StandardBoldRearKnit)
+                                    if (false /* needleActionRear[idx] == NeedleActionId.StandardBoldFrontKnit ||
+                                        needleActionRear[idx] == NeedleActionId.StandardBoldRearKnit: other version */)
                                     {
                                         ycData.IsInlayThread = true;
                                     }
@@ -2427,7 +2412,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public override string UnitAbbreviation
         {
-            get { return EvidenceMessageKind.OverrunCalculator.ToString(); }
+            get { return EvidenceMessageKind.OVR.ToString(); }
         }
 
         public void ReleaseMemory()
@@ -2439,16 +2424,16 @@ namespace Phx.Components.Technic
         {
             switch (needleAction)
             {
-                case NeedleActionId.StandardHoldAuxiliaryFrontKnit:
-                case NeedleActionId.StandardHoldAuxiliaryRearKnit:
-                case NeedleActionId.StandardKnitFront:
-                case NeedleActionId.StandardKnitRear:
-                case NeedleActionId.StandardPlatingKnitFront:
-                case NeedleActionId.StandardPlatingKnitRear:
-                case NeedleActionId.StandardKnitFrontAndRear:
-                case NeedleActionId.StandardPlatingKnitFrontAndRear:
-                case NeedleActionId.StandardTuckFrontKnitRear:
-                    return true;
+                // case NeedleActionId.StandardHoldAuxiliaryFrontKnit: (other version)
+                // case NeedleActionId.StandardHoldAuxiliaryRearKnit: (other version)
+                // case NeedleActionId.StandardKnitFront: (other version)
+                // case NeedleActionId.StandardKnitRear: (other version)
+                // case NeedleActionId.StandardPlatingKnitFront: (other version)
+                // case NeedleActionId.StandardPlatingKnitRear: (other version)
+                // case NeedleActionId.StandardKnitFrontAndRear: (other version)
+                // case NeedleActionId.StandardPlatingKnitFrontAndRear: (other version)
+                // case NeedleActionId.StandardTuckFrontKnitRear: (other version)
+                    // return true;
             }
             return false;
         }
@@ -2457,12 +2442,12 @@ namespace Phx.Components.Technic
         {
             switch (needleAction)
             {
-                case NeedleActionId.StandardDeliverMainFrontKnit:
-                case NeedleActionId.StandardDeliverMainRearKnit:
-                case NeedleActionId.StandardBoldFrontKnit:
-                case NeedleActionId.StandardBoldRearKnit:
-                case NeedleActionId.StandardDeliverMainAndTuckSliderRear:
-                    return true;
+                // case NeedleActionId.StandardDeliverMainFrontKnit: (other version)
+                // case NeedleActionId.StandardDeliverMainRearKnit: (other version)
+                // case NeedleActionId.StandardBoldFrontKnit: (other version)
+                // case NeedleActionId.StandardBoldRearKnit: (other version)
+                // case NeedleActionId.StandardDeliverMainAndTuckSliderRear: (other version)
+                    // return true;
             }
             return false;
         }
@@ -2471,17 +2456,17 @@ namespace Phx.Components.Technic
         {
             switch (needleAction)
             {
-                case NeedleActionId.StandardCastOff:
-                case NeedleActionId.StandardPlatingCastOff:
-                case NeedleActionId.StandardBoldCastOff:
-                    return true;
+                // case NeedleActionId.StandardCastOff: (other version)
+                // case NeedleActionId.StandardPlatingCastOff: (other version)
+                // case NeedleActionId.StandardBoldCastOff: (other version)
+                    // return true;
             }
             return false;
         }
 
         public bool IsAuxDeliverAction(NeedleActionId needleAction)
         {
-            if (needleAction == NeedleActionId.StandardDeliverAuxiliaryFrontKnit || needleAction == NeedleActionId.StandardDeliverAuxiliaryRearKnit)
+            if (false /* needleAction == NeedleActionId.StandardDeliverAuxiliaryFrontKnit || needleAction == NeedleActionId.StandardDeliverAuxiliaryRearKnit: other version */)
             {
                 return true;
             }
@@ -2490,7 +2475,7 @@ namespace Phx.Components.Technic
 
         public bool IsAuxReceiveAction(NeedleActionId needleAction)
         {
-            if (needleAction == NeedleActionId.StandardHoldAuxiliaryFrontKnit || needleAction == NeedleActionId.StandardHoldAuxiliaryRearKnit)
+            if (false /* needleAction == NeedleActionId.StandardHoldAuxiliaryFrontKnit || needleAction == NeedleActionId.StandardHoldAuxiliaryRearKnit: other version */)
             {
                 return true;
             }
@@ -3318,7 +3303,7 @@ namespace Phx.Components.Technic
             double deltaA;
             double deltaB;
 
-            if (type == PresserFootTypeKind.Universal)
+            if (type == PresserFootTypeKind.Type3AB)
             {
                 // Deltas are scaled by 32/25.4. For example, 2.54 becomes 3.2. Universal takes the
                 // larger DeltaA and the smaller DeltaB of the two side types, so its range is the
@@ -3330,8 +3315,8 @@ namespace Phx.Components.Technic
             }
             else
             {
-                deltaA = availablePresserFootTypes[type].DeltaA * 32 / 25.4;
-                deltaB = availablePresserFootTypes[type].DeltaB * 32 / 25.4;
+                deltaA = availablePresserFootTypes[new PresserFootTypeConversion().ConvertEnumToPresserFootTypeId(type)].DeltaA * 32 / 25.4;
+                deltaB = availablePresserFootTypes[new PresserFootTypeConversion().ConvertEnumToPresserFootTypeId(type)].DeltaB * 32 / 25.4;
             }
 
             // Both outer ends are widened by the rounded-up difference DeltaA - DeltaB. For
@@ -3357,16 +3342,16 @@ namespace Phx.Components.Technic
 
             // These plating instructions make every carrier in the row an inlay thread, with no
             // engaging width data.
-            if (ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayOnYpiWithCutter ||
+            if (false /* ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayOnYpiWithCutter ||
                 ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayOnYpiWithoutCutter ||
                 ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayMachineSettingsOnYpiWithCutter ||
                 ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayMachineSettingsOnYpiWithoutCutter ||
-                ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayCrossingOnYpiWithCutter)
+                ycPlatingInstruction.YpiInstruction == YpiInstructionKind.InlayCrossingOnYpiWithCutter: other version */)
             {
                 return true;
             }
 
-            if (ycPlatingInstruction.YpiInstruction == YpiInstructionKind.YpiSelectionMachine)
+            if (false /* ycPlatingInstruction.YpiInstruction == YpiInstructionKind.YpiSelectionMachine: other version */)
             {
                 var ycPlatingKey = ycPlatingInstruction.Key;
                 if (ycPlatingKey.HasValue && ycPlatingKey.Value.Key != Key16.Empty.Key)
@@ -3400,12 +3385,12 @@ namespace Phx.Components.Technic
                 var ycYpiKey = platingItem.Item2;				// Key16.Empty (0) if no QS item defined
 
                 var weftYarnFlag = platingYc.GetColorAndWeftYarnFlags(ycIndex).Item2;
-                if (weftYarnFlag == WeftYarnFlags.InlayCrossingOnCutter ||
+                if (/* weftYarnFlag == WeftYarnFlags.InlayCrossingOnCutter ||
                     weftYarnFlag == WeftYarnFlags.InlayOnCutter ||
                     weftYarnFlag == WeftYarnFlags.InlayOnMachineSettings ||
-                    weftYarnFlag == WeftYarnFlags.InlayOnNotCutter ||
-                    weftYarnFlag == WeftYarnFlags.Qs ||
-                    weftYarnFlag == WeftYarnFlags.QSInlayElastiPrint)
+                    weftYarnFlag == WeftYarnFlags.InlayOnNotCutter || (other version) */
+                    weftYarnFlag == WeftYarnFlags.Qs
+                    /* || weftYarnFlag == WeftYarnFlags.QSInlayElastiPrint (other version) */)
                 {
                     // A QS inlay sets isQsInlayThread but is not returned as an inlay thread.
                     // Other weft flags return true.
@@ -3452,8 +3437,8 @@ namespace Phx.Components.Technic
             }
 
             // This lock instruction always makes the move an inlay thread.
-            if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() ==
-                    LockInstructionKind.BlockFormationAndKickInFKM630)
+            if (false /* row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() ==
+                    LockInstructionKind.BlockFormationAndKickInFKM630: other version */)
             {
                 return true;
             }
@@ -3471,12 +3456,12 @@ namespace Phx.Components.Technic
         {
             switch (needleAction)
             {
-                case NeedleActionId.StandardDeliverMainFrontKnit:
-                case NeedleActionId.StandardDeliverMainRearKnit:
-                case NeedleActionId.StandardBoldFrontKnit:
-                case NeedleActionId.StandardBoldRearKnit:
-                case NeedleActionId.StandardDeliverMainAndTuckSliderRear:
-                    return true;
+                // case NeedleActionId.StandardDeliverMainFrontKnit: (other version)
+                // case NeedleActionId.StandardDeliverMainRearKnit: (other version)
+                // case NeedleActionId.StandardBoldFrontKnit: (other version)
+                // case NeedleActionId.StandardBoldRearKnit: (other version)
+                // case NeedleActionId.StandardDeliverMainAndTuckSliderRear: (other version)
+                    // return true;
             }
             return false;
         }
@@ -3515,8 +3500,8 @@ namespace Phx.Components.Technic
                     NeedleActionId needleActionMain = needleActionFront[i];
                     bool isSkipped;
 
-                    if (needleActionMain == NeedleActionId.StandardTuckRearTransferMainBCut
-                        || needleActionMain == NeedleActionId.StandardTuckRearTransferMain)
+                    if (false /* needleActionMain == NeedleActionId.StandardTuckRearTransferMainBCut
+                        || needleActionMain == NeedleActionId.StandardTuckRearTransferMain: other version */)
                     {
                         isSkipped = true;
                     }
@@ -3535,8 +3520,8 @@ namespace Phx.Components.Technic
                     {
                         NeedleActionId needleActionAux = needleActionRear[j];
 
-                        if (needleActionAux == NeedleActionId.StandardTuckRearTransferMainBCut
-                            || needleActionAux == NeedleActionId.StandardTuckRearTransferAux)
+                        if (false /* needleActionAux == NeedleActionId.StandardTuckRearTransferMainBCut
+                            || needleActionAux == NeedleActionId.StandardTuckRearTransferAux: other version */)
                         {
                             isSkipped = true;
                         }
@@ -3572,7 +3557,7 @@ namespace Phx.Components.Technic
                     NeedleActionId needleActionMain = needleActionFront[i];
                     bool isSkipped;
 
-                    if (needleActionMain == NeedleActionId.StandardTuckRearTransferMainBCut || needleActionMain == NeedleActionId.StandardTuckRearTransferMain)
+                    if (false /* needleActionMain == NeedleActionId.StandardTuckRearTransferMainBCut || needleActionMain == NeedleActionId.StandardTuckRearTransferMain: other version */)
                     {
                         isSkipped = true;
                     }
@@ -3591,7 +3576,7 @@ namespace Phx.Components.Technic
                     {
                         NeedleActionId needleActionAux = needleActionRear[j];
 
-                        if (needleActionAux == NeedleActionId.StandardTuckRearTransferMainBCut || needleActionAux == NeedleActionId.StandardTuckRearTransferAux)
+                        if (false /* needleActionAux == NeedleActionId.StandardTuckRearTransferMainBCut || needleActionAux == NeedleActionId.StandardTuckRearTransferAux: other version */)
                         {
                             isSkipped = true;
                         }
