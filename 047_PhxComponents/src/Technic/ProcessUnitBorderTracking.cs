@@ -49,7 +49,7 @@ namespace Phx.Components.Technic
 			fromRight
 		}
 
-		public override string UnitAbbreviation => EvidenceMessageKind.BorderTracking.ToString();
+		public override string UnitAbbreviation => EvidenceMessageKind.BTR.ToString();
 
 		private IYarnCarrierCommonFunctions common;
 		private NeedlePositionConverter converter;
@@ -155,7 +155,7 @@ namespace Phx.Components.Technic
 			{
 				var row = State.GetRowByIndex(rowIndex);
 
-				var controlDataYcs = row.GetOrDefault<IControlDataYcs>();
+				var controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
 				overrunCalculator.Start(rowIndex, rowIndex);
 
@@ -191,7 +191,7 @@ namespace Phx.Components.Technic
 						// the pieces and is not tracked.
 						if (State.MultiFabricPieceCount == 2 && insideSpans.Length >= 2)
 						{
-							if (insideSpans[i].pieceNo != insideSpans[i - 1].pieceNo)
+							if (insideSpans[i].partNumber != insideSpans[i - 1].partNumber)
 							{
 								outsideShapeSpanLeft.noTrackingRequired = true;
 							}
@@ -217,7 +217,7 @@ namespace Phx.Components.Technic
 
 						if (State.MultiFabricPieceCount == 2 && insideSpans.Length >= 2)
 						{
-							if (insideSpans[i].pieceNo != insideSpans[i + 1].pieceNo)
+							if (insideSpans[i].partNumber != insideSpans[i + 1].partNumber)
 							{
 								outsideShapeSpanRight.noTrackingRequired = true;
 							}
@@ -282,14 +282,14 @@ namespace Phx.Components.Technic
 							}
 
 							// Only yc's which are not on the border
-							if (!(yc.BorderPos == IControlDataEnums.YCBorderPos.Left ||
+							if (!(/* yc.BorderPos == IControlDataEnums.YCBorderPos.Left ||
 								yc.BorderPos == IControlDataEnums.YCBorderPos.Right ||
 								yc.BorderPos == IControlDataEnums.YCBorderPos.Both ||
 								yc.Clamp == ClampInstruction.Down ||
 								yc.Clamp == ClampInstruction.Waistband ||
 								yc.Clamp == ClampInstruction.WaistbandT1 ||
 								yc.Clamp == ClampInstruction.WaistbandType3 ||
-								yc.Clamp == ClampInstruction.TuckEdge ||
+								yc.Clamp == ClampInstruction.TuckEdge || (other version) */
 								ycState.Swiveled)
 							)
 							{
@@ -530,9 +530,9 @@ namespace Phx.Components.Technic
 				var currentMoveTo = ycState.MoveTo;
 				var listIndex = 0;
 
-				overrunCalculator.SaveState();
+				overrunCalculator.SaveState(int.MaxValue);
 				var moveTo = FindOptimalMovement(trackingObject, listIndex, stateDict[trackingObject.colorId], ycState.LeftToRight, out var bestMoveTo, out var bestIndex, out var newFdfPosNic32);
-				overrunCalculator.RestoreState();
+				overrunCalculator.RestoreState(int.MaxValue);
 
 				// A result of 0 means no following gap can be reached, so this border is left
 				// unchanged.
@@ -558,12 +558,12 @@ namespace Phx.Components.Technic
 						ycState.MoveTo = ycPos;
 						InsertKnittingElement(lastOverrunCalculatedRow, trackingObject.colorId, ycState);
 
-						var _iControlDataYcs = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>().GetWriteable();
+						var _iControlDataYcs = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 						IControlDataYcRw ycToMove = _iControlDataYcs.FirstOrDefault(ycHlp => ycHlp.YcColorKey.Key == trackingObject.colorId.Key);
 
 						if (ycToMove != null)
 						{
-							var _iControlDataYcs1 = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>().GetWriteable();
+							var _iControlDataYcs1 = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 							IControlDataYcRw ycAssignedToYc = _iControlDataYcs1.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == ycToMove.YcColorKey.Key);
 
 							if (ycAssignedToYc != null)
@@ -579,7 +579,7 @@ namespace Phx.Components.Technic
 									ycAssignedToYc.CorrectionLeftDeziNic = 5;
 								}
 
-								lastOverrunCalculatedRow.Set(_iControlDataYcs1);
+								lastOverrunCalculatedRow.Set(ControlDataKind.Ycs, _iControlDataYcs1);
 							}
 						}
 					}
@@ -617,19 +617,19 @@ namespace Phx.Components.Technic
 							}
 
 							overrunCalculator.Start(rowToInsertYc.RowIndex, rowToInsertYc.RowIndex);
-							overrunCalculator.SaveState();
+							overrunCalculator.SaveState(int.MaxValue);
 
 							// Both directions are tried from one needle beside the current
 							// position, each from a restored state, so neither trial affects the
 							// other.
 							ycState.MoveFrom = ycState.MoveTo = ycPos - 1;
 							var moveToLeft = FindOptimalMovement(trackingObject, lookRowIndex, stateDict[trackingObject.colorId], false, out var bestMoveToLeft, out var bestIndexLeft, out var newFdfPosLeftNic32);
-							overrunCalculator.RestoreState();
-							overrunCalculator.SaveState();
+							overrunCalculator.RestoreState(int.MaxValue);
+							overrunCalculator.SaveState(int.MaxValue);
 
 							ycState.MoveFrom = ycState.MoveTo = ycPos + 1;
 							var moveToRight = FindOptimalMovement(trackingObject, lookRowIndex, stateDict[trackingObject.colorId], true, out var bestMoveToRight, out var bestIndexRight, out var newFdfPosRightNic32);
-							overrunCalculator.RestoreState();
+							overrunCalculator.RestoreState(int.MaxValue);
 
 							if (moveToLeft == 0 && moveToRight == 0)
 							{
@@ -679,7 +679,7 @@ namespace Phx.Components.Technic
 										overlapPos > spanStart &&
 										overlapPos < spanEnd)
 								{
-									var _iControlDataYcs = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>().GetWriteable();
+									var _iControlDataYcs = lastOverrunCalculatedRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 									var ycToMove = _iControlDataYcs.FirstOrDefault(ycHlp => ycHlp.YcColorKey.Key == trackingObject.colorId.Key);
 
 									var position = searchToRight ? ycPos + 1 : ycPos - 1;
@@ -694,10 +694,10 @@ namespace Phx.Components.Technic
 										var to = position - spanStart;
 										var from = spanEnd - position;;
 
-										var _writeable = newRow.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-										var _writeable1 = newRow.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
+										var _writeable = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+										var _writeable1 = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-										int lastRackingValue = newRow.GetOrDefault<IControlDataRackingRearValue>().Value ?? 0;
+										int lastRackingValue = newRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 
 										if (to < from)
 										{
@@ -726,15 +726,15 @@ namespace Phx.Components.Technic
 											}
 										}
 
-										newRow.Set(_writeable);
-										newRow.Set(_writeable1);
+										newRow.Set(NeedleDataKind.NeedleActionFront, _writeable);
+										newRow.Set(NeedleDataKind.NeedleActionRear, _writeable1);
 									}
 
-									overrunCalculator.SaveState();
+									overrunCalculator.SaveState(int.MaxValue);
 
 									// Start to overrunCalc when newRow is inserted
 									overrunCalculator.Start(newRow.RowIndex, trackingObject.bi.rowIn.RowIndex - 1);
-									overrunCalculator.RestoreState();
+									overrunCalculator.RestoreState(int.MaxValue);
 
 									overrunCalculator.Start(newRow.RowIndex, newRow.RowIndex);
 									ycPos = converter.Nic32PositionToNeedle(ycState.AbsolutePosNic32, RoundingType.RoundCommercial);
@@ -744,17 +744,18 @@ namespace Phx.Components.Technic
 									// For autarkic machines we set the parameters directly in this row and don't need a knitting element.
 									if (actYch.YarnCarrierType == YcType.Autarkic)
 									{
-										IControlDataCarriageDirectionRw cdRw = newRow.GetOrDefault<IControlDataCarriageDirection>().GetWriteable();
-										cdRw.SetCarriageDirectionInstruction(searchToRight ? CarriageDirection.EyeletSlotToHook : CarriageDirection.HookToEyeletSlot);
-										newRow.Set(cdRw);
-
-										IControlDataKnittingSystemRw ksRw = newRow.GetOrDefault<IControlDataKnittingSystem>().GetWriteable();
-										ksRw.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Unknown);
-										newRow.Set(ksRw);
+										// other version (the hook/eyelet slot directions and the unknown knitting system):
+										// IControlDataCarriageDirectionRw cdRw = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
+										// cdRw.SetCarriageDirectionInstruction(searchToRight ? CarriageDirection.EyeletSlotToHook : CarriageDirection.HookToEyeletSlot);
+										// newRow.Set(cdRw);
+										//
+										// IControlDataKnittingSystemRw ksRw = newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
+										// ksRw.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Unknown);
+										// newRow.Set(ksRw);
 									}
 									else if (ycToMove != null)
 									{
-										var _iControlDataYcs1 = newRow.GetOrDefault<IControlDataYcs>().GetWriteable();
+										var _iControlDataYcs1 = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 										IControlDataYcRw ycAssignedToYc = _iControlDataYcs1.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == ycToMove.YcColorKey.Key);
 
 										if (ycAssignedToYc != null)
@@ -768,7 +769,7 @@ namespace Phx.Components.Technic
 												ycAssignedToYc.CorrectionLeftDeziNic = 5;
 											}
 
-											newRow.Set(_iControlDataYcs1);
+											newRow.Set(ControlDataKind.Ycs, _iControlDataYcs1);
 										}
 									}
 
@@ -917,32 +918,33 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private IRowData InsertRowAndMoveYc(IRowData baseRow, IControlDataYcRw ycToMove, int from, int to, bool leftToRight)
 		{
-			var newRow = State.InsertRows(baseRow.RowIndex, 1, true).First();
+			var newRow = State.InsertRows(baseRow.RowIndex, 1, true, false, false).First();
 
 			// Set needle action sequences
-			newRow.Set(baseRow.GetOrDefault<INeedleDataSourceRow>().PhxClone());
-			newRow.Set(baseRow.GetOrDefault<INeedleDataSourceNeedle>().PhxClone());
+			newRow.Set(NeedleDataKind.SourceRow, baseRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+			newRow.Set(NeedleDataKind.SourceNeedle, baseRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
 
 			rowsInserted.Add(newRow);
 
 			var controlDatSourceRow = GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow, false);
 
-			// Exclude some NeedleDataKinds from copy action
-			NeedleDataKind[] nds =
-			{
-				NeedleDataKind.NeedleSetterFront,
-				NeedleDataKind.HookActions,
-			};
+			// Exclude some NeedleDataKinds from copy action (other version: the needle setter and
+			// hook action kinds it excludes are not held here, so every needle data kind is copied)
+			// NeedleDataKind[] nds =
+			// {
+			// 	NeedleDataKind.NeedleSetterFront,
+			// 	NeedleDataKind.HookActions,
+			// };
 
-			newRow.CopyRowData(baseRow, controlDatSourceRow, excludeNeedleData: nds);
+			newRow.CopyRowData(baseRow, controlDatSourceRow, Enum.GetValues<NeedleDataKind>(), false);
 
 			// Set CDs which aren't copied:
 			// Takedown actions
-			newRow.Set(ControlDataKind.Takedown, (IControlDataBaseRw)null);
+			newRow.Set(ControlDataKind.TakeDownMain, (IControlDataBaseRw)null);
 
 			// ColorPosLeftNeedle and ColorPosRightNeedle are ushort, so from and to must be
 			// non-negative and below 65536 for the casts to keep their value.
-			var ycs = newRow.GetOrDefault<IControlDataYcs>().GetWriteable();
+			var ycs = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 			var yc = ycs.CreateYc();
 
 			yc.YcColorKey = ycToMove.YcColorKey;
@@ -950,15 +952,15 @@ namespace Phx.Components.Technic
 			yc.UsedDesignColorKey = ycToMove.UsedDesignColorKey;
 			yc.UsedYcDefinitionColorKey = ycToMove.UsedYcDefinitionColorKey;
 
-			var carriageDirectionInstruction = newRow.GetOrDefault<IControlDataCarriageDirection>().GetWriteable();
+			var carriageDirectionInstruction = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
 
 			yc.ColorPosLeftNeedle = (ushort)Math.Min(from, to);
 			yc.ColorPosRightNeedle = (ushort)Math.Max(from, to);
 			carriageDirectionInstruction.SetCarriageDirectionInstruction(leftToRight ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft);
 
-			newRow.Set(carriageDirectionInstruction);
+			newRow.Set(ControlDataKind.CarriageDirection, carriageDirectionInstruction);
 			ycs.Add(yc);
-			newRow.Set(ycs);
+			newRow.Set(ControlDataKind.Ycs, ycs);
 
 			shared.CopyOutsideFormInformation(baseRow, newRow, false, -1);
 
@@ -993,7 +995,7 @@ namespace Phx.Components.Technic
 		private void InsertKnittingElement(IRowData rowToChange, Key16 ycToMove, YarnCarrierState ycState)
 		{
 			var tblColor = PatternProject.TableColor;
-			var ycs = rowToChange.GetOrDefault<IControlDataYcs>().GetWriteable();
+			var ycs = rowToChange.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 			var yc = ycs.FirstOrDefault(ycHlp => ycHlp.YcColorKey.Key == ycToMove.Key);
 
 			if (yc == null)
@@ -1041,7 +1043,7 @@ namespace Phx.Components.Technic
 					false,
 					EdgingType.Exact);
 
-			rowToChange.Set(ycs);
+			rowToChange.Set(ControlDataKind.Ycs, ycs);
 		}
 		/// <summary>
 		/// Walks backwards from startRow to the first unlocked row that either has no cycles or
@@ -1055,9 +1057,9 @@ namespace Phx.Components.Technic
 			var row = startRow;
 			while (row != null)
 			{
-				if (row.GetOrDefault<IControlDataLockRearrangeRow>().LockInstruction.GetValueOrDefault() != LockInstructionKind.Lock)
+				if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.InlayRow)
 				{
-					var cycles = row.GetOrDefault<IControlDataCycles>();
+					var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
 					if (!cycles.Keys.Any())
 					{
 						result = row;
@@ -1069,7 +1071,7 @@ namespace Phx.Components.Technic
 						if (row.RowIndex >= 1)
 						{
 							var prevRow = State.GetPreviousRow(row);
-							var prevCycles = prevRow.GetOrDefault<IControlDataCycles>();
+							var prevCycles = prevRow.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
 							if (!cycles.Keys.Intersect(prevCycles.Keys).Any())
 							{
 								result = prevRow;
@@ -1151,7 +1153,7 @@ namespace Phx.Components.Technic
 				// different piece numbers, that is where several pieces are knitted side by side.
 				if (row.GetInsideShapeSpansWithPieceNumbers().Select(i => i.Item3).ToHashSet().Count >= 3)
 				{
-					var controlDataYcs = row.GetOrDefault<IControlDataYcs>().GetWriteable();
+					var controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 					for (int i = 0; i < controlDataYcs.Count; i++)
 					{
 						var yc = controlDataYcs.GetAt(i)?.GetWriteable();
@@ -1200,7 +1202,7 @@ namespace Phx.Components.Technic
 						}
 					}
 
-					row.Set(controlDataYcs);
+					row.Set(ControlDataKind.Ycs, controlDataYcs);
 				}
 			}
 		}
@@ -1217,7 +1219,7 @@ namespace Phx.Components.Technic
 			{
 				var tmpRow = State.GetRowByIndex(rowIndex);
 
-				if (tmpRow.GetOrDefault<IControlDataYcs>().FirstOrDefault(i => i.YcColorKey.Key == yc.YcColorKey.Key) != null)
+				if (tmpRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).FirstOrDefault(i => i.YcColorKey.Key == yc.YcColorKey.Key) != null)
 				{
 					return tmpRow;
 				}
@@ -1250,7 +1252,7 @@ namespace Phx.Components.Technic
 			}
 
 			var corrected = false;
-			var carriageDirectionInstruction = firstRow.GetOrDefault<IControlDataCarriageDirection>();
+			var carriageDirectionInstruction = firstRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
 			for (int l = firstRow.RowIndex; l <= lastRow.RowIndex && l < State.NrOfRows; l++)
 			{
@@ -1277,7 +1279,7 @@ namespace Phx.Components.Technic
 						short correctionValue = 0;
 						// A missing direction instruction is treated like right-to-left, so the
 						// left offset and left correction are used.
-						if (carriageDirectionInstruction.CarriageDirectionInstruction is null or CarriageDirection.RightToLeft or CarriageDirection.HookToEyeletSlot)
+						if (carriageDirectionInstruction.CarriageDirectionInstruction is null or CarriageDirection.RightToLeft /* or CarriageDirection.HookToEyeletSlot: other version */)
 						{
 							correctionValue = yc.OffsetPosLeftDeziNic;
 						}
@@ -1303,7 +1305,7 @@ namespace Phx.Components.Technic
 								return false;
 							}
 
-							if (carriageDirectionInstruction.CarriageDirectionInstruction is null or CarriageDirection.RightToLeft or CarriageDirection.HookToEyeletSlot)
+							if (carriageDirectionInstruction.CarriageDirectionInstruction is null or CarriageDirection.RightToLeft /* or CarriageDirection.HookToEyeletSlot: other version */)
 							{
 								yc.CorrectionLeftDeziNic = correctionValue;
 								ycStateContainer.current.CorrectionValueLeftDeziNic = correctionValue;
@@ -1359,7 +1361,7 @@ namespace Phx.Components.Technic
 
 			// The scratch copy always gets an open clamp, whatever the source holds, so the trial
 			// run is not tied to a clamp instruction.
-			ycDest.Clamp = ClampInstruction.Open;
+			ycDest.Clamp = ClampInstruction.ClampOpen;
 			ycDest.ColorPosLeftNeedle = ycSrc.ColorPosLeftNeedle;
 			ycDest.ColorPosRightNeedle = ycSrc.ColorPosRightNeedle;
 		}

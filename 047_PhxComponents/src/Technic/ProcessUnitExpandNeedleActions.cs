@@ -37,7 +37,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
         }
         else if (origNrOfRowsCopy > origNrOfRows)
         {
-            State.InsertRows(origNrOfRows - 1, (ushort)diffNrOfRows);
+            State.InsertRows(origNrOfRows - 1, (ushort)diffNrOfRows, true, false, false);
         }
 
         int needleCnt = SinglePattern.DesignState.NrOfNeedles;
@@ -50,12 +50,12 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
         }
         else if (needleCnt > origNrOfNeedles)
         {
-            State.InsertNeedles(origNrOfNeedles - 1, (ushort)diffNrOfNeedles);
+            State.InsertNeedles(origNrOfNeedles - 1, (ushort)diffNrOfNeedles, false, false);
         }
 
         // The inserted-column metadata no longer applies once the needles have been resized to the
         // design's count.
-        State.MetaData.RemoveCustomMetaData(nameof(MetaData.InsertedColumnCnt));
+        State.MetaData.RemoveCustomMetaData("InsertedColumnCnt");
 
         CopyDefaultControlData();
 
@@ -95,7 +95,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
             IColumnData? origColumn = SinglePattern.DesignState.GetColumnByIndex(copyColumn.ColumnIndex);
             if (origColumn is not null)
             {
-                if (PatternProject.ProjectKind == PatternProjectKind.KnittingWear)
+                if (PatternProject.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
                 {
                     KwLayer? knittingLayer =
                         origColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
@@ -131,7 +131,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
         // beforehand, so this only stops the copy when that resize did not take effect.
         if (cnt > maxNumNeedles)
         {
-            AddMessage(new ENA_NeedleCountNotCorrectMessage());
+            AddMessage(new ENA_NeedleCountNotCorrectMessage(null));
             return false;
         }
 
@@ -166,7 +166,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
             // range, a row is inserted at the end of the range.
             IRowData copyRow = cntUsedRows < cntTargetRows
                                ? State.GetRowByIndex(firstTargetRowIndex + cntUsedRows)
-                               : State.InsertRows(firstTargetRowIndex + cntTargetRows - 1).First();
+                               : State.InsertRows(firstTargetRowIndex + cntTargetRows - 1, 1, true, false, false).First();
             cntUsedRows++;
 
             int rear = 0;
@@ -181,25 +181,25 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
             {
                 switch (needleDataKind)
                 {
-                    case NeedleDataKind.YarnCarrier:
-                    case NeedleDataKind.YarnCarrierRear:
-                    case NeedleDataKind.StitchValue:
-                    case NeedleDataKind.StitchValueRear:
-                    case NeedleDataKind.Transfer:
-                    case NeedleDataKind.Module:
-                    case NeedleDataKind.ModuleRear:
-                    case NeedleDataKind.Intarsia:
+                    // case NeedleDataKind.YarnCarrier: (other version)
+                    // case NeedleDataKind.YarnCarrierRear: (other version)
+                    // case NeedleDataKind.StitchValue: (other version)
+                    // case NeedleDataKind.StitchValueRear: (other version)
+                    // case NeedleDataKind.Transfer: (other version)
+                    // case NeedleDataKind.Module: (other version)
+                    // case NeedleDataKind.ModuleRear: (other version)
+                    // case NeedleDataKind.Intarsia: (other version)
                     case NeedleDataKind.Selection:
-                    case NeedleDataKind.LayerCw:
+                    // case NeedleDataKind.LayerCw: (other version)
                         continue;
 
-                    case NeedleDataKind.Race:
+                    case NeedleDataKind.SourceRow:
                         INeedleDataSourceRowRw raceRowRw = (INeedleDataSourceRowRw)copyRow.GetOrDefault(needleDataKind).GetWriteable();
                         raceRowRw.Fill(0, maxNumNeedles, origRow.RowId);
                         copyRow.Set(needleDataKind, raceRowRw);
                         break;
 
-                    case NeedleDataKind.Needle:
+                    case NeedleDataKind.SourceNeedle:
                         INeedleDataSourceNeedleRw lastN = (INeedleDataSourceNeedleRw)copyRow.GetOrDefault(needleDataKind).GetWriteable();
                         
                         Buffer.BlockCopy(needleIndices, 0, lastN.OpenDirectData(), 0, maxNumNeedles * sizeof(ushort));
@@ -208,8 +208,8 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         copyRow.Set(needleDataKind, lastN);
                         break;
 
-                    case NeedleDataKind.LayerKw:
-                        if (PatternProject.ProjectKind != PatternProjectKind.KnittingWear)
+                    case NeedleDataKind.RowLayer:
+                        if (PatternProject.ProjectKind != Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.PatternKw)
                         {
                             continue;
                         }
@@ -217,7 +217,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         INeedleDataRowLayerRw layerKwRw = (INeedleDataRowLayerRw)copyRow.GetOrDefault(needleDataKind).GetWriteable();
                         // Background layer rows are filled with layer value 1 and all other rows
                         // with 0.
-                        layerKwRw.Fill(0, maxNumNeedles, (KwLayer)(origRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Background ? 1 : 0));
+                        layerKwRw.Fill(0, maxNumNeedles, (KwLayer)(origRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1 ? 1 : 0));
                         copyRow.Set(needleDataKind, layerKwRw);
                         break;
 
@@ -237,7 +237,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
 
                         INeedleDataBaseRw<NeedleActionId> nActRw = copyRow.GetOrDefault<INeedleDataNeedleAction>(needleDataKind).GetWriteable();
                         // Prefills every needle with Stitch, so needles that the shifted copy does
-                        // not reach keep Stitch (or Hold from the loop above).
+                        // not reach keep Stitch.
                         nActRw.Fill(0, maxNumNeedles, NeedleActionId.Stitch);
 
                         int origStartNeedle1 = 0;
@@ -259,7 +259,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                                 if (origBufferNeedleActionsFront[i] != NeedleActionId.Stitch && origBufferNeedleActionsFront[i] != NeedleActionId.Stitch)
 #pragma warning restore CS1718
                                 {
-                                    nActRw[i] = NeedleActionId.Hold;
+                                    // nActRw[i] = NeedleActionId.Hold; (other version: no hold action here, the needle keeps Stitch)
                                 }
                             }
 
@@ -287,14 +287,14 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         }
 
                         NeedleDataKind colorIndexKind =
-                            needleDataKind == NeedleDataKind.NeedleActionFront ? NeedleDataKind.Background : NeedleDataKind.FontColorIndex;
+                            needleDataKind == NeedleDataKind.NeedleActionFront ? NeedleDataKind.ColorIndexFront : NeedleDataKind.ColorIndexRear;
 
                         INeedleDataBaseRw nColorCisRw = copyRow.GetOrDefault(colorIndexKind)
                                                                           .GetWriteable();
 
                         // Walks each contiguous run of Stitch in the source and sets the matching
-                        // colour-index needles to zero. Front stitches use Background and rear
-                        // stitches use FontColorIndex.
+                        // colour-index needles to zero. Front stitches use ColorIndexFront and rear
+                        // stitches use ColorIndexRear.
                         int origStart = 0;
                         PhxSpan<int> origSpan = nActOfOrig.GetNextRange(NeedleActionId.Stitch, origStart);
                         while (origSpan.Start != -1)
@@ -310,7 +310,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                             ((INeedleDataColorIndexRw)nColorCisRw).Fill(origStartNeedle2,
                                                                         cntNeeded, 
 #pragma warning disable CS8625
-                                                                        0);
+                                                                        (Key16)0);
 #pragma warning restore CS8625
                             origStart = origSpan.Start + origSpan.Count;
                             origSpan = nActOfOrig.GetNextRange(NeedleActionId.Stitch, origStart);
@@ -330,12 +330,12 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                             int origStart1 = 0;
                             if (rear != 0)
                             {
-                                if (needleDataKind == NeedleDataKind.FontColorIndex || needleDataKind == NeedleDataKind.BackColorIndex || 
-                                    needleDataKind == NeedleDataKind.BackIndex)
+                                if (needleDataKind == NeedleDataKind.ColorIndexRear /* || needleDataKind == NeedleDataKind.BackColorIndex || 
+                                    needleDataKind == NeedleDataKind.BackIndex: other version */)
                                 {
                                     origStart1 = rear;
 
-                                    if (needleDataKind == NeedleDataKind.FontColorIndex)
+                                    if (needleDataKind == NeedleDataKind.ColorIndexRear)
                                     {
                                         // clear rear
                                         ((INeedleDataColorIndexRw)nDataRw).Fill(0, maxNumNeedles, default);

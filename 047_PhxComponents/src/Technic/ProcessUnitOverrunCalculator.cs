@@ -3305,9 +3305,9 @@ namespace Phx.Components.Technic
 
             if (type == PresserFootTypeKind.Type3AB)
             {
-                // Deltas are scaled by 32/25.4. For example, 2.54 becomes 3.2. Universal takes the
-                // larger DeltaA and the smaller DeltaB of the two side types, so its range is the
-                // widest of both.
+                // Deltas are scaled by 32/25.4. For example, 2.54 becomes 3.2. The type with both
+                // deflectors takes the larger DeltaA and the smaller DeltaB of the two side types,
+                // so its range is the widest of both.
                 deltaA = availablePresserFootTypes[PresserFootTypeId.Type_AbweiserLinks].DeltaA * 32 / 25.4;
                 deltaB = availablePresserFootTypes[PresserFootTypeId.Type_AbweiserLinks].DeltaB * 32 / 25.4;
                 deltaA = Math.Max(deltaA, availablePresserFootTypes[PresserFootTypeId.Type_AbweiserRechts].DeltaA * 32 / 25.4);
