@@ -236,8 +236,8 @@ namespace Phx.Components.Technic {
             // front 5 faces rear 3.
             int distanceFrontToRear = (row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? (sbyte)0);
             SystemFunctionKind? systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
-            bool deliveringAsRearFallers = systemFunction == SystemFunctionKind.DeliveringAsRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers;
-            bool deliveringAsAdditionalRearFallers = systemFunction == SystemFunctionKind.DeliveringAsAdditionalRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers;
+            bool deliveringAsRearFallers = false /* systemFunction == SystemFunctionKind.DeliveringAsRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers: other version */;
+            bool deliveringAsAdditionalRearFallers = false /* systemFunction == SystemFunctionKind.DeliveringAsAdditionalRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers: other version */;
             int distanceFrontRearToBothAdditionalBed = (row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value ?? (sbyte)0);
             int distanceRearToWorkingNeedleAndAdditionalRearNeedle = (row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value ?? (sbyte)0);
             INeedleDataNeedleAllocationFrontRw fromActionNeedleAllocationFrontRW = row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront).GetWriteable();
@@ -325,33 +325,33 @@ namespace Phx.Components.Technic {
 
                      if (i >= 0 && i < nrOfNeedles) {
                         switch (toActionNeedleActionFront[i]) {
-                           case NeedleActionId.KnitStitchInBeds:
-                           case NeedleActionId.KnitTuckInBeds:
-                           case NeedleActionId.KnitStitchInHooks:
-                           case NeedleActionId.KnitTuckInHooks:
-                           case NeedleActionId.KnitSplit:
+                           case NeedleActionId.Stitch:
+                           case NeedleActionId.Tuck:
+                           // other version: case NeedleActionId.KnitStitchInHooks:
+                           // other version: case NeedleActionId.KnitTuckInHooks:
+                           case NeedleActionId.SplitStitch:
                               actionFront = ActionId.Knit;
                               break;
-                           case NeedleActionId.KnitTuckInBedsTransfer:
-                           case NeedleActionId.KnitTuckInBedsTransferFloat:
-                              actionFront = actionRear = ActionId.Knit;
-                              break;
+                           // other version: case NeedleActionId.KnitTuckInBedsTransfer:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransferFloat:
+                           //    actionFront = actionRear = ActionId.Knit;
+                           //    break;
                         }
                      }
 
                      if (nd >= 0 && nd < nrOfNeedles) {
                         switch (toActionNeedleActionRear[nd]) {
-                           case NeedleActionId.KnitStitchInBeds:
-                           case NeedleActionId.KnitTuckInBeds:
-                           case NeedleActionId.KnitStitchInHooks:
-                           case NeedleActionId.KnitTuckInHooks:
-                           case NeedleActionId.KnitSplit:
+                           case NeedleActionId.Stitch:
+                           case NeedleActionId.Tuck:
+                           // other version: case NeedleActionId.KnitStitchInHooks:
+                           // other version: case NeedleActionId.KnitTuckInHooks:
+                           case NeedleActionId.SplitStitch:
                               actionRear = ActionId.Knit;
                               break;
-                           case NeedleActionId.KnitTuckInBedsTransfer:
-                           case NeedleActionId.KnitTuckInBedsTransferFloat:
-                              actionFront = actionRear = ActionId.Knit;
-                              break;
+                           // other version: case NeedleActionId.KnitTuckInBedsTransfer:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransferFloat:
+                           //    actionFront = actionRear = ActionId.Knit;
+                           //    break;
                         }
                      }
                      // Within one position the front loop is chained before the rear loop, so a
@@ -741,27 +741,27 @@ namespace Phx.Components.Technic {
 
                      if (i >= 0 && i < nrOfNeedles) {
                         switch (toActionNeedleActionFront[i]) {
-                           case NeedleActionId.KnitStitchInBeds:
-                           case NeedleActionId.KnitTuckInBeds:
-                           case NeedleActionId.KnitStitchInHooks:
-                           case NeedleActionId.KnitTuckInHooks:
-                           case NeedleActionId.KnitSplit:
+                           case NeedleActionId.Stitch:
+                           case NeedleActionId.Tuck:
+                           // other version: case NeedleActionId.KnitStitchInHooks:
+                           // other version: case NeedleActionId.KnitTuckInHooks:
+                           case NeedleActionId.SplitStitch:
                               actionFront = ActionId.Knit;
                               break;
-                           case NeedleActionId.KnitTuckInBedsTransfer:
-                           case NeedleActionId.KnitTuckInBedsTransferFloat:
-                              actionFront = actionRear = ActionId.Knit;
-                              break;
-                           case NeedleActionId.CastOffStitch:
-                           case NeedleActionId.CastOffTuck:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransfer:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransferFloat:
+                           //    actionFront = actionRear = ActionId.Knit;
+                           //    break;
+                           case NeedleActionId.CastOff:
+                           // other version: case NeedleActionId.CastOffTuck:
                               actionFront = ActionId.CastOff;
                               break;
                            case NeedleActionId.CastOffFloat:
                               actionFront = ActionId.CastOffFloat;
                               break;
-                           case NeedleActionId.CastOffFromBed:
-                           case NeedleActionId.CastOffFromBedAndTransfer:
-                           case NeedleActionId.CastOffFromBedAndTransferFloat:
+                           case NeedleActionId.Deliver:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransfer:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferFloat:
                               // Transfer needles move to the facing rear needle. When that needle
                               // lies off the bed, the loop is treated as cast off.
                               if (destNeedleRear >= 0 && destNeedleRear < nrOfNeedles)
@@ -769,15 +769,15 @@ namespace Phx.Components.Technic {
                               else
                                  actionFront = ActionId.CastOff;
                               break;
-                           case NeedleActionId.CastOffFloatFromBed:
-                           case NeedleActionId.CastOffFloatFromBedAndTransferFloat:
+                           case NeedleActionId.DeliverFloat:
+                           // other version: case NeedleActionId.CastOffFloatFromBedAndTransferFloat:
                               if (destNeedleRear >= 0 && destNeedleRear < nrOfNeedles)
                                  actionFront = ActionId.TransferFloat;
                               else
                                  actionFront = ActionId.CastOffFloat;
                               break;
-                           case NeedleActionId.CastOffFromBedFrontOnly:
-                           case NeedleActionId.CastOffFromBedAndTransferFrontOnly:
+                           case NeedleActionId.DeliverAdditionalCross:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferFrontOnly:
                               // FrontOnly from the front needle moves the loop to the auxiliary
                               // rear bed through the additional rear racking, or casts it off
                               // without a fourth bed.
@@ -795,8 +795,8 @@ namespace Phx.Components.Technic {
                                  actionFront = ActionId.CastOff;
                               }
                               break;
-                           case NeedleActionId.CastOffFromBedRearOnly:
-                           case NeedleActionId.CastOffFromBedAndTransferRearOnly:
+                           case NeedleActionId.ReceiveAdditionalCross:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferRearOnly:
                               // RearOnly here moves the loop from the auxiliary rear bed back to
                               // the main front needle.
                               if (has4NeedleBeds) {
@@ -818,27 +818,27 @@ namespace Phx.Components.Technic {
                      int rearNeedle = i - distanceFrontToRear;
                      if (nd >= 0 && nd < nrOfNeedles) {
                         switch (toActionNeedleActionRear[nd]) {
-                           case NeedleActionId.KnitStitchInBeds:
-                           case NeedleActionId.KnitTuckInBeds:
-                           case NeedleActionId.KnitStitchInHooks:
-                           case NeedleActionId.KnitTuckInHooks:
-                           case NeedleActionId.KnitSplit:
+                           case NeedleActionId.Stitch:
+                           case NeedleActionId.Tuck:
+                           // other version: case NeedleActionId.KnitStitchInHooks:
+                           // other version: case NeedleActionId.KnitTuckInHooks:
+                           case NeedleActionId.SplitStitch:
                               actionRear = ActionId.Knit;
                               break;
-                           case NeedleActionId.KnitTuckInBedsTransfer:
-                           case NeedleActionId.KnitTuckInBedsTransferFloat:
-                              actionFront = actionRear = ActionId.Knit;
-                              break;
-                           case NeedleActionId.CastOffStitch:
-                           case NeedleActionId.CastOffTuck:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransfer:
+                           // other version: case NeedleActionId.KnitTuckInBedsTransferFloat:
+                           //    actionFront = actionRear = ActionId.Knit;
+                           //    break;
+                           case NeedleActionId.CastOff:
+                           // other version: case NeedleActionId.CastOffTuck:
                               actionRear = ActionId.CastOff;
                               break;
                            case NeedleActionId.CastOffFloat:
                               actionRear = ActionId.CastOffFloat;
                               break;
-                           case NeedleActionId.CastOffFromBed:
-                           case NeedleActionId.CastOffFromBedAndTransfer:
-                           case NeedleActionId.CastOffFromBedAndTransferFloat:
+                           case NeedleActionId.Deliver:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransfer:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferFloat:
                               rearDestNeedle = i;
                               rearNeedle = i - distanceFrontToRear;
                               if (rearDestNeedle >= 0 && rearDestNeedle < nrOfNeedles)
@@ -846,8 +846,8 @@ namespace Phx.Components.Technic {
                               else
                                  actionRear = ActionId.CastOff;
                               break;
-                           case NeedleActionId.CastOffFloatFromBed:
-                           case NeedleActionId.CastOffFloatFromBedAndTransferFloat:
+                           case NeedleActionId.DeliverFloat:
+                           // other version: case NeedleActionId.CastOffFloatFromBedAndTransferFloat:
                               rearDestNeedle = i;
                               rearNeedle = i - distanceFrontToRear;
                               if (rearDestNeedle >= 0 && rearDestNeedle < nrOfNeedles)
@@ -855,8 +855,8 @@ namespace Phx.Components.Technic {
                               else
                                  actionRear = ActionId.CastOffFloat;
                               break;
-                           case NeedleActionId.CastOffFromBedFrontOnly:
-                           case NeedleActionId.CastOffFromBedAndTransferFrontOnly:
+                           case NeedleActionId.DeliverAdditionalCross:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferFrontOnly:
                               // FrontOnly on the rear moves the loop to the auxiliary front bed
                               // through the additional front racking. Off the bed, or without a
                               // fourth bed, it is cast off.
@@ -877,8 +877,8 @@ namespace Phx.Components.Technic {
                                  fromBedRear = NeedleBedIndex.MainRear;
                               }
                               break;
-                           case NeedleActionId.CastOffFromBedRearOnly:
-                           case NeedleActionId.CastOffFromBedAndTransferRearOnly:
+                           case NeedleActionId.ReceiveAdditionalCross:
+                           // other version: case NeedleActionId.CastOffFromBedAndTransferRearOnly:
                               // RearOnly on the rear brings the loop from the auxiliary front bed
                               // back to the main rear needle.
                               if (has4NeedleBeds) {
