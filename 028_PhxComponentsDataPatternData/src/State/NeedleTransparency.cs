@@ -40,4 +40,6 @@ public enum NeedleTransparency : byte
 	FullyTransparent = 11,
 	/// <summary>No transparency read: the raster views' form lookup at a position outside the state, and the pick's form data before it reads one.</summary>
 	NoTransparency = 12,
+	/// <summary>A needle an imported image marks with the no-action colour: it has no needle action.</summary>
+	NoAction = 13,
 }

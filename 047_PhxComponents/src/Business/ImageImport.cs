@@ -121,13 +121,13 @@ namespace Phx.Components.Business
 			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Stitch;
 			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Stitch;
 
-			imagePatternElement.MetaData.KnittingTechnology = is1X1Checked ? KnittingTechnology.OneXOne : KnittingTechnology._2x2;
+			imagePatternElement.MetaData.KnittingTechnology = is1X1Checked ? KnittingTechnology.OneXOne : KnittingTechnology.AllNeedles;
 			// Breite 2x bei 1x1-Technik, damit jedes Bild-Pixel auf zwei Nadeln abgebildet wird
 			var copiedWidth = width * (is1X1Checked ? 2 : 1);
 			var copiedHeight = height;
 			// The rows must exist before GetRowByIndex is called below.
 			imagePatternElement.CreatePatternElement(copiedWidth, copiedHeight);
-			imagePatternElement.MetaData.Source = Data.PatternData.KnittingElements.PatternElementSource.SETRICK;
+			imagePatternElement.MetaData.Source = Data.PatternData.KnittingElements.PatternElementSource.ImageImport;
 
 			// Farb-Mapping herstellen: RGB -> Pro-Number
 			var keyByColor = new Dictionary<Color, Key16>();
@@ -153,7 +153,7 @@ namespace Phx.Components.Business
 			for (var y = copiedHeight - 1; y >= 0; y--) // !!! ACHTUNG !!! im PatternElement ist der Anfang eines Bildes unten !!! ACHTUNG !!!
 			{
 				var patRow = state.GetRowByIndex(y);
-				patRow.RowKind = RowKind.Pattern; // <--- wichtig! RowKind setzen!
+				patRow.RowKind = RowKind.DesignRow; // <--- wichtig! RowKind setzen!
 				var frntClrWk = patRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 				var rearClrWk = patRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 				var frntTrsWk = patRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
@@ -176,8 +176,8 @@ namespace Phx.Components.Business
 						// not into a colour key.
 						if (col == Helper.TransparentNeedleActionColor)
 						{
-							frntTrsWk[ndlIdx] = NeedleTransparency.Blocked;
-							frntTrsWk[ndlIdx + 1] = NeedleTransparency.Blocked;
+							frntTrsWk[ndlIdx] = NeedleTransparency.Transparent;
+							frntTrsWk[ndlIdx + 1] = NeedleTransparency.Transparent;
 						}
 						else if (col == Helper.NoActionNeedleActionColor)
 						{
@@ -187,15 +187,15 @@ namespace Phx.Components.Business
 						else
 						{
 							// A colour missing from keyByColor leaves currentKey at its default
-							// value, and the needle is still marked Active.
+							// value, and the needle is still marked inside the form.
 							keyByColor.TryGetValue(col, out currentKey);
 							frntClrWk[ndlIdx] = currentKey;
 							rearClrWk[ndlIdx] = currentKey;
 							frntClrWk[ndlIdx + 1] = currentKey;
 							rearClrWk[ndlIdx + 1] = currentKey;
 
-							frntTrsWk[ndlIdx] = NeedleTransparency.Active;
-							frntTrsWk[ndlIdx + 1] = NeedleTransparency.Active;
+							frntTrsWk[ndlIdx] = NeedleTransparency.InsideForm;
+							frntTrsWk[ndlIdx + 1] = NeedleTransparency.InsideForm;
 						}
 						ndlIdx += 2;
 					}
@@ -204,7 +204,7 @@ namespace Phx.Components.Business
 					{
 						if (col == Helper.TransparentNeedleActionColor)
 						{
-							frntTrsWk[ndlIdx] = NeedleTransparency.Blocked;
+							frntTrsWk[ndlIdx] = NeedleTransparency.Transparent;
 						}
 						else if (col == Helper.NoActionNeedleActionColor)
 						{
@@ -215,7 +215,7 @@ namespace Phx.Components.Business
 							keyByColor.TryGetValue(col, out currentKey);
 							frntClrWk[ndlIdx] = currentKey;
 							rearClrWk[ndlIdx] = currentKey;
-							frntTrsWk[ndlIdx] = NeedleTransparency.Active;
+							frntTrsWk[ndlIdx] = NeedleTransparency.InsideForm;
 						}
 						ndlIdx++;
 					}

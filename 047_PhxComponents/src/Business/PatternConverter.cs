@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
@@ -28,7 +29,7 @@ namespace Phx.Components.Business
         /// </returns>
         public bool ConvertToDesign(IPatternCollection patternCollection)
         {
-            if (patternCollection.PatternProject.ProjectKind == PatternProjectKind.Unknown)
+            if (!Enum.IsDefined(patternCollection.PatternProject.ProjectKind) /* == PatternProjectKind.Unknown: a kind this version does not define */)
             {
                 var caption = TranslationManager.Translation["Warning"].ToString();
                 var text = TranslationManager.Translation["Export_To_CPS_Design_kw_NotSupported"].ToString();
@@ -38,9 +39,8 @@ namespace Phx.Components.Business
                 return false;
             }
 
-            // The project kind changes only after the Unknown check has passed. This means a
-            // rejected project keeps its original kind.
-            patternCollection.PatternProject.ChangeProjectKind(PatternProjectKind.DesignInThePlatingCorridor);
+            // other version (no such project kind here; the copy keeps its kind):
+            // patternCollection.PatternProject.ChangeProjectKind(PatternProjectKind.DesignInThePlatingCorridor);
 
             // Update the starts and single shapes of the pattern.
             foreach (var orderData in patternCollection.Orders)
@@ -61,9 +61,9 @@ namespace Phx.Components.Business
                             var updatePendingFormService = DependencyInjectionFactory.GetInstance<IUpdatePendingFormService>();
                             // Register, update and unregister run as a bracket around one shape,
                             // and all three get the same plating flag.
-                            updatePendingFormService.RegisterSingleShape(singleShapeData, pendingFormData, singlePatternData.KnittingTechnology == KnittingTechnology.Plating);
-                            updatePendingFormService.UpdateForm(singleShapeData, pendingFormData, singlePatternData.KnittingTechnology == KnittingTechnology.Plating);
-                            updatePendingFormService.UnregisterSingleShape(singleShapeData, pendingFormData, singlePatternData.KnittingTechnology == KnittingTechnology.Plating);
+                            updatePendingFormService.RegisterSingleShape(singleShapeData, pendingFormData, false /* other version: singlePatternData.KnittingTechnology == KnittingTechnology.Plating */);
+                            updatePendingFormService.UpdateForm(singleShapeData, pendingFormData, false /* other version: singlePatternData.KnittingTechnology == KnittingTechnology.Plating */);
+                            updatePendingFormService.UnregisterSingleShape(singleShapeData, pendingFormData, false /* other version: singlePatternData.KnittingTechnology == KnittingTechnology.Plating */);
                         }
                     }
                     else
@@ -219,65 +219,67 @@ namespace Phx.Components.Business
                 return;
             }
 
-            // A technology set on the start element takes precedence over the pattern's own
-            // technology. Jersey reads the Design1 region, and any other technology reads Design2.
-            var designTechnology = startData.StartElementKeyOrId.KnittingTechnology ?? singlePattern.KnittingTechnology;
-            var designRegionKind = designTechnology == KnittingTechnology.Jersey ? ModuleRegionKind.Design1 : ModuleRegionKind.Design2;
-            // The rows are copied with ToList, so trimming them only affects the count used for
-            // the height.
-            var designRows = moduleRegionHost
-                .GetRegionizedDesignModule(designRegionKind)
-                .StateData
-                .DesignRows.ToList();
+            // other version (its design regions Design1/Design2 and KnittingTechnology.Jersey are not
+            // this version's, so the start's design rows are not read and its height stays):
+            // // A technology set on the start element takes precedence over the pattern's own
+            // // technology. Jersey reads the Design1 region, and any other technology reads Design2.
+            // var designTechnology = startData.StartElementKeyOrId.KnittingTechnology ?? singlePattern.KnittingTechnology;
+            // var designRegionKind = designTechnology == KnittingTechnology.Jersey ? ModuleRegionKind.Design1 : ModuleRegionKind.Design2;
+            // // The rows are copied with ToList, so trimming them only affects the count used for
+            // // the height.
+            // var designRows = moduleRegionHost
+            //     .GetRegionizedDesignModule(designRegionKind)
+            //     .StateData
+            //     .DesignRows.ToList();
 
-            // Remove abt and tube start rows
-            var tubeStartRow = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(keycf => keycf.Key == 207 || keycf.Key == 210));
-            if (tubeStartRow != null)
-            {
-                var index = designRows.IndexOf(tubeStartRow);
-                if (index > 0)
-                {
-                    // Drops every row up to and including the last row holding key 207 or 210, so
-                    // the remaining rows start after the tube start. For example, a hit at index 3
-                    // removes rows 0 to 3. A hit at index 0 leaves the list unchanged.
-                    designRows.RemoveRange(0, index + 1);
-                }
-            }
+            // // Remove abt and tube start rows
+            // var tubeStartRow = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(keycf => keycf.Key == 207 || keycf.Key == 210));
+            // if (tubeStartRow != null)
+            // {
+            //     var index = designRows.IndexOf(tubeStartRow);
+            //     if (index > 0)
+            //     {
+            //         // Drops every row up to and including the last row holding key 207 or 210, so
+            //         // the remaining rows start after the tube start. For example, a hit at index 3
+            //         // removes rows 0 to 3. A hit at index 0 leaves the list unchanged.
+            //         designRows.RemoveRange(0, index + 1);
+            //     }
+            // }
 
-            // Calculate repetitions of the repeatable intermediate yarn start.
-            var intermediateYarnStartPercisionPatternAvail = 0;
-            var tableCycle = singlePattern.PatternProject.TableCycle;
-            Key16 cycle134um = Key16.Empty;
-            foreach (var rowData in designRows)
-            {
-                var cycleKeys = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
-                foreach (var cycleKey in cycleKeys)
-                {
-                    // Keys that are missing from the cycle table are skipped, so the indexer
-                    // further down only sees keys that exist.
-                    if (tableCycle.ContainsKey(cycleKey) && (tableCycle[cycleKey].RSIndex == 1 || tableCycle[cycleKey].RSIndex == 14))
-                    {
-                        // Only the last matching key is kept, so the cycle value of that key is
-                        // applied to every counted repetition.
-                        cycle134um = cycleKey;
-                        intermediateYarnStartPercisionPatternAvail++;
-                    }
-                }
-            }
+            // // Calculate repetitions of the repeatable intermediate yarn start.
+            // var intermediateYarnStartPercisionPatternAvail = 0;
+            // var tableCycle = singlePattern.PatternProject.TableCycle;
+            // Key16 cycle134um = Key16.Empty;
+            // foreach (var rowData in designRows)
+            // {
+            //     var cycleKeys = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
+            //     foreach (var cycleKey in cycleKeys)
+            //     {
+            //         // Keys that are missing from the cycle table are skipped, so the indexer
+            //         // further down only sees keys that exist.
+            //         if (tableCycle.ContainsKey(cycleKey) && (tableCycle[cycleKey].RSIndex == 1 || tableCycle[cycleKey].RSIndex == 14))
+            //         {
+            //             // Only the last matching key is kept, so the cycle value of that key is
+            //             // applied to every counted repetition.
+            //             cycle134um = cycleKey;
+            //             intermediateYarnStartPercisionPatternAvail++;
+            //         }
+            //     }
+            // }
 
-            // Calc the correct number of design rows.
-            if (intermediateYarnStartPercisionPatternAvail > 0 && tableCycle.ContainsKey(cycle134um))
-            {
-                var cycleValue = tableCycle[cycle134um].GetValue(singlePattern);
-                // Each matching cycle key is counted once, so a row carrying two matching keys is
-                // subtracted twice here.
-                var casterRowCount = designRows.Count - intermediateYarnStartPercisionPatternAvail;
-                var correctDesignRowCount = cycleValue * intermediateYarnStartPercisionPatternAvail;
-                // The height is the rows outside the intermediate yarn start plus each matching
-                // row multiplied by the cycle value. For example, 20 rows with 2 matches and a
-                // value of 5 give 18 + 10 = 28 rows. A sum above 65535 wraps on the ushort cast.
-                startData.DesignHeightInRows = (ushort)(casterRowCount + correctDesignRowCount);
-            }
+            // // Calc the correct number of design rows.
+            // if (intermediateYarnStartPercisionPatternAvail > 0 && tableCycle.ContainsKey(cycle134um))
+            // {
+            //     var cycleValue = tableCycle[cycle134um].GetValue(singlePattern);
+            //     // Each matching cycle key is counted once, so a row carrying two matching keys is
+            //     // subtracted twice here.
+            //     var casterRowCount = designRows.Count - intermediateYarnStartPercisionPatternAvail;
+            //     var correctDesignRowCount = cycleValue * intermediateYarnStartPercisionPatternAvail;
+            //     // The height is the rows outside the intermediate yarn start plus each matching
+            //     // row multiplied by the cycle value. For example, 20 rows with 2 matches and a
+            //     // value of 5 give 18 + 10 = 28 rows. A sum above 65535 wraps on the ushort cast.
+            //     startData.DesignHeightInRows = (ushort)(casterRowCount + correctDesignRowCount);
+            // }
         }
     }
 }

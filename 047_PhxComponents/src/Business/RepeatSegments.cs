@@ -65,23 +65,24 @@ internal class RepeatSegments : IRepeatSegments
 
                 CanSelectAlternativEndSegmentsAtStart = true;
 
-                // Scans from the tile's last row back down to just above the start-seek row; any
-                // repeat-mode range mark there forbids choosing alternative end segments at start.
-                for (int rqIdx = kt.RowList.Last().RowIndex; rqIdx > rwSearchStartRow.RowIndex; rqIdx--)
-                {
-                    if (keData.StateData.GetRowByIndex(rqIdx).GetOrDefault(NeedleDataKindEx.RangeMarks).Any(rm => rm == NeedleRangeMark.RepeatMode ||
-                                                                                                                  rm == NeedleRangeMark.RepeatModeExcludeEndStitch ||
-                                                                                                                  rm == NeedleRangeMark.RepeatModeModified ||
-                                                                                                                  rm == NeedleRangeMark.RepeatModeModifiedExcludeEndStitch))
-                    {
-                        CanSelectAlternativEndSegmentsAtStart = false;
-                        break;
-                    }
-                }
+                // other version (its repeat-mode range marks are not this version's):
+                // // Scans from the tile's last row back down to just above the start-seek row; any
+                // // repeat-mode range mark there forbids choosing alternative end segments at start.
+                // for (int rqIdx = kt.RowList.Last().RowIndex; rqIdx > rwSearchStartRow.RowIndex; rqIdx--)
+                // {
+                //     if (keData.StateData.GetRowByIndex(rqIdx).GetOrDefault(NeedleDataKindEx.RangeMarks).Any(rm => rm == NeedleRangeMark.RepeatMode ||
+                //                                                                                                   rm == NeedleRangeMark.RepeatModeExcludeEndStitch ||
+                //                                                                                                   rm == NeedleRangeMark.RepeatModeModified ||
+                //                                                                                                   rm == NeedleRangeMark.RepeatModeModifiedExcludeEndStitch))
+                //     {
+                //         CanSelectAlternativEndSegmentsAtStart = false;
+                //         break;
+                //     }
+                // }
 
-                INeedleDataSymbolId repeatRow = rwSearchStartRow.GetOrDefault(NeedleDataKind.SymbolId);
-                INeedleDataSymbolId searchRow = rwSearchEndRow.GetOrDefault(NeedleDataKind.SymbolId);
-                INeedleDataColorIndex colorIndices = rwSearchEndRow.GetOrDefault(NeedleDataKind.ColorIndex);
+                INeedleDataSymbolId repeatRow = rwSearchStartRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+                INeedleDataSymbolId searchRow = rwSearchEndRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+                INeedleDataColorIndex colorIndices = rwSearchEndRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                 repeatRow.TryGetInternalBuffer(out SymbolId[] symbolIdsRepeatRow);
                 searchRow.TryGetInternalBuffer(out SymbolId[] symbolIdsSearchRow);
                 colorIndices.TryGetInternalBuffer(out Key16[] colorIndicesSearchRow);

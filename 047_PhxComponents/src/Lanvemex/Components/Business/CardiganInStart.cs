@@ -5,6 +5,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
+using TechnicColors = Phx.Components.Data.PatternData.Tables.ColorRanges.TechnicColors;
 
 namespace Phx.Components.Business
 {
@@ -46,11 +47,11 @@ namespace Phx.Components.Business
             IRowData topRowOfStartStuk = topRowOfStart;
             IRowData firstRowAfterStartStuk = firstRowAfterStart;
 
-            IReadOnlyList<LanvemexSpan<int>> insideShapeSpans = firstRowAfterStartStuk.GetInsideShapeSpans();
+            IReadOnlyList<PhxSpan<int>> insideShapeSpans = firstRowAfterStartStuk.GetInsideShapeSpans();
             INeedleDataFormFlags formFlags = firstRowAfterStartStuk.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
             // The form flags of the first row after the start piece decide later whether
             // separations are marked (start form present) or the gap is filled (no start form).
-            bool isContainsForm = formFlags.Occurrences.Any(a => (a & FormFlags.StartFormA) != 0);
+            bool isContainsForm = formFlags.Occurrences.Any(a => false /* other version: (a & FormFlags.StartFormA) != 0 */);
 
             // Controleer of de bovenste rij van het startstuk gaten bevat
             // Als dit niet zo is dan is bewerking niet nodig(door bv het tot 'loops' samenpersen v. gaten,dubbele rijen e.d.) -> return
@@ -62,10 +63,10 @@ namespace Phx.Components.Business
             // The first row of the pattern is taken as the last row of the start piece and as the
             // default anchor end when a contour exists.
             IRowData lastStartStukRowIndex = stateData.Rows.First();
-            IReadOnlyList<LanvemexSpan<int>> startStukInsideShapeSpans = lastStartStukRowIndex.GetInsideShapeSpans();
+            IReadOnlyList<PhxSpan<int>> startStukInsideShapeSpans = lastStartStukRowIndex.GetInsideShapeSpans();
             bool isEndFormContained =
                 lastStartStukRowIndex.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
-                    .Occurrences.Any(a => (a & FormFlags.StartFormA) != 0);
+                    .Occurrences.Any(a => false /* other version: (a & FormFlags.StartFormA) != 0 */);
             // Nodig om te bepalen of het startstuk alleen uit eind vorm bestaat
             bool existContour = startStukInsideShapeSpans.Count > 1 | isEndFormContained;
 
@@ -115,7 +116,7 @@ namespace Phx.Components.Business
                         // gets a separation at the same needles.
                         for (int j = 0; j < wri.Length; j++)
                         {
-                            if ((formFlags[j] & FormFlags.StartFormA) != 0)
+                            if (false /* other version: (formFlags[j] & FormFlags.StartFormA) != 0 */)
                             {
                                 wri.AddSeparation(j);
                             }
@@ -125,7 +126,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    LanvemexSpan<int> fillSpan = new LanvemexSpan<int>()
+                    PhxSpan<int> fillSpan = new PhxSpan<int>()
                     {
                         Start = insideShapeSpans.First().Start + insideShapeSpans.First().Count
                     };
@@ -149,7 +150,7 @@ namespace Phx.Components.Business
                                 rowYorenada.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                                     .GetWriteable();
 
-                            transWri.Fill(fillSpan.Start, fillSpan.Count, NeedleTransparency.All);
+                            transWri.Fill(fillSpan.Start, fillSpan.Count, NeedleTransparency.AllTransparent);
 
                             rowYorenada.Set(NeedleDataKind.Transparency, transWri);
                         }
@@ -200,8 +201,8 @@ namespace Phx.Components.Business
                             createRow.GetOrDefault<INeedleDataNeedleActionRear>(
                                 NeedleDataKind.NeedleActionRear).GetWriteable();
 
-                        wr_middlef.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Empty);
-                        wr_middler.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Empty);
+                        wr_middlef.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Undefined);
+                        wr_middler.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Undefined);
 
                         if (stateData is IDesignStateData stateData1 && stateData1.SinglePattern.PendingForms.Count == 0)
                         {
@@ -213,10 +214,10 @@ namespace Phx.Components.Business
                             // fill is skipped instead of being called with a zero count.
                             if (insideShapeSpans[0].Start > 0)
                             {
-                                transWri.Fill(0, insideShapeSpans[0].Start, NeedleTransparency.All);
+                                transWri.Fill(0, insideShapeSpans[0].Start, NeedleTransparency.AllTransparent);
                             }
 
-                            LanvemexSpan<int> frontLastInsideSpan = insideShapeSpans.Last();
+                            PhxSpan<int> frontLastInsideSpan = insideShapeSpans.Last();
                             // Example: with 200 needles and a last span of start 150, count 30,
                             // needles 180 to 199 get filled (start 180, count 20). A span that
                             // reaches the last needle leaves nothing to fill.
@@ -224,7 +225,7 @@ namespace Phx.Components.Business
                             {
                                 int emptystart = frontLastInsideSpan.Start + frontLastInsideSpan.Count;
                                 int emptycount = stateData.NrOfNeedles - emptystart;
-                                transWri.Fill(emptystart, emptycount, NeedleTransparency.All);
+                                transWri.Fill(emptystart, emptycount, NeedleTransparency.AllTransparent);
                             }
 
                             createRow.Set(NeedleDataKind.Transparency, transWri);
@@ -239,7 +240,7 @@ namespace Phx.Components.Business
                                 wr_middler.Fill(0, insideShapeSpans[0].Start, NeedleActionId.Tuck);
                             }
 
-                            LanvemexSpan<int> frontLastInsideSpan = insideShapeSpans.Last();
+                            PhxSpan<int> frontLastInsideSpan = insideShapeSpans.Last();
                             if (frontLastInsideSpan.Start + frontLastInsideSpan.Count < stateData.NrOfNeedles)
                             {
                                 int emptystart = frontLastInsideSpan.Start + frontLastInsideSpan.Count;
@@ -360,7 +361,7 @@ namespace Phx.Components.Business
             ITableRefPlatingColor platingcolortable = stateData.PatternProject.TablePlatingColor;
             ITableRefColor colortable = stateData.PatternProject.TableColor;
 
-            IReadOnlyList<LanvemexSpan<int>> insideSpans = topRowOfStart.GetInsideShapeSpans();
+            IReadOnlyList<PhxSpan<int>> insideSpans = topRowOfStart.GetInsideShapeSpans();
             // The start row needs at least two inside spans, because first and last spans are
             // treated differently below. With fewer, the MTS start is left unchanged.
             if (insideSpans.Count < 2)
@@ -458,7 +459,7 @@ namespace Phx.Components.Business
                             {
                                 // The item is cloned so the mapped colour keys never change the
                                 // original plating entry, which other rows may still use.
-                                ITableItemRefPlatingColor mappedplatingColorItem = plationgcolortableitem.LanvemexClone();
+                                ITableItemRefPlatingColor mappedplatingColorItem = plationgcolortableitem.PhxClone();
                                 // All eight colour slots are mapped one by one. Slots that are not
                                 // technical colours are copied unchanged from the clone.
                                 if (mappedplatingColorItem.Color1Key.GetTableColorType() == TableColorTypes.TechnicColor)
@@ -600,7 +601,7 @@ namespace Phx.Components.Business
                             ITableItemRefPlatingColor plationgcolortableitem = platingcolortable[rearcolor];
                             if (!remappingDictionary.ContainsKey(plationgcolortableitem.Key))
                             {
-                                ITableItemRefPlatingColor mappedplatingColorItem = plationgcolortableitem.LanvemexClone();
+                                ITableItemRefPlatingColor mappedplatingColorItem = plationgcolortableitem.PhxClone();
                                 if (mappedplatingColorItem.Color1Key.GetTableColorType() == TableColorTypes.TechnicColor)
                                 {
                                     mappedplatingColorItem.Color1Key = colormapper.GetTechnicReplaceColor((TechnicColors) mappedplatingColorItem.Color1Key.Key);
