@@ -243,10 +243,10 @@ namespace Phx.Components.Business {
 							if (matchSubColors) {
 								// Reads the colour one needle right of the segment start in the
 								// start row.
-								searchRowColors.Add(referenceRowN.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TransitionAfterCam)[segment.StartPosition + 1].Key);
+								searchRowColors.Add(referenceRowN.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)[segment.StartPosition + 1].Key);
 							}
 							else {
-								searchRowColors.Add(referenceRowN.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TransitionAfterCam)[segment.StartPosition + 1].GetColorKeyMainNumber());
+								searchRowColors.Add(referenceRowN.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)[segment.StartPosition + 1].GetColorKeyMainNumber());
 							}
 
 							break;
@@ -324,10 +324,10 @@ namespace Phx.Components.Business {
 				IRowData rowData = state.GetRowByIndex(row);
 
 				// check cam es
-				INeedleDataKeKey rowKeys = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.MacroOut);
+				INeedleDataKeKey rowKeys = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 				bool hasCam = false;
 				foreach (KeKey16 occurrence in rowKeys.Occurrences) {
-					if (singlePatternData.PatternProject.ModuleCollection.GetModuleType(occurrence) == ModuleTypes.Movement) {
+					if (false /* other version: singlePatternData.PatternProject.ModuleCollection.GetModuleType(occurrence) == ModuleTypes.Movement */) {
 						hasCam = true;
 						break;
 					}
@@ -346,7 +346,7 @@ namespace Phx.Components.Business {
 
 				// A row counts as selected when the row itself or any needle in it is in the
 				// selection.
-				bool rowIsSelected = rowData.IsRowSelected || rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionBlock).Occurrences.Contains(SelectionKind.InSelection);
+				bool rowIsSelected = rowData.IsRowSelected || rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection);
 
 				if (useSelection && !rowIsSelected) {
 					if (blockRows.Any()) {
@@ -412,7 +412,7 @@ namespace Phx.Components.Business {
 						}
 
 						IRowData rowForCompare = state.GetRowByIndex(row + index);
-						bool nextRowIsSelected = rowForCompare.IsRowSelected || rowForCompare.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionBlock).Occurrences.Contains(SelectionKind.InSelection);
+						bool nextRowIsSelected = rowForCompare.IsRowSelected || rowForCompare.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection);
 						// Unselected rows are skipped without ending the run and without raising
 						// indexOffset, so the assigned range can span over them.
 						if (useSelection && !nextRowIsSelected) {
@@ -599,7 +599,7 @@ namespace Phx.Components.Business {
 		private static List<ShapeArea> GetShapeAreaList(IRowData row, bool assignSingleColorAreas, bool matchSubColors) {
 			// frontColors is indexed by needle position from the inside-shape spans; a zero key is
 			// treated as no colour.
-			row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TransitionAfterCam).TryGetInternalBuffer(out Key16[] frontColors);
+			row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColors);
 
 			bool hasMultipleColCoMarks = false;
 			List<ShapeArea> shapeAreaList = new();

@@ -33,7 +33,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
             startRowRangeMarkKeys = Array.Empty<Key16>();
         }
         foreach (var minimizedStart in patternProject.ModuleCollection.ModuleRegionHosts
-                     .Where(regionHost => regionHost.Module.ModuleType == ModuleTypes.StartTransfer)
+                     .Where(regionHost => regionHost.Module.ModuleType == ModuleTypes.StartElement)
                      .Select(regionHost => regionHost.Module).Cast<IStartModuleData>().ToList())
         {
             // An existing minimized copy is reused only when it comes from the same original and
@@ -52,9 +52,9 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         if (!fullsizeStart.MetaData.IsFirmware)
         {
             DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(fullsizeStart,
-                patternProject.ModuleCollection, out _, doParamAnalyze: false);
+                patternProject.ModuleCollection, out IModuleData _);
         }
-        var newStart = (IStartModuleData) patternProject.ModuleCollection.CreateModule(ModuleTypes.StartTransfer);
+        var newStart = (IStartModuleData) patternProject.ModuleCollection.CreateModule(ModuleTypes.StartElement);
         if (newStart == null)
         {
             minimizedAndLocalizedModuleData = null;
@@ -64,13 +64,13 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         // read separately.
         var bigHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
         bigHost.Module = fullsizeStart;
-        if (bigHost.IsRegionAvailable(ModuleRegionKind.Front))
+        if (bigHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft))
         {
-            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Front, startRowRangeMarkKeys, true, newStart);
+            MoveSimplifiedRegion(bigHost, ModuleRegionKind.RegionStandardLeft, startRowRangeMarkKeys, true, newStart);
         }
-        if (bigHost.IsRegionAvailable(ModuleRegionKind.Back))
+        if (bigHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left))
         {
-            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Back, startRowRangeMarkKeys, true, newStart);
+            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Region1x1L1Left, startRowRangeMarkKeys, true, newStart);
         }
         // Front rows are created first and back rows are appended as a second region, so the
         // visual row numbers are refreshed only after both are in place.
@@ -127,7 +127,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         // search for node name of current minimized ke existing in old project
         var oldMinimizedNodeName = string.Empty;
         foreach (var minimizedStart in patternProject.ModuleCollection.ModuleRegionHosts
-                     .Where(regionHost => regionHost.Module.ModuleType == ModuleTypes.StartTransfer)
+                     .Where(regionHost => regionHost.Module.ModuleType == ModuleTypes.StartElement)
                      .Select(regionHost => regionHost.Module).Cast<IStartModuleData>().ToList())
         {
             if (minimizedStart.IsMinimizedStart
@@ -138,7 +138,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
                 break;
             }
         }
-        var newStart = (IStartModuleData) patternProject.ModuleCollection.CreateModule(ModuleTypes.StartTransfer);
+        var newStart = (IStartModuleData) patternProject.ModuleCollection.CreateModule(ModuleTypes.StartElement);
         if (newStart == null)
         {
             minimizedAndLocalizedModuleData = null;
@@ -149,13 +149,13 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         newStart.SetMinimizedStartOriginalInformation(fullsizeStart.Id, fullsizeStart.MetaData.Variant, startRowRangeMarkKeys);
         var bigHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
         bigHost.Module = fullsizeStart;
-        if (bigHost.IsRegionAvailable(ModuleRegionKind.Front))
+        if (bigHost.IsRegionAvailable(ModuleRegionKind.RegionStandardLeft))
         {
-            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Front, startRowRangeMarkKeys, true, newStart);
+            MoveSimplifiedRegion(bigHost, ModuleRegionKind.RegionStandardLeft, startRowRangeMarkKeys, true, newStart);
         }
-        if (bigHost.IsRegionAvailable(ModuleRegionKind.Back))
+        if (bigHost.IsRegionAvailable(ModuleRegionKind.Region1x1L1Left))
         {
-            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Back, startRowRangeMarkKeys, true, newStart);
+            MoveSimplifiedRegion(bigHost, ModuleRegionKind.Region1x1L1Left, startRowRangeMarkKeys, true, newStart);
         }
         newStart.StateData.UpdateVisualRowNumbers();
         var standardName = fullsizeStart.MetaData.Name + " " + Phx.Translation.TranslationManager.Translation["MinimizedKe_StandardName"]!;
@@ -256,7 +256,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         var addedRowRangeMarkRows =
             DependencyInjectionFactory.GetInstance<IReplaceStart>().GetRowRangeMarksOfStart(
                 rowRangeMarkKeys,
-                sourceRegion, regionKind == ModuleRegionKind.Back).ToArray();
+                sourceRegion, regionKind == ModuleRegionKind.Region1x1L1Left).ToArray();
         var foundRows = new List<IRowData>();
         if (useStartRepeatAndEndArea)
         {
@@ -292,7 +292,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         // An empty module is created with the found row count; back regions use double technique.
         if (module.StateData.NrOfRows == 0)
         {
-            module.Create(sourceRegion.StateData.NrOfNeedles, foundRows.Count, regionKind == ModuleRegionKind.Back ? KnittingTechnology.DoubleTechnique : KnittingTechnology.Default);
+            module.Create(sourceRegion.StateData.NrOfNeedles, foundRows.Count, regionKind == ModuleRegionKind.Region1x1L1Left ? KnittingTechnology.OneXOne : KnittingTechnology.AllNeedles);
             resultRowsHelper = module.StateData.Rows.ToArray();
         }
         else
