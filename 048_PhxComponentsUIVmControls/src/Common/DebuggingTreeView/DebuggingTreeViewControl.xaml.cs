@@ -1,3 +1,8 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
+
 namespace Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
 /// <summary>
@@ -35,7 +40,7 @@ public partial class DebuggingTreeViewControl : UserControlBase
         viewModel?.Update();
 
         // Force the header and selected header templates to be reevaluated:
-        foreach (TreeViewItem treeViewItem in this.FindChildren<TreeViewItem>())
+        foreach (TreeViewItem treeViewItem in VisualHelperClass.FindChildren<TreeViewItem>(this))
         {
             // UpdateSource pushes values back through the converters, whose ConvertBack returns
             // null.
@@ -45,7 +50,7 @@ public partial class DebuggingTreeViewControl : UserControlBase
         }
 
         // Force the TextBlocks' bindings to be updated:
-        foreach (TextBlock textBlock in this.FindChildren<TextBlock>())
+        foreach (TextBlock textBlock in VisualHelperClass.FindChildren<TextBlock>(this))
         {
             // Each right-click re-reads every visible property value through reflection.
             textBlock.GetBindingExpression(TextBlock.TextProperty)?.UpdateSource();
