@@ -141,13 +141,13 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
             this.ProtectionRowsWithCombKeComboBoxHelper.SelectedKnittingElementChanged += this.ProtectionRowsModuleWithCombKeHelperSelectedElementChanged;
             this.FillingKnittingActionComboBoxViewModel = new KnittingActionComboBoxViewModel(this.ShapeCollectionViewModel.PatternProjectDataViewModel)
             {
-                KnittingActionSelectorHelper = { ShowChangeDirectoryEntry = true, ShowEmptyEntry = false, ShowPatternElements = true, AllowedKnittingElementTypes = [ModuleTypes.KnittingElements, ModuleTypes.Firmware] }
+                KnittingActionSelectorHelper = { ShowChangeDirectoryEntry = true, ShowEmptyEntry = false, ShowPatternElements = true, AllowedKnittingElementTypes = [ /* other version: ModuleTypes.KnittingElements, ModuleTypes.Firmware (no such module types here) */ ] }
             };
 
             // Machine and Communi projects take filling elements from the Kw folder. All other
             // project kinds use the general filling folder.
-            if (this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Machine &&
-                this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Communi)
+            if (true /* other version: this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Machine &&
+                this.ShapeCollectionViewModel.PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Communi (no such project kinds here) */)
             {
                 this.FillingKnittingActionComboBoxViewModel.KnittingActionSelectorHelper.FolderId = ConstantId.FillingElementFolderId;
             }
@@ -163,7 +163,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
 
             // IsDesign is always false, so the command always opens the grading start replacement
             // dialog, never the design one.
-            this.ChangeStartCommand = IsDesign ? new ActionCommand(this.OnChangeDesignStartCommandExecute, onlyExecutableTransactionUnitActive: true) : new ActionCommand(this.OnChangeStartCommandExecute, onlyExecutableTransactionUnitActive: true);
+            this.ChangeStartCommand = IsDesign ? new ActionCommand(this.OnChangeDesignStartCommandExecute) : new ActionCommand(this.OnChangeStartCommandExecute);
 
             // Marks are built once at construction. After that, only start data changes rebuild
             // them.
@@ -290,7 +290,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     // change and the business update that follows form one undoable step.
                     using var transaction = new TransactionUnit(TransactionId.ChangeShapeCountOfPiecesToKnit, true);
                     this.ItemViewModel.CountOfPiecesToKnit = value;
-                    this.StartBusiness(TableItemRefFabricPieceProperties.NumberOfPiecesToBeKnitted);
+                    this.StartBusiness(TableItemRefFabricPieceProperties.CountOfPiecesToKnit);
                 }
             }
         }
@@ -350,7 +350,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     using var transaction = new TransactionUnit(TransactionId.ChangeShapeDistance, true);
                     // The short entered in the view is stored as an unsigned value on the item.
                     this.ItemViewModel.DistanceLeftRight = (ushort)value;
-                    this.StartBusiness(TableItemRefFabricPieceProperties.DistanceLeftRight);
+                    this.StartBusiness(TableItemRefFabricPieceProperties.DistanceOfShapePartsInNeedles);
                 }
             }
         }
@@ -382,7 +382,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                 {
                     using var transaction = new TransactionUnit(TransactionId.ChangeShapeGauge, true);
                     this.ItemViewModel.GaugeId = value;
-                    this.StartBusiness(TableItemRefFabricPieceProperties.GaugeID);
+                    this.StartBusiness(TableItemRefFabricPieceProperties.GaugeId);
                 }
             }
         }
@@ -402,7 +402,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
         /// </summary>
         public bool IsKnittingTechnologyAllNeedles
         {
-            get => this.ItemViewModel.KnittingTechnology == KnittingTechnology.BothBeds;
+            get => this.ItemViewModel.KnittingTechnology == KnittingTechnology.AllNeedles;
             set
             {
                 if (this.IsKnittingTechnologyAllNeedles != value)
@@ -410,7 +410,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     using var transaction = new TransactionUnit(TransactionId.ChangeShapeKnittingTechnology, true);
                     // True maps to both beds and false maps to one bed. No other technology can be
                     // chosen through this property.
-                    this.ItemViewModel.KnittingTechnology = value ? KnittingTechnology.BothBeds : KnittingTechnology.OnlyOneBed;
+                    this.ItemViewModel.KnittingTechnology = value ? KnittingTechnology.AllNeedles : this.ItemViewModel.KnittingTechnology /* other version: KnittingTechnology.OnlyOneBed (no such technology here) */;
                     this.StartBusiness(TableItemRefFabricPieceProperties.KnittingTechnology);
                 }
             }
@@ -516,7 +516,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
         /// Gets the linking row position kind view model.
         /// </summary>
         /// <value>The linking row position kind view model.</value>
-        public ILinkingRowPositionKindViewModel LinkingRowPositionKindViewModel => Factory.GetLinkingRowPositionKindViewModel();
+        public ILinkingRowPositionKindViewModel LinkingRowPositionKindViewModel => ViewModel.Factory.GetLinkingRowPositionKindViewModel();
 
         /// <summary>
         /// Gets or sets the linking row stitch length key.
@@ -574,12 +574,12 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
         /// Gets the single fabric piece.
         /// </summary>
         /// <value>The wrapper view model.</value>
-        public ISingleShapeKindViewModel SingleShapeKindViewModel => Factory.GetSingleShapeKindViewModel();
+        public ISingleShapeKindViewModel SingleShapeKindViewModel => ViewModel.Factory.GetSingleShapeKindViewModel();
 
         /// <summary>
         /// Gets the single fabric piece position at body.
         /// </summary>
-        public ISingleShapePositionAtBodyViewModel SingleShapePositionAtBodyViewModel => Factory.GetSingleShapePositionAtBodyViewModel();
+        public ISingleShapePositionAtBodyViewModel SingleShapePositionAtBodyViewModel => ViewModel.Factory.GetSingleShapePositionAtBodyViewModel();
 
         /// <summary>
         /// Gets or sets the single fabric piece position at body.
@@ -725,7 +725,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
         /// <param name="e">The <see cref="EventArgs{GradingDataProperties}"/> instance containing the event data.</param>
         private void OnGradingDataChanged(object sender, EventArgs<GradingDataProperties> e)
         {
-            if (e.Argument == GradingDataProperties.SelectedShapeSizeDataViewModel)
+            if (e.Argument == GradingDataProperties.SelectedShapeSizeId)
             {
                 this.CurrentSingleShapeDataViewModel = this.ItemViewModel.GetSingleShapeViewModel(this.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel);
             }
@@ -781,8 +781,8 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     break;
                 // A change to either the fill knitting action or the fill pattern element can
                 // change what the fill selector shows, so both refresh it.
-                case TableItemRefFabricPieceProperties.KnittingActionOrNeedleAction:
-                case TableItemRefFabricPieceProperties.PatternElement:
+                case TableItemRefFabricPieceProperties.FillKnittingElementOrNeedleAction:
+                case TableItemRefFabricPieceProperties.FillPatternElement:
                     this.UpdateFillingKnittingAction();
                     break;
                 case TableItemRefFabricPieceProperties.ItemColor:
@@ -797,15 +797,15 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                 case TableItemRefFabricPieceProperties.KnittingTechnology:
                     this.OnPropertyChanged(() => this.IsKnittingTechnologyAllNeedles);
                     break;
-                case TableItemRefFabricPieceProperties.GaugeID:
+                case TableItemRefFabricPieceProperties.GaugeId:
                     this.OnPropertyChanged(() => this.GaugeId);
                     break;
-                case TableItemRefFabricPieceProperties.NumberOfPiecesToBeKnitted:
+                case TableItemRefFabricPieceProperties.CountOfPiecesToKnit:
                     this.OnPropertyChanged(() => this.CountOfPiecesToKnit);
                     break;
                 // Distance depends on IsUnevenNumberedWidth, so a change to either one raises
                 // both.
-                case TableItemRefFabricPieceProperties.DistanceLeftRight:
+                case TableItemRefFabricPieceProperties.DistanceOfShapePartsInNeedles:
                     this.OnPropertyChanged(() => this.Distance);
                     this.OnPropertyChanged(() => this.IsUnevenNumberedWidth);
                     break;
@@ -916,7 +916,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     // UpdateRowRangeMarks stops it from being used in that case.
                     if (value != null)
                     {
-                        this.tableRowRangeMarkViewModel = Factory.GetTableRowRangeMarkViewModel(value);
+                        this.tableRowRangeMarkViewModel = ViewModel.Factory.GetTableRowRangeMarkViewModel(value);
                     }
                 }
             }
@@ -1049,7 +1049,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                 // Marks depend on the start element and on its technology, so a change to either
                 // rebuilds them.
                 case StartDataProperties.StartElementKeyOrId:
-                case StartDataProperties.KnittingTechnology:
+                // other version: case StartDataProperties.KnittingTechnology: (no such property here)
                     this.UpdateRowRangeMarks();
                     break;
                 case StartDataProperties.ColorKey:
@@ -1081,21 +1081,22 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     if (this.ShapeCollectionViewModel.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(keyOrId) is IModuleLocalViewModel selectedKnittingItem)
                     {
                         moduleData = selectedKnittingItem.ModuleData;
-                        if (moduleData.ModuleType == ModuleTypes.CastoffModule)
-                        {
-                            // For a key start, the region follows the knitting technology stored
-                            // on the start element itself. The id branch below uses the fabric
-                            // piece's own technology instead.
-                            var regionKind = startKeOrId.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
-                            // If the module has no region for that technology, no grouper is
-                            // created and the mark list ends up empty.
-                            var selectedKnittingRegionViewModel = selectedKnittingItem.RegionizedModuleViewModels.FirstOrDefault(itm => itm.RegionKind == regionKind);
-                            if (selectedKnittingRegionViewModel != null)
-                            {
-                                this.rowRangeGrouper = DependencyInjectionFactory.GetInstance<IRowRangeGrouper>();
-                                this.rowRangeGrouper.CreateRowRangeGroups(selectedKnittingRegionViewModel.RegionizedModule);
-                            }
-                        }
+                        // other version (no castoff module type, no knitting-both/one-bed regions here):
+                        // if (moduleData.ModuleType == ModuleTypes.CastoffModule)
+                        // {
+                        //     // For a key start, the region follows the knitting technology stored
+                        //     // on the start element itself. The id branch below uses the fabric
+                        //     // piece's own technology instead.
+                        //     var regionKind = startKeOrId.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
+                        //     // If the module has no region for that technology, no grouper is
+                        //     // created and the mark list ends up empty.
+                        //     var selectedKnittingRegionViewModel = selectedKnittingItem.RegionizedModuleViewModels.FirstOrDefault(itm => itm.RegionKind == regionKind);
+                        //     if (selectedKnittingRegionViewModel != null)
+                        //     {
+                        //         this.rowRangeGrouper = DependencyInjectionFactory.GetInstance<IRowRangeGrouper>();
+                        //         this.rowRangeGrouper.CreateRowRangeGroups(selectedKnittingRegionViewModel.RegionizedModule);
+                        //     }
+                        // }
 
                         // The table is taken for any module local start, castoff or not. Whether
                         // marks appear depends only on whether a grouper was built above.
@@ -1114,61 +1115,62 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     // the grouper null, so the list is cleared.
                     if (this.ShapeCollectionViewModel.PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionItemViewModel(keyOrId) is IModuleRepositoryViewModel fillingModuleViewModel)
                     {
-                        if (fillingModuleViewModel.ModuleType == ModuleTypes.CastoffModule)
-                        {
-                            // Firmware modules use groupers prebuilt in their cache rather than
-                            // building new ones.
-                            if (fillingModuleViewModel.IsFirmware)
-                            {
-                                var fillingModuleRowRangeGrouperCache = fillingModuleViewModel.RowRangeGrouperCache;
-                                if (fillingModuleRowRangeGrouperCache != null)
-                                {
-                                    // The piece's technology is used when the firmware module
-                                    // supports it. Otherwise the module's first listed technology
-                                    // picks the cached region.
-                                    if (fillingModuleViewModel.KnittingTechnologies.Contains(this.ItemViewModel.KnittingTechnology))
-                                    {
-                                        var regionKind = this.ItemViewModel.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
-                                        this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[regionKind];
-                                    }
-                                    else
-                                    {
-                                        var regionKind = fillingModuleViewModel.KnittingTechnologies.FirstOrDefault() == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
-                                        this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[regionKind];
-                                    }
-
-                                    // The cache may hold no grouper for the chosen region. The
-                                    // first region that does exist is then used, so a module with
-                                    // only one region still shows its marks.
-                                    if (this.rowRangeGrouper == null)
-                                    {
-                                        var existingRegions = fillingModuleRowRangeGrouperCache.GetExistingRegions().ToList();
-                                        if (existingRegions.Any())
-                                        {
-                                            this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[existingRegions.First()];
-                                        }
-                                    }
-                                }
-
-                                //// Special handling for filling/firmware elements. Because of the firmware elements could be knittingBoth, but the fabric piece 
-                                //// could be knittingOne only. In this case if only knittingBoth elements exists, no row range marks are available.
-                                this.RowRangeMarkTable = TemplateRangeMarkTable;
-                            }
-                            else
-                            {
-                                // A non-firmware filling module has no grouper cache. Its
-                                // regionized module is built here for the piece's technology, and
-                                // a new grouper is made from it each time.
-                                var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
-                                moduleRegionHost.Module = fillingModuleViewModel.ModuleData;
-                                var regionZiedModuleRegion = moduleRegionHost.GetRegionizedModule(this.ItemViewModel.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed);
-                                this.rowRangeGrouper = DependencyInjectionFactory.GetInstance<IRowRangeGrouper>();
-                                this.rowRangeGrouper.CreateRowRangeGroups(regionZiedModuleRegion);
-                                // The mark table comes from the filling module's own data, not
-                                // from the template used for firmware.
-                                this.RowRangeMarkTable = moduleRegionHost.Module.TableRowRangeMark;
-                            }
-                        }
+                        // other version (no castoff module type, no knitting-both/one-bed regions here):
+                        // if (fillingModuleViewModel.ModuleType == ModuleTypes.CastoffModule)
+                        // {
+                        //     // Firmware modules use groupers prebuilt in their cache rather than
+                        //     // building new ones.
+                        //     if (fillingModuleViewModel.IsFirmware)
+                        //     {
+                        //         var fillingModuleRowRangeGrouperCache = fillingModuleViewModel.RowRangeGrouperCache;
+                        //         if (fillingModuleRowRangeGrouperCache != null)
+                        //         {
+                        //             // The piece's technology is used when the firmware module
+                        //             // supports it. Otherwise the module's first listed technology
+                        //             // picks the cached region.
+                        //             if (fillingModuleViewModel.KnittingTechnologies.Contains(this.ItemViewModel.KnittingTechnology))
+                        //             {
+                        //                 var regionKind = this.ItemViewModel.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
+                        //                 this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[regionKind];
+                        //             }
+                        //             else
+                        //             {
+                        //                 var regionKind = fillingModuleViewModel.KnittingTechnologies.FirstOrDefault() == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed;
+                        //                 this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[regionKind];
+                        //             }
+// 
+                        //             // The cache may hold no grouper for the chosen region. The
+                        //             // first region that does exist is then used, so a module with
+                        //             // only one region still shows its marks.
+                        //             if (this.rowRangeGrouper == null)
+                        //             {
+                        //                 var existingRegions = fillingModuleRowRangeGrouperCache.GetExistingRegions().ToList();
+                        //                 if (existingRegions.Any())
+                        //                 {
+                        //                     this.rowRangeGrouper = fillingModuleRowRangeGrouperCache[existingRegions.First()];
+                        //                 }
+                        //             }
+                        //         }
+// 
+                        //         //// Special handling for filling/firmware elements. Because of the firmware elements could be knittingBoth, but the fabric piece 
+                        //         //// could be knittingOne only. In this case if only knittingBoth elements exists, no row range marks are available.
+                        //         this.RowRangeMarkTable = TemplateRangeMarkTable;
+                        //     }
+                        //     else
+                        //     {
+                        //         // A non-firmware filling module has no grouper cache. Its
+                        //         // regionized module is built here for the piece's technology, and
+                        //         // a new grouper is made from it each time.
+                        //         var moduleRegionHost = DependencyInjectionFactory.GetInstance<IModuleRegionHost>();
+                        //         moduleRegionHost.Module = fillingModuleViewModel.ModuleData;
+                        //         var regionZiedModuleRegion = moduleRegionHost.GetRegionizedModule(this.ItemViewModel.KnittingTechnology == KnittingTechnology.BothBeds ? ModuleRegionKind.KnittingBoth : ModuleRegionKind.KnittingOneBed);
+                        //         this.rowRangeGrouper = DependencyInjectionFactory.GetInstance<IRowRangeGrouper>();
+                        //         this.rowRangeGrouper.CreateRowRangeGroups(regionZiedModuleRegion);
+                        //         // The mark table comes from the filling module's own data, not
+                        //         // from the template used for firmware.
+                        //         this.RowRangeMarkTable = moduleRegionHost.Module.TableRowRangeMark;
+                        //     }
+                        // }
                     }
                 }
             }
