@@ -369,9 +369,10 @@ namespace Phx.Components.Technic
                         for (int i = 0; i < Module.StateData.NrOfNeedles; i++)
                         {
                             var separateError = false;
-                            // Only RepeatElement is a valid mark here. Any other non-zero mark is
-                            // reported.
-                            if (false /* needleRangeMarks[i] == NeedleRangeMark.RepeatElement: other version */)
+                            // Only the repeat marks are valid here (another version's RepeatElement:
+                            // RepeatRange1/RepeatRange2, which PatternElementRepetition reads as the
+                            // repetition's marks). Any other non-zero mark is reported.
+                            if (needleRangeMarks[i] is NeedleRangeMark.RepeatRange1 or NeedleRangeMark.RepeatRange2)
                             {
                                 //   determine repetition element
                                 minRepetitionElementXcoordinate = Math.Min(minRepetitionElementXcoordinate, i);
