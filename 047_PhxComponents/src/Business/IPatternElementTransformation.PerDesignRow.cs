@@ -104,7 +104,7 @@ namespace Phx.Components.Business
                 // the suspend rows keep only flags and empty colours.
                 bool isFormBorderColorTarget = borderColorKw0.IsValid && borderColorKw1.IsValid;
 
-                var insertedRows = newPatternElement.StateData.InsertRows(suspendRow, rowCountSuspend, false, false);
+                var insertedRows = newPatternElement.StateData.InsertRows(suspendRow, rowCountSuspend, false, false, false);
                 // suspendRow is incremented for each inserted row, so insertRowInState follows
                 // each new row's position in the main state.
                 foreach (IRowData rowData in insertedRows) // Suspend rows can insert with one step
@@ -116,7 +116,7 @@ namespace Phx.Components.Business
                     INeedleDataFormFlagsRw formFlagsRw = rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                     // Every needle of the inserted row is marked SuspendDown. SuspendRowsDelete
                     // later finds the rows by this flag.
-                    formFlagsRw.Fill(0, nrOfNeedles, FormFlags.SuspendDown);
+                    formFlagsRw.Fill(0, nrOfNeedles, FormFlags.BasicSuspendDown);
                     rowData.Set(NeedleDataKind.FormFlags, formFlagsRw);
                     // Needle colors
                     INeedleDataColorIndexFrontRw colorFrontRw = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
@@ -129,7 +129,7 @@ namespace Phx.Components.Business
                     if (isFormBorderColorTarget)
                     {
                         // FormBorderColorKey
-                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(NoLayer);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -156,13 +156,13 @@ namespace Phx.Components.Business
                                         // back.
                                         if (ix <= borderColorKw0.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -178,13 +178,13 @@ namespace Phx.Components.Business
                                         // left of it become transparent.
                                         if (ix >= borderColorKw0.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -201,13 +201,13 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw0.firstPos && ix <= borderColorKw0.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                     }
                                     else
                                     {
                                         transparencyRw[ix] = NeedleTransparency.Transparent;
-                                        actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                        actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                        // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                        // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                     }
                                 }
                             }
@@ -226,13 +226,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw1.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -244,13 +244,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw1.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -265,13 +265,13 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw1.firstPos && ix <= borderColorKw1.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                     }
                                     else
                                     {
                                         transparencyRw[ix] = NeedleTransparency.Transparent;
-                                        actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                        actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                        // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                        // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                     }
                                 }
                             }
@@ -302,7 +302,7 @@ namespace Phx.Components.Business
             }
             // The result is tagged as a moved element so callers treat it as a placement of an
             // existing element.
-            newPatternElement.MetaData.Source = PatternElementSource.MovePatternElement;
+            // other version: newPatternElement.MetaData.Source = PatternElementSource.MovePatternElement;
             return newPatternElement;
         }
 
@@ -339,7 +339,7 @@ namespace Phx.Components.Business
                 // Here the third argument is true, unlike the upward variant. The returned rows
                 // are walked in reverse so that decrementing suspendRow follows each row's
                 // position.
-                var insertedRows = newPatternElement.StateData.InsertRows(suspendRow, rowCountSuspend, true, false);
+                var insertedRows = newPatternElement.StateData.InsertRows(suspendRow, rowCountSuspend, true, false, false);
                 var reverseInsertedRows = insertedRows.Reverse();
                 foreach (IRowData rowData in reverseInsertedRows) // Suspend rows can insert with one step
                 {
@@ -350,7 +350,7 @@ namespace Phx.Components.Business
                     INeedleDataFormFlagsRw formFlagsRw = rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                     // SuspendUp marks these as the rows below the selection. The delete pass
                     // handles them with the up-arrow routine.
-                    formFlagsRw.Fill(0, nrOfNeedles, FormFlags.SuspendUp);
+                    formFlagsRw.Fill(0, nrOfNeedles, FormFlags.BasicSuspendUp);
                     rowData.Set(NeedleDataKind.FormFlags, formFlagsRw);
                     // Needle colors
                     INeedleDataColorIndexFrontRw colorFrontRw = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
@@ -362,7 +362,7 @@ namespace Phx.Components.Business
                     if (isFormBorderColorTarget)
                     {
                         // FormBorderColorKey
-                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(NoLayer);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -381,13 +381,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw0.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -399,13 +399,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw0.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -420,13 +420,13 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw0.firstPos && ix <= borderColorKw0.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                     }
                                     else
                                     {
                                         transparencyRw[ix] = NeedleTransparency.Transparent;
-                                        actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                        actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                        // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                        // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                     }
                                 }
                             }
@@ -445,13 +445,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw1.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -463,13 +463,13 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw1.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                         }
                                         else
                                         {
                                             transparencyRw[ix] = NeedleTransparency.Transparent;
-                                            actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                            actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                            // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                            // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                         }
                                     }
                                 }
@@ -484,13 +484,13 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw1.firstPos && ix <= borderColorKw1.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NonTransparent;
+                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
                                     }
                                     else
                                     {
                                         transparencyRw[ix] = NeedleTransparency.Transparent;
-                                        actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
-                                        actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
+                                        // other version: actionFrontRw[ix] = NeedleActionId.KnitBack;    // Suspend rows must be knitted on the back
+                                        // other version: actionRearRw[ix] = NeedleActionId.KnitBack;     // Suspend rows must be knitted on the back
                                     }
                                 }
                             }
@@ -519,7 +519,7 @@ namespace Phx.Components.Business
                     }
                 }
             }
-            newPatternElement.MetaData.Source = PatternElementSource.MovePatternElement;
+            // other version: newPatternElement.MetaData.Source = PatternElementSource.MovePatternElement;
             return newPatternElement;
         }
 
@@ -579,13 +579,13 @@ namespace Phx.Components.Business
                     INeedleDataSelection selection = state.GetRowByIndex(row).GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                     // Only the first selected row fixes the column range. Later rows only extend
                     // lastRow.
-                    if (selection.Any(e => (e & SelectionKind.DesignElement) == SelectionKind.DesignElement))
+                    if (selection.Any(e => (e & SelectionKind.Selection) == SelectionKind.Selection))
                     {
                         if (selectRect.firstRow == -1)
                         {
                             selectRect.firstRow = row;
-                            selectRect.firstCol = selection.IndexOf(e => (e & SelectionKind.DesignElement) == SelectionKind.DesignElement);
-                            selectRect.lastCol = selection.LastIndexOf(e => (e & SelectionKind.DesignElement) == SelectionKind.DesignElement);
+                            selectRect.firstCol = selection.IndexOf(e => (e & SelectionKind.Selection) == SelectionKind.Selection);
+                            selectRect.lastCol = selection.LastIndexOf(e => (e & SelectionKind.Selection) == SelectionKind.Selection);
                         }
                         selectRect.lastRow = row;
                     }
@@ -602,8 +602,8 @@ namespace Phx.Components.Business
             }
             // Up and down arrows are collected separately, because each kind is removed by its own
             // routine.
-            List<SuspendRect> upRect = CreateArrowRectangles(state, selectRect, FormFlags.SuspendUp);
-            List<SuspendRect> downRectList = CreateArrowRectangles(state, selectRect, FormFlags.SuspendDown);
+            List<SuspendRect> upRect = CreateArrowRectangles(state, selectRect, FormFlags.BasicSuspendUp);
+            List<SuspendRect> downRectList = CreateArrowRectangles(state, selectRect, FormFlags.BasicSuspendDown);
             if (!upRect.Any() && !downRectList.Any())
             {
                 return false;
@@ -636,8 +636,8 @@ namespace Phx.Components.Business
             for (int col = firstCol; col <= lastCol; col++)
             {
                 FormFlags formFlag = formFlags[col];
-                bool isSuspendUp = (formFlag & FormFlags.SuspendUp) == FormFlags.SuspendUp;
-                bool isSuspendDown = (formFlag & FormFlags.SuspendDown) == FormFlags.SuspendDown;
+                bool isSuspendUp = (formFlag & FormFlags.BasicSuspendUp) == FormFlags.BasicSuspendUp;
+                bool isSuspendDown = (formFlag & FormFlags.BasicSuspendDown) == FormFlags.BasicSuspendDown;
                 if (isSuspendUp || isSuspendDown)
                 {
                     suspendRow.isSuspendUp |= isSuspendUp;
@@ -671,7 +671,7 @@ namespace Phx.Components.Business
                 // state row RowIndex+n.
                 for (; suspendRow < patternElementState.NrOfRows; suspendRow++)
                 {
-                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(NoLayer);
                     if (rowKwLayer == kwLayer)
                     {
                         borderColorRow = suspendRow;
@@ -683,7 +683,7 @@ namespace Phx.Components.Business
             {
                 for (; suspendRow >= 0; suspendRow--)
                 {
-                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(NoLayer);
                     if (rowKwLayer == kwLayer)
                     {
                         borderColorRow = suspendRow;

@@ -135,7 +135,7 @@ namespace Phx.Components.Business
                         for (int c = size; c < size + offsetX; c++)
                         {
                             int c2 = c - size;
-                            if (rowTransparency[c2] == NeedleTransparency.NonTransparent)
+                            if (rowTransparency[c2] == NeedleTransparency.NoTransparency)
                             {
                                 selectionSource[r].Set(c, true);
                             }
@@ -618,7 +618,7 @@ namespace Phx.Components.Business
             IPatternElementStateData srcState = trafoHelper.SrcPatternElement.StateData;
             patternElement.StateData.DefaultNeedleData.InitFrom(srcState.DefaultNeedleData, false);
             patternElement.CreatePatternElement(destSizeX, destSizeY);
-            if (trafoHelper.SrcPatternElement.MetaData.SourceStateKind == StateKind.None || trafoHelper.SrcPatternElement.MetaData.SourceStateKind == StateKind.Pattern)
+            if (false /* other version: trafoHelper.SrcPatternElement.MetaData.SourceStateKind == StateKind.None */ || trafoHelper.SrcPatternElement.MetaData.SourceStateKind == StateKind.Design)
             {
                 // the type of the pattern element may be changed to 'none', mark a design row
                 if (!trafoHelper.SrcPatternElement.IsMcJacquard)
@@ -644,10 +644,10 @@ namespace Phx.Components.Business
             hashSetForDataUsed.Add(NeedleDataKind.ColorIndexRear);
             hashSetForDataUsed.Add(NeedleDataKind.NeedleActionFront);
             hashSetForDataUsed.Add(NeedleDataKind.NeedleActionRear);
-            hashSetForDataUsed.Remove(NeedleDataKind.KnittCode);
-            hashSetForDataUsed.Remove(NeedleDataKind.Knitlength); // Not used
-            hashSetForDataUsed.Remove(NeedleDataKind.KnittingWidth); // Not used
-            hashSetForDataUsed.Remove(NeedleDataKind.TraceMask);
+            // other version: hashSetForDataUsed.Remove(NeedleDataKind.KnittCode);
+            // other version: hashSetForDataUsed.Remove(NeedleDataKind.Knitlength); // Not used
+            // other version: hashSetForDataUsed.Remove(NeedleDataKind.KnittingWidth); // Not used
+            // other version: hashSetForDataUsed.Remove(NeedleDataKind.TraceMask);
 
             for (int targetY = destMinY; targetY <= destMaxY; targetY++)
             {
@@ -659,7 +659,7 @@ namespace Phx.Components.Business
                     INeedleDataTransparencyRw transparentRow = dstRowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     for (int n = 0; n < transparentRow.Length; n++)
                     {
-                        transparentRow[n] = NeedleTransparency.FullTransparent;
+                        transparentRow[n] = NeedleTransparency.FullyTransparent;
                     }
                     dstRowData.Set(NeedleDataKind.Transparency, transparentRow);
                     continue;
@@ -692,14 +692,14 @@ namespace Phx.Components.Business
 
                         // Cells with an empty knit code copy all kinds. Cells with a knit code get
                         // their needle actions cleared and keep their background colour.
-                        if (srcRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KnittCode)[srcColIndex].Key == KeKey16.Empty.Key)
+                        if (true /* other version: srcRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KnittCode)[srcColIndex].Key == KeKey16.Empty.Key */)
                         {
                             // Empty KentNo.
                             foreach (NeedleDataKind kind in hashSetForDataUsed)
                             {
                                 INeedleDataBase rowNeedleData = srcRowData.GetOrDefault<INeedleDataBase>(kind);
                                 INeedleDataBaseRw dataRw = dstRowData.GetOrDefault<INeedleDataBase>(kind).GetWriteable();
-                                dataRw.CopyFrom(dstCol, rowNeedleData, srcColIndex);
+                                dataRw.CopyFrom(dstCol, rowNeedleData, srcColIndex, 1);
                                 dstRowData.Set(kind, dataRw);
                             }
                         }
@@ -712,28 +712,28 @@ namespace Phx.Components.Business
                                 INeedleDataBaseRw dataRw = dstRowData.GetOrDefault<INeedleDataBase>(kind).GetWriteable();
                                 switch (kind)
                                 {
-                                    case NeedleDataKind.BackgroundColor:
-                                    case NeedleDataKind.KnittCode:
-                                    case NeedleDataKind.Knitlength:
-                                    case NeedleDataKind.KnittingWidth:
-                                    case NeedleDataKind.TraceMask:
-                                        {
-                                            // ignore
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.BackgroundColor:
+                                    // other version: case NeedleDataKind.KnittCode:
+                                    // other version: case NeedleDataKind.Knitlength:
+                                    // other version: case NeedleDataKind.KnittingWidth:
+                                    // other version: case NeedleDataKind.TraceMask:
+                                    //     {
+                                    //         // ignore
+                                    //         break;
+                                    //     }
                                     case NeedleDataKind.NeedleActionFront:
                                     case NeedleDataKind.NeedleActionRear:
                                         {
                                             if (dataRw is INeedleDataBaseRw<NeedleActionId> data)
                                             {
-                                                data[dstCol] = NeedleActionId.Empty;
+                                                data[dstCol] = NeedleActionId.Undefined;
                                             }
                                             // Don't copy the actions from source
                                             break;
                                         }
                                     default:
                                         {
-                                            dataRw.CopyFrom(dstCol, rowNeedleData, srcColIndex);
+                                            dataRw.CopyFrom(dstCol, rowNeedleData, srcColIndex, 1);
                                             break;
                                         }
                                 }
@@ -746,7 +746,7 @@ namespace Phx.Components.Business
                         // source not available
                         // -> transparent
                         INeedleDataTransparencyRw transparentRow = dstRowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                        transparentRow[dstCol] = NeedleTransparency.FullTransparent;
+                        transparentRow[dstCol] = NeedleTransparency.FullyTransparent;
                         dstRowData.Set(NeedleDataKind.Transparency, transparentRow);
                     }
                 }
