@@ -1,6 +1,7 @@
 // Stand-in for ActiproSoftware.Windows.Controls.Docking.DockSite: the control that hosts the tool
 // and document windows, shows the active one (in its workspace's MDI host if it has one), makes a
-// tool window for each item of ToolItemsSource, and raises the window events (opening, opened,
+// tool window for each item of ToolItemsSource (its content shown by the ToolItemTemplateSelector's
+// template, open while the item's IsOpen is true), and raises the window events (opening, opened,
 // closing, closed, activated, default location, menu opening). It shows every window inside
 // itself, so no floating window ever opens.
 using System;
@@ -8,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -49,6 +51,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public static readonly RoutedEvent FloatingWindowOpeningEvent =
             EventManager.RegisterRoutedEvent("FloatingWindowOpening", RoutingStrategy.Bubble, typeof(EventHandler<FloatingWindowOpeningEventArgs>), typeof(DockSite));
 
+        public static readonly DependencyProperty ToolItemTemplateSelectorProperty =
+            DependencyProperty.Register(nameof(ToolItemTemplateSelector), typeof(DataTemplateSelector), typeof(DockSite));
+
         public static readonly DependencyProperty ToolItemsSourceProperty =
             DependencyProperty.Register(nameof(ToolItemsSource), typeof(IEnumerable), typeof(DockSite), new PropertyMetadata(null, OnToolItemsSourceChanged));
 
@@ -73,6 +78,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public DockingWindow ActiveWindow => activeWindow;
 
         /// <summary>Items each shown in a tool window of its own (the item is its content and data context).</summary>
+        /// <summary>Picks the template that shows a tool item's content in its tool window.</summary>
+        public DataTemplateSelector ToolItemTemplateSelector
+        {
+            get => (DataTemplateSelector)GetValue(ToolItemTemplateSelectorProperty);
+            set => SetValue(ToolItemTemplateSelectorProperty, value);
+        }
+
         public IEnumerable ToolItemsSource
         {
             get => (IEnumerable)GetValue(ToolItemsSourceProperty);
@@ -189,8 +201,20 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (items == null) return;
             foreach (var item in items)
             {
-                var window = item as ToolWindow ?? new ToolWindow(this) { Content = item, DataContext = item, IsContainerForItem = true };
+                var window = item as ToolWindow ?? new ToolWindow(this) { Content = item, DataContext = item, IsContainerForItem = true, ContentTemplateSelector = ToolItemTemplateSelector };
                 if (!ToolWindows.Contains(window)) ToolWindows.Add(window);
+                // An item with an IsOpen property opens and closes its window with it (as the
+                // item container style's binding does); any other item's window opens at once.
+                var isOpen = item.GetType().GetProperty("IsOpen");
+                if (window.IsContainerForItem && isOpen?.PropertyType == typeof(bool) && item is INotifyPropertyChanged notifying)
+                {
+                    notifying.PropertyChanged += (sender, e) =>
+                    {
+                        if (e.PropertyName != "IsOpen") return;
+                        if ((bool)isOpen.GetValue(item)) window.Open(); else window.Close();
+                    };
+                    if (!(bool)isOpen.GetValue(item)) continue;
+                }
                 window.Open();
             }
         }
