@@ -175,6 +175,8 @@ namespace Phx.Components.Data
     void SetSearchAndReplaceDialogPosition(string value);
     string GetSelectionDeleteDialog();
     void SetSelectionDeleteDialog(string value);
+    string GetSelectionInsertDialog();
+    void SetSelectionInsertDialog(string value);
     string GetSelectionBorderDialog();
     void SetSelectionBorderDialog(string value);
     string GetShapeToPatternDialogPosition();
