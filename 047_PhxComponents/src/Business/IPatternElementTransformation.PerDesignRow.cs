@@ -156,7 +156,7 @@ namespace Phx.Components.Business
                                         // back.
                                         if (ix <= borderColorKw0.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -178,7 +178,7 @@ namespace Phx.Components.Business
                                         // left of it become transparent.
                                         if (ix >= borderColorKw0.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -201,7 +201,7 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw0.firstPos && ix <= borderColorKw0.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                        transparencyRw[ix] = NeedleTransparency.InsideForm;
                                     }
                                     else
                                     {
@@ -226,7 +226,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw1.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -244,7 +244,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw1.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -265,7 +265,7 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw1.firstPos && ix <= borderColorKw1.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                        transparencyRw[ix] = NeedleTransparency.InsideForm;
                                     }
                                     else
                                     {
@@ -381,7 +381,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw0.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -399,7 +399,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw0.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -420,7 +420,7 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw0.firstPos && ix <= borderColorKw0.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                        transparencyRw[ix] = NeedleTransparency.InsideForm;
                                     }
                                     else
                                     {
@@ -445,7 +445,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix <= borderColorKw1.lastPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -463,7 +463,7 @@ namespace Phx.Components.Business
                                     {
                                         if (ix >= borderColorKw1.firstPos)
                                         {
-                                            transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                            transparencyRw[ix] = NeedleTransparency.InsideForm;
                                         }
                                         else
                                         {
@@ -484,7 +484,7 @@ namespace Phx.Components.Business
                                 {
                                     if (ix >= borderColorKw1.firstPos && ix <= borderColorKw1.lastPos)
                                     {
-                                        transparencyRw[ix] = NeedleTransparency.NoTransparency;
+                                        transparencyRw[ix] = NeedleTransparency.InsideForm;
                                     }
                                     else
                                     {

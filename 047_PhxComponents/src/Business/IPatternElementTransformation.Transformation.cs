@@ -135,7 +135,7 @@ namespace Phx.Components.Business
                         for (int c = size; c < size + offsetX; c++)
                         {
                             int c2 = c - size;
-                            if (rowTransparency[c2] == NeedleTransparency.NoTransparency)
+                            if (rowTransparency[c2] == NeedleTransparency.InsideForm)
                             {
                                 selectionSource[r].Set(c, true);
                             }
