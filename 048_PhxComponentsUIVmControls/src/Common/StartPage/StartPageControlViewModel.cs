@@ -345,8 +345,8 @@ public class StartPageControlViewModel : ViewModelBase
 		}
 		var dialog = DependencyInjectionFactory.GetInstance<IOptionsDialog>();
         // With IsDesign always false, the options are initialized for the Pattern kind.
-        dialog.Init(initFromStartPage: true, IsDesign ? Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.DesignPattern : Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Pattern);
-		dialog.DoModal(Application.Current.MainWindow, doModal: false);
+        dialog.Init(useStandalone: true, /* other version: IsDesign ? Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.DesignPattern : */ Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Pattern);
+		dialog.DoNonModal(Application.Current.MainWindow);
 		dialog.Cleanup();
 		StartPageControlViewModel.ScShutdown();
 	}
@@ -359,7 +359,7 @@ public class StartPageControlViewModel : ViewModelBase
 			return;
 		}
 		var dialog = DependencyInjectionFactory.GetInstance<IOptionsShapeGradingDialog>();
-		dialog.DoModal(null, doModal: false);
+		dialog.DoNonModal(null);
 		dialog.Cleanup();
 		StartPageControlViewModel.ScShutdown();
 	}
@@ -371,7 +371,7 @@ public class StartPageControlViewModel : ViewModelBase
 
 	private void OnSintralCheckCommand_Executed()
 	{
-		DependencyInjectionFactory.GetInstance<IApplicationService>().TechnicService.StartSintralCheck();
+		DependencyInjectionFactory.GetInstance<IApplicationService>().TechnicService.StartSintralCheck(null, false);
 	}
 
 	private void OnUserTemplateEditorCommand_Executed()
