@@ -235,7 +235,6 @@ namespace Phx.Components.Globalization { }
 namespace Phx.Components.HelpUtilities { }
 namespace Phx.Components.IService.Loader.SamplingConfig { }
 namespace Phx.Components.Infrastructure.DependencyInjection { }
-namespace Phx.Components.Infrastructure.Development { }
 namespace Phx.Components.Infrastructure.Enums.PatternData.State { }
 namespace Phx.Components.Infrastructure.Exceptions { }
 namespace Phx.Components.Infrastructure.Extensions { }
