@@ -31,6 +31,20 @@ namespace Phx.Components.Technic
         private const int ShapeBorderRight = 4;
 
         /// <summary>
+        /// Search presets read from the presetting expand flags of a search (ISearchSettings.Presetting,
+        /// the presettingFlags parameters). They steer the search only and are never stored in a row.
+        /// </summary>
+        [Flags]
+        public enum SearchPresets : ushort
+        {
+            None = 0x0000,
+            PresetLayerFront = 0x0001,
+            PresetLayerRear = 0x0002,
+            ExpandDown = 0x0004,
+            ExpandUp = 0x0008
+        }
+
+        /// <summary>
         /// Source pattern state. All row lookups, row counts and row removals go through it.
         /// </summary>
         private readonly IStateDataBase srcState;
@@ -99,7 +113,7 @@ namespace Phx.Components.Technic
         /// <remarks>
         /// The restriction will avoid too far reaching calculations caused by expansion
         /// </remarks>
-        public ushort RestrictToActualVisualRow => (ushort)ExpandFlags.RestrictToActualVisualRow;
+        public ushort RestrictToActualVisualRow => (ushort)ExpandFlags.LimitToActualVisualRow;
         private Dictionary<ushort, uint> dictCa = new Dictionary<ushort, uint>();
         private IKEInsert ik = DependencyInjectionFactory.GetInstance<IKEInsert>();
 
@@ -331,10 +345,10 @@ namespace Phx.Components.Technic
             // develop projects made only of design rows, use design rows; everything else uses
             // technic rows.
             var rowDataType = RowDataType.TechnicRowType;
-            if (StateKind.Factory != srcState.StateKind)
+            if (true /* other version: StateKind.Factory != srcState.StateKind */)
             {
                 if (StateKind.Design == srcState.StateKind ||
-                    StateKind.DevelopProject == srcState.StateKind &&
+                    false /* other version: StateKind.DevelopProject == srcState.StateKind */ &&
                     srcState.Rows.All(i => i.IsDesignRow))
                 {
                     rowDataType = RowDataType.DesignRowType;
@@ -599,11 +613,11 @@ namespace Phx.Components.Technic
             var uiRow = aUidKnitRowIndexLut[rowUid];
             if (hasIgnoreShapeFlags)
             {
-                return NeedleActionId.NA != aNaFront[uiRow][nx];
+                return NeedleActionId.OutsideForm != aNaFront[uiRow][nx];
             }
             else
             {
-                return NeedleActionId.NA != aNaFront[uiRow][nx] &&
+                return NeedleActionId.OutsideForm != aNaFront[uiRow][nx] &&
                        !IsShapeBorderFlagOut(aShapeFlag[uiRow][nx]);
             }
         }
@@ -690,7 +704,7 @@ namespace Phx.Components.Technic
                 nex = nx1;
                 for (; nex >= 0; nex--)
                 {
-                    if (NeedleActionId.NA == aNaFront[uiRow][nex])
+                    if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex])
                     {
                         break;
                     }
@@ -704,7 +718,7 @@ namespace Phx.Components.Technic
                 nex = nx1;
                 for (; nex < nNeedleCount; nex++)
                 {
-                    if (NeedleActionId.NA == aNaFront[uiRow][nex])
+                    if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex])
                     {
                         break;
                     }
@@ -729,14 +743,14 @@ namespace Phx.Components.Technic
             // it still NA; otherwise the shape edge moved and insertion is refused.
             if (nex >= 0 &&
                 nex < nNeedleCount &&
-                NeedleActionId.NA == aNaFront[uiRow][nex])
+                NeedleActionId.OutsideForm == aNaFront[uiRow][nex])
             {
                 return false;
             }
 
             if (nex1 >= 0 &&
                 nex1 < nNeedleCount &&
-                NeedleActionId.NA != aNaFront[uiRow][nex1])
+                NeedleActionId.OutsideForm != aNaFront[uiRow][nex1])
             {
                 return false;
             }
@@ -789,7 +803,7 @@ namespace Phx.Components.Technic
                     nex = nx;
                     for (; nex < nx + nWidth && nex < nNeedleCount; nex++)
                     {
-                        if (NeedleActionId.NA == aNaFront[uiRow][nex])
+                        if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex])
                         {
                             return false;
                         }
@@ -800,8 +814,8 @@ namespace Phx.Components.Technic
                     {
                         if (0 != aColorFront[uiRow][nex].Key || 0 != aColorRear[uiRow][nex].Key)
                         {
-                            if (NeedleActionId.NA != aNaFront[uiRow][nex]
-                                && 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) &&
+                            if (NeedleActionId.OutsideForm != aNaFront[uiRow][nex]
+                                && true /* other version: 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) */ &&
                                 NoLayer == layer)
                             {
                                 cnt++;
@@ -827,7 +841,7 @@ namespace Phx.Components.Technic
                     nex = nx;
                     for (; nex < nx + nWidth && nex < nNeedleCount; nex++)
                     {
-                        if (NeedleActionId.NA == aNaFront[uiRow][nex])
+                        if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex])
                         {
                             return false;
                         }
@@ -838,8 +852,8 @@ namespace Phx.Components.Technic
                     {
                         if (0 != aColorFront[uiRow][nex].Key || 0 != aColorRear[uiRow][nex].Key)
                         {
-                            if (NeedleActionId.NA != aNaFront[uiRow][nex]
-                                && 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) &&
+                            if (NeedleActionId.OutsideForm != aNaFront[uiRow][nex]
+                                && true /* other version: 0 == (aEpFlags[uiRow][nex] & ExpandFlags.Wait) */ &&
                                 NoLayer == layer)
                             {
                                 cnt++;
@@ -880,7 +894,7 @@ namespace Phx.Components.Technic
             var nex = nx;
             // "Inside" here always honours the out border flags, unlike IsPositionInsideForm with
             // its default argument.
-            var isStartInside = NeedleActionId.NA != aNaFront[uiRow][nex] &&
+            var isStartInside = NeedleActionId.OutsideForm != aNaFront[uiRow][nex] &&
                                 !IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]);
 
             if (!isRightToLeft)
@@ -890,7 +904,7 @@ namespace Phx.Components.Technic
                     // walk to the border of the form
                     for (; nex < nNeedleCount; nex++)
                     {
-                        if (NeedleActionId.NA == aNaFront[uiRow][nex] || IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
+                        if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex] || IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
                         {
                             return nex - 1;
                         }
@@ -902,7 +916,7 @@ namespace Phx.Components.Technic
                 // walk into the form
                 for (; nex < nNeedleCount; nex++)
                 {
-                    if (NeedleActionId.NA != aNaFront[uiRow][nex] && !IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
+                    if (NeedleActionId.OutsideForm != aNaFront[uiRow][nex] && !IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
                     {
                         return nex;
                     }
@@ -916,7 +930,7 @@ namespace Phx.Components.Technic
                 // walk to the border of the form
                 for (; nex >= 0; nex--)
                 {
-                    if (NeedleActionId.NA == aNaFront[uiRow][nex] || IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
+                    if (NeedleActionId.OutsideForm == aNaFront[uiRow][nex] || IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
                     {
                         return nex + 1;
                     }
@@ -928,7 +942,7 @@ namespace Phx.Components.Technic
             // walk into the form
             for (; nex >= 0; nex--)
             {
-                if (NeedleActionId.NA != aNaFront[uiRow][nex] && !IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
+                if (NeedleActionId.OutsideForm != aNaFront[uiRow][nex] && !IsShapeBorderFlagOut(aShapeFlag[uiRow][nex]))
                 {
                     return nex;
                 }
@@ -1000,7 +1014,7 @@ namespace Phx.Components.Technic
                             {
                                 if (isInside)
                                 {
-                                    if (NeedleActionId.NA != aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm != aNaFront[uiUidLast][nex]
                                         && (!hasShapeFlags ||
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(
@@ -1025,7 +1039,7 @@ namespace Phx.Components.Technic
                                     {
                                         inanInsertCounter++;
                                     }
-                                    if (NeedleActionId.NA == aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm == aNaFront[uiUidLast][nex]
                                         || (hasShapeFlags
                                             && ((hasGore && inanInsertCounter == lengthAbs)
                                                 || (hasOutside && IsShapeBorderFlagOut(
@@ -1051,7 +1065,7 @@ namespace Phx.Components.Technic
                             {
                                 if (isInside)
                                 {
-                                    if (NeedleActionId.NA != aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm != aNaFront[uiUidLast][nex]
                                         && (!hasShapeFlags ||
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
@@ -1073,7 +1087,7 @@ namespace Phx.Components.Technic
                                         inanInsertCounter++;
                                     }
 
-                                    if (NeedleActionId.NA == aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm == aNaFront[uiUidLast][nex]
                                         || (hasShapeFlags
                                             && ((hasGore && inanInsertCounter == lengthAbs)
                                                 || (hasOutside && IsShapeBorderFlagOut(
@@ -1107,7 +1121,7 @@ namespace Phx.Components.Technic
                             {
                                 if (isInside)
                                 {
-                                    if (NeedleActionId.NA != aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm != aNaFront[uiUidLast][nex]
                                         && (!hasShapeFlags ||
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
@@ -1128,7 +1142,7 @@ namespace Phx.Components.Technic
                                     {
                                         inanInsertCounter++;
                                     }
-                                    if (NeedleActionId.NA == aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm == aNaFront[uiUidLast][nex]
                                         || (hasShapeFlags
                                             && ((hasGore && inanInsertCounter == lengthAbs)
                                                 || (hasOutside && IsShapeBorderFlagOut(
@@ -1153,7 +1167,7 @@ namespace Phx.Components.Technic
                             {
                                 if (isInside)
                                 {
-                                    if (NeedleActionId.NA != aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm != aNaFront[uiUidLast][nex]
                                         && (!hasShapeFlags ||
                                             (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidLast][nex])) ||
                                             (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidLast][nex]))))
@@ -1174,7 +1188,7 @@ namespace Phx.Components.Technic
                                     {
                                         inanInsertCounter++;
                                     }
-                                    if (NeedleActionId.NA == aNaFront[uiUidLast][nex]
+                                    if (NeedleActionId.OutsideForm == aNaFront[uiUidLast][nex]
                                         || (hasShapeFlags
                                             && ((hasGore && inanInsertCounter == lengthAbs)
                                                 || (hasOutside && IsShapeBorderFlagOut(
@@ -1226,8 +1240,8 @@ namespace Phx.Components.Technic
                 ? yUpperRange
                 : yLowerRange);
 
-            if (((ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear |
-                  ExpandFlags.RestrictToActualVisualRow) & presettingFlags) != 0)
+            if ((((ExpandFlags)(SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear) |
+                  ExpandFlags.LimitToActualVisualRow) & presettingFlags) != 0)
             {
                 flags = presettingFlags;
                 // A state without visual rows would make this (uint)(0 - 1) = uint.MaxValue, so
@@ -1271,7 +1285,7 @@ namespace Phx.Components.Technic
                         {
                             if (isInside)
                             {
-                                if (NeedleActionId.NA != aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm != aNaFront[uiUidRegex][nex]
                                     && (!hasShapeFlags ||
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
@@ -1292,7 +1306,7 @@ namespace Phx.Components.Technic
                                 {
                                     inanInsertCounter++;
                                 }
-                                if (NeedleActionId.NA == aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex]
                                     || (hasShapeFlags
                                         && ((hasGore && inanInsertCounter == lengthAbs)
                                             || (hasOutside && IsShapeBorderFlagOut(
@@ -1301,7 +1315,7 @@ namespace Phx.Components.Technic
                                     // Set before the layer test, so it can hold the value of a hit
                                     // whose layer did not match even when the search finally
                                     // returns null.
-                                    hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
+                                    hasOutsideFormFound = NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex];
                                     if (NoLayer == layer)
                                     {
                                         return it;
@@ -1322,7 +1336,7 @@ namespace Phx.Components.Technic
                         {
                             if (isInside)
                             {
-                                if (NeedleActionId.NA != aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm != aNaFront[uiUidRegex][nex]
                                     && (!hasShapeFlags ||
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
@@ -1344,13 +1358,13 @@ namespace Phx.Components.Technic
                                     inanInsertCounter++;
                                 }
 
-                                if (NeedleActionId.NA == aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex]
                                     || (hasShapeFlags
                                         && ((hasGore && inanInsertCounter == lengthAbs)
                                             || (hasOutside && IsShapeBorderFlagOut(
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
-                                    hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
+                                    hasOutsideFormFound = NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex];
                                     if (NoLayer == layer)
                                     {
                                         return it;
@@ -1386,7 +1400,7 @@ namespace Phx.Components.Technic
                         {
                             if (isInside)
                             {
-                                if (NeedleActionId.NA != aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm != aNaFront[uiUidRegex][nex]
                                     && (!hasShapeFlags ||
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
@@ -1408,13 +1422,13 @@ namespace Phx.Components.Technic
                                     inanInsertCounter++;
                                 }
 
-                                if (NeedleActionId.NA == aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex]
                                     || (hasShapeFlags
                                         && ((hasGore && inanInsertCounter == lengthAbs)
                                             || (hasOutside && IsShapeBorderFlagOut(
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
-                                    hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
+                                    hasOutsideFormFound = NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex];
                                     if (NoLayer == layer)
                                     {
                                         return it;
@@ -1434,7 +1448,7 @@ namespace Phx.Components.Technic
                         {
                             if (isInside)
                             {
-                                if (NeedleActionId.NA != aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm != aNaFront[uiUidRegex][nex]
                                     && (!hasShapeFlags ||
                                         (hasOutside && !IsShapeBorderFlagOut(aShapeFlag[uiUidRegex][nex])) ||
                                         (hasGore && IsShapeBorderFlagKnitThrough(aShapeFlag[uiUidRegex][nex]))))
@@ -1455,13 +1469,13 @@ namespace Phx.Components.Technic
                                 {
                                     inanInsertCounter++;
                                 }
-                                if (NeedleActionId.NA == aNaFront[uiUidRegex][nex]
+                                if (NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex]
                                     || (hasShapeFlags
                                         && ((hasGore && inanInsertCounter == lengthAbs)
                                             || (hasOutside && IsShapeBorderFlagOut(
                                                 aShapeFlag[uiUidRegex][nex])))))
                                 {
-                                    hasOutsideFormFound = NeedleActionId.NA == aNaFront[uiUidRegex][nex];
+                                    hasOutsideFormFound = NeedleActionId.OutsideForm == aNaFront[uiUidRegex][nex];
                                     if (NoLayer == layer)
                                     {
                                         return it;
@@ -1529,7 +1543,7 @@ namespace Phx.Components.Technic
                 var nexLocal = nx;
                 // Once a row has nx strictly inside the shape, no direction can be read from it,
                 // and the search ends with false.
-                if (NeedleActionId.NA != aNaFront[activeRowIndex][nexLocal] &&
+                if (NeedleActionId.OutsideForm != aNaFront[activeRowIndex][nexLocal] &&
                     !IsShapeBorderFlagOut(aShapeFlag[activeRowIndex][nexLocal]))
                 {
                     return false;
@@ -1538,7 +1552,7 @@ namespace Phx.Components.Technic
                 nexLocal++;
                 for (; nexLocal < nNeedleCount; nexLocal++)
                 {
-                    if (NeedleActionId.NA != aNaFront[activeRowIndex][nexLocal] &&
+                    if (NeedleActionId.OutsideForm != aNaFront[activeRowIndex][nexLocal] &&
                         !IsShapeBorderFlagOut(aShapeFlag[activeRowIndex][nexLocal]))
                     {
                         break;
@@ -1551,7 +1565,7 @@ namespace Phx.Components.Technic
                 nexLocal--;
                 for (; nexLocal >= 0; nexLocal--)
                 {
-                    if (NeedleActionId.NA != aNaFront[activeRowIndex][nexLocal] &&
+                    if (NeedleActionId.OutsideForm != aNaFront[activeRowIndex][nexLocal] &&
                         !IsShapeBorderFlagOut(aShapeFlag[activeRowIndex][nexLocal]))
                     {
                         break;
@@ -1613,7 +1627,7 @@ namespace Phx.Components.Technic
             // True when Presetting holds no bits other than the two layer bits. In that case only
             // the span direction and the layer decide a match, and expand flags are not followed.
             bool allPresettingFlagsFalse =
-                (searchSetting.Presetting & ~(ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear)) ==
+                (searchSetting.Presetting & ~(ExpandFlags)(SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear)) ==
                 ExpandFlags.None;
             int column = searchSetting.Column;
             int intCntPresettingWidth = Math.Abs(searchSetting.SpanLength);
@@ -1645,23 +1659,24 @@ namespace Phx.Components.Technic
             IRowData rowData = null;
             IRowData iRowDataToFill = null;
 
-            var layerFront = (searchSetting.Presetting & ExpandFlags.PresetLayerFront) != 0
+            var layerFront = ((SearchPresets)searchSetting.Presetting & SearchPresets.PresetLayerFront) != 0
                 ? KwLayer.L0
                 : NoLayer;
-            var layerRear = (searchSetting.Presetting & ExpandFlags.PresetLayerRear) != 0
+            var layerRear = ((SearchPresets)searchSetting.Presetting & SearchPresets.PresetLayerRear) != 0
                 ? KwLayer.L1
                 : NoLayer;
 
             // ExpandDown is tested against the Odd bit of the row flags and ExpandUp against the
-            // Even bit. A set bit means the search has to continue to the next CA block.
-            if ((searchSetting.Presetting & ExpandFlags.ExpandDown) == ExpandFlags.ExpandDown)
+            // Even bit. A set bit means the search has to continue to the next CA block. The rows
+            // of this version store neither bit, so no row asks to continue.
+            if (((SearchPresets)searchSetting.Presetting & SearchPresets.ExpandDown) == SearchPresets.ExpandDown)
             {
-                expandFlags |= ExpandFlags.Odd;
+                // other version: expandFlags |= ExpandFlags.Odd;
             }
 
-            if ((searchSetting.Presetting & ExpandFlags.ExpandUp) == ExpandFlags.ExpandUp)
+            if (((SearchPresets)searchSetting.Presetting & SearchPresets.ExpandUp) == SearchPresets.ExpandUp)
             {
-                expandFlags |= ExpandFlags.Even;
+                // other version: expandFlags |= ExpandFlags.Even;
             }
 
             // The default upper limit is the full row table, i.e. no limit inside the cached
@@ -1743,7 +1758,7 @@ namespace Phx.Components.Technic
                     hasNA = false;
                     while (xStart <= x1 && x1 < xEnd)
                     {
-                        if (NeedleActionId.NA != aNaFront[counter][x1])
+                        if (NeedleActionId.OutsideForm != aNaFront[counter][x1])
                         {
                             hasNA = true;
                         }
@@ -1956,7 +1971,7 @@ namespace Phx.Components.Technic
                 hasNA = false;
                 while (xStart <= x1 && x1 < xEnd)
                 {
-                    if (NeedleActionId.NA != aNaFront[counter][x1])
+                    if (NeedleActionId.OutsideForm != aNaFront[counter][x1])
                     {
                         hasNA = true;
                     }
@@ -2215,7 +2230,7 @@ namespace Phx.Components.Technic
                                 if ((ke16Empty == aKeKeys[uiCounter][kXMin].Key &&
                                      (!isPresettingPromotedWork || uiCounter <= uiCounterFound)) ||
                                     ((ke16Empty != aKeKeys[uiCounter][kXMin].Key
-                                      && 0 != (aEpFlags[uiCounter][kXMin] & ExpandFlags.Wait))
+                                      && false /* other version: 0 != (aEpFlags[uiCounter][kXMin] & ExpandFlags.Wait) */)
                                      || (ke16Empty != aKeKeys[uiCounter][kXMin].Key && isChangeNeeded)
                                      || (ke16Empty != aKeKeys[uiCounter][kXMin].Key &&
                                          !(uiCounter > uiCounterFound) && isPresettingPromotedWork)))
@@ -2262,7 +2277,7 @@ namespace Phx.Components.Technic
                             {
                                 if ((ke16Empty == aKeKeys[uiCounter][kXMax].Key ||
                                      ((ke16Empty != aKeKeys[uiCounter][kXMax].Key
-                                       && 0 != (aEpFlags[uiCounter][kXMax] & ExpandFlags.Wait))) ||
+                                       && false /* other version: 0 != (aEpFlags[uiCounter][kXMax] & ExpandFlags.Wait) */)) ||
                                      (ke16Empty != aKeKeys[uiCounter][kXMax].Key && isChangeNeeded)))
                                 {
                                     if (NoLayer == searchSetting.Layer
@@ -2385,7 +2400,7 @@ namespace Phx.Components.Technic
                             if ((ke16Empty == aKeKeys[uiRowCounter][kxMin].Key &&
                                  (!isPresettingPromotedWork || counterFound <= uiRowCounter))
                                 || ((ke16Empty != aKeKeys[uiRowCounter][kxMin].Key
-                                     && 0 != (aEpFlags[uiRowCounter][kxMin] & ExpandFlags.Wait))
+                                     && false /* other version: 0 != (aEpFlags[uiRowCounter][kxMin] & ExpandFlags.Wait) */)
                                     || (ke16Empty != aKeKeys[uiRowCounter][kxMin].Key && isChangeNeeded)
                                     || (ke16Empty != aKeKeys[uiRowCounter][kxMin].Key &&
                                         !(counterFound > uiRowCounter) && isPresettingPromotedWork)))
@@ -2428,7 +2443,7 @@ namespace Phx.Components.Technic
                         {
                             if ((ke16Empty == aKeKeys[uiRowCounter][kxMax].Key)
                                 || ((ke16Empty != aKeKeys[uiRowCounter][kxMax].Key
-                                     && 0 != (aEpFlags[uiRowCounter][kxMax] & ExpandFlags.Wait)))
+                                     && false /* other version: 0 != (aEpFlags[uiRowCounter][kxMax] & ExpandFlags.Wait) */))
                                 || (ke16Empty != aKeKeys[uiRowCounter][kxMax].Key && isChangeNeeded))
                             {
                                 if (NoLayer == searchSetting.Layer
@@ -2638,7 +2653,7 @@ namespace Phx.Components.Technic
                     {
                         if (efRw
                             .Where(i => ExpandFlags.None != i)
-                            .All(i => ExpandFlags.PresetLayerFront <= i && ExpandFlags.Even >= i))
+                            .All(i => false /* other version: ExpandFlags.PresetLayerFront <= i && ExpandFlags.Even >= i */))
                         {
                             repairRows.Add(iRowData);
                         }
@@ -2657,7 +2672,7 @@ namespace Phx.Components.Technic
                     var cd = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
                     // Rows whose knitting system instruction is F are never removed.
                     if (cd?.KnittingSystemInstruction != null
-                        && IControlDataEnums.KnittingSystem.F == (cd.KnittingSystemInstruction ?? IControlDataEnums.KnittingSystem.F))
+                        && false /* other version: IControlDataEnums.KnittingSystem.F == (cd.KnittingSystemInstruction ?? IControlDataEnums.KnittingSystem.F) */)
                     {
                         continue;
                     }
@@ -3011,9 +3026,9 @@ namespace Phx.Components.Technic
 
             var tmpVisualRow = aKnitRowIndexVRowLut[aUidKnitRowIndexLut[tmpUidRow]];
 
-            var hasLayerPresetting = (presettingFlags &
-                                      (ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear)) != 0;
-            var restrictToVisualRow = (presettingFlags & ExpandFlags.RestrictToActualVisualRow) != 0;
+            var hasLayerPresetting = ((SearchPresets)presettingFlags &
+                                      (SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear)) != 0;
+            var restrictToVisualRow = (presettingFlags & ExpandFlags.LimitToActualVisualRow) != 0;
 
             if (isUp)
             {
@@ -3485,14 +3500,14 @@ namespace Phx.Components.Technic
 
                         for (; 0 <= nex1 && nex < nNeedleCount;)
                         {
-                            if (NeedleActionId.NA != aNaFront[curRow][nex])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                             {
                                 nex1 = nex;
                                 nex2 = nex;
                                 break;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                             {
                                 nex = nex1;
                                 nex2 = nex1;
@@ -3520,7 +3535,7 @@ namespace Phx.Components.Technic
                             if (!bSearchColor || 0 != aColorFront[curRow][nex].Key 
                                 || 0 != aColorRear[curRow][nex].Key)
                             {
-                                if (NeedleActionId.NA != aNaFront[curRow][nex])
+                                if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                                 {
                                     if (NoLayer == layer)
                                     {
@@ -3536,7 +3551,7 @@ namespace Phx.Components.Technic
                             if (!bSearchColor || 0 != aColorFront[curRow][nex1].Key 
                                 || 0 != aColorRear[curRow][nex1].Key)
                             {
-                                if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                                if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                                 {
                                     if (NoLayer == layer)
                                     {
@@ -3549,18 +3564,18 @@ namespace Phx.Components.Technic
                                 }
                             }
 
-                            if (NeedleActionId.NA == aNaFront[curRow][nex] &&
-                                NeedleActionId.NA == aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm == aNaFront[curRow][nex] &&
+                                NeedleActionId.OutsideForm == aNaFront[curRow][nex1])
                             {
                                 break;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                             {
                                 nex++;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                             {
                                 nex1--;
                             }
@@ -3641,14 +3656,14 @@ namespace Phx.Components.Technic
 
                         for (; 0 <= nex1 && nex < nNeedleCount;)
                         {
-                            if (NeedleActionId.NA != aNaFront[curRow][nex])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                             {
                                 nex1 = nex;
                                 nex2 = nex;
                                 break;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                             {
                                 nex = nex1;
                                 nex2 = nex1;
@@ -3676,7 +3691,7 @@ namespace Phx.Components.Technic
                             if (!bSearchColor || 0 != aColorFront[curRow][nex].Key 
                                 || 0 != aColorRear[curRow][nex].Key)
                             {
-                                if (NeedleActionId.NA != aNaFront[curRow][nex])
+                                if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                                 {
                                     if (NoLayer == layer)
                                     {
@@ -3692,7 +3707,7 @@ namespace Phx.Components.Technic
                             if (!bSearchColor || 0 != aColorFront[curRow][nex1].Key 
                                 || 0 != aColorRear[curRow][nex1].Key)
                             {
-                                if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                                if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                                 {
                                     if (NoLayer == layer)
                                     {
@@ -3705,18 +3720,18 @@ namespace Phx.Components.Technic
                                 }
                             }
 
-                            if (NeedleActionId.NA == aNaFront[curRow][nex] &&
-                                NeedleActionId.NA == aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm == aNaFront[curRow][nex] &&
+                                NeedleActionId.OutsideForm == aNaFront[curRow][nex1])
                             {
                                 break;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex])
                             {
                                 nex++;
                             }
 
-                            if (NeedleActionId.NA != aNaFront[curRow][nex1])
+                            if (NeedleActionId.OutsideForm != aNaFront[curRow][nex1])
                             {
                                 nex1--;
                             }
