@@ -23,10 +23,10 @@ namespace Phx.Components.Technic
             if (iRowData == null || !iRowData.IsTransferRow) return false;
             // Only these four actions are accepted as replacements; any other value leaves the row
             // untouched and returns false.
-            if (replaceNeedleActionId != NeedleActionId.Transfer
+            if (replaceNeedleActionId != NeedleActionId.Deliver
                 && replaceNeedleActionId != NeedleActionId.Stitch
-                && replaceNeedleActionId != NeedleActionId.NotKnit
-                && replaceNeedleActionId != NeedleActionId.Drop) return false;
+                && replaceNeedleActionId != NeedleActionId.Not
+                && true /* other version: replaceNeedleActionId != NeedleActionId.Drop */) return false;
 
             var rowInfo = GetRowInfoDataI(iRowData, iRowData.State);
             // With no rack difference in any of the three slots the row does not shift the beds,
@@ -50,12 +50,12 @@ namespace Phx.Components.Technic
             var modifiedRear = false;
             for (var i = 0; i < needles; i++)
             {
-                if (rAcFront[i].IsADeliver() || rAcFront[i].IsAReceive())
+                if (rAcFront[i].IsDeliver() || rAcFront[i].IsReceive())
                 {
                     // The rear partner of front needle i is i + dif, so an index off either end of
                     // the bed counts as outside the form; the range checks must come first so
                     // rAcRear is never read out of bounds.
-                    if (i + dif < 0 || i + dif >= needles || rAcRear[i + dif].IsAOutsideForm())
+                    if (i + dif < 0 || i + dif >= needles || rAcRear[i + dif].IsOutsideForm())
                     {
                         // Offsets and key are reset together with the action, so the replaced
                         // needle carries no leftover values from the transfer.
@@ -69,11 +69,11 @@ namespace Phx.Components.Technic
 
                 // This check runs after the front needle may already have been replaced, so a
                 // replaced front action is read here when its outside-form state is tested.
-                if (rAcRear[i].IsADeliver() || rAcRear[i].IsAReceive())
+                if (rAcRear[i].IsDeliver() || rAcRear[i].IsReceive())
                 {
                     // Rear needle i pairs with front needle i - dif, the mirror of the front
                     // check; with dif = 2, rear 1 maps to front -1 and is replaced.
-                    if (i - dif < 0 || i - dif >= needles || rAcFront[i - dif].IsAOutsideForm())
+                    if (i - dif < 0 || i - dif >= needles || rAcFront[i - dif].IsOutsideForm())
                     {
                         rAcRear[i] = replaceNeedleActionId;
                         rOffsetX[i] = iRowData.State.DefaultNeedleData.DefaultKeOffsetXValue;

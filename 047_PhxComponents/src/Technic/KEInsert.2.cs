@@ -33,7 +33,7 @@ internal partial class KEInsert : IKEInsert {
         #region KEの挿入
         // ▼▼ KEの挿入 ▼▼
         // 開始位置補正
-        if (!destIsKA && StateKind.KnittingPlan == destStateData.StateKind)
+        if (!destIsKA && false /* other version: StateKind.KnittingPlan == destStateData.StateKind */)
         {
             destIsKA = true;
         }
@@ -63,8 +63,8 @@ internal partial class KEInsert : IKEInsert {
         bool bKEColorRear = (dataKindMask & NeedleDataKind.ColorIndexRear) > 0;
         bool bKENeedleAction = (dataKindMask & NeedleDataKind.NeedleActionFront) > 0;
         bool bKENeedleActionRear = (dataKindMask & NeedleDataKind.NeedleActionRear) > 0;
-        bool bKeNotSunkenFrontMask = (dataKindMask & NeedleDataKind.NotSunkenFronts) > 0;
-        bool bKeNotSunkenRearMask = (dataKindMask & NeedleDataKind.NotSunkenRears) > 0;
+        bool bKeNotSunkenFrontMask = (dataKindMask & NeedleDataKind.SystemModificationFront) > 0;
+        bool bKeNotSunkenRearMask = (dataKindMask & NeedleDataKind.SystemModificationRear) > 0;
         bool bKeKey = (dataKindMask & NeedleDataKind.KeKey) > 0;
         bool bKeStichLF = ((dataKindMask & NeedleDataKind.StitchLengthIndexFront) > 0) || StitchLengthFront.HasValue;
         bool bKeStichLR = ((dataKindMask & NeedleDataKind.StitchLengthIndexRear) > 0) || StitchLengthRear.HasValue;
@@ -79,8 +79,8 @@ internal partial class KEInsert : IKEInsert {
         bool hasJKSource = false;
         bool bKeColorYc = (dataKindMask & NeedleDataKind.YcDefinitionColorKeyFront) > 0;
         bool bKeColorYcRear = (dataKindMask & NeedleDataKind.YcDefinitionColorKeyRear) > 0;
-        bool bShapeId = (dataKindMask & NeedleDataKind.ShapeId) > 0;
-        bool bShapeIdL1 = (dataKindMask & NeedleDataKind.ShapeIdL1) > 0;
+        bool bShapeId = (dataKindMask & NeedleDataKind.FormFlags) > 0;
+        bool bShapeIdL1 = (dataKindMask & NeedleDataKind.FormFlagsL1) > 0;
         bool stitchLengthFrontExists = StitchLengthFront.HasValue;
         bool stitchLengthRearExists = StitchLengthRear.HasValue;
         bool stitchLengthSecondFrontExists = StitchLengthSecondFront.HasValue;
@@ -105,8 +105,8 @@ internal partial class KEInsert : IKEInsert {
             nrOfNeedles = technicStateDataDest.SinglePattern?.DesignState?.NrOfNeedles ?? nrOfNeedles;
 
         bool bAutoCorrection = false;
-        if (IsTechnicMode && IsAutoCorrectionSourceRowAndNeedle && ((dataKindMask & (NeedleDataKind.Source | NeedleDataKind.SourceRow)) == 0)) {
-            if (StateKind.DesignState == destStateData.StateKind || StateKind.DesignStateWithScanPlan == destStateData.StateKind) {
+        if (IsTechnicMode && IsAutoCorrectionSourceRowAndNeedle && ((dataKindMask & (NeedleDataKind.SourceNeedle | NeedleDataKind.SourceRow)) == 0)) {
+            if (StateKind.Design == destStateData.StateKind || false /* other version: StateKind.DesignStateWithScanPlan == destStateData.StateKind */) {
                 // デザインチェックとデザインチェック＋編地スキャンへの貼り付け時にのみ、貼り付け元座標とテクニカル行を自動補正する。
                 bAutoCorrection = true;
             }
@@ -132,7 +132,7 @@ internal partial class KEInsert : IKEInsert {
         var rackingAdditionalRearSrc = (IControlDataRackingAdditionalRearValue)rowPackA.GetOrDefault(ControlDataKind.RackingAdditionalRearValue);
         var rackingAdditionalRearWriteDest =
             (IControlDataRackingAdditionalRearValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingAdditionalRearValue);
-        var sourceRowWrite = rowPackB.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.Source).GetWriteable();
+        var sourceRowWrite = rowPackB.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
         var valuesSource = sourceRowWrite.OpenDirectData();
         var sourceRowWriteRow = rowPackB.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
         var valuesSourceRow = sourceRowWriteRow.OpenDirectData();
@@ -170,7 +170,7 @@ internal partial class KEInsert : IKEInsert {
 
         INeedleDataProtectionFlag? destKeyInsertSupportNeedleData = null;
         if (edging != EdgingType.Exact) {
-            destKeyInsertSupportNeedleData = rowPackB.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.KeyInsertSupport);
+            destKeyInsertSupportNeedleData = rowPackB.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.ProtectionFlag);
         }
 
         JKey16[]? jk = null;
@@ -245,7 +245,7 @@ internal partial class KEInsert : IKEInsert {
         var notSunkenFrontExists = bKeNotSunkenFrontMask;
         bKeNotSunkenFrontMask = false;
 
-        rowPackA.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NotSunkenFronts).TryGetInternalBuffer(
+        rowPackA.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(
             out SystemModificationKind[]? notSunkenFrontSrcA_ptr_out);
         if (notSunkenFrontSrcA_ptr_out != null) {
             notSunkenFrontSrcA = notSunkenFrontSrcA_ptr_out.ToArray();
@@ -253,7 +253,7 @@ internal partial class KEInsert : IKEInsert {
             if (notSunkenFrontExists)
                 bKeNotSunkenFrontMask = true;
 
-            ndnotSunkenFrontWriteWk = rowPackB.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NotSunkenFronts).GetWriteable();
+            ndnotSunkenFrontWriteWk = rowPackB.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
             outNotSunkenFront = ndnotSunkenFrontWriteWk.OpenDirectData();
         }
 
@@ -264,7 +264,7 @@ internal partial class KEInsert : IKEInsert {
         var notSunkenRearExists = bKeNotSunkenRearMask;
         bKeNotSunkenRearMask = false;
 
-        rowPackA.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NotSunkenRears).TryGetInternalBuffer(
+        rowPackA.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(
             out SystemModificationKind[]? notSunkenRearSrcA_ptr_out);
         if (notSunkenRearSrcA_ptr_out != null) {
             notSunkenRearSrcA = notSunkenRearSrcA_ptr_out.ToArray();
@@ -272,7 +272,7 @@ internal partial class KEInsert : IKEInsert {
             if(notSunkenRearExists)
                 bKeNotSunkenRearMask= true;
             
-            ndnotSunkenRearWriteWk = rowPackB.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NotSunkenRears).GetWriteable();
+            ndnotSunkenRearWriteWk = rowPackB.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
             outNotSunkenRear = ndnotSunkenRearWriteWk.OpenDirectData();
         }
 
@@ -306,7 +306,7 @@ internal partial class KEInsert : IKEInsert {
         }
 
         if (bIdIgnoreNaNotSymbolNot && naFrontSrcA != null && naRearSrcA != null) {
-            Parallel.ForEach<NeedleActionId>([0, NeedleActionId.TakingBackLoop], (i) => {
+            Parallel.ForEach<NeedleActionId>([0 /* other version: , NeedleActionId.TakingBackLoop */], (i) => {
                 for (int idx = 0; idx < naFrontSrcA.Length && idx < naRearSrcA.Length; ++idx) {
                     if (!bSymbolId || (bSymbolId && (ushort)symbolIdDataSrc![idx] == 0)) {
                         if (i == naFrontSrcA[idx] && i == naRearSrcA[idx]) {
@@ -465,11 +465,11 @@ internal partial class KEInsert : IKEInsert {
         StitchLengthSecondKind[]? ikWk = null;
         StitchLengthSecondKind itKeyStLF, itKeyStLR;
 
-        itKeyStLF = StitchLengthSecondKind.Nil; itKeyStLR = StitchLengthSecondKind.Nil;
+        itKeyStLF = StitchLengthSecondKind.Empty; itKeyStLR = StitchLengthSecondKind.Empty;
         if (bKeStichLSF) {
             bKeStichLSF = false;
             if (StitchLengthSecondFront.HasValue) {
-                itKeyStLF = StitchLengthSecondFront.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Overlap;
+                itKeyStLF = StitchLengthSecondFront.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Valid;
                 stitchLengthSecondFrontExists = true;
             }
             rowPackA.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).TryGetInternalBuffer(
@@ -486,7 +486,7 @@ internal partial class KEInsert : IKEInsert {
         if (bKeStichLSR) {
             bKeStichLSR = false;
             if (StitchLengthSecondRear.HasValue) {
-                itKeyStLR = StitchLengthSecondRear.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Overlap;
+                itKeyStLR = StitchLengthSecondRear.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Valid;
                 stitchLengthSecondRearExists = true;
             }
             rowPackA.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).TryGetInternalBuffer(
@@ -637,7 +637,7 @@ internal partial class KEInsert : IKEInsert {
                         needleInfoChanged1Once = true;
                         if (bKENeedleAction) {
                             if (0 != naFrontSrcA![xFrom + x]
-                                   || NeedleActionId.KnittingNop == outNeedleActionFront![xTo + mTgtSrc]) {
+                                   || NeedleActionId.Not == outNeedleActionFront![xTo + mTgtSrc]) {
                                 if (NeedleActionId.Float != naFrontSrcA[xFrom + x] &&
                                     outNeedleActionFront![xTo + mTgtSrc] != naFrontSrcA[xFrom + x]){
                                     outNeedleActionFront[xTo + mTgtSrc] = naFrontSrcA[xFrom + x];
@@ -649,7 +649,7 @@ internal partial class KEInsert : IKEInsert {
                                         //  ・挿入先がパターン空アドレスの場合は既定ソースアドレスを適用
                                         //  ・挿入先がパターン空行の場合は既定ソース行を適用
                                         if (bAutoCorrection == true) {
-                                            if (NeedleActionId.KnittingNop == naFrontSrcA[xFrom + x]) {
+                                            if (NeedleActionId.Not == naFrontSrcA[xFrom + x]) {
                                                 valuesSource[xTo + mTgtSrc] = destStateData.DefaultNeedleData.DefaultSourceNeedleValue;
                                                 valuesSourceRow[xTo + mTgtSrc] = destStateData.DefaultNeedleData.DefaultSourceRowValue;
                                                 autoCorrectionSourceInfoChanged = true;
@@ -721,7 +721,7 @@ internal partial class KEInsert : IKEInsert {
                             if (bKENeedleActionRear)
                             {
                                 if (0 != naRearSrcA![xFrom + x]
-                                    || NeedleActionId.KnittingNop == outNeedleActionRear![tagMemAdrs + mTgtSrc]) {
+                                    || NeedleActionId.Not == outNeedleActionRear![tagMemAdrs + mTgtSrc]) {
                                     if (NeedleActionId.Float != naRearSrcA[xFrom + x] &&
                                         outNeedleActionRear![tagMemAdrs + mTgtSrc] != naRearSrcA[xFrom + x]) {
                                         outNeedleActionRear[tagMemAdrs + mTgtSrc] = naRearSrcA[xFrom + x];
@@ -807,14 +807,14 @@ internal partial class KEInsert : IKEInsert {
                             }
                             if (IsTechnicMode) {
                                 switch (outNeedleActionFront![xTo + mTgtSrc]) {
-                                    case NeedleActionId.TakingBackLoop:
-                                        if (outNeedleActionRear != null && NeedleActionId.TakingBackLoop == outNeedleActionRear[tagMemAdrs + mTgtSrc] &&
-                                            Key16.Empty.Key != itWk![xTo + mTgtSrc].Key) {
-                                            // 裏も後ろとりをしている針は色を消す
-                                            itWk[xTo + mTgtSrc] = Key16.Empty;
-                                            colorInfoChanged = true;
-                                        }
-                                        break;
+                                    // other version: case NeedleActionId.TakingBackLoop:
+                                        // if (outNeedleActionRear != null && NeedleActionId.TakingBackLoop == outNeedleActionRear[tagMemAdrs + mTgtSrc] &&
+                                            // Key16.Empty.Key != itWk![xTo + mTgtSrc].Key) {
+                                            // // 裏も後ろとりをしている針は色を消す
+                                            // itWk[xTo + mTgtSrc] = Key16.Empty;
+                                            // colorInfoChanged = true;
+                                        // }
+                                        // break;
                                     default:
                                         if (IsColorClearingNeedleAction(outNeedleActionFront[xTo + mTgtSrc])) {
                                             ikNdUsed.ColorFrontRearw[itWk![xTo + mTgtSrc].Key].Key = Key16.Empty.Key;
@@ -851,14 +851,14 @@ internal partial class KEInsert : IKEInsert {
                             }
                             if (IsTechnicMode) {
                                 switch (outNeedleActionFront![xTo + mTgtSrc]) {
-                                    case NeedleActionId.TakingBackLoop:
-                                        if (outNeedleActionRear != null && NeedleActionId.TakingBackLoop == outNeedleActionRear[tagMemAdrs + mTgtSrc] &&
-                                            Key16.Empty.Key != ikYcIndFrWkWk![xTo + mTgtSrc].Key) {
-                                            // 裏も後ろとりをしている針は色を消す
-                                            ikYcIndFrWkWk[xTo + mTgtSrc] = Key16.Empty;
-                                            ycColorFrontInfoChanged = true;
-                                        }
-                                        break;
+                                    // other version: case NeedleActionId.TakingBackLoop:
+                                        // if (outNeedleActionRear != null && NeedleActionId.TakingBackLoop == outNeedleActionRear[tagMemAdrs + mTgtSrc] &&
+                                            // Key16.Empty.Key != ikYcIndFrWkWk![xTo + mTgtSrc].Key) {
+                                            // // 裏も後ろとりをしている針は色を消す
+                                            // ikYcIndFrWkWk[xTo + mTgtSrc] = Key16.Empty;
+                                            // ycColorFrontInfoChanged = true;
+                                        // }
+                                        // break;
                                     default:
                                         if (IsColorClearingNeedleAction(outNeedleActionFront[xTo + mTgtSrc])) {
                                             ikNdUsed.YCColorFrontRearw[ikYcIndFrWkWk![xTo + mTgtSrc].Key].Key = Key16.Empty.Key;
@@ -891,7 +891,7 @@ internal partial class KEInsert : IKEInsert {
 
 
                         if (bShapeId && !bKENeedleAction) {
-                            if (NeedleActionId.KnittingNop == naFrontSrcA![xFrom + x]) {
+                            if (NeedleActionId.Not == naFrontSrcA![xFrom + x]) {
                                 outNeedleActionFront![xTo + mTgtSrc] = naFrontSrcA[xFrom + x];
                                 needleInfoChanged = true;
                             } else if (outNeedleActionFront![xTo + mTgtSrc] != defaultData.DefaultNeedleActionFrontValue) {
@@ -900,7 +900,7 @@ internal partial class KEInsert : IKEInsert {
                             }
                         }
                         if (bShapeIdL1 && !bKENeedleActionRear) {
-                            if (NeedleActionId.KnittingNop == naRearSrcA![xFrom + x]) {
+                            if (NeedleActionId.Not == naRearSrcA![xFrom + x]) {
                                 outNeedleActionRear![tagMemAdrs + mTgtSrc] = naRearSrcA[xFrom + x];
                                 needleInfoChangedRear = true;
                             } else if (outNeedleActionRear![tagMemAdrs + mTgtSrc] != defaultData.DefaultNeedleActionRearValue) {
@@ -982,14 +982,14 @@ internal partial class KEInsert : IKEInsert {
                                 }
                                 if (IsTechnicMode) {
                                     switch (outNeedleActionRear![tagMemAdrs + mTgtSrc]) {
-                                        case NeedleActionId.TakingBackLoop:
-                                            if (outNeedleActionFront != null && NeedleActionId.TakingBackLoop == outNeedleActionFront[xTo + mTgtSrc] &&
-                                                Key16.Empty.Key != jrWk![tagMemAdrs + mTgtSrc].Key) {
-                                                // 表も後ろとりをしている針は色を消す
-                                                jrWk[tagMemAdrs + mTgtSrc] = Key16.Empty;
-                                                colorInfoChangedRear = true;
-                                            }
-                                            break;
+                                        // other version: case NeedleActionId.TakingBackLoop:
+                                            // if (outNeedleActionFront != null && NeedleActionId.TakingBackLoop == outNeedleActionFront[xTo + mTgtSrc] &&
+                                                // Key16.Empty.Key != jrWk![tagMemAdrs + mTgtSrc].Key) {
+                                                // // 表も後ろとりをしている針は色を消す
+                                                // jrWk[tagMemAdrs + mTgtSrc] = Key16.Empty;
+                                                // colorInfoChangedRear = true;
+                                            // }
+                                            // break;
                                         default:
                                             if (IsColorClearingNeedleAction(outNeedleActionRear[tagMemAdrs + mTgtSrc])) {
                                                 ikNdUsed.ColorFrontRearw[jrWk![tagMemAdrs + mTgtSrc].Key].Key = Key16.Empty.Key;
@@ -1026,14 +1026,14 @@ internal partial class KEInsert : IKEInsert {
                                 }
                                 if (IsTechnicMode) {
                                     switch (outNeedleActionRear![tagMemAdrs + mTgtSrc]) {
-                                        case NeedleActionId.TakingBackLoop:
-                                            if (outNeedleActionFront != null && NeedleActionId.TakingBackLoop == outNeedleActionFront[xTo + mTgtSrc] &&
-                                                Key16.Empty.Key != ikYcIndRrWk![tagMemAdrs + mTgtSrc].Key) {
-                                                // 表も後ろとりをしている針は色を消す
-                                                ikYcIndRrWk[tagMemAdrs + mTgtSrc] = Key16.Empty;
-                                                ycColorRearInfoChanged = true;
-                                            }
-                                            break;
+                                        // other version: case NeedleActionId.TakingBackLoop:
+                                            // if (outNeedleActionFront != null && NeedleActionId.TakingBackLoop == outNeedleActionFront[xTo + mTgtSrc] &&
+                                                // Key16.Empty.Key != ikYcIndRrWk![tagMemAdrs + mTgtSrc].Key) {
+                                                // // 表も後ろとりをしている針は色を消す
+                                                // ikYcIndRrWk[tagMemAdrs + mTgtSrc] = Key16.Empty;
+                                                // ycColorRearInfoChanged = true;
+                                            // }
+                                            // break;
                                         default:
                                             if (IsColorClearingNeedleAction(outNeedleActionRear[tagMemAdrs + mTgtSrc])) {
                                                 ikNdUsed.YCColorFrontRearw[ikYcIndRrWk![tagMemAdrs + mTgtSrc].Key].Key = Key16.Empty.Key;
@@ -1155,7 +1155,7 @@ internal partial class KEInsert : IKEInsert {
 
         if (outNotSunkenFront != null) {
             ndnotSunkenFrontWriteWk!.CloseDirectData(needleInfoChanged1Once && notSunkenFrontchanged);
-            rowPackB.Set(NeedleDataKind.NotSunkenFronts, ndnotSunkenFrontWriteWk);
+            rowPackB.Set(NeedleDataKind.SystemModificationFront, ndnotSunkenFrontWriteWk);
         }
 
         if (ilWk != null) {
@@ -1193,7 +1193,7 @@ internal partial class KEInsert : IKEInsert {
         }
         if (outNotSunkenRear != null) {
             ndnotSunkenRearWriteWk!.CloseDirectData(needleInfoChanged1Once && notSunkenFrontchangedRear);
-            rowPackB.Set(NeedleDataKind.NotSunkenRears, ndnotSunkenRearWriteWk);
+            rowPackB.Set(NeedleDataKind.SystemModificationRear, ndnotSunkenRearWriteWk);
         }
 
         if (ikWkR != null) {
@@ -1255,7 +1255,7 @@ internal partial class KEInsert : IKEInsert {
 
         if (valuesSource != null) {
             sourceRowWrite.CloseDirectData(needleInfoChanged1Once && autoCorrectionSourceInfoChanged);
-            rowPackB.Set(NeedleDataKind.Source, sourceRowWrite);
+            rowPackB.Set(NeedleDataKind.SourceNeedle, sourceRowWrite);
         }
 
         if (valuesSourceRow != null) {
@@ -1274,34 +1274,34 @@ internal partial class KEInsert : IKEInsert {
         foreach (var needleDataKind in needleDataKindsAll) {
             if ((needleDataKind & dataKindMask) == 0) continue;
             switch (needleDataKind) {
-                case NeedleDataKind.RapportReferenceColoringFlags:
-                case NeedleDataKind.RapportReferenceRows:
-                case NeedleDataKind.RapportReferenceColors:
-                case NeedleDataKind.RapportReferenceColorsRear: {
-                        Key16[]? srcPtr;
-                        rowPackA.GetOrDefault<INeedleDataBase<Key16>>(needleDataKind).TryGetInternalBuffer(out srcPtr);
-                        INeedleDataBaseRw<Key16>? destRw = rowPackB.GetOrDefault<INeedleDataBase<Key16>>(needleDataKind).GetWriteable();
-                        if (srcPtr != null && destRw != null) {
-                            AreaCopy(srcPtr, destRw.OpenDirectData(), xFrom, xTo, insertCount, spanLength);
-                            destRw.CloseDirectData(true);
-                            rowPackB.Set(needleDataKind, destRw);
-                        }
-                    }
-                    break;
-                case NeedleDataKind.KeHEdit:
-                case NeedleDataKind.KeHEditRear: {
-                        KeKey16[]? ptfp;
-                        rowPackA.GetOrDefault<INeedleDataBase<KeKey16>>(needleDataKind).TryGetInternalBuffer(out ptfp);
-                        INeedleDataBaseRw<KeKey16>? infpwk = rowPackB.GetOrDefault<INeedleDataBase<KeKey16>>(needleDataKind)
-                           .GetWriteable();
-                        if (ptfp != null && infpwk != null) {
-                            AreaCopy(ptfp, infpwk.OpenDirectData(), xFrom, xTo, insertCount, spanLength);
-                            infpwk.CloseDirectData(true);
-                            rowPackB.Set(needleDataKind, infpwk);
-                        }
-                    }
-                    break;
-                case NeedleDataKind.KeHedit: {
+                // other version: case NeedleDataKind.RapportReferenceColoringFlags:
+                // case NeedleDataKind.RapportReferenceRows:
+                // case NeedleDataKind.RapportReferenceColors:
+                // case NeedleDataKind.RapportReferenceColorsRear: {
+                        // Key16[]? srcPtr;
+                        // rowPackA.GetOrDefault<INeedleDataBase<Key16>>(needleDataKind).TryGetInternalBuffer(out srcPtr);
+                        // INeedleDataBaseRw<Key16>? destRw = rowPackB.GetOrDefault<INeedleDataBase<Key16>>(needleDataKind).GetWriteable();
+                        // if (srcPtr != null && destRw != null) {
+                            // AreaCopy(srcPtr, destRw.OpenDirectData(), xFrom, xTo, insertCount, spanLength);
+                            // destRw.CloseDirectData(true);
+                            // rowPackB.Set(needleDataKind, destRw);
+                        // }
+                    // }
+                    // break;
+                // other version: case NeedleDataKind.KeHEdit:
+                // case NeedleDataKind.KeHEditRear: {
+                        // KeKey16[]? ptfp;
+                        // rowPackA.GetOrDefault<INeedleDataBase<KeKey16>>(needleDataKind).TryGetInternalBuffer(out ptfp);
+                        // INeedleDataBaseRw<KeKey16>? infpwk = rowPackB.GetOrDefault<INeedleDataBase<KeKey16>>(needleDataKind)
+                           // .GetWriteable();
+                        // if (ptfp != null && infpwk != null) {
+                            // AreaCopy(ptfp, infpwk.OpenDirectData(), xFrom, xTo, insertCount, spanLength);
+                            // infpwk.CloseDirectData(true);
+                            // rowPackB.Set(needleDataKind, infpwk);
+                        // }
+                    // }
+                    // break;
+                case NeedleDataKind.ExpandFlags: {
                         ExpandFlags[]? ndArcOld;
                         rowPackA.GetOrDefault<INeedleDataBase<ExpandFlags>>(needleDataKind).TryGetInternalBuffer(out ndArcOld);
                         var ndArc = rowPackB.GetOrDefault<INeedleDataBase<ExpandFlags>>(needleDataKind).GetWriteable();
@@ -1312,7 +1312,7 @@ internal partial class KEInsert : IKEInsert {
                         }
                     }
                     break;
-                case NeedleDataKind.Separation: {
+                case NeedleDataKind.FormPieceSeparation: {
                     FormPieceSeparationFlags[]? ptSeg;
                     rowPackA.GetOrDefault<INeedleDataBase<FormPieceSeparationFlags>>(needleDataKind).TryGetInternalBuffer(out ptSeg);
                     INeedleDataBaseRw<FormPieceSeparationFlags>? ptSegWk = rowPackB.GetOrDefault<INeedleDataBase<FormPieceSeparationFlags>>(needleDataKind).GetWriteable();
@@ -1323,22 +1323,22 @@ internal partial class KEInsert : IKEInsert {
                     }
                     break;
                 }
-                case NeedleDataKind.SlWd:
-                case NeedleDataKind.SlWdRear: {
-                        INeedleDataBaseRw<byte>? ptLMks = rowPackB.GetOrDefault<INeedleDataBase<byte>>(needleDataKind).GetWriteable();
-                        if (ptLMks != null) {
-                            byte[] ptSlWd = ptLMks.OpenDirectData();
-                            byte[]? ptLMk = null;
-                            rowPackA.GetOrDefault<INeedleDataBase<byte>>(needleDataKind).TryGetInternalBuffer(out ptLMk);
-                            if (ptLMk != null) {
-                                AreaCopy(ptLMk, ptSlWd, xFrom, xTo, insertCount, spanLength);
-                            }
-                            ptLMks.CloseDirectData(true);
-                            rowPackB.Set(needleDataKind, ptLMks);
-                        }
-                        break;
-                    }
-                case NeedleDataKind.KeSDEL: {
+                // other version: case NeedleDataKind.SlWd:
+                // case NeedleDataKind.SlWdRear: {
+                        // INeedleDataBaseRw<byte>? ptLMks = rowPackB.GetOrDefault<INeedleDataBase<byte>>(needleDataKind).GetWriteable();
+                        // if (ptLMks != null) {
+                            // byte[] ptSlWd = ptLMks.OpenDirectData();
+                            // byte[]? ptLMk = null;
+                            // rowPackA.GetOrDefault<INeedleDataBase<byte>>(needleDataKind).TryGetInternalBuffer(out ptLMk);
+                            // if (ptLMk != null) {
+                                // AreaCopy(ptLMk, ptSlWd, xFrom, xTo, insertCount, spanLength);
+                            // }
+                            // ptLMks.CloseDirectData(true);
+                            // rowPackB.Set(needleDataKind, ptLMks);
+                        // }
+                        // break;
+                    // }
+                case NeedleDataKind.RowLayer: {
                         INeedleDataBaseRw<KwLayer>? ptKwLs = rowPackB.GetOrDefault<INeedleDataBase<KwLayer>>(needleDataKind).GetWriteable();
                         if (ptKwLs != null) {
                             KwLayer[] ptKwL = ptKwLs.OpenDirectData();
@@ -1346,13 +1346,13 @@ internal partial class KEInsert : IKEInsert {
                             var SrcKSpLyr = rowPackA.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? default;
                             var DstKSpLyr = rowPackB.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? default;
 
-                            if (false == rowPackA.UsedNeedleData.Contains(NeedleDataKind.KeSDEL)
-                                && false == rowPackB.UsedNeedleData.Contains(NeedleDataKind.KeSDEL)) {
-                                if (KwLayer.StrictlyKnitted == DstKSpLyr) {
-                                    for (int ctr = 0; ctr < ptKwL.Length; ++ctr) {
-                                        ptKwL[ctr] = KwLayer.StrictlyKnitted;
-                                    }
-                                }
+                            if (false == rowPackA.UsedNeedleData.Contains(NeedleDataKind.RowLayer)
+                                && false == rowPackB.UsedNeedleData.Contains(NeedleDataKind.RowLayer)) {
+                                // other version: if (KwLayer.StrictlyKnitted == DstKSpLyr) {
+                                    // for (int ctr = 0; ctr < ptKwL.Length; ++ctr) {
+                                        // ptKwL[ctr] = KwLayer.StrictlyKnitted;
+                                    // }
+                                // }
                                 if (SrcKSpLyr != DstKSpLyr) {
                                     if (globalKwLayerArray == null) {
                                         globalKwLayerArray = new KwLayer[rowPackA.State.NrOfNeedles];
@@ -1368,15 +1368,15 @@ internal partial class KEInsert : IKEInsert {
                                                                       
                                 }
                             }
-                            else if (false == rowPackB.UsedNeedleData.Contains(NeedleDataKind.KeSDEL)) {
-                                if (KwLayer.StrictlyKnitted == DstKSpLyr) {
-                                    for (int ctr = 0; ctr < ptKwL.Length; ++ctr) {
-                                        ptKwL[ctr] = KwLayer.StrictlyKnitted;
-                                    }
-                                }
+                            else if (false == rowPackB.UsedNeedleData.Contains(NeedleDataKind.RowLayer)) {
+                                // other version: if (KwLayer.StrictlyKnitted == DstKSpLyr) {
+                                    // for (int ctr = 0; ctr < ptKwL.Length; ++ctr) {
+                                        // ptKwL[ctr] = KwLayer.StrictlyKnitted;
+                                    // }
+                                // }
                                 rowPackA.GetOrDefault<INeedleDataBase<KwLayer>>(needleDataKind).TryGetInternalBuffer(out ptKwLsrc);
                             }
-                            else if (false == rowPackA.UsedNeedleData.Contains(NeedleDataKind.KeSDEL)) {
+                            else if (false == rowPackA.UsedNeedleData.Contains(NeedleDataKind.RowLayer)) {
                                 if (globalKwLayerArray == null) {
                                     globalKwLayerArray = new KwLayer[rowPackA.State.NrOfNeedles];
                                 }
@@ -1399,7 +1399,7 @@ internal partial class KEInsert : IKEInsert {
                         }
                         break;
                     }
-                case NeedleDataKind.StichPtn: {
+                case NeedleDataKind.Selection: {
                         SelectionKind[]? ptSKs;
                         rowPackA.GetOrDefault<INeedleDataBase<SelectionKind>>(needleDataKind).TryGetInternalBuffer(out ptSKs);
                         INeedleDataBaseRw<SelectionKind>? ptSKw = rowPackB.GetOrDefault<INeedleDataBase<SelectionKind>>(needleDataKind)
@@ -1422,7 +1422,7 @@ internal partial class KEInsert : IKEInsert {
                         }
                         break;
                     }
-                case NeedleDataKind.Source: {
+                case NeedleDataKind.SourceNeedle: {
                         ushort[]? ptKeNtk;
                         rowPackA.GetOrDefault<INeedleDataBase<ushort>>(needleDataKind).TryGetInternalBuffer(out ptKeNtk);
                         INeedleDataBaseRw<ushort>? ptKeNtw = rowPackB.GetOrDefault<INeedleDataBase<ushort>>(needleDataKind).GetWriteable();
@@ -1433,15 +1433,15 @@ internal partial class KEInsert : IKEInsert {
                         }
                         break;
                     }
-                case NeedleDataKind.ShapeId:
-                case NeedleDataKind.ShapeIdL1: {
+                case NeedleDataKind.FormFlags:
+                case NeedleDataKind.FormFlagsL1: {
                         FormFlags[]? pKFm;
                         rowPackA.GetOrDefault<INeedleDataBase<FormFlags>>(needleDataKind).TryGetInternalBuffer(out pKFm);
                         INeedleDataBaseRw<FormFlags>? pKFmWk = rowPackB.GetOrDefault<INeedleDataBase<FormFlags>>(needleDataKind)
                            .GetWriteable();
                         if (pKFm != null && pKFmWk != null) {
                             var shapeFlagsSrce = pKFm.ToArray();
-                            if (NeedleDataKind.ShapeId == needleDataKind) {
+                            if (NeedleDataKind.FormFlags == needleDataKind) {
                                 if (ShapeFlag != null) {
                                     for (int idx = 0; idx < shapeFlagsSrce.Length; ++idx) {
                                         shapeFlagsSrce[idx] = ShapeFlag!.Value;
@@ -1450,7 +1450,7 @@ internal partial class KEInsert : IKEInsert {
 
                             }
 
-                            if (NeedleDataKind.ShapeIdL1 == needleDataKind) {
+                            if (NeedleDataKind.FormFlagsL1 == needleDataKind) {
                                 if (ShapeFlagL1 != null) {
                                     for (int idx = 0; idx < shapeFlagsSrce.Length; ++idx) {
                                         shapeFlagsSrce[idx] = ShapeFlagL1!.Value;
@@ -1473,7 +1473,7 @@ internal partial class KEInsert : IKEInsert {
         byte value = (byte)needleAction;
         return 0 == value
             || NeedleActionId.Float == needleAction
-            || NeedleActionId.KnittingNop == needleAction
+            || NeedleActionId.Not == needleAction
             || (32 <= value && value <= 34)
             || (64 <= value && value <= 70);
     }

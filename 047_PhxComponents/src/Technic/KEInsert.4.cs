@@ -26,7 +26,7 @@ namespace Phx.Components.Technic
 			{
 				// Only kinds selected in the mask are touched; kinds with no case below are
 				// skipped silently.
-				if ((dataKind & dataKindMask) == NeedleDataKind.None)
+				if ((dataKind & dataKindMask) == 0)
 					continue;
 
 				switch (dataKind)
@@ -77,8 +77,8 @@ namespace Phx.Components.Technic
 							break;
 						}
 					case NeedleDataKind.ColorIndexFront:
-					case NeedleDataKind.ColorsFront:
-					case NeedleDataKind.ColorsBack:
+					// other version: case NeedleDataKind.ColorsFront:
+					// case NeedleDataKind.ColorsBack:
 						{
 							if (bAll && !bEmpty)
 							{
@@ -96,51 +96,51 @@ namespace Phx.Components.Technic
 							}
 							break;
 						}
-					case NeedleDataKind.ColorsYarnCarrier:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nColorsYc = rowData.GetOrDefault<INeedleDataBase<JKey16>>(dataKind).GetWriteable();
-								if (nColorsYc == null)
-									continue;
-
-								var val = (JKey16)(bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
-								nColorsYc.Fill(nxFrom, nCount, val);
-								rowData.Set(dataKind, nColorsYc);
-							}
-							break;
-						}
-					case NeedleDataKind.ColorsStola:
-					case NeedleDataKind.ColorsIntarsia:
-					case NeedleDataKind.ColorsPlating:
-					case NeedleDataKind.ColorsStructure:
-					case NeedleDataKind.ColorsModule:
-					case NeedleDataKind.ColorsTransfer:
-					case NeedleDataKind.ColorsLayer:
-					case NeedleDataKind.ColorsAlignment:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nColorsStola = rowData.GetOrDefault<INeedleDataBase<Key16>>(dataKind).GetWriteable();
-								if (nColorsStola == null)
-									continue;
-
-								var val = (Key16)(bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
-								nColorsStola.Fill(nxFrom, nCount, val);
-								rowData.Set(dataKind, nColorsStola);
-							}
-							break;
-						}
-					case NeedleDataKind.StitchLength:
-					case NeedleDataKind.StitchLengthBack:
+					// other version: case NeedleDataKind.ColorsYarnCarrier:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nColorsYc = rowData.GetOrDefault<INeedleDataBase<JKey16>>(dataKind).GetWriteable();
+								// if (nColorsYc == null)
+									// continue;
+// 
+								// var val = (JKey16)(bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
+								// nColorsYc.Fill(nxFrom, nCount, val);
+								// rowData.Set(dataKind, nColorsYc);
+							// }
+							// break;
+						// }
+					// case NeedleDataKind.ColorsStola:
+					// case NeedleDataKind.ColorsIntarsia:
+					// case NeedleDataKind.ColorsPlating:
+					// case NeedleDataKind.ColorsStructure:
+					// case NeedleDataKind.ColorsModule:
+					// case NeedleDataKind.ColorsTransfer:
+					// case NeedleDataKind.ColorsLayer:
+					// case NeedleDataKind.ColorsAlignment:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nColorsStola = rowData.GetOrDefault<INeedleDataBase<Key16>>(dataKind).GetWriteable();
+								// if (nColorsStola == null)
+									// continue;
+// 
+								// var val = (Key16)(bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
+								// nColorsStola.Fill(nxFrom, nCount, val);
+								// rowData.Set(dataKind, nColorsStola);
+							// }
+							// break;
+						// }
+					case NeedleDataKind.StitchLengthSecondFront:
+					case NeedleDataKind.StitchLengthSecondRear:
 						{
 							if (bAll && !bEmpty)
 							{
@@ -158,160 +158,160 @@ namespace Phx.Components.Technic
 							}
 							break;
 						}
-					case NeedleDataKind.Patra:
-					case NeedleDataKind.PatraBack:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nPatra = rowData.GetOrDefault<INeedleDataBase<NeedleActionId>>(dataKind).GetWriteable();
-								if (nPatra == null)
-									continue;
-
-								var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
-								nPatra.Fill(nxFrom, nCount, (NeedleActionId)val);
-								rowData.Set(dataKind, nPatra);
-							}
-							break;
-						}
-					case NeedleDataKind.Plating:
-					case NeedleDataKind.PlatingBack:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nPlating = rowData.GetOrDefault<INeedleDataBase<NeedleActionId>>(dataKind).GetWriteable();
-								if (nPlating == null)
-									continue;
-
-								var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
-								nPlating.Fill(nxFrom, nCount, (NeedleActionId)val);
-								rowData.Set(dataKind, nPlating);
-							}
-							break;
-						}
-					case NeedleDataKind.TransferAttributes:
-					case NeedleDataKind.TransferAttributesBack:
-					case NeedleDataKind.RackingAttributes:
-					case NeedleDataKind.SinkerAttributes:
-					case NeedleDataKind.TakeDownAttributes:
-					case NeedleDataKind.KnitInAttributes:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nTransfer = rowData.GetOrDefault<INeedleDataBase<byte>>(dataKind).GetWriteable();
-								if (nTransfer == null)
-									continue;
-
-								var toVal = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
-								nTransfer.Fill(nxFrom, nCount, (byte)toVal);
-								rowData.Set(dataKind, nTransfer);
-							}
-							break;
-						}
-					case NeedleDataKind.NeedleState:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nNeedleState = rowData.GetOrDefault<INeedleDataBase<SelectionKind>>(dataKind).GetWriteable();
-								if (nNeedleState == null)
-									continue;
-
-								var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
-								nNeedleState.Fill(nxFrom, nCount, (SelectionKind)val);
-								rowData.Set(dataKind, nNeedleState);
-							}
-							break;
-						}
-					case NeedleDataKind.NeedleQuality:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nNeedleQuality = rowData.GetOrDefault<INeedleDataBase<uint>>(dataKind).GetWriteable();
-								if (nNeedleQuality == null)
-									continue;
-
-								var val = (uint) (bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
-								nNeedleQuality.Fill(nxFrom, nCount, val);
-								rowData.Set(dataKind, nNeedleQuality);
-							}
-							break;
-						}
-
-					case NeedleDataKind.ForcedNeedle:
-					case NeedleDataKind.ForcedNeedleBack:
-					case NeedleDataKind.NeedleGroup:
-						{
-							if (bAll && !bEmpty)
-							{
-								rowData.Set(dataKind, null); //Value 0 = i default!
-							}
-							else
-							{
-								var nForcedNeedle = rowData.GetOrDefault<INeedleDataBase<ushort>>(dataKind).GetWriteable();
-								if (nForcedNeedle == null)
-									continue;
-
-								var val = (ushort) (bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
-								nForcedNeedle.Fill(nxFrom, nCount, (ushort) val);
-								rowData.Set(dataKind, nForcedNeedle);
-							}
-							break;
-						}
+					// other version: case NeedleDataKind.Patra:
+					// case NeedleDataKind.PatraBack:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nPatra = rowData.GetOrDefault<INeedleDataBase<NeedleActionId>>(dataKind).GetWriteable();
+								// if (nPatra == null)
+									// continue;
+// 
+								// var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
+								// nPatra.Fill(nxFrom, nCount, (NeedleActionId)val);
+								// rowData.Set(dataKind, nPatra);
+							// }
+							// break;
+						// }
+					// case NeedleDataKind.Plating:
+					// case NeedleDataKind.PlatingBack:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nPlating = rowData.GetOrDefault<INeedleDataBase<NeedleActionId>>(dataKind).GetWriteable();
+								// if (nPlating == null)
+									// continue;
+// 
+								// var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
+								// nPlating.Fill(nxFrom, nCount, (NeedleActionId)val);
+								// rowData.Set(dataKind, nPlating);
+							// }
+							// break;
+						// }
+					// case NeedleDataKind.TransferAttributes:
+					// case NeedleDataKind.TransferAttributesBack:
+					// case NeedleDataKind.RackingAttributes:
+					// case NeedleDataKind.SinkerAttributes:
+					// case NeedleDataKind.TakeDownAttributes:
+					// case NeedleDataKind.KnitInAttributes:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nTransfer = rowData.GetOrDefault<INeedleDataBase<byte>>(dataKind).GetWriteable();
+								// if (nTransfer == null)
+									// continue;
+// 
+								// var toVal = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
+								// nTransfer.Fill(nxFrom, nCount, (byte)toVal);
+								// rowData.Set(dataKind, nTransfer);
+							// }
+							// break;
+						// }
+					// case NeedleDataKind.NeedleState:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nNeedleState = rowData.GetOrDefault<INeedleDataBase<SelectionKind>>(dataKind).GetWriteable();
+								// if (nNeedleState == null)
+									// continue;
+// 
+								// var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
+								// nNeedleState.Fill(nxFrom, nCount, (SelectionKind)val);
+								// rowData.Set(dataKind, nNeedleState);
+							// }
+							// break;
+						// }
+					// case NeedleDataKind.NeedleQuality:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nNeedleQuality = rowData.GetOrDefault<INeedleDataBase<uint>>(dataKind).GetWriteable();
+								// if (nNeedleQuality == null)
+									// continue;
+// 
+								// var val = (uint) (bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
+								// nNeedleQuality.Fill(nxFrom, nCount, val);
+								// rowData.Set(dataKind, nNeedleQuality);
+							// }
+							// break;
+						// }
+// 
+					// case NeedleDataKind.ForcedNeedle:
+					// case NeedleDataKind.ForcedNeedleBack:
+					// case NeedleDataKind.NeedleGroup:
+						// {
+							// if (bAll && !bEmpty)
+							// {
+								// rowData.Set(dataKind, null); //Value 0 = i default!
+							// }
+							// else
+							// {
+								// var nForcedNeedle = rowData.GetOrDefault<INeedleDataBase<ushort>>(dataKind).GetWriteable();
+								// if (nForcedNeedle == null)
+									// continue;
+// 
+								// var val = (ushort) (bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind));
+								// nForcedNeedle.Fill(nxFrom, nCount, (ushort) val);
+								// rowData.Set(dataKind, nForcedNeedle);
+							// }
+							// break;
+						// }
 				}
 			}
 		}
 
-		/// <summary>
-		/// Maps a control data kind to its table kind. Several design and technic kinds share one
-		/// table kind, such as DesignXPlat and TechnicXPlat both giving KeXPlat. Unmapped kinds
-		/// give Component.None.
-		/// </summary>
-		public Component GetTableItemFromControlDataKind(ControlDataKind dataKind)
-		{
-			//If you need some components not provided with keys in ControlDataKind yet just add them!
-			switch (dataKind)
-			{
-				case ControlDataKind.Presets: return Component.Presets;
-				case ControlDataKind.DesignRackMeshData: return Component.KeRackMesh;
-				case ControlDataKind.DesignTableSetting: return Component.KeDesignTableSet;
-				case ControlDataKind.DesignXPlat: return Component.KeXPlat;
-				case ControlDataKind.TechnicXPlat: return Component.KeXPlat;
-				case ControlDataKind.DesignYPlat: return Component.KeYPlat;
-				case ControlDataKind.TechnicYPlat: return Component.KeYPlat;
-				case ControlDataKind.DesignRacking: return Component.KeRacking;
-				case ControlDataKind.TechnicRacking: return Component.KeRacking;
-				case ControlDataKind.Ycs: return Component.YarnCarrier;
-				case ControlDataKind.StitchLength: return Component.StitchLength;
-				case ControlDataKind.XFixPlatinesColor: return Component.FixPlatines;
-				case ControlDataKind.DesignRapport: return Component.KeRapport;
-				case ControlDataKind.RemoteControl: return Component.RemoteControl;
-				case ControlDataKind.TakeDownMain: return Component.TakeDown;
-				case ControlDataKind.Fabric: return Component.Fabric;
-				case ControlDataKind.DesignSinker: return Component.KeSinker;
-				case ControlDataKind.ColorAlignment: return Component.StructureJacquardProperties;
-				default:
-					return Component.None;
-			}
-		}
+		// other version: /// <summary>
+		// /// Maps a control data kind to its table kind. Several design and technic kinds share one
+		// /// table kind, such as DesignXPlat and TechnicXPlat both giving KeXPlat. Unmapped kinds
+		// /// give Component.None.
+		// /// </summary>
+		// public Component GetTableItemFromControlDataKind(ControlDataKind dataKind)
+		// {
+			// //If you need some components not provided with keys in ControlDataKind yet just add them!
+			// switch (dataKind)
+			// {
+				// case ControlDataKind.Presets: return Component.Presets;
+				// case ControlDataKind.DesignRackMeshData: return Component.KeRackMesh;
+				// case ControlDataKind.DesignTableSetting: return Component.KeDesignTableSet;
+				// case ControlDataKind.DesignXPlat: return Component.KeXPlat;
+				// case ControlDataKind.TechnicXPlat: return Component.KeXPlat;
+				// case ControlDataKind.DesignYPlat: return Component.KeYPlat;
+				// case ControlDataKind.TechnicYPlat: return Component.KeYPlat;
+				// case ControlDataKind.DesignRacking: return Component.KeRacking;
+				// case ControlDataKind.TechnicRacking: return Component.KeRacking;
+				// case ControlDataKind.Ycs: return Component.YarnCarrier;
+				// case ControlDataKind.StitchLength: return Component.StitchLength;
+				// case ControlDataKind.XFixPlatinesColor: return Component.FixPlatines;
+				// case ControlDataKind.DesignRapport: return Component.KeRapport;
+				// case ControlDataKind.RemoteControl: return Component.RemoteControl;
+				// case ControlDataKind.TakeDownMain: return Component.TakeDown;
+				// case ControlDataKind.Fabric: return Component.Fabric;
+				// case ControlDataKind.DesignSinker: return Component.KeSinker;
+				// case ControlDataKind.ColorAlignment: return Component.StructureJacquardProperties;
+				// default:
+					// return Component.None;
+			// }
+		// }
 
 		/// <summary>
 		/// Row is suitable as insert destination
@@ -429,8 +429,8 @@ namespace Phx.Components.Technic
 					break;
 
 
-				if ((rowType & RowDataType.DesignRows) != RowDataType.NONE && rD.IsDesignRow
-					|| (rowType & RowDataType.TechnicRows) != RowDataType.NONE && rD.IsTechnicalRow)
+				if ((rowType & RowDataType.DesignRowType) != 0 && rD.IsDesignRow
+					|| (rowType & RowDataType.TechnicRowType) != 0 && rD.IsTechnicalRow)
 				{
 					bAdded = true;
 					beforeRows.Add(rD);
@@ -446,8 +446,8 @@ namespace Phx.Components.Technic
 			}
 
 			//Add current row
-			if ((rowType & RowDataType.DesignRows) != RowDataType.NONE && row.IsDesignRow
-				||(rowType & RowDataType.TechnicRows) != RowDataType.NONE && row.IsTechnicalRow)
+			if ((rowType & RowDataType.DesignRowType) != 0 && row.IsDesignRow
+				||(rowType & RowDataType.TechnicRowType) != 0 && row.IsTechnicalRow)
 			{
 				rows.Add(row);
 			}
@@ -464,8 +464,8 @@ namespace Phx.Components.Technic
 					break;
 
 
-				if ((rowType & RowDataType.DesignRows) != RowDataType.NONE && rD.IsDesignRow
-					|| (rowType & RowDataType.TechnicRows) != RowDataType.NONE && rD.IsTechnicalRow)
+				if ((rowType & RowDataType.DesignRowType) != 0 && rD.IsDesignRow
+					|| (rowType & RowDataType.TechnicRowType) != 0 && rD.IsTechnicalRow)
 
 				{
 					rows.Add(rD);

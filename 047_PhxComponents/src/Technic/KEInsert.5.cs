@@ -60,7 +60,7 @@ namespace Phx.Components.Technic
             var currentRow = stateData.GetRowByIndex(rowList[rIdx].RowIndex);
 
             // Return all visual rows including the composite tile rows
-            if (ModuleTypes.CTI == keTile.ModuleType)
+            if (false /* other version: ModuleTypes.CTI == keTile.ModuleType */)
             {
                 // Composite tiles are handed to the overload that takes a row id, and its last row
                 // index is passed through unchanged.

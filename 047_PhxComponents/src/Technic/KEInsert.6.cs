@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
                 int lowerBorderRowIndex = lowerBorderRowIndexOrNull.GetValueOrDefault(-1);
                 if ((-1 != lowerBorderRowIndex) && (-1 != upperBorderRowIndex) && (upperBorderRowIndex < lowerBorderRowIndex))
                 {
-                    var ikeLastRow = ikeisData.DestStateData.InsertRows(lowerBorderRowIndex, 1).FirstOrDefault();
+                    var ikeLastRow = ikeisData.DestStateData.InsertRows(lowerBorderRowIndex, 1, true, false, false).FirstOrDefault();
                     LowerBorderRowUid = (int)ikeLastRow.RowId;
                     UpperBorderRowUid = (int)ikeLastRow.RowId;
                 }
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
             // several state rows.
             uint rowId = ikeisData.KEStateData.GetRowByIndex(0).RowId;
             int nrOfRows = ikeisData.KEStateData.GetNrOfVisualRows();
-            RowDataType findRowType = (IsTechnicMode) ? RowDataType.SymbolRowsTechnic : RowDataType.AllRows;
+            RowDataType findRowType = (IsTechnicMode) ? RowDataType.TechnicRowType : RowDataType.DesignRowType | RowDataType.TechnicRowType;
             if (!IsTechnicMode)
             {
                 IsColorAlignment = false;
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                     IList<IRowData> visRows = GetVisRowRange(ikeisData.KEStateData, rowId, findRowType, out int visRowEnd);
                     // With transparency on, a visual row is skipped (null) when none of its rows
                     // has a NotKnit needle.
-                    if (UseTransparency && !visRows.Any((row) => row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.NotKnit)))
+                    if (UseTransparency && !visRows.Any((row) => row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.InsideForm)))
                     {
                         keRowInfoData.Add(null);
                     }
@@ -164,7 +164,7 @@ namespace Phx.Components.Technic
                                         if (KnittingElementDataExtensions.IsAttributeRow(tileRows[tileRowIndex].SymbolId) 
                                             || KnittingElementDataExtensions.IsRepeatRow(tileRows[tileRowIndex].SymbolId) 
                                             || KnittingElementDataExtensions.IsSearchRow(tileRows[tileRowIndex].SymbolId)
-                                            || (UseTransparency && !visRows.Any((r) => r.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.NotKnit))))
+                                            || (UseTransparency && !visRows.Any((r) => r.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.InsideForm))))
                                         {
                                             keRowInfoData.Add(null);
                                             nrOfRows++;
@@ -311,7 +311,7 @@ namespace Phx.Components.Technic
                 startDestStateRow = (int)firstUid;
             }
             // Routine zum Anpassen der Zielzeilenreihenfolge
-            findRowType = (IsTechnicMode) ? RowDataType.Modul : RowDataType.AllRows;
+            findRowType = (IsTechnicMode) ? RowDataType.TechnicRowType : RowDataType.DesignRowType | RowDataType.TechnicRowType;
             for (int actualVisualRow = 0; actualVisualRow < nrOfRows; actualVisualRow++)
             {
                 bool actualVisualRowIsNull = false;

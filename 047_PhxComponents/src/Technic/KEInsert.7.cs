@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
                 // With transparency on, a source row only takes part if it has at least one needle
                 // without transparency. Otherwise it gets a null slot so indexes stay aligned with
                 // the source rows.
-                if (this.UseTransparency && !iRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.None))
+                if (this.UseTransparency && !iRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.InsideForm))
                 {
                     keRowInfoData.Add(null);
                     continue;
@@ -570,11 +570,11 @@ namespace Phx.Components.Technic
                         if (null != newRows)
                         {
                             newRows.ForEach((i => {
-                                i.Remove(ControlDataKind.SearchHit);
-                                i.Remove(ControlDataKind.InfoSeze);
-                                i.Remove(ControlDataKind.InfoPitch);
-                                i.Remove(ControlDataKind.Comment);
-                                i.Remove(ControlDataKind.KeState);
+                                // other version: i.Remove(ControlDataKind.SearchHit);
+                                // i.Remove(ControlDataKind.InfoSeze);
+                                // i.Remove(ControlDataKind.InfoPitch);
+                                // i.Remove(ControlDataKind.Comment);
+                                // i.Remove(ControlDataKind.KeState);
                             }));
                             insertedRowList.AddRange(newRows);
                         }
@@ -647,11 +647,11 @@ namespace Phx.Components.Technic
                             if (l_Cont)
                             {
                                 rowsNew.ForEach(i => {
-                                    i.Remove(ControlDataKind.SearchHit);
-                                    i.Remove(ControlDataKind.InfoSeze);
-                                    i.Remove(ControlDataKind.InfoPitch);
-                                    i.Remove(ControlDataKind.Comment);
-                                    i.Remove(ControlDataKind.KeState);
+                                    // other version: i.Remove(ControlDataKind.SearchHit);
+                                    // i.Remove(ControlDataKind.InfoSeze);
+                                    // i.Remove(ControlDataKind.InfoPitch);
+                                    // i.Remove(ControlDataKind.Comment);
+                                    // i.Remove(ControlDataKind.KeState);
                                 });
                             }
                             insertedRowList.AddRange(rowsNew);

@@ -171,16 +171,16 @@ namespace Phx.Components.Technic
                             // isUp is false here, so the new row goes at the current destination
                             // row's index, ahead of the row that would have been consumed by a
                             // later source row.
-                            var addInsertedRows = this.InsertRowsEx4KeInsert(stateData, rowIndex, insertRowCount: 1, destIsKA, isUp, false, true);
+                            var addInsertedRows = InsertRowsEx4KeInsert(stateData, rowIndex, count: 1, destIsKA, isUp, false, true);
                             if (addInsertedRows != null)
                             {
                                 addInsertedRows.ForEach(i =>
                                 {
-                                    i.Remove(ControlDataKind.KuechenBrushing);
-                                    i.Remove(ControlDataKind.KuechenOpenPosition);
-                                    i.Remove(ControlDataKind.KuechenEntriesSlideMask);
-                                    i.Remove(ControlDataKind.KuechenOpenPositionDestinations);
-                                    i.Remove(ControlDataKind.KuechenEntriesDestinations);
+                                    // other version: i.Remove(ControlDataKind.KuechenBrushing);
+                                    // i.Remove(ControlDataKind.KuechenOpenPosition);
+                                    // i.Remove(ControlDataKind.KuechenEntriesSlideMask);
+                                    // i.Remove(ControlDataKind.KuechenOpenPositionDestinations);
+                                    // i.Remove(ControlDataKind.KuechenEntriesDestinations);
                                 });
                                 this.insertedRowList.AddRange(addInsertedRows);
                             }
@@ -250,16 +250,16 @@ namespace Phx.Components.Technic
                         }
 
                         visualRownumberSrc = rowInfoDataKE.IRowData.RowIndex;
-                        var addInsertedRows = this.InsertRowsEx4KeInsert(stateData, nrx, insertRowCount: 1, destIsKA, isUp, false, true);
+                        var addInsertedRows = InsertRowsEx4KeInsert(stateData, nrx, count: 1, destIsKA, isUp, false, true);
                         if (addInsertedRows != null)
                         {
                             addInsertedRows.ForEach(i =>
                             {
-                                i.Remove(ControlDataKind.KuechenBrushing);
-                                i.Remove(ControlDataKind.KuechenOpenPosition);
-                                i.Remove(ControlDataKind.KuechenEntriesSlideMask);
-                                i.Remove(ControlDataKind.KuechenOpenPositionDestinations);
-                                i.Remove(ControlDataKind.KuechenEntriesDestinations);
+                                // other version: i.Remove(ControlDataKind.KuechenBrushing);
+                                // i.Remove(ControlDataKind.KuechenOpenPosition);
+                                // i.Remove(ControlDataKind.KuechenEntriesSlideMask);
+                                // i.Remove(ControlDataKind.KuechenOpenPositionDestinations);
+                                // i.Remove(ControlDataKind.KuechenEntriesDestinations);
                             });
                             this.insertedRowList.AddRange(addInsertedRows);
                         }
@@ -434,6 +434,14 @@ namespace Phx.Components.Technic
         /// <param name="visRowRangeDest"></param>
         /// <param name="indexRefKE"></param>
         /// <param name="indexRefDest"></param>
+        /// <summary>
+        /// Two rows have the same colour when they share a design colour or neither has one: this
+        /// version keeps a row's colours in ColorKey16s (a KE row its first design colour, a
+        /// destination row those of the search area) instead of one colour index per row.
+        /// </summary>
+        private static bool HasSameRowColor(RowInfoData a, RowInfoData b) =>
+            (a.ColorKey16s?.Count ?? 0) == 0 ? (b.ColorKey16s?.Count ?? 0) == 0 : b.ColorKey16s?.Overlaps(a.ColorKey16s) ?? false;
+
         private long[] CheckColorAssignment(RowInfoData[] visRowRangeKE, RowInfoData[] visRowRangeDest, int indexRefKE, int indexRefDest)
         {
             if (!IsColorAlignment) return null;
@@ -467,7 +475,7 @@ namespace Phx.Components.Technic
                         // used destination index, so a knit row whose match is not beyond jj stays
                         // -1. Example: destination colours A,B,A and source A,A give indexes 0
                         // then nothing, because FindIndex always returns the first A.
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -478,7 +486,7 @@ namespace Phx.Components.Technic
                     {
                         // Without design-colour alignment, source rows pair with destination knit
                         // rows that have no colour index, under the same increasing-order rule.
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -497,7 +505,7 @@ namespace Phx.Components.Technic
             {
                 // The source scan starts at the first knit row whose colour equals the destination
                 // reference row's colour, or at 0 if none matches.
-                int iii = Array.FindIndex(rowKeDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowDestDatas[indexRefDest].RowInfoKR.ColorIndex; });
+                int iii = Array.FindIndex(rowKeDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowDestDatas[indexRefDest]); });
                 if (-1 == iii) iii = 0;
 
                 int jj = -1;
@@ -511,7 +519,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -520,7 +528,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -545,7 +553,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -554,7 +562,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -584,7 +592,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -593,7 +601,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -616,7 +624,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -625,7 +633,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -655,7 +663,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -664,7 +672,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && jj < findIndex)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -686,7 +694,7 @@ namespace Phx.Components.Technic
                     // Die Ziel Zeilen durchlaufen
                     if (isAlignmentDesignColor)
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && i.RowInfoKR.ColorIndex == rowKeDatas[ii].RowInfoKR.ColorIndex; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && HasSameRowColor(i, rowKeDatas[ii]); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -695,7 +703,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !i.RowInfoKR.ColorIndex.HasValue; });
+                        int findIndex = Array.FindIndex(rowDestDatas, (i) => { return i.IsKnitRow && !(i.ColorKey16s?.Count > 0); });
                         if (-1 != findIndex && findIndex < jj)
                         {
                             uidRows[ii] = rowDestDatas[findIndex].UidRow;
@@ -886,7 +894,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (stateData.StateKind == StateKind.Invalid || StateKind.Data2Base == stateData.StateKind || StateKind.Data2 == stateData.StateKind || StateKind.Data3 == stateData.StateKind)
+            if (false /* other version: stateData.StateKind == StateKind.Invalid || StateKind.Data2Base == stateData.StateKind || StateKind.Data2 == stateData.StateKind || StateKind.Data3 == stateData.StateKind */)
             {
                 IMachineData x = stateData.FindMachineData();
                 if (x != null)

@@ -232,8 +232,8 @@ namespace Phx.Components.Technic
                 return false;
             }
 
-            if (ModuleTypes.Basic == shadowKe.ModuleType
-                || (ModuleTypes.Protection == shadowKe.ModuleType
+            if (false /* other version: ModuleTypes.Basic == shadowKe.ModuleType */
+                || (false /* other version: ModuleTypes.Protection == shadowKe.ModuleType */
                     && !shadowKe.StateData.Rows.Any(i => i.IsAttributeRow() || i.IsRepeatRow() || i.IsSearchRow())))
             {
                 return true;
@@ -492,7 +492,7 @@ namespace Phx.Components.Technic
                     {
                         // Keep actions always carry over. Any other action is reset to the default
                         // only for an MA destination; otherwise the new row's own value stays.
-                        if (refNawFront[nb] == NeedleActionId.Keep)
+                        if (false /* other version: refNawFront[nb] == NeedleActionId.Keep */)
                         {
                             destNawFront[nb] = refNawFront[nb];
                         }
@@ -501,7 +501,7 @@ namespace Phx.Components.Technic
                             destNawFront[nb] = destState.DefaultNeedleData.DefaultNeedleActionFrontValue;
                         }
 
-                        if (refNawRear[nb] == NeedleActionId.Keep)
+                        if (false /* other version: refNawRear[nb] == NeedleActionId.Keep */)
                         {
                             destNawRear[nb] = refNawRear[nb];
                         }
@@ -515,7 +515,7 @@ namespace Phx.Components.Technic
                         // reference row's source, so the new row still points at the same origin.
                         if (!isDestMa)
                         {
-                            if ((refNawFront[nb] == NeedleActionId.Keep) && (refNawRear[nb] == NeedleActionId.Keep))
+                            if (false /* other version: (refNawFront[nb] == NeedleActionId.Keep) && (refNawRear[nb] == NeedleActionId.Keep) */)
                             {
                                 destSourceNeedle[nb] = destState.DefaultNeedleData.DefaultSourceNeedleValue;
                                 destSourceRow[nb] = destState.DefaultNeedleData.DefaultSourceRowValue;

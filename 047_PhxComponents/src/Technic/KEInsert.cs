@@ -67,7 +67,7 @@ internal partial class KEInsert : IKEInsert
     /// Only the back and front KE transparency edge kinds belong to this base set; both faces are
     /// listed so neither side is left out.
     /// </summary>
-    private Phx.Components.Data.PatternData.State.NeedleDataKind[] needleDataKindCopyBase = { NeedleDataKind.BackKeTransparencyEdge, NeedleDataKind.FrontKeTransparencyEdge };
+    private Phx.Components.Data.PatternData.State.NeedleDataKind[] needleDataKindCopyBase = { /* other version: NeedleDataKind.BackKeTransparencyEdge, NeedleDataKind.FrontKeTransparencyEdge */ };
 
     private Phx.Components.Data.PatternData.State.IRowData referenceRowDest;
     private Phx.Components.Data.PatternData.State.IRowData referenceRowSrc;

@@ -84,11 +84,11 @@ internal partial class KEInsert : IKEInsert
             // rows. A KePattern tile also takes SewingLine because its rows are mixed.
             cDK = new[]
             {
-                ControlDataKind.KeID, ControlDataKind.RackingRearValue, ControlDataKind.KeRotationAxisJump, ControlDataKind.KeEdge, ControlDataKind.KeDistr
+                /* other version: ControlDataKind.KeID, */ ControlDataKind.RackingRearValue /* other version: , ControlDataKind.KeRotationAxisJump, ControlDataKind.KeEdge, ControlDataKind.KeDistr */
             }; // reine KE-Zeilen
-            if (ikeisData.KETile != null && ModuleTypes.KePattern == ikeisData.KETile.ModuleType)
+            if (ikeisData.KETile != null && false /* other version: ModuleTypes.KePattern == ikeisData.KETile.ModuleType */)
             {
-                cDK = cDK.Append(ControlDataKind.SewingLine).ToArray(); // für KE gemischte Strukturen/KE pattern are mixed rows
+                // other version: cDK = cDK.Append(ControlDataKind.SewingLine).ToArray(); // für KE gemischte Strukturen/KE pattern are mixed rows
             }
         }
 
@@ -221,9 +221,9 @@ internal partial class KEInsert : IKEInsert
         if (hasSetUsed)
         {
             var stB = destRowData.State;
-            if (stB.StateKind == StateKind.KnitOff || stB.StateKind == StateKind.Jacquard || stB.StateKind == StateKind.KaJac || stB.StateKind == StateKind.KaKe)
+            if (false /* other version: stB.StateKind == StateKind.KnitOff || stB.StateKind == StateKind.Jacquard || stB.StateKind == StateKind.KaJac || stB.StateKind == StateKind.KaKe */)
             {
-                if (stB.StateKind == StateKind.Jacquard || stB.StateKind == StateKind.KaJac)
+                if (false /* other version: stB.StateKind == StateKind.Jacquard || stB.StateKind == StateKind.KaJac */)
                 {
                     destPattern = true;
                 }
@@ -245,7 +245,7 @@ internal partial class KEInsert : IKEInsert
         // it is not available; without machine data every kind is processed.
         foreach (var cdk in controlDataKindsAll)
         {
-            if (cdk != ControlDataKind.UNDEFINED)
+            if (cdk != (ControlDataKind)0 /* ControlDataKind.UNDEFINED (other version; 0 is "no control data kind" here) */)
             {
                 if ((IsTechnicMode && (mc == null || mc.IsControlDataAvailable(cdk))) || !IsTechnicMode)
                 {
@@ -347,7 +347,7 @@ internal partial class KEInsert : IKEInsert
                                                     swingSet = true;
                                                     if (srct.ClampOffsetRows != null)
                                                     {
-                                                        dcdkt.SetClampOffsetRows((int)srct.ClampOffsetRows);
+                                                        dcdkt.SetClampOffsetRows((ushort)srct.ClampOffsetRows);
                                                     }
                                                 }
                                             }
@@ -363,7 +363,7 @@ internal partial class KEInsert : IKEInsert
                                                     swingSet = true;
                                                     if (srct.ClampOpenOffsetRows != null)
                                                     {
-                                                        dcdkt.SetClampOpenOffsetRows((int)srct.ClampOpenOffsetRows);
+                                                        dcdkt.SetClampOpenOffsetRows((ushort)srct.ClampOpenOffsetRows);
                                                     }
                                                 }
                                             }
@@ -379,7 +379,7 @@ internal partial class KEInsert : IKEInsert
                                                     swingSet = true;
                                                     if (srct.YcBorderPosOffsetNeedle != null)
                                                     {
-                                                        dcdkt.SetYcBorderPosOffsetNeedle((int)srct.YcBorderPosOffsetNeedle);
+                                                        dcdkt.SetYcBorderPosOffsetNeedle((ushort)srct.YcBorderPosOffsetNeedle);
                                                     }
                                                 }
                                             }

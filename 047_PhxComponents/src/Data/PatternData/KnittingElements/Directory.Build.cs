@@ -1024,7 +1024,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		/// <param name="iRowData">The row data.</param>
 		/// <returns>True if the row contains a "execute row overwrite" symbol
 		/// otherwise false.</returns>
-		public static bool IsExecuteRowOverwriteOrRowOverwriteRef(IRowData iRowData)
+		public static bool IsExecuteRowOverwriteOrRowOverwriteRef(this IRowData iRowData)
 		{
 			if (iRowData == null)
 			{
@@ -1040,7 +1040,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		/// </summary>
 		/// <param name="iRowData">The row data.</param>
 		/// <returns>True if the row contains a "execute row insert" symbol otherwise false.</returns>
-		public static bool IsExecuteRowInsert(IRowData iRowData)
+		public static bool IsExecuteRowInsert(this IRowData iRowData)
 		{
 			if (iRowData == null)
 			{
@@ -1055,7 +1055,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		/// </summary>
 		/// <param name="iRowData">The row data.</param>
 		/// <returns>True if the row contains a "insert mode with row offset" symbol otherwise false.</returns>
-		public static bool IsInsertModeWithRowOffset(IRowData iRowData)
+		public static bool IsInsertModeWithRowOffset(this IRowData iRowData)
 		{
 			if (iRowData == null)
 			{
@@ -1064,6 +1064,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
 			return iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).Contains(SymbolId.ProSetACTIVE);
 		}
+
+		// The KE row symbols are called as extensions on a row's (non-nullable) SymbolId too.
+		public static bool IsSkipRow(this SymbolId symId) => IsSkipRow((SymbolId?)symId);
+		public static bool IsExecuteRowSymbol(this SymbolId symId) => IsExecuteRowSymbol((SymbolId?)symId);
+		public static bool IsExecuteRowOverwriteOrRowOverwriteRef(this SymbolId symId) => IsExecuteRowOverwriteOrRowOverwriteRef((SymbolId?)symId);
+		public static bool IsExecuteRowInsertOrRowOverwriteRef(this SymbolId symId) => IsExecuteRowInsertOrRowOverwriteRef((SymbolId?)symId);
+		public static bool IsExecuteRowOverwriteRef(this SymbolId symId) => IsExecuteRowOverwriteRef((SymbolId?)symId);
+		public static bool IsExecuteRowOverwrite(this SymbolId symId) => IsExecuteRowOverwrite((SymbolId?)symId);
+		public static bool IsExecuteRowInsert(this SymbolId symId) => IsExecuteRowInsert((SymbolId?)symId);
+		public static bool IsSearchRowNeedleAllocation(this SymbolId symId) => IsSearchRowNeedleAllocation((SymbolId?)symId);
+		public static bool IsSearchRow(this SymbolId symId) => IsSearchRow((SymbolId?)symId);
+		public static bool IsAttributeRow(this SymbolId symId) => IsAttributeRow((SymbolId?)symId);
+		public static bool IsRepeatRow(this SymbolId symId) => IsRepeatRow((SymbolId?)symId);
+		public static bool IsInsertModeWithRowOffset(this SymbolId symId) => IsInsertModeWithRowOffset((SymbolId?)symId);
+		public static bool IsRepeatColorEdgeSymbol(this SymbolId symId) => IsRepeatColorEdgeSymbol((SymbolId?)symId);
 
 		private static void GetAttribValuesOfTile(IRegionizedModuleData ke, KeTile keTile)
 		{

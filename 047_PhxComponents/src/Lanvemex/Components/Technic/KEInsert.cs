@@ -25,15 +25,15 @@ namespace Phx.Components.Technic
         {
             bool useDesignRow = false;
 
-            if (null == state || 0 > fromRowIndex || ((StateKind)StateKind.Order != state.StateKind &&
-                (StateKind)StateKind.SinglePatternData != state.StateKind && (StateKind)StateKind.Module != state.StateKind &&
+            if (null == state || 0 > fromRowIndex || (true /* other version: (StateKind)StateKind.Order != state.StateKind */ &&
+                (StateKind)StateKind.Technic != state.StateKind && (StateKind)StateKind.KnittingElement != state.StateKind &&
                 (StateKind)StateKind.ModuleArrangement != state.StateKind))
             {
                 return;
             }
 
             // All state kinds except a module renumber completely through the state itself.
-            if ((StateKind)StateKind.Module != state.StateKind)
+            if ((StateKind)StateKind.KnittingElement != state.StateKind)
             {
                 state.UpdateVisualRowNumbers(fromRowIndex);
                 return;
@@ -47,14 +47,14 @@ namespace Phx.Components.Technic
             }
 
             // Bei diesen Modulen wird komplett neu nummeriert.
-            if ((ModuleTypes)ModuleTypes.Subsystem == moduleState.Module.ModuleType
-                || (ModuleTypes)ModuleTypes.ControlModule == moduleState.Module.ModuleType)
+            if (false /* other version: (ModuleTypes)ModuleTypes.Subsystem == moduleState.Module.ModuleType */
+                || false /* other version: (ModuleTypes)ModuleTypes.ControlModule == moduleState.Module.ModuleType */)
             {
                 moduleState.UpdateVisualRowNumbers(fromRowIndex);
                 return;
             }
 
-            if ((ModuleTypes)ModuleTypes.MergePriorityModule == moduleState.Module.ModuleType)
+            if (false /* other version: (ModuleTypes)ModuleTypes.MergePriorityModule == moduleState.Module.ModuleType */)
             {
                 useDesignRow = true;
             }
@@ -172,7 +172,7 @@ namespace Phx.Components.Technic
                     // first step - get all needle data one by one on one row -> every needle can has design or there should be one complete empty row -> then we don't change
                     // then we have to check if exist a complete empty row
                     // if not then we change the design row to false for non empty rows and true for a complete empty row
-                    if (rowData.GetOrDefault<INeedleDataSymbolId>((NeedleDataKind)NeedleDataKind.Design).Occurrences
+                    if (rowData.GetOrDefault<INeedleDataSymbolId>((NeedleDataKind)NeedleDataKind.SymbolId).Occurrences
                             .Any(a => a != SymbolId.None) || !useDesignRow)
                     {
                         rowData.IsDesignRow = true;
@@ -187,7 +187,7 @@ namespace Phx.Components.Technic
         public ModuleTypes GetKnittingElementType(IModuleCollection keCollection, IStateDataBase stateData, ISinglePatternData singlePattern, KeKey16 key)
         {
             // An empty key always maps to EmptyModule, before any collection is asked.
-            if (KeKey16.Empty.Key == key.Key) return ModuleTypes.EmptyModule;
+            if (KeKey16.Empty.Key == key.Key) return ModuleTypes.Undefined;
 
             // Sources are tried in order: explicit collection, then the state's module presenter,
             // then the project of the single pattern; the first non-null one decides.
@@ -197,7 +197,7 @@ namespace Phx.Components.Technic
 
             if (null != singlePattern) return singlePattern.Order.PatternCollection.PatternProject.ModuleCollection.GetModuleType(key);
 
-            return ModuleTypes.EmptyModule;
+            return ModuleTypes.Undefined;
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Phx.Components.Technic
         public void CheckAndStraighteningFormsymbols(IStateDataBase stateData, IList<IRowData> theRows, ModuleTypes elementTypes)
         {
             // EmptyModule as mask would match nothing, so the method returns early.
-            if (null == theRows || !theRows.Any() || (ModuleTypes)ModuleTypes.EmptyModule == elementTypes || null == stateData) return;
+            if (null == theRows || !theRows.Any() || (ModuleTypes)ModuleTypes.Undefined == elementTypes || null == stateData) return;
 
             // The project collection is only used for type lookup when the machine supports autarc
             // carriage direction; otherwise the lookup falls back to the state's module presenter.
@@ -258,7 +258,7 @@ namespace Phx.Components.Technic
                             ModuleTypes foundElemType = GetKnittingElementType(keCollection, stateData, null, fm[i]);
                             // elementTypes is a flag mask; any shared bit marks the key for
                             // moving.
-                            if ((foundElemType & elementTypes) != ModuleTypes.EmptyModule)
+                            if ((foundElemType & elementTypes) != ModuleTypes.Undefined)
                             {
                                 // Matching keys are lifted out of every row of the visible row; if
                                 // several rows hold one at the same needle, the last one processed
@@ -336,19 +336,19 @@ namespace Phx.Components.Technic
             // A carriage direction of AutarcRight or AutarcLeft alone is enough; Ypi is only
             // checked when that does not match.
             if (null != carriageDirection
-                && (CarriageDirection.AutarcRight == carriageDirection.CarriageDirectionInstruction
-                || CarriageDirection.AutarcLeft == carriageDirection.CarriageDirectionInstruction)
+                && (false /* other version: CarriageDirection.AutarcRight == carriageDirection.CarriageDirectionInstruction */
+                || false /* other version: CarriageDirection.AutarcLeft == carriageDirection.CarriageDirectionInstruction */)
                 )
             {
                 return true;
             }
 
             if (null != controlDataYpi && null != controlDataYpi.YpiInstruction
-                && (YpiInstructionKind.SettingYpi07InFront2Back == controlDataYpi.YpiInstruction
+                && (false /* other version: YpiInstructionKind.SettingYpi07InFront2Back == controlDataYpi.YpiInstruction
                 || YpiInstructionKind.SettingYpi21Advanced2Mitnehmer == controlDataYpi.YpiInstruction
                 || YpiInstructionKind.SettingYpi22Advanced2BackE == controlDataYpi.YpiInstruction
                 || YpiInstructionKind.SettingYpi23Advanced2BacktE == controlDataYpi.YpiInstruction
-                || YpiInstructionKind.SettingYpi25Advanced2LI == controlDataYpi.YpiInstruction))
+                || YpiInstructionKind.SettingYpi25Advanced2LI == controlDataYpi.YpiInstruction */))
             {
                 return true;
             }
@@ -407,7 +407,7 @@ namespace Phx.Components.Technic
                     if (null != kem)
                     {
                         IModuleData kemNew = (IModuleData) DependencyInjectionFactory.GetInstance<IModuleData>(kem.ModuleType);
-                        kemNew.Create(ikeLd.KEStateData.NrOfNeedles, 1, KnittingTechnology.Standard);
+                        kemNew.Create(ikeLd.KEStateData.NrOfNeedles, 1, KnittingTechnology.AllNeedles);
                         // The helper state is temporary, so it keeps no undo history.
                         kemNew.StateData.IsUndoAbility = false;
                         isSettedETTM = true;
