@@ -102,7 +102,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             // The column count is taken from the needle action array of row 0 alone, so every
             // later row is assumed to be at least this wide. A pattern with no rows fails here
             // before any table is built.
-            int maxConfirmedLoopLength = stateData.GetRowByIndex(0).GetOrDefault(NeedleDataKind.NeedleAction).Length;
+            int maxConfirmedLoopLength = stateData.GetRowByIndex(0).GetOrDefault(NeedleDataKind.NeedleActionFront).Length;
             numCols = maxConfirmedLoopLength;
             numBeds = 2;
             // Starts with 0x10000 colour slots, one for every possible 16-bit FDF key, so any
@@ -200,6 +200,135 @@ namespace Phx.Components.UI.Views.GA_Processor
         }
 
         /// <summary>
+        /// Converts one state row into the processor's row info: per bed the needle actions
+        /// (through naConversionTable), the stitch lengths (through the stitch length table, in
+        /// 1/100 mm, 65535 where none is given) and the colour keys (the carrier (FDF) index and
+        /// the design colour), then the visual row, racking, carriage direction and the carrier
+        /// movements. This version's row holds a front and a rear bed only.
+        /// </summary>
+        private void ReadRow(IStateDataBase stateDataLocal, int currentRow, ref GA_Types.RowInfo row)
+        {
+            IRowData rowData = stateDataLocal.GetRowByIndex(currentRow);
+
+            row.NAs = new GA_Types.NeedleAction[numBeds][];
+            row.MLs = new ushort[numBeds][];
+            row.FDFIndexes = new ushort[numBeds][];
+            row.DesignColors = new ushort[numBeds][];
+            row.RackDiff = new GA_Types.RackingDifferenz[5];
+            row.VisualRow = new ushort[numCols];
+            row.IsMg = new bool[numCols];
+            row.Contains4Bed = false;
+
+            // The fabric view finds a row's elements by its visual row number (FindVisualRowBaseY).
+            for (int col = 0; col < numCols; col++)
+                row.VisualRow[col] = (ushort)rowData.VisualRowNumber;
+
+            // Racking: the rear bed's value, negated, with its kind; the other slots transfer.
+            var rackingType = rowData.GetOrDefault(ControlDataKind.RackingRearType) as IControlDataRackingRearType;
+            var rackingValue = rowData.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
+            row.RackDiff[0].Amount = -(rackingValue?.Value) ?? 0;
+            if (rackingType != null)
+            {
+                switch (rackingType.RackingType ?? RackingTypeKind.Transfer)
+                {
+                    case RackingTypeKind.Normal:
+                        row.RackDiff[0].Kind = GA_Types.RackingKind.RC_Normal;
+                        break;
+                    case RackingTypeKind.Half:
+                        row.RackDiff[0].Kind = GA_Types.RackingKind.RC_Halb;
+                        break;
+                    case RackingTypeKind.Transfer:
+                        row.RackDiff[0].Kind = GA_Types.RackingKind.RC_Umhaengen;
+                        break;
+                }
+            }
+            for (int i = 1; i < 5; i++)
+            {
+                row.RackDiff[i].Kind = GA_Types.RackingKind.RC_Umhaengen;
+                row.RackDiff[i].Amount = 0;
+            }
+
+            ushort emptyColor = stateDataLocal.DefaultNeedleData.EmptyColorIndexFrontValue.Key;
+
+            for (int bed = 0; bed < 2; bed++)
+            {
+                INeedleDataNeedleAction needleActions;
+                INeedleDataColorIndex colors;
+                INeedleDataStitchLengthIndex stitchLengths;
+                if (bed == (int)GA_Types.NeedleBed.NB_Front)
+                {
+                    needleActions = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                    colors = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+                    stitchLengths = rowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+                }
+                else
+                {
+                    needleActions = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
+                    colors = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
+                    stitchLengths = rowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
+                }
+
+                var na = row.NAs[bed] = new GA_Types.NeedleAction[numCols];
+                var ml = row.MLs[bed] = new ushort[numCols];
+                var fdf = row.FDFIndexes[bed] = new ushort[numCols];
+                var design = row.DesignColors[bed] = new ushort[numCols];
+
+                for (int col = 0; col < numCols; col++)
+                {
+                    na[col] = naConversionTable[bed][(byte)needleActions[col]];
+                    ml[col] = this.GetStitchLength(stitchLengths[col]);
+
+                    // The empty colour is key 0, which the FDF table draws white.
+                    ushort color = colors[col].Key;
+                    fdf[col] = color != emptyColor ? color : (ushort)0;
+                    design[col] = fdf[col];
+                }
+            }
+
+            // Carrier movements: the carrier's colour key and its needle range in this row.
+            row.NumFdfMovements = 0;
+            row.FdfMovement = null;
+            if (rowData.GetOrDefault(ControlDataKind.Ycs) is IControlDataYcs ycs)
+            {
+                row.NumFdfMovements = ycs.Count;
+                row.FdfMovement = new GA_Types.FdfMovement[ycs.Count];
+                for (int i = 0; i < ycs.Count; i++)
+                {
+                    IControlDataYc yc = ycs.GetAt(i);
+                    row.FdfMovement[i] = new GA_Types.FdfMovement(yc.YcColorKey.Key, yc.ColorPosLeftNeedle, yc.ColorPosRightNeedle, 0, 0, 0);
+                }
+            }
+
+            // A row without a direction of its own alternates: even rows go left, odd rows right.
+            var carriageDir = rowData.GetOrDefault(ControlDataKind.CarriageDirection) as IControlDataCarriageDirection;
+            if (carriageDir != null && !carriageDir.IsAuto && carriageDir.CarriageDirectionInstruction.HasValue)
+            {
+                row.CD = carriageDir.CarriageDirectionInstruction == CarriageDirection.LeftToRight
+                    ? GA_Types.CarriageDirection.CD_ToTheRight
+                    : GA_Types.CarriageDirection.CD_ToTheLeft;
+            }
+            else
+            {
+                row.CD = currentRow % 2 == 0 ? GA_Types.CarriageDirection.CD_ToTheLeft : GA_Types.CarriageDirection.CD_ToTheRight;
+            }
+        }
+
+        /// <summary>
+        /// Stitch length (1/100 mm) of a stitch length table key for this pattern's gauge, kept in
+        /// stichLengthCache; 65535 (no length given) for a key the table does not hold.
+        /// </summary>
+        private ushort GetStitchLength(Key16 key)
+        {
+            if (this.stichLengthCache[key.Key] == 0)
+            {
+                this.stichLengthCache[key.Key] = this.stitchLengthTable != null && this.stitchLengthTable.ContainsKey(key)
+                    ? this.stitchLengthTable[key].GetMmValue(this.stateData.SinglePattern)
+                    : (ushort)65535;
+            }
+            return this.stichLengthCache[key.Key];
+        }
+
+        /// <summary>
         /// Calculates Indexes for front and back Front Draw Color Table which is used by FabricView 
         /// control to display the pattern.
         /// </summary>
@@ -221,7 +350,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             bool changedFdf = false;
 
             ITableRefColor colorTable = projectData.TableColor;
-            ITableRefColor platingColorTable = projectData.TablePlatingColor;
+            ITableRefPlatingColor platingColorTable = projectData.TablePlatingColor;
 
             ITableRefYc ycTable;
             ITableRefPlatingYarnCarrier platingYcTable = null;
@@ -237,7 +366,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             {
                 // Only carriers listed from the front are read. A row without this data is
                 // skipped.
-                IControlDataYcs ycs = stateData.GetRowByIndex(i).GetOrDefault(ControlDataKind.YcsFromFront) as IControlDataYcs;
+                IControlDataYcs ycs = stateData.GetRowByIndex(i).GetOrDefault(ControlDataKind.Ycs) as IControlDataYcs;
                 if (ycs != null)
                 {
                     foreach (IControlDataYc fdfMovement in ycs)
@@ -260,9 +389,9 @@ namespace Phx.Components.UI.Views.GA_Processor
                             int replaceColor = 0;
 
                             var tableColorKind = ((Key16)fdfKey).GetTableColorType();
-                            bool isProcessColor = tableColorKind == TableColorTypes.Yarn || tableColorKind == TableColorTypes.Technic;
+                            bool isProcessColor = tableColorKind == TableColorTypes.YarnCarrierColor || tableColorKind == TableColorTypes.TechnicColor;
 
-                            if (tableColorKind == TableColorTypes.Yarn)
+                            if (tableColorKind == TableColorTypes.YarnCarrierColor)
                             {
                                 var yarnColorKey = ycTable[fdfMovement.YcColorKey].AssignedYarnColor;
                                 if (yarnColorKey.Key != KeKey16.Empty.Key)
@@ -294,7 +423,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                 // This pattern has no FDF colors assigned to it, so use yarn colors from ConfirmedLoop GridData array to identify and set up FDFs
                 for (int row = 0; row < this.numRows; row++)
                 {
-                    ushort[] feIndex = this.rowInfos[row].FDFIndexes[(int)GA_Types.BedType.Front];
+                    ushort[] feIndex = this.rowInfos[row].FDFIndexes[(int)GA_Types.NeedleBed.NB_Front];
 
                     for (int c = 0; c < this.numCols; c++)
                     {
@@ -324,9 +453,9 @@ namespace Phx.Components.UI.Views.GA_Processor
                             // For yarn keys, only the low byte is used as the carrier key. For
                             // example, 0x0105 looks up carrier 0x05.
                             int yarnId = fdfKey & 0xFF;
-                            bool isProcessColor = tableColorKind == TableColorTypes.Yarn || tableColorKind == TableColorTypes.Technic;
+                            bool isProcessColor = tableColorKind == TableColorTypes.YarnCarrierColor || tableColorKind == TableColorTypes.TechnicColor;
 
-                            if (tableColorKind == TableColorTypes.Yarn)
+                            if (tableColorKind == TableColorTypes.YarnCarrierColor)
                             {
                                 var yarnColorKey = ycTable[(Key16)yarnId].AssignedYarnColor;
                                 if (yarnColorKey.Key != KeKey16.Empty.Key)
@@ -338,7 +467,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                     plainColor = b << 16 | g << 8 | r;
                                 }
                             }
-                            else if (tableColorKind == TableColorTypes.Plating)
+                            else if (tableColorKind == TableColorTypes.PlatingYcColor)
                             {
                                 if (platingYcTable != null)
                                 {
@@ -354,7 +483,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                         for (var i = 0; i < 4; i++)
                                         {
                                             var ykKey = platingYarnItem.GetYcColorKey(i);
-                                            if (ykKey.GetTableColorType() == TableColorTypes.Yarn)
+                                            if (ykKey.GetTableColorType() == TableColorTypes.YarnCarrierColor)
                                             {
                                                 r = colorTable[ykKey].ItemColor.Red;
                                                 g = colorTable[ykKey].ItemColor.Green;
@@ -380,7 +509,7 @@ namespace Phx.Components.UI.Views.GA_Processor
 
                     // This is the same construction as the front-bed loop. A key already seen on
                     // the front bed keeps its front-bed entry.
-                    var beIndex = this.rowInfos[row].FDFIndexes[(int)GA_Types.BedType.Back];
+                    var beIndex = this.rowInfos[row].FDFIndexes[(int)GA_Types.NeedleBed.NB_Rear];
 
                     for (int c = 0; c < this.numCols; c++)
                     {
@@ -406,9 +535,9 @@ namespace Phx.Components.UI.Views.GA_Processor
                             int replaceColor = 0;
 
                             var tableColorKind = ((Key16)fdfKey).GetTableColorType();
-                            bool isProcessColor = tableColorKind == TableColorTypes.Yarn || tableColorKind == TableColorTypes.Technic;
+                            bool isProcessColor = tableColorKind == TableColorTypes.YarnCarrierColor || tableColorKind == TableColorTypes.TechnicColor;
 
-                            if (tableColorKind == TableColorTypes.Yarn)
+                            if (tableColorKind == TableColorTypes.YarnCarrierColor)
                             {
                                 // Unlike the front loop, the full key is used here, not its low
                                 // byte, to look up the carrier.
@@ -422,7 +551,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                     plainColor = b << 16 | g << 8 | r;
                                 }
                             }
-                            else if (tableColorKind == TableColorTypes.Plating)
+                            else if (tableColorKind == TableColorTypes.PlatingYcColor)
                             {
                                 if (platingYcTable != null)
                                 {
@@ -433,7 +562,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                         for (var i = 0; i < 4; i++)
                                         {
                                             var ykKey = platingYarnItem.GetYcColorKey(i);
-                                            if (ykKey.GetTableColorType() == TableColorTypes.Yarn)
+                                            if (ykKey.GetTableColorType() == TableColorTypes.YarnCarrierColor)
                                             {
                                                 r = colorTable[ykKey].ItemColor.Red;
                                                 g = colorTable[ykKey].ItemColor.Green;
