@@ -8,5 +8,7 @@ namespace Phx.Components.Infrastructure
         NeedleArea,
 
         OutOfRange,
+
+        Fabricview,
     }
 }

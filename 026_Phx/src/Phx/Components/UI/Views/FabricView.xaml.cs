@@ -1014,7 +1014,7 @@ namespace Phx.Components.UI.Views
 
                 bool crosshairEnabled = (ViewModel.CrossHairVisibility == Visibility.Hidden);
                 rd.RenderAll(displayParams, wcTopLeft, wcBottomRight, curKE, !IsReadrawNecessary,
-                    crosshairEnabled, this.ViewModel.CrossHairXWorldCoordinates, this.ViewModel.CrossHairYWorldCoordinates);
+                    crosshairEnabled, this.ViewModel.CrossHairXWorldCoordinates, this.ViewModel.CrossHairYWorldCoordinates, null, null, null);
                 IsRedrawEchoNecessary = false;
                 // update D3DImage
                 if (fabricViewImageSource is System.Windows.Interop.D3DImage)
@@ -1029,7 +1029,7 @@ namespace Phx.Components.UI.Views
             //
             internal void ButtonOptions_Click(object sender, System.Windows.RoutedEventArgs e)
             {
-                if (this.optionsForm.Visible)
+                if (this.displayOptionsForm.Visible)
                 {
                     this.displayOptionsForm.Hide();
                 }
@@ -1096,20 +1096,20 @@ namespace Phx.Components.UI.Views
 
             private void DeleteControlData(IRowData row)
             {
-                DeleteControlData(row, ControlDataKind.DesignAirPressureLeftSplit);
-                DeleteControlData(row, ControlDataKind.DesignAirPressureRightSplit);
-                DeleteControlData(row, ControlDataKind.DesignAirPressureLeftTakeDown);
-                DeleteControlData(row, ControlDataKind.DesignAirPressureSinker);
-                DeleteControlData(row, ControlDataKind.YarnTension4);
-                DeleteControlData(row, ControlDataKind.YarnTension5);
-                DeleteControlData(row, ControlDataKind.YarnTension6);
-                DeleteControlData(row, ControlDataKind.YarnTension7);
-                DeleteControlData(row, ControlDataKind.YarnTension8);
-                DeleteControlData(row, ControlDataKind.DesignAirPressureLeftTakeDown);
-                DeleteControlData(row, ControlDataKind.DoublingElement);
-                DeleteControlData(row, ControlDataKind.InverseDoublingElement);
-                DeleteControlData(row, ControlDataKind.DesignSpeedPhase1);
-                DeleteControlData(row, ControlDataKind.PlaceInComplexUFeederArea);
+                // other version: DeleteControlData(row, ControlDataKind.DesignAirPressureLeftSplit);
+                // other version: DeleteControlData(row, ControlDataKind.DesignAirPressureRightSplit);
+                // other version: DeleteControlData(row, ControlDataKind.DesignAirPressureLeftTakeDown);
+                // other version: DeleteControlData(row, ControlDataKind.DesignAirPressureSinker);
+                // other version: DeleteControlData(row, ControlDataKind.YarnTension4);
+                // other version: DeleteControlData(row, ControlDataKind.YarnTension5);
+                // other version: DeleteControlData(row, ControlDataKind.YarnTension6);
+                // other version: DeleteControlData(row, ControlDataKind.YarnTension7);
+                // other version: DeleteControlData(row, ControlDataKind.YarnTension8);
+                // other version: DeleteControlData(row, ControlDataKind.DesignAirPressureLeftTakeDown);
+                // other version: DeleteControlData(row, ControlDataKind.DoublingElement);
+                // other version: DeleteControlData(row, ControlDataKind.InverseDoublingElement);
+                // other version: DeleteControlData(row, ControlDataKind.DesignSpeedPhase1);
+                // other version: DeleteControlData(row, ControlDataKind.PlaceInComplexUFeederArea);
             }
 
             internal void ProcessShoe3dMessage(byte[] receiveBytes)

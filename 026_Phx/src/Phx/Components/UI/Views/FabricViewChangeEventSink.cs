@@ -42,11 +42,11 @@ namespace Phx.Components.UI.Views
                 this.baseStateData.Changed += OnStateDataChanged;
             }
 
-            this.relevantNeedleDataChanges =
-                NeedleDataKind.PenetrationRow |
-                NeedleDataKind.Needle |
-                NeedleDataKind.ThreadType |
-                NeedleDataKind.UseYLoopTwist;
+            // other version: this.relevantNeedleDataChanges =
+            // other version: NeedleDataKind.PenetrationRow |
+            // other version: NeedleDataKind.Needle |
+            // other version: NeedleDataKind.ThreadType |
+            // other version: NeedleDataKind.UseYLoopTwist;
 
             // The flag array is sized by the largest enum value, not the count, so every
             // ControlDataKind casts to a valid index.
@@ -54,17 +54,18 @@ namespace Phx.Components.UI.Views
 
             this.relevantControlDataChanges = new bool[maxValueOfControlDataKindAsInt + 1];
             {
-                this.relevantControlDataChanges[(int)ControlDataKind.StitchLength] = true;
+                this.relevantControlDataChanges[(int)ControlDataKind.StitchLengthFront] = true;
+                this.relevantControlDataChanges[(int)ControlDataKind.StitchLengthRear] = true;
 
-                this.relevantControlDataChanges[(int)ControlDataKind.XDeviationA] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.XDeviationE] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.YDeviationA] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.YDeviationE] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.XDeviationA] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.XDeviationE] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.YDeviationA] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.YDeviationE] = true;
 
-                this.relevantControlDataChanges[(int)ControlDataKind.XDisplacementA] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.XDisplacementE] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.YDisplacementA] = true;
-                this.relevantControlDataChanges[(int)ControlDataKind.YDisplacementE] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.XDisplacementA] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.XDisplacementE] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.YDisplacementA] = true;
+                // other version: this.relevantControlDataChanges[(int)ControlDataKind.YDisplacementE] = true;
             }
 
             this.timer = new DispatcherTimer(DispatcherPriority.Background);
@@ -174,7 +175,7 @@ namespace Phx.Components.UI.Views
                 for (int i = 0; i < items.Count(); i++)
                 {
                     // If the PD or the BD has changed we do a all global update.
-                    if ((items[i].Kind & (StateDataKind.PatternData | StateDataKind.ClothSizeData)) != 0)
+                    if (false /* other version: (items[i].Kind & (StateDataKind.PatternData | StateDataKind.ClothSizeData)) != 0 */)
                     {
                         // A global update makes row ranges pointless, so the per-row pass below is
                         // skipped.
