@@ -1,11 +1,13 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
 using Phx.Components.ViewModelFactory.PatternProject;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +37,7 @@ namespace Phx.Components.Business
 			// Lookups here use the unflagged key, so the edit copy and the stored module resolve
 			// to the same host. Without a host there is no original to compare against, so the
 			// apply is refused.
-			IModuleData originalHost = moduleCollection.GetModuleRegionHost(ke.Key.UnFlaggedKey);
+			IModuleRegionHost originalHost = moduleCollection.GetModuleRegionHost(ke.Key.UnFlaggedKey);
 			if (originalHost == null)
 			{
 				return false;
@@ -50,7 +52,7 @@ namespace Phx.Components.Business
 
 			// Both the size flag and the compare result are computed once, before any dialog.
 			// Every branch below then reads the same snapshot.
-			bool isKeSizeChanged = this.GetIsModuleNeedleSizeChanged();
+			bool isKeSizeChanged = HasDesignSizeChanged(originalHost, ke);
 			IModuleCompareResult compareResult = patternProjectData.ModuleCollectionInEditMode.CompareModuleInEditMode(ke.Key.UnFlaggedKey);
 
 			// A comment-only change to a module that comes neither from the database nor from
@@ -61,7 +63,7 @@ namespace Phx.Components.Business
 				if (ke.MetaData.IsFromDb == false && ke.MetaData.IsFirmware == false
 					&& compareResult.StateCompareResult.IsOnlyCommentChanged)
 				{
-					this.Ke_View.CloseView();
+					CloseView();
 					return true;
 				}
 			}
@@ -72,7 +74,7 @@ namespace Phx.Components.Business
 				// An unused module has nothing to replace, so a database update just closes.
 				if (isDBItemUpdate)
 				{
-					this.Ke_View.CloseView();
+					CloseView();
 					return true;
 				}
 
@@ -82,7 +84,7 @@ namespace Phx.Components.Business
 					// to the query.
 					if (ke.MetaData.ValidOfVersion > 0)
 					{
-						this.Ke_View.CloseView();
+						CloseView();
 						return true;
 					}
 
@@ -106,7 +108,7 @@ namespace Phx.Components.Business
 					}
 					else if (choiceKeNotValidQuery == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString())
 					{
-						this.Ke_View.CloseView();
+						CloseView();
 						return true;
 					}
 					else
@@ -138,19 +140,19 @@ namespace Phx.Components.Business
 
 				if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString())
 				{
-					this.Ke_View.CloseView();
+					CloseView();
 					return true;
 				}
 
 				if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 				{
-					this.Throw();
+					Throw();
 					return true;
 				}
 
 				if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 				{
-					this.Copy();
+					Copy();
 					return true;
 				}
 
@@ -194,13 +196,13 @@ namespace Phx.Components.Business
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 					{
-						this.Throw();
+						Throw();
 						return true;
 					}
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 					{
-						this.Copy();
+						Copy();
 						return true;
 					}
 
@@ -239,19 +241,19 @@ namespace Phx.Components.Business
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 					{
-						this.Throw();
+						Throw();
 						return true;
 					}
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 					{
-						this.Copy();
+						Copy();
 						return true;
 					}
 
 					throw new NotImplementedException();
 				}
-				else if (compareResult.StateCompareResult.IsAnyNeedleActionInfoChanged && this.AskForMachineType())
+				else if (compareResult.StateCompareResult.IsAnyNeedleActionInfoChanged && HasEmptyNeedlesChanged(originalHost, ke))
 				{
 					if (isDBItemUpdate)
 					{
@@ -284,13 +286,13 @@ namespace Phx.Components.Business
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 					{
-						this.Throw();
+						Throw();
 						return true;
 					}
 
 					if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 					{
-						this.Copy();
+						Copy();
 						return true;
 					}
 
@@ -325,7 +327,7 @@ namespace Phx.Components.Business
 								if (loadedRegion == null)
 								{
 									// The region was deleted
-									isSizeAndOnlySimpleTechnicChanged = this.IsAllSizePartsSimpleTechnic(oldRegion);
+									isSizeAndOnlySimpleTechnicChanged = IsRegionUnusedInPatterns(ke, oldRegion);
 									if (isSizeAndOnlySimpleTechnicChanged)
 									{
 										continue;
@@ -372,7 +374,7 @@ namespace Phx.Components.Business
 								if (loadedRegion == null)
 								{
 									// The region was deleted
-									isSizeAndOnlySimpleTechnicChanged = this.IsAllSizePartsSimpleTechnic(oldRegion);
+									isSizeAndOnlySimpleTechnicChanged = IsRegionUnusedInPatterns(ke, oldRegion);
 									if (isSizeAndOnlySimpleTechnicChanged)
 									{
 										continue;
@@ -417,13 +419,13 @@ namespace Phx.Components.Business
 					{
 						if (isDBItemUpdate)
 						{
-							this.Ke_View.CloseView();
+							CloseView();
 							return true;
 						}
 
 						if (workingMode == ApplyMode.EditAndContinue)
 						{
-							this.Ke_View.CloseView();
+							CloseView();
 							return true;
 						}
 
@@ -446,19 +448,19 @@ namespace Phx.Components.Business
 
 						if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString())
 						{
-							this.Ke_View.CloseView();
+							CloseView();
 							return true;
 						}
 
 						if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 						{
-							this.Throw();
+							Throw();
 							return true;
 						}
 
 						if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 						{
-							this.Copy();
+							Copy();
 							return true;
 						}
 
@@ -498,13 +500,13 @@ namespace Phx.Components.Business
 
 					if (choice2 == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 					{
-						this.Throw();
+						Throw();
 						return true;
 					}
 
 					if (choice2 == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 					{
-						this.Copy();
+						Copy();
 						return true;
 					}
 
@@ -515,7 +517,7 @@ namespace Phx.Components.Business
 					// In project, valid, doesnt need replacement: KE can be changed in the project, without checking parts.
 					if (isDBItemUpdate)
 					{
-						this.Ke_View.CloseView();
+						CloseView();
 						return true;
 					}
 
@@ -542,12 +544,12 @@ namespace Phx.Components.Business
 						}
 					}
 
-					// Item1 holds the unused module collections and Item2 the used ones. The
-					// per-usage query is only asked when at least one of them is non-empty.
+					// Item1 holds the used module arrangements that place this module and Item2 the
+					// unused ones. The per-usage query is only asked when at least one of them is
+					// non-empty.
 					if ((workingMode == ApplyMode.EditAndContinue) || (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString()))
 					{
-						var unusedAndUsed = GetKeManagerViewModel()
-							.GetUnusedAndUsedModuleCollectionViewModels(ke);
+						var unusedAndUsed = FilterUnusedMasterArrangements(originalHost, ke);
 
 						if ((unusedAndUsed.Item1 != null && unusedAndUsed.Item1.Any()) || (unusedAndUsed.Item2 != null && unusedAndUsed.Item2.Any()))
 						{
@@ -569,13 +571,14 @@ namespace Phx.Components.Business
 							}
 							else if (choiceUnused == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_All"].ToString())
 							{
-								this.Ke_View.CloseView();
+								CloseView();
 								return true;
 							}
 							else
 							{
-								// The set starts with the used keys, so OnlyUsed passes exactly
-								// those to CloseView. Duplicate keys are merged by the HashSet.
+								// The set starts with the unused arrangements, so OnlyUsed leaves
+								// exactly those out of the replace. Duplicate keys are merged by
+								// the HashSet.
 								var keys = new HashSet<Key16?>();
 								if (unusedAndUsed.Item2 != null)
 								{
@@ -587,12 +590,12 @@ namespace Phx.Components.Business
 
 								if (choiceUnused == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_OnlyUsed"].ToString())
 								{
-									this.Ke_View.CloseView(keys);
+									CloseView(keys);
 
 									return true;
 								}
 
-								// No adds the unused keys too, so the set holds every listed key.
+								// No adds the used keys too, so the set holds every listed key.
 								// Closing without replace then leaves all of them unchanged, and
 								// an info box follows.
 								if (unusedAndUsed.Item1 != null)
@@ -602,7 +605,7 @@ namespace Phx.Components.Business
 										keys.Add(key);
 									}
 								}
-								this.CloseViewWithoutReplace(keys);
+								CloseViewWithoutReplace(keys);
 								string messageInfoReplace = Translation.TranslationManager.Translation["KeReplaceInMa_MsxBox_InfoReplaceModul"].ToString();
 								string captionInfoReplace = Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
 								PhxMessageBox.Show(messageInfoReplace, captionInfoReplace, MessageBoxButton.OK, MessageBoxImage.Information);
@@ -612,25 +615,39 @@ namespace Phx.Components.Business
 						}
 						else
 						{
-							this.Ke_View.CloseView();
+							CloseView();
 							return true;
 						}
 
 					}
 					else if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
 					{
-						this.Throw();
+						Throw();
 						return true;
 					}
 					else if (choice == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
 					{
-						this.Copy();
+						Copy();
 						return true;
 					}
 
 					throw new NotImplementedException();
 				}
 			}
+
+			// Close with save, throw or copy (declared in no file; written from their calls): the
+			// close dialog results of OnHaveToCloseApplyDialogResult. Save may leave the given
+			// module arrangements out of the replace; without replace the edited module becomes a
+			// copy that takes the module's place outside the given arrangements.
+			void CloseView(HashSet<Key16?>? ignoreMAs = null) =>
+				OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode, ignoreMAs);
+
+			void CloseViewWithoutReplace(HashSet<Key16?> ignoreMAs) =>
+				OnHaveToCloseAddToAutoArrangementApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode, ignoreMAs);
+
+			void Throw() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
+
+			void Copy() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
 		}
 	}
 }

@@ -5,9 +5,8 @@ namespace Phx.Components.Business;
 
 using System.Linq;
 using Data.PatternData;
-using PatternProject.KnittingElementCollection;
 using ViewModelFactory.PatternProject.KnittingElementCollection;
-using ViewModelFactory.ViewModel;
+using static ViewModelFactory.ViewModel;
 using Phx.Components.Data.PatternData.KnittingElements;
 
 internal partial class KeEditorCloseApply : IKeEditorCloseApply
@@ -71,9 +70,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 var a = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
                 var msg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"].ToString();
                 var im = System.Windows.MessageBoxImage.Question;
-                var r = mm.Show(a, msg, im, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
+                var r = mm.Show(a, msg, im, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
                 // The dialog returns the caption of the clicked button, so every branch below
                 // matches by comparing against the same translated strings passed to Show. A null
                 // or empty result, as when the dialog is closed without a button, counts as cancel
@@ -114,10 +113,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             var aa = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
             var msgg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"].ToString();
             var im2 = System.Windows.MessageBoxImage.Question;
-            var r2 = mmm.Show(aa, msgg, im2, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
+            var r2 = mmm.Show(aa, msgg, im2, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
                 TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                 TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
             // Reached only when closing a valid used module. Replace overwrites the original in
             // every place that uses it, and Copy keeps the original unchanged.
             if (r2 is null or "" || r2 == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
@@ -162,8 +161,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // contain a {0} placeholder or none at all. A higher index throws a FormatException.
             var msg = string.Format(TranslationManager.Translation["MainWindow_PhxMessageBox_KeNotValidQuery"].ToString(), ke.MetaData.Name);
             var im = System.Windows.MessageBoxImage.Question;
-            var r = mm.Show(a, msg, im, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
-                TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+            var r = mm.Show(a, msg, im, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+                TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
             if (r is null or "" || r == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
             switch (r)
@@ -182,10 +181,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         var o = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
         var omsg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"].ToString();
         var oim = System.Windows.MessageBoxImage.Question;
-        var s = m.Show(o, omsg, oim, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+        var s = m.Show(o, omsg, oim, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
             TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
             TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-            TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+            TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
         if (s is null or "" || s == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
         switch (s)
@@ -202,6 +201,14 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             default:
                 return false;
         }
+
+        // Save, throw and copy (declared in no file; written from their calls): the close dialog
+        // results of OnHaveToCloseApplyDialogResult.
+        void SaveToOrigin() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode);
+
+        void ThrowOutForm() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
+
+        void CreateCopyOfForm() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
     }
 
     /// <summary>
@@ -249,9 +256,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 var a = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
                 var msg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"].ToString();
                 var im = System.Windows.MessageBoxImage.Question;
-                var r = mm.Show(a, msg, im, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
+                var r = mm.Show(a, msg, im, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
                 // Null, empty or the cancel caption means nothing is changed and false is
                 // returned.
                 if (r is null or "" || r == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
@@ -285,8 +292,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 var caption = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
                 var message = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"].ToString();
                 var image = System.Windows.MessageBoxImage.Question;
-                var result = dialog.Show(caption, message, image, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                var result = dialog.Show(caption, message, image, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
                 if (result is null or "" || result == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
                 switch (result)
@@ -303,10 +310,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             var aa = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
             var msgg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"].ToString();
             var im2 = System.Windows.MessageBoxImage.Question;
-            var r2 = mmm.Show(aa, msgg, im2, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
+            var r2 = mmm.Show(aa, msgg, im2, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
                 TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                 TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
             if (r2 is null or "" || r2 == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
             switch (r2)
@@ -347,8 +354,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // The module name fills a {0} placeholder in the translated text.
             var msg = string.Format(TranslationManager.Translation["MainWindow_PhxMessageBox_KeNotValidQuery"].ToString(), ke.MetaData.Name);
             var im = System.Windows.MessageBoxImage.Question;
-            var r = mm.Show(a, msg, im, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
-                TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+            var r = mm.Show(a, msg, im, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+                TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
             if (r is null or "" || r == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
             switch (r)
@@ -365,10 +372,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         var o = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString();
         var omsg = TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"].ToString();
         var oim = System.Windows.MessageBoxImage.Question;
-        var s = m.Show(o, omsg, oim, TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+        var s = m.Show(o, omsg, oim, new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
             TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
             TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-            TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+            TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
         if (s is null or "" || s == TranslationManager.Translation["CancelDiaButtonIconName"].ToString()) return false;
 
         switch (s)
@@ -385,5 +392,13 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             default:
                 return false;
         }
+
+        // Save, throw and copy (declared in no file; written from their calls): the close dialog
+        // results of OnHaveToCloseApplyDialogResult.
+        void SaveToOrigin() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode);
+
+        void ThrowOutForm() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
+
+        void CreateCopyOfForm() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
     }
 }

@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Windows;
+using Phx.Components.Business.Localizing;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
@@ -263,49 +265,53 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             }
         }
 
-        // Writes the edited metadata back under the original region hosts, so the module stays
-        // placed where it was.
-        void UpdateModule()
-        {
-            patternProjectData.ModuleCollection.SetModule(ke.MetaData, originalHost.RegionHosts);
-            knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
-        }
+        // Save, throw and copy: that version wrote the module's metadata into its module
+        // collection (SetModule, RegionHosts, RefreshFromPatternProjectData); here they are the close
+        // dialog results of OnHaveToCloseApplyDialogResult.
+        void UpdateModule() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode);
 
-        void ThrowKe()
-        {
-            // Throw keeps the edited version apart as a clone under a new free name derived from
-            // the old one, so the module already in use keeps its data.
-            var newModule = (IModule)ke.MetaData.Clone();
-            string oldName = newModule.Name;
-            newModule.Name = patternProjectData.ModuleCollection.GetFreeKeyNameForDerivedName(oldName);
+        void ThrowKe() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
 
-            // The new module is registered with no region hosts first. It is then placed at a
-            // single node location found from the original hosts and its own ring setup.
-            patternProjectData.ModuleCollection.SetModule(newModule, null);
+        void CopyKe() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
 
-            // Only the node location output is used; the other two outputs are discarded.
-            patternProjectData.ModuleCollection.GetMinumumIntersectingRange(
-              originalHost.RegionHosts,
-              newModule.RingSetup,
-              newModule.RingSetup,
-              false,
-              out Key16 nodeLocation,
-              out _,
-              out _);
-
-            patternProjectData.ModuleCollection.SetModuleAtKey(newModule.Key, nodeLocation);
-
-            knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
-        }
-
-        void CopyKe()
-        {
-            // Copy clones the metadata without renaming it and sets it under the original region
-            // hosts. The name stays as it was, unlike in ThrowKe.
-            var newModule = (IModule)ke.MetaData.Clone();
-            patternProjectData.ModuleCollection.SetModule(newModule, originalHost.RegionHosts);
-            knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
-        }
+        // other version:
+        // // Writes the edited metadata back under the original region hosts, so the module stays
+        // // placed where it was.
+        // void UpdateModule()
+        // {
+        //     patternProjectData.ModuleCollection.SetModule(ke.MetaData, originalHost.RegionHosts);
+        //     knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
+        // void ThrowKe()
+        // {
+        //     // Throw keeps the edited version apart as a clone under a new free name derived from
+        //     // the old one, so the module already in use keeps its data.
+        //     var newModule = (IModule)ke.MetaData.Clone();
+        //     string oldName = newModule.Name;
+        //     newModule.Name = patternProjectData.ModuleCollection.GetFreeKeyNameForDerivedName(oldName);
+        //     // The new module is registered with no region hosts first. It is then placed at a
+        //     // single node location found from the original hosts and its own ring setup.
+        //     patternProjectData.ModuleCollection.SetModule(newModule, null);
+        //     // Only the node location output is used; the other two outputs are discarded.
+        //     patternProjectData.ModuleCollection.GetMinumumIntersectingRange(
+        //       originalHost.RegionHosts,
+        //       newModule.RingSetup,
+        //       newModule.RingSetup,
+        //       false,
+        //       out Key16 nodeLocation,
+        //       out _,
+        //       out _);
+        //     patternProjectData.ModuleCollection.SetModuleAtKey(newModule.Key, nodeLocation);
+        //     knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
+        // void CopyKe()
+        // {
+        //     // Copy clones the metadata without renaming it and sets it under the original region
+        //     // hosts. The name stays as it was, unlike in ThrowKe.
+        //     var newModule = (IModule)ke.MetaData.Clone();
+        //     patternProjectData.ModuleCollection.SetModule(newModule, originalHost.RegionHosts);
+        //     knittingElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
     }
 
     /// <summary>
@@ -533,38 +539,61 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             }
         }
 
+        // Save, throw and copy of the edited arrangement: that version wrote the metadata into
+        // its collection (SetModuleArrangement, RefreshFromPatternProjectData). Save replaces the
+        // stored arrangement and, unless editing goes on, leaves edit mode; throw only leaves edit
+        // mode; copy leaves edit mode and adds the edited state as a new arrangement.
         void UpdateModuleArrange()
         {
-            patternProjectData.ModuleArrangementCollection.SetModuleArrangement(ma.MetaData);
-            moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+            ReplaceModuleArrangementInProject(ma, isDBItemUpdate);
+            if (workingMode != ApplyMode.EditAndContinue)
+            {
+                patternProjectData.ModuleArrangementCollectionInEditMode.RemoveModuleArrangement(ma.Key);
+            }
         }
 
-        // Unlike ThrowKe, this does not rename the clone or place it anew; it sets the cloned
-        // metadata just as UpdateModuleArrange does.
-        void ThrowMa()
-        {
-            var newModuleArrange = (IModuleArrangement)ma.MetaData.Clone();
-            patternProjectData.ModuleArrangementCollection.SetModuleArrangement(newModuleArrange);
-            moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
-        }
+        void ThrowMa() => patternProjectData.ModuleArrangementCollectionInEditMode.RemoveModuleArrangement(ma.Key);
 
         void CopyMa()
         {
-            var newModuleArrange = (IModuleArrangement)ma.MetaData.Clone();
-            // The modules are listed into a separate list first, because RemoveAllModule changes
-            // the arrangement while it is being enumerated.
-            foreach (string moduleName in newModuleArrange.AllModules.ToList())
-            {
-                // Module names that the project's module collection does not contain are removed
-                // from the copy, so the stored arrangement refers only to modules the project has.
-                if (!patternProjectData.ModuleCollection.Contains(moduleName))
-                {
-                    newModuleArrange.RemoveAllModule(moduleName);
-                }
-            }
-
-            patternProjectData.ModuleArrangementCollection.SetModuleArrangement(newModuleArrange);
-            moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+            patternProjectData.ModuleArrangementCollectionInEditMode.RemoveModuleArrangement(ma.Key);
+            IModuleArrangementData copy = ma.PhxClone();
+            copy.Key = Key16.Empty;
+            copy.MetaData.Name += TranslationManager.Translation["MainWindow_KeCopy"].ToString();
+            copy.ChangeIdentity(true);
+            DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeModuleArrangement(copy, patternProjectData.ModuleArrangementCollection, out _);
         }
+
+        // other version:
+        // void UpdateModuleArrange()
+        // {
+        //     patternProjectData.ModuleArrangementCollection.SetModuleArrangement(ma.MetaData);
+        //     moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
+        // // Unlike ThrowKe, this does not rename the clone or place it anew; it sets the cloned
+        // // metadata just as UpdateModuleArrange does.
+        // void ThrowMa()
+        // {
+        //     var newModuleArrange = (IModuleArrangement)ma.MetaData.Clone();
+        //     patternProjectData.ModuleArrangementCollection.SetModuleArrangement(newModuleArrange);
+        //     moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
+        // void CopyMa()
+        // {
+        //     var newModuleArrange = (IModuleArrangement)ma.MetaData.Clone();
+        //     // The modules are listed into a separate list first, because RemoveAllModule changes
+        //     // the arrangement while it is being enumerated.
+        //     foreach (string moduleName in newModuleArrange.AllModules.ToList())
+        //     {
+        //         // Module names that the project's module collection does not contain are removed
+        //         // from the copy, so the stored arrangement refers only to modules the project has.
+        //         if (!patternProjectData.ModuleCollection.Contains(moduleName))
+        //         {
+        //             newModuleArrange.RemoveAllModule(moduleName);
+        //         }
+        //     }
+        //     patternProjectData.ModuleArrangementCollection.SetModuleArrangement(newModuleArrange);
+        //     moduleArrangeElementDataViewModel?.RefreshFromPatternProjectData(true, default);
+        // }
     }
 }

@@ -2,7 +2,9 @@ using System.Linq;
 using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
+using Phx.Components.Business.Localizing;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
 using Phx.Components.ViewModelFactory;
@@ -10,9 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Translation;
-using DataKeState = Phx.Components.Data.KeState;
-using KeState = Phx.Components.ViewModelFactory.PatternProject.KeState;
-using WarningEventArgs = Phx.Components.Position.PatternProject.PatternProject.WarningEventArgs;
 
 namespace Phx.Components.Business;
 
@@ -80,8 +79,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 string kekey = string.Format(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_KeNotValidQuery"].ToString(), pe.MetaData.Name);
                 answer = dlg.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(), kekey, MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(), // 0
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());            // 1
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(), // 0
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });            // 1
 
                 // An empty answer means the dialog was closed without a button. It is treated like
                 // Cancel, so nothing is applied and the editor stays open.
@@ -112,10 +111,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // keys.
             answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"].ToString(), MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),   // 0
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),   // 0
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),  // 1
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),   // 2
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());               // 3
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });               // 3
 
             if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
             {
@@ -130,35 +129,25 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 }
                 else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                 {
-                    patternElementDataViewModel.Edit_Undo();
+                    ThrowChanges(); // other version: patternElementDataViewModel.Edit_Undo();
                     return true;
                 }
                 else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                 {
-
-                    // The copy is built from originalPe, the collection's stored element, and not
-                    // from the edited pe. It gets the state New with the designer and comment
-                    // cleared, and is dated with the project date in "u" format. Edit_Undo then
-                    // reverts the edited element, and the copy is stored under the key held in its
-                    // metadata. The data-unchanged notification lists the copy's keys, so the new
-                    // entry is not itself marked as modified.
-                    IPatternProjectData destinationProject = patternProjectData;
-
-                    PatternElementData patternElement = new PatternElementData(destinationProject, transferOwner: null);
-                    patternElement.LoadFrom(originalPe);
-                    patternElement.MetaData.DbItemState = DbItemState.New;
-                    patternElement.MetaData.DesignProgrammer = string.Empty;
-                    patternElement.MetaData.Comment = string.Empty;
-                    patternElement.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
-
-                    // Undo must run before SetOrAddPatternElement. If the copy were stored first
-                    // under a key equal to the edited one, the undo could act on the newly stored
-                    // copy instead of the old entry.
-                    patternElementDataViewModel.Edit_Undo();
-                    destinationProject.PatternElementCollection.SetOrAddPatternElement(patternElement, patternElement.MetaData.Key);
-                    IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, patternElement.PEKeyListWithFlags.PatternElementKeys);
-                    destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
-
+                    // The edited state becomes a new element and the stored one stays as it was.
+                    // other version (a copy through that version's element API):
+                    // IPatternProjectData destinationProject = patternProjectData;
+                    // PatternElementData patternElement = new PatternElementData(destinationProject, transferOwner: null);
+                    // patternElement.LoadFrom(originalPe);
+                    // patternElement.MetaData.DbItemState = DbItemState.New;
+                    // patternElement.MetaData.DesignProgrammer = string.Empty;
+                    // patternElement.MetaData.Comment = string.Empty;
+                    // patternElement.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
+                    // patternElementDataViewModel.Edit_Undo();
+                    // destinationProject.PatternElementCollection.SetOrAddPatternElement(patternElement, patternElement.MetaData.Key);
+                    // IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, patternElement.PEKeyListWithFlags.PatternElementKeys);
+                    // destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                    CopyToNew();
                     return true;
                 }
                 else
@@ -193,9 +182,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // never allowed.
             string answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"].ToString(), MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),    // 1
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());                // 2
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });                // 2
 
             if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
             {
@@ -204,25 +193,24 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
             if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
             {
-                patternElementDataViewModel.Edit_Undo();
+                ThrowChanges(); // other version: patternElementDataViewModel.Edit_Undo();
                 return true;
             }
             else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
             {
-                IPatternProjectData destinationProject = patternProjectData;
-
-
-                PatternElementData patternElement = new PatternElementData(destinationProject, transferOwner: null);
-                patternElement.LoadFrom(originalPe);
-                patternElement.MetaData.DbItemState = DbItemState.New;
-                patternElement.MetaData.DesignProgrammer = string.Empty;
-                patternElement.MetaData.Comment = string.Empty;
-                patternElement.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
-
-                patternElementDataViewModel.Edit_Undo();
-                destinationProject.PatternElementCollection.SetOrAddPatternElement(patternElement, patternElement.MetaData.Key);
-                IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, patternElement.PEKeyListWithFlags.PatternElementKeys);
-                destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                // other version (a copy through that version's element API):
+                // IPatternProjectData destinationProject = patternProjectData;
+                // PatternElementData patternElement = new PatternElementData(destinationProject, transferOwner: null);
+                // patternElement.LoadFrom(originalPe);
+                // patternElement.MetaData.DbItemState = DbItemState.New;
+                // patternElement.MetaData.DesignProgrammer = string.Empty;
+                // patternElement.MetaData.Comment = string.Empty;
+                // patternElement.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
+                // patternElementDataViewModel.Edit_Undo();
+                // destinationProject.PatternElementCollection.SetOrAddPatternElement(patternElement, patternElement.MetaData.Key);
+                // IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, patternElement.PEKeyListWithFlags.PatternElementKeys);
+                // destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                CopyToNew();
                 return true;
             }
             else
@@ -250,10 +238,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
             string answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"].ToString(), MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),   // 0
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),   // 0
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),    // 1
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),     // 2
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());                 // 3
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });                 // 3
 
             if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
             {
@@ -267,17 +255,15 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             }
             else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
             {
-                patternElementDataViewModel.Edit_Undo();
+                ThrowChanges(); // other version: patternElementDataViewModel.Edit_Undo();
                 return true;
             }
             else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
             {
-                IPatternProjectData destinationProject = patternProjectData;
-                // For a used element the copy goes through
-                // PatternElementCollectionAddElementHelper, unlike the manual copy above. The
-                // edited element is not undone here, and the returned element is not used further.
-                IPatternElementData? newPatternElement = PatternElementCollectionAddElementHelper.AddOrChangeKnittingElementCollection(destinationProject, false, originalPe);
-
+                // other version (a copy through that version's element API):
+                // IPatternProjectData destinationProject = patternProjectData;
+                // IPatternElementData? newPatternElement = PatternElementCollectionAddElementHelper.AddOrChangeKnittingElementCollection(destinationProject, false, originalPe);
+                CopyToNew();
                 return true;
             }
             else
@@ -285,13 +271,38 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 return false;
             }
         }
+
+        // Save, throw and copy of the edited element (declared in no file; written from their
+        // calls). Save replaces the stored element and, unless editing goes on, leaves edit mode;
+        // throw only leaves edit mode; copy leaves edit mode and adds the edited state as a new
+        // element, as the pattern element view's copy does.
+        void ApplyChanges()
+        {
+            ReplacePatternElementInProject(pe, isDBItemUpdate);
+            if (workingMode != ApplyMode.EditAndContinue)
+            {
+                patternProjectData.PatternElementCollectionInEditMode.RemovePatternElement(pe.Key);
+            }
+        }
+
+        void ThrowChanges() => patternProjectData.PatternElementCollectionInEditMode.RemovePatternElement(pe.Key);
+
+        void CopyToNew()
+        {
+            patternProjectData.PatternElementCollectionInEditMode.RemovePatternElement(pe.Key);
+            IPatternElementData copy = pe.PhxClone();
+            copy.Key = Key16.Empty;
+            copy.MetaData.Name += Translation.TranslationManager.Translation["MainWindow_KeCopy"].ToString();
+            copy.ChangeIdentity(true);
+            DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizePatternElement(copy, patternProjectData.PatternElementCollection, out _);
+        }
     }
 
 
     /// <summary>
     /// Works like ApplyPatternElement but for start modules. The host is looked up by the unflagged
     /// key, while usage and the view model use the full key. There is one extra step: a used module
-    /// with changed needle action info may be blocked, depending on IsIgnoreDontCareNeedleChanges.
+    /// with changed needle action info may be blocked, depending on HasEmptyNeedlesChanged.
     /// </summary>
     private bool ApplyStartModule(IModuleData ke, bool isDBItemUpdate, ApplyMode workingMode)
     {
@@ -306,8 +317,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         IStartModuleData? startKe = (IStartModuleData)ke;
 
         IModuleCollectionViewModel pecViewModel = ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData).ModuleCollectionViewModel;
-        // FirstOrDefault gives null if no view model has this key. The Discard and Copy paths
-        // dereference it, so a matching entry is expected to exist.
+        // FirstOrDefault gives null if no view model has this key.
         IModuleLocalViewModel knittingElementDataViewModel = pecViewModel.Collection.FirstOrDefault(x => x.Key == ke.Key);
 
         bool isModuleUsed = patternProjectData.UsedInformation.IsModuleUsed(ke.Key);
@@ -350,8 +360,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 string kekey = string.Format(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_KeNotValidQuery"].ToString(), ke.MetaData.Name);
                 answer = dlg.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(), kekey, MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(), // 0
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());            // 1
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(), // 0
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });            // 1
 
                 if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
                 {
@@ -373,10 +383,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                     Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"].ToString(), MessageBoxImage.Question,
-                    Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),   // 0
+                    new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),   // 0
                     Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),  // 1
                     Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),   // 2
-                    Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());               // 3
+                    Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });               // 3
 
                 if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
                 {
@@ -391,31 +401,24 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                     }
                     else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                     {
-                        knittingElementDataViewModel.Edit_Undo();
+                        ThrowChanges(); // other version: knittingElementDataViewModel.Edit_Undo();
                         return true;
                     }
                     else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                     {
-                        IPatternProjectData destinationProject = patternProjectData;
-
-                        // AddNewStartModule creates the entry in the collection first. It is then
-                        // filled from the stored host's start module, not from the edited ke. The
-                        // new entry is marked New, the designer and comment are cleared, and it is
-                        // dated with the project date in "u" format.
-                        IStartModuleData? newKe = patternProjectData.ModuleCollection.AddNewStartModule();
-                        newKe.LoadFrom(originalHost.StartModule);
-                        newKe.MetaData.DbItemState = DbItemState.New;
-                        newKe.MetaData.DesignProgrammer = string.Empty;
-                        newKe.MetaData.Comment = string.Empty;
-                        newKe.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
-
-                        // The original is reverted before the copy is registered through
-                        // SetOrAddEditModule. The notification carries the new key boxed as a
-                        // ulong so that the copy starts out unmodified.
-                        knittingElementDataViewModel.Edit_Undo();
-                        destinationProject.ModuleCollection.SetOrAddEditModule(newKe);
-                        IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, newKe.Key.ToUlongBox());
-                        destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                        // other version (a copy through that version's element API):
+                        // IPatternProjectData destinationProject = patternProjectData;
+                        // IStartModuleData? newKe = patternProjectData.ModuleCollection.AddNewStartModule();
+                        // newKe.LoadFrom(originalHost.StartModule);
+                        // newKe.MetaData.DbItemState = DbItemState.New;
+                        // newKe.MetaData.DesignProgrammer = string.Empty;
+                        // newKe.MetaData.Comment = string.Empty;
+                        // newKe.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
+                        // knittingElementDataViewModel.Edit_Undo();
+                        // destinationProject.ModuleCollection.SetOrAddEditModule(newKe);
+                        // IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, newKe.Key.ToUlongBox());
+                        // destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                        CopyToNew();
                         return true;
                     }
                 }
@@ -442,9 +445,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
             string answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"].ToString(), MessageBoxImage.Question,
-                Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
+                new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
                 Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),    // 1
-                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());                // 2
+                Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });                // 2
 
             if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
             {
@@ -454,26 +457,24 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             {
                 if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                 {
-                    knittingElementDataViewModel.Edit_Undo();
+                    ThrowChanges(); // other version: knittingElementDataViewModel.Edit_Undo();
                     return true;
                 }
                 else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                 {
-                    IPatternProjectData destinationProject = patternProjectData;
-
-                    IStartModuleData? newKe = patternProjectData.ModuleCollection.AddNewStartModule();
-                    // The copy logic is the same as in the unused branch. It copies the stored
-                    // host and undoes the edit before SetOrAddEditModule.
-                    newKe.LoadFrom(originalHost.StartModule);
-                    newKe.MetaData.DbItemState = DbItemState.New;
-                    newKe.MetaData.DesignProgrammer = string.Empty;
-                    newKe.MetaData.Comment = string.Empty;
-                    newKe.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
-
-                    knittingElementDataViewModel.Edit_Undo();
-                    destinationProject.ModuleCollection.SetOrAddEditModule(newKe);
-                    IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, newKe.Key.ToUlongBox());
-                    destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                    // other version (a copy through that version's element API):
+                    // IPatternProjectData destinationProject = patternProjectData;
+                    // IStartModuleData? newKe = patternProjectData.ModuleCollection.AddNewStartModule();
+                    // newKe.LoadFrom(originalHost.StartModule);
+                    // newKe.MetaData.DbItemState = DbItemState.New;
+                    // newKe.MetaData.DesignProgrammer = string.Empty;
+                    // newKe.MetaData.Comment = string.Empty;
+                    // newKe.MetaData.DateOfDesign = destinationProject.ProjectSettings.DateTimeOfProject.ToString("u");
+                    // knittingElementDataViewModel.Edit_Undo();
+                    // destinationProject.ModuleCollection.SetOrAddEditModule(newKe);
+                    // IDataUnChangedEventArgs dataUnChangedEventArgs = new DataUnChangedEventArgs(destinationProject.Key, newKe.Key.ToUlongBox());
+                    // destinationProject.NotifyDataUnChanged(dataUnChangedEventArgs);
+                    CopyToNew();
                     return true;
                 }
             }
@@ -483,10 +484,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         // module is always reported as invalid first, even if its needle actions changed too.
         if (moduleCompareResult.StateCompareResult.IsAnyNeedleActionInfoChanged)
         {
-            // When IsIgnoreDontCareNeedleChanges returns true, a changed needle action is treated
+            // When the empty needles changed too, a changed needle action is treated
             // as blocking, just like an invalid version. No replace is offered, and a database
             // update is refused.
-            if (IsIgnoreDontCareNeedleChanges())
+            if (HasEmptyNeedlesChanged(originalHost, ke))
             {
                 if (isDBItemUpdate)
                 {
@@ -503,9 +504,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 string answer = dlg2.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
                     Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternNaDontCareChangedOnClosingQuery"].ToString(), MessageBoxImage.Question,
-                    Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
+                    new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),   // 0
                     Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),    // 1
-                    Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());                // 2
+                    Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });                // 2
 
                 if (string.IsNullOrEmpty(answer) || answer == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
                 {
@@ -515,16 +516,15 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 {
                     if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                     {
-                        knittingElementDataViewModel.Edit_Undo();
+                        ThrowChanges(); // other version: knittingElementDataViewModel.Edit_Undo();
                         return true;
                     }
                     else if (answer == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                     {
-                        IPatternProjectData destinationProject = patternProjectData;
-                        // This copy goes through ViewModelKeCloneHelper from the stored host. The
-                        // edited module is not undone here, and the result is not used further.
-                        IModuleData? newKe = ViewModelKeCloneHelper.AddModuleFromOtherModule(originalHost, destinationProject);
-
+                        // other version (a copy through that version's element API):
+                        // IPatternProjectData destinationProject = patternProjectData;
+                        // IModuleData? newKe = ViewModelKeCloneHelper.AddModuleFromOtherModule(originalHost, destinationProject);
+                        CopyToNew();
                         return true;
                     }
                     else
@@ -556,10 +556,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         // change. The answer is compared by label text, as in the dialogs above.
         string answer2 = dlg3.Show(Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"].ToString(),
             Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"].ToString(), MessageBoxImage.Question,
-            Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),   // 0
+            new[] { Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),   // 0
             Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),    // 1
             Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),     // 2
-            Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString());                 // 3
+            Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });                 // 3
 
         if (string.IsNullOrEmpty(answer2) || answer2 == Translation.TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
         {
@@ -573,22 +573,29 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         }
         else if (answer2 == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
         {
-            knittingElementDataViewModel.Edit_Undo();
+            ThrowChanges(); // other version: knittingElementDataViewModel.Edit_Undo();
             return true;
         }
         else if (answer2 == Translation.TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
         {
-            IPatternProjectData destinationProject = patternProjectData;
-            // As in the needle branch, the copy is built by the clone helper and the edit in the
-            // editor is left as it is.
-            IModuleData? newKe2 = ViewModelKeCloneHelper.AddModuleFromOtherModule(originalHost, destinationProject);
-
+            // other version (a copy through that version's element API):
+            // IPatternProjectData destinationProject = patternProjectData;
+            // IModuleData? newKe2 = ViewModelKeCloneHelper.AddModuleFromOtherModule(originalHost, destinationProject);
+            CopyToNew();
             return true;
         }
         else
         {
             return false;
         }
+
+        // Save, throw and copy (declared in no file; written from their calls): the close dialog
+        // results of OnHaveToCloseApplyDialogResult.
+        void ApplyChanges() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode);
+
+        void ThrowChanges() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
+
+        void CopyToNew() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
     }
 
 }

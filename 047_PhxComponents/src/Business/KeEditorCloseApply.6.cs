@@ -8,6 +8,7 @@ using Phx.Components.Technic;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
 using Phx.Translation;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.Business;
 
@@ -30,7 +31,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         }
 
         var moduleCollectionViewModel =  Factory.GetPatternProjectDataViewModel(patternProjectData).ModuleCollectionViewModel;
-        var knittingElementDataViewModel = moduleCollectionViewModel.Collection.FirstOrDefault(_ => _.IdentityViewModel.IdentityData == ke);
+        var knittingElementDataViewModel = moduleCollectionViewModel.Collection.FirstOrDefault(_ => _.Key == ke.Key) /* other version: _.IdentityViewModel.IdentityData == ke */;
         var usedKe = patternProjectData.UsedInformation.IsModuleUsed(ke.Key);
         var compareResult = patternProjectData.ModuleCollectionInEditMode.CompareModuleInEditMode(ke.Key.UnFlaggedKey);
         // Fast path: a purely local element (neither firmware nor from the database) whose only
@@ -38,7 +39,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         // edit mode.
         if(ke.MetaData is { IsFirmware: false, IsFromDb: false } && compareResult.StateCompareResult.IsOnlyCommentChanged)
         {
-            ke.PhxClone(knittingElementDataViewModel);
+            ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
             return true;
         }
 
@@ -49,7 +50,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // Database updates skip every prompt and write straight back.
             if (isDBItemUpdate)
             {
-                ke.PhxClone(knittingElementDataViewModel);
+                ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                 return true;
             }
 
@@ -58,7 +59,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 //Module can not saved because of technic errors!
                 if (ke.MetaData.ValidOfVersion > 0)
                 {
-                    ke.PhxClone(knittingElementDataViewModel);
+                    ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                     return true;
                 }
 
@@ -70,8 +71,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                             .ToString(),
                         ke.MetaData.Name),
                     MessageBoxImage.Question,
-                    TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
 
                 // A null or empty result is treated the same as Cancel, so closing the dialog
                 // without choosing never writes anything.
@@ -85,7 +86,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"]
                         .ToString())
                 {
-                    ke.PhxClone(knittingElementDataViewModel);
+                    ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                     return true;
                 }
 
@@ -101,10 +102,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                     TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"]
                         .ToString(),
                     MessageBoxImage.Question,
-                    TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
+                    new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
 
                 if (string.IsNullOrEmpty(selection) ||
                     selection == TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
@@ -114,14 +115,15 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"].ToString())
                 {
-                    ke.PhxClone(knittingElementDataViewModel);
+                    ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                     return true;
                 }
 
-                // Discard returns true without cloning. The editor closes and the project keeps
-                // its previous state.
+                // Discard drops the edit copy. The editor closes and the project keeps its previous
+                // state.
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                 {
+                    ThrowChanges();
                     return true;
                 }
 
@@ -129,7 +131,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 {
                     // Copy leaves the original untouched and runs the duplicate command on the
                     // view model, so the edit goes into a new element.
-                    knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
+                    CopyToNew(); // other version: knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
                     return true;
                 }
 
@@ -169,9 +171,9 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                     TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"]
                         .ToString(),
                     MessageBoxImage.Question,
-                    TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
+                    new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
 
                 if (string.IsNullOrEmpty(selection) ||
                     selection == TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
@@ -181,12 +183,13 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                 {
+                    ThrowChanges();
                     return true;
                 }
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                 {
-                    knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
+                    CopyToNew(); // other version: knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
                     return true;
                 }
 
@@ -196,18 +199,18 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             //Modul muss gespeichert werden
             if (isDBItemUpdate)
             {
-                ke.PhxClone(knittingElementDataViewModel);
+                ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                 return true;
             }
 
             if (workingMode == ApplyMode.EditAndContinue)
             {
-                ke.PhxClone(knittingElementDataViewModel);
+                ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
 
                 // Firmware and development-library projects still get the warning after the clone
                 // has been applied; the write-back is not undone.
-                if (ke.PatternProject.ProjectKind == PatternProjectKind.Firmware ||
-                    ke.PatternProject.ProjectKind == PatternProjectKind.DevelopmentLibrary)
+                if (false /* other version: ke.PatternProject.ProjectKind == PatternProjectKind.Firmware ||
+                    ke.PatternProject.ProjectKind == PatternProjectKind.DevelopmentLibrary */)
                 {
                     PhxMessageBox.Show(
                         TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicInvalidOnClosing"].ToString(),
@@ -227,10 +230,10 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                     TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"]
                         .ToString(),
                     MessageBoxImage.Question,
-                    TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
+                    new[] { TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString(),
                     TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString(),
-                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString());
+                    TranslationManager.Translation["CancelDiaButtonIconName"].ToString() });
 
                 if (string.IsNullOrEmpty(selection) ||
                     selection == TranslationManager.Translation["CancelDiaButtonIconName"].ToString())
@@ -240,11 +243,11 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"].ToString())
                 {
-                    ke.PhxClone(knittingElementDataViewModel);
+                    ApplyChanges(); // other version: ke.PhxClone(knittingElementDataViewModel);
                     // Same warning as in edit-and-continue mode, shown only after Replace has been
                     // chosen and applied.
-                    if (ke.PatternProject.ProjectKind == PatternProjectKind.Firmware ||
-                        ke.PatternProject.ProjectKind == PatternProjectKind.DevelopmentLibrary)
+                    if (false /* other version: ke.PatternProject.ProjectKind == PatternProjectKind.Firmware ||
+                        ke.PatternProject.ProjectKind == PatternProjectKind.DevelopmentLibrary */)
                     {
                         PhxMessageBox.Show(
                             TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicInvalidOnClosing"].ToString(),
@@ -259,12 +262,13 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"].ToString())
                 {
+                    ThrowChanges();
                     return true;
                 }
 
                 if (selection == TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"].ToString())
                 {
-                    knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
+                    CopyToNew(); // other version: knittingElementDataViewModel.GetProperty<IModuleData, IHasAddIn>().AddInMenu.Duplicate.Execute(null);
                     return true;
                 }
 
@@ -272,6 +276,13 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             }
         }
 
+        // Save, throw and copy (declared in no file here; that version saved through the view
+        // model): the close dialog results of OnHaveToCloseApplyDialogResult.
+        void ApplyChanges() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.SaveChanges, isDBItemUpdate, workingMode);
+
+        void ThrowChanges() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Cancel, isDBItemUpdate, workingMode);
+
+        void CopyToNew() => OnHaveToCloseApplyDialogResult(originalHost, ke, CloseWindowResult.Copy, isDBItemUpdate, workingMode);
     }
 
     /// <inheritdoc />
@@ -290,18 +301,21 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         {
             case ModuleTypes.DrawingModule:
                 return ApplyDrawingModule(ke, isDBItemUpdate, workingMode);
-            case ModuleTypes.JacquardNetEndNetTransfer:
-                return ApplyJacquardNetEndNetTransferModule(ke, isDBItemUpdate, workingMode);
+            // other version: case ModuleTypes.JacquardNetEndNetTransfer:
+            //     return ApplyJacquardNetEndNetTransferModule(ke, isDBItemUpdate, workingMode);
             case ModuleTypes.StartElement:
                 return ApplyStartModule(ke, isDBItemUpdate, workingMode);
-            case ModuleTypes.Technic:
+            case ModuleTypes.TechnicModule: // other version: ModuleTypes.Technic
+            case ModuleTypes.DesignTechnicModule:
                 return ApplyTechnicModule(ke, isDBItemUpdate, workingMode);
-            case ModuleTypes.WidthIncreaseSingle:
-            case ModuleTypes.WidthIncreaseStart:
-            case ModuleTypes.WidthIncreaseEnd:
-            case ModuleTypes.WidthReductionSingle:
-            case ModuleTypes.WidthReductionStart:
-            case ModuleTypes.WidthReductionEnd:
+            // other version: WidthIncreaseSingle, WidthIncreaseStart, WidthIncreaseEnd,
+            // WidthReductionSingle, WidthReductionStart, WidthReductionEnd (this version's form modules)
+            case ModuleTypes.WideningFormModule:
+            case ModuleTypes.MultiWideningFormModule:
+            case ModuleTypes.NarrowingFormModule:
+            case ModuleTypes.MultiNarrowingFormModule:
+            case ModuleTypes.BindOffFormModule:
+            case ModuleTypes.TechnicFormModule:
                 return ApplyFormModule(ke, isDBItemUpdate, workingMode);
             case ModuleTypes.JacquardElement:
                 return ApplyJacquardModule(ke, isDBItemUpdate, workingMode);

@@ -28,9 +28,11 @@ namespace Phx.Components.Business
 		/// </summary>
 		private static void ReplaceKnittingElementInProjectHelper(IModuleData newKe, IPatternProjectData patternProjectData, IModuleStateData oldModuleState, IModuleRegionHost oldModuleRegionHost, IModuleData oldModule, HashSet<Key16?>? ignoreMAs = null)
 		{
-			if (patternProjectData.ProjectKind == PatternProjectKind.Pattern || patternProjectData.ProjectKind == PatternProjectKind.PatternCollection)
+			if (patternProjectData.ProjectKind == PatternProjectKind.Pattern || patternProjectData.ProjectKind == PatternProjectKind.PatternKw /* other version: PatternCollection */)
 			{
-				if (newKe.ModuleType == ModuleTypes.SystemModule)
+				// other version: ModuleTypes.SystemModule. Only the drawing module close hands in the
+				// arrangements to leave out, and only this arm reads them.
+				if (newKe.ModuleType == ModuleTypes.DrawingModule)
 				{
 					IModuleRegionHost? newModuleRegionHost = patternProjectData.ModuleCollection.GetModuleRegionHost(newKe.Key.UnFlaggedKey);
 					if (newModuleRegionHost != null)
@@ -91,7 +93,7 @@ namespace Phx.Components.Business
 						}
 					}
 				}
-				else if (newKe.ModuleType == ModuleTypes.KiwaStart)
+				else if (newKe.ModuleType == ModuleTypes.StartElement) // other version: KiwaStart (the arm replaces starts)
 				{
 					IModuleRegionHost? newModuleRegionHost = patternProjectData.ModuleCollection.GetModuleRegionHost(newKe.Key.UnFlaggedKey);
 					if (newModuleRegionHost != null)
@@ -150,7 +152,7 @@ namespace Phx.Components.Business
 									}
 								}
 							}
-							else if (patternProjectData.ProjectKind == PatternProjectKind.PatternCollection)
+							else if (patternProjectData.ProjectKind == PatternProjectKind.PatternKw) // other version: PatternCollection (its starts are Kw starts)
 							{
 								IKwStartDataAnalysis kwStartDataAnalysis = DependencyInjectionFactory.GetInstance<IKwStartDataAnalysis>();
 
@@ -192,7 +194,7 @@ namespace Phx.Components.Business
 						}
 					}
 				}
-				else if (newKe.ModuleType == ModuleTypes.JacquardElement || newKe.ModuleType == ModuleTypes.DoubleBedJacquard)
+				else if (newKe.ModuleType == ModuleTypes.JacquardElement /* other version: || newKe.ModuleType == ModuleTypes.DoubleBedJacquard */)
 				{
 					IModuleRegionHost? newModuleRegionHost = patternProjectData.ModuleCollection.GetModuleRegionHost(newKe.Key.UnFlaggedKey);
 					if (newModuleRegionHost != null)
@@ -233,32 +235,32 @@ namespace Phx.Components.Business
 							}
 						}
 
-						//finishing the JacquardTransitions
-						if (oldModuleRegionHost.Module.ModuleSubType == ModuleSubTypes.HalfGauge && patternProjectData.PatternCollection != null)
-						{
-							IJacquardTransitionDesign jacquardTransitionDesign = DependencyInjectionFactory.GetInstance<IJacquardTransitionDesign>();
-
-							foreach (ISinglePatternData singlePattern in patternProjectData.PatternCollection.Orders.SelectMany(order => order.SinglePatterns))
-							{
-								var designState = singlePattern.DesignState;
-								// This covers the whole design state from its first row to its
-								// last, so Rows must not be empty.
-								var rowStart = designState.Rows.First().RowIndex;
-								var rowEnd = designState.Rows.Last().RowIndex;
-								var partIndex = 0;
-								// Main technology uses HalfGaugeRegion1, and every other
-								// technology uses HalfGaugeRegion2.
-								ModuleRegionKind moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.Main ? ModuleRegionKind.HalfGaugeRegion1  : ModuleRegionKind.HalfGaugeRegion2;
-								IRegionizedModuleData oldRegionizedModuleData = oldModuleRegionHost.GetRegionizedModule(moduleRegionKind);
-								KeKey16 oldKeKey = new KeKey16(oldModule.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored);
-								// The old and new keys are the same, because the module key itself
-								// does not change here. Only the region content behind the key is
-								// replaced.
-								KeKey16 newKeKey = oldKeKey;
-
-								jacquardTransitionDesign.ReplaceTransition(designState, rowStart, rowEnd, partIndex, oldRegionizedModuleData, oldKeKey, newKeKey);
-							}
-						}
+						// other version (half gauge jacquard transitions: ModuleSubTypes.HalfGauge, KnittingTechnology.Main,
+						// ModuleRegionKind.HalfGaugeRegion1/2):
+						// //finishing the JacquardTransitions
+						// if (oldModuleRegionHost.Module.ModuleSubType == ModuleSubTypes.HalfGauge && patternProjectData.PatternCollection != null)
+						// {
+						// 	IJacquardTransitionDesign jacquardTransitionDesign = DependencyInjectionFactory.GetInstance<IJacquardTransitionDesign>();
+						// 	foreach (ISinglePatternData singlePattern in patternProjectData.PatternCollection.Orders.SelectMany(order => order.SinglePatterns))
+						// 	{
+						// 		var designState = singlePattern.DesignState;
+						// 		// This covers the whole design state from its first row to its
+						// 		// last, so Rows must not be empty.
+						// 		var rowStart = designState.Rows.First().RowIndex;
+						// 		var rowEnd = designState.Rows.Last().RowIndex;
+						// 		var partIndex = 0;
+						// 		// Main technology uses HalfGaugeRegion1, and every other
+						// 		// technology uses HalfGaugeRegion2.
+						// 		ModuleRegionKind moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.Main ? ModuleRegionKind.HalfGaugeRegion1  : ModuleRegionKind.HalfGaugeRegion2;
+						// 		IRegionizedModuleData oldRegionizedModuleData = oldModuleRegionHost.GetRegionizedModule(moduleRegionKind);
+						// 		KeKey16 oldKeKey = new KeKey16(oldModule.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored);
+						// 		// The old and new keys are the same, because the module key itself
+						// 		// does not change here. Only the region content behind the key is
+						// 		// replaced.
+						// 		KeKey16 newKeKey = oldKeKey;
+						// 		jacquardTransitionDesign.ReplaceTransition(designState, rowStart, rowEnd, partIndex, oldRegionizedModuleData, oldKeKey, newKeKey);
+						// 	}
+						// }
 					}
 				}
 			}

@@ -13,7 +13,6 @@ using Data.PatternData.KnittingElements;
 using Data.PatternData.PatternProject;
 using Data.PatternData.State;
 using Data.PatternData.Pattern;
-using Data.PatternData.Utilities;
 using ViewModelFactory.PatternProject.KnittingElementCollection;
 using UI;
 using UI.Dialogs;
@@ -89,15 +88,15 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
     /// <summary>
     /// Applies the close-dialog choice: SaveChanges replaces the element in the project inside one
-    /// transaction, Cancel drops the edit copy, Copy turns the edited element into a new localized
-    /// element.
+    /// transaction (leaving the given module arrangements out), Cancel drops the edit copy, Copy
+    /// turns the edited element into a new localized element.
     /// </summary>
-    public static void OnHaveToCloseApplyDialogResult(IModuleRegionHost originalHost, IModuleData ke, CloseWindowResult result, bool isDBItemUpdate, ApplyMode workingMode)
+    public static void OnHaveToCloseApplyDialogResult(IModuleRegionHost originalHost, IModuleData ke, CloseWindowResult result, bool isDBItemUpdate, ApplyMode workingMode, HashSet<Key16?>? ignoreMAs = null)
     {
         IPatternProjectData patternProjectData = ke.PatternProject;
 
         IModuleLocalViewModel knittingElementDataViewModel =
-            patternProjectData.KnittingElementCollection.LoadedViewModels
+            ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData).ModuleCollectionViewModel.Collection
                 .FirstOrDefault(viewModel => (viewModel.Key.Key == originalHost.Module.Key.Key));
 
         if (result == CloseWindowResult.SaveChanges)
@@ -106,7 +105,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             // marking all run before this unit is closed.
             var tu = new TransactionUnit(TransactionId.KnittingElementCollection_Replace, true);
 
-            ReplaceKnittingElementInProject(ke, isDBItemUpdate, null);
+            ReplaceKnittingElementInProject(ke, isDBItemUpdate, ignoreMAs);
 
             // Arrangements are matched on the unflagged key, so flagged and unflagged forms of the
             // element key both count.
@@ -134,12 +133,12 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 mic.RemoveModule(key.UnFlaggedKey);
             }
 
-            // Only Normal and Update projects mark single patterns as modified; other project
+            // Only pattern projects (another version's Normal and Update) mark single patterns as modified; other project
             // kinds leave patterns untouched.
             switch (((IKnittingElementBaseData)ke).PatternProject.ProjectKind)
             {
-                case PatternProjectKind.Normal:
-                case PatternProjectKind.Update:
+                case PatternProjectKind.Pattern: // other version: PatternProjectKind.Normal
+                // other version: case PatternProjectKind.Update:
                     {
                         if (((IKnittingElementBaseData)ke).PatternProject.PatternCollection != null)
                         {
@@ -200,7 +199,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
         IPatternProjectData patternProjectData = ke.PatternProject;
 
         IModuleLocalViewModel knittingElementDataViewModel =
-            patternProjectData.KnittingElementCollection.LoadedViewModels
+            ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData).ModuleCollectionViewModel.Collection
                 .FirstOrDefault(viewModel => (viewModel.Key.Key == originalHost.Module.Key.Key));
 
         if (ignoreMAs != null && ignoreMAs.Any())
@@ -315,17 +314,17 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             IRowData originalRow = originalState.GetRowByIndex(rowIndex);
             IRowData newRow = newState.GetRowByIndex(rowIndex);
 
-            originalRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.Front).TryGetInternalBuffer(out NeedleActionId[] originalFront);
-            originalRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.Back).TryGetInternalBuffer(out NeedleActionId[] originalBack);
-            newRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.Front).TryGetInternalBuffer(out NeedleActionId[] newFront);
-            newRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.Back).TryGetInternalBuffer(out NeedleActionId[] newBack);
+            originalRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] originalFront);
+            originalRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] originalBack);
+            newRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] newFront);
+            newRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] newBack);
 
             for (int needle = 0; needle < originalState.NrOfNeedles; needle++)
             {
                 // A needle counts as empty only when both its front and back actions are Empty; a
                 // change on one bed alone while the other stays set is not reported.
-                bool isOriginalEmpty = originalFront[needle] == NeedleActionId.Empty && originalBack[needle] == NeedleActionId.Empty;
-                bool isNewEmpty = newFront[needle] == NeedleActionId.Empty && newBack[needle] == NeedleActionId.Empty;
+                bool isOriginalEmpty = originalFront[needle] == NeedleActionId.Undefined && originalBack[needle] == NeedleActionId.Undefined;
+                bool isNewEmpty = newFront[needle] == NeedleActionId.Undefined && newBack[needle] == NeedleActionId.Undefined;
 
                 if (isOriginalEmpty != isNewEmpty)
                 {

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using Phx.Components.Business.Localizing;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.PatternProject;
 using System.Linq;
 using System.Windows;
 using Phx.Components.UI.Dialogs.Common;
@@ -7,8 +11,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollecti
 using Phx.Infrastructure;
 using Phx.Translation;
 using Phx.Components.ViewModelFactory.PatternProject;
-using ColorArrangePreparation = Phx.Components.Data.PatternData.ColorArrangePreparation;
-using IColorArrangeParameterData = Phx.Components.Data.PatternData.IColorArrangeParameterData;
 using Phx.Components.Data.PatternData.KnittingElements;
 
 namespace Phx.Components.Business
@@ -36,7 +38,7 @@ namespace Phx.Components.Business
             var caColl = ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData).ColorArrangementCollectionViewModel;
             // The view model may be null if no element has this key. It is only used by the copy
             // option.
-            var colorArrangeElementDataViewModel = caColl.Collection.FirstOrDefault(element => element.Data.Key == ca.Key);
+            var colorArrangeElementDataViewModel = caColl.Collection.FirstOrDefault(element => element.Key == ca.Key);
             var isColorArangementUsed = patternProjectData.UsedInformation.IsColorArrangementUsed(ca.Key);
 
             // The comparison result is only read for the comment-only shortcut below.
@@ -76,7 +78,7 @@ namespace Phx.Components.Business
                     // This dialog offers only Save and Cancel. Throw and Copy are not options in
                     // edit-and-continue mode.
                     var result1 = dlg.Show($"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"]}", $"{string.Format(TranslationManager.Translation["MainWindow_PhxMessageBox_KeNotValidQuery"].ToString(), ca.MetaData.Name)}",
-                        MessageBoxImage.Question, new bb<string>(new[] { $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"]}", $"{TranslationManager.Translation["CancelDiaButtonIconName"]}" }));
+                        MessageBoxImage.Question, new List<string>(new[] { $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"]}", $"{TranslationManager.Translation["CancelDiaButtonIconName"]}" }));
 
                     // The dialog's answer is compared with the translated button text, so each
                     // comparison must use the same translation key as the button list above. An
@@ -103,7 +105,7 @@ namespace Phx.Components.Business
                     var result1 = dlg.Show($"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"]}",
                         $"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveOnlyQuery"]}",
                         MessageBoxImage.Question,
-                        new bb<string>(new[]
+                        new List<string>(new[]
                         {$"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Save"]}",
                         $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"]}",
                         $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"]}",
@@ -168,7 +170,7 @@ namespace Phx.Components.Business
                         var result1 = dlg.Show($"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"]}",
                             $"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternKeNoValidOnClosingQuery"]}",
                             MessageBoxImage.Question,
-                            new bb<string>(new[]
+                            new List<string>(new[]
                             {
                                 $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"]}",
                                 $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"]}",
@@ -220,7 +222,7 @@ namespace Phx.Components.Business
                         var result1 = dlg.Show($"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeCaption"]}",
                             $"{TranslationManager.Translation["MainWindow_PhxMessageBox_WindowPatternTechnicSaveKeMessageText"]}",
                             MessageBoxImage.Question,
-                            new bb<string>(new[]
+                            new List<string>(new[]
                             {$"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Replace"]}",
                             $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Throw"]}",
                             $"{TranslationManager.Translation["MainWindow_PhxMessageBox_Button_Copy"]}",
@@ -252,6 +254,34 @@ namespace Phx.Components.Business
                         }
                     }
                 }
+            }
+
+            // Save, throw and copy of the edited arrangement (declared in no file; written from
+            // their calls). Save replaces the stored arrangement and, unless editing goes on,
+            // leaves edit mode; throw only leaves edit mode, so the stored arrangement stays as it
+            // was; copy leaves edit mode and adds the edited state as a new arrangement.
+            void SaveChanged(IColorArrangementData changedCa, IPatternProjectData project)
+            {
+                ReplaceColorArrangementInProject(changedCa, isDBItemUpdate);
+                if (workingMode != ApplyMode.EditAndContinue)
+                {
+                    project.ColorArrangementCollectionInEditMode.RemoveColorArrangement(changedCa.Key);
+                }
+            }
+
+            void ThrowChanged(IColorArrangementData changedCa, IPatternProjectData project)
+            {
+                project.ColorArrangementCollectionInEditMode.RemoveColorArrangement(changedCa.Key);
+            }
+
+            void CopyToNew(IColorArrangementData changedCa, IPatternProjectData project, IColorArrangementLocalViewModel? viewModel)
+            {
+                project.ColorArrangementCollectionInEditMode.RemoveColorArrangement(changedCa.Key);
+                IColorArrangementData copy = changedCa.PhxClone();
+                copy.Key = Key16.Empty;
+                copy.MetaData.Name += TranslationManager.Translation["MainWindow_KeCopy"].ToString();
+                copy.ChangeIdentity(true);
+                DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeColorArrangement(copy, project.ColorArrangementCollection, out _);
             }
         }
     }

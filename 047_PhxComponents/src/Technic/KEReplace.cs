@@ -341,20 +341,21 @@ namespace Phx.Components.Technic
     {
       // Form modules only need their key swapped in the form module data. No needle or control
       // diff is computed for them.
-      if (newKe.ModuleType == ModuleTypes.KO || newKe.ModuleType == ModuleTypes.BO || newKe.ModuleType == ModuleTypes.KD || newKe.ModuleType == ModuleTypes.BD ||
-          newKe.ModuleType == ModuleTypes.FSC || newKe.ModuleType == ModuleTypes.FC)
+      // other version: KO, BO, KD, BD, FSC, FC (the form modules whose key is swapped below)
+      if (newKe.ModuleType is ModuleTypes.NarrowingFormModule or ModuleTypes.MultiNarrowingFormModule or ModuleTypes.WideningFormModule or
+          ModuleTypes.MultiWideningFormModule or ModuleTypes.BindOffFormModule or ModuleTypes.TechnicFormModule)
       {
         return ReplaceFormModuleKey(oldKe.Key, newKe.Key);
       }
 
-      if (newKe.ModuleType == ModuleTypes.JACQUARD)
+      if (newKe.ModuleType == ModuleTypes.JacquardElement) // other version: JACQUARD
       {
         return ReplaceJacquardKe(oldKe, newKe);
       }
 
-      // Only single and card pattern modules go on to the full replace. Other types return with
+      // Only card pattern (drawing) modules go on to the full replace. Other types return with
       // nothing changed.
-      if (newKe.ModuleType != ModuleTypes.Single && newKe.ModuleType != ModuleTypes.CardPattern)
+      if (true /* other version: newKe.ModuleType != ModuleTypes.Single */ && newKe.ModuleType != ModuleTypes.DrawingModule /* other version: CardPattern */)
       {
         return null;
       }
@@ -613,9 +614,9 @@ namespace Phx.Components.Technic
         cnt = 0;
         if (rowsOld.Any(i =>
         {
-          if (!Equals(i.GetOrDefault(ControlDataKind.LineFrequency), rowsNew[cnt].GetOrDefault(ControlDataKind.LineFrequency)) ||
+          if (false /* other version: !Equals(i.GetOrDefault(ControlDataKind.LineFrequency), rowsNew[cnt].GetOrDefault(ControlDataKind.LineFrequency)) ||
               !Equals(i.GetOrDefault(ControlDataKind.KeHidden), rowsNew[cnt].GetOrDefault(ControlDataKind.KeHidden)) ||
-              !Equals(i.GetOrDefault(ControlDataKind.KeHeightHidden), rowsNew[cnt].GetOrDefault(ControlDataKind.KeHeightHidden)))
+              !Equals(i.GetOrDefault(ControlDataKind.KeHeightHidden), rowsNew[cnt].GetOrDefault(ControlDataKind.KeHeightHidden)) */)
           {
             return true;
           }
@@ -699,7 +700,7 @@ namespace Phx.Components.Technic
                   // The old segment's needles are removed before the new module is inserted at the
                   // same column.
                   kaElementData.StateData.RemoveNeedles(kaSeg.XStart, kaSeg.Width);
-                  iKaCU.InsertStructureModulToArr(newKe.Key.Key, newKe, cnt, nxStartCol, true);
+                  iKaCU.InsertStructureModulToArr(newKe.Key.Key, newKe, cnt, nxStartCol, true, true); // as a segment, as KACreate inserts into a module arrangement
                 }
               }
             }
@@ -757,7 +758,7 @@ namespace Phx.Components.Technic
               // LineFrequency is carried over even when it is auto. Other kinds are skipped when
               // auto or transparent, so only explicit values of the new module are copied.
               var ignoreAuto = false;
-              if (cd == ControlDataKind.LineFrequency)
+              if (false /* other version: cd == ControlDataKind.LineFrequency */)
               {
                 ignoreAuto = false;
               }
@@ -1259,16 +1260,20 @@ namespace Phx.Components.Technic
             break;
 
           case NeedleDataKind.NeedleActionFront:
+          {
             var ndActionFront = destRow.GetOrDefault<INeedleDataNeedleActionFront>(diffInfoAtNeedle.ndKind).GetWriteable();
             ndActionFront[xPos] = (NeedleActionId)(byte)diffInfoAtNeedle.value;
             destRow.Set(diffInfoAtNeedle.ndKind, ndActionFront);
             break;
+          }
 
           case NeedleDataKind.NeedleActionRear:
+          {
             var ndActionRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(diffInfoAtNeedle.ndKind).GetWriteable();
             ndActionRear[xPos] = (NeedleActionId)(byte)diffInfoAtNeedle.value;
             destRow.Set(diffInfoAtNeedle.ndKind, ndActionRear);
             break;
+          }
 
           case NeedleDataKind.FormModuleKey:
             var keKey = destRow.GetOrDefault<INeedleDataFormModuleKey>(diffInfoAtNeedle.ndKind).GetWriteable();
