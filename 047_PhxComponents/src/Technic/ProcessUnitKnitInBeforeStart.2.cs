@@ -3,6 +3,7 @@ using System.Linq;
 using System.Diagnostics;
 
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -84,8 +85,8 @@ namespace Phx.Components.Technic
                     var baseRow = State.GetRowByUid(rowUidOfFabricPiece);
                  
                     //get stitch from row
-                    baseRow.GetOrDefault(NeedleData.ColorIndexFront).TryGetInternalBuffer(out var colorIndexFront);
-                    baseRow.GetOrDefault(NeedleData.YcDefinitionColorKeyFront).TryGetInternalBuffer(out var ycColorIndexFront);
+                    baseRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexFront);
+                    baseRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out var ycColorIndexFront);
 
                     Key16 baseDesignColorIndex = Key16.Empty;
                     Key16 baseYcColorIndex = Key16.Empty;
@@ -143,26 +144,26 @@ namespace Phx.Components.Technic
                     var firstRowOfFabricPiece = fabricPieceData.Value.baseRow;
                     bool knitInSensorAtZero = false;
 
-                    foreach (var keKey in firstRowOfFabricPiece.GetOrDefault(NeedleData.KeKey).Occurrences.Where(keKey => keKey.Key != 0))
+                    foreach (var keKey in firstRowOfFabricPiece.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Where(keKey => keKey.Key != 0))
                     {
                         var (result, _, keModule) = GetKnittingElement(keKey);
 
                         switch (result)
                         {
-                            case GetKnittingElementResult.Ok:
-                            case GetKnittingElementResult.OkWithWarnings:
-                                if (keModule?.ModuleType == ModuleTypes.StopAtSensorZero)
+                            case GetKnittingElementResult.Success:
+                            case GetKnittingElementResult.SuccessAndLocalized:
+                                if (false /* other version: keModule?.ModuleType == ModuleTypes.StopAtSensorZero */)
                                 {
                                     knitInSensorAtZero = true;
                                 }
                                 break;
                             // If any knitting element cannot be resolved, the whole knit-in is
                             // abandoned without a message.
-                            case GetKnittingElementResult.KeNotFound:
-                            case GetKnittingElementResult.KeNotLoadable:
-                            case GetKnittingElementResult.ModuleNotFound:
-                            case GetKnittingElementResult.WrongMachineType:
-                            case GetKnittingElementResult.WrongVersion:
+                            case GetKnittingElementResult.NotFound:
+                            // other version: case GetKnittingElementResult.KeNotLoadable:
+                            // other version: case GetKnittingElementResult.ModuleNotFound:
+                            // other version: case GetKnittingElementResult.WrongMachineType:
+                            // other version: case GetKnittingElementResult.WrongVersion:
                                 return;
                         }
 
@@ -177,7 +178,7 @@ namespace Phx.Components.Technic
 
             // The carriage direction of the first row must later match the first knit-in row of
             // the knitting element.
-            var row1StCarrDir = firstRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction;
+            var row1StCarrDir = firstRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
 
             // validate KE
             if (!GetKe(row1StCarrDir)) return;
@@ -186,7 +187,7 @@ namespace Phx.Components.Technic
             // later move the rows behind it, but not this value.
             baseRowRefIndex = firstRow.RowIndex;
             firstRowIdOfPattern = State.GetNextRow(firstRow).RowId; // the row id of the row which follows the row with row index zero is needed, to search the first row that should be compared with the "markRow"
-            markRowRanges = ke.StateData.GetControlDataRanges(ControlDataKind.MarkRowAtKnitInBeforeStart, tile.RowList.First().RowIndex, tile.RowList.Last().RowIndex);
+            markRowRanges = ke.StateData.GetControlDataRanges(ControlDataKind.RowRangeMarks, tile.RowList.First().RowIndex, tile.RowList.Last().RowIndex).ToList();
 
             if(GetYcKnitInInformation(ycIdsToKnitIn))
             {
@@ -198,7 +199,7 @@ namespace Phx.Components.Technic
                 IRowData firstKnitInRowOfKe = ke.StateData.GetRowByIndex(firstRowRefIndex);
 
                 // test on carriage direction: carrier direction must be equal in Ke and pattern
-                if (row1StCarrDir != firstKnitInRowOfKe.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction)
+                if (row1StCarrDir != firstKnitInRowOfKe.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction)
                 {
                     // The error position points at column 0 of the first row, so the message can
                     // jump there.
@@ -225,7 +226,7 @@ namespace Phx.Components.Technic
                    
                     if (row.IsKnitRow)
                     {
-                        if (row.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) break;
+                        if (row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) break;
                         combThreadFromLeft = true;
                         break;
                     }
@@ -263,7 +264,7 @@ namespace Phx.Components.Technic
                 for (int i = firstKnitInRowOfKe.RowIndex; i >= 3; i--)
                 {
                     IRowData rowOfKe = ke.StateData.GetRowByIndex(i);
-                    rowOfKe.GetOrDefault(NeedleData.ColorIndexFront).TryGetInternalBuffer(out var colorIndexKe);
+                    rowOfKe.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexKe);
                     
                     // Position 0 is not searched.
                     for (int kePos = 1; kePos < colorIndexKe.Length; kePos++)
@@ -300,7 +301,7 @@ namespace Phx.Components.Technic
                     rowIndexKeRef = rowRange.rowIndexKe;
                     posKe.Y = rowRange.rowIndexKe;
                     posBase.Y = baseRowRefIndex;
-                    SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0);
+                    SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0, InsertKind.Always, false);
                     break;
                 }
 
@@ -312,7 +313,7 @@ namespace Phx.Components.Technic
                     {
                         posKe.Y = rowRange.rowIndexKe;
                         posBase.Y = indexInsertedRows;
-                        SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0);
+                        SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0, InsertKind.Always, false);
                     }
                 }
 
@@ -328,7 +329,7 @@ namespace Phx.Components.Technic
                         {
                             posKe.Y = rowRange.rowIndexKe;
                             posBase.Y = indexInsertedRows;
-                            SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0);
+                            SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0, InsertKind.Always, false);
                             indexInsertedRows--;
 
                             // Stops once row 0 is filled, so the index never goes negative.
@@ -359,7 +360,7 @@ namespace Phx.Components.Technic
                         {
                             if ((ushort)rowRange.subSymbol == 0)
                             {
-                                var insertedRow = ((IStateDataBase)State).InsertRows(indexInsertedRows, 1, true, false);
+                                var insertedRow = ((IStateDataBase)State).InsertRows(indexInsertedRows, 1, true, false, false);
                                 var firstInsertedRow = insertedRow.First();
                                 insertedRows.Add(firstInsertedRow);
 
@@ -369,26 +370,26 @@ namespace Phx.Components.Technic
                                 var sourceRow = State.GetRowByIndex(sourceIndex);
 
                                 //set standard settings
-                                firstInsertedRow.Set(NeedleData.SourceRow, sourceRow.GetOrDefault(NeedleData.SourceRow).PhxClone());
-                                firstInsertedRow.Set(NeedleData.SourceNeedle, sourceRow.GetOrDefault(NeedleData.SourceNeedle).PhxClone());
-                                firstInsertedRow.Set(NeedleData.KeInfos, sourceRow.GetOrDefault(NeedleData.KeInfos).PhxClone());
-                                firstInsertedRow.Set(NeedleData.ShapeInfo, sourceRow.GetOrDefault(NeedleData.ShapeInfo).PhxClone());
+                                firstInsertedRow.Set(NeedleDataKind.SourceRow, sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+                                firstInsertedRow.Set(NeedleDataKind.SourceNeedle, sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
+                                // other version: firstInsertedRow.Set(NeedleData.KeInfos, sourceRow.GetOrDefault(NeedleData.KeInfos).PhxClone());
+                                // other version: firstInsertedRow.Set(NeedleData.ShapeInfo, sourceRow.GetOrDefault(NeedleData.ShapeInfo).PhxClone());
 
                                 // Inserted rows get automatic stitch length on both beds instead
                                 // of the copied values.
-                                var controlDataStitchLengthFront = firstInsertedRow.GetOrDefault(ControlData.StitchLengthFront).GetWriteable();
-                                var controlDataStitchLengthRear = firstInsertedRow.GetOrDefault(ControlData.StitchLengthRear).GetWriteable();
+                                var controlDataStitchLengthFront = firstInsertedRow.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
+                                var controlDataStitchLengthRear = firstInsertedRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
                                 controlDataStitchLengthFront.IsAuto = true;
                                 controlDataStitchLengthRear.IsAuto = true;
-                                firstInsertedRow.Set(ControlData.StitchLengthFront, controlDataStitchLengthFront);
-                                firstInsertedRow.Set(ControlData.StitchLengthRear, controlDataStitchLengthRear);
+                                firstInsertedRow.Set(ControlDataKind.StitchLengthFront, controlDataStitchLengthFront);
+                                firstInsertedRow.Set(ControlDataKind.StitchLengthRear, controlDataStitchLengthRear);
 
                                 posKe.Y = rowRange.rowIndexKe;
                                 posBase.Y = firstInsertedRow.RowIndex;
                                 // The outside form is set before the needle data is copied, so the
                                 // copy writes over it inside the pieces.
                                 SetOutsideFormToRow(posBase.Y);
-                                SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0);
+                                SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0, InsertKind.Always, false);
                             }
                             else
                             {
@@ -419,7 +420,7 @@ namespace Phx.Components.Technic
 
                         if (rowRange.symbol == KEManagement.SymbolCombThreadLossInsertedRow && (ushort)rowRange.subSymbol == 0)
                         {
-                            var insertedRow = ((IStateDataBase)State).InsertRows(indexInsertedRows, 1, false, false);
+                            var insertedRow = ((IStateDataBase)State).InsertRows(indexInsertedRows, 1, false, false, false);
                             var firstInsertedRow = insertedRow.First();
                             insertedRows.Add(firstInsertedRow);
 
@@ -429,22 +430,22 @@ namespace Phx.Components.Technic
                             var sourceRow = State.GetRowByIndex(sourceIndex);
 
                             //set standard settings
-                            firstInsertedRow.Set(NeedleData.SourceRow, sourceRow.GetOrDefault(NeedleData.SourceRow).PhxClone());
-                            firstInsertedRow.Set(NeedleData.SourceNeedle, sourceRow.GetOrDefault(NeedleData.SourceNeedle).PhxClone());
-                            firstInsertedRow.Set(NeedleData.KeInfos, sourceRow.GetOrDefault(NeedleData.KeInfos).PhxClone());
-                            firstInsertedRow.Set(NeedleData.ShapeInfo, sourceRow.GetOrDefault(NeedleData.ShapeInfo).PhxClone());
+                            firstInsertedRow.Set(NeedleDataKind.SourceRow, sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+                            firstInsertedRow.Set(NeedleDataKind.SourceNeedle, sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
+                            // other version: firstInsertedRow.Set(NeedleData.KeInfos, sourceRow.GetOrDefault(NeedleData.KeInfos).PhxClone());
+                            // other version: firstInsertedRow.Set(NeedleData.ShapeInfo, sourceRow.GetOrDefault(NeedleData.ShapeInfo).PhxClone());
 
-                            var controlDataStitchLengthFront = firstInsertedRow.GetOrDefault(ControlData.StitchLengthFront).GetWriteable();
-                            var controlDataStitchLengthRear = firstInsertedRow.GetOrDefault(ControlData.StitchLengthRear).GetWriteable();
+                            var controlDataStitchLengthFront = firstInsertedRow.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
+                            var controlDataStitchLengthRear = firstInsertedRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
                             controlDataStitchLengthFront.IsAuto = true;
                             controlDataStitchLengthRear.IsAuto = true;
-                            firstInsertedRow.Set(ControlData.StitchLengthFront, controlDataStitchLengthFront);
-                            firstInsertedRow.Set(ControlData.StitchLengthRear, controlDataStitchLengthRear);
+                            firstInsertedRow.Set(ControlDataKind.StitchLengthFront, controlDataStitchLengthFront);
+                            firstInsertedRow.Set(ControlDataKind.StitchLengthRear, controlDataStitchLengthRear);
 
                             posKe.Y = rowRange.rowIndexKe;
                             posBase.Y = firstInsertedRow.RowIndex;
                             SetOutsideFormToRow(posBase.Y);
-                            SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0);
+                            SetNeedleDataToRow(posKe, posBase, (Key16)0, (Key16)0, InsertKind.Always, false);
                         }
 
                         if (rowRange.symbol == KEManagement.SymbolCombThreadLossInsertedRow &&  rowRange.subSymbol == KEManagement.SymbolProcessCombThreads)
@@ -499,9 +500,9 @@ namespace Phx.Components.Technic
                     // A carrier is reported only when its row runs toward its base position. That
                     // means a left carrier on a row running right, or any other carrier on a row
                     // running left.
-                    if (ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.LeftToRight) continue;
+                    if (ycBasePositionIsLeft && keRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.LeftToRight) continue;
 
-                    if (!ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) continue;
+                    if (!ycBasePositionIsLeft && keRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) continue;
 
 
                     // The jump position is the first reported row.
@@ -543,24 +544,24 @@ namespace Phx.Components.Technic
                 {
                     // Searches backwards from the row before the pattern start. In the last knit
                     // row that uses each StopAtSenEdge carrier, that carrier's border position is
-                    // set to Close.
+                    // set to its SEN position (SenPos).
                     for (int i = lastRowOfPreTranslation.RowIndex - 1; i >= 0; i--)
                     {
                         var row = State.GetRowByIndex(i);
                         if (!row.IsKnitRow) continue;
-                        var controlDataYcsWriteable = row.GetOrDefault(ControlData.Ycs).GetWriteable();
+                        var controlDataYcsWriteable = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         foreach (var YC in controlDataYcsWriteable)
                         {
                             if (firedDownYcKeys.Contains(YC.YcColorKey))
                             {
-                                YC.BorderPos = IControlDataEnums.YCBorderPos.Close;
-                                row.Set(ControlData.Ycs, controlDataYcsWriteable);
-                                // Removing the key makes sure only the last occurrence is closed.
+                                YC.BorderPos = IControlDataEnums.YCBorderPos.SenPos;
+                                row.Set(ControlDataKind.Ycs, controlDataYcsWriteable);
+                                // Removing the key makes sure only the last occurrence is stopped at the SEN edge.
                                 // Earlier rows keep their setting.
                                 firedDownYcKeys.Remove(YC.YcColorKey);
                             }
                         }
-                        // The search ends as soon as every such carrier has been closed.
+                        // The search ends as soon as every such carrier has been stopped at the SEN edge.
                         if (firedDownYcKeys.Count == 0) break;
                     }
                 }

@@ -40,7 +40,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            NeedleDataKind needleDataMaskForInsert = this.GetMaskForNeedleData();
+            NeedleDataKind needleDataMaskForInsert = GetMaskForNeedleData();
 
             // Leading Always inserts run unless this is the comb-thread cast-off overwrite row
             // with the comb thread starting from the right. Tandem with several fabric pieces
@@ -176,18 +176,19 @@ namespace Phx.Components.Technic
 
             IRowData rowStateYc = this.State.GetRowByIndex(to.Y);
             IControlDataYcPresetRw ycControlData = rowStateYc.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset).GetWriteable();
-            if (ycControlData.ClampOpenInstruction == ClampInstruction.Open_UebernahmeStart)
-            {
-                // Override Clamp instruction, we don't need it
-                ycControlData.SetClampOpenInstruction(ClampInstruction.Ignored);
-                // An empty preset is stored as null instead of an empty object.
-                if (ycControlData.IsEmpty)
-                {
-                    ycControlData = null;
-                }
+            // other version (ClampInstruction Open_UebernahmeStart/Ignored, clamp take-over instructions):
+            // if (ycControlData.ClampOpenInstruction == ClampInstruction.Open_UebernahmeStart)
+            // {
+            // // Override Clamp instruction, we don't need it
+            // ycControlData.SetClampOpenInstruction(ClampInstruction.Ignored);
+            // // An empty preset is stored as null instead of an empty object.
+            // if (ycControlData.IsEmpty)
+            // {
+            // ycControlData = null;
+            // }
 
-                rowStateYc.Set(ControlDataKind.YcPreset, ycControlData);
-            }
+            // rowStateYc.Set(ControlDataKind.YcPreset, ycControlData);
+            // }
         }
 
         /// <summary>
@@ -196,7 +197,7 @@ namespace Phx.Components.Technic
         /// </summary>
         private void SetNeedleDataForInfo(InsertInfo insertInfo, Position<int> from, Position<int> to, Key16 colorIndex, Key16 ycColorIndex, bool isFloatFFTransition)
         {
-            NeedleDataKind needleDataMaskForInsert = this.GetMaskForNeedleData();
+            NeedleDataKind needleDataMaskForInsert = GetMaskForNeedleData();
             // Start of the first shape range inside the form. A shifted target is clamped to it so
             // it never lands in the outside margin. Find yields null if every range is outside.
             int offsetBeforeGroup = this.shapeRangeList.ToList().Find(entry => !entry.outside).span.Start;
@@ -339,11 +340,11 @@ namespace Phx.Components.Technic
                 // both beds and really knits.
                 if (needleActionFront2[k] != NeedleActionId.Stitch || needleActionRear2[k] != NeedleActionId.Stitch)
                 {
-                    if (needleActionFront2[k] != NeedleActionId.NichtGesetzt && needleActionFront2[k] != NeedleActionId.Leer)
+                    if (needleActionFront2[k] != NeedleActionId.Undefined && needleActionFront2[k] != NeedleActionId.OutsideForm)
                     {
                         if (needleActionFront1[colorIndexKe] != NeedleActionId.Stitch || needleActionRear1[colorIndexKe] != NeedleActionId.Stitch)
                         {
-                            if (needleActionFront1[colorIndexKe] != NeedleActionId.NichtGesetzt && needleActionFront1[colorIndexKe] != NeedleActionId.Leer && needleActionFront1[colorIndexKe] != NeedleActionId.Not)
+                            if (needleActionFront1[colorIndexKe] != NeedleActionId.Undefined && needleActionFront1[colorIndexKe] != NeedleActionId.OutsideForm && needleActionFront1[colorIndexKe] != NeedleActionId.Not)
                             {
                                 needleDataColorIndexFront[k] = colorIndex;
                                 needleDataColorIndexRear[k] = colorIndex;
@@ -353,12 +354,12 @@ namespace Phx.Components.Technic
                                 if (isFloatFFTransition)
                                 {
                                     // For a float transition the painted needles are also made
-                                    // Mitloeser on both beds; the flag avoids rewriting them when
+                                    // Float on both beds; the flag avoids rewriting them when
                                     // already so.
-                                    if (needleActionFront2[k] != NeedleActionId.Mitloeser || needleActionRear2[k] != NeedleActionId.Mitloeser)
+                                    if (needleActionFront2[k] != NeedleActionId.Float || needleActionRear2[k] != NeedleActionId.Float)
                                     {
-                                        needleActionFront2[k] = NeedleActionId.Mitloeser;
-                                        needleActionRear2[k] = NeedleActionId.Mitloeser;
+                                        needleActionFront2[k] = NeedleActionId.Float;
+                                        needleActionRear2[k] = NeedleActionId.Float;
                                         hasNeedleActionChanged = true;
                                     }
                                 }
@@ -387,7 +388,7 @@ namespace Phx.Components.Technic
         }
 
         /// <summary>
-        /// Marks every needle in the outside shape ranges as Leer on both beds, overwriting what
+        /// Marks every needle in the outside shape ranges as OutsideForm on both beds, overwriting what
         /// the insert copied there.
         /// </summary>
         private void SetOutsideFormToRow(int rowIndex)
@@ -398,8 +399,8 @@ namespace Phx.Components.Technic
 
             foreach (ShapeRangeInfo entry in this.shapeRangeList.Where(entry => entry.outside))
             {
-                needleActionFront.Fill(entry.span.Start, entry.span.Count, NeedleActionId.Leer);
-                needleActionRear.Fill(entry.span.Start, entry.span.Count, NeedleActionId.Leer);
+                needleActionFront.Fill(entry.span.Start, entry.span.Count, NeedleActionId.OutsideForm);
+                needleActionRear.Fill(entry.span.Start, entry.span.Count, NeedleActionId.OutsideForm);
             }
 
             rowState.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
@@ -423,19 +424,19 @@ namespace Phx.Components.Technic
             switch (kiResult)
             {
                 case GetKnittingElementResult.NotFound:
-                    this.AddMessage(new KIS_KeNotInDbMessage());
+                    this.AddMessage(new KIS_KeNotInDbMessage(null));
                     return false;
                 case GetKnittingElementResult.RegionNotFound:
-                    this.AddMessage(new KIS_KeRegionNotFoundMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name));
+                    this.AddMessage(new KIS_KeRegionNotFoundMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name, null));
                     return false;
                 case GetKnittingElementResult.KeCheckFailed:
-                    this.AddMessage(new KIS_KeCheckFailedMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name));
+                    this.AddMessage(new KIS_KeCheckFailedMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name, null));
                     return false;
                 case GetKnittingElementResult.WrongFabricType:
-                    this.AddMessage(new KIS_KeWrongFabricTypeMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name));
+                    this.AddMessage(new KIS_KeWrongFabricTypeMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name, null));
                     return false;
                 case GetKnittingElementResult.LocalizeFailed:
-                    this.AddMessage(new KIS_KeLocalizeFailedMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name));
+                    this.AddMessage(new KIS_KeLocalizeFailedMessage(this.ke == null ? string.Empty : this.ke.MetaData.Name, null));
                     return false;
                 case GetKnittingElementResult.SuccessAndLocalized:
                 case GetKnittingElementResult.Success:
@@ -450,11 +451,11 @@ namespace Phx.Components.Technic
                     {
                         if (this.State.MultiFabricPieceCount > 1)
                         {
-                            this.configurationData.ReplaceKeIdToKey(ConfigurationProperties.Cp_KnitInTwoPartsKe, this.ke.Key);
+                            this.configurationData.ReplaceKeIdToKey(ConfigurationProperties.KnitInTwoPartsKe, this.ke.Key);
                         }
                         else
                         {
-                            this.configurationData.ReplaceKeIdToKey(ConfigurationProperties.Cp_KnitInOnePartKe, this.ke.Key);
+                            this.configurationData.ReplaceKeIdToKey(ConfigurationProperties.KnitInOnePartKe, this.ke.Key);
                         }
                     }
 

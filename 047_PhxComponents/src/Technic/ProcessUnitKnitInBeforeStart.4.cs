@@ -101,7 +101,7 @@ namespace Phx.Components.Technic
 				if (!isOutside && entry.symbol == SymbolId.RepeatMove)
 				{
 					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out outsideList);
-					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex).TryGetInternalBuffer(out colorIndexList);
+					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out colorIndexList);
 					isOutside = true;
 				}
 				if (isOutside == true && found == true)

@@ -103,7 +103,7 @@ namespace Phx.Components.Technic
                 // sichergehen das mind. 3 srEntries in srListInnerRange vorhanden sind
                 if (srListForShapeRange.Count < 3)
                 {
-                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                     return false;
                 }
                 // The order of these calls matters. The flag on the next line goes to whatever is
@@ -126,7 +126,7 @@ namespace Phx.Components.Technic
                 // sichergehen das mind. 5 srEntries in srListInnerRange vorhanden sind
                 if (srListForShapeRange.Count < 5)
                 {
-                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                     return false;
                 }
                 // unterscheidung ob ich links oder rechts die yc seite reingerechnet habe
@@ -165,7 +165,7 @@ namespace Phx.Components.Technic
                 // die seiteninformationen ändern
                 if (srListForShapeRange.Count < 5)
                 {
-                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                     return false;
                 }
                 // Here search-area and span indices match. Entries 1 and 3 are only used when the
@@ -201,7 +201,7 @@ namespace Phx.Components.Technic
                 // die seiteninformationen ändern
                 if (srListForShapeRange.Count < 9)
                 {
-                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                     return false;
                 }
                 // The entries are split into a left group (0 to 4) and a right group (5 to 8).
@@ -244,7 +244,7 @@ namespace Phx.Components.Technic
                 // die seiteninformationen ändern
                 if (srListForShapeRange.Count < 3)
                 {
-                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                    AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                     return false;
                 }
                 // unterscheidung ob es der linke oder der rechte ausschnitt war
@@ -273,7 +273,7 @@ namespace Phx.Components.Technic
                 {
                     if (srListForShapeRange.Count < 5)
                     {
-                        AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                        AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                         return false;
                     }
 
@@ -293,7 +293,7 @@ namespace Phx.Components.Technic
                 {
                     if (srListForShapeRange.Count < 5)
                     {
-                        AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name));
+                        AddMessage(new KIS_KeNotEnoughSearchAreasMessage(ke.MetaData.Name, null));
                         return false;
                     }
 

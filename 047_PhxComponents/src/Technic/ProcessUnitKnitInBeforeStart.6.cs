@@ -287,13 +287,16 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
     return false;
   }
 
-  private static NeedleDataKind GetMaskForNeedleData() => NeedleDataKind.K0 | NeedleDataKind.K1 | NeedleDataKind.K2 | NeedleDataKind.K3 | NeedleDataKind.K4 | NeedleDataKind.K5;
+  // other version: NeedleDataKind.K0 | K1 | K2 | K3 | K4 | K5. Read as the mask of the start element
+  // insertion (ReplaceStart): needle actions, symbols, element keys, stitch lengths, element offsets, colours.
+  private static NeedleDataKind GetMaskForNeedleData() => NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
+      | NeedleDataKind.SymbolId | NeedleDataKind.KeKey | (NeedleDataKind)0xFC0 | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear;
 
   private void GetMaskForControlData()
   {
     ControlDataKind[] all = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
-    // Every control data kind is used except SpecialFunction4.
-    dataKinds = all.ToList().FindAll(entry => entry != ControlDataKind.SpecialFunction4).ToArray();
+    // Every control data kind is used (other version: except SpecialFunction4).
+    dataKinds = all.ToList().FindAll(entry => true /* other version: entry != ControlDataKind.SpecialFunction4 */).ToArray();
   }
 
   private KeMarkKind GetKeMarkKind()

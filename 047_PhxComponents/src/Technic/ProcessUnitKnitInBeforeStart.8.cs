@@ -457,13 +457,13 @@ namespace Phx.Components.Technic
                     int dataRowIndex = insertRowBefore ? rowIndex++ : ++rowIndex;
 
                     IRowData dataBefore = this.State.GetRowByIndex(dataRowIndex);
-                    // Line number, guide, single control and cam row numbers are cloned from the
+                    // Source row and needle (other version: single control and cam row numbers) are cloned from the
                     // neighbouring row, so the new row is not left with empty source data and
                     // shares no instances.
-                    dataInsert.Set(NeedleDataKind.LineNumber, dataBefore.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.LineNumber).PhxClone());
-                    dataInsert.Set(NeedleDataKind.SourceGuide, dataBefore.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceGuide).PhxClone());
-                    dataInsert.Set(NeedleDataKind.ControlSingle, dataBefore.GetOrDefault<INeedleDataBase>(NeedleDataKind.ControlSingle).PhxClone());
-                    dataInsert.Set(NeedleDataKind.STCRowNumbersNeedleCam, dataBefore.GetOrDefault<INeedleDataBase>(NeedleDataKind.STCRowNumbersNeedleCam).PhxClone());
+                    dataInsert.Set(NeedleDataKind.SourceRow, dataBefore.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+                    dataInsert.Set(NeedleDataKind.SourceNeedle, dataBefore.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
+                    // other version: dataInsert.Set(NeedleDataKind.ControlSingle, dataBefore.GetOrDefault<INeedleDataBase>(NeedleDataKind.ControlSingle).PhxClone());
+                    // other version: dataInsert.Set(NeedleDataKind.STCRowNumbersNeedleCam, dataBefore.GetOrDefault<INeedleDataBase>(NeedleDataKind.STCRowNumbersNeedleCam).PhxClone());
 
                     IControlDataStitchLengthFrontRw cdDevFront = dataInsert.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
                     IControlDataStitchLengthRearRw cdDevRear = dataInsert.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
@@ -580,7 +580,7 @@ namespace Phx.Components.Technic
 
             // find cycles which have to be added to the inserted rows
             List<Key16> cyclesToCorrect = cyclesInLowerRow.Keys.Where(cycle
-                => cyclesInUpperRow.Keys.Any(y => y.Key == cycle.Key && y.Track == cycle.Track) && cycle.Key != 0 && cycle.Key != (Key16)InternalDataRow.UNDEFINED_CYCLE_KEY).ToList();
+                => cyclesInUpperRow.Keys.Any(y => y.Key == cycle.Key /* other version: && y.Track == cycle.Track */) && cycle.Key != 0 /* other version: && cycle.Key != (Key16)InternalDataRow.UNDEFINED_CYCLE_KEY */).ToList();
             if (!cyclesToCorrect.Any())
             {
                 return;
@@ -594,9 +594,9 @@ namespace Phx.Components.Technic
 
                 foreach (Key16 cycle in cyclesToCorrect)
                 {
-                    // Skips cycles the row already has with the same key and track, so a row
+                    // Skips cycles the row already has with the same key, so a row
                     // touched by several blocks gets no duplicates.
-                    if (!cyclesToInsert.Keys.Any(y => y.Key == cycle.Key && y.Track == cycle.Track))
+                    if (!cyclesToInsert.Keys.Any(y => y.Key == cycle.Key /* other version: && y.Track == cycle.Track */))
                     {
                         cyclesToInsert.Add(cycle);
                         wasRowAlteredByCorrection = true;
@@ -643,15 +643,15 @@ namespace Phx.Components.Technic
                 else
                 {
                     // compute the new color
-                    baseYcColor.designMainColorIndex = item.Key.GetColorKeyMainNumber();
+                    baseYcColor.designMainColorIndex = (Key16)item.Key.GetColorKeyMainNumber();
 
                     // YC defintion color defines the color function, information needed (only) for table output
-                    baseYcColor.ycColorMainColorIndex = 0;
-                    baseYcColor.ycDefinitionColor = 0;
+                    baseYcColor.ycColorMainColorIndex = (Key16)0;
+                    baseYcColor.ycDefinitionColor = (Key16)0;
                 }
 
                 baseYcColor.track = item.Track;
-                baseYcColor.left = this.IsYcLeft(item);
+                baseYcColor.left = IsYcLeft(item);
                 baseYcColor.inner = true;
                 baseYcColor.basePos = item.BasePosition;
 

@@ -52,7 +52,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
 				var ycUsedInNeedles = false;
 				for (var rowIndex = this.baseRowRefIndex + 1; rowIndex < this.State.NrOfRows; rowIndex++)
 				{
-					if (this.State.GetRowByIndex(rowIndex).GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcDefinitionColorKeyNeedleData).Occurrences.Any(ycColor => ycColor.Key == yc.Key.Key))
+					if (this.State.GetRowByIndex(rowIndex).GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.YcDefinitionColorKeyFront).Occurrences.Any(ycColor => ycColor.Key == yc.Key.Key))
 					{
 						ycUsedInNeedles = true;
 						break;
@@ -69,7 +69,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
 			var ycInfo = new YcInfo();
 
 			// in what row of the pattern is this yc first knitted?
-			if (GetFirstRowOfYc(yc.Key.GetColorKeyMainNumber(), technicColorsOfYc, ref ycInfo))
+			if (GetFirstRowOfYc((Key16)yc.Key.GetColorKeyMainNumber(), technicColorsOfYc, ref ycInfo))
 			{
 				ycInfo.track = yc.Track;
 				ycInfo.left = IsYcLeft(yc);
@@ -98,7 +98,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
 				}
 
 				ycInfo.track = yc.Track;
-				ycInfo.left = this.IsYcLeft(yc);
+				ycInfo.left = IsYcLeft(yc);
 				ycInfo.inner = true;
 				ycInfo.basePos = yc.BasePosition;
 				ycInfo.isFloatFFTransitionSet = yc.IsFloatFFTransition;

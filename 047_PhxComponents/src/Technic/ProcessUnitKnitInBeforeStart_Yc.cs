@@ -56,14 +56,14 @@ namespace Phx.Components.Technic
 
             // Each yc colour key maps to one clamp cycle, so every later row of the same yc gets
             // the same cycle key.
-            if (cycleInYc.ContainsKey(ycInfo.ycColorKeyForCycleProcessing.Key))
+            if (cycleInYc.ContainsKey(ycInfo.ycColorKeyForCycleProcessing))
             {
                 var insRow = State.GetRowByIndex(rowIndex);
 
                 var insControlData =
                     insRow.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
 
-                insControlData.Add(cycleInYc[ycInfo.ycColorKeyForCycleProcessing.Key]);
+                insControlData.Add(cycleInYc[ycInfo.ycColorKeyForCycleProcessing]);
                 insRow.Set(ControlDataKind.Cycles, insControlData);
                 return;
             }
@@ -206,7 +206,7 @@ namespace Phx.Components.Technic
                             insRow.Set(ControlDataKind.Cycles, insControlData);
                             // Add throws on a duplicate key. This is reached only when the key was
                             // absent at the top of the method.
-                            cycleInYc.Add(ycInfo.ycColorKeyForCycleProcessing.Key, itemCycle.Key);
+                            cycleInYc.Add(ycInfo.ycColorKeyForCycleProcessing, itemCycle.Key);
                             return;
                         }
             }
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic
 
             insData.Add(cycleKey);
             insRow2.Set(ControlDataKind.Cycles, insData);
-            cycleInYc.Add(ycInfo.ycColorKeyForCycleProcessing.Key, cycleKey);
+            cycleInYc.Add(ycInfo.ycColorKeyForCycleProcessing, cycleKey);
         }
 
         /// <summary>

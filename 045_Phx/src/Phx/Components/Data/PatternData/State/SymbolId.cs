@@ -4359,6 +4359,17 @@ namespace Phx.Components.Data.PatternData.State
         SI15 = 18131,
         UserStitch1 = 18132,
         UserStitch31 = 18162,
+        // Row symbols of a knit-in element that the knit-in before start reads (KEManagement, CombSymbol,
+        // Symbols/SubSymbols name them); appended, numbered after UserStitch31.
+        ThreadLossInsertedRow = 18163,
+        CombThreadLossInsertedRow = 18164,
+        CombThreadCastOffOverwrite = 18165,
+        ProcessCombThreads = 18166,
+        RepeatOnPatternStart = 18167,
+        RepeatOnPatternEnd = 18168,
+        RepeatSpecialTrapezoid = 18169,
+        RepeatSpecialTrapezoidEnd = 18170,
+        KeHebUebergangFF = 18171,
         StartOfTiltSymbol = 20000
     }
 }
