@@ -15,6 +15,8 @@ namespace Phx.Components.Technic
     /// </summary>
 	public partial class FormKeTile
 	{
+		private const KwLayer NoLayer = (KwLayer)0xFE;
+
         /// <summary>
         /// Liefert/Setzt KEData
         /// </summary>
@@ -203,7 +205,7 @@ namespace Phx.Components.Technic
         {
             // The left layer reads the L1 values; any other layer reads the values of the right
             // layer. isFirst chooses the first or the second border.
-            if(KwLayer.LeftLayer == layer)
+            if(KwLayer.L0 == layer)
             {
                 return isFirst ? this.CoverWidthL1 : this.CoverWidth2L1;
             }
@@ -221,7 +223,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für XPositionSymbolCoverWidth</returns>
         public int GetXPositionSymbolCoverWidth(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.LeftLayer == layer)
+            if (KwLayer.L0 == layer)
             {
                 return isFirst ? this.XPositionSymbolCoverWidthL1 : this.XPositionSymbolCoverWidth2L1;
             }
@@ -239,7 +241,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für RepeatNarrowWideningWidthReduce</returns>
         public int GetRepeatNarrowWideningWidthReduce(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.LeftLayer == layer)
+            if (KwLayer.L0 == layer)
             {
                 return isFirst ? this.RepeatNarrowWideningWidthReduceL1 : this.RepeatNarrowWideningWidthReduce2L1;
             }
@@ -257,7 +259,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für StartNarrowWideningWidthReduce</returns>
         public int GetStartNarrowWideningWidthReduce(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.LeftLayer == layer)
+            if (KwLayer.L0 == layer)
             {
                 return isFirst ? this.StartNarrowWideningWidthReduceL1 : this.StartNarrowWideningWidthReduce2L1;
             }
@@ -275,7 +277,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für NarrowWideningWidth</returns>
         public int GetNarrowWideningWidth(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.LeftLayer == layer)
+            if (KwLayer.L0 == layer)
             {
                 return isFirst ? this.NarrowWideningWidthL1 : this.NarrowWideningWidth2L1;
             }
@@ -293,7 +295,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für IsBelow</returns>
         public bool GetIsBelow(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.LeftLayer == layer)
+            if (KwLayer.L0 == layer)
             {
                 return isFirst ? this.IsBelowL1 : this.IsBelow2L1;
             }
@@ -720,13 +722,13 @@ namespace Phx.Components.Technic
                     if (isFirstBorder)
                     {
                         this.XPositionSymbolCoverWidth = nd;
-                        this.Layer = KwLayer.RightLayer;
+                        this.Layer = KwLayer.L1;
                         isFirstBorder = false;
                     }
                     else
                     {
                         this.XPositionSymbolCoverWidth2 = nd;
-                        this.Layer2 = KwLayer.RightLayer;
+                        this.Layer2 = KwLayer.L1;
                         break;
                     }
                 }
@@ -784,13 +786,13 @@ namespace Phx.Components.Technic
                         this.XPositionSymbolCoverWidthL1 = nd;
                         // A left-layer cover on top of an already found right-layer cover marks
                         // the tile as covering both layers.
-                        this.Layer = KwLayer.RightLayer == this.Layer ? KwLayer.BothLayers : KwLayer.LeftLayer;
+                        this.Layer = KwLayer.L1 == this.Layer ? KwLayer.L0L1 : KwLayer.L0;
                         isFirstBorder = false;
                     }
                     else
                     {
                         this.XPositionSymbolCoverWidth2L1 = nd;
-                        this.Layer2 = KwLayer.RightLayer == this.Layer2 ? KwLayer.BothLayers : KwLayer.LeftLayer;
+                        this.Layer2 = KwLayer.L1 == this.Layer2 ? KwLayer.L0L1 : KwLayer.L0;
                         break;
                     }
                 }
@@ -806,7 +808,7 @@ namespace Phx.Components.Technic
 	            KeTile.NeedleRangeMarkItem[] rmKeTileRowRanges = includeRowRM.RangeMarkRanges.ToArray();
                 // Range marks count as an include range only when StartRange1 occurs and the marks
                 // are in non-decreasing order. Any descent disables them.
-                this.HasIncludeRangeMarkRanges = rmKeTileRowRanges.Any(i => NeedleRangeMark.StartRange1 == i.RangeMark);
+                this.HasIncludeRangeMarkRanges = rmKeTileRowRanges.Any(i => NeedleRangeMark.StartRange == i.RangeMark);
                 if (this.HasIncludeRangeMarkRanges && rmKeTileRowRanges.Length > 1)
                 {
                     for (int n = 1; n < rmKeTileRowRanges.Length; n++)
@@ -892,7 +894,7 @@ namespace Phx.Components.Technic
                 visualIndexWithoutExecs = this.KeData.IsDesignTechnicModule() ? 4 : 1;
 
                 int lastVisRowIndex = -1;
-                RowDataType rowDataType = this.KeData.IsDesignTechnicModule() ? RowDataType.RowDataDF : RowDataType.RowDataKF;
+                RowDataType rowDataType = this.KeData.IsDesignTechnicModule() ? RowDataType.DesignRowType : RowDataType.TechnicRowType;
                 for (int nd = 0; nd < rows.Length; nd++)
                 {
                     // Skips data rows already covered by the range of an earlier row, so each
@@ -1110,7 +1112,7 @@ namespace Phx.Components.Technic
                     {
                         switch (rmItem.RangeMark)
                         {
-                            case NeedleRangeMark.StartRange1:
+                            case NeedleRangeMark.StartRange:
                                 this.SetRectValues(ref keVRow.rectStartRange, rows[ind].RowIndex, rmItem);
                                 break;
                             case NeedleRangeMark.RepeatRange1:
@@ -1119,11 +1121,11 @@ namespace Phx.Components.Technic
                             case NeedleRangeMark.RepeatRange2:
                                 this.SetRectValues(ref keVRow.rectRepeat2Range, rows[ind].RowIndex, rmItem);
                                 break;
-                            case NeedleRangeMark.EndRange1:
+                            case NeedleRangeMark.EndRange:
                                 this.SetRectValues(ref keVRow.rectEndRange, rows[ind].RowIndex, rmItem);
                                 break;
-                            case NeedleRangeMark.NotSet:
-                            case NeedleRangeMark.Common:
+                            case NeedleRangeMark.Empty:
+                            // other version: case NeedleRangeMark.Common:
                             default:
                                 break;
                         }
@@ -1232,7 +1234,7 @@ namespace Phx.Components.Technic
                     vri.NaSymbolId = symIdRow1.Where((i, n) => n >= vri.VisualRowFromNeedle && n < vri.VisualRowFromNeedle + vri.VisualRowTileWidth).ToArray();
 
                     row = KeData.KeElemData.StateData.GetRowByIndex(vri.VisualRowIndex);
-                    vri.VisualRowLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? KwLayer.NotSet;
+                    vri.VisualRowLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? NoLayer;
                 }
                 else if (!isFirst)
                 {
@@ -1259,7 +1261,7 @@ namespace Phx.Components.Technic
                         {
                             if (isFirstRow)
                             {
-                                vri.VisualRowLayer = ird.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? KwLayer.NotSet;
+                                vri.VisualRowLayer = ird.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? NoLayer;
                                 isFirstRow = false;
                             }
 
@@ -1345,7 +1347,7 @@ namespace Phx.Components.Technic
 
             // Falls back to the left layer when the column at FromNeedleFm carries no knitting
             // layer.
-            FromNeedleKwLayer = firstLayer != null ? nPatrowwithkwlayer!.KnittingLayer : KwLayer.LeftLayer;
+            FromNeedleKwLayer = firstLayer != null ? nPatrowwithkwlayer!.KnittingLayer : KwLayer.L0;
         }
 
         /// <summary>
@@ -1576,12 +1578,12 @@ namespace Phx.Components.Technic
         /// <summary>
         /// Liefert/Setzt die Layer
         /// </summary>
-        private KwLayer Layer { get; set; } = KwLayer.NotSet;
+        private KwLayer Layer { get; set; } = NoLayer;
 
         /// <summary>
         /// Liefert/Setzt die nächste Layer
         /// </summary>
-        private KwLayer Layer2 { get; set; } = KwLayer.NotSet;
+        private KwLayer Layer2 { get; set; } = NoLayer;
 
 		/// <summary>
 		/// Ermittelt und Füllt die Row-Daten.

@@ -1,5 +1,6 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using System.Linq;
@@ -44,22 +45,22 @@ namespace Phx.Components.Technic
                 {
                     // A non-single-pattern, non-knitting state skips the pending forms and goes
                     // straight to the state fallback below.
-                    var singlePattern = singlePatternState?.SinglePattern;
+                    var singlePatternOfState = singlePatternState?.SinglePattern;
 
                     // A null row or a column outside 0 to needles-1 returns (-1, -1).
-                    if (column < 0 || iRow is null || iRow.State.NrOfNeedles <= column || singlePattern is null) { return posReturn; }
+                    if (column < 0 || iRow is null || iRow.State.NrOfNeedles <= column || singlePatternOfState is null) { return posReturn; }
 
                     SrcState = state;
                     iKaCU.SrcState = SrcState;
-                    iKaCU.SinglePattern = singlePattern;
+                    iKaCU.SinglePattern = singlePatternOfState;
 
-                    if (singlePattern.PendingForms.Any())
+                    if (singlePatternOfState.PendingForms.Any())
                     {
                         // Copied with ToArray so the loop works on a snapshot of the pending
                         // forms. The first form whose local row and column hit a row decides the
                         // result, even if that position is (-1, -1); the fallback below then
                         // searches the state itself.
-                        foreach (var pendingForm in singlePattern.PendingForms.ToArray())
+                        foreach (var pendingForm in singlePatternOfState.PendingForms.ToArray())
                         {
                             if (pendingForm.RasteredForm?.FormInfoCenter != null)
                             {
@@ -77,7 +78,7 @@ namespace Phx.Components.Technic
                                     var rowData = SrcState.GetRowByIndex(rowIndex);
                                     if (rowData != null)
                                     {
-                                        posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(rowData, nColumn, out keFKey);
+                                        posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(rowData, nColumn, ref keFKey);
                                         break;
                                     }
                                 }
@@ -93,7 +94,7 @@ namespace Phx.Components.Technic
                     SrcState = state;
                     iKaCU.SrcState = SrcState;
                     iKaCU.InitWorkData(0, SrcState.NrOfRows - 1);
-                    posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(iRow, column, out keFKey);
+                    posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(iRow, column, ref keFKey);
                 }
 
                 return posReturn;
@@ -165,7 +166,7 @@ namespace Phx.Components.Technic
             iStateLayerMerger.IsRealCutOut = true; // Even if design has non-knit rows, state is always cut out.
             var peSrcState = iStateLayerMerger.CreateMergedState(singlePattern, true, true, true, true);
             var peDestState = peSrcState as IPatternElementStateData;
-            peDestState!.PatternElement.MetaData.Source = PatternElementSource.Unspecified;
+            // other version: peDestState!.PatternElement.MetaData.Source = PatternElementSource.Unspecified;
             iSetShapePartData.SetDataForPatternElementKw(singlePattern, peDestState);
             var stateKw = peDestState;
 
@@ -182,8 +183,8 @@ namespace Phx.Components.Technic
             var rowDefiningFormKw = SrcState.GetRowByUid(rowUid);
             if (rowDefiningFormKw == null) { return posReturn; }
 
-            // Layer One reads layer 1 form keys; every other layer, including Both, reads layer 2.
-            var nndlKind = (KwLayer.One == kwLayer) ? NeedleDataKind.KwFormElemLayer1 : NeedleDataKind.KwFormElemLayer2;
+            // Layer L0 reads the L0 form module keys; every other layer, including L0L1, reads L1.
+            var nndlKind = (KwLayer.L0 == kwLayer) ? NeedleDataKind.FormModuleKey : NeedleDataKind.FormModuleKeyL1;
             var arFormMod = rowDefiningFormKw.GetOrDefault<INeedleDataBase<KeKey16>>(nndlKind).GetWriteable();
 
             //1. Die aktuelle Spalte ist der erste Stitch im FormMod
@@ -202,7 +203,7 @@ namespace Phx.Components.Technic
 
             // The stitch count is passed negated to the util, so it is read as a stitch-based
             // column rather than a needle.
-            posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(rowDefiningFormKw, -nColAbsStitches, out keFKey);
+            posReturn = iKaCU.GetTilePositionOfFormModulAllRegionsBased(rowDefiningFormKw, -nColAbsStitches, ref keFKey);
             SrcState = stateSrcSave;
 
             return posReturn;

@@ -16,6 +16,8 @@ namespace Phx.Components.Technic
     /// </summary>
     public class KAFormModAttrib
     {
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+
         /// <summary>
         /// Hilfsklasse für Pufferung von Attributen &lt Sub Formmodul Tiles &gt
         /// </summary>
@@ -47,9 +49,9 @@ namespace Phx.Components.Technic
             public Phx.Components.Data.PatternData.FormFlags FormFlags { get; set; }
             public AttribSide Side { get; set; } = AttribSide.Undefined;
             /// <summary>
-            /// Falleswert: JacquardPictureSide.FrontReverseSide
+            /// Falleswert: JacquardPictureSide.FrontAndBack
             /// </summary>
-            public JacquardPictureSide JacquardPictureSide { get; set; } = JacquardPictureSide.FrontReverseSide;
+            public JacquardPictureSide JacquardPictureSide { get; set; } = JacquardPictureSide.FrontAndBack;
             public ShapeNarrowingLook LyingType { get; set; }
             /// <summary>
             /// Randnadeln unterscheiden sich
@@ -81,7 +83,7 @@ namespace Phx.Components.Technic
             /// <summary>
             /// Arbeitszone
             /// </summary>
-            public KwLayer Layer { get; set; } = KwLayer.Undefined;
+            public KwLayer Layer { get; set; } = NoLayer;
             public int ColumnMark { get; set; } = -1;
             public uint ColumnMarkUid { get; set; }
             public KwLayer ColumnMarkLayer { get; set; }
@@ -147,7 +149,7 @@ namespace Phx.Components.Technic
             public bool Is1x1AttributKey()
             {
                 ModuleRegionKind nType = MainKey.ModuleRegionKind;
-                return ModuleRegionKind.NarrowingReengPart2 == nType || ModuleRegionKind.NarrowingReengPart3 == nType;
+                return false /* other version: ModuleRegionKind.NarrowingReengPart2 == nType || ModuleRegionKind.NarrowingReengPart3 == nType */;
             }
 
             public bool IsWideningKwStandard()
@@ -165,7 +167,7 @@ namespace Phx.Components.Technic
             /// </summary>
             public bool IsWidening()
             {
-                return ModuleTypes.Widening_Module == FormModKeyKind;
+                return ModuleTypes.WideningFormModule == FormModKeyKind;
             }
 
             /// <summary>
@@ -200,15 +202,15 @@ namespace Phx.Components.Technic
 
                 switch (key.ModuleRegionKind)
                 {
-                    case ModuleRegionKind.NarrowingReengPart2:
-                    case ModuleRegionKind.NarrowingReengPart3:
-                    case ModuleRegionKind.WideningPart2:
-                    case ModuleRegionKind.WideningPart3:
-                    case ModuleRegionKind.WideningProductionPointPart2:
-                    case ModuleRegionKind.WideningProductionPointPart3:
-                        // 2x1 region kinds cover half the rack step using integer division, so a
-                        // step of 3 gives 1.
-                        return borderRackStep / 2;
+                    // other version: case ModuleRegionKind.NarrowingReengPart2:
+                    // case ModuleRegionKind.NarrowingReengPart3:
+                    // case ModuleRegionKind.WideningPart2:
+                    // case ModuleRegionKind.WideningPart3:
+                    // case ModuleRegionKind.WideningProductionPointPart2:
+                    // case ModuleRegionKind.WideningProductionPointPart3:
+                        // // 2x1 region kinds cover half the rack step using integer division, so a
+                        // // step of 3 gives 1.
+                        // return borderRackStep / 2;
                     default:
                         return borderRackStep;
                 }
@@ -241,8 +243,8 @@ namespace Phx.Components.Technic
                     // When the kinds differ, the narrowing form-module kinds and Undefined sort
                     // before every other kind. Two different kinds from this group both return -1,
                     // so the order between them depends on which one is passed first.
-                    if (ModuleTypes.NarrowingKwAndFormMod == subkfma1.FormModKeyKind ||
-                        ModuleTypes.NarrowingKwModulMultiStep == subkfma1.FormModKeyKind ||
+                    if (ModuleTypes.NarrowingFormModule == subkfma1.FormModKeyKind ||
+                        ModuleTypes.MultiNarrowingFormModule == subkfma1.FormModKeyKind ||
                         ModuleTypes.Undefined == subkfma1.FormModKeyKind)
                         return -1;
 
@@ -402,7 +404,7 @@ namespace Phx.Components.Technic
                 return false;
 
             KwLayer rKwLayer = ktFM.GetLayer();
-            return KwLayer.Unspecified == rKwLayer;
+            return NoLayer == rKwLayer;
         }
 
         private bool? _hasOnlyTransferInVisualRows;
@@ -450,7 +452,7 @@ namespace Phx.Components.Technic
                 return false;
 
             return ModuleSubTypes.WideningKwStandard == ListModSubAttribs[0].FormModKeySubKind ||
-                   ModuleSubTypes.WideningKwStandardMultiStep == ListModSubAttribs[0].FormModKeySubKind;
+                   false /* other version: ModuleSubTypes.WideningKwStandardMultiStep == ListModSubAttribs[0].FormModKeySubKind */;
         }
 
         /// <summary>
@@ -461,7 +463,7 @@ namespace Phx.Components.Technic
             if (listModSubAttribs == null || listModSubAttribs.Count <= 0)
                 return false;
 
-            return ModuleTypes.NarrowingKwModulMultiStep == ListModSubAttribs[0].FormModKeyKind;
+            return ModuleTypes.MultiNarrowingFormModule == ListModSubAttribs[0].FormModKeyKind;
         }
 
         /// <summary>
@@ -472,7 +474,7 @@ namespace Phx.Components.Technic
             if (listModSubAttribs == null || listModSubAttribs.Count <= 0)
                 return false;
 
-            return ModuleTypes.WideningKwModulMultiStep == ListModSubAttribs[0].FormModKeyKind;
+            return ModuleTypes.MultiWideningFormModule == ListModSubAttribs[0].FormModKeyKind;
         }
 
         public bool HasCollectiveLayer()
@@ -554,7 +556,7 @@ namespace Phx.Components.Technic
             listModSubAttribs = listModSubAttribs.Reverse().ToList();
             int step = 0;
 
-            if (ModuleTypes.NarrowingKwAndFormMod == nFormModKey || ModuleTypes.NarrowingKwModulMultiStep == nFormModKey)
+            if (ModuleTypes.NarrowingFormModule == nFormModKey || ModuleTypes.MultiNarrowingFormModule == nFormModKey)
             {
                 if (ShapeEntryDirection.ToRight == EntryDirection)
                 {   // Beispiel: --> Gestellung mit slope + edge repeat
@@ -601,7 +603,7 @@ namespace Phx.Components.Technic
             // Widening mirrors narrowing. Here ToRight moves the insert position downward and the
             // other direction moves it upward, which is the reverse of the narrowing branches
             // above.
-            if (ModuleTypes.Widening_Module == nFormModKey || ModuleTypes.WideningKwModulMultiStep == nFormModKey)
+            if (ModuleTypes.WideningFormModule == nFormModKey || ModuleTypes.MultiWideningFormModule == nFormModKey)
             { 
                 if (ShapeEntryDirection.ToRight == EntryDirection)
                 {   // Beispiel: <-- Gestellung mit slope + edge repeat
@@ -755,7 +757,7 @@ namespace Phx.Components.Technic
             if (0 <= nModSubIndex && nModSubIndex < listModSubAttribs.Count)
                 return listModSubAttribs[nModSubIndex].Layer;
 
-            return KwLayer.Undefined;
+            return NoLayer;
         }
 
         public bool GetNextBorderColRowPosition(KAFormModSubAttrib kaFMS, ref int nx)
@@ -768,7 +770,7 @@ namespace Phx.Components.Technic
             // Widening moves the border opposite to narrowing for the same entry direction. Only
             // Widening_Module counts as widening here, so the multi-step widening kind takes the
             // narrowing branch.
-            if (ModuleTypes.Widening_Module == listModSubAttribs[subIndex].FormModKeyKind)
+            if (ModuleTypes.WideningFormModule == listModSubAttribs[subIndex].FormModKeyKind)
             {
                 if (ShapeEntryDirection.ToLeft == GetEntryDirection(subIndex))
                     x += GetRackingStep(subIndex);

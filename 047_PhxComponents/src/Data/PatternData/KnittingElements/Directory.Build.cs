@@ -717,7 +717,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		/// <summary>
 		/// Determines whether the <paramref name="symId"/> is a neddle allocation symbol.
 		/// </summary>
-		public static bool IsNeedleAllocationSymbol(SymbolId? symId)
+		public static bool IsNeedleAllocationSymbol(this SymbolId? symId)
 		{
 			if (symId == null)
 			{
@@ -1079,6 +1079,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 		public static bool IsRepeatRow(this SymbolId symId) => IsRepeatRow((SymbolId?)symId);
 		public static bool IsInsertModeWithRowOffset(this SymbolId symId) => IsInsertModeWithRowOffset((SymbolId?)symId);
 		public static bool IsRepeatColorEdgeSymbol(this SymbolId symId) => IsRepeatColorEdgeSymbol((SymbolId?)symId);
+		public static bool IsNeedleAllocationSymbol(this SymbolId symId) => IsNeedleAllocationSymbol((SymbolId?)symId);
 
 		private static void GetAttribValuesOfTile(IRegionizedModuleData ke, KeTile keTile)
 		{
