@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
         {
             // The left layer reads the L1 values; any other layer reads the values of the right
             // layer. isFirst chooses the first or the second border.
-            if(KwLayer.L0 == layer)
+            if(KwLayer.L1 == layer)
             {
                 return isFirst ? this.CoverWidthL1 : this.CoverWidth2L1;
             }
@@ -223,7 +223,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für XPositionSymbolCoverWidth</returns>
         public int GetXPositionSymbolCoverWidth(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.L0 == layer)
+            if (KwLayer.L1 == layer)
             {
                 return isFirst ? this.XPositionSymbolCoverWidthL1 : this.XPositionSymbolCoverWidth2L1;
             }
@@ -241,7 +241,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für RepeatNarrowWideningWidthReduce</returns>
         public int GetRepeatNarrowWideningWidthReduce(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.L0 == layer)
+            if (KwLayer.L1 == layer)
             {
                 return isFirst ? this.RepeatNarrowWideningWidthReduceL1 : this.RepeatNarrowWideningWidthReduce2L1;
             }
@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für StartNarrowWideningWidthReduce</returns>
         public int GetStartNarrowWideningWidthReduce(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.L0 == layer)
+            if (KwLayer.L1 == layer)
             {
                 return isFirst ? this.StartNarrowWideningWidthReduceL1 : this.StartNarrowWideningWidthReduce2L1;
             }
@@ -277,7 +277,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für NarrowWideningWidth</returns>
         public int GetNarrowWideningWidth(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.L0 == layer)
+            if (KwLayer.L1 == layer)
             {
                 return isFirst ? this.NarrowWideningWidthL1 : this.NarrowWideningWidth2L1;
             }
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
         /// <returns>Letzer Werten für IsBelow</returns>
         public bool GetIsBelow(KwLayer layer, bool isFirst)
         {
-            if (KwLayer.L0 == layer)
+            if (KwLayer.L1 == layer)
             {
                 return isFirst ? this.IsBelowL1 : this.IsBelow2L1;
             }
@@ -722,13 +722,13 @@ namespace Phx.Components.Technic
                     if (isFirstBorder)
                     {
                         this.XPositionSymbolCoverWidth = nd;
-                        this.Layer = KwLayer.L1;
+                        this.Layer = KwLayer.L0;
                         isFirstBorder = false;
                     }
                     else
                     {
                         this.XPositionSymbolCoverWidth2 = nd;
-                        this.Layer2 = KwLayer.L1;
+                        this.Layer2 = KwLayer.L0;
                         break;
                     }
                 }
@@ -786,13 +786,13 @@ namespace Phx.Components.Technic
                         this.XPositionSymbolCoverWidthL1 = nd;
                         // A left-layer cover on top of an already found right-layer cover marks
                         // the tile as covering both layers.
-                        this.Layer = KwLayer.L1 == this.Layer ? KwLayer.L0L1 : KwLayer.L0;
+                        this.Layer = KwLayer.L0 == this.Layer ? KwLayer.L0L1 : KwLayer.L1;
                         isFirstBorder = false;
                     }
                     else
                     {
                         this.XPositionSymbolCoverWidth2L1 = nd;
-                        this.Layer2 = KwLayer.L1 == this.Layer2 ? KwLayer.L0L1 : KwLayer.L0;
+                        this.Layer2 = KwLayer.L0 == this.Layer2 ? KwLayer.L0L1 : KwLayer.L1;
                         break;
                     }
                 }
@@ -1347,7 +1347,7 @@ namespace Phx.Components.Technic
 
             // Falls back to the left layer when the column at FromNeedleFm carries no knitting
             // layer.
-            FromNeedleKwLayer = firstLayer != null ? nPatrowwithkwlayer!.KnittingLayer : KwLayer.L0;
+            FromNeedleKwLayer = firstLayer != null ? nPatrowwithkwlayer!.KnittingLayer : KwLayer.L1;
         }
 
         /// <summary>
