@@ -21,7 +21,7 @@ namespace Phx.Components.UI.VmControls.Resources
 		/// </summary>
 		static DataGridCellDataTemplateResource()
 		{
-			ResourceDictionaryWrapper = new Phx.Components.UI.BasicControls.Helpers.ResourceDictionaryWrapper<DataGridCellDataTemplateResource>();
+			ResourceDictionaryWrapper = new Phx.Components.UI.BasicControls.Helpers.ResourceDictionaryWrapper<DataGridCellDataTemplateResource>("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/DataGridCellDataTemplateResourceDictionary.xaml");
 		}
 
 		public static System.Windows.DataTemplate TwistedThreadDataTemplate

@@ -17,7 +17,7 @@ public class DataGridColorParameterResource
     /// accessor below reads from it.
     /// </summary>
     private static readonly ResourceDictionaryWrapper<DataGridColorParameterResource>
-        ResourceDictionaryWrapper = new();
+        ResourceDictionaryWrapper = new("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/DataGridColorParameterResourceDictionary.xaml");
 
     public static DataTemplate ColorParameterColorBindingBeginKnittingElementToolTipDataTemplate
         => GetFromDictionary<DataTemplate>();

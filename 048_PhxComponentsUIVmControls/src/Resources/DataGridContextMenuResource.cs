@@ -9,7 +9,7 @@ namespace Phx.Components.UI.VmControls.Resources;
 /// </summary>
 public class DataGridContextMenuResource
 {
-    private static readonly ResourceDictionaryWrapper<DataGridContextMenuResource> ResourceDictionaryWrapper = new();
+    private static readonly ResourceDictionaryWrapper<DataGridContextMenuResource> ResourceDictionaryWrapper = new("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/DataGridContextMenuResourceDictionary.xaml");
 
     /// <summary>
     /// This is the Actipro Ribbon ContextMenu from the using directive, not the WPF one.

@@ -12,7 +12,7 @@ namespace Phx.Components.UI.VmControls.Resources;
 /// </summary>
 public class DataGridKnittingElementResource
 {
-    private static readonly ResourceDictionaryWrapper<DataGridKnittingElementResource> ResourceDictionaryWrapper = new();
+    private static readonly ResourceDictionaryWrapper<DataGridKnittingElementResource> ResourceDictionaryWrapper = new("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/DataGridKnittingElementResourceDictionary.xaml");
 
     public static DataTemplate KnittingElementListBoxPopupDataTemplate => GetFromDictionary<DataTemplate>();
     

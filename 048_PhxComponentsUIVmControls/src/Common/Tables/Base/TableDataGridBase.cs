@@ -43,7 +43,7 @@ public class TableDataGridBase : DataGridBase
     {
       // Merged into the application resources once per process; the static flag and static
       // constructor both guard against adding duplicates.
-      var toLoad = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.VmControls;Component/Resources/TablesResourceDictionary.xaml");
+      var toLoad = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/TablesResourceDictionary.xaml");
       Application.Current.Resources.MergedDictionaries.Add(toLoad);
       isResourceDictionaryLoaded = true;
     }

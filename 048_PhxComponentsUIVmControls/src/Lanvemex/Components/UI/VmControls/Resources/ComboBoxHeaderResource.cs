@@ -17,7 +17,7 @@ public class ComboBoxHeaderResource
     static ComboBoxHeaderResource()
     {
         // Built once in the static constructor, before any template property is read.
-        ResourceDictionaryWrapper = new ResourceDictionaryWrapper<ComboBoxHeaderResource>();
+        ResourceDictionaryWrapper = new ResourceDictionaryWrapper<ComboBoxHeaderResource>("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/ComboBoxHeaderResourceDictionary.xaml");
     }
     
     /// <summary>

@@ -16,7 +16,7 @@ namespace Phx.Components.UI.VmControls.Resources
         /// argument ties the wrapper to this class, so the dictionary it loads belongs to this
         /// class alone.
         /// </summary>
-        private static readonly ResourceDictionaryWrapper<ComboBoxSelectorResource> ResourceDictionaryWrapper = new();
+        private static readonly ResourceDictionaryWrapper<ComboBoxSelectorResource> ResourceDictionaryWrapper = new("/Dalranix.Cps.Vision;component/048_PhxComponentsUIVmControls/src/Resources/ComboBoxSelectorResourceDictionary.xaml");
 
         /// <summary>
         /// All properties follow one pattern: the getter body is identical, and only the property
