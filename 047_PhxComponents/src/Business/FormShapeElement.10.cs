@@ -224,7 +224,7 @@ internal partial class FormShapeElement
 
         var line = GetLine(lineKey);
         if (line is null) {
-            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(null));
+            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
             return defaultResult;
         }
 
@@ -234,7 +234,7 @@ internal partial class FormShapeElement
         if (shapeLine.IsSubItem) {
             mainShapeLine = dataReferences.CurrentRasterizeSingleShape.TableShapeLine.GetMainLine(shapeLine);
             if (mainShapeLine is null) {
-                dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(null));
+                dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
                 return defaultResult;
             }
         }
@@ -413,7 +413,7 @@ internal partial class FormShapeElement
                             if (rowIndex > 0 && !rasterFormShapeElementInfo.Matrix[rowIndex - 1, colIndex].isInside) {
                                 int count = 0;
                                 ushort key = rasterFormShapeElementInfo.Matrix[rowIndex, colIndex].bottomKey;
-                                (Key16 value, bool, ushort, FormFlags) value;
+                                (KeKey16 value, bool, ushort, FormFlags) value;
                                 if (key != 0) {
                                     // Lines are skipped on the side where their direction marks
                                     // widening rather than narrowing; this is the opposite
@@ -457,7 +457,7 @@ internal partial class FormShapeElement
                                     // Values are computed once per line key and cached, using the
                                     // first position found for that line.
                                     if (!context.narrowingPositions.TryGetValue(key, out value)) {
-                                        value = GetNarrowingValues(key, new Position<int>(colIndex, rowIndex), count, false, ref context);
+                                        value = EvaluateNarrowing(key, new Position<int>(colIndex, rowIndex), count, false, ref context);
                                         context.narrowingPositions.Add(key, value);
                                     }
 
@@ -467,11 +467,11 @@ internal partial class FormShapeElement
                                             // technique this is one column further in, so an edge
                                             // of 4 from column 10 ends at column 12 rather than
                                             // 13.
-                                            FormatNarrowingRow(rowIndex - 1, colIndex + count - (dataReferences.Is1x1Technic ? 2 : 1), false, key, count, value, ref context);
+                                            ApplyNarrowing(rowIndex - 1, colIndex + count - (dataReferences.Is1x1Technic ? 2 : 1), false, key, count, value, ref context);
                                         }
                                     }
                                     else if (existingPositions.Add(context.currentStepping)) {
-                                        CreateNarrowingFadeOut(rowIndex - 1, count, false, key, value, ref context);
+                                        XtractGojaForm(rowIndex - 1, count, false, key, value, context.form, ref context.calculateMultiSteppings);
                                     }
                                 }
                             }
@@ -537,18 +537,18 @@ internal partial class FormShapeElement
                 }
 
                 // Unlike the widening search, new values are added to the cache here.
-                if (!context.narrowingPositions.TryGetValue(leftKey, out (Key16, bool Fadeout, ushort Width, FormFlags FormFlags) value2)) {
-                    value2 = GetNarrowingValues(leftKey, new Position<int>(colIndex, rowIndex), leftCount, true, ref context);
+                if (!context.narrowingPositions.TryGetValue(leftKey, out (KeKey16, bool Fadeout, ushort Width, FormFlags FormFlags) value2)) {
+                    value2 = EvaluateNarrowing(leftKey, new Position<int>(colIndex, rowIndex), leftCount, true, ref context);
                     context.narrowingPositions.Add(leftKey, value2);
                 }
 
                 if (!value2.Fadeout) {
                     if (value2.Width != 0 && value2.Item1.Key != 0 && existingPositions.Add(context.currentStepping)) {
-                        FormatNarrowingRow(rowIndex - 1, colIndex - leftCount, true, leftKey, leftCount, value2, ref context);
+                        ApplyNarrowing(rowIndex - 1, colIndex - leftCount, true, leftKey, leftCount, value2, ref context);
                     }
                 }
                 else if (existingPositions.Add(context.currentStepping)) {
-                    CreateNarrowingFadeOut(rowIndex - 1, leftCount, true, leftKey, value2, ref context);
+                    XtractGojaForm(rowIndex - 1, leftCount, true, leftKey, value2, context.form, ref context.calculateMultiSteppings);
                 }
             }
         }
@@ -592,17 +592,17 @@ internal partial class FormShapeElement
                         if (key != 0) {
                             // New values are not stored in the cache here, so the same line may be
                             // evaluated again at later positions.
-                            if (!context.narrowingPositions.TryGetValue(key, out (Key16, bool Fadeout, ushort Width, FormFlags FormFlags) value)) {
-                                value = GetNarrowingValues(key, new Position<int>(colIndex, rowIndex), count, true, ref context);
+                            if (!context.narrowingPositions.TryGetValue(key, out (KeKey16, bool Fadeout, ushort Width, FormFlags FormFlags) value)) {
+                                value = EvaluateNarrowing(key, new Position<int>(colIndex, rowIndex), count, true, ref context);
                             }
 
                             if (!value.Fadeout) {
                                 if (value.Width != 0 && value.Item1.Key != 0 && existingPositions.Add(context.currentStepping)) {
-                                    FormatNarrowingRow(rowIndex - 1, colIndex - count, true, key, count, value, ref context);
+                                    ApplyNarrowing(rowIndex - 1, colIndex - count, true, key, count, value, ref context);
                                 }
                             }
                             else if (existingPositions.Add(context.currentStepping)) {
-                                CreateNarrowingFadeOut(rowIndex - 1, count, true, key, value, ref context);
+                                XtractGojaForm(rowIndex - 1, count, true, key, value, context.form, ref context.calculateMultiSteppings);
                             }
                         }
                     }
@@ -632,17 +632,17 @@ internal partial class FormShapeElement
                         }
 
                         if (key != 0) {
-                            if (!context.narrowingPositions.TryGetValue(key, out (Key16, bool Fadeout, ushort Width, FormFlags FormFlags) value)) {
-                                value = GetNarrowingValues(key, new Position<int>(colIndex, rowIndex), count, false, ref context);
+                            if (!context.narrowingPositions.TryGetValue(key, out (KeKey16, bool Fadeout, ushort Width, FormFlags FormFlags) value)) {
+                                value = EvaluateNarrowing(key, new Position<int>(colIndex, rowIndex), count, false, ref context);
                             }
 
                             if (!value.Fadeout) {
                                 if (value.Width != 0 && value.Item1.Key != 0 && existingPositions.Add(context.currentStepping)) {
-                                    FormatNarrowingRow(rowIndex - 1, colIndex + count - (dataReferences.Is1x1Technic ? 2 : 1), false, key, count, value, ref context);
+                                    ApplyNarrowing(rowIndex - 1, colIndex + count - (dataReferences.Is1x1Technic ? 2 : 1), false, key, count, value, ref context);
                                 }
                             }
                             else if (existingPositions.Add(context.currentStepping)) {
-                                CreateNarrowingFadeOut(rowIndex - 1, count, false, key, value, ref context);
+                                XtractGojaForm(rowIndex - 1, count, false, key, value, context.form, ref context.calculateMultiSteppings);
                             }
                         }
                     }

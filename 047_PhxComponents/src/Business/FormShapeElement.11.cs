@@ -22,7 +22,7 @@ internal partial class FormShapeElement
     /// <param name="stepSize">Size of multiple of narrowing structure element, 1 a single element, greater than a multiple position</param>
     /// <returns>intrinsic key of the narrowing structure element, direction of narrowing, width of narrowing</returns>
     private (KeKey16 key, bool multipleNarrowing, ushort width, FormFlags formFlags) EvaluateNarrowing(
-        ushort lineKey, Position<int> statePosition, int stepSize, bool toRight, ref cxx context)
+        ushort lineKey, Position<int> statePosition, int stepSize, bool toRight, ref NarrowingPositionsStruct context)
     {
         (KeKey16 key, bool multipleNarrowing, ushort width, FormFlags formFlags) value = default;
 
@@ -31,7 +31,7 @@ internal partial class FormShapeElement
         var lineEle = GetLine(lineKey);
         if (lineEle is null)
         {
-            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(default));
+            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
             return value;
         }
 
@@ -40,7 +40,7 @@ internal partial class FormShapeElement
         var mainLine = dataReferences.CurrentRasterizeSingleShape.TableShapeLine.GetMainLine(tableLine);
         if (mainLine is null)
         {
-            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(default));
+            dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
             return value;
         }
 
@@ -101,7 +101,7 @@ internal partial class FormShapeElement
 
                 // L0 rejects Kw elements, and the other modes reject single fabric elements.
                 if ((dataReferences.RasterFormMode == RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.Kw) ||
-                    (dataReferences.RasterFormMode != RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.Single))
+                    (dataReferences.RasterFormMode != RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.FullyFashion))
                 {
                     var positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
                     dataReferences.ErrorMessages.Add(new RAZ_InvalidFabricTypeAtNarrowingMessage(module.Module.MetaData.Name, positionIds));
@@ -149,40 +149,40 @@ internal partial class FormShapeElement
             // Look
             if (tableLine.MultiStepNarrowing.ShapeNarrowingLook != null)
             {
-                value.formFlags = value.formFlags.SetNarrowingLook(tableLine.MultiStepNarrowing.ShapeNarrowingLook.Value);
+                value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, tableLine.MultiStepNarrowing.ShapeNarrowingLook.Value);
             }
             else if (mainLine.MultiStepNarrowing.ShapeNarrowingLook != null)
             {
                 if (mainLine.MultiStepNarrowing.ShapeNarrowingLook != null)
                 {
-                    value.formFlags = value.formFlags.SetNarrowingLook(mainLine.MultiStepNarrowing.ShapeNarrowingLook.Value);
+                    value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, mainLine.MultiStepNarrowing.ShapeNarrowingLook.Value);
                 }
             }
             else
             {
-                value.formFlags = value.formFlags.SetNarrowingLook(defaultValues.MultiStepNarrowingShapeNarrowingLook);
+                value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, defaultValues.MultiStepNarrowingShapeNarrowingLook);
             }
 
             // OverlapWidth
             if (tableLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing is not null)
             {
-                value.formFlags = value.formFlags.SetNarrowingOverlapWidth(tableLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing.Value);
+                value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, tableLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing.Value);
             }
             else if (mainLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing is not null)
             {
                 if (mainLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing is not null)
                 {
-                    value.formFlags = value.formFlags.SetNarrowingOverlapWidth(mainLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing.Value);
+                    value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, mainLine.MultiStepNarrowing.ShapeOverlapWidthNarrowing.Value);
                 }
             }
             else
             {
-                value.formFlags = value.formFlags.SetNarrowingOverlapWidth(defaultValues.MultiStepNarrowingShapeOverlapWidthNarrowing);
+                value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, defaultValues.MultiStepNarrowingShapeOverlapWidthNarrowing);
             }
             // An overlap width of 0 is not kept for multi-step narrowings. It is raised to One.
-            if (value.formFlags.GetNarrowingOverlapWidth() == 0)
+            if (FormFlagsEncoder.GetNarrowingOverlapWidth(value.formFlags) == 0)
             {
-                value.formFlags = value.formFlags.SetNarrowingOverlapWidth(ShapeOverlapWidthNarrowing.One);
+                value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, ShapeOverlapWidthNarrowing.One);
             }
 
             // Width
@@ -229,7 +229,7 @@ internal partial class FormShapeElement
                 }
 
                 if ((dataReferences.RasterFormMode == RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.Kw) ||
-                    (dataReferences.RasterFormMode != RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.Single))
+                    (dataReferences.RasterFormMode != RasterFormMode.L0 && module.Module.MetaData.FabricType == FabricType.FullyFashion))
                 {
                     Position<uint> positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
                     dataReferences.ErrorMessages.Add(new RAZ_InvalidFabricTypeAtNarrowingMessage(module.Module.MetaData.Name, positionIds));
@@ -296,39 +296,39 @@ internal partial class FormShapeElement
             // Look
             if (tableLine.Narrowing.ShapeNarrowingLook != null)
             {
-                value.formFlags = value.formFlags.SetNarrowingLook(tableLine.Narrowing.ShapeNarrowingLook.Value);
+                value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, tableLine.Narrowing.ShapeNarrowingLook.Value);
             }
             else if (mainLine.Narrowing.ShapeNarrowingLook != null)
             {
                 if (mainLine.Narrowing.ShapeNarrowingLook != null)
                 {
-                    value.formFlags = value.formFlags.SetNarrowingLook(mainLine.Narrowing.ShapeNarrowingLook.Value);
+                    value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, mainLine.Narrowing.ShapeNarrowingLook.Value);
                 }
             }
             else
             {
-                value.formFlags = value.formFlags.SetNarrowingLook(defaultValues.NarrowingShapeNarrowingLook);
+                value.formFlags = FormFlagsEncoder.SetNarrowingLook(value.formFlags, defaultValues.NarrowingShapeNarrowingLook);
             }
 
             // OverlapWidth and SteppingDirection
             // We currently do not support multi-step narrowings via backward automation, hence we select a fixed overlap width and step direction
             if (automaticWidthSetting)
             {
-                value.formFlags = value.formFlags.SetNarrowingOverlapWidth(ShapeOverlapWidthNarrowing.Automatic);
-                value.formFlags = value.formFlags.SetNarrowingSteppingDirection(ShapeSteppingDirection.Automatic);
+                value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, ShapeOverlapWidthNarrowing.Automatic);
+                value.formFlags = FormFlagsEncoder.SetNarrowingSteppingDirection(value.formFlags, ShapeSteppingDirection.Automatic);
             }
             else
             {
-                value.formFlags = value.formFlags.SetNarrowingOverlapWidth((ShapeOverlapWidthNarrowing)stepSize);
+                value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, (ShapeOverlapWidthNarrowing)stepSize);
                 // For stitch transfer elements, the direction comes from the dart setting, not
                 // from the caller's toRight.
                 if (shapeElement.ShapeElementType == ShapeElementType.StitchTransfer)
                 {
-                    value.formFlags = value.formFlags.SetNarrowingSteppingDirection(IsDirectionToRightAtDart ? ShapeSteppingDirection.Right : ShapeSteppingDirection.Left);
+                    value.formFlags = FormFlagsEncoder.SetNarrowingSteppingDirection(value.formFlags, IsDirectionToRightAtDart ? ShapeSteppingDirection.ToRight : ShapeSteppingDirection.ToLeft);
                 }
                 else
                 {
-                    value.formFlags = value.formFlags.SetNarrowingSteppingDirection(toRight ? ShapeSteppingDirection.Right : ShapeSteppingDirection.Left);
+                    value.formFlags = FormFlagsEncoder.SetNarrowingSteppingDirection(value.formFlags, toRight ? ShapeSteppingDirection.ToRight : ShapeSteppingDirection.ToLeft);
                 }
             }
 
@@ -342,7 +342,7 @@ internal partial class FormShapeElement
     /// <summary>
     /// Apply narrowing data exactly to stp direction
     /// </summary>
-    private void ApplyNarrowing(int rowIndex, int colIndex, bool toRight, ushort lineKey, int stepsize, (KeKey16 key, bool multipleNarrowing, ushort width, FormFlags formFlags) value, ref cxx context)
+    private void ApplyNarrowing(int rowIndex, int colIndex, bool toRight, ushort lineKey, int stepsize, (KeKey16 key, bool multipleNarrowing, ushort width, FormFlags formFlags) value, ref NarrowingPositionsStruct context)
     {
         // Check narrowing boundaries
         var width = value.width - 1;
@@ -465,9 +465,9 @@ internal partial class FormShapeElement
             tableKe[newColIndex] = value.key;
             // Only the stepping direction, look and overlap width bits are copied into the
             // existing flags. The other bits of that cell's FormFlags are kept.
-            shapeElement[newColIndex] = shapeElement[newColIndex].SetNarrowingSteppingDirection(value.formFlags.GetNarrowingSteppingDirection());
-            shapeElement[newColIndex] = shapeElement[newColIndex].SetNarrowingLook(value.formFlags.GetNarrowingLook());
-            shapeElement[newColIndex] = shapeElement[newColIndex].SetNarrowingOverlapWidth(value.formFlags.GetNarrowingOverlapWidth());
+            shapeElement[newColIndex] = FormFlagsEncoder.SetNarrowingSteppingDirection(shapeElement[newColIndex], FormFlagsEncoder.GetNarrowingSteppingDirection(value.formFlags));
+            shapeElement[newColIndex] = FormFlagsEncoder.SetNarrowingLook(shapeElement[newColIndex], FormFlagsEncoder.GetNarrowingLook(value.formFlags));
+            shapeElement[newColIndex] = FormFlagsEncoder.SetNarrowingOverlapWidth(shapeElement[newColIndex], FormFlagsEncoder.GetNarrowingOverlapWidth(value.formFlags));
             // Links the cell back to the shape line that produced this narrowing.
             foreignKey[newColIndex] = new FKey32(lineKey);
         }

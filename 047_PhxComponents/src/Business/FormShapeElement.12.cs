@@ -25,7 +25,7 @@ namespace Phx.Components.Business
 		private void XtractGojaForm(int rowIndex, int countStepsInNeedles, bool toRight, ushort lineKey, (KeKey16 KeKey, bool ForceAction, ushort MultiColorIndex, FormFlags ReceiveFormFlags) value, Form form, ref ICalculateMultiSteppings businessCalculateMultiSteppings)
 		{
 			// Shape line table entry for this line; its step data is read and updated below.
-			var refShapeLine = dataReferences.CurrentRasterizeSingleShape.TableShapeLine[lineKey];
+			var refShapeLine = dataReferences.CurrentRasterizeSingleShape.TableShapeLine[new Key16(lineKey)];
 			// Main line of the same shape line number (sub index 0). Its settings take priority
 			// over the line's own where both are consulted.
 			var refShapeMainLine = dataReferences.CurrentRasterizeSingleShape.TableShapeLine[default(Key16).CreateShapeLineKey(new Key16(lineKey).GetShapeLineMainNumber(), 0)];

@@ -73,11 +73,11 @@ internal partial class FormShapeElement
                     if (!this.dataReferences.IsKW)
                     {
                         emilData = element.GetRegionizedModuleDataByRule(fillOptions.BorderElement,
-                            this.dataReferences.Is1x1Technic, forStitchOp: false, out regionKind);
+                            this.dataReferences.Is1x1Technic, isMirroring: false, out regionKind);
                     }
                     else
                     {
-                        emilData = element.GetRegionizedKwModuleDataByRule(this.dataReferences.RasterFormMode, forStitchOp: false, out regionKind);
+                        emilData = element.GetRegionizedKwModuleDataByRule(this.dataReferences.RasterFormMode, isMirroring: false, out regionKind);
                     }
 
                     // The border element must cover a single cell: 1 row by 1 needle, or 2 needles
@@ -308,10 +308,10 @@ internal partial class FormShapeElement
                             // In the upper layer the chosen action is written with front and rear
                             // swapped; columns not in the upper layer get NopRight on the front
                             // and NopLeftRear on the rear instead.
-                            if (layerOfRow is KwLayer.UpperLayer)
+                            if (layerOfRow is KwLayer.L1)
                             {
                                 KwLayer layerOfColumn = form.GetColumnKwLayer(colIndex);
-                                if (layerOfColumn is not KwLayer.UpperLayer)
+                                if (layerOfColumn is not KwLayer.L1)
                                 {
                                     needleActionFront[colIndex] = NeedleActionId.NopRight;
                                     needleActionRear[colIndex] = NeedleActionId.NopLeftRear;
@@ -326,7 +326,7 @@ internal partial class FormShapeElement
                             {
                                 // In the lower layer the action is written unchanged; columns not
                                 // in the lower layer get NopLeftFront and NopRight.
-                                if (form.GetColumnKwLayer(colIndex) != KwLayer.LowerLayer)
+                                if (form.GetColumnKwLayer(colIndex) != KwLayer.L0)
                                 {
                                     needleActionFront[colIndex] = NeedleActionId.NopLeftFront;
                                     needleActionRear[colIndex] = NeedleActionId.NopRight;
@@ -392,9 +392,9 @@ internal partial class FormShapeElement
                         // In Kw mode the symbol and offset depend on whether the column layer
                         // matches the knitting layer of the module's first column.
                         IControlDataColumnKwLayer whereData = fillModule.StateData.Columns[0].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer);
-                        if (form.GetColumnKwLayer(colIndex) == KwLayer.LowerLayer)
+                        if (form.GetColumnKwLayer(colIndex) == KwLayer.L0)
                         {
-                            if (whereData.KnittingLayer == KwLayer.LowerLayer)
+                            if (whereData.KnittingLayer == KwLayer.L0)
                             {
                                 needleSymbolId[colIndex] = emilSymbols[0];
                                 needleOffsetX[colIndex] = needleOffsetY[colIndex] = 1;
@@ -406,7 +406,7 @@ internal partial class FormShapeElement
                                 needleOffsetY[colIndex] = 1;
                             }
                         }
-                        else if (whereData.KnittingLayer == KwLayer.UpperLayer)
+                        else if (whereData.KnittingLayer == KwLayer.L1)
                         {
                             needleSymbolId[colIndex] = emilSymbols[0];
                             needleOffsetX[colIndex] = needleOffsetY[colIndex] = 1;

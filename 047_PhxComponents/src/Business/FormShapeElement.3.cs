@@ -57,7 +57,7 @@ internal partial class FormShapeElement
                 if (rasterFormShapeElementInfo.Matrix[row, col].isInside)
                 {
                     //falls davor ausgestopfte Felder sind, abbrechen
-                    if (col - 1 < 0 || naFront[col - 1] == NeedleActionId.NoKnitting || zIndex < naZIndex[col - 1])
+                    if (col - 1 < 0 || naFront[col - 1] == NeedleActionId.Not || zIndex < naZIndex[col - 1])
                     {
                         break;
                     }
@@ -100,7 +100,7 @@ internal partial class FormShapeElement
                 {
                     //falls dahinter ausgestopfte Felder sind, aborechen
                     //da die Suche ganz rechts beginnt und TargetWidth == FormSize.Width == NrOfNeedles muss man hier nicht prüfen, dass es sich um ein ValidColumn handelt
-                    if (col + 1 >= dataReferences.TargetWidth || naFront[col + 1] == NeedleActionId.NoKnitting || zIndex < naZIndex[col + 1])
+                    if (col + 1 >= dataReferences.TargetWidth || naFront[col + 1] == NeedleActionId.Not || zIndex < naZIndex[col + 1])
                     {
                         break;
                     }
@@ -149,7 +149,7 @@ internal partial class FormShapeElement
                         firstBindingKey = rasterFormShapeElementInfo.Matrix[row, col].bottomKey;
                         //es kommt auch immer wieder zu strangulierten Abnehmern, die funktionieren meist per Zufall.
                         //man kann hier abbrechen, da wie oben im Kommentar beschrieben am Ende die Punkte durch etwas verbunden werden, das wiederum den Zwischenraum schließen muss
-                        if (tableShapeLine[firstBindingKey].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+                        if (tableShapeLine[new Key16(firstBindingKey)].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
                         {
                             continue;
                         }
@@ -177,7 +177,7 @@ internal partial class FormShapeElement
                         firstBindingKey = rasterFormShapeElementInfo.Matrix[row - 1, col].topKey;
                         //es kommt auch immer wieder zu strangulierten Abnehmern, die funktionieren meist per Zufall.
                         //man kann hier abbrechen, da wie oben im Kommentar beschrieben am Ende die Punkte durch etwas verbunden werden, das wiederum den Zwischenraum schließen muss
-                        if (tableShapeLine[firstBindingKey].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+                        if (tableShapeLine[new Key16(firstBindingKey)].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
                         {
                             continue;
                         }
@@ -202,7 +202,7 @@ internal partial class FormShapeElement
             if (firstBindingKey != 0)
             {
                 cutKeyPosRight = keptThroughNeckRight.Value + innerElementCunter;
-                if (naFront[cutKeyPosRight] != NeedleActionId.NoKnitting)
+                if (naFront[cutKeyPosRight] != NeedleActionId.Not)
                 {
                     naFront[cutKeyPosRight] = NeedleActionId.Keep;
                     naRear[cutKeyPosRight] = NeedleActionId.Keep;
@@ -226,7 +226,7 @@ internal partial class FormShapeElement
                         firstBindingKey = rasterFormShapeElementInfo.Matrix[row, col].bottomKey;
                         //es kommt auch immer wieder zu strangulierten Abnehmern, die funktionieren meist per Zufall.
                         //man kann hier abbrechen, da wie oben im Kommentar beschrieben am Ende die Punkte durch etwas verbunden werden, das wiederum den Zwischenraum schließen muss
-                        if (tableShapeLine[firstBindingKey].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+                        if (tableShapeLine[new Key16(firstBindingKey)].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
                         {
                             continue;
                         }
@@ -252,7 +252,7 @@ internal partial class FormShapeElement
                         firstBindingKey = rasterFormShapeElementInfo.Matrix[row - 1, col].topKey;
                         //es kommt auch immer wieder zu strangulierten Abnehmern, die funktionieren meist per Zufall.
                         //man kann hier abbrechen, da wie oben im Kommentar beschrieben am Ende die Punkte durch etwas verbunden werden, das wiederum den Zwischenraum schließen muss
-                        if (tableShapeLine[firstBindingKey].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+                        if (tableShapeLine[new Key16(firstBindingKey)].ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
                         {
                             continue;
                         }
@@ -276,7 +276,7 @@ internal partial class FormShapeElement
                 // Here the run counts backwards from the left border. For example, left border 21
                 // with innerElementCunter 2 gives a cut at column 19.
                 cutKeyPosLeft = keptThroughNeckLeft.Value - innerElementCunter;
-                if (naFront[cutKeyPosLeft] != NeedleActionId.NoKnitting)
+                if (naFront[cutKeyPosLeft] != NeedleActionId.Not)
                 {
                     naFront[cutKeyPosLeft] = NeedleActionId.Keep;
                     naRear[cutKeyPosLeft] = NeedleActionId.Keep;
@@ -298,7 +298,7 @@ internal partial class FormShapeElement
             var smRearNextRow = form.SystemModificationRear(row + 1);
 
             // für den im vorherigen Verfahren gefundenen cutKeyPos einen weiteren Cut aufschließen, damit die Bindung besser geht
-            if (naFrontNextRow[cutKeyPosRight] != NeedleActionId.NoKnitting)
+            if (naFrontNextRow[cutKeyPosRight] != NeedleActionId.Not)
             {
                 naFrontNextRow[cutKeyPosRight] = NeedleActionId.Keep;
                 naRearNextRow[cutKeyPosRight] = NeedleActionId.Keep;
@@ -313,7 +313,7 @@ internal partial class FormShapeElement
         // A hole is drawn as NoKnitting on front and rear with an empty colour. Because the needle
         // action is not null, the layering and flag reset in FillElementWithNeedleAction still
         // apply.
-        FillElementWithNeedleAction(new FormNeedleAction(Guid.Empty, NeedleActionId.NoKnitting, NeedleActionId.NoKnitting), Key16.Empty);
+        FillElementWithNeedleAction(new FormNeedleAction(Guid.Empty, NeedleActionId.Not, NeedleActionId.Not), Key16.Empty);
     }
 
     private void FillInsideElement()
@@ -469,7 +469,7 @@ internal partial class FormShapeElement
             {
                 // Stuffed needles and cells outside the shape are never touched. This applies to
                 // both the needle action and the colour.
-                if (naFront[col] == NeedleActionId.NoKnitting || !rasterFormShapeElementInfo.Matrix[row, col].isInside)
+                if (naFront[col] == NeedleActionId.Not || !rasterFormShapeElementInfo.Matrix[row, col].isInside)
                 {
                     continue;
                 }
@@ -483,7 +483,7 @@ internal partial class FormShapeElement
                         // Under 1x1 technic only odd columns get the needle action and even
                         // columns are set to Keep. NoKnitting is written to every column, so a
                         // hole under 1x1 technic stays fully closed.
-                        if (!dataReferences.Is1x1Technic || needleAction.Front == NeedleActionId.NoKnitting)
+                        if (!dataReferences.Is1x1Technic || needleAction.Front == NeedleActionId.Not)
                         {
                             naFront[col] = needleAction.Front;
                             naRear[col] = needleAction.Rear;
@@ -512,12 +512,12 @@ internal partial class FormShapeElement
                     }
                     else if (kwLayer.ToString() == dataReferences.RasterFormMode.ToString())
                     {
-                        if (kwLayer == KwLayer.Top)
+                        if (kwLayer == KwLayer.L1)
                         {
-                            if (form.GetColumnKwLayer(col) != KwLayer.Top)
+                            if (form.GetColumnKwLayer(col) != KwLayer.L1)
                             {
-                                naFront[col] = needleAction.Front != NeedleActionId.NoKnitting ? NeedleActionId.Keep : NeedleActionId.NoKnitting;
-                                naRear[col] = needleAction.Rear != NeedleActionId.NoKnitting ? NeedleActionId.Cut : NeedleActionId.NoKnitting;
+                                naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
+                                naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Cut : NeedleActionId.Not;
                             }
                             else
                             {
@@ -527,10 +527,10 @@ internal partial class FormShapeElement
                         }
                         else
                         {
-                            if (form.GetColumnKwLayer(col) != KwLayer.Bottom)
+                            if (form.GetColumnKwLayer(col) != KwLayer.L0)
                             {
-                                naFront[col] = needleAction.Front != NeedleActionId.NoKnitting ? NeedleActionId.Draw : NeedleActionId.NoKnitting;
-                                naRear[col] = needleAction.Rear != NeedleActionId.NoKnitting ? NeedleActionId.Keep : NeedleActionId.NoKnitting;
+                                naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Draw : NeedleActionId.Not;
+                                naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
                             }
                             else
                             {
@@ -609,7 +609,7 @@ internal partial class FormShapeElement
                 var naFront = form.NeedleActionFront(r);
                 for (var c = 0; c < dataReferences.TargetWidth; c++)
                 {
-                    if (naFront[c] != NeedleActionId.NoKnitting)
+                    if (naFront[c] != NeedleActionId.Not)
                     {
                         startRow = r;
                         startCol = c;
@@ -789,7 +789,7 @@ internal partial class FormShapeElement
 
                 for (var c = 0; c < dataReferences.TargetWidth; c++)
                 {
-                    if (naFront[c] == NeedleActionId.NoKnitting)
+                    if (naFront[c] == NeedleActionId.Not)
                     {
                         // do not change a column that cannot be knitted.
                         continue;

@@ -400,8 +400,8 @@ namespace Phx.Components.Business
                                 needleZValues[x] = zindex;
                                 fadeoutKeys[x] = Key16.Empty;
                                 keKeys[x] = KeKey16.Empty;
-                                keOffsetsX[x] = KeOffsetUtils.Unused;
-                                keOffsetsY[x] = KeOffsetUtils.Unused;
+                                keOffsetsX[x] = ushort.MaxValue;
+                                keOffsetsY[x] = ushort.MaxValue;
                                 jacquards[x] = JKey16.Empty;
                                 if (colorsZ[x] <= zindex)
                                 {
@@ -469,6 +469,7 @@ namespace Phx.Components.Business
         {
             var targetTableFormBorderColor = dataReferences.TableBorderColor;
             var copyTableFormBorderColor = ((IFormDataTablePresenter)dataReferences.CurrentTargetPatternElement).TableFormBorderColor;
+            var borderColorContext = new CreateFormBorderColorForLineStruct { targetTableFormBorderColor = targetTableFormBorderColor, copyTableFormBorderColor = copyTableFormBorderColor };
             
             var form = dataReferences.CurrentForm;
             var zIndex = shapeElement.ZIndex;
@@ -523,7 +524,7 @@ namespace Phx.Components.Business
                                 set = new HashSet<(int firstColumnIndex, ushort lineKey, DirectionType direction)>();
                                 rowsWithLines[i] = set;
                             }
-                            MapWeaveColorDataToForm(ref key, direction, targetTableFormBorderColor, copyTableFormBorderColor);
+                            CreateFormBorderColorForLine(ref key, direction, ref borderColorContext);
                             set.Add((columnIndex, key.Key, direction));
                         }
                         else
@@ -547,7 +548,7 @@ namespace Phx.Components.Business
                                 set = new HashSet<(int firstColumnIndex, ushort lineKey, DirectionType direction)>();
                                 rowsWithLines[i] = set;
                             }
-                            MapWeaveColorDataToForm(ref key, direction, targetTableFormBorderColor, copyTableFormBorderColor);
+                            CreateFormBorderColorForLine(ref key, direction, ref borderColorContext);
                             set.Add((columnIndex, key.Key, direction));
                         }
                     }
@@ -610,7 +611,7 @@ namespace Phx.Components.Business
                                 set = new HashSet<(int firstColumnIndex, ushort lineKey, DirectionType direction)>();
                                 rowsWithLines[i] = set;
                             }
-                            MapWeaveColorDataToForm(ref key16, direction, targetTableFormBorderColor, copyTableFormBorderColor);
+                            CreateFormBorderColorForLine(ref key16, direction, ref borderColorContext);
                             set.Add((columnIndex, key16.Key, direction));
                         }
                         else
@@ -634,7 +635,7 @@ namespace Phx.Components.Business
                                 set = new HashSet<(int firstColumnIndex, ushort lineKey, DirectionType direction)>();
                                 rowsWithLines[i] = set;
                             }
-                            MapWeaveColorDataToForm(ref key16, direction, targetTableFormBorderColor, copyTableFormBorderColor);
+                            CreateFormBorderColorForLine(ref key16, direction, ref borderColorContext);
                             set.Add((columnIndex, key16.Key, direction));
                         }
                     }

@@ -493,9 +493,9 @@ namespace Phx.Components.Business
                         if (inShapeRangesTuples.Length != 0)
                         {
                             var actionRangeData = new ActionRange(currentRow,
-                                inShapeRangesTuples.First().l,
-                                inShapeRangesTuples.Last().r,
-                                attributeRangeItem: rangeAttributeItem);
+                                inShapeRangesTuples.First().start,
+                                inShapeRangesTuples.Last().end,
+                                rangeItem: rangeAttributeItem);
 
                             ApplyAction(actionRangeData);
                         }

@@ -61,14 +61,14 @@ namespace Phx.Components.Business
 					// Copying it across makes both sides agree before the pair test below.
 					if (isBarLine)
 					{
-						if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey != Key16.NoKey
-						    && rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey == Key16.NoKey)
+						if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey != Key16.Empty.Key
+						    && rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey == Key16.Empty.Key)
 						{
 							rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey;
 						}
 
-						if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey == Key16.NoKey
-						    && rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey != Key16.NoKey)
+						if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey == Key16.Empty.Key
+						    && rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey != Key16.Empty.Key)
 						{
 							rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey;
 						}
@@ -77,8 +77,8 @@ namespace Phx.Components.Business
 
 					// A separation belongs only where one shape line ends on the right of a column
 					// and another begins on the left of the next.
-					if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey != Key16.NoKey
-						&& rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey != Key16.NoKey)
+					if (rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey != Key16.Empty.Key
+						&& rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey != Key16.Empty.Key)
 					{
 						var firstShapeLineRef = this.GetLine(rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey);
 						var secondShapeLineRef = this.GetLine(rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex + 1].leftKey);
@@ -164,9 +164,9 @@ namespace Phx.Components.Business
 		/// </summary>
 		internal void WriteStitchLengthAtBorder()
 		{
-			var form = this.dataReferences.CurrentForm;
+			var form = new FindValuesForLineStruct { form = this.dataReferences.CurrentForm };
 
-			// Caches the lengths per shape-line key so that GetLeftAndRightLengths runs once per
+			// Caches the lengths per shape-line key so that FindValuesForLine runs once per
 			// key for the whole element.
 			Dictionary<ushort, (Key16 leftKey, ushort leftLength, Key16 rightKey, ushort rightLength)> keyShapeLineCache = new Dictionary<ushort, (Key16 leftKey, ushort leftLength, Key16 rightKey, ushort rightLength)>();
 
@@ -214,21 +214,21 @@ namespace Phx.Components.Business
 						var leftKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey;
 						// If the first inside cell has no left key, the border line is taken from
 						// the right key of the cell before it.
-						if (leftKey == Key16.NoKey)
-							leftKey = (columnIndex > 0 ? rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex - 1].rightKey : Key16.NoKey);
+						if (leftKey == Key16.Empty.Key)
+							leftKey = (columnIndex > 0 ? rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex - 1].rightKey : Key16.Empty.Key);
 
-						if (leftKey == Key16.NoKey)
+						if (leftKey == Key16.Empty.Key)
 							continue;
 
 						if (!keyShapeLineCache.TryGetValue(leftKey, out var lengths))
 						{
-							lengths = this.GetLeftAndRightLengths(leftKey, ref form);
+							lengths = this.FindValuesForLine(leftKey, ref form);
 							keyShapeLineCache.Add(leftKey, lengths);
 						}
 						// Lengths of zero on both sides mean the line sets nothing. These are
 						// skipped at the outer borders but still written at inner meetings.
 						if (lengths.leftLength != 0 || lengths.rightLength != 0)
-							this.SetStitchLengthByVirtualBorder(rowIndex, columnIndex, this.ShapeElement.IsIncreasing, lengths, ref form);
+							this.FormatRowFormBorderColorWithLine(rowIndex, columnIndex, this.ShapeElement.IsIncreasing, lengths, ref form);
 					}
 
 					// Leaving a run writes at the first outside column, with the direction flipped
@@ -239,19 +239,19 @@ namespace Phx.Components.Business
 
 						// Die Linker Schlaufenlänge ggf aus der nächsten Schlaufe holen
 						var leftKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex-1].rightKey;
-						if (leftKey == Key16.NoKey)
-							leftKey = (columnIndex <= this.dataReferences.TargetWidth ? rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey : Key16.NoKey);
+						if (leftKey == Key16.Empty.Key)
+							leftKey = (columnIndex <= this.dataReferences.TargetWidth ? rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey : Key16.Empty.Key);
 
-						if (leftKey == Key16.NoKey)
+						if (leftKey == Key16.Empty.Key)
 							continue;
 
 						if (!keyShapeLineCache.TryGetValue(leftKey, out var lengths))
 						{
-							lengths = this.GetLeftAndRightLengths(leftKey, ref form);
+							lengths = this.FindValuesForLine(leftKey, ref form);
 							keyShapeLineCache.Add(leftKey, lengths);
 						}
 						if (lengths.leftLength != 0 || lengths.rightLength != 0)
-							this.SetStitchLengthByVirtualBorder(rowIndex, columnIndex, !this.ShapeElement.IsIncreasing, lengths, ref form);
+							this.FormatRowFormBorderColorWithLine(rowIndex, columnIndex, !this.ShapeElement.IsIncreasing, lengths, ref form);
 					}
 
 					// A run that reaches the last valid column has no outside cell after it. The
@@ -263,46 +263,46 @@ namespace Phx.Components.Business
 
 						// Die Linker Schlaufenlänge ggf aus der nächsten Schlaufe holen
 						var leftKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey;
-						if (leftKey == Key16.NoKey)
+						if (leftKey == Key16.Empty.Key)
 							leftKey = (columnIndex <= this.dataReferences.TargetWidth
 								? rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey 
-								: Key16.NoKey);
+								: Key16.Empty.Key);
 
-						if (leftKey == Key16.NoKey)
+						if (leftKey == Key16.Empty.Key)
 							continue;
 
 						if (!keyShapeLineCache.TryGetValue(leftKey, out var lengths))
 						{
-							lengths = this.GetLeftAndRightLengths(leftKey, ref form);
+							lengths = this.FindValuesForLine(leftKey, ref form);
 							keyShapeLineCache.Add(leftKey, lengths);
 						}
 						if (lengths.leftLength != 0 || lengths.rightLength != 0)
-							this.SetStitchLengthByVirtualBorder(rowIndex, columnIndex + 1, !this.ShapeElement.IsIncreasing, lengths, ref form);
+							this.FormatRowFormBorderColorWithLine(rowIndex, columnIndex + 1, !this.ShapeElement.IsIncreasing, lengths, ref form);
 					}
 
 					// Where two lines meet between columns, both lines write at columnIndex + 1 in
 					// opposite directions. The next line's call comes second, so its values can
 					// override those of the first.
 					var key = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].rightKey;
-					if (key != Key16.NoKey
+					if (key != Key16.Empty.Key
 						&& columnIndex + 1 <= rasterFormShapeElementInfo.LastValidColumn)
 					{
 						var nextKey = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex+1].leftKey;
-						if (nextKey != Key16.NoKey)
+						if (nextKey != Key16.Empty.Key)
 						{
 							if (!keyShapeLineCache.TryGetValue(key, out var lengths))
 							{
-								lengths = this.GetLeftAndRightLengths(key, ref form);
+								lengths = this.FindValuesForLine(key, ref form);
 								keyShapeLineCache.Add(key, lengths);
 							}
-							this.SetStitchLengthByVirtualBorder(rowIndex, columnIndex + 1, this.ShapeElement.IsIncreasing, lengths, ref form);
+							this.FormatRowFormBorderColorWithLine(rowIndex, columnIndex + 1, this.ShapeElement.IsIncreasing, lengths, ref form);
 
 							if (!keyShapeLineCache.TryGetValue(nextKey, out lengths))
 							{
-								lengths = this.GetLeftAndRightLengths(nextKey, ref form);
+								lengths = this.FindValuesForLine(nextKey, ref form);
 								keyShapeLineCache.Add(nextKey, lengths);
 							}
-							this.SetStitchLengthByVirtualBorder(rowIndex, columnIndex + 1, !this.ShapeElement.IsIncreasing, lengths, ref form);
+							this.FormatRowFormBorderColorWithLine(rowIndex, columnIndex + 1, !this.ShapeElement.IsIncreasing, lengths, ref form);
 						}
 					}
 				}
@@ -370,7 +370,7 @@ namespace Phx.Components.Business
 						// If the first inside cell has no left key, the left border line comes
 						// from the right key of the cell before it.
 						ushort shapeRef = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey;
-						if (shapeRef == Key16.NoKey)
+						if (shapeRef == Key16.Empty.Key)
 							shapeRef = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex - 1].rightKey;
 
 						var shapeLine = this.GetLine(shapeRef).TableItemShapeLine;
@@ -386,10 +386,10 @@ namespace Phx.Components.Business
 								&& !this.bindOffKeys.Contains(form.FormModuleKey(rowIndex - 1)[iteratorIndex]))
 							{
 								var lowerShapeReference = rasterFormShapeElementInfo.Matrix[rowIndex - 1, iteratorIndex].topKey;
-								if (lowerShapeReference == Key16.NoKey)
+								if (lowerShapeReference == Key16.Empty.Key)
 									lowerShapeReference = rasterFormShapeElementInfo.Matrix[rowIndex, iteratorIndex].bottomKey;
 
-								if (lowerShapeReference == Key16.NoKey || this.GetLine(lowerShapeReference).TableItemShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+								if (lowerShapeReference == Key16.Empty.Key || this.GetLine(lowerShapeReference).TableItemShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
 									break;
 
 								cachedValues[rowIndex, iteratorIndex] = true;
@@ -442,7 +442,7 @@ namespace Phx.Components.Business
 						hasMainLine = false;
 
 						ushort shapeRef = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].leftKey;
-						if (shapeRef == Key16.NoKey)
+						if (shapeRef == Key16.Empty.Key)
 							shapeRef = rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex - 1].rightKey;
 
 						var shapeLine = this.GetLine(shapeRef).TableItemShapeLine;
@@ -458,9 +458,9 @@ namespace Phx.Components.Business
 								&& !this.bindOffKeys.Contains(form.FormModuleKey(rowIndex - 1)[iteratorIndex]))
 							{
 								var lowerShapeReference = rasterFormShapeElementInfo.Matrix[rowIndex-1, iteratorIndex].topKey;
-								if (lowerShapeReference == Key16.NoKey)
+								if (lowerShapeReference == Key16.Empty.Key)
 									lowerShapeReference = rasterFormShapeElementInfo.Matrix[rowIndex, iteratorIndex].bottomKey;
-								if (lowerShapeReference == Key16.NoKey || this.GetLine(lowerShapeReference).TableItemShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
+								if (lowerShapeReference == Key16.Empty.Key || this.GetLine(lowerShapeReference).TableItemShapeLine.ShapeLineFunctionType == ShapeLineFunctionType.Narrowing)
 									break;
 
 								cachedValues[rowIndex, iteratorIndex] = true;

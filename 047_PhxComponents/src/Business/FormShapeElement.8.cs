@@ -9,8 +9,8 @@ using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
-using static Phx.Components.Business.BusinessErrorMessages;
-using static Phx.Components.Business.RasterizeHelper;
+//using static Phx.Components.Business.BusinessErrorMessages;
+//using static Phx.Components.Business.RasterizeHelper;
 
 namespace Phx.Components.Business
 {
@@ -185,7 +185,7 @@ namespace Phx.Components.Business
 				// and the bind-off pass write become active.
 				if (goreOnRow.RowIndex >= formStateData.NrOfRows)
 				{
-					formStateData.InsertRows(formStateData.NrOfRows - 1, 1, true);
+					formStateData.InsertRows(formStateData.NrOfRows - 1, 1, true, false, false);
 					currentRow = formStateData.GetRowByIndex(goreOnRow.RowIndex);
 					// change the action of this row to H.
 
@@ -510,24 +510,24 @@ namespace Phx.Components.Business
 
 			isMultiStepNarrowingForCalculation = isMultiStepNarrowingAndWideningForCalculation;
 
-			var narrowingPositions = new Dictionary<int, (KeKey16, bool, ushort, FormFlags)>();
+			var narrowingPositions = new Dictionary<ushort, (KeKey16, bool, ushort, FormFlags)>();
 
 			var currentForm = dataReferences.CurrentForm;
 
-			BusinessCalculateMultiStepping businessCalculateMultiSteppings = null;
+			// other version: BusinessCalculateMultiStepping businessCalculateMultiSteppings = null;
 			// (stepping, current multiStepIndex on steppping)
 			var currentStepping = (-1, -1);
 
 			var shapeElementType = shapeElement.ShapeElementType;
-			// Shapes and pockets use their own symbol writer; all other element types use the
-			// shape element writer.
-			if (shapeElementType == ShapeElementType.Shape || shapeElementType == ShapeElementType.Pocket)
-			{
-				WriteNarrowingSymbolsOfShape(narrowingPositions, currentForm, ref businessCalculateMultiSteppings, ref currentStepping);
-				return;
-			}
+			// other version: shapes and pockets use their own symbol writer
+			// other version: if (shapeElementType == ShapeElementType.Shape || shapeElementType == ShapeElementType.Pocket)
+			// other version: {
+			// other version: 	WriteNarrowingSymbolsOfShape(narrowingPositions, currentForm, ref businessCalculateMultiSteppings, ref currentStepping);
+			// other version: 	return;
+			// other version: }
 
-			WriteNarrowingSymbolsOfShapeElement(narrowingPositions, currentForm, ref businessCalculateMultiSteppings, ref currentStepping);
+			var context = new NarrowingPositionsStruct { form = currentForm, currentStepping = currentStepping, narrowingPositions = narrowingPositions };
+			GetNarrowingPositions(ref context);
 		}
 
 		/// <summary>

@@ -47,13 +47,13 @@ namespace Phx.Components.Business
 			erg.FKey = lineKey;
 			var line = GetLine(lineKey);
 			if (line == null) {
-				dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(null));
+				dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
 				return erg;
 			}
 			var shapeLineInfo = line.ShapeLine;
 			var mainShapeLineInfo = dataReferences.CurrentRasterizeSingleShape.TableShapeLine.GetMainLine(shapeLineInfo);
 			if (mainShapeLineInfo == null) {
-				dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage(null));
+				dataReferences.ErrorMessages.Add(new RAZ_ReferencedForeignLineMessage((System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>)null));
 				return erg;
 			}
 
@@ -99,7 +99,7 @@ namespace Phx.Components.Business
 					}
 					// Base mode rejects KW elements and every other mode rejects RW elements.
 					if ((dataReferences.RasterFormMode == RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.Kw) ||
-					    (dataReferences.RasterFormMode != RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.Rw)) {
+					    (dataReferences.RasterFormMode != RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.FullyFashion)) {
 						var modulePos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
 						dataReferences.ErrorMessages.Add(new RAZ_InvalidFabricTypeAtWideningMessage(module.Module.MetaData.Name, modulePos));
 						return erg;
@@ -164,7 +164,7 @@ namespace Phx.Components.Business
 						return erg;
 					}
 					if ((dataReferences.RasterFormMode == RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.Kw) ||
-					    (dataReferences.RasterFormMode != RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.Rw)) {
+					    (dataReferences.RasterFormMode != RasterFormMode.Base && module.Module.MetaData.FabricType == FabricType.FullyFashion)) {
 						var modulePos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
 						dataReferences.ErrorMessages.Add(new RAZ_InvalidFabricTypeAtWideningMessage(module.Module.MetaData.Name, modulePos));
 						return erg;
@@ -225,13 +225,13 @@ namespace Phx.Components.Business
 				// Dart shapes take the direction from the dart itself and ignore toRight.
 				if (shapeElement.ShapeElementType == ShapeElementType.Dart) {
 					erg.newFormFlags = FormFlagsEncoder.SetWideningSteppingDirection(erg.newFormFlags, IsDirectionToRightAtDart
-						? ShapeSteppingDirection.Right
-						: ShapeSteppingDirection.Left);
+						? ShapeSteppingDirection.ToRight
+						: ShapeSteppingDirection.ToLeft);
 						
 				} else {
 					erg.newFormFlags = FormFlagsEncoder.SetWideningSteppingDirection(erg.newFormFlags, toRight
-						? ShapeSteppingDirection.Right
-						: ShapeSteppingDirection.Left);
+						? ShapeSteppingDirection.ToRight
+						: ShapeSteppingDirection.ToLeft);
 				}
 			}
 

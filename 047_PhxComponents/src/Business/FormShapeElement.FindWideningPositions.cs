@@ -6,6 +6,7 @@ using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 
@@ -84,7 +85,7 @@ namespace Phx.Components.Business
                     if (!dataReferences.Is1x1Technic)
                     {
                         calculated = calcStepService.CalculateLeftSide(
-                            middleInside, left, countStepsByTechnic, null, currentRowStepIndex
+                            middleInside, left, countStepsByTechnic, null, currentRowStepIndex, 1
                         );
                     }
                     else
@@ -96,7 +97,7 @@ namespace Phx.Components.Business
                             (left + 1) / 2,
                             countStepsByTechnic,
                             null,
-                            currentRowStepIndex);
+                            currentRowStepIndex, 1);
                     }
 
                     if (!calculated.success)
@@ -111,7 +112,7 @@ namespace Phx.Components.Business
                     if (!dataReferences.Is1x1Technic)
                     {
                         calculated = calcStepService.CalculateRightSide(
-                            middleInside, right, countStepsByTechnic, null, currentRowStepIndex
+                            middleInside, right, countStepsByTechnic, null, currentRowStepIndex, 1
                         );
                     }
                     else
@@ -123,7 +124,7 @@ namespace Phx.Components.Business
                             (right - 1) / 2,
                             countStepsByTechnic,
                             null,
-                            currentRowStepIndex
+                            currentRowStepIndex, 1
                             );
                     }
 
@@ -292,8 +293,8 @@ namespace Phx.Components.Business
                     }
 
                     var mask = (FormFlags)0;
-                    mask = mask.SetWideningSteppingDirection(ShapeSteppingDirection.ToLeft);
-                    mask = mask.SetWideningOverlapWidth(pair.ShapeOverlapWidthWidening);
+                    mask = FormFlagsEncoder.SetWideningSteppingDirection(mask, ShapeSteppingDirection.ToLeft);
+                    mask = FormFlagsEncoder.SetWideningOverlapWidth(mask, pair.ShapeOverlapWidthWidening);
                     masks[currentPosition] = mask;
                     keys[currentPosition] = value.key;
                     // The key links the raster position back to its shape line and to the step
@@ -340,8 +341,8 @@ namespace Phx.Components.Business
                     }
 
                     var mask = (FormFlags)0;
-                    mask = mask.SetWideningSteppingDirection(ShapeSteppingDirection.ToRight);
-                    mask = mask.SetWideningOverlapWidth(pair.ShapeOverlapWidthWidening);
+                    mask = FormFlagsEncoder.SetWideningSteppingDirection(mask, ShapeSteppingDirection.ToRight);
+                    mask = FormFlagsEncoder.SetWideningOverlapWidth(mask, pair.ShapeOverlapWidthWidening);
                     masks[currentPosition] = mask;
                     keys[currentPosition] = value.key;
                     fkeys[currentPosition] = new FKey32(value.lineNumberEx, pair.Index);

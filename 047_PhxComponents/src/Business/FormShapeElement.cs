@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
@@ -19,7 +20,7 @@ namespace Phx.Components.Business
         /// </summary>
         void DrawBorderInside(IShapeElementFillOptionsRef fillOptions)
         {
-            if (fillOptions.BorderBehaviour != ShapeBorderBehaviour.Inside)
+            if (fillOptions.BorderBehaviour != BorderBehaviour.BorderInside)
                 return;
 
             var form = dataReferences.CurrentForm;
@@ -299,8 +300,8 @@ namespace Phx.Components.Business
                             }
                             else
                             {
-                                needleActionFront[colIndex] = (NeedleActionId.NonKnitting);
-                                needleActionRear[colIndex] = (NeedleActionId.NonKnitting);
+                                needleActionFront[colIndex] = (NeedleActionId.Not);
+                                needleActionRear[colIndex] = (NeedleActionId.Not);
                                 jacquard[colIndex] = (JKey16.SpecialDontInsertFadeOutJacquardKey);
                             }
                         }
@@ -317,7 +318,7 @@ namespace Phx.Components.Business
                                 {
                                     if (form.GetColumnKwLayer(colIndex) != KwLayer.L1)
                                     {
-                                        needleActionFront[colIndex] = (NeedleActionId.NonKnitting);
+                                        needleActionFront[colIndex] = (NeedleActionId.Not);
                                         needleActionRear[colIndex] = (NeedleActionId.KwHookedOut);
                                     }
                                     else
@@ -330,10 +331,10 @@ namespace Phx.Components.Business
                                 }
                                 else
                                 {
-                                    if (form.GetColumnKwLayer(colIndex) != KwLayer.None)
+                                    if (form.GetColumnKwLayer(colIndex) != KwLayer.L0)
                                     {
                                         needleActionFront[colIndex] = (NeedleActionId.KwDisplaced);
-                                        needleActionRear[colIndex] = (NeedleActionId.NonKnitting);
+                                        needleActionRear[colIndex] = (NeedleActionId.Not);
                                     }
                                     else
                                     {
@@ -399,9 +400,9 @@ namespace Phx.Components.Business
                             // the target column, decides which of the two module symbols is used.
                             var syid = fillModule.StateData.Columns[0].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer);
 
-                            if (form.GetColumnKwLayer(colIndex) == KwLayer.None)
+                            if (form.GetColumnKwLayer(colIndex) == KwLayer.L0)
                             {
-                                if (syid.KnittingLayer == KwLayer.None)
+                                if (syid.KnittingLayer == KwLayer.L0)
                                 {
                                     needleSymbolId[colIndex] = needbuffer[0];
                                     needleOffsetX[colIndex] = needleOffsetY[colIndex] = 1;

@@ -11,7 +11,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Technic;
 using Phx.Components.Business.Messages;
-using static Phx.Components.Data.Constants;
+//using static Phx.Components.Data.Constants;
 
 namespace Phx.Components.Business;
 internal partial class FormShapeElement  {
@@ -264,11 +264,11 @@ internal partial class FormShapeElement  {
                 // one here. The border is used even if it was not added to the row's list.
                 if (newLine) {
                     // A match needs a border from the previous row with the same Module and the
-                    // same direction, and gir must accept their ranges. lastFadeOutBorders is null
+                    // same direction, and FirstLineMatches must accept their ranges. lastFadeOutBorders is null
                     // after a row with no borders, so no chain crosses an empty row.
                     var minLine = lastFadeOutBorders?.FirstOrDefault(border => border.Module == currentBorder.Module &&
                                                                                border.DirectionTo == currentBorder.DirectionTo &&
-                                                                               gir(border.Range, currentBorder.Range));
+                                                                               FirstLineMatches(border.Range, currentBorder.Range));
                     if (minLine != null) {
                         // The row counter continues from the matched border instead of restarting
                         // at 1. The old line's dictionary entry is removed so the counting passes

@@ -22,7 +22,7 @@ namespace Phx.Components.Business
             IsFirstLine = false;
 
             // Row element shapes never set HasRest, so no rest line is derived for them.
-            if (references.CurrentSingleShape.ShapeInputType != ElementInputType.RowElementType)
+            if (true /* other version: references.CurrentSingleShape.ShapeInputType != ElementInputType.RowElementType */)
             {
                 this.HasRest = shapeLine.LineSteppingRemainingXInStitches != 0 || shapeLine.LineSteppingRemainingYInStitches != 0;
             }

@@ -85,7 +85,7 @@ internal class FormShapeMark
             return;
 		}
 
-		if (this.shapeMark.MarkContentKind == RefShapeMarkContentKind.KeOrNa)
+		if (this.shapeMark.MarkContentKind == MarkContentKind.KnittingElement)
 		{
 			if (this.shapeMark.KnittingElement.IsEmpty)
 				return;
@@ -727,7 +727,7 @@ internal class FormShapeMark
 				return;
 			}
 
-			Key16[] formModuleKeyBufferLayer = form.FormModuleKey(targetY);
+			KeKey16[] formModuleKeyBufferLayer = form.FormModuleKey(targetY);
 			formModuleKeyBufferLayer[targetX] = regModuleData.Key;
 		}
 	}

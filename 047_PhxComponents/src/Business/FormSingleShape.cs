@@ -287,10 +287,10 @@ internal class FormSingleShape
         }
         switch (shapeElement.MirrorType)
         {
-            case MirrorKind.Left:
-                shapeElement.ReadShapeLines(tableShapeLine);
-                rasterizeShapeElements.Add(shapeElement);
-                break;
+            // other version: case MirrorKind.Left:
+            // other version:     shapeElement.ReadShapeLines(tableShapeLine);
+            // other version:     rasterizeShapeElements.Add(shapeElement);
+            // other version:     break;
             default:
                 shapeElement.ReadShapeLines(tableShapeLine);
                 rasterizeShapeElements.Add(shapeElement);
@@ -322,7 +322,7 @@ internal class FormSingleShape
             //Start einfügen
 
             //Nadelseparation löschen
-            foreach (var row in currentStateData.Rows.ToArray().TakeWhile(row => row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.Separation).IsDefault && currentStateData.NrOfRows > 1))
+            foreach (var row in currentStateData.Rows.ToArray().TakeWhile(row => row.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).IsDefault && currentStateData.NrOfRows > 1))
             {
                 currentStateData.RemoveRow(row);
             }

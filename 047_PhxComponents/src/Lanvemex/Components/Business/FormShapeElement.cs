@@ -37,7 +37,7 @@ namespace Phx.Components.Business
                     // An Empty front action marks a needle outside the shape, so color is only
                     // placed on knitted needles. The test is <=, so a later range of equal
                     // priority replaces the color of an earlier one.
-                    if (fronts[needle] != NeedleActionId.Empty && colorIndexZIndex[needle] <= index)
+                    if (fronts[needle] != NeedleActionId.Undefined && colorIndexZIndex[needle] <= index)
                     {
                         colorFronts[needle] = item.ColorKey;
                         colorRears[needle] = item.ColorKey;
@@ -61,7 +61,7 @@ namespace Phx.Components.Business
                                 // The needle action test is strict (<), unlike the color test. A
                                 // range of equal priority does not replace a needle action already
                                 // placed by another range of that priority.
-                                if (fronts[needle] != NeedleActionId.Empty && actionZIndex[needle] < index)
+                                if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                 {
                                     fronts[needle] = nap.Front;
                                     rears[needle] = nap.Rear;
@@ -85,7 +85,7 @@ namespace Phx.Components.Business
                                 needleStart++;
                             for (int needle = needleStart; needle <= action.endNeedle; needle += 2)
                             {
-                                if (fronts[needle] != NeedleActionId.Empty && actionZIndex[needle] < index)
+                                if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                 {
                                     fronts[needle] = nap.Front;
                                     rears[needle] = nap.Rear;
@@ -118,7 +118,7 @@ namespace Phx.Components.Business
                             {
                                 for (int needle = action.startNeedle; needle <= action.endNeedle; needle++)
                                 {
-                                    if (fronts[needle] != NeedleActionId.Empty && actionZIndex[needle] < index)
+                                    if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                     {
                                         // On an L1 row, needles whose column is not in L1 get the
                                         // fixed K/U pair. Needles in L1 columns get the configured
@@ -147,7 +147,7 @@ namespace Phx.Components.Business
                             {
                                 for (int needle = action.startNeedle; needle <= action.endNeedle; needle++)
                                 {
-                                    if (fronts[needle] != NeedleActionId.Empty && actionZIndex[needle] < index)
+                                    if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                     {
                                         // On an L0 row, needles outside L0 columns get the mirror
                                         // pair U/K. L0 columns take the configured action
@@ -535,8 +535,8 @@ namespace Phx.Components.Business
                                 if (actionZIndex[k] <= index)
                                 {
                                     symbols[k] = SymbolId.Empty;
-                                    fronts[k] = NeedleActionId.Empty;
-                                    rears[k] = NeedleActionId.Empty;
+                                    fronts[k] = NeedleActionId.Undefined;
+                                    rears[k] = NeedleActionId.Undefined;
                                     systemModFronts[k] = SystemModificationKind.None;
                                     systemModRears[k] = SystemModificationKind.None;
                                     actionZIndex[k] = index;
@@ -701,8 +701,8 @@ namespace Phx.Components.Business
                                     if (actionZIndex[k] <= index)
                                     {
                                         symbols[k] = SymbolId.Empty;
-                                        fronts[k] = NeedleActionId.Empty;
-                                        rears[k] = NeedleActionId.Empty;
+                                        fronts[k] = NeedleActionId.Undefined;
+                                        rears[k] = NeedleActionId.Undefined;
                                         systemModFronts[k] = SystemModificationKind.None;
                                         systemModRears[k] = SystemModificationKind.None;
                                         actionZIndex[k] = index;
@@ -747,7 +747,7 @@ namespace Phx.Components.Business
             // item.
             foreach (var control1 in item.ControlDataValues)
             {
-                dataReferences.CurrentTargetPatternElement.StateData.GetRowByIndex(action.rowIndex).Set(control1.Kind, control1.LanvemexClone());
+                dataReferences.CurrentTargetPatternElement.StateData.GetRowByIndex(action.rowIndex).Set(control1.Kind, control1.PhxClone());
                 // A second stitch length on the front marks every needle of the range as Long.
                 // Needles outside the range keep their value.
                 if (control1.Kind == ControlDataKind.StitchLengthSecondFront)
