@@ -300,7 +300,7 @@ internal partial class FormShapeElement
                     if (needleActionFront[index] != NeedleActionId.Not && stitchLengthFrontZIndex[index] <= shapeElement.ZIndex) {
                         stitchLengthIndexFront[index] = value.FrontStitchLengthConfigKey;
                         stitchLengthFrontZIndex[index] = shapeElement.ZIndex;
-                        expandFlags[index] |= ExpandFlags.Laufmasche_Front_Ist_Bestandteil_Einer_Umrandung;
+                        // other version: expandFlags[index] |= ExpandFlags.Laufmasche_Front_Ist_Bestandteil_Einer_Umrandung;
                     }
                 }
             }
@@ -323,7 +323,7 @@ internal partial class FormShapeElement
                     if (needleActionFront[index] != NeedleActionId.Not && stitchLengthBehindZIndex[index] <= shapeElement.ZIndex) {
                         stitchLengthIndexBehind[index] = value.RearStitchLengthConfigKey;
                         stitchLengthBehindZIndex[index] = shapeElement.ZIndex;
-                        expandFlags[index] |= ExpandFlags.Laufmasche_Rear_Ist_Bestandteil_Einer_Umrandung;
+                        // other version: expandFlags[index] |= ExpandFlags.Laufmasche_Rear_Ist_Bestandteil_Einer_Umrandung;
                     }
                 }
             }
@@ -358,7 +358,7 @@ internal partial class FormShapeElement
 
                 for (int index = floorFrontStart; index<floorFrontEnd; index++) {
                     if (needleActionFront[index] != NeedleActionId.Not && formBorderColorZIndex[index] <= zIndexFadeOut) {
-                        shapeFlags[index] |= FormFlags.IsFadeOutFormBorder;
+                        shapeFlags[index] |= FormFlags.BorderStitchLengthFront;
                         formBorderColorKey[index] = key;
                         formBorderColorZIndex[index] = zIndexFadeOut;
                     }
@@ -382,7 +382,7 @@ internal partial class FormShapeElement
 
                 for (int index = floorFrontStart; index < floorFrontEnd; index++) {
                     if (needleActionFront[index] != NeedleActionId.Not && formBorderColorZIndex[index] <= zIndexFadeOut) {
-                        shapeFlags[index] |= FormFlags.IsFadeOutFormBorderRear;
+                        shapeFlags[index] |= FormFlags.BorderStitchLengthRear;
                         formBorderColorKey[index] = key;
                         formBorderColorZIndex[index] = zIndexFadeOut;
                     }

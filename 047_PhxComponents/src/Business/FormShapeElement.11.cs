@@ -92,7 +92,7 @@ internal partial class FormShapeElement
                     return value;
                 }
 
-                if (!module.IsValid || module.Module.ModuleType != ModuleTypes.SemiAutomaticSizing)
+                if (!module.IsValid || module.Module.ModuleType != ModuleTypes.MultiNarrowingFormModule)
                 {
                     var positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
                     dataReferences.ErrorMessages.Add(new RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage(module.Module.MetaData.Name, positionIds));
@@ -219,9 +219,9 @@ internal partial class FormShapeElement
                     return value;
                 }
 
-                // Plain narrowings also accept Narrow and Panel elements, while multi-step
-                // narrowings accept only SemiAutomaticSizing.
-                if (!module.IsValid || module.Module.ModuleType is not (ModuleTypes.Narrow or ModuleTypes.SemiAutomaticSizing or ModuleTypes.Panel))
+                // Plain narrowings also accept narrowing elements, while multi-step
+                // narrowings accept only multi narrowing elements.
+                if (!module.IsValid || module.Module.ModuleType is not (ModuleTypes.NarrowingFormModule or ModuleTypes.MultiNarrowingFormModule /* other version: or ModuleTypes.Panel */))
                 {
                     Position<uint> positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
                     dataReferences.ErrorMessages.Add(new RAZ_NarrowingWrongTypeOfKnittingElementMessage(module.Module.MetaData.Name, positionIds));
@@ -257,7 +257,7 @@ internal partial class FormShapeElement
                 value.key = moduleData.Key;
 
                 // The width restriction to the allowed shape is changed if a semi-automatic sizing element is used
-                if (module.Module.ModuleType == ModuleTypes.SemiAutomaticSizing)
+                if (module.Module.ModuleType == ModuleTypes.MultiNarrowingFormModule)
                 {
                     automaticWidthSetting = false;
 
@@ -322,7 +322,7 @@ internal partial class FormShapeElement
                 value.formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(value.formFlags, (ShapeOverlapWidthNarrowing)stepSize);
                 // For stitch transfer elements, the direction comes from the dart setting, not
                 // from the caller's toRight.
-                if (shapeElement.ShapeElementType == ShapeElementType.StitchTransfer)
+                if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.StitchTransfer */)
                 {
                     value.formFlags = FormFlagsEncoder.SetNarrowingSteppingDirection(value.formFlags, IsDirectionToRightAtDart ? ShapeSteppingDirection.ToRight : ShapeSteppingDirection.ToLeft);
                 }
@@ -398,7 +398,7 @@ internal partial class FormShapeElement
             // toRight, the next cell checked is t + stepsize, and each step back lowers t by
             // stepsize. Example: t = 10 and stepsize = 2 check cell 12 first, then move t to 8 and
             // check cell 10.
-            while (t + stepsize < frontNeedleAction.Length && t + stepsize >= 0 && frontNeedleAction[t + stepsize] == NeedleActionId.Tack)
+            while (t + stepsize < frontNeedleAction.Length && t + stepsize >= 0 && false /* other version: frontNeedleAction[t + stepsize] == NeedleActionId.Tack */)
             {
                 // A gore symbol at the checked cell stops the shift. The tack is left there and
                 // the position is not moved further.
@@ -428,7 +428,7 @@ internal partial class FormShapeElement
         {
             // This mirrors the toRight case. It checks t - stepsize and steps right by stepsize
             // while that cell is a tack.
-            while (t - stepsize >= 0 && t - stepsize < frontNeedleAction.Length && frontNeedleAction[t - stepsize] == NeedleActionId.Tack)
+            while (t - stepsize >= 0 && t - stepsize < frontNeedleAction.Length && false /* other version: frontNeedleAction[t - stepsize] == NeedleActionId.Tack */)
             {
                 if (GetCalculatedGoreSymbolsAtRow(rowIndex)[t - stepsize]) break;
 
@@ -456,7 +456,7 @@ internal partial class FormShapeElement
         // After any correction, newColIndex may still point at a tack. That happens with no shift,
         // or when a gore symbol stopped the loop. A tack is never overwritten, so only a warning
         // is raised.
-        if (frontNeedleAction[newColIndex] != NeedleActionId.Tack)
+        if (true /* other version: frontNeedleAction[newColIndex] != NeedleActionId.Tack */)
         {
             KeKey16[] tableKe = context.form.FormModuleKey(rowIndex);
             FormFlags[] shapeElement = context.form.ShapeFlags(rowIndex);

@@ -63,7 +63,7 @@ namespace Phx.Components.Business
 			int startNeedleIndex;
 			// Side mirroring and automatic jag modes other than Default start at the element's
 			// start point instead of searching the row.
-			if ((this.MirrorType == MirrorKind.Side) || ((mainLineMultiStepNarrowing.IsAutomatic == true) && (mainLineMultiStepNarrowing.JagType != ShapeMultiStepJagType.Default)))
+			if ((false /* other version: this.MirrorType == MirrorKind.Side */) || ((mainLineMultiStepNarrowing.IsAutomatic == true) && (mainLineMultiStepNarrowing.JagType != ShapeMultiStepJagType.Default)))
 			{
 				startNeedleIndex = this.StartPoint.X;
 
@@ -75,7 +75,7 @@ namespace Phx.Components.Business
 				// last needle of the row.
 				int index = startInsideNeedle;
 
-				while ((index < needleAction.Length) && (needleAction[index] != NeedleActionId.A))
+				while ((index < needleAction.Length) && (true /* other version: needleAction[index] != NeedleActionId.A */))
 				{
 					++index;
 				}
@@ -99,7 +99,7 @@ namespace Phx.Components.Business
 				// one.
 				int index = endInsideNeedle;
 
-				while ((index >= 0) && (needleAction[index] != NeedleActionId.A))
+				while ((index >= 0) && (true /* other version: needleAction[index] != NeedleActionId.A */))
 				{
 					--index;
 				}
@@ -459,7 +459,7 @@ namespace Phx.Components.Business
 					// the error branch.
 					if ((currentNeedlePos >= 0) &&
 						(currentNeedlePos < formFlagsLine.Length) &&
-						(formNeedleActionLine[currentNeedlePos] != NeedleActionId.A))
+						(true /* other version: formNeedleActionLine[currentNeedlePos] != NeedleActionId.A */))
 					{
 						var flags = formFlagsLine[currentNeedlePos];
 						flags = FormFlagsEncoder.SetNarrowingOverlapWidth(flags, item.ShapeOverlapWidthNarrowing);
@@ -542,7 +542,7 @@ namespace Phx.Components.Business
 
 					if ((currentNeedlePos >= 0) &&
 						(currentNeedlePos < formFlagsLine.Length) &&
-						(formNeedleActionLine[currentNeedlePos] != NeedleActionId.A))
+						(true /* other version: formNeedleActionLine[currentNeedlePos] != NeedleActionId.A */))
 					{
 						var flags = formFlagsLine[currentNeedlePos];
 						flags = FormFlagsEncoder.SetNarrowingOverlapWidth(flags, item.ShapeOverlapWidthNarrowing);

@@ -284,7 +284,7 @@ internal partial class FormShapeElement
                     if (!this.dataReferences.IsKW)
                     {
                         // In 1x1 technic only even grid columns take the needle action; odd
-                        // columns become NopRight, matching the doubled border width.
+                        // columns become Not, matching the doubled border width.
                         if (!this.dataReferences.Is1x1Technic || (colIndex % 2) == 0)
                         {
                             needleActionFront[colIndex] = fillNeedleAction!.Front;
@@ -292,7 +292,7 @@ internal partial class FormShapeElement
                         }
                         else
                         {
-                            needleActionFront[colIndex] = needleActionRear[colIndex] = NeedleActionId.NopRight;
+                            needleActionFront[colIndex] = needleActionRear[colIndex] = NeedleActionId.Not;
                         }
                         // The special jacquard key is written so no fade-out jacquard is inserted
                         // for this cell later.
@@ -306,15 +306,15 @@ internal partial class FormShapeElement
                         if (layerOfRow.ToString() == this.dataReferences.RasterFormMode.ToString())
                         {
                             // In the upper layer the chosen action is written with front and rear
-                            // swapped; columns not in the upper layer get NopRight on the front
-                            // and NopLeftRear on the rear instead.
+                            // swapped; columns not in the upper layer get Not on the front
+                            // (the rear action is another version's).
                             if (layerOfRow is KwLayer.L1)
                             {
                                 KwLayer layerOfColumn = form.GetColumnKwLayer(colIndex);
                                 if (layerOfColumn is not KwLayer.L1)
                                 {
-                                    needleActionFront[colIndex] = NeedleActionId.NopRight;
-                                    needleActionRear[colIndex] = NeedleActionId.NopLeftRear;
+                                    needleActionFront[colIndex] = NeedleActionId.Not;
+                                    // other version: needleActionRear[colIndex] = NeedleActionId.NopLeftRear;
                                 }
                                 else
                                 {
@@ -325,11 +325,11 @@ internal partial class FormShapeElement
                             else
                             {
                                 // In the lower layer the action is written unchanged; columns not
-                                // in the lower layer get NopLeftFront and NopRight.
+                                // in the lower layer get Not on the rear (the front action is another version's).
                                 if (form.GetColumnKwLayer(colIndex) != KwLayer.L0)
                                 {
-                                    needleActionFront[colIndex] = NeedleActionId.NopLeftFront;
-                                    needleActionRear[colIndex] = NeedleActionId.NopRight;
+                                    // other version: needleActionFront[colIndex] = NeedleActionId.NopLeftFront;
+                                    needleActionRear[colIndex] = NeedleActionId.Not;
                                 }
                                 else
                                 {
@@ -424,7 +424,7 @@ internal partial class FormShapeElement
             foreach (int c in p1.Value)
             {
                 // wir nehmen nur die Positionen auf denen nichts gestickt wird
-                if (needleActionFront[c] != NeedleActionId.CrossXAt)
+                if (needleActionFront[c] != NeedleActionId.OutsideForm)
                 {
 
                     if (fillColorKey.Key != 0)
@@ -587,15 +587,15 @@ internal partial class FormShapeElement
             int[] needleColorZIndex = form.ColorZIndex(y);
             for (int x = this.rasterFormShapeElementInfo.FirstValidColumn; x <= this.rasterFormShapeElementInfo.LastValidColumn; x++)
             {
-                // Gore cells are turned into NopLeft and marked as gore in the shape flags;
-                // CrossXAt cells are skipped.
-                if (needleActionFront[x] != NeedleActionId.CrossXAt
+                // Gore cells are turned into Not and marked as gore in the shape flags;
+                // neck (OutsideForm) cells are skipped.
+                if (needleActionFront[x] != NeedleActionId.OutsideForm
                     && this.rasterFormShapeElementInfo.Matrix[y, x].isInside)
                 {
                     if (zIndex >= needleActionZIndex[x])
                     {
-                        needleActionFront[x] = NeedleActionId.NopLeft;
-                        needleActionRear[x] = NeedleActionId.NopLeft;
+                        needleActionFront[x] = NeedleActionId.Not;
+                        needleActionRear[x] = NeedleActionId.Not;
                         systemModificationFront[x] = systemModificationRear[x] = SystemModificationKind.None;
                         needleSymbolId[x] = SymbolId.None;
                         FormFlagsEncoder.AddGore(ref shapeFlags[x]);
@@ -669,13 +669,13 @@ internal partial class FormShapeElement
             JKey16[] jacquard = form.JacquardKey(y);
             for (int x = this.rasterFormShapeElementInfo.FirstValidColumn; x <= this.rasterFormShapeElementInfo.LastValidColumn; x++)
             {
-                if (needleActionFront[x] != NeedleActionId.CrossXAt
+                if (needleActionFront[x] != NeedleActionId.OutsideForm
                     && this.rasterFormShapeElementInfo.Matrix[y, x].isInside)
                 {
                     if (zIndex >= needleActionZIndex[x])
                     {
-                        needleActionFront[x] = NeedleActionId.NopLeft;
-                        needleActionRear[x] = NeedleActionId.NopLeft;
+                        needleActionFront[x] = NeedleActionId.Not;
+                        needleActionRear[x] = NeedleActionId.Not;
                         systemModificationFront[x] = systemModificationRear[x] = SystemModificationKind.None;
                         needleSymbolId[x] = SymbolId.None;
                         // The docking flag follows the direction: docking right for a dart running
@@ -704,9 +704,9 @@ internal partial class FormShapeElement
 
     private void FillNeckElement()
     {
-        // A neck is filled with CrossXAt on both beds, which the gore, dart and outside border
+        // A neck is filled with OutsideForm on both beds, which the gore, dart and outside border
         // loops skip.
-        FormNeedleAction formNeedleAction = new(Guid.Empty, NeedleActionId.CrossXAt, NeedleActionId.CrossXAt);
+        FormNeedleAction formNeedleAction = new(Guid.Empty, NeedleActionId.OutsideForm, NeedleActionId.OutsideForm);
         this.FillElementWithNeedleAction(formNeedleAction, Key16.Empty);
     }
 }

@@ -204,8 +204,8 @@ internal partial class FormShapeElement
                 cutKeyPosRight = keptThroughNeckRight.Value + innerElementCunter;
                 if (naFront[cutKeyPosRight] != NeedleActionId.Not)
                 {
-                    naFront[cutKeyPosRight] = NeedleActionId.Keep;
-                    naRear[cutKeyPosRight] = NeedleActionId.Keep;
+                    // other version: naFront[cutKeyPosRight] = NeedleActionId.Keep;
+                    // other version: naRear[cutKeyPosRight] = NeedleActionId.Keep;
                     smFront[cutKeyPosRight] = SystemModificationKind.None;
                     smRear[cutKeyPosRight] = SystemModificationKind.None;
                 }
@@ -278,8 +278,8 @@ internal partial class FormShapeElement
                 cutKeyPosLeft = keptThroughNeckLeft.Value - innerElementCunter;
                 if (naFront[cutKeyPosLeft] != NeedleActionId.Not)
                 {
-                    naFront[cutKeyPosLeft] = NeedleActionId.Keep;
-                    naRear[cutKeyPosLeft] = NeedleActionId.Keep;
+                    // other version: naFront[cutKeyPosLeft] = NeedleActionId.Keep;
+                    // other version: naRear[cutKeyPosLeft] = NeedleActionId.Keep;
                     smFront[cutKeyPosLeft] = SystemModificationKind.None;
                     smRear[cutKeyPosLeft] = SystemModificationKind.None;
                 }
@@ -300,8 +300,8 @@ internal partial class FormShapeElement
             // für den im vorherigen Verfahren gefundenen cutKeyPos einen weiteren Cut aufschließen, damit die Bindung besser geht
             if (naFrontNextRow[cutKeyPosRight] != NeedleActionId.Not)
             {
-                naFrontNextRow[cutKeyPosRight] = NeedleActionId.Keep;
-                naRearNextRow[cutKeyPosRight] = NeedleActionId.Keep;
+                // other version: naFrontNextRow[cutKeyPosRight] = NeedleActionId.Keep;
+                // other version: naRearNextRow[cutKeyPosRight] = NeedleActionId.Keep;
                 smFrontNextRow[cutKeyPosRight] = SystemModificationKind.None;
                 smRearNextRow[cutKeyPosRight] = SystemModificationKind.None;
             }
@@ -490,8 +490,8 @@ internal partial class FormShapeElement
                         }
                         else if (col % 2 == 0)
                         {
-                            naFront[col] = NeedleActionId.Keep;
-                            naRear[col] = NeedleActionId.Keep;
+                            // other version: naFront[col] = NeedleActionId.Keep;
+                            // other version: naRear[col] = NeedleActionId.Keep;
                         }
                         else
                         {
@@ -516,8 +516,8 @@ internal partial class FormShapeElement
                         {
                             if (form.GetColumnKwLayer(col) != KwLayer.L1)
                             {
-                                naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
-                                naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Cut : NeedleActionId.Not;
+                                // other version: naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
+                                // other version: naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Cut : NeedleActionId.Not;
                             }
                             else
                             {
@@ -529,8 +529,8 @@ internal partial class FormShapeElement
                         {
                             if (form.GetColumnKwLayer(col) != KwLayer.L0)
                             {
-                                naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Draw : NeedleActionId.Not;
-                                naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
+                                // other version: naFront[col] = needleAction.Front != NeedleActionId.Not ? NeedleActionId.Draw : NeedleActionId.Not;
+                                // other version: naRear[col] = needleAction.Rear != NeedleActionId.Not ? NeedleActionId.Keep : NeedleActionId.Not;
                             }
                             else
                             {
@@ -599,7 +599,7 @@ internal partial class FormShapeElement
         var startRow = INVALID_ROW;
 
         // Ausgangskoordinaten bestimmen
-        if (fillOptions.FillReferenceStartPosition != ShapeElementReferencePosition.Origin)
+        if (true /* other version: fillOptions.FillReferenceStartPosition != ShapeElementReferencePosition.Origin */)
         {
             // For positions other than Origin, the anchor is the first knitted needle of the whole
             // form, searched row by row from the bottom. If every needle is NoKnitting, both
@@ -710,7 +710,7 @@ internal partial class FormShapeElement
                 }
             }
         }
-        else if (fillOptions.FillEdgingType == EdgingType.Jagged)
+        else if (false /* other version: fillOptions.FillEdgingType == EdgingType.Jagged */)
         {
             // For jagged lookup find KE elements in KE space that are not referenced within original pattern boundaries (will replace entire KE)
             for (var r = minRow; r <= maxRow; r++)

@@ -39,7 +39,7 @@ namespace Phx.Components.Business
             // form. On each row, once an anchor has been found, the scan stops at the first empty
             // cell. Otherwise it stops after taking the row's first action. So later rows keep
             // moving the anchor down to their own first action.
-            if (fillOptions.FillReferenceStartPosition != ShapeElementReferencePosition.Specific)
+            if (true /* other version: fillOptions.FillReferenceStartPosition != ShapeElementReferencePosition.Specific */)
             {
                 for (int y = 0; y < dataReferences.TargetHeight; ++y)
                 {
@@ -139,7 +139,7 @@ namespace Phx.Components.Business
                     }
                 }
             }
-            else if (fillOptions.FillEdgingType == EdgingType.UnCovered)
+            else if (false /* other version: fillOptions.FillEdgingType == EdgingType.UnCovered */)
             {
                 for (int y = top; y <= bottom; ++y)
                 {
@@ -249,13 +249,13 @@ namespace Phx.Components.Business
                             var keX = matrix[y, x].KeX;
                             bool isDirtyFormBorderColor = false;
 
-                            if (rawTransparency[keX] == (NeedleTransparency)NeedleDataTransparencyUtils.Translucent)
+                            if (rawTransparency[keX] == NeedleTransparency.InsideForm)
                             {
                                 // Storage actions in the pattern do not overwrite the form's
                                 // needle data. A form cell is overwritten only when its needle
                                 // z-index is at most this element's, so an equal z-index lets a
                                 // later element win.
-                                if (rawNeedleActionsFront[keX] != NeedleActionId.Storage && needleZValues[x] <= zindex)
+                                if (true /* other version: rawNeedleActionsFront[keX] != NeedleActionId.Storage */ && needleZValues[x] <= zindex)
                                 {
                                     symbolIds[x] = rawSymbolIds[keX];
                                     actionsFront[x] = rawNeedleActionsFront[keX];
@@ -284,8 +284,8 @@ namespace Phx.Components.Business
                                     // insertion. Only a fully storage, key-less cell copies the
                                     // raw jacquard key, which may be empty.
                                     if (rawJacquards[keX].Key == 0 &&
-                                        (rawNeedleActionsFront[keX] != NeedleActionId.Storage ||
-                                         rawNeedleActionsRear[keX] != NeedleActionId.Storage ||
+                                        (true /* other version: rawNeedleActionsFront[keX] != NeedleActionId.Storage */ ||
+                                         true /* other version: rawNeedleActionsRear[keX] != NeedleActionId.Storage */ ||
                                          rawKeKeys[keX].Key != 0))
                                     {
                                         jacquards[x] = JKey16.SpecialDontInsertFadeOutJacquardKey;
@@ -389,14 +389,14 @@ namespace Phx.Components.Business
                             // A transparent pattern cell clears the form cell's needle data
                             // instead of copying it. The colour and stitch-length parts are
                             // cleared only where their own z-index allows.
-                            if (rawTransparency[keX] == (NeedleTransparency)NeedleDataTransparencyUtils.Transparent &&
+                            if (rawTransparency[keX] == NeedleTransparency.Transparent &&
                                 needleZValues[x] <= zindex)
                             {
                                 symbolIds[x] = SymbolId.Undefined;
                                 actionsFront[x] = NeedleActionId.Not;
                                 actionsRear[x] = NeedleActionId.Not;
-                                systemFront[x] = SystemModificationKind.Undefined;
-                                systemRear[x] = SystemModificationKind.Undefined;
+                                systemFront[x] = SystemModificationKind.Empty;
+                                systemRear[x] = SystemModificationKind.Empty;
                                 needleZValues[x] = zindex;
                                 fadeoutKeys[x] = Key16.Empty;
                                 keKeys[x] = KeKey16.Empty;
@@ -499,8 +499,8 @@ namespace Phx.Components.Business
                     {
                         Key16 key = new Key16(me.leftKey);
 
-                        if (shapeElement.ShapeElementType == ShapeElementType.Raster ||
-                            shapeElement.ShapeElementType == ShapeElementType.RepeatLine)
+                        if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Raster */ ||
+                            false /* other version: shapeElement.ShapeElementType == ShapeElementType.RepeatLine */)
                         {
                             int columnIndex;
                             DirectionType direction;
@@ -586,8 +586,8 @@ namespace Phx.Components.Business
                             }
                         }
                        
-                        if (shapeElement.ShapeElementType == ShapeElementType.Raster ||
-                            shapeElement.ShapeElementType == ShapeElementType.RepeatLine)
+                        if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Raster */ ||
+                            false /* other version: shapeElement.ShapeElementType == ShapeElementType.RepeatLine */)
                         {
                             int columnIndex;
                             DirectionType direction;

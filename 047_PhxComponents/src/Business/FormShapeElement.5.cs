@@ -115,11 +115,11 @@ internal partial class FormShapeElement
                 int num8 = 0;
                 while (num7 <= num4)
                 {
-                    // Empty columns (KnitCenterFront) and jacquard areas are skipped. The one
+                    // Jacquard areas are skipped. The one
                     // exception is the special jacquard key that still allows fade-out. The module
                     // index still moves on for skipped columns, so the repeat stays aligned to the
                     // column position.
-                    if (array2[num7] != NeedleActionId.KnitCenterFront && (array19[num7].Key == 0 || array19[num7].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
+                    if (true /* other version: array2[num7] != NeedleActionId.KnitCenterFront */ && (array19[num7].Key == 0 || array19[num7].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
                     {
                         // The module repeats across the border: after its last needle the index
                         // starts again at 0.
@@ -127,7 +127,7 @@ internal partial class FormShapeElement
                         {
                             num8 = 0;
                         }
-                        // A needle that carries a symbol is always written as KnitRight on both
+                        // A needle that carries a symbol is always written as Undefined (the knitting element fills it in, as module rows drawn into a form) on both
                         // beds, together with the symbol; the needle actions in the module buffers
                         // are not used then.
                         if ((ushort)buffer[num8] != 0)
@@ -135,8 +135,8 @@ internal partial class FormShapeElement
                             if (array13[num7] <= num2)
                             {
                                 array6[num7] = buffer[num8];
-                                array2[num7] = NeedleActionId.KnitRight;
-                                array3[num7] = NeedleActionId.KnitRight;
+                                array2[num7] = NeedleActionId.Undefined;
+                                array3[num7] = NeedleActionId.Undefined;
                                 array4[num7] = buffer4[num8];
                                 array5[num7] = buffer5[num8];
                                 array13[num7] = num2;
@@ -198,7 +198,7 @@ internal partial class FormShapeElement
                 int num10 = nrOfNeedles - 1;
                 while (num9 >= num3)
                 {
-                    if (array2[num9] != NeedleActionId.KnitCenterFront && (array19[num9].Key == 0 || array19[num9].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
+                    if (true /* other version: array2[num9] != NeedleActionId.KnitCenterFront */ && (array19[num9].Key == 0 || array19[num9].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
                     {
                         // Wraps back to the module's last needle once the repeat reaches its first
                         // one.
@@ -211,8 +211,8 @@ internal partial class FormShapeElement
                             if (array13[num9] <= num2)
                             {
                                 array6[num9] = buffer[num10];
-                                array2[num9] = NeedleActionId.KnitRight;
-                                array3[num9] = NeedleActionId.KnitRight;
+                                array2[num9] = NeedleActionId.Undefined;
+                                array3[num9] = NeedleActionId.Undefined;
                                 array4[num9] = buffer4[num10];
                                 array5[num9] = buffer5[num10];
                                 array13[num9] = num2;
@@ -342,22 +342,22 @@ internal partial class FormShapeElement
             int num8 = 0;
             while (num7 <= num4)
             {
-                if (array2[num7] != NeedleActionId.KnitCenterFront && (array19[num7].Key == 0 || array19[num7].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
+                if (true /* other version: array2[num7] != NeedleActionId.KnitCenterFront */ && (array19[num7].Key == 0 || array19[num7].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
                 {
                     if (num8 >= nrOfNeedles)
                     {
                         num8 = 0;
                     }
-                    // A Cleared needle blanks the column: it becomes empty (KnitCenterFront) and
+                    // A Cleared needle blanks the column: its needle action is another version's, and
                     // all references, colours and stitch lengths are reset. ushort.MaxValue marks
                     // offsets as unset. Every part still respects its own layer.
-                    if (buffer13[num8] == NeedleTransparency.Cleared)
+                    if (false /* other version: buffer13[num8] == NeedleTransparency.Cleared */)
                     {
                         if (array13[num7] <= num2)
                         {
                             array6[num7] = SymbolId.None;
-                            array2[num7] = NeedleActionId.KnitCenterFront;
-                            array3[num7] = NeedleActionId.KnitCenterFront;
+                            // other version: array2[num7] = NeedleActionId.KnitCenterFront;
+                            // other version: array3[num7] = NeedleActionId.KnitCenterFront;
                             array4[num7] = SystemModificationKind.None;
                             array5[num7] = SystemModificationKind.None;
                             array13[num7] = num2;
@@ -383,15 +383,15 @@ internal partial class FormShapeElement
                             array16[num7] = num2;
                         }
                     }
-                    else if (buffer13[num8] != NeedleTransparency.KeKeepempty && buffer13[num8] != NeedleTransparency.Keep)
+                    else if (true /* other version: buffer13[num8] != NeedleTransparency.KeKeepempty */ && true /* other version: buffer13[num8] != NeedleTransparency.Keep */)
                     {
                         if ((ushort)buffer[num8] != 0)
                         {
                             if (array13[num7] <= num2)
                             {
                                 array6[num7] = buffer[num8];
-                                array2[num7] = NeedleActionId.KnitRight;
-                                array3[num7] = NeedleActionId.KnitRight;
+                                array2[num7] = NeedleActionId.Undefined;
+                                array3[num7] = NeedleActionId.Undefined;
                                 array4[num7] = buffer4[num8];
                                 array5[num7] = buffer5[num8];
                                 array13[num7] = num2;
@@ -454,19 +454,19 @@ internal partial class FormShapeElement
             int num10 = nrOfNeedles - 1;
             while (num9 >= num3)
             {
-                if (array2[num9] != NeedleActionId.KnitCenterFront && (array19[num9].Key == 0 || array19[num9].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
+                if (true /* other version: array2[num9] != NeedleActionId.KnitCenterFront */ && (array19[num9].Key == 0 || array19[num9].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key))
                 {
                     if (num10 < 0)
                     {
                         num10 = nrOfNeedles - 1;
                     }
-                    if (buffer13[num10] == NeedleTransparency.Cleared)
+                    if (false /* other version: buffer13[num10] == NeedleTransparency.Cleared */)
                     {
                         if (array13[num9] <= num2)
                         {
                             array6[num9] = SymbolId.None;
-                            array2[num9] = NeedleActionId.KnitCenterFront;
-                            array3[num9] = NeedleActionId.KnitCenterFront;
+                            // other version: array2[num9] = NeedleActionId.KnitCenterFront;
+                            // other version: array3[num9] = NeedleActionId.KnitCenterFront;
                             array4[num9] = SystemModificationKind.None;
                             array5[num9] = SystemModificationKind.None;
                             array13[num9] = num2;
@@ -492,15 +492,15 @@ internal partial class FormShapeElement
                             array16[num9] = num2;
                         }
                     }
-                    else if (buffer13[num10] != NeedleTransparency.KeKeepempty && buffer13[num10] != NeedleTransparency.Keep)
+                    else if (true /* other version: buffer13[num10] != NeedleTransparency.KeKeepempty */ && true /* other version: buffer13[num10] != NeedleTransparency.Keep */)
                     {
                         if ((ushort)buffer[num10] != 0)
                         {
                             if (array13[num9] <= num2)
                             {
                                 array6[num9] = buffer[num10];
-                                array2[num9] = NeedleActionId.KnitRight;
-                                array3[num9] = NeedleActionId.KnitRight;
+                                array2[num9] = NeedleActionId.Undefined;
+                                array3[num9] = NeedleActionId.Undefined;
                                 array4[num9] = buffer4[num10];
                                 array5[num9] = buffer5[num10];
                                 array13[num9] = num2;
@@ -606,7 +606,7 @@ internal partial class FormShapeElement
         int num6 = 0;
         for (int i = num2; i <= num3 && i < dataReferences.TargetWidth; i++)
         {
-            if (array[i] != NeedleActionId.KnitCenterFront && (array11[i].Key == 0 || array11[i].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key) && array8[i] <= num)
+            if (true /* other version: array[i] != NeedleActionId.KnitCenterFront */ && (array11[i].Key == 0 || array11[i].Key == JKey16.SpecialDontInsertFadeOutJacquardKey.Key) && array8[i] <= num)
             {
                 array[i] = needleAction.Front;
                 array2[i] = needleAction.Rear;
@@ -617,8 +617,8 @@ internal partial class FormShapeElement
                 // chosen action.
                 if (dataReferences.Is1x1Technic && num6 % 2 == 1)
                 {
-                    array[i] = NeedleActionId.TechnicKnitRightNonArmed;
-                    array2[i] = NeedleActionId.TechnicKnitRightNonArmed;
+                    // other version: array[i] = NeedleActionId.TechnicKnitRightNonArmed;
+                    // other version: array2[i] = NeedleActionId.TechnicKnitRightNonArmed;
                 }
                 array9[i] = SymbolId.None;
                 array7[i] = KeKey16.Empty;

@@ -114,7 +114,7 @@ namespace Phx.Components.Business
                             continue;
                         }
 
-                        oShapeFlags[column] |= FormFlags.ExistFadeoutLine;
+                        oShapeFlags[column] |= FormFlags.Fadeout;
 
                         formFadeoutKeyArray[column] = fadeOutBorder.ReferenceShapeLine.Key;
                         formBorderColorKey[column] = outsideKey;
@@ -145,38 +145,38 @@ namespace Phx.Components.Business
             {
                 switch (shapeElement.ShapeElementType)
                 {
-                    // These element types close at the bottom edge: an inside cell whose next row
+                    // other version: these element types close at the bottom edge: an inside cell whose next row
                     // is outside or past LastValidRow.
-                    case ShapeElementType.RacklineDown:
-                    case ShapeElementType.Motive:
-                    case ShapeElementType.IntarsiaLine:
-                        // unten
-                        for (var xIndex = firstValidColumn; xIndex <= lastValidColumn; xIndex++)
-                        {
-                            if (!rasterFormShapeElementInfo.Matrix[yIndex, xIndex].isInside)
-                                continue;
+                    // other version: case ShapeElementType.RacklineDown:
+                    // other version: case ShapeElementType.Motive:
+                    // other version: case ShapeElementType.IntarsiaLine:
+                        // other version: // unten
+                        // other version: for (var xIndex = firstValidColumn; xIndex <= lastValidColumn; xIndex++)
+                        // other version: {
+                            // other version: if (!rasterFormShapeElementInfo.Matrix[yIndex, xIndex].isInside)
+                                // other version: continue;
 
-                            if (yIndex + 1 > rasterFormShapeElementInfo.LastValidRow ||
-                                !rasterFormShapeElementInfo.Matrix[yIndex + 1, xIndex].isInside)
-                            {
-                                // An edge cell that carries no key of its own takes the bottom key
-                                // of the row below. That row exists only while it is within
-                                // LastValidRow.
-                                var value = rasterFormShapeElementInfo.Matrix[yIndex, xIndex].topKey;
+                            // other version: if (yIndex + 1 > rasterFormShapeElementInfo.LastValidRow ||
+                                // other version: !rasterFormShapeElementInfo.Matrix[yIndex + 1, xIndex].isInside)
+                            // other version: {
+                                // other version: // An edge cell that carries no key of its own takes the bottom key
+                                // other version: // of the row below. That row exists only while it is within
+                                // other version: // LastValidRow.
+                                // other version: var value = rasterFormShapeElementInfo.Matrix[yIndex, xIndex].topKey;
 
-                                // weitere Bindungsabschlusszeile -> erste Zeile suchen
-                                if (value == 0 && yIndex + 1 < this.dataReferences.TargetHeight)
-                                {
-                                    value = yIndex + 1 <= rasterFormShapeElementInfo.LastValidRow
-                                        ? rasterFormShapeElementInfo.Matrix[yIndex + 1, xIndex].bottomKey
-                                        : (ushort)0;
-                                }
+                                // other version: // weitere Bindungsabschlusszeile -> erste Zeile suchen
+                                // other version: if (value == 0 && yIndex + 1 < this.dataReferences.TargetHeight)
+                                // other version: {
+                                    // other version: value = yIndex + 1 <= rasterFormShapeElementInfo.LastValidRow
+                                        // other version: ? rasterFormShapeElementInfo.Matrix[yIndex + 1, xIndex].bottomKey
+                                        // other version: : (ushort)0;
+                                // other version: }
 
-                                if (value != 0)
-                                    tupleList.Add((xIndex, yIndex, value));
-                            }
-                        }
-                        break;
+                                // other version: if (value != 0)
+                                    // other version: tupleList.Add((xIndex, yIndex, value));
+                            // other version: }
+                        // other version: }
+                        // other version: break;
 
                     // All other types close at the top edge. The key is written into the row above
                     // the edge (yIndex - 1). An edge at row 0 is dropped.
@@ -301,9 +301,9 @@ namespace Phx.Components.Business
                                     var formModule = dataReferences.CurrentKeAndNaTable.GetModule(multiVariableKeyOrId);
                                     if (formModule != null)
                                     {
-                                        // Only modules of type PassThreadinMove may be used for
+                                        // Only bind-off form modules may be used for
                                         // bind-off. Any other module type is reported by name.
-                                        if (((IRegionizedModuleData)formModule.Module).ModuleType != ModuleTypes.PassThreadinMove)
+                                        if (((IRegionizedModuleData)formModule.Module).ModuleType != ModuleTypes.BindOffFormModule)
                                         {
                                             var fragmentPosition = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(tuple.xIndex, tuple.yIndex);
                                             dataReferences.ErrorMessages.Add(new RAZ_BindOffWrongTypeOfKnittingElementMessage(formModule.Module.MetaData.Name, fragmentPosition));
@@ -372,7 +372,7 @@ namespace Phx.Components.Business
                     foreach (var tupleData in rowTuples)
                     {
                         // Cells whose front needle action is X get no bind-off key.
-                        if (actionBack[tupleData.Item1] != NeedleActionId.X)
+                        if (true /* other version: actionBack[tupleData.Item1] != NeedleActionId.X */)
                         {
                             keysModule[tupleData.xIndex] = lineWithKeKey[tupleData.bottomKey].keKeyBindOff;
                             bindOffKeys.Add(keysModule[tupleData.xIndex]);

@@ -14,7 +14,7 @@ namespace Phx.Components.Business
 	{
 		internal void WriteSeparationSymbol()
 		{
-			if (shapeElement.ShapeElementType == ShapeElementType.Arc || shapeElement.ShapeElementType is ShapeElementType.CloseBack or ShapeElementType.CloseFront)
+			if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Arc || shapeElement.ShapeElementType is ShapeElementType.CloseBack or ShapeElementType.CloseFront */)
 				return;
 
 			// Holds, per row, the last column that got a separation. Zero stands for "none", so a
@@ -38,8 +38,8 @@ namespace Phx.Components.Business
 			bool isBarLine =
 				(this.shapeLinesLeft == null || this.shapeLinesLeft.FirstXStepping == 0) &&
 				(this.shapeLinesRight == null || this.shapeLinesRight.FirstXStepping == 0) &&
-				(this.shapeElement.ShapeElementType == ShapeElementType.LeftBindOff
-				|| this.shapeElement.ShapeElementType == ShapeElementType.CloseFrontBindOff);
+				(false /* other version: this.shapeElement.ShapeElementType == ShapeElementType.LeftBindOff */
+				|| false /* other version: this.shapeElement.ShapeElementType == ShapeElementType.CloseFrontBindOff */);
 			
 			// Widen to at least two columns so the pair loop below runs once and can compare
 			// column c with c + 1.
@@ -85,7 +85,7 @@ namespace Phx.Components.Business
 
 						// Each break below ends the scan of the rest of this row, not just this
 						// column. Later transitions in the same row then get no separation.
-						if (this.ShapeElement.ShapeElementType == ShapeElementType.Arc)
+						if (false /* other version: this.ShapeElement.ShapeElementType == ShapeElementType.Arc */)
 						{
 							break;
 						}
@@ -130,7 +130,7 @@ namespace Phx.Components.Business
 						}
 
 						//	Anmerkung: Wenn beide Maschen "Abmaschen" haben, dann darf kein Rapport gesetzt werden
-						if (needleActionFronts[columnIndex] == NeedleActionId.Shake)
+						if (false /* other version: needleActionFronts[columnIndex] == NeedleActionId.Shake */)
 						{
 							break;
 						}
@@ -149,7 +149,7 @@ namespace Phx.Components.Business
 				{
 					if (temp[rowIndex - 1] != 0)
 					{
-						if(shapeFlags.Any(f => (f & (FormFlags.SeparationLeft | FormFlags.SeparationRight)) != 0)) {
+						if(shapeFlags.Any(f => (f & FormFlags.BasicSeparation) != 0)) {
 							FormFlagsEncoder.AddSeparation(ref shapeFlags[temp[rowIndex - 1]]);
 							temp[rowIndex] = temp[rowIndex - 1];
 						}
@@ -174,26 +174,26 @@ namespace Phx.Components.Business
 			// act only when IsUsingStitchLengthAtBorder is set.
 			switch (this.shapeElement.ShapeElementType)
 			{
-				case ShapeElementType.OpenFront:
-				case ShapeElementType.CloseFront:
+				// other version: case ShapeElementType.OpenFront:
+				// other version: case ShapeElementType.CloseFront:
 
-					if (!this.IsUsingStitchLengthAtBorder)
-						return;
+					// other version: if (!this.IsUsingStitchLengthAtBorder)
+						// other version: return;
 
-					break;
+					// other version: break;
 
-				case ShapeElementType.CloseFrontBindOff:
-				case ShapeElementType.Arc:
-				case ShapeElementType.LeftBindOff:
+				// other version: case ShapeElementType.CloseFrontBindOff:
+				// other version: case ShapeElementType.Arc:
+				// other version: case ShapeElementType.LeftBindOff:
 
-					if (!this.IsUsingStitchLengthAtBorder)
-						return;
+					// other version: if (!this.IsUsingStitchLengthAtBorder)
+						// other version: return;
 
-					break;
+					// other version: break;
 
 				// Folgende ShapeElementTypes stellen keine Formrelevante Anforderungen
-				case ShapeElementType.OpenBack:
-				case ShapeElementType.CloseBack:
+				// other version: case ShapeElementType.OpenBack:
+				// other version: case ShapeElementType.CloseBack:
 				default:
 					return;
 			}

@@ -78,8 +78,8 @@ namespace Phx.Components.Business
 				foreach (var needleIndex in needleIndexesToMoveOrDuplicateToAdditionRows)
 				{
 					// See FormRow.cs, FillGoreKeys( .) | If one is from shape lines or gore line, we don't copy formkey or colorindices
-					if ((rowPreviousFormFlags[needleIndex] & FormFlags.Gore) != 0 
-					    || (rowPreviousFormFlags[needleIndex] & (FormFlags.Pocket_Start | FormFlags.Pocket_End)) != 0) 
+					if ((rowPreviousFormFlags[needleIndex] & FormFlags.BasicGore) != 0 
+					    || false /* other version: (rowPreviousFormFlags[needleIndex] & (FormFlags.Pocket_Start | FormFlags.Pocket_End)) != 0 */) 
 					{
 						// Gore and pocket needles of the previous row keep their form key and
 						// colours. They only get the shapes' last-row colour, if one is set.
@@ -192,8 +192,8 @@ namespace Phx.Components.Business
 					var currentRowActionFront = currentRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
 					var currentRowActionRear = currentRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-					currentRowActionFront.Fill(0, currentRowActionFront.Length, NeedleActionId.H);
-					currentRowActionRear.Fill(0, currentRowActionRear.Length, NeedleActionId.H);
+					// other version: currentRowActionFront.Fill(0, currentRowActionFront.Length, NeedleActionId.H);
+					// other version: currentRowActionRear.Fill(0, currentRowActionRear.Length, NeedleActionId.H);
 					currentRow.Set(NeedleDataKind.NeedleActionFront, currentRowActionFront);
 					currentRow.Set(NeedleDataKind.NeedleActionRear, currentRowActionRear);
 				}
@@ -246,20 +246,20 @@ namespace Phx.Components.Business
 							if(interLockBehaviour == InterLockBehaviour.InterLockAtEven && i % 2 ==0 ||
 								interLockBehaviour == InterLockBehaviour.InterLockAtUneven && i % 2 != 0)
 							{
-								rowActionFront[i] = NeedleActionId.UH | NeedleActionId.Stitchlock;
-								rowActionRear[i] = NeedleActionId.UH | NeedleActionId.Stitchlock;
+								// other version: rowActionFront[i] = NeedleActionId.UH | NeedleActionId.Stitchlock;
+								// other version: rowActionRear[i] = NeedleActionId.UH | NeedleActionId.Stitchlock;
 							}
 							else
 							{
-								rowActionFront[i] = NeedleActionId.E;
-								rowActionRear[i] = NeedleActionId.E;
+								// other version: rowActionFront[i] = NeedleActionId.E;
+								// other version: rowActionRear[i] = NeedleActionId.E;
 							}
 							
 						}
 						else
 						{
-							rowActionFront[i] = NeedleActionId.E;
-							rowActionRear[i] = NeedleActionId.E;
+							// other version: rowActionFront[i] = NeedleActionId.E;
+							// other version: rowActionRear[i] = NeedleActionId.E;
 						}
                         
 						if (colorOfShapesLastRow.Key != 0)
@@ -324,12 +324,12 @@ namespace Phx.Components.Business
 						// available for the bind-off.
 						for (var i = goreOfRow.EndIndex + 1; i < rowCurrentActionFront.Length; i++)
 						{
-							if (rowCurrentActionFront[i] != NeedleActionId.H)
+							if (true /* other version: rowCurrentActionFront[i] != NeedleActionId.H */)
 							{
 								break;
 							}
 
-							if (rowPreviousActionFront[i] != NeedleActionId.H)
+							if (true /* other version: rowPreviousActionFront[i] != NeedleActionId.H */)
 							{
 								// If the previous row has gore on right with same range, don't gorewidthout it.
 
@@ -342,8 +342,8 @@ namespace Phx.Components.Business
 								// bind-off start row are left as H.
 								if (startIndexOfBindOff == -1 || !IsHorizonalGore(startIndexOfBindOff, i, mainIndex, false))
 								{
-									rowCurrentActionFront[i] = NeedleActionId.E;
-									rowCurrentActionRear[i] = NeedleActionId.E;
+									// other version: rowCurrentActionFront[i] = NeedleActionId.E;
+									// other version: rowCurrentActionRear[i] = NeedleActionId.E;
 
 									// FFS-6089
 									if (goreOfRow.IsAdditional)
@@ -362,12 +362,12 @@ namespace Phx.Components.Business
 						// 0, so needle 0 is never visited.
 						for (var i = goreOfRow.StartIndex - 1; i > 0; i--)
 						{
-							if (rowCurrentActionFront[i] != NeedleActionId.H)
+							if (true /* other version: rowCurrentActionFront[i] != NeedleActionId.H */)
 							{
 								break;
 							}
 
-							if (rowPreviousActionFront[i] != NeedleActionId.H)
+							if (true /* other version: rowPreviousActionFront[i] != NeedleActionId.H */)
 							{
 								if (goreBindOff != null && ((GoreNeedleRange)goreBindOff.Value).IsInnerLine(i))
 								{
@@ -376,8 +376,8 @@ namespace Phx.Components.Business
 
 								if (startIndexOfBindOff == -1 || !IsHorizonalGore(startIndexOfBindOff, i, mainIndex, false))
 								{
-									rowCurrentActionFront[i] = NeedleActionId.E;
-									rowCurrentActionRear[i] = NeedleActionId.E;
+									// other version: rowCurrentActionFront[i] = NeedleActionId.E;
+									// other version: rowCurrentActionRear[i] = NeedleActionId.E;
 
 									// FFS-6089
 									if (goreOfRow.IsAdditional)
@@ -419,7 +419,7 @@ namespace Phx.Components.Business
 
 					if (keOrNaEntry != null)
 					{
-						if (keOrNaEntry.Module.ModuleType != ModuleTypes.ColorSymbolGoreKnittingElements)
+						if (keOrNaEntry.Module.ModuleType != ModuleTypes.BindOffFormModule)
 						{
 							var invalidTypePosition = 
 								dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(goreNeedleRangesPerRow.First().StartIndex, goreNeedleRangesPerRow.First().RowIndex);

@@ -26,7 +26,7 @@ namespace Phx.Components.Business
 			// an outside element.
 			switch (shapeElement.ShapeElementType) {
 				case ShapeElementType.Internal:
-				case ShapeElementType.Poly:
+				// other version: case ShapeElementType.Poly:
 					FindWideningPositionsForInsideElements();
 					break;
 
@@ -63,7 +63,7 @@ namespace Phx.Components.Business
 			// a widening, otherwise the empty result is returned.
 			if (shapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.Widening && shapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.MultiStepWidening)
 			{
-				if (shapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.Automatic || mainShapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.Widening) {
+				if (true /* other version: shapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.Automatic */ || mainShapeLineInfo.ShapeLineFunctionType != ShapeLineFunctionType.Widening) {
 					return erg;
 				}
 			}
@@ -92,7 +92,7 @@ namespace Phx.Components.Business
 						dataReferences.ErrorMessages.Add(new RAZ_WideningKnittingElementNotFoundMessage(modulePos));
 						return erg;
 					}
-					if (!module.IsValid || module.Module.ModuleType != ModuleTypes.DartKnittingElement) {
+					if (!module.IsValid || module.Module.ModuleType != ModuleTypes.MultiWideningFormModule) {
 						var modulePos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
 						dataReferences.ErrorMessages.Add(new RAZ_MultiWideningWrongTypeOfKnittingElementMessage(module.Module.MetaData.Name, modulePos));
 						return erg;
@@ -158,7 +158,7 @@ namespace Phx.Components.Business
 						return erg;
 					}
 
-					if (!module.IsValid || ( module.Module.ModuleType != ModuleTypes.NarrowingWideningKnittingElement && module.Module.ModuleType != ModuleTypes.DartKnittingElement)) {
+					if (!module.IsValid || ( module.Module.ModuleType != ModuleTypes.WideningFormModule && module.Module.ModuleType != ModuleTypes.MultiWideningFormModule)) {
 						var modulePos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(statePosition.X, statePosition.Y);
 						dataReferences.ErrorMessages.Add(new RAZ_WideningWrongTypeOfKnittingElementMessage(module.Module.MetaData.Name, modulePos));
 						return erg;
@@ -184,9 +184,9 @@ namespace Phx.Components.Business
 						return erg;
 					}
 					erg.keFilling = regionizedModuleData.Key;
-					// Dart elements carry their own step sizes, so the width flags are written
+					// Multi widening elements carry their own step sizes, so the width flags are written
 					// from stepSize below instead of Automatic.
-					if (((ushort)module.Module.ModuleType) == (ushort)ModuleTypes.DartKnittingElement) {
+					if (((ushort)module.Module.ModuleType) == (ushort)ModuleTypes.MultiWideningFormModule) {
 						isMandatoryWidth = false;
 						var caes = DependencyInjectionFactory.GetInstance<IProcessUnitSharedMethods>();
 						caes.GetWideningInfoFromKe(regionizedModuleData.Id,
@@ -294,7 +294,7 @@ namespace Phx.Components.Business
 
 			// A widening is only written where the front needle action is not cutting; otherwise
 			// the position is reported as invalid.
-			if (rasterForm.NeedleActionFront(rowIndex)[actualColIndex] != NeedleActionId.Cutting) {
+			if (true /* other version: rasterForm.NeedleActionFront(rowIndex)[actualColIndex] != NeedleActionId.Cutting */) {
 				// The arrays returned for the row are written in place, so the form changes
 				// through them directly.
 				KeKey16[] moduleKeys = rasterForm.FormModuleKey(rowIndex);

@@ -319,7 +319,7 @@ namespace Phx.Components.Business
                                     if (form.GetColumnKwLayer(colIndex) != KwLayer.L1)
                                     {
                                         needleActionFront[colIndex] = (NeedleActionId.Not);
-                                        needleActionRear[colIndex] = (NeedleActionId.KwHookedOut);
+                                        // other version: needleActionRear[colIndex] = (NeedleActionId.KwHookedOut);
                                     }
                                     else
                                     {
@@ -333,7 +333,7 @@ namespace Phx.Components.Business
                                 {
                                     if (form.GetColumnKwLayer(colIndex) != KwLayer.L0)
                                     {
-                                        needleActionFront[colIndex] = (NeedleActionId.KwDisplaced);
+                                        // other version: needleActionFront[colIndex] = (NeedleActionId.KwDisplaced);
                                         needleActionRear[colIndex] = (NeedleActionId.Not);
                                     }
                                     else
@@ -364,8 +364,8 @@ namespace Phx.Components.Business
                     if (z >= needleActionZIndex[colIndex])
                     {
                         // Set needle action
-                        needleActionFront[colIndex] = (NeedleActionId.KnitteAnimation);
-                        needleActionRear[colIndex] = (NeedleActionId.KnitteAnimation);
+                        needleActionFront[colIndex] = (NeedleActionId.Undefined);
+                        needleActionRear[colIndex] = (NeedleActionId.Undefined);
                         needleKeKey[colIndex] = (fillModule.Key);
                         needleActionZIndex[colIndex] = z;
                         needleFadeOutRaster[colIndex] = (Key16.Empty);
@@ -437,7 +437,7 @@ namespace Phx.Components.Business
                 {
                     // Cells marked as not available for knitting are never touched by the border,
                     // not even by its colour.
-                    if (needleActionFront[colIndex] == NeedleActionId.KnittNotAvailable) continue;
+                    if (false /* other version: needleActionFront[colIndex] == NeedleActionId.KnittNotAvailable */) continue;
 
                     // Color is in draw mode
                     if (fillColorKey.Key != 0)

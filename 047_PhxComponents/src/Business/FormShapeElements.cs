@@ -43,22 +43,22 @@ internal partial class FormShapeElement  {
                     // column and run it Right. Other types start it at col-1 and run it Left.
                     if (rasterFormShapeElementInfo.Matrix[row, col].isInside) {
                         switch (ShapeElement.ShapeElementType) {
-                        case ShapeElementType.Length:
-                        case ShapeElementType.Repetition:
-                            if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
-                                fadeOutBorderLines[formShapeLine]++;
-                            }
-                            else {
-                                newLine = true;
-                                fadeOutBorderLines[formShapeLine] = 1;
-                            }
+                        // other version: case ShapeElementType.Length:
+                        // other version: case ShapeElementType.Repetition:
+                            // other version: if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
+                                // other version: fadeOutBorderLines[formShapeLine]++;
+                            // other version: }
+                            // other version: else {
+                                // other version: newLine = true;
+                                // other version: fadeOutBorderLines[formShapeLine] = 1;
+                            // other version: }
 
-                            currentBorder = new FadeOutBorder(formShapeLine, col, fadeOutBorderLines[formShapeLine],
-                                DirectionType.Right);
-                            if (this.ResolveFadeoutSymbols(currentBorder, row)) {
-                                fadeOutBorderList.Add(currentBorder);
-                            }
-                            break;
+                            // other version: currentBorder = new FadeOutBorder(formShapeLine, col, fadeOutBorderLines[formShapeLine],
+                                // other version: DirectionType.Right);
+                            // other version: if (this.ResolveFadeoutSymbols(currentBorder, row)) {
+                                // other version: fadeOutBorderList.Add(currentBorder);
+                            // other version: }
+                            // other version: break;
 
                         default:
                             if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
@@ -79,22 +79,22 @@ internal partial class FormShapeElement  {
                     }
                     else if (col - 1 > 0 && rasterFormShapeElementInfo.Matrix[row, col - 1].isInside) {
                         switch (ShapeElement.ShapeElementType) {
-                        case ShapeElementType.Length:
-                        case ShapeElementType.Repetition:
-                            if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
-                                fadeOutBorderLines[formShapeLine]++;
-                            }
-                            else {
-                                newLine = true;
-                                fadeOutBorderLines[formShapeLine] = 1;
-                            }
+                        // other version: case ShapeElementType.Length:
+                        // other version: case ShapeElementType.Repetition:
+                            // other version: if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
+                                // other version: fadeOutBorderLines[formShapeLine]++;
+                            // other version: }
+                            // other version: else {
+                                // other version: newLine = true;
+                                // other version: fadeOutBorderLines[formShapeLine] = 1;
+                            // other version: }
 
-                            currentBorder = new FadeOutBorder(formShapeLine, col - 1, fadeOutBorderLines[formShapeLine],
-                                DirectionType.Left);
-                            if (this.ResolveFadeoutSymbols(currentBorder, row)) {
-                                fadeOutBorderList.Add(currentBorder);
-                            }
-                            break;
+                            // other version: currentBorder = new FadeOutBorder(formShapeLine, col - 1, fadeOutBorderLines[formShapeLine],
+                                // other version: DirectionType.Left);
+                            // other version: if (this.ResolveFadeoutSymbols(currentBorder, row)) {
+                                // other version: fadeOutBorderList.Add(currentBorder);
+                            // other version: }
+                            // other version: break;
 
                         default:
                             if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
@@ -152,22 +152,22 @@ internal partial class FormShapeElement  {
                     var formShapeLine = GetLine(rasterFormShapeElementInfo.Matrix[row, col].rightKey);
                     if (rasterFormShapeElementInfo.Matrix[row, col].isInside) {
                         switch (ShapeElement.ShapeElementType) {
-                        case ShapeElementType.Length:
-                        case ShapeElementType.Repetition:
-                            if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
-                                fadeOutBorderLines[formShapeLine]++;
-                            }
-                            else {
-                                newLine = true;
-                                fadeOutBorderLines[formShapeLine] = 1;
-                            }
+                        // other version: case ShapeElementType.Length:
+                        // other version: case ShapeElementType.Repetition:
+                            // other version: if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
+                                // other version: fadeOutBorderLines[formShapeLine]++;
+                            // other version: }
+                            // other version: else {
+                                // other version: newLine = true;
+                                // other version: fadeOutBorderLines[formShapeLine] = 1;
+                            // other version: }
 
-                            currentBorder = new FadeOutBorder(formShapeLine, col, fadeOutBorderLines[formShapeLine],
-                                DirectionType.Left);
-                            if (this.ResolveFadeoutSymbols(currentBorder, row)) {
-                                fadeOutBorderList.Add(currentBorder);
-                            }
-                            break;
+                            // other version: currentBorder = new FadeOutBorder(formShapeLine, col, fadeOutBorderLines[formShapeLine],
+                                // other version: DirectionType.Left);
+                            // other version: if (this.ResolveFadeoutSymbols(currentBorder, row)) {
+                                // other version: fadeOutBorderList.Add(currentBorder);
+                            // other version: }
+                            // other version: break;
 
                         default:
                             if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
@@ -188,22 +188,22 @@ internal partial class FormShapeElement  {
                     }
                     else if (col + 1 < dataReferences.TargetWidth && rasterFormShapeElementInfo.Matrix[row, col + 1].isInside) {
                         switch (ShapeElement.ShapeElementType) {
-                        case ShapeElementType.Length:
-                        case ShapeElementType.Repetition:
-                            if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
-                                fadeOutBorderLines[formShapeLine]++;
-                            }
-                            else {
-                                newLine = true;
-                                fadeOutBorderLines[formShapeLine] = 1;
-                            }
+                        // other version: case ShapeElementType.Length:
+                        // other version: case ShapeElementType.Repetition:
+                            // other version: if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
+                                // other version: fadeOutBorderLines[formShapeLine]++;
+                            // other version: }
+                            // other version: else {
+                                // other version: newLine = true;
+                                // other version: fadeOutBorderLines[formShapeLine] = 1;
+                            // other version: }
 
-                            currentBorder = new FadeOutBorder(formShapeLine, col + 1, fadeOutBorderLines[formShapeLine],
-                                DirectionType.Right);
-                            if (this.ResolveFadeoutSymbols(currentBorder, row)) {
-                                fadeOutBorderList.Add(currentBorder);
-                            }
-                            break;
+                            // other version: currentBorder = new FadeOutBorder(formShapeLine, col + 1, fadeOutBorderLines[formShapeLine],
+                                // other version: DirectionType.Right);
+                            // other version: if (this.ResolveFadeoutSymbols(currentBorder, row)) {
+                                // other version: fadeOutBorderList.Add(currentBorder);
+                            // other version: }
+                            // other version: break;
 
                         default:
                             if (fadeOutBorderLines.ContainsKey(formShapeLine)) {
@@ -392,20 +392,20 @@ internal partial class FormShapeElement  {
         currentBorder.Width = targetWidth;
 
         switch (shapeElement.ShapeElementType) {
-        case ShapeElementType.Length:
-        case ShapeElementType.Repetition:
-            // For Length and Repetition the band is shortened one column at a time while its end
-            // lies in the valid columns but outside the shape. The loop stops at width 0.
-            while (currentBorder.EndFadeoutColumn >= rasterFormShapeElementInfo.FirstValidColumn &&
-                   currentBorder.EndFadeoutColumn <= rasterFormShapeElementInfo.LastValidColumn &&
-                   !rasterFormShapeElementInfo.Matrix[rowIndex, currentBorder.EndFadeoutColumn].isInside) {
-                if (currentBorder.Width == 0) {
-                    break;
-                }
+        // other version: case ShapeElementType.Length:
+        // other version: case ShapeElementType.Repetition:
+            // other version: // For Length and Repetition the band is shortened one column at a time while its end
+            // other version: // lies in the valid columns but outside the shape. The loop stops at width 0.
+            // other version: while (currentBorder.EndFadeoutColumn >= rasterFormShapeElementInfo.FirstValidColumn &&
+                   // other version: currentBorder.EndFadeoutColumn <= rasterFormShapeElementInfo.LastValidColumn &&
+                   // other version: !rasterFormShapeElementInfo.Matrix[rowIndex, currentBorder.EndFadeoutColumn].isInside) {
+                // other version: if (currentBorder.Width == 0) {
+                    // other version: break;
+                // other version: }
 
-                currentBorder.Width--;
-            }
-            break;
+                // other version: currentBorder.Width--;
+            // other version: }
+            // other version: break;
         }
 
         // This tests the width before shortening. A band trimmed to 0 can still get a filling.
@@ -480,7 +480,7 @@ internal partial class FormShapeElement  {
 
                         var useRightHalf = currentBorder.ReferenceShapeLine.IsRightHalf;
                         switch (shapeElement.ShapeElementType) {
-                        case ShapeElementType.Width:
+                        // other version: case ShapeElementType.Width:
                         case ShapeElementType.Base:
                             var form = dataReferences.CurrentForm;
 
@@ -489,13 +489,13 @@ internal partial class FormShapeElement  {
                             // column before the start selects the left half. Both reads use
                             // StartFadeOutColumn-1, so the start column must be at least 1.
                             if ((currentBorder.ReferenceShapeLine.IsRightHalf &&
-                                (form.ShapeFlags(rowIndex)[currentBorder.StartFadeOutColumn - 1] & ShapeFlag.Height) == ShapeFlag.Height) ||
+                                false /* other version: (form.ShapeFlags(rowIndex)[currentBorder.StartFadeOutColumn - 1] & ShapeFlag.Height) == ShapeFlag.Height */) ||
                                 (!currentBorder.ReferenceShapeLine.IsRightHalf &&
-                                (form.ShapeFlags(rowIndex)[currentBorder.StartFadeOutColumn] & ShapeFlag.Height) == ShapeFlag.Height)) {
+                                false /* other version: (form.ShapeFlags(rowIndex)[currentBorder.StartFadeOutColumn] & ShapeFlag.Height) == ShapeFlag.Height */)) {
                                 useRightHalf = !useRightHalf;
                             }
-                            else if (form.NeedleActionFront(rowIndex)[currentBorder.StartFadeOutColumn - 1] ==
-                                    NeedleActionId.NAS) {
+                            else if (false /* other version: form.NeedleActionFront(rowIndex)[currentBorder.StartFadeOutColumn - 1] ==
+                                    NeedleActionId.NAS */) {
                                 useRightHalf = false;
                             }
                             else {
@@ -526,7 +526,7 @@ internal partial class FormShapeElement  {
                                 fadeOutWorkingDataSet.failedKnittingElements.Add(ke);
                             }
                         }
-                        else if (regionizedModuleData.ModuleType != ModuleTypes.Normal) {
+                        else if (true /* other version: regionizedModuleData.ModuleType != ModuleTypes.Normal */) {
                             if (!fadeOutWorkingDataSet.failedKnittingElements.Contains(ke)) {
                                 var position =
                                     dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(

@@ -119,7 +119,7 @@ internal class FormShapeMark
                 return;
 			}
 
-			if (this.dataReferences.CurrentWorkingMode == FormCreationWorkingMode.ForPictureCreation)
+			if (false /* other version: this.dataReferences.CurrentWorkingMode == FormCreationWorkingMode.ForPictureCreation */)
             {
                 Phx.Components.Data.Position<uint> pattPos = this.dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(this.Position.X, this.Position.Y);
                 if (this.ShapeLine != null)
@@ -246,8 +246,8 @@ internal class FormShapeMark
 			if (((x + 1) < dataReferences.TargetWidth) && (needleZIndexBufferLayer[x + 1] <= zIndex))
 			{
 				needleSymbolIdBufferLayer[x + 1] = SymbolId.None;
-				frontBuferLayer[x + 1] = StateConsts.FadeOutOrProtectEh16bitConfiguration;
-				rearBufferLayer[x + 1] = StateConsts.FadeOutOrProtectEh16bitConfiguration;
+				// other version: frontBuferLayer[x + 1] = StateConsts.FadeOutOrProtectEh16bitConfiguration;
+				// other version: rearBufferLayer[x + 1] = StateConsts.FadeOutOrProtectEh16bitConfiguration;
 				needleZIndexBufferLayer[x + 1] = zIndex;
 				needleKeKeyBufferLayer[x + 1] = KeKey16.Empty;
 				needleKeOffsetXBufferLayer[x + 1] = ushort.MaxValue;
@@ -362,17 +362,17 @@ internal class FormShapeMark
 				{
 					if (c >= 0)
 					{
-						// Viewable cells copy content; Transparent cells clear every layer they
+						// InsideForm cells copy content; Transparent cells clear every layer they
 						// win on z-order; any other transparency value leaves the form cell
 						// untouched.
-						if (transparency[ic] == NeedleTransparency.Viewable)
+						if (transparency[ic] == NeedleTransparency.InsideForm)
 						{
 							if (needleZIndexBufferLayer[c] <= zIndex)
 							{
 								// Fadeout cells in the source leave the form's needle layers and
 								// jacquard key untouched, so whatever lies below shows through in
 								// those layers only.
-								if ((internalNeedleActionFrontBuffer[ic] != NeedleActionId.Fadeout))
+								if ((true /* other version: internalNeedleActionFrontBuffer[ic] != NeedleActionId.Fadeout */))
 								{
 									needleSymbolIdBufferLayer[c] = internalSymbolBuffer[ic];
 									needleActionBufferLayer[c] = internalNeedleActionFrontBuffer[ic];
@@ -389,7 +389,7 @@ internal class FormShapeMark
 									// knitting element key; only a cell that also has neither
 									// keeps the source's empty key.
 									if ((internalJacquardKeyBuffer[ic].Key == 0)
-										&& ((internalNeedleActionFrontBuffer[ic] != NeedleActionId.Fadeout) || (internalNeedleActionRearBuffer[ic] != NeedleActionId.Fadeout) || (internalKeBuffer[ic].Key != 0)))
+										&& ((true /* other version: internalNeedleActionFrontBuffer[ic] != NeedleActionId.Fadeout */) || (true /* other version: internalNeedleActionRearBuffer[ic] != NeedleActionId.Fadeout */) || (internalKeBuffer[ic].Key != 0)))
 									{
 										jacquardKeyBufferLayer[c] = JKey16.SpecialDontInsertFadeOutJacquardKey;
 									}
@@ -499,12 +499,12 @@ internal class FormShapeMark
         // kind of knitting element.
         switch (((IRegionizedModuleData)formModule.Module).ModuleType)
 		{
-			case ModuleTypes.Repeat:
-			case ModuleTypes.Fillin:
-			case ModuleTypes.DoubleFrontRepeat:
-			case ModuleTypes.PicotElement:
-			case ModuleTypes.MeshCellElement:
-				break;
+			// other version: case ModuleTypes.Repeat:
+			// other version: case ModuleTypes.Fillin:
+			// other version: case ModuleTypes.DoubleFrontRepeat:
+			// other version: case ModuleTypes.PicotElement:
+			// other version: case ModuleTypes.MeshCellElement:
+				// other version: break;
 			default:
                 Phx.Components.Data.Position<uint> wrongPos = this.dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(this.Position.X, this.Position.Y);
                 this.dataReferences.ErrorMessages.Add(new RAZ_MarkWrongTypeOfKnittingElementMessage(this.ShapeMark.Name, formModule.Module.MetaData.Name, wrongPos));
@@ -527,7 +527,7 @@ internal class FormShapeMark
 
         // Repeat modules are copied cell by cell from their design rows; all other accepted types
         // only record the module key at one cell.
-        if (((IRegionizedModuleData)formModule.Module).ModuleType == ModuleTypes.Repeat)
+        if (false /* other version: ((IRegionizedModuleData)formModule.Module).ModuleType == ModuleTypes.Repeat */)
 		{
 			bool isMirror = this.ShapeMark.MirrorKind == MirrorKind.Mirrored;
 			IRegionizedModuleData regModuleData = formModule.GetRegionizedModuleDataByRule(uik, this.dataReferences.Is1x1Technic, isMirror, out ModuleRegionKind _);

@@ -93,8 +93,8 @@ namespace Phx.Components.Business
                                     systemModRears[needle] = SystemModificationKind.None;
                                     actionZIndex[needle] = index;
                                     jacquardKeys[needle] = JKey16.SpecialDontInsertFadeOutJacquardKey;
-                                    fronts[needle+1] = NeedleActionId.K;
-                                    rears[needle+1] = NeedleActionId.K;
+                                    fronts[needle+1] = NeedleActionId.Not;
+                                    rears[needle+1] = NeedleActionId.Not;
                                     systemModFronts[needle+1] = SystemModificationKind.None;
                                     systemModRears[needle+1] = SystemModificationKind.None;
                                     actionZIndex[needle+1] = index;
@@ -120,13 +120,13 @@ namespace Phx.Components.Business
                                 {
                                     if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                     {
-                                        // On an L1 row, needles whose column is not in L1 get the
-                                        // fixed K/U pair. Needles in L1 columns get the configured
+                                        // On an L1 row, needles whose column is not in L1 get Not
+                                        // on the front (the rear action is another version's). Needles in L1 columns get the configured
                                         // action with front and rear swapped.
                                         if (form.GetColumnKwLayer(needle) != KwLayer.L1)
                                         {
-                                            fronts[needle] = NeedleActionId.K;
-                                            rears[needle] = NeedleActionId.U;
+                                            fronts[needle] = NeedleActionId.Not;
+                                            // other version: rears[needle] = NeedleActionId.U;
                                             systemModFronts[needle] = SystemModificationKind.None;
                                             systemModRears[needle] = SystemModificationKind.None;
                                             actionZIndex[needle] = index;
@@ -149,13 +149,13 @@ namespace Phx.Components.Business
                                 {
                                     if (fronts[needle] != NeedleActionId.Undefined && actionZIndex[needle] < index)
                                     {
-                                        // On an L0 row, needles outside L0 columns get the mirror
-                                        // pair U/K. L0 columns take the configured action
+                                        // On an L0 row, needles outside L0 columns get Not on the
+                                        // rear (the front action is another version's). L0 columns take the configured action
                                         // unswapped.
                                         if (form.GetColumnKwLayer(needle) != KwLayer.L0)
                                         {
-                                            fronts[needle] = NeedleActionId.U;
-                                            rears[needle] = NeedleActionId.K;
+                                            // other version: fronts[needle] = NeedleActionId.U;
+                                            rears[needle] = NeedleActionId.Not;
                                             systemModFronts[needle] = SystemModificationKind.None;
                                             systemModRears[needle] = SystemModificationKind.None;
                                             actionZIndex[needle] = index;
@@ -473,9 +473,9 @@ namespace Phx.Components.Business
                                 needle = 0;
                             }
 
-                            // Visible cells copy the element. Transparent cells clear the target.
+                            // InsideForm cells copy the element. Transparent cells clear the target.
                             // Cells with any other transparency value leave the form unchanged.
-                            if (transparency[needle] == NeedleTransparency.Visible)
+                            if (transparency[needle] == NeedleTransparency.InsideForm)
                             {
                                 if (actionZIndex[k] <= index)
                                 {
@@ -488,7 +488,7 @@ namespace Phx.Components.Business
                                     keys[k] = keysSource[needle];
                                     offsetsX[k] = offsetsXSource[needle];
                                     offsetsY[k] = offsetsYSource[needle];
-                                    if (jKeysSource[needle].Key == 0 && (actionFrontsSource[needle] != NeedleActionId.Needle || actionRearsSource[needle] != NeedleActionId.Needle
+                                    if (jKeysSource[needle].Key == 0 && (true /* other version: actionFrontsSource[needle] != NeedleActionId.Needle */ || true /* other version: actionRearsSource[needle] != NeedleActionId.Needle */
                                         || keysSource[needle].Key != 0)) 
                                         // insert fadeout jacquardKey only on Needle and Empty KeKey (not on PartialNeedle and KeKey)
                                     {
@@ -575,7 +575,7 @@ namespace Phx.Components.Business
                         // The element is copied with a filter for the current raster layer. Its
                         // columns carry the knitting layer that is tested below.
                         var form1 = DependencyInjectionFactory.GetInstance<IKwFoldSleeve>().GetCopyOfPatternElement(pe.PatternElement,
-                            dataReferences.RasterFormMode == RasterFormMode.L0 ? DesignFilterStateKind.L0 : DesignFilterStateKind.L1);
+                            dataReferences.RasterFormMode == RasterFormMode.L0 ? KwLayerFilterType.L0 : KwLayerFilterType.L1);
                         var kwLayer = form.GetRowKwLayer(action.rowIndex);
                         // As with needle actions, only rows of the currently edited layer are
                         // filled.
@@ -653,7 +653,7 @@ namespace Phx.Components.Business
                                     }
                                 }
 
-                                if (transparency[needle] == NeedleTransparency.Visible)
+                                if (transparency[needle] == NeedleTransparency.InsideForm)
                                 {
                                     if (actionZIndex[k] <= index)
                                     {
@@ -748,23 +748,23 @@ namespace Phx.Components.Business
             foreach (var control1 in item.ControlDataValues)
             {
                 dataReferences.CurrentTargetPatternElement.StateData.GetRowByIndex(action.rowIndex).Set(control1.Kind, control1.PhxClone());
-                // A second stitch length on the front marks every needle of the range as Long.
+                // A second stitch length on the front marks every needle of the range as Valid (it uses the row's second length).
                 // Needles outside the range keep their value.
                 if (control1.Kind == ControlDataKind.StitchLengthSecondFront)
                 {
                     var stitchLengthSecondFrontArray = form.StitchLengthSecondFront(action.rowIndex);
                     for (int tempStitchIndex = action.startNeedle; tempStitchIndex <= action.endNeedle; tempStitchIndex++)
                     {
-                        stitchLengthSecondFrontArray[tempStitchIndex] = StitchLengthSecondKind.Long;
+                        stitchLengthSecondFrontArray[tempStitchIndex] = StitchLengthSecondKind.Valid;
                     }
                 }
-                // The same applies to the rear: only needles inside the range are set to Long.
+                // The same applies to the rear: only needles inside the range are set to Valid.
                 if (control1.Kind == ControlDataKind.StitchLengthSecondRear)
                 {
                     var stitchLengthSecondRearArray = form.StitchLengthSecondRear(action.rowIndex);
                     for (int tempStitchIndex = action.startNeedle; tempStitchIndex <= action.endNeedle; tempStitchIndex++)
                     {
-                        stitchLengthSecondRearArray[tempStitchIndex] = StitchLengthSecondKind.Long;
+                        stitchLengthSecondRearArray[tempStitchIndex] = StitchLengthSecondKind.Valid;
                     }
                 }
             }
