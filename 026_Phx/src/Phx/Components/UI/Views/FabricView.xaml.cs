@@ -1029,7 +1029,7 @@ namespace Phx.Components.UI.Views
             //
             internal void ButtonOptions_Click(object sender, System.Windows.RoutedEventArgs e)
             {
-                if (this.displayOptionsForm.Visible)
+                if (this.optionsForm.Visible)
                 {
                     this.displayOptionsForm.Hide();
                 }
