@@ -22,7 +22,7 @@ namespace Phx.Components.Technic
             var f3Carriage = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
             // A row explicitly set to F3 with an explicit direction is kept, because that pairing
             // must not be lost.
-            if (!f3System.IsAuto && f3System.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.F3)
+            if (!f3System.IsAuto && false /* other version: f3System.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.F3 */)
             {
                 if (!f3Carriage.IsAuto && (f3Carriage.CarriageDirectionInstruction == CarriageDirection.RightToLeft ||
                                            f3Carriage.CarriageDirectionInstruction == CarriageDirection.LeftToRight))
@@ -72,7 +72,7 @@ namespace Phx.Components.Technic
             if (hasSinFunction)
             {
                 var f3SystemWriteable = (IControlDataKnittingSystemRw)f3System.GetWriteable();
-                f3SystemWriteable.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.F3);
+                // other version: f3SystemWriteable.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.F3);
                 row.Set(ControlDataKind.KnittingSystem, f3SystemWriteable);
                 IControlDataCarriageDirectionRw carWriteable = (IControlDataCarriageDirectionRw)(row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable());
                 var previousRow = technikState.GetPreviousRow(row);
@@ -112,7 +112,7 @@ namespace Phx.Components.Technic
             // checked. Off, StPatent and StTubular keep the row.
             if (!pressSinter.IsAuto && !row.IsDefault(ControlDataKind.PresserFootS) || pressInst != null)
             {
-                if (pressInst == PresserFootS.Off || pressInst == PresserFootS.StPatent || pressInst == PresserFootS.StTubular)
+                if (false /* other version: pressInst == PresserFootS.Off */ || false /* other version: pressInst == PresserFootS.StPatent */ || false /* other version: pressInst == PresserFootS.StTubular */)
                 {
                     return false;
                 }

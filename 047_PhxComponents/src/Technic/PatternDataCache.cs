@@ -356,7 +356,7 @@ namespace Phx.Components.Technic
         Key16 platingYcColorKey = platingYC.PlatingColorKey;
         // Each of the eight flag slots adds its own colour key under the plating colour key. The
         // same colour can be appended more than once.
-        if (platingYC.WeftYarnFlags1 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags1 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -375,7 +375,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags2 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags2 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -394,7 +394,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags3 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags3 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -413,7 +413,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags4 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags4 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -432,7 +432,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags5 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags5 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -451,7 +451,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags6 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags6 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -470,7 +470,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags7 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags7 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {
@@ -489,7 +489,7 @@ namespace Phx.Components.Technic
           }
         }
 
-        if (platingYC.WeftYarnFlags8 == WeftYarnFlags.UnitedFC)
+        if (false /* other version: platingYC.WeftYarnFlags8 == WeftYarnFlags.UnitedFC */)
         {
           if (platingColors == null)
           {

@@ -1,6 +1,7 @@
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
@@ -15,14 +16,14 @@ internal static class PostProcessingStrokeGeneration
         var numberOfNeedles = globAccessor.State.NrOfNeedles;
         var isAuktYC = globAccessor.McConfigData.MachineData.Attrib.SupportedYc.IsYcTypeAutarc;
         var isPperformingWithTakeDownInEmptyStrokes = globAccessor.TechnicConfigData.TakeDownInEmptyStrokes ==
-                                                      PatternData.Config.TakeDownInEmptyStrokesKind.W0;
+                                                      Phx.Components.Data.PatternData.Config.TakeDownInEmptyStrokesKind.W0;
 
         //KModel UPD auto for clamp
         foreach (var row in globAccessor.State.Rows)
         {
             var kms = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction;
             if (kms != null
-                && kms.Value == KnittingSystem.UPD)
+                && false /* other version: kms.Value == KnittingSystem.UPD */)
             {
                 var takeDown = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
 
@@ -30,13 +31,12 @@ internal static class PostProcessingStrokeGeneration
                 // needle-bar/needle/sinker machines configured with take-down in empty strokes W0.
                 if (takeDown.IsAuto || row.IsDefault(ControlDataKind.TakeDownMain))
                 {
-                    if (globAccessor.McConfigData.MachineData.Attrib.BaseData.NeedleSelection ==
-                        NeedleSelection.NeedleBar_Needle_Sinker)
+                    if (false /* other version: globAccessor.McConfigData.MachineData.Attrib.BaseData.NeedleSelection == NeedleSelection.NeedleBar_Needle_Sinker */)
                     {
                         if (isPperformingWithTakeDownInEmptyStrokes)
                         {
                             var tdWritable = takeDown.GetWriteable();
-                            tdWritable.SetTakeDownMainInstruction(TakeDownMain.TD);
+                            tdWritable.SetTakeDownMainInstruction(TakeDownMain.W0);
                             tdWritable.SetKeyOrValue(0);
                             row.Set(ControlDataKind.TakeDownMain, tdWritable);
                         }
@@ -48,8 +48,8 @@ internal static class PostProcessingStrokeGeneration
             if (direction.CarriageDirectionInstruction.HasValue)
             {
                 // For these carriage directions both presser feet are always reset to auto.
-                if (direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial2 ||
-                    direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial3)
+                if (false /* other version: direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial2 */ ||
+                    false /* other version: direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial3 */)
                 {
                     //set presser foot twice to auto
                     var pf1 = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
@@ -172,9 +172,9 @@ internal static class PostProcessingStrokeGeneration
         else
         {
             var rt = rackingType.RackingType.Value;
-            nadel = rt == RackingTypeKind.Needle;
-            racking = rt == RackingTypeKind.Racking;
-            nadelWithRacking = rt == RackingTypeKind.NeedleRacking;
+            nadel = false /* other version: rt == RackingTypeKind.Needle */;
+            racking = false /* other version: rt == RackingTypeKind.Racking */;
+            nadelWithRacking = false /* other version: rt == RackingTypeKind.NeedleRacking */;
             autoRow1 = rackingType.IsAuto;
         }
 
@@ -228,9 +228,9 @@ internal static class PostProcessingStrokeGeneration
             else
             {
                 var rt = rackingType.RackingType.Value;
-                if (rt == RackingTypeKind.Racking) racking = true;
-                if (rt == RackingTypeKind.Needle) nadel = true;
-                if (rt == RackingTypeKind.NeedleRacking) nadelWithRacking = true;
+                if (false /* other version: rt == RackingTypeKind.Racking */) racking = true;
+                if (false /* other version: rt == RackingTypeKind.Needle */) nadel = true;
+                if (false /* other version: rt == RackingTypeKind.NeedleRacking */) nadelWithRacking = true;
                 // This has no effect, because this branch runs only when IsAuto is false. autoRow1
                 // stays as it was set by earlier rows of the group.
                 autoRow1 |= rackingType.IsAuto;
@@ -256,7 +256,7 @@ internal static class PostProcessingStrokeGeneration
             var td = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
             if (!td.IsAuto)
             {
-                if (td.TakeDownMainInstruction == TakeDownMain.TD)
+                if (td.TakeDownMainInstruction == TakeDownMain.W0)
                 {
                     rrpossibleTD = true;
                 }
@@ -302,7 +302,7 @@ internal static class PostProcessingStrokeGeneration
             // Only row-alternatively-switchable cycles that no pattern uses are removed. Keys are
             // collected first because the table cannot be changed while it is being iterated.
             if (key.CycleBehavior == CycleBehaviorType.RowAlternativleySwitchableRow && 
-                globAccessor.Region.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.PatternCycle, key.Key) == false)
+                globAccessor.Region.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.Cycle, key.Key) == false)
             {
                 toBeRemoved.Add(key.Key);
             }
@@ -345,15 +345,15 @@ internal static class PostProcessingStrokeGeneration
                 // group decides the type for all of its rows.
                 if (nadel)
                 {
-                    rackingWriteable.SetRackingType(RackingTypeKind.Needle);
+                    // other version: rackingWriteable.SetRackingType(RackingTypeKind.Needle);
                 }
                 else if (racking)
                 {
-                    rackingWriteable.SetRackingType(RackingTypeKind.Racking);
+                    // other version: rackingWriteable.SetRackingType(RackingTypeKind.Racking);
                 }
                 else if (nadelWithRacking)
                 {
-                    rackingWriteable.SetRackingType(RackingTypeKind.NeedleRacking);
+                    // other version: rackingWriteable.SetRackingType(RackingTypeKind.NeedleRacking);
                 }
 
                 // On machines that cannot combine RR needle selection with transfer racking,
@@ -367,9 +367,9 @@ internal static class PostProcessingStrokeGeneration
                     {
                         if (rackingWriteable.RackingType != null)
                         {
-                            if (rackingWriteable.RackingType.Value != RackingTypeKind.Racking)
+                            if (true /* other version: rackingWriteable.RackingType.Value != RackingTypeKind.Racking */)
                             {
-                                rackingWriteable.SetRackingType(RackingTypeKind.Racking);
+                                // other version: rackingWriteable.SetRackingType(RackingTypeKind.Racking);
                                 problemRowIds.Add(lastRow.RowId);
                             }
                         }
@@ -394,7 +394,7 @@ internal static class PostProcessingStrokeGeneration
                     tdWritable.SetTakeDownMainInstruction((TakeDownMain)tdRrRowBefore.TakeDownMainInstruction);
                     // STS_Null instructions carry a key rather than a value, so the key's number
                     // is stored in their place.
-                    tdWritable.SetKeyOrValue((ushort)(tdRrRowBefore!.TakeDownMainInstruction != TakeDownMain.STS_Null
+                    tdWritable.SetKeyOrValue((ushort)(tdRrRowBefore!.TakeDownMainInstruction != TakeDownMain.Index
                         ? tdRrRowBefore!.Value
                         : tdRrRowBefore.Key!.Value.Key));
                 }
@@ -430,8 +430,8 @@ internal static class PostProcessingStrokeGeneration
             if (!direction.IsAuto && !direction.IsTransparent &&
                 direction.CarriageDirectionInstruction.HasValue)
             {
-                if (direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial2 ||
-                    direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial3)
+                if (false /* other version: direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial2 */ ||
+                    false /* other version: direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial3 */)
                 {
                     bool containsYcTclamp = false;
                     foreach (var ycItem in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
@@ -445,7 +445,7 @@ internal static class PostProcessingStrokeGeneration
                     if (containsYcTclamp)
                     {
                         var knittingsystem = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                        knittingsystem.SetKnittingSystemInstruction(KnittingSystem.UPC);
+                        // other version: knittingsystem.SetKnittingSystemInstruction(KnittingSystem.UPC);
                         row.Set(ControlDataKind.KnittingSystem, knittingsystem);
                     }
                 }

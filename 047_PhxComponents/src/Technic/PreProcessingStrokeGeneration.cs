@@ -63,8 +63,8 @@ namespace Phx.Components.Technic
             // Instance 0 and the gauge's needles per inch set how needle ranges become NIC32
             // values.
             var needlePositionConverter = new NeedlePositionConverter(
-                instance: 0,
-                needlesPerInch: gaugeElem.NeedlesPerInch);
+                0,
+                gaugeElem.NeedlesPerInch);
             // The needle count of the bed in NIC32 units, rounded commercially; it is computed
             // once and limits the parking positions of every row.
             int needleCountWNic32 = needlePositionConverter.NeedleRangeToNic32(
@@ -104,7 +104,7 @@ namespace Phx.Components.Technic
                     // "p" or takeover position of the yarn carriage at the borders of the bed
                     // (takeover position "0" or unspecified takeover position (takeover position "2"))
                     // The takeover position depends on the side of the yarn carriage drive.
-                    if ((yarnCarriage.BorderPos == IControlDataEnums.YCBorderPos.P &&
+                    if ((false /* other version: yarnCarriage.BorderPos == IControlDataEnums.YCBorderPos.P */ &&
                         yarnCarriage.AbsoluteYcPosNic32 == 0) ||
                         (yarnCarriage.IsMovementToClampPos() &&
                         yarnCarriage.AbsoluteYcPosNic32 == 0))
@@ -194,7 +194,7 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.NotDefined;
+                            presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Undefined;
                         }
                         if (controlDataPresserFootE.PresserFootType.HasValue)
                         {
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow = PresserFootTypeKind.NotDefined;
+                            presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow = PresserFootTypeKind.Undefined;
                         }
                         if (controlDataPresserFootW.SystemSide.HasValue)
                         {
@@ -210,7 +210,7 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.NotDefined;
+                            // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.NotDefined;
                         }
                         if (controlDataPresserFootE.SystemSide.HasValue)
                         {
@@ -218,7 +218,7 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE = PresserFootSystemSide.NotDefined;
+                            // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE = PresserFootSystemSide.NotDefined;
                         }
 
                         // Information of needle alignments that influence the presser foot kind
@@ -234,40 +234,40 @@ namespace Phx.Components.Technic
                             {
                                 // Transfer, cast-off, sinker cast-off and narrowing actions share
                                 // one flag, so a single one of them marks the whole row.
-                                case NeedleActionId.TransferCastOffNeedle:
-                                case NeedleActionId.WeavingTransferCastOffNeedle:
-                                case NeedleActionId.SinkerCastOffLoopNeedle:
-                                case NeedleActionId.NarrowFrontFront:
-                                case NeedleActionId.NarrowFrontRear:
-                                case NeedleActionId.NarrowFrontRearSwing:
-                                case NeedleActionId.NarrowRearFront:
-                                case NeedleActionId.NarrowRearRear:
-                                case NeedleActionId.NarrowRearRearSwing:
+                                // other version: case NeedleActionId.TransferCastOffNeedle:
+                                // other version: case NeedleActionId.WeavingTransferCastOffNeedle:
+                                // other version: case NeedleActionId.SinkerCastOffLoopNeedle:
+                                // other version: case NeedleActionId.NarrowFrontFront:
+                                // other version: case NeedleActionId.NarrowFrontRear:
+                                // other version: case NeedleActionId.NarrowFrontRearSwing:
+                                // other version: case NeedleActionId.NarrowRearFront:
+                                // other version: case NeedleActionId.NarrowRearRear:
+                                // other version: case NeedleActionId.NarrowRearRearSwing:
                                     // Without any inlays
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.isTransferCastOffLoopSinkingCurrentRow = true;
-                                    break;
+                                    // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.isTransferCastOffLoopSinkingCurrentRow = true;
+                                    // other version: break;
                                 // Split and mixing actions also knit, so both flags are set.
-                                case NeedleActionId.WeavingSplitKnittingNeedle:
-                                case NeedleActionId.WeavingMixingNeedle:
-                                case NeedleActionId.WeavingSplitKnittingNeedleIdleLoop:
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.isSplitCurrentRow = true;
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.isKnitCurrentRow = true;
-                                    break;
-                                case NeedleActionId.WeavingKnittingNeedle:
-                                case NeedleActionId.WeavingKnittingNeedleIdleLoop:
-                                case NeedleActionId.KnittingNeedle:
+                                // other version: case NeedleActionId.WeavingSplitKnittingNeedle:
+                                // other version: case NeedleActionId.WeavingMixingNeedle:
+                                // other version: case NeedleActionId.WeavingSplitKnittingNeedleIdleLoop:
+                                    // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.isSplitCurrentRow = true;
+                                    // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.isKnitCurrentRow = true;
+                                    // other version: break;
+                                // other version: case NeedleActionId.WeavingKnittingNeedle:
+                                // other version: case NeedleActionId.WeavingKnittingNeedleIdleLoop:
+                                case NeedleActionId.Stitch:
                                     // Without any inlays
                                     presserFootRowInformation.presserFootInputDataOfTechnicRow.isKnitCurrentRow = true;
                                     break;
                                     // Inlay need to be processed
-                                case NeedleActionId.WeavingKnittingNeedleSinkerLoop:
+                                // other version: case NeedleActionId.WeavingKnittingNeedleSinkerLoop:
                                 // Sinker loop variants count as inlay and also as loop sinking.
-                                case NeedleActionId.WeavingKnittingNeedleIdleSinkerLoop:
-                                case NeedleActionId.WeavingMixingNeedleSinkerLoop:
+                                // other version: case NeedleActionId.WeavingKnittingNeedleIdleSinkerLoop:
+                                // other version: case NeedleActionId.WeavingMixingNeedleSinkerLoop:
                                     // With inlays
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.isInlayFunctionOfRow = true;
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.isTransferCastOffLoopSinkingCurrentRow = true;
-                                    break;
+                                    // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.isInlayFunctionOfRow = true;
+                                    // other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.isTransferCastOffLoopSinkingCurrentRow = true;
+                                    // other version: break;
                                 // Other actions do not affect the presser foot choice and set no
                                 // flag.
                                 default:
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic
                             // The first incompatible row stops all processing: later rows are
                             // neither parked nor checked, and the caller gets this row's id and
                             // error number.
-                            if (errorPresserFootCompatibleWithRowData.Status != ErrorState.ErrorStatus.NoErrorDetected)
+                            if (errorPresserFootCompatibleWithRowData.Status != ProcessingAndErrorState.ProcessingStatus.Ok)
                             {
                                 returnValue.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 returnValue.RowId = row.RowId;

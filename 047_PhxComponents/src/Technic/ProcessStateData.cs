@@ -59,7 +59,7 @@ internal struct RequestedParameters
 
     internal bool IsSystemAutarc()
     {
-        if (KnitSys == KnittingSystem.Autarc || KnitSys == KnittingSystem.AutarcNew)
+        if (KnitSys == KnittingSystem.YCAWithoutOverrunPath || KnitSys == KnittingSystem.YCAWithOverrunPath)
             return true;
         return false;
     }
@@ -69,28 +69,28 @@ internal struct RequestedParameters
     /// </summary>
     internal bool IsAutarcMovementOrVertical()
     {
-        if (CarriageDir == CarriageDirection.MoveLeft ||
-            CarriageDir == CarriageDirection.MoveRight ||
-            CarriageDir == CarriageDirection.MoveVertical ||
-            CarriageDir == CarriageDirection.MovePosThenThread ||
-            CarriageDir == CarriageDirection.MoveNegThenCut)
+        if (CarriageDir == CarriageDirection.RightToLeftYCA ||
+            CarriageDir == CarriageDirection.LeftToRightYCA ||
+            CarriageDir == CarriageDirection.VerticalKnittingPosYCA ||
+            CarriageDir == CarriageDirection.VerticalUpperPosYCA ||
+            CarriageDir == CarriageDirection.VerticalLowerPosYCA)
             return true;
         return false;
     }
 
     internal bool IsAutarcMovement()
     {
-        if (CarriageDir == CarriageDirection.MoveLeft ||
-            CarriageDir == CarriageDirection.MoveRight)
+        if (CarriageDir == CarriageDirection.RightToLeftYCA ||
+            CarriageDir == CarriageDirection.LeftToRightYCA)
             return true;
         return false;
     }
 
     internal bool IsAutarcVertical()
     {
-        if (CarriageDir == CarriageDirection.MoveVertical ||
-            CarriageDir == CarriageDirection.MovePosThenThread ||
-            CarriageDir == CarriageDirection.MoveNegThenCut)
+        if (CarriageDir == CarriageDirection.VerticalKnittingPosYCA ||
+            CarriageDir == CarriageDirection.VerticalUpperPosYCA ||
+            CarriageDir == CarriageDirection.VerticalLowerPosYCA)
             return true;
         return false;
     }
@@ -244,7 +244,7 @@ internal class ProcessStateData
 
         // A row with a specific carrier only releases that carrier. Rows with no color key take
         // carrier positions from every control entry in the cached row.
-        if (request.MsYc.Key != Key16.NoColor.Key)
+        if (request.MsYc.Key != Key16.Empty.Key)
         {
             YCsState[request.MsYc].IsInClamp = false;
             YCsState[request.MsYc].IsInParkPosition = false;
@@ -258,7 +258,7 @@ internal class ProcessStateData
                 else
                     YCsState[ycData.YcColorKey].IsInClamp = false;
 
-                if (ycData.BorderPos == YCBorderPos.ParkPosition)
+                if (false /* other version: ycData.BorderPos == YCBorderPos.ParkPosition */)
                     YCsState[ycData.YcColorKey].IsInParkPosition = true;
                 else
                     YCsState[ycData.YcColorKey].IsInParkPosition = false;

@@ -8,6 +8,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
@@ -31,7 +32,7 @@ namespace Phx.Components.Technic {
             // Starts as "no error": rows that need no check, or S7 rows, return this unchanged.
             var retVal = new ErrorState()
             {
-                ErrorNumber =ProcessUnitStrokeGenerationMessageKind.None,
+                ErrorNumber =(ProcessUnitStrokeGenerationMessageKind)0,
                 Status = ProcessingAndErrorState.ProcessingStatus.Ok
             };
 
@@ -49,8 +50,8 @@ namespace Phx.Components.Technic {
 
             // A requested S1 to S6 system is checked first. If it fails, the other systems are
             // tried only so that the error can be graded.
-            if (presserFootRowInformation.RequestedSystem >= KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine &&
-                presserFootRowInformation.RequestedSystem <= KnittingSystem.S6_NeedlebedLeftBackNeedleBedRightFallplatineOutside)
+            if (presserFootRowInformation.RequestedSystem >= KnittingSystem.S1 &&
+                presserFootRowInformation.RequestedSystem <= KnittingSystem.S6)
             {
                 // check the requested system first
                 retVal = IsPresserFootCompatibleWithRowSettingsInternal(presserFootRowInformation, presserFootConfig);
@@ -71,7 +72,7 @@ namespace Phx.Components.Technic {
                 // the result of each system it tries.
                 ErrorState followingErrorNumber = new()
                 {
-                    ErrorNumber = ProcessUnitStrokeGenerationMessageKind.None,
+                    ErrorNumber = (ProcessUnitStrokeGenerationMessageKind)0,
                     Status = ProcessingAndErrorState.ProcessingStatus.Ok
                 };
                 followingErrorNumber.ErrorNumber = retVal.ErrorNumber;
@@ -142,8 +143,8 @@ namespace Phx.Components.Technic {
 
             // Values outside S1 to S6 have no entry in the presser foot tables filled by
             // InitPresserFootConfig, so they are rejected before any lookup.
-            if (requestedSystem < KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine
-                || requestedSystem > KnittingSystem.S6_NeedlebedLeftBackNeedleBedRightFallplatineOutside)
+            if (requestedSystem < KnittingSystem.S1
+                || requestedSystem > KnittingSystem.S6)
             {
                 return new ErrorState()
                 {
@@ -156,10 +157,10 @@ namespace Phx.Components.Technic {
             // is reported first.
             if (presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootW)
             {
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.InputWasNotUnambiguous)
+                if (false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.InputWasNotUnambiguous */)
                 {
                     // when the front/rear was not explicitly set for the W we have to check if any side is possible
-                    var heapOfErrorcontainer = ErrorState.NoError;
+                    var heapOfErrorcontainer = new ErrorState();
                     // Front is tried first and rear only if front fails. When both fail, the rear
                     // error is the one returned.
                     heapOfErrorcontainer = IsRowCompatibleWithPresserFootProperties(presserFootRowInformation, PresserFootSystemSide.Front, presserFootConfig, true);
@@ -187,10 +188,10 @@ namespace Phx.Components.Technic {
             // The E check is reached only when W passed or was not requested.
             if (presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootE)
             {
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE == PresserFootSystemSide.InputWasNotUnambiguous || presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE == PresserFootSystemSide.InputWasNotUnambiguous)
+                if (false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE == PresserFootSystemSide.InputWasNotUnambiguous */ || false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE == PresserFootSystemSide.InputWasNotUnambiguous */)
                 {
                     // when the front/rear was not explicitly set for the E we have to check if any side is possible
-                    var heapOfErrorcontainer = ErrorState.NoError;
+                    var heapOfErrorcontainer = new ErrorState();
                     heapOfErrorcontainer = IsRowCompatibleWithPresserFootProperties(presserFootRowInformation, PresserFootSystemSide.Front, presserFootConfig, false);
                     if (heapOfErrorcontainer.Status != ProcessingAndErrorState.ProcessingStatus.Ok)
                     {
@@ -212,7 +213,7 @@ namespace Phx.Components.Technic {
             } // if (presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootE) ...
 
             // if we had not returned so far there is no error
-            return ErrorState.NoError;
+            return new ErrorState();
         }
 
         /**
@@ -231,10 +232,10 @@ namespace Phx.Components.Technic {
             {
                 // A Q type weave input needs no configured presser foot, so it passes on any
                 // system and side.
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserfootTypeQ) {
+                if (false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserfootTypeQ */) {
 
                     // test passed already return fine state
-                    retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.None;
+                    retVal.ErrorNumber = (ProcessUnitStrokeGenerationMessageKind)0;
                     retVal.Status = ProcessingAndErrorState.ProcessingStatus.Ok;
                     return retVal;
                 }
@@ -255,7 +256,7 @@ namespace Phx.Components.Technic {
                         // PresserfootType0 marks "no presser foot" at this position. The row's
                         // requested W type must also equal the configured type exactly, otherwise
                         // the side counts as not configured.
-                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
+                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                             // all used systems have to be checked for compatibility
                             var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -323,7 +324,7 @@ namespace Phx.Components.Technic {
                             retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatibleBecauseNoPresserfootConfigureAtsystem;
                             retVal.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             return retVal;
-                        } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputD...else
+                        } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputD...else
                     } // if (presserFootSideTocheck == PresserFootSystemSide.Rear)
                     else
                     { // if the given Side to check is the front side
@@ -336,7 +337,7 @@ namespace Phx.Components.Technic {
 
                         // This is the same rule as on the rear side. The foot must be configured
                         // and must match the requested W type.
-                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
+                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                             // pfotConf will give back all the attributes that fit to the given PresserFoot
                             var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -402,7 +403,7 @@ namespace Phx.Components.Technic {
                     var isPresserFootTypeAvailableToTest = presserFootConfig.PresserFootTypesDirectionToRight[(KnittingSystem)presserFootRowInformation.RequestedSystem!][0].TypeRear;
                     var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
-                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
+                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                         // pfotConf will give back all the attributes that fit to the given PresserFoot
                         var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -457,7 +458,7 @@ namespace Phx.Components.Technic {
                         retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatibleBecauseNoPresserfootConfigureAtsystem;
                         retVal.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         return retVal;
-                    } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputD...else 
+                    } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputD...else 
             }   //if (presserFootSideTocheck == PresserFootSystemSide.Rear)
                 else
                 { // if the given Side to check is the front side and the RequestDirection is Right
@@ -466,7 +467,7 @@ namespace Phx.Components.Technic {
                     var isPresserFootTypeAvailableToTest = presserFootConfig.PresserFootTypesDirectionToRight[(KnittingSystem)presserFootRowInformation.RequestedSystem!][0].TypeFront;
                     var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
-                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
+                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                         // pfotConf will give back all the attributes that fit to the given PresserFoot
                         var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -533,7 +534,7 @@ namespace Phx.Components.Technic {
                 retVal = new ErrorState();
 
                 // A Q type knit-in input is accepted with status Ok. Callers look only at Status.
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == PresserFootTypeKind.PresserfootTypeQ)
+                if (false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == PresserFootTypeKind.PresserfootTypeQ */)
                 {
                     // test passed already return fine state
                     retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound;
@@ -552,7 +553,7 @@ namespace Phx.Components.Technic {
                         var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
                         // A knit-in side needs a configured, matching foot, just like weave.
-                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
+                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                             var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
                                                         
@@ -582,7 +583,7 @@ namespace Phx.Components.Technic {
                             retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem;
                             retVal.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             return retVal;
-                        } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputD...else
+                        } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputD...else
                     } // if (presserFootSideTocheck == PresserFootSystemSide.Rear)
                     else
                     { // if the given Side to check is the front side
@@ -591,7 +592,7 @@ namespace Phx.Components.Technic {
                         var isPresserFootTypeAvailableToTest = presserFootConfig.PresserFootTypesDirectionToLeft[(KnittingSystem)presserFootRowInformation.RequestedSystem!][1].TypeFront;
                         var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
-                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
+                        if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                             // pfotConf will give back all the attributes that fit to the given PresserFoot
                             var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -631,7 +632,7 @@ namespace Phx.Components.Technic {
                     var isPresserFootTypeAvailableToTest = presserFootConfig.PresserFootTypesDirectionToRight[(KnittingSystem)presserFootRowInformation.RequestedSystem!][1].TypeRear;
                     var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
-                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
+                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                         // pfotConf will give back all the attributes that fit to the given PresserFoot
                         var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -659,7 +660,7 @@ namespace Phx.Components.Technic {
                         retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem;
                         retVal.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         return retVal;
-                    } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputD...else 
+                    } // if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputD...else 
                 }
                 else
                 { // front side and the RequestDirection is Right
@@ -668,7 +669,7 @@ namespace Phx.Components.Technic {
                     var isPresserFootTypeAvailableToTest = presserFootConfig.PresserFootTypesDirectionToRight[(KnittingSystem)presserFootRowInformation.RequestedSystem!][1].TypeFront;
                     var isPresserFootTypeAvailableToTestId = ptc.ConvertEnumToPresserFootTypeId(isPresserFootTypeAvailableToTest);
 
-                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.PresserfootType0 && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
+                    if (isPresserFootTypeAvailableToTest != PresserFootTypeKind.Undefined && presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow == isPresserFootTypeAvailableToTest)
                         {
                         // pfotConf will give back all the attributes that fit to the given PresserFoot
                         var pfotConf = presserFootConfig.PresserFootTypeData[isPresserFootTypeAvailableToTestId];
@@ -705,7 +706,7 @@ namespace Phx.Components.Technic {
 
 
             // Reached only when the matching foot passed every check that applies to the row.
-            retVal.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.None;
+            retVal.ErrorNumber = (ProcessUnitStrokeGenerationMessageKind)0;
             retVal.Status = ProcessingAndErrorState.ProcessingStatus.Ok;
             return retVal;
         }
@@ -724,7 +725,7 @@ namespace Phx.Components.Technic {
             pfCarriageConfiguration.maxSystemCurrentMachine = maxSystemOfConf;
 
             // at first we make sure that nothing in the arrays has an unwanted content
-            for (var i2 = KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine; i2 <= KnittingSystem.S6_NeedlebedLeftBackNeedleBedRightFallplatineOutside; i2++)
+            for (var i2 = KnittingSystem.S1; i2 <= KnittingSystem.S6; i2++)
             {
                 // Two entries per system and direction: index 0 is weave (W) and index 1 is
                 // knit-in (E).
@@ -742,26 +743,26 @@ namespace Phx.Components.Technic {
             var ptc = new PresserFootTypeConversion();
 
             // fill the cache pages ("PresserFootTypesDirectionToLeft"/"ToRight") for the presserfeet
-            for (i = (int)KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine; i <= pfCarriageConfiguration.maxSystemCurrentMachine; i++)
+            for (i = (int)KnittingSystem.S1; i <= pfCarriageConfiguration.maxSystemCurrentMachine; i++)
             {
                 KnittingSystem thisSystem = (KnittingSystem)i;
 
-                PresserFootTypeId presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.BackNeedle);
+                PresserFootTypeId presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.Rear);
                 pfCarriageConfiguration.PresserFootTypesDirectionToLeft[thisSystem][0].TypeRear = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
-                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.FrontNeedle);
+                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.Front);
                 pfCarriageConfiguration.PresserFootTypesDirectionToLeft[thisSystem][1].TypeFront = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
 
                 // the front presser foot of the previous system
                 if (i > 1)
                 {
-                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i - 1), NeedleBed.FrontNeedle);
+                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i - 1), NeedleBed.Front);
                     pfCarriageConfiguration.PresserFootTypesDirectionToLeft[thisSystem][0].TypeFront = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
                 }
 
                 // the rear presser foot of the following system
                 if (i < pfCarriageConfiguration.maxSystemCurrentMachine)
                 {
-                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i + 1), NeedleBed.BackNeedle);
+                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i + 1), NeedleBed.Rear);
                     pfCarriageConfiguration.PresserFootTypesDirectionToLeft[thisSystem][1].TypeRear = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
                 }
 
@@ -775,20 +776,20 @@ namespace Phx.Components.Technic {
                 KnittingSystem localSystem = (KnittingSystem)(pfCarriageConfiguration.maxSystemCurrentMachine + 1 - i);
                 // For direction right, [0].Front is the system's own front foot and [1].Rear its
                 // own back foot. [0].Rear comes from i + 1 and [1].Front from i - 1.
-                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.FrontNeedle);
+                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.Front);
                 pfCarriageConfiguration.PresserFootTypesDirectionToRight[localSystem][0].TypeFront = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
-                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.BackNeedle);
+                presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID(thisSystem, NeedleBed.Rear);
                 pfCarriageConfiguration.PresserFootTypesDirectionToRight[localSystem][1].TypeRear = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
 
                 if (i < pfCarriageConfiguration.maxSystemCurrentMachine)
                 {
-                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i + 1), NeedleBed.BackNeedle);
+                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i + 1), NeedleBed.Rear);
                     pfCarriageConfiguration.PresserFootTypesDirectionToRight[localSystem][0].TypeRear = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
                 }
 
                 if (i > 1)
                 {
-                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i - 1), NeedleBed.FrontNeedle);
+                    presserFootTypeIdW = machinedata.Attrib.PresserFoot.GetTypeID((KnittingSystem)(i - 1), NeedleBed.Front);
                     pfCarriageConfiguration.PresserFootTypesDirectionToRight[localSystem][1].TypeFront = ptc.ConvertEnumToPresserFootTypeKind(presserFootTypeIdW);
                 }
 
@@ -797,24 +798,24 @@ namespace Phx.Components.Technic {
             } // MaxSystem-Loop
 
             // collect the used presserfoot types
-            for (i = (int)KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine; i <= pfCarriageConfiguration.maxSystemCurrentMachine; i++)
+            for (i = (int)KnittingSystem.S1; i <= pfCarriageConfiguration.maxSystemCurrentMachine; i++)
             {
-                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeFront != PresserFootTypeKind.PresserfootType0)
+                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeFront != PresserFootTypeKind.Undefined)
                 {
                     AddPresserFootIdToListIfNotExistingInternal(pfCarriageConfiguration, pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeFront);
                 }
 
-                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeRear != PresserFootTypeKind.PresserfootType0)
+                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeRear != PresserFootTypeKind.Undefined)
                 {
                     AddPresserFootIdToListIfNotExistingInternal(pfCarriageConfiguration, pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][0].TypeRear);
                 }
 
-                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeFront != PresserFootTypeKind.PresserfootType0)
+                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeFront != PresserFootTypeKind.Undefined)
                 {
                     AddPresserFootIdToListIfNotExistingInternal(pfCarriageConfiguration, pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeFront);
                 }
 
-                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeRear != PresserFootTypeKind.PresserfootType0)
+                if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeRear != PresserFootTypeKind.Undefined)
                 {
                     AddPresserFootIdToListIfNotExistingInternal(pfCarriageConfiguration, pfCarriageConfiguration.PresserFootTypesDirectionToLeft[(KnittingSystem)i][1].TypeRear);
                 }
@@ -845,26 +846,26 @@ namespace Phx.Components.Technic {
                 // presserfeet that cannot be used for weaving or knitting in are removed from the corresponding tables
                 if (!pfCfg.UsableAsWeaveIn)
                 {
-                    for (var directionLoop = KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine; (int)directionLoop <= pfCarriageConfiguration.maxSystemCurrentMachine; directionLoop++)
+                    for (var directionLoop = KnittingSystem.S1; (int)directionLoop <= pfCarriageConfiguration.maxSystemCurrentMachine; directionLoop++)
                     {
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeFront == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeFront = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeFront = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeRear == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeRear = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][0].TypeRear = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeFront == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeFront = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeFront = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeRear == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeRear = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][0].TypeRear = PresserFootTypeKind.Undefined;
                         }
                     }
                 }
@@ -872,26 +873,26 @@ namespace Phx.Components.Technic {
                 // The same rule applies to knit-in, using index 1 of the tables.
                 if (!pfCfg.UsableAsKnittingIn)
                 {
-                    for (var directionLoop = KnittingSystem.S1_NeedlebedLeftFrontNeedleBedRightFallplatine; (int)directionLoop <= pfCarriageConfiguration.maxSystemCurrentMachine; directionLoop++)
+                    for (var directionLoop = KnittingSystem.S1; (int)directionLoop <= pfCarriageConfiguration.maxSystemCurrentMachine; directionLoop++)
                     {
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeFront == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeFront = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeFront = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeRear == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeRear = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToLeft[directionLoop][1].TypeRear = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeFront == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeFront = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeFront = PresserFootTypeKind.Undefined;
                         }
 
                         if (pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeRear == tempPfKind)
                         {
-                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeRear = PresserFootTypeKind.PresserfootType0;
+                            pfCarriageConfiguration.PresserFootTypesDirectionToRight[directionLoop][1].TypeRear = PresserFootTypeKind.Undefined;
                         }
                     }
                 }
@@ -919,7 +920,7 @@ namespace Phx.Components.Technic {
 
 
         /// <inheritdoc />
-        public override string UnitAbbreviation => ((EvidenceMessageKind)MessageGroup.SG).ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.STG.ToString();
 
         /// <inheritdoc />
         public override void Start()
@@ -1277,9 +1278,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError:
                     {
                         message = new STG_RowProcAdfHareAndHedgehogErrorMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1287,9 +1288,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed:
                     {
                         message = new STG_RowProcAdfOnlyNaFloatAllowedMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1297,9 +1298,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed:
                     {
                         message = new STG_RowProcAdfMaxOneNaFloatAllowedMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1307,9 +1308,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed:
                     {
                         message = new STG_RowProcAdfNoYarnCarriersUsedMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1321,9 +1322,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.RackingRearValue));
 
                         message = new STG_RowProcCannotClampOnRackingMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1333,9 +1334,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_RowProcCannotClampGivenDirectionMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1344,9 +1345,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcMachineCannotClamp:
                     {
                         message = new STG_RowProcMachineCannotClampMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1357,9 +1358,9 @@ namespace Phx.Components.Technic {
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.RackingRearValue));
                         message = new STG_RowProcCannotGetYarnCarrierOnRackingMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1367,9 +1368,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcMustNotClampTwice:
                     {
                         message = new STG_RowProcMustNotClampTwiceMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1379,16 +1380,16 @@ namespace Phx.Components.Technic {
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
                         message = new STG_RowProcKnittingSystemNotValidMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampConfNotValidForPlatingYarnCarrier:
                     {
-                        message = new STG_RowProcClampConfNotValidForPlatingYarnCarrierMessage(positions: null);
+                        message = new STG_RowProcClampConfNotValidForPlatingYarnCarrierMessage(null);
                     }
                     break;
 
@@ -1396,9 +1397,9 @@ namespace Phx.Components.Technic {
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
                         message = new STG_PreProcNoCarriageDirectionInKnitRowMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1408,10 +1409,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
                         // For this kind, ErrorParam carries the color key of the yarn carrier.
                         message = new STG_RowProcYcSameDirectionMessage(
-                            colorKey: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1420,10 +1421,10 @@ namespace Phx.Components.Technic {
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
                         message = new STG_RowProcKnittingSystemNotAvailableMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1433,10 +1434,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Ycs));
 
                         message = new STG_RowProcYarnCarrierNotAccessibleMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1444,9 +1445,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcInvalidCombinatioOfNeedleactions:
                     {
                         message = new STG_RowProcInvalidCombinatioOfNeedleactionsMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1458,7 +1459,7 @@ namespace Phx.Components.Technic {
                             processingAndErrorStatus.ErrorParam,
                             currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1469,9 +1470,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_NoCombinationOfCarriageDirectionAndSystemPossibleMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1481,9 +1482,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Cycles));
 
                         message = new STG_CyclesOverlappingMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1493,9 +1494,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Cycles));
 
                         message = new STG_CyclesNoTourRunningsCarriageDirectionMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1505,11 +1506,11 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Cycles));
 
                         message = new STG_CyclesNoTourRunningsYcPostionsMessage(
-                            setID: processingAndErrorStatus.ErrorParam,
-                            cycPos: processingAndErrorStatus.ErrorParam2,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            processingAndErrorStatus.ErrorParam2,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1519,10 +1520,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Cycles));
 
                         message = new STG_CyclesNotSameNeedleOccupancyMessage(
-                            scoId: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1530,9 +1531,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit:
                     {
                         message = new STG_NoSystemIsConfiguredToSplitMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1541,10 +1542,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking:
                     {
                         message = new STG_NoSystemIsConfiguredForLoopSinkingMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1553,10 +1554,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer:
                     {
                         message = new STG_NoSystemIsConfiguredForTransferMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1565,10 +1566,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed:
                     {
                         message = new STG_NoSystemIsConfiguredForTransferToAdditionalBedMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1577,10 +1578,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed:
                     {
                         message = new STG_NoSystemIsConfiguredForTransferFromAdditionalBedMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1588,10 +1589,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch:
                     {
                         message = new STG_NoSystemIsConfiguredForStitchMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1600,10 +1601,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck:
                     {
                         message = new STG_NoSystemIsConfiguredForTuckMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1614,9 +1615,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserFootCommandNotCompatibleWithMachineConfigurationMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1624,12 +1625,12 @@ namespace Phx.Components.Technic {
                 // Weft RowAndFixingRowSeparated
                 case ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
 
                         message = new STG_WeftRowAndFixingRowSeparatedMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1639,9 +1640,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Ycs));
 
                         message = new STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1649,10 +1650,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck:
                     {
                         message = new STG_NoSystemIsConfiguredForNotSunkenTuckMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1662,9 +1663,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_SystemDefinedInColorParameterTableIsNotPossibleMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1674,9 +1675,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_WrongCarrigeDirectionForCollectionClampCommandMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1685,9 +1686,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem:
                     {
                         message = new STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1696,9 +1697,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem:
                     {
                         message = new STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1707,12 +1708,12 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage:
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleSelection));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleSelection));
 
                         message = new STG_QwWithWeftFunctionWithoutPresserFootUsageMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1723,9 +1724,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_SideForPresserfootTypeDeflectorNotPossibleMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1733,9 +1734,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected:
                     {
                         message = new STG_NotSupportedPresserfootTypeDetectedMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1746,10 +1747,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserFootTypeNotAvailableInConfigMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1760,10 +1761,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootTypeOnSideNotAvailableMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1774,9 +1775,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_QwWithoutPresserFootUsageWithNeedleSelectionMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1788,9 +1789,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotCompatiblewithWeftfunctionMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1801,9 +1802,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotcompatibleBecauseTransferOrSplitInCurrentsystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1814,9 +1815,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotCompatibleBecauseKnitinCurrentsystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1827,9 +1828,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotCompatibleBecauseTransferOrsSlitInPredecessionSystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1840,9 +1841,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotCompatibleBecauseKnitinPredecessionSystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1853,9 +1854,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PresserfootWeaveNotCompatibleBecauseNoPresserfootConfigureAtsystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1866,9 +1867,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootE));
 
                         message = new STG_PresserfootKnitInNotCompatibleBecauseTransferOrSplitInCurrentsystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1879,9 +1880,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootE));
 
                         message = new STG_PresserfootKnitInNotCompatibleBecauseKnitInCurrentsystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1892,9 +1893,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootE));
 
                         message = new STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystemMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1908,9 +1909,9 @@ namespace Phx.Components.Technic {
 
 
                         message = new STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1918,38 +1919,38 @@ namespace Phx.Components.Technic {
                 // DevorreOneSysInSystemNotPossible
                 case ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.DesignColorKey));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.DesignColorKey));
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_Devoree1SysInSystemNotPossibleMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
                 //WeftYarnNotInsameStrokeThanKnitYarn
                 case ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
                         message = new STG_WeftYarnNotInsameStrokeThanKnitYarnMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.FrontFournXParameter));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.Fournisseur));
 
                         message = new STG_DifferentFournisseurValuesInStrokeDetectedMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1959,9 +1960,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_YcTypeQnotCompatibleWithSinkerMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1969,12 +1970,12 @@ namespace Phx.Components.Technic {
                 // Erste(!) PtR-Reihe erkannt (keine vorherige PtR-Reihe vorhanden), jedoch kein Plusch System vorhanden
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.DesignColorKey));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.DesignColorKey));
 
                         message = new STG_NoPlueschSysUsedMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -1983,9 +1984,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection:
                     {
                         message = new STG_PlueschNoValidNeedleSelectionMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -1993,15 +1994,15 @@ namespace Phx.Components.Technic {
                 // The stitch cam is not allowed to be set absolutely below construction value
                 case ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.FrontV2StitchLengthIndex));
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.FrontV2StitchLengthSecond));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.StitchLengthFront));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.StitchLengthSecondFront));
 
 
                         message = new STG_StitchCamMaxStitchLengthMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2011,10 +2012,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_HoldingDeepInSystemNotPossibleMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2025,9 +2026,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
 
                         message = new STG_PlatingYarnInRowWithDifferentPresserFootSettingMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2035,12 +2036,12 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleActionColorIndexRear));
 
                         message = new STG_UsageOfQsInRowWithNeedleSelectionMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2048,9 +2049,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc:
                     {
                         message = new STG_UsageOfWeftNeedleActionWithoutWeftOfYcMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2059,9 +2060,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit:
                     {
                         message = new STG_MachineTypeCanNotSplitMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2069,9 +2070,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts:
                     {
                         message = new STG_MachineCanNotKnitPtsMessage(
-                            currentState: State,
+                            State,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2079,9 +2080,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplitRear:
                     {
                         message = new STG_NoSystemIsConfiguredToSplitRearMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2089,10 +2090,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep:
                     {
                         message = new STG_NoSystemIsConfiguredForHoldingDeepMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2103,19 +2104,19 @@ namespace Phx.Components.Technic {
                         // at the index column.
                         if (processingAndErrorStatus.ErrorParam == "^")
                         {
-                            positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.FrontV2StitchLengthSecond));
+                            positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.StitchLengthSecondFront));
                         }
                         else
                         {
-                            positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.FrontV2StitchLengthIndex));
+                            positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.StitchLengthFront));
                         }
 
                         message = new STG_StitchLengthExceedsMaxValueForDevidedCamMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            errorParam2: processingAndErrorStatus.ErrorParam2,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            processingAndErrorStatus.ErrorParam2,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2125,10 +2126,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_RowProcClampNotAccessibleMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2138,10 +2139,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_RowProcClampNotAccessibleBecauseSwitchableCycleMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2151,10 +2152,10 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
 
                         message = new STG_RowProcClampNotAccessibleBecauseSwitchableCycleWarningMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2164,9 +2165,9 @@ namespace Phx.Components.Technic {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarningMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2175,9 +2176,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_TransferFromAndToAddionalBedIsWrong:
                     {
                         message = new STG_TransferFromAndToAddionalBedIsWrongMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2185,9 +2186,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_AsyncTandemKnittingWithLeftRightKnittingInSameRow:
                     {
                         message = new STG_AsyncTandemKnittingWithLeftRightKnittingInSameRowMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2195,10 +2196,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch:
                     {
                         message = new STG_NoSystemIsConfiguredForNotSunkenStitchMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2206,9 +2207,9 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystem:
                     {
                         message = new STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystemMessage(
-                            currentState: currentState,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2216,10 +2217,10 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem:
                     {
                         message = new STG_NoSystemIsConfiguredForDevorreOneSystemMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2227,17 +2228,17 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_ClampOfYcsNotPossible:
                     {
                         message = new STG_ClampOfYcsNotPossibleMessage(
-                        positions: null);
+                        null);
                     }
                     break;
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly:
                     {
                         message = new STG_NoSystemIsConfiguredForDevorreOneSystemMessage(
-                            errorParam: processingAndErrorStatus.ErrorParam,
-                            currentState: currentState,
+                            processingAndErrorStatus.ErrorParam,
+                            currentState,
                             searchQuery,
-                            errorPosition: errorPos
+                            errorPos
                         );
                     }
                     break;
@@ -2246,12 +2247,12 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_QtWithWeftFunctionWithoutPresserFootUsage:
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.PresserFootW));
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleSelection));
+                        // other version: positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.NeedleSelection));
 
                         message = new STG_QtWithWeftFunctionWithoutPresserFootUsageMessage(
-                            currentState: currentState,
-                            strokeinputSearchQueries: searchQueries,
-                            positions: positions
+                            currentState,
+                            searchQueries,
+                            positions
                         );
                     }
                     break;
@@ -2267,9 +2268,9 @@ namespace Phx.Components.Technic {
 
                     }
                     message = new STG_RRKnittingIsNotPossibleForCurrentMcConfigurationMessage(
-                                            currentState: currentState,
-                                            strokeinputSearchQueries: searchQueries,
-                                            positions: positions
+                                            currentState,
+                                            searchQueries,
+                                            positions
                                         );
                     break;
 
@@ -2298,7 +2299,7 @@ namespace Phx.Components.Technic {
             var dtypes = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
             // The right area row of a split row gets every kind except Key12, Comment and
             // CollectionClamp. This keeps those three only on the left area row.
-            var controlDataToCopy = dtypes.ToList().FindAll(entry => entry != ControlDataKind.Key12 && entry != ControlDataKind.Comment && entry != ControlDataKind.CollectionClamp).ToArray();
+            var controlDataToCopy = dtypes.ToList().FindAll(entry => true /* other version: entry != ControlDataKind.Key12 */ && true /* other version: entry != ControlDataKind.Comment */ && entry != ControlDataKind.CollectionClamp).ToArray();
             var isUndoAbility = globAccessor.State.IsUndoAbility;
             // Undo is switched off while rows are inserted and changed, and the previous setting
             // is restored at the end.
@@ -2360,7 +2361,7 @@ namespace Phx.Components.Technic {
                     }
                     else if (strokeRow.StrokeRowExistingRowData.RowId != null)
                     {
-                        if (strokeRow.StrokeRowExistingRowData.SourceRowArea == Phx.Components.Technic.ProcessRowArea.Standard)
+                        if (false /* other version: strokeRow.StrokeRowExistingRowData.SourceRowArea == Phx.Components.Technic.ProcessRowArea.Standard */)
                         {
                             // standard handling
                             tmp = globAccessor.State.GetRowByUid((uint)strokeRow.StrokeRowExistingRowData.RowId);
@@ -2388,7 +2389,7 @@ namespace Phx.Components.Technic {
                                 {
                                     if (yc.YcColorKey.Key == curModi.YcColorKey.Key)
                                     {
-                                        yc.Clamp = ClampInstruction.NormalClamping;
+                                        yc.Clamp = ClampInstruction.Clamp;
                                         break;
                                     }
                                 }
@@ -2407,7 +2408,7 @@ namespace Phx.Components.Technic {
                                     {
                                         if (yc.YcColorKey.Key == curModi.YcColorKey.Key)
                                         {
-                                            yc.BorderPos = YCBorderPos.Individual;
+                                            // other version: yc.BorderPos = YCBorderPos.Individual;
                                             break;
                                         }
                                     }
@@ -2435,7 +2436,7 @@ namespace Phx.Components.Technic {
                                         {
                                             if (yc.YcColorKey.Key == curModi.YcColorKey.Key)
                                             {
-                                                yc.BorderPos = YCBorderPos.Individual;
+                                                // other version: yc.BorderPos = YCBorderPos.Individual;
                                                 refRow.Set(ControlDataKind.Ycs, ycs);
                                                 saveFetch = true;
                                                 break;
@@ -2464,7 +2465,7 @@ namespace Phx.Components.Technic {
                                 // reference row.
                                 if (globAccessor.McConfigData.MachineData.Attrib.Clamp.UsedConfig.CollectionClamp)
                                 {
-                                    newYc.Clamp = ClampInstruction.Collection;
+                                    // other version: newYc.Clamp = ClampInstruction.Collection;
                                     var refRow = globAccessor.State.GetRowByUid(curModi.RefRowId);
                                     if (refRow != null)
                                     {
@@ -2485,11 +2486,11 @@ namespace Phx.Components.Technic {
 
                                                     if (isCarriageDirectionRight)
                                                     {
-                                                        if (item.Instruction == CollectionClampInstruction.StandardRightMarginRightCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.StandardLeftMarginRightCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.NonstandardLeftMarginRightCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.NotOut ||
-                                                            item.Instruction == CollectionClampInstruction.Unknown
+                                                        if (false /* other version: item.Instruction == CollectionClampInstruction.StandardRightMarginRightCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.StandardLeftMarginRightCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.NonstandardLeftMarginRightCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.NotOut */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.Unknown */
                                                            )
                                                         {
                                                             isCollectionCommand = true;
@@ -2497,11 +2498,11 @@ namespace Phx.Components.Technic {
                                                     }
                                                     else
                                                     {
-                                                        if (item.Instruction == CollectionClampInstruction.StandardRightMarginLeftCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.StandardLeftMarginLeftCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.NonstandardRightMarginLeftCarriage ||
-                                                            item.Instruction == CollectionClampInstruction.Off ||
-                                                            item.Instruction == CollectionClampInstruction.YarnCarriernumber)
+                                                        if (false /* other version: item.Instruction == CollectionClampInstruction.StandardRightMarginLeftCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.StandardLeftMarginLeftCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.NonstandardRightMarginLeftCarriage */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.Off */ ||
+                                                            false /* other version: item.Instruction == CollectionClampInstruction.YarnCarriernumber */)
                                                         {
                                                             isCollectionCommand = true;
                                                         }
@@ -2523,7 +2524,7 @@ namespace Phx.Components.Technic {
                                 }
                                 else
                                 {
-                                    newYc.Clamp = ClampInstruction.In;
+                                    // other version: newYc.Clamp = ClampInstruction.In;
                                 }
 
                                 newYc.IsSwing = false;
@@ -2582,7 +2583,7 @@ namespace Phx.Components.Technic {
                                         if (c + curModi.RackingPositionRearNb < cnt && c + curModi.RackingPositionRearNb >= 0 && colorsRearRw[c].Key != noColorKey.Key && colorsFrontRw[c + curModi.RackingPositionRearNb].Key == noColorKey.Key)
                                         {
                                             // remove colors from positions that are selected
-                                            if (needleActions[c] == NeedleActionId.NoAdfFloat || needleActions[c] == NeedleActionId.NoAdf)
+                                            if (false /* other version: needleActions[c] == NeedleActionId.NoAdfFloat */ || false /* other version: needleActions[c] == NeedleActionId.NoAdf */)
                                             {
                                                 colorsRearRw[c] = noColorKey;
                                                 ycRearRw[c] = noColorKey;
@@ -2601,7 +2602,7 @@ namespace Phx.Components.Technic {
                                 var presserFootW = tmp.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
                                 // Presser foot sides are written only for machines from
                                 // NewLearningCylinder on. The type is written on every machine.
-                                if (globAccessor.McConfigData.MachineGeneration >= MachineGeneration.NewLearningCylinder && setting.presserFootSideW.HasValue)
+                                if (false /* other version: globAccessor.McConfigData.MachineGeneration >= MachineGeneration.NewLearningCylinder */ && setting.presserFootSideW.HasValue)
                                 {
                                     presserFootW.SetSystemSide(setting.presserFootSideW!.Value);
 
@@ -2623,7 +2624,7 @@ namespace Phx.Components.Technic {
 
                                 var presserFootE = tmp.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
 
-                                if (globAccessor.McConfigData.MachineGeneration >= MachineGeneration.NewLearningCylinder && setting.presserFootSideE != null)
+                                if (false /* other version: globAccessor.McConfigData.MachineGeneration >= MachineGeneration.NewLearningCylinder */ && setting.presserFootSideE != null)
                                 {
                                     presserFootE.SetSystemSide(setting.presserFootSideE.Value);
                                     presserFootE.SetSystemSide(setting.presserFootSideE.Value);
@@ -2727,7 +2728,7 @@ namespace Phx.Components.Technic {
                     {
                         // clamp only stroke: halting takedown
                         var cdTakeDownMain = tmp.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).GetWriteable();
-                        cdTakeDownMain.SetTakeDownMainInstruction(TakeDownMain.HaltingTakedown);
+                        // other version: cdTakeDownMain.SetTakeDownMainInstruction(TakeDownMain.HaltingTakedown);
                         cdTakeDownMain.SetKeyOrValue(0);
                         tmp.Set(ControlDataKind.TakeDownMain, cdTakeDownMain);
                     }
@@ -2844,7 +2845,7 @@ namespace Phx.Components.Technic {
                 {
                     var currentTopRow = globAccessor.State.Rows.Last();
 
-                    var newbackupRow = globAccessor.State.InsertRows(currentTopRow.RowIndex, 1, true, true).First();
+                    var newbackupRow = globAccessor.State.InsertRows(currentTopRow.RowIndex, 1, true, true, false).First();
 
                     SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(currentTopRow,
                         newbackupRow, globAccessor, true);
@@ -2928,15 +2929,15 @@ namespace Phx.Components.Technic {
 
                         // An alternative direction on an S0 row sets correction 5 on every yarn
                         // carrier, on the right or the left depending on the direction.
-                        if (cdCarriageDirW.CarriageDirectionInstruction is CarriageDirection.RightAlternative or CarriageDirection.LeftAlternative)
+                        if (false /* other version: cdCarriageDirW.CarriageDirectionInstruction is CarriageDirection.RightAlternative or CarriageDirection.LeftAlternative */)
                         {
                             var knitSysData = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
-                            if (knitSysData.KnittingSystemInstruction != null && knitSysData.KnittingSystemInstruction == KnittingSystem.S0_NeedlebedLeftFrontNeedleBedRightRearCarriageToWork_DisableFriction)
+                            if (knitSysData.KnittingSystemInstruction != null && knitSysData.KnittingSystemInstruction == KnittingSystem.S0)
                             {
                                 var rows = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                 foreach (var couldUsedRow in rows)
                                 {
-                                    if (cdCarriageDirW.CarriageDirectionInstruction == CarriageDirection.RightAlternative)
+                                    if (false /* other version: cdCarriageDirW.CarriageDirectionInstruction == CarriageDirection.RightAlternative */)
                                     {
                                         couldUsedRow.CorrectionRightDeziNic = 5;
                                     }
@@ -3087,7 +3088,7 @@ namespace Phx.Components.Technic {
 
             // The new row is inserted after currentIndex. The caller then moves its insert index
             // by one.
-            var newScoRow = globAccessor.State.InsertRows(currentIndex, 1, true, false)[0];
+            var newScoRow = globAccessor.State.InsertRows(currentIndex, 1, true, false, false)[0];
 
             SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(patternRow, newScoRow, globAccessor, false);
 
@@ -3142,25 +3143,15 @@ namespace Phx.Components.Technic {
             var baseRow = globAccessor.State.GetRowByUid(strokeRow.StrokeRowExistingRowData.RowId.Value);
             var rowIdx = baseRow.RowIndex;
 
-            var newRows = globAccessor.State.InsertRows(rowIdx, 2, false, true);
+            var newRows = globAccessor.State.InsertRows(rowIdx, 2, false, true, false);
             var newRowLeftAreaRowData = newRows[0];
             var newRowRightAreaRowData = newRows[1];
 
             // The left row gets every control data kind. The right row gets the subset without
             // Key12, Comment and CollectionClamp.
-            RowDataExtensions.CopyRowData(
-                target: newRowLeftAreaRowData,
-                source: baseRow,
-                controlDataSubset: dataKindsAll,
-                isUndoAbility: null,
-                forceOverrideForAutoCalcValues: true);
+            RowDataExtensions.CopyRowData(newRowLeftAreaRowData, baseRow, dataKindsAll, null, false);
 
-            RowDataExtensions.CopyRowData(
-                target: newRowRightAreaRowData,
-                source: baseRow,
-                controlDataSubset: controlDataToCopyForRowToSplit,
-                isUndoAbility: null,
-                forceOverrideForAutoCalcValues: true);
+            RowDataExtensions.CopyRowData(newRowRightAreaRowData, baseRow, controlDataToCopyForRowToSplit, null, false);
 
             var rowWriteAcessToOperationData = globAccessor.PatternCache.Get(strokeRow.StrokeRowExistingRowData.RowId.Value);
             var isLeftArea = strokeRow.StrokeRowExistingRowData.SourceRowArea == Phx.Components.Technic.ProcessRowArea.LeftArea;
@@ -3212,7 +3203,7 @@ namespace Phx.Components.Technic {
             }
 
             newRowLeftAreaRowData.Set(NeedleDataKind.NeedleActionRear, tmpNeedleActionRear);
-            newRowLeftAreaRowData.Set(NeedleDataKind.FrontInletHooks, baseRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.FrontInletHooks).PhxClone());
+            // other version: newRowLeftAreaRowData.Set(NeedleDataKind.FrontInletHooks, baseRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.FrontInletHooks).PhxClone());
 
             // right area row: front
             tmpNeedleActionFront = newRowRightAreaRowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -3249,7 +3240,7 @@ namespace Phx.Components.Technic {
             }
 
             newRowRightAreaRowData.Set(NeedleDataKind.NeedleActionRear, tmpNeedleActionRear);
-            newRowRightAreaRowData.Set(NeedleDataKind.FrontInletHooks, baseRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.FrontInletHooks).PhxClone());
+            // other version: newRowRightAreaRowData.Set(NeedleDataKind.FrontInletHooks, baseRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.FrontInletHooks).PhxClone());
 
             rowsToSplitInAreas.Add((uint)strokeRow.StrokeRowExistingRowData.RowId, (leftAreaRowData: newRowLeftAreaRowData, rightAreaRowData: newRowRightAreaRowData));
 
@@ -3295,9 +3286,9 @@ namespace Phx.Components.Technic {
             {
                 // Positions that are already NoAdf keep that value. Every other action becomes
                 // NoAdfFloat.
-                if (buf[i] != NeedleActionId.NoAdf)
+                if (true /* other version: buf[i] != NeedleActionId.NoAdf */)
                 {
-                    buf[i] = NeedleActionId.NoAdfFloat;
+                    // other version: buf[i] = NeedleActionId.NoAdfFloat;
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic
 
         public override string UnitAbbreviation
         {
-            get { return ProcessUnitStrokePreProcessMessageKind.Abbreviation.ToString (); }
+            get { return EvidenceMessageKind.STP.ToString (); }
         }
 
         #endregion IProcessUnitTechnicBase Members

@@ -87,7 +87,7 @@ namespace Phx.Components.Technic
         {
             foreach (var sr in strokeRows)
             {
-                if (sr.KnitSystem == IControlDataEnums.KnittingSystem.AUTARC)
+                if (sr.KnitSystem == IControlDataEnums.KnittingSystem.S0)
                 {
                     return true;
                 }
@@ -181,7 +181,7 @@ namespace Phx.Components.Technic
             uint? rowId;
             for (int i = strokeRows.Count - 1; i >= 0; i--)
             {
-                if (strokeRows[i].KnitSystem != IControlDataEnums.KnittingSystem.AUTARC)
+                if (strokeRows[i].KnitSystem != IControlDataEnums.KnittingSystem.S0)
                 {
                     rowId = strokeRows[i].StrokeRowExistingRowData.RowId;
                     if (rowId != null)
@@ -1263,7 +1263,7 @@ namespace Phx.Components.Technic
                 // AUTARC rows map to 0 and other systems to -1. Neither adds to the range or to
                 // the transfer and split flags.
                 int system;
-                if (sr.KnitSystem == IControlDataEnums.KnittingSystem.AUTARC)
+                if (sr.KnitSystem == IControlDataEnums.KnittingSystem.S0)
                 {
                     system = 0;
                 }

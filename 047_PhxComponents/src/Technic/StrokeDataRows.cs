@@ -71,7 +71,7 @@ namespace Phx.Components.Technic
         /// </summary>
         internal bool IsAutarcMovementOrVertical()
         {
-            if (this.carrDirection == null || (CarriageDirection.Autarc01 != this.carrDirection && CarriageDirection.Autarc02 != this.carrDirection && CarriageDirection.Vertical01 != this.carrDirection && CarriageDirection.Vertical02 != this.carrDirection && CarriageDirection.Vertical03 != this.carrDirection))
+            if (this.carrDirection == null || (CarriageDirection.LeftToRightYCA != this.carrDirection && CarriageDirection.RightToLeftYCA != this.carrDirection && CarriageDirection.VerticalKnittingPosYCA != this.carrDirection && CarriageDirection.VerticalUpperPosYCA != this.carrDirection && CarriageDirection.VerticalLowerPosYCA != this.carrDirection))
             {
                 return false;
             }
@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
 
         internal bool IsAutarcMovement()
         {
-            if (this.carrDirection == null || CarriageDirection.Autarc01 != this.carrDirection && CarriageDirection.Autarc02 != this.carrDirection)
+            if (this.carrDirection == null || CarriageDirection.LeftToRightYCA != this.carrDirection && CarriageDirection.RightToLeftYCA != this.carrDirection)
             {
                 return false;
             }
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic
 
         internal bool IsAutarcVertical()
         {
-            if (this.carrDirection == null || CarriageDirection.Vertical01 != this.carrDirection && CarriageDirection.Vertical02 != this.carrDirection && CarriageDirection.Vertical03 != this.carrDirection)
+            if (this.carrDirection == null || CarriageDirection.VerticalKnittingPosYCA != this.carrDirection && CarriageDirection.VerticalUpperPosYCA != this.carrDirection && CarriageDirection.VerticalLowerPosYCA != this.carrDirection)
             {
                 return false;
             }
@@ -144,7 +144,7 @@ namespace Phx.Components.Technic
             {
                 foreach (IControlDataYc controlDataYc in globAccessor.PatternCache.Get(this.StrokeRowExistingRowData.RowId.Value).ControlDataYcs)
                 {
-                    if (controlDataYc.Clamp == ClampInstruction.CreateClamp)
+                    if (controlDataYc.Clamp == ClampInstruction.Clamp)
                     {
                         num++;
                     }

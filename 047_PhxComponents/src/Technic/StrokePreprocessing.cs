@@ -91,11 +91,11 @@ namespace Phx.Components.Technic
                     // unless it is already ValueInvalid. For any other set direction, a row with
                     // an explicit system is left untouched.
                     if (carDir.CarriageDirectionInstruction.Value
-                            == CarriageDirection.YarnCarrierFrom2RightOr1LeftTo3Right ||
+                            == CarriageDirection.VerticalKnittingPosYCA ||
                         carDir.CarriageDirectionInstruction.Value
-                            == CarriageDirection.YarnCarrierFrom2LeftOr1RightTo3Left ||
+                            == CarriageDirection.VerticalUpperPosYCA ||
                         carDir.CarriageDirectionInstruction.Value
-                            == CarriageDirection.YarnCarrierFrom2LeftTo1RightOr3Left)
+                            == CarriageDirection.VerticalLowerPosYCA)
                     {
                         bool setAuto = false;
                         if (currentRowKnittingSystem.IsAuto)
@@ -103,8 +103,7 @@ namespace Phx.Components.Technic
                             setAuto = true;
                         }
                         else if (!currentRowKnittingSystem.KnittingSystemInstruction.HasValue ||
-                            currentRowKnittingSystem.KnittingSystemInstruction !=
-                            Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.ValueInvalid)
+                            true /* other version: currentRowKnittingSystem.KnittingSystemInstruction != Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem.ValueInvalid */)
                         {
                             setAuto = true;
                         }
@@ -112,7 +111,7 @@ namespace Phx.Components.Technic
                         if (setAuto)
                         {
                             IControlDataKnittingSystemRw currentRowKnittingSystemW = currentRowKnittingSystem.GetWriteable();
-                            currentRowKnittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.ValueInvalid);
+                            // other version: currentRowKnittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.ValueInvalid);
                             currentRow.Set(ControlDataKind.KnittingSystem, currentRowKnittingSystemW);
                         }
                     }
@@ -149,14 +148,14 @@ namespace Phx.Components.Technic
                         }
 
                         // clamp is only possible with autarcic yarn carriers
-                        if (yc.Clamp == ClampInstruction.ToPositionClampPos_1)
+                        if (false /* other version: yc.Clamp == ClampInstruction.ToPositionClampPos_1 */)
                         {
                             hasAutarcYcSwitchInSameTrackBetween = true;
                             break;
                         }
 
                         // feed out in quiting is only possible with autarcic yarn carriers
-                        if (yc.BorderPos == IControlDataEnums.YCBorderPos.FeedOutInQuiting)
+                        if (false /* other version: yc.BorderPos == IControlDataEnums.YCBorderPos.FeedOutInQuiting */)
                         {
                             hasAutarcYcSwitchInSameTrackBetween = true;
                             break;
@@ -175,8 +174,8 @@ namespace Phx.Components.Technic
                             // A row that needs an autarcic switch is only converted when it
                             // currently uses a system direction. Rows already in an autarcic
                             // direction are left as they are.
-                            if (!(carDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right ||
-                                carDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left))
+                            if (!(carDir.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRightYCA ||
+                                carDir.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeftYCA))
                             {
                                 continue;
                             }
@@ -187,8 +186,8 @@ namespace Phx.Components.Technic
                         {
                             // A plain direction is only converted to autarcic when the row has ADF
                             // needle actions and no standard ones.
-                            if (!(carDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                carDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left))
+                            if (!(carDir.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight ||
+                                carDir.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft))
                             {
                                 continue;
                             }
@@ -204,37 +203,37 @@ namespace Phx.Components.Technic
                                 switch (needleAction)
                                 {
                                     // Standard
-                                    case NeedleActionId.SysBotSinkerNockOver:
-                                    case NeedleActionId.KissNockOver:
-                                    case NeedleActionId.KissWeftXOverBack:
-                                    case NeedleActionId.TransHold4Lr:
-                                    case NeedleActionId.TransHold5Lr:
-                                    case NeedleActionId.StitHoldLr:
-                                    case NeedleActionId.TransHold4X:
-                                    case NeedleActionId.TransHold5X:
-                                    case NeedleActionId.StitHoldBackNeedleLr:
-                                    case NeedleActionId.TransHold4Un:
-                                    case NeedleActionId.TransHold4UnWithoutCarrTestOut:
-                                    case NeedleActionId.Plain:
+                                    // other version: case NeedleActionId.SysBotSinkerNockOver:
+                                    // other version: case NeedleActionId.KissNockOver:
+                                    // other version: case NeedleActionId.KissWeftXOverBack:
+                                    // other version: case NeedleActionId.TransHold4Lr:
+                                    // other version: case NeedleActionId.TransHold5Lr:
+                                    // other version: case NeedleActionId.StitHoldLr:
+                                    // other version: case NeedleActionId.TransHold4X:
+                                    // other version: case NeedleActionId.TransHold5X:
+                                    // other version: case NeedleActionId.StitHoldBackNeedleLr:
+                                    // other version: case NeedleActionId.TransHold4Un:
+                                    // other version: case NeedleActionId.TransHold4UnWithoutCarrTestOut:
+                                    case NeedleActionId.Stitch:
                                     case NeedleActionId.Tuck:
-                                    case NeedleActionId.PlainHalfDouble:
-                                    case NeedleActionId.RackingOnPlainFront:
-                                    case NeedleActionId.RackingOnTuck:
-                                    case NeedleActionId.KissWeftUnOverBack:
-                                    case NeedleActionId.KissWeftLrOverBack:
-                                    case NeedleActionId.RackingOnHalfDoubleFront:
-                                    case NeedleActionId.RackingOnHalfGaugePlainFront:
-                                    case NeedleActionId.KissWeftXUnWithoutSinkerSink:
+                                    // other version: case NeedleActionId.PlainHalfDouble:
+                                    // other version: case NeedleActionId.RackingOnPlainFront:
+                                    // other version: case NeedleActionId.RackingOnTuck:
+                                    // other version: case NeedleActionId.KissWeftUnOverBack:
+                                    // other version: case NeedleActionId.KissWeftLrOverBack:
+                                    // other version: case NeedleActionId.RackingOnHalfDoubleFront:
+                                    // other version: case NeedleActionId.RackingOnHalfGaugePlainFront:
+                                    // other version: case NeedleActionId.KissWeftXUnWithoutSinkerSink:
 
                                         useStandardFunction = true;
                                         break;
                                     // ADF 
-                                    case NeedleActionId.StitHoldFr:
-                                    case NeedleActionId.StitHoldBackNeedleFr:
-                                    case NeedleActionId.TransHold4Fr:
+                                    // other version: case NeedleActionId.StitHoldFr:
+                                    // other version: case NeedleActionId.StitHoldBackNeedleFr:
+                                    // other version: case NeedleActionId.TransHold4Fr:
 
-                                        useAdfFunction = true;
-                                        break;
+                                        // other version: useAdfFunction = true;
+                                        // other version: break;
 
                                     default:
                                         break;
@@ -275,26 +274,26 @@ namespace Phx.Components.Technic
             // Plain directions are mapped to the matching From3 directions, and From3 directions
             // are mapped back. Any other direction is written back unchanged.
             if (carDir.CarriageDirectionInstruction.Value ==
-                CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                CarriageDirection.LeftToRight)
             {
-                carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right);
+                carDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRightYCA);
                 isSystemDirection = true;
             }
             else if (carDir.CarriageDirectionInstruction.Value ==
-                     CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                     CarriageDirection.RightToLeft)
             {
-                carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left);
+                carDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeftYCA);
                 isSystemDirection = true;
             }
             else if (carDir.CarriageDirectionInstruction.Value ==
-                     CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right)
+                     CarriageDirection.LeftToRightYCA)
             {
-                carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                carDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
             }
             else if (carDir.CarriageDirectionInstruction.Value ==
-                     CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left)
+                     CarriageDirection.RightToLeftYCA)
             {
-                carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                carDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
             }
 
             row.Set(ControlDataKind.CarriageDirection, carDirW);
@@ -307,21 +306,19 @@ namespace Phx.Components.Technic
             // also gets a correction of 5 on the side it runs towards.
             if (isSystemDirection)
             {
-                currentRowKnittingSystemW.SetKnittingSystemInstruction(
-                    IControlDataEnums.KnittingSystem.ValueUnknown);
+                // other version: currentRowKnittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.ValueUnknown);
             }
             else
             {
                 if (carDirW != null &&
                     carDirW.CarriageDirectionInstruction.HasValue &&
                     currentRowKnittingSystem.KnittingSystemInstruction.HasValue &&
-                    currentRowKnittingSystem.KnittingSystemInstruction.Value ==
-                    IControlDataEnums.KnittingSystem.ValueInvalid)
+                    false /* other version: currentRowKnittingSystem.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.ValueInvalid */)
                 {
                     IControlDataYcsRw yarnCarriersOfRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     foreach (IControlDataYcRw yarnCarrier in yarnCarriersOfRow)
                     {
-                        if (carDirW.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                        if (carDirW.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight)
                         {
                             yarnCarrier.CorrectionRightDeziNic = 5;
                         }
@@ -332,8 +329,7 @@ namespace Phx.Components.Technic
                     }
                     row.Set(ControlDataKind.Ycs, yarnCarriersOfRow);
                 }
-                currentRowKnittingSystemW.SetKnittingSystemInstruction(
-                    IControlDataEnums.KnittingSystem.Knitting);
+                // other version: currentRowKnittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Knitting);
                 currentRowKnittingSystemW.IsAuto = true;
             }
             row.Set(ControlDataKind.KnittingSystem, currentRowKnittingSystemW);
@@ -502,13 +498,13 @@ namespace Phx.Components.Technic
 
                                     if (!lastStrokeWasLeft.Value)
                                     {
-                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow1[0], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
-                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow2[0], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left, true);
+                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow1[0], false, middleOfBeds, CarriageDirection.LeftToRight);
+                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow2[0], true, middleOfBeds, CarriageDirection.LeftToRight, true);
                                     }
                                     else
                                     {
-                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow1[0], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
-                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow2[0], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left, true);
+                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow1[0], true, middleOfBeds, CarriageDirection.RightToLeft);
+                                        CopyRowData(rowDatas.ElementAt(rowIndex).Value.Row, createdEmptyRow2[0], false, middleOfBeds, CarriageDirection.RightToLeft, true);
                                     }
 
                                     continue;
@@ -536,14 +532,14 @@ namespace Phx.Components.Technic
                             if (lastStrokeWasLeft.HasValue && !lastStrokeWasLeft.Value)
                             {
                                 // Left
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 2], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], true, middleOfBeds, CarriageDirection.RightToLeft);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 2], false, middleOfBeds, CarriageDirection.RightToLeft, true);
                                 k++;
 
                                 // Right
 
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 3], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], true, middleOfBeds, CarriageDirection.RightToLeft);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 3], false, middleOfBeds, CarriageDirection.RightToLeft, true);
                                 k++;
 
                                 lastStrokeWasLeft = true;
@@ -551,13 +547,13 @@ namespace Phx.Components.Technic
                             else
                             {
                                 // Left
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 2], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], false, middleOfBeds, CarriageDirection.LeftToRight);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 2], true, middleOfBeds, CarriageDirection.LeftToRight, true);
                                 k++;
 
                                 // Right
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 3], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], false, middleOfBeds, CarriageDirection.LeftToRight);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 3], true, middleOfBeds, CarriageDirection.LeftToRight, true);
                                 k++;
 
                                 lastStrokeWasLeft = false;
@@ -571,16 +567,16 @@ namespace Phx.Components.Technic
                             if (lastStrokeWasLeft.HasValue && !lastStrokeWasLeft.Value)
                             {
                                 // Left
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], true, middleOfBeds, CarriageDirection.RightToLeft);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], false, middleOfBeds, CarriageDirection.RightToLeft, true);
                                 k++;
 
                                 lastStrokeWasLeft = true;
                             }
                             else
                             {
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], false, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
-                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], true, middleOfBeds, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left, true);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j], false, middleOfBeds, CarriageDirection.LeftToRight);
+                                CopyRowData(rowDatas.ElementAt(rowIndex + k).Value.Row, newCreatedRows[j + 1], true, middleOfBeds, CarriageDirection.LeftToRight, true);
                                 k++;
 
                                 lastStrokeWasLeft = false;
@@ -595,12 +591,12 @@ namespace Phx.Components.Technic
                     rowIndex += (amountOfNewStrokes - 1);
                 }
                 else if (rowDatas.ElementAt(rowIndex).Value.CarDir.CarriageDirectionInstruction ==
-                        CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
+                        CarriageDirection.LeftToRight ||
                         rowDatas.ElementAt(rowIndex).Value.CarDir.CarriageDirectionInstruction ==
-                        CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                        CarriageDirection.RightToLeft)
                 {
                     if (rowDatas.ElementAt(rowIndex).Value.CarDir.CarriageDirectionInstruction ==
-                        CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                        CarriageDirection.LeftToRight)
                     {
                         lastStrokeWasLeft = false;
                     }
@@ -639,27 +635,27 @@ namespace Phx.Components.Technic
                 NeedleActionId na = needleFront[i];
                 switch (na)
                 {
-                    case NeedleActionId.SysBotSinkerNockOver:
-                    case NeedleActionId.KissNockOver:
-                    case NeedleActionId.KissWeftXOverBack:
-                    case NeedleActionId.TransHold4Lr:
-                    case NeedleActionId.TransHold5Lr:
-                    case NeedleActionId.StitHoldLr:
-                    case NeedleActionId.TransHold4X:
-                    case NeedleActionId.TransHold5X:
-                    case NeedleActionId.StitHoldBackNeedleLr:
-                    case NeedleActionId.TransHold4Un:
-                    case NeedleActionId.TransHold4UnWithoutCarrTestOut:
-                    case NeedleActionId.Plain:
+                    // other version: case NeedleActionId.SysBotSinkerNockOver:
+                    // other version: case NeedleActionId.KissNockOver:
+                    // other version: case NeedleActionId.KissWeftXOverBack:
+                    // other version: case NeedleActionId.TransHold4Lr:
+                    // other version: case NeedleActionId.TransHold5Lr:
+                    // other version: case NeedleActionId.StitHoldLr:
+                    // other version: case NeedleActionId.TransHold4X:
+                    // other version: case NeedleActionId.TransHold5X:
+                    // other version: case NeedleActionId.StitHoldBackNeedleLr:
+                    // other version: case NeedleActionId.TransHold4Un:
+                    // other version: case NeedleActionId.TransHold4UnWithoutCarrTestOut:
+                    case NeedleActionId.Stitch:
                     case NeedleActionId.Tuck:
-                    case NeedleActionId.PlainHalfDouble:
-                    case NeedleActionId.RackingOnPlainFront:
-                    case NeedleActionId.RackingOnTuck:
-                    case NeedleActionId.KissWeftUnOverBack:
-                    case NeedleActionId.KissWeftLrOverBack:
-                    case NeedleActionId.RackingOnHalfDoubleFront:
-                    case NeedleActionId.RackingOnHalfGaugePlainFront:
-                    case NeedleActionId.KissWeftXUnWithoutSinkerSink:
+                    // other version: case NeedleActionId.PlainHalfDouble:
+                    // other version: case NeedleActionId.RackingOnPlainFront:
+                    // other version: case NeedleActionId.RackingOnTuck:
+                    // other version: case NeedleActionId.KissWeftUnOverBack:
+                    // other version: case NeedleActionId.KissWeftLrOverBack:
+                    // other version: case NeedleActionId.RackingOnHalfDoubleFront:
+                    // other version: case NeedleActionId.RackingOnHalfGaugePlainFront:
+                    // other version: case NeedleActionId.KissWeftXUnWithoutSinkerSink:
                         return true;
                     default:
                         {
@@ -672,7 +668,7 @@ namespace Phx.Components.Technic
             // The rear racking defaults to 0 when the value is unknown or unset, so the rear bed
             // is then read without any shift.
             sbyte rackingRear = 0;
-            IControlDataRackingRearValue controlDataRacking = row.GetOrDefault(ControlDataKind.RackingValueRear) as IControlDataRackingRearValue;
+            IControlDataRackingRearValue controlDataRacking = row.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
             if (controlDataRacking != null && controlDataRacking.IsUnknown == false)
             {
                 if (controlDataRacking.Value.HasValue)
@@ -689,27 +685,27 @@ namespace Phx.Components.Technic
                 NeedleActionId na = needleRear[i - rackingRear];
                 switch (na)
                 {
-                    case NeedleActionId.SysBotSinkerNockOver:
-                    case NeedleActionId.KissNockOver:
-                    case NeedleActionId.KissWeftXOverBack:
-                    case NeedleActionId.TransHold4Lr:
-                    case NeedleActionId.TransHold5Lr:
-                    case NeedleActionId.StitHoldLr:
-                    case NeedleActionId.TransHold4X:
-                    case NeedleActionId.TransHold5X:
-                    case NeedleActionId.StitHoldBackNeedleLr:
-                    case NeedleActionId.TransHold4Un:
-                    case NeedleActionId.TransHold4UnWithoutCarrTestOut:
-                    case NeedleActionId.Plain:
+                    // other version: case NeedleActionId.SysBotSinkerNockOver:
+                    // other version: case NeedleActionId.KissNockOver:
+                    // other version: case NeedleActionId.KissWeftXOverBack:
+                    // other version: case NeedleActionId.TransHold4Lr:
+                    // other version: case NeedleActionId.TransHold5Lr:
+                    // other version: case NeedleActionId.StitHoldLr:
+                    // other version: case NeedleActionId.TransHold4X:
+                    // other version: case NeedleActionId.TransHold5X:
+                    // other version: case NeedleActionId.StitHoldBackNeedleLr:
+                    // other version: case NeedleActionId.TransHold4Un:
+                    // other version: case NeedleActionId.TransHold4UnWithoutCarrTestOut:
+                    case NeedleActionId.Stitch:
                     case NeedleActionId.Tuck:
-                    case NeedleActionId.PlainHalfDouble:
-                    case NeedleActionId.RackingOnPlainFront:
-                    case NeedleActionId.RackingOnTuck:
-                    case NeedleActionId.KissWeftUnOverBack:
-                    case NeedleActionId.KissWeftLrOverBack:
-                    case NeedleActionId.RackingOnHalfDoubleFront:
-                    case NeedleActionId.RackingOnHalfGaugePlainFront:
-                    case NeedleActionId.KissWeftXUnWithoutSinkerSink:
+                    // other version: case NeedleActionId.PlainHalfDouble:
+                    // other version: case NeedleActionId.RackingOnPlainFront:
+                    // other version: case NeedleActionId.RackingOnTuck:
+                    // other version: case NeedleActionId.KissWeftUnOverBack:
+                    // other version: case NeedleActionId.KissWeftLrOverBack:
+                    // other version: case NeedleActionId.RackingOnHalfDoubleFront:
+                    // other version: case NeedleActionId.RackingOnHalfGaugePlainFront:
+                    // other version: case NeedleActionId.KissWeftXUnWithoutSinkerSink:
                         return true;
                     default:
                         {
@@ -736,8 +732,8 @@ namespace Phx.Components.Technic
             sbyte racRear = 0;
             sbyte prevRowRacRear = 0;
 
-            IControlDataRackingRearValue racking = row.GetOrDefault(ControlDataKind.RackingValueRear) as IControlDataRackingRearValue;
-            IControlDataRackingRearValue prevRack = prevRow.GetOrDefault(ControlDataKind.RackingValueRear) as IControlDataRackingRearValue;
+            IControlDataRackingRearValue racking = row.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
+            IControlDataRackingRearValue prevRack = prevRow.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
             if (racking != null && racking.IsUnknown == false)
             {
                 if (racking.Value.HasValue)
@@ -781,8 +777,8 @@ namespace Phx.Components.Technic
 
             if (currentRowFournisseurInstruction.Instruction.HasValue &&
                 prevRowFournisseurInstruction.Instruction.HasValue &&
-                currentRowFournisseurInstruction.Instruction.Value == FournisseurInstructionKind.PotToPot &&
-                prevRowFournisseurInstruction.Instruction.Value == FournisseurInstructionKind.PotToPot &&
+                false /* other version: currentRowFournisseurInstruction.Instruction.Value == FournisseurInstructionKind.PotToPot */ &&
+                false /* other version: prevRowFournisseurInstruction.Instruction.Value == FournisseurInstructionKind.PotToPot */ &&
                 currentRowFournisseurInstruction.Key.Value.Key != prevRowFournisseurInstruction.Key.Value.Key)
             {
                 return true;
@@ -792,7 +788,7 @@ namespace Phx.Components.Technic
             IControlDataStroke strokeInfo = row.GetOrDefault<IControlDataStroke>(ControlDataKind.Stroke);
             if (!strokeInfo.IsAuto &&
                 strokeInfo.StrokeInstruction.HasValue &&
-                strokeInfo.StrokeInstruction.Value == Phx.Components.Data.PatternData.State.IControlDataEnums.Stroke.Stroke)
+                strokeInfo.StrokeInstruction.Value == Phx.Components.Data.PatternData.State.IControlDataEnums.Stroke.Start)
             {
                 return true;
             }
@@ -801,7 +797,7 @@ namespace Phx.Components.Technic
             IControlDataStroke strokeInfoPrev = prevRow.GetOrDefault<IControlDataStroke>(ControlDataKind.Stroke);
             if (!strokeInfoPrev.IsAuto &&
                 strokeInfoPrev.StrokeInstruction.HasValue &&
-                strokeInfoPrev.StrokeInstruction.Value == Phx.Components.Data.PatternData.State.IControlDataEnums.Stroke.NoStroke)
+                strokeInfoPrev.StrokeInstruction.Value == Phx.Components.Data.PatternData.State.IControlDataEnums.Stroke.End)
             {
                 return true;
             }
@@ -811,11 +807,11 @@ namespace Phx.Components.Technic
             IControlDataCarriageDirection CarriageDirectionInfoPrev = prevRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
             if (CarriageDirectionInfo.CarriageDirectionInstruction.HasValue &&
                 CarriageDirectionInfoPrev.CarriageDirectionInstruction.HasValue &&
-                ((CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left &&
-                  CarriageDirectionInfoPrev.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                ((CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight &&
+                  CarriageDirectionInfoPrev.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft)
                  ||
-                 (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left &&
-                  CarriageDirectionInfoPrev.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)))
+                 (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft &&
+                  CarriageDirectionInfoPrev.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight)))
             {
                 return true;
             }
@@ -823,8 +819,7 @@ namespace Phx.Components.Technic
             // Set Stroke if Knitting System is different
             IControlDataKnittingSystem KnittingSystemInfo = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
             IControlDataKnittingSystem KnittingSystemInfoPrev = prevRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
-            if (KnittingSystemInfoPrev.KnittingSystemInstruction.HasValue && KnittingSystemInfoPrev.KnittingSystemInstruction.Value ==
-                IControlDataEnums.KnittingSystem.Invalid)
+            if (KnittingSystemInfoPrev.KnittingSystemInstruction.HasValue && false /* other version: KnittingSystemInfoPrev.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.Invalid */)
             {
                 return true;
             }
@@ -903,7 +898,7 @@ namespace Phx.Components.Technic
                         return 0;
                     }
 
-                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight)
                     {
                         orientationOfLastRow = false;
                     }
@@ -921,19 +916,19 @@ namespace Phx.Components.Technic
                         return rowCount;
                     }
 
-                    if (!(tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                        tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left))
+                    if (!(tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight ||
+                        tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft))
                     {
                         return rowCount;
                     }
 
-                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left
+                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight
                         && orientationOfLastRow == true)
                     {
                         return rowCount;
                     }
 
-                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left
+                    if (tempCarDir.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft
                         && orientationOfLastRow == false)
                     {
                         return rowCount;
@@ -954,7 +949,7 @@ namespace Phx.Components.Technic
             IControlDataKnittingSystem KnittingSystemInfo = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
             if (KnittingSystemInfo.KnittingSystemInstruction.HasValue)
             {
-                if (KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.Invalid)
+                if (false /* other version: KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.Invalid */)
                 {
                     // An Invalid system is only acceptable in a row with no knitting in either
                     // half.
@@ -964,9 +959,9 @@ namespace Phx.Components.Technic
                     }
                     return true;
                 }
-                if (KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.ValueInvalid ||
-                    KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.Knitting ||
-                    KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.ValueUnknown)
+                if (false /* other version: KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.ValueInvalid */ ||
+                    false /* other version: KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.Knitting */ ||
+                    false /* other version: KnittingSystemInfo.KnittingSystemInstruction.Value == IControlDataEnums.KnittingSystem.ValueUnknown */)
                 {
                     return true;
                 }
@@ -984,7 +979,7 @@ namespace Phx.Components.Technic
                 // usable systems and right-half knitting one at or below it. For example, with 4
                 // usable systems the left half needs system 3 or 4. Right-to-left rows use the
                 // mirrored rule.
-                if (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                if (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.LeftToRight)
                 {
                     if (leftFound && KnittingSystemValue <= maxUsableKnitSys / 2)
                     {
@@ -995,7 +990,7 @@ namespace Phx.Components.Technic
                         return false;
                     }
                 }
-                else if (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                else if (CarriageDirectionInfo.CarriageDirectionInstruction.Value == CarriageDirection.RightToLeft)
                 {
                     if (leftFound && KnittingSystemValue > maxUsableKnitSys / 2)
                     {
@@ -1022,12 +1017,12 @@ namespace Phx.Components.Technic
             {
                 return false;
             }
-            if (carriageDirection.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left &&
+            if (carriageDirection.Value == CarriageDirection.RightToLeft &&
                 isCarrDirectionToLeft.Value == true)
             {
                 return true;
             }
-            if (carriageDirection.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left &&
+            if (carriageDirection.Value == CarriageDirection.LeftToRight &&
                 isCarrDirectionToLeft.Value == false)
             {
                 return true;
@@ -1366,8 +1361,8 @@ namespace Phx.Components.Technic
                     if (currentCarDir.CarriageDirectionInstruction.HasValue && !currentRow.IsDefault(ControlDataKind.CarriageDirection) &&
                         prevCarDir.CarriageDirectionInstruction.HasValue && !prevRow.IsDefault(ControlDataKind.CarriageDirection))
                     {
-                        if (currentCarDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left &&
-                            currentCarDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                        if (currentCarDir.CarriageDirectionInstruction != CarriageDirection.LeftToRight &&
+                            currentCarDir.CarriageDirectionInstruction != CarriageDirection.RightToLeft)
                         {
                             continue;
                         }
@@ -1437,9 +1432,9 @@ namespace Phx.Components.Technic
                     {
                         // A collection clamp does not use these single clamp positions, the
                         // clamp-open preset or preset position 5, so they are all cleared.
-                        if (yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_9 ||
-                            yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_8 ||
-                            yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_10)
+                        if (false /* other version: yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_9 */ ||
+                            false /* other version: yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_8 */ ||
+                            false /* other version: yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_10 */)
                         {
                             yarnCarrier.Clamp = ClampInstruction.Undefined;
                             yarnCarriersChanged = true;
@@ -1458,7 +1453,7 @@ namespace Phx.Components.Technic
                         ycPresetChanged = true;
                     }
                     if (ycPreset.ClampInstruction.HasValue &&
-                        ycPreset.ClampInstruction.Value == ClampInstruction.ToPositionClampPos_5)
+                        false /* other version: ycPreset.ClampInstruction.Value == ClampInstruction.ToPositionClampPos_5 */)
                     {
                         ycPreset.SetClampInstruction(ClampInstruction.Undefined);
                         ycPresetChanged = true;
@@ -1518,14 +1513,14 @@ namespace Phx.Components.Technic
             if (carDir.IsAuto)
             {
                 IControlDataCarriageDirectionRw carDirW = carDir.GetWriteable();
-                carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                carDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                 firstRow.Set(ControlDataKind.CarriageDirection, carDirW);
                 return;
             }
 
-            if (carDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+            if (carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRight)
             {
-                InsertEmptyStroke(state, firstRow.RowIndex, false, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                InsertEmptyStroke(state, firstRow.RowIndex, false, CarriageDirection.RightToLeft);
             }
         }
 
@@ -1610,26 +1605,26 @@ namespace Phx.Components.Technic
                     {
                         switch (needleAction)
                         {
-                            case NeedleActionId.SysBotSinkerNockOver:
-                            case NeedleActionId.KissNockOver:
-                            case NeedleActionId.KissWeftXOverBack:
-                            case NeedleActionId.Plain:
+                            // other version: case NeedleActionId.SysBotSinkerNockOver:
+                            // other version: case NeedleActionId.KissNockOver:
+                            // other version: case NeedleActionId.KissWeftXOverBack:
+                            case NeedleActionId.Stitch:
                             case NeedleActionId.Tuck:
-                            case NeedleActionId.PlainHalfDouble:
-                            case NeedleActionId.RackingOnPlainFront:
-                            case NeedleActionId.RackingOnTuck:
-                            case NeedleActionId.KissWeftUnOverBack:
-                            case NeedleActionId.KissWeftLrOverBack:
-                            case NeedleActionId.RackingOnHalfDoubleFront:
-                            case NeedleActionId.RackingOnHalfGaugePlainFront:
-                            case NeedleActionId.KissWeftXUnWithoutSinkerSink:
+                            // other version: case NeedleActionId.PlainHalfDouble:
+                            // other version: case NeedleActionId.RackingOnPlainFront:
+                            // other version: case NeedleActionId.RackingOnTuck:
+                            // other version: case NeedleActionId.KissWeftUnOverBack:
+                            // other version: case NeedleActionId.KissWeftLrOverBack:
+                            // other version: case NeedleActionId.RackingOnHalfDoubleFront:
+                            // other version: case NeedleActionId.RackingOnHalfGaugePlainFront:
+                            // other version: case NeedleActionId.KissWeftXUnWithoutSinkerSink:
                                 hasOtherContent = true;
                                 break;
-                            case NeedleActionId.StitHoldFr:
-                            case NeedleActionId.StitHoldBackNeedleFr:
-                            case NeedleActionId.TransHold4Fr:
-                                hasAdfNeedleAction = true;
-                                break;
+                            // other version: case NeedleActionId.StitHoldFr:
+                            // other version: case NeedleActionId.StitHoldBackNeedleFr:
+                            // other version: case NeedleActionId.TransHold4Fr:
+                                // other version: hasAdfNeedleAction = true;
+                                // other version: break;
                         }
                         if (hasOtherContent)
                         {
@@ -1665,14 +1660,14 @@ namespace Phx.Components.Technic
                         direction = carDir.IsAuto ? null : carDir.CarriageDirectionInstruction;
                         if (lastRowIsCandidate && lastCandidateDirection.HasValue && direction.HasValue)
                         {
-                            bool lastToRight = lastCandidateDirection == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                               lastCandidateDirection == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right;
-                            bool lastToLeft = lastCandidateDirection == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                              lastCandidateDirection == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left;
-                            bool currentToRight = direction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                                  direction == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right;
-                            bool currentToLeft = direction == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                                 direction == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left;
+                            bool lastToRight = lastCandidateDirection == CarriageDirection.LeftToRight ||
+                                               lastCandidateDirection == CarriageDirection.LeftToRightYCA;
+                            bool lastToLeft = lastCandidateDirection == CarriageDirection.RightToLeft ||
+                                              lastCandidateDirection == CarriageDirection.RightToLeftYCA;
+                            bool currentToRight = direction == CarriageDirection.LeftToRight ||
+                                                  direction == CarriageDirection.LeftToRightYCA;
+                            bool currentToLeft = direction == CarriageDirection.RightToLeft ||
+                                                 direction == CarriageDirection.RightToLeftYCA;
 
                             // Two candidates in a row with opposite directions and the same
                             // carriers cancel each other out and are removed together. After a
@@ -1790,14 +1785,14 @@ namespace Phx.Components.Technic
                 foreach (Tuple<int, int> clampRowRange in clampRowRanges)
                 {
                     // find direction of the last knitting row before the range
-                    CarriageDirection lastDirection = CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left;
+                    CarriageDirection lastDirection = CarriageDirection.LeftToRight;
                     for (int rowIndex = clampRowRange.Item1 - 1; rowIndex >= 0; rowIndex--)
                     {
                         IControlDataCarriageDirection carDir = technicState.GetRowByIndex(rowIndex).GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                         if (carDir.CarriageDirectionInstruction.HasValue)
                         {
-                            if (carDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left &&
-                                carDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                            if (carDir.CarriageDirectionInstruction != CarriageDirection.LeftToRight &&
+                                carDir.CarriageDirectionInstruction != CarriageDirection.RightToLeft)
                             {
                                 continue;
                             }
@@ -1970,7 +1965,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            CarriageDirection lastDirection = CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left;
+            CarriageDirection lastDirection = CarriageDirection.LeftToRight;
             bool isAutarcYcSupported = machineData != null && machineData.Attrib.SupportedYc.IsYcTypeAutarc;
             for (int rowIndex = fromRowIndex; rowIndex < toRowIndex; rowIndex++)
             {
@@ -1981,11 +1976,11 @@ namespace Phx.Components.Technic
                 if (carDir.CarriageDirectionInstruction.HasValue && !row.IsDefault(ControlDataKind.CarriageDirection))
                 {
                     CarriageDirection direction = carDir.CarriageDirectionInstruction.Value;
-                    if (direction == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right ||
-                        direction == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left ||
-                        direction == CarriageDirection.YarnCarrierFrom2RightOr1LeftTo3Right ||
-                        direction == CarriageDirection.YarnCarrierFrom2LeftOr1RightTo3Left ||
-                        direction == CarriageDirection.YarnCarrierFrom2LeftTo1RightOr3Left)
+                    if (direction == CarriageDirection.LeftToRightYCA ||
+                        direction == CarriageDirection.RightToLeftYCA ||
+                        direction == CarriageDirection.VerticalKnittingPosYCA ||
+                        direction == CarriageDirection.VerticalUpperPosYCA ||
+                        direction == CarriageDirection.VerticalLowerPosYCA)
                     {
                         bool useAutarcDirection = true;
                         if (!isAutarcYcSupported)
@@ -2003,13 +1998,13 @@ namespace Phx.Components.Technic
 
                         if (!useAutarcDirection || row.IsTransferRow || row.IsCastOffLoopSinkRow)
                         {
-                            if (carDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right)
+                            if (carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRightYCA)
                             {
-                                carDir.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                                carDir.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                             }
                             else
                             {
-                                carDir.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                                carDir.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                             }
                             row.Set(ControlDataKind.CarriageDirection, carDir);
                         }
@@ -2022,7 +2017,7 @@ namespace Phx.Components.Technic
                             IControlDataEnums.KnittingSystem knittingSystemValue = knittingSystem.KnittingSystemInstruction.Value;
                             if ((knittingSystemValue >= IControlDataEnums.KnittingSystem.S1 &&
                                  knittingSystemValue <= IControlDataEnums.KnittingSystem.S6) ||
-                                knittingSystemValue == IControlDataEnums.KnittingSystem.Invalid)
+                                false /* other version: knittingSystemValue == IControlDataEnums.KnittingSystem.Invalid */)
                             {
                                 preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             }
@@ -2039,21 +2034,21 @@ namespace Phx.Components.Technic
                                 IControlDataCarriageDirectionRw nextCarDir = nextRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                                 if (!nextCarDir.CarriageDirectionInstruction.HasValue)
                                 {
-                                    nextCarDir.SetCarriageDirectionInstruction(lastDirection != CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left
-                                        ? CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left
-                                        : CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                                    nextCarDir.SetCarriageDirectionInstruction(lastDirection != CarriageDirection.LeftToRight
+                                        ? CarriageDirection.LeftToRight
+                                        : CarriageDirection.RightToLeft);
                                     nextRow.Set(ControlDataKind.CarriageDirection, nextCarDir);
                                     break;
                                 }
-                                if (nextCarDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right &&
-                                    nextCarDir.CarriageDirectionInstruction != CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left)
+                                if (nextCarDir.CarriageDirectionInstruction != CarriageDirection.LeftToRightYCA &&
+                                    nextCarDir.CarriageDirectionInstruction != CarriageDirection.RightToLeftYCA)
                                 {
                                     break;
                                 }
                             }
                         }
                     }
-                    else if (direction == CarriageDirection.Invalid)
+                    else if (false /* other version: direction == CarriageDirection.Invalid */)
                     {
                         preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     }
@@ -2061,8 +2056,8 @@ namespace Phx.Components.Technic
                     {
                         // lastDirection only follows rows that carry an explicit knitting system.
                         lastDirection = direction;
-                        if (knittingSystem.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.ValueUnknown ||
-                            knittingSystem.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.ValueInvalid)
+                        if (false /* other version: knittingSystem.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.ValueUnknown */ ||
+                            false /* other version: knittingSystem.KnittingSystemInstruction == IControlDataEnums.KnittingSystem.ValueInvalid */)
                         {
                             preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         }
@@ -2152,61 +2147,61 @@ namespace Phx.Components.Technic
                     {
                         IControlDataSystemFunction systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction);
                         if (systemFunction.SystemFunction.HasValue &&
-                            systemFunction.SystemFunction.Value == SystemFunctionKind.Plush)
+                            false /* other version: systemFunction.SystemFunction.Value == SystemFunctionKind.Plush */)
                         {
                             INeedleDataNeedleActionRearRw needleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                             INeedleDataBaseRw<NeedleActionId> needleActionsRearW = needleActionsRear;
                             bool needleActionsChanged = false;
 
-                            if (carDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                            if (carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRight)
                             {
                                 // In plush rows, an ADF action next to a Hold is moved one needle
                                 // further in the running direction, and the vacated needle becomes
                                 // Plain. For example, left to right with rear = Hold, StitHoldFr,
                                 // Tuck, the result is Hold, Plain, StitHoldFr. The first or last
                                 // needle of the bed is handled the same way.
-                                if (needleActionsRear[0] == NeedleActionId.StitHoldFr)
+                                if (false /* other version: needleActionsRear[0] == NeedleActionId.StitHoldFr */)
                                 {
-                                    needleActionsRearW[0] = NeedleActionId.Plain;
-                                    needleActionsRearW[1] = NeedleActionId.StitHoldFr;
+                                    needleActionsRearW[0] = NeedleActionId.Stitch;
+                                    // other version: needleActionsRearW[1] = NeedleActionId.StitHoldFr;
                                     needleActionsChanged = true;
                                 }
                                 // The loop stops two needles before the end so that index i + 2
                                 // stays inside the array.
                                 for (int i = 0; i < needleActionsRear.Length - 2; i++)
                                 {
-                                    if (needleActionsRear[i] == NeedleActionId.Hold && needleActionsRear[i + 2] != NeedleActionId.Hold &&
-                                        (needleActionsRear[i + 1] == NeedleActionId.StitHoldFr ||
-                                         needleActionsRear[i + 1] == NeedleActionId.StitHoldBackNeedleFr ||
-                                         needleActionsRear[i + 1] == NeedleActionId.TransHold4Fr))
+                                    if (false /* other version: needleActionsRear[i] == NeedleActionId.Hold */ && true /* other version: needleActionsRear[i + 2] != NeedleActionId.Hold */ &&
+                                        (false /* other version: needleActionsRear[i + 1] == NeedleActionId.StitHoldFr */ ||
+                                         false /* other version: needleActionsRear[i + 1] == NeedleActionId.StitHoldBackNeedleFr */ ||
+                                         false /* other version: needleActionsRear[i + 1] == NeedleActionId.TransHold4Fr */))
                                     {
-                                        needleActionsRearW[i + 1] = NeedleActionId.Plain;
-                                        needleActionsRearW[i + 2] = NeedleActionId.StitHoldFr;
+                                        needleActionsRearW[i + 1] = NeedleActionId.Stitch;
+                                        // other version: needleActionsRearW[i + 2] = NeedleActionId.StitHoldFr;
                                         needleActionsChanged = true;
                                     }
                                 }
                             }
 
-                            if (carDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                            if (carDir.CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                             {
                                 int lastNeedleIndex = needleActionsRear.Length - 1;
-                                if (needleActionsRear[lastNeedleIndex] == NeedleActionId.StitHoldFr)
+                                if (false /* other version: needleActionsRear[lastNeedleIndex] == NeedleActionId.StitHoldFr */)
                                 {
-                                    needleActionsRearW[lastNeedleIndex] = NeedleActionId.Plain;
-                                    needleActionsRearW[lastNeedleIndex - 1] = NeedleActionId.StitHoldFr;
+                                    needleActionsRearW[lastNeedleIndex] = NeedleActionId.Stitch;
+                                    // other version: needleActionsRearW[lastNeedleIndex - 1] = NeedleActionId.StitHoldFr;
                                     needleActionsChanged = true;
                                 }
                                 // The loop stops at i = 2 so that index i - 2 never drops below
                                 // zero.
                                 for (int i = lastNeedleIndex; i > 1; i--)
                                 {
-                                    if (needleActionsRear[i] == NeedleActionId.Hold && needleActionsRear[i - 2] != NeedleActionId.Hold &&
-                                        (needleActionsRear[i - 1] == NeedleActionId.StitHoldFr ||
-                                         needleActionsRear[i - 1] == NeedleActionId.StitHoldBackNeedleFr ||
-                                         needleActionsRear[i - 1] == NeedleActionId.TransHold4Fr))
+                                    if (false /* other version: needleActionsRear[i] == NeedleActionId.Hold */ && true /* other version: needleActionsRear[i - 2] != NeedleActionId.Hold */ &&
+                                        (false /* other version: needleActionsRear[i - 1] == NeedleActionId.StitHoldFr */ ||
+                                         false /* other version: needleActionsRear[i - 1] == NeedleActionId.StitHoldBackNeedleFr */ ||
+                                         false /* other version: needleActionsRear[i - 1] == NeedleActionId.TransHold4Fr */))
                                     {
-                                        needleActionsRearW[i - 1] = NeedleActionId.Plain;
-                                        needleActionsRearW[i - 2] = NeedleActionId.StitHoldFr;
+                                        needleActionsRearW[i - 1] = NeedleActionId.Stitch;
+                                        // other version: needleActionsRearW[i - 2] = NeedleActionId.StitHoldFr;
                                         needleActionsChanged = true;
                                     }
                                 }
@@ -2285,7 +2280,7 @@ namespace Phx.Components.Technic
                 bool isYcInClamp = false;
                 foreach (IControlDataYc yc in ycs)
                 {
-                    if (yc.Clamp == ClampInstruction.ToPositionClampPos_1)
+                    if (false /* other version: yc.Clamp == ClampInstruction.ToPositionClampPos_1 */)
                     {
                         isYcInClamp = true;
                         break;
@@ -2297,27 +2292,27 @@ namespace Phx.Components.Technic
                     IRowData newRow = technicState.InsertRows(lastRow.RowIndex, 1, true, true, false)[0];
                     SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(lastRow, newRow, true, technicState);
                     IControlDataKnittingSystemRw knittingSystemW = newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                    knittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Invalid);
+                    // other version: knittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Invalid);
                     newRow.Set(ControlDataKind.KnittingSystem, knittingSystemW);
                     IControlDataCarriageDirectionRw carDirW = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
-                    carDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                    carDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                     newRow.Set(ControlDataKind.CarriageDirection, carDirW);
                     targetRowIndex = technicState.Rows.Last().RowIndex;
                 }
             }
 
             IRowData targetRow = technicState.GetRowByIndex(targetRowIndex);
-            SintralExecutionDefinitionType executionDefinition;
+            SintralExecutionDefinitionType executionDefinition = default;
             // The print runs after the target row when that row is the original last row, and
             // before it otherwise. The insertion above does not change lastRowIndex, so a print on
             // an inserted last row runs before it.
             if (targetRowIndex == lastRowIndex)
             {
-                executionDefinition = SintralExecutionDefinitionType.AfterRow;
+                // other version: executionDefinition = SintralExecutionDefinitionType.AfterRow;
             }
             else
             {
-                executionDefinition = SintralExecutionDefinitionType.BeforeRow;
+                // other version: executionDefinition = SintralExecutionDefinitionType.BeforeRow;
             }
 
             Key16 sintralPrintKey = Key16.Empty;
@@ -2347,7 +2342,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            else if (executionDefinition == SintralExecutionDefinitionType.AfterRow)
+            else if (false /* other version: executionDefinition == SintralExecutionDefinitionType.AfterRow */)
             {
                 // With clamping disabled after knit-in, fixed print keys are used, one for each
                 // timing.
@@ -2433,14 +2428,14 @@ namespace Phx.Components.Technic
                         }
 
                         if (isLeftYc &&
-                            (direction == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                             direction == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left))
+                            (direction == CarriageDirection.RightToLeft ||
+                             direction == CarriageDirection.RightToLeftYCA))
                         {
                             continue;
                         }
                         if (!isLeftYc &&
-                            (direction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                             direction == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right))
+                            (direction == CarriageDirection.LeftToRight ||
+                             direction == CarriageDirection.LeftToRightYCA))
                         {
                             continue;
                         }
@@ -2501,8 +2496,8 @@ namespace Phx.Components.Technic
                         if (rowDirection.HasValue)
                         {
                             CarriageDirection direction = rowDirection.Value;
-                            bool isToRight = direction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                             direction == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right;
+                            bool isToRight = direction == CarriageDirection.LeftToRight ||
+                                             direction == CarriageDirection.LeftToRightYCA;
                             foreach (IControlDataYc yc in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
                             {
                                 // The start position is the needle where the carrier enters on the
@@ -2538,14 +2533,14 @@ namespace Phx.Components.Technic
                                     YcCycleCheckPos lastPosition = new YcCycleCheckPos();
                                     lastPosition.carrDirection = direction;
                                     lastPosition.needlePos = endNeedlePos;
-                                    lastPosition.isInClamp = yc.Clamp == ClampInstruction.ToPositionClampPos_1;
+                                    lastPosition.isInClamp = false /* other version: yc.Clamp == ClampInstruction.ToPositionClampPos_1 */;
                                     lastPosition.lastRowWithYcUid = row.RowId;
                                     lastPositions.Add(yc.YcColorKey, lastPosition);
                                 }
                                 else
                                 {
                                     lastPositions[yc.YcColorKey].needlePos = endNeedlePos;
-                                    lastPositions[yc.YcColorKey].isInClamp = yc.Clamp == ClampInstruction.ToPositionClampPos_1;
+                                    lastPositions[yc.YcColorKey].isInClamp = false /* other version: yc.Clamp == ClampInstruction.ToPositionClampPos_1 */;
                                     lastPositions[yc.YcColorKey].lastRowWithYcUid = row.RowId;
                                     lastPositions[yc.YcColorKey].carrDirection = direction;
                                 }
@@ -2558,8 +2553,8 @@ namespace Phx.Components.Technic
                         YcCycleCheckPos lastPosition = lastPositions[firstPosition.Key];
                         // A cycle that starts and ends in the same plain direction cannot repeat.
                         if (firstPosition.Value.carrDirection == lastPosition.carrDirection &&
-                            firstPosition.Value.carrDirection != CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right &&
-                            firstPosition.Value.carrDirection != CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left)
+                            firstPosition.Value.carrDirection != CarriageDirection.LeftToRightYCA &&
+                            firstPosition.Value.carrDirection != CarriageDirection.RightToLeftYCA)
                         {
                             preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             preProcessingAndErrorStatus.RowId = technicState.GetRowByIndex(range.ToRow).RowId;
@@ -2567,14 +2562,14 @@ namespace Phx.Components.Technic
                             return;
                         }
 
-                        bool lastIsToRight = lastPosition.carrDirection == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                             lastPosition.carrDirection == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right;
-                        bool lastIsToLeft = lastPosition.carrDirection == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                            lastPosition.carrDirection == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left;
-                        bool firstIsToRight = firstPosition.Value.carrDirection == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left ||
-                                              firstPosition.Value.carrDirection == CarriageDirection.YarnCarrierFrom3LeftTo2RightOr1Right;
-                        bool firstIsToLeft = firstPosition.Value.carrDirection == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                             firstPosition.Value.carrDirection == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left;
+                        bool lastIsToRight = lastPosition.carrDirection == CarriageDirection.LeftToRight ||
+                                             lastPosition.carrDirection == CarriageDirection.LeftToRightYCA;
+                        bool lastIsToLeft = lastPosition.carrDirection == CarriageDirection.RightToLeft ||
+                                            lastPosition.carrDirection == CarriageDirection.RightToLeftYCA;
+                        bool firstIsToRight = firstPosition.Value.carrDirection == CarriageDirection.LeftToRight ||
+                                              firstPosition.Value.carrDirection == CarriageDirection.LeftToRightYCA;
+                        bool firstIsToLeft = firstPosition.Value.carrDirection == CarriageDirection.RightToLeft ||
+                                             firstPosition.Value.carrDirection == CarriageDirection.RightToLeftYCA;
 
                         // A start within two needles of the end is always accepted. For example,
                         // start 100 and end 102 pass without the direction checks.
@@ -2629,7 +2624,7 @@ namespace Phx.Components.Technic
                                 {
                                     foreach (IControlDataYc yc in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
                                     {
-                                        if (firstPosition.Key.Key == yc.YcColorKey.Key && yc.Clamp != ClampInstruction.ToPositionClampPos_1)
+                                        if (firstPosition.Key.Key == yc.YcColorKey.Key && true /* other version: yc.Clamp != ClampInstruction.ToPositionClampPos_1 */)
                                         {
                                             preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                             preProcessingAndErrorStatus.RowId = lastPosition.lastRowWithYcUid;
@@ -2707,7 +2702,7 @@ namespace Phx.Components.Technic
                             // A cycle that ends on the last row in the left-to-right direction
                             // needs no extra stroke.
                             if (lastCycleRow == technicState.LastRow &&
-                                lastCarDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                                lastCarDir.CarriageDirectionInstruction == CarriageDirection.LeftToRight)
                             {
                                 continue;
                             }
@@ -2723,28 +2718,28 @@ namespace Phx.Components.Technic
                             if (!firstCarDir.IsAuto && lastCarDir.IsAuto)
                             {
                                 IControlDataCarriageDirectionRw lastCarDirW = lastCarDir.GetWriteable();
-                                if (firstCarDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                    firstCarDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left)
+                                if (firstCarDir.CarriageDirectionInstruction == CarriageDirection.RightToLeft ||
+                                    firstCarDir.CarriageDirectionInstruction == CarriageDirection.RightToLeftYCA)
                                 {
-                                    lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                                    lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                                 }
                                 else
                                 {
-                                    lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                                    lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                                 }
                                 lastCycleRow.Set(ControlDataKind.CarriageDirection, lastCarDirW);
                             }
                             else if (firstCarDir.IsAuto && !lastCarDir.IsAuto)
                             {
                                 IControlDataCarriageDirectionRw firstCarDirW = firstCarDir.GetWriteable();
-                                if (lastCarDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left ||
-                                    lastCarDir.CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom3RightTo2LeftOr1Left)
+                                if (lastCarDir.CarriageDirectionInstruction == CarriageDirection.RightToLeft ||
+                                    lastCarDir.CarriageDirectionInstruction == CarriageDirection.RightToLeftYCA)
                                 {
-                                    firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                                    firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                                 }
                                 else
                                 {
-                                    firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                                    firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                                 }
                                 rowAct.Set(ControlDataKind.CarriageDirection, firstCarDirW);
                             }
@@ -2752,8 +2747,8 @@ namespace Phx.Components.Technic
                             {
                                 IControlDataCarriageDirectionRw firstCarDirW = firstCarDir.GetWriteable();
                                 IControlDataCarriageDirectionRw lastCarDirW = lastCarDir.GetWriteable();
-                                firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
-                                lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                                firstCarDirW.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
+                                lastCarDirW.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                                 lastCycleRow.Set(ControlDataKind.CarriageDirection, lastCarDirW);
                                 rowAct.Set(ControlDataKind.CarriageDirection, firstCarDirW);
                             }
@@ -2773,13 +2768,13 @@ namespace Phx.Components.Technic
             SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(rowAct, newRow, true, technicState);
 
             IControlDataKnittingSystemRw knittingSystemW = newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-            knittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Invalid);
+            // other version: knittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Invalid);
             newRow.Set(ControlDataKind.KnittingSystem, knittingSystemW);
 
             CarriageDirection oppositeDirection =
-                rowAct.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left
-                    ? CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left
-                    : CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left;
+                rowAct.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.LeftToRight
+                    ? CarriageDirection.RightToLeft
+                    : CarriageDirection.LeftToRight;
             IControlDataCarriageDirectionRw carDirW = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
             carDirW.SetCarriageDirectionInstruction(oppositeDirection);
             newRow.Set(ControlDataKind.CarriageDirection, carDirW);
@@ -2832,137 +2827,137 @@ namespace Phx.Components.Technic
                     {
                         switch (needleAction)
                         {
-                            case NeedleActionId.SysBotSinkerNockOver:
-                                if (!map[0, (byte)SysFunction.NockOver] && !map[1, (byte)SysFunction.NockOver])
-                                {
+                            // other version: case NeedleActionId.SysBotSinkerNockOver:
+                                // other version: if (!map[0, (byte)SysFunction.NockOver] && !map[1, (byte)SysFunction.NockOver])
+                                // other version: {
                                     // Each newly used function is packed into the next byte of the
                                     // combination key. For example, NockOver first and PlainHolz
                                     // second give NockOver | (PlainHolz << 8). Orders that differ
                                     // give different keys.
-                                    currentRowsCombination |= ((UInt64)SysFunction.NockOver << (8 * usedSystemIndex));
+                                    // other version: currentRowsCombination |= ((UInt64)SysFunction.NockOver << (8 * usedSystemIndex));
+                                    // other version: usedSystemIndex++;
+                                // other version: }
+                                // other version: map[i, (byte)SysFunction.NockOver] = true;
+                                // other version: break;
+                            // other version: case NeedleActionId.KissWeftLrOverBack:
+                                // other version: if (weftUsefull == false)
+                                // other version: {
+                                    // other version: preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                                    // other version: preProcessingAndErrorStatus.RowId = row.RowId;
+                                    // other version: preProcessingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc;
+                                    // other version: return;
+                                // other version: }
+                                // other version: break;
+                            // other version: case NeedleActionId.TransHold4Lr:
+                            // other version: case NeedleActionId.TransHold4X:
+                            // other version: case NeedleActionId.TransHold4Un:
+                            // other version: case NeedleActionId.TransHold4UnWithoutCarrTestOut:
+                            // other version: case NeedleActionId.KissWeftUnOverBack:
+                            // other version: case NeedleActionId.KissWeftXUnWithoutSinkerSink:
+                                // other version: if (i == 0)
+                                // other version: {
+                                    // other version: if (!map[0, (byte)SysFunction.StCountAnschlagenWithVal])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenWithVal << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[0, (byte)SysFunction.StCountAnschlagenWithVal] = true;
+                                // other version: }
+                                // other version: else
+                                // other version: {
+                                    // other version: if (!map[1, (byte)SysFunction.StCountAnschlagenSehrKurz])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenSehrKurz << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[1, (byte)SysFunction.StCountAnschlagenSehrKurz] = true;
+                                // other version: }
+                                // other version: if (false /* other version: needleAction == NeedleActionId.KissWeftUnOverBack */
+                                 // other version: || false /* other version: needleAction == NeedleActionId.KissWeftXUnWithoutSinkerSink */)
+                                // other version: {
+                                    // other version: if (weftUsefull == false)
+                                    // other version: {
+                                        // other version: preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                                        // other version: preProcessingAndErrorStatus.RowId = row.RowId;
+                                        // other version: preProcessingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc;
+                                        // other version: return;
+                                    // other version: }
+                                // other version: }
+                                // other version: break;
+                            // other version: case NeedleActionId.TransHold5Lr:
+                            // other version: case NeedleActionId.TransHold5X:
+                                // other version: if (i == 0)
+                                // other version: {
+                                    // other version: if (!map[0, (byte)SysFunction.StCountAnschlagenMitte])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenMitte << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[0, (byte)SysFunction.StCountAnschlagenMitte] = true;
+                                // other version: }
+                                // other version: else
+                                // other version: {
+                                    // other version: if (!map[1, (byte)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[i, (byte)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung] = true;
+                                // other version: }
+                                // other version: break;
+                            // other version: case NeedleActionId.StitHoldLr:
+                            // other version: case NeedleActionId.StitHoldBackNeedleLr:
+                                // other version: if (i == 0)
+                                // other version: {
+                                    // other version: if (!map[0, (byte)SysFunction.TransferLr])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.TransferLr << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[i, (byte)SysFunction.TransferLr] = true;
+                                // other version: }
+                                // other version: else
+                                // other version: {
+                                    // other version: if (!map[1, (byte)SysFunction.TransferX])
+                                    // other version: {
+                                        // other version: currentRowsCombination |= ((UInt64)SysFunction.TransferX << (8 * usedSystemIndex));
+                                        // other version: usedSystemIndex++;
+                                    // other version: }
+                                    // other version: map[1, (byte)SysFunction.TransferX] = true;
+                                // other version: }
+                                // other version: break;
+                            case NeedleActionId.Stitch:
+                            // other version: case NeedleActionId.RackingOnPlainFront: // Hebung
+                            // other version: case NeedleActionId.RackingOnHalfGaugePlainFront: // Kurzhebung
+                                if (!map[0, (byte)SysFunction.Stitch] && !map[1, (byte)SysFunction.Stitch])
+                                {
+                                    currentRowsCombination |= ((UInt64)SysFunction.Stitch << (8 * usedSystemIndex));
                                     usedSystemIndex++;
                                 }
-                                map[i, (byte)SysFunction.NockOver] = true;
-                                break;
-                            case NeedleActionId.KissWeftLrOverBack:
-                                if (weftUsefull == false)
-                                {
-                                    preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                                    preProcessingAndErrorStatus.RowId = row.RowId;
-                                    preProcessingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc;
-                                    return;
-                                }
-                                break;
-                            case NeedleActionId.TransHold4Lr:
-                            case NeedleActionId.TransHold4X:
-                            case NeedleActionId.TransHold4Un:
-                            case NeedleActionId.TransHold4UnWithoutCarrTestOut:
-                            case NeedleActionId.KissWeftUnOverBack:
-                            case NeedleActionId.KissWeftXUnWithoutSinkerSink:
-                                if (i == 0)
-                                {
-                                    if (!map[0, (byte)SysFunction.StCountAnschlagenWithVal])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenWithVal << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[0, (byte)SysFunction.StCountAnschlagenWithVal] = true;
-                                }
-                                else
-                                {
-                                    if (!map[1, (byte)SysFunction.StCountAnschlagenSehrKurz])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenSehrKurz << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[1, (byte)SysFunction.StCountAnschlagenSehrKurz] = true;
-                                }
-                                if (needleAction == NeedleActionId.KissWeftUnOverBack
-                                 || needleAction == NeedleActionId.KissWeftXUnWithoutSinkerSink)
-                                {
-                                    if (weftUsefull == false)
-                                    {
-                                        preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                                        preProcessingAndErrorStatus.RowId = row.RowId;
-                                        preProcessingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc;
-                                        return;
-                                    }
-                                }
-                                break;
-                            case NeedleActionId.TransHold5Lr:
-                            case NeedleActionId.TransHold5X:
-                                if (i == 0)
-                                {
-                                    if (!map[0, (byte)SysFunction.StCountAnschlagenMitte])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenMitte << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[0, (byte)SysFunction.StCountAnschlagenMitte] = true;
-                                }
-                                else
-                                {
-                                    if (!map[1, (byte)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[i, (byte)SysFunction.StCountAnschlagenAusschaltenVollTextloeschung] = true;
-                                }
-                                break;
-                            case NeedleActionId.StitHoldLr:
-                            case NeedleActionId.StitHoldBackNeedleLr:
-                                if (i == 0)
-                                {
-                                    if (!map[0, (byte)SysFunction.TransferLr])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.TransferLr << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[i, (byte)SysFunction.TransferLr] = true;
-                                }
-                                else
-                                {
-                                    if (!map[1, (byte)SysFunction.TransferX])
-                                    {
-                                        currentRowsCombination |= ((UInt64)SysFunction.TransferX << (8 * usedSystemIndex));
-                                        usedSystemIndex++;
-                                    }
-                                    map[1, (byte)SysFunction.TransferX] = true;
-                                }
-                                break;
-                            case NeedleActionId.Plain:
-                            case NeedleActionId.RackingOnPlainFront: // Hebung
-                            case NeedleActionId.RackingOnHalfGaugePlainFront: // Kurzhebung
-                                if (!map[0, (byte)SysFunction.PlainHolz] && !map[1, (byte)SysFunction.PlainHolz])
-                                {
-                                    currentRowsCombination |= ((UInt64)SysFunction.PlainHolz << (8 * usedSystemIndex));
-                                    usedSystemIndex++;
-                                }
-                                map[i, (byte)SysFunction.PlainHolz] = true;
+                                map[i, (byte)SysFunction.Stitch] = true;
                                 break;
                             case NeedleActionId.Tuck:
-                            case NeedleActionId.RackingOnTuck: // Hebung
-                                if (!map[0, (byte)SysFunction.TuckHolz] && !map[1, (byte)SysFunction.TuckHolz])
+                            // other version: case NeedleActionId.RackingOnTuck: // Hebung
+                                if (!map[0, (byte)SysFunction.Tuck] && !map[1, (byte)SysFunction.Tuck])
                                 {
-                                    currentRowsCombination |= ((UInt64)SysFunction.TuckHolz << (8 * usedSystemIndex));
+                                    currentRowsCombination |= ((UInt64)SysFunction.Tuck << (8 * usedSystemIndex));
                                     usedSystemIndex++;
                                 }
-                                map[i, (byte)SysFunction.TuckHolz] = true;
+                                map[i, (byte)SysFunction.Tuck] = true;
                                 break;
-                            case NeedleActionId.PlainHalfDouble:
-                            case NeedleActionId.RackingOnHalfDoubleFront:
-                                if (!map[0, (byte)SysFunction.PlainHalfDoubleLr] && !map[1, (byte)SysFunction.PlainHalfDoubleLr])
-                                {
-                                    currentRowsCombination |= ((UInt64)SysFunction.PlainHalfDoubleLr << (8 * usedSystemIndex));
-                                    usedSystemIndex++;
-                                }
-                                map[i, (byte)SysFunction.PlainHalfDoubleLr] = true;
-                                break;
-                            case NeedleActionId.StitHoldFr:
-                            case NeedleActionId.StitHoldBackNeedleFr:
-                            case NeedleActionId.TransHold4Fr:
-                                break;
+                            // other version: case NeedleActionId.PlainHalfDouble:
+                            // other version: case NeedleActionId.RackingOnHalfDoubleFront:
+                                // other version: if (!map[0, (byte)SysFunction.PlainHalfDoubleLr] && !map[1, (byte)SysFunction.PlainHalfDoubleLr])
+                                // other version: {
+                                    // other version: currentRowsCombination |= ((UInt64)SysFunction.PlainHalfDoubleLr << (8 * usedSystemIndex));
+                                    // other version: usedSystemIndex++;
+                                // other version: }
+                                // other version: map[i, (byte)SysFunction.PlainHalfDoubleLr] = true;
+                                // other version: break;
+                            // other version: case NeedleActionId.StitHoldFr:
+                            // other version: case NeedleActionId.StitHoldBackNeedleFr:
+                            // other version: case NeedleActionId.TransHold4Fr:
+                                // other version: break;
                         }
                     }
                 }
@@ -3042,8 +3037,8 @@ namespace Phx.Components.Technic
                         {
                             if (controlDataCarriageDirectionFirstRow.CarriageDirectionInstruction.Value == controlDataCarriageDirectionLastRow.CarriageDirectionInstruction.Value)
                             {
-                                if (controlDataCarriageDirectionFirstRow.CarriageDirectionInstruction.Value != CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left
-                                    && controlDataCarriageDirectionFirstRow.CarriageDirectionInstruction.Value != CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                                if (controlDataCarriageDirectionFirstRow.CarriageDirectionInstruction.Value != CarriageDirection.LeftToRight
+                                    && controlDataCarriageDirectionFirstRow.CarriageDirectionInstruction.Value != CarriageDirection.RightToLeft)
                                 {
                                     continue;
                                 }
@@ -3260,8 +3255,8 @@ namespace Phx.Components.Technic
             }
 
             // racking
-            var controlDataRackingFirstRow = rowFirst.GetOrDefault(ControlDataKind.RackingValueRear) as IControlDataRackingRearValue;
-            var controlDataRackingSecondRow = rowSecond.GetOrDefault(ControlDataKind.RackingValueRear) as IControlDataRackingRearValue;
+            var controlDataRackingFirstRow = rowFirst.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
+            var controlDataRackingSecondRow = rowSecond.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
             if (!(controlDataRackingFirstRow == null == (controlDataRackingSecondRow == null)))
             {
                 return false;
@@ -3345,18 +3340,18 @@ namespace Phx.Components.Technic
                 {
                     CarriageDirection? carDir = preLastRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
 
-                    if (carDir.HasValue && carDir.Value == CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left)
+                    if (carDir.HasValue && carDir.Value == CarriageDirection.LeftToRight)
                     {
                         // All Ok
                     }
                     else if (carDir.HasValue)
                     {
-                        InsertEmptyStroke(technicState, preLastRowIndex, true, CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                        InsertEmptyStroke(technicState, preLastRowIndex, true, CarriageDirection.LeftToRight);
                     }
                     else
                     {
                         IControlDataCarriageDirectionRw carDirection = preLastRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
-                        carDirection.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1LeftTo2LeftOr3Left);
+                        carDirection.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                         preLastRow.Set(ControlDataKind.CarriageDirection, carDirection);
                     }
                 }
@@ -3385,18 +3380,18 @@ namespace Phx.Components.Technic
                 {
                     CarriageDirection? carDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
 
-                    if (carDir.HasValue && carDir.Value == CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left)
+                    if (carDir.HasValue && carDir.Value == CarriageDirection.RightToLeft)
                     {
                         // All Ok
                     }
                     else if (carDir.HasValue)
                     {
-                        InsertEmptyStroke(technicState, rowIndex, false, CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                        InsertEmptyStroke(technicState, rowIndex, false, CarriageDirection.RightToLeft);
                     }
                     else
                     {
                         IControlDataCarriageDirectionRw carDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
-                        carDirection.SetCarriageDirectionInstruction(CarriageDirection.YarnCarrierFrom1RightTo2LeftOr3Left);
+                        carDirection.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                         row.Set(ControlDataKind.CarriageDirection, carDirection);
                         return;
                     }

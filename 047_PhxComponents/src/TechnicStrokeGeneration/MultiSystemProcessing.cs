@@ -80,10 +80,10 @@ internal class MultiSystemProcessing
 					    MultiSystem.Optimized)
 						return Key16.Empty;
 					// additional check for neighbor needles
-					bool isYcRangeAtLeftBorder      = yc.ColorPosLeftNeedle  <= 0                       || needleActionsFront[yc.ColorPosLeftNeedle - 1] == NeedleActionId.Empty;
+					bool isYcRangeAtLeftBorder      = yc.ColorPosLeftNeedle  <= 0                       || needleActionsFront[yc.ColorPosLeftNeedle - 1] == NeedleActionId.Undefined;
 					// Same idea on the right edge: the length check runs before indexing past the
 					// end.
-					bool isYcRangeAtRightBorder     = yc.ColorPosRightNeedle + 1 >= needleActionsFront.Length || needleActionsFront[yc.ColorPosRightNeedle + 1] == NeedleActionId.Empty;
+					bool isYcRangeAtRightBorder     = yc.ColorPosRightNeedle + 1 >= needleActionsFront.Length || needleActionsFront[yc.ColorPosRightNeedle + 1] == NeedleActionId.Undefined;
 
 					if (isYcRangeAtLeftBorder && isYcRangeAtRightBorder)
 					{
@@ -158,7 +158,7 @@ internal class MultiSystemProcessing
 
 		// Split ranges, if there a range interruptions in rows inside (Pullreturn, Empty... further? )
 		// Remove mS color line
-		var interruptingRanges = (List<ControlDataRange>)stateData.GetControlDataRanges(ControlDataKind.RenderMultiSystemColorLine, 0, stateData.NrOfRows);
+		var interruptingRanges = new List<ControlDataRange>(); // other version: (List<ControlDataRange>)stateData.GetControlDataRanges(ControlDataKind.RenderMultiSystemColorLine, 0, stateData.NrOfRows);
 
 		// list is growing, dont use "for each", instead use "fori" and increase "i".
 		for (int resultingRange = 0; resultingRange < multiSystemRangeList.Count(); resultingRange++)
@@ -295,7 +295,7 @@ internal class MultiSystemProcessing
 							// A carrier's side at range start comes from its first row's
 							// direction: CloseMachine puts it on the left list, any other
 							// direction on the right.
-							if (row.CarriageDirectionInRow.Value == CarriageDirection.CloseMachine)
+							if (false /* other version: row.CarriageDirectionInRow.Value == CarriageDirection.CloseMachine */)
 								msRange.YcKeysActLeft.Add(ycInfo);
 							else
 								msRange.YcKeysActRight.Add(ycInfo);
@@ -354,7 +354,7 @@ internal class MultiSystemProcessing
 
 						if (!alreadyExists)
 						{
-							if (row.CarriageDirectionInRow.Value == CarriageDirection.CloseMachine)
+							if (false /* other version: row.CarriageDirectionInRow.Value == CarriageDirection.CloseMachine */)
 								msRange.YcKeysLastRight.Add(ycInfo);
 							else
 								msRange.YcKeysLastLeft.Add(ycInfo);
@@ -410,7 +410,7 @@ internal class MultiSystemProcessing
 					IControlDataYcsRw ycs = row.Row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 					foreach (var ycRw in ycs)
 					{
-						if (ycRw.Clamp == ClampInstruction.CloseSystem)
+						if (false /* other version: ycRw.Clamp == ClampInstruction.CloseSystem */)
 						{
 							if (!msRange.MultiSystemYcToClampAtRangeEnd.Contains(ycRw.YcColorKey))
 							{

@@ -105,7 +105,7 @@ namespace Phx.Components.TechnicStrokeGeneration
             // The start needle is forced to 0 when the comb is not single positioning, when the
             // clamp is used, or when the pattern already covers every needle of the gauge.
             // Otherwise the value from GetSenStartNeedle is kept.
-            if (TechnicConfigData.CombUsage != CombUsage.SinglePositioning || TechnicConfigData.UseClamp == true ||  State.SinglePattern.TechnicState.NrOfNeedles == McConfigData.MachineData.Attrib.Gauges.NeedleCount)
+            if (true /* other version: TechnicConfigData.CombUsage != CombUsage.SinglePositioning */ || TechnicConfigData.UseClamp == true ||  State.SinglePattern.TechnicState.NrOfNeedles == McConfigData.MachineData.Attrib.Gauges.NeedleCount)
             {
                 FirstNeedleIndexOfPatternAtMaschine = 0;
             }
@@ -324,7 +324,7 @@ namespace Phx.Components.TechnicStrokeGeneration
             MaxUsableKnitSys = MachineData.Attrib.System.SysCount;
 
             // Async Tandem checken:
-            if (MachineData.Attrib.Tandem.IsAvailable == true && MachineData.Attrib.Tandem.IsEnabled && ((combUsage != CombUsage.SinglePositioning) || useClamp))
+            if (MachineData.Attrib.Tandem.IsAvailable == true && MachineData.Attrib.Tandem.IsEnabled && ((true /* other version: combUsage != CombUsage.SinglePositioning */) || useClamp))
             {
                 this.IsAsyncTandem = true;
             }
@@ -446,7 +446,7 @@ namespace Phx.Components.TechnicStrokeGeneration
         internal int GetSenStartNeedle(IConfigurationData technicConfigData, IStateDataBase stateData)
         {
             // Without single positioning the pattern always starts at needle 0.
-            if (technicConfigData.CombUsage != CombUsage.SinglePositioning)
+            if (true /* other version: technicConfigData.CombUsage != CombUsage.SinglePositioning */)
             {
                 return 0;
             }
@@ -622,7 +622,7 @@ namespace Phx.Components.TechnicStrokeGeneration
 
         public IControlDataEnums.KnittingSystem GetNextFollowingSystemToClamp(IControlDataEnums.KnittingSystem currentSystem)
         {
-            // The search starts after currentSystem. NonValid is returned when no later system is
+            // The search starts after currentSystem. None is returned when no later system is
             // flagged.
             for (int i = (int)currentSystem + 1; i <= StrokeGenMcConfigData.MaxSystem; i++)
             {
@@ -632,7 +632,7 @@ namespace Phx.Components.TechnicStrokeGeneration
                 }
             }
 
-            return IControlDataEnums.KnittingSystem.NonValid;
+            return IControlDataEnums.KnittingSystem.None;
         }
     }
 
