@@ -43,7 +43,7 @@ namespace Phx.Components.Technic {
             }
 
             // S7 cannot be used as a direct system, nothing to check
-            if (presserFootRowInformation.RequestedSystem == KnittingSystem.S7_NoKnitting)
+            if (presserFootRowInformation.RequestedSystem == KnittingSystem.S0)
             {
                 return retVal;
             }
@@ -2852,7 +2852,7 @@ namespace Phx.Components.Technic {
 
                     // knittingSystem
                     var ksd = newbackupRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                    ksd.SetKnittingSystemInstruction(KnittingSystem.S7_NoKnitting);
+                    ksd.SetKnittingSystemInstruction(KnittingSystem.S0);
                     newbackupRow.Set(ControlDataKind.KnittingSystem, ksd);
 
                     // carriagedirection
@@ -2886,7 +2886,7 @@ namespace Phx.Components.Technic {
                     else
                     {
                         if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction != null
-                            && row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.S7_NoKnitting
+                            && row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.S0
                             && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != null
                             && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                         {
@@ -3094,7 +3094,7 @@ namespace Phx.Components.Technic {
 
             // the new row does not knit
             var newKnittingSystem = newScoRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-            newKnittingSystem.SetKnittingSystemInstruction(KnittingSystem.S7_NoKnitting);
+            newKnittingSystem.SetKnittingSystemInstruction(KnittingSystem.S0);
             newScoRow.Set(ControlDataKind.KnittingSystem, newKnittingSystem);
 
             // also apply carriage direction and stroke number of stroke
