@@ -31,20 +31,6 @@ namespace Phx.Components.Technic
         private const int ShapeBorderRight = 4;
 
         /// <summary>
-        /// Search presets read from the presetting expand flags of a search (ISearchSettings.Presetting,
-        /// the presettingFlags parameters). They steer the search only and are never stored in a row.
-        /// </summary>
-        [Flags]
-        public enum SearchPresets : ushort
-        {
-            None = 0x0000,
-            PresetLayerFront = 0x0001,
-            PresetLayerRear = 0x0002,
-            ExpandDown = 0x0004,
-            ExpandUp = 0x0008
-        }
-
-        /// <summary>
         /// Source pattern state. All row lookups, row counts and row removals go through it.
         /// </summary>
         private readonly IStateDataBase srcState;
@@ -1240,7 +1226,7 @@ namespace Phx.Components.Technic
                 ? yUpperRange
                 : yLowerRange);
 
-            if ((((ExpandFlags)(SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear) |
+            if (((/* other version: ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear | */
                   ExpandFlags.LimitToActualVisualRow) & presettingFlags) != 0)
             {
                 flags = presettingFlags;
@@ -1627,7 +1613,7 @@ namespace Phx.Components.Technic
             // True when Presetting holds no bits other than the two layer bits. In that case only
             // the span direction and the layer decide a match, and expand flags are not followed.
             bool allPresettingFlagsFalse =
-                (searchSetting.Presetting & ~(ExpandFlags)(SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear)) ==
+                searchSetting.Presetting /* other version: & ~(ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear) */ ==
                 ExpandFlags.None;
             int column = searchSetting.Column;
             int intCntPresettingWidth = Math.Abs(searchSetting.SpanLength);
@@ -1659,25 +1645,26 @@ namespace Phx.Components.Technic
             IRowData rowData = null;
             IRowData iRowDataToFill = null;
 
-            var layerFront = ((SearchPresets)searchSetting.Presetting & SearchPresets.PresetLayerFront) != 0
+            var layerFront = false /* other version: (searchSetting.Presetting & ExpandFlags.PresetLayerFront) != 0 */
                 ? KwLayer.L0
                 : NoLayer;
-            var layerRear = ((SearchPresets)searchSetting.Presetting & SearchPresets.PresetLayerRear) != 0
+            var layerRear = false /* other version: (searchSetting.Presetting & ExpandFlags.PresetLayerRear) != 0 */
                 ? KwLayer.L1
                 : NoLayer;
 
             // ExpandDown is tested against the Odd bit of the row flags and ExpandUp against the
-            // Even bit. A set bit means the search has to continue to the next CA block. The rows
-            // of this version store neither bit, so no row asks to continue.
-            if (((SearchPresets)searchSetting.Presetting & SearchPresets.ExpandDown) == SearchPresets.ExpandDown)
-            {
-                // other version: expandFlags |= ExpandFlags.Odd;
-            }
-
-            if (((SearchPresets)searchSetting.Presetting & SearchPresets.ExpandUp) == SearchPresets.ExpandUp)
-            {
-                // other version: expandFlags |= ExpandFlags.Even;
-            }
+            // Even bit. A set bit means the search has to continue to the next CA block. Presets and
+            // bits are another version's, so no row asks to continue.
+            // other version:
+            // if ((searchSetting.Presetting & ExpandFlags.ExpandDown) == ExpandFlags.ExpandDown)
+            // {
+            //     expandFlags |= ExpandFlags.Odd;
+            // }
+            //
+            // if ((searchSetting.Presetting & ExpandFlags.ExpandUp) == ExpandFlags.ExpandUp)
+            // {
+            //     expandFlags |= ExpandFlags.Even;
+            // }
 
             // The default upper limit is the full row table, i.e. no limit inside the cached
             // range.
@@ -3026,8 +3013,8 @@ namespace Phx.Components.Technic
 
             var tmpVisualRow = aKnitRowIndexVRowLut[aUidKnitRowIndexLut[tmpUidRow]];
 
-            var hasLayerPresetting = ((SearchPresets)presettingFlags &
-                                      (SearchPresets.PresetLayerFront | SearchPresets.PresetLayerRear)) != 0;
+            var hasLayerPresetting = false /* other version: (presettingFlags &
+                                      (ExpandFlags.PresetLayerFront | ExpandFlags.PresetLayerRear)) != 0 */;
             var restrictToVisualRow = (presettingFlags & ExpandFlags.LimitToActualVisualRow) != 0;
 
             if (isUp)
