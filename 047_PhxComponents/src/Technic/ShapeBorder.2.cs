@@ -36,7 +36,7 @@ namespace Phx.Components.Technic
 			SearchSettings search = new SearchSettings();
 			search.Init();
 			search.SpanLength = 1;
-			search.Presetting = ExpandFlags.SearchGetFromRowRecoCache | ExpandFlags.IgnoreDisplayNullRows;
+			// other version: search.Presetting = ExpandFlags.SearchGetFromRowRecoCache | ExpandFlags.IgnoreDisplayNullRows;
 			search.IsUp = false;
 			search.IsOnlyInVisualRow = false;
 			// Recognition without step is only switched on while the symbols are collected and
@@ -81,8 +81,9 @@ namespace Phx.Components.Technic
 								{
 									// Symbols without an arrangement key are searched without
 									// auto-expanding rows.
-									ExpandFlags formProgExpFlags =
-										Key16.Empty.Key.Equals(el.CaArrangementNr.Key) ? ExpandFlags.None : ExpandFlags.AutoExpanding;
+									ExpandFlags formProgExpFlags = ExpandFlags.None;
+									// other version: formProgExpFlags =
+									//	Key16.Empty.Key.Equals(el.CaArrangementNr.Key) ? ExpandFlags.None : ExpandFlags.AutoExpanding;
 
 									if (ModuleTypes.NarrowingFormModule == firstModSubAttrib.FormModKeyKind ||
 									    ModuleTypes.NarrowingNeedlewise == firstModSubAttrib.FormModKeyKind ||

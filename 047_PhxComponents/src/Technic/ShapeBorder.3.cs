@@ -84,15 +84,15 @@ namespace Phx.Components.Technic
                             // entry and index 0 is reached last with the smallest remaining value.
                             // Example: three entries and a starting step of 4 give index 2 a value
                             // of 4, index 1 a value of 3, and index 0 a value of 2.
-                            if (((ModuleTypes)ModuleTypes.NarrowingLeftOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind && (ModuleTypes)ModuleTypes.NarrowingRightOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind) ||
-                                ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock ==  FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]) ||
-                                 (ShapeOverlapWidthNarrowing)ShapeOverlapWidthNarrowing.NotOverlap == FormFlagsEncoder.GetNarrowingOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
+                            if ((true /* other version: (ModuleTypes)ModuleTypes.NarrowingLeftOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind */ && true /* other version: (ModuleTypes)ModuleTypes.NarrowingRightOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind */) ||
+                                (ShapeSteppingDirection.Automatic ==  FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]) ||
+                                 ShapeOverlapWidthNarrowing.Automatic == FormFlagsEncoder.GetNarrowingOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
                             {
-                                if (((ModuleTypes)ModuleTypes.WideningLeftOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind && (ModuleTypes)ModuleTypes.WideningRightOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind) ||
-                                    ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetWideningSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]) ||
-                                     (ShapeOverlapWidthWidening)ShapeOverlapWidthWidening.NotOverlap == FormFlagsEncoder.GetWideningOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
+                                if ((true /* other version: (ModuleTypes)ModuleTypes.WideningLeftOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind */ && true /* other version: (ModuleTypes)ModuleTypes.WideningRightOnly != kaFormMod.ListModSubAttribs[i].FormModKeyKind */) ||
+                                    (ShapeSteppingDirection.Automatic == FormFlagsEncoder.GetWideningSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]) ||
+                                     ShapeOverlapWidthWidening.Automatic == FormFlagsEncoder.GetWideningOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
                                 {
-                                    if ((ModuleTypes)ModuleTypes.NarrowingLeftOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind && ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
+                                    if (false /* other version: (ModuleTypes)ModuleTypes.NarrowingLeftOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind */ && (ShapeSteppingDirection.Automatic == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
                                     {
                                         // ほつれにより両端に付加されている目は、ここで入力方向を決定する
                                         if (ShapeEntryDirection.ToRight == kaFormMod.EntryDirection)
@@ -105,7 +105,7 @@ namespace Phx.Components.Technic
                                             needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark] = (FormFlags)FormFlagsEncoder.SetNarrowingSteppingDirection( needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark], ShapeSteppingDirection.ToLeft);
                                         }
                                     }
-                                    else if ((ModuleTypes)ModuleTypes.WideningLeftOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind && ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
+                                    else if (false /* other version: (ModuleTypes)ModuleTypes.WideningLeftOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind */ && (ShapeSteppingDirection.Automatic == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark])))
                                     {
                                         // ほつれにより両端に付加されている目は、ここで入力方向を決定する
                                         if (ShapeEntryDirection.ToRight == kaFormMod.EntryDirection)
@@ -123,9 +123,9 @@ namespace Phx.Components.Technic
                                         // ModuleTypes.Undefined is handled like a right-only narrowing.
                                         // Any other kind that reaches this point takes the
                                         // widening path below.
-                                        if ((ModuleTypes)ModuleTypes.NarrowingRightOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind || kaFormMod.ListModSubAttribs[i].FormModKeyKind == (ModuleTypes)ModuleTypes.Undefined)
+                                        if (false /* other version: (ModuleTypes)ModuleTypes.NarrowingRightOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind */ || kaFormMod.ListModSubAttribs[i].FormModKeyKind == (ModuleTypes)ModuleTypes.Undefined)
                                         {
-                                            if ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
+                                            if (ShapeSteppingDirection.Automatic == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
                                             {
                                                 // ほつれにより両端に付加されている目は、ここで入力方向を決定する
                                                 if (ShapeEntryDirection.ToRight == kaFormMod.EntryDirection)
@@ -158,7 +158,7 @@ namespace Phx.Components.Technic
                                                 }
                                             }
 
-                                            if ((ShapeOverlapWidthNarrowing)ShapeOverlapWidthNarrowing.NotOverlap == FormFlagsEncoder.GetNarrowingOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
+                                            if (ShapeOverlapWidthNarrowing.Automatic == FormFlagsEncoder.GetNarrowingOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
                                             {
                                                 if (0 == i)
                                                 {
@@ -191,7 +191,7 @@ namespace Phx.Components.Technic
                                         }
                                         else
                                         {
-                                            if ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetWideningSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
+                                            if (ShapeSteppingDirection.Automatic == FormFlagsEncoder.GetWideningSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
                                             {
                                                 // ほつれにより両端に付加されている目は、ここで入力方向を決定する
                                                 if (ShapeEntryDirection.ToRight == kaFormMod.EntryDirection)
@@ -223,7 +223,7 @@ namespace Phx.Components.Technic
                                                 }
                                             }
 
-                                            if ((ShapeOverlapWidthWidening)ShapeOverlapWidthWidening.NotOverlap == FormFlagsEncoder.GetWideningOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
+                                            if (ShapeOverlapWidthWidening.Automatic == FormFlagsEncoder.GetWideningOverlapWidth(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
                                             {
                                                 if (0 == i)
                                                 {
@@ -302,22 +302,22 @@ namespace Phx.Components.Technic
                         bool rightTurnDown = false, rightTurnUp = false, leftTurnDown = false, leftTurnUp = false;
                         foreach (ExpandFlags exp in expandFlag.Occurrences)
                         {
-                            if (0 != ((ushort)exp & (ushort)ExpandFlags.RightTurnDownFlag))
+                            if (false /* other version: 0 != ((ushort)exp & (ushort)ExpandFlags.RightTurnDownFlag) */)
                             {
                                 rightTurnDown = true;
                             }
 
-                            if (0 != ((ushort)exp & (ushort)ExpandFlags.RightTurnUpFlag))
+                            if (false /* other version: 0 != ((ushort)exp & (ushort)ExpandFlags.RightTurnUpFlag) */)
                             {
                                 rightTurnUp = true;
                             }
 
-                            if (0 != ((ushort)exp & (ushort)ExpandFlags.LeftTurnDownFlag))
+                            if (false /* other version: 0 != ((ushort)exp & (ushort)ExpandFlags.LeftTurnDownFlag) */)
                             {
                                 leftTurnDown = true;
                             }
 
-                            if (0 != ((ushort)exp & (ushort)ExpandFlags.LeftTurnUpFlag))
+                            if (false /* other version: 0 != ((ushort)exp & (ushort)ExpandFlags.LeftTurnUpFlag) */)
                             {
                                 leftTurnUp = true;
                             }
@@ -560,7 +560,7 @@ namespace Phx.Components.Technic
                 KnittingTechnology knittingTechnology = ModuleRegions.GetKnittingTechnologyInfo(regionId);
                 // Intarsia regions double the rack step. Example: a cover width of 3 gives a
                 // RackStep of 6 on intarsia and 3 otherwise.
-                int TheFactor = KnittingTechnology.IntarsiaKnittingMachine == knittingTechnology ? 2 : 1;
+                int TheFactor = false /* other version: KnittingTechnology.IntarsiaKnittingMachine == knittingTechnology */ ? 2 : 1;
 
                 KAFormModAttrib kaFormModAttrib = new()
                 {

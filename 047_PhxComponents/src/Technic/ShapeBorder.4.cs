@@ -69,9 +69,9 @@ namespace Phx.Components.Technic
                                     // the flags are cleared, because clearing to zero would lose
                                     // them. Only these three bits are restored. All shaping bits
                                     // are dropped.
-                                    bool hasKnitThroughNeckLeft = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasKnitThroughNeckLeft) != (FormFlags)0;
-                                    bool hasKnitThroughNeckRight = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasKnitThroughNeckRight) != (FormFlags)0;
-                                    bool hasSeparation = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasSeperation) != (FormFlags)0;
+                                    bool hasKnitThroughNeckLeft = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicKnitThroughNeckLeft) != (FormFlags)0;
+                                    bool hasKnitThroughNeckRight = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicKnitThroughNeckRight) != (FormFlags)0;
+                                    bool hasSeparation = (myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicSeparation) != (FormFlags)0;
                                     myKeFlags[formModAttrib.ListModSubAttribs[j].ColumnMark] = (FormFlags)0;
                                     if (hasKnitThroughNeckLeft)
                                     {
@@ -99,8 +99,8 @@ namespace Phx.Components.Technic
                                     // Left and right scheduler borders and Undefined are handled
                                     // as narrowing. Every other module kind is handled as
                                     // widening.
-                                    if (ModuleTypes.SchedulerBorderLeft == formModAttrib.ListModSubAttribs[j].FormModKeyKind ||
-                                    ModuleTypes.SchedulerBorderRight == formModAttrib.ListModSubAttribs[j].FormModKeyKind ||
+                                    if (false /* other version: ModuleTypes.SchedulerBorderLeft == formModAttrib.ListModSubAttribs[j].FormModKeyKind */ ||
+                                    false /* other version: ModuleTypes.SchedulerBorderRight == formModAttrib.ListModSubAttribs[j].FormModKeyKind */ ||
                                     formModAttrib.ListModSubAttribs[j].FormModKeyKind == ModuleTypes.Undefined)
                                     {
                                         // CoverWidth is cast to the narrowing overlap enum here
@@ -152,9 +152,9 @@ namespace Phx.Components.Technic
                                     myKeL1[formModAttrib.ListModSubAttribs[j].ColumnMark] = KeKey16.Empty;
                                     // Neck knit-through and separation bits are saved from the
                                     // layer 1 flags before they are zeroed, then restored.
-                                    bool hasKnitThroughNeckLeft = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasKnitThroughNeckLeft) != (FormFlags)0;
-                                    bool hasKnitThroughNeckRight = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasKnitThroughNeckRight) != (FormFlags)0;
-                                    bool hasSeparation = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.HasSeperation) != (FormFlags)0;
+                                    bool hasKnitThroughNeckLeft = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicKnitThroughNeckLeft) != (FormFlags)0;
+                                    bool hasKnitThroughNeckRight = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicKnitThroughNeckRight) != (FormFlags)0;
+                                    bool hasSeparation = (myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] & FormFlags.BasicSeparation) != (FormFlags)0;
                                     myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] = (FormFlags)0;
                                     if (hasKnitThroughNeckLeft)
                                     {
@@ -176,8 +176,8 @@ namespace Phx.Components.Technic
                                     myKeL1[formModAttrib.ListModSubAttribs[j].ColumnMark] = formModAttrib.ListModSubAttribs[j].FModulKey;
                                     // The narrowing versus widening choice uses the same module
                                     // kinds as in layer 0.
-                                    if (ModuleTypes.SchedulerBorderLeft == formModAttrib.ListModSubAttribs[j].FormModKeyKind ||
-                                        ModuleTypes.SchedulerBorderRight == formModAttrib.ListModSubAttribs[j].FormModKeyKind ||
+                                    if (false /* other version: ModuleTypes.SchedulerBorderLeft == formModAttrib.ListModSubAttribs[j].FormModKeyKind */ ||
+                                        false /* other version: ModuleTypes.SchedulerBorderRight == formModAttrib.ListModSubAttribs[j].FormModKeyKind */ ||
                                         formModAttrib.ListModSubAttribs[j].FormModKeyKind == ModuleTypes.Undefined)
                                     {
                                         myKeL1Flags[formModAttrib.ListModSubAttribs[j].ColumnMark] = FormFlagsEncoder.SetNarrowingOverlapWidth(

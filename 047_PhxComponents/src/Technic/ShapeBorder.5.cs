@@ -231,7 +231,7 @@ namespace Phx.Components.Technic
 
                         // Deselect modules need no border search. They are recorded at once with a
                         // fixed ToRight entry and a single sub-attribute at their own column.
-                        if (ModuleTypes.DeselectFormModules == ie)
+                        if (false /* other version: ModuleTypes.DeselectFormModules == ie */)
                         {
                             var pFm = new KAFormModAttrib
                             {
@@ -249,8 +249,8 @@ namespace Phx.Components.Technic
                             {
                                 XInsertPos = nx,
                                 EntryDirection = ShapeEntryDirection.ToRight,
-                                FormModKeyKind = ModuleTypes.DeselectFormModules,
-                                FormModKeySubKind = ModuleSubTypes.StandardFormModuleKey,
+                                // other version: FormModKeyKind = ModuleTypes.DeselectFormModules,
+                                // other version: FormModKeySubKind = ModuleSubTypes.StandardFormModuleKey,
                                 ColumnMark = nx,
                                 ColumnMarkUid = _srcState.GetColumnByIndex(nx).ColumnId,
                                 FModulKey = iNeedZM[nx],
@@ -301,16 +301,16 @@ namespace Phx.Components.Technic
                             {
                                 me = ie;
                                 mse = fie;
-                                shapeSteppingDirection = iNeedZF[nx].GetNarrowingSteppingDirection();
-                                overlapWidth = (byte)iNeedZF[nx].GetNarrowingOverlapWidth();
-                                bShapeNarrowingLook = (iNeedZF[nx].GetNarrowingLook() == ShapeNarrowingLook.Underlying);
+                                shapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(iNeedZF[nx]);
+                                overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(iNeedZF[nx]);
+                                bShapeNarrowingLook = (FormFlagsEncoder.GetNarrowingLook(iNeedZF[nx]) == ShapeNarrowingLook.Underlying);
                             }
                             else if (ie == ModuleTypes.FormShortWidening || ie == ModuleTypes.FormShortContinuedWidening)
                             {
                                 me = ie;
                                 mse = fie;
-                                shapeSteppingDirection = iNeedZF[nx].GetWideningSteppingDirection();
-                                overlapWidth = (byte)iNeedZF[nx].GetWideningOverlapWidth();
+                                shapeSteppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(iNeedZF[nx]);
+                                overlapWidth = (byte)FormFlagsEncoder.GetWideningOverlapWidth(iNeedZF[nx]);
                                 // Widening is marked as multi-row. This widens the border scan
                                 // below by one needle on each side and sends it through the
                                 // multi-row path of the row search.
@@ -321,9 +321,9 @@ namespace Phx.Components.Technic
                             {
                                 me = ModuleTypes.HemBorderStepAlign;
                                 mse = ModuleSubTypes.StandardFormModuleKey;
-                                shapeSteppingDirection = iNeedZF[nx].GetNarrowingSteppingDirection();
-                                overlapWidth = (byte)iNeedZF[nx].GetNarrowingOverlapWidth();
-                                bShapeNarrowingLook = (iNeedZF[nx].GetNarrowingLook() == ShapeNarrowingLook.Underlying);
+                                shapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(iNeedZF[nx]);
+                                overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(iNeedZF[nx]);
+                                bShapeNarrowingLook = (FormFlagsEncoder.GetNarrowingLook(iNeedZF[nx]) == ShapeNarrowingLook.Underlying);
                             }
                             else
                             {
@@ -349,23 +349,23 @@ namespace Phx.Components.Technic
                             //extend line when previous border beyond limits of the shapes.
                             if (((ushort)iNeedZF[kwLeft] & 128) != 0)
                             {
-                                leftBorderFormFlags.AddKnitThroughNeckLeft();
+                                FormFlagsEncoder.AddKnitThroughNeckLeft(ref leftBorderFormFlags);
                             }
                             else if (((ushort)iNeedZF[kwLeft] & 256) != 0)
                             {
-                                leftBorderFormFlags.AddKnitThroughNeckRight();
+                                FormFlagsEncoder.AddKnitThroughNeckRight(ref leftBorderFormFlags);
                             }
                             else if ((0 <= kwLeft - 1) && ((ushort)iNeedZF[kwLeft - 1] & 2) != 0)
                             {
-                                leftBorderFormFlags.AddDockingLeft();
+                                FormFlagsEncoder.AddDockingLeft(ref leftBorderFormFlags);
                             }
                             else if ((0 <= kwLeft - 1) && ((ushort)iNeedZF[kwLeft - 1] & 4) != 0)
                             {
-                                leftBorderFormFlags.AddDockingRight();
+                                FormFlagsEncoder.AddDockingRight(ref leftBorderFormFlags);
                             }
                             else if ((0 <= kwLeft - 1) && ((ushort)iNeedZF[kwLeft - 1] & 32) != 0)
                             {
-                                leftBorderFormFlags.AddGore();
+                                FormFlagsEncoder.AddGore(ref leftBorderFormFlags);
                             }
                             // Docking is only judged in Kw state and when a span lies to the left
                             // in the same row.
@@ -408,30 +408,30 @@ namespace Phx.Components.Technic
                             // Searches the row above (or the row found for it) for the left
                             // border, starting at posLeft. The left border only counts as valid on
                             // its left side when the scan succeeded and a border flag was set.
-                            var rowLeft = _rowColDataCache.GetNextRowUidFromPos(iRdNext.RowId, posLeft, true, mehrzeilig, true, 1, out var scanLeftResult, leftBorderFormFlags, ExpandFlags.LeftBorderExpandFlags, pieceLayer);
+                            var rowLeft = _rowColDataCache.GetNextRowUidFromPos(iRdNext.RowId, posLeft, true, mehrzeilig, true, 1, out var scanLeftResult, leftBorderFormFlags, ExpandFlags.None /* other version: ExpandFlags.LeftBorderExpandFlags */, pieceLayer);
                             var bLeftShapeBorderLeftValid = scanLeftResult && 0 != (ushort)leftBorderFormFlags;
                             var bLeftShapeBorderRightValid = scanLeftResult;
 
                             //extend line when following border beyond limits of the shapes.
                             if (((ushort)iNeedZF[kwRight] & 128) != 0)
                             {
-                                rightBorderFormFlags.AddKnitThroughNeckLeft();
+                                FormFlagsEncoder.AddKnitThroughNeckLeft(ref rightBorderFormFlags);
                             }
                             else if (((ushort)iNeedZF[kwRight] & 256) != 0)
                             {
-                                rightBorderFormFlags.AddKnitThroughNeckRight();
+                                FormFlagsEncoder.AddKnitThroughNeckRight(ref rightBorderFormFlags);
                             }
                             else if ((kwRight + 1 < wt) && ((ushort)iNeedZF[kwRight + 1] & 2) != 0)
                             {
-                                rightBorderFormFlags.AddDockingLeft();
+                                FormFlagsEncoder.AddDockingLeft(ref rightBorderFormFlags);
                             }
                             else if ((kwRight + 1 < wt) && ((ushort)iNeedZF[kwRight + 1] & 4) != 0)
                             {
-                                rightBorderFormFlags.AddDockingRight();
+                                FormFlagsEncoder.AddDockingRight(ref rightBorderFormFlags);
                             }
                             else if ((kwRight + 1 < wt) && ((ushort)iNeedZF[kwRight + 1] & 32) != 0)
                             {
-                                rightBorderFormFlags.AddGore();
+                                FormFlagsEncoder.AddGore(ref rightBorderFormFlags);
                             }
                             if (_srcState.IsStateKw && PhxSpan<int>.Empty != sPatternFormSpans1Next.Span)
                             {
@@ -466,7 +466,7 @@ namespace Phx.Components.Technic
                                 }
                             }
 
-                            var rowRight = _rowColDataCache.GetNextRowUidFromPos(iRdNext.RowId, posRight, true, mehrzeilig, true, 1, out var scanRightResult, rightBorderFormFlags, ExpandFlags.RightBorderExpandFlags, pieceLayer);
+                            var rowRight = _rowColDataCache.GetNextRowUidFromPos(iRdNext.RowId, posRight, true, mehrzeilig, true, 1, out var scanRightResult, rightBorderFormFlags, ExpandFlags.None /* other version: ExpandFlags.RightBorderExpandFlags */, pieceLayer);
                             var bRightShapeBorderLeftValid = scanRightResult && 0 != (ushort)rightBorderFormFlags;
                             var bRightShapeBorderRightValid = scanRightResult;
 
@@ -679,7 +679,7 @@ namespace Phx.Components.Technic
                                         !RowColDataCache.IsShapeBorderFlagOut(rightBorderFormFlags) &&
                                         RowColDataCache.IsShapeBorderFlagOut(shapeFlagsFormModuleSequenceLeft))
                                     {
-                                        var posFormFlagsInDirection = _rowColDataCache.GetLastInsideFormPositionInDir((uint)(iRdNextTmp != null ? (int)iRdNextTmp.RowId : -1), iFormIndexRight + 1);
+                                        var posFormFlagsInDirection = _rowColDataCache.GetLastInsideFormPositionInDir((uint)(iRdNextTmp != null ? (int)iRdNextTmp.RowId : -1), iFormIndexRight + 1, false);
                                         if (-1 != posFormFlagsInDirection)
                                         {
                                             kwRight = Math.Min(posFormFlagsInDirection - 1, kwRight);
@@ -954,7 +954,7 @@ namespace Phx.Components.Technic
                                     if (bRightBorderSet && pFm.IsShapeFlagsOut && RowColDataCache.IsShapeBorderFlagOut(rightBorderFormFlags) &&
                                         !RowColDataCache.IsShapeBorderFlagOut(shapeFlagsFormModuleSequenceLeft))
                                     {
-                                        var posFormFlagsInDirection = _rowColDataCache.GetLastInsideFormPositionInDir((uint)(iRd != null ? (int)iRd.RowId : -1), kwRight + 1);
+                                        var posFormFlagsInDirection = _rowColDataCache.GetLastInsideFormPositionInDir((uint)(iRd != null ? (int)iRd.RowId : -1), kwRight + 1, false);
                                         if (-1 != posFormFlagsInDirection)
                                         {
                                             iFormIndexRight = Math.Min(posFormFlagsInDirection - 1, iFormIndexRight);

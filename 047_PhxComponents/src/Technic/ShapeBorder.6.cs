@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
 					continue;
 				}
 				// Only two regular modules that enter in the same direction are joined.
-				if (ModuleTypes.RegularModule != subAttrib.FormModKeyKind || ModuleTypes.RegularModule != previousSubAttrib.FormModKeyKind || subAttrib.EntryDirection != previousSubAttrib.EntryDirection)
+				if (true /* other version: ModuleTypes.RegularModule != subAttrib.FormModKeyKind */ || true /* other version: ModuleTypes.RegularModule != previousSubAttrib.FormModKeyKind */ || subAttrib.EntryDirection != previousSubAttrib.EntryDirection)
 				{
 					previousAttrib = kaFmList[i];
 					continue;
@@ -150,7 +150,7 @@ namespace Phx.Components.Technic
 				Start = -1,
 				Count = 0
 			};
-			aboveFlagLeft = (aboveFlagRight = FormFlags.NONE);
+			aboveFlagLeft = (aboveFlagRight = FormFlags.None);
 			if (actualFormFlags == null || iRdNext == null || spNextList == null)
 			{
 				return false;
@@ -196,7 +196,7 @@ namespace Phx.Components.Technic
 			// A tech-face start on the border needle, or on the needle to its left, counts as
 			// knit-through. The next row must also knit at that needle, meaning it is neither a
 			// Kmiss nor a Miss.
-			if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.NONE || (0 < xPosBorder && (actualFormFlags[xPosBorder - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.NONE))
+			if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None || (0 < xPosBorder && (actualFormFlags[xPosBorder - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None))
 			{
 				iRdNext.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var needleActions);
 				iRdNext.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out var transparencies);
@@ -214,12 +214,12 @@ namespace Phx.Components.Technic
 				// the border in the direction that points away from its own flag.
 				if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
 				{
-					if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.NONE)
+					if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None)
 					{
 						searchLeft = false;
 					}
 				}
-				else if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.NONE)
+				else if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None)
 				{
 					searchLeft = false;
 				}
@@ -231,14 +231,14 @@ namespace Phx.Components.Technic
 					{
 						if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
 						{
-							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) == FormFlags.NONE)
+							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) == FormFlags.None)
 							{
 								continue;
 							}
 							indexF = pos;
 							break;
 						}
-						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.NONE)
+						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None)
 						{
 							indexF = pos;
 							break;
@@ -251,14 +251,14 @@ namespace Phx.Components.Technic
 					{
 						if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
 						{
-							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) == FormFlags.NONE)
+							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) == FormFlags.None)
 							{
 								continue;
 							}
 							indexF = pos;
 							break;
 						}
-						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.NONE)
+						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None)
 						{
 							indexF = pos;
 							break;
@@ -317,8 +317,8 @@ namespace Phx.Components.Technic
 			{
 				spNext = candidates.ElementAt(0).Item1;
 				GetShapeFlagssOut(spNext, ref aboveFlagLeft, ref aboveFlagRight, needleDataFormFlagsNext);
-				FormFlags actualFlagLeft = FormFlags.NONE;
-				FormFlags actualFlagRight = FormFlags.NONE;
+				FormFlags actualFlagLeft = FormFlags.None;
+				FormFlags actualFlagRight = FormFlags.None;
 				GetShapeFlagssOut(actualSpan.Item1, ref actualFlagLeft, ref actualFlagRight, actualFormFlags);
 				// The next row sets an out-border just left of its span where the current row has
 				// none. In that case the next span is joined with its left neighbour, unless the
@@ -333,7 +333,7 @@ namespace Phx.Components.Technic
 						{
 							spNext.Start = phxSpan.Start;
 							spNext.Count += phxSpan.Count;
-							aboveFlagLeft = FormFlags.NONE;
+							aboveFlagLeft = FormFlags.None;
 							return true;
 						}
 					}
@@ -348,7 +348,7 @@ namespace Phx.Components.Technic
 						if (phxSpan2 != PhxSpan<int>.Empty && phxSpan2.Start + phxSpan2.Count - 1 != actualSpan.Item1.Start + actualSpan.Item1.Count - 1)
 						{
 							spNext.Count += phxSpan2.Count;
-							aboveFlagRight = FormFlags.NONE;
+							aboveFlagRight = FormFlags.None;
 							return true;
 						}
 					}
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
 					// actualSpan or a next step to the left.
 					if (spNext.Start + spNext.Count <= nx && nx < enumerator.Current.Item1.Start)
 					{
-						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.NONE)
+						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None)
 						{
 							spNext = enumerator.Current.Item1;
 						}
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
 					}
 					else if (minDistance == distance && 0 < actualSpan.Item1.Start)
 					{
-						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.NONE)
+						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None)
 						{
 							spNext = enumerator.Current.Item1;
 						}
@@ -431,7 +431,7 @@ namespace Phx.Components.Technic
 			{
 				return _flags2;
 			}
-			return FormFlags.NONE;
+			return FormFlags.None;
 		}
 
 		private bool IsBorderElement(int index, INeedleDataBase<KeKey16> formModuleKey)
@@ -524,8 +524,8 @@ namespace Phx.Components.Technic
 		private static int GetTheFactor(ModuleSubTypes moduleSub, KnittingTechnology knittingTechnology)
 		{
 			// Plain-purl technology doubles the factor, except for AuxBarUp, which always uses 1.
-			int factor = ((KnittingTechnology.PlainPurl == knittingTechnology) ? 2 : 1);
-			if (ModuleSubTypes.AuxBarUp == moduleSub)
+			int factor = ((false /* other version: KnittingTechnology.PlainPurl == knittingTechnology */) ? 2 : 1);
+			if (false /* other version: ModuleSubTypes.AuxBarUp == moduleSub */)
 			{
 				factor = 1;
 			}

@@ -104,9 +104,9 @@ namespace Phx.Components.Technic
         this.aListWorkUidRow.Add(searchRow);
       }
 
-      // Without a single pattern the technology falls back to Undefiniert instead of staying at
-      // the enum default.
-      this._knittingTechnology = this._singlePattern?.KnittingTechnology ?? KnittingTechnology.Undefiniert;
+      // Without a single pattern the technology stays at the enum default (the other version's
+      // Undefiniert has no member here).
+      this._knittingTechnology = this._singlePattern?.KnittingTechnology ?? default /* other version: KnittingTechnology.Undefiniert */;
     }
 
     /// <summary>
@@ -140,7 +140,7 @@ namespace Phx.Components.Technic
       SearchSettings sps = new SearchSettings();
       sps.Init();
       sps.SpanLength = 1;
-      sps.Presetting = HasSpanLengthCond | HasInsertWidth;
+      // other version: sps.Presetting = HasSpanLengthCond | HasInsertWidth;
       sps.IsUp = false;
       sps.IsOnlyInVisualRow = false;
 
@@ -282,7 +282,7 @@ namespace Phx.Components.Technic
                       {
                         // Only modules accepted by HasTakeSymbolToList for the requested
                         // widening-correction mode become entries.
-                        var hasSymbol = this.HasTakeSymbolToList(keElementDataBef, isSubTypeWideningCorrection);
+                        var hasSymbol = HasTakeSymbolToList(keElementDataBef, isSubTypeWideningCorrection);
                         if (hasSymbol)
                         {
                           IFormSymbols.IFormSymbolEntry entry = new FormSymbols.FormSymbolEntry
@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
 
       // hasDoL1 switches both the module keys and the form flags to the second yarn layer.
       var pieceDataKind = hasDoL1 ? NeedleDataKind.FormModuleKeyL1 : NeedleDataKind.FormModuleKey;
-      var flagsTypDataKind = hasDoL1 ? NeedleDataKind.FormTypeFlagsL1 : NeedleDataKind.FormTypeFlags;
+      var flagsTypDataKind = hasDoL1 ? NeedleDataKind.FormFlagsL1 : NeedleDataKind.FormFlags;
 
       var keKeyList = iRd.GetOrDefault<INeedleDataBase<Phx.Components.Data.KeKey16>>(pieceDataKind);
       var kwFormKeyList = iRd.GetOrDefault<INeedleDataBase<Phx.Components.Data.PatternData.FormFlags>>(flagsTypDataKind);
@@ -412,7 +412,7 @@ namespace Phx.Components.Technic
             continue;
           }
 
-          if ((kwFormKeyList[s] & FormFlags.AHKEDocking) != 0)
+          if ((kwFormKeyList[s] & Phx.Components.Data.PatternData.FormFlags.AnyDockings) != 0)
           {
             if (spanStop + 1 < s)
             {
@@ -422,7 +422,7 @@ namespace Phx.Components.Technic
             }
 
             spanStart = s;
-            while ((s <= spStop) && ((kwFormKeyList[s] & FormFlags.AHKEDocking) != 0))
+            while ((s <= spStop) && ((kwFormKeyList[s] & Phx.Components.Data.PatternData.FormFlags.AnyDockings) != 0))
             {
               s++;
             }
@@ -432,7 +432,7 @@ namespace Phx.Components.Technic
             continue;
           }
 
-          if ((kwFormKeyList[s] & FormFlags.Gore) != 0)
+          if ((kwFormKeyList[s] & Phx.Components.Data.PatternData.FormFlags.BasicGore) != 0)
           {
             if (spanStop + 1 < s)
             {
@@ -442,7 +442,7 @@ namespace Phx.Components.Technic
             }
 
             spanStart = s;
-            while ((s <= spStop) && ((kwFormKeyList[s] & FormFlags.Gore) != 0))
+            while ((s <= spStop) && ((kwFormKeyList[s] & Phx.Components.Data.PatternData.FormFlags.BasicGore) != 0))
             {
               s++;
             }
@@ -452,51 +452,54 @@ namespace Phx.Components.Technic
             continue;
           }
 
-          if ((kwFormKeyList[s] & FormFlags.HeelSelvage) != 0)
-          {
-            if (spanStop + 1 < s)
-            {
-              spanStart = spanStop + 1;
-              spanStop = s - 1;
-              aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
-            }
+          // other version (form flag HeelSelvage):
+          // if ((kwFormKeyList[s] & FormFlags.HeelSelvage) != 0)
+          // {
+          //   if (spanStop + 1 < s)
+          //   {
+          //     spanStart = spanStop + 1;
+          //     spanStop = s - 1;
+          //     aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
+          //   }
 
-            spanStart = s;
-            while ((s <= spStop) && ((kwFormKeyList[s] & FormFlags.HeelSelvage) != 0))
-            {
-              s++;
-            }
+          //   spanStart = s;
+          //   while ((s <= spStop) && ((kwFormKeyList[s] & FormFlags.HeelSelvage) != 0))
+          //   {
+          //     s++;
+          //   }
 
-            //Erstes koplettes Element
-            spanStop = s - 1;
-            aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
-            continue;
-          }
+          //   //Erstes koplettes Element
+          //   spanStop = s - 1;
+          //   aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
+          //   continue;
+          // }
 
-          if ((kwFormKeyList[s] & FormFlags.SidewaysSelvageStopLeft) != 0)
-          {
-            // A left stop ends the current stretch including the stop needle itself, e.g. a gap
-            // from 15 and a stop at 17 gives 15-17.
-            spanStart = spanStop + 1; //Speichere den Außenraum ab
-            spanStop = s;
-            aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
+          // other version (form flag SidewaysSelvageStopLeft):
+          // if ((kwFormKeyList[s] & FormFlags.SidewaysSelvageStopLeft) != 0)
+          // {
+          //   // A left stop ends the current stretch including the stop needle itself, e.g. a gap
+          //   // from 15 and a stop at 17 gives 15-17.
+          //   spanStart = spanStop + 1; //Speichere den Außenraum ab
+          //   spanStop = s;
+          //   aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
 
-            s++;
-            continue;
-          }
+          //   s++;
+          //   continue;
+          // }
 
-          if ((kwFormKeyList[s] & FormFlags.SidewaysSelvageStopRight) != 0)
-          {
-            // A right stop ends the current stretch before the stop needle, and the stop needle
-            // itself belongs to no span; a stop right after a closed span yields a span with count
-            // 0.
-            spanStart = spanStop + 1;
-            spanStop = s - 1;
-            aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
+          // other version (form flag SidewaysSelvageStopRight):
+          // if ((kwFormKeyList[s] & FormFlags.SidewaysSelvageStopRight) != 0)
+          // {
+          //   // A right stop ends the current stretch before the stop needle, and the stop needle
+          //   // itself belongs to no span; a stop right after a closed span yields a span with count
+          //   // 0.
+          //   spanStart = spanStop + 1;
+          //   spanStop = s - 1;
+          //   aInShapeSpans.Add(new ValueTuple<PhxSpan<int>, byte, byte>(new PhxSpan<int>(spanStart, spanStop - spanStart + 1), pieceNr, side));
 
-            s++;
-            continue;
-          }
+          //   s++;
+          //   continue;
+          // }
 
           s++;
           continue;
