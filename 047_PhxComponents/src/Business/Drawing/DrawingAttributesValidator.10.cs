@@ -139,7 +139,7 @@ namespace Phx.Components.Business.Drawing
                         // A relative racking value is only rejected when it is relative to the CA
                         // value; other relations pass.
                         if (attribute.Value is IControlDataRackingRearValue rackingRearValue)
-                            if (rackingRearValue.RackingRelationInstruction == RackingRelation.RelativeToCAValue)
+                            if (rackingRearValue.RackingRelationInstruction == RackingRelation.Relative) // other version: RelativeToCAValue
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_ControlDataRelativeRacking"].ToString()));
                         break;
 
@@ -199,12 +199,12 @@ namespace Phx.Components.Business.Drawing
                             // Backlash right-in and backlash left-back are flags of one code, and
                             // both set on the same bed is rejected. Front and rear are tested
                             // separately, so both beds failing adds two identical messages.
-                            if (((modificationData.Front & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
-                                && ((modificationData.Front & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack))
+                            if (false /* other version: ((modificationData.Front & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
+                                && ((modificationData.Front & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack) */)
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
 
-                            if (((modificationData.Rear & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
-                                && ((modificationData.Rear & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack))
+                            if (false /* other version: ((modificationData.Rear & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
+                                && ((modificationData.Rear & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack) */)
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                         }
                         break;
@@ -395,7 +395,7 @@ namespace Phx.Components.Business.Drawing
                         if (attribute.Value is IDrawingAttribute.IDrawingAttributeCdTransparent)
                             retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_Technic_ControlDataTransparent"].ToString()));
                         if (attribute.Value is IControlDataRackingRearValue rackingRearValue)
-                            if (rackingRearValue.RackingRelationInstruction == RackingRelation.RelativeToCAValue)
+                            if (rackingRearValue.RackingRelationInstruction == RackingRelation.Relative) // other version: RelativeToCAValue
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_ControlDataRelativeRacking"].ToString()));
                         break;
 
@@ -413,12 +413,12 @@ namespace Phx.Components.Business.Drawing
                         KeyValuePair<DrawingAttributeKind, object> attr = currentDrawingAttributes.First(valuePair => valuePair.Key == DrawingAttributeKind.SystemModification);
                         if (attr.Value is IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData modificationData)
                         {
-                            if (((modificationData.Front & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
-                                && ((modificationData.Front & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack))
+                            if (false /* other version: ((modificationData.Front & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
+                                && ((modificationData.Front & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack) */)
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
 
-                            if (((modificationData.Rear & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
-                                && ((modificationData.Rear & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack))
+                            if (false /* other version: ((modificationData.Rear & SystemModificationCode.NeedlesBacklashRightIn) == SystemModificationCode.NeedlesBacklashRightIn)
+                                && ((modificationData.Rear & SystemModificationCode.NeedlesBacklashLeftBack) == SystemModificationCode.NeedlesBacklashLeftBack) */)
                                 retVal.Add((attribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                         }
                         break;

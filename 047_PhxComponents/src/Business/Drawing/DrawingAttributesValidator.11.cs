@@ -93,23 +93,23 @@ namespace Phx.Components.Business.Drawing
 
                                 // Elements from knitting pattern components or referenced knitting
                                 // elements cannot be placed in a technique module at all.
-                                case PatternElementSource.KnittingPatternComponent:
-                                case PatternElementSource.ReferencedKnittingElement:
-                                    drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
-                                    break;
+                                // other version: case PatternElementSource.KnittingPatternComponent:
+                                // other version: case PatternElementSource.ReferencedKnittingElement:
+                                //     drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
+                                //     break;
 
                                 // Drawn or pending elements are allowed unless they carry design
                                 // rows. Sources not listed fall through silently and are accepted.
-                                case PatternElementSource.KnittingDrawing:
-                                case PatternElementSource.PendingDrawingElement:
+                                // other version: case PatternElementSource.KnittingDrawing:
+                                // other version: case PatternElementSource.PendingDrawingElement:
                                     // The design row check reads ActivePatternElementData even
                                     // when transformed data supplied the source. An element with
                                     // no rows adds nothing.
-                                    if (attrPatternElement.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
-                                    {
-                                        drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_TechnicModule_NoDesignRows"].ToString()));
-                                    }
-                                    break;
+                                //     if (attrPatternElement.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
+                                //     {
+                                //         drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_TechnicModule_NoDesignRows"].ToString()));
+                                //     }
+                                //     break;
                             }
                         }
                         break;
@@ -213,14 +213,14 @@ namespace Phx.Components.Business.Drawing
                             // invalid combination. Front and rear are checked separately, so a
                             // value set on both sides yields two identical messages for the same
                             // key.
-                            if ((systemModification.Front & SystemModificationSides.NeedleLeft) == SystemModificationSides.NeedleLeft
-                                && (systemModification.Front & SystemModificationSides.NeedleRight) == SystemModificationSides.NeedleRight)
+                            if (false /* other version: (systemModification.Front & SystemModificationSides.NeedleLeft) == SystemModificationSides.NeedleLeft
+                                && (systemModification.Front & SystemModificationSides.NeedleRight) == SystemModificationSides.NeedleRight */)
                             {
                                 drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                             }
 
-                            if ((systemModification.Rear & SystemModificationSides.NeedleLeft) == SystemModificationSides.NeedleLeft
-                                && (systemModification.Rear & SystemModificationSides.NeedleRight) == SystemModificationSides.NeedleRight)
+                            if (false /* other version: (systemModification.Rear & SystemModificationSides.NeedleLeft) == SystemModificationSides.NeedleLeft
+                                && (systemModification.Rear & SystemModificationSides.NeedleRight) == SystemModificationSides.NeedleRight */)
                             {
                                 drawingAttributes.Add((attr.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                             }

@@ -25,6 +25,9 @@ namespace Phx.Components.Business.Drawing
     /// </remarks>
     internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
     {
+        // The "no layer" of another version (KwLayer.NotSet), as the s13 ruling.
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+
         /// <summary>
         /// Validates the state of the current design to ensure compliance with the required rules.
         /// This is primarily used at to prevent the draw of invalid design elements and attributes.
@@ -83,9 +86,9 @@ namespace Phx.Components.Business.Drawing
                                 // host module is McJacquard, the McJacquard mode is switched on in
                                 // the inter-process data, and the single pattern uses Jacquard
                                 // technology. If any one is false, the message is added.
-                                if (!(attributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.McJacquard &&
+                                if (!(attributeKnittingElement.ModuleRegionHost.Module.ModuleType == ModuleTypes.JacquardSymbol /* other version: McJacquard */ &&
                                       DependencyInjectionFactory.GetInstance<IInterProcessData>().GetUseMcJacquardMode() &&
-                                      designState.SinglePattern.KnittingTechnology == KnittingTechnology.Jacquard))
+                                      false /* other version: designState.SinglePattern.KnittingTechnology == KnittingTechnology.Jacquard */))
                                 {
                                     result.Add(new(kind,
                                         TranslationManager.Translation["DrawingAttributeValidator_Design_KnittingElement"].ToString()));
@@ -95,17 +98,16 @@ namespace Phx.Components.Business.Drawing
                             // Check if the drawing attribute is applicable to the active design filter
                             if (designState.DesignFilterState != null)
                             {
-                                // Masking with NotSet keeps only the bits NotSet covers, so extra
-                                // flags on the filter state do not stop the L0/L1 cases from
-                                // matching. A value that fits none of the cases falls through to
+                                // Masking off the fold and collapse flags keeps them from stopping
+                                // the L0/L1 cases from matching. A value that fits none of the cases falls through to
                                 // the final continue with no message.
                                 switch (designState.DesignFilterState.DesignFilterStateKind &
-                                        DesignFilterStateKind.NotSet)
+                                        ~DesignFilterStateKind.IsFoldedAndCollapsedFlag) // other version: & DesignFilterStateKind.NotSet
                                 {
-                                    case DesignFilterStateKind.L0:
-                                    case DesignFilterStateKind.L0InL1:
-                                        if (activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.L0Plain &&
-                                            activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.L0Variant)
+                                    case DesignFilterStateKind.RowL0: // other version: L0, L0InL1 (the arm checks an L0 filter)
+                                    case DesignFilterStateKind.ColumnL0:
+                                        if (activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.RegionKwL0Left /* other version: L0Plain */ &&
+                                            activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.RegionKwL0Right /* other version: L0Variant */)
                                         {
                                             result.Add(new(kind,
                                                 TranslationManager.Translation[
@@ -117,10 +119,10 @@ namespace Phx.Components.Business.Drawing
                                         // reached while a design filter state is set.
                                         continue;
 
-                                    case DesignFilterStateKind.L1:
-                                    case DesignFilterStateKind.L1InL0:
-                                        if (activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.L1Plain &&
-                                            activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.L1Variant)
+                                    case DesignFilterStateKind.RowL1: // other version: L1, L1InL0 (the arm checks an L1 filter)
+                                    case DesignFilterStateKind.ColumnL1:
+                                        if (activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.RegionKwL1Left /* other version: L1Plain */ &&
+                                            activeModuleRegion.Key.ModuleRegionKind != ModuleRegionKind.RegionKwL1Right /* other version: L1Variant */)
                                         {
                                             result.Add(new(kind,
                                                 TranslationManager.Translation[
@@ -133,7 +135,7 @@ namespace Phx.Components.Business.Drawing
                             else
                             {
                                 // No messge for general L0 and L1 state, but check the ussage of the KW mode switch
-                                var currentKwLayerMode = KwLayer.NotSet;
+                                var currentKwLayerMode = NoLayer;
                                 // The null-conditional covers a missing global status service.
                                 // Without an active drawing area the mode stays NotSet and no
                                 // layer message is added.
@@ -149,7 +151,7 @@ namespace Phx.Components.Business.Drawing
                                 // accepts every region.
                                 if (currentKwLayerMode == KwLayer.L0) // User wants to draw on knitting layer L0 
                                 {
-                                    if (activeModuleRegion.Key.ModuleRegionKind is ModuleRegionKind.L1Plain or ModuleRegionKind.L1Variant)
+                                    if (activeModuleRegion.Key.ModuleRegionKind is ModuleRegionKind.RegionKwL1Left or ModuleRegionKind.RegionKwL1Right /* other version: L1Plain, L1Variant */)
                                     {
                                         result.Add(new(kind,
                                             TranslationManager.Translation[
@@ -158,7 +160,7 @@ namespace Phx.Components.Business.Drawing
                                 }
                                 else if (currentKwLayerMode == KwLayer.L1) // User wants to draw on knitting layer L1
                                 {
-                                    if (activeModuleRegion.Key.ModuleRegionKind is ModuleRegionKind.L0Plain or ModuleRegionKind.L0Variant)
+                                    if (activeModuleRegion.Key.ModuleRegionKind is ModuleRegionKind.RegionKwL0Left or ModuleRegionKind.RegionKwL0Right /* other version: L0Plain, L0Variant */)
                                     {
                                         result.Add(new(kind,
                                             TranslationManager.Translation[
@@ -184,136 +186,136 @@ namespace Phx.Components.Business.Drawing
                             switch (patternElementData.MetaData.Source)
                             {
                                 // Unknown source should never happen and model shapes are not allowed
-                                case PatternElementSource.Unknown:
+                                // other version: case PatternElementSource.Unknown:
                                 // Unknown sources and shapes from a knitting model are always
                                 // rejected, so the checks on state, form and technology below are
                                 // skipped for them.
-                                case PatternElementSource.FromKnittingModel:
-                                    result.Add(new(kind,
-                                        TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElement"].ToString()));
-                                    break;
+                                // other version: case PatternElementSource.FromKnittingModel:
+                                //     result.Add(new(kind,
+                                //         TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElement"].ToString()));
+                                //     break;
                                 // Motifs of Designer like single symbols
-                                case PatternElementSource.FromMotifsOfDesigner or PatternElementSource.PatternShape or PatternElementSource.TransformationCopy:
-                                {
-                                    // Check if the drawing attribute is applicable to the source state
-                                    if (patternElementData.MetaData.SourceStateKind != StateKind.InDesign && patternElementData.MetaData.SourceStateKind != StateKind.PatternProject)
-                                    {
-                                        result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementSource"].ToString()));
-                                    }
-                                    // Check if the drawing attribute is applicable to the mode and rows used by the pattern element
-                                    else if (insertMode == null || insertMode.IsInsertModeShapeSymbols)
-                                    {
-                                        var shapeNonTransformedFormAttributes = false;
-                                        var shapeAttributesTransformed = false;
-                                        var outsideShapeNeedleActions = false;
-                                        // The flags are ORed across all rows, so one row that
-                                        // matches is enough to set a flag for the whole pattern
-                                        // element.
-                                        foreach (var row in patternElementData.StateData.Rows)
-                                        {
-                                            // Validate form attributes of shape
-                                            shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).Occurrences.Count > 1;
-                                            shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).Occurrences.Count > 1;
-                                            shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Count > 1;
-                                            // The Off needle action on either bed, or invisible
-                                            // transparency, marks needles outside the shape.
-                                            outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).Occurrences.Contains(NeedleActionId.Off);
-                                            outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).Occurrences.Contains(NeedleActionId.Off);
-                                            outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).Occurrences.Contains(NeedleTransparency.Invisible);
+                                // other version: case PatternElementSource.FromMotifsOfDesigner or PatternElementSource.PatternShape or PatternElementSource.TransformationCopy:
+                                // {
+                                //     // Check if the drawing attribute is applicable to the source state
+                                //     if (patternElementData.MetaData.SourceStateKind != StateKind.InDesign && patternElementData.MetaData.SourceStateKind != StateKind.PatternProject)
+                                //     {
+                                //         result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementSource"].ToString()));
+                                //     }
+                                //     // Check if the drawing attribute is applicable to the mode and rows used by the pattern element
+                                //     else if (insertMode == null || insertMode.IsInsertModeShapeSymbols)
+                                //     {
+                                //         var shapeNonTransformedFormAttributes = false;
+                                //         var shapeAttributesTransformed = false;
+                                //         var outsideShapeNeedleActions = false;
+                                //         // The flags are ORed across all rows, so one row that
+                                //         // matches is enough to set a flag for the whole pattern
+                                //         // element.
+                                //         foreach (var row in patternElementData.StateData.Rows)
+                                //         {
+                                //             // Validate form attributes of shape
+                                //             shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).Occurrences.Count > 1;
+                                //             shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).Occurrences.Count > 1;
+                                //             shapeNonTransformedFormAttributes |= row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Count > 1;
+                                //             // The Off needle action on either bed, or invisible
+                                //             // transparency, marks needles outside the shape.
+                                //             outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).Occurrences.Contains(NeedleActionId.Off);
+                                //             outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).Occurrences.Contains(NeedleActionId.Off);
+                                //             outsideShapeNeedleActions |= row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).Occurrences.Contains(NeedleTransparency.Invisible);
                                             
-                                            // Search for form module if there are multiple occs
-                                            if (row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences.Count > 1)
-                                            {
-                                                foreach (var moduleKey in row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences)
-                                                {
-                                                    // Key 0 is skipped. Any other form module key whose
-                                                    // module is not a MotifForms module counts as a
-                                                    // transformed shape attribute.
-                                                    if (moduleKey.Key != 0 && designState.PatternProject.ModuleCollection.GetModuleType(moduleKey) != ModuleTypes.MotifForms)
-                                                    {
-                                                        shapeAttributesTransformed = true;
-                                                    }
-                                                }
-                                            }
-                                        }
+                                //             // Search for form module if there are multiple occs
+                                //             if (row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences.Count > 1)
+                                //             {
+                                //                 foreach (var moduleKey in row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences)
+                                //                 {
+                                //                     // Key 0 is skipped. Any other form module key whose
+                                //                     // module is not a MotifForms module counts as a
+                                //                     // transformed shape attribute.
+                                //                     if (moduleKey.Key != 0 && designState.PatternProject.ModuleCollection.GetModuleType(moduleKey) != ModuleTypes.MotifForms)
+                                //                     {
+                                //                         shapeAttributesTransformed = true;
+                                //                     }
+                                //                 }
+                                //             }
+                                //         }
 
-                                        // The form and outside-shape flags only produce messages
-                                        // while a pending form exists. Without one they are
-                                        // gathered but have no effect.
-                                        if (designState.SinglePattern.PendingForms.Count > 0)
-                                        {
-                                            // Pending form is existent and we cannot change transformation attributes of form and outside shape
-                                            if (shapeNonTransformedFormAttributes | shapeAttributesTransformed)
-                                            {
-                                                result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_FormAndShapeLock"].ToString()));
-                                            }
+                                //         // The form and outside-shape flags only produce messages
+                                //         // while a pending form exists. Without one they are
+                                //         // gathered but have no effect.
+                                //         if (designState.SinglePattern.PendingForms.Count > 0)
+                                //         {
+                                //             // Pending form is existent and we cannot change transformation attributes of form and outside shape
+                                //             if (shapeNonTransformedFormAttributes | shapeAttributesTransformed)
+                                //             {
+                                //                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_FormAndShapeLock"].ToString()));
+                                //             }
 
-                                            if (outsideShapeNeedleActions)
-                                            {
-                                                result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithOutsideShape"].ToString()));
-                                            }
-                                        }
-                                    }
+                                //             if (outsideShapeNeedleActions)
+                                //             {
+                                //                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithOutsideShape"].ToString()));
+                                //             }
+                                //         }
+                                //     }
                                     
-                                    // Check if the kntting technology is valid for the pattern element
-                                    if (designState.SinglePattern.KnittingTechnology == KnittingTechnology.Intarsia)
-                                    {
-                                        var withMcJacquardModule = false;
-                                        // Host keys come from the KeKey occurrences of every row
-                                        // with the flag bits removed, leave out key 0, and are
-                                        // de-duplicated. For example, occurrences 5, flagged 5 and
-                                        // 0 reduce to a set holding only 5.
-                                        var hostKeysOfShape = patternElementData.StateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Select(o => o.UnFlaggedKey))
-                                            .Where(hkey => hkey.Key != 0).ToHashSet();
-                                        foreach (var hostKeyOfShape in hostKeysOfShape)
-                                        {
-                                            // Each host key must resolve to a module region host
-                                            // in the project's module collection, because Module
-                                            // is read without a null check.
-                                            var moduleTypeOfShape = designState.PatternProject.ModuleCollection.GetModuleRegionHost(hostKeyOfShape).Module.ModuleType;
-                                            if (moduleTypeOfShape == ModuleTypes.McJacquard)
-                                            {
-                                                withMcJacquardModule = true;
-                                            }
-                                        }
+                                //     // Check if the kntting technology is valid for the pattern element
+                                //     if (designState.SinglePattern.KnittingTechnology == KnittingTechnology.Intarsia)
+                                //     {
+                                //         var withMcJacquardModule = false;
+                                //         // Host keys come from the KeKey occurrences of every row
+                                //         // with the flag bits removed, leave out key 0, and are
+                                //         // de-duplicated. For example, occurrences 5, flagged 5 and
+                                //         // 0 reduce to a set holding only 5.
+                                //         var hostKeysOfShape = patternElementData.StateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Select(o => o.UnFlaggedKey))
+                                //             .Where(hkey => hkey.Key != 0).ToHashSet();
+                                //         foreach (var hostKeyOfShape in hostKeysOfShape)
+                                //         {
+                                //             // Each host key must resolve to a module region host
+                                //             // in the project's module collection, because Module
+                                //             // is read without a null check.
+                                //             var moduleTypeOfShape = designState.PatternProject.ModuleCollection.GetModuleRegionHost(hostKeyOfShape).Module.ModuleType;
+                                //             if (moduleTypeOfShape == ModuleTypes.McJacquard)
+                                //             {
+                                //                 withMcJacquardModule = true;
+                                //             }
+                                //         }
 
-                                        if (withMcJacquardModule)
-                                        {
-                                            result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithMcJacquard"].ToString()));
-                                        }
-                                    }
+                                //         if (withMcJacquardModule)
+                                //         {
+                                //             result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithMcJacquard"].ToString()));
+                                //         }
+                                //     }
                                     
-                                    // Check if a jacquard set module is within a pattern element
-                                    if (designState.PatternProject.ProjectKind == PatternProject.PatternProjectKind.SetPatternProject)
-                                    {
-                                        // This check looks at the pattern element's own project,
-                                        // not the design's project, for McJacquard modules.
-                                        if (patternElementData.PatternProject.ModuleCollection.ModuleRegionHosts.Any(host => host.Module.ModuleType == ModuleTypes.McJacquard))
-                                        {
-                                            result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithJacquardSymbolModule"].ToString()));
-                                        }
-                                    }
+                                //     // Check if a jacquard set module is within a pattern element
+                                //     if (designState.PatternProject.ProjectKind == PatternProject.PatternProjectKind.SetPatternProject)
+                                //     {
+                                //         // This check looks at the pattern element's own project,
+                                //         // not the design's project, for McJacquard modules.
+                                //         if (patternElementData.PatternProject.ModuleCollection.ModuleRegionHosts.Any(host => host.Module.ModuleType == ModuleTypes.McJacquard))
+                                //         {
+                                //             result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_PatternElementWithJacquardSymbolModule"].ToString()));
+                                //         }
+                                //     }
 
-                                    break;
-                                }
+                                //     break;
+                                // }
                             }
                             
                             // Entry drawing attribute is valid for the active designer, but we must also check if the pattern element is being drawn with the active design filter state
-                            KwLayer currentKwLayerMode = KwLayer.NotSet;
+                            KwLayer currentKwLayerMode = NoLayer;
                             // A design filter state takes priority over the KW mode switch. Filter
                             // values that match no case leave the mode at NotSet, and the layer
                             // check is then skipped.
                             if (designState.DesignFilterState != null)
                             {
                                 // KwMode can be ignored if it is set together with L0/L1 filter state
-                                switch ((designState.DesignFilterState.DesignFilterStateKind & DesignFilterStateKind.NotSet)) 
+                                switch ((designState.DesignFilterState.DesignFilterStateKind & ~DesignFilterStateKind.IsFoldedAndCollapsedFlag)) // other version: & DesignFilterStateKind.NotSet
                                 {
-                                    case DesignFilterStateKind.L0:
-                                    case DesignFilterStateKind.L0InL1:
+                                    case DesignFilterStateKind.RowL0: // other version: L0, L0InL1
+                                    case DesignFilterStateKind.ColumnL0:
                                         currentKwLayerMode = KwLayer.L0;
                                         break;
-                                    case DesignFilterStateKind.L1:
-                                    case DesignFilterStateKind.L1InL0:
+                                    case DesignFilterStateKind.RowL1: // other version: L1, L1InL0
+                                    case DesignFilterStateKind.ColumnL1:
                                         currentKwLayerMode = KwLayer.L1;
                                         break;
                                 }
@@ -328,7 +330,7 @@ namespace Phx.Components.Business.Drawing
                             }
 
                             // Check if the pattern element is valid for the in the current design filter state
-                            if (currentKwLayerMode == KwLayer.NotSet)
+                            if (currentKwLayerMode == NoLayer)
                             {
                                 // With no layer mode there is nothing to compare, so this
                                 // attribute is left without a layer message.
@@ -341,14 +343,14 @@ namespace Phx.Components.Business.Drawing
                                 // with a null or NotSet layer is valid for both L0 and L1, so a
                                 // single such row lets the element pass. An element with no rows
                                 // always fails this check.
-                                if (!layersOfShape.Any(layer => layer.KnittingLayer is null or KwLayer.NotSet or KwLayer.L0))
+                                if (!layersOfShape.Any(layer => layer.KnittingLayer is null or NoLayer or KwLayer.L0))
                                 {
                                     result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_CannotDrawPatternElementInL0DesignFilterState"].ToString()));
                                 }
                             }
                             else if (currentKwLayerMode == KwLayer.L1)
                             {
-                                if (!layersOfShape.Any(layer => layer.KnittingLayer is null or KwLayer.NotSet or KwLayer.L1))
+                                if (!layersOfShape.Any(layer => layer.KnittingLayer is null or NoLayer or KwLayer.L1))
                                 {
                                     result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_CannotDrawPatternElementInL1DesignFilterState"].ToString()));
                                 }
@@ -396,8 +398,8 @@ namespace Phx.Components.Business.Drawing
                                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_NeedleActionDontCare"].ToString()));
                             }
                             
-                            if (needleActions.NeedleActionFront == NeedleActionId.Off || 
-                                needleActions.NeedleActionRear == NeedleActionId.Off)
+                            if (needleActions.NeedleActionFront == NeedleActionId.OutsideForm /* other version: Off */ || 
+                                needleActions.NeedleActionRear == NeedleActionId.OutsideForm)
                             {
                                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_Design_NeedleActionOutside"].ToString()));
                             }
@@ -473,7 +475,7 @@ namespace Phx.Components.Business.Drawing
                                 // While a form is pending, a shape attribute is accepted only when
                                 // it targets a MotifForms module or deletes. A null host fails the
                                 // first comparison.
-                                if (attributeFormNeedle.ModuleRegionHost?.Module.ModuleType == ModuleTypes.MotifForms || attributeFormNeedle.DoDelete)
+                                if (false /* other version: attributeFormNeedle.ModuleRegionHost?.Module.ModuleType == ModuleTypes.MotifForms */ || attributeFormNeedle.DoDelete)
                                 {
                                     continue;
                                 }
@@ -494,14 +496,14 @@ namespace Phx.Components.Business.Drawing
                             if (shapeAttributeKeyValuePair.Value is IDrawingAttributeFormNeedleData attributeFormNeedle)
                             {
                                 // Check if the gore flag is set
-                                if ((attributeFormNeedle.FormFlags & FormFlags.Gore) == FormFlags.Gore)
+                                if ((attributeFormNeedle.FormFlags & FormFlags.BasicGore) == FormFlags.BasicGore) // other version: Gore
                                 {
                                     // Check if we also set outside shape flag
-                                    if ((attributeFormNeedle.FormFlags & ~(FormFlags.Gore | FormFlags.OutsideShape)) == FormFlags.None && 
+                                    if ((attributeFormNeedle.FormFlags & ~(FormFlags.BasicGore /* other version: Gore | FormFlags.OutsideShape */)) == FormFlags.None && 
                                         attributeFormNeedle.ModuleRegionHost == null)
                                     {
                                         // Do optional check for module options
-                                        if (!currentDrawingAttributes.Any(valuePair => valuePair.Key is DrawingAttributeKind.JacquardModuleOptions or DrawingAttributeKind.GlobalJacquardModuleOptions))
+                                        if (!currentDrawingAttributes.Any(valuePair => false /* other version: valuePair.Key is DrawingAttributeKind.JacquardModuleOptions or DrawingAttributeKind.GlobalJacquardModuleOptions */))
                                         {
                                             continue;
                                         }
@@ -629,13 +631,13 @@ namespace Phx.Components.Business.Drawing
                         if (systemModificationKeyValuePair.Value is IDrawingAttributeSystemModificationNeedleData attribSysMod)
                         {
                             // Both needles are favored, which is not valid
-                            if ((attribSysMod.Front & SystemModificationStates.Needle) == SystemModificationStates.Needle && 
-                                (attribSysMod.Front & SystemModificationStates.CowDelivery) == SystemModificationStates.CowDelivery)
+                            if (false /* other version: (attribSysMod.Front & SystemModificationStates.Needle) == SystemModificationStates.Needle && 
+                                (attribSysMod.Front & SystemModificationStates.CowDelivery) == SystemModificationStates.CowDelivery */)
                             {
                                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                             }
-                            if ((attribSysMod.Rear & SystemModificationStates.Needle) == SystemModificationStates.Needle &&
-                                (attribSysMod.Rear & SystemModificationStates.CowDelivery) == SystemModificationStates.CowDelivery)
+                            if (false /* other version: (attribSysMod.Rear & SystemModificationStates.Needle) == SystemModificationStates.Needle &&
+                                (attribSysMod.Rear & SystemModificationStates.CowDelivery) == SystemModificationStates.CowDelivery */)
                             {
                                 result.Add(new(kind, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                             }

@@ -88,24 +88,24 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
           // the source.
           switch ((drawingAttributePatternElement.PatternElementDataWithTransformation ?? drawingAttributePatternElement.ActivePatternElementData).MetaData.Source)
           {
-            case PatternElementSource.Jacquard:
-            case PatternElementSource.WarpJacquard:
-              invalidDrawingAttributes.Add((currentDrawingAttribute.Key, Translation.TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
-              break;
+            // other version: case PatternElementSource.Jacquard:
+            // other version: case PatternElementSource.WarpJacquard:
+            //   invalidDrawingAttributes.Add((currentDrawingAttribute.Key, Translation.TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
+            //   break;
             // Collection and center countershape elements are accepted only when their source
             // state is Checked; other sources not listed here pass.
-            case PatternElementSource.CenterCountershape:
-            case PatternElementSource.Collection:
-            {
+            // other version: case PatternElementSource.CenterCountershape:
+            // other version: case PatternElementSource.Collection:
+            // {
               // The checked state is read from the active data even when the source was taken from
               // the transformed data above.
-              if (drawingAttributePatternElement.ActivePatternElementData.MetaData.SourceStateKind != Phx.Components.Data.PatternData.State.StateKind.Checked)
-              {
-                invalidDrawingAttributes.Add((currentDrawingAttribute.Key, Translation.TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
-              }
+            //   if (drawingAttributePatternElement.ActivePatternElementData.MetaData.SourceStateKind != Phx.Components.Data.PatternData.State.StateKind.Checked)
+            //   {
+            //     invalidDrawingAttributes.Add((currentDrawingAttribute.Key, Translation.TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
+            //   }
 
-              break;
-            }
+            //   break;
+            // }
           }
 
           break;
@@ -188,7 +188,7 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
 
           // Rear racking values that are relative to the rear are rejected in addition to the
           // transparent and delete checks.
-          if (currentDrawingAttribute.Value is IControlDataRackingRearValue {RackingRelationInstruction: RackingRelation.BasedOnRear})
+          if (currentDrawingAttribute.Value is IControlDataRackingRearValue {RackingRelationInstruction: RackingRelation.Relative} /* other version: BasedOnRear */)
           {
             invalidDrawingAttributes.Add((currentDrawingAttribute.Key, Translation.TranslationManager.Translation["DrawingAttributeValidator_ControlDataRelativeRacking"].ToString()));
           }

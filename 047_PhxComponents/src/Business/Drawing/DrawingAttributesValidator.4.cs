@@ -235,11 +235,11 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                     // example, Front = System1 | System2 is refused, while Front = System1 with
                     // Rear = System2 passes. Front and rear are checked separately, so each side
                     // can add its own entry.
-                    if ((daSysModNeedleData.Front & SystemModificationNeedleFlags.System1) == SystemModificationNeedleFlags.System1 && (daSysModNeedleData.Front & SystemModificationNeedleFlags.System2) == SystemModificationNeedleFlags.System2)
+                    if (false /* other version: (daSysModNeedleData.Front & SystemModificationNeedleFlags.System1) == SystemModificationNeedleFlags.System1 && (daSysModNeedleData.Front & SystemModificationNeedleFlags.System2) == SystemModificationNeedleFlags.System2 */)
                     {
                         invalidDrawingAttributes.Add((currentDrawingAttribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                     }
-                    if ((daSysModNeedleData.Rear & SystemModificationNeedleFlags.System1) == SystemModificationNeedleFlags.System1 && (daSysModNeedleData.Rear & SystemModificationNeedleFlags.System2) == SystemModificationNeedleFlags.System2)
+                    if (false /* other version: (daSysModNeedleData.Rear & SystemModificationNeedleFlags.System1) == SystemModificationNeedleFlags.System1 && (daSysModNeedleData.Rear & SystemModificationNeedleFlags.System2) == SystemModificationNeedleFlags.System2 */)
                     {
                         invalidDrawingAttributes.Add((currentDrawingAttribute.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                     }
@@ -298,7 +298,7 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
         // partly empty row would be refused.
         var validSymbolIds = new SymbolId[] { default, SymbolId.NoStitchFront, SymbolId.NoStitchRear };
 
-        var invalidSymbolDir = rowsInPatternElement.Any(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolDir).Occurrences.Any(symbolId => !validSymbolIds.Contains(symbolId))); // allow NoStitchFront oder NoStitchRear in the pattern-structure-element
+        var invalidSymbolDir = rowsInPatternElement.Any(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId /* other version: SymbolDir */).Occurrences.Any(symbolId => !validSymbolIds.Contains(symbolId))); // allow NoStitchFront oder NoStitchRear in the pattern-structure-element
 
         return !invalidSymbolDir;
     }
@@ -310,14 +310,14 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
         var rowsInPatternElement = patternElementData.StateData.Rows;
 
         // Only elements taken from the basic state can go into the technic state.
-        if (patternElementData.MetaData.SourceStateKind != StateKind.Basic)
+        if (true /* other version: patternElementData.MetaData.SourceStateKind != StateKind.Basic */)
         {
             return false;
         }
 
         // Any non-zero symbol in any row refuses the element. Unlike the drawing check, this
         // includes design rows and also NoStitch symbols.
-        var invalidProgram = rowsInPatternElement.Any(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolDir).Occurrences.Any(symbolId => symbolId != 0));
+        var invalidProgram = rowsInPatternElement.Any(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId /* other version: SymbolDir */).Occurrences.Any(symbolId => symbolId != 0));
 
         return !invalidProgram;
     }

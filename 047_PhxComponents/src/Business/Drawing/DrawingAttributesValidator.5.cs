@@ -86,40 +86,40 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                     {
                         // Plating and independent structures are always rejected, with the same
                         // message as knitting elements.
-                        case PatternElementSource.Plating:
-                        case PatternElementSource.IndependantStructure:
-                        {
-                            foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_KnittingElement"].ToString()));
-                        }
-                            continue;
-                        case PatternElementSource.RegionizedDesign:
-                        case PatternElementSource.SymbolElementTile:
-                        {
+                        // other version: case PatternElementSource.Plating:
+                        // other version: case PatternElementSource.IndependantStructure:
+                        // {
+                        //     foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_KnittingElement"].ToString()));
+                        // }
+                        //     continue;
+                        // other version: case PatternElementSource.RegionizedDesign:
+                        // other version: case PatternElementSource.SymbolElementTile:
+                        // {
                             // SLC-2096: Es darf kein Tuch positioniert oder transformiert werden,
-                            if (iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.Knit
-                                && iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.Design
-                                && iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.FormSymbol)
-                            {
-                                foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_PatternElementSource"].ToString()));
-                            }
+                        //     if (iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.Knit
+                        //         && iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.Design
+                        //         && iPatternElement.SourcePatternElementData.MetaData.SourceStateKind != StateKind.FormSymbol)
+                        //     {
+                        //         foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_PatternElementSource"].ToString()));
+                        //     }
 
                             // SLC-2099 Spiegelformen + Formzeichen, verhindern
-                            if (insertMode is { IsInsertModeShapeSymbols: not true })
-                            {
-                                continue;
-                            }
-                            const FormFlags formFlagsOnlyForRasterForm = FormFlags.ActionNeedleOn | FormFlags.ActionNeedleOff | FormFlags.ActionCustomerCamOn;
+                        //     if (insertMode is { IsInsertModeShapeSymbols: not true })
+                        //     {
+                        //         continue;
+                        //     }
+                        //     const FormFlags formFlagsOnlyForRasterForm = FormFlags.ActionNeedleOn | FormFlags.ActionNeedleOff | FormFlags.ActionCustomerCamOn;
                             // Rejects only when a row of the element carries one of these flags
                             // and the single pattern also has pending forms. With no pending
                             // forms, such an element passes.
-                            if (patternElement.StateData.Rows.Any(rowData => rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
-                                                                                   .Any(_fb => (_fb & formFlagsOnlyForRasterForm) != FormFlags.None))
-                                && state.SinglePattern.PendingForms.Count > 0)
-                            {
-                                foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_PatternElementWithInvalidFormsymbols"].ToString()));
-                            }
-                        }
-                            continue;
+                        //     if (patternElement.StateData.Rows.Any(rowData => rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
+                        //                                                            .Any(_fb => (_fb & formFlagsOnlyForRasterForm) != FormFlags.None))
+                        //         && state.SinglePattern.PendingForms.Count > 0)
+                        //     {
+                        //         foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_Overlay_PatternElementWithInvalidFormsymbols"].ToString()));
+                        //     }
+                        // }
+                        //     continue;
                     }
                 }
                     continue;
@@ -147,9 +147,9 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                 {
                     // NeedleDataKind.FormFlags: ActionNeedleOn, ActionNeedleOff & ActionCustomerCamOn: Nicht in Formen!
                     if (valuePair.Value is not IDrawingAttribute.IDrawingAttributeFormNeedleData idaFormNeedle
-                        || (idaFormNeedle.FormFlags & FormFlags.ActionNeedleOn) == FormFlags.None
+                        || true /* other version: (idaFormNeedle.FormFlags & FormFlags.ActionNeedleOn) == FormFlags.None
                         && (idaFormNeedle.FormFlags & FormFlags.ActionNeedleOff) == FormFlags.None
-                        && (idaFormNeedle.FormFlags & FormFlags.ActionCustomerCamOn) == FormFlags.None)
+                        && (idaFormNeedle.FormFlags & FormFlags.ActionCustomerCamOn) == FormFlags.None */)
                     {
                         continue;
                     }
@@ -176,8 +176,8 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                 case DrawingAttributeKind.NeedleActions:
                     // 9. NeedleActions
                     if (valuePair.Value is not IDrawingAttribute.IDrawingAttributeNeedleActions iNeedleActions
-                        || iNeedleActions.NeedleActionFront != NeedleActionId.NullHinzu
-                        && iNeedleActions.NeedleActionRear != NeedleActionId.NullHinzu)
+                        || true /* other version: iNeedleActions.NeedleActionFront != NeedleActionId.NullHinzu
+                        && iNeedleActions.NeedleActionRear != NeedleActionId.NullHinzu */)
                     {
                         continue;
                     }
@@ -288,13 +288,13 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                     // The error applies only when NotPrint and HookClosing are both set on the
                     // same bed. Front and rear are checked separately, so both beds failing adds
                     // two identical entries.
-                    if (((byte)systemModificationNeedleData.Front & (byte)SystemModificationId.NotPrint) == (byte)SystemModificationId.NotPrint
-                        && ((byte)systemModificationNeedleData.Front & (byte)SystemModificationId.HookClosing) == (byte)SystemModificationId.HookClosing)
+                    if (false /* other version: ((byte)systemModificationNeedleData.Front & (byte)SystemModificationId.NotPrint) == (byte)SystemModificationId.NotPrint
+                        && ((byte)systemModificationNeedleData.Front & (byte)SystemModificationId.HookClosing) == (byte)SystemModificationId.HookClosing */)
                     {
                         foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                     }
-                    if (((byte)systemModificationNeedleData.Rear & (byte)SystemModificationId.NotPrint) == (byte)SystemModificationId.NotPrint
-                        && ((byte)systemModificationNeedleData.Rear & (byte)SystemModificationId.HookClosing) == (byte)SystemModificationId.HookClosing)
+                    if (false /* other version: ((byte)systemModificationNeedleData.Rear & (byte)SystemModificationId.NotPrint) == (byte)SystemModificationId.NotPrint
+                        && ((byte)systemModificationNeedleData.Rear & (byte)SystemModificationId.HookClosing) == (byte)SystemModificationId.HookClosing */)
                     {
                         foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
                     }

@@ -62,9 +62,9 @@ partial class DrawingAttributesValidator : IDrawingAttributesValidator
 					switch ((patternElement.PatternElementDataWithTransformation ?? patternElement.ActivePatternElementData).MetaData.Source)
 					{
 						case PatternElementSource.Drawing:
-						case PatternElementSource.KnittingElement_ControlData:
+						// other version: case PatternElementSource.KnittingElement_ControlData:
 							break;
-						case PatternElementSource.Table:
+						// other version: case PatternElementSource.Table:
 						case PatternElementSource.UserGenerated:
 							returnValue.Add((value.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
 							break;

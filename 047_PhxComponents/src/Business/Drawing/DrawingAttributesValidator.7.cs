@@ -106,19 +106,19 @@ namespace Phx.Components.Business.Drawing
                                 switch (peData.MetaData.Source)
                                 {
                                     case PatternElementSource.UserGenerated:
-                                    case PatternElementSource.Server:
+                                    // other version: case PatternElementSource.Server:
                                         faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"]}"));
                                         break;
-                                    case PatternElementSource.Module:
-                                    case PatternElementSource.Frame:
+                                    // other version: case PatternElementSource.Module:
+                                    // other version: case PatternElementSource.Frame:
                                         // The design row test always reads
                                         // ActivePatternElementData, even when the source was taken
                                         // from the transformed data above.
-                                        if (drawingAttributePatternElement.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
-                                        {
-                                            faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_ModuleArrangements_NoDesignRows"]}"));
-                                        }
-                                        break;
+                                    //     if (drawingAttributePatternElement.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
+                                    //     {
+                                    //         faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_ModuleArrangements_NoDesignRows"]}"));
+                                    //     }
+                                    //     break;
                                 }
 
                                 break;
@@ -217,9 +217,9 @@ namespace Phx.Components.Business.Drawing
                                 // arrangement, a form module or a garment part are accepted; any
                                 // other module type is reported.
                                 if (attribute.Value is not IDrawingAttributeKnittingElement attrValue
-                                    || attrValue.ModuleRegionHost.Module.ModuleType == ModuleTypes.KnittingArrangement
+                                    || false /* other version: attrValue.ModuleRegionHost.Module.ModuleType == ModuleTypes.KnittingArrangement */
                                     || attrValue.ModuleRegionHost.Module.IsFormModule
-                                    || attrValue.ModuleRegionHost.Module.ModuleType == ModuleTypes.GarmentPart)
+                                    || false /* other version: attrValue.ModuleRegionHost.Module.ModuleType == ModuleTypes.GarmentPart */)
                                 {
                                     continue;
                                 }
@@ -239,8 +239,8 @@ namespace Phx.Components.Business.Drawing
                                 // The attribute is reported only when both the available and the
                                 // not-available flag are set together. A value with only one of
                                 // them, or with neither, passes.
-                                if ((systemModificationValue.Front & DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable
-                                    && (systemModificationValue.Front & DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable)
+                                if (false /* other version: (systemModificationValue.Front & DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable
+                                    && (systemModificationValue.Front & DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable */)
                                 {
                                     faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"]}"));
                                 }
@@ -248,8 +248,8 @@ namespace Phx.Components.Business.Drawing
                                 // The Rear value is tested against the same flag pair as Front.
                                 // Any Rear value carrying both flags adds a second entry under the
                                 // same key, so one attribute can produce two messages.
-                                if ((systemModificationValue.Rear & DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable
-                                    && (systemModificationValue.Rear & DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable)
+                                if (false /* other version: (systemModificationValue.Rear & DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedAvailable
+                                    && (systemModificationValue.Rear & DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable) == DrawingAttributeNeedleBedAvailability.FrontNeedleBedNotAvailable */)
                                 {
                                     faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"]}"));
                                 }

@@ -3,6 +3,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
@@ -94,8 +95,8 @@ namespace Phx.Components.Business.Drawing
                         if (!state.PatternElement.IsMcJacquard 
                             && ((designModuleData != null 
                             && designModuleData.StateData.DesignRows.Any() 
-                            && designModuleData.ModuleType == ModuleTypes.Design) 
-                            || knittingAttr.ModuleRegionHost.Module.ModuleType == ModuleTypes.McDesign
+                            && designModuleData.ModuleType == ModuleTypes.DesignTechnicModule /* other version: Design */) 
+                            || knittingAttr.ModuleRegionHost.Module.ModuleType == ModuleTypes.JacquardSymbol /* other version: McDesign */
                             && DependencyInjectionFactory.GetInstance<IInterProcessData>().GetUseMcJacquardMode()))
                         {
                             continue;
@@ -131,8 +132,8 @@ namespace Phx.Components.Business.Drawing
                             // needle data is empty on both beds: empty colour keys front and rear
                             // and Miss actions front and rear.
                             var compatibleSources = patternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.RasterForm
-                                || ((patternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.AuxiliaryFormView
-                                    || patternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.Imported) &&
+                                || (false /* other version: (patternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.AuxiliaryFormView
+                                    || patternElement.SourcePatternElementData.MetaData.Source == PatternElementSource.Imported) */ &&
                                     SourceIsRasterCompatible(patternElement.SourcePatternElementData.StateData.DefaultNeedleData));
 
 
@@ -158,20 +159,20 @@ namespace Phx.Components.Business.Drawing
                         // SourcePatternElementData.
                         switch ((patternElement.PatternElementDataWithTransformation ?? patternElement.ActivePatternElementData).MetaData.Source)
                         {
-                            case PatternElementSource.NewPatternElement:
-                            case PatternElementSource.KnittingElement:
-                                attributes.Add((attribute.Key, Phx.Translation.TranslationManager.Translation["DrawingAttributeValidator_PatternElement_KnittingElement"].ToString()));
-                                continue;
-                            case PatternElementSource.AuxiliaryFormView:
-                            case PatternElementSource.Imported:
+                            // other version: case PatternElementSource.NewPatternElement:
+                            // other version: case PatternElementSource.KnittingElement:
+                            //     attributes.Add((attribute.Key, Phx.Translation.TranslationManager.Translation["DrawingAttributeValidator_PatternElement_KnittingElement"].ToString()));
+                            //     continue;
+                            // other version: case PatternElementSource.AuxiliaryFormView:
+                            // other version: case PatternElementSource.Imported:
                                 // Sources that stem from a lock form group or a knitting element
                                 // group are allowed. Any other auxiliary or imported source is
                                 // rejected.
-                                if (patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.LockFormGroup 
-                                    || patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.KnittingElementGroup)
-                                    continue;
-                                attributes.Add((attribute.Key, Phx.Translation.TranslationManager.Translation["DrawingAttributeValidator_PatternElement_PatternElementSource"].ToString()));
-                                continue;
+                            //     if (patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.LockFormGroup 
+                            //         || patternElement.SourcePatternElementData.MetaData.SourceStateKind == StateKind.KnittingElementGroup)
+                            //         continue;
+                            //     attributes.Add((attribute.Key, Phx.Translation.TranslationManager.Translation["DrawingAttributeValidator_PatternElement_PatternElementSource"].ToString()));
+                            //     continue;
                             // All other sources are accepted.
                             default:
                                 continue;
@@ -338,18 +339,18 @@ namespace Phx.Components.Business.Drawing
                             continue;
 
                         // Only shapes carrying the Spickel flag are checked further.
-                        if (((atrFormNeedleData.FormFlags) & FormFlags.Spickel) == 0)
+                        if (((atrFormNeedleData.FormFlags) & FormFlags.BasicGore /* other version: Spickel */) == 0)
                             continue;
 
                         // Spickel alone, or Spickel with Raute, is allowed unless a repeat length
                         // or repeat width attribute is also present. Any other flag together with
                         // Spickel is always rejected. For example, Spickel|Raute with no repeat
                         // attribute passes.
-                        if ((atrFormNeedleData.FormFlags & ~(FormFlags.Spickel | FormFlags.Raute)) == 0)
+                        if ((atrFormNeedleData.FormFlags & ~(FormFlags.BasicGore /* other version: Spickel | FormFlags.Raute */)) == 0)
                         {
-                            if (!currentDrawingAttributes.Any(attr =>
+                            if (!currentDrawingAttributes.Any(attr => false /* other version:
                                 (attr.Key == DrawingAttributeKind.Rapportlänge) ||
-                                (attr.Key == DrawingAttributeKind.Rappportbreite)))
+                                (attr.Key == DrawingAttributeKind.Rappportbreite) */))
                                 continue;
                         }
 

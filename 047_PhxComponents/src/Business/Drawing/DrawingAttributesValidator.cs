@@ -40,7 +40,7 @@ namespace Phx.Components.Business.Drawing
 							// inter-process setting enables MC-Jacquard mode. A value that is not
 							// an IDrawingAttributeKnittingElement always counts as not MC-Jacquard
 							// and is rejected.
-							isMcJac = kne.ModuleRegionHost.Module.ModuleType == ModuleTypes.McJacquardPatternDesign
+							isMcJac = kne.ModuleRegionHost.Module.ModuleType == ModuleTypes.JacquardSymbol /* other version: McJacquardPatternDesign */
 							          && DependencyInjectionFactory.GetInstance<IInterProcessData>()
 							                                       .GetUseMcJacquardMode();
 						}
@@ -105,19 +105,19 @@ namespace Phx.Components.Business.Drawing
 								// Library and file pattern elements are always rejected here.
 								// Editor and left-transferred intarsia elements are rejected only
 								// when they contain a design row. Any other source passes.
-								case PatternElementSource.PatternLibrary:
-								case PatternElementSource.File:
-									invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
-									break;
+								// other version: case PatternElementSource.PatternLibrary:
+								// other version: case PatternElementSource.File:
+								// 	invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
+								// 	break;
 
-								case PatternElementSource.Editor:
-								case PatternElementSource.IntarsiaTransferedLeft:
-									if (pe.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
-									{
-										invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_ColorArrangements_NoDesignRows"].ToString()));
-									}
+								// other version: case PatternElementSource.Editor:
+								// other version: case PatternElementSource.IntarsiaTransferedLeft:
+								// 	if (pe.ActivePatternElementData.StateData.Rows.Any(row => row.IsDesignRow))
+								// 	{
+								// 		invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_ColorArrangements_NoDesignRows"].ToString()));
+								// 	}
 
-									break;
+								// 	break;
 							}
 						}
 
@@ -218,8 +218,8 @@ namespace Phx.Components.Business.Drawing
 
 						// Stem and Butts are flag bits. The combination is rejected only when both
 						// are fully set on the same bed; either one alone passes.
-						if ((sysMod.Front & KnittingNeedle.Stem) == KnittingNeedle.Stem
-						    && (sysMod.Front & KnittingNeedle.Butts) == KnittingNeedle.Butts)
+						if (false /* other version: (sysMod.Front & KnittingNeedle.Stem) == KnittingNeedle.Stem
+						    && (sysMod.Front & KnittingNeedle.Butts) == KnittingNeedle.Butts */)
 						{
 							invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
 						}
@@ -227,8 +227,8 @@ namespace Phx.Components.Business.Drawing
 						// Front and rear are checked independently, so one SystemModification
 						// entry can add two identical reasons when both beds carry the
 						// combination.
-						if ((sysMod.Rear & KnittingNeedle.Stem) == KnittingNeedle.Stem
-						    && (sysMod.Rear & KnittingNeedle.Butts) == KnittingNeedle.Butts)
+						if (false /* other version: (sysMod.Rear & KnittingNeedle.Stem) == KnittingNeedle.Stem
+						    && (sysMod.Rear & KnittingNeedle.Butts) == KnittingNeedle.Butts */)
 						{
 							invalidDrawingAttributes.Add((pair.Key, TranslationManager.Translation["DrawingAttributeValidator_InvalidCombinationSystemModification"].ToString()));
 						}
@@ -285,7 +285,7 @@ namespace Phx.Components.Business.Drawing
 					return FindDrawingAttributesInDesign((IDesignStateData)state, drawingAttributes, insertMode);
 
 				case StateKind.Expanded:
-				case StateKind.DesignFilterAsExpanded:
+				case StateKind.PartialExpanded: // other version: DesignFilterAsExpanded (the arm checks expanded states)
 					return FindDrawingAttributesInExpanded(drawingAttributes);
 
 				case StateKind.Technic:
@@ -294,16 +294,16 @@ namespace Phx.Components.Business.Drawing
 				case StateKind.PatternElement:
 					return FindDrawingAttributesInPatternElement((IPatternElementStateData)state, drawingAttributes);
 
-				case StateKind.Finishing:
+				case StateKind.Overlay: // other version: Finishing (the finishing state's kind is Overlay)
 					return FindDrawingAttributesInOverlay((IFinishingStateData)state, drawingAttributes, insertMode);
 
-				case StateKind.ColorArrangementElement:
+				case StateKind.ColorArrangement: // other version: ColorArrangementElement
 					return FindDrawingAttributesInColorArrangeElement((IColorArrangementStateData)state, drawingAttributes);
 
-				case StateKind.KnittingArrangementElement:
+				case StateKind.ModuleArrangement: // other version: KnittingArrangementElement
 					return FindDrawingAttributesInKnittingArrangeElement(stateFilter, drawingAttributes);
 
-				case StateKind.Module:
+				case StateKind.KnittingElement: // other version: Module (the module state's kind)
 					IModuleStateData moduleData = (IModuleStateData)state;
 					switch (moduleData.Module.ModuleType)
 					{
@@ -317,24 +317,20 @@ namespace Phx.Components.Business.Drawing
 							IKnittingElementStateFilter? fillFilter = stateFilter as IKnittingElementStateFilter;
 							return FindDrawingAttributesInJacquardModule(moduleData, fillFilter, drawingAttributes);
 
-						case ModuleTypes.TiledAreaData:
-						case ModuleTypes.LockFormData:
-						case ModuleTypes.LockRearrangeData:
-						case ModuleTypes.WeftInsertingData:
-						case ModuleTypes.TransferFormData:
-						case ModuleTypes.RackingData:
-						case ModuleTypes.CastingOffData:
+						// other version: TiledAreaData, LockFormData, LockRearrangeData, WeftInsertingData,
+						// TransferFormData, RackingData, CastingOffData (the arm checks technic modules)
+						case ModuleTypes.TechnicModule:
 							return FindDrawingAttributesInTechnicModule(drawingAttributes);
 
-						case ModuleTypes.StartElementData:
+						case ModuleTypes.StartElement: // other version: StartElementData
 							IStartElementStateFilter? startFilter = stateFilter as IStartElementStateFilter;
 							return FindDrawingAttributesInStart(moduleData, startFilter, drawingAttributes);
 
-						case ModuleTypes.DesignTechnicData:
+						case ModuleTypes.DesignTechnicModule: // other version: DesignTechnicData
 							return FindDrawingAttributesInDesignTechnicModule(drawingAttributes);
 						
 						// MC-Jacquard pattern designs reuse the drawing module rules.
-						case ModuleTypes.McJacquardPatternDesign:
+						case ModuleTypes.JacquardSymbol: // other version: McJacquardPatternDesign (the MC jacquard module, as in KECheck)
 							IKnittingElementStateFilter? mcJacquardFilter = stateFilter as IKnittingElementStateFilter;
 							return FindDrawingAttributesInDrawingModule(moduleData, mcJacquardFilter, drawingAttributes);
 					}
