@@ -91,17 +91,16 @@ namespace Phx.Components.Business
 
                 for (var i = 0; i < colorArrangementData.StateData.NrOfNeedles; i++)
                 {
-                    // The action from the rear bed goes to the front bed. TakeFabricFirst and
-                    // TakeFabricSecond are exchanged, so the order of the two fabric takes follows
-                    // the bed swap. All other actions move over unchanged.
+                    // The action from the rear bed goes to the front bed (another version exchanged
+                    // its TakeFabricFirst and TakeFabricSecond). All other actions move over unchanged.
                     switch (currentActionRear[i])
                     {
-                        case NeedleActionId.TakeFabricFirst:
-                            actionNeedleDataKindFront[i] = NeedleActionId.TakeFabricSecond;
-                            break;
-                        case NeedleActionId.TakeFabricSecond:
-                            actionNeedleDataKindFront[i] = NeedleActionId.TakeFabricFirst;
-                            break;
+                        // other version: case NeedleActionId.TakeFabricFirst:
+                        //     actionNeedleDataKindFront[i] = NeedleActionId.TakeFabricSecond;
+                        //     break;
+                        // other version: case NeedleActionId.TakeFabricSecond:
+                        //     actionNeedleDataKindFront[i] = NeedleActionId.TakeFabricFirst;
+                        //     break;
                         default:
                             actionNeedleDataKindFront[i] = currentActionRear[i];
                             break;
@@ -109,12 +108,12 @@ namespace Phx.Components.Business
 
                     switch (currentActionFront[i])
                     {
-                        case NeedleActionId.TakeFabricFirst:
-                            actionNeedleDataKindRear[i] = NeedleActionId.TakeFabricSecond;
-                            break;
-                        case NeedleActionId.TakeFabricSecond:
-                            actionNeedleDataKindRear[i] = NeedleActionId.TakeFabricFirst;
-                            break;
+                        // other version: case NeedleActionId.TakeFabricFirst:
+                        //     actionNeedleDataKindRear[i] = NeedleActionId.TakeFabricSecond;
+                        //     break;
+                        // other version: case NeedleActionId.TakeFabricSecond:
+                        //     actionNeedleDataKindRear[i] = NeedleActionId.TakeFabricFirst;
+                        //     break;
                         default:
                             actionNeedleDataKindRear[i] = currentActionFront[i];
                             break;
@@ -201,20 +200,20 @@ namespace Phx.Components.Business
                         currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
                     }
                 }
-                // The racking-max side follows the beds: Front becomes Rear and Rear becomes
-                // Front. Any other value is kept.
+                // Another version's racking-max sides Front and Rear followed the beds here.
                 if (controlDataRackingRearValueRw.RackingMaxInstruction != null)
                 {
-                    if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Front)
-                    {
-                        controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Rear);
-                        currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
-                    }
-                    else if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Rear)
-                    {
-                        controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Front);
-                        currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
-                    }
+                    // other version (RackingMax Front/Rear):
+                    // if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Front)
+                    // {
+                    //     controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Rear);
+                    //     currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
+                    // }
+                    // else if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Rear)
+                    // {
+                    //     controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Front);
+                    //     currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
+                    // }
                 }
 
                 var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
@@ -248,19 +247,20 @@ namespace Phx.Components.Business
                     }
                 }
 
-                // For a bed swap, On and FromRightToLeft are exchanged. Other instructions pass
-                // through but are still stored again.
+                // The instruction is stored again (another version exchanged its On and
+                // FromRightToLeft for a bed swap).
                 var controlDataTransferSurroundingRw = currentRow.GetOrDefault<IControlDataTransferSurrounding>(ControlDataKind.TransferSurrounding).GetWriteable();
                 if (controlDataTransferSurroundingRw.Value != null)
                 {
-                    if (controlDataTransferSurroundingRw.TransferSurroundingInstruction == TransferSurrounding.On)
-                    {
-                        controlDataTransferSurroundingRw.SetTransferSurroundingInstruction(TransferSurrounding.FromRightToLeft);
-                    }
-                    else if (controlDataTransferSurroundingRw.TransferSurroundingInstruction == TransferSurrounding.FromRightToLeft)
-                    {
-                        controlDataTransferSurroundingRw.SetTransferSurroundingInstruction(TransferSurrounding.On);
-                    }
+                    // other version (TransferSurrounding On/FromRightToLeft):
+                    // if (controlDataTransferSurroundingRw.TransferSurroundingInstruction == TransferSurrounding.On)
+                    // {
+                    //     controlDataTransferSurroundingRw.SetTransferSurroundingInstruction(TransferSurrounding.FromRightToLeft);
+                    // }
+                    // else if (controlDataTransferSurroundingRw.TransferSurroundingInstruction == TransferSurrounding.FromRightToLeft)
+                    // {
+                    //     controlDataTransferSurroundingRw.SetTransferSurroundingInstruction(TransferSurrounding.On);
+                    // }
 
                     currentRow.Set(ControlDataKind.TransferSurrounding, controlDataTransferSurroundingRw);
                 }
@@ -479,14 +479,14 @@ namespace Phx.Components.Business
                 {
                     switch (needleData)
                     {
-                        case NeedleDataKind.Attribute:
-                        case NeedleDataKind.ColorIndexFrontMontage:
-                        case NeedleDataKind.ColorIndexRearMontage:
-                        case NeedleDataKind.NeedleActionBackMontage:
-                        case NeedleDataKind.NeedleActionFrontMontage:
-                        case NeedleDataKind.DirectLightSwitch:
-                        case NeedleDataKind.BackLightSwitch:
-                            continue;
+                        // other version: case NeedleDataKind.Attribute:
+                        // other version: case NeedleDataKind.ColorIndexFrontMontage:
+                        // other version: case NeedleDataKind.ColorIndexRearMontage:
+                        // other version: case NeedleDataKind.NeedleActionBackMontage:
+                        // other version: case NeedleDataKind.NeedleActionFrontMontage:
+                        // other version: case NeedleDataKind.DirectLightSwitch:
+                        // other version: case NeedleDataKind.BackLightSwitch:
+                        //     continue;
                     }
 
                     // The original values are read separately from the writeable copy, so CopyFrom
@@ -495,7 +495,7 @@ namespace Phx.Components.Business
                     var data = currentRow.GetOrDefault<INeedleDataBase>(needleData).GetWriteable();
                     for (var i = 0; i < interleaveArray.Length; i++)
                     {
-                        data.CopyFrom(i, originalValues, interleaveArray[i]);
+                        data.CopyFrom(i, originalValues, interleaveArray[i], 1);
                     }
                     currentRow.Set(needleData, data);
                 }
@@ -534,19 +534,20 @@ namespace Phx.Components.Business
                         currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
                     }
                 }
-                // The racking-max side is exchanged here as well, the same as in the bed swap.
+                // Another version exchanged its racking-max sides here as well.
                 if (controlDataRackingRearValueRw.RackingMaxInstruction != null)
                 {
-                    if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Front)
-                    {
-                        controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Rear);
-                        currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
-                    }
-                    else if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Rear)
-                    {
-                        controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Front);
-                        currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
-                    }
+                    // other version (RackingMax Front/Rear):
+                    // if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Front)
+                    // {
+                    //     controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Rear);
+                    //     currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
+                    // }
+                    // else if (controlDataRackingRearValueRw.RackingMaxInstruction == RackingMax.Rear)
+                    // {
+                    //     controlDataRackingRearValueRw.SetRackingMaxInstruction(RackingMax.Front);
+                    //     currentRow.Set(ControlDataKind.RackingRearValue, controlDataRackingRearValueRw);
+                    // }
                 }
 
                 var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
@@ -578,17 +579,17 @@ namespace Phx.Components.Business
                 {
                     switch (controlDataCarriageDirectionRw.CarriageDirectionInstruction)
                     {
-                        case CarriageDirection.Right_to_Right:
-                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Left_to_Left);
+                        // other version: case CarriageDirection.Right_to_Right:
+                        //     controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Left_to_Left);
+                        //     break;
+                        // other version: case CarriageDirection.Left_to_Left:
+                        //     controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Right_to_Right);
+                        //     break;
+                        case CarriageDirection.RightToLeft: // other version: Right_to_Left
+                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                             break;
-                        case CarriageDirection.Left_to_Left:
-                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Right_to_Right);
-                            break;
-                        case CarriageDirection.Right_to_Left:
-                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Left_to_Right);
-                            break;
-                        case CarriageDirection.Left_to_Right:
-                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.Right_to_Left);
+                        case CarriageDirection.LeftToRight: // other version: Left_to_Right
+                            controlDataCarriageDirectionRw.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                             break;
                         default:
                             break;
@@ -737,8 +738,8 @@ namespace Phx.Components.Business
                         // swapping the pair would change which needle knits.
                         if (colorIndexFront[j].Key != Key16.Empty.Key)
                         {
-                            if (frontActionIds[j + 1] != NeedleActionId.B_Miss && frontActionIds[j + 1] != NeedleActionId.A_Miss ||
-                                rearActionIds[j + 1] != NeedleActionId.B_Miss && rearActionIds[j + 1] != NeedleActionId.A_Miss)
+                            if (frontActionIds[j + 1] != NeedleActionId.Float /* other version: B_Miss, A_Miss */ ||
+                                rearActionIds[j + 1] != NeedleActionId.Float)
                             {
                                 swappableSections[i] = (swappableSection.Span, false);
                                 break;

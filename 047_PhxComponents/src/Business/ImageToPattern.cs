@@ -30,7 +30,7 @@ namespace Phx.Components.Business
             if (startData.UseDoubling)
                 startComponentRepetition = startData.DoublingWidthLeft;
 
-            bool isDesignSchaftMode = designState.PatternProject.ProjectKind == PatternProjectKind.Tubular;
+            bool isDesignSchaftMode = false; // other version: designState.PatternProject.ProjectKind == PatternProjectKind.Tubular
             
             foreach (IRowData sourceStatePeData in pe.StateData.Rows)
             {
@@ -56,17 +56,17 @@ namespace Phx.Components.Business
                 // doubling offset.
                 for (int i = 0, k = startComponentRepetition; i < Math.Min(kfront.Length, kfrontRw.Length); i++, k++)
                 {
-                    // AFnotCon1 transparency is carried into the design only outside tubular
-                    // projects; in tubular projects such needles are left unchanged.
-                    if (transp[i] == NeedleTransparency.AFnotCon1 && !isDesignSchaftMode)
+                    // AFnotCon1 transparency (another version's) was carried into the design only
+                    // outside tubular projects.
+                    if (false /* other version: transp[i] == NeedleTransparency.AFnotCon1 && !isDesignSchaftMode */)
                     {
-                        transpRw[k] = NeedleTransparency.AFnotCon1;
+                        // other version: transpRw[k] = NeedleTransparency.AFnotCon1;
                     }
                     else if ((byte)transp[i] == 0)
                     {
                         // A needle with C on both beds is copied with its actions and its color
                         // keys cleared.
-                        if (af[i] == NeedleActionId.C && ar[i] == NeedleActionId.C)
+                        if (false /* other version: af[i] == NeedleActionId.C && ar[i] == NeedleActionId.C */)
                         {
                             afRw[k] = af[i];
                             arRw[k] = ar[i];
@@ -75,11 +75,11 @@ namespace Phx.Components.Business
                         }
                         else
                         {
-                            // Action A and color key 0 count as empty here, so they leave the
+                            // An empty action (another version's A) and color key 0 count as empty here, so they leave the
                             // design's existing value in place instead of overwriting it.
-                            if (af[i] != NeedleActionId.A)
+                            if (af[i] != NeedleActionId.Undefined) // other version: A (empty)
                                 afRw[k] = af[i];
-                            if (ar[i] != NeedleActionId.A)
+                            if (ar[i] != NeedleActionId.Undefined)
                                 arRw[k] = ar[i];
                             if(kfront[i].Key != 0)
                                 kfrontRw[k] = kfront[i];
@@ -130,12 +130,12 @@ namespace Phx.Components.Business
                 var j = targetRowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                 // The jacquard key buffer is read only to detect which jacquard areas the new
                 // colors overlap.
-                if (j.TryGetInternalBuffer(out JKey16[] json)){ };
+                j.TryGetInternalBuffer(out JKey16[] json);
 
                 IRowData sourceRowData = pe.StateData.GetRowByIndex(h);
 
-                if (sourceRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] skfront)) { }
-                if (sourceRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] skrear)) { }
+                sourceRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] skfront);
+                sourceRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] skrear);
 
                 for (int i = 0; i < min_needle; i++)
                 {

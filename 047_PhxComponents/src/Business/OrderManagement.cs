@@ -25,6 +25,15 @@ namespace Phx.Components.Business
 {
     internal class OrderManagement : IOrderManagement
     {
+        // The "no layer" of another version (KwLayer.Undefined), as the s13 ruling.
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+
+        // The needle data an element row brings into a pattern, as ReplaceStart's
+        // GetMaskForNeedleData (another version's symbol masks).
+        private const NeedleDataKind ElementInsertMask = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
+            | NeedleDataKind.SymbolId | NeedleDataKind.KeKey | (NeedleDataKind)0xFC0
+            | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear;
+
         /// <summary>
         /// Presets for argyle patterns. All three options act on the whole list; the clamp part
         /// takes machine data from the first pattern.
@@ -49,12 +58,12 @@ namespace Phx.Components.Business
                     ITableItemRefTechnicColor item95 = tableTechnicColor.FirstOrDefault(item => item.Key.Key == 207);
                     if (item95 != null)
                     {
-                        item95.AssignedYarnCarrierKey = 95;
+                        item95.AssignedYarnCarrierKey = (Key16)95;
                     }
                     ITableItemRefTechnicColor item96 = tableTechnicColor.FirstOrDefault(item => item.Key.Key == 208);
                     if (item96 != null)
                     {
-                        item96.AssignedYarnCarrierKey = 96;
+                        item96.AssignedYarnCarrierKey = (Key16)96;
                     }
                 }
             }
@@ -163,12 +172,12 @@ namespace Phx.Components.Business
             if (setKnitInKnitOutWithKnotSplit)
             {
                 ITableRefColorParameter tableColorParameter = patternProjectData.TableColorParameter;
-                if (tableColorParameter.ContainsKey(ushort.MaxValue))
+                if (tableColorParameter.ContainsKey((Key16)ushort.MaxValue))
                 {
                     Guid.TryParse("EBA28065-54C3-48A1-8BC2-9D0194C02FB2", out Guid knitInKnitOutFirstStitch);
-                    tableColorParameter[ushort.MaxValue].KnitIn.KnittingElement = new UnionKeKeyOrId(knitInKnitOutFirstStitch);
+                    tableColorParameter[(Key16)ushort.MaxValue].KnitIn.KnittingElement = new UnionKeKeyOrId(knitInKnitOutFirstStitch);
                     Guid.TryParse("BCE06E7E-576B-4803-93D6-65CE5C8CC0D1", out Guid knitInKnitOutSecondStitch);
-                    tableColorParameter[ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement = new UnionKeKeyOrId(knitInKnitOutSecondStitch);
+                    tableColorParameter[(Key16)ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement = new UnionKeKeyOrId(knitInKnitOutSecondStitch);
                 }
             }
         }
@@ -212,21 +221,21 @@ namespace Phx.Components.Business
             if (patternProjectData == null)
                 return false;
             var tableColorParameter = patternProjectData.TableColorParameter;
-            if (tableColorParameter.ContainsKey(ushort.MaxValue))
+            if (tableColorParameter.ContainsKey((Key16)ushort.MaxValue))
             {
-                if (tableColorParameter[ushort.MaxValue].KnitIn.KnittingElement.HasValue)
+                if (tableColorParameter[(Key16)ushort.MaxValue].KnitIn.KnittingElement.HasValue)
                 {
                     Guid.TryParse("EBA28065-54C3-48A1-8BC2-9D0194C02FB2", out Guid id1);
-                    if (tableColorParameter[ushort.MaxValue].KnitIn.KnittingElement.Value.IsId)
+                    if (tableColorParameter[(Key16)ushort.MaxValue].KnitIn.KnittingElement.Value.IsId)
                     {
-                        if (!id1.Equals(tableColorParameter[ushort.MaxValue].KnitIn.KnittingElement.Value.Id))
+                        if (!id1.Equals(tableColorParameter[(Key16)ushort.MaxValue].KnitIn.KnittingElement.Value.Id))
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var moduleHost = patternProjectData.ModuleCollection.GetModuleRegionHost(tableColorParameter[ushort.MaxValue].KnitIn.KnittingElement.Value.Key);
+                        var moduleHost = patternProjectData.ModuleCollection.GetModuleRegionHost(tableColorParameter[(Key16)ushort.MaxValue].KnitIn.KnittingElement.Value.Key);
                         if (moduleHost == null)
                         {
                             return true;
@@ -240,19 +249,19 @@ namespace Phx.Components.Business
                         }
                     }
                 }
-                if (tableColorParameter[ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.HasValue)
+                if (tableColorParameter[(Key16)ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.HasValue)
                 {
                     Guid.TryParse("BCE06E7E-576B-4803-93D6-65CE5C8CC0D1", out Guid id1);
-                    if (tableColorParameter[ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.IsId)
+                    if (tableColorParameter[(Key16)ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.IsId)
                     {
-                        if (!id1.Equals(tableColorParameter[ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.Id))
+                        if (!id1.Equals(tableColorParameter[(Key16)ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.Id))
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var moduleHost = patternProjectData.ModuleCollection.GetModuleRegionHost(tableColorParameter[ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.Key);
+                        var moduleHost = patternProjectData.ModuleCollection.GetModuleRegionHost(tableColorParameter[(Key16)ushort.MaxValue].KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement.Value.Key);
                         if (moduleHost == null)
                         {
                             return true;
@@ -347,13 +356,13 @@ namespace Phx.Components.Business
         [PublicAPI]
         public OrderErrorCode CreateNewSinglePattern(IOrderData order, ref SinglePatternCreatingInfo creatingInfo, out ISinglePatternData newSinglePattern, Key16 groupKey)
         {
-            if (order.PatternCollection.PatternProject.ProjectKind ==
-                PatternProjectKind.KwJacquardProject)
+            if (false /* other version: order.PatternCollection.PatternProject.ProjectKind ==
+                PatternProjectKind.KwJacquardProject */)
             {
                 newSinglePattern = order.CreateSinglePattern(creatingInfo.NrOfNeedles, creatingInfo.NrOfRows);
             }
             else if (order.PatternCollection.PatternProject.ProjectKind ==
-                PatternProjectKind.KwGenerator)
+                PatternProjectKind.PatternKw /* other version: KwGenerator */)
             {
                 newSinglePattern = order.CreateSinglePattern(creatingInfo.NrOfNeedles * 2, creatingInfo.NrOfRows * 2);
             }
@@ -438,13 +447,13 @@ namespace Phx.Components.Business
         {
             var orderErrorCode = OrderErrorCode.Ok;
             ValidateMachineData(patternCollection.PatternProject);
-            if (patternCollection.PatternProject.ProjectKind ==
-                PatternProjectKind.KwJacquardProject)
+            if (false /* other version: patternCollection.PatternProject.ProjectKind ==
+                PatternProjectKind.KwJacquardProject */)
             {
                 patternCollection.CreateDesignPattern(creatingInfo.NrOfNeedles, creatingInfo.NrOfRows);
             }
             else if (patternCollection.PatternProject.ProjectKind ==
-                PatternProjectKind.KwGenerator)
+                PatternProjectKind.PatternKw /* other version: KwGenerator */)
             {
                 // As in CreateNewSinglePattern, KW patterns are double size.
                 patternCollection.CreatePattern(creatingInfo.NrOfNeedles * 2, creatingInfo.NrOfRows * 2);
@@ -476,7 +485,7 @@ namespace Phx.Components.Business
 
             ConfigurationDependency.UpdateYcTableForYgnf(patternCollection.PatternConfiguration, patternCollection.Orders.First().TableYc);
 
-            newSinglePattern.KnittingTechnology = creatingInfo.SelectedKnittingTechnology;
+            newSinglePattern.KnittingTechnology = creatingInfo.SelectedKnittingTechnology.GetValueOrDefault();
             newSinglePattern.DesignState.ResetChanges();
 
             IProjectConfigurationData patternConfiguration = newSinglePattern.Order.PatternCollection.PatternConfiguration;
@@ -530,14 +539,14 @@ namespace Phx.Components.Business
 
             if ((patternCollection.PatternConfiguration.CombUsage == CombUsage.Comb) && isComb3x1)
             {
-                patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.UsePrefeed, true);
+                // other version: patternCollection.PatternConfiguration.SetValue(ConfigurationProperties.UsePrefeed, true);
             }
             // Shows a message for an incompatible template and falls back to loading parameter
             // tables. Parameter tables are loaded in both cases, but only the fallback's result
             // counts as a loaded template.
             if (creatingInfo != null && !string.IsNullOrEmpty(creatingInfo.ConfigurationTemplateFileName))
             {
-                if (userTemplates.IsConfigurationTemplateCompatibleWithMachine(creatingInfo.ConfigurationTemplateFileName, patternCollection.MachineData, patternCollection.PatternProject.ProjectKind == PatternProjectKind.KwGenerator))
+                if (userTemplates.IsConfigurationTemplateCompatibleWithMachine(creatingInfo.ConfigurationTemplateFileName, patternCollection.MachineData, patternCollection.PatternProject.ProjectKind == PatternProjectKind.PatternKw /* other version: KwGenerator */))
                 {
                     loadedCT = userTemplates.LoadConfigurationTemplate(patternCollection.PatternProject, creatingInfo.ConfigurationTemplateFileName, true);
                 }
@@ -1165,7 +1174,7 @@ namespace Phx.Components.Business
         {
             DependencyInjectionFactory.GetInstance<ITemplateManager>().CreateItemsOfAllYcTables(order.PatternCollection);
             order.IsRecolorSecureYarnInsertion = false;
-            order.RecolorFancyMode = FancyStitchMode.UseFancyKnitting;
+            // other version: order.RecolorFancyMode = FancyStitchMode.UseFancyKnitting;
 
             bool isFirstOrder = order == order.PatternCollection.Orders.First();
             DependencyInjectionFactory.GetInstance<IMachineDataDependencies>()
@@ -1239,22 +1248,22 @@ namespace Phx.Components.Business
             // KW generator patterns default to tuck rear on both beds; other kinds stitch on the
             // front bed.
             if (singlePattern.PatternProject.ProjectKind !=
-                PatternProjectKind.KwGenerator)
+                PatternProjectKind.PatternKw /* other version: KwGenerator */)
             {
                 singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionFrontValue =
-                    NeedleActionId.StitchFront;
+                    NeedleActionId.Stitch /* other version: StitchFront */;
             }
             else
             {
                 singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionFrontValue =
-                    NeedleActionId.TuckRear;
+                    NeedleActionId.Tuck /* other version: TuckRear */;
             }
-            singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.TuckRear;
+            singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Tuck /* other version: TuckRear */;
             
             // insert filling
             var patternFillingElement = GetPatternFillingElement(singlePattern, creatingInfo.SinglePatternFilling);
 
-            if (singlePattern.PatternProject.ProjectKind != PatternProjectKind.KwGenerator)
+            if (singlePattern.PatternProject.ProjectKind != PatternProjectKind.PatternKw /* other version: KwGenerator */)
             {
                 if (patternFillingElement != null)
                 {
@@ -1310,14 +1319,14 @@ namespace Phx.Components.Business
             }
 
             if (singlePattern.PatternProject.ProjectKind ==
-                PatternProjectKind.KwGenerator)
+                PatternProjectKind.PatternKw /* other version: KwGenerator */)
             {
                 // KW patterns get a sleeve-body distance derived from the gauge and a start form
                 // piece stored under key ushort.MaxValue, created only when missing.
                 configurationData.KwDistanceSleeveBody = GetDistanceBodySleeve(singlePattern);
-                if (!singlePattern.TableFormPiece.ContainsKey(ushort.MaxValue))
+                if (!singlePattern.TableFormPiece.ContainsKey((Key16)ushort.MaxValue))
                 {
-                    ITableItemRefFormPiece tableItemRefFormPiece = singlePattern.TableFormPiece.CreateItem(ushort.MaxValue);
+                    ITableItemRefFormPiece tableItemRefFormPiece = singlePattern.TableFormPiece.CreateItem((Key16)ushort.MaxValue);
                     tableItemRefFormPiece.Name = Localization.Translation["PatternProperties_Start"].ToString();
                     tableItemRefFormPiece.CaFormPiece = 31;
                 }
@@ -1327,9 +1336,9 @@ namespace Phx.Components.Business
                 // Technology conversion and start insertion apply only to non-KW projects; a start
                 // that fails to insert does not stop creation, it only sets the returned error
                 // code.
-                if (creatingInfo.SelectedKnittingTechnology == KnittingTechnology.ICTechnic)
+                if (creatingInfo.SelectedKnittingTechnology == KnittingTechnology.OneXOne /* other version: ICTechnic */)
                 {
-                    DependencyInjectionFactory.GetInstance<ITechnic1x1>().ConvertDesignRegion(singlePattern, KnittingTechnology.ICTechnic, false, creatingInfo.UnevenNeedleCount);
+                    DependencyInjectionFactory.GetInstance<ITechnic1x1>().ConvertDesignRegion(singlePattern, KnittingTechnology.OneXOne /* other version: ICTechnic */, false, creatingInfo.UnevenNeedleCount);
                 }
 
                 if (creatingInfo.UseStart && !InsertStart(singlePattern, creatingInfo.StartData, creatingInfo.RowRangeMarkKeys))
@@ -1344,7 +1353,7 @@ namespace Phx.Components.Business
             CreatePatternSetNeedleBedCenter(singlePattern);
             singlePattern.DesignState.EnableUpdateRowNumbers();
             SaveNewSinglePatternForUi(singlePattern.Order.PatternCollection.PatternProject, singlePattern, ref creatingInfo);
-            singlePattern.KnittingTechnology = creatingInfo.SelectedKnittingTechnology;
+            singlePattern.KnittingTechnology = creatingInfo.SelectedKnittingTechnology.GetValueOrDefault();
 
             // create node in Yci table for preview and artwork
             var defaultTableItemKey = new Key16(1);
@@ -1418,7 +1427,7 @@ namespace Phx.Components.Business
                 // been converted.
                 switch (creatingInfo.SelectedKnittingTechnology)
                 {
-                    case KnittingTechnology.Default:
+                    case KnittingTechnology.AllNeedles: // other version: Default
                         if (symbolId == SymbolId.Knit)
                         {
                             stitchLengthIndexFront = 5100;
@@ -1426,7 +1435,7 @@ namespace Phx.Components.Business
                             stitchLengthIndexRear = 5200;
                         }
                         break;
-                    case KnittingTechnology.ICTechnic:
+                    case KnittingTechnology.OneXOne /* other version: ICTechnic */:
                         // after the initialisation of the design region it is necessary to change the needle data 
                         // and not only the defaults of the needle data
 
@@ -1462,7 +1471,7 @@ namespace Phx.Components.Business
                 {
                     // set rear control data to manual racking
                     IControlDataRackingRearTypeRw controlData = singlePattern.DesignState.DefaultControlData.Get<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
-                    controlData.SetRackingType(RackingTypeKind.Manual);
+                    // other version: controlData.SetRackingType(RackingTypeKind.Manual);
                     singlePattern.DesignState.DefaultControlData.Set(controlData);
                 }
             }
@@ -1550,8 +1559,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         (int)Math.Ceiling((double)creatingInfo.NrOfNeedles / localPatternElement.StateData.NrOfNeedles),
-                        NeedleDataKind.NeedleActionSymbolMask | NeedleDataKind.NeedleStateSymbolMask |
-                        NeedleDataKind.ColorSymbolMask, false, EdgingType.Exact);
+                        ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                 }
 
                 var designrows = localPatternElement.StateData.Rows.ToArray();
@@ -1603,25 +1611,25 @@ namespace Phx.Components.Business
 
                 // The default region follows the pattern's own technology; an explicit technology
                 // on the filling data overrides it and selects the mirrored variant when asked.
-                KnittingElements.ModuleRegionKind moduleRegionKindDefault = singlePattern.KnittingTechnology == KnittingTechnology.ICTechnic ? KnittingElements.ModuleRegionKind.TechnicalProductFront : KnittingElements.ModuleRegionKind.DesignFront;
+                KnittingElements.ModuleRegionKind moduleRegionKindDefault = singlePattern.KnittingTechnology == KnittingTechnology.OneXOne /* other version: ICTechnic */ ? KnittingElements.ModuleRegionKind.Region1x1L1Left /* other version: TechnicalProductFront */ : KnittingElements.ModuleRegionKind.RegionStandardLeft /* other version: DesignFront */;
 
                 if (creatingInfo.SinglePatternFilling.DefaultNeedleData.HasValue && creatingInfo.SinglePatternFilling.DefaultNeedleData.Value.KnittingTechnology.HasValue)
                 {
                     // check technology and mirror
-                    if (creatingInfo.SinglePatternFilling.DefaultNeedleData.Value.KnittingTechnology.Value == KnittingTechnology.ICTechnic)
+                    if (creatingInfo.SinglePatternFilling.DefaultNeedleData.Value.KnittingTechnology.Value == KnittingTechnology.OneXOne /* other version: ICTechnic */)
                     {
-                        moduleRegionKindDefault = KnittingElements.ModuleRegionKind.TechnicalProductFront;
+                        moduleRegionKindDefault = KnittingElements.ModuleRegionKind.Region1x1L1Left; // other version: TechnicalProductFront
                         if (creatingInfo.SinglePatternFilling.DefaultNeedleData.Value.MirrorKind.GetValueOrDefault() == MirrorKind.Mirrored)
                         {
-                            moduleRegionKindDefault = KnittingElements.ModuleRegionKind.TechnicalProductFrontMirrored;
+                            moduleRegionKindDefault = KnittingElements.ModuleRegionKind.Region1x1L1Right; // other version: TechnicalProductFrontMirrored
                         }
                     }
                     else
                     {
-                        moduleRegionKindDefault = KnittingElements.ModuleRegionKind.DesignFront;
+                        moduleRegionKindDefault = KnittingElements.ModuleRegionKind.RegionStandardLeft; // other version: DesignFront
                         if (creatingInfo.SinglePatternFilling.DefaultNeedleData.Value.MirrorKind.GetValueOrDefault() == MirrorKind.Mirrored)
                         {
-                            moduleRegionKindDefault = KnittingElements.ModuleRegionKind.DesignFrontMirrored;
+                            moduleRegionKindDefault = KnittingElements.ModuleRegionKind.RegionStandardRight; // other version: DesignFrontMirrored
                         }
                     }
                 }
@@ -1669,7 +1677,7 @@ namespace Phx.Components.Business
                             insert.InsertTo(
                                 ikeis,
                                 (int)Math.Ceiling((double)creatingInfo.NrOfNeedles / moduleData.StateData.NrOfNeedles),
-                                NeedleDataKind.OptionalNeedleActionAndColorSymbolMask, false, EdgingType.Exact);
+                                ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                         }
                     }
                 }
@@ -2216,8 +2224,8 @@ namespace Phx.Components.Business
             var fillingData = new KwBasePatternFillingData();
             fillingData.Init(false);
             //only stitch tuck stitch tuck horizontal or stitch stitch tuck tuck horizontal filling
-            if (needleActionRepositoryViewModel.FrontNeedleAction == NeedleActionId.StitchFront &&
-                needleActionRepositoryViewModel.RearNeedleAction == NeedleActionId.TuckRear)
+            if (needleActionRepositoryViewModel.FrontNeedleAction == NeedleActionId.Stitch /* other version: StitchFront */ &&
+                needleActionRepositoryViewModel.RearNeedleAction == NeedleActionId.Tuck /* other version: TuckRear */)
             {
                 fillingData.Init(false);
 
@@ -2226,8 +2234,8 @@ namespace Phx.Components.Business
                 singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionRearValue =
                     needleActionRepositoryViewModel.RearNeedleAction;
             }
-            else if (needleActionRepositoryViewModel.FrontNeedleAction == NeedleActionId.TuckRear &&
-                     needleActionRepositoryViewModel.RearNeedleAction == NeedleActionId.StitchFront)
+            else if (needleActionRepositoryViewModel.FrontNeedleAction == NeedleActionId.Tuck /* other version: TuckRear */ &&
+                     needleActionRepositoryViewModel.RearNeedleAction == NeedleActionId.Stitch /* other version: StitchFront */)
             {
                 fillingData.Init(true);
                 singlePattern.DesignState.DefaultNeedleData.DefaultNeedleActionFrontValue =
@@ -2286,7 +2294,7 @@ namespace Phx.Components.Business
             // Without an explicit layer, even row indexes become Layer1 and odd ones Layer0, e.g.
             // rows 0,1,2 give Layer1, Layer0, Layer1. This matches the column rule in
             // SetKwColumnData and the row loop in FillPatternWithKnittingElementKw.
-            if (kwLayer == null || kwLayer == KwLayer.Undefined)
+            if (kwLayer == null || kwLayer == NoLayer) // other version: KwLayer.Undefined
             {
                 if (rowNr % 2 == 0)
                 {
@@ -2479,9 +2487,9 @@ namespace Phx.Components.Business
             localizer.LocalizeKnittingElement(moduleViewModelBase.ModuleData,
                 singlePattern.PatternProject.ModuleCollection, out KnittingElements.IModuleRegionHost moduleRegionHost);
             KnittingElements.IRegionizedModuleData moduleData =
-                moduleRegionHost.GetRegionizedModule(KnittingElements.ModuleRegionKind.KwFront);
+                moduleRegionHost.GetRegionizedModule(KnittingElements.ModuleRegionKind.RegionKwL0Left); // other version: KwFront
             KnittingElements.IRegionizedModuleData moduleDataBack =
-                moduleRegionHost.GetRegionizedModule(KnittingElements.ModuleRegionKind.KwRear);
+                moduleRegionHost.GetRegionizedModule(KnittingElements.ModuleRegionKind.RegionKwL1Left); // other version: KwRear
 
             // insert pattern
             IKEInsert insert = DependencyInjectionFactory.GetInstance<IKEInsert>();
@@ -2525,7 +2533,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyKnittingElementsFit,
-                        NeedleDataKind.OptionalNeedleActionAndColorSymbolMask, false, EdgingType.Exact);
+                        ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedles)
                     {
                         ikeis.XYTo = new Position(
@@ -2533,7 +2541,7 @@ namespace Phx.Components.Business
 
                         insert.InsertTo(ikeis,
                             1,
-                            NeedleDataKind.OptionalNeedleActionAndColorSymbolMask, false, EdgingType.Exact);
+                            ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     }
                 }
             }
@@ -2566,7 +2574,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyKnittingElementsFitBack,
-                        NeedleDataKind.OptionalNeedleActionAndColorSymbolMask, false, EdgingType.Exact);
+                        ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedlesBack)
                     {
                         ikeis.XYTo = new Position(
@@ -2574,7 +2582,7 @@ namespace Phx.Components.Business
 
                         insert.InsertTo(ikeis,
                             1,
-                            NeedleDataKind.OptionalNeedleActionAndColorSymbolMask, false, EdgingType.Exact);
+                            ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     }
 
                 }
@@ -2703,16 +2711,14 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyPatternElementsFit1,
-                        NeedleDataKind.NeedleActionSymbolMask | NeedleDataKind.NeedleStateSymbolMask |
-                        NeedleDataKind.ColorSymbolMask, false, EdgingType.Exact);
+                        ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedles1)
                     {
                         ikeis.XYTo = new Position(howManyPatternElementsFit1 * localPatternElement.StateData.NrOfNeedles, row);
 
                         insert.InsertTo(ikeis,
                             1,
-                            NeedleDataKind.NeedleActionSymbolMask | NeedleDataKind.NeedleStateSymbolMask |
-                            NeedleDataKind.ColorSymbolMask, false, EdgingType.Exact);
+                            ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                     }
                 }
 

@@ -123,7 +123,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         if (technicalProcessing.PatternData != null)
         {
             technicalProcessing.SinglePattern = singlePattern;
-            if (technicalProcessing.PatternData.ProjectKind == PatternProject.PatternProjectKind.KW)
+            if (technicalProcessing.PatternData.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw) // other version: KW
             {
                 technicalProcessing.LoadWorkflow(ApplicationSettings.Directories.TechnicalWorkflowDirectory + "Update-kw.xml");
             }
@@ -183,7 +183,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
                     }
                     else if (this.expandedState.NrOfRows < this.designStateData.NrOfRows)
                     {
-                        this.expandedState.InsertRows(0, this.designStateData.NrOfRows - this.expandedState.NrOfRows);
+                        this.expandedState.InsertRows(0, this.designStateData.NrOfRows - this.expandedState.NrOfRows, true, false, false);
                     }
                     else if (this.expandedState.NrOfRows > this.designStateData.NrOfRows)
                     {
@@ -251,7 +251,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         var updatePendingFormService = DependencyInjectionFactory.GetInstance<IUpdatePendingFormService>();
         foreach (var pendingForm in singlePatternData.PendingForms)
         {
-            updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.SingleJersey);
+            updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.OneXOne /* other version: SingleJersey; the parameter is is1x1Technic */);
             pendingForm.Changed += this.OnPendingFormChanged;
             pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged += this.OnTableItemFabricPieceChanged;
         }
@@ -306,7 +306,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         {
             pendingForm.Changed -= this.OnPendingFormChanged;
             pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged -= this.OnTableItemFabricPieceChanged;
-            updatePendingFormService.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.SingleJersey);
+            updatePendingFormService.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.OneXOne /* other version: SingleJersey; the parameter is is1x1Technic */);
         }
 
         singlePatternData.PatternProject.ModuleCollection.CollectionChanged -= this.OnModuleCollectionChanged;
@@ -369,21 +369,22 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
     {
         switch (e.Argument)
         {
-            case ConfigurationProperties.ForeIntarsialColors:
-            case ConfigurationProperties.HalfTone:
-            case ConfigurationProperties.IsBreakbarFixed:
-            case ConfigurationProperties.IsButtonholeFixed:
-            case ConfigurationProperties.IsFrontHemFixed:
-            case ConfigurationProperties.IsSideLooseForFrontHemChecked:
+            // other version (configuration properties of another version):
+            // case ConfigurationProperties.ForeIntarsialColors:
+            // case ConfigurationProperties.HalfTone:
+            // case ConfigurationProperties.IsBreakbarFixed:
+            // case ConfigurationProperties.IsButtonholeFixed:
+            // case ConfigurationProperties.IsFrontHemFixed:
+            // case ConfigurationProperties.IsSideLooseForFrontHemChecked:
 
-            case ConfigurationProperties.AddIntarsiaImitation:
-            case ConfigurationProperties.AddIntarsiaImitationOnBorder:
-            case ConfigurationProperties.AddIntarsiaImitationOnGauge:
-            case ConfigurationProperties.AddIntarsiaImitationOnShape:
-            case ConfigurationProperties.IntarsiaColorReduction:
-            case ConfigurationProperties.IntarsiaColorReductionMode:
-                this.Trigger();
-                break;
+            // case ConfigurationProperties.AddIntarsiaImitation:
+            // case ConfigurationProperties.AddIntarsiaImitationOnBorder:
+            // case ConfigurationProperties.AddIntarsiaImitationOnGauge:
+            // case ConfigurationProperties.AddIntarsiaImitationOnShape:
+            // case ConfigurationProperties.IntarsiaColorReduction:
+            // case ConfigurationProperties.IntarsiaColorReductionMode:
+            //     this.Trigger();
+            //     break;
         }
     }
 
@@ -397,7 +398,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
             // subscribed, so an existing form can receive this handler more than once.
             foreach (var pendingForm in singlePatternData.PendingForms)
             {
-                updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.SingleJersey);
+                updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, singlePatternData.KnittingTechnology == KnittingTechnology.OneXOne /* other version: SingleJersey; the parameter is is1x1Technic */);
                 pendingForm.Changed += this.OnPendingFormChanged;
                 pendingForm.SingleShape.TableItemFabricPiece.TableItemChanged += this.OnTableItemFabricPieceChanged;
             }
@@ -460,7 +461,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         }
         else if ((kind & StateDataChangedMessage.ChangeKind.NeedleDataChanged) == StateDataChangedMessage.ChangeKind.NeedleDataChanged)
         {
-            if (e.Argument.ChangedNeedleData.Any(needleDataKind => needleDataKind != NeedleDataKind.Selection && needleDataKind != NeedleDataKind.HalfTone))
+            if (e.Argument.ChangedNeedleData.Any(needleDataKind => needleDataKind != NeedleDataKind.Selection && true /* other version: needleDataKind != NeedleDataKind.HalfTone */))
             {
                 this.Trigger();
             }
