@@ -1,5 +1,6 @@
 using System.Windows;
 
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
@@ -58,5 +59,5 @@ public class ShapeLineDetailsViewController : ToolWindowContentViewModelBase, IS
     }
 
     private static IToolWindowViewModel ToolWindow =>
-        DependencyInjectionFactory.GetInstance<IToolWindowManagerService>()?.ToolWindowShapeLineDetailViewModel;
+        DependencyInjectionFactory.GetInstance<IApplicationService>().ToolWindowManagerService?.ToolWindowShapeLineDetailViewModel;
 }
