@@ -1960,8 +1960,8 @@ namespace Phx.Components.Technic
                       }
 
                       if (isDataInArea == false && 
-                          (   CachesOfNeedleData[rowIndex].NaFrontCache[pos] == NeedleActionId.NoKnit
-                           || CachesOfNeedleData[rowIndex].NaRearCache[pos] == NeedleActionId.NoKnit))
+                          (   CachesOfNeedleData[rowIndex].NaFrontCache[pos] == NeedleActionId.Not
+                           || CachesOfNeedleData[rowIndex].NaRearCache[pos] == NeedleActionId.Not))
                       {
                           isDataInArea = true;
                       }
@@ -1988,8 +1988,8 @@ namespace Phx.Components.Technic
                       }
 
                       if (isDataInArea == false && 
-                          (   CachesOfNeedleData[rowIndex].NaFrontCache[pos] == NeedleActionId.NoKnit
-                           || CachesOfNeedleData[rowIndex].NaRearCache[pos] == NeedleActionId.NoKnit))
+                          (   CachesOfNeedleData[rowIndex].NaFrontCache[pos] == NeedleActionId.Not
+                           || CachesOfNeedleData[rowIndex].NaRearCache[pos] == NeedleActionId.Not))
                       {
                           isDataInArea = true;
                       }

@@ -386,7 +386,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                              ci[i - rackingValue] = ci[i];
                                           }
 
-                                          ci[i] = Key16.Zero;
+                                          ci[i] = Key16.Empty;
                                           wasDirtyCi = true;
                                        }
                                     }
@@ -418,7 +418,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                              ci[i - rackingValue] = ci[i];
                                           }
 
-                                          ci[i] = Key16.Zero;
+                                          ci[i] = Key16.Empty;
                                           wasDirtyCi = true;
                                        }
                                     }

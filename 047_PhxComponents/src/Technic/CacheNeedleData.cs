@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
         public SystemModificationKind[] SystemModificationFrontCache;
         public SystemModificationKind[] SystemModificationRearCache;
         /// <summary>
-        /// New arrays are pre-filled with KwLayer.FrontAndRear, not with the enum default.
+        /// New arrays are pre-filled with KwLayer.L0L1, not with the enum default.
         /// </summary>
         public KwLayer[] RowLayerCache;
         public byte[] ColumnLayerCache;
@@ -407,7 +407,7 @@ namespace Phx.Components.Technic
                             // Defaults to FrontAndRear, the same value the copy methods use when
                             // they create this array.
                             for (int i = 0; i < CurrentNeedleCnt; i++)
-                                RowLayerCache[i] = KwLayer.FrontAndRear;
+                                RowLayerCache[i] = KwLayer.L0L1;
                         }
                         break;
                     default:
@@ -559,7 +559,7 @@ namespace Phx.Components.Technic
                                 {
                                     if (stitchLengthFrontCacheVal[i].Key == 0)
                                     {
-                                        StitchLengthFrontCache[i + shiftDataNeedleCnt] = slFrontControlKey.Key ?? 0;
+                                        StitchLengthFrontCache[i + shiftDataNeedleCnt] = slFrontControlKey.Key ?? new Key16(0);
                                         // The flag is set only when the substituted key is greater
                                         // than 0, so a null control key that falls back to 0 is
                                         // not marked as coming from the control column.
@@ -603,7 +603,7 @@ namespace Phx.Components.Technic
                                 {
                                     if (stitchLengthRearCacheVal[i].Key == 0)
                                     {
-                                        StitchLengthRearCache[i + shiftDataNeedleCnt] = slFRearControlKey.Key ?? 0;
+                                        StitchLengthRearCache[i + shiftDataNeedleCnt] = slFRearControlKey.Key ?? new Key16(0);
                                         // True only for a substituted key greater than 0.
                                         StitchLengthRearFromControlColumnCache[i + shiftDataNeedleCnt] = StitchLengthRearCache[i + shiftDataNeedleCnt].Key > 0;
                                     }
@@ -736,14 +736,14 @@ namespace Phx.Components.Technic
                             // so that the color arrangement editor does not show all modules anymore after opening/saving because the dockingrows are also filled in the ci-column
                             // solution: remove docking flags from CI data iff there are some docking flags
                             // this method is only called when opening the document - so this is ok (otherwise this would clear also new dockings in the coloar arrangment dialog)
-                            if (formFlags.Contains(FormFlags.DockingActive))
+                            if (formFlags.Contains(FormFlags.AnyDockings))
                             {
                                 for (var i = 0; i < formFlags.Length; i++)
                                 {
                                     // Clears only the DockingActive bits and keeps every other
                                     // form flag of the needle.
-                                    if ((ShapeFlagsCache[i] & FormFlags.DockingActive) > 0)
-                                        ShapeFlagsCache[i] &= ~FormFlags.DockingActive;
+                                    if ((ShapeFlagsCache[i] & FormFlags.AnyDockings) > 0)
+                                        ShapeFlagsCache[i] &= ~FormFlags.AnyDockings;
                                 }
 
                             }
@@ -764,12 +764,12 @@ namespace Phx.Components.Technic
                             // so that the color arrangement editor does not appear all modules anymore after opening/saving because the dockingrows are also filled in the ci-column
                             // solution: remove docking flags from CI data iff there are some docking flags
                             // this method is only called when opening the docuemnt - so this is ok (otherwise this would clear also new dockings in the coloar arrangment dialog)
-                            if (formFlagsL1.Contains(FormFlags.DockingActive))
+                            if (formFlagsL1.Contains(FormFlags.AnyDockings))
                             {
                                 for (var i = 0; i < formFlagsL1.Length; i++)
                                 {
-                                    if ((ShapeFlagsL1Cache[i] & FormFlags.DockingActive) > 0)
-                                        ShapeFlagsL1Cache[i] &= ~FormFlags.DockingActive;
+                                    if ((ShapeFlagsL1Cache[i] & FormFlags.AnyDockings) > 0)
+                                        ShapeFlagsL1Cache[i] &= ~FormFlags.AnyDockings;
                                 }
 
                             }
@@ -838,7 +838,7 @@ namespace Phx.Components.Technic
                             // This data is read through a writable view. OpenDirectData is called
                             // twice, once for the array and once for its length, and the view is
                             // closed afterwards.
-                            OriginalRow.GetOrDefault<INeedleDataWarpYcColorKey>(kind).GetWriteable(out INeedleDataWarpYcColorKeyRw warpYcColorCachedSrcRw);
+                            INeedleDataWarpYcColorKeyRw warpYcColorCachedSrcRw = OriginalRow.GetOrDefault<INeedleDataWarpYcColorKey>(kind).GetWriteable();
                             WarpYcColorCache = new Key16[OriginalNeedleCnt];
                             Array.Copy(warpYcColorCachedSrcRw.OpenDirectData(), 0, WarpYcColorCache, shiftDataNeedleCnt, warpYcColorCachedSrcRw.OpenDirectData().Length);
                             // Closes the direct data that was opened above. This is done for every
@@ -849,7 +849,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.WarpRotation:
                         if (WarpRotationCache == null)
                         {
-                            OriginalRow.GetOrDefault<INeedleDataWarpRotation>(kind).GetWriteable(out INeedleDataWarpRotationRw warpRotationCachedSrcRw);
+                            INeedleDataWarpRotationRw warpRotationCachedSrcRw = OriginalRow.GetOrDefault<INeedleDataWarpRotation>(kind).GetWriteable();
                             WarpRotationCache = new WarpRotationKind[OriginalNeedleCnt];
                             Array.Copy(warpRotationCachedSrcRw.OpenDirectData(), 0, WarpRotationCache, shiftDataNeedleCnt, warpRotationCachedSrcRw.OpenDirectData().Length);
                             warpRotationCachedSrcRw.CloseDirectData(true);
@@ -858,7 +858,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.DeleteFlags:
                         if (DeleteFlagsCache == null)
                         {
-                            OriginalRow.GetOrDefault<INeedleDataDeleteFlags>(kind).GetWriteable(out INeedleDataDeleteFlagsRw deleteFlagsCachedSrcRw);
+                            INeedleDataDeleteFlagsRw deleteFlagsCachedSrcRw = OriginalRow.GetOrDefault<INeedleDataDeleteFlags>(kind).GetWriteable();
                             DeleteFlagsCache = new DeleteFlags[OriginalNeedleCnt];
                             Array.Copy(deleteFlagsCachedSrcRw.OpenDirectData(), 0, DeleteFlagsCache, shiftDataNeedleCnt, deleteFlagsCachedSrcRw.OpenDirectData().Length);
                             deleteFlagsCachedSrcRw.CloseDirectData(true);
@@ -869,7 +869,7 @@ namespace Phx.Components.Technic
                             // Unlike the other kinds, this one has no null check. Every
                             // FillCacheData call that lists this kind reloads it from the row,
                             // replacing any earlier cache.
-                            OriginalRow.GetOrDefault<INeedleDataSystemModificationFront>(kind).GetWriteable(out INeedleDataSystemModificationFrontRw notSunkenFrontCachedSrcRw);
+                            INeedleDataSystemModificationFrontRw notSunkenFrontCachedSrcRw = OriginalRow.GetOrDefault<INeedleDataSystemModificationFront>(kind).GetWriteable();
                             SystemModificationFrontCache = new SystemModificationKind[OriginalNeedleCnt];
                             Array.Copy(notSunkenFrontCachedSrcRw.OpenDirectData(), 0, SystemModificationFrontCache, shiftDataNeedleCnt, notSunkenFrontCachedSrcRw.OpenDirectData().Length);
                             notSunkenFrontCachedSrcRw.CloseDirectData(true);
@@ -879,7 +879,7 @@ namespace Phx.Components.Technic
                         {
                             // As with the front bed, this reloads on every call that lists this
                             // kind.
-                            OriginalRow.GetOrDefault<INeedleDataSystemModificationRear>(kind).GetWriteable(out INeedleDataSystemModificationRearRw notSunkenRearCachedSrcRw);
+                            INeedleDataSystemModificationRearRw notSunkenRearCachedSrcRw = OriginalRow.GetOrDefault<INeedleDataSystemModificationRear>(kind).GetWriteable();
                             SystemModificationRearCache = new SystemModificationKind[OriginalNeedleCnt];
                             Array.Copy(notSunkenRearCachedSrcRw.OpenDirectData(), 0, SystemModificationRearCache, shiftDataNeedleCnt, notSunkenRearCachedSrcRw.OpenDirectData().Length);
                             notSunkenRearCachedSrcRw.CloseDirectData(true);
@@ -891,7 +891,7 @@ namespace Phx.Components.Technic
                         // creates it.
                         if (RowLayerCache == null && OriginalRow.UsedNeedleData.Contains(kind))
                         {
-                            OriginalRow.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowLayer).GetWriteable(out INeedleDataRowLayerRw needleDataRowLayerRw);
+                            INeedleDataRowLayerRw needleDataRowLayerRw = OriginalRow.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowLayer).GetWriteable();
                             RowLayerCache = new KwLayer[OriginalNeedleCnt];
                             Array.Copy(needleDataRowLayerRw.OpenDirectData(), 0, RowLayerCache, shiftDataNeedleCnt, needleDataRowLayerRw.OpenDirectData().Length);
                             needleDataRowLayerRw.CloseDirectData(true);
@@ -1081,18 +1081,18 @@ namespace Phx.Components.Technic
                             // copies the whole range once any other needle differs.
                             if (doSetOnlyDefinedData)
                             {
-                                if (SrcNaFrontVal == NeedleActionId.Empty && SrcNaRearVal == NeedleActionId.Empty) // nothing to set if all is empty
+                                if (SrcNaFrontVal == NeedleActionId.Undefined && SrcNaRearVal == NeedleActionId.Undefined) // nothing to set if all is empty
                                     continue;
                             }
 
                             if (NaFrontCache == null || SrcNaFrontVal != NaFrontCache[destPos + i])
                             {
                                 // needle > blank - set color to empty
-                                if (SrcNaFrontVal == NeedleActionId.Blank)
+                                if (SrcNaFrontVal == NeedleActionId.OutsideForm)
                                 {
                                     if (ColorFrontCache == null && OriginalRow != null)
                                         ColorFrontCache = new Key16[OriginalNeedleCnt];
-                                    SetDirectCi(destPos + i, 1, new Key16(0), IControlDataEnums.NeedleBed.FrontNeedleBed);
+                                    SetDirectCi(destPos + i, 1, new Key16(0), IControlDataEnums.NeedleBed.Front);
                                 }
 
                                 dataChanged = true;
@@ -1127,18 +1127,18 @@ namespace Phx.Components.Technic
                             var SrcNaRearVal = srcCacheData.NaRearCache[srcPos + i];
                             if (doSetOnlyDefinedData)
                             {
-                                if (SrcNaFrontVal == NeedleActionId.Empty && SrcNaRearVal == NeedleActionId.Empty) // nothing to set if all is empty
+                                if (SrcNaFrontVal == NeedleActionId.Undefined && SrcNaRearVal == NeedleActionId.Undefined) // nothing to set if all is empty
                                     continue;
                             }
 
                             if (NaRearCache == null || SrcNaRearVal != NaRearCache[destPos + i])
                             {
                                 // needle > blank - set color to empty
-                                if (SrcNaRearVal == NeedleActionId.Blank)
+                                if (SrcNaRearVal == NeedleActionId.OutsideForm)
                                 {
                                     if (ColorRearCache == null && OriginalRow != null)
                                         ColorRearCache = new Key16[OriginalNeedleCnt];
-                                    SetDirectCi(destPos + i, 1, new Key16(0), IControlDataEnums.NeedleBed.RearNeedleBed);
+                                    SetDirectCi(destPos + i, 1, new Key16(0), IControlDataEnums.NeedleBed.Rear);
                                 }
 
                                 dataChanged = true;
@@ -1717,7 +1717,7 @@ namespace Phx.Components.Technic
                             // Defaults to FrontAndRear for needles outside the copied range.
                             RowLayerCache = new KwLayer[OriginalNeedleCnt];
                             for (var i = 0; i < OriginalNeedleCnt; i++)
-                                RowLayerCache[i] = KwLayer.FrontAndRear;
+                                RowLayerCache[i] = KwLayer.L0L1;
                         }
                         Array.Copy(srcCacheData.RowLayerCache, srcPos, RowLayerCache, destPos, cntPos);
                         isRowLayerCacheChanged = true;
@@ -1857,7 +1857,7 @@ namespace Phx.Components.Technic
                             // A missing colorFromSrc array, or a 0 entry, means "take the source
                             // color". A non-zero entry replaces the color of this destination
                             // needle.
-                            var key16 = colorFromSrc?[destPos + i] ?? 0;
+                            var key16 = colorFromSrc?[destPos + i] ?? new Key16(0);
                             // With doSetOnlyDefinedData, the comparison uses the per-needle
                             // replacement even when it is 0. In that case a destination color of 0
                             // ends the work for this needle.
@@ -1886,7 +1886,7 @@ namespace Phx.Components.Technic
                                 break;
 
                             var srcKey2 = srcCacheData.ColorRearCache[srcPos].Key;
-                            var key16_2 = colorFromSrc?[destPos + i] ?? 0;
+                            var key16_2 = colorFromSrc?[destPos + i] ?? new Key16(0);
                             if (doSetOnlyDefinedData || key16_2.Key != 0)
                                 srcKey2 = key16_2.Key;
 
@@ -1920,7 +1920,7 @@ namespace Phx.Components.Technic
                                 // Here the needle is skipped with break, not continue. It leaves
                                 // the switch for this kind only, and the other kinds of the same
                                 // needle are still processed.
-                                if (SrcNaFrontVal == NeedleActionId.Empty && SrcNaRearVal == NeedleActionId.Empty) // nothing to set if all is empty
+                                if (SrcNaFrontVal == NeedleActionId.Undefined && SrcNaRearVal == NeedleActionId.Undefined) // nothing to set if all is empty
                                     break;
                             }
 
@@ -1928,7 +1928,7 @@ namespace Phx.Components.Technic
                                 break;
 
                             // needle > blank - set color to black
-                            if (SrcNaFrontVal == NeedleActionId.Blank)
+                            if (SrcNaFrontVal == NeedleActionId.OutsideForm)
                             {
                                 if (ColorFrontCache == null && OriginalRow != null)
                                     ColorFrontCache = new Key16[OriginalNeedleCnt];
@@ -1955,7 +1955,7 @@ namespace Phx.Components.Technic
                             var SrcNaRearVal2 = srcCacheData.NaRearCache[srcPos];
                             if (doSetOnlyDefinedData)
                             {
-                                if (SrcNaFrontVal2 == NeedleActionId.Empty && SrcNaRearVal2 == NeedleActionId.Empty) // nothing to set if all is empty
+                                if (SrcNaFrontVal2 == NeedleActionId.Undefined && SrcNaRearVal2 == NeedleActionId.Undefined) // nothing to set if all is empty
                                     break;
                             }
 
@@ -1963,7 +1963,7 @@ namespace Phx.Components.Technic
                                 break;
 
                             // needle > blank - set color to black
-                            if (SrcNaRearVal2 == NeedleActionId.Blank)
+                            if (SrcNaRearVal2 == NeedleActionId.OutsideForm)
                             {
                                 if (ColorRearCache == null && OriginalRow != null)
                                     ColorRearCache = new Key16[OriginalNeedleCnt];
@@ -2302,7 +2302,7 @@ namespace Phx.Components.Technic
                             {
                                 RowLayerCache = new KwLayer[OriginalNeedleCnt];
                                 for (var k = 0; k < OriginalNeedleCnt; k++)
-                                    RowLayerCache[k] = KwLayer.FrontAndRear;
+                                    RowLayerCache[k] = KwLayer.L0L1;
                             }
 
                             // Exactly Front gives KwLayer.L0 and exactly Rear gives
@@ -2397,20 +2397,20 @@ namespace Phx.Components.Technic
         {
             // Every bed other than the front bed loads the rear color data. That includes the
             // ignored plate beds.
-            var needed = needleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? new[] { NeedleDataKind.ColorIndexFront } : new[] { NeedleDataKind.ColorIndexRear };
+            var needed = needleBed == IControlDataEnums.NeedleBed.Front ? new[] { NeedleDataKind.ColorIndexFront } : new[] { NeedleDataKind.ColorIndexRear };
             // Loads the existing colors first, so that needles outside the range keep their row
             // values when the cache is written back.
             FillCacheData(needed, 0);
             for (var i = 0; i < cntPos; i++)
                 switch (needleBed)
                 {
-                    case IControlDataEnums.NeedleBed.Virtual:
-                        break;
-                    case IControlDataEnums.NeedleBed.FrontPlateUpper:
-                        break;
-                    case IControlDataEnums.NeedleBed.FrontPlateLower:
-                        break;
-                    case IControlDataEnums.NeedleBed.FrontNeedleBed:
+                    // other version: case IControlDataEnums.NeedleBed.Virtual:
+                    // other version:     break;
+                    // other version: case IControlDataEnums.NeedleBed.FrontPlateUpper:
+                    // other version:     break;
+                    // other version: case IControlDataEnums.NeedleBed.FrontPlateLower:
+                    // other version:     break;
+                    case IControlDataEnums.NeedleBed.Front:
 
                         if (ColorFrontCache == null)
                             CreateCache(CurrentNeedleCnt, needed);
@@ -2419,7 +2419,7 @@ namespace Phx.Components.Technic
                         ColorFrontCache[destPos + i] = colorIndex;
                         isColorFrontCacheChanged = true;
                         break;
-                    case IControlDataEnums.NeedleBed.RearNeedleBed:
+                    case IControlDataEnums.NeedleBed.Rear:
                         if (ColorRearCache == null)
                             CreateCache(CurrentNeedleCnt, needed);
                         ColorRearCache[destPos + i] = colorIndex;
@@ -2437,7 +2437,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public void SetDirectShapeDockingFlag(int destPos, int cntPos, ExpandCaData.DockingSymbols dockingInfo, bool isLayerFront)
         {
-            if (dockingInfo == ExpandCaData.DockingSymbols.None)
+            if (dockingInfo == ExpandCaData.DockingSymbols.Undefined)
                 return;
             // Left-to-right docking is dropped when the range starts at needle 0, and
             // right-to-left docking when it ends at the last needle, because no neighbour exists
@@ -2468,7 +2468,7 @@ namespace Phx.Components.Technic
                 {
                     switch (dockingInfo)
                     {
-                        case ExpandCaData.DockingSymbols.None:
+                        case ExpandCaData.DockingSymbols.Undefined:
                             // nothing to change
                             break;
                         case ExpandCaData.DockingSymbols.DockingLeftToRight:
@@ -2486,7 +2486,7 @@ namespace Phx.Components.Technic
                 {
                     switch (dockingInfo)
                     {
-                        case ExpandCaData.DockingSymbols.None:
+                        case ExpandCaData.DockingSymbols.Undefined:
                             // nothing to change
                             break;
                         case ExpandCaData.DockingSymbols.DockingLeftToRight:
@@ -2519,7 +2519,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.SymbolId: // key scmybol
                         if (doSetOnlyModifiedData && !isSymbolIdCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataSymbolId>(kind).GetWriteable(out INeedleDataSymbolIdRw pdm10dSrcSymbolId3Rw);
+                        INeedleDataSymbolIdRw pdm10dSrcSymbolId3Rw = destRow.GetOrDefault<INeedleDataSymbolId>(kind).GetWriteable();
                         // A null cache clears the row's data to zeros instead of leaving it
                         // untouched. Use doSetOnlyModifiedData to protect kinds that were never
                         // loaded.
@@ -2535,7 +2535,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.ColorIndexFront:
                         if (doSetOnlyModifiedData && !isColorFrontCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataColorIndexFront>(kind).GetWriteable(out INeedleDataColorIndexFrontRw colorFrontRw);
+                        INeedleDataColorIndexFrontRw colorFrontRw = destRow.GetOrDefault<INeedleDataColorIndexFront>(kind).GetWriteable();
                         if (ColorFrontCache == null)
                             Array.Clear(colorFrontRw.OpenDirectData(), 0, colorFrontRw.Length);
                         else
@@ -2546,7 +2546,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.ColorIndexRear:
                         if (doSetOnlyModifiedData && !isColorRearCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataColorIndexRear>(kind).GetWriteable(out INeedleDataColorIndexRearRw colorRearRw);
+                        INeedleDataColorIndexRearRw colorRearRw = destRow.GetOrDefault<INeedleDataColorIndexRear>(kind).GetWriteable();
                         if (ColorRearCache == null)
                             Array.Clear(colorRearRw.OpenDirectData(), 0, colorRearRw.Length);
                         else
@@ -2557,7 +2557,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.NeedleActionFront:
                         if (doSetOnlyModifiedData && !isNaFrontCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataNeedleActionFront>(kind).GetWriteable(out INeedleDataNeedleActionFrontRw naFrontRw);
+                        INeedleDataNeedleActionFrontRw naFrontRw = destRow.GetOrDefault<INeedleDataNeedleActionFront>(kind).GetWriteable();
                         // A null action cache resets every needle of the row to NoNeedleAction,
                         // not to zero. This matches the default used for new action arrays.
                         if (NaFrontCache == null)
@@ -2571,7 +2571,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.NeedleActionRear:
                         if (doSetOnlyModifiedData && !isNaRearCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataNeedleActionRear>(kind).GetWriteable(out INeedleDataNeedleActionRearRw naRearRw);
+                        INeedleDataNeedleActionRearRw naRearRw = destRow.GetOrDefault<INeedleDataNeedleActionRear>(kind).GetWriteable();
                         if (NaRearCache == null)
                             for (int i = 0; i < naRearRw.OpenDirectData().Length; i++)
                                 naRearRw[i] = NeedleActionId.Not;
@@ -2583,7 +2583,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.KeKey:
                         if (doSetOnlyModifiedData && !isKeKeyCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataKeKey>(kind).GetWriteable(out INeedleDataKeKeyRw keKeyRw);
+                        INeedleDataKeKeyRw keKeyRw = destRow.GetOrDefault<INeedleDataKeKey>(kind).GetWriteable();
                         if (KeKeyCache == null)
                             Array.Clear(keKeyRw.OpenDirectData(), 0, keKeyRw.Length);
                         else
@@ -2594,7 +2594,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.JacquardKey:
                         if (doSetOnlyModifiedData && !isJacKeyCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataJacquardKey>(kind).GetWriteable(out INeedleDataJacquardKeyRw jacquardKeyRw);
+                        INeedleDataJacquardKeyRw jacquardKeyRw = destRow.GetOrDefault<INeedleDataJacquardKey>(kind).GetWriteable();
                         if (JacKeyCache == null)
                             Array.Clear(jacquardKeyRw.OpenDirectData(), 0, jacquardKeyRw.Length);
                         else
@@ -2605,7 +2605,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.StitchLengthIndexFront:
                         if (doSetOnlyModifiedData && !isStitchLengthFrontCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(kind).GetWriteable(out INeedleDataStitchLengthIndexFrontRw stitchLengthIndexFrontRw);
+                        INeedleDataStitchLengthIndexFrontRw stitchLengthIndexFrontRw = destRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(kind).GetWriteable();
                         if (StitchLengthFrontCache == null)
                             Array.Clear(stitchLengthIndexFrontRw.OpenDirectData(), 0, stitchLengthIndexFrontRw.Length);
                         else
@@ -2616,7 +2616,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.StitchLengthIndexRear:
                         if (doSetOnlyModifiedData && !isStitchLengthRearCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(kind).GetWriteable(out INeedleDataStitchLengthIndexRearRw stitchLengthIndexRearRw);
+                        INeedleDataStitchLengthIndexRearRw stitchLengthIndexRearRw = destRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(kind).GetWriteable();
                         if (StitchLengthRearCache == null)
                             Array.Clear(stitchLengthIndexRearRw.OpenDirectData(), 0, stitchLengthIndexRearRw.Length);
                         else
@@ -2627,7 +2627,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.StitchLengthSecondFront:
                         if (doSetOnlyModifiedData && !isStitchLengthSecondFrontCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(kind).GetWriteable(out INeedleDataStitchLengthSecondFrontRw stitchLengthSecondFrontRw);
+                        INeedleDataStitchLengthSecondFrontRw stitchLengthSecondFrontRw = destRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(kind).GetWriteable();
                         if (StitchLengthSecondFrontCache == null)
                             Array.Clear(stitchLengthSecondFrontRw.OpenDirectData(), 0, stitchLengthSecondFrontRw.Length);
                         else
@@ -2638,7 +2638,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.StitchLengthSecondRear:
                         if (doSetOnlyModifiedData && !isStitchLengthSecondRearCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(kind).GetWriteable(out INeedleDataStitchLengthSecondRearRw stitchLengthSecondRearRw);
+                        INeedleDataStitchLengthSecondRearRw stitchLengthSecondRearRw = destRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(kind).GetWriteable();
                         if (StitchLengthSecondRearCache == null)
                             Array.Clear(stitchLengthSecondRearRw.OpenDirectData(), 0, stitchLengthSecondRearRw.Length);
                         else
@@ -2649,7 +2649,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.KeOffsetX:
                         if (doSetOnlyModifiedData && !isKeOffsetsXCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataKeOffsetX>(kind).GetWriteable(out INeedleDataKeOffsetXRw keOffsetXRw);
+                        INeedleDataKeOffsetXRw keOffsetXRw = destRow.GetOrDefault<INeedleDataKeOffsetX>(kind).GetWriteable();
                         if (KeOffsetsXCache == null)
                             Array.Clear(keOffsetXRw.OpenDirectData(), 0, keOffsetXRw.Length);
                         else
@@ -2660,7 +2660,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.KeOffsetY:
                         if (doSetOnlyModifiedData && !isKeOffsetsYCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataKeOffsetY>(kind).GetWriteable(out INeedleDataKeOffsetYRw keOffsetYRw);
+                        INeedleDataKeOffsetYRw keOffsetYRw = destRow.GetOrDefault<INeedleDataKeOffsetY>(kind).GetWriteable();
                         if (KeOffsetsYCache == null)
                             Array.Clear(keOffsetYRw.OpenDirectData(), 0, keOffsetYRw.Length);
                         else
@@ -2671,7 +2671,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.CaOffsetX:
                         if (doSetOnlyModifiedData && !isCaOffsetsXCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataCaOffsetX>(kind).GetWriteable(out INeedleDataCaOffsetXRw caOffsetXRw);
+                        INeedleDataCaOffsetXRw caOffsetXRw = destRow.GetOrDefault<INeedleDataCaOffsetX>(kind).GetWriteable();
                         if (CaOffsetsXCache == null)
                             Array.Clear(caOffsetXRw.OpenDirectData(), 0, caOffsetXRw.Length);
                         else
@@ -2682,7 +2682,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.CaOffsetY:
                         if (doSetOnlyModifiedData && !isCaOffsetsYCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataCaOffsetY>(kind).GetWriteable(out INeedleDataCaOffsetYRw caOffsetYRw);
+                        INeedleDataCaOffsetYRw caOffsetYRw = destRow.GetOrDefault<INeedleDataCaOffsetY>(kind).GetWriteable();
                         if (CaOffsetsYCache == null)
                             Array.Clear(caOffsetYRw.OpenDirectData(), 0, caOffsetYRw.Length);
                         else
@@ -2693,7 +2693,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.FormModuleKey:
                         if (doSetOnlyModifiedData && !isFormModuleKeyCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataFormModuleKey>(kind).GetWriteable(out INeedleDataFormModuleKeyRw formModuleKeyRw);
+                        INeedleDataFormModuleKeyRw formModuleKeyRw = destRow.GetOrDefault<INeedleDataFormModuleKey>(kind).GetWriteable();
                         if (FormModuleKeyCache == null)
                             Array.Clear(formModuleKeyRw.OpenDirectData(), 0, formModuleKeyRw.Length);
                         else
@@ -2704,7 +2704,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.FormModuleKeyL1:
                         if (doSetOnlyModifiedData && !isFormModuleKeyL1CacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataFormModuleKeyL1>(kind).GetWriteable(out INeedleDataFormModuleKeyL1Rw formModuleKeyL1Rw);
+                        INeedleDataFormModuleKeyL1Rw formModuleKeyL1Rw = destRow.GetOrDefault<INeedleDataFormModuleKeyL1>(kind).GetWriteable();
                         if (FormModuleKeyL1Cache == null)
                             Array.Clear(formModuleKeyL1Rw.OpenDirectData(), 0, formModuleKeyL1Rw.Length);
                         else
@@ -2715,7 +2715,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.FormFlags:
                         if (doSetOnlyModifiedData && !isShapeFlagsCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataFormFlags>(kind).GetWriteable(out INeedleDataFormFlagsRw formFlagsRw);
+                        INeedleDataFormFlagsRw formFlagsRw = destRow.GetOrDefault<INeedleDataFormFlags>(kind).GetWriteable();
                         if (ShapeFlagsCache == null)
                             Array.Clear(formFlagsRw.OpenDirectData(), 0, formFlagsRw.Length);
                         else
@@ -2726,7 +2726,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.FormFlagsL1:
                         if (doSetOnlyModifiedData && !isShapeFlagsL1CacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataFormFlagsL1>(kind).GetWriteable(out INeedleDataFormFlagsL1Rw formFlagsL1Rw);
+                        INeedleDataFormFlagsL1Rw formFlagsL1Rw = destRow.GetOrDefault<INeedleDataFormFlagsL1>(kind).GetWriteable();
                         if (ShapeFlagsL1Cache == null)
                             Array.Clear(formFlagsL1Rw.OpenDirectData(), 0, formFlagsL1Rw.Length);
                         else
@@ -2737,7 +2737,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.TransferBlocking:
                         if (doSetOnlyModifiedData && !isTransferBlockingCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataTransferBlocking>(kind).GetWriteable(out INeedleDataTransferBlockingRw transferBlockingRw);
+                        INeedleDataTransferBlockingRw transferBlockingRw = destRow.GetOrDefault<INeedleDataTransferBlocking>(kind).GetWriteable();
                         if (TransferBlockingCache == null)
                             Array.Clear(transferBlockingRw.OpenDirectData(), 0, transferBlockingRw.Length);
                         else
@@ -2748,7 +2748,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.ExpandFlags:
                         if (doSetOnlyModifiedData && !isExpandFlagsCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataExpandFlag>(kind).GetWriteable(out INeedleDataExpandFlagRw expandFlagRw);
+                        INeedleDataExpandFlagRw expandFlagRw = destRow.GetOrDefault<INeedleDataExpandFlag>(kind).GetWriteable();
                         if (ExpandFlagsCache == null)
                             Array.Clear(expandFlagRw.OpenDirectData(), 0, expandFlagRw.Length);
                         else
@@ -2787,7 +2787,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.NeedleRangeMarks:
                         if (doSetOnlyModifiedData && !isNeedleRangeMarksCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataRangeMarks>(kind).GetWriteable(out INeedleDataRangeMarksRw rangeMarksRw);
+                        INeedleDataRangeMarksRw rangeMarksRw = destRow.GetOrDefault<INeedleDataRangeMarks>(kind).GetWriteable();
                         if (NeedleRangeMarksCache == null)
                             Array.Clear(rangeMarksRw.OpenDirectData(), 0, rangeMarksRw.Length);
                         else
@@ -2803,7 +2803,7 @@ namespace Phx.Components.Technic
                         // created the cache.
                         if (!isWarpYcColorCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataWarpYcColorKey>(kind).GetWriteable(out INeedleDataWarpYcColorKeyRw warpYcColorKeyRw);
+                        INeedleDataWarpYcColorKeyRw warpYcColorKeyRw = destRow.GetOrDefault<INeedleDataWarpYcColorKey>(kind).GetWriteable();
                         Array.Copy(WarpYcColorCache, 0, warpYcColorKeyRw.OpenDirectData(), 0, WarpYcColorCache.Length);
                         warpYcColorKeyRw.CloseDirectData(true);
                         destRow.Set(kind, warpYcColorKeyRw);
@@ -2812,7 +2812,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.WarpRotation:
                         if (!isWarpRotationCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataWarpRotation>(kind).GetWriteable(out INeedleDataWarpRotationRw warpRotationRw);
+                        INeedleDataWarpRotationRw warpRotationRw = destRow.GetOrDefault<INeedleDataWarpRotation>(kind).GetWriteable();
                         Array.Copy(WarpRotationCache, 0, warpRotationRw.OpenDirectData(), 0, WarpRotationCache.Length);
                         warpRotationRw.CloseDirectData(true);
                         destRow.Set(kind, warpRotationRw);
@@ -2821,7 +2821,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.DeleteFlags:
                         if (!isDeleteFlagsCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataDeleteFlags>(kind).GetWriteable(out INeedleDataDeleteFlagsRw deleteFlagsRw);
+                        INeedleDataDeleteFlagsRw deleteFlagsRw = destRow.GetOrDefault<INeedleDataDeleteFlags>(kind).GetWriteable();
                         Array.Copy(DeleteFlagsCache, 0, deleteFlagsRw.OpenDirectData(), 0, DeleteFlagsCache.Length);
                         deleteFlagsRw.CloseDirectData(true);
                         destRow.Set(kind, deleteFlagsRw);
@@ -2830,7 +2830,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.SystemModificationFront:
                         if (!isNotSunkenFrontCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataSystemModificationFront>(kind).GetWriteable(out INeedleDataSystemModificationFrontRw notSunkenFrontRw);
+                        INeedleDataSystemModificationFrontRw notSunkenFrontRw = destRow.GetOrDefault<INeedleDataSystemModificationFront>(kind).GetWriteable();
                         Array.Copy(SystemModificationFrontCache, 0, notSunkenFrontRw.OpenDirectData(), 0, SystemModificationFrontCache.Length);
                         notSunkenFrontRw.CloseDirectData(true);
                         destRow.Set(kind, notSunkenFrontRw);
@@ -2839,7 +2839,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.SystemModificationRear:
                         if (!isNotSunkenRearCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataSystemModificationRear>(kind).GetWriteable(out INeedleDataSystemModificationRearRw notSunkenRearRw);
+                        INeedleDataSystemModificationRearRw notSunkenRearRw = destRow.GetOrDefault<INeedleDataSystemModificationRear>(kind).GetWriteable();
                         Array.Copy(SystemModificationRearCache, 0, notSunkenRearRw.OpenDirectData(), 0, SystemModificationRearCache.Length);
                         notSunkenRearRw.CloseDirectData(true);
                         destRow.Set(kind, notSunkenRearRw);
@@ -2854,7 +2854,7 @@ namespace Phx.Components.Technic
                             destRow.Set(kind, null);
                         else
                         {
-                            destRow.GetOrDefault<INeedleDataRowLayer>(kind).GetWriteable(out INeedleDataRowLayerRw rowLayerRw);
+                            INeedleDataRowLayerRw rowLayerRw = destRow.GetOrDefault<INeedleDataRowLayer>(kind).GetWriteable();
                             Array.Copy(RowLayerCache, 0, rowLayerRw.OpenDirectData(), 0, RowLayerCache.Length);
                             rowLayerRw.CloseDirectData(true);
                             destRow.Set(kind, rowLayerRw);
@@ -2865,7 +2865,7 @@ namespace Phx.Components.Technic
                     case NeedleDataKind.FormPieceSeparation:
                         if (doSetOnlyModifiedData && !isFormPieceSeparationCacheChanged)
                             break;
-                        destRow.GetOrDefault<INeedleDataFormPieceSeparation>(kind).GetWriteable(out INeedleDataFormPieceSeparationRw formPieceSeparationFlagsRw);
+                        INeedleDataFormPieceSeparationRw formPieceSeparationFlagsRw = destRow.GetOrDefault<INeedleDataFormPieceSeparation>(kind).GetWriteable();
                         // With doSetFormPieceSeparationFlags false, a non-null cache is not
                         // copied. The row's current buffer is written back unchanged, but it is
                         // still set.
@@ -2902,11 +2902,11 @@ namespace Phx.Components.Technic
         {
             // Only FrontNeedleBed counts as front. Every other bed, including the plates, selects
             // the rear data for the CreateCache call.
-            var isFront = needleBed == IControlDataEnums.NeedleBed.FrontNeedleBed;
+            var isFront = needleBed == IControlDataEnums.NeedleBed.Front;
             var needed = isFront ? new[] { NeedleDataKind.NeedleActionFront } : new[] { NeedleDataKind.NeedleActionRear };
             switch (needleBed)
             {
-                case IControlDataEnums.NeedleBed.FrontNeedleBed:
+                case IControlDataEnums.NeedleBed.Front:
                     // A missing cache is created with NoNeedleAction defaults and is not loaded
                     // from the row. Call FillCacheData first if the row values are needed.
                     if (NaFrontCache == null)
@@ -2914,13 +2914,13 @@ namespace Phx.Components.Technic
                     // There is no range check here. A pos outside 0 to CurrentNeedleCnt-1 makes
                     // the indexer throw.
                     return NaFrontCache[pos];
-                case IControlDataEnums.NeedleBed.RearNeedleBed:
+                case IControlDataEnums.NeedleBed.Rear:
                     if (NaRearCache == null)
                         CreateCache(CurrentNeedleCnt, needed);
                     return NaRearCache[pos];
-                case IControlDataEnums.NeedleBed.Virtual:
-                case IControlDataEnums.NeedleBed.FrontPlateUpper:
-                case IControlDataEnums.NeedleBed.FrontPlateLower:
+                // other version: case IControlDataEnums.NeedleBed.Virtual:
+                // other version: case IControlDataEnums.NeedleBed.FrontPlateUpper:
+                // other version: case IControlDataEnums.NeedleBed.FrontPlateLower:
                 // Plates, Virtual and unknown beds have no cached action and return the default
                 // NeedleActionId.
                 default:

@@ -52,7 +52,7 @@ namespace Phx.Components.Technic
 							// Insertion happens at the last source row of the block so the rows
 							// above, starting at lastTargetRowIdx, keep their indices for the copy
 							// loop below.
-							State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt8);
+							State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt8, true, false, false);
 						}
 						else if (rowCnt8 > expandedState.Count)
 						{
@@ -126,7 +126,7 @@ namespace Phx.Components.Technic
 						int rowCnt7 = currSrcRowIdx - lastTargetRowIdx + 1;
 						if (rowCnt7 < expandedState.Count)
 						{
-							State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt7);
+							State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt7, true, false, false);
 						}
 						else if (rowCnt7 > expandedState.Count)
 						{
@@ -199,7 +199,7 @@ namespace Phx.Components.Technic
 							int rowCnt6 = currSrcRowIdx - lastTargetRowIdx + 1;
 							if (rowCnt6 < expandedState.Count)
 							{
-								State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt6);
+								State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt6, true, false, false);
 							}
 							else if (rowCnt6 > expandedState.Count)
 							{
@@ -279,7 +279,7 @@ namespace Phx.Components.Technic
 							int rowCnt5 = currSrcRowIdx - lastTargetRowIdx + 1;
 							if (rowCnt5 < expandedState.Count)
 							{
-								State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt5);
+								State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt5, true, false, false);
 							}
 							else if (rowCnt5 > expandedState.Count)
 							{
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
 				int rowCnt4 = currSrcRowIdx - lastTargetRowIdx + 1;
 				if (rowCnt4 < expandedState.Count)
 				{
-					State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt4);
+					State.InsertRows(currSrcRowIdx, expandedState.Count - rowCnt4, true, false, false);
 				}
 				else if (rowCnt4 > expandedState.Count)
 				{

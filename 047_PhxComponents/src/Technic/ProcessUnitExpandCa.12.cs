@@ -31,11 +31,11 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         // Bei beinder Warenseite, also KwLayer steht auf definiert, alles gut, 
         // Sonst bei einer Warenseite definierter Layer,
         // Defaultgröße für KwLayer 255 -> undefiniert
-        if (caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Front) !=
-            caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Rear))
+        if (caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == ExpandCaData.LayerInfo.Front) !=
+            caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == ExpandCaData.LayerInfo.Rear))
         {
             ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KwLayer]).SetKnittingLayer(
-                caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Front)
+                caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == ExpandCaData.LayerInfo.Front)
                     ? KwLayer.L0
                     : KwLayer.L1);
         }
@@ -84,7 +84,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             if (internalInfo != null)
             {
                 List<KnitAreaItem> correctKnitAreasOfRow = null;
-                if (layerInfo == LayerInfo.Front)
+                if (layerInfo == ExpandCaData.LayerInfo.Front)
                 {
                     correctKnitAreasOfRow = ((CaFormInfo)internalInfo.Value)
                                             .DestKnitAreaDataLayerFront.Where(
@@ -93,7 +93,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                                       ka.TmpPatternKwPieceNumber ==
                                                       currentKnitArea.TmpPatternKwPieceNumber).ToList();
                 }
-                else if (layerInfo == LayerInfo.Rear)
+                else if (layerInfo == ExpandCaData.LayerInfo.Rear)
                 {
                     correctKnitAreasOfRow = ((CaFormInfo)internalInfo.Value)
                                             .DestKnitAreaDataLayerRear.Where(
@@ -136,7 +136,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                 }
 
                 isCorrectKnitAreaFound = true;
-                if (borderPosition == BorderPosition.Left)
+                if (borderPosition == ExpandCaData.BorderPosition.Left)
                 {
                     // With doBreakAtTransferPos set, a shape transfer ends the search with its
                     // position. borderInfo is left unchanged, and the fallback below is skipped.
@@ -177,7 +177,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
                 // Only Left and Right borders are handled. Any other value scans on without
                 // setting a position.
-                if (borderPosition != BorderPosition.Right)
+                if (borderPosition != ExpandCaData.BorderPosition.Right)
                 {
                     continue;
                 }
@@ -218,12 +218,12 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
             // get part knitting layer
             var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
-            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
+            if (layerInfo == ExpandCaData.LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;
             }
 
-            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
+            if (layerInfo == ExpandCaData.LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
             {
                 continue;
             }
@@ -275,19 +275,19 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             isCorrectKnitAreaFound = true;
             // The right edge is the last needle of the span. Example: Start 10 and Count 5 give
             // 14.
-            var pos = borderPosition == BorderPosition.Left
+            var pos = borderPosition == ExpandCaData.BorderPosition.Left
                 ? knitAreaSpansCa[knitAreaIndex].Start
                 : knitAreaSpansCa[knitAreaIndex].Start + knitAreaSpansCa[knitAreaIndex].Count - 1;
             if (caKnitPosData.Count != 0)
             {
-                pos = borderPosition == BorderPosition.Left
+                pos = borderPosition == ExpandCaData.BorderPosition.Left
                     ? Math.Min(pos, caKnitPosData.First().SrcUsedMinPos)
                     : Math.Max(pos, caKnitPosData.Last().SrcUsedMaxPos);
             }
 
             // Docking is read one needle outside the found edge: left of a left edge, right of a
             // right edge.
-            var dockingPos = borderPosition == BorderPosition.Left ? pos - 1 : pos + 1;
+            var dockingPos = borderPosition == ExpandCaData.BorderPosition.Left ? pos - 1 : pos + 1;
             borderInfo.CalculatedPos = pos;
             borderInfo.DockingInfo = this.GetDockingInfo(row, dockingPos, layerInfo);
             break;
@@ -302,7 +302,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             // Suche nach reiner Gestrickanfangsposition
             if (caKnitPosData.Count != 0)
             {
-                if (borderPosition == BorderPosition.Left)
+                if (borderPosition == ExpandCaData.BorderPosition.Left)
                 {
                     if (caKnitPosData.First().SrcKnitAreaBorderLeftPos >= 0)
                     {
@@ -312,7 +312,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                             layerInfo);
                     }
                 }
-                else if (borderPosition == BorderPosition.Right)
+                else if (borderPosition == ExpandCaData.BorderPosition.Right)
                 {
                     if (caKnitPosData.Last().SrcKnitAreaBorderRightPos >= 0)
                     {
@@ -359,7 +359,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             if (internalInfo != null)
             {
                 List<KnitAreaItem> correctKnitAreasOfRow = null;
-                if (layerInfo == LayerInfo.Front)
+                if (layerInfo == ExpandCaData.LayerInfo.Front)
                 {
                     if (((CaFormInfo)internalInfo.Value).DestKnitAreaDataLayerFront.Length == 0)
                     {
@@ -375,7 +375,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                                       ka.TmpPatternKwPieceNumber ==
                                                       currentKnitArea.TmpPatternKwPieceNumber).ToList();
                 }
-                else if (layerInfo == LayerInfo.Rear)
+                else if (layerInfo == ExpandCaData.LayerInfo.Rear)
                 {
                     if (((CaFormInfo)internalInfo.Value).DestKnitAreaDataLayerRear.Length == 0)
                     {
@@ -415,7 +415,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     break;
                 }
 
-                if (borderPosition == BorderPosition.Left)
+                if (borderPosition == ExpandCaData.BorderPosition.Left)
                 {
                     // Only master positions count as the edge. Other set borders fall through to
                     // the continue below and the next row.
@@ -436,7 +436,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                         break;
                     }
                 }
-                else if (borderPosition == BorderPosition.Right)
+                else if (borderPosition == ExpandCaData.BorderPosition.Right)
                 {
                     if (correctKnitArea.BorderRight.IsMasterPos)
                     {
@@ -461,12 +461,12 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
             // get knitting layer
             var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
-            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
+            if (layerInfo == ExpandCaData.LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;
             }
 
-            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
+            if (layerInfo == ExpandCaData.LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
             {
                 continue;
             }
@@ -503,17 +503,17 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                 break;
             }
 
-            var pos = borderPosition == BorderPosition.Left
+            var pos = borderPosition == ExpandCaData.BorderPosition.Left
                 ? knitAreaSpansCa[knitAreaIndex].Start
                 : knitAreaSpansCa[knitAreaIndex].Start + knitAreaSpansCa[knitAreaIndex].Count - 1;
             if (caKnitPosData.Count != 0)
             {
-                pos = borderPosition == BorderPosition.Left
+                pos = borderPosition == ExpandCaData.BorderPosition.Left
                     ? Math.Min(pos, caKnitPosData.First().SrcUsedMinPos)
                     : Math.Max(pos, caKnitPosData.Last().SrcUsedMaxPos);
             }
 
-            var dockingPos = borderPosition == BorderPosition.Left ? pos - 1 : pos + 1;
+            var dockingPos = borderPosition == ExpandCaData.BorderPosition.Left ? pos - 1 : pos + 1;
             borderInfo.CalculatedPos = pos;
             borderInfo.DockingInfo = this.GetDockingInfo(row, dockingPos, layerInfo);
             break;
@@ -615,7 +615,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             // side stays at the machine edge.
             if (shapePos != int.MinValue)
             {
-                if (borderPosition == BorderPosition.Left)
+                if (borderPosition == ExpandCaData.BorderPosition.Left)
                 {
                     borderLeft = shapePos;
                 }
@@ -629,7 +629,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         }
 
         var slowEntry =
-            borderPosition == BorderPosition.Left
+            borderPosition == ExpandCaData.BorderPosition.Left
                 ? 0
                 : tmpAreasOfTmpRow.Count - 1;
         if (caAvailable) // Schnelleintritt bei Kaauswertung
@@ -637,7 +637,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             for (var i = slowEntry;
                  i >= 0 &&
                  i < tmpAreasOfTmpRow.Count;
-                 i = borderPosition == BorderPosition.Left ? i + 1 : i - 1)
+                 i = borderPosition == ExpandCaData.BorderPosition.Left ? i + 1 : i - 1)
             {
                 // A span overlaps the range [borderLeft, borderRight] when it starts at or before
                 // borderRight and ends at or after borderLeft.
@@ -649,12 +649,12 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     // The neighbour checked is the previous area in the fabric piece for a left
                     // border, the next one for a right border. The first or last area has no
                     // neighbour, so its fast pass never returns and the slow pass decides.
-                    if (borderPosition == BorderPosition.Left && knitAreaIndexInFabricPiece > 0)
+                    if (borderPosition == ExpandCaData.BorderPosition.Left && knitAreaIndexInFabricPiece > 0)
                     {
                         leftMax = knitAreasInFabricPiece[knitAreaIndexInFabricPiece - 1].BorderLeft.GetCalculatedPos(0);
                         rightMin = knitAreasInFabricPiece[knitAreaIndexInFabricPiece - 1].BorderRight.GetCalculatedPos(0);
                     }
-                    else if (borderPosition == BorderPosition.Right &&
+                    else if (borderPosition == ExpandCaData.BorderPosition.Right &&
                              knitAreaIndexInFabricPiece < knitAreasInFabricPiece.Count - 1)
                     {
                         leftMax = knitAreasInFabricPiece[knitAreaIndexInFabricPiece + 1].BorderLeft.GetCalculatedPos(0);
@@ -681,7 +681,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         for (var i = slowEntry;
              i >= 0 &&
              i < tmpAreasOfTmpRow.Count;
-             i = borderPosition == BorderPosition.Left ? i + 1 : i - 1)
+             i = borderPosition == ExpandCaData.BorderPosition.Left ? i + 1 : i - 1)
         {
             // errCode is reset per candidate, so the caller sees only the code of the last
             // candidate checked.
@@ -690,7 +690,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                 this.IsCorrectKnitArea(borderPosition, knitAreaIndexInFabricPiece,
                     knitAreasInFabricPiece.Count, i,
                     tmpAreasOfTmpRow.Count,
-                    borderPosition == BorderPosition.Left, ref errCode))
+                    borderPosition == ExpandCaData.BorderPosition.Left, ref errCode))
             {
                 knitAreaIndex = i;
                 return true;

@@ -472,7 +472,7 @@ namespace Phx.Components.Technic
 
         private class CaColorsNotFound
         {
-            public Key16 CaKey = 0;
+            public Key16 CaKey = new Key16(0);
             public String CaName = "";
             public int StartErrorVisRowDesignState = Int32.MaxValue;
             public int EndErrorVisRowDesignState = Int32.MaxValue;

@@ -103,7 +103,9 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         DifferentLayer = 2,
         PossibleSameRow = 3,
         PossibleNextRow = 4,
-        NoChance = 5
+        NoChance = 5,
+        OkSearchLeft = 6,
+        OkSearchRight = 7
     }
 
     /// <summary>

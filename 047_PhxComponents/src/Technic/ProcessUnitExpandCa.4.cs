@@ -37,8 +37,8 @@ namespace Phx.Components.Technic
                     INeedleDataNeedleActionRw needleRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     // A fresh row starts as "no knitting" on both beds before the other row data
                     // is copied in.
-                    needleFront.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
-                    needleRear.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
+                    needleFront.Fill(0, needleFront.Length, NeedleActionId.Not);
+                    needleRear.Fill(0, needleFront.Length, NeedleActionId.Not);
                     destRow.Set(NeedleDataKind.NeedleActionFront, needleFront);
                     destRow.Set(NeedleDataKind.NeedleActionRear, needleRear);
                     ControlDataKind[] exceptKind = { ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION, ControlDataKind.CADL_INSERTED_ROW_INFO };
@@ -99,12 +99,12 @@ namespace Phx.Components.Technic
                         break;
                     case NeedleDataKind.NeedleActionFront:
                         INeedleDataNeedleActionFrontRw needleFront = (INeedleDataNeedleActionFrontRw)row.GetOrDefault(dataKind).GetWriteable();
-                        needleFront.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
+                        needleFront.Fill(0, needleFront.Length, NeedleActionId.Not);
                         row.Set(dataKind, needleFront);
                         break;
                     case NeedleDataKind.NeedleActionRear:
                         INeedleDataNeedleActionRearRw needleRear = (INeedleDataNeedleActionRearRw)row.GetOrDefault(dataKind).GetWriteable();
-                        needleRear.Fill(0, needleRear.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
+                        needleRear.Fill(0, needleRear.Length, NeedleActionId.Not);
                         row.Set(dataKind, needleRear);
                         break;
                     case NeedleDataKind.NADL_SECTION_PROGRAM_FRONT:

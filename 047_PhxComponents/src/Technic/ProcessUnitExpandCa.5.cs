@@ -198,8 +198,8 @@ namespace Phx.Components.Technic
         // InsertColumnCntLeft.
         actSrcNeedleData.FillCacheData(hashSetNeedleDataKindsSrc.ToArray(), isDerivedDataAdd ? 0 : InsertColumnCntLeft, true);
       }
-      Key16 lastFrontColorUsed = Key16.Zero;
-      Key16 lastColorFrontCaUsed = Key16.Zero;
+      Key16 lastFrontColorUsed = Key16.Empty;
+      Key16 lastColorFrontCaUsed = Key16.Empty;
 
       var destLength = cacheDestRowData.NeedleDataCache.CurrentNeedleCnt;
       var destUpdateNeedleDataKindCopy = new NeedleDataKind[destLength][];

@@ -11,6 +11,10 @@ namespace Phx.Components.Technic
 {
   public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnitExpandCa, IProcessUnitExpandBase, IProcessUnitBase
   {
+    // The other version's "no layer" (KwLayer.Unknown): an in-memory mark, replaced by the
+    // neighbour's layer before the row is written (s13 sentinel ruling).
+    private const KwLayer NoLayer = (KwLayer)0xFE;
+
     /// <summary>
     /// Widens the needle bed by the pending edge columns, then updates every row in the expanded
     /// range that carries CaInternalInformation. For each row it marks front and rear shaping
@@ -94,7 +98,7 @@ namespace Phx.Components.Technic
               KnitAreaItem knitAreaItemLayerFront = knitAreas[knitAreaInFabricPieceIndex];
               if (knitAreaItemLayerFront.IsValid)
               {
-                List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == LayerInfo.Front && cp.SrcMultiPieceNumber == knitAreaItemLayerFront.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerFront.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
+                List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == ExpandCaData.LayerInfo.Front && cp.SrcMultiPieceNumber == knitAreaItemLayerFront.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerFront.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
                 // Unlike the group index, this is the position in the whole front area array,
                 // which CaShapeAreaIndex refers to.
                 int knitAreaIndex = Array.IndexOf<KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, knitAreaItemLayerFront);
@@ -103,15 +107,15 @@ namespace Phx.Components.Technic
                 foreach (ExpandCaData.CaShapeDefineItem caShapeDefineItem in Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaShapeDefineData, sdi => ((int) sdi.Layer & 1) > 0 && sdi.CaShapeAreaIndex == knitAreaIndex))
                 {
                   int shapePos = -1;
-                  if (caShapeDefineItem.BorderPos == BorderPosition.Left)
+                  if (caShapeDefineItem.BorderPos == ExpandCaData.BorderPosition.Left)
                   {
                     // int.MaxValue for the left border, or int.MinValue for the right, means no
                     // position is calculated yet. The master search first looks downwards and
                     // looks upwards from masterRowIndex only when asked to.
-                    if (knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(0) == int.MaxValue && !this.FindMasterDown(BorderPosition.Left, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, LayerInfo.Front, knitPosItemList, true, ref knitAreaItemLayerFront.BorderLeft, out bool searchUp, out int masterRowIndex))
+                    if (knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(0) == int.MaxValue && !this.FindMasterDown(ExpandCaData.BorderPosition.Left, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, ExpandCaData.LayerInfo.Front, knitPosItemList, true, ref knitAreaItemLayerFront.BorderLeft, out bool searchUp, out int masterRowIndex))
                     {
                       if (searchUp)
-                        this.FindMasterUp(BorderPosition.Left, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, LayerInfo.Front, knitPosItemList, ref knitAreaItemLayerFront.BorderLeft);
+                        this.FindMasterUp(ExpandCaData.BorderPosition.Left, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, ExpandCaData.LayerInfo.Front, knitPosItemList, ref knitAreaItemLayerFront.BorderLeft);
                     }
                     if (knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(0) != int.MaxValue)
                     {
@@ -121,10 +125,10 @@ namespace Phx.Components.Technic
                   }
                   else
                   {
-                    if (knitAreaItemLayerFront.BorderRight.GetCalculatedPos(0) == int.MinValue && !this.FindMasterDown(BorderPosition.Right, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, LayerInfo.Front, knitPosItemList, true, ref knitAreaItemLayerFront.BorderRight, out bool searchUp, out int masterRowIndex))
+                    if (knitAreaItemLayerFront.BorderRight.GetCalculatedPos(0) == int.MinValue && !this.FindMasterDown(ExpandCaData.BorderPosition.Right, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, ExpandCaData.LayerInfo.Front, knitPosItemList, true, ref knitAreaItemLayerFront.BorderRight, out bool searchUp, out int masterRowIndex))
                     {
                       if (searchUp)
-                        this.FindMasterUp(BorderPosition.Right, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, LayerInfo.Front, knitPosItemList, ref knitAreaItemLayerFront.BorderRight);
+                        this.FindMasterUp(ExpandCaData.BorderPosition.Right, knitAreaItemLayerFront, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, ExpandCaData.LayerInfo.Front, knitPosItemList, ref knitAreaItemLayerFront.BorderRight);
                     }
                     if (knitAreaItemLayerFront.BorderRight.GetCalculatedPos(0) != int.MinValue)
                     {
@@ -145,7 +149,7 @@ namespace Phx.Components.Technic
                       {
                         cacheRow.NeedleDataCache.RowLayerCache = new KwLayer[cacheRow.NeedleDataCache.OriginalNeedleCnt];
                         for (int index = 0; index < cacheRow.NeedleDataCache.OriginalNeedleCnt; ++index)
-                          cacheRow.NeedleDataCache.RowLayerCache[index] = KwLayer.Unknown;
+                          cacheRow.NeedleDataCache.RowLayerCache[index] = NoLayer;
                       }
                       cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.L0;
                       cacheRow.NeedleDataCache.isRowLayerCacheChanged = true;
@@ -170,17 +174,17 @@ namespace Phx.Components.Technic
                 KnitAreaItem knitAreaItemLayerRear = knitAreas[knitAreaInFabricPieceIndex];
                 if (knitAreaItemLayerRear.IsValid)
                 {
-                  List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == LayerInfo.Rear && cp.SrcMultiPieceNumber == knitAreaItemLayerRear.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerRear.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
+                  List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == ExpandCaData.LayerInfo.Rear && cp.SrcMultiPieceNumber == knitAreaItemLayerRear.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerRear.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
                   int knitAreaIndex = Array.IndexOf<KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerRear, knitAreaItemLayerRear);
                   foreach (ExpandCaData.CaShapeDefineItem caShapeDefineItem in Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaShapeDefineData, sdi => ((int) sdi.Layer & 2) > 0 && sdi.CaShapeAreaIndex == knitAreaIndex))
                   {
                     int shapePos = -1;
-                    if (caShapeDefineItem.BorderPos == BorderPosition.Left)
+                    if (caShapeDefineItem.BorderPos == ExpandCaData.BorderPosition.Left)
                     {
-                      if (knitAreaItemLayerRear.BorderLeft.GetCalculatedPos(0) == int.MaxValue && !this.FindMasterDown(BorderPosition.Left, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, LayerInfo.Rear, knitPosItemList, true, ref knitAreaItemLayerRear.BorderLeft, out bool searchUp, out int masterRowIndex))
+                      if (knitAreaItemLayerRear.BorderLeft.GetCalculatedPos(0) == int.MaxValue && !this.FindMasterDown(ExpandCaData.BorderPosition.Left, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, ExpandCaData.LayerInfo.Rear, knitPosItemList, true, ref knitAreaItemLayerRear.BorderLeft, out bool searchUp, out int masterRowIndex))
                       {
                         if (searchUp)
-                          this.FindMasterUp(BorderPosition.Left, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, LayerInfo.Rear, knitPosItemList, ref knitAreaItemLayerRear.BorderLeft);
+                          this.FindMasterUp(ExpandCaData.BorderPosition.Left, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, ExpandCaData.LayerInfo.Rear, knitPosItemList, ref knitAreaItemLayerRear.BorderLeft);
                       }
                       if (knitAreaItemLayerRear.BorderLeft.GetCalculatedPos(0) != int.MaxValue)
                       {
@@ -190,10 +194,10 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                      if (knitAreaItemLayerRear.BorderRight.GetCalculatedPos(0) == int.MinValue && !this.FindMasterDown(BorderPosition.Right, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, LayerInfo.Rear, knitPosItemList, true, ref knitAreaItemLayerRear.BorderRight, out bool searchUp, out int masterRowIndex))
+                      if (knitAreaItemLayerRear.BorderRight.GetCalculatedPos(0) == int.MinValue && !this.FindMasterDown(ExpandCaData.BorderPosition.Right, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, ExpandCaData.LayerInfo.Rear, knitPosItemList, true, ref knitAreaItemLayerRear.BorderRight, out bool searchUp, out int masterRowIndex))
                       {
                         if (searchUp)
-                          this.FindMasterUp(BorderPosition.Right, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, LayerInfo.Rear, knitPosItemList, ref knitAreaItemLayerRear.BorderRight);
+                          this.FindMasterUp(ExpandCaData.BorderPosition.Right, knitAreaItemLayerRear, knitAreaInFabricPieceIndex, knitAreas, currentRow.RowIndex, masterRowIndex, ExpandCaData.LayerInfo.Rear, knitPosItemList, ref knitAreaItemLayerRear.BorderRight);
                       }
                       if (knitAreaItemLayerRear.BorderRight.GetCalculatedPos(0) != int.MinValue)
                       {
@@ -211,13 +215,13 @@ namespace Phx.Components.Technic
                         {
                           cacheRow.NeedleDataCache.RowLayerCache = new KwLayer[cacheRow.NeedleDataCache.OriginalNeedleCnt];
                           for (int index = 0; index < cacheRow.NeedleDataCache.OriginalNeedleCnt; ++index)
-                            cacheRow.NeedleDataCache.RowLayerCache[index] = KwLayer.Unknown;
+                            cacheRow.NeedleDataCache.RowLayerCache[index] = NoLayer;
                         }
                         // The front pass runs before this rear pass. A needle it already set to
                         // Front therefore becomes the combined front-and-rear layer rather than
                         // being overwritten.
                         if (cacheRow.NeedleDataCache.RowLayerCache[shapePos] == KwLayer.L0)
-                          cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.FrontAndRear_RearWinsRaised_FrontWinsDepressed;
+                          cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.L0L1;
                         else
                           cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.L1;
                         cacheRow.NeedleDataCache.isRowLayerCacheChanged = true;
@@ -315,7 +319,7 @@ namespace Phx.Components.Technic
                   doInsert = false;
               }
               if (doInsert)
-                this.InsertAdditionalPosData(cacheRow, caOriginalRow, ca.IsKnitRow, knitAreaItemLayerFront.BorderLeft.CaPatternBorderData, knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft), knitAreaItemLayerFront.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft), null, dupCaByIndex, LayerInfo.Front, null);
+                this.InsertAdditionalPosData(cacheRow, caOriginalRow, ca.IsKnitRow, knitAreaItemLayerFront.BorderLeft.CaPatternBorderData, knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft), knitAreaItemLayerFront.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft), null, dupCaByIndex, ExpandCaData.LayerInfo.Front, null);
             }
             if (knitAreaItemLayerFront.BorderRight.CaPatternBorderData != null)
             {
@@ -360,7 +364,7 @@ namespace Phx.Components.Technic
                   doInsert = false;
               }
               if (doInsert)
-                this.InsertAdditionalPosData(cacheRow, caOriginalRow, ca.IsKnitRow, knitAreaItemLayerFront.BorderRight.CaPatternBorderData, knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft), knitAreaItemLayerFront.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft), null, dupCaByIndex, LayerInfo.Front, null);
+                this.InsertAdditionalPosData(cacheRow, caOriginalRow, ca.IsKnitRow, knitAreaItemLayerFront.BorderRight.CaPatternBorderData, knitAreaItemLayerFront.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft), knitAreaItemLayerFront.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft), null, dupCaByIndex, ExpandCaData.LayerInfo.Front, null);
             }
           }
         }
@@ -387,10 +391,10 @@ namespace Phx.Components.Technic
             // row keeps Front. With exactly one distinct layer, the cache is dropped and the whole
             // row takes that layer. With several, the per-needle cache stays and the row gets the
             // combined front-and-rear value.
-            IEnumerable<KwLayer> kwLayers = Enumerable.Where((System.Collections.Generic.IEnumerable<KwLayer>) Enumerable.ToHashSet(cacheRow.NeedleDataCache.RowLayerCache), (Func<KwLayer, bool>) (data => data != KwLayer.Unknown));
+            IEnumerable<KwLayer> kwLayers = Enumerable.Where((System.Collections.Generic.IEnumerable<KwLayer>) Enumerable.ToHashSet(cacheRow.NeedleDataCache.RowLayerCache), (Func<KwLayer, bool>) (data => data != NoLayer));
             // Computed before the cache may be set to null. The fill further down still runs only
             // when the cache survives, which means at least two distinct layers are present.
-            hasUnknownLayer = Enumerable.Any(cacheRow.NeedleDataCache.RowLayerCache, (Func<KwLayer, bool>) (data => data == KwLayer.Unknown));
+            hasUnknownLayer = Enumerable.Any(cacheRow.NeedleDataCache.RowLayerCache, (Func<KwLayer, bool>) (data => data == NoLayer));
             if (Enumerable.Count<KwLayer>(kwLayers) == 0)
             {
               cacheRow.NeedleDataCache.RowLayerCache = (KwLayer[]) null;
@@ -403,7 +407,7 @@ namespace Phx.Components.Technic
               layer = Enumerable.First<KwLayer>(kwLayers);
             }
             else
-              layer = KwLayer.FrontAndRear_RearWinsRaised_FrontWinsDepressed;
+              layer = KwLayer.L0L1;
           }
           writeable.SetKnittingLayer(layer);
           metaDataPerRow.Row.Set(ControlDataKind.KwLayer, (IControlDataBaseRw) writeable);
@@ -416,7 +420,7 @@ namespace Phx.Components.Technic
             // look ahead and take Rear instead.
             bool previousIsSlack = false;
             bool searchLayer = true;
-            KwLayer kwLayer = KwLayer.Unknown;
+            KwLayer kwLayer = NoLayer;
             for (int needle = 0; needle < cacheRow.NeedleDataCache.CurrentNeedleCnt; ++needle)
             {
               // A new look-ahead starts only at a needle whose front or rear action is Slack when
@@ -430,10 +434,10 @@ namespace Phx.Components.Technic
               }
               if (searchLayer)
               {
-                kwLayer = Enumerable.FirstOrDefault<KwLayer>(Enumerable.SkipWhile<KwLayer>(Enumerable.Skip<KwLayer>((System.Collections.Generic.IEnumerable<KwLayer>) cacheRow.NeedleDataCache.RowLayerCache, needle), (Func<KwLayer, bool>) (data => data == KwLayer.Unknown)));
+                kwLayer = Enumerable.FirstOrDefault<KwLayer>(Enumerable.SkipWhile<KwLayer>(Enumerable.Skip<KwLayer>((System.Collections.Generic.IEnumerable<KwLayer>) cacheRow.NeedleDataCache.RowLayerCache, needle), (Func<KwLayer, bool>) (data => data == NoLayer)));
                 searchLayer = false;
               }
-              if (cacheRow.NeedleDataCache.RowLayerCache[needle] == KwLayer.Unknown)
+              if (cacheRow.NeedleDataCache.RowLayerCache[needle] == NoLayer)
                 cacheRow.NeedleDataCache.RowLayerCache[needle] = kwLayer;
               else
                 kwLayer = cacheRow.NeedleDataCache.RowLayerCache[needle];

@@ -431,14 +431,14 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 			allDupCas.Add(caKey, new List<CaCloneData>());
 			int caIndex = GetNextFreeInternalCaIndex();
 
-			KwLayer knittingLayer = KwLayer.LayerArticleL0;
+			KwLayer knittingLayer = KwLayer.L0;
 			if (IsKw)
 			{
 				// Without a KW layer entry in the row, layer L0 is used.
 				var kwLayer = actRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 				if (kwLayer == null)
 				{
-					knittingLayer = KwLayer.LayerArticleL0;
+					knittingLayer = KwLayer.L0;
 				} else
 				{
 					knittingLayer = kwLayer.Value;
