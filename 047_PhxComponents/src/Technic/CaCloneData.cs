@@ -943,7 +943,7 @@ namespace Phx.Components.Technic
           for (int i = this.FirstEditRowIndex; i < this.CachesOfNeedleData.Length; i++)
           {
               // Rows with no range mark at all are skipped.
-              bool currentRowHasBindOffData = this.CachesOfNeedleData[i].NeedleRangeMarksCache.All(rm => rm == NeedleRangeMark.Undefined) == false;
+              bool currentRowHasBindOffData = this.CachesOfNeedleData[i].NeedleRangeMarksCache.All(rm => rm == NeedleRangeMark.Empty) == false;
               if (currentRowHasBindOffData)
               {
 
@@ -3603,7 +3603,7 @@ namespace Phx.Components.Technic
                               this.CacheDoSuppressKnitIn[destRowIndex] = true;
                               ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingRelationInstruction(RackingRelation.NotDefined);
                               ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetValue(copySpan.RackingAmount.Value);
-                              ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.NotDefined);
+                              ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.Off);
                           }
                       }
                   }
@@ -3858,7 +3858,7 @@ namespace Phx.Components.Technic
                         skipAdd = true;
                     }
 
-                    ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.NotDefined);
+                    ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.Off);
                 }
                 else if (((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).RackingRelationInstruction == RackingRelation.VlVrRelative)
                 {

@@ -145,11 +145,11 @@ namespace Phx.Components.Technic
             if (layer == ExpandCaData.LayerInfo.Rear)
             {
                 var formFlagsL1 = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
-                if ((formFlagsL1[pos] & (FormFlags.DockingLeft)) != 0)
+                if ((formFlagsL1[pos] & (FormFlags.BasicDockingLeft)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingRightToLeft;
                 }
-                if ((formFlagsL1[pos] & (FormFlags.DockingRight)) != 0)
+                if ((formFlagsL1[pos] & (FormFlags.BasicDockingRight)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingLeftToRight;
                 }
@@ -157,11 +157,11 @@ namespace Phx.Components.Technic
             else
             {
                 var formFlags = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
-                if ((formFlags[pos] & (FormFlags.DockingLeft)) != 0)
+                if ((formFlags[pos] & (FormFlags.BasicDockingLeft)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingRightToLeft;
                 }
-                if ((formFlags[pos] & (FormFlags.DockingRight)) != 0)
+                if ((formFlags[pos] & (FormFlags.BasicDockingRight)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingLeftToRight;
                 }
@@ -186,11 +186,11 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                if ((((formFlagsSrc[curPos]) & FormFlags.DockingLeft) != 0 ||
-                    ((formFlagsSrc[curPos]) & FormFlags.DockingRight) != 0 ||
-                    ((formFlagsSrc[curPos]) & FormFlags.SuspendUp) != 0 ||
-                    ((formFlagsSrc[curPos]) & FormFlags.SuspendDown) != 0 ||
-                    ((formFlagsSrc[curPos]) & FormFlags.Gore) != 0 )
+                if ((((formFlagsSrc[curPos]) & FormFlags.BasicDockingLeft) != 0 ||
+                    ((formFlagsSrc[curPos]) & FormFlags.BasicDockingRight) != 0 ||
+                    ((formFlagsSrc[curPos]) & FormFlags.BasicSuspendUp) != 0 ||
+                    ((formFlagsSrc[curPos]) & FormFlags.BasicSuspendDown) != 0 ||
+                    ((formFlagsSrc[curPos]) & FormFlags.BasicGore) != 0 )
                     && cacheDestRow.NeedleDataCache.NaFrontCache[i] == NeedleActionId.Normal
                     && cacheDestRow.NeedleDataCache.NaRearCache[i] == NeedleActionId.Normal
                     && naFrontSrc[i] == NeedleActionId.Normal
@@ -209,23 +209,23 @@ namespace Phx.Components.Technic
                         // The checks form an else-if chain in order docking left, docking right,
                         // suspend up, suspend down, gore, so only the first matching flag is
                         // carried over.
-                        if ((((formFlagsSrc[curPos]) & FormFlags.DockingLeft) != 0))
+                        if ((((formFlagsSrc[curPos]) & FormFlags.BasicDockingLeft) != 0))
                         {
                             FormFlagsEncoder.AddDockingLeft(ref cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.DockingRight) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicDockingRight) != 0))
                         {
                             FormFlagsEncoder.AddDockingRight(ref cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.SuspendUp) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicSuspendUp) != 0))
                         {
                             FormFlagsEncoder.AddSuspendUp(ref cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.SuspendDown) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicSuspendDown) != 0))
                         {
                             FormFlagsEncoder.AddSuspendDown(ref cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.Gore) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicGore) != 0))
                         {
                             FormFlagsEncoder.AddGore(ref cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache[i]);
                         }
@@ -238,23 +238,23 @@ namespace Phx.Components.Technic
                             cacheDestRow.NeedleDataCache.OriginalRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] formFalgs);
                             cacheDestRow.NeedleDataCache.ShapeFlagsCache = (FormFlags[])formFalgs.Clone();
                         }
-                        if ((((formFlagsSrc[curPos]) & FormFlags.DockingLeft) != 0))
+                        if ((((formFlagsSrc[curPos]) & FormFlags.BasicDockingLeft) != 0))
                         {
                             FormFlagsEncoder.AddDockingLeft(ref cacheDestRow.NeedleDataCache.ShapeFlagsCache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.DockingRight) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicDockingRight) != 0))
                         {
                             FormFlagsEncoder.AddDockingRight(ref cacheDestRow.NeedleDataCache.ShapeFlagsCache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.SuspendUp) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicSuspendUp) != 0))
                         {
                             FormFlagsEncoder.AddSuspendUp(ref cacheDestRow.NeedleDataCache.ShapeFlagsCache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.SuspendDown) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicSuspendDown) != 0))
                         {
                             FormFlagsEncoder.AddSuspendDown(ref cacheDestRow.NeedleDataCache.ShapeFlagsCache[i]);
                         }
-                        else if ((((formFlagsSrc[curPos]) & FormFlags.Gore) != 0))
+                        else if ((((formFlagsSrc[curPos]) & FormFlags.BasicGore) != 0))
                         {
                             FormFlagsEncoder.AddGore(ref cacheDestRow.NeedleDataCache.ShapeFlagsCache[i]);
                         }
@@ -317,11 +317,11 @@ namespace Phx.Components.Technic
             int cntAdditionalPosMove = 0;
             for (int i = searchAreaStartPos; i <= searchAreaEndPos; i++)
             {
-                if ((shapeFlagsCache[i] & (FormFlags.DockingLeft)) != 0 && i < actPos)
+                if ((shapeFlagsCache[i] & (FormFlags.BasicDockingLeft)) != 0 && i < actPos)
                 {
                     cntAdditionalPosMove = cntAdditionalPosMove - 1;
                 }
-                else if ((shapeFlagsCache[i] & (FormFlags.DockingRight)) != 0 && i > actPos)
+                else if ((shapeFlagsCache[i] & (FormFlags.BasicDockingRight)) != 0 && i > actPos)
                 {
                     cntAdditionalPosMove = cntAdditionalPosMove + 1;
                 }

@@ -355,13 +355,13 @@ namespace Phx.Components.Technic
 
                         if (cacheDestRowData.NeedleDataCache.NaFrontCache[i] == Phx.Components.Data.PatternData.State.NeedleActionId.Invalid)
                         {
-                            cacheDestRowData.NeedleDataCache.NaFrontCache[i] = Phx.Components.Data.PatternData.State.NeedleActionId.NA;
+                            cacheDestRowData.NeedleDataCache.NaFrontCache[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Not;
                             cacheDestRowData.NeedleDataCache.isNaFrontCacheChanged = true;
                         }
 
                         if (cacheDestRowData.NeedleDataCache.NaRearCache[i] == Phx.Components.Data.PatternData.State.NeedleActionId.Invalid)
                         {
-                            cacheDestRowData.NeedleDataCache.NaRearCache[i] = Phx.Components.Data.PatternData.State.NeedleActionId.NA;
+                            cacheDestRowData.NeedleDataCache.NaRearCache[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Not;
                             cacheDestRowData.NeedleDataCache.isNaRearCacheChanged =
                                 true;
                         }

@@ -902,7 +902,7 @@ namespace Phx.Components.Technic
                                                         // column 10 knitting on both beds, the range becomes
                                                         // f2 = 11 and t2 = 3. The loop bound f2 + t2 does
                                                         // not change while this happens.
-                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Not || currentRepCache.NaFrontCache[a] != NeedleActionId.Knitting || currentRepCache.NaRearCache[a] != NeedleActionId.Knitting || (ushort)currentRepCache.SymbolIdCache[a] != 0)
+                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Not || currentRepCache.NaFrontCache[a] != NeedleActionId.Stitch || currentRepCache.NaRearCache[a] != NeedleActionId.Stitch || (ushort)currentRepCache.SymbolIdCache[a] != 0)
                                                         {
                                                             if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tuck || currentRepCache.NaRearCache[a] != NeedleActionId.Tuck)
                                                             {
@@ -910,7 +910,7 @@ namespace Phx.Components.Technic
                                                                 break;
                                                             }
                                                         }
-                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Knitting && currentRepCache.NaRearCache[a] == NeedleActionId.Knitting)
+                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Stitch && currentRepCache.NaRearCache[a] == NeedleActionId.Stitch)
                                                         {
                                                             if (!isShapeBorderLeft)
                                                             {
@@ -1263,7 +1263,7 @@ namespace Phx.Components.Technic
                                                     // its right end.
                                                     for (int a = f3 + t3 - 1; a >= f3; a--)
                                                     {
-                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Not || currentRepCache.NaFrontCache[a] != NeedleActionId.Knitting || currentRepCache.NaRearCache[a] != NeedleActionId.Knitting || (ushort)currentRepCache.SymbolIdCache[a] != 0)
+                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Not || currentRepCache.NaFrontCache[a] != NeedleActionId.Stitch || currentRepCache.NaRearCache[a] != NeedleActionId.Stitch || (ushort)currentRepCache.SymbolIdCache[a] != 0)
                                                         {
                                                             if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tuck || currentRepCache.NaRearCache[a] != NeedleActionId.Tuck)
                                                             {
@@ -1272,7 +1272,7 @@ namespace Phx.Components.Technic
                                                             }
                                                         }
 
-                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Knitting && currentRepCache.NaRearCache[a] == NeedleActionId.Knitting)
+                                                        if (currentRepCache.NaFrontCache[a] == NeedleActionId.Stitch && currentRepCache.NaRearCache[a] == NeedleActionId.Stitch)
                                                         {
                                                             if (!isShapeBorderRight)
                                                             {

@@ -270,7 +270,7 @@ namespace Phx.Components.Technic
 
           // isOutsideList here only means this needle needs merging. It is set whenever the
           // template carries a colour or action, or the row is not a normal in-form knit row.
-          if (isOutsideFormSegment || !isCaKnitRow || colorFrontCa.Key != 0 || actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.NA || actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.NA)
+          if (isOutsideFormSegment || !isCaKnitRow || colorFrontCa.Key != 0 || actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.Not || actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.Not)
           {
             isOutsideList = true;
           }
@@ -316,7 +316,7 @@ namespace Phx.Components.Technic
                   hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexRear);
                 }
                 // CA is only data source
-                if (actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.NA || actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.NA ||
+                if (actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.Not || actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.Not ||
                   actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.Out || actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.Out)
                 {
                   hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.SymbolId);
@@ -404,7 +404,7 @@ namespace Phx.Components.Technic
                       { 
                         if (actSrcNeedleData.KeKeyCache == null || actSrcNeedleData.KeKeyCache[startPatternPosition].Key == 0)
                         {
-                          if (actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.NA && actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.NA)
+                          if (actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.Not && actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.Not)
                           {
                             hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexFront);
                             hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexRear);
@@ -446,7 +446,7 @@ namespace Phx.Components.Technic
             }
             // only write the caData when aper or paper 
             if (!isOutsideFormSegment && colorFrontCa.Key == 0 && ((actCaNeedleData.SymbolIdCache[caPosCurr] == SymbolId.EmptyNeedle || actCaNeedleData.SymbolIdCache[caPosCurr] == SymbolId.SelectNeedleInUserExpression)
-              && actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.NA  && actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.NA
+              && actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.Not  && actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.Not
               && actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.Out  && actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.Out
               && actCaNeedleData.WarpYcColorCache[caPosCurr].Key == 0))
             {

@@ -126,18 +126,18 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
 		int stripePosition;
 
-		if (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddFlatkiKL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddFlatkiRL1)
+		if (caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddFlatkiKL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddFlatkiRL1)
 		{
 			stripePosition = caAddDataItem.IsLeftToRight ? knitAreaBorderLeft : knitAreaBorderRight;
-		} else if (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksSimpleKL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksKL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksRL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_AdditionalColumnsCut
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddCutWntKL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnCutTricksWntKL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnCutTricksWntRL1
-			|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnAddCutWntRL1)
+		} else if (caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksSimpleKL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksKL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksRL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_AdditionalColumnsCut
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddCutWntKL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnCutTricksWntKL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnCutTricksWntRL1
+			|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnAddCutWntRL1)
 		{
 			// Tricks and cut kinds start the stripe just past the border columns handled above,
 			// e.g. PatternPos 20 with a border width of 3 starts at 23 going right and at 17 going
@@ -165,10 +165,10 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 		{
 			// 19.06.24: Wenn keine Verprobung und Regelmuster im Einstech, dann CA-Symbole ignorieren
 			if (((stripePosition < knitAreaBorderLeft || stripePosition > knitAreaBorderRight)
-				 && (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_AdditionalColumnsCut // 2590
-					 || ((caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksSimpleKL1 // 2512
-						  || caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksKL1 // 2524
-						  || caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddTricksRL1) // 2525
+				 && (caAddDataItem.CaKindOfAddData == SymbolId.CA_AdditionalColumnsCut // 2590
+					 || ((caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksSimpleKL1 // 2512
+						  || caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksKL1 // 2524
+						  || caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddTricksRL1) // 2525
 						 && ((srcShapeFlags[stripePosition] & FormFlags.L0_ConfigFlag_Bits) == 0
 							 && cacheDestRowData.NeedleDataCache.NaFrontCache[stripePosition] == NeedleActionId.KO))))) // 2512, 2524, 2525
 			{
@@ -183,8 +183,8 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 				continue;
 			}
 
-			if (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddFlatkiKL1
-				|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddFlatkiRL1)
+			if (caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddFlatkiKL1
+				|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddFlatkiRL1)
 			{
 				// Flatki kinds also skip hole columns, so those needles get no added colour.
 				if ((srcShapeFlags[stripePosition] & DurchbruchFlag) != 0)
@@ -194,8 +194,8 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 				}
 			}
 
-			if (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_AdditionalColumnsCut // 2590
-				|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnAddCutWntRL1) // 2591
+			if (caAddDataItem.CaKindOfAddData == SymbolId.CA_AdditionalColumnsCut // 2590
+				|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnAddCutWntRL1) // 2591
 			{
 				// Cut kinds stop at the first needle that already has a front colour or a
 				// non-empty front or rear needle action, so existing knit data is never
@@ -208,10 +208,10 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 				}
 			}
 
-			if (caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnsAddCutWntKL1
-				|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnCutTricksWntKL1
-				|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnCutTricksWntRL1
-				|| caAddDataItem.CaKindOfAddData == State.SymbolId.CA_ColumnAddCutWntRL1)
+			if (caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnsAddCutWntKL1
+				|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnCutTricksWntKL1
+				|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnCutTricksWntRL1
+				|| caAddDataItem.CaKindOfAddData == SymbolId.CA_ColumnAddCutWntRL1)
 			{
 				if (stripePosition < minInsertCntLeft)
 				{
@@ -224,8 +224,8 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
 			// Problem: CA-Spalten in Maschenverteilung setzen Wnt-Eintrag auf 0 // 8.10.24
 			//            Bei CA-Spalten in der Maschenverteilungszeile (z.B. Z41) wird auch der Wnt-Eintrag der Maschenverteilung auf 0 gesetzt, wenn die Spalte links/recht im Schnitt/Einstech endet. [Ticket 2523268]
-			if (isKnitRow && caAddDataItem.CaKindOfAddData != State.SymbolId.CA_ColumnsAddFlatkiKL1
-				&& caAddDataItem.CaKindOfAddData != State.SymbolId.CA_ColumnsAddFlatkiRL1)
+			if (isKnitRow && caAddDataItem.CaKindOfAddData != SymbolId.CA_ColumnsAddFlatkiKL1
+				&& caAddDataItem.CaKindOfAddData != SymbolId.CA_ColumnsAddFlatkiRL1)
 			{
 				if (cacheDestRowData.NeedleDataCache.StitchLengthFrontCache[stripePosition].Key == 0
 					&& cacheDestRowData.NeedleDataCache.StitchLengthFrontCache[currentPatternPos].Key != 0)
