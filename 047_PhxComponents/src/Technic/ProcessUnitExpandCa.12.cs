@@ -42,7 +42,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         else
         {
             ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KwLayer]).SetKnittingLayer(
-                KwLayer.Undefined);
+                KwLayer.L0L1);
         }
     }
 
@@ -142,13 +142,13 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     // position. borderInfo is left unchanged, and the fallback below is skipped.
                     if (doBreakAtTransferPos && correctKnitArea.BorderLeft.IsShapeTransfer)
                     {
-                        shapeTransferPos = correctKnitArea.BorderLeft.GetCalculatedPos();
+                        shapeTransferPos = correctKnitArea.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft);
                         break;
                     }
 
                     // int.MaxValue on a left border means no position is set in this row, so the
                     // search goes on to the next lower row.
-                    if (correctKnitArea.BorderLeft.GetCalculatedPos() == int.MaxValue)
+                    if (correctKnitArea.BorderLeft.GetCalculatedPos(this.InsertColumnCntLeft) == int.MaxValue)
                     {
                         continue;
                     }
@@ -184,13 +184,13 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
                 if (doBreakAtTransferPos && correctKnitArea.BorderRight.IsShapeTransfer)
                 {
-                    shapeTransferPos = correctKnitArea.BorderRight.GetCalculatedPos();
+                    shapeTransferPos = correctKnitArea.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft);
                     break;
                 }
 
                 // For a right border, int.MinValue is the "not set" marker, the mirror of
                 // int.MaxValue on the left.
-                if (correctKnitArea.BorderRight.GetCalculatedPos() == int.MinValue)
+                if (correctKnitArea.BorderRight.GetCalculatedPos(this.InsertColumnCntLeft) == int.MinValue)
                 {
                     continue;
                 }
@@ -248,7 +248,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     var newKnitAreaSpan = knitAreaSpan;
                     // Only Start moves and Count is kept, so each span slides right unchanged in
                     // width. Example: Start 5 with 2 inserted columns becomes 7.
-                    newKnitAreaSpan.Span.Start += this.InsertColumnCntLeft;
+                    newKnitAreaSpan.span.Start += this.InsertColumnCntLeft;
                     shiftedKnitAreaSpans.Add(newKnitAreaSpan);
                 }
             }
@@ -297,7 +297,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         // position. It then uses the piece's own border from the source data if that border is not
         // negative.
         if (shapeTransferPos == int.MinValue &&
-            (borderInfo.GetCalculatedPos() == int.MaxValue || borderInfo.GetCalculatedPos() == int.MinValue))
+            (borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) == int.MaxValue || borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) == int.MinValue))
         {
             // Suche nach reiner Gestrickanfangsposition
             if (caKnitPosData.Count != 0)
@@ -325,7 +325,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             }
         }
 
-        return borderInfo.GetCalculatedPos() != int.MaxValue && borderInfo.GetCalculatedPos() != int.MinValue;
+        return borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) != int.MaxValue && borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) != int.MinValue;
     }
 
     /// <summary>
@@ -479,7 +479,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                 foreach (var knitAreaSpan in knitAreaSpans)
                 {
                     var newKnitAreaSpan = knitAreaSpan;
-                    newKnitAreaSpan.Span.Start += this.InsertColumnCntLeft;
+                    newKnitAreaSpan.span.Start += this.InsertColumnCntLeft;
                     shiftedKnitAreaSpans.Add(newKnitAreaSpan);
                 }
             }
@@ -519,7 +519,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             break;
         }
 
-        return borderInfo.GetCalculatedPos() != int.MaxValue && borderInfo.GetCalculatedPos() != int.MinValue;
+        return borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) != int.MaxValue && borderInfo.GetCalculatedPos(this.InsertColumnCntLeft) != int.MinValue;
     }
 
     /// <summary>
@@ -687,7 +687,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             // candidate checked.
             errCode = ErrorCodeBorderPosition.Undefined;
             if (
-                this.IsCorrectKnitArea(borderPosition, knitAreaIndexInFabricPiece,
+                IsCorrectKnitArea(borderPosition, knitAreaIndexInFabricPiece,
                     knitAreasInFabricPiece.Count, i,
                     tmpAreasOfTmpRow.Count,
                     borderPosition == ExpandCaData.BorderPosition.Left, ref errCode))

@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
                     // The knit-area index counts from 0 again whenever the piece or the
                     // knitting-layer piece changes between neighbouring spans. Example: pieces
                     // 1,1,2 give indices 0,1,0.
-                    if (tmpMultiPieceNumber != knitAreaSpan.PieceNumber || tmpKwPieceNumber != knitAreaSpan.KwPieceNumber)
+                    if (tmpMultiPieceNumber != knitAreaSpan.partNumber || tmpKwPieceNumber != knitAreaSpan.kwPrimaryPatternPartNumber)
                     {
                         tmpKnitAreaIndexInFabricPiece = 0;
                     }
@@ -192,22 +192,22 @@ namespace Phx.Components.Technic
                     // A form region is identified by the layer, the piece, the knitting-layer
                     // piece and the knit-area index within that piece.
                     var patternForm = this.patternFormInfo.FirstOrDefault(patternForm => patternForm.Layer == currentLayer &&
-                                                                                     patternForm.MultiPieceNumber == knitAreaSpan.PieceNumber &&
-                                                                                     patternForm.KwPieceNumber == knitAreaSpan.KwPieceNumber &&
+                                                                                     patternForm.MultiPieceNumber == knitAreaSpan.partNumber &&
+                                                                                     patternForm.KwPieceNumber == knitAreaSpan.kwPrimaryPatternPartNumber &&
                                                                                      patternForm.KnitAreaIndexInFabricPiece == tmpKnitAreaIndexInFabricPiece);
 
                     if (patternForm == null)
                     {
-                        patternForm = new ExpandCaData.PatternFormInfo(knitAreaSpan.PieceNumber,
-                                                                       knitAreaSpan.KwPieceNumber,
+                        patternForm = new ExpandCaData.PatternFormInfo(knitAreaSpan.partNumber,
+                                                                       knitAreaSpan.kwPrimaryPatternPartNumber,
                                                                        tmpKnitAreaIndexInFabricPiece, currentLayer) { MaxPatternRow = currentRow };
                         this.patternFormInfo.Add(patternForm);
                     }
 
                     tmpKnitAreaIndexInFabricPiece++;
 
-                    tmpMultiPieceNumber = knitAreaSpan.PieceNumber;
-                    tmpKwPieceNumber = knitAreaSpan.KwPieceNumber;
+                    tmpMultiPieceNumber = knitAreaSpan.partNumber;
+                    tmpKwPieceNumber = knitAreaSpan.kwPrimaryPatternPartNumber;
                 }
             }
 
@@ -570,16 +570,16 @@ namespace Phx.Components.Technic
 
                     if (tmpColorNeedsToBeCloned)
                     {
-                        if (tmpUnUsedMagazinMainColors.Contains(tmpColorKeyMainNr))
+                        if (tmpUnUsedMagazinMainColors.Contains(new Key16(tmpColorKeyMainNr)))
                         {
-                            tmpUnUsedMagazinMainColors.Remove(tmpColorKeyMainNr);
+                            tmpUnUsedMagazinMainColors.Remove(new Key16(tmpColorKeyMainNr));
                         }
                     }
                     else
                     {
-                        if (!tmpUnUsedMagazinMainColors.Contains(tmpColorKeyMainNr))
+                        if (!tmpUnUsedMagazinMainColors.Contains(new Key16(tmpColorKeyMainNr)))
                         {
-                            tmpUnUsedMagazinMainColors.Add(tmpColorKeyMainNr);
+                            tmpUnUsedMagazinMainColors.Add(new Key16(tmpColorKeyMainNr));
                         }
                     }
                 }

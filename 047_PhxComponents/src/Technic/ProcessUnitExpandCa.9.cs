@@ -525,11 +525,11 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
                 // Only spans of the first piece in the row are scanned. That piece is the
                 // reference, and its colours are mapped to the same offsets in the other pieces.
-                byte startPiece = colorSpans.First().pieceNumber;
+                byte startPiece = colorSpans.First().partNumber;
 
                 foreach (var colorSpan in colorSpans)
                 {
-                    if (colorSpan.pieceNumber != startPiece)
+                    if (colorSpan.partNumber != startPiece)
                         break;
 
                     for (int pos = colorSpan.span.Start;
