@@ -163,12 +163,12 @@ namespace Phx.Components.Business
                     {
                         case KwFormPieceType.FoldedLeft:
                             singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveLeft;
-                            singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.BothSidesBody;
+                            singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.FrontAndRear;
                             break;
 
                         case KwFormPieceType.FoldedRight:
                             singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveRight;
-                            singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.BothSidesBody;
+                            singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.FrontAndRear;
                             break;
 
                         case KwFormPieceType.FoldedLeftSingleLayer:

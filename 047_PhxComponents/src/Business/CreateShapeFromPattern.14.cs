@@ -189,7 +189,7 @@ namespace Phx.Components.Business
 
 							// When selection is in use, a needle is written only if its row, its
 							// column or the needle itself is selected.
-							if (_parameter.UseSelection && !targetRow.IsRowSelected && !SinglePatternDataViewModel.DesignState.GetColumnByIndex(needle + startX).IsColumnSelected && ((selection[needle + startX] & SelectionKind.Selected) != SelectionKind.Selected))
+							if (_parameter.UseSelection && !targetRow.IsRowSelected && !SinglePatternDataViewModel.DesignState.GetColumnByIndex(needle + startX).IsColumnSelected && ((selection[needle + startX] & SelectionKind.Selection) != SelectionKind.Selection))
 							{
 								continue;
 							}
@@ -205,33 +205,33 @@ namespace Phx.Components.Business
 									formModuleKeyRowModified = true;
 								}
 
-								if (targetRowDataFormFlags[needle + startX].GetNarrowingLook() != ShapeNarrowingLook.Default)
+								if (FormFlagsEncoder.GetNarrowingLook(targetRowDataFormFlags[needle + startX]) != ShapeNarrowingLook.Underlying)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingLook(ShapeNarrowingLook.Underlying);
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingLook(targetRowDataFormFlags[needle + startX], ShapeNarrowingLook.Underlying);
 									formFlagsRowModified = true;
 								}
 
-								if (targetRowDataFormFlags[needle + startX].GetNarrowingOverlapWidth() != ShapeOverlapWidthNarrowing.Default)
+								if (FormFlagsEncoder.GetNarrowingOverlapWidth(targetRowDataFormFlags[needle + startX]) != ShapeOverlapWidthNarrowing.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingOverlapWidth(ShapeOverlapWidthNarrowing.Automatic);
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingOverlapWidth(targetRowDataFormFlags[needle + startX], ShapeOverlapWidthNarrowing.Automatic);
 									formFlagsRowModified = true;
 								}
 
-								if (targetRowDataFormFlags[needle + startX].GetNarrowingSteppingDirection() != ShapeSteppingDirection.Default)
+								if (FormFlagsEncoder.GetNarrowingSteppingDirection(targetRowDataFormFlags[needle + startX]) != ShapeSteppingDirection.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingSteppingDirection(ShapeSteppingDirection.Automatic);
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingSteppingDirection(targetRowDataFormFlags[needle + startX], ShapeSteppingDirection.Automatic);
 									formFlagsRowModified = true;
 								}
 
-								if (targetRowDataFormFlags[needle + startX].GetWideningOverlapWidth() != ShapeOverlapWidthWidening.Default)
+								if (FormFlagsEncoder.GetWideningOverlapWidth(targetRowDataFormFlags[needle + startX]) != ShapeOverlapWidthWidening.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetWideningOverlapWidth(ShapeOverlapWidthWidening.Automatic);
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetWideningOverlapWidth(targetRowDataFormFlags[needle + startX], ShapeOverlapWidthWidening.Automatic);
 									formFlagsRowModified = true;
 								}
 
-								if (targetRowDataFormFlags[needle + startX].GetWideningSteppingDirection() != ShapeSteppingDirection.Default)
+								if (FormFlagsEncoder.GetWideningSteppingDirection(targetRowDataFormFlags[needle + startX]) != ShapeSteppingDirection.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetWideningSteppingDirection(ShapeSteppingDirection.Automatic);
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetWideningSteppingDirection(targetRowDataFormFlags[needle + startX], ShapeSteppingDirection.Automatic);
 									formFlagsRowModified = true;
 								}
 
@@ -244,7 +244,7 @@ namespace Phx.Components.Business
 								if ((targetRowDataFormFlags[needle + startX] & FormFlags.Fadeout) != 0)
 								{
 									var currentFormFlag = targetRowDataFormFlags[needle + startX];
-									currentFormFlag.RemoveFadeout();
+									FormFlagsEncoder.RemoveFadeout(ref currentFormFlag);
 									targetRowDataFormFlags[needle + startX] = currentFormFlag;
 									formFlagsRowModified = true;
 								}
@@ -252,7 +252,7 @@ namespace Phx.Components.Business
 								if ((targetRowDataFormFlags[needle + startX] & FormFlags.BorderStitchLengthFront) != 0)
 								{
 									var currentFormFlag = targetRowDataFormFlags[needle + startX];
-									currentFormFlag.RemoveBorderStitchLengthFront();
+									FormFlagsEncoder.RemoveBorderStitchLengthFront(ref currentFormFlag);
 									targetRowDataFormFlags[needle + startX] = currentFormFlag;
 									formFlagsRowModified = true;
 								}
@@ -260,7 +260,7 @@ namespace Phx.Components.Business
 								if ((targetRowDataFormFlags[needle + startX] & FormFlags.BorderStitchLengthRear) != 0)
 								{
 									var currentFormFlag = targetRowDataFormFlags[needle + startX];
-									currentFormFlag.RemoveBorderStitchLengthRear();
+									FormFlagsEncoder.RemoveBorderStitchLengthRear(ref currentFormFlag);
 									targetRowDataFormFlags[needle + startX] = currentFormFlag;
 									formFlagsRowModified = true;
 								}
@@ -274,33 +274,33 @@ namespace Phx.Components.Business
 								targetRowDataFormModuleKey[needle + startX] = sourceFormModuleKey[needle];
 								formModuleKeyRowModified = true;
 
-								if (sourceFormFlags[needle].GetNarrowingLook() != ShapeNarrowingLook.Default)
+								if (FormFlagsEncoder.GetNarrowingLook(sourceFormFlags[needle]) != ShapeNarrowingLook.Underlying)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingLook(sourceFormFlags[needle].GetNarrowingLook());
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingLook(targetRowDataFormFlags[needle + startX], FormFlagsEncoder.GetNarrowingLook(sourceFormFlags[needle]));
 									formFlagsRowModified = true;
 								}
 
-								if (sourceFormFlags[needle].GetNarrowingOverlapWidth() != ShapeOverlapWidthNarrowing.Default)
+								if (FormFlagsEncoder.GetNarrowingOverlapWidth(sourceFormFlags[needle]) != ShapeOverlapWidthNarrowing.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingOverlapWidth(sourceFormFlags[needle].GetNarrowingOverlapWidth());
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingOverlapWidth(targetRowDataFormFlags[needle + startX], FormFlagsEncoder.GetNarrowingOverlapWidth(sourceFormFlags[needle]));
 									formFlagsRowModified = true;
 								}
 
-								if (sourceFormFlags[needle].GetNarrowingSteppingDirection() != ShapeSteppingDirection.Default)
+								if (FormFlagsEncoder.GetNarrowingSteppingDirection(sourceFormFlags[needle]) != ShapeSteppingDirection.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetNarrowingSteppingDirection(sourceFormFlags[needle].GetNarrowingSteppingDirection());
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetNarrowingSteppingDirection(targetRowDataFormFlags[needle + startX], FormFlagsEncoder.GetNarrowingSteppingDirection(sourceFormFlags[needle]));
 									formFlagsRowModified = true;
 								}
 
-								if (sourceFormFlags[needle].GetWideningOverlapWidth() != ShapeOverlapWidthWidening.Default)
+								if (FormFlagsEncoder.GetWideningOverlapWidth(sourceFormFlags[needle]) != ShapeOverlapWidthWidening.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetWideningOverlapWidth(sourceFormFlags[needle].GetWideningOverlapWidth());
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetWideningOverlapWidth(targetRowDataFormFlags[needle + startX], FormFlagsEncoder.GetWideningOverlapWidth(sourceFormFlags[needle]));
 									formFlagsRowModified = true;
 								}
 
-								if (sourceFormFlags[needle].GetWideningSteppingDirection() != ShapeSteppingDirection.Default)
+								if (FormFlagsEncoder.GetWideningSteppingDirection(sourceFormFlags[needle]) != ShapeSteppingDirection.Automatic)
 								{
-									targetRowDataFormFlags[needle + startX] = targetRowDataFormFlags[needle + startX].SetWideningSteppingDirection(sourceFormFlags[needle].GetWideningSteppingDirection());
+									targetRowDataFormFlags[needle + startX] = FormFlagsEncoder.SetWideningSteppingDirection(targetRowDataFormFlags[needle + startX], FormFlagsEncoder.GetWideningSteppingDirection(sourceFormFlags[needle]));
 									formFlagsRowModified = true;
 								}
 							}
@@ -351,7 +351,7 @@ namespace Phx.Components.Business
 									    ((int)targetRowDataFormFlags[needle + startX] & 24) == 0)
 									{
 										var currentFormFlag = targetRowDataFormFlags[needle + startX];
-										currentFormFlag.AddFadeout();
+										FormFlagsEncoder.AddFadeout(ref currentFormFlag);
 										targetRowDataFormFlags[needle + startX] = currentFormFlag;
 										formFlagsRowModified = true;
 									}
@@ -360,7 +360,7 @@ namespace Phx.Components.Business
 									    ((int)targetRowDataFormFlags[needle + startX] & 24) == 0)
 									{
 										var currentFormFlag = targetRowDataFormFlags[needle + startX];
-										currentFormFlag.AddBorderStitchLengthFront();
+										FormFlagsEncoder.AddBorderStitchLengthFront(ref currentFormFlag);
 										targetRowDataFormFlags[needle + startX] = currentFormFlag;
 										formFlagsRowModified = true;
 									}
@@ -369,7 +369,7 @@ namespace Phx.Components.Business
 									    ((int)targetRowDataFormFlags[needle + startX] & 24) == 0)
 									{
 										var currentFormFlag = targetRowDataFormFlags[needle + startX];
-										currentFormFlag.AddBorderStitchLengthRear();
+										FormFlagsEncoder.AddBorderStitchLengthRear(ref currentFormFlag);
 										targetRowDataFormFlags[needle + startX] = currentFormFlag;
 										formFlagsRowModified = true;
 									}

@@ -160,7 +160,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
         if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.BindOffKnittingElement))
         {
-            if (mustBeInriBorders.KeType != ModuleTypes.BindOffKnittingElement)
+            if (mustBeInriBorders.KeType != ModuleTypes.BindOffFormModule)
             {
                 return originFormSymbolList;
             }
@@ -385,7 +385,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             #region Only update formDataset
             foreach (FabricPieceStepping fabricPieceSteppingData in _fabricPieceSteppingList)
             {
-                RasterFormMode rasterFormMode = SinglePatternDataViewModel.DesignState.IsStateKw ? (fabricPieceSteppingData.KwLayer == KwLayer.Upper ? RasterFormMode.L0Kw : RasterFormMode.L1Kw) : RasterFormMode.L0;
+                RasterFormMode rasterFormMode = SinglePatternDataViewModel.DesignState.IsStateKw ? (fabricPieceSteppingData.KwLayer == KwLayer.L0 ? RasterFormMode.L0Kw : RasterFormMode.L1Kw) : RasterFormMode.L0;
 
                 _singleShapeList.Add(
                     new SingleShapeCreationData
@@ -442,7 +442,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                     continue;
                 }
 
-                RasterFormMode rasterFormMode = SinglePatternDataViewModel.DesignState.IsStateKw ? (fabricPieceStepping.KwLayer == KwLayer.Upper ? RasterFormMode.L0Kw : RasterFormMode.L1Kw) : RasterFormMode.L0;
+                RasterFormMode rasterFormMode = SinglePatternDataViewModel.DesignState.IsStateKw ? (fabricPieceStepping.KwLayer == KwLayer.L0 ? RasterFormMode.L0Kw : RasterFormMode.L1Kw) : RasterFormMode.L0;
                 string fabricPieceName = rasterFormMode != RasterFormMode.L0 ? fabricPieceStepping.FabricPieceNumber + ", " + fabricPieceStepping.KwLayer : fabricPieceStepping.FabricPieceNumber.ToString();
                 ITableItemRefFabricPiece item = tableFabricPiece.CreateItem();
                 item.Key = tableFabricPiece.GetNextFreeMainKey();
@@ -497,7 +497,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                         // Element anchors are made relative to the piece anchor; the lower layer
                         // uses the L1 Y anchor.
-                        int yPositionOpen = fabricPieceStepping.KwLayer == KwLayer.Lower ? fabricPieceStepping.AnchorPositionYL1 : fabricPieceStepping.AnchorPositionY;
+                        int yPositionOpen = fabricPieceStepping.KwLayer == KwLayer.L1 ? fabricPieceStepping.AnchorPositionYL1 : fabricPieceStepping.AnchorPositionY;
                         Position<int> anchorPosition = new Position<int>(shapeElementStep.AnchorPosition.X - fabricPieceStepping.AnchorPositionX, shapeElementStep.AnchorPosition.Y - yPositionOpen);
 
                         IShapeElementData shapeElementNew = singleShapeData.CreateAdditionalShapeElement(shapeElementStep.ShapeElementType);

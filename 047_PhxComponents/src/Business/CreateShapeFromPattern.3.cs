@@ -199,7 +199,7 @@ namespace Phx.Components.Business {
                     // The row gets one added back because anchors carry the frame offset while the
                     // mark's pattern row does not.
                     int patternY = (formMarkKeyData.PatternPosition.Y - fabricPieceData.AnchorPositionY) + 1;
-                    MarkContentKind oriSymbIsPpattern = MarkContentKind.Pattern;
+                    MarkContentKind oriSymbIsPpattern = MarkContentKind.PatternElement;
 
                     if (!formMarksRef.KnittingElementKnittingActionIdentifierViewModel.IsPatternElement) {
                         oriSymbIsPpattern = MarkContentKind.KnittingElement;

@@ -331,17 +331,17 @@ namespace Phx.Components.Business
                 {
                     // lastInShape starts from the first cell of the span, so a span that begins
                     // with gore or docking does not open an extra border at its second cell.
-                    var lastInShape = (formElementsFantasy[shape.Start] & FormFlags.Gore) != 0 || (formElementsFantasy[shape.Start] & (FormFlags.DockingLeft | FormFlags.DockingRight)) != 0;
+                    var lastInShape = (formElementsFantasy[shape.Start] & FormFlags.BasicGore) != 0 || (formElementsFantasy[shape.Start] & (FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight)) != 0;
                     for (int sx = shape.Start; sx < shape.Start + shape.Count; sx++)
                     {
                         var info = ShapeInfoType.None;
                         info |= ShapeInfoType.InsideShape;
-                        if ((formElementsFantasy[sx] & FormFlags.Gore) != 0)//gore?
+                        if ((formElementsFantasy[sx] & FormFlags.BasicGore) != 0)//gore?
                         {
                             info |= ShapeInfoType.Gore;
                             shapeLook.Add(ShapeInfoType.Gore);
                         }
-                        if ((formElementsFantasy[sx] & (FormFlags.DockingRight | FormFlags.DockingLeft)) != 0)//docking?
+                        if ((formElementsFantasy[sx] & (FormFlags.BasicDockingRight | FormFlags.BasicDockingLeft)) != 0)//docking?
                         {
                             info |= ShapeInfoType.Docking;
                             shapeLook.Add(ShapeInfoType.Docking);
@@ -468,14 +468,14 @@ namespace Phx.Components.Business
                         }
                         // The first cell of a gore run closes the border one column before it. A
                         // docking cell always does, even inside a run.
-                        if ((lastInShape == false && (formElementsFantasy[sx] & FormFlags.Gore) != 0) ||
-                            ((formElementsFantasy[sx] & (FormFlags.DockingLeft | FormFlags.DockingRight)) != 0))
+                        if ((lastInShape == false && (formElementsFantasy[sx] & FormFlags.BasicGore) != 0) ||
+                            ((formElementsFantasy[sx] & (FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight)) != 0))
                         {
                             GetBorderInformation(sx - 1, sx - shape.Start, false, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                         }
                         // The first plain cell after a gore or docking run opens a new border
                         // there.
-                        if (lastInShape == true && (formElementsFantasy[sx] & FormFlags.Gore) == 0 && (formElementsFantasy[sx] & (FormFlags.DockingLeft | FormFlags.DockingRight)) == 0)
+                        if (lastInShape == true && (formElementsFantasy[sx] & FormFlags.BasicGore) == 0 && (formElementsFantasy[sx] & (FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight)) == 0)
                         {
                             GetBorderInformation(sx, shape.Start + shape.Count - sx, true, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                         }
@@ -492,14 +492,14 @@ namespace Phx.Components.Business
                         }
                         // lastInShape tracks whether the previous column was gore or docking. This
                         // lets the checks above see where runs begin and end.
-                        lastInShape = (formElementsFantasy[sx] & FormFlags.Gore) != 0 || (formElementsFantasy[sx] & (FormFlags.DockingLeft | FormFlags.DockingRight)) != 0;
+                        lastInShape = (formElementsFantasy[sx] & FormFlags.BasicGore) != 0 || (formElementsFantasy[sx] & (FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight)) != 0;
                     }
                     var last = shape.Start + shape.Count - 1;
                     // && binds tighter than ||, so a docking flag on the last cell closes the
                     // border on its own. A gore flag there does so only when the previous cell was
                     // not gore or docking.
-                    if (lastInShape == false && (formElementsFantasy[last] & FormFlags.Gore) != 0 ||
-                        ((formElementsFantasy[last] & (FormFlags.DockingLeft | FormFlags.DockingRight)) != 0))
+                    if (lastInShape == false && (formElementsFantasy[last] & FormFlags.BasicGore) != 0 ||
+                        ((formElementsFantasy[last] & (FormFlags.BasicDockingLeft | FormFlags.BasicDockingRight)) != 0))
                     {
                         GetBorderInformation(last - 1, last - shape.Start, false, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                     }

@@ -29,7 +29,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
         for (var i = 0; i < leftSteps.Count; ++i)
         {
             // Steps are compared pairwise by index, so left step i must mirror right step i.
-            if (!CompareMainLineSteps(leftSteps[i], rightSteps[i], mirrorCheck: true))
+            if (!CompareMainLineSteps(leftSteps[i], rightSteps[i], forMirrorCheck: true))
                 return false;
         }
 

@@ -197,7 +197,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                         shapeLineDataViewModel.NarrowingViewModel.ShapeNarrowingLook =
                                             formSymbolData.IsUnderlying
                                                 ? ShapeNarrowingLook.Underlying
-                                                : ShapeNarrowingLook.SlantLeft;
+                                                : ShapeNarrowingLook.Overlying;
                                     }
 
                                     // Steps at least as wide as BindingOffFromStepWidth are fixed
@@ -266,7 +266,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                                     break;
                                 }
-                            case ModuleTypes.MultiStepNarrowing:
+                            case ModuleTypes.MultiNarrowingFormModule:
                                 {
                                     // Multi-step narrowing needs more than one symbol on the step.
                                     // A single symbol falls through to a plain narrowing further
@@ -293,7 +293,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                         shapeLineDataViewModel.MultiStepNarrowingViewModel.
                                             ShapeNarrowingLook = formSymbolData.IsUnderlying
                                             ? ShapeNarrowingLook.Underlying
-                                            : ShapeNarrowingLook.SlantLeft;
+                                            : ShapeNarrowingLook.Overlying;
                                         // Multi-step items are built only when the step width
                                         // equals the sum of the symbols' overlap widths. For
                                         // example, overlaps of 1 and 2 need a StepX of 3 or -3;
@@ -321,7 +321,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                             multiStepNarrowingItemRef.ShapeNarrowingLook =
                                                 formSymbolData2.IsUnderlying
                                                     ? ShapeNarrowingLook.Underlying
-                                                    : ShapeNarrowingLook.SlantLeft;
+                                                    : ShapeNarrowingLook.Overlying;
                                             multiStepNarrowingItemRef.Side =
                                                 shapeLineDataViewModel.LineLocationForMainLine ==
                                                 LineLocation.LeftHalf
@@ -370,7 +370,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                     shapeLineDataViewModel.NarrowingViewModel.ShapeNarrowingLook =
                                         formSymbolData.IsUnderlying
                                             ? ShapeNarrowingLook.Underlying
-                                            : ShapeNarrowingLook.SlantLeft;
+                                            : ShapeNarrowingLook.Overlying;
                                     if (defaultShapeLineValueData.NarrowingWidth != (ushort)formSymbolData.FunctionWidth)
                                     {
                                         shapeLineDataViewModel.NarrowingViewModel.Width =
@@ -383,7 +383,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                         shapeLineDataViewModel.NarrowingViewModel.ShapeNarrowingLook =
                                             formSymbolData.IsUnderlying
                                                 ? ShapeNarrowingLook.Underlying
-                                                : ShapeNarrowingLook.SlantLeft;
+                                                : ShapeNarrowingLook.Overlying;
                                     }
 
                                     if (System.Math.Abs(targetLineToInsert.StepWithFormData.StepX) >=
@@ -397,7 +397,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                                     break;
                                 }
-                            case ModuleTypes.MultiStepWidening:
+                            case ModuleTypes.MultiWideningFormModule:
                                 {
                                     if (targetLineToInsert.StepWithFormData.FormSymbolDataList.Count > 1)
                                     {
@@ -532,11 +532,11 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                     var result = _calculateMultiSteppings.CalculateLeftSide(
                                                         subLine.MultiStepWidth, 1, System.Math.Abs(subLine.StepX) / 2,
                                                         null,
-                                                        1);
+                                                        1, 1);
                                                     if (result.Success)
                                                     {
                                                         for (ushort multiStepIndex = 0;
-                                                            multiStepIndex < result.Items.Length;
+                                                            multiStepIndex < result.StepItems.Length;
                                                             multiStepIndex++)
                                                         {
                                                             var multiStepNarrowingItemRef =
@@ -548,7 +548,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                             // gives 3 and d = 2 gives 5, which doubles the
                                                             // result onto the double-course grid.
                                                             multiStepNarrowingItemRef.Distance = (short)
-                                                                ((result.Items[multiStepIndex].Distance + 1) * 2 - 1);
+                                                                ((result.StepItems[multiStepIndex].Distance + 1) * 2 - 1);
                                                             multiStepNarrowingItemRef.Side = MultiStepSide.Left;
                                                             multiStepNarrowingItemRef.Index = multiStepIndex;
                                                             multiStepNarrowingItemRef.SteppingRowIndex = 1;
@@ -568,12 +568,12 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                     var result = _calculateMultiSteppings.CalculateRightSide(1,
                                                         subLine.MultiStepWidth, System.Math.Abs(subLine.StepX) / 2,
                                                         null,
-                                                        1);
+                                                        1, 1);
                                                     if (result.Success)
                                                     {
                                                         var subtractValue = 1;
                                                         for (ushort multiStepIndex = 0;
-                                                            multiStepIndex < result.Items.Length;
+                                                            multiStepIndex < result.StepItems.Length;
                                                             multiStepIndex++)
                                                         {
                                                             var multiStepNarrowingItemRef =
@@ -586,7 +586,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                             // because subtractValue is reset to zero after the
                                                             // first pass.
                                                             multiStepNarrowingItemRef.Distance = (short)
-                                                                ((result.Items[multiStepIndex].Distance + 1) * 2 - 1 -
+                                                                ((result.StepItems[multiStepIndex].Distance + 1) * 2 - 1 -
                                                                  subtractValue);
                                                             multiStepNarrowingItemRef.Side = MultiStepSide.Right;
                                                             multiStepNarrowingItemRef.Index = multiStepIndex;
@@ -631,11 +631,11 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                     var result = _calculateMultiSteppings.CalculateLeftSide(
                                                         subLine.MultiStepWidth, 1, System.Math.Abs(subLine.StepX) / 2,
                                                         null,
-                                                        1);
+                                                        1, 1);
                                                     if (result.Success)
                                                     {
                                                         for (ushort multiStepIndex = 0;
-                                                            multiStepIndex < result.Items.Length;
+                                                            multiStepIndex < result.StepItems.Length;
                                                             multiStepIndex++)
                                                         {
                                                             var multiStepNarrowingItemRef =
@@ -643,7 +643,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                                     .DataItem
                                                                     .CreateMultiStepWideningItem();
                                                             multiStepNarrowingItemRef.Distance = (short)
-                                                                ((result.Items[multiStepIndex].Distance + 1) * 2 - 1);
+                                                                ((result.StepItems[multiStepIndex].Distance + 1) * 2 - 1);
                                                             multiStepNarrowingItemRef.Side = MultiStepSide.Left;
                                                             multiStepNarrowingItemRef.Index = multiStepIndex;
                                                             multiStepNarrowingItemRef.SteppingRowIndex = 1;
@@ -661,12 +661,12 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                     var result = _calculateMultiSteppings.CalculateRightSide(1,
                                                         subLine.MultiStepWidth, System.Math.Abs(subLine.StepX) / 2,
                                                         null,
-                                                        1);
+                                                        1, 1);
                                                     if (result.Success)
                                                     {
                                                         var subtractValue = 1;
                                                         for (ushort multiStepIndex = 0;
-                                                            multiStepIndex < result.Items.Length;
+                                                            multiStepIndex < result.StepItems.Length;
                                                             multiStepIndex++)
                                                         {
                                                             var multiStepNarrowingItemRef =
@@ -678,7 +678,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                                             // gives 2 for the first item and 3 for the later
                                                             // ones.
                                                             multiStepNarrowingItemRef.Distance = (short)
-                                                                ((result.Items[multiStepIndex].Distance + 1) * 2 - 1 -
+                                                                ((result.StepItems[multiStepIndex].Distance + 1) * 2 - 1 -
                                                                  subtractValue);
                                                             multiStepNarrowingItemRef.Side = MultiStepSide.Right;
                                                             multiStepNarrowingItemRef.Index = multiStepIndex;

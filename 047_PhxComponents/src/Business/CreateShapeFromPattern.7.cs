@@ -54,11 +54,11 @@ namespace Phx.Components.Business
             // The left side uses leftSteps and every other LineLocation uses rightSteps.
             foreach (LineLocation lineLocation in Enum.GetValues(typeof(LineLocation)))
             {
-                List<MainLineSteps> steppingData = lineLocation == LineLocation.Left ? leftSteps : rightSteps;
+                List<MainLineSteps> steppingData = lineLocation == LineLocation.LeftHalf ? leftSteps : rightSteps;
                 Position<int> absoluteShapeLinePosition = anchorPosition;
                 // Left lines run toward smaller X, so the same positive StepX moves the two sides
                 // apart, mirrored about the anchor.
-                int xMultiplicator = lineLocation == LineLocation.Left ? -1 : 1;
+                int xMultiplicator = lineLocation == LineLocation.LeftHalf ? -1 : 1;
 
                 for (int i = 0; i < steppingData.Count; i++)
                 {
@@ -156,7 +156,7 @@ namespace Phx.Components.Business
                                 {
                                     shapeLine.Narrowing.ShapeNarrowingLook = formSymbolData.IsUnderlying
                                         ? ShapeNarrowingLook.Underlying
-                                        : ShapeNarrowingLook.Normal;
+                                        : ShapeNarrowingLook.Overlying;
                                 }
 
                                 // A step at least as wide as BindingOffFromStepWidth is kept fixed
@@ -223,7 +223,7 @@ namespace Phx.Components.Business
                                 _usedKnittingElementKeys.Add(keKey.UnFlaggedKey.Key);
 
                                 break;
-                            case ModuleTypes.MultiStepNarrowing:
+                            case ModuleTypes.MultiNarrowingFormModule:
                                 // A multi-step symbol counts as multi-step only when the row holds
                                 // more than one form symbol. A single symbol is turned into an
                                 // ordinary narrowing below.
@@ -253,7 +253,7 @@ namespace Phx.Components.Business
 
                                     shapeLine.MultiStepNarrowing.ShapeNarrowingLook = formSymbolData.IsUnderlying
                                         ? ShapeNarrowingLook.Underlying
-                                        : ShapeNarrowingLook.Normal;
+                                        : ShapeNarrowingLook.Overlying;
 
                                     // Items are created only when the step width equals the sum of
                                     // all overlap widths. Example: StepX -6 with overlaps 2, 2, 2
@@ -277,9 +277,9 @@ namespace Phx.Components.Business
 
                                             item.ShapeNarrowingLook = multiStepFormSymbolData.IsUnderlying
                                                 ? ShapeNarrowingLook.Underlying
-                                                : ShapeNarrowingLook.Normal;
+                                                : ShapeNarrowingLook.Overlying;
 
-                                            item.Side = shapeLine.LineLocationForMainLine == LineLocation.Left
+                                            item.Side = shapeLine.LineLocationForMainLine == LineLocation.LeftHalf
                                                 ? MultiStepSide.Left
                                                 : MultiStepSide.Right;
 
@@ -309,7 +309,7 @@ namespace Phx.Components.Business
 
                                             item.ShapeOverlapWidthNarrowing =
                                                 (ShapeOverlapWidthNarrowing)multiStepFormSymbolData.OverlapWidth;
-                                            shapeLine.MultiStepNarrowing.AddMultiStepNarrowingItem(item);
+                                            shapeLine.MultiStepNarrowing.AddMultiStepNarrowingItem(item, false);
                                         }
                                     }
                                 }
@@ -322,7 +322,7 @@ namespace Phx.Components.Business
                                     _usedKnittingElementKeys.Add(keKey.UnFlaggedKey.Key);
                                     shapeLine.Narrowing.ShapeNarrowingLook = formSymbolData.IsUnderlying
                                         ? ShapeNarrowingLook.Underlying
-                                        : ShapeNarrowingLook.Normal;
+                                        : ShapeNarrowingLook.Overlying;
 
                                     if (defaultShapeLineValues.NarrowingWidth != (ushort)formSymbolData.FunctionWidth)
                                     {
@@ -334,7 +334,7 @@ namespace Phx.Components.Business
                                     {
                                         shapeLine.Narrowing.ShapeNarrowingLook = formSymbolData.IsUnderlying
                                             ? ShapeNarrowingLook.Underlying
-                                            : ShapeNarrowingLook.Normal;
+                                            : ShapeNarrowingLook.Overlying;
                                     }
 
                                     // Unlike the narrowing case above, this path sets the dynamic
@@ -351,7 +351,7 @@ namespace Phx.Components.Business
                                 }
 
                                 break;
-                            case ModuleTypes.MultiStepWidening:
+                            case ModuleTypes.MultiWideningFormModule:
                                 if (mainLineSteps.StepWithFormData.FormSymbolDataList.Count > 1)
                                 {
                                     shapeLine.IsDynamicLineFunction = false;
@@ -392,7 +392,7 @@ namespace Phx.Components.Business
 
                                             item.Distance = (short)multiStepFormSymbolData.FunctionWidth;
 
-                                            item.Side = shapeLine.LineLocationForMainLine == LineLocation.Left
+                                            item.Side = shapeLine.LineLocationForMainLine == LineLocation.LeftHalf
                                                 ? MultiStepSide.Left
                                                 : MultiStepSide.Right;
 
@@ -464,10 +464,10 @@ namespace Phx.Components.Business
             {
                 ITableItemShapeLineViewModel? baseShapeLine = singleShape.BaseShapeElementDataViewModel
                     .TableItemShapeLineCollection.FirstOrDefault(sl =>
-                        sl.LineLocationForMainLine == LineLocation.Left && sl.IsCompletionLine);
+                        sl.LineLocationForMainLine == LineLocation.LeftHalf && sl.IsCompletionLine);
                 ITableItemShapeLineViewModel? shapeLine = shapeElementDataViewModel.TableItemShapeLineCollection
                     .FirstOrDefault(sl =>
-                        sl.LineLocationForMainLine == LineLocation.Left && sl.IsCompletionLine);
+                        sl.LineLocationForMainLine == LineLocation.LeftHalf && sl.IsCompletionLine);
 
                 if (baseShapeLine != null && shapeLine != null)
                 {

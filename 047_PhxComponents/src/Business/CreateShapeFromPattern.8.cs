@@ -462,12 +462,12 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                                 if (result.Success)
                                 {
-                                    for (ushort i = 0; i < result.CalculatedSteps.Length; i++)
+                                    for (ushort i = 0; i < result.StepItems.Length; i++)
                                     {
                                         var newStepItem = insertedLine.MultiStepNarrowing.CreateMultiStepNarrowingItem();
                                         // This maps a calculated distance d to 2(d+1)-1. For
                                         // example, d=0 gives 1 and d=2 gives 5.
-                                        newStepItem.Distance                    = (short)((result.CalculatedSteps[i].Distance + 1) * 2 - 1);
+                                        newStepItem.Distance                    = (short)((result.StepItems[i].Distance + 1) * 2 - 1);
                                         newStepItem.Side                        = MultiStepSide.Left;
                                         newStepItem.Index                       = i;
                                         newStepItem.SteppingRowIndex            = 1;
@@ -496,10 +496,10 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                     // example, d=0 gives 0 for the first item, and later items
                                     // give 1.
                                     var firstNotUsedDistance = 1;
-                                    for (ushort i = 0; i < result.CalculatedSteps.Length; i++)
+                                    for (ushort i = 0; i < result.StepItems.Length; i++)
                                     {
                                         var newStepItem = insertedLine.MultiStepNarrowing.CreateMultiStepNarrowingItem();
-                                        newStepItem.Distance                    = (short)((result.CalculatedSteps[i].Distance + 1) * 2 - 1 - firstNotUsedDistance);
+                                        newStepItem.Distance                    = (short)((result.StepItems[i].Distance + 1) * 2 - 1 - firstNotUsedDistance);
                                         newStepItem.Side                        = MultiStepSide.Right;
                                         newStepItem.Index                       = i;
                                         newStepItem.SteppingRowIndex            = 1;
@@ -622,10 +622,10 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                                 if (result.Success)
                                 {
-                                    for (ushort i = 0; i < result.CalculatedSteps.Length; i++)
+                                    for (ushort i = 0; i < result.StepItems.Length; i++)
                                     {
                                         var newStepItem = insertedLine.MultiStepWidening.CreateMultiStepWideningItem();
-                                        newStepItem.Distance                = (short)((result.CalculatedSteps[i].Distance + 1) * 2 - 1);
+                                        newStepItem.Distance                = (short)((result.StepItems[i].Distance + 1) * 2 - 1);
                                         newStepItem.Side                    = MultiStepSide.Left;
                                         newStepItem.Index                   = i;
                                         newStepItem.SteppingRowIndex        = 1;
@@ -653,10 +653,10 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                     // The first right-side item is shifted down by 1, the same as
                                     // for narrowing.
                                     var firstNotUsedDistance = 1;
-                                    for (ushort i = 0; i < result.CalculatedSteps.Length; i++)
+                                    for (ushort i = 0; i < result.StepItems.Length; i++)
                                     {
                                         var newStepItem = insertedLine.MultiStepWidening.CreateMultiStepWideningItem();
-                                        newStepItem.Distance                    = (short)((result.CalculatedSteps[i].Distance + 1) * 2 - 1 - firstNotUsedDistance);
+                                        newStepItem.Distance                    = (short)((result.StepItems[i].Distance + 1) * 2 - 1 - firstNotUsedDistance);
                                         newStepItem.Side                        = MultiStepSide.Right;
                                         newStepItem.Index                       = i;
                                         newStepItem.SteppingRowIndex            = 1;

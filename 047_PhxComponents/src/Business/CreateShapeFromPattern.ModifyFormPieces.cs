@@ -282,7 +282,7 @@ partial class CreateShapeFromPattern
             if (rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L1)
             {
                 rowIndex++;
-                if (rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(fFlag => (fFlag & FormFlags.Separation) != 0))
+                if (rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(fFlag => (fFlag & FormFlags.BasicSeparation) != 0))
                 {
                     // Counts only Layer2 columns. A separation flag on any other column is written
                     // at the current Layer2 count. Example: with columns Layer2, Layer2, other,
@@ -300,7 +300,7 @@ partial class CreateShapeFromPattern
                         }
                         else
                         {
-                            if ((formFlags[col] & FormFlags.Separation) != 0)
+                            if ((formFlags[col] & FormFlags.BasicSeparation) != 0)
                             {
                                 // The flag is ORed in, so the shape information already stored at
                                 // this cell is kept.

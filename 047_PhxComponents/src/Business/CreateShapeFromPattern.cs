@@ -448,3 +448,176 @@ namespace Phx.Components.Business
 
 	}
 }
+
+namespace Phx.Components.Business
+{
+	using System.Collections.Generic;
+	using System.Windows;
+	using Phx.Components.Data;
+	using Phx.Components.Data.PatternData;
+	using Phx.Components.Data.PatternData.KnittingElements;
+	using Phx.Components.Data.PatternData.Shape;
+	using Phx.Components.Data.PatternData.State;
+	using Phx.Components.Infrastructure;
+
+	/// <summary>
+	/// The main piece's members the other pieces use (declared in no file; written from their use):
+	/// the shaping business it creates shapes with, the multi step calculation, the messages it
+	/// collects, and the data it collects from a pattern.
+	/// </summary>
+	internal partial class CreateShapeFromPattern
+	{
+		private readonly IShapingLineShape _shapingBusiness = DependencyInjectionFactory.GetInstance<IShapingLineShape>();
+
+		private readonly ICalculateMultiSteppings _calculateMultiSteppings = DependencyInjectionFactory.GetInstance<ICalculateMultiSteppings>();
+
+		private readonly List<IEvidenceMessageData> _evidenceMessages = new();
+
+		private readonly Dictionary<Key16, KwFormPieceType> _formPieceTypes = new();
+
+		/// <summary>
+		/// What a run of the shape creation does.
+		/// </summary>
+		private enum CreationType
+		{
+			CreateShape,
+			AddMissingShapeSymbols,
+			CheckRasterForm,
+			CreateSingleShapePart,
+			CreateTemporaryRasterForm,
+			SubmitOnlyShapeGeometry,
+			UpdateRasterForm,
+		}
+
+		/// <summary>
+		/// The form symbol data of a border, as read from the raster form at one column.
+		/// </summary>
+		private class FormSymbolData
+		{
+			public int XPosition;
+			public ushort FunctionWidth;
+			public bool IsUnderlying;
+			public KeKey16 KeKey;
+			public ModuleTypes KeType;
+			public byte OverlapWidth;
+			public ShapeSteppingDirection SteppingDirection;
+
+			public FormSymbolData()
+			{
+			}
+
+			public FormSymbolData(KeKey16 keKey, ShapeSteppingDirection steppingDirection, ushort functionWidth, bool isUnderlying, ModuleTypes keType, byte overlapWidth, int xPosition)
+			{
+				KeKey = keKey;
+				SteppingDirection = steppingDirection;
+				FunctionWidth = functionWidth;
+				IsUnderlying = isUnderlying;
+				KeType = keType;
+				OverlapWidth = overlapWidth;
+				XPosition = xPosition;
+			}
+		}
+
+		/// <summary>
+		/// The border of a step: its border colour key and side, and the fade out and stitch length
+		/// widths there.
+		/// </summary>
+		private struct BorderData
+		{
+			public Key16 BorderKey;
+			public bool ToRight;
+			public ushort FadeOutWidth;
+			public ushort FrontStitchLengthWidth;
+			public ushort RearStitchLengthWidth;
+			public int XPosition;
+		}
+
+		/// <summary>
+		/// One step of a shape line (stitches across and rows up) with its border and form symbols.
+		/// </summary>
+		private class StepWithFormData
+		{
+			public int StepX;
+			public int StepY;
+			public ushort SteppingFactor;
+			public int MultiStepWidth;
+			public BorderData BorderData;
+			public List<FormSymbolData> FormSymbolDataList;
+		}
+
+		/// <summary>
+		/// A main shape line made of steps: its first step and the sub lines, with its curve and
+		/// stepping settings.
+		/// </summary>
+		private class MainLineSteps
+		{
+			public StepWithFormData StepWithFormData;
+			public List<StepWithFormData> SubLines;
+			public ShapeCurveType CurveType;
+			public bool IsAutoType;
+			public int MinStepHeight;
+			public int MinStepHeightEnd;
+			public int StepWidth;
+			public SteppingHeight SteppingHeightKind;
+		}
+
+		/// <summary>
+		/// An inner shape element found in a fabric piece: its kind, anchor and the steps of its halves.
+		/// </summary>
+		private class ShapeElementSteps
+		{
+			public ShapeElementType ShapeElementType;
+			public Position<int> AnchorPosition;
+			public List<MainLineSteps> LeftElementFormDataSteps;
+			public List<MainLineSteps> RightElementFormDataSteps;
+		}
+
+		/// <summary>
+		/// A fabric piece found in the pattern: its anchor, size, start, form piece and the steps of
+		/// its halves and inner elements.
+		/// </summary>
+		private class FabricPieceStepping
+		{
+			public int FabricPieceNumber;
+			public Key16 FormPieceKey;
+			public KwFormPieceType FormPieceType;
+			public KwLayer KwLayer;
+			public int AnchorPositionX;
+			public int AnchorPositionY;
+			public int AnchorPositionYL1;
+			public int FabricPieceHeight;
+			public int DoublingWidthLeft;
+			public int DoublingWidthRight;
+			public KeKey16 StartKeKey;
+			public Int32Rect StartRectangle;
+			public List<MainLineSteps> LeftFormDataSteps;
+			public List<MainLineSteps> RightFormDataSteps;
+			public List<ShapeElementSteps> ShapeElementStepList;
+			public List<BorderDataExchangeRange> BorderDataExchangeRangeList;
+		}
+
+		/// <summary>
+		/// A single shape made from a fabric piece, where it lies and the form piece it rasterizes to.
+		/// </summary>
+		private class SingleShapeCreationData
+		{
+			public ISingleShapeData SingleShape;
+			public Key16 FormPieceKey;
+			public int PositionX;
+			public int PositionY;
+			public int PositionYL1;
+			public RasterFormMode RasterFormMode;
+			public List<BorderDataExchangeRange> BorderDateExchangeRanges;
+		}
+
+		/// <summary>
+		/// A form mark found in the pattern and the fabric piece it lies in.
+		/// </summary>
+		private struct FormMarkKeyData
+		{
+			public Key16 FormMarkKey;
+			public Position<int> PatternPosition;
+			public int FabricPieceNumber;
+		}
+	}
+}
