@@ -280,10 +280,10 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
         // The variant follows the target technology unless the key or id carries its own
         // technology, which then overrides it.
-        ModuleRegionKind variant = KnittingTechnologyOfTarget == KnittingTechnology.Loepfe ? ModuleRegionKind.ForSwingingCylinder : ModuleRegionKind.Default;
+        ModuleRegionKind variant = KnittingTechnologyOfTarget == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft /* other version: Loepfe ? ForSwingingCylinder : Default */;
         if (idKe.KnittingTechnology != null)
         {
-            variant = idKe.KnittingTechnology == KnittingTechnology.Loepfe ? ModuleRegionKind.ForSwingingCylinder : ModuleRegionKind.Default;
+            variant = idKe.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft /* other version: Loepfe ? ForSwingingCylinder : Default */;
         }
 
         IRegionizedModuleData? ret;
@@ -307,7 +307,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         if (ret == null)
         {
             //Localizing failed
-            if (variant == ModuleRegionKind.Default)
+            if (variant == ModuleRegionKind.RegionStandardLeft) // other version: Default (the all needles variant)
             {
                 messages.Add(new CJA_KeVariantErrorAllNeedlesMessage());
             }
@@ -365,8 +365,8 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             IModuleData module = moduleRegionHost.Module;
 
             ModuleRegionKind variant = idKe.KnittingTechnology != null
-                ? (idKe.KnittingTechnology == KnittingTechnology.Loepfe ? ModuleRegionKind.ForSwingingCylinder : ModuleRegionKind.Default)
-                : (KnittingTechnologyOfTarget == KnittingTechnology.Loepfe ? ModuleRegionKind.ForSwingingCylinder : ModuleRegionKind.Default);
+                ? (idKe.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft /* other version: Loepfe ? ForSwingingCylinder : Default */)
+                : (KnittingTechnologyOfTarget == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft /* other version: Loepfe ? ForSwingingCylinder : Default */);
             DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(module, patternProjectData.ModuleCollection, out IModuleRegionHost? localizedModule);
 
             regKe = localizedModule?.GetRegionizedModule(variant);

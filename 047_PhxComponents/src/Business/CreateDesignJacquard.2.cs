@@ -36,7 +36,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         // Jacquard keys in the rows may carry flags; only unflagged keys are compared with table
         // keys.
         var unFlaggedJacKeys = State.Rows
-            .SelectMany(row => row.GetOrDefault(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey))
+            .SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey))
             .ToHashSet();
 
         // The empty key is never checked or removed.
@@ -273,7 +273,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         var tableJac = stateData.PatternProject.TableJacquard;
 
         var unflaggedJacKeysinState = stateData.Rows
-            .SelectMany(row => row.GetOrDefault(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey))
+            .SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey))
             .ToHashSet();
 
         // Without colour reduction only net and stripe twill jacquards are checked; with reduction
@@ -323,7 +323,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
         // The working area is looked up only on first use; after that the result is reused.
         if (!isWorkingAreaInPattern)
-            GetWorkingAreaAndColors();
+            GetWorkingAreaAndColors(null);
 
         if (!isWorkingAreaInPattern)
             return JacquardErrorState.NoWorkingArea;

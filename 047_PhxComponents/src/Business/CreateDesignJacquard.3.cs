@@ -225,12 +225,12 @@ namespace Phx.Components.Business
 		{
 			// Only design and pattern element states hold jacquard areas; any other kind returns
 			// Key16.Empty and nothing is created.
-			if (state.StateKind != StateKind.DesignState && state.StateKind != StateKind.PatternElementArea)
+			if (state.StateKind != StateKind.Design && state.StateKind != StateKind.PatternElement) // other version: DesignState, PatternElementArea
 				return Key16.Empty;
 
 			var jacTable = state.PatternProject.TableJacquard;
 			var jacItemOld = jacTable[jacKeyOld];
-			var jacItemNew = jacTable.CreateItemFromBase();
+			var jacItemNew = (ITableItemRefJacquard)jacTable.CreateItemFromBase();
 			var jacKeyNew = jacTable.GetNextFreeMainKey();
 			jacItemNew.Key = jacKeyNew;
 			// The key is set before CopyTo with false, so the copied data keeps the new key.

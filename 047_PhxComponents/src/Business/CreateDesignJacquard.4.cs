@@ -301,7 +301,7 @@ namespace Phx.Components.Business
         // CopyTo requires entries to be at least as long as the bit array, so every row of
         // workArea must have been created with NrOfNeedles bits in the first loop.
         workArea[row.RowIndex].CopyTo(entries, 0);
-        row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex).TryGetInternalBuffer(out Key16[] needleArray);
+        row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront /* other version: ColorIndex */).TryGetInternalBuffer(out Key16[] needleArray);
         for (var col = 0; col < needleArray.Length; col++)
         {
           // Only the color main number counts, so color keys that differ only in their sub part

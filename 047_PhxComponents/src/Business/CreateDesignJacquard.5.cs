@@ -441,7 +441,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 continue;
             }
 
-            row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex).TryGetInternalBuffer(out Key16[] colorKeys);
+            row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront /* other version: ColorIndex */).TryGetInternalBuffer(out Key16[] colorKeys);
             var jacquardKeys = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
 
             for (var i = 0; i < nrOfNeedles; i++)

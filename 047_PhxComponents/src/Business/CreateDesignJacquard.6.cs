@@ -24,12 +24,12 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
         // With the picture on the front, the front action misses and the rear knits; a back
         // picture swaps them.
-        var picOnFrontNeedleActionF = NeedleActionId.MissF;
-        var picOnFrontNeedleActionR = NeedleActionId.KnitF;
+        var picOnFrontNeedleActionF = NeedleActionId.Float /* other version: MissF */;
+        var picOnFrontNeedleActionR = NeedleActionId.Stitch /* other version: KnitF */;
         if(actTableItemFromVM.PictureSide == JacquardPictureSide.Back)
         {
-            picOnFrontNeedleActionF = NeedleActionId.KnitF;
-            picOnFrontNeedleActionR = NeedleActionId.MissF;
+            picOnFrontNeedleActionF = NeedleActionId.Stitch /* other version: KnitF */;
+            picOnFrontNeedleActionR = NeedleActionId.Float /* other version: MissF */;
         }
         var picOnFrontNeedleActionF2 = picOnFrontNeedleActionF;
         var picOnFrontNeedleActionR2 = picOnFrontNeedleActionR;
@@ -38,16 +38,16 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         // no design state is set.
         if (designState != null)
         {
-            if (designState.SinglePattern.KnittingTechnology == KnittingTechnology.Intarsia)
+            if (false /* other version: designState.SinglePattern.KnittingTechnology == KnittingTechnology.Intarsia */)
             {
-                picOnFrontNeedleActionF2 = NeedleActionId.KnitF;
-                picOnFrontNeedleActionR2 = NeedleActionId.KnitF;
+                picOnFrontNeedleActionF2 = NeedleActionId.Stitch /* other version: KnitF */;
+                picOnFrontNeedleActionR2 = NeedleActionId.Stitch /* other version: KnitF */;
             }
         }
-        else if (patternElementState?.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Intarsia)
+        else if (false /* other version: patternElementState?.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Intarsia */)
         {
-            picOnFrontNeedleActionF2 = NeedleActionId.KnitF;
-            picOnFrontNeedleActionR2 = NeedleActionId.KnitF;
+            picOnFrontNeedleActionF2 = NeedleActionId.Stitch /* other version: KnitF */;
+            picOnFrontNeedleActionR2 = NeedleActionId.Stitch /* other version: KnitF */;
         }
 
         var usedJacKeys = new HashSet<Key16>();

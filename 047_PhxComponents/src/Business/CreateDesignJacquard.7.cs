@@ -231,7 +231,7 @@ namespace Phx.Components.Business
             var newRanges = new List<ColorRangeInfo>();
 
             //// Loch im Jacquard?
-            row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex).TryGetInternalBuffer(out var colorsRow);
+            row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront /* other version: ColorIndex */).TryGetInternalBuffer(out var colorsRow);
             foreach (var selectedRange in colorRanges)
             {
                 start = selectedRange.FromNeedle;

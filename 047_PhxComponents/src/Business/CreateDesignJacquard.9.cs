@@ -498,7 +498,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         actUseColors = useColors;
 
         // Calc effective workingarea and color sequence.
-        GetWorkingAreaAndColors();
+        GetWorkingAreaAndColors(null);
         if (colors == null)
         {
             return;

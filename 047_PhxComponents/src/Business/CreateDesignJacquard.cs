@@ -89,7 +89,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
         {
             INeedleDataColorIndexFront rowColors =
-                rows[rowIndex].GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.DrawingColorIndexFront);
+                rows[rowIndex].GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront /* other version: DrawingColorIndexFront */);
             for (int colIndex = 0; colIndex < State.NrOfNeedles; colIndex++)
             {
                 // Colors are compared by main number only, so sub-number variants of one color
@@ -275,7 +275,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                     for (int rowIndex = 0; rowIndex < state.NrOfRows; rowIndex++)
                     {
                         INeedleDataColorIndexFront rowColors =
-                            rows[rowIndex].GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.DrawingColorIndexFront);
+                            rows[rowIndex].GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront /* other version: DrawingColorIndexFront */);
                         for (int colIndex = 0; colIndex < state.NrOfNeedles; colIndex++)
                         {
                             Key16 colorMainKey = new(rowColors[colIndex].GetColorKeyMainNumber());

@@ -28,10 +28,13 @@ namespace Phx.Components.Business
         // The "no layer" of another version (KwLayer.Undefined), as the s13 ruling.
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
-        // The needle data an element row brings into a pattern, as ReplaceStart's
-        // GetMaskForNeedleData (another version's symbol masks).
-        private const NeedleDataKind ElementInsertMask = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
-            | NeedleDataKind.SymbolId | NeedleDataKind.KeKey | (NeedleDataKind)0xFC0
+        // Another version's insert masks, each by the kinds its name names: needle actions
+        // (NeedleActionSymbolMask), needle states (NeedleStateSymbolMask: the symbols) and colours
+        // (ColorSymbolMask); the optional one takes the actions and colours.
+        private const NeedleDataKind ActionStateAndColorMask = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
+            | NeedleDataKind.SymbolId | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear;
+
+        private const NeedleDataKind ActionAndColorMask = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
             | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear;
 
         /// <summary>
@@ -1559,7 +1562,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         (int)Math.Ceiling((double)creatingInfo.NrOfNeedles / localPatternElement.StateData.NrOfNeedles),
-                        ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
+                        ActionStateAndColorMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                 }
 
                 var designrows = localPatternElement.StateData.Rows.ToArray();
@@ -1677,7 +1680,7 @@ namespace Phx.Components.Business
                             insert.InsertTo(
                                 ikeis,
                                 (int)Math.Ceiling((double)creatingInfo.NrOfNeedles / moduleData.StateData.NrOfNeedles),
-                                ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
+                                ActionAndColorMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                         }
                     }
                 }
@@ -2533,7 +2536,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyKnittingElementsFit,
-                        ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
+                        ActionAndColorMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedles)
                     {
                         ikeis.XYTo = new Position(
@@ -2541,7 +2544,7 @@ namespace Phx.Components.Business
 
                         insert.InsertTo(ikeis,
                             1,
-                            ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
+                            ActionAndColorMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     }
                 }
             }
@@ -2574,7 +2577,7 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyKnittingElementsFitBack,
-                        ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
+                        ActionAndColorMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedlesBack)
                     {
                         ikeis.XYTo = new Position(
@@ -2582,7 +2585,7 @@ namespace Phx.Components.Business
 
                         insert.InsertTo(ikeis,
                             1,
-                            ElementInsertMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
+                            ActionAndColorMask /* other version: OptionalNeedleActionAndColorSymbolMask */, false, EdgingType.Exact);
                     }
 
                 }
@@ -2711,14 +2714,14 @@ namespace Phx.Components.Business
                     insert.InsertTo(
                         ikeis,
                         howManyPatternElementsFit1,
-                        ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
+                        ActionStateAndColorMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                     if (0 < restNeedles1)
                     {
                         ikeis.XYTo = new Position(howManyPatternElementsFit1 * localPatternElement.StateData.NrOfNeedles, row);
 
                         insert.InsertTo(ikeis,
                             1,
-                            ElementInsertMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
+                            ActionStateAndColorMask /* other version: NeedleActionSymbolMask | NeedleStateSymbolMask | ColorSymbolMask */, false, EdgingType.Exact);
                     }
                 }
 
