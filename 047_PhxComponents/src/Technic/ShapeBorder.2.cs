@@ -86,8 +86,8 @@ namespace Phx.Components.Technic
 									//	Key16.Empty.Key.Equals(el.CaArrangementNr.Key) ? ExpandFlags.None : ExpandFlags.AutoExpanding;
 
 									if (ModuleTypes.NarrowingFormModule == firstModSubAttrib.FormModKeyKind ||
-									    ModuleTypes.NarrowingNeedlewise == firstModSubAttrib.FormModKeyKind ||
-									    ModuleTypes.NarrowingAll == firstModSubAttrib.FormModKeyKind)
+									    ModuleTypes.MultiNarrowingFormModule == firstModSubAttrib.FormModKeyKind || // other version: NarrowingNeedlewise
+									    false /* other version: ModuleTypes.NarrowingAll == firstModSubAttrib.FormModKeyKind */)
 									{
 										// With a narrowing overlap width the row search is
 										// restricted to the actual visual row, so the symbol

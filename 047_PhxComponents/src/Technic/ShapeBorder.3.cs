@@ -32,13 +32,13 @@ namespace Phx.Components.Technic
                     var row = listKAFormMod.FirstOrDefault()?.IRow;
                     // Once one non-null list has been processed, isBefore is set, so only the
                     // first processed list can target NarrowingWideningModAttribBehind.
-                    NeedleDataKind narrowingWideningModAttib = isBefore ? NeedleDataKind.NarrowingWideningModAttribBefore : NeedleDataKind.NarrowingWideningModAttribBehind;
+                    // other version: NeedleDataKind narrowingWideningModAttib = isBefore ? NeedleDataKind.NarrowingWideningModAttribBefore : NeedleDataKind.NarrowingWideningModAttribBehind;
 
 
                     // When the row has no data of this kind, needleFlagsOfSubShape stays null and
                     // every attribute in the list is skipped. ShapeStepDirection is still reset
                     // for those attributes.
-                    var needleFlagsOfSubShape = row?.GetOrDefault<INeedleDataBase<FormFlags>>( narrowingWideningModAttib ).GetWriteable();
+                    INeedleDataBaseRw<FormFlags> needleFlagsOfSubShape = null; // other version: row?.GetOrDefault<INeedleDataBase<FormFlags>>( narrowingWideningModAttib ).GetWriteable();
 
                     foreach (KAFormModAttrib kaFormMod in listKAFormMod)
                     {
@@ -256,14 +256,14 @@ namespace Phx.Components.Technic
                         // This is written once for each attribute after all its sub-attributes are
                         // done. It is ToBoth if any branch set isSteepChanged, and ToRight
                         // otherwise. The value taken from the search data is replaced.
-                        kaFormMod.ShapeStepDirection = isSteepChanged ? ShapeSteppingDirection.ToBoth : ShapeSteppingDirection.ToRight;
+                        // other version: kaFormMod.ShapeStepDirection = isSteepChanged ? ShapeSteppingDirection.ToBoth : ShapeSteppingDirection.ToRight;
                     }
 
                     if (isNeedleFlagsChanged)
                     {
                         // Write-back happens only when at least one sub-attribute was seen, so
                         // rows with only empty attribute lists are left untouched.
-                        row?.Set(narrowingWideningModAttib, needleFlagsOfSubShape);
+                        // other version: row?.Set(narrowingWideningModAttib, needleFlagsOfSubShape);
                     }
 
                     isBefore = true;
@@ -581,7 +581,7 @@ namespace Phx.Components.Technic
                     CoverWidth = tile.GetCoverWidth(tile.GetLayer(), true),                  // 増減幅は、ほつれの有無で変化する
                 };
 
-                kaFormModSubAttrib.LyingType = tile.GetIsBelow(tile.GetLayer(), true) ? ShapeNarrowingLook.ShapeLyingLow : ShapeNarrowingLook.ShapeResting;
+                // other version: kaFormModSubAttrib.LyingType = tile.GetIsBelow(tile.GetLayer(), true) ? ShapeNarrowingLook.ShapeLyingLow : ShapeNarrowingLook.ShapeResting;
                 // 対象パターン情報のタイルで分岐する
                 kaFormModSubAttrib.RackStep = TheFactor * tile.GetCoverWidth(tile.GetLayer(), true);
                 kaFormModSubAttrib.ShapeStepDirection = kaSearchDataOut.ShapeStepDirection;
@@ -591,7 +591,7 @@ namespace Phx.Components.Technic
                 kaFormModSubAttrib.FormModKeySubKind = tile.KeData.KeElemData.StateData.Module.ModuleSubType;
                 kaFormModSubAttrib.FKeTile = tile;
                 kaFormModSubAttrib.Side = tile.Side;
-                kaFormModSubAttrib.JacquardPictureSide = tile.KeTile.AttribValues?.JacquardPictureSide ?? JacquardPictureSide.Undefined;
+                kaFormModSubAttrib.JacquardPictureSide = tile.KeTile.AttribValues?.JacquardPictureSide ?? default /* other version: JacquardPictureSide.Undefined */;
                 kaFormModSubAttrib.FModulKey = tile.KeData.KeElemData.Key;
                 kaFormModSubAttrib.MainKey = tile.KeData.KeElemData.Key;
                 kaFormModSubAttrib.Layer = tile.GetLayer();

@@ -37,8 +37,8 @@ namespace Phx.Components.Technic
                 return false;
             }
 
-            var needleDataKindForPanel1 = hasDoL1 ? NeedleDataKind.UsL1 : NeedleDataKind.Us;
-            var needleDataKindForPanel2 = hasDoL1 ? NeedleDataKind.FlL1 : NeedleDataKind.Fl;
+            var needleDataKindForPanel1 = hasDoL1 ? NeedleDataKind.FormModuleKeyL1 : NeedleDataKind.FormModuleKey;
+            var needleDataKindForPanel2 = hasDoL1 ? NeedleDataKind.FormFlagsL1 : NeedleDataKind.FormFlags;
 
             var doublePanelLayer = iRd.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.L0;
             // The row's layer must agree with the group: an L1 group needs Layer1, and any other
@@ -144,8 +144,8 @@ namespace Phx.Components.Technic
                     if (qStandardKey.Key != iNeedZM[nx].Key)
                     {
                         var ie = _kEInsert.GetKnittingElementType(_keCollection, _srcState, _singlePattern, iNeedZM[nx]);
-                        if (ModuleTypes.FormShortNarrowing == ie || ModuleTypes.FormShortContinuedNarrowing == ie
-                            || ModuleTypes.FormShortWidening == ie || ModuleTypes.FormShortContinuedWidening == ie)
+                        if (ModuleTypes.NarrowingFormModule == ie || ModuleTypes.MultiNarrowingFormModule == ie
+                            || ModuleTypes.WideningFormModule == ie || ModuleTypes.MultiWideningFormModule == ie)
                         {
                             // The check for nMark2 runs before nMark1 is set, so the first marker
                             // cannot fill both slots. With markers at 10, 15 and 20, nMark1 is 10
@@ -284,7 +284,7 @@ namespace Phx.Components.Technic
                         {
                             var mehrzeilig = false;
                             var ie = _kEInsert.GetKnittingElementType(_keCollection, _srcState, _singlePattern, iNeedZM[nx]);
-                            var fie = ModuleSubTypes.StandardFormModuleKey;
+                            ModuleSubTypes fie = default; // other version: = ModuleSubTypes.StandardFormModuleKey;
                             // Sub-types are only read in Kw state. Otherwise every marker is
                             // treated as the standard form module key.
                             if (_srcState.IsStateKw)
@@ -297,7 +297,7 @@ namespace Phx.Components.Technic
                             byte overlapWidth;
                             bool bShapeNarrowingLook;
 
-                            if (ie == ModuleTypes.FormShortNarrowing || ie == ModuleTypes.FormShortContinuedNarrowing)
+                            if (ie == ModuleTypes.NarrowingFormModule || ie == ModuleTypes.MultiNarrowingFormModule)
                             {
                                 me = ie;
                                 mse = fie;
@@ -305,7 +305,7 @@ namespace Phx.Components.Technic
                                 overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(iNeedZF[nx]);
                                 bShapeNarrowingLook = (FormFlagsEncoder.GetNarrowingLook(iNeedZF[nx]) == ShapeNarrowingLook.Underlying);
                             }
-                            else if (ie == ModuleTypes.FormShortWidening || ie == ModuleTypes.FormShortContinuedWidening)
+                            else if (ie == ModuleTypes.WideningFormModule || ie == ModuleTypes.MultiWideningFormModule)
                             {
                                 me = ie;
                                 mse = fie;
@@ -317,14 +317,15 @@ namespace Phx.Components.Technic
                                 mehrzeilig = true;
                                 bShapeNarrowingLook = true;
                             }
-                            else if (ie == ModuleTypes.HemBorderStepAlign)
-                            {
-                                me = ModuleTypes.HemBorderStepAlign;
-                                mse = ModuleSubTypes.StandardFormModuleKey;
-                                shapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(iNeedZF[nx]);
-                                overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(iNeedZF[nx]);
-                                bShapeNarrowingLook = (FormFlagsEncoder.GetNarrowingLook(iNeedZF[nx]) == ShapeNarrowingLook.Underlying);
-                            }
+                            // other version:
+                            // else if (ie == ModuleTypes.HemBorderStepAlign)
+                            // {
+                            //     me = ModuleTypes.HemBorderStepAlign;
+                            //     mse = ModuleSubTypes.StandardFormModuleKey;
+                            //     shapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(iNeedZF[nx]);
+                            //     overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(iNeedZF[nx]);
+                            //     bShapeNarrowingLook = (FormFlagsEncoder.GetNarrowingLook(iNeedZF[nx]) == ShapeNarrowingLook.Underlying);
+                            // }
                             else
                             {
                                 // Keys that are not narrowing, widening or hem-border alignment
@@ -499,7 +500,7 @@ namespace Phx.Components.Technic
                             if (iRdNext != iRdPrev)
                             {
                                 spFRow = iRdPrev.GetInsideShapeSpansWithPieceNumbers() as List<(PhxSpan<int> Span, byte PieceNumber, byte PassageNumber)>;
-                                SeparateInsideShapeSpans(iRdPrev, ref spFRow, ModuleTypes.HemForm, _sFlags, _srcState, _singlePattern,
+                                SeparateInsideShapeSpans(iRdPrev, ref spFRow, default /* other version: ModuleTypes.HemForm */, _sFlags, _srcState, _singlePattern,
                                                          hasDoL1);
                             }
                             // A successful search sets both ends from one span. The right-hand
@@ -522,7 +523,7 @@ namespace Phx.Components.Technic
                                 if (iRdNext != iRdNextTmp)
                                 {
                                     spFRow = iRdNextTmp.GetInsideShapeSpansWithPieceNumbers() as List<(PhxSpan<int> Span, byte PieceNumber, byte PassageNumber)>;
-                                    SeparateInsideShapeSpans(iRdNextTmp, ref spFRow, ModuleTypes.HemForm, _sFlags, _srcState, _singlePattern,
+                                    SeparateInsideShapeSpans(iRdNextTmp, ref spFRow, default /* other version: ModuleTypes.HemForm */, _sFlags, _srcState, _singlePattern,
                                                              hasDoL1);
                                 }
                                 if (GetNextConvenientSpan(nx, sMultiHemForms, ref iNeedZF, me, ref iRdNextTmp, ref spFRow, out var spanRight,
@@ -592,7 +593,7 @@ namespace Phx.Components.Technic
                                 // A step to the left without a step on either side cannot be
                                 // placed, except for hem-border alignment or when recognition
                                 // without a step is enabled.
-                                if (!bLeftBorderSet && !bRightBorderSet && (me != ModuleTypes.HemBorderStepAlign) && !IsRecognitionNoStep)
+                                if (!bLeftBorderSet && !bRightBorderSet && (true /* other version: me != ModuleTypes.HemBorderStepAlign */) && !IsRecognitionNoStep)
                                 {
                                     if (HasCollectMessages)
                                     {
@@ -613,11 +614,11 @@ namespace Phx.Components.Technic
                                 // span end. Hem-border alignment never extends.
                                 var extendToLeftLeftBorder = kwLeft - iPositionFormFlagsLeft > 0;
                                 var extendToLeftRightBorder = kwRight - iFormIndexRight < 0;
-                                if (me == ModuleTypes.HemBorderStepAlign)
+                                if (false /* other version: me == ModuleTypes.HemBorderStepAlign */)
                                 {
                                     extendToLeftLeftBorder = extendToLeftRightBorder = false;
                                 }
-                                if (ModuleTypes.FormShortContinuedNarrowing == me || ModuleTypes.FormShortNarrowing == me || me == ModuleTypes.HemBorderStepAlign)
+                                if (ModuleTypes.MultiNarrowingFormModule == me || ModuleTypes.NarrowingFormModule == me || false /* other version: me == ModuleTypes.HemBorderStepAlign */)
                                 {
                                     // For narrowing, borders extended on both sides give no single
                                     // side to narrow, so the marker is skipped unless recognition
@@ -658,7 +659,7 @@ namespace Phx.Components.Technic
                                         ColumnMarkUid = _srcState.GetColumnByIndex(nx).ColumnId,
                                         FormModKeyKind = me,
                                         FormModKeySubKind = mse,
-                                        LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
+                                        // other version: LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
                                         FModulKey = iNeedZM[nx],
                                         MainKey = iNeedZM[nx],
                                         Layer = pieceLayer,
@@ -937,7 +938,7 @@ namespace Phx.Components.Technic
                                         ColumnMarkUid = _srcState.GetColumnByIndex(nx).ColumnId,
                                         FormModKeyKind = me,
                                         FormModKeySubKind = mse,
-                                        LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
+                                        // other version: LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
                                         FModulKey = iNeedZM[nx],
                                         MainKey = iNeedZM[nx],
                                         Layer = pieceLayer,
@@ -1113,7 +1114,7 @@ namespace Phx.Components.Technic
                                     ColumnMarkUid = _srcState.GetColumnByIndex(nx).ColumnId,
                                     FormModKeyKind = me,
                                     FormModKeySubKind = mse,
-                                    LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
+                                    // other version: LyingType = bShapeNarrowingLook ? ShapeNarrowingLook.Underlying : ShapeNarrowingLook.Shortrow,
                                     FModulKey = iNeedZM[nx],
                                     MainKey = iNeedZM[nx],
                                     Layer = pieceLayer,
@@ -1133,7 +1134,7 @@ namespace Phx.Components.Technic
                                     pFm.BorderRackStepLeft = Math.Abs(kwLeft - iPositionFormFlagsLeft);
                                     pFm.BorderPositionRight = kwRight;
                                     pFm.BorderRackStepRight = Math.Abs(kwRight - iFormIndexRight);
-                                    if (ModuleTypes.FormShortContinuedNarrowing == me || ModuleTypes.FormShortNarrowing == me || me == ModuleTypes.HemBorderStepAlign)
+                                    if (ModuleTypes.MultiNarrowingFormModule == me || ModuleTypes.NarrowingFormModule == me || false /* other version: me == ModuleTypes.HemBorderStepAlign */)
                                     {
                                         var sp = spList.FirstOrDefault(i => i.Span.Start + i.Span.Count <= pFm.BorderPositionLeft
                                                                          && i.PieceNumber == pFm.MultiFormNr && i.PassageNumber == pFm.KwFormNr).Span;
@@ -1191,7 +1192,7 @@ namespace Phx.Components.Technic
                                     pFm.BorderRackStepRight = Math.Abs(kwRight - iFormIndexRight);
                                     pFm.BorderPositionLeft = kwLeft;
                                     pFm.BorderRackStepLeft = Math.Abs(kwLeft - iPositionFormFlagsLeft);
-                                    if (ModuleTypes.FormShortNarrowing == me || ModuleTypes.FormShortContinuedNarrowing == me || me == ModuleTypes.HemBorderStepAlign)
+                                    if (ModuleTypes.NarrowingFormModule == me || ModuleTypes.MultiNarrowingFormModule == me || false /* other version: me == ModuleTypes.HemBorderStepAlign */)
                                     {
                                         var sp = spList.FirstOrDefault(i => pFm.BorderPositionRight < i.Span.Start
                                                                          && i.PieceNumber == pFm.MultiFormNr && i.PassageNumber == pFm.KwFormNr).Span;

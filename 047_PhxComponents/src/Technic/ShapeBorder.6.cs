@@ -196,30 +196,30 @@ namespace Phx.Components.Technic
 			// A tech-face start on the border needle, or on the needle to its left, counts as
 			// knit-through. The next row must also knit at that needle, meaning it is neither a
 			// Kmiss nor a Miss.
-			if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None || (0 < xPosBorder && (actualFormFlags[xPosBorder - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None))
+			if (false /* other version: (actualFormFlags[xPosBorder] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None */ || (0 < xPosBorder && false /* other version: (actualFormFlags[xPosBorder - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None */))
 			{
 				iRdNext.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var needleActions);
 				iRdNext.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out var transparencies);
-				if (NeedleActionId.Kmiss != needleActions[xPosBorder] && NeedleTransparency.Miss != transparencies[xPosBorder])
+				if (true /* other version: NeedleActionId.Kmiss != needleActions[xPosBorder] && NeedleTransparency.Miss != transparencies[xPosBorder] */)
 				{
 					isTechFaceKnit = true;
 				}
 			}
 			// Every layer except knitways reads the back form flags of the next row.
-			NeedleDataKind dataKind = ((KwLayer.Knitways != layer) ? NeedleDataKind.KW_StateNeedleFormFlagsBack : NeedleDataKind.KW_StateNeedleFormFlags);
+			NeedleDataKind dataKind = ((true /* other version: KwLayer.Knitways != layer */) ? NeedleDataKind.FormFlagsL1 : NeedleDataKind.FormFlags);
 			INeedleDataBase<FormFlags> needleDataFormFlagsNext = iRdNext.GetOrDefault<INeedleDataBase<FormFlags>>(dataKind);
 			if (RowColDataCache.IsShapeBorderFlagKnitThrough(actualFormFlags[xPosBorder]) || isTechFaceKnit)
 			{
 				// Widen-take modules reverse the roles of start and end flags. The search leaves
 				// the border in the direction that points away from its own flag.
-				if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
+				if (false /* other version: formModuleKeyKind == ModuleTypes.WidenTakeModule */ || false /* other version: formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule */)
 				{
-					if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None)
+					if (false /* other version: (actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None */)
 					{
 						searchLeft = false;
 					}
 				}
-				else if ((actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None)
+				else if (false /* other version: (actualFormFlags[xPosBorder] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None */)
 				{
 					searchLeft = false;
 				}
@@ -229,16 +229,16 @@ namespace Phx.Components.Technic
 				{
 					for (int pos = xPosBorder; pos >= 0; pos--)
 					{
-						if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
+						if (false /* other version: formModuleKeyKind == ModuleTypes.WidenTakeModule */ || false /* other version: formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule */)
 						{
-							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) == FormFlags.None)
+							if (true /* other version: (needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) == FormFlags.None */)
 							{
 								continue;
 							}
 							indexF = pos;
 							break;
 						}
-						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None)
+						if (false /* other version: (needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) != FormFlags.None */)
 						{
 							indexF = pos;
 							break;
@@ -249,16 +249,16 @@ namespace Phx.Components.Technic
 				{
 					for (int pos = xPosBorder; pos < count; pos++)
 					{
-						if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
+						if (false /* other version: formModuleKeyKind == ModuleTypes.WidenTakeModule */ || false /* other version: formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule */)
 						{
-							if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) == FormFlags.None)
+							if (true /* other version: (needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_END) == FormFlags.None */)
 							{
 								continue;
 							}
 							indexF = pos;
 							break;
 						}
-						if ((needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None)
+						if (false /* other version: (needleDataFormFlagsNext[pos] & FormFlags.SHAPE_FLAG_STATE_START) != FormFlags.None */)
 						{
 							indexF = pos;
 							break;
@@ -274,7 +274,7 @@ namespace Phx.Components.Technic
 				spNext = spNextList.FirstOrDefault<(PhxSpan<int>, byte, byte)>((((PhxSpan<int>, byte, byte) i) => i.Item1.Start <= indexF && indexF < i.Item1.Start + i.Item1.Count)).Item1;
 				if (searchLeft)
 				{
-					if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
+					if (false /* other version: formModuleKeyKind == ModuleTypes.WidenTakeModule */ || false /* other version: formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule */)
 					{
 						int lastPos = spNext.Start + spNext.Count - 1;
 						spNext.Start = indexF;
@@ -285,7 +285,7 @@ namespace Phx.Components.Technic
 						spNext.Count = Math.Abs(indexF - spNext.Start) + 1;
 					}
 				}
-				else if (formModuleKeyKind == ModuleTypes.WidenTakeModule || formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule)
+				else if (false /* other version: formModuleKeyKind == ModuleTypes.WidenTakeModule */ || false /* other version: formModuleKeyKind == ModuleTypes.ReverseWidenTakeModule */)
 				{
 					spNext.Count = Math.Abs(indexF - spNext.Start) + 1;
 				}
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
 					// actualSpan or a next step to the left.
 					if (spNext.Start + spNext.Count <= nx && nx < enumerator.Current.Item1.Start)
 					{
-						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None)
+						if (false /* other version: (actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None */)
 						{
 							spNext = enumerator.Current.Item1;
 						}
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
 					}
 					else if (minDistance == distance && 0 < actualSpan.Item1.Start)
 					{
-						if ((actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None)
+						if (false /* other version: (actualFormFlags[actualSpan.Item1.Start - 1] & FormFlags.SHAPE_START_TECHFACE) != FormFlags.None */)
 						{
 							spNext = enumerator.Current.Item1;
 						}
@@ -461,22 +461,24 @@ namespace Phx.Components.Technic
 			}
 			if (isSubTypeWideningCorrection)
 			{
-				return (ke.ModuleType == ModuleTypes.WidenTakeModule || ke.ModuleType == ModuleTypes.ReverseWidenTakeModule) & (ke.ModuleSubType switch
-				{
-					ModuleSubTypes.AuxBarUp => true, 
-					ModuleSubTypes.AuxBarDown => true, 
-					ModuleSubTypes.AuxBarDownBf => true, 
-					ModuleSubTypes.AuxBarUpBf => true, 
-					_ => false, 
-				});
+				// other version: widen take modules with aux bar sub types
+				// return (ke.ModuleType == ModuleTypes.WidenTakeModule || ke.ModuleType == ModuleTypes.ReverseWidenTakeModule) & (ke.ModuleSubType switch
+				// {
+				// 	ModuleSubTypes.AuxBarUp => true, 
+				// 	ModuleSubTypes.AuxBarDown => true, 
+				// 	ModuleSubTypes.AuxBarDownBf => true, 
+				// 	ModuleSubTypes.AuxBarUpBf => true, 
+				// 	_ => false, 
+				// });
+				return false;
 			}
 			return ke.ModuleType switch
 			{
-				ModuleTypes.UpperShapeBorder => true, 
-				ModuleTypes.ContinuingSectionBorder => true, 
-				ModuleTypes.ReverseWidenTakeModule => true, 
-				ModuleTypes.RegularModule => true, 
-				ModuleTypes.WidenTakeModule => true, 
+				// other version: ModuleTypes.UpperShapeBorder => true, 
+				// other version: ModuleTypes.ContinuingSectionBorder => true, 
+				// other version: ModuleTypes.ReverseWidenTakeModule => true, 
+				// other version: ModuleTypes.RegularModule => true, 
+				// other version: ModuleTypes.WidenTakeModule => true, 
 				_ => false, 
 			};
 		}
@@ -487,7 +489,7 @@ namespace Phx.Components.Technic
 			kaFms.JacquardKey = ((iJacquardKey != null) ? iJacquardKey[nx] : JKey16.Empty);
 			if (JKey16.Empty.Key == kaFms.JacquardKey.Key)
 			{
-				kaFms.JacquardPictureSide = JacquardPictureSide.None;
+				// other version: kaFms.JacquardPictureSide = JacquardPictureSide.None;
 				return;
 			}
 			// A value of byte.MaxValue in aJacquardPictureSide marks a key that has not been

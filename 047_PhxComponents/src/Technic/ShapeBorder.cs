@@ -44,7 +44,7 @@ namespace Phx.Components.Technic
     private int _firstTargetRowIndex;
     private int _lastTargetRowIndex;
     private bool hasOnlyMoveBindOffSymbols;
-    private ModuleTypes _shapeBorderModuleKind = ModuleTypes.FormModule;
+    private ModuleTypes _shapeBorderModuleKind; // other version: = ModuleTypes.FormModule;
     private List<IRowData> aListWorkUidRow = new List<IRowData>();
     private byte[] aJacquardPictureSide = new byte[0xFFFF];
     private byte[][] aFormType = [new byte[8], new byte[8], new byte[8], new byte[8], new byte[8], new byte[8], new byte[8]];
@@ -589,7 +589,7 @@ namespace Phx.Components.Technic
           // overwrite them.
           this.aTheSpans[startIndex] ??= inShapeSpans.ToArray();
 
-          this.SeparateInsideShapeSpans(searchRow, ref inShapeSpans, ModuleTypes.FormModule, this._sFlags, this._srcState,
+          this.SeparateInsideShapeSpans(searchRow, ref inShapeSpans, default /* other version: ModuleTypes.FormModule */, this._sFlags, this._srcState,
             this._singlePattern, isPlyL2);
 
           IRowData? calcRow = null;
@@ -602,7 +602,7 @@ namespace Phx.Components.Technic
             calcRow = aInRowData[startIndex + 1];
 
             inShapeSpans2 = calcRow.GetInsideShapeSpansWithPieceNumbers() as List<(Phx.Components.Data.PhxSpan<int>, byte, byte)>;
-            this.SeparateInsideShapeSpans(calcRow, ref inShapeSpans2, ModuleTypes.FormModule, this._sFlags, this._srcState,
+            this.SeparateInsideShapeSpans(calcRow, ref inShapeSpans2, default /* other version: ModuleTypes.FormModule */, this._sFlags, this._srcState,
               this._singlePattern, isPlyL2);
           }
           else if ((searchRow.RowIndex + 1) < this._srcState.NrOfRows)
@@ -610,7 +610,7 @@ namespace Phx.Components.Technic
             calcRow = this._srcState.GetRowByIndex(searchRow.RowIndex + 1);
 
             inShapeSpans2 = calcRow.GetInsideShapeSpansWithPieceNumbers() as List<(Phx.Components.Data.PhxSpan<int>, byte, byte)>;
-            this.SeparateInsideShapeSpans(calcRow, ref inShapeSpans2, ModuleTypes.FormModule, this._sFlags, this._srcState,
+            this.SeparateInsideShapeSpans(calcRow, ref inShapeSpans2, default /* other version: ModuleTypes.FormModule */, this._sFlags, this._srcState,
               this._singlePattern, isPlyL2);
           }
           if (calcRow != null)
