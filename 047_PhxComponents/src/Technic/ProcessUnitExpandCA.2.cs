@@ -64,7 +64,7 @@ namespace Phx.Components.Technic
 						for (int i3 = 0; i3 < expandedState.Count; i3++)
 						{
 							IRowData row12 = State.GetRowByIndex(lastTargetRowIdx + i3);
-							expandedState[i3].CopyCachesToRow(row12);
+							expandedState[i3].CopyCachesToRow(row12, true, true);
 							row12.VisualRowNumber = expandedState[i3].VisualRowNumber;
 							if (expandedState[i3].MetaData.DoSuppressKnitIn)
 							{
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic
 						for (int i2 = 0; i2 < expandedState.Count; i2++)
 						{
 							IRowData row11 = State.GetRowByIndex(lastTargetRowIdx + i2);
-							expandedState[i2].CopyCachesToRow(row11);
+							expandedState[i2].CopyCachesToRow(row11, true, true);
 							row11.VisualRowNumber = expandedState[i2].VisualRowNumber;
 							if (expandedState[i2].MetaData.DoSuppressKnitIn)
 							{
@@ -209,7 +209,7 @@ namespace Phx.Components.Technic
 							for (int i = 0; i < expandedState.Count; i++)
 							{
 								IRowData row = State.GetRowByIndex(lastTargetRowIdx + i);
-								expandedState[i].CopyCachesToRow(row);
+								expandedState[i].CopyCachesToRow(row, true, true);
 								row.VisualRowNumber = expandedState[i].VisualRowNumber;
 								if (expandedState[i].MetaData.DoSuppressKnitIn)
 								{
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic
 							for (int i5 = 0; i5 < expandedState.Count; i5++)
 							{
 								IRowData row14 = State.GetRowByIndex(lastTargetRowIdx + i5);
-								expandedState[i5].CopyCachesToRow(row14);
+								expandedState[i5].CopyCachesToRow(row14, true, true);
 								row14.VisualRowNumber = expandedState[i5].VisualRowNumber;
 								if (expandedState[i5].MetaData.DoSuppressKnitIn)
 								{
@@ -397,7 +397,7 @@ namespace Phx.Components.Technic
 				for (int i4 = 0; i4 < expandedState.Count; i4++)
 				{
 					IRowData row13 = State.GetRowByIndex(lastTargetRowIdx + i4);
-					expandedState[i4].CopyCachesToRow(row13);
+					expandedState[i4].CopyCachesToRow(row13, true, true);
 					row13.VisualRowNumber = expandedState[i4].VisualRowNumber;
 					if (expandedState[i4].MetaData.DoSuppressKnitIn)
 					{

@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
                             symbolRow.CloseDirectData(true);
 
                             // Set 7000er, 9000er, and 10000er symbols to 0.
-                            if (symbolRow.Any(symbol => symbol == Business.IP3.SymbolValues.SpecialCyclesOffsetValue || symbol == Business.IP3.SymbolValues.ColorModulesSymbolValue || symbol == Business.IP3.SymbolValues.HookColorModulesSymbolValue))
+                            if (symbolRow.Any(symbol => symbol == Data.PatternData.State.SymbolId.AddNo0 || symbol == Data.PatternData.State.SymbolId.AddNoL0_0 || symbol == Data.PatternData.State.SymbolId.AddNoL1_0))
                             {
                                 // The scan above uses the copied row, but this loop walks the full
                                 // source cache and writes into symbolRow by the same index. So the
@@ -75,7 +75,7 @@ namespace Phx.Components.Technic
                                 // range.
                                 for (var j = 0; j < caClone.CachesOfNeedleData[i].SymbolIdCache.Length; j++)
                                 {
-                                    if (caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Business.IP3.SymbolValues.SpecialCyclesOffsetValue || caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Business.IP3.SymbolValues.ColorModulesSymbolValue || caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Business.IP3.SymbolValues.HookColorModulesSymbolValue)
+                                    if (caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Data.PatternData.State.SymbolId.AddNo0 || caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Data.PatternData.State.SymbolId.AddNoL0_0 || caClone.CachesOfNeedleData[i].SymbolIdCache[j] == Data.PatternData.State.SymbolId.AddNoL1_0)
                                     {
                                         // Matching positions become Symbol0. All other symbols
                                         // keep their copied values.

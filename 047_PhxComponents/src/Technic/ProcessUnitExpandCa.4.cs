@@ -1,3 +1,4 @@
+using System;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 
@@ -32,7 +33,7 @@ namespace Phx.Components.Technic
                 else
                 {
                     // Only one row is inserted, so the first entry of the result is the new row.
-                    destRow = State.InsertRows(actRow.RowIndex, 1, true)[0];
+                    destRow = State.InsertRows(actRow.RowIndex, 1, true, false, false)[0];
                     INeedleDataNeedleActionRw needleFront = destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     INeedleDataNeedleActionRw needleRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     // A fresh row starts as "no knitting" on both beds before the other row data
@@ -41,11 +42,12 @@ namespace Phx.Components.Technic
                     needleRear.Fill(0, needleFront.Length, NeedleActionId.Not);
                     destRow.Set(NeedleDataKind.NeedleActionFront, needleFront);
                     destRow.Set(NeedleDataKind.NeedleActionRear, needleRear);
-                    ControlDataKind[] exceptKind = { ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION, ControlDataKind.CADL_INSERTED_ROW_INFO };
-                    NeedleDataKind[] exceptNeedleKind = { NeedleDataKind.NADL_SECTION_PROGRAM_FRONT, NeedleDataKind.NADL_SECTION_PROGRAM_REAR };
+                    // other version: ControlDataKind[] exceptKind = { ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION, ControlDataKind.CADL_INSERTED_ROW_INFO };
+                    // other version: NeedleDataKind[] exceptNeedleKind = { NeedleDataKind.NADL_SECTION_PROGRAM_FRONT, NeedleDataKind.NADL_SECTION_PROGRAM_REAR };
                     // Insertion info and section programs are left out of the copy, so the new row
                     // does not take over the source row's insertion bookkeeping.
-                    destRow.CopyRowData(actRow, exceptKind, exceptNeedleKind);
+                    // The written CopyRowData takes the kinds to copy; none of the excepted kinds exists here.
+                    destRow.CopyRowData(actRow, Enum.GetValues<ControlDataKind>(), Enum.GetValues<NeedleDataKind>(), false);
                 }
                 // Staying on the same visual row number, with no new visual row requested, gives
                 // this row the same visual number as the row before it (increment 0).
@@ -78,7 +80,7 @@ namespace Phx.Components.Technic
         {
             foreach (ControlDataKind controlKind in row.UsedControlData)
             {
-                if (controlKind != ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION && controlKind != ControlDataKind.CADL_INSERTED_ROW_INFO)
+                if (true /* other version: controlKind != ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION && controlKind != ControlDataKind.CADL_INSERTED_ROW_INFO */)
                 {
                     row.Set(controlKind, (IControlDataBaseRw)null);
                 }
@@ -87,14 +89,14 @@ namespace Phx.Components.Technic
             {
                 switch (dataKind)
                 {
-                    case NeedleDataKind.NADL_COLOR_FRONT:
+                    case NeedleDataKind.ColorIndexFront:
                         INeedleDataColorIndexFrontRw colorIdxFront = (INeedleDataColorIndexFrontRw)row.GetOrDefault(dataKind).GetWriteable();
-                        colorIdxFront.Fill(0, colorIdxFront.Length);
+                        colorIdxFront.Fill(0, colorIdxFront.Length, new Key16(0));
                         row.Set(dataKind, colorIdxFront);
                         break;
-                    case NeedleDataKind.NADL_COLOR_REAR:
+                    case NeedleDataKind.ColorIndexRear:
                         INeedleDataColorIndexRearRw colorIdxRear = (INeedleDataColorIndexRearRw)row.GetOrDefault(dataKind).GetWriteable();
-                        colorIdxRear.Fill(0, colorIdxRear.Length);
+                        colorIdxRear.Fill(0, colorIdxRear.Length, new Key16(0));
                         row.Set(dataKind, colorIdxRear);
                         break;
                     case NeedleDataKind.NeedleActionFront:
@@ -107,9 +109,9 @@ namespace Phx.Components.Technic
                         needleRear.Fill(0, needleRear.Length, NeedleActionId.Not);
                         row.Set(dataKind, needleRear);
                         break;
-                    case NeedleDataKind.NADL_SECTION_PROGRAM_FRONT:
-                    case NeedleDataKind.NADL_SECTION_PROGRAM_REAR:
-                        break;
+                    // other version: case NeedleDataKind.NADL_SECTION_PROGRAM_FRONT:
+                    // other version: case NeedleDataKind.NADL_SECTION_PROGRAM_REAR:
+                    // other version:     break;
                     default:
                         row.Set(dataKind, (INeedleDataBaseRw)null);
                         break;

@@ -84,24 +84,24 @@ namespace Phx.Components.Technic
         Array.Copy((Array) stitchLengthFront, 0, (Array) cacheRow.NeedleDataCache.StitchLengthFrontFromControlColumnCache, 0, stitchLengthFront.Length);
         Array.Copy((Array) stitchLengthRear, 0, (Array) cacheRow.NeedleDataCache.StitchLengthRearFromControlColumnCache, 0, stitchLengthRear.Length);
         ((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData.Sort((Comparison<ExpandCaData.CaKnitPosItem>) ((kpd1, kpd2) => kpd1.SrcColorFromPos - kpd2.SrcColorFromPos));
-        foreach (IGrouping<byte, KnitAreaItem> multiPieceGroup in Enumerable.ToList(Enumerable.GroupBy(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, (System.Func<KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternMultiPieceNumber))))
+        foreach (IGrouping<byte, ExpandCaData.KnitAreaItem> multiPieceGroup in Enumerable.ToList(Enumerable.GroupBy(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, (System.Func<ExpandCaData.KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternMultiPieceNumber))))
         {
-          foreach (IGrouping<byte, KnitAreaItem> kwPieceGroup in Enumerable.ToList(Enumerable.GroupBy((IEnumerable<KnitAreaItem>) Enumerable.ToList(Enumerable.Select<KnitAreaItem, KnitAreaItem>((IEnumerable<KnitAreaItem>) multiPieceGroup, (System.Func<KnitAreaItem, KnitAreaItem>) (knitArea => knitArea))), (System.Func<KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternKwPieceNumber))))
+          foreach (IGrouping<byte, ExpandCaData.KnitAreaItem> kwPieceGroup in Enumerable.ToList(Enumerable.GroupBy((IEnumerable<ExpandCaData.KnitAreaItem>) Enumerable.ToList(Enumerable.Select<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>((IEnumerable<ExpandCaData.KnitAreaItem>) multiPieceGroup, (System.Func<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>) (knitArea => knitArea))), (System.Func<ExpandCaData.KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternKwPieceNumber))))
           {
             // Areas are grouped by multi-piece and then by kw piece number.
             // knitAreaInFabricPieceIndex counts within that group and is matched against
             // SrcKnitAreaIndexInFabricPiece.
-            List<KnitAreaItem> knitAreas = Enumerable.ToList(Enumerable.Select<KnitAreaItem, KnitAreaItem>((IEnumerable<KnitAreaItem>) kwPieceGroup, (System.Func<KnitAreaItem, KnitAreaItem>) (knitArea => knitArea)));
+            List<ExpandCaData.KnitAreaItem> knitAreas = Enumerable.ToList(Enumerable.Select<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>((IEnumerable<ExpandCaData.KnitAreaItem>) kwPieceGroup, (System.Func<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>) (knitArea => knitArea)));
             int knitAreaInFabricPieceIndex = 0;
             while (knitAreaInFabricPieceIndex < knitAreas.Count)
             {
-              KnitAreaItem knitAreaItemLayerFront = knitAreas[knitAreaInFabricPieceIndex];
+              ExpandCaData.KnitAreaItem knitAreaItemLayerFront = knitAreas[knitAreaInFabricPieceIndex];
               if (knitAreaItemLayerFront.IsValid)
               {
                 List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == ExpandCaData.LayerInfo.Front && cp.SrcMultiPieceNumber == knitAreaItemLayerFront.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerFront.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
                 // Unlike the group index, this is the position in the whole front area array,
                 // which CaShapeAreaIndex refers to.
-                int knitAreaIndex = Array.IndexOf<KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, knitAreaItemLayerFront);
+                int knitAreaIndex = Array.IndexOf<ExpandCaData.KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, knitAreaItemLayerFront);
                 // Layer bit 1 selects front shape definitions and bit 2 rear ones, so an item with
                 // both bits is handled in both passes.
                 foreach (ExpandCaData.CaShapeDefineItem caShapeDefineItem in Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaShapeDefineData, sdi => ((int) sdi.Layer & 1) > 0 && sdi.CaShapeAreaIndex == knitAreaIndex))
@@ -163,19 +163,19 @@ namespace Phx.Components.Technic
         }
         if (this.IsKw)
         {
-          foreach (IGrouping<byte, KnitAreaItem> multiPieceGroup in Enumerable.ToList(Enumerable.GroupBy(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerRear, (System.Func<KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternMultiPieceNumber))))
+          foreach (IGrouping<byte, ExpandCaData.KnitAreaItem> multiPieceGroup in Enumerable.ToList(Enumerable.GroupBy(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerRear, (System.Func<ExpandCaData.KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternMultiPieceNumber))))
           {
-            foreach (IGrouping<byte, KnitAreaItem> kwPieceGroup in Enumerable.ToList(Enumerable.GroupBy(Enumerable.ToList(Enumerable.Select<KnitAreaItem, KnitAreaItem>(multiPieceGroup, (System.Func<KnitAreaItem, KnitAreaItem>) (knitArea => knitArea))), (System.Func<KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternKwPieceNumber))))
+            foreach (IGrouping<byte, ExpandCaData.KnitAreaItem> kwPieceGroup in Enumerable.ToList(Enumerable.GroupBy(Enumerable.ToList(Enumerable.Select<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>(multiPieceGroup, (System.Func<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>) (knitArea => knitArea))), (System.Func<ExpandCaData.KnitAreaItem, byte>) (knitArea => knitArea.TmpPatternKwPieceNumber))))
             {
-              List<KnitAreaItem> knitAreas = Enumerable.ToList(Enumerable.Select<KnitAreaItem, KnitAreaItem>(kwPieceGroup, (System.Func<KnitAreaItem, KnitAreaItem>) (knitArea => knitArea)));
+              List<ExpandCaData.KnitAreaItem> knitAreas = Enumerable.ToList(Enumerable.Select<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>(kwPieceGroup, (System.Func<ExpandCaData.KnitAreaItem, ExpandCaData.KnitAreaItem>) (knitArea => knitArea)));
               int knitAreaInFabricPieceIndex = 0;
               while (knitAreaInFabricPieceIndex < knitAreas.Count)
               {
-                KnitAreaItem knitAreaItemLayerRear = knitAreas[knitAreaInFabricPieceIndex];
+                ExpandCaData.KnitAreaItem knitAreaItemLayerRear = knitAreas[knitAreaInFabricPieceIndex];
                 if (knitAreaItemLayerRear.IsValid)
                 {
                   List<ExpandCaData.CaKnitPosItem> knitPosItemList = Enumerable.ToList(Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaKnitPosData, cp => cp.Layer == ExpandCaData.LayerInfo.Rear && cp.SrcMultiPieceNumber == knitAreaItemLayerRear.TmpPatternMultiPieceNumber && cp.SrcKwPieceNumber == knitAreaItemLayerRear.TmpPatternKwPieceNumber && cp.SrcKnitAreaIndexInFabricPiece == knitAreaInFabricPieceIndex && !cp.IsOutsideForm));
-                  int knitAreaIndex = Array.IndexOf<KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerRear, knitAreaItemLayerRear);
+                  int knitAreaIndex = Array.IndexOf<ExpandCaData.KnitAreaItem>(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerRear, knitAreaItemLayerRear);
                   foreach (ExpandCaData.CaShapeDefineItem caShapeDefineItem in Enumerable.Where(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).CaShapeDefineData, sdi => ((int) sdi.Layer & 2) > 0 && sdi.CaShapeAreaIndex == knitAreaIndex))
                   {
                     int shapePos = -1;
@@ -257,12 +257,12 @@ namespace Phx.Components.Technic
         }
         // The pattern-border scans below read the GoreForbidden flags from ShapeFlagsCache.
         this.EvaluateGoreData(metaDataPerRow, cacheRow);
-        if (Enumerable.Any(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, (Func<KnitAreaItem, bool>) (knitArea => knitArea.BorderLeft.CaPatternBorderData != null || knitArea.BorderRight.CaPatternBorderData != null)))
+        if (Enumerable.Any(((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront, (Func<ExpandCaData.KnitAreaItem, bool>) (knitArea => knitArea.BorderLeft.CaPatternBorderData != null || knitArea.BorderRight.CaPatternBorderData != null)))
         {
-          KnitAreaItem[] areaItemLayerFront = ((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront;
+          ExpandCaData.KnitAreaItem[] areaItemLayerFront = ((ExpandCaData.CaFormInfo) metaDataPerRow.Data.Value).DestKnitAreaDataLayerFront;
           for (int index = 0; index < areaItemLayerFront.Length; ++index)
           {
-            KnitAreaItem knitAreaItemLayerFront = areaItemLayerFront[index];
+            ExpandCaData.KnitAreaItem knitAreaItemLayerFront = areaItemLayerFront[index];
             if (knitAreaItemLayerFront.BorderLeft.CaPatternBorderData != null)
             {
               bool doInsert = true;

@@ -94,16 +94,16 @@ namespace Phx.Components.Technic
 
             // Only KnceFile projects count as Kw; every other project kind keeps the default
             // fabric type.
-            var fabricType = PatternProject.ProjectKind == PatternData.PatternProject.PatternProjectKind.KnceFile ? PatternData.FabricType.Kw : default;
+            var fabricType = PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternKw ? Data.PatternData.FabricType.Kw : default;
 
-            this.IsKw = fabricType == PatternData.FabricType.Kw;
+            this.IsKw = fabricType == Data.PatternData.FabricType.Kw;
             // Kw fabrics are expanded on both the front and rear layers, other fabrics on the
             // front layer only.
             this.validLayers = this.IsKw
                 ? new[] {ExpandCaData.LayerInfo.Front, ExpandCaData.LayerInfo.Rear}
                 : new[] {ExpandCaData.LayerInfo.Front};
 
-            var gaugeDefinition = PatternData.GaugeDefinition.Find(MachineData.Attrib.Gauges.GaugeId);
+            var gaugeDefinition = Data.PatternData.GaugeDefinition.Find(MachineData.Attrib.Gauges.GaugeId);
             
             // Expansion cannot go on without a gauge definition for the machine's gauge id, so it
             // fails here, before any state is changed.
@@ -149,14 +149,7 @@ namespace Phx.Components.Technic
             this.copyCaControlData = Enum.GetValues(typeof(Data.PatternData.State.ControlDataKind)) as Data.PatternData.State.ControlDataKind[];
             if (this.copyCaControlData != null)
             {
-                this.copyCaControlData = this.copyCaControlData.Where(cdk => cdk != Data.PatternData.State.ControlDataKind.Butt
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.CAKey
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.CALastH
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.CALastHw
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.CP
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.CPKey
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.PM
-                                                                             && cdk != Data.PatternData.State.ControlDataKind.UseMerge).ToArray();
+                this.copyCaControlData = this.copyCaControlData.Where(cdk => true /* other version: cdk != Data.PatternData.State.ControlDataKind.Butt && cdk != Data.PatternData.State.ControlDataKind.CAKey && cdk != Data.PatternData.State.ControlDataKind.CALastH && cdk != Data.PatternData.State.ControlDataKind.CALastHw && cdk != Data.PatternData.State.ControlDataKind.CP && cdk != Data.PatternData.State.ControlDataKind.CPKey && cdk != Data.PatternData.State.ControlDataKind.PM && cdk != Data.PatternData.State.ControlDataKind.UseMerge */).ToArray();
             }
 
             // A single scratch row as wide as the state's needle count, holding only the control
@@ -194,7 +187,7 @@ namespace Phx.Components.Technic
                 // get its current RowIndex. A message with no pins leaves first at int.MaxValue
                 // and does not lower the result.
                 var first = int.MaxValue;
-                foreach (var pinRowIndex in messageAndInfo.Value.PinPositions.Select(message => message.row))
+                foreach (var pinRowIndex in messageAndInfo.Value.PinPositions.Select(message => message.Y))
                 {
                     first = Math.Min(first, State.GetRowByUid(pinRowIndex).RowIndex);
                 }
@@ -205,7 +198,7 @@ namespace Phx.Components.Technic
             // start and end rows. These messages do not change the rows that get renumbered.
             foreach (var caExpandColorNotFound in caColorsNotFound)
             {
-                AddMessage(new ECA_CaNoColorsFoundInPatternMessage(caExpandColorNotFound.CaName, caExpandColorNotFound.StartErrorVisRowDesignState, caExpandColorNotFound.EndErrorVisRowDesignState));
+                AddMessage(new ECA_CaNoColorsFoundInPatternMessage(caExpandColorNotFound.CaName, caExpandColorNotFound.StartErrorVisRowDesignState, caExpandColorNotFound.EndErrorVisRowDesignState, null));
             }
 
             // int.MaxValue means neither the expansion nor any non-warning message touched a row,
