@@ -537,9 +537,11 @@ namespace Phx.Components.Technic
                                     break;
                                 // Arrangements that cannot be resolved are ignored, so they never
                                 // mark a colour as used.
-                                case GetColorArrangementResult.NotExisting:
-                                case GetColorArrangementResult.NotAssigned:
-                                case GetColorArrangementResult.ErrorWhenGetting:
+                                // (the other version's NotExisting, NotAssigned, ErrorWhenGetting:
+                                // this version's failures take the arm; the default throws)
+                                case GetColorArrangementResult.NotFound:
+                                case GetColorArrangementResult.CaCheckFailed:
+                                case GetColorArrangementResult.WrongFabricType:
                                     tmpColorArrRegardMainColor = false;
                                     break;
                                 // Any new GetColorArrangementResult value throws here until it is

@@ -595,11 +595,13 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
             switch (result)
             {
-                case GetColorArrangementResult.Ok:
+                case GetColorArrangementResult.Success: // other version: Ok
                     break;
-                case GetColorArrangementResult.NotAllCalculated:
-                case GetColorArrangementResult.NotAllLoaded:
-                case GetColorArrangementResult.UnknownCaColor:
+                // The other version's failures (NotAllCalculated, NotAllLoaded, UnknownCaColor)
+                // share one arm; this version's failures take it (the default throws).
+                case GetColorArrangementResult.NotFound:
+                case GetColorArrangementResult.CaCheckFailed:
+                case GetColorArrangementResult.WrongFabricType:
                     test = false;
 
                     break;
@@ -680,7 +682,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                 ITableItemRefColor newColor
                                     = State.PatternProject.TableColor.CreateItem();
                                 newColor.Key =
-                                    Key16.CreateColorKey(
+                                    ColorTableKeyExtension.CreateColorKey(
                                         newColor.Key,
                                         substitutionColorsForMts[(Key16)mainColor][i - 1].Key,
                                         subColor);
