@@ -960,8 +960,8 @@ namespace Phx.Components.Business
                         eol = tmp1;
                         break;
                 }
-                List<MainLineSteps> leftStepsOfEachFormPiece = GetStepsWithFormData(leftSteps, true, anchorPosition, borderDataExchangeRange);
-                List<MainLineSteps> rightStepsOfEachFormPiece = GetStepsWithFormData(rightSteps, false, anchorPosition, borderDataExchangeRange);
+                List<MainLineSteps> leftStepsOfEachFormPiece = GetStepsWithFormData(leftSteps, true, anchorPosition, borderDataExchangeRange, default(ShapeElementType));
+                List<MainLineSteps> rightStepsOfEachFormPiece = GetStepsWithFormData(rightSteps, false, anchorPosition, borderDataExchangeRange, default(ShapeElementType));
 
                 // Pieces that yield no steps on either side are skipped entirely.
                 if (leftStepsOfEachFormPiece.Count + rightStepsOfEachFormPiece.Count == 0)

@@ -54,11 +54,11 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
     {
         // Max throws on an empty line collection, so the element must hold at least one shape
         // line.
-        var maxY = baseShapeElement.TableItemShapeLineCollection.Max(x => x.ItemIndex);
+        var maxY = baseShapeElement.TableItemShapeLineCollection.Max(x => x.MainIndex);
 
         // Every line sharing the highest index is changed, not only the first one found.
         foreach (var itemShapeLine in baseShapeElement.TableItemShapeLineCollection
-            .Where(x => x.ItemIndex == maxY)
+            .Where(x => x.MainIndex == maxY)
             .ToList())
         {
             if (_parameter.IsBindOffAtTheEnd)

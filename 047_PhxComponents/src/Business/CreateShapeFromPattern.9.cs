@@ -404,7 +404,7 @@ namespace Phx.Components.Business
 
             // Row and column are shifted by one to go from enlarged coordinates back to design
             // coordinates.
-            startKeKey = _stateData.GetRowByIndex(row - 1).GetNeedleDataAt<KeKey16>(NeedleDataKind.KeKey, firstColumn - 1, includeCoilingsBefore: false);
+            startKeKey = _stateData.GetRowByIndex(row - 1).GetNeedleDataAt<KeKey16>(NeedleDataKind.KeKey, firstColumn - 1, useRacking: false);
 
             // Start rectangle stitches are removed from the fabric piece array
             for (int actRow = startRectangle.Y; actRow < (startRectangle.Y + startRectangle.Height); actRow++)
