@@ -69,7 +69,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
 
                     if (transitionKnittingTechnology == KnittingTechnology.AllNeedles)
                     {
-                        IJT_KeVariant1x1InsteadOfAllMessage msgToStore = new(this.State, parameters);
+                        IJT_KeVariant1x1InsteadOfAllMessage msgToStore = new(this.State, parameters, null);
                         // Each kind of message is added at most once per run, however many ranges
                         // hit the same fallback.
                         if (!this.Messages.OfType<IJT_KeVariant1x1InsteadOfAllMessage>().Any())
@@ -79,7 +79,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                     }
                     else if (transitionKnittingTechnology == KnittingTechnology.OneXOne)
                     {
-                        IJT_KeVariantAllInsteadOf1x1Message msgToStore = new(this.State, parameters);
+                        IJT_KeVariantAllInsteadOf1x1Message msgToStore = new(this.State, parameters, null);
                         if (!this.Messages.OfType<IJT_KeVariantAllInsteadOf1x1Message>().Any())
                         {
                             this.AddMessage(msgToStore);
@@ -93,7 +93,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             {
                 if (transitionKnittingTechnology == KnittingTechnology.AllNeedles)
                 {
-                    IJT_KeVariantErrorAllNeedlesMessage msgToStore = new();
+                    IJT_KeVariantErrorAllNeedlesMessage msgToStore = new(null);
                     if (!this.Messages.OfType<IJT_KeVariantErrorAllNeedlesMessage>().Any())
                     {
                         this.AddMessage(msgToStore);
@@ -104,7 +104,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                 }
                 else
                 {
-                    IJT_KeVariantError1x1Message msgToStore = new();
+                    IJT_KeVariantError1x1Message msgToStore = new(null);
                     if (!this.Messages.OfType<IJT_KeVariantError1x1Message>().Any())
                     {
                         this.AddMessage(msgToStore);
@@ -118,7 +118,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             // distinct name, and is not placed.
             if (this.keTransition.MetaData.ValidOfVersion < 0)
             {
-                IJT_LocalizedKeInvalidMessage message = new(this.keTransition.MetaData.Name);
+                IJT_LocalizedKeInvalidMessage message = new(this.keTransition.MetaData.Name, null);
                 if (!this.Messages.OfType<IJT_LocalizedKeInvalidMessage>().Any(msg => msg.KeName == message.KeName))
                 {
                     this.AddMessage(message);
@@ -135,7 +135,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             // and skipped.
             if (result == KeFromDbReturnValue.KeIsFromM1)
             {
-                IJT_UnsupportedM1ModuleMessage message = new(transitionkeUnionKeyOrId.Id);
+                IJT_UnsupportedM1ModuleMessage message = new(transitionkeUnionKeyOrId.Id, null);
                 if (!this.Messages.OfType<IJT_UnsupportedM1ModuleMessage>().Any(msg => msg.Substitude == message.Substitude))
                 {
                     this.AddMessage(message);
@@ -148,7 +148,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                 // The element is fetched again without checks only to get its name for the
                 // message.
                 IModuleData localeKe = this.sharedMethods.GetUncheckedKnittingElementFromDB(transitionkeUnionKeyOrId.Id);
-                IJT_KeFoundInDbButInvalidMessage message = new(localeKe.MetaData.Name);
+                IJT_KeFoundInDbButInvalidMessage message = new(localeKe.MetaData.Name, null);
                 if (!this.Messages.OfType<IJT_KeFoundInDbButInvalidMessage>().Any(a => a.KeName == message.KeName))
                 {
                     this.AddMessage(message);
@@ -159,7 +159,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             }
             else if (ke == null)
             {
-                IJT_KeNotInDbMessage msgToStore = new();
+                IJT_KeNotInDbMessage msgToStore = new(null);
                 if (!this.Messages.OfType<IJT_KeNotInDbMessage>().Any())
                 {
                     this.AddMessage(msgToStore);
@@ -170,7 +170,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
 
             // The id path works with region kinds instead of technologies, so the resolved
             // technology is mapped onto the matching region kind.
-            var type = transitionKnittingTechnology == KnittingTechnology.AllNeedles ? ModuleRegionKind.AllNeedles : ModuleRegionKind.OneByOne;
+            var type = transitionKnittingTechnology == KnittingTechnology.AllNeedles ? ModuleRegionKind.RegionStandardLeft : ModuleRegionKind.Region1x1L1Left;
             
             // Localizing builds the region host. Without a host the lookups below give null, and
             // the "not found" messages are raised.
@@ -181,7 +181,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             {
                 if (transitionkeUnionKeyOrId.KnittingTechnology == null)
                 {
-                    var inverseType = type == ModuleRegionKind.AllNeedles ? ModuleRegionKind.OneByOne : ModuleRegionKind.AllNeedles;
+                    var inverseType = type == ModuleRegionKind.RegionStandardLeft ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
                     this.keTransition = moduleRegionHost?.GetRegionizedModule(inverseType);
                     if (this.keTransition != null)
                     {
@@ -190,9 +190,9 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                         // This test uses the region kind while the branch below tests the
                         // technology. Both come from the same value, so they choose the same
                         // message.
-                        if (type == ModuleRegionKind.AllNeedles)
+                        if (type == ModuleRegionKind.RegionStandardLeft)
                         {
-                            IJT_KeVariant1x1InsteadOfAllMessage msgToStore = new(this.State, parameters);
+                            IJT_KeVariant1x1InsteadOfAllMessage msgToStore = new(this.State, parameters, null);
                             if (!this.Messages.OfType<IJT_KeVariant1x1InsteadOfAllMessage>().Any())
                             {
                                 this.AddMessage(msgToStore);
@@ -200,7 +200,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                         }
                         else if (transitionKnittingTechnology == KnittingTechnology.OneXOne)
                         {
-                            IJT_KeVariantAllInsteadOf1x1Message msgToStore = new(this.State, parameters);
+                            IJT_KeVariantAllInsteadOf1x1Message msgToStore = new(this.State, parameters, null);
                             if (!this.Messages.OfType<IJT_KeVariantAllInsteadOf1x1Message>().Any())
                             {
                                 this.AddMessage(msgToStore);
@@ -213,9 +213,9 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             // nothing found
             if (this.keTransition == null)
             {
-                if (type == ModuleRegionKind.AllNeedles)
+                if (type == ModuleRegionKind.RegionStandardLeft)
                 {
-                    IJT_KeVariantErrorAllNeedlesMessage msgToStore = new();
+                    IJT_KeVariantErrorAllNeedlesMessage msgToStore = new(null);
                     if (!this.Messages.OfType<IJT_KeVariantErrorAllNeedlesMessage>().Any())
                     {
                         this.AddMessage(msgToStore);
@@ -224,7 +224,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                 }
                 else
                 {
-                    IJT_KeVariantError1x1Message msgToStore = new();
+                    IJT_KeVariantError1x1Message msgToStore = new(null);
                     if (!this.Messages.OfType<IJT_KeVariantError1x1Message>().Any())
                     {
                         this.AddMessage(msgToStore);
@@ -305,7 +305,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             string pictureSideString = TranslationManager.Translation[n].ToString();
             string keSubType = TranslationManager.Translation[s].ToString();
 
-            IJT_KeVariantNotFoundErrorMessage message = new(pictureSideString, keSubType);
+            IJT_KeVariantNotFoundErrorMessage message = new(pictureSideString, keSubType, null);
             // Duplicates are judged on the translated texts, so one message is kept for each pair
             // of picture side and subtype.
             if (!this.Messages.OfType<IJT_KeVariantNotFoundErrorMessage>().Any(a => a.KeSubType == message.KeSubType && a.PictureSide == message.PictureSide))

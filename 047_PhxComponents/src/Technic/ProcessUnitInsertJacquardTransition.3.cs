@@ -102,9 +102,10 @@ namespace Phx.Components.Technic
                     Phx.Components.Data.PatternData.State.IRowData rowOfPattern = State.GetRowByIndex(insertRow.RowIndex);
                     Phx.Components.Data.PatternData.State.IRowData rowOfPatternAbove = State.GetRowByIndex(insertRow.RowIndex - 1);
 
-                    Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRaw = rowOfPattern.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
-                    Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRawAbove = rowOfPatternAbove.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
-                    takeOverTransportRacking = transportRackingCyclesRaw.Count() > 0 && transportRackingCyclesRaw.Keys.SequenceEqual(transportRackingCyclesRawAbove.Keys);
+                    // other version (its transport racking cycles; no such control data kind here): the rows never take over transport racking.
+                    // Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRaw = rowOfPattern.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
+                    // Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRawAbove = rowOfPatternAbove.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
+                    // takeOverTransportRacking = transportRackingCyclesRaw.Count() > 0 && transportRackingCyclesRaw.Keys.SequenceEqual(transportRackingCyclesRawAbove.Keys);
                 }
                 int insertedNetCount = 0;
                 // insertedNetCount goes up for every template row, Single rows included. So
@@ -121,9 +122,9 @@ namespace Phx.Components.Technic
                         Phx.Components.Data.PatternData.State.IRowData addedRow = System.Linq.Enumerable.First(State.InsertRows(insertRow.RowIndex, 1, false, false, false));
                         if (takeOverTransportRacking)
                         {
-                            addedRow.Set(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles, insertRowOfKe.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles).GetWriteable());
+                            // other version: addedRow.Set(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles, insertRowOfKe.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles).GetWriteable());
                         }
-                        insertRowOfKe.CopyNeedles(0, 0, State.NrOfNeedles, new Phx.Components.Data.PatternData.State.NeedleDataKind[] { Phx.Components.Data.PatternData.State.NeedleDataKind.NewYarnInsert }, Phx.Components.Data.PatternData.State.ConsiderRacking.None, addedRow);
+                        // other version (no such needle data kind here): insertRowOfKe.CopyNeedles(0, 0, State.NrOfNeedles, new Phx.Components.Data.PatternData.State.NeedleDataKind[] { Phx.Components.Data.PatternData.State.NeedleDataKind.NewYarnInsert }, Phx.Components.Data.PatternData.State.ConsiderRacking.None, addedRow);
                         // -1 marks the row as not yet numbered. UpdateVisualRowNumbers below
                         // assigns its real number.
                         addedRow.VisualRowNumber = -1;
@@ -184,9 +185,10 @@ namespace Phx.Components.Technic
                     Phx.Components.Data.PatternData.State.IRowData rowOfPattern = State.GetRowByIndex(rangeInfo.Row.RowIndex);
                     Phx.Components.Data.PatternData.State.IRowData rowOfPatternAbove = State.GetRowByIndex(rangeInfo.Row.RowIndex + 1);
 
-                    Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRaw = rowOfPattern.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
-                    Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRawAbove = rowOfPatternAbove.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
-                    takeOverTransportRacking = transportRackingCyclesRaw.Count() > 0 && transportRackingCyclesRaw.Keys.SequenceEqual(transportRackingCyclesRawAbove.Keys);
+                    // other version (its transport racking cycles; no such control data kind here): the rows never take over transport racking.
+                    // Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRaw = rowOfPattern.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
+                    // Phx.Components.Data.PatternData.State.IControlDataCycles transportRackingCyclesRawAbove = rowOfPatternAbove.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles);
+                    // takeOverTransportRacking = transportRackingCyclesRaw.Count() > 0 && transportRackingCyclesRaw.Keys.SequenceEqual(transportRackingCyclesRawAbove.Keys);
                 }
                 int insertedNetCount = 0;
                 foreach (Phx.Components.Data.PatternData.State.KeTile.RowData defRow in transitionRows)
@@ -197,10 +199,10 @@ namespace Phx.Components.Technic
                         // can be copied onto the new row.
                         Phx.Components.Data.PatternData.State.IRowData tmp = State.GetRowByIndex(rangeInfo.Row.RowIndex);
                         Phx.Components.Data.PatternData.State.IRowData addedRow = System.Linq.Enumerable.First(State.InsertRows(rangeInfo.Row.RowIndex, 1, true, false, false));
-                        tmp.CopyNeedles(0, 0, State.NrOfNeedles, new Phx.Components.Data.PatternData.State.NeedleDataKind[] { Phx.Components.Data.PatternData.State.NeedleDataKind.NewYarnInsert }, Phx.Components.Data.PatternData.State.ConsiderRacking.None, addedRow);
+                        // other version (no such needle data kind here): tmp.CopyNeedles(0, 0, State.NrOfNeedles, new Phx.Components.Data.PatternData.State.NeedleDataKind[] { Phx.Components.Data.PatternData.State.NeedleDataKind.NewYarnInsert }, Phx.Components.Data.PatternData.State.ConsiderRacking.None, addedRow);
                         if (takeOverTransportRacking)
                         {
-                            addedRow.Set(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles, tmp.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles).GetWriteable());
+                            // other version: addedRow.Set(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles, tmp.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.TransportRackingCycles).GetWriteable());
                         }
                         sharedMethods.CopyOutsideFormInformation(rangeInfo.Row, addedRow, false, -1);
 
@@ -230,8 +232,9 @@ namespace Phx.Components.Technic
                 }
             }
 
-            // Only these needle kinds are copied from the template into the pattern.
-            Phx.Components.Data.PatternData.State.NeedleDataKind needleInsertKinds = Phx.Components.Data.PatternData.State.NeedleDataKind.CountingNr | Phx.Components.Data.PatternData.State.NeedleDataKind.NormalStitch | Phx.Components.Data.PatternData.State.NeedleDataKind.CourseEnd | Phx.Components.Data.PatternData.State.NeedleDataKind.LeftNeedle;
+            // Only these needle kinds are copied from the template into the pattern (other version:
+            // none of them is a kind here, so the needle copies below are commented out).
+            // Phx.Components.Data.PatternData.State.NeedleDataKind needleInsertKinds = Phx.Components.Data.PatternData.State.NeedleDataKind.CountingNr | Phx.Components.Data.PatternData.State.NeedleDataKind.NormalStitch | Phx.Components.Data.PatternData.State.NeedleDataKind.CourseEnd | Phx.Components.Data.PatternData.State.NeedleDataKind.LeftNeedle;
             Phx.Components.Data.PatternData.State.ControlDataKind[] copyControlDataKinds = ProcessUnitBase.GetControlDataCopyKinds(CopyControlDataKindGroup.SplitRow, true);
             // First() throws if the tile has no repeat range other than TransferGatherInfinite. A
             // usable range is therefore a precondition.
@@ -255,7 +258,7 @@ namespace Phx.Components.Technic
                     addedNeedles = leftNeedlePos - rangeInfo.PosFrom;
                     startPos.X = transferRange.Span.Start + transferRange.Span.Count - addedNeedles;
                     endPos.X = rangeInfo.PosFrom;
-                    keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, addedNeedles, 1, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
+                    // other version (needleInsertKinds): keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, addedNeedles, 1, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
                 }
                 int insertPosFrom = rangeInfo.PosFrom + addedNeedles;
                 int totalNeedlesToInsert = rangeInfo.PosTo - insertPosFrom + 1;
@@ -266,7 +269,7 @@ namespace Phx.Components.Technic
                 int remainingNeedles = totalNeedlesToInsert % transferRange.Span.Count;
                 startPos.X = transferRange.Span.Start;
                 endPos.X = insertPosFrom;
-                keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, transferRange.Span.Count, wholeTimeInserts, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
+                // other version (needleInsertKinds): keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, transferRange.Span.Count, wholeTimeInserts, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
                 if (remainingNeedles > 0)
                 {
                     //add remaining needles
@@ -274,7 +277,7 @@ namespace Phx.Components.Technic
                     // The remaining needles come from the start of the span and are placed flush
                     // against PosTo. In the example above they land on 31 and 32.
                     endPos.X = rangeInfo.PosTo - remainingNeedles + 1;
-                    keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, remainingNeedles, 1, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
+                    // other version (needleInsertKinds): keInsert.InsertTo(keTransition.StateData, State, startPos, endPos, remainingNeedles, 1, needleInsertKinds, false, false, Phx.Components.Data.PatternData.EdgingType.Exact, false);
                 }
 
                 // Control data is copied once per row. It uses the Y values set for this range,

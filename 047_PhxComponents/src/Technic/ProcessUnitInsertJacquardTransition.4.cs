@@ -69,15 +69,15 @@ namespace Phx.Components.Technic
                     }
                 }
                 // Fill up first group with to the first jac row of the pattern with copies of the first service row of the key.
-                var firstNeedleFront = rowsOfOverwrite[0].GetOrDefault(NeedleDataKind.ANeedleFront).PhxClone() as INeedleDataNeedleActionFrontRw;
-                var firstNeedleRear = rowsOfOverwrite[0].GetOrDefault(NeedleDataKind.ANeedleRear).PhxClone() as INeedleDataNeedleActionRearRw;
+                var firstNeedleFront = rowsOfOverwrite[0].GetOrDefault(NeedleDataKind.NeedleActionFront).PhxClone() as INeedleDataNeedleActionFrontRw;
+                var firstNeedleRear = rowsOfOverwrite[0].GetOrDefault(NeedleDataKind.NeedleActionRear).PhxClone() as INeedleDataNeedleActionRearRw;
                 for (int i = 0; i < firstNeedleFront.Length; i++)
                 {
-                    if (firstNeedleFront[i] != (byte)NeedleActionId.Not)
+                    if (firstNeedleFront[i] != NeedleActionId.Not)
                     {
                         firstNeedleFront[i] = State.DefaultNeedleData.EmptyNeedleActionFrontValue;
                     }
-                    if (firstNeedleRear[i] != (byte)NeedleActionId.Not)
+                    if (firstNeedleRear[i] != NeedleActionId.Not)
                     {
                         firstNeedleRear[i] = State.DefaultNeedleData.EmptyNeedleActionRearValue;
                     }
@@ -87,20 +87,20 @@ namespace Phx.Components.Technic
                 {
                     var row = rowsOfOverwrite[0];
 
-                    // Leading rows are inserted without assembly, and only their ANeedleAlloc2
-                    // data is copied from the first target row.
-                    var insertedRows = State.InsertRows(row.RowIndex, jopOffset, doInsertAssembled: false);
+                    // Leading rows are inserted without assembly, and (other version: their ANeedleAlloc2
+                    // data copied from the first target row).
+                    var insertedRows = State.InsertRows(row.RowIndex, jopOffset, true, false, false); // other version: doInsertAssembled: false
                     foreach (var insertRow in insertedRows)
                     {
-                        row.CopyNeedles(0, 0, State.NrOfNeedles, [NeedleDataKind.ANeedleAlloc2], ConsiderRacking.None, insertRow);
+                        // other version: row.CopyNeedles(0, 0, State.NrOfNeedles, [NeedleDataKind.ANeedleAlloc2], ConsiderRacking.None, insertRow);
                     }
                     // Inserted at the front so that rowsForOverwrite keeps the row order of the
                     // key.
                     rowsForOverwrite.InsertRange(0, insertedRows);
                     foreach (var insertedRow in insertedRows)
                     {
-                        insertedRow.Set(NeedleDataKind.ANeedleFront, (INeedleDataBaseRw)firstNeedleFront.PhxClone());
-                        insertedRow.Set(NeedleDataKind.ANeedleRear, (INeedleDataBaseRw)firstNeedleRear.PhxClone());
+                        insertedRow.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)firstNeedleFront.PhxClone());
+                        insertedRow.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)firstNeedleRear.PhxClone());
                         // Records which original row each inserted row came from, so that
                         // InsertRangeFromTransitionInState can later copy colours from that source
                         // row.
@@ -115,10 +115,10 @@ namespace Phx.Components.Technic
                     if (row2RepeatCount[iGroup] > 0)
                     {
                         var row = rowsOfOverwrite[iGroup];
-                        var insertedRows = State.InsertRows(row.RowIndex, row2RepeatCount[iGroup]);
+                        var insertedRows = State.InsertRows(row.RowIndex, row2RepeatCount[iGroup], true, false, false);
                         foreach (var insertRow in insertedRows)
                         {
-                            row.CopyNeedles(0, 0, State.NrOfNeedles, [NeedleDataKind.ANeedleAlloc2], ConsiderRacking.None, insertRow);
+                            // other version: row.CopyNeedles(0, 0, State.NrOfNeedles, [NeedleDataKind.ANeedleAlloc2], ConsiderRacking.None, insertRow);
                         }
                         {
                             // Looked up in the working list because earlier insertions have moved
@@ -128,8 +128,8 @@ namespace Phx.Components.Technic
 
                             foreach (var insertedRow in insertedRows)
                             {
-                                insertedRow.Set(NeedleDataKind.ANeedleFront, (INeedleDataBaseRw)firstNeedleFront.PhxClone());
-                                insertedRow.Set(NeedleDataKind.ANeedleRear, (INeedleDataBaseRw)firstNeedleRear?.PhxClone());
+                                insertedRow.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)firstNeedleFront.PhxClone());
+                                insertedRow.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)firstNeedleRear?.PhxClone());
 
                                 mapInsertedRows[insertedRow.RowIndex] = rowsOfOverwrite[iGroup].RowIndex;
                             }
@@ -189,22 +189,14 @@ namespace Phx.Components.Technic
             // Data repeated from the transition module into the pattern; fillupMask adds colour
             // and yarn data for the intarsia edge fill.
             const NeedleDataKind repeatMask =
-                NeedleDataKind.ANeedleFront |
-                NeedleDataKind.ANeedleRear |
-                NeedleDataKind.AKnittingNumber |
-                NeedleDataKind.AControl |
-                NeedleDataKind.AStitchLengthTSB |
-                NeedleDataKind.AStitchLengthSB |
-                NeedleDataKind.ADropCorrection |
-                NeedleDataKind.ARowLength |
-                NeedleDataKind.AStitchLengthBits |
-                NeedleDataKind.ANeedleReadingDirection |
-                NeedleDataKind.AZigZagInstructionMask;
+                NeedleDataKind.NeedleActionFront |
+                NeedleDataKind.NeedleActionRear
+                /* other version: | NeedleDataKind.AKnittingNumber | NeedleDataKind.AControl | NeedleDataKind.AStitchLengthTSB
+                   | NeedleDataKind.AStitchLengthSB | NeedleDataKind.ADropCorrection | NeedleDataKind.ARowLength
+                   | NeedleDataKind.AStitchLengthBits | NeedleDataKind.ANeedleReadingDirection | NeedleDataKind.AZigZagInstructionMask */;
             const NeedleDataKind fillupMask = repeatMask |
-                NeedleDataKind.AColorIndex |
-                NeedleDataKind.AYarnState |
-                NeedleDataKind.YarnNearMask |
-                NeedleDataKind.YarnFarMask;
+                NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear
+                /* other version: | NeedleDataKind.AYarnState | NeedleDataKind.YarnNearMask | NeedleDataKind.YarnFarMask */;
             var ctrlKinds = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
 
             insertRanges.Clear();
@@ -364,7 +356,7 @@ namespace Phx.Components.Technic
                     {
                         posFrom.X = rpRangeUpIntarsia.Span.Start;
                         posTo.X = insertStartIndex;
-                        var currColorIndex = insertRange.RowOfPattern.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.AColorIndex).GetAt(posTo.X);
+                        var currColorIndex = insertRange.RowOfPattern.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront).GetAt(posTo.X);
                         // If the target needle already has a colour, the edge colour is cleared so
                         // that the existing colour is not overwritten.
                         if (currColorIndex.Key != Key16.Empty.Key)
@@ -391,7 +383,7 @@ namespace Phx.Components.Technic
                     {
                         posFrom.X = rpRangeDownIntarsia.Span.Start;
                         posTo.X = insertStartIndex;
-                        var currColorIndex = insertRange.RowOfPattern.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.AColorIndex).GetAt(posTo.X);
+                        var currColorIndex = insertRange.RowOfPattern.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront).GetAt(posTo.X);
                         if (currColorIndex.Key != Key16.Empty.Key)
                         {
                             keInsert.Color = null;

@@ -147,7 +147,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                      var jacType = ((IRegionizedModuleData)hostModule).ModuleSubType;
                      // This relies on the declaration order of ModuleSubTypes: only jacquard
                      // subtypes declared between these two members are recorded.
-                     if (jacType is >= ModuleSubTypes.JacquardPullerSector1 and <= ModuleSubTypes.ClearingJacquardPullerSector2)
+                     if (false /* other version: jacType is >= ModuleSubTypes.JacquardPullerSector1 and <= ModuleSubTypes.ClearingJacquardPullerSector2 */)
                      {
                         // If several knit rows in the visual row have jacquard on the same needle,
                         // the later row overwrites the earlier one.
@@ -217,7 +217,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             // with each one, until the first needle that does not work.
             for (var i = pos; i < pos + length; i++)
             {
-               if (nas[i] != NeedleActionId.NeedleWorks)
+               if (true /* other version: nas[i] != NeedleActionId.NeedleWorks */)
                {
                   break;
                }
@@ -252,7 +252,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             // of the range, and pos stays where it is.
             for (var i = pos + length - 1; i >= pos; i--)
             {
-               if (nas[i] != NeedleActionId.NeedleWorks)
+               if (true /* other version: nas[i] != NeedleActionId.NeedleWorks */)
                {
                   break;
                }
@@ -331,11 +331,11 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
 
             // Ranges going upwards are built from the upper row for needles where jacquard starts.
             // The lower row gets its own full ranges only when it opens a run.
-            MakeRangesFromIntersection(two.ReferenceRowFirst, two.ReferenceRowLast, two.IntersectionJacKey, intersectionJacType, two.IntersectionKeKey, isNext: true);
+            MakeRangesFromIntersection(two.ReferenceRowFirst, two.ReferenceRowLast, two.IntersectionJacKey, intersectionJacType, two.IntersectionKeKey, /* isNext: */ true);
 
             if (one.IsFirstInRange)
             {
-               MakeRangesFromIntersection(one.ReferenceRowFirst, one.ReferenceRowLast, one.IntersectionJacKey, one.IntersectionJacType, one.IntersectionKeKey, isNext: true);
+               MakeRangesFromIntersection(one.ReferenceRowFirst, one.ReferenceRowLast, one.IntersectionJacKey, one.IntersectionJacType, one.IntersectionKeKey, /* isNext: */ true);
             }
          }
       }
@@ -358,11 +358,11 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
                }
             }
 
-            MakeRangesFromIntersection(two.ReferenceRowLast, two.ReferenceRowLast, two.IntersectionJacKey, intersectionJacType, two.IntersectionKeKey, isNext: false);
+            MakeRangesFromIntersection(two.ReferenceRowLast, two.ReferenceRowLast, two.IntersectionJacKey, intersectionJacType, two.IntersectionKeKey, /* isNext: */ false);
 
             if (one.IsLastInRange)
             {
-               MakeRangesFromIntersection(one.ReferenceRowLast, one.ReferenceRowLast, one.IntersectionJacKey, one.IntersectionJacType, one.IntersectionKeKey, isNext: false);
+               MakeRangesFromIntersection(one.ReferenceRowLast, one.ReferenceRowLast, one.IntersectionJacKey, one.IntersectionJacType, one.IntersectionKeKey, /* isNext: */ false);
             }
          }
       }
@@ -404,7 +404,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
       if (maxInsertRows == 0)
       {
          // Only these transition types are taken into account for the maximum.
-         ModuleSubTypes[] jacqTransitionTypes = [ModuleSubTypes.JacquardPullerSector2, ModuleSubTypes.JacquardPullerWB, ModuleSubTypes.JacquardWB, ModuleSubTypes.ClearingJacquardPullerSector1, ModuleSubTypes.JacquardPullerSector1];
+         ModuleSubTypes[] jacqTransitionTypes = [ /* other version: ModuleSubTypes.JacquardPullerSector2, ModuleSubTypes.JacquardPullerWB, ModuleSubTypes.JacquardWB, ModuleSubTypes.ClearingJacquardPullerSector1, ModuleSubTypes.JacquardPullerSector1 */ ];
          foreach (var item in tableJacquard)
          {
             foreach (ModuleRegionKind sourceRegion in Enum.GetValues(typeof(ModuleRegionKind)))

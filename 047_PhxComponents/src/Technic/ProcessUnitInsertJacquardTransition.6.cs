@@ -29,19 +29,19 @@ namespace Phx.Components.Technic
             var insertCount = 1;
             var posFrom = rangeInfo.PosFrom;
             var posTo = rangeInfo.PosTo;
-            if (jacType == ModuleSubTypes.JacquardNetOne)
+            if (jacType == ModuleSubTypes.JacquardNet1x1)
             {
                 insertCount = 2;
             }
-            if (jacType == ModuleSubTypes.JacquardNetTwo)
+            if (jacType == ModuleSubTypes.JacquardNet1x2)
             {
                 insertCount = 3;
             }
-            if (jacType == ModuleSubTypes.JacquardNetThree)
+            if (jacType == ModuleSubTypes.JacquardNet1x3)
             {
                 insertCount = 4;
             }
-            if (jacType == ModuleSubTypes.JacquardNetFour)
+            if (jacType == ModuleSubTypes.JacquardNet1x4)
             {
                 insertCount = 5;
             }
@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
             // With Both, the front bed is treated as the picture side. IsInside checks both beds
             // anyway, so the order only matters for the variable names.
             if (rangeInfo.PictureSide == JacquardPictureSide.Front
-                || rangeInfo.PictureSide == JacquardPictureSide.Both)
+                || false /* other version: rangeInfo.PictureSide == JacquardPictureSide.Both */)
             {
                 referenceRow.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront)
                     .TryGetInternalBuffer(out allocPictureSideReadOnly);
@@ -124,7 +124,7 @@ namespace Phx.Components.Technic
                         // overwrite rows are dropped.
                         if (!rowsForOverwrite.Any())
                         {
-                            overwriteRange.Row = State.InsertRows(rangeInfo.Row.RowIndex).First();
+                            overwriteRange.Row = State.InsertRows(rangeInfo.Row.RowIndex, 1, true, false, false).First();
                             rangesToChange.Add(overwriteRange);
                         }
                         else
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
                     };
                     if (!rowsForOverwrite.Any())
                     {
-                        overwriteRange.Row = State.InsertRows(rangeInfo.Row.RowIndex).First();
+                        overwriteRange.Row = State.InsertRows(rangeInfo.Row.RowIndex, 1, true, false, false).First();
                         // Only this trailing range reads its neighbour keys from the target row.
                         // Ranges closed inside the loop keep the neighbours copied from rangeInfo.
                         var keyArray = overwriteRange.Row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
@@ -218,13 +218,13 @@ namespace Phx.Components.Technic
                                 RowOfPattern = range2Do.Row,
                                 YcDefinitionColorIndex = new Key16(),
                                 IsInserted = false,
-                                DoInsertExcessLeft = range2Do.JacKeyLeftNeighbor.Key == Jack.Empty,
-                                DoInsertExcessRight = range2Do.JacKeyRightNeighbor.Key == Jack.Empty
+                                DoInsertExcessLeft = range2Do.JacKeyLeftNeighbor.Key == JKey16.Empty.Key,
+                                DoInsertExcessRight = range2Do.JacKeyRightNeighbor.Key == JKey16.Empty.Key
                             };
                             // On single jersey an odd-width range is widened by one needle on the
                             // right to make it even. Example: 10..14 (width 5) becomes 10..15.
                             // This can reach one past the scanned posTo.
-                            if (State.SinglePattern.KnittingTechnology == KnittingTechnology.SingleJersey
+                            if (State.SinglePattern.KnittingTechnology == KnittingTechnology.AllNeedles
                                 && ((range2Do.PosTo - range2Do.PosFrom) % 2 == 0))
                             {
                                 insertInfo.PosTo = range2Do.PosTo + 1;
@@ -249,10 +249,10 @@ namespace Phx.Components.Technic
                             RowOfPattern = range2Do.Row,
                             YcDefinitionColorIndex = new Key16(),
                             IsInserted = false,
-                            DoInsertExcessLeft = range2Do.JacKeyLeftNeighbor.Key == Jack.Empty,
-                            DoInsertExcessRight = range2Do.JacKeyRightNeighbor.Key == Jack.Empty
+                            DoInsertExcessLeft = range2Do.JacKeyLeftNeighbor.Key == JKey16.Empty.Key,
+                            DoInsertExcessRight = range2Do.JacKeyRightNeighbor.Key == JKey16.Empty.Key
                         };
-                        if (State.SinglePattern.KnittingTechnology == KnittingTechnology.SingleJersey
+                        if (State.SinglePattern.KnittingTechnology == KnittingTechnology.AllNeedles
                             && ((range2Do.PosTo - range2Do.PosFrom) % 2 == 0))
                         {
                             insertInfo.PosTo = range2Do.PosTo + 1;
@@ -268,17 +268,17 @@ namespace Phx.Components.Technic
             {
                 foreach (var insertInfo in insertRanges)
                 {
-                    var allocArray = insertInfo.RowOfPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleImgFront);
+                    var allocArray = insertInfo.RowOfPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                     for (var bd = 0; bd < allocArray.Length; bd++)
                     {
-                        if (allocArray[bd] == NeedleActionId.Drop && bd >= insertInfo.PosFrom && bd <= insertInfo.PosTo)
+                        if (false /* other version: allocArray[bd] == NeedleActionId.Drop */ && bd >= insertInfo.PosFrom && bd <= insertInfo.PosTo)
                         {
                             insertInfo.PosFrom += 1;
                         }
                     }
                     for (var bd = allocArray.Length - 1; bd >= 0; bd--)
                     {
-                        if (allocArray[bd] == NeedleActionId.Drop && bd >= insertInfo.PosFrom && bd <= insertInfo.PosTo)
+                        if (false /* other version: allocArray[bd] == NeedleActionId.Drop */ && bd >= insertInfo.PosFrom && bd <= insertInfo.PosTo)
                         {
                             insertInfo.PosTo -= 1;
                         }
@@ -395,27 +395,27 @@ namespace Phx.Components.Technic
                     if (jacquardRow != null)
                     {
                         var jacquardKeys = transitionModule.StateData.GetRowByIndex(jacquardRow.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).ToList();
-                        if (jacType == ModuleSubTypes.JacquardNetZero && jacquardKeys.Contains(SymbolId.JacquardHookUpDown))
+                        if (jacType == ModuleSubTypes.JacquardNetFull && jacquardKeys.Contains(SymbolId.JacquardHookUpDown))
                         {
                             return item;
                         }
-                        if (jacType == ModuleSubTypes.JacquardNetOne && jacquardKeys.Contains(SymbolId.JacquardHookDown))
+                        if (jacType == ModuleSubTypes.JacquardNet1x1 && jacquardKeys.Contains(SymbolId.JacquardHookDown))
                         {
                             return item;
                         }
-                        if (jacType == ModuleSubTypes.JacquardNetTwo && jacquardKeys.Contains(SymbolId.JacquardHookUp))
+                        if (jacType == ModuleSubTypes.JacquardNet1x2 && jacquardKeys.Contains(SymbolId.JacquardHookUp))
                         {
                             return item;
                         }
-                        if (jacType == ModuleSubTypes.JacquardNetThree && jacquardKeys.Contains(SymbolId.JacquardTwoWayHookDown))
+                        if (jacType == ModuleSubTypes.JacquardNet1x3 && jacquardKeys.Contains(SymbolId.JacquardTwoWayHookDown))
                         {
                             return item;
                         }
-                        if (jacType == ModuleSubTypes.JacquardNetFour && jacquardKeys.Contains(SymbolId.JacquardTwoWayHookUp))
+                        if (jacType == ModuleSubTypes.JacquardNet1x4 && jacquardKeys.Contains(SymbolId.JacquardTwoWayHookUp))
                         {
                             return item;
                         }
-                        if (jacType == ModuleSubTypes.Intarsia && jacquardKeys.Contains(SymbolId.JacquardHookUpDown))
+                        if (false /* other version: jacType == ModuleSubTypes.Intarsia */ && jacquardKeys.Contains(SymbolId.JacquardHookUpDown))
                         {
                             return item;
                         }
@@ -538,7 +538,7 @@ namespace Phx.Components.Technic
             JacquardPictureSide pictureSide)
         {
             if (pictureSide == JacquardPictureSide.Front
-                    || pictureSide == JacquardPictureSide.Both)
+                    || false /* other version: pictureSide == JacquardPictureSide.Both */)
             {
                 var allocation = row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
                 for (var i = fromPos; i <= toPos; i++)
@@ -584,20 +584,20 @@ namespace Phx.Components.Technic
             // Sub-types not listed here set no flag, so the method returns true for them.
             switch (jacType)
             {
-                case ModuleSubTypes.JacquardNetZero:
-                case ModuleSubTypes.Intarsia:
+                case ModuleSubTypes.JacquardNetFull:
+                // other version: case ModuleSubTypes.Intarsia:
                     front = true;
                     rear = true;
                     break;
-                case ModuleSubTypes.JacquardNetOne:
-                case ModuleSubTypes.JacquardNetTwo:
-                case ModuleSubTypes.JacquardNetThree:
-                case ModuleSubTypes.JacquardNetFour:
+                case ModuleSubTypes.JacquardNet1x1:
+                case ModuleSubTypes.JacquardNet1x2:
+                case ModuleSubTypes.JacquardNet1x3:
+                case ModuleSubTypes.JacquardNet1x4:
                     front = pictureSide == JacquardPictureSide.Front
-                    || pictureSide == JacquardPictureSide.Both;
-                    rear = pictureSide == JacquardPictureSide.Rear
-                    || pictureSide == JacquardPictureSide.Both;
-                    frontPic = pictureSide == JacquardPictureSide.Rear;
+                    || false /* other version: pictureSide == JacquardPictureSide.Both */;
+                    rear = pictureSide == JacquardPictureSide.Back
+                    || false /* other version: pictureSide == JacquardPictureSide.Both */;
+                    frontPic = pictureSide == JacquardPictureSide.Back;
                     rearPic = pictureSide == JacquardPictureSide.Front;
                     break;
             }

@@ -46,7 +46,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
   /// inclusive, and returns whether all front and rear needles hold state N, a side-dependent "any"
   /// flag, and the runs of needles that hold state N.
   /// </summary>
-  private (bool, bool, List<PhxSpan<int>> Spaces) CheckAllocationOnNeedlesInRange(JacquardRangeInfo jacquardRangeInfo)
+  private (bool jacquardOverlaps, bool isFloating, List<PhxSpan<int>> ranges) CheckAllocationOnNeedlesInRange(JacquardRangeInfo jacquardRangeInfo)
       {
       var areAllFrontNCond = true;
       var areAllRearNCond = true;
@@ -62,8 +62,8 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
       ModuleSubTypes jacType = jacquardRangeInfo.JacType;
       // A whole-width picture side is handled like the whole-width type, whatever JacType the
       // range carries, so both allocation arrays are scanned over every needle.
-      if (jsSide == JacquardPictureSide.WholeWdith)
-         jacType = ModuleSubTypes.PlainJacquardFrontAndReverseWholeWidthBack;
+      // other version: if (jsSide == JacquardPictureSide.WholeWdith)
+      //    jacType = ModuleSubTypes.PlainJacquardFrontAndReverseWholeWidthBack;
 
       var condAllFrontRear = false; // all front und all rear den Status N
       var isAnyCond = false; // any front oder rear den Status N
@@ -71,165 +71,167 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
       switch (jacType)
          {
          //wir nutzen einfach die ITU Arbeitsprinzipie für Fang Fangdoppel fd
-         case ModuleSubTypes.PlainJacquardFrontAndReverseWholeWidthBack:
-         case ModuleSubTypes.CatchJaquardToTheSide:
-            var naFront2 = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
-            var naRear2 = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
-            var tempSpace2 = PhxSpan<int>.Empty;
-            for (var i = fromPos; i <= toPos; i++)
-               {
-               if (naFront2[i] == NeedleAllocationKind.N)
-                  areAllFrontNCond = false;
-               else
-                  isAnyFrontNCond = false;
-               if (naRear2[i] == NeedleAllocationKind.N)
-                  areAllRearNCond = false;
-               else
-                  isAnyRearNCond = false;
-               if (naFront2[i] == NeedleAllocationKind.N || naRear2[i] == NeedleAllocationKind.N)
-                  {
-                  // A run starts only while tempSpace2 equals Empty; once Start is set the span no
-                  // longer equals Empty, so later needles of the same run keep the first Start.
-                  if (tempSpace2 == PhxSpan<int>.Empty)
-                     tempSpace2.Start = i;
-                  }
-               else
-                  {
-                  // A needle with neither bed at N also clears the front "any" flag, besides the
-                  // per-bed update above.
-                  isAnyFrontNCond = false;
-                  isAnyNotCond = false;
-                  if (tempSpace2 != PhxSpan<int>.Empty)
-                     {
-                     // Count is exclusive here: the run ends at the first needle that breaks it,
-                     // so for a run starting at 5 and broken at 9, Count is 4 (needles 5 to 8).
-                     tempSpace2.Count = i - tempSpace2.Start;
-                     whereSpace.Add(tempSpace2);
-                     tempSpace2 = PhxSpan<int>.Empty;
-                     }
-                  }
-               }
+         // other version: every section of this switch names another version's jacquard module subtypes and
+         // needle allocation kind (PlainJacquard*, CatchJaquardToTheSide, NeedleAllocationKind.N): no arm is left.
+         // case ModuleSubTypes.PlainJacquardFrontAndReverseWholeWidthBack:
+         // case ModuleSubTypes.CatchJaquardToTheSide:
+            // var naFront2 = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
+            // var naRear2 = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
+            // var tempSpace2 = PhxSpan<int>.Empty;
+            // for (var i = fromPos; i <= toPos; i++)
+               // {
+               // if (naFront2[i] == NeedleAllocationKind.N)
+                  // areAllFrontNCond = false;
+               // else
+                  // isAnyFrontNCond = false;
+               // if (naRear2[i] == NeedleAllocationKind.N)
+                  // areAllRearNCond = false;
+               // else
+                  // isAnyRearNCond = false;
+               // if (naFront2[i] == NeedleAllocationKind.N || naRear2[i] == NeedleAllocationKind.N)
+                  // {
+                  // // A run starts only while tempSpace2 equals Empty; once Start is set the span no
+                  // // longer equals Empty, so later needles of the same run keep the first Start.
+                  // if (tempSpace2 == PhxSpan<int>.Empty)
+                     // tempSpace2.Start = i;
+                  // }
+               // else
+                  // {
+                  // // A needle with neither bed at N also clears the front "any" flag, besides the
+                  // // per-bed update above.
+                  // isAnyFrontNCond = false;
+                  // isAnyNotCond = false;
+                  // if (tempSpace2 != PhxSpan<int>.Empty)
+                     // {
+                     // // Count is exclusive here: the run ends at the first needle that breaks it,
+                     // // so for a run starting at 5 and broken at 9, Count is 4 (needles 5 to 8).
+                     // tempSpace2.Count = i - tempSpace2.Start;
+                     // whereSpace.Add(tempSpace2);
+                     // tempSpace2 = PhxSpan<int>.Empty;
+                     // }
+                  // }
+               // }
 
-            if (tempSpace2 != PhxSpan<int>.Empty)
-               {
-               // The closing run reaches toPos inclusive, so its Count is one less than the
-               // inclusive width; an open run started at toPos itself gets Count 0.
-               tempSpace2.Count = toPos - tempSpace2.Start;
-               whereSpace.Add(tempSpace2);
-               }
+            // if (tempSpace2 != PhxSpan<int>.Empty)
+               // {
+               // // The closing run reaches toPos inclusive, so its Count is one less than the
+               // // inclusive width; an open run started at toPos itself gets Count 0.
+               // tempSpace2.Count = toPos - tempSpace2.Start;
+               // whereSpace.Add(tempSpace2);
+               // }
 
-            condAllFrontRear = areAllFrontNCond && areAllRearNCond;
-            // True when one bed is entirely N and the other bed holds no N at all.
-            isAnyCond = areAllFrontNCond && isAnyRearNCond || areAllRearNCond && isAnyFrontNCond;
-            break;
-         case ModuleSubTypes.PlainJacquardFrontSideBand or ModuleSubTypes.PlainJacquardBackSideBand or ModuleSubTypes.PlainJacquardHalfWidthFront or ModuleSubTypes.PlainJacquardHalfWidthBack:
-            if (jsSide == JacquardPictureSide.Front)
-               {
-               INeedleDataNeedleAllocationFront naFront = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
-               for (var i = fromPos; i <= toPos; i++)
-                  {
-                  if (naFront[i] == NeedleAllocationKind.N)
-                     {
-                     areAllFrontNCond = false;
-                     }
-                  else
-                     {
-                     isAnyFrontNCond = false;
-                     }
-                  }
+            // condAllFrontRear = areAllFrontNCond && areAllRearNCond;
+            // // True when one bed is entirely N and the other bed holds no N at all.
+            // isAnyCond = areAllFrontNCond && isAnyRearNCond || areAllRearNCond && isAnyFrontNCond;
+            // break;
+         // case ModuleSubTypes.PlainJacquardFrontSideBand or ModuleSubTypes.PlainJacquardBackSideBand or ModuleSubTypes.PlainJacquardHalfWidthFront or ModuleSubTypes.PlainJacquardHalfWidthBack:
+            // if (jsSide == JacquardPictureSide.Front)
+               // {
+               // INeedleDataNeedleAllocationFront naFront = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
+               // for (var i = fromPos; i <= toPos; i++)
+                  // {
+                  // if (naFront[i] == NeedleAllocationKind.N)
+                     // {
+                     // areAllFrontNCond = false;
+                     // }
+                  // else
+                     // {
+                     // isAnyFrontNCond = false;
+                     // }
+                  // }
 
-               INeedleDataNeedleAllocationRear naRear = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
-               INeedleDataJacquardKey oJacRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
-               oJacRw.TryGetInternalBuffer(out JKey16[] jacBuf);
-               var tempSpace = PhxSpan<int>.Empty;
-               for (var i = fromPos; i <= toPos; i++)
-                  {
-                  // Only needles whose jacquard key is a net needle take part in building the
-                  // spaces on the opposite bed; other needles neither open nor close a run.
-                  if (jacBuf[i].IsNetNeedle)
-                     {
-                     if (naRear[i] == NeedleAllocationKind.N)
-                        {
-                        areAllRearNCond = false;
-                        if (tempSpace == PhxSpan<int>.Empty)
-                           tempSpace.Start = i;
-                        }
-                     else
-                        {
-                        isAnyRearNCond = false;
-                        isAnyNotCond = false;
-                        if (tempSpace != PhxSpan<int>.Empty)
-                           {
-                           tempSpace.Count = i - tempSpace.Start;
-                           whereSpace.Add(tempSpace);
-                           tempSpace = PhxSpan<int>.Empty;
-                           }
-                        }
-                     }
-                  }
+               // INeedleDataNeedleAllocationRear naRear = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
+               // INeedleDataJacquardKey oJacRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
+               // oJacRw.TryGetInternalBuffer(out JKey16[] jacBuf);
+               // var tempSpace = PhxSpan<int>.Empty;
+               // for (var i = fromPos; i <= toPos; i++)
+                  // {
+                  // // Only needles whose jacquard key is a net needle take part in building the
+                  // // spaces on the opposite bed; other needles neither open nor close a run.
+                  // if (jacBuf[i].IsNetNeedle)
+                     // {
+                     // if (naRear[i] == NeedleAllocationKind.N)
+                        // {
+                        // areAllRearNCond = false;
+                        // if (tempSpace == PhxSpan<int>.Empty)
+                           // tempSpace.Start = i;
+                        // }
+                     // else
+                        // {
+                        // isAnyRearNCond = false;
+                        // isAnyNotCond = false;
+                        // if (tempSpace != PhxSpan<int>.Empty)
+                           // {
+                           // tempSpace.Count = i - tempSpace.Start;
+                           // whereSpace.Add(tempSpace);
+                           // tempSpace = PhxSpan<int>.Empty;
+                           // }
+                        // }
+                     // }
+                  // }
 
-               // Same inclusive end rule as above: Count is toPos minus Start.
-               if (tempSpace != PhxSpan<int>.Empty)
-                  {
-                  tempSpace.Count = toPos - tempSpace.Start;
-                  whereSpace.Add(tempSpace);
-                  }
-               }
-            else if (jsSide == JacquardPictureSide.Back)
-               {
-               INeedleDataNeedleAllocationRear naRear = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
-               for (var i = fromPos; i <= toPos; i++)
-                  {
-                  if (naRear[i] == NeedleAllocationKind.N)
-                     {
-                     areAllRearNCond = false;
-                     }
-                  else
-                     {
-                     isAnyRearNCond = false;
-                     }
-                  }
+               // // Same inclusive end rule as above: Count is toPos minus Start.
+               // if (tempSpace != PhxSpan<int>.Empty)
+                  // {
+                  // tempSpace.Count = toPos - tempSpace.Start;
+                  // whereSpace.Add(tempSpace);
+                  // }
+               // }
+            // else if (jsSide == JacquardPictureSide.Back)
+               // {
+               // INeedleDataNeedleAllocationRear naRear = ref_row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
+               // for (var i = fromPos; i <= toPos; i++)
+                  // {
+                  // if (naRear[i] == NeedleAllocationKind.N)
+                     // {
+                     // areAllRearNCond = false;
+                     // }
+                  // else
+                     // {
+                     // isAnyRearNCond = false;
+                     // }
+                  // }
 
-               INeedleDataNeedleAllocationFront naFront = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
-               INeedleDataJacquardKey oJacRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
-               oJacRw.TryGetInternalBuffer(out JKey16[] jacBuf);
-               var tempSpace = PhxSpan<int>.Empty;
-               for (var i = fromPos; i <= toPos; i++)
-                  {
-                  if (jacBuf[i].IsNetNeedle)
-                     {
-                     if (naFront[i] == NeedleAllocationKind.N)
-                        {
-                        areAllFrontNCond = false;
-                        if (tempSpace == PhxSpan<int>.Empty)
-                           tempSpace.Start = i;
-                        }
-                     else
-                        {
-                        isAnyFrontNCond = false;
-                        isAnyNotCond = false;
-                        if (tempSpace != PhxSpan<int>.Empty)
-                           {
-                           tempSpace.Count = i - tempSpace.Start;
-                           whereSpace.Add(tempSpace);
-                           tempSpace = PhxSpan<int>.Empty;
-                           }
-                        }
-                     }
-                  }
+               // INeedleDataNeedleAllocationFront naFront = ref_row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
+               // INeedleDataJacquardKey oJacRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
+               // oJacRw.TryGetInternalBuffer(out JKey16[] jacBuf);
+               // var tempSpace = PhxSpan<int>.Empty;
+               // for (var i = fromPos; i <= toPos; i++)
+                  // {
+                  // if (jacBuf[i].IsNetNeedle)
+                     // {
+                     // if (naFront[i] == NeedleAllocationKind.N)
+                        // {
+                        // areAllFrontNCond = false;
+                        // if (tempSpace == PhxSpan<int>.Empty)
+                           // tempSpace.Start = i;
+                        // }
+                     // else
+                        // {
+                        // isAnyFrontNCond = false;
+                        // isAnyNotCond = false;
+                        // if (tempSpace != PhxSpan<int>.Empty)
+                           // {
+                           // tempSpace.Count = i - tempSpace.Start;
+                           // whereSpace.Add(tempSpace);
+                           // tempSpace = PhxSpan<int>.Empty;
+                           // }
+                        // }
+                     // }
+                  // }
 
-               if (tempSpace != PhxSpan<int>.Empty)
-                  {
-                  tempSpace.Count = toPos - tempSpace.Start;
-                  whereSpace.Add(tempSpace);
-                  }
-               }
+               // if (tempSpace != PhxSpan<int>.Empty)
+                  // {
+                  // tempSpace.Count = toPos - tempSpace.Start;
+                  // whereSpace.Add(tempSpace);
+                  // }
+               // }
 
-            condAllFrontRear = areAllFrontNCond && areAllRearNCond;
-            // For side band and half width types the "any" result also turns true when no net
-            // needle found a non-N needle on the opposite bed.
-            isAnyCond = isAnyFrontNCond || isAnyRearNCond || isAnyNotCond;
-            break;
+            // condAllFrontRear = areAllFrontNCond && areAllRearNCond;
+            // // For side band and half width types the "any" result also turns true when no net
+            // // needle found a non-N needle on the opposite bed.
+            // isAnyCond = isAnyFrontNCond || isAnyRearNCond || isAnyNotCond;
+            // break;
          }
 
       return (condAllFrontRear, isAnyCond, whereSpace);

@@ -53,7 +53,7 @@ namespace Phx.Components.Technic
 
             // With A4Duo the right end is widened by one needle after trimming, so an all-non-net
             // range can come out as fromPos == toPos + 1 instead of empty.
-            if (SinglePattern.KnittingTechnology == KnittingTechnology.A4Duo)
+            if (false /* other version: SinglePattern.KnittingTechnology == KnittingTechnology.A4Duo */)
             {
                 toPos++;
             }
@@ -100,7 +100,7 @@ namespace Phx.Components.Technic
             }
 
             // Same A4Duo widening as the single-row overload, applied after both ends are trimmed.
-            if (SinglePattern.KnittingTechnology == KnittingTechnology.A4Duo)
+            if (false /* other version: SinglePattern.KnittingTechnology == KnittingTechnology.A4Duo */)
             {
                 toPos++;
             }
