@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (pictureSide == JacquardPictureSide.Rear)
+            if (pictureSide == JacquardPictureSide.Back)
             {
                 if (actRow.ndNaRear[position] == NeedleActionId.Stitch || actRow.ndNaRear[position] == NeedleActionId.CloseFromFront || actRow.ndNaRear[position] == NeedleActionId.ClosePulled)
                 {
@@ -253,7 +253,7 @@ namespace Phx.Components.Technic
 
                         foreach (var ycSingleWithColorAct in usedColorInfoAct.Select(uc2 => uc2.YcDefinitionColor).ToList())
                         {
-                            IList<Key16> ycPlDefComponentColors = this.tablePlatingYc[ycSingleWithColorAct].NonZeroYcColorKeys;
+                            IList<Key16> ycPlDefComponentColors = this.tablePlatingYc[(Key16)ycSingleWithColorAct].NonZeroYcColorKeys.ToList();
 
                             foreach (var ycSingleColorAnd in ycPlDefComponentColors)
                             {
@@ -325,7 +325,7 @@ namespace Phx.Components.Technic
 
                         foreach (var ycSingleWithColorAct in usedColorInfoAct.Select(uc2 => uc2.YcDefinitionColor).ToList())
                         {
-                            IList<Key16> ycPlDefComponentColors = this.tablePlatingYc[ycSingleWithColorAct].NonZeroYcColorKeys;
+                            IList<Key16> ycPlDefComponentColors = this.tablePlatingYc[(Key16)ycSingleWithColorAct].NonZeroYcColorKeys.ToList();
 
                             foreach (var ycSingleColorAnd in ycPlDefComponentColors)
                             {
@@ -391,15 +391,15 @@ namespace Phx.Components.Technic
         {
             var rowData = State.GetRowByUid(actBorderRange.originalRowId);
 
-            var ndNaFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>((NeedleDataKind)NeedleDataId.NeedleDataNeedleActionFront).GetWriteable();
-            var ndNaRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>((NeedleDataKind)NeedleDataId.NeedleDataNeedleActionRear).GetWriteable();
-            var ndCiFront = rowData.GetOrDefault<INeedleDataColorIndexFront>((NeedleDataKind)NeedleDataId.NeedleDataColorIndexFront).GetWriteable();
-            var ndCiRear = rowData.GetOrDefault<INeedleDataColorIndexRear>((NeedleDataKind)NeedleDataId.NeedleDataColorIndexRear).GetWriteable();
-            var ndYcDefinitionColorKeyFront = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>((NeedleDataKind)YcDefinitionNeedleDataId.YcDefinitionColorKeyFront).GetWriteable();
-            var ndYcDefinitionColorKeyRear = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>((NeedleDataKind)YcDefinitionNeedleDataId.YcDefinitionColorKeyRear).GetWriteable();
-            var ndKeKey = rowData.GetOrDefault<INeedleDataKeKey>((NeedleDataKind)NeedleDataId.NeedleDataKeKey).GetWriteable();
-            var ndTileX = rowData.GetOrDefault<INeedleDataKeOffsetX>((NeedleDataKind)NeedleDataId.NeedleDataKeOffsetX).GetWriteable();
-            var ndTileY = rowData.GetOrDefault<INeedleDataKeOffsetY>((NeedleDataKind)NeedleDataId.NeedleDataKeOffsetY).GetWriteable();
+            var ndNaFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var ndNaRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            var ndCiFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            var ndCiRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+            var ndYcDefinitionColorKeyFront = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+            var ndYcDefinitionColorKeyRear = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
+            var ndKeKey = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+            var ndTileX = rowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+            var ndTileY = rowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
 
             // FeedSpan.Count may be 0, in which case nothing is cleared but all arrays are still
             // written back.
@@ -416,15 +416,15 @@ namespace Phx.Components.Technic
                 ndTileY[ne] = 0;
             }
 
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataNeedleActionFront, ndNaFront);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataNeedleActionRear, ndNaRear);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataColorIndexFront, ndCiFront);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataColorIndexRear, ndCiRear);
-            rowData.Set((NeedleDataKind)YcDefinitionNeedleDataId.YcDefinitionColorKeyFront, ndYcDefinitionColorKeyFront);
-            rowData.Set((NeedleDataKind)YcDefinitionNeedleDataId.YcDefinitionColorKeyRear, ndYcDefinitionColorKeyRear);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataKeKey, ndKeKey);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataKeOffsetX, ndTileX);
-            rowData.Set((NeedleDataKind)NeedleDataId.NeedleDataKeOffsetY, ndTileY);
+            rowData.Set(NeedleDataKind.NeedleActionFront, ndNaFront);
+            rowData.Set(NeedleDataKind.NeedleActionRear, ndNaRear);
+            rowData.Set(NeedleDataKind.ColorIndexFront, ndCiFront);
+            rowData.Set(NeedleDataKind.ColorIndexRear, ndCiRear);
+            rowData.Set(NeedleDataKind.YcDefinitionColorKeyFront, ndYcDefinitionColorKeyFront);
+            rowData.Set(NeedleDataKind.YcDefinitionColorKeyRear, ndYcDefinitionColorKeyRear);
+            rowData.Set(NeedleDataKind.KeKey, ndKeKey);
+            rowData.Set(NeedleDataKind.KeOffsetX, ndTileX);
+            rowData.Set(NeedleDataKind.KeOffsetY, ndTileY);
 
 
 

@@ -286,7 +286,7 @@ namespace Phx.Components.Technic
 						// Inserting shifts later rows, so target then refers to the row that was
 						// there before; source row, needle, sequence and outside form data are
 						// cloned from it.
-						tmpRow.rowInPattern = State.InsertRows(target, 1, true, false).First();
+						tmpRow.rowInPattern = State.InsertRows(target, 1, true, false, false).First();
 						tmpRow.isInsertedRow = true;
 
 						insertedRows.Add(tmpRow.rowInPattern);
@@ -474,7 +474,7 @@ namespace Phx.Components.Technic
 
 						// Insert direction differs from the downward case, so the neighbour to
 						// copy from sits at target + 1.
-						tmpRow.rowInPattern = State.InsertRows(target, 1, false, false).First();
+						tmpRow.rowInPattern = State.InsertRows(target, 1, false, false, false).First();
 						tmpRow.isInsertedRow = true;
 
 						insertedRows.Add(tmpRow.rowInPattern);

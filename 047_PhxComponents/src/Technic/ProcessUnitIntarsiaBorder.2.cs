@@ -8,6 +8,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 
 #endregion
 
@@ -26,9 +27,9 @@ namespace Phx.Components.Technic
             // The row's own IntarsiaBinding control data decides first; only when it is absent
             // (null) does the default control data apply. If both are absent,
             // bindingControlDataAny stays false and the per-colour binding type decides.
-            if (((IControlDataIntarsiaBinding)sortRowsPatternData.CdControlData[CdKey.IntarsiaBinding])?.IsIntarsiaBinding == false)
+            if (((IControlDataIntarsiaBinding)sortRowsPatternData.CdControlData[(int)ControlDataKind.IntarsiaBinding])?.IsIntarsiaBinding == false)
                 return;
-            else if (((IControlDataIntarsiaBinding)sortRowsPatternData.CdControlData[CdKey.IntarsiaBinding])?.IsIntarsiaBinding == true)
+            else if (((IControlDataIntarsiaBinding)sortRowsPatternData.CdControlData[(int)ControlDataKind.IntarsiaBinding])?.IsIntarsiaBinding == true)
                 bindingControlDataAny = true;
             else if (defaultControlDataIntarsiaBinding.IsIntarsiaBinding == false)
                 return;
@@ -158,7 +159,7 @@ namespace Phx.Components.Technic
                                         addRightRange = false;
                                 }
                                 else
-                                    addRightRange = ((IControlDataCA)sortRowsPatternData.CdControlData[CdKey.CaBinding])?.Key != null;
+                                    addRightRange = ((IControlDataCA)sortRowsPatternData.CdControlData[(int)ControlDataKind.CA])?.Key != null;
                             }
                             else
                                 addRightRange = true;
@@ -489,7 +490,7 @@ namespace Phx.Components.Technic
             // to carry KwLayer control data.
             if (isKw)
                 kwLayer = ((IControlDataKwLayer)patternDataByRowIndex[actBorderRange.insertRowIndex]
-                    .CdControlData[CdKey.KwLayer]).KnittingLayer;
+                    .CdControlData[(int)ControlDataKind.KwLayer]).KnittingLayer;
             
             // The tile is taken from the side of the element that faces the border: the left side
             // for a left range, the right side otherwise.

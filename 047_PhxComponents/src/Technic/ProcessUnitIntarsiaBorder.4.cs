@@ -57,7 +57,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
 
         var actRowData = this.patternDataByRowIndex[actRowIndex];
         // Rows locked with Block or Start get no left border.
-        if (actRowData.CdControlData[(int)ControlDataKey.LockRearrangeRow] is IControlDataLockRearrangeRow locked)
+        if (actRowData.CdControlData[(int)ControlDataKind.LockRearrangeRow] is IControlDataLockRearrangeRow locked)
         {
             if (locked.LockInstruction == LockInstructionKind.Block ||
                 locked.LockInstruction == LockInstructionKind.Start)
@@ -141,8 +141,8 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
                         // Shape span of this row that starts at or left of the area and reaches at
                         // least to its end; FirstOrDefault gives a default span if none fits.
                         var patternSpanShapeToLastAct = patternDataByRowIndex[actRowIndex]
-                            .shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.Span.Start <= ycRangeAct.Span.Start &&
-                                ! (shapeSpan.Span.Start + shapeSpan.Span.Count < ycRangeAct.Span.Start + ycRangeAct.Span.Count)).Span;
+                            .shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.ShapeSpan.Start <= ycRangeAct.Span.Start &&
+                                ! (shapeSpan.ShapeSpan.Start + shapeSpan.ShapeSpan.Count < ycRangeAct.Span.Start + ycRangeAct.Span.Count)).ShapeSpan;
                         // Only right-side multigauge borders from this visual row through the
                         // visual row after the reference row take part in the mirror search.
                         var validBorderRanges = this.borderRanges
@@ -173,8 +173,8 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
                                  (validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count) == ycRefRow.Span.Start)
                             {
                                 checkRowToNextMirror = validBorderRanges[i].insertRowIndex;
-                                checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.Span.Start <= validBorderRanges[i].PatternSpan.Start &&
-                                    ! (shapeSpan.Span.Start + shapeSpan.Span.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).Span;
+                                checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.ShapeSpan.Start <= validBorderRanges[i].PatternSpan.Start &&
+                                    ! (shapeSpan.ShapeSpan.Start + shapeSpan.ShapeSpan.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).ShapeSpan;
 
                                 if (checkShapeToAct.Start + checkShapeToAct.Count > patternSpanShapeToLastAct.Start)
                                 {
@@ -194,8 +194,8 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
                                      borderRangeInActRowToSelfMirror.insertRowIndex < validBorderRanges[i].insertRowIndex)
                                 {
                                     checkRowToNextMirror = validBorderRanges[i].insertRowIndex;
-                                    checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.Span.Start <= validBorderRanges[i].PatternSpan.Start &&
-                                        ! (shapeSpan.Span.Start + shapeSpan.Span.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).Span;
+                                    checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.ShapeSpan.Start <= validBorderRanges[i].PatternSpan.Start &&
+                                        ! (shapeSpan.ShapeSpan.Start + shapeSpan.ShapeSpan.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).ShapeSpan;
 
                                     if (checkShapeToAct.Start + checkShapeToAct.Count > patternSpanShapeToLastAct.Start)
                                     {
@@ -234,8 +234,8 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
                                         if (! ingoreNormalColorRange.Any(ycRange => ycRange.Span.Start < ycRefRow.Span.Start && (ycRange.Span.Start + ycRange.Span.Count) > (validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)))
                                         {
                                             checkRowToNextMirror = validBorderRanges[i].insertRowIndex;
-                                            checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.Span.Start <= validBorderRanges[i].PatternSpan.Start &&
-                                                ! (shapeSpan.Span.Start + shapeSpan.Span.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).Span;
+                                            checkShapeToAct = this.patternDataByRowIndex[checkRowToNextMirror].shapeSpans.FirstOrDefault(shapeSpan => shapeSpan.ShapeSpan.Start <= validBorderRanges[i].PatternSpan.Start &&
+                                                ! (shapeSpan.ShapeSpan.Start + shapeSpan.ShapeSpan.Count < validBorderRanges[i].PatternSpan.Start + validBorderRanges[i].PatternSpan.Count)).ShapeSpan;
 
                                             if (checkShapeToAct.Start + checkShapeToAct.Count > patternSpanShapeToLastAct.Start)
                                             {

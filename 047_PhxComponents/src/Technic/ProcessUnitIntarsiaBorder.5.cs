@@ -30,7 +30,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
         SortRowsPatternData actRowData = this.patternDataByRowIndex[actRowIndex];
 
         if (
-            actRowData.CdControlData[RowControlDataId.LockRearrangeRow]
+            actRowData.CdControlData[(int)ControlDataKind.LockRearrangeRow]
             is IControlDataLockRearrangeRow iLockRearrangeRow
         )
         {
@@ -687,7 +687,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
             if (this.isKw)
             {
                 IControlDataKwLayer iCdKwLayer = (IControlDataKwLayer)this.patternDataByRowIndex[actBorderRange.insertRowIndex]
-                   .CdControlData[RowControlDataId.KwLayer];
+                   .CdControlData[(int)ControlDataKind.KwLayer];
 
                 transitionKwLayer = iCdKwLayer.KnittingLayer;
             }
@@ -728,7 +728,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
             if (this.isKw)
             {
                 IControlDataKwLayer iCdKwLayer = (IControlDataKwLayer)this.patternDataByRowIndex[actBorderRange.insertRowIndex]
-                   .CdControlData[RowControlDataId.KwLayer];
+                   .CdControlData[(int)ControlDataKind.KwLayer];
 
                 kwLayer = iCdKwLayer.KnittingLayer;
             }

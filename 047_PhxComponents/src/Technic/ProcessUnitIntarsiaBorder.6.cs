@@ -284,7 +284,7 @@ namespace Phx.Components.Technic
                                 // In kw mode, the knitting layer of the insert row decides which
                                 // tile is chosen.
                                 cdKwLayer = ((IControlDataKwLayer)patternDataByRowIndex[actBorderRange.insertRowIndex].CdControlData[
-                                    ControlDataType.KwLayer]).KnittingLayer;
+                                    (int)ControlDataKind.KwLayer]).KnittingLayer;
                             }
 
                             actBorderRange.transitionKeTile = GetTileFromKe(actBorderRange.transitionKe,

@@ -197,7 +197,7 @@ namespace Phx.Components.Technic
 							// After inserting behind, the source row, needle and shape data are
 							// copied from the row read at the same index, and the pointer moves
 							// one down so the next insertion follows the new row.
-							var newRowForInsertInPattern = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, true).First();
+							var newRowForInsertInPattern = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, true, false, false).First();
 							var referenceRowFromPattern = State.GetRowByIndex(rowToUseLocalInsert.RowIndex);
 						
 							insertedRows.Add(newRowForInsertInPattern);
@@ -232,7 +232,7 @@ namespace Phx.Components.Technic
 							
 							// The new row takes this index, so the copied source data is read one
 							// index higher.
-							var newRowForInsertInPattern1 = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, false).First();
+							var newRowForInsertInPattern1 = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, false, false, false).First();
 							var referenceRowFromPattern1 = State.GetRowByIndex(rowToUseLocalInsert.RowIndex +1);
 							
 							insertedRows.Add(newRowForInsertInPattern1);
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
 								return null;
 							}
 
-							var newRowForInsertInPattern = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, true).First();
+							var newRowForInsertInPattern = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, true, false, false).First();
 							var referenceRowFromPattern = State.GetRowByIndex(rowToUseLocalInsert.RowIndex);
 						
 							insertedRows.Add(newRowForInsertInPattern);
@@ -322,7 +322,7 @@ namespace Phx.Components.Technic
 								return null;
 							}
 							
-							var newRowForInsertInPattern1 = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, false).First();
+							var newRowForInsertInPattern1 = State.InsertRows(rowToUseLocalInsert.RowIndex, 1, false, false, false).First();
 							var referenceRowFromPattern1 = State.GetRowByIndex(rowToUseLocalInsert.RowIndex +1);
 							
 							insertedRows.Add(newRowForInsertInPattern1);

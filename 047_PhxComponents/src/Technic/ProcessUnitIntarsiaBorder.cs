@@ -4,6 +4,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using System;
@@ -88,7 +89,7 @@ namespace Phx.Components.Technic
             this.sharedMethods = DependencyInjectionFactory.GetInstance<IProcessUnitSharedMethods>();
             this.sharedMethods.State = this.State;
 
-            this.isKw = this.PatternProject.ProjectKind == PatternProject.PatternProjectKind.KNITTED;
+            this.isKw = this.PatternProject.ProjectKind == PatternProjectKind.PatternKw;
 
             keTransitionFineToCoarse = this.PatternProject.ModuleCollection.ModuleRegionHosts.FirstOrDefault(region => region.Id == ConstantId.MultiGaugeTransferFineToCoarseId);
 
@@ -393,9 +394,9 @@ namespace Phx.Components.Technic
             bool intarsiaBindingInUse = false;
 
             // determine intarsia binding.
-            if (actPatternData.CdControlData[ControlDataKind.IntarsiaBinding]?.IsIntarsiaBinding.HasValue == true)
+            if (((IControlDataIntarsiaBinding)actPatternData.CdControlData[(int)ControlDataKind.IntarsiaBinding])?.IsIntarsiaBinding.HasValue == true)
             {
-                if (actPatternData.CdControlData[ControlDataKind.IntarsiaBinding]?.IsIntarsiaBinding == false)
+                if (((IControlDataIntarsiaBinding)actPatternData.CdControlData[(int)ControlDataKind.IntarsiaBinding])?.IsIntarsiaBinding == false)
                 {
                     return;
                 }
@@ -417,7 +418,7 @@ namespace Phx.Components.Technic
 
             bool? addBindingRange = false;
 
-            Phx.Components.Data.PatternData.Tables.ITableItemRefColorParameter colorParamForActDesignearrayLeft = tableCp[ycRangeAct.UsedColors.First().SingleDesignColor];
+            Phx.Components.Data.PatternData.Tables.ITableItemRefColorParameter colorParamForActDesignearrayLeft = tableCp[(Key16)ycRangeAct.UsedColors.First().SingleDesignColor];
 
             // A binding is considered only when the carriage direction matches the configured left
             // binding direction: knit back going right to left, knit out going left to right.
@@ -505,7 +506,7 @@ namespace Phx.Components.Technic
                             {
                                 if (ycRangeAct.LeftNeighbor.ycDefinitionColor != Key16.Empty.Key)
                                 {
-                                    if (sortRowsMethods.IsAnySameYarnfeederUsed(ycRangeAct.LeftNeighbor.ycDefinitionColor, ycRangeAct.UsedColors.First().YcDefinitionColor, out _, out _))
+                                    if (sortRowsMethods.IsAnySameYarnfeederUsed((Key16)ycRangeAct.LeftNeighbor.ycDefinitionColor, (Key16)ycRangeAct.UsedColors.First().YcDefinitionColor, out _, out _))
                                     {
                                         // no binding if same unflagged Yc is used in neigbors
                                         addBindingRange = false;
@@ -528,7 +529,7 @@ namespace Phx.Components.Technic
                     // created and registered, so the same edge does not get two entries.
                     if (borderRangeLeft == null)
                     {
-                        borderRangeLeft = new BorderRangeInfo(ycRangeAct.Span, actRowIndex, actRowId, true) { originalVisRow = actPatternData.visualRowNumber, isMultigauge = ycRangeAct.IsMultigauge, isNeighborMultigauge = ycRangeAct.LeftNeighbor.isMultigauge, isJac = actPatternData.ndJacKey[ycRangeAct.Span.Start].Key > 0, designColor = ycRangeAct.UsedColors.First().DesignColor, singleDesignColor = ycRangeAct.UsedColors.First().SingleDesignColor, ycDefinitionColor = ycRangeAct.UsedColors.First().YcDefinitionColor };
+                        borderRangeLeft = new BorderRangeInfo(ycRangeAct.Span, actRowIndex, actRowId, true) { originalVisRow = actPatternData.visualRowNumber, isMultigauge = ycRangeAct.IsMultigauge, isNeighborMultigauge = ycRangeAct.LeftNeighbor.isMultigauge, isJac = actPatternData.ndJacKey[ycRangeAct.Span.Start].Key > 0, designColor = (Key16)ycRangeAct.UsedColors.First().DesignColor, singleDesignColor = (Key16)ycRangeAct.UsedColors.First().SingleDesignColor, ycDefinitionColor = (Key16)ycRangeAct.UsedColors.First().YcDefinitionColor };
                         borderRanges.Add(borderRangeLeft);
                     }
                     // The binding element key comes from the colour parameter of the range's first
