@@ -10,9 +10,17 @@ using Xunit;
 
 namespace Phx.Tests.Technic
 {
+    // Alone: the states' static booster is resolved through the dependency injection factory,
+    // whose binding cache is not safe for tests running at the same time.
+    [CollectionDefinition(nameof(ProcessUnitKnitInBeforeStartTests), DisableParallelization = true)]
+    public class ProcessUnitKnitInBeforeStartCollection
+    {
+    }
+
     // The knit-in before start paints the knit-in element's colour into a pattern row; in a float
     // transition the painted needles float on both beds. Needles outside the form and needles not
     // set keep their action and colour.
+    [Collection(nameof(ProcessUnitKnitInBeforeStartTests))]
     public class ProcessUnitKnitInBeforeStartTests
     {
         private static readonly Assembly Core = typeof(ProcessUnitKnitInBeforeStart).Assembly;
