@@ -44,26 +44,26 @@ namespace Phx.Components.Technic
       switch (result)
       {
         case GetKnittingElementResult.NotFound:
-          AddMessage(new KIO_KnittingElementForKnotNotFoundMessage());
+          AddMessage(new KIO_KnittingElementForKnotNotFoundMessage(null));
           return;
         case GetKnittingElementResult.KeCheckFailed:
-          AddMessage(new KIO_IvalidKnittingElementMessage(keyWithFlag));
+          AddMessage(new KIO_IvalidKnittingElementMessage(keyWithFlag, null));
           invalidModules.Add(keyWithFlag);
           return;
         case GetKnittingElementResult.RegionNotFound:
-          AddMessage(new KIO_RegionNotFoundMessage(keyWithFlag));
+          AddMessage(new KIO_RegionNotFoundMessage(keyWithFlag, null));
           return;
         // A wrong fabric type only warns, once per module key, and then continues placing the
         // knot; every other failure stops here.
         case GetKnittingElementResult.WrongFabricType:
           if (!this.invalidModules.Contains(keyWithFlag))
           {
-            AddMessage(new KIO_WrongFabricTypeMessage(keyWithFlag));
+            AddMessage(new KIO_WrongFabricTypeMessage(keyWithFlag, null));
             invalidModules.Add(keyWithFlag);
           }
           break;
         case GetKnittingElementResult.LocalizeFailed:
-          AddMessage(new KIO_LocalizeFailedMessage(keyWithFlag));
+          AddMessage(new KIO_LocalizeFailedMessage(keyWithFlag, null));
           return;
         case GetKnittingElementResult.Success:
         case GetKnittingElementResult.SuccessAndLocalized:
@@ -366,7 +366,7 @@ namespace Phx.Components.Technic
       // Without any insert segment the whole unit aborts, not just this knot.
       if (ComputeInsertRanges(rangeInfo, ri.insertRangesOfKe, true) == false)
       {
-        AddMessage(new KIO_NoSegmentErrorMessage(regionizedKe.MetaData.Name));
+        AddMessage(new KIO_NoSegmentErrorMessage(regionizedKe.MetaData.Name, null));
         abort = true;
         return;
       }
@@ -625,9 +625,9 @@ namespace Phx.Components.Technic
 
       // Settings are looked up for the design colour, then its main colour, then the entry at
       // 0xFFFF; the first with a value receives the chosen module.
-      var No     = tableColorParameter[(ushort)0xFFFF];
+      var No     = tableColorParameter[(Key16)(ushort)0xFFFF];
       var Defcol = tableColorParameter[rowForKnot.singleDesignColor];
-      var root   = tableColorParameter[(ushort)Defcol.MainIndex];
+      var root   = tableColorParameter[(Key16)(ushort)Defcol.MainIndex];
 
       KeKey16 key = regionizedKe.Key;
       UnionKeKeyOrId unKey = new UnionKeKeyOrId(key.UnFlaggedKey, rowForKnot.keyOrId.KnittingTechnology, rowForKnot.keyOrId.MirrorKind);

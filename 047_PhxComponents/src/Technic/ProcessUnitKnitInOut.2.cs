@@ -182,8 +182,8 @@ namespace Phx.Components.Technic
 								}
 							}
 
-							Key16 designColor = colorField0.designColorAtBegin;
-							Key16 designColor1 = colorField0.designColorAtEnd;
+							Key16 designColor = (Key16)colorField0.designColorAtBegin;
+							Key16 designColor1 = (Key16)colorField0.designColorAtEnd;
 
 
 							// A multi-system design colour is resolved to the single colour that
@@ -192,8 +192,8 @@ namespace Phx.Components.Technic
 							// If no carrier key matches, the multi-system keys are kept.
 							if (designColor.GetTableColorType() == TableColorTypes.MultiSystemColor)
 							{
-								var ycColors = tableYcFpm[colorField0.ycColorAtBegin].NonZeroYcOrPlatingYcColorKeys.ToArray();
-								var fpmColors = tableFpmYc[colorField0.designColorAtBegin].ColorKeys.ToArray();
+								var ycColors = tableYcFpm[(Key16)colorField0.ycColorAtBegin].NonZeroYcOrPlatingYcColorKeys.ToArray();
+								var fpmColors = tableFpmYc[(Key16)colorField0.designColorAtBegin].ColorKeys.ToArray();
 								for (int fpm = 0; fpm < ycColors.Length; fpm++)
 								{
 									if (ycColors[fpm].Key == yarnColor.SingleMainYcColor)
@@ -207,8 +207,8 @@ namespace Phx.Components.Technic
 
 							if (designColor1.GetTableColorType() == TableColorTypes.MultiSystemColor)
 							{
-								var ycColors = tableYcFpm[colorField0.ycColorAtEnd].NonZeroYcOrPlatingYcColorKeys.ToArray();
-								var fpmColors = tableFpmYc[colorField0.designColorAtEnd].ColorKeys.ToArray();
+								var ycColors = tableYcFpm[(Key16)colorField0.ycColorAtEnd].NonZeroYcOrPlatingYcColorKeys.ToArray();
+								var fpmColors = tableFpmYc[(Key16)colorField0.designColorAtEnd].ColorKeys.ToArray();
 								for (int fpm = 0; fpm < ycColors.Length; fpm++)
 								{
 									if (ycColors[fpm].Key == yarnColor.SingleMainYcColor)
@@ -583,7 +583,7 @@ namespace Phx.Components.Technic
 
 					if (field.rowBegin.VisualRowNumber - lastBeginRow > 3)
 					{
-						ITableItemRefColorParameter ep = tableColorParameter[field.fpmColorAtBegin];
+						ITableItemRefColorParameter ep = tableColorParameter[(Key16)field.fpmColorAtBegin];
 						displayKnotWarning = displayKnotWarning || ep.KnitIn.IsLoadedOlderVersionThanFileSchema15;
 
 						var ke = ep.KnitIn.GetBindingOrKnotAtColorFieldBeginKnittingElement();
@@ -621,10 +621,10 @@ namespace Phx.Components.Technic
 										colorFieldRefRow = field.rowBegin,
 										isBegin = true,
 										isProtectionRow = field.isProtectionRow,
-										designColor = field.designColorAtBegin,
-										singleYcColor = ycColor,
-										singleDesignColor = field.fpmColorAtBegin,
-										ycColor = field.ycColorAtBegin,
+										designColor = (Key16)field.designColorAtBegin,
+										singleYcColor = (Key16)ycColor,
+										singleDesignColor = (Key16)field.fpmColorAtBegin,
+										ycColor = (Key16)field.ycColorAtBegin,
 										keyOrId = ke,
 										horizontalOffset = ep.KnitIn.GetKnotColumnOffset(),
 										placement = field.isProtectionRow?KnittingRowPlacement.TechnicalRow:ep.KnitIn.GetRowPlacement(),
@@ -641,7 +641,7 @@ namespace Phx.Components.Technic
 							// add it to the previous field
 							YcField prevField = ycField.Value[i - 1];
 
-							ep = tableColorParameter[prevField.fpmColorAtEnd];
+							ep = tableColorParameter[(Key16)prevField.fpmColorAtEnd];
 							ke = ep.KnitOut.GetBindingOrKnotAtColorFieldEndKnittingElement();
 							if (!ke.IsEmpty)
 							{
@@ -657,10 +657,10 @@ namespace Phx.Components.Technic
 											colorFieldRefRow = prevField.rowEnd,
 											isBegin = false,
 											isProtectionRow = false,
-											singleDesignColor = prevField.fpmColorAtEnd,
-											designColor = prevField.designColorAtEnd,
-											singleYcColor = ycColor,
-											ycColor = prevField.ycColorAtEnd,
+											singleDesignColor = (Key16)prevField.fpmColorAtEnd,
+											designColor = (Key16)prevField.designColorAtEnd,
+											singleYcColor = (Key16)ycColor,
+											ycColor = (Key16)prevField.ycColorAtEnd,
 											keyOrId = ke,
 											horizontalOffset = ep.KnitOut.GetKnotColumnOffset(),
 											placement = ep.KnitOut.GetRowPlacement(),
@@ -678,7 +678,7 @@ namespace Phx.Components.Technic
 					// would add it.
 					if (i == ycField.Value.Count - 1)
 					{
-						ITableItemRefColorParameter ep = tableColorParameter[field.fpmColorAtEnd];
+						ITableItemRefColorParameter ep = tableColorParameter[(Key16)field.fpmColorAtEnd];
 						var ke = ep.KnitOut.GetBindingOrKnotAtColorFieldEndKnittingElement();
 						if (!ke.IsEmpty)
 						{
@@ -694,10 +694,10 @@ namespace Phx.Components.Technic
 										colorFieldRefRow = field.rowEnd,
 										isBegin = false,
 										isProtectionRow = false,
-										singleDesignColor = field.fpmColorAtEnd,
-										designColor = field.designColorAtEnd,
-										singleYcColor = ycColor,
-										ycColor = field.ycColorAtEnd,
+										singleDesignColor = (Key16)field.fpmColorAtEnd,
+										designColor = (Key16)field.designColorAtEnd,
+										singleYcColor = (Key16)ycColor,
+										ycColor = (Key16)field.ycColorAtEnd,
 										keyOrId = ke,
 										horizontalOffset = ep.KnitOut.GetKnotColumnOffset(),
 										placement = ep.KnitOut.GetRowPlacement(),

@@ -9,6 +9,7 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 using static Phx.Components.Technic.IProcessUnitTechnicBase;
 
 namespace Phx.Components.Technic
@@ -70,7 +71,7 @@ namespace Phx.Components.Technic
                         UnionKeKeyOrId bindingRight = new UnionKeKeyOrId();
 
                         var designColor = range.UsedColors.First().SingleDesignColor;
-                        var ccBind = tableColorParameter[designColor];
+                        var ccBind = tableColorParameter[(Key16)designColor];
 
                         // With no carriage direction on the row, both bindings stay empty and the
                         // whole range counts as unbound.
@@ -262,7 +263,7 @@ namespace Phx.Components.Technic
                             ushort singleDesignColor = ycRange.UsedColors.First().SingleDesignColor;
                             // Ranges whose design colour has no knit-out knitting element produce
                             // no knit-out row.
-                            if (!this.tableColorParameter[singleDesignColor].KnitOut.GetKnittingElement().IsEmpty)
+                            if (!this.tableColorParameter[(Key16)singleDesignColor].KnitOut.GetKnittingElement().IsEmpty)
                             {
                                 KnitRangeInfo info = new KnitRangeInfo
                                 {

@@ -300,7 +300,7 @@ public partial class ProcessUnitKnitInOut
 					}
 
 					var designColor = ycRangeInfo.UsedColors.First().SingleDesignColor;
-					var selectedColor = tableColorParameter[designColor];
+					var selectedColor = tableColorParameter[(Key16)designColor];
 					// An empty knit-in element means there is nothing to insert; the range is only
 					// flagged and no knit-in row is computed.
 					if (selectedColor.KnitIn.GetKnittingElement().IsEmpty)
@@ -507,7 +507,7 @@ public partial class ProcessUnitKnitInOut
 									refRow = row,
 									insertRow = insertRow,
 									ycSpan = GetRangeWithoutBinding(row, ycRangeInfo.Span),
-									position = direction == CarriageDirection.R_L
+									position = direction == CarriageDirection.RightToLeft
 										? ycRangeInfo.Span.Start
 										: ycRangeInfo.Span.Start + ycRangeInfo.Span.Count - 1,
 									tableItemYc = tableItemYc,
@@ -522,14 +522,14 @@ public partial class ProcessUnitKnitInOut
 								}
 
 								baseposList.directionToMove = IsBasePositionLeft(baseposList.tableItemYc)
-									? CarriageDirection.R_L
-									: CarriageDirection.L_R;
+									? CarriageDirection.RightToLeft
+									: CarriageDirection.LeftToRight;
 								if (baseposList.tableItemYc.IsKnitInOppositeSide)
 								{
 									// if going direction not owned by yc, then move to the opposite direction but also owned by the selected yc (direction of the forewards)
-									baseposList.directionToMove = baseposList.directionToMove == CarriageDirection.R_L
-										? CarriageDirection.L_R
-										: CarriageDirection.R_L;
+									baseposList.directionToMove = baseposList.directionToMove == CarriageDirection.RightToLeft
+										? CarriageDirection.LeftToRight
+										: CarriageDirection.RightToLeft;
 								}
 								else if (tableItemYc is {IsKnitToInterspace: true} && State.IsStateKw &&
 								         shapeEdges.Length > 1)
@@ -540,8 +540,8 @@ public partial class ProcessUnitKnitInOut
 									    !leftToRigth && currentShapeSpanIndex < shapeEdges.Length - 1)
 									{
 										baseposList.directionToMove = leftToRigth
-											? CarriageDirection.R_L
-											: CarriageDirection.L_R;
+											? CarriageDirection.RightToLeft
+											: CarriageDirection.LeftToRight;
 									}
 								}
 
@@ -637,13 +637,13 @@ public partial class ProcessUnitKnitInOut
 									refRow = row,
 									insertRow = insertRow,
 									ycSpan = GetRangeWithoutBinding(row, ycRangeInfo.Span),
-									position = direction == CarriageDirection.R_L 
+									position = direction == CarriageDirection.RightToLeft 
 										? ycRangeInfo.Span.Start
 										: ycRangeInfo.Span.Start + ycRangeInfo.Span.Count - 1,
 									tableItemYc = tableItemYc,
 									designColor = (Key16)ycRangeInfo.UsedColors.First().DesignColor,
 									ycDefinitionColor = (Key16)ycRangeInfo.UsedColors.First().YcDefinitionColor,
-									directionToMove = prevMovementDict[ycRangeInfo.SingleMainYcColor].leftToRight ? CarriageDirection.L_R : CarriageDirection.R_L
+									directionToMove = prevMovementDict[ycRangeInfo.SingleMainYcColor].leftToRight ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft
 								};
 								if (baseposList.ycSpan.Count == 0)
 								{

@@ -235,14 +235,14 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
         {
             case GetKnittingElementResult.NotFound:
 
-                AddMessage(new KIO_KnittingElementNotFoundMessage());
+                AddMessage(new KIO_KnittingElementNotFoundMessage(null));
                 return;
 
             case GetKnittingElementResult.KeCheckFailed:
 
                 if (!invalidModules.Contains(message))
                 {
-                    AddMessage(new KIO_IvalidKnittingElementMessage(message));
+                    AddMessage(new KIO_IvalidKnittingElementMessage(message, null));
 
                     invalidModules.Add(message);
                 }
@@ -251,14 +251,14 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
             case GetKnittingElementResult.RegionNotFound:
 
-                AddMessage(new KIO_RegionNotFoundMessage(message));
+                AddMessage(new KIO_RegionNotFoundMessage(message, null));
                 return;
 
             case GetKnittingElementResult.WrongFabricType:
 
                 if (!invalidModules.Contains(message))
                 {
-                    AddMessage(new KIO_WrongFabricTypeMessage(message));
+                    AddMessage(new KIO_WrongFabricTypeMessage(message, null));
 
                     invalidModules.Add(message);
                 }
@@ -267,7 +267,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
             case GetKnittingElementResult.LocalizeFailed:
 
-                AddMessage(new KIO_LocalizeFailedMessage(message));
+                AddMessage(new KIO_LocalizeFailedMessage(message, null));
                 return;
 
             case GetKnittingElementResult.Success:
@@ -794,7 +794,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
         // edge.
         if (!ComputeInsertRanges(insertInfo, insertInfos.insertRangesOfKe, false))
         {
-            AddMessage(new KIO_NoSegmentErrorMessage(regionizedKe.MetaData.Name));
+            AddMessage(new KIO_NoSegmentErrorMessage(regionizedKe.MetaData.Name, null));
 
             abort = true;
 

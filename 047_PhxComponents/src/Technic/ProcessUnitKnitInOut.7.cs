@@ -49,7 +49,7 @@ namespace Phx.Components.Technic
                         break;
 
                     case GetKnittingElementResult.NotFound:
-                        this.AddMessage(new KIO_KeMissingForKickingMessage());
+                        this.AddMessage(new KIO_KeMissingForKickingMessage(null));
 
                         return;
 
@@ -58,14 +58,14 @@ namespace Phx.Components.Technic
                         // this method is called.
                         if (!invalidModules.Contains(keKeyOrId))
                         {
-                            this.AddMessage(new KIO_IvalidKnittingElementMessage(keKeyOrId));
+                            this.AddMessage(new KIO_IvalidKnittingElementMessage(keKeyOrId, null));
                             invalidModules.Add(keKeyOrId);
                         }
 
                         return;
 
                     case GetKnittingElementResult.RegionNotFound:
-                        this.AddMessage(new KIO_RegionNotFoundMessage(keKeyOrId));
+                        this.AddMessage(new KIO_RegionNotFoundMessage(keKeyOrId, null));
 
                         return;
 
@@ -74,14 +74,14 @@ namespace Phx.Components.Technic
                     case GetKnittingElementResult.WrongFabricType:
                         if (!invalidModules.Contains(keKeyOrId))
                         {
-                            this.AddMessage(new KIO_WrongFabricTypeMessage(keKeyOrId));
+                            this.AddMessage(new KIO_WrongFabricTypeMessage(keKeyOrId, null));
                             invalidModules.Add(keKeyOrId);
                         }
 
                         break;
 
                     case GetKnittingElementResult.LocalizeFailed:
-                        this.AddMessage(new KIO_LocalizeFailedMessage(keKeyOrId));
+                        this.AddMessage(new KIO_LocalizeFailedMessage(keKeyOrId, null));
 
                         return;
 

@@ -72,7 +72,7 @@ namespace Phx.Components.Technic
         /// Each edge pairs a start-to-end row span with the switch track and offset that apply over
         /// it; it starts empty so it can be looped over before any edges are collected.
         /// </summary>
-        private (PhxSpan<int> PiecePart, byte Track, byte Offset)[] shapeEdges = Array.Empty<(PhxSpan<int>, byte, byte)>(); // edge definition by switch track, start and end row
+        private (PhxSpan<int> Span, byte FabricPiece, byte YarnCarrierTrackAssignment)[] shapeEdges = Array.Empty<(PhxSpan<int>, byte, byte)>(); // edge definition by switch track, start and end row
         private bool leftBorderWithTracking;
         private bool rightBorderWithTracking;
         private PhxSpan<int> completePieceShapeSpan;
