@@ -380,7 +380,7 @@ namespace Phx.Components.Technic
                 // means additional needle beds are needed.
                 var occ = new HashSet<NeedleActionId>(naFront.Occurrences.Union(naRear.Occurrences));
 
-                if (occ.Any(entry => entry == NeedleActionId.Trans || entry == NeedleActionId.TransAdditional || entry == NeedleActionId.Missing || entry == NeedleActionId.Empty))
+                if (occ.Any(entry => entry == NeedleActionId.Trans || entry == NeedleActionId.TransAdditional || entry == NeedleActionId.Missing || entry == NeedleActionId.Undefined))
                 {
                     return true;
                 }

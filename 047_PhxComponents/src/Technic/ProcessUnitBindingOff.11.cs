@@ -32,12 +32,12 @@ namespace Phx.Components.Technic
 			{
 				for (int needle = toNeedle; needle >= fromNeedle; needle--)
 				{
-					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.Not)
+					if (needleActions[needle] != NeedleActionId.Undefined && needleActions[needle] != NeedleActionId.Not)
 					{
 						// The system modification travels with its needle action and is reset to
 						// NONE at the source, so the two never separate.
 						needleActions[needle - value] = needleActions[needle];
-						needleActions[needle] = NeedleActionId.Empty;
+						needleActions[needle] = NeedleActionId.Undefined;
 						systemModifications[needle - value] = systemModifications[needle];
 						systemModifications[needle] = SystemModificationKind.None;
 					}
@@ -59,10 +59,10 @@ namespace Phx.Components.Technic
 				// shift walks downwards.
 				for (int needle = fromNeedle; needle <= toNeedle; needle++)
 				{
-					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.Not)
+					if (needleActions[needle] != NeedleActionId.Undefined && needleActions[needle] != NeedleActionId.Not)
 					{
 						needleActions[needle - value] = needleActions[needle];
-						needleActions[needle] = NeedleActionId.Empty;
+						needleActions[needle] = NeedleActionId.Undefined;
 						systemModifications[needle - value] = systemModifications[needle];
 						systemModifications[needle] = SystemModificationKind.None;
 					}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Phx.Components.Data.PatternData.Tables;
 
 namespace Phx.Components.Technic
 {
@@ -211,7 +212,7 @@ namespace Phx.Components.Technic
                 var backupEmptyNeedleActionRear = State.DefaultNeedleData.EmptyNeedleActionRearValue;
                 State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.Not;
                 State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.Not;
-                State.InsertNeedles(0, Math.Abs(minXState), false);
+                State.InsertNeedles(0, Math.Abs(minXState), false, false);
                 insertList.ForEach(i => i.xPoxInState += Math.Abs(minXState));
 
                 State.DefaultNeedleData.EmptyNeedleActionFrontValue = backupEmptyNeedleActionFront;
@@ -240,7 +241,7 @@ namespace Phx.Components.Technic
                 var backupEmptyNeedleActionRear = State.DefaultNeedleData.EmptyNeedleActionRearValue;
                 State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.Not;
                 State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.Not;
-                State.InsertNeedles(State.NrOfNeedles - 1, insertWidth, true);
+                State.InsertNeedles(State.NrOfNeedles - 1, insertWidth, true, false);
                 State.DefaultNeedleData.EmptyNeedleActionFrontValue = backupEmptyNeedleActionFront;
                 State.DefaultNeedleData.EmptyNeedleActionRearValue = backupEmptyNeedleActionRear;
                 var spans = actInsideSpans.ToList();

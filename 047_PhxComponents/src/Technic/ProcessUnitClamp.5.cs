@@ -19,8 +19,8 @@ namespace Phx.Components.Technic
         /// </summary>
         private IRowData InsertCollectionClampRow(IRowData rowOrg, IReadOnlyList<CollectionClampItem> clampInstructions, bool above, CarriageDirection? carriageDirection, bool setWithRs17 = false)
         {
-            var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false).First();
-            clampRow.CopyRowData(rowOrg, CopyControlDataKindGroup.InsertRow.GetControlDataCopyKinds(), NeedleDataKind.NeedlesYCDefinitionColorKey);
+            var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false, false).First();
+            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
             // Cleared because CopyRowData brings over rowOrg's cycle count, as noted in
             // CheckLastClampRow.
             clampRow.Set(ControlDataKind.CyclesCount, null);
@@ -61,8 +61,8 @@ namespace Phx.Components.Technic
         /// </summary>
         private IRowData InsertCollectionClampYcMoveRow(IRowData rowOrg, Key16 ycColor, Key16 usedDesignColorKey, Key16 ycColorKey, bool above, CarriageDirection carriageDirection, bool setWithRs17 = false)
         {
-            var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false).First();
-            clampRow.CopyRowData(rowOrg, CopyControlDataKindGroup.InsertRow.GetControlDataCopyKinds(), NeedleDataKind.NeedlesYCDefinitionColorKey);
+            var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false, false).First();
+            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
             clampRow.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(rowOrg, clampRow, false);
 
@@ -146,7 +146,7 @@ namespace Phx.Components.Technic
         private void InsertCombThreadRows(IRowData rowOrg, Key16 ycColor, Key16 usedDesignColorKey, Key16 ycColorKey, bool setWithRs17 = false)
         {
             //insert rows for the closing which will move the csb Thread to the left side
-            var combThreadRowsCurrent = State.InsertRows(rowOrg.RowIndex, 2, false);
+            var combThreadRowsCurrent = State.InsertRows(rowOrg.RowIndex, 2, false, false, false);
 
             //for these two rows, set view poositions to the ones of the rowOrg
             foreach (var combRow in combThreadRowsCurrent)
@@ -160,16 +160,16 @@ namespace Phx.Components.Technic
             var baseLeft = tableYc[ycColor].BasePosition == BasePosition.L || tableYc[ycColor].BasePosition == BasePosition.LL || tableYc[ycColor].BasePosition ==BasePosition.LLL || tableYc[ycColor].BasePosition == BasePosition.LLLL ||
                              tableYc[ycColor].BasePosition == BasePosition.Left;
 
-            // A left base starts Forward and a right base starts Backward. The direction flips
-            // after each row, so the two rows run, for example, Forward then Backward.
-            var carriageDirection = (baseLeft) ? CarriageDirection.Forward : CarriageDirection.Backward;
+            // A left base starts LeftToRight and a right base starts RightToLeft. The direction flips
+            // after each row, so the two rows run, for example, LeftToRight then RightToLeft.
+            var carriageDirection = (baseLeft) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
 
             for (int i = 0; i < combThreadRowsCurrent.Length; i++)
             {
                 var row = combThreadRowsCurrent[i];
 
                 //CopyRowdata comes first as it overs the whole row
-                row.CopyRowData(rowOrg, CopyControlDataKindGroup.InsertRow.GetControlDataCopyKinds(), NeedleDataKind.NeedlesYCDefinitionColorKey);
+                row.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
 
                 row.Set(ControlDataKind.CyclesCount, null);
                 sharedMethods.CopyOutsideFormInformation(rowOrg, row);
@@ -224,7 +224,7 @@ namespace Phx.Components.Technic
                 row.Set(ControlDataKind.CarriageDirection, cd);
 
                 // Flipped so the second row returns in the opposite direction.
-                carriageDirection = (carriageDirection == CarriageDirection.Backward) ? CarriageDirection.Forward : CarriageDirection.Backward;
+                carriageDirection = (carriageDirection == CarriageDirection.RightToLeft) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
 
                 if (setWithRs17 && rs17cycle.Key != Key16.Empty.Key)
                 {
@@ -311,14 +311,14 @@ namespace Phx.Components.Technic
             IControlDataCarriageDirection cd = lastRowWithAClampDone.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
             // stranded starts using normal 'clamping' function, i.e. RTL when finished   LTR
-            CarriageDirection direction = CarriageDirection.Forward;
+            CarriageDirection direction = CarriageDirection.LeftToRight;
 
             if (clampingOnLeftDone)
             {
-                // After a left clamp that ended Backward, look ahead. If a cast-off row comes
-                // before any Forward row, a Forward return row is needed. A Forward row first
+                // After a left clamp that ended RightToLeft, look ahead. If a cast-off row comes
+                // before any LeftToRight row, a LeftToRight return row is needed. A LeftToRight row first
                 // means the carriage already turns, so nothing is inserted.
-                if (cd.CarriageDirectionInstruction == CarriageDirection.Backward)
+                if (cd.CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                 {
                     // as there is no more cast off row, we insert a row to get the desired direction
                     for (int i = lastRowWithAClampDone.RowIndex + 1; i < State.NrOfRows; i++)
@@ -328,12 +328,12 @@ namespace Phx.Components.Technic
                         {
                             //stranded continues with new function
                             insertRow = true;
-                            direction = CarriageDirection.Forward;
+                            direction = CarriageDirection.LeftToRight;
                             break;
                         }
 
                         CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
-                        if (cdi == CarriageDirection.Forward)
+                        if (cdi == CarriageDirection.LeftToRight)
                         {
                             break;
                         }
@@ -343,9 +343,9 @@ namespace Phx.Components.Technic
 
             if (clampingOnRightDone)
             {
-                // Mirror of the left case: a Forward ending before cast-off needs a Backward row.
+                // Mirror of the left case: a LeftToRight ending before cast-off needs a RightToLeft row.
                 // If both flags hold, this block runs second and its direction wins.
-                if (cd.CarriageDirectionInstruction == CarriageDirection.Forward)
+                if (cd.CarriageDirectionInstruction == CarriageDirection.LeftToRight)
                 {
                     // as there is no more cast off row, we insert a row to get the desired direction
                     for (int i = lastRowWithAClampDone.RowIndex + 1; i < State.NrOfRows; i++)
@@ -355,12 +355,12 @@ namespace Phx.Components.Technic
                         {
                             //stranded continues with new function
                             insertRow = true;
-                            direction = CarriageDirection.Backward;
+                            direction = CarriageDirection.RightToLeft;
                             break;
                         }
 
                         CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
-                        if (cdi == CarriageDirection.Backward)
+                        if (cdi == CarriageDirection.RightToLeft)
                         {
                             break;
                         }
@@ -372,8 +372,8 @@ namespace Phx.Components.Technic
                 return;
 
             //insert a row with the needed direction and copy all the information from the lastClampRow.
-            var row2 = State.InsertRows(lastRowWithAClampDone.RowIndex, 1, true).First();
-            row2.CopyRowData(lastRowWithAClampDone, CopyControlDataKindGroup.InsertRow.GetControlDataCopyKinds(), NeedleDataKind.NeedlesYCDefinitionColorKey);
+            var row2 = State.InsertRows(lastRowWithAClampDone.RowIndex, 1, true, false, false).First();
+            row2.CopyRowData(lastRowWithAClampDone, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
 
             //#5006 instruction was copied as well, delete it to avoid glitches during yarn knit off
             row2.Set(ControlDataKind.CyclesCount, null);
@@ -398,7 +398,7 @@ namespace Phx.Components.Technic
 
         /// <summary>
         /// Moves clampRow forward from its own index and skips empty or NA rows. It stops at the
-        /// first row turning to the closing direction (Forward for left, Backward for right) or at
+        /// first row turning to the closing direction (LeftToRight for left, RightToLeft for right) or at
         /// an inserted close row. If neither is found, clampRow ends on the last row scanned.
         /// </summary>
         private void FindClampCloseRow(ref IRowData clampRow, bool forLeftSide)
@@ -429,15 +429,15 @@ namespace Phx.Components.Technic
                     // The close row copies the row before the layer start. It is inserted at index
                     // - 1 and ends the search there.
                     var rowOrg = State.GetRowByIndex( index - 1 );
-                    clampRow = State.InsertRows( index - 1, 1, true ).First();
-                    clampRow.CopyRowData( rowOrg, CopyControlDataKindGroup.InsertRow.GetControlDataCopyKinds(), NeedleDataKind.NeedlesYCDefinitionColorKey );
+                    clampRow = State.InsertRows( index - 1, 1, true, false, false ).First();
+                    clampRow.CopyRowData( rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey );
                     clampRow.Set( ControlDataKind.CyclesCount, null );
                     sharedMethods.CopyOutsideFormInformation( rowOrg, clampRow, false );
                         
                     var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
-                    // Left side closes Forward and right side Backward, matching the stop test
+                    // Left side closes LeftToRight and right side RightToLeft, matching the stop test
                     // below.
-                    cd.SetCarriageDirectionInstruction(forLeftSide?CarriageDirection.Forward:CarriageDirection.Backward);
+                    cd.SetCarriageDirectionInstruction(forLeftSide?CarriageDirection.LeftToRight:CarriageDirection.RightToLeft);
                     clampRow.Set(ControlDataKind.CarriageDirection, cd);
 
                     var d = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
@@ -450,8 +450,8 @@ namespace Phx.Components.Technic
 
                 // Rows with no direction instruction never stop the search.
                 if (clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != null &&
-                    ((forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.Forward)
-                    || (!forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.Backward)))
+                    ((forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.LeftToRight)
+                    || (!forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.RightToLeft)))
                     break;
             }
         }

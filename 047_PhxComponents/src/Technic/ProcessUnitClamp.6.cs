@@ -115,8 +115,8 @@ namespace Phx.Components.Technic
                         UInt16 designColorMain = colorCptKey.GetColorKeyMainNumber();
                         // A technic color from a Sintral function also brings in its assigned
                         // carrier, even if that carrier does not appear in the color field.
-                        if (tableYc.TableTechnicColor[designColorMain].IsFromSintralFunction)
-                            ycColorKeys.Add(tableYc.TableTechnicColor[designColorMain].AssignedYarnCarrierKey);
+                        if (tableYc.TableTechnicColor[(Key16)designColorMain].IsFromSintralFunction)
+                            ycColorKeys.Add(tableYc.TableTechnicColor[(Key16)designColorMain].AssignedYarnCarrierKey);
                     }
 
                     foreach (Key16 ycColorKey in ycColorKeys)
@@ -125,7 +125,7 @@ namespace Phx.Components.Technic
                         if (ycColorKey.GetTableColorType() == TableColorTypes.TechnicColor)
                         {
                             UInt16 mainColor = ycColorKey.GetColorKeyMainNumber();
-                            isSintralFunction |= tableYc.TableTechnicColor[mainColor].IsFromSintralFunction;
+                            isSintralFunction |= tableYc.TableTechnicColor[(Key16)mainColor].IsFromSintralFunction;
                         }
 
                         if (command == YcBorderPosInstruction.SenPos || command == YcBorderPosInstruction.WPos || command == YcBorderPosInstruction.ClampPos)
@@ -148,13 +148,13 @@ namespace Phx.Components.Technic
 
                                 if (command == YcBorderPosInstruction.SenPos)
                                 {
-                                    controlDataYc.BorderPos = IControlDataEnums.YCBorderPos.OnSenPos;
+                                    controlDataYc.BorderPos = IControlDataEnums.YCBorderPos.SenPos;
                                     // An Auto or transparent preset never conflicts. Any other
                                     // preset conflicts with SenPos unless it is Auto or SenPos
                                     // itself.
                                     if (!preset.IsAuto && !preset.IsTransparent)
                                     {
-                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Auto && preset.YcBorderPos != IControlDataEnums.YCBorderPos.OnSenPos)
+                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Auto && preset.YcBorderPos != IControlDataEnums.YCBorderPos.SenPos)
                                         {
                                             isConflict = true;
                                         }
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
                                 }
                                 else if (command == YcBorderPosInstruction.WPos)
                                 {
-                                    controlDataYc.BorderPos = IControlDataEnums.YCBorderPos.OnWPos;
+                                    controlDataYc.BorderPos = IControlDataEnums.YCBorderPos.WPos;
                                     controlDataYc.BorderPosOffsetNeedle = (byte)cp.Additional.GetYcBorderPosNeedleOffset();
                                     // For WPos, a preset conflicts if it names another position,
                                     // or if it names WPos with a different needle offset. For
@@ -173,7 +173,7 @@ namespace Phx.Components.Technic
                                     {
                                         if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Auto)
                                         {
-                                            if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.OnWPos)
+                                            if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.WPos)
                                             {
                                                 if (preset.YcBorderPosOffsetNeedle.Value != controlDataYc.BorderPosOffsetNeedle)
                                                     isOffsetConflict = true;
@@ -214,12 +214,12 @@ namespace Phx.Components.Technic
 
                     foreach (IControlDataYcRw controlDataYc in controlDataYcs)
                     {
-                        if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.OnSenPos)
+                        if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.SenPos)
                         {
                             controlDataYc.BorderPos = preset.YcBorderPos.Value;
                             aRow.Set(ControlDataKind.Ycs, controlDataYcs);
                         }
-                        if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.OnWPos)
+                        if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.WPos)
                         {
                             controlDataYc.BorderPos = preset.YcBorderPos.Value;
                             controlDataYc.BorderPosOffsetNeedle = preset.YcBorderPosOffsetNeedle.GetValueOrDefault();
@@ -265,7 +265,7 @@ namespace Phx.Components.Technic
             lastStartRow = GetLastRowOfStart();
             // A default entry of kind ClampEndPattern keeps ordinary rows from being clamped
             // automatically, even when useClamp is set.
-            ClampKind lastBorderType = tableCp[(ushort)65535].PhxClone().Clamp.GetKind();
+            ClampKind lastBorderType = tableCp[(Key16)(ushort)65535].PhxClone().Clamp.GetKind();
 
             // ClampOpen
             for (int rowIndex = fromRowIndex; rowIndex <= toRowIndex; rowIndex++)
@@ -281,7 +281,7 @@ namespace Phx.Components.Technic
                         {
                             if (forcedClampOpenList[i].ycColor.Key == controldataYc.YcColorKey.Key)
                             {
-                                controldataYc.Clamp = ClampInstruction.Open;
+                                controldataYc.Clamp = ClampInstruction.ClampOpen;
                                 controldataYc.ClampOffsetRow = forcedClampOpenList[i].forcedClampOpenValue;
                                 break;
                             }
@@ -426,7 +426,7 @@ namespace Phx.Components.Technic
                         Key16 ycKey = controldataYc.YcColorKey;
                         colorMap[ycKey] = controldataYc.UsedDesignColorKey;
                         knitYcs.Add(ycKey);
-                        if (controldataYc.Clamp == ClampInstruction.Close)
+                        if (controldataYc.Clamp == ClampInstruction.Clamp)
                         {
                             knitYcs.Remove(ycKey);
                         }
@@ -454,7 +454,7 @@ namespace Phx.Components.Technic
                         IRowData oldLastRow = lastRowBeforeCastOff;
                         // Every row is inserted at the index of lastRowBeforeCastOff, which is not
                         // updated inside the loop. So all added rows use that same index.
-                        IRowData last = State.InsertRows(oldLastRow.RowIndex, 1).First();
+                        IRowData last = State.InsertRows(oldLastRow.RowIndex, 1, true, false, false).First();
                         last.Set(NeedleDataKind.SourceRow, oldLastRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
                         last.Set(NeedleDataKind.SourceNeedle, oldLastRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
                         // The new row takes its source, outside-form, yarn and separation data

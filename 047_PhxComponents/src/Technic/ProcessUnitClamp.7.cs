@@ -33,7 +33,7 @@ namespace Phx.Components.Technic
 					if (rowDst.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys.Contains(ycCycleKey))
 					{
 						SkipInlayRow(ref rowDst, above);
-						clampRow = State.InsertRows(rowDst.RowIndex, 1, above, pFillWithDefaultLastRow: false).First();
+						clampRow = State.InsertRows(rowDst.RowIndex, 1, above, false, false).First();
 					}
 					else
 					{
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic
 						rowDst = GetRowWithNoCycle(rowDst);
 						CreateSubCycle(ref ycCycleKey, cycleMin, cycleMax);
 						SkipInlayRow(ref rowDst, above);
-						clampRow = State.InsertRows(rowDst.RowIndex, 1, above, pFillWithDefaultLastRow: false).First();
+						clampRow = State.InsertRows(rowDst.RowIndex, 1, above, false, false).First();
 					}
 				}
 				else
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic
 					// The row is adjusted before inserting so the clamp never lands between an
 					// inlay or lock-loop row and its knitting row.
 					SkipInlayRow(ref rowDst, above);
-					clampRow = State.InsertRows(rowDst.RowIndex, 1, above, pFillWithDefaultLastRow: false).First();
+					clampRow = State.InsertRows(rowDst.RowIndex, 1, above, false, false).First();
 				}
 			}
 			else
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic
 					rowDst = GetRowWithNoCycle(rowDst);
 				}
 				SkipInlayRow(ref rowDst, above);
-				clampRow = State.InsertRows(rowDst.RowIndex, 1, above, pFillWithDefaultLastRow: false).First();
+				clampRow = State.InsertRows(rowDst.RowIndex, 1, above, false, false).First();
 			}
 
 
@@ -135,7 +135,7 @@ namespace Phx.Components.Technic
 		private void SkipInlayRow(ref IRowData row, bool above)
 		{
 			IControlDataLockRearrangeRow crow = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
-			bool inlay = crow.LockInstruction == LockInstructionKind.Inlay;
+			bool inlay = crow.LockInstruction == LockInstructionKind.InlayRow;
 			bool lockloop = crow.LockInstruction == LockInstructionKind.LockLoop;
 			// Above a lock-loop row the insert point moves one row down; below an inlay row it
 			// moves one row up. Each case moves at most one row.
@@ -253,9 +253,9 @@ namespace Phx.Components.Technic
 			if (color.GetTableColorType() == TableColorTypes.TechnicColor)
 			{
 				ushort index = color.GetColorKeyMainNumber();
-				if (tableYc.TableTechnicColor[index].IsUsed)
+				if (tableYc.TableTechnicColor[(Key16)index].IsUsed)
 				{
-					color = tableYc.TableTechnicColor[index].AssignedYarnCarrierKey;
+					color = tableYc.TableTechnicColor[(Key16)index].AssignedYarnCarrierKey;
 				}
 			}
 			return color;

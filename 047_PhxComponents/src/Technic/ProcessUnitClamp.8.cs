@@ -82,14 +82,14 @@ namespace Phx.Components.Technic
 
                             if (startUnlockPosAndOffsetInstruction == YcBorderPosInstruction.SenPos)
                             {
-                                yc.BorderPos = IControlDataEnums.YCBorderPos.OnSensorPosition;
+                                yc.BorderPos = IControlDataEnums.YCBorderPos.SenPos;
 
                                 // An automatic or transparent preset, or one that defers to the
                                 // border position instruction, accepts any value. Any other manual
                                 // value counts as a clash unless it already asks for the sensor
                                 // position.
                                 if (!ctr.IsAuto && !ctr.IsTransparent && ctr.YcBorderPos != IControlDataEnums.YCBorderPos.BorderPosInstruction &&
-                                    ctr.YcBorderPos != IControlDataEnums.YCBorderPos.OnSensorPosition)
+                                    ctr.YcBorderPos != IControlDataEnums.YCBorderPos.SenPos)
                                 {
                                     hasConflict = true;
                                 }
@@ -169,7 +169,7 @@ namespace Phx.Components.Technic
                                 {
                                     // An existing clamp instruction on a float-lock row is kept
                                     // and not overwritten.
-                                    if (!(yc.Clamp != ClampInstruction.NoInstruction && this.rowsFloatLock.Contains(rClampOpenRow)))
+                                    if (!(yc.Clamp != ClampInstruction.Undefined && this.rowsFloatLock.Contains(rClampOpenRow)))
                                     {
                                         yc.Clamp = ClampInstruction.Char_G;
                                         yc.ClampOffsetRow = unchecked((byte)clampOpenOffsetRows);
@@ -410,7 +410,7 @@ namespace Phx.Components.Technic
                                     {
                                         // Inlay carriers are clamped one row later, in a separate
                                         // row.
-                                        if (this.IsInlayType(this.tableYc[clampField.ycColor].YarnCarrierType))
+                                        if (IsInlayType(this.tableYc[clampField.ycColor].YarnCarrierType))
                                         {
                                             clampRow = this.State.GetNextRow(clampRow);
                                             separateRowRequired = true;
@@ -481,7 +481,7 @@ namespace Phx.Components.Technic
 
                             // Only devoré on the front system, flex ply, or inlay carriers get an
                             // automatic clamp in the last row before cast-off.
-                            if (this.isDevoreOnFrontSystemOrFlexPly || this.IsInlayType(ycTyp))
+                            if (this.isDevoreOnFrontSystemOrFlexPly || IsInlayType(ycTyp))
                             {
                                 if (this.lastRowBeforeCastOff != null)
                                 {

@@ -201,9 +201,9 @@ namespace Phx.Components.Technic
                                     NeedleActionId[] allRange_front = needleDataFrontRw.Skip(info.FromNeedleOrg).Take(rangeLength).ToArray();
                                     NeedleActionId[] allRange_back = needleDataRearRw.Skip(info.FromNeedleOrg).Take(rangeLength).ToArray();
                                     // Action ids whose byte value is 0 count as empty in the same
-                                    // way as NeedleActionId.Empty.
-                                    bool noNA_in_front = !allRange_front.Any(entry => entry != NeedleActionId.Empty && (byte)entry != 0);
-                                    bool noNA_in_back = !allRange_back.Any(entry => entry != NeedleActionId.Empty && (byte)entry != 0);
+                                    // way as NeedleActionId.Undefined.
+                                    bool noNA_in_front = !allRange_front.Any(entry => entry != NeedleActionId.Undefined && (byte)entry != 0);
+                                    bool noNA_in_back = !allRange_back.Any(entry => entry != NeedleActionId.Undefined && (byte)entry != 0);
 
                                     bool endOfShapeBorderLeft = allRange_front.All(entry => (byte)entry <= 1u
                                     || entry.IsCastOffLoopSinking() || entry.IsTransfer());
