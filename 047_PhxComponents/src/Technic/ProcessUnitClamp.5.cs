@@ -20,10 +20,10 @@ namespace Phx.Components.Technic
         private IRowData InsertCollectionClampRow(IRowData rowOrg, IReadOnlyList<CollectionClampItem> clampInstructions, bool above, CarriageDirection? carriageDirection, bool setWithRs17 = false)
         {
             var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false, false).First();
-            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
+            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), [NeedleDataKind.YcDefinitionColorKeyFront, NeedleDataKind.YcDefinitionColorKeyRear], false);
             // Cleared because CopyRowData brings over rowOrg's cycle count, as noted in
             // CheckLastClampRow.
-            clampRow.Set(ControlDataKind.CyclesCount, null);
+            // other version: clampRow.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(rowOrg, clampRow, false);
 
             // Null keeps the direction copied from rowOrg.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic
 
             //A Machine with Sinker gets KS D instruction for clamping-row #7046
             var ks = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-            ks.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
+            ks.SetKnittingSystemInstruction(KnittingSystem.S0);
             clampRow.Set(ControlDataKind.KnittingSystem, ks);
 
             // An empty rs17cycle key skips the cycle even when setWithRs17 is true.
@@ -62,8 +62,8 @@ namespace Phx.Components.Technic
         private IRowData InsertCollectionClampYcMoveRow(IRowData rowOrg, Key16 ycColor, Key16 usedDesignColorKey, Key16 ycColorKey, bool above, CarriageDirection carriageDirection, bool setWithRs17 = false)
         {
             var clampRow = State.InsertRows(rowOrg.RowIndex, 1, above, false, false).First();
-            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
-            clampRow.Set(ControlDataKind.CyclesCount, null);
+            clampRow.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), [NeedleDataKind.YcDefinitionColorKeyFront, NeedleDataKind.YcDefinitionColorKeyRear], false);
+            // other version: clampRow.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(rowOrg, clampRow, false);
 
             var ycs = clampRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
@@ -169,9 +169,9 @@ namespace Phx.Components.Technic
                 var row = combThreadRowsCurrent[i];
 
                 //CopyRowdata comes first as it overs the whole row
-                row.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
+                row.CopyRowData(rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), [NeedleDataKind.YcDefinitionColorKeyFront, NeedleDataKind.YcDefinitionColorKeyRear], false);
 
-                row.Set(ControlDataKind.CyclesCount, null);
+                // other version: row.Set(ControlDataKind.CyclesCount, null);
                 sharedMethods.CopyOutsideFormInformation(rowOrg, row);
 
                 // The start needle is column 0 for a left base, otherwise the last column, and the
@@ -373,10 +373,10 @@ namespace Phx.Components.Technic
 
             //insert a row with the needed direction and copy all the information from the lastClampRow.
             var row2 = State.InsertRows(lastRowWithAClampDone.RowIndex, 1, true, false, false).First();
-            row2.CopyRowData(lastRowWithAClampDone, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey);
+            row2.CopyRowData(lastRowWithAClampDone, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), [NeedleDataKind.YcDefinitionColorKeyFront, NeedleDataKind.YcDefinitionColorKeyRear], false);
 
             //#5006 instruction was copied as well, delete it to avoid glitches during yarn knit off
-            row2.Set(ControlDataKind.CyclesCount, null);
+            // other version: row2.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(lastRowWithAClampDone, row2, false);
 
             var cd2 = row2.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
@@ -384,7 +384,7 @@ namespace Phx.Components.Technic
             row2.Set(ControlDataKind.CarriageDirection, cd2);
 
             var d = row2.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-            d.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
+            d.SetKnittingSystemInstruction(KnittingSystem.S0);
             row2.Set(ControlDataKind.KnittingSystem, d);
 
             if (setWithRs17 && rs17cycle.Key != Key16.Empty.Key)
@@ -430,8 +430,8 @@ namespace Phx.Components.Technic
                     // - 1 and ends the search there.
                     var rowOrg = State.GetRowByIndex( index - 1 );
                     clampRow = State.InsertRows( index - 1, 1, true, false, false ).First();
-                    clampRow.CopyRowData( rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), NeedleDataKind.NeedlesYCDefinitionColorKey );
-                    clampRow.Set( ControlDataKind.CyclesCount, null );
+                    clampRow.CopyRowData( rowOrg, GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow), [NeedleDataKind.YcDefinitionColorKeyFront, NeedleDataKind.YcDefinitionColorKeyRear], false);
+                    // other version: clampRow.Set( ControlDataKind.CyclesCount, null );
                     sharedMethods.CopyOutsideFormInformation( rowOrg, clampRow, false );
                         
                     var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
@@ -441,7 +441,7 @@ namespace Phx.Components.Technic
                     clampRow.Set(ControlDataKind.CarriageDirection, cd);
 
                     var d = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                    d.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
+                    d.SetKnittingSystemInstruction(KnittingSystem.S0);
                     clampRow.Set(ControlDataKind.KnittingSystem, d);
 
                     common.UpdateNotMovedYarnCarriers(clampRow.RowIndex);                    

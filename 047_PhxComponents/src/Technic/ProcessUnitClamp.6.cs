@@ -154,7 +154,7 @@ namespace Phx.Components.Technic
                                     // itself.
                                     if (!preset.IsAuto && !preset.IsTransparent)
                                     {
-                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Auto && preset.YcBorderPos != IControlDataEnums.YCBorderPos.SenPos)
+                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined && preset.YcBorderPos != IControlDataEnums.YCBorderPos.SenPos)
                                         {
                                             isConflict = true;
                                         }
@@ -171,7 +171,7 @@ namespace Phx.Components.Technic
                                     // offset of 5 is a conflict.
                                     if (!preset.IsAuto && !preset.IsTransparent)
                                     {
-                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Auto)
+                                        if (preset.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined)
                                         {
                                             if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.WPos)
                                             {

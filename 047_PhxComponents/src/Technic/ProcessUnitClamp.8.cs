@@ -66,7 +66,7 @@ namespace Phx.Components.Technic
 
                         // The border position is only written to the last row of a field whose end
                         // does not fall in the float-and-lock range.
-                        if (!atEnd && (startUnlockPosAndOffsetInstruction == YcBorderPosInstruction.InPos || startUnlockPosAndOffsetInstruction == YcBorderPosInstruction.SenPos))
+                        if (!atEnd && (startUnlockPosAndOffsetInstruction == YcBorderPosInstruction.WPos || startUnlockPosAndOffsetInstruction == YcBorderPosInstruction.SenPos))
                         {
                             var currentField = field.rowEnd;
                             var ctr = currentField.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset);
@@ -88,7 +88,7 @@ namespace Phx.Components.Technic
                                 // border position instruction, accepts any value. Any other manual
                                 // value counts as a clash unless it already asks for the sensor
                                 // position.
-                                if (!ctr.IsAuto && !ctr.IsTransparent && ctr.YcBorderPos != IControlDataEnums.YCBorderPos.BorderPosInstruction &&
+                                if (!ctr.IsAuto && !ctr.IsTransparent && ctr.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined &&
                                     ctr.YcBorderPos != IControlDataEnums.YCBorderPos.SenPos)
                                 {
                                     hasConflict = true;
@@ -96,14 +96,14 @@ namespace Phx.Components.Technic
                             }
                             else
                             {
-                                yc.BorderPos = IControlDataEnums.YCBorderPos.OnPreviousPosition;
+                                yc.BorderPos = IControlDataEnums.YCBorderPos.WPos;
                                 // The offset is cast unchecked, so a value outside 0..255 wraps
                                 // silently. For example, 260 is stored as 4.
                                 yc.BorderPosOffsetNeedle = unchecked((byte)yccropNeedleOffset);
 
-                                if (!ctr.IsAuto && !ctr.IsTransparent && ctr.YcBorderPos != IControlDataEnums.YCBorderPos.BorderPosInstruction)
+                                if (!ctr.IsAuto && !ctr.IsTransparent && ctr.YcBorderPos != IControlDataEnums.YCBorderPos.Undefined)
                                 {
-                                    if (ctr.YcBorderPos == IControlDataEnums.YCBorderPos.OnPreviousPosition)
+                                    if (ctr.YcBorderPos == IControlDataEnums.YCBorderPos.WPos)
                                     {
                                         // A manual preset on the previous position clashes only
                                         // when its needle offset differs; every other manual
@@ -203,14 +203,14 @@ namespace Phx.Components.Technic
                         var processClampOnOneField = false;
                         var separateRowRequired = false;
 
-                        if (clampKind == ClampKind.Undef || clampKind == ClampKind.ClampOnColorFieldEnd || clampKind == ClampKind.ClampOnStartEnd)
+                        if (clampKind == ClampKind.Automatic || false /* other version: clampKind == ClampKind.ClampOnColorFieldEnd */ || clampKind == ClampKind.ClampOnStartEnd)
                         {
                             var clampField = field;
                             var clampRow = clampField.rowEnd;
 
-                            if (clampKind == ClampKind.Undef || clampKind == ClampKind.ClampOnStartEnd)
+                            if (clampKind == ClampKind.Automatic || clampKind == ClampKind.ClampOnStartEnd)
                             {
-                                // For Undef and ClampOnStartEnd only the carrier's last field is
+                                // For Automatic and ClampOnStartEnd only the carrier's last field is
                                 // clamped, once; processClampOnOneField ends the loop after the
                                 // first handled field.
                                 clampField = this.colorFieldsWithGap[cplColor][ycColor].Last();
@@ -218,9 +218,9 @@ namespace Phx.Components.Technic
 
                                 clampRow = clampField.rowEnd;
 
-                                if (clampKind == ClampKind.Undef && this.lastYcRows.ContainsKey(ycColor))
+                                if (clampKind == ClampKind.Automatic && this.lastYcRows.ContainsKey(ycColor))
                                 {
-                                    // For Undef, the clamp is skipped when the last field does not
+                                    // For Automatic, the clamp is skipped when the last field does not
                                     // end on the carrier's recorded last row.
                                     if (clampField.rowEnd != this.lastYcRows[ycColor])
                                     {
@@ -307,9 +307,9 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
                             }
-                            else if (clampKind == ClampKind.Undef)
+                            else if (clampKind == ClampKind.Automatic)
                             {
-                                // Without an offset, an Undef clamp needs a separate row when any
+                                // Without an offset, an Automatic clamp needs a separate row when any
                                 // switchable cycle on the end row is not complete for this
                                 // carrier, or when the end row is row 0.
                                 var cycleIds = clampField.rowEnd.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
@@ -345,7 +345,7 @@ namespace Phx.Components.Technic
 
                             // Compare with clamp rows that came from the control column for the
                             // same carrier. An identical entry means nothing needs to be added.
-                            // The same field with another target is recorded, except for an Undef
+                            // The same field with another target is recorded, except for an Automatic
                             // clamp that targets the last start row, and it blocks the plan when
                             // that target is not before the field end. An earlier field clamped
                             // beyond this target is recorded and blocks the plan.
@@ -362,7 +362,7 @@ namespace Phx.Components.Technic
                                     if (cv.colorFieldRow.RowIndex == clampField.rowEnd.RowIndex && cv.rowDest.RowIndex != clampRow.RowIndex)
                                     {
                                         //return mem element rowclamp conflict
-                                        if (clampKind != ClampKind.Undef || cv.rowDest != this.lastStartRow)
+                                        if (clampKind != ClampKind.Automatic || cv.rowDest != this.lastStartRow)
                                         {
                                             this.clampConflictPinPositions.Add((null, cv.colorFieldRow.RowId, ControlDataKind.YcPreset));
                                             this.clampConflictList.Add(this.searchSyntaxGenerator.SearchRowById(cv.colorFieldRow.RowId));

@@ -66,7 +66,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
         }
         // Auto or transparent presets, or presets with no clamp, no opening and no border
         // position, leave the carriers unchanged.
-        if (((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.DontClamp && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.DontClamp && controlDataYcPreset.YcBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
+        if (((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.DontClamp && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.DontClamp && controlDataYcPreset.YcBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Undefined))
         {
             return;
         }
