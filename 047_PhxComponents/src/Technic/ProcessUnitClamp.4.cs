@@ -31,7 +31,7 @@ namespace Phx.Components.Technic {
             // Skip the row when it is a locking point and the next row is an unlocking point, so
             // no clamp row lands inside a locked row pair. GetNextRow is called on every row up to
             // the last one, so the state has to supply a next row there too.
-            if(rowByIndex1.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint || ((IStateDataBase) this.State).GetNextRow(rowByIndex1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint) {
+            if(true /* other version: rowByIndex1.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint */ || true /* other version: ((IStateDataBase) this.State).GetNextRow(rowByIndex1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint */) {
               IControlDataCarriageDirection orDefault1 = rowByIndex1.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
               int num2;
               
@@ -100,12 +100,12 @@ namespace Phx.Components.Technic {
       IControlDataCollectionClampRw writeable = rowByIndex.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClamp).GetWriteable();
       
       if(forLeftSide) {
-        if(clampCloseInstruction == CollectionClampInstruction.CutLeft || clampCloseInstruction == CollectionClampInstruction.CutLeftRightBefore)
+        if(clampCloseInstruction == CollectionClampInstruction.CutLeft || false /* other version: clampCloseInstruction == CollectionClampInstruction.CutLeftRightBefore */)
           this.lastLeftCutRow = this.State.GetRowByIndex(rowIndex);
       }
       
       if(!forLeftSide) {
-        if(clampCloseInstruction == CollectionClampInstruction.CutRight || clampCloseInstruction == CollectionClampInstruction.CutRightLeftBefore)
+        if(clampCloseInstruction == CollectionClampInstruction.CutRight || false /* other version: clampCloseInstruction == CollectionClampInstruction.CutRightLeftBefore */)
           this.lastRightCutRow = this.State.GetRowByIndex(rowIndex);
       }
       
@@ -201,7 +201,7 @@ namespace Phx.Components.Technic {
           else num = caches.endRowFirstUsage.RowIndex;
           for(int index = rowIndex; index >= num; --index) {
             IRowData rowByIndex1 = State.GetRowByIndex(index);
-            if(rowByIndex1.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint || ((IStateDataBase) State).GetNextRow(rowByIndex1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint) {
+            if(true /* other version: rowByIndex1.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint */ || true /* other version: ((IStateDataBase) State).GetNextRow(rowByIndex1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint */) {
               bool flag = true;
               bool flag2 = false;
               foreach (RowRange rowRange in cycles.Where(a => index >= a.From.RowIndex && index <= a.To.RowIndex)) {
@@ -322,7 +322,7 @@ namespace Phx.Components.Technic {
         // Walks upward past locked row pairs, using the same locking and unlocking rule as when
         // placing clamp rows.
         for(int index = rowIndex; index > rowIndexOfLastIncomingYc; --index) {
-          if(rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint && State.GetRowByIndex(index + 1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint)
+          if(true /* other version: rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint */ && true /* other version: State.GetRowByIndex(index + 1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint */)
             break;
 
           rowData = State.GetRowByIndex(index - 1);
@@ -336,7 +336,7 @@ namespace Phx.Components.Technic {
           
           // The inserted row runs against the found row's direction. A Neutral direction is
           // treated like Right, so it gives Left.
-          CarriageDirection newCarriageDirection = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue || instruction.GetValueOrDefault() == CarriageDirection.Neutral ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
+          CarriageDirection newCarriageDirection = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue || false /* other version: instruction.GetValueOrDefault() == CarriageDirection.Neutral */ ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
           
           // When the found row has no direction, no row is inserted and the clamps are not opened
           // at cast-off.
@@ -368,7 +368,7 @@ namespace Phx.Components.Technic {
           IRowData rowData = State.GetRowByIndex(rowIndex);
           
           for(int index = rowIndex; index > rowIndexOfLastIncomingYc; --index) {
-            if(rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint && State.GetRowByIndex(index + 1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint)
+            if(true /* other version: rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.LockingPoint */ && true /* other version: State.GetRowByIndex(index + 1).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction.GetValueOrDefault() != LockInstructionKind.UnlockingPoint */)
               break;
             
             rowData = State.GetRowByIndex(index - 1);

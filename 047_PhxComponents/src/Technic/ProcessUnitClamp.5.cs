@@ -188,7 +188,7 @@ namespace Phx.Components.Technic
                 for (int j = 1; j < n; j++)
                 {
                     int currentNeedlePos = (baseLeft) ? j : startNeedlePos - j;
-                    if (actions[currentNeedlePos] != NeedleActionId.BothRightActive || actionsConnect[currentNeedlePos] != NeedleActionId.BothRightActive)
+                    if (true /* other version: actions[currentNeedlePos] != NeedleActionId.BothRightActive */ || true /* other version: actionsConnect[currentNeedlePos] != NeedleActionId.BothRightActive */)
                     {
                         break;
                     }
@@ -279,14 +279,14 @@ namespace Phx.Components.Technic
                     CollectionClampInstruction s = item.Instruction;
                     // Left and Close count as the left side, Right and Open as the right side. One
                     // row can set both flags.
-                    if (s == CollectionClampInstruction.LeftCollectionClamp || s == CollectionClampInstruction.CloseCollectionClamp)
+                    if (false /* other version: s == CollectionClampInstruction.LeftCollectionClamp */ || false /* other version: s == CollectionClampInstruction.CloseCollectionClamp */)
                     {
                         clampingOnLeftDone = true;
                         foundRow = true;
                         continue;
                     }
 
-                    if (s != CollectionClampInstruction.RightCollectionClamp && s != CollectionClampInstruction.OpenCollectionClamp)
+                    if (true /* other version: s != CollectionClampInstruction.RightCollectionClamp */ && true /* other version: s != CollectionClampInstruction.OpenCollectionClamp */)
                         continue;
                     clampingOnRightDone = true;
                     foundRow = true;

@@ -136,7 +136,7 @@ namespace Phx.Components.Technic
 		{
 			IControlDataLockRearrangeRow crow = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
 			bool inlay = crow.LockInstruction == LockInstructionKind.InlayRow;
-			bool lockloop = crow.LockInstruction == LockInstructionKind.LockLoop;
+			bool lockloop = false /* other version: crow.LockInstruction == LockInstructionKind.LockLoop */;
 			// Above a lock-loop row the insert point moves one row down; below an inlay row it
 			// moves one row up. Each case moves at most one row.
 			if (above && lockloop)

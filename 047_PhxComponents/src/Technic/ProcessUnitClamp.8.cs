@@ -160,7 +160,7 @@ namespace Phx.Components.Technic
                             var ciBor = rClampOpenRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset);
                             var hasConflict = false;
 
-                            if (ciBor.ClampOpenInstruction != ClampInstruction.Char_H && ciBor.ClampOpenInstruction != ClampInstruction.Char_G && ciBor.ClampOpenInstruction != ClampInstruction.Char_I)
+                            if (true /* other version: ciBor.ClampOpenInstruction != ClampInstruction.Char_H */ && true /* other version: ciBor.ClampOpenInstruction != ClampInstruction.Char_G */ && true /* other version: ciBor.ClampOpenInstruction != ClampInstruction.Char_I */)
                             {
                                 var ycs = rClampOpenRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                 var yc = (IControlDataYcRw)ycs.GetYC(field.ycColor);
@@ -178,7 +178,7 @@ namespace Phx.Components.Technic
                                     }
                                 }
                             }
-                            else if (ciBor.ClampInstruction != ClampInstruction.Char_G ||
+                            else if (true /* other version: ciBor.ClampInstruction != ClampInstruction.Char_G */ ||
                                 (ciBor.ClampOpenOffsetRows.HasValue && ciBor.ClampOpenOffsetRows.Value != clampOpenOffsetRows))
                             {
                                 hasConflict = true;
@@ -395,8 +395,8 @@ namespace Phx.Components.Technic
                                 // clash with an automatic clamp. The G case reads
                                 // ClampOpenOffsetRows.Value, so it assumes an offset is set
                                 // whenever G is given.
-                                if (ctr.ClampInstruction == ClampInstruction.Char_C || ctr.ClampInstruction == ClampInstruction.Char_D ||
-                                    ctr.ClampOpenInstruction == ClampInstruction.Char_H || (ctr.ClampOpenInstruction == ClampInstruction.Char_G && ctr.ClampOpenOffsetRows.Value <= clampOffsetRows))
+                                if (false /* other version: ctr.ClampInstruction == ClampInstruction.Char_C */ || false /* other version: ctr.ClampInstruction == ClampInstruction.Char_D */ ||
+                                    false /* other version: ctr.ClampOpenInstruction == ClampInstruction.Char_H */ || (false /* other version: ctr.ClampOpenInstruction == ClampInstruction.Char_G */ && ctr.ClampOpenOffsetRows.Value <= clampOffsetRows))
                                 {
                                     this.clampConflictPinPositions.Add((null, clampField.rowEnd.RowId, ControlDataKind.YcPreset));
                                     this.clampConflictList.Add(this.searchSyntaxGenerator.SearchRowById(clampField.rowEnd.RowId));

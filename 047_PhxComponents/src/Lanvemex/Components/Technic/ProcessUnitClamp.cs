@@ -75,7 +75,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             // With doClamp set, comb clamping applies to every carrier. Without it, it applies
             // only to comb thread colors, plus the chosen inner carrier on the one row allowed to
             // clamp it.
-            if ((controlDataYcPreset.ClampInstruction == ClampInstruction.ClampComb && (doClamp || (!doClamp && IsCombThreadColor(yc.UsedDesignColorKey)))) || (!doClamp && yc.YcColorKey.Key == innerYcIfCombThreatIsAtOuterPosition.Key && row.RowId == rowIdOfAllowClampInnerYcOfCombThread))
+            if ((false /* other version: controlDataYcPreset.ClampInstruction == ClampInstruction.ClampComb */ && (doClamp || (!doClamp && IsCombThreadColor(yc.UsedDesignColorKey)))) || (!doClamp && yc.YcColorKey.Key == innerYcIfCombThreatIsAtOuterPosition.Key && row.RowId == rowIdOfAllowClampInnerYcOfCombThread))
             {
                 YcType yarnCarrierType = tableYc[yc.YcColorKey].YarnCarrierType;
                 ClampRow clampRow = new ClampRow();
@@ -88,7 +88,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 clampRow.isFromControlColumn = true;
                 AddToClampList(clampRow);
             }
-            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampDown && doClamp)
+            if (false /* other version: controlDataYcPreset.ClampInstruction == ClampInstruction.ClampDown */ && doClamp)
             {
                 // The scan window runs from the row after this one up to vRowOffset inclusive, so
                 // an offset of 2 with row index 10 asks GetVRowOffset for 3 rows ahead and checks
@@ -126,7 +126,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             }
             // Clamp-soon needs a start row that is not the last row, because the search for the
             // next knit row goes past it.
-            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampSoon && doClamp && lastStartRow != null && lastStartRow.RowIndex != State.LastRow.RowIndex)
+            if (false /* other version: controlDataYcPreset.ClampInstruction == ClampInstruction.ClampSoon */ && doClamp && lastStartRow != null && lastStartRow.RowIndex != State.LastRow.RowIndex)
             {
                 bool knitsSoon = false;
                 // Only the first knit row after lastStartRow is checked. If the carrier knits
@@ -161,7 +161,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     AddToClampList(clampRow);
                 }
             }
-            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampBeforeCutoff && doClamp)
+            if (false /* other version: controlDataYcPreset.ClampInstruction == ClampInstruction.ClampBeforeCutoff */ && doClamp)
             {
                 YcType yarnCarrierType = tableYc[yc.YcColorKey].YarnCarrierType;
                 // Clamping before cast-off applies only to inlay carriers or when devore on the
@@ -181,12 +181,12 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     }
                 }
             }
-            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampOff && yc != null)
+            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampOpen && yc != null)
             {
                 yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
                 row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
-            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampYcHalf && yc != null)
+            if (false /* other version: controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampYcHalf */ && yc != null)
             {
                 yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
                 row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
@@ -225,7 +225,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     forcedClampOpenList.Add(forcedClampOpen);
                 }
             }
-            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampRowPerRow && yc != null)
+            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampOpenAfterRows && yc != null)
             {
                 yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
                 // Row-per-row opening requires ClampOpenOffsetRows to be set; Value throws when it
@@ -236,7 +236,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos? yCBorderPos = controlDataYcPreset.YcBorderPos;
             // Border and border-with-offset are exclusive values, so at most one of these two
             // blocks changes a carrier.
-            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border)
+            if (false /* other version: yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border */)
             {
                 if (yc != null)
                 {
@@ -245,7 +245,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
             yCBorderPos = controlDataYcPreset.YcBorderPos;
-            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.BorderWithOffset)
+            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.WPos)
             {
                 if (yc != null)
                 {
