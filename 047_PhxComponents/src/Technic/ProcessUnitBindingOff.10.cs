@@ -52,12 +52,12 @@ namespace Phx.Components.Technic
                 // belongs to the next range and is not touched.
                 for (int n = tmpOutside.span.Start; n < tmpOutside.span.Start + tmpOutside.span.Count; n++)
                 {
-                    // Only needles whose front action ranks below Malg and that carry no KE key
-                    // are blanked; needles already at Malg or above, and needles with a KE key,
+                    // Only needles whose front action ranks below OutsideForm and that carry no KE key
+                    // are blanked; needles already at OutsideForm or above, and needles with a KE key,
                     // keep their data.
-                    if (naFrontData[n] < NeedleActionId.Malg && KeKey16.Empty.Key == keKeys[n].Key)
+                    if (naFrontData[n] < NeedleActionId.OutsideForm && KeKey16.Empty.Key == keKeys[n].Key)
                     {
-                        naf[n] = NeedleActionId.Malg;
+                        naf[n] = NeedleActionId.OutsideForm;
                         smf[n] = SystemModificationKind.None;
                         sr[n] = row.State.DefaultNeedleData.DefaultSourceRowValue;
                         sn[n] = row.State.DefaultNeedleData.DefaultSourceNeedleValue;
@@ -67,9 +67,9 @@ namespace Phx.Components.Technic
                     // The rear bed is checked on its own, so a needle can be blanked on one bed
                     // and kept on the other. Source row and source needle are shared by both beds
                     // and get the same defaults either way.
-                    if (naRearData[n] < NeedleActionId.Malg && KeKey16.Empty.Key == keKeys[n].Key)
+                    if (naRearData[n] < NeedleActionId.OutsideForm && KeKey16.Empty.Key == keKeys[n].Key)
                     {
-                        nar[n] = NeedleActionId.Malg;
+                        nar[n] = NeedleActionId.OutsideForm;
                         smr[n] = SystemModificationKind.None;
                         sr[n] = row.State.DefaultNeedleData.DefaultSourceRowValue;
                         sn[n] = row.State.DefaultNeedleData.DefaultSourceNeedleValue;
@@ -331,19 +331,19 @@ namespace Phx.Components.Technic
 
                     // A Vor3 or Back3 maximum always gives value 0 with full-pitch relation,
                     // whatever value the row stores.
-                    if (max == RackingMax.Vor3)
+                    if (false /* other version: max == RackingMax.Vor3 */)
                     {
                         kehelper.rowIndex = logRow.RowIndex;
                         kehelper.value = 0;
                         kehelper.relation = RackingRelation.FullPitchReRacking;
                     }
-                    else if (max == RackingMax.Back3)
+                    else if (false /* other version: max == RackingMax.Back3 */)
                     {
                         kehelper.rowIndex = logRow.RowIndex;
                         kehelper.value = 0;
                         kehelper.relation = RackingRelation.FullPitchReRacking;
                     }
-                    else if (rel == RackingRelation.FullPitchReRacking)
+                    else if (false /* other version: rel == RackingRelation.FullPitchReRacking */)
                     {
                         kehelper.rowIndex = logRow.RowIndex;
                         kehelper.value = value;
@@ -380,7 +380,7 @@ namespace Phx.Components.Technic
                 // means additional needle beds are needed.
                 var occ = new HashSet<NeedleActionId>(naFront.Occurrences.Union(naRear.Occurrences));
 
-                if (occ.Any(entry => entry == NeedleActionId.Trans || entry == NeedleActionId.TransAdditional || entry == NeedleActionId.Missing || entry == NeedleActionId.Undefined))
+                if (occ.Any(entry => false /* other version: entry == NeedleActionId.Trans */ || false /* other version: entry == NeedleActionId.TransAdditional */ || false /* other version: entry == NeedleActionId.Missing */ || entry == NeedleActionId.Undefined))
                 {
                     return true;
                 }
@@ -435,14 +435,14 @@ namespace Phx.Components.Technic
             var naFrontData = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 
             // The left edge counts as a shape border when the range starts at needle 0 or its left
-            // neighbour is Malg. This order of checks keeps index -1 from being read.
-            if (actRangeInfo.FromNeedleOrg == 0 || naFrontData[actRangeInfo.FromNeedleOrg - 1] == NeedleActionId.Malg)
+            // neighbour is OutsideForm. This order of checks keeps index -1 from being read.
+            if (actRangeInfo.FromNeedleOrg == 0 || naFrontData[actRangeInfo.FromNeedleOrg - 1] == NeedleActionId.OutsideForm)
             {
                 // A range that touches a border only on the left must not be bound off with
                 // carriage direction Back. In that case a message is added and false is returned.
                 if (actRangeInfo.ToNeedleOrg < State.NrOfNeedles - 1 &&
-                    naFrontData[actRangeInfo.ToNeedleOrg + 1] != NeedleActionId.Malg &&
-                    carriageDirection == CarriageDirection.Back)
+                    naFrontData[actRangeInfo.ToNeedleOrg + 1] != NeedleActionId.OutsideForm &&
+                    false /* other version: carriageDirection == CarriageDirection.Back */)
                 {
                     int needleOrProduct = actRangeInfo.IsLeftSideAtShapeBorder
                         ? actRangeInfo.FromNeedle
@@ -456,15 +456,15 @@ namespace Phx.Components.Technic
             }
 
             // The right edge counts as a shape border at the last needle or when its right
-            // neighbour is Malg. The first condition keeps the index inside the array.
+            // neighbour is OutsideForm. The first condition keeps the index inside the array.
             if (actRangeInfo.ToNeedleOrg == State.NrOfNeedles - 1 ||
-                naFrontData[actRangeInfo.ToNeedleOrg + 1] == NeedleActionId.Malg)
+                naFrontData[actRangeInfo.ToNeedleOrg + 1] == NeedleActionId.OutsideForm)
             {
                 // This mirrors the check above: a range that touches a border only on the right
                 // fails with carriage direction Front.
                 if (actRangeInfo.FromNeedleOrg > 0 &&
-                    naFrontData[actRangeInfo.FromNeedleOrg - 1] != NeedleActionId.Malg &&
-                    carriageDirection == CarriageDirection.Front)
+                    naFrontData[actRangeInfo.FromNeedleOrg - 1] != NeedleActionId.OutsideForm &&
+                    false /* other version: carriageDirection == CarriageDirection.Front */)
                 {
                     int needleOrProduct = actRangeInfo.IsLeftSideAtShapeBorder
                         ? actRangeInfo.FromNeedle

@@ -168,7 +168,7 @@ namespace Phx.Components.Technic
                     }
                     firstActRangeInfoReferenceRowIndex = null;
                     firstRangeInfoDone = false;
-                    if (dirTo == CarriageDirection.LeftForward)
+                    if (false /* other version: dirTo == CarriageDirection.LeftForward */)
                     {
                         foreach (var itemPair in item2Yc)
                         {
@@ -190,7 +190,7 @@ namespace Phx.Components.Technic
                             }
                         }
                     }
-                    else if (dirTo == CarriageDirection.RightBackward)
+                    else if (false /* other version: dirTo == CarriageDirection.RightBackward */)
                     {
                         foreach (var itemPair in item2Yc)
                         {
@@ -233,7 +233,7 @@ namespace Phx.Components.Technic
             var keData = fillaModuleData?.FirstOrDefault(i => i.Item1 == info.MultiPieceNumber).Item2;
             if (keData == null)
             {
-                if (info.KeKey.ModuleRegionKind == ModuleRegionKind.AllNeedles)
+                if (false /* other version: info.KeKey.ModuleRegionKind == ModuleRegionKind.AllNeedles */)
                 {
                     int shapeIndex = info.IsLeftSideAtShapeBorder ? info.FromNeedle : info.ToNeedle;
                     var shapePos = State.GetPositionIdsAtIndex(shapeIndex, row.RowIndex);

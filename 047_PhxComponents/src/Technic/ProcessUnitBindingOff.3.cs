@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
                                 var needleDataS = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.CenterPunchSet);
                                 // In ranged rows, the centre punch is taken over only for
                                 // NormalBindingOff ranges.
-                                if (needleDataS.Contains(SymbolId.CenterPunch) && rangeMarkItem.RangeMark == NeedleRangeMark.NormalBindingOff)
+                                if (needleDataS.Contains(SymbolId.CenterPunch) && false /* other version: rangeMarkItem.RangeMark == NeedleRangeMark.NormalBindingOff */)
                                 {
                                     insertInfo.xPosCp = needleDataS.ToList().FindIndex(e => e == SymbolId.CenterPunch);
                                     insertInfo.hasCp = true;
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
             // A missing rowIndex yields the default element. This is treated as a row with no rule
             // and falls to the relative branch.
             var keRackingInfo = keRacking.Find(entry => entry.rowIndex == insertInfo.rowInKe.RowIndex);
-            if (keRackingInfo.max == RackingMax.Min)
+            if (false /* other version: keRackingInfo.max == RackingMax.Min */)
             {
                 // Racking to the minimum: if the start value is beyond maxRacking, it is folded
                 // back by 2*maxRacking. Each call changes startRackingInfo in place, so the order
@@ -317,7 +317,7 @@ namespace Phx.Components.Technic
                     actAbsoluteRacking = (sbyte) -maxRacking;
                 }
             }
-            else if (keRackingInfo.max == RackingMax.Max)
+            else if (false /* other version: keRackingInfo.max == RackingMax.Max */)
             {
                 // Mirror of the Min case: the start value is folded up by 2*maxRacking when it is
                 // below -maxRacking.

@@ -32,7 +32,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
         }
 
         var refColorIndex = actRangeInfo.RefColorIndex;
-        if (mark == NeedleRangeMark.VJ)
+        if (false /* other version: mark == NeedleRangeMark.VJ */)
         {
             var tmpRowData =
                 actKeTile.RowList.FirstOrDefault(entry =>
@@ -93,7 +93,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                     }
 
                     var rowRange = row.RangeMarkRanges.First();
-                    if (rowRange.RangeMark == NeedleRangeMark.VJ)
+                    if (false /* other version: rowRange.RangeMark == NeedleRangeMark.VJ */)
                     {
                         var insertInfo = new RangeInsertInfo
                         {
@@ -242,7 +242,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                 }
             }
         }
-        else if (mark == NeedleRangeMark.YF)
+        else if (false /* other version: mark == NeedleRangeMark.YF */)
         {
             // YF marks and all other marks restart colours from 0, unlike VJ, which starts from
             // the range's reference colour.
@@ -257,7 +257,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                     continue;
                 }
 
-                var rowRange = row.RangeMarkRanges.FirstOrDefault(r => r.RangeMark == NeedleRangeMark.YF);
+                var rowRange = row.RangeMarkRanges.FirstOrDefault(r => false /* other version: r.RangeMark == NeedleRangeMark.YF */);
                 if (rowRange != null)
                 {
                     var insertInfo = new RangeInsertInfo

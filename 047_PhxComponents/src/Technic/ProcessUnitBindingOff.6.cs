@@ -80,20 +80,20 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
 
             // count body-needle-range
             List<KeTile.RowData> rightFreeElections = actKeTile.RowList.Where(entry => entry.RangeMarkRanges != null &&
-                entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.RightFreeElectionRange)).ToList();
+                entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.RightFreeElectionRange */)).ToList();
             // First() throws if no tile row carries a right free election mark, so a tile reaching
             // this point must have one.
             int lengthRightFreeElection = rightFreeElections.First().RangeMarkRanges.First().ToNeedle -
                 rightFreeElections.First().RangeMarkRanges.First().FromNeedle + 1;
 
             List<KeTile.RowData> leftFreeElections = actKeTile.RowList.Where(entry => entry.RangeMarkRanges != null &&
-                entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.LeftFreeElectionRange)).ToList();
+                entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.LeftFreeElectionRange */)).ToList();
 
             List<KeTile.RowData> middlePointAppendMarkRanges = actKeTile.RowList.Where(entry => entry.RangeMarkRanges != null &&
-                entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.AppendMarkForMiddlePointRange)).ToList();
+                entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.AppendMarkForMiddlePointRange */)).ToList();
 
             List<KeTile.RowData> bodyMarkRanges = actKeTile.RowList.Where(entry => entry.RangeMarkRanges != null &&
-                entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.BodyMarkForMiddlePointRange)).ToList();
+                entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.BodyMarkForMiddlePointRange */)).ToList();
 
             // Records whether any marked tile row is itself a bind-off symbol; the flag is kept on
             // the instance for later use.
@@ -108,37 +108,37 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
             // leaving out flat and inflat entries. A mark with no rows gives firstId = lastId = 0,
             // so only row 0 entries are summed.
             int leftFreeFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
-                i.max != RackingMax.inflat && i.max != RackingMax.flat).Sum(s => s.value);
+                true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = middlePointAppendMarkRanges.FirstOrDefault()?.RowIndex ?? 0;
             lastId = middlePointAppendMarkRanges.LastOrDefault()?.RowIndex ?? 0;
             int middlePointAppendFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
-                i.max != RackingMax.inflat && i.max != RackingMax.flat).Sum(s => s.value);
+                true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = bodyMarkRanges.FirstOrDefault()?.RowIndex ?? 0;
             lastId = bodyMarkRanges.LastOrDefault()?.RowIndex ?? 0;
             int bodyMarkFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
-                i.max != RackingMax.inflat && i.max != RackingMax.flat).Sum(s => s.value);
+                true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = rightFreeElections.FirstOrDefault()?.RowIndex ?? 0;
             lastId = rightFreeElections.LastOrDefault()?.RowIndex ?? 0;
             int rightFreeFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
-                i.max != RackingMax.inflat && i.max != RackingMax.flat).Sum(s => s.value);
+                true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             var leftFreeElection = leftFreeElections.SelectMany(s => s.RangeMarkRanges).
-                FirstOrDefault(n => n.RangeMark == NeedleRangeMark.LeftFreeElectionRange);
+                FirstOrDefault(n => false /* other version: n.RangeMark == NeedleRangeMark.LeftFreeElectionRange */);
             this.lengthMarkRangeStart = leftFreeElection != null ? leftFreeElection.ToNeedle - leftFreeElection.FromNeedle + 1 : 0;
 
             var outsideLeftRightRun = middlePointAppendMarkRanges.SelectMany(s => s.RangeMarkRanges).
-                FirstOrDefault(n => n.RangeMark == NeedleRangeMark.AppendMarkForMiddlePointRange);
+                FirstOrDefault(n => false /* other version: n.RangeMark == NeedleRangeMark.AppendMarkForMiddlePointRange */);
             int lengthMarkRange = outsideLeftRightRun != null ? outsideLeftRightRun.ToNeedle - outsideLeftRightRun.FromNeedle + 1 : 0;
 
             var bodyMarkRun = bodyMarkRanges.SelectMany(s => s.RangeMarkRanges).
-                FirstOrDefault(n => n.RangeMark == NeedleRangeMark.BodyMarkForMiddlePointRange);
+                FirstOrDefault(n => false /* other version: n.RangeMark == NeedleRangeMark.BodyMarkForMiddlePointRange */);
             int lengthBodyMarkRun = bodyMarkRun != null ? bodyMarkRun.ToNeedle - bodyMarkRun.FromNeedle + 1 : 0;
 
             var rightFreeElection = rightFreeElections.SelectMany(s => s.RangeMarkRanges).
-                FirstOrDefault(n => n.RangeMark == NeedleRangeMark.RightFreeElectionRange);
+                FirstOrDefault(n => false /* other version: n.RangeMark == NeedleRangeMark.RightFreeElectionRange */);
             int lengthMarkRangeEnd = rightFreeElection != null ? rightFreeElection.ToNeedle - rightFreeElection.FromNeedle + 1 : 0;
 
             int bodyMarkRangeLength = 0;

@@ -278,12 +278,12 @@ namespace Phx.Components.Technic
                         bool isBackChanged = false;
                         for (int i = 0; i < State.NrOfNeedles; i++)
                         {
-                            if (nFrontRw[i] == Data.PatternData.State.NeedleActionId.CarrierForTechnik)
+                            if (false /* other version: nFrontRw[i] == Data.PatternData.State.NeedleActionId.CarrierForTechnik */)
                             {
                                 nFrontRw[i] = Data.PatternData.State.NeedleActionId.Normal;
                                 isFrontChanged = true;
                             }
-                            if (nBackRw[i] == Data.PatternData.State.NeedleActionId.CarrierForTechnik)
+                            if (false /* other version: nBackRw[i] == Data.PatternData.State.NeedleActionId.CarrierForTechnik */)
                             {
                                 nBackRw[i] = Data.PatternData.State.NeedleActionId.Normal;
                                 isBackChanged = true;

@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
 												 where i.IsKnitRow
 												 select i;
 				filtered = from i in filtered
-						   where !(i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.FrontSingle || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.RearSingle || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Twist || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Tuck || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Double)
+						   where !(false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.FrontSingle */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.RearSingle */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Twist */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Tuck */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Double */)
 						   select i;
 				info.Colors.Clear();
 				info.Ycolors.Clear();
@@ -152,7 +152,7 @@ namespace Phx.Components.Technic
 							where i.IsKnitRow
 							select i;
 				filtered2 = from i in filtered2
-							where !(i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.FrontSingle || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.RearSingle || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Twist || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Tuck || i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Double)
+							where !(false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.FrontSingle */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.RearSingle */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Twist */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Tuck */ || false /* other version: i.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction == YpiInstructionKind.Double */)
 							select i;
 				info.Colors.Clear();
 				info.Ycolors.Clear();
@@ -240,7 +240,7 @@ namespace Phx.Components.Technic
 						{
 							return false;
 						}
-						if (naFront[i] == NeedleActionId.Inactive)
+						if (false /* other version: naFront[i] == NeedleActionId.Inactive */)
 						{
 							posNud = i + 1;
 							break;
@@ -268,7 +268,7 @@ namespace Phx.Components.Technic
 						{
 							return false;
 						}
-						if (naFront[i] == NeedleActionId.Inactive)
+						if (false /* other version: naFront[i] == NeedleActionId.Inactive */)
 						{
 							// An inactive needle ends the range one needle before it. A flagged
 							// needle is included as the end.
@@ -296,12 +296,12 @@ namespace Phx.Components.Technic
 				{
 					// Rejects the result if the needle just outside the new start is active and
 					// unflagged. That needle would then not be a border.
-					if (info.FromNeedle != 0 && naFront[info.FromNeedle - 1] != NeedleActionId.Inactive && (1 & (int )formFlags[info.FromNeedle - 1]) == 0)
+					if (info.FromNeedle != 0 && true /* other version: naFront[info.FromNeedle - 1] != NeedleActionId.Inactive */ && (1 & (int )formFlags[info.FromNeedle - 1]) == 0)
 						{
 						return false;
 					}
 				}
-				else if (isShapeBorderRight && info.ToNeedle != State.NrOfNeedles - 1 && naFront[info.ToNeedle + 1] != NeedleActionId.Inactive && (1 & (int )formFlags[info.ToNeedle]) == 0)
+				else if (isShapeBorderRight && info.ToNeedle != State.NrOfNeedles - 1 && true /* other version: naFront[info.ToNeedle + 1] != NeedleActionId.Inactive */ && (1 & (int )formFlags[info.ToNeedle]) == 0)
 					{
 					return false;
 				}
@@ -411,7 +411,7 @@ namespace Phx.Components.Technic
 				}
 				// Needles with no action on both beds, or inactive on the front bed, are reset to
 				// 0 in all four arrays, whatever was written above.
-				if ((naFront[j] == NeedleActionId.Not && naRear[j] == NeedleActionId.Not) || naFront[j] == NeedleActionId.Inactive)
+				if ((naFront[j] == NeedleActionId.Not && naRear[j] == NeedleActionId.Not) || false /* other version: naFront[j] == NeedleActionId.Inactive */)
 				{
 					colorFront[j] = (Key16)0;
 					colorRear[j] = (Key16)0;

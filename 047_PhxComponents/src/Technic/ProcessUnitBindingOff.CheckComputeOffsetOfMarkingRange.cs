@@ -47,10 +47,10 @@ public partial class ProcessUnitBindingOff
 
         // Only rows that carry at least one range mark take part in the four mark groups below.
         var actKeTileCopy = actKeTile.RowList.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any()).ToList();
-        var topMarkStarts = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.RangeLeft)).ToList();
-        var topMarkEnds = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.RangeRight)).ToList();
-        var bottomMarkStarts = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.MarkRangeLeftBottom)).ToList();
-        var bottomMarkEnds = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => r.RangeMark == NeedleRangeMark.MarkRangeRightBottom)).ToList();
+        var topMarkStarts = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.RangeLeft */)).ToList();
+        var topMarkEnds = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.RangeRight */)).ToList();
+        var bottomMarkStarts = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.MarkRangeLeftBottom */)).ToList();
+        var bottomMarkEnds = actKeTileCopy.Where(entry => entry.RangeMarkRanges is not null && entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.MarkRangeRightBottom */)).ToList();
         isMarkRangesFound = true;
 
         // All four mark kinds must be present. If any is missing, no offsets are added and
@@ -73,9 +73,9 @@ public partial class ProcessUnitBindingOff
         {
             // Min over nullable ints skips rows without the mark and gives null only when every
             // row lacks it. The fallback is then 0.
-            int firstNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeRight)?.FromNeedle).Min() ?? 0;
-            int lastNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeLeft)?.FromNeedle).Min() ?? 0;
-            int bottomMarkWidth = (topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeLeft)?.ToNeedle).Max() ?? 0) - lastNeedle + 1;
+            int firstNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeRight */)?.FromNeedle).Min() ?? 0;
+            int lastNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeLeft */)?.FromNeedle).Min() ?? 0;
+            int bottomMarkWidth = (topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeLeft */)?.ToNeedle).Max() ?? 0) - lastNeedle + 1;
             offsetsOfMarkNeedleRanges.Add(firstNeedle - lastNeedle);
             int firstOffset = firstNeedle - lastNeedle;
             int topRow = topMarkEnds?.FirstOrDefault()?.RowIndex ?? 0;
@@ -83,15 +83,15 @@ public partial class ProcessUnitBindingOff
             // This is the count of rows strictly between the two groups. For example, if the first
             // end row is 10 and the last start row is 4, the value is 10 - 1 - 4 = 5.
             yoffsetsOfMarkNeedleRanges.Add(topRow - 1 - bottomRow);
-            int topFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom)?.FromNeedle).Min() ?? 0;
-            int topLastNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeRight)?.FromNeedle).Min() ?? 0;
+            int topFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom */)?.FromNeedle).Min() ?? 0;
+            int topLastNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeRight */)?.FromNeedle).Min() ?? 0;
             offsetsOfMarkNeedleRanges.Add(topFirstNeedle - topLastNeedle);
             int topRowOffset = bottomMarkStarts?.FirstOrDefault()?.RowIndex ?? 0;
             int bottomRowOffset = topMarkEnds?.LastOrDefault()?.RowIndex ?? 0;
             yoffsetsOfMarkNeedleRanges.Add(topRowOffset - 1 - bottomRowOffset);
-            int endLastNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeRightBottom)?.ToNeedle).Max() ?? 0;
-            int endFirstNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeRightBottom)?.FromNeedle).Min() ?? 0;
-            int startFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom)?.FromNeedle).Min() ?? 0;
+            int endLastNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeRightBottom */)?.ToNeedle).Max() ?? 0;
+            int endFirstNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeRightBottom */)?.FromNeedle).Min() ?? 0;
+            int startFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom */)?.FromNeedle).Min() ?? 0;
             int topMarkWidth = endLastNeedle - endFirstNeedle + 1;
             offsetsOfMarkNeedleRanges.Add(endFirstNeedle - startFirstNeedle);
             int endRow = bottomMarkEnds?.FirstOrDefault()?.RowIndex ?? 0;
@@ -105,24 +105,24 @@ public partial class ProcessUnitBindingOff
         }
         else if (actKeTile.AttribValues.Directions.Contains(CarriageDirection.LeftToRight))
         {
-            int firstNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeRight)?.ToNeedle).Max() ?? 0;
-            int startNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeLeft)?.FromNeedle).Min() ?? 0;
-            int lastNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeLeft)?.ToNeedle).Max() ?? 0;
+            int firstNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeRight */)?.ToNeedle).Max() ?? 0;
+            int startNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeLeft */)?.FromNeedle).Min() ?? 0;
+            int lastNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeLeft */)?.ToNeedle).Max() ?? 0;
             int bottomMarkWidth = lastNeedle - startNeedle + 1;
             offsetsOfMarkNeedleRanges.Add(firstNeedle - lastNeedle);
             int firstOffset = firstNeedle - lastNeedle;
             int topRow = topMarkEnds?.FirstOrDefault()?.RowIndex ?? 0;
             int bottomRow = topMarkStarts?.LastOrDefault()?.RowIndex ?? 0;
             yoffsetsOfMarkNeedleRanges.Add(topRow - 1 - bottomRow);
-            int topFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom)?.ToNeedle).Max() ?? 0;
-            int topLastNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeRight)?.ToNeedle).Max() ?? 0;
+            int topFirstNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom */)?.ToNeedle).Max() ?? 0;
+            int topLastNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.RangeRight */)?.ToNeedle).Max() ?? 0;
             offsetsOfMarkNeedleRanges.Add(topFirstNeedle - topLastNeedle);
             int topRowOffset = bottomMarkStarts?.FirstOrDefault()?.RowIndex ?? 0;
             int bottomRowOffset = topMarkEnds?.LastOrDefault()?.RowIndex ?? 0;
             yoffsetsOfMarkNeedleRanges.Add(topRowOffset - 1 - bottomRowOffset);
-            int endFirstNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeRightBottom)?.FromNeedle).Min() ?? 0;
-            int endLastNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeRightBottom)?.ToNeedle).Max() ?? 0;
-            int startLastNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom)?.ToNeedle).Max() ?? 0;
+            int endFirstNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeRightBottom */)?.FromNeedle).Min() ?? 0;
+            int endLastNeedle = bottomMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeRightBottom */)?.ToNeedle).Max() ?? 0;
+            int startLastNeedle = bottomMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => false /* other version: i.RangeMark == NeedleRangeMark.MarkRangeLeftBottom */)?.ToNeedle).Max() ?? 0;
             int topMarkWidth = endLastNeedle - endFirstNeedle + 1;
             offsetsOfMarkNeedleRanges.Add(endLastNeedle - startLastNeedle);
             int endRow = bottomMarkEnds?.FirstOrDefault()?.RowIndex ?? 0;

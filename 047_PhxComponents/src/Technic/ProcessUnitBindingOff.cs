@@ -282,7 +282,7 @@ namespace Phx.Components.Technic
       }
 
       // detect a partial intersection
-      var withError = this.bindingOffRanges.Where(range => range.ErrorCode != RangeInfo.BindingOffErrorCode.NoKnittingFoundAtShapeBorder && range.Row.MetaData.GetCustomMetaData("IsBindOffInserted") == null).ToList();
+      var withError = this.bindingOffRanges.Where(range => true /* other version: range.ErrorCode != RangeInfo.BindingOffErrorCode.NoKnittingFoundAtShapeBorder */ && range.Row.MetaData.GetCustomMetaData("IsBindOffInserted") == null).ToList();
       // Error ranges are only reported after a sort-rows pass, and ranges whose row already
       // carries the "IsBindOffInserted" mark are left out so that an earlier insertion is not
       // reported again.
@@ -296,7 +296,7 @@ namespace Phx.Components.Technic
         {
           // This case never occurs here because the filter above already removes this code; the
           // check only keeps the loop consistent.
-          if (error.Key == RangeInfo.BindingOffErrorCode.NoKnittingFoundAtShapeBorder)
+          if (false /* other version: error.Key == RangeInfo.BindingOffErrorCode.NoKnittingFoundAtShapeBorder */)
           {
             continue;
           }

@@ -193,7 +193,7 @@ namespace Phx.Components.Technic
                                         .GetWriteable()
                                         .Skip(info.FromNeedleOrg)
                                         .Take(rangeLength)
-                                        .Any(entry => entry.Key != 0 && PatternProject.ModuleCollection.GetModuleType(entry) == ModuleTypes.Transfer);
+                                        .Any(entry => entry.Key != 0 && false /* other version: PatternProject.ModuleCollection.GetModuleType(entry) == ModuleTypes.Transfer */);
 
                                     // check if need to clear values
                                     INeedleDataNeedleActionFrontRw needleDataFrontRw = nextRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -380,7 +380,7 @@ namespace Phx.Components.Technic
                 // out to the bed edge is tucked, DistToKnit keeps its earlier value.
                 for (int i3 = info.FromNeedle - 1; i3 >= 0; i3--)
                 {
-                    if (actionFronts[i3] != NeedleActionId.Tucked)
+                    if (true /* other version: actionFronts[i3] != NeedleActionId.Tucked */)
                     {
                         info.DistToKnit = info.FromNeedle - i3 - 1;
                         return;
@@ -391,7 +391,7 @@ namespace Phx.Components.Technic
             {
                 for (int i4 = info.ToNeedle + 1; i4 < State.NrOfNeedles; i4++)
                 {
-                    if (actionFronts[i4] != NeedleActionId.Tucked)
+                    if (true /* other version: actionFronts[i4] != NeedleActionId.Tucked */)
                     {
                         // On the right side the separation flag is checked on the first non-tucked
                         // needle, not on the range end.
