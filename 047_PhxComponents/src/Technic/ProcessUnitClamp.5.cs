@@ -151,8 +151,8 @@ namespace Phx.Components.Technic
             //for these two rows, set view poositions to the ones of the rowOrg
             foreach (var combRow in combThreadRowsCurrent)
             {
-                combRow.Set(NeedleDataKind.ViewPosLeft, rowOrg.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.ViewPosLeft).PhxClone());
-                combRow.Set(NeedleDataKind.ViewPosRight, rowOrg.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.ViewPosRight).PhxClone());
+                combRow.Set(NeedleDataKind.SourceRow, rowOrg.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+                combRow.Set(NeedleDataKind.SourceNeedle, rowOrg.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
             }
 
             // Every left base position, L through LLLL and Left, counts as left. Any other value

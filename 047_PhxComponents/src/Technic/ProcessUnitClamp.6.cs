@@ -459,9 +459,9 @@ namespace Phx.Components.Technic
                         last.Set(NeedleDataKind.SourceNeedle, oldLastRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
                         // The new row takes its source, outside-form, yarn and separation data
                         // from the last knitting row, but not its cut and knit-out instruction.
-                        last.Set(ControlDataKind.CutNeedlesAndKnitOut, null);
+                        // other version: last.Set(ControlDataKind.CutNeedlesAndKnitOut, null);
                         this.sharedMethods.CopyOutsideFormInformation(oldLastRow, last, false, -1);
-                        last.Set(NeedleDataKind.YarnSetting, oldLastRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.YarnSetting).PhxClone());
+                        // other version: last.Set(NeedleDataKind.YarnSetting, oldLastRow.GetOrDefault<INeedleDataBase>(NeedleDataKind.YarnSetting).PhxClone());
                         if (!oldLastRow.IsDefault(NeedleDataKind.FormPieceSeparation))
                         {
                             last.Set(NeedleDataKind.FormPieceSeparation, oldLastRow.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).PhxClone());

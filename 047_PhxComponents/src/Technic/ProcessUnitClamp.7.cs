@@ -82,18 +82,18 @@ namespace Phx.Components.Technic
 			// its neighbour so later units treat it as part of the same piece; its transfer
 			// pattern is cleared.
 			clampRow.Set(NeedleDataKind.SourceRow, (INeedleDataBaseRw)rowDst.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
-			clampRow.Set(NeedleDataKind.NeedleBedDifference, (INeedleDataBaseRw)rowDst.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleBedDifference).PhxClone());
-			clampRow.Set(ControlDataKind.TransferPattern, (IControlDataBaseRw)null);
+			// other version: clampRow.Set(NeedleDataKind.NeedleBedDifference, (INeedleDataBaseRw)rowDst.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleBedDifference).PhxClone());
+			// other version: clampRow.Set(ControlDataKind.TransferPattern, (IControlDataBaseRw)null);
 			sharedMethods.CopyOutsideFormInformation(rowDst, clampRow, false, -1);
-			clampRow.Set(NeedleDataKind.ReferenceCount, rowDst.GetOrDefault<INeedleDataBase>(NeedleDataKind.ReferenceCount).PhxClone());
-			if (!rowDst.IsDefault(NeedleDataKind.SetDivider))
+			// other version: clampRow.Set(NeedleDataKind.ReferenceCount, rowDst.GetOrDefault<INeedleDataBase>(NeedleDataKind.ReferenceCount).PhxClone());
+			if (!rowDst.IsDefault(NeedleDataKind.FormPieceSeparation))
 			{
-				clampRow.Set(NeedleDataKind.SetDivider, (INeedleDataBaseRw)rowDst.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.SetDivider).PhxClone());
+				clampRow.Set(NeedleDataKind.FormPieceSeparation, (INeedleDataBaseRw)rowDst.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).PhxClone());
 			}
 			// Set carriage direction instruction
-			CarriageDirection cd = CarriageDirection.Auto;
+			CarriageDirection cd = default; // other version: = CarriageDirection.Auto
 			// The carriage moves left only when the carrier's base position is left; otherwise the
-			// direction is left to Auto.
+			// direction stays at the enum's default (LeftToRight).
 			if (IsBasePosYcLeft(clampData.ycColor))
 				cd = CarriageDirection.RightToLeft;
 			IControlDataCarriageDirectionRw cDir = (IControlDataCarriageDirectionRw)clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
@@ -221,7 +221,7 @@ namespace Phx.Components.Technic
 					{
 						switch (row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction)
 						{
-							case CarriageDirection.Auto:
+							// other version: case CarriageDirection.Auto:
 							case CarriageDirection.LeftToRight:
 								{
 									columnId = State.GetColumnByIndex(yc.ColorPosRightNeedle).ColumnId;
@@ -229,7 +229,7 @@ namespace Phx.Components.Technic
 									return !IsBasePosYcLeft(ycColor);
 								}
 							case CarriageDirection.RightToLeft:
-							case CarriageDirection.UntilStitchNeededge:
+							// other version: case CarriageDirection.UntilStitchNeededge:
 								{
 									columnId = State.GetColumnByIndex(yc.ColorPosLeftNeedle).ColumnId;
 									rowMoved = row;
@@ -267,7 +267,7 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private void FindFloatAndLockRows()
 		{
-			if (Configuration.KnitInBeforeStart != Config.KnitInBeforeStartKind.Off)
+			if (Configuration.KnitInBeforeStart != Phx.Components.Data.PatternData.Config.KnitInBeforeStartKind.Off)
 			{
 				if (!Configuration.KnitInOnePartKe.IsEmpty)
 				{

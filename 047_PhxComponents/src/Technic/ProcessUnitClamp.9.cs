@@ -170,7 +170,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
         }
         foreach (IRowData row in Enumerable.Reverse(State.Rows))
         {
-            INeedleDataKeKey nd = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.YarnInsertKeKey);
+            INeedleDataKeKey nd = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             if (nd.Contains(startKey))
             {
                 return row;
@@ -344,7 +344,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
 
     private static bool IsInlayType(YcType ycType)
     {
-        return ycType is YcType.InlayThread or YcType.InlayThreadQw or YcType.InlayThreadLaserCutter or YcType.InlayThreadIntramat or YcType.InlayThreadVariableQw;
+        return ycType is YcType.InlayThread or YcType.InlayThreadQw; // other version: or YcType.InlayThreadLaserCutter or YcType.InlayThreadIntramat or YcType.InlayThreadVariableQw
     }
 
     //-------------------------------------------------------------------
