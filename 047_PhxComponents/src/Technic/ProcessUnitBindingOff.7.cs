@@ -22,10 +22,13 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
     {
         // These are the needle data kinds InsertTo copies. Stitch length indexes are left out
         // because they are carried over separately through SetStitchLength on the local arrays.
-        const NeedleDataKind needleDataKind = NeedleDataKind.ColorIndex | NeedleDataKind.YarnCarrierIndexFront | NeedleDataKind.YarnCarrierIndexRear
-            | NeedleDataKind.StitchTypeFront | NeedleDataKind.StitchTypeRear | NeedleDataKind.TransferFront | NeedleDataKind.TransferRear
-            | NeedleDataKind.FabricPressFront | NeedleDataKind.FabricPressRear | NeedleDataKind.ModuleId | NeedleDataKind.ModuleSymbolId
-            | NeedleDataKind.KnitAttributeFront | NeedleDataKind.KnitAttributeRear;
+        // Each part named by what its name names (s15 mask ruling): colour, carrier colour and
+        // the stitch type / transfer actions of each bed; the rest is another version's.
+        const NeedleDataKind needleDataKind = NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear
+            | NeedleDataKind.YcDefinitionColorKeyFront | NeedleDataKind.YcDefinitionColorKeyRear
+            | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear;
+            // other version: | NeedleDataKind.FabricPressFront | NeedleDataKind.FabricPressRear | NeedleDataKind.ModuleId | NeedleDataKind.ModuleSymbolId
+            // | NeedleDataKind.KnitAttributeFront | NeedleDataKind.KnitAttributeRear
         // This relabels the found ranges by their count. With one range, anything that is not a
         // right binding-off becomes left. With two, if the first is right the second becomes
         // nibbed-right, otherwise the first becomes left. With three, the first becomes left and

@@ -615,7 +615,7 @@ namespace Phx.Components.Technic
       // When the widened visual row lies past the end, the last row of the state is used instead.
       maxRowToIndex = -1 == maxRowToIndex ? this.State.NrOfRows - 1 : maxRowToIndex;
 
-      _ = this.sharedMethods.ComputeYcRangesOfRows(minRowToIndex, maxRowToIndex, false);
+      this.sharedMethods.ComputeYcRangesOfRows(minRowToIndex, maxRowToIndex, false);
     }
 
   }

@@ -96,9 +96,9 @@ namespace Phx.Components.Technic
 
                     // Rows with these YPI instructions always count as a new binding-off row, so
                     // the direction check below cannot skip them.
-                    if (row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction is 
+                    if (false /* other version: row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction is 
                         YpiInstructionKind.Yp or YpiInstructionKind.Gr or YpiInstructionKind.Ge or 
-                        YpiInstructionKind.Ac or YpiInstructionKind.Rs)
+                        YpiInstructionKind.Ac or YpiInstructionKind.Rs */)
                         isNewBindingOffRow = true;
 
                     //Direct neighbor rows can have the same bind-off direction, because of color yarn (binding off colors need different directions). 
