@@ -285,7 +285,7 @@ namespace Phx.Components.Technic
 
             // Only yarn carrier slot and yarn carrier data are transferred, and only for modified
             // keys. Values already set in the destination are overwritten.
-            keInsert.InsertControlDataTo(srcRowData, destRowData, list, overwriteSettedDataInDest: true, onlyModifiedKeys: true, ignoreNCKeys: false, areAddedSequencesDropout: false);
+            keInsert.InsertControlDataTo(srcRowData, destRowData, list, isForceWriting: true); // other version: onlyModifiedKeys: true, ignoreNCKeys: false, areAddedSequencesDropout: false
         }
 
         private void SetControlColumnsToEmpty(IRowData row)
@@ -293,11 +293,11 @@ namespace Phx.Components.Technic
             // Sets every control column to auto except yarn carrier, speed and racking related
             // kinds. This keeps the carrier and racking settings that the inserted row needs.
             foreach (ControlDataKind key in controlDataKindsAll.ToList().FindAll(
-                entry => entry != ControlDataKind.Ycpm && entry !=  ControlDataKind.YcLift &&
-                         entry != ControlDataKind.SerialProSubClass && entry != ControlDataKind.Ycs &&
-                         entry != ControlDataKind.Yci && entry != ControlDataKind.Ycp2RegisterValue && entry != ControlDataKind.RelativeKnitSpeedSlot &&
-                         entry != ControlDataKind.RelativeSpeed && entry != ControlDataKind.CarriageSpeed &&
-                         entry != ControlDataKind.YcFlags && entry != ControlDataKind.KnittingInRacking &&
+                entry => true /* other version: entry != ControlDataKind.Ycpm */ && true /* other version: entry != ControlDataKind.YcLift */ &&
+                         true /* other version: entry != ControlDataKind.SerialProSubClass */ && entry != ControlDataKind.Ycs &&
+                         entry != ControlDataKind.Yci && true /* other version: entry != ControlDataKind.Ycp2RegisterValue */ && true /* other version: entry != ControlDataKind.RelativeKnitSpeedSlot */ &&
+                         true /* other version: entry != ControlDataKind.RelativeSpeed */ && entry != ControlDataKind.CarriageSpeed &&
+                         true /* other version: entry != ControlDataKind.YcFlags */ && entry != ControlDataKind.KnittingInRacking &&
                          entry != ControlDataKind.RackingRearValue).ToArray())
             {
                 var cd = row.GetOrDefault<IControlDataBase>(key).GetWriteable();

@@ -22,11 +22,11 @@ namespace Phx.Components.Technic
             // change back, row length and colour rows, so the pattern keeps its own values for
             // them.
             var intererstingStateData = Enum.GetValues(typeof(Data.PatternData.State.ControlDataKind)).Cast<Data.PatternData.State.ControlDataKind>().ToList().FindAll(entry => entry != Data.PatternData.State.ControlDataKind.KnittingInRacking
-                                                                                                                                                                      && entry != Data.PatternData.State.ControlDataKind.PartitionInFlanking
-                                                                                                                                                                      && entry != Data.PatternData.State.ControlDataKind.PartitionOutFlanking
-                                                                                                                                                                      && entry != Data.PatternData.State.ControlDataKind.CarrierChangeBackTechnic
-                                                                                                                                                                      && entry != Data.PatternData.State.ControlDataKind.RowLengthTechicsRow
-                                                                                                                                                                      && entry != Data.PatternData.State.ControlDataKind.ColorTechnicRow).ToArray();
+                                                                                                                                                                      && true /* other version: entry != Data.PatternData.State.ControlDataKind.PartitionInFlanking */
+                                                                                                                                                                      && true /* other version: entry != Data.PatternData.State.ControlDataKind.PartitionOutFlanking */
+                                                                                                                                                                      && true /* other version: entry != Data.PatternData.State.ControlDataKind.CarrierChangeBackTechnic */
+                                                                                                                                                                      && true /* other version: entry != Data.PatternData.State.ControlDataKind.RowLengthTechicsRow */
+                                                                                                                                                                      && true /* other version: entry != Data.PatternData.State.ControlDataKind.ColorTechnicRow */).ToArray();
             // Connection rows are taken from the whole list and sorted before any row is touched.
             // This lets the pairing below rely on their order rather than on insertion order.
             List<RangeInsertInfo> hasCpInsertList = insertList.FindAll(entry => entry.hasCp);
