@@ -139,7 +139,7 @@ namespace Phx.Components.Business
                                 // Each element is read, changed and written back, so the list
                                 // holds the shifted start.
                                 var range = tubeInfo.Ranges[i];
-                                range.range.Start += leftInsertCount;
+                                range.span.Start += leftInsertCount;
                                 tubeInfo.Ranges[i] = range;
                             }
                             for (var i = 0; i < tubeInfo.InsideShapeRanges.Count; i++)
@@ -151,7 +151,7 @@ namespace Phx.Components.Business
                             for (var i = 0; i < tubeInfo.OpeningRanges.Count; i++)
                             {
                                 var range = tubeInfo.OpeningRanges[i];
-                                range.range.Start += leftInsertCount;
+                                range.openingRange.Start += leftInsertCount;
                                 tubeInfo.OpeningRanges[i] = range;
                             }
                         }
@@ -330,8 +330,8 @@ namespace Phx.Components.Business
         {
             var checkRow = GetCheckRow_KwStart(designState);
 
-            var row1 = designState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<Data.PatternData.State.IControlDataKwLayer>(Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Data.PatternData.State.KwLayer.LayerI);
-            var row2 = designState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<Data.PatternData.State.IControlDataKwLayer>(Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Data.PatternData.State.KwLayer.LayerII);
+            var row1 = designState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<Data.PatternData.State.IControlDataKwLayer>(Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Data.PatternData.State.KwLayer.L0);
+            var row2 = designState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<Data.PatternData.State.IControlDataKwLayer>(Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Data.PatternData.State.KwLayer.L1);
 
             Dump_InsideShapeSpans(designState, row1, row2);
         }
@@ -418,10 +418,10 @@ namespace Phx.Components.Business
                     foreach (var openingRange in tubeInfo.OpeningRanges)
                     {
                         var t = openingRange;
-                        dump.Append($"      {t.layer} {t.range.Start,3}..{(t.range.Start + t.range.Count - 1),3}  ");
+                        dump.Append($"      {t.layer} {t.openingRange.Start,3}..{(t.openingRange.Start + t.openingRange.Count - 1),3}  ");
                         // An opening with zero width is shown as a separation rather than as a
                         // needle range.
-                        if (t.range.Count == 0)
+                        if (t.openingRange.Count == 0)
                             dump.Append($" | Trennung!");
                         dump.AppendLine();
                     }
@@ -434,11 +434,11 @@ namespace Phx.Components.Business
                     var t = range;
                     // Tube ranges combine inside-shape ranges and openings. The isOpen flag marks
                     // the openings, and a zero length marks a separation.
-                    dump.Append($"     {t.range.Start,3}..{(t.range.Start + t.range.Count - 1),3}  [L={t.range.Count}]");
-                    if (t.isOpen)
+                    dump.Append($"     {t.span.Start,3}..{(t.span.Start + t.span.Count - 1),3}  [L={t.span.Count}]");
+                    if (t.isOpening)
                     {
                         dump.Append($" | Öffnung");
-                        if (t.range.Count == 0)
+                        if (t.span.Count == 0)
                             dump.Append($" durch Trennung!");
                     }
                     dump.AppendLine();

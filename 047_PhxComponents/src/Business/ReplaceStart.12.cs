@@ -46,14 +46,14 @@ namespace Phx.Components.Business
                     case KeFromDbReturnValue.IdNotExist:
                     case KeFromDbReturnValue.CoverAllModuleNotExisting:
                         {
-                            AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                            AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                             return -1;
                         }
                 }
 
                 if (modulePattern.MetaData.ValidOfVersion < 0)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                     return -1;
                 }
 
@@ -71,7 +71,7 @@ namespace Phx.Components.Business
                 // copy is used from here on. A failed minimize ends the insert with -1.
                 if (!DependencyInjectionFactory.GetInstance<IMinimizeKnittingElement>().MinimizeStart(((IKnittingElementBaseData)patternElement).PatternProject, modulePattern, patternRowRangeMarkKeys, out var minimizedModulePattern))
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                     return -1;
                 }
                 modulePattern = minimizedModulePattern;
@@ -94,7 +94,7 @@ namespace Phx.Components.Business
                         ((IKnittingElementBaseData)patternElement).PatternProject.ModuleCollectionForLargeBackup.AddModule(modulePattern);
                         if (!DependencyInjectionFactory.GetInstance<IMinimizeKnittingElement>().MinimizeStart(((IKnittingElementBaseData)patternElement).PatternProject, modulePattern, startDataToInsert.StartRowRangeMarkKeys, out var minimizedModulePattern))
                         {
-                            AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                            AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                             return -1;
                         }
 
@@ -115,7 +115,7 @@ namespace Phx.Components.Business
             // here, while the id path above only rejects negative versions.
             if (modulePattern.MetaData.ValidOfVersion <= 0)
             {
-                AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                 return -1;
             }
 
@@ -134,13 +134,13 @@ namespace Phx.Components.Business
                         case KeFromDbReturnValue.IdNotExist:
                         case KeFromDbReturnValue.CoverAllModuleNotExisting:
                             {
-                                AddError(new RST_DoublingNotCheckedOrInvalidMessage(), patternElementStateData);
+                                AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                                 return -1;
                             }
                     }
                     if (moduleDoubling.MetaData.ValidOfVersion < 0)
                     {
-                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(), patternElementStateData);
+                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                         return -1;
                     }
                     DependencyInjectionFactory.GetInstance<Localizing.ILocalizer>().LocalizeKnittingElement(moduleDoubling, ((IKnittingElementBaseData)patternElement).PatternProject.ModuleCollection, out var doublingModuleRegionHost);
@@ -160,13 +160,13 @@ namespace Phx.Components.Business
                         case KeFromDbReturnValue.IdNotExist:
                         case KeFromDbReturnValue.CoverAllModuleNotExisting:
                             {
-                                AddError(new RST_DoublingNotCheckedOrInvalidMessage(), patternElementStateData);
+                                AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                                 return -1;
                             }
                     }
                     if (moduleInverseDoubling.MetaData.ValidOfVersion < 0)
                     {
-                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(), patternElementStateData);
+                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                         return -1;
                     }
                     DependencyInjectionFactory.GetInstance<Localizing.ILocalizer>().LocalizeKnittingElement(moduleInverseDoubling, ((IKnittingElementBaseData)patternElement).PatternProject.ModuleCollection, out var inverseDoublingModuleRegionHost);
@@ -194,7 +194,7 @@ namespace Phx.Components.Business
 
             if (defaultModuleRegionOfStart == null)
             {
-                AddError(new RST_KeNotCheckedOrInvalidMessage(), patternElementStateData);
+                AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                 return -1;
             }
 
@@ -228,7 +228,7 @@ namespace Phx.Components.Business
                     // A mismatch is reported but does not abort the insert.
                     if (is1X1Start != (startDataToInsert.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                     {
-                        AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(), patternElementStateData);
+                        AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(null), patternElementStateData);
                     }
                 }
             }
@@ -249,7 +249,7 @@ namespace Phx.Components.Business
                 {
                     if (is1X1Start != (startDataToInsert.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                     {
-                        AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(), patternElementStateData);
+                        AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(null), patternElementStateData);
                     }
                 }
             }
@@ -355,7 +355,7 @@ namespace Phx.Components.Business
                     // row has more inside shape parts than segment groups, the insert fails.
                     if (shapeSpans.Count > numberOfShapePartsInSegmentsHandling)
                     {
-                        AddError(new RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(), patternElement.StateData);
+                        AddError(new RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(null), patternElement.StateData);
                         return -1;
                     }
                 }

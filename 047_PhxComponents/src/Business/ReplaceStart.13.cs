@@ -39,7 +39,7 @@ namespace Phx.Components.Business
                     case KeFromDbReturnValue.Error:
                     case KeFromDbReturnValue.NotFound:
                     case KeFromDbReturnValue.NotValidInCurrentKiService:
-                        AddError(new RST_KeNotCheckedOrInvalidMessage(), designState);
+                        AddError(new RST_KeNotCheckedOrInvalidMessage(null), designState);
                         return;
                 }
             }
@@ -59,7 +59,7 @@ namespace Phx.Components.Business
             // check if KE is valid
             if (module.MetaData.ValidOfVersion <= 0)
             {
-                AddError(new RST_KePickingUpNotCheckedOrInvalidMessage(), designState);
+                AddError(new RST_KePickingUpNotCheckedOrInvalidMessage(null), designState);
                 return;
             }
 
@@ -155,7 +155,7 @@ namespace Phx.Components.Business
                     case KeFromDbReturnValue.Error:
                     case KeFromDbReturnValue.NotFound:
                     case KeFromDbReturnValue.NotValidInCurrentKiService:
-                        AddError(new RST_KeNotCheckedOrInvalidMessage(), peState);
+                        AddError(new RST_KeNotCheckedOrInvalidMessage(null), peState);
                         return 0;
                 }
             }
@@ -175,7 +175,7 @@ namespace Phx.Components.Business
             // check if KE is valid
             if (module.MetaData.ValidOfVersion <= 0)
             {
-                AddError(new RST_KePickingUpNotCheckedOrInvalidMessage(), peState);
+                AddError(new RST_KePickingUpNotCheckedOrInvalidMessage(null), peState);
                 return 0;
             }
 

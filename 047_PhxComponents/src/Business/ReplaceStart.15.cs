@@ -262,7 +262,7 @@ namespace Phx.Components.Business
                 // all-needles variant from a missing 1×1 variant.
                 if (regionKind == ModuleRegionKind.AllNeedles)
                 {
-                    AddError(new RST_KeVariantErrorAllNeedlesMessage(), state);
+                    AddError(new RST_KeVariantErrorAllNeedlesMessage(null), state);
                 }
                 else
                 {

@@ -162,7 +162,7 @@ internal partial class ReplaceStart : IReplaceStart
                     {
                         // This returns from the whole method. The copies for the current span are
                         // never written to the row.
-                        this.AddError(new RST_DoublingSteppingCalculationFailedMessage(), lastRowOfStart.State);
+                        this.AddError(new RST_DoublingSteppingCalculationFailedMessage(null), lastRowOfStart.State);
                         return;
                     }
                 }
@@ -338,7 +338,7 @@ internal partial class ReplaceStart : IReplaceStart
                     {
                         // As on the left, this leaves the method before the row data is written
                         // back.
-                        this.AddError(new RST_DoublingSteppingCalculationFailedMessage(), lastRowOfStart.State);
+                        this.AddError(new RST_DoublingSteppingCalculationFailedMessage(null), lastRowOfStart.State);
                         return;
                     }
                 }

@@ -53,14 +53,14 @@ namespace Phx.Components.Business
                     or KeFromDbReturnValue.KeIsNotFromThisDB
                     or KeFromDbReturnValue.KeIsNotFromThisVersion)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
 
                 // Wenn das ke von einer älteren App-Version ist
                 if (keInformation.MetaData.ValidOfVersion < 0)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
 
@@ -68,7 +68,7 @@ namespace Phx.Components.Business
                     (keInformation.MetaData.FabricType == FabricType.Kw && curPatternProject.ProjectKind != PatternProjectKind.KekitV1) ||
                     (keInformation.MetaData.FabricType != FabricType.Kw && curPatternProject.ProjectKind == PatternProjectKind.KekitV1))
                 {
-                    AddError(new RST_StartWithWrongFabricTypeMessage(), singlePatternState);
+                    AddError(new RST_StartWithWrongFabricTypeMessage(null), singlePatternState);
                     return;
                 }
 
@@ -92,7 +92,7 @@ namespace Phx.Components.Business
                     if (!DependencyInjectionFactory.GetInstance<IMinimizeKnittingElement>().MinimizeStart(curPatternProject, keInformation, rowRangeMarkKeys,
                             out IModuleData minimizedModule))
                     {
-                        AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                        AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
                     }
 
@@ -112,7 +112,7 @@ namespace Phx.Components.Business
 
                 if (keInformation == null)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
             }
@@ -136,14 +136,14 @@ namespace Phx.Components.Business
                         or KeFromDbReturnValue.KeIsNotFromThisDB
                         or KeFromDbReturnValue.KeIsNotFromThisVersion)
                     {
-                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(), singlePatternState);
+                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
                     }
 
                     // Wenn das ke von einer älteren App-Version ist
                     if (keDoubling.MetaData.ValidOfVersion < 0)
                     {
-                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(), singlePatternState);
+                        AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
                     }
 
@@ -176,14 +176,14 @@ namespace Phx.Components.Business
                         or KeFromDbReturnValue.KeIsNotFromThisDB
                         or KeFromDbReturnValue.KeIsNotFromThisVersion)
                     {
-                        AddError(new RST_InversDoublingNotCheckedOrInvalidMessage(), singlePatternState);
+                        AddError(new RST_InversDoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
                     }
 
                     // Wenn das ke von einer älteren App-Version ist
                     if (keInverseDoubling.MetaData.ValidOfVersion < 0)
                     {
-                        AddError(new RST_InversDoublingNotCheckedOrInvalidMessage(), singlePatternState);
+                        AddError(new RST_InversDoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
                     }
 
@@ -227,7 +227,7 @@ namespace Phx.Components.Business
 
             if (moduleRegionHost == null)
             {
-                AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                 return;
             }
 
@@ -245,7 +245,7 @@ namespace Phx.Components.Business
             {
                 if (moduleRegionKind == ModuleRegionKind.Needles)
                 {
-                    AddError(new RST_KeVariantErrorAllNeedlesMessage(), singlePatternState);
+                    AddError(new RST_KeVariantErrorAllNeedlesMessage(null), singlePatternState);
                 }
                 else
                 {
@@ -256,7 +256,7 @@ namespace Phx.Components.Business
                 // tried, so the insert stops here after both errors are added.
                 if (newStart.StartElementKeyOrId.KnittingTechnology != null)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
 
@@ -268,7 +268,7 @@ namespace Phx.Components.Business
 
                 if (regionizedModule == null)
                 {
-                    AddError(new RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
             }
@@ -295,7 +295,7 @@ namespace Phx.Components.Business
                 if (sourceStart.DoublingElementKeyOrId.KnittingTechnology != null &&
                     is1X1Start != (sourceStart.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
-                    AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(), singlePatternState);
+                    AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(null), singlePatternState);
                 }
             }
 
@@ -318,7 +318,7 @@ namespace Phx.Components.Business
                 if (sourceStart.InverseDoublingElementKeyOrId.KnittingTechnology != null &&
                     is1X1Start != (sourceStart.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
-                    AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(), singlePatternState);
+                    AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(null), singlePatternState);
                 }
             }
 
@@ -421,7 +421,7 @@ namespace Phx.Components.Business
                     // inside-shape index per inside shape span, or the start cannot be inserted.
                     if (blockInsertFormSpans.Count > countDistinctInsideShapeIndex)
                     {
-                        AddError(new RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(), singlePatternState);
+                        AddError(new RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(null), singlePatternState);
                         return;
                     }
 

@@ -229,7 +229,7 @@ namespace Phx.Components.Business
                     }
                     else if (formFlagsKe1[i].HasFlag(FormFlags.FormPieceBorder))
                     {
-                        var formPiece = ((Layer: KwLayer.LayerFront, Span: new PhxSpan<int>(i, 0)));
+                        var formPiece = ((Layer: KwLayer.L0, Span: new PhxSpan<int>(i, 0)));
                         tubeInfo.OpeningRanges.Add(formPiece);
 
                         tubeInfo.InsideShapeRanges.Add(new PhxSpan<int>(currentOpeningLayer, i - currentOpeningLayer + 1));
@@ -246,7 +246,7 @@ namespace Phx.Components.Business
                     }
                     else if (formFlagsKe0[i].HasFlag(FormFlags.FormPieceBorder))
                     {
-                        var formPiece = ((Layer: KwLayer.LayerBack, Span: new PhxSpan<int>(i, 0)));
+                        var formPiece = ((Layer: KwLayer.L1, Span: new PhxSpan<int>(i, 0)));
                         tubeInfo.OpeningRanges.Add(formPiece);
 
                         tubeInfo.InsideShapeRanges.Add(new PhxSpan<int>(currentOpeningLayer, i - currentOpeningLayer + 1));

@@ -98,7 +98,7 @@ partial class ReplaceStart : IReplaceStart
                 }
 
             if (rowBeforeStartDef == null)
-                if (knittingLayer == KwLayer.Layer2)
+                if (false /* other version: knittingLayer == KwLayer.Layer2 */)
                 {
                     rowBeforeStartDef = checkRow;
                 }
@@ -139,7 +139,7 @@ partial class ReplaceStart : IReplaceStart
                     }
 
             if (rowBeforeStartDef == null)
-                if (knittingLayer == KwLayer.Layer2)
+                if (false /* other version: knittingLayer == KwLayer.Layer2 */)
                     if (HasKnittingActionInModule(checkRow, checkRange, startRegionizedModule))
                     {
                         rowBeforeStartDef = checkRow;

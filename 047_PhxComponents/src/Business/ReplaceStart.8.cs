@@ -184,7 +184,7 @@ internal partial class ReplaceStart : IReplaceStart
                     }
                     else
                     {
-                        AddError(new RST_DoublingSteppingCalculationFailedMessage(), state);
+                        AddError(new RST_DoublingSteppingCalculationFailedMessage(null), state);
                         // A failed calculation stops the whole method before the row is written
                         // back, so the needle data changes of this call are not stored.
                         return;
@@ -226,11 +226,11 @@ internal partial class ReplaceStart : IReplaceStart
                     {
                         if (kwLayer != null)
                         {
-                            if (kwLayer == KwLayer.BackStitchUp && ((pos1 % 2) == 0))
+                            if (false /* other version: kwLayer == KwLayer.BackStitchUp */ && ((pos1 % 2) == 0))
                             {
                                 pos1++;
                             }
-                            else if (kwLayer == KwLayer.FrontStitchUp && ((pos1 % 2) == 1))
+                            else if (false /* other version: kwLayer == KwLayer.FrontStitchUp */ && ((pos1 % 2) == 1))
                             {
                                 pos1--;
                             }
@@ -337,7 +337,7 @@ internal partial class ReplaceStart : IReplaceStart
                     }
                     else
                     {
-                        AddError(new RST_DoublingSteppingCalculationFailedMessage(), state);
+                        AddError(new RST_DoublingSteppingCalculationFailedMessage(null), state);
                         return;
                     }
                 }
@@ -378,11 +378,11 @@ internal partial class ReplaceStart : IReplaceStart
                         {
                             if (kwLayer != null)
                             {
-                                if (kwLayer == KwLayer.BackStitchUp && ((pos1 % 2) == 0))
+                                if (false /* other version: kwLayer == KwLayer.BackStitchUp */ && ((pos1 % 2) == 0))
                                 {
                                     pos1++;
                                 }
-                                else if (kwLayer == KwLayer.FrontStitchUp && ((pos1 % 2) == 1))
+                                else if (false /* other version: kwLayer == KwLayer.FrontStitchUp */ && ((pos1 % 2) == 1))
                                 {
                                     pos1--;
                                 }
