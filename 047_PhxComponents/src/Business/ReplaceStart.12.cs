@@ -31,7 +31,7 @@ namespace Phx.Components.Business
         {
             var patternElementStateData = patternElement.StateData;
             var kePatternStartKeyOrId = startDataToInsert.StartElementKeyOrId;
-            bool isKSProject = ((IKnittingElementBaseData)patternElement).PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.ProjectKS;
+            bool isKSProject = false /* other version: ((IKnittingElementBaseData)patternElement).PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.ProjectKS */;
 
             var psm = DependencyInjectionFactory.GetInstance<IProcessUnitSharedMethods>();
             psm.State = patternElementStateData;
@@ -42,9 +42,9 @@ namespace Phx.Components.Business
                 var resultModuleDataPattern = psm.GetKeDataFromGuid(kePatternStartKeyOrId.Id, out modulePattern);
                 switch (resultModuleDataPattern)
                 {
-                    case KeFromDbReturnValue.CannotReadModuleData:
-                    case KeFromDbReturnValue.IdNotExist:
-                    case KeFromDbReturnValue.CoverAllModuleNotExisting:
+                    case KeFromDbReturnValue.KeFoundButInvalid:
+                    case KeFromDbReturnValue.KeNotFound:
+                    // other version: case KeFromDbReturnValue.CoverAllModuleNotExisting:
                         {
                             AddError(new RST_KeNotCheckedOrInvalidMessage(null), patternElementStateData);
                             return -1;
@@ -130,9 +130,9 @@ namespace Phx.Components.Business
                     var resultModuleDataDoubling = psm.GetKeDataFromGuid(startDataToInsert.DoublingElementKeyOrId.Id, out moduleDoubling);
                     switch (resultModuleDataDoubling)
                     {
-                        case KeFromDbReturnValue.CannotReadModuleData:
-                        case KeFromDbReturnValue.IdNotExist:
-                        case KeFromDbReturnValue.CoverAllModuleNotExisting:
+                        case KeFromDbReturnValue.KeFoundButInvalid:
+                        case KeFromDbReturnValue.KeNotFound:
+                        // other version: case KeFromDbReturnValue.CoverAllModuleNotExisting:
                             {
                                 AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                                 return -1;
@@ -156,9 +156,9 @@ namespace Phx.Components.Business
                     var resultModuleDataInverseDoubling = psm.GetKeDataFromGuid(startDataToInsert.InverseDoublingElementKeyOrId.Id, out moduleInverseDoubling);
                     switch (resultModuleDataInverseDoubling)
                     {
-                        case KeFromDbReturnValue.CannotReadModuleData:
-                        case KeFromDbReturnValue.IdNotExist:
-                        case KeFromDbReturnValue.CoverAllModuleNotExisting:
+                        case KeFromDbReturnValue.KeFoundButInvalid:
+                        case KeFromDbReturnValue.KeNotFound:
+                        // other version: case KeFromDbReturnValue.CoverAllModuleNotExisting:
                             {
                                 AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), patternElementStateData);
                                 return -1;
@@ -183,11 +183,11 @@ namespace Phx.Components.Business
             ModuleRegionKind KeTechnology;
             if (kePatternStartKeyOrId.KnittingTechnology != null)
             {
-                KeTechnology = kePatternStartKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
+                KeTechnology = kePatternStartKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
             }
             else
             {
-                KeTechnology = patternElement.MetaData.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
+                KeTechnology = patternElement.MetaData.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
             }
 
             var defaultModuleRegionOfStart = LocalizeKnittingElement(patternElementStateData, modulePattern, KeTechnology, patternElementStateData.FindModulesDataPresenter());
@@ -208,7 +208,7 @@ namespace Phx.Components.Business
 
             // The doubling technology is only compared against this value. A mismatch adds an
             // error, but the insert goes on.
-            is1X1Start = KeTechnology == ModuleRegionKind._1x1; // ASSUME THAT KNITTING TECHNOLOGIES OF START AND DOUBLING ARE ALWAYS THE SAME  
+            is1X1Start = KeTechnology == ModuleRegionKind.Region1x1L1Left; // ASSUME THAT KNITTING TECHNOLOGIES OF START AND DOUBLING ARE ALWAYS THE SAME  
 
             // Calculation of exceeding needles on the left and right at doubling
             if (startDataToInsert.UseDoubling && !isKSProject)

@@ -69,13 +69,13 @@ namespace Phx.Components.Business
             // get all needle indexes for form
             ModuleRegionKind modRegKind;
             if (pickingUpKnittingElement.KnittingTechnology.HasValue)
-                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
+                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
             else
-                modRegKind = designState.SinglePattern.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
+                modRegKind = designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
 
             // The is1X1Start field is set from the element's own technology when it has one,
             // otherwise from the pattern's technology.
-            is1X1Start = modRegKind == ModuleRegionKind.Bit1;
+            is1X1Start = modRegKind == ModuleRegionKind.Region1x1L1Left;
 
             var insertedRawRegion = LocalizeKnittingElement(designState, module, modRegKind, startModuleData);
 
@@ -99,7 +99,7 @@ namespace Phx.Components.Business
             // If Start has 1x1 Technology and no left or right lock is defined in the dialog, we should
             // generate floating stitches for all non 1x1 needles
             var noLeftOrRightLock = insideNeedlesSpans.Count == 1 && insideNeedlesSpans[0].Start == 0 && insideNeedlesSpans[0].Count == designState.NrOfNeedles;
-            if (!noLeftOrRightLock && (designState.SinglePattern.KnittingTechnology == KnittingTechnology.Bit1))
+            if (!noLeftOrRightLock && (designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne))
             {
                 SetFloatFor1x1(insertedRows);
             }
@@ -112,7 +112,7 @@ namespace Phx.Components.Business
 
             // The move offset counts in columns; for 1x1 technology it is doubled to give needles.
             var pickingUpCount = designState.SinglePattern.StartData.MoveInsertPositionStartElementOffset;
-            if (designState.SinglePattern.KnittingTechnology == KnittingTechnology.Bit1)
+            if (designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                 pickingUpCount *= 2;
 
             // set KE on all inserted rows on inside needles with draw(1) pitch (has been already trimmed if region has more rows)
@@ -182,11 +182,11 @@ namespace Phx.Components.Business
             // get all needle indexes for form
             ModuleRegionKind modRegKind;
             if (pickingUpKnittingElement.KnittingTechnology.HasValue)
-                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
+                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
             else
-                modRegKind = peState.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
+                modRegKind = peState.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
 
-            is1X1Start = modRegKind == ModuleRegionKind.Bit1;
+            is1X1Start = modRegKind == ModuleRegionKind.Region1x1L1Left;
 
             var insertedRawRegion = LocalizeKnittingElement(peState, module, modRegKind, startModuleData);
 
@@ -323,7 +323,7 @@ namespace Phx.Components.Business
                 // For 1x1 (Bit1) the form module keys are read on every second needle. Both the
                 // walk step and the distance divisor use this factor, so the distances stay in
                 // form columns.
-                if (knittingTechnology == KnittingTechnology.Bit1)
+                if (knittingTechnology == KnittingTechnology.OneXOne)
                 {
                     internalFormWidthFactor = 2;
                 }
@@ -428,10 +428,10 @@ namespace Phx.Components.Business
             KeKey16 insertedStartKeyWithFlag = startKnittingElement.GetKeKey(designState.SinglePattern.KnittingTechnology, MirrorKind.None);
 
             // if current pattern is rotor always replace with rotor key
-            if (designState.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.RotorCylinder)
-            {
-                insertedStartKeyWithFlag = new KeKey16(startKnittingElement.Key, ModuleRegionKind.Rotor);
-            }
+            // other version: if (designState.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.RotorCylinder)
+            // other version: {
+            // other version:     insertedStartKeyWithFlag = new KeKey16(startKnittingElement.Key, ModuleRegionKind.Rotor);
+            // other version: }
 
             Key16 unflaggedInsertedStartKey = insertedStartKeyWithFlag.UnFlaggedKey;
 
@@ -546,7 +546,7 @@ namespace Phx.Components.Business
 
             var insertedStartKey = startKnittingElement.GetKeKey(knittingTechnology, MirrorKind.None);
 
-            var regionKind = knittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
+            var regionKind = knittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
             var modRegionHost = moduleCollection.GetModuleRegionHost(insertedStartKey.UnFlaggedKey);
 
             if (modRegionHost == null)

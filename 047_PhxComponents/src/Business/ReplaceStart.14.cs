@@ -338,7 +338,7 @@ namespace Phx.Components.Business
 
             // Technical designs keep their own colours; only other project kinds copy colour
             // indices.
-            if (projectKind != PatternProjectKind.TechnicalDesign)
+            if (true /* other version: projectKind != PatternProjectKind.TechnicalDesign */)
             {
                 needleDataMask |= NeedleDataKind.ColorIndexFront;
                 needleDataMask |= NeedleDataKind.ColorIndexRear;

@@ -153,7 +153,7 @@ namespace Phx.Components.Business
 
             // The first insert row of the source depends on whether the project is EspritV10, so
             // the same module can start copying at a different row.
-            bool isEsprit = targetState.PatternProject.ProjectKind == PatternProjectKind.EspritV10;
+            bool isEsprit = false /* other version: targetState.PatternProject.ProjectKind == PatternProjectKind.EspritV10 */;
 
             IRowData firstInsertRow = GetFirstInsertRowOfSource(startRegionizedModule, isEsprit);
             foreach (var insertRowRange in insertRowRanges)
@@ -260,7 +260,7 @@ namespace Phx.Components.Business
             {
                 // The error names the region that was requested, so the user can tell a missing
                 // all-needles variant from a missing 1×1 variant.
-                if (regionKind == ModuleRegionKind.AllNeedles)
+                if (regionKind == ModuleRegionKind.RegionStandardLeft)
                 {
                     AddError(new RST_KeVariantErrorAllNeedlesMessage(null), state);
                 }

@@ -518,11 +518,11 @@ namespace Phx.Components.Business
             var moduleHost = data.PatternProject.ModuleCollection.GetModuleRegionHost(startDataRegion.StartElementKeyOrId.Key);
             if (moduleHost != null)
             {
-                var regionKind = data.SinglePattern.KnittingTechnology == KnittingTechnology.Flatbed ? ModuleRegionKind.FbContentRegion : ModuleRegionKind.CbContentRegion;
+                var regionKind = data.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: Flatbed ? FbContentRegion : CbContentRegion
                 // KW state overrides the technology-based region kind.
                 if (moduleHost.Module.StateData.IsStateKw)
                 {
-                    regionKind = ModuleRegionKind.KatSequence;
+                    regionKind = ModuleRegionKind.RegionKwL0Left; // other version: KatSequence
                 }
 
                 repeatSegments.Init(moduleHost.Module, regionKind);

@@ -44,7 +44,7 @@ internal partial class ReplaceStart : IReplaceStart
         var state = lastRowOfStart.State;
         // A 1x1 start asks for the module region that carries both narrowing kinds, not plain
         // narrowing alone.
-        var moduleRegionKind = this.is1X1Start ? ModuleRegionKind.Narrowing | ModuleRegionKind.Narrowing1x1 : ModuleRegionKind.Narrowing;
+        var moduleRegionKind = this.is1X1Start ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: Narrowing | Narrowing1x1 : Narrowing
         var moduleRegionHost = state.FindModulesDataPresenter().GetModuleRegionHost(targetStart.DoublingElementKeyOrId.Key);
         if (moduleRegionHost == null)
         {

@@ -21,7 +21,7 @@ namespace Phx.Components.Business
         {
             IPatternProjectData curPatternProject = singlePatternState.PatternProject;
 
-            if (curPatternProject.ProjectKind == PatternProjectKind.KekitV1)
+            if (curPatternProject.ProjectKind == PatternProjectKind.PatternKw)
             {
                 return;
             }
@@ -37,7 +37,7 @@ namespace Phx.Components.Business
             processUnitSharedMethods.State = singlePatternState;
 
             // Arbeitsmappe für Richtungsdesign
-            bool isDirectionDesign = curPatternProject.ProjectKind == PatternProjectKind.Direction;
+            bool isDirectionDesign = false /* other version: curPatternProject.ProjectKind == PatternProjectKind.Direction */;
 
             // Earlier messages are cleared, so after this call the list holds only the messages
             // from this insert.
@@ -49,9 +49,9 @@ namespace Phx.Components.Business
                 // version, or the insert stops with an error.
                 KeFromDbReturnValue result = processUnitSharedMethods.GetKeDataFromGuid(sourceStart.StartElementKeyOrId.Id, out keInformation);
 
-                if (result is KeFromDbReturnValue.KeIsMissing
-                    or KeFromDbReturnValue.KeIsNotFromThisDB
-                    or KeFromDbReturnValue.KeIsNotFromThisVersion)
+                if (result is KeFromDbReturnValue.KeNotFound
+                    or KeFromDbReturnValue.KeIsFromM1
+                    or KeFromDbReturnValue.KeFoundButInvalid)
                 {
                     AddError(new RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
@@ -64,9 +64,9 @@ namespace Phx.Components.Business
                     return;
                 }
 
-                if ((keInformation.MetaData.FabricType == FabricType.Kw && curPatternProject.ProjectKind != PatternProjectKind.KekitV1) ||
-                    (keInformation.MetaData.FabricType == FabricType.Kw && curPatternProject.ProjectKind != PatternProjectKind.KekitV1) ||
-                    (keInformation.MetaData.FabricType != FabricType.Kw && curPatternProject.ProjectKind == PatternProjectKind.KekitV1))
+                if ((keInformation.MetaData.FabricType == FabricType.Kw && curPatternProject.ProjectKind != PatternProjectKind.PatternKw) ||
+                    (keInformation.MetaData.FabricType == FabricType.Kw && curPatternProject.ProjectKind != PatternProjectKind.PatternKw) ||
+                    (keInformation.MetaData.FabricType != FabricType.Kw && curPatternProject.ProjectKind == PatternProjectKind.PatternKw))
                 {
                     AddError(new RST_StartWithWrongFabricTypeMessage(null), singlePatternState);
                     return;
@@ -132,9 +132,9 @@ namespace Phx.Components.Business
                 {
                     KeFromDbReturnValue result = processUnitSharedMethods.GetKeDataFromGuid(sourceStart.DoublingElementKeyOrId.Id, out IModuleData keDoubling);
 
-                    if (result is KeFromDbReturnValue.KeIsMissing
-                        or KeFromDbReturnValue.KeIsNotFromThisDB
-                        or KeFromDbReturnValue.KeIsNotFromThisVersion)
+                    if (result is KeFromDbReturnValue.KeNotFound
+                        or KeFromDbReturnValue.KeIsFromM1
+                        or KeFromDbReturnValue.KeFoundButInvalid)
                     {
                         AddError(new RST_DoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
@@ -172,9 +172,9 @@ namespace Phx.Components.Business
                 {
                     KeFromDbReturnValue result = processUnitSharedMethods.GetKeDataFromGuid(sourceStart.InverseDoublingElementKeyOrId.Id, out IModuleData keInverseDoubling);
 
-                    if (result is KeFromDbReturnValue.KeIsMissing
-                        or KeFromDbReturnValue.KeIsNotFromThisDB
-                        or KeFromDbReturnValue.KeIsNotFromThisVersion)
+                    if (result is KeFromDbReturnValue.KeNotFound
+                        or KeFromDbReturnValue.KeIsFromM1
+                        or KeFromDbReturnValue.KeFoundButInvalid)
                     {
                         AddError(new RST_InversDoublingNotCheckedOrInvalidMessage(null), singlePatternState);
                         return;
@@ -211,16 +211,16 @@ namespace Phx.Components.Business
             {
                 if (newStart.StartElementKeyOrId.KnittingTechnology != null)
                 {
-                    moduleRegionKind = newStart.StartElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
+                    moduleRegionKind = newStart.StartElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
                 }
                 else
                 {
-                    moduleRegionKind = singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
+                    moduleRegionKind = singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
                 }
             }
             else
             {
-                moduleRegionKind = ModuleRegionKind.StitchCard;
+                // other version: moduleRegionKind = ModuleRegionKind.StitchCard;
             }
 
             IModuleRegionHost moduleRegionHost = curPatternProject.ModuleCollection.GetModuleRegionHost(keInformation.Key.UnFlaggedKey);
@@ -243,7 +243,7 @@ namespace Phx.Components.Business
 
             if (regionizedModule == null)
             {
-                if (moduleRegionKind == ModuleRegionKind.Needles)
+                if (moduleRegionKind == ModuleRegionKind.RegionStandardLeft)
                 {
                     AddError(new RST_KeVariantErrorAllNeedlesMessage(null), singlePatternState);
                 }
@@ -262,7 +262,7 @@ namespace Phx.Components.Business
 
                 // With no technology given, the other needle region is tried: Needles switches to
                 // 1x1 and any other kind switches to Needles.
-                moduleRegionKind = moduleRegionKind == ModuleRegionKind.Needles ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
+                moduleRegionKind = moduleRegionKind == ModuleRegionKind.RegionStandardLeft ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft;
 
                 regionizedModule = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
@@ -273,7 +273,7 @@ namespace Phx.Components.Business
                 }
             }
 
-            is1X1Start = moduleRegionKind is ModuleRegionKind._1X1 or ModuleRegionKind.StitchCard;
+            is1X1Start = moduleRegionKind is ModuleRegionKind.Region1x1L1Left; // other version: or ModuleRegionKind.StitchCard
 
             if (sourceStart.UseDoubling && !isDirectionDesign)
             {

@@ -34,7 +34,7 @@ namespace Phx.Components.Business
             DesignState = singlePatternState as IDesignStateData;
             KwStartTubeDatas = kwStartTubeDatas;
 
-            if (patternProject.ProjectKind != PatternProjectKind.Kw)
+            if (patternProject.ProjectKind != PatternProjectKind.PatternKw)
             {
                 return;
             }
@@ -87,11 +87,11 @@ namespace Phx.Components.Business
                     return;
                 }
                 if ((moduleData.MetaData.FabricType == FabricType.Kw && 
-                     patternProject.ProjectKind != PatternProjectKind.Kw) ||
+                     patternProject.ProjectKind != PatternProjectKind.PatternKw) ||
                     (moduleData.MetaData.FabricType == FabricType.Kw && 
-                     patternProject.ProjectKind != PatternProjectKind.Kw) ||
+                     patternProject.ProjectKind != PatternProjectKind.PatternKw) ||
                     (moduleData.MetaData.FabricType != FabricType.Kw && 
-                     patternProject.ProjectKind == PatternProjectKind.Kw))
+                     patternProject.ProjectKind == PatternProjectKind.PatternKw))
                 {
                     AddError(new Messages.RST_StartWithWrongFabricTypeMessage(), singlePatternState);
                     return;
@@ -255,7 +255,7 @@ namespace Phx.Components.Business
             // The outside-form rows are removed before the new start is checked, so a later error
             // return leaves the pattern without them.
             IRowData firstOldRow = RemoveOutsideFormRows(singlePatternState);
-            ModuleRegionKind chosenModuleRegionKind = ModuleRegionKind.KwNormalAll;
+            ModuleRegionKind chosenModuleRegionKind = ModuleRegionKind.RegionKwL0Left; // other version: KwNormalAll
             
             
             is1X1Start = true;
@@ -458,7 +458,7 @@ namespace Phx.Components.Business
         public void InsertFirstStartKw(ISinglePatternStateDataBase singlePatternState, IStartData sourceStart,
             IReadOnlyList<KwStartTubeData> kwStartTubeDatas)
         {
-            if (singlePatternState.PatternProject.ProjectKind != PatternProjectKind.Kw)
+            if (singlePatternState.PatternProject.ProjectKind != PatternProjectKind.PatternKw)
             {
                 return;
             }

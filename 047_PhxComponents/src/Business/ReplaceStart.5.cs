@@ -387,7 +387,7 @@ namespace Phx.Components.Business
             // Kw fabric always uses the Kw1 region kind, whatever region kind the module key has.
             if (keStateData.Module.MetaData.FabricType == FabricType.Kw)
             {
-                moduleRegionKind = ModuleRegionKind.Kw1;
+                moduleRegionKind = ModuleRegionKind.RegionKwL1Left; // other version: Kw1 (Kw1 -> L1 as for KwLayer)
             }
 
             var repeatSegments = DependencyInjectionFactory.GetInstance<IRepeatSegments>();

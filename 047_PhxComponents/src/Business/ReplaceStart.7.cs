@@ -219,7 +219,7 @@ partial class ReplaceStart : IReplaceStart
 
         // 対象 Module
         // 判定は複製と同じ
-        var moduleRegionKind = ModuleRegionKind.Front | ModuleRegionKind.Rear;
+        var moduleRegionKind = this.is1X1Start ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: Front | Rear (the region SetMultiNarrowing chooses for the same doubling element)
         var module = state.FindModulesDataPresenter().GetModuleRegionHost(startDataOfTube.DoublingElementKeyOrId.Key)?.GetRegionizedModule(moduleRegionKind);
         // Nothing is done when no front or rear region exists for the doubling element.
         if (module == null)

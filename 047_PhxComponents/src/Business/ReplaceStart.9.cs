@@ -192,7 +192,7 @@ namespace Phx.Components.Business
                 return;
             }
             var state = firstRowAfterStart.State;
-            var moduleListToCalc = ModuleRegionKind.IntarsiaInverseDoubling;
+            var moduleListToCalc = this.is1X1Start ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: IntarsiaInverseDoubling (the region SetMultiWidening chooses for the same inverse doubling element)
             IRegionizedModuleData? moduleDataToCalc = state.FindModulesDataPresenter()
                 .GetModuleRegionHost(startDataOfTube.InverseDoublingElementKeyOrId.Key)?.GetRegionizedModule(moduleListToCalc);
             // Also returns silently if the host or its intarsia inverse doubling region is

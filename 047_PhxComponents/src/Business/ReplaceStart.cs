@@ -29,7 +29,7 @@ namespace Phx.Components.Business
         {
             IModuleStateData moduleStateData = startRegionizedModuleData.StateData;
 
-            ModuleRegionKind regionKind = is1X1Technic ? ModuleRegionKind.StartFilRe : ModuleRegionKind.StartMiddle;
+            ModuleRegionKind regionKind = is1X1Technic ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: StartFilRe : StartMiddle
 
             int firstRow;
             int lastRow;
@@ -42,11 +42,11 @@ namespace Phx.Components.Business
                     // With no region of the wanted kind, the region is picked by position (index 1
                     // for StartFilRe, 0 for StartMiddle); if there are too few regions, nothing is
                     // returned.
-                    if (moduleStateData.Regions.Count < 2 && regionKind == ModuleRegionKind.StartFilRe || moduleStateData.Regions.Count < 1 && regionKind == ModuleRegionKind.StartMiddle)
+                    if (moduleStateData.Regions.Count < 2 && regionKind == ModuleRegionKind.Region1x1L1Left || moduleStateData.Regions.Count < 1 && regionKind == ModuleRegionKind.RegionStandardLeft)
                     {
                         return Array.Empty<ControlDataRange>();
                     }
-                    moduleRegionData = moduleStateData.Regions.ElementAt(regionKind == ModuleRegionKind.StartFilRe ? 1 : 0);
+                    moduleRegionData = moduleStateData.Regions.ElementAt(regionKind == ModuleRegionKind.Region1x1L1Left ? 1 : 0);
 
                 }
 

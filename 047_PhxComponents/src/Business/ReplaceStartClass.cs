@@ -219,7 +219,7 @@ namespace Phx.Components.Business
             var state = lastRowOfStart.State;
 
             // master module of inverse doubling could be made of regions so that we need the one which is selected in mind...
-            var modificationFlags = this.is1X1Start ? ModuleRegionKind.PinPias : ModuleRegionKind.Normal;
+            var modificationFlags = this.is1X1Start ? ModuleRegionKind.Region1x1L1Left : ModuleRegionKind.RegionStandardLeft; // other version: PinPias : Normal
             var moduleDataPresenter = state.FindModulesDataPresenter();
             var moduleRegionHost = moduleDataPresenter.GetModuleRegionHost(targetStart.InverseDoublingElementKeyOrId.Key);
             if (moduleRegionHost == null)
