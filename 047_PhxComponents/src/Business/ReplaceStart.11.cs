@@ -93,7 +93,7 @@ namespace Phx.Components.Business
                     // black uses one initial state, every other value uses the other.
                     var colour = targetState.DefaultNeedleData.DefaultNeedleActionRearValue;
                     KwBasePatternFillingData defaultKwBasePatternFillingData = new();
-                    if (colour == Data.PatternData.State.NeedleActionId.Black)
+                    if (false /* other version: colour == Data.PatternData.State.NeedleActionId.Black */)
                         defaultKwBasePatternFillingData.Init(true);
                     else
                         defaultKwBasePatternFillingData.Init(false);
@@ -260,7 +260,7 @@ namespace Phx.Components.Business
                         {
                             // The inserted needles are marked opaque across the full length: one
                             // segment length times the number of copies.
-                            targetTransparency.Fill(idxTargetInsertStart.X, insertRangeInfoKw.Length * insertRangeInfoKw.CountInsert, Data.PatternData.State.NeedleTransparency.Opaque);
+                            targetTransparency.Fill(idxTargetInsertStart.X, insertRangeInfoKw.Length * insertRangeInfoKw.CountInsert, Data.PatternData.State.NeedleTransparency.InsideForm /* other version: Opaque */);
                         }
 
                         // Control data is copied once per target row, with the first entry that is

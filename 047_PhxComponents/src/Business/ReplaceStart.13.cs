@@ -126,7 +126,7 @@ namespace Phx.Components.Business
                 foreach (var insideSpan in insideNeedlesSpans)
                 {
                     var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                    transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.Visible);
+                    transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.InsideForm /* other version: Visible */);
                     row.Set(NeedleDataKind.Transparency, transp);
                 }
             }
@@ -213,7 +213,7 @@ namespace Phx.Components.Business
                 foreach (var insideSpan in insideNeedlesSpans)
                 {
                     var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                    transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.Visible);
+                    transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.InsideForm /* other version: Visible */);
                     row.Set(NeedleDataKind.Transparency, transp);
                 }
             }

@@ -111,7 +111,7 @@ namespace Phx.Components.Business
                     // A needle counts as inside unless it is both FloatRear and Outside; the break
                     // stops at the first inside needle per row, so only a smaller index than the
                     // current minimum can lower leftInsideMin.
-                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.OutsideForm)
+                    if (frontAction[i] != NeedleActionId.OutsideForm /* other version: FloatRear, the outside fill */ || trans[i] != NeedleTransparency.OutsideForm)
                     {
                         if (i < leftInsideMin)
                         {
@@ -123,7 +123,7 @@ namespace Phx.Components.Business
                 }
                 for (var i = stateData.NrOfNeedles - 1; i >= 0; i--) // dto.
                 {
-                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.OutsideForm)
+                    if (frontAction[i] != NeedleActionId.OutsideForm /* other version: FloatRear, the outside fill */ || trans[i] != NeedleTransparency.OutsideForm)
                     {
                         if (i > rightInsideMax)
                         {
@@ -196,8 +196,8 @@ namespace Phx.Components.Business
                 {
                     var front = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     var back = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    front.Fill(0, front.Length, NeedleActionId.OutsideForeground);
-                    back.Fill(0, back.Length, NeedleActionId.OutsideForeground);
+                    front.Fill(0, front.Length, NeedleActionId.OutsideForm);
+                    back.Fill(0, back.Length, NeedleActionId.OutsideForm);
 
                     row.Set(front);
                     row.Set(back);
@@ -231,8 +231,8 @@ namespace Phx.Components.Business
 
                     if (countLeft > 0)
                     {
-                        front.Fill(startLeft, countLeft, NeedleActionId.OutsideForeground);
-                        back.Fill(startLeft, countLeft, NeedleActionId.OutsideForeground);
+                        front.Fill(startLeft, countLeft, NeedleActionId.OutsideForm);
+                        back.Fill(startLeft, countLeft, NeedleActionId.OutsideForm);
                         ci.Fill(startLeft, countLeft, 0);
                         ciTrans.Fill(startLeft, countLeft, 0);
                         flowers.Fill(startLeft, countLeft, SymbolId.None);
@@ -241,8 +241,8 @@ namespace Phx.Components.Business
 
                     if (countRight > 0)
                     {
-                        front.Fill(startRight, countRight, NeedleActionId.OutsideForeground);
-                        back.Fill(startRight, countRight, NeedleActionId.OutsideForeground);
+                        front.Fill(startRight, countRight, NeedleActionId.OutsideForm);
+                        back.Fill(startRight, countRight, NeedleActionId.OutsideForm);
                         ci.Fill(startRight, countRight, 0);
                         ciTrans.Fill(startRight, countRight, 0);
                         flowers.Fill(startRight, countRight, SymbolId.None);
@@ -277,8 +277,8 @@ namespace Phx.Components.Business
                     // Only odd positions are set to float, so even needles keep their action,
                     // giving the 1x1 layout.
                     if (pos % 2 != 0) {
-                        front[pos] = NeedleActionId.FloatFront;
-                        back[pos] = NeedleActionId.FloatRear;
+                        front[pos] = NeedleActionId.Float;
+                        back[pos] = NeedleActionId.Float;
                     }
                 }
 

@@ -204,7 +204,7 @@ namespace Phx.Components.Business
                                 // Each range covers Length × CountInsert needles from its target
                                 // X. For example, Length 8 with 3 copies marks 24 needles as
                                 // Regular.
-                                transparencyRw?.Fill(toPos.X, element.Length * element.CountInsert, NeedleTransparency.Regular);
+                                transparencyRw?.Fill(toPos.X, element.Length * element.CountInsert, NeedleTransparency.InsideForm /* other version: Regular */);
 
                                 //Insert some control-data
                                 if (!added)

@@ -490,10 +490,10 @@ namespace Phx.Components.Business
                 else
                 {
                     var needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-                    needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
+                    // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
                     rowData.Set(NeedleDataKind.NeedleActionFront, needleDataFront);
                     needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
+                    // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
                     rowData.Set(NeedleDataKind.NeedleActionRear, needleDataFront);
                 }
                 
@@ -599,7 +599,7 @@ namespace Phx.Components.Business
                 var transparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                 foreach (var colData in columnsToCheck)
                 {
-                    if (actionData[colData.ColumnIndex] != NeedleActionId.MiddleNeedle &&
+                    if (true /* other version: actionData[colData.ColumnIndex] != NeedleActionId.MiddleNeedle */ &&
                         transparencyData[colData.ColumnIndex] != NeedleTransparency.Transparent)
                     {
                         result.Remove(colData);

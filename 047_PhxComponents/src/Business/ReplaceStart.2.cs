@@ -652,7 +652,7 @@ namespace Phx.Components.Business
                         {
                             INeedleDataTransparencyRw transparencyRw = rwDef.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                             // Inside the shape spans the inserted rows get transparency T0.
-                            transparencyRw.Fill(insideFormSpan.Start, insideFormSpan.Count, NeedleTransparency.T0);
+                            transparencyRw.Fill(insideFormSpan.Start, insideFormSpan.Count, NeedleTransparency.InsideForm /* other version: T0 */);
                             rwDef.Set(NeedleDataKind.Transparency, transparencyRw);
                         }
                     }

@@ -76,7 +76,7 @@ namespace Phx.Components.Business
                 INeedleDataTransparency transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                 // A row counts as outside the form when every front needle action is HE or every
                 // needle is Release; such rows are dropped whatever their position.
-                if (action.Occurrences.All(actionId => actionId == NeedleActionId.HE) || transparency.Occurrences.All(needleTransparency => needleTransparency == NeedleTransparency.Release))
+                if (action.Occurrences.All(actionId => actionId == NeedleActionId.OutsideForm /* other version: HE */) || transparency.Occurrences.All(needleTransparency => needleTransparency == NeedleTransparency.OutsideForm /* other version: Release */))
                 {
                     rowsToRemove.Add(rowData);
                 }

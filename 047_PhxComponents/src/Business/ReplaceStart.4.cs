@@ -378,7 +378,7 @@ namespace Phx.Components.Business
             KwBasePatternFillingData rearTrailFillingData = default;
             // The default rear needle action decides the trailing side: that one action gives left
             // trailing and every other action gives right trailing.
-            if (defaultRearTrailing == NeedleActionId.Kw__LeerEintrag_Vorbereitet___Leer__Fangen___Leer_)
+            if (false /* other version: defaultRearTrailing == NeedleActionId.Kw__LeerEintrag_Vorbereitet___Leer__Fangen___Leer_ */)
             {
                 rearTrailFillingData.Init(leftTrailng: true);
             }
