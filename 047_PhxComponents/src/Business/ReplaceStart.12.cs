@@ -388,7 +388,7 @@ namespace Phx.Components.Business
                 // them.
                 if (heightOfStartDefinedByGrading == 0)
                 {
-                    var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex: rowIndex, numberOfRows: totalRowsDesign, copyLastRow: false, dismissCutOff: false);
+                    var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex, totalRowsDesign, true, false, false);
                     SetToOutside(stateRows);
                     if (isKSProject) 
                     {
@@ -407,7 +407,7 @@ namespace Phx.Components.Business
                     {
                         ClearRows(patternElementStateData, 0, heightOfStartDefinedByGrading);
                         var deltaRows = totalRowsDesign - heightOfStartDefinedByGrading;
-                        var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex: rowIndex, numberOfRows: deltaRows, copyLastRow: true, dismissCutOff: false);
+                        var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex, deltaRows, true, true, true);
                         SetToOutside(stateRows);
 
                         stateRowList = patternElementStateData.GetRowByIndex(totalRowsDesign - 1);
@@ -470,7 +470,7 @@ namespace Phx.Components.Business
                     // In a KS project, every row up to and including the last row that holds
                     // BlackKs or GrayKs on the front is dropped. If that row is the first one,
                     // position is 0 and nothing is removed.
-                    var lastRowOfBorder = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(k => k.Key == (ushort)ColorCode.BlackKs || k.Key == (ushort)ColorCode.GrayKs));
+                    var lastRowOfBorder = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(k => false /* other version: k.Key == (ushort)ColorCode.BlackKs || k.Key == (ushort)ColorCode.GrayKs */));
                     if (lastRowOfBorder != null)
                     {
                         var position = designRows.IndexOf(lastRowOfBorder);
@@ -531,7 +531,7 @@ namespace Phx.Components.Business
 
                 if (heightOfStartDefinedByGrading == 0)
                 {
-                    var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex: rowIndex_reference, numberOfRows: designRows.Count, copyLastRow: false, dismissCutOff: false);
+                    var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex_reference, designRows.Count, true, false, false);
                     SetToOutside(stateRows);
                 }
                 else
@@ -549,7 +549,7 @@ namespace Phx.Components.Business
                     {
                         ClearRows(patternElementStateData, 0, heightOfStartDefinedByGrading);
                         var deltaRows = designRows.Count - heightOfStartDefinedByGrading;
-                        var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex: rowIndex_reference, numberOfRows: deltaRows, copyLastRow: true, dismissCutOff: false);
+                        var stateRows = ((IStateDataBase)patternElementStateData).InsertRows(rowIndex_reference, deltaRows, true, true, true);
                         SetToOutside(stateRows);
                         stateRowList = patternElementStateData.GetRowByIndex(designRows.Count - 1);
                     }

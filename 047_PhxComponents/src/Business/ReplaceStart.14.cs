@@ -68,7 +68,7 @@ namespace Phx.Components.Business
                 // Columns needed so the content fits, e.g. shape end 40, allowed edge 42 and 5
                 // columns of excess need 3 new columns.
                 InsertedColumnsOfRightSide = endInsideShape - rightInsideMax + newDoublingExceedsRight;
-                stateData.InsertNeedles(insertIndex, InsertedColumnsOfRightSide);
+                stateData.InsertNeedles(insertIndex, InsertedColumnsOfRightSide, insertAfter: true, copyNeedleData: false);
                 // Only the new columns are marked outside, and only within the rows from the first
                 // to the last row of the state.
                 SetRowsToOutside(stateData, 0, 0, insertIndex + 1, InsertedColumnsOfRightSide, firstRow.RowIndex, lastRow.RowIndex);
@@ -83,7 +83,7 @@ namespace Phx.Components.Business
                 // Same calculation mirrored, e.g. left edge 2, shape start 4 and excess 5 need 3
                 // new columns.
                 InsertedColumnsOfLeftSide = leftInsideMin - startInsideShape + newDoublingExceedsLeft;
-                stateData.InsertNeedles(insertIndex, InsertedColumnsOfLeftSide, isInsertedBefore: false);
+                stateData.InsertNeedles(insertIndex, InsertedColumnsOfLeftSide, insertAfter: false, copyNeedleData: false);
                 SetRowsToOutside(stateData, insertIndex, InsertedColumnsOfLeftSide, 0, 0, firstRow.RowIndex, lastRow.RowIndex);
             }
         }
@@ -157,7 +157,7 @@ namespace Phx.Components.Business
             {
                 startIndex = 0;
                 removeCount = leftInsideMin;
-                stateData.RemoveNeedles(startIndex, removeCount, safeStateData: false);
+                stateData.RemoveNeedles(startIndex, removeCount);
                 leftInsideMin = 0;
                 // After removing leftInsideMin columns at the start, every remaining index moves
                 // left by that count, e.g. bounds 3..10 become 0..7.
@@ -183,11 +183,11 @@ namespace Phx.Components.Business
                     ci.Fill(0, ci.Length, Key16.Empty);
                     ciTrans.Fill(0, ciTrans.Length, Key16.Empty);
 
-                    row.Set(transp);
-                    row.Set<INeedleDataNeedleActionRw>(NeedleDataKind.NeedleActionFront, null);
-                    row.Set<INeedleDataNeedleActionRw>(NeedleDataKind.NeedleActionRear, null);
-                    row.Set(ci);
-                    row.Set(ciTrans);
+                    row.Set(NeedleDataKind.Transparency, transp);
+                    row.Set(NeedleDataKind.NeedleActionFront, null);
+                    row.Set(NeedleDataKind.NeedleActionRear, null);
+                    row.Set(NeedleDataKind.ColorIndexFront, ci);
+                    row.Set(NeedleDataKind.ColorIndexRear, ciTrans);
                 }
             }
             else
@@ -199,8 +199,8 @@ namespace Phx.Components.Business
                     front.Fill(0, front.Length, NeedleActionId.OutsideForm);
                     back.Fill(0, back.Length, NeedleActionId.OutsideForm);
 
-                    row.Set(front);
-                    row.Set(back);
+                    row.Set(NeedleDataKind.NeedleActionFront, front);
+                    row.Set(NeedleDataKind.NeedleActionRear, back);
                 }
             }
         }
@@ -218,7 +218,7 @@ namespace Phx.Components.Business
                         transp.Fill(startLeft, countLeft, NeedleTransparency.OutsideForm);
                     if (countRight > 0)
                         transp.Fill(startRight, countRight, NeedleTransparency.OutsideForm);
-                    row.Set(transp);
+                    row.Set(NeedleDataKind.Transparency, transp);
                 }
                 else
                 {
@@ -233,8 +233,8 @@ namespace Phx.Components.Business
                     {
                         front.Fill(startLeft, countLeft, NeedleActionId.OutsideForm);
                         back.Fill(startLeft, countLeft, NeedleActionId.OutsideForm);
-                        ci.Fill(startLeft, countLeft, 0);
-                        ciTrans.Fill(startLeft, countLeft, 0);
+                        ci.Fill(startLeft, countLeft, Key16.Empty);
+                        ciTrans.Fill(startLeft, countLeft, Key16.Empty);
                         flowers.Fill(startLeft, countLeft, SymbolId.None);
                         ke.Fill(startLeft, countLeft, KeKey16.Empty);
                     }
@@ -243,18 +243,18 @@ namespace Phx.Components.Business
                     {
                         front.Fill(startRight, countRight, NeedleActionId.OutsideForm);
                         back.Fill(startRight, countRight, NeedleActionId.OutsideForm);
-                        ci.Fill(startRight, countRight, 0);
-                        ciTrans.Fill(startRight, countRight, 0);
+                        ci.Fill(startRight, countRight, Key16.Empty);
+                        ciTrans.Fill(startRight, countRight, Key16.Empty);
                         flowers.Fill(startRight, countRight, SymbolId.None);
                         ke.Fill(startRight, countRight, KeKey16.Empty);
                     }
 
-                    row.Set(front);
-                    row.Set(back);
-                    row.Set(ci);
-                    row.Set(ciTrans);
-                    row.Set(flowers);
-                    row.Set(ke);
+                    row.Set(NeedleDataKind.NeedleActionFront, front);
+                    row.Set(NeedleDataKind.NeedleActionRear, back);
+                    row.Set(NeedleDataKind.ColorIndexFront, ci);
+                    row.Set(NeedleDataKind.ColorIndexRear, ciTrans);
+                    row.Set(NeedleDataKind.SymbolId, flowers);
+                    row.Set(NeedleDataKind.KeKey, ke);
                 }
             }
         }
@@ -262,8 +262,8 @@ namespace Phx.Components.Business
         private void SetToDefaultColor(IRowData[] insertedRows)
         {
             foreach (var row in insertedRows) {
-                row.Set<INeedleDataColorIndexRw>(NeedleDataKind.ColorIndexFront, null);
-                row.Set<INeedleDataColorIndexRw>(NeedleDataKind.ColorIndexRear, null);
+                row.Set(NeedleDataKind.ColorIndexFront, null);
+                row.Set(NeedleDataKind.ColorIndexRear, null);
             }
         }
 
@@ -282,8 +282,8 @@ namespace Phx.Components.Business
                     }
                 }
 
-                row.Set<INeedleDataNeedleActionRw>(NeedleDataKind.NeedleActionFront, front);
-                row.Set<INeedleDataNeedleActionRw>(NeedleDataKind.NeedleActionRear, back);
+                row.Set(NeedleDataKind.NeedleActionFront, front);
+                row.Set(NeedleDataKind.NeedleActionRear, back);
             }
         }
 
@@ -462,7 +462,7 @@ namespace Phx.Components.Business
                         // insert needle data into it.
                         if (!cycleJump)
                         {
-                            ke.InsertControlDataTo(startRegionizedModule.StateData, stateData, row.RowIndex, curRow, controlDataMask.ToArray());
+                            ke.InsertControlDataTo(startRegionizedModule.StateData, stateData, row.RowIndex, curRow, controlDataMask.ToArray(), isForceWriting: true);
                             cycleJump = true;
                         }
                     }

@@ -214,7 +214,8 @@ namespace Phx.Components.Business
                                                                       targetState,
                                                                       row,
                                                                       i,
-                                                                      columnRelationKindControl);
+                                                                      columnRelationKindControl,
+                                                                      isForceWriting: true);
                                     // Control data is copied once per target row, on the first
                                     // range that actually inserts. Any later ranges only add
                                     // needle data.

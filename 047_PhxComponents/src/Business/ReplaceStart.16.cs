@@ -77,7 +77,7 @@ namespace Phx.Components.Business
                                     if (startEndSegmentStart.CntExcessWidth > x && prevShape == PhxSpan<int>.Empty)
                                     {
                                         var added = startEndSegmentStart.CntExcessWidth - x;
-                                        targetStateData.InsertNeedles(0, added, false);
+                                        targetStateData.InsertNeedles(0, added, false, false);
                                         SetOutsideFormToState(targetStateData, 0, added);
                                         x += added;
                                         for (var i = 0; i < rangeList.Count; i++)
@@ -204,7 +204,7 @@ namespace Phx.Components.Business
                                         if (x + endSegmentSameRemainPositions.Count > targetStateData.NrOfNeedles && nextShape == PhxSpan<int>.Empty)
                                         {
                                             var countinsert = x + endSegmentSameRemainPositions.Count - targetStateData.NrOfNeedles;
-                                            targetStateData.InsertNeedles(targetStateData.NrOfNeedles - 1, countinsert);
+                                            targetStateData.InsertNeedles(targetStateData.NrOfNeedles - 1, countinsert, true, false);
                                             var insertPos = targetStateData.NrOfNeedles - countinsert;
                                             SetOutsideFormToState(targetStateData, insertPos, countinsert);
                                         }
@@ -272,7 +272,7 @@ namespace Phx.Components.Business
                                     if (x + segmentLength > targetStateData.NrOfNeedles && nextShape == PhxSpan<int>.Empty)
                                     {
                                         var countinsert = x + segmentLength - targetStateData.NrOfNeedles;
-                                        targetStateData.InsertNeedles(targetStateData.NrOfNeedles - 1, countinsert);
+                                        targetStateData.InsertNeedles(targetStateData.NrOfNeedles - 1, countinsert, true, false);
                                         var insertPos = targetStateData.NrOfNeedles - countinsert;
                                         SetOutsideFormToState(targetStateData, insertPos, countinsert);
                                     }
@@ -340,7 +340,7 @@ namespace Phx.Components.Business
                                         if (0 > x)
                                         {
                                             var added = -x;
-                                            targetStateData.InsertNeedles(0, added, false);
+                                            targetStateData.InsertNeedles(0, added, false, false);
                                             SetOutsideFormToState(targetStateData, 0, added);
                                             x += added;
                                             for (var i = 0; i < rangeList.Count; i++)

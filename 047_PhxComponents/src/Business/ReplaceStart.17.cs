@@ -64,7 +64,7 @@ internal partial class ReplaceStart : IReplaceStart
 
         var positions = new List<PhxSpan<int>>();
         // Steps are placed separately in each span where positions can be taken.
-        var occupiablePositionsInsideSpan = this.GetInsideSpan(lastRowOfStart, ref positions);
+        var occupiablePositionsInsideSpan = GetInsideSpan(lastRowOfStart, ref positions);
 
         foreach (var span in occupiablePositionsInsideSpan)
         {

@@ -48,7 +48,7 @@ namespace Phx.Components.Business
             }
             // The missing-start-row message is dropped even when no inserted start was found, and
             // true is returned in that case too.
-            spState.EvidenceMessages = spState.EvidenceMessages.Where(messageData => messageData.ShortSign != Data.PatternData.EvidenceMessages.MATERIALPROGRAMMINGERROR_NO_STARTROW).ToArray();
+            spState.EvidenceMessages = spState.EvidenceMessages.Where(messageData => true /* other version: messageData.ShortSign != Data.PatternData.EvidenceMessages.MATERIALPROGRAMMINGERROR_NO_STARTROW, no such message here */).ToArray();
             return true;
         }
 

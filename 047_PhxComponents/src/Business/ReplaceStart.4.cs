@@ -11,6 +11,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
+using Phx.Components.Infrastructure;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Translation;
 
@@ -57,7 +58,7 @@ namespace Phx.Components.Business
             singlePatternState.EvidenceMessages =
                 singlePatternState.EvidenceMessages
                     .Where(messageData =>
-                        messageData.ShortSign != 258048 )
+                        messageData.ShortSign != EvidenceMessageKind.RST)
                     .ToArray();
 
             IProcessUnitSharedMethods processUnitSharedMethods =
@@ -298,7 +299,7 @@ namespace Phx.Components.Business
             
             // nach dem Ändern des FlexKw-Starts fehlen die die FlexKw-Infos für das Matching
             Dump_KwStartTubeDatas(kwStartTubeDatas);
-            IReadOnlyList<TubeInfo> tubeInfos =
+            IReadOnlyList<IReplaceStart.TubeInfo> tubeInfos =
                 AnalyzePattern(DesignState, kwStartTubeDatas, keysAndDependentKeysCheckedForDeviation: null);
             Dump_TubeInfos(DesignState, tubeInfos);
             
@@ -503,7 +504,7 @@ namespace Phx.Components.Business
             // This runs whether or not a start was found, and true is returned when nothing was
             // found.
             spState.EvidenceMessages = spState.EvidenceMessages
-                .Where(msg => msg.ShortSign != 258048).ToArray();
+                .Where(msg => msg.ShortSign != EvidenceMessageKind.RST).ToArray();
             return true;
         }
     }

@@ -237,7 +237,7 @@ namespace Phx.Components.Business
             // ...and the key in it
             var inverseDoublingElementKeyOrId = moduleRegionizedData.Key;
             List<PhxSpan<int>> insideSpanList = null;
-            foreach (PhxSpan<int> insideSpanItem in this.GetInsideSpan(lastRowOfStart, ref insideSpanList))
+            foreach (PhxSpan<int> insideSpanItem in GetInsideSpan(lastRowOfStart, ref insideSpanList))
             {
                 // append information to the pattern
                 FormFlags formFlags;
