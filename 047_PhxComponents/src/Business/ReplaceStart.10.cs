@@ -167,7 +167,7 @@ namespace Phx.Components.Business
                         ToArray();
 
                     // ReSharper disable once PossibleNullReferenceException
-                    var sumSteppingsLeft = multisteppingsLeft.Sum(a => a.ShapeOverlapWidthWidening);
+                    var sumSteppingsLeft = multisteppingsLeft.Sum(a => (int)a.ShapeOverlapWidthWidening);
                     // The widths of all left steps must add up exactly to the requested doubling
                     // width. A mismatch is reported, but the steps are still placed.
                     if (sumSteppingsLeft != stepByteCount)
@@ -340,7 +340,7 @@ namespace Phx.Components.Business
 
                     // fehlerhafte Verbreiterung: die Verbreiterungen haben nicht die gleiche Größe wie der Außenring
                     {
-                        var sumSteppingsRight = multisteppingsRight.Sum(a => a.ShapeOverlapWidthWidening);
+                        var sumSteppingsRight = multisteppingsRight.Sum(a => (int)a.ShapeOverlapWidthWidening);
                         if (sumSteppingsRight != stepByteCount)
                         {
                             var pos =

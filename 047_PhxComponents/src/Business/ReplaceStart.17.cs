@@ -9,6 +9,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
@@ -78,7 +79,7 @@ internal partial class ReplaceStart : IReplaceStart
             // Without an overlap width on the start, each step overlaps by one stitch.
             var overlapGap = 1;
 
-            if (targetStart.DoublingShapeOverlapWidthNarrowing != ShapeOverlapWidthNarrowing.Empty)
+            if (targetStart.DoublingShapeOverlapWidthNarrowing != 0 /* ShapeOverlapWidthNarrowing.Empty: Automatic, 0 */)
             {
                 overlapGap = (int)targetStart.DoublingShapeOverlapWidthNarrowing;
             }
@@ -136,8 +137,8 @@ internal partial class ReplaceStart : IReplaceStart
                 {
                     var start = this.is1X1Start ? span.Start / factor : span.Start;
                     var end = this.is1X1Start ? error / factor : error;
-                    var maxDistToCenter = targetStart.DoublingDistanceToMiddleMode != NumericListMode.NotUseList ? targetStart.DoublingDistanceToMiddleFixedValue : 0;
-                    var maxDistToEachOther = targetStart.DoublingDistanceToEachOtherMode != NumericListMode.NotUseList ? targetStart.DoublingDistanceToEachOtherFixedValue : 0;
+                    var maxDistToCenter = targetStart.DoublingDistanceToMiddleMode == DistanceMode.Fixed ? targetStart.DoublingDistanceToMiddleFixedValue : 0;
+                    var maxDistToEachOther = targetStart.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? targetStart.DoublingDistanceToEachOtherFixedValue : 0;
                     // The calculator takes the position nearest the middle first, then the outer
                     // bound.
                     var result = calculator.CalculateDoublingLeftSide(end, start, targetStart.DoublingWidthLeft, overlapGap, maxDistToCenter, maxDistToEachOther);
@@ -206,7 +207,7 @@ internal partial class ReplaceStart : IReplaceStart
 
                     var posLeftPattern = posLeft;
 
-                    if (autoMove != StepAutoMoveMode.NoAutoMove)
+                    if (autoMove != StepAutoMoveMode.NotMove)
                     {
                         var isFront = autoMove == StepAutoMoveMode.MoveToFrontLoop;
                         posLeftPattern = posLeft;
@@ -313,8 +314,8 @@ internal partial class ReplaceStart : IReplaceStart
                     var start = this.is1X1Start ? error / factor : error;
                     // The last position of the span is the outer bound for the right side.
                     var end = this.is1X1Start ? (span.Start + span.Count - 1) / factor : span.Start + span.Count - 1;
-                    var maxDistToCenter = targetStart.DoublingDistanceToMiddleMode != NumericListMode.NotUseList ? targetStart.DoublingDistanceToMiddleFixedValue : 0;
-                    var maxDistToEachOther = targetStart.DoublingDistanceToEachOtherMode != NumericListMode.NotUseList ? targetStart.DoublingDistanceToEachOtherFixedValue : 0;
+                    var maxDistToCenter = targetStart.DoublingDistanceToMiddleMode == DistanceMode.Fixed ? targetStart.DoublingDistanceToMiddleFixedValue : 0;
+                    var maxDistToEachOther = targetStart.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? targetStart.DoublingDistanceToEachOtherFixedValue : 0;
 
                     var result = calculator.CalculateDoublingRightSide(start, end, targetStart.DoublingWidthRight, overlapGap, maxDistToCenter, maxDistToEachOther);
 
@@ -384,7 +385,7 @@ internal partial class ReplaceStart : IReplaceStart
 
                         var posRightPattern = posRight;
 
-                        if (autoMove != StepAutoMoveMode.NoAutoMove)
+                        if (autoMove != StepAutoMoveMode.NotMove)
                         {
                             var isFront = autoMove == StepAutoMoveMode.MoveToFrontLoop;
                             posRightPattern = posRight;

@@ -60,7 +60,7 @@ internal partial class ReplaceStart : IReplaceStart
             int modulesStepsWidth = 1;
             if (startData.DoublingShapeOverlapWidthNarrowing != 0)
             {
-                modulesStepsWidth = startData.DoublingShapeOverlapWidthNarrowing;
+                modulesStepsWidth = (int)startData.DoublingShapeOverlapWidthNarrowing;
             }
 
             int maxSteps;
@@ -163,8 +163,8 @@ internal partial class ReplaceStart : IReplaceStart
 
                 if (useNew)
                 {
-                    int leftStepDistance = startData.DoublingDistanceToMiddleMode == StepDistanceToMiddleMode.Fixed ? startData.DoublingDistanceToMiddleFixedValue : 0;
-                    int rightStepDistance = startData.DoublingDistanceToEachOtherMode == StepDistanceToEachOtherMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
+                    int leftStepDistance = startData.DoublingDistanceToMiddleMode == DistanceMode.Fixed ? startData.DoublingDistanceToMiddleFixedValue : 0;
+                    int rightStepDistance = startData.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
 
                     (CalculateMultiSteppingsResult status, ICalculatedMultiStepItem[] narrowings) = instance.CalculateDoublingLeftSide(end, start, stepWidthLeftM, modulesStepsWidth, leftStepDistance, rightStepDistance);
                     if (status == CalculateMultiSteppingsResult.None)
@@ -195,7 +195,7 @@ internal partial class ReplaceStart : IReplaceStart
 
                 // The summed overlap widths must equal the requested module step width; a mismatch
                 // is reported but the marks are still placed.
-                int leftSteps = steps.Sum(item => item.ShapeOverlapWidthNarrowing);
+                int leftSteps = steps.Sum(item => (int)item.ShapeOverlapWidthNarrowing);
                 if (leftSteps != stepWidthLeftM)
                 {
                     Position<uint> pos = isFormModule ? state.GetPositionIdsAtIndex(0, row.RowIndex) : state.GetPositionIdsAtIndex(0, 0);
@@ -319,8 +319,8 @@ internal partial class ReplaceStart : IReplaceStart
 
                 if (useNew)
                 {
-                    int leftStepDistance = startData.DoublingDistanceToMiddleMode == StepDistanceToMiddleMode.Fixed ? startData.DoublingDistanceToMiddleFixedValue : 0;
-                    int rightStepDistance = startData.DoublingDistanceToEachOtherMode == StepDistanceToEachOtherMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
+                    int leftStepDistance = startData.DoublingDistanceToMiddleMode == DistanceMode.Fixed ? startData.DoublingDistanceToMiddleFixedValue : 0;
+                    int rightStepDistance = startData.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
 
                     (CalculateMultiSteppingsResult status, ICalculatedMultiStepItem[] narrowings) = instance.CalculateDoublingRightSide(start, end, stepWidthRightM, modulesStepsWidth, leftStepDistance, rightStepDistance);
                     if (status == CalculateMultiSteppingsResult.None)
@@ -346,7 +346,7 @@ internal partial class ReplaceStart : IReplaceStart
 
                 {
                     //right
-                    int rightSteps = steps.Sum(a => a.ShapeOverlapWidthNarrowing);
+                    int rightSteps = steps.Sum(a => (int)a.ShapeOverlapWidthNarrowing);
                     if (rightSteps != stepWidthRightM)
                     {
                         Position<uint> pos = isFormModule ? state.GetPositionIdsAtIndex(0, row.RowIndex) : state.GetPositionIdsAtIndex(0, 0);

@@ -30,13 +30,13 @@ namespace Phx.Components.Business
             // never zero.
             if (startData.DoublingShapeOverlapWidthNarrowing != 0)
             {
-                shapeOverlapWidthInNeedles = startData.DoublingShapeOverlapWidthNarrowing;
+                shapeOverlapWidthInNeedles = (int)startData.DoublingShapeOverlapWidthNarrowing;
             }
             IRowData knittingTechnicRowOfStart = GetKnittingTechnicRowOfStartKnittingElementAtPosition(posPattern, startRegionizedModule, rowOfPattern);
             // The search runs away from the side being narrowed: a left-side step searches to the
             // right first, a right-side step to the left first.
             DirectionType directionType = side == MultiStepSide.Left ? DirectionType.Right : DirectionType.Left;
-            if (stepMode != StepAutoMoveMode.None)
+            if (stepMode != StepAutoMoveMode.NotMove)
             {
                 bool isFront = stepMode == StepAutoMoveMode.MoveToFrontLoop;
                 // On a back-layer row the front and back beds swap roles, so the wanted loop bed
