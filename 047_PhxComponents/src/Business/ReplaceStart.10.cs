@@ -146,9 +146,9 @@ namespace Phx.Components.Business
                             null,
                             0,
                             1);
-                        if (calculationSuccessfull.CalculationSuccessfull)
+                        if (calculationSuccessfull.Success)
                         {
-                            foreach (var calculation in calculationSuccessfull.Items)
+                            foreach (var calculation in calculationSuccessfull.StepItems)
                             {
                                 var itemRef = startData.CreateMultiStepWideningItem();
                                 calculation.CopyTo(itemRef);
@@ -315,9 +315,9 @@ namespace Phx.Components.Business
                             null,
                             0,
                             1);
-                        if (calculationSuccessfull.CalculationSuccessfull)
+                        if (calculationSuccessfull.Success)
                         {
-                            foreach (var calculation in calculationSuccessfull.Items)
+                            foreach (var calculation in calculationSuccessfull.StepItems)
                             {
                                 var itemRef = startData.CreateMultiStepWideningItem();
                                 calculation.CopyTo(itemRef);

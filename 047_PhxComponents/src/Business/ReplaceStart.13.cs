@@ -36,9 +36,9 @@ namespace Phx.Components.Business
                 techUnit.State = designState;
                 switch (techUnit.GetKeDataFromGuid(pickingUpKnittingElement.Id, out module))
                 {
-                    case KeFromDbReturnValue.Error:
-                    case KeFromDbReturnValue.NotFound:
-                    case KeFromDbReturnValue.NotValidInCurrentKiService:
+                    case KeFromDbReturnValue.KeFoundButInvalid:
+                    case KeFromDbReturnValue.KeNotFound:
+                    // other version: case KeFromDbReturnValue.NotValidInCurrentKiService:
                         AddError(new RST_KeNotCheckedOrInvalidMessage(null), designState);
                         return;
                 }
@@ -152,9 +152,9 @@ namespace Phx.Components.Business
                 techUnit.State = peState;
                 switch (techUnit.GetKeDataFromGuid(pickingUpKnittingElement.Id, out module))
                 {
-                    case KeFromDbReturnValue.Error:
-                    case KeFromDbReturnValue.NotFound:
-                    case KeFromDbReturnValue.NotValidInCurrentKiService:
+                    case KeFromDbReturnValue.KeFoundButInvalid:
+                    case KeFromDbReturnValue.KeNotFound:
+                    // other version: case KeFromDbReturnValue.NotValidInCurrentKiService:
                         AddError(new RST_KeNotCheckedOrInvalidMessage(null), peState);
                         return 0;
                 }

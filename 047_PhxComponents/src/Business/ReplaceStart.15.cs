@@ -163,7 +163,7 @@ namespace Phx.Components.Business
                 {
                     //from "ReplaceData"
                     if (startRegionizedModule.StateData.GetRowByIndex(row).IsDesignRow
-                        && startRegionizedModule.StateData.GetRowByIndex(row).GetOrDefault(NeedleDataKind.RowType)[startColumn] == (SymbolId)RowSymbolId.Insert
+                        && false /* other version: startRegionizedModule.StateData.GetRowByIndex(row).GetOrDefault(NeedleDataKind.RowType)[startColumn] == (SymbolId)RowSymbolId.Insert */
                         && row >= firstInsertRow.RowIndex)
                     {
                         // The target row is looked up by the running index i, not by the source
@@ -267,7 +267,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    AddError(new RST_KeVariantError1x1Message(), state);
+                    AddError(new RST_KeVariantError1x1Message(null), state);
                 }
 
                 // Callers must handle null. The error has already been recorded on the state.
@@ -371,7 +371,7 @@ namespace Phx.Components.Business
                     return;
                 }
 
-                INeedleDataShapeLineKeyBottom shapeLineKeyBottom = secondRow.GetOrDefault(NeedleDataKind.ShapeLineKeyBottom);
+                INeedleDataShapeLineKeyBottom shapeLineKeyBottom = secondRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom);
                 if (leftDiff > 0)
                 {
                     KeKey16 keKeyAdditional = KeKey16.Empty;

@@ -554,9 +554,9 @@ namespace Phx.Components.Business
 
                     }
 
-                    // Entry i of the first row's NeedleOrderOK buffer is compared with the
+                    // Entry i of the first row's KeOffsetX buffer (another version's NeedleOrderOK) is compared with the
                     // collected source positions. When it matches, column i becomes a candidate.
-                    firstRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleOrderOK).TryGetInternalBuffer(out var arr);
+                    firstRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out var arr);
 
                     var toDelete = new HashSet<IColumnData>();
                     for (var i = 0; i < arr.Length; i++)

@@ -143,9 +143,9 @@ internal partial class ReplaceStart : IReplaceStart
                     // bound.
                     var result = calculator.CalculateDoublingLeftSide(end, start, targetStart.DoublingWidthLeft, overlapGap, maxDistToCenter, maxDistToEachOther);
 
-                    if (result.Result == CalculateMultiSteppingsResult.Ok)
+                    if (result.result == CalculateMultiSteppingsResult.Success)
                     {
-                        foreach (var item in result.Items)
+                        foreach (var item in result.stepItems)
                         {
                             var newItem = targetStart.CreateMultiStepNarrowingItem();
 
@@ -319,9 +319,9 @@ internal partial class ReplaceStart : IReplaceStart
 
                     var result = calculator.CalculateDoublingRightSide(start, end, targetStart.DoublingWidthRight, overlapGap, maxDistToCenter, maxDistToEachOther);
 
-                    if (result.Result == CalculateMultiSteppingsResult.Ok)
+                    if (result.result == CalculateMultiSteppingsResult.Success)
                     {
-                        foreach (var item in result.Items)
+                        foreach (var item in result.stepItems)
                         {
                             var newItem = targetStart.CreateMultiStepNarrowingItem();
 
@@ -539,8 +539,8 @@ internal partial class ReplaceStart : IReplaceStart
             // KeOffsetX maps the pattern position to the column inside the start module.
             var offsetXAtInsertPos = lastRowOfStartInPattern.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[posPatternToInsert];
 
-            var needlActionIds = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.BackNeedleActionId, offsetXAtInsertPos));
-            var needleActionIdsFront = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.FrontNeedleActionId, offsetXAtInsertPos));
+            var needlActionIds = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetXAtInsertPos));
+            var needleActionIdsFront = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetXAtInsertPos));
             var needlActionIdsBackFound = needlActionIds.Any(na => na.IsStitch());
             var needleActionIdsFrontFound = needleActionIdsFront.Any(na => na.IsStitch());
 

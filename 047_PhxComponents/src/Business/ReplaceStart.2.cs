@@ -249,7 +249,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    AddError(new RST_KeVariantError1x1Message(), singlePatternState);
+                    AddError(new RST_KeVariantError1x1Message(null), singlePatternState);
                 }
 
                 // With an explicit knitting technology on the start element no other region may be
@@ -533,7 +533,7 @@ namespace Phx.Components.Business
                 {
                     // The direction design writes no loops from the repeat area, so this finds the
                     // last element row whose colour occurrences contain one of those keys.
-                    IRowData lastRowContainingTheLoop = keRowData.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleColorPalette).Occurrences.Any(key => key.Key == 207 || key.Key == 210));
+                    IRowData lastRowContainingTheLoop = keRowData.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(key => key.Key == 207 || key.Key == 210));
 
                     if (lastRowContainingTheLoop != null)
                     {

@@ -78,13 +78,13 @@ namespace Phx.Components.Business
                     keFromDbReturnValue == KeFromDbReturnValue.KeFoundButInvalid ||
                     keFromDbReturnValue == KeFromDbReturnValue.KeIsFromM1)
                 {
-                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
                 // A negative ValidOfVersion marks the element as invalid.
                 if (moduleData.MetaData.ValidOfVersion < 0)
                 {
-                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
                 if ((moduleData.MetaData.FabricType == FabricType.Kw && 
@@ -94,7 +94,7 @@ namespace Phx.Components.Business
                     (moduleData.MetaData.FabricType != FabricType.Kw && 
                      patternProject.ProjectKind == PatternProjectKind.PatternKw))
                 {
-                    AddError(new Messages.RST_StartWithWrongFabricTypeMessage(), singlePatternState);
+                    AddError(new Messages.RST_StartWithWrongFabricTypeMessage(null), singlePatternState);
                     return;
                 }
                 
@@ -109,7 +109,7 @@ namespace Phx.Components.Business
                 moduleData = patternProject.ModuleCollection.GetModuleRegionHost(startKeKeyOrId.Key)?.Module;
                 if (moduleData == null)
                 {
-                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                    AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                     return;
                 }
             }
@@ -121,7 +121,7 @@ namespace Phx.Components.Business
 
             // The start is stored by its unflagged key with no row range marks, so the old marks
             // are not carried over.
-            sourceStart.StartElementKeyOrId = new UnionKeKeyOrId(new KeKey16(keData.Key.UnFlaggedKey));
+            sourceStart.StartElementKeyOrId = new UnionKeKeyOrId(new KeKey16(keData.Key.UnFlaggedKey, ModuleRegionKind.RegionStandardLeft /* region bits 0: unflagged */));
             sourceStart.StartRowRangeMarkKeys = new Key16[0];
             
             
@@ -148,13 +148,13 @@ namespace Phx.Components.Business
                             case KeFromDbReturnValue.KeNotFound:
                             case KeFromDbReturnValue.KeFoundButInvalid:
                             case KeFromDbReturnValue.KeIsFromM1:
-                                AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(),
+                                AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(null),
                                     singlePatternState);
                                 return;
                             case KeFromDbReturnValue.KeIsFromDB:
                                 if (moduleDataDoubling.MetaData.ValidOfVersion < 0)
                                 {
-                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(),
+                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(null),
                                         singlePatternState);
                                     return;
                                 }
@@ -174,7 +174,7 @@ namespace Phx.Components.Business
                             case KeFromDbReturnValue.KeIsLocalized:
                                 if (moduleDataDoubling.MetaData.ValidOfVersion < 0)
                                 {
-                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(),
+                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(null),
                                         singlePatternState);
                                     return;
                                 }
@@ -211,13 +211,13 @@ namespace Phx.Components.Business
                             case KeFromDbReturnValue.KeNotFound:
                             case KeFromDbReturnValue.KeFoundButInvalid:
                             case KeFromDbReturnValue.KeIsFromM1:
-                                AddError(new Messages.RST_InversDoublingNotCheckedOrInvalidMessage(),
+                                AddError(new Messages.RST_InversDoublingNotCheckedOrInvalidMessage(null),
                                     singlePatternState);
                                 return;
                             case KeFromDbReturnValue.KeIsFromDB:
                                 if (moduleDataInverseDoubling.MetaData.ValidOfVersion < 0)
                                 {
-                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(),
+                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(null),
                                         singlePatternState);
                                     return;
                                 }
@@ -237,7 +237,7 @@ namespace Phx.Components.Business
                             case KeFromDbReturnValue.KeIsLocalized:
                                 if (moduleDataInverseDoubling.MetaData.ValidOfVersion < 0)
                                 {
-                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(),
+                                    AddError(new Messages.RST_DoublingNotCheckedOrInvalidMessage(null),
                                         singlePatternState);
                                     return;
                                 }
@@ -266,14 +266,14 @@ namespace Phx.Components.Business
             // id were already checked for fabric type.
             if (moduleData.MetaData.FabricType != FabricType.Kw)
             {
-                AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                 return;
             }
 
             IModuleRegionHost moduleRegionHost2 = patternProject.ModuleCollection.GetModuleRegionHost(keData.Key.UnFlaggedKey);
             if (moduleRegionHost2 == null)
             {
-                AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(), singlePatternState);
+                AddError(new Messages.RST_KeNotCheckedOrInvalidMessage(null), singlePatternState);
                 return;
             }
             IRegionizedModuleData regionizedModuleData = moduleRegionHost2.GetRegionizedModule(chosenModuleRegionKind);
@@ -286,7 +286,7 @@ namespace Phx.Components.Business
             }
             if (regionizedModuleData == null)
             {
-                AddError(new Messages.RST_KeVariantErrorAllNeedlesMessage(), singlePatternState);
+                AddError(new Messages.RST_KeVariantErrorAllNeedlesMessage(null), singlePatternState);
                 return;
             }
             IRepeatSegments repeatSegments = DependencyInjectionFactory.GetInstance<IRepeatSegments>();
@@ -307,7 +307,7 @@ namespace Phx.Components.Business
             // after the old outside-form rows were already removed.
             if (!CheckMatchingOfKwStart(releaseAreaElementSegments, tubeInfos))
             {
-                AddError(new Messages.RST_KwStartModulDoesNotMatchToPatternMessage(), singlePatternState);
+                AddError(new Messages.RST_KwStartModulDoesNotMatchToPatternMessage(null), singlePatternState);
                 return;
             }
             

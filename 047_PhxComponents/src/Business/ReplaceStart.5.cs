@@ -27,7 +27,7 @@ namespace Phx.Components.Business
             if (formStartItem == null)
             {
                 formStartItem = ((IFormDataTablePresenter)singlePatternState.SinglePattern).TableFormPiece.CreateItem();
-                formStartItem.Key = ushort.MaxValue;
+                formStartItem.Key = (Key16)ushort.MaxValue;
                 formStartItem.Name = TranslationManager.Translation["FormPieceItem_DefaultName_Start"].ToString();
                 tableFormPiece.Add(formStartItem);
             }
@@ -142,8 +142,8 @@ namespace Phx.Components.Business
         {
             var insideShapeSpansLayer1 = firstCheckRowL1.GetInsideShapeSpans().ToArray();
             var insideShapeSpansLayer0 = firstCheckRowL0.GetInsideShapeSpans().ToArray();
-            firstCheckRowL1.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsKe1).TryGetInternalBuffer(out var formFlagsKe1);
-            firstCheckRowL0.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsKe1).TryGetInternalBuffer(out var formFlagsKe0);
+            firstCheckRowL1.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out var formFlagsKe1);
+            firstCheckRowL0.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out var formFlagsKe0);
 
             var tubeInfos = new List<IReplaceStart.TubeInfo>();
             int nextTubeInfoIndex = 0;

@@ -786,19 +786,19 @@ namespace Phx.Components.Business
                         {
                             KwStartTubeData leftTube = KwStartTubeDatas[gapIndex];
                             KwStartTubeData rightTube = KwStartTubeDatas[gapIndex + 1];
-                            IModuleRegionHost moduleRegionHost = base.DesignState.PatternProject.ModuleCollection.GetModuleRegionHost(FirstKwStartElementKeyOrId.Key);
-                            IColumnData leftColumn = base.DesignState.GetColumnByIndex(gap.Start - 1);
+                            IModuleRegionHost moduleRegionHost = this.DesignState.PatternProject.ModuleCollection.GetModuleRegionHost(FirstKwStartElementKeyOrId.Key);
+                            IColumnData leftColumn = this.DesignState.GetColumnByIndex(gap.Start - 1);
                             // gap.Start - 1 and gap.Start + gap.Count are the last column of the
                             // left tube and the first column of the right tube after the excesses
                             // are applied. Because gap.Count is negative, the right column lies
                             // left of the left column, and the search rectangle uses them in that
                             // order.
-                            IColumnData rightColumn = base.DesignState.GetColumnByIndex(gap.Start + gap.Count);
+                            IColumnData rightColumn = this.DesignState.GetColumnByIndex(gap.Start + gap.Count);
                             IRowData firstRow = InsertedRowsForStartInDesignState.FirstOrDefault();
                             IRowData lastRow = InsertedRowsForStartInDesignState?.LastOrDefault() ?? firstRow;
                             string searchText = searchBuilder.SearchRectangleById(rightColumn.ColumnId, firstRow.RowId, leftColumn.ColumnId, lastRow.RowId);
                             string elementMetadataName = moduleRegionHost?.Module.MetaData.Name ?? string.Empty;
-                            RST_KwStartTooSmallDistanceBetweenTubesMessage message = new RST_KwStartTooSmallDistanceBetweenTubesMessage(elementMetadataName, leftTube.StartTubeName, rightTube.StartTubeName, rightColumn.ColumnNumber, leftColumn.ColumnNumber, null, searchText);
+                            RST_KwStartTooSmallDistanceBetweenTubesMessage message = new RST_KwStartTooSmallDistanceBetweenTubesMessage(elementMetadataName, leftTube.StartTubeName, rightTube.StartTubeName, rightColumn.ColumnNumber, leftColumn.ColumnNumber, null, searchText, pinPosition: null);
                             PhxSpan<int> range = new PhxSpan<int>(gap.Start + gap.Count, gap.Count);
                             errorMessagesKwStart.Add(new ErrorMessageInfo
                             {

@@ -167,7 +167,7 @@ internal partial class ReplaceStart : IReplaceStart
                     int rightStepDistance = startData.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
 
                     (CalculateMultiSteppingsResult status, ICalculatedMultiStepItem[] narrowings) = instance.CalculateDoublingLeftSide(end, start, stepWidthLeftM, modulesStepsWidth, leftStepDistance, rightStepDistance);
-                    if (status == CalculateMultiSteppingsResult.None)
+                    if (status == CalculateMultiSteppingsResult.Success /* other version: None, no error */)
                     {
                         foreach (ICalculatedMultiStepItem item in narrowings)
                         {
@@ -323,7 +323,7 @@ internal partial class ReplaceStart : IReplaceStart
                     int rightStepDistance = startData.DoublingDistanceToEachOtherMode == DistanceMode.Fixed ? startData.DoublingDistanceToEachOtherFixedValue : 0;
 
                     (CalculateMultiSteppingsResult status, ICalculatedMultiStepItem[] narrowings) = instance.CalculateDoublingRightSide(start, end, stepWidthRightM, modulesStepsWidth, leftStepDistance, rightStepDistance);
-                    if (status == CalculateMultiSteppingsResult.None)
+                    if (status == CalculateMultiSteppingsResult.Success /* other version: None, no error */)
                     {
                         foreach (ICalculatedMultiStepItem item in narrowings)
                         {

@@ -169,7 +169,7 @@ namespace Phx.Components.Business
                 // With a positive excess and no items on this side the sum is 0 and the check
                 // fails. A side with zero or negative excess is not checked.
                 if (multiStepNarrowingItems
-                        .Where(item => item.Side == MultiStepSide.LeftSide)
+                        .Where(item => item.Side == MultiStepSide.Left)
                         .ToArray()
                         .Sum(item => (int)item.ShapeOverlapWidthNarrowing) != pairsInDoublingExcess)
                 {
@@ -183,7 +183,7 @@ namespace Phx.Components.Business
 
                 // same loop as before but other side
                 if (multiStepNarrowingItems
-                        .Where(item => item.Side == MultiStepSide.RightSide)
+                        .Where(item => item.Side == MultiStepSide.Right)
                         .ToArray()
                         .Sum(item => (int)item.ShapeOverlapWidthNarrowing) != pairsInDoublingExcess)
                 {
@@ -244,7 +244,7 @@ namespace Phx.Components.Business
                 // Both needle data sets are read again for each inside span, so each span builds
                 // on what the previous span stored on the row.
                 var formModuleKeyRw = lastRowOfStart.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
-                var formFlagsRw = lastRowOfStart.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.KnitElementFormFlags).GetWriteable();
+                var formFlagsRw = lastRowOfStart.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                 #region Check if multiple steps are required...
                 var calculateMultiSteppings = DependencyInjectionFactory.GetInstance<ICalculateMultiSteppings>();
@@ -312,7 +312,7 @@ namespace Phx.Components.Business
 
 
                     IMultiStepWideningItemRef[] multiStepItemsLeft = multiStepItems
-                        .Where(item => item.Side == MultiStepSide.LeftSide)
+                        .Where(item => item.Side == MultiStepSide.Left)
                         .ToArray();
                     int multiStepSumLeft = multiStepItemsLeft.Sum(item => (int)item.ShapeOverlapWidthWidening);
 
@@ -418,7 +418,7 @@ namespace Phx.Components.Business
                     }
 
                     IMultiStepWideningItemRef[] multiStepItemsRight = multiStepItems
-                        .Where(item => item.Side == MultiStepSide.RightSide)
+                        .Where(item => item.Side == MultiStepSide.Right)
                         .ToArray();
                     int multiStepSumRight = multiStepItemsRight.Sum(item => (int)item.ShapeOverlapWidthWidening);
 
@@ -487,7 +487,7 @@ namespace Phx.Components.Business
 
                 // write back ROF values...
                 lastRowOfStart.Set(NeedleDataKind.FormModuleKey, formModuleKeyRw);
-                lastRowOfStart.Set(NeedleDataKind.KnitElementFormFlags, formFlagsRw);
+                lastRowOfStart.Set(NeedleDataKind.FormFlags, formFlagsRw);
                 #endregion
             }
         }
