@@ -353,8 +353,8 @@ namespace Phx.Components.Business
                         if (keKeys[insertRowNeedler].Key != 0)
                         {
                             var multistepItem = targetStart.CreateMultiStepNarrowingItem();
-                            multistepItem.ShapeOverlapWidthNarrowing = formFlags[insertRowNeedler].GetNarrowingOverlapWidth();
-                            multistepItem.ShapeNarrowingLook = formFlags[insertRowNeedler].GetNarrowingLook();
+                            multistepItem.ShapeOverlapWidthNarrowing = FormFlagsEncoder.GetNarrowingOverlapWidth(formFlags[insertRowNeedler]);
+                            multistepItem.ShapeNarrowingLook = FormFlagsEncoder.GetNarrowingLook(formFlags[insertRowNeedler]);
                             // Left-side distances come out positive in column units: the loop
                             // walks leftward, so the needle difference is negative and is flipped.
                             // With a factor of 2, a hit at 8 after the last mark at 10 gives
@@ -398,8 +398,8 @@ namespace Phx.Components.Business
                         if (keKeys[insertRowNeedler].Key != 0)
                         {
                             var multistepItem = targetStart.CreateMultiStepNarrowingItem();
-                            multistepItem.ShapeOverlapWidthNarrowing = formFlags[insertRowNeedler].GetNarrowingOverlapWidth();
-                            multistepItem.ShapeNarrowingLook = formFlags[insertRowNeedler].GetNarrowingLook();
+                            multistepItem.ShapeOverlapWidthNarrowing = FormFlagsEncoder.GetNarrowingOverlapWidth(formFlags[insertRowNeedler]);
+                            multistepItem.ShapeNarrowingLook = FormFlagsEncoder.GetNarrowingLook(formFlags[insertRowNeedler]);
                             // Right-side distances are positive because the loop walks rightward.
                             // With a factor of 2 and lastRowNeedler at 12, a hit at 16 gives
                             // (16-12)/2 = 2.

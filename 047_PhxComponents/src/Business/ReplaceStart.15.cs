@@ -176,7 +176,7 @@ namespace Phx.Components.Business
                         // skipped.
                         if (rowForAddData.State is IDesignStateData data && !data.SinglePattern.PendingForms.Any())
                         {
-                            transparencyRw = rowForAddData.GetOrDefault(NeedleDataKind.Transparency).GetWriteable();
+                            transparencyRw = rowForAddData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                         }
 
                         var added = false;
@@ -295,9 +295,9 @@ namespace Phx.Components.Business
                 return;
             }
 
-            // A split is detected from any FormFlags.Split bit on the second row, not on the start
+            // A split is detected from any FormFlags.BasicSeparation bit (piece separation; another version's Split) on the second row, not on the start
             // row.
-            var forSplit = secondRow.GetOrDefault(NeedleDataKind.FormFlags).Occurrences.Any(a => (a & FormFlags.Split) != 0);
+            var forSplit = secondRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(a => (a & FormFlags.BasicSeparation) != 0);
             // More than two areas are always rejected, whether split or not. The error is placed
             // at the start of the second area, one row below the second row.
             if (spansOfFirstRow.Count > 2)
@@ -387,9 +387,9 @@ namespace Phx.Components.Business
                                                                   ref hasFormThreadingShift, out var tableItemRef) &&
                         countOfAdditionalStitchesCreatedByKnitElement != 0)
                     {
-                        var formModuleKeyWritable = rowStart.GetOrDefault(NeedleDataKind.FormModuleKey).GetWriteable();
+                        var formModuleKeyWritable = rowStart.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
 
-                        var formFlagsWritable = rowStart.GetOrDefault(NeedleDataKind.FormFlags).GetWriteable();
+                        var formFlagsWritable = rowStart.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                         // The key goes on the last of the added stitches counted from the left
                         // edge. For example, an edge at 10 with 3 extra stitches writes to needle
@@ -427,9 +427,9 @@ namespace Phx.Components.Business
                                                                   out var tableItemRef) &&
                         countOfAdditionalStitchesCreatedByKnitElement != 0)
                     {
-                        var formModuleKeyWritable = rowStart.GetOrDefault(NeedleDataKind.FormModuleKey).GetWriteable();
+                        var formModuleKeyWritable = rowStart.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
 
-                        var formFlagsWritable = rowStart.GetOrDefault(NeedleDataKind.FormFlags).GetWriteable();
+                        var formFlagsWritable = rowStart.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                         // On the right, the key goes on the leftmost of the added stitches. For
                         // example, an exclusive end of 60 with 3 extra stitches writes to needle

@@ -29,7 +29,7 @@ namespace Phx.Components.Business
             // Work is done on a clone of the current start data, and it is copied back only at the
             // end and only for a design state, so an early return leaves the stored start
             // unchanged.
-            IStartData newStart = IStartDataExtensions.PhxClone(singlePatternState.SinglePattern.StartData);
+            IStartData newStart = ((IPhxCloneable<IStartData>)singlePatternState.SinglePattern.StartData).PhxClone();
 
             IModuleData keInformation;
 
@@ -205,7 +205,7 @@ namespace Phx.Components.Business
             var rows = RemoveOutsideFormRows(singlePatternState);
 
 
-            ModuleRegionKind moduleRegionKind;
+            ModuleRegionKind moduleRegionKind = default; // the enum's default where another version's StitchCard was set (below)
 
             if (keInformation.MetaData.FabricType != FabricType.Kw)
             {
@@ -474,7 +474,7 @@ namespace Phx.Components.Business
                 int rowCount = GetDesignRowsFromStart(regionizedModule, rowRangeMarkElements, isDirectionDesign).Count;
 
                 // Start einfügen
-                IRowData[] insertedRows = singlePatternState.InsertRows(startWriteStateRow, rowCount);
+                IRowData[] insertedRows = singlePatternState.InsertRows(startWriteStateRow, rowCount, true, false, false);
                 SetToOutside(insertedRows);
 
                 // Inserted rows get the 1x1 float only when the design is not already 1x1 but the
@@ -607,7 +607,7 @@ namespace Phx.Components.Business
                 }
 
                 // Start einfügen
-                IRowData[] insertedRows = singlePatternState.InsertRows(startWriteStateRow, keRowData.Count);
+                IRowData[] insertedRows = singlePatternState.InsertRows(startWriteStateRow, keRowData.Count, true, false, false);
                 SetToOutside(insertedRows);
 
                 if (!is1X1Design && (singlePatternState.StateKind == StateKind.Design && designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne))

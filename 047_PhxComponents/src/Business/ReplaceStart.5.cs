@@ -227,7 +227,7 @@ namespace Phx.Components.Business
                             currentOpeningLayer = i;
                         }
                     }
-                    else if (formFlagsKe1[i].HasFlag(FormFlags.FormPieceBorder))
+                    else if (formFlagsKe1[i].HasFlag(FormFlags.BasicSeparation))
                     {
                         var formPiece = ((Layer: KwLayer.L0, Span: new PhxSpan<int>(i, 0)));
                         tubeInfo.OpeningRanges.Add(formPiece);
@@ -244,7 +244,7 @@ namespace Phx.Components.Business
                             currentOpeningLayer = i;
                         }
                     }
-                    else if (formFlagsKe0[i].HasFlag(FormFlags.FormPieceBorder))
+                    else if (formFlagsKe0[i].HasFlag(FormFlags.BasicSeparation))
                     {
                         var formPiece = ((Layer: KwLayer.L1, Span: new PhxSpan<int>(i, 0)));
                         tubeInfo.OpeningRanges.Add(formPiece);

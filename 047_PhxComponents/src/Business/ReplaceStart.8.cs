@@ -269,7 +269,7 @@ internal partial class ReplaceStart : IReplaceStart
                     {
                         items[cpos] = item;
 
-                        narrowFlags = FormFlags.No;
+                        narrowFlags = FormFlags.None;
                         narrowFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(narrowFlags, item.ShapeOverlapWidthNarrowing);
                         narrowFlags = FormFlagsEncoder.SetNarrowingLook(narrowFlags, item.ShapeNarrowingLook);
                         // Left marks step to the right, towards the middle, and right marks to the
@@ -419,7 +419,7 @@ internal partial class ReplaceStart : IReplaceStart
                         {
                             items[cpos] = item;
 
-                            narrowFlags = FormFlags.No;
+                            narrowFlags = FormFlags.None;
                             narrowFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(narrowFlags, item.ShapeOverlapWidthNarrowing);
                             narrowFlags = FormFlagsEncoder.SetNarrowingLook(narrowFlags, item.ShapeNarrowingLook);
                             narrowFlags = FormFlagsEncoder.SetNarrowingSteppingDirection(narrowFlags, ShapeSteppingDirection.ToLeft);
