@@ -442,10 +442,10 @@ namespace Phx.Components.Business
                 {
                     // Rows carrying CDCYCLE metadata must not copy the module cycle start; the
                     // mask is reset for every row so the choice never carries over.
-                    if (row.MetaData.GetCustomMetaData("CDCYCLE") is BlockInsertCycleMetaData)
-                        controlDataMask.Remove(ControlDataKind.ModuleCycleStart);
-                    else
-                        controlDataMask.Add(ControlDataKind.ModuleCycleStart);
+                    // other version: if (row.MetaData.GetCustomMetaData("CDCYCLE") is BlockInsertCycleMetaData)
+                    // other version:     controlDataMask.Remove(ControlDataKind.ModuleCycleStart);
+                    // other version: else
+                    // other version:     controlDataMask.Add(ControlDataKind.ModuleCycleStart);
                     var cycleJump = false;
                     foreach (var rowInfo in rowRangeInfos)
                     {

@@ -489,12 +489,12 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    var needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    // other version: var needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
-                    rowData.Set(NeedleDataKind.NeedleActionFront, needleDataFront);
-                    needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                    // other version: rowData.Set(NeedleDataKind.NeedleActionFront, needleDataFront);
+                    // other version: needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
-                    rowData.Set(NeedleDataKind.NeedleActionRear, needleDataFront);
+                    // other version: rowData.Set(NeedleDataKind.NeedleActionRear, needleDataFront);
                 }
                 
             }

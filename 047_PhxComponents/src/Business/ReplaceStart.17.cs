@@ -61,7 +61,7 @@ internal partial class ReplaceStart : IReplaceStart
         }
 
         var stepsModuleKey = stepsModule.Key;
-        var isPattern = state.StateKind == StateKind.Pattern;
+        var isPattern = state.StateKind == StateKind.Design; // StateKind.Pattern of another version (README)
 
         var positions = new List<PhxSpan<int>>();
         // Steps are placed separately in each span where positions can be taken.

@@ -300,7 +300,7 @@ namespace Phx.Components.Business
             // nach dem Ändern des FlexKw-Starts fehlen die die FlexKw-Infos für das Matching
             Dump_KwStartTubeDatas(kwStartTubeDatas);
             IReadOnlyList<IReplaceStart.TubeInfo> tubeInfos =
-                AnalyzePattern(DesignState, kwStartTubeDatas, keysAndDependentKeysCheckedForDeviation: null);
+                AnalyzePattern(DesignState, kwStartTubeDatas);
             Dump_TubeInfos(DesignState, tubeInfos);
             
             // If the element's repeat segments do not fit the analyzed tubes, the method returns
@@ -365,12 +365,12 @@ namespace Phx.Components.Business
             }
 
             IReadOnlyList<IRowData> rows = GetDesignRowsFromStart(regionizedModuleData, elementRanges.ToArray(),
-                removeIfEmpty: false);
+                false);
             int insertRowCount = rows.Count;
 
             // new empty rows
             InsertedRowsForStartInDesignState = ((IStateDataBase)singlePatternState).InsertRows(startRowIndex, insertRowCount,
-                copyData:false, insertDefaultData:false, insertSharedData:false);
+                true, false, false);
 
             // The new rows are marked as outside the form before their needle data is written.
             SetToOutside(InsertedRowsForStartInDesignState);
@@ -381,11 +381,11 @@ namespace Phx.Components.Business
             // trailing and every other action gives right trailing.
             if (false /* other version: defaultRearTrailing == NeedleActionId.Kw__LeerEintrag_Vorbereitet___Leer__Fangen___Leer_ */)
             {
-                rearTrailFillingData.Init(leftTrailng: true);
+                rearTrailFillingData.Init(true);
             }
             else
             {
-                rearTrailFillingData.Init(leftTrailng: false);
+                rearTrailFillingData.Init(false);
             }
             for (int i = 0; i < InsertedRowsForStartInDesignState.Length; ++i)
             {
@@ -434,12 +434,12 @@ namespace Phx.Components.Business
                     {
                         if (hasDoublings)
                         {
-                            SetMultiNarrowingKw(firstOldRow, kwStartTubeData.StartData, isInvers: false,  
+                            SetMultiNarrowingKw(firstOldRow, kwStartTubeData.StartData, false,  
                                 regionizedModuleData, tubeInfo);
                         }
                         if (hasInverseDoublings)
                         {
-                            SetMultiWideningKw(firstOldRow, kwStartTubeData.StartData, isInvers: true, 
+                            SetMultiWideningKw(firstOldRow, kwStartTubeData.StartData, true, 
                                 regionizedModuleData, tubeInfo);
                         }
                     }

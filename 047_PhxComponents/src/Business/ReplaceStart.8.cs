@@ -29,7 +29,7 @@ internal partial class ReplaceStart : IReplaceStart
     {
         IStateDataBase state = row.State;
 
-        bool isFormModule = state.StateKind == StateKind.FormModule;
+        bool isFormModule = false /* other version: state.StateKind == StateKind.FormModule */;
         bool correctMode = true;
         int scale = 2;
         ushort stepWidthLeftM = startData.DoublingWidthLeft;
