@@ -340,7 +340,7 @@ namespace Phx.Components.Business
             }
 
             var segmentWithRepeatHandling = DependencyInjectionFactory.GetInstance<IRepeatSegments>();
-            segmentWithRepeatHandling.Init(modulePattern: defaultModuleRegionOfStart.StateData.Module, moduleRegionKind: defaultModuleRegionOfStart.Key.ModuleRegionKind);
+            segmentWithRepeatHandling.Init(defaultModuleRegionOfStart.StateData.Module, defaultModuleRegionOfStart.Key.ModuleRegionKind);
 
             // If alternative endings are possible at the start,
             // and there are repeated segments at the start area in addition.

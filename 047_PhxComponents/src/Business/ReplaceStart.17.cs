@@ -96,7 +96,7 @@ internal partial class ReplaceStart : IReplaceStart
                 // them. If the user answers No, the existing steps are placed unchanged.
                 if (!isAlwaysCalculate)
                 {
-                    if (!this.VerifyExistingNarrowingSteps(exceedsStitchesLeft, exceedsStitchesRight, existingSteps))
+                    if (!VerifyExistingNarrowingSteps(exceedsStitchesLeft, exceedsStitchesRight, existingSteps))
                     {
                         var message = TranslationManager.Translation["ReplaceStart_MsxBox_QueryKillNarrowingStepMarks"].ToString();
                         var caption = TranslationManager.Translation["RegionManagementDialog_RemoveAllRegionsMessageHeadline"].ToString();
@@ -539,8 +539,8 @@ internal partial class ReplaceStart : IReplaceStart
             // KeOffsetX maps the pattern position to the column inside the start module.
             var offsetXAtInsertPos = lastRowOfStartInPattern.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[posPatternToInsert];
 
-            var needlActionIds = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetXAtInsertPos));
-            var needleActionIdsFront = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetXAtInsertPos));
+            var needlActionIds = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetXAtInsertPos, false));
+            var needleActionIdsFront = rowsOfStart.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetXAtInsertPos, false));
             var needlActionIdsBackFound = needlActionIds.Any(na => na.IsStitch());
             var needleActionIdsFrontFound = needleActionIdsFront.Any(na => na.IsStitch());
 

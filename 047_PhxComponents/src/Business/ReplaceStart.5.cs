@@ -373,8 +373,8 @@ namespace Phx.Components.Business
             // Row 0 replaces checkRow here, so checkRow only decides whether an empty list is
             // returned. The layer rows are the first front and back rows of the pattern.
             checkRow = targetDesignState.GetRowByIndex(0);
-            var firstCheckRowL1 = targetDesignState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.LayerFront);
-            var firstCheckRowL0 = targetDesignState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.LayerBack);
+            var firstCheckRowL1 = targetDesignState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L0);
+            var firstCheckRowL0 = targetDesignState.Rows.FirstOrDefault(_row => _row.RowIndex >= checkRow.RowIndex && _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1);
             // The analysis covers the full needle width.
             return CreateTubeInfos(targetDesignState, firstCheckRowL1, firstCheckRowL0, new PhxSpan<int>(0, targetDesignState.NrOfNeedles));
 

@@ -246,7 +246,7 @@ internal partial class ReplaceStart : IReplaceStart
                     // not be moved in overlappingStitches, reported after both sides are
                     // processed.
                     int cpos = CalculateNarrowingPositionConsideringStepAutoMoveMode(
-                        startRegionizedModule, startData, row, pos1, scale,
+                        startRegionizedModule, startData, row, pos1, (short)scale,
                         MultiStepSide.Left, dist3, dist2,
                         items, overlappingStitches);
 
@@ -394,7 +394,7 @@ internal partial class ReplaceStart : IReplaceStart
                         }
 
                         int cpos = CalculateNarrowingPositionConsideringStepAutoMoveMode(
-                            startRegionizedModule, startData, row, pos1, scale,
+                            startRegionizedModule, startData, row, pos1, (short)scale,
                             MultiStepSide.Right, dist3, dist2,
                             items, overlappingStitches);
 

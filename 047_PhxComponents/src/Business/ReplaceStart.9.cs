@@ -133,8 +133,8 @@ namespace Phx.Components.Business
             IRowData knittingTechnicRowOfStart, IRowData rowOfPattern)
         {
             ushort offsetX = rowOfPattern.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[posPattern];
-            NeedleActionId frontAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetX, isZAbsolute: false);
-            NeedleActionId backAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetX, isZAbsolute: false);
+            NeedleActionId frontAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetX, false);
+            NeedleActionId backAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetX, false);
             return isFront ? frontAction.IsStitch() : backAction.IsStitch();
         }
 
@@ -162,8 +162,8 @@ namespace Phx.Components.Business
                 == kwLayer).ToArray();
                 if (technicRows.Any())
                 {
-                    NeedleActionId[] frontActions = technicRows.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, keOffsetX, isZAbsolute: false)).ToArray();
-                    NeedleActionId[] backActions = technicRows.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, keOffsetX, isZAbsolute: false)).ToArray();
+                    NeedleActionId[] frontActions = technicRows.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, keOffsetX, false)).ToArray();
+                    NeedleActionId[] backActions = technicRows.Select(row => row.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, keOffsetX, false)).ToArray();
                     for (int techRowIndex = 0; techRowIndex < technicRows.Length; techRowIndex++)
                     {
                         // The first technical row of that visual row that knits on either bed at

@@ -87,7 +87,7 @@ namespace Phx.Components.Business
                 }
             }
 
-            List<ControlDataRange> rowRangeMarkList = moduleStateData.GetControlDataRanges(ControlDataKind.RowRangeMarks, firstRow, lastRow);
+            IReadOnlyList<ControlDataRange> rowRangeMarkList = moduleStateData.GetControlDataRanges(ControlDataKind.RowRangeMarks, firstRow, lastRow);
 
 
             #region  RowRangeMarks

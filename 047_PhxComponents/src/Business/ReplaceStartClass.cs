@@ -293,7 +293,7 @@ namespace Phx.Components.Business
                         int left = this.is1X1Start ? (insideSpanItem.Start / widthConsumption) : insideSpanItem.Start;
                         int right = this.is1X1Start ? (needleStart / widthConsumption) : needleStart;
                         (bool successfullyMatched, ICalculatedMultiStepItem[] calculatedItems) =
-                            calculateMultiSteppings.CalculateLeftSide(right, left, sequenceCount);
+                            calculateMultiSteppings.CalculateLeftSide(right, left, sequenceCount, null, 0, 1);
                         if (successfullyMatched)
                         {
                             // add the calculated items to the respective shape
@@ -400,7 +400,7 @@ namespace Phx.Components.Business
                         int left = this.is1X1Start ? (needleStart / widthConsumption) : needleStart;
                         int right = this.is1X1Start ? ((insideSpanItem.Start + insideSpanItem.Count - 1) / widthConsumption) : (insideSpanItem.Start + insideSpanItem.Count - 1);
                         (bool successfullyMatched, ICalculatedMultiStepItem[] calculatedItems) =
-                            calculateMultiSteppings.CalculateRightSide(left, right, sequenceCount);
+                            calculateMultiSteppings.CalculateRightSide(left, right, sequenceCount, null, 0, 1);
                         if (successfullyMatched)
                         {
                             // add the calculated items to the respective shape
