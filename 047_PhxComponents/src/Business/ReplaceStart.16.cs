@@ -470,7 +470,7 @@ namespace Phx.Components.Business
 
         /// <summary>
         /// Marks needles fromNeedle to fromNeedle + count - 1 as outside form in every row:
-        /// transparent for design state data, and middle needle front and rear otherwise.
+        /// transparent for design state data, and OutsideForm (another version's middle needle) front and rear otherwise.
         /// GetColumnsOutsideForm tests for these same two values.
         /// </summary>
         static void SetOutsideFormToState(IStateDataBase stateData, int fromNeedle, int count)
@@ -489,12 +489,12 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    // other version: var needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-                    // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
-                    // other version: rowData.Set(NeedleDataKind.NeedleActionFront, needleDataFront);
-                    // other version: needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    // other version: needleDataFront.Fill(fromNeedle, count, NeedleActionId.MiddleNeedle);
-                    // other version: rowData.Set(NeedleDataKind.NeedleActionRear, needleDataFront);
+                    var needleDataFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    needleDataFront.Fill(fromNeedle, count, NeedleActionId.OutsideForm /* other version: MiddleNeedle */);
+                    rowData.Set(NeedleDataKind.NeedleActionFront, needleDataFront);
+                    var needleDataRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                    needleDataRear.Fill(fromNeedle, count, NeedleActionId.OutsideForm /* other version: MiddleNeedle */);
+                    rowData.Set(NeedleDataKind.NeedleActionRear, needleDataRear);
                 }
                 
             }
@@ -599,7 +599,7 @@ namespace Phx.Components.Business
                 var transparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                 foreach (var colData in columnsToCheck)
                 {
-                    if (true /* other version: actionData[colData.ColumnIndex] != NeedleActionId.MiddleNeedle */ &&
+                    if (actionData[colData.ColumnIndex] != NeedleActionId.OutsideForm /* other version: MiddleNeedle */ &&
                         transparencyData[colData.ColumnIndex] != NeedleTransparency.Transparent)
                     {
                         result.Remove(colData);
