@@ -1053,7 +1053,7 @@ namespace Phx.Components.Technic
                           // repetition up to VL/VR max.
                           if (this.RangeMarkType[i] == FixedDalranixRowRangeMarkKeyValues.RepetitionUntilVlVrMax)
                           {
-                              if (((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).RackingRelationInstruction == RackingRelation.VlVrRelative && amountOfRelativRacking != 0)
+                              if (((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).RackingRelationInstruction == RackingRelation.Relative && amountOfRelativRacking != 0)
                               {
                                   lastRange.AmountOfRelativRacking += amountOfRelativRacking;
                               }
@@ -2040,7 +2040,7 @@ namespace Phx.Components.Technic
 
               if (isDataInArea == false)
               {
-                  if (0 < (attrib & CaAttribs.WarpColorData))
+                  if (0 < (attrib & CaAttribs.WarpData))
                   {
                       if (this.CachesOfNeedleData[rowIndex].WarpYcColorCache[pos].Key != 0)
                       {
@@ -3601,7 +3601,7 @@ namespace Phx.Components.Technic
                               RackingMax.VrMax)
                           {
                               this.CacheDoSuppressKnitIn[destRowIndex] = true;
-                              ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingRelationInstruction(RackingRelation.NotDefined);
+                              ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingRelationInstruction(RackingRelation.Absolute);
                               ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetValue(copySpan.RackingAmount.Value);
                               ((IControlDataRackingRearValueRw)this.CachesOfControlData[destRowIndex].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.Off);
                           }
@@ -3860,7 +3860,7 @@ namespace Phx.Components.Technic
 
                     ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetRackingMaxInstruction(RackingMax.Off);
                 }
-                else if (((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).RackingRelationInstruction == RackingRelation.VlVrRelative)
+                else if (((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).RackingRelationInstruction == RackingRelation.Relative)
                 {
                     // A VL/VR-relative row adds its amount to the previous row's racking. For
                     // example, previous 4 and amount -2 give 2.
@@ -3879,7 +3879,7 @@ namespace Phx.Components.Technic
 
                 if (skipAdd)
                 {
-                    ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetRackingRelationInstruction(RackingRelation.NotDefined);
+                    ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetRackingRelationInstruction(RackingRelation.Absolute);
                     ((IControlDataRackingRearValueRw)this.CachesOfControlData[i].ControlDataBaseRws[RackingRearIndex]).SetValue(nextAmountRange);
                 }
 
