@@ -2904,6 +2904,15 @@ namespace Phx.Components.Technic {
         }
 
         /// <summary>
+        /// The stroke generation's form of the pre-process helper of the same name: base needle
+        /// data and the reference row's control data (cycles only where copyCycles is set).
+        /// </summary>
+        private static void SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(IRowData referenzRow, IRowData newRow, StrokeGenGlobAccessor globAccessor, bool copyCycles)
+        {
+            StrokePreProcessing.SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(referenzRow, newRow, copyCycles, globAccessor.State);
+        }
+
+        /// <summary>
         /// Write the control data from a strokeRow to the pattern
         /// </summary>
         /// <param name="stroke">Stroke containing the strokeRow</param>

@@ -3399,6 +3399,76 @@ namespace Phx.Components.Technic
             }
         }
 
+        /// <summary>
+        /// Copies one bed half of a row that is divided for asynchronous tandem into a new row:
+        /// the source row's control data, the needles of that half (the left half up to and with
+        /// middleOfBeds, as the division tests a span's start against it; the right half after
+        /// it) and the given carriage direction. secondSystemHalf marks the row that the second
+        /// half of the systems knits (see IsKnitSystemValidForRow); the row's system is left as
+        /// the division set it, the stroke generation picks it.
+        /// </summary>
+        private static void CopyRowData(IRowData sourceRow, IRowData newRow, bool leftPart, int middleOfBeds, CarriageDirection carriageDirection, bool secondSystemHalf = false)
+        {
+            sourceRow.CopyControlDataTo(newRow);
+            int needleCount = sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Length;
+            int fromNeedle = leftPart ? 0 : middleOfBeds + 1;
+            int toNeedle = leftPart ? Math.Min(middleOfBeds, needleCount - 1) : needleCount - 1;
+            if (toNeedle >= fromNeedle)
+            {
+                sourceRow.CopyNeedles(fromNeedle, toNeedle - fromNeedle + 1, true, newRow);
+            }
+
+            IControlDataCarriageDirectionRw carDirW = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
+            carDirW.SetCarriageDirectionInstruction(carriageDirection);
+            newRow.Set(ControlDataKind.CarriageDirection, carDirW);
+        }
+
+        /// <summary>
+        /// Inserts an empty stroke in the given carriage direction at the given row, below it or
+        /// above it, built as CreateEmptyStrokeInOppositeDirection builds one.
+        /// </summary>
+        private static void InsertEmptyStroke(IStateDataBase state, int rowIndex, bool insertAbove, CarriageDirection carriageDirection)
+        {
+            IRowData referenzRow = state.GetRowByIndex(rowIndex);
+            IRowData newRow = state.InsertRows(rowIndex, 1, insertAbove, false, false)[0];
+            SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(referenzRow, newRow, true, state);
+
+            IControlDataKnittingSystemRw knittingSystemW = newRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
+            // other version (as CreateEmptyStrokeInOppositeDirection): knittingSystemW.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.Invalid);
+            newRow.Set(ControlDataKind.KnittingSystem, knittingSystemW);
+
+            IControlDataCarriageDirectionRw carDirW = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
+            carDirW.SetCarriageDirectionInstruction(carriageDirection);
+            newRow.Set(ControlDataKind.CarriageDirection, carDirW);
+        }
+
+        /// <summary>
+        /// Gives a new row the base needle data, which knits nothing (every needle at the state's
+        /// empty needle action, the needles outside the reference row's form at OutsideForm), and
+        /// the reference row's control data; its switchable cycles only where copyCycles is set
+        /// (the callers that pass false add the cycles themselves).
+        /// </summary>
+        internal static void SetBaseNeedleDataAndCopyControlColumnDataFromReferenzToNewRow(IRowData referenzRow, IRowData newRow, bool copyCycles, IStateDataBase state)
+        {
+            INeedleDataNeedleActionFront referenzFront = referenzRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            INeedleDataNeedleActionRear referenzRear = referenzRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
+            var front = newRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var rear = newRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            for (int i = 0; i < front.Length; i++)
+            {
+                front[i] = i < referenzFront.Length && referenzFront[i] == NeedleActionId.OutsideForm ? NeedleActionId.OutsideForm : state.DefaultNeedleData.EmptyNeedleActionFrontValue;
+            }
+            for (int i = 0; i < rear.Length; i++)
+            {
+                rear[i] = i < referenzRear.Length && referenzRear[i] == NeedleActionId.OutsideForm ? NeedleActionId.OutsideForm : state.DefaultNeedleData.EmptyNeedleActionRearValue;
+            }
+            newRow.Set(NeedleDataKind.NeedleActionFront, front);
+            newRow.Set(NeedleDataKind.NeedleActionRear, rear);
+
+            ControlDataKind[] kinds = referenzRow.UsedControlData.Where(kind => copyCycles || kind != ControlDataKind.Cycles).ToArray();
+            RowDataExtensions.CopyRowData(newRow, referenzRow, kinds, null, false);
+        }
+
         private struct AsyncRowData
         {
             public bool RowToDevide;

@@ -499,6 +499,122 @@ namespace Phx.Components.TechnicStrokeGeneration
         }
 
         /// <summary>
+        /// Fills the static data of every used yarn carrier (engaging widths, base side and inner
+        /// position as the overrun calculator reads them, cabinet widths, clamp exclusion), its
+        /// clamp position and the systems that can bring it to the clamp or take it out of the
+        /// clamp (the systems that reach the clamp position within the end switches, as
+        /// ProcessingOfOneRow.CanSysReachCarriagePosition tests a stroke), the double positioning
+        /// of each side and the Qw/Qt inlay types in use. Returns false where the clamp is to be
+        /// used but cannot be: the machine has no clamp, or a carrier that is not excluded from
+        /// clamping has no system to clamp it or to take it out of the clamp.
+        /// </summary>
+        internal bool InitYcData(NeedlePositionConverter converter, ITableRefYc ycTable, Key16 regionKey, bool useClamp, Key16[] usedYarnCarriers, ProcessUnitStrokeGeneration puStrokeGeneration, IProcessUnitOverrunCalculator overrunCalc)
+        {
+            bool clampPossible = useClamp && MachineData.Attrib.Clamp.IsClampPossible;
+            if (useClamp && !clampPossible)
+            {
+                return false;
+            }
+
+            bool leftInner = false, leftOuter = false, rightInner = false, rightOuter = false;
+            foreach (Key16 key in usedYarnCarriers ?? new Key16[0])
+            {
+                ITableItemRefYc ycItem = ycTable[key];
+                if (ycItem == null)
+                {
+                    continue;
+                }
+
+                var ycType = ycItem.YarnCarrierType;
+                IsAnyYcTypeQwUsed |= ycType == YcType.InlayThreadQw;
+                IsAnyYcTypeQtUsed |= ycType == YcType.InlayThreadQt1 || ycType == YcType.InlayThreadQt2 || ycType == YcType.InlayThreadQt3;
+
+                var basePosition = ycItem.BasePosition;
+                bool isLeft = basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.L || basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.LL
+                    || basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.LLL || basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.LLLL;
+                bool isInner = basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.L || basePosition == Phx.Components.Data.PatternData.Tables.BasePosition.R;
+                if (isLeft)
+                {
+                    leftInner |= isInner;
+                    leftOuter |= !isInner;
+                }
+                else
+                {
+                    rightInner |= isInner;
+                    rightOuter |= !isInner;
+                }
+
+                var engagingWidth = GetEngagingWidth(ycItem, out int differenceLeft, out int differenceRight);
+                IMcAttribSupportedYcItem supportedType = MachineData.Attrib.SupportedYc.PossibleYcTypes.FirstOrDefault(item => item.YcType == ycType)
+                    ?? MachineData.Attrib.SupportedYc.PossibleYcTypes.FirstOrDefault();
+                var parameter = new YcParameter
+                {
+                    EngagingWidthLeftNic32 = engagingWidth.Item1,
+                    EngagingWidthRightNic32 = engagingWidth.Item2,
+                    DifferenceToDefaultEngagingWidthLeftNic32 = differenceLeft,
+                    DifferenceToDefaultEngagingWidthRightNic32 = differenceRight,
+                    IsBasePositionIsLeft = isLeft,
+                    IsInnerPositionToNeedleBed = isInner,
+                    // No file holds the weft correction of a carrier: it stays 0.
+                    CorrectionIfYcIsUsedAsWeftNic32 = 0,
+                    // The machine type's width, as the overrun calculator gives it to its engine.
+                    CabinetWidthNic = supportedType != null ? (int)Math.Ceiling(supportedType.Width) : 0,
+                    // The table keeps the cabinet width in Nic32 (1/32 inch).
+                    CabinetWidthMM = (int)Math.Round(ycItem.CabinetWidth * 25.4 / 32d),
+                    IsExcludingYcForClamping = ycItem.IsExcludingYcForClamping,
+                };
+                YcStaticPara[key] = parameter;
+
+                var reachability = new YcClampReachability();
+                if (clampPossible)
+                {
+                    reachability.ClampPosInNic32 = GetClampPosOfTrack(ycItem.Track, ycItem, overrunCalc);
+                    int clampNeedle = converter.Nic32PositionToNeedle(reachability.ClampPosInNic32);
+                    int needleCount = puStrokeGeneration.State.NrOfNeedles;
+                    for (int systemNo = 1; systemNo <= Math.Min(MaxUsableKnitSys, MaxSystem); systemNo++)
+                    {
+                        // A carrier is clamped at the end of a stroke towards its side and leaves the
+                        // clamp at the start of a stroke away from it; the system must reach the clamp.
+                        if (isLeft)
+                        {
+                            reachability.LogicSystemsToClamp[systemNo] = ProcessingOfOneRow.CanSysReachCarriagePosition(systemNo, CarriageDirection.RightToLeft, reachability.ClampPosInNic32, 0, clampNeedle, clampNeedle, needleCount, this);
+                            reachability.LogicSystemsToGetOutClamp[systemNo] = ProcessingOfOneRow.CanSysReachCarriagePosition(systemNo, CarriageDirection.LeftToRight, reachability.ClampPosInNic32, 0, clampNeedle, clampNeedle, needleCount, this);
+                        }
+                        else
+                        {
+                            reachability.LogicSystemsToClamp[systemNo] = ProcessingOfOneRow.CanSysReachCarriagePosition(systemNo, CarriageDirection.LeftToRight, 0, reachability.ClampPosInNic32, clampNeedle, clampNeedle, needleCount, this);
+                            reachability.LogicSystemsToGetOutClamp[systemNo] = ProcessingOfOneRow.CanSysReachCarriagePosition(systemNo, CarriageDirection.RightToLeft, 0, reachability.ClampPosInNic32, clampNeedle, clampNeedle, needleCount, this);
+                        }
+
+                        if (reachability.LogicSystemsToClamp[systemNo])
+                        {
+                            reachability.LastSystemToClamp = systemNo;
+                        }
+
+                        if (reachability.LogicSystemsToGetOutClamp[systemNo] && reachability.FirstSystemToGetOutOfclamp == 0)
+                        {
+                            reachability.FirstSystemToGetOutOfclamp = systemNo;
+                        }
+                    }
+
+                    // With no weft correction (see above) a weft carrier leaves the clamp from the
+                    // same first system.
+                    reachability.FirstSystemToGetOutOfclampInKnittingWeft = reachability.FirstSystemToGetOutOfclamp;
+                    if (!parameter.IsExcludingYcForClamping && (reachability.LastSystemToClamp == 0 || reachability.FirstSystemToGetOutOfclamp == 0))
+                    {
+                        return false;
+                    }
+                }
+
+                YcClampAndParkSystemReachabilityDict[key] = reachability;
+            }
+
+            LeftSideDoublePositioningYc = leftInner && leftOuter;
+            RightSideDoublePositioningYc = rightInner && rightOuter;
+            return true;
+        }
+
+        /// <summary>
         /// Ergibt die Clampposition in Nadeln auf dem gegebenen Y/CI-Track
         /// </summary>
         private int GetClampPosOfTrack(int trackNumber, ITableItemRefYc ycItem, IProcessUnitOverrunCalculator overrunCalc)
