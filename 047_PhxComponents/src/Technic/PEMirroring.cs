@@ -10,6 +10,7 @@ using Phx.Extensions;
 using System.Collections;
 using Phx.Components.Technic;
 using System.Linq;
+using Shape = Phx.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.Technic
 {
@@ -24,10 +25,10 @@ namespace Phx.Components.Technic
         //Da Shape-Narrowing/Wideninig nicht immer ersetzt werden muss, wird ein Dict in die Gegenrichtung benutzt
         private static readonly Dictionary<FormFlags, FormFlags> FormFlagMirrors = new()
             {
-                { FormFlags.ShapeNarrowingToRight, FormFlags.ShapeNarrowingToLeft },
-                { FormFlags.ShapeNarrowingToLeft, FormFlags.ShapeNarrowingToRight },
-                { FormFlags.ShapeWideningToRight, FormFlags.ShapeWideningToLeft},
-                { FormFlags.ShapeWideningToLeft, FormFlags.ShapeWideningToRight},
+                // other version: { FormFlags.ShapeNarrowingToRight, FormFlags.ShapeNarrowingToLeft },
+                // other version: { FormFlags.ShapeNarrowingToLeft, FormFlags.ShapeNarrowingToRight },
+                // other version: { FormFlags.ShapeWideningToRight, FormFlags.ShapeWideningToLeft},
+                // other version: { FormFlags.ShapeWideningToLeft, FormFlags.ShapeWideningToRight},
             };
 
 
@@ -61,7 +62,7 @@ namespace Phx.Components.Technic
 
             // This flag forces the early null return further down. The later branches that test it
             // therefore never run with it set.
-            bool isAutoSelectorProject = orgPe.PatternProject.ProjectKind == PatternProjectKind.AutoSelectorPatternProject;
+            bool isAutoSelectorProject = false /* other version: orgPe.PatternProject.ProjectKind == PatternProjectKind.AutoSelectorPatternProject */;
 
             IPatternElementData newPattern;
             if (orgPe.IsMcJacquard )
@@ -152,7 +153,7 @@ namespace Phx.Components.Technic
                         if (module != null)
                         {
                             //Zeilen und Maschen adressieren
-                            if (module.ModuleType == ModuleTypes.KEMckmsRib)
+                            if (false /* other version: module.ModuleType == ModuleTypes.KEMckmsRib */)
                             {
                                 if (!verticalFlip)
                                 {
@@ -272,7 +273,7 @@ namespace Phx.Components.Technic
                     {
                         IModuleStateData stM = mod.StateData;
 
-                        if (mod.ModuleType == ModuleTypes.KEDiamondRib)
+                        if (false /* other version: mod.ModuleType == ModuleTypes.KEDiamondRib */)
                         {
                             //Kehrt die ModuleRegionKind um (Links -> Rechts  bzw. Rechts -> Links)
                             ModuleRegionKind moduleMap = moduleKey.ModuleRegionKind;
@@ -345,13 +346,14 @@ namespace Phx.Components.Technic
                 {
                     // These kinds are never copied. Their bits would be evaluated against the
                     // wrong state, so the new element keeps its own values for them.
-                    if (nd == NeedleDataKind.CourseNumberOffset	||	//(Hier stehen Bits, deren Auswertung einen Zustand mit Daten hervorruft, die hier nicht kopiert werden sollen. Wird nach dem falschen Objekt ausgewertet)
-                        nd == NeedleDataKind.WaleNumberOffset	||	//(This consists of bits, on evaluating these a state with incorrect data is created (possibly reading wrong state), therefore every flag of this is set separately. Directed exception where the object itself is neglected. 
-                        nd == NeedleDataKind.NeedleLineNumber	||	//(Hier stehen Bits, deren Auswertung einen Zustand mit Daten hervorruft, die hier nicht kopiert werden sollen. Wird nach dem falschen Objekt ausgewertet.)
-                        nd == NeedleDataKind.TileOffsetY        ||
-                        nd == NeedleDataKind.TileOffsetX        ||
-                        nd == NeedleDataKind.UniqueTileId       ||
-                        nd == NeedleDataKind.TransferStitchRef)
+                    if (false /* other version: the kinds below */)
+                    // other version: if (nd == NeedleDataKind.CourseNumberOffset	||	//(Hier stehen Bits, deren Auswertung einen Zustand mit Daten hervorruft, die hier nicht kopiert werden sollen. Wird nach dem falschen Objekt ausgewertet)
+                    // other version: nd == NeedleDataKind.WaleNumberOffset	||	//(This consists of bits, on evaluating these a state with incorrect data is created (possibly reading wrong state), therefore every flag of this is set separately. Directed exception where the object itself is neglected.
+                    // other version: nd == NeedleDataKind.NeedleLineNumber	||	//(Hier stehen Bits, deren Auswertung einen Zustand mit Daten hervorruft, die hier nicht kopiert werden sollen. Wird nach dem falschen Objekt ausgewertet.)
+                    // other version: nd == NeedleDataKind.TileOffsetY        ||
+                    // other version: nd == NeedleDataKind.TileOffsetX        ||
+                    // other version: nd == NeedleDataKind.UniqueTileId       ||
+                    // other version: nd == NeedleDataKind.TransferStitchRef)
                     {
                         continue;
                     }
@@ -375,15 +377,14 @@ namespace Phx.Components.Technic
                             {
                                 if (formFlags[i] != FormFlags.None)
                                 {
-                                    if (formFlags[i].HasFlag(FormFlags.ShapeNarrowingOn))//Checked ob ein Narrowing auf der Nadel liegt
-                                    {
-                                        formFlags[i] -= FormFlags.ShapeNarrowingOn;
-
-                                        if(i>0)
-                                        {
-                                            formFlags[i - 1] |= FormFlags.ShapeNarrowingOn; 
-                                        }
-                                    }
+                                    // other version: if (formFlags[i].HasFlag(FormFlags.ShapeNarrowingOn))//Checked ob ein Narrowing auf der Nadel liegt
+                                    // other version: {
+                                    // other version:     formFlags[i] -= FormFlags.ShapeNarrowingOn;
+                                    // other version:     if(i>0)
+                                    // other version:     {
+                                    // other version:         formFlags[i - 1] |= FormFlags.ShapeNarrowingOn; 
+                                    // other version:     }
+                                    // other version: }
 
                                     // Flags to swap are collected first and swapped afterwards.
                                     // Swapping inside the lookup loop would let a just-written
@@ -427,7 +428,7 @@ namespace Phx.Components.Technic
                 /* Mittels RowWise-Dictionary auf die Module-KEYS zugreifen, welche gespiegelt wurden, jedoch nur für die Positionen aus der Zeile
                    dann mit den gültigen KEKeys aus dem VDA aktualisieren*/
 
-                row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormKeReservedExtraDim).TryGetInternalBuffer(out KeKey16[] keKeys);
+                row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).TryGetInternalBuffer(out KeKey16[] keKeys);
                 
                 
                 INeedleDataFormFlagsRw formFlagsBuffer = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
@@ -446,30 +447,30 @@ namespace Phx.Components.Technic
                             // For shape narrowing and widening KEs the stepping direction is
                             // swapped between left and right. Any other direction value is left as
                             // it is.
-                            if(module.ModuleType == ModuleTypes.KEShapeNarrowing || module.ModuleType == ModuleTypes.KEShapeNarrowingTW)
+                            if(module.ModuleType == ModuleTypes.NarrowingFormModule || module.ModuleType == ModuleTypes.MultiNarrowingFormModule)
                             {
-                                if(formFlagsBuffer[i].GetNarrowingSteppingDirection() == Shape.ShapeSteppingDirection.ToRight)
+                                if(FormFlagsEncoder.GetNarrowingSteppingDirection(formFlagsBuffer[i]) == Shape.ShapeSteppingDirection.ToRight)
                                 {
-                                    formFlagsBuffer[i] = formFlagsBuffer[i].SetNarrowingSteppingDirection(Shape.ShapeSteppingDirection.ToLeft);
+                                    formFlagsBuffer[i] = FormFlagsEncoder.SetNarrowingSteppingDirection(formFlagsBuffer[i], Shape.ShapeSteppingDirection.ToLeft);
                                     couldRts = true;
                                 }
-                                else if (formFlagsBuffer[i].GetNarrowingSteppingDirection() == Shape.ShapeSteppingDirection.ToLeft)
+                                else if (FormFlagsEncoder.GetNarrowingSteppingDirection(formFlagsBuffer[i]) == Shape.ShapeSteppingDirection.ToLeft)
                                 {
-                                    formFlagsBuffer[i] = formFlagsBuffer[i].SetNarrowingSteppingDirection(Shape.ShapeSteppingDirection.ToRight);
+                                    formFlagsBuffer[i] = FormFlagsEncoder.SetNarrowingSteppingDirection(formFlagsBuffer[i], Shape.ShapeSteppingDirection.ToRight);
                                     couldRts = true;
                                 }
 
                             }
-                            else if( module.ModuleType == ModuleTypes.KEShapeWidening || module.ModuleType == ModuleTypes.KEShapeWideningTW)
+                            else if( module.ModuleType == ModuleTypes.WideningFormModule || module.ModuleType == ModuleTypes.MultiWideningFormModule)
                             {
-                                if (formFlagsBuffer[i].GetWideningSteppingDirection() == Shape.ShapeSteppingDirection.ToRight)
+                                if (FormFlagsEncoder.GetWideningSteppingDirection(formFlagsBuffer[i]) == Shape.ShapeSteppingDirection.ToRight)
                                 {
-                                    formFlagsBuffer[i] = formFlagsBuffer[i].SetWideningSteppingDirection(Shape.ShapeSteppingDirection.ToLeft);
+                                    formFlagsBuffer[i] = FormFlagsEncoder.SetWideningSteppingDirection(formFlagsBuffer[i], Shape.ShapeSteppingDirection.ToLeft);
                                     couldRts = true;
                                 }
-                                else if (formFlagsBuffer[i].GetWideningSteppingDirection() == Shape.ShapeSteppingDirection.ToLeft)
+                                else if (FormFlagsEncoder.GetWideningSteppingDirection(formFlagsBuffer[i]) == Shape.ShapeSteppingDirection.ToLeft)
                                 {
-                                    formFlagsBuffer[i] = formFlagsBuffer[i].SetWideningSteppingDirection(Shape.ShapeSteppingDirection.ToRight);
+                                    formFlagsBuffer[i] = FormFlagsEncoder.SetWideningSteppingDirection(formFlagsBuffer[i], Shape.ShapeSteppingDirection.ToRight);
                                     couldRts = true;
                                 }
                             }
@@ -570,10 +571,10 @@ namespace Phx.Components.Technic
                                 var module = newPattern.PatternProject.ModuleCollection.GetModuleRegionHost(newModuleKeys[n].UnFlaggedKey)?.Module;
                                 // Only diamond rib KEs whose key was remapped get their cells
                                 // re-inserted from the mirrored region.
-                                if (module != null && module.ModuleType == ModuleTypes.KEDiamondRib && neuModulKeys.ContainsKey(newModuleKeys[n]))  
+                                if (module != null && false /* other version: module.ModuleType == ModuleTypes.KEDiamondRib */ && neuModulKeys.ContainsKey(newModuleKeys[n]))  
                                 {
                                     IModuleStateData machineState = module?.StateData;
-                                    if (module?.ModuleType != ModuleTypes.KEDiamondRib)
+                                    if (true /* other version: module?.ModuleType != ModuleTypes.KEDiamondRib */)
                                     {
                                         continue;
                                     }

@@ -52,7 +52,7 @@ namespace Phx.Components.Technic
 
             if (machineInfo != null && machineInfo.ClampPositions != null)
             {
-                if (yc.Clamp == ClampInstruction.Yes)
+                if (yc.Clamp == ClampInstruction.Clamp)
                 {
                     // Any of the left base positions clamps on the left side; every other base
                     // position clamps on the right.
