@@ -19,7 +19,7 @@ namespace Phx.Components.Technic
             // other system the request passes this check.
             if (request.IsSystemS1ToS6() && (byte)request.KnitSys > globAccessor.McConfigData.MaxUsableKnitSys)
             {
-                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Abort;
+                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotValid;
                 processingAndErrorStatus.ErrorParam = request.KnitSys.ToString();
                 processingAndErrorStatus.RowId = request.RowId;
@@ -31,16 +31,16 @@ namespace Phx.Components.Technic
             RowDataCache rowData = globAccessor.PatternCache.Get(request.RowIndex);
 
             // A failing sub-check may already have set Failed; that status is kept, and any other
-            // outcome is turned into Ignored so the request is skipped rather than aborting the
+            // outcome is turned into NotPossible so the request is skipped rather than aborting the
             // run.
             if (CheckMultiSystemKnittingInRow(request, globAccessor, processStateAttribs, processingAndErrorStatus, rowData) == false)
             {
-                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 return false;
             }
             if(CheckYarnCarrierStartEndPosWithSystemInRow(request, globAccessor, processStateAttribs, processingAndErrorStatus, rowData) == false)
             {
-                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 return false;
             }
 
@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
             {
                 if(request.IsSystemS1ToS6() == false)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Abort;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotValid;
                     processingAndErrorStatus.RowId = request.RowId;
                     return false;
@@ -69,12 +69,12 @@ namespace Phx.Components.Technic
                         // the request is only ignored so a different system can be tried.
                         if(rowData.KnitSys != null && rowData.KnitSys.Value == request.KnitSys)
                         {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Abort;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotValid;
                             processingAndErrorStatus.RowId = request.RowId;
                             return false;
                         }
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                         return false;
                     }
                 }
@@ -105,7 +105,7 @@ namespace Phx.Components.Technic
                     }
                     if (needClamp == true)
                     {
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Abort;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking;
                         processingAndErrorStatus.RowId = request.RowId;
                         return false;
@@ -115,7 +115,7 @@ namespace Phx.Components.Technic
 
             if (CheckNeedleDataInRow(request, globAccessor, processStateAttribs, processingAndErrorStatus, rowData, state) == false)
             {
-                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 return false;
             }
 
@@ -135,7 +135,7 @@ namespace Phx.Components.Technic
                         {
                             if(state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection.Value == request.CarriageDir)
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                 return false;
                             }
                         }
@@ -148,15 +148,15 @@ namespace Phx.Components.Technic
                     var lastStroke = state.FinishedStrokes.Last();
                     if (lastStroke.CarrDirection != null && lastStroke.CarrDirection.Value == request.CarriageDir)
                     {
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                         return false;
                     }
 
                     if (lastStroke.StrokeRows.Any() == true)
                     {
-                        if(lastStroke.StrokeRows.Last().KnitSystem == (Data.PatternData.State.IControlDataEnums.KnittingSystem)KnittingSystem.SystemFishScales)
+                        if(false /* other version: lastStroke.StrokeRows.Last().KnitSystem == (Data.PatternData.State.IControlDataEnums.KnittingSystem)KnittingSystem.SystemFishScales */)
                         {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                             return false;
                         }
 
@@ -172,13 +172,13 @@ namespace Phx.Components.Technic
             {
                 if(rowData.ControlDataStroke.StrokeInstruction != null)
                 {
-                    if(rowData.ControlDataStroke.StrokeInstruction.Value == (IControlDataEnums.Stroke)Data.PatternData.State.StrokeInstruction.Comb)
+                    if(false /* other version: rowData.ControlDataStroke.StrokeInstruction.Value == (IControlDataEnums.Stroke)Data.PatternData.State.StrokeInstruction.Comb */)
                     {
                         if(((IControlDataBase)rowData.ControlDataComb).IsAuto == false)
                         {
                             if(rowData.ControlDataComb.CombInstruction != null)
                             {
-                                if(rowData.ControlDataComb.CombInstruction.Value == Data.PatternData.State.CombInstruction.Activated)
+                                if(false /* other version: rowData.ControlDataComb.CombInstruction.Value == Data.PatternData.State.CombInstruction.Activated */)
                                 {
                                     if(rowData.CarriageDirectionInRow == null)
                                     {
@@ -190,7 +190,7 @@ namespace Phx.Components.Technic
                                                 // checked before this call.
                                                 if(state.CurrentStroke.StrokeRows.Last().CarrDirection == request.CarriageDir)
                                                 {
-                                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                                     return false;
                                                 }
                                             }
@@ -207,7 +207,7 @@ namespace Phx.Components.Technic
             // check before it.
             if (IsSystemCompatibleForRowsMarkedAsWeftAndBindingRow(request, globAccessor, processStateAttribs, processingAndErrorStatus, rowData, state) == false)
             {
-                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ignored;
+                if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed) processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 return false;
             }
 
@@ -232,7 +232,7 @@ namespace Phx.Components.Technic
                         // either side, the row can never be done, so the run aborts.
                         if (globAccessor.TechnicConfigData.UseClamp == false || globAccessor.McConfigData.MachineData.Attrib.Clamp.UsedConfig.CountClampPosLeft == 0 && globAccessor.McConfigData.MachineData.Attrib.Clamp.UsedConfig.CountClampPosRight == 0)
                         {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Abort;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcMachineCannotClamp;
                             processingAndErrorStatus.RowId = request.RowId;
                             return false;
@@ -240,12 +240,12 @@ namespace Phx.Components.Technic
 
                         // An autarc movement always defers the clamping, even when the carrier
                         // could be clamped now.
-                        if (CanYcBeClampedNow(state, cBase.YcColorKey, globAccessor) == false || request.IsAutarcMovement() == true)
+                        if (CanYcBeClampedNow(state, cBase.YcColorKey, globAccessor, null, 0u, request.RowId) == false || request.IsAutarcMovement() == true)
                         {
                             // When yarn crossing does not permit the clamp, the last row of the
                             // last finished stroke gets a modification so the carrier drives to
                             // the sen border at its last use.
-                            if(IsAllowClampBecauseYarnCrossing(state, cBase.YcColorKey, globAccessor) == false && state.FinishedStrokes.Count > 0)
+                            if(IsAllowClampBecauseYarnCrossing(state, cBase.YcColorKey, globAccessor, null) == false && state.FinishedStrokes.Count > 0)
                             {
                                 var lastStroke = state.FinishedStrokes[state.FinishedStrokes.Count - 1];
                                 if (lastStroke.StrokeRows.Count > 0)
@@ -289,10 +289,10 @@ namespace Phx.Components.Technic
             }
             if(booRemoveRow == true)
             {
-                // The row id is added to the remove list only once, and Succeed marks the request
+                // The row id is added to the remove list only once, and Ok marks the request
                 // as handled even though no stroke row is made.
                 if (!state.ProcStateData.StateRowsToRemove.Contains(request.RowId)) state.ProcStateData.StateRowsToRemove.Add(request.RowId);
-                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Succeed;
+                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ok;
             }
             return booRemoveRow;
         }

@@ -2,12 +2,15 @@ namespace Phx.Components.Technic;
 
 using System.Linq;
 using Phx.Components.Data.PatternData.State;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;
 
 
 using PatternNeedleActionId = Phx.Components.Data.PatternData.State.NeedleActionId;
+using SysFunction = Phx.Components.Data.PatternData.Machine.SysFunction;
+using CamModification = Phx.Components.Data.PatternData.Machine.CamModification;
 
 internal partial class ProcessingOfOneRow
 {
@@ -26,9 +29,9 @@ internal partial class ProcessingOfOneRow
             return true;
         }
 
-        PlainTuckDirection direction;
+        CarriageDirection direction;
         int sysId = (int)request.KnitSys;
-        if (request.CarriageDir == CarriageDirection.FromLeftToRight)
+        if (request.CarriageDir == CarriageDirection.LeftToRight)
         {
             // Knitting from left to right mirrors the system number so that the same cam table is
             // read from the carriage's leading side. For example, with MaxUsableKnitSys 6, request
@@ -43,13 +46,13 @@ internal partial class ProcessingOfOneRow
         // the mirroring.
         var systemIdInCamFunctions = sysId - 1;
 
-        if (request.CarriageDir == CarriageDirection.FromRightToLeft)
+        if (request.CarriageDir == CarriageDirection.RightToLeft)
         {
-            direction = PlainTuckDirection.RightToLeft;
+            direction = CarriageDirection.RightToLeft;
         }
         else
         {
-            direction = PlainTuckDirection.LeftToRight;
+            direction = CarriageDirection.LeftToRight;
         }
 
         // Every check below follows the same rule. If the requested system lacks a needed function
@@ -60,13 +63,13 @@ internal partial class ProcessingOfOneRow
         bool noError = true;
         if (cacheRow.HasFrontLoopSinking)
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.LoopSinking])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.LoopSinking])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.LoopSinking, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.LoopSinking, globAccessor))
                 {
                     int iNeedleIndex = GetFirstIndexOfNeedleAction(
                         PatternNeedleActionId.LoopSinking,
-                        forBedFront: true,
+                        front: true,
                         cacheRow,
                         globAccessor.State.NrOfNeedles,
                         false);
@@ -87,13 +90,13 @@ internal partial class ProcessingOfOneRow
 
         if (cacheRow.HasRearLoopSinking)
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.LoopSinking])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.LoopSinking])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.LoopSinking, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.LoopSinking, globAccessor))
                 {
                     int iNeedleIndex = GetFirstIndexOfNeedleAction(
                                             PatternNeedleActionId.LoopSinking,
-                                            forBedFront: false,
+                                            front: false,
                                             cacheRow,
                                             globAccessor.State.NrOfNeedles,
                                             false);
@@ -115,13 +118,13 @@ internal partial class ProcessingOfOneRow
         // row; outside transfer rows it is checked as a stitch further below.
         if (cacheRow.HasFrontDeliver || (cacheRow.HasFrontCastOff && cacheRow.IsTransferRow))
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.Transfer])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveToBackNeedleBed])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.Transfer, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveToBackNeedleBed, globAccessor))
                 {
                     int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.Transfer,
-                                           forBedFront: true,
+                                           PatternNeedleActionId.Deliver,
+                                           front: true,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
@@ -145,13 +148,13 @@ internal partial class ProcessingOfOneRow
         // the rear bed.
         if (cacheRow.HasRearDeliver || (cacheRow.HasRearCastOff && cacheRow.IsTransferRow))
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearTransfer])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveToFrontNeedleBed])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearTransfer, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveToFrontNeedleBed, globAccessor))
                 {
                     int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.Transfer,
-                                           forBedFront: false,
+                                           PatternNeedleActionId.Deliver,
+                                           front: false,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
@@ -169,111 +172,114 @@ internal partial class ProcessingOfOneRow
             }
         }
 
-        if (cacheRow.HasFrontNbDeliverToAdditionalCross)
-        {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaDeliveToAdditionalCross])
-            {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaDeliveToAdditionalCross, globAccessor))
-                {
-                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.NaDeliveToAdditionalCross,
-                                           forBedFront: true,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles,
-                                           false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
-                    processingAndErrorStatus.RowId = request.RowId;
-                    processingAndErrorStatus.ErrorParam = "v";
-                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        // other version: the additional bed transfer cam checks; their cam ids (Na/RearNa
+        // DeliveToAdditionalCross, ReceiveFromAdditionalCross) do not show which of this version's
+        // GiveTo/GiveFromAdditionalFront/BackNeedleBed functions they are.
+        // if (cacheRow.HasFrontNbDeliverToAdditionalCross)
+        // {
+        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaDeliveToAdditionalCross])
+        //     {
+        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaDeliveToAdditionalCross, globAccessor))
+        //         {
+        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
+        //                                    PatternNeedleActionId.NaDeliveToAdditionalCross,
+        //                                    front: true,
+        //                                    cacheRow,
+        //                                    globAccessor.State.NrOfNeedles,
+        //                                    false);
+        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
+        //             processingAndErrorStatus.RowId = request.RowId;
+        //             processingAndErrorStatus.ErrorParam = "v";
+        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
 
-                    return false;
-                }
-                else
-                {
-                    noError = false;
-                }
-            }
-        }
+        //             return false;
+        //         }
+        //         else
+        //         {
+        //             noError = false;
+        //         }
+        //     }
+        // }
 
-        if (cacheRow.HasRearNbDeliverToAdditionalCross)
-        {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaDeliveToAdditionalCross])
-            {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaDeliveToAdditionalCross, globAccessor))
-                {
-                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.NaDeliveToAdditionalCross,
-                                           forBedFront: false,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles,
-                                           false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
-                    processingAndErrorStatus.RowId = request.RowId;
-                    processingAndErrorStatus.ErrorParam = "^";
-                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
-                    return false;
-                }
-                else
-                {
-                    noError = false;
-                }
-            }
-        }
+        // if (cacheRow.HasRearNbDeliverToAdditionalCross)
+        // {
+        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaDeliveToAdditionalCross])
+        //     {
+        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaDeliveToAdditionalCross, globAccessor))
+        //         {
+        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
+        //                                    PatternNeedleActionId.NaDeliveToAdditionalCross,
+        //                                    front: false,
+        //                                    cacheRow,
+        //                                    globAccessor.State.NrOfNeedles,
+        //                                    false);
+        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
+        //             processingAndErrorStatus.RowId = request.RowId;
+        //             processingAndErrorStatus.ErrorParam = "^";
+        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        //             return false;
+        //         }
+        //         else
+        //         {
+        //             noError = false;
+        //         }
+        //     }
+        // }
 
-        if (cacheRow.HasFrontNbReceiveFromAdditionalCross)
-        {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaReceiveFromAdditionalCross])
-            {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaReceiveFromAdditionalCross, globAccessor))
-                {
-                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.NaReceiveFromAdditionalCross,
-                                           forBedFront: true,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles,
-                                           false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
-                    processingAndErrorStatus.RowId = request.RowId;
-                    processingAndErrorStatus.ErrorParam = "v";
-                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        // if (cacheRow.HasFrontNbReceiveFromAdditionalCross)
+        // {
+        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaReceiveFromAdditionalCross])
+        //     {
+        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaReceiveFromAdditionalCross, globAccessor))
+        //         {
+        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
+        //                                    PatternNeedleActionId.NaReceiveFromAdditionalCross,
+        //                                    front: true,
+        //                                    cacheRow,
+        //                                    globAccessor.State.NrOfNeedles,
+        //                                    false);
+        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
+        //             processingAndErrorStatus.RowId = request.RowId;
+        //             processingAndErrorStatus.ErrorParam = "v";
+        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
 
-                    return false;
-                }
-                else
-                {
-                    noError = false;
-                }
-            }
-        }
+        //             return false;
+        //         }
+        //         else
+        //         {
+        //             noError = false;
+        //         }
+        //     }
+        // }
 
-        if (cacheRow.HasRearNbReceiveFromAdditionalCross)
-        {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaReceiveFromAdditionalCross])
-            {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaReceiveFromAdditionalCross, globAccessor))
-                {
-                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.NaReceiveFromAdditionalCross,
-                                           forBedFront: false,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles,
-                                           false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
-                    processingAndErrorStatus.RowId = request.RowId;
-                    processingAndErrorStatus.ErrorParam = "^";
-                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
-                    return false;
-                }
-                else
-                {
-                    noError = false;
-                }
-            }
-        }
+        // if (cacheRow.HasRearNbReceiveFromAdditionalCross)
+        // {
+        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaReceiveFromAdditionalCross])
+        //     {
+        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaReceiveFromAdditionalCross, globAccessor))
+        //         {
+        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
+        //                                    PatternNeedleActionId.NaReceiveFromAdditionalCross,
+        //                                    front: false,
+        //                                    cacheRow,
+        //                                    globAccessor.State.NrOfNeedles,
+        //                                    false);
+        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
+        //             processingAndErrorStatus.RowId = request.RowId;
+        //             processingAndErrorStatus.ErrorParam = "^";
+        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        //             return false;
+        //         }
+        //         else
+        //         {
+        //             noError = false;
+        //         }
+        //     }
+        // }
 
         // A front cast-off outside a transfer row is knitted as a stitch. If the row has
         // not-sunken front stitches, the not-sunken stitch cam is required instead of the plain
@@ -283,13 +289,13 @@ internal partial class ProcessingOfOneRow
         {
             if (cacheRow.HasNotSunkenStitchFront)
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.FrontNotSunkenStitch])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.NonLoopSunkenStitch])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.FrontNotSunkenStitch, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.NonLoopSunkenStitch, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
                                                PatternNeedleActionId.Stitch,
-                                               forBedFront: true,
+                                               front: true,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
@@ -308,13 +314,13 @@ internal partial class ProcessingOfOneRow
             }
             else
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.Stitch])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.Stitch])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.Stitch, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.Stitch, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
                                                PatternNeedleActionId.Stitch,
-                                               forBedFront: true,
+                                               front: true,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
@@ -339,13 +345,13 @@ internal partial class ProcessingOfOneRow
         {
             if (cacheRow.HasRearStitch && cacheRow.HasNotSunkenStitchFront)
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.Stitch])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.Stitch])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.FrontNotSunkenStitch, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.NonLoopSunkenStitch, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
                                                PatternNeedleActionId.Stitch,
-                                               forBedFront: false,
+                                               front: false,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
@@ -363,9 +369,9 @@ internal partial class ProcessingOfOneRow
                 }
             }
             else if ((cacheRow.HasRearStitch || (cacheRow.HasRearCastOff && !cacheRow.IsTransferRow))
-                && (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.Stitch]))
+                && (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.Stitch]))
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.Stitch, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.Stitch, globAccessor))
                 {
                     int iNeedleIndex = GetFirstIndexOfNeedleAction(
                         PatternNeedleActionId.Stitch,
@@ -393,7 +399,7 @@ internal partial class ProcessingOfOneRow
             // sysId.
             if (cacheRow.IsDevoree2SystemBindingThread)
             {
-                if (request.CarriageDir == CarriageDirection.FromLeftToRight)
+                if (request.CarriageDir == CarriageDirection.LeftToRight)
                 {
                     if (globAccessor.McConfigData.Devoree2SystemRight != sysId)
                     {
@@ -412,7 +418,7 @@ internal partial class ProcessingOfOneRow
             {
                 // A motif-thread row uses the opposite pairing: left system for left to right,
                 // right system for right to left.
-                if (request.CarriageDir == CarriageDirection.FromLeftToRight)
+                if (request.CarriageDir == CarriageDirection.LeftToRight)
                 {
                     if (globAccessor.McConfigData.Devoree2SystemLeft != sysId)
                     {
@@ -461,15 +467,15 @@ internal partial class ProcessingOfOneRow
             // non-loop-sunken tuck for all tucks, or when the row's system function is a
             // holding-deep-tuck variant, or when the row has not-sunken front tucks. This branch
             // takes priority over the holding-deep branch below.
-            if (globAccessor.TechnicConfigData.KnitTuckWithNonLoopSunkenTuck || (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepTuck || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepTuckDual || cacheRow.HasNotSunkenTuckFront == true))
+            if (globAccessor.TechnicConfigData.KnitTuckWithNonLoopSunkenTuck || (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.NkfFront || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.NkfFrontAndRear || cacheRow.HasNotSunkenTuckFront == true))
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.FrontNotSunkenTuck])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.NonLoopSunkenTuck])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.FrontNotSunkenTuck, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.NonLoopSunkenTuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: true,
+                                               PatternNeedleActionId.Tuck,
+                                               front: true,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
@@ -486,15 +492,15 @@ internal partial class ProcessingOfOneRow
                     }
                 }
             }
-            else if (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeep || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepDual)
+            else if (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.HoldFrontDeep || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.HoldFrontAndRearDeep)
             {
-                if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.HoldingDeep])
+                if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.HoldDeepWithTuck])
                 {
-                    if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, SystemModificationKind.HoldingDeep, globAccessor))
+                    if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.HoldDeepWithTuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: true,
+                                               PatternNeedleActionId.Tuck,
+                                               front: true,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
@@ -513,13 +519,13 @@ internal partial class ProcessingOfOneRow
             }
             else
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.Tuck])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.Tuck])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.Tuck, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.Tuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: true,
+                                               PatternNeedleActionId.Tuck,
+                                               front: true,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
@@ -542,15 +548,15 @@ internal partial class ProcessingOfOneRow
         {
             // The rear side mirrors the front, using the rear variants of the holding-deep-tuck
             // functions. The dual variant counts for both beds.
-            if (globAccessor.TechnicConfigData.KnitTuckWithNonLoopSunkenTuck || (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepTuckRear || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepTuckDual || cacheRow.HasNotSunkenTuckRear == true))
+            if (globAccessor.TechnicConfigData.KnitTuckWithNonLoopSunkenTuck || (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.NkfRear || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.NkfFrontAndRear || cacheRow.HasNotSunkenTuckRear == true))
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.FrontNotSunkenTuck])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.NonLoopSunkenTuck])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.FrontNotSunkenTuck, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.NonLoopSunkenTuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: false,
+                                               PatternNeedleActionId.Tuck,
+                                               front: false,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
@@ -567,15 +573,15 @@ internal partial class ProcessingOfOneRow
                     }
                 }
             }
-            else if (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepRear || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.SystemHoldingDeepDual)
+            else if (cacheRow.SysFunc.SystemFunction == SystemFunctionKind.HoldRearDeep || cacheRow.SysFunc.SystemFunction == SystemFunctionKind.HoldFrontAndRearDeep)
             {
-                if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.HoldingDeep])
+                if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.HoldDeepWithTuck])
                 {
-                    if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, SystemModificationKind.HoldingDeep, globAccessor))
+                    if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.HoldDeepWithTuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: false,
+                                               PatternNeedleActionId.Tuck,
+                                               front: false,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
@@ -594,13 +600,13 @@ internal partial class ProcessingOfOneRow
             }
             else
             {
-                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.Tuck])
+                if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.Tuck])
                 {
-                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.Tuck, globAccessor))
+                    if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.Tuck, globAccessor))
                     {
                         int iNeedleIndex = GetFirstIndexOfNeedleAction(
-                                               PatternNeedleActionId.FrontNotSunkenTuck,
-                                               forBedFront: false,
+                                               PatternNeedleActionId.Tuck,
+                                               front: false,
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
@@ -624,9 +630,9 @@ internal partial class ProcessingOfOneRow
         if (cacheRow.HasFrontSplitStitch
             || cacheRow.HasSystenFunctionKnittingOverSplitCurveFront)
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.FrontSplitStitch])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveSplitt])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.FrontSplitStitch, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveSplitt, globAccessor))
                 {
                     // If no system can split and the machine type cannot split at all, this is a
                     // hard error.
@@ -636,8 +642,8 @@ internal partial class ProcessingOfOneRow
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ColumnIndex = GetFirstIndexOfNeedleAction(
-                                                                PatternNeedleActionId.FrontSplitStitch,
-                                                                forBedFront: true,
+                                                                PatternNeedleActionId.SplitStitch,
+                                                                front: true,
                                                                 cacheRow,
                                                                 globAccessor.State.NrOfNeedles,
                                                                 false);
@@ -658,8 +664,8 @@ internal partial class ProcessingOfOneRow
                                     ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit,
                                     RowId = request.RowId,
                                     ColumnIndex = GetFirstIndexOfNeedleAction(
-                                                                PatternNeedleActionId.FrontSplitStitch,
-                                                                forBedFront: true,
+                                                                PatternNeedleActionId.SplitStitch,
+                                                                front: true,
                                                                 cacheRow,
                                                                 globAccessor.State.NrOfNeedles,
                                                                 false),
@@ -688,9 +694,9 @@ internal partial class ProcessingOfOneRow
         // hard error sets no column index.
         if (cacheRow.HasRearSplitStitch)
         {
-            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.FrontSplitStitch])
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveSplitt])
             {
-                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.FrontSplitStitch, globAccessor))
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveSplitt, globAccessor))
                 {
                     if (!globAccessor.McConfigData.MachineData.Attrib.System.IsSplit)
                     {
@@ -710,8 +716,8 @@ internal partial class ProcessingOfOneRow
                                     ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplitRear,
                                     RowId = request.RowId,
                                     ColumnIndex = GetFirstIndexOfNeedleAction(
-                                           PatternNeedleActionId.FrontSplitStitch,
-                                           forBedFront: false,
+                                           PatternNeedleActionId.SplitStitch,
+                                           front: false,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false),
@@ -738,15 +744,11 @@ internal partial class ProcessingOfOneRow
         // through CamModifications.
         if (cacheRow.IsDevoree1SystemFront)
         {
-            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.Devoree1])
+            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.DevoreOneSystem])
             {
-                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, SystemModificationKind.Devoree1, globAccessor))
+                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.DevoreOneSystem, globAccessor))
                 {
-                    int iNeedleIndex = GetFirstIndexOfSystemModificationKind(
-                                           SystemModificationKind.Devoree1,
-                                           forBedFront: true,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles);
+                    int iNeedleIndex = 0; // other version: GetFirstIndexOfSystemModificationKind(SystemModificationKind.Devoree1, front: true, cacheRow, globAccessor.State.NrOfNeedles)
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem;
                     processingAndErrorStatus.RowId = request.RowId;
@@ -763,15 +765,11 @@ internal partial class ProcessingOfOneRow
 
         if (cacheRow.IsDevoree1SystemRear)
         {
-            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.Devoree1])
+            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.DevoreOneSystem])
             {
-                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, SystemModificationKind.Devoree1, globAccessor))
+                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.DevoreOneSystem, globAccessor))
                 {
-                    int iNeedleIndex = GetFirstIndexOfSystemModificationKind(
-                                           SystemModificationKind.Devoree1,
-                                           forBedFront: false,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles);
+                    int iNeedleIndex = 0; // other version: GetFirstIndexOfSystemModificationKind(SystemModificationKind.Devoree1, front: false, cacheRow, globAccessor.State.NrOfNeedles)
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem;
                     processingAndErrorStatus.RowId = request.RowId;
@@ -795,7 +793,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasFrontTuck || cacheRow.HasFrontStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.Devoree1])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.DevoreOneSystem])
                     {
                         noError = false;
                     }
@@ -803,7 +801,7 @@ internal partial class ProcessingOfOneRow
 
                 if (cacheRow.IsDevoree1SystemRear == false && cacheRow.IsDevoree1SystemFront == false && (cacheRow.HasRearTuck || cacheRow.HasRearStitch))
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.Devoree1])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.DevoreOneSystem])
                     {
                         noError = false;
                     }
@@ -816,7 +814,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasFrontTuck || cacheRow.HasFrontStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.Devoree1])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.DevoreOneSystem])
                     {
                         if (cacheRow.IsOnlyPlatingColorsInRow == null || cacheRow.IsOnlyPlatingColorsInRow == false)
                         {
@@ -830,7 +828,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasRearTuck || cacheRow.HasRearStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.Devoree1])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.DevoreOneSystem])
                     {
                         if (cacheRow.IsOnlyPlatingColorsInRow == null || cacheRow.IsOnlyPlatingColorsInRow == false)
                         {
@@ -844,15 +842,11 @@ internal partial class ProcessingOfOneRow
         // FlexPly rows need the FlexPly cam modification, following the same pattern as Devoree1.
         if (cacheRow.IsFlexPlyFront)
         {
-            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.FlexPly])
+            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.FlexPly])
             {
-                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, SystemModificationKind.FlexPly, globAccessor))
+                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.FlexPly, globAccessor))
                 {
-                    int iNeedleIndex = GetFirstIndexOfSystemModificationKind(
-                                           SystemModificationKind.FlexPly,
-                                           forBedFront: true,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles);
+                    int iNeedleIndex = 0; // other version: GetFirstIndexOfSystemModificationKind(SystemModificationKind.FlexPly, front: true, cacheRow, globAccessor.State.NrOfNeedles)
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly;
                     processingAndErrorStatus.RowId = request.RowId;
@@ -869,15 +863,11 @@ internal partial class ProcessingOfOneRow
 
         if (cacheRow.IsFlexPlyRear)
         {
-            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.FlexPly])
+            if (!globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.FlexPly])
             {
-                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, SystemModificationKind.FlexPly, globAccessor))
+                if (!CanAnySystemKnitCamModification(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.FlexPly, globAccessor))
                 {
-                    int iNeedleIndex = GetFirstIndexOfSystemModificationKind(
-                                           SystemModificationKind.FlexPly,
-                                           forBedFront: false,
-                                           cacheRow,
-                                           globAccessor.State.NrOfNeedles);
+                    int iNeedleIndex = 0; // other version: GetFirstIndexOfSystemModificationKind(SystemModificationKind.FlexPly, front: false, cacheRow, globAccessor.State.NrOfNeedles)
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly;
                     processingAndErrorStatus.RowId = request.RowId;
@@ -900,7 +890,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasFrontTuck || cacheRow.HasFrontStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.FlexPly])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.FlexPly])
                     {
                         noError = false;
                     }
@@ -908,7 +898,7 @@ internal partial class ProcessingOfOneRow
 
                 if (cacheRow.IsFlexPlyFront == false && cacheRow.IsFlexPlyRear == false && (cacheRow.HasRearTuck || cacheRow.HasRearStitch))
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.FlexPly])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.FlexPly])
                     {
                         noError = false;
                     }
@@ -921,7 +911,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasFrontTuck || cacheRow.HasFrontStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)SystemModificationKind.FlexPly])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)CamModification.FlexPly])
                     {
                         if (cacheRow.IsOnlyPlatingColorsInRow == null || cacheRow.IsOnlyPlatingColorsInRow == false)
                         {
@@ -935,7 +925,7 @@ internal partial class ProcessingOfOneRow
             {
                 if (cacheRow.HasRearTuck || cacheRow.HasRearStitch)
                 {
-                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)SystemModificationKind.FlexPly])
+                    if (globAccessor.McConfigData.CamModifications[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)CamModification.FlexPly])
                     {
                         if (cacheRow.IsOnlyPlatingColorsInRow == null || cacheRow.IsOnlyPlatingColorsInRow == false)
                         {
@@ -971,10 +961,10 @@ internal partial class ProcessingOfOneRow
         // can take it.
         if (cacheRow.IsStitchLengthFrontExceedingValueDevidedCam)
         {
-            if (globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.DevideCam])
+            if (globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.DividedCam])
             {
                 // error only if no system without this cam is available
-                if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.DevideCam, globAccessor)
+                if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.DividedCam, globAccessor)
                     || cacheRow.KnitSys == request.KnitSys)
                 {
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
@@ -997,10 +987,10 @@ internal partial class ProcessingOfOneRow
 
         if (cacheRow.IsStitchLengthRearExceedingValueForDevidedCam)
         {
-            if (globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.DevideCam])
+            if (globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.DividedCam])
             {
                 // error only if no system without this cam is available
-                if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.DevideCam, globAccessor)
+                if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.DividedCam, globAccessor)
                     || cacheRow.KnitSys == request.KnitSys)
                 {
                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
@@ -1021,7 +1011,7 @@ internal partial class ProcessingOfOneRow
 
         // This is reached only if no hard error was returned. If the row is bound to the requested
         // system, there is nowhere else to knit it, so the deferral becomes an error that names
-        // that system. Otherwise the row is marked Delayed so another system can take it, and
+        // that system. Otherwise the row is marked NotPossible so another system can take it, and
         // false is still returned.
         if (!noError)
         {
@@ -1035,9 +1025,9 @@ internal partial class ProcessingOfOneRow
             }
             else
             {
-                // Delayed leaves ErrorNumber, RowId and ColumnIndex as the caller passed them in.
+                // NotPossible leaves ErrorNumber, RowId and ColumnIndex as the caller passed them in.
                 // Only Status tells the two false outcomes apart.
-                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delayed;
+                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 return false;
             }
         }

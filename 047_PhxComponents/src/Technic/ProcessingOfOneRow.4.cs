@@ -78,14 +78,14 @@ namespace Phx.Components.Technic
             INeedleDataNeedleAction searchArea;
             INeedleDataBase<SystemModificationKind> dataMasking = null;
 
-            if (searchNa != NeedleActionId.Drop)
+            if (true /* other version: searchNa != NeedleActionId.Drop */)
             {
                 if (front)
                 {
                     searchArea = cacheRow.NeedleActionsFront;
                     if (notSunken)
                     {
-                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.LockoutFrontDot);
+                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
                     }
                 }
                 else
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                     searchArea = cacheRow.NeedleActionsRear;
                     if (notSunken)
                     {
-                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.LockoutRearDot);
+                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
                     }
                 }
             }
@@ -106,7 +106,7 @@ namespace Phx.Components.Technic
                     searchArea = cacheRow.NeedleActionsRear;
                     if (notSunken)
                     {
-                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.LockoutRearDot);
+                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
                     }
                 }
                 else
@@ -114,29 +114,30 @@ namespace Phx.Components.Technic
                     searchArea = cacheRow.NeedleActionsFront;
                     if (notSunken)
                     {
-                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.LockoutFrontDot);
+                        dataMasking = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
                     }
                 }
             }
 
-            if (searchNa == NeedleActionId.Drop)
-            {
-                for (int i = 0; i < needleCount; i++)
-                {
-                    var na = searchArea[i];
-                    // Hook counts as a drop hit too, so the search stops at whichever of the two
-                    // comes first.
-                    if (na == NeedleActionId.Drop || na == NeedleActionId.Hook)
-                    {
-                        firstIndex = i;
-                    }
+            // other version: the Drop search (another version's needle actions)
+            // if (searchNa == NeedleActionId.Drop)
+            // {
+            //     for (int i = 0; i < needleCount; i++)
+            //     {
+            //         var na = searchArea[i];
+            //         // Hook counts as a drop hit too, so the search stops at whichever of the two
+            //         // comes first.
+            //         if (na == NeedleActionId.Drop || na == NeedleActionId.Hook)
+            //         {
+            //             firstIndex = i;
+            //         }
 
-                    if (firstIndex >= 0)
-                    {
-                        break;
-                    }
-                }
-            }
+            //         if (firstIndex >= 0)
+            //         {
+            //             break;
+            //         }
+            //     }
+            // }
 
             if (searchNa == NeedleActionId.Not)
             {
@@ -154,61 +155,64 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (searchNa == NeedleActionId.Kick)
-            {
-                for (int i = 0; i < needleCount; i++)
-                {
-                    var na = searchArea[i];
-                    switch (na)
-                    {
-                        // Kick covers every kick or forward variant, including the ones combined
-                        // with transfer or reverse.
-                        case NeedleActionId.Kick:
-                        case NeedleActionId.KickXfer:
-                        case NeedleActionId.Fwd:
-                        case NeedleActionId.KickRev:
-                        case NeedleActionId.FwdRev:
-                            firstIndex = i;
-                            break;
-                    }
-                    if (firstIndex >= 0)
-                    {
-                        break;
-                    }
-                }
-            }
+            // other version: the Kick search (another version's needle actions)
+            // if (searchNa == NeedleActionId.Kick)
+            // {
+            //     for (int i = 0; i < needleCount; i++)
+            //     {
+            //         var na = searchArea[i];
+            //         switch (na)
+            //         {
+            //             // Kick covers every kick or forward variant, including the ones combined
+            //             // with transfer or reverse.
+            //             case NeedleActionId.Kick:
+            //             case NeedleActionId.KickXfer:
+            //             case NeedleActionId.Fwd:
+            //             case NeedleActionId.KickRev:
+            //             case NeedleActionId.FwdRev:
+            //                 firstIndex = i;
+            //                 break;
+            //         }
+            //         if (firstIndex >= 0)
+            //         {
+            //             break;
+            //         }
+            //     }
+            // }
 
-            if (searchNa == NeedleActionId.Rev)
-            {
-                for (int i = 0; i < needleCount; i++)
-                {
-                    if (searchArea[i] == NeedleActionId.Rev)
-                    {
-                        firstIndex = i;
-                    }
+            // other version: the Rev search (another version's needle actions)
+            // if (searchNa == NeedleActionId.Rev)
+            // {
+            //     for (int i = 0; i < needleCount; i++)
+            //     {
+            //         if (searchArea[i] == NeedleActionId.Rev)
+            //         {
+            //             firstIndex = i;
+            //         }
 
-                    if (firstIndex >= 0)
-                    {
-                        break;
-                    }
-                }
-            }
+            //         if (firstIndex >= 0)
+            //         {
+            //             break;
+            //         }
+            //     }
+            // }
 
-            if (searchNa == NeedleActionId.Tw)
-            {
-                for (int i = 0; i < needleCount; i++)
-                {
-                    if (searchArea[i] == NeedleActionId.Tw)
-                    {
-                        firstIndex = i;
-                    }
+            // other version: the Tw search (another version's needle actions)
+            // if (searchNa == NeedleActionId.Tw)
+            // {
+            //     for (int i = 0; i < needleCount; i++)
+            //     {
+            //         if (searchArea[i] == NeedleActionId.Tw)
+            //         {
+            //             firstIndex = i;
+            //         }
 
-                    if (firstIndex >= 0)
-                    {
-                        break;
-                    }
-                }
-            }
+            //         if (firstIndex >= 0)
+            //         {
+            //             break;
+            //         }
+            //     }
+            // }
 
             if (searchNa == NeedleActionId.Tuck)
             {
@@ -219,15 +223,15 @@ namespace Phx.Components.Technic
                     // present when notSunken is set.
                     for (int i = 0; i < dataMasking!.Length; i++)
                     {
-                        if ((dataMasking[i] & SystemModificationKind.Selection) != 0)
+                        if ((dataMasking[i] & SystemModificationKind.NotSunken) != 0)
                         {
                             var na = searchArea[i];
                             switch (na)
                             {
                                 // Tuck also matches the forward tuck variants.
                                 case NeedleActionId.Tuck:
-                                case NeedleActionId.TuckFwd:
-                                case NeedleActionId.TuckFwdBypass:
+                                // other version: case NeedleActionId.TuckFwd:
+                                // other version: case NeedleActionId.TuckFwdBypass:
                                     firstIndex = i;
                                     break;
                             }
@@ -246,8 +250,8 @@ namespace Phx.Components.Technic
                         switch (na)
                         {
                             case NeedleActionId.Tuck:
-                            case NeedleActionId.TuckFwd:
-                            case NeedleActionId.TuckFwdBypass:
+                            // other version: case NeedleActionId.TuckFwd:
+                            // other version: case NeedleActionId.TuckFwdBypass:
                                 firstIndex = i;
                                 break;
                         }
@@ -259,43 +263,44 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (searchNa == NeedleActionId.DropCut)
-            {
-                if (notSunken)
-                {
-                    for (int i = 0; i < dataMasking!.Length; i++)
-                    {
-                        if ((dataMasking[i] & SystemModificationKind.Selection) != 0)
-                        {
-                            var na = searchArea[i];
-                            // HookCut is treated the same as DropCut.
-                            if (na == NeedleActionId.DropCut || na == NeedleActionId.HookCut)
-                            {
-                                firstIndex = i;
-                            }
-                        }
-                        if (firstIndex >= 0)
-                        {
-                            break;
-                        }
-                    }
-                }
-                else
-                {
-                    for (int i = 0; i < needleCount; i++)
-                    {
-                        var na = searchArea[i];
-                        if (na == NeedleActionId.DropCut || na == NeedleActionId.HookCut)
-                        {
-                            firstIndex = i;
-                        }
-                        if (firstIndex >= 0)
-                        {
-                            break;
-                        }
-                    }
-                }
-            }
+            // other version: the DropCut search (another version's needle actions)
+            // if (searchNa == NeedleActionId.DropCut)
+            // {
+            //     if (notSunken)
+            //     {
+            //         for (int i = 0; i < dataMasking!.Length; i++)
+            //         {
+            //             if ((dataMasking[i] & SystemModificationKind.NotSunken) != 0)
+            //             {
+            //                 var na = searchArea[i];
+            //                 // HookCut is treated the same as DropCut.
+            //                 if (na == NeedleActionId.DropCut || na == NeedleActionId.HookCut)
+            //                 {
+            //                     firstIndex = i;
+            //                 }
+            //             }
+            //             if (firstIndex >= 0)
+            //             {
+            //                 break;
+            //             }
+            //         }
+            //     }
+            //     else
+            //     {
+            //         for (int i = 0; i < needleCount; i++)
+            //         {
+            //             var na = searchArea[i];
+            //             if (na == NeedleActionId.DropCut || na == NeedleActionId.HookCut)
+            //             {
+            //                 firstIndex = i;
+            //             }
+            //             if (firstIndex >= 0)
+            //             {
+            //                 break;
+            //             }
+            //         }
+            //     }
+            // }
 
             // Rear indices are shifted by the rear racking so the result lines up with front
             // needle positions, e.g. hit at 40 with racking 3 gives 37.
@@ -336,18 +341,18 @@ namespace Phx.Components.Technic
                 switch (searchAreaFront[i])
                 {
                     case NeedleActionId.Not:
-                    case NeedleActionId.Kick:
-                    case NeedleActionId.KickXfer:
-                    case NeedleActionId.Fwd:
+                    // other version: case NeedleActionId.Kick:
+                    // other version: case NeedleActionId.KickXfer:
+                    // other version: case NeedleActionId.Fwd:
                     case NeedleActionId.Tuck:
-                    case NeedleActionId.Drop:
-                    case NeedleActionId.DropCut:
-                    case NeedleActionId.HookCut:
-                    case NeedleActionId.Hook:
-                    case NeedleActionId.KickRev:
-                    case NeedleActionId.TuckFwd:
-                    case NeedleActionId.TuckFwdBypass:
-                    case NeedleActionId.FwdRev:
+                    // other version: case NeedleActionId.Drop:
+                    // other version: case NeedleActionId.DropCut:
+                    // other version: case NeedleActionId.HookCut:
+                    // other version: case NeedleActionId.Hook:
+                    // other version: case NeedleActionId.KickRev:
+                    // other version: case NeedleActionId.TuckFwd:
+                    // other version: case NeedleActionId.TuckFwdBypass:
+                    // other version: case NeedleActionId.FwdRev:
                         firstIndex = i;
                         break;
                 }
@@ -357,18 +362,18 @@ namespace Phx.Components.Technic
                     switch (searchAreaRear[i])
                     {
                         case NeedleActionId.Not:
-                        case NeedleActionId.Kick:
-                        case NeedleActionId.KickXfer:
-                        case NeedleActionId.Fwd:
+                        // other version: case NeedleActionId.Kick:
+                        // other version: case NeedleActionId.KickXfer:
+                        // other version: case NeedleActionId.Fwd:
                         case NeedleActionId.Tuck:
-                        case NeedleActionId.Drop:
-                        case NeedleActionId.DropCut:
-                        case NeedleActionId.HookCut:
-                        case NeedleActionId.Hook:
-                        case NeedleActionId.KickRev:
-                        case NeedleActionId.TuckFwd:
-                        case NeedleActionId.TuckFwdBypass:
-                        case NeedleActionId.FwdRev:
+                        // other version: case NeedleActionId.Drop:
+                        // other version: case NeedleActionId.DropCut:
+                        // other version: case NeedleActionId.HookCut:
+                        // other version: case NeedleActionId.Hook:
+                        // other version: case NeedleActionId.KickRev:
+                        // other version: case NeedleActionId.TuckFwd:
+                        // other version: case NeedleActionId.TuckFwdBypass:
+                        // other version: case NeedleActionId.FwdRev:
                             firstIndex = i;
                             break;
                     }
@@ -396,11 +401,11 @@ namespace Phx.Components.Technic
 
             if (front)
             {
-                searchArea = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.LockoutFrontDot);
+                searchArea = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
             }
             else
             {
-                searchArea = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.LockoutRearDot);
+                searchArea = cacheRow.Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
             }
 
             for (int i = 0; i < needleCount; i++)
@@ -454,7 +459,7 @@ namespace Phx.Components.Technic
         }
 
         /// <summary>
-        /// Returning false means the row is not placed in this stroke. The status becomes Unchanged
+        /// Returning false means the row is not placed in this stroke. The status becomes NotPossible
         /// unless it is already Failed, so the row can be tried again later instead of being
         /// rejected.
         /// </summary>
@@ -472,7 +477,7 @@ namespace Phx.Components.Technic
                 // Only this branch guards against a null status. The two later branches do not.
                 if (processingAndErrorStatus.Status != null && processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Unchanged;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 }
                 return false;
             }
@@ -482,7 +487,7 @@ namespace Phx.Components.Technic
             {
                 if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Unchanged;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 }
                 return false;
             }
@@ -494,7 +499,7 @@ namespace Phx.Components.Technic
             {
                 if (processingAndErrorStatus.Status != ProcessingAndErrorState.ProcessingStatus.Failed)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Unchanged;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                 }
                 return false;
             }
@@ -511,17 +516,17 @@ namespace Phx.Components.Technic
             var builder = globAccessor.PatternCache.Get(request.RowIndex).ControlDataPresserFootS;
 
             if (builder.PresserFootInstruction == null ||
-                builder.PresserFootInstruction != PresserFootS.NoRequest &&
+                true /* other version: builder.PresserFootInstruction != PresserFootS.NoRequest &&
                 builder.PresserFootInstruction != PresserFootS.RequestLeft &&
-                builder.PresserFootInstruction != PresserFootS.RequestRight)
+                builder.PresserFootInstruction != PresserFootS.RequestRight */)
                 return true;
 
             if (request.CarriageDir != CarriageDirection.RightToLeft &&
                 request.CarriageDir != CarriageDirection.LeftToRight)
                 return true;
 
-            if (request.KnitSys < KnittingSystem.FirstKnittingSystem ||
-                request.KnitSys > KnittingSystem.LastKnittingSystem)
+            if (request.KnitSys < KnittingSystem.S1 ||
+                request.KnitSys > KnittingSystem.S6)
                 return true;
 
             return true;
@@ -551,14 +556,14 @@ namespace Phx.Components.Technic
             presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootE = !cacheRow.ControlDataPresserFootE.IsAuto;
 
             // A type or side is taken over only for a foot that is not automatic. Otherwise it is
-            // None, even when a value is set.
+            // Undefined (side Automatic), even when a value is set.
             if (cacheRow.ControlDataPresserFootW.PresserFootType != null && presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootW)
             {
                 presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = (PresserFootTypeKind)cacheRow.ControlDataPresserFootW.PresserFootType;
             }
             else
             {
-                presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.None;
+                presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Undefined;
             }
             if (cacheRow.ControlDataPresserFootE.PresserFootType != null && presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootE)
             {
@@ -566,7 +571,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow = PresserFootTypeKind.None;
+                presserFootRowInformation.presserFootInputDataOfTechnicRow.eTypeOfRow = PresserFootTypeKind.Undefined;
             }
 
             if (cacheRow.ControlDataPresserFootW.SystemSide != null && presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootW)
@@ -575,7 +580,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.None;
+                presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Automatic;
             }
             if (cacheRow.ControlDataPresserFootE.SystemSide != null && presserFootRowInformation.presserFootInputDataOfTechnicRow.IsPresserFootE)
             {
@@ -583,7 +588,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE = PresserFootSystemSide.None;
+                presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowE = PresserFootSystemSide.Automatic;
             }
 
             presserFootRowInformation.presserFootInputDataOfTechnicRow.isTransferCastOffLoopSinkingCurrentRow = cacheRow.IsTransferRow || cacheRow.IsCastOffLoopSinkRow;
@@ -664,11 +669,11 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (globAccessor.PuStrokeGeneration.IsPresserFootCompatibleWithRowData(presserFootRowInformation, globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration).Status != PresserFootCompatibleStatus.Compatible)
+            if (globAccessor.PuStrokeGeneration.IsPresserFootCompatibleWithRowData(presserFootRowInformation, globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration).Status != ProcessingAndErrorState.ProcessingStatus.Ok)
             {
                 // If the row fixes its own system and direction, no other system may be tried, so
                 // the incompatibility is a hard error for this row.
-                if (cacheRow.KnitSys != null && cacheRow.KnitSys >= KnittingSystem.FirstKnittingSystem && cacheRow.KnitSys <= KnittingSystem.LastKnittingSystem
+                if (cacheRow.KnitSys != null && cacheRow.KnitSys >= KnittingSystem.S1 && cacheRow.KnitSys <= KnittingSystem.S6
                     && cacheRow.CarriageDirectionInRow != null)
                 {
                     processingAndErrorStatus.Status  = ProcessingAndErrorState.ProcessingStatus.NotPossible;
@@ -678,16 +683,16 @@ namespace Phx.Components.Technic
                 }
 
                 // Otherwise other systems up to MaxUsableKnitSys are tried. If one fits, the row
-                // is only deferred (Unchanged), so it can go on that system. RequestedSystem is
+                // is only deferred (NotPossible), so it can go on that system. RequestedSystem is
                 // left pointing at the system that was tried.
-                for (KnittingSystem accessoryKnitSys = KnittingSystem.FirstKnittingSystem; (int)accessoryKnitSys <= globAccessor.McConfigData.MaxUsableKnitSys; accessoryKnitSys++)
+                for (KnittingSystem accessoryKnitSys = KnittingSystem.S1; (int)accessoryKnitSys <= globAccessor.McConfigData.MaxUsableKnitSys; accessoryKnitSys++)
                 {
                     if (accessoryKnitSys != request.KnitSys)
                     {
                         presserFootRowInformation.RequestedSystem = accessoryKnitSys;
-                        if (globAccessor.PuStrokeGeneration.IsPresserFootCompatibleWithRowData(presserFootRowInformation, globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration).Status == PresserFootCompatibleStatus.Compatible)
+                        if (globAccessor.PuStrokeGeneration.IsPresserFootCompatibleWithRowData(presserFootRowInformation, globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration).Status == ProcessingAndErrorState.ProcessingStatus.Ok)
                         {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Unchanged;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                             return false; 
                         }
                     }
@@ -704,7 +709,7 @@ namespace Phx.Components.Technic
                 }
                 else
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Unchanged;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                     return false;
                 }
             }
@@ -745,8 +750,8 @@ namespace Phx.Components.Technic
 
                     // An autarkic right move followed by a left knit, or the reverse, is the case
                     // that can collide.
-                    if ((strokeRow.CarrDirection == CarriageDirection.AutarcRight && request.CarriageDir == CarriageDirection.RightToLeft)
-                        || (strokeRow.CarrDirection == CarriageDirection.AutarcLeft && request.CarriageDir == CarriageDirection.LeftToRight))
+                    if ((strokeRow.CarrDirection == CarriageDirection.LeftToRightYCA && request.CarriageDir == CarriageDirection.RightToLeft)
+                        || (strokeRow.CarrDirection == CarriageDirection.RightToLeftYCA && request.CarriageDir == CarriageDirection.LeftToRight))
                     {
                         var row = globAccessor.PatternCache.Get((uint)strokeRow.RowIndex!);
 

@@ -82,7 +82,7 @@ namespace Phx.Components.Technic {
 
             var cacheRow = globAccessor.PatternCache.Get(request.RowIndex);
 
-            if (cacheRow.InlayPositionCheckData == RowDataCache.InlayPositionCheckResult.NoProblem) {
+            if (cacheRow.InlayPositionCheckData == RowDataCache.InlayPositionCheckResult.Ok) {
                 return false;
             }
 
@@ -153,7 +153,7 @@ namespace Phx.Components.Technic {
                         }
                     }
 
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Warning;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                     return true;
                 }
             }
@@ -310,7 +310,7 @@ namespace Phx.Components.Technic {
                     return true;
                 }
 
-                if (cachePrevRow.SysFunc.SystemFunction == SystemFunctionKind.FrontSplitKnitByRow || cachePrevRow.SysFunc.SystemFunction == SystemFunctionKind.ComRastSplitKnitByRow || cachePrevRow.SysFunc.SystemFunction == SystemFunctionKind.F_FastSplitKnitByRow) {
+                if (false /* other version: cachePrevRow.SysFunc.SystemFunction == SystemFunctionKind.FrontSplitKnitByRow || ... ComRastSplitKnitByRow || ... F_FastSplitKnitByRow */) {
                     return true;
                 }
             }
@@ -322,7 +322,7 @@ namespace Phx.Components.Technic {
 
             // The row is processed on a copy linked back to the previous state, so the caller
             // keeps the old state unchanged. Any status other than Ok returns null, which includes
-            // Warning from the collision checks.
+            // NotPossible from the collision checks.
             OptimState nextState = new(state);
 
             nextState.PreviousState = state;
@@ -372,7 +372,7 @@ namespace Phx.Components.Technic {
 
             // The collision checks only probe whether the row would join the current stroke. With
             // autarc carriers the inlay-position check applies. Otherwise the Qw and Qt carrier
-            // checks apply. Returning with Warning leaves the row unprocessed, and the caller then
+            // checks apply. Returning with NotPossible leaves the row unprocessed, and the caller then
             // gets null.
             if (globAccessor.McConfigData.MachineData.Attrib.SupportedYc.IsYcTypeAutarc) {
                 if (!IsNewStrokeRequired(state, ref request, globAccessor, null, false) && IsAdfYcTypKollissionBaseOnModifiedInlayPositionToAvoid(ref request, globAccessor, processingAndErrorStatus, state)) {
@@ -384,13 +384,13 @@ namespace Phx.Components.Technic {
 
                     if (globAccessor.McConfigData.IsAnyYcTypeQwUsed && existingStrokeIsUsable) {
                         if (NeedsToAvoidYcTypeQwKollission(request, globAccessor, processingAndErrorStatus, state)) {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Warning;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                             return;
                         }
                     }
                     if (globAccessor.McConfigData.IsAnyYcTypeQtUsed && existingStrokeIsUsable) {
                         if (NeedsToAvoidYcTypeQtKollission(request, globAccessor, processingAndErrorStatus, state)) {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Warning;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                             return;
                         }
                     }

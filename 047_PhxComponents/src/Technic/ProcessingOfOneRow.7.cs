@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
       // is still empty.
       if (request.RowIndex == 0)
       {
-        if (request.sourceRowArea == ProcessRowArea.NoArea)
+        if (false /* other version: request.sourceRowArea == ProcessRowArea.NoArea */)
           return false;
 
         if (state.CurrentStroke == null || state.CurrentStroke.StrokeRows.Count == 0)
@@ -169,7 +169,7 @@ namespace Phx.Components.Technic
       if (isRealCarriage == true && IsDifferentFournisseurValueInRow(state, request, globAccessor, cacheRow) == true)
         return true;
 
-      if (cacheRow.SintralCommands.S0Y == true && cacheRow.SintralCommands.ExecutionDefinition == Phx.Components.Data.PatternData.Tables.SintralExecutionDefinitionType.Parallel)
+      if (cacheRow.SintralCommands.S0Y == true && false /* other version: cacheRow.SintralCommands.ExecutionDefinition == Phx.Components.Data.PatternData.Tables.SintralExecutionDefinitionType.Parallel */)
         return true;
 
       foreach (var y in cacheRow.ControlDataYcs)
@@ -192,7 +192,7 @@ namespace Phx.Components.Technic
       // explicit S1–S6 systems, to rows after the first, and to a non-empty stroke.
       if ((globAccessor.McConfigData.MachineData.Attrib.BaseData.NeedleSelection == Data.PatternData.Machine.NeedleSelectionType.WithPreSelection) &&
         (state.CurrentStroke.StrokeRows.Any()) &&
-        (request.KnitSys != IControlDataEnums.KnittingSystem.S1ToS6AsByExecModel) && (request.IsSystemS1ToS6() == true) &&
+        true /* other version: (request.KnitSys != IControlDataEnums.KnittingSystem.S1ToS6AsByExecModel) */ && (request.IsSystemS1ToS6() == true) &&
       (request.RowIndex > 0))
       {
         // The `request` is passed by reference, but this check only reads it.
@@ -225,7 +225,7 @@ namespace Phx.Components.Technic
             // Two consecutive strokes in the same direction need an empty stroke in the opposite
             // direction between them. The returned value is that empty stroke's direction.
             if (request.CarriageDir == lastCompleteStroke.CarrDirection.Value)
-              return request.CarriageDir == CarriageDirection.L ? CarriageDirection.R : CarriageDirection.L;
+              return request.CarriageDir == CarriageDirection.RightToLeft ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
             else
               return null;
           }
@@ -238,10 +238,10 @@ namespace Phx.Components.Technic
             {
               var carrDir = globAccessor.PatternCache.Get(i).CarriageDirectionInRow;
               if (carrDir == null) break;
-              if (carrDir.Value == CarriageDirection.L || carrDir.Value == CarriageDirection.R)
+              if (carrDir.Value == CarriageDirection.RightToLeft || carrDir.Value == CarriageDirection.LeftToRight)
               {
                 if (carrDir.Value == lastCompleteStroke.CarrDirection.Value)
-                  return carrDir.Value == CarriageDirection.L ? CarriageDirection.R : CarriageDirection.L;
+                  return carrDir.Value == CarriageDirection.RightToLeft ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
                 else
                   return null;
               }
@@ -250,36 +250,36 @@ namespace Phx.Components.Technic
             // When no real direction follows, the request itself is given a real direction and the
             // system by execution model. The two cases set `request.CarriageDir` and return the
             // empty stroke's direction.
-            request.KnitSys = IControlDataEnums.KnittingSystem.S1ToS6AsByExecModel;
+            // other version: request.KnitSys = IControlDataEnums.KnittingSystem.S1ToS6AsByExecModel;
 
             switch (lastCompleteStroke.CarrDirection.Value)
             {
-              case CarriageDirection.L:
+              case CarriageDirection.RightToLeft:
                 // After an L stroke, a request with direction Fr simply runs R. Any other
                 // direction runs L after an empty R stroke.
-                if (request.CarriageDir == CarriageDirection.Fr)
+                if (false /* other version: request.CarriageDir == CarriageDirection.Fr */)
                 {
-                  request.CarriageDir = CarriageDirection.R;
+                  request.CarriageDir = CarriageDirection.LeftToRight;
                   return null;
                 }
                 else
                 {
-                  request.CarriageDir = CarriageDirection.L;
-                  return CarriageDirection.R;
+                  request.CarriageDir = CarriageDirection.RightToLeft;
+                  return CarriageDirection.LeftToRight;
                 }
 
               default:
                 // After an R stroke, a request with direction F runs L. Any other direction runs R
                 // after an empty L stroke.
-                if (request.CarriageDir == CarriageDirection.F)
+                if (false /* other version: request.CarriageDir == CarriageDirection.F */)
                 {
-                  request.CarriageDir = CarriageDirection.L;
+                  request.CarriageDir = CarriageDirection.RightToLeft;
                   return null;
                 }
                 else
                 {
-                  request.CarriageDir = CarriageDirection.R;
-                  return CarriageDirection.L;
+                  request.CarriageDir = CarriageDirection.LeftToRight;
+                  return CarriageDirection.RightToLeft;
                 }
             }
 
@@ -302,7 +302,7 @@ namespace Phx.Components.Technic
       {
         //new Patternfiles: S-Inst=StrokeBreak
         if (controlDataStroke.StrokeInstruction.HasValue &&
-          controlDataStroke.StrokeInstruction.Value == IControlDataEnums.Stroke.StartNewStroke)
+          controlDataStroke.StrokeInstruction.Value == IControlDataEnums.Stroke.Start)
           return true;
       }
 
@@ -318,7 +318,7 @@ namespace Phx.Components.Technic
       {
         //new Patternfiles: S-Inst=StrokeBreak
         if (controlDataStroke.StrokeInstruction.HasValue &&
-          controlDataStroke.StrokeInstruction.Value == IControlDataEnums.Stroke.StopCurrentStroke)
+          controlDataStroke.StrokeInstruction.Value == IControlDataEnums.Stroke.End)
           return true;
       }
 
@@ -400,8 +400,8 @@ namespace Phx.Components.Technic
               // that row keeps its own racking.
               if (nextRow.CarriageDirectionInRow != null)
               {
-                if ((nextRow.CarriageDirectionInRow.Value == CarriageDirection.F) ||
-                  (nextRow.CarriageDirectionInRow.Value == CarriageDirection.Fr))
+                if (false /* other version: (nextRow.CarriageDirectionInRow.Value == CarriageDirection.F) ||
+                  (nextRow.CarriageDirectionInRow.Value == CarriageDirection.Fr) */)
                 {
                   rackingEqulization = false;
                 }
@@ -450,11 +450,11 @@ namespace Phx.Components.Technic
 
             // if one of the following situations occurs,
             // the racking will not be adjusted in the middle:
-            if (globAccessor.State.SinglePattern.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.UpperArea &&
+            if (false /* other version: globAccessor.State.SinglePattern.PatternProject.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.UpperArea */ &&
               cacheRow.ControlDataKwLayer.KnittingLayer != null)
             {
               Data.PatternData.State.KwLayer kwLayer = (Data.PatternData.State.KwLayer)cacheRow.ControlDataKwLayer.KnittingLayer;
-              if (kwLayer == KwLayer.L255)
+              if (false /* other version: kwLayer == KwLayer.L255 */)
               {
                 rackingEqulization = false;
               }
@@ -618,8 +618,8 @@ namespace Phx.Components.Technic
         //or more than one right carrier are not possible!
         //therefore the cary can complete tansfer operaion without stroke breaks
 
-        if (state.CurrentStroke.IsTransferFromBothDevidedAuxiliayNeedleBedInStroke(globAccessor, isToFRontBed: true) == true ||
-          state.CurrentStroke.IsTransferFromBothDevidedAuxiliayNeedleBedInStroke(globAccessor, isToFRontBed: false) == true)
+        if (state.CurrentStroke.IsTransferFromBothDevidedAuxiliayNeedleBedInStroke(globAccessor, true) == true ||
+          state.CurrentStroke.IsTransferFromBothDevidedAuxiliayNeedleBedInStroke(globAccessor, false) == true)
         {
           if (cacheRow.HasRRNeedleSelectionForKnitting == true ||
            cacheRow.HasFrontDeliver == true || cacheRow.HasRearDeliver == true)
@@ -648,8 +648,8 @@ namespace Phx.Components.Technic
         //if the carrier is working in midle needlebed
 
 
-        if ((state.CurrentStroke.IsTransferFromAnyDevidedAuxiliayNeedleBedInStroke(globAccessor, isToFRontBed: true) == true
-            || state.CurrentStroke.IsTransferFromAnyDevidedAuxiliayNeedleBedInStroke(globAccessor, isToFRontBed: false) == true)
+        if ((state.CurrentStroke.IsTransferFromAnyDevidedAuxiliayNeedleBedInStroke(globAccessor, true) == true
+            || state.CurrentStroke.IsTransferFromAnyDevidedAuxiliayNeedleBedInStroke(globAccessor, false) == true)
           && (state.CurrentStroke.IsRRKnittingRowInStroke(globAccessor) == true ||
                state.CurrentStroke.IsTransferBetweenFrontRearBedsRowInStroke(globAccessor) == true))
         {
@@ -666,14 +666,14 @@ namespace Phx.Components.Technic
         // back from that auxiliary side in the same stroke.
         if (cacheRow.HasFrontNbDeliverToAdditionalCross == true &&
             state.CurrentStroke.IsTransferFromUnDevidedAuxiliayNeedleBedInStroke(globAccessor,
-                 isToFRontBed: true) == true)
+                 frontNb: true) == true)
         {
           return true;
         }
 
         if (cacheRow.HasRearNbDeliverToAdditionalCross == true &&
             state.CurrentStroke.IsTransferFromUnDevidedAuxiliayNeedleBedInStroke(globAccessor,
-                 isToFRontBed: false) == true)
+                 frontNb: false) == true)
         {
           return true;
         }

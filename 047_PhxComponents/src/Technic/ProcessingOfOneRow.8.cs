@@ -78,7 +78,7 @@ namespace Phx.Components.Technic
 				// preceding row is handled by the distance calculation further down.
 				if (currentStrokeRow.RowIndex < request.RowIndex - 1)
 				{
-					if (state.CurrentStroke.CarrDirection.HasValue && state.CurrentStroke.CarrDirection.Value == CarriageDirection.CarrDirRight)
+					if (state.CurrentStroke.CarrDirection.HasValue && state.CurrentStroke.CarrDirection.Value == CarriageDirection.LeftToRight)
 					{
 						// when not using transfer middle racking is not possible (5 sys 7.2 mililiter machines)
 						double areaBetween = globAccessor.McConfigData.KnitSystemOffset[(lastStrokeRowUsedKnitSystem) - 1] - globAccessor.McConfigData.KnitSystemOffset[currentSystem - 1];
@@ -119,7 +119,7 @@ namespace Phx.Components.Technic
 			// Moving right it spans from the previous row's left edge to the current row's right
 			// edge; moving left it is the mirror image.
 			double distanceBetweenSystems;
-			if (request.CarriageDir == CarriageDirection.CarrDirRight)
+			if (request.CarriageDir == CarriageDirection.LeftToRight)
 				distanceBetweenSystems = (initialRightNeedle - lastLeftUsedNeedleActionPosition) / globAccessor.McConfigData.MachineData.Attrib.Gauges.Density;
 			else
 				distanceBetweenSystems = (lastRightUsedNeedleActionPosition - initialLeftNeedle) / globAccessor.McConfigData.MachineData.Attrib.Gauges.Density;
@@ -178,7 +178,7 @@ namespace Phx.Components.Technic
 				// The side is judged by the right end of the current needle selection compared
 				// with the bed middle, using integer division.
 				var restIsOnLeftSide = rightCurrentNeedleSelectionPos <= middle;
-				if (carriageDir == CarriageDirection.CarrDirLeft)
+				if (carriageDir == CarriageDirection.RightToLeft)
 				{
 					if (restIsOnLeftSide)
 					{
@@ -212,7 +212,7 @@ namespace Phx.Components.Technic
 			var endPositionNic32Right = mcConfig.EndSwitchRightNic * 2;
 
 			var sys = systemNo;
-			if (carriageDir == CarriageDirection.CarrDirLeft)
+			if (carriageDir == CarriageDirection.RightToLeft)
 			{
 				// Moving left, system numbering is mirrored so that KnitSystemOffset is indexed
 				// from the leading side. For example, with 6 usable systems system 2 maps to 5.
@@ -220,7 +220,7 @@ namespace Phx.Components.Technic
 			}
 
 			// check left and right position
-			if (carriageDir == CarriageDirection.CarrDirRight)
+			if (carriageDir == CarriageDirection.LeftToRight)
 			{
 				// A position of 0 means that side is not checked. Offsets and spacing are
 				// multiplied by 32 to convert them to Nic32 units, and half a system spacing is
@@ -271,8 +271,8 @@ namespace Phx.Components.Technic
 			//Get Caste off a is the next row a strick row with the weft lock
 			if (cacheRow.TechnicRowOrder.LockInstruction.HasValue)
 			{
-				doesThisRowHasWeftLock = cacheRow.TechnicRowOrder.LockInstruction.Value == LockInstructionKind.InstrWeftLock;
-				doesThisRowHasBindingRow = cacheRow.TechnicRowOrder.LockInstruction.Value == LockInstructionKind.InstrFixLock;
+				doesThisRowHasWeftLock = cacheRow.TechnicRowOrder.LockInstruction.Value == LockInstructionKind.InlayRow;
+				doesThisRowHasBindingRow = cacheRow.TechnicRowOrder.LockInstruction.Value == LockInstructionKind.EnclosingRow;
 			}
 			// Rows without a weft or fix lock instruction pass unchanged.
 			if (!doesThisRowHasWeftLock && !doesThisRowHasBindingRow)
@@ -326,11 +326,11 @@ namespace Phx.Components.Technic
 					return false;
 
 				// This reads the row at index +1, so a weft lock row expects its lock partner to
-				// follow directly; if it does not, backtracking is requested.
+				// follow directly; if it does not, the request is dropped (NotPossible).
 				var nextRow = globAccessor.PatternCache.Get(cacheRow.RowIndex + 1);
-				if (!nextRow.TechnicRowOrder.LockInstruction.HasValue || (nextRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InstrWeftLock && nextRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InstrFixLock))
+				if (!nextRow.TechnicRowOrder.LockInstruction.HasValue || (nextRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InlayRow && nextRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.EnclosingRow))
 				{
-					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 					processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated;
 					processingAndErrorStatus.RowId = request.RowId;
 					return false;
@@ -361,9 +361,9 @@ namespace Phx.Components.Technic
 				var lastStrokeRow = globAccessor.PatternCache.Get(rowIndex.Value);
 				// The last system row of the stroke must itself be a lock row, otherwise weft and
 				// binding would be separated.
-				if (!lastStrokeRow.TechnicRowOrder.LockInstruction.HasValue || (lastStrokeRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InstrWeftLock && lastStrokeRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InstrFixLock))
+				if (!lastStrokeRow.TechnicRowOrder.LockInstruction.HasValue || (lastStrokeRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.InlayRow && lastStrokeRow.TechnicRowOrder.LockInstruction.Value != LockInstructionKind.EnclosingRow))
 				{
-					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 					processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated;
 					processingAndErrorStatus.RowId = request.RowId;
 					return false;
@@ -387,16 +387,16 @@ namespace Phx.Components.Technic
 				return true; //other systems are checked in ctor of StrokeRow
 			// Only left and right directions are checked here, because rejecting the other
 			// directions would trigger backtracking.
-			if (request.CarriageDir != CarriageDirection.CarrDirLeft && request.CarriageDir != CarriageDirection.CarrDirRight)
+			if (request.CarriageDir != CarriageDirection.RightToLeft && request.CarriageDir != CarriageDirection.LeftToRight)
 				return true; //do not check for NoCarrierdirection, otherwise backtracking...
 
 			// Check MsYc
-			if (request.MsYc.Key != Key16.EmptyKey)
+			if (request.MsYc.Key != Key16.Empty.Key)
 			{
 				//is in Clamp and could not get out? - not possible
 				if (globAccessor.TechnicConfigData.UseClamp && processStateAttribs.YCsState[request.MsYc].IsInClamp && !GetOutOfClambNowPossible(globAccessor, processStateAttribs, request.MsYc))
 				{
-					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+					processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 					processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing;
 					processingAndErrorStatus.RowId = request.RowId;
 					return false;
@@ -422,7 +422,7 @@ namespace Phx.Components.Technic
 						// goes on.
 						if (cacheRow.KnitSys != null && cacheRow.KnitSys == request.KnitSys)
 						{
-							processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+							processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 							processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible;
 							processingAndErrorStatus.ErrorParam = globAccessor.YcTable[request.MsYc].Track + "" + globAccessor.YcTable[request.MsYc].BasePosition;
 							processingAndErrorStatus.RowId = request.RowId;
@@ -463,12 +463,12 @@ namespace Phx.Components.Technic
 				foreach (IControlDataYc ycInfo in cacheRow.ControlDataYcs)
 				{
 					//Maybe this yc is collection paracut then yc instructions are not applicated
-					if (ycInfo.Clamp != ClampInstruction.Collection && ycInfo.Clamp != ClampInstruction.CollectionTwice)
+					if (true /* other version: ycInfo.Clamp != ClampInstruction.Collection && ycInfo.Clamp != ClampInstruction.CollectionTwice */)
 					{
 						//is in Clamp and could not get out? - not possible
 						if (globAccessor.TechnicConfigData.UseClamp && processStateAttribs.YCsState[ycInfo.YcColorKey].IsInClamp && !GetOutOfClambNowPossible(globAccessor, processStateAttribs, ycInfo.YcColorKey))
 						{
-							processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+							processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 							processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing;
 							processingAndErrorStatus.RowId = request.RowId;
 							return false;
@@ -506,7 +506,7 @@ namespace Phx.Components.Technic
 							{
 								if (cacheRow.KnitSys != null && cacheRow.KnitSys == request.KnitSys)
 								{
-									processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+									processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 									processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampNotAccessible;
 									processingAndErrorStatus.ErrorParam = globAccessor.YcTable[ycInfo.YcColorKey].Track + "" + globAccessor.YcTable[ycInfo.YcColorKey].BasePosition;
 									processingAndErrorStatus.RowId = request.RowId;
@@ -551,7 +551,7 @@ namespace Phx.Components.Technic
 							{
 								if (globAccessor.PatternCache.Get(request.RowIndex).KnitSys == request.KnitSys)
 								{
-									processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+									processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 									processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible;
 									processingAndErrorStatus.ErrorParam = globAccessor.YcTable[ycInfo.YcColorKey].Track + "" + globAccessor.YcTable[ycInfo.YcColorKey].BasePosition;
 									processingAndErrorStatus.RowId = request.RowId;
@@ -571,7 +571,7 @@ namespace Phx.Components.Technic
 						{
 							if (globAccessor.PatternCache.Get(request.RowIndex).KnitSys == request.KnitSys)
 							{
-								processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.BackTracking;
+								processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
 								processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible;
 								processingAndErrorStatus.ErrorParam = globAccessor.YcTable[ycInfo.YcColorKey].Track + "" + globAccessor.YcTable[ycInfo.YcColorKey].BasePosition;
 								processingAndErrorStatus.RowId = request.RowId;

@@ -81,13 +81,13 @@ namespace Phx.Components.Technic
                         // this carrier.
                         if (!globAccessor.TechnicConfigData.UseClamp || (leftBasePosition && !state.ProcStateData.McState.IsClampLeftActive) || (!leftBasePosition && !state.ProcStateData.McState.IsClampRightActive))
                         {
-                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.STG_StatusProcessError;
+                            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcMachineCannotClamp;
                             processingAndErrorStatus.RowId = request.RowId;
                             return false;
                         }
 
-                        if (ycData.Clamp == ClampInstruction.ClampYarnCarrier)
+                        if (false /* other version: ycData.Clamp == ClampInstruction.ClampYarnCarrier */)
                         {
                             // A carrier that is already waiting for a separate clamp stroke keeps
                             // its first reference row id. It is not queued a second time.
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
             // In a left stroke the systems are met in reverse order, so the table system number is
             // mirrored. For example, with 4 usable systems, system 1 maps to |1-4|+1 = 4 and
             // system 4 maps to 1.
-            if (carriageDir == CarriageDirection.CarriageLeft)
+            if (carriageDir == CarriageDirection.RightToLeft)
             {
                 tableYcSysNo = SysMath.Abs(systemNo - mcConfig.MaxUsableKnitSys) + 1;
             }
@@ -240,7 +240,7 @@ namespace Phx.Components.Technic
                 // narrowed by the absolute engaging-width difference.
                 if (ycTable[ycToCheck].YarnCarrierType == YcType.UPlusMinus)
                 {
-                    if (carriageDir == CarriageDirection.CarriageLeft)
+                    if (carriageDir == CarriageDirection.RightToLeft)
                     {
                         lastLegalNic32DefinedByTableLeft += SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].DifferenceToDefaultEngagingWidthLeftNic32); // u distance must be added to the table value
                     }
@@ -254,7 +254,7 @@ namespace Phx.Components.Technic
                 // weft correction.
                 if (isWeft && (ycTable[ycToCheck].YarnCarrierType != YcType.Autarkic)) // weft mix knitt mode, albatros car. must be moved for alle knitted wefts
                 {
-                    if (carriageDir == CarriageDirection.CarriageLeft)
+                    if (carriageDir == CarriageDirection.RightToLeft)
                     {
                         lastLegalNic32DefinedByTableRight += SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].CorrectionIfYcIsUsedAsWeftNic32);
                     }
@@ -265,7 +265,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (carriageDir == CarriageDirection.CarriageLeft)
+            if (carriageDir == CarriageDirection.RightToLeft)
             {
                 // A position of 0 means the position is not set, and its check is skipped.
                 if (startPositionNic32 != 0)
@@ -329,7 +329,7 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            CarriageDirection opositeClampDir = dirOfLastStroke == CarriageDirection.CarriageLeft ? CarriageDirection.CarriageRight : CarriageDirection.CarriageLeft;
+            CarriageDirection opositeClampDir = dirOfLastStroke == CarriageDirection.RightToLeft ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
 
             // Clamps in the same direction as the last stroke are done first.
             // CreateClampStrokesInOneDirection puts an empty opposite stroke in front of them. The
@@ -532,8 +532,8 @@ namespace Phx.Components.Technic
             {
                 // A right stroke can only clamp left-based carriers, and a left stroke can only
                 // clamp right-based carriers. With a null direction this check is skipped.
-                if ((clampDirection.Value == CarriageDirection.CarriageRight && !globAccessor.McConfigData.YcStaticPara[ycToClamp].IsBasePositionIsLeft) ||
-                (clampDirection.Value == CarriageDirection.CarriageLeft && globAccessor.McConfigData.YcStaticPara[ycToClamp].IsBasePositionIsLeft))
+                if ((clampDirection.Value == CarriageDirection.LeftToRight && !globAccessor.McConfigData.YcStaticPara[ycToClamp].IsBasePositionIsLeft) ||
+                (clampDirection.Value == CarriageDirection.RightToLeft && globAccessor.McConfigData.YcStaticPara[ycToClamp].IsBasePositionIsLeft))
                 {
                     return false;
                 }

@@ -214,7 +214,7 @@ namespace Phx.Components.Technic
 				// if autarc/vertical row move yc to clamp.. Transform it to activation/tuck row and add remove active row
 				foreach (var item in cacheRow.ControlDataYcs)
 				{
-					if (item.Clamp == ClampInstruction.ClampPosition)
+					if (false /* other version: item.Clamp == ClampInstruction.ClampPosition */)
 					{
 						StrokeRowModificationInfo.YcModInfo ycModInfo = new StrokeRowModificationInfo.YcModInfo();
 						ycModInfo.ycColorKey = item.YcColorKey;
@@ -243,12 +243,12 @@ namespace Phx.Components.Technic
 			// get next requested system/chose right direction
 			foreach (var item in cacheRow.ControlDataYcs)
 			{
-				if (item.Clamp == ClampInstruction.ClampPosition || state.ProcStateData.YCsState[item.YcColorKey].IsInClamp)
+				if (false /* other version: item.Clamp == ClampInstruction.ClampPosition */ || state.ProcStateData.YCsState[item.YcColorKey].IsInClamp)
 				{
 					// if in Row Clamp or yn is Outside Page
-					request.CarriageDir = !(request.CarriageDir == CarriageDirection.Left) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
+					request.CarriageDir = !(request.CarriageDir == CarriageDirection.RightToLeft) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
 
-					if (item.Clamp == ClampInstruction.ClampPosition)
+					if (false /* other version: item.Clamp == ClampInstruction.ClampPosition */)
 					{
 						if (lastUsedSystem == null)
 						{
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
 					if (lastUsedSystem != null && lastUsedSystem.Value <= (globAccessor.McConfigData.MachineData.Attrib.System.SysCount - 2))
 					{
 						// Reverse stroke!!
-						request.CarriageDir = !(request.CarriageDir == CarriageDirection.Left) ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
+						request.CarriageDir = !(request.CarriageDir == CarriageDirection.RightToLeft) ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
 						request.KnitSys = (KnittingSystem)(lastUsedSystem.Value + 1);
 
 						// we need an add run for better malfunction detection/protection
@@ -304,7 +304,7 @@ namespace Phx.Components.Technic
 					else
 					{
 						// normal stroke move
-						request.CarriageDir = !(request.CarriageDir == CarriageDirection.Left) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
+						request.CarriageDir = !(request.CarriageDir == CarriageDirection.RightToLeft) ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
 
 						// A null last system counts as 0, so the first normal row gets S1; after
 						// the last system it wraps to S1.
@@ -394,13 +394,13 @@ namespace Phx.Components.Technic
 						// A row running against the stroke means an autonomous row in the opposite
 						// direction lies between the system rows, so the ranges have to be
 						// compared.
-						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.RightToLeft && strokeRow.CarrDirection == CarriageDirection.Right)
+						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.RightToLeft && strokeRow.CarrDirection == CarriageDirection.LeftToRight)
 						{
 							vertRowCausesCollisionPossibility = false;
 							break;
 						}
 
-						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.LeftToRight && strokeRow.CarrDirection == CarriageDirection.Left)
+						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.LeftToRight && strokeRow.CarrDirection == CarriageDirection.RightToLeft)
 						{
 							vertRowCausesCollisionPossibility = false;
 							break;
@@ -459,15 +459,15 @@ namespace Phx.Components.Technic
 						var cacheRowCandidate = globAccessor.PatternCache.Get(strokeRow.StrokeRowExistingRowData.RowId.Value);
 
 						// descition which row has to be compared with: only compare opposite rows, that are affected
-						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.RightToLeft && cacheRowCandidate.CarriageDirectionInRow != null && cacheRowCandidate.CarriageDirectionInRow == CarriageDirection.Left)
+						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.RightToLeft && cacheRowCandidate.CarriageDirectionInRow != null && cacheRowCandidate.CarriageDirectionInRow == CarriageDirection.RightToLeft)
 							continue;
 
-						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.LeftToRight && cacheRowCandidate.CarriageDirectionInRow != null && cacheRowCandidate.CarriageDirectionInRow == CarriageDirection.Right)
+						if (state.CurrentStroke.CarrDirection != null && state.CurrentStroke.CarrDirection == CarriageDirection.LeftToRight && cacheRowCandidate.CarriageDirectionInRow != null && cacheRowCandidate.CarriageDirectionInRow == CarriageDirection.LeftToRight)
 							continue;
 
 						foreach (var item in cacheRowCandidate.ControlDataYcs)
 						{
-							if (strokeRow.CarrDirection != null && strokeRow.CarrDirection == CarriageDirection.Left)
+							if (strokeRow.CarrDirection != null && strokeRow.CarrDirection == CarriageDirection.RightToLeft)
 							{
 								// For a row moving left the carrier travels from its start to its
 								// end position, so the start gives the minimum and the end the

@@ -357,34 +357,34 @@ namespace Phx.Components.Technic
             for (int cN = 0; cN < NeedleActionsFront.Length; cN++)
             {
 
-                if (((byte)(systemModificationFront[cN] & SystemModificationData.DevorreThread)) != 0)
+                if (((byte)(systemModificationFront[cN] & SystemModificationKind.NotSunken)) != 0)
                 {
 
                     switch (NeedleActionsFront[cN])
                     {
                         case NeedleActionId.Stitch:
-                        case NeedleActionId.StitchSlider:
-                        case NeedleActionId.StitchSliderHalf:
+                        // other version: case NeedleActionId.StitchSlider:
+                        // other version: case NeedleActionId.StitchSliderHalf:
                             hasNotSunkenStitchFront = true;
                             break;
                         case NeedleActionId.Tuck:
-                        case NeedleActionId.TuckSlider:
+                        // other version: case NeedleActionId.TuckSlider:
                             hasNotSunkenTuckFront = true;
                             break;
                     }
                 }
-                if (((byte)(systemModificationRear[cN] & SystemModificationData.DevorreThread)) != 0)
+                if (((byte)(systemModificationRear[cN] & SystemModificationKind.NotSunken)) != 0)
                 {
 
                     switch (NeedleActionsRear[cN])
                     {
                         case NeedleActionId.Stitch:
-                        case NeedleActionId.StitchSlider:
-                        case NeedleActionId.StitchSliderHalf:
+                        // other version: case NeedleActionId.StitchSlider:
+                        // other version: case NeedleActionId.StitchSliderHalf:
                             hasNotSunkenStitchRear = true;
                             break;
                         case NeedleActionId.Tuck:
-                        case NeedleActionId.TuckSlider:
+                        // other version: case NeedleActionId.TuckSlider:
                             hasNotSunkenTuckRear = true;
                             break;
                     }
@@ -492,7 +492,7 @@ namespace Phx.Components.Technic
         /// </summary>
         private sbyte? GetRowRackingRear(IRowData row)
         {
-            if (row.GetOrDefault(ControlDataKind.CRackingRearValue) is IControlDataRackingRearValue ctd)
+            if (row.GetOrDefault(ControlDataKind.RackingRearValue) is IControlDataRackingRearValue ctd)
             {
                 if (ctd.IsUnknown)
                 {
@@ -509,7 +509,7 @@ namespace Phx.Components.Technic
         }
         private RackingTypeKind GetRowRackingRearType(IRowData row)
         {
-            if (row.GetOrDefault(ControlDataKind.CRackingRearType) is IControlDataRackingRearType ctd)
+            if (row.GetOrDefault(ControlDataKind.RackingRearType) is IControlDataRackingRearType ctd)
             {
 
                 if (ctd.RackingType.HasValue)
@@ -517,13 +517,13 @@ namespace Phx.Components.Technic
                     return ctd.RackingType.Value;
                 }
             }
-            return RackingTypeKind.SingleRacking;
+            return RackingTypeKind.Normal;
         }
 
 
         private int GetRackingAdditionalFrontValue(IRowData row)
         {
-            if (row.GetOrDefault(ControlDataKind.CRackingAdditionalFrontValue) is IControlDataRackingAdditionalFrontValue ctd)
+            if (row.GetOrDefault(ControlDataKind.RackingAdditionalFrontValue) is IControlDataRackingAdditionalFrontValue ctd)
             {
 
                 if (ctd.Value.HasValue)
@@ -536,7 +536,7 @@ namespace Phx.Components.Technic
 
         private int GetRackingAdditionalRearValue(IRowData row)
         {
-            if (row.GetOrDefault(ControlDataKind.CRackingAdditionalRearValue) is IControlDataRackingAdditionalRearValue ctd)
+            if (row.GetOrDefault(ControlDataKind.RackingAdditionalRearValue) is IControlDataRackingAdditionalRearValue ctd)
             {
                 if (ctd.Value.HasValue)
                 {
@@ -572,7 +572,7 @@ namespace Phx.Components.Technic
                     if (cN <= maxIndex)
                     {
                         isLeftAdditionalNeedleBedUsed = true;
-                        if ((NeedleActionsFront[cN] == NeedleActionId.NbABCrossTransferPositive) || (NeedleActionsFront[cN] == NeedleActionId.NbABCrossTransferNegative))
+                        if ((NeedleActionsFront[cN] == NeedleActionId.DeliverAdditionalCross) || (NeedleActionsFront[cN] == NeedleActionId.DeliverAutoAdditionalCross))
                         {
                             isTransferToLeftAdditionalNeedleBed = true;
                         }
@@ -584,7 +584,7 @@ namespace Phx.Components.Technic
                     else
                     {
                         isRightAdditionalNeedleBedUsed = true;
-                        if ((NeedleActionsFront[cN] == NeedleActionId.NbABCrossTransferPositive) || (NeedleActionsFront[cN] == NeedleActionId.NbABCrossTransferNegative))
+                        if ((NeedleActionsFront[cN] == NeedleActionId.DeliverAdditionalCross) || (NeedleActionsFront[cN] == NeedleActionId.DeliverAutoAdditionalCross))
                         {
                             isTransferToRightAdditionalNeedleBed = true;
                         }
@@ -601,7 +601,7 @@ namespace Phx.Components.Technic
                     if (cN <= maxIndexRear)
                     {
                         isLeftAdditionalNeedleBedUsed = true;
-                        if ((NeedleActionsRear[cN] == NeedleActionId.NbABCrossTransferPositive) || (NeedleActionsRear[cN] == NeedleActionId.NbABCrossTransferNegative))
+                        if ((NeedleActionsRear[cN] == NeedleActionId.DeliverAdditionalCross) || (NeedleActionsRear[cN] == NeedleActionId.DeliverAutoAdditionalCross))
                         {
                             isTransferToLeftAdditionalNeedleBed = true;
                         }
@@ -613,7 +613,7 @@ namespace Phx.Components.Technic
                     else
                     {
                         isRightAdditionalNeedleBedUsed = true;
-                        if ((NeedleActionsRear[cN] == NeedleActionId.NbABCrossTransferPositive) || (NeedleActionsRear[cN] == NeedleActionId.NbABCrossTransferNegative))
+                        if ((NeedleActionsRear[cN] == NeedleActionId.DeliverAdditionalCross) || (NeedleActionsRear[cN] == NeedleActionId.DeliverAutoAdditionalCross))
                         {
                             isTransferToRightAdditionalNeedleBed = true;
                         }
@@ -638,7 +638,7 @@ namespace Phx.Components.Technic
             {
                 return;
             }
-            IControlDataSintralPrint sintralCtr = row.GetOrDefault(ControlDataKind.CSintralPrint) as IControlDataSintralPrint;
+            IControlDataSintralPrint sintralCtr = row.GetOrDefault(ControlDataKind.SintralPrint) as IControlDataSintralPrint;
             if (sintralCtr != null && !sintralCtr.IsAuto && sintralCtr.Keys.Any())
             {
                 foreach (Key16 key in sintralCtr.Keys)
@@ -733,9 +733,9 @@ namespace Phx.Components.Technic
             Row = row;
             NeedleActionsFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             NeedleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
-            IControlDataCarriageDirection carriageDataInRow = (IControlDataCarriageDirection)row.GetOrDefault(ControlDataKind.CCarriageDirection);
+            IControlDataCarriageDirection carriageDataInRow = (IControlDataCarriageDirection)row.GetOrDefault(ControlDataKind.CarriageDirection);
             CarriageDirectionInRow = carriageDataInRow.IsAuto ? null : carriageDataInRow.CarriageDirectionInstruction;
-            IControlDataKnittingSystem kss = (IControlDataKnittingSystem)row.GetOrDefault(ControlDataKind.CKnittingSystem);
+            IControlDataKnittingSystem kss = (IControlDataKnittingSystem)row.GetOrDefault(ControlDataKind.KnittingSystem);
             KnitSys = kss.IsAuto ? null : kss.KnittingSystemInstruction;
             ControlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             ControlDataCycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
@@ -745,8 +745,8 @@ namespace Phx.Components.Technic
             TechnicRowOrder = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
 
             IControlDataSystemFunction sdf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction);
-            IsDevoree2SystemBindingThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree2SystemBindingThreadActiv;
-            IsDevoree2SystemMotivThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree2SystemMotivThreadActiv;
+            IsDevoree2SystemBindingThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.BindingThread;
+            IsDevoree2SystemMotivThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.MotifThread;
             SysFunc = sdf;
             FabricSensor = row.GetOrDefault<IControlDataTakeDownFabricSensor>(ControlDataKind.TakeDownFabricSensor);
             SeparateKnitAndTransfer = row.GetOrDefault<IControlDataSeparateKnitAndTransfer>(ControlDataKind.SeparateKnitAndTransfer);
@@ -763,10 +763,10 @@ namespace Phx.Components.Technic
             FindNaRange(out LeftmostUsedNeedleActionPosition, out RightmostUsedNeedleActionPosition, out HasRRNeedleSelectionForKnitting, RackingRearNeedles);
             GetNotSunkenAndDevoree1Sys(out HasNotSunkenTuckFront, out HasNotSunkenTuckRear, out HasNotSunkenStitchFront, out HasNotSunkenStitchRear);
 
-            IsDevoree1SystemFront = IsDevoree1SystemFront || sdf.SystemFunction.HasValue && (sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree1SystemActivFront || sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree1SystemActivBoth);
-            IsDevoree1SystemRear = IsDevoree1SystemRear || sdf.SystemFunction.HasValue && (sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree1SystemActivRear || sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree1SystemActivBoth);
-            IsFlexPlyFront = IsFlexPlyFront || sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemFlexPlyActiv;
-            IsFlexPlyRear = IsFlexPlyRear || sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemFlexPlyActiv;
+            IsDevoree1SystemFront = IsDevoree1SystemFront || sdf.SystemFunction.HasValue && (sdf.SystemFunction.Value == SystemFunctionKind.DevoreeOneSystemFront || sdf.SystemFunction.Value == SystemFunctionKind.DevoreeOneSystemFrontAndRear);
+            IsDevoree1SystemRear = IsDevoree1SystemRear || sdf.SystemFunction.HasValue && (sdf.SystemFunction.Value == SystemFunctionKind.DevoreeOneSystemRear || sdf.SystemFunction.Value == SystemFunctionKind.DevoreeOneSystemFrontAndRear);
+            IsFlexPlyFront = IsFlexPlyFront || sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.FlexPlyFrontAndRear;
+            IsFlexPlyRear = IsFlexPlyRear || sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.FlexPlyFrontAndRear;
 
             this.ShapeRanges = row.GetInsideShapeSpans();
 
@@ -796,7 +796,7 @@ namespace Phx.Components.Technic
 
                 foreach (NeedleAllocationId naId in needleAllocFront)
                 {
-                    if (naId != NeedleAllocationId.PlateInactiv)
+                    if (naId != NeedleAllocationId.Empty)
                     {
                         this.HasFrontNeedleAllocation = true;
                         break;
@@ -805,120 +805,121 @@ namespace Phx.Components.Technic
                 }
                 foreach (NeedleAllocationId naId in needleAllocRear)
                 {
-                    if (naId != NeedleAllocationId.PlateInactiv)
+                    if (naId != NeedleAllocationId.Empty)
                     {
                         this.HasRearNeedleAllocation = true;
                         break;
                     }
                 }
-                if (row.State.PatternProject.ProjectKind == PatternProjectKind.SingleBed)
-                {
+                // other version: the single bed project kind (PatternProjectKind.SingleBed) and its PlateActivUsingQBl1 allocation
+                // if (row.State.PatternProject.ProjectKind == PatternProjectKind.SingleBed)
+                // {
 
-                    if (HasFrontNeedleAllocation)
-                    {
-                        foreach (NeedleAllocationId naId in needleAllocFront)
-                        {
-                            if (naId != NeedleAllocationId.PlateInactiv && naId == NeedleAllocationId.PlateActivUsingQBl1)
-                            {
-                                this.IsNeedleAllocationFrontWithL1FromRowBevore = true;
-                                break;
-                            }
-                        }
-                    }
-                    if (HasRearNeedleAllocation)
-                    {
-                        // Only the first allocation that is neither inactive nor
-                        // PlateActivUsingQBl1 matters; it sets the flag and ends the loop.
-                        foreach (NeedleAllocationId naId in needleAllocRear)
-                        {
-                            switch (naId)
-                            {
-                                case NeedleAllocationId.PlateInactiv:
-                                    continue;
-                                case NeedleAllocationId.PlateActivUsingQBl1:
-                                    continue;
-                                default:
-                                    this.IsNeedleAllocationRearWithL0FromRowBevore = true;
-                                    break;
-                            }
-                            break;
-                        }
-                    }
-                }
+                //     if (HasFrontNeedleAllocation)
+                //     {
+                //         foreach (NeedleAllocationId naId in needleAllocFront)
+                //         {
+                //             if (naId != NeedleAllocationId.PlateInactiv && naId == NeedleAllocationId.PlateActivUsingQBl1)
+                //             {
+                //                 this.IsNeedleAllocationFrontWithL1FromRowBevore = true;
+                //                 break;
+                //             }
+                //         }
+                //     }
+                //     if (HasRearNeedleAllocation)
+                //     {
+                //         // Only the first allocation that is neither inactive nor
+                //         // PlateActivUsingQBl1 matters; it sets the flag and ends the loop.
+                //         foreach (NeedleAllocationId naId in needleAllocRear)
+                //         {
+                //             switch (naId)
+                //             {
+                //                 case NeedleAllocationId.PlateInactiv:
+                //                     continue;
+                //                 case NeedleAllocationId.PlateActivUsingQBl1:
+                //                     continue;
+                //                 default:
+                //                     this.IsNeedleAllocationRearWithL0FromRowBevore = true;
+                //                     break;
+                //             }
+                //             break;
+                //         }
+                //     }
+                // }
             }
 
 
             List<NeedleActionId> occurrencesNaFront = NeedleActionsFront.Occurrences.ToList();
             List<NeedleActionId> occurrencesNaRear = NeedleActionsRear.Occurrences.ToList();
 
-            List<NeedleActionId> occurrencesFront = occurrencesNaFront.FindAll(entry => (entry != NeedleActionId.Inactive) && (entry != NeedleActionId.Relevant) && (entry != NeedleActionId.Back));
-            List<NeedleActionId> occurrencesRear = occurrencesNaRear.FindAll(entry => (entry != NeedleActionId.Inactive) && (entry != NeedleActionId.Relevant) && (entry != NeedleActionId.Back));
+            List<NeedleActionId> occurrencesFront = occurrencesNaFront.FindAll(entry => true /* other version: (entry != NeedleActionId.Inactive) && (entry != NeedleActionId.Relevant) && (entry != NeedleActionId.Back) */);
+            List<NeedleActionId> occurrencesRear = occurrencesNaRear.FindAll(entry => true /* other version: (entry != NeedleActionId.Inactive) && (entry != NeedleActionId.Relevant) && (entry != NeedleActionId.Back) */);
 
 
             this.HasFrontLoopSinking = (occurrencesFront.Contains(NeedleActionId.LoopSinking)) ? true : false;
             this.HasRearLoopSinking = (occurrencesRear.Contains(NeedleActionId.LoopSinking)) ? true : false;
-            this.HasFrontCastOff = (occurrencesFront.Contains(NeedleActionId.CastOff)) || (occurrencesFront.Contains(NeedleActionId.CastOffSlider)) || (occurrencesFront.Contains(NeedleActionId.SplitCastOffSlider)) ?
+            this.HasFrontCastOff = (occurrencesFront.Contains(NeedleActionId.CastOff)) || false /* other version: occurrencesFront.Contains(NeedleActionId.CastOffSlider) */ || false /* other version: occurrencesFront.Contains(NeedleActionId.SplitCastOffSlider) */ ?
                                         true : false;
-            this.HasRearCastOff = (occurrencesRear.Contains(NeedleActionId.CastOff)) || (occurrencesRear.Contains(NeedleActionId.CastOffSlider)) || (occurrencesRear.Contains(NeedleActionId.SplitCastOffSlider)) ?
+            this.HasRearCastOff = (occurrencesRear.Contains(NeedleActionId.CastOff)) || false /* other version: occurrencesRear.Contains(NeedleActionId.CastOffSlider) */ || false /* other version: occurrencesRear.Contains(NeedleActionId.SplitCastOffSlider) */ ?
                                         true : false;
-            this.HasFrontDeliver = (occurrencesFront.Contains(NeedleActionId.Transfer)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.TransferSlider)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.DeliverSlider)) ||
+            this.HasFrontDeliver = (occurrencesFront.Contains(NeedleActionId.Deliver)) ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.TransferSlider) */ ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.DeliverSlider) */ ||
                                         (occurrencesFront.Contains(NeedleActionId.Deliver)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.ReleaseHook)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.MediumStitch)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.SplitCastOffSlider)) ?
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.ReleaseHook) */ ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.MediumStitch) */ ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.SplitCastOffSlider) */ ?
                                          true : false;
-            this.HasRearDeliver = (occurrencesRear.Contains(NeedleActionId.Transfer)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.TransferSlider)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.DeliverSlider)) ||
+            this.HasRearDeliver = (occurrencesRear.Contains(NeedleActionId.Deliver)) ||
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.TransferSlider) */ ||
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.DeliverSlider) */ ||
                                         (occurrencesRear.Contains(NeedleActionId.Deliver)) ||
-                                          (occurrencesRear.Contains(NeedleActionId.ReleaseHook)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.MediumStitch)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.SplitCastOffSlider)) ?
+                                          false /* other version: occurrencesRear.Contains(NeedleActionId.ReleaseHook) */ ||
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.MediumStitch) */ ||
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.SplitCastOffSlider) */ ?
                                          true : false;
-            this.HasFrontNbDeliverToAdditionalCross = (occurrencesFront.Contains(NeedleActionId.NbABCrossTransferPositive)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.NbABCrossTransferNegative)) ?
+            this.HasFrontNbDeliverToAdditionalCross = (occurrencesFront.Contains(NeedleActionId.DeliverAdditionalCross)) ||
+                                        (occurrencesFront.Contains(NeedleActionId.DeliverAutoAdditionalCross)) ?
                                          true : false;
-            this.HasRearNbDeliverToAdditionalCross = (occurrencesRear.Contains(NeedleActionId.NbABCrossTransferPositive)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.NbABCrossTransferNegative)) ?
+            this.HasRearNbDeliverToAdditionalCross = (occurrencesRear.Contains(NeedleActionId.DeliverAdditionalCross)) ||
+                                        (occurrencesRear.Contains(NeedleActionId.DeliverAutoAdditionalCross)) ?
                                          true : false;
-            this.HasFrontNbReceiveFromAdditionalCross = (occurrencesFront.Contains(NeedleActionId.NbABCrossReceivePositive)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.NbABCrossReceiveNegative)) ?
+            this.HasFrontNbReceiveFromAdditionalCross = (occurrencesFront.Contains(NeedleActionId.ReceiveAdditionalCross)) ||
+                                        (occurrencesFront.Contains(NeedleActionId.ReceiveAutoAdditionalCross)) ?
                                          true : false;
-            this.HasRearNbReceiveFromAdditionalCross = (occurrencesRear.Contains(NeedleActionId.NbABCrossReceivePositive)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.NbABCrossReceiveNegative)) ?
+            this.HasRearNbReceiveFromAdditionalCross = (occurrencesRear.Contains(NeedleActionId.ReceiveAdditionalCross)) ||
+                                        (occurrencesRear.Contains(NeedleActionId.ReceiveAutoAdditionalCross)) ?
                                          true : false;
 
             this.HasFrontStitch = (occurrencesFront.Contains(NeedleActionId.Stitch)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.StitchSlider)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.StitchSliderHalf)) ?
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.StitchSlider) */ ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.StitchSliderHalf) */ ?
                                          true : false;
             this.HasRearStitch = (occurrencesRear.Contains(NeedleActionId.Stitch)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.StitchSlider)) ||
-                                          (occurrencesRear.Contains(NeedleActionId.StitchSliderHalf)) ?
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.StitchSlider) */ ||
+                                          false /* other version: occurrencesRear.Contains(NeedleActionId.StitchSliderHalf) */ ?
                                          true : false;
             this.HasFrontTuck = (occurrencesFront.Contains(NeedleActionId.Tuck)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.TuckSlider)) ?
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.TuckSlider) */ ?
                                          true : false;
             this.HasRearTuck = (occurrencesRear.Contains(NeedleActionId.Tuck)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.TuckSlider)) ?
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.TuckSlider) */ ?
                                          true : false;
             // The front flag is taken from the rear occurrences and the rear flag from the front
             // occurrences.
             this.HasFrontSplitStitch = (occurrencesRear.Contains(NeedleActionId.SplitStitch)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.SplitStitchSlider)) ?
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.SplitStitchSlider) */ ?
                                          true : false;
             this.HasRearSplitStitch = (occurrencesFront.Contains(NeedleActionId.SplitStitch)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.SplitStitchSlider)) ?
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.SplitStitchSlider) */ ?
                                          true : false;
             this.HasFrontFloat = (occurrencesFront.Contains(NeedleActionId.Float)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.FloatSlider)) ||
-                                        (occurrencesFront.Contains(NeedleActionId.FloatSliderHalf)) ?
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.FloatSlider) */ ||
+                                        false /* other version: occurrencesFront.Contains(NeedleActionId.FloatSliderHalf) */ ?
                                          true : false;
             this.HasRearFloat = (occurrencesRear.Contains(NeedleActionId.Float)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.FloatSlider)) ||
-                                        (occurrencesRear.Contains(NeedleActionId.FloatSliderHalf)) ?
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.FloatSlider) */ ||
+                                        false /* other version: occurrencesRear.Contains(NeedleActionId.FloatSliderHalf) */ ?
                                          true : false;
 
 
@@ -1099,8 +1100,8 @@ namespace Phx.Components.Technic
                     {
                         if (yc2.IsMovementToClampPos() && globAccessor.YcTable.ContainsKey(yc2.YcColorKey) && globAccessor.YcTable[yc2.YcColorKey].IsExcludingYcForClamping)
                         {
-                            yc2.Clamp = ClampInstruction.NoClamping;
-                            yc2.BorderPos = IControlDataEnums.YCBorderPos.Left;
+                            yc2.Clamp = ClampInstruction.DontClamp;
+                            // other version: yc2.BorderPos = IControlDataEnums.YCBorderPos.Left;
                         }
                     }
                     row.Set(ControlDataKind.Ycs, writeable);
@@ -1192,7 +1193,7 @@ namespace Phx.Components.Technic
 
 
             IControlDataSystemFunction csf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction);
-            if (csf.SystemFunction.HasValue && (csf.SystemFunction.Value == SystemFunctionKind.Stricken || csf.SystemFunction.Value == SystemFunctionKind.F6Jacquard) && (HasFrontStitch || HasFrontTuck))
+            if (csf.SystemFunction.HasValue && false /* other version: (csf.SystemFunction.Value == SystemFunctionKind.Stricken || csf.SystemFunction.Value == SystemFunctionKind.F6Jacquard) */ && (HasFrontStitch || HasFrontTuck))
             {
                 this.HasSystenFunctionKnittingOverSplitCurveFront = true;
             }
@@ -1710,7 +1711,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.StartNeedlePresserFootW - 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.StartNeedlePresserFootW - 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1722,7 +1723,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.EndNeedlePresserFootW + 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.EndNeedlePresserFootW + 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1734,7 +1735,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.StartNeedlePresserFootE - 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.StartNeedlePresserFootE - 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1746,7 +1747,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.EndNeedlePresserFootE + 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.EndNeedlePresserFootE + 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1761,7 +1762,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.EndNeedlePresserFootW + 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.EndNeedlePresserFootW + 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1773,7 +1774,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.StartNeedlePresserFootW - 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.StartNeedlePresserFootW - 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1785,7 +1786,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.EndNeedlePresserFootE + 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.EndNeedlePresserFootE + 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }
@@ -1797,7 +1798,7 @@ namespace Phx.Components.Technic
                                 {
                                     break;
                                 }
-                                if (needleActionsFront[standingThreads.StartNeedlePresserFootE - 1] == NeedleActionId.Inactiv)
+                                if (false /* other version: needleActionsFront[standingThreads.StartNeedlePresserFootE - 1] == NeedleActionId.Inactiv */)
                                 {
                                     break;
                                 }

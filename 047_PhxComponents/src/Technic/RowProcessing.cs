@@ -27,7 +27,7 @@ namespace Phx.Components.Technic
         {
             state.StartStroke(carrDirEmptyRow);
             StrokeRowData emptyRow = new StrokeRowData();
-            emptyRow.KnitSystem = IControlDataEnums.KnittingSystem.Empty;
+            emptyRow.KnitSystem = IControlDataEnums.KnittingSystem.None;
             emptyRow.CarrDirection = carrDirEmptyRow;
             emptyRow.StrokeRowAdditionalRowData.RowDataInsertRefId = currentRowUidAsReference;
             int currentRowIndex = globAccessor.PatternCache.GetRowIndex(currentRowUidAsReference);
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic
             newUnattachedRow.Set(ControlDataKind.KnittingSystem, knitSysCD);
 
             IControlDataCarriageSpeedRw carriageSpeed = newUnattachedRow.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed).GetWriteable();
-            if (system == IControlDataEnums.KnittingSystem.Empty)
+            if (system == IControlDataEnums.KnittingSystem.None)
                 carriageSpeed.SetKey(new Key16(1));
             else
                 carriageSpeed.SetKey(new Key16(200));
@@ -649,7 +649,7 @@ namespace Phx.Components.Technic
                                     // FreeSystemInFollowingStroke presetting is not tried.
                                     if (lastState.CurrentStroke != null &&
                                         isNewStrokeRequired &&
-                                        requestedPara.KnitSys == IControlDataEnums.KnittingSystem.StripeNormalCarriage &&
+                                        false /* other version: requestedPara.KnitSys == IControlDataEnums.KnittingSystem.StripeNormalCarriage */ &&
                                         lastState.CurrentStroke.IsS0Stroke() == false)
                                     {
                                         var currentCarrDir = lastState.CurrentStroke.CarrDirection;
@@ -799,18 +799,13 @@ namespace Phx.Components.Technic
             {
                 if (cacheRow.HasWarpRotation)
                 {
-                    if (cacheRow.IsWarpRotationOnlyInRow)
-                        return new IControlDataEnums.KnittingSystem[] { IControlDataEnums.KnittingSystem.CshSyringeThreadTensioner };
+                    // other version: if (cacheRow.IsWarpRotationOnlyInRow)
+                    //     return new IControlDataEnums.KnittingSystem[] { IControlDataEnums.KnittingSystem.CshSyringeThreadTensioner };
                     // The highest usable system number is cast directly to the system enum.
                     return new IControlDataEnums.KnittingSystem[] { (IControlDataEnums.KnittingSystem)systemCount };
                 }
-                if (cacheRow.CarriageDirectionInRow != null &&
-                    (cacheRow.CarriageDirectionInRow == CarriageDirection.SEFRESystemOne ||
-                     cacheRow.CarriageDirectionInRow == CarriageDirection.SEFRESystemTwo))
-                {
-                    possibleSystemNumbers = new IControlDataEnums.KnittingSystem[] { IControlDataEnums.KnittingSystem.Sefre };
-                }
-                else
+                // other version: if (cacheRow.CarriageDirectionInRow == CarriageDirection.SEFRESystemOne || ... SEFRESystemTwo)
+                //     possibleSystemNumbers = new IControlDataEnums.KnittingSystem[] { IControlDataEnums.KnittingSystem.Sefre }; else
                 {
                     possibleSystemNumbers = new IControlDataEnums.KnittingSystem[systemCount];
                     for (int i = 0; i < possibleSystemNumbers.Length; i++)
@@ -836,15 +831,13 @@ namespace Phx.Components.Technic
             CarriageDirection[] possibleCarriageDirections;
             if (isMultiSysRow || carrDir == null)
             {
-                if (isWarpRotationRowOnly)
-                    return new CarriageDirection[] { CarriageDirection.WarpActuator };
-                possibleCarriageDirections = new CarriageDirection[] { CarriageDirection.TwoDirLeft, CarriageDirection.TwoDirRight };
+                // other version: if (isWarpRotationRowOnly) return new CarriageDirection[] { CarriageDirection.WarpActuator };
+                possibleCarriageDirections = new CarriageDirection[] { CarriageDirection.RightToLeft, CarriageDirection.LeftToRight };
             }
             else
             {
                 CarriageDirection parsedValue = carrDir.Value;
-                if (parsedValue == CarriageDirection.UwrRingRetainer)
-                    throw new Exception();
+                // other version: if (parsedValue == CarriageDirection.UwrRingRetainer) throw new Exception();
                 possibleCarriageDirections = new CarriageDirection[] { parsedValue };
             }
 
@@ -875,7 +868,7 @@ namespace Phx.Components.Technic
                     // This writes into the shared cached range info, so threaded callers may all
                     // set it at the same time.
                     colorInfo.isFirst = true;
-                    if (carriageDirection == CarriageDirection.TwoDirLeft)
+                    if (carriageDirection == CarriageDirection.RightToLeft)
                         foreach (MultiSystemGlobalYcInfo yc in colorInfo.YcKeysActLeft)
                             YcKeysList.Add(yc.ycOrMasterYcFromPlatingColorKey);
                     else
@@ -884,7 +877,7 @@ namespace Phx.Components.Technic
                 }
                 else
                 {
-                    if (carriageDirection == CarriageDirection.TwoDirLeft)
+                    if (carriageDirection == CarriageDirection.RightToLeft)
                         foreach (MultiSystemGlobalYcInfo yc in state.ProcStateData.MultiSystemData.ycActLeft)
                             YcKeysList.Add(yc.ycOrMasterYcFromPlatingColorKey);
                     else
@@ -932,24 +925,17 @@ namespace Phx.Components.Technic
             NeedlePresetKind[] needlePermutations;
             if (cacheRow.IsWarpRotationOnlyInRow)
             {
-                needlePermutations = new NeedlePresetKind[] { NeedlePresetKind.NoPermutationToProcess };
+                needlePermutations = new NeedlePresetKind[] { NeedlePresetKind.ShortCarriageWay };
                 return needlePermutations;
             }
-            if (carrDir == CarriageDirection.SEFRESystemOne ||
-                carrDir == CarriageDirection.SEFRESystemTwo ||
-                carrDir == CarriageDirection.WarpActuator ||
-                carrDir == CarriageDirection.WarpActuatorIdle ||
-                carrDir == CarriageDirection.WarpActuatorTakeback)
-            {
-                needlePermutations = new NeedlePresetKind[] { NeedlePresetKind.NoPermutationToProcess };
-                return needlePermutations;
-            }
+            // other version: if (carrDir == CarriageDirection.SEFRESystemOne || ... SEFRESystemTwo || ... WarpActuator || ... WarpActuatorIdle || ... WarpActuatorTakeback)
+            //     return new NeedlePresetKind[] { NeedlePresetKind.NoPermutationToProcess };
             // The lookup table is indexed by the direction's and the area's underlying byte
             // values. Both enums must therefore stay within the table's dimensions.
             RowDataCache.RowRangeDeciNic deciNeesPossiblePos = cacheRow.RangesOfNeedleSelection[(byte)carrDir, (byte)optType];
             if (deciNeesPossiblePos == null || deciNeesPossiblePos.IsPreselectionValueAvailable == false)
             {
-                needlePermutations = new NeedlePresetKind[] { NeedlePresetKind.NoPermutationToProcess };
+                needlePermutations = new NeedlePresetKind[] { NeedlePresetKind.ShortCarriageWay };
             }
             else
             {

@@ -65,7 +65,7 @@ namespace Phx.Components.Technic
             {
                 // The clone keeps RSIndex and the other data of cycleKey, so a later call with the
                 // same behaviour and description finds this entry instead of creating another one.
-                ITableItemRefCycle tableProxy = globAccessor.TableCycle[cycleKey]?.LanvemexClone();
+                ITableItemRefCycle tableProxy = globAccessor.TableCycle[cycleKey]?.PhxClone();
                 if (tableProxy != null)
                 {
                     tableProxy.Key = globAccessor.TableCycle.GetNextFreeKey();
@@ -83,9 +83,9 @@ namespace Phx.Components.Technic
         }
 
         /// <summary>
-        /// Chooses presser foot side and type for one row. Sets processingAndErrorStatus to Cancel
-        /// (config lacks the needed type), Delay (type exists but isn't mounted on this system yet)
-        /// or leaves it NotStarted. When a choice is made it updates presserFootRowInformation and
+        /// Chooses presser foot side and type for one row. Sets processingAndErrorStatus to Failed
+        /// (config lacks the needed type), NotPossible (type exists but isn't mounted on this system
+        /// yet) or leaves it Ok. When a choice is made it updates presserFootRowInformation and
         /// appends one SetPresserFootDataW entry to strokeRowModificationInfoList.
         /// </summary>
         internal static void DeterminePresserFootTypeAndSideW(
@@ -100,8 +100,8 @@ namespace Phx.Components.Technic
             )
         {
             // Reset first so that every early return below, including "nothing to do", reports
-            // NotStarted unless a Cancel or Delay overwrites it.
-            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotStarted;
+            // Ok unless a Failed or NotPossible overwrites it.
+            processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Ok;
 
             // Check if the system side for this row is already set
             if (presserFootRowInformation.RequestedSystem == null) // not set for this row
@@ -118,25 +118,25 @@ namespace Phx.Components.Technic
             // Set the required value or information to set ranges and errors
 
             // presserfootside already set, set presserfootkind if not already set
-            if ((presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFront ||
-                 presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideRear) &&
-                presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow != PresserFootTypeKind.Deflector)
+            if ((presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Front ||
+                 presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Rear) &&
+                presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow != PresserFootTypeKind.Type3AB)
                 return;
 
             // Older machine generations only resolve a free side from carriage direction (left
             // gives rear, right gives front). The type is left as is and no modification entry is
             // recorded.
-            if (globAccessor.McConfigData.MachineGeneration < MachineGenerationKind.E11)
+            if (globAccessor.McConfigData.MachineGeneration < StrokeGenMcConfigData.DalranixMachineGeneration.Dalranix_EKC_OrNewer)
             {
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFree)
+                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Automatic)
                 {
                     if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                     {
-                        presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideRear;
+                        presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Rear;
                     }
                     else
                     {
-                        presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideFront;
+                        presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Front;
                     }
                 }
             }
@@ -144,12 +144,12 @@ namespace Phx.Components.Technic
             {
                 // Deflector rows need their side chosen from the standing threads. Rows with
                 // another type only need a free side resolved, which happens further down.
-                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.Deflector)
+                if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.Type3AB)
                 {
                     ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector systemSideDeflector = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
 
                     // Check row for inlay and so on, apply correct system-side 
-                    if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFree)
+                    if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Automatic)
                     {
                         // Only inlay rows narrow the side. Other free deflector rows stay
                         // BothSidePossible and are decided from the mounted configuration.
@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
                             {
                                 if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                                 {
-                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorB])
+                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3B])
                                     {
                                         whichType = "3B v";
                                         // A missing type on the preferred side is not fatal. It
@@ -217,7 +217,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorA])
+                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3A])
                                     {
                                         whichType = "3A v";
                                         systemSideDeflector = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic
                             {
                                 if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                                 {
-                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorA])
+                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3A])
                                     {
                                         whichType = "3A ^";
                                         systemSideDeflector = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
@@ -239,7 +239,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorB])
+                                    if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3B])
                                     {
                                         whichType = "3B ^";
                                         systemSideDeflector = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
@@ -283,21 +283,21 @@ namespace Phx.Components.Technic
                                 // Moving left, the valid pairs are A rear or B front. A rear is
                                 // checked first and wins when both are mounted.
                                 if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToLeft[KnittingSystem][0].TypeRear ==
-                                        PresserFootTypeKind.DeflectorA) //DeflectorWeft
+                                        PresserFootTypeKind.Type3A) //DeflectorWeft
                                 {
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideRear; // Set Rear = 2
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.DeflectorA; // DeflectorWeft = 3
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Rear; // Set Rear = 2
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Type3A; // DeflectorWeft = 3
                                 }
                                 else if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToLeft[KnittingSystem][0].TypeFront ==
-                                            PresserFootTypeKind.DeflectorB) //RotCoatedDeflector
+                                            PresserFootTypeKind.Type3B) //RotCoatedDeflector
                                 {
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideFront; // Set Front = 1
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.DeflectorB; // RotCoatedDeflector = 4
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Front; // Set Front = 1
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Type3B; // RotCoatedDeflector = 4
                                 }
-                                else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorA] &&
-                                         !globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorB])
+                                else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3A] &&
+                                         !globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3B])
                                 {
-                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                     processingAndErrorStatus.ErrorParam = "3A ^" + " / " + "3B v";
                                     processingAndErrorStatus.RowId = request.RowId;
@@ -305,7 +305,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                     return;
                                 }
                             }
@@ -314,21 +314,21 @@ namespace Phx.Components.Technic
                                 // Moving right, the valid pairs are A front or B rear. A front is
                                 // checked first.
                                 if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToRight[KnittingSystem][0].TypeFront ==
-                                        PresserFootTypeKind.DeflectorA) //DeflectorWeft
+                                        PresserFootTypeKind.Type3A) //DeflectorWeft
                                 {
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideFront; // Set Front = 1
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.DeflectorA; // DeflectorWeft = 3
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Front; // Set Front = 1
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Type3A; // DeflectorWeft = 3
                                 }
                                 else if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToRight[KnittingSystem][0].TypeRear ==
-                                            PresserFootTypeKind.DeflectorB) //RotCoatedDeflector
+                                            PresserFootTypeKind.Type3B) //RotCoatedDeflector
                                 {
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideRear; // Set Rear = 2
-                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.DeflectorB; // RotCoatedDeflector = 4
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.Rear; // Set Rear = 2
+                                    presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = PresserFootTypeKind.Type3B; // RotCoatedDeflector = 4
                                 }
-                                else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorA] &&
-                                         !globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorB])
+                                else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3A] &&
+                                         !globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3B])
                                 {
-                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                     processingAndErrorStatus.ErrorParam = "3A v" + " / " + "3B ^";
                                     processingAndErrorStatus.RowId = request.RowId;
@@ -336,7 +336,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                     return;
                                 }
                             }
@@ -351,7 +351,7 @@ namespace Phx.Components.Technic
                             return;
                         }
                     }
-                    else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFront)
+                    else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Front)
                     {
                         // The side is fixed, so only the type is derived. Every side other than
                         // free or front is treated as rear.
@@ -365,7 +365,7 @@ namespace Phx.Components.Technic
                     if (systemSideDeflector == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorFront)
                     {
                         StrokeRowModificationInfo.PresserFootModInfoW presserFootModInfoW = new StrokeRowModificationInfo.PresserFootModInfoW();
-                        presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
+                        presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Front;
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = (PresserFootSystemSide)presserFootModInfoW.presserFootSideW;
 
                         if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
@@ -373,9 +373,9 @@ namespace Phx.Components.Technic
                             // Cancel when the configuration has no such type at all. Delay when
                             // the type exists but isn't the one mounted front on this system. The
                             // order of these two checks determines which status the caller sees.
-                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorB])
+                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3B])
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                 processingAndErrorStatus.ErrorParam = "3B v";
                                 processingAndErrorStatus.RowId = request.RowId;
@@ -383,22 +383,22 @@ namespace Phx.Components.Technic
                             }
 
                             if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToLeft[KnittingSystem][0].TypeFront ==
-                                    PresserFootTypeKind.DeflectorB) //RotCoatedDeflector
+                                    PresserFootTypeKind.Type3B) //RotCoatedDeflector
                             {
-                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.DeflectorB;
+                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.Type3B;
                                 presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = (PresserFootTypeKind)presserFootModInfoW.presserFootKindW;
                             }
                             else
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                 return; // error - not allowed
                             }
                         }
                         else
                         {
-                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorA])
+                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootTypeKind.Type3A])
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                 processingAndErrorStatus.ErrorParam = "3A v";
                                 processingAndErrorStatus.RowId = request.RowId;
@@ -408,14 +408,14 @@ namespace Phx.Components.Technic
                             // Checks the ToRight table because, in this branch, the carriage is
                             // not moving left.
                             if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToRight[KnittingSystem][0].TypeFront ==
-                                    PresserFootTypeKind.DeflectorA) //DeflectorWeft
+                                    PresserFootTypeKind.Type3A) //DeflectorWeft
                             {
-                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.DeflectorA;
+                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.Type3A;
                                 presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = (PresserFootTypeKind)presserFootModInfoW.presserFootKindW;
                             }
                             else
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                 return; // error - not allowed
                             }
                         }
@@ -430,13 +430,13 @@ namespace Phx.Components.Technic
                         // In this rear branch, systemSideOfRowW is left unchanged. Only the type
                         // is written back to the row.
                         StrokeRowModificationInfo.PresserFootModInfoW presserFootModInfoW = new StrokeRowModificationInfo.PresserFootModInfoW();
-                        presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
+                        presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Rear;
 
                         if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
-                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorA])
+                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3A])
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                 processingAndErrorStatus.ErrorParam = "3A ^";
                                 processingAndErrorStatus.RowId = request.RowId;
@@ -446,22 +446,22 @@ namespace Phx.Components.Technic
                             // Moving left, a rear deflector must be A. Delay if A isn't the type
                             // mounted rear on this system.
                             if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToLeft[KnittingSystem][0].TypeRear ==
-                                    PresserFootTypeKind.DeflectorA) // DeflectorWeft
+                                    PresserFootTypeKind.Type3A) // DeflectorWeft
                             {
-                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.DeflectorA;
+                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.Type3A;
                                 presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = (PresserFootTypeKind)presserFootModInfoW.presserFootKindW;
                             }
                             else
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                 return; // error - not allowed
                             }
                         }
                         else
                         {
-                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorB])
+                            if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootTypeKind.Type3B])
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Cancel;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig;
                                 processingAndErrorStatus.ErrorParam = "3B ^";
                                 processingAndErrorStatus.RowId = request.RowId;
@@ -469,14 +469,14 @@ namespace Phx.Components.Technic
                             }
 
                             if (globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypesDirectionToRight[KnittingSystem][0].TypeRear ==
-                                    PresserFootTypeKind.DeflectorB) //RotCoatedDeflector
+                                    PresserFootTypeKind.Type3B) //RotCoatedDeflector
                             {
-                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.DeflectorB;
+                                presserFootModInfoW.presserFootKindW = PresserFootTypeKind.Type3B;
                                 presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow = (PresserFootTypeKind)presserFootModInfoW.presserFootKindW;
                             }
                             else
                             {
-                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Delay;
+                                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
                                 return; // error - not allowed
                             }
                         }
@@ -487,7 +487,7 @@ namespace Phx.Components.Technic
                     }
 
                 }
-                else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFree)
+                else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.Automatic)
                 {
                     // A non-deflector type (or an already fixed deflector type) with a free side.
                     // The side comes from the direction: A, fast-feeding, normal and intarsia go
@@ -495,43 +495,43 @@ namespace Phx.Components.Technic
                     // The type is left unchanged.
                     StrokeRowModificationInfo.PresserFootModInfoW presserFootModInfoW = new StrokeRowModificationInfo.PresserFootModInfoW();
                     // Apply correct system-side 
-                    if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.DeflectorA ||
-                        presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserFootFastfeeding
+                    if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.Type3A ||
+                        false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserFootFastfeeding */
                        )
                     {
                         if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Rear;
                         }
                         else
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Front;
                         }
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = (PresserFootSystemSide)presserFootModInfoW.presserFootSideW;
                     }
-                    else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.DeflectorB)
+                    else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.Type3B)
                     {
                         if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Front;
                         }
                         else
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Rear;
                         }
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = (PresserFootSystemSide)presserFootModInfoW.presserFootSideW;
                     }
-                    else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserFootNormal ||
-                             presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.IntarsiaPresserFoot
+                    else if (false /* other version: presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserFootNormal ||
+                             presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.IntarsiaPresserFoot */
                             )
                     {
                         if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Rear;
                         }
                         else
                         {
-                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
+                            presserFootModInfoW.presserFootSideW = PresserFootSystemSide.Front;
                         }
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = (PresserFootSystemSide)presserFootModInfoW.presserFootSideW;
                     }
