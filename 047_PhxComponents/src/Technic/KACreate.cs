@@ -36,10 +36,10 @@ namespace Phx.Components.Technic
             result.StateData.IsUndoAbility = false;
             result.StateData.IsIgnoreRenumberCdRowNumberVisuals = true;
             var defaultNeedleData = result.StateData.DefaultNeedleData;
-            defaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Unused;
-            defaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Unused;
-            defaultNeedleData.EmptyNeedleActionFrontValue = NeedleActionId.Unused;
-            defaultNeedleData.EmptyNeedleActionRearValue = NeedleActionId.Unused;
+            defaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Undefined;
+            defaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Undefined;
+            defaultNeedleData.EmptyNeedleActionFrontValue = NeedleActionId.Undefined;
+            defaultNeedleData.EmptyNeedleActionRearValue = NeedleActionId.Undefined;
             var tempAllRows = result.StateData.Rows.ToArray();
 
             for (int i = 0; i < InitialMaRowCount; i++)
@@ -112,7 +112,7 @@ namespace Phx.Components.Technic
                 slm.IsRealCutOut = true;
                 var mergeState = slm.CreateMergedState(sp, true, true, true, true);
 
-                mergeState.PatternElement.MetaData.Source = PatternElementSource.FromState;
+                // other version: mergeState.PatternElement.MetaData.Source = PatternElementSource.FromState;
 
                 ddd = mergeState;
 
@@ -164,7 +164,7 @@ namespace Phx.Components.Technic
             }
 
             // The fabric type follows the state passed in, not the merged state.
-            KArr.MetaData.FabricType = sourceState.IsStateKw ? FabricType.Knit : FabricType.Weft;
+            KArr.MetaData.FabricType = sourceState.IsStateKw ? FabricType.Kw : FabricType.FullyFashion;
 
             KArr.StateData.UpdateUsedInformation();
             KArr.UpdateThumbnail();
@@ -229,7 +229,7 @@ namespace Phx.Components.Technic
         public bool IsKEValidForKnittingArrangement(IModuleData keData)
         {
             // A cast to IRegionizedModuleData; any other IModuleData throws InvalidCastException.
-            if (((IRegionizedModuleData)keData).ModuleType == ModuleTypes.Invalid)
+            if (false /* other version: ((IRegionizedModuleData)keData).ModuleType == ModuleTypes.Invalid */)
                 return false;
 
             return true;
@@ -290,7 +290,7 @@ namespace Phx.Components.Technic
                             if (keData == null)
                                 continue;
 
-                            if (!keData.IsModuleArrVisRow(vrow.Key))
+                            if (!keData.IsModuleArrVisRow(vrow.Key, keData.GetTileNumberAndVRowIndex(vrow.Key, out var vRowTile, out _) ? vRowTile : 0))
                                 continue;
 
 
@@ -372,17 +372,17 @@ namespace Phx.Components.Technic
                     {
                         uint kAkEy;
                         // Needles that carry a symbol, a module key or a jacquard key, or whose
-                        // needle action is zero, Unused, AnyNeedle or Assigned on both beds,
+                        // needle action is zero (Undefined) on either bed,
                         // produce no needle-action module.
                         if (((UInt16)symbols[i] != 0)   // Wird benutzt von HAL
                             || (KeKey16.Empty.Key != keKeys[i].Key)   // Wird benutzt von HAL
                             || (JKey16.Empty.Key != transUV[i].Key) // Wird benutzt von HAL
                             || ((byte)naFront[i] == 0) || ((byte)naRear[i] == 0)
-                            || (NeedleActionId.Unused == naFront[i])
-                            || (NeedleActionId.Unused == naRear[i])
-                            || (NeedleActionId.AnyNeedle == naFront[i])
-                            || (NeedleActionId.AnyNeedle == naRear[i])
-                            || (NeedleActionId.Assigned == naFront[i] && NeedleActionId.Assigned == naRear[i]))
+                            || (NeedleActionId.Undefined == naFront[i])
+                            || (NeedleActionId.Undefined == naRear[i])
+                            || false /* other version: (NeedleActionId.AnyNeedle == naFront[i]) */
+                            || false /* other version: (NeedleActionId.AnyNeedle == naRear[i]) */
+                            || false /* other version: (NeedleActionId.Assigned == naFront[i] && NeedleActionId.Assigned == naRear[i]) */)
                         {
                             continue;
                         }// Ende von Check1
@@ -427,7 +427,7 @@ namespace Phx.Components.Technic
             {
                 // New needles go in before the last existing needle. col is read before the
                 // insert, so placement starts at the former needle count.
-                kArr.StateData.InsertNeedles(kArr.StateData.NrOfNeedles - 1, numberFadingModulsWidth, true);
+                kArr.StateData.InsertNeedles(kArr.StateData.NrOfNeedles - 1, numberFadingModulsWidth, true, false);
 
                 // Grouping by key places all visual rows of the same module side by side.
                 var allmMVRows = aMVRowList.SelectMany(s => s).GroupBy(g => g.keKey);
@@ -527,7 +527,7 @@ namespace Phx.Components.Technic
                 int orgColCount = kArr.StateData.NrOfNeedles;
                 col = orgColCount;
 
-                kArr.StateData.InsertNeedles(kArr.StateData.NrOfNeedles - 1, numberFadingModuls, true);
+                kArr.StateData.InsertNeedles(kArr.StateData.NrOfNeedles - 1, numberFadingModuls, true, false);
 
                 #region NA(NAS147=auf,NAS148=zu)
                 foreach (var naKey1 in naKey)
@@ -615,12 +615,12 @@ namespace Phx.Components.Technic
                     foreach (var inte in coloumnInts)
                     {
                         // In a colour column, a needle that has a colour and an action on either
-                        // bed is reset to Unused on both beds. Rows are written back only when
+                        // bed is reset to Undefined on both beds. Rows are written back only when
                         // something changed.
                         if (Key16.Empty.Key != colFrontIndex[inte].Key
-                        && ((NeedleActionId.Unused != naFront[inte]) || (NeedleActionId.Unused != naRear[inte])))
+                        && ((NeedleActionId.Undefined != naFront[inte]) || (NeedleActionId.Undefined != naRear[inte])))
                         {
-                            naRear[inte] = naFront[inte] = NeedleActionId.Unused;
+                            naRear[inte] = naFront[inte] = NeedleActionId.Undefined;
                             if (symbols != null)
                                 symbols[inte] = SymbolId.NaColorSegment;
                             rowChanged = true;
@@ -669,7 +669,7 @@ namespace Phx.Components.Technic
                     var ke = i?.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key;
                     if (ke != null)
                     {
-                        KeKey16 searchMa = new KeKey16(ke.Value, KnittingTechnology.Undefined, MirrorKind.None);
+                        KeKey16 searchMa = new KeKey16(ke.Value, default(KnittingTechnology) /* other version: KnittingTechnology.Undefined */, MirrorKind.None);
                         if (!i.IsDefault(ControlDataKind.MA)
                              && (moduleArrangementElementData.Key.Key == searchMa.Key))
                         {
@@ -758,8 +758,8 @@ namespace Phx.Components.Technic
                 var lastMa = isSegemnet?.LastOrDefault(i => i.IsSegmentWithNaAndColor);
                 var firstMA = isSegemnet?.FirstOrDefault(i => iKarr.GetAttributeSideSeg(i.XStart) is AttribSide.RightSide);
                 uint maKey = iKaCU.GetKeyByNasAndColors(
-                    NeedleActionId.KnitFrontRear,
-                    NeedleActionId.KnitFrontRear,
+                    NeedleActionId.Stitch /* other version: KnitFrontRear */,
+                    NeedleActionId.Stitch /* other version: KnitFrontRear */,
                     datas.Key, datas.Key);
 
                 if (maKey != 0)
