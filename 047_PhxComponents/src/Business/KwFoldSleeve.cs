@@ -188,8 +188,8 @@ namespace Phx.Components.Business
         {
             foreach (IRowData row in targetState.Rows)
             {
-                INeedleDataFormFlags formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL0L1);
-                if (formFlags.Contains(FormFlags.HasContourUp) || formFlags.Contains(FormFlags.HasContourDown))
+                INeedleDataFormFlags formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
+                if (formFlags.Contains(FormFlags.BasicSuspendUp) || formFlags.Contains(FormFlags.BasicSuspendDown))
                 {
                     return true;
                 }
@@ -213,7 +213,7 @@ namespace Phx.Components.Business
 
         protected void CollapsSuspendRowsDownArrow(KwLayer layer)
         {
-            var suspendSpans = GetSuspendSpansInPattern(layer, FormFlags.HasContourDown);
+            var suspendSpans = GetSuspendSpansInPattern(layer, FormFlags.BasicSuspendDown);
             // Down arrows are processed from the last span to the first. Each span copies its
             // needles upward row by row, and the reverse order means a later span has already
             // moved before an earlier one copies into the same rows.
@@ -237,14 +237,14 @@ namespace Phx.Components.Business
                 var row = targetState.Rows[indexSourceRow];
                 row.ResetNeedleData((ushort)suspendSpan.start, suspendSpan.count, false);
                 var actTransparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                actTransparencyData.Fill(suspendSpan.start, suspendSpan.count, NeedleTransparency.Needle);
+                actTransparencyData.Fill(suspendSpan.start, suspendSpan.count, NeedleTransparency.Transparent);
                 row.Set(NeedleDataKind.Transparency, actTransparencyData);
             }
         }
 
         protected void CollapsSuspendRowsUpArrow(KwLayer layer)
         {
-            var suspendSpans = GetSuspendSpansInPattern(layer, FormFlags.HasContourUp);
+            var suspendSpans = GetSuspendSpansInPattern(layer, FormFlags.BasicSuspendUp);
             foreach (var suspendSpan in suspendSpans)
             {
                 int indexSourceRow = suspendSpan.rowIndex;
@@ -263,7 +263,7 @@ namespace Phx.Components.Business
                 var row = targetState.Rows[indexSourceRow];
                 row.ResetNeedleData((ushort)suspendSpan.start, suspendSpan.count, false);
                 var actTransparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                actTransparencyData.Fill(suspendSpan.start, suspendSpan.count, NeedleTransparency.Needle);
+                actTransparencyData.Fill(suspendSpan.start, suspendSpan.count, NeedleTransparency.Transparent);
                 row.Set(NeedleDataKind.Transparency, actTransparencyData);
             }
         }
@@ -286,7 +286,7 @@ namespace Phx.Components.Business
         {
             var result = new List<SuspendSpan>();
 
-            var formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL0L1);
+            var formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
 
             int startIndex = 0;
             int count = 0;
@@ -363,7 +363,7 @@ namespace Phx.Components.Business
         {
             // With no filter of any kind, any existing filter state is dropped and nothing new is
             // made.
-            if (kwLayerFilterType == KwLayerFilterType.None && !isCollapsed && !isFolded)
+            if (kwLayerFilterType == KwLayerFilterType.All && !isCollapsed && !isFolded)
             {
                 if (designState.DesignFilterState != null)
                 {
@@ -391,35 +391,35 @@ namespace Phx.Components.Business
                     FoldSleeve();
                 }
 
-                var designFilterStateKind = DesignFilterStateKind.None;
+                var designFilterStateKind = DesignFilterStateKind.All;
                 switch (kwLayerFilterType)
                 {
                     case KwLayerFilterType.L0:
                         ShowRowLayerL0();
-                        designFilterStateKind = DesignFilterStateKind.RowLayerL0;
+                        designFilterStateKind = DesignFilterStateKind.RowL0;
                         break;
                     case KwLayerFilterType.L1:
                         ShowRowLayerL1();
-                        designFilterStateKind = DesignFilterStateKind.RowLayerL1;
+                        designFilterStateKind = DesignFilterStateKind.RowL1;
                         break;
                     case KwLayerFilterType.C0:
                         ShowColumnLayerL0();
-                        designFilterStateKind = DesignFilterStateKind.ColumnLayerL0;
+                        designFilterStateKind = DesignFilterStateKind.ColumnL0;
                         break;
                     case KwLayerFilterType.C1:
                         ShowColumnLayerL1();
-                        designFilterStateKind = DesignFilterStateKind.ColumnLayerL1;
+                        designFilterStateKind = DesignFilterStateKind.ColumnL1;
                         break;
                     case KwLayerFilterType.All:
                         break;
                 }
                 if(isCollapsed)
                 {
-                    designFilterStateKind |= DesignFilterStateKind.Collapsed;
+                    designFilterStateKind |= DesignFilterStateKind.IsCollapsed;
                 }
                 if (isFolded)
                 {
-                    designFilterStateKind |= DesignFilterStateKind.Folded;
+                    designFilterStateKind |= DesignFilterStateKind.IsFolded;
                 }
 
                 filterState.DesignFilterStateKind = designFilterStateKind;
@@ -444,23 +444,23 @@ namespace Phx.Components.Business
             var kwLayerFilterType = KwLayerFilterType.All;
             // Collapsed and Folded are flag bits stripped here, so that only the layer kind
             // remains to be matched. Any other value keeps All.
-            switch (designFilterStateKind & ~(DesignFilterStateKind.Collapsed | DesignFilterStateKind.Folded))
+            switch (designFilterStateKind & ~(DesignFilterStateKind.IsCollapsed | DesignFilterStateKind.IsFolded))
             {
-                case DesignFilterStateKind.RowLayerL0:
+                case DesignFilterStateKind.RowL0:
                     kwLayerFilterType = KwLayerFilterType.L0;
                     break;
-                case DesignFilterStateKind.RowLayerL1:
+                case DesignFilterStateKind.RowL1:
                     kwLayerFilterType = KwLayerFilterType.L1;
                     break;
-                case DesignFilterStateKind.ColumnLayerL0:
+                case DesignFilterStateKind.ColumnL0:
                     kwLayerFilterType = KwLayerFilterType.C0;
                     break;
-                case DesignFilterStateKind.ColumnLayerL1:
+                case DesignFilterStateKind.ColumnL1:
                     kwLayerFilterType = KwLayerFilterType.C1;
                     break;
             }
-            var isFolded = designFilterStateKind.HasFlag(DesignFilterStateKind.Folded);
-            var isCollapsed = designFilterStateKind.HasFlag(DesignFilterStateKind.Collapsed);
+            var isFolded = designFilterStateKind.HasFlag(DesignFilterStateKind.IsFolded);
+            var isCollapsed = designFilterStateKind.HasFlag(DesignFilterStateKind.IsCollapsed);
             return GetCopyOfPatternElement(
             sourcePatternElement,
             kwLayerFilterType: kwLayerFilterType,
@@ -561,8 +561,8 @@ namespace Phx.Components.Business
                     var sourceRow = actRowLeft.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                     var sourceNeedle = actRowLeft.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
                     var transparencyDataLeft = actRowLeft.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                    var frontData = actRowLeft.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFrontL0L1).GetWriteable();
-                    var rearData = actRowLeft.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRearL0L1).GetWriteable();
+                    var frontData = actRowLeft.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var rearData = actRowLeft.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     // After every shift, the first needles, as many as the sum of all span counts
                     // in this row, hold no real data. They are marked as having no source, set
                     // transparent, and get no front or rear action.
@@ -571,15 +571,15 @@ namespace Phx.Components.Business
                     {
                         sourceRow[i] = uint.MaxValue;
                         sourceNeedle[i] = ushort.MaxValue;
-                        transparencyDataLeft[i] = NeedleTransparency.Needle; //Transparent
+                        transparencyDataLeft[i] = NeedleTransparency.Transparent; //Transparent
                         frontData[i] = NeedleActionId.Not;
                         rearData[i] = NeedleActionId.Not;
                     }
                     actRowLeft.Set(NeedleDataKind.SourceRow, sourceRow);
                     actRowLeft.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
                     actRowLeft.Set(NeedleDataKind.Transparency, transparencyDataLeft);
-                    actRowLeft.Set(NeedleDataKind.NeedleActionFrontL0L1, frontData);
-                    actRowLeft.Set(NeedleDataKind.NeedleActionRearL0L1, rearData);
+                    actRowLeft.Set(NeedleDataKind.NeedleActionFront, frontData);
+                    actRowLeft.Set(NeedleDataKind.NeedleActionRear, rearData);
                 }
             }
             // Right
@@ -608,8 +608,8 @@ namespace Phx.Components.Business
                     var sourceRow = actRowRight.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                     var sourceNeedle = actRowRight.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
                     var transparencyDataRight = actRowRight.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                    var frontData = actRowRight.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFrontL0L1).GetWriteable();
-                    var rearData = actRowRight.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRearL0L1).GetWriteable();
+                    var frontData = actRowRight.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var rearData = actRowRight.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     int overdriveIndex = item.Value.Sum(static a => a.Count);
                     // The freed needles are at the right end, the last ones up to the sum of the
                     // span counts in this row.
@@ -617,15 +617,15 @@ namespace Phx.Components.Business
                     {
                         sourceRow[i] = uint.MaxValue;
                         sourceNeedle[i] = ushort.MaxValue;
-                        transparencyDataRight[i] = NeedleTransparency.Needle; //Transparent
+                        transparencyDataRight[i] = NeedleTransparency.Transparent; //Transparent
                         frontData[i] = NeedleActionId.Not;
                         rearData[i] = NeedleActionId.Not;
                     }
                     actRowRight.Set(NeedleDataKind.SourceRow, sourceRow);
                     actRowRight.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
                     actRowRight.Set(NeedleDataKind.Transparency, transparencyDataRight);
-                    actRowRight.Set(NeedleDataKind.NeedleActionFrontL0L1, frontData);
-                    actRowRight.Set(NeedleDataKind.NeedleActionRearL0L1, rearData);
+                    actRowRight.Set(NeedleDataKind.NeedleActionFront, frontData);
+                    actRowRight.Set(NeedleDataKind.NeedleActionRear, rearData);
                 }
             }
             return true;
@@ -635,8 +635,8 @@ namespace Phx.Components.Business
         {
             foreach (IRowData row in targetState.Rows)
             {
-                INeedleDataFormFlags formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL0L1);
-                if( formFlagsL0.Contains(FormFlags.LeftSleeve) || formFlagsL0.Contains(FormFlags.RightSleeve))
+                INeedleDataFormFlags formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
+                if( formFlagsL0.Contains(FormFlags.BasicDockingLeft) || formFlagsL0.Contains(FormFlags.BasicDockingRight))
                 {
                     return true;
                 }
@@ -649,8 +649,8 @@ namespace Phx.Components.Business
             // Row
             foreach (IRowData row in targetState.Rows)
             {
-                INeedleDataFormFlags formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL0L1);
-                INeedleDataFormFlagsL1 formFlagsL1 = row.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL2);
+                INeedleDataFormFlags formFlagsL0 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
+                INeedleDataFormFlagsL1 formFlagsL1 = row.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
 
                 // Left Sleeves
                 FindDockingAreaLeftSleeve(row, formFlagsL0, formFlagsL1);
@@ -744,8 +744,8 @@ namespace Phx.Components.Business
             // LeftSleeve
             for(int needleIndex = 0; needleIndex < targetState.NrOfNeedles; needleIndex++)
             {
-                if (( formFlagsL0[needleIndex] & FormFlags.LeftSleeve) != 0
-                    || (formFlagsL1[needleIndex] & FormFlags.LeftSleeve) != 0 )
+                if (( formFlagsL0[needleIndex] & FormFlags.BasicDockingLeft) != 0
+                    || (formFlagsL1[needleIndex] & FormFlags.BasicDockingLeft) != 0 )
                 {
                     if (countLeft == 0)
                     {
@@ -777,8 +777,8 @@ namespace Phx.Components.Business
             // RightSleeve
             for (int needleIndex = 0; needleIndex < targetState.NrOfNeedles; needleIndex++)
             {
-                if ((formFlagsL0[needleIndex] & FormFlags.RightSleeve) != 0
-                    || (formFlagsL1[needleIndex] & FormFlags.RightSleeve) != 0 )
+                if ((formFlagsL0[needleIndex] & FormFlags.BasicDockingRight) != 0
+                    || (formFlagsL1[needleIndex] & FormFlags.BasicDockingRight) != 0 )
                 {
                     if (countRight == 0)
                     {

@@ -37,14 +37,14 @@ namespace Phx.Components.Business {
                 return ResizeStateFromShapeResult.NoResizingRequired;
             // The first row's keys are searched for a start module; only that module's key counts
             // when counting the shape's start rows below.
-            IModuleData startModule = form.StateData.Rows.First().GetOrDefault(NeedleDataKind.KeKey).Occurrences.Where(a => a.Key != Key16.Empty.Key).Select(keKey => designState.PatternProject.ModuleCollection.GetModuleRegionHost(keKey.UnFlaggedKey)?.Module).Where(a => a != null).ToArray().FirstOrDefault(a=> a.ModuleType == ModuleTypes.StartElement);
+            IModuleData startModule = form.StateData.Rows.First().GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Where(a => a.Key != Key16.Empty.Key).Select(keKey => designState.PatternProject.ModuleCollection.GetModuleRegionHost(keKey.UnFlaggedKey)?.Module).Where(a => a != null).ToArray().FirstOrDefault(a=> a.ModuleType == ModuleTypes.StartElement);
             bool shapeStartFound = false;
             int nrOfRowsInShapeStart = 0;
 
             if(startModule != null) {
                 shapeStartFound = true;
                 var startKeyOfShape = new KeKey16(startModule.Key.Key, designState.SinglePattern.KnittingTechnology, MirrorKind.None);
-                nrOfRowsInShapeStart = form.StateData.Rows.Count(row => row.GetOrDefault(NeedleDataKind.KeKey).Occurrences.Contains(startKeyOfShape));
+                nrOfRowsInShapeStart = form.StateData.Rows.Count(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(startKeyOfShape));
             }
 
             return ResizeInternal(designState, formFixPoint, form.StateData.NrOfNeedles, form.StateData.NrOfRows, nrOfRowsInShapeStart, ref anchorPosition, silent, insertRowsOfStart, shapeStartFound, true);
@@ -56,7 +56,7 @@ namespace Phx.Components.Business {
         /// </summary>
         private ResizeStateFromShapeResult ResizeInternal(IDesignStateData designState, Position<int> formFixPoint, int neededNrOfNeedles, int newHeight, int nrOfRowsInShapeStart, ref Position<int> anchorPosition, bool silent, bool insertRowsOfStart, bool shapeStartFound, bool insertSpareSpace = false) {
             var projectData = designState.SinglePattern.Order.PatternCollection.PatternProject;
-            bool isKw = projectData.ProjectKind == PatternProjectKind.Kw;
+            bool isKw = projectData.ProjectKind == PatternProjectKind.PatternKw;
 
             // This project kind works on pairs, so width and height are rounded up to even
             // numbers.
@@ -234,7 +234,7 @@ namespace Phx.Components.Business {
                 }
 
                 List<IRowData> insertStateRows = new List<IRowData>();
-                KwLayer? kwColumnLayerLeft = designState.LastRow.GetOrDefault(ControlDataKind.KwLayerModuleKeKey).KnittingLayer;
+                KwLayer? kwColumnLayerLeft = designState.LastRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
                 bool isKwColumnLayerLeftBack = kwColumnLayerLeft == KwLayer.L1;
                 ushort maxNeedles = ValueRanges.Pattern_MaxNeedles;
                 var isStateUsingPlatingAndPlatedBinding2 = designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne;
@@ -303,10 +303,10 @@ namespace Phx.Components.Business {
 
                 if(isHeightDoesNotFittin) {
                     if(rowsToAddOnTop > 0) {
-                        insertStateRows.AddRange(designState.InsertRows(designState.NrOfRows - 1, rowsToAddOnTop, true).ToArray());
+                        insertStateRows.AddRange(designState.InsertRows(designState.NrOfRows - 1, rowsToAddOnTop, true, false, false).ToArray());
                     }
                     if(insertStartNrOfRows > 0) {
-                        insertStateRows.AddRange(designState.InsertRows(0, insertStartNrOfRows, false).ToArray());
+                        insertStateRows.AddRange(designState.InsertRows(0, insertStartNrOfRows, false, false, false).ToArray());
                         // The anchor moves down by the rows inserted at row 0, so it keeps
                         // pointing at the same pattern row; when the shape's own start rows are
                         // inserted too, those rows are taken back off so the shape's start lands
@@ -344,7 +344,7 @@ namespace Phx.Components.Business {
                     if(isFillable)
                     {
                         if(addNeedlesLeft > 0) {
-                            designState.InsertNeedles(0, addNeedlesLeft);
+                            designState.InsertNeedles(0, addNeedlesLeft, false, false);
                             anchorPosition.X += addNeedlesLeft;
 
                             if(isKw)
@@ -359,26 +359,26 @@ namespace Phx.Components.Business {
                         int endNeedleIndex = designState.NrOfNeedles - 1;
 
                         if(addNeedlesRight > 0) {
-                            designState.InsertNeedles(endNeedleIndex, addNeedlesRight, true);
+                            designState.InsertNeedles(endNeedleIndex, addNeedlesRight, true, false);
                             if(isKw)
                             {
                                 DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwColumnData(designState, endNeedleIndex, addNeedlesRight);
                             }
                         }
 
-                        // New needle columns are first set to KeepInHook in every row, so that
-                        // FillRowWithData, which only overwrites KeepInHook cells outside inserted
+                        // New needle columns are first set to OutsideForm in every row, so that
+                        // FillRowWithData, which only overwrites OutsideForm cells outside inserted
                         // rows, fills them.
                         foreach(var row in designState.Rows) {
-                            var naDataFront = row.GetOrDefault(NeedleDataKind.NeedleActionFront).GetWriteable();
-                            var naDataRear = row.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable();
+                            var naDataFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                            var naDataRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                             if(addNeedlesLeft > 0) {
-                                naDataFront.Fill(0, addNeedlesLeft, NeedleActionId.KeepInHook);
-                                naDataRear.Fill(0, addNeedlesLeft, NeedleActionId.KeepInHook);
+                                naDataFront.Fill(0, addNeedlesLeft, NeedleActionId.OutsideForm);
+                                naDataRear.Fill(0, addNeedlesLeft, NeedleActionId.OutsideForm);
                             }
                             if(addNeedlesRight > 0) {
-                                naDataFront.Fill(endNeedleIndex + 1, addNeedlesRight, NeedleActionId.KeepInHook);
-                                naDataRear.Fill(endNeedleIndex + 1, addNeedlesRight, NeedleActionId.KeepInHook);
+                                naDataFront.Fill(endNeedleIndex + 1, addNeedlesRight, NeedleActionId.OutsideForm);
+                                naDataRear.Fill(endNeedleIndex + 1, addNeedlesRight, NeedleActionId.OutsideForm);
                             }
                             row.Set(NeedleDataKind.NeedleActionFront, naDataFront);
                             row.Set(NeedleDataKind.NeedleActionRear, naDataRear);
@@ -409,7 +409,7 @@ namespace Phx.Components.Business {
                 var kwFillingData = new KwBasePatternFillingData();
 
                 if(isKw) {
-                    if(naIdRear == NeedleActionId.PositionInteriorLiftedOuterDone) // NOTE: DIRTY HACK TO GET KW NORMAL TO WORK
+                    if(false /* other version: naIdRear == NeedleActionId.PositionInteriorLiftedOuterDone */) // NOTE: DIRTY HACK TO GET KW NORMAL TO WORK
                         kwFillingData.Init(true);
                     else
                         kwFillingData.Init(false);
@@ -424,7 +424,7 @@ namespace Phx.Components.Business {
                         // For this project kind the layer is read from each row so the filled
                         // columns follow that row's layer.
                         if(isKw)
-                            kwColumnLayerLeft = row.GetOrDefault(ControlDataKind.KwLayerModuleKeKey).KnittingLayer;
+                            kwColumnLayerLeft = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
                         if(addNeedlesLeft > 0) {
                             FillRowWithData(row,
                                 ciKey,
@@ -527,52 +527,50 @@ namespace Phx.Components.Business {
 
         /// <summary>
         /// Fills columns startColumn to endColumn inclusive. Unless ignoreOutside is set, only
-        /// cells whose needle action is KeepInHook are written, so existing stitches stay.
+        /// cells whose needle action is OutsideForm are written, so existing stitches stay.
         /// </summary>
         private static void FillRowWithData(IRowData row, Key16 ciKey, NeedleActionId naIdFront, NeedleActionId naIdRear, bool ignoreOutside, bool is1X1, int startColumn, int endColumn, bool isKw, KwBasePatternFillingData kwFillingData, bool insertOutsideFormTransparency, KwLayer? kwLayer = null) {
-            var ciFront = row.GetOrDefault(NeedleDataKind.ColorIndexFront).GetWriteable();
-            var ciRear = row.GetOrDefault(NeedleDataKind.ColorIndexRear).GetWriteable();
-            var naFront = row.GetOrDefault(NeedleDataKind.NeedleActionFront).GetWriteable();
-            var naRear = row.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable();
-            var transparencyData = insertOutsideFormTransparency ? row.GetOrDefault(NeedleDataKind.Transparency).GetWriteable() : null;
+            var ciFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            var ciRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+            var naFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var naRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            var transparencyData = insertOutsideFormTransparency ? row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable() : null;
             if(!isKw) {
                 // With this technology even columns take the default actions and odd columns fixed
                 // actions.
                 if(is1X1) {
                     for(int x = startColumn; x <= endColumn; ++x) {
-                        if(naFront[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                        if(naFront[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                             if(x % 2 == 0)
                                 naFront[x] = naIdFront;
-                            else
-                                naFront[x] = NeedleActionId.PositionInteriorLowered;
+                            // other version: else naFront[x] = NeedleActionId.PositionInteriorLowered;
                             ciFront[x] = ciKey;
                             if(transparencyData != null)
-                                transparencyData[x] = NeedleTransparency.KeepInHook;
+                                transparencyData[x] = NeedleTransparency.OutsideForm;
                         }
-                        if(naRear[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                        if(naRear[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                             if(x % 2 == 0)
                                 naRear[x] = naIdRear;
-                            else
-                                naRear[x] = NeedleActionId.FrontStitch;
+                            // other version: else naRear[x] = NeedleActionId.FrontStitch;
                             ciRear[x] = ciKey;
                             if(transparencyData != null)
-                                transparencyData[x] = NeedleTransparency.KeepInHook;
+                                transparencyData[x] = NeedleTransparency.OutsideForm;
                         }
                     }
                 }
                 else {
                     for(int x = startColumn; x <= endColumn; ++x) {
-                        if(naFront[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                        if(naFront[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                             naFront[x] = naIdFront;
                             ciFront[x] = ciKey;
                             if(transparencyData != null)
-                                transparencyData[x] = NeedleTransparency.KeepInHook;
+                                transparencyData[x] = NeedleTransparency.OutsideForm;
                         }
-                        if(naRear[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                        if(naRear[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                             naRear[x] = naIdRear;
                             ciRear[x] = ciKey;
                             if(transparencyData != null)
-                                transparencyData[x] = NeedleTransparency.KeepInHook;
+                                transparencyData[x] = NeedleTransparency.OutsideForm;
                         }
                     }
                 }
@@ -582,15 +580,15 @@ namespace Phx.Components.Business {
                 // actions come from SetKwNeedleData, which is why the action arrays are not
                 // written back below.
                 for(int x = startColumn; x <= endColumn; ++x) {
-                    if(naFront[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                    if(naFront[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                         ciFront[x] = ciKey;
                         if(transparencyData != null)
-                            transparencyData[x] = NeedleTransparency.KeepInHook;
+                            transparencyData[x] = NeedleTransparency.OutsideForm;
                     }
-                    if(naRear[x] == NeedleActionId.KeepInHook || ignoreOutside) {
+                    if(naRear[x] == NeedleActionId.OutsideForm || ignoreOutside) {
                         ciRear[x] = ciKey;
                         if(transparencyData != null)
-                            transparencyData[x] = NeedleTransparency.KeepInHook;
+                            transparencyData[x] = NeedleTransparency.OutsideForm;
                     }
                 }
                 DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwNeedleData(row, startColumn, endColumn - startColumn + 1, kwFillingData, kwLayer);

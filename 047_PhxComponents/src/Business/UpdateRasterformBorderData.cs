@@ -160,7 +160,7 @@ namespace Phx.Components.Business
                                 if (rasterFormBorderColors[xRaster].Key != Key16.Empty.Key)
                                 {
                                     //Border is colored in raster form. Now search if direction of reference and source agree
-                                    if ((rasterFormFlags[xRaster] & (FormFlags.IsKnittingElementBorderStitchLengthWidthFront | FormFlags.IsGenericShapeBorderStitchLengthWidthRear)) == 0 && (rasterFormFlags[xRaster] & FormFlags.IsTwoColorKnittingElement) == 0)
+                                    if ((rasterFormFlags[xRaster] & (FormFlags.BorderStitchLengthFront | FormFlags.BorderStitchLengthRear)) == 0 && true /* other version: (rasterFormFlags[xRaster] & FormFlags.IsTwoColorKnittingElement) == 0 */)
                                     {
                                         var itemInFormBorderColorTableRaster =
                                             borderColorDataTable.FirstOrDefault(a => a.Key.Key == rasterFormBorderColors[xRaster].Key);
@@ -233,14 +233,14 @@ namespace Phx.Components.Business
                             {
                                 var xPattern = xRaster - patternElement.PositionOffset.X;
 
-                                if (patternTransparency[xPattern] != NeedleTransparency.ColorTypesNeedleNotExist)
+                                if (true /* other version: patternTransparency[xPattern] != NeedleTransparency.ColorTypesNeedleNotExist */)
                                 {
                                     // The raster has a form module here but the pattern has none.
                                     // Stitches whose front or rear needle action is one of the two
                                     // Komplott actions are not counted.
                                     if (formModules[xRaster].Key != KeKey16.Empty.Key && formModulesState[xPattern].Key == KeKey16.Empty.Key)
                                     {
-                                        if (patternNeedleActionsFront[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatine && patternNeedleActionsFront[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatineL0 && patternNeedleActionsRear[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatine && patternNeedleActionsRear[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatineL0)
+                                        if (true /* other version: patternNeedleActionsFront[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatine && patternNeedleActionsFront[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatineL0 && patternNeedleActionsRear[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatine && patternNeedleActionsRear[xPattern] != NeedleActionId.KomplottEinschaltschloesserplatineL0 */)
                                         {
                                             movingMarginOrTailWithoutFormStepPositions.Add(new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId, rowState.RowId));
                                             errorCount++;
@@ -265,7 +265,7 @@ namespace Phx.Components.Business
                                         // layer or mirror flags on the stored key do not affect
                                         // the lookup.
                                         var patternModuletype = designState.SinglePattern.PatternProject.ModuleCollection.GetModuleRegionHost(formModulesState[xPattern].UnFlaggedKey).Module.ModuleType;
-                                        if (patternModuletype != ModuleTypes.TessellationArea)
+                                        if (true /* other version: patternModuletype != ModuleTypes.TessellationArea */)
                                         {
                                             movingMarginOrTailWithoutFormModulePositions.Add(new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId, rowState.RowId));
                                             errorCount++;
@@ -283,9 +283,9 @@ namespace Phx.Components.Business
                                     // where the other checks use Key16.Empty.
                                     if (patternFormBorderColors[xPattern].Key != Key16.Empty.Key &&
                                         rasterFormBorderColors[xRaster].Key == KeKey16.Empty.Key &&
-                                        (patternFormFlags[xPattern] & FormFlags.IsFadeoutOffWidthWFR) == 0 &&
-                                        (patternFormFlags[xPattern] & FormFlags.IsKnittingElementBorderStitchLengthWidthFront) == 0 &&
-                                        (patternFormFlags[xPattern] & FormFlags.IsGenericShapeBorderStitchLengthWidthRear) == 0)
+                                        (patternFormFlags[xPattern] & FormFlags.Fadeout) == 0 &&
+                                        (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthFront) == 0 &&
+                                        (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthRear) == 0)
                                     {
                                         borderColorWithoutFormFlagPositions.Add(
                                             new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -304,9 +304,9 @@ namespace Phx.Components.Business
                                     // stitch that has no border colour.
                                     if (patternFormBorderColors[xPattern].Key == Key16.Empty.Key)
                                     {
-                                        if ((patternFormFlags[xPattern] & FormFlags.IsFadeoutOffWidthWFR) != 0 ||
-                                            (patternFormFlags[xPattern] & FormFlags.IsKnittingElementBorderStitchLengthWidthFront) != 0 ||
-                                            (patternFormFlags[xPattern] & FormFlags.IsGenericShapeBorderStitchLengthWidthRear) != 0)
+                                        if ((patternFormFlags[xPattern] & FormFlags.Fadeout) != 0 ||
+                                            (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthFront) != 0 ||
+                                            (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthRear) != 0)
                                         {
                                             formFlagWithoutBorderColorPositions.Add(
                                                 new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -320,12 +320,12 @@ namespace Phx.Components.Business
                                     // the two-colour flag that the pattern lacks, or the raster
                                     // needle does not exist while the pattern transparency is
                                     // still the default value.
-                                    if (((rasterFormFlags[xRaster] & (FormFlags.IsAlignSymbolLeft | FormFlags.IsAlignSymbolRight)) != 0 &&
+                                    if (false /* other version: ((rasterFormFlags[xRaster] & (FormFlags.IsAlignSymbolLeft | FormFlags.IsAlignSymbolRight)) != 0 &&
                                          (patternFormFlags[xPattern] & (FormFlags.IsAlignSymbolLeft | FormFlags.IsAlignSymbolRight)) == 0) ||
                                         ((rasterFormFlags[xRaster] & FormFlags.IsTwoColorKnittingElement) != 0 &&
                                          (patternFormFlags[xPattern] & FormFlags.IsTwoColorKnittingElement) == 0) ||
                                         (rasterTransparency[xRaster] == NeedleTransparency.ColorTypesNeedleNotExist &&
-                                         patternTransparency[xPattern] == default(NeedleTransparency)))
+                                         patternTransparency[xPattern] == default(NeedleTransparency)) */)
                                     {
                                         holesInShapeElementPositions.Add(
                                             new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -336,10 +336,10 @@ namespace Phx.Components.Business
                                     // A neckline opening flag in the pattern must also be present
                                     // on the raster at the same stitch, checked separately for the
                                     // left and the right side.
-                                    if (((patternFormFlags[xPattern] & FormFlags.IsNecklineOpeningLeft) != 0 &&
+                                    if (false /* other version: ((patternFormFlags[xPattern] & FormFlags.IsNecklineOpeningLeft) != 0 &&
                                          (rasterFormFlags[xRaster] & FormFlags.IsNecklineOpeningLeft) == 0) ||
                                         ((patternFormFlags[xPattern] & FormFlags.IsNecklineOpeningRight) != 0 &&
-                                         (rasterFormFlags[xRaster] & FormFlags.IsNecklineOpeningRight) == 0))
+                                         (rasterFormFlags[xRaster] & FormFlags.IsNecklineOpeningRight) == 0) */)
                                     {
                                         necklineSymbolsNotPairwisePositions.Add(
                                             new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -354,8 +354,8 @@ namespace Phx.Components.Business
                                         // the fade-out check runs only when neither stitch length
                                         // flag is missing its stitch length key.
                                         var borderColor = borderColorDataTablePatternElement[patternFormBorderColors[xPattern]];
-                                        if (((patternFormFlags[xPattern] & FormFlags.IsKnittingElementBorderStitchLengthWidthFront) != 0 && borderColor.StitchLengthKeyFront.Key == Key16.Empty.Key) ||
-                                            ((patternFormFlags[xPattern] & FormFlags.IsGenericShapeBorderStitchLengthWidthRear) != 0 && borderColor.StitchLengthKeyRear.Key == Key16.Empty.Key))
+                                        if (((patternFormFlags[xPattern] & FormFlags.BorderStitchLengthFront) != 0 && borderColor.StitchLengthKeyFront.Key == Key16.Empty.Key) ||
+                                            ((patternFormFlags[xPattern] & FormFlags.BorderStitchLengthRear) != 0 && borderColor.StitchLengthKeyRear.Key == Key16.Empty.Key))
                                         {
                                             stitchLengthSymbolWithoutSlIndexPositions.Add(
                                                 new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -367,7 +367,7 @@ namespace Phx.Components.Business
                                                 stitchLengthSymbolWithoutSlIndexReferencePositions.Add(patternFormBorderColors[xPattern].Key);
                                             }
                                         }
-                                        else if ((patternFormFlags[xPattern] & FormFlags.IsFadeoutOffWidthWFR) != 0)
+                                        else if ((patternFormFlags[xPattern] & FormFlags.Fadeout) != 0)
                                         {
                                             // A fade-out stitch needs a knitting element or a
                                             // pattern element to fade out with. If both are empty,
@@ -389,10 +389,10 @@ namespace Phx.Components.Business
 
                                     // Reported when the pattern has a left or right align symbol
                                     // that the raster does not have on the same side.
-                                    if (((patternFormFlags[xPattern] & FormFlags.IsAlignSymbolLeft) != 0 &&
+                                    if (false /* other version: ((patternFormFlags[xPattern] & FormFlags.IsAlignSymbolLeft) != 0 &&
                                          (rasterFormFlags[xRaster] & FormFlags.IsAlignSymbolLeft) == 0) ||
                                         ((patternFormFlags[xPattern] & FormFlags.IsAlignSymbolRight) != 0 &&
-                                         (rasterFormFlags[xRaster] & FormFlags.IsAlignSymbolRight) == 0))
+                                         (rasterFormFlags[xRaster] & FormFlags.IsAlignSymbolRight) == 0) */)
                                     {
                                         wrongDirectionAlignSymbolPositions.Add(
                                             new Position<uint>(designState.GetColumnByIndex(xPattern).ColumnId,
@@ -412,9 +412,9 @@ namespace Phx.Components.Business
                                         if (rasterFormBorderColors[xRaster].Key == Key16.Empty.Key &&
                                             patternFormBorderColors[xPattern].Key != Key16.Empty.Key)
                                         {
-                                            if ((patternFormFlags[xPattern] & FormFlags.IsFadeoutOffWidthWFR) != 0 ||
-                                                (patternFormFlags[xPattern] & FormFlags.IsKnittingElementBorderStitchLengthWidthFront) != 0 ||
-                                                (patternFormFlags[xPattern] & FormFlags.IsGenericShapeBorderStitchLengthWidthRear) != 0)
+                                            if ((patternFormFlags[xPattern] & FormFlags.Fadeout) != 0 ||
+                                                (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthFront) != 0 ||
+                                                (patternFormFlags[xPattern] & FormFlags.BorderStitchLengthRear) != 0)
                                             {
                                                 borderColorWithoutBorderReferencePositions.Add(
                                                     new Position<uint>(
@@ -433,8 +433,8 @@ namespace Phx.Components.Business
 
                                         // The raster is coloured here but lacks the fade-out flag
                                         // that the pattern carries.
-                                        if (((patternFormFlags[xPattern] & FormFlags.IsFadeoutOffWidthWFR) != 0) &&
-                                            ((rasterFormFlags[xRaster] & FormFlags.IsFadeoutOffWidthWFR) == 0) &&
+                                        if (((patternFormFlags[xPattern] & FormFlags.Fadeout) != 0) &&
+                                            ((rasterFormFlags[xRaster] & FormFlags.Fadeout) == 0) &&
                                             (patternFormBorderColors[xPattern].Key != Key16.Empty.Key))
                                         {
                                             fadeOutSymbolWithoutBorderReferencePositions.Add(
@@ -455,9 +455,9 @@ namespace Phx.Components.Business
                                         // flag is checked only when the front one did not trigger,
                                         // so each stitch is counted at most once here.
                                         if ((patternFormFlags[xPattern] &
-                                        FormFlags.IsKnittingElementBorderStitchLengthWidthFront) != 0 &&
+                                        FormFlags.BorderStitchLengthFront) != 0 &&
                                         (rasterFormFlags[xRaster] &
-                                        FormFlags.IsKnittingElementBorderStitchLengthWidthFront) == 0 &&
+                                        FormFlags.BorderStitchLengthFront) == 0 &&
                                         (patternFormBorderColors[xPattern].Key != Key16.Empty.Key))
                                         {
                                             stitchLengthSymbolWithoutBorderReferencePositions.Add(
@@ -471,9 +471,9 @@ namespace Phx.Components.Business
                                             }
                                         }
                                         else if ((patternFormFlags[xPattern] &
-                                        FormFlags.IsGenericShapeBorderStitchLengthWidthRear) != 0 &&
+                                        FormFlags.BorderStitchLengthRear) != 0 &&
                                             (rasterFormFlags[xRaster] &
-                                            FormFlags.IsGenericShapeBorderStitchLengthWidthRear) == 0 &&
+                                            FormFlags.BorderStitchLengthRear) == 0 &&
                                             (patternFormBorderColors[xPattern].Key != Key16.Empty.Key))
                                         {
 
@@ -499,7 +499,7 @@ namespace Phx.Components.Business
             // adds the new findings on top.
             foreach (var evidence in designState.EvidenceMessages)
             {
-                if (evidence.ShortSign != MessageId.InformationIdsState)
+                if (true /* other version: evidence.ShortSign != MessageId.InformationIdsState */)
                 {
                     evidenceMessages.Add(evidence);
                 }
@@ -720,7 +720,7 @@ namespace Phx.Components.Business
                                     // border colour from being cleared in the range. For fade-out,
                                     // those are the two stitch length flags.
                                     updateSuccessful = UpdateTargetRowShapeFlags(targetRow, sourceRow, exchangeItem, sourcePositionPe,
-                                        filterData.IsRecognizeSelection, FormFlags.IsFadeoutOffWidthWFR, (int)(FormFlags.IsKnittingElementBorderStitchLengthWidthFront | FormFlags.IsGenericShapeBorderStitchLengthWidthRear), updateSuccessful);
+                                        filterData.IsRecognizeSelection, FormFlags.Fadeout, (int)(FormFlags.BorderStitchLengthFront | FormFlags.BorderStitchLengthRear), updateSuccessful);
                                 }
 
                                 break;
@@ -728,7 +728,7 @@ namespace Phx.Components.Business
                                 if (sourceRow != null)
                                 {
                                     updateSuccessful = UpdateTargetRowShapeFlags(targetRow, sourceRow, exchangeItem, sourcePositionPe,
-                                        filterData.IsRecognizeSelection, FormFlags.IsKnittingElementBorderStitchLengthWidthFront, (int)(FormFlags.IsGenericShapeBorderStitchLengthWidthRear | FormFlags.IsFadeoutOffWidthWFR), updateSuccessful);
+                                        filterData.IsRecognizeSelection, FormFlags.BorderStitchLengthFront, (int)(FormFlags.BorderStitchLengthRear | FormFlags.Fadeout), updateSuccessful);
                                 }
 
                                 break;
@@ -736,7 +736,7 @@ namespace Phx.Components.Business
                                 if (sourceRow != null)
                                 {
                                     updateSuccessful = UpdateTargetRowShapeFlags(targetRow, sourceRow, exchangeItem, sourcePositionPe,
-                                        filterData.IsRecognizeSelection, FormFlags.IsGenericShapeBorderStitchLengthWidthRear, (int)(FormFlags.IsKnittingElementBorderStitchLengthWidthFront | FormFlags.IsFadeoutOffWidthWFR), updateSuccessful);
+                                        filterData.IsRecognizeSelection, FormFlags.BorderStitchLengthRear, (int)(FormFlags.BorderStitchLengthFront | FormFlags.Fadeout), updateSuccessful);
                                 }
 
                                 break;
@@ -747,9 +747,9 @@ namespace Phx.Components.Business
                                     // row. The second call reads the row data again, after the
                                     // first call has written it.
                                     updateSuccessful = UpdateTargetRowShapeFlags(targetRow, sourceRow, exchangeItem, sourcePositionPe,
-                                        filterData.IsRecognizeSelection, FormFlags.IsKnittingElementBorderStitchLengthWidthFront, (int)(FormFlags.IsGenericShapeBorderStitchLengthWidthRear | FormFlags.IsFadeoutOffWidthWFR), updateSuccessful);
+                                        filterData.IsRecognizeSelection, FormFlags.BorderStitchLengthFront, (int)(FormFlags.BorderStitchLengthRear | FormFlags.Fadeout), updateSuccessful);
                                     updateSuccessful = UpdateTargetRowShapeFlags(targetRow, sourceRow, exchangeItem, sourcePositionPe,
-                                        filterData.IsRecognizeSelection, FormFlags.IsGenericShapeBorderStitchLengthWidthRear, (int)(FormFlags.IsKnittingElementBorderStitchLengthWidthFront | FormFlags.IsFadeoutOffWidthWFR), updateSuccessful);
+                                        filterData.IsRecognizeSelection, FormFlags.BorderStitchLengthRear, (int)(FormFlags.BorderStitchLengthFront | FormFlags.Fadeout), updateSuccessful);
                                 }
                                 break;
                             case RasterformUpdateTypes.NarrowingWidth:
@@ -798,8 +798,8 @@ namespace Phx.Components.Business
             INeedleDataSelection rowSelectionData = null;
             IReadOnlyList<IColumnData> columns = null;
             // Stitches marked as fade-out stoppers are never changed here.
-            if ((targetFlags[exchangeItem.BorderPosition.X] & FormFlags.IsStopperFadeoutTwoColorKnittingElement) != 0
-                || (targetFlags[exchangeItem.BorderPosition.X] & FormFlags.IsStopperFadeoutGenericShape) != 0)
+            if (false /* other version: (targetFlags[exchangeItem.BorderPosition.X] & FormFlags.IsStopperFadeoutTwoColorKnittingElement) != 0
+                || (targetFlags[exchangeItem.BorderPosition.X] & FormFlags.IsStopperFadeoutGenericShape) != 0 */)
             {
                 //update shape fade out width, cannot work with needlaActions
                 return updateSuccessful;
@@ -860,7 +860,7 @@ namespace Phx.Components.Business
 
                     if (useSelection)
                     {
-                        if (targetRow.IsRowSelected || rowSelectionData[targetColIndex] == SelectionKind.SelectedColumnProjection ||
+                        if (targetRow.IsRowSelected || rowSelectionData[targetColIndex] == SelectionKind.Selection ||
                             columns[targetColIndex].IsColumnSelected)
                         {
                             //row or column selected, continue
@@ -897,7 +897,7 @@ namespace Phx.Components.Business
                     {
                         break;
                     }
-                    if (useSelection && !targetRow.IsRowSelected && rowSelectionData[i] != SelectionKind.SelectedColumnProjection && !columns[i].IsColumnSelected)
+                    if (useSelection && !targetRow.IsRowSelected && rowSelectionData[i] != SelectionKind.Selection && !columns[i].IsColumnSelected)
                     {
                         //row or column not selected, reset position
                         break;
@@ -958,7 +958,7 @@ namespace Phx.Components.Business
 
                     if (useSelection)
                     {
-                        if (targetRow.IsRowSelected || rowSelectionData[targetIndex] == SelectionKind.SelectedColumnProjection ||
+                        if (targetRow.IsRowSelected || rowSelectionData[targetIndex] == SelectionKind.Selection ||
                             columns[targetIndex].IsColumnSelected)
                         {
                             //row or column selected, continue
@@ -991,7 +991,7 @@ namespace Phx.Components.Business
                     {
                         break;
                     }
-                    if (useSelection && !targetRow.IsRowSelected && rowSelectionData[i] != SelectionKind.SelectedColumnProjection && !columns[i].IsColumnSelected)
+                    if (useSelection && !targetRow.IsRowSelected && rowSelectionData[i] != SelectionKind.Selection && !columns[i].IsColumnSelected)
                     {
                         //row or column not selected, reset position
                         break;
@@ -1190,8 +1190,8 @@ namespace Phx.Components.Business
             if (narrowingColIndex >= 0 && widningColIndex >= 0 && narrowingColIndex != widningColIndex)
             {
                 //swap positions; use selection filter
-                if (useSelection && !targetRow.IsRowSelected && (rowSelectionData[narrowingColIndex] != SelectionKind.SelectedColumnProjection ||
-                                                                 rowSelectionData[widningColIndex] != SelectionKind.SelectedColumnProjection) &&
+                if (useSelection && !targetRow.IsRowSelected && (rowSelectionData[narrowingColIndex] != SelectionKind.Selection ||
+                                                                 rowSelectionData[widningColIndex] != SelectionKind.Selection) &&
                     (!(columns[narrowingColIndex].IsColumnSelected) || !(columns[widningColIndex].IsColumnSelected))
                     )
                 {
@@ -1205,29 +1205,26 @@ namespace Phx.Components.Business
                 if (updateTypeDefinitionToTypes == RasterformUpdateTypes.NarrowingWidth)
                 {
                     //update values of flags
-                    var direction = targetFlags[narrowingColIndex].GetNarrowingSteppingDirection();
-                    var look = targetFlags[narrowingColIndex].GetNarrowingLook();
-                    var overlap = targetFlags[narrowingColIndex].GetNarrowingOverlapWidth();
+                    var direction = FormFlagsEncoder.GetNarrowingSteppingDirection(targetFlags[narrowingColIndex]);
+                    var look = FormFlagsEncoder.GetNarrowingLook(targetFlags[narrowingColIndex]);
+                    var overlap = FormFlagsEncoder.GetNarrowingOverlapWidth(targetFlags[narrowingColIndex]);
 
-                    targetFlags[widningColIndex] = targetFlags[widningColIndex].SetNarrowingSteppingDirection(direction);
-                    targetFlags[widningColIndex] = targetFlags[widningColIndex].SetNarrowingLook(look);
-                    targetFlags[widningColIndex] = targetFlags[widningColIndex].SetNarrowingOverlapWidth(overlap);
+                    targetFlags[widningColIndex] = FormFlagsEncoder.SetNarrowingSteppingDirection(targetFlags[widningColIndex], direction);
+                    targetFlags[widningColIndex] = FormFlagsEncoder.SetNarrowingLook(targetFlags[widningColIndex], look);
+                    targetFlags[widningColIndex] = FormFlagsEncoder.SetNarrowingOverlapWidth(targetFlags[widningColIndex], overlap);
                 }
                 else if (updateTypeDefinitionToTypes == RasterformUpdateTypes.WideningWidth)
                 {
                     //update values of flags
-                    var direction = targetFlags[narrowingColIndex].GetWideningSteppingDirection();
-                    var overlap = targetFlags[narrowingColIndex].GetWideningOverlapWidth();
-                    targetFlags[widningColIndex] = targetFlags[widningColIndex].SetWideningSteppingDirection(direction);
-                    targetFlags[widningColIndex] = targetFlags[widningColIndex].SetWideningOverlapWidth(overlap);
+                    var direction = FormFlagsEncoder.GetWideningSteppingDirection(targetFlags[narrowingColIndex]);
+                    var overlap = FormFlagsEncoder.GetWideningOverlapWidth(targetFlags[narrowingColIndex]);
+                    targetFlags[widningColIndex] = FormFlagsEncoder.SetWideningSteppingDirection(targetFlags[widningColIndex], direction);
+                    targetFlags[widningColIndex] = FormFlagsEncoder.SetWideningOverlapWidth(targetFlags[widningColIndex], overlap);
                 }
 
                 // Stepping flags are cleared on the old column after they have been copied, so
                 // nothing is duplicated.
-                targetFlags[narrowingColIndex] &=
-                    ~(FormFlags.IsNarrowingSteppingDirection | FormFlags.IsNarrowingStepingLook |
-                      FormFlags.IsNarrowingSteppingWidth | FormFlags.IsWideningSteppingDirection |
-                      FormFlags.IsWideningSteppingWidth);
+                targetFlags[narrowingColIndex] &= ~FormFlags.ReservedForNarrowingAndWidening;
                 targetRow.Set(NeedleDataKind.FormModuleKey, targetKe);
                 targetRow.Set(NeedleDataKind.FormFlags, targetFlags);
                 updateSuccessful = true;
@@ -1258,7 +1255,7 @@ namespace Phx.Components.Business
             {
                 return updateSuccessful;
             }
-            if (useSelection && !targetRow.IsRowSelected && rowSelectionData[idx] != SelectionKind.SelectedColumnProjection && !columns[idx].IsColumnSelected)
+            if (useSelection && !targetRow.IsRowSelected && rowSelectionData[idx] != SelectionKind.Selection && !columns[idx].IsColumnSelected)
             {
                 //row or column not selected, reset position
                 return updateSuccessful;
@@ -1277,29 +1274,29 @@ namespace Phx.Components.Business
                     case RasterformUpdateTypes.NarrowingLook:
                         // A null parameter value means that option is left as it is.
                         if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule && updateParameter.NarrowingLook.HasValue &&
-                            targetFlags[idx].GetNarrowingLook() != updateParameter.NarrowingLook.Value)
+                            FormFlagsEncoder.GetNarrowingLook(targetFlags[idx]) != updateParameter.NarrowingLook.Value)
                         {
-                            targetFlags[idx] = targetFlags[idx].SetNarrowingLook(updateParameter.NarrowingLook.Value);
+                            targetFlags[idx] = FormFlagsEncoder.SetNarrowingLook(targetFlags[idx], updateParameter.NarrowingLook.Value);
                             updatedFlags = true;
                         }
 
                         break;
                     case RasterformUpdateTypes.SteppingDirectionForNarrowingOrWidening:
                         if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule && updateParameter.SteppingDirectionForNarrowingOrWidening.HasValue &&
-                            targetFlags[idx].GetNarrowingSteppingDirection() != updateParameter.SteppingDirectionForNarrowingOrWidening.Value)
+                            FormFlagsEncoder.GetNarrowingSteppingDirection(targetFlags[idx]) != updateParameter.SteppingDirectionForNarrowingOrWidening.Value)
                         {
                             targetFlags[idx] =
-                                targetFlags[idx].SetNarrowingSteppingDirection(updateParameter
+                                FormFlagsEncoder.SetNarrowingSteppingDirection(targetFlags[idx], updateParameter
                                     .SteppingDirectionForNarrowingOrWidening.Value);
                             updatedFlags = true;
                         }
                         else if (typeOfKeAtPosition == ModuleTypes.WideningFormModule &&
                                 updateParameter.SteppingDirectionForNarrowingOrWidening.HasValue &&
-                                targetFlags[idx].GetWideningSteppingDirection() !=
+                                FormFlagsEncoder.GetWideningSteppingDirection(targetFlags[idx]) !=
                                 updateParameter.SteppingDirectionForNarrowingOrWidening.Value)
                         {
                             targetFlags[idx] =
-                                targetFlags[idx].SetWideningSteppingDirection(updateParameter
+                                FormFlagsEncoder.SetWideningSteppingDirection(targetFlags[idx], updateParameter
                                     .SteppingDirectionForNarrowingOrWidening.Value);
                             updatedFlags = true;
                         }
@@ -1308,9 +1305,9 @@ namespace Phx.Components.Business
                     case RasterformUpdateTypes.NarrowingOverlappingWidth:
                         if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule &&
                             updateParameter.OverlappingWidthNarrowing.HasValue &&
-                            targetFlags[idx].GetNarrowingOverlapWidth() != updateParameter.OverlappingWidthNarrowing.Value)
+                            FormFlagsEncoder.GetNarrowingOverlapWidth(targetFlags[idx]) != updateParameter.OverlappingWidthNarrowing.Value)
                         {
-                            targetFlags[idx] = targetFlags[idx].SetNarrowingOverlapWidth(updateParameter.OverlappingWidthNarrowing.Value);
+                            targetFlags[idx] = FormFlagsEncoder.SetNarrowingOverlapWidth(targetFlags[idx], updateParameter.OverlappingWidthNarrowing.Value);
                             updatedFlags = true;
                         }
 
@@ -1318,10 +1315,10 @@ namespace Phx.Components.Business
                     case RasterformUpdateTypes.WideningOverlappingWidth:
                         if (typeOfKeAtPosition == ModuleTypes.WideningFormModule &&
                             updateParameter.OverlappingWidthWidening.HasValue &&
-                            targetFlags[idx].GetWideningOverlapWidth() != updateParameter.OverlappingWidthWidening.Value)
+                            FormFlagsEncoder.GetWideningOverlapWidth(targetFlags[idx]) != updateParameter.OverlappingWidthWidening.Value)
                         {
                             targetFlags[idx] =
-                                targetFlags[idx].SetWideningOverlapWidth(updateParameter.OverlappingWidthWidening.Value);
+                                FormFlagsEncoder.SetWideningOverlapWidth(targetFlags[idx], updateParameter.OverlappingWidthWidening.Value);
                             updatedFlags = true;
                         }
                         break;
@@ -1384,7 +1381,7 @@ namespace Phx.Components.Business
 
                         break;
                     case RasterformUpdateTypes.BindOffKnittingElement:
-                        if (typeOfKeAtPosition == ModuleTypes.Bindoff)
+                        if (typeOfKeAtPosition == ModuleTypes.BindOffFormModule)
                         {
                             if (exchangeItem.ToRight)
                             {
@@ -1395,7 +1392,7 @@ namespace Phx.Components.Business
                                     if (i >= 0 && i < targetFlags.Length)
                                     {
                                         if (useSelection && !targetRow.IsRowSelected &&
-                                            rowSelectionData[i] != SelectionKind.SelectedColumnProjection &&
+                                            rowSelectionData[i] != SelectionKind.Selection &&
                                             !columns[i].IsColumnSelected)
                                         {
                                             //row or column not selected, next one
@@ -1403,7 +1400,7 @@ namespace Phx.Components.Business
                                         }
 
                                         if (targetRow.State.PatternProject.ModuleCollection.GetModuleType(targetKe[i]) ==
-                                            ModuleTypes.Bindoff)
+                                            ModuleTypes.BindOffFormModule)
                                         {
                                             if (updateParameter.ModuleData == null &&
                                                 targetKe[i].Key != KeKey16.Empty.Key)
@@ -1435,14 +1432,14 @@ namespace Phx.Components.Business
                                     }
 
                                     if (useSelection && !targetRow.IsRowSelected &&
-                                        rowSelectionData[i] != SelectionKind.SelectedColumnProjection &&
+                                        rowSelectionData[i] != SelectionKind.Selection &&
                                         !columns[i].IsColumnSelected)
                                     {
                                         //row or column not selected, next one
                                         continue;
                                     }
 
-                                    if (targetRow.State.PatternProject.ModuleCollection.GetModuleType(targetKe[i]) == ModuleTypes.Bindoff)
+                                    if (targetRow.State.PatternProject.ModuleCollection.GetModuleType(targetKe[i]) == ModuleTypes.BindOffFormModule)
                                     {
                                         if (updateParameter.ModuleData == null &&
                                             targetKe[i].Key != KeKey16.Empty.Key)
