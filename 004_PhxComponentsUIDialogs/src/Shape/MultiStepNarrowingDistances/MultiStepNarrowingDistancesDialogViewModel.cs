@@ -253,12 +253,14 @@ namespace Phx.Components.UI.Dialogs.Shape.MultiStepNarrowingDistances
       {
         // Width and combined narrowing are offered only when the main line is a knitted gore
         // shape; every other look is always listed.
-        if ( ( InitialTableItemShapeLineViewModel.ShapeCurveTypeForMainLine
-               != ShapeCurveType.KnittedGoreShape )
-             && ( ( shapeNarrowingLookItemViewModel.Value
-                    == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.WidthNarrowing )
-                  || ( shapeNarrowingLookItemViewModel.Value
-                       == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.CombinedNarrowing ) ) )
+        // Knitted gore shapes and the width/combined narrowing looks are another version's (no
+        // such curve type or looks here): the test reads never true.
+        if ( ( true /* other version: InitialTableItemShapeLineViewModel.ShapeCurveTypeForMainLine
+               != ShapeCurveType.KnittedGoreShape */ )
+             && ( ( false /* other version: shapeNarrowingLookItemViewModel.Value
+                    == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.WidthNarrowing */ )
+                  || ( false /* other version: shapeNarrowingLookItemViewModel.Value
+                       == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.CombinedNarrowing */ ) ) )
         {
           // width and combined narrowing only for knitted gore shapes => skip
 
@@ -306,7 +308,7 @@ namespace Phx.Components.UI.Dialogs.Shape.MultiStepNarrowingDistances
              .PossibleShapeOverlapWidthNarrowingItemViewModels.Any() )
       {
         var shapeOverlapWidthNarrowingViewModel =
-          Factory.GetShapeOverlapWidthNarrowingViewModel();
+          Phx.Components.ViewModelFactory.ViewModel.Factory.GetShapeOverlapWidthNarrowingViewModel();
 
         // add the default item wrapper
         var defaultValueItemWrapperViewModel = new ShapeOverlapWidthNarrowingItemWrapperViewModel(
