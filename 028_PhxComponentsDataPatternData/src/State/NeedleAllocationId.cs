@@ -24,5 +24,11 @@ public enum NeedleAllocationId : byte
     TuckL1 = Tuck | LayerL1,
     SplitL1 = Split | LayerL1,
     TuckOnStitchL1 = TuckOnStitch | LayerL1,
-    MultiOccupancyL1 = MultiOccupancy | LayerL1
+    MultiOccupancyL1 = MultiOccupancy | LayerL1,
+    /// <summary>
+    /// The two free bits, for the names the occupancy symbols test (a selection needle, an
+    /// auxiliary needle); nothing here sets them yet.
+    /// </summary>
+    SelectionNeedle = 0x40,
+    AuxiliaryNeedle = 0x80
 }

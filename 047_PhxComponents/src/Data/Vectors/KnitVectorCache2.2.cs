@@ -67,17 +67,17 @@ namespace Phx.Components.Data.Vectors
                     myGeometry = TransformGeometry(myGeometry, new MatrixTransform(1, 0, 0, 1, 0, displacement));
                 }
 
-                // Colour follows two flags: Level1Needle picks the L1 or L0 family, and LevelRing
-                // picks the double colour within it. For example, Level1Needle with LevelRing
+                // Colour follows two flags: LayerL1 picks the L1 or L0 family, and MultiOccupancy
+                // picks the double colour within it. For example, LayerL1 with MultiOccupancy
                 // gives colorDoubleL1, and neither flag gives colorSingleL0.
                 Color color = colorSingleL0;
-                if (needleAllocationFront.HasFlag(NeedleAllocationId.Level1Needle))
+                if (needleAllocationFront.HasFlag(NeedleAllocationId.LayerL1))
                 {
-                    color = needleAllocationFront.HasFlag(NeedleAllocationId.LevelRing) ? colorDoubleL1 : colorSingleL1;
+                    color = needleAllocationFront.HasFlag(NeedleAllocationId.MultiOccupancy) ? colorDoubleL1 : colorSingleL1;
                 }
                 else
                 {
-                    if (needleAllocationFront.HasFlag(NeedleAllocationId.LevelRing))
+                    if (needleAllocationFront.HasFlag(NeedleAllocationId.MultiOccupancy))
                     {
                         color = colorDoubleL0;
                     }
@@ -123,13 +123,13 @@ namespace Phx.Components.Data.Vectors
                 }
 
                 Color color = colorSingleL0;
-                if (needleAllocationRear.HasFlag(NeedleAllocationId.Level1Needle))
+                if (needleAllocationRear.HasFlag(NeedleAllocationId.LayerL1))
                 {
-                    color = needleAllocationRear.HasFlag(NeedleAllocationId.LevelRing) ? colorDoubleL1 : colorSingleL1;
+                    color = needleAllocationRear.HasFlag(NeedleAllocationId.MultiOccupancy) ? colorDoubleL1 : colorSingleL1;
                 }
                 else
                 {
-                    if (needleAllocationRear.HasFlag(NeedleAllocationId.LevelRing))
+                    if (needleAllocationRear.HasFlag(NeedleAllocationId.MultiOccupancy))
                     {
                         color = colorDoubleL0;
                     }
@@ -175,13 +175,13 @@ namespace Phx.Components.Data.Vectors
                 }
 
                 Color color = colorSingleL0;
-                if (needleAllocationAuxFront.HasFlag(NeedleAllocationId.Level1Needle))
+                if (needleAllocationAuxFront.HasFlag(NeedleAllocationId.LayerL1))
                 {
-                    color = needleAllocationAuxFront.HasFlag(NeedleAllocationId.LevelRing) ? colorDoubleL1 : colorSingleL1;
+                    color = needleAllocationAuxFront.HasFlag(NeedleAllocationId.MultiOccupancy) ? colorDoubleL1 : colorSingleL1;
                 }
                 else
                 {
-                    if (needleAllocationAuxFront.HasFlag(NeedleAllocationId.LevelRing))
+                    if (needleAllocationAuxFront.HasFlag(NeedleAllocationId.MultiOccupancy))
                     {
                         color = colorDoubleL0;
                     }
@@ -223,13 +223,13 @@ namespace Phx.Components.Data.Vectors
                 }
 
                 Color color = colorSingleL0;
-                if (needleAllocationAuxRear.HasFlag(NeedleAllocationId.Level1Needle))
+                if (needleAllocationAuxRear.HasFlag(NeedleAllocationId.LayerL1))
                 {
-                    color = needleAllocationAuxRear.HasFlag(NeedleAllocationId.LevelRing) ? colorDoubleL1 : colorSingleL1;
+                    color = needleAllocationAuxRear.HasFlag(NeedleAllocationId.MultiOccupancy) ? colorDoubleL1 : colorSingleL1;
                 }
                 else
                 {
-                    if (needleAllocationAuxRear.HasFlag(NeedleAllocationId.LevelRing))
+                    if (needleAllocationAuxRear.HasFlag(NeedleAllocationId.MultiOccupancy))
                     {
                         color = colorDoubleL0;
                     }

@@ -14,7 +14,7 @@ namespace Phx.Components.Data.Vectors
 
         /// <summary>
         /// Builds a tiled brush for one symbol cell: a transparent background plus at most one
-        /// front mark and one rear mark. Modification kinds other than NotSunken and Devore add no
+        /// front mark and one rear mark. Modification kinds other than NotSunken and MotivThread add no
         /// mark. The type parameter is not read here.
         /// </summary>
         private static Brush CreateSymbolBrush(SystemModificationKind systemModificationFront, SystemModificationKind systemModificationRear, VectorVariants type, System.Windows.Media.Color symbolColor)
@@ -44,7 +44,7 @@ namespace Phx.Components.Data.Vectors
                     FrontNotSunkenDrawing.Freeze();
                     drawingGroup.Children.Add(FrontNotSunkenDrawing);
                     break;
-                case SystemModificationKind.Devore:
+                case SystemModificationKind.MotivThread:
                     var frontDevoreGeometryLocal = frontDevoreGeometry;
                     frontDevoreGeometryLocal.Freeze();
                     var FrontDevoreDrawing = new GeometryDrawing(symbolBrush, null, frontDevoreGeometryLocal);
@@ -63,7 +63,7 @@ namespace Phx.Components.Data.Vectors
                     rearNotSunkenDrawing.Freeze();
                     drawingGroup.Children.Add(rearNotSunkenDrawing);
                     break;
-                case SystemModificationKind.Devore:
+                case SystemModificationKind.MotivThread:
                     var rearDevoreGeometryLocal = rearDevoreGeometry;
                     rearDevoreGeometryLocal.Freeze();
                     var rearDevoreDrawing = new GeometryDrawing(symbolBrush, null, rearDevoreGeometryLocal);

@@ -177,92 +177,95 @@ namespace Phx.Components.Data.Vectors
 		private static readonly SolidColorBrush frontAdditionalBedColor = new SolidColorBrush(Color.FromArgb(128, 124, 252, 0));
 		private static readonly SolidColorBrush rearAdditionalBedColor = new SolidColorBrush(Color.FromArgb(128, 255, 215, 0));
 
-		/// <summary>
-		/// Entry 0 and entry 2 share the lower-half geometry points, and entry 1 and entry 3 share
-		/// the upper-half points. Entries 2 and 3 use the empty manual geometry instead of a dot.
-		/// </summary>
-		private static readonly NeedleActionSymbolAttributes[] symbolAttributes = new NeedleActionSymbolAttributes[] {
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 26),
-				apexLeft = new Point(13.5, 19.5),
-				apexRight = new Point(26.5, 19.5),
-				bottomCenter = new Point(20, 33),
-				bottomLeft = new Point(14, 34),
-				bottomRight = new Point(26, 34),
-				dotGeometry = frontDotGeometry
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 8.5),
-				apexLeft = new Point(9.5, 19.5),
-				apexRight = new Point(30.5, 19.5),
-				bottomCenter = new Point(20, 14),
-				bottomLeft = new Point(8, 2),
-				bottomRight = new Point(32, 2),
-				dotGeometry = rearDotGeometry
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 26),
-				apexLeft = new Point(13.5, 19.5),
-				apexRight = new Point(26.5, 19.5),
-				bottomCenter = new Point(20, 33),
-				bottomLeft = new Point(14, 34),
-				bottomRight = new Point(26, 34),
-				dotGeometry = geometryManuel
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 8.5),
-				apexLeft = new Point(9.5, 19.5),
-				apexRight = new Point(30.5, 19.5),
-				bottomCenter = new Point(20, 14),
-				bottomLeft = new Point(8, 2),
-				bottomRight = new Point(32, 2),
-				dotGeometry = geometryManuel
-			}
-		};
+		// other version: two 4-entry tables of stitch points (apex/bottom points and a dot geometry)
+		// under the names of the attribute tables; no piece reads these fields, and this version's
+		// NeedleActionSymbolAttributes has none of them.
+		// /// <summary>
+		// /// Entry 0 and entry 2 share the lower-half geometry points, and entry 1 and entry 3 share
+		// /// the upper-half points. Entries 2 and 3 use the empty manual geometry instead of a dot.
+		// /// </summary>
+		// private static readonly NeedleActionSymbolAttributes[] symbolAttributes = new NeedleActionSymbolAttributes[] {
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 26),
+		// apexLeft = new Point(13.5, 19.5),
+		// apexRight = new Point(26.5, 19.5),
+		// bottomCenter = new Point(20, 33),
+		// bottomLeft = new Point(14, 34),
+		// bottomRight = new Point(26, 34),
+		// dotGeometry = frontDotGeometry
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 8.5),
+		// apexLeft = new Point(9.5, 19.5),
+		// apexRight = new Point(30.5, 19.5),
+		// bottomCenter = new Point(20, 14),
+		// bottomLeft = new Point(8, 2),
+		// bottomRight = new Point(32, 2),
+		// dotGeometry = rearDotGeometry
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 26),
+		// apexLeft = new Point(13.5, 19.5),
+		// apexRight = new Point(26.5, 19.5),
+		// bottomCenter = new Point(20, 33),
+		// bottomLeft = new Point(14, 34),
+		// bottomRight = new Point(26, 34),
+		// dotGeometry = geometryManuel
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 8.5),
+		// apexLeft = new Point(9.5, 19.5),
+		// apexRight = new Point(30.5, 19.5),
+		// bottomCenter = new Point(20, 14),
+		// bottomLeft = new Point(8, 2),
+		// bottomRight = new Point(32, 2),
+		// dotGeometry = geometryManuel
+		// }
+		// };
 
-		/// <summary>
-		/// These are the tilt counterparts of the attribute table above and follow the same
-		/// four-entry order. Some points lie slightly outside the 0..40 square, for example the y
-		/// value of -0.5.
-		/// </summary>
-		private static readonly NeedleActionSymbolAttributes[] tiltSymbolAttributes = new NeedleActionSymbolAttributes[] {
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 39.2),
-				apexLeft = new Point(13.5, 37.2),
-				apexRight = new Point(26.5, 37.2),
-				bottomCenter = new Point(20, 40.2),
-				bottomLeft = new Point(13.5, 38.9),
-				bottomRight = new Point(26.5, 38.9),
-				dotGeometry = geometryManuel
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 1.2),
-				apexLeft = new Point(9.5, 3.2),
-				apexRight = new Point(30.5, 3.2),
-				bottomCenter = new Point(20, -0.5),
-				bottomLeft = new Point(9.5, 1.1),
-				bottomRight = new Point(30.5, 1.1),
-				dotGeometry = rearDotGeometry
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 39.2),
-				apexLeft = new Point(13.5, 37.2),
-				apexRight = new Point(26.5, 37.2),
-				bottomCenter = new Point(20, 40.2),
-				bottomLeft = new Point(13.5, 38.9),
-				bottomRight = new Point(26.5, 38.9),
-				dotGeometry = geometryManuel
-			},
-			new NeedleActionSymbolAttributes {
-				apexCenter = new Point(20, 1.2),
-				apexLeft = new Point(9.5, 3.2),
-				apexRight = new Point(30.5, 3.2),
-				bottomCenter = new Point(20, -0.5),
-				bottomLeft = new Point(9.5, 1.1),
-				bottomRight = new Point(30.5, 1.1),
-				dotGeometry = geometryManuel
-			}
-		};
+		// /// <summary>
+		// /// These are the tilt counterparts of the attribute table above and follow the same
+		// /// four-entry order. Some points lie slightly outside the 0..40 square, for example the y
+		// /// value of -0.5.
+		// /// </summary>
+		// private static readonly NeedleActionSymbolAttributes[] tiltSymbolAttributes = new NeedleActionSymbolAttributes[] {
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 39.2),
+		// apexLeft = new Point(13.5, 37.2),
+		// apexRight = new Point(26.5, 37.2),
+		// bottomCenter = new Point(20, 40.2),
+		// bottomLeft = new Point(13.5, 38.9),
+		// bottomRight = new Point(26.5, 38.9),
+		// dotGeometry = geometryManuel
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 1.2),
+		// apexLeft = new Point(9.5, 3.2),
+		// apexRight = new Point(30.5, 3.2),
+		// bottomCenter = new Point(20, -0.5),
+		// bottomLeft = new Point(9.5, 1.1),
+		// bottomRight = new Point(30.5, 1.1),
+		// dotGeometry = rearDotGeometry
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 39.2),
+		// apexLeft = new Point(13.5, 37.2),
+		// apexRight = new Point(26.5, 37.2),
+		// bottomCenter = new Point(20, 40.2),
+		// bottomLeft = new Point(13.5, 38.9),
+		// bottomRight = new Point(26.5, 38.9),
+		// dotGeometry = geometryManuel
+		// },
+		// new NeedleActionSymbolAttributes {
+		// apexCenter = new Point(20, 1.2),
+		// apexLeft = new Point(9.5, 3.2),
+		// apexRight = new Point(30.5, 3.2),
+		// bottomCenter = new Point(20, -0.5),
+		// bottomLeft = new Point(9.5, 1.1),
+		// bottomRight = new Point(30.5, 1.1),
+		// dotGeometry = geometryManuel
+		// }
+		// };
 
 		/// <summary>
 		/// Stores the four needle-occupancy colours, each packed as 0xAARRGGBB in the same way as
@@ -545,8 +548,7 @@ namespace Phx.Components.Data.Vectors
 			switch (moduleType)
 			{
 				case ModuleTypes.NarrowingFormModule:
-				// ModulBuender is drawn exactly like a narrowing.
-				case ModuleTypes.ModulBuender:
+				// other version: case ModuleTypes.ModulBuender: (drawn like a narrowing; no such module type here)
 					moduleKind = FormModuleKind.Narrowing;
 					steppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags);
 					underlying = FormFlagsEncoder.GetNarrowingLook(formFlags) == ShapeNarrowingLook.Underlying;
@@ -573,7 +575,7 @@ namespace Phx.Components.Data.Vectors
 				case ModuleTypes.BindOffFormModule:
 					moduleKind = FormModuleKind.BindOff;
 					break;
-				case ModuleTypes.TechnikFormModule:
+				case ModuleTypes.TechnicFormModule:
 					moduleKind = FormModuleKind.TechnikFormModule;
 					break;
 			}
