@@ -268,6 +268,20 @@ namespace Phx.Components.Data.Vectors
 		// };
 
 		/// <summary>
+		/// The needle action symbols' attributes (the names of their fore- and background path
+		/// resources, brushes, dots, angle, flags), indexed by symbol id up to
+		/// LastNeedleActionSymbol, and the tilt symbols' from FirstViewRackingSymbol on. No file
+		/// fills them and no file holds the path resources they name, so every entry stays at its
+		/// default: such a symbol finds no foreground resource and its brush throws, as the code
+		/// throws for any missing resource.
+		/// </summary>
+		private static readonly NeedleActionSymbolAttributes[] symbolAttributes =
+			new NeedleActionSymbolAttributes[(int)SymbolAuxRanges.LastNeedleActionSymbol + 1];
+
+		private static readonly NeedleActionSymbolAttributes[] tiltSymbolAttributes =
+			new NeedleActionSymbolAttributes[SymbolAuxRanges.LastViewRackingSymbol - SymbolAuxRanges.FirstViewRackingSymbol + 1];
+
+		/// <summary>
 		/// Stores the four needle-occupancy colours, each packed as 0xAARRGGBB in the same way as
 		/// the render colours. The "multi" colours are kept in the "double" fields.
 		/// </summary>
@@ -600,6 +614,29 @@ namespace Phx.Components.Data.Vectors
 			manualBrush.Freeze();
 
 			return manualBrush;
+		}
+
+		/// <summary>
+		/// The form symbol of one square, with a kind, stepping direction, overlap width and look
+		/// for layer L1 (the first set) and for the other layer (the second set). Declared nowhere;
+		/// how these shape the drawing is in no file, so it is written plainest: the square is
+		/// filled in the symbol colour when a kind is set on either layer, and left transparent
+		/// when both are Undefined. isBig, the form flags, directions, overlap widths and looks are
+		/// not read.
+		/// </summary>
+		private static Brush CreateShapeSymbolBrush(bool isBig, Color color,
+			FormModuleKind moduleKindL1, FormModuleKind moduleKind, FormFlags formFlags,
+			ShapeSteppingDirection steppingDirectionL1, ShapeSteppingDirection steppingDirection,
+			byte overlapWidthL1, byte overlapWidth, bool underlyingL1, bool underlying)
+		{
+			if (moduleKindL1 == FormModuleKind.Undefined && moduleKind == FormModuleKind.Undefined)
+			{
+				return Brushes.Transparent;
+			}
+
+			var brush = new SolidColorBrush(color);
+			brush.Freeze();
+			return brush;
 		}
 	}
 }
