@@ -62,7 +62,7 @@ namespace Phx.Components.Technic
             {
                 // The generated element is only created and filled when the module collection
                 // returns one. Otherwise null is returned.
-                generatedKe = patternRow.State.PatternProject.ModuleCollection.CreateModule(ModuleTypes.KE);
+                generatedKe = patternRow.State.PatternProject.ModuleCollection.CreateModule(ModuleTypes.DrawingModule /* ModuleTypes.KE: other version; a new knitting element */);
                 if (generatedKe != null)
                 {
                     // One column wider than the inserts. Column 0 holds the row symbol and the
@@ -71,10 +71,10 @@ namespace Phx.Components.Technic
 
                     INeedleDataNeedleActionFrontRw nanf = generatedKe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     INeedleDataNeedleActionRearRw nanr = generatedKe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    // Every needle starts as MissFeedQ, so positions that stay unmatched produce
+                    // Every needle starts as Float (MissFeedQ of another version), so positions that stay unmatched produce
                     // no knitting action.
-                    nanf.Fill(0, nanf.Length, NeedleActionId.MissFeedQ);
-                    nanr.Fill(0, nanr.Length, NeedleActionId.MissFeedQ);
+                    nanf.Fill(0, nanf.Length, NeedleActionId.Float);
+                    nanr.Fill(0, nanr.Length, NeedleActionId.Float);
                     generatedKe.StateData.Rows.First().Set(NeedleDataKind.NeedleActionFront, nanf);
                     generatedKe.StateData.Rows.First().Set(NeedleDataKind.NeedleActionRear, nanr);
 
@@ -265,28 +265,31 @@ namespace Phx.Components.Technic
             NeedleDataKind.KeOffsetX,
             NeedleDataKind.KeOffsetY
         };
+        // NeedleDataKind.KEInsertMatchingList (other version): the kinds this class copies for a match (needleDataForCopy).
+        private const NeedleDataKind KEInsertMatchingList = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear
+            | NeedleDataKind.KeKey | NeedleDataKind.KeOffsetX | NeedleDataKind.KeOffsetY;
         private readonly ControlDataKind[] controlDataForCopy =
         {
-            ControlDataKind.Pocket1,
-            ControlDataKind.Pocket2,
-            ControlDataKind.Intarsie,
-            ControlDataKind.NeedleDirection,
-            ControlDataKind.NeedleSpeedFactor,
-            ControlDataKind.ColorIdRear,
-            ControlDataKind.ColorIdFront,
-            ControlDataKind.RackingOffset,
+            // other version: ControlDataKind.Pocket1,
+            // other version: ControlDataKind.Pocket2,
+            // other version: ControlDataKind.Intarsie,
+            // other version: ControlDataKind.NeedleDirection,
+            // other version: ControlDataKind.NeedleSpeedFactor,
+            // other version: ControlDataKind.ColorIdRear,
+            // other version: ControlDataKind.ColorIdFront,
+            // other version: ControlDataKind.RackingOffset,
             ControlDataKind.RackingRearValue,
-            ControlDataKind.MaterialRear,
-            ControlDataKind.MaterialFront,
-            ControlDataKind.YarnGuide,
-            ControlDataKind.BackingPosition
+            // other version: ControlDataKind.MaterialRear,
+            // other version: ControlDataKind.MaterialFront,
+            // other version: ControlDataKind.YarnGuide,
+            // other version: ControlDataKind.BackingPosition
         };
         IPatternElementData actMatchingPe;
         IModuleData actModule;
         KeTile actKeTile;
         List<MatchingInsertInfo> actInsertInfo;
         List<MatchingOutInfo> actOutInfos;
-        private readonly IKEInsert keInsert;
+        private readonly IKEInsert keInsert = DependencyInjectionFactory.GetInstance<IKEInsert>();
 
         #endregion Members
 
@@ -320,11 +323,11 @@ namespace Phx.Components.Technic
             iStructInsert.UseTransparency = true;
             // All positions are made transparent first. Only the matched column span of each
             // knitting row is made opaque, so only those cells are inserted.
-            iStructInsert.SetAllActivePos(NeedleTransparency.Off);
+            iStructInsert.SetAllActivePos(NeedleTransparency.FullyTransparent);
 
             foreach (IRowData row in rowList)
             {
-                iStructInsert.ActivePositions(row, startColumn, count, NeedleTransparency.On);
+                iStructInsert.ActivePositions(row, startColumn, count, NeedleTransparency.InsideForm);
             }
             IKEIPositions iPosInsert = DependencyInjectionFactory.GetInstance<IKEIPositions>();
             // A Y of -1 in the source position and -1 coordinates in the target are passed to
@@ -333,7 +336,7 @@ namespace Phx.Components.Technic
             iPosInsert.XYTo = new Position<int>(-1, -1);
             iPosInsert.SpanLength = count;
             iStructInsert.KEIPosInsert.Add(iPosInsert);
-            keInsert.InsertTo(iStructInsert, 1, NeedleDataKind.KEInsertMatchingList, false, EdgingType.Exact);
+            keInsert.InsertTo(iStructInsert, 1, KEInsertMatchingList, false, EdgingType.Exact);
 
             foreach (IKEIPositions pos in iStructInsert.KEIPosInsert)
             {
@@ -361,7 +364,7 @@ namespace Phx.Components.Technic
             }
             // All positions are made opaque again so the shared insert structure is not left with
             // this call's mask.
-            iStructInsert.SetAllActivePos(NeedleTransparency.On);
+            iStructInsert.SetAllActivePos(NeedleTransparency.InsideForm);
         }
 
         /// <summary>
@@ -392,8 +395,8 @@ namespace Phx.Components.Technic
                 actMatchingPe.CreatePatternElement(lengthInserts, 1);
                 INeedleDataNeedleActionFrontRw nanf = actMatchingPe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                 INeedleDataNeedleActionRearRw nanr = actMatchingPe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                nanf.Fill(0, nanf.Length, NeedleActionId.MissFeedQ);
-                nanr.Fill(0, nanr.Length, NeedleActionId.MissFeedQ);
+                nanf.Fill(0, nanf.Length, NeedleActionId.Float);
+                nanr.Fill(0, nanr.Length, NeedleActionId.Float);
                 actMatchingPe.StateData.Rows.First().Set(NeedleDataKind.NeedleActionFront, nanf);
                 actMatchingPe.StateData.Rows.First().Set(NeedleDataKind.NeedleActionRear, nanr);
             }
@@ -570,7 +573,7 @@ namespace Phx.Components.Technic
             IPatternElementStateData stateData = actMatchingPe.StateData;
             int nrOfRows = stateData.NrOfRows;
             // The pattern element grows to as many rows as the longest knitting row set matched so
-            // far. New rows are filled with MissFeedQ so that unmatched needles stay inactive.
+            // far. New rows are filled with Float so that unmatched needles stay inactive.
             if (nrOfRows < knittingRows.Count)
             {
                 // The new rows are inserted at the last existing row, so row 0 keeps any data
@@ -579,13 +582,13 @@ namespace Phx.Components.Technic
                 {
                     INeedleDataNeedleActionFrontRw nanf = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     INeedleDataNeedleActionRearRw nanr = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    nanf.Fill(0, nanf.Length, NeedleActionId.MissFeedQ);
-                    nanr.Fill(0, nanr.Length, NeedleActionId.MissFeedQ);
+                    nanf.Fill(0, nanf.Length, NeedleActionId.Float);
+                    nanr.Fill(0, nanr.Length, NeedleActionId.Float);
                     row.Set(NeedleDataKind.NeedleActionFront, nanf);
                     row.Set(NeedleDataKind.NeedleActionRear, nanr);
                 }
             }
-            // Tracks, per copied needle, whether an earlier knitting row already had a MissFeedQ
+            // Tracks, per copied needle, whether an earlier knitting row already had a Float
             // pair at that needle.
             bool[] needleMatchedState = new bool[count];
             int destRowidx = 0;
@@ -601,20 +604,20 @@ namespace Phx.Components.Technic
 
                 for (int i = 0; i < count; i++)
                 {
-                    // After a needle has had a MissFeedQ row, a later row that copies CDEFAULT on
-                    // both beds is turned back into MissFeedQ instead of being left as default.
+                    // After a needle has had a Float row, a later row that copies Undefined on
+                    // both beds is turned back into Float instead of being left as default.
                     if (needleMatchedState[i])//if we set the actions, don't overwrite them except possibility X to Y !!!
                     {
-                        if (narfDest[posInPe + i] == NeedleActionId.CDEFAULT && narrDest[posInPe + i] == NeedleActionId.CDEFAULT)
+                        if (narfDest[posInPe + i] == NeedleActionId.Undefined && narrDest[posInPe + i] == NeedleActionId.Undefined)
                         {
-                            narfDest[posInPe + i] = NeedleActionId.MissFeedQ;
-                            narrDest[posInPe + i] = NeedleActionId.MissFeedQ;
+                            narfDest[posInPe + i] = NeedleActionId.Float;
+                            narrDest[posInPe + i] = NeedleActionId.Float;
                             change = true;
                         }
                     }
                     // Locking is decided from the source row, so it takes effect from the next row
                     // on.
-                    if (narfSource[posInKe + i] == NeedleActionId.MissFeedQ && narrSource[posInKe + i] == NeedleActionId.MissFeedQ)//needles are set -> lock and never overwrite!!!
+                    if (narfSource[posInKe + i] == NeedleActionId.Float && narrSource[posInKe + i] == NeedleActionId.Float)//needles are set -> lock and never overwrite!!!
                     {
                         needleMatchedState[i] = true;
                     }
