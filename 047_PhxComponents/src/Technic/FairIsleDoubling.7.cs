@@ -32,26 +32,26 @@ namespace Phx.Components.Technic
             // unchanged to the pattern row, before and apart from the rear racking below.
             if (isTct)
             {
-                var adaptedFront = rowInKe.GetOrDefault<IControlDataRackingAdditionalFrontValue>().GetWriteable();
-                var adaptedRear = rowInKe.GetOrDefault<IControlDataRackingAdditionalRearValue>().GetWriteable();
-                rowInPattern.Set<IControlDataRackingAdditionalFrontValue>(adaptedFront);
-                rowInPattern.Set<IControlDataRackingAdditionalRearValue>(adaptedRear);
+                var adaptedFront = rowInKe.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
+                var adaptedRear = rowInKe.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
+                rowInPattern.Set(ControlDataKind.RackingAdditionalFrontValue, adaptedFront);
+                rowInPattern.Set(ControlDataKind.RackingAdditionalRearValue, adaptedRear);
             }
 
-            var rackRearKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>();
-            var rackTypeKe = rowInKe.GetOrDefault<IControlDataRackingRearType>();
-            var rackRearRw = rowInPattern.GetOrDefault<IControlDataRackingRearValue>().GetWriteable();
-            var rackTypeRw = rowInPattern.GetOrDefault<IControlDataRackingRearType>().GetWriteable();
+            var rackRearKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+            var rackTypeKe = rowInKe.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType);
+            var rackRearRw = rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
+            var rackTypeRw = rowInPattern.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
             // With no row before, VjaV counts as false, so nothing is added from a previous row.
-            var rowBeforeIsVjaV = rowBeforeInPattern?.GetOrDefault<IControlDataKnittingInRacking>().IsVjaV ?? false;
+            var rowBeforeIsVjaV = rowBeforeInPattern?.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking).IsVjaV ?? false;
 
             // A racking relative to the row before is turned into an absolute one here, so the
             // pattern row no longer depends on its neighbour.
-            if (rackRearKe.RackingRelationInstruction != null && rackRearKe.RackingRelationInstruction == RackingRelation.Rel_1_Before_1st)
+            if (rackRearKe.RackingRelationInstruction != null && rackRearKe.RackingRelationInstruction == RackingRelation.Relative /* Rel_1_Before_1st: other version, relative to the row before */)
             {
-                var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>();
+                var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
-                rackRearRw.SetRackingRelationInstruction(RackingRelation.Rel_0_Abs);
+                rackRearRw.SetRackingRelationInstruction(RackingRelation.Absolute);
 
                 var offset = correctionValue ?? 0;
                 var actRackingValue = offset + GetRackingValue(rowInKe);
@@ -59,37 +59,37 @@ namespace Phx.Components.Technic
                 // 2 + (-1) + 3 = 4. A missing previous value counts as 0. The sbyte cast wraps if
                 // the sum leaves -128..127.
                 rackRearRw.SetValue((sbyte)((backwardRackValue?.Value ?? 0) + actRackingValue));
-                rowInPattern.Set<IControlDataRackingRearValue>(rackRearRw);
+                rowInPattern.Set(ControlDataKind.RackingRearValue, rackRearRw);
 
                 if (rackTypeKe.RackingType != null)
                 {
-                    rackTypeRw.SetRackingType((RackingType)rackTypeKe.RackingType);
+                    rackTypeRw.SetRackingType((RackingTypeKind)rackTypeKe.RackingType);
                 }
 
-                rowInPattern.Set<IControlDataRackingRearType>(rackTypeRw);
+                rowInPattern.Set(ControlDataKind.RackingRearType, rackTypeRw);
 
                 // The VjaV flag of the row before is passed on, so that row and this one keep
                 // knitting in racking together.
                 if (rowBeforeIsVjaV)
                 {
-                    var vapRw = rowInPattern.GetOrDefault<IControlDataKnittingInRacking>().GetWriteable();
+                    var vapRw = rowInPattern.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking).GetWriteable();
                     vapRw.SetIsVjaV(true);
-                    rowInPattern.Set<IControlDataKnittingInRacking>(vapRw);
+                    rowInPattern.Set(ControlDataKind.KnittingInRacking, vapRw);
                 }
             }
-            else if (rackRearKe.RackingRelationInstruction != null && rackRearKe.RackingRelationInstruction == RackingRelation.Rel_0_Abs)
+            else if (rackRearKe.RackingRelationInstruction != null && rackRearKe.RackingRelationInstruction == RackingRelation.Absolute)
             {
                 // Widening by one needle: the rear bed is racked by -maxRacking, then moved back
                 // if that would run past the needle bed.
-                if (rackRearKe.RackingMaxInstruction != null && rackRearKe.RackingMaxInstruction == RackingMax.Max_Widen_1_Needle)
+                if (rackRearKe.RackingMaxInstruction != null && false /* other version: rackRearKe.RackingMaxInstruction == RackingMax.Max_Widen_1_Needle */)
                 {
-                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Rel_0_Abs);
+                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Absolute);
                     rackRearRw.SetValue((sbyte)-maxRacking);
                     isNeedleDistribution = true;
 
                     if (isFollowRows && isWidening)
                     {
-                        var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>();
+                        var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                         var nextRightPosition = (sbyte)(maxRacking + (backwardRackValue?.Value ?? 0));
                         // Needle just right of the range once the racking of the row before is
                         // added.
@@ -106,7 +106,7 @@ namespace Phx.Components.Technic
                     }
 
                     // Without widening, the racking is moved by the number of needles that would
-                    // land on B_SP outside the form.
+                    // land on OutsideForm needles (B_SP of another version).
                     if ((isFollowRows && !isWidening 
                         && IsPositionOutsideForm(infoOfRange, currentIndex, rowInPattern, rackRearRw.Value, out var moveOutside)
                         && rackRearRw.Value != null))
@@ -114,24 +114,24 @@ namespace Phx.Components.Technic
                         rackRearRw.SetValue((sbyte)((rackRearRw.Value ?? 0) + moveOutside));
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearValue>(rackRearRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearValue, rackRearRw);
 
                     if (rackTypeKe.RackingType != null)
                     {
-                        rackTypeRw.SetRackingType((RackingType)rackTypeKe.RackingType);
+                        rackTypeRw.SetRackingType((RackingTypeKind)rackTypeKe.RackingType);
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearType>(rackTypeRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearType, rackTypeRw);
                 }
-                else if (rackRearKe.RackingMaxInstruction == RackingMax.Max_Nar_1_Needle)
+                else if (false /* other version: rackRearKe.RackingMaxInstruction == RackingMax.Max_Nar_1_Needle */)
                 {
-                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Rel_0_Abs);
+                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Absolute);
                     rackRearRw.SetValue(maxRacking);
                     isNeedleDistribution = true;
 
                     if (isFollowRows && isWidening)
                     {
-                        var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>();
+                        var backwardRackValue = rowBeforeInPattern?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                         var nextLeftPosition = -(sbyte)(maxRacking - (backwardRackValue?.Value ?? 0));
                         // A negative freeSpace means the range would start left of needle 0;
                         // adding it lowers the racking by that many needles.
@@ -151,23 +151,23 @@ namespace Phx.Components.Technic
                         rackRearRw.SetValue((sbyte)((rackRearRw.Value ?? 0) - moveOutside));
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearValue>(rackRearRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearValue, rackRearRw);
 
                     if (rackTypeKe.RackingType != null)
                     {
-                        rackTypeRw.SetRackingType((RackingType)rackTypeKe.RackingType);
+                        rackTypeRw.SetRackingType((RackingTypeKind)rackTypeKe.RackingType);
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearType>(rackTypeRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearType, rackTypeRw);
                 }
                 else
                 {
                     // Any other absolute racking keeps the knit element value; after a VjaV row it
                     // is added to the previous row's racking.
-                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Rel_0_Abs);
+                    rackRearRw.SetRackingRelationInstruction(RackingRelation.Absolute);
                     if (rowBeforeIsVjaV)
                     {
-                        var backwardRackValue = rowBeforeInPattern!.GetOrDefault<IControlDataRackingRearValue>();
+                        var backwardRackValue = rowBeforeInPattern!.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                         // If either value is null the sum is null and the racking becomes 0.
                         rackRearRw.SetValue((sbyte)((backwardRackValue.Value + rackRearKe.Value) ?? 0));
                     }
@@ -176,22 +176,22 @@ namespace Phx.Components.Technic
                         rackRearRw.SetValue(rackRearKe.Value ?? 0);
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearValue>(rackRearRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearValue, rackRearRw);
 
                     if (rackTypeKe.RackingType != null)
                     {
-                        rackTypeRw.SetRackingType((RackingType)rackTypeKe.RackingType);
+                        rackTypeRw.SetRackingType((RackingTypeKind)rackTypeKe.RackingType);
                     }
 
-                    rowInPattern.Set<IControlDataRackingRearType>(rackTypeRw);
+                    rowInPattern.Set(ControlDataKind.RackingRearType, rackTypeRw);
                 }
 
                 // Runs for every branch of the absolute case, after the racking is stored.
                 if (rowBeforeIsVjaV)
                 {
-                    var vapRw = rowInPattern.GetOrDefault<IControlDataKnittingInRacking>().GetWriteable();
+                    var vapRw = rowInPattern.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking).GetWriteable();
                     vapRw.SetIsVjaV(true);
-                    rowInPattern.Set<IControlDataKnittingInRacking>(vapRw);
+                    rowInPattern.Set(ControlDataKind.KnittingInRacking, vapRw);
                 }
             }
 
@@ -296,10 +296,10 @@ namespace Phx.Components.Technic
         private sbyte GetRackingShift(IRowData? firstRowData, IRowData? secondRowData)
         {
             // A missing row or value counts as racking 0.
-            var rackingRearValueFirst = firstRowData?.GetOrDefault<IControlDataRackingRearValue>().Value ?? 0;
-            var rackingRearValueSecond = secondRowData?.GetOrDefault<IControlDataRackingRearValue>().Value ?? 0;
+            var rackingRearValueFirst = firstRowData?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
+            var rackingRearValueSecond = secondRowData?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 
-            var ch = firstRowData?.GetOrDefault<IControlDataKnittingInRacking>().IsVjaV;
+            var ch = firstRowData?.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking).IsVjaV;
 
             // The shift is second minus first, e.g. 2 and 5 give 3. Only when the first row is
             // VjaV with racking 0 is the second value used alone, which gives the same result.
@@ -319,11 +319,11 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            var frontRw = row.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-            var rearRw = row.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
-            var keyRw = row.GetOrDefault<INeedleDataKeKey>().GetWriteable();
-            var offsetXRw = row.GetOrDefault<INeedleDataKeOffsetX>().GetWriteable();
-            var offsetYRw = row.GetOrDefault<INeedleDataKeOffsetY>().GetWriteable();
+            var frontRw = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var rearRw = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+            var keyRw = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+            var offsetXRw = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+            var offsetYRw = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
 
             if (value > 0)
             {
@@ -350,8 +350,8 @@ namespace Phx.Components.Technic
 
                     // The source needle is cleared after the copy, so each action exists once
                     // after the shift.
-                    frontRw[i] = NeedleActionId.M_None;
-                    rearRw[i] = NeedleActionId.M_None;
+                    frontRw[i] = NeedleActionId.Not;
+                    rearRw[i] = NeedleActionId.Not;
 
                     keyRw[i + value] = keyRw[i];
                     keyRw[i] = KeKey16.Empty;
@@ -379,8 +379,8 @@ namespace Phx.Components.Technic
                     frontRw[i + value] = frontRw[i];
                     rearRw[i + value] = rearRw[i];
 
-                    rearRw[i] = NeedleActionId.M_None;
-                    frontRw[i] = NeedleActionId.M_None;
+                    rearRw[i] = NeedleActionId.Not;
+                    frontRw[i] = NeedleActionId.Not;
 
                     keyRw[i + value] = keyRw[i];
                     keyRw[i] = KeKey16.Empty;
@@ -393,11 +393,11 @@ namespace Phx.Components.Technic
 
             // All five arrays are written back, so actions, keys and offsets stay aligned needle
             // by needle.
-            row.Set<INeedleDataNeedleActionFront>(frontRw);
-            row.Set<INeedleDataNeedleActionRear>(rearRw);
-            row.Set<INeedleDataKeKey>(keyRw);
-            row.Set<INeedleDataKeOffsetX>(offsetXRw);
-            row.Set<INeedleDataKeOffsetY>(offsetYRw);
+            row.Set(NeedleDataKind.NeedleActionFront, frontRw);
+            row.Set(NeedleDataKind.NeedleActionRear, rearRw);
+            row.Set(NeedleDataKind.KeKey, keyRw);
+            row.Set(NeedleDataKind.KeOffsetX, offsetXRw);
+            row.Set(NeedleDataKind.KeOffsetY, offsetYRw);
         }
 
         /// <summary>
@@ -407,14 +407,14 @@ namespace Phx.Components.Technic
         /// <returns>The racking value.</returns>
         private sbyte GetRackingValue(IRowData rowInKe)
         {
-            var rackingRearValueRo = rowInKe.GetOrDefault<IControlDataRackingRearValue>();
+            var rackingRearValueRo = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
             return rackingRearValueRo.Value ?? 0;
         }
 
         /// <summary>
-        /// Reports whether the racked position of the row at currentIndex falls on B_SP needles,
-        /// and how many needles outward the B_SP run goes.
+        /// Reports whether the racked position of the row at currentIndex falls on OutsideForm needles
+        /// (B_SP of another version), and how many needles outward that run goes.
         /// </summary>
         private bool IsPositionOutsideForm(RangeInfoOfPattern infoOfRange, int currentIndex, IRowData rowInPattern, sbyte? racking, out int numberNeedlesOutside)
         {
@@ -443,8 +443,8 @@ namespace Phx.Components.Technic
                 keyRoom -= System.Math.Abs(relevantKeRacking);
             }
             
-            rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>().TryGetInternalBuffer(out var frontNeedleActions);
-            rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>().TryGetInternalBuffer(out var rearNeedleActions);
+            rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var frontNeedleActions);
+            rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var rearNeedleActions);
 
             // A null racking counts as 0. The rear needle sits that many needles away from the key
             // needle, e.g. keyRoom 10 with racking -3 gives distrRoom 13.
@@ -462,16 +462,16 @@ namespace Phx.Components.Technic
             if (infoOfRange.isLeft)
             {
                 // check for outside racking
-                if (frontNeedleActions[keyRoom] == NeedleActionId.B_SP ||
-                    rearNeedleActions[distrRoom] == NeedleActionId.B_SP)
+                if (frontNeedleActions[keyRoom] == NeedleActionId.OutsideForm ||
+                    rearNeedleActions[distrRoom] == NeedleActionId.OutsideForm)
                 {
                     int keyRoom_ = keyRoom, distrRoom_ = distrRoom;
                     int moveOutsideAbs = 0;
-                    // Walks outward while the front or rear needle is B_SP, stopping at needle 0.
+                    // Walks outward while the front or rear needle is OutsideForm, stopping at needle 0.
                     // The count is the number of needles the racking must move.
                     while (0 <= keyRoom_
                         && 0 <= distrRoom_
-                        && (frontNeedleActions[keyRoom_] == NeedleActionId.B_SP || rearNeedleActions[distrRoom_] == NeedleActionId.B_SP))
+                        && (frontNeedleActions[keyRoom_] == NeedleActionId.OutsideForm || rearNeedleActions[distrRoom_] == NeedleActionId.OutsideForm))
                     {
                         --keyRoom_;
                         --distrRoom_;
@@ -484,15 +484,15 @@ namespace Phx.Components.Technic
             else
             {
                 // check for outside racking
-                if (frontNeedleActions[keyRoom] == NeedleActionId.B_SP ||
-                    rearNeedleActions[distrRoom] == NeedleActionId.B_SP)
+                if (frontNeedleActions[keyRoom] == NeedleActionId.OutsideForm ||
+                    rearNeedleActions[distrRoom] == NeedleActionId.OutsideForm)
                 {
                     int keyRoom_ = keyRoom, distrRoom_ = distrRoom;
                     int moveOutsideAbs = 0;
                     // Same walk toward the high end, stopping at the end of either array.
                     while (keyRoom_ < frontNeedleActions.Length
                         && distrRoom_ < rearNeedleActions.Length
-                        && (frontNeedleActions[keyRoom_] == NeedleActionId.B_SP || rearNeedleActions[distrRoom_] == NeedleActionId.B_SP))
+                        && (frontNeedleActions[keyRoom_] == NeedleActionId.OutsideForm || rearNeedleActions[distrRoom_] == NeedleActionId.OutsideForm))
                     {
                         ++keyRoom_;
                         ++distrRoom_;
