@@ -23,8 +23,8 @@ namespace Phx.Components.Technic
 			public NeedleRangeMark mark = NeedleRangeMark.None;
 			public KeTileExt tileEx = null;
 			public sbyte rackValueKe = 0;
-			public RackingRelation rackRelationKe = RackingRelation.Interdependent;
-			public RackingMax rackMaxKe = RackingMax.Rack24;
+			public RackingRelation rackRelationKe /* = RackingRelation.Interdependent: other version */;
+			public RackingMax rackMaxKe /* = RackingMax.Rack24: other version */;
 			public int countDistributeRows = 0;
 			public bool isIgnoreForShift = false;
 			public int singleRangeInfoIndex = 0;
@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
 			public int position = 0;
 			public int countNeedles = 0;
 			public KeKey16 formModuleKey = KeKey16.Empty;
-			public ShapeSteppingDirection direction = ShapeSteppingDirection.NA;
+			public ShapeSteppingDirection direction /* = ShapeSteppingDirection.NA: other version */;
 			public Byte coverWidth = 0;
 			public bool isBelow = false;
 			public NeedleRangeMark rangeMark = NeedleRangeMark.None;
@@ -135,7 +135,7 @@ namespace Phx.Components.Technic
 			public int startPos = 0;
 			public int spanCount = 0;
 			public int shapeIndex = -1;
-			public KwLayer kwLayer = KwLayer.Undefined; //spielt nur bei kw eine Rolle
+			public KwLayer kwLayer = NoLayer; // KwLayer.Undefined: other version; //spielt nur bei kw eine Rolle
 			public SingleRangeInfoOfPattern collectionRange = null;
 			public SingleRangeInfoOfPattern collectionRangeKnit = null;
 			public sbyte firstMaxRacking = 0;
@@ -143,15 +143,16 @@ namespace Phx.Components.Technic
 
 			/// <summary>
 			/// The counted direction depends on the side: left widening and right narrowing sum the
-			/// Wider entries, the other two cases sum the Narrower entries.
+			/// ToLeft entries (Wider of another version), the other two cases the ToRight entries (Narrower):
+			/// the border options are built with exactly these directions per side.
 			/// </summary>
 			public int GetSumCoverWidth()
 			{
 				ShapeSteppingDirection steppingDir;
 				if (this.isLeft)
-					steppingDir = this.isWidening ? ShapeSteppingDirection.Wider : ShapeSteppingDirection.Narrower;
+					steppingDir = this.isWidening ? ShapeSteppingDirection.ToLeft : ShapeSteppingDirection.ToRight;
 				else
-					steppingDir = this.isWidening ? ShapeSteppingDirection.Narrower : ShapeSteppingDirection.Wider;
+					steppingDir = this.isWidening ? ShapeSteppingDirection.ToRight : ShapeSteppingDirection.ToLeft;
 
 				int sumCoverWidth = 0;
 				foreach (SingleRangeInfoOfPattern sri in shapeBorderOptions.Where(entry => entry.direction == steppingDir))
@@ -226,7 +227,7 @@ namespace Phx.Components.Technic
 			if (nextRow == null)
 				return;
 
-			var listKeKeys = nextRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.ModuleKey).Occurrences.ToList();
+			var listKeKeys = nextRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.ToList();
 			var listRowsToDelete = new List<IRowData>();
 
 
@@ -237,7 +238,7 @@ namespace Phx.Components.Technic
 				// the one followed upward.
 				foreach (var entry in listKeKeys.Where(entry => entry.Key != 0))
 				{
-					if (firstFairIsleRow.State.FindModulesDataPresenter().GetModuleType(entry) == ModuleTypes.FormModule)
+					if (firstFairIsleRow.State.FindModulesDataPresenter().GetModuleType(entry) == ModuleTypes.TechnicFormModule /* FormModule: other version, the kind CreateKnittingElement creates */)
 					{
 						formModule = entry;
 						listRowsToDelete.Add(nextRow);
@@ -250,7 +251,7 @@ namespace Phx.Components.Technic
 			{
 				while ((nextRow = GetPatternState().GetNextRow(nextRow)) != null)
 				{
-					listKeKeys = nextRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.ModuleKey).Occurrences.ToList();
+					listKeKeys = nextRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.ToList();
 					if (listKeKeys.Any())
 					{
 						// The scan ends at the first later row that has keys but not this form
@@ -307,16 +308,16 @@ namespace Phx.Components.Technic
 			pc.CreatePattern(1, 1);
 
 			//create Ke
-			var module = pc.PatternProject.ModuleCollection.CreateModule(ModuleTypes.FormModule);
+			var module = pc.PatternProject.ModuleCollection.CreateModule(ModuleTypes.TechnicFormModule /* FormModule: other version */);
 			if (module == null)
 				return null;
 
 			pc.MachineData.Init(fromRowData.State.PatternProject.PatternCollection.MachineData);
 			// Both default needle actions are set before Create, so cells not filled by the copy
 			// start with these values.
-			module.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Back;
-			module.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Back;
-			module.Create(countNeedles, countRows, KnittingTechnology.Transparency);
+			// other version: module.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Back;
+			// other version: module.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Back;
+			module.Create(countNeedles, countRows, default(KnittingTechnology) /* other version: KnittingTechnology.Transparency */);
 
 			int index = 0;
 			int firstSourceRowVisualNum = -1;
@@ -375,7 +376,7 @@ namespace Phx.Components.Technic
 			ikeiS.UseTransparency = true;
 			// Colour indices are excluded here, so the target rows keep their own yarn colours
 			// while all other needle data comes from the element.
-			ik.InsertTo(ikeiS, 1, NeedleDataKind.All & ~(NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear), 
+			ik.InsertTo(ikeiS, 1, AllNeedleDataKinds & ~(NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear), 
 							false,
 							EdgingType.Exact);
 		}
@@ -482,7 +483,7 @@ namespace Phx.Components.Technic
 				ikeiS.KEIPosInsert[0].SpanLength = module.StateData.NrOfNeedles; // length of the ke row is the position
 			}
 
-			ik.InsertTo(ikeiS, 1, NeedleDataKind.All, 
+			ik.InsertTo(ikeiS, 1, AllNeedleDataKinds, 
 							false,
 							EdgingType.Exact);
 			// Both reference rows are cleared after the insert, so a later insert through the same

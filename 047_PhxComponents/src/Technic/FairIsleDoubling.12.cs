@@ -27,6 +27,10 @@ namespace Phx.Components.Technic
             EMaxRackingError = 16,          // Racking value is too large.
             ETileValidError = 32,
             EPlaitError = 64,             // plaited error.
+            EIgnore = 128,
+            EMinRackingUnderflow = 256,
+            ETileCountZero = 512,
+            ENeedleCountZero = 1024,
 
         }
         #endregion

@@ -63,7 +63,7 @@ namespace Phx.Components.Technic
                     MaskNotUsedPositionsInState(moduleData.StateData, left, right, isLeftWidening, coverWidthLeft, isRightWidening, coverWidthRight, singleRangeInfo.insertedRowInfos);
 
                     item.GetLowerAndUpperBorder(withLowerEntry, singleRangeInfo.isDoubleJersey, out var rowDataLow, out var rowDataUpper);
-                    InsertKnittingElement(moduleData, GetPatternState(), rowDataLow, rowDataUpper);
+                    InsertKnittingElement(moduleData, GetPatternState(), rowDataLow, rowDataUpper, 0);
 
                     // The knit module is optional; when present it is masked against its own list
                     // of inserted knit rows, not the doubling rows.
@@ -75,7 +75,7 @@ namespace Phx.Components.Technic
 
                         if (rowKnit != null)
                         {
-                            InsertKnittingElement(moduleDataKnit, singleRangeInfo.insertedRowInfosKnit, GetPatternState(), rowKnit, rowDataLow, rowDataUpper);
+                            InsertKnittingElement(moduleDataKnit, singleRangeInfo.insertedRowInfosKnit, GetPatternState(), rowKnit, rowDataLow, rowDataUpper, 0, singleRangeInfo.kwLayer);
                         }
                     }
                     withLowerEntry = true;
@@ -101,13 +101,13 @@ namespace Phx.Components.Technic
                 var needleActionRears = getActionRear.OpenDirectData();
 
                 // A row is masked entirely when a list of inserted rows is given and this row is
-                // not among them; every needle of such a row is set to Off and its needle actions
+                // not among them; every needle of such a row is set to FullyTransparent and its needle actions
                 // stay untouched.
                 if (listInsertRowInfo != null && listInsertRowInfo.FirstOrDefault(r => r.rowInPattern == row) == null)
                 {
                     for (int n = 0; n < state.NrOfNeedles; n++)
                     {
-                        needleTransparencies[n] = NeedleTransparency.Off;
+                        needleTransparencies[n] = NeedleTransparency.FullyTransparent;
                     }
                     needleTransparenciesRw.CloseDirectData(true); // because we opened the transparency data above we have to close it again
 
@@ -142,7 +142,7 @@ namespace Phx.Components.Technic
                         // switched off even though they lie in the range.
                         if (KeKey16.Empty.Key != keTiles[n].Key)
                         {
-                            needleTransparencies[n] = NeedleTransparency.Work;
+                            needleTransparencies[n] = NeedleTransparency.InsideForm;
                             // Empty or not-applicable actions are replaced by Tuck so that a
                             // working needle always has an action; existing actions are kept.
                             if (NeedleActionIdExtensionInData.IsEmptyOrNANot(needleActionFronts[n]))
@@ -156,7 +156,7 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            needleTransparencies[n] = NeedleTransparency.Off;
+                            needleTransparencies[n] = NeedleTransparency.FullyTransparent;
                         }
                     }
                     else
@@ -165,11 +165,11 @@ namespace Phx.Components.Technic
                         // Knit, so knitting of present yarns goes on across the masked area.
                         if (NeedleActionId.Stitch == needleActionFronts[n])   //Workaround because of "continue present yarns"
                         {
-                            needleTransparencies[n] = NeedleTransparency.Work;
+                            needleTransparencies[n] = NeedleTransparency.InsideForm;
                         }
                         else
                         {
-                            needleTransparencies[n] = NeedleTransparency.Off;
+                            needleTransparencies[n] = NeedleTransparency.FullyTransparent;
                         }
                     }
                 }
@@ -218,7 +218,7 @@ namespace Phx.Components.Technic
             // The region kind is taken from the first border option only; First throws when there
             // are none.
             var moduleRegionKind = infoOfRange.shapeBorderOptions.First().formModuleKey.ModuleRegionKind;
-            if (moduleRegionKind == ModuleRegionKind.R128x1OddRows || moduleRegionKind == ModuleRegionKind.R64x1OddRows)
+            if (moduleRegionKind == ModuleRegionKind.Region1x1L1Left || moduleRegionKind == ModuleRegionKind.Region1x1L1Right /* R128x1OddRows, R64x1OddRows: other version, 1x1 regions */)
             {
                 // is1X1 is only ever set here, never reset, so it stays true for later ranges
                 // handled by this instance.

@@ -55,7 +55,7 @@ namespace Phx.Components.Technic
                     if (steppingRow != null)
                     {
                         IRowData rowTo = lastRow;
-                        InsertKnittingElement(info.destinationMergedLeftAndRightState, GetPatternState(), lastRow, rowTo);
+                        InsertKnittingElement(info.destinationMergedLeftAndRightState, GetPatternState(), lastRow, rowTo, 0);
                         DistributeOtherFormParts(listRangeInfoOfPatternL0AndL1LeftAndRight, lastRow, info);
                         InsertKnittingRangesKw(info);
 
@@ -103,7 +103,7 @@ namespace Phx.Components.Technic
                         {
                             for (int k = start; k < start + length && k < patternActionRearData.Length; k++)
                             {
-                                patternActionRearData[k] = NeedleActionId.C;
+                                // other version: patternActionRearData[k] = NeedleActionId.C;
                             }
                         }
                     }
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic
             ik.IsTechnicMode = true;
             ik.UseTransparency = true;
             ik.HasWriteXYSrcOffsetData = true;
-            NeedleDataKind kind = NeedleDataKind.Src | NeedleDataKind.Loop | NeedleDataKind.Lower | NeedleDataKind.All;
+            NeedleDataKind kind = AllNeedleDataKinds; // other version: NeedleDataKind.Src | NeedleDataKind.Loop | NeedleDataKind.Lower | NeedleDataKind.All
 
             // Walks both row lists in step: k indexes the kept side's inserted rows, l the removed
             // side's. The loop stops as soon as either list runs out, so rows left over on the
@@ -429,7 +429,7 @@ namespace Phx.Components.Technic
             {
                 next = infoOfPatternRange.shapeBorderOptions.ElementAt(1);
             }
-            InsertRange(infoOfPatternRange.shapeBorderOptions.First(), next, infoOfPatternRange.isLeft, NeedleRangeMark.LeftOuter, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
+            InsertRange(infoOfPatternRange.shapeBorderOptions.First(), next, infoOfPatternRange.isLeft, FirstBorderMark /* LeftOuter */, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
 
             if (infoOfPatternRange.shapeBorderOptions.Count >= 3)
             {
@@ -438,7 +438,7 @@ namespace Phx.Components.Technic
                 {
                     next = infoOfPatternRange.shapeBorderOptions.ElementAt(2);
                 }
-                InsertRange(infoOfPatternRange.shapeBorderOptions.ElementAt(1), next, infoOfPatternRange.isLeft, NeedleRangeMark.LeftInner, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
+                InsertRange(infoOfPatternRange.shapeBorderOptions.ElementAt(1), next, infoOfPatternRange.isLeft, SecondBorderMark /* LeftInner */, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
             }
 
             for (int i = 2; i < infoOfPatternRange.shapeBorderOptions.Count - 1; i++)
@@ -448,11 +448,11 @@ namespace Phx.Components.Technic
                 {
                     next = infoOfPatternRange.shapeBorderOptions.ElementAt(i + 1);
                 }
-                InsertRange(infoOfPatternRange.shapeBorderOptions.ElementAt(i), next, infoOfPatternRange.isLeft, NeedleRangeMark.RightInner, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
+                InsertRange(infoOfPatternRange.shapeBorderOptions.ElementAt(i), next, infoOfPatternRange.isLeft, InnerBorderMark /* RightInner */, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
             }
             if (infoOfPatternRange.shapeBorderOptions.Count > 1)
             {
-                InsertRange(infoOfPatternRange.shapeBorderOptions.Last(), null, infoOfPatternRange.isLeft, NeedleRangeMark.RightOuter, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
+                InsertRange(infoOfPatternRange.shapeBorderOptions.Last(), null, infoOfPatternRange.isLeft, LastBorderMark /* RightOuter */, infoOfPatternRange.isWidening, infoOfPatternRange.kwLayer, isInsertKnittingRange);
             }
         }
 

@@ -46,7 +46,7 @@ namespace Phx.Components.Technic
 						// Only the R marks (LowerR, UpperR, UnionR) jump to the last inserted row
 						// plus the tile's vertical offset. Other marks keep counting from where
 						// they were.
-						if (infoTile.rmItem.RangeMark == NeedleRangeMark.LowerR || infoTile.rmItem.RangeMark == NeedleRangeMark.UpperR || infoTile.rmItem.RangeMark == NeedleRangeMark.UnionR)
+						if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.LowerR || infoTile.rmItem.RangeMark == NeedleRangeMark.UpperR || infoTile.rmItem.RangeMark == NeedleRangeMark.UnionR */)
 						{
 							indexOfInsertingNewRow = insertedRows.Count - 1 + infoTile.verticalOffset;
 						}
@@ -100,7 +100,7 @@ namespace Phx.Components.Technic
 							// The new row is inserted at the index of the last inserted row, or at
 							// actInsertRow if none exists yet, and takes its outside-form data
 							// from that row.
-							iRowInPattern = GetInsertState().InsertRows(insertIndex, 1, true).ToList().First();
+							iRowInPattern = GetInsertState().InsertRows(insertIndex, 1, true, false, false).ToList().First();
 							SetOutsideFormSrcRowAndNeedleToInsertedRow(iRowInPattern, actRow, isWidening, singleInfoPattern.shapeRangesMarkRow, singleInfoPattern.shapeRangesSteppingRow);
 
 							var insertRowInfo = new InsertRowInfo
@@ -162,7 +162,7 @@ namespace Phx.Components.Technic
 
 						// With the Null mark only the first transfer row that matches is written.
 						// The whole method then ends.
-						if (infoTile.rmItem.RangeMark == NeedleRangeMark.Null)
+						if (infoTile.rmItem.RangeMark == NeedleRangeMark.Empty)
 						{
 							return;
 						}
@@ -220,7 +220,7 @@ namespace Phx.Components.Technic
 				var normalTransfSelect = rowInKe.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 				// A row with only Alternative actions in both beds across the tile window adds
 				// nothing, so no pattern row is made for it.
-				if (normalKnitSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n) && normalTransfSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n))
+				if (false /* other version: normalKnitSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n) && normalTransfSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n) */)
 					continue;
 
 				var cdRackingValue = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
 							insertionIndex = 0;
 						}
 					}
-					iRowInPattern = GetInsertState().InsertRows(insertIndex, 1, true).ToList().First();
+					iRowInPattern = GetInsertState().InsertRows(insertIndex, 1, true, false, false).ToList().First();
 					SetOutsideFormSrcRowAndNeedleToInsertedRow(iRowInPattern, actRow, isWidening, singleInfoPattern.shapeRangesMarkRow, singleInfoPattern.shapeRangesSteppingRow);
 
 					var isRefRow = SymbolId.DoublingMarkReferenceRow == rowDataTileInKe.SymbolId;
@@ -315,7 +315,7 @@ namespace Phx.Components.Technic
 				InsertNeedleAndControlData(iRowInPattern, rowInKe, targetStart + prependFixRangeCount, targetCount - (appendFixRangeCount + prependFixRangeCount), repeatStart, repeatCount, colorIndex);
 
 				// As above, the Null mark writes only the first knit row that has data.
-				if (infoTile.rmItem.RangeMark == NeedleRangeMark.Null)
+				if (infoTile.rmItem.RangeMark == NeedleRangeMark.Empty)
 				{
 					return;
 				}
@@ -373,7 +373,7 @@ namespace Phx.Components.Technic
 								if (isFirstRow)
 								{
 									var lastRow = selectInsertedRows.Last();
-									selectInsertedRows.AddRange(GetInsertState().InsertRows(lastRow.RowIndex, 1, true).ToList());
+									selectInsertedRows.AddRange(GetInsertState().InsertRows(lastRow.RowIndex, 1, true, false, false).ToList());
 									SetOutsideFormSrcRowAndNeedleToInsertedRow(selectInsertedRows.Last(), lastRow, rangeInfoOfPattern.isWidening, rangeInfoOfPattern.shapeBorderOptions.FirstOrDefault()?.shapeRangesMarkRow, rangeInfoOfPattern.shapeBorderOptions.FirstOrDefault()?.shapeRangesSteppingRow);
 								}
 								selectRangeOfKeRows.Add(actRegionizedKe.StateData.GetRowByIndex(rowData.RowIndex));
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
 						var repeatCount = 0;
 						// The colors come from the first target row and are indexed by the
 						// computed needle.
-						var colorIndex = selectInsertedRows.First().GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndex);	//Farbinformationen
+						var colorIndex = selectInsertedRows.First().GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);	//Farbinformationen
 
 						foreach (var rowInKe in selectRangeOfKeRows)
 						{
@@ -397,7 +397,7 @@ namespace Phx.Components.Technic
 								var offsetNeedles = 0;
 								if (rangeInfoOfPattern.isLeft)
 								{
-									foreach (var singleInfoPattern in rangeInfoOfPattern.shapeBorderOptions.Where(en => NeedleRangeMark.Null != en.rangeMark))
+									foreach (var singleInfoPattern in rangeInfoOfPattern.shapeBorderOptions.Where(en => NeedleRangeMark.Empty != en.rangeMark))
 									{
 										var singelRangeInfoOfTile = tileEx.shapeBorderOptions.Find(entry => entry.rmItem.RangeMark == singleInfoPattern.rangeMark);
 										if (singelRangeInfoOfTile != null)
@@ -436,7 +436,7 @@ namespace Phx.Components.Technic
 								}
 								else
 								{
-									foreach (var singleInfoPattern in rangeInfoOfPattern.shapeBorderOptions.Where(en => NeedleRangeMark.Null != en.rangeMark))
+									foreach (var singleInfoPattern in rangeInfoOfPattern.shapeBorderOptions.Where(en => NeedleRangeMark.Empty != en.rangeMark))
 									{
 										var singelRangeInfoOfTile = tileEx.shapeBorderOptions.Find(entry => entry.rmItem.RangeMark == singleInfoPattern.rangeMark);
 										if (singelRangeInfoOfTile != null)

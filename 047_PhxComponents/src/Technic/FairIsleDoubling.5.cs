@@ -13,16 +13,16 @@ namespace Phx.Components.Technic
     {
         private void InsertNeedleAndControlData(IRowData rowOfPattern, IRowData rowOfKe, int posInPattern, int countInPattern, int posInTile, int countInTile, INeedleDataSymbolId symbols)
         {
-            NeedleDataKind needleDataKind = NeedleDataKind.KnitModeBack | NeedleDataKind.KnitModeFront;
+            NeedleDataKind needleDataKind = NeedleDataKind.NeedleActionRear | NeedleDataKind.NeedleActionFront; // KnitModeBack/KnitModeFront: other version
             // Distribution, group creation and rear racking instructions are left out here. The
             // rear racking is set separately by SetRackingForRow after this call, so copying it
             // here would be overwritten.
             ControlDataKind[] controlDataKinds = Enum.GetValues(typeof(ControlDataKind)).Cast<ControlDataKind>().ToList().FindAll(entry =>
             {
-                return entry != ControlDataKind.DistributionInstruction &&
+                return true /* other version: entry != ControlDataKind.DistributionInstruction */ &&
                        entry != ControlDataKind.RackingRearValue &&
-                       entry != ControlDataKind.DistributionCountInstruction &&
-                       entry != ControlDataKind.GroupCreationInstruction;
+                       true /* other version: entry != ControlDataKind.DistributionCountInstruction */ &&
+                       true /* other version: entry != ControlDataKind.GroupCreationInstruction */;
             }).ToArray();
 
             // Only the symbols that lie inside the tile's range are examined. The turn-over
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic
 
         private void InsertNeedleAndControlData(IRowData rowOfPattern, IRowData rowOfKe, int posInPattern, int posInTile, int count, Key16 colorIndex)
         {
-            NeedleDataKind needleDataKind = NeedleDataKind.KnitModeBack | NeedleDataKind.KnitModeFront;
+            NeedleDataKind needleDataKind = NeedleDataKind.NeedleActionRear | NeedleDataKind.NeedleActionFront; // KnitModeBack/KnitModeFront: other version
             // Unlike the follow-up variant, all control data kinds are copied, including racking
             // and the distribution instructions.
             ControlDataKind[] controlDataKinds = Enum.GetValues(typeof(ControlDataKind)).Cast<ControlDataKind>().ToArray();
@@ -141,7 +141,7 @@ namespace Phx.Components.Technic
             foreach (KeTile.RowData rowData in tileEx.tile.RowList.Where(entry => entry.SymbolId == SymbolId.FollowUpRow))
             {
                 IRowData rowOfKe = actRegionizedKe.StateData.GetRowByIndex(rowData.RowIndex);
-                rangeOfKe = GetRangeOfKeRow(tileEx, rowOfKe, NeedleRangeMark.FollowUp);
+                // other version (a stored range mark, never found here): rangeOfKe = GetRangeOfKeRow(tileEx, rowOfKe, NeedleRangeMark.FollowUp);
                 if (rangeOfKe.Count > 0)
                 {
                     break;
@@ -301,7 +301,7 @@ namespace Phx.Components.Technic
             INeedleDataSystemModificationFrontRw systemModificationFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
             INeedleDataSystemModificationRearRw systemModificationRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
-            NeedleDataKind[] needleDataKinds = new NeedleDataKind[] { NeedleDataKind.FormPieceIdFront, NeedleDataKind.FormPieceIdRear };
+            NeedleDataKind[] needleDataKinds = new NeedleDataKind[] { NeedleDataKind.FormPieceSeparation /* FormPieceIdFront, FormPieceIdRear: other version; CopyFormPieceNumber copies this kind */ };
             // The form piece IDs of every needle are taken from the row before, so the new row
             // belongs to the same form pieces.
             rowBefore.CopyNeedles(0, rowBefore.State.NrOfNeedles, false, needleDataKinds, row);
@@ -312,8 +312,8 @@ namespace Phx.Components.Technic
             {
                 foreach (ShapeRangeInfo range in shapeRangesSteppingRow.Where(entry => entry.outside))
                 {
-                    needleActionFront.Fill(range.span.Start, range.span.Count, NeedleActionId.Empty);
-                    needleActionRear.Fill(range.span.Start, range.span.Count, NeedleActionId.Empty);
+                    needleActionFront.Fill(range.span.Start, range.span.Count, NeedleActionId.Undefined);
+                    needleActionRear.Fill(range.span.Start, range.span.Count, NeedleActionId.Undefined);
                     systemModificationFront.Fill(range.span.Start, range.span.Count, SystemModificationKind.None);
                     systemModificationRear.Fill(range.span.Start, range.span.Count, SystemModificationKind.None);
                 }
@@ -322,8 +322,8 @@ namespace Phx.Components.Technic
             {
                 foreach (ShapeRangeInfo range in shapeRangesMarkRow.Where(entry => entry.outside))
                 {
-                    needleActionFront.Fill(range.span.Start, range.span.Count, NeedleActionId.Empty);
-                    needleActionRear.Fill(range.span.Start, range.span.Count, NeedleActionId.Empty);
+                    needleActionFront.Fill(range.span.Start, range.span.Count, NeedleActionId.Undefined);
+                    needleActionRear.Fill(range.span.Start, range.span.Count, NeedleActionId.Undefined);
                     systemModificationFront.Fill(range.span.Start, range.span.Count, SystemModificationKind.None);
                     systemModificationRear.Fill(range.span.Start, range.span.Count, SystemModificationKind.None);
                 }

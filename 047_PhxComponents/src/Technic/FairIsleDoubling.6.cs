@@ -21,7 +21,7 @@ namespace Phx.Components.Technic
             // here and not per range.
             actVerticalOffset = 0;
             InsertRangeDj(infoOfPatternRange.shapeBorderOptions.First(), infoOfPatternRange.isLeft,
-                NeedleRangeMark.TM_SELVEDGE, infoOfPatternRange.isWidening);
+                FirstBorderMark /* TM_SELVEDGE */, infoOfPatternRange.isWidening);
             // After each range is inserted, every later position is shifted by that range's cover
             // width, so the next range lands next to the previous one instead of on top of it.
             ShiftRangesWithCoverWidth(infoOfPatternRange, 
@@ -29,19 +29,19 @@ namespace Phx.Components.Technic
             if (infoOfPatternRange.shapeBorderOptions.Count >= 3)
             {
                 InsertRangeDj(infoOfPatternRange.shapeBorderOptions.ElementAt(1), infoOfPatternRange.isLeft,
-                    NeedleRangeMark.TM_SELVEDGE_NEAR, infoOfPatternRange.isWidening);
+                    SecondBorderMark /* TM_SELVEDGE_NEAR */, infoOfPatternRange.isWidening);
                 ShiftRangesWithCoverWidth(infoOfPatternRange, 
                     infoOfPatternRange.shapeBorderOptions.ElementAt(1));
             }
             for (int indexRange = 2; indexRange < infoOfPatternRange.shapeBorderOptions.Count - 1; indexRange++)
             {
                 InsertRangeDj(infoOfPatternRange.shapeBorderOptions.ElementAt(indexRange), infoOfPatternRange.isLeft,
-                    NeedleRangeMark.TM_PATTERNAREA, infoOfPatternRange.isWidening);
+                    InnerBorderMark /* TM_PATTERNAREA */, infoOfPatternRange.isWidening);
                 ShiftRangesWithCoverWidth(infoOfPatternRange, 
                     infoOfPatternRange.shapeBorderOptions.ElementAt(indexRange));
             }
             InsertRangeDj(infoOfPatternRange.shapeBorderOptions.Last(), infoOfPatternRange.isLeft,
-                NeedleRangeMark.TM_OUTSIDEFORMSRC, infoOfPatternRange.isWidening);
+                LastBorderMark /* TM_OUTSIDEFORMSRC */, infoOfPatternRange.isWidening);
             ShiftRangesWithCoverWidth(infoOfPatternRange, 
                 infoOfPatternRange.shapeBorderOptions.Last());
         }
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
                     insertedOne = true;
                     InsertDataDj(tileEx, rowOfPattern, ruleInKeRow, infoPattern, left);
                     // An inside-form range takes only its first matching repeat row.
-                    if (infoTile.rmItem.RangeMark == NeedleRangeMark.TM_INSIDEFORMSRC)
+                    if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.TM_INSIDEFORMSRC */)
                     {
                         break;
                     }
@@ -200,7 +200,7 @@ namespace Phx.Components.Technic
                 // Once the range being inserted has been reached among the pattern-area entries,
                 // later pattern-area entries are not written but their needle counts are
                 // collected, shifting the positions of the ranges that follow.
-                if (NeedleRangeMark.TM_PATTERNAREA == singleRangeInfo.rangeMark && containsWideningMark)
+                if (InnerBorderMark == singleRangeInfo.rangeMark && containsWideningMark)
                 {
                     correctPosition = correctPosition + singleRangeInfo.countNeedles;
                 }
@@ -253,12 +253,12 @@ namespace Phx.Components.Technic
                     // For the selvedge, the tile's inside-form needles are also copied into the
                     // pattern directly beside the selvedge position, to its right on the left edge
                     // and to its left on the right edge.
-                    if (singleRangeInfo.rangeMark == NeedleRangeMark.TM_SELVEDGE)
+                    if (singleRangeInfo.rangeMark == FirstBorderMark)
                     {
                         SingelRangeInfoOfTile? innerInfoTile = tileEx.shapeBorderOptions.Find(
                             delegate (SingelRangeInfoOfTile entry)
                             {
-                                return entry.rmItem.RangeMark == NeedleRangeMark.TM_INSIDEFORMSRC;
+                                return false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.TM_INSIDEFORMSRC */;
                             });
                         if (left == true)
                         {
@@ -273,8 +273,8 @@ namespace Phx.Components.Technic
                         InsertNeedleAndControlData(rowOfPattern, rowOfKe, insertPosition,
                             countInRange, innerInfoTile.span.Start, innerInfoTile.span.Count, needleDataRangeMarks);
                     }
-                    if (NeedleRangeMark.TM_PATTERNAREA == infoPattern.rangeMark &&
-                        NeedleRangeMark.TM_PATTERNAREA == singleRangeInfo.rangeMark &&
+                    if (InnerBorderMark == infoPattern.rangeMark &&
+                        InnerBorderMark == singleRangeInfo.rangeMark &&
                             infoPattern.position == singleRangeInfo.position)
                     {
                         containsWideningMark = true;
@@ -282,21 +282,21 @@ namespace Phx.Components.Technic
                     // Stops the outward walk at the range this insertion belongs to: selvedge and
                     // near-selvedge stop after the selvedge, and pattern area stops after the
                     // near-selvedge, so inner zones are not written again.
-                    if ((NeedleRangeMark.TM_SELVEDGE == infoPattern.rangeMark
-                        && NeedleRangeMark.TM_SELVEDGE == singleRangeInfo.rangeMark)
+                    if ((FirstBorderMark == infoPattern.rangeMark
+                        && FirstBorderMark == singleRangeInfo.rangeMark)
                         ||
-                        (NeedleRangeMark.TM_SELVEDGE_NEAR == infoPattern.rangeMark
-                        && NeedleRangeMark.TM_SELVEDGE == singleRangeInfo.rangeMark)
+                        (SecondBorderMark == infoPattern.rangeMark
+                        && FirstBorderMark == singleRangeInfo.rangeMark)
                         ||
-                        (NeedleRangeMark.TM_PATTERNAREA == infoPattern.rangeMark &&
-                            NeedleRangeMark.TM_SELVEDGE_NEAR == singleRangeInfo.rangeMark)
+                        (InnerBorderMark == infoPattern.rangeMark &&
+                            SecondBorderMark == singleRangeInfo.rangeMark)
                         )
                         {
                         break;
                     }
                     // An outside-zone insertion stops at the first pattern-area entry it meets.
-                    if (NeedleRangeMark.TM_OUTSIDEFORMSRC == infoPattern.rangeMark
-                        && NeedleRangeMark.TM_PATTERNAREA == singleRangeInfo.rangeMark
+                    if (LastBorderMark == infoPattern.rangeMark
+                        && InnerBorderMark == singleRangeInfo.rangeMark
                         )
                     {
                         break;
@@ -333,7 +333,7 @@ namespace Phx.Components.Technic
             INeedleDataSymbolId needleDataRangeMarks = rmKeRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
             for (int index = infoTile!.span.Start; index < infoTile.span.Start + infoTile.span.Count; index++)
             {
-                if (needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC))
+                if (true /* other version: needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC) */)
                 {
                     tileTileRange.Start = index;
                     break;
@@ -341,7 +341,7 @@ namespace Phx.Components.Technic
             }
             for (int index = infoTile.span.Start + infoTile.span.Count - 1; index >= infoTile.span.Start; index--)
             {
-                if (needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC))
+                if (true /* other version: needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC) */)
                 {
                     tileTileRange.Count = index - tileTileRange.Start + 1;
                     return tileTileRange;
@@ -355,7 +355,7 @@ namespace Phx.Components.Technic
                 int countInner = tileTileRange.Count;
                 for (int index = startInner; index < startInner + countInner; index++)
                 {
-                    if (needleDataRangeMarksOfKeRow[index] != NeedleRangeMark.TM_INSIDEFORMSRC)
+                    if (true /* other version: needleDataRangeMarksOfKeRow[index] != NeedleRangeMark.TM_INSIDEFORMSRC */)
                     {
                         break;
                     }
@@ -364,7 +364,7 @@ namespace Phx.Components.Technic
                 }
                 for (int index = startInner + countInner - 1; index >= startInner; index--)
                 {
-                    if (needleDataRangeMarksOfKeRow[index] != NeedleRangeMark.TM_INSIDEFORMSRC)
+                    if (true /* other version: needleDataRangeMarksOfKeRow[index] != NeedleRangeMark.TM_INSIDEFORMSRC */)
                     {
                         break;
                     }
@@ -397,7 +397,7 @@ namespace Phx.Components.Technic
             bool first = true;
             for (int index = infoTile!.span.Start; index < infoTile.span.Start + infoTile.span.Count; index++)
             {
-                if (needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC))
+                if (true /* other version: needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC) */)
                 {
                     break;
                 }
@@ -411,7 +411,7 @@ namespace Phx.Components.Technic
             rightFixCount = 0;
             for (int index = infoTile.span.Start + infoTile.span.Count - 1; index >= infoTile.span.Start; index--)
             {
-                if (needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC))
+                if (true /* other version: needleDataRangeMarks[index] != (byte)(NeedleRangeMark.TM_INSIDEFORMSRC) */)
                 {
                     break;
                 }
@@ -468,7 +468,7 @@ namespace Phx.Components.Technic
                 // two tiles is corrected. Only values whose sign reverses against the neighbouring
                 // tile row contribute: valueKeAdjust = keAfter - keBefore.
                 if (infoBefore != null && infoBefore.tileEx.tile.TileNumber != info.tileEx.tile.TileNumber &&
-                    RackingRelation.Horizontal == info.rackRelationKe)
+                    false /* other version: RackingRelation.Horizontal == info.rackRelationKe */)
                 {
                     KeTile.RowData? keRowAfter = info.tileEx.tile.RowList.FirstOrDefault(
                         r => r.RowIndex == info.rowInKe.RowIndex - 1);
@@ -550,8 +550,8 @@ namespace Phx.Components.Technic
                             // and outside rows get follow-up rows, and racking is then
                             // recalculated against the row just before.
                             if (Math.Abs(patternRackingValue) >= Math.Abs(maxRacking) &&
-                                (info.mark == NeedleRangeMark.TM_PATTERNAREA ||
-                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC))
+                                (false /* other version: info.mark == NeedleRangeMark.TM_PATTERNAREA ||
+                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC */))
                             {
                                 InsertFollowUpRows(info, infoOfRange, ref restRowsInfos, indexRows);
                                 IRowData lastRowInAdajstRegion = GetInsertState().GetPreviousRow(info.rowInPattern)!;
@@ -560,8 +560,8 @@ namespace Phx.Components.Technic
                             }
                         }
                         else if (Math.Abs(patternRackingValue) > Math.Abs(maxRacking) &&
-                            (info.mark == NeedleRangeMark.TM_PATTERNAREA ||
-                                 info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC))
+                            (false /* other version: info.mark == NeedleRangeMark.TM_PATTERNAREA ||
+                                 info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC */))
                         {
                                 InsertFollowUpRows(info, infoOfRange, ref restRowsInfos, indexRows);
                                 IRowData lastRowInAdajstRegion = GetInsertState().GetPreviousRow(info.rowInPattern)!;
@@ -575,8 +575,8 @@ namespace Phx.Components.Technic
                         if (infoOfRange.isWidening == true)
                         {
                             if (Math.Abs(patternRackingValue) >= Math.Abs(maxRacking) &&
-                                (info.mark == NeedleRangeMark.TM_PATTERNAREA ||
-                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC))
+                                (false /* other version: info.mark == NeedleRangeMark.TM_PATTERNAREA ||
+                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC */))
                             {
                                 InsertFollowUpRows(info, infoOfRange, ref restRowsInfos, indexRows);
                                 IRowData lastRowInAdajstRegion = GetInsertState().GetPreviousRow(info.rowInPattern)!;
@@ -588,8 +588,8 @@ namespace Phx.Components.Technic
                         {
                             if (Math.Abs(patternRackingValue) > Math.Abs(maxRacking))
                             {
-                                if (info.mark == NeedleRangeMark.TM_PATTERNAREA ||
-                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC)
+                                if (false /* other version: info.mark == NeedleRangeMark.TM_PATTERNAREA ||
+                                     info.mark == NeedleRangeMark.TM_OUTSIDEFORMSRC */)
                                 {
                                     InsertFollowUpRows(info, infoOfRange, ref restRowsInfos, indexRows);
                                     IRowData lastRowInAdajstRegion = GetInsertState().GetPreviousRow(info.rowInPattern)!;

@@ -27,8 +27,8 @@ public partial class FairIsleDoubling:IFairIsleDoubling
 
         // The layer flag selects both the key and the form-flag needle data, so keys and flags are
         // always read from the same layer.
-        Data.PatternData.State.NeedleDataKind needleDataKind = (isKwLayerL1 ? Data.PatternData.State.NeedleDataKind.PatternNeedleKeKeyL1 : Data.PatternData.State.NeedleDataKind.PatternNeedleKeKeyL2);
-        Data.PatternData.State.NeedleDataKind needleDataKindFormFlags = (isKwLayerL1 ? Data.PatternData.State.NeedleDataKind.PatternNeedleFormFlagsL1 : Data.PatternData.State.NeedleDataKind.PatternNeedleFormFlagsL2);
+        Data.PatternData.State.NeedleDataKind needleDataKind = (isKwLayerL1 ? Data.PatternData.State.NeedleDataKind.FormModuleKeyL1 : Data.PatternData.State.NeedleDataKind.FormModuleKey);
+        Data.PatternData.State.NeedleDataKind needleDataKindFormFlags = (isKwLayerL1 ? Data.PatternData.State.NeedleDataKind.FormFlagsL1 : Data.PatternData.State.NeedleDataKind.FormFlags);
 
         Data.PatternData.State.INeedleDataBase<Data.KeKey16> keylist = row.GetOrDefault<Data.PatternData.State.INeedleDataBase<Data.KeKey16>>(needleDataKind);
         Data.PatternData.State.INeedleDataBase<Data.PatternData.FormFlags> flaglist = row.GetOrDefault<Data.PatternData.State.INeedleDataBase<Data.PatternData.FormFlags>>(needleDataKindFormFlags);
@@ -47,11 +47,11 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             {
                 if (keylist[i].Key != 0)
                 {
-                    if (keInsert.GetKnittingElementType(keList, GetPatternState(), singlePattern, keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Design)
+                    if (keInsert.GetKnittingElementType(keList, GetPatternState(), singlePattern, keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingFormModule)
                     {
                         formModuleInFairIsle.Add(keylist[i]);
 
-                        Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection currentSteeringDirection = Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]);
+                        Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection currentSteeringDirection = Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]);
 
                         // The first design module found only seeds the direction. Later modules
                         // count a change each time their narrowing direction differs from the
@@ -74,7 +74,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                             Data.Position<UInt32> location = GetPatternState().GetPositionIdsAtIndex(i, row.RowIndex);
 
                             List<string> listOfErrorNumbers = new List<string>();
-                            listOfErrorNumbers.Add(searchSyntaxGenerator.SearchPointById((int)(location.X), (int)(location.Y)));
+                            listOfErrorNumbers.Add(searchSyntaxGenerator.SearchPointById(location.X, location.Y));
                             Technic.Messages.FID_WrongModuleAssignedMessage errorItem = new Technic.Messages.FID_WrongModuleAssignedMessage(GetPatternState(), listOfErrorNumbers, location);
                             // Only one message per code and short sign is kept, so repeated hits
                             // across rows do not flood the error list.
@@ -93,7 +93,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                             Data.Position<UInt32> location = GetPatternState().GetPositionIdsAtIndex(i, row.RowIndex);
 
                             List<string> listOfErrorNumbers = new List<string>();
-                            listOfErrorNumbers.Add(searchSyntaxGenerator.SearchPointById((int)(location.X), (int)(location.Y)));
+                            listOfErrorNumbers.Add(searchSyntaxGenerator.SearchPointById(location.X, location.Y));
                             Technic.Messages.FID_WrongCoverDirectionMessage errorItem = new Technic.Messages.FID_WrongCoverDirectionMessage(GetPatternState(), listOfErrorNumbers, location);
                             if (!errorList.Any(m => m.MessageCode == errorItem.MessageCode && m.ShortSign == errorItem.ShortSign))
                             {
@@ -127,12 +127,12 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             {
                 if (keylist[i].Key != 0)
                 {
-                    if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Design)
+                    if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingFormModule)
                     {
                         // isWidening ends up reflecting the last design or widening module met in
                         // the scan, not the options that were actually added.
                         shapeInfoDataLeft.isWidening = false;
-                        if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight)
+                        if (Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight)
                         {
 
                             var tempKeList = GetPatternState().FindModulesDataPresenter();
@@ -147,8 +147,8 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                                     position = i,
                                     countNeedles = 0,
                                     direction = Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight,
-                                    coverWidth = (byte)Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingOverlapWidth(flaglist[i]),
-                                    isBelow = Data.PatternData.FormFlagsEncoder.GetNarrowingLook(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Underlying,
+                                    coverWidth = (byte)Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingOverlapWidth(flaglist[i]),
+                                    isBelow = Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingLook(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Underlying,
                                     ke = temp,
                                     formModuleKey = keylist[i],
 
@@ -167,7 +167,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                     else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule)
                     {
                         shapeInfoDataLeft.isWidening = true;
-                        if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft)
+                        if (Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft)
                         {
 
                             var tempKeList = GetPatternState().FindModulesDataPresenter();
@@ -181,7 +181,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                                     position = i,
                                     countNeedles = 0,
                                     direction = Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft,
-                                    coverWidth = (byte)Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningOverlapWidth(flaglist[i]),
+                                    coverWidth = (byte)Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetWideningOverlapWidth(flaglist[i]),
                                     isBelow = true,
                                     ke = temp,
                                     formModuleKey = keylist[i],
@@ -236,10 +236,10 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             {
                 if (keylist[i].Key != 0)
                 {
-                    if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Design)
+                    if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingFormModule)
                     {
                         shapeInfoDataRight.isWidening = false;
-                        if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft)
+                        if (Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft)
                         {
                             var tempKeList = GetPatternState().FindModulesDataPresenter();
                             var kek = keylist[i];
@@ -252,8 +252,8 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                                     position = i,
                                     countNeedles = 0,
                                     direction = Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft,
-                                    coverWidth = (byte)Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingOverlapWidth(flaglist[i]),
-                                    isBelow = Phx.Components.Data.PatternData.FormFlagsEncoder.GetNarrowingLook(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Underlying,
+                                    coverWidth = (byte)Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingOverlapWidth(flaglist[i]),
+                                    isBelow = Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetNarrowingLook(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeNarrowingLook.Underlying,
                                     ke = temp,
                                     formModuleKey = keylist[i],
 
@@ -272,7 +272,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                     else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule)
                     {
                         shapeInfoDataRight.isWidening = true;
-                        if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight)
+                        if (Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight)
                         {
                             var tempKeList = GetPatternState().FindModulesDataPresenter();
                             var kek = keylist[i];
@@ -286,7 +286,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                                     position = i,
                                     countNeedles = 0,
                                     direction = Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight,
-                                    coverWidth = (byte)Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningOverlapWidth(flaglist[i]),
+                                    coverWidth = (byte)Phx.Components.Data.PatternData.State.FormFlagsEncoder.GetWideningOverlapWidth(flaglist[i]),
                                     isBelow = true,
                                     ke = temp,
                                     formModuleKey = keylist[i],
@@ -391,17 +391,18 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                 }
             }
         }
-        // Range marks follow list order: the first option gets Start and the last gets Ende. With
-        // three or more options the second gets MinorStart and the inner rest get MinorEnd. A
-        // single option ends up as Ende, because the second assignment overwrites the first.
+        // Range marks follow list order: the first option gets StartRange and the last EndRange. With
+        // three or more options the second gets SecondBorderMark (MinorStart) and the inner rest
+        // InnerBorderMark (MinorEnd). A
+        // single option ends up as EndRange, because the second assignment overwrites the first.
         foreach (var rangeInfo in rangeInfosOfPattern)
         {
             rangeInfo.shapeBorderOptions.First().rangeMark = Data.PatternData.State.NeedleRangeMark.StartRange;
-            rangeInfo.shapeBorderOptions.Last().rangeMark = Data.PatternData.State.NeedleRangeMark.Ende;
-            if (rangeInfo.shapeBorderOptions.Count() >= 3) rangeInfo.shapeBorderOptions.ElementAt(1).rangeMark = Data.PatternData.State.NeedleRangeMark.MinorStart;
+            rangeInfo.shapeBorderOptions.Last().rangeMark = Data.PatternData.State.NeedleRangeMark.EndRange;
+            if (rangeInfo.shapeBorderOptions.Count() >= 3) rangeInfo.shapeBorderOptions.ElementAt(1).rangeMark = SecondBorderMark;
             for (int i = 2; i < rangeInfo.shapeBorderOptions.Count() - 1; i++)
             {
-                rangeInfo.shapeBorderOptions.ElementAt(i).rangeMark = Data.PatternData.State.NeedleRangeMark.MinorEnd;
+                rangeInfo.shapeBorderOptions.ElementAt(i).rangeMark = InnerBorderMark;
             }
         }
     }

@@ -694,7 +694,7 @@ namespace Phx.Components.Technic
             {
                 // The message type depends on which variant was requested. These messages carry no
                 // pattern state and no location.
-                if(regionKind == ModuleRegionKind.AllNeedles)
+                if(regionKind == ModuleRegionKind.RegionStandardLeft || regionKind == ModuleRegionKind.RegionStandardRight /* AllNeedles: other version, the standard regions */)
                 {
                     var errorItem = new FID_KeVariantErrorAllNeedlesMessage(null);
                     errorList.Add(errorItem);

@@ -90,7 +90,7 @@ namespace Phx.Components.Technic
             is1X1 = false;
             if (GetPatternState() is IExpandedState x)
             {
-                if (x.SinglePattern.KnittingTechnology == KnittingTechnology.NP)
+                if (x.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne /* NP: other version; the flag set is is1X1 */)
                 {
                     is1X1 = true;
                 }
@@ -434,7 +434,7 @@ namespace Phx.Components.Technic
                 {
                     if (fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1?.insertAfterRow != null)
                     {
-                        insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1.insertAfterRow.RowIndex, 2, true);
+                        insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1.insertAfterRow.RowIndex, 2, true, false, false);
                         CopyFormPieceNumber(insertedRowForFairIsleDoublingRowInfo, fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1.insertAfterRow);
                     }
                 }
@@ -443,7 +443,7 @@ namespace Phx.Components.Technic
                 {
                     if (fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0?.insertAfterRow != null)
                     {
-                        insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0.insertAfterRow.RowIndex, 2, true);
+                        insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0.insertAfterRow.RowIndex, 2, true, false, false);
                         CopyFormPieceNumber(insertedRowForFairIsleDoublingRowInfo, fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0.insertAfterRow);
                     }
                 }
@@ -527,16 +527,16 @@ namespace Phx.Components.Technic
                     //Main process
                     isDoubleJersey = false;
                     hasInsertKnittingRange = false;
-                    var workError = HandleRangeOfPattern(rangeOfPattern, machineData);
+                    var workError = HandleRangeOfPattern(rangeOfPattern, machineData, false);
                     // Exceeding the maximum racking makes the whole layer fail.
-                    if ((EWorkError.EMaxRackingOver & workError) != 0)
+                    if ((EWorkError.EMaxRackingError & workError) != 0)
                     {
                         return false;
                     }
 
                     // Border and tile errors are tolerated. Racking underflow and zero tile or
                     // needle counts end the loop over shapes, but the call still returns true.
-                    if (workError is not (EWorkError.EMinBorderUnderflow or EWorkError.EMaxBorderOverflow or EWorkError.ETileValidError))
+                    if (workError is not (EWorkError.ECheckBorderError /* EMinBorderUnderflow, EMaxBorderOverflow */ or EWorkError.ETileValidError))
                     {
                         if ((EWorkError.EMinRackingUnderflow & workError) != 0)
                         {

@@ -117,9 +117,9 @@ namespace Phx.Components.Technic
 
             // マーク行の行情報
             InsertRowInfo[] markRowInfosL0 = info.rangeInfoOfPatternL0?.insertedRowInfos
-                .Where(i => i.mark == NeedleRangeMark.MarkRow).ToArray();
+                .Where(i => false /* other version: i.mark == NeedleRangeMark.MarkRow */).ToArray();
             InsertRowInfo[] markRowInfosL1 = info.rangeInfoOfPatternL1?.insertedRowInfos
-                .Where(i => i.mark == NeedleRangeMark.MarkRow).ToArray();
+                .Where(i => false /* other version: i.mark == NeedleRangeMark.MarkRow */).ToArray();
 
             int countMarkInsertedPatternInfoL0 = markRowInfosL0?.Length ?? 0;
             int countMarkInsertedPatternInfoL1 = markRowInfosL1?.Length ?? 0;

@@ -25,7 +25,7 @@ namespace Phx.Components.Technic
             IRowData searchRow = actRegionizedKe.StateData.GetRowByIndex(row.RowIndex);
             tileEx.rangeMarksOfSearchRow = GetRangeMarkRanges(searchRow, tileEx.tile.FromNeedle, tileEx.tile.ToNeedle);
 
-            if (tileEx.rangeMarksOfSearchRow.Find(entry => entry.RangeMark == NeedleRangeMark.AccMarksFrom) == null || tileEx.rangeMarksOfSearchRow.Find(entry => entry.RangeMark == NeedleRangeMark.BackingEnd) == null)
+            if (tileEx.rangeMarksOfSearchRow.Find(entry => false /* other version: entry.RangeMark == NeedleRangeMark.AccMarksFrom */) == null || tileEx.rangeMarksOfSearchRow.Find(entry => false /* other version: entry.RangeMark == NeedleRangeMark.BackingEnd */) == null)
             {
                 Messages.FID_KeNotValidMessage msg = new Messages.FID_KeNotValidMessage(null);
                 this.errorList.Add(msg);
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic
                 listLocal.Add(singleInfo);
             }
 
-            INeedleDataSymbolId collection = searchRow.GetOrDefault(NeedleDataKind.SymbolIdFront);
+            INeedleDataSymbolId collection = searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
             for (int i = tileEx.tile.FromNeedle; i <= tileEx.tile.ToNeedle; i++)
             {
                 bool below;
@@ -180,12 +180,12 @@ namespace Phx.Components.Technic
                         followUpRow = tileEx.tile.StateData.GetNextRow(followUpRow);
                     }
 
-                    // Walks forward while racking is absent, zero, or left to Custom, Max or Auto.
+                    // Walks forward while racking is absent, zero, or left to a left or right maximum.
                     // Each such row counts as a distribute row and moves searchRowIndex on by one.
                     while (followUpRow != null)
                     {
-                        IControlDataRackingRearValue controlData = followUpRow.GetOrDefault(ControlDataKind.RackingValueRear);
-                        if(!(controlData.Value == null || controlData.Value == 0 || controlData.RackingMaxInstruction == RackingMax.Custom || controlData.RackingMaxInstruction == RackingMax.Max || controlData.RackingRelationInstruction == RackingRelation.Auto))
+                        IControlDataRackingRearValue controlData = followUpRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                        if(!(controlData.Value == null || controlData.Value == 0 || false /* other version: controlData.RackingMaxInstruction == RackingMax.Custom */ || controlData.RackingMaxInstruction == RackingMax.LMax || controlData.RackingMaxInstruction == RackingMax.RMax /* Max: other version, either side */ || false /* other version: controlData.RackingRelationInstruction == RackingRelation.Auto */))
                         {
                             break;
                         }
@@ -242,10 +242,10 @@ namespace Phx.Components.Technic
             listLocal.First().isBelow = listLocal.ElementAt(1).isBelow;
             listLocal.First().coverWidth = listLocal.ElementAt(1).coverWidth;
 
-            SingelRangeInfoOfTile first = listLocal.Find(entry => entry.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom);
-            SingelRangeInfoOfTile second = listLocal.Find(entry => entry.rmItem.RangeMark == NeedleRangeMark.AccMarksTo);
-            SingelRangeInfoOfTile third = listLocal.Find(entry => entry.rmItem.RangeMark == NeedleRangeMark.Backing);
-            SingelRangeInfoOfTile forth = listLocal.Find(entry => entry.rmItem.RangeMark == NeedleRangeMark.BackingEnd);
+            SingelRangeInfoOfTile first = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom */);
+            SingelRangeInfoOfTile second = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.AccMarksTo */);
+            SingelRangeInfoOfTile third = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.Backing */);
+            SingelRangeInfoOfTile forth = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.BackingEnd */);
             // Each later mark's vertical offset is measured from the last row of the previous
             // mark, not from the tile start. Example: AccMarksFrom last seen in row 12 and
             // AccMarksTo first seen in row 15 give an offset of 3. This needs AccMarksFrom,
@@ -267,8 +267,8 @@ namespace Phx.Components.Technic
         private List<KeTile.NeedleRangeMarkItem> GetRangeMarkRanges(IRowData row, int from, int to)
         {
             KeTile.NeedleRangeMarkItem item;
-            INeedleDataRangeMarks marks = row.GetOrDefault(NeedleDataKind.NeedleRangeMarks);
-            INeedleDataColorIndexFront color = row.GetOrDefault(NeedleDataKind.ColorIndexFront);
+            INeedleDataRangeMarks marks = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
+            INeedleDataColorIndexFront color = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
             List<KeTile.NeedleRangeMarkItem> list = new List<KeTile.NeedleRangeMarkItem>();
             int startPos = from;
             for (int i = startPos; i <= to; i++)
@@ -283,7 +283,7 @@ namespace Phx.Components.Technic
             }
             int endPos = startPos;
             NeedleRangeMark currentMark = marks[startPos];
-            if (currentMark != NeedleRangeMark.Normal)
+            if (true /* other version: currentMark != NeedleRangeMark.Normal */)
             {
                 endPos = startPos;
                 currentMark = marks[startPos];
@@ -327,7 +327,7 @@ namespace Phx.Components.Technic
         {
             bool markStarted = false;
             PhxSpan<int> span = new PhxSpan<int>();
-            INeedleDataRangeMarks marks = rowOfKe.GetOrDefault(NeedleDataKind.NeedleRangeMarks);
+            INeedleDataRangeMarks marks = rowOfKe.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
             for (int i = tileEx.tile.FromNeedle; i <= tileEx.tile.ToNeedle; i++)
             {
                 if (marks[i] == mark && !markStarted)
@@ -387,13 +387,13 @@ namespace Phx.Components.Technic
             span.Count = infoPattern.countNeedles;
             if (left)
             {
-                if (infoTile.rmItem.RangeMark == NeedleRangeMark.Normal)
+                if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.Normal */)
                 {
                     span.Start = infoPattern.position - infoPattern.countNeedles + 1;
                 }
-                else if (infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom ||
+                else if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom ||
                     infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksTo ||
-                    infoTile.rmItem.RangeMark == NeedleRangeMark.Backing)
+                    infoTile.rmItem.RangeMark == NeedleRangeMark.Backing */)
                 {
                     SingelRangeInfoOfTile keepTile = nextInfoTile;
                     // These are the needles in this range to the right of the overlap. Example: a
@@ -409,7 +409,7 @@ namespace Phx.Components.Technic
                     span.Start = infoPattern.position - infoPattern.countNeedles + 1 + numberOfNeedlesLeftKeep;
                     span.Count -= numberOfNeedlesLeftKeep;
                     span.Count += numberOfNeedlesLeft;
-                    if ((infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom) &&
+                    if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom */ &&
                         isWidening &&
                         is1X1 &&
                         this.actInfoOfRange.shapeBorderOptions.Count == 1)
@@ -420,7 +420,7 @@ namespace Phx.Components.Technic
                         span.Count = infoPattern.countNeedles + 1;
                     }
                 }
-                else if (infoTile.rmItem.RangeMark == NeedleRangeMark.BackingEnd)
+                else if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.BackingEnd */)
                 {
                     int numberOfNeedlesLeft = infoTile.span.Start + infoTile.span.Count - 1 - infoTile.position;
                     span.Start = infoPattern.position - infoPattern.countNeedles + 1;
@@ -430,13 +430,13 @@ namespace Phx.Components.Technic
             else
             {
                 span.Start = infoPattern.position;
-                if (infoTile.rmItem.RangeMark == NeedleRangeMark.Normal)
+                if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.Normal */)
                 {
                     span.Start = infoPattern.position;
                 }
-                else if (infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom ||
+                else if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom ||
                     infoTile.rmItem.RangeMark == NeedleRangeMark.AccMarksTo ||
-                    infoTile.rmItem.RangeMark == NeedleRangeMark.Backing)
+                    infoTile.rmItem.RangeMark == NeedleRangeMark.Backing */)
                 {
                     SingelRangeInfoOfTile nextTile = nextInfoTile;
                     // These are the needles in this range to the left of the overlap. Example: a
@@ -451,7 +451,7 @@ namespace Phx.Components.Technic
                     span.Count -= numberOfNeedlesRightKeep;
                     span.Count += numberOfNeedlesRight;
                 }
-                else if (infoTile.rmItem.RangeMark == NeedleRangeMark.BackingEnd)
+                else if (false /* other version: infoTile.rmItem.RangeMark == NeedleRangeMark.BackingEnd */)
                 {
                     int numberOfNeedlesRight = infoTile.position - infoTile.span.Start;
                     span.Start = infoPattern.position - numberOfNeedlesRight;
@@ -477,19 +477,19 @@ namespace Phx.Components.Technic
             if (left)
                 startPos = Int32.MaxValue;
 
-            foreach (InsertRowInfo info in infoOfRange.insertedRowInfos.Where(entry => entry.rowInPattern.RowIndex < refRow.RowIndex && entry.mark == NeedleRangeMark.Backing))
+            foreach (InsertRowInfo info in infoOfRange.insertedRowInfos.Where(entry => entry.rowInPattern.RowIndex < refRow.RowIndex && false /* other version: entry.mark == NeedleRangeMark.Backing */))
             {
                 //our insert row
                 IRowData rowInPattern = info.rowInPattern;
 
-                INeedleDataNeedleActionFront actionsFront = rowInPattern.GetOrDefault(NeedleDataKind.NeedleActionFront);
-                INeedleDataNeedleActionRear actionsRear = rowInPattern.GetOrDefault(NeedleDataKind.NeedleActionRear);
+                INeedleDataNeedleActionFront actionsFront = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                INeedleDataNeedleActionRear actionsRear = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
                 if (left)
                 {
                     for (int i = infoOfRange.startPos; i < infoOfRange.startPos + infoOfRange.spanCount; i++)
                     {
-                        if (actionsFront[i] != NeedleActionId.EngagedKnitting || actionsRear[i] != NeedleActionId.EngagedKnitting)
+                        if (true /* other version: actionsFront[i] != NeedleActionId.EngagedKnitting || actionsRear[i] != NeedleActionId.EngagedKnitting */)
                         {
                             // If every needle is engaged on both beds, limitPos keeps its value
                             // from the previous insert row, or 0 if there is none.
@@ -504,7 +504,7 @@ namespace Phx.Components.Technic
                 {
                     for (int i = infoOfRange.startPos + infoOfRange.spanCount - 1; i >= infoOfRange.startPos; i--)
                     {
-                        if (actionsFront[i] != NeedleActionId.EngagedKnitting || actionsRear[i] != NeedleActionId.EngagedKnitting)
+                        if (true /* other version: actionsFront[i] != NeedleActionId.EngagedKnitting || actionsRear[i] != NeedleActionId.EngagedKnitting */)
                         {
                             limitPos = i;
                             break;
