@@ -224,12 +224,12 @@ namespace Phx.Components.Technic
             // one. lastCalculatedVisRow starts at -1, so the first row is always new.
             this.isNewVisRow = !(lastCalculatedVisRow == CurrentSrcDataRow.OriginalVisRowNumber);
 
-            if (CurrentSrcDataRow.OriginalCarriageDirection == null || CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic)
+            if (CurrentSrcDataRow.OriginalCarriageDirection == null || false /* other version: CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic */)
             {
                 // An Automatic instruction, unlike a null one, inverts the calculated directions
                 // into their idle variants.
                 bool oppositeYarnDirectionInPattern =
-                    CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic;
+                    false /* other version: CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic */;
 
                 CarriageDirection? calculatedCarDir = CalculateCarDir(oppositeYarnDirectionInPattern);
                 lastCalculatedVisRow = CurrentSrcDataRow.OriginalVisRowNumber;
@@ -253,7 +253,7 @@ namespace Phx.Components.Technic
             bool hasVerticalYc = sharedMethods.IsVerticalDirection(resultCarDir);
 
             HashSet<YcRangeInfo.UsedColorInfo> multiSystemColors = CurrentSrcDataRow.YcRangesOfRow.SelectMany(ycr => ycr.UsedColors)
-                .Where(uc => uc.YcDefinitionColor.GetTableColorType() == TableColorTypes.MultiSystemYcColor)
+                .Where(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() == TableColorTypes.MultiSystemYcColor)
                 .ToHashSet(uc2 => uc2.YcDefinitionColor);
 
             foreach (YcRangeInfo.UsedColorInfo uci in multiSystemColors)
@@ -315,7 +315,7 @@ namespace Phx.Components.Technic
             // then updates the history and knit-out data.
             foreach (YcRangeInfo ycRange in CurrentSrcDataRow.YcRangesOfRow)
             {
-                if (ycRange.UsedColors.All(uc => uc.YcDefinitionColor.GetTableColorType() !=
+                if (ycRange.UsedColors.All(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() !=
                                                  TableColorTypes.MultiSystemYcColor))
                 {
                     ycRange.Direction = resultCarDir;
@@ -376,8 +376,8 @@ namespace Phx.Components.Technic
                     OriginalCarriageDirection = ctrlCarriageDirection.IsAuto
                         ? null
                         : ctrlCarriageDirection.CarriageDirectionInstruction,
-                    NdKeKey = row.GetOrDefault<NdKeKey>(KeKey).PhxClone(),
-                    NdKeOffsetY = row.GetOrDefault<NdKeOffsetY>(KeOffsetY).PhxClone(),
+                    NdKeKey = (NdKeKey)row.GetOrDefault<NdKeKey>(KeKey).PhxClone(),
+                    NdKeOffsetY = (NdKeOffsetY)row.GetOrDefault<NdKeOffsetY>(KeOffsetY).PhxClone(),
                     IsCaSet = !row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).IsAuto
                 };
 
@@ -401,7 +401,7 @@ namespace Phx.Components.Technic
                 // Only calculated rows get their control data written, and a null result leaves
                 // the row unchanged.
                 if (CurrentSrcDataRow.OriginalCarriageDirection == null ||
-                    CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic)
+                    false /* other version: CurrentSrcDataRow.OriginalCarriageDirection == CarriageDirection.Automatic */)
                 {
                     if (!calculatedYarnDirection.HasValue)
                     {
@@ -434,7 +434,7 @@ namespace Phx.Components.Technic
             CarriageDirection? previousDir = null;
             bool firstRow = true;
             HashSet<YcRangeInfo.UsedColorInfo> multiSystemColors = CurrentSrcDataRow.YcRangesOfRow.SelectMany(ycr => ycr.UsedColors)
-                .Where(uc => uc.YcDefinitionColor.GetTableColorType() == TableColorTypes.MultiSystemYcColor)
+                .Where(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() == TableColorTypes.MultiSystemYcColor)
                 .ToHashSet(uc2 => uc2.YcDefinitionColor);
             foreach (YcRangeInfo.UsedColorInfo uci in multiSystemColors)
             {
@@ -484,7 +484,7 @@ namespace Phx.Components.Technic
 
             foreach (YcRangeInfo ycRange in CurrentSrcDataRow.YcRangesOfRow)
             {
-                if (ycRange.UsedColors.All(uc => uc.YcDefinitionColor.GetTableColorType() !=
+                if (ycRange.UsedColors.All(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() !=
                                                  TableColorTypes.MultiSystemYcColor))
                 {
                     // A null result leaves the range's earlier direction in place, and the range
@@ -583,7 +583,7 @@ namespace Phx.Components.Technic
                     // Reuses the direction of another carrier in this row that shares the plating
                     // definition colour and already has one. Ranges later in the list have not
                     // been calculated yet, so they are not found.
-                    if (usedColor.YcDefinitionColor.GetTableColorType() == TableColorTypes.PlatingYcColor)
+                    if (((Key16)usedColor.YcDefinitionColor).GetTableColorType() == TableColorTypes.PlatingYcColor)
                     {
                         alreadyCalculatedYc = CurrentSrcDataRow.YcRangesOfRow.FirstOrDefault(tmpYcRange =>
                             tmpYcRange.SingleMainYcColor != ycRange.SingleMainYcColor && tmpYcRange.Direction.HasValue &&
@@ -1296,23 +1296,23 @@ namespace Phx.Components.Technic
         {
             foreach (IRowData row in this.State.Rows.Where(r => r.IsKnitRow))
             {
-                row.GetOrDefault(NeedleDataKind.YcKey).TryGetInternalBuffer(out Key16[] ycKeys);
+                row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] ycKeys);
                 // Rows with no multi-system colour among their YC keys are skipped.
                 if (!ycKeys.All(color => color.GetTableColorType() != TableColorTypes.MultiSystemYcColor))
                 {
                     PhxSpan<int>[] insideShapeSpans = row.GetInsideShapeSpans().ToArray();
-                    row.GetOrDefault(NeedleDataKind.NeedleActionId).TryGetInternalBuffer(out NeedleActionId[] idBuf);
-                    row.GetOrDefault(NeedleDataKind.Key16).TryGetInternalBuffer(out Key16[] keyBuf);
-                    row.GetOrDefault(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] formBuf);
-                    row.GetOrDefault(NeedleDataKind.ExpandFlags).TryGetInternalBuffer(out ExpandFlags[] expBuf);
-                    row.GetOrDefault(KeKey).TryGetInternalBuffer(out KeKey16[] kekeBuf);
-                    row.GetOrDefault(JackKey).TryGetInternalBuffer(out JKey16[] jackBuf);
-                    row.GetOrDefault(OffsetY).TryGetInternalBuffer(out ushort[] offBuf);
-                    row.GetOrDefault(KeOffsetY).TryGetInternalBuffer(out ushort[] keoffBuf);
-                    row.GetOrDefault(Cut).TryGetInternalBuffer(out ushort[] cutBuf);
-                    row.GetOrDefault(NeedleDataKind.YcOffsetY).TryGetInternalBuffer(out ushort[] ycOffBuf);
-                    row.GetOrDefault(RhythmId).TryGetInternalBuffer(out uint[] rhythIdBuf);
-                    row.GetOrDefault(PartMask).TryGetInternalBuffer(out ushort[] partMaskBuf);
+                    row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] idBuf);
+                    row.GetOrDefault<INeedleDataColorIndexFront>(ColorIndexFront).TryGetInternalBuffer(out Key16[] keyBuf);
+                    row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] formBuf);
+                    row.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).TryGetInternalBuffer(out ExpandFlags[] expBuf);
+                    row.GetOrDefault<INeedleDataKeKey>(KeKey).TryGetInternalBuffer(out KeKey16[] kekeBuf);
+                    row.GetOrDefault<INeedleDataJacquardKey>(JacquardKey).TryGetInternalBuffer(out JKey16[] jackBuf);
+                    row.GetOrDefault<INeedleDataKeOffsetX>(KeOffsetX).TryGetInternalBuffer(out ushort[] offBuf);
+                    row.GetOrDefault<INeedleDataKeOffsetY>(KeOffsetY).TryGetInternalBuffer(out ushort[] keoffBuf);
+                    row.GetOrDefault<INeedleDataCaOffsetX>(CaOffsetX).TryGetInternalBuffer(out ushort[] cutBuf);
+                    row.GetOrDefault<INeedleDataCaOffsetY>(CaOffsetY).TryGetInternalBuffer(out ushort[] ycOffBuf);
+                    row.GetOrDefault<INeedleDataSourceRow>(SourceRow).TryGetInternalBuffer(out uint[] rhythIdBuf);
+                    row.GetOrDefault<INeedleDataSourceNeedle>(SourceNeedle).TryGetInternalBuffer(out ushort[] partMaskBuf);
 
                     bool isCaSet = !row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).IsAuto;
 
@@ -1326,9 +1326,9 @@ namespace Phx.Components.Technic
                                  .ComputeYcRangesOfRowByDataOnly(
                                      idBuf, keyBuf, ycKeys, formBuf, expBuf, kekeBuf, jackBuf, offBuf, keoffBuf,
                                      cutBuf, ycOffBuf, rhythIdBuf, partMaskBuf, isCaSet, insideShapeSpansWithPieceNumbers,
-                                     row.RowIndex)
+                                     row.RowIndex, true)
                                  .SelectMany(ycr => ycr.UsedColors)
-                                 .Where(uc => uc.YcDefinitionColor.GetTableColorType() ==
+                                 .Where(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() ==
                                               TableColorTypes.MultiSystemYcColor)
                                  .ToHashSet(uc2 => uc2.YcDefinitionColor)))
                     {
@@ -1381,7 +1381,7 @@ namespace Phx.Components.Technic
                                     IRowData pastRow = this.State.GetRowByIndex(i);
                                     if (!pastRow.IsKnitRow)
                                         continue;
-                                    pastRow.GetOrDefault(NeedleDataKind.YcKey).TryGetInternalBuffer(out Key16[] ycKeysPast);
+                                    pastRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] ycKeysPast);
                                     foreach (Key16 key in ycKeysPast.ToHashSet())
                                     {
                                         switch (key.GetTableColorType())
@@ -1462,7 +1462,7 @@ namespace Phx.Components.Technic
                         if (addNewColorInfo)
                         {
                             ITableItemRefMultiSystemYarnCarrier table =
-                                this.tableMultiSystemYc[usedColorInfo.YcDefinitionColor];
+                                this.tableMultiSystemYc[(Key16)usedColorInfo.YcDefinitionColor];
                             ITableItemRefMultiSystemColor table2 = this.tableMultiSystem[table.MultiSystemColorKey];
 
                             msColorInfo = new MultiSystemColorInfo
@@ -1753,10 +1753,10 @@ namespace Phx.Components.Technic
             if (actCarDirection != null)
                 switch (actCarDirection)
                 {
-                    case CarriageDirection.LeftToRight:
-                        return CarriageDirection.LeftIdleRightToLeft;
-                    case CarriageDirection.RightToLeft:
-                        return CarriageDirection.RightIdleLeftToRight;
+                    // other version: case CarriageDirection.LeftToRight:
+                    // other version:     return CarriageDirection.LeftIdleRightToLeft;
+                    // other version: case CarriageDirection.RightToLeft:
+                    // other version:     return CarriageDirection.RightIdleLeftToRight;
                 }
 
             return actCarDirection;
@@ -1863,10 +1863,10 @@ namespace Phx.Components.Technic
                                                     ycr.Direction == CarriageDirection.RightToLeft);
                     IEnumerable<YcRangeInfo> ycRangesOfIdleLeftToRight =
                         ycRangesOfWork.Where(ycr => !ycr.IsForcedDirection &&
-                                                    ycr.Direction == CarriageDirection.LeftIdleRightToLeft);
+                                                    false /* other version: ycr.Direction == CarriageDirection.LeftIdleRightToLeft */);
                     IEnumerable<YcRangeInfo> ycRangesOfIdleRightToLeft =
                         ycRangesOfWork.Where(ycr => !ycr.IsForcedDirection &&
-                                                    ycr.Direction == CarriageDirection.RightIdleLeftToRight);
+                                                    false /* other version: ycr.Direction == CarriageDirection.RightIdleLeftToRight */);
 
 
                     HashSet<CarriageDirection?> forcedDirections = ycRangesOfWork.Where(ycr => ycr.IsForcedDirection)
@@ -1910,12 +1910,12 @@ namespace Phx.Components.Technic
                             {
                                 case CarriageDirection.LeftToRight:
                                     isDirChanged |= ChangeCarriageDirection(ycRangesOfWorkRightToLeft, CarriageDirection.LeftToRight);
-                                    isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleRightToLeft, CarriageDirection.LeftIdleRightToLeft);
+                                    // other version: isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleRightToLeft, CarriageDirection.LeftIdleRightToLeft);
                                     break;
 
                                 case CarriageDirection.RightToLeft:
                                     isDirChanged |= ChangeCarriageDirection(ycRangesOfWorkLeftToRight, CarriageDirection.RightToLeft);
-                                    isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleLeftToRight, CarriageDirection.RightIdleLeftToRight);
+                                    // other version: isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleLeftToRight, CarriageDirection.RightIdleLeftToRight);
                                     break;
                             }
                         }
@@ -1948,19 +1948,19 @@ namespace Phx.Components.Technic
                         // LeftToRight, and RightIdleLeftToRight like RightToLeft.
                         switch (tmpCarDir)
                         {
-                            case CarriageDirection.LeftIdleRightToLeft:
+                            // other version: case CarriageDirection.LeftIdleRightToLeft:
                             case CarriageDirection.LeftToRight:
                                 isDirChanged |= ChangeCarriageDirection(ycRangesOfWorkRightToLeft,
                                     CarriageDirection.LeftToRight);
-                                isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleRightToLeft,
-                                    CarriageDirection.LeftIdleRightToLeft);
+                                // other version: isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleRightToLeft,
+                                // other version:     CarriageDirection.LeftIdleRightToLeft);
                                 break;
                             case CarriageDirection.RightToLeft:
-                            case CarriageDirection.RightIdleLeftToRight:
+                            // other version: case CarriageDirection.RightIdleLeftToRight:
                                 isDirChanged |= ChangeCarriageDirection(ycRangesOfWorkLeftToRight,
                                     CarriageDirection.RightToLeft);
-                                isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleLeftToRight,
-                                    CarriageDirection.RightIdleLeftToRight);
+                                // other version: isDirChanged |= ChangeCarriageDirection(ycRangesOfIdleLeftToRight,
+                                // other version:     CarriageDirection.RightIdleLeftToRight);
                                 break;
                         }
                     }
