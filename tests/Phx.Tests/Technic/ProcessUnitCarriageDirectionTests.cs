@@ -1,0 +1,32 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Technic;
+using Xunit;
+
+namespace Phx.Tests.Technic
+{
+    // The carriage direction unit aligns the free carrier ranges of a fabric piece: in a new visual
+    // row the ranges turn against the previous row's direction, and the row gets that one direction.
+    public class ProcessUnitCarriageDirectionTests
+    {
+        [Fact]
+        public void TryToGetUniqueCarDir_NewVisualRowTurnsFreeRangesAgainstThePreviousRow()
+        {
+            // Uninitialized: the unit's field initializers and the shared methods' constructor ask
+            // DI for services of a running application; the alignment needs neither.
+            var unit = (ProcessUnitCarriageDirection)RuntimeHelpers.GetUninitializedObject(typeof(ProcessUnitCarriageDirection));
+            typeof(ProcessUnitCarriageDirection).GetField("sharedMethods", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .SetValue(unit, RuntimeHelpers.GetUninitializedObject(typeof(ProcessUnitSharedMethods)));
+            var piece = new CarriageDirectionState.DataPerFabricPiece { FirstRowIndexOfCurrentVNeck = int.MaxValue, supportedInsideShapeSpans = [new PhxSpan<int>(0, 10)] };
+            piece.actDirections[0] = (CarriageDirection.LeftToRight, null);
+            var left = new YcRangeInfo(65, 0, 4, 1, 0, -1) { Direction = CarriageDirection.LeftToRight };
+            var right = new YcRangeInfo(66, 5, 4, 1, 0, -1) { Direction = CarriageDirection.RightToLeft };
+
+            CarriageDirection? row = unit.TryToGetUniqueCarDir([left, right], true, [piece], out bool changed);
+
+            Assert.Equal((CarriageDirection.RightToLeft, true, CarriageDirection.RightToLeft), (row, changed, left.Direction));
+        }
+    }
+}
