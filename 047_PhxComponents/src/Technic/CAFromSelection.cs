@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
@@ -17,6 +18,8 @@ namespace Phx.Components.Technic
 {
   public class CAFromSelection : ICAFromSelection
   {
+    // Another version's "no layer" mark (KwLayer.Undefined): a value no row layer holds.
+    private const KwLayer NoLayer = (KwLayer)0xFE;
     #region fields
     /// <summary>
     /// The source state to read all data that are required to build the CA, like the selected rows
@@ -127,7 +130,7 @@ namespace Phx.Components.Technic
       int lastIndex = int.MinValue;
       usedKnitAreaSpans[0] = new List<(PhxSpan<int> knitArea, byte layer, byte kwPieceNumber)>();
       usedKnitAreaSpans[1] = new List<(PhxSpan<int> knitArea, byte layer, byte kwPieceNumber)>();
-      startKwLayer = KwLayer.Undefined;
+      startKwLayer = NoLayer;
       foreach (int rowId in selectedRows)
       {
         #region kw handling
@@ -140,7 +143,7 @@ namespace Phx.Components.Technic
         else
         {
           kwPieceNumber = 0;
-          startKwLayer = KwLayer.Undefined;
+          startKwLayer = NoLayer;
           // A gap in the selection ends the current CA only if colors were already collected, so
           // leading gaps never create an empty CA.
           endOfCa = searchColorList.Count > 0;
@@ -148,8 +151,8 @@ namespace Phx.Components.Technic
         #endregion
 
         IRowData row = srcState.GetRowByIndex(rowId);
-        KwLayer currentLayer = srcState.IsStateKw && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1 ? KwLayer.L1 : KwLayer.FrontLayer;
-        if (startKwLayer == KwLayer.Undefined)
+        KwLayer currentLayer = srcState.IsStateKw && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1 ? KwLayer.L1 : KwLayer.L0;
+        if (startKwLayer == NoLayer)
         {
           startKwLayer = currentLayer;
         }
@@ -246,7 +249,7 @@ namespace Phx.Components.Technic
       IColorArrangementData newCA = actCollection.CreateColorArrangement();
       newCA.Create(Guid.NewGuid(), newCaWidth, 2);
       newCA.MetaData.Name = GetNewCaNameFor(actCollection, TranslationManager.Translation["ColorArrangementShortName"].ToString());
-      newCA.MetaData.FabricType = srcState.IsStateKw ? FabricType.KnittedKw : FabricType.DirectKn;
+      newCA.MetaData.FabricType = srcState.IsStateKw ? FabricType.Kw : FabricType.FullyFashion;
 
       SymbolId[] defaultDefaultSymbols = new SymbolId[newCaWidth];
       NeedleActionId[] defaultNeedleActions = new NeedleActionId[newCaWidth];
@@ -777,7 +780,7 @@ namespace Phx.Components.Technic
 
         for (int actCurPos = actCurrIndStart; actCurPos <= actCurrIndStop; actCurPos++)
         {
-          if (rowNa[actCurPos] == NeedleActionId.ActiveNot)
+          if (rowNa[actCurPos] == NeedleActionId.Not)
           {
             //skip deactivated needles
             continue;
@@ -878,7 +881,7 @@ namespace Phx.Components.Technic
             else if (caSearchColorInfo.Layer != currentLayer)
             {
               //if the layer is different, there may be an mc module also set this flags cause the standard needle is a normal needle here
-              caSearchColorInfo.Layer = KwLayer.Undefined;
+              caSearchColorInfo.Layer = NoLayer;
             }
           }
         }
@@ -1026,7 +1029,7 @@ namespace Phx.Components.Technic
         allKeColorInfos.Add(keKey, keInfo);
       }
 
-      isMultigauge = allKeColorInfos[keKey].ModuleData.ModuleSubType == ModuleSubTypes.MultiGaugeCircular;
+      isMultigauge = allKeColorInfos[keKey].ModuleData.ModuleSubType == ModuleSubTypes.MultiGauge;
       keVisRowCnt = allKeColorInfos[keKey].CntVisRows;
       // KeOffsetY is zero-based, visual row numbers are one-based, so offset 0 reads visual row 1.
       return allKeColorInfos[keKey].GetColorsKeysOfVisualRow(keOffsetY + 1);
@@ -1351,7 +1354,7 @@ namespace Phx.Components.Technic
             //set color more left symbol at left side of each first appeared color
             if (srcState.IsStateKw)
             {
-              if (startKwLayer == KwLayer.FrontLayer)
+              if (startKwLayer == KwLayer.L0)
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 6000 + visRowNumber - 2 : 5000 + visRowNumber - 2);
               }
@@ -1377,7 +1380,7 @@ namespace Phx.Components.Technic
             symbolsOfCaRow[actCaPos - 1] = SymbolId.ArrowInCaWithNeedle;
             if (srcState.IsStateKw)
             {
-              if (startKwLayer == KwLayer.FrontLayer)
+              if (startKwLayer == KwLayer.L0)
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 10000 : 9000);
               }
@@ -1428,7 +1431,7 @@ namespace Phx.Components.Technic
       {
         maxKeKey = Math.Max(maxKeKey, (int) foundModule.Module.Key.Key);
 
-        if (foundModule.Module.ModuleType == ModuleTypes.SinkerJacquardKe)
+        if (foundModule.Module.ModuleType == ModuleTypes.JacquardSymbol)
         {
           mcJacModulesWithKeSymbols.Add((int) foundModule.Module.Key.Key, foundModule.Module);
         }

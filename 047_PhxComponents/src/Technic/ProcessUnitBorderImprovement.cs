@@ -15,7 +15,7 @@ namespace Phx.Components.Technic
     private KwLayer[][] aLayers = null!;
     private FormPieceSeparationFlags[][] aFormPieces = null!;
 
-    public override string UnitAbbreviation => nameof(EvidenceMessageKind.Improvement);
+    public override string UnitAbbreviation => nameof(EvidenceMessageKind.BIM);
 
     public override void Start()
     {
@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
                     // helper searches the previous row from this needle in that direction for the
                     // last position still inside the form piece.
                     var greaterOrSmaller = side == AttribSide.LeftSide ? false : true; // next index to find left side part- look for next needle that is greater than the given index
-                    insideIndex = borderHelper.GetLastInsideFormPositionInDir(aNaFront[prevRow.RowIndex], aFormPieces[prevRow.RowIndex], theNeedleIx: needleIndex, greaterOrSmaller);
+                    insideIndex = borderHelper.GetLastInsideFormPositionInDir(aNaFront[prevRow.RowIndex], aFormPieces[prevRow.RowIndex], nx: needleIndex, greaterOrSmaller);
                   }
                   if (-1 != insideIndex)
                   {
@@ -126,7 +126,7 @@ namespace Phx.Components.Technic
                             if (NeedleActionId.Loop == aNaFront[nextRow.RowIndex][needleIndex])
                             {
                               var greaterOrSmaller2 = side == AttribSide.LeftSide ? false : true; // next index to find left side part- look for next needle that is greater than the given index
-                              nextPosIndex = borderHelper.GetLastInsideFormPositionInDir(aNaFront[nextRow.RowIndex], aFormPieces[nextRow.RowIndex], theNeedleIx: needleIndex, greaterOrSmaller2);
+                              nextPosIndex = borderHelper.GetLastInsideFormPositionInDir(aNaFront[nextRow.RowIndex], aFormPieces[nextRow.RowIndex], nx: needleIndex, greaterOrSmaller2);
                             }
 
                             // The helper returns -1 when it finds no inside position; that ends
@@ -169,7 +169,7 @@ namespace Phx.Components.Technic
                   if (NeedleActionId.Loop == aNaRear[prevRow.RowIndex][needleIndex])
                   {
                     var greaterOrSmaller = side == AttribSide.LeftSide ? false : true; // next index to find left side part- look for next needle that is greater than the given index
-                    insideIndex = borderHelper.GetLastInsideFormPositionInDir(aNaRear[prevRow.RowIndex], aFormPieces[prevRow.RowIndex], theNeedleIx: needleIndex, greaterOrSmaller);
+                    insideIndex = borderHelper.GetLastInsideFormPositionInDir(aNaRear[prevRow.RowIndex], aFormPieces[prevRow.RowIndex], nx: needleIndex, greaterOrSmaller);
                   }
                   if (-1 != insideIndex)
                   {
@@ -209,7 +209,7 @@ namespace Phx.Components.Technic
                             if (NeedleActionId.Loop == aNaRear[nextRow.RowIndex][needleIndex])
                             {
                               var greaterOrSmaller2 = side == AttribSide.LeftSide ? false : true; // next index to find left side part- look for next needle that is greater than the given index
-                              nextPosIndex = borderHelper.GetLastInsideFormPositionInDir(aNaRear[nextRow.RowIndex], aFormPieces[nextRow.RowIndex], theNeedleIx: needleIndex, greaterOrSmaller2);
+                              nextPosIndex = borderHelper.GetLastInsideFormPositionInDir(aNaRear[nextRow.RowIndex], aFormPieces[nextRow.RowIndex], nx: needleIndex, greaterOrSmaller2);
                             }
 
                             if (-1 == nextPosIndex) break;

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic
 
         public override string UnitAbbreviation
         {
-            get { return EvidenceMessageKind.DynamicUnit.ToString(); }
+            get { return EvidenceMessageKind.CCT.ToString(); }
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Phx.Components.Technic
 	/// </summary>
 	public class ProcessUnitCombineTransferRows : ProcessUnitBase, IProcessUnitCombineTransferRows
 	{
-		public override string UnitAbbreviation => EvidenceMessageKind.CombineTransferRows.ToString();
+		public override string UnitAbbreviation => EvidenceMessageKind.CTR.ToString();
 
 		/// <inheritdoc />
 		public override void Start()

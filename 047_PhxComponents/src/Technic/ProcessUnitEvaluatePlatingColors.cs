@@ -41,7 +41,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public override string UnitAbbreviation
         {
-            get { return EvidenceMessageKind.ProcessUnitEvaluatePlatingColors.ToString(); }
+            get { return EvidenceMessageKind.EPC.ToString(); }
         }
         #endregion IReport members
 

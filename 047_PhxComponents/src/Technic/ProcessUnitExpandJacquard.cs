@@ -590,8 +590,8 @@ namespace Phx.Components.Technic
 							{
 								start_e = host.Module.MetaData.ValidOfVersion < 0;
 
-								if (host.Module.ModuleType == ModuleTypes.JacquardPicture &&
-									host.Module.ModuleSubType == ModuleSubTypes.C_JacquardPictureCounterWarn)
+								if (false /* other version: host.Module.ModuleType == ModuleTypes.JacquardPicture &&
+									host.Module.ModuleSubType == ModuleSubTypes.C_JacquardPictureCounterWarn */)
 								{
 									start_f = true;
 								}
@@ -625,8 +625,8 @@ namespace Phx.Components.Technic
 							if (host != null)
 							{
 								start_e = host.Module.MetaData.ValidOfVersion < 0;
-								if (host.Module.ModuleType == ModuleTypes.JacquardPicture &&
-									host.Module.ModuleSubType == ModuleSubTypes.C_JacquardPictureCounterWarn)
+								if (false /* other version: host.Module.ModuleType == ModuleTypes.JacquardPicture &&
+									host.Module.ModuleSubType == ModuleSubTypes.C_JacquardPictureCounterWarn */)
 								{
 									start_f = true;
 								}
@@ -881,7 +881,7 @@ namespace Phx.Components.Technic
 			}
 
 			NeedleDataKind[] kindsToClear = Enum.GetValues(typeof(NeedleDataKind)).OfType<NeedleDataKind>()
-				.Where(dk => dk != NeedleDataKind.Shape && dk != NeedleDataKind.ShapePartNumber && dk != NeedleDataKind.SourceNeedle)
+				.Where(dk => true /* other version: dk != NeedleDataKind.Shape */ && true /* other version: dk != NeedleDataKind.ShapePartNumber */ && dk != NeedleDataKind.SourceNeedle)
 				.ToArray();
 			fromRow.ClearNeedles(pos, count, false, kindsToClear);
 
@@ -893,8 +893,8 @@ namespace Phx.Components.Technic
 			keOffsetY.Fill(pos, count, 0);
 			keOffsetX.Fill(pos, count, 0);
 			keKey.Fill(pos, count, KeKey16.Empty);
-			actionFront.Fill(pos, count, NeedleActionId.Empty);
-			actionRear.Fill(pos, count, NeedleActionId.Empty);
+			actionFront.Fill(pos, count, NeedleActionId.Undefined);
+			actionRear.Fill(pos, count, NeedleActionId.Undefined);
 			jacquardKey.Fill(pos, count, JKey16.Empty);
 
 			fromRow.Set(NeedleDataKind.SourceNeedle, sourceNeedle);

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic
         {
             get
             {
-                return EvidenceMessageKind.HandleWeftyarns.ToString();
+                return EvidenceMessageKind.HWY.ToString();
             }
         }
         //------------------------------------------------------------------------------
@@ -183,7 +183,7 @@ namespace Phx.Components.Technic
                         var posRear = pos - rackingRearValue;
 
                         // Front
-                        if (actualWheelNeedleChartNew[pos] == NeedleActionId.StitchTransfer || actualWheelNeedleChartNew[pos] == NeedleActionId.NA || actualWheelNeedleChartNew[pos] == NeedleActionId.DoubleCourse)
+                        if (actualWheelNeedleChartNew[pos] == NeedleActionId.StitchTransfer || actualWheelNeedleChartNew[pos] == NeedleActionId.Not || actualWheelNeedleChartNew[pos] == NeedleActionId.DoubleCourse)
                         {
                             // Positions that were transfers or unused become plating actions in
                             // the weft row. Existing plating actions are kept, and any other
@@ -197,7 +197,7 @@ namespace Phx.Components.Technic
 
                         // Rear
                         if (actualWheelRearNeedleChartNew[posRear] == NeedleActionId.StitchTransfer || 
-                            actualWheelRearNeedleChartNew[posRear] == NeedleActionId.NA || 
+                            actualWheelRearNeedleChartNew[posRear] == NeedleActionId.Not || 
                             actualWheelRearNeedleChartNew[posRear] == NeedleActionId.DoubleCourse)
                         {
                             // A transfer, empty or double-course rear needle overrides the front

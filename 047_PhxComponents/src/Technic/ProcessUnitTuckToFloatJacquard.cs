@@ -396,7 +396,7 @@ public class ProcessUnitTuckToFloatJacquard : ProcessUnitTechnicBase
 
                 break;
             }
-            case JacquardPictureSide.Rear:
+            case JacquardPictureSide.Back:
             {
                 if (needleAllocationFrontReadOnly[pos] != 0)
                 {

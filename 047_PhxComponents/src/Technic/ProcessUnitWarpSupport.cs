@@ -32,7 +32,7 @@ namespace Phx.Components.Technic
 
 		#endregion
 
-		public override string UnitAbbreviation => EvidenceMessageKind.WarpSupport.ToString();
+		public override string UnitAbbreviation => EvidenceMessageKind.WSU.ToString();
 
 		public override void Start()
 		{
