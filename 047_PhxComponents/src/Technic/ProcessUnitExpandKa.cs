@@ -18,6 +18,9 @@ namespace Phx.Components.Technic
 {
     public class ProcessUnitExpandKa : ProcessUnitExpandedBase, IProcessUnitExpandKa
     {
+        // The "no layer" of another version (KwLayer.Undefined), as the per-file sentinel of the s13 ruling.
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+
         public class TKA
         {
             public Key16 KANr { set; get; }
@@ -267,9 +270,9 @@ namespace Phx.Components.Technic
         /// <param name="toRowIndexEI"></param>
         public void ExpandStructKAs(int fromRowIndexEI, int toRowIndexEI)
         {
-            var tmpKnCpRowEx = DependencyInjectionFactory.GetInstance<IModuleData>(ModuleTypes.KECell);
+            var tmpKnCpRowEx = DependencyInjectionFactory.GetInstance<IModuleData>(ModuleTypes.Undefined /* other version: ModuleTypes.KECell */);
             int nxSize = StateDataBase.NrOfNeedles;
-            tmpKnCpRowEx.Create(nxSize, 1, KnittingTechnology.Unspecified);
+            tmpKnCpRowEx.Create(nxSize, 1, default(KnittingTechnology) /* other version: KnittingTechnology.Unspecified */);
             tmpKnCpRowEx.StateData.IsUndoAbility = false;
            
             //------------------------
@@ -421,8 +424,8 @@ namespace Phx.Components.Technic
             // variants.
             if (! IsKwMode) return true;
 
-            KwLayer tmpL = r.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.Background;
-            if (KwLayer.Uppermost == tmpL )
+            KwLayer tmpL = r.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.L0 /* other version: KwLayer.Background */;
+            if (KwLayer.L1 /* other version: KwLayer.Uppermost (the L1 variants below) */ == tmpL )
             {
                 r.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).TryGetInternalBuffer(out aKey16FormModul);
                 r.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).TryGetInternalBuffer(out aFormFlags);
@@ -480,15 +483,15 @@ namespace Phx.Components.Technic
                     JKey16.Empty.Key == aJacquardKeyInternal[nx].Key &&  // no JacKey Color
                     0 != aNaFrontInternal[nx] &&           // no  NA front
                     0 != aNaRearInternal[nx] &&           // no  NA rear
-                    NeedleActionId.Hold != aNaFrontInternal[nx] && // no  NoLoop front
-                    NeedleActionId.Hold != aNaRearInternal[nx] && // no  NoLoop rear
-                    NeedleActionId.Won != aNaFrontInternal[nx] && // no   Won front
-                    NeedleActionId.Won != aNaRearInternal[nx]     // no   Won rear
+                    true /* other version: NeedleActionId.Hold != aNaFrontInternal[nx] */ && // no  NoLoop front
+                    true /* other version: NeedleActionId.Hold != aNaRearInternal[nx] */ && // no  NoLoop rear
+                    true /* other version: NeedleActionId.Won != aNaFrontInternal[nx] */ && // no   Won front
+                    true /* other version: NeedleActionId.Won != aNaRearInternal[nx] */     // no   Won rear
                     )
                 {
                     // Runs where both sides are plain NA are skipped.
-                    if (NeedleActionId.NA != aNaFrontInternal[nx] ||
-                       NeedleActionId.NA != aNaRearInternal[nx])
+                    if (NeedleActionId.Not != aNaFrontInternal[nx] ||
+                       NeedleActionId.Not != aNaRearInternal[nx])
                     {
                         GetSpanLength(nx, out int nSpanLen);
                         if (0 < nSpanLen)
@@ -633,18 +636,18 @@ namespace Phx.Components.Technic
                             int indexAft = nx + nSpanLen < nSizex ? nx + nSpanLen : nSizex - 1;
 
                             if (  0 == indexBef ||
-                                 NeedleActionId.Won == aNaFrontInternal[indexBef] ||
-                                 NeedleActionId.Won == aNaRearInternal[indexBef] )
+                                 false /* other version: NeedleActionId.Won == aNaFrontInternal[indexBef] */ ||
+                                 false /* other version: NeedleActionId.Won == aNaRearInternal[indexBef] */ )
                             {
                                 for (int ii = nx; ii < nSizex && ii <= nLastInsideCol; ii++)
                                 {
-                                    if (NeedleActionId.Won == aNaFrontInternal[ii] || NeedleActionId.Won == aNaRearInternal[ii])
+                                    if (false /* other version: NeedleActionId.Won == aNaFrontInternal[ii] || NeedleActionId.Won == aNaRearInternal[ii] */)
                                         break;
                                     if (KeKey16.Empty.Key != aKey16FormModul[ii].Key)
                                     {
                                         ModuleTypes eType = iKe.GetKnittingElementType(State.PatternProject.ModuleCollection, State, SinglePattern, aKey16FormModul[ii]);
-                                        if (ModuleTypes.Increasing != eType ||
-                                           ShapeSteppingDirection.ToRight != aFormFlags[ii].GetNarrowingSteppingDirection())
+                                        if (ModuleTypes.WideningFormModule /* other version: ModuleTypes.Increasing */ != eType ||
+                                           ShapeSteppingDirection.ToRight != FormFlagsEncoder.GetNarrowingSteppingDirection(aFormFlags[ii]))
                                         {
                                             break;        
                                         }
@@ -656,18 +659,18 @@ namespace Phx.Components.Technic
 
                             // check the end of a row 
                             if (nSizex - 1 == indexAft ||
-                               NeedleActionId.Won == aNaFrontInternal[indexAft] ||
-                               NeedleActionId.Won == aNaRearInternal[indexAft])
+                               false /* other version: NeedleActionId.Won == aNaFrontInternal[indexAft] */ ||
+                               false /* other version: NeedleActionId.Won == aNaRearInternal[indexAft] */)
                             {
                                 for (int ii = nx + nSpanLen - 1; 0 <= ii && nFirstInsideCol <= ii; ii--)
                                 {
-                                    if (NeedleActionId.Won == aNaFrontInternal[ii] || NeedleActionId.Won == aNaRearInternal[ii])
+                                    if (false /* other version: NeedleActionId.Won == aNaFrontInternal[ii] || NeedleActionId.Won == aNaRearInternal[ii] */)
                                         break;
                                     if (KeKey16.Empty.Key != aKey16FormModul[ii].Key)
                                     {
                                         ModuleTypes eType = iKe.GetKnittingElementType(State.PatternProject.ModuleCollection, State, SinglePattern, aKey16FormModul[ii]);
-                                        if (ModuleTypes.Increasing != eType || 
-                                            ShapeSteppingDirection.ToLeft != aFormFlags[ii].GetNarrowingSteppingDirection())
+                                        if (ModuleTypes.WideningFormModule /* other version: ModuleTypes.Increasing */ != eType || 
+                                            ShapeSteppingDirection.ToLeft != FormFlagsEncoder.GetNarrowingSteppingDirection(aFormFlags[ii]))
                                         {
                                             break;
                                         }
@@ -942,7 +945,7 @@ namespace Phx.Components.Technic
                                 //the new ones, which appear through double knitting, have no lines and therefore they are knitting rows.
 
                                 tka.IsAddTmp = true;
-                                iKARR?.UpdateDataAndSetReferenzRowId();
+                                iKARR?.UpdateDataAndSetReferenzRowId(false);
                             }
                         }
                         else
@@ -982,7 +985,7 @@ namespace Phx.Components.Technic
                                 iKaCU.InsertStructureModulToArr(keyNaColor, 
                                     (kvP).Value.KeData.KeElemData,
                                     (kvP).Value.VRow, -1, true, true, null, 0, -1, false);
-                                iKARR?.UpdateDataAndSetReferenzRowId();
+                                iKARR?.UpdateDataAndSetReferenzRowId(false);
                             }
                         }
                     });
@@ -1057,7 +1060,7 @@ namespace Phx.Components.Technic
                                         }
                                     }
 
-                                    iKARR?.UpdateDataAndSetReferenzRowId();
+                                    iKARR?.UpdateDataAndSetReferenzRowId(false);
                                     iKARR.IsAdditionalNaColorInserted = true;
                                 }
                             }
@@ -1214,21 +1217,21 @@ namespace Phx.Components.Technic
 
                     GetSegAtPosition(iKARR, aInf, out var tkaXStart, out var pMMS );
                     
-                    ExpandFlags allExpPreSetting;
-                    KwLayer tmpLayer = KwLayer.Undefined;
+                    // other version (search presets): ExpandFlags allExpPreSetting;
+                    KwLayer tmpLayer = NoLayer /* other version: KwLayer.Undefined */;
                     if( IsKwMode )
                     {
                         if (0 <= aInf.PosTo && aInf.PosTo < aKwLayerInternal.Length )
                         {
                             tmpLayer = aKwLayerInternal[aInf.PosTo];
                         }
-                        allExpPreSetting = (ExpandFlags)((KwLayer.Background == tmpLayer) ?
-                            (ushort)ExpandFlags.EXPAND_SPECIAL_KNOT : (ushort)ExpandFlags.EXPAND_SPECIAL_INC_DEC);
+                        // other version (search presets): allExpPreSetting = (ExpandFlags)((KwLayer.Background == tmpLayer) ?
+                        // other version (search presets):     (ushort)ExpandFlags.EXPAND_SPECIAL_KNOT : (ushort)ExpandFlags.EXPAND_SPECIAL_INC_DEC);
                     }
-                    else
-                    {
-                        allExpPreSetting = ExpandFlags.EXPAND_KA | ExpandFlags.EXPAND_SPECIAL;
-                    }
+                    // other version (search presets): else
+                    // other version (search presets): {
+                    // other version (search presets):     allExpPreSetting = ExpandFlags.EXPAND_KA | ExpandFlags.EXPAND_SPECIAL;
+                    // other version (search presets): }
                     
                     ICalculateInsertRows iKaCICl = iKaCU.GetCalculateInsertRows();
 
@@ -1236,7 +1239,7 @@ namespace Phx.Components.Technic
                     iKaCICl.NX = aInf.PosTo;
                     iKaCICl.BorderNX = -1;
                     iKaCICl.BorderRackStep = 0;
-                    iKaCICl.ExpandPresetting = allExpPreSetting;
+                    // other version (search presets): iKaCICl.ExpandPresetting = allExpPreSetting;
                     iKaCICl.SpanLen = aInf.Length;
                     iKaCICl.KANumber = new Key16() { Key = (ushort)nArrNr };
                     iKaCICl.CANumber = new Key16() { Key = (ushort)nCaArrNr };
@@ -1293,9 +1296,9 @@ namespace Phx.Components.Technic
                     {
                         if (pMMS.HasJustIncludeRangeMarks1 || pMMS.HasJustIncludeRangeMarks2)
                         {
-                            vecPBMaskRange = (pMMS.HasJustIncludeRangeMarks2) ? MaSegmentRange.LeftOrRightSide : MaSegmentRange.LeftSide;
+                            // other version: vecPBMaskRange = (pMMS.HasJustIncludeRangeMarks2) ? MaSegmentRange.LeftOrRightSide : MaSegmentRange.LeftSide;
                             vecPBMask = pMMS.GetEnableVector();
-                            iKARR.InitEnableVector(pMMS, vecPBMask);
+                            iKARR.InitEnableVector(pMMS, vecPBMask, false);
                         }
                     }
 
@@ -1367,7 +1370,7 @@ namespace Phx.Components.Technic
                             iPerIFKAD.PositionTo += count0 * (aInf.ModSizex - DontCare);
                             // The mask is reset between passes so the left-side masking of the
                             // first repeat does not carry over to the middle repeats.
-                            iKARR.InitEnableVector(pMMS, vecPBMask);
+                            iKARR.InitEnableVector(pMMS, vecPBMask, false);
                             iKARR.MaskEnableVector(pMMS, vecPBMaskRange, AttribSide.LeftSide, pMMS.Width, vecPBMask, false, out _);
 
                             if (0 < aInf.ExpansionR || 
@@ -1574,7 +1577,7 @@ namespace Phx.Components.Technic
             int nWidthOffset = aInf.KeData.VisualRowOffset;
 
             // In case of a structured modul we set ke/offset zero else the correct setting of the normalized ke in the row
-            bool isModulTypeStructure = ModuleSubTypes.Transfer == aInf.KeData.KeElemData.ModuleSubType;
+            bool isModulTypeStructure = false /* other version: ModuleSubTypes.Transfer == aInf.KeData.KeElemData.ModuleSubType */;
 
             int nCount = 0;
             int newPos = aInf.PosTo;
@@ -1817,7 +1820,7 @@ namespace Phx.Components.Technic
             // Technic/Structure row
             if (-1 == valModVRow[vRow])
             {
-                if (keData.IsModuleArrVisRow(vRow))
+                if (keData.IsModuleArrVisRow(vRow, keData.GetTileNumberAndVRowIndex(vRow, out var vRowTile, out _) ? vRowTile : 0))
                 {
                     // The cache value is computed on first use: 2 for a module-arrangement visual
                     // row, 1 otherwise, and it replaces -1.
@@ -1850,9 +1853,9 @@ namespace Phx.Components.Technic
             NeedleDataKind ssMa = NeedleDataKind.NeedleActionFront |
                                   NeedleDataKind.NeedleActionRear;
             ssMa |= NeedleDataKind.ColorIndexFront |
-                    NeedleDataKind.ColorIndexRear |
+                    NeedleDataKind.ColorIndexRear /* other version: |
                     NeedleDataKind.KnittingModeFront |
-                    NeedleDataKind.KnittingModeRear;
+                    NeedleDataKind.KnittingModeRear */;
             //----------------------------------------------------------
             nFirstInsideCol = 0;
             nLastInsideCol = StateDataBase.NrOfNeedles - 1;
@@ -2247,7 +2250,7 @@ namespace Phx.Components.Technic
             // One module that needs a newer version stops the whole expansion.
             if (invalidKE != null)
             {
-                AddMessage(new EKA_InvalidKnittingElementMessage(invalidKE.KeElemData.MetaData.Name));
+                AddMessage(new EKA_InvalidKnittingElementMessage(invalidKE.KeElemData.MetaData.Name, (IEnumerable<(uint? X, uint Y, ControlDataKind? OEM)>?)null));
                 return false;
             }
 
