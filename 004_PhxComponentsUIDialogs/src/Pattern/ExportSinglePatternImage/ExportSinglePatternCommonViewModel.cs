@@ -26,27 +26,34 @@ namespace Phx.Components.UI.Dialogs.Pattern.ExportSinglePatternImage
         {
             // Each list holds one item per enum value the dialog offers; values not listed here
             // cannot be picked in the UI even if the enum has them.
+            // BMP is another version's format (ExportFileFormatCpp has Png, Jpeg, Tiff).
             FileFormats = [
-                new ExportFileFormatItemViewModel(ExportFileFormatCpp.BMP),
-                new ExportFileFormatItemViewModel(ExportFileFormatCpp.JPEG),
-                new ExportFileFormatItemViewModel(ExportFileFormatCpp.PNG)
+                // other version: new ExportFileFormatItemViewModel(ExportFileFormatCpp.BMP),
+                new ExportFileFormatItemViewModel(ExportFileFormatCpp.Jpeg),
+                new ExportFileFormatItemViewModel(ExportFileFormatCpp.Png)
             ];
 
+            // The size from the dpi (the mode in which LoadOptions reads Dpi) and the exact size in
+            // pixels (the mode in which it reads the pixel sizes).
             SizeOptions = [
-                new ExportSizeOptionItemViewModel(ExportSizeOptionCpp.SAME_SIZE_AS_PIXELCARD),
-                new ExportSizeOptionItemViewModel(ExportSizeOptionCpp.EXACT_SIZE_IN_PIXEL)
+                new ExportSizeOptionItemViewModel(ExportSizeOptionCpp.Dpi),
+                new ExportSizeOptionItemViewModel(ExportSizeOptionCpp.Pixel)
             ];
 
+            // The sources with and without the alignment rectangle are another version's
+            // (ExportSourceCpp has CompletePattern, SelectedPart, CurrentView).
             Sources = [
-                new ExportSourceItemViewModel(ExportSourceCpp.SELECTION_ONLY),
-                new ExportSourceItemViewModel(ExportSourceCpp.WITHOUT_ALIGNMENT_RECTANGLE),
-                new ExportSourceItemViewModel(ExportSourceCpp.WITH_ALIGNMENT_RECTANGLE)
+                new ExportSourceItemViewModel(ExportSourceCpp.SelectedPart),
+                // other version: new ExportSourceItemViewModel(ExportSourceCpp.WITHOUT_ALIGNMENT_RECTANGLE),
+                // other version: new ExportSourceItemViewModel(ExportSourceCpp.WITH_ALIGNMENT_RECTANGLE)
             ];
 
+            // The three modes are another version's (StitchDisplayMode has Expanded, Collapsed,
+            // Relaxed, ShapeAdjusted, RelaxedSteps; nothing shows which of them is meant).
             StitchDisplayModes = [
-                new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.Basic),
-                new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.StitchTypes),
-                new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.GaugeDensity)
+                // other version: new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.Basic),
+                // other version: new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.StitchTypes),
+                // other version: new ExportStitchDisplayModeItemViewModel(StitchDisplayMode.GaugeDensity)
             ];
 
             // The version strings are plain text and are copied as they stand into
@@ -175,26 +182,26 @@ namespace Phx.Components.UI.Dialogs.Pattern.ExportSinglePatternImage
                             exportSettings.KeepAspectRatio = keepAspectRatio;
                         }
                         break;
-                    // Dpi is only taken when SizeOption is already SAME_SIZE_AS_PIXELCARD, which
+                    // Dpi is only taken when SizeOption is already Dpi, which
                     // relies on SizeOption appearing earlier in the element; otherwise the saved
                     // Dpi is dropped. Invariant culture matches the invariant formatting
                     // XAttribute uses, so "96.5" reads back the same on any locale.
                     case SaveableOptionEnum.Dpi:
-                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float dpi) && exportSettings.SizeOption == ExportSizeOptionCpp.SAME_SIZE_AS_PIXELCARD)
+                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float dpi) && exportSettings.SizeOption == ExportSizeOptionCpp.Dpi)
                         {
                             exportSettings.Dpi = dpi;
                         }
                         break;
-                    // Height and width are only restored in EXACT_SIZE_IN_PIXEL mode, again
+                    // Height and width are only restored in Pixel mode, again
                     // needing SizeOption to come first in the element.
                     case SaveableOptionEnum.HeightInPixel:
-                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float heightInPixel) && exportSettings.SizeOption == ExportSizeOptionCpp.EXACT_SIZE_IN_PIXEL)
+                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float heightInPixel) && exportSettings.SizeOption == ExportSizeOptionCpp.Pixel)
                         {
                             exportSettings.HeightInPixel = heightInPixel;
                         }
                         break;
                     case SaveableOptionEnum.WidthInPixel:
-                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float widthInPixel) && exportSettings.SizeOption == ExportSizeOptionCpp.EXACT_SIZE_IN_PIXEL)
+                        if (float.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float widthInPixel) && exportSettings.SizeOption == ExportSizeOptionCpp.Pixel)
                         {
                             exportSettings.WidthInPixel = widthInPixel;
                         }
@@ -408,9 +415,11 @@ namespace Phx.Components.UI.Dialogs.Pattern.ExportSinglePatternImage
             u3mExport.U3MFormat = exportSettings.U3MFormat;
             u3mExport.PngOptionWithAlpha = exportSettings.PngOptionWithAlpha;
             u3mExport.JpegOptionQuality = exportSettings.JpegOptionQuality;
-            u3mExport.FileFormat = exportSettings.FileFormat;
-            u3mExport.SizeOption = exportSettings.SizeOption;
-            u3mExport.Source = exportSettings.Source;
+            // The exporter's own enums hold the same members in the same order (png/jpeg, Dpi/Pixel,
+            // CompletePattern/SelectedPart/CurrentView).
+            u3mExport.FileFormat = (IU3MExport.EFileFormat)exportSettings.FileFormat;
+            u3mExport.SizeOption = (IU3MExport.ESizeOption)exportSettings.SizeOption;
+            u3mExport.Source = (IU3MExport.ESource)exportSettings.Source;
             u3mExport.SelectionMinNeedle = exportSettings.SelectionMinNeedle;
             u3mExport.SelectionMaxNeedle = exportSettings.SelectionMaxNeedle;
             u3mExport.SelectionMinRow = exportSettings.SelectionMinRow;
