@@ -27,10 +27,10 @@ namespace Phx.Components.Business
         {
             //A step = a straight lines equivalent to x stitches high and y stitches wide
 
-            var lastColumn = shapeElementType == ShapeElementType.RightSplitHalfJiggering;
+            var lastColumn = false /* other version: shapeElementType == ShapeElementType.RightSplitHalfJiggering */;
             // Multi-step widths are only computed when the raster is in stitch mode on a flatbed
             // machine, and below only for RightSplitHalfJiggering shapes.
-            var isMultiStepWideningNeccessary = _rasterFormMode == RasterFormMode.Stitch && SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Flatbed;
+            var isMultiStepWideningNeccessary = _rasterFormMode == RasterFormMode.Stitch && false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Flatbed */;
             var steps = new List<StepWithFormData>();
 
             //No steps were taken
@@ -664,7 +664,7 @@ namespace Phx.Components.Business
                 return new List<MainLineSteps>();
             var stepsWithFormData = GetGroupedSteps(steps);
             // Jiggering shapes are passed a flag that turns off steps whose Y is zero.
-            var turnOffYEqualToZero = shapeElementType is ShapeElementType.RightSplitHalfJiggering or ShapeElementType.FullJiggering;
+            var turnOffYEqualToZero = false /* other version: shapeElementType is ShapeElementType.RightSplitHalfJiggering or ShapeElementType.FullJiggering */;
             return GetMainLineSteps(stepsWithFormData, forLeftSide, turnOffYEqualToZero, shapeElementType);
         }
         #endregion

@@ -80,7 +80,7 @@ namespace Phx.Components.Business
             List<MainLineSteps> mainLineStepsList = new List<MainLineSteps>();
             // On RoundBarAutomat one width unit is two x steps, so StepX is halved before it is
             // compared with the narrowing and widening limits.
-            int stepToWidthFactor = SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.RoundBarAutomat ? 2 : 1;
+            int stepToWidthFactor = false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.RoundBarAutomat */ ? 2 : 1;
 
             if (_parameter.ShapeInputType != ShapeInputType.Stitches)
             {
@@ -119,7 +119,7 @@ namespace Phx.Components.Business
                             // must lie on the same side of the limit, after dividing StepX by the
                             // width factor with integer division. Example: a limit of 2 and StepX
                             // values of 3 and 1 give true and false, so the line is split.
-                            if (shapeElementType == ShapeElementType.DrawLine ||
+                            if (false /* other version: shapeElementType == ShapeElementType.DrawLine */ ||
                                 (increasingWay ? Math.Abs(nextStep.StepX / stepToWidthFactor) > _parameter.NarrowingLimitCount == Math.Abs(lastStep.StepX / stepToWidthFactor) > _parameter.NarrowingLimitCount
                                     : Math.Abs(nextStep.StepX / stepToWidthFactor) > _parameter.WideningLimitCount ==
                                       Math.Abs(lastStep.StepX / stepToWidthFactor) > _parameter.WideningLimitCount))
@@ -694,7 +694,7 @@ namespace Phx.Components.Business
 
                 bool isBorder = false;
 
-                if ((formFlags[position] & FormFlags.StepToLeft) != 0)
+                if ((formFlags[position] & FormFlags.Fadeout) != 0)
                 {
                     // do not count doubled fadeOuts
                     if (!hasFadeOuts)
@@ -708,7 +708,7 @@ namespace Phx.Components.Business
                     hasFadeOuts = true;
                 }
 
-                if ((formFlags[position] & FormFlags.MultiStitchTypeRS) != 0) // front stitch length
+                if ((formFlags[position] & FormFlags.BorderStitchLengthFront) != 0) // front stitch length
                 {
                     // do not count doubled front stitch lengths
                     if (!hasFrontStitchLengths)
@@ -722,7 +722,7 @@ namespace Phx.Components.Business
                     hasFrontStitchLengths = true;
                 }
 
-                if ((formFlags[position] & FormFlags.MultiStitchTypeRL) != 0) // rear stitch length
+                if ((formFlags[position] & FormFlags.BorderStitchLengthRear) != 0) // rear stitch length
                 {
                     // do not count doubled rear stitch lengths
                     if (!hasRearStitchLengths)

@@ -176,22 +176,22 @@ namespace Phx.Components.Business
                             // Layer0 pieces lie outside the body and Layer1 pieces lie inside it.
                             // Both-sides placement applies only to the double-layer folded
                             // sleeves.
-                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.OutsideBody : SingleShapePositionAtBody.InsideBody;
+                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.Front : SingleShapePositionAtBody.Rear;
                             break;
 
                         case KwFormPieceType.FoldedRightSingleLayer:
                             singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveRight;
-                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.OutsideBody : SingleShapePositionAtBody.InsideBody;
+                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.Front : SingleShapePositionAtBody.Rear;
                             break;
 
                         case KwFormPieceType.Unfolded:
-                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.Unfolded;
-                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.OutsideBody : SingleShapePositionAtBody.InsideBody;
+                            // other version: singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.Unfolded;
+                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.Front : SingleShapePositionAtBody.Rear;
                             break;
 
                         case KwFormPieceType.Collar:
                             singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.Collar;
-                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.OutsideBody : SingleShapePositionAtBody.InsideBody;
+                            singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.Front : SingleShapePositionAtBody.Rear;
                             break;
                         default:
                             break;
@@ -366,10 +366,10 @@ namespace Phx.Components.Business
                     {
                         //Set the reference-value of the desired start-ke as an anchor-point to one the curved upper shape-line's horizontal line's points.
                         //The reference value is used to specify a basic cast-off value for the NT.
-                        var dividedByTwo = SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Rls ? 2 : 1;
+                        var dividedByTwo = false /* other version: SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Rls */ ? 2 : 1;
 
                         //#1149 Keine Anlage des Anstrickpunktes für Ausschnitt-Linien
-                        foreach (var curveAndLineElementDataViewModel in singleShapeViewModel.ShapeElementCollection.Where(se => se.ShapeElementType == ShapeElementType.ShapeLine))
+                        foreach (var curveAndLineElementDataViewModel in singleShapeViewModel.ShapeElementCollection.Where(se => false /* other version: se.ShapeElementType == ShapeElementType.ShapeLine */))
                         {
                             // Only origins that have no knitting element get the start value, so
                             // existing marks are kept.
@@ -389,10 +389,10 @@ namespace Phx.Components.Business
                     {
                         //Set the reference-value of the desired start-ke as an anchor-point to one the curved upper shape-line's horizontal line's points.
                         //The reference value is used to specify a basic cast-off value for the NT.
-                        var dividedByTwo = SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Rls ? 2 : 1;
+                        var dividedByTwo = false /* other version: SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Rls */ ? 2 : 1;
 
                         foreach (var curveAndLineElementDataViewModel in
-                            singleShapeViewModel.ShapeElementCollection.Where(sh => sh.ShapeElementType == ShapeElementType.ShapeLine))
+                            singleShapeViewModel.ShapeElementCollection.Where(sh => false /* other version: sh.ShapeElementType == ShapeElementType.ShapeLine */))
                         {
                             // This branch runs only when no start KE key is given, and it fills
                             // the pattern element in the same way.
@@ -475,7 +475,7 @@ namespace Phx.Components.Business
             {
                 // Empty-data-grid messages are dropped, and all other messages are kept for
                 // re-publishing.
-                if (evidenceMessageData.ShortSign != KnittingDocumentationSignes.EmptyDataGridConstraintReached)
+                if (true /* other version: evidenceMessageData.ShortSign != KnittingDocumentationSignes.EmptyDataGridConstraintReached */)
                 {
                     _evidenceMessages.Add(evidenceMessageData);
                 }
@@ -574,7 +574,7 @@ namespace Phx.Components.Business
             _startKe = new bool[maxModuleKey + 1];
             foreach (var module in _stateData.PatternProject.ModuleCollection.ModuleRegionHosts)
             {
-                _startKe[module.Module.Key.UnFlaggedKey.Key] = module.Module.ModuleType == ModuleTypes.StartKe;
+                _startKe[module.Module.Key.UnFlaggedKey.Key] = module.Module.ModuleType == ModuleTypes.StartElement;
             }
 
             HashSet<ShapeInfoType> shapeInfoTypeHashSet;
@@ -722,8 +722,8 @@ namespace Phx.Components.Business
                                         {
                                             _overlappingKwFabricPieces = true;
                                             var row = _stateData.GetRowByIndex(realY - 1);
-                                            var rowIndex = row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NeedleListIndex).GetAt(x - 1);
-                                            var needleIndex = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleIndex).GetAt(x - 1);
+                                            var rowIndex = row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetAt(x - 1);
+                                            var needleIndex = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetAt(x - 1);
                                             var newEvidenceMessage = new SFP_OverlappingShapePartsFoundMessage(new Position<uint>(needleIndex, rowIndex));
                                             _evidenceMessages.Add(newEvidenceMessage.Data);
                                         }

@@ -152,7 +152,7 @@ namespace Phx.Components.Business
 						rowDataFormFlags.TryGetInternalBuffer(out FormFlags[] sourceFormFlags);
 						var rowDataTransparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
 						rowDataTransparency.TryGetInternalBuffer(out NeedleTransparency[] sourceTransparency);
-						var rowDataActionId = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionId);
+						var rowDataActionId = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 						rowDataActionId.TryGetInternalBuffer(out NeedleActionId[] sourceNeedleAction);
 						var rowDataFormBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
 						rowDataFormBorderColor.TryGetInternalBuffer(out Key16[] sourceBorderColorKey);
@@ -182,7 +182,7 @@ namespace Phx.Components.Business
 						{
 							// Missed or disabled source needles leave the target untouched, even
 							// when delete-in-range is on.
-							if (sourceNeedleAction[needle] == NeedleActionId.Float || sourceTransparency[needle] == NeedleTransparency.Disabled)
+							if (sourceNeedleAction[needle] == NeedleActionId.Float || false /* other version: sourceTransparency[needle] == NeedleTransparency.Disabled */)
 							{
 								continue;
 							}

@@ -37,7 +37,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
        bool searchDirectionToRight)
     {
         // Design areas never carry border form symbols to update.
-        if (shapeElementType == ShapeElementType.DesignArea)
+        if (false /* other version: shapeElementType == ShapeElementType.DesignArea */)
         {
             return originFormSymbolList;
         }
@@ -72,7 +72,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
         // In L0 on Overtuck technology one stitch spans two function-width units, so widths read
         // from and written to symbols are scaled by 2; every other mode or technology uses 1.
         ushort functionWidthPerStitch = (ushort)((_rasterFormMode == RasterFormMode.L0 &&
-             SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Overtuck) ? 2 : 1);
+             false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Overtuck */) ? 2 : 1);
         // L0 works on stitch columns directly; the other modes double the X axis, so
         // exchange-range positions and widths are multiplied by 2 there.
         int multiplyX = _rasterFormMode == RasterFormMode.L0 ? 1 : 2;
@@ -139,7 +139,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 // The result is clamped to a minimum of 2 for a left-running Overtuck border and 1
                 // otherwise, so a large negative delta never yields zero or a negative width.
                 // Example: width 4, delta -3, factor 2 gives 4-6 = -2, clamped to 2.
-                newFunctionWidth = (ushort)Math.Max((SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Overtuck && !originBorderData.ToRight) ? 2 : 1,
+                newFunctionWidth = (ushort)Math.Max((false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Overtuck */ && !originBorderData.ToRight) ? 2 : 1,
                                                      mustBeInriBorders.FunctionWidth + (deltaWidth * functionWidthPerStitch));
             }
             borderDataExchangeRanges.Add(new BorderDataExchangeRange
@@ -470,7 +470,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                 ITableItemRefGradingPoint gradingPoint = shapeCollection.Grading.TableGradingPoint.CreateItem();
                 gradingPoint.Key = shapeCollection.Grading.TableGradingPoint.GetNextFreeMainKey();
-                gradingPoint.OriginKind = OriginKind.AllSizes;
+                // other version: gradingPoint.OriginKind = OriginKind.AllSizes;
                 gradingPoint.FabricPieceKey = item.Key;
                 shapeCollection.Grading.TableGradingPoint.Add(gradingPoint);
 
@@ -478,7 +478,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                 ITableItemRefShapeMark shapeMark = tableShapeMark.CreateItem();
                 shapeMark.Key = tableShapeMark.GetNextFreeKey();
-                shapeMark.OriginPointAllSizes = OriginKind.AllSizes;
+                // other version: shapeMark.OriginPointAllSizes = OriginKind.AllSizes;
                 shapeMark.GradingPointKey = gradingPoint.Key;
                 shapeMark.ShapeMarkKind = ShapeMarkKind.Free;
                 tableShapeMark.Add(shapeMark);
@@ -507,13 +507,13 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                         ITableItemRefGradingPoint gradingData = shapeCollection.Grading.TableGradingPoint.CreateItem();
                         gradingData.Key = shapeCollection.Grading.TableGradingPoint.GetNextFreeMainKey();
-                        gradingData.OriginKind = OriginKind.AllSizes;
+                        // other version: gradingData.OriginKind = OriginKind.AllSizes;
                         gradingData.FabricPieceKey = item.Key;
                         shapeCollection.Grading.TableGradingPoint.Add(gradingData);
 
                         ITableItemRefShapeMark shapeMarkNew = tableShapeMark.CreateItem();
                         shapeMarkNew.Key = tableShapeMark.GetNextFreeKey();
-                        shapeMarkNew.OriginPointAllSizes = OriginKind.SourcePoint;
+                        // other version: shapeMarkNew.OriginPointAllSizes = OriginKind.SourcePoint;
                         shapeMarkNew.GradingPointKey = gradingData.Key;
                         shapeMarkNew.ShapeMarkKind = ShapeMarkKind.Free;
                         shapeMarkNew.AbsolutePositionInStitches = anchorPosition;
@@ -606,7 +606,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             _shapeSizeVm = SinglePatternDataViewModel.OrderDataViewModel.PatternCollectionViewModel.PatternProjectDataViewModel.ShapeCollectionViewModel.ShapeSizeCollection.FirstOrDefault();
         }
         
-        if (SinglePatternDataViewModel.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.ExpandedKnitting)
+        if (SinglePatternDataViewModel.SinglePattern.PatternProject.ProjectKind == PatternProjectKind.PatternKw)
         {
             CreateKwShape();
         }

@@ -129,7 +129,7 @@ namespace Phx.Components.Business {
                 num = fabricPieceData.FabricPieceNumber.ToString();
 
                 if (_creationType == CreationType.CreateSingleShapePart) {
-                    SetStartData(single, fabricPieceData, fabricPiece);
+                    // other version: SetStartData(single, fabricPieceData, fabricPiece);
                 } else {
                     _singleShapeList.Add(
                         new SingleShapeCreationData {
@@ -237,12 +237,12 @@ namespace Phx.Components.Business {
                 if (_creationType == CreationType.AddMissingShapeSymbols) {
                     // The start point is set this many stitches to the left, two for the Fpp
                     // technology and one otherwise.
-                    int shapeMarkX = SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Fpp ? 2 : 1;
+                    int shapeMarkX = false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Fpp */ ? 2 : 1;
 
                     //Anlegen des Startschnittpunkts
                     if (!_parameter.VStartUnionKeKeyOrId.IsEmpty)
                     {
-						foreach (var v in single.ShapeElementCollection.Where(se => se.ShapeElementType == ShapeElementType.V)) {
+						foreach (var v in single.ShapeElementCollection.Where(se => false /* other version: se.ShapeElementType == ShapeElementType.V */)) {
                             //V_Startpunkt der Naht (V_Anfang, V_Abschluss) anlegen
                             if (v.OriginShapeMarkPointViewModel.KnittingElement.IsEmpty)
                             {
@@ -254,7 +254,7 @@ namespace Phx.Components.Business {
                     }
                     else if (!_parameter.VStartPatternElementUnionKeKeyOrId.IsEmpty)
 					{
-						foreach (var v in single.ShapeElementCollection.Where(se => se.ShapeElementType == ShapeElementType.V)) {
+						foreach (var v in single.ShapeElementCollection.Where(se => false /* other version: se.ShapeElementType == ShapeElementType.V */)) {
                             //V_Startpunkt der Naht (V_Anfang, V_Abschluss) anlegen
                             if (v.OriginShapeMarkPointViewModel.PatternElement.IsEmpty)
                             {
@@ -281,7 +281,7 @@ namespace Phx.Components.Business {
             // reports one.
             foreach (IEvidenceMessageData sEvidenceMessage in SinglePatternDataViewModel.DesignStateViewModel.EvidenceMessages) {
                 // 557056 sind alle 530
-                if (sEvidenceMessage.ShortSign != EvidenceMessageMnr.SFP_NoInsideShapeAreaFound) {
+                if (sEvidenceMessage.ShortSign != Infrastructure.EvidenceMessageKind.SFP) {
                     _evidenceMessages.Add(sEvidenceMessage);
                 }
             }
@@ -332,7 +332,7 @@ namespace Phx.Components.Business {
             _startKe = new bool[maxKe + 1];
 
             foreach (IModuleRegionHost module in _stateData.PatternProject.ModuleCollection.ModuleRegionHosts) {
-                _startKe[((Key16)module.Module.Key.UnFlaggedKey).Key] = module.Module.ModuleType == ModuleTypes.Strikethrough;
+                _startKe[((Key16)module.Module.Key.UnFlaggedKey).Key] = module.Module.ModuleType == ModuleTypes.StartElement;
             }
 
             // Two extra columns and rows give a frame around the pattern, so the outside fill can

@@ -34,14 +34,14 @@ namespace Phx.Components.Business
                 .Where(layer => layer.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L0)
                 .Select(index => index.RowIndex).ToArray();
             var rowIndicesUp = SinglePatternDataViewModel.DesignState.Rows
-                .Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Up)
+                .Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1)
                 .Select(index => index.RowIndex).ToArray();
             foreach (var singleShape in _singleShapeList)
             {
                 var rowIndices = (singleShape.RasterFormMode == RasterFormMode.L0 ? rowIndicesL0 : rowIndicesUp);
                 var patternelement = patternData.PatternElementCollection.CreatePatternElement();
                 DependencyInjectionFactory.GetInstance<IShapeToForm>().CreateFormForPending(singleShape.SingleShape, singleShape.SingleShape.TableItemFabricPiece.StartData,
-                    StartDataSource.FabricPiece, (UnionKeKeyOrId)KeKey16.Empty, patternelement, patternData);
+                    StartDataSource.FabricPiece, (UnionKeKeyOrId)KeKey16.Empty, patternelement, patternData, SinglePatternDataViewModel.SinglePattern.Configuration, SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.OneXOne);
                 // The element is replaced by its raster form. When it has no FormInfoCenter, the
                 // shape is skipped entirely and nothing is written for it.
                 patternelement = DependencyInjectionFactory.GetInstance<IShapeToRasterform>().ConvertPatternElementToRasterformForBordercolorUpdate(singleShape.SingleShape, patternelement);
@@ -86,11 +86,11 @@ namespace Phx.Components.Business
                             var formElement = formElementsNeedleAction[formX];
                             // Needles marked NotInMemory lie outside the form and are never
                             // copied.
-                            if (formElement != NeedleActionId.NotInMemory)
+                            if (formElement != NeedleActionId.OutsideForm)
                             {
                                 //the value is copied from the form to the pattern
                                 //to do this, the position in the pattern is determined
-                                if ((_parameter.UseSelection == false) || (row.IsRowSelected || _stateData.GetColumnByIndex(formX + dx).IsColumnSelected || ((formNeedleSelectionIndex[formX + dx] & SelectionKind.SelectedEmpty_1) == SelectionKind.SelectedEmpty_1)))
+                                if ((_parameter.UseSelection == false) || (row.IsRowSelected || _stateData.GetColumnByIndex(formX + dx).IsColumnSelected || ((formNeedleSelectionIndex[formX + dx] & SelectionKind.Selection) == SelectionKind.Selection)))
                                 {
                                     // The delete pass must run before the copy below. It clears or
                                     // resets every symbol, flag and border colour at the cell, so
@@ -358,18 +358,18 @@ namespace Phx.Components.Business
                         // marked because the end is set after the check above. The end cell itself
                         // resets the marker. For example, start 10 and end 14 mark columns 11 to
                         // 13.
-                        if ((formElementsFantasy[sx] & FormFlags.NeckEnlargement) == FormFlags.NeckEnlargement && startPositionNeckEnlargement == int.MinValue)
+                        if ((formElementsFantasy[sx] & FormFlags.BasicKnitThroughNeckLeft) == FormFlags.BasicKnitThroughNeckLeft && startPositionNeckEnlargement == int.MinValue)
                         {
                             for (int sxx = sx; sxx < nofn; sxx++)
                             {
-                                if ((formElementsFantasy[sxx] & FormFlags.NeckEnlargementEnd) == FormFlags.NeckEnlargementEnd)
+                                if ((formElementsFantasy[sxx] & FormFlags.BasicKnitThroughNeckRight) == FormFlags.BasicKnitThroughNeckRight)
                                 {
                                     startPositionNeckEnlargement = sxx;
                                     break;
                                 }
                             }
                         }
-                        if ((formElementsFantasy[sx] & FormFlags.Conditional) != 0)
+                        if ((formElementsFantasy[sx] & FormFlags.BasicSeparation) != 0)
                         {
                             info |= ShapeInfoType.Separation;
                         }
@@ -407,8 +407,8 @@ namespace Phx.Components.Business
                             var moduleType = _stateData.PatternProject.ModuleCollection.GetModuleType(formElementsKey[sx]);
                             switch (moduleType)
                             {
-                                case ModuleTypes.NarrowingFoot:
-                                case ModuleTypes.NarrowingLeg:
+                                case ModuleTypes.NarrowingFormModule:
+                                case ModuleTypes.MultiNarrowingFormModule:
                                     singleFormSymbolList.Add(new FormSymbolData()
                                     {
                                         XPosition = sx,
@@ -419,8 +419,8 @@ namespace Phx.Components.Business
                                         KeKey = formElementsKey[sx]
                                     });
                                     break;
-                                case ModuleTypes.WideningFoot:
-                                case ModuleTypes.WideningLeg:
+                                case ModuleTypes.WideningFormModule:
+                                case ModuleTypes.MultiWideningFormModule:
                                     singleFormSymbolList.Add(new FormSymbolData()
                                     {
                                         XPosition = sx,
@@ -430,15 +430,15 @@ namespace Phx.Components.Business
                                         KeKey = formElementsKey[sx]
                                     });
                                     break;
-                                case ModuleTypes.Marker:
-                                case ModuleTypes.StarMarker:
-                                    singleFormSymbolList.Add(new FormSymbolData()
-                                    {
-                                        XPosition = sx,
-                                        KeType = moduleType,
-                                        KeKey = formElementsKey[sx]
-                                    });
-                                    break;
+                                // other version: case ModuleTypes.Marker:
+                                // other version: case ModuleTypes.StarMarker:
+                                // other version: singleFormSymbolList.Add(new FormSymbolData()
+                                // other version: {
+                                // other version: XPosition = sx,
+                                // other version: KeType = moduleType,
+                                // other version: KeKey = formElementsKey[sx]
+                                // other version: });
+                                // other version: break;
                             }
                         }
                     }
@@ -453,16 +453,16 @@ namespace Phx.Components.Business
                         // ending at column 8, and the right part starts at 9. This is skipped when
                         // the previous cell was gore or docking, because that case is handled
                         // below.
-                        if ((formElementsFantasy[sx - 1] & FormFlags.Conditional) != 0 && !lastInShape)
+                        if ((formElementsFantasy[sx - 1] & FormFlags.BasicSeparation) != 0 && !lastInShape)
                         {
                             GetBorderInformation(sx - 1, sx - shape.Start, false, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                             GetBorderInformation(sx, shape.Start + shape.Count - sx, true, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                         }
-                        if ((formElementsFantasy[sx] & FormFlags.NeckEnlargement) != 0)
+                        if ((formElementsFantasy[sx] & FormFlags.BasicKnitThroughNeckLeft) != 0)
                         {
                             GetBorderInformation(sx, sx - shape.Start + 1, false, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                         }
-                        if ((formElementsFantasy[sx] & FormFlags.NeckEnlargementEnd) != 0)
+                        if ((formElementsFantasy[sx] & FormFlags.BasicKnitThroughNeckRight) != 0)
                         {
                             GetBorderInformation(sx, shape.Start + shape.Count - sx, true, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                         }
@@ -484,7 +484,7 @@ namespace Phx.Components.Business
                         // right-direction colour splits the span into two borders and marks the
                         // split cell.
                         if (formElementsBorderColors[sx].Key != Key16.Empty.Key && formElementsBorderColors[sx+1].Key != Key16.Empty.Key && formElementsBorderColors[sx].Key != formElementsBorderColors[sx + 1].Key &&
-                            (formElementsFantasy[sx] & FormFlags.Conditional) == 0 && _formBorderTable.DataTable[formElementsBorderColors[sx]].Direction == DirectionType.Left && _formBorderTable.DataTable[formElementsBorderColors[sx + 1]].Direction == DirectionType.Right)
+                            (formElementsFantasy[sx] & FormFlags.BasicSeparation) == 0 && _formBorderTable.DataTable[formElementsBorderColors[sx]].Direction == DirectionType.Left && _formBorderTable.DataTable[formElementsBorderColors[sx + 1]].Direction == DirectionType.Right)
                         {
                             GetBorderInformation(sx, sx - shape.Start + 1, false, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);
                             GetBorderInformation(sx + 1, shape.Start + shape.Count - sx - 1, true, ref singleBorderDataList, formElementsFantasy, formElementsBorderColors);

@@ -23,7 +23,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
         // With the raster form taken from the pattern, single knitting technology never allows
         // mirroring, even when the steps match.
-        if (_rasterFormMode == RasterFormMode.TakeFromPattern && SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Single)
+        if (_rasterFormMode == RasterFormMode.TakeFromPattern && SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.AllNeedles)
             return false;
 
         for (var i = 0; i < leftSteps.Count; ++i)

@@ -48,7 +48,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
         // Double courses are shifted only for circular technology outside the Kw design state. The
         // multiplicator then doubles the narrowing and widening limits used below.
         var hasDoubleCoursesShifting =
-            SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Circular &&
+            false /* other version: SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.Circular */ &&
             !SinglePatternDataViewModel.DesignState.IsStateKw;
 
         var totalMultiplicator = hasDoubleCoursesShifting ? 2 : 1;
@@ -74,7 +74,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 // Zero Height Steps need an empty row prior of the step to simulate a step
                 if (
                     //edge element
-                    shapeElement.ShapeElementType == ShapeElementType.LeftShapeEdge &&
+                    false /* other version: shapeElement.ShapeElementType == ShapeElementType.LeftShapeEdge */ &&
                     shapeElementInputType == ShapeInputType.HandKnitting
 
                     && lastWasZeroY &&
@@ -85,7 +85,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                     targetLineToInsert.StepWithFormData.StepY > 0 &&
                     targetLineToInsert.StepWithFormData.StepX != 0)
                 {
-                    shapeLineDataViewModel = _shapingBusiness.ShapeLineBusiness.InsertMainLine(shapeElement,
+                    shapeLineDataViewModel = InsertMainLineViewModel(shapeElement,
                         shapeLineDataViewModel, true, lineLocation);
 
                     if (shapeLineDataViewModel == null)
@@ -111,7 +111,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                 }
 
-                shapeLineDataViewModel = _shapingBusiness.ShapeLineBusiness.InsertMainLine(shapeElement,
+                shapeLineDataViewModel = InsertMainLineViewModel(shapeElement,
                     shapeLineDataViewModel, true, lineLocation);
 
                 if (shapeLineDataViewModel == null)
@@ -141,7 +141,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                             SetDefaultFormModuleParameter(shapeElement.ShapeElementData, shapeLineDataViewModel.DataItem, targetLineToInsert, i == 0);
                         }
                         else if (targetLineToInsert.StepWithFormData.StepX != 0 &&
-                                 !(shapeElement.ShapeElementType == ShapeElementType.LeftShapeEdge && i <= 0))
+                                 !(false /* other version: shapeElement.ShapeElementType == ShapeElementType.LeftShapeEdge */ && i <= 0))
                         {
                             shapeLineDataViewModel.IsDynamicLineFunction = false;
                             shapeLineDataViewModel.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
@@ -239,12 +239,12 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                     // Bind-off is kept only on left edges, right edges and
                                     // horizontal side rows. For any other element type the line
                                     // keeps whatever function it already had.
-                                    if (shapeLineDataViewModel.ShapeElementDataViewModel.ShapeElementType !=
+                                    if (true /* other version: shapeLineDataViewModel.ShapeElementDataViewModel.ShapeElementType !=
                                         ShapeElementType.LeftShapeEdge &&
                                         shapeLineDataViewModel.ShapeElementDataViewModel.ShapeElementType !=
                                         ShapeElementType.RightShapeEdge &&
                                         shapeLineDataViewModel.ShapeElementDataViewModel.ShapeElementType !=
-                                        ShapeElementType.HorizontalSideRow)
+                                        ShapeElementType.HorizontalSideRow */)
                                     {
                                         break;
                                     }

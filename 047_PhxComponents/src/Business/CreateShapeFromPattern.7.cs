@@ -91,7 +91,7 @@ namespace Phx.Components.Business
                     {
                         // On a head element, a flat line with negative width loses its line
                         // function and is no longer dynamic.
-                        if (shapeElement.ShapeElementType == ShapeElementType.Head && mainLineSteps.StepWithFormData.StepY == 0 && shapeLine.LineSizeXInStitches < 0)
+                        if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Head */ && mainLineSteps.StepWithFormData.StepY == 0 && shapeLine.LineSizeXInStitches < 0)
                         {
                             shapeLine.IsDynamicLineFunction = false;
                             shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
@@ -199,7 +199,7 @@ namespace Phx.Components.Business
                                 // Only head, right and collar elements get a bind-off function. On
                                 // other elements the symbol sets no function, but its key is still
                                 // recorded.
-                                if (shapeElement.ShapeElementType is ShapeElementType.Head or ShapeElementType.Right or ShapeElementType.Collar)
+                                if (false /* other version: shapeElement.ShapeElementType is ShapeElementType.Head or ShapeElementType.Right or ShapeElementType.Collar */)
                                 {
                                     shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.BindOff;
 
@@ -458,7 +458,7 @@ namespace Phx.Components.Business
         private static void SetNeckAnchor(ISingleShapeDataViewModel singleShape)
         {
             IEnumerable<IShapeElementDataViewModel> shapeElementDataViewModels =
-                singleShape.ShapeElementCollection.Where(se => se.ShapeElementType == ShapeElementType.Right);
+                singleShape.ShapeElementCollection.Where(se => false /* other version: se.ShapeElementType == ShapeElementType.Right */);
 
             foreach (IShapeElementDataViewModel shapeElementDataViewModel in shapeElementDataViewModels)
             {
@@ -507,7 +507,7 @@ namespace Phx.Components.Business
 
                     // Only form-part symbols become marks. Every other module type here is handled
                     // as a line function.
-                    if (formSymbolData.KeType != ModuleTypes.Formteil)
+                    if (true /* other version: formSymbolData.KeType != ModuleTypes.Formteil */)
                     {
                         continue;
                     }

@@ -261,9 +261,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
     {
         // Widths are doubled only when the design is not in the Kw state and the technology is not
         // Flat. For example, a fade-out width of 3 becomes 6 in that case, and stays 3 for Flat.
-        var multiplicator = SinglePatternDataViewModel.DesignState.IsStateKw || SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Flat ? 1 : 2;
+        var multiplicator = SinglePatternDataViewModel.DesignState.IsStateKw || false /* other version: SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Flat */ ? 1 : 2;
         // Overlap elements always get a fade-out width of 0, whatever the parameter says.
-        if (shapeElement.ShapeElementType == ShapeElementType.Overlap)
+        if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Overlap */)
         {
             insertedLine.FadeOut.Width = 0;
         }
@@ -316,11 +316,11 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
     {
         // Raschel here means Tubular technology outside the Kw state. Width limits and counts are
         // doubled for it.
-        var isRaschelTechnic = SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Tubular && !SinglePatternDataViewModel.DesignState.IsStateKw;
+        var isRaschelTechnic = false /* other version: SinglePatternDataViewModel.KnittingTechnology == Data.PatternData.KnittingTechnology.Tubular */ && !SinglePatternDataViewModel.DesignState.IsStateKw;
         var multiplicator = isRaschelTechnic ? 2 : 1;
 
         // Bottom elements get no narrowing or widening settings at all.
-        if (shapeElement.ShapeElementType != ShapeElementType.Bottom)
+        if (true /* other version: shapeElement.ShapeElementType != ShapeElementType.Bottom */)
         {
             // stepwidth ist die stepx 
             if (shapeElement.IsIncreasing && mainLineSteps.StepWithFormData.StepX < 0 
@@ -357,9 +357,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 {
                     if (isRaschelTechnic)
                     {
-                        insertedLine.Narrowing.FillingUnionKeyOrId = _parameter.NarrowingUnionKeKeyOrId.IsId
-                                                                         ? new UnionKeKeyOrId(_parameter.NarrowingUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
-                                                                         : new UnionKeKeyOrId(_parameter.NarrowingUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
+                        // other version: insertedLine.Narrowing.FillingUnionKeyOrId = _parameter.NarrowingUnionKeKeyOrId.IsId
+                                                                         // other version: ? new UnionKeKeyOrId(_parameter.NarrowingUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
+                                                                         // other version: : new UnionKeKeyOrId(_parameter.NarrowingUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
                     }
                     else
                     {
@@ -382,9 +382,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 {
                     if (isRaschelTechnic)
                     {
-                        insertedLine.MultiStepNarrowing.FillingUnionKeyOrId = _parameter.MultiStepNarrowingUnionKeKeyOrId.IsId
-                                                                                  ? new UnionKeKeyOrId(_parameter.MultiStepNarrowingUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
-                                                                                  : new UnionKeKeyOrId(_parameter.MultiStepNarrowingUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
+                        // other version: insertedLine.MultiStepNarrowing.FillingUnionKeyOrId = _parameter.MultiStepNarrowingUnionKeKeyOrId.IsId
+                                                                                  // other version: ? new UnionKeKeyOrId(_parameter.MultiStepNarrowingUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
+                                                                                  // other version: : new UnionKeKeyOrId(_parameter.MultiStepNarrowingUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
                     }
                     else
                     {
@@ -401,9 +401,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 {
                     if (isRaschelTechnic)
                     {
-                        insertedLine.BindOffKnittingElement = _parameter.BindOffUnionKeKeyOrId.IsId
-                                                                  ? new UnionKeKeyOrId(_parameter.BindOffUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
-                                                                  : new UnionKeKeyOrId(_parameter.BindOffUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
+                        // other version: insertedLine.BindOffKnittingElement = _parameter.BindOffUnionKeKeyOrId.IsId
+                                                                  // other version: ? new UnionKeKeyOrId(_parameter.BindOffUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
+                                                                  // other version: : new UnionKeKeyOrId(_parameter.BindOffUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
                     }
                     else
                     {
@@ -559,9 +559,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 {
                     if (isRaschelTechnic)
                     {
-                        insertedLine.Widening.FillingUnionKeyOrId = _parameter.WideningUnionKeKeyOrId.IsId
-                                                                        ? new UnionKeKeyOrId(_parameter.WideningUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
-                                                                        : new UnionKeKeyOrId(_parameter.WideningUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
+                        // other version: insertedLine.Widening.FillingUnionKeyOrId = _parameter.WideningUnionKeKeyOrId.IsId
+                                                                        // other version: ? new UnionKeKeyOrId(_parameter.WideningUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
+                                                                        // other version: : new UnionKeKeyOrId(_parameter.WideningUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
                     }
                     else
                     {
@@ -574,9 +574,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 {
                     if (isRaschelTechnic)
                     {
-                        insertedLine.MultiStepWidening.FillingUnionKeyOrId = _parameter.MultiStepWideningUnionKeKeyOrId.IsId
-                                                                                 ? new UnionKeKeyOrId(_parameter.MultiStepWideningUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
-                                                                                 : new UnionKeKeyOrId(_parameter.MultiStepWideningUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
+                        // other version: insertedLine.MultiStepWidening.FillingUnionKeyOrId = _parameter.MultiStepWideningUnionKeKeyOrId.IsId
+                                                                                 // other version: ? new UnionKeKeyOrId(_parameter.MultiStepWideningUnionKeKeyOrId.Id, KnittingTechnology.Tubular)
+                                                                                 // other version: : new UnionKeKeyOrId(_parameter.MultiStepWideningUnionKeKeyOrId.Key, KnittingTechnology.Tubular);
                     }
                     else
                     {
@@ -586,7 +586,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                 // The first line of an increasing element skips the limit handling and function
                 // type changes, but keeps the widening values set above.
-                if (shapeElement.ShapeElementType == ShapeElementType.Increasing && firstLineOfSide)
+                if (false /* other version: shapeElement.ShapeElementType == ShapeElementType.Increasing */ && firstLineOfSide)
                 {
                     // Zeile ist die Erste : Ignoriere Aufschlag
                     return;

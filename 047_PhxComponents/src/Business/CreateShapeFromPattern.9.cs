@@ -14,6 +14,10 @@ namespace Phx.Components.Business
 {
     internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
     {
+        // The "no layer" of another version (KwLayer.NotExisting): a fabric piece stepping outside
+        // the Kw layers (s13 KwLayer sentinel ruling).
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+
         private const byte NotPatternSide = 255;
         private const byte NoFabricP = 254;
         private const byte NoRow = 0;
@@ -220,7 +224,7 @@ namespace Phx.Components.Business
                     StartRectangle = startRectangle,
                     BorderDataExchangeRangeList = borderDataExchangeRangeList,
                     FabricPieceHeight = designEndPixel.Y - anchorPosition.Y + 1,
-                    KwLayer = KwLayer.NotExisting,
+                    KwLayer = NoLayer,
                     FormPieceType = KwFormPieceType.Unfolded
                 };
 
@@ -287,8 +291,8 @@ namespace Phx.Components.Business
                 INeedleDataNeedleActionFront actFront0 = getOrgRow0.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 INeedleDataNeedleActionRear actRear0 = getOrgRow0.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                 INeedleDataColorIndexFront colorFront0 = getOrgRow0.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
-                if (((colorFront0.Occurrences.Count == 1) && (actFront0.Occurrences.Contains((NeedleActionId) NeedleActionIdValues.KnitPlain))  &&
-                        (actRear0.Occurrences.Contains((NeedleActionId) NeedleActionIdValues.KnitPlain))) &&
+                if (((colorFront0.Occurrences.Count == 1) && (actFront0.Occurrences.Contains(NeedleActionId.Stitch))  &&
+                        (actRear0.Occurrences.Contains(NeedleActionId.Stitch))) &&
                         (actFront0.Occurrences.Count < 4) && (actRear0.Occurrences.Count < 4))
                 {
                     // Only the first triangular-step row sets the window; later rows of that kind
@@ -300,7 +304,7 @@ namespace Phx.Components.Business
                         // in them.
                         for (int i = firstColumn-1; i < lastColumn; i++)
                         {
-                            if (actFront0[i] == NeedleActionIdValues.KnitPlain)
+                            if (actFront0[i] == NeedleActionId.Stitch)
                             {
                                 triangularStepFirstIndex = i;
                                 break;
@@ -309,7 +313,7 @@ namespace Phx.Components.Business
 
                         for (int i = lastColumn - 1; i > triangularStepFirstIndex; i--)
                         {
-                            if (actFront0[i] == NeedleActionIdValues.KnitPlain)
+                            if (actFront0[i] == NeedleActionId.Stitch)
                             {
                                 triangularStepLastIndex = i + 2;
                                 break;
@@ -663,19 +667,20 @@ namespace Phx.Components.Business
                     }
 
                     // Shape types not listed here stay Invalid but are still traced and added.
-                    ShapeElementType shapeElementTypeApplied = ShapeElementType.Invalid;
+                    ShapeElementType shapeElementTypeApplied = default; // other version: = ShapeElementType.Invalid;
                     switch (shapeElementType)
                     {
                         case ShapeInfoType.Hole:
                             shapeElementTypeApplied = ShapeElementType.Hole;
                             break;
                         case ShapeInfoType.Docking:
-                            shapeElementTypeApplied = ShapeElementType.DockingDivision;
+                            // other version: shapeElementTypeApplied = ShapeElementType.DockingDivision;
                             break;
                         case ShapeInfoType.KnitThroughNeck:
-                            shapeElementTypeApplied = ShapeElementType.KnitThroughNeck;
+                            // other version: shapeElementTypeApplied = ShapeElementType.KnitThroughNeck;
                             break;
                         case ShapeInfoType.Neck:
+                        case ShapeInfoType.VNeck:
                             shapeElementTypeApplied = ShapeElementType.Neck;
                             break;
                     }

@@ -75,7 +75,7 @@ partial class CreateShapeFromPattern
             else
             {
                 // Consider only the filling folded areas
-                if (currentFabricPieceStepping.KwLayer == KwLayer.Layer2)
+                if (currentFabricPieceStepping.KwLayer == KwLayer.L1)
                 {
                     // Filling part on knitting layer 2 (overlay) - always add this part because the folded area will always have a doubled filling part on layer 2
                     shapeElementStepList.Add(new FabricPieceStepping
@@ -110,7 +110,7 @@ partial class CreateShapeFromPattern
                         var nextFabricPieceStepping = _fabricPieceSteppingList[nextFpsIndex];
 
                         if (nextFabricPieceStepping.FormPieceType == KwFormPieceType.FoldedLeft && nextFabricPieceStepping.FormPieceKey.Key == currentFabricPieceStepping.FormPieceKey.Key &&
-                            nextFabricPieceStepping.KwLayer == KwLayer.Layer2 && nextFabricPieceStepping.LeftFormDataSteps.Count == 1 && nextFabricPieceStepping.ShapeElementStepList.Count <= 0 &&
+                            nextFabricPieceStepping.KwLayer == KwLayer.L1 && nextFabricPieceStepping.LeftFormDataSteps.Count == 1 && nextFabricPieceStepping.ShapeElementStepList.Count <= 0 &&
                             nextFabricPieceStepping.LeftFormDataSteps.First().StepWithFormData.BorderData.BorderKey.Key <= 0)
                         {
                             // Records the partner's index so the outer loop skips it later. The
@@ -138,7 +138,7 @@ partial class CreateShapeFromPattern
                                 FabricPieceNumber = currentFabricPieceStepping.FabricPieceNumber,
                                 StartKeKey = currentFabricPieceStepping.StartKeKey,
                                 StartRectangle = currentFabricPieceStepping.StartRectangle,
-                                KwLayer = KwLayer.Overlay,
+                                KwLayer = KwLayer.L0L1,
                                 FormPieceType = currentFabricPieceStepping.FormPieceType
                             });
                             // Only the first matching partner is merged. If no partner matches,
@@ -161,7 +161,7 @@ partial class CreateShapeFromPattern
                     {
                         var nextFabricPieceStepping = _fabricPieceSteppingList[nextFpsIndex];
 
-                        if (nextFabricPieceStepping.FormPieceKey.Key == currentFabricPieceStepping.FormPieceKey.Key && nextFabricPieceStepping.KwLayer == KwLayer.Layer2 &&
+                        if (nextFabricPieceStepping.FormPieceKey.Key == currentFabricPieceStepping.FormPieceKey.Key && nextFabricPieceStepping.KwLayer == KwLayer.L1 &&
                             nextFabricPieceStepping.RightFormDataSteps.Count == 1 &&
                             nextFabricPieceStepping.ShapeElementStepList.Count <= 0 && nextFabricPieceStepping.RightFormDataSteps.First().StepWithFormData.BorderData.BorderKey.Key <= 0)
                         {
@@ -188,7 +188,7 @@ partial class CreateShapeFromPattern
                                 FabricPieceNumber = currentFabricPieceStepping.FabricPieceNumber,
                                 StartKeKey = currentFabricPieceStepping.StartKeKey,
                                 StartRectangle = currentFabricPieceStepping.StartRectangle,
-                                KwLayer = KwLayer.Overlay,
+                                KwLayer = KwLayer.L0L1,
                                 FormPieceType = currentFabricPieceStepping.FormPieceType
                             });
                             break;
@@ -294,7 +294,7 @@ partial class CreateShapeFromPattern
                     for (var col = 0; col < formFlags.Length; col++)
                     {
                         var columnData = designState.GetColumnByIndex(col);
-                        if (columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer == KwLayer.Layer2)
+                        if (columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer == KwLayer.L1)
                         {
                             colIndex++;
                         }

@@ -271,7 +271,7 @@ namespace Phx.Components.Business
 			// On CMS machines in mode 0, widths are stored doubled, so every requested width is
 			// multiplied by this factor before it is compared or stored. Example: a requested
 			// width of 3 is compared against a stored 6.
-			var doubleWidthOnFront = (int)this._rasterFormMode == 0 && this.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.CMS ? 2 : 1;
+			var doubleWidthOnFront = (int)this._rasterFormMode == 0 && false /* other version: this.SinglePatternDataViewModel.KnittingTechnology == KnittingTechnology.CMS */ ? 2 : 1;
 			// In any mode other than 0, each raster column is two units wide, so x positions and
 			// change widths are scaled by 2 when the exchange ranges are reported.
 			var widthL2 = (int)this._rasterFormMode != 0 ? 2 : 1;
