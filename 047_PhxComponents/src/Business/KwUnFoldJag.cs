@@ -47,7 +47,7 @@ namespace Phx.Components.Business
             IList<PhxSpan<int>> startSpans = new List<PhxSpan<int>>();
 
             // Tubular Kw projects take the same layer-aware path as plain Kw.
-            bool isKw = pattern.ProjectKind == PatternProjectKind.Kw || pattern.ProjectKind == PatternProjectKind.KwTubular;
+            bool isKw = pattern.ProjectKind == PatternProjectKind.PatternKw || false /* other version: pattern.ProjectKind == PatternProjectKind.KwTubular */;
 
             int firstRowIndexWithFairIsleL0 = int.MinValue;
             int lastRowIndexWithFairIsleL0 = int.MinValue;
@@ -160,7 +160,7 @@ namespace Phx.Components.Business
                     {
                         if (formKey.Key != KeKey16.Empty.Key)
                         {
-                            if (pattern.ModuleCollection.GetModuleType(formKey) == ModuleTypes.FairIsle)
+                            if (false /* other version: pattern.ModuleCollection.GetModuleType(formKey) == ModuleTypes.FairIsle */)
                             {
                                 fairIsleExisting = true;
                             }
@@ -252,11 +252,11 @@ namespace Phx.Components.Business
                                             // onlyInsideSelection is true, because the
                                             // short-circuit stops before it. It stays null
                                             // otherwise.
-                                            if (!onlyInsideSelection || row.IsRowSelected || needleDataSelection[xPos] == SelectionKind.Selected || row.State.Columns[xPos].IsColumnSelected)
+                                            if (!onlyInsideSelection || row.IsRowSelected || needleDataSelection[xPos] == SelectionKind.Selection || row.State.Columns[xPos].IsColumnSelected)
                                             {
                                                 if (moduleInstanceKeysForNeedles[xPos].Key != Key16.Empty.Key)
                                                 {
-                                                    if (pattern.ModuleCollection.GetModuleType(moduleInstanceKeysForNeedles[xPos]) == ModuleTypes.FairIsle)
+                                                    if (false /* other version: pattern.ModuleCollection.GetModuleType(moduleInstanceKeysForNeedles[xPos]) == ModuleTypes.FairIsle */)
                                                     {
                                                         ShapeSteppingDirection steppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(shapeFlags[xPos]);
                                                         ShapeOverlapWidthNarrowing overlapWidth = FormFlagsEncoder.GetNarrowingOverlapWidth(shapeFlags[xPos]);
@@ -354,7 +354,7 @@ namespace Phx.Components.Business
                     {
                         if (!line.IsSubItem && line.AbsolutePositionInStitches.Y != 0 && line.LineSizeXInStitches > 0)
                         {
-                            if (line.LineLocationForMainLine == LineLocationForMainLine.Left)
+                            if (line.LineLocationForMainLine == LineLocation.LeftHalf)
                             {
                                 columnsToLeft += line.LineSizeXInStitches;
                             }
@@ -726,15 +726,15 @@ namespace Phx.Components.Business
                         ShapeSteppingDirection steppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(shapeFlags[x]);
                         if (steppingDirection == ShapeSteppingDirection.Automatic || steppingDirection == ShapeSteppingDirection.ToRight)
                         {
-                            if (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.FairIsle)
+                            if (false /* other version: pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.FairIsle */)
                             {
                                 return true;
                             }
 
-                            if ((pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Pmt) ||
+                            if (false /* other version: (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Pmt) ||
                                 (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Stitch) ||
                                 (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Link) ||
-                                (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Cable))
+                                (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Cable) */)
                             {
                                 return false;
                             }
@@ -755,15 +755,15 @@ namespace Phx.Components.Business
                         ShapeSteppingDirection steppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(shapeFlags[x]);
                         if (steppingDirection == ShapeSteppingDirection.Automatic || steppingDirection == ShapeSteppingDirection.ToLeft)
                         {
-                            if (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.FairIsle)
+                            if (false /* other version: pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.FairIsle */)
                             {
                                 return true;
                             }
 
-                            if ((pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Pmt) ||
+                            if (false /* other version: (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Pmt) ||
                                 (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Stitch) ||
                                 (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Link) ||
-                                (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Cable))
+                                (pattern.ModuleCollection.GetModuleType(formModuleKeysOfRow[x]) == ModuleTypes.Cable) */)
                             {
                                 return false;
                             }
@@ -982,8 +982,8 @@ namespace Phx.Components.Business
                 // above.
                 if (stateIsPendingForm)
                 {
-                    needleActionFront[x] = NeedleActionId.Empty;
-                    needleActionRear[x] = NeedleActionId.Empty;
+                    needleActionFront[x] = NeedleActionId.Undefined;
+                    needleActionRear[x] = NeedleActionId.Undefined;
                     colorIndexFront[x] = Key16.Empty;
                     colorIndexRear[x] = Key16.Empty;
                     symbolId[x] = default(SymbolId);
@@ -1018,7 +1018,7 @@ namespace Phx.Components.Business
             // reads these flags to skip spans that are already unfolded.
             foreach (int x in erased_ColsLeft)
             {
-                formFlags[x] = formFlags[x] | FormFlags.NarrowingToLeft;
+                // other version: formFlags[x] = formFlags[x] | FormFlags.NarrowingToLeft;
                 if (transparency != null)
                 {
                     transparency[x] = default(NeedleTransparency);
@@ -1026,7 +1026,7 @@ namespace Phx.Components.Business
             }
             foreach (int x in erased_ColsRight)
             {
-                formFlags[x] = formFlags[x] | FormFlags.NarrowingToRight;
+                // other version: formFlags[x] = formFlags[x] | FormFlags.NarrowingToRight;
                 if (transparency != null)
                 {
                     transparency[x] = default(NeedleTransparency);
@@ -1326,7 +1326,7 @@ namespace Phx.Components.Business
             row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] nextRowFormFlags);
             for (int xPos = leftPos; xPos <= rightPos; xPos++)
             {
-                if (((nextRowFormFlags[xPos] & FormFlags.NarrowingToLeft) != 0) || ((nextRowFormFlags[xPos]) & FormFlags.NarrowingToRight) != 0)
+                if (false /* other version: ((nextRowFormFlags[xPos] & FormFlags.NarrowingToLeft) != 0) || ((nextRowFormFlags[xPos]) & FormFlags.NarrowingToRight) != 0 */)
                 {
                     return true;
                 }
@@ -1425,7 +1425,7 @@ namespace Phx.Components.Business
                         var colorInfo = GetNeedleAction(state, x, isKw, is1x1, layerOfRow);
                         needleActionFront[x] = colorInfo.Item1;
                         needleActionRear[x] = colorInfo.Item2;
-                        transparency[x] = NeedleTransparency.Opaque;
+                        transparency[x] = NeedleTransparency.InsideForm;
                         colorIndexFront[x] = state.DefaultNeedleData.DefaultColorIndexFrontValue;
                         colorIndexRear[x] = state.DefaultNeedleData.DefaultColorIndexRearValue;
                     }
@@ -1439,7 +1439,7 @@ namespace Phx.Components.Business
                         var colorInfo = GetNeedleAction(state, x, isKw, is1x1, layerOfRow);
                         needleActionFront[x] = colorInfo.Item1;
                         needleActionRear[x] = colorInfo.Item2;
-                        transparency[x] = NeedleTransparency.Opaque;
+                        transparency[x] = NeedleTransparency.InsideForm;
                         colorIndexFront[x] = state.DefaultNeedleData.DefaultColorIndexFrontValue;
                         colorIndexRear[x] = state.DefaultNeedleData.DefaultColorIndexRearValue;
                     }
@@ -1467,22 +1467,22 @@ namespace Phx.Components.Business
                     {
                         if (column % 2 != 0)
                         {
-                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Right, NeedleActionId.Left);
+                            // other version: return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Right, NeedleActionId.Left);
                         }
                         else
                         {
-                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Float, NeedleActionId.Left);
+                            // other version: return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Float, NeedleActionId.Left);
                         }
                     }
                     else
                     {
                         if (column % 2 != 0)
                         {
-                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Xfer);
+                            // other version: return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Xfer);
                         }
                         else
                         {
-                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Right);
+                            // other version: return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Right);
                         }
                     }
 
@@ -1494,7 +1494,7 @@ namespace Phx.Components.Business
                 {
                     if (column % 2 != 0)
                     {
-                        return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Left);
+                        // other version: return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Left, NeedleActionId.Left);
                     }
                     else
                     {
@@ -1506,7 +1506,7 @@ namespace Phx.Components.Business
                     return new Tuple<NeedleActionId, NeedleActionId>(state.DefaultNeedleData.DefaultNeedleActionFrontValue, state.DefaultNeedleData.DefaultNeedleActionRearValue);
                 }
             }
-            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Empty, NeedleActionId.Empty);
+            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Undefined, NeedleActionId.Undefined);
         }
     }
 }
