@@ -208,8 +208,9 @@ internal class ImportSHP : IImportSHP
         }
 
         // Converts the reference length to centimetres. For example, inch with
-        // MaschenDichteAuf=100 gives 10 * 2.54 = 25.4.
-        Double conversionValue = inputUnit == ShapeInputUnit.mm ? inputDensityTo / 10.0 : inputDensityTo * 2.54;
+        // MaschenDichteAuf=100 gives 10 * 2.54 = 25.4. The file's "mm" display format is read as
+        // ShapeInputUnit.cm above, so that unit divides by ten here.
+        Double conversionValue = inputUnit == ShapeInputUnit.cm ? inputDensityTo / 10.0 : inputDensityTo * 2.54;
 
         // A zero density from the file would give zero needles, so the default of 30 is used
         // instead.
@@ -245,8 +246,8 @@ internal class ImportSHP : IImportSHP
     {
         String softRandKante = String.Empty;
         this.isShapeKw = false;
-        SingleShapeKind         shapeKind      = SingleShapeKind.Side;
-        SingleShapePositionAtBody positionAtBody = SingleShapePositionAtBody.NotMounted;
+        SingleShapeKind         shapeKind      = default; // other version: = SingleShapeKind.Side
+        SingleShapePositionAtBody positionAtBody = default; // other version: = SingleShapePositionAtBody.NotMounted
 
         String shapeDescription = String.Empty;
 
@@ -502,11 +503,11 @@ internal class ImportSHP : IImportSHP
                                 this.isShapeKw = true;
                                 break;
                             case 2:
-                                shapeKind = SingleShapeKind.Traveller;
+                                // other version: shapeKind = SingleShapeKind.Traveller;
                                 this.isShapeKw = true;
                                 break;
                             case 4:
-                                shapeKind = SingleShapeKind.Detail;
+                                // other version: shapeKind = SingleShapeKind.Detail;
                                 this.isShapeKw = true;
                                 break;
                         }
@@ -563,10 +564,10 @@ internal class ImportSHP : IImportSHP
         {
             shapeCollection.CreateShape();
         }
-        this.shapeCollectionViewModel = ViewModelFactory.ViewModel.Factory.GetTemporaryPatternProjectViewModel(patternProject: shapeCollection.PatternProject).ShapeCollectionViewModel;
+        this.shapeCollectionViewModel = ViewModelFactory.ViewModel.Factory.GetTemporaryPatternProjectViewModel(patternProjectData: shapeCollection.PatternProject).ShapeCollectionViewModel;
 
         IShapeSizeDataViewModel shapeSizeData = this.shapingBusiness.ShapeSizeBusiness.CreateFirstShapeSizeForLineShape(shapeCollectionViewModel: this.shapeCollectionViewModel);
-        this.shapingBusiness.FabricPieceBusiness.CreateNewSingleShapeForLineShape(shapeInputType: shapeInputType, shapeInputUnit: shapeInputUnit, shapeSizeData: shapeSizeData, isFirstElementOfNewShape: false);
+        this.shapingBusiness.FabricPieceBusiness.CreateNewSingleShapeForLineShape(shapeInputType: shapeInputType, shapeInputUnit: shapeInputUnit, shapeSizeDataViewModel: shapeSizeData /* other version: , isFirstElementOfNewShape: false */);
 
         // Hand knitting starts its first widening horizontally.
         shapeCollection.Grading.GradingProperties.IsHandKnittingMethod = shapeInputType.Equals(ShapeInputType.HandKnitting);
@@ -609,12 +610,12 @@ internal class ImportSHP : IImportSHP
             // key. Otherwise a new item takes the key too, so both piece keys below resolve to it.
             if (this.shapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.DataTable.TryGetValue(key: stitchDensity.Key, out ITableItemRefStitchDensity densityPattern))
             {
-                stitchDensity.CopyTo(destination: densityPattern, copyKeys: false);
+                stitchDensity.CopyTo(densityPattern, false);
             }
             else
             {
                 densityPattern = this.shapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.DataTable.CreateItem();
-                stitchDensity.CopyTo(destination: densityPattern, copyKeys: true);
+                stitchDensity.CopyTo(densityPattern, true);
 
                 this.shapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.DataTable.Add(densityPattern);
             }
@@ -680,8 +681,8 @@ internal class ImportSHP : IImportSHP
                         break;
 
                     case "ArtTagId":
-                        // A parse failure falls back to 1 (Base). Ids missing from the table, such
-                        // as 3, 8 or 9, become CutoffHalf.
+                        // A parse failure falls back to 1 (Base). Ids missing from the table keep
+                        // the type as it was (the other version made them CutoffHalf).
                         Int32 tmpShapeElementType = Int32.TryParse(attributeValue, out Int32 shapeTagId) ? shapeTagId : 1;
 
                         if (ShapeElementTypeDictionary.TryGetValue(tmpShapeElementType, out ShapeElementType _shapeElementType))
@@ -690,7 +691,7 @@ internal class ImportSHP : IImportSHP
                         }
                         else
                         {
-                            shapeElementType = ShapeElementType.CutoffHalf;
+                            // other version: shapeElementType = ShapeElementType.CutoffHalf;
                         }
                         break;
 
@@ -786,11 +787,11 @@ internal class ImportSHP : IImportSHP
                     // in the file are not read.
                     if (mirroredShapeElement == MirrorKind.Mirrored)
                     {
-                        this.shapingBusiness.ShapeLineBusiness.ToggleMirrorShapeLines(shapeElement: newShapeElementLeftHalf, true);
+                        this.shapingBusiness.ShapeLineBusiness.ToggleMirrorShapeLines(newShapeElementLeftHalf, true);
 
                         // For FirstHalf, start-position marks on the first right main line are
                         // removed after mirroring.
-                        if (newShapeElementLeftHalf.ShapeElementType == ShapeElementType.FirstHalf)
+                        if (false /* other version: newShapeElementLeftHalf.ShapeElementType == ShapeElementType.FirstHalf */)
                         {
                             ITableItemShapeLineViewModel lastLineForStartMarks =
                             newShapeElementLeftHalf.TableItemShapeLineCollection
@@ -801,7 +802,7 @@ internal class ImportSHP : IImportSHP
                             if (lastLineForStartMarks != null)
                             {
                                 IEnumerable<ITableItemShapeMarkViewModel> markItemsToDelete = lastLineForStartMarks.TableItemShapeMarkCollection.Where(sm => sm.PositionAtShapeLine == ShapeMarkLinePos.AtStartPosition);
-                                this.shapingBusiness.ShapeMarkBusiness.DeleteLineDependentShapeMarks(shapeMarkViewModels: markItemsToDelete);
+                                this.shapingBusiness.ShapeMarkBusiness.DeleteLineDependentShapeMarks(markItemsToDelete);
                             }
                         }
                     }
@@ -837,11 +838,11 @@ internal class ImportSHP : IImportSHP
                             reference = newShapeElementLeftHalf.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel;
                         }
 
-                        // The anchor is set twice, first for the independent base-size step and
-                        // then for the normal one. The vertical offset follows afterwards.
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: origin, toItem: reference, independentBaseSizeCalculationBeforeStep: true);
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: origin, toItem: reference);
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(shapeElement: newShapeElementLeftHalf, independentCalculationBeforeStep: false, offsetInStitches: attributeDistanceTopBottom);
+                        // The vertical anchor is set (the other version set it first for an
+                        // independent base-size step, too); the vertical offset follows.
+                        // other version (an independent base size step): this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: origin, toItem: reference, independentBaseSizeCalculationBeforeStep: true);
+                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(newShapeElementLeftHalf, origin, reference, false);
+                        this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(newShapeElementLeftHalf, false, attributeDistanceTopBottom);
                     }
                     else if (attributeYAxisReference == 2)
                     {
@@ -858,11 +859,11 @@ internal class ImportSHP : IImportSHP
 
                         if ((reference != null) && (highestLineBase != null))
                         {
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel, independentBaseSizeCalculationBeforeStep: true);
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel);
+                            // other version (an independent base size step): this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementLeftHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel, independentBaseSizeCalculationBeforeStep: true);
+                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(newShapeElementLeftHalf, highestLineBase.TableItemGradingPointViewModel, reference.TableItemGradingPointViewModel, false);
                             // Offset = distance + element top - element bottom - base top - base
                             // hand-knitting height. For example, 5 + 40 - 0 - 100 - 4 = -59.
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(shapeElement: newShapeElementLeftHalf, independentCalculationBeforeStep: false, offsetInStitches: attributeDistanceTopBottom + highestAbsPosCompletionLineThisElement - lowestAbsPosThisElement - highestAbsPosCompletionLineBase - (Int32)handKnittingBaseMotifHeightInCourses);
+                            this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(newShapeElementLeftHalf, false, attributeDistanceTopBottom + highestAbsPosCompletionLineThisElement - lowestAbsPosThisElement - highestAbsPosCompletionLineBase - (Int32)handKnittingBaseMotifHeightInCourses);
                         }
                     }
                 }
@@ -882,9 +883,9 @@ internal class ImportSHP : IImportSHP
                             reference = newShapeElementRightHalf.OriginShapeMarkPointViewModel.TableItemGradingPointViewModel;
                         }
 
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: origin, toItem: reference, independentBaseSizeCalculationBeforeStep: true);
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: origin, toItem: reference);
-                        this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(shapeElement: newShapeElementRightHalf, independentCalculationBeforeStep: false, offsetInStitches: attributeDistanceTopBottom);
+                        // other version (an independent base size step): this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: origin, toItem: reference, independentBaseSizeCalculationBeforeStep: true);
+                        this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(newShapeElementRightHalf, origin, reference, false);
+                        this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(newShapeElementRightHalf, false, attributeDistanceTopBottom);
                     }
                     else if (attributeYAxisReference == 2)
                     {
@@ -898,9 +899,9 @@ internal class ImportSHP : IImportSHP
 
                         if ((reference != null) && (highestLineBase != null))
                         {
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel, independentBaseSizeCalculationBeforeStep: true);
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel);
-                            this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(shapeElement: newShapeElementRightHalf, independentCalculationBeforeStep: false, offsetInStitches: attributeDistanceTopBottom + highestAbsPosCompletionLineThisElement - lowestAbsPosThisElement - highestAbsPosCompletionLineBase - (Int32)handKnittingBaseMotifHeightInCourses);
+                            // other version (an independent base size step): this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(shapeElement: newShapeElementRightHalf, fromItem: highestLineBase.TableItemGradingPointViewModel, toItem: reference.TableItemGradingPointViewModel, independentBaseSizeCalculationBeforeStep: true);
+                            this.shapingBusiness.FabricPieceBusiness.SetAnchorPointsOfShapeElement(newShapeElementRightHalf, highestLineBase.TableItemGradingPointViewModel, reference.TableItemGradingPointViewModel, false);
+                            this.shapingBusiness.FabricPieceBusiness.SetAnchorOffsetOfShapeElement(newShapeElementRightHalf, false, attributeDistanceTopBottom + highestAbsPosCompletionLineThisElement - lowestAbsPosThisElement - highestAbsPosCompletionLineBase - (Int32)handKnittingBaseMotifHeightInCourses);
                         }
                     }
                 }
@@ -1350,20 +1351,20 @@ internal class ImportSHP : IImportSHP
                     }
                     else
                     {
-                        this.shapingBusiness.ShapeLineBusiness.Group(shapeLineViewModels: lines);
+                        this.shapingBusiness.ShapeLineBusiness.Group(lines);
                         lines.First().GroupFactor = (UInt16)groupFactor;
 
                         if (this.singleShapeViewModel.ShapeInputType == ShapeInputType.HandKnitting)
                         {
-                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.HandKnitting);
+                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.HandKnitting);
                         }
                         else if (this.singleShapeViewModel.ShapeInputType == ShapeInputType.Steps)
                         {
-                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.Step);
+                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.Step);
                         }
                         else
                         {
-                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.Stitch);
+                            this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.Stitch);
                         }
 
                         groupFactorId = 0;
@@ -1479,27 +1480,27 @@ internal class ImportSHP : IImportSHP
                 curvedLine.FadeOutViewModel.FillingUnionKeyOrId = null;
                 curvedLine.FadeOutViewModel.FillingPatternElementKeyOrId = null;
 
-                this.shapingBusiness.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine: curvedLine, shapeInputType: CoordinateType.Step);
-                this.shapingBusiness.ShapeLineBusiness.UpdateLineFunction(targetLine: curvedLine);
+                this.shapingBusiness.ShapeLineBusiness.UpdateShapeLineGeometry(curvedLine, CoordinateType.Step);
+                this.shapingBusiness.ShapeLineBusiness.UpdateLineFunction(curvedLine);
             }
 
             // Closes the last open group at the end of the curve list.
             if (groupFactor != 0)
             {
-                this.shapingBusiness.ShapeLineBusiness.Group(shapeLineViewModels: lines);
+                this.shapingBusiness.ShapeLineBusiness.Group(lines);
                 lines.First().GroupFactor = (UInt16)groupFactor;
 
                 if (this.singleShapeViewModel.ShapeInputType == ShapeInputType.HandKnitting)
                 {
-                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.HandKnitting);
+                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.HandKnitting);
                 }
                 else if (this.singleShapeViewModel.ShapeInputType == ShapeInputType.Steps)
                 {
-                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.Step);
+                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.Step);
                 }
                 else
                 {
-                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines: lines.First(), valueType: CoordinateType.Stitch);
+                    this.shapingBusiness.ShapeLineBusiness.UpdateGroupFactorLis(lines.First(), CoordinateType.Stitch);
                 }
             }
         }
@@ -1525,7 +1526,7 @@ internal class ImportSHP : IImportSHP
                     break;
             }
 
-            this.shapingBusiness.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine: shapeLine, shapeInputType: this.singleShapeViewModel.ShapeInputType);
+            this.shapingBusiness.ShapeLineBusiness.UpdateShapeLineGeometry(shapeLine, this.singleShapeViewModel.ShapeInputType);
         }
 
         // A function equal to the file's stays dynamic. MultiStepNarrowing, set from a fair-isle
@@ -1937,7 +1938,7 @@ internal class ImportSHP : IImportSHP
             }
         }
 
-        ITableItemGradingPointViewModel shapeMarkGradingPoint = this.shapingBusiness.SingleShapeBusiness.CreateGradingPointForShapeMarkForLineShape(singleShapeViewModel: this.singleShapeViewModel, shapeMarkXInStitches: attributeWidth, shapeMarkYInStitches: attributeHeight, isMirroredOrigin: this.singleShapeViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Mirrored, markContentKind: MarkContentKind.KnittingElement);
+        ITableItemGradingPointViewModel shapeMarkGradingPoint = this.shapingBusiness.SingleShapeBusiness.CreateGradingPointForShapeMarkForLineShape(this.singleShapeViewModel, attributeWidth, attributeHeight, this.singleShapeViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Mirrored, MarkContentKind.KnittingElement);
         ITableItemShapeMarkViewModel shapeMarkViewModel = this.singleShapeViewModel.TableShapeMarkViewModel.Items.FirstOrDefault(sm => sm.GradingPointKey.Key == shapeMarkGradingPoint.Key.Key);
 
         if (shapeMarkViewModel == null)
@@ -2070,7 +2071,7 @@ internal class ImportSHP : IImportSHP
                             tableItem.KnittingElement = new UnionKeKeyOrId(Key16.Empty);
                         }
 
-                        shapeLine.AddLineDependentTableItemShapeMark(shapeMarkViewModel: tableItem);
+                        shapeLine.AddLineDependentTableItemShapeMark(tableItem);
                         isDone = true;
                         break;
                     }
@@ -2168,7 +2169,7 @@ internal class ImportSHP : IImportSHP
 
         if (ImportSHP.needleActionGuidDictionary.TryGetValue(guid, out Guid type))
         {
-            return new UnionKeKeyOrId(guid: type);
+            return new UnionKeKeyOrId(type);
         }
 
         if(this.isShapeKw)
@@ -2207,15 +2208,15 @@ internal class ImportSHP : IImportSHP
             if(!moduleShouldBeAddedToTheRightCorner)
                 return new UnionKeKeyOrId(moduleRegionHostViewModel.Module.Key);
 
-            return new UnionKeKeyOrId(moduleRegionHostViewModel.Module.Key.UnFlaggedKey, knittingTechnology: KnittingTechnology.Weft,
-                                      mirroredGeometry: MirrorKind.Mirrored);
+            return new UnionKeKeyOrId(moduleRegionHostViewModel.Module.Key.UnFlaggedKey, KnittingTechnology.OneXOne,
+                                      MirrorKind.Mirrored);
         }
 
         if (DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(guid) is IRepositoryModule)
         {
             if(moduleShouldBeAddedToTheRightCorner)
-                return new UnionKeKeyOrId(guid, knittingTechnology: KnittingTechnology.Weft,
-                                          mirroredGeometry: MirrorKind.Mirrored);
+                return new UnionKeKeyOrId(guid, KnittingTechnology.OneXOne,
+                                          MirrorKind.Mirrored);
 
             return new UnionKeKeyOrId(guid);
         }
@@ -2259,18 +2260,19 @@ internal class ImportSHP : IImportSHP
     };
 
     /// <summary>
-    /// Tag id 3, 8, 9 and any unlisted id become CutoffHalf in CreateShapeElements.
+    /// Tag ids of another version's element types (2, 4-7, 10, 11) are commented out; they and any
+    /// unlisted id keep the Base type in CreateShapeElements.
     /// </summary>
     private static readonly Dictionary<Int32, ShapeElementType> ShapeElementTypeDictionary = new Dictionary<Int32, ShapeElementType>
     {
         { 1, ShapeElementType.Base },
-        { 2, ShapeElementType.FirstHalf },
-        { 4, ShapeElementType.CutoffHalf },
-        { 5, ShapeElementType.Cutoff },
-        { 6, ShapeElementType.CutoffHalf },
-        { 7, ShapeElementType.SecondHalf },
-        { 10, ShapeElementType.Pocket },
-        { 11, ShapeElementType.Buttonhole }
+        // other version: { 2, ShapeElementType.FirstHalf },
+        // other version: { 4, ShapeElementType.CutoffHalf },
+        // other version: { 5, ShapeElementType.Cutoff },
+        // other version: { 6, ShapeElementType.CutoffHalf },
+        // other version: { 7, ShapeElementType.SecondHalf },
+        // other version: { 10, ShapeElementType.Pocket },
+        // other version: { 11, ShapeElementType.Buttonhole }
     };
 
     /// <summary>
