@@ -81,6 +81,20 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
     }
 
     /// <summary>
+    /// The grouping test of the rectangle lists above (declared nowhere): a rectangle of a group
+    /// and the rectangle to place, grown by one needle on each side, are candidates when they
+    /// intersect, by the same intersection test the merge step uses.
+    /// </summary>
+    private static class NeighbouringRectangleListTemplate
+    {
+        public static bool IsRectangleGroupingCandidate((Rectangle Rectangle, Rectangle CheckRectangle) pair)
+        {
+            var intersection = Rectangle.Intersect(pair.Rectangle, pair.CheckRectangle);
+            return intersection.Width > 0 || intersection.Height > 0;
+        }
+    }
+
+    /// <summary>
     /// Get the State (layerdata and variable data)
     /// </summary>
     /// <param name="designState2">Database designstate of the pattern</param>
@@ -121,7 +135,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         {
             if (singlePattern.StartData.StartElementKeyOrId.IsKey)
             {
-                keKeyStart = singlePattern.StartData.StartElementKeyOrId.GetKeKey(singlePattern.KnittingTechnology);
+                keKeyStart = singlePattern.StartData.StartElementKeyOrId.GetKeKey(singlePattern.KnittingTechnology, MirrorKind.None);
             }
         }
         else if (!singlePattern.PickingUpElementKeyOrId.IsEmpty)
@@ -540,7 +554,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 {
                     for (int patIdx = 0; patIdx < nrOfNeedles; patIdx++)
                     {
-                        if (needleTransparency![patIdx] == NeedleTransparency.Needle)
+                        if (needleTransparency![patIdx] == NeedleTransparency.InsideForm)
                         {
                             if (colorIndFront![patIdx].Key > 0)
                             {
@@ -611,9 +625,9 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 {
                     for (int patIdx = 0; patIdx < nrOfNeedles; patIdx++)
                     {
-                        if (needleTransparency![patIdx] == NeedleTransparency.Needle)
+                        if (needleTransparency![patIdx] == NeedleTransparency.InsideForm)
                         {
-                            if (((selectionKind![patIdx] & SelectionKind.Front) == SelectionKind.Front)
+                            if (((selectionKind![patIdx] & SelectionKind.Selection) == SelectionKind.Selection)
                                 || isColumnSelected[patIdx])
                             {
                                 if (colorIndFront![patIdx].Key > 0)
@@ -645,7 +659,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                                 }
                             }
 
-                            if (((selectionKind![patIdx] & SelectionKind.Front) == SelectionKind.Front)
+                            if (((selectionKind![patIdx] & SelectionKind.Selection) == SelectionKind.Selection)
                                 || isColumnSelected[patIdx])
                             {
                                 if (colorIndRear![patIdx].Key > 0)

@@ -23,7 +23,7 @@ namespace Phx.Components.Business
 		private void InitJacEntry(List<Key16> jacquardColors, ITableItemRefJacquard sourceItem, ITableItemRefJacquard targetItem)
 		{
 			targetItem.ColorUsage = actUseColors;
-			targetItem.ColorUsage = JacquardUseColors.MainColor;
+			// other version: targetItem.ColorUsage = JacquardUseColors.MainColor;
 			targetItem.JacquardKnittingElement = new UnionKeKeyOrId(regionizedKeJac.Key.UnFlaggedKey, sourceItem.JacquardKnittingElement.KnittingTechnology, sourceItem.JacquardKnittingElement.MirrorKind);
 			targetItem.NetBackNarrowerKnittingElement = sourceItem.NetBackNarrowerKnittingElement;
 			targetItem.KnittingLayer = sourceItem.KnittingLayer;
@@ -39,9 +39,9 @@ namespace Phx.Components.Business
 
 			// The source sequence is copied unchanged only when it is non-empty and its colour
 			// usage is MainColor, MainPlusInitial or SelectAll. Otherwise it is rebuilt.
-			if (sourceItem.ColorSequence1Items.Any() && (sourceItem.ColorUsage == JacquardUseColors.MainColor ||
+			if (sourceItem.ColorSequence1Items.Any() && (false /* other version: sourceItem.ColorUsage == JacquardUseColors.MainColor ||
 				sourceItem.ColorUsage == JacquardUseColors.MainPlusInitial ||
-				sourceItem.ColorUsage == JacquardUseColors.SelectAll))
+				sourceItem.ColorUsage == JacquardUseColors.SelectAll */))
 			{
 				foreach (var item in sourceItem.ColorSequence1Items)
 				{
@@ -50,7 +50,7 @@ namespace Phx.Components.Business
 
 					// Per-colour stitch lengths are kept only in Different mode. In every other
 					// mode they are reset to Key16.Empty.
-					if (targetItem.StitchLengthUsage != JacquardUseOfStitchLength.Different)
+					if (true /* other version: targetItem.StitchLengthUsage != JacquardUseOfStitchLength.Different */)
 					{
 						newItem.StitchLengthFrontKey = Key16.Empty;
 						newItem.StitchLengthRearKey = Key16.Empty;
@@ -146,7 +146,7 @@ namespace Phx.Components.Business
 			}
 
 
-			var stateGetter = GetWorkingSourceState(suppressUndo: false);
+			var stateGetter = GetWorkingSourceState(/* other version: suppressUndo: false */);
 
 			var regionizedKeJacKey = regionizedKeJac.Key;
 
@@ -198,7 +198,7 @@ namespace Phx.Components.Business
 						if (colors.Contains(mainKeyCiF))
 						{
 							//Barry type differs from Magic type (2 colorcode system)
-							if (tableItemFromVm.PictureSide == JacquardPictureSide.IntarsiaBarry)
+							if (false /* other version: tableItemFromVm.PictureSide == JacquardPictureSide.IntarsiaBarry */)
 							{
 								if (colors.Contains(mainKeyCiR))
 								{
@@ -256,12 +256,12 @@ namespace Phx.Components.Business
 						// VisualRowNumber counts from 1, and the stored offset counts from 0.
 						keOffsetYFromViewModel[needle] = (ushort)(tileRow.VisualRowNumber - 1);
 						jacquardKeyFromViewModel[needle] = new JKey16(jacTableKey.Key, false);
-						needleActionFrontFromViewModel[needle] = NeedleActionId.ProcessGeneral;
-						needleActionRearFromViewModel[needle] = NeedleActionId.ProcessGeneral;
+						// other version: needleActionFrontFromViewModel[needle] = NeedleActionId.ProcessGeneral;
+						// other version: needleActionRearFromViewModel[needle] = NeedleActionId.ProcessGeneral;
 
-						// Stitch lengths are taken from the tile only in MainValue mode. In every
-						// other mode the existing values stay as they are.
-						if (stichLengthUsage == JacquardUseOfStitchLength.MainValue)
+						// Stitch lengths are taken from the tile only in FromKe mode (another
+						// version's MainValue). In every other mode the existing values stay.
+						if (stichLengthUsage == JacquardUseOfStitchLength.FromKe)
 						{
 							stichLengthFrontFromViewModel[needle] = stichLengthFrontFromCurrentRow[indexOfNeedleToUse];
 							stichLengthRearFromViewModel[needle] = stichLengthRearFromCurrentRow[indexOfNeedleToUse];
@@ -356,7 +356,7 @@ namespace Phx.Components.Business
 						if (actColors.Contains(mainKeyCiFront))
 						{
 							//Barry type differs from Magic type (2 colorcode system)
-							if (tableItemFromVm.PictureSide == JacquardPictureSide.IntarsiaBarry)
+							if (false /* other version: tableItemFromVm.PictureSide == JacquardPictureSide.IntarsiaBarry */)
 							{
 								if (actColors.Contains(mainKeyCiRear))
 								{
@@ -442,7 +442,7 @@ namespace Phx.Components.Business
 			// These are the unflagged keys of all modules of type JacquardArea. Needles carrying a
 			// listed jacquard key under another module are not selected.
 			var jacquardModuleKey = patternProjectData.ModuleCollection.ModuleRegionHosts.Where(host =>
-				((IRegionizedModuleData)host.Module).ModuleType == ModuleTypes.JacquardArea).Select(host => ((IRegionizedModuleData)host.Module).Key.UnFlaggedKey).ToArray();
+				false /* other version: ((IRegionizedModuleData)host.Module).ModuleType == ModuleTypes.JacquardArea */).Select(host => ((IRegionizedModuleData)host.Module).Key.UnFlaggedKey).ToArray();
 
 			BitArray[] selectionArray = new BitArray[State.NrOfRows];
 			var viewRows = State.Rows.ToArray();

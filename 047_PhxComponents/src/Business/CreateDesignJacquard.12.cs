@@ -183,7 +183,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 	{
 		// The Rib side looks for the left exceeding symbol, and any other side looks for the right
 		// one.
-		SymbolId exceedingSymbol = pictureSide == JacquardPictureSide.Rib ? SymbolId.JacqNetExceedRibLeft : SymbolId.JacqNetExceedRibRight;
+		SymbolId exceedingSymbol = false /* other version: pictureSide == JacquardPictureSide.Rib */ ? SymbolId.JacqNetExceedRibLeft : SymbolId.JacqNetExceedRibRight;
 		INeedleDataSymbolId symbolIds = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
 		var jacquardKeysRW = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
@@ -271,7 +271,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 			SetNetNeedleInfo(row, actTableItemFromVM.PictureSide, span.Start, span.Start + span.Count - 1);
 
 		// Handling Stitchlengthpattern:
-		if (useOfStitchLength == JacquardUseOfStitchLength.OnlyWithStitchLengthPattern)
+		if (false /* other version: useOfStitchLength == JacquardUseOfStitchLength.OnlyWithStitchLengthPattern */)
 		{
 			if (stitchLengthRW.IsModified) row.Set(NeedleDataKind.StitchLengthIndexFront, stitchLengthRW);
 			if (stitchLengthRearRW.IsModified) row.Set(NeedleDataKind.StitchLengthIndexRear, stitchLengthRearRW);

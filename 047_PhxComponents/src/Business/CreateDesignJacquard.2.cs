@@ -60,7 +60,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 if (doReduceJacColorsIfPossible)
                 {
                     // The colours are read once per group, before any item in it is changed.
-                    var jacquardColorsInPattern = GetColorsFromWorkingArea().ToArray();
+                    var jacquardColorsInPattern = GetColorsFromWorkingArea(false).ToArray();
 
                     foreach (var jacKey in jacourdKeys)
                     {
@@ -74,7 +74,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                         // came from the jacquard editor.
                         if (designState != null)
                             statesWithJacquardInNeedleArea.Add(State);
-                        else if (patternElementState != null && patternElementState.PatternElement.MetaData.Source != PatternElementSource.JacquardEditor)
+                        else if (patternElementState != null && true /* other version: patternElementState.PatternElement.MetaData.Source != PatternElementSource.JacquardEditor */)
                             statesWithJacquardInNeedleArea.Add(State);
 
                         var linearArrangementStates = GetColorArrangementStatesWithJacquard(jacquardKey);
@@ -232,7 +232,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             // User-added flags are left as they are for pattern elements from the jacquard editor.
             var updateUserAddedInfoOfJacquardColors = true;
 
-            if (patternElementState?.PatternElement.MetaData.Source == PatternElementSource.JacquardEditor)
+            if (false /* other version: patternElementState?.PatternElement.MetaData.Source == PatternElementSource.JacquardEditor */)
                 updateUserAddedInfoOfJacquardColors = false;
 
             // This indexer is also reached when the entry was removed above, so it runs on a key

@@ -110,8 +110,8 @@ namespace Phx.Components.Business
 				{
 					// Colour arrangement rows store JKey16 values, so the Key16 keys are wrapped
 					// before the replace.
-					var caJacKeyToChange = new JKey16(changingKey.Key);
-					var caJacKeyTarget = new JKey16(targetKey.Key);
+					var caJacKeyToChange = new JKey16(changingKey.Key, false);
+					var caJacKeyTarget = new JKey16(targetKey.Key, false);
 					foreach (var jacquardColorArrangement in caStatesWithActJacquard)
 					{
 						bool modified = false;
@@ -430,6 +430,16 @@ namespace Phx.Components.Business
 					jacuardsBetween.ForEach(
 						jacKey2 => surroundedItems.Add(tableJacquard![jacKey2]));
 				}
+
+				// Declared nowhere; written from their names and use (JUDGEMENT): a direct
+				// neighbour of the surrounding jacquard is enclosed by it, and a candidate is
+				// enclosed when a jacquard range of this row lies right beside it on that side.
+				void CollectDirectNeighbour(JacquardRange range) => jacuardsBetween.Add(range.JacKey);
+
+				JacquardRange? FindNeighbourRange(JacquardRange range, bool isLeft) =>
+					jacRanges.FirstOrDefault(other => isLeft
+						? other.LastPos == range.FirstPos - 1
+						: other.FirstPos == range.LastPos + 1);
 			}
 
 

@@ -109,7 +109,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         // Every earlier info message about out-of-table jacquard usage is dropped first, so
         // repeated checks replace these messages instead of piling them up; all other messages are
         // kept unchanged.
-        var evidenceMessages = state.EvidenceMessages.Where(msg => (msg.ShortSign != EvidenceMessageShortSign.Info || msg.MessageCode != MessageCode.JacquardPatternOutOfTableUsage)).ToList();
+        var evidenceMessages = state.EvidenceMessages.Where(msg => (msg.ShortSign != Phx.Components.Infrastructure.EvidenceMessageKind.CJA || msg.MessageCode != (int)CreateDesignJacquardMessageKind.CJA_TestStateForNotExistingJacquardsInTable)).ToList();
 
         if (usedJacquards.Any())
         {
@@ -392,7 +392,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         foreach (var patternElementState in statesToCheck.OfType<IPatternElementStateData>())
         {
             // We know that contours can not be merged. Therefore, just ignore the ones that we are currently generating
-            if (patternElementState.PatternElement.MetaData.Source == PatternElementSource.GeneratedJacquard)
+            if (false /* other version: patternElementState.PatternElement.MetaData.Source == PatternElementSource.GeneratedJacquard */)
             {
                 continue;
             }

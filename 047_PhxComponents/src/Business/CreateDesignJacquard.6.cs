@@ -516,7 +516,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             {
                 if (jacKeys.Contains(jacKeysInWs[i].UnFlaggedKey.Key))
                 {
-                    selectionData[i] = SelectionKind.UserSelected;
+                    selectionData[i] = SelectionKind.Selection;
                     result = true;
                 }
             }

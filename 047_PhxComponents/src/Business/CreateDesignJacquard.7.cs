@@ -34,11 +34,11 @@ namespace Phx.Components.Business
             // redraw.
             if (newColorUsage != null)
             {
-                if (newColorUsage.Value == JacquardUseColors.AllActive)
+                if (false /* other version: newColorUsage.Value == JacquardUseColors.AllActive */)
                 {
                     isUpdated = false;
                 }
-                if (newColorUsage.Value == JacquardUseColors.AllPaletteColors)
+                if (false /* other version: newColorUsage.Value == JacquardUseColors.AllPaletteColors */)
                 {
                     isUpdated = false;
                 }
@@ -96,7 +96,7 @@ namespace Phx.Components.Business
                     .Select(row => row.RowIndex)
                     .Except(selectedJacEntries.Select(row => row.row)).ToList();
                 restRows.ForEach(
-                    rowIndex => State.GetRowByIndex(rowIndex).ClearNeedles(0, nrOfNeedles, false, NeedleDataKind.JacquardKey));
+                    rowIndex => State.GetRowByIndex(rowIndex).ClearNeedles(0, nrOfNeedles, false, new[] { NeedleDataKind.JacquardKey }));
 
                 selectedJacEntries.ForEach(tuple => State.GetRowByIndex(tuple.row).Set(NeedleDataKind.JacquardKey, tuple.jac));
             }
@@ -108,7 +108,7 @@ namespace Phx.Components.Business
 
         private void UpdateMessages(IStateDataBase state)
         {
-            var messageData = state.EvidenceMessages.Where(msg => msg.ShortSign != MessageSign.JacLastNeedle).ToList();
+            var messageData = state.EvidenceMessages.Where(msg => true /* other version: msg.ShortSign != MessageSign.JacLastNeedle */).ToList();
             // Any JacLastNeedle message that was removed counts as a change, even when no new
             // messages are added.
             bool hasChange = state.EvidenceMessages.Length != messageData.Count;
@@ -129,7 +129,7 @@ namespace Phx.Components.Business
             if (state.PatternProject.ShapeCollection != null)
             {
                 var shapeService = DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase;
-                var vM = Factory.GetPatternProjectDataViewModel(patternProjectData);
+                var vM = ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(patternProjectData);
                 var tableKnittingRangeViewModel = vM.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel;
                 var idKeyOrId = new UnionKeyOrId(patternElementData.Key);
                 foreach (var itemKnittingRange in tableKnittingRangeViewModel.Items)

@@ -202,7 +202,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    key = CreateJacquardTableEntry(colors, newItem);
+                    key = CreateJacquardTableEntry(colors, newItem, (Key16)0);
                     JacquardKeToArea(key, workingArea, newItem);
                     actCreatedJacKeys.Add(key);
                     actNewCreatedJacKeys.Add(key);
@@ -221,7 +221,7 @@ namespace Phx.Components.Business
                     {
                         // Collect all queries for the group, because they are all similar.
                         selectionQueries.AddRange(msg.SelectionQueries);
-                        pinPositions.Add((msg.PinPositions.FirstOrDefault().x, msg.PinPositions.FirstOrDefault().y, null));
+                        pinPositions.Add((msg.PinPositions.FirstOrDefault().X, msg.PinPositions.FirstOrDefault().Y, null));
                     }
 
                     var cJA_KeNoTileFoundMessage = new CJA_KeNoTileFoundMessage(value.Key.colorCount, value.Key.pictureSide, State, selectionQueries, pinPositions);

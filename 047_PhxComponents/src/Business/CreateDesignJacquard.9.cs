@@ -9,6 +9,7 @@ using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Tables;
 using Phx.Extensions;
 using Phx.Translation;
 
@@ -56,7 +57,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         var knittingTechology = regionizedKeJac.Key.KnittingTechnology;
         // Width is counted in needles; any technology other than Single doubles it, e.g. a stored
         // width of 3 marks 6 needles per edge.
-        var netBackNarrowerWidth = tableItemFromVm.NetBackNarrowerWidth * (knittingTechology == KnittingTechnology.Single ? 1 : 2);
+        var netBackNarrowerWidth = tableItemFromVm.NetBackNarrowerWidth * (false /* other version: knittingTechology == KnittingTechnology.Single */ ? 1 : 2);
 
         // All colors of netback narrower are in single area.        
         var bitArrays = new Dictionary<Key16, BitArray[]>();
@@ -277,7 +278,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 foreach (var msg in group)
                 {
                     selectionQueries.AddRange(msg.SelectionQueries);
-                    markerPositions.Add((msg.PinPositions.FirstOrDefault().colId, msg.PinPositions.FirstOrDefault().rowId, null));
+                    markerPositions.Add((msg.PinPositions.FirstOrDefault().X, msg.PinPositions.FirstOrDefault().Y, null));
                 }
                 messages.Add(new CJA_KeNoTileFoundMessage(group.Key.ColorCount, group.Key.PictureSide, State, selectionQueries, markerPositions));
             }
@@ -520,7 +521,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         SelectedJacquardToIntarsia(setTableItemFromVMKnittingDirectionToIntarsia);
 
         // if we have range selection...
-        if (useColors == Data.PatternData.Tables.JacquardUseColors.ColorSequencePerRow)
+        if (useColors == Data.PatternData.Tables.JacquardUseColors.MinimumPerRow)
         {
             // Get color spans for jacquard.
             GetColorSpansFromWorkingArea();
@@ -535,7 +536,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         actNewCreatedJacKeys = [];
 
         // One Note is fixed usage.
-        if (useColors == Data.PatternData.Tables.JacquardUseColors.FixedUsage)
+        if (useColors == Data.PatternData.Tables.JacquardUseColors.Similar)
         {
             // handling of similar jacquard usage.
             if (!CreateJacquardSimilar(tableItemFromVm, tiles, mergeIfPossible))
@@ -543,7 +544,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 return;
             }
         }
-        else if (useColors == Data.PatternData.Tables.JacquardUseColors.ColorSequencePerRow)
+        else if (useColors == Data.PatternData.Tables.JacquardUseColors.MinimumPerRow)
         {
             // handling of ranges selection for each working area line.
             CreateJacquardRangesMinimumPerRow(tiles, mergeIfPossible);

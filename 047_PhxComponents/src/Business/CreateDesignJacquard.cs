@@ -168,10 +168,10 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
     public bool DoConsiderPendingForm { get; set; }
 
     /// <summary>
-    /// The single pattern comes first, then the pattern element metadata, and Unknown is used when
-    /// neither is set.
+    /// The single pattern comes first, then the pattern element metadata, and the enum's default
+    /// when neither is set (another version's Unknown).
     /// </summary>
-    public KnittingTechnology KnittingTechnologyOfTarget => singlePattern?.KnittingTechnology ?? patternElementData?.MetaData.KnittingTechnology ?? KnittingTechnology.Unknown;
+    public KnittingTechnology KnittingTechnologyOfTarget => singlePattern?.KnittingTechnology ?? patternElementData?.MetaData.KnittingTechnology ?? default /* other version: KnittingTechnology.Unknown */;
 
     /// <summary>
     /// A design state, when present, takes precedence over the pattern element state.
