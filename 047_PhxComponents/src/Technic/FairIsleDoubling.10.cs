@@ -379,6 +379,7 @@ namespace Phx.Components.Technic
 			ik.InsertTo(ikeiS, 1, AllNeedleDataKinds & ~(NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear), 
 							false,
 							EdgingType.Exact);
+			AllInsertedRows.UnionWith(ik.InsertedRowList);
 		}
 
 		/// <summary>
@@ -486,6 +487,7 @@ namespace Phx.Components.Technic
 			ik.InsertTo(ikeiS, 1, AllNeedleDataKinds, 
 							false,
 							EdgingType.Exact);
+			AllInsertedRows.UnionWith(ik.InsertedRowList);
 			// Both reference rows are cleared after the insert, so a later insert through the same
 			// inserter does not reuse them.
 			ik.ReferenceRowSrc = null; // insert only one time from file -  before insert call UpdateVisualRowNumbers(frooSa, 0, true);

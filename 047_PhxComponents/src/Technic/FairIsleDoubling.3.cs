@@ -51,6 +51,7 @@ namespace Phx.Components.Technic
                     if (isFirst && !lastRow.IsKnitRow)
                     {
                         lastRow = GetPatternState().InsertRows(lastRow.RowIndex, 1, true, false, false)[0];
+                        AllInsertedRows.Add(lastRow);
                     }
                     if (steppingRow != null)
                     {

@@ -435,6 +435,7 @@ namespace Phx.Components.Technic
                     if (fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1?.insertAfterRow != null)
                     {
                         insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1.insertAfterRow.RowIndex, 2, true, false, false);
+                        AllInsertedRows.UnionWith(insertedRowForFairIsleDoublingRowInfo);
                         CopyFormPieceNumber(insertedRowForFairIsleDoublingRowInfo, fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1.insertAfterRow);
                     }
                 }
@@ -444,6 +445,7 @@ namespace Phx.Components.Technic
                     if (fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0?.insertAfterRow != null)
                     {
                         insertedRowForFairIsleDoublingRowInfo = GetPatternState().InsertRows(fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0.insertAfterRow.RowIndex, 2, true, false, false);
+                        AllInsertedRows.UnionWith(insertedRowForFairIsleDoublingRowInfo);
                         CopyFormPieceNumber(insertedRowForFairIsleDoublingRowInfo, fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0.insertAfterRow);
                     }
                 }
