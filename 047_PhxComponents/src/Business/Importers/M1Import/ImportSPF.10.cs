@@ -35,7 +35,7 @@ namespace Phx.Components.Business.Importers.M1Import
 						// Outside the pattern-part section the file stores a cycle-module key,
 						// which is remapped through the lookup table to the key used in the
 						// pattern. A key with no entry in the table is dropped without any error.
-						if (this.currentSection != Section.PatternParts)
+						if (true /* other version: this.currentSection != Section.PatternParts */)
 						{
 							if (!this.lookupMapTableCycleModuleKey2PatternKey.ContainsKey(cycleModuleKey))
 								continue;

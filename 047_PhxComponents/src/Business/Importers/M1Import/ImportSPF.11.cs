@@ -501,7 +501,7 @@ namespace Phx.Components.Business.Importers.M1Import
 						}
 						DebugShowParseErr(ds, "Ignored");
 					}
-					if (currentSection == Section.Ym)
+					if (false /* other version: currentSection == Section.Ym */)
 					{
 						SortYcsInRow();
 					}

@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Importers.M1Import
       // Outside the project and element sections no table is chosen, so the whole node is skipped.
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           tableRefColor = this.patternCollection.PatternProject.TableColor;
           break;
         case ImportSPF.Section.PatternElement:
@@ -118,7 +118,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefPlatingColor tableRefPlatingColor = (ITableRefPlatingColor) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           tableRefPlatingColor = this.patternCollection.PatternProject.TablePlatingColor;
           break;
         case ImportSPF.Section.PatternElement:
@@ -259,7 +259,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefMultiSystemColor refMultiSystemColor = (ITableRefMultiSystemColor) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           refMultiSystemColor = this.patternCollection.PatternProject.TableMultiSystemColor;
           break;
         case ImportSPF.Section.PatternElement:
@@ -333,7 +333,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefCarriageSpeed tableRefCarriageSpeed = (ITableRefCarriageSpeed) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           tableRefCarriageSpeed = this.patternCollection.PatternProject.TableCarriageSpeed;
           break;
         case ImportSPF.Section.PatternElement:
@@ -441,7 +441,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefStitchLength tableRefStitchLength = (ITableRefStitchLength) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           tableRefStitchLength = this.patternCollection.PatternProject.TableStitchLength;
           break;
         case ImportSPF.Section.PatternElement:
@@ -453,7 +453,7 @@ namespace Phx.Components.Business.Importers.M1Import
       // Gauge 0 is used for pattern element tables. Only the project section reads the gauge from
       // the machine data.
       byte gaugeId = 0;
-      if (this.currentSection == ImportSPF.Section.PatternProject)
+      if (this.currentSection == ImportSPF.Section.Pattern)
         gaugeId = this.patternCollection.MachineData.Attrib.Gauges.GaugeId;
       foreach (XNode node1 in node.Nodes())
       {
@@ -594,7 +594,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefStitchLengthSecond lengthSecond = (ITableRefStitchLengthSecond) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           lengthSecond = this.patternCollection.PatternProject.TableStitchLengthSecond;
           break;
         case ImportSPF.Section.PatternElement:
@@ -693,7 +693,7 @@ namespace Phx.Components.Business.Importers.M1Import
       ITableRefReclaiming tableRefReclaiming = (ITableRefReclaiming) null;
       switch (this.currentSection)
       {
-        case ImportSPF.Section.PatternProject:
+        case ImportSPF.Section.Pattern:
           tableRefReclaiming = this.patternCollection.PatternProject.TableReclaiming;
           break;
         case ImportSPF.Section.PatternElement:

@@ -16,21 +16,24 @@ namespace Phx.Components.Business.Importers.M1Import {
     public partial class ImportSPF : IImportSPF {
         #region Members
 
-        private IPatternCollection? patternCollection = null;
-        private IPatternElementData? currentPatternElementData = null;
-        /// <summary>
-        /// Holds the first function definition seen for each function key. It is created on first
-        /// use and then kept across calls, so a later definition with the same key does not replace
-        /// an earlier one here.
-        /// </summary>
-        private Dictionary<int, ITableItemRefRowSintralFunctionCall>? tmpTableM1SintralFunctionCall = null;
+        // These five fields repeat the ones ImportSPF.cs declares (patternCollection,
+        // currentPatternElementData, tmpTableM1SintralFunctionCall, currentSection, encoder); that
+        // copy is built. The initializer Section.None names another version's member.
+        // private IPatternCollection? patternCollection = null;
+        // private IPatternElementData? currentPatternElementData = null;
+        // /// <summary>
+        // /// Holds the first function definition seen for each function key. It is created on first
+        // /// use and then kept across calls, so a later definition with the same key does not replace
+        // /// an earlier one here.
+        // /// </summary>
+        // private Dictionary<int, ITableItemRefRowSintralFunctionCall>? tmpTableM1SintralFunctionCall = null;
 
-        /// <summary>
-        /// Selects which table the readers fill. With any section other than the two handled ones,
-        /// the readers return without reading anything.
-        /// </summary>
-        private Section currentSection = Section.None;
-        private readonly ASCIIEncoding encoder = new ASCIIEncoding();
+        // /// <summary>
+        // /// Selects which table the readers fill. With any section other than the two handled ones,
+        // /// the readers return without reading anything.
+        // /// </summary>
+        // private Section currentSection = Section.None;
+        // private readonly ASCIIEncoding encoder = new ASCIIEncoding();
 
         #endregion
 
@@ -49,7 +52,7 @@ namespace Phx.Components.Business.Importers.M1Import {
             {
                 // patternCollection must be set before this is called; in the element section,
                 // currentPatternElementData must be set too.
-                case Section.PatternProject: table = patternCollection.PatternProject.TableColorParameter; break;
+                case Section.Pattern: table = patternCollection.PatternProject.TableColorParameter; break;
                 case Section.PatternElement: table = currentPatternElementData.PatternProject.TableColorParameter; break;
             }
 
@@ -357,7 +360,7 @@ namespace Phx.Components.Business.Importers.M1Import {
             ITableRefYc? table = null;
             switch (currentSection)
             {
-                case Section.PatternProject: table = patternCollection.Orders.FirstOrDefault()?.TableYc; break;
+                case Section.Pattern: table = patternCollection.Orders.FirstOrDefault()?.TableYc; break;
             }
 
             if (table is null) return;
@@ -517,7 +520,7 @@ namespace Phx.Components.Business.Importers.M1Import {
             ITableRefGlobalSintralFunctionCall? tableGlobal = null;
             switch (currentSection)
             {
-                case Section.PatternProject:
+                case Section.Pattern:
                     table = patternCollection.PatternProject.TableRowSintralFunctionCall;
                     tableGlobal = patternCollection.PatternProject.TableGlobalSintralFunctionCall;
                     break;

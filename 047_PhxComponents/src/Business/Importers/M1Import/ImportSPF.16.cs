@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Importers.M1Import
             ITableRefJacquard table = null;
 
             // new pattern project or pattern project element
-            if (this.currentSection == Section.PatternProjectMain || this.currentSection == Section.PatternElement)
+            if (this.currentSection == Section.Pattern || this.currentSection == Section.PatternElement)
             {
                 table = this.patternCollection.PatternProject.TableJacquard;
             }
@@ -170,7 +170,7 @@ namespace Phx.Components.Business.Importers.M1Import
         private void ReadParameterTableTakeDownBelt(XElement node, bool only4TableMerge)
         {
             ITableRefTakeDownMain table = null;
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 table = this.patternCollection.PatternProject.TableTakeDownMain;
             }
@@ -329,7 +329,7 @@ namespace Phx.Components.Business.Importers.M1Import
         {
             ITableRefPresserFootCorrection table = null;
             // new pattern project
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 table = this.patternCollection.PatternProject.TablePresserFootCorrection;
             }
@@ -411,7 +411,7 @@ namespace Phx.Components.Business.Importers.M1Import
         private void ReadParameterTablePlatingYarnCarrier(System.Xml.Linq.XElement node)
         {
             ITableRefPlatingYarnCarrier table = null;
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 // Plating carriers are read only for the main section and go into the first
                 // order's table.
@@ -487,7 +487,7 @@ namespace Phx.Components.Business.Importers.M1Import
         private void ReadParameterTableFournisseurGroup(XElement node)
         {
             ITableRefFournisseurGroup table = null;
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 table = this.patternCollection.Orders.FirstOrDefault()?.TableFournisseurGroup;
             }
@@ -541,7 +541,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
             ITableRefFormBorderColor table = null;
 
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 var order1 = this.patternCollection.Orders.FirstOrDefault();
                 var p1 = order1?.SinglePatterns.FirstOrDefault() as IFormDataTablePresenter;
@@ -550,7 +550,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
             ITableRefStitchLength tableStitchLength = null;
             byte gaugeId = 0;
-            if (this.currentSection == Section.PatternProjectMain)
+            if (this.currentSection == Section.Pattern)
             {
                 tableStitchLength = this.patternCollection.PatternProject.TableStitchLength;
                 gaugeId = this.patternCollection.MachineData.Attrib.Gauges.GaugeId;

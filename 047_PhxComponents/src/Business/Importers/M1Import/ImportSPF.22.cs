@@ -7,10 +7,10 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Infrastructure;
-using VisionHost.Dlg;
-using SPPIF04a;
+// other program: using VisionHost.Dlg; (no type of it is named here)
+// other program: using SPPIF04a;
 using System.Xml.Serialization;
-using CCD;
+// other program: using CCD;
 using System.Windows;
 
 namespace Phx.Components.Business.Importers.M1Import

@@ -11,7 +11,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using static Phx.Components.Business.Importers.M1Import.ImportExtensionFuctions;
-using static Phx.Components.Business.PatternOperations.ArtWorkOperations.ImportArtworkHelpers;
+// other version: using static Phx.Components.Business.PatternOperations.ArtWorkOperations.ImportArtworkHelpers; (declared nowhere; every call in this file names an ImportSPF member)
 #endregion
 
 namespace Phx.Components.Business.Importers.M1Import;

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Importers.M1Import
     using System.Windows;
     using System.Drawing.Imaging;
     using Phx.Components.Data;
-    using Phx.Components.UI.UIRequest.WorkingMode;
+    // other version: using Phx.Components.UI.UIRequest.WorkingMode; (no type of it is named here)
     using System.Xml.Linq;
 
     public partial class ImportSPF : IImportSPF
@@ -57,27 +57,12 @@ namespace Phx.Components.Business.Importers.M1Import
       // the key is the m1-index of the entry and not the index in this table
       private Dictionary<int, Phx.Components.Data.PatternData.Tables.ITableItemRefRowSintralFunctionCall> tmpTableM1SintralFunctionCall;
 
-      /// <summary>
-      /// The section the parser is currently in; ArrayDataManager occurs only inside
-      /// KnittingElementDataManager, and IgnoredSection is for content that is read but not used.
-      /// </summary>
-      enum Section
-      {
-         Header,
-         ElementDataManager,
-         CurrentSingle,
-         PatternElementDataManager,
-         CommandDataManager,
-         KnittingElementDataManager,
-         PrinterDataManager,
-         InformationDataManager,
-         ArrayDataManager, // sub section of KnittingElementDataManager
-         BackRowData,
+      // other version: the parser sections Header, ElementDataManager, CurrentSingle,
+      // PatternElementDataManager, CommandDataManager, KnittingElementDataManager, PrinterDataManager,
+      // InformationDataManager, ArrayDataManager, BackRowData, IgnoredSection (enum Section, declared
+      // here a second time). No piece names them; the readers use the Section of ImportSPF.26.cs.
 
-         IgnoredSection
-      };
-
-      private Section currentSection = Section.Header;
+      private Section currentSection /* other version: = Section.Header */;
 
       readonly Encoding encoder = new ASCIIEncoding();
 
