@@ -133,6 +133,143 @@ namespace Phx.Components.Business.Importers.M1Import
                 tempRefOrOverwriteRowInserted = false;
             }
         }
+
+        // The import metadata the pieces keep per imported element (declared in no file; the
+        // members are the ones the pieces read and write).
+
+        /// <summary>
+        /// The attributes of an M1 element; a value the file does not give stays null.
+        /// </summary>
+        internal class M1Attributes
+        {
+            public int? attribConnectPtsDissolution;
+            public int? attribCycleFlags;
+            public int? attribCycleX;
+            public int? attribCycleY;
+            public int? attribGenericDirection;
+            public int? attribGenericValue1;
+            public int? attribGenericValue2;
+            public int? attribJacGenBackOnRearNb;
+            public int? attribJacGenCountColors;
+            public int? attribJacTableIsRelief;
+            public int? attribMaxRackingToTheLeft;
+            public int? attribMaxRackingToTheRight;
+            public int? attribParentDirIs1x1;
+            public int? attribTransfer1x1;
+            public int? attribTransferCastoffTogether;
+            public int? attribTransferLayerSeparate;
+            public int? attribTransferNoMoveOverLayers;
+            public int? attribTransferSurrounding;
+
+            public M1Attributes PhxClone() => (M1Attributes)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// What the import knows of a knitting element beyond the module itself.
+        /// </summary>
+        internal class ImportedKnittingElementMetaData
+        {
+            /// <summary>
+            /// The M1 Y range and repeat subtype of a column cycle.
+            /// </summary>
+            internal class AdditionalM1CycleData
+            {
+                public int m1YFrom;
+                public int m1YTo;
+                public M1_Enums.M3_MDV_RapportSubtype m1RaportSubType;
+
+                public AdditionalM1CycleData PhxClone() => (AdditionalM1CycleData)MemberwiseClone();
+            }
+
+            public Guid guidKnittingElement;
+            public KeKey16 keyInPattern;
+            public KnittingElementTypes KnittingElementType;
+            public ModuleTypes ModuleType;
+            public ModuleSubTypes ModuleSubType;
+            public ushort sizeX;
+            public ushort sizeY;
+            public string __debugInfo;
+            public bool isPreconditionModule;
+            public bool is1x1Module;
+            public bool containsConnectionPoints;
+            public M1Attributes attributes = new M1Attributes();
+
+            /// <summary>
+            /// The column cycles of the element by their table index.
+            /// </summary>
+            public Dictionary<int, ValueTuple<ITableItemRefColumnCycle, AdditionalM1CycleData>> columnCycles = new Dictionary<int, ValueTuple<ITableItemRefColumnCycle, AdditionalM1CycleData>>();
+
+            /// <summary>
+            /// A copy whose attributes and cycle list can be changed without touching this one.
+            /// </summary>
+            public ImportedKnittingElementMetaData PhxClone()
+            {
+                var clone = (ImportedKnittingElementMetaData)MemberwiseClone();
+                clone.attributes = attributes.PhxClone();
+                clone.columnCycles = columnCycles.ToDictionary(e => e.Key, e => e.Value);
+                return clone;
+            }
+        }
+
+        /// <summary>
+        /// An M1 container: its own module and the keys of the elements placed in it.
+        /// </summary>
+        internal class ImportedContainerMetaData
+        {
+            public KeKey16 keyUnflaggedInPattern;
+            public Guid destContainerGuid;
+            public Guid srcContainerGuid;
+            public Guid srcContainerDbRefGuid;
+            public ModuleSubTypes ModuleSubType;
+            public string name;
+            public string description;
+            public KeKey16[] childKeys;
+            public M1Attributes attributes = new M1Attributes();
+        }
+
+        internal class ImportedKnittingElementGuidMetaData
+        {
+        }
+
+        /// <summary>
+        /// An M1 directory element: the module it becomes and its child containers.
+        /// </summary>
+        internal class ImportedDirMetaData
+        {
+            public Guid guid;
+            public ModuleTypes ModuleType;
+            public ModuleSubTypes ModuleSubType;
+            public KeKey16 keyInPattern;
+            public string name;
+            public DataColor itemColor;
+            public bool ignoreChildModuleColors;
+            public List<KeKey16> listChildContainerKeys = new List<KeKey16>();
+            public M1Attributes attributes = new M1Attributes();
+        }
+
+        /// <summary>
+        /// The M1 module number a jacquard table item refers to.
+        /// </summary>
+        internal class ImportedJaquardMetaData
+        {
+            public Key16 m1JaquardModuleId;
+        }
+
+        /// <summary>
+        /// One imported row of a yarn carrier state: its visual row, the source row and the carrier
+        /// colours.
+        /// </summary>
+        internal class ImportedYcStateData
+        {
+            public int visualRow;
+            public int srcVisualRow;
+            public Key16[] aYcDefinitionColors;
+        }
+
+        internal class ImportLogFile
+        {
+        }
+
         #endregion
 
         #region debug
