@@ -341,7 +341,7 @@ namespace Phx.Components.Technic
 
 
         /// <summary>
-        /// Marks stitch and tuck actions on needles flagged with the DevorreThread modification,
+        /// Marks stitch and tuck actions on needles flagged with the NotSunken modification,
         /// separately for front and rear. Front and rear are indexed with the same cN, so the rear
         /// arrays must be at least as long as the front ones.
         /// </summary>
