@@ -241,8 +241,8 @@ namespace Phx.Components.Technic
             }
 
             IRowData curRow = State.GetRowByUid(actRowId);
-            HashSet<NeedleActionId> needleActionIdsFront = curRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences;
-            HashSet<NeedleActionId> needleActionIdsRear = curRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences;
+            HashSet<NeedleActionId> needleActionIdsFront = curRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.ToHashSet();
+            HashSet<NeedleActionId> needleActionIdsRear = curRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.ToHashSet();
 
             var transferMask = TransferMask.Undefined;
 
@@ -366,7 +366,7 @@ namespace Phx.Components.Technic
                     // One detected block collision is enough; later needles are not tested again.
                     if (isCollisionTransferBlock == false)
                     {
-                        if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.FrontAux, rowIndForUpCheckFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.RearAux, rowIndForUpCheckRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
+                        if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.AuxFront, rowIndForUpCheckFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxRear, rowIndForUpCheckRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
                         {
                             isCollisionTransferBlock = true;
                             doChangeSequence = true;
@@ -384,7 +384,7 @@ namespace Phx.Components.Technic
 
                     if (isCollisionTransferBlock == false)
                     {
-                        if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.FrontAux, rowIndForUpCheckFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.RearAux, rowIndForUpCheckRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
+                        if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.AuxFront, rowIndForUpCheckFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxRear, rowIndForUpCheckRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
                         {
                             isCollisionTransferBlock = true;
                             doChangeSequence = true;
@@ -907,10 +907,10 @@ namespace Phx.Components.Technic
                     var spansAuxRear = rowRangeCollisions.Last().AuxRearSpans;
 
                     if (this.IsCollisionTransferBlock(
-                            IControlDataEnums.NeedleBed.FrontAux,
+                            IControlDataEnums.NeedleBed.AuxFront,
                             spansAuxFront,
                             rackingRearAdditionalFrontFound.Value.GetValueOrDefault(),
-                            IControlDataEnums.NeedleBed.RearAux,
+                            IControlDataEnums.NeedleBed.AuxRear,
                             spansAuxRear,
                             rackingRearAdditionalRearFound.Value.GetValueOrDefault()))
                     {
@@ -1151,7 +1151,7 @@ namespace Phx.Components.Technic
                             // bed, each shifted by its racking. The front bed is not racked, so it
                             // uses 0. The first collision marks the entry and is enough.
                             if (isCollisionTransferBlockNormalAndAux == false
-                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.FrontAux, spansAuxFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault()))
+                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.AuxFront, spansAuxFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault()))
                             {
                                 isCollisionTransferBlockNormalAndAux = true;
                                 rowRangeCollisions[indexRange].IsCollisionNormalAndAux = true;
@@ -1159,7 +1159,7 @@ namespace Phx.Components.Technic
                             }
 
                             if (isCollisionTransferBlockNormalAndAux == false
-                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.RearAux, spansAuxRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
+                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.AuxRear, spansAuxRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
                             {
                                 isCollisionTransferBlockNormalAndAux = true;
                                 rowRangeCollisions[indexRange].IsCollisionNormalAndAux = true;
@@ -1167,7 +1167,7 @@ namespace Phx.Components.Technic
                             }
 
                             if (isCollisionTransferBlockNormalAndAux == false
-                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRearAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.FrontAux, spansAuxFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault()))
+                                && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRearAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxFront, spansAuxFront, rackingRearAdditionalFrontAct.Value.GetValueOrDefault()))
                             {
                                 isCollisionTransferBlockNormalAndAux = true;
                                 rowRangeCollisions[indexRange].IsCollisionNormalAndAux = true;
@@ -1181,7 +1181,7 @@ namespace Phx.Components.Technic
 
                             // The rear/auxiliary rear pair is tested last; a hit flags the entry
                             // like the others.
-                            if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRearAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.RearAux, spansAuxRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
+                            if (this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRearAct.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxRear, spansAuxRear, rackingRearAdditionalRearAct.Value.GetValueOrDefault()))
                             {
                                 rowRangeCollisions[indexRange].IsCollisionNormalAndAux = true;
                                 doChangeSequence = true;
@@ -1209,7 +1209,7 @@ namespace Phx.Components.Technic
                         List<PhxSpan<int>> spansAuxRear = rowRangeCollisions[numRangeCollision].AuxRearSpans;
 
                         if (isCollisionTransferBlockNormalAndAux == false
-                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.FrontAux, spansAuxFront, rackingRearAdditionalFront.Value.GetValueOrDefault()))
+                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.AuxFront, spansAuxFront, rackingRearAdditionalFront.Value.GetValueOrDefault()))
                         {
                             isCollisionTransferBlockNormalAndAux = true;
                             rowRangeCollisions[numRangeCollision].IsCollisionNormalAndAux = true;
@@ -1217,7 +1217,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (isCollisionTransferBlockNormalAndAux == false
-                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.RearAux, spansAuxRear, rackingRearAdditionalRear.Value.GetValueOrDefault()))
+                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Front, spansFront, 0, IControlDataEnums.NeedleBed.AuxRear, spansAuxRear, rackingRearAdditionalRear.Value.GetValueOrDefault()))
                         {
                             isCollisionTransferBlockNormalAndAux = true;
                             rowRangeCollisions[numRangeCollision].IsCollisionNormalAndAux = true;
@@ -1225,7 +1225,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (isCollisionTransferBlockNormalAndAux == false
-                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRear.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.FrontAux, spansAuxFront, rackingRearAdditionalFront.Value.GetValueOrDefault()))
+                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRear.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxFront, spansAuxFront, rackingRearAdditionalFront.Value.GetValueOrDefault()))
                         {
                             isCollisionTransferBlockNormalAndAux = true;
                             rowRangeCollisions[numRangeCollision].IsCollisionNormalAndAux = true;
@@ -1233,7 +1233,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (isCollisionTransferBlockNormalAndAux == false
-                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRear.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.RearAux, spansAuxRear, rackingRearAdditionalRear.Value.GetValueOrDefault()))
+                            && this.IsCollisionTransferBlock(IControlDataEnums.NeedleBed.Rear, spansRear, rackingRear.Value.GetValueOrDefault(), IControlDataEnums.NeedleBed.AuxRear, spansAuxRear, rackingRearAdditionalRear.Value.GetValueOrDefault()))
                         {
                             rowRangeCollisions[numRangeCollision].IsCollisionNormalAndAux = true;
                             doChangeSequence = true;
@@ -1477,7 +1477,7 @@ namespace Phx.Components.Technic
                         // The new row goes before the current row. Whether it is inserted as a
                         // duplicate after the source depends on whether the entry's row lies
                         // before the current row.
-                        var destRow = this.State.InsertRows(row.RowIndex - 1, 1, actRow.RowIndex < indexRow).First();
+                        var destRow = this.State.InsertRows(row.RowIndex - 1, 1, actRow.RowIndex < indexRow, false, false).First();
 
                         // The insert shifts the current row down by one, so the index and range
                         // end follow it.
@@ -1497,25 +1497,25 @@ namespace Phx.Components.Technic
                         // The new row starts out inactive and is then set to needle-as-pattern
                         // inside the source row's shape. This way it only holds the transfers
                         // copied in below.
-                        needleDataNeedleActionRowFrontRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.not_active);
-                        needleDataNeedleActionRowRearRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.not_active);
+                        needleDataNeedleActionRowFrontRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.OutsideForm);
+                        needleDataNeedleActionRowRearRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.OutsideForm);
 
                         var spans = actRow.GetInsideShapeSpansWithPieceNumbers();
 
                         foreach ((PhxSpan<int> span, byte pieceNumber, byte kwNumber) span in spans)
                         {
-                            needleDataNeedleActionRowFrontRw.Fill(span.span.Start, span.span.Count, NeedleActionId.needle_as_pattern);
-                            needleDataNeedleActionRowRearRw.Fill(span.span.Start, span.span.Count, NeedleActionId.needle_as_pattern);
+                            needleDataNeedleActionRowFrontRw.Fill(span.span.Start, span.span.Count, NeedleActionId.Not);
+                            needleDataNeedleActionRowRearRw.Fill(span.span.Start, span.span.Count, NeedleActionId.Not);
 
                             // Separation numbers are copied only at the first needle of each span,
                             // where the flags of the source row are set.
-                            if (((byte)needleDataFormPieceSeparation[span.span.Start] & (byte)FormPieceSeparationFlagMask.MultiPieceFormPieceSeparation) != 0)
+                            if (((byte)needleDataFormPieceSeparation[span.span.Start] & (byte)FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0)
                             {
                                 FormPieceSeparationFlagsEncoder.AddMultiPieceSeparationNumber(ref separationNumbers[span.span.Start], span.pieceNumber);
                                 changeFormPieceSepNeedles = true;
                             }
 
-                            if (((byte)needleDataFormPieceSeparation[span.span.Start] & (byte)FormPieceSeparationFlagMask.Kw) != 0)
+                            if (((byte)needleDataFormPieceSeparation[span.span.Start] & (byte)FormPieceSeparationFlags.AnyKwPieceSeparations) != 0)
                             {
                                 FormPieceSeparationFlagsEncoder.AddKwFormPieceSeparationNumber(ref separationNumbers[span.span.Start], span.kwNumber);
                                 changeFormPieceSepNeedles = true;
@@ -1544,20 +1544,20 @@ namespace Phx.Components.Technic
                             // action is stored.
                             int from = rowRangeCollisions[indexRCollision].AuxFrontSpans[indexPos].Start + rackingAuxFront.Value.GetValueOrDefault();
                             int count = rowRangeCollisions[indexRCollision].AuxFrontSpans[indexPos].Count;
-                            _ = actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                            actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                             var listNeedleData = row.UsedNeedleData.ToList();
-                            _ = actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
+                            actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
                         }
 
                         for (int indexPos = 0; indexPos < rowRangeCollisions[indexRCollision].AuxRearSpans.Count; ++indexPos)
                         {
                             int from = rowRangeCollisions[indexRCollision].AuxRearSpans[indexPos].Start + rackingAuxRear.Value.GetValueOrDefault();
                             int count = rowRangeCollisions[indexRCollision].AuxRearSpans[indexPos].Count;
-                            _ = actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                            actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                             var listNeedleData = row.UsedNeedleData.ToList();
-                            _ = actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
+                            actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
                         }
 
                         // From here on the entry refers to the inserted row, so the split below
@@ -1568,20 +1568,20 @@ namespace Phx.Components.Technic
                         {
                             int from = rowRangeCollisions[indexRCollision].FrontSpans[indexPos].Start;
                             int count = rowRangeCollisions[indexRCollision].FrontSpans[indexPos].Count;
-                            _ = actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                            actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                             var listNeedleData = row.UsedNeedleData.ToList();
-                            _ = actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
+                            actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
                         }
 
                         for (int indexPos = 0; indexPos < rowRangeCollisions[indexRCollision].RearSpans.Count; ++indexPos)
                         {
                             int from = rowRangeCollisions[indexRCollision].RearSpans[indexPos].Start;
                             int count = rowRangeCollisions[indexRCollision].RearSpans[indexPos].Count;
-                            _ = actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                            actRow.CopyNeedles(from, from, count, row.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                             var listNeedleData = row.UsedNeedleData.ToList();
-                            _ = actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
+                            actRow.ClearNeedles(from, count, false, [.. listNeedleData]);
                         }
 
                         if (this.SeparateTransfers(
@@ -1769,11 +1769,11 @@ namespace Phx.Components.Technic
                         // For up rows the new row is inserted before the source; for down rows it
                         // is inserted after it. Only in the second case is its id reported, so the
                         // caller can skip it.
-                        destRow = this.State.InsertRows(srcRowTemp.RowIndex, 1, false).First();
+                        destRow = this.State.InsertRows(srcRowTemp.RowIndex, 1, false, false, false).First();
                     }
                     else
                     {
-                        destRow = this.State.InsertRows(srcRowTemp.RowIndex, 1, true).First();
+                        destRow = this.State.InsertRows(srcRowTemp.RowIndex, 1, true, false, false).First();
                         isDupRowAfter = true;
                     }
 
@@ -1789,8 +1789,8 @@ namespace Phx.Components.Technic
                     INeedleDataNeedleActionRw needleDataNeedleActionRowFrontRw = destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     INeedleDataNeedleActionRw needleDataNeedleActionRowRearRw = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-                    needleDataNeedleActionRowFrontRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.not_active);
-                    needleDataNeedleActionRowRearRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.not_active);
+                    needleDataNeedleActionRowFrontRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.OutsideForm);
+                    needleDataNeedleActionRowRearRw.Fill(0, this.State.NrOfNeedles, NeedleActionId.OutsideForm);
 
                     // Prepared the same way as a copy in ChangeTransferSequence: inactive outside
                     // the shape and needle-as-pattern inside it.
@@ -1798,16 +1798,16 @@ namespace Phx.Components.Technic
 
                     foreach ((PhxSpan<int> phxSpan, byte pieceNumber, byte kwNumber) span in spans)
                     {
-                        needleDataNeedleActionRowFrontRw.Fill(span.phxSpan.Start, span.phxSpan.Count, NeedleActionId.needle_as_pattern);
-                        needleDataNeedleActionRowRearRw.Fill(span.phxSpan.Start, span.phxSpan.Count, NeedleActionId.needle_as_pattern);
+                        needleDataNeedleActionRowFrontRw.Fill(span.phxSpan.Start, span.phxSpan.Count, NeedleActionId.Not);
+                        needleDataNeedleActionRowRearRw.Fill(span.phxSpan.Start, span.phxSpan.Count, NeedleActionId.Not);
 
-                        if (((byte)needleDataFormPieceSeparation[span.phxSpan.Start] & (byte)FormPieceSeparationFlagMask.MultiPieceFormPieceSeparation) != 0)
+                        if (((byte)needleDataFormPieceSeparation[span.phxSpan.Start] & (byte)FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0)
                         {
                             FormPieceSeparationFlagsEncoder.AddMultiPieceSeparationNumber(ref separationNumbers[span.phxSpan.Start], span.pieceNumber);
                             changeFormPieceSepNeedles = true;
                         }
 
-                        if (((byte)needleDataFormPieceSeparation[span.phxSpan.Start] & (byte)FormPieceSeparationFlagMask.Kw) != 0)
+                        if (((byte)needleDataFormPieceSeparation[span.phxSpan.Start] & (byte)FormPieceSeparationFlags.AnyKwPieceSeparations) != 0)
                         {
                             FormPieceSeparationFlagsEncoder.AddKwFormPieceSeparationNumber(ref separationNumbers[span.phxSpan.Start], span.kwNumber);
                             changeFormPieceSepNeedles = true;
@@ -1840,10 +1840,10 @@ namespace Phx.Components.Technic
             {
                 int from = rowRange.FrontSpans[indexPos].Start;
                 int count = rowRange.FrontSpans[indexPos].Count;
-                _ = dstRowTemp.CopyNeedles(from, from, count, dstRowTemp.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                dstRowTemp.CopyNeedles(from, from, count, dstRowTemp.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                 var listNeedleData = dstRowTemp.UsedNeedleData.ToList();
-                _ = dstRowTemp.ClearNeedles(from, count, false, [.. listNeedleData]);
+                dstRowTemp.ClearNeedles(from, count, false, [.. listNeedleData]);
 
                 changedSequence = true;
             }
@@ -1854,10 +1854,10 @@ namespace Phx.Components.Technic
                 // source row gives the stored needle.
                 int from = rowRange.RearSpans[indexPos].Start + rackRear.Value.GetValueOrDefault();
                 int count = rowRange.RearSpans[indexPos].Count;
-                _ = dstRowTemp.CopyNeedles(from, from, count, dstRowTemp.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
+                dstRowTemp.CopyNeedles(from, from, count, dstRowTemp.UsedNeedleData, ConsiderRacking.SourceAndDestinationPosition, destRow);
 
                 var listNeedleData = dstRowTemp.UsedNeedleData.ToList();
-                _ = dstRowTemp.ClearNeedles(from, count, false, [.. listNeedleData]);
+                dstRowTemp.ClearNeedles(from, count, false, [.. listNeedleData]);
 
                 changedSequence = true;
             }
