@@ -44,14 +44,14 @@ namespace Phx.Components.Technic
                 // target and the next row the source.
                 if (rowB.IsTransferRow)
                 {
-                    if (rowB.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.StartTransferCastingOffCombine)
+                    if (rowB.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.On)
                     {
                         // Both rows must carry the start marker. The rear racking values must be
                         // equal, and null matches null.
                         rowA = ((IStateDataBase)State).GetNextRow(rowB);
                         if (rowA != null)
                         {
-                            if (rowA.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.StartTransferCastingOffCombine)
+                            if (rowA.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.On)
                             {
                                 if (rowB.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value == rowA.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value)
                                 {
@@ -74,12 +74,12 @@ namespace Phx.Components.Technic
                     // must be a transfer row.
                     if (IsPossibleCastOffRow4CombineCastOffAndTransfer(rowB))
                     {
-                        if (rowB.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.StartTransferCastingOffCombine)
+                        if (rowB.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.On)
                         {
                             rowA = ((IStateDataBase)State).GetNextRow(rowB);
                             if (rowA != null)
                             {
-                                if (rowA.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.StartTransferCastingOffCombine)
+                                if (rowA.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).TransferCastingOffCombineInstruction == TransferCastingOffCombine.On)
                                 {
                                     if (rowB.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value == rowA.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value)
                                     {
