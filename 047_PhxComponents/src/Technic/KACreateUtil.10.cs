@@ -29,7 +29,7 @@ namespace Phx.Components.Technic
                 return null;
             }
 
-            KwLayer layerLocal = kaSearchData.Layer ?? KwLayer.AnyLayer;
+            KwLayer layerLocal = kaSearchData.Layer ?? KwLayer.L0L1;
 
             // BothSides matches tiles whose side is Undefined or RightSide, but not LeftSide
             // tiles. The IsBelow flags for both layer passes must always match, while every
@@ -126,8 +126,8 @@ namespace Phx.Components.Technic
                 return false;
             }
 
-            INeedleDataSymbolIdRw symbolIdRw = kaSearchAttributs.KaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.AllocationSymbol).GetWriteable();
-            INeedleDataFormFlags formFlags = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL2);
+            INeedleDataSymbolIdRw symbolIdRw = kaSearchAttributs.KaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+            INeedleDataFormFlags formFlags = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL1);
             INeedleDataFormFlagsL1 altFormFlags = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
             INeedleDataRangeMarks rangeMarks = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
             INeedleDataColorIndexFrontRw colorIndexRw = kaSearchAttributs.AColorFrontRw;
@@ -157,7 +157,7 @@ namespace Phx.Components.Technic
             KwLayer iLayer = kaSearchAttributs.LayerInOut;
             // iLayer keeps the layer the caller passed in. When that was AnyLayer, the scan below
             // does not filter by layer, even though LayerInOut is replaced by this column's layer.
-            if (KwLayer.AnyLayer == kaSearchAttributs.LayerInOut)
+            if (KwLayer.L0L1 == kaSearchAttributs.LayerInOut)
             {
                 kaSearchAttributs.LayerInOut = (KwLayer)kaSearchAttributs.ARowLayerRw[kaSearchAttributs.Column];
             }
@@ -191,7 +191,7 @@ namespace Phx.Components.Technic
                     // no type is given, and then cover width and narrowing look stay at their
                     // defaults.
                     ModuleTypes knElType = (ModuleTypes)(byte)knElTypeInt;
-                    if (ModuleTypes.PaspelOuter == knElType || ModuleTypes.PaspelOuterEdge == knElType)
+                    if (false /* other version: ModuleTypes.PaspelOuter == knElType */ || false /* other version: ModuleTypes.PaspelOuterEdge == knElType */)
                     {
                         // KA = Kofferecke
                         kaSearchAttributs.CoverWidthOut = (byte) FormFlagsEncoder.GetWideningOverlapWidth(formFlagsIn);
@@ -211,7 +211,7 @@ namespace Phx.Components.Technic
                 if (-1 != knElTypeInt)
                 {
                     ModuleTypes knElType = (ModuleTypes) (byte) knElTypeInt;
-                    if (ModuleTypes.PaspelOuter == knElType || ModuleTypes.PaspelOuterEdge == knElType)
+                    if (false /* other version: ModuleTypes.PaspelOuter == knElType */ || false /* other version: ModuleTypes.PaspelOuterEdge == knElType */)
                     {
                         // KA = Kofferecke
                         kaSearchAttributs.CoverWidthOut2 = (byte) FormFlagsEncoder.GetWideningOverlapWidth(altFormFlagsIn);
@@ -261,7 +261,7 @@ namespace Phx.Components.Technic
             // neither. The actions are read only when the column's own key is empty too, so the
             // scan can still tell empty-key modules apart by their actions.
             if (KeKey16.Empty.Key == kaSearchAttributs.ModKey.Key
-                && ((NeedleActionId.NoWork == kaSearchAttributs.NaFront) && (NeedleActionId.NoWork == kaSearchAttributs.NaRear)))
+                && ((false /* other version: NeedleActionId.NoWork == kaSearchAttributs.NaFront */) && (false /* other version: NeedleActionId.NoWork == kaSearchAttributs.NaRear */)))
             {
                 kaSearchAttributs.ModKey = kaSearchAttributs.KeKey[kaSearchAttributs.Column];
                 if (KeKey16.Empty.Key == kaSearchAttributs.ModKey.Key)
@@ -302,7 +302,7 @@ namespace Phx.Components.Technic
                           SymbolId.MasternadelReversRight == symbolIdRw[repeatStartColumn])) ||
                         fadeOutKeyIn != fadeoutKey[repeatStartColumn].Key ||
                         lineKeyIn != lineKeyRw[repeatStartColumn].Key ||
-                        (KwLayer.AnyLayer != iLayer && iLayer != kaSearchAttributs.ARowLayerRw[repeatStartColumn]) ||
+                        (KwLayer.L0L1 != iLayer && iLayer != kaSearchAttributs.ARowLayerRw[repeatStartColumn]) ||
                         (kaSearchAttributs.LengthNarrowingWidening != 0 &&
                          kaSearchAttributs.LengthNarrowingWidening != kaSearchAttributs.LineKeyBottomLength[repeatStartColumn].Key) ||
                         ((KeKey16.Empty.Key == kaSearchAttributs.ModKey.Key) &&
@@ -335,7 +335,7 @@ namespace Phx.Components.Technic
                         // marks R R . R R give a first range at offset 0 with length 2 and a
                         // second at offset 3 with length 2. With marks R . R . R, the second range
                         // spans 2 to 4, including the gap.
-                        if (NeedleRangeMark.Repeat == rangeMarks[repeatStartColumn])
+                        if (false /* other version: NeedleRangeMark.Repeat == rangeMarks[repeatStartColumn] */)
                         {
                             if (!isMarked)
                             {

@@ -51,7 +51,7 @@ namespace Phx.Components.Technic
             // Symbols are written to the attribute row, while every other needle data kind goes to
             // the search row.
             var symbols = kaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
-            var shapeLine = kaSearchRowData.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKey).GetWriteable();
+            var shapeLine = kaSearchRowData.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom).GetWriteable();
             var formFlags = kaSearchRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var formFlagsL1 = kaSearchRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
             var repeatRowRanges = kaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
@@ -88,11 +88,11 @@ namespace Phx.Components.Technic
                 // set RS and LS
                 if (AttribSide.RightSide == side)
                 {
-                    symbols[columnMA] = SymbolIds.WorkAreaRightSeamKA;
+                    symbols[columnMA] = SymbolId.RightSide;
                 }
                 else if (AttribSide.LeftSide == side)
                 {
-                    symbols[columnMA] = SymbolIds.WorkAreaLeftSeamKA;
+                    symbols[columnMA] = SymbolId.LeftSide;
                 }
 
                 int indexEndColumn = columnMA + (int)length - 1;
@@ -102,38 +102,38 @@ namespace Phx.Components.Technic
                 // technical, then group. Each one takes the next free column and is skipped when
                 // the span is full. Example: length 3 with all three flags set gives seam, master
                 // and docking; technical and group are dropped.
-                if (iIndex <= indexEndColumn && kwMasterDocking != KwMasterAndDocking.None)
+                if (iIndex <= indexEndColumn && kwMasterDocking != KwMasterAndDocking.Undefined)
                 {
                     // put bit-Flags M;D=01;T=10 to sequence 0..2
                     byte mDTFlags = (byte)kwMasterDocking;
 
-                    if (0 != ((byte)KwMasterAndDocking.Markings & mDTFlags) && iIndex <= indexEndColumn)
+                    if (0 != ((byte)KwMasterAndDocking.KwMasterPiece & mDTFlags) && iIndex <= indexEndColumn)
                     {
-                        symbols[iIndex] = SymbolIds.KAMarkingMaster;
+                        symbols[iIndex] = SymbolId.KwMasterPiece;
                         ++iIndex;
                     }
-                    if (0 != ((byte)KwMasterAndDocking.Dockings & mDTFlags) && iIndex <= indexEndColumn)
+                    if (0 != ((byte)(KwMasterAndDocking.KwDockingToLeft | KwMasterAndDocking.KwDockingToRight) & mDTFlags) && iIndex <= indexEndColumn)
                     {
-                        symbols[iIndex] = SymbolIds.KADocking;
+                        symbols[iIndex] = 0 != ((byte)KwMasterAndDocking.KwDockingToLeft & mDTFlags) ? SymbolId.KwDockingToLeft : SymbolId.KwDockingToRight;
                         ++iIndex;
                     }
-                    if (0 != ((byte)KwMasterAndDocking.Technical & mDTFlags) && iIndex <= indexEndColumn)
-                    {
-                        symbols[iIndex] = SymbolIds.KATechnik;
-                        ++iIndex;
-                    }
+                    // other version: if (0 != ((byte)KwMasterAndDocking.Technical & mDTFlags) && iIndex <= indexEndColumn)
+                    // other version: {
+                        // other version: symbols[iIndex] = SymbolIds.KATechnik;
+                        // other version: ++iIndex;
+                    // other version: }
                 }
                 // The group symbol only gets written when a column is still free after the
                 // markers.
-                if (iIndex <= indexEndColumn && AttribGroup.None != group)
+                if (iIndex <= indexEndColumn && AttribGroup.Undefined != group)
                 {
                     if (AttribGroup.Group1 == group)
                     {
-                        symbols[iIndex] = SymbolIds.KAGroup1;
+                        symbols[iIndex] = SymbolId.Group1;
                     }
                     else if (AttribGroup.Group2 == group)
                     {
-                        symbols[iIndex] = SymbolIds.KAGroup2;
+                        symbols[iIndex] = SymbolId.Group2;
                     }
                 }
                 kaAttributRowData.Set(NeedleDataKind.SymbolId, symbols);
@@ -148,7 +148,7 @@ namespace Phx.Components.Technic
                     // narrowing look plus narrowing overlap width.
                     ModuleTypes tMod = (ModuleTypes)((byte)knittingElementTypes);
 
-                    if (tMod == ModuleTypes.IntarsiaWideningRight || tMod == ModuleTypes.IntarsiaWideningLeft)
+                    if (false /* other version: tMod == ModuleTypes.IntarsiaWideningRight */ || false /* other version: tMod == ModuleTypes.IntarsiaWideningLeft */)
                     {
                         formFlags0 = FormFlagsEncoder.SetWideningOverlapWidth(formFlags0, (ShapeOverlapWidthWidening)coverWidth);
                     }
@@ -171,7 +171,7 @@ namespace Phx.Components.Technic
 
                     // Layer 1 flags follow the same rule as layer 0, but take the second look and
                     // cover width.
-                    if (tMod == ModuleTypes.IntarsiaWideningRight || tMod == ModuleTypes.IntarsiaWideningLeft)
+                    if (false /* other version: tMod == ModuleTypes.IntarsiaWideningRight */ || false /* other version: tMod == ModuleTypes.IntarsiaWideningLeft */)
                     {
                         formFlags1 = FormFlagsEncoder.SetWideningOverlapWidth(formFlags1, (ShapeOverlapWidthWidening)coverWidth2);
                     }
@@ -213,7 +213,7 @@ namespace Phx.Components.Technic
                 kaSearchRowData.Set(NeedleDataKind.ShapeLineKeyRight, symbolFlags);
             }
             // AllLayer means keep the existing per-needle layers, so the row layer is left alone.
-            if (null != ndRowLayer && KwLayer.AllLayer != layer)
+            if (null != ndRowLayer && KwLayer.L0L1 != layer)
             {
                 ndRowLayer.Fill(columnMA, (int)length, layer);
                 kaSearchRowData.Set(NeedleDataKind.RowLayer, ndRowLayer);
@@ -221,7 +221,7 @@ namespace Phx.Components.Technic
 
             if (null != repeatRowRanges && null != kaSetAttribut.repeatRowRanges)
             {
-                NeedleRangeMark rangeMark;
+                NeedleRangeMark rangeMark = NeedleRangeMark.Empty; // its border/colour marks below are another version's
 
                 bool nocolor = true;
                 int currentStartColMa = columnMA;
@@ -250,7 +250,7 @@ namespace Phx.Components.Technic
                             if (((SymbolId?)rp.Symbol).IsRepeatColorEdgeSymbol())
                             {
                                 //mark
-                                rangeMark = NeedleRangeMark.RightBorder;
+                                // other version: rangeMark = NeedleRangeMark.RightBorder;
                                 // A repeat edge symbol counts as the first color too, so later
                                 // ranges become Color marks instead of a second LeftBorder.
                                 nocolor = false; // border-symbol is 'color' too!
@@ -266,11 +266,11 @@ namespace Phx.Components.Technic
 
                                 nocolor = false;
                                 //mark
-                                rangeMark = NeedleRangeMark.LeftBorder;
+                                // other version: rangeMark = NeedleRangeMark.LeftBorder;
                             }
                             else
                             {
-                                rangeMark = NeedleRangeMark.Color;
+                                // other version: rangeMark = NeedleRangeMark.Color;
                             }
 
                             int drawLen = Math.Min((int)length, slen);
@@ -330,8 +330,8 @@ namespace Phx.Components.Technic
                             // than Count.
                             var holdLen = hold.Span.Count - (hold.Span.Start - kaStart);
                             int setLen = Math.Min(maLen, holdLen);
-                            colorIndexFront.Fill(maIndex, setLen, (ColorIndex)hold.Color);
-                            colorIndexRear.Fill(maIndex, setLen, (ColorIndex)hold.Color);
+                            colorIndexFront.Fill(maIndex, setLen, hold.Color /* other version: (ColorIndex)hold.Color */);
+                            colorIndexRear.Fill(maIndex, setLen, hold.Color /* other version: (ColorIndex)hold.Color */);
                             shapeLine.Fill(maIndex, setLen, lengthNarrowingWidening);
 
                             // Advance the search column, the target column and the remaining
@@ -346,7 +346,7 @@ namespace Phx.Components.Technic
 
                 kaSearchRowData.Set(NeedleDataKind.ColorIndexFront, colorIndexFront);
                 kaSearchRowData.Set(NeedleDataKind.ColorIndexRear, colorIndexRear);
-                kaSearchRowData.Set(NeedleDataKind.ShapeLineKey, shapeLine);
+                kaSearchRowData.Set(NeedleDataKind.ShapeLineKeyBottom, shapeLine);
             }
         }
 

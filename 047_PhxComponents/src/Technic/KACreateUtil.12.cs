@@ -63,12 +63,12 @@ namespace Phx.Components.Technic
 										KAFormModAttrib.KAFormModSubAttrib kmSubAttrib = kmAttrib.ListModSubAttribs.FirstOrDefault();
 										if (kmSubAttrib != null)
 										{
-											if (ModuleTypes.DupTransfer == kmSubAttrib.FormModKeyKind || ModuleTypes.DupTransferAutoMatch == kmSubAttrib.FormModKeyKind)
+											if (false /* other version: ModuleTypes.DupTransfer == kmSubAttrib.FormModKeyKind */ || false /* other version: ModuleTypes.DupTransferAutoMatch == kmSubAttrib.FormModKeyKind */)
 											{
 												kmListAus.Add(kmAttrib);
 											}
 
-											if (ModuleTypes.NarrowingFormModule == kmSubAttrib.FormModKeyKind || ModuleTypes.NarrowingCombined == kmSubAttrib.FormModKeyKind)
+											if (ModuleTypes.NarrowingFormModule == kmSubAttrib.FormModKeyKind || false /* other version: ModuleTypes.NarrowingCombined == kmSubAttrib.FormModKeyKind */)
 											{
 												kmListSort.Add(kmAttrib);
 											}
@@ -119,7 +119,7 @@ namespace Phx.Components.Technic
 										KAFormModAttrib.KAFormModSubAttrib kmSubAttrib = kmAttrib.ListModSubAttribs.FirstOrDefault();
 										// AutoMatch duplicate transfers and combined narrowings
 										// are sorted but not inserted by this loop.
-										if (kmSubAttrib != null && ModuleTypes.DupTransferAutoMatch != kmSubAttrib.FormModKeyKind && ModuleTypes.NarrowingCombined != kmSubAttrib.FormModKeyKind)
+										if (kmSubAttrib != null && true /* other version: ModuleTypes.DupTransferAutoMatch != kmSubAttrib.FormModKeyKind */ && true /* other version: ModuleTypes.NarrowingCombined != kmSubAttrib.FormModKeyKind */)
 										{
 											this.isAnyFormtransferInserted = true;
 											// The arrangement is resolved once per group from its
@@ -211,7 +211,7 @@ namespace Phx.Components.Technic
 													{
 														KeTileVRow curKeTileVRow = ffmSub.FKeTile.KeTileVRowList.ElementAtOrDefault(keRow);
 
-														if (this.isKwMode && ffmSub.FormModKeyKind == ModuleTypes.KwStandardWideningPlug)
+														if (this.isKwMode && false /* other version: ffmSub.FormModKeyKind == ModuleTypes.KwStandardWideningPlug */)
 														{
 															if (ffmSub.FKeTile.FromNeedleKwLayer != null && ffmSub.FKeTile.FromNeedleKwLayer != ffmSub.ColumnMarkLayer)
 															{

@@ -121,7 +121,7 @@ namespace Phx.Components.Technic
             {
               (first, second) = (second, first);
             }
-            if (AttribGroup.None == group && AttribGroup.None == groupLayer)
+            if (AttribGroup.Undefined == group && AttribGroup.Undefined == groupLayer)
             {
               if (ShapeEntryDirection.ToRight == kaFMS.EntryDirection && ShapeEntryDirection.ToRight == kaFMSLayer.EntryDirection &&
                   KwLayer.L0 == kaFMS.Layer && KwLayer.L1 == kaFMSLayer.Layer)

@@ -77,9 +77,9 @@ namespace Phx.Components.Technic
 
             //  Die X-Eintrittsrichtungen ToLeft & ToRight
             if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
+                false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
                 (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
             {
                 // For ToLeft edges the position moves left, so the offset is subtracted and the
                 // enable length is added back. This mirrors the ToRight branch below.
@@ -200,7 +200,7 @@ namespace Phx.Components.Technic
                         // enabled; the positions are made relative to the row start by subtracting
                         // VisualRowFromNeedle.
                         iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                        foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == NeedleRangeMark.First)) //Holes first matches
+                        foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.First */)) //Holes first matches
                         {
                             iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                         }
@@ -217,8 +217,8 @@ namespace Phx.Components.Technic
                     positionFromKa = iMMS.XStart;
                 }
                 // Richtung first Repeat
-                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                 {   // Der Richtungswechsel von der ToRight auf die ToLeft Richtung für den zweiten Repeat wird hier vorbereitet.
                     // ToLeft inserts end at the current position, so the start is moved left by
                     // the length minus one, e.g. position 20 and length 4 give 17.
@@ -239,8 +239,8 @@ namespace Phx.Components.Technic
                 performInsertFromKAData.TileNumber = visualRow.formKeTile.KeTile.TileNumber;
                 PerformInsertFromKA(performInsertFromKAData);
                 // Richtung first Repeat
-                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                 {
                     // The next part continues right after the start part, in the entry direction.
                     n_Where = nxCurrentRepeatPos - lenRepeatOld;
@@ -284,7 +284,7 @@ namespace Phx.Components.Technic
                         if (isMatchedVrowSet)
                         {
                             iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                            foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == NeedleRangeMark.Second)) //holes second matches is the whole pattern repeat
+                            foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Second */)) //holes second matches is the whole pattern repeat
                             {
                                 iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                             }
@@ -299,8 +299,8 @@ namespace Phx.Components.Technic
                         positionFromKa = iMMS.XStart;
                     }
                     // Richtung repeat
-                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                     {
                         // For ToLeft, the repeated block ends at n_Where; e.g. n_Where 30, 3
                         // repeats of 4 give a start of 19.
@@ -346,8 +346,8 @@ namespace Phx.Components.Technic
                     performInsertFromKAData.TileNumber = visualRow.formKeTile.KeTile.TileNumber;
                     PerformInsertFromKA(performInsertFromKAData);
                     // Richtung repeat
-                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                     {
                         // The follow-up position is based on the unmasked repeat width, whatever
                         // the masked length was.
@@ -378,7 +378,7 @@ namespace Phx.Components.Technic
                         {
                             iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
 
-                            var ie_desc = visualRow.MatchedList.Where(i => i.rangeMark == NeedleRangeMark.Second);
+                            var ie_desc = visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Second */);
                             // i_missing counts the remainder positions still to be enabled; the
                             // matches are consumed until it reaches zero.
                             int i_missing = restWdt;
@@ -430,8 +430,8 @@ namespace Phx.Components.Technic
                     }
 
                     // Richtung restRepeat
-                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                     {
                         // The ToLeft remainder ends at temp; the source moves to the last restWdt
                         // columns of the repeat, e.g. lenRepeat 4 and restWdt 1 take the fourth
@@ -473,8 +473,8 @@ namespace Phx.Components.Technic
                     performInsertFromKAData.PBEnablePosition = pBEnablePosition;
                     PerformInsertFromKA(performInsertFromKAData);
                     // Richtung restRepeat
-                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                    if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                        (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                     {
                         n_Where = temp - restWdt;
                     }
@@ -495,9 +495,9 @@ namespace Phx.Components.Technic
                 // die in der ersten Spalte stehen.
 
                 if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                    ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
+                    false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
                     (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                    ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                    false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                 {   // ToLeft
                     if (additionalBorderPos)
                     {
@@ -527,7 +527,7 @@ namespace Phx.Components.Technic
                     if (isMatchedVrowSet)
                     {
                         iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                        foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == NeedleRangeMark.Last))
+                        foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Last */))
                         {
                             iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                         }
@@ -542,8 +542,8 @@ namespace Phx.Components.Technic
                     positionFromKa = iMMS.XStart;
                 }
                 // Richtung last Repeat
-                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
-                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                    (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                 {
                     // For ToLeft, the end part ends at n_Where, so its start lies length - 1
                     // further left.
@@ -593,9 +593,9 @@ namespace Phx.Components.Technic
             int xInsertPos_ = xInsertPos;
 
             if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                ModuleTypes.Edge == kaFMS.FormModKeyKind) ||
+                false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
                 (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection &&
-                ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind)))
+                false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
             {   // ToLeft Edge
                 // For a ToLeft edge the position moves left by the narrowing/widening width and
                 // the rack step; the plus one makes it an inclusive end.
@@ -812,8 +812,8 @@ namespace Phx.Components.Technic
 
                                     // Wenn es kein Visible Formmodul ist:
                                     if (null != subAttrib &&
-                                      (ModuleTypes.WidenNWRepeatRange != subAttrib.FormModKeyKind &&
-                                      ModuleTypes.IncludeNWRepeatRange != subAttrib.FormModKeyKind))
+                                      (true /* other version: ModuleTypes.WidenNWRepeatRange != subAttrib.FormModKeyKind */ &&
+                                      true /* other version: ModuleTypes.IncludeNWRepeatRange != subAttrib.FormModKeyKind */))
                                     {
                                         if (null == kArr)
                                         {
@@ -885,7 +885,7 @@ namespace Phx.Components.Technic
                                                         // search; every other case goes through
                                                         // DetermineFormModul, which also sets the cover
                                                         // width.
-                                                        if (1 == iKeTilesList.Count && null != fModul && ModuleTypes.KnitWear == fModul.KeData.KeElemData.ModuleType)
+                                                        if (1 == iKeTilesList.Count && null != fModul && false /* other version: ModuleTypes.KnitWear == fModul.KeData.KeElemData.ModuleType */)
                                                         {
                                                             // nur ein FModul und knitWear Module -> dieses immer nutzen
                                                             subKAFMS.FKeTile = fModul;

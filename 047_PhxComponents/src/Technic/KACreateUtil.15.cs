@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
             if (kaFMA.Comparison == CompareAttribut.Undefined)
             {
                 List<FormKeTile> list;
-                if (JacquardPictureSide.SelectedMiddle == kaFMS.JacquardPictureSide)
+                if (false /* other version: JacquardPictureSide.SelectedMiddle == kaFMS.JacquardPictureSide */)
                 {
                     list = listFKeTile.FindAll(i => i.GetCoverWidth(kaFMS.Layer, isFirst) == coverWidth &&
                                                     i.HasSameSide(kaFMS.GetAttributeSide()) &&
@@ -96,8 +96,8 @@ namespace Phx.Components.Technic
                                                      (0 >= i.KeTile.AttribValues.ProcessingWidth &&
                                                       (!i.HasTileNoRepeatColumns ||
                                                        i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth ||
-                                                       (kaFMS.FormModKeyKind == ModuleTypes.Copied &&
-                                                        (kaFMS.Layer == KwLayer.Undefined || i.GetLayer() == kaFMS.Layer))))) &&
+                                                       (false /* other version: kaFMS.FormModKeyKind == ModuleTypes.Copied */ &&
+                                                        (kaFMS.Layer == NoLayer || i.GetLayer() == kaFMS.Layer))))) &&
                                                     (0 == kaFMA.KwMasterDocking ||
                                                     i.KwMasterDocking == kaFMA.KwMasterDocking)
                    );
@@ -114,8 +114,8 @@ namespace Phx.Components.Technic
                                                 ((0 < i.KeTile.AttribValues.ProcessingWidth &&
                                                 i.GetKeTileProcessingWidth(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth) ||
                                                 (0 >= i.KeTile.AttribValues.ProcessingWidth && (!i.HasTileNoRepeatColumns ||
-                                                i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth || (kaFMS.FormModKeyKind == ModuleTypes.Copied &&
-                                                (kaFMS.Layer == KwLayer.Undefined || i.GetLayer() == kaFMS.Layer))))) &&
+                                                i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth || (false /* other version: kaFMS.FormModKeyKind == ModuleTypes.Copied */ &&
+                                                (kaFMS.Layer == NoLayer || i.GetLayer() == kaFMS.Layer))))) &&
                                                 (0 == kaFMA.KwMasterDocking || i.KwMasterDocking == kaFMA.KwMasterDocking) &&
                                                 (i.KeTile.AttribValues.JacquardPictureSide.HasValue &&
                                                  kaFMS.JacquardPictureSide == i.KeTile.AttribValues.JacquardPictureSide.Value)
@@ -138,8 +138,8 @@ namespace Phx.Components.Technic
                                                       i.GetKeTileProcessingWidth(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth) ||
                                                       (0 >= i.KeTile.AttribValues.ProcessingWidth && (!i.HasTileNoRepeatColumns ||
                                                        i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) ==
-                                                       kaFMS.NarrowWideningWidth || (kaFMS.FormModKeyKind == ModuleTypes.Copied &&
-                                                                                     (kaFMS.Layer == KwLayer.Undefined ||
+                                                       kaFMS.NarrowWideningWidth || (false /* other version: kaFMS.FormModKeyKind == ModuleTypes.Copied */ &&
+                                                                                     (kaFMS.Layer == NoLayer ||
                                                                                       i.GetLayer() == kaFMS.Layer))))) &&
                                                      (0 == kaFMA.KwMasterDocking ||
                                                      i.KwMasterDocking == kaFMA.KwMasterDocking)
@@ -157,7 +157,7 @@ namespace Phx.Components.Technic
                     if (null == kaFMS.FKeTile)
                     {
                         kaFMS.FKeTile = list.FirstOrDefault(i => (0 < i.KeTile.AttribValues.ProcessingWidth || i.HasTileNoRepeatColumns) &&
-                            (CompareAttribut.EqualGreater & i.Comparison) != CompareAttribut.Undefined);
+                            ((CompareAttribut.Equal | CompareAttribut.Greater) & i.Comparison) != CompareAttribut.Undefined);
                         if (null == kaFMS.FKeTile)
                         {
                             kaFMS.FKeTile = list.FirstOrDefault(i => !i.HasTileNoRepeatColumns);
@@ -188,8 +188,8 @@ namespace Phx.Components.Technic
                     ((0 < i.KeTile.AttribValues.ProcessingWidth &&
                     i.GetKeTileProcessingWidth(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth) ||
                     (0 >= i.KeTile.AttribValues.ProcessingWidth && (!i.HasTileNoRepeatColumns ||
-                    i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth || (kaFMS.FormModKeyKind == ModuleTypes.Copied &&
-                    (kaFMS.Layer == KwLayer.Undefined || i.GetLayer() == kaFMS.Layer))))) &&
+                    i.GetFirstVisualRowStartWidht(isWithShapeExcessWidth) == kaFMS.NarrowWideningWidth || (false /* other version: kaFMS.FormModKeyKind == ModuleTypes.Copied */ &&
+                    (kaFMS.Layer == NoLayer || i.GetLayer() == kaFMS.Layer))))) &&
                     (0 == kaFMA.KwMasterDocking || i.KwMasterDocking == kaFMA.KwMasterDocking));
 
                 if (0 < formKeTileList.Count)
@@ -303,7 +303,7 @@ namespace Phx.Components.Technic
                     // Only the needles of the visual row's range are kept, from colKe up to but
                     // not including colKe + nLength. Example: with colKe 3 and a length 4, needles
                     // 3 to 6 are kept.
-                    symbolIdsSelectedForm = rowDataMatchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.ColorFirstYarn)
+                    symbolIdsSelectedForm = rowDataMatchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                         .Where((i, n) => colKe <= n && colKe + nLength > n).ToArray();
                 }
             }

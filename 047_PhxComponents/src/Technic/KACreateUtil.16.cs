@@ -213,9 +213,9 @@ public partial class KACreateUtil : IKACreateUtil
                 var srcOffsetXRanges = r.Where((ro, n) => inFKeTile.FromNeedleFm <= n && n <= inFKeTile.ToNeedleFm).ToArray();
 
                 if (srcOffsetXRanges.Any(ro => ro == NeedleRangeMark.RepeatRange1 || ro == NeedleRangeMark.RepeatRange2 ||
-                                               ro == NeedleRangeMark.SearchNeedle))
+                                               false /* other version: ro == NeedleRangeMark.SearchNeedle */))
                 {
-                    if (srcOffsetXRanges.All(ro => ro != NeedleRangeMark.PatternNeedle))
+                    if (srcOffsetXRanges.All(ro => true /* other version: ro != NeedleRangeMark.PatternNeedle */))
                     {
                         patternUnModi = true;
                         startRowId++;
@@ -261,13 +261,13 @@ public partial class KACreateUtil : IKACreateUtil
                 {
                     var nRow   = module.StateData.GetRowByIndex(i);
                     var series = nRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
-                    if (series.Select(s => s).Any(s => s == NeedleRangeMark.RepeatRange1 || s == NeedleRangeMark.RepeatRange2 || s == NeedleRangeMark.SearchNeedle))
+                    if (series.Select(s => s).Any(s => s == NeedleRangeMark.RepeatRange1 || s == NeedleRangeMark.RepeatRange2 || false /* other version: s == NeedleRangeMark.SearchNeedle */))
                     {
                         module.StateData.RemoveRow(nRow);
                         continue;
                     }
 
-                    if (series.Select(s => s).Any(s => s == NeedleRangeMark.PatternNeedle))
+                    if (series.Select(s => s).Any(s => false /* other version: s == NeedleRangeMark.PatternNeedle */))
                     {
                         break;
                     }
@@ -547,10 +547,10 @@ public partial class KACreateUtil : IKACreateUtil
                         {
                             if (!patternEnd)
                             {
-                                if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
+                                if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
-                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */ || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || false /* other version: r == NeedleRangeMark.SearchNeedle */))
                             {
                                 continue;
                             }
@@ -739,10 +739,10 @@ public partial class KACreateUtil : IKACreateUtil
                         {
                             if (!patternEnd)
                             {
-                                if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
+                                if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
-                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */ || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || false /* other version: r == NeedleRangeMark.SearchNeedle */))
                             {
                                 continue;
                             }
@@ -978,10 +978,10 @@ public partial class KACreateUtil : IKACreateUtil
                             var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                             if (!patternEnd)
                             {
-                                if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
+                                if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
-                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => false /* other version: r == NeedleRangeMark.PatternNeedle */ || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || false /* other version: r == NeedleRangeMark.SearchNeedle */))
                             {
                                 continue;
                             }
@@ -1097,7 +1097,7 @@ public partial class KACreateUtil : IKACreateUtil
                         {
                             var iRow = module.StateData.GetRowByIndex(i);
                             var sie  = iRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
-                            if (sie.Any(r => r == NeedleRangeMark.SearchNeedle))
+                            if (sie.Any(r => false /* other version: r == NeedleRangeMark.SearchNeedle */))
                             {
                                 break;
                             }
@@ -1121,7 +1121,7 @@ public partial class KACreateUtil : IKACreateUtil
                                                                      {
                                                                          if (i == 0)
                                                                          {
-                                                                             gaFront[n] = NeedleActionId.empty;
+                                                                             gaFront[n] = NeedleActionId.Undefined;
                                                                              return true;
                                                                          }
 
@@ -1135,7 +1135,7 @@ public partial class KACreateUtil : IKACreateUtil
                                                                    {
                                                                        if (i == 0)
                                                                        {
-                                                                           gaRear[n] = NeedleActionId.empty;
+                                                                           gaRear[n] = NeedleActionId.Undefined;
                                                                            return true;
                                                                        }
 

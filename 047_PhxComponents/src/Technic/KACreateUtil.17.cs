@@ -69,7 +69,7 @@ namespace Phx.Components.Technic
             endx = endx - reduceFirstNeedlesInKe;
 
             // A hit is any S1 symbol from SI1 to SI15 inside the window, except SI5.
-            if (iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.S1).
+            if (iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).
                 Where((SymbolId k, int n) => ((startx <= n) && (n <= endx) &&
                 ((SymbolId.SI1 <= k) && ((ushort)k <= (ushort)SymbolId.SI15) && (SymbolId.SI5 != k))
                 )).ToArray().Any())
@@ -444,8 +444,8 @@ namespace Phx.Components.Technic
             }
             if (0 >= aFilledRows.Count) { return; }
             // Only narrowing and dropping section or key cone modules collect move ranges.
-            if ((ModuleTypes.SectionNarrowing != kaFMS.FormModKeyKind) && (ModuleTypes.SectionDropping != kaFMS.FormModKeyKind) &&
-                (ModuleTypes.KeyConeNarrowing != kaFMS.FormModKeyKind) && (ModuleTypes.KeyConeDropping != kaFMS.FormModKeyKind)) { return; }
+            if ((true /* other version: ModuleTypes.SectionNarrowing != kaFMS.FormModKeyKind */) && (true /* other version: ModuleTypes.SectionDropping != kaFMS.FormModKeyKind */) &&
+                (true /* other version: ModuleTypes.KeyConeNarrowing != kaFMS.FormModKeyKind */) && (true /* other version: ModuleTypes.KeyConeDropping != kaFMS.FormModKeyKind */)) { return; }
 
             #region Local
             IRowData aFdtor = null;
@@ -477,7 +477,7 @@ namespace Phx.Components.Technic
             startX = kaFMS.XInsertPos;
 
             isInsideNeedle = false;
-            if ((ModuleTypes.KeyConeNarrowing == kaFMS.FormModKeyKind) || (ModuleTypes.KeyConeDropping == kaFMS.FormModKeyKind))
+            if ((false /* other version: ModuleTypes.KeyConeNarrowing == kaFMS.FormModKeyKind */) || (false /* other version: ModuleTypes.KeyConeDropping == kaFMS.FormModKeyKind */))
             {
                 // For key cones the search starts one needle inside the shape, against the entry
                 // direction. ToRight uses x-1, the other direction x+1.
@@ -495,12 +495,12 @@ namespace Phx.Components.Technic
             isToRight = (ShapeEntryDirection.ToRight == kaFMS.EntryDirection);
             if (!srcState.IsStateKw)
             {
-                IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, KwLayer.None, true, isToRight, false, true);
+                IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, NoLayer, true, isToRight, false, true);
                 IRowData aStayN = aFdtor.State.GetNextRow(aFdtor);
                 IRowData aShapeTopLefuBase = rowColDataCache.GetNextValidRowUidInLut(aFdtor.RowId, false);
                 if ((null != aShapeTopLefuBase) && (null != aStayR) && (null != aStayN))
                 {
-                    IRowData aShpPiRLeftPlus1 = rowColDataCache.GetNextRowUidFromPos(aShapeTopLefuBase.RowId, startX, true, isInsideNeedle, isToRight, 1, out _, FormFlags.None, ExpandFlags.None, KwLayer.None);
+                    IRowData aShpPiRLeftPlus1 = rowColDataCache.GetNextRowUidFromPos(aShapeTopLefuBase.RowId, startX, true, isInsideNeedle, isToRight, 1, out _, FormFlags.None, ExpandFlags.None, NoLayer);
                     if (null != aShpPiRLeftPlus1)
                     {
                         // Steps down past all rows that share the visual row number of aStayR.
@@ -510,7 +510,7 @@ namespace Phx.Components.Technic
                         {
                             aUPorigen = srcState.GetRowByIndex(aUPorigen.RowIndex - 1);
                         }
-                        moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, KwLayer.None);
+                        moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, NoLayer);
                     }
                 }
             }
@@ -518,13 +518,13 @@ namespace Phx.Components.Technic
             {
                 KwLayer dsplLayer = kaFMS.FKeTile.GetLayer();
 #pragma warning disable IDE0038
-                bool isEntireProj = (KwLayer.Undefined == dsplLayer);
+                bool isEntireProj = (NoLayer == dsplLayer);
 #pragma warning restore IDE0038
                 // An undefined layer with a collective layer object processes both the right and
                 // the left layer. Otherwise only the module's own layer is processed.
-                if (((KwLayer.Undefined == dsplLayer) && (hasCollectiveLayerObject)) || (KwLayer.Right == kaFMS.Layer))
+                if (((NoLayer == dsplLayer) && (hasCollectiveLayerObject)) || (KwLayer.L0 == kaFMS.Layer))
                 {
-                    IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, KwLayer.Right, true, isToRight, false, true);
+                    IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, KwLayer.L0, true, isToRight, false, true);
                     if (null != aStayR)
                     {
                         // For Kw states the next row is taken after the highest filled row of all
@@ -533,20 +533,20 @@ namespace Phx.Components.Technic
                         IRowData aUPorigen = srcState.GetPreviousRow(aStayR);
                         if ((null != aStayN) && (null != aUPorigen))
                         {
-                            moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, KwLayer.Right);
+                            moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, KwLayer.L0);
                         }
                     }
                 }
-                if ((isEntireProj && (hasCollectiveLayerObject)) || (KwLayer.Left == kaFMS.Layer))
+                if ((isEntireProj && (hasCollectiveLayerObject)) || (KwLayer.L1 == kaFMS.Layer))
                 {
-                    IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, KwLayer.Left, true, isToRight, false, true);
+                    IRowData aStayR = rowColDataCache.GetNextRowUidSameLayer(aFdtor, kaFMS.XInsertPos, kaFMS.NarrowWideningWidth, KwLayer.L1, true, isToRight, false, true);
                     if (null != aStayR)
                     {
                         IRowData aStayN = srcState.GetNextRow(maxFilledRow);
                         IRowData aUPorigen = srcState.GetPreviousRow(aStayR);
                         if ((null != aStayN) && (null != aUPorigen))
                         {
-                            moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, KwLayer.Left);
+                            moveRange.PickUpMoveTransferRanges(srcState, aStayN, aUPorigen, aStayR, kaFMS, KwLayer.L1);
                         }
                     }
                 }
@@ -562,12 +562,12 @@ namespace Phx.Components.Technic
         /// </summary>
         private IModuleData CreateKnittingElement(int columns, int rows, ModuleTypes keType, FabricType fabricType, NeedleActionId defaultNeedleActionId = NeedleActionId.DontCare, NeedleActionId emptyNeedleActionValue = NeedleActionId.DontCare)
         {
-            KnittingTechnology knittingTechnologyFlat = KnittingTechnology.Flat;
-            KnittingTechnology knittingTechnologyTubular = KnittingTechnology.Tubular;
+            KnittingTechnology knittingTechnologyFlat = default /* other version: KnittingTechnology.Flat */;
+            KnittingTechnology knittingTechnologyTubular = default /* other version: KnittingTechnology.Tubular */;
             IModuleData module = PatternData.ModuleCollection.CreateModule(keType);
             if (null == module) { return null; }
 
-            module.Create(columns, rows, FabricType.Flat == fabricType ? knittingTechnologyFlat : knittingTechnologyTubular);
+            module.Create(columns, rows, false /* other version: FabricType.Flat == fabricType */ ? knittingTechnologyFlat : knittingTechnologyTubular);
             // Undo is switched off and the modify state is reset, so the new module does not start
             // out as changed.
             module.StateData.IsUndoAbility = false;
@@ -777,7 +777,7 @@ namespace Phx.Components.Technic
             FormPieceSeparationFlags[] aFlagBits = needleDataFPS.OpenDirectData();
             // The needle action buffer is indexed with the same needle positions as the flag
             // buffer.
-            row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleAction).TryGetInternalBuffer(out NeedleActionId[] aNeedleAction);
+            row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront /* other version: NeedleAction */).TryGetInternalBuffer(out NeedleActionId[] aNeedleAction);
             bool isRowChanged = false;
             for (int i = 0; i < aFlagBits.Length; i++)
             {

@@ -160,7 +160,7 @@ namespace Phx.Components.Technic
             // gives 10..43 for a normal module and 7..40 for a double-rack one.
             if (ShapeEntryDirection.ToRight == kaFMA1.EntryDirection)
             {
-                if (ModuleTypes.Softening_DoubleRackTo == moduleType || ModuleTypes.Softening_DoubleRackBack == moduleType)
+                if (false /* other version: ModuleTypes.Softening_DoubleRackTo == moduleType */ || false /* other version: ModuleTypes.Softening_DoubleRackBack == moduleType */)
                 {
                     // The widened edge is clamped to 0 and NrOfNeedles - 1, so the widening can
                     // never push the span off the needle bed.
@@ -179,7 +179,7 @@ namespace Phx.Components.Technic
             }
             else if (ShapeEntryDirection.ToLeft == kaFMA1.EntryDirection)
             {
-                if (ModuleTypes.Softening_DoubleRackTo == moduleType || ModuleTypes.Softening_DoubleRackBack == moduleType)
+                if (false /* other version: ModuleTypes.Softening_DoubleRackTo == moduleType */ || false /* other version: ModuleTypes.Softening_DoubleRackBack == moduleType */)
                 {
                     if (nRightNeedle + Math.Abs(kaFMA2.GetMaxRackingStep()) >= this.SrcState.NrOfNeedles)
                         nRightNeedle = this.SrcState.NrOfNeedles - 1;
@@ -239,7 +239,7 @@ namespace Phx.Components.Technic
             layerSequence = new List<KwLayer>();
             // The first lookup differs from the following ones in the seventh flag, so the start
             // row is searched under other rules than the rows after it.
-            var nRow = rowColDataCache.GetNextRowUidSameLayer(row, nx, 1, KwLayer.Undefined, true, true, true, true, false);
+            var nRow = rowColDataCache.GetNextRowUidSameLayer(row, nx, 1, NoLayer, true, true, true, true, false);
             if (nRow == null)
             {
                 return false;
@@ -249,7 +249,7 @@ namespace Phx.Components.Technic
             // A count of 1 or less yields only the first layer.
             for (int i = 1; i < count; i++)
             {
-                nRow = rowColDataCache.GetNextRowUidSameLayer(nRow, nx, 1, KwLayer.Undefined, true, true, false, true, false);
+                nRow = rowColDataCache.GetNextRowUidSameLayer(nRow, nx, 1, NoLayer, true, true, false, true, false);
                 if (nRow == null)
                 {
                     return false;
@@ -308,16 +308,16 @@ namespace Phx.Components.Technic
                     counter = 0;
                     switch (configData.KwOpenMainTakeDownMethod)
                     {
-                        case Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.IO:
-                            // The IO method opens with no closing delay; the WaitingTime method
-                            // uses the configured seconds as the delay. Any other method leaves
-                            // the row unchanged.
-                            writeable.SetClosingDelayTime(0);
-                            writeable.SetTakeDownMainOpenInstruction(IControlDataEnums.TakeDownMainOpen.Open);
-                            // The writeable copy must be set back on the row for the change to
-                            // take effect.
-                            row.Set(ControlDataKind.TakeDownMainOpen, (IControlDataBaseRw)writeable);
-                            break;
+                        // other version (KwOpenMainTakeDownKind.IO): case Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.IO:
+                            // other version (KwOpenMainTakeDownKind.IO): // The IO method opens with no closing delay; the WaitingTime method
+                            // other version (KwOpenMainTakeDownKind.IO): // uses the configured seconds as the delay. Any other method leaves
+                            // other version (KwOpenMainTakeDownKind.IO): // the row unchanged.
+                            // other version (KwOpenMainTakeDownKind.IO): writeable.SetClosingDelayTime(0);
+                            // other version (KwOpenMainTakeDownKind.IO): writeable.SetTakeDownMainOpenInstruction(IControlDataEnums.TakeDownMainOpen.Open);
+                            // other version (KwOpenMainTakeDownKind.IO): // The writeable copy must be set back on the row for the change to
+                            // other version (KwOpenMainTakeDownKind.IO): // take effect.
+                            // other version (KwOpenMainTakeDownKind.IO): row.Set(ControlDataKind.TakeDownMainOpen, (IControlDataBaseRw)writeable);
+                            // other version (KwOpenMainTakeDownKind.IO): break;
                         case Phx.Components.Data.PatternData.Config.KwOpenMainTakeDownKind.WaitingTime:
                             writeable.SetClosingDelayTime(configData.KwOpenMainTakeDownWaitingTimeSeconds);
                             writeable.SetTakeDownMainOpenInstruction(IControlDataEnums.TakeDownMainOpen.Open);

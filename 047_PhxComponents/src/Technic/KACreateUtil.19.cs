@@ -56,7 +56,7 @@ namespace Phx.Components.Technic
 			// unfilled.
 			bool hasReferenceRow = -3 != knitRowReferenceInKASegment;
 			int firstTransfRowSeg = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition);
-			int firstTransfRowSegOutFirst = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition, outFirst: true);
+			int firstTransfRowSegOutFirst = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition, true);
 			KeKaSegment segAtPos = pKAArrangementData.GetSegAtPos(iCalcRows.XMaPosition);
 			if (!segAtPos.IsNotMoveTransfer)
 			{
@@ -82,13 +82,13 @@ namespace Phx.Components.Technic
 				// transfer is found in the pattern. The form-layer flags are tried first, then the
 				// plain layer flags.
 				ExpandFlags expandFlags = ExpandFlags.None;
-				if (KwLayer.None == iCalcRows.Layer)
+				if (NoLayer == iCalcRows.Layer)
 				{
-					expandFlags = ExpandFlags.FormLayerNone;
+					{ /* other version: expandFlags = ExpandFlags.FormLayerNone; */ }
 				}
-				else if (KwLayer.FormLayer == iCalcRows.Layer)
+				else if (false /* other version: KwLayer.FormLayer == iCalcRows.Layer */)
 				{
-					expandFlags = ExpandFlags.FormLayerFormLayer;
+					{ /* other version: expandFlags = ExpandFlags.FormLayerFormLayer; */ }
 				}
 				if (!isSpecialWithoutCa && expandFlags != ExpandFlags.None)
 				{
@@ -107,9 +107,9 @@ namespace Phx.Components.Technic
 					iSearchSettingsT.Layer = iCalcRows.Layer;
 					if (rowColDataCache.SearchPresettingTransfer(iSearchSettingsT))
 					{
-						// A match here re-reads the first transfer row with outFirst: true. The
+						// A match here re-reads the first transfer row with true. The
 						// earlier value in firstTransfRowSeg came from the default lookup.
-						firstTransfRowSeg = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition, outFirst: true);
+						firstTransfRowSeg = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition, true);
 						if (-3 != firstTransfRowSeg)
 						{
 							hasTransfer = true;
@@ -117,13 +117,13 @@ namespace Phx.Components.Technic
 					}
 					else
 					{
-						if (KwLayer.None == iCalcRows.Layer)
+						if (NoLayer == iCalcRows.Layer)
 						{
-							expandFlags = ExpandFlags.LayerNone;
+							{ /* other version: expandFlags = ExpandFlags.LayerNone; */ }
 						}
-						else if (KwLayer.FormLayer == iCalcRows.Layer)
+						else if (false /* other version: KwLayer.FormLayer == iCalcRows.Layer */)
 						{
-							expandFlags = ExpandFlags.LayerFormLayer;
+							{ /* other version: expandFlags = ExpandFlags.LayerFormLayer; */ }
 						}
 						if (expandFlags != ExpandFlags.None)
 						{
@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
 				if (shapeBorder.HasCollectMessages && !hasMessageCaMaSegment && iCalcRows.IsOriginalMaWithNaColor && !iCalcRows.IsNoCaAndColorlessVRowInfoMoved)
 				{
 					List<(uint?, uint, ControlDataKind?)> messageRows = new List<(uint?, uint, ControlDataKind?)>();
-					messageRows.Add((null, iCalcRows.RowData.RowId, ControlDataKind.ManipulationDataInfoR));
+					messageRows.Add((null, iCalcRows.RowData.RowId, (ControlDataKind?)null /* other version: ControlDataKind.ManipulationDataInfoR */));
 					string searchSyntax = searchSyntaxGenerator.SearchRowsById(new uint[1] { iCalcRows.RowData.RowId });
 					KAF_MaColorWithCaMessage item = new KAF_MaColorWithCaMessage(srcState, new string[1] { searchSyntax }, messageRows);
 					if (!KAUtilsErrorList.Any((EvidenceMessage i) => i.MessageCode == item.MessageCode && i.ShortSign == item.ShortSign))
@@ -269,7 +269,7 @@ namespace Phx.Components.Technic
 								// flag on, provided a previous row exists.
 								bool knittingInRacking = (3 & (int)presetRowInfo.KnittingInRacking) != 0;
 								IRowInfoData rackingSource = referenceRowInfo;
-								if (RackingRelation.RelationToBeforeRacking == pKAArrangementData.KaIRowInfoData[kaRow].RackingRelationInstruction)
+								if (RackingRelation.Relative == pKAArrangementData.KaIRowInfoData[kaRow].RackingRelationInstruction)
 								{
 									IRowData previousRow = SrcState.GetPreviousRow(currentRow);
 									if (previousRow != null)
@@ -341,7 +341,7 @@ namespace Phx.Components.Technic
 										currentRow = rowColDataCache.GetNextRowUidSameLayer(currentRow, iSearchSettingsC.Column, iSearchSettingsC.SpanLength, iSearchSettingsC.Layer, isUp, true, false, true, false);
 										rowIndex = currentRow.RowIndex;
 									}
-									if (ik.GetRowInfoDataI(currentRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+									if (ik.GetRowInfoDataI(currentRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 									{
 										insertRow = false;
 										kaRows[kaRow].UidRow = currentRow.RowId;
@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
 							// linked to the reference row. uint.MaxValue means no link.
 							if (kaRows[kaRow].IsConnected && !segAtPos.IsConnectedFirstRow(kaRow))
 							{
-								if (iSearchSettingsC.PresetUidRows.Any() && (iSearchSettingsC.PresetUidRows.First().Item2 & ExpandFlags.MultiLine) != 0 && !iCalcRows.IsFormTransfer)
+								if (iSearchSettingsC.PresetUidRows.Any() && false /* other version: (iSearchSettingsC.PresetUidRows.First().Item2 & ExpandFlags.MultiLine) != 0 */ && !iCalcRows.IsFormTransfer)
 								{
 									currentRow = iSearchSettingsC.PresetUidRows.First().Item1;
 									connectedRowIndex = (uint)currentRow.RowIndex;
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
 									connectedRowIndex = (uint)iRowDataReferenzRow.RowIndex;
 								}
 							}
-							InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: true, insertControlDataKinds, segAtPos, aInsRowRange, connectedRowIndex, autoInsert: true, insertCaJac: hasTransfer);
+							InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, true, insertControlDataKinds, segAtPos, aInsRowRange, connectedRowIndex, true, hasTransfer);
 							// The inserted row sits at rowIndex + 1. It becomes the new cursor and
 							// the lower bound for later matches.
 							currentRow = SrcState.GetRowByIndex(rowIndex + 1);
@@ -431,7 +431,7 @@ namespace Phx.Components.Technic
 							// position.
 							visualRowNumber = (uint)(srcState.GetRowByUid(previousUidRow)?.VisualRowNumber).Value;
 							bool outFirst = false;
-							IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, isUp, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.All, KwLayer.L0L1);
+							IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, isUp, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.None /* other version: ExpandFlags.All */, KwLayer.L0L1);
 							if (nextRowFromPos != null && uint.MaxValue != nextRowFromPos.RowId && nextRowFromPos.RowIndex < endRowIndex)
 							{
 								endRowIndex = nextRowFromPos.RowIndex;
@@ -455,7 +455,7 @@ namespace Phx.Components.Technic
 								}
 								// A match has to be a transfer row with the same rack value. In KW
 								// mode it must also be on the requested layer.
-								if (!transferRow.IsTransferRow || (IsKwMode && iCalcRows.Layer != GetKwLayer(transferRow, iCalcRows.NX)) || !ik.GetRowInfoDataI(transferRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+								if (!transferRow.IsTransferRow || (IsKwMode && iCalcRows.Layer != GetKwLayer(transferRow, iCalcRows.NX)) || !ik.GetRowInfoDataI(transferRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 								{
 									continue;
 								}
@@ -477,7 +477,7 @@ namespace Phx.Components.Technic
 									insertRowIndex = startRowIndex;
 								}
 								ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-								InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, insertRowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+								InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, insertRowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 								lastAssignedRow = SrcState.GetRowByIndex(insertRowIndex + 1);
 							}
 						}
@@ -487,7 +487,7 @@ namespace Phx.Components.Technic
 							for (long index = startRowIndex + 1; index < endRowIndex; index++)
 							{
 								castOffRow = SrcState.GetNextRow(castOffRow);
-								if (castOffRow.IsCastOffLoopSinkRow && ik.GetRowInfoDataI(castOffRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+								if (castOffRow.IsCastOffLoopSinkRow && ik.GetRowInfoDataI(castOffRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 								{
 									insertRow = false;
 									kaRows[kaRow].UidRow = castOffRow.RowId;
@@ -499,7 +499,7 @@ namespace Phx.Components.Technic
 							if (insertRow)
 							{
 								ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-								InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, startRowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: true, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+								InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, startRowIndex, rowInfoData, kaRows, true, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 								lastAssignedRow = SrcState.GetRowByIndex(startRowIndex + 1);
 							}
 						}
@@ -530,7 +530,7 @@ namespace Phx.Components.Technic
 							uint upRangeBorder = (uint)(knitRowReferenceInKASegment - 1);
 							// In KW mode the rows from the first exception row up to the row
 							// before the reference row are assigned from the work UID dictionary.
-							SearchInDictForKeyAndAssignRows(iCalcRows.RowData, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)iCalcRows.RowData.RowId, upIsFirst, lowRangeBorder, upRangeBorder, dictWorkUidRow, iCalcRows.PostTransferNr, true, addDownRangeForTransfer: false, uint.MaxValue, isFirstRecoveryMAStep: false);
+							SearchInDictForKeyAndAssignRows(iCalcRows.RowData, iCalcRows, pKAArrangementData, kaRows, true, layer, (int)iCalcRows.RowData.RowId, upIsFirst, lowRangeBorder, upRangeBorder, dictWorkUidRow, iCalcRows.PostTransferNr, true, false, uint.MaxValue, false);
 						}
 						else
 						{
@@ -549,7 +549,7 @@ namespace Phx.Components.Technic
 									if (0 <= rowIndex - 1)
 									{
 										previousRowData = srcState.GetRowByIndex(rowIndex - 1);
-										if (previousRowData.IsTransferRow && (int)visualRowNumber == previousRowData.VisualRowNumber && ik.GetRowInfoDataI(previousRowData, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+										if (previousRowData.IsTransferRow && (int)visualRowNumber == previousRowData.VisualRowNumber && ik.GetRowInfoDataI(previousRowData, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 										{
 											insertRow = false;
 											kaRows[kaRow].UidRow = previousRowData.RowId;
@@ -560,7 +560,7 @@ namespace Phx.Components.Technic
 									if (insertRow)
 									{
 										ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-										InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+										InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 									}
 								}
 								else if (2 != segAtPos.ModulAreaTyp[kaRow])
@@ -572,7 +572,7 @@ namespace Phx.Components.Technic
 									if (0 < rowIndex - 1)
 									{
 										previousRowData = srcState.GetRowByIndex(rowIndex - 1);
-										if (!previousRowData.IsKnitRow && (int)visualRowNumber == previousRowData.VisualRowNumber && ik.GetRowInfoDataI(previousRowData, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+										if (!previousRowData.IsKnitRow && (int)visualRowNumber == previousRowData.VisualRowNumber && ik.GetRowInfoDataI(previousRowData, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 										{
 											insertRow = false;
 											kaRows[kaRow].UidRow = previousRowData.RowId;
@@ -583,7 +583,7 @@ namespace Phx.Components.Technic
 									if (insertRow)
 									{
 										ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-										InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+										InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 									}
 								}
 							}
@@ -608,7 +608,7 @@ namespace Phx.Components.Technic
 					// it is not assigned a second time.
 					if (iRowDataReferenzRow != null && iSearchSettingsC.PresetUidRows.Any(i => i.Item1.Equals(iRowDataReferenzRow)))
 					{
-						iSearchSettingsC.PresetUidRows.RemoveAll(i => i.Item1.Equals(iRowDataReferenzRow));
+						((List<(IRowData row, ExpandFlags rowExpandFlags)>)iSearchSettingsC.PresetUidRows).RemoveAll(i => i.Item1.Equals(iRowDataReferenzRow));
 					}
 					for (kaRow = knitRowReferenceInKASegment - 1; firstExcRowIndex <= kaRow; kaRow--)
 					{
@@ -630,7 +630,7 @@ namespace Phx.Components.Technic
 								{
 									bool knittingInRacking = (3 & (int)presetRowInfo.KnittingInRacking) != 0;
 									IRowInfoData infoDataKnittingOfTheRow = referenceRowInfo;
-									if (RackingRelation.RelationToBeforeRacking == pKAArrangementData.KaIRowInfoData[kaRow].RackingRelationInstruction)
+									if (RackingRelation.Relative == pKAArrangementData.KaIRowInfoData[kaRow].RackingRelationInstruction)
 									{
 										IRowData previousRow = SrcState.GetPreviousRow(currentRow);
 										if (previousRow != null)
@@ -650,7 +650,7 @@ namespace Phx.Components.Technic
 									currentRow = srcState.GetPreviousRow(currentRow);
 								}
 								bool insertRow = true;
-								if (0 <= rowIndex - 1 && currentRow.IsKnitRow && !rowColDataCache.IsRowUidValid(currentRow.RowId) && ik.GetRowInfoDataI(currentRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+								if (0 <= rowIndex - 1 && currentRow.IsKnitRow && !rowColDataCache.IsRowUidValid(currentRow.RowId) && ik.GetRowInfoDataI(currentRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 								{
 									insertRow = false;
 									kaRows[kaRow].UidRow = currentRow.RowId;
@@ -659,7 +659,7 @@ namespace Phx.Components.Technic
 								if (insertRow)
 								{
 									ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-									InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+									InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, rowIndex, rowInfoData, kaRows, false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 									currentRow = SrcState.GetRowByIndex(rowIndex + 1);
 								}
 							}
@@ -734,7 +734,7 @@ namespace Phx.Components.Technic
 											break;
 										}
 									}
-									if (transferRow.IsTransferRow && ik.GetRowInfoDataI(transferRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+									if (transferRow.IsTransferRow && ik.GetRowInfoDataI(transferRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 									{
 										insertRow = false;
 										kaRows[kaRow].UidRow = transferRow.RowId;
@@ -746,7 +746,7 @@ namespace Phx.Components.Technic
 								{
 									int insertRowIndex = endRowIndex;
 									ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-									InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, insertRowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+									InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, insertRowIndex, rowInfoData, kaRows, false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 								}
 							}
 							else
@@ -755,7 +755,7 @@ namespace Phx.Components.Technic
 								for (long index = startRowIndex - 1; endRowIndex <= index; index--)
 								{
 									castOffRow = SrcState.GetPreviousRow(castOffRow);
-									if (castOffRow.IsCastOffLoopSinkRow && ik.GetRowInfoDataI(castOffRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow]))
+									if (castOffRow.IsCastOffLoopSinkRow && ik.GetRowInfoDataI(castOffRow, SrcState).SameRackValue(pKAArrangementData.KaIRowInfoData[kaRow], false))
 									{
 										insertRow = false;
 										kaRows[kaRow].UidRow = castOffRow.RowId;
@@ -766,7 +766,7 @@ namespace Phx.Components.Technic
 								if (insertRow)
 								{
 									ControlDataKind[] insertControlDataKinds = ConstDataValues.KAControlDataKindsAllNMIns;
-									InsertRowRange(SrcState, isInPatternList: false, pKAArrangementData, kaRow, kaRow, startRowIndex, rowInfoData, kaRows, calcWithMAListAfterCaSeg: false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, autoInsert: true, insertCaJac: hasTransfer);
+									InsertRowRange(SrcState, false, pKAArrangementData, kaRow, kaRow, startRowIndex, rowInfoData, kaRows, false, insertControlDataKinds, segAtPos, aInsRowRange, uint.MaxValue, true, hasTransfer);
 								}
 							}
 						}
@@ -874,7 +874,7 @@ namespace Phx.Components.Technic
 						{
 							layer = iCalcRows.Layer;
 							assignTransfer = true;
-							SearchInDictForKeyAndAssignRows(searchRow, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)iRowDataReferenzRow.RowId, false, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, addDownRangeForTransfer: true, downRangeBorder, isFirstRecoveryMAStep: false);
+							SearchInDictForKeyAndAssignRows(searchRow, iCalcRows, pKAArrangementData, kaRows, true, layer, (int)iRowDataReferenzRow.RowId, false, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, true, downRangeBorder, false);
 						}
 						else
 						{
@@ -887,7 +887,7 @@ namespace Phx.Components.Technic
 							bool hasLastVisualRowTransferKey = false;
 							if (isSpecialWithoutCa)
 							{
-								IRowData lastVisualRowTransferKey = GetLastVisualRowTransferKey(referenceVisualRow, upIsFirst: false);
+								IRowData lastVisualRowTransferKey = GetLastVisualRowTransferKey(referenceVisualRow, false);
 								if (lastVisualRowTransferKey != null)
 								{
 									hasLastVisualRowTransferKey = true;
@@ -900,7 +900,7 @@ namespace Phx.Components.Technic
 							// the first recovery step with downward-first ordering.
 							if (referenceVisualRow < searchVisualRow || uint.MaxValue == searchVisualRow || hasLastVisualRowTransferKey)
 							{
-								searchRow = GetLastVisualRowTransferKey(referenceVisualRow, upIsFirst: true);
+								searchRow = GetLastVisualRowTransferKey(referenceVisualRow, true);
 								layer = KwLayer.L0L1;
 							}
 							else
@@ -910,7 +910,7 @@ namespace Phx.Components.Technic
 								isFirstRecoveryMAStep = true;
 							}
 							assignTransfer = true;
-							SearchInDictForKeyAndAssignRows(searchRow, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)iRowDataReferenzRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, addDownRangeForTransfer: true, uint.MaxValue, isFirstRecoveryMAStep);
+							SearchInDictForKeyAndAssignRows(searchRow, iCalcRows, pKAArrangementData, kaRows, true, layer, (int)iRowDataReferenzRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, true, uint.MaxValue, isFirstRecoveryMAStep);
 						}
 					}
 					else
@@ -947,7 +947,7 @@ namespace Phx.Components.Technic
 								if (isSpecialWithoutCa && iRowDataReferenzRow != null)
 								{
 									uint visualRow = (uint)iRowDataReferenzRow.VisualRowNumber;
-									assignRowData = GetLastVisualRowTransferKey(visualRow, upIsFirst: true);
+									assignRowData = GetLastVisualRowTransferKey(visualRow, true);
 									dictTransferRange = dictTransferRanges;
 									addDownRange = true;
 								}
@@ -964,7 +964,7 @@ namespace Phx.Components.Technic
 										}
 										if (referenceVisualRow < presetVisualRow || uint.MaxValue == presetVisualRow)
 										{
-											assignRowData = GetLastVisualRowTransferKey(referenceVisualRow, upIsFirst: true);
+											assignRowData = GetLastVisualRowTransferKey(referenceVisualRow, true);
 											dictTransferRange = dictTransferRanges;
 											addDownRange = true;
 											upIsFirst = true;
@@ -979,7 +979,7 @@ namespace Phx.Components.Technic
 								}
 							}
 							layer = KwLayer.L0L1;
-							SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRange, iCalcRows.PostTransferNr, assignTransfer, addDownRange, uint.MaxValue, isFirstRecoveryMAStep: false);
+							SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRange, iCalcRows.PostTransferNr, assignTransfer, addDownRange, uint.MaxValue, false);
 						}
 						else
 						{
@@ -992,7 +992,7 @@ namespace Phx.Components.Technic
 					assignRowData = iSearchSettingsT.PresetUidRows.FirstOrDefault().Item1;
 					assignTransfer = !isFormTransfer;
 					layer = KwLayer.L0L1;
-					SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, addDownRangeForTransfer: true, uint.MaxValue, isFirstRecoveryMAStep: false);
+					SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, true, uint.MaxValue, false);
 				}
 				// A form transfer without a reference row reports the row the assignment started
 				// from in place of the input row.

@@ -96,7 +96,7 @@ namespace Phx.Components.Technic
           // search row paths below use the mapped id without subtracting.
           posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][nVRow2] - 1);
           posTo = new Position<int>(col, idxCompFrontStart);
-          ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, NeedleDataKind.Full, false, true, EdgingType.Exact, false);
+          ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, AllNeedleDataKinds, false, true, EdgingType.Exact, false);
         }
       }
       else
@@ -124,14 +124,14 @@ namespace Phx.Components.Technic
             {
               posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][repeatRow]);
               posTo = new Position<int>(col, 1);
-              ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, NeedleDataKind.Full, false, true, EdgingType.Exact, false);
+              ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, AllNeedleDataKinds, false, true, EdgingType.Exact, false);
             }
           }
           nTiles = nKe2Tile;
           nVRow2 = nNewVRow;
           posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][nVRow2] - 1);
           posTo = new Position<int>(col, idxCompFrontStart);
-          ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, NeedleDataKind.Full, false, true, EdgingType.Exact, false);
+          ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, AllNeedleDataKinds, false, true, EdgingType.Exact, false);
         }
         else
         {
@@ -142,7 +142,7 @@ namespace Phx.Components.Technic
             {
               posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][repeatRow]);
               posTo = new Position<int>(col, 1);
-              ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, NeedleDataKind.Full, false, true, EdgingType.Exact, false);
+              ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, AllNeedleDataKinds, false, true, EdgingType.Exact, false);
             }
           }
 
@@ -160,7 +160,7 @@ namespace Phx.Components.Technic
           {
             posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][searchRow]);
             posTo = new Position<int>(col, idxCompFrontStart);
-            ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, NeedleDataKind.Full, false, true, EdgingType.Exact, false);
+            ik.InsertTo(insts.KEStateData, insts.DestStateData, posFrom, posTo, length2, 1, AllNeedleDataKinds, false, true, EdgingType.Exact, false);
           }
         }
       }
@@ -199,9 +199,9 @@ namespace Phx.Components.Technic
               flag = 0x2;
             }
           }
-          var protEven = row.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.EdgingFlag).GetWriteable();
+          var protEven = row.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.ProtectionFlag).GetWriteable();
           protEven.Fill(startcol, spanlen, (byte)flag);
-          row.Set(NeedleDataKind.EdgingFlag, protEven);
+          row.Set(NeedleDataKind.ProtectionFlag, protEven);
         }
         posFrom = new Position<int>(colKe, keObj.VisualRowTechnicRowId[nTiles][nVRow2]);
       }
@@ -211,9 +211,9 @@ namespace Phx.Components.Technic
         if (keObj.VisualRowRowConnection[nTiles][nVRow2] != null)
         {
           var flag = 0x1;
-          var protEven = row.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.EdgingFlag).GetWriteable();
+          var protEven = row.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.ProtectionFlag).GetWriteable();
           protEven.Fill(startcol, spanlen, (byte)flag);
-          row.Set(NeedleDataKind.EdgingFlag, protEven);
+          row.Set(NeedleDataKind.ProtectionFlag, protEven);
         }
       }
 
@@ -222,7 +222,7 @@ namespace Phx.Components.Technic
       insts.UseTransparency = true;
       // Every position is first made opaque so that the transparency computed below is not applied
       // while the active positions are collected.
-      insts.SetAllActivePos(NeedleTransparency.Opaque);        // don't use transparency while getting active pos
+      insts.SetAllActivePos(NeedleTransparency.InsideForm);        // don't use transparency while getting active pos
 
       if (nVRow2 >= keObj.VisualRowTechnicRowId[nTiles].Length)
       {
@@ -333,7 +333,7 @@ namespace Phx.Components.Technic
         ik.HasWriteXYSrcOffsetData = true;  // write anyway
       }
 
-      var kindOfAll = SrcState.IsStateKw ? NeedleDataKindExtensionInData.AllKw : NeedleDataKindExtensionInData.AllIr;
+      var kindOfAll = SrcState.IsStateKw ? AllNeedleDataKinds : AllNeedleDataKinds;
       var groupInserted = false;
       if (considerGroup)
       {
@@ -418,7 +418,7 @@ namespace Phx.Components.Technic
           {
             if (chkCount)
             {
-              insts.ActivePositions(rowData, colKe, length2, NeedleTransparency.Opaque);
+              insts.ActivePositions(rowData, colKe, length2, NeedleTransparency.InsideForm);
               chkCount = false;
             }
             else
@@ -433,7 +433,7 @@ namespace Phx.Components.Technic
             ik.LowerBorderRowUid = lowerBorderRowUid;
           }
           // Group1 goes to RAR1 and every other group value goes to RAR2.
-          var modulGroup = (AttribGroup.Group1 == insts.KETile.AttribValues.Group.GetValueOrDefault()) ? ModulGroup.groupRAR1 : ModulGroup.groupRAR2;
+          var modulGroup = (AttribGroup.Group1 == insts.KETile.AttribValues.Group.GetValueOrDefault()) ? ModulGroup.groupG1 : ModulGroup.groupG2;
           if (karrObj.GetBorderRows(modulGroup, out initValue, out initConnectionFwd, out initConnectionBwd))
           {
             IRowData lowerBorderRow = null;
@@ -559,13 +559,13 @@ namespace Phx.Components.Technic
 
       // set current default
       var dnd = KacArr.StateData.DefaultNeedleData;
-      // The new needle columns are filled with NotLeavingNotRowI on both beds. They are filled
-      // both as the default value and as the empty value.
-      dnd.DefaultNeedleActionFrontValue = NeedleActionId.NotLeavingNotRowI;
-      dnd.DefaultNeedleActionRearValue = NeedleActionId.NotLeavingNotRowI;
+      // The new needle columns were filled with another version's NotLeavingNotRowI on both beds, as
+      // both the default and the empty value; they keep the state's defaults here.
+      // other version: dnd.DefaultNeedleActionFrontValue = NeedleActionId.NotLeavingNotRowI;
+      // other version: dnd.DefaultNeedleActionRearValue = NeedleActionId.NotLeavingNotRowI;
 
-      dnd.EmptyNeedleActionFrontValue = NeedleActionId.NotLeavingNotRowI;
-      dnd.EmptyNeedleActionRearValue = NeedleActionId.NotLeavingNotRowI;
+      // other version: dnd.EmptyNeedleActionFrontValue = NeedleActionId.NotLeavingNotRowI;
+      // other version: dnd.EmptyNeedleActionRearValue = NeedleActionId.NotLeavingNotRowI;
 
       this.KacArr.StateData.InsertNeedles(insertCol, numInsertNeedle, true, false, false);
 
@@ -650,7 +650,7 @@ namespace Phx.Components.Technic
       var iCol = statePat.NrOfNeedles;
       var rows = statePat.InsertRows(nInsertKnitRow, nBodyCount, bAfter, false, false);
 
-      var isKAStockingStartup = (StateKind.IrRapport == statePat.StateKind);
+      var isKAStockingStartup = (false /* other version: StateKind.IrRapport == statePat.StateKind */);
 
       int insertRow;
       if (bAfter)
@@ -684,7 +684,7 @@ namespace Phx.Components.Technic
           var hasAddUp = hasAddUpRacking;
           // A row that ends a Bezier racking adds its racking to the racking info of the row
           // before it, not to the base pattern's info.
-          if ((RackingRelation.BezierEnd) == pMARR.KaIRowInfoData[nFromKRow + x].RackingRelationInstruction)
+          if (false /* other version: (RackingRelation.BezierEnd) == pMARR.KaIRowInfoData[nFromKRow + x].RackingRelationInstruction */)
           {
             var pRowPrev = statePat.GetPreviousRow(pInsertRow);
             if (pRowPrev != null)

@@ -204,7 +204,7 @@ public partial class KACreateUtil : IKACreateUtil
                 return (IRowData)null;
             int rowNumber;
             this.ik.GetVisRowRange(this.SrcState, validRowUidInLut.RowId, RowDataType.TechnicRowType, out rowNumber);
-            IRowData[] irowDataArray = this.SrcState.InsertRows(rowNumber, 1, true);
+            IRowData[] irowDataArray = this.SrcState.InsertRows(rowNumber, 1, true, false, false);
             ControlDataKind[] kakNew = ConstDataValues.KAControlDataKindsAllNMIns;
             IRowData rowByIndex = this.SrcState.GetRowByIndex(rowNumber);
             int num = this.SrcState.StateKind == StateKind.Technic ? 1 : 0;
@@ -224,7 +224,7 @@ public partial class KACreateUtil : IKACreateUtil
         searchSettings.Init();
         searchSettings.Column = nx;
         searchSettings.SpanLength = 1;
-        searchSettings.Presetting = ExpandFlags.CheckShapes | ExpandFlags.CheckControlData;
+        // other version (search presets): searchSettings.Presetting = ExpandFlags.CheckShapes | ExpandFlags.CheckControlData;
         searchSettings.IsUp = isUp;
         searchSettings.IsOnlyInVisualRow = false;
         searchSettings.RowData = idRow;
@@ -338,13 +338,13 @@ public partial class KACreateUtil : IKACreateUtil
                     int segmentedRowsAmount = 0;
                     NeedleActionId[] naMemory;
                     rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out naMemory);
-                    if (NeedleActionId.IgnoreSegmentedRows == naMemory[moveRange.xBorder])
+                    if (false /* other version: NeedleActionId.IgnoreSegmentedRows == naMemory[moveRange.xBorder] */)
                     {
                         if (ShapeEntryDirection.ToLeft == moveRange.entryDirection)
                         {
                             for (int j = moveRange.xBorder; 0 < j && moveRange.xBorder - moveRange.areaWidth < j; j--)
                             {
-                                if (NeedleActionId.IgnoreSegmentedRows != naMemory[j])
+                                if (true /* other version: NeedleActionId.IgnoreSegmentedRows != naMemory[j] */)
                                     break;
                                 segmentedRowsAmount++;
                             }
@@ -353,7 +353,7 @@ public partial class KACreateUtil : IKACreateUtil
                         {
                             for (int j = moveRange.xBorder; j < moveRange.xBorder + moveRange.areaWidth && j < numberOfElementsIBorderRow; j++)
                             {
-                                if (NeedleActionId.IgnoreSegmentedRows != naMemory[j])
+                                if (true /* other version: NeedleActionId.IgnoreSegmentedRows != naMemory[j] */)
                                     break;
                                 segmentedRowsAmount++;
                             }
@@ -463,7 +463,7 @@ public partial class KACreateUtil : IKACreateUtil
                         uint oldTbf2 = (uint)(phxSpan.Start + phxSpan.Count < numberOfElementsIBorderRow ? (int)writeable4[(int)phxSpan.Start + phxSpan.Count] : -1);
                         for (int i = (int)phxSpan.Start; i < (int)phxSpan.Start + (int)phxSpan.Count; ++i)
                         {
-                            if (writeable1 != null && NeedleActionId.IgnoreSegmentedRows == writeable1[i])
+                            if (writeable1 != null && false /* other version: NeedleActionId.IgnoreSegmentedRows == writeable1[i] */)
                             {
                                 writeable1[i] = NeedleActionId.Not;
                                 if (ushort.MaxValue != oldNnb && uint.MaxValue != oldTbf1)
@@ -477,7 +477,7 @@ public partial class KACreateUtil : IKACreateUtil
                                     writeable4[i] = oldTbf2;
                                 }
                             }
-                            if (writeable2 != null && NeedleActionId.IgnoreSegmentedRows == writeable2[i])
+                            if (writeable2 != null && false /* other version: NeedleActionId.IgnoreSegmentedRows == writeable2[i] */)
                             {
                                 writeable2[i] = NeedleActionId.Not;
                                 if (ushort.MaxValue != oldNnb && uint.MaxValue != oldTbf1)

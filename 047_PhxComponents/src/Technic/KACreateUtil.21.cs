@@ -47,8 +47,8 @@ namespace Phx.Components.Technic
                     var iRow = iRowDatas.ElementAtOrDefault(iIndex);
                     if (iRow != null)
                     {
-                        var naForScmJ = (INeedleDataNeedleActionFront)iRow.GetOrDefault(NeedleDataKind.NeedleActionFor);
-                        var naBackScmJ = (INeedleDataNeedleActionRear)iRow.GetOrDefault(NeedleDataKind.NeedleActionBack);
+                        var naForScmJ = (INeedleDataNeedleActionFront)iRow.GetOrDefault(NeedleDataKind.NeedleActionFront);
+                        var naBackScmJ = (INeedleDataNeedleActionRear)iRow.GetOrDefault(NeedleDataKind.NeedleActionRear);
 
                         // The indexed Where uses the needle position n, not the action value, to
                         // limit the test to the window.
@@ -80,8 +80,8 @@ namespace Phx.Components.Technic
                     var iRow = iRowDatas.ElementAtOrDefault(iIndex);
                     if (iRow != null)
                     {
-                        var naForScmJ = (INeedleDataNeedleActionFront)iRow.GetOrDefault(NeedleDataKind.NeedleActionFor);
-                        var naBackScmJ = (INeedleDataNeedleActionRear)iRow.GetOrDefault(NeedleDataKind.NeedleActionBack);
+                        var naForScmJ = (INeedleDataNeedleActionFront)iRow.GetOrDefault(NeedleDataKind.NeedleActionFront);
+                        var naBackScmJ = (INeedleDataNeedleActionRear)iRow.GetOrDefault(NeedleDataKind.NeedleActionRear);
 
                         if (naForScmJ.Where((_, n) => n >= nxStart && n < nxStart + nWidth).Any(i => i.IsCastOffLoopSinking() || i.IsTransfer()))
                         {
@@ -149,7 +149,7 @@ namespace Phx.Components.Technic
             {
                 if (iBorderRow == null) { return; }
 
-                if (ModuleTypes.TRANSFER == kaFMS.FormModKeyKind)
+                if (false /* other version: ModuleTypes.TRANSFER == kaFMS.FormModKeyKind */)
                 {
                     var mvRange = new MoveRange
                     {

@@ -71,16 +71,16 @@ namespace Phx.Components.Technic
 
             ControlDataKind[] mask = n64CopyMask;
 
-            NeedleDataKind needleDataMask = NeedleDataKind.Syu1_A |
+            NeedleDataKind needleDataMask = default /* other version: NeedleDataKind.Syu1_A |
                                             NeedleDataKind.KNK |
-                                            NeedleDataKind.Kws;
+                                            NeedleDataKind.Kws */;
 
-            KwLayer layer = iSrcRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? KwLayer.None;
+            KwLayer layer = iSrcRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? NoLayer;
             // Klr needle data is added only in Kw mode when the source row is on the upper layer
             // and the KwLayer control data is itself being copied.
-            if (IsKwMode && KwLayer.Upper == layer && mask.Contains(ControlDataKind.KwLayer))
+            if (IsKwMode && KwLayer.L0 == layer && mask.Contains(ControlDataKind.KwLayer))
             {
-                needleDataMask |= NeedleDataKind.Klr;
+                { /* other version: needleDataMask |= NeedleDataKind.Klr; */ }
             }
 
             // Transparency is switched off for the copy loop and the previous setting is put back
@@ -116,7 +116,7 @@ namespace Phx.Components.Technic
             Phx.Components.Data.PatternData.Machine.IMachineData machineData = destRowData.State.FindMachineData();
             // The name reads the other way round: this is true for every state except pattern
             // processing, and also when the state is null.
-            bool isProcessing = destRowData.State?.StateKind != StateKind.PatternProcessing;
+            bool isProcessing = true /* other version: destRowData.State?.StateKind != StateKind.PatternProcessing */;
 
             // ラッキングを順次読み込むので、pRowInfoBasePatの対応する値が0のラッキングは対象においては影響無し
             // つまり、3.5目は0、4.5目はpRowInfoBasePatの3.5目のラッキングの値の設定を行わないので影響しない
@@ -125,7 +125,7 @@ namespace Phx.Components.Technic
             for (int nRack = 0; nRack < pRowInfoBasePat.RackValue.Length; nRack++)
             {
                 ControlDataKind cdRackResistance = pRowInfoBasePat.RackValueCDValue[nRack];
-                if (ControlDataKind.Unsupported == cdRackResistance)
+                if (false /* other version: ControlDataKind.Unsupported == cdRackResistance */)
                 {
                     continue;
                 }
@@ -133,9 +133,9 @@ namespace Phx.Components.Technic
                 // display kinds, which are written even when the machine data does not list them
                 // or cannot be found.
                 if ((machineData?.IsControlDataAvailable(cdRackResistance) != true)
-                    && (ControlDataKind.RackingAdditionalFrontValueOnDisplay != cdRackResistance)
-                    && (ControlDataKind.RackingAdditionalFrontValueOnDisplay2 != cdRackResistance)
-                    && (ControlDataKind.RackingAdditionalFrontValueOnDisplay3 != cdRackResistance))
+                    && (true /* other version: ControlDataKind.RackingAdditionalFrontValueOnDisplay != cdRackResistance */)
+                    && (true /* other version: ControlDataKind.RackingAdditionalFrontValueOnDisplay2 != cdRackResistance */)
+                    && (true /* other version: ControlDataKind.RackingAdditionalFrontValueOnDisplay3 != cdRackResistance */))
                 {
                     continue;
                 }
@@ -314,7 +314,7 @@ namespace Phx.Components.Technic
                 maRows[i].Init();
             }
 
-            KwLayer uKALayer = KwLayer.None;
+            KwLayer uKALayer = NoLayer;
 
             if (this.SrcState.IsStateKw)
             {

@@ -277,7 +277,7 @@ namespace Phx.Components.Technic
                 bool bIKEIsTechnicMode = ik.IsTechnicMode;
                 ik.IsTechnicMode = true;
                 ik.Color = Key16.Empty;
-                ik.InsertTo(iNotKnitElement.StateData, SrcState, destPosition, destPosition2, nMaxLenVectorMark, 1, NeedleDataKind.Mark, false, false, EdgingType.Exact, false);
+                ik.InsertTo(iNotKnitElement.StateData, SrcState, destPosition, destPosition2, nMaxLenVectorMark, 1, NeedleDataKind.NeedleRangeMarks, false, false, EdgingType.Exact, false);
                 ik.IsTechnicMode = bIKEIsTechnicMode;
                 ik.Color = null;
               }
@@ -497,7 +497,7 @@ namespace Phx.Components.Technic
                     int nShiftValue = 0;
                     if (bIsGlobalStartKA)
                     {
-                      nShiftValue = kaArrangementHelper.GetShiftValue(nKaIndexTemp, IControlDataEnums.NeedleBed.Back, IControlDataEnums.NeedleBed.Front);
+                      nShiftValue = kaArrangementHelper.GetShiftValue(nKaIndexTemp, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front);
                     }
 
                     BalanceColors(aColorLutWork, nMaxLenVector, this.aColor, bIsGlobalStartKA, nShiftValue);
@@ -535,7 +535,7 @@ namespace Phx.Components.Technic
 
           bFilledRows = GetRowDataAndCopyRowData(performInsertData.IKA.StateData, performInsertData.DestState, nIRowData, nkaIRowData, performInsertData.PositionFromKa,
             performInsertData.PositionTo, performInsertData.Length, performInsertData.ModulNr, aColorP, false, performInsertData.Count, performInsertData.OffsetMultipleInsert, performInsertData.PBEnablePosition, nShiftRear, nShiftOffset,
-            kaArrangementHelper.GetShiftValue(nIRowData.RowIndex, IControlDataEnums.NeedleBed.Back, IControlDataEnums.NeedleBed.Front));
+            kaArrangementHelper.GetShiftValue(nIRowData.RowIndex, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front));
           if (bFilledRows)
           {
             aFilledRows.Add(nkaIRowData);
@@ -692,7 +692,7 @@ namespace Phx.Components.Technic
                   int nShiftValue = 0;
                   if (bIsGlobalStartKA)
                   {
-                    nShiftValue = kaArrangementHelper.GetShiftValue(nKaIndexTemp, IControlDataEnums.NeedleBed.Back, IControlDataEnums.NeedleBed.Front);
+                    nShiftValue = kaArrangementHelper.GetShiftValue(nKaIndexTemp, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front);
                   }
 
                   BalanceColors(aColorLutWork, nMaxLenVector, this.aColor, bIsGlobalStartKA, nShiftValue);
@@ -726,7 +726,7 @@ namespace Phx.Components.Technic
 
           bFilledRows = GetRowDataAndCopyRowData(performInsertData.IKA.StateData, performInsertData.DestState, nIRowData, nkaIRowData, performInsertData.PositionFromKa,
             performInsertData.PositionTo, performInsertData.Length, performInsertData.ModulNr, aColorP, false, performInsertData.Count, performInsertData.OffsetMultipleInsert, performInsertData.PBEnablePosition, nShiftRear, nShiftOffset,
-            kaArrangementHelper.GetShiftValue(nIRowData.RowIndex, IControlDataEnums.NeedleBed.Back, IControlDataEnums.NeedleBed.Front));
+            kaArrangementHelper.GetShiftValue(nIRowData.RowIndex, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front));
           if (bFilledRows)
           {
             aFilledRows.Add(nkaIRowData);

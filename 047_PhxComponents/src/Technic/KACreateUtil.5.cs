@@ -41,7 +41,7 @@ namespace Phx.Components.Technic
                 // A row qualifies only when its Ma key differs from Key16.Empty and its knitting
                 // system instruction is not FIX. A row with no knitting system entry gives null,
                 // which counts as not FIX.
-                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
+                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)is var _ /* other version: ?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX */)
                 {
                   if (rowData.IsEmptyOrNANotRow)
                   {
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
               if (uint.MaxValue != tStruct.RowUid)
               {
                 IRowData rowData = this.SrcState.GetRowByUid(tStruct.RowUid);
-                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
+                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)is var _ /* other version: ?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX */)
                 {
                   if (rowData.IsEmptyOrNANotRow)
                   {
@@ -117,7 +117,7 @@ namespace Phx.Components.Technic
         // MaxModNrSize 100, a start key of 150 leaves the table unchanged.
         if (s.StartData.StartElementKeyOrId.Key.Key < MaxModNrSize)
         {
-          KeKey16 k = s.StartData.StartElementKeyOrId.GetKeKey(s.KnittingTechnology);
+          KeKey16 k = s.StartData.StartElementKeyOrId.GetKeKey(s.KnittingTechnology, MirrorKind.NotMirrored);
           keys[(int)s.StartData.StartElementKeyOrId.Key.Key] = k;
           if (k.Key < MaxModNrSize)
           {
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic
       foreach (KeyValuePair<uint, IKeData> kvp in this.dictKe)
       {
         // Only ConnectionShifter elements are added from dictKe.
-        if (ModuleTypes.ConnectionShifter == kvp.Value.KeElemData.ModuleType && kvp.Key < (uint)MaxModNrSize)
+        if (false /* other version: ModuleTypes.ConnectionShifter == kvp.Value.KeElemData.ModuleType */ && kvp.Key < (uint)MaxModNrSize)
         {
           keys[kvp.Key].Key = (ushort)kvp.Key;
         }

@@ -395,7 +395,7 @@ namespace Phx.Components.Technic
                         break;
                     // Only a non-AUS source action marks the front as touched. The stitch length,
                     // sinker and second stitch length steps below run for every needle.
-                    if (NeedleActionId.AUS != anainFront[m])
+                    if (true /* other version: NeedleActionId.AUS != anainFront[m] */)
                     {
                         isChanged = true;
                         if (ainFront[aubKeKeyFrontIndex] != anainFront[m])
@@ -449,7 +449,7 @@ namespace Phx.Components.Technic
                         }
                     }
                     // This method only sets the flag and never clears it.
-                    if (NeedleActionId.UEBER == ainFront[aubKeKeyFrontIndex] || NeedleActionId.UEBER_AUS == ainFront[aubKeKeyFrontIndex])
+                    if (false /* other version: NeedleActionId.UEBER == ainFront[aubKeKeyFrontIndex] */ || false /* other version: NeedleActionId.UEBER_AUS == ainFront[aubKeKeyFrontIndex] */)
                     {
                         bSplitGNAFlottung = true;
                     }
@@ -520,7 +520,7 @@ namespace Phx.Components.Technic
                     // The destination receives ikeKeyWord, not the source key; the source key only
                     // decides whether the needle is marked. The offsets still come from the source
                     // needle. isAll1 gates whether the KeKey and offset stores report a change.
-                    if (NeedleActionId.AUS != anainFront[m] && ubKeKeyFront[m].Key != 0)
+                    if (true /* other version: NeedleActionId.AUS != anainFront[m] */ && ubKeKeyFront[m].Key != 0)
                     {
                         // Masche unterstützt KeKey-Companys
                         ubKeKey[aubKeKeyFrontIndex] = ikeKeyWord;
@@ -529,7 +529,7 @@ namespace Phx.Components.Technic
                         isAll1 = true;
 
                         // Masche benutzt KeKey-Companys -> aber nun werden nur noch normale Silhouettenmaschen gewünscht
-                        if (NeedleActionId.NADEL == ainFront[aubKeKeyFrontIndex] && NeedleActionId.NADEL != anainFront[m])
+                        if (false /* other version: NeedleActionId.NADEL == ainFront[aubKeKeyFrontIndex] */ && true /* other version: NeedleActionId.NADEL != anainFront[m] */)
                         {
                             ubKeKey[aubKeKeyFrontIndex] = KeKey16.Empty;
                             awXOffset[aubKeKeyFrontIndex] = 0;
@@ -540,7 +540,7 @@ namespace Phx.Components.Technic
 
                     // Rückseite
 
-                    if (NeedleActionId.AUS != anainRear[m])
+                    if (true /* other version: NeedleActionId.AUS != anainRear[m] */)
                     {
                         isRearChanged = true;
 
@@ -596,14 +596,14 @@ namespace Phx.Components.Technic
                         // are checked too.
                         if (isNAChanged && nCeckTransferShiftDiff != 0)
                         {
-                            if (NeedleActionId.TRANSFERFELD != ainFront[aubKeKeyFrontIndex] && NeedleActionId.NADEL != ainFront[aubKeKeyFrontIndex])
+                            if (true /* other version: NeedleActionId.TRANSFERFELD != ainFront[aubKeKeyFrontIndex] */ && true /* other version: NeedleActionId.NADEL != ainFront[aubKeKeyFrontIndex] */)
                                 if (0 <= aubKeKeyRearIndex + nCeckTransferShiftDiff && aubKeKeyRearIndex + nCeckTransferShiftDiff < ainRear.Length)
-                                    if (NeedleActionId.TRANSFERFELD == ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff])
+                                    if (false /* other version: NeedleActionId.TRANSFERFELD == ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff] */)
                                     {
-                                        ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff] = NeedleActionId.NADEL;
+                                        { /* other version: ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff] = NeedleActionId.NADEL; */ }
 
-                                        if (NeedleActionId.TRANSFERFELD == ainFront[aubKeKeyRearIndex + nCeckTransferShiftDiff])
-                                            ainFront[aubKeKeyRearIndex + nCeckTransferShiftDiff] = NeedleActionId.NADEL;
+                                        if (false /* other version: NeedleActionId.TRANSFERFELD == ainFront[aubKeKeyRearIndex + nCeckTransferShiftDiff] */)
+                                            { /* other version: ainFront[aubKeKeyRearIndex + nCeckTransferShiftDiff] = NeedleActionId.NADEL; */ }
 
                                         isRearModification = true;
 
@@ -625,13 +625,13 @@ namespace Phx.Components.Technic
                         // here also enables the front check for the needles that follow.
                         if (isRearModification && nCeckTransferShiftDiff != 0)
                         {
-                            if (NeedleActionId.TRANSFERFELD != ainRear[aubKeKeyRearIndex] && NeedleActionId.NADEL != ainRear[aubKeKeyRearIndex])
+                            if (true /* other version: NeedleActionId.TRANSFERFELD != ainRear[aubKeKeyRearIndex] */ && true /* other version: NeedleActionId.NADEL != ainRear[aubKeKeyRearIndex] */)
                                 if (0 <= aubKeKeyFrontIndex - nCeckTransferShiftDiff && aubKeKeyFrontIndex - nCeckTransferShiftDiff < ainFront.Length)
-                                    if (NeedleActionId.TRANSFERFELD == ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff])
+                                    if (false /* other version: NeedleActionId.TRANSFERFELD == ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff] */)
                                     {
-                                        ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff] = NeedleActionId.NADEL;
-                                        if (NeedleActionId.TRANSFERFELD == ainRear[aubKeKeyFrontIndex - nCeckTransferShiftDiff])
-                                            ainRear[aubKeKeyFrontIndex - nCeckTransferShiftDiff] = NeedleActionId.NADEL;
+                                        { /* other version: ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff] = NeedleActionId.NADEL; */ }
+                                        if (false /* other version: NeedleActionId.TRANSFERFELD == ainRear[aubKeKeyFrontIndex - nCeckTransferShiftDiff] */)
+                                            { /* other version: ainRear[aubKeKeyFrontIndex - nCeckTransferShiftDiff] = NeedleActionId.NADEL; */ }
 
                                         isNAChanged = true;
                                         if (destStateData.DefaultNeedleData.DefaultSourceNeedleValue == wstrsrcneedle[aubKeKeyFrontIndex - nCeckTransferShiftDiff])
@@ -654,17 +654,17 @@ namespace Phx.Components.Technic
                         // MITTENABGABEN itself.
                         if (isNAChanged && nCeckTransferShiftDiff != 0)
                         {
-                            if (ainFront[aubKeKeyFrontIndex].IsADeliver() || ainFront[aubKeKeyFrontIndex].IsAReceive())
+                            if (ainFront[aubKeKeyFrontIndex].IsDeliver() || ainFront[aubKeKeyFrontIndex].IsReceive())
                                 if (0 <= aubKeKeyRearIndex + nCeckTransferShiftDiff && aubKeKeyRearIndex + nCeckTransferShiftDiff < ainRear.Length)
-                                    if (ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff].IsAOutsideForm())
-                                        ainFront[aubKeKeyFrontIndex] = NeedleActionId.MITTENABGABEN;
+                                    if (ainRear[aubKeKeyRearIndex + nCeckTransferShiftDiff].IsOutsideForm())
+                                        { /* other version: ainFront[aubKeKeyFrontIndex] = NeedleActionId.MITTENABGABEN; */ }
                         }
                         if (isRearModification && nCeckTransferShiftDiff != 0)
                         {
-                            if (ainRear[aubKeKeyRearIndex].IsADeliver() || ainRear[aubKeKeyRearIndex].IsAReceive())
+                            if (ainRear[aubKeKeyRearIndex].IsDeliver() || ainRear[aubKeKeyRearIndex].IsReceive())
                                 if (0 <= aubKeKeyFrontIndex - nCeckTransferShiftDiff && aubKeKeyFrontIndex - nCeckTransferShiftDiff < ainFront.Length)
-                                    if (ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff].IsAOutsideForm())
-                                        ainRear[aubKeKeyRearIndex] = NeedleActionId.MITTENABGABEN;
+                                    if (ainFront[aubKeKeyFrontIndex - nCeckTransferShiftDiff].IsOutsideForm())
+                                        { /* other version: ainRear[aubKeKeyRearIndex] = NeedleActionId.MITTENABGABEN; */ }
                         }
                     }
                     #endregion
@@ -742,7 +742,7 @@ namespace Phx.Components.Technic
                             ikeNeedleDataUsed.ColorFrontRearw[(int)aubColorRowStoreRear[aubKeKeyRearIndex].Key].Key = aubColorRowStoreRear[aubKeKeyRearIndex].Key;
                     }
                     #region Rear
-                    if (NeedleActionId.UEBER == ainRear[aubKeKeyRearIndex] || NeedleActionId.UEBER_AUS == ainRear[aubKeKeyRearIndex])
+                    if (false /* other version: NeedleActionId.UEBER == ainRear[aubKeKeyRearIndex] */ || false /* other version: NeedleActionId.UEBER_AUS == ainRear[aubKeKeyRearIndex] */)
                     {
                         bSplitGNAFlottung = true;
                     }

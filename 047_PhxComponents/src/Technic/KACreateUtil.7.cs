@@ -310,7 +310,7 @@ namespace Phx.Components.Technic
             // sonst von der aktuellen Zeile schauen und falls nichts vorhanden ist
             // nach einen Key der aktuellen Arbeit suchen
 
-            if (!CheckMapKeyAndMaKey(uid, (uint)pKAArrangementData.KaNumber, dictWorkUidRow, out var pTAssignRow))
+            if (!CheckMapKeyAndMaKey(uid, pKAArrangementData.KaNumber, dictWorkUidRow, out var pTAssignRow))
             {
                 bool bFoundKey = false;
                 IRowData iRowDat;
@@ -327,7 +327,7 @@ namespace Phx.Components.Technic
                         iRowDat = markRow.ElementAt(i);
 
                         if (!ReferenceEquals(iCalcRows.RowData, iRowDat))
-                            if (CheckMapKeyAndMaKey(iRowDat.RowId, (uint)pKAArrangementData.KaNumber, dictWorkUidRow, out pTAssignRow))
+                            if (CheckMapKeyAndMaKey(iRowDat.RowId, pKAArrangementData.KaNumber, dictWorkUidRow, out pTAssignRow))
                             {
                                 bFoundKey = true;
                                 uid = iRowDat.RowId;
@@ -396,7 +396,7 @@ namespace Phx.Components.Technic
             else
             {
                 // bei SetRowRange muss man darauf achten ausserhalb der markierten KA einzufügen (setze Eintrag mit der ID 128 ein (FreeSpace - kein KA bzw. Mapping, Zeile gefüllt im Source mode))
-                layerLocal = KwLayer.FreeSpace;
+                layerLocal = FreeSpaceLayer;
 
                 IRowData? iRowDat = SrcState.GetRowByUid(uid);
 
@@ -465,7 +465,7 @@ namespace Phx.Components.Technic
             if (iCalcRows.IsFormTransfer)
             {
                 // Suche den gleichen Key in der bereits erstellten KA, und weise ma-Zeilen zu. 
-                iUid = SearchInDictForKeyAndAssignRows(srcRow, iCalcRows, pKAArrangementData, aAssignVec, true, KwLayer.FreeSpace,
+                iUid = SearchInDictForKeyAndAssignRows(srcRow, iCalcRows, pKAArrangementData, aAssignVec, true, FreeSpaceLayer,
                         (int)srcRow.RowId, bCATransferDefault, nFromRow, nToRow, dictWorkUidRow, iCalcRows.PostTransferNr, false, false);
                 aAssignListMAPattern.Add(aAssignVec);
 
@@ -479,7 +479,7 @@ namespace Phx.Components.Technic
             nToRow = (uint)nKaMappingEndRow;
 
             // Ka-Rand als Einfügebereich.
-            uint currentPatternUid = SearchInDictForKeyAndAssignRows(srcRow, iCalcRows, pKAArrangementData, aAssignVec, true, KwLayer.FreeSpace,
+            uint currentPatternUid = SearchInDictForKeyAndAssignRows(srcRow, iCalcRows, pKAArrangementData, aAssignVec, true, FreeSpaceLayer,
                 (int)srcRow.RowId, bCATransferDefault, nFromRow, nToRow, dictWorkUidRow, iCalcRows.PostTransferNr, false, false);
 
             // Spezial-Variante
@@ -590,7 +590,7 @@ namespace Phx.Components.Technic
             if (postTransferNr > 0)
             {
                 // Sonderfall nur im Kw Modus, deshalb wird hier schon rausgesprungen
-                if (KwLayer.FreeSpace != layer) return uint.MaxValue;
+                if (FreeSpaceLayer != layer) return uint.MaxValue;
                 // A post transfer gets its own key derived from the row uid and the transfer
                 // number. This lets each cut transfer line have its own dictionary entry.
                 uidRow = GetPostKey(uidRow, postTransferNr);
@@ -649,8 +649,8 @@ namespace Phx.Components.Technic
 
                     pDataKindsAllIns = pDataKindsAllIns.Where(i => !ConstDataValues.KAControlDataKindsRackingIns.Contains(i)).ToArray();
 
-                    pDataKindsAllIns = pDataKindsAllIns.Append(ControlDataKind.AutoKa).ToArray();
-                    pDataKindsAllIns = pDataKindsAllIns.Append(ControlDataKind.KaNumber).ToArray();
+                    // other version: pDataKindsAllIns = pDataKindsAllIns.Append(ControlDataKind.AutoKa).ToArray();
+                    // other version: pDataKindsAllIns = pDataKindsAllIns.Append(ControlDataKind.KaNumber).ToArray();
 
 
                     CopyShapeAndControlData(SrcState,
@@ -659,17 +659,17 @@ namespace Phx.Components.Technic
                         pDataKindsAllIns, null, true, false);
 
                     // Umlegen der Kuli in die neue Zeile
-                    ik?.InsertControlDataTo(
-                                            iRowSrc,
-                                             newRows[0],
-                                            new ControlDataKind[] { ControlDataKind.CounterTrans,
-                                                                    ControlDataKind.RackingTrans,
-                                                                    ControlDataKind.DRTrans },
-                                            true,
-                                            false,
-                                            false,
-                                            false
-                                        );
+                    // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): ik?.InsertControlDataTo(
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): iRowSrc,
+                                             // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): newRows[0],
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): new ControlDataKind[] { ControlDataKind.CounterTrans,
+                                                                    // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): ControlDataKind.RackingTrans,
+                                                                    // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): ControlDataKind.DRTrans },
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): true,
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): false,
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): false,
+                                            // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): false
+                                        // other version (its control data kinds CounterTrans/RackingTrans/DRTrans): );
 
                     uidNeu = newRows[0].RowId;
                 }
@@ -719,7 +719,7 @@ namespace Phx.Components.Technic
             // Outside FreeSpace (or when the pattern reference row is forced), and without the
             // default transfer, the new row is built from the reference offset row. A missing row
             // aborts with uint.MaxValue.
-            if (((KwLayer.FreeSpace != layer) || isFFAndInsertRowUsePatRefRow) && !bCATransferDefault)
+            if (((FreeSpaceLayer != layer) || isFFAndInsertRowUsePatRefRow) && !bCATransferDefault)
             {
 
                 // Reset

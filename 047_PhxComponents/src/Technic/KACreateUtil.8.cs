@@ -154,7 +154,7 @@ namespace Phx.Components.Technic
                     // A reference row with an actual racking relation takes its racking from the
                     // row just before it, not from the rack reference row. This applies only when
                     // a previous row exists.
-                    if (RackingRelation.RackingRelationActual == pKARR.KaIRowInfoData[nKnitRowRefArr].RackingRelationInstruction)
+                    if (RackingRelation.Relative == pKARR.KaIRowInfoData[nKnitRowRefArr].RackingRelationInstruction)
                     {
                         IRowData previousRow = this.SrcState.GetPreviousRow(iROWInKa.IRowData);
 
@@ -173,9 +173,9 @@ namespace Phx.Components.Technic
                     if (pKARR.KaIRowInfoData[nKnitRowRefArr].IsRackingEmpty)
                     {
                         IControlDataRackingRearTypeRw row_rack = iROWInKa.IRowData.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
-                        if (RackingTypeKind.RackingTypLinks != row_rack.RackingType)
+                        if (true /* other version: RackingTypeKind.RackingTypLinks != row_rack.RackingType */)
                         {
-                            row_rack.SetRackingType(RackingTypeKind.RackingTypLinks);
+                            // other version: row_rack.SetRackingType(RackingTypeKind.RackingTypLinks);
 
                             iROWInKa.IRowData.Set(ControlDataKind.RackingRearType, row_rack);
                         }
@@ -185,9 +185,9 @@ namespace Phx.Components.Technic
                 {
                     IControlDataRackingRearTypeRw row_rack = iROWInKa.IRowData.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
 
-                    if (RackingTypeKind.RackingTypLinks != row_rack.RackingType)
+                    if (true /* other version: RackingTypeKind.RackingTypLinks != row_rack.RackingType */)
                     {
-                        row_rack.SetRackingType(RackingTypeKind.RackingTypLinks);
+                        // other version: row_rack.SetRackingType(RackingTypeKind.RackingTypLinks);
 
                         iROWInKa.IRowData.Set(ControlDataKind.RackingRearType, row_rack);
                     }
@@ -198,7 +198,7 @@ namespace Phx.Components.Technic
                 IRowInfoData copySource = rowDatKAaktuellIroinDat;
                 bool copyRowInfoToRowBound = bUpdateRacking;
 
-                if (RackingRelation.RackingRelationActual == pKARR.KaIRowInfoData[nKnitRowRefArr].RackingRelationInstruction)
+                if (RackingRelation.Relative == pKARR.KaIRowInfoData[nKnitRowRefArr].RackingRelationInstruction)
                 {
                     IRowData previousRow = this.SrcState.GetPreviousRow(iROWInKa.IRowData);
 
@@ -218,13 +218,13 @@ namespace Phx.Components.Technic
 
             if (pKARR.IsGlobalStartKA)
             {
-                pTASSRow.NAShiftRear = pKARR.GetShiftValue(nKnitRowRefArr, IControlDataEnums.NeedleBed.nRear, IControlDataEnums.NeedleBed.nFront);
+                pTASSRow.NAShiftRear = pKARR.GetShiftValue(nKnitRowRefArr, IControlDataEnums.NeedleBed.Rear, IControlDataEnums.NeedleBed.Front);
             }
 
             // transfer ActualRow = MA_Rack = Map_RackStart || Pat_Map_Rack = [P,P]
             bool bKARRActualWithRowBoundReferenceRepairIsEnabled = (2 & (int)iROWInKa.KnittingInRacking) != 0;
             bool bKARRActualWithRowBoundMaEnoughtFirstTransfer = (1 & (int)iROWInKa.KnittingInRacking) != 0;
-            bool bTransferWithRelation = pMMSAktRowInKa.ARackingRelation.Any(ra => ra == RackingRelation.RackingRelationActual);
+            bool bTransferWithRelation = pMMSAktRowInKa.ARackingRelation.Any(ra => ra == RackingRelation.Relative);
 
             // Shift the sinker underneath the needles: Both cases is minimum one, so for this case only one shift is needed.
             pTASSRow.IsShiftRelativeRacking = !bKARRActualWithRowBoundReferenceRepairIsEnabled && !bKARRActualWithRowBoundMaEnoughtFirstTransfer && bTransferWithRelation;
@@ -232,13 +232,13 @@ namespace Phx.Components.Technic
             if (!bCATransferDefault && (bKARRActualWithRowBoundMaEnoughtFirstTransfer || bTransferWithRelation))
             {
                 // transfer ActualRow = [KA_2, KA_1] is transfer with Start at RidChFx [P,P] || transfer Racking [Abs; RidChFx]
-                if ((rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.nFront] - pKARR.KaIRowInfoData[nKnitRowRefArr].RackValue[(int)IControlDataEnums.NeedleBed.nFront] != 0) ||
-                    (rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.nRear] - pKARR.KaIRowInfoData[nKnitRowRefArr].RackValue[(int)IControlDataEnums.NeedleBed.nRear] != 0))
+                if ((rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.Front] - pKARR.KaIRowInfoData[nKnitRowRefArr].RackValue[(int)IControlDataEnums.NeedleBed.Front] != 0) ||
+                    (rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.Rear] - pKARR.KaIRowInfoData[nKnitRowRefArr].RackValue[(int)IControlDataEnums.NeedleBed.Rear] != 0))
                 {
                     // The rear shift becomes the negated front/rear rack difference of the row
                     // that holds the rack reference. For example, a front rack of 3 and a rear
                     // rack of 1 give a shift of -2.
-                    pTASSRow.NAShiftRear = (-1) * (rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.nFront] - rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.nRear]);
+                    pTASSRow.NAShiftRear = (-1) * (rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.Front] - rowDatKAaktuellIroinDat.RackValue[(int)IControlDataEnums.NeedleBed.Rear]);
                 }
             }
 
@@ -296,7 +296,7 @@ namespace Phx.Components.Technic
                 {
                     IRowData[] insertedRows = this.SrcState.InsertRows(indexPatRow, tCounterNotIgnored, bAssignRows, false, false);
                     IRowData tRowDownStart = this.SrcState.GetRowByIndex(indexPatRow + tCounterNotIgnored);
-                    bool bNewRow = StateKind.Pattern == this.SrcState.StateKind;
+                    bool bNewRow = StateKind.Design == this.SrcState.StateKind;
 
                     this.CopyShapeAndControlData(this.SrcState, tRowDownStart, 0, nNeedleNr, insertedRows, nDefaultValues, null, false, bNewRow);
                 }
@@ -330,7 +330,7 @@ namespace Phx.Components.Technic
                                     // The row to link is looked up in the default layer first,
                                     // with a fallback to the plain previous row. rowUid becomes
                                     // uint.MaxValue when neither exists.
-                                    var previousLayerRow = this.rowColDataCache.GetNextRowUidSameLayer(tRefRowDown, nx, spanLength, KwLayer.Default, false, true, true, true, false);
+                                    var previousLayerRow = this.rowColDataCache.GetNextRowUidSameLayer(tRefRowDown, nx, spanLength, NoLayer, false, true, true, true, false);
 
                                     tRefRowDown = (previousLayerRow != null) ? previousLayerRow : tRefRowDown.State.GetPreviousRow(tRefRowDown);
 
@@ -377,7 +377,7 @@ namespace Phx.Components.Technic
                         IRowInfoData copySource = rowDatKAaktuellIroinDat;
                         bool copyRowInfoToRowBound = bUpdateRacking;
 
-                        if (RackingRelation.RackingRelationActual == pKARR.KaIRowInfoData[indexPatRowDown].RackingRelationInstruction)
+                        if (RackingRelation.Relative == pKARR.KaIRowInfoData[indexPatRowDown].RackingRelationInstruction)
                         {
                             IRowData previousRow = this.SrcState.GetPreviousRow(tRowDown);
 
@@ -435,7 +435,7 @@ namespace Phx.Components.Technic
             // Outside the default layer the upper rows are tied to the next row in the same layer.
             // If no valid row is found there, nothing is inserted above and the source row id is
             // returned unchanged.
-            if (KwLayer.Default != layer)
+            if (NoLayer != layer)
             {
                 if (uint.MaxValue != nNextUidRowSameLage)
                 {
@@ -523,7 +523,7 @@ namespace Phx.Components.Technic
                     if (0 < newUpperRowsCount)
                     {
                         IRowData[] insertedRows = this.SrcState.InsertRows(indexPatRow, newUpperRowsCount, false, false, false);
-                        bool bNewRow = StateKind.Pattern == this.SrcState.StateKind;
+                        bool bNewRow = StateKind.Design == this.SrcState.StateKind;
                         IRowData tRowUpStart = this.SrcState.GetRowByIndex(indexPatRow + newUpperRowsCount);
                         this.CopyShapeAndControlData(this.SrcState, tRowUpStart, 0, nNeedleNr, insertedRows, nDefaultValues, null, false, bNewRow);
 
@@ -539,7 +539,7 @@ namespace Phx.Components.Technic
                     if (0 < newUpperRowsCount)
                     {
                         IRowData[] insertedRows = this.SrcState.InsertRows(indexPatRow, newUpperRowsCount, bAssignRows, false, false);
-                        bool bNewRow = StateKind.Pattern == this.SrcState.StateKind;
+                        bool bNewRow = StateKind.Design == this.SrcState.StateKind;
                         // On this branch the new upper rows copy shape and control data from the
                         // source row itself, not from the row following the block.
                         this.CopyShapeAndControlData(this.SrcState, iRowDat, 0, nNeedleNr, insertedRows, nDefaultValues, null, false, bNewRow);
@@ -611,7 +611,7 @@ namespace Phx.Components.Technic
                         IRowInfoData copySource = rowDatKAaktuellIroinDat;
                         bool copyRowInfoToRowBound = bUpdateRacking;
 
-                        if (RackingRelation.RackingRelationActual == pKARR.KaIRowInfoData[indexPatRowDown].RackingRelationInstruction)
+                        if (RackingRelation.Relative == pKARR.KaIRowInfoData[indexPatRowDown].RackingRelationInstruction)
                         {
                             IRowData previousRow = this.SrcState.GetPreviousRow(tRowUp);
 
@@ -945,7 +945,7 @@ namespace Phx.Components.Technic
             else if ((keData.KeVisualRowState[tileNumber][vRowIndex][tVRowId] & 1) != 0)
             {
                 // test for a module transfer
-                int nFirstTrans = pMMS.ModulAreaTyp.IndexOf((byte)KATransKind.Transfer);
+                int nFirstTrans = pMMS.ModulAreaTyp.IndexOf((int)RowInfoDataNsp.KEAreaTyp.eTransferTyp /* other version: (byte)KATransKind.Transfer */);
 
                 if (-1 != nFirstTrans)
                 {

@@ -21,14 +21,14 @@ namespace Phx.Components.Technic
             if (keyNaColor <= 0)
                 return null;
 
-            Phx.Components.Data.PatternData.KnittingElements.IModuleData? patternModul = DependencyInjectionFactory.GetInstance<IModuleData>(ModuleTypes.Repeat);
+            Phx.Components.Data.PatternData.KnittingElements.IModuleData? patternModul = DependencyInjectionFactory.GetInstance<IModuleData>(ModuleTypes.Undefined /* other version: ModuleTypes.Repeat */);
             if (patternModul == null
                 || !GetNasAndColorsByKey(keyNaColor, out NeedleActionId naFront, out NeedleActionId naRear, out Key16 colorFront, out Key16 colorRear))
                 return null;
 
             // One needle wide and two rows high; only row 0 becomes the design row, and row 1
             // stays available for the racking settings below.
-            patternModul.Create(1, 2, KnittingTechnology.Plain);
+            patternModul.Create(1, 2, default(KnittingTechnology) /* other version: KnittingTechnology.Plain */);
             patternModul.StateData.IsUndoAbility = false;
             IRowData row0 = patternModul.StateData.Rows[0];
             IRowData row1 = patternModul.StateData.Rows[1];
@@ -77,7 +77,7 @@ namespace Phx.Components.Technic
             if (row1.IsCastOffLoopSinkRow || row1.IsTransferRow)
             {
                 var backType = row1.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
-                RackingTypeKind type = row1.IsCastOffLoopSinkRow ? RackingTypeKind.CASTOFF_SINKER : RackingTypeKind.TRANSFER_SINKER;
+                RackingTypeKind type = row1.IsCastOffLoopSinkRow ? default(RackingTypeKind) /* other version: RackingTypeKind.CASTOFF_SINKER */ : RackingTypeKind.Transfer;
                 backType.SetRackingType(type);
                 row1.Set(ControlDataKind.RackingRearType, backType);
                 var value = row1.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
@@ -96,8 +96,8 @@ namespace Phx.Components.Technic
 
         public bool GetNasAndColorsByKey(uint keyNaColor, out NeedleActionId naFront, out NeedleActionId naRear, out Key16 colorFront, out Key16 colorRear)
         {
-            naFront = NeedleActionId.NN;
-            naRear = NeedleActionId.NN;
+            naFront = default /* other version: NeedleActionId.NN */;
+            naRear = default /* other version: NeedleActionId.NN */;
             colorFront = Key16.Empty;
             colorRear = Key16.Empty;
             // Zero is the only value this rejects, since the key is unsigned; on false the out
@@ -163,10 +163,10 @@ namespace Phx.Components.Technic
             if (shadowKe == null)
                 return false;
 
-            if (ModuleTypes.Rack == shadowKe.ModuleType
-               || ModuleTypes.Variation == shadowKe.ModuleType
-               || ModuleTypes.NarrowingWidening == shadowKe.ModuleType
-               || ModuleTypes.ReturnCarriage == shadowKe.ModuleType)
+            if (false /* other version: ModuleTypes.Rack == shadowKe.ModuleType */
+               || false /* other version: ModuleTypes.Variation == shadowKe.ModuleType */
+               || false /* other version: ModuleTypes.NarrowingWidening == shadowKe.ModuleType */
+               || false /* other version: ModuleTypes.ReturnCarriage == shadowKe.ModuleType */)
                 return true;
 
             return shadowKe.StateData.Rows.Any(i => i.IsAttributeRow() || i.IsRepeatRow() || i.IsSearchRow());
@@ -180,15 +180,15 @@ namespace Phx.Components.Technic
             if (shadowKe == null)
                 return false;
 
-            return (ModuleTypes.Repeat != shadowKe.ModuleType
+            return (true /* other version: ModuleTypes.Repeat != shadowKe.ModuleType */
                    && ModuleTypes.DrawingModule != shadowKe.ModuleType
-                   && ModuleTypes.Automatic != shadowKe.ModuleType
-                   && ModuleTypes.Rack != shadowKe.ModuleType
-                   && ModuleTypes.Stitch != shadowKe.ModuleType
-                   && ModuleTypes.Variation != shadowKe.ModuleType
-                   && ModuleTypes.ColorOverlay != shadowKe.ModuleType
-                   && ModuleTypes.ReturnCarriage != shadowKe.ModuleType
-                   && ModuleTypes.NarrowingWidening != shadowKe.ModuleType);
+                   && true /* other version: ModuleTypes.Automatic != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.Rack != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.Stitch != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.Variation != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.ColorOverlay != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.ReturnCarriage != shadowKe.ModuleType */
+                   && true /* other version: ModuleTypes.NarrowingWidening != shadowKe.ModuleType */);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace Phx.Components.Technic
             if (shadowKe == null)
                 return null;
 
-            if (ModuleTypes.Repeat != shadowKe.ModuleType)
+            if (true /* other version: ModuleTypes.Repeat != shadowKe.ModuleType */)
                 return null;
 
             if (shadowKe.StateData.Rows.All(i =>
@@ -443,7 +443,7 @@ namespace Phx.Components.Technic
                                             // other case the tile is chosen by DetermineFormModul,
                                             // which also yields the cover width.
                                             if (1 == fKetileList.Count && fKeTile0 != null &&
-                                                ModuleTypes.Repeat == fKeTile0.KeData.KeElemData.ModuleType)
+                                                false /* other version: ModuleTypes.Repeat == fKeTile0.KeData.KeElemData.ModuleType */)
                                             {
                                                 attrib.FKeTile = fKeTile0;
                                             }

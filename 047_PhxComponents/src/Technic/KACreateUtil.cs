@@ -12,6 +12,14 @@ namespace Phx.Components.Technic
 {
     public partial class KACreateUtil : IKACreateUtil
     {
+        // Another version's "no layer" KwLayer values (None/Undefined/Undefiniert/Default) and its free
+        // space layer, as in-memory sentinels (s13/s14 rulings); never written out.
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+        private const KwLayer FreeSpaceLayer = (KwLayer)0xFD;
+
+        // Another version's NeedleDataKind.Full / the AllKw and AllIr masks: every needle data kind.
+        private const NeedleDataKind AllNeedleDataKinds = (NeedleDataKind)(-1L);
+
 
         #region Fields
 
@@ -98,9 +106,9 @@ namespace Phx.Components.Technic
 
         private List<List<List<KAFormModAttrib>>> kaFormModulRowList = new List<List<List<KAFormModAttrib>>>();
 
-        private ShapeBorder shapeBorder = new ShapeBorder();
+        private ShapeBorder shapeBorder; // created with the state in GetNarrowingWideningAttribs
 
-        private RowColDataCache rowColDataCache = new RowColDataCache();
+        private RowColDataCache rowColDataCache; // created with the state in InitWorkData
 
         IFairIsleDoubling doublingI = new FairIsleDoubling();
 
@@ -695,13 +703,13 @@ namespace Phx.Components.Technic
             {
                 return false; // Leeres Modul
             }
-            KwLayer kwLayer = (layer != null) ? (KwLayer)layer : KwLayer.Undefiniert;
+            KwLayer kwLayer = (layer != null) ? (KwLayer)layer : NoLayer;
             KwMasterAndDocking kwMasterAndDocking = (kwMasterDocking != null) ? (KwMasterAndDocking)kwMasterDocking : KwMasterAndDocking.Undefined;
             AttribGroup attribGroup = (group != null) ? (AttribGroup)group : AttribGroup.Undefined;
 
-            IRowData rwSearch = kA.StateData.GetRowByIndex((int)NeedleDataRowType.BlaForKey);           // Suchreihe für Modulkey
-            IRowData rwRepeat = kA.StateData.GetRowByIndex((int)NeedleDataRowType.BlaForNarrowingWidth);   // Suchreihe für WiederholungsGrößen (Narrowingwidth/Breite und ShapeLying)
-            IRowData rwAttribut = kA.StateData.GetRowByIndex((int)NeedleDataRowType.BlaForSourceRow);         // Suchreihe für Modulattribute
+            IRowData rwSearch = kA.StateData.GetRowByIndex((int)ModuleAttributeId.Search);           // Suchreihe für Modulkey
+            IRowData rwRepeat = kA.StateData.GetRowByIndex((int)ModuleAttributeId.Repeat);   // Suchreihe für WiederholungsGrößen (Narrowingwidth/Breite und ShapeLying)
+            IRowData rwAttribut = kA.StateData.GetRowByIndex((int)ModuleAttributeId.Attribut);         // Suchreihe für Modulattribute
 
             NeedleActionId actFront = NeedleActionId.Undefined;
             NeedleActionId actRear = NeedleActionId.Undefined;
@@ -718,9 +726,9 @@ namespace Phx.Components.Technic
             attributs.KaRepeatRowData = rwRepeat;
             attributs.KaAttributRowData = rwAttribut;
 
-            attributs.KeKey =  rwSearch?.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Key16SearchModuleElementOrColorAnimation);
-            attributs.SrcRow =  rwSearch?.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.UInt32SearchSourceRow);
-            attributs.LineKeyBottomLength =  rwSearch?.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.UInt32SearchShapeBottom).GetWriteable();
+            attributs.KeKey =  rwSearch?.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
+            attributs.SrcRow =  rwSearch?.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow);
+            attributs.LineKeyBottomLength =  rwSearch?.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom).GetWriteable();
             attributs.AFrontRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
                 .GetWriteable();
             attributs.ARearRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)
@@ -779,7 +787,7 @@ namespace Phx.Components.Technic
                             }
                             if (0 == nLen || (attributs.LineKeyBottomLength != null && nLen == attributs.LineKeyBottomLength[i].Key))
                             {
-                                if (KwLayer.Undefiniert == kwLayer ||
+                                if (NoLayer == kwLayer ||
                                     (attributs.ARowLayerRw != null && kwLayer == attributs.ARowLayerRw[i]))
                                 {
                                     GetModulAttributs(attributs);

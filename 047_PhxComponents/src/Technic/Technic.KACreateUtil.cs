@@ -24,7 +24,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public void Init()
         {
-            iNotKnitElement = SrcState.FindModulesDataPresenter().CreateModule(ModuleTypes.Irw);
+            iNotKnitElement = SrcState.FindModulesDataPresenter().CreateModule(ModuleTypes.Undefined /* other version: ModuleTypes.Irw */);
             hSetValidKeyNr = null;
             hSetInValidKeyNr = null;
             hSetBundKeyNr = null;
@@ -151,7 +151,7 @@ namespace Phx.Components.Technic
         private void AdjustArraySizes()
         {
             // Left widening inserts needles at column 0, so every existing column moves right by
-            // appendCountLeft; the new columns get NeedleActionId.Unknown on front and rear.
+            // appendCountLeft; the new columns get NeedleActionId.Undefined on front and rear.
             if (0 < appendCountLeft)
             {
                 SrcState.InsertNeedles(0, appendCountLeft, false, false, false);
@@ -161,8 +161,8 @@ namespace Phx.Components.Technic
                        INeedleDataNeedleActionFrontRw? naFront = r?.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                        INeedleDataNeedleActionRearRw? naRear = r?.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-                       naFront?.Fill(0, appendCountLeft, NeedleActionId.Unknown);
-                       naRear?.Fill(0, appendCountLeft, NeedleActionId.Unknown);
+                       naFront?.Fill(0, appendCountLeft, NeedleActionId.Undefined);
+                       naRear?.Fill(0, appendCountLeft, NeedleActionId.Undefined);
 
                        r?.Set(NeedleDataKind.NeedleActionFront, naFront);
                        r?.Set(NeedleDataKind.NeedleActionRear, naRear);
@@ -184,8 +184,8 @@ namespace Phx.Components.Technic
                        INeedleDataNeedleActionFrontRw? naFront = r.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                        INeedleDataNeedleActionRearRw? naRear = r.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-                       naFront?.Fill(iSizeX, appendCountRight, NeedleActionId.Unknown);
-                       naRear?.Fill(iSizeX, appendCountRight, NeedleActionId.Unknown);
+                       naFront?.Fill(iSizeX, appendCountRight, NeedleActionId.Undefined);
+                       naRear?.Fill(iSizeX, appendCountRight, NeedleActionId.Undefined);
 
                        r.Set(NeedleDataKind.NeedleActionFront, naFront);
                        r.Set(NeedleDataKind.NeedleActionRear, naRear);
@@ -216,8 +216,8 @@ namespace Phx.Components.Technic
             aColorLutWork.Initialize();
             // The not-knit module is rebuilt here because the bed may have been widened since Init
             // first created it; it is one row wide and as wide as the bed.
-            iNotKnitElement = SrcState.FindModulesDataPresenter().CreateModule(ModuleTypes.Irw);
-            iNotKnitElement?.Create(SrcState.NrOfNeedles, 1, KnittingTechnology.Unknown);
+            iNotKnitElement = SrcState.FindModulesDataPresenter().CreateModule(ModuleTypes.Undefined /* other version: ModuleTypes.Irw */);
+            iNotKnitElement?.Create(SrcState.NrOfNeedles, 1, default(Phx.Components.Data.PatternData.KnittingTechnology) /* other version: KnittingTechnology.Unknown */);
             iNotKnitElement?.StateData?.Rows?.FirstOrDefault()?.ResetNeedleData(0, iNotKnitElement.StateData.NrOfNeedles, false);
             if (iNotKnitElement != null)
             {
@@ -427,7 +427,7 @@ namespace Phx.Components.Technic
                     KASetAttributs kaSetAttributs = new KASetAttributs(rowdata2D, rowdata1D, rowdata0D, left, colKe,
                        nByendId, length, ShapeNarrowingLook.Underlying, ShapeNarrowingLook.Underlying,
                        keTileBase.KeTileVRowList[nearestTileVRow].formKeTile.Side, (byte)0, (byte)0, repeatList, searchRowRanges, 0,
-                       keTileBase.MinDistanceAttributeValue, (byte)0, keTileBase.GetLayer(), (KwMasterAndDocking)0, AttribGroup.Undefined, null);
+                       keTileBase.MinDistanceAttributeValue, (byte)0, keTileBase.GetLayer(), (KwMasterAndDocking)0, AttribGroup.Undefined, null, -1);
                     SetModulAttributs(kaSetAttributs);
                 }
             }
