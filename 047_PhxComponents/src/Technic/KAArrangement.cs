@@ -13,7 +13,8 @@ namespace Phx.Components.Technic
 	/// Access to one module arrangement (KA) for the KA creation chain (written: declared nowhere in
 	/// the first commit; KACreateUtil, KACreate, ProcessUnitExpandKa and MASegments use it through
 	/// IKAArrangement and a few members of the class). It reads the arrangement as the built code
-	/// writes it: rows 0 to 2 are the function rows (row symbol at column 0), column 0 is the
+	/// writes it: rows 0 to 2 are the function rows (attribute, repeat and search row, by
+	/// ModuleAttributeId, as KACreateUtil writes a module's attributes into them), column 0 is the
 	/// leading column, and every other column carries the module key and the module's visual row
 	/// (KeKey / KeOffsetY) of the module placed there. A segment is a run of columns that hold the
 	/// same module key and visual row, or the same needle actions and colour for a needle-action
@@ -26,7 +27,7 @@ namespace Phx.Components.Technic
 		/// The number of function rows in front of the module rows (MASegments and KeKaSegment
 		/// read module data from row 3 on).
 		/// </summary>
-		private const int FunctionRowCount = 3;
+		private const int FunctionRowCount = (int)ModuleAttributeId.MaxId;
 
 		/// <summary>
 		/// The value the callers test for "no such row" in the transfer row queries.
@@ -187,26 +188,15 @@ namespace Phx.Components.Technic
 		}
 
 		/// <summary>
-		/// The first row after the function rows (the function rows carry an attribute, repeat,
-		/// search or arrangement marker symbol at column 0); -1 when there is none.
+		/// The first row after the function rows; -1 when the arrangement has none.
 		/// </summary>
-		public int GetKaFirstExcRowIndex()
-		{
-			for (int i = 0; i < NrOfRows; i++)
-			{
-				if (!IsFunctionRowSymbol(GetRowSymbol(i)))
-				{
-					return i;
-				}
-			}
-			return -1;
-		}
+		public int GetKaFirstExcRowIndex() => FunctionRowCount < NrOfRows ? FunctionRowCount : -1;
 
-		public int GetKaSearchRowIndex() => FindRowBySymbol(s => s.IsSearchRow());
+		public int GetKaSearchRowIndex() => FunctionRowIndex(ModuleAttributeId.Search);
 
-		public int GetKaRepeatRowIndex() => FindRowBySymbol(s => s.IsRepeatRow());
+		public int GetKaRepeatRowIndex() => FunctionRowIndex(ModuleAttributeId.Repeat);
 
-		public int GetKaAttributRowIndex() => FindRowBySymbol(s => s.IsAttributeRow());
+		public int GetKaAttributRowIndex() => FunctionRowIndex(ModuleAttributeId.Attribut);
 
 		/// <summary>
 		/// Recomputes the row infos and the segments, and sets the reference rows: the knit
@@ -617,11 +607,7 @@ namespace Phx.Components.Technic
 			return row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[0];
 		}
 
-		private static bool IsFunctionRowSymbol(SymbolId symbol)
-		{
-			return symbol.IsAttributeRow() || symbol.IsRepeatRow() || symbol.IsSearchRow()
-				|| SymbolId.MA0WaitingForWaitingHookEntry == symbol || SymbolId.MA1WaitingForWaitingHookMiddle == symbol || SymbolId.MA2WaitingForWaitingHookExit == symbol;
-		}
+		private int FunctionRowIndex(ModuleAttributeId id) => (int)id < NrOfRows ? (int)id : -1;
 
 		private int FindRowBySymbol(Func<SymbolId, bool> test)
 		{
@@ -788,6 +774,24 @@ namespace Phx.Components.Technic
 				? reference
 				: areaTypes.FindIndex(t => (int)KEAreaTyp.eKnittingTyp == t);
 			seg.KnitRowReferenceSegment = 0 <= knitRow ? knitRow : reference;
+			SetSegmentAttributes(seg);
+		}
+
+		/// <summary>
+		/// What KACreateUtil writes for a module at its first column: the side symbol in the
+		/// attribute row, the search colour and the form flags (cover width) in the search row.
+		/// </summary>
+		private void SetSegmentAttributes(KeKaSegment seg)
+		{
+			var attributeRow = ka.StateData.GetRowByIndex(GetKaAttributRowIndex());
+			var side = attributeRow?.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[seg.XStart];
+			seg.AttributeSideSegment = SymbolId.RightSide == side ? AttribSide.RightSide : SymbolId.LeftSide == side ? AttribSide.LeftSide : null;
+			var searchRow = ka.StateData.GetRowByIndex(GetKaSearchRowIndex());
+			if (searchRow != null)
+			{
+				seg.SearchColor = searchRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable()[seg.XStart];
+				seg.CoverWidthSegment = (int)FormFlagsEncoder.GetNarrowingOverlapWidth(searchRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable()[seg.XStart]);
+			}
 		}
 
 		private Dictionary<Key16, List<Tuple<IRowData, uint>>> BuildColorAssignments()
