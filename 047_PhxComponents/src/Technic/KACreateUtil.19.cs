@@ -107,7 +107,7 @@ namespace Phx.Components.Technic
 					iSearchSettingsT.Layer = iCalcRows.Layer;
 					if (rowColDataCache.SearchPresettingTransfer(iSearchSettingsT))
 					{
-						// A match here re-reads the first transfer row with true. The
+						// A match here re-reads the original first transfer row. The
 						// earlier value in firstTransfRowSeg came from the default lookup.
 						firstTransfRowSeg = pKAArrangementData.GetFirstTransfRowSeg(iCalcRows.XMaPosition, true);
 						if (-3 != firstTransfRowSeg)
