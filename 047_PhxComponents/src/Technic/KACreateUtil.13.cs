@@ -176,7 +176,7 @@ namespace Phx.Components.Technic
         // On the right side the entry is anchored at its leftmost needle, so toPosState lies Count
         // - 1 to the left of xPos. Example: xPos 20, Count 3 gives 18.
         mati.toPosState = AttribSide.RightSide == kaFMS.Side ? xPos - vr.SpansSRE.FirstOrDefault().StartSpan.Count + 1 : xPos;
-        mati.rangeMark  = NeedleRangeMark.StartSpan;
+        mati.rangeMark  = StartSpanMark;
         // xPos moves leftwards on the right side and rightwards otherwise, so the next span
         // continues where this one ends.
         xPos += AttribSide.RightSide == kaFMS.Side ? -mati.length : mati.length;
@@ -210,7 +210,7 @@ namespace Phx.Components.Technic
 
         if (0 < mati.length)
         {
-          mati.rangeMark   = NeedleRangeMark.RepeatSpan;
+          mati.rangeMark   = RepeatSpanMark;
           xPos += AttribSide.RightSide == kaFMS.Side ? -(mati.length * mati.countInsert) : mati.length * mati.countInsert;
 
           insertInfo.Add(mati);
@@ -229,7 +229,7 @@ namespace Phx.Components.Technic
             mati.length      = ireminder;
             mati.countInsert = 1;
             mati.toPosState  = AttribSide.RightSide == kaFMS.Side ? xPos - ireminder + 1 : xPos;
-            mati.rangeMark   = NeedleRangeMark.RepeatSpan;
+            mati.rangeMark   = RepeatSpanMark;
             insertInfo.Add(mati);
           }
         }
@@ -250,7 +250,7 @@ namespace Phx.Components.Technic
         mati.length      = vr.SpansSRE.FirstOrDefault().EndSpan.Count;
         mati.countInsert = 1;
         mati.toPosState  = AttribSide.RightSide == kaFMS.Side ? xPos - vr.SpansSRE.FirstOrDefault().EndSpan.Count + 1 : xPos;
-        mati.rangeMark   = NeedleRangeMark.EndSpan;
+        mati.rangeMark   = EndSpanMark;
         insertInfo.Add(mati);
       }
     }

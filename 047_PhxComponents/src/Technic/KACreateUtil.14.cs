@@ -200,7 +200,7 @@ namespace Phx.Components.Technic
                         // enabled; the positions are made relative to the row start by subtracting
                         // VisualRowFromNeedle.
                         iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                        foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.First */)) //Holes first matches
+                        foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == StartSpanMark)) //Holes first matches
                         {
                             iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                         }
@@ -284,7 +284,7 @@ namespace Phx.Components.Technic
                         if (isMatchedVrowSet)
                         {
                             iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                            foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Second */)) //holes second matches is the whole pattern repeat
+                            foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == RepeatSpanMark)) //holes second matches is the whole pattern repeat
                             {
                                 iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                             }
@@ -378,7 +378,7 @@ namespace Phx.Components.Technic
                         {
                             iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
 
-                            var ie_desc = visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Second */);
+                            var ie_desc = visualRow.MatchedList.Where(i => i.rangeMark == RepeatSpanMark);
                             // i_missing counts the remainder positions still to be enabled; the
                             // matches are consumed until it reaches zero.
                             int i_missing = restWdt;
@@ -527,7 +527,7 @@ namespace Phx.Components.Technic
                     if (isMatchedVrowSet)
                     {
                         iKARR.InitEnableVector(iMMS, pBEnablePosition, false);
-                        foreach (var item in visualRow.MatchedList.Where(i => false /* other version: i.rangeMark == NeedleRangeMark.Last */))
+                        foreach (var item in visualRow.MatchedList.Where(i => i.rangeMark == EndSpanMark))
                         {
                             iKARR.MaskEnableVector(iMMS, item.fromPosKe - visualRow.VisualRowFromNeedle, item.length, pBEnablePosition, true);
                         }

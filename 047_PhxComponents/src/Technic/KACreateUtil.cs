@@ -20,6 +20,13 @@ namespace Phx.Components.Technic
         // Another version's NeedleDataKind.Full / the AllKw and AllIr masks: every needle data kind.
         private const NeedleDataKind AllNeedleDataKinds = (NeedleDataKind)(-1L);
 
+        // The labels of the start, repeat and end span of a matching insert (another version's
+        // StartSpan/RepeatSpan/EndSpan, read back from the matcher's list as First/Second/Last:
+        // "second matches is the whole pattern repeat"); in memory only, never written to needle data.
+        private const NeedleRangeMark StartSpanMark = (NeedleRangeMark)0xF0;
+        private const NeedleRangeMark RepeatSpanMark = (NeedleRangeMark)0xF1;
+        private const NeedleRangeMark EndSpanMark = (NeedleRangeMark)0xF2;
+
 
         #region Fields
 
