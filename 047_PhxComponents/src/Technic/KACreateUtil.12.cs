@@ -549,7 +549,7 @@ namespace Phx.Components.Technic
 														byte lyingType;
 														ShapeNarrowingLook bjAttr;
 														ShapeNarrowingLook apAttr;
-														this.GetCoverWidthAndLyingType(kmAttrib, ffmSub, out coverWidth, out lyingType, out bjAttr, out apAttr);
+														GetCoverWidthAndLyingType(kmAttrib, ffmSub, out coverWidth, out lyingType, out bjAttr, out apAttr);
 														if (this.IsModulInKnittingArr(kArData, ffmSub.FKeTile.KeData.KeElemData.Id, ffmSub.FModulKey, 0, curKeTileVRow.VisualRow - 1, out iM2Needles, out iM2Shift, ref excessWidth, out exCASetELx, out exCASetELxShift, out exCASetLastELxM, out exMASetFirstELx, (int)ffmSub.GetAttributeSide(), coverWidth, lyingType, bjAttr, apAttr, ffmSub.FKeTile.MinDistanceAttributeValue, kmAttrib.Comparison, kmAttrib.AttributeInsideSpanWithinOutside, aVisRowKind, (int)ffmSub.FormModKeyKind, ffmSub.FKeTile.GetLayer(), kmAttrib.KwMasterDocking, null, null))
 														{
 															int residual = 1;

@@ -278,7 +278,7 @@ namespace Phx.Components.Technic
 
       // The range widens by the end span count so that the end span inserted past the pattern end
       // is matched as well.
-      return this.matcher.MatchRangeList(iRowInsert, new PhxSpan<int>(startPos, kaFMS.CompleteWidth + Math.Max(0, vr.SpansSRE.FirstOrDefault().EndSpan.Count)),
+      return this.matcher.MatchRangeList(iRowInsert, new Phx.Components.Data.PhxSpan<int>(startPos, kaFMS.CompleteWidth + Math.Max(0, vr.SpansSRE.FirstOrDefault().EndSpan.Count)),
                                          kaFMS.FKeTile.KeTile, vr.KeData as IModuleData, out bOk, false,
                                          startMatchingRowIndex, lastMatchingRowIndex);
     }
