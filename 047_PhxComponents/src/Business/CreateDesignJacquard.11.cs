@@ -256,8 +256,10 @@ namespace Phx.Components.Business
 						// VisualRowNumber counts from 1, and the stored offset counts from 0.
 						keOffsetYFromViewModel[needle] = (ushort)(tileRow.VisualRowNumber - 1);
 						jacquardKeyFromViewModel[needle] = new JKey16(jacTableKey.Key, false);
-						// other version: needleActionFrontFromViewModel[needle] = NeedleActionId.ProcessGeneral;
-						// other version: needleActionRearFromViewModel[needle] = NeedleActionId.ProcessGeneral;
+						// Another version's ProcessGeneral: left Undefined for the technic to fill in
+						// from the element (lead ruling s16).
+						needleActionFrontFromViewModel[needle] = NeedleActionId.Undefined;
+						needleActionRearFromViewModel[needle] = NeedleActionId.Undefined;
 
 						// Stitch lengths are taken from the tile only in FromKe mode (another
 						// version's MainValue). In every other mode the existing values stay.
