@@ -47,7 +47,7 @@ internal static class ImportExtensionFuctions
 
     /// <summary>
     /// When symbol ids are set with processData, the row's front and rear needle actions are
-    /// brought in line: feeder-within symbols get NotDefined, any other non-default symbol gets
+    /// brought in line: feeder-within symbols get Undefined, any other non-default symbol gets
     /// Knit, and default symbols leave the actions untouched.
     /// </summary>
     internal static void SetEx(this IRowData row, NeedleDataKind kind, INeedleDataBaseRw dataArray, bool processData = true)
@@ -65,20 +65,20 @@ internal static class ImportExtensionFuctions
             {
                 if (((INeedleDataSymbolIdRw)dataArray)[i] == SymbolId.FeederWithinNotKnitted || ((INeedleDataSymbolIdRw)dataArray)[i] == SymbolId.FeederWithinKnitted)
                 {
-                    if (needleActionFront[i] != NeedleActionId.NotDefined)
+                    if (needleActionFront[i] != NeedleActionId.Undefined)
                     {
                         // Writeable copies are made only on the first needed change, so unchanged
                         // arrays are never replaced in the row.
                         needleActionFrontNew ??= needleActionFront.GetWriteable();
 
-                        needleActionFrontNew[i] = NeedleActionId.NotDefined;
+                        needleActionFrontNew[i] = NeedleActionId.Undefined;
                     }
 
-                    if (needleActionRear[i] != NeedleActionId.NotDefined)
+                    if (needleActionRear[i] != NeedleActionId.Undefined)
                     {
                         needleActionRearNew ??= needleActionRear.GetWriteable();
 
-                        needleActionRearNew[i] = NeedleActionId.NotDefined;
+                        needleActionRearNew[i] = NeedleActionId.Undefined;
                     }
                 }
                 else if (((INeedleDataSymbolIdRw)dataArray)[i] != default(SymbolId))
@@ -113,8 +113,8 @@ internal static class ImportExtensionFuctions
 
     /// <summary>
     /// Returns the smallest first non-empty column over all rows. A column is empty for
-    /// (NotDefined, Transparent), (Transparent, NotDefined) or (NotDefined, NotDefined);
-    /// Transparent on both beds is not empty. With no rows, or all columns empty, NrOfNeedles is
+    /// (Undefined, DontCare), (DontCare, Undefined) or (Undefined, Undefined);
+    /// DontCare (transparent) on both beds is not empty. With no rows, or all columns empty, NrOfNeedles is
     /// returned.
     /// </summary>
     internal static int GetCountOfTransparentColsAtLeft(this IModuleData ke)
@@ -131,9 +131,9 @@ internal static class ImportExtensionFuctions
             // another gives 3.
             for (int i = 0; i < needleCnt; i++)
             {
-                if ((front[i] != NeedleActionId.NotDefined || rear[i] != NeedleActionId.Transparent) &&
-                    (front[i] != NeedleActionId.Transparent || rear[i] != NeedleActionId.NotDefined) &&
-                    (front[i] != NeedleActionId.NotDefined || rear[i] != NeedleActionId.NotDefined))
+                if ((front[i] != NeedleActionId.Undefined || rear[i] != NeedleActionId.DontCare) &&
+                    (front[i] != NeedleActionId.DontCare || rear[i] != NeedleActionId.Undefined) &&
+                    (front[i] != NeedleActionId.Undefined || rear[i] != NeedleActionId.Undefined))
                 {
                     needleCnt = i;
                     break;
@@ -158,7 +158,7 @@ internal static class ImportExtensionFuctions
             {
                 // i counts from the right edge, e.g. with 10 needles i = 0 is needle 9.
                 int needle = ke.StateData.NrOfNeedles - (1 + i);
-                if ((front[needle] != NeedleActionId.NotDefined || rear[needle] != NeedleActionId.Transparent) && (front[needle] != NeedleActionId.Transparent || rear[needle] != NeedleActionId.NotDefined) && (front[needle] != NeedleActionId.NotDefined || rear[needle] != NeedleActionId.NotDefined))
+                if ((front[needle] != NeedleActionId.Undefined || rear[needle] != NeedleActionId.DontCare) && (front[needle] != NeedleActionId.DontCare || rear[needle] != NeedleActionId.Undefined) && (front[needle] != NeedleActionId.Undefined || rear[needle] != NeedleActionId.Undefined))
                 {
                     needleCnt = i;
                     break;

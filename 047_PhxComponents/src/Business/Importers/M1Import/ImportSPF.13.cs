@@ -100,7 +100,7 @@ namespace Phx.Components.Business.Importers.M1Import
               }
             }
             // The item is added, or it replaces the entry with the same key.
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefColor>((ITableRefBase<ITableItemRefColor>) tableRefColor, itemRefColor);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefColor>) tableRefColor, itemRefColor);
           }
         }
         else
@@ -242,7 +242,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 tableRefPlatingColor.Remove(tableRefPlatingColor.FirstOrDefault<ITableItemRefPlatingColor>().Key);
               clearDataFromTemplate = false;
             }
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefPlatingColor>((ITableRefBase<ITableItemRefPlatingColor>) tableRefPlatingColor, itemRefPlatingColor);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefPlatingColor>) tableRefPlatingColor, itemRefPlatingColor);
           }
         }
         else
@@ -316,7 +316,7 @@ namespace Phx.Components.Business.Importers.M1Import
             }
           }
           if (flag)
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefMultiSystemColor>((ITableRefBase<ITableItemRefMultiSystemColor>) refMultiSystemColor, itemRefMultiSystemColor);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefMultiSystemColor>) refMultiSystemColor, itemRefMultiSystemColor);
         }
         else
           this.DebugShowParseErr((XElement) node1, "Ignored");
@@ -425,7 +425,7 @@ namespace Phx.Components.Business.Importers.M1Import
             }
           }
           if (flag)
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefCarriageSpeed>((ITableRefBase<ITableItemRefCarriageSpeed>) tableRefCarriageSpeed, itemRefCarriageSpeed);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefCarriageSpeed>) tableRefCarriageSpeed, itemRefCarriageSpeed);
         }
         else
           this.DebugShowParseErr((XElement) node1, "Ignored");
@@ -578,7 +578,7 @@ namespace Phx.Components.Business.Importers.M1Import
             }
           }
           if (flag)
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefStitchLength>((ITableRefBase<ITableItemRefStitchLength>) tableRefStitchLength, itemRefStitchLength);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefStitchLength>) tableRefStitchLength, itemRefStitchLength);
         }
         else
           this.DebugShowParseErr((XElement) node1, "Ignored");
@@ -679,7 +679,7 @@ namespace Phx.Components.Business.Importers.M1Import
             }
           }
           if (flag)
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefStitchLengthSecond>((ITableRefBase<ITableItemRefStitchLengthSecond>) lengthSecond, lengthSecond1);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefStitchLengthSecond>) lengthSecond, lengthSecond1);
         }
       }
     }
@@ -777,7 +777,7 @@ namespace Phx.Components.Business.Importers.M1Import
             }
           }
           if (flag)
-            ImportExtensionFuctions.AddOrReplace<ITableItemRefReclaiming>((ITableRefBase<ITableItemRefReclaiming>) tableRefReclaiming, itemRefReclaiming);
+            ImportExtensionFuctions.AddOrReplace((ITableRefBase<ITableItemRefReclaiming>) tableRefReclaiming, itemRefReclaiming);
         }
         else
           this.DebugShowParseErr((XElement) node1, "Ignored");

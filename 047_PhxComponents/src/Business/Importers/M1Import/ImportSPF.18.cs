@@ -467,7 +467,7 @@ namespace Phx.Components.Business.Importers.M1Import
     /// --&gt; gaugeid". Obsolete elements, namemultilanguage and elements below a "__debug_" or
     /// "__todo_" node stay silent; "__obsolete_" silences even at the root.
     /// </summary>
-    private static void DebugShowParseErr(XElement xNode, string sErrDesc = "-")
+    private void DebugShowParseErr(XElement xNode, string sErrDesc = "-")
     {
       XElement xNodeWk = xNode;
       string sPath = xNodeWk.Name.ToString();

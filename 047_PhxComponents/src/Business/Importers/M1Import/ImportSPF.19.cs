@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Importers.M1Import
             int insertRowPos,
             int needleCount,
             Data.PatternData.State.SymbolId[] symbolesLeftSide,
-            Data.PatternData.State.SymbolId symbolRepMid = ImpEx.Fill,
+            Data.PatternData.State.SymbolId symbolRepMid = Data.PatternData.State.SymbolId.K /* other version: ImpEx.Fill */,
             Data.PatternData.State.SymbolId[] symbolesRightSide = null,
             int visualRowNumber = -1,
             bool replaceSymbolIdsWitdNeedleActions = true)
@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Importers.M1Import
             var singleLine = false;
             var isTempFillingRow = true;
             // A text filler needs the needle action arrays written back as well as the symbols.
-            if (symbolRepMid == ImpEx.Txt) {
+            if (false /* other version: symbolRepMid == ImpEx.Txt */) {
                 singleLine = true;
             }
 
@@ -77,9 +77,9 @@ namespace Phx.Components.Business.Importers.M1Import
                 // Replacing symbols writes the action arrays, so they must be stored below even
                 // without a text filler.
                 singleLine = true;
-                var actId = ImpEx.NPOZERO;
-                var actIdFront = ImpEx.NaNone;
-                var actIdRear = ImpEx.NaNone;
+                var actId = Data.PatternData.State.SymbolId.Undefined /* ImpEx.NPOZERO */;
+                var actIdFront = Data.PatternData.State.NeedleActionId.Undefined /* ImpEx.NaNone */;
+                var actIdRear = Data.PatternData.State.NeedleActionId.Undefined /* ImpEx.NaNone */;
 
                 for (var noNd = 0; noNd < npliSymbolId.Length; noNd++) {
                     // The conversion is only repeated when the symbol changes. Index 0 forces the
@@ -88,19 +88,19 @@ namespace Phx.Components.Business.Importers.M1Import
                         actId = npliSymbolId[noNd];
                         Data.PatternData.State.NeedleDataConverter.GetNeedleActionIds(actId, out actIdFront, out actIdRear);
                     }
-                    // T becomes NaKm on both beds, and its symbol is cleared to NPOZERO.
-                    if (actId == ImpEx.T) {
-                        npliNeedleActionFront[noNd] = ImpEx.NaKm;
-                        npliNeedleActionRear[noNd] = ImpEx.NaKm;
-                        npliSymbolId[noNd] = ImpEx.NPOZERO;
-                        continue;
-                    }
+                    // (another version turned its symbol T into its action NaKm on both beds here.)
+                    // other version: if (actId == ImpEx.T) {
+                    // other version:     npliNeedleActionFront[noNd] = ImpEx.NaKm;
+                    // other version:     npliNeedleActionRear[noNd] = ImpEx.NaKm;
+                    // other version:     npliSymbolId[noNd] = Data.PatternData.State.SymbolId.Undefined;
+                    // other version:     continue;
+                    // other version: }
                     // A symbol that maps to any action is replaced by that action, and its symbol
                     // is cleared. Symbols without an action stay as they are and get NaNone.
-                    if ((actIdFront != ImpEx.NaNone) || (actIdRear != ImpEx.NaNone)) {
+                    if ((actIdFront != Data.PatternData.State.NeedleActionId.Undefined) || (actIdRear != Data.PatternData.State.NeedleActionId.Undefined)) {
                         npliNeedleActionFront[noNd] = actIdFront;
                         npliNeedleActionRear[noNd] = actIdRear;
-                        npliSymbolId[noNd] = ImpEx.NPOZERO;
+                        npliSymbolId[noNd] = Data.PatternData.State.SymbolId.Undefined;
                         continue;
                     }
                     npliNeedleActionFront[noNd] = actIdFront;

@@ -21,6 +21,13 @@ namespace Phx.Components.Business.Importers.M1Import
         /// </summary>
         private partial class ProcessorKeJaquard
         {
+            public ProcessorKeJaquard(ImportSPF parendObj)
+            {
+                this.P = parendObj;
+            }
+
+            private ImportSPF P { get; set; }
+
             /// <summary>
             /// Create a new clone with changes, if necessary
             /// </summary>

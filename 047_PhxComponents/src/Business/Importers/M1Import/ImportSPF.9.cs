@@ -38,9 +38,9 @@ namespace Phx.Components.Business.Importers.M1Import
                         currentRow.VisualRowNumber = Convert.ToUInt16(element.Value) + 1;
                         break;
                     case "jacquardno":
-                        IControlDataJacquardNumberRw cdjn = currentRow.GetOrDefault<IControlDataJacquardNumber>().GetWriteable();
+                        IControlDataJacquardNumberRw cdjn = currentRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).GetWriteable();
                         cdjn.SetNumber(Convert.ToUInt16(element.Value));
-                        currentRow.Set(cdjn);
+                        currentRow.Set(ControlDataKind.JacquardNumber, cdjn);
                         break;
                     case "stroke":
                         int istroke = Convert.ToInt32(element.Value);
@@ -48,48 +48,48 @@ namespace Phx.Components.Business.Importers.M1Import
                         // untouched. Most other int-to-enum casts below have no such check.
                         if (Enum.IsDefined(typeof(IControlDataEnums.Stroke), istroke))
                         {
-                            IControlDataStrokeRw _cd = currentRow.GetOrDefault<IControlDataStroke>().GetWriteable();
+                            IControlDataStrokeRw _cd = currentRow.GetOrDefault<IControlDataStroke>(ControlDataKind.Stroke).GetWriteable();
                             _cd.SetStrokeInstruction((IControlDataEnums.Stroke)istroke);
-                            currentRow.Set(_cd);
+                            currentRow.Set(ControlDataKind.Stroke, _cd);
                         }
                         break;
                     case "carriagedirection":
-                        IControlDataCarriageDirectionRw _cdcd = currentRow.GetOrDefault<IControlDataCarriageDirection>().GetWriteable();
+                        IControlDataCarriageDirectionRw _cdcd = currentRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                         _cdcd.SetCarriageDirectionInstruction((State.CarriageDirection)Convert.ToInt32(element.Value));
-                        currentRow.Set(_cdcd);
+                        currentRow.Set(ControlDataKind.CarriageDirection, _cdcd);
                         break;
                     case "knittingsystem":
-                        IControlDataKnittingSystemRw _cdks = currentRow.GetOrDefault<IControlDataKnittingSystem>().GetWriteable();
+                        IControlDataKnittingSystemRw _cdks = currentRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
                         _cdks.SetKnittingSystemInstruction((IControlDataEnums.KnittingSystem)Convert.ToInt32(element.Value));
-                        currentRow.Set(_cdks);
+                        currentRow.Set(ControlDataKind.KnittingSystem, _cdks);
                         break;
                     // All three element names write the same Key instruction, so whichever of them
                     // comes last decides the key.
                     case "takedownfabric":
                     case "takedownbazinstruction":
                     case "takedownwazinstruction":
-                        IControlDataTakeDownMainRw _cdtm = currentRow.GetOrDefault<IControlDataTakeDownMain>().GetWriteable();
+                        IControlDataTakeDownMainRw _cdtm = currentRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).GetWriteable();
                         // Setting the instruction to Key first makes the following value act as a
                         // key. w0on uses the same entry with W0On and a pulse value instead, and
                         // the later of the two wins.
                         _cdtm.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Key);
                         _cdtm.SetKeyOrValue(Convert.ToUInt16(element.Value));
-                        currentRow.Set(_cdtm);
+                        currentRow.Set(ControlDataKind.TakeDownMain, _cdtm);
                         break;
                     case "w0pulse":
                         frontReleaseValue = Convert.ToUInt16(element.Value);
                         break;
                     case "w0on":
-                        IControlDataTakeDownMainRw _cdtm1 = currentRow.GetOrDefault<IControlDataTakeDownMain>().GetWriteable();
+                        IControlDataTakeDownMainRw _cdtm1 = currentRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).GetWriteable();
                         _cdtm1.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0On);
                         // Uses the w0pulse seen earlier in this node, or 0 if none came before it.
                         _cdtm1.SetKeyOrValue(frontReleaseValue);
-                        currentRow.Set(_cdtm1);
+                        currentRow.Set(ControlDataKind.TakeDownMain, _cdtm1);
                         break;
                     case "takedownopeninstruction":
                     case "takedownmain":
                         string[] data = element.Value.Split(',');
-                        IControlDataTakeDownMainOpenRw _cdtmo = currentRow.GetOrDefault<IControlDataTakeDownMainOpen>().GetWriteable();
+                        IControlDataTakeDownMainOpenRw _cdtmo = currentRow.GetOrDefault<IControlDataTakeDownMainOpen>(ControlDataKind.TakeDownMainOpen).GetWriteable();
                         // Enum.Parse accepts either a member name or a numeric string and throws
                         // on anything else.
                         _cdtmo.SetTakeDownMainOpenInstruction((IControlDataEnums.TakeDownMainOpen)Enum.Parse(typeof(IControlDataEnums.TakeDownMainOpen), data[0]));
@@ -98,123 +98,123 @@ namespace Phx.Components.Business.Importers.M1Import
                         // "Closing" alone or with three parts keeps the previous delay.
                         if (_cdtmo.TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.Closing && data.GetUpperBound(0) == 1)
                             _cdtmo.SetClosingDelayTime(byte.Parse(data[1]));
-                        currentRow.Set(_cdtmo);
+                        currentRow.Set(ControlDataKind.TakeDownMainOpen, _cdtmo);
                         break;
                     case "takedownauxiliaryinstruction":
                     case "takedownauxiliaryindex":
-                        IControlDataTakeDownAuxiliaryRw _cdta = currentRow.GetOrDefault<IControlDataTakeDownAuxiliary>().GetWriteable();
+                        IControlDataTakeDownAuxiliaryRw _cdta = currentRow.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary).GetWriteable();
                         _cdta.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(_cdta);
+                        currentRow.Set(ControlDataKind.TakeDownAuxiliary, _cdta);
                         break;
                     case "takedownfabricsensor":
-                        IControlDataTakeDownFabricSensorRw _cdtfs = currentRow.GetOrDefault<IControlDataTakeDownFabricSensor>().GetWriteable();
+                        IControlDataTakeDownFabricSensorRw _cdtfs = currentRow.GetOrDefault<IControlDataTakeDownFabricSensor>(ControlDataKind.TakeDownFabricSensor).GetWriteable();
                         _cdtfs.SetTakeDownFabricSensorInstruction((IControlDataEnums.TakeDownFabricSensor)Enum.Parse(typeof(IControlDataEnums.TakeDownFabricSensor), element.Value));
-                        currentRow.Set(_cdtfs);
+                        currentRow.Set(ControlDataKind.TakeDownFabricSensor, _cdtfs);
                         break;
                     case "comb":
-                        IControlDataCombRw _cdcoins = currentRow.GetOrDefault<IControlDataComb>().GetWriteable();
+                        IControlDataCombRw _cdcoins = currentRow.GetOrDefault<IControlDataComb>(ControlDataKind.Comb).GetWriteable();
                         _cdcoins.SetCombInstruction((State.CombInstruction)Enum.Parse(typeof(State.CombInstruction), element.Value));
-                        currentRow.Set(_cdcoins);
+                        currentRow.Set(ControlDataKind.Comb, _cdcoins);
                         break;
                     case "combvalue":
-                        IControlDataCombRw _cdcomv = currentRow.GetOrDefault<IControlDataComb>().GetWriteable();
+                        IControlDataCombRw _cdcomv = currentRow.GetOrDefault<IControlDataComb>(ControlDataKind.Comb).GetWriteable();
                         _cdcomv.SetTopPosition(Convert.ToSByte(element.Value));
-                        currentRow.Set(_cdcomv);
+                        currentRow.Set(ControlDataKind.Comb, _cdcomv);
                         break;
                     case "collectionchambermonitoring":
-                        IControlDataCollectionChamberMonitoringRw cd10 = currentRow.GetOrDefault<IControlDataCollectionChamberMonitoring>().GetWriteable();
+                        IControlDataCollectionChamberMonitoringRw cd10 = currentRow.GetOrDefault<IControlDataCollectionChamberMonitoring>(ControlDataKind.CollectionChamberMonitoring).GetWriteable();
                         cd10.SetCollectionChamberMonitoringInstruction((State.CollectionChamberMonitoring)Enum.Parse(typeof(State.CollectionChamberMonitoring), element.Value));
-                        currentRow.Set(cd10);
+                        currentRow.Set(ControlDataKind.CollectionChamberMonitoring, cd10);
                         break;
                     case "carriagespeed":
-                        IControlDataCarriageSpeedRw cd11 = currentRow.GetOrDefault<IControlDataCarriageSpeed>().GetWriteable();
+                        IControlDataCarriageSpeedRw cd11 = currentRow.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed).GetWriteable();
                         cd11.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd11);
+                        currentRow.Set(ControlDataKind.CarriageSpeed, cd11);
                         break;
                     case "machineslow":
-                        IControlDataMachineSlowRw cdms = currentRow.GetOrDefault<IControlDataMachineSlow>().GetWriteable();
+                        IControlDataMachineSlowRw cdms = currentRow.GetOrDefault<IControlDataMachineSlow>(ControlDataKind.MachineSlow).GetWriteable();
                         // "0" gives false and any other byte value gives true. Text that is not a
                         // number throws.
                         cdms.SetIsSlow(Convert.ToBoolean(Convert.ToByte(element.Value)));
-                        currentRow.Set(cdms);
+                        currentRow.Set(ControlDataKind.MachineSlow, cdms);
                         break;
                     case "machinestop":
-                        IControlDataMachineStopRw cdmst = currentRow.GetOrDefault<IControlDataMachineStop>().GetWriteable();
+                        IControlDataMachineStopRw cdmst = currentRow.GetOrDefault<IControlDataMachineStop>(ControlDataKind.MachineStop).GetWriteable();
                         cdmst.SetMcStopDeziSec(Convert.ToByte(element.Value));
-                        currentRow.Set(cdmst);
+                        currentRow.Set(ControlDataKind.MachineStop, cdmst);
                         break;
                     case "transfersurrounding":
-                        IControlDataTransferSurroundingRw cd13 = currentRow.GetOrDefault<IControlDataTransferSurrounding>().GetWriteable();
+                        IControlDataTransferSurroundingRw cd13 = currentRow.GetOrDefault<IControlDataTransferSurrounding>(ControlDataKind.TransferSurrounding).GetWriteable();
                         cd13.SetTransferSurroundingInstruction((State.TransferSurrounding)Enum.Parse(typeof(State.TransferSurrounding), element.Value));
-                        currentRow.Set(cd13);
+                        currentRow.Set(ControlDataKind.TransferSurrounding, cd13);
                         break;
                     case "transfersurroundingrackingstep":
-                        IControlDataTransferSurroundingRw cdts = currentRow.GetOrDefault<IControlDataTransferSurrounding>().GetWriteable();
+                        IControlDataTransferSurroundingRw cdts = currentRow.GetOrDefault<IControlDataTransferSurrounding>(ControlDataKind.TransferSurrounding).GetWriteable();
                         cdts.SetValue(Convert.ToByte(element.Value));
-                        currentRow.Set(cdts);
+                        currentRow.Set(ControlDataKind.TransferSurrounding, cdts);
                         break;
                     case "transfermultisystem":
-                        IControlDataTransferMultiSystemRw cd15 = currentRow.GetOrDefault<IControlDataTransferMultiSystem>().GetWriteable();
+                        IControlDataTransferMultiSystemRw cd15 = currentRow.GetOrDefault<IControlDataTransferMultiSystem>(ControlDataKind.TransferMultiSystem).GetWriteable();
                         cd15.SetTransferMultiSystemInstruction((IControlDataEnums.TransferMultiSystem)Enum.Parse(typeof(IControlDataEnums.TransferMultiSystem), element.Value));
-                        currentRow.Set(cd15);
+                        currentRow.Set(ControlDataKind.TransferMultiSystem, cd15);
                         break;
                     case "transfermultisysteminterval":
-                        IControlDataTransferMultiSystemRw cdtms = currentRow.GetOrDefault<IControlDataTransferMultiSystem>().GetWriteable();
+                        IControlDataTransferMultiSystemRw cdtms = currentRow.GetOrDefault<IControlDataTransferMultiSystem>(ControlDataKind.TransferMultiSystem).GetWriteable();
                         cdtms.SetMaxDistance(Convert.ToByte(element.Value));
-                        currentRow.Set(cdtms);
+                        currentRow.Set(ControlDataKind.TransferMultiSystem, cdtms);
                         break;
                     case "transfermultisystemsequenceleft":
-                        IControlDataTransferMultiSystemRw tmsl = currentRow.GetOrDefault<IControlDataTransferMultiSystem>().GetWriteable();
+                        IControlDataTransferMultiSystemRw tmsl = currentRow.GetOrDefault<IControlDataTransferMultiSystem>(ControlDataKind.TransferMultiSystem).GetWriteable();
                         tmsl.SetFreeDefinedOrderValueLeft(element.Value);
-                        currentRow.Set(tmsl);
+                        currentRow.Set(ControlDataKind.TransferMultiSystem, tmsl);
                         break;
                     case "transfermultisystemsequenceright":
-                        IControlDataTransferMultiSystemRw tmsr = currentRow.GetOrDefault<IControlDataTransferMultiSystem>().GetWriteable();
+                        IControlDataTransferMultiSystemRw tmsr = currentRow.GetOrDefault<IControlDataTransferMultiSystem>(ControlDataKind.TransferMultiSystem).GetWriteable();
                         tmsr.SetFreeDefinedOrderValueRight(element.Value);
-                        currentRow.Set(tmsr);
+                        currentRow.Set(ControlDataKind.TransferMultiSystem, tmsr);
                         break;
                     case "transfercastingoffcombine":
-                        IControlDataTransferCastingOffCombineRw cd19 = currentRow.GetOrDefault<IControlDataTransferCastingOffCombine>().GetWriteable();
+                        IControlDataTransferCastingOffCombineRw cd19 = currentRow.GetOrDefault<IControlDataTransferCastingOffCombine>(ControlDataKind.TransferCastingOffCombine).GetWriteable();
                         cd19.SetTransferCastingOffCombineInstruction((IControlDataEnums.TransferCastingOffCombine)Enum.Parse(typeof(IControlDataEnums.TransferCastingOffCombine), element.Value));
-                        currentRow.Set(cd19);
+                        currentRow.Set(ControlDataKind.TransferCastingOffCombine, cd19);
                         break;
                     case "transferseparatekw":
-                        IControlDataTransferSeparateKwRw cd20 = currentRow.GetOrDefault<IControlDataTransferSeparateKw>().GetWriteable();
+                        IControlDataTransferSeparateKwRw cd20 = currentRow.GetOrDefault<IControlDataTransferSeparateKw>(ControlDataKind.TransferSeparateKw).GetWriteable();
                         cd20.SetTransferSeparateKwInstruction((IControlDataEnums.TransferSeparateKw)Enum.Parse(typeof(IControlDataEnums.TransferSeparateKw), element.Value));
-                        currentRow.Set(cd20);
+                        currentRow.Set(ControlDataKind.TransferSeparateKw, cd20);
                         break;
                     case "lockrearrangerow":
-                        IControlDataLockRearrangeRowRw cd21 = currentRow.GetOrDefault<IControlDataLockRearrangeRow>().GetWriteable();
+                        IControlDataLockRearrangeRowRw cd21 = currentRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).GetWriteable();
                         cd21.SetInstruction((LockInstructionKind)Enum.Parse(typeof(LockInstructionKind), element.Value));
-                        currentRow.Set(cd21);
+                        currentRow.Set(ControlDataKind.LockRearrangeRow, cd21);
                         break;
                     case "presserfootw":
-                        IControlDataPresserFootWRw cd22 = currentRow.GetOrDefault<IControlDataPresserFootW>().GetWriteable();
+                        IControlDataPresserFootWRw cd22 = currentRow.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
                         cd22.SetPresserFootType((PresserFootTypeKind)Convert.ToInt32(element.Value));
-                        currentRow.Set(cd22);
+                        currentRow.Set(ControlDataKind.PresserFootW, cd22);
                         break;
                     case "presserfoote":
-                        IControlDataPresserFootERw cde = currentRow.GetOrDefault<IControlDataPresserFootE>().GetWriteable();
+                        IControlDataPresserFootERw cde = currentRow.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
                         cde.SetPresserFootType((PresserFootTypeKind)Convert.ToInt32(element.Value));
-                        currentRow.Set(cde);
+                        currentRow.Set(ControlDataKind.PresserFootE, cde);
                         break;
                     case "presserfootw_systemside":
-                        IControlDataPresserFootWRw ss = currentRow.GetOrDefault<IControlDataPresserFootW>().GetWriteable();
+                        IControlDataPresserFootWRw ss = currentRow.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
                         ss.SetSystemSide((PresserFootSystemSide)Convert.ToInt32(element.Value));
-                        currentRow.Set(ss);
+                        currentRow.Set(ControlDataKind.PresserFootW, ss);
                         break;
                     case "presserfoote_systemside":
-                        IControlDataPresserFootERw sse = currentRow.GetOrDefault<IControlDataPresserFootE>().GetWriteable();
+                        IControlDataPresserFootERw sse = currentRow.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
                         sse.SetSystemSide((PresserFootSystemSide)Convert.ToInt32(element.Value));
-                        currentRow.Set(sse);
+                        currentRow.Set(ControlDataKind.PresserFootE, sse);
                         break;
                     case "presserfoots":
-                        IControlDataPresserFootSRw cdpfs = currentRow.GetOrDefault<IControlDataPresserFootS>().GetWriteable();
+                        IControlDataPresserFootSRw cdpfs = currentRow.GetOrDefault<IControlDataPresserFootS>(ControlDataKind.PresserFootS).GetWriteable();
                         cdpfs.SetPresserFootInstruction((PresserFootS)Convert.ToInt32(element.Value));
-                        currentRow.Set(cdpfs);
+                        currentRow.Set(ControlDataKind.PresserFootS, cdpfs);
                         break;
                     case "presserfootsisoff":
-                        IControlDataPresserFootSRw cdpfso = currentRow.GetOrDefault<IControlDataPresserFootS>().GetWriteable();
+                        IControlDataPresserFootSRw cdpfso = currentRow.GetOrDefault<IControlDataPresserFootS>(ControlDataKind.PresserFootS).GetWriteable();
                         // Only the value 1 changes the row. Any other value exits before Set, so
                         // the stored entry stays as it was.
                         if (Convert.ToInt32(element.Value) != 1)
@@ -223,22 +223,22 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                         cdpfso.IsTransparent = false;
                         cdpfso.IsAuto = true;
-                        currentRow.Set(cdpfso);
+                        currentRow.Set(ControlDataKind.PresserFootS, cdpfso);
                         break;
                     case "holddownfront":
-                        IControlDataHoldDownFrontRw cd25 = currentRow.GetOrDefault<IControlDataHoldDownFront>().GetWriteable();
+                        IControlDataHoldDownFrontRw cd25 = currentRow.GetOrDefault<IControlDataHoldDownFront>(ControlDataKind.HoldDownFront).GetWriteable();
                         cd25.SetValue(Convert.ToSByte(element.Value));
-                        currentRow.Set(cd25);
+                        currentRow.Set(ControlDataKind.HoldDownFront, cd25);
                         break;
                     case "holddownrear":
-                        IControlDataHoldDownRearRw cd26 = currentRow.GetOrDefault<IControlDataHoldDownRear>().GetWriteable();
+                        IControlDataHoldDownRearRw cd26 = currentRow.GetOrDefault<IControlDataHoldDownRear>(ControlDataKind.HoldDownRear).GetWriteable();
                         cd26.SetValue(Convert.ToSByte(element.Value));
-                        currentRow.Set(cd26);
+                        currentRow.Set(ControlDataKind.HoldDownRear, cd26);
                         break;
                     case "stitchlengthfront":
-                        IControlDataStitchLengthFrontRw cd27 = currentRow.GetOrDefault<IControlDataStitchLengthFront>().GetWriteable();
+                        IControlDataStitchLengthFrontRw cd27 = currentRow.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
                         cd27.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd27);
+                        currentRow.Set(ControlDataKind.StitchLengthFront, cd27);
                         break;
                     case "stitchlengthfrontistransparent":
                         // Removes the front stitch-length entry whatever the element's value, so a
@@ -246,33 +246,33 @@ namespace Phx.Components.Business.Importers.M1Import
                         currentRow.Set((IControlDataStitchLengthFront) null);
                         break;
                     case "stitchlengthrear":
-                        IControlDataStitchLengthRearRw cd28 = currentRow.GetOrDefault<IControlDataStitchLengthRear>().GetWriteable();
+                        IControlDataStitchLengthRearRw cd28 = currentRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
                         cd28.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd28);
+                        currentRow.Set(ControlDataKind.StitchLengthRear, cd28);
                         break;
                     case "stitchlengthrearistransparent":
                         // Removes the rear entry in the same way, whatever the element's value.
                         currentRow.Set((IControlDataStitchLengthRear) null);
                         break;
                     case "stitchlengthsecondfront":
-                        IControlDataStitchLengthSecondFrontRw cd29 = currentRow.GetOrDefault<IControlDataStitchLengthSecondFront>().GetWriteable();
+                        IControlDataStitchLengthSecondFrontRw cd29 = currentRow.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront).GetWriteable();
                         cd29.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd29);
+                        currentRow.Set(ControlDataKind.StitchLengthSecondFront, cd29);
                         break;
                     case "stitchlengthsecondrear":
-                        IControlDataStitchLengthSecondRearRw cd30 = currentRow.GetOrDefault<IControlDataStitchLengthSecondRear>().GetWriteable();
+                        IControlDataStitchLengthSecondRearRw cd30 = currentRow.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear).GetWriteable();
                         cd30.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd30);
+                        currentRow.Set(ControlDataKind.StitchLengthSecondRear, cd30);
                         break;
                     case "reclaimingfront":
-                        IControlDataReclaimingFrontRw cd31 = currentRow.GetOrDefault<IControlDataReclaimingFront>().GetWriteable();
+                        IControlDataReclaimingFrontRw cd31 = currentRow.GetOrDefault<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront).GetWriteable();
                         cd31.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd31);
+                        currentRow.Set(ControlDataKind.ReclaimingFront, cd31);
                         break;
                     case "reclaimingrear":
-                        IControlDataReclaimingRearRw cd32 = currentRow.GetOrDefault<IControlDataReclaimingRear>().GetWriteable();
+                        IControlDataReclaimingRearRw cd32 = currentRow.GetOrDefault<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear).GetWriteable();
                         cd32.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd32);
+                        currentRow.Set(ControlDataKind.ReclaimingRear, cd32);
                         break;
                     case "rowcycles":
                         ReadCycleData(element);
@@ -285,9 +285,9 @@ namespace Phx.Components.Business.Importers.M1Import
                             switch (rrf.Name.ToString().ToLowerInvariant())
                             {
                                 case "insiderowrangemark":
-                                    IControlDataRowRangeMarksRw irm = currentRow.GetOrDefault<IControlDataRowRangeMarks>().GetWriteable();
+                                    IControlDataRowRangeMarksRw irm = currentRow.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks).GetWriteable();
                                     irm.Add(new Key16(Convert.ToUInt16(rrf.Value)));
-                                    currentRow.Set(irm);
+                                    currentRow.Set(ControlDataKind.RowRangeMarks, irm);
                                     break;
                                 default:
                                     DebugShowParseErr(rrf, "Ignored");
@@ -296,33 +296,33 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                         break;
                     case "ca":
-                        IControlDataCARw cd37 = currentRow.GetOrDefault<IControlDataCA>().GetWriteable();
+                        IControlDataCARw cd37 = currentRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA).GetWriteable();
                         cd37.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd37);
+                        currentRow.Set(ControlDataKind.CA, cd37);
                         break;
                     case "ma":
-                        IControlDataMaRw cd36 = currentRow.GetOrDefault<IControlDataMa>().GetWriteable();
+                        IControlDataMaRw cd36 = currentRow.GetOrDefault<IControlDataMa>(ControlDataKind.MA).GetWriteable();
                         cd36.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd36);
+                        currentRow.Set(ControlDataKind.MA, cd36);
                         break;
                     case "rackingcorrection":
-                        IControlDataRackingCorrectionRw cd38 = currentRow.GetOrDefault<IControlDataRackingCorrection>().GetWriteable();
+                        IControlDataRackingCorrectionRw cd38 = currentRow.GetOrDefault<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection).GetWriteable();
                         cd38.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd38);
+                        currentRow.Set(ControlDataKind.RackingCorrection, cd38);
                         break;
                     case "rackingreartype":
-                        IControlDataRackingRearTypeRw cd39 = currentRow.GetOrDefault<IControlDataRackingRearType>().GetWriteable();
+                        IControlDataRackingRearTypeRw cd39 = currentRow.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
                         cd39.SetRackingType((RackingTypeKind)Enum.Parse(typeof(RackingTypeKind), element.Value));
                         // Rear type and rear value are separate entries, so the value entry is
                         // marked unknown here in case the pattern has no rackingrearvalue.
-                        currentRow.Set(cd39);
+                        currentRow.Set(ControlDataKind.RackingRearType, cd39);
                         // preinit the reframing value to be sure, if it is not present in older patterns
-                        IControlDataRackingRearValueRw cd40pre = currentRow.GetOrDefault<IControlDataRackingRearValue>().GetWriteable();
+                        IControlDataRackingRearValueRw cd40pre = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                         cd40pre.IsUnknown = true;
-                        currentRow.Set(cd40pre);
+                        currentRow.Set(ControlDataKind.RackingRearValue, cd40pre);
                         break;
                     case "rackingrearvalue":
-                        IControlDataRackingRearValueRw cd40 = currentRow.GetOrDefault<IControlDataRackingRearValue>().GetWriteable();
+                        IControlDataRackingRearValueRw cd40 = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                         sbyte irrv = Convert.ToSByte(element.Value);
                         // 127 and -128, the two ends of sbyte, are read as plus-max and minus-max
                         // with a value of 0. Every other value is stored as given, e.g. -3 becomes
@@ -341,12 +341,12 @@ namespace Phx.Components.Business.Importers.M1Import
                                 cd40.SetRackingMaxInstruction(RackingMax.Value);
                                 break;
                         }
-                        currentRow.Set(cd40);
+                        currentRow.Set(ControlDataKind.RackingRearValue, cd40);
                         break;
                     case "rackingrelation":
-                        IControlDataRackingRearValueRw cd40b = currentRow.GetOrDefault<IControlDataRackingRearValue>().GetWriteable();
+                        IControlDataRackingRearValueRw cd40b = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                         cd40b.SetRackingRelationInstruction((State.RackingRelation)Enum.Parse(typeof(State.RackingRelation), element.Value));
-                        currentRow.Set(cd40b);
+                        currentRow.Set(ControlDataKind.RackingRearValue, cd40b);
                         break;
                     case "rackingistransparent":
                         // A value of 0 leaves the entry as it is, and IsTransparent is never
@@ -355,14 +355,14 @@ namespace Phx.Components.Business.Importers.M1Import
                         {
                             break;
                         }
-                        IControlDataRackingRearValueRw cd40c = currentRow.GetOrDefault<IControlDataRackingRearValue>().GetWriteable();
+                        IControlDataRackingRearValueRw cd40c = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                         cd40c.IsTransparent = true;
-                        currentRow.Set(cd40c);
+                        currentRow.Set(ControlDataKind.RackingRearValue, cd40c);
                         break;
                     case "rackingadditionalrearvalue":
-                        IControlDataRackingAdditionalRearValueRw cd42 = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>().GetWriteable();
+                        IControlDataRackingAdditionalRearValueRw cd42 = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
                         cd42.SetValue(Convert.ToSByte(element.Value));
-                        currentRow.Set(cd42);
+                        currentRow.Set(ControlDataKind.RackingAdditionalRearValue, cd42);
                         break;
                     // The right and left additional values are accepted and dropped, so they are
                     // not reported as ignored.
@@ -371,9 +371,9 @@ namespace Phx.Components.Business.Importers.M1Import
                     case "rackingadditionalleftvalue":
                         break;
                     case "rackingadditionalfrontvalue":
-                        IControlDataRackingAdditionalFrontValueRw cd41 = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>().GetWriteable();
+                        IControlDataRackingAdditionalFrontValueRw cd41 = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
                         cd41.SetValue(Convert.ToSByte(element.Value));
-                        currentRow.Set(cd41);
+                        currentRow.Set(ControlDataKind.RackingAdditionalFrontValue, cd41);
                         break;
                     case "yc":
                         foreach (XElement yce in element.Nodes())
@@ -390,35 +390,35 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                         break;
                     case "yci":
-                        IControlDataYciRw cd51 = currentRow.GetOrDefault<IControlDataYci>().GetWriteable();
+                        IControlDataYciRw cd51 = currentRow.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).GetWriteable();
                         cd51.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd51);
+                        currentRow.Set(ControlDataKind.Yci, cd51);
                         break;
                     case "kwknittinglayer":
-                        IControlDataKwLayerRw cdkwl = currentRow.GetOrDefault<IControlDataKwLayer>().GetWriteable();
+                        IControlDataKwLayerRw cdkwl = currentRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).GetWriteable();
                         // A value that does not parse still stores the entry, which keeps its
                         // earlier or default layer.
                         if (State.KwLayer.TryParse(element.Value, out State.KwLayer kwlr))
                         {
                             cdkwl.SetKnittingLayer(kwlr);
                         }
-                        currentRow.Set(cdkwl);
+                        currentRow.Set(ControlDataKind.KwLayer, cdkwl);
                         break;
                     // Accepted and dropped on purpose, so it is not reported as ignored.
                     case "jacquardselectionrear":
                         break;
                     case "jacquardselectionfront":
-                        IControlDataKnittingInRackingRw cd46 = currentRow.GetOrDefault<IControlDataKnittingInRacking>().GetWriteable();
+                        IControlDataKnittingInRackingRw cd46 = currentRow.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking).GetWriteable();
                         cd46.SetIsVjaV(Convert.ToBoolean(Convert.ToByte(element.Value)));
-                        currentRow.Set(cd46);
+                        currentRow.Set(ControlDataKind.KnittingInRacking, cd46);
                         break;
                     case "ydi":
-                        IControlDataYdiRw cd33 = currentRow.GetOrDefault<IControlDataYdi>().GetWriteable();
+                        IControlDataYdiRw cd33 = currentRow.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi).GetWriteable();
                         cd33.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(cd33);
+                        currentRow.Set(ControlDataKind.Ydi, cd33);
                         break;
                     case "ypi":
-                        IControlDataYpiRw cd50 = currentRow.GetOrDefault<IControlDataYpi>().GetWriteable();
+                        IControlDataYpiRw cd50 = currentRow.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).GetWriteable();
                         // A number is used as the key. The special values are matched
                         // case-sensitively, and "Q" and "Qs" give the same instruction. Any other
                         // text still stores the entry, now with auto and transparent cleared.
@@ -441,7 +441,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         {
                             cd50.SetYpiInstruction(YpiInstructionKind.waste);
                         }
-                        currentRow.Set(cd50);
+                        currentRow.Set(ControlDataKind.Ypi, cd50);
                         break;
                     case "print":
                         Key16 keye = Key16.Empty;
@@ -498,11 +498,11 @@ namespace Phx.Components.Business.Importers.M1Import
                             sintralPrintTable.AddOrReplace(tableItem);
                         }
 
-                        IControlDataSintralPrintRw cdsp = currentRow.GetOrDefault<IControlDataSintralPrint>().GetWriteable();
+                        IControlDataSintralPrintRw cdsp = currentRow.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint).GetWriteable();
                         // Add builds a list, so several print elements add several keys to one
                         // row.
                         cdsp.Add(keye);
-                        currentRow.Set(cdsp);
+                        currentRow.Set(ControlDataKind.SintralPrint, cdsp);
                         break;
                     case "sintralfunction":
                         // Default values used when the element leaves out these children.
@@ -581,27 +581,27 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                         if (keyLimitReached)
                             continue;
-                        IControlDataSintralFunctionRw cdsf = currentRow.GetOrDefault<IControlDataSintralFunction>().GetWriteable();
+                        IControlDataSintralFunctionRw cdsf = currentRow.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.SintralFunction).GetWriteable();
                         cdsf.SetKey(callItem.Key);
-                        currentRow.Set(cdsf);
+                        currentRow.Set(ControlDataKind.SintralFunction, cdsf);
                         break;
                     case "strokenr":
-                        IControlDataStrokeNumberRw cdsn = currentRow.GetOrDefault<IControlDataStrokeNumber>().GetWriteable();
+                        IControlDataStrokeNumberRw cdsn = currentRow.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).GetWriteable();
                         cdsn.SetNumber(Convert.ToUInt16(element.Value));
-                        currentRow.Set(cdsn);
+                        currentRow.Set(ControlDataKind.StrokeNumber, cdsn);
                         break;
                     case "noknitout":
                         // 0 means no instruction. Any other value sets a manual, non-knitting-out
                         // entry.
                         if (Convert.ToInt32(element.Value) == 0)
                             break;
-                        IControlDataKnittingOutRw cdkokp = currentRow.GetOrDefault<IControlDataKnittingOut>().GetWriteable();
+                        IControlDataKnittingOutRw cdkokp = currentRow.GetOrDefault<IControlDataKnittingOut>(ControlDataKind.KnittingOut).GetWriteable();
                         cdkokp.IsAuto = false;
                         cdkokp.SetIsKnittingOut(false);
-                        currentRow.Set(cdkokp);
+                        currentRow.Set(ControlDataKind.KnittingOut, cdkokp);
                         break;
                     case "intarsiabinding":
-                        IControlDataIntarsiaBindingRw cdib = currentRow.GetOrDefault<IControlDataIntarsiaBinding>().GetWriteable();
+                        IControlDataIntarsiaBindingRw cdib = currentRow.GetOrDefault<IControlDataIntarsiaBinding>(ControlDataKind.IntarsiaBinding).GetWriteable();
                         var vIB = Convert.ToInt32(element.Value);
                         if (vIB == (int)IntarsiaBindingDeleteAutoKind.intarsiaBindingIsNotAuto)
                         {
@@ -617,23 +617,23 @@ namespace Phx.Components.Business.Importers.M1Import
                         // the entry, including values that match neither kind, and those are
                         // stored without change.
                         if (vIB != 0)
-                          currentRow.Set(cdib);
+                          currentRow.Set(ControlDataKind.IntarsiaBinding, cdib);
                         break;
                     case "swivel":
                         var vBF = Convert.ToInt32(element.Value);
-                        IControlDataYcPresetRw cdYc = currentRow.GetOrDefault<IControlDataYcPreset>().GetWriteable();
+                        IControlDataYcPresetRw cdYc = currentRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset).GetWriteable();
                         // The swing flag is set to the opposite of the kind's name: isYcSwing
                         // stores false and isYcSwingPause stores true. Other values do not change
                         // the row.
                         if (vBF == (int)IControlDataEnums.BoarderFixationDeleteAutoKind.isYcSwing)
                         {
                             cdYc.IsSwing = false;
-                            currentRow.Set(cdYc);
+                            currentRow.Set(ControlDataKind.YcPreset, cdYc);
                         }
                         else if (vBF == (int)IControlDataEnums.BoarderFixationDeleteAutoKind.isYcSwingPause)
                         {
                             cdYc.IsSwing = true;
-                            currentRow.Set(cdYc);
+                            currentRow.Set(ControlDataKind.YcPreset, cdYc);
                         }
                         break;
                     case "boarderfixation":
@@ -644,7 +644,7 @@ namespace Phx.Components.Business.Importers.M1Import
                             break;
                         var lockBorderFixation = DependencyInjectionFactory.GetInstance<IControlDataLockBorderFixationRw>();
                         lockBorderFixation.SetLock(LockBorderFixationKind.Lock);
-                        currentRow.Set(lockBorderFixation);
+                        currentRow.Set(ControlDataKind.LockBorderFixation, lockBorderFixation);
                         break;
                     case "systemfunction":
                         var systemFunctionIndex = Convert.ToInt32(element.Value);
@@ -658,7 +658,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         var systemFunktion = (SystemFunctionKind)systemFunctionIndex;
                         var systemFunktionControlData = DependencyInjectionFactory.GetInstance<IControlDataSystemFunctionRw>();
                         systemFunktionControlData.SetSystemFunction(systemFunktion);
-                        currentRow.Set(systemFunktionControlData);
+                        currentRow.Set(ControlDataKind.SystemFunction, systemFunktionControlData);
                         break;
                     case "presserfootcorrection":
                         var _value = Convert.ToInt32(element.Value);
@@ -668,7 +668,7 @@ namespace Phx.Components.Business.Importers.M1Import
                             break;
                         var presserfootCorrection = DependencyInjectionFactory.GetInstance<IControlDataPresserFootCorrectionRw>();
                         presserfootCorrection.SetKey(new Key16(Convert.ToUInt16(element.Value)));
-                        currentRow.Set(presserfootCorrection);
+                        currentRow.Set(ControlDataKind.PresserFootCorrection, presserfootCorrection);
                         break;
                     case "collectionclampinstructions":
                         var cdcci = DependencyInjectionFactory.GetInstance<IControlDataCollectionClampRw>();
@@ -748,33 +748,33 @@ namespace Phx.Components.Business.Importers.M1Import
                         // An element with no recognised attributes leaves the row unchanged.
                         if (cdcci.Items.Count <= 0)
                             break;
-                        currentRow.Set(cdcci);
+                        currentRow.Set(ControlDataKind.CollectionClamp, cdcci);
                         break;
                     case "fournisseurinstructionkey":
-                        var fik = currentRow.GetOrDefault<IControlDataFournisseur>().GetWriteable();
+                        var fik = currentRow.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur).GetWriteable();
                         fik.SetKey(Key16.Parse(element.Value));
-                        currentRow.Set(fik);
+                        currentRow.Set(ControlDataKind.Fournisseur, fik);
                         break;
                     case "calfournisseurgroup":
-                        var fct = currentRow.GetOrDefault<IControlDataFournisseur>().GetWriteable();
+                        var fct = currentRow.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur).GetWriteable();
                         // Group and type are stored together. Each case keeps the other part if it
                         // is already set, otherwise it uses Stroke for the type or 0 for the
                         // group, so the two elements can come in either order.
                         fct.SetCal(fct.CalFournisseurType ?? FournisseurTypeKind.Stroke, Convert.ToByte(element.Value));
-                        currentRow.Set(fct);
+                        currentRow.Set(ControlDataKind.Fournisseur, fct);
                         break;
                     case "calfournisseurtype":
-                        var cfg = currentRow.GetOrDefault<IControlDataFournisseur>().GetWriteable();
+                        var cfg = currentRow.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur).GetWriteable();
                         cfg.SetCal((FournisseurTypeKind)Convert.ToInt32(element.Value), cfg.CalFournisseurGroup ?? 0);
-                        currentRow.Set(cfg);
+                        currentRow.Set(ControlDataKind.Fournisseur, cfg);
                         break;
                     case "ylcminus":
-                        var ylc = currentRow.GetOrDefault<IControlDataYlc>().GetWriteable();
+                        var ylc = currentRow.GetOrDefault<IControlDataYlc>(ControlDataKind.Ylc).GetWriteable();
                         // Only "1" turns the off flag on. Any other value still stores the entry
                         // without changing the flag.
                         if (byte.TryParse(element.Value, out byte val) && val == 1)
                             ylc.SetIsOff(true);
-                        currentRow.Set(ylc);
+                        currentRow.Set(ControlDataKind.Ylc, ylc);
                         break;
                     default:
                         DebugShowParseErr(element, "Ignored");

@@ -22,6 +22,8 @@ namespace Phx.Components.Business.Importers.M1Import
       const string SPFM1_EXPORT_METADATA_SRC_VISUAL_ROW = "Spfm1Export_SrcVisualRow";
 
       static private string debugParamStr = null;
+      // Switches the per-element trace output on (declared in no piece; as TranslationManager's).
+      private static readonly BooleanSwitch traceSwitch = new BooleanSwitch("ImportSPF", string.Empty);
       private bool srcFileHasImportIntoDbFileExtension;
       private bool importIntoDb = false;
       /// <summary>

@@ -8,7 +8,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using M1_Enums;
+// using M1_Enums; (M1_Enums is a class of this namespace, named in full below)
 namespace Phx.Components.Business.Importers.M1Import
 {
     public partial class ImportSPF : IImportSPF
