@@ -30,7 +30,7 @@ namespace Phx.Components.Business.Importers.M1Import
 				switch (child.Name.ToString().ToLowerInvariant())
 				{
 					case "insidecycle":
-						UInt16 cycleModuleKey = Convert.ToUInt16(child.Value);
+						Key16 cycleModuleKey = new Key16(Convert.ToUInt16(child.Value));
 
 						// Outside the pattern-part section the file stores a cycle-module key,
 						// which is remapped through the lookup table to the key used in the
@@ -40,7 +40,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							if (!this.lookupMapTableCycleModuleKey2PatternKey.ContainsKey(cycleModuleKey))
 								continue;
 
-							cycleModuleKey = this.lookupMapTableCycleModuleKey2PatternKey[cycleModuleKey].Key;
+							cycleModuleKey = this.lookupMapTableCycleModuleKey2PatternKey[cycleModuleKey];
 						}
 
 						// The cycles list is fetched, made writeable and then set back on the row.

@@ -86,7 +86,7 @@ namespace Phx.Components.Business.Importers.M1Import
  break;
  }
 
- INeedleDataBaseRw needleColorFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleColorFront);
+ INeedleDataBaseRw needleColorFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexFront);
  Key16[] needlesColorFrone = ArrayBase64.FromBase64<Key16>(currentNode.Value);
  if (needleFlags != null)
  {
@@ -100,7 +100,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  }
  needleColorFront.Set(needlesColorFrone);
- currentRow.Set(NeedleDataKind.NeedleColorFront, needleColorFront);
+ currentRow.Set(NeedleDataKind.ColorIndexFront, needleColorFront);
  break;
 
  case "needlecolorrear":
@@ -110,7 +110,7 @@ namespace Phx.Components.Business.Importers.M1Import
  break;
  }
 
- INeedleDataBaseRw needleColorRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleColorRear);
+ INeedleDataBaseRw needleColorRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexRear);
  Key16[] needlesColorRear = ArrayBase64.FromBase64<Key16>(currentNode.Value);
  if (needleFlags != null)
  {
@@ -121,7 +121,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  }
  needleColorRear.Set(needlesColorRear);
- currentRow.Set(NeedleDataKind.NeedleColorRear, needleColorRear);
+ currentRow.Set(NeedleDataKind.ColorIndexRear, needleColorRear);
  break;
 
  case "needleflags4processca":
@@ -141,9 +141,9 @@ namespace Phx.Components.Business.Importers.M1Import
 
  // The precondition link array is stored twice: as rear color keys and as module numbers, each
  // decoded from the same base64 text.
- INeedleDataBaseRw needleColorPreconditionFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleColorRear);
+ INeedleDataBaseRw needleColorPreconditionFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexRear);
  needleColorPreconditionFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
- currentRow.Set(NeedleDataKind.NeedleColorRear, needleColorPreconditionFront);
+ currentRow.Set(NeedleDataKind.ColorIndexRear, needleColorPreconditionFront);
 
  INeedleDataBaseRw needleColorPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleNumber);
  needleColorPreconditionRear.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value));
@@ -152,9 +152,9 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "preconditionmoduleoffsetx":
  // The offset array is stored both as front color keys and as ModuleOffsetX.
- INeedleDataBaseRw precondrementOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleColorFront);
+ INeedleDataBaseRw precondrementOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexFront);
  precondrementOffsetX.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
- currentRow.Set(NeedleDataKind.NeedleColorFront, precondrementOffsetX);
+ currentRow.Set(NeedleDataKind.ColorIndexFront, precondrementOffsetX);
 
  INeedleDataBaseRw needleModulOffsetXPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetX);
  needleModulOffsetXPreconditionRear.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value));
@@ -359,8 +359,8 @@ namespace Phx.Components.Business.Importers.M1Import
  //Write all Colors as a tuple into a list with additional information
  IControlDataYcsRw currentControlDataYcs = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
- INeedleDataColorIndex neeldeDataColorIndexFront = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleColorFront);
- INeedleDataColorIndex neeldeDataColorIndexRear = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleColorRear);
+ INeedleDataColorIndex neeldeDataColorIndexFront = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
+ INeedleDataColorIndex neeldeDataColorIndexRear = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
 
  foreach (IControlDataYcRw currentYc in ycsOfCurrentRow)
  {

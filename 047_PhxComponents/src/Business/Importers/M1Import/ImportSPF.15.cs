@@ -207,7 +207,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                                 item.IntarsiaBinding.LeftBindingType = (BindingType)Convert.ToByte(attrib.Value);
                                 break;
                             case "BindingDirLeft":
-                                item.IntarsiaBinding.LeftBindingDirection = (BindingDirection)Convert.ToByte(attrib.Value);
+                                item.IntarsiaBinding.LeftBindingDirection = (Phx.Components.Data.PatternData.Tables.BindingDirection)Convert.ToByte(attrib.Value);
                                 break;
                             case "IntarsiaBindingLeft":
                                 if (ParseModuleKeKey(attrib, out UnionKeKeyOrId intarsiaBindingLeft))
@@ -217,7 +217,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                                 item.IntarsiaBinding.RightBindingType = (BindingType)Convert.ToByte(attrib.Value);
                                 break;
                             case "BindingDirRight":
-                                item.IntarsiaBinding.RightBindingDirection = (BindingDirection)Convert.ToByte(attrib.Value);
+                                item.IntarsiaBinding.RightBindingDirection = (Phx.Components.Data.PatternData.Tables.BindingDirection)Convert.ToByte(attrib.Value);
                                 break;
                             case "IntarsiaBindingRight":
                                 if (ParseModuleKeKey(attrib, out UnionKeKeyOrId intarsiaBindingRight))

@@ -144,7 +144,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 // Characters from '!' to 'z' map to a contiguous symbol range, so 'A' becomes
                 // 0x5FD + 32.
                 if (el >= '!' && el <= 'z') {
-                    npliMain[i] = ((Data.PatternData.State.SymbolId)0x5FD + (el - '!'));
+                    npliMain[i] = (Data.PatternData.State.SymbolId)(0x5FD + (el - '!'));
                     continue;
                 }
                 if (el == ' ') {

@@ -496,7 +496,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                     for (int n = 0; n < u; n++)
                                     {
-                                        col1w.SetAt(n, col1w.GetAt(u));
+                                        col1w[n] = col1w.GetAt(u);
                                     }
                                 }
 
@@ -510,7 +510,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                     for (int n = u + 1; n < currentStateData.NrOfNeedles; n++)
                                     {
-                                        col1w.SetAt(n, col1w.GetAt(u));
+                                        col1w[n] = col1w.GetAt(u);
                                     }
                                 }
 
@@ -524,7 +524,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                     for (int n = 0; n < u; n++)
                                     {
-                                        col2w.SetAt(n, col2w.GetAt(u));
+                                        col2w[n] = col2w.GetAt(u);
                                     }
                                 }
 
@@ -538,7 +538,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                     for (int n = u + 1; n < currentStateData.NrOfNeedles; n++)
                                     {
-                                        col2w.SetAt(n, col2w.GetAt(u));
+                                        col2w[n] = col2w.GetAt(u);
                                     }
                                 }
 
@@ -628,7 +628,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                     if (assetRowSymbolIds != null)
                                     {
-                                        symbolIds.SetAt(n, assetRowSymbolIds.GetAt(offsetX[n]));
+                                        symbolIds[n] = assetRowSymbolIds.GetAt(offsetX[n]);
                                     }
                                 }
                             }

@@ -517,7 +517,7 @@ namespace Phx.Components.Business.Importers.M1Import
 		/// <param name="yc">struct to write data into</param>
 		/// <param name="swingDataRead">set when swing data was read</param>
 		/// <returns>is the row relevant or faulty (should be ignored)?</returns>
-		private static bool ReadYcElement(XElement node, IControlDataYcRw yc, out bool swingDataRead)
+		private bool ReadYcElement(XElement node, IControlDataYcRw yc, out bool swingDataRead)
 		{
 			swingDataRead = false;
 			// A carrier row counts as relevant only if at least one of index, home positions,

@@ -243,7 +243,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     case "stitchlengthfrontistransparent":
                         // Removes the front stitch-length entry whatever the element's value, so a
                         // later stitchlengthfront in the same node adds it back.
-                        currentRow.Set((IControlDataStitchLengthFront) null);
+                        currentRow.Set(ControlDataKind.StitchLengthFront, null);
                         break;
                     case "stitchlengthrear":
                         IControlDataStitchLengthRearRw cd28 = currentRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
@@ -252,7 +252,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         break;
                     case "stitchlengthrearistransparent":
                         // Removes the rear entry in the same way, whatever the element's value.
-                        currentRow.Set((IControlDataStitchLengthRear) null);
+                        currentRow.Set(ControlDataKind.StitchLengthRear, null);
                         break;
                     case "stitchlengthsecondfront":
                         IControlDataStitchLengthSecondFrontRw cd29 = currentRow.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront).GetWriteable();
@@ -643,7 +643,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         if (Convert.ToInt32(element.Value) != 0)
                             break;
                         var lockBorderFixation = DependencyInjectionFactory.GetInstance<IControlDataLockBorderFixationRw>();
-                        lockBorderFixation.SetLock(LockBorderFixationKind.Lock);
+                        lockBorderFixation.SetLock(LockBorderFixationKind.Locked);
                         currentRow.Set(ControlDataKind.LockBorderFixation, lockBorderFixation);
                         break;
                     case "systemfunction":

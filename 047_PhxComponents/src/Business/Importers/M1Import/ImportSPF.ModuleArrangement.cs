@@ -54,8 +54,8 @@ namespace Phx.Components.Business.Importers.M1Import
                   {   // first must be not colored => is def value0 (transparent)
                      for (int p = 1; p < ma.StateData.NrOfNeedles; p++)
                      {
-                        front[p] = NeedleActionId.NoAction_Transparent;
-                        rear[p] = NeedleActionId.NoAction_Transparent;
+                        front[p] = NeedleActionId.Undefined /* NoAction_Transparent: value 0, as the comment above says */;
+                        rear[p] = NeedleActionId.Undefined /* NoAction_Transparent: value 0, as the comment above says */;
                      }
                   }
                   row.Set(NeedleDataKind.NeedleActionFront, front);
