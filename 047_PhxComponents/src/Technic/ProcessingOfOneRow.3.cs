@@ -172,114 +172,111 @@ internal partial class ProcessingOfOneRow
             }
         }
 
-        // other version: the additional bed transfer cam checks; their cam ids (Na/RearNa
-        // DeliveToAdditionalCross, ReceiveFromAdditionalCross) do not show which of this version's
-        // GiveTo/GiveFromAdditionalFront/BackNeedleBed functions they are.
-        // if (cacheRow.HasFrontNbDeliverToAdditionalCross)
-        // {
-        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaDeliveToAdditionalCross])
-        //     {
-        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaDeliveToAdditionalCross, globAccessor))
-        //         {
-        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
-        //                                    PatternNeedleActionId.NaDeliveToAdditionalCross,
-        //                                    front: true,
-        //                                    cacheRow,
-        //                                    globAccessor.State.NrOfNeedles,
-        //                                    false);
-        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
-        //             processingAndErrorStatus.RowId = request.RowId;
-        //             processingAndErrorStatus.ErrorParam = "v";
-        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        if (cacheRow.HasFrontNbDeliverToAdditionalCross)
+        {
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveToAdditionalBackNeedleBed])
+            {
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveToAdditionalBackNeedleBed, globAccessor))
+                {
+                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
+                                           PatternNeedleActionId.DeliverAdditionalCross,
+                                           front: true,
+                                           cacheRow,
+                                           globAccessor.State.NrOfNeedles,
+                                           false);
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
+                    processingAndErrorStatus.RowId = request.RowId;
+                    processingAndErrorStatus.ErrorParam = "v";
+                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
 
-        //             return false;
-        //         }
-        //         else
-        //         {
-        //             noError = false;
-        //         }
-        //     }
-        // }
+                    return false;
+                }
+                else
+                {
+                    noError = false;
+                }
+            }
+        }
 
-        // if (cacheRow.HasRearNbDeliverToAdditionalCross)
-        // {
-        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaDeliveToAdditionalCross])
-        //     {
-        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaDeliveToAdditionalCross, globAccessor))
-        //         {
-        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
-        //                                    PatternNeedleActionId.NaDeliveToAdditionalCross,
-        //                                    front: false,
-        //                                    cacheRow,
-        //                                    globAccessor.State.NrOfNeedles,
-        //                                    false);
-        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
-        //             processingAndErrorStatus.RowId = request.RowId;
-        //             processingAndErrorStatus.ErrorParam = "^";
-        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
-        //             return false;
-        //         }
-        //         else
-        //         {
-        //             noError = false;
-        //         }
-        //     }
-        // }
+        if (cacheRow.HasRearNbDeliverToAdditionalCross)
+        {
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveToAdditionalFrontNeedleBed])
+            {
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveToAdditionalFrontNeedleBed, globAccessor))
+                {
+                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
+                                           PatternNeedleActionId.DeliverAdditionalCross,
+                                           front: false,
+                                           cacheRow,
+                                           globAccessor.State.NrOfNeedles,
+                                           false);
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
+                    processingAndErrorStatus.RowId = request.RowId;
+                    processingAndErrorStatus.ErrorParam = "^";
+                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+                    return false;
+                }
+                else
+                {
+                    noError = false;
+                }
+            }
+        }
 
-        // if (cacheRow.HasFrontNbReceiveFromAdditionalCross)
-        // {
-        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Front, (int)direction, (int)NeedleActionId.NaReceiveFromAdditionalCross])
-        //     {
-        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.NaReceiveFromAdditionalCross, globAccessor))
-        //         {
-        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
-        //                                    PatternNeedleActionId.NaReceiveFromAdditionalCross,
-        //                                    front: true,
-        //                                    cacheRow,
-        //                                    globAccessor.State.NrOfNeedles,
-        //                                    false);
-        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
-        //             processingAndErrorStatus.RowId = request.RowId;
-        //             processingAndErrorStatus.ErrorParam = "v";
-        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+        if (cacheRow.HasFrontNbReceiveFromAdditionalCross)
+        {
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveFromAdditionalBackNeedleBed])
+            {
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Front, (int)direction, (int)SysFunction.GiveFromAdditionalBackNeedleBed, globAccessor))
+                {
+                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
+                                           PatternNeedleActionId.ReceiveAdditionalCross,
+                                           front: true,
+                                           cacheRow,
+                                           globAccessor.State.NrOfNeedles,
+                                           false);
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
+                    processingAndErrorStatus.RowId = request.RowId;
+                    processingAndErrorStatus.ErrorParam = "v";
+                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
 
-        //             return false;
-        //         }
-        //         else
-        //         {
-        //             noError = false;
-        //         }
-        //     }
-        // }
+                    return false;
+                }
+                else
+                {
+                    noError = false;
+                }
+            }
+        }
 
-        // if (cacheRow.HasRearNbReceiveFromAdditionalCross)
-        // {
-        //     if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)BedId.Rear, (int)direction, (int)NeedleActionId.RearNaReceiveFromAdditionalCross])
-        //     {
-        //         if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.RearNaReceiveFromAdditionalCross, globAccessor))
-        //         {
-        //             int iNeedleIndex = GetFirstIndexOfNeedleAction(
-        //                                    PatternNeedleActionId.NaReceiveFromAdditionalCross,
-        //                                    front: false,
-        //                                    cacheRow,
-        //                                    globAccessor.State.NrOfNeedles,
-        //                                    false);
-        //             processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
-        //             processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
-        //             processingAndErrorStatus.RowId = request.RowId;
-        //             processingAndErrorStatus.ErrorParam = "^";
-        //             processingAndErrorStatus.ColumnIndex = iNeedleIndex;
-        //             return false;
-        //         }
-        //         else
-        //         {
-        //             noError = false;
-        //         }
-        //     }
-        // }
+        if (cacheRow.HasRearNbReceiveFromAdditionalCross)
+        {
+            if (!globAccessor.McConfigData.CamFunctions[systemIdInCamFunctions, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveFromAdditionalFrontNeedleBed])
+            {
+                if (!CanAnySystemKnitNeedleAction(globAccessor.McConfigData.MaxUsableKnitSys, (int)SmdNeedleBeds.Rear, (int)direction, (int)SysFunction.GiveFromAdditionalFrontNeedleBed, globAccessor))
+                {
+                    int iNeedleIndex = GetFirstIndexOfNeedleAction(
+                                           PatternNeedleActionId.ReceiveAdditionalCross,
+                                           front: false,
+                                           cacheRow,
+                                           globAccessor.State.NrOfNeedles,
+                                           false);
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
+                    processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
+                    processingAndErrorStatus.RowId = request.RowId;
+                    processingAndErrorStatus.ErrorParam = "^";
+                    processingAndErrorStatus.ColumnIndex = iNeedleIndex;
+                    return false;
+                }
+                else
+                {
+                    noError = false;
+                }
+            }
+        }
 
         // A front cast-off outside a transfer row is knitted as a stitch. If the row has
         // not-sunken front stitches, the not-sunken stitch cam is required instead of the plain
