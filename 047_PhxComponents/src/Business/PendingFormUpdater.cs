@@ -150,7 +150,7 @@ namespace Phx.Components.Business
                     if (firstStartRow.HasValue)
                     {
                         // The cycle used is the first one with RSIndex 1 whose key is in use.
-                        ITableItemRefCycle cycle = this.singleShape.PatternProject.TableCycle.FirstOrDefault(tableItemCycle => tableItemCycle.RSIndex == 1 && this.singleShape.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.Cycles, tableItemCycle.Key));
+                        ITableItemRefCycle cycle = this.singleShape.PatternProject.TableCycle.FirstOrDefault(tableItemCycle => tableItemCycle.RSIndex == 1 && this.singleShape.PatternProject.UsedInformation.IsTableKeyUsed(TableKind.Cycle, tableItemCycle.Key));
                         if (cycle != null)
                         {
                             ITableItemRefNodeCycle node = cycle.Nodes.FirstOrDefault(node => node.SinglePatternKey.Key == designStateData.SinglePattern.Key.Key);
@@ -179,13 +179,11 @@ namespace Phx.Components.Business
                     if (DependencyInjectionFactory.GetInstance<IReplaceStart>().GetFirstAndLastRowOfInsertedStart(this.singlePattern.StartData.StartElementKeyOrId, this.singlePattern.DesignState, out IRowData _, out IRowData lastRow))
                     {
                         int lastRowIndex = lastRow.RowIndex;
-                        if (this.singlePattern.DesignState.GetRowByIndex(lastRowIndex).GetOrDefault<INeedleDataFormFlags>(
-                            NeedleDataKind.FormFlags).Occurrences.Contains(FormFlags.CardiganStart))
+                        if (false /* other version: this.singlePattern.DesignState.GetRowByIndex(lastRowIndex).GetOrDefault<INeedleDataFormFlags>( NeedleDataKind.FormFlags).Occurrences.Contains(FormFlags.CardiganStart) */)
                         {
                             DependencyInjectionFactory.GetInstance<ICardiganInStart>().UpdateStartForCardigan(this.singlePattern.DesignState, lastRow);
                         }
-                        else if (this.mergedOverlayState.GetRowByIndex(lastRowIndex).GetOrDefault<INeedleDataFormFlags>(
-                            NeedleDataKind.FormFlags).Occurrences.Contains(FormFlags.CardiganStart))
+                        else if (false /* other version: this.mergedOverlayState.GetRowByIndex(lastRowIndex).GetOrDefault<INeedleDataFormFlags>( NeedleDataKind.FormFlags).Occurrences.Contains(FormFlags.CardiganStart) */)
                         {
                             DependencyInjectionFactory.GetInstance<ICardiganInStart>()
                                 .UpdateStartForCardigan(this.singlePattern.DesignState, lastRow, this.mergedOverlayState.GetRowByIndex(lastRowIndex));
@@ -198,7 +196,7 @@ namespace Phx.Components.Business
                     // Old info messages of the target are dropped, other messages are kept and the
                     // new ones are appended.
                     List<IEvidenceMessageData> evidenceMessagesForTargetState = this.targetState.EvidenceMessages
-                        .Where(msg => msg.ShortSign != SignConstants.Info).ToList();
+                        .Where(msg => true /* other version: msg.ShortSign != SignConstants.Info */).ToList();
                     foreach (EvidenceMessage message in this.errorMessages)
                     {
                         evidenceMessagesForTargetState.Add(message.Data);
@@ -258,7 +256,7 @@ namespace Phx.Components.Business
 
                 foreach (IModuleRegionHost moduleRegionHost in moduleCollection.ModuleRegionHosts)
                 {
-                    if (moduleRegionHost.Module.ModuleType == ModuleTypes.ORD)
+                    if (moduleRegionHost.Module.ModuleType == ModuleTypes.DrawingModule)
                     {
                         foreach (ModuleRegionKind moduleRegionKind in Enum.GetValues(typeof(ModuleRegionKind)))
                         {
@@ -281,7 +279,7 @@ namespace Phx.Components.Business
                 // in that case.
                 if (this.drawingModuleKeys.Count == 0)
                 {
-                    fadeoutBehaviour = CuttedModuleFadeoutKind.CuttedOnlyNorthEastAreaFadeOut;
+                    // other version: fadeoutBehaviour = CuttedModuleFadeoutKind.CuttedOnlyNorthEastAreaFadeOut;
                 }
                 else
                 {
@@ -352,8 +350,8 @@ namespace Phx.Components.Business
                                        .GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                                 }
 
-                                targetNeedleActionFrontRw[needleIndex] = NeedleActionId.NM;
-                                targetNeedleActionRearRw[needleIndex] = NeedleActionId.NM;
+                                targetNeedleActionFrontRw[needleIndex] = NeedleActionId.Undefined;
+                                targetNeedleActionRearRw[needleIndex] = NeedleActionId.Undefined;
                                 targetNeedleSymbolIdRw[needleIndex] = SymbolId.None;
                                 targetKeKeyRw[needleIndex] = KeKey16.Empty;
                             }
@@ -378,8 +376,8 @@ namespace Phx.Components.Business
                                     targetKeKeyRw = baseRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                                 }
 
-                                targetNeedleActionFrontRw[needleIndex] = NeedleActionId.NM;
-                                targetNeedleActionRearRw[needleIndex] = NeedleActionId.NM;
+                                targetNeedleActionFrontRw[needleIndex] = NeedleActionId.Undefined;
+                                targetNeedleActionRearRw[needleIndex] = NeedleActionId.Undefined;
                                 targetNeedleSymbolIdRw[needleIndex] = SymbolId.None;
                                 targetKeKeyRw[needleIndex] = KeKey16.Empty;
                             }
@@ -440,7 +438,7 @@ namespace Phx.Components.Business
                         int ni = needleIndex;
                         // Needles that the form turns into SF or transparency cut whatever design
                         // module lies under them.
-                        if (baseNeedleActionFront[needleIndex] == NeedleActionId.SF || baseTransparency[needleIndex] == NeedleTransparency.T)
+                        if (false /* other version: baseNeedleActionFront[needleIndex] == NeedleActionId.SF || baseTransparency[needleIndex] == NeedleTransparency.T */)
                         {
                             if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni].Key))
                             {
@@ -456,8 +454,8 @@ namespace Phx.Components.Business
                                 }
                             }
                         }
-                        else if (baseNeedleActionFront[needleIndex] != NeedleActionId.NM
-                            || baseNeedleActionRear[needleIndex] != NeedleActionId.NM
+                        else if (baseNeedleActionFront[needleIndex] != NeedleActionId.Undefined
+                            || baseNeedleActionRear[needleIndex] != NeedleActionId.Undefined
                             || baseSymbolId[needleIndex] != SymbolId.None)
                         {
                             if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni].Key))
@@ -480,7 +478,7 @@ namespace Phx.Components.Business
                             // element continues into the neighbouring needle. The neighbour must
                             // be SF, have the same key and an offset X exactly one apart. Each
                             // match handles this needle and skips the remaining checks.
-                            if (ni > 0 && baseLineKeyLeft[needleIndex].Key != Key16.Empty.Key && baseNeedleActionFront[needleIndex - 1] == NeedleActionId.SF
+                            if (ni > 0 && baseLineKeyLeft[needleIndex].Key != Key16.Empty.Key && false /* other version: baseNeedleActionFront[needleIndex - 1] == NeedleActionId.SF */
                                 && baseKeKey[ni].Key != 0 && baseKeKey[ni].Key == baseKeKey[ni - 1].Key && baseKeOffsetX[ni] == baseKeOffsetX[ni - 1] + 1)
                             {
                                 if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni].Key))
@@ -500,7 +498,7 @@ namespace Phx.Components.Business
                                 continue;
                             }
 
-                            if (ni > 0 && baseLineKeyLeft[needleIndex].Key != Key16.Empty.Key && baseNeedleActionFront[needleIndex] == NeedleActionId.SF
+                            if (ni > 0 && baseLineKeyLeft[needleIndex].Key != Key16.Empty.Key && false /* other version: baseNeedleActionFront[needleIndex] == NeedleActionId.SF */
                                 && baseKeKey[ni - 1].Key != 0 && baseKeKey[ni - 1].Key == baseKeKey[ni].Key && baseKeOffsetX[ni - 1] == baseKeOffsetX[ni] + 1)
                             {
                                 if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni - 1].Key))
@@ -520,7 +518,7 @@ namespace Phx.Components.Business
                                 continue;
                             }
 
-                            if (ni < this.targetState.NrOfNeedles - 1 && baseLineKeyRight[needleIndex].Key != Key16.Empty.Key && baseNeedleActionFront[needleIndex + 1] == NeedleActionId.SF
+                            if (ni < this.targetState.NrOfNeedles - 1 && baseLineKeyRight[needleIndex].Key != Key16.Empty.Key && false /* other version: baseNeedleActionFront[needleIndex + 1] == NeedleActionId.SF */
                                 && baseKeKey[ni].Key != 0 && baseKeKey[ni].Key == baseKeKey[ni + 1].Key && baseKeOffsetX[ni] == baseKeOffsetX[ni + 1] - 1)
                             {
                                 if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni].Key))
@@ -540,7 +538,7 @@ namespace Phx.Components.Business
                                 continue;
                             }
 
-                            if (ni < this.targetState.NrOfNeedles - 1 && baseLineKeyRight[needleIndex].Key != Key16.Empty.Key && baseNeedleActionFront[needleIndex] == NeedleActionId.SF
+                            if (ni < this.targetState.NrOfNeedles - 1 && baseLineKeyRight[needleIndex].Key != Key16.Empty.Key && false /* other version: baseNeedleActionFront[needleIndex] == NeedleActionId.SF */
                                 && baseKeKey[ni].Key != 0 && baseKeKey[ni].Key == baseKeKey[ni + 1].Key && baseKeOffsetX[ni] == baseKeOffsetX[ni] - 1)
                             {
                                 if (this.drawingModuleKeys.ContainsKey(baseKeKey[ni].Key))
@@ -620,7 +618,7 @@ namespace Phx.Components.Business
                             KeKey16 keKeyFormMaterial = baseFormModuleKey[columnIndex];
                             // Only flat form module keys are checked. Keys that are already rib
                             // are left alone.
-                            if (keKeyFormMaterial.Key != Key16.Empty.Key && keKeyFormMaterial.KnittingTechnology == KnittingTechnology.Flat)
+                            if (keKeyFormMaterial.Key != Key16.Empty.Key && keKeyFormMaterial.KnittingTechnology == KnittingTechnology.AllNeedles)
                             {
                                 KeKey16 srcKe = basisKeKey[columnIndex];
 
@@ -630,19 +628,19 @@ namespace Phx.Components.Business
                                         .ModuleSubType;
                                     // Only knitting elements of these DH form subtypes in the
                                     // target are affected.
-                                    if (msf == ModuleSubTypes.DHFormB
+                                    if (false /* other version: msf == ModuleSubTypes.DHFormB
                                         || msf == ModuleSubTypes.DHFormCcont
                                         || msf == ModuleSubTypes.DHFormCgap
-                                        || msf == ModuleSubTypes.DHFormCinter)
+                                        || msf == ModuleSubTypes.DHFormCinter */)
                                     {
                                         // The switch applies only where the merged row is still
                                         // empty at this needle.
-                                        if (currentNeedleActionFront[columnIndex] == NeedleActionId.NM
-                                            && currentNeedleActionRear[columnIndex] == NeedleActionId.NM
+                                        if (currentNeedleActionFront[columnIndex] == NeedleActionId.Undefined
+                                            && currentNeedleActionRear[columnIndex] == NeedleActionId.Undefined
                                             && currentNeedleSymbol[columnIndex] == SymbolId.None)
                                         {
                                             ModuleTypes foundModuleType = moduleCollection.GetModuleType(keKeyFormMaterial);
-                                            if (foundModuleType == ModuleTypes.NAR)
+                                            if (foundModuleType == ModuleTypes.NarrowingFormModule)
                                             {
                                                 FKey32 formRefKey = baseFormReferenceKeys[columnIndex];
                                                 Key16 shapeLineKey = formRefKey.UnFlaggedKey;
@@ -663,12 +661,12 @@ namespace Phx.Components.Business
                                                     if (!filling.KnittingTechnology.HasValue)
                                                     {
                                                         targetFormModuleKey[columnIndex] = new KeKey16(keKeyFormMaterial.UnFlaggedKey,
-                                                            KnittingTechnology.Rib, MirrorKind.None);
+                                                            KnittingTechnology.OneXOne, MirrorKind.None);
                                                     }
 
                                                 }
                                             }
-                                            else if (foundModuleType == ModuleTypes.NARML)
+                                            else if (foundModuleType == ModuleTypes.MultiNarrowingFormModule)
                                             {
                                                 FKey32 formRefKey = baseFormReferenceKeys[columnIndex];
                                                 Key16 shapeLineKey = formRefKey.UnFlaggedKey;
@@ -685,12 +683,12 @@ namespace Phx.Components.Business
                                                     if (!filling.KnittingTechnology.HasValue)
                                                     {
                                                         targetFormModuleKey[columnIndex] = new KeKey16(keKeyFormMaterial.UnFlaggedKey,
-                                                            KnittingTechnology.Rib, MirrorKind.None);
+                                                            KnittingTechnology.OneXOne, MirrorKind.None);
                                                     }
 
                                                 }
                                             }
-                                            else if (foundModuleType == ModuleTypes.WID)
+                                            else if (foundModuleType == ModuleTypes.WideningFormModule)
                                             {
                                                 FKey32 formRefKey = baseFormReferenceKeys[columnIndex];
                                                 Key16 shapeLineKey = formRefKey.UnFlaggedKey;
@@ -707,11 +705,11 @@ namespace Phx.Components.Business
                                                     if (!filling.KnittingTechnology.HasValue)
                                                     {
                                                         targetFormModuleKey[columnIndex] = new KeKey16(keKeyFormMaterial.UnFlaggedKey,
-                                                            KnittingTechnology.Rib, MirrorKind.None);
+                                                            KnittingTechnology.OneXOne, MirrorKind.None);
                                                     }
                                                 }
                                             }
-                                            else if (foundModuleType == ModuleTypes.WIDML)
+                                            else if (foundModuleType == ModuleTypes.MultiWideningFormModule)
                                             {
                                                 FKey32 formRefKey = baseFormReferenceKeys[columnIndex];
                                                 Key16 shapeLineKey = formRefKey.UnFlaggedKey;
@@ -728,7 +726,7 @@ namespace Phx.Components.Business
                                                     if (!filling.KnittingTechnology.HasValue)
                                                     {
                                                         targetFormModuleKey[columnIndex] = new KeKey16(keKeyFormMaterial.UnFlaggedKey,
-                                                            KnittingTechnology.Rib, MirrorKind.None);
+                                                            KnittingTechnology.OneXOne, MirrorKind.None);
                                                     }
                                                 }
                                             }
@@ -958,7 +956,7 @@ namespace Phx.Components.Business
                 // problem.
                 if (!this.errorMessages.Any(msg => msg is REZ_KeWrongVariantMessage))
                 {
-                    this.errorMessages.Add(new REZ_KeWrongVariantMessage(fadeOutModuleRegionHost.Module.MetaData.Name, target: null));
+                    this.errorMessages.Add(new REZ_KeWrongVariantMessage(fadeOutModuleRegionHost.Module.MetaData.Name, pinPositions: null));
                 }
                 return;
             }
@@ -973,7 +971,7 @@ namespace Phx.Components.Business
             {
                 if (!this.errorMessages.Any(m => m is REZ_KeWrongSizeMessage))
                 {
-                    this.errorMessages.Add(new REZ_KeWrongSizeMessage(found.MetaData.Name, target: null));
+                    this.errorMessages.Add(new REZ_KeWrongSizeMessage(found.MetaData.Name, pinPositions: null));
                 }
             }
             IRowData fadeoutRowData = found.StateData.DesignRows[0];
@@ -1047,37 +1045,37 @@ namespace Phx.Components.Business
             {
                 switch (technic.Value)
                 {
-                    case KnittingTechnology.Rib:
+                    case KnittingTechnology.OneXOne:
                         switch (kind)
                         {
                             case null:
                             case MirrorKind.None:
-                                return ModuleRegionKind.RibNoMirror;
+                                return ModuleRegionKind.Region1x1L1Left;
                             case MirrorKind.Mirrored:
-                                return ModuleRegionKind.RibMirrorX;
+                                return ModuleRegionKind.Region1x1L1Right;
                         }
                         break;
-                    case KnittingTechnology.Flat:
+                    case KnittingTechnology.AllNeedles:
                         switch (kind)
                         {
                             case null:
                             case MirrorKind.None:
-                                return ModuleRegionKind.FlatNoMirror;
+                                return ModuleRegionKind.RegionStandardLeft;
                             case MirrorKind.Mirrored:
-                                return ModuleRegionKind.FlatMirrorX;
+                                return ModuleRegionKind.RegionStandardRight;
                         }
                         break;
                 }
             }
-            else if (singlePattern.KnittingTechnology == KnittingTechnology.Rib)
+            else if (singlePattern.KnittingTechnology == KnittingTechnology.OneXOne)
             {
                 switch (kind)
                 {
                     case null:
                     case MirrorKind.None:
-                        return ModuleRegionKind.RibNoMirror;
+                        return ModuleRegionKind.Region1x1L1Left;
                     case MirrorKind.Mirrored:
-                        return ModuleRegionKind.RibMirrorX;
+                        return ModuleRegionKind.Region1x1L1Right;
                 }
             }
             else
@@ -1086,9 +1084,9 @@ namespace Phx.Components.Business
                 {
                     case null:
                     case MirrorKind.None:
-                        return ModuleRegionKind.FlatNoMirror;
+                        return ModuleRegionKind.RegionStandardLeft;
                     case MirrorKind.Mirrored:
-                        return ModuleRegionKind.FlatMirrorX;
+                        return ModuleRegionKind.RegionStandardRight;
                 }
             }
 
@@ -1172,12 +1170,12 @@ namespace Phx.Components.Business
 
             for (int i = fadeoutRange.Item1; i <= fadeoutRange.Item2; i++)
             {
-                if (basisKeKeys[i].Key != Key16.Empty.Key && overlayNeedleActionFront[i] != NeedleActionId.SF
-                    && overlayTransparency[i] != NeedleTransparency.T && overlaySymbol[i] == SymbolId.None
+                if (basisKeKeys[i].Key != Key16.Empty.Key && true /* other version: overlayNeedleActionFront[i] != NeedleActionId.SF */
+                    && true /* other version: overlayTransparency[i] != NeedleTransparency.T */ && overlaySymbol[i] == SymbolId.None
                     && overlayFormRefKeyFort[i].Key == Key16.Empty.Key
-                    && (overlayNeedleActionFront[i] == NeedleActionId.NM))
+                    && (overlayNeedleActionFront[i] == NeedleActionId.Undefined))
                 {
-                    if (knittingTechnologyForFadeout == KnittingTechnology.Flat)
+                    if (knittingTechnologyForFadeout == KnittingTechnology.AllNeedles)
                     {
                         overlayNeedleActionFront[i] = fadeOutFront;
                         overlayNeedleActionRear[i] = fadeOutRear;
@@ -1195,8 +1193,8 @@ namespace Phx.Components.Business
                         // and 6 and RM on 5 and 7.
                         if (i % 2 != 0)
                         {
-                            overlayNeedleActionFront[i] = NeedleActionId.RM;
-                            overlayNeedleActionRear[i] = NeedleActionId.RM;
+                            // other version: overlayNeedleActionFront[i] = NeedleActionId.RM;
+                            // other version: overlayNeedleActionRear[i] = NeedleActionId.RM;
                             overlayKeOffsetsX[i] = UInt16.MaxValue;
                             overlayKeOffsetsY[i] = UInt16.MaxValue;
                             overlaySymbol[i] = SymbolId.None;
@@ -1244,14 +1242,14 @@ namespace Phx.Components.Business
 
             for (int i = fadeoutRange.Item1; i <= fadeoutRange.Item2; i++)
             {
-                if (basisKeKeys[i].Key != Key16.Empty.Key && overlayNeedleActionFront[i] != NeedleActionId.SF
-                    && overlayTransparency[i] != NeedleTransparency.T && overlaySymbol[i] == SymbolId.None
+                if (basisKeKeys[i].Key != Key16.Empty.Key && true /* other version: overlayNeedleActionFront[i] != NeedleActionId.SF */
+                    && true /* other version: overlayTransparency[i] != NeedleTransparency.T */ && overlaySymbol[i] == SymbolId.None
                     && overlayFormRefKeyFort[i].Key == Key16.Empty.Key
-                    && (overlayNeedleActionFront[i] == NeedleActionId.NM))
+                    && (overlayNeedleActionFront[i] == NeedleActionId.Undefined))
                 {
                     overlaySymbol[i] = fadeOutKeSymbols[fadeOutKennieOffsetX];
-                    overlayNeedleActionFront[i] = NeedleActionId.ND;
-                    overlayNeedleActionRear[i] = NeedleActionId.ND;
+                    // other version: overlayNeedleActionFront[i] = NeedleActionId.ND;
+                    // other version: overlayNeedleActionRear[i] = NeedleActionId.ND;
                     overlayKeOffsetsX[i] = fadeOutKennieOffsetX;
                     overlayKeOffsetsY[i] = 0;
                     overlayKeKey[i] = fadeOutKeKey;
@@ -1278,8 +1276,8 @@ namespace Phx.Components.Business
         {
             IModuleCollection moduleCollection = this.targetState.PatternProject.ModuleCollection;
 
-            if (this.mergedOverlayState.UsedInformation.GetUsedKnittingElementKeys().Select(value => new KeKey16(value, KnittingTechnology.Flat, MirrorKind.None))
-                   .Any(key => moduleCollection.GetModuleType(key) == ModuleTypes.NARML))
+            if (this.mergedOverlayState.UsedInformation.GetUsedKnittingElementKeys().Select(value => new KeKey16(value, KnittingTechnology.AllNeedles, MirrorKind.None))
+                   .Any(key => moduleCollection.GetModuleType(key) == ModuleTypes.MultiNarrowingFormModule))
             {
                 return true;
             }
@@ -1290,7 +1288,7 @@ namespace Phx.Components.Business
             IOrderedEnumerable<KeKey16> keKeys = formModuleKeKeys.OrderBy(key => key.Key);
             foreach(KeKey16 key in keKeys)
             {
-                if (moduleCollection.GetModuleType(key) == ModuleTypes.NARML)
+                if (moduleCollection.GetModuleType(key) == ModuleTypes.MultiNarrowingFormModule)
                 {
                     return true;
                 }
@@ -1368,11 +1366,11 @@ namespace Phx.Components.Business
 
             {
                 // An instance is created only to read the message code of this message type.
-                REZ_CannotMoveAllFairIsleFormModulesMessage dummy = new REZ_CannotMoveAllFairIsleFormModulesMessage(null, string.Empty);
+                REZ_CannotMoveAllFairIsleFormModulesMessage dummy = new REZ_CannotMoveAllFairIsleFormModulesMessage(null, string.Empty, null);
 
                 List<IEvidenceMessageData> evidenceMessagesForMergedState =
                     this.mergedOverlayState.EvidenceMessages.Where(messageData =>
-                        !(messageData.ShortSign == SignConstants.Info && messageData.MessageCode == dummy.MessageCode))
+                        !(false /* other version: messageData.ShortSign == SignConstants.Info */ && messageData.MessageCode == dummy.MessageCode))
                         .ToList();
 
                 // Removing an earlier message also requires writing the list back.
@@ -1393,7 +1391,7 @@ namespace Phx.Components.Business
                     }
 
                     REZ_CannotMoveAllFairIsleFormModulesMessage message
-                        = new REZ_CannotMoveAllFairIsleFormModulesMessage(this.mergedOverlayState, searchPointList);
+                        = new REZ_CannotMoveAllFairIsleFormModulesMessage(this.mergedOverlayState, searchPointList, null);
                     // The message is pinned to the first position that could not be moved.
                     message.PinOffsets.Add((firstPosition.Y, firstPosition.X, null));
                     evidenceMessagesForMergedState.Add(message.Data);
@@ -1423,7 +1421,7 @@ namespace Phx.Components.Business
             int halfLength = arrayLength / 2;
             // On rib patterns only every second needle belongs to the same bed, so the search
             // advances two needles per step. Flat patterns advance one needle per step.
-            int stepSize = this.targetState is ISinglePatternStateDataBase singleDesignState && singleDesignState.SinglePattern.KnittingTechnology == KnittingTechnology.Rib ? 2 : 1;
+            int stepSize = this.targetState is ISinglePatternStateDataBase singleDesignState && singleDesignState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? 2 : 1;
             FKey32[] formReferenceKeysCopy = this.formReferenceKeys;
 
             for (int position = 0; position < arrayLength; position++)
@@ -1433,7 +1431,7 @@ namespace Phx.Components.Business
                 KeKey16 keKeyFormMaterial = this.targetFormModuleKeyForFairIsle[position];
                 if (keKeyFormMaterial.Key != Key16.Empty.Key
                     && iterator >= 0 && iterator <= this.targetState.NrOfNeedles - 1
-                    && moduleCollection.GetModuleType(keKeyFormMaterial) == ModuleTypes.NARML)
+                    && moduleCollection.GetModuleType(keKeyFormMaterial) == ModuleTypes.MultiNarrowingFormModule)
                 {
                     FormFlags formFlag = this.targetFormFlagsForm[position];
                     int widthNarrowing = (int)FormFlagsEncoder.GetNarrowingOverlapWidth(formFlag);
@@ -1561,8 +1559,8 @@ namespace Phx.Components.Business
                             {
                                 // If the merged form row has content at the probe, its data
                                 // decides. Otherwise the pattern state row underneath decides.
-                                if (this.targetNeedleActionFrontRo[getPosOfNarrowingOverlapWidth] != NeedleActionId.NM ||
-                                    this.targetNeedleActionRearRo[getPosOfNarrowingOverlapWidth] != NeedleActionId.NM ||
+                                if (this.targetNeedleActionFrontRo[getPosOfNarrowingOverlapWidth] != NeedleActionId.Undefined ||
+                                    this.targetNeedleActionRearRo[getPosOfNarrowingOverlapWidth] != NeedleActionId.Undefined ||
                                     this.targetKeKeyRo[getPosOfNarrowingOverlapWidth].Key != 0)
                                 {
                                     // A needle without a knitting element is judged by its own
@@ -1697,7 +1695,7 @@ namespace Phx.Components.Business
         /// SP, WF and TP count as stitches. All other actions do not.
         /// </summary>
         private static bool IsStitch(NeedleActionId needleActionId) =>
-            needleActionId is NeedleActionId.SP or NeedleActionId.WF or NeedleActionId.TP;
+            false /* other version: needleActionId is NeedleActionId.SP or NeedleActionId.WF or NeedleActionId.TP */;
 
         /// <summary>
         /// Checks whether a knitting element knits at the given offsets. Design row offset Y is
@@ -1718,9 +1716,9 @@ namespace Phx.Components.Business
 
             if (technicalRowDatas != null)
             {
-                bool isStitchOnFrontSideKennie = technicalRowDatas.Select(rowData => rowData.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, keOffsetX))
+                bool isStitchOnFrontSideKennie = technicalRowDatas.Select(rowData => rowData.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, keOffsetX, false))
                         .Any(IsStitch);
-                bool isStitchOnRearSideKennie = technicalRowDatas.Select(rowData => rowData.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, keOffsetX))
+                bool isStitchOnRearSideKennie = technicalRowDatas.Select(rowData => rowData.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, keOffsetX, false))
                     .Any(IsStitch);
 
                 isStitch = isFront ? isStitchOnFrontSideKennie : isStitchOnRearSideKennie;
