@@ -35,30 +35,30 @@ namespace Phx.Components.Business
                     // new per-needle array must be added to these fetches, to every copy block, to
                     // the clearing block and to the Set list, or it will stay behind when its
                     // column moves.
-                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>().GetWriteable();
-                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
-                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>().GetWriteable();
-                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>().GetWriteable();
-                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>().GetWriteable();
-                    var offsetY = rowData.GetOrDefault<INeedleDataKeOffsetY>().GetWriteable();
-                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>().GetWriteable();
-                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>().GetWriteable();
-                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>().GetWriteable();
-                    var stitchLengthIndexFront = rowData.GetOrDefault<INeedleDataStitchLengthIndexFront>().GetWriteable();
-                    var stitchLengthIndexRear = rowData.GetOrDefault<INeedleDataStitchLengthIndexRear>().GetWriteable();
-                    var stitchLengthSecondFront = rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>().GetWriteable();
-                    var stitchLengthSecondRear = rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>().GetWriteable();
-                    var sourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>().GetWriteable();
-                    var sourceRow = rowData.GetOrDefault<INeedleDataSourceRow>().GetWriteable();
-                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>().GetWriteable();
-                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>().GetWriteable();
-                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>().GetWriteable();
-                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>().GetWriteable();
-                    var rangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>().GetWriteable();
-                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>().GetWriteable();
-                    var keBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>().GetWriteable();
-                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>().GetWriteable();
+                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
+                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                    var offsetY = rowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                    var stitchLengthIndexFront = rowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+                    var stitchLengthIndexRear = rowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
+                    var stitchLengthSecondFront = rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
+                    var stitchLengthSecondRear = rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
+                    var sourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
+                    var sourceRow = rowData.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
+                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
+                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
+                    var rangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
+                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+                    var keBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
                     // Target of the rightmost column. Column c lands at (c - firstColumnInside) *
                     // (stretchFactor + 1) + firstColumnInside. With firstColumnInside 0,
                     // lastColumnInside 9 and stretchFactor 1, column 9 goes to 18 and 19, and
@@ -156,12 +156,12 @@ namespace Phx.Components.Business
                             var columnData = state.GetColumnByIndex(source);
                             if (columnData != null)
                             {
-                                var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>();
+                                var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                                 if (controlDataColumnCycles.Keys.Length > 0)
                                 {
-                                    state.GetColumnByIndex(side).Set<IControlDataColumnCycles>(controlDataColumnCycles.GetWriteable());
-                                    state.GetColumnByIndex(side + 1).Set<IControlDataColumnCycles>(controlDataColumnCycles.GetWriteable());
-                                    columnData.Set<IControlDataColumnCycles>(null);
+                                    state.GetColumnByIndex(side).Set(ControlDataKind.ColumnCycles, controlDataColumnCycles.GetWriteable());
+                                    state.GetColumnByIndex(side + 1).Set(ControlDataKind.ColumnCycles, controlDataColumnCycles.GetWriteable());
+                                    columnData.Set(ControlDataKind.ColumnCycles, null);
                                 }
                             }
                         }
@@ -222,11 +222,11 @@ namespace Phx.Components.Business
                                 var columnData = state.GetColumnByIndex(source);
                                 if (columnData != null)
                                 {
-                                    var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>();
+                                    var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                                     if (controlDataColumnCycles.Keys.Length > 0)
                                     {
-                                        state.GetColumnByIndex(side + 2).Set<IControlDataColumnCycles>(controlDataColumnCycles.GetWriteable());
-                                        columnData.Set<IControlDataColumnCycles>(null);
+                                        state.GetColumnByIndex(side + 2).Set(ControlDataKind.ColumnCycles, controlDataColumnCycles.GetWriteable());
+                                        columnData.Set(ControlDataKind.ColumnCycles, null);
                                     }
                                 }
                             }
@@ -301,37 +301,37 @@ namespace Phx.Components.Business
                         var columnData = state.GetColumnByIndex(firstColumnInside);
                         if (columnData != null)
                         {
-                            var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>();
+                            var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                             if (controlDataColumnCycles.Keys.Length > 0)
                             {
-                                state.GetColumnByIndex(firstColumnInside + 1).Set<IControlDataColumnCycles>(controlDataColumnCycles.GetWriteable());
+                                state.GetColumnByIndex(firstColumnInside + 1).Set(ControlDataKind.ColumnCycles, controlDataColumnCycles.GetWriteable());
                             }
                         }
                     }
-                    rowData.Set<INeedleDataSymbolId>(symbolId);
-                    rowData.Set<INeedleDataKeKey>(keKey);
-                    rowData.Set<INeedleDataKeOffsetX>(offsetX);
-                    rowData.Set<INeedleDataKeOffsetY>(offsetY);
-                    rowData.Set<INeedleDataColorIndexFront>(colorIndexFront);
-                    rowData.Set<INeedleDataColorIndexRear>(colorIndexRear);
-                    rowData.Set<INeedleDataNeedleActionFront>(needleActionFront);
-                    rowData.Set<INeedleDataNeedleActionRear>(needleActionRear);
-                    rowData.Set<INeedleDataSystemModificationFront>(systemModificationFront);
-                    rowData.Set<INeedleDataSystemModificationRear>(systemModificationRear);
-                    rowData.Set<INeedleDataStitchLengthIndexFront>(stitchLengthIndexFront);
-                    rowData.Set<INeedleDataStitchLengthIndexRear>(stitchLengthIndexRear);
-                    rowData.Set<INeedleDataStitchLengthSecondFront>(stitchLengthSecondFront);
-                    rowData.Set<INeedleDataStitchLengthSecondRear>(stitchLengthSecondRear);
-                    rowData.Set<INeedleDataSourceNeedle>(sourceNeedle);
-                    rowData.Set<INeedleDataSourceRow>(sourceRow);
-                    rowData.Set<INeedleDataFormModuleKey>(keKeyModule);
-                    rowData.Set<INeedleDataFormFlags>(keKeyModuleFlags);
-                    rowData.Set<INeedleDataFormFlagsL1>(flags);
-                    rowData.Set<INeedleDataJacquardKey>(jacquardKeys);
-                    rowData.Set<INeedleDataRangeMarks>(rangeMarks);
-                    rowData.Set<INeedleDataTransparency>(transparency);
-                    rowData.Set<INeedleDataFormBorderColorKey>(keBorderColor);
-                    rowData.Set<INeedleDataFormMarkKey>(keTileMark);
+                    rowData.Set(NeedleDataKind.SymbolId, symbolId);
+                    rowData.Set(NeedleDataKind.KeKey, keKey);
+                    rowData.Set(NeedleDataKind.KeOffsetX, offsetX);
+                    rowData.Set(NeedleDataKind.KeOffsetY, offsetY);
+                    rowData.Set(NeedleDataKind.ColorIndexFront, colorIndexFront);
+                    rowData.Set(NeedleDataKind.ColorIndexRear, colorIndexRear);
+                    rowData.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
+                    rowData.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
+                    rowData.Set(NeedleDataKind.SystemModificationFront, systemModificationFront);
+                    rowData.Set(NeedleDataKind.SystemModificationRear, systemModificationRear);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexFront, stitchLengthIndexFront);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexRear, stitchLengthIndexRear);
+                    rowData.Set(NeedleDataKind.StitchLengthSecondFront, stitchLengthSecondFront);
+                    rowData.Set(NeedleDataKind.StitchLengthSecondRear, stitchLengthSecondRear);
+                    rowData.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
+                    rowData.Set(NeedleDataKind.SourceRow, sourceRow);
+                    rowData.Set(NeedleDataKind.FormModuleKey, keKeyModule);
+                    rowData.Set(NeedleDataKind.FormFlags, keKeyModuleFlags);
+                    rowData.Set(NeedleDataKind.FormFlagsL1, flags);
+                    rowData.Set(NeedleDataKind.JacquardKey, jacquardKeys);
+                    rowData.Set(NeedleDataKind.NeedleRangeMarks, rangeMarks);
+                    rowData.Set(NeedleDataKind.Transparency, transparency);
+                    rowData.Set(NeedleDataKind.FormBorderColorKey, keBorderColor);
+                    rowData.Set(NeedleDataKind.FormMarkKey, keTileMark);
                     // Column cycles have now been moved; later rows only shift their own
                     // per-needle arrays.
                     controlSequenceStepShapeKeyInterpreted = true;
@@ -343,21 +343,21 @@ namespace Phx.Components.Business
                 // first pass.
                 foreach (IRowData rowData in state.Rows.Where(entry => entry.RowIndex >= firstRowIndex && entry.RowIndex <= lastRowIndex))
                 {
-                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>().GetWriteable();
-                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
-                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>().GetWriteable();
-                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>().GetWriteable();
-                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>().GetWriteable();
-                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>().GetWriteable();
-                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>().GetWriteable();
-                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>().GetWriteable();
-                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>().GetWriteable();
-                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>().GetWriteable();
-                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>().GetWriteable();
-                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>().GetWriteable();
-                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>().GetWriteable();
-                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>().GetWriteable();
+                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
+                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
+                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
+                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
+                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     // Last index to scan. With lastColumnInside 9 and stretchFactor 1 this is 19,
                     // the right copy of column 9 when firstColumnInside is 0. In shape-to-pattern
                     // mode the width did not grow, so the scan ends at lastColumnInside.
@@ -645,21 +645,21 @@ namespace Phx.Components.Business
                     }
                     if (removeReason)
                     {
-                        rowData.Set<INeedleDataColorIndexFront>(colorIndexFront);
-                        rowData.Set<INeedleDataColorIndexRear>(colorIndexRear);
+                        rowData.Set(NeedleDataKind.ColorIndexFront, colorIndexFront);
+                        rowData.Set(NeedleDataKind.ColorIndexRear, colorIndexRear);
                     }
-                    rowData.Set<INeedleDataSymbolId>(symbolId);
-                    rowData.Set<INeedleDataNeedleActionFront>(needleActionFront);
-                    rowData.Set<INeedleDataNeedleActionRear>(needleActionRear);
-                    rowData.Set<INeedleDataSystemModificationFront>(systemModificationFront);
-                    rowData.Set<INeedleDataSystemModificationRear>(systemModificationRear);
-                    rowData.Set<INeedleDataKeOffsetX>(offsetX);
-                    rowData.Set<INeedleDataFormModuleKey>(keKeyModule);
-                    rowData.Set<INeedleDataFormFlags>(keKeyModuleFlags);
-                    rowData.Set<INeedleDataFormFlagsL1>(flags);
-                    rowData.Set<INeedleDataJacquardKey>(jacquardKeys);
-                    rowData.Set<INeedleDataFormMarkKey>(keTileMark);
-                    rowData.Set<INeedleDataTransparency>(transparency);
+                    rowData.Set(NeedleDataKind.SymbolId, symbolId);
+                    rowData.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
+                    rowData.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
+                    rowData.Set(NeedleDataKind.SystemModificationFront, systemModificationFront);
+                    rowData.Set(NeedleDataKind.SystemModificationRear, systemModificationRear);
+                    rowData.Set(NeedleDataKind.KeOffsetX, offsetX);
+                    rowData.Set(NeedleDataKind.FormModuleKey, keKeyModule);
+                    rowData.Set(NeedleDataKind.FormFlags, keKeyModuleFlags);
+                    rowData.Set(NeedleDataKind.FormFlagsL1, flags);
+                    rowData.Set(NeedleDataKind.JacquardKey, jacquardKeys);
+                    rowData.Set(NeedleDataKind.FormMarkKey, keTileMark);
+                    rowData.Set(NeedleDataKind.Transparency, transparency);
                 }
             }
             else
@@ -670,30 +670,30 @@ namespace Phx.Components.Business
                 var controlSequenceStepShapeKeyInterpreted = false;
                 foreach (IRowData rowData in state.Rows.Where(entry => entry.RowIndex >= firstRowIndex && entry.RowIndex <= lastRowIndex))
                 {
-                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>().GetWriteable();
-                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
-                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>().GetWriteable();
-                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>().GetWriteable();
-                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>().GetWriteable();
-                    var offsetY = rowData.GetOrDefault<INeedleDataKeOffsetY>().GetWriteable();
-                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>().GetWriteable();
-                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>().GetWriteable();
-                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>().GetWriteable();
-                    var stitchLengthIndexFront = rowData.GetOrDefault<INeedleDataStitchLengthIndexFront>().GetWriteable();
-                    var stitchLengthIndexRear = rowData.GetOrDefault<INeedleDataStitchLengthIndexRear>().GetWriteable();
-                    var stitchLengthSecondFront = rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>().GetWriteable();
-                    var stitchLengthSecondRear = rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>().GetWriteable();
-                    var sourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>().GetWriteable();
-                    var sourceRow = rowData.GetOrDefault<INeedleDataSourceRow>().GetWriteable();
-                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>().GetWriteable();
-                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>().GetWriteable();
-                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>().GetWriteable();
-                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>().GetWriteable();
-                    var rangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>().GetWriteable();
-                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>().GetWriteable();
-                    var keBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>().GetWriteable();
-                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>().GetWriteable();
+                    var symbolId = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                    var needleActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var needleActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                    var systemModificationFront = rowData.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                    var systemModificationRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
+                    var offsetX = rowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                    var offsetY = rowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+                    var keKey = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+                    var colorIndexFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    var colorIndexRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                    var stitchLengthIndexFront = rowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+                    var stitchLengthIndexRear = rowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
+                    var stitchLengthSecondFront = rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
+                    var stitchLengthSecondRear = rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
+                    var sourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
+                    var sourceRow = rowData.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
+                    var keKeyModule = rowData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                    var keKeyModuleFlags = rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+                    var flags = rowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
+                    var jacquardKeys = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
+                    var rangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
+                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
+                    var keBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+                    var keTileMark = rowData.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
                     // First target. Every target lies left of its source, so walking left to right
                     // reads each source before it is overwritten. With firstColumnInside 0 the
                     // moves are 2 to 1, 4 to 2, 6 to 3.
@@ -766,11 +766,11 @@ namespace Phx.Components.Business
                             var columnData = state.GetColumnByIndex(source);
                             if (columnData != null)
                             {
-                                var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>();
+                                var controlDataColumnCycles = columnData.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                                 if (controlDataColumnCycles.Keys.Length > 0)
                                 {
-                                    state.GetColumnByIndex(side).Set<IControlDataColumnCycles>(controlDataColumnCycles.GetWriteable());
-                                    columnData.Set<IControlDataColumnCycles>(null);
+                                    state.GetColumnByIndex(side).Set(ControlDataKind.ColumnCycles, controlDataColumnCycles.GetWriteable());
+                                    columnData.Set(ControlDataKind.ColumnCycles, null);
                                 }
                             }
                             // The dropped column at source + 1 loses its cycles without passing
@@ -778,36 +778,36 @@ namespace Phx.Components.Business
                             columnData = state.GetColumnByIndex(source + 1);
                             if (columnData != null)
                             {
-                                columnData.Set<IControlDataColumnCycles>(null);
+                                columnData.Set(ControlDataKind.ColumnCycles, null);
                             }
                         }
 
                         side++;
                     }
-                    rowData.Set<INeedleDataSymbolId>(symbolId);
-                    rowData.Set<INeedleDataKeKey>(keKey);
-                    rowData.Set<INeedleDataKeOffsetX>(offsetX);
-                    rowData.Set<INeedleDataKeOffsetY>(offsetY);
-                    rowData.Set<INeedleDataColorIndexFront>(colorIndexFront);
-                    rowData.Set<INeedleDataColorIndexRear>(colorIndexRear);
-                    rowData.Set<INeedleDataNeedleActionFront>(needleActionFront);
-                    rowData.Set<INeedleDataNeedleActionRear>(needleActionRear);
-                    rowData.Set<INeedleDataSystemModificationFront>(systemModificationFront);
-                    rowData.Set<INeedleDataSystemModificationRear>(systemModificationRear);
-                    rowData.Set<INeedleDataStitchLengthIndexFront>(stitchLengthIndexFront);
-                    rowData.Set<INeedleDataStitchLengthIndexRear>(stitchLengthIndexRear);
-                    rowData.Set<INeedleDataStitchLengthSecondFront>(stitchLengthSecondFront);
-                    rowData.Set<INeedleDataStitchLengthSecondRear>(stitchLengthSecondRear);
-                    rowData.Set<INeedleDataSourceNeedle>(sourceNeedle);
-                    rowData.Set<INeedleDataSourceRow>(sourceRow);
-                    rowData.Set<INeedleDataFormModuleKey>(keKeyModule);
-                    rowData.Set<INeedleDataFormFlags>(keKeyModuleFlags);
-                    rowData.Set<INeedleDataFormFlagsL1>(flags);
-                    rowData.Set<INeedleDataJacquardKey>(jacquardKeys);
-                    rowData.Set<INeedleDataRangeMarks>(rangeMarks);
-                    rowData.Set<INeedleDataTransparency>(transparency);
-                    rowData.Set<INeedleDataFormBorderColorKey>(keBorderColor);
-                    rowData.Set<INeedleDataFormMarkKey>(keTileMark);
+                    rowData.Set(NeedleDataKind.SymbolId, symbolId);
+                    rowData.Set(NeedleDataKind.KeKey, keKey);
+                    rowData.Set(NeedleDataKind.KeOffsetX, offsetX);
+                    rowData.Set(NeedleDataKind.KeOffsetY, offsetY);
+                    rowData.Set(NeedleDataKind.ColorIndexFront, colorIndexFront);
+                    rowData.Set(NeedleDataKind.ColorIndexRear, colorIndexRear);
+                    rowData.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
+                    rowData.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
+                    rowData.Set(NeedleDataKind.SystemModificationFront, systemModificationFront);
+                    rowData.Set(NeedleDataKind.SystemModificationRear, systemModificationRear);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexFront, stitchLengthIndexFront);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexRear, stitchLengthIndexRear);
+                    rowData.Set(NeedleDataKind.StitchLengthSecondFront, stitchLengthSecondFront);
+                    rowData.Set(NeedleDataKind.StitchLengthSecondRear, stitchLengthSecondRear);
+                    rowData.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
+                    rowData.Set(NeedleDataKind.SourceRow, sourceRow);
+                    rowData.Set(NeedleDataKind.FormModuleKey, keKeyModule);
+                    rowData.Set(NeedleDataKind.FormFlags, keKeyModuleFlags);
+                    rowData.Set(NeedleDataKind.FormFlagsL1, flags);
+                    rowData.Set(NeedleDataKind.JacquardKey, jacquardKeys);
+                    rowData.Set(NeedleDataKind.NeedleRangeMarks, rangeMarks);
+                    rowData.Set(NeedleDataKind.Transparency, transparency);
+                    rowData.Set(NeedleDataKind.FormBorderColorKey, keBorderColor);
+                    rowData.Set(NeedleDataKind.FormMarkKey, keTileMark);
                     // Column cycles have now been moved; later rows only shift their own
                     // per-needle arrays.
                     controlSequenceStepShapeKeyInterpreted = true;

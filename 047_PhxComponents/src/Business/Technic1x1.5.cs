@@ -32,22 +32,22 @@ namespace Phx.Components.Business
             HashSet<Position<int>> noKeRegion = new HashSet<Position<int>>();
             foreach (var rowEntry in state.Rows.Where(entry => entry.RowIndex >= this.firstRowOfRegion && entry.RowIndex <= this.lastRowOfRegion))
             {
-                var needleDataStates = rowEntry.GetOrDefault<INeedleDataSymbolId>().GetWriteable();
+                var needleDataStates = rowEntry.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 
-                var needleDataKeOffsetY = rowEntry.GetOrDefault<INeedleDataKeOffsetY>().GetWriteable();
-                var needleDataKeOffsetX = rowEntry.GetOrDefault<INeedleDataKeOffsetX>().GetWriteable();
-                var needleDataKeKey = rowEntry.GetOrDefault<INeedleDataKeKey>().GetWriteable();
-                var needleDataColorFront = rowEntry.GetOrDefault<INeedleDataColorIndexFront>().GetWriteable();
-                var needleDataColorRear = rowEntry.GetOrDefault<INeedleDataColorIndexRear>().GetWriteable();
-                var needleDataStitchFront = rowEntry.GetOrDefault<INeedleDataStitchLengthIndexFront>().GetWriteable();
-                var needleDataStitchRear = rowEntry.GetOrDefault<INeedleDataStitchLengthIndexRear>().GetWriteable();
-                var needleDataStitchSecondFront = rowEntry.GetOrDefault<INeedleDataStitchLengthSecondFront>().GetWriteable();
-                var needleDataStitchSecondRear = rowEntry.GetOrDefault<INeedleDataStitchLengthSecondRear>().GetWriteable();
+                var needleDataKeOffsetY = rowEntry.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+                var needleDataKeOffsetX = rowEntry.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                var needleDataKeKey = rowEntry.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+                var needleDataColorFront = rowEntry.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                var needleDataColorRear = rowEntry.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                var needleDataStitchFront = rowEntry.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+                var needleDataStitchRear = rowEntry.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
+                var needleDataStitchSecondFront = rowEntry.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
+                var needleDataStitchSecondRear = rowEntry.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
 
-                var needleDataActionFront = rowEntry.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                var needleDataActionRear = rowEntry.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
-                var needleDataFrontSystemModification = rowEntry.GetOrDefault<INeedleDataSystemModificationFront>().GetWriteable();
-                var needleDataRearSystemModification = rowEntry.GetOrDefault<INeedleDataSystemModificationRear>().GetWriteable();
+                var needleDataActionFront = rowEntry.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                var needleDataActionRear = rowEntry.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+                var needleDataFrontSystemModification = rowEntry.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                var needleDataRearSystemModification = rowEntry.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
                 // The scan starts at the first inside column and stops before the last needle, so
                 // that needle is never cleared.
@@ -137,7 +137,7 @@ namespace Phx.Components.Business
             HashSet<Key16> jacKeysToCheck = new HashSet<Key16>();
             foreach (var entry in state.Rows.Where(entry => entry.RowIndex >= this.firstRowOfRegion && entry.RowIndex <= this.lastRowOfRegion))
             {
-                var needleData = entry.GetOrDefault<INeedleDataJacquardKey>().GetWriteable();
+                var needleData = entry.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
                 needleData.Occurrences.ForEach(a => jacKeysToCheck.Add(a.UnFlaggedKey));
 
                 for (int i = 0; i < needleData.Length; i++)
@@ -189,8 +189,8 @@ namespace Phx.Components.Business
 
             foreach (var rowEntry in state.Rows.Where(entry => entry.RowIndex >= firstRowIndex && entry.RowIndex <= lastRowIndex))
             {
-                var needleDataActionFront = rowEntry.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                var needleDataActionRear = rowEntry.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
+                var needleDataActionFront = rowEntry.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                var needleDataActionRear = rowEntry.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
                 for (int i = this.firstColumnInside; i <= this.lastColumnInside; i++)
                 {
@@ -252,8 +252,8 @@ namespace Phx.Components.Business
         {
             foreach (var rowData in insertedRows)
             {
-                var needleDataActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>().GetWriteable();
-                var needleDataActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>().GetWriteable();
+                var needleDataActionFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                var needleDataActionRear = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
                 for (int i = 0; i < needleDataActionFront.Length; i++)
                 {
@@ -302,7 +302,7 @@ namespace Phx.Components.Business
 
             foreach (var entry in this.designState.Rows.Where(entry => entry.RowIndex >= this.firstRowOfRegion && entry.RowIndex <= this.lastRowOfRegion))
             {
-                var caColorRowControlData = entry.GetOrDefault<IControlDataCA>().GetWriteable();
+                var caColorRowControlData = entry.GetOrDefault<IControlDataCA>(ControlDataKind.CA).GetWriteable();
                 bool replaced = false;
                 if (caColorRowControlData.Key.HasValue)
                 {
