@@ -394,8 +394,8 @@ namespace Phx.Components.Business
                             actRowData.ClearNeedles(0, insertedCntBefore, false, this.needleData);
                             actNeedleActionFront.Fill(0, insertedCntBefore, needleAction);
                             actNeedleActionRear.Fill(0, insertedCntBefore, needleAction);
-                            actColorIndexFront.Fill(0, insertedCntBefore, 0);
-                            actColorIndexRear.Fill(0, insertedCntBefore, 0);
+                            actColorIndexFront.Fill(0, insertedCntBefore, (Key16)0);
+                            actColorIndexRear.Fill(0, insertedCntBefore, (Key16)0);
                             actSystemModificationFront.Fill(0, insertedCntBefore, SystemModificationKind.NoSysMod);
                             actSystemModificationRear.Fill(0,insertedCntBefore, SystemModificationKind.NoSysMod);
 
@@ -404,8 +404,8 @@ namespace Phx.Components.Business
                                 needleAction);
                             actNeedleActionRear.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter,
                                 needleAction);
-                            actColorIndexFront.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter, 0);
-                            actColorIndexRear.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter, 0);
+                            actColorIndexFront.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter, (Key16)0);
+                            actColorIndexRear.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter, (Key16)0);
                             actSystemModificationFront.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter,
                             SystemModificationKind.NoSysMod);
                                 actSystemModificationRear.Fill(destLastPos + insertedCntBefore + 1, insertedCntAfter,

@@ -46,8 +46,8 @@ namespace Phx.Components.Business {
         var rs = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
         // set Outside management
-        f.Fill(firstNeedle, count, NeedleActionId.Outside);
-        r.Fill(firstNeedle, count, NeedleActionId.Outside);
+        f.Fill(firstNeedle, count, NeedleActionId.OutsideForm);
+        r.Fill(firstNeedle, count, NeedleActionId.OutsideForm);
         fc.Fill(firstNeedle, count, (Key16)0);
         rc.Fill(firstNeedle, count, (Key16)0);
         fs.Fill(firstNeedle, count, SystemModificationKind.None);

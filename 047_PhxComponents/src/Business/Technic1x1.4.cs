@@ -4,7 +4,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.KnittingElements;
-using static Phx.Components.Data.PatternData.State.TechnicFirstLevelBase;
+// using static Phx.Components.Data.PatternData.State.TechnicFirstLevelBase; (declared nowhere; nothing in this piece is read through it)
 
 namespace Phx.Components.Business
 {

@@ -13,7 +13,7 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Infrastructure;
     using Phx.Components.UI.Dialogs.Common;
-    using Phx.Components.UI.Dialogs.WpfDialogs;
+    // using Phx.Components.UI.Dialogs.WpfDialogs; (declared nowhere; the message box is PhxMessageBox of UI.Dialogs.Common)
     using Phx.Extensions;
     using Phx.Translation;
 
@@ -60,13 +60,13 @@ namespace Phx.Components.Business
                         // Every per-needle channel is zeroed or defaulted together, so no colour,
                         // stitch length, action or system value outlives the cleared element.
                         needleDataStates[i] = 0;
-                        needleDataColorFront[i] = 0;
-                        needleDataColorRear[i] = 0;
+                        needleDataColorFront[i] = (Key16)0;
+                        needleDataColorRear[i] = (Key16)0;
                         needleDataKeKey[i] = KeKey16.Empty;
                         needleDataKeOffsetX[i] = 0;
                         needleDataKeOffsetY[i] = 0;
-                        needleDataStitchFront[i] = 0;
-                        needleDataStitchRear[i] = 0;
+                        needleDataStitchFront[i] = (Key16)0;
+                        needleDataStitchRear[i] = (Key16)0;
                         needleDataStitchSecondFront[i] = 0;
                         needleDataStitchSecondRear[i] = 0;
                         needleDataActionFront[i] = 0;

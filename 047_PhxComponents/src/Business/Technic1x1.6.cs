@@ -429,7 +429,7 @@ namespace Phx.Components.Business
             // Tile keys come from the front reference row and symbols from the rear one; both
             // arrays are indexed by needle.
             caState.GetRowByIndex(refRowFront).GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorTileIndex);
-            _ = caState.GetRowByIndex(refRowRear).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] colorSymbols);
+            caState.GetRowByIndex(refRowRear).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] colorSymbols);
 
             Dictionary<int, List<PhxSpan<int>>> partPosToStretch = new();
 

@@ -127,13 +127,13 @@ namespace Phx.Components.Business
                         {
                             regionKindOld = ModuleRegionKind.OpenFront;
                             regionKindNew = ModuleRegionKind.OpenFrontAndBackFk;
-                            keInfo.newKey = new KeKey16(keyKind.UnFlaggedKey, KnittingTechnology.full_1x1, MirrorKind.RightSide);
+                            keInfo.newKey = new KeKey16(keyKind.UnFlaggedKey, KnittingTechnology.OneXOne, MirrorKind.RightSide);
                         }
                         else if (keyKind.ModuleRegionKind == ModuleRegionKind.None)
                         {
                             regionKindOld = ModuleRegionKind.None;
                             regionKindNew = ModuleRegionKind.OpenBoth;
-                            keInfo.newKey = new KeKey16(keyKind.UnFlaggedKey, KnittingTechnology.full_1x1, MirrorKind.None);
+                            keInfo.newKey = new KeKey16(keyKind.UnFlaggedKey, KnittingTechnology.OneXOne, MirrorKind.None);
                         }
                         else if (keyKind.ModuleRegionKind == ModuleRegionKind.OpenBoth)
                         {
@@ -401,7 +401,7 @@ namespace Phx.Components.Business
                 {
                     // The technique is switched before the jacquard, colour arrangement and
                     // element replacement steps and before the pending form code, which reads it.
-                    singlePattern.KnittingTechnology = KnittingTechnology.full_1x1;
+                    singlePattern.KnittingTechnology = KnittingTechnology.OneXOne;
                 }
                 else
                 {
@@ -489,7 +489,7 @@ namespace Phx.Components.Business
                     }
 
                     pendingForm.SetLocation(singlePattern.DesignState.GetColumnByIndex(pendingColumnIndex), singlePattern.DesignState.GetRowByIndex(pendingForm.RowIndexOfAnchor));
-                    DependencyInjectionFactory.GetInstance<IUpdatePendingFormService>().UpdateForm(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.full_1x1);
+                    DependencyInjectionFactory.GetInstance<IUpdatePendingFormService>().UpdateForm(pendingForm.SingleShape, pendingForm, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne);
                 }
 
                 // we could have module forms above the module .. they must be adjusted!!
@@ -508,7 +508,7 @@ namespace Phx.Components.Business
                             rows[i] = designState.CreateUnattachedRow(false);
                             rows[i].IsInsertedForStartInPendingForm = true;
                         }
-                        if (singlePattern.KnittingTechnology == KnittingTechnology.full_1x1)
+                        if (singlePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                         {
                             // New rows in 1x1 get float data before insertion, so they match the
                             // converted rows.
@@ -557,14 +557,14 @@ namespace Phx.Components.Business
                 // direction. The global functions are then rebuilt from the project.
                 if (singlePattern.Configuration.SintralFunctionCombTheadKey.Key != Key16.Empty.Key)
                 {
-                    var sintralFunctionResource = singlePattern.Configuration.PatternProject.TableGlobalSintralFunctionCall.FirstOrDefault(it => it.TableItemId == singlePattern.Configuration.SintralFunctionCombTheadKey);
+                    var sintralFunctionResource = singlePattern.Configuration.PatternProject.TableGlobalSintralFunctionCall.FirstOrDefault(it => it.Key == singlePattern.Configuration.SintralFunctionCombTheadKey);
                     sintralFunctions.UnloadSintralUsedTableKeys(sintralFunctionResource);
                     singlePattern.Configuration.SintralFunctionCombTheadKey = Key16.Empty;
                 }
 
                 if (singlePattern.Configuration.SintralFunctionKnittingPieceTransition.Key != Key16.Empty.Key)
                 {
-                    var sintralFunctionResource =singlePattern.Configuration.PatternProject.TableGlobalSintralFunctionCall.FirstOrDefault(it => it.TableItemId == singlePattern.Configuration.SintralFunctionKnittingPieceTransition);
+                    var sintralFunctionResource =singlePattern.Configuration.PatternProject.TableGlobalSintralFunctionCall.FirstOrDefault(it => it.Key == singlePattern.Configuration.SintralFunctionKnittingPieceTransition);
                     sintralFunctions.UnloadSintralUsedTableKeys(sintralFunctionResource);
                     singlePattern.Configuration.SintralFunctionKnittingPieceTransition = Key16.Empty;
                 }
@@ -584,7 +584,7 @@ namespace Phx.Components.Business
                         if (rowIndex < limitRowIndex)
                         {
                             SelectionKind[] needleData = kvp.Value;
-                            if (needleData.Contains(SelectionKind.Selected))
+                            if (needleData.Contains(SelectionKind.Selection))
                             {
                                 var selectionRowData = designState.GetRowByIndex(rowIndex);
                                 var selectionNeedleDataSelection = selectionRowData
@@ -597,12 +597,12 @@ namespace Phx.Components.Business
                                 for (int i = 0; i < needleData.Length; i++)
                                 {
                                     int newNeedlePos = i * 2;
-                                    if (needleData[i] == SelectionKind.Selected)
+                                    if (needleData[i] == SelectionKind.Selection)
                                     {
-                                        newSelection2X2[newNeedlePos] = SelectionKind.Selected;
+                                        newSelection2X2[newNeedlePos] = SelectionKind.Selection;
                                         if (newNeedlePos + 1 < newSelection2X2.Length)
                                         {
-                                            newSelection2X2[newNeedlePos + 1] = SelectionKind.Selected;
+                                            newSelection2X2[newNeedlePos + 1] = SelectionKind.Selection;
                                         }
                                     }
                                 }
@@ -622,7 +622,7 @@ namespace Phx.Components.Business
                         if (rowIndex < limitRowIndex)
                         {
                             SelectionKind[] needleData = kvp.Value;
-                            if (needleData.Contains(SelectionKind.Selected))
+                            if (needleData.Contains(SelectionKind.Selection))
                             {
                                 var selectionRowData = designState.GetRowByIndex(rowIndex);
                                 var selectionNeedleDataSelection = selectionRowData
@@ -634,9 +634,9 @@ namespace Phx.Components.Business
                                 for (int i = 0; i < needleData.Length; i += 2)
                                 {
                                     int newNeedlePos = i / 2;
-                                    if (needleData[i] == SelectionKind.Selected)
+                                    if (needleData[i] == SelectionKind.Selection)
                                     {
-                                        newSelection1X1[newNeedlePos] = SelectionKind.Selected;
+                                        newSelection1X1[newNeedlePos] = SelectionKind.Selection;
                                     }
                                 }
                                 selectionNeedleDataSelection.CloseDirectData(true);
