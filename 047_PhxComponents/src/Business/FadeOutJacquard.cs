@@ -488,7 +488,7 @@ namespace Phx.Components.Business
 		/// </summary>
 		private bool IsInsertablePosition(int targetPos, IRowData row)
 		{
-			return !this.UseSelection || row.IsRowSelected || ((row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)[targetPos] & SelectionKind.Selected) == SelectionKind.Selected) || this.selectedColumnInfo[targetPos];
+			return !this.UseSelection || row.IsRowSelected || ((row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)[targetPos] & SelectionKind.Selection) == SelectionKind.Selection) || this.selectedColumnInfo[targetPos];
 		}
 
 		private void ProcessInternal(IReadOnlyList<IRowData> rowsOfDesignState)
@@ -2044,14 +2044,14 @@ namespace Phx.Components.Business
 						max = Math.Max(max, stateOfDesign.Columns.Last(a => a.IsColumnSelected).ColumnNumber - 1);
 					}
 
-					if (selectionRow.Occurrences.Any(e => (e & SelectionKind.Selected) == SelectionKind.Selected))
+					if (selectionRow.Occurrences.Any(e => (e & SelectionKind.Selection) == SelectionKind.Selection))
 					{
 						// If single positions are selected,
 						// their minimum and maximum from their first and last index
 						// in the array to the column indices of the pattern
 						// are included in the amount to be processed.
-						min = Math.Min(min, selectionRow.IndexOf(selectionRow.First(a => (a & SelectionKind.Selected) == SelectionKind.Selected)));
-						max = Math.Max(max, selectionRow.LastIndexOf(selectionRow.Last(a => (a & SelectionKind.Selected) == SelectionKind.Selected)));
+						min = Math.Min(min, selectionRow.IndexOf(selectionRow.First(a => (a & SelectionKind.Selection) == SelectionKind.Selection)));
+						max = Math.Max(max, selectionRow.LastIndexOf(selectionRow.Last(a => (a & SelectionKind.Selection) == SelectionKind.Selection)));
 					}
 
 					// Take(max - min) leaves out the needle at max itself. With min 2 and max 5,
