@@ -205,7 +205,7 @@ namespace Phx.Components.Business.Importers.M1Import
 						// CacheOption OnLoad decodes the whole image during EndInit, so the
 						// MemoryStream can be disposed when the using block ends. Freeze makes the
 						// bitmap read-only.
-						using (MemoryStream ms = new MemoryStream(ArrayBase64.FromBase64<byte>(node_.Value)))
+						using (MemoryStream ms = new MemoryStream(ArrayBase64.FromBase64<byte>(node_.Value, false)))
 						{
 							BitmapImage bitmap = new BitmapImage();
 							bitmap.BeginInit();
@@ -605,7 +605,7 @@ namespace Phx.Components.Business.Importers.M1Import
 					case "patternpartdbrefvlguid": VlGuidPatternPart = Guid.Parse(node_.Value.Trim("{} \t\r\n".ToCharArray()).Substring(0, 36)); break;
 					case "patternpartdbrefguid": DbRefGuidPatternPart = Guid.Parse(node_.Value.Trim("{} \t\r\n".ToCharArray()).Substring(0, 36)); break;
 					case "bitmap":
-						using (MemoryStream ms = new MemoryStream(ArrayBase64.FromBase64<byte>(node_.Value)))
+						using (MemoryStream ms = new MemoryStream(ArrayBase64.FromBase64<byte>(node_.Value, false)))
 						{
 							BitmapImage bitmap = new BitmapImage();
 							bitmap.BeginInit();

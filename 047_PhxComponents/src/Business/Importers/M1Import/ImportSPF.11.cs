@@ -265,7 +265,7 @@ namespace Phx.Components.Business.Importers.M1Import
 										ycData.visualRow = Convert.ToInt32(updository.Value);
 										break;
 									case "YcColor":
-										ycData.aYcDefinitionColors = ArrayBase64.FromBase64<Key16>(updository.Value);
+										ycData.aYcDefinitionColors = ArrayBase64.FromBase64<Key16>(updository.Value, false);
 										break;
 									case "srcVisualRow":
 									case "SrcVisualRow":
@@ -338,7 +338,7 @@ namespace Phx.Components.Business.Importers.M1Import
 					{
 						if (ds.Name.ToString() == "KwColKnittingLayer")
 						{
-							byte[] arBytes = ArrayBase64.FromBase64<byte>(ds.Value);
+							byte[] arBytes = ArrayBase64.FromBase64<byte>(ds.Value, false);
 							for (int i = 0; i < arBytes.Length; i++)
 							{
 								var kwLayerRef = this.currentStateData.Columns[i].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
@@ -429,7 +429,7 @@ namespace Phx.Components.Business.Importers.M1Import
 												break;
 											case "AnnotationBitmap":
 												using (System.IO.MemoryStream memoryStream =
-													new System.IO.MemoryStream(ArrayBase64.FromBase64<byte>(updoAttrib.Value)))
+													new System.IO.MemoryStream(ArrayBase64.FromBase64<byte>(updoAttrib.Value, false)))
 												{
 													commentBitmap = new BitmapImage();
 													commentBitmap.BeginInit();

@@ -33,20 +33,20 @@ namespace Phx.Components.Business.Importers.M1Import
  {
  case "m1needlepositionflags":
  //In deq-file, file contains this informations as 3 bits of int array
- needleFlags = ArrayBase64.FromBase64<byte>(currentNode.Value);
+ needleFlags = ArrayBase64.FromBase64<byte>(currentNode.Value, false);
  break;
  // Both element names load the same front action array.
  case "needleactionfront_4devore1sys":
  case "needleactionfront":
 
  INeedleDataBaseRw needleActionFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleActionFront);
- needleActionFront.Set(ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value));
+ needleActionFront.Set(ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
  break;
 
  case "needleactionrear":
  INeedleDataBaseRw needleActionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleActionRear);
- needleActionRear.Set(ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value));
+ needleActionRear.Set(ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
  break;
 
@@ -57,7 +57,7 @@ namespace Phx.Components.Business.Importers.M1Import
  // Devore flags are added to the existing rear system modification data, so values already present
  // on other needles are kept.
  INeedleDataSystemModificationRearRw needleSystemModificationRear = currentRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
- NeedleActionId[] needleActionRearArray = ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value);
+ NeedleActionId[] needleActionRearArray = ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value, false);
  for (int i=0; i < needleActionRearArray.Length; i++)
  {
  // Act and Out on the rear bed mark the needle as a Devore1System needle; the action itself stays
@@ -87,7 +87,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
 
  INeedleDataBaseRw needleColorFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexFront);
- Key16[] needlesColorFrone = ArrayBase64.FromBase64<Key16>(currentNode.Value);
+ Key16[] needlesColorFrone = ArrayBase64.FromBase64<Key16>(currentNode.Value, false);
  if (needleFlags != null)
  {
  for (int i = 0; i < needleFlags.Length; i++)
@@ -111,7 +111,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
 
  INeedleDataBaseRw needleColorRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexRear);
- Key16[] needlesColorRear = ArrayBase64.FromBase64<Key16>(currentNode.Value);
+ Key16[] needlesColorRear = ArrayBase64.FromBase64<Key16>(currentNode.Value, false);
  if (needleFlags != null)
  {
  for (int i = 0; i < needleFlags.Length; i++)
@@ -126,13 +126,13 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "needleflags4processca":
  CustomMetaDataItem item1 = new CustomMetaDataItem();
- item1.Value = ArrayBase64.FromBase64<byte>(currentNode.Value);
+ item1.Value = ArrayBase64.FromBase64<byte>(currentNode.Value, false);
  currentRow.MetaData.SetCustomMetaData("NeedleFlags4ProcessCa",item1);
  break;
 
  case "formpartcolor4processca":
  CustomMetaDataItem item2 = new CustomMetaDataItem();
- item2.Value = ArrayBase64.FromBase64<short>(currentNode.Value);
+ item2.Value = ArrayBase64.FromBase64<short>(currentNode.Value, false);
  currentRow.MetaData.SetCustomMetaData("FormPartColor4ProcessCa",item2);
  break;
 
@@ -142,47 +142,47 @@ namespace Phx.Components.Business.Importers.M1Import
  // The precondition link array is stored twice: as rear color keys and as module numbers, each
  // decoded from the same base64 text.
  INeedleDataBaseRw needleColorPreconditionFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexRear);
- needleColorPreconditionFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
+ needleColorPreconditionFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ColorIndexRear, needleColorPreconditionFront);
 
  INeedleDataBaseRw needleColorPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleNumber);
- needleColorPreconditionRear.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value));
+ needleColorPreconditionRear.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ModuleNumber, needleColorPreconditionRear);
  break;
 
  case "preconditionmoduleoffsetx":
  // The offset array is stored both as front color keys and as ModuleOffsetX.
  INeedleDataBaseRw precondrementOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexFront);
- precondrementOffsetX.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
+ precondrementOffsetX.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ColorIndexFront, precondrementOffsetX);
 
  INeedleDataBaseRw needleModulOffsetXPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetX);
- needleModulOffsetXPreconditionRear.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value));
+ needleModulOffsetXPreconditionRear.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ModuleOffsetX, needleModulOffsetXPreconditionRear);
  break;
 
  case "modulenumber":
  INeedleDataBaseRw needleColorPreconditionRear1 = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleNumber);
- needleColorPreconditionRear1.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value));
+ needleColorPreconditionRear1.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ModuleNumber, needleColorPreconditionRear1);
  break;
 
  case "moduleoffsetx":
  INeedleDataBaseRw needleModulOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetX);
- needleModulOffsetX.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value));
+ needleModulOffsetX.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ModuleOffsetX, needleModulOffsetX);
  break;
 
  case "moduleoffsety":
  INeedleDataBaseRw needleModulOffsetY = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetY);
- needleModulOffsetY.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value));
+ needleModulOffsetY.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ModuleOffsetY, needleModulOffsetY);
  break;
 
  case "auxsymbols":
  // The SetEx call passes true, unlike the plain Set used elsewhere.
  INeedleDataSymbolIdRw needleRowContentKind = currentRow.Create<INeedleDataSymbolIdRw>(NeedleDataKind.RowContentKind);
- needleRowContentKind.Set(ArrayBase64.FromBase64<SymbolId>(currentNode.Value));
+ needleRowContentKind.Set(ArrayBase64.FromBase64<SymbolId>(currentNode.Value, false));
  currentRow.SetEx(NeedleDataKind.RowContentKind, needleRowContentKind, true);
  //To be downward compatiple, detect designrows if current module is not a preconditionmodule or a lead-in module.
  if (this.currentModuleData != null
@@ -238,32 +238,32 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "npsfront":
  INeedleDataBaseRw needleNPSlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPSListFront);
- needleNPSlistFront.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value));
+ needleNPSlistFront.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NPSListFront, needleNPSlistFront);
  break;
 
  case "npsrear":
  INeedleDataBaseRw needleNPSlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPSListRear);
- needleNPSlistRear.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value));
+ needleNPSlistRear.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NPSListRear, needleNPSlistRear);
  break;
 
  case "npfront":
  INeedleDataBaseRw needleNPlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPListFront);
- needleNPlistFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
+ needleNPlistFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NPListFront, needleNPlistFront);
  break;
 
  case "nprear":
  INeedleDataBaseRw needleNPlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPListRear);
- needleNPlistRear.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
+ needleNPlistRear.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NPListRear, needleNPlistRear);
  break;
 
  case "formmodulekey":
  case "shape":
  INeedleDataBaseRw needleShape = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleShape);
- needleShape.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value));
+ needleShape.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NeedleShape, needleShape);
  break;
 
@@ -276,13 +276,13 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "masrcvisrow":
  INeedleDataBaseRw needleMaschineVisibleState = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.MachineRowState);
- needleMaschineVisibleState.Set(ArrayBase64.FromBase64<UInt32>(currentNode.Value));
+ needleMaschineVisibleState.Set(ArrayBase64.FromBase64<UInt32>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.MachineRowState, needleMaschineVisibleState);
  break;
 
  case "needlerangemarks":
  INeedleDataRangeMarksRw needleRangeMarks = currentRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
- needleRangeMarks.Set(ArrayBase64.FromBase64<NeedleRangeMark>(currentNode.Value));
+ needleRangeMarks.Set(ArrayBase64.FromBase64<NeedleRangeMark>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.NeedleRangeMarks, needleRangeMarks);
  break;
 
@@ -291,7 +291,7 @@ namespace Phx.Components.Business.Importers.M1Import
  INeedleDataTransparencyRw needleTransparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
  INeedleDataFormBorderColorKeyRw needleLayer4BorderKeys = currentRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 
- Key16[] keys = ArrayBase64.FromBase64<Key16>(currentNode.Value);
+ Key16[] keys = ArrayBase64.FromBase64<Key16>(currentNode.Value, false);
  NeedleTransparency[] transparencies = new NeedleTransparency[keys.Length];
  bool somethingChanged = false;
  // Stops at the shorter of the key array and the existing transparency array; entries beyond that
@@ -321,7 +321,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "formmarkkey":
  INeedleDataFormMarkKeyRw needleLayer4MarkKeys = currentRow.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
- needleLayer4MarkKeys.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value));
+ needleLayer4MarkKeys.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.FormMarkKey, needleLayer4MarkKeys);
  break;
 

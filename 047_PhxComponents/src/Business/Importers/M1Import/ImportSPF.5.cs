@@ -84,7 +84,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     // The copy below fills the last NrOfRows-of-transition rows, counted from the
                     // end of the combined module.
                     combinedModule.StateData.InsertRows(combinedModule.StateData.NrOfRows - 1,
-                        transitionModule.StateData.NrOfRows, useUndoFunctions: false);
+                        transitionModule.StateData.NrOfRows, true, false, false);
                     // Taken after the insert, so this reads the visual row number of the new last
                     // row. Transition visual rows are shifted by it, and transition element
                     // references in the pattern are shifted by the same amount later on.
@@ -203,12 +203,12 @@ namespace Phx.Components.Business.Importers.M1Import
                 combinedModule.StateData.InsertNeedles(0, 1, false, false, false);
                 InsertTechnicRow(combinedModule, int.MinValue, combinedModule.StateData.NrOfNeedles,
                     new[] { (SymbolId)2530 },
-                    SymbolId.NotDefined, new SymbolId[] { }, 1, useUndoFunctions: false);
+                    SymbolId.NotDefined, new SymbolId[] { }, 1);
                 InsertTechnicRow(combinedModule, 0, combinedModule.StateData.NrOfNeedles, new[] { (SymbolId)2520 },
-                    SymbolId.NotDefined, new SymbolId[] { (SymbolId)2521, (SymbolId)0 }, 2, useUndoFunctions: false);
+                    SymbolId.NotDefined, new SymbolId[] { (SymbolId)2521, (SymbolId)0 }, 2);
 
                 InsertTechnicRow(combinedModule, 1, combinedModule.StateData.NrOfNeedles, new[] { (SymbolId)2522 },
-                    SymbolId.NotDefined, new SymbolId[] { }, 3, useUndoFunctions: false);
+                    SymbolId.NotDefined, new SymbolId[] { }, 3);
 
 
                 // Colours needles 1 to NrOfNeedles-3 of technical row 2.
