@@ -13,6 +13,15 @@ namespace Phx.Components.Technic
 {
   internal partial class CaCloneData
   {
+        // Another version's repetition range marks, kept as in-memory kinds of the clone's repeat ranges
+        // (never written into needle data; NeedleRangeMark is walked and has no such members).
+        private const NeedleRangeMark StartRepetitionRow = (NeedleRangeMark)0xF0;
+        private const NeedleRangeMark EndRepetitionRow = (NeedleRangeMark)0xF1;
+        private const NeedleRangeMark StartRepetition = (NeedleRangeMark)0xF2;
+        private const NeedleRangeMark EndRepetition = (NeedleRangeMark)0xF3;
+        // Another version's "no range mark" of a row: the start value of the in-memory RangeMarkType array.
+        private const FixedDalranixRowRangeMarkKeyValues NoRangeMark = (FixedDalranixRowRangeMarkKeyValues)0;
+
         public class CaShapeArea
         {
             #region Felder
@@ -955,10 +964,9 @@ namespace Phx.Components.Technic
                       for (int j = cs.CaColorColumns.Start; j < cs.CaColorColumns.Start + cs.CaColorColumns.Count; j++)
                       {
                           bool doAddRange = false;
-                          if ((this.CachesOfNeedleData[i].NeedleRangeMarksCache[j] == NeedleRangeMark.StartRepetitionRow)
-                              || (this.CachesOfNeedleData[i].NeedleRangeMarksCache[j] == NeedleRangeMark.EndRepetitionRow)
-                              || (this.CachesOfNeedleData[i].NeedleRangeMarksCache[j] == NeedleRangeMark.StartRepetition)
-                              || (this.CachesOfNeedleData[i].NeedleRangeMarksCache[j] == NeedleRangeMark.EndRepetition))
+                          // other version: the stored repetition marks (this.CachesOfNeedleData[i].NeedleRangeMarksCache[j] ==
+                          // StartRepetitionRow / EndRepetitionRow / StartRepetition / EndRepetition)
+                          if (false /* other version: stored repetition marks */)
                           {
 
                               int actLoopId = loopId;
@@ -988,7 +996,7 @@ namespace Phx.Components.Technic
                                       doAddRange = true;
                                       // Only a new start row opens the current loop id. Other
                                       // kinds inherit the loop of the preceding range.
-                                      actLoopId = currentNeedleRangeMark == NeedleRangeMark.StartRepetitionRow
+                                      actLoopId = currentNeedleRangeMark == StartRepetitionRow
                                                       ? loopId : cs.RepeatRanges.Last().VerticalLoopId;
 
                                       // diese Prüfung ist hier gut aufgehoben : 
@@ -996,7 +1004,7 @@ namespace Phx.Components.Technic
                                       // die alternative Wiederhohlung fängt links, aber nicht in der ersten Spalte an
                                       // auf diese Weise kann eine alternative Wiederhohlung sowohl hinter als auch vor einem normelen Rapport legen
                                       // wird für das rechts-nach-links-Diagramm gebraucht
-                                      if (currentNeedleRangeMark == NeedleRangeMark.EndRepetition
+                                      if (currentNeedleRangeMark == EndRepetition
                                           && loopId == actLoopId)
                                       {
                                           loopId++;
@@ -1008,7 +1016,7 @@ namespace Phx.Components.Technic
                                   // Marks before the first start row of a segment are ignored.
                                   // Every segment's ranges therefore begin with
                                   // StartRepetitionRow.
-                                  if (currentNeedleRangeMark != NeedleRangeMark.StartRepetitionRow)
+                                  if (currentNeedleRangeMark != StartRepetitionRow)
                                   {
                                       continue;
                                   }
@@ -1019,7 +1027,7 @@ namespace Phx.Components.Technic
                               hasData = true;
                               // XOffset is the column distance to the previous range's start. A
                               // start row always has offset 0.
-                              int distanceToLastRange = currentNeedleRangeMark == NeedleRangeMark.StartRepetitionRow || !cs.RepeatRanges.Any()
+                              int distanceToLastRange = currentNeedleRangeMark == StartRepetitionRow || !cs.RepeatRanges.Any()
                                                   ? 0 : j - cs.RepeatRanges[cs.RepeatRanges.Count - 1].HorizontalSpan.Start;
 
                               if (doAddRange)
@@ -1059,7 +1067,7 @@ namespace Phx.Components.Technic
                               }
                           }
 
-                          if (lastRange.RepeatRangeKind == NeedleRangeMark.StartRepetition)
+                          if (lastRange.RepeatRangeKind == StartRepetition)
                           {
                               if (lastRange.BindOffKind == CaSegment.BindOffKind.Undefined)
                               {
@@ -1080,7 +1088,7 @@ namespace Phx.Components.Technic
                                   }
                               }
                           }
-                          else if (lastRange.RepeatRangeKind == NeedleRangeMark.EndRepetition)
+                          else if (lastRange.RepeatRangeKind == EndRepetition)
                           {
                               // Course and kind are fixed once an end repetition follows at least
                               // three earlier ranges. The values are taken from the range just
@@ -1134,7 +1142,7 @@ namespace Phx.Components.Technic
                                       {
                                           cs.RepeatRanges[k].XOffset = 0;
                                       }
-                                      if (cs.RepeatRanges[k].RepeatRangeKind == NeedleRangeMark.StartRepetitionRow)
+                                      if (cs.RepeatRanges[k].RepeatRangeKind == StartRepetitionRow)
                                       {
                                           break;
                                       }
@@ -2341,13 +2349,13 @@ namespace Phx.Components.Technic
                                                cs.RepeatRanges.Where(rr =>
                                                                          rr.VerticalLoopId == currentLoop &&
                                                                          rr.RepeatRangeKind ==
-                                                                         NeedleRangeMark.EndRepetitionRow)).ToList();
+                                                                         EndRepetitionRow)).ToList();
               List<CaSegment.RepeatRange> endRanges =
                   this.Segments.SelectMany(cs =>
                                                cs.RepeatRanges.Where(rr =>
                                                                          rr.VerticalLoopId == currentLoop &&
                                                                          rr.RepeatRangeKind ==
-                                                                         NeedleRangeMark.EndRepetition)).ToList();
+                                                                         EndRepetition)).ToList();
               changeRanges.Sort((a, b) => a.VerticalSpan.Start - b.VerticalSpan.Start);
               endRanges.Sort((a, b) => a.VerticalSpan.Start - b.VerticalSpan.Start);
               // First() throws if a loop has no end repetition or no end repetition row.
@@ -2390,7 +2398,7 @@ namespace Phx.Components.Technic
                           orderRow.ErrorCodes.Add(ProcessUnitExpandCa.ErrorCodeBindOff.PatternWidthMinSimpleRepetitionCnt);
                       }
 
-                      var rangeMarkToColor = caSegment.RepeatRanges.First(rr => rr.RepeatRangeKind == NeedleRangeMark.StartRepetitionRow);
+                      var rangeMarkToColor = caSegment.RepeatRanges.First(rr => rr.RepeatRangeKind == StartRepetitionRow);
                       if (orderRow.DestColumnCntInPattern < rangeMarkToColor.HorizontalSpan.Count)
                       {
                           orderRow.DoChange = false;
@@ -2417,13 +2425,13 @@ namespace Phx.Components.Technic
                       var hasPatternRange =
                           caSegment.RepeatRanges.FirstOrDefault(rr => rr.VerticalLoopId == currentLoop &&
                                                                       rr.RepeatRangeKind ==
-                                                                      NeedleRangeMark.StartRepetition);
+                                                                      StartRepetition);
                       if (hasPatternRange != null)
                       {
                           var endRange =
                               caSegment.RepeatRanges.FirstOrDefault(rr => rr.VerticalLoopId == currentLoop &&
                                                                           rr.RepeatRangeKind ==
-                                                                          NeedleRangeMark.EndRepetition);
+                                                                          EndRepetition);
 
                           // Rechnungen wegen XOffset checken
                           if (hasPatternRange.BindOffKind == CaSegment.BindOffKind.FastBindOffL0)
@@ -2578,7 +2586,7 @@ namespace Phx.Components.Technic
                           {
                               switch (currentRepRange.RepeatRangeKind)
                               {
-                                  case NeedleRangeMark.StartRepetitionRow:
+                                  case StartRepetitionRow:
                                       // The area's repetition data is computed once, at the first
                                       // start row of a loop, and reused for all later rows of that
                                       // loop in this column.
@@ -2591,7 +2599,7 @@ namespace Phx.Components.Technic
                                           var startRanges =
                                               repRangeList.First(rr =>
                                                                      rr.RepeatRangeKind ==
-                                                                     NeedleRangeMark.StartRepetition);
+                                                                     StartRepetition);
                                           int totalRackingAmount = 0;
                                           sbyte rackingAmountToUseInLastRowOfStartRange = 0;
                                           if (currentRepRange.BindOffKind ==
@@ -2599,7 +2607,7 @@ namespace Phx.Components.Technic
                                           {
                                               var endRanges = repRangeList.First(rr =>
                                                                                      rr.RepeatRangeKind ==
-                                                                                     NeedleRangeMark.EndRepetition);
+                                                                                     EndRepetition);
                                               // Repetitions for fast bind-off L0: (target - |start
                                               // racking| - |end racking|) / |start racking|. For
                                               // example (40 - 4 - 4) / 4 = 8.
@@ -2669,7 +2677,7 @@ namespace Phx.Components.Technic
                                           (currentRepRange.HorizontalSpan.Start - orderForCurrentAreaInCa.StartColumnInCa);
                                       suppressKnitIn = false;
                                       break;
-                                  case NeedleRangeMark.EndRepetitionRow:
+                                  case EndRepetitionRow:
                                       if (orderForCurrentAreaInCa.DoChange)
                                       {
                                           cntChangeRange = currentBindOffAreaCache.CntRepetitions;
@@ -2682,7 +2690,7 @@ namespace Phx.Components.Technic
                                           (currentRepRange.HorizontalSpan.Start - orderForCurrentAreaInCa.StartColumnInCa);
                                       destNeedlePosOffsetAfterSrcChange += currentBindOffAreaCache.RackingAmountToUseInLastRowOfStartRange;
                                       break;
-                                  case NeedleRangeMark.StartRepetition:
+                                  case StartRepetition:
                                       if (orderForCurrentAreaInCa.DoChange)
                                       {
                                           cntChangeRange = currentBindOffAreaCache.CntRepetitions;
@@ -2698,7 +2706,7 @@ namespace Phx.Components.Technic
                                       // back into the inserted gap above it.
                                       destRowIndexWithoutOffset -= srcRowIndex >= verticalRepeatRanges[currentRepRange.VerticalLoopId].LowerEndRangeRowIndex ? rowOffset : 0;
                                       break;
-                                  case NeedleRangeMark.EndRepetition:
+                                  case EndRepetition:
                                       if (currentRepRange.BindOffKind == CaSegment.BindOffKind.FastBindOffL0)
                                       {
                                           destNeedlePosOffsetAfterSrcChange += (currentRepRange.HorizontalSpan.Start - orderForCurrentAreaInCa.StartColumnInCa);
@@ -2725,7 +2733,7 @@ namespace Phx.Components.Technic
                           {
                               switch (currentRepRange.RepeatRangeKind)
                               {
-                                  case NeedleRangeMark.StartRepetitionRow:
+                                  case StartRepetitionRow:
                                       if (currentBindOffAreaCache == null)
                                       {
                                           var repRangeList = colorSegment.RepeatRanges
@@ -2735,7 +2743,7 @@ namespace Phx.Components.Technic
                                           var startRanges =
                                               repRangeList.First(rr =>
                                                                      rr.RepeatRangeKind ==
-                                                                     NeedleRangeMark.StartRepetition);
+                                                                     StartRepetition);
                                           int totalRackingAmount = 0;
                                           sbyte rackingAmountToUseInLastRowOfStartRange = 0;
                                           if (currentRepRange.BindOffKind ==
@@ -2743,7 +2751,7 @@ namespace Phx.Components.Technic
                                           {
                                               var endRanges = repRangeList.First(rr =>
                                                                                      rr.RepeatRangeKind ==
-                                                                                     NeedleRangeMark.EndRepetition);
+                                                                                     EndRepetition);
                                               cntChangeRange =
                                                   (orderForCurrentAreaInCa.DestColumnCntInPattern -
                                                    Math.Abs(startRanges.AmountOfRelativRacking) -
@@ -2807,7 +2815,7 @@ namespace Phx.Components.Technic
                                            orderForCurrentAreaInCa.ChangeColumnCntOfSegment);
                                       suppressKnitIn = true;
                                       break;
-                                  case NeedleRangeMark.EndRepetitionRow:
+                                  case EndRepetitionRow:
                                       if (orderForCurrentAreaInCa.DoChange)
                                       {
                                           cntChangeRange = currentBindOffAreaCache.CntRepetitions;
@@ -2819,7 +2827,7 @@ namespace Phx.Components.Technic
                                            orderForCurrentAreaInCa.ChangeColumnCntOfSegment);
                                       destNeedlePosOffsetAfterSrcChange -= currentBindOffAreaCache.RackingAmountToUseInLastRowOfStartRange;
                                       break;
-                                  case NeedleRangeMark.StartRepetition:
+                                  case StartRepetition:
                                       if (orderForCurrentAreaInCa.DoChange)
                                       {
                                           cntChangeRange = currentBindOffAreaCache.CntRepetitions;
@@ -2832,7 +2840,7 @@ namespace Phx.Components.Technic
                                       destNeedlePosOffsetAfterSrcChange -=currentBindOffAreaCache.RackingAmountToUseInLastRowOfStartRange;
                                       destRowIndexWithoutOffset -= srcRowIndex >= verticalRepeatRanges[currentRepRange.VerticalLoopId].LowerEndRangeRowIndex ? rowOffset : 0;
                                       break;
-                                  case NeedleRangeMark.EndRepetition:
+                                  case EndRepetition:
                                       if (currentRepRange.BindOffKind == CaSegment.BindOffKind.FastBindOffL0)
                                       {
                                           destNeedlePosOffsetAfterSrcChange +=
@@ -2888,7 +2896,7 @@ namespace Phx.Components.Technic
 
                               if (currentRepRange.BindOffKind == CaSegment.BindOffKind.FastBindOffL0)
                               {
-                                  if (currentRepRange.RepeatRangeKind == NeedleRangeMark.StartRepetitionRow)
+                                  if (currentRepRange.RepeatRangeKind == StartRepetitionRow)
                                   {
                                       // Only the last row of the start row range carries the
                                       // racking, signed by the course.
@@ -2899,7 +2907,7 @@ namespace Phx.Components.Technic
                                                                                     -currentBindOffAreaCache.RackingAmountToUseInLastRowOfStartRange);
                                       }
                                   }
-                                  else if (currentRepRange.RepeatRangeKind == NeedleRangeMark.StartRepetition)
+                                  else if (currentRepRange.RepeatRangeKind == StartRepetition)
                                   {
                                       int countCombinedDestRows = i;
                                       if (tmpRackingAmount > 0)
@@ -3619,7 +3627,8 @@ namespace Phx.Components.Technic
 
                       this.CachesOfNeedleData[destRowIndex].CopyDirectData(srcClone.CachesOfNeedleData[copySpan.SrcRowIndex],
                                                                      copySpan.SrcSpan.Start, copySpan.DestNeedlePos,
-                                                                     copySpan.SrcSpan.Count, needleDataKinds);
+                                                                     copySpan.SrcSpan.Count, needleDataKinds,
+                                                                     new Key16(0), ExpandCaData.LayerInfo.Undefined);
                       for (int j = 0; j < copySpan.SrcSpan.Count; j++)
                       {
                           this.CachesOfNeedleData[destRowIndex].UsedNeedleDataKind[copySpan.DestNeedlePos + j] =
@@ -3695,7 +3704,7 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            if (this.RangeMarkType.All(rm => rm == FixedDalranixRowRangeMarkKeyValues.None))
+            if (this.RangeMarkType.All(rm => rm == NoRangeMark))
             {
                 return;
             }
@@ -3731,7 +3740,7 @@ namespace Phx.Components.Technic
                     while (tmpRowIndex < this.CachesOfControlData.Length &&
                            this.RangeMarkType[tmpRowIndex] == FixedDalranixRowRangeMarkKeyValues.FollowUpRacking)
                     {
-                        this.RangeMarkType[tmpRowIndex] = FixedDalranixRowRangeMarkKeyValues.None;
+                        this.RangeMarkType[tmpRowIndex] = NoRangeMark;
                         tmpRowIndex++;
                     }
                     hasRackingOffsetUpdate = true;
@@ -3740,7 +3749,7 @@ namespace Phx.Components.Technic
                 {
                     while (tmpRowIndex < this.CachesOfControlData.Length && this.RangeMarkType[tmpRowIndex] == FixedDalranixRowRangeMarkKeyValues.RepetitionUntilVlVrMax)
                     {
-                        this.RangeMarkType[tmpRowIndex] = FixedDalranixRowRangeMarkKeyValues.None;
+                        this.RangeMarkType[tmpRowIndex] = NoRangeMark;
                         tmpRowIndex++;
                     }
                 }

@@ -373,7 +373,7 @@ namespace Phx.Components.Technic
                                             // filled.
                                             controlDataCacheFilled = false;
                                             needleDataCacheFilled = false;
-                                            needDatas = new NeedleDataKind[] { NeedleDataKind.SourceRowRear, NeedleDataKind.SourceRow };
+                                            needDatas = new NeedleDataKind[] { /* other version: NeedleDataKind.SourceRowRear, */ NeedleDataKind.SourceRow };
                                             copyRefRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out formFlags);
                                             foreach (PhxSpan<int> foundColumn in FindSpansInPattern(colorSearchSegment.JacKey, replacementColors, actJackquardBuffer, actKnittingRepeatColorIndexFrontBuffer, formFlags, tmpAreaPosInReferencedRowLeft, tmpAreaPosInReferencedRowRight, colorSearchSegment.IsOutsideForm))
                                             {
@@ -396,7 +396,7 @@ namespace Phx.Components.Technic
                                                     // Any other row supplies all of its used control
                                                     // data.
                                                     useControlData = isAdditionalRow ?
-                                                                     copyRefRow.UsedControlData.Where(cdk => cdk == ControlDataKind.NeedleAction || cdk == ControlDataKind.NeedleRuleFront || cdk == ControlDataKind.NeedleRuleRear || cdk == ControlDataKind.CarriageDirection || cdk == ControlDataKind.CA || cdk == ControlDataKind.EChannelCr || cdk == ControlDataKind.EChannelKd).ToArray() :
+                                                                     copyRefRow.UsedControlData.Where(cdk => false /* other version: cdk == ControlDataKind.NeedleAction */ || false /* other version: cdk == ControlDataKind.NeedleRuleFront */ || false /* other version: cdk == ControlDataKind.NeedleRuleRear */ || cdk == ControlDataKind.CarriageDirection || cdk == ControlDataKind.CA || false /* other version: cdk == ControlDataKind.EChannelCr */ || false /* other version: cdk == ControlDataKind.EChannelKd */).ToArray() :
                                                                      copyRefRow.UsedControlData.ToArray();
 
                                                     CacheDestRowData.ControlDataCache.OriginalRow = copyRefRow;
