@@ -477,9 +477,9 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     caClone.CachesOfNeedleData[row].SymbolIdCache[pos + cnt * 2 + 1] =
                         SymbolId.N_Masche;
                     caClone.CachesOfNeedleData[row].NaFrontCache[pos + cnt * 2 + 1] =
-                        NeedleActionId.Strickend;
+                        NeedleActionId.Stitch; // Strickend ("knitting"), as Knitting -> Stitch
                     caClone.CachesOfNeedleData[row].NaRearCache[pos + cnt * 2 + 1] =
-                        NeedleActionId.Strickend;
+                        NeedleActionId.Stitch; // Strickend ("knitting"), as Knitting -> Stitch
                 }
 
                 cnt++;
