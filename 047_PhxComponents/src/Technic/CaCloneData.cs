@@ -709,7 +709,7 @@ namespace Phx.Components.Technic
                           {
                               segment.SearchColors.Add(key16);
                           }
-                          segment.IsJacAndStitchLengthUseFromKe = tableSource.StitchLengthUsage == JacquardUseOfStitchLength.UseFromKe;
+                          segment.IsJacAndStitchLengthUseFromKe = tableSource.StitchLengthUsage == JacquardUseOfStitchLength.FromKe;
                           
                       }
 

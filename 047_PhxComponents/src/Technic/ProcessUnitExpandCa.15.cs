@@ -86,7 +86,7 @@ namespace Phx.Components.Technic
                                 var custom = srcRow.MetaData.GetCustomMetaData("OriginalRow");
                                 if (custom != null)
                                 {
-                                    var fData = ((IRowData)custom.Value).GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleForm);
+                                    var fData = ((IRowData)custom.Value).GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
                                     // The border check runs only when at least one needle carries
                                     // a gore, tech or cut-edge flag. Rows without these flags are
                                     // skipped.
@@ -117,7 +117,7 @@ namespace Phx.Components.Technic
                                 // NeedleFormL1. Both are filtered with the same shaping flags.
                                 if (currentLayer == ExpandCaData.LayerInfo.Front)
                                 {
-                                    var fData = previousRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleForm);
+                                    var fData = previousRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
                                     if (fData.Occurrences.Any(tmpFormFlag => (tmpFormFlag & FormFlags.LeftGore) != 0 || (tmpFormFlag & FormFlags.LeftTech) != 0 || (tmpFormFlag & FormFlags.RightGore) != 0 || (tmpFormFlag & FormFlags.RightTech) != 0 || (tmpFormFlag & FormFlags.CutEdge) != 0))
                                     {
                                         formData = fData.ToArray();
@@ -125,7 +125,7 @@ namespace Phx.Components.Technic
                                 }
                                 else
                                 {
-                                    var fData = previousRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.NeedleFormL1);
+                                    var fData = previousRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
                                     if (fData.Occurrences.Any(tmpFormFlag => (tmpFormFlag & FormFlags.LeftGore) != 0 || (tmpFormFlag & FormFlags.LeftTech) != 0 || (tmpFormFlag & FormFlags.RightGore) != 0 || (tmpFormFlag & FormFlags.RightTech) != 0 || (tmpFormFlag & FormFlags.CutEdge) != 0))
                                     {
                                         formData = fData.ToArray();
@@ -237,7 +237,7 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                var srcNeedle = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NAS_Source);
+                var srcNeedle = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
 
                 for (var tmpNeedleIndex = 0; tmpNeedleIndex < State.NrOfNeedles; tmpNeedleIndex++)
                 {

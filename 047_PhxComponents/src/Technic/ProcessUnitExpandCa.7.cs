@@ -215,10 +215,10 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 			{
 				if (stripePosition < minInsertCntLeft)
 				{
-					cacheDestRowData.NeedleDataCache.CopyDirectData(cacheDestRowData.NeedleDataCache, minInsertCntLeft, stripePosition, 1, deflectorsKnitFlags, 0, layer);
+					cacheDestRowData.NeedleDataCache.CopyDirectData(cacheDestRowData.NeedleDataCache, minInsertCntLeft, stripePosition, 1, deflectorsKnitFlags, new Key16(0), layer);
 				} else if (stripePosition > maxInsertCntRight)
 				{
-					cacheDestRowData.NeedleDataCache.CopyDirectData(cacheDestRowData.NeedleDataCache, maxInsertCntRight, stripePosition, 1, deflectorsKnitFlags, 0, layer);
+					cacheDestRowData.NeedleDataCache.CopyDirectData(cacheDestRowData.NeedleDataCache, maxInsertCntRight, stripePosition, 1, deflectorsKnitFlags, new Key16(0), layer);
 				}
 			}
 

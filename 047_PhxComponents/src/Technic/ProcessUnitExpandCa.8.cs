@@ -160,7 +160,7 @@ namespace Phx.Components.Technic
                 int simpleRepetitionCaColumnCountRight = cs.CaSimpleRepetitionColumnsRight.FirstOrDefault()?.CaColumnCnt ?? 0;
 
                 //foreach marked repeat span:
-                foreach (var caRapertorRepeatRange in cs.RepeatRanges.Where(rr => rr.RepeatRangeKind == NeedleRangeMark.Rapertor))
+                foreach (var caRapertorRepeatRange in cs.RepeatRanges.Where(rr => false /* other version: rr.RepeatRangeKind == NeedleRangeMark.Rapertor */))
                 {
                     //foreach row in span:
                     for (int ca_rel_rowIdx = caRapertorRepeatRange.VerticalSpan.Start; ca_rel_rowIdx < (caRapertorRepeatRange.VerticalSpan.Start + caRapertorRepeatRange.VerticalSpan.Count); ca_rel_rowIdx++)
@@ -235,8 +235,8 @@ namespace Phx.Components.Technic
                             if ((knittingLayer?.KnittingLayer) == KwLayer.L0 && layerInfo == ExpandCaData.LayerInfo.Front)
                                 continue;
 
-                            sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.CaColorIndex_Front).TryGetInternalBuffer(out var colorIndexBuffer);
-                            sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Deprecated_ExpandCa_JacquardKey).TryGetInternalBuffer(out var jacquardKeyBuffer);
+                            sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexBuffer);
+                            sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out var jacquardKeyBuffer);
 
                             if (!this.GetKnitAreaPositions(cs, srcRowDataList[accumulatedNeedleNumber - 1].KnitAreaSpansWithPieceNumbers, layerInfo, out int xIndexStartRow, out int xIndexEndRow))
                                 continue;
@@ -282,7 +282,7 @@ namespace Phx.Components.Technic
                                 continue;
                             }
 
-                            sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.Common_FormingFlags).TryGetInternalBuffer(out var formingFlagsBuffer);
+                            sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out var formingFlagsBuffer);
                             // Each span is one occurrence of the color cluster across the knit
                             // area. All spans in a row must have the same width as the first one
                             // recorded.
