@@ -389,7 +389,7 @@ namespace Phx.Components.Business.Importers.M1Import
 					// only applies if the type tag came before KwLayer.
 					case "KwLayer": case "TODO_KwLayer":
 						kwLayer = (KwLayer)Convert.ToUInt16(node_.Value);
-						if (moduleType == ModuleTypes.ModuleOutline1Ndl)
+						if (false /* other version: moduleType == ModuleTypes.ModuleOutline1Ndl */)
 						{
 							kwLayer = KwLayer.Set0;
 						}

@@ -62,14 +62,14 @@ namespace Phx.Components.Business.Importers.M1Import
  {
  // Act and Out on the rear bed mark the needle as a Devore1System needle; the action itself stays
  // unchanged.
- if (needleActionRearArray[i] == NeedleActionId.Act || (needleActionRearArray[i] == NeedleActionId.Out))
+ if (false /* other version: needleActionRearArray[i] == NeedleActionId.Act || (needleActionRearArray[i] == NeedleActionId.Out) */)
  {
- needleSystemModificationRear[i] |= SystemModificationKind.Devore1System;
+ // other version: needleSystemModificationRear[i] |= SystemModificationKind.Devore1System;
  }
  // Second-system actions are stored as a plain Act.
- if (needleActionRearArray[i] == NeedleActionId.ActSecondSystem || (needleActionRearArray[i] == NeedleActionId.OutSecondSystem))
+ if (false /* other version: needleActionRearArray[i] == NeedleActionId.ActSecondSystem || (needleActionRearArray[i] == NeedleActionId.OutSecondSystem) */)
  {
- needleActionRearArray[i] = NeedleActionId.Act;
+ // other version: needleActionRearArray[i] = NeedleActionId.Act;
  }
  }
  needleActionRearDevore1Sys.Set(needleActionRearArray);
@@ -80,7 +80,7 @@ namespace Phx.Components.Business.Importers.M1Import
  case "needlecolorfront":
  // For design guide rows with the ignore option set, the drawing key color is skipped and no front
  // color data is written for this node.
- if (currentStateData.StateKind == StateKind.KnittingGuideRows && currentModuleData.ModuleType == ModuleTypes.Design && m1ImportOption_IgnoreDrawingKeColor)
+ if (false /* other version: currentStateData.StateKind == StateKind.KnittingGuideRows && currentModuleData.ModuleType == ModuleTypes.Design */ && m1ImportOption_IgnoreDrawingKeColor)
  {
  //Import esenial color indexes for graphical calculation and ignore drawing key
  break;
@@ -104,7 +104,7 @@ namespace Phx.Components.Business.Importers.M1Import
  break;
 
  case "needlecolorrear":
- if (currentStateData.StateKind == StateKind.KnittingGuideRows && currentModuleData.ModuleType == ModuleTypes.Design && m1ImportOption_IgnoreDrawingKeColor)
+ if (false /* other version: currentStateData.StateKind == StateKind.KnittingGuideRows && currentModuleData.ModuleType == ModuleTypes.Design */ && m1ImportOption_IgnoreDrawingKeColor)
  {
  //Import esenial color indexes for graphical calculation and ignore drawing key
  break;
@@ -186,11 +186,11 @@ namespace Phx.Components.Business.Importers.M1Import
  currentRow.SetEx(NeedleDataKind.RowContentKind, needleRowContentKind, true);
  //To be downward compatiple, detect designrows if current module is not a preconditionmodule or a lead-in module.
  if (this.currentModuleData != null
- && this.currentModuleData.KnittingElementType != KnittingElementTypes.PreconditioningModule
- && this.currentModuleData.KnittingElementType != KnittingElementTypes.LeadInModule)
+ && true /* other version: this.currentModuleData.KnittingElementType != KnittingElementTypes.PreconditioningModule */
+ && true /* other version: this.currentModuleData.KnittingElementType != KnittingElementTypes.LeadInModule */)
  currentRow.IsDesignRow = true;
  // Only empty-knitting rows that contain at least one of the two holding symbols get transparency.
- if (currentStateData.StateKind == StateKind.EmptyKnitting && (needleRowContentKind.Contains((SymbolId)0x0801) || needleRowContentKind.Contains((SymbolId)0x04e1)))
+ if (false /* other version: currentStateData.StateKind == StateKind.EmptyKnitting */ && (needleRowContentKind.Contains((SymbolId)0x0801) || needleRowContentKind.Contains((SymbolId)0x04e1)))
  {
  //Set all needels transparent if device has no layer 4 and this is the default empty row above the last row of the module, or this is the precondition module
  INeedleDataTransparencyRw transparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
@@ -213,7 +213,7 @@ namespace Phx.Components.Business.Importers.M1Import
  // Design rows in knitting states are rebuilt from the symbols: the two holding symbols give
  // Holding on both beds, every other symbol gives Nop. This overwrites any action array read
  // earlier for the row.
- if ((currentStateData.StateKind == StateKind.KnittingGuideRows || currentStateData.StateKind == StateKind.KnittingRows || currentStateData.StateKind == StateKind.KnittingPreconditioningRow) && currentRow.IsDesignRow)
+ if (false /* other version: (currentStateData.StateKind == StateKind.KnittingGuideRows || currentStateData.StateKind == StateKind.KnittingRows || currentStateData.StateKind == StateKind.KnittingPreconditioningRow) */ && currentRow.IsDesignRow)
  {
  //Clear actions for all no holding needals
  INeedleDataNeedleActionFrontRw designRowActionFront = currentRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();

@@ -339,7 +339,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                     // This runs after all fields are read, so an item with no direct flag, or with
                     // 0, ends up as Index.
-                    if (tableItem.ItemType == TableItemTakeDownAuxiliaryType.Undefined)
+                    if (tableItem.ItemType == (TableItemTakeDownAuxiliaryType)0 /* Undefined: no type read (other version's name for the unset value) */)
                     {
                         tableItem.ItemType = TableItemTakeDownAuxiliaryType.Index;
                     }
@@ -573,7 +573,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                     // The type is left Undefined unless the direct flag was set, so it falls back
                     // to Index here.
-                    if (tableItem.ItemType == TableItemTakeDownMainType.Undefined)
+                    if (tableItem.ItemType == (TableItemTakeDownMainType)0 /* Undefined: no type read (other version's name for the unset value) */)
                     {
                         tableItem.ItemType = TableItemTakeDownMainType.Index;
                     }

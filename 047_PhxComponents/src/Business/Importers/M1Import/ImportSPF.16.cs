@@ -304,7 +304,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     }
 
                     // Items that end up without a type are treated as index entries.
-                    if (item.ItemType == TableItemTakeDownMainType.Undefined)
+                    if (item.ItemType == (TableItemTakeDownMainType)0 /* Undefined: no type read (other version's name for the unset value) */)
                     {
                         item.ItemType = TableItemTakeDownMainType.Index;
                     }

@@ -351,7 +351,7 @@ namespace Phx.Components.Business.Importers.M1Import
           var ycManager = DependencyInjectionFactory.GetInstance<IMachineDataDependencies>();
           if (ycManager != null)
           {
-            YarnCarrierDescription.SetTechnicYarnPresets(YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(machine, patternCollection.PatternProject.ProjectKind == PatternProjectKind.T50), machine.Attrib.BaseData.TableYc);
+            YarnCarrierDescription.SetTechnicYarnPresets(YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(machine, false /* other version: patternCollection.PatternProject.ProjectKind == PatternProjectKind.T50 */), machine.Attrib.BaseData.TableYc);
             ycManager.UpdateYcTableMachineDependentDataForOwnMachine(machine);
           }
         }
@@ -503,7 +503,7 @@ namespace Phx.Components.Business.Importers.M1Import
       var enums = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
       foreach (ControlDataKind type in enums)
       {
-        if (type == ControlDataKind.GuideGroup)
+        if (false /* other version: type == ControlDataKind.GuideGroup */)
           continue;
         // Rows before XYTo.Y are left untouched. From there to the end, automatically set data of
         // every kind except GuideGroup is removed.

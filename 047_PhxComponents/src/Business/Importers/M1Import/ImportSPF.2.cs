@@ -625,7 +625,7 @@ namespace Phx.Components.Business.Importers.M1Import
 				var rear = row.GetOrDefault< INeedleDataNeedleActionRear>( NeedleDataKind.NeedleActionRear);
 				for( int i = 0; i < rear.Length; i++)
 				{
-					if( rear[ i] != NeedleActionId.NoNeedleCmd)
+					if( rear[ i] != NeedleActionId.Not)
 					{
 						needleActionForAllRows[ i] = true;
 					}

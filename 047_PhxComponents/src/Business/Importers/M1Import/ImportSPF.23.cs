@@ -100,23 +100,23 @@ namespace Phx.Components.Business.Importers.M1Import
                                 var fKA = naFrontRw[i];
                                 var rKA = naRearRw[i];
 
-                                if (fKA == NeedleActionId.SM_SLIP_FRONT)
-                                {
-                                    fKA = NeedleActionId.SM_SLIP_REAR;
-                                }
-                                else if (fKA == NeedleActionId.SM_SLIP_REAR)
-                                {
-                                    fKA = NeedleActionId.SM_SLIP_FRONT;
-                                }
+                                // other version: if (fKA == NeedleActionId.SM_SLIP_FRONT)
+                                // other version: {
+                                    // other version: fKA = NeedleActionId.SM_SLIP_REAR;
+                                // other version: }
+                                // other version: else if (fKA == NeedleActionId.SM_SLIP_REAR)
+                                // other version: {
+                                    // other version: fKA = NeedleActionId.SM_SLIP_FRONT;
+                                // other version: }
 
-                                if (rKA == NeedleActionId.SM_SLIP_FRONT)
-                                {
-                                    rKA = NeedleActionId.SM_SLIP_REAR;
-                                }
-                                else if (rKA == NeedleActionId.SM_SLIP_REAR)
-                                {
-                                    rKA = NeedleActionId.SM_SLIP_FRONT;
-                                }
+                                // other version: if (rKA == NeedleActionId.SM_SLIP_FRONT)
+                                // other version: {
+                                    // other version: rKA = NeedleActionId.SM_SLIP_REAR;
+                                // other version: }
+                                // other version: else if (rKA == NeedleActionId.SM_SLIP_REAR)
+                                // other version: {
+                                    // other version: rKA = NeedleActionId.SM_SLIP_FRONT;
+                                // other version: }
 
                                 // Front and rear actions are exchanged after their slip directions
                                 // are swapped, so a slip that was front on the front bed ends up

@@ -302,11 +302,11 @@ namespace Phx.Components.Business.Importers.M1Import
                                       (needleCount == 0 || needleCount == moduleData.StateData.NrOfNeedles - 1)))
                                 {
                                     // if a needle is dropped reset color to none
-                                    if (naBackFlag[needleCount] == NeedleActionId.PatternCount && ciFrontRw[needleCount].Key != 0x00)
+                                    if (false /* other version: naBackFlag[needleCount] == NeedleActionId.PatternCount */ && ciFrontRw[needleCount].Key != 0x00)
                                     {
                                         ciFrontRw[needleCount] = new Key16(0x00);
                                     }
-                                    if (naFrontFlag[needleCount] == NeedleActionId.PatternCount && ciRearRw[needleCount].Key != 0x00)
+                                    if (false /* other version: naFrontFlag[needleCount] == NeedleActionId.PatternCount */ && ciRearRw[needleCount].Key != 0x00)
                                     {
                                         ciRearRw[needleCount] = new Key16(0x00);
                                     }

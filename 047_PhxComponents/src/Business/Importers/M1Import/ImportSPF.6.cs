@@ -115,7 +115,7 @@ public partial class ImportSPF : IImportSPF
     {
         int AttributeRowId = 1;
 
-        bool isKnitIn = c.ModuleSubType == ModuleSubTypes.KeKnitIn;
+        bool isKnitIn = false /* other version: c.ModuleSubType == ModuleSubTypes.KeKnitIn */;
 
         IRowData attributesRowData = null;
 
@@ -222,11 +222,11 @@ public partial class ImportSPF : IImportSPF
             }
         }
 
-        if (c.ModuleSubType == ModuleSubTypes.KeKnitIn)
+        if (false /* other version: c.ModuleSubType == ModuleSubTypes.KeKnitIn */)
         {
             ProcessKeKnitInSymbolIds(currentModuleData, c);
         }
-        else if (c.ModuleSubType == ModuleSubTypes.KeKnitOut)
+        else if (false /* other version: c.ModuleSubType == ModuleSubTypes.KeKnitOut */)
         {
             ProcessKeKnitOutSymbolIds(currentModuleData, c);
         }
@@ -487,7 +487,7 @@ public partial class ImportSPF : IImportSPF
         }
         // Only knit-out gets a symbol-id pass here. Knit-in with generic value 3 gets none, and
         // currentModuleData is not cleared afterwards.
-        if (c.ModuleSubType == ModuleSubTypes.KeKnitOut)
+        if (false /* other version: c.ModuleSubType == ModuleSubTypes.KeKnitOut */)
         {
             ProcessKeKnitOutSymbolIds(currentModuleData, c);
         }

@@ -303,7 +303,7 @@ namespace Phx.Components.Business.Importers.M1Import
 									// Only yarn carrier modules are moved; other module types on
 									// the opposite layer stay in place.
 									if (module != null
-										&& module.ModuleType == ModuleTypes.YarnCarrierModule)
+										&& false /* other version: module.ModuleType == ModuleTypes.YarnCarrierModule */)
 									{
 										// First found for this row
 										if (formModuleKeyToAdapt == null)

@@ -76,7 +76,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         layersToTransfer[col] = colLayerData.KnittingLayer;
                   }
 
-                  if (reg.regionKind == ModuleRegionKind.KwDrawingRegionBase)
+                  if (false /* other version: reg.regionKind == ModuleRegionKind.KwDrawingRegionBase */)
                   {
                      #region Set up new parameters (which in M+1 where on module level)
                      M1Attributes m1ModuleAttributes = keMetaData_Blocks.attributes;

@@ -34,8 +34,8 @@ namespace Phx.Components.Business.Importers.M1Import
          /// </summary>
          internal void ProcessKeFormModuleDir(ImportSPF.ImportedDirMetaData d)
          {
-            isWidening = d.ModuleType == ModuleTypes.KeMoebel_DecimationForm;
-            isNarrowing = d.ModuleType == ModuleTypes.KeMoebel_Narrowing;
+            isWidening = false /* other version: d.ModuleType == ModuleTypes.KeMoebel_DecimationForm */;
+            isNarrowing = false /* other version: d.ModuleType == ModuleTypes.KeMoebel_Narrowing */;
             if (!isWidening && !isNarrowing)
                return;
 

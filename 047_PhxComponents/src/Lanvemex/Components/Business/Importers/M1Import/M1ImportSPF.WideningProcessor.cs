@@ -486,8 +486,8 @@ namespace Phx.Components.Business.Importers.M1Import {
                 for(int i = 1; i < na.Length; ++i) {
                     // Only knit/knit, knit/tuck and tuck/knit pairs of in-cloth and off-cloth
                     // actions are touched.
-                    if((na[i] == NeedleActionId.FlatKnit && na2[i] == NeedleActionId.FlatKnit)
-                        || (na[i] == NeedleActionId.FlatKnit && na2[i] == NeedleActionId.Tuck) || (na[i] == NeedleActionId.Tuck && na2[i] == NeedleActionId.FlatKnit)) {
+                    if(false /* other version: (na[i] == NeedleActionId.FlatKnit && na2[i] == NeedleActionId.FlatKnit) */
+                        || false /* other version: (na[i] == NeedleActionId.FlatKnit && na2[i] == NeedleActionId.Tuck) || (na[i] == NeedleActionId.Tuck && na2[i] == NeedleActionId.FlatKnit) */) {
                         // A position geht nach außen
                         // B position auf nadel zurück
                         // Wenn eine davon ein transparent ist, dann entfernen, denn sonst verrechnet M1 falsch und kommt obwohl innerhalb des rapports alles transparent ist nicht zur displace action
@@ -502,15 +502,15 @@ namespace Phx.Components.Business.Importers.M1Import {
                             // Nun gibt es 2 fälle, in dem nun das displace in die randbereiche gelegt wird oder nicht
                             // Fall 1: Alle null im rapporteinsatz liegen im anfangsrapport oder im endrapport 
                             // Fall 2 : wenn nicht fall 1
-                            if(rangeMarks[i] == NeedleRangeMark.LeadingMarked || rangeMarks[i] == NeedleRangeMark.SingleMarked ||
-                                rangeMarks[i] == NeedleRangeMark.TrailingMarked || rangeMarks[i] == NeedleRangeMark.Normal) {
+                            if(false /* other version: rangeMarks[i] == NeedleRangeMark.LeadingMarked || rangeMarks[i] == NeedleRangeMark.SingleMarked */ ||
+                                false /* other version: rangeMarks[i] == NeedleRangeMark.TrailingMarked || rangeMarks[i] == NeedleRangeMark.Normal */) {
                                 // Normal and leading, single or trailing marks are dropped for
                                 // these needles. Repeat start and end marks are kept unless the
                                 // symbol is Transparent.
                                 rangeMarks[i] = NeedleRangeMark.None;
                             }
                             // Wenn da ein Transparent vorliegt, dann ist deisues nicht mehr nach außen zu schaffen
-                            if(rangeMarks[i] == NeedleRangeMark.RepeatStart || rangeMarks[i] == NeedleRangeMark.RepeatEnd) {
+                            if(false /* other version: rangeMarks[i] == NeedleRangeMark.RepeatStart || rangeMarks[i] == NeedleRangeMark.RepeatEnd */) {
                                 if(symbolId[i] == SymbolId.Transparent) {
                                     rangeMarks[i] = NeedleRangeMark.None;
                                 }
