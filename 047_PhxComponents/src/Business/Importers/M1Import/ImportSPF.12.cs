@@ -145,38 +145,38 @@ namespace Phx.Components.Business.Importers.M1Import
  needleColorPreconditionFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ColorIndexRear, needleColorPreconditionFront);
 
- INeedleDataBaseRw needleColorPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleNumber);
+ INeedleDataBaseRw needleColorPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.KeKey);
  needleColorPreconditionRear.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.ModuleNumber, needleColorPreconditionRear);
+ currentRow.Set(NeedleDataKind.KeKey, needleColorPreconditionRear);
  break;
 
  case "preconditionmoduleoffsetx":
- // The offset array is stored both as front color keys and as ModuleOffsetX.
+ // The offset array is stored both as front color keys and as KeOffsetX.
  INeedleDataBaseRw precondrementOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ColorIndexFront);
  precondrementOffsetX.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
  currentRow.Set(NeedleDataKind.ColorIndexFront, precondrementOffsetX);
 
- INeedleDataBaseRw needleModulOffsetXPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetX);
+ INeedleDataBaseRw needleModulOffsetXPreconditionRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.KeOffsetX);
  needleModulOffsetXPreconditionRear.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.ModuleOffsetX, needleModulOffsetXPreconditionRear);
+ currentRow.Set(NeedleDataKind.KeOffsetX, needleModulOffsetXPreconditionRear);
  break;
 
  case "modulenumber":
- INeedleDataBaseRw needleColorPreconditionRear1 = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleNumber);
+ INeedleDataBaseRw needleColorPreconditionRear1 = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.KeKey);
  needleColorPreconditionRear1.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.ModuleNumber, needleColorPreconditionRear1);
+ currentRow.Set(NeedleDataKind.KeKey, needleColorPreconditionRear1);
  break;
 
  case "moduleoffsetx":
- INeedleDataBaseRw needleModulOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetX);
+ INeedleDataBaseRw needleModulOffsetX = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.KeOffsetX);
  needleModulOffsetX.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.ModuleOffsetX, needleModulOffsetX);
+ currentRow.Set(NeedleDataKind.KeOffsetX, needleModulOffsetX);
  break;
 
  case "moduleoffsety":
- INeedleDataBaseRw needleModulOffsetY = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.ModuleOffsetY);
+ INeedleDataBaseRw needleModulOffsetY = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.KeOffsetY);
  needleModulOffsetY.Set(ArrayBase64.FromBase64<UInt16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.ModuleOffsetY, needleModulOffsetY);
+ currentRow.Set(NeedleDataKind.KeOffsetY, needleModulOffsetY);
  break;
 
  case "auxsymbols":
@@ -203,7 +203,7 @@ namespace Phx.Components.Business.Importers.M1Import
  transparency[i] = NeedleTransparency.Transparent;
  else if (!importedSymbolsShortMeansWhite)
  {
- transparency[i] = NeedleTransparency.White;
+ // other version: transparency[i] = NeedleTransparency.White;
  }
  }
  importedSymbolsShortMeansWhite = true;
@@ -227,8 +227,8 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  else
  {
- designRowActionFront[i] = NeedleActionId.Holding;
- designRowActionRear[i] = NeedleActionId.Holding;
+ // other version: designRowActionFront[i] = NeedleActionId.Holding;
+ // other version: designRowActionRear[i] = NeedleActionId.Holding;
  }
  }
  currentRow.Set(NeedleDataKind.NeedleActionFront, designRowActionFront);
@@ -237,48 +237,48 @@ namespace Phx.Components.Business.Importers.M1Import
  break;
 
  case "npsfront":
- INeedleDataBaseRw needleNPSlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPSListFront);
+ INeedleDataBaseRw needleNPSlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.StitchLengthSecondFront);
  needleNPSlistFront.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.NPSListFront, needleNPSlistFront);
+ currentRow.Set(NeedleDataKind.StitchLengthSecondFront, needleNPSlistFront);
  break;
 
  case "npsrear":
- INeedleDataBaseRw needleNPSlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPSListRear);
+ INeedleDataBaseRw needleNPSlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.StitchLengthSecondRear);
  needleNPSlistRear.Set(ArrayBase64.FromBase64<StitchLengthSecondKind>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.NPSListRear, needleNPSlistRear);
+ currentRow.Set(NeedleDataKind.StitchLengthSecondRear, needleNPSlistRear);
  break;
 
  case "npfront":
- INeedleDataBaseRw needleNPlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPListFront);
+ INeedleDataBaseRw needleNPlistFront = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.StitchLengthIndexFront);
  needleNPlistFront.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.NPListFront, needleNPlistFront);
+ currentRow.Set(NeedleDataKind.StitchLengthIndexFront, needleNPlistFront);
  break;
 
  case "nprear":
- INeedleDataBaseRw needleNPlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NPListRear);
+ INeedleDataBaseRw needleNPlistRear = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.StitchLengthIndexRear);
  needleNPlistRear.Set(ArrayBase64.FromBase64<Key16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.NPListRear, needleNPlistRear);
+ currentRow.Set(NeedleDataKind.StitchLengthIndexRear, needleNPlistRear);
  break;
 
  case "formmodulekey":
  case "shape":
- INeedleDataBaseRw needleShape = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleShape);
+ INeedleDataBaseRw needleShape = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.FormModuleKey);
  needleShape.Set(ArrayBase64.FromBase64<KeKey16>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.NeedleShape, needleShape);
+ currentRow.Set(NeedleDataKind.FormModuleKey, needleShape);
  break;
 
  case "shapeflags":
- INeedleDataBaseRw needleShapeFlags = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.NeedleShapeFlags);
+ INeedleDataBaseRw needleShapeFlags = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.FormFlags);
  // Flags are decoded as uint-sized elements and then mapped to FormFlags.
  needleShapeFlags.Set(ArrayBase64.FromBase64<FormFlags>(currentNode.Value, false, typeof(uint)));
- currentRow.Set(NeedleDataKind.NeedleShapeFlags, needleShapeFlags);
+ currentRow.Set(NeedleDataKind.FormFlags, needleShapeFlags);
  break;
 
- case "masrcvisrow":
- INeedleDataBaseRw needleMaschineVisibleState = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.MachineRowState);
- needleMaschineVisibleState.Set(ArrayBase64.FromBase64<UInt32>(currentNode.Value, false));
- currentRow.Set(NeedleDataKind.MachineRowState, needleMaschineVisibleState);
- break;
+ // other version: case "masrcvisrow":
+ // other version: INeedleDataBaseRw needleMaschineVisibleState = currentRow.Create<INeedleDataBaseRw>(NeedleDataKind.MachineRowState);
+ // other version: needleMaschineVisibleState.Set(ArrayBase64.FromBase64<UInt32>(currentNode.Value, false));
+ // other version: currentRow.Set(NeedleDataKind.MachineRowState, needleMaschineVisibleState);
+ // other version: break;
 
  case "needlerangemarks":
  INeedleDataRangeMarksRw needleRangeMarks = currentRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();

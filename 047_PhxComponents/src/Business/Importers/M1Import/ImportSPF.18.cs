@@ -436,7 +436,7 @@ namespace Phx.Components.Business.Importers.M1Import
         DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(ke, moduleCollection, out var tmpDummy);
         IRegionizedModuleData stitchreg = tmpDummy.GetRegionizedModule(ModuleRegionKind.Stitch);
 
-        var mod = moduleCollection.GetModuleRegionHost(ke.Key.Key).Module;
+        var mod = moduleCollection.GetModuleRegionHost(ke.Key.UnFlaggedKey).Module;
 
         IKEIStruct instr = DependencyInjectionFactory.GetInstance<IKEIStruct>();
         instr.DestStateData = currentModuleData.StateData;

@@ -318,12 +318,12 @@ namespace Phx.Components.Business.Importers.M1Import
                             var inPos = keISourceStruct.XYTo.X;
                             if (rangeRw[inPos] == NeedleRangeMark.None)
                             {
-                                colRw[inPos] = new Key16((uint)DBGC);
+                                colRw[inPos] = new Key16((ushort)DBGC);
                                 colMRw[inPos] = new Key16(7);
                             }
                             else
                             {
-                                colRw[inPos] = new Key16((uint)DBGC);
+                                colRw[inPos] = new Key16((ushort)DBGC);
                                 colMRw[inPos] = new Key16(58);
                             }
 

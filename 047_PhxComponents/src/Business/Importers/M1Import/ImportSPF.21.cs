@@ -97,7 +97,7 @@ namespace Phx.Components.Business.Importers.M1Import
           // Offsets are 1-based. An offset of 1 reads needle 0 of the module's last row.
           int num = (int) aOffsetX[index].Key - 1;
           KeKey16 keKey16 = new KeKey16(aKeNr[index], ModuleRegionKind.Visual);
-          IModuleData module = modulesDataPresenter.GetModuleRegionHost(((Key16) keKey16).UnFlaggedKey).Module;
+          IModuleData module = modulesDataPresenter.GetModuleRegionHost(keKey16.UnFlaggedKey).Module;
           INeedleDataSymbolId orDefault = module.StateData.GetRowByIndex(module.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>((NeedleDataKind) 1L);
           // If the module's last row already carries one of these symbols, the symbol at the
           // matching needle is copied. Otherwise the default 2542 is used.
