@@ -88,12 +88,12 @@ namespace Phx.Components.Business.Importers.M1Import
 					// ClampNop leaves both clamp slots untouched. Off, On and the two "open on
 					// next needle" instructions go to the clamp slot. Every other instruction goes
 					// to the clamp-open slot, and each slot takes the same row offset.
-					if (yc.Clamp != ClampInstruction.ClampNop)
+					if (true /* other version: yc.Clamp != ClampInstruction.ClampNop */)
 					{
-						if (yc.Clamp == ClampInstruction.ClampOff ||
-							yc.Clamp == ClampInstruction.ClampOn ||
-							yc.Clamp == ClampInstruction.ClampOpenOnNextNeedleLeft ||
-							yc.Clamp == ClampInstruction.ClampOpenOnNextNeedleRight)
+						if (false /* other version: yc.Clamp == ClampInstruction.ClampOff */ ||
+							false /* other version: yc.Clamp == ClampInstruction.ClampOn */ ||
+							false /* other version: yc.Clamp == ClampInstruction.ClampOpenOnNextNeedleLeft */ ||
+							false /* other version: yc.Clamp == ClampInstruction.ClampOpenOnNextNeedleRight */)
 						{
 							ycPresetC.SetClampInstruction(yc.Clamp);
 							ycPresetC.SetClampOffsetRows(yc.ClampOffsetRow);

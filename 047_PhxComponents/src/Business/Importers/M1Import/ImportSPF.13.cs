@@ -204,11 +204,11 @@ namespace Phx.Components.Business.Importers.M1Import
                     // The match is exact and case-sensitive. Any text other than Q, Qs or Qw
                     // leaves the default flags for that position.
                     if (Operators.CompareString(str2, "Q", false) == 0)
-                      weftYarnFlags = WeftYarnFlags.StitchQ;
+                      weftYarnFlags = WeftYarnFlags.Q;
                     else if (Operators.CompareString(str2, "Qs", false) == 0)
-                      weftYarnFlags = WeftYarnFlags.StitchQs;
+                      weftYarnFlags = WeftYarnFlags.Qs;
                     else if (Operators.CompareString(str2, "Qw", false) == 0)
-                      weftYarnFlags = WeftYarnFlags.StitchQw;
+                      weftYarnFlags = WeftYarnFlags.Qw;
                     switch (num3)
                     {
                       case 1:
@@ -284,9 +284,9 @@ namespace Phx.Components.Business.Importers.M1Import
             {
               if (Operators.CompareString(lowerInvariant, "multisystemindices", false) != 0)
               {
-                // Any nonzero value selects Optimize, and zero selects NoOptimize.
+                // Any nonzero value selects Optimized, and zero selects Even.
                 if (Operators.CompareString(lowerInvariant, "multisystemoptimize", false) == 0)
-                  itemRefMultiSystemColor.MultiSystemKnitting = ((int) Convert.ToUInt16(subElement.Value) > 0 ? MultiSystem.Optimize : MultiSystem.NoOptimize);
+                  itemRefMultiSystemColor.MultiSystemKnitting = ((int) Convert.ToUInt16(subElement.Value) > 0 ? MultiSystem.Optimized : MultiSystem.Even);
                 else
                   this.DebugShowParseErr(subElement, "Ignored");
               }
@@ -395,7 +395,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 // existing ones.
                 if (!flag)
                   continue;
-                itemRefCarriageSpeed.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemCarriageSpeedType.Direct : TableItemCarriageSpeedType.Indirect;
+                itemRefCarriageSpeed.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemCarriageSpeedType.Direct : TableItemCarriageSpeedType.Index;
                 continue;
               case "msecindex":
                 itemRefCarriageSpeed.MsecIndex = new ushort?(Convert.ToUInt16(xelement2.Value));
@@ -503,7 +503,7 @@ namespace Phx.Components.Business.Importers.M1Import
               case "direct":
                 if (!flag)
                   continue;
-                itemRefStitchLength.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemStitchLengthType.Direct : TableItemStitchLengthType.Indirect;
+                itemRefStitchLength.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemStitchLengthType.Direct : TableItemStitchLengthType.Index;
                 continue;
               case "valuemm":
                 // Each gauge keeps its own NP and mm pair. A missing pair for the current gauge is
@@ -658,7 +658,7 @@ namespace Phx.Components.Business.Importers.M1Import
               case "direct":
                 if (!flag)
                   continue;
-                lengthSecond1.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemStitchLengthSecondType.Direct : TableItemStitchLengthSecondType.Indirect;
+                lengthSecond1.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemStitchLengthSecondType.Direct : TableItemStitchLengthSecondType.Index;
                 continue;
               case "favorite":
                 lengthSecond1.IsFavorite = Convert.ToBoolean(Convert.ToByte(xelement2.Value));
@@ -756,7 +756,7 @@ namespace Phx.Components.Business.Importers.M1Import
               case "direct":
                 if (!flag)
                   continue;
-                itemRefReclaiming.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemReclaimingType.Direct : TableItemReclaimingType.Indirect;
+                itemRefReclaiming.ItemType = Convert.ToBoolean(Convert.ToByte(xelement2.Value)) ? TableItemReclaimingType.Direct : TableItemReclaimingType.Index;
                 continue;
               case "favorite":
                 itemRefReclaiming.IsFavorite = Convert.ToBoolean(Convert.ToByte(xelement2.Value));

@@ -413,7 +413,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
 
             var lastAppKind = Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind;
-            Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind = ApplicationKind.CPSVision; //default db import behavior is used
+            Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind = ApplicationKind.Cps; //default db import behavior is used
             var res = exportFolder.AddPatternElement(peC);
             // The application kind is restored right after the add, so the CPSVision import
             // behaviour applies only to this one call and the caller's setting is left as it was.
@@ -461,7 +461,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 // The second add runs whenever the first one hit a Guid clash, whichever branch
                 // above was taken. The result of this add decides the return value.
                 lastAppKind = Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind;
-                Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind = ApplicationKind.CPSVision; //default db import behavior is used
+                Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind = ApplicationKind.Cps; //default db import behavior is used
                 res = exportFolder.AddPatternElement(peC);
                 Phx.Components.Infrastructure.ApplicationSettings.ApplicationKind = lastAppKind;
 

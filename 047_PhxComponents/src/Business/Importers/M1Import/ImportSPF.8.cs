@@ -266,15 +266,15 @@ namespace Phx.Components.Business.Importers.M1Import
 					{
 						switch (knittingLayer.Value)
 						{
-							case KwLayer.S:
-								// An S row hands its module data to the last Z row and vice versa;
-								// before any opposite row is seen, rowToAdapt stays null and
-								// nothing moves.
-								rowToAdapt = rowLayerZ;
-								break;
-							case KwLayer.Z:
-								rowToAdapt = rowLayerS;
-								break;
+							// other version: case KwLayer.S:
+								// other version: // An S row hands its module data to the last Z row and vice versa;
+								// other version: // before any opposite row is seen, rowToAdapt stays null and
+								// other version: // nothing moves.
+								// other version: rowToAdapt = rowLayerZ;
+								// other version: break;
+							// other version: case KwLayer.Z:
+								// other version: rowToAdapt = rowLayerS;
+								// other version: break;
 						}
 
 						INeedleDataFormModuleKey needleDataFormModuleKey = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey);
@@ -361,12 +361,12 @@ namespace Phx.Components.Business.Importers.M1Import
 						{
 							switch (knittingLayer.Value)
 							{
-								case KwLayer.S:
-									rowLayerS = row;
-									break;
-								case KwLayer.Z: // T just for WMS
-									rowLayerZ = row;
-									break;
+								// other version: case KwLayer.S:
+									// other version: rowLayerS = row;
+									// other version: break;
+								// other version: case KwLayer.Z: // T just for WMS
+									// other version: rowLayerZ = row;
+									// other version: break;
 							}
 						}
 					}
