@@ -235,9 +235,9 @@ namespace Phx.Components.Business.Importers.M1Import
         // savePos advances once per system, bed and direction in this nesting order, so the flat
         // lists in the file must be in that order. More than 64 combinations would throw and end
         // as UnspecifiedError.
-        for (IControlDataEnums.KnittingSystem knittingSystem = IControlDataEnums.KnittingSystem.FirstSystem; (int)knittingSystem <= machine.Attrib.System.SysCount; ++knittingSystem)
+        for (IControlDataEnums.KnittingSystem knittingSystem = IControlDataEnums.KnittingSystem.S1; (int)knittingSystem <= machine.Attrib.System.SysCount; ++knittingSystem)
         {
-          for (IControlDataEnums.NeedleBed needleBed = IControlDataEnums.NeedleBed.FirstBed; (int)needleBed <= machine.Attrib.NeedleBed.Count; ++needleBed)
+          for (IControlDataEnums.NeedleBed needleBed = IControlDataEnums.NeedleBed.Front; (int)needleBed <= machine.Attrib.NeedleBed.Count; ++needleBed)
           {
             foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.LeftToRight, CarriageDirection.RightToLeft })
             {
@@ -248,12 +248,12 @@ namespace Phx.Components.Business.Importers.M1Import
               {
                 // GiveToBackNeedleBed (8) applies only to the front beds and GiveToFrontNeedleBed
                 // (4) only to the back beds; on the other beds the bit is dropped.
-                if (needleBed == IControlDataEnums.NeedleBed.Front || needleBed == IControlDataEnums.NeedleBed.Additional_Front)
+                if (needleBed == IControlDataEnums.NeedleBed.Front || needleBed == IControlDataEnums.NeedleBed.AuxFront)
                   tmpCamFunctionList.Add(SysFunction.GiveToBackNeedleBed);
               }
               if ((systemFunctions[savePos] & 4 /*GiveToFrontNeedleBed*/) == 4)
               {
-                if (needleBed == IControlDataEnums.NeedleBed.Back || needleBed == IControlDataEnums.NeedleBed.Additional_Back)
+                if (needleBed == IControlDataEnums.NeedleBed.Rear || needleBed == IControlDataEnums.NeedleBed.AuxRear)
                   tmpCamFunctionList.Add(SysFunction.GiveToFrontNeedleBed);
               }
               if ((systemFunctions[savePos] & 16 /*GiveToAdditionalFrontNeedleBed*/) == 16)
@@ -295,12 +295,12 @@ namespace Phx.Components.Business.Importers.M1Import
         // Makes GiveSplitt follow the opposite bed on Front and Back only. Each bed ends up with
         // it exactly when the other bed had it before this pass: both or neither stay as they are,
         // and a one-sided entry moves to the other bed. The additional beds are not touched.
-        for (IControlDataEnums.KnittingSystem knittingSystem = IControlDataEnums.KnittingSystem.FirstSystem; (int)knittingSystem <= machine.Attrib.System.SysCount; ++knittingSystem)
+        for (IControlDataEnums.KnittingSystem knittingSystem = IControlDataEnums.KnittingSystem.S1; (int)knittingSystem <= machine.Attrib.System.SysCount; ++knittingSystem)
         {
           foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.LeftToRight, CarriageDirection.RightToLeft })
           {
             List<SysFunction> frontAvailableCamFunctions = machine.Attrib.CamFunction.PossibleCamFunctions(knittingSystem, IControlDataEnums.NeedleBed.Front, carriageDirection).ToList();
-            List<SysFunction> backAvailableCamFunctions = machine.Attrib.CamFunction.PossibleCamFunctions(knittingSystem, IControlDataEnums.NeedleBed.Back, carriageDirection).ToList();
+            List<SysFunction> backAvailableCamFunctions = machine.Attrib.CamFunction.PossibleCamFunctions(knittingSystem, IControlDataEnums.NeedleBed.Rear, carriageDirection).ToList();
             var frontCanDivide = frontAvailableCamFunctions.Contains(SysFunction.GiveSplitt);
             var splittHinten = backAvailableCamFunctions.Contains(SysFunction.GiveSplitt);
             if (frontCanDivide == true)
@@ -325,8 +325,8 @@ namespace Phx.Components.Business.Importers.M1Import
 
             // Removes GiveSplitt before setting the list, so a GiveSplitt dropped from the list
             // does not remain on the bed.
-            machine.Attrib.CamFunction.RemoveCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Back, carriageDirection, SysFunction.GiveSplitt);
-            machine.Attrib.CamFunction.SetCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Back, carriageDirection, backAvailableCamFunctions);
+            machine.Attrib.CamFunction.RemoveCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Rear, carriageDirection, SysFunction.GiveSplitt);
+            machine.Attrib.CamFunction.SetCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Rear, carriageDirection, backAvailableCamFunctions);
 
             machine.Attrib.CamFunction.RemoveCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Front, carriageDirection, SysFunction.GiveSplitt);
             machine.Attrib.CamFunction.SetCamFunction(knittingSystem, IControlDataEnums.NeedleBed.Front, carriageDirection, frontAvailableCamFunctions);

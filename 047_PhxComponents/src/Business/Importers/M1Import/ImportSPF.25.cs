@@ -105,7 +105,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                                 INeedleDataColorIndex rwC = null;
                                 int num = module.StateData.NrOfNeedles;
                                 foreach (var row in module.StateData.Rows) {
-                                    rwC = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.Color)!;
+                                    rwC = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear)!;
                                     for (int i2 = 0; i2 < num; ++i2) {
                                         if (rwC[i2].Key != ushort.MaxValue && rwC[i2].Key != 0 && P.listImportedKnittingElementMetaData.ContainsKey(rwC[i2]) && P.listImportedKnittingElementMetaData[rwC[i2]].containsConnectionPoints) {
                                             moduleTypes[i] = 1;

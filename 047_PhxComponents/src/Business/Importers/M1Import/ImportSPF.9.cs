@@ -69,10 +69,10 @@ namespace Phx.Components.Business.Importers.M1Import
                     case "takedownbazinstruction":
                     case "takedownwazinstruction":
                         IControlDataTakeDownMainRw _cdtm = currentRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).GetWriteable();
-                        // Setting the instruction to Key first makes the following value act as a
-                        // key. w0on uses the same entry with W0On and a pulse value instead, and
+                        // Setting the instruction to Index first makes the following value act as a
+                        // key. w0on uses the same entry with W0 and a pulse value instead, and
                         // the later of the two wins.
-                        _cdtm.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Key);
+                        _cdtm.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Index);
                         _cdtm.SetKeyOrValue(Convert.ToUInt16(element.Value));
                         currentRow.Set(ControlDataKind.TakeDownMain, _cdtm);
                         break;
@@ -81,7 +81,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         break;
                     case "w0on":
                         IControlDataTakeDownMainRw _cdtm1 = currentRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).GetWriteable();
-                        _cdtm1.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0On);
+                        _cdtm1.SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.W0);
                         // Uses the w0pulse seen earlier in this node, or 0 if none came before it.
                         _cdtm1.SetKeyOrValue(frontReleaseValue);
                         currentRow.Set(ControlDataKind.TakeDownMain, _cdtm1);
