@@ -69,7 +69,7 @@ namespace Phx.Components.Technic
             var ycs = clampRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             // A new carrier entry is always added. No existing entry for ycColor is looked up.
             var ycRw = ycs.CreateYc();
-            ycRw.Clamp = ClampInstruction.ClampYc;
+            // other version: ycRw.Clamp = ClampInstruction.ClampYc;
             ycRw.YcColorKey = ycColor;
             ycRw.UsedDesignColorKey = usedDesignColorKey;
             ycRw.UsedYcDefinitionColorKey = ycColorKey;
@@ -110,8 +110,8 @@ namespace Phx.Components.Technic
                     var yc = ycs.FirstOrDefault(a => a.UsedDesignColorKey.Key == 208 || a.UsedDesignColorKey.Key == 211);
                     if (yc != null)
                     {
-                        yc.Clamp = ClampInstruction.ClampYc;
-                        yc.BorderPos = YCBorderPos.Left;
+                        // other version: yc.Clamp = ClampInstruction.ClampYc;
+                        // other version: yc.BorderPos = YCBorderPos.Left;
                         cr.Set(ControlDataKind.Ycs, ycs);
                     }
 
@@ -177,47 +177,51 @@ namespace Phx.Components.Technic
                 // The start needle is column 0 for a left base, otherwise the last column, and the
                 // scan below walks inward from it.
                 int startNeedlePos = (baseLeft) ? 0 : State.LastColumn.ColumnIndex;
-                var actions = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ActionRight).GetWriteable();
-                var actionsConnect = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ActionSinker).GetWriteable();
+                // other version: the comb thread rows' actions, design colours and carrier colours on
+                // the sinker/control needle data and the right/left needle carrier keys (ActionRight,
+                // ActionSinker, ColorIndexSinker/Ctrl, Needles*YCDefinitionColorKey, BothLeftActive,
+                // BothSlideDouble), which this version's row data does not have:
+                // var actions = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ActionRight).GetWriteable();
+                // var actionsConnect = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ActionSinker).GetWriteable();
 
-                // The start needle gets BothLeftActive on both action layers.
-                actions[startNeedlePos] = NeedleActionId.BothLeftActive;
-                actionsConnect[startNeedlePos] = NeedleActionId.BothLeftActive;
-                int n = State.NrOfNeedles;
+                // // The start needle gets BothLeftActive on both action layers.
+                // actions[startNeedlePos] = NeedleActionId.BothLeftActive;
+                // actionsConnect[startNeedlePos] = NeedleActionId.BothLeftActive;
+                // int n = State.NrOfNeedles;
 
-                for (int j = 1; j < n; j++)
-                {
-                    int currentNeedlePos = (baseLeft) ? j : startNeedlePos - j;
-                    if (true /* other version: actions[currentNeedlePos] != NeedleActionId.BothRightActive */ || true /* other version: actionsConnect[currentNeedlePos] != NeedleActionId.BothRightActive */)
-                    {
-                        break;
-                    }
+                // for (int j = 1; j < n; j++)
+                // {
+                    // int currentNeedlePos = (baseLeft) ? j : startNeedlePos - j;
+                    // if (true /* other version: actions[currentNeedlePos] != NeedleActionId.BothRightActive */ || true /* other version: actionsConnect[currentNeedlePos] != NeedleActionId.BothRightActive */)
+                    // {
+                        // break;
+                    // }
 
-                    actions[currentNeedlePos] = NeedleActionId.BothSlideDouble;
-                    actionsConnect[currentNeedlePos] = NeedleActionId.BothSlideDouble;
-                }
+                    // actions[currentNeedlePos] = NeedleActionId.BothSlideDouble;
+                    // actionsConnect[currentNeedlePos] = NeedleActionId.BothSlideDouble;
+                // }
 
-                row.Set(NeedleDataKind.ActionRight, actions);
-                row.Set(NeedleDataKind.ActionSinker, actionsConnect);
+                // row.Set(NeedleDataKind.ActionRight, actions);
+                // row.Set(NeedleDataKind.ActionSinker, actionsConnect);
 
-                //strech design
-                INeedleDataBaseRw<Key16> designColorSink = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexSinker).GetWriteable();
-                INeedleDataBaseRw<Key16> designColorCtrl = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexCtrl).GetWriteable();
-                // Only the start needle gets the design colour and the carrier definition colour.
-                // Other needles keep what was copied.
-                designColorSink[startNeedlePos] = usedDesignColorKey;
-                designColorCtrl[startNeedlePos] = usedDesignColorKey;
+                // //strech design
+                // INeedleDataBaseRw<Key16> designColorSink = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexSinker).GetWriteable();
+                // INeedleDataBaseRw<Key16> designColorCtrl = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexCtrl).GetWriteable();
+                // // Only the start needle gets the design colour and the carrier definition colour.
+                // // Other needles keep what was copied.
+                // designColorSink[startNeedlePos] = usedDesignColorKey;
+                // designColorCtrl[startNeedlePos] = usedDesignColorKey;
 
-                row.Set(NeedleDataKind.ColorIndexSinker, designColorSink);
-                row.Set(NeedleDataKind.ColorIndexCtrl, designColorCtrl);
+                // row.Set(NeedleDataKind.ColorIndexSinker, designColorSink);
+                // row.Set(NeedleDataKind.ColorIndexCtrl, designColorCtrl);
 
-                // set yc to definition color
-                INeedleDataBaseRw<Key16> ycDefColorLeft = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.NeedlesLeftYCDefinitionColorKey).GetWriteable();
-                INeedleDataBaseRw<Key16> ycDefColorRight = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.NeedlesRightYCDefinitionColorKey).GetWriteable();
-                ycDefColorLeft[startNeedlePos] = ycColorKey;
-                ycDefColorRight[startNeedlePos] = ycColorKey;
-                row.Set(NeedleDataKind.NeedlesLeftYCDefinitionColorKey, ycDefColorLeft);
-                row.Set(NeedleDataKind.NeedlesRightYCDefinitionColorKey, ycDefColorRight);
+                // // set yc to definition color
+                // INeedleDataBaseRw<Key16> ycDefColorLeft = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.NeedlesLeftYCDefinitionColorKey).GetWriteable();
+                // INeedleDataBaseRw<Key16> ycDefColorRight = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(NeedleDataKind.NeedlesRightYCDefinitionColorKey).GetWriteable();
+                // ycDefColorLeft[startNeedlePos] = ycColorKey;
+                // ycDefColorRight[startNeedlePos] = ycColorKey;
+                // row.Set(NeedleDataKind.NeedlesLeftYCDefinitionColorKey, ycDefColorLeft);
+                // row.Set(NeedleDataKind.NeedlesRightYCDefinitionColorKey, ycDefColorRight);
 
                 var cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                 cd.SetCarriageDirectionInstruction(carriageDirection);
@@ -249,7 +253,7 @@ namespace Phx.Components.Technic
             var movedJump = ycs.GetYC(ycColor).GetWriteable();
             if (movedJump != null)
             {
-                movedJump.Clamp = ClampInstruction.ClampYc;
+                // other version: movedJump.Clamp = ClampInstruction.ClampYc;
                 r.Set(ControlDataKind.Ycs, ycs);
             }
         }

@@ -99,8 +99,10 @@ namespace Phx.Components.Technic
 
             if (isCollectionClampMachine)
             {
-                if (SinglePattern.Configuration.AutomaticClampAndCutMode != Phx.Components.Data.PatternData.Config.ClampAndCutMode.ManualClampWithControlData)
-                    CollectingClamp();
+                // other version: the automatic collection clamp (CollectingClamp with its lower,
+                // middle and change-state clamp instructions) is another version's clamp scheme.
+                // if (SinglePattern.Configuration.AutomaticClampAndCutMode != Phx.Components.Data.PatternData.Config.ClampAndCutMode.ManualClampWithControlData)
+                //     CollectingClamp();
 
                 // Entry 65535 is the default color parameter and carries no border instruction of
                 // its own, so it is left out here.
@@ -186,7 +188,7 @@ namespace Phx.Components.Technic
                                 }
                                 else if (SinglePattern.Configuration.AutomaticClampAndCutMode == Phx.Components.Data.PatternData.Config.ClampAndCutMode.ManualClampWithControlData)
                                 {
-                                    controlDataYc.Clamp = ClampInstruction.SenPos;
+                                    // other version: controlDataYc.Clamp = ClampInstruction.SenPos;
                                 }
 
                                 // On a conflict the changed Ycs copy is never stored, so the row
@@ -227,7 +229,7 @@ namespace Phx.Components.Technic
                         }
                         if (preset.YcBorderPos == IControlDataEnums.YCBorderPos.ClampPos && SinglePattern.Configuration.AutomaticClampAndCutMode == Phx.Components.Data.PatternData.Config.ClampAndCutMode.ManualClampWithControlData)
                         {
-                            controlDataYc.Clamp = ClampInstruction.SenPos;
+                            // other version: controlDataYc.Clamp = ClampInstruction.SenPos;
                             aRow.Set(ControlDataKind.Ycs, controlDataYcs);
                         }
                     }

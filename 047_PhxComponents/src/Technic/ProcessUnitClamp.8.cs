@@ -171,7 +171,7 @@ namespace Phx.Components.Technic
                                     // and not overwritten.
                                     if (!(yc.Clamp != ClampInstruction.Undefined && this.rowsFloatLock.Contains(rClampOpenRow)))
                                     {
-                                        yc.Clamp = ClampInstruction.Char_G;
+                                        yc.Clamp = ClampInstruction.ClampOpenAfterRows;
                                         yc.ClampOffsetRow = unchecked((byte)clampOpenOffsetRows);
 
                                         rClampOpenRow.Set(ControlDataKind.Ycs, ycs);
@@ -329,8 +329,8 @@ namespace Phx.Components.Technic
                                                 var nextYCPosInCycle = 0;
 
                                                 if ((clampField.rowEnd == this.State.GetRowByIndex(0)) ||
-                                                    this.IsYcCompleteInCycle(rRow: clampField.rowEnd, ycColor: clampField.ycColor, currentYCPosInCycle: ref currentYCPosInCycle,
-                                                    nextYCPosInCycle: ref nextYCPosInCycle, currentYarnFeederKey: ref yarnFeederKey) == false)
+                                                    this.IsYcCompleteInCycle(clampField.rowEnd, clampField.ycColor, ref currentYCPosInCycle,
+                                                    ref nextYCPosInCycle, ref yarnFeederKey) == false)
                                                 {
                                                     separateRowRequired = true;
                                                     break;

@@ -362,7 +362,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             {
                 // An excluded carrier is sent to the border position instead of being clamped;
                 // true tells the caller this happened.
-                yc.BorderPos = IControlDataEnums.YCBorderPos.Border;
+                yc.BorderPos = IControlDataEnums.YCBorderPos.SenPos;
                 return true;
             }
         }

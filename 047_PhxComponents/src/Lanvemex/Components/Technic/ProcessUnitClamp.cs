@@ -234,9 +234,9 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
             Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos? yCBorderPos = controlDataYcPreset.YcBorderPos;
-            // Border and border-with-offset are exclusive values, so at most one of these two
-            // blocks changes a carrier.
-            if (false /* other version: yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border */)
+            // The sensor position and the wait position with offset are exclusive values, so at
+            // most one of these two blocks changes a carrier.
+            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.SenPos)
             {
                 if (yc != null)
                 {
