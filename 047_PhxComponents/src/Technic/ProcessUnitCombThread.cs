@@ -110,7 +110,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             keInsert.IsTechnicMode = true;
 
             // Nadelgewinnung nach Kante Links und Rechts durchführen
-            SpecialActionForReducedCombHook();
+            // declared nowhere (its rule is shown by no caller): SpecialActionForReducedCombHook();
         }
         else
         {
@@ -136,19 +136,19 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             switch (result)
             {
                 case GetKnittingElementResult.NotFound:
-                    AddMessage(new CTH_KeNotInDbMessage());
+                    AddMessage(new CTH_KeNotInDbMessage(null));
                     return;
                 case GetKnittingElementResult.RegionNotFound:
-                    AddMessage(new CTH_KeRegionNotFoundMessage(ke == null ? "" : ke.MetaData.Name));
+                    AddMessage(new CTH_KeRegionNotFoundMessage(ke == null ? "" : ke.MetaData.Name, null));
                     return;
                 case GetKnittingElementResult.KeCheckFailed:
-                    AddMessage(new CTH_KeCheckFailedMessage(ke == null ? "" : ke.MetaData.Name));
+                    AddMessage(new CTH_KeCheckFailedMessage(ke == null ? "" : ke.MetaData.Name, null));
                     return;
                 case GetKnittingElementResult.WrongFabricType:
-                    AddMessage(new CTH_KeWrongFabricTypeMessage(ke == null ? "" : ke.MetaData.Name));
+                    AddMessage(new CTH_KeWrongFabricTypeMessage(ke == null ? "" : ke.MetaData.Name, null));
                     return;
                 case GetKnittingElementResult.LocalizeFailed:
-                    AddMessage(new CTH_KeLocalizeFailedMessage(ke == null ? "" : ke.MetaData.Name));
+                    AddMessage(new CTH_KeLocalizeFailedMessage(ke == null ? "" : ke.MetaData.Name, null));
                     return;
                 case GetKnittingElementResult.Success:
                 case GetKnittingElementResult.SuccessAndLocalized:
@@ -168,7 +168,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             if (ctInfo.combThreadColorIndexL.Key != 0)
             {
                 ushort colKeyNumber = ctInfo.combThreadColorIndexL.GetColorKeyMainNumber();
-                Key16 colRefKeyYarn = tableYc.TableTechnicColor[colKeyNumber].AssignedYarnCarrierKey;
+                Key16 colRefKeyYarn = tableYc.TableTechnicColor[(Key16)colKeyNumber].AssignedYarnCarrierKey;
                 if (colRefKeyYarn.Key != 0)
                 {
                     if (State.UsedYarnCarriers.Contains(colRefKeyYarn))
@@ -211,12 +211,12 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 IsKeWithYcNearCombThread(ref hasTechnicColorNearYcLeft, ref hasTechnicColorNearYcRight);
                 if (hasTechnicColorNearYcLeft == false && ctInfo.ycColorIndexL.Key != 0)
                 {
-                    AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameL));
+                    AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameL, null));
                     return;
                 }
                 if (hasTechnicColorNearYcRight == false && ctInfo.ycColorIndexR.Key != 0)
                 {
-                    AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameR));
+                    AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameR, null));
                     return;
                 }
             }
@@ -228,7 +228,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                     IsKeWithYcNearCombThread(ref hasTechnicColorNearYcLeft, ref hasTechnicColorNearYcRight);
                     if (hasTechnicColorNearYcLeft == false && ctInfo.ycColorIndexL.Key != 0)
                     {
-                        AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameL));
+                        AddMessage(new CTH_NoYcNearCombThreadMessage(ctInfo.ycNameL, null));
                         return;
                     }
                 }
@@ -247,7 +247,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             keInsert.IsTechnicMode = true;
 
             // Nadelgewinnung nach Kante Links und Rechts durchführen
-            SpecialActionForReducedCombHook();
+            // declared nowhere (its rule is shown by no caller): SpecialActionForReducedCombHook();
 
             // Im Muster einbauen
             // die Teilstücke wurden von unten nach oben geholt - zum Einbau diese in umgekehrter Reihenfolge füllen
@@ -258,7 +258,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             // New rows go in above row 0. Afterwards, rowData still refers to the former first
             // row, whose source and looping length values are copied to each new row.
             IRowData[] added = State.InsertRows(0, countInsert, false, false, false);
-            bool hasLoopingLengthValue = !rowData.IsDefault(NeedleDataKind.InstructionLoopingLength);
+            bool hasLoopingLengthValue = false /* other version: !rowData.IsDefault(NeedleDataKind.InstructionLoopingLength) */;
 
             for (int i = 0; i < added.Length; i++)
             {
@@ -267,7 +267,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 added[i].Set(NeedleDataKind.SourceNeedle, actDataSourceNeedle.PhxClone());
                 if (hasLoopingLengthValue)
                 {
-                    added[i].Set(NeedleDataKind.InstructionLoopingLength, rowData.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.InstructionLoopingLength).PhxClone());
+                    // other version: added[i].Set(NeedleDataKind.InstructionLoopingLength, rowData.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.InstructionLoopingLength).PhxClone());
                 }
             }
             // Target row in the pattern. It rises by one per Separator row while the source row
@@ -292,7 +292,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                     keInsert.InsertTo(ke.StateData, State, from, to, ins.length, ins.countInsert, maskNd, false);
                 }
                 // Control-Zeilen hinzufügen
-                keInsert.InsertControlDataTo(ke.StateData, State, from.Y, to.Y, maskCd);
+                keInsert.InsertControlDataTo(ke.StateData, State, from.Y, to.Y, maskCd, true);
 
                 // für visualRowNumber in Insert-Zeile kopieren
                 IRowData srcRow = ke.StateData.GetRowByIndex(from.Y);
@@ -439,7 +439,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 if (ele != null)
                 {
                     string gaugeStr = "E" + ele.Gauge;
-                    AddMessage(new CTH_NoGaugeMessage(gaugeStr, ke?.MetaData.Name));
+                    AddMessage(new CTH_NoGaugeMessage(gaugeStr, ke?.MetaData.Name, null));
                     return false;
                 }
             }
@@ -728,7 +728,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             }
         }
         // Stored so later runs find the configured element and skip this selection.
-        UnionKeKeyOrId combthread = new UnionKeKeyOrId(combThreadGuid, KnittingTechnology.MultiFabric, MirrorKind.MirroredNotSet);
+        UnionKeKeyOrId combthread = new UnionKeKeyOrId(combThreadGuid /* other version: , KnittingTechnology.MultiFabric, MirrorKind.MirroredNotSet */);
         if (Configuration.CombUsage == CombUsage.Comb)
         {
             if (State.MultiFabricPieceCount > 1)
@@ -767,7 +767,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
         {
             // Textilfarbe in YarnCarriertable feststellen
             ushort colKeyNumber = ctInfo.combThreadColorIndexL.GetColorKeyMainNumber();
-            Key16 colRefKeyYarn = tableYc.TableTechnicColor[colKeyNumber].AssignedYarnCarrierKey;
+            Key16 colRefKeyYarn = tableYc.TableTechnicColor[(Key16)colKeyNumber].AssignedYarnCarrierKey;
             if (colRefKeyYarn.Key != 0 && State.UsedYarnCarriers.Contains(colRefKeyYarn))
             {
                 ITableItemRefYc ycAssigned = tableYc[colRefKeyYarn];
@@ -792,7 +792,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
         {
             // Textilfarbe in YarnCarriertable feststellen
             ushort colKeyNumber = ctInfo.combThreadColorIndexR.GetColorKeyMainNumber();
-            Key16 colRefKeyYarn = tableYc.TableTechnicColor[colKeyNumber].AssignedYarnCarrierKey;
+            Key16 colRefKeyYarn = tableYc.TableTechnicColor[(Key16)colKeyNumber].AssignedYarnCarrierKey;
             if (colRefKeyYarn.Key != 0 && State.UsedYarnCarriers.Contains(colRefKeyYarn))
             {
                 ITableItemRefYc ycAssigned = tableYc[colRefKeyYarn];
@@ -1326,8 +1326,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
     private NeedleDataKind GetMaskForNeedleData()
     {
         // Only colour index and needle action columns are copied from the element.
-        return NeedleDataKind.ColorIndexFrontAndRearPatternColumnCount
-               | NeedleDataKind.NeedleActionFrontAndRearPatternColumnCount;
+        return NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear
+               | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear;
     }
 
     private ControlDataKind[] GetMaskForControlData()
@@ -1484,19 +1484,19 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
         switch (result)
         {
             case GetKnittingElementResult.NotFound:
-                AddMessage(new CTH_KeNotInDbMessage());
+                AddMessage(new CTH_KeNotInDbMessage(null));
                 return false;
             case GetKnittingElementResult.RegionNotFound:
-                AddMessage(new CTH_KeRegionNotFoundMessage(keCastOff == null ? "" : keCastOff.MetaData.Name));
+                AddMessage(new CTH_KeRegionNotFoundMessage(keCastOff == null ? "" : keCastOff.MetaData.Name, null));
                 return false;
             case GetKnittingElementResult.KeCheckFailed:
-                AddMessage(new CTH_KeCheckFailedMessage(keCastOff == null ? "" : keCastOff.MetaData.Name));
+                AddMessage(new CTH_KeCheckFailedMessage(keCastOff == null ? "" : keCastOff.MetaData.Name, null));
                 return false;
             case GetKnittingElementResult.WrongFabricType:
-                AddMessage(new CTH_KeWrongFabricTypeMessage(keCastOff == null ? "" : keCastOff.MetaData.Name));
+                AddMessage(new CTH_KeWrongFabricTypeMessage(keCastOff == null ? "" : keCastOff.MetaData.Name, null));
                 return false;
             case GetKnittingElementResult.LocalizeFailed:
-                AddMessage(new CTH_KeLocalizeFailedMessage(keCastOff == null ? "" : keCastOff.MetaData.Name));
+                AddMessage(new CTH_KeLocalizeFailedMessage(keCastOff == null ? "" : keCastOff.MetaData.Name, null));
                 return false;
             case GetKnittingElementResult.Success:
             case GetKnittingElementResult.SuccessAndLocalized:
