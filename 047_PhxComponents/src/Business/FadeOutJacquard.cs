@@ -149,7 +149,7 @@ namespace Phx.Components.Business
 			{
 				// The same fade-out module key scan that InitSinglePatternState uses, here for a
 				// pattern element state.
-				this.fadeOutJacquardModuleKeys = localPatternElementStateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where(a => ((IRegionizedModuleData)a.Module).ModuleSubType == ModuleSubTypes.FadeOutJacquard).Select(a => ((IRegionizedModuleData)a.Module).Key.UnFlaggedKey).ToArray();
+				this.fadeOutJacquardModuleKeys = localPatternElementStateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where(a => false /* other version: ((IRegionizedModuleData)a.Module).ModuleSubType == ModuleSubTypes.FadeOutJacquard */).Select(a => ((IRegionizedModuleData)a.Module).Key.UnFlaggedKey).ToArray();
 			}
 
 			this.sourceState = state;
@@ -247,24 +247,24 @@ namespace Phx.Components.Business
 			}
 
 			// Beginning of range background
-			var firstSymbolId = NeedleActionId.BackBottom;
-			var secondSumbolId = NeedleActionId.FrontBottom;
+			var firstSymbolId = default(NeedleActionId); // other version: NeedleActionId.BackBottom
+			var secondSumbolId = default(NeedleActionId); // other version: NeedleActionId.FrontBottom
 
 			var jacTableItem = tableJacquard[jacquardKey];
 			if (jacTableItem.PictureSide == JacquardPictureSide.Back)
 			{
-				firstSymbolId = NeedleActionId.FrontBottom;
-				secondSumbolId = NeedleActionId.BackBottom;
+				// other version: firstSymbolId = NeedleActionId.FrontBottom;
+				// other version: secondSumbolId = NeedleActionId.BackBottom;
 			}
 
 			// In case of ball and net these ActionIds are used...
 			var actionFirstSymbolId = firstSymbolId;
 			var actionSecondSymbolId = secondSumbolId;
-			if (this.singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.Ball)
+			if (false /* other version: this.singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.Ball */)
 			{
 				// the same action in stage of first and second round...
-				actionFirstSymbolId = NeedleActionId.FrontBottom;
-				actionSecondSymbolId = NeedleActionId.FrontBottom;
+				// other version: actionFirstSymbolId = NeedleActionId.FrontBottom;
+				// other version: actionSecondSymbolId = NeedleActionId.FrontBottom;
 			}
 
 			var nrOfNeedles = designStateData.NrOfNeedles;
@@ -394,7 +394,7 @@ namespace Phx.Components.Business
 				// stays 0.
 				if (jacquardKeBuffer[pos].Key == jacquardKey.Key && !this.fadeOutJacquardModuleKeys.Contains(keKeyBuffer[pos]))
 				{
-					keOffsetYOfAbsolutFirstJacquardRow = absolutFirstJacquardRow.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetY, pos);
+					keOffsetYOfAbsolutFirstJacquardRow = absolutFirstJacquardRow.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetY, pos, false);
 
 					break;
 				}
@@ -422,7 +422,7 @@ namespace Phx.Components.Business
 			var length = 0;
 			var fadeOutKey = KeKey16.Empty;
 			IModuleRegionHost host = null;
-			var technology = KnittingTechnology.Neck;
+			var technology = default(KnittingTechnology); // other version: KnittingTechnology.Neck
 
 			switch (this.processMode)
 			{
@@ -439,12 +439,12 @@ namespace Phx.Components.Business
 
 					break;
 				case ProcessMode.DesignState:
-					technology = this.FadeOutJacquardKeyOrId.KnittingTechnology ?? (localSinglePatternStateBase != null && localSinglePatternStateBase.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck);
+					technology = this.FadeOutJacquardKeyOrId.KnittingTechnology ?? default(KnittingTechnology) /* other version: (localSinglePatternStateBase != null && localSinglePatternStateBase.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck) */;
 
 					fadeOutKey = this.GetLocalizedFadeOutJacquardKnittingElementKey(this.FadeOutJacquardKeyOrId, out host);
 					// For Ball technology each requested stitch covers two needles, so the band
 					// length is doubled. A width of 3 becomes 6 needles.
-					length = technology == KnittingTechnology.Ball ? this.FadeOutJacquardWidth * 2 : this.FadeOutJacquardWidth;
+					length = false /* other version: technology == KnittingTechnology.Ball */ ? this.FadeOutJacquardWidth * 2 : this.FadeOutJacquardWidth;
 
 					break;
 				case ProcessMode.RasterForm:
@@ -456,10 +456,10 @@ namespace Phx.Components.Business
 							var formBorderColorItem = tableFormBorderColor[currentShapeBorder.FormBorderColorKey];
 							var fadeoutJacquardKeyOrId = formBorderColorItem.FadeoutJacquardKnittingElementKeyOrId;
 
-							technology = fadeoutJacquardKeyOrId.KnittingTechnology ?? (localSinglePatternStateBase != null && localSinglePatternStateBase.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck);
+							technology = fadeoutJacquardKeyOrId.KnittingTechnology ?? default(KnittingTechnology) /* other version: (localSinglePatternStateBase != null && localSinglePatternStateBase.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck) */;
 
 							fadeOutKey = this.GetLocalizedFadeOutJacquardKnittingElementKey(fadeoutJacquardKeyOrId, out host);
-							length = (int)(technology == KnittingTechnology.Ball ? formBorderColorItem.FadeoutJacquardWidth * 2 : formBorderColorItem.FadeoutJacquardWidth);
+							length = (int)(false /* other version: technology == KnittingTechnology.Ball */ ? formBorderColorItem.FadeoutJacquardWidth * 2 : formBorderColorItem.FadeoutJacquardWidth);
 						}
 					}
 
@@ -479,7 +479,7 @@ namespace Phx.Components.Business
 			this.singlePatternState = state;
 			this.selectedColumnInfo = this.singlePatternState.Columns.Select(a => a.IsColumnSelected).ToArray();
 
-			this.fadeOutJacquardModuleKeys = this.singlePatternState.PatternProject.ModuleCollection.ModuleRegionHosts.Where(a => ((IRegionizedModuleData)a.Module).ModuleSubType == ModuleSubTypes.FadeOutJacquard).Select(a => ((IRegionizedModuleData)a.Module).Key.UnFlaggedKey).ToArray();
+			this.fadeOutJacquardModuleKeys = this.singlePatternState.PatternProject.ModuleCollection.ModuleRegionHosts.Where(a => false /* other version: ((IRegionizedModuleData)a.Module).ModuleSubType == ModuleSubTypes.FadeOutJacquard */).Select(a => ((IRegionizedModuleData)a.Module).Key.UnFlaggedKey).ToArray();
 		}
 
 		/// <summary>
@@ -672,7 +672,7 @@ namespace Phx.Components.Business
 					// Valid pos and fadeout-Jacquard found
 					var jacTableItem = this.sourceState.PatternProject.TableJacquard[jacquardKey];
 
-					var jacquardTechnology = jacTableItem.JacquardKnittingElement.KnittingTechnology ?? this.singlePatternState?.SinglePattern.KnittingTechnology ?? KnittingTechnology.Neck;
+					var jacquardTechnology = jacTableItem.JacquardKnittingElement.KnittingTechnology ?? this.singlePatternState?.SinglePattern.KnittingTechnology ?? default(KnittingTechnology) /* other version: KnittingTechnology.Neck */;
 					var colorSequence1 = jacTableItem.ColorSequence1Items.Select(a => a.ColorKey).ToArray();
 
 					var useSecondColorSequence = jacTableItem.UseSecondColorSequence;
@@ -690,14 +690,14 @@ namespace Phx.Components.Business
 							length = Math.Min(length, tileWidth);
 						}
 
-						var knittingElementKey = jacTableItem.JacquardKnittingElement.GetKeKey(jacquardTechnology, MirrorKind.ModuleProperty);
+						var knittingElementKey = jacTableItem.JacquardKnittingElement.GetKeKey(jacquardTechnology, default(MirrorKind) /* other version: MirrorKind.ModuleProperty */);
 						var regionizedModule = (this.singlePatternState?.PatternProject ?? this.sourceState.PatternProject).ModuleCollection.GetRegionizedModule(knittingElementKey);
 
 						if (regionizedModule != null)
 						{
 							// Only these flat module subtypes take a fade-out band. Any other
 							// jacquard module leaves the border untouched.
-							if (regionizedModule.ModuleSubType == ModuleSubTypes.FlatLongJacquard || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall05 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall1 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall2 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall3 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall4)
+							if (false /* other version: regionizedModule.ModuleSubType == ModuleSubTypes.FlatLongJacquard || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall05 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall1 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall2 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall3 || regionizedModule.ModuleSubType == ModuleSubTypes.FlatTall4 */)
 							{
 								// A positive narrower-back width queues the jacquard for the
 								// refresh that runs after processing.
@@ -758,7 +758,7 @@ namespace Phx.Components.Business
 											{
 												if (jacquardKeBuffer0[pos].Key == jacquardKey.Key)
 												{
-													keOffsetYOfAbsolutFirstJacquardRow = absolutFirstJacquardRow.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetY, pos);
+													keOffsetYOfAbsolutFirstJacquardRow = absolutFirstJacquardRow.GetNeedleDataAt<ushort>(NeedleDataKind.KeOffsetY, pos, false);
 
 													break;
 												}
@@ -1095,7 +1095,7 @@ namespace Phx.Components.Business
 			}
 
 			var knittingTechnology = tableItem.JacquardKnittingElement.KnittingTechnology ?? this.singlePatternState.SinglePattern.KnittingTechnology;
-			var newKeKey = new KeKey16(tableItem.JacquardKnittingElement.Key, knittingTechnology, MirrorKind.ModuleProperty);
+			var newKeKey = new KeKey16(tableItem.JacquardKnittingElement.Key, knittingTechnology, default(MirrorKind) /* other version: MirrorKind.ModuleProperty */);
 			var rowData = info.RowData;
 
 			var keKeyBufferOfTargetRow = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
@@ -1127,24 +1127,24 @@ namespace Phx.Components.Business
 			}
 
 			// Beginning of range background
-			var firstSymbolId = NeedleActionId.BackBottom;
-			var secondSumbolId = NeedleActionId.FrontBottom;
+			var firstSymbolId = default(NeedleActionId); // other version: NeedleActionId.BackBottom
+			var secondSumbolId = default(NeedleActionId); // other version: NeedleActionId.FrontBottom
 
 			var jacTableItem = tableJacquard[info.JacquardKey];
 			if (jacTableItem.PictureSide == JacquardPictureSide.Back)
 			{
-				firstSymbolId = NeedleActionId.FrontBottom;
-				secondSumbolId = NeedleActionId.BackBottom;
+				// other version: firstSymbolId = NeedleActionId.FrontBottom;
+				// other version: secondSumbolId = NeedleActionId.BackBottom;
 			}
 
 			// In case of ball and net these ActionIds are used...
 			var actionFirstSymbolId = firstSymbolId;
 			var actionSecondSymbolId = secondSumbolId;
-			if (this.singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.Ball)
+			if (false /* other version: this.singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.Ball */)
 			{
 				// the same action in stage of first and second round...
-				actionFirstSymbolId = NeedleActionId.FrontBottom;
-				actionSecondSymbolId = NeedleActionId.FrontBottom;
+				// other version: actionFirstSymbolId = NeedleActionId.FrontBottom;
+				// other version: actionSecondSymbolId = NeedleActionId.FrontBottom;
 			}
 
 			var symbolIdBufferOfTargetRow = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
@@ -1225,7 +1225,7 @@ namespace Phx.Components.Business
 				// and the module region is chosen to match it.
 				if (technology != null)
 				{
-					fadeOutKeKey = new KeKey16(fadeOutKeKey.UnFlaggedKey, technology.Value);
+					fadeOutKeKey = new KeKey16(fadeOutKeKey.UnFlaggedKey, technology.Value, MirrorKind.None);
 				}
 
 				// With no tile for this side, the band is turned back into plain intarsia
@@ -1247,13 +1247,13 @@ namespace Phx.Components.Business
 					fadeOutLength = Math.Min(fadeOutLength, tileWidth);
 				}
 
-				var requestedModulResource = jacTableItem.JacquardKnittingElement.GetKeKey(knittingTechnology, MirrorKind.ModuleProperty);
+				var requestedModulResource = jacTableItem.JacquardKnittingElement.GetKeKey(knittingTechnology, default(MirrorKind) /* other version: MirrorKind.ModuleProperty */);
 				var regionizedModule = this.singlePatternState.PatternProject.ModuleCollection.GetRegionizedModule(requestedModulResource);
 
 				// If the jacquard's module is no longer a flat subtype, the band goes back to that
 				// jacquard module. If the module is gone, the band becomes plain intarsia
 				// background.
-				if (regionizedModule == null || regionizedModule.ModuleSubType != ModuleSubTypes.FlatLongJacquard && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall05 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall1 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall2 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall3 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall4)
+				if (regionizedModule == null || true /* other version: regionizedModule.ModuleSubType != ModuleSubTypes.FlatLongJacquard && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall05 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall1 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall2 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall3 && regionizedModule.ModuleSubType != ModuleSubTypes.FlatTall4 */)
 				{
 					if (regionizedModule != null)
 					{
@@ -1583,9 +1583,9 @@ namespace Phx.Components.Business
 				return KeKey16.Empty;
 			}
 
-			var knittingTechnology = fadeOutJacquardUnionKeyOrId.KnittingTechnology ?? (this.singlePatternState?.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck);
+			var knittingTechnology = fadeOutJacquardUnionKeyOrId.KnittingTechnology ?? default(KnittingTechnology) /* other version: (this.singlePatternState?.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck) */;
 
-			return new KeKey16(((IRegionizedModuleData)moduleData).Key.UnFlaggedKey, knittingTechnology);
+			return new KeKey16(((IRegionizedModuleData)moduleData).Key.UnFlaggedKey, knittingTechnology, MirrorKind.None);
 		}
 
 		private (int length, KeKey16 fadeOutKey) GetFadeOutJacquardKnittingElementAndWidth(ISingleShapeData singleShape, [CanBeNull] ITableItemRefShapeLine tableItemRefShapeLine, out IModuleRegionHost host)
@@ -1640,10 +1640,10 @@ namespace Phx.Components.Business
 
 			// Ball technology doubles the band length, and the key is rebuilt with the Ball
 			// technology flag so the Ball region of the module is used.
-			if ((fadeOutJacquardUnionKeyOrId.KnittingTechnology ?? (this.singlePatternState?.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck)) == KnittingTechnology.Ball)
+			if (false /* other version: (fadeOutJacquardUnionKeyOrId.KnittingTechnology ?? (this.singlePatternState?.SinglePattern.KnittingTechnology == KnittingTechnology.Ball ? KnittingTechnology.Ball : KnittingTechnology.Neck)) == KnittingTechnology.Ball */)
 			{
 				length *= 2;
-				fadeOutKey = new KeKey16(fadeOutKey.UnFlaggedKey, KnittingTechnology.Ball);
+				// other version: fadeOutKey = new KeKey16(fadeOutKey.UnFlaggedKey, KnittingTechnology.Ball);
 			}
 
 			return (length, fadeOutKey);
@@ -1715,7 +1715,7 @@ namespace Phx.Components.Business
 			// its front action is Black.
 			bool IsOutsideForm(int t)
 			{
-				return transparencyBufferReadOnly[t] == NeedleTransparency.OutsideForm || needleActionFrontBufferReadOnly[t] == NeedleActionId.Black;
+				return transparencyBufferReadOnly[t] == NeedleTransparency.OutsideForm || false /* other version: needleActionFrontBufferReadOnly[t] == NeedleActionId.Black */;
 			}
 
 			// #LeftShapeBorder #RightShapeBorder
@@ -1892,7 +1892,7 @@ namespace Phx.Components.Business
 					var fadeOutKey = fadeOutJacquardRangeInfo.FadeOutKey.ModuleRegionKind;
 					if (technology != null)
 					{
-						fadeOutKey = technology == KnittingTechnology.Neck ? ModuleRegionKind.Base : ModuleRegionKind.Ball;
+						// other version: fadeOutKey = technology == KnittingTechnology.Neck ? ModuleRegionKind.Base : ModuleRegionKind.Ball;
 					}
 
 					var regionizedModule = stateHull.GetRegionizedModule(fadeOutKey);
@@ -1922,7 +1922,7 @@ namespace Phx.Components.Business
 
 		private KeTile GetMatchingFadeOutJacquardTile(IModuleRegionHost host, KnittingTechnology technologyFadeOut, ITableItemRefJacquard jacTableItem, bool isLeft)
 		{
-			var regionizedModule = host.GetRegionizedModule(technologyFadeOut == KnittingTechnology.Neck ? ModuleRegionKind.Base : ModuleRegionKind.Ball);
+			var regionizedModule = host.GetRegionizedModule(default(ModuleRegionKind) /* other version: technologyFadeOut == KnittingTechnology.Neck ? ModuleRegionKind.Base : ModuleRegionKind.Ball */);
 
 			return this.GetMatchingFadeOutJacquardTile(regionizedModule, jacTableItem, isLeft);
 		}
